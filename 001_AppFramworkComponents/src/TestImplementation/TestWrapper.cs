@@ -1,0 +1,21 @@
+using System;
+using AppFramworkComponents.ControlObjects;
+using AppFramworkComponents.ControlObjects.Controls;
+using AppFramworkComponents.ControlObjects.Controls.CustomControlData;
+using AppFramworkComponents.TestEquipmentObj;
+using AppFrameWork;
+using AppFrameWork.DutObj;
+using AppFramworkComponents.TestImplementation;
+using AppFramworkComponents.TestConditionsObj;
+
+namespace AppFramworkComponents.TestImplementation
+{
+    public class TestWrapper : ITestImpl
+    {
+        public String Arguments { get; set; }
+        public virtual bool RunTest()
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Brivatra.Core.FilesManager
+{
+    /// <summary>
+    /// Only CSV has an implementation in FileHelper.
+    /// </summary>
+    public enum FileType
+    {
+        CSV,
+        XML,
+        TXT
+    }
+}

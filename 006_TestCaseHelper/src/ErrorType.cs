@@ -1,0 +1,15 @@
+namespace TestCaseHelper
+{
+    // ----------------------------------------------Command interface enums -------------------------------------
+    public enum ErrorType
+    {
+        /// <summary>
+        /// DUT_Error is pinned to 0, so default(ErrorType) and an unassigned field mean DUT_Error,
+        /// not No_Error. The rest follow as 1, 2 and 3.
+        /// </summary>
+        DUT_Error = 0,
+        Tester_Error,
+        TestSetup_Error,
+        No_Error
+    }
+}

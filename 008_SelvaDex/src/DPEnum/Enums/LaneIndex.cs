@@ -1,0 +1,14 @@
+namespace SelvaDex.DPEnum.Enums
+{
+    public enum LaneIndex
+    {
+        /// <summary>
+        /// L0 through L3 equal 0 to 3, so a lane number casts straight to its member; None is 4.
+        /// </summary>
+        L0,
+        L1,
+        L2,
+        L3,
+        None
+    }
+}

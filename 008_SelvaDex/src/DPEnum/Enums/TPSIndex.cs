@@ -1,0 +1,14 @@
+namespace SelvaDex.DPEnum.Enums
+{
+    public enum TPSIndex
+    {
+        /// <summary>
+        /// Values run from 0, so TPS1 is 0 and None is 4, after the four patterns.
+        /// </summary>
+        TPS1,
+        TPS2,
+        TPS3,
+        TPS4,
+        None
+    }
+}

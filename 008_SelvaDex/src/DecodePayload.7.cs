@@ -1,0 +1,808 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AppFrameWork;
+
+namespace SelvaDex
+{
+    public partial class DecodePayload
+    {
+
+        /// <summary>
+        /// Splits one 16-bit peak-current word into four fields. If decoding throws, the error is
+        /// logged and the default-constructed element is returned, never null.
+        /// </summary>
+        public PDOElement GetPeakCurrentElement(PDOEnum PeakcrntIndex, uint uipeak, uint upeak, string strPeak, string strPeak1, int iNumBits)
+        {
+            PDOElement pdoElementPeakCurrent =new PDOElement();
+            try
+            {               
+                string strOverloadPerc = "";
+                string strOverloadPeriod = "";
+                string strdutyCyclePerc = "";
+                string strVbusDrop = "";
+                // Bits 0-4 give the overload figure at 0.1 per step, so raw 10 shows 1%. Raw
+                // values 26 to 31 do not scale and are all shown as 250.
+                uint tempOpC = (uipeak & 0x1F);
+                double opC = tempOpC * 0.1;
+                if (tempOpC > 25)
+                    opC = 250;
+                strOverloadPerc = "OL_percent("+ opC.ToString("#0.##") + "%);";
+
+                // Bits 5-10 give the overload period at 0.02 s per step, so raw 10 shows 0.2 s and
+                // the 6-bit maximum of 63 shows 1.26 s.
+                uint templowOpPeriod = ((uipeak >> 5) & 0x3F);
+                double tempOp170ms = templowOpPeriod * 0.02;
+                strOverloadPeriod = "OL_period("+ tempOp170ms.ToString("#0.###") + "s);";
+
+                // Bits 11-14 give the duty cycle at 0.05 per step, so raw 4 shows 0.2.
+                uint tempdutyCyclePerc = (uipeak >> 11) & 0x0f;
+                double dutyCyclePerc = tempdutyCyclePerc * 0.05;
+                strdutyCyclePerc = "DutyCycle%:(" + dutyCyclePerc.ToString("#0.##") + "%);";
+
+                // Bit 15 is a single flag and is shown as 0 or 1 without scaling.
+                uint tempVbusDrop = (uipeak >> 15) & 0x01;
+                strVbusDrop = "VbusDrop:(" + tempVbusDrop.ToString() + ");";
+
+                // The parent keeps the whole raw word. The four sub-elements below hold the
+                // separate fields in bit order, each with its bit width.
+                pdoElementPeakCurrent = new PDOElement(PeakcrntIndex, uipeak, uipeak, strPeak, strPeak1, iNumBits);
+
+                pdoElementPeakCurrent.SubElementList.Add(new PDOElement(PDOEnum.Overload_percent, tempOpC, opC, strOverloadPerc, "", 5));
+                pdoElementPeakCurrent.SubElementList.Add(new PDOElement(PDOEnum.Overload_Time, templowOpPeriod, tempOp170ms, strOverloadPeriod, "", 6));
+                pdoElementPeakCurrent.SubElementList.Add(new PDOElement(PDOEnum.Duty_Cycle, tempdutyCyclePerc, dutyCyclePerc, strdutyCyclePerc, "", 4));
+                pdoElementPeakCurrent.SubElementList.Add(new PDOElement(PDOEnum.VbusDrop, tempVbusDrop, tempVbusDrop, strVbusDrop, "", 1));
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERR, "BeltaRex : DecodePayload -> GetPeakCurrentElement()" + ex.ToString(),DebLogIdentifier.DefaultLogger);
+            }
+            return pdoElementPeakCurrent;
+        }
+        /// <summary>
+        /// Decodes the 2-byte status form: byte 0 is temperature and byte 1 is flags. The port role
+        /// is not consulted here.
+        /// </summary>
+        public PDOData Status_Msg_PData_SOP1_SOP2(List<byte> pdoList, uint Datasize, Port_Power_Role portrole)
+        {
+            PDOData PdData = null;
+            try
+            {
+               
+                
+                // PdData is created before any indexing, so a caught exception returns the partly
+                // filled object and not null.
+                PdData = new PDOData("");
+                
+                // This check only assigns a local and does not stop decoding. A list shorter than
+                // 2 bytes throws on indexing, and the exception is logged.
+                if (Datasize < 2)
+                {
+                    string log = "Insufficient Status msg";
+                    
+                }
+                
+                uint tempData_2 = pdoList[0];
+                string elementText_2 = "Temp: ";
+                // The tests cover disjoint ranges: 0 is unsupported, 1 means below 2 degrees, and
+                // 2 to 255 is the reading in degrees. Because a byte cannot exceed 255, every
+                // value gets text.
+                if (tempData_2 == 0)
+                    elementText_2 += "Not_Supported";
+                if (tempData_2 == 1)
+                    elementText_2 += "Temp<2˚C";
+                else if ((tempData_2 > 1) && (tempData_2 <= 255))
+                    elementText_2 += tempData_2.ToString() + "˚C";
+             
+               
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Internal_Temp, tempData_2, tempData_2, elementText_2, "", 8));
+
+                uint tempData = pdoList[1];
+                {
+                    // Byte 1 splits into bit 0 and bits 1-7. Both are added as sub-elements in
+                    // that order.
+                    uint SwapbattsReq = (tempData >> 0) & 1;
+                    uint Present_Input = (tempData >> 1) & (0x7F);
+                    string t1 = "";
+                    string t2 = "";
+                    if (SwapbattsReq == 0)
+                        t1 = "Thermal Shutdown";
+                    else
+                    {
+                        t2 = "Reserved";
+                    }
+                    string msgFlags = "Flags";
+
+                    PDOElement flagselementtemp = new PDOElement(PDOEnum.Flags, tempData, tempData, msgFlags, "", 8);
+                    flagselementtemp.SubElementList.Add(new PDOElement(PDOEnum.Thermal_Shutdown, SwapbattsReq, SwapbattsReq, t1, "", 8));
+                    flagselementtemp.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Present_Input, Present_Input, t2, "", 8));
+
+                    PdData.ElementList.Add(flagselementtemp);
+                }
+              
+              
+                
+                
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERR, "BeltaRex : DecodePayload -> Status_Msg()" + ex.ToString(), DebLogIdentifier.DefaultLogger);
+            }
+            return PdData;
+        }
+        /// <summary>
+        /// Decodes the longer status payload byte by byte. Each element's second text holds its
+        /// byte index, such as "[3]".
+        /// </summary>
+        public PDOData Status_Msg_PData(List<byte> pdoList, uint Datasize, Port_Power_Role portrole)
+        {
+            PDOData PdData = null;
+            try
+            {
+                PdData = new PDOData("");
+                
+                // This check only assigns a local, and decoding goes on. Bytes 0 and 1 are read no
+                // matter what. A shorter list throws ArgumentOutOfRangeException, which is logged,
+                // and the elements added so far are returned.
+                if (Datasize < 6)
+                {
+                    string log = "Insufficient Status msg";
+
+                }
+               
+                uint tempData_2 = pdoList[0];
+                string tempByte_2 = "[0]";
+                string elementText_2 = "Temp: ";
+                if (tempData_2 == 0)
+                    elementText_2 += "Not_Supported";
+                if (tempData_2 == 1)
+                    elementText_2 += "Temp<2˚C";
+                else if ((tempData_2 > 1) && (tempData_2 <= 255))
+                    elementText_2 += tempData_2.ToString() + "˚C";              
+
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Internal_Temp, tempData_2, tempData_2, "", tempByte_2, 8));
+               
+                uint tempData = pdoList[1];
+                string tempByte = "[1]";
+                // Byte 1 layout is bit 1 external power, bit 2 supply type (0 = DC, 1 = AC), bit 3
+                // battery, bit 4 non-battery and bits 5-7 a 3-bit field.
+                uint Extpower = (tempData >> 1) & 0x1;
+                uint Supptype = (tempData >> 2) & 0x1;
+                uint internalpower = (tempData >> 3) & 0x1;
+                uint noninternalpow = (tempData >> 4) & 0x1;
+                uint Available_input = (tempData >> 5) & 0x07;
+                uint ext = 0;
+                string t1 = "";
+                string s1 = "Extenal Power";
+                string ip1 = "";
+                string inip1 = "";
+                if (Extpower == 1)
+                {
+                    t1 = "External_Supply(Set)";
+                    if (Supptype == 0)
+                        s1 += "(DC)";
+                    else
+                        s1 += "(AC)";
+                }
+
+                if (internalpower == 1)
+                    ip1 = "Internal_power:Battery ;";
+                if (noninternalpow == 1)
+                    inip1 = "Internal_Power:Non-Battery";
+
+                PDOElement extpowerelement = new PDOElement(PDOEnum.Present_Input, tempData, tempData, "", tempByte, 8);
+                extpowerelement.SubElementList.Add(new PDOElement(PDOEnum.Unconstrained_Power, Extpower, Extpower, t1, "", 0));
+                // One element is always added in this slot so the sub-element count and order stay
+                // the same whether or not external power is set. The Reserved entry carries 0.
+                if (Extpower == 1)
+                    extpowerelement.SubElementList.Add(new PDOElement(PDOEnum.Supply_Type, Supptype, Supptype, s1, "", 0));
+                else
+                    extpowerelement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, ext, ext, "", "", 0));
+
+                extpowerelement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Available_input, Available_input, "", "", 0));
+                extpowerelement.SubElementList.Add(new PDOElement(PDOEnum.Internal_battery, internalpower, internalpower, ip1, "", 0));
+                extpowerelement.SubElementList.Add(new PDOElement(PDOEnum.Internal_battery, noninternalpow, noninternalpow, inip1, "", 0));
+
+                PdData.ElementList.Add(extpowerelement);
+
+                // Bytes 2 to 6 are each decoded only when Datasize covers them. A 4-byte status
+                // therefore yields elements for bytes 0 to 3 only.
+                if (Datasize >= 3)
+                {
+                    uint tData = pdoList[2];
+                    string byteTemp = "[2]";
+                    // The high nibble counts hot-swap batteries and the low nibble counts fixed
+                    // batteries. For example, 0x21 shows HS:(2) and FB:(1).
+                    uint Hot_Swap_pres = (tData >> 4) & (0x0F);
+                    uint Fixed_pres = (tData) & (0x0f);
+
+                    PDOElement Pbe_element = null;
+                   
+
+                    string txt = "HS:(" + Hot_Swap_pres.ToString() + ")";
+                    string txt1 = "FB:(" + Fixed_pres.ToString() + ")";
+
+                    Pbe_element = new PDOElement(PDOEnum.Present_Battery_Input, tData, tData, "", byteTemp, 8);
+                    Pbe_element.SubElementList.Add(new PDOElement(PDOEnum.Hot_Swap_Batteries, Hot_Swap_pres, Hot_Swap_pres, txt, "", 0));
+                    Pbe_element.SubElementList.Add(new PDOElement(PDOEnum.Fixed_Batteries, Fixed_pres, Fixed_pres, txt1, "", 0));
+                    PdData.ElementList.Add(Pbe_element);
+                }
+                if (Datasize >= 4)
+                {
+                    uint tempData_1 = pdoList[3];
+                    uint InputFault_1 = (tempData_1 >> 1) & 1;
+                    uint OutputFault_1 = (tempData_1 >> 2) & (1);
+                    uint VoltFault_1 = (tempData_1 >> 3) & (1);
+                    uint CurrentMode_1 = (tempData_1 >> 4) & (1);
+                    string tempByte_1 = "[3]";
+
+                    string t0 = "";
+                    string t1_1 = "";
+                    string t2_1 = "";
+                    string tm = "";
+
+                    if (InputFault_1 == 1)
+                        t0 = "OCP_E(set);";
+                    if (OutputFault_1 == 1)
+                        t1_1 = "OTP_E(set);";
+                    // OVP text is set only when the flag is set and the port role is Sink. For
+                    // other roles the text stays empty.
+                    if (VoltFault_1 == 1 && portrole == Port_Power_Role.Sink)
+                        t2_1 = "OVP_E(set);";
+                    if (CurrentMode_1 == 1)
+                        tm = "CF(set), CV(clear);";
+
+                    PDOElement Event_Element = new PDOElement(PDOEnum.Event_Flags, tempData_1, tempData_1, "", tempByte_1, 8);                   
+                    Event_Element.SubElementList.Add(new PDOElement(PDOEnum.OCP_Event, InputFault_1, InputFault_1, t0, "", 0));
+                    Event_Element.SubElementList.Add(new PDOElement(PDOEnum.OTP_Event, OutputFault_1, OutputFault_1, t1_1, "", 0));
+                    // The OVP field is decoded only for a Sink port. For any other role the slot
+                    // holds a Reserved entry with value 0, so positions stay aligned.
+                    if (portrole == Port_Power_Role.Sink)
+                        Event_Element.SubElementList.Add(new PDOElement(PDOEnum.OVP_Event, VoltFault_1, VoltFault_1, t2_1, "", 0));
+                    else
+                        Event_Element.SubElementList.Add(new PDOElement(PDOEnum.Reserved, ext, ext, "", "", 0));
+                    Event_Element.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Available_input, Available_input, "", "", 0));
+                    Event_Element.SubElementList.Add(new PDOElement(PDOEnum.Mode, CurrentMode_1, CurrentMode_1, tm, "", 0));
+                   
+                    PdData.ElementList.Add(Event_Element);
+                }
+                if (Datasize >= 5)
+                {
+                    uint tempData_3 = pdoList[4];
+                    string tempByte_3 = "[4]";
+                    // Bits 1-2 carry the temperature status and map to four names. Bits 3-7 are
+                    // kept as a Reserved sub-element.
+                    uint Status_Op_Temp_1 = (tempData_3 >> 1) & 0x03;
+                    uint Temp_Event_1 = (tempData_3 >> 3) & (0x1f);
+
+                    string t = "";
+                    switch (Status_Op_Temp_1)
+                    {
+                        case 0: { t = "Not_Supported"; break; }
+                        case 1: { t = "Normal"; break; }
+                        case 2: { t = "Warning"; break; }
+                        case 3: { t = "Over_Temp"; break; }
+                        default: break;
+                    }
+                    PDOElement tempel = new PDOElement(PDOEnum.Temperature, tempData_3, tempData_3, "", tempByte_3, 8);
+                    tempel.SubElementList.Add(new PDOElement(PDOEnum.Temperature, Status_Op_Temp_1, Status_Op_Temp_1, t, "", 0));
+                    tempel.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Temp_Event_1, Temp_Event_1, "", "", 0));
+
+                    PdData.ElementList.Add(tempel);
+                }
+                if (Datasize >= 6)
+                {
+                    uint tempData_4 = pdoList[5];
+                    string tempByte_4 = "[5]";
+                    // Byte 5 is split into single bits 0-5 and a 2-bit field in bits 6-7. Each
+                    // becomes its own sub-element in bit order.
+                    uint MS_Valid_4 = (tempData_4 >> 0) & 1;
+                    uint alwaysRefresh_4 = (tempData_4 >> 1) & 1;
+                    uint saveInternalValues_4 = (tempData_4 >> 2) & 1;
+                    uint writesupported_4 = (tempData_4 >> 3) & 1;
+                    uint topupReqd_4 = (tempData_4 >> 4) & 1;
+                    uint faults_4 = (tempData_4 >> 5) & 1;
+                    uint Power_Type_4 = (tempData_4 >> 6) & 3;
+
+                    string t5 = "Reserved";
+                    if (tempData_4 == 1)
+                        t5 = "Source power limited due to cable supported current";
+                    if (tempData_4 == 2)
+                        t5 = "Source power limited due to insufficient power available while sourcing other ports";
+                    if (tempData_4 == 3)
+                        t5 = "Source power limited due to insufficient external power";
+                    if (tempData_4 == 4)
+                        t5 = "Source power limited due to Event Flags in place (Event Flags must also be set)";
+                    if (tempData_4 == 5)
+                        t5 = "Source power limited due to temperature";
+                    
+
+                    PDOElement typeofPower = new PDOElement(PDOEnum.Power_Status, tempData_4, tempData_4, "", tempByte_4, 8);
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Reserved, MS_Valid_4, MS_Valid_4, t5, "0", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, alwaysRefresh_4, alwaysRefresh_4, t5, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, saveInternalValues_4, saveInternalValues_4, t5, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, writesupported_4, writesupported_4, t5, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, topupReqd_4, topupReqd_4, t5, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, faults_4, faults_4, t5, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Power_Type_4, Power_Type_4, t5, "6", 0));
+
+                    PdData.ElementList.Add(typeofPower);
+
+                }
+                if (Datasize >= 7)
+                {
+                    uint tempData_5 = pdoList[6];
+                    string tempByte_5 = "[6]";
+                    // Byte 6 holds the state in bits 0-2, the indicator in bits 3-5 and bits 6-7
+                    // reserved. State 7 and indicator values 4-7 show "Reserved".
+                    uint DPM_valid_State_5 = (tempData_5 >> 0) & 7;
+                    uint DPM_indicator_5 = (tempData_5 >> 3) & (0x7);
+                    uint Reserved_5 = (tempData_5 >> 6) & 3;
+                    string t3 = "";
+                    if (DPM_valid_State_5 == 0)
+                        t3 = "Status not supported";
+                    else if (DPM_valid_State_5 == 1)
+                        t3 = "S0";
+                    else if (DPM_valid_State_5 == 2)
+                        t3 = "Modern Standby";
+                    else if (DPM_valid_State_5 == 3)
+                        t3 = "S3";
+                    else if (DPM_valid_State_5 == 4)
+                        t3 = "S4";
+                    else if (DPM_valid_State_5 == 5)
+                        t3 = "S5 (Off with battery, wake events supported)";
+                    else if (DPM_valid_State_5 == 6)
+                        t3 = " G3(Off with no battery, wake eventsnot supported)"; else
+                        t3 = "Reserved";
+
+                    string t4 = "";
+                    if (DPM_indicator_5 == 0)
+                        t4 = "Off LED";
+                    else if (DPM_indicator_5 == 1)
+                        t4 = "On LED";
+                    else if (DPM_indicator_5 == 2)
+                        t4 = "Blinking LED";
+                    else if (DPM_indicator_5 == 3)
+                        t4 = "Breathing LED"; else
+                        t4 = "Reserved";
+
+                    PDOElement typeofPower = new PDOElement(PDOEnum.Power_State_Change, tempData_5, tempData_5, "", tempByte_5, 8);
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_State_Change, DPM_valid_State_5, DPM_valid_State_5, t3, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_State_Change, DPM_indicator_5, DPM_indicator_5, t4, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Reserved_5, Reserved_5, "", "", 0));
+
+                    PdData.ElementList.Add(typeofPower);
+
+                }
+               
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERR, "BeltaRex : DecodePayload -> Status_Msg()" + ex.ToString(), DebLogIdentifier.DefaultLogger);
+            }
+            return PdData;
+
+        }
+        public PDOData Get_BatteryCap_Data(List<byte> pdoList)
+        {
+            PDOData PdData = null;
+            try
+            {
+                
+                PdData = new PDOData("");
+                // This check does not return, so an empty list throws on index 0. The exception is
+                // logged and an empty PdData is returned.
+                if (pdoList.Count <= 0)
+                {
+                    string log = "Insufficient Get_BatteryCap Message";
+
+                }
+               
+                uint tempData = pdoList[0];
+                string elementText = "";
+                string elementByte_1 = "[7:0]";
+                // Values 0-3 are labelled fixed and 4-7 hot-swappable. Any other value shows only
+                // the number. The "tempData >= 0" test always holds for an unsigned value.
+                if (tempData >= 0 && tempData <= 3)
+                    elementText += "Fixed batteries:";
+                if (tempData >= 4 && tempData <= 7)
+                    elementText += "Hot_Swappable batteries:";
+                elementText += tempData.ToString();
+
+                PDOElement cap = new PDOElement(PDOEnum.Battery_Cap_Ref, tempData, tempData, elementText, elementByte_1, 0);
+                PdData.ElementList.Add(cap);
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERR, "BeltaRex : DecodePayload -> Get_BatteryCap_Data()" + ex.ToString(), DebLogIdentifier.DefaultLogger);
+            }
+            return PdData;
+
+        }
+        public PDOData Get_Battery_Status_Msg(List<byte> pdoList)
+        {
+            PDOData PdData = null;
+            try
+            {
+               
+                PdData = new PDOData("");
+               
+                if (pdoList.Count <= 0)
+                {
+                    string log = "Insufficient Get_Battery_Status Message";
+
+                }
+               
+                uint tempData = pdoList[0];                
+                string elementText = "";
+                // Uses the same 0-3 fixed and 4-7 hot-swappable split as the battery capabilities
+                // request. Other values get the bare number.
+                if (tempData >= 0 && tempData <= 3)
+                    elementText += "Fixed batteries:";
+                if (tempData >= 4 && tempData <= 7)
+                    elementText += "Hot_Swappable batteries:";
+                elementText += tempData.ToString();
+
+                PDOElement cap = new PDOElement(PDOEnum.Battery_Status_Ref, tempData, tempData, elementText, "", 8);
+                PdData.ElementList.Add(cap);
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERR, "BeltaRex : DecodePayload -> Get_Battery_Status_Msg()" + ex.ToString(), DebLogIdentifier.DefaultLogger);
+            }
+            return PdData;
+
+        }
+        /// <summary>
+        /// Decodes the 9-byte battery capabilities block. The bit ranges in the second text give
+        /// each field's position in the payload.
+        /// </summary>
+        public PDOData Battery_Capabilities_Data(List<byte> pdoList, uint DataSize)
+        {
+            PDOData PdData = null;           
+            try
+            {                
+                PdData = new PDOData("");
+                string tempByte_1 = "[15:0]";
+                string tempByte_2 = "[31:16]";
+                string tempByte_3 = "[47:32]";
+                string tempByte_4 = "[63:48]";
+                string tempByte_5 = "[71:64]";
+                string byteDesc = "BCDB";
+                
+                // This check only assigns a local. Fewer than 9 bytes makes a later index throw,
+                // the error is logged, and a partial result without PdoDesc is returned.
+                if (DataSize < 9)
+                {
+                    string log = "Insufficient Battery Capaabilities Message";
+
+                }
+                
+                // Each 16-bit field is little-endian, low byte first. For example, bytes 0x34,
+                // 0x12 give 0x1234.
+                uint tempData_1 = (uint)(pdoList[1] << 8 | pdoList[0]);
+                uint tempData_2 = (uint)(pdoList[3] << 8 | pdoList[2]);
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Vendor_ID, tempData_1, tempData_1, string.Empty, tempByte_1, 16));
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Product_ID, tempData_2, tempData_2, string.Empty, tempByte_2, 16));
+
+                uint tempData_3 = (uint)(pdoList[5] << 8 | pdoList[4]);
+                // Capacity is the raw value times 0.1, so raw 500 gives 50.0. Raw 0 and 0xFFFF are
+                // flagged in the sub-element text, yet the scaled value is still stored.
+                double Design_cap_1 = tempData_3 * 0.1;
+                string s1 = "";
+                if (tempData_3 == 0)
+                    s1 += "Battery not present;";
+                else if (tempData_3 == 0xFFFF)
+                    s1 += "Design Capacity Unknown";
+
+                PDOElement designCapacity = new PDOElement(PDOEnum.Battery_Design_capacity, tempData_3, Design_cap_1, string.Empty, tempByte_3, 16);
+                designCapacity.SubElementList.Add(new PDOElement(PDOEnum.Battery_Design_capacity, tempData_3, Design_cap_1, s1, "", 0));
+                PdData.ElementList.Add(designCapacity);
+
+                uint tempData_4 = (uint)(pdoList[7] << 8 | pdoList[6] );
+                double Design_cap_2 = tempData_4 * 0.1;
+                
+                string s2 = "";
+                if (tempData_4 == 0)
+                    s2 += "Battery not present;";
+                else if (tempData_4 == 0xFFFF)
+                    s2 += "Last Full charge Capacity Unknown";
+
+                PDOElement designCapacity2 = new PDOElement(PDOEnum.Battery_Last_FullCharge_capacity, tempData_4, Design_cap_2, string.Empty, tempByte_4, 16);
+                designCapacity2.SubElementList.Add(new PDOElement(PDOEnum.Battery_Last_FullCharge_capacity, tempData_4, Design_cap_2, s2, "", 0));
+                PdData.ElementList.Add(designCapacity2);
+
+                uint tempData_5 = pdoList[8];
+                // Only bit 0 of byte 8 is decoded. Bits 1-7 go into a Reserved sub-element.
+                uint ValidBatteryRef = (tempData_5 >> 0) & 1;
+                uint Reserved_5 = (tempData_5 >> 1) & (0x7F);
+                string b1 = "";
+                string b2 = "";
+                if (ValidBatteryRef == 0)
+                    b1 += "Invalid battery ref";
+                else
+                    b2 = "Reserved";
+
+
+                PDOElement BT_element = new PDOElement(PDOEnum.Battery_Type, tempData_5, tempData_5, b1, tempByte_5, 8);
+                BT_element.SubElementList.Add(new PDOElement(PDOEnum.Invalid_Battery_ref, ValidBatteryRef, ValidBatteryRef, b1, "", 0));
+                BT_element.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Reserved_5, Reserved_5, b2, "", 0));
+
+                PdData.ElementList.Add(BT_element);
+                // PdoDesc is set last, so it is only present when every byte was read without an
+                // exception.
+                PdData.PdoDesc = byteDesc;
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERR, "BeltaRex : DecodePayload -> Battery_Capabilities_Data()" + ex.ToString(), DebLogIdentifier.DefaultLogger);
+            }
+            return PdData;
+
+        }
+        public PDOData Get_Manufacturer_Info(List<byte> pdoList)
+        {
+            PDOData PdData = null;
+            try
+            {                
+                PdData = new PDOData("");
+               
+                if (pdoList.Count < 1)
+                {
+                    string log = "Insufficient Battery Capaabilities Message";
+
+                }
+                
+                uint tempData_1 = pdoList[0];
+                string elementText_1 = "Reserved";
+                // Target 0 is port or cable plug and 1 is battery. Every other value keeps the
+                // "Reserved" text.
+                if (tempData_1 == 0)
+                    elementText_1 = "Port/Cable_Plug";
+                if (tempData_1 == 1)
+                    elementText_1 = "Battery";
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Manufacturer_info_Target, tempData_1, tempData_1, elementText_1, "", 0));
+
+                // Byte 1 is read for every target, so a one-byte list throws after the target
+                // element has been added.
+                uint tempData_2 = pdoList[1];
+                uint Hot_Swap_Batteries_2 = ((tempData_2 >> 4) & 0xF);
+                uint Fixed_Batteries_2 = (tempData_2 & 0xF);
+                string elementText_2 = "Reserved";
+                PDOElement reserved = null;
+                uint ext = 0;
+                // Battery references are decoded only when the target is 1. Any other target gets
+                // a Reserved element with value 0 in this slot.
+                if (tempData_1 == 1)
+                {
+                    elementText_2 = "HS:(" + Hot_Swap_Batteries_2.ToString() + "); FB:(" + Fixed_Batteries_2.ToString() + ")";
+                    reserved = new PDOElement(PDOEnum.Manufacturer_info_Ref, tempData_2, tempData_2, elementText_2, "", 0);
+                    reserved.SubElementList.Add(new PDOElement(PDOEnum.Fixed_Batteries, Fixed_Batteries_2, Fixed_Batteries_2, "", "", 0));
+                    reserved.SubElementList.Add(new PDOElement(PDOEnum.Hot_Swap_Batteries, Hot_Swap_Batteries_2, Hot_Swap_Batteries_2, "", "", 0));
+                }
+                else
+                    reserved = new PDOElement(PDOEnum.Reserved, ext, ext, "", "", 0);
+
+                PdData.ElementList.Add(reserved);
+
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERR, "BeltaRex : DecodePayload -> Get_Manufacturer_Info()" + ex.ToString(), DebLogIdentifier.DefaultLogger);
+            }
+            return PdData;
+
+        }
+        /// <summary>
+        /// Decodes a 2-byte extended control payload: byte 0 is the type and byte 1 is the data.
+        /// </summary>
+        public PDOData EPR_Extended_Control_Message(List<byte> pdoList, PDMessage msg)
+        {
+            PDOData PdData = null;
+            string Log = "";
+            try
+            {               
+                PdData = new PDOData("");
+             
+                if (pdoList.Count < 1)
+                {
+                    Log = "Insufficient Extended Control Message";
+
+                }
+
+                uint typeData = pdoList[0];
+                // The raw type byte is also stored as the PDOData's raw value, so the message type
+                // can be read without looking at the elements.
+                PdData.PdoRawData = typeData;
+                string type1SubIndex = "[7:0]";
+                string type2txt = "Reserved";
+
+                // Besides labelling the element, types 1 to 4 set msg.msgTypeSec, which the caller
+                // sees through the passed message object. Any other type leaves msg unchanged and
+                // is labelled Reserved.
+                if (typeData == 1)
+                {
+                    type2txt = "EPR_Get_Source_Cap";                    
+                    msg.msgTypeSec = MsgTypeSec.EPR_Get_Source_Cap;
+                }
+                else if (typeData == 2)
+                {
+                    type2txt = "EPR_Get_Sink_Cap";                   
+                    msg.msgTypeSec = MsgTypeSec.EPR_Get_Sink_Cap;
+                }
+                else if (typeData == 3)
+                {
+                    type2txt = "EPR_KeepAlive";
+                    msg.msgTypeSec = MsgTypeSec.EPR_KeepAlive;
+                }
+                else if (typeData == 4)
+                {
+                    type2txt = "EPR_KeepAlive_Ack";
+                    msg.msgTypeSec = MsgTypeSec.EPR_KeepAlive_Ack;
+                }
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Type, typeData, typeData, type2txt, type1SubIndex, 0));
+
+                // Byte 1 is always read, so a one-byte payload throws here. The Log text set above
+                // is appended to the logged exception.
+                byte byte_0 = pdoList[1];
+                string byte1SubIndex = "[15:8]";
+                string DATA_EXT = "Reserved";
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Data, byte_0, byte_0, DATA_EXT, byte1SubIndex, 0));
+                
+                PdData.PdoDesc = "EPR Extended Control Message -->" + type2txt;
+
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERR, "BeltaRex : DecodePayload -> EPR_Extended_Control_Message()" + ex.ToString() + Log, DebLogIdentifier.DefaultLogger);
+            }
+            return PdData;
+        }
+        public PDOData Manufacturer_Info_Data(List<byte> pdoList)
+        {
+            PDOData PdData = null;
+            try
+            {                
+                PdData = new PDOData("");
+
+                // Unlike the other decoders, this one returns early. A payload under 4 bytes gives
+                // an empty element list and no exception.
+                if (pdoList.Count < 4)
+                {
+                    string log = "Insufficient Manufacturer_Info Message";
+                    return PdData;
+                }
+              
+                // Vendor and product IDs are little-endian 16-bit pairs in bytes 0-1 and 2-3.
+                uint tempData_1 = (uint)(pdoList[1] << 8 | pdoList[0]);
+                uint tempData_2 = (uint)(pdoList[3] << 8 | pdoList[2]);
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Vendor_ID, tempData_1, tempData_1, string.Empty, string.Empty, 16));
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Product_ID, tempData_2, tempData_2, string.Empty, string.Empty, 16));
+
+                string strData = "";
+                // Every byte after the two IDs becomes its own element. Convert.ToChar maps the
+                // byte straight to the code point 0-255, so multi-byte text is not joined.
+                for (int idx = 4; idx < pdoList.Count; idx++)
+                {
+                    PdData.ElementList.Add(new PDOElement(PDOEnum.Manufacturer_String, pdoList[idx], pdoList[idx], Convert.ToChar(pdoList[idx]).ToString(),"", 8));
+                }
+
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERR, "BeltaRex : DecodePayload -> Manufacturer_Info_Data()" + ex.ToString(), DebLogIdentifier.DefaultLogger);
+            }
+            return PdData;
+        }
+        public PDOData Security_Request_msg(List<byte> pdoList)
+        {
+            PDOData PdData = null;
+            try
+            {               
+                PdData = new PDOData("");
+
+                // This check does not change the result. Every byte, even in a short or empty
+                // list, is added as one element, and an empty list gives an empty element list.
+                if (pdoList.Count < 3)
+                {
+                    string log = "Insufficient Security_Request Message";
+                }
+
+                // Emits one element per payload byte in order, with no field parsing.
+                for (int idx = 0; idx < pdoList.Count; idx++)
+                {
+                    PdData.ElementList.Add(new PDOElement(PDOEnum.Security_Req_Data_Block, pdoList[idx], pdoList[idx], "", "", 0));
+                }
+
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERR, "BeltaRex : DecodePayload -> Security_Request_msg()" + ex.ToString(), DebLogIdentifier.DefaultLogger);
+            }
+            return PdData;
+        }
+        public PDOData Security_Response_msg(List<byte> pdoList)
+        {
+            PDOData PdData = null;
+            try
+            {
+                PdData = new PDOData("");
+
+                if (pdoList.Count < 3)
+                {
+                    string log = "Insufficient Security_Response Message";
+                }
+
+                // Emits one element per payload byte in order. The length check above has no
+                // effect on the output.
+                for (int idx = 0; idx < pdoList.Count; idx++)
+                {
+                    PdData.ElementList.Add(new PDOElement(PDOEnum.Security_Resp_Data_Block, pdoList[idx], pdoList[idx], "", "", 0));
+                }
+
+
+
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERR, "BeltaRex : DecodePayload -> Security_Response_msg()" + ex.ToString(), DebLogIdentifier.DefaultLogger);
+            }
+            return PdData;
+        }
+        public PDOData FW_Update_Request(List<byte> pdoList)
+        {
+            PDOData PdData = null;
+            try
+            {
+                PdData = new PDOData("");
+
+                if (pdoList.Count < 3)
+                {
+                    string log = "Insufficient FW_Update_Request Message";
+                }
+
+                // Emits one element per payload byte in order, however many bytes there are.
+                for (int idx = 0; idx < pdoList.Count; idx++)
+                {
+                    PdData.ElementList.Add(new PDOElement(PDOEnum.Firmware_Update_Req_Data_Block, pdoList[idx], pdoList[idx], "", "", 0));
+                }
+
+
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERR, "BeltaRex : DecodePayload -> FW_Update_Request()" + ex.ToString(), DebLogIdentifier.DefaultLogger);
+            }
+            return PdData;
+        }
+        public PDOData FW_Update_Response(List<byte> pdoList)
+        {
+            PDOData PdData = null;
+            try
+            {
+                PdData = new PDOData("");
+
+                if (pdoList.Count < 3)
+                {
+                    string log = "Insufficient FW_Update_Response Message";
+                }
+
+                // Emits one element per payload byte in order, however many bytes there are.
+                for (int idx = 0; idx < pdoList.Count; idx++)
+                {
+                    PdData.ElementList.Add(new PDOElement(PDOEnum.Firmware_Update_Resp_Data_Block, pdoList[idx], pdoList[idx], "", "", 0));
+                }
+
+
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERR, "BeltaRex : DecodePayload -> FW_Update_Response()" + ex.ToString(), DebLogIdentifier.DefaultLogger);
+            }
+            return PdData;
+
+        }
+
+    }
+
+}

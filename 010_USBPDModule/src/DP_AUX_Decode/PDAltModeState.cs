@@ -1,0 +1,12 @@
+namespace USB_PDModule.DP_AUX_Decode
+{
+    /// <summary>
+    /// Has no members or state.
+    /// </summary>
+    internal class PDAltModeState
+    {
+        public PDAltModeState()
+        {
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Linq.Expressions;
+using System.Windows.Forms;
+using SelvaDex;
+using BeltaRex;
+using DevComponents.DotNetBar;
+using PDSC_Print;
+
+using StructClsLib;
+using ModuleCommon;
+using AppFrameWork;
+using TestCaseHelper;
+using Flir.Atlas.Image;
+
+
+namespace USB_PDModule
+{
+    public partial class PD2_CTS_Factory_C2 : TestMethodsHelper
+    {
+
+    }
+}

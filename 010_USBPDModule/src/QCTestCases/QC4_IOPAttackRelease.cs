@@ -1,0 +1,11 @@
+namespace USB_PDModule.QCTestCases
+{
+    /// <summary>
+    /// Release is zero, the default.
+    /// </summary>
+    public enum QC4_IOPAttackRelease
+    {
+        Release,
+        Attack
+    }  
+}

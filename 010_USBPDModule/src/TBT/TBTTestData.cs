@@ -1,0 +1,25 @@
+using System.Windows.Forms;
+using AppFrameWork;
+using Brivatra.Core.FilesManager;
+using BeltaRexC2;
+using System.Windows;
+using TestCaseHelper;
+using SelvaDex;
+using PASSIVE_CABLE_EPR;
+
+namespace USB_PDModule.TBT
+{
+    /// <summary>
+    /// Result and description for one TBT test. It starts as Untested with an empty description.
+    /// </summary>
+    class TBTTestData
+    {
+        public TestResult TestResult;
+        public string TestDesc;
+        public TBTTestData()
+        {
+            TestResult = TestResult.Untested;
+            TestDesc = string.Empty;
+        }
+    }
+}

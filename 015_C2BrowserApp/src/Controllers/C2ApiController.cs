@@ -1,0 +1,498 @@
+using Microsoft.AspNetCore.Mvc;
+using IxneRio;
+using System.Collections.Generic;
+using SelvaDex;
+namespace C2BrowserApp.Controllers
+{
+    /// <summary>
+    /// All routes are relative to "api/C2Api". Most actions log a start entry and return 0, false,
+    /// null or an empty list without contacting the instrument.
+    /// </summary>
+    [Route("api/[controller]")]
+    [ApiController]
+
+    public class C2ApiController : ControllerBase
+    {
+        [HttpGet("GetBrivatraC2Controller")]
+        public void GetBrivatraC2Controller()
+        {
+            // Start and Stop entries use the reflected method name, so renaming an action changes
+            // its log text.
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            // The try block is empty, so the catch never runs and only the Start and Stop entries
+            // are logged.
+            try
+            {
+            }
+            catch (System.Exception exc)
+            {
+                AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, exc.ToString());
+            }
+            finally { AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Stop"); }
+        }
+        /// <summary>
+        /// ipAdds is bound from the query string, and a request without it arrives here as null.
+        /// </summary>
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetC2Connection")]
+        public int GetC2Connection(string ipAdds)
+        {
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            int res = 0;
+            // A null, empty or whitespace-only address returns 1. Any other string returns 0, with
+            // no attempt to reach the instrument.
+            if (string.IsNullOrWhiteSpace(ipAdds))
+                res = 1;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Stop");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetSerialNumber")]
+        public string GetSerialNumber()
+        {
+            // An empty string is returned as the serial number.
+            string res = string.Empty;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            // The logged Start has no matching Stop entry. The same holds for most actions below.
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("Attach")]
+        public int Attach(ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("Detach")]
+        public int Detach(ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            // Detach writes no log entries at all.
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetPDMessages")]
+        public ActionResult<List<PDMessage>> GetPDMessages(ControllerPort port = ControllerPort.PortA)
+        {
+            List<PDMessage> result = new List<PDMessage>();
+
+            // An empty list serialises as [], so callers can tell "no messages" apart from the 204
+            // sent for null.
+            return result;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetMeasurementValue")]
+        public double GetMeasurementValue(MeasurementChannel channel, double dTimeInSeconds)
+        {
+            double res = 0.0;
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetPresentMeasurementValue")]
+        public double GetPresentMeasurementValue(MeasurementChannel channel)
+        {
+            double res = 0.0;
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("StartCapture")]
+        public int StartCapture(List<MeasurementChannel> listOfMeasurementChannel = null, int subSamplingRatio = 1000, bool enCableDrop = false, bool bEnableLSADC = true, bool bEnableCCLine = true, int socBufferSize = 1)
+        {
+            int res = 0;
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("StopCapture")]
+        public int StopCapture(int timeOutInMilliSec = 2000, bool saveCapture = false)
+        {
+            // The saved path is cleared before anything else, so a stop without saving, or a save
+            // that produced no file, never reports the file from an earlier capture.
+            C2ApiLib.CaptureFilenameWithPath = "";
+            int res = 0;
+            System.Threading.Thread.Sleep(1);
+            if (saveCapture)
+            {
+                // DateTime.Now.ToString() follows the server's culture, so its separators vary.
+                // Dashes, colons, spaces and slashes all become underscores so the name is usable
+                // as a file name; a time part "12:05:09" becomes "12_05_09".
+                string InitialCaptureFilename = "API_" + System.DateTime.Now.ToString().Replace('-', '_').Replace(':', '_').Replace(' ', '_').Replace('/', '_');
+                Helpers.ControllerHelper.C2Engine.SaveCaptureFile(USB_PDModule.ModuleHelper.DirSignalPath, InitialCaptureFilename);
+                // The directory and the name are joined by plain concatenation, so DirSignalPath
+                // must already end with a path separator or the file name is glued onto the folder
+                // name.
+                C2ApiLib.CaptureFilenameWithPath = USB_PDModule.ModuleHelper.DirSignalPath + InitialCaptureFilename;
+                // Exists tests this exact string with no extension added, so the path is kept only
+                // when a file of exactly this name is present; otherwise it is reported as empty.
+                if (!System.IO.File.Exists(C2ApiLib.CaptureFilenameWithPath))
+                    C2ApiLib.CaptureFilenameWithPath = "";
+            }
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetCaptureFilenameWithPath")]
+        public string GetCaptureFilenameWithPath()
+        {
+            // CaptureFilenameWithPath is read through the type name, so it is shared by every
+            // request and client. It holds the result of the most recent StopCapture call, whoever
+            // made it, and is empty if that call did not save a file.
+            return C2ApiLib.CaptureFilenameWithPath;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetPDMessage")]
+        public object GetPDMessage(ControllerPort port = ControllerPort.PortA, MsgType msgType = MsgType.GoodCRC)
+        {
+            PDMessage ReqMsg = null;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            // A null object result is sent by ASP.NET Core as 204 No Content by default, not as a
+            // JSON null. The same applies to every action here that returns null.
+            return ReqMsg;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetTimeAtVoltageValue")]        
+        public double GetTimeAtVoltageValue(int channel, double startTime = 0.0, int timeIntervalInSec = 10, double thresholdVal=0.0, bool isRisingEdge = false)
+        {
+            double res = 0.0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Stop");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetConnectionStatus")]
+        public int GetConnectionStatus()
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetCommandExecutionStatus")]
+        public int GetCommandExecutionStatus()
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetCaptureStatus")]
+        public int GetCaptureStatus()
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetPdStatus")]
+        public int GetPdStatus(ControllerPort port = ControllerPort.PortA)
+        {
+            int result = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return result;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetControllerMode")]
+        public ControllerMode GetControllerMode(ControllerPort port = ControllerPort.PortA)
+        {
+            // PD_MODE is returned whatever port is asked for.
+            ControllerMode res = ControllerMode.PD_MODE;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetDutSourceCapability")]
+        public NorveVo.SourceCapability GetDutSourceCapability(ControllerPort port = ControllerPort.PortA)
+        {
+            // Callers receive 204 No Content rather than a capability object.
+            NorveVo.SourceCapability res = null;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetDutSinkCapability")]
+        public NorveVo.SinkCapability GetDutSinkCapability(ControllerPort port = ControllerPort.PortA)
+        {
+            NorveVo.SinkCapability res =null;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetCableCapability")]
+        public NorveVo.VendorDefinedMessage GetCableCapability(ControllerPort port = ControllerPort.PortA)
+        {
+            NorveVo.VendorDefinedMessage res =null;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        /// <summary>
+        /// A complex PDMessage parameter on a GET action is bound by ASP.NET Core's rules for
+        /// complex types, not from a request body.
+        /// </summary>
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetSourceCapabilityFromPDMessageObject")]
+        public NorveVo.SourceCapability GetSourceCapabilityFromPDMessageObject(PDMessage pdMsg, ControllerPort port = ControllerPort.PortA)
+        {
+            NorveVo.SourceCapability res = null;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetRpValue")]
+        public int SetRpValue(RpValue rpValue, ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+
+        /// <summary>
+        /// The default mode here is SINK_MODE, while GetControllerMode reports PD_MODE.
+        /// </summary>
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetControllerMode")]
+        public int SetControllerMode(ControllerMode mode = ControllerMode.SINK_MODE, ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetSinkRequestMessage")]
+        public int SetSinkRequestMessage(ControllerPort port=ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetSourceCapability")]
+        public int SetSourceCapability(ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetTesterVBUSCapacitance")]
+        public void SetTesterVBUSCapacitance(Tester_VBus_Capacitance capacitance)
+        {
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetSinkCapability")]
+        public int SetSinkCapability(ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SendPdoRequestMessage")]
+        public int SendPdoRequestMessage(ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SendVendorDefinedMessage")]
+        public int SendVendorDefinedMessage(SOP_TYPE sopType = SOP_TYPE.SOP, ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetVendorDefinedMessageResponse")]
+        public int SetVendorDefinedMessageResponse(VDM_CMD cmdType, SOP_TYPE sopType = SOP_TYPE.SOP, ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetSourceCapabilityExtended")]
+        public int SetSourceCapabilityExtended(ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetSinkCapabilityExtended")]
+        public int SetSinkCapabilityExtended(ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SendControlMessage")]
+        public int SendControlMessage(MsgType msg, ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+
+        [Microsoft.AspNetCore.Mvc.HttpGet("ConfigureControlMessageResponse")]
+        public int ConfigureControlMessageResponse(MsgType receivedMessageType, ResponderMessageType responseMessageType, ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetBatteryStatusMessage")]
+        public int SetBatteryStatusMessage(NorveVo.BatteryStatusMesaage batteryStatusMesaage, BatteryStatus batteryStatus, bool InvalidBatteryReference = false, bool BatteryisPresent = false, double BatteryPresentCapacity = 0.0, ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+
+        [Microsoft.AspNetCore.Mvc.HttpGet("UseTesterCable")]
+        public int UseTesterCable(ControllerPort port = ControllerPort.PortA, EmulateCableOn emulateCableOn = EmulateCableOn.SourcePort)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("UseTypeCCable")]
+        public int UseTypeCCable(ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetVbusVoltage")]
+        public int SetVbusVoltage(double voltageInVolt, double currentLimitInAmps, ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetEloadCurrent")]
+        public int SetEloadCurrent(double voltageInVolts, double maxCurrentInAmps, SwitchState state, EloadChannel channel, ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetEloadCurrentRange")]
+        public int SetEloadCurrentRange(double LoadStart_Amps, double LoadStop_Amps, int LoadStep_MilliAmps, int StepIntervalMilliSec, EloadMode LoadMode, double LoadStopCondition_VoltageDropMin_Volts, EloadChannel channel, ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetEloadState")]
+        public int SetEloadState(EloadChannel channel, SwitchState state, ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetVbusSwitch")]
+        public int SetVbusSwitch(SwitchState state)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetNotToSendRequestMessageResponse")]
+        public int SetNotToSendRequestMessageResponse(MsgType msgType, bool dontSendResponse, ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("CreatePlotDisplayList")]
+        public List<MeasurementChannel> CreatePlotDisplayList(MeasurementChannel channel = MeasurementChannel.IA)
+        {
+            // A new empty list is returned on every call, so channels added through these
+            // endpoints are not kept between requests.
+            List<MeasurementChannel> res = new List<MeasurementChannel>();
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("AddPlotDisplayList")]
+        public List<MeasurementChannel> AddPlotDisplayList(MeasurementChannel channel)
+        {
+            List<MeasurementChannel> res = new List<MeasurementChannel>();
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetTesterAsQuickChargeSink")]
+        public int SetTesterAsQuickChargeSink(bool enableQCMode, bool enablePDSupportInQCMode)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetQCVoltageChangeRequest")]
+        public int SetQCVoltageChangeRequest(int Voltage)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetBISTSharedTestEntryMode")]
+        public bool SetBISTSharedTestEntryMode(BIST_TYPE bistType = BIST_TYPE.BIST_SHARED_TEST_ENTRY, SOP_TYPE sopType = SOP_TYPE.SOP)
+        {
+            bool res = false;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetBISTSharedTestExitMode")]
+        public bool SetBISTSharedTestExitMode(BIST_TYPE bistType = BIST_TYPE.BIST_SHARED_TEST_ENTRY, SOP_TYPE sopType = SOP_TYPE.SOP)
+        {
+            bool res = false;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetSnifferMode")]
+        public int SetSnifferMode(bool enableSnifferMode, bool IsBRIVATRA_SPL_TestCable_UsedOnBothC2Ports = false)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetQCVoltageIncrementRequest_200mV")]
+        public int SetQCVoltageIncrementRequest_200mV()
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetQCVoltageDecrementRequest_200mV")]
+        public int SetQCVoltageDecrementRequest_200mV()
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("WaitFor")]
+        public void WaitFor(int waitTimeMilli)
+        {
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SendFRSwapSignal")]
+        public void SendFRSwapSignal()
+        {
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetFRSwapDetection")]
+        public void SetFRSwapDetection(bool isFRSwapEnable = true)
+        {
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("SetVconnLoadCurrent")]
+        public int SetVconnLoadCurrent(double Vconn_Current, VCONNLoading vCONNLoading = VCONNLoading.VCONN_LOAD_CURRENT_100mA, ControllerPort port = ControllerPort.PortA)
+        {
+            int res = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetTotalPDMessageCount")]
+        public int GetTotalPDMessageCount(ControllerPort port=ControllerPort.PortA)
+        {
+            int MessageCount = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return MessageCount;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpGet("GetPDMessageFromIndex")]
+        public PDMessage GetPDMessageFromIndex(int iMsgInd, ControllerPort port = ControllerPort.PortA)
+        {
+            PDMessage res = null;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return res;
+        }
+        /// <summary>
+        /// This and ClearPlotDisplayList answer only HTTP DELETE, unlike every other action here,
+        /// which answers GET.
+        /// </summary>
+        [Microsoft.AspNetCore.Mvc.HttpDelete("ClearPDMessages")]
+        public int ClearPDMessages(ControllerPort port = ControllerPort.PortA)
+        {
+            int result = 0;
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return result;
+        }
+        [Microsoft.AspNetCore.Mvc.HttpDelete("ClearPlotDisplayList")]
+        public List<MeasurementChannel> ClearPlotDisplayList()
+        {
+            List<MeasurementChannel> channelList = new List<MeasurementChannel>();
+            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            return channelList;
+        }
+    }
+}

@@ -1,0 +1,912 @@
+using System;
+using System.ComponentModel;
+using System.Data.SqlClient;
+using System.Drawing.Printing;
+using System.Runtime.Serialization;
+
+namespace AppFrameWork
+{
+    public enum FrameworkStyle { DockStyle = 0, FormStyle }
+
+    /// <summary>
+    /// Values are explicit, so reordering the members does not renumber them.
+    /// </summary>
+    public enum DeviceTypeInput { VifFile = 0, CategorySelection = 1, Unknown = 2 };
+
+    /// <summary>
+    /// BOTH is 3, which equals RISING | FALLING (1 | 2), so it can also be tested with bit masks.
+    /// </summary>
+    public enum EdgeType
+    {
+        NO_EDGE = 0,
+        RISING = 1,
+        FALLING = 2,
+        BOTH = 3
+    };
+
+    /// <summary>
+    /// None is last, so default(LogType) is Info, not None.
+    /// </summary>
+    public enum LogType
+    {
+        Info,
+        Warning,
+        Error,
+        Wait,
+        None
+    };
+
+    /// <summary>
+    /// These are single-bit masks; selecting both CPUs gives 0x01 | 0x02 = 0x03.
+    /// </summary>
+    public enum CPU_Selection
+    {
+        CPU0 = 0x01,
+        CPU1 = 0x02
+    };
+
+    public enum OptionsPanel
+    {
+        FivePort,
+        IR_Drop_Calibration,
+        ConfigController
+    }
+
+    /// <summary>
+    /// Eload is 1 and PPS is 2 here, but ControllerFW numbers them PPS = 1 and Eload = 2. Map
+    /// between the two by name, never by casting.
+    /// </summary>
+    public enum Firmware_Selection
+    {
+        Eload = 1,
+        PPS
+    }
+
+    public enum ControllerFW
+    {
+        BaseBoard = 0,
+        PPS,
+        Eload,
+        BaseBoard_VDPWR,
+        PCX
+    }
+
+    /// <summary>
+    /// Starts at 1, so Reset = 2, CPU02_Boot = 3, Eload_Flash_Erace = 4, Firmware_Update = 5. Then
+    /// SSBL_Version jumps to 7 and 6 is unused.
+    /// </summary>
+    public enum Firmware_Mode_Selection
+    {
+        Mode_selection = 1,
+        Reset,
+        CPU02_Boot,
+        Eload_Flash_Erace,
+        Firmware_Update,
+        SSBL_Version = 7
+    }
+
+    /// <summary>
+    /// NONE is -1, outside 0–255, so it cannot collide with the byte-sized Boot and Program codes.
+    /// </summary>
+    public enum Get_Program_Mode
+    {
+        NONE = -1,
+        Boot = 0xee,
+        Program = 0xdd
+    }
+
+    public enum Check_Program_Mode
+    {
+        ELoad = 0xce,
+        PPS = 0xcf
+    }
+
+    public enum BRIVATRAWfmType
+    {
+        AdcWaveForm = 0, /// Stores recorded waveform corresponding to a signal entity
+        ScopeWaveForm = 1, /// Stores the visible rendered waverform corresponding to a signal entity
+        QDWaveForm = 2
+    };
+
+    /// <summary>
+    /// Each value is x + 32 × y for member Dx_y, for example D5_2 = 5 + 2 × 32 = 0x45. Together the
+    /// members cover every byte value 0x00–0xFF exactly once.
+    /// </summary>
+    public enum D
+    {
+        D0_0 = 0x00,
+        D1_0 = 0x01,
+        D2_0 = 0x02,
+        D3_0 = 0x03,
+        D4_0 = 0x04,
+        D5_0 = 0x05,
+        D6_0 = 0x06,
+        D7_0 = 0x07,
+        D8_0 = 0x08,
+        D9_0 = 0x09,
+        D10_0 = 0x0A,
+        D11_0 = 0x0B,
+        D12_0 = 0x0C,
+        D13_0 = 0x0D,
+        D14_0 = 0x0E,
+        D15_0 = 0x0F,
+        D16_0 = 0x10,
+        D17_0 = 0x11,
+        D18_0 = 0x12,
+        D19_0 = 0x13,
+        D20_0 = 0x14,
+        D21_0 = 0x15,
+        D22_0 = 0x16,
+        D23_0 = 0x17,
+        D24_0 = 0x18,
+        D25_0 = 0x19,
+        D26_0 = 0x1A,
+        D27_0 = 0x1B,
+        D28_0 = 0x1C,
+        D29_0 = 0x1D,
+        D30_0 = 0x1E,
+        D31_0 = 0x1F,
+        D0_1 = 0x20,
+        D1_1 = 0x21,
+        D2_1 = 0x22,
+        D3_1 = 0x23,
+        D4_1 = 0x24,
+        D5_1 = 0x25,
+        D6_1 = 0x26,
+        D7_1 = 0x27,
+        D8_1 = 0x28,
+        D9_1 = 0x29,
+        D10_1 = 0x2A,
+        D11_1 = 0x2B,
+        D12_1 = 0x2C,
+        D13_1 = 0x2D,
+        D14_1 = 0x2E,
+        D15_1 = 0x2F,
+        D16_1 = 0x30,
+        D17_1 = 0x31,
+        D18_1 = 0x32,
+        D19_1 = 0x33,
+        D20_1 = 0x34,
+        D21_1 = 0x35,
+        D22_1 = 0x36,
+        D23_1 = 0x37,
+        D24_1 = 0x38,
+        D25_1 = 0x39,
+        D26_1 = 0x3A,
+        D27_1 = 0x3B,
+        D28_1 = 0x3C,
+        D29_1 = 0x3D,
+        D30_1 = 0x3E,
+        D31_1 = 0x3F,
+        D0_2 = 0x40,
+        D1_2 = 0x41,
+        D2_2 = 0x42,
+        D3_2 = 0x43,
+        D4_2 = 0x44,
+        D5_2 = 0x45,
+        D6_2 = 0x46,
+        D7_2 = 0x47,
+        D8_2 = 0x48,
+        D9_2 = 0x49,
+        D10_2 = 0x4A,
+        D11_2 = 0x4B,
+        D12_2 = 0x4C,
+        D13_2 = 0x4D,
+        D14_2 = 0x4E,
+        D15_2 = 0x4F,
+        D16_2 = 0x50,
+        D17_2 = 0x51,
+        D18_2 = 0x52,
+        D19_2 = 0x53,
+        D20_2 = 0x54,
+        D21_2 = 0x55,
+        D22_2 = 0x56,
+        D23_2 = 0x57,
+        D24_2 = 0x58,
+        D25_2 = 0x59,
+        D26_2 = 0x5A,
+        D27_2 = 0x5B,
+        D28_2 = 0x5C,
+        D29_2 = 0x5D,
+        D30_2 = 0x5E,
+        D31_2 = 0x5F,
+        D0_3 = 0x60,
+        D1_3 = 0x61,
+        D2_3 = 0x62,
+        D3_3 = 0x63,
+        D4_3 = 0x64,
+        D5_3 = 0x65,
+        D6_3 = 0x66,
+        D7_3 = 0x67,
+        D8_3 = 0x68,
+        D9_3 = 0x69,
+        D10_3 = 0x6A,
+        D11_3 = 0x6B,
+        D12_3 = 0x6C,
+        D13_3 = 0x6D,
+        D14_3 = 0x6E,
+        D15_3 = 0x6F,
+        D16_3 = 0x70,
+        D17_3 = 0x71,
+        D18_3 = 0x72,
+        D19_3 = 0x73,
+        D20_3 = 0x74,
+        D21_3 = 0x75,
+        D22_3 = 0x76,
+        D23_3 = 0x77,
+        D24_3 = 0x78,
+        D25_3 = 0x79,
+        D26_3 = 0x7A,
+        D27_3 = 0x7B,
+        D28_3 = 0x7C,
+        D29_3 = 0x7D,
+        D30_3 = 0x7E,
+        D31_3 = 0x7F,
+        D0_4 = 0x80,
+        D1_4 = 0x81,
+        D2_4 = 0x82,
+        D3_4 = 0x83,
+        D4_4 = 0x84,
+        D5_4 = 0x85,
+        D6_4 = 0x86,
+        D7_4 = 0x87,
+        D8_4 = 0x88,
+        D9_4 = 0x89,
+        D10_4 = 0x8A,
+        D11_4 = 0x8B,
+        D12_4 = 0x8C,
+        D13_4 = 0x8D,
+        D14_4 = 0x8E,
+        D15_4 = 0x8F,
+        D16_4 = 0x90,
+        D17_4 = 0x91,
+        D18_4 = 0x92,
+        D19_4 = 0x93,
+        D20_4 = 0x94,
+        D21_4 = 0x95,
+        D22_4 = 0x96,
+        D23_4 = 0x97,
+        D24_4 = 0x98,
+        D25_4 = 0x99,
+        D26_4 = 0x9A,
+        D27_4 = 0x9B,
+        D28_4 = 0x9C,
+        D29_4 = 0x9D,
+        D30_4 = 0x9E,
+        D31_4 = 0x9F,
+        D0_5 = 0xA0,
+        D1_5 = 0xA1,
+        D2_5 = 0xA2,
+        D3_5 = 0xA3,
+        D4_5 = 0xA4,
+        D5_5 = 0xA5,
+        D6_5 = 0xA6,
+        D7_5 = 0xA7,
+        D8_5 = 0xA8,
+        D9_5 = 0xA9,
+        D10_5 = 0xAA,
+        D11_5 = 0xAB,
+        D12_5 = 0xAC,
+        D13_5 = 0xAD,
+        D14_5 = 0xAE,
+        D15_5 = 0xAF,
+        D16_5 = 0xB0,
+        D17_5 = 0xB1,
+        D18_5 = 0xB2,
+        D19_5 = 0xB3,
+        D20_5 = 0xB4,
+        D21_5 = 0xB5,
+        D22_5 = 0xB6,
+        D23_5 = 0xB7,
+        D24_5 = 0xB8,
+        D25_5 = 0xB9,
+        D26_5 = 0xBA,
+        D27_5 = 0xBB,
+        D28_5 = 0xBC,
+        D29_5 = 0xBD,
+        D30_5 = 0xBE,
+        D31_5 = 0xBF,
+        D0_6 = 0xC0,
+        D1_6 = 0xC1,
+        D2_6 = 0xC2,
+        D3_6 = 0xC3,
+        D4_6 = 0xC4,
+        D5_6 = 0xC5,
+        D6_6 = 0xC6,
+        D7_6 = 0xC7,
+        D8_6 = 0xC8,
+        D9_6 = 0xC9,
+        D10_6 = 0xCA,
+        D11_6 = 0xCB,
+        D12_6 = 0xCC,
+        D13_6 = 0xCD,
+        D14_6 = 0xCE,
+        D15_6 = 0xCF,
+        D16_6 = 0xD0,
+        D17_6 = 0xD1,
+        D18_6 = 0xD2,
+        D19_6 = 0xD3,
+        D20_6 = 0xD4,
+        D21_6 = 0xD5,
+        D22_6 = 0xD6,
+        D23_6 = 0xD7,
+        D24_6 = 0xD8,
+        D25_6 = 0xD9,
+        D26_6 = 0xDA,
+        D27_6 = 0xDB,
+        D28_6 = 0xDC,
+        D29_6 = 0xDD,
+        D30_6 = 0xDE,
+        D31_6 = 0xDF,
+        D0_7 = 0xE0,
+        D1_7 = 0xE1,
+        D2_7 = 0xE2,
+        D3_7 = 0xE3,
+        D4_7 = 0xE4,
+        D5_7 = 0xE5,
+        D6_7 = 0xE6,
+        D7_7 = 0xE7,
+        D8_7 = 0xE8,
+        D9_7 = 0xE9,
+        D10_7 = 0xEA,
+        D11_7 = 0xEB,
+        D12_7 = 0xEC,
+        D13_7 = 0xED,
+        D14_7 = 0xEE,
+        D15_7 = 0xEF,
+        D16_7 = 0xF0,
+        D17_7 = 0xF1,
+        D18_7 = 0xF2,
+        D19_7 = 0xF3,
+        D20_7 = 0xF4,
+        D21_7 = 0xF5,
+        D22_7 = 0xF6,
+        D23_7 = 0xF7,
+        D24_7 = 0xF8,
+        D25_7 = 0xF9,
+        D26_7 = 0xFA,
+        D27_7 = 0xFB,
+        D28_7 = 0xFC,
+        D29_7 = 0xFD,
+        D30_7 = 0xFE,
+        D31_7 = 0xFF
+    };
+
+    /// <summary>
+    /// Uses the same x + 32 × y rule, for example K28_5 = 28 + 5 × 32 = 0xBC. Each K value is also
+    /// a D value (D28_5 is 0xBC too), so the enum type, not the number, tells the two apart.
+    /// </summary>
+    public enum K
+    {
+        K28_0 = 0x1C,
+        K28_1 = 0x3C,
+        K28_2 = 0x5C,
+        K28_3 = 0x7C,
+        K28_4 = 0x9C,
+        K28_5 = 0xBC,
+        K28_6 = 0xDC,
+        K28_7 = 0xFC,
+        K23_7 = 0xF7,
+        K27_7 = 0xFB,
+        K29_7 = 0xFD,
+        K30_7 = 0xFE
+    };
+
+    /// <summary>
+    /// Each value equals a K member: FILLER = K28_1, MARKER_1 = K28_3, MARKER_0 = K28_5, MARKER_2 =
+    /// K28_6. MARKER_0 is therefore not the lowest value.
+    /// </summary>
+    public enum CC
+    {
+        FILLER = 0x3C,
+        MARKER_1 = 0x7C,
+        MARKER_0 = 0xBC,
+        MARKER_2 = 0xDC
+    };
+
+    /// <summary>
+    /// Numbers are explicit and not contiguous: 26, 28, 29, 36, 37 and 39 have no member, and 38 to
+    /// 43 come after lower values in the source. Code must not treat the range as dense or index
+    /// arrays by it.
+    /// </summary>
+    [Serializable]
+    public enum LSADC_Channel
+    {
+        PORTA_VBUS_CURRENT = 0,
+        PORTA_CC2_CURRENT = 1,
+        PORTA_CC1_CURRENT = 2,
+        PORTA_VBUS_VOLTAGE = 3,
+        PORTA_CC2_VOLTAGE = 4,
+        PORTA_CC1_VOLTAGE = 5,
+        PORTA_D_PLUS = 6,
+        PORTA_D_MINUS = 7,
+        PORTA_D_PLUS_CURRENT = 8,
+        PortB_VBUS_CURRENT = 9,
+        PortB_CC2_CURRENT = 10,
+        PortB_CC1_CURRENT = 11,
+        PortB_VBUS_VOLTAGE = 12,
+        PortB_CC2_VOLTAGE = 13,
+        PortB_CC1_VOLTAGE = 14,
+        PORTA_QC_D_PLUS_CURRENT_FUNC_TEST = 15,
+        PortB_RES = 16,
+        PortB_TEST = 17,
+        PORTA_VBUS_VOLTAGE_CUST = 18,
+        P3_CH1 = 19,
+        P3_CH2 = 20,
+        P3_CH3 = 21,
+        P3_CH4 = 22,
+        P3_CH5 = 23,
+        P3_CH6 = 24,
+        P3_CH7 = 25,
+        /// <summary>
+        /// NONE is 38, not zero or -1, so default(LSADC_Channel) is PORTA_VBUS_CURRENT rather than
+        /// NONE.
+        /// </summary>
+        NONE = 38,
+        Reserved = 27,
+        HSADC_CCLine = 40,
+        PortBHSADC_CCLine = 41,
+        PORTA_EXT_VBUS_SENSE_VOLTAGE = 42,
+        PORTB_EXT_VBUS_SENSE_VOLTAGE = 43,
+        Unknown = 30,
+        Unknown1 = 31,
+        Unknown2 = 32,
+        Unknown3 = 33,
+        vHSADC_VBUS_VOLTAGE = 34,
+        vHSADC_VBUS_CURRENT = 35,
+    };
+
+    /// <summary>
+    /// CalibrationLSADC_Channel enum used to represent the LSADC Channels 
+    /// in Calibration usage for the appropriate meter number
+    /// </summary>
+    public enum CalibrationLSADC_Channel
+    {
+        /// <summary>
+        /// Only None is explicit; the rest count up from 0, ending at PortB_VBUS_Voltage = 11 and
+        /// PortB_HSADC = 27. Inserting a member renumbers everything after it. These numbers do not
+        /// match LSADC_Channel (PortA VBUS voltage is 0 here and 3 there), so never cast between
+        /// the two.
+        /// </summary>
+        None = -1,
+        PortA_VBUS_Voltage = 0,
+        PortA_VBUS_Current_Pos,
+        PortA_VBUS_Current_Neg,
+        PortA_CC1_Voltage,
+        PortA_CC1_Current_Pos,
+        PortA_CC1_Current_Neg,
+        PortA_CC2_Voltage,
+        PortA_CC2_Current_Pos,
+        PortA_CC2_Current_Neg,
+        PortA_EXT_VBUS_Sense_Voltage,
+        PortA_Free_Channel_1,
+        PortB_VBUS_Voltage,
+        PortB_VBUS_Current_Pos,
+        PortB_VBUS_Current_Neg,
+        PortB_CC1_Voltage,
+        PortB_CC1_Current_Pos,
+        PortB_CC1_Current_Neg,
+        PortB_CC2_Voltage,
+        PortB_CC2_Current_Pos,
+        PortB_CC2_Current_Neg,
+        PortB_EXT_VBUS_Sense_Voltage,
+        PortB_Free_Channel,
+        PortA_DPLUS_Voltage,
+        PortA_Dminus_Voltage,
+        PortA_Free_Channel_2,
+        PortA_Dplus_Current,
+        PortA_HSADC,
+        PortB_HSADC
+    };
+
+    /// <summary>
+    /// ErrorLogger Matrix
+    /// </summary>
+    public enum ErrorConstantEnum
+    {
+        /// <summary>
+        /// Critical Error Check - 0
+        /// </summary>
+        CriticalError_FPSignalStream,
+        /// <summary>
+        /// Critical Error Check - 1
+        /// </summary>
+        CriticalError_FPPacketStream,
+        /// <summary>
+        /// Critical Error Check - 2
+        /// </summary>
+        CriticalError_FWSignalStream,
+        /// <summary>
+        /// Critical Error Check - 3
+        /// </summary>
+        CriticalError_FWPacketStream,
+        /// <summary>
+        /// Critical Error Check - 4
+        /// </summary>
+        CriticalError_SWSignalStream,
+        /// <summary>
+        /// Critical Error Check - 5
+        /// </summary>
+        CriticalError_SWPacketStream,
+        /// <summary>
+        /// Critical Error Check - 6
+        /// </summary>
+        CriticalError_SWAMSGenError,
+    };
+
+    /// <summary>
+    /// Default is the zero member, so an unset IPConfigType reads as Default, not Not_Set.
+    /// </summary>
+    public enum IPConfigType
+    {
+        Default,
+        Static,
+        Not_Set
+    };
+
+    public enum DebLogIdentifier
+    {
+        NONE = 0,
+        FUN = 1,
+        PDM = 2,
+        AMS_Gen = 3,
+        AMS_Val = 4,
+        Dp_Aux = 5,
+        WebServ = 6,
+        TraceFile = 7,
+        FRAM = 8
+    };
+
+    public enum MethodCategory
+    {
+        Configure, Validate, Others
+    };
+
+    /// <summary>
+    /// Starts at 1, so default(PDM_CableEnd) is 0, which is not a named member.
+    /// </summary>
+    public enum PDM_CableEnd
+    {
+        [Description("End1")]
+        End1 = 1,
+        [Description("End2")]
+        End2
+    }
+
+    #region    MOI
+
+    public enum MISCAssertType
+    {
+        PPS_Misc_Assert = 0,
+        Eload_Misc_Assert,
+        NONE
+    }
+
+    /// <summary>
+    /// Each Description holds a framework type name for its key, for example System.UInt32 for
+    /// TraceFileVersion. None has no Description. When serialized, the numeric value is written, so
+    /// renumbering changes saved meanings.
+    /// </summary>
+    [Serializable]
+    public enum MetaDataTyp
+    {
+        [Description("System.Boolean")]
+        IsEPRTestCase = 0,
+        [Description("System.Boolean")]
+        IsC2Gen2Capture,
+        [Description("System.String")]
+        SWVersion,
+        [Description("System.UInt32")]
+        TraceFileVersion,
+        None
+    };
+
+    public enum DPALtModeDeviceCaps
+    {
+        //UFP_D
+        UFP_Source = 0,	// Allow the remote device to be a dfp/source
+        UFP_Sink = 1,		// Allow the remote device to be a ufp/sink
+
+        //DFP_D
+        DFP_Source = 2,	// Allow the remote device to be a ufp/source
+        DFP_Sink = 3,		// Allow the remote device to be a dfp/sink
+    };
+
+    public enum DPAltModeDeviceType
+    {
+        DP_Source = 0,
+        DP_Sink = 1,
+    };
+
+    public enum DPAltModeSinkType
+    {
+        TypeC_DP_Adaptor = 0,   //Tpe-C DP ADAPTOR
+        TypeC_Non_DP_Adaptor    //Type-C NON DP ADAPTOR
+    };
+
+    public enum MarkerType
+    {
+        HORIZONTAL,
+        VERTICAL
+    };
+
+    public enum MarkerPair
+    {
+        SINGLE,
+        PAIR
+    };
+
+    /// <summary>
+    /// NONE is the zero member and the default passed through DelegateLinkSignal.
+    /// </summary>
+    public enum SignalActivity
+    {
+        NONE,
+        HIGH_TO_LOW,
+        LOW_TO_HIGH
+    };
+
+    /// <summary>
+    /// Explicit values 0–7 with None last, so default(HSADCDUTType) is Cons.
+    /// </summary>
+    [Serializable]
+    public enum HSADCDUTType
+    {
+        Cons = 0,
+        Prov = 1,
+        DRP = 2,
+        PC = 3,
+        CP = 4,
+        Cable = 5,
+        VPD = 6,
+        None = 7,
+    };
+
+    [Serializable]
+    public enum HSADCVcVltLev
+    {
+        Min = 0,
+        Mid = 1,
+        Max = 2,
+        None = 3,
+    };
+
+    /// <summary>
+    /// Starts at 1 and 13–14 are unused, so 0 is not a named member and NONE is 15.
+    /// </summary>
+    [Serializable]
+    public enum HSADCUserDat
+    {
+        Tx_Group_1_C = 1,
+        Tx_Group_2_C = 2,
+        Tx_Group_3_C = 3,
+        Tx_Group_1_SRC = 4,
+        Tx_Group_2_SRC = 5,
+        Tx_Group_1_SNK = 6,
+        Tx_Group_3_SNK = 7,
+        BusIdle_Noise = 8,
+        Alt_0_1 = 9,
+        Cont_Zer = 10,
+        BitRate = 11,
+        EyeDig = 12,
+        NONE = 15,
+    };
+
+    /// <summary>
+    /// Backed by a byte, so a received status byte can be cast directly. A byte outside these codes
+    /// still casts without error into an unnamed value; Enum.IsDefined detects that case.
+    /// </summary>
+    public enum PCxUpdateState : byte
+    {
+        Unknown = 0x00,
+        SystemBusy = 0xA1,
+        SystemReady = 0xA2,
+        SystemError = 0xA3,
+        UpdateStarted = 0xA4,
+        UpdateInProgress = 0xA5,
+        UpdateFailed = 0xA6,
+        UpdateSuccess = 0xA7,
+    };
+
+    public enum PD2NoiseType
+    {
+        [Description("Two Tone Noise")]
+        Two_Tone = 0,
+        [Description("Square Wave Noise")]
+        Square_Wave = 1,
+    }
+
+
+    /// <summary>
+    /// Values are implicit, 0 for PROTOCOL_DECODE through 19 for NONE, so inserting a member shifts
+    /// every later one. The Description holds the display text, and NONE's text is empty.
+    /// </summary>
+    public enum PDAppMode
+    {
+        [Description("Decode")]
+        PROTOCOL_DECODE = 0,
+        [Description("Power Delivery 3.2 Tests")]
+        PD_Merged,
+        [Description("PD2 Communication Engine Tests")]
+        COMMUNICATION_ENGINE_TESTS,
+        [Description("PD2 Deterministic Tests")]
+        DETERMINISTIC_TESTS,
+        [Description("USB-C Functional Tests")]
+        FUNCTIONAL_TESTS,
+        [Description("Source Power Tests")]
+        USB_C_SOURCE_POWER_TEST,
+        [Description("Power Delivery 3.0 Tests")]
+        COMPLIANCE_TEST_PD3,
+        [Description("Quick Charger 3.0 Tests")]
+        QC_LEGACY,
+        [Description("Quick Charge 4 Tests")]
+        QC4_TEST,
+        [Description("Thunderbolt Power Tests")]
+        TBT_POWER_TESTING,
+        [Description("DisplayPort Alternate Mode Tests")]
+        DP_ALT_MODE_TESTS,
+        [Description("MFG and WWC Tests")]
+        CHROME_BOOK_TEST,
+        [Description("BC1.2 DCP Sink Tests")]
+        BC_1_2_TESTS,
+        [Description("Custom OEM Tests")]
+        Custom_OEM_TESTS,
+        [Description("QC3+ Tests")]
+        QC3Plus,
+        [Description("IEC Functional Safety Tests")]
+        IEC_TESTS,
+        [Description("Controller Self Test")]
+        Controller_Self_Test,
+        [Description("Get Capabilities")]
+        Get_Caps,
+        [Description("USB_PD_functionality")]
+        USB_PD_functionality,
+        [Description("")]
+        NONE,
+    }
+
+    /// <summary>
+    /// Implicit values from Non_PD_Type_C = 0 up to Robustness_Testing = 9. A member added in the
+    /// middle renumbers the rest.
+    /// </summary>
+    public enum MoiCertification
+    {
+        [Description("Non-PD Type-C Certification")]
+        Non_PD_Type_C = 0,
+        [Description("Quick Charge 4 Certification")]
+        QC4,
+        [Description("Quick Charger 3.0 Certification")]
+        QC_LEGACY,
+        [Description("USB Power Delivery Certification")]
+        PD3,
+        [Description("Thunderbolt 3 Certification")]
+        TBT3,
+        [Description("Displayport Certification")]
+        DP,
+        [Description("All Supported Certifications")]
+        All_Cert,
+        [Description("IEC 62680-1-3/IEC 62368-1 Conformance")]
+        IEC_62680_Conformity,
+        [Description("IEC 62368-1 Conformance")]
+        IEC_Safety_Testing,
+        [Description("USB PD functionality")]
+        Robustness_Testing
+    };
+
+    /// <summary>
+    /// Every member except NONE is a single bit, and 128 has no member. The source order is not
+    /// numeric order: C2_Starter is 16 but listed first. There is no [Flags] attribute, so a
+    /// combination's ToString gives a plain number.
+    /// </summary>
+    public enum C2_hardwareLicense
+    {
+        [Description("USB PD Starter")]
+        C2_Starter = 16,
+        [Description("USB PD3 - 100W")]
+        C2_Module = 1,
+        [Description("USB PD3 - 240W")]
+        EPR_Test = 2,
+        [Description("M1")]
+        M1_Module = 4,
+        [Description("Quick Charge 4 Tests")]
+        QC_Test = 8,
+        [Description("Quick Charge 3 Tests")]
+        QC_Legacy = 32,
+        [Description("Quick Charge 4 - IOP Tests")]
+        QC4_IOP = 64,
+        [Description("Thunderbolt 3/4 Power Tests")]
+        TBT = 256,
+        [Description("DCP Sink QC Tests")]
+        BC_12_PD = 512,
+        [Description("MFG and WWC Charger Tests")]
+        Google_CB_Charger = 1024,
+        [Description("Custom OEM Tests")]
+        Custom_OEM_Test = 2048,
+        [Description("Quick Charge 3 Plus Tests")]
+        QC3_Plus_Test = 4096,
+        [Description("USB-C Functional Tests")]
+        Func_Test = 8192,
+        [Description("DP AUX Sniffer")]
+        DP_Aux_Sniffer = 16384,
+        [Description("Time-Locked-License")]
+        Time_Locked_License = 32768,
+        [Description("IEC 62368-1 Conformance")]
+        IEC_Test = 65536,
+        [Description("IEC 62680-1-3/IEC 62368-1 Conformance")]
+        IEC_62680_Conformity = 131072,
+        [Description("Quick Charge 5 Plus Tests")]
+        QC5_Plus_Test = 262144,
+        [Description("USB-PD-functionality")]
+        USB_PD_functionality = 524288,
+
+        /// <summary>
+        /// 524289 is 524288 + 1, so NONE shares bits with USB_PD_functionality and C2_Module. A
+        /// bitwise test for either also matches NONE, so check NONE with equality only.
+        /// </summary>
+        NONE = 524289
+    };
+
+    /// <summary>
+    /// HEX is zero and therefore the default format.
+    /// </summary>
+    public enum NumberFormat
+    {
+        HEX,
+        Decimal,
+        Binary,
+        Octal,
+        ASCII
+    }
+
+    /// <summary>
+    /// DEMO is zero, so an unset LicenseType reads as DEMO, not UNLICENSED.
+    /// </summary>
+    public enum LicenseType
+    {
+        [Description("Demo License Activated")]
+        DEMO = 0,
+        [Description("Evaluation License Activated")]
+        EVAL,
+        [Description("Permanent License Activated")]
+        PERM,
+        [Description("Not Activated - Contact BRIVATRA Support")]
+        EXPIRED,
+        [Description("Developer Demo License Activated")]
+        DEMO_DEVELOPER,
+        [Description("Developer Permanent License Activated")]
+        PERM_DEVELOPER,
+        [Description("Unlicensed")]
+        UNLICENSED
+    };
+
+    /// <summary>
+    /// Single-bit values meant to be combined, for example SYSTEM | USB = 0x03. There is no [Flags]
+    /// attribute, so combinations print as numbers.
+    /// </summary>
+    public enum LicenseLock
+    {
+        SYSTEM = 0x01,
+        USB = 0x02,
+        INST = 0x04,
+        VOLATILE = 0x08
+    };
+    #endregion MOI
+
+    /// <summary>
+    /// EnumMember sets the text that data-contract serialization writes for each member, and
+    /// Description carries the display text. Renaming a member leaves the serialized text
+    /// unchanged, but editing an EnumMember value changes it.
+    /// </summary>
+    public enum ChargingType
+    {
+        [Description("Unknown")]
+        [EnumMember(Value = "Unknown")]
+        Unknown = 0,
+        [Description("Charging")]
+        [EnumMember(Value = "Charging")]
+        Charging = 1,
+        [Description("Discharging")]
+        [EnumMember(Value = "Discharging")]
+        Discharging = 2
+    };
+}

@@ -1,0 +1,6 @@
+using Brivatra.Core.Connections;
+using Brivatra.Core.FilesManager;
+
+namespace AppFrameWork
+{
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace USB_PowerTest
+{
+    public partial class App : Application
+    {
+    }
+}

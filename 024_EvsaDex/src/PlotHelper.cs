@@ -1,0 +1,9 @@
+namespace EvsaDex
+{
+    public static class PlotHelper
+    {
+        public static bool IsLiveUpdate = false;
+
+        public static bool IsMsgsCollapseAll = true;
+    }
+}
