@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Net.NetworkInformation;
 using NorveVo.AMS_validation;
-using NorveVo.InternalExt;
 using System.IO;
 using System.Globalization;
 using SelvaDex;

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SelvaDex;
 using AppFrameWork;
-using NorveVo.InternalExt;
-using NorveVo.PolicyEngine;
-using NorveVo.TypeC;
-using NorveVo.PolicyEngine.EngineHelpers;
 
 namespace NorveVo.AMS_validation
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using AppFrameWork;
 using SelvaDex;
 using TestCaseHelper;
+using USB_PDModule;
 
 namespace NorveVo.AMS_validation
 {

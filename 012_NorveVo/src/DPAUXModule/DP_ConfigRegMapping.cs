@@ -1,15 +1,8 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using AppFrameWork;
-using AutoUIControls;
 using SelvaDex;
-using DPTXModuleProj;
-using DPAUXDecoderProj;
-using GRLDPHWControlProj;
 using TestCaseHelper;
-using GRLDIHWDataSetPro;
-using BRIVATRACommonPro;
-using static TestCaseHelper.AutomationHelper;
 
 namespace DPAUXModule
 {
@@ -19,11 +12,9 @@ namespace DPAUXModule
         /// Static fields hold one shared decode state for the whole process, so decoding two
         /// registers at the same time would overwrite each other's details.
         /// </summary>
-        public static List<BitsDiscription> m_PayloadDetailsList;
         public static Host m_Host;
         static int m_RegisterAddress;
         static int m_DPVersion;
-        public static byte m_RegValues;
 
         /// <summary>
         /// The backing field m_eDPFlag is declared in another part of this partial class.
