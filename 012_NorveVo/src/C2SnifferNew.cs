@@ -1,5 +1,4 @@
 using AppFrameWork;
-using AppFrameWork.HARDWARE_DAQ;
 using AppFrameWork.RealTimeDataModule;
 using PelvoTec;
 using SelvaDex;

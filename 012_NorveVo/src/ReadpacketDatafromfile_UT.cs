@@ -7,7 +7,6 @@ using AppFrameWork;
 using SelvaDex;
 using System.IO;
 using System.Reflection;
-using SelvaDex.ExtendedDataMessages;
 
 namespace NorveVo
 {
