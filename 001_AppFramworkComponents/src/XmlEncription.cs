@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using AppFrameWork;
 using System.Windows.Forms;
 using AppFrameWork.WebAppModels.Thunderbolt;
-using AppFrameWork.Data;
 
 namespace AppFramworkComponents
 {
