@@ -227,7 +227,7 @@ namespace AppFramworkComponents
                     m_VisaObject.SetTimeOut(5000);
                     // Open returning 0 is not trusted on its own. VI must also be nonzero before
                     // the driver counts itself as connected.
-                    int iRet = m_VisaObject.Open(m_ResourceName, Ivi.Visa.Interop.AccessMode.NO_LOCK, Timeout);
+                    int iRet = m_VisaObject.Open(m_ResourceName, (AppFrameWork.AccessMode)Ivi.Visa.Interop.AccessMode.NO_LOCK, Timeout);
 
                     if (iRet == 0)
                     {

@@ -6,13 +6,6 @@ using DevComponents.DotNetBar;
 namespace AppFramworkComponents
 {
 	/// <summary>
-	/// Only one access mode is defined, so any switch over this enum has a single case to handle.
-	/// </summary>
-	public enum AccessMode
-	{
-		NO_LOCK,
-	}
-	/// <summary>
 	/// The signal event argument is optional and defaults to SignalActivity.DEFAULT, so callers may
 	/// link a range without naming an event.
 	/// </summary>

@@ -6,7 +6,6 @@ using AppFrameWork;
 using AppFramworkComponents.TestImplementation;
 using AppFramworkComponents.TestImplementation.TestMethodCollections;
 using System.IO;
-using AppFrameWorkHelper;
 using System.Windows.Forms;
 using AppFramworkComponents.TestImplementation.Configuration;
 using AppFramworkComponents.ResultsManagerNew;

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AppFrameWork;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
 using System.IO;
 using System.Windows.Forms;
-using MigraDoc.DocumentObjectModel.Shapes;
-using PdfSharp.Pdf;
-using PdfSharp.Drawing;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Drawing;
 
 namespace AppFramworkComponents
 {
@@ -21,15 +21,15 @@ namespace AppFramworkComponents
     public class ReportModule_PDF
     {
         Host m_Host = null;
-        MigraDoc.DocumentObjectModel.Document m_PdfDoc;
+        MigraDocCore.DocumentObjectModel.Document m_PdfDoc;
         Section m_DocSection;
 
         /// <summary>
         /// Usable widths and heights are kept in points. All column widths below are fractions or
         /// percentages of A4_WIDTH, so changing these scales every table.
         /// </summary>
-        double A4_WIDTH = PdfSharp.Drawing.XUnit.FromCentimeter(21.0).Point;
-        double A4_HEIGHT = PdfSharp.Drawing.XUnit.FromCentimeter(29.7).Point;
+        double A4_WIDTH = PdfSharpCore.Drawing.XUnit.FromCentimeter(21.0).Point;
+        double A4_HEIGHT = PdfSharpCore.Drawing.XUnit.FromCentimeter(29.7).Point;
 
         string m_TextFont;
         int m_FontSize_Title;
@@ -51,10 +51,10 @@ namespace AppFramworkComponents
         /// Orientation decides the usable area. Portrait keeps 80% of the width and 95% of the
         /// height. Landscape swaps the page and takes the sizes from the height.
         /// </summary>
-        public ReportModule_PDF(AppFrameWork.Host host, MigraDoc.DocumentObjectModel.Orientation pageOrientation = MigraDoc.DocumentObjectModel.Orientation.Portrait)
+        public ReportModule_PDF(AppFrameWork.Host host, MigraDocCore.DocumentObjectModel.Orientation pageOrientation = MigraDocCore.DocumentObjectModel.Orientation.Portrait)
         {
             m_Host = host;
-            m_PdfDoc = new MigraDoc.DocumentObjectModel.Document();
+            m_PdfDoc = new MigraDocCore.DocumentObjectModel.Document();
             m_DocSection = m_PdfDoc.AddSection();
 
             m_TextFont = "Arial";
@@ -65,7 +65,7 @@ namespace AppFramworkComponents
 
             // Portrait example: 21 cm is about 595.3 pt, times 0.80 gives about 476.2 pt wide.
             // 29.7 cm is about 841.9 pt, times 0.95 gives about 799.8 pt high.
-            if (pageOrientation == MigraDoc.DocumentObjectModel.Orientation.Portrait)
+            if (pageOrientation == MigraDocCore.DocumentObjectModel.Orientation.Portrait)
             {
                 A4_WIDTH = A4_WIDTH * 0.80;
                 A4_HEIGHT = A4_HEIGHT * 0.95;
@@ -89,7 +89,7 @@ namespace AppFramworkComponents
         /// </summary>
         public ReportModule_PDF()
         {
-            m_PdfDoc = new MigraDoc.DocumentObjectModel.Document();
+            m_PdfDoc = new MigraDocCore.DocumentObjectModel.Document();
             m_DocSection = m_PdfDoc.AddSection();
             m_TextFont = "Arial";
             m_FontSize_Title = 15;
@@ -272,7 +272,7 @@ namespace AppFramworkComponents
                 // placeholder text.
                 if (File.Exists(objImage.ImagePath) == true)
                 {
-                    MigraDoc.DocumentObjectModel.Shapes.Image image = newRow.Cells[0].AddImage(objImage.ImagePath);
+                    MigraDocCore.DocumentObjectModel.Shapes.Image image = newRow.Cells[0].AddImage(objImage.ImagePath);
                     newRow.Cells[0].VerticalAlignment = VerticalAlignment.Center;
                     newRow.Cells[0].Format.Alignment = ParagraphAlignment.Left;
                     // With AutoSize the image fills the usable width, and its height follows from
@@ -359,7 +359,7 @@ namespace AppFramworkComponents
 
             if (File.Exists(headerInfo.ImagePathLeft) == true)
             {
-                MigraDoc.DocumentObjectModel.Shapes.Image image = row.Cells[0].AddImage(headerInfo.ImagePathLeft);
+                MigraDocCore.DocumentObjectModel.Shapes.Image image = row.Cells[0].AddImage(headerInfo.ImagePathLeft);
                 row.Cells[0].VerticalAlignment = VerticalAlignment.Top;
                 row.Cells[0].Format.Alignment = ParagraphAlignment.Center;
                 // The logo is 5 pt narrower than its column so that it fits inside the cell.
@@ -367,14 +367,14 @@ namespace AppFramworkComponents
             }
 
             Paragraph paragraph = row.Cells[1].AddParagraph();
-            paragraph.AddFormattedText(headerInfo.Title, new MigraDoc.DocumentObjectModel.Font(m_TextFont, m_FontSize_Text));
+            paragraph.AddFormattedText(headerInfo.Title, new MigraDocCore.DocumentObjectModel.Font(m_TextFont, m_FontSize_Text));
             paragraph.Format.Font.Color = Colors.Gray;
             row.Cells[1].VerticalAlignment = VerticalAlignment.Center;
             row.Cells[1].AddParagraph();
 
             if (File.Exists(headerInfo.ImagePathRight) == true)
             {
-                MigraDoc.DocumentObjectModel.Shapes.Image image = row.Cells[2].AddImage(headerInfo.ImagePathRight);
+                MigraDocCore.DocumentObjectModel.Shapes.Image image = row.Cells[2].AddImage(headerInfo.ImagePathRight);
                 row.Cells[2].Format.Alignment = ParagraphAlignment.Center;
                 row.Cells[2].VerticalAlignment = VerticalAlignment.Center;
                 image.Width = columnWidth - 5;
@@ -388,7 +388,7 @@ namespace AppFramworkComponents
                 row.Cells[i].Borders.Bottom.Width = 1;
 
                 Paragraph paragraph1 = row.Cells[i].AddParagraph();
-                paragraph1.Format.Font = new MigraDoc.DocumentObjectModel.Font(m_TextFont, 3);
+                paragraph1.Format.Font = new MigraDocCore.DocumentObjectModel.Font(m_TextFont, 3);
             }
         }
 
@@ -416,7 +416,7 @@ namespace AppFramworkComponents
 
             Paragraph paragraph1 = row.Cells[0].AddParagraph();
             // The leading 3 pt paragraph pushes the text slightly below the grey top rule.
-            paragraph1.Format.Font = new MigraDoc.DocumentObjectModel.Font(m_TextFont, 3);
+            paragraph1.Format.Font = new MigraDocCore.DocumentObjectModel.Font(m_TextFont, 3);
 
             row.Cells[0].AddParagraph(versionNumber);
             row.Cells[0].Format.Font.Size = 8;

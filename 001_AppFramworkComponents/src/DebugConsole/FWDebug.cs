@@ -115,7 +115,7 @@ namespace AppFramworkComponents.DebugConsole
             try
             {
                 // Output is discarded while the TCP/IP server is not running.
-                if (AppFrameWork.TCPIPServer.FWTCPIPServer.ServerStarted)
+                if (AppFramworkComponents.TCPIPServer.FWTCPIPServer.ServerStarted)
                 {
                     if (DebugView != null)
                     {
@@ -142,7 +142,7 @@ namespace AppFramworkComponents.DebugConsole
         {
             try
             {
-                if (AppFrameWork.TCPIPServer.FWTCPIPServer.ServerStarted)
+                if (AppFramworkComponents.TCPIPServer.FWTCPIPServer.ServerStarted)
                 {
                     if (DebugView != null)
                     {

@@ -1,13 +1,13 @@
 using System.Drawing;
 #if OSTFCTM
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
 #elif OSTFCML
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
 #endif
-using PdfSharp.Drawing;
-using PdfSharp.Drawing.Layout;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Drawing.Layout;
 
 namespace AppFramworkComponents.ReportModuleObj
 {

@@ -33,14 +33,14 @@ namespace AppFramworkComponents.ReportModuleObj
         public int m_iFontSize_Text = 8;
         public int m_iTopMargin = 60;
         int m_iMaxPageSize = 100;       // width is 7inch (max)
-        MigraDoc.DocumentObjectModel.ParagraphFormat DefaultParagraph = new MigraDoc.DocumentObjectModel.ParagraphFormat();
+        MigraDocCore.DocumentObjectModel.ParagraphFormat DefaultParagraph = new MigraDocCore.DocumentObjectModel.ParagraphFormat();
 
         public void InitializeStandardText()
         {
-            DefaultParagraph.Font.Underline = MigraDoc.DocumentObjectModel.Underline.None;
+            DefaultParagraph.Font.Underline = MigraDocCore.DocumentObjectModel.Underline.None;
             DefaultParagraph.Font.Bold = false;
             DefaultParagraph.Font.Size = 10;
-            DefaultParagraph.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
+            DefaultParagraph.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
         }
 
         public List<HeaderItem> GetHeaders()
@@ -726,10 +726,10 @@ namespace AppFramworkComponents.ReportModuleObj
             objPdfWriter = new ReportModule_PDF();
 
             // The footer notes 
-            objPdfWriter.ReportSection.PageSetup.BottomMargin = new MigraDoc.DocumentObjectModel.Unit(60);
+            objPdfWriter.ReportSection.PageSetup.BottomMargin = new MigraDocCore.DocumentObjectModel.Unit(60);
 
             objPdfWriter.SetSubTitleUnderLine(false);
-            objPdfWriter.ReportSection.PageSetup.TopMargin = new MigraDoc.DocumentObjectModel.Unit(m_iTopMargin);
+            objPdfWriter.ReportSection.PageSetup.TopMargin = new MigraDocCore.DocumentObjectModel.Unit(m_iTopMargin);
 
             objPdfWriter.SetTableHeaderFontSize(m_iFontSize_TableHead);
             objPdfWriter.SetTextFontSize(m_iFontSize_Text);
@@ -795,7 +795,7 @@ namespace AppFramworkComponents.ReportModuleObj
                 {
                     // Either logo adds 80 to the top margin so the header images have room above
                     // the body.
-                    objPdfWriter.ReportSection.PageSetup.TopMargin = new MigraDoc.DocumentObjectModel.Unit(m_iTopMargin + 80);
+                    objPdfWriter.ReportSection.PageSetup.TopMargin = new MigraDocCore.DocumentObjectModel.Unit(m_iTopMargin + 80);
                 }
             }
             
@@ -833,10 +833,10 @@ namespace AppFramworkComponents.ReportModuleObj
             objPdfWriter = new ReportModule_PDF();
 
             // The footer notes 
-            objPdfWriter.ReportSection.PageSetup.BottomMargin = new MigraDoc.DocumentObjectModel.Unit(60);
+            objPdfWriter.ReportSection.PageSetup.BottomMargin = new MigraDocCore.DocumentObjectModel.Unit(60);
 
             objPdfWriter.SetSubTitleUnderLine(false);
-            objPdfWriter.ReportSection.PageSetup.TopMargin = new MigraDoc.DocumentObjectModel.Unit(m_iTopMargin);
+            objPdfWriter.ReportSection.PageSetup.TopMargin = new MigraDocCore.DocumentObjectModel.Unit(m_iTopMargin);
 
             objPdfWriter.SetTableHeaderFontSize(m_iFontSize_TableHead);
             objPdfWriter.SetTextFontSize(m_iFontSize_Text);
@@ -895,7 +895,7 @@ namespace AppFramworkComponents.ReportModuleObj
 
                 if (bImageRequired)
                 {
-                    objPdfWriter.ReportSection.PageSetup.TopMargin = new MigraDoc.DocumentObjectModel.Unit(m_iTopMargin + 80);
+                    objPdfWriter.ReportSection.PageSetup.TopMargin = new MigraDocCore.DocumentObjectModel.Unit(m_iTopMargin + 80);
                 }
             }
 
@@ -915,11 +915,11 @@ namespace AppFramworkComponents.ReportModuleObj
         public void GenerateResultTable()
         {
             // Add additional info to the result PDF : Title of the report
-            MigraDoc.DocumentObjectModel.ParagraphFormat pGeneral = new MigraDoc.DocumentObjectModel.ParagraphFormat();
-            pGeneral.Font.Underline = MigraDoc.DocumentObjectModel.Underline.None;
+            MigraDocCore.DocumentObjectModel.ParagraphFormat pGeneral = new MigraDocCore.DocumentObjectModel.ParagraphFormat();
+            pGeneral.Font.Underline = MigraDocCore.DocumentObjectModel.Underline.None;
             pGeneral.Font.Bold = true;
             pGeneral.Font.Size = 12;
-            pGeneral.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Center;
+            pGeneral.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Center;
 
             objPdfWriter.AddEmptyLine();
             objPdfWriter.AddEmptyLine();
@@ -1017,11 +1017,11 @@ namespace AppFramworkComponents.ReportModuleObj
         public void GenerateStressTestResultTable(StressTestResult oStressResult)
         {
             // Add additional info to the result PDF : Title of the report
-            MigraDoc.DocumentObjectModel.ParagraphFormat pGeneral = new MigraDoc.DocumentObjectModel.ParagraphFormat();
-            pGeneral.Font.Underline = MigraDoc.DocumentObjectModel.Underline.None;
+            MigraDocCore.DocumentObjectModel.ParagraphFormat pGeneral = new MigraDocCore.DocumentObjectModel.ParagraphFormat();
+            pGeneral.Font.Underline = MigraDocCore.DocumentObjectModel.Underline.None;
             pGeneral.Font.Bold = true;
             pGeneral.Font.Size = 12;
-            pGeneral.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Center;
+            pGeneral.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Center;
 
             objPdfWriter.AddEmptyLine();
             objPdfWriter.AddEmptyLine();
