@@ -17,7 +17,7 @@ namespace DevComponents.DotNetBar
     public enum eDockSide { None, Left, Right, Top, Bottom, Document }
     public enum eBarType { Toolbar, StatusBar, MenuBar, DockWindow }
     public enum eLayoutType { Toolbar, TaskList, DockContainer }
-    public enum eGrabHandleStyle { None, Single, Double, Office2003, Caption, ResizeHandle, CaptionTaskPane, StripeFlat }
+    public enum eGrabHandleStyle { None, Single, Double, Office2003, Caption, ResizeHandle, CaptionTaskPane, StripeFlat, Office2003Title }
     public enum eDoubleClickBarBehavior { ToggleDocking, None, Maximize }
 
     public class SuperTooltipInfo
@@ -101,7 +101,11 @@ namespace DevComponents.DotNetBar
     {
         public string Name { get; set; }
         public string Text { get; set; }
+        public Size Size { get; set; }
+        public Size MinimumSize { get; set; }
+        public bool Visible { get; set; } = true;
         public Control Parent { get; internal set; }
+        public void Refresh() { Parent?.Refresh(); }
     }
 
     public class DockContainerItem : BaseItem
@@ -109,7 +113,6 @@ namespace DevComponents.DotNetBar
         Control m_Control;
         public DockContainerItem() { }
         public DockContainerItem(string name, string text) { Name = name; Text = text; }
-        public Size Size { get; set; }
         /// <summary>The control shown in the dock window: filled into the bar that holds this item.</summary>
         public Control Control
         {
@@ -174,6 +177,8 @@ namespace DevComponents.DotNetBar
         internal DocumentDockUIManager(DockSite site) { m_Site = site; }
         public void Dock(Bar bar) { m_Site.DockBar(bar); }
         public void Dock(Bar referenceBar, Bar bar, eDockSide side) { m_Site.DockBar(bar); }
+        public void SetBarHeight(Bar bar, int height) { bar.Height = height; }
+        public void SetBarWidth(Bar bar, int width) { bar.Width = width; }
     }
 
     /// <summary>A docking area at one side of the host form.</summary>
@@ -209,6 +214,8 @@ namespace DevComponents.DotNetBar
         public BarCollection Bars { get; }
         public eDotNetBarStyle Style { get; set; }
         public string LicenseKey { get; set; }
+        /// <summary>True while many bars are placed; the layout is applied when it goes back to false.</summary>
+        public bool SuspendLayout { get; set; }
         public DockSite FillDockSite { get; set; } = new DockSite(DockStyle.Fill);
         public DockSite LeftDockSite { get; set; } = new DockSite(DockStyle.Left);
         public DockSite RightDockSite { get; set; } = new DockSite(DockStyle.Right);
@@ -235,6 +242,7 @@ namespace DevComponents.DotNetBar
             bar.Parent?.Controls.Remove(bar);
             bar.DockedSite = null;
         }
+        public void Float(Bar bar, Point location) { Float(bar); bar.Location = location; }
         public void Float(Bar bar)
         {
             if (bar.Parent != null) bar.Parent.Controls.Remove(bar);
