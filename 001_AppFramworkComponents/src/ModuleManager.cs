@@ -4,11 +4,8 @@ using System.Linq;
 using System.Reflection;
 using AppFrameWork;
 using AppFramworkComponents.TestImplementation;
-using AppFramworkComponents.TestImplementation.TestMethodCollections;
 using System.IO;
 using System.Windows.Forms;
-using AppFramworkComponents.TestImplementation.Configuration;
-using AppFramworkComponents.ResultsManagerNew;
 
 namespace AppFramworkComponents
 {

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Windows.Forms;
 using System.Drawing;
-using AppFramworkComponents.ResultTable;
-using AppFramworkComponents.LeDetector;
 
 namespace AppFramworkComponents
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using AppFramworkComponents;
-using AppFramworkComponents.Util.File;
 
 namespace AppFramworkComponents.ControlObjects
 {

@@ -1,4 +1,3 @@
-using AppFramworkComponents.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Windows.Forms;
-using AppFramworkComponents.GUIManager;
 
 namespace AppFramworkComponents.CustomPanelObj
 {

@@ -1,4 +1,3 @@
-using AppFramworkComponents.Graph;
 using AppFrameWork.TCPIPServer.Packets.ConsolePackets;
 using System;
 using System.Windows.Forms;

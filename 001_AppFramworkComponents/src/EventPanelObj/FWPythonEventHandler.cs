@@ -1,9 +1,7 @@
 using AppFrameWork;
 using AppFramworkComponents.ControlObjects;
 using AppFramworkComponents.DebugConsole;
-using AppFramworkComponents.DialogObj;
 using AppFramworkComponents.EventPanelObj;
-using AppFramworkComponents.Results;
 using DevComponents.DotNetBar;
 using Microsoft.Win32;
 using System;

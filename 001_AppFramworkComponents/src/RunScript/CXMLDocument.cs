@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Threading;
 using System.Windows.Forms;
-using RunScript.RunScript;
 
 
 namespace RunScript

@@ -14,7 +14,6 @@ using AppFrameWork;
 using AppFramworkComponents.DebugConsole;
 using AppFramworkComponents.TestEquipmentObj;
 using AppFramworkComponents.ReportModuleObj;
-using AppFramworkComponents.TCPIPConfigModule;
 
 namespace AppFramworkComponents.TCPIPServer
 {

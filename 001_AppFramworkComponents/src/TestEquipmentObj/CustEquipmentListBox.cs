@@ -1,4 +1,3 @@
-using AppFramworkComponents.ControlObjects.Controls;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using AppFramworkComponents.ControlObjects;

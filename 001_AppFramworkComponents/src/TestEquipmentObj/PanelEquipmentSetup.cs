@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using AppFrameWork;
-using AppFramworkComponents.Datalog;
 
 namespace AppFramworkComponents.TestEquipmentObj
 {

@@ -1,7 +1,5 @@
 using System;
 using AppFramworkComponents.ControlObjects;
-using AppFramworkComponents.ControlObjects.Controls;
-using AppFramworkComponents.ControlObjects.Controls.CustomControlData;
 using AppFramworkComponents.TestEquipmentObj;
 using AppFrameWork;
 using AppFrameWork.DutObj;
