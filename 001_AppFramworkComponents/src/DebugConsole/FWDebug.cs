@@ -1,4 +1,3 @@
-using AppFramworkComponents.Graph;
 using AppFrameWork.TCPIPServer.Packets.ConsolePackets;
 using System;
 using System.Windows.Forms;
@@ -115,7 +114,7 @@ namespace AppFramworkComponents.DebugConsole
             try
             {
                 // Output is discarded while the TCP/IP server is not running.
-                if (AppFrameWork.TCPIPServer.FWTCPIPServer.ServerStarted)
+                if (AppFramworkComponents.TCPIPServer.FWTCPIPServer.ServerStarted)
                 {
                     if (DebugView != null)
                     {
@@ -142,7 +141,7 @@ namespace AppFramworkComponents.DebugConsole
         {
             try
             {
-                if (AppFrameWork.TCPIPServer.FWTCPIPServer.ServerStarted)
+                if (AppFramworkComponents.TCPIPServer.FWTCPIPServer.ServerStarted)
                 {
                     if (DebugView != null)
                     {
