@@ -180,16 +180,16 @@ namespace C2BrowserApp
             {
                 // "v0.1" is the document name that the SwaggerEndpoint path in Configure refers
                 // to.
-                c.SwaggerDoc("v0.1", new Swashbuckle.AspNetCore.Swagger.Info
+                c.SwaggerDoc("v0.1", new Microsoft.OpenApi.Models.OpenApiInfo
                 {
                     Title = "C2 Web API",
                     Description = "BRIVATRA C2 Application Web API",
                     Version = "0.1",
-                    Contact = new Swashbuckle.AspNetCore.Swagger.Contact
+                    Contact = new Microsoft.OpenApi.Models.OpenApiContact
                     {
                         Email = FWAppObj.FWHost.SupportEmailID ?? "",
                         Name = "Example Test Labs",
-                        Url = "https://testlabs.example/usb-pd-c2/"
+                        Url = new Uri("https://testlabs.example/usb-pd-c2/")
                     }
                 });
 
