@@ -73,7 +73,7 @@ namespace C2BrowserApp
             // therefore still points under the data folder that was set when startup began.
             app.UseStaticFiles(new StaticFileOptions()
             {
-                FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(currentReportPath),
+                FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(Path.GetFullPath(currentReportPath)),
                 RequestPath = new PathString("/Report"),
                 OnPrepareResponse = (context) => {
                     // no-store stops the browser from showing an older report after the folder is

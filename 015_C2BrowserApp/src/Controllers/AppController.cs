@@ -7,7 +7,6 @@ using System.Web;
 using System.Windows.Forms;
 using AppFrameWork;
 using C2BrowserApp.Helpers;
-using Brivatra.Report.Sign.Models;
 using BeltaRex;
 using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Http;
@@ -17,7 +16,6 @@ using Newtonsoft.Json;
 using USB_PDModule;
 using C2BrowserApp.Helpers.Controller_Self_Test;
 using System.Reflection;
-using BrivatraHostConnection;
 
 namespace C2BrowserApp.Controllers
 {

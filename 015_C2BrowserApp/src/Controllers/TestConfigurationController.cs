@@ -1,6 +1,5 @@
 using AppFrameWork;
 using AppFrameWork.WebAppModels;
-using C2BrowserApp.C2MoiControl;
 using C2BrowserApp.Helpers;
 using C2BrowserApp.Helpers.EngineerMode;
 using C2BrowserApp.Helpers.IEC_Conformity;

@@ -1,7 +1,5 @@
 using AppFrameWork;
-using Brivatra.Capella.ApiLite.Model;
 using IxneRio;
-using BrivatraMctpProtoLib;
 using NorveVo;
 using BeltaRex;
 using BeltaRex.C2Gen2;
@@ -13,7 +11,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using USB_PDModule;
-using USBPDComplianceEngineLite.Model;
 
 namespace C2BrowserApp.Helpers
 {
