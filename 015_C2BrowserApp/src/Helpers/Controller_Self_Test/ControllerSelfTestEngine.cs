@@ -1,7 +1,7 @@
 using AppFrameWork;
 using C2BrowserApp.Helpers.Controller_Self_Test.Self_TestCases;
 using C2BrowserApp.Models;
-using ControllerHelper;
+using static C2BrowserApp.Helpers.ControllerHelper;
 using SelvaDex;
 using BeltaRex;
 using System;

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using BeltaRex;
 using USB_PDModule;
-using static AppFrameWork;
-using static SelvaDex;
+using AppFrameWork;
+using SelvaDex;
 using static BeltaRex.PD_Controller;
-using static TestCaseHelper;
+using TestCaseHelper;
 using static USB_PDModule.ModuleHelper;
 
 namespace C2BrowserApp.Helpers.Controller_Self_Test.Self_TestCases
