@@ -1,12 +1,11 @@
 using AppFrameWork;
 using AppFrameWork.WebAppModels;
-using C2BrowserApp.C2MoiControl;
 using C2BrowserApp.Helpers;
 using C2BrowserApp.Helpers.EngineerMode;
 using C2BrowserApp.Helpers.IEC_Conformity;
 using C2BrowserApp.Models;
-using SelvaDex.UsbPDHelper;
-using BeltaRex.PD_Controller;
+using static SelvaDex.UsbPDHelper;
+using static BeltaRex.PD_Controller;
 using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Mvc;
 using System;
