@@ -13,13 +13,20 @@ namespace SelvaDex
         /// <summary>
         /// None is last, so a default value of zero means HBR3, not None.
         /// </summary>
-        None
+        None,
+        // Names the callers use: aliases of the members above, and new members.
+        DP_HBR = 6,
+        DP_HBR2 = 7,
+        DP_HBR3 = 8,
+        NoPreference = 9,
     }
 
     public enum SOP_DP_Alt_Mode_Version
     {
         DPAM_Version_2_0_or_earlier,
         DPAM_Version_2_1_or_higher,
-        None
+        None,
+        // Names the callers use: aliases of the members above, and new members.
+        VERSION_2_0 = 3,
     }
 }

@@ -1,30 +1,8 @@
 #pragma warning disable 1591
 using System;
 using System.Collections.Generic;
-using GUIUtils;
-using MPAFramework.Events;
-using MPAFramework;
-using static USB_PD_Sniffer.Commands;
 using System.Windows.Forms;
-using udv = UltraDataVisualizerFramework;
-using usb_pd = UltraDataVisualizerFramework.USB_PD;
-using static UltraDataVisualizerFramework.USB_PD.USB_PD_Definitions;
-using core = UltraDataVisualizerFramework.USB_PD.Controller.Core;
-using peripheral = UltraDataVisualizerFramework.USB_PD.Controller.Peripheral;
-using app_base = UltraDataVisualizerFramework.USB_PD.Controller.App_Base;
-using app_ctrl = UltraDataVisualizerFramework.USB_PD.Controller;
-using mpa_ctrl = UltraDataVisualizerFramework.MPA;
-using RDO_Definitions = UltraDataVisualizerFramework.USB_PD.USB_PD_Definitions.RDO_Definitions;
-using RDO = UltraDataVisualizerFramework.USB_PD.USB_PD_Definitions.RDO_Definitions.RDO;
-using DockingManagerLib;
-using FrameworkUI;
-using DigitalProtocolFramework;
-using FrameworkUI.Graphs;
 using System.Windows.Forms.DataVisualization.Charting;
-using LogLib;
-using MPAFramework.Data;
-using BeltaRex.HELPERS;
-using BeltaRex.COMMANDS.Decode;
 
 namespace SelvaDex
 {

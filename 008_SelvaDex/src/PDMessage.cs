@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static AppFrameWork.WebAppModels.PDLogic.sPDReportDataModel;
 using SelvaDex.DPEnum;
 
 namespace SelvaDex
@@ -14,7 +13,7 @@ namespace SelvaDex
     {
         public PDMessage()
         {
-            m_MsgCategory = MessagePool.MsgCatagory.UNKNOWN;
+            m_MsgCategory = MsgCatagory.UNKNOWN;
             msgID = 0;
             msgPwrRole = Port_Power_Role.NONE;
             msgDataRole = PD_PORT_Type.NONE;
@@ -70,7 +69,7 @@ namespace SelvaDex
             TimeStampData = new TS_DataModel();
         }
         #region data_member
-        public MessagePool.MsgCatagory m_MsgCategory;
+        public MsgCatagory m_MsgCategory;
         /// <summary>
         /// Static, so it is shared by every message instance.
         /// </summary>

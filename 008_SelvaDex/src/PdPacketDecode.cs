@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static AppFrameWork.WebAppModels.PDLogic.UnitPDData.ControllerInfo;
-using static AppFrameWork.WebAppModels.PDLogic.sPDReportDataModel;
 
 namespace SelvaDex
 {

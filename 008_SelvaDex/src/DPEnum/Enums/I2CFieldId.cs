@@ -120,6 +120,9 @@ namespace SelvaDex.DPEnum.Enums
         STag8,
         STag9,
         ResidualBytePadding,
-        PaddingBytes
+        PaddingBytes,
+        // Names the callers use: aliases of the members above, and new members.
+        CHECKSUM = Checksum,
+        EDID_88_INVALID = 110,
     }
 }

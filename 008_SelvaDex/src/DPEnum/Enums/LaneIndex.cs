@@ -9,6 +9,11 @@ namespace SelvaDex.DPEnum.Enums
         L1,
         L2,
         L3,
-        None
+        None,
+        // Names the callers use: aliases of the members above, and new members.
+        Lane0 = 5,
+        Lane1 = 6,
+        Lane2 = 7,
+        Lane3 = 8,
     }
 }

@@ -15,6 +15,23 @@ namespace SelvaDex.DPEnum.Enums
         DownSpread,
         DontCare,
         NoResponse,
-        None
+        None,
+        // Names the callers use: aliases of the members above, and new members.
+        AuxLessLT = 10,
+        Invalid = 11,
+        LinkEstablishment = 12,
+        Max = 13,
+        NA = 14,
+        NormalData = 15,
+        Phase1 = 16,
+        Phase2 = 17,
+        Phase3 = 18,
+        Phase4 = 19,
+        PhaseIndex_CR = 20,
+        PhaseIndex_EQ = 21,
+        PhaseIndex_Idle = 22,
+        PhaseIndex_Post_LT = 23,
+        PreClock = 24,
+        Reset = 25,
     }
 }

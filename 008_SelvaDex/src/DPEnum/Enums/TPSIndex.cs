@@ -9,6 +9,8 @@ namespace SelvaDex.DPEnum.Enums
         TPS2,
         TPS3,
         TPS4,
-        None
+        None,
+        // Names the callers use: aliases of the members above, and new members.
+        NA = 5,
     }
 }

@@ -7,6 +7,14 @@ namespace SelvaDex.DPEnum.Enums
     {
         None = 0,
         Nat = 1,
-        I2C = 2
+        I2C = 2,
+        // Names the callers use: aliases of the members above, and new members.
+        EDID = 3,
+        I2CoverAUX = 4,
+        NATIVE = 5,
+        Native = NATIVE,
+        Read = 6,
+        START = 7,
+        Unknown = 8,
     }
 }

@@ -14,6 +14,12 @@ namespace SelvaDex.DPEnum.Enums
         DPCfg = DPStatus,
         Attention = DPStatus,
         Exit,
-        None
+        None,
+        // Names the callers use: aliases of the members above, and new members.
+        Discover_ID = 7,
+        Discover_Mode = 8,
+        Discover_SVID = 9,
+        Enter_Mode = 10,
+        Exit_Mode = 11,
     }
 }
