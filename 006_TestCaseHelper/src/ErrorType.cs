@@ -10,6 +10,12 @@ namespace TestCaseHelper
         DUT_Error = 0,
         Tester_Error,
         TestSetup_Error,
-        No_Error
+        No_Error,
+        // Names the callers use: aliases of the members above, and new members.
+        INSUFFICIENT_BITS_TO_DECODE = 4,
+        None = 5,
+        PayloadLengthError = 6,
+        SYNC = 7,
+        TTPS = 8,
     }
 }

@@ -324,14 +324,6 @@ namespace SelvaDex
 
         #region value texts
         /// <summary>
-        /// Cuts a value to 3 decimals (toward zero).
-        /// </summary>
-        public static double RoundOff3digits(this double value)
-        {
-            return (double)(int)(value * 1000) / 1000;
-        }
-
-        /// <summary>
         /// "0x" and the value in as many hex digits as the bit count needs.
         /// </summary>
         public static string GetHexString(uint value, int bits)

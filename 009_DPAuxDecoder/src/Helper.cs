@@ -475,5 +475,6 @@ namespace DPAuxDecoder
         public static int COMMBITCOUNT = 4;
         public static int ADDRESSBITCOUNT = 20;
         public static int LENGTHBITCOUNT = 8;
+        public static int BYTEWIDTH = 8;
     }
 }

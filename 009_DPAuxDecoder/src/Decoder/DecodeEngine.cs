@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using AppFrameWork;
 using DPAuxDecoder.Models;
-using SelvaDex.DPEnum.Enums;
+using static SelvaDex.DPEnum.Enums;
 using Newtonsoft.Json.Linq;
 
 namespace DPAuxDecoder.Decoder

@@ -1,5 +1,7 @@
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     public enum AUXMessageType
     {
         // Set by the decode engine: Write for a request, Read for a reply
@@ -16,4 +18,5 @@ namespace SelvaDex.DPEnum.Enums
         ACK = 5,
         None = 6,
     }
+}
 }

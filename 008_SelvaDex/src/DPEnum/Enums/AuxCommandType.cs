@@ -1,5 +1,7 @@
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     public enum AuxCommandType
     {
         // Request command codes (bits 1..0 of the AUX request)
@@ -24,4 +26,5 @@ namespace SelvaDex.DPEnum.Enums
         AUXNativeWriteReply = 12,
         None = 13,
     }
+}
 }

@@ -1,5 +1,7 @@
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     public enum DPCDAddressMapping
     {
         UNKNOWN,
@@ -24,4 +26,5 @@ namespace SelvaDex.DPEnum.Enums
         SECOND = 18,
         Unknown = UNKNOWN,
     }
+}
 }

@@ -1,5 +1,7 @@
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     public enum DPCDFieldName
     {
         // Numbers 135 to 197 stand for the DPCD bytes 0x2C1 to 0x2FF (the decoder casts them), so the names start at 198.
@@ -296,4 +298,5 @@ namespace SelvaDex.DPEnum.Enums
         Unknown = 486,
         VSC_BANK_UPDATE = 487,
     }
+}
 }

@@ -1,5 +1,7 @@
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     public enum DPCDRevision
     {
         DPCD_1_0,
@@ -10,4 +12,5 @@ namespace SelvaDex.DPEnum.Enums
         DPCD_UNSUP,
         Dpcd15,
     }
+}
 }

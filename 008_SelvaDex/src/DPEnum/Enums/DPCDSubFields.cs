@@ -1,5 +1,7 @@
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     public enum DPCDSubFields
     {
         UNKNOWN,
@@ -94,4 +96,5 @@ namespace SelvaDex.DPEnum.Enums
         Training_Pattern_Set = 88,
         TxOnlyModeAuxLTRequired = 89,
     }
+}
 }

@@ -1,8 +1,14 @@
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     public enum ErrorType
     {
         PayloadLengthError,
         INSUFFICIENT_BITS_TO_DECODE,
+        None,
+        SYNC,
+        TTPS,
     }
+}
 }

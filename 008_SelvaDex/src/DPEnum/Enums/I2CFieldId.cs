@@ -1,7 +1,9 @@
 using System;
 
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     /// <summary>
     /// Members take consecutive values from 0 in declaration order, so inserting, removing or
     /// reordering one shifts the value of every later field, and any stored or compared integer
@@ -125,4 +127,5 @@ namespace SelvaDex.DPEnum.Enums
         CHECKSUM = Checksum,
         EDID_88_INVALID = 110,
     }
+}
 }

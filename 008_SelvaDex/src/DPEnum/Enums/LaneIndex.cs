@@ -1,5 +1,7 @@
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     public enum LaneIndex
     {
         /// <summary>
@@ -16,4 +18,5 @@ namespace SelvaDex.DPEnum.Enums
         Lane2 = 7,
         Lane3 = 8,
     }
+}
 }

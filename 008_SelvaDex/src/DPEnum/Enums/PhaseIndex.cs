@@ -1,5 +1,7 @@
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     public enum PhaseIndex
     {
         /// <summary>
@@ -34,4 +36,5 @@ namespace SelvaDex.DPEnum.Enums
         PreClock = 24,
         Reset = 25,
     }
+}
 }

@@ -1,5 +1,7 @@
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     public enum TPSIndex
     {
         /// <summary>
@@ -13,4 +15,5 @@ namespace SelvaDex.DPEnum.Enums
         // Names the callers use: aliases of the members above, and new members.
         NA = 5,
     }
+}
 }

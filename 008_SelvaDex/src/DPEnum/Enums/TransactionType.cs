@@ -1,5 +1,7 @@
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     /// <summary>
     /// Backed by sbyte, so values must stay within -128 to 127; None is 0 and is the default.
     /// </summary>
@@ -17,4 +19,5 @@ namespace SelvaDex.DPEnum.Enums
         START = 7,
         Unknown = 8,
     }
+}
 }

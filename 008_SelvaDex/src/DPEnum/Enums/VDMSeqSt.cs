@@ -1,5 +1,7 @@
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     public enum VDMSeqSt
     {
         ID,
@@ -22,4 +24,5 @@ namespace SelvaDex.DPEnum.Enums
         Enter_Mode = 10,
         Exit_Mode = 11,
     }
+}
 }
