@@ -1,7 +1,9 @@
 using System;
 
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     /// <summary>
     /// Members take consecutive values from 0 in declaration order, so inserting, removing or
     /// reordering one shifts the value of every later field, and any stored or compared integer
@@ -120,6 +122,10 @@ namespace SelvaDex.DPEnum.Enums
         STag8,
         STag9,
         ResidualBytePadding,
-        PaddingBytes
+        PaddingBytes,
+        // Names the callers use: aliases of the members above, and new members.
+        CHECKSUM = Checksum,
+        EDID_88_INVALID = 110,
     }
+}
 }

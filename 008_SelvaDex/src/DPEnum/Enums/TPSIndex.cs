@@ -1,5 +1,7 @@
-namespace SelvaDex.DPEnum.Enums
+namespace SelvaDex.DPEnum
 {
+    public static partial class Enums
+    {
     public enum TPSIndex
     {
         /// <summary>
@@ -9,6 +11,9 @@ namespace SelvaDex.DPEnum.Enums
         TPS2,
         TPS3,
         TPS4,
-        None
+        None,
+        // Names the callers use: aliases of the members above, and new members.
+        NA = 5,
     }
+}
 }
