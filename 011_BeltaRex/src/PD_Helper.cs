@@ -8,6 +8,7 @@ using AppFrameWork;
 using SelvaDex;
 using BeltaRex.HelperDataModels;
 using BeltaRex.SysData;
+using CalibLibrary.C2SysData.C2EPR.Baseboard;
 
 namespace BeltaRex
 {

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using System.Net.Sockets;
 using System.Text;
 using TestCaseHelper;
-using BeltaRex.TestCases;
 
 namespace BeltaRex
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using BeltaRex.SysData;
+using C2SysData = BeltaRex.SysData.C2SysData;
 
 namespace BeltaRex.HelperDataModels
 {

@@ -1,8 +1,8 @@
 using System;
 using AppFrameWork.WebAppModels.Thunderbolt;
 using BeltaRex.SysData.Data;
-using BeltaRex.SysRead;
-using PD_Helper;
+using CalibLibrary.SysData.C2EPR.Baseboard.Model;
+using static BeltaRex.PD_Helper;
 using System.Windows.Forms;
 
 namespace BeltaRex.SysData

@@ -1,5 +1,6 @@
 using BeltaRex.SysData;
 using BeltaRex.SysData.Data;
+using CalibLibrary.C2SysData.C2EPR.Baseboard;
 using System;
 using System.Collections.Generic;
 

@@ -1,9 +1,7 @@
 using AppFrameWork;
 using SelvaDex;
 using BeltaRex.SysData.Data;
-using BeltaRex.SysData.E_Load;
-using BeltaRex.SysData.FRAM;
-using BeltaRex.SysRead;
+using CalibLibrary.SysData.C2EPR.Baseboard.Model;
 using System;
 using System.Collections.Generic;
 using System.IO;

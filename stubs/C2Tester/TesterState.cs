@@ -1,0 +1,204 @@
+// Stands in for the C2 USB-PD tester hardware: the state the stand-in keeps (identity, register
+// writes, attach state, FRAM image, CC-line stream) and how it answers each decoded frame.
+// Frame layout: see BrivatraEthernetLink_C2 (2-byte length, kind, payload).
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace C2Tester
+{
+    public class TesterState
+    {
+        public const byte FRAME_COMMAND = 0x57, FRAME_READ = 0x52, FRAME_STREAM = 0x53, FRAME_ANSWER = 0x41;
+        const byte DEST_CONFIG = 0xD5, DEST_RUNTIME = 0xDC;
+
+        // Identity.
+        public string FirmwareVersion = "C2-FW 4.2.0 (stand-in)";
+        public string SerialNumber = "1234";
+        public string EloadVersion = "EL-2.1.0";
+        public string PpsVersion = "PPS-1.0.3";
+        public byte ApplicationStatus = 0x01;
+
+        // State set by writes.
+        public readonly Dictionary<byte, byte[]> ConfigRegisters = new Dictionary<byte, byte[]>();
+        public readonly Dictionary<byte, byte[]> RuntimeRegisters = new Dictionary<byte, byte[]>();
+        public readonly List<byte[]> Commands = new List<byte[]>();
+        public byte Mode = 0;
+        public bool Attached = false;
+        public bool Streaming = false;
+        public int StreamBufferSize = 1024;
+        public ulong TimeStamp = 0;
+        public readonly byte[] Fram = NewFramImage();
+        readonly Queue<byte> m_Stream = new Queue<byte>();
+        byte[] m_Pending = null;
+
+        /// <summary>
+        /// FRAM image of layout revision 9: 0A 0A header, total length 1422 (LE) at 2, revision at
+        /// 7, the serial number block at 1381 (BLOCK_START 0A0A, BLOCK_ID 19, serial LE at 1384,
+        /// delimiter ';' at 1418) and the end marker (';' up to the last byte, four in a row).
+        /// Licence bytes stay zero: no licence, no demo period.
+        /// </summary>
+        static byte[] NewFramImage()
+        {
+            byte[] f = new byte[8192];
+            int length = 1422;
+            f[0] = 0x0A; f[1] = 0x0A;
+            f[2] = (byte)length; f[3] = (byte)(length >> 8);
+            f[7] = 9;
+            f[1381] = 0x0A; f[1382] = 0x0A; f[1383] = 19;
+            f[1384] = 1234 & 0xFF; f[1385] = 1234 >> 8;
+            for (int i = 1418; i < length; i++)
+                f[i] = 0x3B;
+            return f;
+        }
+
+        /// <summary>Decodes one frame; returns the answer payload, or null when none is due.</summary>
+        public byte[] Handle(byte kind, byte[] p)
+        {
+            switch (kind)
+            {
+                case FRAME_COMMAND:
+                    Command(p);
+                    return null;
+                case FRAME_READ:
+                    byte[] a = m_Pending ?? new byte[0];
+                    m_Pending = null;
+                    return a;
+                case FRAME_STREAM:
+                    return NextStreamBuffer();
+                default:
+                    return new byte[0];
+            }
+        }
+
+        void Command(byte[] p)
+        {
+            if (p.Length == 0)
+                return;
+            Commands.Add(p);
+            switch (p[0])
+            {
+                case 0x6B: // FRAM write: 6B 01 xx [n+2] hi lo data
+                    if (p.Length >= 6)
+                    {
+                        int addr = (p[4] << 8) | p[5];
+                        int n = Math.Min(p[3] - 2, p.Length - 6);
+                        if (n > 0 && addr + n <= Fram.Length)
+                            Array.Copy(p, 6, Fram, addr, n);
+                    }
+                    return;
+                case 0x6C: // FRAM read: 6C 01 xx n 02 hi lo
+                    if (p.Length >= 7)
+                    {
+                        int addr = (p[5] << 8) | p[6];
+                        int n = Math.Min(p[3], Fram.Length - addr);
+                        m_Pending = new byte[Math.Max(n, 0)];
+                        Array.Copy(Fram, addr, m_Pending, 0, m_Pending.Length);
+                    }
+                    return;
+                case 0x18: // attach 18 01 / detach 18 00
+                    if (p.Length >= 2)
+                        SetAttached(p[1] == 0x01);
+                    return;
+                case DEST_CONFIG:
+                    if (p.Length >= 3)
+                        Config(Slice(p, 2));
+                    return;
+                case DEST_RUNTIME:
+                    if (p.Length >= 3)
+                        Runtime(Slice(p, 2));
+                    return;
+                default: // other register codes are kept as written
+                    if (p.Length >= 3)
+                        RuntimeRegisters[p[0]] = Slice(p, 2);
+                    return;
+            }
+        }
+
+        void Config(byte[] d)
+        {
+            ConfigRegisters[d[0]] = d;
+            if (d[0] == 0x14 && d.Length >= 2)
+                Mode = d[1];
+            else if (d[0] == 0xFE && d.Length >= 5 && d[1] == 0x01 && d[2] == 0x00)
+            {
+                if (d[3] == 0x05)
+                    StreamBufferSize = new[] { 1024, 8192, 8192, 16384, 32768, 63488 }[Math.Min((int)d[4], 5)];
+                else if (d[3] == 0x06)
+                    Streaming = d[4] == 0x01;
+                else if (d[3] == 0x08)
+                    TimeStamp = 0;
+            }
+        }
+
+        void Runtime(byte[] d)
+        {
+            RuntimeRegisters[d[0]] = d;
+            switch (d[0])
+            {
+                case 0x01: m_Pending = Text(FirmwareVersion); break;
+                case 0x02: m_Pending = Text(SerialNumber); break;
+                case 0x03: m_Pending = Text(EloadVersion); break;
+                case 0x04: m_Pending = new[] { ApplicationStatus }; break;
+                case 0x05: m_Pending = new[] { (byte)((Attached ? 0x01 : 0) | 0x02 | 0x04) }; break; // attached, source, DFP
+                case 0x06: m_Pending = Text(PpsVersion); break;
+                case 0x07: m_Pending = new byte[] { 0x07 }; break; // noise board and both e-loads present
+            }
+        }
+
+        /// <summary>
+        /// On attach with capture on, the tester (source) and a simple sink partner run an
+        /// explicit contract; each message and its GoodCRC go to the CC-line stream.
+        /// </summary>
+        void SetAttached(bool attached)
+        {
+            Attached = attached;
+            if (!attached || !Streaming)
+                return;
+            uint pdo5V3A = (1u << 26) | (100u << 10) | 300u;     // fixed 5 V, 3 A, USB comms capable
+            uint rdo = (1u << 28) | (300u << 10) | 300u;         // object position 1, 3 A
+            Exchange(true, PdMessage.Header(1, 0, true, 1), pdo5V3A);   // Source_Capabilities
+            Exchange(false, PdMessage.Header(2, 0, false, 1), rdo);     // Request
+            Exchange(true, PdMessage.Header(3, 1, true, 0));            // Accept
+            Exchange(true, PdMessage.Header(6, 2, true, 0));            // PS_RDY
+        }
+
+        void Exchange(bool fromTester, ushort header, params uint[] data)
+        {
+            AddRecord(fromTester, header, data);
+            bool replierIsSource = !((header & 0x0100) != 0);
+            AddRecord(!fromTester, PdMessage.Header(1, (header >> 9) & 7, replierIsSource, 0), new uint[0]);  // GoodCRC
+        }
+
+        void AddRecord(bool fromTester, ushort header, uint[] data)
+        {
+            ulong start = TimeStamp;
+            TimeStamp += 500;
+            foreach (byte b in PdMessage.StreamRecord(fromTester, header, data, start, TimeStamp))
+                m_Stream.Enqueue(b);
+            TimeStamp += 200;
+        }
+
+        /// <summary>Streamer buffer: count (2 bytes LE), 2 header bytes, 8-byte timestamp, raw bytes.</summary>
+        byte[] NextStreamBuffer()
+        {
+            int count = Math.Min(m_Stream.Count, StreamBufferSize - 12);
+            byte[] b = new byte[12 + count];
+            b[0] = (byte)count; b[1] = (byte)(count >> 8);
+            b[2] = (byte)(count > 0 ? 1 : 0);
+            BitConverter.GetBytes(TimeStamp).CopyTo(b, 4);
+            for (int i = 0; i < count; i++)
+                b[12 + i] = m_Stream.Dequeue();
+            return b;
+        }
+
+        static byte[] Text(string s) { return Encoding.ASCII.GetBytes(s + "\0"); }
+
+        static byte[] Slice(byte[] p, int from)
+        {
+            byte[] r = new byte[p.Length - from];
+            Array.Copy(p, from, r, 0, r.Length);
+            return r;
+        }
+    }
+}
