@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using AppFrameWork;
+using BeltaRex;
+using BeltaRex.SysData.Data;
+using C2Tester;
+using SelvaDex;
+using Xunit;
+
+namespace BeltaRex.Tests
+{
+    public class DriverTests
+    {
+        static DriverTests()
+        {
+            if (FWAppObj.FWHost == null)
+                FWAppObj.FWHost = new Host("", false);
+        }
+
+        /// <summary>Points the shared link at a listener of the test and returns the accepted connection.</summary>
+        static TcpClient ConnectToListener(out TcpListener listener)
+        {
+            listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            BrivatraEthernetLink_C2.m_ipAddress = "127.0.0.1";
+            BrivatraEthernetLink_C2.m_TesterPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            PD_Controller.ControllerComm = ControllerCommSelect.Ethernet;
+            Assert.True(PD_Controller.EthernetCommunication.InitilizePort());
+            return listener.AcceptTcpClient();
+        }
+
+        static byte[] ReadFrame(TcpClient client)
+        {
+            NetworkStream s = client.GetStream();
+            byte[] head = new byte[2];
+            s.Read(head, 0, 2);
+            byte[] body = new byte[head[0] | (head[1] << 8)];
+            for (int got = 0; got < body.Length;)
+                got += s.Read(body, got, body.Length - got);
+            return body;
+        }
+
+        static TesterServer StartStandIn()
+        {
+            TesterServer server = new TesterServer(new TesterState(), 0);
+            server.Start();
+            BrivatraEthernetLink_C2.m_ipAddress = "127.0.0.1";
+            BrivatraEthernetLink_C2.m_TesterPort = server.Port;
+            PD_Controller.ControllerComm = ControllerCommSelect.Ethernet;
+            Assert.True(PD_Controller.EthernetCommunication.InitilizePort());
+            return server;
+        }
+
+        [Fact]
+        public void ModeChangeAndStreamerBufferSizeGoOutAsConfigurationWrites()
+        {
+            TcpListener listener;
+            using (TcpClient client = ConnectToListener(out listener))
+            {
+                PD_Controller controller = new PD_Controller();
+                Assert.True(controller.SetControllerConfiguration(ControllerConfigEnum.RUN_PD3_MODE));
+                Assert.Equal(new byte[] { 0x57, 0xD5, 0x00, 0x11 }, ReadFrame(client));
+                Assert.True(controller.SetStreamerBufferSize(STREAMER_BUFFER_SIZE.DMA_Mem_Size8k));
+                Assert.Equal(new byte[] { 0x57, 0xD5, 0x00, 0xFE, 0x01, 0x00, 0x05, 0x01 }, ReadFrame(client));
+                Assert.Equal(8192u, PD_Controller.EthernetCommunication.m_databuffersize);
+            }
+            listener.Stop();
+        }
+
+        [Fact]
+        public void FramReadRequestCarriesLengthAndAddressHighByteFirst()
+        {
+            TcpListener listener;
+            using (TcpClient client = ConnectToListener(out listener))
+            {
+                PD_Controller.EthernetCommunication.m_ReadTimeout = 300;
+                new FramData().Read(0x0123, 8);
+                byte[] request = ReadFrame(client);
+                Assert.Equal(new byte[] { 0x57, 0x6C, 0x01, 0x00, 0x08, 0x02, 0x01, 0x23 }, request.Take(8).ToArray());
+                Assert.Equal(1025, request.Length);
+                Assert.Equal(new byte[] { 0x52, 0xFC, 0x00, 0xE8 }, ReadFrame(client).Take(4).ToArray());
+                PD_Controller.EthernetCommunication.m_ReadTimeout = 2000;
+            }
+            listener.Stop();
+        }
+
+        [Fact]
+        public void FramBlockWrittenThroughTheDriverReadsBack()
+        {
+            TesterServer server = StartStandIn();
+            List<byte> block = Enumerable.Range(1, 40).Select(i => (byte)i).ToList();
+            FramData fram = new FramData();
+            Assert.True(fram.Write(block, block.Count, 2000));
+            fram.Read(2000, block.Count);
+            Assert.Equal(block, fram.RawData);
+            server.Stop();
+        }
+
+        [Fact]
+        public void FramImageWithBadHeaderIsNotRead()
+        {
+            TesterState state = new TesterState();
+            state.Fram[0] = 0x0B;
+            TesterServer server = new TesterServer(state, 0);
+            server.Start();
+            BrivatraEthernetLink_C2.m_TesterPort = server.Port;
+            Assert.True(PD_Controller.EthernetCommunication.InitilizePort());
+            List<byte> image = new FramData().GetFRAMdata();
+            Assert.Equal(4, image.Count);
+            server.Stop();
+        }
+
+        [Fact]
+        public void StreamerSplitsBufferAtEachMessageEnd()
+        {
+            byte[] first = PdMessage.StreamRecord(true, PdMessage.Header(3, 1, true, 0), new uint[0], 0, 500);
+            byte[] second = PdMessage.StreamRecord(false, PdMessage.Header(1, 1, false, 0), new uint[0], 700, 1200);
+            List<byte> buffer = new List<byte> { (byte)(first.Length + second.Length), 0, 1, 0 };
+            buffer.AddRange(new byte[8]);
+            buffer.AddRange(first);
+            buffer.AddRange(second);
+            PD_Controller.EthernetCommunication.m_databuffersize = 1024;
+            CClineStreamerData streamer = new CClineStreamerData();
+            Assert.True(streamer.AddCClineRawData(buffer.ToArray()));
+            Assert.Equal(first.Length + second.Length, streamer.m_RawDataList.Count);
+            streamer.DecodeCClineData();
+            Assert.Equal(first.Length + second.Length, streamer.m_iChunkStInd);
+        }
+    }
+}
