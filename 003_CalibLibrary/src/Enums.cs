@@ -20,7 +20,8 @@ namespace CalibLibrary
     public enum DebugType
     {
         DEBUG,
-        STATUS
+        STATUS,
+        Exception = 2,
     }
 
     /// <summary>
@@ -423,6 +424,13 @@ namespace CalibLibrary
         VCONN_CC2_CURRENT_SOURCE = 16,
         HSADC_VBUS_CURRENT_SOURCE = 17,
         HSADC_CC1_CURRENT_SOURCE = 18,
-        HSADC_CC2_CURRENT_SOURCE = 19
+        HSADC_CC2_CURRENT_SOURCE = 19,
+        CC1_AMP = 20,
+        CC1_VOLT = 21,
+        CC2_AMP = 22,
+        CC2_VOLT = 23,
+        INVALID = 24,
+        VBUS_AMP = 25,
+        VBUS_VOLT = 26,
     }
 }

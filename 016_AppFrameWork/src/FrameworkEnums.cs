@@ -25,13 +25,41 @@ namespace AppFrameWork
     {
         READY = 0,
         BUSY,
-        ERROR
+        ERROR,
+        AbortingTest = 3,
+        Busy = BUSY,
+        C2SnifferMode = 4,
+        CABLE_READ = 5,
+        CommandInProgress = 6,
+        CONFIGURATION = 7,
+        DataLoading = 8,
+        Done = 9,
+        Error = ERROR,
+        Executing = 10,
+        HOST_GET_CAPABILITY = 11,
+        HOST_NORMALUSECASE = 12,
+        HOST_ONLINE_MODE = 13,
+        Idle = 14,
+        IdleAfterTestExecution = 15,
+        Loaded = 16,
+        LoadingProgress = 17,
+        Normal = 18,
+        NotImplemented = 19,
+        Ready = READY,
+        Running = 20,
+        Testing = 21,
+        Test_Running = 22,
+        UnInitialized = 23,
+        UnLoaded = 24,
+        WAIT = 25,
+        WaitingforCommand = 26,
     }
 
     public enum BRIVATRAExecState
     {
         ONLINE = 0,
-        OFFLINE
+        OFFLINE,
+        Offline = OFFLINE,
     }
 
     public enum BRIVATRAAppState

@@ -16,7 +16,8 @@ namespace AppFrameWork
         /// <summary>
         /// The members carry implicit values 0 and 1; reordering them changes those values.
         /// </summary>
-        ComplianceMode, InformationalMode
+        ComplianceMode, InformationalMode,
+        Single = 2,
     }
     /// <summary>
     /// Specifies the mode in which the app is running
@@ -26,7 +27,9 @@ namespace AppFrameWork
         [DescriptionAttribute("APP")]
         App,
         [DescriptionAttribute("ENGINEER BUILD")]
-        Debug
+        Debug,
+        Certification = 2,
+        EngineerMode = 3,
     }
     /// <summary>
     /// Define the Mode in which LSADC is being Captured
@@ -38,7 +41,11 @@ namespace AppFrameWork
     };
     public enum AppState
     {
-        Admin, EndUser
+        Admin, EndUser,
+        Browser = 2,
+        Cablesetup = 3,
+        Cts = 4,
+        Service = 5,
     }
 
     public enum AppMode
@@ -47,25 +54,134 @@ namespace AppFrameWork
         /// Explicit values are kept so a stored mode still maps to the same member; the values
         /// themselves carry no order.
         /// </summary>
-        Developer =10106501, User = 30401030
+        Developer =10106501, User = 30401030,
+        DevTest = 30401031,
+        PlanDesign = 30401032,
     }
     /// <summary>
     /// Specifies what kind of register read has to be performed
     /// </summary>
     public enum AppRegReadMode
     {
-        C2Gen2, VDPWR
+        C2Gen2, VDPWR,
+        A1300_REGISTER_READ_MODE = 2,
+        AppWithOutReg = 3,
+        comparator = 4,
+        Debug = 5,
+        Default = 6,
+        HARDWARE_DISABLE = 7,
+        MOI_Read = 8,
+        Offline = 9,
+        PCAPP = 10,
+        PDMReg = 11,
+        Recent = 12,
+        V_DPWR = VDPWR,
+        VDPWR_EPR = 13,
     }
     public enum AppType
     {
-        C2, C2Gen2, VDPWR
+        C2, C2Gen2, VDPWR,
+        AEM_Report = 3,
+        AlgoBRIVATRA69 = 4,
+        APIApplication = 5,
+        APP1_0 = 6,
+        APP2_0 = 7,
+        AppC2OutForDemo = 8,
+        ApplicationDevice = 9,
+        AppType_ProdTest = 10,
+        ARD = 11,
+        Automation = 12,
+        Basic = 13,
+        BrivatraGen2 = 14,
+        BRIVATRARegressionTool = 15,
+        BRIVATRA_USB_PD_FSC = 16,
+        BRIVATRA_USB_PD_LOOPBACK = 17,
+        BrowserApp = 18,
+        C = 19,
+        C1 = 20,
+        C2Controller = 21,
+        C2EPR = 22,
+        C2_EPR = C2EPR,
+        C2G2 = 23,
+        C2Gen1 = 24,
+        C2GEN2 = C2Gen2,
+        C2GEN2_TBT3 = 25,
+        C2Mini = 26,
+        C3_DP_SW1e = 27,
+        CA = 28,
+        CableAgingApp = 29,
+        Collector = 30,
+        Compliance = 31,
+        ComplinaceC2 = 32,
+        ConnectivityApp = 33,
+        Console = 34,
+        CONSOLE_APP = 35,
+        Datalink = 36,
+        DCAPP = 37,
+        Debug = 38,
+        Desktop = 39,
+        DISCOVERY = 40,
+        DpAltModeC2 = 41,
+        eController = 42,
+        ElectricalTestBench = 43,
+        EPD = 44,
+        Functional = 45,
+        GEN2 = 46,
+        Gen2 = GEN2,
+        GRLEValidator = 47,
+        _GRLPD = 48,
+        GRLQATestApplication = 49,
+        GTL_App = 50,
+        GTL_EPR_App = 51,
+        GUI = 52,
+        GUI_MODE_APP = 53,
+        HIB = 54,
+        IHost = 55,
+        InterfaceBox = 56,
+        IRDROP = 57,
+        kUsbdc20 = 58,
+        LD = 59,
+        MidiCtrlLib = 60,
+        NTC = 61,
+        PD = 62,
+        PD2 = 63,
+        PD3 = 64,
+        PDCertAndPD20Val = 65,
+        PDCF = 66,
+        PDFUNCTST_AND_PDC2_COMMON = 67,
+        PDMonitor = 68,
+        Production_Application = 69,
+        PuTestEquipment = 70,
+        Release = 71,
+        SPARROW = 72,
+        Stability = 73,
+        StandAlone = 74,
+        Tester = 75,
+        Tester1 = 76,
+        Tester3 = 77,
+        THUNDERBOLT = 78,
+        Thunderbolt = THUNDERBOLT,
+        Type_C = 79,
+        USBC_2 = 80,
+        USBeVALC2 = 81,
+        USBPDConsoleC2 = 82,
+        USB_PD_GEN_2 = 83,
+        USBPDPhy = 84,
+        VESA_C2 = 85,
+        VESA_C2_EPR = 86,
+        VMApp = 87,
+        Web = 88,
+        WebApp = 89,
+        Winforms = 90,
     }
 
 
 
     public enum C2HWConnStatus
     {
-        Connected, Not_Connected
+        Connected, Not_Connected,
+        ConnectionFailed = 2,
+        Disconnected = 3,
     }
     /// <summary>
     /// enum class to hold all the possible types of TAG for the application.
@@ -75,7 +191,9 @@ namespace AppFrameWork
         [DescriptionAttribute("Demo")]
         Demo,
         [DescriptionAttribute("Informational Only")]
-        Informational
+        Informational,
+        TR_013 = 2,
+        VICP1_13 = 3,
     }
     /// <summary>
     /// Available port_id list for C2Twon port DUT
@@ -106,7 +224,11 @@ namespace AppFrameWork
         /// </summary>
         Implemented=0,
         Not_Implemented = 1,
-        None = 2
+        None = 2,
+        NONE = None,
+        Normal = 3,
+        Other_Adaptor_Mode = 4,
+        Pri_and_Sec_Detection = 5,
     }
 
     /// <summary>

@@ -9,7 +9,13 @@ namespace CalibLibrary.SysData.C2EPR.Baseboard.Model
         VBUS_IR_DROP,
         VBUS_SENS_IR_DROP,
         CC1_IR_DROP,
-        CC2_IR_DROP
+        CC2_IR_DROP,
+        CHANNEL1 = 5,
+        CHANNEL2 = 6,
+        CLOSE_ALL = 7,
+        TBT_RESISTANCE_CHN_STEP_1 = 8,
+        TBT_RESISTANCE_CHN_STEP_2 = 9,
+        TBT_RESISTANCE_CHN_VBUS = 10,
     }
 
 }
