@@ -1,10 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
-using RpGraphLib;
 using AppFrameWork;
-using MainFrameWork;
-using StMaps;
 namespace USB_PDModule
 {
     public class BISTEyeMask

@@ -1,6 +1,5 @@
 using AppFrameWork;
 using NorveVo;
-using BeltaRex.PD_Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;

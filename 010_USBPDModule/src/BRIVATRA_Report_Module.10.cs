@@ -11,7 +11,6 @@ using TestCaseHelper;
 using AppFrameWork;
 using SelvaDex;
 using SelvaDex.ReportHelpers;
-using SelvaDex.Enums;
 using System.Linq;
 
 namespace USB_PDModule

@@ -4,7 +4,7 @@ using System.IO;
 using System.Windows.Forms;
 using AppFrameWork;
 using SelvaDex;
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel;
 using TestCaseHelper;
 using System.Drawing;
 using System.Collections;
@@ -49,7 +49,7 @@ namespace USB_PDModule
                 }
 
                 // Create a new ReportModule_PDF object
-                ReportModule_PDF pdf = new ReportModule_PDF(HostRef, MigraDoc.DocumentObjectModel.Orientation.Landscape);
+                ReportModule_PDF pdf = new ReportModule_PDF(HostRef, MigraDocCore.DocumentObjectModel.Orientation.Landscape);
 
                 /////////////////////////////////////////////////////////////////////////////////////////////////////
                 //*****************************   Add header !

@@ -8,8 +8,6 @@ using System.Windows.Documents;
 using System.IO;
 
 using AppFrameWork;
-using BRIVATRA_Usb_PDControllerLibrary.CypressTypesC2;
-using USB_PDController.Led;
 using SelvaDex;
 
 namespace USB_PDModule

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using AppFrameWork;
 using Newtonsoft.Json;
 using TestCaseHelper;
-using AutoTestHelper;
 using SelvaDex;
 
 namespace USB_PDModule

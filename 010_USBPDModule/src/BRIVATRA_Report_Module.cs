@@ -4,13 +4,11 @@ using System.Collections.Generic;
 
 using AppFrameWork;
 using NorveVo;
-using SharedModule;
 using USB_PDModule.USBPD_Rev2;
 using DPAuxDecoder;
 using PelvoTec;
 using SelvaDex.ReportHelpers;
 using SelvaDex;
-using CCGAppFwk.UI;
 using Microsoft.CSharp.RuntimeBinder;
 
 namespace USB_PDModule

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using AppFrameWork;
 using TestCaseHelper;
-using BeltaRexC2;
 using SelvaDex;
 
 namespace USB_PDModule

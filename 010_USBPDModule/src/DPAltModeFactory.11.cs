@@ -9,7 +9,6 @@ namespace USB_PDModule
     using System.Management;
     using Microsoft.Win32;
     using System.Linq;
-    using USB_PDLib_CSharpWrapper;
     using BeltaRex;
     using USB_PDModule.USBPD_Rev2;
     using DevComponents.DotNetBar;

@@ -4,7 +4,6 @@ using BeltaRex;
 using System;
 using System.Linq;
 using System.Reflection;
-using Controller2.vendor_info;
 using USB_PDModule.USBPD_Rev2;
 
 namespace USB_PDModule

@@ -2,7 +2,6 @@ using AppFrameWork;
 using CalibLibrary.Helper;
 using SelvaDex;
 using BeltaRex;
-using PD.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,4 @@
 using AppFrameWork;
-using AppFrameWork.DebugCallBack.ViewModels;
-using Brivatra.Report.mm_Report;
-using BRIVATRAControlsNPerforms;
 using SelvaDex;
 using BeltaRex;
 using System;
@@ -10,7 +7,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using TestCaseHelper;
-using TestCase_Helper;
 using USB_PDModule.DisplayPortTests;
 using USB_PDModule.USBPD_Rev2;
 using static SelvaDex.Enums;

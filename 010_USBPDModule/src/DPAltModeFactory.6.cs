@@ -1,7 +1,6 @@
 using AppFrameWork;
 using SelvaDex;
 using BeltaRex;
-using ModuleHelper.Calib;
 using System;
 using System.Collections.Generic;
 using System.Linq;

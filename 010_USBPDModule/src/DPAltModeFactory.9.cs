@@ -4,7 +4,6 @@ using USB_PDModule;
 using System.Windows.Forms;
 using System.Timers;
 using System.Linq.Expressions;
-using GRLPDProtocolLib;
 using BeltaRex;
 using TestCaseHelper;
 using AppFrameWork;
@@ -13,7 +12,6 @@ using NorveVo;
 using static BeltaRex.DP_AM_Entry;
 using System.Windows;
 using USB_PDModule.USBPD_Rev2;
-using USB_PDModule.USBPD_Rev1;
 
 namespace USB_PDModule
 {

@@ -10,9 +10,6 @@ namespace USB_PDModule
 {
     public partial class DPAltModeFactory
     {
-        private USB_PDModule.USBPD_Rev2.USBPDConfigHelper objConfigHelp = null;
-        private PD_TesterCommCfg objTestComm = null;
-        private BeltaRex.PD_Controller objTester = null;
         private USBPDDeviceType DevType = USBPDDeviceType.AutoModel;        
         private DisplayportTestEngine m_DpTestEngine;
         private Dictionary<ComplianceTestEnum, PDTestResult> m_DpTestList;

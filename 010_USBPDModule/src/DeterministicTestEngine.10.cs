@@ -8,11 +8,7 @@ using SelvaDex;
 using BeltaRex;
 using NorveVo;
 using System.Windows.Forms;
-using NorveVo.PdUtils;
 using TestCaseHelper;
-using USB_PDModule.Base_Test_Def;
-using USB_Tester_Ctrl_CO;
-using USB_PDModule.TestFwLib;
 #endregion
 
 namespace USB_PDModule

@@ -8,7 +8,7 @@ using Microsoft.Win32;
 using System.Diagnostics.Eventing;
 using System.Linq;
 using Newtonsoft.Json;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Tables;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using System.Security;

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using AppFrameWork;
 using BeltaRex;
 using SelvaDex;
-using Common;
 using TestCaseHelper;
 
 namespace USB_PDModule

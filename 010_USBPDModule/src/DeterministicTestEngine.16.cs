@@ -1,14 +1,10 @@
 using AppFrameWork;
 using SelvaDex;
 using BeltaRex;
-using BeltaRex.SrcPdoMeasurementLimits;
-using BeltaRex.SnkPdoMeasurementLimits;
-using BeltaRex.SnkPdoSelectLimits;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using BeltaRexC2;
 
 namespace USB_PDModule
 {

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using AppFrameWork;
-using AppFrameWork.TestBase;
 using BeltaRex;
 using SelvaDex;
 using TestCaseHelper;
-using USB_PDModule.DeterministicTest;
 
 namespace USB_PDModule
 {

@@ -10,7 +10,6 @@ using BeltaRex;
 using NorveVo;
 using TestCaseHelper;
 using DevComponents.DotNetBar.SuperGrid;
-using BRIVATRAReports;
 
 
 namespace USB_PDModule

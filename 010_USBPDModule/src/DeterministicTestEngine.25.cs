@@ -5,7 +5,6 @@ using NorveVo;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
-using Configurations;
 
 namespace USB_PDModule
 {

@@ -1,7 +1,6 @@
 using AppFrameWork;
 using BeltaRex;
 using SelvaDex;
-using Rev3;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;

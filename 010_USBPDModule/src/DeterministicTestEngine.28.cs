@@ -8,19 +8,16 @@ using System.Windows.Forms;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.Window;
 using TestCaseHelper;
 using Brivatra.Report.SignLib;
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel;
 using Newtonsoft.Json;
 using static System.Resources.ResXFileRef;
 using static SuperGrid.Data.DelimitedTextHelper;
-using Brivatra.FileManager;
 using System.Net.Http.Headers;
 using System.ComponentModel;
-using Report;
 using System.Windows.Forms.DataVisualization.Charting;
 using static USB_PDModule.BaseModuleTest;
 using static System.Collections.Specialized.BitVector32;
 using BeltaRex;
-using USB_PDModule.TD_PD_PPS_Testing;
 using Brivatra.Core.FilesManager;
 
 namespace USB_PDModule

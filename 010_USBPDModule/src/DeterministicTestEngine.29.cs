@@ -7,7 +7,7 @@ using SelvaDex;
 using BeltaRex;
 using NorveVo;
 using Brivatra.Core.FilesManager;
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel;
 using Brivatra.Report.SignLib;
 using Microsoft.AspNetCore.Http.Features;
 using Microsoft.AspNetCore.Http;

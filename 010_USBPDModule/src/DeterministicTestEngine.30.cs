@@ -1,7 +1,6 @@
 using AppFrameWork;
 using CalibLibrary;
 using Flir.Atlas.Image;
-using Flir.Atlas.Live.Measurement;
 using SelvaDex;
 using BeltaRex;
 using Microsoft.Win32;

@@ -13,7 +13,6 @@ using Flir.Atlas.Image.Palettes;
 using Flir.Atlas.Live;
 using System.IO.Ports;
 using Flir.Atlas.Live.Device;
-using Flir.Atlas.Live.Remote;
 using System.Xml.Serialization;
 using Microsoft.Win32;
 

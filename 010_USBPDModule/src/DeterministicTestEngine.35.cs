@@ -7,12 +7,8 @@ namespace USB_PDModule
     using CalibLibrary;
     using SelvaDex;
     using BeltaRex;
-    using Module.TesterCommLib;
-    using ModuleHelper;
-    using Module.MsgParametrics;
     using TestCaseHelper;
     using static TestCaseHelper.StructureDefination;
-    using PDLib;
 
     public partial class DeterministicTestEngine
     {

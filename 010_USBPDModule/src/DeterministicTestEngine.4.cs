@@ -1,5 +1,4 @@
 using AppFrameWork;
-using CalibrationLibrary;
 using NorveVo;
 using BeltaRex;
 using SelvaDex;
@@ -10,8 +9,6 @@ using System.Linq;
 using System.Windows.Forms;
 using static BeltaRex.GoodCrcWaitTimeConfig;
 using static USB_PDModule.ANSIPD_TestFactory;
-using USB_PDModule.ReportGen;
-using DataContractJsonSerializerModule;
 
 namespace USB_PDModule
 {

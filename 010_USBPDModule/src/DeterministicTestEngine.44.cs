@@ -13,7 +13,6 @@ using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;
 using DevComponents.DotNetBar.SuperGrid.Style;
 using Flir.Atlas.Image;
-using PdMessageFields;
 using CalibLibrary;
 
 namespace USB_PDModule

@@ -1,6 +1,5 @@
 using AppFrameWork;
 using System.Collections.Generic;
-using USB_PDModule.Framework.Service;
 using TestCaseHelper;
 using SelvaDex;
 using System;

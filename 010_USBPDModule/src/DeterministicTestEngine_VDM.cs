@@ -9,7 +9,6 @@ using Microsoft.Win32;
 using SelvaDex;
 using NorveVo;
 using BeltaRex;
-using FW_SharedDataStr_TestRes;
 using TestCaseHelper;
 
 namespace USB_PDModule

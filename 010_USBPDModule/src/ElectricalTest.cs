@@ -2,9 +2,6 @@ using System;
 using AppFrameWork;
 
 using NorveVo;
-using BRIVATRAExportLib;
-using BrivatraUsbPdCtrlLibC2;
-using BrivatraPorts;
 using DPAuxDecoder;
 
 namespace USB_PDModule

@@ -6,11 +6,8 @@ using System.Threading;
 using System.Timers;
 using System.Windows;
 using AppFrameWork;
-using Communicator;
 using SelvaDex;
 using NorveVo;
-using BeltaRexC2;
-using USBPDDataModel;
 
 namespace USB_PDModule
 {

@@ -7,15 +7,11 @@ using System.Reflection;
 using System.Text;
 using System.IO;
 using DevComponents.DotNetBar.SuperGrid;
-using BRIVATRA.Core.FilesManager;
-using GenericGUIObjects;
+using Brivatra.Core.FilesManager;
 using AppFrameWork;
-using BeltaRexC2;
 
-using BRIVATRA.Report.SignLib;
-using SD3C.Functions;
+using Brivatra.Report.SignLib;
 using Microsoft.AspNetCore.Http.Features;
-using BRIVATRA_HW_Dataset.DataSets;
 using System.Net.NetworkInformation;
 using use = AppFrameWork.Extension;
 

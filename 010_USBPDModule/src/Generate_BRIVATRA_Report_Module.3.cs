@@ -13,15 +13,14 @@ using System.Windows.Forms.VisualStyles;
 
 #region PROJECT SPECIFIC NAMESPACES
 
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Shapes.Charts;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Shapes.Charts;
+using MigraDocCore.Rendering;
 using AppFrameWork;
 using TestCaseHelper;
 using PelvoTec;
-using BrivatraUSBPDController1;
 using Wpf = System.Windows;
 
 

@@ -10,7 +10,6 @@ using USB_PDModule.Properties;
 using TestCaseHelper;
 using SelvaDex.ReportHelpers;
 using System.Net.Sockets;
-using USB_Products;
 using NorveVo.AMS_validation;
 using static TestCaseHelper.TestCase;
 using SelvaDex;

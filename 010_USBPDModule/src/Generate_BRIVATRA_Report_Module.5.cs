@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using TestCaseHelper;
-using USB_PDModulec2;
 
 namespace USB_PDModule
 {

@@ -2,7 +2,6 @@ using AppFrameWork;
 using PelvoTec;
 using SelvaDex;
 using NorveVo;
-using BeltaRexC2;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

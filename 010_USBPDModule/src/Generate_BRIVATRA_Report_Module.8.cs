@@ -1,13 +1,9 @@
 #define TITLE_NAME_NEW_
 #define FRAMEWORK_DATA_
 using AppFrameWork;
-using AutoObj;
 using Brivatra.Report.SignLib;
-using BrivatraCommonObj;
-using BrivatraDpLib;
 using NorveVo;
 using SelvaDex;
-using BeltaRexC2;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,7 +46,7 @@ namespace USB_PDModule
                 var saveFilePath = folderLocation + @"\BRIVATRA_USB_PD_Report_Run_" + ModuleHelper.RunCount.ToString() + "_" + date + ".pdf";
 
                 // The whole report is laid out in landscape orientation.
-                ReportModule_PDF objPdfWriter = new ReportModule_PDF(FWAppObj.FWHost, MigraDoc.DocumentObjectModel.Orientation.Landscape);
+                ReportModule_PDF objPdfWriter = new ReportModule_PDF(FWAppObj.FWHost, MigraDocCore.DocumentObjectModel.Orientation.Landscape);
 
                 // The same title is used for the page header and for the underlined subtitle
                 // below.
@@ -67,11 +63,11 @@ namespace USB_PDModule
 
                 // This format applies only to the main title subtitle. Later subtitles use the
                 // writer's default format.
-                MigraDoc.DocumentObjectModel.ParagraphFormat paraf = new MigraDoc.DocumentObjectModel.ParagraphFormat();
-                paraf.Font.Underline = MigraDoc.DocumentObjectModel.Underline.Single;
+                MigraDocCore.DocumentObjectModel.ParagraphFormat paraf = new MigraDocCore.DocumentObjectModel.ParagraphFormat();
+                paraf.Font.Underline = MigraDocCore.DocumentObjectModel.Underline.Single;
                 paraf.Font.Bold = true;
                 paraf.Font.Size = 17;
-                paraf.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Center;
+                paraf.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Center;
                 objPdfWriter.AddEmptyLine();
                 objPdfWriter.AddEmptyLine();
                 objPdfWriter.Add_SubTitle(StrHeaderTitle, paraf);

@@ -2,7 +2,7 @@ using AppFrameWork;
 using Flir.Atlas.Image;
 using NorveVo;
 using SelvaDex;
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using DPAuxDecoder.Models;
 using SelvaDex;
 using SelvaDex.DPEnum;
 using NorveVo.AMS_validation;
-using NorveVo.ManagerClasses.PDUtilPackages;
 using TestCaseHelper;
 using USB_PDModule.DP_AUX_Decode;
 

@@ -6,12 +6,9 @@ using TestCaseHelper;
 using AppFrameWork;
 using SelvaDex;
 using BeltaRex;
-using GlobalUsings;
-using graph;
 using Flir.Atlas.Image;
 using System.Management;
 using NorveVo;
-using Brivatra.Report.SignLib.totalreportLib;
 using System.Xml.Serialization;
 using USB_PDModule.USBPD_Rev2;
 

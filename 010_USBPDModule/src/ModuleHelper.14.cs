@@ -6,7 +6,6 @@ using System.Reflection;
 
 using BeltaRex.SysData.C2SysData;
 using BeltaRex.SysData.C2SysData.E_Load;
-using BeltaRex.SysData.FWSysData;
 
 using SelvaDex;
 

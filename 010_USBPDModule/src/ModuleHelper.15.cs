@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using AppFrameWork;
 using BeltaRex;
 using SelvaDex;
-using SelvaDex.USB_PD_Module_C2;
 using USB_PDModule.USBPD_Rev2;
 
 #endregion

@@ -3,7 +3,7 @@ using Flir.Atlas.Image;
 using Flir.Atlas.Live.Device;
 using BeltaRex;
 using SelvaDex;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Tables;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,7 +13,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows;
 using System.Windows.Controls;
-using static SelvaDex.DPEnum.Enums;
+using SelvaDex.DPEnum.Enums;
 
 namespace USB_PDModule
 {

@@ -7,8 +7,6 @@ using ATL = Flir.Atlas.Live;
 
 using AppFrameWork;
 using TestCaseHelper;
-using Util;
-using BrivatraCommonLib;
 
 namespace USB_PDModule
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Security.Policy;
 using AppFrameWork;
-using USBPD;
 using PelvoTec;
 using TestCaseHelper;
 using SelvaDex;

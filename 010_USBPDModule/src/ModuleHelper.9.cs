@@ -20,7 +20,7 @@ using Flir.Atlas.Image;
 using System.Net.NetworkInformation;
 using SelvaDex.DPEnum;
 using Message = SelvaDex.Message;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Tables;
 using Newtonsoft.Json;
 using TestCaseHelper;
 using System.Runtime.InteropServices.ComTypes;

@@ -8,17 +8,13 @@ using System.Reflection;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using AppFrameWork;
-using AppFrameWork.Exceptions;
 using AppFrameWork.RealTimeDataModule;
 using SelvaDex;
-using USB_PDModule.Controls;
 using USB_PDModule.Helpers;
-using USB_PDModule.ViewModels;
 using static SelvaDex.ModuleConstants;
 using System.Net.Http;
 using System.Windows;
 using Brivatra.Core.FilesManager;
-using SelvaDex.SharedMemoryAccess;
 
 namespace USB_PDModule
 {

@@ -7,11 +7,8 @@ using System.Reflection;
 using System.Windows.Forms;
 using TestCaseHelper;
 using NorveVo;
-using DeviceCommunication;
-using BrivatraTCPIP;
 using SelvaDex;
 using CalibLibrary;
-using PdControllerDll_C2;
 using USB_PDModule.TBT;
 
 namespace USB_PDModule

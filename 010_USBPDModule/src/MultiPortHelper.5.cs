@@ -7,7 +7,6 @@ using BeltaRex;
 using SelvaDex;
 using System.Reflection;
 using TestCaseHelper;
-using AppFrmWrk;
 using USB_PDModule.TBT;
 
 namespace USB_PDModule

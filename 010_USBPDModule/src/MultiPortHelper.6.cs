@@ -1,7 +1,6 @@
 using AppFrameWork;
-using AppFrameWork.WRMCaseLogger;
 using SelvaDex;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Tables;
 using System;
 using System.Linq;
 using USB_PDModule.TBT;

@@ -1,6 +1,4 @@
 using AppFrameWork;
-using AppFrameWork.Settings;
-using LoggingModule;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,11 +8,11 @@ using CalibLibrary;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;
 using DPAuxDecoder;
-using BRIVATRA.Core.FilesManager;
+using Brivatra.Core.FilesManager;
 using PelvoTec;
 using SelvaDex;
 using BeltaRex;
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel;
 using TestCaseHelper;
 
 namespace USB_PDModule

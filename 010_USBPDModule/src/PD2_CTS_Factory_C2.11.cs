@@ -3,9 +3,7 @@ using System.Collections.Generic;
 
 using TestCaseHelper;
 
-using BRIVATRA.Host.DataManager;
 using SelvaDex;
-using ReportHelpers;
 using AppFrameWork;
 
 using BeltaRex;

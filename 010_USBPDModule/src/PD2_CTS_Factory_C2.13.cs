@@ -3,12 +3,11 @@ using Brivatra.Report.SignLib;
 using PelvoTec;
 using SelvaDex;
 using BeltaRex;
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;
 using TestCaseHelper;
-using PowerDelivery;
 using AppFrameWork;
 using System.Windows;
 

@@ -2,7 +2,6 @@ using System;
 using System.CodeDom;
 using System.Collections.Generic;
 using System.Runtime.ConstrainedExecution;
-using TestFunctionHelper;
 using AppFrameWork;
 using System.Windows.Forms;
 using BeltaRex;

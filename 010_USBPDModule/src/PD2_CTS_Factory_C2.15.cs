@@ -8,7 +8,6 @@ using AppFrameWork;
 using NorveVo;
 using SelvaDex;
 using TestCaseHelper;
-using USB_PDModuleC2;
 
 namespace USB_PDModule
 {

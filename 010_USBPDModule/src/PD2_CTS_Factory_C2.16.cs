@@ -14,7 +14,6 @@ using System.Runtime.InteropServices.WindowsRuntime;
 using Atlas = Flir.Atlas.Image;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.CompilerServices;
-using extendedmsg;
 namespace USB_PDModule
 {
     public partial class PD2_CTS_Factory_C2

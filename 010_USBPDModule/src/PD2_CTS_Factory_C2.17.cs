@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using SelvaDex; /*Common Shared assembly with all AV modules*/
 using TestCaseHelper;/*Common TestcaseHelper class to start, define test for all AV modules*/
 using AppFrameWork; /*Common app framework for all FW apps*/
-using ReportGenFacotry.BB;
 /************************Module Specific Assembly References***********************/
 using BeltaRex; /*Module Specific PD Controller reference with USB-PD Controller firmware loaded over VSbus*/
 using System.Diagnostics.Eventing.Reader;

@@ -2,11 +2,10 @@
 using AppFrameWork;
 using SelvaDex;
 using BeltaRex;
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
-using Flir.Atlas.Image.Rois;
 
 namespace USB_PDModule
 {

@@ -1,6 +1,5 @@
 using AppFrameWork;
 using BeltaRex;
-using BeltaRexC2;
 using SelvaDex;
 using System;
 using System.Collections.Generic;

@@ -5,10 +5,7 @@ using System.Windows.Forms;
 using SelvaDex;
 using BeltaRex;
 using DevComponents.DotNetBar;
-using PDSC_Print;
 
-using StructClsLib;
-using ModuleCommon;
 using AppFrameWork;
 using TestCaseHelper;
 using Flir.Atlas.Image;

@@ -2,7 +2,6 @@ using AppFrameWork;
 using CalibLibrary;
 using DPAuxDecoder;
 using Flir.Atlas.Image;
-using NorveVo.Core;
 using BeltaRex;
 using PelvoTec;
 using Brivatra.Core.FilesManager;

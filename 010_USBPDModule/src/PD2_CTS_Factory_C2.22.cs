@@ -9,7 +9,6 @@ using BeltaRex;
 using SelvaDex;
 using AppFrameWork;
 using TestCaseHelper;
-using PdSharedLib;
 
 
 namespace USB_PDModule

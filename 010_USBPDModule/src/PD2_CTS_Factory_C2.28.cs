@@ -7,11 +7,8 @@ using SelvaDex;
 using System.Windows.Forms;
 using TestCaseHelper;
 using DevComponents.DotNetBar;
-using GlobalResourceLayer;
 using System.Net.Http;
 using Newtonsoft.Json;
-using DeviceHelper;
-using FirmwareHelper;
 using System.IO;
 
 namespace USB_PDModule

@@ -2,7 +2,6 @@ using AppFrameWork;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
-using ModuleCommon;
 using BeltaRex;
 using SelvaDex;
 using Flir.Atlas.Image;

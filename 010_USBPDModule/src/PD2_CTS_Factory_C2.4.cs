@@ -16,8 +16,8 @@ namespace USB_PDModule
     using NorveVo;
     using ScrollBar = System.Windows.Controls.Primitives.ScrollBar;
     using DevComponents.DotNetBar.SuperGrid.Style;
-    using MigraDoc.DocumentObjectModel.Fields;
-    using MigraDoc.DocumentObjectModel.Tables;
+    using MigraDocCore.DocumentObjectModel.Fields;
+    using MigraDocCore.DocumentObjectModel.Tables;
 
     public partial class PD2_CTS_Factory_C2
     {

@@ -4,15 +4,10 @@ using AppFrameWork;
 using USB_PDModule.Properties;
 using System.Collections.Generic;
 using System.Linq;
-using USB_PDModule.Scripts;
 using NorveVo;
 using NorveVo.AMS_validation;
 using System.Drawing;
-using Brivatra.Report.BIST;
-using Brivatra.Checklist.PT_13_9_2_BMC_Physical_Layer_and_Layout__1_;
 using Atlas = Flir.Atlas.Image;
-using BRIVATRA.ReportUtility;
-using BrivatraMonitorControllerLib;
 namespace USB_PDModule
 {
     public partial class PD2_CTS_Factory_C2

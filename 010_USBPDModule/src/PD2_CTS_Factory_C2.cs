@@ -6,7 +6,6 @@ using Flir.Atlas.Live.Device;
 using NorveVo;
 using SelvaDex;
 using BeltaRex;
-using BeltaRex.Interface;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -16,8 +15,6 @@ using System.Net.Http;
 using System.Windows.Interop;
 using System.Xml.Serialization;
 using TestCaseHelper;
-using USB_PDModule.PDModule;
-using USB_PDModule.PDModule.Model;
 namespace USB_PDModule
 {
     public partial class PD2_CTS_Factory_C2

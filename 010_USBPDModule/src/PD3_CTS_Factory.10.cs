@@ -1,8 +1,6 @@
 using AppFrameWork;
 using SelvaDex;
 using BeltaRex;
-using Image_ANE_Factory;
-using ModuleHelper;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

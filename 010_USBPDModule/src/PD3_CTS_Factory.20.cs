@@ -7,10 +7,10 @@ namespace USB_PDModule
     using Flir.Atlas.Live.Device;
     using SelvaDex;
     using Microsoft.Win32;
-    using MigraDoc.DocumentObjectModel;
-    using MigraDoc.DocumentObjectModel.Shapes;
-    using MigraDoc.DocumentObjectModel.Tables;
-    using MigraDoc.Rendering;
+    using MigraDocCore.DocumentObjectModel;
+    using MigraDocCore.DocumentObjectModel.Shapes;
+    using MigraDocCore.DocumentObjectModel.Tables;
+    using MigraDocCore.Rendering;
     using Newtonsoft.Json;
     using System;
     using System.Collections.Generic;
@@ -29,7 +29,6 @@ namespace USB_PDModule
     using System.Windows.Forms;
     using System.Net.Http;
     using System.IO.Compression;
-    using Brivatra.Core.Report;
     using DevComponents.DotNetBar;
     using PelvoTec;
     using Microsoft.AspNetCore.Http;
@@ -37,7 +36,6 @@ namespace USB_PDModule
     using System.Runtime.CompilerServices;
     using DevComponents.DotNetBar.SuperGrid;
     using Brivatra.Core.FilesManager;
-    using GRLUTL2;
     using TestCaseHelper;
 
     public partial class PD3_CTS_Factory

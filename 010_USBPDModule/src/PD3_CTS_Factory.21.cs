@@ -5,7 +5,6 @@ using System.IO.Ports;
 using System.Security.Cryptography;
 using System.Windows;
 using System.Management;
-using USB_PDModuleRev5;
 using BeltaRex;
 using AppFrameWork;
 using SelvaDex;

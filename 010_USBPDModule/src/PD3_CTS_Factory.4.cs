@@ -1,17 +1,11 @@
 using AppFrameWork;
 
-using CmnHelper;
-using BrivatraCableCalCmdsLib;
 using NorveVo;
 using BeltaRex;
-using BeltaRex.Helpers;
 using SelvaDex;
-using SettingsLib;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
-using UsbPdLib;
-using UsbPdLib.Commands;
 using Newtonsoft.Json.Linq;
 
 namespace USB_PDModule

@@ -6,26 +6,16 @@ using System;
 using System.Windows;
 using System.Linq;
 using System.Collections.Generic;
-using Flir.Atlas.Live.Palette;
 using System.Windows.Controls;
-using ATE_USBPDModule;
 using System.Management;
 using System.Security.Principal;
 using System.Windows.Interop;
-using BRIVATRAReport;
-using Brivatra.Tester.Modules_PD3;
-using Brivatra.Compliance.Database.Abstraction;
 using System.Security.Cryptography;
-using Brivatra.FilesManager;
-using MigraDoc.DocumentObjectModel.Shapes.Charts;
-using MigraDoc.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Shapes.Charts;
+using MigraDocCore.DocumentObjectModel.Tables;
 using TestCaseHelper;
-using TestResults;
-using MigraDoc.DocumentObjectModel.Visitors;
-using TestCaseHelper.Audio;
+using MigraDocCore.DocumentObjectModel.Visitors;
 using Newtonsoft.Json;
-using ATE_USBPDModuleC2;
-using TestCaseHelper.CalibrationSupport;
 
 namespace USB_PDModule
 {

@@ -6,7 +6,6 @@ using BeltaRex;
 using SelvaDex;
 using TestCaseHelper;
 using PelvoTec;
-using Flir.Atlas.Live.Lut;
 using AppFrameWork;
 using Flir.Atlas.Image;
 using NorveVo;

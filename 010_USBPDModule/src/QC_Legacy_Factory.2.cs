@@ -6,11 +6,8 @@ using System.Windows;
 using System.Windows.Forms;
 using BeltaRex;
 using SelvaDex;
-using ATS_Import;
-using USB_PD;
 using NorveVo;
 using CalibLibrary;
-using MapF_PDBoardHardware.Models;
 using static AppFrameWork.WebAppModels.Thunderbolt.ThunderboltData;
 using AppFrameWork.WebAppModels.Thunderbolt;
 

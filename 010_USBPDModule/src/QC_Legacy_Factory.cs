@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using TestCaseHelper;
-using USB_PDModule.UserControls;
 
 namespace USB_PDModule
 {

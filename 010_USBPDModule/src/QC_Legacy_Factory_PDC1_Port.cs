@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using AppFrameWork;
 using TestCaseHelper;
 using SelvaDex;
-using Brivatra.Core.Reports.QCReport;
 using System.Xml.Serialization;
 
 namespace USB_PDModule

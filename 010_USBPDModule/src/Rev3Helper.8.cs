@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace USB_PDModule
 {
-    public class Rev3Helper
+    public partial class Rev3Helper
     {
         /// <summary>
         /// Maps a raw tester buffer of at least 18 bytes onto TemperatureData. Bytes 2, 6, 12 and

@@ -7,7 +7,7 @@ using SelvaDex;
 using TestCaseHelper;
 namespace USB_PDModule
 {
-    public class Rev3Helper
+    public partial class Rev3Helper
     {
         #region Members
         private int m_TstrMsgRetryCnt = 3;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SelvaDex;
 using AppFrameWork;
-using USBAuxDecoder;
 using System.Windows;
 using TestCaseHelper;
 

@@ -5,21 +5,14 @@ using Brivatra.Core.FilesManager;
 using Brivatra.Report.SignLib;
 using NorveVo;
 using BeltaRex;
-using BeltaRexC2;
-using BeltaRexC2.C2Gen2;
 using SelvaDex;
-using MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Shapes;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using TestHelperSharedModule;
-using USB_PDModule.Settings;
 using USB_PDModule.TBT;
-using USB_PDModule.TBT.Validations;
-using USB_PDModule.TBT.XMLParser;
-using USB_PDModuleC2.C2.Helpers;
 
 namespace USB_PDModule
 {

@@ -7,13 +7,10 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using TestCaseHelper;
-using BeltaRex.C2Gen2;
 using static BeltaRex.C2Gen2.Handlers.SrcCapHandler;
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel;
 using System.Collections.Concurrent;
-using USB_PDModule.Reports.Gen2;
-using MigraDoc.DocumentObjectModel.Shapes.Charts;
-using USB_PDModule.Common;
+using MigraDocCore.DocumentObjectModel.Shapes.Charts;
 using System.Drawing.Text;
 
 namespace USB_PDModule

@@ -8,7 +8,6 @@ using TestCaseHelper;
 using SelvaDex;
 using AppFrameWork;
 using System.Reflection;
-using Flir.Atlas.Live.Effect;
 using BeltaRex;
 using System.Windows.Forms;
 using System.Net.NetworkInformation;

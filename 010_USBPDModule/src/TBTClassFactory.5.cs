@@ -1,8 +1,5 @@
-using PDClasses;
-using PDClasses.Controller;
 using AppFrameWork;
 using TestCaseHelper;
-using BeltaRexC2;
 using SelvaDex;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using AppFrameWork;
 using NorveVo;
 using BeltaRex;
-using PdLibraryBase.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

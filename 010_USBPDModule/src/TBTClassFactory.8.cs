@@ -15,13 +15,8 @@ using Flir.Atlas.Image;
 using Timer = System.Windows.Forms.Timer;
 
 using System.Net.Sockets;
-using BeltaRex.C2Gen2;
 using Brivatra.Report.SignLib;
 using Microsoft.AspNetCore.Http.Features;
-using USB_PDModule.ReportGeneration;
-using USB_PDModule.Test.TBT;
-using USB_PD.Helpers.CommandHelpers;
-using USB_PD.Helpers.EMarkerHelpers;
 using CalibLibrary;
 
 namespace USB_PDModule

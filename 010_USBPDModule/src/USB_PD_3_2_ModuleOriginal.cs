@@ -4,15 +4,9 @@ using System.ComponentModel;
 using DPAuxDecoder;
 
 using Flir.Atlas.Image;
-using Flir.Atlas.Live.GigEDetection;
 using Flir.Atlas.Live.Device;
 using Flir.Atlas.Live;
-using Flir.Atlas.Live.Calibration;
-using Flir.Atlas.Live.Image;
 using Flir.Atlas.Live.Discovery;
-using Flir.Atlas.Live.Tools;
-using Flir.Atlas.Live.Connectivity;
-using Flir.Atlas.Live.User;
 using CalibLibrary;
 
 using System.Xml.Schema;
@@ -22,42 +16,28 @@ using System.Windows.Controls;
 
 
 ///////////Remote tester
-using USBTesterController;
-using BeltaRexC2;
 
 using Microsoft.Win32;
 
-using RPi_Dll_CS;
 
-using Brivatra.Sign;
 
 using PelvoTec;
 
-using ELoadController;
-using SCPI;
-using GlobalSettings;
-using UiController;
-using RNS_MicZig;
 
-using BRIVATRAExceptions;
-using BRIVATRAExceptions.Utils;
-using ParserModule;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.SuperGrid;
 
 using Brivatra.Report.SignLib;
-using PdfSharp.Pdf;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf.IO;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.RtfRendering;
-using MigraDoc.DocumentObjectModel;
-using DPModuleHelper;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf.IO;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.RtfRendering;
+using MigraDocCore.DocumentObjectModel;
 using NorveVo;
 using USB_PDModule.BC_1_2_Tests;
 
-using USB_PDModule.USB_3_2_Tests;
 
 namespace USB_PDModule
 {

@@ -17,16 +17,12 @@ using SelvaDex;
 using AppFrameWork;
 using BeltaRex;
 using TestCaseHelper;
-using AppFrameWork.ImageAndReportClass;
 using static AppFrameWork.ExceptionHandlingGeneric;
 using static AppFrameWork.FrameworkHelper;
 using AppFrameWork.WebAppModels.Thunderbolt;
 using USB_PDModule.CBChargerTest;
 using USB_PDModule.IEC_Tests.TestCases;
 using USB_PDModule.BC_1_2_Tests;
-using USB_PDModule.NullDataMsg;
-using USB_PD_ACU_Interface;
-using USB_PD_ACU_Interface.acu_inf;
 using USB_PDModule.USBPD_Rev2;
 using NorveVo;
 

@@ -1,21 +1,10 @@
 using System;
 using System.IO;
-using USBPD_Facade.BaseClass;
 using AppFrameWork;
-using ElleZa.SharedModule;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using SELVODOR.SharedModule.Mounting.Serializers;
-using SELVODOR.SharedModule.Mounting.Utils;
-using SELVODOR.SharedModule.Performance.UISettings.Services;
-using SELVODOR.SharedModule.Performance.Utils;
-using Brivatra.Core.CommonData;
-using Brivatra.Core.HWData;
-using Gx.Extensions;
-using BrivatraHwSettings;
 
-using Gx.Core;
 using TestCaseHelper;
 
 namespace USB_PDModule

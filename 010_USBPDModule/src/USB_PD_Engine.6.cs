@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Diagnostics;
-using BeltaRexC2;
-using BRIVATRA.USBPDModule;
 using AppFrameWork;
 using System.Management;
 using SelvaDex;
 using Brivatra.Report.SignLib;
-using USB_PDModule.BRIVATRAGeneric;
 using TestCaseHelper;
 using System.Runtime.CompilerServices;
 using NorveVo;
@@ -17,7 +14,6 @@ using System.Dynamic;
 using System.Drawing.Printing;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Http;
-using BRIVATRADataSetGen;
 using System.Data.SqlTypes;
 
 
@@ -25,8 +21,6 @@ namespace USB_PDModule
 {
     public partial class USB_PD_Engine
     {
-        public PD_TesterCommCfg objtesterComm;//PD controller communication object Port:0
-        public TestConfigurationDetailsUserInput TestCfg;
 
         public int UpdateStaticVariable_Port_Details()                                                                              
         {

@@ -14,24 +14,14 @@ using System.Threading;
 using USB_PDModule.USBPD_Rev2;
 using static BeltaRex.PD_DataContainer;
 using static BeltaRex.SerDesDataContainer;
-using BeltaRex.DLL.Qc4Plus;
-using BeltaRex.DLL.QcGen3;
-using BeltaRex.DLL.QcLegacy;
 using static BeltaRex.FiveFunction.PD3Function;
 using CalibLibrary;
-using BeltaRex.DLL.PDM_HAL;
-using BeltaRex.DLL.Thunderbolt;
-using BeltaRex.DLL.EmbeddedDisplayPort;
 using Brivatra.Core.FilesManager;
 using BeltaRex.SysData;
-using BeltaRex.DLL.CableBridge;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
-using BeltaRex.DLL.Buffalo;
-using BeltaRex.DLL.SPT;
 using USB_PDModule;
 using BeltaRex.SysData.C2SysData;
-using BeltaRex.DLL.Custom;
 
 namespace USB_PDModule
 {

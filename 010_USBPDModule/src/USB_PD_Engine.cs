@@ -2,7 +2,6 @@ using AppFrameWork;
 using PelvoTec;
 using NorveVo;
 using SelvaDex;
-using BeltaRexC2;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -11,19 +11,12 @@ using System.Threading.Tasks;
 using AppFrameWork;
 using NorveVo;
 using BeltaRex;
-using BeltaRex.Spi_Handlers;
-using BeltaRex.Gpio_Port_H_Handler;
 using SelvaDex;
 using TestCaseHelper;
 using USB_PDModule;
 using System.Windows;
-using BeltaRex.ADC_Handlers;
 using Brivatra.Core.FilesManager;
-using BrivatraReportLib.Template;
-using USB_PDModule.PD_CalibrationScreen;
 using USB_PDModule.IRDrop;
-using USB_PDModule.FlashMgr;
-using SelvaDex.UsbPDDevice.BrivatraUsbPdControllerBased;
 using System.Windows.Forms;
 
 namespace USB_PDModule

@@ -4,7 +4,6 @@ using BeltaRex;
 using TestCaseHelper;
 using CalibLibrary;
 using System.Security.Cryptography;
-using Brivatra.Report.ReportData;
 
 namespace USB_PDModule
 {
