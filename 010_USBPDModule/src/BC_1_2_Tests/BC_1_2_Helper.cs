@@ -5,7 +5,6 @@ using TestCaseHelper;
 using AppFrameWork;
 using BeltaRex;
 using SelvaDex;
-using Brivatra.ReportLib;
 using CalibLibrary;
 
 namespace USB_PDModule.BC_1_2_Tests

@@ -13,7 +13,7 @@ namespace USB_PDModule.BC_1_2_Tests
     /// Base for BC 1.2 sink tests: records VBUS, CC1, D+ and D- and sends the per-test
     /// configuration to the tester.
     /// </summary>
-    internal abstract class BC_1_2_Tests : TestCaseHelper.TestCase
+    internal abstract class BC_1_2_Tests : TestCase
     {
         #region Variables
         internal List<AppFrameWork.LSADC_Channel> ChannelList;

@@ -1,7 +1,6 @@
 namespace USB_PDModule.BC_1_2_Tests
 {
     using AppFrameWork;
-    using BeltaRexC2;
     using SelvaDex;
     using System;
     using TestCaseHelper;

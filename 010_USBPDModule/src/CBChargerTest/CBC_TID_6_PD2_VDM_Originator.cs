@@ -4,7 +4,6 @@ using SelvaDex;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
-using USB_PDModule.PDTest;
 
 namespace USB_PDModule.CBChargerTest
 {

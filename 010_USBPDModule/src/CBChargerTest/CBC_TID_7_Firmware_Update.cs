@@ -3,7 +3,6 @@ using BeltaRex;
 using SelvaDex;
 using System;
 using TestCaseHelper;
-using USB_PDModule.PDTest;
 
 namespace USB_PDModule.CBChargerTest
 {

@@ -4,8 +4,6 @@ using SelvaDex;
 using System;
 using System.Threading;
 using TestCaseHelper;
-using USB_PDModule.Charger_Testing;
-using USB_PDModule.PDTest;
 
 namespace USB_PDModule.CBChargerTest
 {

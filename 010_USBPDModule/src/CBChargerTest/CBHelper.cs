@@ -13,7 +13,6 @@ using SelvaDex;
 using CalibLibrary;
 
 using TestCaseHelper;
-using USB_PDModuleC2.VIFModelClasses;
 
 namespace USB_PDModule.CBChargerTest
 {

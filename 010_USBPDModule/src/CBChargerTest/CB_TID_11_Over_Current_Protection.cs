@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using static NorveVo.PDMessageParser;
 using static SelvaDex.VIFComplexType;
-using static TestCaseHelper.TestCaseList.TestsList;
 
 namespace USB_PDModule.CBChargerTest
 {

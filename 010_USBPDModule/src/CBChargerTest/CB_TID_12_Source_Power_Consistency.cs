@@ -3,7 +3,6 @@ using NorveVo;
 using SelvaDex;
 using System;
 using System.Windows.Forms;
-using static TestCaseHelper.TestCaseList.TestsList;
 
 namespace USB_PDModule.CBChargerTest
 {

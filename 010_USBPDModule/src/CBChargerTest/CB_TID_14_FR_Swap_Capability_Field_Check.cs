@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using static NorveVo.PDMessageParser;
 using static SelvaDex.VIFComplexType;
-using static TestCaseHelper.TestCaseList.TestsList;
 
 namespace USB_PDModule.CBChargerTest
 {

@@ -1,14 +1,12 @@
 using Flir.Atlas.Image;
 using Drawing = System.Drawing;
 using USB_PDModule.IRDrop;
-using USB_PDModule.Tools;
 using BeltaRex;
 using SelvaDex;
 using NorveVo;
 using NorveVo.AMS_validation;
 using System.Windows.Forms;
 using System.Windows;
-using USBPD_TesterSharedModule;
 using System.Windows.Controls;
 using Flir.Atlas.Live;
 using Flir.Atlas.Image.Palettes;

@@ -10,7 +10,6 @@ namespace USB_PDModule.FunctionalTestCases
 
     using BeltaRex;
 
-    using USB_PDModule.AFE;
 
     using SelvaDex;
 

@@ -1,8 +1,5 @@
 using AppFrameWork;
-using ExtractCapture;
-using Brivatra.Calibration.Runtime;
 using SelvaDex;
-using GRLSSUSBModule;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -4,13 +4,10 @@ using SelvaDex;
 using TestCaseHelper;
 using NorveVo;
 using AppFrameWork;
-using AppFrameWork.WebAppModels.Thunderbolt;
 using NorveVo.AMS_validation;
 using System.Windows.Forms;
 using System.Windows;
 using MessageBox = System.Windows.Forms.MessageBox;
-using DPAuxDecoder.Src;
-using USB_PDModule.FrontPanelRelays;
 
 namespace USB_PDModule.FunctionalTestCases
 {

@@ -4,7 +4,6 @@ using SelvaDex;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using AppFrameWork;
-using AppFrameWork.WebAppModels.Thunderbolt;
 using TestCaseHelper;
 using static AppFrameWork.FWAppObj;
 

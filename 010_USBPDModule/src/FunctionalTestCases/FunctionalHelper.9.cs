@@ -1,13 +1,11 @@
 using AppFrameWork;
 using SelvaDex;
 using NorveVo.AMS_validation;
-using NorveVo.AMS_validation.SourceSideValidation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using TestCaseHelper;
-using USBPD;
 using static TestCaseHelper.TestCaseHelperOBJ;
 
 namespace USB_PDModule.FunctionalTestCases

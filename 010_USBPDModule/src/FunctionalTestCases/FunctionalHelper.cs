@@ -14,7 +14,6 @@ using NorveVo;
 using TestCaseHelper;
 using AppFrameWork;
 using System.Management;
-using USB_PDModule.PD_Stack_Tester_Class;
 
 namespace USB_PDModule.FunctionalTestCases
 {

@@ -5,18 +5,12 @@ using System.Windows.Forms;
 using AppFrameWork;
 using NorveVo;
 using BeltaRex;
-using AppFrameWork.PdWebUI;
-using AppFrameWork.PdWebUI.Shared;
 using Newtonsoft.Json;
 using TestCaseHelper;
 using SelvaDex;
 using System.IO;
-using AppFrameWork.WebAppModels.Thunderbolt;
-using AppFrameWork.WebAppModels.ConfigSel;
-using USB_PDModule.BrivatraCommonSettings;
 using AppFrameWork.WebAppModels;
 using static USB_PDModule.FunctionalTestCases.FunctionalTestFactory;
-using USB_PDModule.ReportHandler;
 
 namespace USB_PDModule.FunctionalTestCases
 {

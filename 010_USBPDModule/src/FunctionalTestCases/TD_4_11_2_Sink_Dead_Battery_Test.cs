@@ -7,7 +7,6 @@ using AppFrameWork;
 using SelvaDex;
 using System.Windows.Forms;
 
-using Validation_Spec_Limits;
 
 namespace USB_PDModule.FunctionalTestCases
 {

@@ -5,7 +5,6 @@ using SelvaDex;
 using System.Windows.Forms;
 using TestCaseHelper;
 using AppFrameWork;
-using NorveVo.Controller;
 
 namespace USB_PDModule.FunctionalTestCases
 {

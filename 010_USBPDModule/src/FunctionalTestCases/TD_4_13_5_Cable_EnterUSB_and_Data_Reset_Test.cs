@@ -2,15 +2,12 @@ using AppFrameWork;
 using DevComponents.DotNetBar.SuperGrid;
 using NorveVo;
 using SelvaDex;
-using RTF_CS_Tests;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using USB_PDModule.MessagesWindow;
 using static AppFrameWork.PeripheralFunctions;
 using static SelvaDex.PluginCommon;
-using static USB_PDModule.InteractiveMSGs;
 
 namespace USB_PDModule.FunctionalTestCases
 {

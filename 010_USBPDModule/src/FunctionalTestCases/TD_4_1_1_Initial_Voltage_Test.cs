@@ -4,8 +4,6 @@ using AppFrameWork;
 using SelvaDex;
 using TestCaseHelper;
 using BeltaRex;
-using BeltaRexC2;
-using NorveVo.Type_C_2_0.PdParser;
 
 namespace USB_PDModule.FunctionalTestCases
 {

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using TestCaseHelper;
-using USB_PDModule.StreamerPackage;
 
 
 namespace USB_PDModule.FunctionalTestCases

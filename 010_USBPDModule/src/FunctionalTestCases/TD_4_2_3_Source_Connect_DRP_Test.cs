@@ -1,11 +1,9 @@
 using AppFrameWork;
 using SelvaDex;
-using BeltaRexC2;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using static BeltaRexC2.EC3_Setup_Class;
 
 namespace USB_PDModule.FunctionalTestCases
 {

@@ -5,12 +5,9 @@ using System.Linq;
 using System.Management;
 using System.Reflection;
 using System.Windows.Forms;
-using USB_PDModule.FunctionalTestCases.FunctionalValidators;
 using FtEnum = System.Enum;
 using SelvaDex;
 using TestCaseHelper;
-using USB_PDModule.Tests;
-using USB_PDModule.TestCase.FunctionalTestCases;
 
 namespace USB_PDModule.FunctionalTestCases
 {

@@ -2,7 +2,6 @@ namespace USB_PDModule.FunctionalTestCases
 {
     using System;
     using System.Collections.Generic;
-    using USB_PD_Module;
     using SelvaDex;
     using TestCaseHelper;
     using AppFrameWork;

@@ -1,5 +1,4 @@
 using AppFrameWork;
-using BeltaRexC2;
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;

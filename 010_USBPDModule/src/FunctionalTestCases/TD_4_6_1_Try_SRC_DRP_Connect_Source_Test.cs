@@ -4,14 +4,9 @@ using System.Linq;
 using SelvaDex;
 using TestCaseHelper;
 using System.Windows.Forms;
-using FBTekUSBPD;
-using DataCollection;
 using AppFrameWork;
 using System.Collections.Generic;
 using DevComponents.DotNetBar;
-using Brivatra.Report.Reports;
-using BrivatraReportLib;
-using Brivatra.Report.FWReports.GUI;
 
 namespace USB_PDModule.FunctionalTestCases
 {

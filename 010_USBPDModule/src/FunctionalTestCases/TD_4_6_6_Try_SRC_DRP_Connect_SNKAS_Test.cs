@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using TestCaseHelper;
-using USB_PDModule.CommonConfig;
 using static SelvaDex.GSBIData;
 using static TestCaseHelper.FunctionalHelper;
 

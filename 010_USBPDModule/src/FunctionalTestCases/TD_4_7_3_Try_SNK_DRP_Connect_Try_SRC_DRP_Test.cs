@@ -6,12 +6,6 @@ using SelvaDex;
 using TestCaseHelper;
 using USB_PDModule;
 using BeltaRex;
-using Brivatra.Report.Module.CCGenericReport;
-using Brivatra.Report.Module.GRLPDReport;
-using PD_Controller_BRIVATRALib_C2;
-using PortA_Connector_Enums;
-using PortB_Connector_Enums;
-using USB_PDModuleC2.Model;
 
 namespace USB_PDModule.FunctionalTestCases
 {

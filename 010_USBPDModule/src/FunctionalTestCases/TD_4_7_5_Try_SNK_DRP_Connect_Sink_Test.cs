@@ -1,23 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using GUICommonPD;
 using AppFrameWork;
 using Flir.Atlas.Live;
 using Flir.Atlas.Image;
 using TestCaseHelper;
-using GlobalSerialPortClass;
-using BRIVATRAWin_X64_M2_LSADC;
 using System.Drawing.Imaging;
 using DevComponents.DotNetBar;
-using BRIVATRA_MTK;
 using System.Management;
-using BRIVATRA_SCBridgeAPI;
 using USB_PDModule;
 using USB_PDModule.FunctionalTestCases;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml.Serialization;
-using winInspector;
 using SelvaDex;
 
 namespace USB_PDModule.FunctionalTestCases

@@ -7,8 +7,6 @@ using MigraDoc.DocumentObjectModel.Tables;
 using AppFrameWork;
 using SelvaDex;
 using TestCaseHelper;
-using BeltaRexC2;
-using VIFModuleNamespace_USB_PD_PowerShield_C2;
 using VIFModuleNamespace_USB_PD_C2;
 using static VIFModuleNamespace_USB_PD_C2.VIFModuleNamespace_USB_PD;
 

@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using SelvaDex;
 using TestCaseHelper;
 using System.Windows.Forms;
-using FBTekUSBPD;
-using DataCollection;
 using AppFrameWork;
 using System.Collections.Generic;
 using System.Windows.Documents;
 using System.Windows.Documents;
-using Brivatra.Report.Reports;
-using BrivatraReportLib;
-using Brivatra.Report.FWReports.GUI;
 
 namespace USB_PDModule.FunctionalTestCases
 {

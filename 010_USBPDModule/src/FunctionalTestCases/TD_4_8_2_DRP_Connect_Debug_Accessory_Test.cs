@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using TestCaseHelper;
 using AppFrameWork;
 using System.Windows.Forms;
-using BeltaRexC2;
 using SelvaDex;
 using USB_PDModule;
 using USB_PDModule.FunctionalTestCases;

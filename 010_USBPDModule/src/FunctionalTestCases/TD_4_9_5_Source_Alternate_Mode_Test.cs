@@ -5,7 +5,6 @@ using AppFrameWork;
 using System.Windows.Forms;
 using SelvaDex;
 using TestCaseHelper;
-using BeltaRexC2;
 
 namespace USB_PDModule.FunctionalTestCases
 {

@@ -1,9 +1,7 @@
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
-using FbeUsb_AppServices;
 using NorveVo;
 using BeltaRex;
-using USB_PDModule.Tools;
 
 namespace USB_PDModule.IRDrop
 {

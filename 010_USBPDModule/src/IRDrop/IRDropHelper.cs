@@ -1,6 +1,5 @@
 using AppFrameWork;
 using BeltaRex;
-using BeltaRex.C2Gen2;
 using SelvaDex;
 using System;
 using System.Collections.Generic;

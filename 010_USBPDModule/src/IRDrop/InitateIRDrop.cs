@@ -2,7 +2,6 @@ using AppFrameWork;
 using BeltaRex;
 using BeltaRex.SysData;
 using SelvaDex;
-using USB_PDModule.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -3,10 +3,6 @@ using System;
 
 using AppFrameWork;
 using SelvaDex;
-using SelvaDex.Entity;
-using PelvoTec.Entity;
-using PelvoTec.Controller;
-using BRIVATRACommonHelper;
 
 using WinForms = System.Windows.Forms;
 

@@ -9,9 +9,6 @@ using TestCaseHelper;
 using static AppFrameWork.FwMsg;
 using static AppFrameWork.ModuleHelper;
 using static USB_PDModule.MFiTestHelper;
-using static USB_PDModule.TestFactoryHelper;
-using static USB_PDModule.ucHelpInfo;
-using static USB_PDModule.ucHelpInfo.HelpTypes;
 
 namespace USB_PDModule.MFiTestCases
 {

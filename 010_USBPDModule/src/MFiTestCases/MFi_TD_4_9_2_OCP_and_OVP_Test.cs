@@ -8,9 +8,6 @@ using System.Windows.Forms;
 using TestCaseHelper;
 using static AppFrameWork.ModuleHelper;
 using static USB_PDModule.MFiTestHelper;
-using static USB_PDModule.TestFactoryHelper;
-using static USB_PDModule.ucHelpInfo;
-using static USB_PDModule.ucHelpInfo.HelpTypes;
 
 namespace USB_PDModule.MFiTestCases
 {

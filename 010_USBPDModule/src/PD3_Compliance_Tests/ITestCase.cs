@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
-using USBPD_TesterSharedModule;
 
 
 namespace USB_PDModule.PD3_Compliance_Tests

@@ -2,7 +2,6 @@ using AppFrameWork;
 using CalibLibrary;
 using SelvaDex;
 using BeltaRex;
-using Brivatra.Core.FilesManager.ReportsManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using AppCommManger;
 using System;
 using System.Collections.Generic;
 using BeltaRex;

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using AppFrameWork;
-using USB_PDModule.BrivatraUsbPdController;
-using BRIVATRAUsbPdControllerC2;
 using SelvaDex;
 using TestCaseHelper;
-using USB_PDModuleC2;
 using Newtonsoft.Json;
 using NorveVo;
-using ModuleCommandsAndConfigurations;
 
 
 namespace USB_PDModule.QC3Plus

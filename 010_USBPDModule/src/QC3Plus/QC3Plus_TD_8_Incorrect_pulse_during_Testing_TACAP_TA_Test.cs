@@ -7,8 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using AppFrameWork;
 using TestCaseHelper;
-using BeltaRexC2;
-using USB_PDModule.USB_PD3._1;
 using CalibLibrary;
 using System.IO;
 using System.Windows.Threading;

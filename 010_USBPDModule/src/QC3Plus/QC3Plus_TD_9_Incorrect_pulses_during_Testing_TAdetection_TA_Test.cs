@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using BRIVATRACommonHelper;
 using AppFrameWork;
-using PelvoTec.Entity;
 using TestCaseHelper;
 using SelvaDex;
-using SelvaDex.Entity;
 
 namespace USB_PDModule.QC3Plus
 {

@@ -2,12 +2,10 @@ using System;
 using AppFrameWork;
 using TestCaseHelper;
 using USB_PDModule;
-using CalibrationLib.Calibration;
 using BeltaRex;
 
 using System.Collections.Generic;
 using SelvaDex;
-using USB_PDModule.ViewForms;
 
 
 

@@ -4,8 +4,7 @@ using BeltaRex;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using USB_PDModule.RT_DataAcquisition;
-using static TestCaseHelper;
+using TestCaseHelper;
 
 namespace USB_PDModule.QCTestCases
 {

@@ -4,7 +4,6 @@ using TestCaseHelper;
 using SelvaDex;
 using AppFrameWork;
 using NorveVo;
-using GlobalConstants;
 using System.Windows.Forms;
 using BeltaRex;
 

@@ -5,7 +5,6 @@ using TestCaseHelper;
 using BeltaRex;
 using AppFrameWork;
 using SelvaDex;
-using PdStack;
 
 namespace USB_PDModule.QCTestCases
 {

@@ -1,7 +1,6 @@
 using AppFrameWork;
 using BeltaRex;
 using SelvaDex;
-using ManageTesterStatus;
 using System;
 using System.Collections.Generic;
 using System.Linq;

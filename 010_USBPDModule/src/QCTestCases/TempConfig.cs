@@ -55,7 +55,7 @@ namespace USB_PDModule.QCTestCases
         /// <summary>
         /// This overload sets EloadOnIndex and leaves both sequence lists null.
         /// </summary>
-        public VoltageAndCurrentConfig(int pdoIndex, double requestedVoltage, double requestedCurrent, int eloadOnIndex)
+        public VoltageAndCurrentConfig(int pdoIndex, double requestedVoltage, double requestedCurrent, int eloadOnIndex = 0)
         {
             this.PDOIndex = pdoIndex;
             this.RequestedVoltage = requestedVoltage;

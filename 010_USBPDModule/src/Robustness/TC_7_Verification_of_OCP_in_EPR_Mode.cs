@@ -1,5 +1,4 @@
 using System;
-using AMS_Helper_Lib;
 using System.Linq;
 using AppFrameWork;
 using DPAuxDecoder;
@@ -8,9 +7,7 @@ using NorveVo;
 using NorveVo.AMS_validation;
 using USB_PDModule.USBPD_Rev2;
 using static TestCaseHelper.TestCaseReportPreference;
-using static DPAuxDecoder.GlobalConstants.GlobalConstantsLib;
 using static USB_PDModule.USBPD_Rev2.PDValidationHelper;
-using USB_PDModule.TestCaseReport;
 
 namespace USB_PDModule.Robustness
 {

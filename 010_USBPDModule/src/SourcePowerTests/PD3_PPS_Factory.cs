@@ -10,7 +10,6 @@ using SelvaDex;
 using TestCaseHelper;
 using USB_PDModule.QCTestCases;
 using AppFrameWork;
-using USB_PDModule.QCTestCases.EMarkerCable;
 //============
 #endregion
 

@@ -7,9 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using TestCaseHelper;
-using USB_PDModule.PD3_PPS_VerifyContracts;
-using USB_PDModuleC2;
-using VifComponentModel;
 
 namespace USB_PDModule.SourcePowerTests
 {

@@ -1,5 +1,4 @@
 using AppFrameWork;
-using BeltaRexC2;
 using System.Collections.Generic;
 using static TestCaseHelper.ComplianceTestEntries;
 

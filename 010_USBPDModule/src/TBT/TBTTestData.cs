@@ -1,11 +1,9 @@
 using System.Windows.Forms;
 using AppFrameWork;
 using Brivatra.Core.FilesManager;
-using BeltaRexC2;
 using System.Windows;
 using TestCaseHelper;
 using SelvaDex;
-using PASSIVE_CABLE_EPR;
 
 namespace USB_PDModule.TBT
 {

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
-using CalibLibrary.Models;
 using TestCaseHelper;
 using SelvaDex;
 using AppFrameWork;
 using Flir.Atlas.Live;
 using Flir.Atlas.Image;
-using USB_PDModuleC2;
-using NorveVo_Combined;
 using NorveVo.AMS_validation;
 namespace USB_PDModule.USBPD_Rev2
 {

@@ -7,9 +7,7 @@ using System.Windows.Forms;
 using TestCaseHelper;
 using System.Linq;
 using System.Windows.Documents;
-using SelvaDex.VIF.NewModel;
 using NorveVo.AMS_validation;
-using ModuleHelper;
 
 namespace USB_PDModule.USBPD_Rev2
 {

@@ -2,17 +2,12 @@ using AppFrameWork;
 using PelvoTec;
 using SelvaDex;
 using NorveVo.AMS_validation;
-using BRIVATRAPowerDevModule;
-using CCTestValidationControl;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ModuleHelper;
 using TestCaseHelper;
 using System.Windows.Forms;
 using System.Diagnostics;
-using static USB_PDModule.USBPD_Rev2.PDR3HardResetRx;
-using static USB_PDModule.USBPD_Rev2.PDTestForm_Rev2;
 using BeltaRex;
 
 namespace USB_PDModule.USBPD_Rev2

@@ -6,10 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using TestCaseHelper;
-using USB_PDModule.AppFrameWork;
 using USB_PDModule.DisplayPortTests;
-using USB_PDModule.VIFIntegration;
-using USB_PDModule.VIFIntegration.VIFPDControllerModel.RuleDefinitions;
 
 namespace USB_PDModule.USBPD_Rev2
 {

@@ -7,16 +7,11 @@ using Newtonsoft.Json;
 using SelvaDex;
 using TestCaseHelper;
 using BeltaRex;
-using CalibHelper;
 using FWConfiguration = AppFrameWork.FWConfiguration;
-using SelvaDex.DataModel;
-using SelvaDex.DataModel.PowerSmartModel;
 using CalibLibrary;
 using AppFrameWork;
-using GetObjectModuleHelper;
 using MigraDoc.DocumentObjectModel;
 using System.Runtime.CompilerServices;
-using GetHTMLModuleHelper;
 
 namespace USB_PDModule.USBPD_Rev2
 {

@@ -9,8 +9,6 @@ namespace USB_PDModule.USBPD_Rev2
     using TestCaseHelper;
     using NorveVo;
     using AppFrameWork;
-    using NorveVo.VDMs;
-    using USB_PDModule.Common_Total_Reports;
 
     /// <summary>
     /// PDValidationHelper

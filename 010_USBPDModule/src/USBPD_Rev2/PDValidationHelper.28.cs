@@ -4,7 +4,6 @@ using AppFrameWork;
 using NorveVo.AMS_validation;
 using SelvaDex;
 using BeltaRex;
-using BeltaRex.Excel;
 
 
 

@@ -28,11 +28,9 @@ using System.IO.Compression;
 using TestCaseHelper;
 using MigraDoc.DocumentObjectModel;
 using CalibLibrary;
-using BiosLauncher;
 using MigraDoc.DocumentObjectModel;
 using Newtonsoft.Json;
 using USB_PDModule.DisplayPortTests;
-using static USB_PDModule.SBU_MSB;
 
 
 namespace USB_PDModule.USBPD_Rev2

@@ -9,10 +9,8 @@ using TestCaseHelper;
 using BeltaRex;
 using static BeltaRex.PDCommandDetail;
 using SelvaDex;
-using static NorveVo.AMS_validation;
+using NorveVo.AMS_validation;
 using static TestCaseHelper.TestCaseDetails;
-using NorveVo.AMSDefEnums;
-using USB_PDModule.USBPD_Rev2.UUTConfiguration;
 
 namespace USB_PDModule.USBPD_Rev2
 {

@@ -5,13 +5,9 @@ using SelvaDex;
 using AppFrameWork;
 using TestCaseHelper;
 using System.Windows.Forms;
-using SelvaDexRev1;
-using SelvaDexRev1.SelvaDexRev2;
 using BeltaRex;
 using NorveVo.AMS_validation;
-using DataSetHW;
 using NorveVo;
-using USB_PDModule.USB_Module;
 namespace USB_PDModule.USBPD_Rev2
 {
     public partial class PDValidationHelper

@@ -7,9 +7,6 @@ using SelvaDex;
 using AppFrameWork;
 using TestCaseHelper;
 using System.Windows.Forms;
-using NorveVo.EPR_Messages;
-using NorveVo.Sink_Capabilities_Decoder;
-using SelvaDex.VDMCommands;
 
 namespace USB_PDModule.USBPD_Rev2
 {
@@ -165,7 +162,7 @@ namespace USB_PDModule.USBPD_Rev2
             }
             catch (Exception e)
             {
-                this.LogExceptionIntoDebugLogger(e);
+                LogExceptionIntoDebugLogger(e);
             }
             return snkCond;
         }

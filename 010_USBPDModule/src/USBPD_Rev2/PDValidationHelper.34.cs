@@ -6,19 +6,11 @@ using SelvaDex;
 
 using AppFrameWork;
 using System.Reflection;
-using USB_PDModule.CommonFuncHelpers;
-using srTempHelper;
 using NorveVo.AMS_validation;
-using SelvaDex.HW_Settings;
-using BeltaRexC2;
 using TestCaseHelper;
 using static SelvaDex.UsbPDHelper;
-using static USB_PDModule.CommonFuncHelpers.SensorHelper;
-using static USB_PDModule.CommonFuncHelpers.SensorHelper.SensorDataStatus;
-using static SelvaDex.HW_Settings._C2.UsbC_Helper;
 using static TestCaseHelper.PDHelper;
 using DPAuxDecoder;
-using static DPAuxDecoder.MsgEGPuDecoder.EDIDFormat;
 using static DPAuxDecoder.Packet;
 using Flir.Atlas.Image.Palettes;
 

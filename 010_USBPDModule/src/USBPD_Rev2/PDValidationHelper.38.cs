@@ -6,7 +6,6 @@ using TestCaseHelper;
 using AppFrameWork;
 using static AppFrameWork.AppFwkAPIs;
 using Newtonsoft.Json;
-using BrivatraReportHandler;
 using System.Security.Policy;
 
 namespace USB_PDModule.USBPD_Rev2

@@ -1,21 +1,14 @@
-using PDValidation;
-using PktProcessor;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using AppFrameWork;
 using SelvaDex;
-using GlobalFunctions;
 using NorveVo.AMS_validation;
 using NorveVo;
 using System.Windows;
 using TestCaseHelper;
-using PacketDecoder;
-using static USB_PDModule.USBPD_Rev2.MsgCaptureHelper;
-using USB_PDModule.PDSpecification;
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
-using PacketDecoder.ResponsePackets;
 
 namespace USB_PDModule.USBPD_Rev2
 {

@@ -1,9 +1,8 @@
 using AppFrameWork;
-using CalibLibrary.CABLIB_ptrkey;
 using DPAuxDecoder;
 using NorveVo;
 using NorveVo.AMS_validation;
-using BeltaRex_C2;
+using TestCaseHelper;
 using SelvaDex;
 using System;
 using System.Collections.Generic;

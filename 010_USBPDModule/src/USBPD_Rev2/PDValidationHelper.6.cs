@@ -6,17 +6,10 @@ using System;
 using System.Collections.Generic;
 using TestCaseHelper;
 using System.Windows.Forms;
-using ControllerCommands.DCP_Commands_Impl;
-using USB_PDModule.SVVanPDTests;
-using NorveVo.CustomTraceLogger;
 using System.Linq.Expressions;
-using Brivatra.Hemi.Firmware.Impl.Common.BusManagers;
-using Brivatra.Hemi.Firmware.Impl.Logger;
-using Brivatra.Hemi.Model.Commands.PdController.MessageData;
 using USB_PDModule.DisplayPortTests;
 using USB_PDModule.USBPD_Rev2;
 using System.Data;
-using NorveVo.AMS_validation.Message_Conversion;
 
 
 namespace USB_PDModule.USBPD_Rev2

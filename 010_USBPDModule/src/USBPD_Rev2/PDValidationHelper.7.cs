@@ -11,7 +11,6 @@ using System.Reflection;
 using NorveVo;
 using SelvaDex;
 using static TestCaseHelper.PDTestResult;
-using USB_PDModule.Utility;
 using AtomicMessageSequence = NorveVo.AMS_validation.AtomicMessageSequence;
 using AMSName = NorveVo.AMS_validation.AMSName;
 

@@ -9,8 +9,6 @@ using System.Linq;
 using System.Threading;
 using static SelvaDex.DPValidationHelper;
 using AppFrameWork;
-using static USB_PDModule.DisplayPortTests.USBDPAltModeValidation;
-using SelvaDex.Utilities;
 using System.Diagnostics;
 
 namespace USB_PDModule.USBPD_Rev2

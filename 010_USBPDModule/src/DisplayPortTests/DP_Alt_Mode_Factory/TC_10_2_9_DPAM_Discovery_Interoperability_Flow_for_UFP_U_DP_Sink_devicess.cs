@@ -8,7 +8,6 @@ using USB_PDModule.USBPD_Rev2;
 using NorveVo.AMS_validation;
 using USB_PDModule.DisplayPortTests;
 using SelvaDex;
-using BeltaRexC2;
 using AppFrameWork;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory

@@ -4,10 +4,8 @@ using AppFrameWork;
 using NorveVo.AMS_validation;
 using SelvaDex;
 using Newtonsoft.Json;
-using USB_PDModule.USBPD_Rev2.JSONModule;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
-using USBPDControllerLibC2;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 {

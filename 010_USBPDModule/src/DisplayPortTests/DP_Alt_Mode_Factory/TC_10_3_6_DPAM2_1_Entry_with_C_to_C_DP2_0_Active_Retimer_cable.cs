@@ -4,8 +4,6 @@ using AppFrameWork;
 using USB_PDModule.USBPD_Rev2;
 using NorveVo.AMS_validation;
 using SelvaDex;
-using BeltaRexC2;
-using USB_PDModule.Common;
 using TestCaseHelper;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory

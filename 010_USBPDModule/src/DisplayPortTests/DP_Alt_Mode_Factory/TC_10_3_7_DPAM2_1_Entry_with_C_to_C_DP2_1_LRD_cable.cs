@@ -6,7 +6,7 @@ using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
 using SelvaDex;
 using System.Windows.Forms;
-using static NorveVo.AMS_validation;
+using NorveVo.AMS_validation;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 {

@@ -1,14 +1,9 @@
 using AppFrameWork;
-using AppFrameWork.FileProcessing;
-using AppFrameWork.RecordManagement;
-using FormWrk;
 using PelvoTec;
 using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;
-using BeltaRexC2;
 using Brivatra.Core.FilesManager;
-using Brivatra.Core.RecordManagement;
 using Microsoft.AspNetCore.Http.Features;
 using Newtonsoft.Json;
 using System;

@@ -1,13 +1,8 @@
 using AppFrameWork;
-using AppFrameWork.FileProcessing;
-using AppFrameWork.RecordManagement;
-using FormWrk;
 using PelvoTec;
 using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;
-using BeltaRexC2;
-using Brivatra.Core.RecordManagement;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

@@ -8,8 +8,6 @@ using USB_PDModule.USBPD_Rev2;
 using BeltaRex;
 
 using AppFrameWork;
-using AppFrameWork.Live;
-using AppFrameWork.OfflineAlyzer;
 using TestCaseHelper;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory

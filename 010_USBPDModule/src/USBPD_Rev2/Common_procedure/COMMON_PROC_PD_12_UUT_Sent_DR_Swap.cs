@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using USB_PDModule.Common_Cases;
-using USB_PDModule.USBPD_Rev2.ConfigProvider;
 using AppFrameWork;
 using NorveVo;
 using NorveVo.AMS_validation;

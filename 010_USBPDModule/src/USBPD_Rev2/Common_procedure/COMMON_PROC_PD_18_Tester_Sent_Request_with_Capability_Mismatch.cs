@@ -1,18 +1,12 @@
-using AMS;
-using AMS.AMS_validation;
 using AppFrameWork;
 using SelvaDex;
 using NorveVo;
 using NorveVo.AMS_validation;
-using ProtocolDecoder;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using USB_PDModule.USBPD_Rev2.BISTTest;
-using USB_PDModule.USBPD_Rev2.BISTTest.AMS.BISTCarrierMode;
 using USB_PDModule.USBPD_Rev2.Power_tests;
-using static NorveVo.UsbPdControllerLibC2.ProtocolElements;
 
 namespace USB_PDModule.USBPD_Rev2.Common_procedure
 {

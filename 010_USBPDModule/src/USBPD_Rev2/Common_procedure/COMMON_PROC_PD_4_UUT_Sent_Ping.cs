@@ -5,7 +5,6 @@ using NorveVo;
 using TestCaseHelper;
 using SelvaDex;
 using USB_PDModule.USBPD_Rev2;
-using USB_PDModule.USBPD_Rev2.AMSValidation;
 
 namespace USB_PDModule.USBPD_Rev2.Common_procedure
 {

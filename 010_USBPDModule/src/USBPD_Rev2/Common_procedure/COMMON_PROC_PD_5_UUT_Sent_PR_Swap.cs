@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using SelvaDex;
-using USB_PDModule.NorveVo.Vendor_Def;
 using TestCaseHelper;
 using AppFrameWork;
-using USB_PDModule.Brivatra.HelpersLib.Logger.WPF;
 using NorveVo.AMS_validation;
 
 namespace USB_PDModule.USBPD_Rev2.Common_procedure

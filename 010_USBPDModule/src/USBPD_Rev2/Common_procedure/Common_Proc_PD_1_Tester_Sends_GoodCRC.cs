@@ -6,9 +6,6 @@ using System.Xml.Serialization;
 using TestCaseHelper;
 using AppFrameWork;
 using USB_PDModule.USBPD_Rev2;
-using AMS.AMS_validation;
-using ProtocolDecoder;
-using AMS;
 using SelvaDex;
 using NorveVo;
 

@@ -6,12 +6,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Timers;
-using USB_PDModule.Common;
 using USB_PDModule.USBPD_Rev2.Common_procedure;
 using SelvaDex;
 using System.Windows.Forms;
-using AppFrameWork.WebAppModels.Thunderbolt;
-using USB_PDModule.USBPD_Rev2.AMSTestCondition;
 using TestCaseHelper;
 
 

@@ -1,7 +1,6 @@
 using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;
-using ModuleHelperCollection;
 using USB_PDModule.USBPD_Rev2.Model;
 
 namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases

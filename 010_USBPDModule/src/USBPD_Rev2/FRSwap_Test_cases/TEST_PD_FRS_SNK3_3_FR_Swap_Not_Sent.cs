@@ -10,9 +10,6 @@ using TestCaseHelper;
 using System.Windows.Documents;
 using Flir.Atlas.Live.Palette;
 using static SelvaDex.DataEnum;
-using Communication_Library;
-using SelvaDex.Vif_GlobalEnum;
-using COS_Common;
 
 namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 {

@@ -10,11 +10,9 @@ using BeltaRex;
 using AppFrameWork;
 using TestCaseHelper;
 
-using DataAnalyzer;
 using USB_PDModule.USBPD_Rev2;
 
 using System.Dynamic;
-using ObjPwrSupply_Vdm;
 
 namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 {

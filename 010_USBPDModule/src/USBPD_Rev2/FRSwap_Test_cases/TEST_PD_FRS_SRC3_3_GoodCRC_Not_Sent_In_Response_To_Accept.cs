@@ -13,6 +13,7 @@ using PDFTyrLib.Parameters;
 using SelvaDex.TestComponents;
 using NorveVo.AMS_validation;
 using NorveVo;
+using TestCaseHelper;
 namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 {
     class TEST_PD_FRS_SRC3_3_GoodCRC_Not_Sent_In_Response_To_Accept : USBPD_2_TestCase

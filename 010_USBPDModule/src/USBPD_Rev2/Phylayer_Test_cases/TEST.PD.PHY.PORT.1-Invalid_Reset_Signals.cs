@@ -3,7 +3,6 @@ using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;
 using BeltaRex;
-using ModuleHelperCollection;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -14,9 +14,7 @@ using Flir.Atlas.Live;
 using Flir.Atlas.Live.GigE;
 using Flir.Atlas.Live.ColorPalette;
 
-using DSInterfaceLib;
 
-using DataCapturedLib;
 using USB_PDModule.USBPD_Rev2;
 namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
 {

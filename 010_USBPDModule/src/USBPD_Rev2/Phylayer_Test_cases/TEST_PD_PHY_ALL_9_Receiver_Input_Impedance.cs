@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using USB_PDModule;
-using USB_PDModule.USBPD_Helper;
 using TestCaseHelper;
 using SelvaDex;
 using AppFrameWork;

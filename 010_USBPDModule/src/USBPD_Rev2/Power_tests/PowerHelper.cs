@@ -4,12 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using static NorveVo.AMS_validation.AMS_CTSDefinition;
-using static USB_PDModule.USBPD_Rev2.Power_tests.Power2AMSValidator;
-using static USB_PDModule.USBPD_Rev2.Power_tests.VIFValidationHelperCTS;
-using static USB_PDModule.USBPD_Rev2.PowerValidationHelper.PowerValidation2x_CTS;
 using NorveVo.AMS_validation;
-using static TestCaseHelper.AllTestCases;
+using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
 using System.Windows.Forms;
 using Flir.Atlas.Live.Device;
@@ -1093,13 +1089,13 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                                     {
                                                                         val = true;
                                                                         //CASE 1.1                                                        
-                                                                        PDOElement invariantPdo = requestMsg.PdoList[0].GetPDOElement(PDOEnum.Request_InvariantPDO);
-                                                                        if (invariantPdo.ParamValue != 1)
+                                                                        PDOElement invariantPdoReq = requestMsg.PdoList[0].GetPDOElement(PDOEnum.Request_InvariantPDO);
+                                                                        if (invariantPdoReq.ParamValue != 1)
                                                                         {
                                                                             objTestCaseSourceCheck.UpdateTestResult(TestResult.DUT_Fail);
-                                                                            objTestCaseSourceCheck.UpdateTestDesc(String.Format("Mismatch in {0} Expected: 1 and obtained: {1}", PDOEnum.Request_InvariantPDO, invariantPdo.ParamValue));
+                                                                            objTestCaseSourceCheck.UpdateTestDesc(String.Format("Mismatch in {0} Expected: 1 and obtained: {1}", PDOEnum.Request_InvariantPDO, invariantPdoReq.ParamValue));
                                                                             objTestCasetPSTransition.UpdateTestResult(TestResult.DUT_Fail);
-                                                                            objTestCasetPSTransition.UpdateTestDesc(String.Format("Mismatch in {0} Expected: 1 and obtained: {1}", PDOEnum.Request_InvariantPDO, invariantPdo.ParamValue));
+                                                                            objTestCasetPSTransition.UpdateTestDesc(String.Format("Mismatch in {0} Expected: 1 and obtained: {1}", PDOEnum.Request_InvariantPDO, invariantPdoReq.ParamValue));
                                                                         }
                                                                         else
                                                                         {

@@ -563,16 +563,16 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                             PDMessage msg2 = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(iIndex10);
                                             if (msg2 != null)
                                             {
-                                                int iIndex = validateAMS.ExpAMS.AmsElement[2].ObtainedPDMsgIndex;
-                                                PDMessage msg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(iIndex);
-                                                if (msg != null)
+                                                int iIndex11 = validateAMS.ExpAMS.AmsElement[2].ObtainedPDMsgIndex;
+                                                PDMessage msg3 = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(iIndex11);
+                                                if (msg3 != null)
                                                 {
                                                     int iRevGoodCRC = 0;
                                                     bool bFheckguid = false;
                                                     // This finds the GoodCRC for the element 2 PS_RDY,
                                                     // so the time to the device's PS_RDY is measured
                                                     // from the end of that GoodCRC.
-                                                    PDMessage gdCRCResponse = AMS_validation.PDStateMachine.VerifyGoodCRCresponse(m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList, MsgType.PSRdy, iIndex, true, out iRevGoodCRC, out bFheckguid);
+                                                    PDMessage gdCRCResponse = AMS_validation.PDStateMachine.VerifyGoodCRCresponse(m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList, MsgType.PSRdy, iIndex11, true, out iRevGoodCRC, out bFheckguid);
                                                     if (gdCRCResponse != null)
                                                     {
                                                         double snkViaTime = msg2.dStartTime - gdCRCResponse.dStopTime;

@@ -1,6 +1,5 @@
 using SelvaDex;
 using NorveVo.AMS_validation;
-using USB_PDModule.TestCase_Args;
 using System;
 using System.Linq;
 using BeltaRex;

@@ -4,7 +4,6 @@ using System.Linq;
 using SelvaDex;
 using NorveVo.AMS_validation;
 using System.Collections.Generic;
-using USB_PDModule.TestCase_Args;
 
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests

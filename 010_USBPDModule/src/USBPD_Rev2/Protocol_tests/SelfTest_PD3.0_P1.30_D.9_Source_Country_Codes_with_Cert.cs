@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using USB_PDModule.USBPD_Rev2;
 
-using USB_PDModule.USBPD_Rev2.WorkFlow;
 
 using AppFrameWork;
 using TestCaseHelper;

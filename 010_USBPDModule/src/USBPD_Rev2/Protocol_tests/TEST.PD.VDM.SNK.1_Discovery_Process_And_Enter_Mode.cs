@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using USBPD_2_Helper;
 using SelvaDex;
 using AppFrameWork;
 using NorveVo.AMS_validation;
 using BeltaRex;
 using TestCaseHelper;
-using USBPDCOMMANDS;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

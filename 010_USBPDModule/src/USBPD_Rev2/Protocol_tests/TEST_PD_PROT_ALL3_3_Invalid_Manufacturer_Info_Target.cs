@@ -4,12 +4,8 @@ using System.Linq;
 using BeltaRex;
 using NorveVo;
 using DevComponents.DotNetBar;
-using NorveVo.PacketStructureDefinitions;
-using NorveVo.PacketStructureDefinitions.Data_Message_AMS_Enums;
-using NorveVo.PacketStructureDefinitions.Data_Message_Structure;
 using SelvaDex;
 using NorveVo.AMS_validation;
-using NorveVo.PacketStructureDefinitions.Header_AMS_Enums;
 using TestCaseHelper;
 
 

@@ -1,11 +1,8 @@
-using AMSBuilder;
 using AppFrameWork;
-using BRIVATRAFunctionLib;
 using NorveVo;
 using NorveVo.AMS_validation;
 using BeltaRex;
 using SelvaDex;
-using MessageScript;
 using System;
 using System.Collections.Generic;
 using System.Linq;

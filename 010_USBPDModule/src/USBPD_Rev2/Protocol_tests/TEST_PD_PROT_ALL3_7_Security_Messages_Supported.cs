@@ -4,20 +4,13 @@ using System.Linq;
 using NorveVo;
 using NorveVo.AMS_validation;
 using TestCaseHelper;
-using BrivatraLib;
 using SelvaDex;
 using AppFrameWork;
 using BeltaRex;
-using DataLogger;
-using GRLHWSignalConfig;
 using System.Windows.Forms;
-using BrivatraUsbUnitConfig;
-using BrivatraMultPortAppver;
 using USB_PDModule;
 using USB_PDModule.USBPD_Rev2;
 using USB_PDModule.USBPD_Rev2.Protocol_tests;
-using USB_PDModule.USBPD_2_0;
-using EhandbookControlsLib;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

@@ -6,7 +6,6 @@ using NorveVo.AMS_validation;
 using SelvaDex;
 using BeltaRex;
 using TestCaseHelper;
-using USB_PDModule.USBPD_Rev2.Protocol_tests.Protocol_Other_Module_Defs;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

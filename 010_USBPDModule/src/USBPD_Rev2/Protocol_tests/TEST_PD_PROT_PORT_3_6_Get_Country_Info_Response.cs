@@ -3,19 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using AppFrameWork;
 using BeltaRex;
-using Brivatra.Core.FilesManager.ConfigFiles;
 using NorveVo;
-using BeltaRex.DataTransaction.CfgWrappers;
-using BeltaRex.CommonSettings;
-using FPGA_32Bitf;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2.Protocol_tests;
 using NorveVo.AMS_validation;
 using static NorveVo.GenericFunctions;
 using SelvaDex;
-using static USB_PDModule.ModuleHelpers;
-using USB_PDModule.USBPD_Rev2.Protocol_tests.Vendor_defined___Informational;
-using MsgInfo = USB_PDModule.MsgInfo;
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
     class TEST_PD_PROT_PORT_3_6_Get_Country_Info_Response : USBPD_2_TestCase

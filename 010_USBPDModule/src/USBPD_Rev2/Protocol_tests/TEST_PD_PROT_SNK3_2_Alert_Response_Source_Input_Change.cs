@@ -5,7 +5,6 @@ using NorveVo.AMS_validation;
 using SelvaDex;
 using BeltaRex;
 using System;
-using USB_PDModule.Common_Classes;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

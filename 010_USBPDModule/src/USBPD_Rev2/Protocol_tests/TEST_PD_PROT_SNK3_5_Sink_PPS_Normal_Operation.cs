@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static NorveVo.AMS_validation.AtomicMessageSequence;
-using static TestCaseHelper;
+using TestCaseHelper;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

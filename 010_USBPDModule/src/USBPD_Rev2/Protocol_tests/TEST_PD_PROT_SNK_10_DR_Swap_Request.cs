@@ -1,17 +1,14 @@
 using System;
-using AMS_Validation;
 using AppFrameWork;
 using SelvaDex;
 using BeltaRex;
 using NorveVo;
 using NorveVo.AMS_validation;
-using MessageStructure;
 using USB_PDModule;
 using USB_PDModule.USBPD_Rev2.Protocol_tests;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using USBTPModule_C2;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

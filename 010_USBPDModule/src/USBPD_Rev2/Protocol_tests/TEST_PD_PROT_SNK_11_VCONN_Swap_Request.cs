@@ -2,7 +2,6 @@ using AppFrameWork;
 using NorveVo.AMS_validation;
 using SelvaDex;
 using BeltaRex;
-using PDMTestEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;

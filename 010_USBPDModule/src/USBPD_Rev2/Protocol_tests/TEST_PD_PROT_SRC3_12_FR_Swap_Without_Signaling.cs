@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using AppFrameWork;
 using SelvaDex;
 using TestCaseHelper;
-using USB_PDModule.USBPD_2_Test_Harness;
 using NorveVo.AMS_validation;
 using BeltaRex;
-using USB_PDModule.Tests.SharedFunctions;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

@@ -3,7 +3,6 @@ using AppFrameWork;
 using CalibLibrary;
 using SelvaDex;
 using NorveVo.AMS_validation;
-using USB_PDModule.USBPD_Rev3;
 using BeltaRex;
 using System.Threading;
 using TestCaseHelper;
@@ -12,7 +11,6 @@ using System.Linq;
 using NorveVo;
 using NotificationEventArgs = NorveVo.NotificationEventArgs;
 using ToleranceLimits = TestCaseHelper.ToleranceLimits;
-using USB_PDModule.USBPD_Rev3.EnhancedPDO;
 using static TestCaseHelper.CommandConfiguration;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests

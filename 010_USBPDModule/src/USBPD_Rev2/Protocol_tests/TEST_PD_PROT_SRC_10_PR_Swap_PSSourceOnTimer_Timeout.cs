@@ -4,7 +4,6 @@ using System.Linq;
 using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;
-using USB_PDModule.USBPD_Rev2.Helper_classes;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

@@ -6,7 +6,6 @@ using NorveVo;
 using NorveVo.AMS_validation;
 using BeltaRex;
 using TestCaseHelper;
-using USB_PDModule.USBPD_Rev2.Protocol_tests.HelperClasses.Helper;
 using AppFrameWork;
 using System.ComponentModel;
 

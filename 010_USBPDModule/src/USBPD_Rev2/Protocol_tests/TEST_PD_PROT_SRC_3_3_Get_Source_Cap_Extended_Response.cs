@@ -5,10 +5,7 @@ using NorveVo;
 using NorveVo.AMS_validation;
 using TestCaseHelper;
 using SelvaDex;
-using PDMSoftwareLibrary;
 using BeltaRex;
-using PDMCalibModule;
-using USBTestCases;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

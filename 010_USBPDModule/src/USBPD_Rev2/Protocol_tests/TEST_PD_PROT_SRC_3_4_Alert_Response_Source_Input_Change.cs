@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using AppFrameWork;
-using BitFields;
 using NorveVo;
 using NorveVo.AMS_validation;
 using TestCaseHelper;
 using SelvaDex;
-using PDMSoftwareLibrary;
 using BeltaRex;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests

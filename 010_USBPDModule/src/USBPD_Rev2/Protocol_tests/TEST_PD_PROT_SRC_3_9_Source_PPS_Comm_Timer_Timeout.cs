@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using AppFrameWork;
 using TestCaseHelper;
 using SelvaDex;
-using USB_PDModule.AppExceptions;
 using NorveVo;
 using NorveVo.AMS_validation;
-using BeltaRex.C2;
 using BeltaRex;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests

@@ -6,7 +6,7 @@ using SelvaDex;
 using System;
 using System.Collections.Generic;
 using USBPD.Rev2;
-using static TestCaseHelper;
+using TestCaseHelper;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

@@ -7,7 +7,6 @@ using NorveVo.AMS_validation;
 using System.Collections.Generic;
 using TestCaseHelper;
 using System.Linq;
-using USB_PDModule.USBPD_Rev2.Protocol_tests.Helper_Classes;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

@@ -7,10 +7,7 @@ using TestCaseHelper;
 using SelvaDex;
 using NorveVo;
 using NorveVo.AMS_validation;
-using MPD_DefinesNamespace;
-using static BrivatraPDHelperClass.PDHelperClass;
 using static BeltaRex.Bistable_CCLinesController;
-using BeltaRex.USB_PD_Packet_Classes;
 using AppFrameWork;
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

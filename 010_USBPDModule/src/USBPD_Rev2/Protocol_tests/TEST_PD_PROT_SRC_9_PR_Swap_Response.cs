@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AppFrameWork;
 using NorveVo.AMS_validation;
-using NorveVo.FW_Messages;
 using BeltaRex;
-using BeltaRex.command_BRIVATRA_USBPD;
 using SelvaDex;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests

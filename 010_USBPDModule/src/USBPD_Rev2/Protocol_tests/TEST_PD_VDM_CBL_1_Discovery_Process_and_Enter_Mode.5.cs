@@ -1,5 +1,4 @@
 using AppFrameWork;
-using BeltaRexC2;
 using SelvaDex;
 using USB_PDModule.Properties;
 using TestCaseHelper;

@@ -10,7 +10,7 @@ using TestCaseHelper;
 #endregion
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
-    class TEST_PD_VDM_CBL_1_Discovery_Process_and_Enter_Mode : USBPD_2_TestCase
+    partial class TEST_PD_VDM_CBL_1_Discovery_Process_and_Enter_Mode : USBPD_2_TestCase
     {
         public override SupportedPDMode m_SupportedPDVersion { get; set; }
         CurrentIterationDetails objCurrentIterationDetail = null;

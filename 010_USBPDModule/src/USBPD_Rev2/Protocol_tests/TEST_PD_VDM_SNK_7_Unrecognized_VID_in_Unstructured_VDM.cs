@@ -14,7 +14,6 @@ using ExtMsgType = SelvaDex.ExtMsgType;
 using TestCaseHelper;
 using AppFrameWork;
 using SelvaDex;
-using BRIVATRASharedExtention;
 using Flir.Atlas.Image;
 using Flir.Atlas.Live;
 using static BeltaRex.DutTypecController;

@@ -1,19 +1,14 @@
-using AMSCalc;
 using AppFrameWork;
 using CalibLibrary;
 using SelvaDex;
 using BeltaRex;
-using BeltaRexC2;
 using NorveVo;
 using NorveVo.AMS_validation;
-using NorveVo.DataObject;
-using PPSPDAppFramework;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Reflection;
-using GetSetFilterConfig;
 using USB_PDModule;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests

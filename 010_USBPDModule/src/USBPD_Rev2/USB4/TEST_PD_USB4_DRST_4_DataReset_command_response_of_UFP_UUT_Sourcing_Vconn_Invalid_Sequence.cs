@@ -1,6 +1,5 @@
 #region USING DIRECTIVES
 using AppFrameWork;
-using Brivatra.Validations;
 
 using SelvaDex;
 

@@ -5,10 +5,7 @@ using System.Linq;
 using SelvaDex;
 
 // USB PD Specific Namespaces
-using USB_PDModule.USBPD;
 using NorveVo.AMS_validation;
-using NorveVo.Interface;
-using NorveVo.UI;
 using AppFrameWork;
 using TestCaseHelper;
 

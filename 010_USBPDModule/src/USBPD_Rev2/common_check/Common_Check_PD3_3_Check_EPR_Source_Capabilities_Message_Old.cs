@@ -11,7 +11,6 @@ using System.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using TestCaseHelper;
-using USB_PDModule.USBPD_Rev2.test;
 
 namespace USB_PDModule.USBPD_Rev2.common_check
 {

@@ -6,9 +6,6 @@ using NorveVo;
 using SelvaDex;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2.common_check;
-using USB_PDModule.USBPD_Rev2.specific_checks;
-using USB_PDModule.USBPD_Rev3.common_check;
-using USB_PDModule.USBPD_Rev3.specific_checks;
 
 namespace USB_PDModule.USBPD_Rev2.common_check
 {

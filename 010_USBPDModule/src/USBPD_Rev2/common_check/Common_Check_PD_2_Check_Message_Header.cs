@@ -1,5 +1,4 @@
 using AppFrameWork;
-using BrivatraPdController;
 using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;

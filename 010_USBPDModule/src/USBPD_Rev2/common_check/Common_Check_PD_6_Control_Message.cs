@@ -3,7 +3,6 @@ using SelvaDex;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
-using USB_PDModule.CommonCheckValidation;
 using static SelvaDex.DataEnum;
 using static SelvaDex.UsbPDHelper;
 

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AppFrameWork;
-using USBPDHelperLib;
 using SelvaDex;
 using TestCaseHelper;
 using NorveVo.AMS_validation;
-using NorveVo.Exception;
-using USBPD_Rev2.model;
 
 namespace USB_PDModule.USBPD_Rev2.common_check
 {

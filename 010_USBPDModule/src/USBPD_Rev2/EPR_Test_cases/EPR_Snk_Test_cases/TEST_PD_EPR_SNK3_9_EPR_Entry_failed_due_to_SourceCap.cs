@@ -1,20 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static USB_PDModule.PDCommonHelper;
 using SelvaDex;
 using BeltaRex;
 using TestCaseHelper;
 using AppFrameWork;
-using PdInteroperUtilitiesForm;
-using static FwInterface.FwCtrl;
-using USB_PDModule.USBPD_Senior_Member_Testing.Test_Cases.All_DPRM_Tests_in_SNK;
 using System.Windows.Forms;
 using NorveVo.AMS_validation;
-using USB_PDModule.PDComValidation;
-using BRIVATRA.Debugging.Logger.CrashLogger;
-using static USB_PDModule.PDComValidation.CCLConstants;
-using BRIVATRA.Adaptors.CommandCoupler.PdCommands.PdCommandXml.XmlPackets;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 {

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AppFrameWork;
-using USB_PDModule.PdLibWrapper;
 using NorveVo.AMS_validation;
 using SelvaDex;
-using GRLDPHelper;
 using TestCaseHelper;
-using GRLUSB_PD_Helper;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 {

@@ -1,6 +1,4 @@
 using AppFrameWork;
-using GRLogger;
-using GRLogger.HTML_Report_Logger.HTML_Log_Structure.TestHeader.TestStepHeader.TestStep.TestCondition;
 using SelvaDex;
 using NorveVo;
 using NorveVo.AMS_validation;
@@ -8,13 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using USBPDLib.Common.CTypeDataModel;
-using USBPDLib.CommonAPI;
-using USBPDLib.Confighelpers.AMA;
-using USBPDLib.PD30AMSStrucutre;
-using USBPDLib.PD30AMSStrucutre.AMA;
 using static SelvaDex.CommonVarRules;
-using static USBPDLib.Common.CTypeDataModel.CTypeSpecAPIs.EPR_APIs;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 {

@@ -4,10 +4,8 @@ using System.Linq;
 using AppFrameWork;
 using SelvaDex;
 using NorveVo;
-using BeltaRexC2;
 using TestCaseHelper;
-using USB_PDModule.USBPD_Rev2.EPR_Test_cases.TestHelper;
-using static NorveVo.AMS_validation;
+using NorveVo.AMS_validation;
 
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases

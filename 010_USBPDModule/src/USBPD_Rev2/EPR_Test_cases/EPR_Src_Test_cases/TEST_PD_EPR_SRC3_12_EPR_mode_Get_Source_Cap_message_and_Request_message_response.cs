@@ -1,20 +1,12 @@
-using AmsElementName;
 using AppFrameWork;
-using AtomicMessageElementName;
-using BrivatraDebugLogger;
 using SelvaDex;
 using NorveVo;
 using NorveVo.AMS_validation;
-using MessageCommonValidator;
-using OtherMsgValidator;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases;
-using USB_PDModule.USBPD2;
-using USB_PDModule.USBPD2.PDTestCases;
-using USB_PDModule.USBPD_Rev2.CommonMethods_USBPD;
 using static USB_PDModule.USBPD2.USBPDConfigHelper;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases

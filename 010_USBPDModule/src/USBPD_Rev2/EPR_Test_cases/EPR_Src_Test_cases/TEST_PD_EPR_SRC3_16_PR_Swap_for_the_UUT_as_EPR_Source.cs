@@ -1,12 +1,9 @@
-using SortedTestCaseDetails;
 using NorveVo;
 using NorveVo.AMS_validation;
 using AppFrameWork;
 using System;
 using System.Collections.Generic;
-using USB_PDModule.BRIVATRA_PD_Verfier;
 using SelvaDex;
-using NorveVo.Constants;
 
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases

@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using USB_PDModule.StreamerLayer.AMS;
 using NorveVo;
 using AppFrameWork;
 using SelvaDex;
-using USB_PDModule.StreamerLayer;
 using NorveVo.AMS_validation;
 using TestCaseHelper;
-using Brivatra.Core.FilesManager.FMUtils;
-using static NorveVo.AMS_validation.AMSPDO;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 {

@@ -12,7 +12,6 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
     using NorveVo;
     using NorveVo.AMS_validation;
     using TestCaseHelper;
-    using UsbPdControllerLibrary;
  
     #endregion
 

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using USB_PDModule.USBPD_Rev2.USB_PD_Source_Presets;
 using NorveVo.AMS_validation;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases

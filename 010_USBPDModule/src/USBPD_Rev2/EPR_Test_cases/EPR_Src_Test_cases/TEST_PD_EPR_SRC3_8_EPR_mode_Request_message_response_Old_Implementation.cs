@@ -4,7 +4,6 @@ using NorveVo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using USB_PDModule.USBPD_Gen_Tests;
 using USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases;
 using TestCaseHelper;
 using NorveVo.AMS_validation;

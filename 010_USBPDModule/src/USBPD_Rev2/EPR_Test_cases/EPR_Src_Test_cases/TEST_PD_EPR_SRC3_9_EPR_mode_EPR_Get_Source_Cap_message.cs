@@ -1,20 +1,12 @@
 using AppFrameWork;
-using CalibLibrary.FLIR.FLIR_Exam;
-using BRIVATRACalibNameSpace;
 using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;
-using BeltaRexC2;
-using Markup;
-using RecentUpdate;
-using RoleTesting;
-using SideKikToolBox;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
 using USB_PDModule;
-using VIFUtils;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 {

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using AppFrameWork;
 using NorveVo;
 using NorveVo.AMS_validation;
-using NorveVo.Testlib;
 using SelvaDex;
 using TestCaseHelper;
-using USB_PDModule.USBPD_Rev2.Cable.Testlib;
 
 namespace USB_PDModule.USBPD_Rev2.USB4.Cable
 {

@@ -1,11 +1,8 @@
-using AMS_LINQ_DataBase;
 using AppFrameWork;
 using CalibLibrary;
 using SelvaDex;
 using NorveVo;
 using NorveVo.AMS_validation;
-using NorveVo.PDMessage;
-using HWModulesDataObj_lib;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -1,10 +1,7 @@
-using AMS_LINQ_DataBase;
 using AppFrameWork;
 using SelvaDex;
 using NorveVo;
 using NorveVo.AMS_validation;
-using NorveVo.PDMessage;
-using HWModulesDataObj_lib;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using NorveVo.Timer;
 using TestCaseHelper;
 using AppFrameWork;
 using Flir.Atlas.Image;
 using SelvaDex;
 using NorveVo.AMS_validation;
-using USB_PDModule.BrivatraUsbControllerLibC2;
 using NorveVo;
 using Flir.Atlas.Live.Device;
 

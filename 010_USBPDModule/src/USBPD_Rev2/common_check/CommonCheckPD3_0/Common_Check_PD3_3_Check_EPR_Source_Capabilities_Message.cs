@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using SelvaDex;
-using USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD2_0;
 using TestCaseHelper;
 using NorveVo;
 using NorveVo.AMS_validation;
