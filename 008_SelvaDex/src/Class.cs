@@ -302,7 +302,7 @@ namespace SelvaDex
         /// </summary>
         public void InitLicense()
         {
-            foreach (int val in Enum.GetValues(typeof(C2_hardwareLicense)))
+            foreach (int val in Enum.GetValues(typeof(C2_hardwareLicense)).Cast<int>().Distinct())
             {
                 C2_hardwareLicense mod = (C2_hardwareLicense)val;
 

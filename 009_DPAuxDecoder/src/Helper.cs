@@ -59,6 +59,11 @@ namespace DPAuxDecoder
         public static string PayLoadExpression = "[^a-zA-Z0-9]";
 
         /// <summary>
+        /// Folder WriteToCSV writes the DP AUX export to.
+        /// </summary>
+        public static string CsvFolder = @"E:\DPAux";
+
+        /// <summary>
         /// Singleton object
         /// </summary>
         private static Helper HelperObj = null;
@@ -111,7 +116,7 @@ namespace DPAuxDecoder
             {
                 auxPackets = auxPackets == null ? new List<DPAuxPacket>() : auxPackets;
                 if (auxPackets.Count == 0) return;
-                string mFilePath = @"E:\DPAux";
+                string mFilePath = CsvFolder;
                 if (!Directory.Exists(mFilePath))
                 {
                     Directory.CreateDirectory(mFilePath);
@@ -120,7 +125,7 @@ namespace DPAuxDecoder
                 {
                     // Colons are replaced because they are not allowed in Windows file names; the
                     // timestamp keeps each export in its own file.
-                    string fileName = mFilePath + "\\DPAux_" + AppFrameWork.Extension.ToFolderPath(DateTime.Now.ToString()).Replace(':', '_') + ".csv";
+                    string fileName = Path.Combine(mFilePath, "DPAux_" + AppFrameWork.Extension.ToFolderPath(DateTime.Now.ToString()).Replace(':', '_') + ".csv");
                     using (StreamWriter sWrieter = new StreamWriter(fileName))
                     {
                         sWrieter.WriteLine("Gl Ind,TS,Msg,ManDec,Addr,DataLen,Nat-Aux AddMap,Sh-Rd,Sh-Wr,Rd,Rd(Sub),Wr,Wr(sub),Add Info");

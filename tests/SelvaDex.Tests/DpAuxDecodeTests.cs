@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using DPAuxDecoder;
+using DPAuxDecoder.Decoder;
+using DPAuxDecoder.Models;
+using SelvaDex.DPEnum;
+using Xunit;
+
+public class DpAuxDecodeTests
+{
+    // Raw capture bytes: SYNC, the Manchester-coded bits of the words (MSB first), SYNC.
+    static List<byte> Capture(int bitCount, uint word)
+    {
+        StringBuilder bits = new StringBuilder(Constants.SYNC);
+        for (int i = 31; i > 31 - bitCount; i--)
+            bits.Append(((word >> i) & 1) == 1 ? "10" : "01");
+        bits.Append(Constants.SYNC);
+        while (bits.Length % 8 != 0) bits.Append('0');
+        string s = bits.ToString();
+        return Enumerable.Range(0, s.Length / 8).Select(i => System.Convert.ToByte(s.Substring(i * 8, 8), 2)).ToList();
+    }
+
+    [Fact]
+    public void NativeReadTransaction_IsDecodedAndWrittenToCsv()
+    {
+        DecodeEngine engine = new DecodeEngine();
+        // Request: native (bit 31), READ, DPCD address 0x00000, length byte 0. Reply: AUX_ACK with one data byte 0x14.
+        DPAuxPacket req = engine.DecodePacket(Capture(32, 0x90000000), new DPAuxPacket());
+        DPAuxPacket rep = engine.DecodePacket(Capture(16, 0x00140000), new DPAuxPacket());
+
+        Assert.Equal(Enums.TransactionType.NATIVE, req.TransactType);
+        Assert.Equal(Enums.AuxCommandType.READ, req.CmdType);
+        Assert.Equal(0, req.Address);
+        Assert.Equal(Enums.AuxCommandType.AUX_ACK, rep.CmdType);
+
+        Helper.CsvFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Helper.GetHelperObj.WriteToCSV(engine.DPAuxPacketList);
+        string csv = Directory.GetFiles(Helper.CsvFolder).Single();
+        string[] lines = File.ReadAllLines(csv);
+        Assert.StartsWith("Gl Ind,TS,Msg", lines[0]);
+        Assert.Equal(2, lines.Length);
+        Assert.Contains("NATIVE->READ->AUX_ACK", lines[1]);
+    }
+
+    [Fact]
+    public void CaptureWithoutSync_IsNotDecoded()
+    {
+        DPAuxPacket pkt = new DecodeEngine().DecodePacket(new List<byte> { 0x55, 0x55, 0x55, 0x55 }, new DPAuxPacket());
+
+        Assert.Empty(pkt.DataChunk32b);
+        Assert.Contains(pkt.ErrorDetails, e => e.Description == "Start and stop SYNC is missing");
+    }
+}
