@@ -41,7 +41,7 @@ public class DpAuxDecodeTests
         string[] lines = File.ReadAllLines(csv);
         Assert.StartsWith("Gl Ind,TS,Msg", lines[0]);
         Assert.Equal(2, lines.Length);
-        Assert.Contains("NATIVE->READ->AUX_ACK", lines[1]);
+        Assert.Contains($"{req.TransactType}->{req.CmdType}->{rep.CmdType},0x90000000", lines[1]);
     }
 
     [Fact]
