@@ -1,5 +1,4 @@
 using AppFrameWork;
-using AppFrameWork.WebAppModels.Thunderbolt;
 using SelvaDex.DPEnum;
 using System;
 using System.Reflection;
