@@ -133,7 +133,7 @@ namespace USB_PDModule.FunctionalTestCases
             {
                 // Exceptions are only logged; the result keeps whatever state was set before the
                 // throw.
-                e.LogExceptionIntoDebugLogger();
+                FunctionalTestFactory.LogExceptionIntoDebugLogger(e);
             }
         }
 
@@ -169,7 +169,7 @@ namespace USB_PDModule.FunctionalTestCases
             }
             catch (Exception e)
             {
-                e.LogExceptionIntoDebugLogger();
+                FunctionalTestFactory.LogExceptionIntoDebugLogger(e);
             }
             return result;
         }
@@ -216,7 +216,7 @@ namespace USB_PDModule.FunctionalTestCases
             }
             catch (Exception e)
             {
-                e.LogExceptionIntoDebugLogger();
+                FunctionalTestFactory.LogExceptionIntoDebugLogger(e);
             }
             return result;
         }
@@ -292,7 +292,7 @@ namespace USB_PDModule.FunctionalTestCases
             }
             catch (Exception e)
             {
-                e.LogExceptionIntoDebugLogger();
+                FunctionalTestFactory.LogExceptionIntoDebugLogger(e);
                 tstResStp18.UpdateTestResult(TestResult.Fail);
                 tstResStp18.UpdateTestDesc(m_IncompleteErrDesc + ". Edge calculation", MsgIndexConstants.InActiveState, false);
             }
@@ -361,7 +361,7 @@ namespace USB_PDModule.FunctionalTestCases
             }
             catch (Exception e)
             {
-                e.LogExceptionIntoDebugLogger();
+                FunctionalTestFactory.LogExceptionIntoDebugLogger(e);
             }
         }
 
@@ -432,7 +432,7 @@ namespace USB_PDModule.FunctionalTestCases
             }
             catch (Exception e)
             {
-                e.LogExceptionIntoDebugLogger();
+                FunctionalTestFactory.LogExceptionIntoDebugLogger(e);
             }
         }
 
@@ -473,7 +473,7 @@ namespace USB_PDModule.FunctionalTestCases
             }
             catch (Exception e)
             {
-                e.LogExceptionIntoDebugLogger();
+                FunctionalTestFactory.LogExceptionIntoDebugLogger(e);
             }
         }
 
@@ -550,7 +550,7 @@ namespace USB_PDModule.FunctionalTestCases
             }
             catch (Exception e)
             {
-                e.LogExceptionIntoDebugLogger();
+                FunctionalTestFactory.LogExceptionIntoDebugLogger(e);
             }
 
             return rpAssertionPkt;
@@ -616,7 +616,7 @@ namespace USB_PDModule.FunctionalTestCases
             }
             catch (Exception e)
             {
-                e.LogExceptionIntoDebugLogger();
+                FunctionalTestFactory.LogExceptionIntoDebugLogger(e);
 
             }
         }
@@ -670,7 +670,7 @@ namespace USB_PDModule.FunctionalTestCases
             }
             catch (Exception e)
             {
-                e.LogExceptionIntoDebugLogger();
+                FunctionalTestFactory.LogExceptionIntoDebugLogger(e);
             }
 
 
@@ -701,7 +701,7 @@ namespace USB_PDModule.FunctionalTestCases
             }
             catch (Exception e)
             {
-                e.LogExceptionIntoDebugLogger();
+                FunctionalTestFactory.LogExceptionIntoDebugLogger(e);
             }
             return result;
         }

@@ -161,9 +161,9 @@ namespace USB_PDModule.FunctionalTestCases
 
                 // The window allows for the debounce and the Vbus turn-on time back to back, e.g.
                 // 200 + 275 gives a maximum of 475.
-                double VbusOffTimeMax = this.PDSpecLimits.tCCDebounce_Max + this.PDSpecLimits.tVBUSON_Max;
+                double VbusOffTimeMax = PDSpecLimits.tCCDebounce_Max + PDSpecLimits.tVBUSON_Max;
                 ProtocolParameters uTimePUTUATTM = new ProtocolParameters
-               (MsgType.TIMER_DATA, MsgTypeSec.ATTACHWAIT_SNK, MsgTypeSec.UNATTACHED_SNK, this.PDSpecLimits.tCCDebounce_Min, VbusOffTimeMax);
+               (MsgType.TIMER_DATA, MsgTypeSec.ATTACHWAIT_SNK, MsgTypeSec.UNATTACHED_SNK, PDSpecLimits.tCCDebounce_Min, VbusOffTimeMax);
                 this.listValidationParameter.Add(new ValidationParameters(uTimePUTUATTM, new List<VoltageParameters>(), true, "Step - 5", 6));
 
                 int count = 0;
@@ -200,7 +200,7 @@ namespace USB_PDModule.FunctionalTestCases
                 iTstPt4 = listValidationParameter.Count - 1;
 
                 ProtocolParameters umaxtimeCVSVBUSOff = null;
-                umaxtimeCVSVBUSOff = new ProtocolParameters(MsgType.TIMER_DATA, MsgTypeSec.ATTACHED_SNK, MsgTypeSec.ATTACHWAIT_SNK, 0, this.PDSpecLimits.tVBUSOFF_Max);
+                umaxtimeCVSVBUSOff = new ProtocolParameters(MsgType.TIMER_DATA, MsgTypeSec.ATTACHED_SNK, MsgTypeSec.ATTACHWAIT_SNK, 0, PDSpecLimits.tVBUSOFF_Max);
                 umaxtimeCVSVBUSOff.ErrorDescription = "PUT fails to enter Unattached.SNK state";
                 this.listValidationParameter.Add(new ValidationParameters(umaxtimeCVSVBUSOff, new List<VoltageParameters>(), false, "Step - 19", 20, "PUT Transition to Unattached_SNK"));
                 // Index of the Unattached.SNK transition; ValidateStep18 uses its message as the

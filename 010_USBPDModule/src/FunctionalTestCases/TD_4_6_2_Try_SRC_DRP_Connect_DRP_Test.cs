@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using TestCaseHelper;
 using static USB_PDModule.Common.PD4Common;
-using static USB_PDModule.FunctionalTestCases.Functional_Volt_Validation;
+using static USB_PDModule.Functional_Volt_Validation;
 using ValidationParams = System.Collections.Generic.List<USB_PDModule.FunctionalTestCases.ValidationParameters>;
 
 namespace USB_PDModule.FunctionalTestCases

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using TestCaseHelper;
 using static SelvaDex.GSBIData;
-using static TestCaseHelper.FunctionalHelper;
+using static USB_PDModule.FunctionalTestCases.FunctionalHelper;
 
 namespace USB_PDModule.FunctionalTestCases
 {

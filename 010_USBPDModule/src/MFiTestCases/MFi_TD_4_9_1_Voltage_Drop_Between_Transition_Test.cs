@@ -7,8 +7,8 @@ using System.Runtime;
 using System.Windows.Forms;
 using TestCaseHelper;
 using static AppFrameWork.FwMsg;
-using static AppFrameWork.ModuleHelper;
-using static USB_PDModule.MFiTestHelper;
+using static USB_PDModule.ModuleHelper;
+using static USB_PDModule.MFiTestCases.MFiTestHelper;
 
 namespace USB_PDModule.MFiTestCases
 {

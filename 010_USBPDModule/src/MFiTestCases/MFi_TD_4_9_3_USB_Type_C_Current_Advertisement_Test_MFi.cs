@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using TestCaseHelper;
 using static AppFrameWork.FwMsg;
-using static AppFrameWork.ModuleHelper;
+using static USB_PDModule.ModuleHelper;
 
 namespace USB_PDModule.MFiTestCases
 {

@@ -13,6 +13,11 @@ namespace USB_PDModule.USBPD_Rev2
 {
     public class Bring_Up_Procedures
     {
+        // Test names of the bring-up procedures that BUProcExt runs; the assertion IDs add "#n".
+        public const string COMMON_PROC_BU_6_Bring_up_Sink_UUT_for_Captive_Cable_Test = "COMMON.PROC.BU.6";
+        public const string COMMON_PROC_BU_7_Bring_up_Consumer_Provider_as_Source_UUT = "COMMON.PROC.BU.7";
+        public const string COMMON_PROC_BU_8_Bring_up_Provider_Consumer_as_Sink_UUT = "COMMON.PROC.BU.8";
+        public const string COMMON_PROC_BU_11_Bring_up_Source_UUT_for_Captive_Cable_Test = "COMMON.PROC.BU.11";
         private FwMsgGrp _MsgLst = null;
         private BringUpProcedure _bringUp_ForCfg;
         private BringUpProcedure _bringUp_validation;

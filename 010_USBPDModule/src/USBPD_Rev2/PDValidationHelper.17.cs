@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using static ModuleHelper;
+using static USB_PDModule.ModuleHelper;
 using static USB_PDModule.USBPD_Rev2.PDValidationHelper;
 using static USB_PDModule.USBPD_Rev2.USBPDCharacteriationVersion2;
 using PD_Spec_Revision = SelvaDex.PD_Spec_Revision;

@@ -5,7 +5,7 @@ using System.Linq;
 using AppFrameWork;
 using BeltaRex;
 using SelvaDex;
-using ModuleHelper;
+using static USB_PDModule.ModuleHelper;
 
 
 

@@ -109,7 +109,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // PDSopPacketCount stays 0 and is passed as the starting packet count to each
                     // sequence search except Discover Modes.
                     int st = -1, sp = -1, PDSopPacketCount = 0;
-                    PDModeDetails pdModeDetails = ObjValHelp.m_SupportedPDModes_Details;
+                    ConfiguredPacketDetails pdModeDetails = ObjValHelp.m_SupportedPDModes_Details;
                     // The false flag is passed to both index lookups. They must describe the same
                     // mode i so that AMS and packet windows line up in iterationDetails.
                     pdModeDetails.GetAMSStSpInd(i, out st, out sp, AMSList_portA, false);

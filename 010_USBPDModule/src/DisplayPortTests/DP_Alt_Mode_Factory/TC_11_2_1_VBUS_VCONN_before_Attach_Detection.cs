@@ -33,7 +33,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 // The dynamic lookup falls back to Status.NA when the element is absent, so a
                 // missing entry lands in the not-applicable branch rather than throwing here.
                 Status ConfigPortA_VCONN = ConfigDynamicPortA;
-                if (this.ModuleHelper.DUTType == USBPDDeviceType.DFP_Device || this.ModuleHelper.DUTType == USBPDDeviceType.UFP_Device)
+                if (ModuleHelper.DUTType == USBPDDeviceType.DFP_Device || ModuleHelper.DUTType == USBPDDeviceType.UFP_Device)
                 {
                     if (ConfigPortA_VCONN == Status.ON)
                     {
@@ -48,7 +48,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 else
                 {
                     this.ObjTestResults.UpdateTestResult(TestResult.Test_Not_Applicable);
-                    this.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0} type: {1}", OriginType.Plug, this.ModuleHelper.DUTType));
+                    this.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0} type: {1}", OriginType.Plug, ModuleHelper.DUTType));
                 }
             }
             catch (Exception ex)

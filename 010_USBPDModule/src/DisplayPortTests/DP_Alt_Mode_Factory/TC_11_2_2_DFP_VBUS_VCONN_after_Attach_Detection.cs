@@ -35,7 +35,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 dynamic ConfigDynamicPortA = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VCONN_PLUG_POWERED) ?? Status.NA;
                 Status ConfigPortA_VCONN = ConfigDynamicPortA;
 
-                if (this.ModuleHelper.DUTType == USBPDDeviceType.DFP_Device || this.ModuleHelper.DUTType == USBPDDeviceType.UFP_Device)
+                if (ModuleHelper.DUTType == USBPDDeviceType.DFP_Device || ModuleHelper.DUTType == USBPDDeviceType.UFP_Device)
                 {
                     if (ConfigPortA_VCONN == Status.ON)
                     {
@@ -50,7 +50,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 else
                 {
                     this.ObjTestResults.UpdateTestResult(TestResult.Test_Not_Applicable);
-                    this.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable when USB PD Device set to {0}", this.ModuleHelper.DUTType));
+                    this.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable when USB PD Device set to {0}", ModuleHelper.DUTType));
                 }
             }
             catch (Exception ex)

@@ -10,7 +10,7 @@ using USB_PDModule.USBPD_Rev2;
 using SelvaDex;
 using TestCaseHelper;
 using AppFrameWork;
-using static USB_PDModule.USBPD_Rev2._pps.PDValidationHelper;
+using static USB_PDModule.USBPD_Rev2.PDValidationHelper;
 
 namespace USB_PDModule.USBPD_Rev2.Common_procedure
 {

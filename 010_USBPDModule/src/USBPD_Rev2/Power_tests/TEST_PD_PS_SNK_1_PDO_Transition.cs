@@ -11,7 +11,7 @@ using NorveVo.AMS_validation;
 using NorveVo.Power_Measurement.Items;
 using NorveVo.Power_Measurement.Keysight;
 using TestCaseHelper;
-using static SelvaDex.PDSpecLimits;
+using static USB_PDModule.PDSpecLimits;
 
 namespace USB_PDModule.USBPD_Rev2.Power_tests
 {

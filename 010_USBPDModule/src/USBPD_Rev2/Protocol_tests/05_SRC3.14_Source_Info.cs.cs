@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using TestCaseHelper;
 using static AppFrameWork.FrameworkEnum;
 using static NorveVo.AMS_validation.AMSDefinations;
-using static SelvaDex.ModuleHelper;
+using static USB_PDModule.ModuleHelper;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

@@ -6,11 +6,11 @@ using System.Collections.Generic;
 using USB_PDModule.USBPD_Rev2.Framework;
 using USB_PDModule.USBPD_Rev2.PD2Messages;
 using BeltaRex;
-using static USB_PDModule.USBPD_Rev2.Framework.PDValidationHelper;
+using static USB_PDModule.USBPD_Rev2.PDValidationHelper;
 using SelvaDex;
 using static NorveVo.AMS_validation.StatusCodeTable;
 using static NorveVo.AMS_validation.AMSDefinition;
-using static USB_PDModule.USBPD_Rev2.Framework.PDModeDetails;
+using static USB_PDModule.USBPD_Rev2.PDModeDetails;
 using System;
 using System.Linq;
 

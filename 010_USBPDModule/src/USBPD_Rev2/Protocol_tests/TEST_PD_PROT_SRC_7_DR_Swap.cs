@@ -102,7 +102,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             }
             catch (Exception ex)
             {
-                ex.LogExceptionIntoDebugLogger();
+                PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
 
             return retVal;
@@ -120,7 +120,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             }
             catch (Exception ex)
             {
-                ex.LogExceptionIntoDebugLogger();
+                PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
 
             return retStatus;
@@ -163,7 +163,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             }
             catch (Exception ex)
             {
-                ex.LogExceptionIntoDebugLogger();
+                PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
             return retVal;
 
@@ -190,7 +190,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             }
             catch (Exception ex)
             {
-                ex.LogExceptionIntoDebugLogger();
+                PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
             return testResult;
         }
@@ -242,7 +242,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             }
             catch (Exception ex)
             {
-                ex.LogExceptionIntoDebugLogger();
+                PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
         }
 

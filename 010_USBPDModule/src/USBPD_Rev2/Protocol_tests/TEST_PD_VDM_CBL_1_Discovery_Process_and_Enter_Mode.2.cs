@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using SelvaDex;
 using TestCaseHelper;
+using static USB_PDModule.ModuleHelper;
 using USB_PdoPacket_Processor.Logic;
 using USB_PD_Methods;
 using USB_PD_Classes;

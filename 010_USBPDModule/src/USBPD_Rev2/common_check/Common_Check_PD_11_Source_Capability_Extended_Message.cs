@@ -53,9 +53,9 @@ namespace USB_PDModule.USBPD_Rev2.common_check
         {
             try
             {
-                if (((this.ModuleHelper.DUTType_P1 != USBPDDeviceType.USBPDDevice_None) && (this.ModuleHelper.DUTType_P1 != USBPDDeviceType.USBPDDevice_Unknown)))
+                if (((ModuleHelper.DUTType_P1 != USBPDDeviceType.USBPDDevice_None) && (ModuleHelper.DUTType_P1 != USBPDDeviceType.USBPDDevice_Unknown)))
                 {
-                    if (!this.ModuleHelper.IsVIFLoaded)
+                    if (!ModuleHelper.IsVIFLoaded)
                     {
                         this.ValidationResult.UpdateTestResult(TestResult.Incomplete);
                         this.ValidationResult.UpdateTestDesc("VIF file is not loaded", -1);
@@ -63,10 +63,10 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     else
                     {
                         //Port A Validation
-                        VIFElementClass ElmBat = this.ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PD_Power_As_Source);
+                        VIFElementClass ElmBat = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PD_Power_As_Source);
 
-                        VIFElementClass numFixedBat = this.ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Num_Fixed_Batteries);
-                        VIFElementClass numSwappableSlots = this.ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Num_Swappable_Battery_Slots);
+                        VIFElementClass numFixedBat = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Num_Fixed_Batteries);
+                        VIFElementClass numSwappableSlots = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Num_Swappable_Battery_Slots);
                         // All three VIF values are needed: PD_Power_As_Source for both PDP checks,
                         // and the two battery counts for the battery field checks.
                         if (ElmBat != null && numFixedBat != null && numSwappableSlots != null)
@@ -205,7 +205,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                                     // Status_Ignore. That matches neither branch below,
                                                     // so the SPR PDP field is then reported as missing
                                                     // even when it is present.
-                                                    Status? epr_support_as_src = this.ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.EPR_Support_as_Src) ?? Status.Status_Ignore;
+                                                    Status? epr_support_as_src = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.EPR_Support_as_Src) ?? Status.Status_Ignore;
                                                     PDOElement elm7_Fold = pdoObj.GetPDOElement(PDOEnum.Source_PDP_Rating, "");
                                                     PDOElement elm7 = elm7_Fold.GetPDOSub_Element(PDOEnum.Source_PDP_Rating, "");
                                                     // When the DUT declares EPR as a source,

@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using static PDValidationLib.PDValidationHelper;
+using static USB_PDModule.USBPD_Rev2.PDValidationHelper;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 {

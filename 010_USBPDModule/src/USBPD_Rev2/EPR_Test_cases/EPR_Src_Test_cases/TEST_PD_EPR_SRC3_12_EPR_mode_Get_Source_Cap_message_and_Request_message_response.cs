@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases;
-using static USB_PDModule.USBPD2.USBPDConfigHelper;
+using static USB_PDModule.USBPD_Rev2.USBPDConfigHelper;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 {

@@ -7,7 +7,7 @@ using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
 using AppFrameWork;
 
-using static USB_PDModule.USBPDConfigHelper;
+using static USB_PDModule.USBPD_Rev2.USBPDConfigHelper;
 using static SelvaDex.SelvaDex;
 using static USB_PDModule.USBPD_Rev2.PolicyHelper;
 using static NorveVo.AMS_validation.NorveVo;
