@@ -23,7 +23,6 @@ using USB_PDModule.Reports;
 using AppFrameWork.Json;
 using System.Windows.Forms;
 using USB_PDModule.Debugger;
-using AppFrameWork.GRLRTDataManager;
 using AppFrameWork.RealTimeDataModule;
 
 namespace USB_PDModule.USBPD_Rev2
