@@ -604,8 +604,8 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     // Both paths build the current bounds the same way, from expCurr with the
                     // arguments 3 and 10. Only the variable names differ between the two paths.
-                    double dRndDwnVal_50mA = PDValidationHelper.RoundDown_Custom(expCurr, 3, 10);
-                    double dRndUpVal_50mA = PDValidationHelper.RoundUp_Custom(expCurr, 3, 10);
+                    double dRndDwnVal_50mA = RoundDown_Custom(expCurr, 3, 10);
+                    double dRndUpVal_50mA = RoundUp_Custom(expCurr, 3, 10);
                     // This logs at Error level on every call, including passing ones. The log line
                     // records the inputs and the range used.
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error,
@@ -633,8 +633,8 @@ namespace USB_PDModule.USBPD_Rev2
                 }
                 else
                 {
-                    double dRndDwnVal_10mA = PDValidationHelper.RoundDown_Custom(expCurr, 3, 10);
-                    double dRndUpVal_10mA = PDValidationHelper.RoundUp_Custom(expCurr, 3, 10);
+                    double dRndDwnVal_10mA = RoundDown_Custom(expCurr, 3, 10);
+                    double dRndUpVal_10mA = RoundUp_Custom(expCurr, 3, 10);
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error,
                         $"Voltage:{voltage}V, Advertised Current:{advCurr}A, Expected Current Range:{dRndDwnVal_10mA}-{dRndUpVal_10mA}A", DebLogIdentifier.Both);
                     // Only 28, 36 and 48 are handled on the fixed path. Lower fixed voltages fall
