@@ -898,11 +898,11 @@ namespace BeltaRex
         TBT_RESISTANCE
     }
 
-    /// <summary>Tester PD port.</summary>
-    public enum PDportIndex
+    /// <summary>Tester PD port indexes, used where an int port index is taken.</summary>
+    public static class PDportIndex
     {
-        Port_1,
-        Port_2
+        public const int Port_1 = 0;
+        public const int Port_2 = 1;
     }
 
     /// <summary>State of streamer data logging.</summary>

@@ -39,6 +39,13 @@ namespace BeltaRex
         public DebugLogger m_DebugLog = new DebugLogger();
         /// <summary>Links of individual controllers (multi-controller mode), by controller index.</summary>
         public Dictionary<int, BrivatraEthernetLink_C2> multiPortEthernetLink = new Dictionary<int, BrivatraEthernetLink_C2>();
+        /// <summary>
+        /// When false, register writes are only built into m_databuffer_PDC (for a message group)
+        /// and not sent.
+        /// </summary>
+        public bool IsTesterCommEn = true;
+        /// <summary>The last register write built: [dest][sub_dest][data...].</summary>
+        public byte[] m_databuffer_PDC = new byte[0];
         /// <summary>Last application status byte read by GetApplicationStatus.</summary>
         public byte ApplicationStatus = 0;
 
@@ -76,7 +83,10 @@ namespace BeltaRex
             return EthernetCommunication;
         }
 
-        /// <summary>Writes [dest][sub_dest][first len bytes of data] as one command.</summary>
+        /// <summary>
+        /// Builds [dest][sub_dest][first len bytes of data] into m_databuffer_PDC and, when
+        /// IsTesterCommEn, sends it as one command.
+        /// </summary>
         public bool WriteReg(byte dest, byte sub_dest, byte[] data, int len, string desc)
         {
             try
@@ -85,6 +95,9 @@ namespace BeltaRex
                 frame[0] = dest;
                 frame[1] = sub_dest;
                 Array.Copy(data, 0, frame, 2, len);
+                m_databuffer_PDC = frame;
+                if (!IsTesterCommEn)
+                    return true;
                 if (ControllerComm == ControllerCommSelect.C2_USBlink_bulkLoop)
                     return BrivatraUsbLink_C2.Write_Blk(frame);
                 return GetActiveEthernetCommunication().Write(frame, desc);

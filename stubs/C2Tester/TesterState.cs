@@ -28,6 +28,8 @@ namespace C2Tester
         public bool Streaming = false;
         public int StreamBufferSize = 1024;
         public ulong TimeStamp = 0;
+        public TimeSpan ClockOffset = TimeSpan.Zero;
+        public ushort AdcSample = 0x0800;
         public readonly byte[] Fram = NewFramImage();
         readonly Queue<byte> m_Stream = new Queue<byte>();
         byte[] m_Pending = null;
@@ -120,6 +122,8 @@ namespace C2Tester
             ConfigRegisters[d[0]] = d;
             if (d[0] == 0x14 && d.Length >= 2)
                 Mode = d[1];
+            else if (d[0] == 0x73 && d.Length >= 9 && d[5] != 0xFF && d[1] != 0xFF) // clock set
+                ClockOffset = new DateTime(d[7] | (d[8] << 8), d[6], d[5], d[3], d[2], d[1]) - DateTime.Now;
             else if (d[0] == 0xFE && d.Length >= 5 && d[1] == 0x01 && d[2] == 0x00)
             {
                 if (d[3] == 0x05)
@@ -143,6 +147,14 @@ namespace C2Tester
                 case 0x05: m_Pending = new[] { (byte)((Attached ? 0x01 : 0) | 0x02 | 0x04) }; break; // attached, source, DFP
                 case 0x06: m_Pending = Text(PpsVersion); break;
                 case 0x07: m_Pending = new byte[] { 0x07 }; break; // noise board and both e-loads present
+                case 0x08: // clock: s m h weekday date month year
+                    DateTime c = DateTime.Now + ClockOffset;
+                    m_Pending = new byte[] { (byte)c.Second, (byte)c.Minute, (byte)c.Hour, (byte)((int)c.DayOfWeek + 1), (byte)c.Day, (byte)c.Month, (byte)c.Year, (byte)(c.Year >> 8) };
+                    break;
+                case 0x09: // LSADC samples, one per channel asked
+                    m_Pending = new byte[2 * (d.Length > 1 ? d[1] : 0)];
+                    for (int i = 0; i < m_Pending.Length; i += 2) { m_Pending[i] = (byte)AdcSample; m_Pending[i + 1] = (byte)(AdcSample >> 8); }
+                    break;
             }
         }
 
