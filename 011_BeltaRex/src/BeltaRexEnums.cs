@@ -918,4 +918,79 @@ namespace BeltaRex
         String,
         File
     }
+
+    /// <summary>Kind of message a packet delay or replacement applies to.</summary>
+    public enum Type_of_Msg
+    {
+        Prog_DataMsg,
+        Prog_CtrlMsg,
+        BasePkt,
+        Sink_Cap,
+        Send_Command_from_Buffer,
+        Ping_PktType,
+        Control_msg,
+        Data_msg,
+        CTRL,
+        PD_Setting,
+        RequestPacket_0,
+        AssertionPacket_0,
+        SOP,
+        Source_Capabilities,
+        Delay_for_response_to_PC_TB,
+        Delay_for_response_for_other_PCs,
+        AssertionMessage,
+        PD_Data_Msg,
+        Valid,
+        ByCustomMsg,
+        ByMsgType,
+        DUT_Msg,
+        AMS_Tx_Msg,
+        TYPE_CTRL_MSG,
+        TYPE_DATA_MSG,
+        not_retry,
+        Not_used,
+        HardReset_Msg,
+        Accept_Msg,
+        Uninterruptable,
+        Interruptable,
+        HEADER,
+        PAYLOAD
+    }
+
+    /// <summary>Which PS_RDY timing a delay setting applies to.</summary>
+    public enum PS_RDY_Type
+    {
+        PS_RDY_Sent_1_HRST_Rcv,
+        PS_RDY_Sent_1_Accept_PR_Swap_No_HRST,
+        PS_RDY_DURING_TESTING,
+        PS_RDY_TEST_END,
+        Normal,
+        Hard_Reset,
+        AvailableSinking,
+        AvailableSourcing,
+        HoldVBUSValid__disableSourceCap_SendPSRDY,
+        PDTxSucsess_ONLY,
+        NotSend,
+        FRS,
+        UUTSource,
+        UUTSink,
+        PS_RDY_Tracking_LSlines,
+        No_Delay_PD_Delay,
+        PS_RDY,
+        Swap_PS_RDY,
+        BurstPulse,
+        PSRdyToTxBuffer,
+        PS_RDY_With_ConfigureCC,
+        PD3_FR_Swap_PS_RDY_On_Start_Timeout,
+        PPS_Enabled,
+        PS_RDY_AfterAccept,
+        PS_READY_ON_CCline,
+        PS_ON_TO_PS_READY,
+        PS_READY_TO_SRC_VALID,
+        PDR,
+        PSR,
+        InitialPowerup,
+        SupplyRequired,
+        RANDOMIZE
+    }
 }
