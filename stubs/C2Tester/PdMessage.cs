@@ -18,10 +18,12 @@ namespace C2Tester
         }
 
         /// <summary>
-        /// One streamer record: preamble, SOP, header and data objects, CRC-32 and EOP as 4b5b
-        /// symbols (each symbol and byte sent bit 0 first), then the codeword marker F0 FF 0F and
-        /// 29 bytes: start and stop timestamps (8 bytes LE each), detail word 1 (bit 0: sent by the
-        /// tester), detail word 2, 5 reserved.
+        /// One streamer record, as a bit string read bit 0 of each byte first: preamble, SOP,
+        /// header and data objects, CRC-32 and EOP as 4b5b symbols (bit 0 first), zero padding,
+        /// then 7 detail bits, the codeword 0 + sixteen 1s + 0 (placed so that one whole byte is
+        /// 0xFF), 7 detail bits (the first: sent by the tester), the start and stop timestamps (64 bits
+        /// each: high word then low word, each bit 0 first) and zero padding up to 30 bytes after
+        /// the 0xFF byte, where CClineStreamerData ends the message.
         /// </summary>
         public static byte[] StreamRecord(bool fromTester, ushort header, uint[] data, ulong start, ulong stop)
         {
@@ -42,21 +44,32 @@ namespace C2Tester
                 AddSymbol(bits, Symbol4b5b[b >> 4]);
             }
             AddSymbol(bits, EOP);
-            List<byte> rec = new List<byte>();
-            for (int i = 0; i < bits.Count; i += 8)
-            {
-                int v = 0;
-                for (int j = 0; j < 8 && i + j < bits.Count; j++)
-                    if (bits[i + j]) v |= 1 << j;
-                rec.Add((byte)v);
-            }
-            rec.AddRange(new byte[] { 0xF0, 0xFF, 0x0F });
-            rec.AddRange(BitConverter.GetBytes(start));
-            rec.AddRange(BitConverter.GetBytes(stop));
-            rec.AddRange(BitConverter.GetBytes(fromTester ? 1u : 0u));
-            rec.AddRange(BitConverter.GetBytes(0u));
-            rec.AddRange(new byte[5]);
-            return rec.ToArray();
+            int ffByte = (bits.Count + 12 + 7) / 8;
+            while (bits.Count < 8 * ffByte - 12)
+                bits.Add(false);
+            AddBits(bits, 0, 7);                       // detail 1
+            bits.Add(false);
+            for (int i = 0; i < 16; i++)
+                bits.Add(true);
+            bits.Add(false);
+            AddBits(bits, fromTester ? 1u : 0u, 7);    // detail 2
+            AddBits(bits, (uint)(start >> 32), 32);
+            AddBits(bits, (uint)start, 32);
+            AddBits(bits, (uint)(stop >> 32), 32);
+            AddBits(bits, (uint)stop, 32);
+            while (bits.Count < 8 * (ffByte + 30))
+                bits.Add(false);
+            byte[] rec = new byte[bits.Count / 8];
+            for (int i = 0; i < bits.Count; i++)
+                if (bits[i])
+                    rec[i / 8] |= (byte)(1 << (i % 8));
+            return rec;
+        }
+
+        static void AddBits(List<bool> bits, uint value, int count)
+        {
+            for (int i = 0; i < count; i++)
+                bits.Add(((value >> i) & 1) != 0);
         }
 
         static void AddSymbol(List<bool> bits, int symbol)
