@@ -993,4 +993,22 @@ namespace BeltaRex
         SupplyRequired,
         RANDOMIZE
     }
+
+    /// <summary>DMA channels of the controller whose buffers ResetDMAData clears.</summary>
+    public enum DMAList
+    {
+        DMA_0,
+        DMA_1,
+        DMA_2,
+        DMA_3,
+        C2HostCommandMessageTransfer,
+        C2ModeMessageTransfer,
+        MessageModeBroadCastTransfer,
+        LSADCMessageTransfer,
+        LSADC_HSADC_Data_DMA,
+        AdcData,
+        HRDMA,
+        LRDMA,
+        HP3_02
+    }
 }
