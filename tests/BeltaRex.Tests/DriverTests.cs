@@ -76,13 +76,11 @@ namespace BeltaRex.Tests
             TcpListener listener;
             using (TcpClient client = ConnectToListener(out listener))
             {
-                PD_Controller.EthernetCommunication.m_ReadTimeout = 300;
                 new FramData().Read(0x0123, 8);
                 byte[] request = ReadFrame(client);
                 Assert.Equal(new byte[] { 0x57, 0x6C, 0x01, 0x00, 0x08, 0x02, 0x01, 0x23 }, request.Take(8).ToArray());
                 Assert.Equal(1025, request.Length);
                 Assert.Equal(new byte[] { 0x52, 0xFC, 0x00, 0xE8 }, ReadFrame(client).Take(4).ToArray());
-                PD_Controller.EthernetCommunication.m_ReadTimeout = 2000;
             }
             listener.Stop();
         }
