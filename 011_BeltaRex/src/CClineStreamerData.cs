@@ -5,7 +5,7 @@ using System.Text;
 using AppFrameWork;
 using System.IO;
 using SelvaDex;
-using static NorveVo.AMS_validation;
+using NorveVo.AMS_validation;
 using NorveVo;
 using System.Diagnostics.Eventing.Reader;
 using static DPAuxDecoder.uiDecodePanelAux;
