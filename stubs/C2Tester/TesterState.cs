@@ -30,6 +30,8 @@ namespace C2Tester
         public ulong TimeStamp = 0;
         public TimeSpan ClockOffset = TimeSpan.Zero;
         public ushort AdcSample = 0x0800;
+        public uint[] SourceCapabilities = { (1u << 26) | (100u << 10) | 300u };   // fixed 5 V, 3 A, USB comms capable
+        public uint[] SinkCapabilities = { (100u << 10) | 300u };
         public readonly byte[] Fram = NewFramImage();
         readonly Queue<byte> m_Stream = new Queue<byte>();
         byte[] m_Pending = null;
@@ -122,6 +124,13 @@ namespace C2Tester
             ConfigRegisters[d[0]] = d;
             if (d[0] == 0x14 && d.Length >= 2)
                 Mode = d[1];
+            else if ((d[0] == 0x8E || d[0] == 0x8F) && d.Length >= 2) // source / sink capabilities
+            {
+                uint[] pdos = new uint[Math.Min(d[1], (d.Length - 2) / 4)];
+                for (int i = 0; i < pdos.Length; i++)
+                    pdos[i] = BitConverter.ToUInt32(d, 2 + 4 * i);
+                if (d[0] == 0x8E) SourceCapabilities = pdos; else SinkCapabilities = pdos;
+            }
             else if (d[0] == 0x73 && d.Length >= 9 && d[5] != 0xFF && d[1] != 0xFF) // clock set
                 ClockOffset = new DateTime(d[7] | (d[8] << 8), d[6], d[5], d[3], d[2], d[1]) - DateTime.Now;
             else if (d[0] == 0xFE && d.Length >= 5 && d[1] == 0x01 && d[2] == 0x00)
@@ -167,9 +176,11 @@ namespace C2Tester
             Attached = attached;
             if (!attached || !Streaming)
                 return;
-            uint pdo5V3A = (1u << 26) | (100u << 10) | 300u;     // fixed 5 V, 3 A, USB comms capable
-            uint rdo = (1u << 28) | (300u << 10) | 300u;         // object position 1, 3 A
-            Exchange(true, PdMessage.Header(1, 0, true, 1), pdo5V3A);   // Source_Capabilities
+            if (SourceCapabilities.Length == 0)
+                return;
+            uint current = SourceCapabilities[0] & 0x3FF;
+            uint rdo = (1u << 28) | (current << 10) | current;    // object position 1, its full current
+            Exchange(true, PdMessage.Header(1, 0, true, SourceCapabilities.Length), SourceCapabilities);   // Source_Capabilities
             Exchange(false, PdMessage.Header(2, 0, false, 1), rdo);     // Request
             Exchange(true, PdMessage.Header(3, 1, true, 0));            // Accept
             Exchange(true, PdMessage.Header(6, 2, true, 0));            // PS_RDY
