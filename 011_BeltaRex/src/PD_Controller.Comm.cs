@@ -164,6 +164,17 @@ namespace BeltaRex
             return QueryText(QueryCode.SerialNumber);
         }
 
+        /// <summary>
+        /// System serial number kept in the FRAM serial number block (FIX_SYSTEM_SERIAL_NUMBER,
+        /// 2 bytes LE at 1384, FRAM layout 8 and later); "" when it cannot be read.
+        /// </summary>
+        public string GetSerialNumber()
+        {
+            SysData.Data.FramData fram = new SysData.Data.FramData();
+            fram.Read(1384, 2);
+            return fram.RawData.Count >= 2 ? (fram.RawData[0] | (fram.RawData[1] << 8)).ToString() : "";
+        }
+
         public string ReadEloadVersion()
         {
             return QueryText(QueryCode.EloadVersion);
