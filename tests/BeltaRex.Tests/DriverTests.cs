@@ -18,6 +18,7 @@ namespace BeltaRex.Tests
         {
             if (FWAppObj.FWHost == null)
                 FWAppObj.FWHost = new Host("", false);
+            FWAppObj.FWHost.ApplicationType = AppType.C2;
         }
 
         /// <summary>Points the shared link at a listener of the test and returns the accepted connection.</summary>
@@ -116,16 +117,17 @@ namespace BeltaRex.Tests
         {
             byte[] first = PdMessage.StreamRecord(true, PdMessage.Header(3, 1, true, 0), new uint[0], 0, 500);
             byte[] second = PdMessage.StreamRecord(false, PdMessage.Header(1, 1, false, 0), new uint[0], 700, 1200);
-            List<byte> buffer = new List<byte> { (byte)(first.Length + second.Length), 0, 1, 0 };
+            int count = first.Length + second.Length;
+            List<byte> buffer = new List<byte> { (byte)count, (byte)(count >> 8), 1, 0 };
             buffer.AddRange(new byte[8]);
             buffer.AddRange(first);
             buffer.AddRange(second);
             PD_Controller.EthernetCommunication.m_databuffersize = 1024;
             CClineStreamerData streamer = new CClineStreamerData();
             Assert.True(streamer.AddCClineRawData(buffer.ToArray()));
-            Assert.Equal(first.Length + second.Length, streamer.m_RawDataList.Count);
+            Assert.Equal(count, streamer.m_RawDataList.Count);
             streamer.DecodeCClineData();
-            Assert.Equal(first.Length + second.Length, streamer.m_iChunkStInd);
+            Assert.Equal(count, streamer.m_iChunkStInd);
         }
     }
 }
