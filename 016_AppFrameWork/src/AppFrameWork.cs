@@ -9,10 +9,7 @@ using System.Drawing.Printing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
-using HDF5DotNet;
-using BRIVATRA.FilesManager;
 using Newtonsoft.Json.Linq;
-using C2_SharpUI;
 using System.Reflection.Emit;
 using System.Management;
 
@@ -971,7 +968,8 @@ namespace AppFrameWork
         SCREEN_SHOT,
         UpdateMarkerH,
         UpdateMarkerV,
-        NONE
+        NONE,
+        DEFAULT
     };
 
     /// <summary>

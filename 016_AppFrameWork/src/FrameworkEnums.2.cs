@@ -841,12 +841,6 @@ namespace AppFrameWork
     /// <summary>
     /// NONE is the zero member and the default passed through DelegateLinkSignal.
     /// </summary>
-    public enum SignalActivity
-    {
-        NONE,
-        HIGH_TO_LOW,
-        LOW_TO_HIGH
-    };
 
     /// <summary>
     /// Explicit values 0–7 with None last, so default(HSADCDUTType) is Cons.

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.IO;
 using System.Windows;
 using AppFrameWork.RealTimeDataModule;
-using HDF5DotNet;
 using Brivatra.Core.FilesManager;
 using System.Runtime.CompilerServices;
 using CalibLibrary;

@@ -1,5 +1,4 @@
 using AppFrameWork.RealTimeDataModule;
-using GR.Utils;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,10 +1,7 @@
-using FileManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using static AppFrameWork.MeasurementViewModel;
-using static AppFrameWork.UserManager.UserManager;
 
 namespace AppFrameWork
 {

@@ -1,4 +1,3 @@
-using Calib;
 using Brivatra.Core.FilesManager;
 using Newtonsoft.Json;
 using System;
@@ -21,8 +20,8 @@ namespace AppFrameWork
 		public SignalUpdateDelegate SignalControl;
 
 		[NonSerialized]
-		private Dictionary<BRIVATRA.DAQ.LSADC_Channel, RealTimeDataModule.CalibrationData> m_CalibrationData;
-		public Dictionary<BRIVATRA.DAQ.LSADC_Channel, RealTimeDataModule.CalibrationData> ChannelCalibrationInfo
+		private Dictionary<LSADC_Channel, RealTimeDataModule.CalibrationData> m_CalibrationData;
+		public Dictionary<LSADC_Channel, RealTimeDataModule.CalibrationData> ChannelCalibrationInfo
 		{
 			get
 			{

@@ -1,5 +1,4 @@
 using Brivatra.Core.FilesManager;
-using IGeniusUI;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;
@@ -14,7 +13,6 @@ using AppFrameWork.WebAppModels;
 using AppFrameWork.WebAppModels.Thunderbolt;
 using System.Threading;
 using System.Threading.Tasks;
-using AppFrameWork.WebAppModels.Lightning;
 
 namespace AppFrameWork
 {

@@ -1,4 +1,3 @@
-using Brivatra.Core.Connections;
 using Brivatra.Core.FilesManager;
 
 namespace AppFrameWork

@@ -1,8 +1,6 @@
-using Brivatra.Core.Connections;
 using System;
 using System.ComponentModel;
 using System.Linq;
-using static AppFrameWork.GenericHelper;
 
 
 

@@ -1,7 +1,5 @@
 using Brivatra.Core.FilesManager;
-using HDF5DotNet;
 using Newtonsoft.Json;
-using static AppFrameWork.GenericHelper;
 
 
 namespace AppFrameWork

@@ -70,7 +70,7 @@ namespace AppFrameWork
             {
                 byte[] byteArray = File.ReadAllBytes(fileName);
                 byte[] decryptedByteArray = DecryptData(byteArray);
-                string jsonString = System.Text.Encoding.UTF8.GetString(decryptedByteArray);
+                string jsonString = decryptedByteArray == null ? null : System.Text.Encoding.UTF8.GetString(decryptedByteArray);
                 JsonDeserializer jsonDeserializer = new JsonDeserializer();
                 AppMetadata settings = jsonDeserializer.DeserializeJson(jsonString);
                 return settings;
@@ -114,7 +114,7 @@ namespace AppFrameWork
             }
             catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DEBUG, "StaticJsonHelper -> ReadBinaryFile", ex);
+                FWAppObj.FWHost?.WriteToDebugLogger(DebugModeType.DEBUG, "StaticJsonHelper -> ReadBinaryFile", ex);
                 return null;
             }
         }

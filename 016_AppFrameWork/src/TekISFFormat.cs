@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 
-using BRIVATRA.FileManager;
 using System.Threading;
 namespace AppFrameWork
 {

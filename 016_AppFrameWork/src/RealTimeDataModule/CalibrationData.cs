@@ -1,4 +1,3 @@
-using CalibLibrary.Template;
 using System;
 using System.Collections.Generic;
 
