@@ -13,3 +13,14 @@ namespace AppFrameWork
         public AppConfigurationException(string message, Exception innerException) : base(message, innerException) { }
     }
 }
+
+namespace AppFrameWork
+{
+    /// <summary>
+    /// Raised when a framework service (e.g. the remote-command TCP/IP port) cannot start.
+    /// </summary>
+    public class AppFrameworkException : Exception
+    {
+        public AppFrameworkException(string message) : base(message) { }
+    }
+}

@@ -21,6 +21,13 @@ namespace AppFrameWork
     {
         protected Edge m_EdgeRef;
 
+        /// <summary>
+        /// Set by a format when the min/max or high/low values must be worked out again from the
+        /// samples it reads.
+        /// </summary>
+        protected bool UpdateMinMax;
+        protected bool UpdateHighLow;
+
         public string Name { get; set; }
         public List<Legends> LegendList { get; set; } = new List<Legends>();
         public double TriggerPosition { get; set; }

@@ -19,10 +19,11 @@ namespace AppFrameWork
         protected long m_ChunkLength;
         protected long m_RowsInFile;
         protected List<double> m_StopIndexList = new List<double>();
+        protected List<ResultsColumnMetaData> m_ColumsMetaData = new List<ResultsColumnMetaData>();
 
         public bool IsBusResult { get; set; }
         public long ChunkLength { get => m_ChunkLength; set => m_ChunkLength = value; }
-        public List<ResultsColumnMetaData> ColumsMetaData { get; set; } = new List<ResultsColumnMetaData>();
+        public List<ResultsColumnMetaData> ColumsMetaData { get => m_ColumsMetaData; set => m_ColumsMetaData = value; }
         public string DisplayName { get; set; }
         public string Name { get; set; }
         public int PARTIAL_CHUNK_COUNT { get; set; }
@@ -40,7 +41,7 @@ namespace AppFrameWork
 
         public bool AddColumnMetaData(ResultsColumnMetaData metaData)
         {
-            ColumsMetaData.Add(metaData);
+            m_ColumsMetaData.Add(metaData);
             return true;
         }
 
@@ -152,6 +153,16 @@ namespace AppFrameWork
             m_RowData[(int)a] = m_RowData[(int)b];
             m_RowData[(int)b] = tmp;
             return true;
+        }
+
+        /// <summary>
+        /// Empties the table (rows, stop indexes and its file) and sets its bus flag and chunk length.
+        /// </summary>
+        protected void InitializeTable(bool isBusResult, long chunkLength)
+        {
+            RemoveAll(null);
+            IsBusResult = isBusResult;
+            m_ChunkLength = chunkLength;
         }
 
         public bool RemoveAll(ArrayList rowData)
