@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using CalibLibrary.Common;
 using CalibLibrary.Common.Interfaces;
-using CalibLibrary.Configuration;
 
 namespace CalibLibrary.Examples
 {

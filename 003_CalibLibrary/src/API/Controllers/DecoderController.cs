@@ -1,6 +1,5 @@
 using CalibLibrary.Common;
 using CalibLibrary.Common.Interfaces;
-using CalibLibrary.Configuration;
 using CalibLibrary.Services;
 
 namespace CalibLibrary.API.Controllers
