@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using AppFramworkComponents;
 using System.Windows.Forms;
 using System.Threading;
 

@@ -36,6 +36,7 @@ namespace AppFrameWork
         public DelegateHostEvents DelegateHostEvents;
         public DelegateForceStopEvents DelegateForceStopEvent;
         public DelegateAbortDataReadThread DelegateAbortDataRead;
+        public DetegateRunRemoteCommand DetegateRemoteCommand;
         #endregion
         public FileSystemWatcher FileWatcher;
 
