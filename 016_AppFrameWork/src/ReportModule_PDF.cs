@@ -1,10 +1,11 @@
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.DocumentObjectModel.Visitors;
-using MigraDoc.Rendering;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.DocumentObjectModel.Visitors;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.Rendering;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,8 +14,8 @@ namespace AppFrameWork
 {
     public class ReportModule_PDF
     {
-        private MigraDoc.DocumentObjectModel.Document m_PdfDoc;
-        private MigraDoc.DocumentObjectModel.Section m_DocSection;
+        private MigraDocCore.DocumentObjectModel.Document m_PdfDoc;
+        private MigraDocCore.DocumentObjectModel.Section m_DocSection;
 
         public Section ReportSection => m_DocSection;
         private string m_TextFont;
@@ -80,12 +81,12 @@ namespace AppFrameWork
             section.PageSetup.LeftMargin = Unit.FromCentimeter(1.5);
             section.PageSetup.RightMargin = Unit.FromCentimeter(1.5);
         }
-        public ReportModule_PDF(Host host,MigraDoc.DocumentObjectModel.Orientation pageOrientation = Orientation.Portrait)
+        public ReportModule_PDF(Host host,MigraDocCore.DocumentObjectModel.Orientation pageOrientation = Orientation.Portrait)
         {
             m_Host = host;
             m_PageOrientation = pageOrientation;
             //Initialize PDF Document
-            m_PdfDoc = new MigraDoc.DocumentObjectModel.Document();
+            m_PdfDoc = new MigraDocCore.DocumentObjectModel.Document();
 
             //Setup the Page Size and Orientations
             m_PdfDoc.DefaultPageSetup.Orientation = pageOrientation;
@@ -128,7 +129,7 @@ namespace AppFrameWork
         {
             m_PageOrientation = Orientation.Portrait;
             //Initialize PDF Document
-            m_PdfDoc = new MigraDoc.DocumentObjectModel.Document();
+            m_PdfDoc = new MigraDocCore.DocumentObjectModel.Document();
 
             //Setup the Page Size and Orientations
             m_PdfDoc.DefaultPageSetup.Orientation = Orientation.Portrait;
@@ -163,11 +164,11 @@ namespace AppFrameWork
 
                 if (m_bSubTitleUnderLine)
                 {
-                    objParaSubTitle.Format.Font.Underline = MigraDoc.DocumentObjectModel.Underline.Single;
+                    objParaSubTitle.Format.Font.Underline = MigraDocCore.DocumentObjectModel.Underline.Single;
                 }
                 else
                 {
-                    objParaSubTitle.Format.Font.Underline = MigraDoc.DocumentObjectModel.Underline.None;
+                    objParaSubTitle.Format.Font.Underline = MigraDocCore.DocumentObjectModel.Underline.None;
                 }
                 objParaSubTitle.Format.Alignment = ParagraphAlignment.Left;
             }
@@ -180,7 +181,7 @@ namespace AppFrameWork
         }
 
         //Add_SubTitle
-        public bool Add_SubTitle(string subTitleText, MigraDoc.DocumentObjectModel.ParagraphFormat format)
+        public bool Add_SubTitle(string subTitleText, MigraDocCore.DocumentObjectModel.ParagraphFormat format)
         {
             bool status = true;
             try
@@ -211,7 +212,7 @@ namespace AppFrameWork
             bool status = true;
             try
             {
-                MigraDoc.DocumentObjectModel.Tables.Table objTable = m_DocSection.AddTable();
+                MigraDocCore.DocumentObjectModel.Tables.Table objTable = m_DocSection.AddTable();
 
                 objTable.Format.Font.Name = m_TextFont;
                 objTable.Format.Font.Size = m_FontSize_Text;
@@ -219,7 +220,7 @@ namespace AppFrameWork
                 objTable.BottomPadding = 5;
 
                 //Transparent Border to Fit Exact two columns, the table width will be full size unwanted if table has 2 cells
-                objTable.Borders.Color = MigraDoc.DocumentObjectModel.Colors.Transparent;
+                objTable.Borders.Color = MigraDocCore.DocumentObjectModel.Colors.Transparent;
                 objTable.Borders.Visible = false;
 
                 // The three columns take 98% of A4_WIDTH: label, colon, value. Because the table
@@ -228,8 +229,8 @@ namespace AppFrameWork
                 objTable.AddColumn(A4_WIDTH * 0.03);
                 objTable.AddColumn(A4_WIDTH * 0.60);
 
-                MigraDoc.DocumentObjectModel.Tables.Row objRow = objTable.AddRow();
-                objRow.Cells[0].Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Right;
+                MigraDocCore.DocumentObjectModel.Tables.Row objRow = objTable.AddRow();
+                objRow.Cells[0].Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Right;
                 Paragraph objPara = objRow.Cells[0].AddParagraph(parameter);
                 objPara.Format.Font.Bold = true;
                 objPara = objRow.Cells[1].AddParagraph(":");
@@ -246,7 +247,7 @@ namespace AppFrameWork
 
         //AddHeaderInfo
         private HeaderInfo m_LastHeaderInfo = null;
-        private MigraDoc.DocumentObjectModel.Orientation m_PageOrientation = Orientation.Portrait;
+        private MigraDocCore.DocumentObjectModel.Orientation m_PageOrientation = Orientation.Portrait;
 
         public bool AddHeaderInfo(HeaderInfo headerInfo)
         {
@@ -272,14 +273,14 @@ namespace AppFrameWork
                     ReportHtml.SaveBrivatraLogoImage(headerInfo.ImagePathRight);
                 }
 
-                MigraDoc.DocumentObjectModel.HeaderFooter objHeader = section.Headers.Primary;
+                MigraDocCore.DocumentObjectModel.HeaderFooter objHeader = section.Headers.Primary;
                 // Clearing first lets this run repeatedly on the same section without stacking a
                 // second header or footer table.
                 objHeader.Elements.Clear();
                 Table objTable_Header = objHeader.AddTable();
                 CreateHeader(objTable_Header, headerInfo);
 
-                MigraDoc.DocumentObjectModel.HeaderFooter objFooter = section.Footers.Primary;
+                MigraDocCore.DocumentObjectModel.HeaderFooter objFooter = section.Footers.Primary;
                 objFooter.Elements.Clear();
                 Table objTable_Footer = objFooter.AddTable();
                 CreateFooter(objTable_Footer, headerInfo.FooterText, headerInfo.Date);
@@ -332,7 +333,7 @@ namespace AppFrameWork
                 // and description still appear.
                 if (File.Exists(objImage.ImagePath))
                 {
-                    Image objGlimmerImage = objRowImage.Cells[0].AddImage(objImage.ImagePath);
+                    Image objGlimmerImage = objRowImage.Cells[0].AddImage(ImageSource.FromFile(objImage.ImagePath));
                     objRowImage.Cells[0].VerticalAlignment = VerticalAlignment.Center;
                     objRowImage.Cells[0].Format.Alignment = ParagraphAlignment.Left;
                     // The full content width applies in AutoSize mode. Otherwise the explicit size
@@ -427,7 +428,7 @@ namespace AppFrameWork
             }
             if (!string.IsNullOrEmpty(logoPath) && File.Exists(logoPath))
             {
-                Image objGlimmerImage = objRow.Cells[0].AddImage(logoPath);
+                Image objGlimmerImage = objRow.Cells[0].AddImage(ImageSource.FromFile(logoPath));
                 objRow.Cells[0].VerticalAlignment = VerticalAlignment.Center;
                 objRow.Cells[0].Format.Alignment = ParagraphAlignment.Left;
                 objGlimmerImage.Width = "4.2cm";
@@ -437,7 +438,7 @@ namespace AppFrameWork
             }
 
             Paragraph objPara = objRow.Cells[1].AddParagraph();
-            MigraDoc.DocumentObjectModel.Font font = new Font(m_TextFont, m_FontSize_Text);
+            MigraDocCore.DocumentObjectModel.Font font = new Font(m_TextFont, m_FontSize_Text);
             font.Bold = true;
             objPara.AddFormattedText(headerInfo.Title, font);
             objPara.Format.Font.Color = Colors.Gray;
@@ -488,12 +489,12 @@ namespace AppFrameWork
             objRow.Cells[0].AddParagraph(versionNumber);
             objRow.Cells[0].Format.Font.Size = 8;
             objRow.Cells[0].Format.Alignment = ParagraphAlignment.Center;
-            objRow.Cells[0].VerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment.Bottom;
+            objRow.Cells[0].VerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment.Bottom;
 
             objRow.Cells[0].AddParagraph("Date: " + date);
             objRow.Cells[0].Format.Font.Size = 8;
             objRow.Cells[0].Format.Alignment = ParagraphAlignment.Center;
-            objRow.Cells[0].VerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment.Bottom;
+            objRow.Cells[0].VerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment.Bottom;
 
             objRow.Cells[0].Borders.Top.Visible = true;
             objRow.Cells[0].Borders.Top.Color = Colors.Gray;
@@ -504,7 +505,7 @@ namespace AppFrameWork
 
             objRow.Cells[1].Format.Font.Size = 8;
             objRow.Cells[1].Format.Alignment = ParagraphAlignment.Right;
-            objRow.Cells[1].VerticalAlignment = MigraDoc.DocumentObjectModel.Tables.VerticalAlignment.Center;
+            objRow.Cells[1].VerticalAlignment = MigraDocCore.DocumentObjectModel.Tables.VerticalAlignment.Center;
 
             objRow.Cells[1].Borders.Top.Visible = true;
             objRow.Cells[1].Borders.Top.Color = Colors.Gray;
@@ -528,7 +529,7 @@ namespace AppFrameWork
                     objPara.Format.Font.Name = m_TextFont;
                     objPara.Format.Font.Size = m_FontSize_TableHead;
                     objPara.Format.Font.Bold = true;
-                    objPara.Format.Font.Underline = MigraDoc.DocumentObjectModel.Underline.Single;
+                    objPara.Format.Font.Underline = MigraDocCore.DocumentObjectModel.Underline.Single;
                     objPara.Format.Alignment = ParagraphAlignment.Left;
 
                     m_DocSection.AddParagraph();
@@ -713,7 +714,7 @@ namespace AppFrameWork
                     objPara.Format.Font.Name = m_TextFont;
                     objPara.Format.Font.Size = m_FontSize_TableHead;
                     objPara.Format.Font.Bold = true;
-                    objPara.Format.Font.Underline = MigraDoc.DocumentObjectModel.Underline.Single;
+                    objPara.Format.Font.Underline = MigraDocCore.DocumentObjectModel.Underline.Single;
                     objPara.Format.Alignment = ParagraphAlignment.Left;
 
                     m_DocSection.AddParagraph();
