@@ -208,6 +208,53 @@ namespace AppFramworkComponents
             Wait();
         }
 
+        public void SetPMSjFrequency(double dSjFrequency)
+        {
+            // The low-frequency SJ is the phase-modulation (SIN) source of the jitter subsystem.
+            WriteCmd("SOUR8:SIN:FREQ " + dSjFrequency.ToString());
+            Wait();
+        }
+
+        public double GetCurrentPMSjFrequency()
+        {
+            return double.Parse(Query("SOUR8:SIN:FREQ?"));
+        }
+
+        public void SetPMSj(double dSjUI)
+        {
+            WriteCmd("SOUR8:SIN:LEV " + dSjUI.ToString());
+            Wait();
+        }
+
+        public double GetCurrentPMSj()
+        {
+            return double.Parse(Query("SOUR8:SIN:LEV?"));
+        }
+
+        public void SetExtSj(double dSj)
+        {
+            // External jitter is switched on before its level is set, like the random jitter.
+            WriteCmd("SOUR8:EXT 1");
+            Wait();
+            WriteCmd("SOUR8:EXT:LEV " + dSj.ToString());
+            Wait();
+        }
+
+        public double GetCurrentExtSj()
+        {
+            return double.Parse(Query("SOUR8:EXT:LEV?"));
+        }
+
+        public void InjectError(int iErrorCount)
+        {
+            // One single error is inserted into the generated data per command.
+            for (int i = 0; i < iErrorCount; i++)
+            {
+                WriteCmd("SOUR1:ERR:INS");
+            }
+            Wait();
+        }
+
         #endregion
 
         #region implement abstract class

@@ -1971,6 +1971,26 @@ namespace AppFramworkComponents
             SwitchOnAllChannel();
         }
 
+        /// <summary>
+        /// Makes the channel (a number, or MATHn/FUNCn) the source of the waveform transfer; false when
+        /// the instrument did not take it.
+        /// </summary>
+        public bool SetWavefrom(string channel)
+        {
+            string mnemonic = (channel.ToUpper().Contains("MATH") || channel.ToUpper().Contains("FUNC"))
+                ? "FUNC" + channel.Substring(channel.Length - 1)
+                : "CHANNEL" + channel.ToUpper().Replace("CHANNEL", "").Replace("CH", "");
+            try
+            {
+                WriteCmd(":WAVeform:SOURce " + mnemonic);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
         public void SetAutoVerticalScale(string channel)
         {
             AppFrameWork.FWAppObj.FWHost.StatusMessage = "Auto Scale in Process. Setting Vertical Scale..";

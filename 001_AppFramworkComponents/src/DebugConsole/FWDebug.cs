@@ -1,4 +1,3 @@
-using AppFrameWork.TCPIPServer.Packets.ConsolePackets;
 using System;
 using System.Windows.Forms;
 

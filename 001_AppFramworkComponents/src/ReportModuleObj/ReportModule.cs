@@ -49,11 +49,11 @@ namespace AppFramworkComponents.ReportModuleObj
 
             List<int> lSizes = new List<int>() { 5, 30, 15, 10, 10, 12 };       // SNo, ColTestname, ColLimit, ColValue, Results, Any
 
-            if (FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig != null)
+            if (AppFrameWorkHelper.ReportConfig != null)
             {
-              if (!string.IsNullOrEmpty(FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.ColumnSize))
+              if (!string.IsNullOrEmpty(AppFrameWorkHelper.ReportConfig.ColumnSize))
               {
-                string[] arrSize = FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.ColumnSize.Split(';');
+                string[] arrSize = AppFrameWorkHelper.ReportConfig.ColumnSize.Split(';');
 
                 for (int i = 0; i < arrSize.Length; i++)
                 {
@@ -99,7 +99,7 @@ namespace AppFramworkComponents.ReportModuleObj
             // Condition columns start at index 5 because the first five sizes belong to the fixed
             // columns.
             int iTemp = 5;
-            foreach (AppFramworkComponents.TestConditionsObj.TestCondition oCondition in FWAppFrameworkHelpers.AppFrameWorkHelper.TestConditionContainer.lTestConditon)
+            foreach (AppFramworkComponents.TestConditionsObj.TestCondition oCondition in AppFrameWorkHelper.TestConditionContainer.lTestConditon)
             {
                 if (iTemp < lSizes.Count)
                 {
@@ -202,22 +202,22 @@ namespace AppFramworkComponents.ReportModuleObj
         /// </summary>
         public void GenerateGeneralItemsReport(ReportModule_PDF oPdfWriter)
         {
-            if (FWAppFrameworkHelpers.ResultReport.AllResults == null)
+            if (ResultReport.AllResults == null)
             {
                 return;
             }
 
-            if (FWAppFrameworkHelpers.ResultReport.AllResults.GeneralItems == null)
+            if (ResultReport.AllResults.GeneralItems == null)
             {
                 return;
             }
 
-            if (FWAppFrameworkHelpers.ResultReport.AllResults.GeneralItems.ListGeneralGroup == null)
+            if (ResultReport.AllResults.GeneralItems.ListGeneralGroup == null)
             {
                 return;
             }
 
-            foreach (GeneralInfo oGInfo in FWAppFrameworkHelpers.ResultReport.AllResults.GeneralItems.ListGeneralGroup)
+            foreach (GeneralInfo oGInfo in ResultReport.AllResults.GeneralItems.ListGeneralGroup)
             {
                 if (oGInfo == null)
                 {
@@ -259,12 +259,12 @@ namespace AppFramworkComponents.ReportModuleObj
                             ReportItemType.Table 
                         };
 
-            if (FWAppFrameworkHelpers.ResultReport.AllResults.listResults == null)
+            if (ResultReport.AllResults.listResults == null)
             {
               return;
             }
 
-            foreach (ResultsContainer oResult in FWAppFrameworkHelpers.ResultReport.AllResults.listResults)
+            foreach (ResultsContainer oResult in ResultReport.AllResults.listResults)
             {
                 TestNo++;
                 string TestTitle = oResult.TestName;
@@ -332,7 +332,7 @@ namespace AppFramworkComponents.ReportModuleObj
                                 }
                                 else
                                 {
-                                    temPath = FWAppFrameworkHelpers.AppFrameWorkHelper.GetAppReportPath() + "\\Image\\" + oResultItem.Value;
+                                    temPath = AppFrameWorkHelper.GetAppReportPath() + "\\Image\\" + oResultItem.Value;
                                 }
                             }
                             if (!File.Exists(temPath))
@@ -387,7 +387,7 @@ namespace AppFramworkComponents.ReportModuleObj
                                 }
                                 else
                                 {
-                                    temPath = FWAppFrameworkHelpers.AppFrameWorkHelper.GetAppReportPath() + "\\Table\\" + oResultItem.Value;
+                                    temPath = AppFrameWorkHelper.GetAppReportPath() + "\\Table\\" + oResultItem.Value;
                                 }
                             }
                             if (!File.Exists(temPath))
@@ -554,7 +554,7 @@ namespace AppFramworkComponents.ReportModuleObj
                                 }
                                 else
                                 {
-                                    temPath = FWAppFrameworkHelpers.AppFrameWorkHelper.GetAppReportPath() + "\\Image\\" + oResultItem.Value;
+                                    temPath = AppFrameWorkHelper.GetAppReportPath() + "\\Image\\" + oResultItem.Value;
                                 }
                             }
                             if (!File.Exists(temPath))
@@ -602,7 +602,7 @@ namespace AppFramworkComponents.ReportModuleObj
                                 }
                                 else
                                 {
-                                    temPath = FWAppFrameworkHelpers.AppFrameWorkHelper.GetAppReportPath() + "\\Table\\" + oResultItem.Value;
+                                    temPath = AppFrameWorkHelper.GetAppReportPath() + "\\Table\\" + oResultItem.Value;
                                 }
                             }
                             if (!File.Exists(temPath))
@@ -711,12 +711,12 @@ namespace AppFramworkComponents.ReportModuleObj
         {
             InitializeStandardText();
 
-            if (FWAppFrameworkHelpers.ResultReport.AllResults == null)
+            if (ResultReport.AllResults == null)
             {
                 return;
             }
 
-            if (FWAppFrameworkHelpers.ResultReport.AllResults.listResults == null)
+            if (ResultReport.AllResults.listResults == null)
             {
                 return;
             }
@@ -739,31 +739,31 @@ namespace AppFramworkComponents.ReportModuleObj
             // Add a title
             if (Title == "")
             {
-              Title = FWAppFrameworkHelpers.AppFrameWorkHelper.GetAppName() + " Report";
+              Title = AppFrameWorkHelper.GetAppName() + " Report";
             }
 
             HeaderInfo oHeader = new HeaderInfo(Title, true);
             oHeader.Date = DateTime.Now.ToLongDateString() + " : " + DateTime.Now.ToLongTimeString();
       
 
-            if (FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig != null)
+            if (AppFrameWorkHelper.ReportConfig != null)
             {
                 bool bImageRequired = false;
 
-                if (!string.IsNullOrEmpty(FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.FootNote))
+                if (!string.IsNullOrEmpty(AppFrameWorkHelper.ReportConfig.FootNote))
                 {
-                    oHeader.FooterText = FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.FootNote;
+                    oHeader.FooterText = AppFrameWorkHelper.ReportConfig.FootNote;
                 }
 
-                if (!string.IsNullOrEmpty(FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.LeftImage))
+                if (!string.IsNullOrEmpty(AppFrameWorkHelper.ReportConfig.LeftImage))
                 {
-                  string strTemp = FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.LeftImage;
+                  string strTemp = AppFrameWorkHelper.ReportConfig.LeftImage;
                   // A value without a drive colon is treated as a file name in the Image folder
                   // under the config path.
-                  if (!FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.LeftImage.Contains(":"))
+                  if (!AppFrameWorkHelper.ReportConfig.LeftImage.Contains(":"))
                   {
                     // only name incompletepath so append AppSetting path with it
-                    strTemp = Path.Combine(FWAppFrameworkHelpers.AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strTemp;
+                    strTemp = Path.Combine(AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strTemp;
                   }
                   // A missing logo file is skipped quietly, and then no extra header space is
                   // reserved for it.
@@ -775,13 +775,13 @@ namespace AppFramworkComponents.ReportModuleObj
                   }
                 }
 
-                if (!string.IsNullOrEmpty(FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.RightImage))
+                if (!string.IsNullOrEmpty(AppFrameWorkHelper.ReportConfig.RightImage))
                 {
-                  string strTemp = FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.RightImage;
-                  if (!FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.RightImage.Contains(":"))
+                  string strTemp = AppFrameWorkHelper.ReportConfig.RightImage;
+                  if (!AppFrameWorkHelper.ReportConfig.RightImage.Contains(":"))
                   {
                     // only name incompletepath so append AppSetting path with it
-                    strTemp = Path.Combine(FWAppFrameworkHelpers.AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strTemp;
+                    strTemp = Path.Combine(AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strTemp;
                   }
                   if (File.Exists(strTemp))
                   {
@@ -846,28 +846,28 @@ namespace AppFramworkComponents.ReportModuleObj
             // Add a title
             if (Title == "")
             {
-                Title = FWAppFrameworkHelpers.AppFrameWorkHelper.GetAppName() + " Stress Test Report(" + oStressResult.PVTCondition.ToDescriptiveString() + ")";
+                Title = AppFrameWorkHelper.GetAppName() + " Stress Test Report(" + oStressResult.PVTCondition.ToDescriptiveString() + ")";
             }
 
             HeaderInfo oHeader = new HeaderInfo(Title, true);
             oHeader.Date = DateTime.Now.ToLongDateString() + " : " + DateTime.Now.ToLongTimeString();
 
-            if (FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig != null)
+            if (AppFrameWorkHelper.ReportConfig != null)
             {
                 bool bImageRequired = false;
 
-                if (!string.IsNullOrEmpty(FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.FootNote))
+                if (!string.IsNullOrEmpty(AppFrameWorkHelper.ReportConfig.FootNote))
                 {
-                    oHeader.FooterText = FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.FootNote;
+                    oHeader.FooterText = AppFrameWorkHelper.ReportConfig.FootNote;
                 }
 
-                if (!string.IsNullOrEmpty(FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.LeftImage))
+                if (!string.IsNullOrEmpty(AppFrameWorkHelper.ReportConfig.LeftImage))
                 {
-                  string strTemp = FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.LeftImage;
-                  if (!FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.LeftImage.Contains(":"))
+                  string strTemp = AppFrameWorkHelper.ReportConfig.LeftImage;
+                  if (!AppFrameWorkHelper.ReportConfig.LeftImage.Contains(":"))
                   {
                     // only name incompletepath so append AppSetting path with it
-                    strTemp = Path.Combine(FWAppFrameworkHelpers.AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strTemp;
+                    strTemp = Path.Combine(AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strTemp;
                   }
                   if (File.Exists(strTemp))
                   {
@@ -877,13 +877,13 @@ namespace AppFramworkComponents.ReportModuleObj
                   }
                 }
 
-                if (!string.IsNullOrEmpty(FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.RightImage))
+                if (!string.IsNullOrEmpty(AppFrameWorkHelper.ReportConfig.RightImage))
                 {
-                  string strTemp = FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.RightImage;
-                  if (!FWAppFrameworkHelpers.AppFrameWorkHelper.ReportConfig.RightImage.Contains(":"))
+                  string strTemp = AppFrameWorkHelper.ReportConfig.RightImage;
+                  if (!AppFrameWorkHelper.ReportConfig.RightImage.Contains(":"))
                   {
                     // only name incompletepath so append AppSetting path with it
-                    strTemp = Path.Combine(FWAppFrameworkHelpers.AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strTemp;
+                    strTemp = Path.Combine(AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strTemp;
                   }
                   if (File.Exists(strTemp))
                   {
@@ -942,9 +942,9 @@ namespace AppFramworkComponents.ReportModuleObj
             // section numbers in ReportEachItem.
             int iCount = 1;
 
-            if (FWAppFrameworkHelpers.ResultReport.AllResults.listResults != null)
+            if (ResultReport.AllResults.listResults != null)
             {
-              foreach (ResultsContainer oResult in FWAppFrameworkHelpers.ResultReport.AllResults.listResults)
+              foreach (ResultsContainer oResult in ResultReport.AllResults.listResults)
               {
                 if (oResult.Result == ResultValue.Untested)
                 {
@@ -964,7 +964,7 @@ namespace AppFramworkComponents.ReportModuleObj
                 lTemp.Add((oResult.ReportValueString() + ((oRx.IsMatch(oResult.ReportValueString()[oResult.ReportValueString().Length - 1].ToString())) ? (" ") : ("")) + oResult.Limits.Unit).Trim());
                 lTemp.Add(oResult.Result.ToString());
 
-                foreach (AppFramworkComponents.TestConditionsObj.TestCondition oTestCondition in FWAppFrameworkHelpers.AppFrameWorkHelper.TestConditionContainer.lTestConditon)
+                foreach (AppFramworkComponents.TestConditionsObj.TestCondition oTestCondition in AppFrameWorkHelper.TestConditionContainer.lTestConditon)
                 {
                     // Plain results add no condition cells, so their rows are shorter than the
                     // header.
@@ -1070,7 +1070,7 @@ namespace AppFramworkComponents.ReportModuleObj
                     lTemp.Add((oResult.ReportValueString() + ((oRx.IsMatch(oResult.ReportValueString()[oResult.ReportValueString().Length - 1].ToString())) ? (" ") : ("")) + oResult.Limits.Unit).Trim());
                     lTemp.Add(oResult.Result.ToString());
 
-                    foreach (AppFramworkComponents.TestConditionsObj.TestCondition oTestCondition in FWAppFrameworkHelpers.AppFrameWorkHelper.TestConditionContainer.lTestConditon)
+                    foreach (AppFramworkComponents.TestConditionsObj.TestCondition oTestCondition in AppFrameWorkHelper.TestConditionContainer.lTestConditon)
                     {
                         if (oResult.IsConditional)
                         {
@@ -1143,7 +1143,7 @@ namespace AppFramworkComponents.ReportModuleObj
             // File name comes from the condition text with each comma replaced by "__", so each
             // condition has its own file; ViewStressTestReport rebuilds the same name and must
             // stay in step with this line.
-            string fileName = FWAppFrameworkHelpers.AppFrameWorkHelper.GetAppReportPath() + "\\" + oStressTest.PVTCondition.ToString().Replace(",", "__") + "_report.pdf";
+            string fileName = AppFrameWorkHelper.GetAppReportPath() + "\\" + oStressTest.PVTCondition.ToString().Replace(",", "__") + "_report.pdf";
 
             try
             {
@@ -1183,7 +1183,7 @@ namespace AppFramworkComponents.ReportModuleObj
             
             // Must build exactly the same name as CompleteStressTestReport, or the saved file will
             // not be found and nothing opens.
-            string fileName = FWAppFrameworkHelpers.AppFrameWorkHelper.GetAppReportPath() + "\\" + oStressTest.PVTCondition.ToString().Replace(",", "__") + "_report.pdf";
+            string fileName = AppFrameWorkHelper.GetAppReportPath() + "\\" + oStressTest.PVTCondition.ToString().Replace(",", "__") + "_report.pdf";
 
             try
             {
@@ -1217,7 +1217,7 @@ namespace AppFramworkComponents.ReportModuleObj
         {
             string fileName;
 
-            fileName = FWAppFrameworkHelpers.AppFrameWorkHelper.GetAppReportPath() + "\\report.pdf";
+            fileName = AppFrameWorkHelper.GetAppReportPath() + "\\report.pdf";
 
             try
             {
