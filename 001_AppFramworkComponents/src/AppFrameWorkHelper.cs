@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using System.Windows.Forms;
 using AppFramworkComponents.TestConditionsObj;
+using AppFramworkComponents.TestEquipmentObj;
 
 namespace AppFramworkComponents
 {
@@ -24,6 +26,15 @@ namespace AppFramworkComponents
         public static BRIVATRALicenseManager LicenseManager = new BRIVATRALicenseManager();
 
         public static TestConditionContainer TestConditionContainer = new TestConditionContainer();
+
+        /// <summary>The instruments set up for the application.</summary>
+        public static EquimentTable EquipmentTable = new EquimentTable();
+
+        /// <summary>The applications remote commands are handed on to.</summary>
+        public static RemoteClients.Setup.RemoteClients RemoteClients = new RemoteClients.Setup.RemoteClients();
+
+        /// <summary>Types of the custom test step modules the loaded modules offer.</summary>
+        public static List<Type> lCustomStepModule = new List<Type>();
 
         public static string GetAppName() { return AppName; }
         public static string GetBRIVATRAFrameworkPath() { return FrameworkPath; }
@@ -68,6 +79,24 @@ namespace AppFramworkComponents
                 if (i > 0)
                     SetProperty(line.Substring(0, i), line.Substring(i + 1));
             }
+        }
+
+        /// <summary>Value of a script variable (the named property).</summary>
+        public static string GetVar(string name)
+        {
+            return GetProperty(name);
+        }
+
+        /// <summary>The framework control of that name on any open window; null when there is none.</summary>
+        public static Control GetFWControl(string strControlName)
+        {
+            foreach (Form form in Application.OpenForms)
+            {
+                Control[] found = form.Controls.Find(strControlName, true);
+                if (found.Length > 0)
+                    return found[0];
+            }
+            return null;
         }
 
         public static void Sleep(int milliSeconds)

@@ -51,6 +51,13 @@ namespace AppFramworkComponents
         /// Orientation decides the usable area. Portrait keeps 80% of the width and 95% of the
         /// height. Landscape swaps the page and takes the sizes from the height.
         /// </summary>
+        static ReportModule_PDF()
+        {
+            // MigraDocCore reads image files through ImageSharp.
+            if (MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes.ImageSource.ImageSourceImpl == null)
+                MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes.ImageSource.ImageSourceImpl = new PdfSharpCore.Utils.ImageSharpImageSource<SixLabors.ImageSharp.PixelFormats.Rgba32>();
+        }
+
         public ReportModule_PDF(AppFrameWork.Host host, MigraDocCore.DocumentObjectModel.Orientation pageOrientation = MigraDocCore.DocumentObjectModel.Orientation.Portrait)
         {
             m_Host = host;
@@ -272,7 +279,7 @@ namespace AppFramworkComponents
                 // placeholder text.
                 if (File.Exists(objImage.ImagePath) == true)
                 {
-                    MigraDocCore.DocumentObjectModel.Shapes.Image image = newRow.Cells[0].AddImage(objImage.ImagePath);
+                    MigraDocCore.DocumentObjectModel.Shapes.Image image = newRow.Cells[0].AddImage(MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes.ImageSource.FromFile(objImage.ImagePath));
                     newRow.Cells[0].VerticalAlignment = VerticalAlignment.Center;
                     newRow.Cells[0].Format.Alignment = ParagraphAlignment.Left;
                     // With AutoSize the image fills the usable width, and its height follows from
@@ -359,7 +366,7 @@ namespace AppFramworkComponents
 
             if (File.Exists(headerInfo.ImagePathLeft) == true)
             {
-                MigraDocCore.DocumentObjectModel.Shapes.Image image = row.Cells[0].AddImage(headerInfo.ImagePathLeft);
+                MigraDocCore.DocumentObjectModel.Shapes.Image image = row.Cells[0].AddImage(MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes.ImageSource.FromFile(headerInfo.ImagePathLeft));
                 row.Cells[0].VerticalAlignment = VerticalAlignment.Top;
                 row.Cells[0].Format.Alignment = ParagraphAlignment.Center;
                 // The logo is 5 pt narrower than its column so that it fits inside the cell.
@@ -374,7 +381,7 @@ namespace AppFramworkComponents
 
             if (File.Exists(headerInfo.ImagePathRight) == true)
             {
-                MigraDocCore.DocumentObjectModel.Shapes.Image image = row.Cells[2].AddImage(headerInfo.ImagePathRight);
+                MigraDocCore.DocumentObjectModel.Shapes.Image image = row.Cells[2].AddImage(MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes.ImageSource.FromFile(headerInfo.ImagePathRight));
                 row.Cells[2].Format.Alignment = ParagraphAlignment.Center;
                 row.Cells[2].VerticalAlignment = VerticalAlignment.Center;
                 image.Width = columnWidth - 5;

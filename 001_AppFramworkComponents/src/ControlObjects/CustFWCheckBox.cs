@@ -204,13 +204,13 @@ namespace AppFramworkComponents.ControlObjects
             if (bChanged == false)
             {
                 bChanged = true;
-                if (AppFrameWork.AppFrameWorkHelper.PythonEventHandler != null)
+                if (AppFrameWorkHelper.PythonEventHandler != null)
                 {
-                    AppFrameWork.AppFrameWorkHelper.PythonEventHandler.OnControlChanged(this.Name);
+                    AppFrameWorkHelper.PythonEventHandler.OnControlChanged(this.Name);
                 }
                 if (AppFrameWorkHelper.listEvenHandler != null)
                 {
-                    foreach (FWEventHandler handler in AppFrameWork.AppFrameWorkHelper.listEvenHandler)
+                    foreach (FWEventHandler handler in AppFrameWorkHelper.listEvenHandler)
                     {
                         handler.OnControlChanged(this.Name);
                     }

@@ -194,13 +194,13 @@ namespace AppFramworkComponents.ControlObjects
             }
             // No re-entry guard here, unlike the check box; a handler that changes the selection
             // triggers a nested round of notifications.
-            if (AppFrameWork.AppFrameWorkHelper.PythonEventHandler != null)
+            if (AppFrameWorkHelper.PythonEventHandler != null)
             {
-                AppFrameWork.AppFrameWorkHelper.PythonEventHandler.OnControlChanged(this.Name);
+                AppFrameWorkHelper.PythonEventHandler.OnControlChanged(this.Name);
             }
             if (AppFrameWorkHelper.listEvenHandler != null)
             {
-                foreach (FWEventHandler handler in AppFrameWork.AppFrameWorkHelper.listEvenHandler)
+                foreach (FWEventHandler handler in AppFrameWorkHelper.listEvenHandler)
                 {
                     handler.OnControlChanged(this.Name);
                 }

@@ -225,13 +225,13 @@ namespace AppFramworkComponents.ControlObjects
                 }
             }
             // Handlers run after the bag update, on every change, with no re-entry guard.
-            if (AppFrameWork.AppFrameWorkHelper.PythonEventHandler != null)
+            if (AppFrameWorkHelper.PythonEventHandler != null)
             {
-                AppFrameWork.AppFrameWorkHelper.PythonEventHandler.OnControlChanged(this.Name);
+                AppFrameWorkHelper.PythonEventHandler.OnControlChanged(this.Name);
             }
             if (AppFrameWorkHelper.listEvenHandler != null)
             {
-                foreach (FWEventHandler handler in AppFrameWork.AppFrameWorkHelper.listEvenHandler)
+                foreach (FWEventHandler handler in AppFrameWorkHelper.listEvenHandler)
                 {
                     handler.OnControlChanged(this.Name);
                 }

@@ -20,6 +20,6 @@ namespace AppFramworkComponents.Properties
         /// <summary>Strip of 16x16 test state images, cut into an image list by its user.</summary>
         internal static Bitmap TestStatsImageList { get { return Blank(16 * 8, 16); } }
         internal static Icon Properties { get { return BlankIcon(); } }
-        internal static Icon Limits { get { return BlankIcon(); } }
+        internal static Bitmap Limits { get { return Blank(32, 32); } }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Xml.Serialization;
 using AppFramworkComponents.TCPIPServer;
 using AppFramworkComponents.TestConditionsObj;
@@ -138,24 +137,7 @@ namespace AppFramworkComponents.ReportModuleObj
         /// </summary>
         public static string SendCommand(TCPIPCommand oCommand)
         {
-            if (oCommand.Command.Count < 2)
-                return null;
-            string name = oCommand.Command[1].ToString();
-            int count = oCommand.Command.Count - 2;
-            foreach (MethodInfo m in typeof(ResultReport).GetMethods(BindingFlags.Public | BindingFlags.Static))
-            {
-                ParameterInfo[] pars = m.GetParameters();
-                if (m.Name != name || pars.Length != count)
-                    continue;
-                object[] args = new object[count];
-                for (int i = 0; i < count; i++)
-                    args[i] = pars[i].ParameterType == typeof(string)
-                        ? oCommand.Command[i + 2].ToString()
-                        : Convert.ChangeType(oCommand.Command[i + 2].ToString(), pars[i].ParameterType);
-                object ret = m.Invoke(null, args);
-                return ret == null ? "" : ret.ToString();
-            }
-            return "Exception: Method " + name + " with " + count + " parameters are not found!";
+            return RemoteCall.Invoke(typeof(ResultReport), oCommand);
         }
     }
 }

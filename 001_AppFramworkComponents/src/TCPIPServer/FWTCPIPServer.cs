@@ -635,7 +635,7 @@ namespace AppFramworkComponents.TCPIPServer
                                 }
                                 if (i != 0)
                                 {
-                                    lByte.AddRange(buf.Reverse().Skip(ByteSize - i).Reverse());
+                                    lByte.AddRange(Enumerable.Reverse(buf).Skip(ByteSize - i).Reverse());
                                 }
                                 if (i < ByteSize)
                                 {

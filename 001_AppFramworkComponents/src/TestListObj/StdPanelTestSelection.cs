@@ -314,7 +314,7 @@ namespace AppFramworkComponents.TestListObj
                     oDlg.DownloadInfoToTestNode(ref oNode);
                     // The tag must be unique in the whole tree. On a duplicate, nothing is added
                     // and the view is not refreshed.
-                    if (AllTestTree.GetNode(AllTestTree.Node, (object)oNode.Tag, "Tag") != null)
+                    if (AllTestTree.GetNode(AllTestTree.Node, oNode.Tag, "Tag") != null)
                     {
                         AppFrameWork.FWAppObj.FWHost.ShowMessage("Node with same Tag name already existed. Tag must be unique.");
                         return;
@@ -349,7 +349,7 @@ namespace AppFramworkComponents.TestListObj
                 oNode.IsGroup = true;
                 oDlg.DownloadInfoToTestNode(ref oNode);
                 // Group tags share the same uniqueness rule as test tags.
-                if (AllTestTree.GetNode(AllTestTree.Node, (object)oNode.Tag, "Tag") != null)
+                if (AllTestTree.GetNode(AllTestTree.Node, oNode.Tag, "Tag") != null)
                 {
                     AppFrameWork.FWAppObj.FWHost.ShowMessage("Node with same Tag name already existed. Tag must be unique.");
                     return;
@@ -754,9 +754,9 @@ namespace AppFramworkComponents.TestListObj
                     // same node is allowed.
                     TestNode oNode = new TestNode();
                     oDlg.DownloadInfoToTestNode(ref oNode);
-                    if (AllTestTree.GetNode(AllTestTree.Node, (object)oNode.Tag, "Tag") != null)
+                    if (AllTestTree.GetNode(AllTestTree.Node, oNode.Tag, "Tag") != null)
                     {
-                        if (AllTestTree.GetNode(AllTestTree.Node, (object)oNode.Tag, "Tag") != oTestNode)
+                        if (AllTestTree.GetNode(AllTestTree.Node, oNode.Tag, "Tag") != oTestNode)
                         {
                             AppFrameWork.FWAppObj.FWHost.ShowMessage("Node with same Tag name already existed. Tag must be unique.");
                             return;
@@ -778,9 +778,9 @@ namespace AppFramworkComponents.TestListObj
                 {
                     TestNode oNode = new TestNode();
                     oDlg.DownloadInfoToTestNode(ref oNode);
-                    if (AllTestTree.GetNode(AllTestTree.Node, (object)oNode.Tag, "Tag") != null)
+                    if (AllTestTree.GetNode(AllTestTree.Node, oNode.Tag, "Tag") != null)
                     {
-                        if (AllTestTree.GetNode(AllTestTree.Node, (object)oNode.Tag, "Tag") != oTestNode)
+                        if (AllTestTree.GetNode(AllTestTree.Node, oNode.Tag, "Tag") != oTestNode)
                         {
                             AppFrameWork.FWAppObj.FWHost.ShowMessage("Node with same Tag name already existed. Tag must be unique.");
                             return;
@@ -791,7 +791,7 @@ namespace AppFramworkComponents.TestListObj
             }
             // If the tag no longer resolves to this node, the method stops before moving it,
             // clearing its conditions or refreshing the view.
-            if (AllTestTree.GetNode(AllTestTree.Node, (object)oTestNode.Tag, "Tag") != oTestNode)
+            if (AllTestTree.GetNode(AllTestTree.Node, oTestNode.Tag, "Tag") != oTestNode)
             {
                 return;
             }
