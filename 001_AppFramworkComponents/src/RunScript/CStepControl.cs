@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using AppFrameWork;
 using System.Collections;
-using AppFrameWork.MsgBox;
 
 namespace RunScript
 {

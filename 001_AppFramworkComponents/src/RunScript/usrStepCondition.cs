@@ -9,9 +9,6 @@ using System.Threading;
 
 // AppFrameWork
 using AppFrameWork;
-using AppFrameWork.AppFrameWorkAttribute;
-using AppFrameWork.MethodAttributes;
-using AppFrameWork.BaseFormInstrumentInfo;
 
 using ExpressionEvaluation;
 

@@ -2,7 +2,6 @@ using AppFramworkComponents.TestListObj;
 using AppFramworkComponents.ControlObjects;
 using AppFramworkComponents.TestEquipmentObj;
 using AppFrameWork;
-using AppFrameWork.DutObj;
 using AppFramworkComponents.TestImplementation;
 using AppFramworkComponents.TestConditionsObj;
 
