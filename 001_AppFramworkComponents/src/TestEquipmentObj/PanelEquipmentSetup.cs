@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using AppFrameWork;
+using Mode = AppFrameWork.AppMode;
 
 namespace AppFramworkComponents.TestEquipmentObj
 {

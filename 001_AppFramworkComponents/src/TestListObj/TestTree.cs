@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static AppFrameWork.FWAppObj;
+using static AppFrameWork.Helpers;
 using System.Xml.Serialization;
 
 namespace AppFramworkComponents.TestListObj
