@@ -3,6 +3,9 @@ using Microsoft.Win32;
 using AppFramworkComponents;
 using Xunit;
 
+// The tests share the framework state (host, paths, test tree): run them one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class AppLicenseTests
 {
     const string SecurityKey = @"SOFTWARE\CLASSES\.lak9\OpenWithProgids";

@@ -9,7 +9,9 @@ public class TcpServerTests
     [Fact]
     public void ServerAnswersClientConnectOnLoopback()
     {
-        AppFrameWork.FWAppObj.FWHost = AppFrameWork.FWAppObj.FWHost ?? new AppFrameWork.Host();
+        // The server only logs through the host; a host without its start-up configuration will do.
+        AppFrameWork.Host host = AppFrameWork.FWAppObj.FWHost;
+        AppFrameWork.FWAppObj.FWHost = (AppFrameWork.Host)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(AppFrameWork.Host));
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -34,6 +36,7 @@ public class TcpServerTests
         finally
         {
             server.CloseServerThread();
+            AppFrameWork.FWAppObj.FWHost = host;
         }
     }
 }
