@@ -17,7 +17,6 @@ static class Program
         AppFrameWorkHelper.AppName = "Example";
         Directory.CreateDirectory(AppFrameWorkHelper.GetAppConfigPath());
         Directory.CreateDirectory(AppFrameWorkHelper.GetAppReportPath());
-        AppFrameWork.FWAppObj.FWHost = AppFrameWork.FWAppObj.FWHost ?? new AppFrameWork.Host();
 
         // 1. The test definition file, loaded into the test tree of the test selection panel.
         File.WriteAllText(AppFrameWorkHelper.GetAppConfigPath() + "\\TestTree.xml",
@@ -46,7 +45,10 @@ static class Program
             Console.WriteLine("Run script ended: " + runScript.StateOperation.RunEnded + ", i = " + runScript.StateOperation.dictOverallVars[RunScript.Main.MainRoutineName]["i"].VarValue);
         }
 
-        // 3. An I/O command to the VISA instrument (the stand-in answers *IDN?).
+        // 3. An I/O command to the VISA instrument (the stand-in answers *IDN?). The VISA layer logs through
+        // the host; a host without its start-up configuration (appconfiguration.bin) will do here.
+        if (AppFrameWork.FWAppObj.FWHost == null)
+            AppFrameWork.FWAppObj.FWHost = (AppFrameWork.Host)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(AppFrameWork.Host));
         GenericVISA instrument = new GenericVISA();
         instrument.SetResourceName(Ivi.Visa.Interop.VisaStandIn.ResourceName);
         Console.WriteLine("Instrument connected: " + instrument.Connect());
