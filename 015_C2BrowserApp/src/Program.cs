@@ -36,7 +36,7 @@ namespace C2BrowserApp
         /// <returns>IWebHostBuilder instance</returns>
         public static IWebHostBuilder CreateWebHostBuilder(string[] args) =>
             WebHost.CreateDefaultBuilder(args)
-                .ConfigureKestrel((serverOptions) =>
+                .UseKestrel((serverOptions) =>
                 {
                     // Caps request bodies at 209715200 bytes (200 × 1024 × 1024, i.e. 200 MiB).
                     // Kestrel rejects larger uploads.
