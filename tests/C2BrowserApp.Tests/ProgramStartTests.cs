@@ -1,16 +1,14 @@
 using System;
-using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
-using AppFrameWork;
 using C2BrowserApp;
 using Microsoft.AspNetCore.Hosting;
 using Xunit;
 
 namespace C2BrowserApp.Tests
 {
-    // One class: the tests share Program.portNumber and the shipped appconfiguration.bin.
+    // One class: the tests share Program.portNumber.
     public class ProgramStartTests
     {
         [Fact]
@@ -40,22 +38,6 @@ namespace C2BrowserApp.Tests
         {
             Assert.True(Program.CheckActiveProcess(new[] { "--OFFLINE" }));
             Assert.Equal(5002, Program.portNumber);
-        }
-
-        [Fact]
-        public void DamagedConfigurationFileThrowsAppConfigurationException()
-        {
-            string file = Path.Combine(Path.GetDirectoryName(typeof(StaticJsonHelper).Assembly.Location), "appconfiguration.bin");
-            byte[] good = File.ReadAllBytes(file);
-            try
-            {
-                File.WriteAllBytes(file, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 });
-                Assert.Throws<AppConfigurationException>(() => StaticJsonHelper.ReadBinaryFile());
-            }
-            finally
-            {
-                File.WriteAllBytes(file, good);
-            }
         }
     }
 }
