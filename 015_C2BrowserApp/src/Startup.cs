@@ -187,7 +187,7 @@ namespace C2BrowserApp
                     Version = "0.1",
                     Contact = new Microsoft.OpenApi.Models.OpenApiContact
                     {
-                        Email = FWAppObj.FWHost?.SupportEmailID ?? "",
+                        Email = FWAppObj.FWHost.SupportEmailID ?? "",
                         Name = "Example Test Labs",
                         Url = new Uri("https://testlabs.example/usb-pd-c2/")
                     }
