@@ -7,8 +7,7 @@ namespace AppFrameWork
     /// <summary>
     /// Reader of the Rohde &amp; Schwarz oscilloscope waveform (.Wfm.bin): the data file holds an
     /// 8-byte prefix and then float samples in volts; the header file beside it (the same name
-    /// without ".Wfm") is XML whose "Resolution" property is the sample interval and whose
-    /// "TriggerOffset" ... are not needed here.
+    /// without ".Wfm") is XML whose "Resolution" property is the sample interval.
     /// </summary>
     public class RnSBinFormat : SampleFileSignal
     {
