@@ -10,7 +10,7 @@ namespace CalibLibrary
     /// Reads numbers and strings from raw FRAM bytes. Multi-byte values are little-endian. The
     /// cursor reads advance ReadOffset and add the bytes consumed to BlockCheck.
     /// </summary>
-    class FramData
+    public class FramData
     {
         private readonly HardwareBoard hardwareBoard;
         private int endofFRAMIndication = 0;
