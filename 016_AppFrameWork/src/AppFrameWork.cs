@@ -1347,6 +1347,7 @@ namespace AppFrameWork
         FILE_PATH,
         CONTROL,
         TextProperty = 9,
+        Field,
     }
 
     public enum VifValueSource

@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 
 namespace AppFrameWork
 {
-    public enum FrameworkStyle { DockStyle = 0, FormStyle }
+    public enum FrameworkStyle { DockStyle = 0, FormStyle, DOT_NET, FULL_VERTICAL }
 
     /// <summary>
     /// Values are explicit, so reordering the members does not renumber them.
@@ -24,7 +24,8 @@ namespace AppFrameWork
         NO_EDGE = 0,
         RISING = 1,
         FALLING = 2,
-        BOTH = 3
+        BOTH = 3,
+        EITHER = BOTH,
     };
 
     /// <summary>
@@ -470,6 +471,12 @@ namespace AppFrameWork
         Unknown3 = 33,
         vHSADC_VBUS_VOLTAGE = 34,
         vHSADC_VBUS_CURRENT = 35,
+        VBUS_PORTA = PORTA_VBUS_VOLTAGE,
+        LSADC_Channel_CH0 = 100,
+        LSADC_Channel_ISENSE1,
+        LSADC_Channel_NTC_THM2,
+        LSADC_Channel_Vmid,
+        LSADC_Channel_NVM,
     };
 
     /// <summary>
@@ -728,6 +735,15 @@ namespace AppFrameWork
         Verbose = 154,
         WebApp = 155,
         WebUI = 156,
+        UnSpecified,
+        BRIVATRAStart,
+        Save,
+        NORMAL,
+        Mode1,
+        Module_Error,
+        DTS,
+        subInstr,
+        Common,
     };
 
     public enum MethodCategory
@@ -1384,7 +1400,15 @@ namespace AppFrameWork
         [Description("Developer Permanent License Activated")]
         PERM_DEVELOPER,
         [Description("Unlicensed")]
-        UNLICENSED
+        UNLICENSED,
+        // C2 hardware module licence grades
+        None = 100,
+        Demo,
+        DemoLicense = Demo,
+        Enchelon,
+        Unlicensed,
+        Expired,
+        NotAvailable,
     };
 
     /// <summary>

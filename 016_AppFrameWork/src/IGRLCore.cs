@@ -55,6 +55,14 @@ namespace AppFrameWork
         Developer =10106501, User = 30401030,
         DevTest = 30401031,
         PlanDesign = 30401032,
+        USER = User,
+        DEVELOPER = Developer,
+        DEVELOPER_MODE,
+        SUPERDEVELOPER_MODE,
+        DesignMode,
+        Runtime,
+        ControlSetupMode_TestPanel,
+        PMOD,
     }
     /// <summary>
     /// Specifies what kind of register read has to be performed
@@ -171,6 +179,13 @@ namespace AppFrameWork
         Web = 88,
         WebApp = 89,
         Winforms = 90,
+        F1R,
+        GUIClient_NUnger,
+        ACDC,
+        Validation,
+        MFG,
+        EliteII,
+        C2_GEN_2 = C2Gen2,
     }
 
 
