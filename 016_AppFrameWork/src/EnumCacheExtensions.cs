@@ -62,6 +62,11 @@ namespace AppFrameWork
     /// </summary>
     public static class Helpers
     {
+        /// <summary>
+        /// Name shown as the title of the application's messages.
+        /// </summary>
+        public static string AppName => FWAppObj.FWHost.AppDisplayName;
+
         public static double[] MovingAverageForPoints(double[] samples, int windowSize)
         {
             if (windowSize <= 1 || samples.Length < windowSize)

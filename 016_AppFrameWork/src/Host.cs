@@ -1159,6 +1159,14 @@ namespace AppFrameWork
         #region "PD modes"
         public PDAppMode AppdModePD = PDAppMode.PROTOCOL_DECODE;
         #endregion
+
+        /// <summary>
+        /// The PropertyItem named by the text (a property bag key).
+        /// </summary>
+        public PropertyItem StringToEnum(string name)
+        {
+            return (PropertyItem)Enum.Parse(typeof(PropertyItem), name);
+        }
         #region "Metadata"
         public TraceFileMetaData TraceMetaDat = null;
 

@@ -66,5 +66,23 @@ namespace AppFrameWork
             }
             return cDataObj;
         }
+
+        /// <summary>
+        /// JSON text of the object (DataContractJsonSerializer, as TCPIPCommand writes commands).
+        /// </summary>
+        public static string Serialize(object obj)
+        {
+            using (MemoryStream ms = new MemoryStream())
+            {
+                new System.Runtime.Serialization.Json.DataContractJsonSerializer(obj.GetType()).WriteObject(ms, obj);
+                return System.Text.Encoding.UTF8.GetString(ms.ToArray());
+            }
+        }
+
+        public static object Deserialize(Type type, string json)
+        {
+            using (MemoryStream ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(json)))
+                return new System.Runtime.Serialization.Json.DataContractJsonSerializer(type).ReadObject(ms);
+        }
 	}
 }
