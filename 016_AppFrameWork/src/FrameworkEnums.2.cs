@@ -568,6 +568,16 @@ namespace AppFrameWork
         Dynamic = 3,
     };
 
+    /// <summary>
+    /// Real-time data source by device: the power supply is read on the VBUS voltage channel, the
+    /// electronic load on the VBUS current channel.
+    /// </summary>
+    public enum RTDeviceType
+    {
+        PowerSupply = LSADC_Channel.PORTA_VBUS_VOLTAGE,
+        ElectronicLoad = LSADC_Channel.PORTA_VBUS_CURRENT,
+    }
+
     public enum DebLogIdentifier
     {
         NONE = 0,

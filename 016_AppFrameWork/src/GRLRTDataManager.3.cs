@@ -724,6 +724,24 @@ namespace AppFrameWork
             return edgeObj;
         }
 
+        /// <summary>
+        /// The same reads on the channel that carries the device's quantity (see RTDeviceType).
+        /// </summary>
+        public double GetAverageValue(RTDeviceType device, double startTime, double timeIntervalInSeconds, bool bWithABS = true)
+        {
+            return GetAverageValue((int)device, startTime, timeIntervalInSeconds, bWithABS);
+        }
+
+        public double GetAverageValue(RTDeviceType device, double startTime, double timeIntervalInSeconds, out double minValue, out double maxValue, bool bWithAbs = true)
+        {
+            return GetAverageValue((int)device, startTime, timeIntervalInSeconds, out minValue, out maxValue, bWithAbs);
+        }
+
+        public long GetClockTickForValue(RTDeviceType device, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge)
+        {
+            return GetClockTickForValue((int)device, startTime, timeIntervalInSeconds, thresholdValue, isRisingEdge);
+        }
+
         public long GetClockTickForValue(int channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge)
         {
             long startClockTick = GetTicksForTime(startTime);
