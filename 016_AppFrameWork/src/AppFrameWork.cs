@@ -1524,6 +1524,13 @@ namespace AppFrameWork
         VCONN5V = 115,
         VIF_CableOperates5A = 116,
         VoltageAdvisorySupport_UFP = 117,
+        INVALID,
+        _3_OHM_,
+        _4_OHM_,
+        _5_OHM_,
+        _10_OHM_,
+        _11_OHM_,
+        _12_OHM_,
     };
 
     /// <summary>
