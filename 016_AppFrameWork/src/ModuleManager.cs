@@ -17,11 +17,6 @@ namespace AppFrameWork
 
         public IModule ActiveModule { get; set; }
     }
-}
-
-namespace AppFramworkComponents
-{
-    using AppFrameWork;
 
     /// <summary>
     /// Name, location, version and licence options of an installed application module.

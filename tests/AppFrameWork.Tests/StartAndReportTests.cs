@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using AppFrameWork;
-using AppFramworkComponents;
 using CalibLibrary.SysData.VDPWR2_0.Baseboard;
 using Xunit;
 
