@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Security.Cryptography;
 using AppFrameWork;
 using CalibLibrary.SysData.VDPWR2_0.Baseboard;
 using Xunit;
@@ -14,6 +16,39 @@ public class StartAndReportTests
         try
         {
             Assert.Throws<AppConfigurationException>(() => StaticJsonHelper.ReadBinaryFile());
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public void HostStartsWithDataRootDebugLogAndPropertyFile()
+    {
+        // appconfiguration.bin as StaticJsonHelper reads it: AES, zero key and IV, over the JSON.
+        string json = "{'ApplicationMode':'C2Gen2','ApplicationData':{'C2Gen2':{'AppDataFolder':'C2Gen2\\\\','AppDisplayName':'C2','TempReportPath':'Report\\\\TempReport'}}}";
+        string path = Path.Combine(Path.GetDirectoryName(typeof(StaticJsonHelper).Assembly.Location), "appconfiguration.bin");
+        using (Aes aes = Aes.Create())
+        {
+            aes.Key = new byte[16];
+            aes.IV = new byte[16];
+            byte[] plain = System.Text.Encoding.UTF8.GetBytes(json);
+            File.WriteAllBytes(path, aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length));
+        }
+        Environment.SetEnvironmentVariable("HOMEDRIVE", "./");
+        try
+        {
+            Host host = FWAppObj.FWHost = new Host();
+            Assert.Equal(AppType.C2Gen2, host.ApplicationType);
+            host.WriteToDebugLogger(DebugModeType.STATUS, "host started");
+            host.PropertyBag.UpdateProperty(PropertyItem.CS_C2IpAddress, "127.0.0.1");
+            host.PropertyBag.SavePropertyFile();
+            string log = Path.Combine("BRIVATRA", "C2Gen2", "AppData", "DebugLogger.log");
+            for (int i = 0; i < 50 && !(File.Exists(log) && File.ReadAllText(log).Contains("host started")); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.Contains("host started", File.ReadAllText(log));
+            Assert.Contains("127.0.0.1", File.ReadAllText(Path.Combine("BRIVATRA", "C2Gen2", "AppData", "AppProperty.json")));
         }
         finally
         {

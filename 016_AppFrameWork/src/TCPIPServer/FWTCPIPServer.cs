@@ -56,9 +56,9 @@ namespace AppFrameWork.TCPIPServer
                     int port=iPortNo;
                     if(OverideIP==false)
                     {
-                        if (File.Exists("C:\\BRIVATRA\\BRIVATRAFramework\\bin\\AppConfig.cfg") == true)
+                        if (File.Exists(FWAppObj.FWHost.SystemDrive + "\\BRIVATRA\\BRIVATRAFramework\\bin\\AppConfig.cfg") == true)
                         {
-                            StreamReader reader = new StreamReader("C:\\BRIVATRA\\BRIVATRAFramework\\bin\\AppConfig.cfg");
+                            StreamReader reader = new StreamReader(FWAppObj.FWHost.SystemDrive + "\\BRIVATRA\\BRIVATRAFramework\\bin\\AppConfig.cfg");
                             while (reader.Peek() != -1)
                             {
                                 string strLine = reader.ReadLine();
