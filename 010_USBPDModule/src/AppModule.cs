@@ -318,7 +318,7 @@ namespace USB_PDModule
                 if (RunType == 1) RunTest = "Compliance";
                 if (RunType == 2) RunTest = "QuadraMax";
                 if (RunType == 3) RunTest = "Miscellaneous";
-                ModuleHelper.LogMemoryUsage("Run Started : " + RunTest);
+                ModuleHelper.MemoryUsageInfo("Run Started : " + RunTest);
                 // Start and stop stamps get the same current time, formatted with the current
                 // culture.
                 ModuleHelper.strTestGrpExec_St = DateTime.Now.ToString();

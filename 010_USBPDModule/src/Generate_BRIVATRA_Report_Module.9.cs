@@ -787,7 +787,7 @@ namespace USB_PDModule
                         string srcPath = FWAppObj.FWHost.AppDataFolder + "VIF";
                         if (Directory.Exists(srcPath))
                         {
-                            DirectoryCopy(srcPath, folderLocation, true);
+                            USB_PD_Engine.DirectoryCopy(srcPath, folderLocation, true);
                         }
                     }
                 }

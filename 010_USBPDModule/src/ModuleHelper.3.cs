@@ -16,7 +16,7 @@ namespace USB_PDModule
         /// Get a list of ALL C2 supported test cases.
         /// </summary>
         /// <returns>Dictionary list containing MOI as the key and a List of it's corresponding test cases</returns>
-        public static Dictionary<PDAppMode, List<TestCaseDetails>> Get_All_C2Tests(bool resetModuleHelperList)
+        public static Dictionary<PDAppMode, List<TestCaseDetails>> Get_All_C2Tests(bool resetModuleHelperList = false)
         {
             // The same shared dictionary is locked, cleared and refilled by Get_Selected_MOI_Lst.
             // Each call rebuilds it from scratch, and the caller receives that shared instance,

@@ -138,4 +138,16 @@ namespace USB_PDModule
         public const double MilliSecondToSecond = 0.001;
         public const double MicroSecondToSecond = 0.000001;
     }
+
+    /// <summary>Port count from which the TBT reports show port B as well.</summary>
+    public static class PDActivePort
+    {
+        public const PortCount PORT_BOTH = PortCount.Two_Port;
+    }
+
+    /// <summary>Port count from which the TBT PDF report shows port B as well.</summary>
+    public static class TypeCSourceType
+    {
+        public const PortCount TWOporttest = PortCount.Two_Port;
+    }
 }

@@ -754,7 +754,7 @@ namespace USB_PDModule
                 Task.Run(() => objtesterComm.objReport.GeneratePDF_Summary_Selected_TestCases(RunDirectory));
                 // The main-folder data runs synchronously on the calling thread while the three
                 // tasks above may still be writing.
-                objtesterComm.objReport.DataInMainFolder(RunDirectory,combinedResults:true,generateHTML:true,generateCSV:true,generatePDF:true);
+                objtesterComm.objReport.DataInMainFolder(RunDirectory);
             }
             catch (Exception ex)
             {

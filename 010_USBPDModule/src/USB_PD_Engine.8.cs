@@ -160,7 +160,7 @@ namespace USB_PDModule
         /// Copies the files of one folder, and its subfolders when copySubDirs is true, recursing
         /// once per subfolder. Errors are logged and not rethrown.
         /// </summary>
-        private static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs)
+        internal static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs)
         {
             try
             {
