@@ -11,7 +11,6 @@ namespace USB_PDModule
     using System.Linq;
     using BeltaRex;
     using USB_PDModule.USBPD_Rev2;
-    using DevComponents.DotNetBar;
     using TestCaseHelper;
     public partial class DPAltModeFactory
     {

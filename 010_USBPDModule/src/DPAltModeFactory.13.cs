@@ -19,7 +19,6 @@ using System.Windows.Forms;
 using System.Windows.Media.Media3D;
 using System.Windows.Threading;
 using TestCaseHelper;
-using DevComponents.DotNetBar;
 using DPAuxDecoder;
 using USB_PDModule.USBPD_Rev2;
 using Brivatra.Report.SignLib;

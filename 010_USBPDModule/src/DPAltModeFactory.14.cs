@@ -1,5 +1,3 @@
-using DevComponents.DotNetBar.SuperGrid;
-using DevComponents.SuperGrid.DP;
 using SelvaDex;
 
 

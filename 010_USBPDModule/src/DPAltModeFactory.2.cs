@@ -11,9 +11,6 @@ using System.Windows;
 using USB_PDModule.USBPD_Rev2;
 using Flir.Atlas.Image;
 using CalibDateValidation = TestCaseHelper.CalibDateValidation;
-using static USB_PDModule.USBPD_ModuleC1.USBPD_TesterCommPD_V1_U13;
-using static USB_PDModule.AppUsb_PDModuleC2;
-using static BeltaRex.BRIVATRA_USB_PDIF_PServer;
 
 namespace USB_PDModule
 {

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using TestCaseHelper;
 using USB_PDModule.DisplayPortTests;
 using USB_PDModule.USBPD_Rev2;
-using static SelvaDex.Enums;
 using static USB_PDModule.ModuleHelper;
 
 namespace USB_PDModule

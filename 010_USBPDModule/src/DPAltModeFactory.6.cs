@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text;
 using static SelvaDex.PDOEnum;
 using static SelvaDex.USB_PD_Module_C2_Enums;
-using static USB_PDModule.USBPD_Rev2.USBPD_Enums;
 
 namespace USB_PDModule
 {

@@ -9,7 +9,6 @@ using TestCaseHelper;
 using AppFrameWork;
 using SelvaDex;
 using NorveVo;
-using static BeltaRex.DP_AM_Entry;
 using System.Windows;
 using USB_PDModule.USBPD_Rev2;
 

@@ -22,7 +22,6 @@ using System.Runtime.Serialization.Json;
 using USB_PDModule;
 using AppFrameWork;
 
-using DevComponents.DotNetBar;
 using System.Runtime.CompilerServices;
 
 namespace USB_PDModule

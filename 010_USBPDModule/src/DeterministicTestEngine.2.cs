@@ -9,7 +9,6 @@ using SelvaDex;
 using BeltaRex;
 using NorveVo;
 using TestCaseHelper;
-using DevComponents.DotNetBar.SuperGrid;
 
 
 namespace USB_PDModule

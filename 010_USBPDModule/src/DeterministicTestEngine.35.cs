@@ -8,7 +8,6 @@ namespace USB_PDModule
     using SelvaDex;
     using BeltaRex;
     using TestCaseHelper;
-    using static TestCaseHelper.StructureDefination;
 
     public partial class DeterministicTestEngine
     {

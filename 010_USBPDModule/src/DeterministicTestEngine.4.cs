@@ -7,8 +7,6 @@ using System.Collections.Generic;
 using TestCaseHelper;
 using System.Linq;
 using System.Windows.Forms;
-using static BeltaRex.GoodCrcWaitTimeConfig;
-using static USB_PDModule.ANSIPD_TestFactory;
 
 namespace USB_PDModule
 {

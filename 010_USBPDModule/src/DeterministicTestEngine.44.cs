@@ -9,9 +9,6 @@ using System.Windows.Forms;
 using AppFrameWork;
 using BeltaRex;
 
-using DevComponents.DotNetBar;
-using DevComponents.DotNetBar.SuperGrid;
-using DevComponents.DotNetBar.SuperGrid.Style;
 using Flir.Atlas.Image;
 using CalibLibrary;
 

@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using BeltaRex;
 using Microsoft.Win32;
 using System.Collections.Generic; 
-using DevComponents.DotNetBar;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Newtonsoft.Json;

@@ -6,12 +6,7 @@ using AppFrameWork;
 using BeltaRex;
 using SelvaDex;
 using TestCaseHelper;
-using static TestCaseHelper.CommonTestDefinitions;
 using static AppFrameWork.TestResult;
-using static USB_PDModule.SpecRevisions;
-using static USB_PDModule.TestAccessInfo;
-using static USB_PDModule.PowerDeliveryAuthentication;
-using static USB_PDModule.USBPD_Constants;
 
 namespace USB_PDModule
 {

@@ -18,7 +18,6 @@ using System.Xml.Serialization;
 using Newtonsoft.Json.Linq;
 using USB_PDModule.USBPD_Rev2;
 using USB_PDModule.USBPD_Rev2.UnitTest;
-using DevComponents.DotNetBar.Controls;
 using MigraDocCore.DocumentObjectModel;
 using MigraDocCore.DocumentObjectModel.Tables;
 using TestCaseHelper;

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Reflection;
 using System.Text;
 using System.IO;
-using DevComponents.DotNetBar.SuperGrid;
 using Brivatra.Core.FilesManager;
 using AppFrameWork;
 

@@ -8,6 +8,7 @@ using DPAuxDecoder;
 using DPAuxDecoder.Models;
 using SelvaDex;
 using SelvaDex.DPEnum;
+using static SelvaDex.DPEnum.Enums;
 using NorveVo.AMS_validation;
 using TestCaseHelper;
 using USB_PDModule.DP_AUX_Decode;

@@ -8,7 +8,7 @@ using NorveVo;
 using AppFrameWork;
 using BeltaRex;
 using SelvaDex;
-using SelvaDex.DPEnum.Enums;
+using static SelvaDex.DPEnum.Enums;
 using DPAuxDecoder;
 using TestCaseHelper;
 using DPAuxDecoder.Models;

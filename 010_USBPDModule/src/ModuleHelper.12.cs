@@ -20,7 +20,6 @@ using System.Reflection;
 using Flir.Atlas.Live.Discovery;
 using Flir.Atlas.Live;
 using Flir.Atlas.Image;
-using DevComponents.Collections;
 using System.Diagnostics.Eventing.Reader;
 using System.Management;
 using Brivatra.Core.FilesManager;

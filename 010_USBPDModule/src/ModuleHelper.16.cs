@@ -13,7 +13,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows;
 using System.Windows.Controls;
-using SelvaDex.DPEnum.Enums;
+using static SelvaDex.DPEnum.Enums;
 
 namespace USB_PDModule
 {

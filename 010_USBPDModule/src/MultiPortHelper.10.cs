@@ -11,7 +11,6 @@ using AppFrameWork;
 using AppFrameWork.RealTimeDataModule;
 using SelvaDex;
 using USB_PDModule.Helpers;
-using static SelvaDex.ModuleConstants;
 using System.Net.Http;
 using System.Windows;
 using Brivatra.Core.FilesManager;

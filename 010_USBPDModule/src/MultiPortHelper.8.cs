@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using SelvaDex;
 using AppFrameWork;
 using BeltaRex;
-using DevComponents.DotNetBar.SuperGrid;
 using System.Windows.Forms;
 using TestCaseHelper;
 using Microsoft.Win32;
@@ -13,7 +12,6 @@ using System.Management;
 using System.IO.Ports;
 using System.Security.Principal;
 using System.Security.AccessControl;
-using static SelvaDex.BRIVATRAConstants;
 
 namespace USB_PDModule
 {

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Windows;
 using AppFrameWork;
 using CalibLibrary;
-using DevComponents.DotNetBar;
-using DevComponents.DotNetBar.SuperGrid;
 using DPAuxDecoder;
 using Brivatra.Core.FilesManager;
 using PelvoTec;

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using System.Windows.Forms;
 using SelvaDex;
 using BeltaRex;
-using DevComponents.DotNetBar;
 
 using AppFrameWork;
 using TestCaseHelper;

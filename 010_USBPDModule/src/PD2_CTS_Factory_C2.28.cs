@@ -6,7 +6,6 @@ using BeltaRex;
 using SelvaDex;
 using System.Windows.Forms;
 using TestCaseHelper;
-using DevComponents.DotNetBar;
 using System.Net.Http;
 using Newtonsoft.Json;
 using System.IO;

@@ -15,7 +15,6 @@ namespace USB_PDModule
     using TestCaseHelper;
     using NorveVo;
     using ScrollBar = System.Windows.Controls.Primitives.ScrollBar;
-    using DevComponents.DotNetBar.SuperGrid.Style;
     using MigraDocCore.DocumentObjectModel.Fields;
     using MigraDocCore.DocumentObjectModel.Tables;
 

@@ -10,7 +10,6 @@ using System.Reflection;
 using System.Threading;
 using TestCaseHelper;
 using static BeltaRex.PD_Controller;
-using static BeltaRex.UsbPdTesterCommunication_C2;
 using TestResult = AppFrameWork.TestResult;
 
 /// <summary>

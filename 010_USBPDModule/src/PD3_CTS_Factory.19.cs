@@ -7,8 +7,6 @@ using BeltaRex;
 using AppFrameWork;
 using PelvoTec;
 using Flir.Atlas.Image;
-using static AppFrameWork.ExtensionMethodClass;
-using static SelvaDex.ExtensionMethodClass;
 using static USB_PDModule.ModuleHelper;
 using System.Timers;
 using System.ComponentModel;

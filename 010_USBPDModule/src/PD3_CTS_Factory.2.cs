@@ -2,7 +2,6 @@ using System;
 using System.IO.Ports;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using DevComponents.DotNetBar;
 using BeltaRex;
 using AppFrameWork;
 using System.Threading;

@@ -29,12 +29,10 @@ namespace USB_PDModule
     using System.Windows.Forms;
     using System.Net.Http;
     using System.IO.Compression;
-    using DevComponents.DotNetBar;
     using PelvoTec;
     using Microsoft.AspNetCore.Http;
     using Microsoft.CSharp.RuntimeBinder;
     using System.Runtime.CompilerServices;
-    using DevComponents.DotNetBar.SuperGrid;
     using Brivatra.Core.FilesManager;
     using TestCaseHelper;
 

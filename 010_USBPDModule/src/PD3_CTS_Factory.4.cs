@@ -19,7 +19,7 @@ namespace USB_PDModule
         /// false and records its result as "&lt;DisplayName&gt;_Unchunked(False)". The same
         /// two-pass shape recurs in E17, E16, E14, E12 and E6.
         /// </summary>
-        private void HelperSRC3_E19(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj, PDTestResult subtest1)
+        private void HelperSRC3_E19(SourceTestsRev3 objsrctest, TestCaseDetails testObj, PDTestResult subtest1)
         {
             // err starts true, so the closing reset runs only when the last InitGrpmsgs call
             // returned false. If an exception is thrown before any InitGrpmsgs call, err stays
@@ -71,7 +71,7 @@ namespace USB_PDModule
         /// Single-pass timing check. Its results go straight into testObj.TestResultObject, with no
         /// sub-results.
         /// </summary>
-        private void HelpeSRC3_E18(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj)
+        private void HelpeSRC3_E18(SourceTestsRev3 objsrctest, TestCaseDetails testObj)
         {
             bool err = true;
 
@@ -97,7 +97,7 @@ namespace USB_PDModule
         /// Two-pass check for the invalid-reference case. The reply group comes from
         /// Config_SRC_Tests17 in both passes.
         /// </summary>
-        private void HelperSRC3_E17(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj, PDTestResult subtest1)
+        private void HelperSRC3_E17(SourceTestsRev3 objsrctest, TestCaseDetails testObj, PDTestResult subtest1)
         {
             bool err = true;
             try
@@ -136,7 +136,7 @@ namespace USB_PDModule
         /// Two-pass check. The unchunked pass queues its own reply group instead of reusing
         /// Config_SRC_Tests16.
         /// </summary>
-        private void HelperSRC3_E16(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj, PDTestResult subtest1)
+        private void HelperSRC3_E16(SourceTestsRev3 objsrctest, TestCaseDetails testObj, PDTestResult subtest1)
         {
             bool err = true;
             try
@@ -196,7 +196,7 @@ namespace USB_PDModule
         /// <summary>
         /// Single-pass battery-capabilities timing check.
         /// </summary>
-        private void HelperSRC3_E15(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj)
+        private void HelperSRC3_E15(SourceTestsRev3 objsrctest, TestCaseDetails testObj)
         {
             bool err = true;
             try
@@ -221,7 +221,7 @@ namespace USB_PDModule
         /// Two-pass status check. Unlike the other two-pass helpers, the second InitGrpmsgs call
         /// uses the default flags.
         /// </summary>
-        private void HelperSRC3_E14(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj, PDTestResult subtest1)
+        private void HelperSRC3_E14(SourceTestsRev3 objsrctest, TestCaseDetails testObj, PDTestResult subtest1)
         {
             bool err = true;
             try
@@ -263,7 +263,7 @@ namespace USB_PDModule
         /// Single-pass status timing check, measured against the capture length taken before the
         /// replies are queued.
         /// </summary>
-        private void HelperSRC3_E13(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj)
+        private void HelperSRC3_E13(SourceTestsRev3 objsrctest, TestCaseDetails testObj)
         {
             bool err = true;
             try
@@ -291,7 +291,7 @@ namespace USB_PDModule
         /// Two-pass Get_Battery_Status check. Both passes use the reply group from
         /// Config_SRC_Tests12.
         /// </summary>
-        private void HelperSRC3_E12(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj, PDTestResult subtest1)
+        private void HelperSRC3_E12(SourceTestsRev3 objsrctest, TestCaseDetails testObj, PDTestResult subtest1)
         {
             bool err = true;
             try
@@ -328,7 +328,7 @@ namespace USB_PDModule
         /// <summary>
         /// Single-pass check. The reply group comes from Config_SRC_Tests11.
         /// </summary>
-        private void HelperSRC3_E11(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj)
+        private void HelperSRC3_E11(SourceTestsRev3 objsrctest, TestCaseDetails testObj)
         {
             bool err = true;
             try
@@ -353,7 +353,7 @@ namespace USB_PDModule
         /// Single-pass check for the reply to an unrecognised message. The reply group comes from
         /// Config_SRC_Tests10.
         /// </summary>
-        private void HelperSRC3_E10(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj)
+        private void HelperSRC3_E10(SourceTestsRev3 objsrctest, TestCaseDetails testObj)
         {
             bool err = true;
             try
@@ -377,7 +377,7 @@ namespace USB_PDModule
         /// <summary>
         /// Single-pass check for battery status with an invalid reference.
         /// </summary>
-        private void HelperSRC3_E9(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj)
+        private void HelperSRC3_E9(SourceTestsRev3 objsrctest, TestCaseDetails testObj)
         {
             bool err = true;
             try
@@ -401,7 +401,7 @@ namespace USB_PDModule
         /// <summary>
         /// Single-pass battery-status field check.
         /// </summary>
-        private void HelperSRC3_E8(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj)
+        private void HelperSRC3_E8(SourceTestsRev3 objsrctest, TestCaseDetails testObj)
         {
             bool err = true;
             try
@@ -425,7 +425,7 @@ namespace USB_PDModule
         /// <summary>
         /// Single-pass battery-status timing check.
         /// </summary>
-        private void HelperSRC3_E7(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj)
+        private void HelperSRC3_E7(SourceTestsRev3 objsrctest, TestCaseDetails testObj)
         {
             bool err = true;
             try
@@ -450,7 +450,7 @@ namespace USB_PDModule
         /// Two-pass extended source-capabilities check. Both passes use the Config_SRC_Tests5_6
         /// reply group.
         /// </summary>
-        private void HelperSRC3_E6(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj, PDTestResult subtest1)
+        private void HelperSRC3_E6(SourceTestsRev3 objsrctest, TestCaseDetails testObj, PDTestResult subtest1)
         {
             bool err = true;
             try
@@ -487,7 +487,7 @@ namespace USB_PDModule
         /// Single-pass extended source-capabilities timing check. It shares its reply group with
         /// E6.
         /// </summary>
-        private void HelperSRC3_E5(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj)
+        private void HelperSRC3_E5(SourceTestsRev3 objsrctest, TestCaseDetails testObj)
         {
             bool err = true;
             try
@@ -511,7 +511,7 @@ namespace USB_PDModule
         /// <summary>
         /// Single-pass revision check. The reply group comes from Config_SRC_Tests4.
         /// </summary>
-        private void HelperSRC3_E4(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj)
+        private void HelperSRC3_E4(SourceTestsRev3 objsrctest, TestCaseDetails testObj)
         {
             bool err = true;
             try
@@ -536,7 +536,7 @@ namespace USB_PDModule
         /// Requests the last PDO advertised by the source, then checks the PS_RDY fields from
         /// m_PrevMsgind onward.
         /// </summary>
-        private void HelperSRC3_E3(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj)
+        private void HelperSRC3_E3(SourceTestsRev3 objsrctest, TestCaseDetails testObj)
         {
             bool err = true;
             try
@@ -566,7 +566,7 @@ namespace USB_PDModule
         /// <summary>
         /// Same request as E3, but this helper checks the Accept fields.
         /// </summary>
-        private void HelperSRC3_E2(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj)
+        private void HelperSRC3_E2(SourceTestsRev3 objsrctest, TestCaseDetails testObj)
         {
             bool err = true;
             try
@@ -594,7 +594,7 @@ namespace USB_PDModule
         /// Checks the Source_Capabilities fields of the contract traffic only. No reply group is
         /// queued; the tester is reset before the check runs.
         /// </summary>
-        private void HelperSRC3_E1(Tests.src.SourceTestsRev3 objsrctest, TestCaseDetails testObj)
+        private void HelperSRC3_E1(SourceTestsRev3 objsrctest, TestCaseDetails testObj)
         {
             bool err = true;
             try

@@ -7,7 +7,6 @@ using System.Threading;
 using AppFrameWork;
 using BeltaRex;
 using SelvaDex;
-using static USB_PDModule.USB_GlobalDefinitions;
 using TestCaseHelper;
 using static USB_PDModule.ModuleHelper;
 

@@ -1,12 +1,12 @@
 using AppFrameWork;
 using NorveVo;
 using SelvaDex;
+using static SelvaDex.HelperC2Lib;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using static NorveVo.HelperC2Lib;
 
 namespace USB_PDModule
 {

@@ -8,7 +8,6 @@ using BeltaRex;
 using SelvaDex;
 using NorveVo;
 using CalibLibrary;
-using static AppFrameWork.WebAppModels.Thunderbolt.ThunderboltData;
 using AppFrameWork.WebAppModels.Thunderbolt;
 
 namespace USB_PDModule

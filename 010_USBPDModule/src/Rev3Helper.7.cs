@@ -10,7 +10,6 @@ using System.Linq;
 using System.Text;
 using TestCaseHelper;
 
-using static USB_PDModule.USB_PD_I2C_Common;
 
 namespace USB_PDModule
 {

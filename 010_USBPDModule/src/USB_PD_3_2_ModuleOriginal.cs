@@ -24,8 +24,6 @@ using Microsoft.Win32;
 using PelvoTec;
 
 
-using DevComponents.DotNetBar;
-using DevComponents.DotNetBar.SuperGrid;
 
 using Brivatra.Report.SignLib;
 using PdfSharpCore.Pdf;

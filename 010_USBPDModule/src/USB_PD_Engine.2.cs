@@ -17,8 +17,6 @@ using SelvaDex;
 using AppFrameWork;
 using BeltaRex;
 using TestCaseHelper;
-using static AppFrameWork.ExceptionHandlingGeneric;
-using static AppFrameWork.FrameworkHelper;
 using AppFrameWork.WebAppModels.Thunderbolt;
 using USB_PDModule.CBChargerTest;
 using USB_PDModule.IEC_Tests.TestCases;

@@ -1,6 +1,5 @@
 using System;
 using AppFrameWork;
-using static AppFrameWork.C2MoiConfigurations;
 
 
 namespace USB_PDModule

@@ -7,14 +7,11 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.IO.Ports;
-using static BeltaRex.CommonOperation;
-using static BeltaRex.Powerpath_App;
 using Newtonsoft.Json.Converters;
 using System.Reflection.Emit;
 using System.Timers;
 using Brivatra.Core.FilesManager;
 using NorveVo;
-using static USB_PDModule.Authentication;
 using SysData = BeltaRex.SysData;
 
 namespace USB_PDModule

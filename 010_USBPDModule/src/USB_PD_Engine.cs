@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TestCaseHelper;
-using static SelvaDex.Globals;
 
 namespace USB_PDModule
 {
