@@ -21,6 +21,7 @@ using USB_PDModule.USBPD_Rev2.UnitTest;
 using MigraDocCore.DocumentObjectModel;
 using MigraDocCore.DocumentObjectModel.Tables;
 using TestCaseHelper;
+using PDTC = TestCaseHelper.ComplianceTestEnum;
 using Paragraph = MigraDocCore.DocumentObjectModel.Paragraph;
 using Table = MigraDocCore.DocumentObjectModel.Tables.Table;
 using System.Net.Mime;

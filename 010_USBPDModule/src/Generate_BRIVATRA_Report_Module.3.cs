@@ -6,6 +6,7 @@ using System.IO;
 using System.Text;
 using System.Windows;
 using System.Drawing;
+using Color = System.Drawing.Color;
 using System.Xml.Serialization;
 using System.Windows.Forms.VisualStyles;
 

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using TestCaseHelper;
+using MsgType_Sec = SelvaDex.MsgTypeSec;
 
 namespace USB_PDModule
 {

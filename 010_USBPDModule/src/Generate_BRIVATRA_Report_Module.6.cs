@@ -9,6 +9,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using TestCaseHelper;
+using TestCaseEnums = TestCaseHelper.ComplianceTestEnum;
 
 
 

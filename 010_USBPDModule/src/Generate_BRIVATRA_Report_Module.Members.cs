@@ -26,6 +26,7 @@ namespace USB_PDModule
         public string StrSerialNoTxt = "X";
         public bool m_SelectEyeDiagram = false;
 
+        int m_TestResultSlNo = 1;
         int _mIPrimTestPrefix = 1;
         int _mISecTestPrefix = 1;
         private string _base64String;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
+using PropertyItem = AppFrameWork.PropertyItem;
 using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;

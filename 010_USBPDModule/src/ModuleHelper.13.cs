@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using TestCaseHelper;
 using AppFrameWork;
 using SelvaDex;
+using msgTypeSec = SelvaDex.MsgTypeSec;
 using BeltaRex;
 using Flir.Atlas.Image;
 using System.Management;

@@ -14,6 +14,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows;
 using System.Windows.Controls;
 using static SelvaDex.DPEnum.Enums;
+using DPEnum = SelvaDex.DPEnum;
 
 namespace USB_PDModule
 {

@@ -150,4 +150,34 @@ namespace USB_PDModule
     {
         public const PortCount TWOporttest = PortCount.Two_Port;
     }
+
+    /// <summary>Heading level of a report table cell, given to HtmlColumn as its indent.</summary>
+    public enum Heading
+    {
+        Heading1 = 1,
+        Heading2 = 2,
+        Heading3 = 3,
+    }
+
+    /// <summary>PDO type field of a power data object (bits 31..30 of the PDO).</summary>
+    public enum bPDOType
+    {
+        Srccap_FixSuply = 0,
+        Srccap_Bat = 1,
+        Srccap_VariableSuply = 2,
+        Srccap_PPS = 3,
+    }
+
+    /// <summary>Severity index a test result is created with.</summary>
+    public enum ComplianceTestSeverity
+    {
+        Critic_TestItem = 0,
+    }
+
+    /// <summary>Return code of the plot window calls (0 when no error).</summary>
+    public enum ExecutionStatus
+    {
+        E_NO_ERROR = 0,
+        E_EXECUTION_FAILED = 1,
+    }
 }

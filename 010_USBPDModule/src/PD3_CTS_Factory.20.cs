@@ -16,6 +16,7 @@ namespace USB_PDModule
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Drawing.Imaging;
+    using PropertyItem = AppFrameWork.PropertyItem;
     using System.IO;
     using System.IO.Ports;
     using System.Linq;

@@ -25,7 +25,7 @@ public class PD_TesterCommCfg
         /// </summary>
         public int m_SubsamplingRatio { get { return ((int)LSADC_FPGA_SUB_SAMPLE); } }
 
-        public static PD_TesterCommCfg GetTesterCommCfgObject(bool bCreateNewInstance)
+        public static PD_TesterCommCfg GetTesterCommCfgObject(bool bCreateNewInstance = false)
         {
             // Passing true replaces the shared instance; callers that kept the old reference keep
             // using it. There is no locking around the check and assignment.

@@ -18,6 +18,7 @@ using System.Windows;
 using Brivatra.Core.FilesManager;
 using USB_PDModule.IRDrop;
 using System.Windows.Forms;
+using MessageBoxOptions = System.Windows.Forms.MessageBoxOptions;
 
 namespace USB_PDModule
 {

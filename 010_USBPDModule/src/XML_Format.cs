@@ -7,6 +7,7 @@ using Brivatra.Report.SignLib.Interface;
 using Brivatra.Report.SignLib.Concrete;
 using AppFrameWork;
 using SelvaDex;
+using TestCases = TestCaseHelper.ComplianceTestEnum;
 using System.Linq;
 using System.Xml;
 

@@ -1,6 +1,6 @@
 using DPAuxDecoder.Models;
 using SelvaDex;
-using SelvaDex.DPEnum;
+using DPEnum = SelvaDex.DPEnum;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
