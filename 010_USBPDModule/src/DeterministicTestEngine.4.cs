@@ -1,4 +1,5 @@
 using AppFrameWork;
+using RealTimeDataModule = AppFrameWork.RealTimeDataModule;
 using NorveVo;
 using BeltaRex;
 using SelvaDex;

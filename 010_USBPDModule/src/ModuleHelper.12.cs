@@ -13,6 +13,7 @@ using System.Windows.Input;
 using System.Xml.Serialization;
 using Application = System.Windows.Application;
 using AppFrameWork;
+using C2MoiConfigurations = AppFrameWork.C2MoiConfigurations;
 using BeltaRex.SysData;
 using SelvaDex;
 using Flir.Atlas.Live.Device;

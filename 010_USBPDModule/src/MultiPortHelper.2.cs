@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BeltaRex;
 using AppFrameWork;
+using RealTimeDataModule = AppFrameWork.RealTimeDataModule;
 using System.Reflection;
 using System.Windows.Forms;
 using TestCaseHelper;

@@ -1,4 +1,5 @@
 using AppFrameWork;
+using C2MoiConfigurations = AppFrameWork.C2MoiConfigurations;
 using AppFrameWork.C2MoiConfigurations;
 using AppFrameWork.WebAppModels;
 using SelvaDex;

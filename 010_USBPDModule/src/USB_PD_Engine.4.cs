@@ -1,5 +1,6 @@
 using System;
 using AppFrameWork;
+using C2MoiConfigurations = AppFrameWork.C2MoiConfigurations;
 
 
 namespace USB_PDModule

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using AppFrameWork;
+using C2MoiConfigurations = AppFrameWork.C2MoiConfigurations;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
