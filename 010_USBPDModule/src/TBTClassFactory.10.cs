@@ -2,6 +2,7 @@ using AppFrameWork;
 using Brivatra.Core.FilesManager;
 using SelvaDex;
 using BeltaRex;
+using BeltaRex.C2Gen2;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;

@@ -1,6 +1,7 @@
 using AppFrameWork;
 using SelvaDex;
 using BeltaRex;
+using BeltaRex.C2Gen2;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,6 +4,7 @@ using System.Threading;
 using AppFrameWork;
 using SelvaDex;
 using BeltaRex;
+using BeltaRex.C2Gen2;
 using System.Windows.Forms;
 using USB_PDModule.TBT;
 using TestCaseHelper;

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using AppFrameWork;
+using PelvoTec.DataPoints;
 using AppFrameWork.C2MoiConfigurations;
 using AppFrameWork.RealTimeDataModule;
 using NorveVo;
