@@ -1,4 +1,5 @@
 using AppFrameWork;
+using RealTimeDataModule = AppFrameWork.RealTimeDataModule;
 using NorveVo;
 using BeltaRex;
 using SelvaDex;
@@ -7,8 +8,6 @@ using System.Collections.Generic;
 using TestCaseHelper;
 using System.Linq;
 using System.Windows.Forms;
-using static BeltaRex.GoodCrcWaitTimeConfig;
-using static USB_PDModule.ANSIPD_TestFactory;
 
 namespace USB_PDModule
 {

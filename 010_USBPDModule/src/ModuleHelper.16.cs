@@ -13,7 +13,8 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows;
 using System.Windows.Controls;
-using SelvaDex.DPEnum.Enums;
+using static SelvaDex.DPEnum.Enums;
+using DPEnum = SelvaDex.DPEnum;
 
 namespace USB_PDModule
 {

@@ -16,6 +16,7 @@ namespace USB_PDModule
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Drawing.Imaging;
+    using PropertyItem = AppFrameWork.PropertyItem;
     using System.IO;
     using System.IO.Ports;
     using System.Linq;
@@ -29,12 +30,10 @@ namespace USB_PDModule
     using System.Windows.Forms;
     using System.Net.Http;
     using System.IO.Compression;
-    using DevComponents.DotNetBar;
     using PelvoTec;
     using Microsoft.AspNetCore.Http;
     using Microsoft.CSharp.RuntimeBinder;
     using System.Runtime.CompilerServices;
-    using DevComponents.DotNetBar.SuperGrid;
     using Brivatra.Core.FilesManager;
     using TestCaseHelper;
 

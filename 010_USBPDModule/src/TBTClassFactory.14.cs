@@ -1,13 +1,13 @@
 using AppFrameWork;
 using SelvaDex;
 using BeltaRex;
+using BeltaRex.C2Gen2;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using TestCaseHelper;
-using static BeltaRex.C2Gen2.Handlers.SrcCapHandler;
 using MigraDocCore.DocumentObjectModel;
 using System.Collections.Concurrent;
 using MigraDocCore.DocumentObjectModel.Shapes.Charts;

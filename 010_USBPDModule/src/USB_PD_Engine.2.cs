@@ -17,8 +17,6 @@ using SelvaDex;
 using AppFrameWork;
 using BeltaRex;
 using TestCaseHelper;
-using static AppFrameWork.ExceptionHandlingGeneric;
-using static AppFrameWork.FrameworkHelper;
 using AppFrameWork.WebAppModels.Thunderbolt;
 using USB_PDModule.CBChargerTest;
 using USB_PDModule.IEC_Tests.TestCases;
@@ -754,7 +752,7 @@ namespace USB_PDModule
                 Task.Run(() => objtesterComm.objReport.GeneratePDF_Summary_Selected_TestCases(RunDirectory));
                 // The main-folder data runs synchronously on the calling thread while the three
                 // tasks above may still be writing.
-                objtesterComm.objReport.DataInMainFolder(RunDirectory,combinedResults:true,generateHTML:true,generateCSV:true,generatePDF:true);
+                objtesterComm.objReport.DataInMainFolder(RunDirectory);
             }
             catch (Exception ex)
             {

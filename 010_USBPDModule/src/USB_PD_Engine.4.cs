@@ -1,6 +1,6 @@
 using System;
 using AppFrameWork;
-using static AppFrameWork.C2MoiConfigurations;
+using C2MoiConfigurations = AppFrameWork.C2MoiConfigurations;
 
 
 namespace USB_PDModule

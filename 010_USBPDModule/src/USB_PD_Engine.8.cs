@@ -6,15 +6,11 @@ using AppFrameWork;
 using AppFrameWork.WebAppModels;
 using USB_PDModule.IRDrop;
 using System.Windows.Forms;
-using static AppFrameWork.FWAppEnum;
 using SelvaDex;
 using System.IO;
 using System.IO.Ports;
 using System.Threading;
 using USB_PDModule.USBPD_Rev2;
-using static BeltaRex.PD_DataContainer;
-using static BeltaRex.SerDesDataContainer;
-using static BeltaRex.FiveFunction.PD3Function;
 using CalibLibrary;
 using Brivatra.Core.FilesManager;
 using BeltaRex.SysData;
@@ -160,7 +156,7 @@ namespace USB_PDModule
         /// Copies the files of one folder, and its subfolders when copySubDirs is true, recursing
         /// once per subfolder. Errors are logged and not rethrown.
         /// </summary>
-        private static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs)
+        internal static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs)
         {
             try
             {
