@@ -8,18 +8,18 @@ namespace NorveVo.Tests
 {
     public class AmsTests
     {
-        // The tester (sink) asks for the source capabilities; the DUT answers with them.
+        // The tester (source) asks for the sink capabilities; the DUT answers with them.
         static List<PDMessage> Decode(bool withReply)
         {
             List<PDMessageStSpCwInd> records = new List<PDMessageStSpCwInd>
             {
-                CcLineEncoder.Record(true, 1, CcLineEncoder.Header(7, false, 0, 0)),
-                CcLineEncoder.Record(false, 2, CcLineEncoder.Header(1, true, 0, 0)),
+                CcLineEncoder.Record(true, 1, CcLineEncoder.Header(8, true, 0, 0)),
+                CcLineEncoder.Record(false, 2, CcLineEncoder.Header(1, false, 0, 0)),
             };
             if (withReply)
             {
-                records.Add(CcLineEncoder.Record(false, 3, CcLineEncoder.Header(1, true, 1, 1), DecodeTests.FixedPdo5V3A));
-                records.Add(CcLineEncoder.Record(true, 4, CcLineEncoder.Header(1, false, 1, 0)));
+                records.Add(CcLineEncoder.Record(false, 3, CcLineEncoder.Header(4, false, 0, 1), DecodeTests.FixedPdo5V3A));
+                records.Add(CcLineEncoder.Record(true, 4, CcLineEncoder.Header(1, true, 0, 0)));
             }
             PDmessageDecodeEngine engine = new PDmessageDecodeEngine(1);
             foreach (PDMessageStSpCwInd record in records)
