@@ -8,6 +8,7 @@ namespace PelvoTec
 {
     using AppFrameWork;
     using AppFrameWork.C2MoiConfigurations;
+    using AppFrameWork.RealTimeDataModule;
     using PelvoTec.DataPoints;
     using System.Runtime.Serialization;
     using System.Runtime.Serialization.Formatters.Binary;
