@@ -9,7 +9,6 @@ namespace IxneRio
     using AppFrameWork;
     using System.Runtime.Remoting.Messaging;
     using NorveVo;
-    using PelvoTec.USBPDDataSet;
 
     public partial class BrivatraC2Controller
     {

@@ -8,7 +8,6 @@ using BeltaRex;
 using SelvaDex;
 using USB_PDModule;
 using System.Threading;
-using Brivatra.AppFw.BusInterface.Implementation;
 using BeltaRex.C2Gen2;
 using BeltaRex.HelperDataModels;
 
@@ -18,33 +17,6 @@ namespace IxneRio
     {
         #region Private Member Variables 
 
-        private BeltaRex.PD_Controller m_C2Controller;
-        public DataStreamService m_C2DataCenter;
-        private string m_ipAddress;
-        private SelvaDex.Error error;
-
-        private uint ExtendedHeader;
-        private USBPDDeviceType DUTType;
-        private List<MeasurementChannel> m_PlotDisplayChannel;
-        private PD_Controller_C2Gen2 m_C2ControllerC2Gen2;
-
-        public string m_C2SerialNumber;
-        private bool DFP_Src;
-        private bool UFP_Snk;
-        private PDMessage DutCaps_Sink;
-        private PDMessage DutNonCableVDM_DiscID_ACK;
-        private PDMessage DutNonCableVDM_DiscSVID_ACK;
-        private PDMessage DutCableVDM_DiscID_ACK;
-        private PDMessage DutCableVDM_DiscSVID_ACK;
-        private PDMessage DutRequest;
-        private TimeSpan tStartTime;
-        private bool StreamerStatus = false;
-        private bool IsTesterCableConnected = false;
-
-        private bool IsMultipleHW_CommCalled = false;
-        private FwMsgGrp m_GrpCmdList;
-
-        public PDMessage DutCaps_Source;
         #endregion
 
         //! To get Eload version

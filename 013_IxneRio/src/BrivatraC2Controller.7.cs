@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
-using PelvoTec.HardwareSet;
 using NorveVo;
 using SelvaDex;
 using BeltaRex;

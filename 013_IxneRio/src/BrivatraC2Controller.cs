@@ -3,10 +3,8 @@ using System.Reflection;
 using System.Collections.Generic;
 using System.Diagnostics;
 using AppFrameWork;
-using MDException = BeltaRex.MiscDataBufferException;
 using SelvaDex;
 using NorveVo;
-using VdmLib= VdmLibCs;
 using Brivatra.APIValidation;
 
 namespace IxneRio
