@@ -407,6 +407,35 @@ namespace IxneRio
             return status;
         }
         /// <summary>
+        /// set tester Vbus voltage and current on the EPR (Gen2) tester
+        /// </summary>
+        /// <param name="voltageInVolt">Vbus voltage in volts</param>
+        /// <param name="currentLimitInAmps">Current limit in amps</param>
+        /// <param name="port">The physical port of C2 controller</param>
+        /// <returns>0 on success 1 on failiure</returns>
+        public int SetVbusVoltageForGen2(double voltageInVolt, double currentLimitInAmps, ControllerPort port = ControllerPort.Port_1)
+        {
+            int status = 1;
+            try
+            {
+                SetCommPort(port);
+                m_C2Controller.SetTesterVBUSVoltageForGen2(0, voltageInVolt, currentLimitInAmps);
+                status = GetConnectionStatus();
+            }
+            catch (Exception e)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, System.Reflection.MethodBase.GetCurrentMethod().Name + e, DebLogIdentifier.None);
+            }
+            return status;
+        }
+        /// <summary>
+        /// Present Vbus voltage of a port (1 = port A, otherwise port B), -1 when it cannot be read
+        /// </summary>
+        public double GetVBusVoltage(int port)
+        {
+            return GetPresentMeasurementValue(port == 1 ? MeasurementChannel.PORTA_VBUS_VOLTAGE : MeasurementChannel.PORTB_VBUS_VOLTAGE);
+        }
+        /// <summary>
         /// This function should not send any response to a Pd message
         /// </summary>
         /// <param name="msgType">Type of MsgType</param>
