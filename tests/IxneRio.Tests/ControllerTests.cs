@@ -1,4 +1,3 @@
-using AppFrameWork;
 using BeltaRex;
 using C2Tester;
 using Xunit;
@@ -7,18 +6,36 @@ namespace IxneRio.Tests
 {
     public class ControllerTests
     {
+        /// <summary>Starts the C2 tester stand-in on a free loopback port and initializes a controller on it.</summary>
+        static BrivatraC2Controller InitializedController(TesterState state, out int status)
+        {
+            TesterServer server = new TesterServer(state, 0);
+            server.Start();
+            BrivatraEthernetLink_C2.m_TesterPort = server.Port;
+            BrivatraC2Controller c2 = new BrivatraC2Controller(true);
+            status = c2.Initialize("127.0.0.1");
+            return c2;
+        }
+
         [Fact]
         public void InitializeConnectsToTheTesterAndReadsItsSerialNumber()
         {
             TesterState state = new TesterState();
-            TesterServer server = new TesterServer(state, 0);
-            server.Start();
-            BrivatraEthernetLink_C2.m_TesterPort = server.Port;
+            int status;
+            BrivatraC2Controller c2 = InitializedController(state, out status);
 
-            BrivatraC2Controller c2 = new BrivatraC2Controller(true);
-
-            Assert.Equal(0, c2.Initialize("127.0.0.1"));
+            Assert.Equal(0, status);
             Assert.Equal(state.SerialNumber, c2.m_C2SerialNumber);
+        }
+
+        [Fact]
+        public void EprModeIsRefusedWhenTheTesterHoldsNoLicence()
+        {
+            int status;
+            BrivatraC2Controller c2 = InitializedController(new TesterState(), out status);
+
+            BrivatraLicenseException ex = Assert.Throws<BrivatraLicenseException>(() => c2.SetEPRMode(true));
+            Assert.Equal(LicenseRefusalReason.Unlicensed, ex.Reason);
         }
     }
 }
