@@ -8,9 +8,7 @@ using SelvaDex;
 using AppFrameWork;
 using SysLib = System.IO.Ports;
 
-using BrivatraC2ControllerProxyLib;
 using BeltaRex;
-using BRIVATRATestCase;
 
 namespace C2APIScript
 {

@@ -8,7 +8,6 @@ using SelvaDex;
 using AppFrameWork;
 using SysLib = System.IO.Ports;
 
-using BrivatraC2ControllerProxyLib;
 using BeltaRex;
 
 namespace C2APIScript

@@ -8,7 +8,6 @@ using AppFrameWork;
 using System.Threading;
 using SysLib = System.IO.Ports;
 
-using BrivatraC2ControllerProxyLib;
 
 
 namespace C2APIScript

@@ -6,7 +6,6 @@ using System.Threading;
 using SysLib = System.IO.Ports;
 using SelvaDex;
 
-using BrivatraC2ControllerProxyLib;
 using IxneRio;
 using NorveVo;
 

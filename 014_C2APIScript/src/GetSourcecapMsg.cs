@@ -7,7 +7,6 @@ using SelvaDex;
 using AppFrameWork;
 using SysLib = System.IO.Ports;
 
-using BrivatraC2ControllerProxyLib;
 
 namespace C2APIScript
 {

@@ -8,9 +8,7 @@ using IxneRio;
 using BeltaRex;
 using SelvaDex;
 using NorveVo;
-using BRIVATRALoopbackModule;
 using TestCaseHelper;
-using GRLAPIValidation;
 namespace C2APIScript
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using AppFrameWork;
-using BRIVATRA.Test.Operations;
 using IxneRio;
 using NorveVo;
 using BeltaRex;

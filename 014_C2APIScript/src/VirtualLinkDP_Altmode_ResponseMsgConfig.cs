@@ -1,5 +1,4 @@
 using System;
-using GreenlineCommunication;
 using IxneRio;
 using NorveVo;
 using SelvaDex;

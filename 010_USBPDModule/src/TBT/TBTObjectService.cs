@@ -1,6 +1,5 @@
 using AppFrameWork;
 using System.Collections.Generic;
-using static TestCaseHelper.ComplianceTestEntries;
 
 namespace USB_PDModule.TBT
 {

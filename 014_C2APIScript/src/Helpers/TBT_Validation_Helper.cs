@@ -5,7 +5,6 @@ namespace C2APIScript.Helpers
     using C2APIScript.ViewModel;
     using SelvaDex;
     using BeltaRex.SysData;
-    using BeltaRex.SysData.Scripting.Loopback;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -13,14 +12,11 @@ namespace C2APIScript.Helpers
     using System.Runtime.InteropServices;
     using System.Runtime.Serialization.Json;
     using System.Windows.Forms;
-    using TestCoreModuleFunc.TbT;
-    using TestCaseHelper.TestEnumName;
     using USB_PDModule.TBT;
     using IxneRio;
     using System.Diagnostics.Eventing.Reader;
     using USB_PDModule;
     using TestCaseHelper;
-    using USB_PDModule.LppModel;
     using Newtonsoft.Json;
     using SelvaDex.PD_Model;
     using System.Runtime.CompilerServices;

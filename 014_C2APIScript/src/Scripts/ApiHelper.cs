@@ -1,6 +1,5 @@
 using SelvaDex;
 using IxneRio;
-using static BeltaRex.UsbPdConstants;
 
 namespace C2APIScript.Scripts
 {

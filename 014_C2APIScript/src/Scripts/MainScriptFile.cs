@@ -1,6 +1,5 @@
 using System;
 using AppFrameWork;
-using static BeltaRex.UsbPdController;
 using IxneRio;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

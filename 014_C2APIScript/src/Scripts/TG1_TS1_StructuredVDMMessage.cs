@@ -5,9 +5,6 @@ using TestCaseHelper;
 using AppFrameWork;
 using IxneRio;
 using NorveVo;
-using static BeltaRex.UsbPdController;
-using static BeltaRex.Type_CppCli_Delegate_Wrapper;
-using static NorveVo.UsbPdMessage;
 using BeltaRex;
 
 namespace C2APIScript.Scripts

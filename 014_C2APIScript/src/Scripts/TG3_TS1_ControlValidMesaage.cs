@@ -5,10 +5,7 @@ using TestCaseHelper;
 using AppFrameWork;
 using IxneRio;
 using SourcePdTestCasesDLL.Common;
-using static BeltaRex.UsbPdController;
-using static NorveVo.UsbPdMessage;
 using BeltaRex;
-using static BeltaRex.Type_CppCli_Delegate_Wrapper;
 
 namespace C2APIScript.Scripts
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AppFrameWork;
-using BrivatraConsoleApp;
 using SelvaDex;
 using NorveVo;
 using TestCaseHelper;

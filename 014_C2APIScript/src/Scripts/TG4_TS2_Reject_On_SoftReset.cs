@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using TestCaseHelper;
 using AppFrameWork;
 using IxneRio;
-using static NorveVo.UsbPdMessage;
 using BeltaRex;
 
 

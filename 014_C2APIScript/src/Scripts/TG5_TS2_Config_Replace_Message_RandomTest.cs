@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AppFrameWork;
-using BrivatraConsoleApp;
 using SelvaDex;
 using NorveVo;
 using TestCaseHelper;

@@ -6,7 +6,6 @@ using IxneRio;
 using NorveVo;
 using Brivatra.APIValidation;
 using TestCaseHelper;
-using TestCaseHelper.PDTest.Packet;
 using BeltaRex;
 using Newtonsoft.Json;
 

@@ -10,6 +10,7 @@ using System.Text;
 using System.IO;
 using TestCaseHelper;
 using C2APIScript.Helpers;
+using TBTTestCaseName = TestCaseHelper.ComplianceTestEnum;
 
 namespace C2APIScript.TBT_Scripts
 {

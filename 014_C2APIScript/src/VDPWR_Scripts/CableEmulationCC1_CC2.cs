@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using USB_PDModule;
-using USB_PDModule.PDSpec;
 
 namespace C2APIScript.VDPWR_Scripts
 {

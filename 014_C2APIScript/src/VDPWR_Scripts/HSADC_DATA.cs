@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using AppFrameWork;
 using IxneRio;
 using NorveVo;
-using static AppFrameWork.FWAppConstants;
 
 namespace C2APIScript.VDPWR_Scripts
 {

@@ -5,7 +5,6 @@ using AppFrameWork;
 using IxneRio;
 using SelvaDex;
 using USB_PDModule;
-using static AppFrameWork.FWAppConstants;
 
 namespace C2APIScript.VDPWR_Scripts
 {

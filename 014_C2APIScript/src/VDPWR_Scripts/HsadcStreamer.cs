@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using AppFrameWork;
-using C2APIScript.PD_ComplianceScripts.APITestCases;
 using IxneRio;
 using NorveVo;
 using SelvaDex;
 using USB_PDModule;
-using static AppFrameWork.FWAppConstants;
 
 namespace C2APIScript.VDPWR_Scripts
 {

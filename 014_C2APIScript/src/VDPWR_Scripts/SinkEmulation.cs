@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using AppFrameWork;
 using IxneRio;
 using SelvaDex;
-using static AppFrameWork.FWAppConstants;
 
 namespace C2APIScript.VDPWR_Scripts
 {

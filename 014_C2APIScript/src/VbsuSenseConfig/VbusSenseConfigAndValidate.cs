@@ -1,5 +1,4 @@
 using AppFrameWork;
-using GreenlineCommunication;
 using IxneRio;
 using SelvaDex;
 using BeltaRex;
@@ -8,7 +7,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using TestCaseHelper;
 using USB_PDModule;
-using USB_PDModule.PDSpec;
 
 namespace C2APIScript.VbsuSenseConfig
 {

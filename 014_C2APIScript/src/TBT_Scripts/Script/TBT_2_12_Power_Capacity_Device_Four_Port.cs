@@ -9,10 +9,6 @@ using SelvaDex;
 using IxneRio;
 using NorveVo;
 using TestCaseHelper;
-using static AppFrameWork.FWAppObj;
-using static SelvaDex.SharedData;
-using static TestCaseHelper.TestCaseData;
-using static TestCaseHelper.UTP_Utility;
 
 namespace C2APIScript.TBT_Scripts.Script
 {
