@@ -1,6 +1,5 @@
 using AppFrameWork;
 using CalibLibrary;
-using Flir.Atlas.Image;
 using Brivatra.Core.FilesManager;
 using Brivatra.Report.SignLib;
 using NorveVo;

@@ -1,7 +1,4 @@
 using AppFrameWork;
-using DevComponents.DotNetBar;
-using DevComponents.DotNetBar.SuperGrid;
-using DevComponents.DotNetBar.SuperGrid.Style;
 using SelvaDex;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using TestCaseHelper;
-using static BeltaRex.C2Gen2.Handlers.SrcCapHandler;
 using MigraDocCore.DocumentObjectModel;
 using System.Collections.Concurrent;
 using MigraDocCore.DocumentObjectModel.Shapes.Charts;

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using TestCaseHelper;
-using static AppFrameWork.FileFormatAndScalingHelper;
 
 namespace USB_PDModule
 {

@@ -11,26 +11,16 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using Brivatra.Core.FilesManager;
 using DPAuxDecoder;
-using static SelvaDex.ExtVCouplingProtectionEventCode;
-using static SelvaDex.InternalVCouplingProtectionEventCode;
 using static BeltaRex.PD_Controller;
-using Flir.Atlas.Image;
-using DevComponents.DotNetBar.SuperGrid;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using NorveVo;
-using static AppFrameWork.FWAppObject;
 using PelvoTec;
-using DevComponents.DotNetBar2;
 using AppFrameWork.WebAppModels;
-using static BeltaRex.FxTestCtrlMsg;
-using static DPAuxDecoder.CRCCalculation;
 using System.Management;
-using static SelvaDex.CommonLib;
 using System.IO.Compression;
 using Brivatra.Report.SignLib;
 using System.Xml.Serialization;
-using static CalibLibrary.CalibrationLib;
 
 namespace USB_PDModule
 {

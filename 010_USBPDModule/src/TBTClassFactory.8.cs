@@ -11,7 +11,6 @@ using Microsoft.Win32;
 using Newtonsoft.Json;
 using System.Security.Cryptography.X509Certificates;
 using System.Timers;
-using Flir.Atlas.Image;
 using Timer = System.Windows.Forms.Timer;
 
 using System.Net.Sockets;

@@ -5,12 +5,10 @@ using SelvaDex;
 using BeltaRex;
 using System.Windows.Forms;
 using TestCaseHelper;
-using static SelvaDex.BRIVATRAWebSharedModule;
 using System.Linq;
 using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
-using static USB_PDModule.C2_PDTesting;
 using PortCount = AppFrameWork.PortCount;
 using DebugModeType = AppFrameWork.DebugModeType;
 
