@@ -20,7 +20,7 @@ namespace C2APIScript.Scripts
         public override string TestName { get; set; }
         public override string TestID { get; set; }
         public override string ReportPath { get; set; }
-        public override IxneRio.ApiHelper ObjApiHelper { get; set; }
+        public override ApiHelper ObjApiHelper { get; set; }
         public override IxneRio.BrivatraC2Controller ObjController { get; set; }
 
         public TG6_TS4_Tester_Send_AMS_Interruptible_Message_for_DUT_Message()

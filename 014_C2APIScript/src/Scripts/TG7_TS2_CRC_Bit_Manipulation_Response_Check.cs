@@ -18,14 +18,14 @@ namespace C2APIScript.Scripts
         public override string TestName { get; set; }
         public override string TestID { get; set; }
         public override string ReportPath { get; set; }
-        public override IxneRio.ApiHelper ObjApiHelper { get; set; }
+        public override ApiHelper ObjApiHelper { get; set; }
         public override IxneRio.BrivatraC2Controller ObjController { get; set; }
 
         public TG7_TS2_CRC_Bit_Manipulation_Response_Check()
         { }
 
         public TG7_TS2_CRC_Bit_Manipulation_Response_Check(IxneRio.BrivatraC2Controller objController,
-            IxneRio.ApiHelper objApiHelper, string reportPath)
+            ApiHelper objApiHelper, string reportPath)
         {
             ObjController = objController;
             ObjApiHelper = objApiHelper;
