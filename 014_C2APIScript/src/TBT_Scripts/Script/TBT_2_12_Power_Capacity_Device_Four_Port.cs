@@ -9,6 +9,7 @@ using SelvaDex;
 using IxneRio;
 using NorveVo;
 using TestCaseHelper;
+using static AppFrameWork.FWAppObj;
 
 namespace C2APIScript.TBT_Scripts.Script
 {
