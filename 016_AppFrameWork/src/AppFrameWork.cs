@@ -684,6 +684,13 @@ namespace AppFrameWork
         USBTypeC = 92,
         USB_Type_C_Cable1 = 93,
         USB_Type_C_Cable2 = 94,
+        USBPD_UpTo3A_Cable,
+        UpTo3A_Cable_With_BRIVATRA_EMCAPlug1,
+        Captive_UpTo3A_Cable,
+        USBPD_UpTo5A_Cable_5A_Marked,
+        USBPD_AbTo5A_Cable,
+        USBPD_CD_Cable,
+        IntegratedCable,
     }
 
     /// <summary>
@@ -1531,6 +1538,9 @@ namespace AppFrameWork
         _10_OHM_,
         _11_OHM_,
         _12_OHM_,
+        EPR_Entry_Fail_EPR_Mode_Capable_not_set_in_RDO,
+        EPR_Src_Cap_VIFSupported,
+        EPR_Src_Cap_VIFNotSupported,
     };
 
     /// <summary>

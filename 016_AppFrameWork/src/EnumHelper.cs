@@ -13,7 +13,9 @@ namespace AppFrameWork
         {
             // GetField looks the member up by its name, so a value that matches no named member
             // (such as a combined flags value) gets no field, and the next line would fail.
-            System.Reflection.FieldInfo fieldInfo = value.GetType().GetField(value.ToString());
+            // ToString may give an alias (another name for the same value), so the described
+            // member with that value is looked up first.
+            System.Reflection.FieldInfo fieldInfo = value.GetType().GetFields().FirstOrDefault(f => f.IsStatic && f.GetValue(null).Equals(value) && f.IsDefined(typeof(DescriptionAttribute), false)) ?? value.GetType().GetField(value.ToString());
 
             DescriptionAttribute[] attributes = (DescriptionAttribute[])fieldInfo.GetCustomAttributes(typeof(DescriptionAttribute), false);
             if ((attributes != null) && (attributes.Length > 0)) return attributes[0].Description;

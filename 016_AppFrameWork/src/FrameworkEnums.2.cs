@@ -1249,6 +1249,16 @@ namespace AppFrameWork
         UserData = 228,
         UTP_Test = 229,
         ZWCForcedStart = 230,
+        DeterministicTest,
+        FunctionalTest,
+        QCLegacy,
+        CBChargerDetection,
+        MFi_Charger_Detection,
+        USB_PD_Rev2p0,
+        BC_1_2,
+        IECCompliance,
+        QuickCharge_3plus,
+        VDPWR_Compliance,
     }
 
     /// <summary>

@@ -57,6 +57,12 @@ public class StartAndReportTests
     }
 
     [Fact]
+    public void TestFamilyNameSurvivesAnAliasOfItsMode()
+    {
+        Assert.Equal("PD2 Deterministic Tests", EnumHelper.GetEnumDescription(PDAppMode.DETERMINISTIC_TESTS));
+    }
+
+    [Fact]
     public void ModuleWithoutLicenceIsRefused()
     {
         List<ModuleInfo> modules = new List<ModuleInfo>();
