@@ -1,4 +1,5 @@
 using PowerApp.ExternalEquipment;
+using PowerApp.ExternalEquipment.APE7100;
 using System;
 using System.Collections.Generic;
 using System.Windows;

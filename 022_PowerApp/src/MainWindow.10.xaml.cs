@@ -1,4 +1,3 @@
-using PowerApp.F2FMemory;
 using System;
 using System.Linq;
 using System.Drawing.Printing;
@@ -10,8 +9,6 @@ using System.Windows.Interop;
 using System.Windows.Navigation;
 using System.IO.Ports;
 using InteractiveDataDisplay.WPF;
-using BRIVATRA.Shared;
-using USB_PD.Core;
 using Point = System.Windows.Point;
 using TextBox = System.Windows.Controls.TextBox;
 using UserControl = System.Windows.Controls.UserControl;
@@ -28,11 +25,9 @@ using MenuItem = System.Windows.Controls.MenuItem;
 using ContextMenu = System.Windows.Controls.ContextMenu;
 using Panel = System.Windows.Controls.Panel;
 using Image = System.Windows.Controls.Image;
-using static PowerApp.defines.defines;
 using PowerApp.EmulatorModules;
 using System.Windows.Forms;
 using System.Windows.Threading;
-using Xceed.Wpf.Toolkit;
 
 namespace PowerApp
 {

@@ -15,14 +15,12 @@ using SelvaDex;
 using PowerApp.ExternalEquipment;
 using PowerApp.ExternalEquipment.APE7100;
 using PowerApp.ExternalEquipment.GPM8213;
-using PowerApp.TestScenarioControl;
 using PowerApp.ExternalEquipment.BRIVATRABattery;
 using PowerApp.ExternalEquipment.FLIR;
 using PowerApp.ExternalEquipment.ModularStream;
 using PowerApp.ExternalEquipment.BRIVATRABatteryHTML5;
 using Microsoft.Win32;
 using PowerApp.ExternalEquipment.FivePortSwitch;
-using PowerApp.Scripting;
 using System.Threading;
 using PowerApp.EmulatorModules;
 

@@ -1,4 +1,3 @@
-using EmbeddedTestExecutioner.TestCaseHelper;
 using SelvaDex;
 using Microsoft.Win32;
 using System;
@@ -16,7 +15,6 @@ using Tesseract;
 
 using PowerApp.ExternalEquipment;
 using IxneRio;
-using PowerApp.HDIDataStuff;
 using System.Management;
 using Newtonsoft.Json;
 using Microsoft.VisualBasic;

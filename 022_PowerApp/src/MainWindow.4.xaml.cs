@@ -1,9 +1,6 @@
-using CefSharp;
 using Flir.Atlas.Image;
-using BRIVATRA.USBPD;
 using IxneRio;
 using BeltaRex;
-using BRIVATRAWin10Library;
 using HtmlAgilityPack;
 using InteractiveDataDisplay.WPF;
 using Newtonsoft.Json;
@@ -14,13 +11,6 @@ using PowerApp.ExternalEquipment.FLIR;
 using PowerApp.ExternalEquipment.GPM8213;
 using PowerApp.ExternalEquipment.BRIVATRABattery;
 using PowerApp.ExternalEquipment.BRIVATRABatteryHTML5;
-using PowerApp.ExternalEquipment.GRLCTForceA;
-using PowerApp.ExternalEquipment.GRLCTRack;
-using PowerApp.ExternalEquipment.GRLCTStandard;
-using PowerApp.ExternalEquipment.BRIVATRAElload;
-using PowerApp.ExternalEquipment.BRIVATRAIpowerSupply;
-using PowerApp.ExternalEquipment.BRIVATRAPowerConvertor;
-using PowerApp.ExternalEquipment.KeysightP2165A;
 using PowerApp.ExternalEquipment.ModularStream;
 using System;
 using System.Collections.Generic;
@@ -35,15 +25,9 @@ using System.Windows.Controls;
 using System.Xml.Serialization;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using ExpandCSharp;
 using SelvaDex;
 using PowerApp.TestCase;
 using AppFramworkComponents;
-using BRIVATRAWin10Library.Assets.ProgressBar;
-using USB_PDModuleC2;
-using PDMessageManagement;
-using AppFrmWrk.Controller;
-using AppFrmWrk;
 
 namespace PowerApp
 {

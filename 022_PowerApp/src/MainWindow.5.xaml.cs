@@ -1,4 +1,3 @@
-using AppFramework;
 using SelvaDex;
 using BeltaRex;
 using HtmlAgilityPack;
@@ -6,7 +5,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using TestCaseHelper;
-using USB_PDModuleC2;
 
 namespace PowerApp
 {

@@ -1,5 +1,3 @@
-using AppFramework.PDTesterController;
-using AppFramwork.PDTesterController;
 using SelvaDex;
 using Newtonsoft.Json;
 using PowerApp.EmulatorModules;

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Xml.Serialization;
-using uhttpsharp;
 using Microsoft.Win32;
 using System.Drawing;
 using SelvaDex;

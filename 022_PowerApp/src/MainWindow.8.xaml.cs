@@ -15,7 +15,6 @@ using System.Threading;
 using PowerApp.ExternalEquipment;
 using System.Timers;
 using System.Diagnostics;
-using WebEye.Controls.Wpf;
 using Flir.Atlas.Image;
 using PowerApp.Controls;
 using Microsoft.VisualBasic;

@@ -1,13 +1,8 @@
 using Flir.Atlas.Live.Discovery;
-using Flir.Atlas.Live.GigEVision;
-using Flir.Atlas.Live.USB;
 using IxneRio;
 using NorveVo;
-using BeltaRexC2;
 using Microsoft.Win32;
 using PowerApp.Controls;
-using PowerApp.DCPowerSupplyModule;
-using PowerApp.DiscordModule;
 using PowerApp.ExternalEquipment;
 using PowerApp.ExternalEquipment.APE7100;
 using PowerApp.ExternalEquipment.FLIR;
@@ -17,9 +12,7 @@ using PowerApp.ExternalEquipment.BRIVATRABattery;
 using PowerApp.ExternalEquipment.BRIVATRABatteryHTML5;
 using PowerApp.ExternalEquipment.ModularStream;
 using PowerApp.ExternalEquipment.PD_PWR;
-using PowerApp.UI_Builder_New;
 using PowerApp.UserAccount;
-using QRCode;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -34,10 +27,6 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Xml.Serialization;
-using uhttpsharp;
-using uhttpsharp.Handlers;
-using uhttpsharp.Listeners;
-using uhttpsharp.RequestProviders;
 
 namespace PowerApp
 {

@@ -11,36 +11,19 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Media;
 using System.Windows.Navigation;
-using uhttpsharp;
-using uhttpsharp.Handlers;
-using uhttpsharp.Listeners;
 using Flir.Atlas.Image;
-using Flir.Atlas.Live.Connection;
 using Flir.Atlas.Live.Device;
 using Flir.Atlas.Live.Discovery;
-using Flir.Atlas.Live.Listeners;
-using Flir.Atlas.Live.Palettes;
-using Flir.Atlas.Live.Plugin;
-using Flir.Atlas.Live.Plugin.Implementations;
-using Flir.Atlas.Live.Presentation;
-using Flir.Atlas.Live.Rendering;
-using Flir.Atlas.Live.Services;
-using Flir.Atlas.Live.Tools;
-using Flir.Atlas.Live.Utils;
-using CyviLix;
 using SelvaDex;
 using IxneRio;
 using NorveVo;
 using PowerApp.ExternalEquipment.FLIR;
 using Newtonsoft.Json;
 using PowerApp.ExternalEquipment.BRIVATRABatteryHTML5;
-using BrivatraUsbPdController;
 using CefSharp.Wpf;
 using System.IO;
 using PowerApp.ExternalEquipment.FivePortSwitch;
-using BeltaRexC2.DataObjects.MessageObjects;
 using Application = System.Windows.Application;
-using PowerApp.LogError;
 
 namespace PowerApp
 {

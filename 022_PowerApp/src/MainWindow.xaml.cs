@@ -7,7 +7,6 @@ using SelvaDex;
 using Flir.Atlas.Live.Discovery;
 using Flir.Atlas.Image;
 using Flir.Atlas.Live.Device;
-using Flir.Atlas.Live.Temperature;
 using Flir.Atlas.Live;
 using System.IO.Ports;
 using WebEye.StreamControl.Wpf;
@@ -23,28 +22,14 @@ using System.Diagnostics;
 using System.Timers;
 using CefSharp.Wpf;
 using System.Xml.Serialization;
-using PowerApp.C2;
-using PowerApp.Graph;
-using uhttpsharp.Application.Controllers;
-using uhttpsharp.Handlers;
-using uhttpsharp.Application.Handlers.Scripting;
-using uhttpsharp.Application.Services;
-using PowerApp.Serial;
 using System.Net.Http;
 using AppFrameWork;
-using AppFrameWork.MsgBox;
-using TestCase;
-using C2;
 using PowerApp.MainSettings;
-using PDMessageManagement;
-using C2Severity = C2.C2Severity;
+using static PowerApp.PDMessageManagement;
 using PowerApp.Controls;
-using BeltaRexC2;
-using USB_PDModuleC2;
 using Image = System.Windows.Controls.Image;
 using Button = System.Windows.Controls.Button;
 using ComboBox = System.Windows.Controls.ComboBox;
-using Xceed.Wpf.Toolkit;
 
 namespace PowerApp
 {

@@ -115,3 +115,23 @@ namespace Flir.Atlas.Image.Measurements
         }
     }
 }
+
+namespace Flir.Atlas.Image
+{
+    /// <summary>A thermal image kept as a file: Save writes the given picture of it as JPEG.</summary>
+    public class ThermalImageFile : ThermalImage
+    {
+        public void Save(string fileName, Bitmap picture)
+        {
+            using (Bitmap bmp = picture ?? Image)
+                bmp.Save(fileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+        }
+    }
+
+    /// <summary>Measurement overlay of an image; the stand-in image has no measurement graphics to draw.</summary>
+    public class Overlay
+    {
+        public Overlay(ThermalImage image) { }
+        public void Draw(Graphics graphics) { }
+    }
+}

@@ -44,17 +44,11 @@ namespace Flir.Atlas.Live.Discovery
         public CameraDeviceInfo CameraDevice { get; }
     }
 
-    public class DeviceErrorEventArgs : EventArgs
-    {
-        public DeviceErrorEventArgs(string message) { ErrorMessage = message; }
-        public string ErrorMessage { get; }
-    }
-
     public class Discovery : IDisposable
     {
         public event EventHandler<CameraDeviceInfoEventArgs> DeviceFound;
         public event EventHandler<CameraDeviceInfoEventArgs> DeviceLost;
-        public event EventHandler<DeviceErrorEventArgs> DeviceError;
+        public event EventHandler<Flir.Atlas.Live.Device.DeviceErrorEventArgs> DeviceError;
 
         public void Start()
         {
@@ -73,6 +67,12 @@ namespace Flir.Atlas.Live.Discovery
 
 namespace Flir.Atlas.Live.Device
 {
+    public class DeviceErrorEventArgs : EventArgs
+    {
+        public DeviceErrorEventArgs(string message) { ErrorMessage = message; }
+        public string ErrorMessage { get; }
+    }
+
     public abstract class Camera : IDisposable
     {
         private readonly ImageBase m_Image;

@@ -1,4 +1,3 @@
-using PowerApp.EmulatorModules.EmulatorModel;
 using System;
 using System.Collections.Generic;
 using SelvaDex;

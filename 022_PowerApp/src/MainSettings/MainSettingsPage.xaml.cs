@@ -1,4 +1,3 @@
-using CyviLix;
 using System;
 using System.Text.RegularExpressions;
 using System.Windows;

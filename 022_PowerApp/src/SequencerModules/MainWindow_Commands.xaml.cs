@@ -4,19 +4,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Json;
-using PowerApp.TestSequencer;
-using PowerApp.TestSequencer.UISequenceObjects;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Serialization;
 using PowerApp.SequencerModules;
-using PowerApp.TestResults;
 using SelvaDex;
 using NorveVo;
 using TestCaseHelper;
 using USB_PDModule;
 using Microsoft.Win32;
-using WebEye.StreamControl;
 using System.Threading;
 
 namespace PowerApp.SequencerModules

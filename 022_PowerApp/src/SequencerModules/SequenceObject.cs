@@ -1,4 +1,3 @@
-using Flir.Atlas.Live.Filter;
 using NorveVo;
 using SelvaDex;
 using System;

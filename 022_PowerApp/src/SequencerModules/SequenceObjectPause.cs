@@ -1,5 +1,4 @@
 using System;
-using CyviLix;
 using System.ComponentModel;
 
 namespace PowerApp.SequencerModules

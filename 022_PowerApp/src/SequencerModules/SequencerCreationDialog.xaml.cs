@@ -13,8 +13,6 @@ using System.Windows.Input;
 using TestCaseHelper;
 using USB_PDModule;
 using NorveVo;
-using BeltaRexC2;
-using PowerApp.AdapterModules;
 using PowerApp.EmulatorModules;
 
 

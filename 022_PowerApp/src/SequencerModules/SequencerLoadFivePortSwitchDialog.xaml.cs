@@ -1,4 +1,3 @@
-using CyviLix;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -14,8 +14,6 @@ using NorveVo;
 using SelvaDex;
 using Microsoft.Win32;
 using Microsoft.VisualBasic.FileIO;
-using PowerSharingRole;
-using PowerApp.Model2;
 
 namespace PowerApp.TestCase
 {

@@ -1,6 +1,5 @@
 using SelvaDex;
 using NorveVo;
-using BeltaRexC2;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -12,8 +12,6 @@ using NorveVo;
 using System.Windows.Media.Animation;
 using PowerApp.MainSettings;
 using System.Windows.Threading;
-using PowerApp.TestCaseHelper;
-using PowerApp.PD;
 using System.Timers;
 #pragma warning disable CS0168
 

@@ -4,11 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using AppFramework;
 using SelvaDex;
-using static SelvaDex.TypeSegmentedMsg;
-using static SelvaDex.BRIVATRADefinitions;
-using CefSharp;
 using Flir.Atlas.Image;
 using System.Windows.Controls.Primitives;
 

@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using PowerApp.ExternalEquipment.FivePortSwitch;
-using PowerApp.TestCase.USB_PD;
-using PowerApp.C2Module;
 using SelvaDex;
-using PowerApp.Util;
-using PowerApp.TestCase.HikProduct;
 
 namespace PowerApp.TestCase
 {

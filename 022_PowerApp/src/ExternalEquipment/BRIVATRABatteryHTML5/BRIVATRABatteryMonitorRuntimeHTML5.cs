@@ -1,4 +1,3 @@
-using PowerApp.CCM;
 using PowerApp.HttpServer.Handlers;
 using System;
 using System.Windows.Automation;

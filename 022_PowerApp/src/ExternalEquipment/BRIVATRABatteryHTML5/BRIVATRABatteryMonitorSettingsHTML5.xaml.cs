@@ -1,8 +1,6 @@
-using PowerAppPluginLib;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using WebEye.StreamControl.Wpf.Settings;
 
 namespace PowerApp.ExternalEquipment.BRIVATRABatteryHTML5
 {

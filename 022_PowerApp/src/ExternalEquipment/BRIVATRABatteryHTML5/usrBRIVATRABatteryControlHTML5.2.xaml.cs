@@ -1,7 +1,5 @@
 using System.Windows.Controls;
-using PowerApp.Tools;
 using System.Windows;
-using Brivatra.Tools;
 using System.Xml.Serialization;
 using System.Net.NetworkInformation;
 

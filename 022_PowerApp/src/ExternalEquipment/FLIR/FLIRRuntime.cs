@@ -1,4 +1,3 @@
-using PowerApp.SpecificControls;
 using System;
 using System.Collections.Generic;
 using System.Timers;

@@ -1,9 +1,4 @@
-using BRIVATRA.Bluetooth.CoexAPI;
-using BRIVATRA.Bluetooth.WLANAPI;
-using BRIVATRA.WLAN.InstekAPEAPI;
 using SelvaDex;
-using PowerApp.Converter;
-using PowerApp.TestCasesImplementation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

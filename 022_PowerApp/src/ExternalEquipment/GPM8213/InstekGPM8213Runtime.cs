@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PowerApp.Tools;
 using System.IO.Ports;
 using System.Xml.Serialization;
 using AppFramworkComponents.TestEquipmentObj;

@@ -1,5 +1,4 @@
 using AppFramworkComponents;
-using BRIVATRA.Shared.Document;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,6 +1,3 @@
-using Brivatra.C2;
-using Brivatra.Common;
-using Brivatra.Pd.Common;
 using System.Security.Cryptography.X509Certificates;
 using WebEye;
 

@@ -5,7 +5,6 @@ namespace PowerApp.ExternalEquipment.PD_PWR
     using BeltaRex;
     using PowerApp;
     using PowerApp.ExternalEquipment;
-    using PowerApp.ExternalEquipment.RPi3;
     using System.Windows;
     using System.Xml.Serialization;
 

@@ -13,7 +13,6 @@ using System.Xml.Serialization;
 using System.Threading;
 using System.Management;
 using System.Timers;
-using USB_PDModuleC2;
 using System.Net.Http;
 
 namespace PrinoLio.Modules.USBPD.Equipment
