@@ -144,6 +144,7 @@ namespace PowerApp
         internal Grid grdSimulateAttachDetachFlip1;
         internal Button btnAttach1;
         internal Button btnManual1;
+        internal Button btnManual2;
         internal Button btnRequestNewAPDO1;
         internal TabItem tabPlot1;
         internal Grid Port1GridGraph;
@@ -611,6 +612,7 @@ namespace PowerApp
             {
                 Content = grdSimulateAttachDetachFlip2 = AddTo(new Grid(),
                     btnAttach2 = ClickButton(btnAttach2_Click),
+                    btnManual2 = new Button(),
                     btnRequestNewAPDO2 = ClickButton(btnRequestNewAPDO2_Click))
             });
             tabPort2.Items.Add(tabPlot2 = new TabItem

@@ -412,7 +412,7 @@ namespace PowerApp
                 // This caption is the running-state flag that the toggle check above and the play
                 // dialog compare against.
                 btnAttach2.Content = "Stop Port 2";
-                SetVBusStatusPanel(ControllerPort.Port2, _On: true);
+                SetVBusStatusPanel(ControllerPort.Port2, true);
 
                 // When FakingData is set, the existing graph is kept.
                 if (!FakingData)
@@ -477,7 +477,7 @@ namespace PowerApp
                             // The source test timer polls every 3000 ms.
                             mtimerSourceTest2.Interval = 3000;
                             mtimerSourceTest2.Start();
-                            ShowStatus(ControllerPort.Port2, strMessage: "Run Step " + "1/1" + ", Port 2 as Source...");
+                            ShowStatus(ControllerPort.Port2, "Run Step " + "1/1" + ", Port 2 as Source...");
                         }
                         break;
                     case 1: // Sink
@@ -549,7 +549,7 @@ namespace PowerApp
                         // block and the sink start already made is kept.
                         try
                         {
-                            ShowStatus(ControllerPort.Port2, strMessage: "Run Step " + "1/1" + ", Request " + (Sink2.lstRequestPDO.SelectedItem as listBoxItem).Description);
+                            ShowStatus(ControllerPort.Port2, "Run Step " + "1/1" + ", Request " + (Sink2.lstRequestPDO.SelectedItem as listBoxItem).Description);
                         }
                         catch (Exception ex)
                         {

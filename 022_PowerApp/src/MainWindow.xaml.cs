@@ -74,6 +74,12 @@ namespace PowerApp
         public string PowerAppLicenseName = "BRIVATRA_Power_Test_App_PRO";
         public string PowerAppLicenseTitle = "";
         string PowerAppLicenseCaption = "";
+        // Last PD message shown per port (type and description), so a repeat is not listed twice.
+        string KeyMsg1 = "", KeyMsg2 = "";
+        // Latest VBUS reading in emulator mode.
+        public string VbusValueEmulator = "";
+        // Index selection of port 2 ("None": port 2 controls free).
+        internal ComboBox cboIndex = new ComboBox { IsEditable = true, Text = "None" };
         PSPSplashScreen splashScreen = new PSPSplashScreen();
         /// <summary>
         /// Interval in milliseconds; this sets how long the splash screen stays up before the main

@@ -70,7 +70,7 @@ namespace PowerApp
     }
 }
 
-namespace PowerApp.ExternalEquipment.FLIR
+namespace PowerApp
 {
     /// <summary>
     /// A measured point of the thermal image (hot spot, cold spot or a user point) and its latest temperature.
@@ -81,10 +81,12 @@ namespace PowerApp.ExternalEquipment.FLIR
         public double Temperature { get; set; }
         public System.Drawing.Point CurrentFocusPoint { get; set; }
         public bool bShow { get; set; } = true;
+        /// <summary>When set, the streaming loop moves the point to the image centre once and clears the flag.</summary>
+        public bool bPrepareToRecentre { get; set; }
     }
 }
 
-namespace PowerApp.ExternalEquipment.ModularStream
+namespace PowerApp
 {
     /// <summary>
     /// A rectangle of the video stream read by OCR. Position and size are percentages of the frame;

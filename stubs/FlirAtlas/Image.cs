@@ -16,6 +16,11 @@ namespace Flir.Atlas.Image
         public void EnterLock() { System.Threading.Monitor.Enter(m_Lock); }
         public void ExitLock() { System.Threading.Monitor.Exit(m_Lock); }
         protected void OnChanged() { Changed?.Invoke(this, new ImageChangedEventArgs()); }
+        public void SaveSnapshot(string path)
+        {
+            using (Bitmap bmp = new Bitmap(160, 120))
+                bmp.Save(path, System.Drawing.Imaging.ImageFormat.Jpeg);
+        }
     }
 
     public class ThermalImage : ImageBase
@@ -108,6 +113,7 @@ namespace Flir.Atlas.Image.Measurements
     {
         private readonly ThermalImage m_Image;
         public MeasurementShapeCollection(ThermalImage image) { m_Image = image; }
+        public List<MeasurementSpot> MeasurementSpots => FindAll(s => s is MeasurementSpot).ConvertAll(s => (MeasurementSpot)s);
         public MeasurementSpot AddSpot(int x, int y) { var s = new MeasurementSpot(m_Image, x, y); Add(s); return s; }
         public MeasurementRectangle AddRectangle(int x, int y, int width, int height)
         {

@@ -18,7 +18,13 @@ namespace Flir.Atlas.Live
 
 namespace Flir.Atlas.Live.Discovery
 {
-    public enum ImageFormat { FlirFileFormat, Argb }
+    public enum ImageFormat { FlirFileFormat, Argb, ThermalImage, VideoOverlay }
+
+    public class IpSettings
+    {
+        public string IpAddress { get; set; }
+        public bool IsWireless { get; set; }
+    }
 
     public class CameraDeviceInfo
     {
@@ -36,6 +42,9 @@ namespace Flir.Atlas.Live.Discovery
         public string IpAddress { get; }
         public List<ImageFormat> StreamingFormats { get; }
         public ImageFormat SelectedStreamingFormat { get; set; }
+        public IpSettings IpSettings => new IpSettings { IpAddress = IpAddress };
+        public string SerialNumber => "0";
+        public string DeviceIdentifier => Name + "@" + IpAddress;
     }
 
     public class CameraDeviceInfoEventArgs : EventArgs
@@ -84,6 +93,12 @@ namespace Flir.Atlas.Live.Device
         {
             IsConnected = true;
             ConnectionStatusChanged?.Invoke(this, new ConnectionStatusChangedEventArgs(ConnectionStatus.Connected));
+        }
+        public void StartGrabbing() { }
+        public void Disconnect()
+        {
+            IsConnected = false;
+            ConnectionStatusChanged?.Invoke(this, new ConnectionStatusChangedEventArgs(ConnectionStatus.Disconnected));
         }
         public void Dispose()
         {

@@ -36,6 +36,7 @@ namespace Tesseract
     {
         public TesseractEngine(string datapath, string language, EngineMode engineMode) { }
         public Page Process(Pix image, Rect region) { return new Page(); }
+        public bool SetVariable(string name, string value) { return true; }
         public void Dispose() { }
     }
 }
