@@ -1,6 +1,7 @@
 using Flir.Atlas.Image;
 using IxneRio;
 using BeltaRex;
+using NorveVo;
 using HtmlAgilityPack;
 using InteractiveDataDisplay.WPF;
 using Newtonsoft.Json;

@@ -21,7 +21,9 @@ namespace InteractiveDataDisplay.WPF
         public double PlotHeight { get; set; }
     }
 
-    public class LineGraph : ContentControl
+    public class PlotBase : ContentControl { }
+
+    public class LineGraph : PlotBase
     {
         private readonly Polyline m_Line = new Polyline();
         public LineGraph() { Content = m_Line; }

@@ -102,7 +102,7 @@ namespace PowerApp.EmulatorModules
             if (Mode == EmulatorMode.Source)
                 folderPath = @"C:\TestLab\PowerAppEmulator\Source Devices\";
             
-            d = mInitEmulator.GetFolderDetails(folderPath);
+            d = mInitEmulator.GetFolderDetails(folderPath).ToArray();
 
             foreach (string t in d)
             {

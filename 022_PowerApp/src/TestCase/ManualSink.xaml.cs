@@ -402,7 +402,7 @@ namespace PowerApp.TestCase
 
         private void btnSavePDO_Click(object sender, RoutedEventArgs e)
         {
-            mParent.Source1.SavePDO(lstRequestPDO);
+            mParent.Source1.SavePDO(lstRequestPDO, "");
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using SelvaDex;
+using PowerApp.ExternalEquipment.APE7100;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -17,7 +17,7 @@ namespace PowerApp.ExternalEquipment.ModularStream
             get { return _stream; }
             set { _stream = value; }
         }
-        public int StreamID { get; set; }
+        public int? StreamID { get; set; }
         #endregion
     }
 }
