@@ -18,7 +18,13 @@ namespace Flir.Atlas.Live
 
 namespace Flir.Atlas.Live.Discovery
 {
-    public enum ImageFormat { FlirFileFormat, Argb }
+    public enum ImageFormat { FlirFileFormat, Argb, ThermalImage, VideoOverlay }
+
+    public class IpSettings
+    {
+        public string IpAddress { get; set; }
+        public bool IsWireless { get; set; }
+    }
 
     public class CameraDeviceInfo
     {
@@ -36,6 +42,9 @@ namespace Flir.Atlas.Live.Discovery
         public string IpAddress { get; }
         public List<ImageFormat> StreamingFormats { get; }
         public ImageFormat SelectedStreamingFormat { get; set; }
+        public IpSettings IpSettings => new IpSettings { IpAddress = IpAddress };
+        public string SerialNumber => "0";
+        public string DeviceIdentifier => Name + "@" + IpAddress;
     }
 
     public class CameraDeviceInfoEventArgs : EventArgs
@@ -44,17 +53,11 @@ namespace Flir.Atlas.Live.Discovery
         public CameraDeviceInfo CameraDevice { get; }
     }
 
-    public class DeviceErrorEventArgs : EventArgs
-    {
-        public DeviceErrorEventArgs(string message) { ErrorMessage = message; }
-        public string ErrorMessage { get; }
-    }
-
     public class Discovery : IDisposable
     {
         public event EventHandler<CameraDeviceInfoEventArgs> DeviceFound;
         public event EventHandler<CameraDeviceInfoEventArgs> DeviceLost;
-        public event EventHandler<DeviceErrorEventArgs> DeviceError;
+        public event EventHandler<Flir.Atlas.Live.Device.DeviceErrorEventArgs> DeviceError;
 
         public void Start()
         {
@@ -73,6 +76,12 @@ namespace Flir.Atlas.Live.Discovery
 
 namespace Flir.Atlas.Live.Device
 {
+    public class DeviceErrorEventArgs : EventArgs
+    {
+        public DeviceErrorEventArgs(string message) { ErrorMessage = message; }
+        public string ErrorMessage { get; }
+    }
+
     public abstract class Camera : IDisposable
     {
         private readonly ImageBase m_Image;
@@ -84,6 +93,12 @@ namespace Flir.Atlas.Live.Device
         {
             IsConnected = true;
             ConnectionStatusChanged?.Invoke(this, new ConnectionStatusChangedEventArgs(ConnectionStatus.Connected));
+        }
+        public void StartGrabbing() { }
+        public void Disconnect()
+        {
+            IsConnected = false;
+            ConnectionStatusChanged?.Invoke(this, new ConnectionStatusChangedEventArgs(ConnectionStatus.Disconnected));
         }
         public void Dispose()
         {

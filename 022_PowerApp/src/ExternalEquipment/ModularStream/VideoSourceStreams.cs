@@ -1,6 +1,3 @@
-using Brivatra.C2;
-using Brivatra.Common;
-using Brivatra.Pd.Common;
 using System.Security.Cryptography.X509Certificates;
 using WebEye;
 
@@ -20,7 +17,7 @@ namespace PowerApp.ExternalEquipment.ModularStream
             get { return _stream; }
             set { _stream = value; }
         }
-        public int StreamID { get; set; }
+        public int? StreamID { get; set; }
         #endregion
     }
 }
