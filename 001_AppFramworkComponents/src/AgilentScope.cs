@@ -7,6 +7,7 @@ using System.Threading;
 using System.IO;
 using AppFramworkComponents.DebugConsole;
 using System.Management;
+using AppFrameWork;
 namespace AppFramworkComponents
 {
     public class AgilentScope : Equipment, IOscilloscope, IGenericIO

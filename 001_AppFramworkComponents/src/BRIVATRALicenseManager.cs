@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Management;
 using System.Security.Cryptography;
 using System.Text;
+using AppFrameWork;
 
 namespace AppFramworkComponents
 {

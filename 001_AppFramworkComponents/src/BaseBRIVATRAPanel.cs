@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.ComponentModel;
+using AppFrameWork;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using System.IO;

@@ -1,3 +1,4 @@
+using AppFrameWork;
 using System.Collections.Generic;
 
 namespace AppFramworkComponents

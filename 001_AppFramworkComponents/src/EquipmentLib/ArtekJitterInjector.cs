@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Ports;
 using System.Xml.Serialization;
 using AppFramworkComponents.TestEquipmentObj;
+using AppFrameWork;
 
 namespace AppFramworkComponents.EquipmentLib
 {

@@ -2,6 +2,7 @@ using AppFramworkComponents.TestListObj;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
+using AppFrameWork;
 
 namespace AppFramworkComponents.TestImplementation
 {

@@ -7,6 +7,7 @@ using System.IO;
 using System.Reflection;
 using AppFramworkComponents.ReportModuleObj;
 using AppFramworkComponents.TestConditionsObj;
+using AppFrameWork;
 
 namespace AppFramworkComponents.TestListObj
 {
