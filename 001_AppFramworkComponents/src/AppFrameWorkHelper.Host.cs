@@ -7,6 +7,7 @@ using AppFramworkComponents.EventPanelObj;
 using AppFramworkComponents.ReportModuleObj;
 using AppFramworkComponents.RemoteClients.Setup;
 using AppFramworkComponents.TCPIPServer;
+using AppFrameWork.TCPIPServer;
 using AppFramworkComponents.TestListObj;
 
 namespace AppFramworkComponents

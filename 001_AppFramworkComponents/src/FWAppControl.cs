@@ -1,5 +1,6 @@
 using AppFrameWork;
 using AppFramworkComponents.TCPIPServer;
+using AppFrameWork.TCPIPServer;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -31,6 +31,9 @@ namespace AppFramworkComponents
         public ModuleManager(Host hostReference)
         {
             m_Host = hostReference;
+            // remote commands the host's TCP server does not handle itself go to the remote clients
+            if (m_Host != null)
+                m_Host.DetegateRemoteCommand = AppFrameWorkHelper.DetegateRemoteCommand;
             m_Modules = new List<ModuleInfo>();
             m_ActiveModule = new DummyModule();
             AppProperty prop = new AppProperty();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using AppFramworkComponents.TCPIPServer;
+using AppFrameWork.TCPIPServer;
 using AppFramworkComponents.TestConditionsObj;
 using AppFramworkComponents.TestListObj;
 

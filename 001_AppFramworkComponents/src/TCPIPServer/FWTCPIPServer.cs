@@ -11,6 +11,7 @@ using System.Linq;
 
 using System.Runtime.Serialization.Json;
 using AppFrameWork;
+using AppFrameWork.TCPIPServer;
 using AppFramworkComponents.DebugConsole;
 using AppFramworkComponents.TestEquipmentObj;
 using AppFramworkComponents.ReportModuleObj;
@@ -716,31 +717,6 @@ namespace AppFramworkComponents.TCPIPServer
                 MessageBox.Show("Error: Unable to establish a server");
             }
             ThreadMux.ReleaseMutex();
-        }
-    }
-    public class TCPIPCommand
-    {
-        public List<object> Command;
-        public static string SerializeCommand(TCPIPCommand oCommand)
-        {
-            DataContractJsonSerializer js = new DataContractJsonSerializer(typeof(TCPIPCommand));
-            using (MemoryStream ms = new MemoryStream())
-            {
-                js.WriteObject(ms, oCommand);
-                return Encoding.UTF8.GetString(ms.ToArray());
-            }
-
-        }
-        public static TCPIPCommand Deserialize(string strRecieve)
-        {
-            DataContractJsonSerializer js = new DataContractJsonSerializer(typeof(TCPIPCommand));
-            using (MemoryStream ms = new MemoryStream())
-            {
-                byte[] arr = Encoding.UTF8.GetBytes(strRecieve);
-                ms.Write(arr, 0, arr.Length);
-                ms.Position = 0;
-                return js.ReadObject(ms) as TCPIPCommand;
-            }
         }
     }
 }

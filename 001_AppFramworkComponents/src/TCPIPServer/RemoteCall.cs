@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Reflection;
+using AppFrameWork.TCPIPServer;
 
 namespace AppFramworkComponents.TCPIPServer
 {

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Xml.Serialization;
 using AppFramworkComponents.EquipmentLib;
 using AppFramworkComponents.TCPIPServer;
+using AppFrameWork.TCPIPServer;
 
 namespace AppFramworkComponents.TestEquipmentObj
 {
