@@ -1,6 +1,6 @@
 using System;
 using Microsoft.Win32;
-using AppFramworkComponents;
+using AppFrameWork;
 using Xunit;
 
 // The tests share the framework state (host, paths, test tree): run them one at a time.

@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using AppFramworkComponents.TCPIPServer;
+using TCPIPCommand = AppFrameWork.TCPIPServer.TCPIPCommand;
 using Xunit;
 
 public class TcpServerTests
