@@ -19,7 +19,7 @@ namespace AppFramworkComponents
         {
             // Presets and patterns are looked up under a per-application folder; the result ends
             // with a backslash.
-            return "C:\\BRIVATRA\\Setup\\JBERT\\" + AppFrameWorkHelper.GetAppName()+"\\";
+            return AppFrameWorkHelper.GetBRIVATRAFrameworkPath() + "\\Setup\\JBERT\\" + AppFrameWorkHelper.GetAppName()+"\\";
         }
         public void SetSj(double dSj)
         {

@@ -1024,7 +1024,7 @@ namespace AppFramworkComponents
 
         public override string GetSavedFilePath()
         {
-            return @"C:\BRIVATRA\Agilent\Setup\" + AppFrameWorkHelper.GetAppName() + @"\";
+            return AppFrameWorkHelper.GetBRIVATRAFrameworkPath() + @"\Agilent\Setup\" + AppFrameWorkHelper.GetAppName() + @"\";
         }
 
         public bool SaveSetup(string absLocation)

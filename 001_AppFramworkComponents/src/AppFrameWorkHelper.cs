@@ -21,7 +21,7 @@ namespace AppFramworkComponents
         public static string AppName = "BRIVATRA";
 
         /// <summary>Root folder of all BRIVATRA applications.</summary>
-        public static string FrameworkPath = @"C:\BRIVATRA";
+        public static string FrameworkPath = Environment.GetEnvironmentVariable("HOMEDRIVE") + @"\BRIVATRA";
 
         public static BRIVATRALicenseManager LicenseManager = new BRIVATRALicenseManager();
 

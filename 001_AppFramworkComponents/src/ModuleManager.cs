@@ -113,7 +113,7 @@ namespace AppFramworkComponents
             // folder both fall back to the fixed library folder.
             if(!Directory.Exists(m_ModuleDirectory))
             {
-                m_ModuleDirectory = @"C:\BRIVATRA\Libraries";
+                m_ModuleDirectory = AppFrameWorkHelper.GetBRIVATRAFrameworkPath() + @"\Libraries";
             }
             try
             {
@@ -136,7 +136,7 @@ namespace AppFramworkComponents
             // The module list is rebuilt from the fixed library folder, not from the folder chosen
             // by Initialize; any earlier list is discarded.
             m_Modules = new List<ModuleInfo>();
-            m_ModuleDirectory = @"C:\BRIVATRA\Libraries";
+            m_ModuleDirectory = AppFrameWorkHelper.GetBRIVATRAFrameworkPath() + @"\Libraries";
             try
             {
                 m_Modules = GetInsalledModuleDetails();

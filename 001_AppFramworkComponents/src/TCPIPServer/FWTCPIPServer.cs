@@ -67,9 +67,9 @@ namespace AppFramworkComponents.TCPIPServer
 
                     if (!OverideIP)
                     {
-                        if (File.Exists(@"C:\BRIVATRA\BRIVATRAFramework\bin\AppConfig.cfg"))
+                        if (File.Exists(AppFrameWorkHelper.GetBRIVATRAFrameworkPath() + @"\BRIVATRAFramework\bin\AppConfig.cfg"))
                         {
-                            StreamReader sr = new StreamReader(@"C:\BRIVATRA\BRIVATRAFramework\bin\AppConfig.cfg");
+                            StreamReader sr = new StreamReader(AppFrameWorkHelper.GetBRIVATRAFrameworkPath() + @"\BRIVATRAFramework\bin\AppConfig.cfg");
 
                             while (sr.Peek() != -1)
                             {
