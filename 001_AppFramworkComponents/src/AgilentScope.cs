@@ -7,6 +7,7 @@ using System.Threading;
 using System.IO;
 using AppFramworkComponents.DebugConsole;
 using System.Management;
+using AppFrameWork;
 namespace AppFramworkComponents
 {
     public class AgilentScope : Equipment, IOscilloscope, IGenericIO
@@ -1023,7 +1024,7 @@ namespace AppFramworkComponents
 
         public override string GetSavedFilePath()
         {
-            return @"C:\BRIVATRA\Agilent\Setup\" + AppFrameWorkHelper.GetAppName() + @"\";
+            return AppFrameWorkHelper.GetBRIVATRAFrameworkPath() + @"\Agilent\Setup\" + AppFrameWorkHelper.GetAppName() + @"\";
         }
 
         public bool SaveSetup(string absLocation)

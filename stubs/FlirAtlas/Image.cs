@@ -16,6 +16,11 @@ namespace Flir.Atlas.Image
         public void EnterLock() { System.Threading.Monitor.Enter(m_Lock); }
         public void ExitLock() { System.Threading.Monitor.Exit(m_Lock); }
         protected void OnChanged() { Changed?.Invoke(this, new ImageChangedEventArgs()); }
+        public void SaveSnapshot(string path)
+        {
+            using (Bitmap bmp = new Bitmap(160, 120))
+                bmp.Save(path, System.Drawing.Imaging.ImageFormat.Jpeg);
+        }
     }
 
     public class ThermalImage : ImageBase
@@ -108,10 +113,31 @@ namespace Flir.Atlas.Image.Measurements
     {
         private readonly ThermalImage m_Image;
         public MeasurementShapeCollection(ThermalImage image) { m_Image = image; }
+        public List<MeasurementSpot> MeasurementSpots => FindAll(s => s is MeasurementSpot).ConvertAll(s => (MeasurementSpot)s);
         public MeasurementSpot AddSpot(int x, int y) { var s = new MeasurementSpot(m_Image, x, y); Add(s); return s; }
         public MeasurementRectangle AddRectangle(int x, int y, int width, int height)
         {
             var r = new MeasurementRectangle(m_Image, x, y, width, height); Add(r); return r;
         }
+    }
+}
+
+namespace Flir.Atlas.Image
+{
+    /// <summary>A thermal image kept as a file: Save writes the given picture of it as JPEG.</summary>
+    public class ThermalImageFile : ThermalImage
+    {
+        public void Save(string fileName, Bitmap picture)
+        {
+            using (Bitmap bmp = picture ?? Image)
+                bmp.Save(fileName, System.Drawing.Imaging.ImageFormat.Jpeg);
+        }
+    }
+
+    /// <summary>Measurement overlay of an image; the stand-in image has no measurement graphics to draw.</summary>
+    public class Overlay
+    {
+        public Overlay(ThermalImage image) { }
+        public void Draw(Graphics graphics) { }
     }
 }

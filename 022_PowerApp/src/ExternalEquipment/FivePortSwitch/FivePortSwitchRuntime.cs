@@ -1,9 +1,5 @@
-using BRIVATRA.Bluetooth.CoexAPI;
-using BRIVATRA.Bluetooth.WLANAPI;
-using BRIVATRA.WLAN.InstekAPEAPI;
 using SelvaDex;
-using PowerApp.Converter;
-using PowerApp.TestCasesImplementation;
+using PowerApp.ExternalEquipment.APE7100;
 using System;
 using System.Collections.Generic;
 using System.Linq;
