@@ -11,7 +11,6 @@ using TestCaseHelper;
 using SelvaDex.ReportHelpers;
 using System.Net.Sockets;
 using NorveVo.AMS_validation;
-using static TestCaseHelper.TestCase;
 using SelvaDex;
 using System.Drawing.Imaging;
 

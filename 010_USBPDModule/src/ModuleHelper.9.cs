@@ -19,7 +19,6 @@ using Flir.Atlas.Live.Device;
 using Flir.Atlas.Image;
 using System.Net.NetworkInformation;
 using SelvaDex.DPEnum;
-using Message = SelvaDex.Message;
 using MigraDocCore.DocumentObjectModel.Tables;
 using Newtonsoft.Json;
 using TestCaseHelper;
