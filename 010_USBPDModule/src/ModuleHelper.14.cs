@@ -14,6 +14,7 @@ using TestCaseHelper;
 
 using BeltaRex;
 using AppFrameWork.WebAppModels.Thunderbolt;
+using CalibLibrary.SysData.C2EPR.Baseboard.Model;
 
 namespace USB_PDModule
 {

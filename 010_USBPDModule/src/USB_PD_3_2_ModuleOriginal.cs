@@ -31,10 +31,8 @@ using PdfSharpCore.Drawing;
 using PdfSharpCore.Pdf.IO;
 using MigraDocCore.DocumentObjectModel.Tables;
 using MigraDocCore.DocumentObjectModel.Shapes;
-using MigraDocCore.RtfRendering;
 using MigraDocCore.DocumentObjectModel;
 using NorveVo;
-using USB_PDModule.BC_1_2_Tests;
 
 
 namespace USB_PDModule

@@ -18,6 +18,8 @@ using System.Xml.Serialization;
 using Newtonsoft.Json;
 using USB_PDModule;
 using BeltaRex.SysData.C2SysData;
+using CalibLibrary.SysData.C2EPR.Baseboard.Model;
+using TBT_IRDRP_Cabel = SelvaDex.TBT_IRDRP_Cabel;
 
 namespace USB_PDModule
 {
