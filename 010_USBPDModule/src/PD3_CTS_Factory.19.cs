@@ -13,31 +13,8 @@ using System.ComponentModel;
 using System.Data.SqlClient;
 using TestCaseHelper;
 using PDOElement = SelvaDex.PDOElement;
-using PDC_Callback = SelvaDex.PDC_Callback;
-using AdvancedPDO = SelvaDex.AdvancedPDO;
 using USBPDHelper = SelvaDex.UsbPDHelper;
-using SQLDBLogic = AppFrameWork.SQLDBLogic;
-using RelayClass = SelvaDex.RelayClass;
 using VIFElementClass = SelvaDex.VIFElementClass;
-using VIFGeneralInfo = SelvaDex.VIFGeneralInfo;
-using VIFModelCompInfo = SelvaDex.VIFModelCompInfo;
-using VendorInfo = SelvaDex.VendorInfo;
-using VIFModel_CTS = SelvaDex.VIFModel_CTS;
-using VIFModel_AVS = SelvaDex.VIFModel_AVS;
-using VIFModel_Factory_CTS = SelvaDex.VIFModel_Factory_CTS;
-using VIFModel_Display_CTS = SelvaDex.VIFModel_Display_CTS;
-using VIFModel_Display_AVS = SelvaDex.VIFModel_Display_AVS;
-using VIFSubCompInfo = SelvaDex.VIFSubCompInfo;
-using ViewLogFile = AppFrameWork.ViewLogFile;
-using ReportParameters = AppFrameWork.ReportParameters;
-using ReportTypeEnum = AppFrameWork.ReportTypeEnum;
-using TesterStatus = SelvaDex.TesterStatus;
-using WaitPDR = SelvaDex.WaitPDR;
-using CCStatus = BeltaRex.CCStatus;
-using TesterMonitorControl = SelvaDex.TesterMonitorControl;
-using SupplierParameters = USB_PDModule.SupplierParameters;
-using EPRDeviceType = BeltaRex.EPRDeviceType;
-using PDPModeType = BeltaRex.PDPModeType;
 
 namespace USB_PDModule
 {
