@@ -2913,5 +2913,9 @@ namespace TestCaseHelper
         randomDeviceNum_A1725 = 1706,
         tVDMSenderResponse_Deadline_Discover_Identity = 1707,
         tVDMSenderResponse_Timeout_Discover_Identity = 1708,
+        PTN_SPR_NE_SINK_I_09_RDO_ACCEPT_OVER_CURRENT = 1709,
+        PTN_SPR_NE_SINK_I_10_RDO_ACCEPT_OVERCURRENT_FAIL_UNAPROPRIATE_INDETERMINATE_CONFIG = 1710,
+        USBPD_Functionality = 1711,
+        USB_PD_Revision_3_0_ControllerSelfTest = 1712,
     }
 }

@@ -22,6 +22,10 @@ namespace TestCaseHelper
 
         public double OpPower_Watt = 0.0;
         public double MaxPower_watt = 0.0;
+        public double Midvoltage = 0;
+        public double peakCurrent = 0;
+        public double Max_Current_15V = 0;
+        public double Max_Current_20V = 0;
 
 
         /// <summary>

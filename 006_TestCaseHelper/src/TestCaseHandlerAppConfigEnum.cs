@@ -65,6 +65,7 @@ namespace TestCaseHelper
         UnKnown = 49,
         ValidatePriority1 = 50,
         primary = Primary,
+        EqualsTestCaseResult = 51,
     }
 
     public enum ValidateEvent

@@ -492,5 +492,6 @@ namespace TestCaseHelper
         VDM = 270,
         VconnSourcingCapability = 271,
         eNoGroup = 272,
+        CB_Checks = 273,
     }
 }

@@ -2999,6 +2999,8 @@ namespace SelvaDex
         trySinkTimeout = 1032,
         tryuSrc = 1033,
         unattached = 1034,
+        StAssertion = 1035,
+        USB_RESERVED = 1036,
     };
     /// <summary>
     /// UUT is 0 and Tester is 1, so the default value of an uninitialized OriginType is UUT.
