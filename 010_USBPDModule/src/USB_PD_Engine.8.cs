@@ -20,6 +20,10 @@ using USB_PDModule;
 using BeltaRex.SysData.C2SysData;
 using CalibLibrary.SysData.C2EPR.Baseboard.Model;
 using TBT_IRDRP_Cabel = SelvaDex.TBT_IRDRP_Cabel;
+using CableType = SelvaDex.CableType;
+using IrDropCableLocation = SelvaDex.IrDropCableLocation;
+using AppType = AppFrameWork.AppType;
+using LSADC_Channel = AppFrameWork.LSADC_Channel;
 
 namespace USB_PDModule
 {
