@@ -6,6 +6,7 @@ using BeltaRex;
 using SelvaDex;
 using Newtonsoft.Json;
 using BeltaRex.SysData.C2SysData;
+using BeltaRex.SysData.C2SysData.E_Load;
 using NorveVo;
 using System.Reflection;
 using Brivatra.Core.FilesManager;
@@ -13,6 +14,7 @@ using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Collections.Generic;
 using TestCaseHelper;
+using SelvaDex.ReportHelpers;
 using Brivatra.Report.SignLib;
 using System.Net.Http;
 

@@ -1,6 +1,7 @@
 using System;
 using AppFrameWork;
 using C2MoiConfigurations = AppFrameWork.C2MoiConfigurations;
+using AppFrameWork.C2MoiConfigurations;
 
 
 namespace USB_PDModule
