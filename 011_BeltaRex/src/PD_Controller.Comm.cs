@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using AppFrameWork;
+using AppFrameWork.WebAppModels;
 using SelvaDex;
 
 namespace BeltaRex

@@ -38,5 +38,30 @@ namespace BeltaRex
             byte[] wBuffer = new byte[] { 0x92, Flag(enter), Flag(asSource) };
             return WriteReg(DEST_RUNTIME, 0x00, wBuffer, wBuffer.Length, "SendEPRMode");
         }
+
+        /// <summary>93 [port] [VBUS mV LE16] [current limit mA LE16]: tester VBUS as source (0 V turns it off).</summary>
+        public bool SetTesterVBUSVoltage(int port, double voltage, double currentLimit)
+        {
+            int milliVolts = (int)System.Math.Round(voltage * 1000);
+            int milliAmps = (int)System.Math.Round(currentLimit * 1000);
+            return Config("SetTesterVBUSVoltage", 0x93, (byte)port, (byte)milliVolts, (byte)(milliVolts >> 8), (byte)milliAmps, (byte)(milliAmps >> 8));
+        }
+
+        /// <summary>
+        /// 94 [port] [VBUS mV LE16] [current limit mA LE16] [three option flags] [on]: the same on C2 Gen2 boards.
+        /// The short form (port, volts, on) of the tester VBUS modes leaves the current limit and options at 0.
+        /// </summary>
+        public bool SetTesterVBUSVoltageForGen2(int port, double voltage, double currentLimit, int option1, int option2, int option3, int enable)
+        {
+            int milliVolts = (int)System.Math.Round(voltage * 1000);
+            int milliAmps = (int)System.Math.Round(currentLimit * 1000);
+            return Config("SetTesterVBUSVoltageForGen2", 0x94, (byte)port, (byte)milliVolts, (byte)(milliVolts >> 8), (byte)milliAmps, (byte)(milliAmps >> 8),
+                          (byte)option1, (byte)option2, (byte)option3, (byte)enable);
+        }
+
+        public bool SetTesterVBUSVoltageForGen2(int port, double voltage, int enable)
+        {
+            return SetTesterVBUSVoltageForGen2(port, voltage, 0, 0, 0, 0, enable);
+        }
     }
 }

@@ -12,17 +12,18 @@ using Xunit;
 
 namespace BeltaRex.Tests
 {
-    public class DriverTests
+    public partial class DriverTests
     {
         static DriverTests()
         {
+            Environment.SetEnvironmentVariable("HOMEDRIVE", "./");
             if (FWAppObj.FWHost == null)
-                FWAppObj.FWHost = new Host("", false);
+                FWAppObj.FWHost = new Host();
             FWAppObj.FWHost.ApplicationType = AppType.C2;
         }
 
         /// <summary>Points the shared link at a listener of the test and returns the accepted connection.</summary>
-        static TcpClient ConnectToListener(out TcpListener listener)
+        internal static TcpClient ConnectToListener(out TcpListener listener)
         {
             listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -33,7 +34,7 @@ namespace BeltaRex.Tests
             return listener.AcceptTcpClient();
         }
 
-        static byte[] ReadFrame(TcpClient client)
+        internal static byte[] ReadFrame(TcpClient client)
         {
             NetworkStream s = client.GetStream();
             byte[] head = new byte[2];
@@ -53,22 +54,6 @@ namespace BeltaRex.Tests
             PD_Controller.ControllerComm = ControllerCommSelect.Ethernet;
             Assert.True(PD_Controller.EthernetCommunication.InitilizePort());
             return server;
-        }
-
-        [Fact]
-        public void ModeChangeAndStreamerBufferSizeGoOutAsConfigurationWrites()
-        {
-            TcpListener listener;
-            using (TcpClient client = ConnectToListener(out listener))
-            {
-                PD_Controller controller = new PD_Controller();
-                Assert.True(controller.SetControllerConfiguration(ControllerConfigEnum.RUN_PD3_MODE));
-                Assert.Equal(new byte[] { 0x57, 0xD5, 0x00, 0x11 }, ReadFrame(client));
-                Assert.True(controller.SetStreamerBufferSize(STREAMER_BUFFER_SIZE.DMA_Mem_Size8k));
-                Assert.Equal(new byte[] { 0x57, 0xD5, 0x00, 0xFE, 0x01, 0x00, 0x05, 0x01 }, ReadFrame(client));
-                Assert.Equal(8192u, PD_Controller.EthernetCommunication.m_databuffersize);
-            }
-            listener.Stop();
         }
 
         [Fact]
@@ -110,24 +95,6 @@ namespace BeltaRex.Tests
             List<byte> image = new FramData().GetFRAMdata();
             Assert.Equal(4, image.Count);
             server.Stop();
-        }
-
-        [Fact]
-        public void StreamerSplitsBufferAtEachMessageEnd()
-        {
-            byte[] first = PdMessage.StreamRecord(true, PdMessage.Header(3, 1, true, 0), new uint[0], 0, 500);
-            byte[] second = PdMessage.StreamRecord(false, PdMessage.Header(1, 1, false, 0), new uint[0], 700, 1200);
-            int count = first.Length + second.Length;
-            List<byte> buffer = new List<byte> { (byte)count, (byte)(count >> 8), 1, 0 };
-            buffer.AddRange(new byte[8]);
-            buffer.AddRange(first);
-            buffer.AddRange(second);
-            PD_Controller.EthernetCommunication.m_databuffersize = 1024;
-            CClineStreamerData streamer = new CClineStreamerData();
-            Assert.True(streamer.AddCClineRawData(buffer.ToArray()));
-            Assert.Equal(count, streamer.m_RawDataList.Count);
-            streamer.DecodeCClineData();
-            Assert.Equal(count, streamer.m_iChunkStInd);
         }
     }
 }

@@ -1,3 +1,5 @@
+using CalibLibrary;
+
 namespace BeltaRex.SysData
 {
     /// <summary>

@@ -14,6 +14,8 @@ namespace BeltaRex.SysData
         public int NO_OF_POINTS { get; set; }
         public int PPS_BOARD_NUMBER { get; set; }
         public int PPS_BOARD_REV { get; set; }
+        public int PPS_NUMBER { get { return PPS_BOARD_NUMBER; } set { PPS_BOARD_NUMBER = value; } }
+        public int PPS_REV { get { return PPS_BOARD_REV; } set { PPS_BOARD_REV = value; } }
         public int ADC_BOARD_NUMBER { get; set; }
         public int ADC_BOARD_REV { get; set; }
 

@@ -7,9 +7,17 @@ using CalibLibrary.SysData.C2EPR.Baseboard.Model;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using BeltaRex.SysData;
+using BeltaRex.SysData.C2SysData;
+using EloadPPSCalibrationData = CalibLibrary.DecoderBaseClass.EloadPPSCalibrationData;
+using FunctionalVBUSData = CalibLibrary.DecoderBaseClass.FunctionalVBUSData;
+using ChannelElement = CalibLibrary.DecoderBaseClass.Model.ChannelElement;
 
 namespace CalibLibrary.C2SysData.C2EPR.Baseboard
 {
+    using TBT_IRDRP_Cabel = SelvaDex.TBT_IRDRP_Cabel;
+    using CableType = SelvaDex.CableType;
+    using IrDropCableLocation = SelvaDex.IrDropCableLocation;
     public class C2SystemData : ISystemData
     {
         private int m_FRAMRev = 0;
