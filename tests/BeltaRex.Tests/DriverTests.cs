@@ -72,6 +72,21 @@ namespace BeltaRex.Tests
         }
 
         [Fact]
+        public void IdentityReadAsTheConnectPathReadsIt()
+        {
+            TesterServer server = StartStandIn();
+            PD_Controller controller = new PD_Controller();
+            Assert.True(controller.ReadControllerVersion());
+            Assert.Equal("C2-FW 4.2.0 (stand-in)", PD_Controller.FwVersion);
+            Assert.Equal("1234", controller.GetControllerSerialNo());
+            Assert.Equal("1234", controller.GetSerialNumber());
+            Assert.Equal("EL-2.1.0", controller.ReadEloadVersion());
+            Assert.True(controller.GetApplicationStatus());
+            Assert.True(controller.Detect_Noise_Eload().NoiseBoard);
+            server.Stop();
+        }
+
+        [Fact]
         public void FramBlockWrittenThroughTheDriverReadsBack()
         {
             TesterServer server = StartStandIn();
