@@ -862,6 +862,13 @@ namespace BeltaRex
         BLOCK_START
     }
 
+    /// <summary>Cable verification flag of a customized cable IR drop record in the FRAM.</summary>
+    public enum CableVerification
+    {
+        Fail = 0,
+        Pass = 1
+    }
+
     /// <summary>FRAM layout revisions; each value is the byte length of that layout (header to end marker).</summary>
     public enum C2FRAMRev
     {

@@ -1,6 +1,7 @@
 using AppFrameWork;
 using BeltaRex.SysData.C2SysData;
 using BeltaRex.SysData.Data;
+using CalibLibrary.SysData.C2EPR.Baseboard.Model;
 using SelvaDex;
 
 namespace BeltaRex.SysData

@@ -1546,7 +1546,7 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
                 do
                 {
                     // Check marker
-                    if ((mFramData.RawData[start + 1] == 0x0A) && (mFramData.RawData[start + 2] == 0x0A))
+                    if ((start + 2 < mFramData.RawData.Count) && (mFramData.RawData[start + 1] == 0x0A) && (mFramData.RawData[start + 2] == 0x0A))
                     {
                         //Get Block id
                         found = true;

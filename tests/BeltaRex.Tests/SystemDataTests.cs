@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Text;
+using CalibLibrary.C2SysData.C2EPR.Baseboard;
+using CalibLibrary.Helper;
+using Xunit;
+
+namespace BeltaRex.Tests
+{
+    public class SystemDataTests
+    {
+        [Fact]
+        public void FramImageWithSystemDetailsBlockIsDecoded()
+        {
+            // SYSTEM_DETAILS block (80 bytes in BlockCheckList): marker, id 0, FRAM revision, serial,
+            // IDN (50), SOM/base/e-load/noise/PPS number and revision, licence and usage words, ';'.
+            List<byte> block = new List<byte> { 0x0A, 0x0A, 0x00, 9, 0xD2, 0x04 };
+            block.AddRange(Encoding.ASCII.GetBytes("C2 stand-in".PadRight(50, '\0')));
+            block.AddRange(new byte[] { 7, 0, 1, 8, 0, 2, 9, 0, 3, 10, 0, 4, 11, 0, 5 });
+            block.AddRange(new byte[8]);
+            block.Add(0x3B);
+            List<byte> image = new List<byte> { 0x0A, 0x0A, 0, 0 };
+            image.AddRange(block);
+            image[2] = (byte)image.Count;
+            HelperModule.ApplicationType = CalibLibrary.AppType.C2Gen2;
+            C2SystemData sysData = new C2SystemData();
+            sysData.LoadData(image.ToArray());
+            Assert.True(sysData.IsDataLoaded);
+            Assert.Equal(9, sysData.FRAMRev);
+            Assert.Equal(1234, sysData.Systemdata.SysSerialNumber);
+            Assert.Equal(10, sysData.Systemdata.NoiceBoard_Number);
+            Assert.Equal(0, sysData.Systemdata.License);
+        }
+    }
+}
