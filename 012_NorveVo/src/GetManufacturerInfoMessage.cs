@@ -131,4 +131,27 @@ namespace NorveVo
             return isSuccess;
         }
     }
+
+    /// <summary>
+    /// Manufacturer Info Target of the Get_Manufacturer_Info data block (USB PD 6.5.13).
+    /// </summary>
+    public enum PD_GetManuInfoTgtType
+    {
+        GetManuInfoTgtType_Battery = 1,
+    }
+
+    /// <summary>
+    /// Manufacturer Info Ref for a battery target: the battery slot, fixed 0-3 then hot swappable 4-7.
+    /// </summary>
+    public enum PD_GetManuInfoRefType
+    {
+        GetManuInfoDORefType_Fixed_Battery_0 = 0,
+        GetManuInfoDORefType_Fixed_Battery_1 = 1,
+        GetManuInfoDORefType_Fixed_Battery_2 = 2,
+        GetManuInfoDORefType_Fixed_Battery_3 = 3,
+        GetManuInfoDORefType_HotSwap_Battery_0 = 4,
+        GetManuInfoDORefType_HotSwap_Battery_1 = 5,
+        GetManuInfoDORefType_HotSwap_Battery_2 = 6,
+        GetManuInfoDORefType_HotSwap_Battery_3 = 7,
+    }
 }

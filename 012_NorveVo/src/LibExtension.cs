@@ -224,6 +224,28 @@ namespace NorveVo
 
             return rtnAMS;
         }
+
+        /// <summary>
+        /// The elements' texts, one per line.
+        /// </summary>
+        public static string ListToString<T>(this IEnumerable<T> items, InternalExt.EnumerableExtExp.CsvOptions options)
+        {
+            return string.Join(Environment.NewLine, items);
+        }
     
+    }
+}
+
+namespace NorveVo.InternalExt
+{
+    public static class EnumerableExtExp
+    {
+        /// <summary>
+        /// How ListToString lays out a collection.
+        /// </summary>
+        public enum CsvOptions
+        {
+            CollectionElements2LinesOnly,
+        }
     }
 }

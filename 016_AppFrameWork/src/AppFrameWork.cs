@@ -521,6 +521,7 @@ namespace AppFrameWork
         None = 8,
         Testing = 9,
         TimeStampDebugOffInfo = 10,
+        GUI = 11,
     }
 
     /// <summary>
@@ -1336,6 +1337,9 @@ namespace AppFrameWork
         VisitedManualTestcase = 328,
         VisitedTestCase = 329,
         WaveForm_FileName = 330,
+        IsGraphicalView_ENABLED = 331,
+        AA_LASTSTATE_CONFIG = 332,
+        TIMER_CC_ASSERT = 333,
     }
 
     /// <summary>

@@ -789,7 +789,11 @@ namespace AppFrameWork
     {
         PPS_Misc_Assert = 0,
         Eload_Misc_Assert,
-        NONE
+        NONE,
+        // Names the callers use: new members.
+        Invalid = 3,
+        Assert = 4,
+        DeAssert = 5,
     }
 
     /// <summary>

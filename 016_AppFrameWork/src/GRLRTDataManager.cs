@@ -178,6 +178,17 @@ namespace AppFrameWork
 		}
 
 		/// <summary>
+		/// The chunks of AdcDataStore (the name the plot and trace code use).
+		/// </summary>
+		public List<RTDataChunk> RTDataStore
+		{
+			get
+			{
+				return AdcDataStore;
+			}
+		}
+
+		/// <summary>
 		/// Get / Set Given data chunk.
 		/// </summary>
 		public RTDataChunk CurrentADCChunk

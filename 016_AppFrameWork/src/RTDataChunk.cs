@@ -26,9 +26,9 @@ namespace AppFrameWork
         /// <summary>
         /// Starts a channel with its first sample.
         /// </summary>
-        public void AddChannel(int channel, ushort firstValue, int samplesPerMilliSecond, int startIndex)
+        public void AddChannel(int channel, ushort firstValue, int samplesPerMilliSecond, int originalChannelId)
         {
-            RTChannelData data = new RTChannelData(samplesPerMilliSecond, startIndex);
+            RTChannelData data = new RTChannelData(samplesPerMilliSecond, originalChannelId);
             data.AddPoint(firstValue);
             ChannelInfo[channel] = data;
         }
@@ -52,18 +52,30 @@ namespace AppFrameWork
     public class RTChannelData
     {
         public List<ushort> Data { get; set; } = new List<ushort>();
+        public List<RTPlotPoint> DisplayPoints { get; set; } = new List<RTPlotPoint>();
         public int SamplesPerMilliSecond { get; set; }
-        public int StartIndex { get; set; }
+        /// <summary>
+        /// The tester's own channel number the samples came from (-1 when not given).
+        /// </summary>
+        public int OriginalChannelId { get; set; }
 
-        public RTChannelData(int samplesPerMilliSecond, int startIndex)
+        public RTChannelData(int samplesPerMilliSecond, int originalChannelId)
         {
             SamplesPerMilliSecond = samplesPerMilliSecond;
-            StartIndex = startIndex;
+            OriginalChannelId = originalChannelId;
         }
 
         public void AddPoint(ushort value)
         {
             Data.Add(value);
         }
+    }
+
+    /// <summary>
+    /// One point of a channel prepared for display.
+    /// </summary>
+    [Serializable]
+    public class RTPlotPoint
+    {
     }
 }

@@ -843,6 +843,15 @@ namespace PelvoTec
         /// <param name="points">voltage points. One more points</param>
         /// <param name="startTime">Sample start time (Ticks)</param>
         /// <param name="sampleInterval">Sample interval (Ticks)</param>
+        /// <summary>
+        /// Samples of a channel as the sniffer hands them on with the tester's own channel number;
+        /// the calibration is chosen from the channel as in the form without it.
+        /// </summary>
+        public void AddRawData(int channel, int originalChannelId, List<ushort> points, long startTime, long sampleInterval)
+        {
+            AddRawData(channel, points, startTime, sampleInterval);
+        }
+
         public void AddRawData(int channel, List<ushort> points, long startTime, long sampleInterval)
         {
             try

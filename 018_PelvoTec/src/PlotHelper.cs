@@ -18,5 +18,12 @@ namespace PelvoTec
         /// Software version that can load a trace of an older version.
         /// </summary>
         public static Dictionary<uint, string> SWTraceFileVersionCompatibility = new Dictionary<uint, string>();
+
+        /// <summary>
+        /// Fills SWTraceFileVersionCompatibility. This build writes version 1 and knows no older trace version, so the table stays empty.
+        /// </summary>
+        public static void UpdateTraceFileCompatibility()
+        {
+        }
     }
 }

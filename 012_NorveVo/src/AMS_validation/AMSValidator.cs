@@ -88,6 +88,7 @@ namespace NorveVo.AMS_validation
                 TimeSpan diffTimeSpan = dt2.Subtract(dt1);
                 // The elapsed time covers grouping and merging only, not the CSV write or
                 // validation.
+                objStateMachine.objLogHolder = new AMSLogHolder(msgList);
                 WriteToCSV(LstAMS, diffTimeSpan);
                 ValEngine.AMSValidator(LstAMS, msgList);
             }

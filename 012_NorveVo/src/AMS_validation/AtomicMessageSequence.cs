@@ -36,6 +36,12 @@ namespace NorveVo.AMS_validation
         public int AmsIndex => amsIndex;
         public Port_Power_Role PwrRole => PowRle;
         public bool? BIsAMSstarted => bIsAMSstarted;
+        // Columns of the AMS status log that no check of this build sets.
+        public bool? BIsSpecVersNoMismatchOccured => null;
+        public bool? BBFSKVerified => null;
+        public string BmcStatus => "";
+        public int PPDOInd => -1;
+        public string ErrorTrace => "";
         /// <summary>
         /// parameterized contructor to instantiate Classic mesg
         /// </summary>

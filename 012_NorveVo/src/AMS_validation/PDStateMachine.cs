@@ -21,6 +21,10 @@ namespace NorveVo.AMS_validation
         /// Flag is used to turn on and off the packet initiator validation
         /// </summary>
         public bool ValidatePacketInitiator = true;
+        /// <summary>
+        /// Messages of the capture being validated, for the AMS log
+        /// </summary>
+        public AMSLogHolder objLogHolder = null;
                
         /// <summary>
         /// Flag is used to store Hard reset, Power role swap status
@@ -2402,7 +2406,7 @@ namespace NorveVo.AMS_validation
                     if (msgDetail.MsgTyp == MsgType.VDM_CMD_INIT)
                         Findsoppacket = (PDMessage x) => (x.IsTesterMsg == msgDetail.IstesterMsg && x.msgType == msgDetail.MsgTyp && x.vdmCmd == msgDetail.VdmInt && x.vdmCmdType == msgDetail.VdmResp && x.vdmCmd_QC == msgDetail.VdmInt_QC && x.vdmCmdType_QC == msgDetail.VdmResp_QC);
                     else
-                        Findsoppacket = (PDMessage x) => (x.IsTesterMsg == msgDetail.IstesterMsg && x.msgType == msgDetail.MsgTyp && x.msgTypeSec == msgDetail.SecMsgTy);
+                        Findsoppacket = (PDMessage x) => (x.IsTesterMsg == msgDetail.IstesterMsg && x.msgType == msgDetail.MsgTyp && x.msgTypeSec == msgDetail.msgTypeSec);
 
                     int index = msgList.FindIndex(iStartGlobalIndex, Findsoppacket);
                     if (index != -1)
