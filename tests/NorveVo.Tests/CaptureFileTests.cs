@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using SelvaDex;
 using Xunit;
@@ -22,8 +23,8 @@ namespace NorveVo.Tests
             ReadPacketDatafromFile reader = new ReadPacketDatafromFile();
             reader.ReadFile(0);
 
-            Assert.Equal(new[] { MsgType.SourceCap, MsgType.GoodCRC, MsgType.Request, MsgType.GoodCRC },
-                reader.DecodeEngine.m_MsgList.Select(m => m.msgType));
+            Assert.Equal(new List<MsgType> { MsgType.SourceCap, MsgType.GoodCRC, MsgType.Request, MsgType.GoodCRC },
+                reader.DecodeEngine.m_MsgList.Select(m => m.msgType).ToList());
             Assert.Equal(5, reader.CClineMsglistCount);
         }
     }

@@ -31,7 +31,7 @@ namespace NorveVo.Tests
                 engine.DecodeCClineInfo(record, out bool _);
 
             List<PDMessage> msgs = engine.m_MsgList;
-            Assert.Equal(new[] { MsgType.SourceCap, MsgType.GoodCRC, MsgType.Request, MsgType.GoodCRC }, msgs.Select(m => m.msgType));
+            Assert.Equal(new List<MsgType> { MsgType.SourceCap, MsgType.GoodCRC, MsgType.Request, MsgType.GoodCRC }, msgs.Select(m => m.msgType).ToList());
             Assert.Equal(new[] { true, false, false, true }, msgs.Select(m => m.IsTesterMsg));
             Assert.Equal(new List<uint> { FixedPdo5V3A }, msgs[0].PayloadList);
             Assert.Equal(new List<uint> { RequestPdo }, msgs[2].PayloadList);
