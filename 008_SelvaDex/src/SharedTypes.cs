@@ -575,7 +575,7 @@ namespace SelvaDex
         RESPONSE = 87,
         Reserved_Datamsg = 88,
         Reserved_ctrlmsg = 89,
-        SERVICE = 90,
+        SERVICE = PDMessage,
         SOFT_ASSERTION_MSG = 91,
         SOFT_RESET = 92,
         SOP_PDO = 93,

@@ -98,8 +98,7 @@ namespace NorveVo.Tests
             byte[] tail = new byte[31];
             tail[0] = (byte)((tester ? 1 : 0) << 1);
             tail[1] = tail[2] = 0xFF;
-            tail[9] = tail[10] = time;
-            tail[17] = tail[18] = time;
+            tail[9] = tail[10] = tail[17] = tail[18] = Reverse(time); // time stamps are read without bit reversal
             view.AddRange(tail);
 
             PDMessageStSpCwInd record = new PDMessageStSpCwInd(codeWordIndex);

@@ -10,12 +10,13 @@ namespace NorveVo.Tests
 
         /// <summary>
         /// The program's host, made once from its appconfiguration.bin with the data root under the working folder,
-        /// and a fresh temporary application data folder (SignalFiles in it) per call.
+        /// and a fresh temporary application data folder (SignalFiles and AppData in it) per call.
         /// </summary>
         public static string Init()
         {
             string dir = Path.Combine(Path.GetTempPath(), "norvevo_" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(dir + "SignalFiles" + Path.DirectorySeparatorChar + "Temp");
+            Directory.CreateDirectory(dir + "AppData");
             lock (Lock)
             {
                 if (FWAppObj.FWHost == null)
