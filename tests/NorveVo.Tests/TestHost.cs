@@ -1,13 +1,15 @@
 using System;
 using System.IO;
 using AppFrameWork;
+using Xunit;
+
+// One host for the whole program: the tests take turns with it.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace NorveVo.Tests
 {
     static class TestHost
     {
-        static readonly object Lock = new object();
-
         /// <summary>
         /// The program's host, made once from its appconfiguration.bin with the data root under the working folder,
         /// and a fresh temporary application data folder (SignalFiles and AppData in it) per call.
@@ -17,15 +19,12 @@ namespace NorveVo.Tests
             string dir = Path.Combine(Path.GetTempPath(), "norvevo_" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(dir + "SignalFiles" + Path.DirectorySeparatorChar + "Temp");
             Directory.CreateDirectory(dir + "AppData");
-            lock (Lock)
+            if (FWAppObj.FWHost == null)
             {
-                if (FWAppObj.FWHost == null)
-                {
-                    Environment.SetEnvironmentVariable("HOMEDRIVE", "./");
-                    FWAppObj.FWHost = new Host();
-                }
-                FWAppObj.FWHost.AppDataFolder = dir;
+                Environment.SetEnvironmentVariable("HOMEDRIVE", "./");
+                FWAppObj.FWHost = new Host();
             }
+            FWAppObj.FWHost.AppDataFolder = dir;
             return dir;
         }
     }
