@@ -1,23 +1,27 @@
 using System;
 using System.IO;
 using AppFrameWork;
+using Xunit;
+
+// One host for the whole program: the tests take turns with it.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace NorveVo.Tests
 {
     static class TestHost
     {
         /// <summary>
-        /// The program's host, made once, with a fresh temporary application data folder (SignalFiles in it) per call.
+        /// The program's host, made once from its appconfiguration.bin with the data root under the working folder,
+        /// and a fresh temporary application data folder (SignalFiles and AppData in it) per call.
         /// </summary>
         public static string Init()
         {
             string dir = Path.Combine(Path.GetTempPath(), "norvevo_" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(dir + "SignalFiles" + Path.DirectorySeparatorChar + "Temp");
+            Directory.CreateDirectory(dir + "AppData");
             if (FWAppObj.FWHost == null)
             {
-                // The host opens its debug log under C:\BRIVATRA\<app>\AppData, which here resolves below the working folder.
-                Directory.CreateDirectory(Path.Combine(dir, "C:", "BRIVATRA", "C2BrowserApp", "AppData"));
-                Directory.SetCurrentDirectory(dir);
+                Environment.SetEnvironmentVariable("HOMEDRIVE", "./");
                 FWAppObj.FWHost = new Host();
             }
             FWAppObj.FWHost.AppDataFolder = dir;
