@@ -558,6 +558,11 @@ namespace AppFrameWork
         THROUGPUT,
         AMPERE,
         WATT,
+        ms, Milliseconds, Miliseconds, time_ms, BIT_RATE, SPC, UNITS_DECIMAL,
+        Seconds = SECONDS, _sec = SECONDS, Amp = AMPERE, VOLT = VOLTS, MILI = MILLI, NONE = BASE_UNIT,
+        UNITS_BLANK = BASE_UNIT,
+        UNITS_GIGA = GIGA, UNITS_MEGA = MEGA, UNITS_KILO = KILO, UNITS_MILLI = MILLI,
+        UNITS_MICRO = MICRO, UNITS_NANO = NANO, UNITS_PICO = PICO, UNITS_FEMTO = FEMTO,
     }
 
     /// <summary>

@@ -26,6 +26,9 @@ namespace AppFrameWork
         FALLING = 2,
         BOTH = 3,
         EITHER = BOTH,
+        ANY = BOTH,
+        RISE = RISING,
+        FALL = FALLING,
     };
 
     /// <summary>
@@ -477,6 +480,17 @@ namespace AppFrameWork
         LSADC_Channel_NTC_THM2,
         LSADC_Channel_Vmid,
         LSADC_Channel_NVM,
+        Invalid_Channel = NONE,
+        VBUS_VOLT = PORTA_VBUS_VOLTAGE,
+        SBU2IN = 200,
+        VBUS_DIV_100, VBUS_Live,
+        ADC_S2_Channel0_IVBUS, ADC_S2_Channel1_IVBUS, ADC_S2_Channel2_IVBUS, ADC_S2_Channel8_IVBUS,
+        ADC_S2_Channel10_TVBUS, ADC_S2_Channel11_TVBUS,
+        CC1_4P15, CC1_4P7, CC1_4P85, CC1_5P0, CC1_A, CC1_B, CC1_VCON, CC1_VCOND, CC2_A, CC2_B,
+        CCLINE1, CCLINE2, CH_03, CH_12, CH_4, CH_5,
+        Lsadc_Cc1_Vol, Lsadc_Cc2_Vol, Lsadc_Cc2_Vol_B, Lsadc_Cc3_Vol, Lsadc_Cc3_Vol_B, Lsadc_Dn_Vol, Lsadc_Dp_Vol,
+        Lsadc_ObservationPoint_Vol, Lsadc_Vbus_Cur, Lsadc_Vbus_Vol, Lsadc_Vbus_Vol_B, Lsadc_Vconn_Cur, Lsadc_Vconn_Vol,
+        VBUS_CURRENT_SENSE1_P, VBUS_VOLTAGE_SENSE1, Va, Vb,
     };
 
     /// <summary>
