@@ -523,6 +523,7 @@ namespace AppFrameWork
         None = 8,
         Testing = 9,
         TimeStampDebugOffInfo = 10,
+        GUI = 11,
     }
 
     /// <summary>
@@ -1343,6 +1344,15 @@ namespace AppFrameWork
         VisitedManualTestcase = 328,
         VisitedTestCase = 329,
         WaveForm_FileName = 330,
+        DebEnableRxFilter = 331,
+        GetCap_Disable = 332,
+        LogBMCDecoded = 333,
+        SaveRawCCLineToFile = 334,
+        SaveRawHSADCToFile = 335,
+        SaveRawLSADCToFile = 336,
+        TIMER_CC_ASSERT = 337,
+        IsGraphicalView_ENABLED = 338,
+        AA_LASTSTATE_CONFIG = 339,
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ namespace AppFrameWork
         /// <summary>
         /// Returns the first DescriptionAttribute text, or an empty string when the field has none.
         /// </summary>
-        public static string GetEnumDescription(Enum value)
+        public static string GetEnumDescription(this Enum value)
         {
             // GetField looks the member up by its name, so a value that matches no named member
             // (such as a combined flags value) gets no field, and the next line would fail.

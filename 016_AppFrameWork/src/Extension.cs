@@ -20,5 +20,14 @@ namespace AppFrameWork
         {
             return (double)(int)(value * 1000) / 1000;
         }
+
+        /// <summary>
+        /// Cuts the value to the given decimals toward zero and shows exactly that many (1.23456, 3 gives "1.234").
+        /// </summary>
+        public static string GetDecimalWithoutRounding(this double value, int decimals)
+        {
+            decimal factor = (decimal)System.Math.Pow(10, decimals);
+            return (System.Math.Truncate((decimal)value * factor) / factor).ToString("F" + decimals);
+        }
     }
 }

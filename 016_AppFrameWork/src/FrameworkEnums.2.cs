@@ -803,7 +803,10 @@ namespace AppFrameWork
     {
         PPS_Misc_Assert = 0,
         Eload_Misc_Assert,
-        NONE
+        NONE,
+        Assert,
+        DeAssert,
+        Invalid,
     }
 
     /// <summary>

@@ -8,6 +8,9 @@ namespace AppFrameWork
     /// </summary>
     public class HtmlTable
     {
+        /// <summary>Pixel widths callers pass for borders and padding.</summary>
+        public enum HTML_Border { NoBorder = 0 }
+
         /// <summary>
         /// Width is a percentage; border, spacing and padding are in pixels. Empty name and id are
         /// kept as they are.
