@@ -1701,6 +1701,7 @@ namespace AppFrameWork
         Unknown = 2,
         Legacy = 3,
         QC_Legacy_and_PD = 4,
+        None = 5,
     }
 
     public enum QCDUTtype
@@ -1715,6 +1716,7 @@ namespace AppFrameWork
         MTK_Tianma = 4,
         Powerbank = Power_bank,
         Sink = 5,
+        None = 6,
     }
 
     public enum QCConnectorTypeCableType

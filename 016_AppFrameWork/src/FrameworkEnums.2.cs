@@ -580,6 +580,7 @@ namespace AppFrameWork
         Static,
         Not_Set,
         Dynamic = 3,
+        DHCP = Dynamic,
     };
 
     /// <summary>
@@ -1317,6 +1318,9 @@ namespace AppFrameWork
         PD_3_2_Certification = 20,
         Reg = 21,
         TBT0_MSO0_DP0_SPT0_PD0_BC1P2_0_MFI0 = 22,
+        [Description("USB PD2 and USB3.1 Certification")]
+        USB_PD2_and_USB3_1 = 23,
+        IEC_Certification = IEC_62680_Conformity,
     };
 
     /// <summary>

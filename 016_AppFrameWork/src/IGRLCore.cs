@@ -83,6 +83,7 @@ namespace AppFrameWork
         Recent = 12,
         V_DPWR = VDPWR,
         VDPWR_EPR = 13,
+        TestCasesHeaderInsitution = 14,
     }
     public enum AppType
     {
