@@ -55,6 +55,12 @@ namespace AppFrameWork
         public long m_StartTickIndex;
         public long m_StopTickIndex;
         public double ADCSampleRateTicks;
+        public string FileName => m_FileName;
+        /// <summary>Samples of the loaded chunk.</summary>
+        public List<double> ChunkData => new List<double>(DataChunkBuffer ?? new double[0]);
+        /// <summary>Times of the first and last sample in seconds (10 ns ticks, as GetTimeForTicks counts them).</summary>
+        public double SignalStartTime => m_StartTickIndex * 1e-08;
+        public double SignalStopTime => m_StopTickIndex * 1e-08;
 
         public BRIVATRAWfm(string fileName, bool writeMode, BRIVATRAWfmType wfmType)
         {
