@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+
 namespace AppFrameWork
 {
     /// <summary>
@@ -28,6 +31,29 @@ namespace AppFrameWork
         {
             decimal factor = (decimal)System.Math.Pow(10, decimals);
             return (System.Math.Truncate((decimal)value * factor) / factor).ToString("F" + decimals);
+        }
+
+        // The ShowMessage forms below take the argument names some callers use. They are extensions, not Host
+        // overloads, so calls the Host methods already take never become ambiguous between the two.
+
+        /// <summary>Message box; a positive timerDelay closes it after that many seconds.</summary>
+        public static DialogResult ShowMessage(this Host host, string strMsg, string strMsgTitle = null, MessageBoxButtons buttons = MessageBoxButtons.OK,
+            MessageBoxIcon icon = MessageBoxIcon.Asterisk, MessageBoxDefaultButton defaultButton = MessageBoxDefaultButton.Button1, int timerDelay = 0, List<string> comboItems = null)
+        {
+            return host.ShowMessage(strMsg, strMsgTitle, buttons, icon, defaultButton, comboBoxEntries: comboItems, bEnableTimer: timerDelay > 0, timercount_Sec: timerDelay > 0 ? timerDelay : 15);
+        }
+
+        /// <summary>Message box titled Name; the answer as a ResponseButton (same numbers as DialogResult).</summary>
+        public static ResponseButton ShowMessage(this Host host, string strMsg, string Name = null, MessageBoxIcon Icon = MessageBoxIcon.Asterisk)
+        {
+            return (ResponseButton)host.ShowMessage(strMsg, Name, msgIcon: Icon);
+        }
+
+        /// <summary>Message box with a picture; the web message has no video or check box, so videodurationinminutes and chckMsg are not shown.</summary>
+        public static WebUIMessageReply ShowMessage(this Host host, string strMsg, string image, string strMsgTitle, int videodurationinminutes = 0, MessageBoxButtons option = MessageBoxButtons.OK,
+            MessageBoxIcon messageBoxIcon = MessageBoxIcon.Asterisk, bool chckMsg = false, ResponseButton responseButton = ResponseButton.No)
+        {
+            return host.ShowMessage(strMsg, image, strMsgTitle, option, messageBoxIcon, defbutton: responseButton);
         }
     }
 }
