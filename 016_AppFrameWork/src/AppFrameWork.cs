@@ -559,6 +559,11 @@ namespace AppFrameWork
         THROUGPUT,
         AMPERE,
         WATT,
+        ms, Milliseconds, Miliseconds, time_ms, BIT_RATE, SPC, UNITS_DECIMAL,
+        Seconds = SECONDS, _sec = SECONDS, Amp = AMPERE, VOLT = VOLTS, MILI = MILLI, NONE = BASE_UNIT,
+        UNITS_BLANK = BASE_UNIT,
+        UNITS_GIGA = GIGA, UNITS_MEGA = MEGA, UNITS_KILO = KILO, UNITS_MILLI = MILLI,
+        UNITS_MICRO = MICRO, UNITS_NANO = NANO, UNITS_PICO = PICO, UNITS_FEMTO = FEMTO,
     }
 
     /// <summary>
@@ -1339,9 +1344,15 @@ namespace AppFrameWork
         VisitedManualTestcase = 328,
         VisitedTestCase = 329,
         WaveForm_FileName = 330,
-        IsGraphicalView_ENABLED = 331,
-        AA_LASTSTATE_CONFIG = 332,
-        TIMER_CC_ASSERT = 333,
+        DebEnableRxFilter = 331,
+        GetCap_Disable = 332,
+        LogBMCDecoded = 333,
+        SaveRawCCLineToFile = 334,
+        SaveRawHSADCToFile = 335,
+        SaveRawLSADCToFile = 336,
+        TIMER_CC_ASSERT = 337,
+        IsGraphicalView_ENABLED = 338,
+        AA_LASTSTATE_CONFIG = 339,
     }
 
     /// <summary>
@@ -1690,6 +1701,7 @@ namespace AppFrameWork
         Unknown = 2,
         Legacy = 3,
         QC_Legacy_and_PD = 4,
+        None = 5,
     }
 
     public enum QCDUTtype
@@ -1704,6 +1716,7 @@ namespace AppFrameWork
         MTK_Tianma = 4,
         Powerbank = Power_bank,
         Sink = 5,
+        None = 6,
     }
 
     public enum QCConnectorTypeCableType

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+
 namespace AppFrameWork
 {
     /// <summary>
@@ -19,6 +22,38 @@ namespace AppFrameWork
         public static double RoundOff3digits(this double value)
         {
             return (double)(int)(value * 1000) / 1000;
+        }
+
+        /// <summary>
+        /// Cuts the value to the given decimals toward zero and shows exactly that many (1.23456, 3 gives "1.234").
+        /// </summary>
+        public static string GetDecimalWithoutRounding(this double value, int decimals)
+        {
+            decimal factor = (decimal)System.Math.Pow(10, decimals);
+            return (System.Math.Truncate((decimal)value * factor) / factor).ToString("F" + decimals);
+        }
+
+        // The ShowMessage forms below take the argument names some callers use. They are extensions, not Host
+        // overloads, so calls the Host methods already take never become ambiguous between the two.
+
+        /// <summary>Message box; a positive timerDelay closes it after that many seconds.</summary>
+        public static DialogResult ShowMessage(this Host host, string strMsg, string strMsgTitle = null, MessageBoxButtons buttons = MessageBoxButtons.OK,
+            MessageBoxIcon icon = MessageBoxIcon.Asterisk, MessageBoxDefaultButton defaultButton = MessageBoxDefaultButton.Button1, int timerDelay = 0, List<string> comboItems = null)
+        {
+            return host.ShowMessage(strMsg, strMsgTitle, buttons, icon, defaultButton, comboBoxEntries: comboItems, bEnableTimer: timerDelay > 0, timercount_Sec: timerDelay > 0 ? timerDelay : 15);
+        }
+
+        /// <summary>Message box titled Name; the answer as a ResponseButton (same numbers as DialogResult).</summary>
+        public static ResponseButton ShowMessage(this Host host, string strMsg, string Name = null, MessageBoxIcon Icon = MessageBoxIcon.Asterisk)
+        {
+            return (ResponseButton)host.ShowMessage(strMsg, Name, msgIcon: Icon);
+        }
+
+        /// <summary>Message box with a picture; the web message has no video or check box, so videodurationinminutes and chckMsg are not shown.</summary>
+        public static WebUIMessageReply ShowMessage(this Host host, string strMsg, string image, string strMsgTitle, int videodurationinminutes = 0, MessageBoxButtons option = MessageBoxButtons.OK,
+            MessageBoxIcon messageBoxIcon = MessageBoxIcon.Asterisk, bool chckMsg = false, ResponseButton responseButton = ResponseButton.No)
+        {
+            return host.ShowMessage(strMsg, image, strMsgTitle, option, messageBoxIcon, defbutton: responseButton);
         }
     }
 }
