@@ -564,6 +564,7 @@ namespace AppFrameWork
         UNITS_BLANK = BASE_UNIT,
         UNITS_GIGA = GIGA, UNITS_MEGA = MEGA, UNITS_KILO = KILO, UNITS_MILLI = MILLI,
         UNITS_MICRO = MICRO, UNITS_NANO = NANO, UNITS_PICO = PICO, UNITS_FEMTO = FEMTO,
+        Micro = MICRO,
     }
 
     /// <summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace BeltaRex.Tests
 {
-    public class StreamerTests
+    public partial class DriverTests
     {
         [Fact]
         public void StreamerSplitsBufferAtEachMessageEnd()
