@@ -88,6 +88,7 @@ namespace AppFrameWork
         Ok = OK,
         PopUp_6_TimeOut = 17,
         PopUp_7_TimeOut = 18,
+        ProceedButton = 19,
         RETRY = Retry,
         YES = Yes,
     }
