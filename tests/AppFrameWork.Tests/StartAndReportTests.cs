@@ -6,6 +6,8 @@ using AppFrameWork;
 using CalibLibrary.SysData.VDPWR2_0.Baseboard;
 using Xunit;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 public class StartAndReportTests
 {
     [Fact]

@@ -10,6 +10,8 @@ using C2Tester;
 using SelvaDex;
 using Xunit;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BeltaRex.Tests
 {
     public partial class DriverTests

@@ -3,6 +3,8 @@ using Brivatra.Core.FilesManager;
 using Brivatra.Core.FilesManager.Model;
 using Xunit;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 public class FilesManagerTests
 {
     [Fact]

@@ -4,6 +4,8 @@ using SelvaDex;
 using SelvaDex.PD_Model;
 using Xunit;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 public class PdDecodeTests
 {
     // Decodes a message as the capture decoder does: header fields, message type, then the payload.
