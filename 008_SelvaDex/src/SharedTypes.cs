@@ -4776,5 +4776,29 @@ namespace SelvaDex
         vdm_svid = 1366,
         vdoVersionEmbed_ResSVID_SpecificCmd = 1367,
     }
+    /// <summary>USB data speed a VIF port declares (USB4_SETTING, device speed).</summary>
+    public enum USB_SPEED
+    {
+        None,
+        NA,
+        DONTCARE,
+        Disabled,
+        LowSpeed,
+        High,
+        USB2_SPEED,
+        USB20,
+        USB_2_0,
+        USB_2_X,
+        Device_Speed_USB_2_0,
+        Device_Speed_USB_3_Gen_1,
+        SS_CAP,
+        USB31,
+        USB32,
+        USB4,
+        USB4_GEN1,
+        USB4_GEN2,
+        USB4_GEN3,
+        USB4_GEN4,
+    }
     #endregion enums
 }

@@ -3,7 +3,6 @@ using System.Security.Policy;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using AppFrameWork;
-using ts = TestSpecify;
 using System.IO;
 using Newtonsoft.Json;
 using System.Net.Http;

@@ -10,7 +10,6 @@ using TestCaseHelper;
 using System.Windows;
 using USB_PDModule.USBPD_Rev2;
 using Flir.Atlas.Image;
-using CalibDateValidation = TestCaseHelper.CalibDateValidation;
 
 namespace USB_PDModule
 {

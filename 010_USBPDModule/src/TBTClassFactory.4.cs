@@ -12,7 +12,6 @@ using Microsoft.AspNetCore.Http.Features;
 using MigraDocCore.DocumentObjectModel;
 using Newtonsoft.Json;
 using AppFrameWork.WebAppModels;
-using LSADC_Channel = AppFrameWork.LSADC_Channel;
 
 namespace USB_PDModule
 {

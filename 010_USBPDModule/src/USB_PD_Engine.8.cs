@@ -23,7 +23,6 @@ using TBT_IRDRP_Cabel = SelvaDex.TBT_IRDRP_Cabel;
 using CableType = SelvaDex.CableType;
 using IrDropCableLocation = SelvaDex.IrDropCableLocation;
 using AppType = AppFrameWork.AppType;
-using LSADC_Channel = AppFrameWork.LSADC_Channel;
 
 namespace USB_PDModule
 {

@@ -1018,4 +1018,108 @@ namespace BeltaRex
         LRDMA,
         HP3_02
     }
+
+    /// <summary>Termination the tester puts on the opposite CC line (Type-C configuration commands).</summary>
+    public enum TypeCPinTerminations
+    {
+        Default,
+        Floating,
+        Ra,
+        Rd,
+        ToggleBetweenDefaultToUsb,
+        Opposite_Ra,
+        Opposite_Rd_5_1k,
+        Opposite_Rp_Default,
+        Opposite_1_5k_with_0_6v,
+        Opposite_1_5k_with_2_0v,
+        Opposite_3k_with_1_6v,
+        Opposite_3k_with_2_6v,
+        Opposite_9k_and_20k_with_0_85v,
+        Opposite_9k_and_20k_with_2_45v,
+    }
+
+    /// <summary>Noise and bus-idle settings of the PHY-layer tests.</summary>
+    public enum NoiseEnum
+    {
+        Disable,
+        ENABLED,
+        BUSIDLE_100_PER,
+        BUSIDLE_T1,
+        BUSIDLE_T2,
+        Gen1_CCNoiseVarRes,
+        Gen2NoiseAmplitude,
+        NOISE_GROUP_2,
+        NOISE_GROUP_3,
+        NoiseLevel_1,
+        NoiseLevel_2,
+        NoiseLevel_3,
+        kBusIdle_Diff_Noise,
+        kBusIdle_Forward_Noise,
+        noisegrp1,
+        noisegrp2,
+    }
+
+    /// <summary>State of the external D+/D- switch in the QC and charger tests.</summary>
+    public enum DpDnExtSwitch
+    {
+        NONE,
+        FloatDpDnPresentMode,
+        FloatDpOnly,
+        FloatDnOnly,
+        DPDN_VOLTAGE_BOTH_ENABLE,
+        DPVOLTAGE_BOTH_PLUS_ENABLE,
+        DNVOLTAGE_BOTH_MINUS_ENABLE,
+        QCMultiportExtSwitch_Dp,
+        QCMultiportExtSwitch_Dm,
+    }
+
+    /// <summary>QC (legacy charger) configuration commands of a message group.</summary>
+    public enum QCTrans_Cfg_Commands
+    {
+        CfgCmdSet,
+        Apply_Dp_Voltage,
+        Apply_Float_on_DpDn,
+        Config_Legacy_QC_Mode,
+        Config_PORT_POWER_DPDN,
+        Connect_Disconnect,
+        ExecuteQCLegacyMode,
+        FW_SWITCH_CONFIG,
+        QC2_0_EloadEnable,
+        SET_PD_CONTROLLER_CONFIG,
+        Set_Path_FLOAT_DPDN,
+        VoltageLevel_config,
+    }
+
+    /// <summary>Outcome of an e-load or PPS firmware update through the second-stage boot loader.</summary>
+    public enum SSBLWriteStatus
+    {
+        Success,
+        SSBLInstSuccess,
+        SSBLWriteSuccess,
+    }
+
+    /// <summary>USB data lines the tester switches in safe state.</summary>
+    public enum USB_SafeState_Path
+    {
+        Enable_HS_Path,
+        D_PLUS,
+        D_MINUS,
+        TX1_P,
+        TX1_N,
+        RX1_P,
+        RX1_N,
+        TX2_P,
+        TX2_N,
+        RX2_P,
+        RX2_N,
+        SBU1_B,
+        SBU2_A,
+    }
+
+    /// <summary>How far the controller got through a configured message group.</summary>
+    public class FwConfigStatus
+    {
+        public bool IsExecutionCompleted;
+        public int ExecutedpckCount;
+    }
 }

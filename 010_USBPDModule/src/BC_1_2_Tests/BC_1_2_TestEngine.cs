@@ -6,10 +6,7 @@ using AppFrameWork;
 using BeltaRex;
 using SelvaDex;
 using System.Linq;
-using Brivatra.Core.Products;
 using CalibLibrary;
-using Brivatra.Core.Forms;
-using AppFrameWork.Calib_Classes;
 
 namespace USB_PDModule.BC_1_2_Tests
 {

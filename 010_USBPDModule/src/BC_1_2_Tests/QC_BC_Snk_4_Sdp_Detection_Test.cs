@@ -1,6 +1,5 @@
 using System; 
 using AppFrameWork;
-using BeltaRexC2;
 using SelvaDex;
 using TestCaseHelper;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using PDAnalyzerBRIVATRA;
 
 using SelvaDex;
 using BeltaRex;
@@ -8,7 +7,6 @@ using PelvoTec;
 
 using TestCaseHelper;
 using AppFrameWork;
-using BRIVATRA;
 
 namespace USB_PDModule.CBChargerTest
 {

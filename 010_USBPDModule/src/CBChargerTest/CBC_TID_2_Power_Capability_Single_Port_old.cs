@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using PDAnalyzerBRIVATRA;
 
 using AppFrameWork;
-using BRIVATRA;
 
 using BeltaRex;
 

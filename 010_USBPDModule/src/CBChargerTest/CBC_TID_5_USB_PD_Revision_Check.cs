@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using PDAnalyzerBRIVATRA;
 
 using SelvaDex;
 using BeltaRex;
@@ -9,7 +8,6 @@ using PelvoTec;
 
 using TestCaseHelper;
 using AppFrameWork;
-using BRIVATRA;
 
 namespace USB_PDModule.CBChargerTest
 {

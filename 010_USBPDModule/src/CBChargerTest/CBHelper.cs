@@ -1037,7 +1037,7 @@ namespace USB_PDModule.CBChargerTest
         /// <param name="PDOList">PDO-list from DUT</param>
         /// <param name="testObj">Test search</param>
         /// <returns></returns>
-        public bool Examine_Caps_in_PDOList(List<SelvaDex.PsTestSelection> PDOList, PDTestResult testObj, double Current_to_Validate, double Voltage_to_Validate)
+        public bool Examine_Caps_in_PDOList(List<TestCaseHelper.PsTestSelection> PDOList, PDTestResult testObj, double Current_to_Validate, double Voltage_to_Validate)
         {
             bool result = true;
             try
@@ -1096,7 +1096,7 @@ namespace USB_PDModule.CBChargerTest
         /// </summary>
         /// <param name="pdoList"></param>
         /// <returns></returns>
-        public bool IsValidDefaultPowerPDO(List<SelvaDex.PsTestSelection> pdoList, double expCurr, double expVolt)
+        public bool IsValidDefaultPowerPDO(List<TestCaseHelper.PsTestSelection> pdoList, double expCurr, double expVolt)
         {
             bool result = false;
             try

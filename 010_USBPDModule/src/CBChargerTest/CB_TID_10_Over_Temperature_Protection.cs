@@ -8,8 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using TestCaseHelper;
-using USB_PDModule.AccessoryModeTest;
-using USB_PDModule.ModuleUIForm;
 
 
 namespace USB_PDModule.CBChargerTest

@@ -3,7 +3,6 @@ using SelvaDex;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static NorveVo.PDMessageParser;
 using static SelvaDex.VIFComplexType;
 
 namespace USB_PDModule.CBChargerTest

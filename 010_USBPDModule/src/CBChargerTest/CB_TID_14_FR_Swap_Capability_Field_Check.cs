@@ -4,7 +4,6 @@ using SelvaDex;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using static NorveVo.PDMessageParser;
 using static SelvaDex.VIFComplexType;
 
 namespace USB_PDModule.CBChargerTest

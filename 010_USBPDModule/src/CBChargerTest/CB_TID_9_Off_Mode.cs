@@ -7,8 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using USB_PDModule.AccessoryModeTest;
-using USB_PDModule.ModuleUIForm;
 
 
 namespace USB_PDModule.CBChargerTest

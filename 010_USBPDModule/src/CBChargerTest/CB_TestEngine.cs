@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using TestCaseHelper;
-using USB_PDModule.AccessoryModeTest;
-using USB_PDModule.ModuleUIForm;
 
 namespace USB_PDModule.CBChargerTest
 {

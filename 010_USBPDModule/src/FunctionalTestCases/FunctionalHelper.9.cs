@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using TestCaseHelper;
-using static TestCaseHelper.TestCaseHelperOBJ;
 
 namespace USB_PDModule.FunctionalTestCases
 {

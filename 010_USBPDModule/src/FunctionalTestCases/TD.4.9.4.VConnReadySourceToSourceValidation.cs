@@ -1,7 +1,6 @@
 using AppFrameWork;
 using SelvaDex;
 using NorveVo;
-using BeltaRexC2;
 using System;
 using System.Collections.Generic;
 using System.Linq;

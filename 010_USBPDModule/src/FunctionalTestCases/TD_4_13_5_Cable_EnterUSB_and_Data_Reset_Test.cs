@@ -6,8 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using static AppFrameWork.PeripheralFunctions;
-using static SelvaDex.PluginCommon;
 
 namespace USB_PDModule.FunctionalTestCases
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using AppFrameWork;
 using TestCaseHelper;
-using BeltaRexC2;
 using SelvaDex;
 using CalibLibrary;
 

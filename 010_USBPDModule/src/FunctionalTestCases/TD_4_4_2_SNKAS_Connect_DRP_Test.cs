@@ -2,7 +2,6 @@ namespace USB_PDModule.FunctionalTestCases
 {
     using AppFrameWork;
     using SelvaDex;
-    using SelvaDex.Protocol_Helper;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -5,12 +5,9 @@ using USB_PDModule;
 using SelvaDex;
 using System.Windows.Forms;
 using AppFrameWork;
-using ModuleObject;
 using TestCaseHelper;
-using BrivatraPd.Commands;
 using PelvoTec;
 using Flir.Atlas.Image;
-using Flir.Atlas.Live.Palette;
 using System.Drawing.Imaging;
 using Flir.Atlas.Image.Palettes;
 using CalibLibrary;
@@ -38,7 +35,7 @@ namespace USB_PDModule.FunctionalTestCases
         /// </summary>
         int iAtt_To_Disabled = 0;
 
-        public TD_4_5_1_DRP_Connect_Sink_Test(USB_PDModule.FunctionalTestCases.TestCaseHelper.TestCaseDetails objTestCaseDetails, PD_TesterCommCfg objCommonConfi, FunctionalHelper objFunHelper)
+        public TD_4_5_1_DRP_Connect_Sink_Test(TestCaseHelper.TestCaseDetails objTestCaseDetails, PD_TesterCommCfg objCommonConfi, FunctionalHelper objFunHelper)
             : base(objTestCaseDetails, objCommonConfi, objFunHelper)
         {
             this.bEnDataLinesValidation = ObjFuncHelper.EnableDisableDataValidation(true, true);

@@ -3,7 +3,6 @@ using SelvaDex;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
-using static USB_PDModule.Common.PD4Common;
 using static USB_PDModule.Functional_Volt_Validation;
 using ValidationParams = System.Collections.Generic.List<USB_PDModule.FunctionalTestCases.ValidationParameters>;
 

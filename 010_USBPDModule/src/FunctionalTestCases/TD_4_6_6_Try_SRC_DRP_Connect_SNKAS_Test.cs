@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using TestCaseHelper;
-using static SelvaDex.GSBIData;
 using static USB_PDModule.FunctionalTestCases.FunctionalHelper;
 
 namespace USB_PDModule.FunctionalTestCases

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using static AppFrameWork.FWGlobalConstants;
 
 namespace USB_PDModule.IEC_Tests
 {

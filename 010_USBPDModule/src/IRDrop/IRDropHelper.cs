@@ -1,5 +1,6 @@
 using AppFrameWork;
 using BeltaRex;
+using BeltaRex.C2Gen2;
 using SelvaDex;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using BeltaRex;
 using SelvaDex;
 using SelvaDex.ReportHelpers;
 using TestCaseHelper;
-using static TestCaseHelper.CComplianceTestAdapter;
 
 
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Runtime;
 using System.Windows.Forms;
 using TestCaseHelper;
-using static AppFrameWork.FwMsg;
 using static USB_PDModule.ModuleHelper;
 using static USB_PDModule.MFiTestCases.MFiTestHelper;
 

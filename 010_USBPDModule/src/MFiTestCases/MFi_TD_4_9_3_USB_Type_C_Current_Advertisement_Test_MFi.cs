@@ -4,7 +4,6 @@ using BeltaRex;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
-using static AppFrameWork.FwMsg;
 using static USB_PDModule.ModuleHelper;
 
 namespace USB_PDModule.MFiTestCases

@@ -10,7 +10,6 @@ using TestCaseHelper;
 using Formatting = Newtonsoft.Json.Formatting;
 using Newtonsoft.Json;
 using Brivatra.Report.SignLib;
-using static SelvaDex.Enumerations;
 
 
 namespace USB_PDModule.PD3_Compliance_Tests

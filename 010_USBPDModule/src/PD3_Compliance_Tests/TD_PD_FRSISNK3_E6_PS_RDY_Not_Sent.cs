@@ -12,7 +12,6 @@ using NorveVo;
 using DevComponents.DotNetBar;
 using Microsoft.Win32.SafeHandles;
 using System.Runtime.InteropServices;
-using NorveVo.PDPacketsEncDecModule;
 using PelvoTec;
 using TestCaseHelper;
 

@@ -1,10 +1,10 @@
 using AppFrameWork;
 using BeltaRex;
+using SelvaDex;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using static BeltaRex.PD_Comm_Constants;
 
 namespace USB_PDModule.QC3Plus
 {

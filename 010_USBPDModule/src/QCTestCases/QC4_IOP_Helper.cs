@@ -6,7 +6,6 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using TestCaseHelper;
-using static TestCaseHelper.Test_Helpers;
 
 namespace USB_PDModule.QCTestCases
 {

@@ -5,7 +5,6 @@ using AppFrameWork;
 using BeltaRex;
 using SelvaDex;
 using TestCaseHelper;
-using RTPIO;
 using USB_PDModule.QCTestCases;
 
 namespace USB_PDModule.QCTestCases

@@ -7,7 +7,6 @@ using System.Linq;
 using TestCaseHelper;
 using USB_PDModule;
 using USB_PDModule.USBPD_Rev2;
-using USB_PDModule.PPS;
 
 using SelvaDex;
 using BeltaRex;
@@ -15,7 +14,6 @@ using BeltaRex;
 using NorveVo;
 using NorveVo.AMS_validation;
 
-using BRIVATRA.UI.CustomControls;
 
 using System.Collections.Generic;
 

@@ -1,6 +1,4 @@
 using AMS = NorveVo.AMS_validation;
-using PAMS = NorveVo.AMS_validation.AMS_Protocol;
-using USBPD_03 = USB_PDModule.USBPD_Rev3;
 using System;
 using System.Collections.Generic;
 using USBPD_02 = USB_PDModule.USBPD_Rev2;

@@ -6,7 +6,6 @@ using SelvaDex;
 using NorveVo;
 using NorveVo.AMS_validation;
 using USB_PDModule.USBPD_Rev2;
-using static TestCaseHelper.TestCaseReportPreference;
 using static USB_PDModule.USBPD_Rev2.PDValidationHelper;
 
 namespace USB_PDModule.Robustness

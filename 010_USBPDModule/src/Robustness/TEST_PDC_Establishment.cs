@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Windows;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
-using static TestCaseHelper.ExceptionDB;
 
 namespace USB_PDModule.Robustness
 {

@@ -3,22 +3,18 @@ using System.Collections.Generic;
 using System.Text;
 using BeltaRex;
 using USB_PDModule.USBPD_Rev2;
-using USB_PDModule.Connection;
 using SelvaDex;
 using AppFrameWork;
 using System.Runtime;
-using MigraDoc.DocumentObjectModel.Tables;
 using USB_PDModule;
 using TestCaseHelper;
 using System.Reflection;
 using System.Linq;
-using NorveVo.Decoder.UsbPd;
 using NorveVo.AMS_validation;
 using AMSValidation = NorveVo.AMS_validation;
 using System.Runtime.InteropServices;
 using System.IO;
 using Newtonsoft.Json;
-using static Brivatra.Report.SignLib.HTMLGeneratorSignLib;
 using System.CodeDom.Compiler;
 
 namespace USB_PDModule.Robustness

@@ -4,7 +4,6 @@ using BeltaRex;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
-using USB_PDModule.ConfigInterface;
 using USB_PDModule.QCTestCases;
 
 namespace USB_PDModule.SourcePowerTests

@@ -7,8 +7,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using static SelvaDex.USB_PD_Module_C2_Enums;
-using static NorveVo.AMS_validation.AmsStateMachine;
-using static NorveVo.DevPdoType;
 
 namespace USB_PDModule.USBPD_Rev2
 {

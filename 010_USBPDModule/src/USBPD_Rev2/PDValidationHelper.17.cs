@@ -1,5 +1,4 @@
 using AppFrameWork;
-using Brivatra.Report.Base.BaseClass;
 using NorveVo.AMS_validation;
 using SelvaDex;
 using Newtonsoft.Json;
@@ -10,22 +9,15 @@ using System.Linq;
 using TestCaseHelper;
 using static USB_PDModule.ModuleHelper;
 using static USB_PDModule.USBPD_Rev2.PDValidationHelper;
-using static USB_PDModule.USBPD_Rev2.USBPDCharacteriationVersion2;
 using PD_Spec_Revision = SelvaDex.PD_Spec_Revision;
 using AMSName = NorveVo.AMS_validation.AMSName;
 using AMSStatus = NorveVo.AMS_validation.AMSStatus;
 using AtomicMessageSequence = NorveVo.AMS_validation.AtomicMessageSequence;
 using GetDesiredAMS_Param = NorveVo.AMS_validation.GetDesiredAMS_Param;
-using static USB_PDModule.AppConstants;
 using NorveVo;
 using Newtonsoft.Json.Serialization;
-using static PdStackVoltages;
 using System.Security.Policy;
-using BeltaRexC2;
-using static ModuleHelper_P2;
-using static USB_PDModule_CFForms.FrmPDContractNegotiation;
 using System.Windows.Controls;
-using static Brivatra.TestFramework.Base.Attrib.AtTestCaseRemark;
 
 namespace USB_PDModule.USBPD_Rev2
 {

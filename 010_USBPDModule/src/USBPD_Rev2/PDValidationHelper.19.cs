@@ -10,9 +10,6 @@ using static USB_PDModule.ModuleHelper;
 
 
 using NorveVo.AMS_validation;
-using NorveVo.Handlers.RtParamHandlers;
-using OE_interface;
-using BeltaRex.ReportManager;
 using System.Windows.Forms;
 using TestCaseHelper;
 

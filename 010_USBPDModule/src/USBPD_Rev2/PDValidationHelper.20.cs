@@ -7,10 +7,8 @@ using Newtonsoft.Json;
 using SelvaDex;
 using TestCaseHelper;
 using BeltaRex;
-using FWConfiguration = AppFrameWork.FWConfiguration;
 using CalibLibrary;
 using AppFrameWork;
-using MigraDoc.DocumentObjectModel;
 using System.Runtime.CompilerServices;
 
 namespace USB_PDModule.USBPD_Rev2

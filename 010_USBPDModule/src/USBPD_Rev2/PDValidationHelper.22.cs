@@ -4,19 +4,15 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using NorveVo.AMS_validation;
 using BeltaRex;
-using BeltaRex.CCLineLogic;
 using SelvaDex;
 using System.Linq;
-using BrivatraReport;
 using Flir.Atlas.Image;
 using System.Windows;
 using NorveVo;
 using TestCaseHelper;
-using Brivatra.USBPD.Executable.WPF.Forms.ModifyDataForm;
 using DevComponents.DotNetBar;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement;
 using System.Windows.Documents;
-using BrivatraReport.HWDataSetTableAdapters;
 
 
 

@@ -2,15 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AppFrameWork;
-using AudioFWLib.EditorWizard;
-using ControlDll;
 using Flir.Atlas.Image;
 using SelvaDex;
 using NorveVo.AMS_validation;
 using BeltaRex;
-using ModuleConfig;
-using NewGen_Module.UsbPDModule.USBPD_Rev2;
-using ReportLibNew;
 using TestCaseHelper;
 using USB_PDModule;
 

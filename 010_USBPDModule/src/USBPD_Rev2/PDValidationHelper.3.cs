@@ -1,5 +1,4 @@
 using AppFrameWork;
-using DevComponents.DotNetBar.Metro.ColorTables;
 using NorveVo.AMS_validation;
 using Brivatra.Core.FilesManager;
 using SelvaDex;
@@ -10,7 +9,6 @@ using System.CodeDom;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using static AppFrameWork.Logger;
 using AppFrameWork;
 using NorveVo;
 using SelvaDex;
@@ -26,9 +24,7 @@ using System.Windows.Forms;
 using Brivatra.Report.SignLib;
 using System.IO.Compression;
 using TestCaseHelper;
-using MigraDoc.DocumentObjectModel;
 using CalibLibrary;
-using MigraDoc.DocumentObjectModel;
 using Newtonsoft.Json;
 using USB_PDModule.DisplayPortTests;
 

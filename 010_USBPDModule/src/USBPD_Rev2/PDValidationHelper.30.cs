@@ -7,7 +7,6 @@ using AppFrameWork;
 using NorveVo;
 using TestCaseHelper;
 using BeltaRex;
-using static BeltaRex.PDCommandDetail;
 using SelvaDex;
 using NorveVo.AMS_validation;
 using static TestCaseHelper.TestCaseDetails;

@@ -9,9 +9,7 @@ using System.Reflection;
 using NorveVo.AMS_validation;
 using TestCaseHelper;
 using static SelvaDex.UsbPDHelper;
-using static TestCaseHelper.PDHelper;
 using DPAuxDecoder;
-using static DPAuxDecoder.Packet;
 using Flir.Atlas.Image.Palettes;
 
 namespace USB_PDModule.USBPD_Rev2

@@ -1,10 +1,7 @@
 using System;
 using SelvaDex;
-using static SelvaDex.GLogger;
-using static SelvaDex.SharedAPIs;
 using TestCaseHelper;
 using AppFrameWork;
-using static AppFrameWork.AppFwkAPIs;
 using Newtonsoft.Json;
 using System.Security.Policy;
 

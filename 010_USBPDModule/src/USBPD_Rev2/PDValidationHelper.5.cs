@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using USB_PDModule.DisplayPortTests;
-using static DPAuxDecoder.USB_PD_AUXCH_STRUCTS;
 
 namespace USB_PDModule.USBPD_Rev2
 {

@@ -2,15 +2,11 @@ using AppFrameWork;
 using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;
-using SelvaDex.PDAnalyzer;
-using SelvaDex.VIFComponent;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
 using USB_PDModule.DisplayPortTests;
-using static SelvaDex.CommonConstants;
-using static SelvaDex.DisplayPortModule.DisplayPortDefinesC2;
 
 
 namespace USB_PDModule.USBPD_Rev2

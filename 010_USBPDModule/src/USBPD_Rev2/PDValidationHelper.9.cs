@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using static SelvaDex.DPValidationHelper;
 using AppFrameWork;
 using System.Diagnostics;
 

@@ -6,6 +6,7 @@ using AppFrameWork;
 using NorveVo;
 using SelvaDex;
 using BeltaRex;
+using BeltaRex.C2Gen2;
 using TestCaseHelper;
 namespace USB_PDModule.USBPD_Rev2
 {

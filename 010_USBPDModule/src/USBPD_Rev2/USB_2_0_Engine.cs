@@ -6,23 +6,15 @@ using NorveVo;
 using SelvaDex;
 using NorveVo.AMS_validation;
 using TestCaseHelper;
-using USB_PDModule.Modules.TestCasePDM2;
 using System.Threading;
 using System.Reflection;
 using BeltaRex;
-using USB_PDModule.AMS_validation_module;
-using USB_PDModule.AMS_validation_module.Logger;
 using Brivatra.Core.FilesManager;
 using AppFrameWork.C2MoiConfigurations;
 using USB_PDModule.USBPD_Rev2.common_check;
 using System.Text;
-using USB_PDModule.TestCaseValidations;
-using USB_PDModule.Modules.TestCasePDM2.Functions;
 using System.IO;
-using USB_PDModule.Reports;
-using AppFrameWork.Json;
 using System.Windows.Forms;
-using USB_PDModule.Debugger;
 using AppFrameWork.RealTimeDataModule;
 
 namespace USB_PDModule.USBPD_Rev2

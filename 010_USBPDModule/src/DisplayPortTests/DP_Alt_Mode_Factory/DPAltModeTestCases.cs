@@ -10,10 +10,7 @@ using AppFrameWork;
 using SelvaDex;
 using BeltaRex;
 using NorveVo;
-using NorveVo.Extensions;
-using NorveVo.Framework;
 using NorveVo.AMS_validation;
-using CalibLibrary.UMC02_Calib;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
-using static SelvaDex.BRIVATRAStructures;
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 {
     class TC_10_3_24_DPAM_2_1_Entry_with_USB_C_to_DP2_1_LRD_Cable : DPAltModeTestCases

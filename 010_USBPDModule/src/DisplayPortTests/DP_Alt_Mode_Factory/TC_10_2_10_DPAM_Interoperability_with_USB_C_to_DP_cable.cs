@@ -1,7 +1,6 @@
 using SelvaDex;
 using NorveVo;
 using NorveVo.AMS_validation;
-using MigraDoc.DocumentObjectModel;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

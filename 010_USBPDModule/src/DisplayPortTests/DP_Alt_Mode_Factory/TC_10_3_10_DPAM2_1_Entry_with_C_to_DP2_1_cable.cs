@@ -5,7 +5,6 @@ using System.Windows;
 using USB_PDModule.USBPD_Rev2;
 using SelvaDex;
 using AppFrameWork;
-using static TestCaseHelper.TestCaseControl;
 using TestCaseHelper;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory

@@ -5,7 +5,6 @@ using TestCaseHelper;
 using NorveVo.AMS_validation;
 using USB_PDModule.USBPD_Rev2;
 using AppFrameWork;
-using USB_PDModule.USBPD_Rev3.AMS.Validation;
 using SelvaDex;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory

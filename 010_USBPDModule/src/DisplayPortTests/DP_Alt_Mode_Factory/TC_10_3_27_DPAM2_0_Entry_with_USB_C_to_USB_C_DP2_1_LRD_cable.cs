@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
-using static SelvaDex.VDM_Configuration_Command;
-using static NorveVo.AMS_validation.AMSValidator;
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 {
     /// <summary>

@@ -4,8 +4,6 @@ using NorveVo.AMS_validation;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
-using USB_PDModule.AppFrmWrk;
-using USB_PDModule.ConfigHelper;
 using USB_PDModule.USBPD_Rev2;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory

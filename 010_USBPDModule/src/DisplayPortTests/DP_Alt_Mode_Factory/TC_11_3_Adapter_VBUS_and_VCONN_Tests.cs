@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
-using static SelvaDex.Constants;
 using static System.Net.Mime.MediaTypeNames;
 using static USB_PDModule.USBPD_Rev2.PDValidationHelper;
 

@@ -6,7 +6,6 @@ using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;
 using TestCaseHelper;
-using static USB_PDModule.USBPD_Rev2.Common_procedure.CommonProceduresHelper;
 
 
 namespace USB_PDModule.USBPD_Rev2.Common_procedure

@@ -1,5 +1,4 @@
 using SelvaDex;
-using NorveVo.Core;
 using NorveVo.AMS_validation;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,8 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using NorveVo.AMS_Generator;
 using NorveVo.AMS_validation;
 using NorveVo;
-using USB_PDModule.USBPD_Rev2.USBPD30;
-using USB_PDModule.USBPD_Rev2._pps;
 using USB_PDModule.USBPD_Rev2;
 using SelvaDex;
 using TestCaseHelper;

@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
 using System.Windows.Documents;
-using Flir.Atlas.Live.Palette;
-using static SelvaDex.DataEnum;
 
 namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 {

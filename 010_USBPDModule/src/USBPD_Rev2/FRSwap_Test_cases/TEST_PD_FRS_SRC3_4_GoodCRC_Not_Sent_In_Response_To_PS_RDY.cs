@@ -6,7 +6,6 @@ using TestCaseHelper;
 using BeltaRex;
 using NorveVo.AMS_validation;
 using SelvaDex;
-using BRIVATRAUsbPdControllerHelperStructures;
 
 namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 {

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
 
-using static AppFrameWork.RealTimeDataModule.HSADCConfig;
 
 //PD PHY ALL 1 Transmit Bit Rate and the Drift
 //PD PHY ALL 1 Transmitter BIST Continuous Mode, Bit Rate and Drift

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using TestCaseHelper;
 
-using static AppFrameWork.RealTimeDataModule.HSADCConfig;
 
 //PD PHY ALL 2 Transmitter Eye Diagram
 namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases

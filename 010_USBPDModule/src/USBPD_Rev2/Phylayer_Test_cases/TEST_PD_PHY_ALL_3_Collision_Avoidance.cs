@@ -11,8 +11,6 @@ using NorveVo.AMS_validation;
 
 using Flir.Atlas.Image;
 using Flir.Atlas.Live;
-using Flir.Atlas.Live.GigE;
-using Flir.Atlas.Live.ColorPalette;
 
 
 using USB_PDModule.USBPD_Rev2;

@@ -7,10 +7,7 @@ using SelvaDex;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
-using BeltaRex.MessageProperty;
 using NorveVo.AMS_validation;
-using NorveVo.ErrorLog;
-using USB_PDModule.USBPD_Rev2.Helper;
 using System.Linq;
 using USB_PDModule.USBPD_Rev2;
 

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BeltaRex;
-using static CalibLibrary.SatInterface;
 using TestCaseHelper;
 using NorveVo.AMS_validation;
 

@@ -8,8 +8,6 @@ using SelvaDex;
 using BeltaRex;
 using NorveVo;
 using NorveVo.AMS_validation;
-using NorveVo.Power_Measurement.Items;
-using NorveVo.Power_Measurement.Keysight;
 using TestCaseHelper;
 using static USB_PDModule.PDSpecLimits;
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using USB_PDModule;
-using static TestCaseHelper.CategoriesResult;
 
 namespace USB_PDModule.USBPD_Rev2.Power_tests
 {

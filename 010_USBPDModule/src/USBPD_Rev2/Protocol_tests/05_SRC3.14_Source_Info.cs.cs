@@ -7,8 +7,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using TestCaseHelper;
-using static AppFrameWork.FrameworkEnum;
-using static NorveVo.AMS_validation.AMSDefinations;
 using static USB_PDModule.ModuleHelper;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests

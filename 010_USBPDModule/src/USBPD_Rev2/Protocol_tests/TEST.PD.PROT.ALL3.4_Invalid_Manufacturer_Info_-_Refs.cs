@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using USB_PDModule.USBPD_Rev2.Protocol_tests.USBPDModule_USBPD_Rev2_Conformance;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using SelvaDex;
 using NorveVo;
 using NorveVo.AMS_validation;
-using AMS_validation = NorveVo.AMS_validation;
 using BeltaRex;
 using AppFrameWork;
 

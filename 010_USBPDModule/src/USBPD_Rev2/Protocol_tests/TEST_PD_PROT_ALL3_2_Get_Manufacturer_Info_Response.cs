@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using TestCaseHelper;
 using System.Windows;
 using AppFrameWork;
-using static MigraDoc.DocumentObjectModel.Visitors.CharacterCodes;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

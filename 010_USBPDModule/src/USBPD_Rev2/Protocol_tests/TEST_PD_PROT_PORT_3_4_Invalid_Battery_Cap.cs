@@ -1,14 +1,9 @@
 using AppFrameWork;
-using CalibrationLibrary;
-using DivisionDataAccess;
 using NorveVo;
 using NorveVo.AMS_validation;
 using BeltaRex;
 using SelvaDex;
 using Microsoft.CSharp.RuntimeBinder;
-using ModuleProvider;
-using ModuleProvider.SQLiteService.DBServices;
-using ModuleProvider.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

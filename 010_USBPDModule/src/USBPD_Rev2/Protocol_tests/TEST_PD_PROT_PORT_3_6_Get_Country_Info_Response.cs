@@ -7,7 +7,6 @@ using NorveVo;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2.Protocol_tests;
 using NorveVo.AMS_validation;
-using static NorveVo.GenericFunctions;
 using SelvaDex;
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

@@ -2,17 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using NorveVo;
 using NorveVo.AMS_validation;
-using USB_PDModule.USBPD_Rev2.Framework;
-using USB_PDModule.USBPD_Rev2.PD2Messages;
 using BeltaRex;
 using static USB_PDModule.USBPD_Rev2.PDValidationHelper;
 using SelvaDex;
 using static USB_PDModule.USBPD_Rev2.PDModeDetails;
-using static NorveVo.AMS_validation.StatusCodeTable;
-using USB_PDModule.USBPD_Rev2.PD2Messages.DPM.Response;
-using USB_PDModule.USBPD_Rev2.PD2Messages.VDM.Command.Inquire;
-using AppFrameWork.UIControls;
-using NorveVo.StatusCodes;
 using System;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests

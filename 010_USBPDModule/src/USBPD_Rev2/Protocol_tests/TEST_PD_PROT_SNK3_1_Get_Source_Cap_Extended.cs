@@ -1,15 +1,10 @@
-using AppFrameWork.UIControls;
 
 using NorveVo;
 using NorveVo.AMS_validation;
 using System.Collections.Generic;
-using USB_PDModule.USBPD_Rev2.Framework;
-using USB_PDModule.USBPD_Rev2.PD2Messages;
 using BeltaRex;
 using static USB_PDModule.USBPD_Rev2.PDValidationHelper;
 using SelvaDex;
-using static NorveVo.AMS_validation.StatusCodeTable;
-using static NorveVo.AMS_validation.AMSDefinition;
 using static USB_PDModule.USBPD_Rev2.PDModeDetails;
 using System;
 using System.Linq;

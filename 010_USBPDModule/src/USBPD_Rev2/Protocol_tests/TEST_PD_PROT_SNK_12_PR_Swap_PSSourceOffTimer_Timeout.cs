@@ -7,9 +7,6 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
-using USB_PDModule.USBPD_Rev2.Protocol_tests.Attached_Device_States;
-using static USB_PDModule.USBPD_Rev2.HardReset.Base_HardReset;
-using static USB_PDModule.USBPD_Rev2.SourceCapabilities.GetDesiredAMS;
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
     class TEST_PD_PROT_SNK_12_PR_Swap_PSSourceOffTimer_Timeout : USBPD_2_TestCase

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using USB_PDModule;
 using TestCaseHelper;
-using static SelvaDex.Common;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

@@ -11,9 +11,6 @@ using TestCaseHelper;
 using System.Collections.Generic;
 using System.Linq;
 using NorveVo;
-using NotificationEventArgs = NorveVo.NotificationEventArgs;
-using ToleranceLimits = TestCaseHelper.ToleranceLimits;
-using static TestCaseHelper.CommandConfiguration;
 
 #endregion Imports
 

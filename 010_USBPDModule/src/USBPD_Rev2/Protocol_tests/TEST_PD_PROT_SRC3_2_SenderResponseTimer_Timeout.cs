@@ -9,9 +9,6 @@ using TestCaseHelper;
 using System.Collections.Generic;
 using System.Linq;
 using NorveVo;
-using NotificationEventArgs = NorveVo.NotificationEventArgs;
-using ToleranceLimits = TestCaseHelper.ToleranceLimits;
-using static TestCaseHelper.CommandConfiguration;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using USB_PDModule.Validation_Classes;
-using USB_PDModule.Validation_Classes.Common_Classes;
 using AppFrameWork;
 using NorveVo;
 using NorveVo.AMS_validation;
 using BeltaRex;
-using BeltaRexC2;
 using SelvaDex;
-using NorveVo.AMS_validation.PD3_AMS;
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
     class TEST_PD_PROT_SRC_13_PR_Swap__GoodCRC_not_sent_in_Response_to_PS_RDY : USBPD_2_TestCase

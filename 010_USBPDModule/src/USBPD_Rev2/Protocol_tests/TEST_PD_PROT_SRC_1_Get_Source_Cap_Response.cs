@@ -1,5 +1,4 @@
 using AppFrameWork;
-using BrivatraPdAuxDataDecoder_Cs;
 using NorveVo.AMS_validation;
 using BeltaRex;
 using SelvaDex;

@@ -1,25 +1,12 @@
-using AMS_SequenceService;
 using AppFrameWork;
-using CommonUtilities;
-using DataModel;
 using SelvaDex;
-using BrivatraPdCommonUtilities;
 using NorveVo;
 using NorveVo.AMS_validation;
-using BrivatraProcessContractsLib;
 using BeltaRex;
-using BeltaRexC2;
-using BrivatraUSBIFPDLibC3;
-using PDAppUtilities;
 using System;
 using System.Collections.Generic;
-using USB_PDModule.Common;
-using USB_PDModule.IO_Modules.Com_Module;
-using USB_PDModule.USBPD_Rev2.PD2_Prot_Application;
-using USB_PDModule.USBPD_Rev3.PD3_Models.PD3Messages;
 using USB_PDModule;
 using TestCaseHelper;
-using USB_PDModule.TestFwConfiguration;
 using System.Linq;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests

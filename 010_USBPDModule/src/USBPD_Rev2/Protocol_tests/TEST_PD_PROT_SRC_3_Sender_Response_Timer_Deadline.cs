@@ -5,7 +5,6 @@ using BeltaRex;
 using SelvaDex;
 using System;
 using System.Collections.Generic;
-using USBPD.Rev2;
 using TestCaseHelper;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests

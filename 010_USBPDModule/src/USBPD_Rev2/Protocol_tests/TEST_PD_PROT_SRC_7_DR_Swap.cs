@@ -7,7 +7,6 @@ using TestCaseHelper;
 using SelvaDex;
 using NorveVo;
 using NorveVo.AMS_validation;
-using static BeltaRex.Bistable_CCLinesController;
 using AppFrameWork;
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

@@ -4,11 +4,7 @@ using System.Linq;
 using SelvaDex;
 using TestCaseHelper;
 using static USB_PDModule.ModuleHelper;
-using USB_PdoPacket_Processor.Logic;
-using USB_PD_Methods;
-using USB_PD_Classes;
 using BeltaRex;
-using USB_PdoPacket_Processor.Logic.T2;
 using System.Windows.Forms;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests

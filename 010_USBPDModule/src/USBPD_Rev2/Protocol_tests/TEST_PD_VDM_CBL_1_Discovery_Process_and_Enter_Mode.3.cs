@@ -6,7 +6,6 @@ using AppFrameWork;
 using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;
-using MigraDoc.DocumentObjectModel;
 using Newtonsoft.Json;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;

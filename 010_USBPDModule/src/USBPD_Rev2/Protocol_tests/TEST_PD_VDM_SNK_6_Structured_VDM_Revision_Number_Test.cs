@@ -1,22 +1,13 @@
 using SelvaDex;
 using AppFrameWork;
 using BeltaRex;
-using PDAdapterSendPdr;
-using BrivatraUtilities;
-using BrivatraVdmConfig;
 using NorveVo;
-using NorveVo.AdvNoteLines;
 using NorveVo.AMS_validation;
-using NorveVo.GRLPDProtocol;
-using NorveVo.Flags;
 using PelvoTec;
-using MigraDoc.DocumentObjectModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
-using static SelvaDex.CommandVdmDataObj;
-using USB_PDModule.USBPD_Rev2.Smallest_SOP_Msgs_Configs;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

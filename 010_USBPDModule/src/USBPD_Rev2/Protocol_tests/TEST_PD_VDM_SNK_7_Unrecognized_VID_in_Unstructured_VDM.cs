@@ -5,18 +5,12 @@ using NorveVo;
 using NorveVo.AMS_validation;
 using FW_MsgStruct = BeltaRex.FwMsgCfg;
 using FW_MsgGroup = BeltaRex.FwMsgGrp;
-using FW_Status = BeltaRex.FwOpStatus;
-using FW_TestState = BeltaRex.FwTestState;
 using USBPDMsgType = SelvaDex.MsgType;
-using ControlMsgType = SelvaDex.ControlMsgType;
-using DataMsgType = SelvaDex.DataMsgType;
-using ExtMsgType = SelvaDex.ExtMsgType;
 using TestCaseHelper;
 using AppFrameWork;
 using SelvaDex;
 using Flir.Atlas.Image;
 using Flir.Atlas.Live;
-using static BeltaRex.DutTypecController;
 using BeltaRex;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests

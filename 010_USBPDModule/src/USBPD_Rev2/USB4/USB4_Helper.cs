@@ -5,9 +5,6 @@ using System.Reflection;
 using AppFrameWork;
 using SelvaDex;
 using NorveVo.AMS_validation;
-using AdvancePDTester;
-using PW;
-using BrivatraPd;
 using TestCaseHelper;
 using System.Windows.Forms;
 

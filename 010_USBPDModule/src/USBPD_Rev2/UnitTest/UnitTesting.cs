@@ -1,5 +1,6 @@
 using AppFrameWork;
 using NorveVo;
+using SelvaDex;
 using PelvoTec;
 using Newtonsoft.Json;
 using System;

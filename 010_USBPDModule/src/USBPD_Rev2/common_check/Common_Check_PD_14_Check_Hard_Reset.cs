@@ -7,7 +7,6 @@ using TestCaseHelper;
 using NorveVo;
 using NorveVo.AMS_validation;
 using AppFrameWork;
-using GPIBLib;
 
 namespace USB_PDModule.USBPD_Rev2.common_check
 {

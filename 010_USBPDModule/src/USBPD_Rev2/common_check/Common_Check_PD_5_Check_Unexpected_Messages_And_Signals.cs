@@ -2,14 +2,10 @@ using AppFrameWork;
 using SelvaDex;
 using NorveVo;
 using NorveVo.AMS_validation;
-using NorveVo.Capture_CTS_Reqt;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
-using static SelvaDex.DataEnum;
-using static SelvaDex.GlobalDeclarations;
-using static NorveVo.AMS_validation.AMSValidationMethods;
 using static NorveVo.LibExtension;
 
 namespace USB_PDModule.USBPD_Rev2.common_check

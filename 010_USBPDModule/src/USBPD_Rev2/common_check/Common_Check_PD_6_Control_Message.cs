@@ -3,7 +3,6 @@ using SelvaDex;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
-using static SelvaDex.DataEnum;
 using static SelvaDex.UsbPDHelper;
 
 namespace USB_PDModule.USBPD_Rev2.common_check

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using AppFrameWork;
 using NorveVo.AMS_validation;
-using USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Helper;
-using USB_PDModule.USBPD_Rev2.Enumerations;
 using SelvaDex;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases

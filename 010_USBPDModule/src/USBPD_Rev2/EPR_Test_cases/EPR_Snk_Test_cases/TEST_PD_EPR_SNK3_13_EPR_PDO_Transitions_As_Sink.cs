@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelvaDex;
-using NorveVo.DB_Configuration;
 using TestCaseHelper;
 using NorveVo.AMS_validation;
 using NorveVo;
-using NorveVo.ConformanceHelper;
 using AppFrameWork;
-using GRLPDAppFrameWork;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 {

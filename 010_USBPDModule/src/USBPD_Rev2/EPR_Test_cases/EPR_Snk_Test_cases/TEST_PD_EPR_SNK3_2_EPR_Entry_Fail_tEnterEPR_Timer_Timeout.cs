@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using TestCaseHelper;
-using USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Test_Case_Helper;
-using static AppFrameWork.PDTestCaseIDs;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 {

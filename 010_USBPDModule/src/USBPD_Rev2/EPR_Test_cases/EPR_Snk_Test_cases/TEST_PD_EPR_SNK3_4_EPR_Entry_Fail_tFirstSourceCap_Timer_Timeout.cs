@@ -2,7 +2,6 @@ using AppFrameWork;
 using NorveVo.AMS_validation;
 using BeltaRex;
 using SelvaDex;
-using PDValidationLib;
 using System;
 using System.Collections.Generic;
 using System.Linq;

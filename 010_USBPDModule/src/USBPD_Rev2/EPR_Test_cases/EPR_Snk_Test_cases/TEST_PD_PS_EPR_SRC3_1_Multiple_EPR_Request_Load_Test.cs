@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using TestCaseHelper;
-using static USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases.EPRTestCasesValHelper;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 {

@@ -1,7 +1,6 @@
 using AppFrameWork;
 using NorveVo;
 using NorveVo.AMS_validation;
-using BeltaRexC2;
 using SelvaDex;
 using System;
 using System.Collections.Generic;
@@ -9,9 +8,7 @@ using System.ComponentModel.Design;
 using System.Linq;
 using TestCaseHelper;
 using USB_PDModule.Helpers;
-using USB_PDModule.Instruments.USB_PD;
 using USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases;
-using USB_PDModule.USBPD_Rev2.SRC3_Test_Cases;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 {

@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using SortedTestCaseDetails;
 using AppFrameWork;
-using USB_PDModule.BRIVATRA_PD_Verfier;
-using General.Functions;
 using SelvaDex;
 using NorveVo;
 using USB_PDModule.USBPD_Rev2.EPR_Test_cases;
 using NorveVo.AMS_validation;
-using NorveVo.Constants;
 
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases

@@ -8,12 +8,7 @@ using USB_PDModule.USBPD_Rev2;
 using AppFrameWork;
 
 using static USB_PDModule.USBPD_Rev2.USBPDConfigHelper;
-using static SelvaDex.SelvaDex;
-using static USB_PDModule.USBPD_Rev2.PolicyHelper;
-using static NorveVo.AMS_validation.NorveVo;
-using static BPDOLib.PDOHelper;
 using static USB_PDModule.ModuleHelper;
-using static SelvaDex.TIMERS;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 {

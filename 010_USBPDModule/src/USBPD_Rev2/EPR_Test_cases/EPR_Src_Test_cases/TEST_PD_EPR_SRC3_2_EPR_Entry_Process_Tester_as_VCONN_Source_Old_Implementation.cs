@@ -1,7 +1,6 @@
 using AppFrameWork;
 using SelvaDex;
 using NorveVo.AMS_validation;
-using BeltaRexC2.PDO;
 using System;
 using System.Collections.Generic;
 using System.Linq;

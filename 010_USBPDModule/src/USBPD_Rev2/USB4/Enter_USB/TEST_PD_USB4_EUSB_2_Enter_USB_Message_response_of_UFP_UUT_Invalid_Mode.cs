@@ -5,7 +5,6 @@ using NorveVo.AMS_validation;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using VDM = NorveVo.PDMessage.StructuredVDM;
 
 namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
 {

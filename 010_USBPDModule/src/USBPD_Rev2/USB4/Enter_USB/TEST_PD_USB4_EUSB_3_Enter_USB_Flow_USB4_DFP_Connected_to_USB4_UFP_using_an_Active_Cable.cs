@@ -3,7 +3,6 @@ using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;
 using TestCaseHelper;
-using static NorveVo.NorveVoConstant;
 using System;
 using System.Collections.Generic;
 
