@@ -450,9 +450,8 @@ namespace C2BrowserApp.Controllers
                 if (testList.Contains(description))
                 {
                     int index = testList.IndexOf(description);
-                    // Keyed by the position of the description in testList; two enum values
-                    // sharing one description would hit the same index and Add would throw.
-                    unorderedDict.Add(index, enumValue);
+                    // Keyed by the position of the description in testList; an alias returns the same value twice.
+                    unorderedDict[index] = enumValue;
                 }
             }
             // Sorting the indexes yields the MOIs in the order their descriptions appear in the
