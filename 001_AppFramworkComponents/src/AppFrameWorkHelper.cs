@@ -23,6 +23,9 @@ namespace AppFramworkComponents
         /// <summary>Root folder of all BRIVATRA applications.</summary>
         public static string FrameworkPath = Environment.GetEnvironmentVariable("HOMEDRIVE") + @"\BRIVATRA";
 
+        /// <summary>Python interpreter the event and test scripts run with: appSetting "PythonPath", default "python3".</summary>
+        public static string PythonPath = System.Configuration.ConfigurationManager.AppSettings["PythonPath"] ?? "python3";
+
         public static BRIVATRALicenseManager LicenseManager = new BRIVATRALicenseManager();
 
         public static TestConditionContainer TestConditionContainer = new TestConditionContainer();

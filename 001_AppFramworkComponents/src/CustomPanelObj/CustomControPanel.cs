@@ -312,7 +312,7 @@ namespace AppFramworkComponents.CustomPanelObj
 
                                 ProcessStartInfo start = new ProcessStartInfo();
 
-                                string strPythonExePath = "C:\\Python27\\python.exe";
+                                string strPythonExePath = AppFrameWorkHelper.PythonPath;
                                 start.FileName = strPythonExePath;
 
                                 // The quotes keep a script path with spaces as a single argument.
@@ -348,6 +348,8 @@ namespace AppFramworkComponents.CustomPanelObj
                                 start.RedirectStandardError = true;
                                 start.CreateNoWindow = true;
                                 start.Verb = "runas";
+                                // The interpreter reads the script path in the system's own form.
+                                start.Arguments = start.Arguments.Replace('\\', Path.DirectorySeparatorChar);
 
                                 Process process = Process.Start(start);
 

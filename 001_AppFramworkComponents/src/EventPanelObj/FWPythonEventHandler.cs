@@ -35,8 +35,8 @@ namespace AppFramworkComponents.EventPanelObj
         /// </summary>
         public static EventList PythonEventMap;
         /// <summary>
-        /// Shared by all instances: one long-lived cmd.exe stays open and receives script commands
-        /// on its standard input. It is only recreated when missing or exited.
+        /// Shared by all instances: the interpreter process of the last script started by
+        /// LaunchPythonProcess.
         /// </summary>
         private static System.Diagnostics.Process PythonProcess;
         private String ThreadEventName = "";
@@ -79,46 +79,6 @@ namespace AppFramworkComponents.EventPanelObj
         {
             try
             {
-                bool StartNewProcess = false;
-                // A new shell is started only when none exists or the last one has exited.
-                // Otherwise the command is queued into the running shell.
-                if(PythonProcess == null)
-                {
-                    StartNewProcess = true;
-                }
-                if(PythonProcess != null)
-                {
-                    if(PythonProcess.HasExited)
-                    {
-                        StartNewProcess = true;
-                    }
-                }
-                if(StartNewProcess)
-                {
-                    //setup the startup info
-                    System.Diagnostics.ProcessStartInfo pi = new System.Diagnostics.ProcessStartInfo();
-                    string sCmdProcessPath = "cmd.exe";
-                    pi.FileName = sCmdProcessPath;
-                    pi.WorkingDirectory = AppFrameWorkHelper.GetAppScriptPath();
-                    pi.UseShellExecute = false;
-                    pi.RedirectStandardOutput = true;
-                    pi.RedirectStandardError = true;
-                    pi.RedirectStandardInput = true;
-                    pi.CreateNoWindow = true;
-                    // With UseShellExecute false, the runas verb does not take effect, so the
-                    // shell runs with the host's rights.
-                    pi.Verb = "runas";
-                    //start the process
-                    PythonProcess = System.Diagnostics.Process.Start(pi);
-                    PythonProcess.OutputDataReceived += PythonProcess_OutputDataReceived;
-                    PythonProcess.ErrorDataReceived += PythonProcess_ErrorDataReceived;
-                    // Both async readers must start, or the redirected pipes can fill and stall
-                    // the shell. Each line goes to the debug console.
-                    PythonProcess.BeginErrorReadLine();
-                    PythonProcess.BeginOutputReadLine();
-                    System.Threading.Thread.Sleep(10);
-                }
-
                 // A bare name gets ".py" appended: "Calib" becomes "Calib.py", while "Calib.pyw"
                 // is left as it is.
                 if(!(strPythonScript.ToUpper().EndsWith(".PY")|| strPythonScript.ToUpper().EndsWith(".PYW")))
@@ -129,13 +89,33 @@ namespace AppFramworkComponents.EventPanelObj
                 // Quotes are stripped because the path is re-wrapped in one pair of quotes below;
                 // nested quotes would split the argument.
                 strPythonScript = strPythonScript.Replace("\"", "");
-                // This call only hands the command to cmd.exe and returns at once. It does not
-                // wait for the script or look at its exit code.
-                PythonProcess.StandardInput.WriteLine( "C:\\Python27\\python.exe \""+AppFrameWorkHelper.GetAppScriptPath() + "\\" + strPythonScript  + "\" " + Arguments);
+                // Each script runs in its own interpreter process, started here without waiting
+                // for the script or looking at its exit code.
+                //setup the startup info
+                System.Diagnostics.ProcessStartInfo pi = new System.Diagnostics.ProcessStartInfo();
+                pi.FileName = AppFrameWorkHelper.PythonPath;
+                pi.Arguments = "\"" + Path.GetFullPath(AppFrameWorkHelper.GetAppScriptPath() + "\\" + strPythonScript) + "\" " + Arguments;
+                pi.WorkingDirectory = AppFrameWorkHelper.GetAppScriptPath();
+                pi.UseShellExecute = false;
+                pi.RedirectStandardOutput = true;
+                pi.RedirectStandardError = true;
+                pi.RedirectStandardInput = true;
+                pi.CreateNoWindow = true;
+                // With UseShellExecute false, the runas verb does not take effect, so the
+                // script runs with the host's rights.
+                pi.Verb = "runas";
+                //start the process
+                PythonProcess = System.Diagnostics.Process.Start(pi);
+                PythonProcess.OutputDataReceived += PythonProcess_OutputDataReceived;
+                PythonProcess.ErrorDataReceived += PythonProcess_ErrorDataReceived;
+                // Both async readers must start, or the redirected pipes can fill and stall
+                // the script. Each line goes to the debug console.
+                PythonProcess.BeginErrorReadLine();
+                PythonProcess.BeginOutputReadLine();
             }
             catch (Exception ex)
             {
-               // On any failure the shared shell is closed if still running, and the exception is
+               // On any failure the shared process is closed if still running, and the exception is
                // swallowed, so callers see no error.
                if(PythonProcess != null)
                 {
@@ -221,7 +201,7 @@ namespace AppFramworkComponents.EventPanelObj
 
                                     //setup the statup info
                                     System.Diagnostics.ProcessStartInfo pi = new System.Diagnostics.ProcessStartInfo();
-                                    string sPythonPath = @"C:\Python27\python.exe";
+                                    string sPythonPath = AppFrameWorkHelper.PythonPath;
 
 
                                     pi.FileName = sPythonPath;
@@ -248,7 +228,7 @@ namespace AppFramworkComponents.EventPanelObj
                                     }
                                     else
                                     {
-                                        if (File.Exists(AppFrameWorkHelper.GetAppPath() + @"\scripts\" + oPy.Command + ".py"))
+                                        if (File.Exists(AppFrameWorkHelper.GetAppScriptPath() + "\\" + oPy.Command + ".py"))
                                             bScriptFile = true;
 
                                         //check if module file exists.  
@@ -322,6 +302,8 @@ namespace AppFramworkComponents.EventPanelObj
                                     pi.RedirectStandardError = true;
                                     pi.CreateNoWindow = true;
                                     pi.Verb = "runas";
+                                    // The interpreter reads the script path in the system's own form.
+                                    pi.Arguments = pi.Arguments.Replace('\\', Path.DirectorySeparatorChar);
 
                                     System.Diagnostics.Process activeProcess = System.Diagnostics.Process.Start(pi);
                                     // This polls every 500 ms with no timeout, so a script that

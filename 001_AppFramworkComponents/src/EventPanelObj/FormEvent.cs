@@ -72,16 +72,15 @@ namespace AppFramworkComponents.EventPanelObj
           myOutFile.WriteLine();
           myOutFile.WriteLine();
           myOutFile.WriteLine("FWAppObj.UpdateRunStats(\"Start Running Test\\n\")");
-          // print without parentheses is Python 2 syntax, matching the Python27 interpreter
-          // launched below.
-          myOutFile.WriteLine("print FWAppObj.GetCurrentTestName()\n");
+          // print with parentheses reads the same in Python 2 and 3.
+          myOutFile.WriteLine("print(FWAppObj.GetCurrentTestName())\n");
           myOutFile.Close();
         }
 
         // The editor process is not waited on or tracked; this dialog stays usable.
         Process myProcess = new Process();
-        myProcess.StartInfo.FileName = "C:\\Python27\\python.exe";
-        myProcess.StartInfo.Arguments = "C:\\Python27\\Lib\\idlelib\\idle.pyw \"" + strScriptPath + "\"";
+        myProcess.StartInfo.FileName = AppFrameWorkHelper.PythonPath;
+        myProcess.StartInfo.Arguments = "-m idlelib.idle \"" + strScriptPath.Replace('\\', Path.DirectorySeparatorChar) + "\"";
         myProcess.Start();
       }
       else   // visual script

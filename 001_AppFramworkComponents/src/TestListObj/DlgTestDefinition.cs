@@ -593,15 +593,15 @@ namespace AppFramworkComponents.TestListObj
                 sr.WriteLine();
                 sr.WriteLine();
                 sr.WriteLine("FWAppObj.UpdateRunStats(\"Start Running Test\\n\")");
-                sr.WriteLine("print FWAppObj.GetCurrentTestName()" + "\n");
+                sr.WriteLine("print(FWAppObj.GetCurrentTestName())" + "\n");
 
                 sr.Close();
             }
 
             Process p = new Process();
-            p.StartInfo.FileName = "C:\\Python27\\python.exe";
+            p.StartInfo.FileName = AppFrameWorkHelper.PythonPath;
             // The path is quoted so that folders with spaces reach IDLE as one argument.
-            p.StartInfo.Arguments = "C:\\Python27\\Lib\\idlelib\\idle.pyw " + "\"" + strFileName + "\"";
+            p.StartInfo.Arguments = "-m idlelib.idle " + "\"" + strFileName.Replace('\\', Path.DirectorySeparatorChar) + "\"";
             p.Start();
         }
 
