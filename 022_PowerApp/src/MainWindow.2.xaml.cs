@@ -164,7 +164,7 @@ namespace PowerApp
                         // the same number of days, the first one is kept, because the test is
                         // strictly greater.
                         int nNumberOfDaysLeftMax = -10000;   // use this in case number of days left is -1 (PERMANENT), therefore we get always the max 
-                        foreach (AppFramworkComponents.AppLicense item in AppFramworkComponents.AppFrameWorkHelper.LicenseManager.AppLicenseList)
+                        foreach (AppFrameWork.AppLicense item in AppFramworkComponents.AppFrameWorkHelper.LicenseManager.AppLicenseList)
                         {
                             // Licence names are compared without regard to case, so an entry named
                             // in a different case still counts for this application.

@@ -60,7 +60,7 @@ namespace PowerApp.UserAccount
             strMyPCSerialNum = systemID;
             licenseType = "EXPIRED";
             daysLeft = 0;
-            foreach (AppFramworkComponents.AppLicense item in AppFramworkComponents.AppFrameWorkHelper.LicenseManager.AppLicenseList)
+            foreach (AppFrameWork.AppLicense item in AppFramworkComponents.AppFrameWorkHelper.LicenseManager.AppLicenseList)
             {
                 if (item.AppLicenseName.ToLower() == productID.ToLower())
                 {
