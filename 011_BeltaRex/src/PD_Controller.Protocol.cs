@@ -291,6 +291,13 @@ namespace BeltaRex
             return RequestPacketSetting(reg_code, ReqIndex, dRequestVoltage, dRequestCurrent, freq, higher || isCapMissmatch, lower, equal);
         }
 
+        /// <summary>The same Request with the configuration type given first (the count of this call form is not sent).</summary>
+        public bool RequestPacketSetting(USbRegCode reg_code, uint ReqIndex, double dRequestVoltage, double dRequestCurrent, Request_Cfg_Type reqType, int count,
+                                         bool freq, bool higher, bool lower, bool equal, bool NoUSBSuspend, bool GEUSBSuspend, bool DefSafe5V)
+        {
+            return RequestPacketSetting(reg_code, ReqIndex, dRequestVoltage, dRequestCurrent, freq, higher, lower, equal, reqType, NoUSBSuspend, GEUSBSuspend, DefSafe5V);
+        }
+
         /// <summary>
         /// Request built by the caller: [reg code] 00 [0 LE32] [cfg type] [count] [add header]
         /// [data objects LE32 ...].
