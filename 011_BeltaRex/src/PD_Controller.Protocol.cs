@@ -138,10 +138,10 @@ namespace BeltaRex
         #endregion
 
         #region Messages the tester sends
-        /// <summary>A1 01 [message type] [SOP] [VDM command] [SVID LE16]: the tester sends one message now.</summary>
+        /// <summary>A1 01 [message type LE16] [SOP] [VDM command] [SVID LE16]: the tester sends one message now.</summary>
         public bool SendCommand(PDCommandParameter cmd)
         {
-            return ProtocolSend("SendCommand :" + cmd.msgType, SEND_PD_COMMAND, Bytes(new[] { (byte)cmd.msgType, (byte)cmd.sopType, (byte)cmd.vdmCmd }, Le16((int)cmd.SVID)).ToArray());
+            return ProtocolSend("SendCommand :" + cmd.msgType, SEND_PD_COMMAND, Bytes(Le16((int)cmd.msgType), new[] { (byte)cmd.sopType, (byte)cmd.vdmCmd }, Le16((int)cmd.SVID)).ToArray());
         }
 
         /// <summary>A1 02 [wait for the next message]: the tester sends Hard_Reset.</summary>
@@ -150,11 +150,11 @@ namespace BeltaRex
             return ProtocolSend("SendHardReset", SEND_HARD_RESET, Flag(waitForMsg));
         }
 
-        /// <summary>A1 03 [SVID LE16] [SOP] [message type] [VDM command] [VDM]: SVID given as hex text.</summary>
+        /// <summary>A1 03 [SVID LE16] [SOP] [message type LE16] [VDM command] [VDM]: SVID given as hex text.</summary>
         public bool SendCommands(string svid, int sopType, int msgType, int vdmCmd, bool isVDM)
         {
             int svidValue = Convert.ToInt32(svid, 16);
-            return ProtocolSend("SendCommands", SEND_VDM_COMMAND, Bytes(Le16(svidValue), new[] { (byte)sopType, (byte)msgType, (byte)vdmCmd, Flag(isVDM) }).ToArray());
+            return ProtocolSend("SendCommands", SEND_VDM_COMMAND, Bytes(Le16(svidValue), new[] { (byte)sopType }, Le16(msgType), new[] { (byte)vdmCmd, Flag(isVDM) }).ToArray());
         }
 
         /// <summary>
@@ -396,10 +396,10 @@ namespace BeltaRex
             return ProtocolConfig("GoodCRCDelay_Disable_Register_API", PROTO_GOODCRC_DELAY_OFF, Flag(disable));
         }
 
-        /// <summary>A0 17 [message type] [on] [count] [bring-up] [option 1] [option 2]: no GoodCRC to this message.</summary>
+        /// <summary>A0 17 [message type LE16] [on] [count] [bring-up] [option 1] [option 2]: no GoodCRC to this message.</summary>
         public bool DisableGoodCRC_IndivdualPDMessage(MsgType msgType, bool enable, int count = 0, bool Bringup = false, bool option1 = false, bool option2 = false)
         {
-            return ProtocolConfig("DisableGoodCRC_IndivdualPDMessage", PROTO_NO_GOODCRC_MSG, (byte)msgType, Flag(enable), (byte)count, Flag(Bringup), Flag(option1), Flag(option2));
+            return ProtocolConfig("DisableGoodCRC_IndivdualPDMessage", PROTO_NO_GOODCRC_MSG, Bytes(Le16((int)msgType), new[] { Flag(enable), (byte)count, Flag(Bringup), Flag(option1), Flag(option2) }).ToArray());
         }
 
         /// <summary>A0 1B [SOP] [on]: no GoodCRC to messages of this SOP.</summary>
@@ -420,16 +420,16 @@ namespace BeltaRex
             return ProtocolConfig("IncrementGoodCRC_MsgId_by1", PROTO_GOODCRC_MSGID_INC, Flag(enable));
         }
 
-        /// <summary>A0 1D [on] [message type] [message ID] [kind] [option]: send this message with a given message ID.</summary>
+        /// <summary>A0 1D [on] [message type LE16] [message ID] [kind] [option]: send this message with a given message ID.</summary>
         public bool Configure_MsgID(bool enable, MsgType msgType, int msgId, Type_of_Msg kind, bool option)
         {
-            return ProtocolConfig("Configure_MsgID", PROTO_MSGID, Flag(enable), (byte)msgType, (byte)msgId, (byte)kind, Flag(option));
+            return ProtocolConfig("Configure_MsgID", PROTO_MSGID, Bytes(new[] { Flag(enable) }, Le16((int)msgType), new[] { (byte)msgId, (byte)kind, Flag(option) }).ToArray());
         }
 
-        /// <summary>A0 12 [on] [option] [message type]: resend the message until its message ID wraps to zero.</summary>
+        /// <summary>A0 12 [on] [option] [message type LE16]: resend the message until its message ID wraps to zero.</summary>
         public bool ConfiguretoSend_packetUntilMsgID_BcomeZero(bool enable, bool option, MsgType msgType)
         {
-            return ProtocolConfig("ConfiguretoSend_packetUntilMsgID_BcomeZero", PROTO_UNTIL_MSGID_ZERO, Flag(enable), Flag(option), (byte)msgType);
+            return ProtocolConfig("ConfiguretoSend_packetUntilMsgID_BcomeZero", PROTO_UNTIL_MSGID_ZERO, Bytes(new[] { Flag(enable), Flag(option) }, Le16((int)msgType)).ToArray());
         }
 
         /// <summary>A0 0B [allow send] [stop after messages] [header data]: GoodCRC during the FRS AMS.</summary>
@@ -446,15 +446,16 @@ namespace BeltaRex
         #endregion
 
         #region Message handling
-        /// <summary>A0 07 [count] [message ids ...] [option 1] [option 2]: messages the tester does not send.</summary>
+        /// <summary>
+        /// A0 07 [mask LE32] [option 1] [option 2]: messages the tester does not send, their
+        /// TesterDisableMessages bits ORed into one mask (an empty list clears them all).
+        /// </summary>
         public bool ConfigureTesterDisableMessages(List<TesterDisableMessages> messages, bool option1 = false, bool option2 = false)
         {
-            List<byte> wBuffer = new List<byte> { (byte)messages.Count };
+            uint mask = 0;
             foreach (TesterDisableMessages m in messages)
-                wBuffer.Add((byte)m);
-            wBuffer.Add(Flag(option1));
-            wBuffer.Add(Flag(option2));
-            return ProtocolConfig("ConfigureTesterDisableMessages", PROTO_DISABLE_MSGS, wBuffer.ToArray());
+                mask |= (uint)m;
+            return ProtocolConfig("ConfigureTesterDisableMessages", PROTO_DISABLE_MSGS, Bytes(Le32(mask), new[] { Flag(option1), Flag(option2) }).ToArray());
         }
 
         /// <summary>A0 08 [value] [option 1] [option 2]: Unchunked Extended Messages Supported bit of the tester.</summary>
@@ -463,10 +464,10 @@ namespace BeltaRex
             return ProtocolConfig("SetTesterUnChkExdMsgSupport", PROTO_UNCHUNKED_EXT, (byte)value, Flag(option1), Flag(option2));
         }
 
-        /// <summary>A0 0A [message type] [response]: how the tester answers this (extended) message.</summary>
+        /// <summary>A0 0A [message type LE16] [response]: how the tester answers this (extended) message.</summary>
         public bool ConfigExtnMsgResponse(MsgType msgType, C2_CustomCfg response)
         {
-            return ProtocolConfig("ConfigExtnMsgResponse :" + response, PROTO_EXT_MSG_RESPONSE, (byte)msgType, (byte)response);
+            return ProtocolConfig("ConfigExtnMsgResponse :" + response, PROTO_EXT_MSG_RESPONSE, Bytes(Le16((int)msgType), new[] { (byte)response }).ToArray());
         }
 
         /// <summary>A0 11 [header LE32] [length] [data] [on]: extended message the tester sends.</summary>
@@ -475,16 +476,16 @@ namespace BeltaRex
             return ProtocolConfig("ConfigExdMsgSettings", PROTO_EXT_MSG_SETTINGS, Bytes(Le32(header), new[] { (byte)data.Length }, data, new[] { Flag(enable) }).ToArray());
         }
 
-        /// <summary>A0 0F [count LE16] [message type] [VDM command]: skip sending this message count times (counts above 255).</summary>
+        /// <summary>A0 0F [count LE16] [message type LE16] [VDM command]: skip sending this message count times (counts above 255).</summary>
         public bool CfgCnt_Not_To_Send_Packet_Extended(int count, MsgType msgType, VDM_CMD vdmCmd)
         {
-            return ProtocolConfig("CfgCnt_Not_To_Send_Packet_Extended", PROTO_CNT_NOT_SEND_EXT, Bytes(Le16(count), new[] { (byte)msgType, (byte)vdmCmd }).ToArray());
+            return ProtocolConfig("CfgCnt_Not_To_Send_Packet_Extended", PROTO_CNT_NOT_SEND_EXT, Bytes(Le16(count), Le16((int)msgType), new[] { (byte)vdmCmd }).ToArray());
         }
 
-        /// <summary>A0 10 [on] [reply] [replacement] [reply kind] [replacement kind]: answer a message with another.</summary>
+        /// <summary>A0 10 [on] [reply LE16] [replacement LE16] [reply kind] [replacement kind]: answer a message with another.</summary>
         public bool Config_Replace_Msgs(bool Action, MsgType replyType, MsgType replacemsg, Type_of_Msg replyTypeVar, Type_of_Msg replcMsgTypeVar)
         {
-            return ProtocolConfig("Config_Replace_Msgs", PROTO_REPLACE_MSGS, Flag(Action), (byte)replyType, (byte)replacemsg, (byte)replyTypeVar, (byte)replcMsgTypeVar);
+            return ProtocolConfig("Config_Replace_Msgs", PROTO_REPLACE_MSGS, Bytes(new[] { Flag(Action) }, Le16((int)replyType), Le16((int)replacemsg), new[] { (byte)replyTypeVar, (byte)replcMsgTypeVar }).ToArray());
         }
 
         /// <summary>A0 16 [count]: how many times the replacement is sent.</summary>
@@ -511,10 +512,10 @@ namespace BeltaRex
             return ProtocolConfig("Disable_both_Interrupt_PD_VDM", PROTO_INTERRUPTS_OFF);
         }
 
-        /// <summary>A0 1E [gap in 0.1 us LE16] [on] [message type]: interframe gap before the GoodCRC / message.</summary>
+        /// <summary>A0 1E [gap in 0.1 us LE16] [on] [message type LE16]: interframe gap before the GoodCRC / message.</summary>
         public bool Configure_InterFrameGap_GoodCRC_Delay(int gap, bool enable, MsgType msgType)
         {
-            return ProtocolConfig("Configure_InterFrameGap_GoodCRC_Delay", PROTO_IFG_GOODCRC, Bytes(Le16(gap), new[] { Flag(enable), (byte)msgType }).ToArray());
+            return ProtocolConfig("Configure_InterFrameGap_GoodCRC_Delay", PROTO_IFG_GOODCRC, Bytes(Le16(gap), new[] { Flag(enable) }, Le16((int)msgType)).ToArray());
         }
 
         /// <summary>A0 18 [mask LE16]: packet errors the tester does not report.</summary>
