@@ -11,15 +11,16 @@ namespace BeltaRex
     /// spec revision, extended messages, fast role swap, message replacement, cable, TBT and EPR.
     ///
     /// Command bytes of this file (16-bit and 32-bit values LE):
-    ///   D5 00 A0 [item] [args]  protocol setting (CMD_PROTOCOL_CONFIG), items PROTO_*
-    ///   DC 00 A1 [item] [args]  runtime: the tester sends a message now, or answers a query (CMD_PROTOCOL_SEND), items SEND_* / QUERY_*
-    ///   D5 00 A2 [item] [args]  VDM / DP alt mode setting (CMD_VDM_CONFIG, PD_Controller.Vdm.cs)
-    ///   [reg code] 00 [RDO LE32] [flags] [cfg type] ...  Request setting kept under a USbRegCode
+    ///   D5 00 B0 [item] [args]  protocol setting (CMD_PROTOCOL_CONFIG), items PROTO_*
+    ///   D5 00 B1 [item] [args]  VDM / DP alt mode setting (CMD_VDM_CONFIG, PD_Controller.Vdm.cs), items VDM_*
+    ///   DC 00 B2 [item] [args]  runtime: the tester sends a message now (items SEND_*), or answers
+    ///                           a query with one 'A' frame (items QUERY_*)
+    ///   [reg code] 00 [RDO LE32] [cfg type] [options]  Request setting kept under a USbRegCode (dest = the code)
     /// </summary>
     public partial class PD_Controller
     {
-        const byte CMD_PROTOCOL_CONFIG = 0xA0;
-        const byte CMD_PROTOCOL_SEND = 0xA1;
+        const byte CMD_PROTOCOL_CONFIG = 0xB0;
+        const byte CMD_PROTOCOL_SEND = 0xB2;
 
         const byte PROTO_DR_SWAP = 0x01, PROTO_PR_SWAP = 0x02, PROTO_VCONN_SWAP = 0x03, PROTO_CABLE_TESTER = 0x04,
                    PROTO_EXT_POWER = 0x05, PROTO_GOODCRC_SPECREV = 0x06, PROTO_DISABLE_MSGS = 0x07, PROTO_UNCHUNKED_EXT = 0x08,
@@ -63,7 +64,7 @@ namespace BeltaRex
             return ProtocolWrite(DEST_RUNTIME, CMD_PROTOCOL_SEND, desc, item, args);
         }
 
-        /// <summary>Runtime query DC 00 A1 [item]; the answer, or null when none comes.</summary>
+        /// <summary>Runtime query DC 00 B2 [item]; the answer, or null when none comes.</summary>
         byte[] ProtocolQuery(string desc, byte item)
         {
             byte[] answer = new byte[READ_BUFFER_SIZE];
@@ -79,7 +80,7 @@ namespace BeltaRex
         }
 
         #region Swaps
-        /// <summary>A0 01 [mode]: data role swap behaviour (send, accept, reject, wait ...).</summary>
+        /// <summary>B0 01 [mode]: data role swap behaviour (send, accept, reject, wait ...).</summary>
         public bool SendDRSwap(DR_SWAP_ENUM mode)
         {
             return ProtocolConfig("SendDRSwap :" + mode, PROTO_DR_SWAP, (byte)mode);
@@ -90,7 +91,7 @@ namespace BeltaRex
             return SendDRSwap(DR_SWAP_ENUM.SEND_DR_SWAP);
         }
 
-        /// <summary>A0 02 [mode] [option 1] [option 2]: power role swap behaviour.</summary>
+        /// <summary>B0 02 [mode] [option 1] [option 2]: power role swap behaviour.</summary>
         public bool SendPRSwap(PR_SWAP_ENUM mode, bool option1 = false, bool option2 = false)
         {
             return ProtocolConfig("SendPRSwap :" + mode, PROTO_PR_SWAP, (byte)mode, Flag(option1), Flag(option2));
@@ -101,7 +102,7 @@ namespace BeltaRex
             return SendPRSwap(PR_SWAP_ENUM.SEND_PR_SWAP);
         }
 
-        /// <summary>A0 03 [mode] [option 1] [option 2]: VCONN swap behaviour.</summary>
+        /// <summary>B0 03 [mode] [option 1] [option 2]: VCONN swap behaviour.</summary>
         public bool SendVCONNSwap(VCONN_SWAP_ENUM mode, bool option1 = false, bool option2 = false)
         {
             return ProtocolConfig("SendVCONNSwap :" + mode, PROTO_VCONN_SWAP, (byte)mode, Flag(option1), Flag(option2));
@@ -112,25 +113,25 @@ namespace BeltaRex
             return SendVCONNSwap(VCONN_SWAP_ENUM.VCONN_SWAP_ON);
         }
 
-        /// <summary>A0 26 [delay ms LE16] [retry count] [initiate]: VCONN swap timing and retries.</summary>
+        /// <summary>B0 26 [delay ms LE16] [retry count] [initiate]: VCONN swap timing and retries.</summary>
         public bool ConfigureTimeDelay_RetryCntAndInitiateVCONNSwap(int delay_ms, int retryCount, bool initiate)
         {
             return ProtocolConfig("ConfigureTimeDelay_RetryCntAndInitiateVCONNSwap", PROTO_VCONN_SWAP_RETRY, Bytes(Le16(delay_ms), new[] { (byte)retryCount, Flag(initiate) }).ToArray());
         }
 
-        /// <summary>A0 24 [on]: the tester sends DR_Swap after the Enter Mode ACK.</summary>
+        /// <summary>B0 24 [on]: the tester sends DR_Swap after the Enter Mode ACK.</summary>
         public bool InitiateDR_Swap_After_EnterMode_Ack(bool enable)
         {
             return ProtocolConfig("InitiateDR_Swap_After_EnterMode_Ack", PROTO_DRSWAP_AFTER_ENTER, Flag(enable));
         }
 
-        /// <summary>A0 2B [DC supported]: fast role swap power switch from AC to DC.</summary>
+        /// <summary>B0 2B [DC supported]: fast role swap power switch from AC to DC.</summary>
         public bool ConfigFRSwapSwitch_AC_To_DC(bool isDCSupported)
         {
             return ProtocolConfig("ConfigFRSwapSwitch_AC_To_DC", PROTO_FRS_AC_TO_DC, Flag(isDCSupported));
         }
 
-        /// <summary>A0 0E: the tester signals fast role swap on CC.</summary>
+        /// <summary>B0 0E: the tester signals fast role swap on CC.</summary>
         public bool FRS_Signal_Init()
         {
             return ProtocolConfig("FRS_Signal_Init", PROTO_FRS_SIGNAL);
@@ -138,19 +139,19 @@ namespace BeltaRex
         #endregion
 
         #region Messages the tester sends
-        /// <summary>A1 01 [message type LE16] [SOP] [VDM command] [SVID LE16]: the tester sends one message now.</summary>
+        /// <summary>B2 01 [message type LE16] [SOP] [VDM command] [SVID LE16]: the tester sends one message now.</summary>
         public bool SendCommand(PDCommandParameter cmd)
         {
             return ProtocolSend("SendCommand :" + cmd.msgType, SEND_PD_COMMAND, Bytes(Le16((int)cmd.msgType), new[] { (byte)cmd.sopType, (byte)cmd.vdmCmd }, Le16((int)cmd.SVID)).ToArray());
         }
 
-        /// <summary>A1 02 [wait for the next message]: the tester sends Hard_Reset.</summary>
+        /// <summary>B2 02 [wait for the next message]: the tester sends Hard_Reset.</summary>
         public bool SendHardReset(bool waitForMsg = false)
         {
             return ProtocolSend("SendHardReset", SEND_HARD_RESET, Flag(waitForMsg));
         }
 
-        /// <summary>A1 03 [SVID LE16] [SOP] [message type LE16] [VDM command] [VDM]: SVID given as hex text.</summary>
+        /// <summary>B2 03 [SVID LE16] [SOP] [message type LE16] [VDM command] [VDM]: SVID given as hex text.</summary>
         public bool SendCommands(string svid, int sopType, int msgType, int vdmCmd, bool isVDM)
         {
             int svidValue = Convert.ToInt32(svid, 16);
@@ -158,7 +159,7 @@ namespace BeltaRex
         }
 
         /// <summary>
-        /// A1 04 [VDM command] [SOP] [length] [data]: the tester sends this VDM (e.g. DisplayPort
+        /// B2 04 [VDM command] [SOP] [length] [data]: the tester sends this VDM (e.g. DisplayPort
         /// Status) now; null data sends the command with no data objects.
         /// </summary>
         public bool SendRuntimeCommand(VDM_CMD vdmCmd, byte[] data, SOP_TYPE sopType = SOP_TYPE.SOP)
@@ -167,7 +168,7 @@ namespace BeltaRex
             return ProtocolSend("SendRuntimeCommand :" + vdmCmd, SEND_RUNTIME_VDM, Bytes(new[] { (byte)vdmCmd, (byte)sopType, (byte)data.Length }, data).ToArray());
         }
 
-        /// <summary>A1 05 [count] [fixed-supply PDO LE32 ...]: the tester sends Source_Capabilities with these PDOs.</summary>
+        /// <summary>B2 05 [count] [fixed-supply PDO LE32 ...]: the tester sends Source_Capabilities with these PDOs.</summary>
         public bool SendSourceCapabilities(List<PowerProfile> pdos)
         {
             List<byte> wBuffer = new List<byte> { (byte)pdos.Count };
@@ -176,38 +177,38 @@ namespace BeltaRex
             return ProtocolSend("SendSourceCapabilities", SEND_SOURCE_CAPS, wBuffer.ToArray());
         }
 
-        /// <summary>A1 06 [SOP] [BIST mode]: BIST message.</summary>
+        /// <summary>B2 06 [SOP] [BIST mode]: BIST message.</summary>
         public bool SendBistTestData(SOP_TYPE sopType, BIST_TYPE bistType)
         {
             return ProtocolSend("SendBistTestData :" + bistType, SEND_BIST_DATA, (byte)sopType, (byte)bistType);
         }
 
-        /// <summary>A1 07 [SOP]: BIST Carrier Mode 2.</summary>
+        /// <summary>B2 07 [SOP]: BIST Carrier Mode 2.</summary>
         public bool SendBIST_CM2(SOP_TYPE sopType)
         {
             return ProtocolSend("SendBIST_CM2", SEND_BIST_CM2, (byte)sopType);
         }
 
-        /// <summary>A1 08 [count LE16] [SOP] [noise] [initialise all packets]: BIST test data with idle noise on CC.</summary>
+        /// <summary>B2 08 [count LE16] [SOP] [noise] [initialise all packets]: BIST test data with idle noise on CC.</summary>
         public bool Send_BISTTestData_IdleNoise_CCline(int count, SOP_TYPE sopType, int noise, bool initAllPackets = false)
         {
             return ProtocolSend("Send_BISTTestData_IdleNoise_CCline", SEND_BIST_IDLE_NOISE, Bytes(Le16(count), new[] { (byte)sopType, (byte)noise, Flag(initAllPackets) }).ToArray());
         }
 
-        /// <summary>A1 09 [count LE16] [SOP] [noise]: BIST test data with group noise on the other CC line.</summary>
+        /// <summary>B2 09 [count LE16] [SOP] [noise]: BIST test data with group noise on the other CC line.</summary>
         public bool Send_BISTTestData_GrpNoise_AltCCline(int count, SOP_TYPE sopType, int noise)
         {
             return ProtocolSend("Send_BISTTestData_GrpNoise_AltCCline", SEND_BIST_GROUP_NOISE, Bytes(Le16(count), new[] { (byte)sopType, (byte)noise }).ToArray());
         }
 
-        /// <summary>A0 2E [start] [condition index]: assertion message of a test condition.</summary>
+        /// <summary>B0 2E [start] [condition index]: assertion message of a test condition.</summary>
         public bool SendAsrtMsg(bool isTstProcStart, byte testCondInd)
         {
             return ProtocolConfig("SendAsrtMsg", PROTO_ASSERTION_MSG, Flag(isTstProcStart), testCondInd);
         }
 
         /// <summary>
-        /// Query A1 40: [BIST count LE32] [GoodCRC count LE32] [GoodCRC failures LE32]; returns the
+        /// Query B2 40: [BIST count LE32] [GoodCRC count LE32] [GoodCRC failures LE32]; returns the
         /// GoodCRC count (0 when the tester does not answer).
         /// </summary>
         public uint ReadBistGoodCRCCount(out uint bistCount, out uint goodCrcFailCount)
@@ -219,7 +220,7 @@ namespace BeltaRex
         }
 
         /// <summary>
-        /// Query A1 41 [reset]: [completed] [executed packet count LE16] of the configured message
+        /// Query B2 41 [reset]: [completed] [executed packet count LE16] of the configured message
         /// group.
         /// </summary>
         public FwConfigStatus GetConfigureMsgsStatus(bool reset)
@@ -342,7 +343,7 @@ namespace BeltaRex
         }
 
         /// <summary>
-        /// A0 1F [on] [interval LE16] [custom] [header LE16] [RDO LE32]: the tester keeps sending PPS
+        /// B0 1F [on] [interval LE16] [custom] [header LE16] [RDO LE32]: the tester keeps sending PPS
         /// Requests (custom: the given header and RDO).
         /// </summary>
         public bool PPS_Auto_Request(bool enable, int interval, bool custom, uint header = 0, uint rdo = 0)
@@ -351,7 +352,7 @@ namespace BeltaRex
         }
 
         /// <summary>
-        /// A0 2C [current mA LE16] [start delay ms LE16] [step delay ms LE16] [loops] [floor mA LE16]
+        /// B0 2C [current mA LE16] [start delay ms LE16] [step delay ms LE16] [loops] [floor mA LE16]
         /// [step mA LE16]: Requests with a falling maximum current.
         /// </summary>
         public bool ChangeMaxCurrentInRequestMsgSequence(double current, int startDelay_ms, int stepDelay_ms, int loopCount, int floor_mA, double stepSize)
@@ -361,7 +362,7 @@ namespace BeltaRex
         }
 
         /// <summary>
-        /// A0 27 [a] [b] [c] [header length] [header] [payload length] [payload]: EPR_Request the
+        /// B0 27 [a] [b] [c] [header length] [header] [payload length] [payload]: EPR_Request the
         /// tester sends when asked.
         /// </summary>
         public bool Send_EPR_Request_Configuration(int option1, bool option2, int option3, List<byte> header, List<byte> payload)
@@ -372,73 +373,73 @@ namespace BeltaRex
         #endregion
 
         #region GoodCRC, message ID, spec revision
-        /// <summary>A0 06 [revision]: spec revision of the tester's GoodCRC.</summary>
+        /// <summary>B0 06 [revision]: spec revision of the tester's GoodCRC.</summary>
         public bool Configure_GoodCRC_SpecRev(int specRev)
         {
             return ProtocolConfig("Configure_GoodCRC_SpecRev", PROTO_GOODCRC_SPECREV, (byte)specRev);
         }
 
-        /// <summary>A0 2A [revision bits]: spec revision of the tester's messages.</summary>
+        /// <summary>B0 2A [revision bits]: spec revision of the tester's messages.</summary>
         public bool ConfigSpecRev(int specRev)
         {
             return ProtocolConfig("ConfigSpecRev", PROTO_SPEC_REV, (byte)specRev);
         }
 
-        /// <summary>A0 09 [VDM version] [on]: structured VDM version of the tester.</summary>
+        /// <summary>B0 09 [VDM version] [on]: structured VDM version of the tester.</summary>
         public bool SetVDMRevNum(int vdmRev, bool enable = false)
         {
             return ProtocolConfig("SetVDMRevNum", PROTO_VDM_REV, (byte)vdmRev, Flag(enable));
         }
 
-        /// <summary>A0 14 [disable]: GoodCRC delay off.</summary>
+        /// <summary>B0 14 [disable]: GoodCRC delay off.</summary>
         public bool GoodCRCDelay_Disable_Register_API(bool disable = true)
         {
             return ProtocolConfig("GoodCRCDelay_Disable_Register_API", PROTO_GOODCRC_DELAY_OFF, Flag(disable));
         }
 
-        /// <summary>A0 17 [message type LE16] [on] [count] [bring-up] [option 1] [option 2]: no GoodCRC to this message.</summary>
+        /// <summary>B0 17 [message type LE16] [on] [count] [bring-up] [option 1] [option 2]: no GoodCRC to this message.</summary>
         public bool DisableGoodCRC_IndivdualPDMessage(MsgType msgType, bool enable, int count = 0, bool Bringup = false, bool option1 = false, bool option2 = false)
         {
             return ProtocolConfig("DisableGoodCRC_IndivdualPDMessage", PROTO_NO_GOODCRC_MSG, Bytes(Le16((int)msgType), new[] { Flag(enable), (byte)count, Flag(Bringup), Flag(option1), Flag(option2) }).ToArray());
         }
 
-        /// <summary>A0 1B [SOP] [on]: no GoodCRC to messages of this SOP.</summary>
+        /// <summary>B0 1B [SOP] [on]: no GoodCRC to messages of this SOP.</summary>
         public bool Disable_SOP_Specific_GoodCRC(SOP_TYPE sopType, bool enable)
         {
             return ProtocolConfig("Disable_SOP_Specific_GoodCRC", PROTO_NO_GOODCRC_SOP, (byte)sopType, Flag(enable));
         }
 
-        /// <summary>A0 1C [on] [message ID]: GoodCRC with this message ID.</summary>
+        /// <summary>B0 1C [on] [message ID]: GoodCRC with this message ID.</summary>
         public bool Configure_GoodCRC_msgID(bool enable, int msgId)
         {
             return ProtocolConfig("Configure_GoodCRC_msgID", PROTO_GOODCRC_MSGID, Flag(enable), (byte)msgId);
         }
 
-        /// <summary>A0 25 [on]: GoodCRC message ID one above the one received.</summary>
+        /// <summary>B0 25 [on]: GoodCRC message ID one above the one received.</summary>
         public bool IncrementGoodCRC_MsgId_by1(bool enable)
         {
             return ProtocolConfig("IncrementGoodCRC_MsgId_by1", PROTO_GOODCRC_MSGID_INC, Flag(enable));
         }
 
-        /// <summary>A0 1D [on] [message type LE16] [message ID] [kind] [option]: send this message with a given message ID.</summary>
+        /// <summary>B0 1D [on] [message type LE16] [message ID] [kind] [option]: send this message with a given message ID.</summary>
         public bool Configure_MsgID(bool enable, MsgType msgType, int msgId, Type_of_Msg kind, bool option)
         {
             return ProtocolConfig("Configure_MsgID", PROTO_MSGID, Bytes(new[] { Flag(enable) }, Le16((int)msgType), new[] { (byte)msgId, (byte)kind, Flag(option) }).ToArray());
         }
 
-        /// <summary>A0 12 [on] [option] [message type LE16]: resend the message until its message ID wraps to zero.</summary>
+        /// <summary>B0 12 [on] [option] [message type LE16]: resend the message until its message ID wraps to zero.</summary>
         public bool ConfiguretoSend_packetUntilMsgID_BcomeZero(bool enable, bool option, MsgType msgType)
         {
             return ProtocolConfig("ConfiguretoSend_packetUntilMsgID_BcomeZero", PROTO_UNTIL_MSGID_ZERO, Bytes(new[] { Flag(enable), Flag(option) }, Le16((int)msgType)).ToArray());
         }
 
-        /// <summary>A0 0B [allow send] [stop after messages] [header data]: GoodCRC during the FRS AMS.</summary>
+        /// <summary>B0 0B [allow send] [stop after messages] [header data]: GoodCRC during the FRS AMS.</summary>
         public bool Configure_FRS_AMS_GoodCRC(bool crc_allow_snd, bool NumberOfMsg_toStop, bool msgHdr_data)
         {
             return ProtocolConfig("Configure_FRS_AMS_GoodCRC", PROTO_FRS_AMS_GOODCRC, Flag(crc_allow_snd), Flag(NumberOfMsg_toStop), Flag(msgHdr_data));
         }
 
-        /// <summary>A0 0C [GoodCRC to PS_RDY] [toggle] [repeat Request]: GoodCRC of PS_RDY in the FRS AMS.</summary>
+        /// <summary>B0 0C [GoodCRC to PS_RDY] [toggle] [repeat Request]: GoodCRC of PS_RDY in the FRS AMS.</summary>
         public bool Configure_FRS_AMS_GoodCRC(bool isGoodCRC_PS_Rdy, bool isGoodCRC_PS_Rdy_toggle, bool PS_RDY_inf_req, int port = 1)
         {
             return ProtocolConfig("Configure_FRS_AMS_GoodCRC", PROTO_PS_RDY_GOODCRC, Flag(isGoodCRC_PS_Rdy), Flag(isGoodCRC_PS_Rdy_toggle), Flag(PS_RDY_inf_req), (byte)port);
@@ -447,7 +448,7 @@ namespace BeltaRex
 
         #region Message handling
         /// <summary>
-        /// A0 07 [mask LE32] [option 1] [option 2]: messages the tester does not send, their
+        /// B0 07 [mask LE32] [option 1] [option 2]: messages the tester does not send, their
         /// TesterDisableMessages bits ORed into one mask (an empty list clears them all).
         /// </summary>
         public bool ConfigureTesterDisableMessages(List<TesterDisableMessages> messages, bool option1 = false, bool option2 = false)
@@ -458,85 +459,85 @@ namespace BeltaRex
             return ProtocolConfig("ConfigureTesterDisableMessages", PROTO_DISABLE_MSGS, Bytes(Le32(mask), new[] { Flag(option1), Flag(option2) }).ToArray());
         }
 
-        /// <summary>A0 08 [value] [option 1] [option 2]: Unchunked Extended Messages Supported bit of the tester.</summary>
+        /// <summary>B0 08 [value] [option 1] [option 2]: Unchunked Extended Messages Supported bit of the tester.</summary>
         public bool SetTesterUnChkExdMsgSupport(int value, bool option1, bool option2)
         {
             return ProtocolConfig("SetTesterUnChkExdMsgSupport", PROTO_UNCHUNKED_EXT, (byte)value, Flag(option1), Flag(option2));
         }
 
-        /// <summary>A0 0A [message type LE16] [response]: how the tester answers this (extended) message.</summary>
+        /// <summary>B0 0A [message type LE16] [response]: how the tester answers this (extended) message.</summary>
         public bool ConfigExtnMsgResponse(MsgType msgType, C2_CustomCfg response)
         {
             return ProtocolConfig("ConfigExtnMsgResponse :" + response, PROTO_EXT_MSG_RESPONSE, Bytes(Le16((int)msgType), new[] { (byte)response }).ToArray());
         }
 
-        /// <summary>A0 11 [header LE32] [length] [data] [on]: extended message the tester sends.</summary>
+        /// <summary>B0 11 [header LE32] [length] [data] [on]: extended message the tester sends.</summary>
         public bool ConfigExdMsgSettings(uint header, byte[] data, bool enable = false)
         {
             return ProtocolConfig("ConfigExdMsgSettings", PROTO_EXT_MSG_SETTINGS, Bytes(Le32(header), new[] { (byte)data.Length }, data, new[] { Flag(enable) }).ToArray());
         }
 
-        /// <summary>A0 0F [count LE16] [message type LE16] [VDM command]: skip sending this message count times (counts above 255).</summary>
+        /// <summary>B0 0F [count LE16] [message type LE16] [VDM command]: skip sending this message count times (counts above 255).</summary>
         public bool CfgCnt_Not_To_Send_Packet_Extended(int count, MsgType msgType, VDM_CMD vdmCmd)
         {
             return ProtocolConfig("CfgCnt_Not_To_Send_Packet_Extended", PROTO_CNT_NOT_SEND_EXT, Bytes(Le16(count), Le16((int)msgType), new[] { (byte)vdmCmd }).ToArray());
         }
 
-        /// <summary>A0 10 [on] [reply LE16] [replacement LE16] [reply kind] [replacement kind]: answer a message with another.</summary>
+        /// <summary>B0 10 [on] [reply LE16] [replacement LE16] [reply kind] [replacement kind]: answer a message with another.</summary>
         public bool Config_Replace_Msgs(bool Action, MsgType replyType, MsgType replacemsg, Type_of_Msg replyTypeVar, Type_of_Msg replcMsgTypeVar)
         {
             return ProtocolConfig("Config_Replace_Msgs", PROTO_REPLACE_MSGS, Bytes(new[] { Flag(Action) }, Le16((int)replyType), Le16((int)replacemsg), new[] { (byte)replyTypeVar, (byte)replcMsgTypeVar }).ToArray());
         }
 
-        /// <summary>A0 16 [count]: how many times the replacement is sent.</summary>
+        /// <summary>B0 16 [count]: how many times the replacement is sent.</summary>
         public bool Config_Count_Replace_Msg(int count)
         {
             return ProtocolConfig("Config_Count_Replace_Msg", PROTO_CNT_REPLACE, (byte)count);
         }
 
-        /// <summary>A0 13: the tester interrupts its PD message with another (interframe gap test).</summary>
+        /// <summary>B0 13: the tester interrupts its PD message with another (interframe gap test).</summary>
         public bool Config_InterFrameGap_PktInterruption_PD()
         {
             return ProtocolConfig("Config_InterFrameGap_PktInterruption_PD", PROTO_IFG_PD);
         }
 
-        /// <summary>A0 15 [on]: the same for VDMs.</summary>
+        /// <summary>B0 15 [on]: the same for VDMs.</summary>
         public bool Config_InterFrameGap_PktInterruption_VDM(bool enable)
         {
             return ProtocolConfig("Config_InterFrameGap_PktInterruption_VDM", PROTO_IFG_VDM, Flag(enable));
         }
 
-        /// <summary>A0 29: both packet interruptions (PD and VDM) off.</summary>
+        /// <summary>B0 29: both packet interruptions (PD and VDM) off.</summary>
         public bool Disable_both_Interrupt_PD_VDM()
         {
             return ProtocolConfig("Disable_both_Interrupt_PD_VDM", PROTO_INTERRUPTS_OFF);
         }
 
-        /// <summary>A0 1E [gap in 0.1 us LE16] [on] [message type LE16]: interframe gap before the GoodCRC / message.</summary>
+        /// <summary>B0 1E [gap in 0.1 us LE16] [on] [message type LE16]: interframe gap before the GoodCRC / message.</summary>
         public bool Configure_InterFrameGap_GoodCRC_Delay(int gap, bool enable, MsgType msgType)
         {
             return ProtocolConfig("Configure_InterFrameGap_GoodCRC_Delay", PROTO_IFG_GOODCRC, Bytes(Le16(gap), new[] { Flag(enable) }, Le16((int)msgType)).ToArray());
         }
 
-        /// <summary>A0 18 [mask LE16]: packet errors the tester does not report.</summary>
+        /// <summary>B0 18 [mask LE16]: packet errors the tester does not report.</summary>
         public bool MaskPacketErrors(MaskPacketError mask)
         {
             return ProtocolConfig("MaskPacketErrors :" + mask, PROTO_MASK_ERRORS, Le16((int)mask));
         }
 
-        /// <summary>A0 19 [delay] [chunk] [on]: delay before a chunk.</summary>
+        /// <summary>B0 19 [delay] [chunk] [on]: delay before a chunk.</summary>
         public bool ChunkingDelayConfiguration(int delay_ms, uint chunk, bool enable = false)
         {
             return ProtocolConfig("ChunkingDelayConfiguration", PROTO_CHUNK_DELAY, (byte)delay_ms, (byte)chunk, Flag(enable));
         }
 
-        /// <summary>A0 1A [chunk count] [chunk] [on]: chunks not replaced by the next message.</summary>
+        /// <summary>B0 1A [chunk count] [chunk] [on]: chunks not replaced by the next message.</summary>
         public bool ChunkNoReplace(int chunks, int chunk, bool enable = false)
         {
             return ProtocolConfig("ChunkNoReplace", PROTO_CHUNK_NO_REPLACE, (byte)chunks, (byte)chunk, Flag(enable));
         }
 
-        /// <summary>A0 23 [on]: the tester handles an unexpected AMS (soft reset) itself.</summary>
+        /// <summary>B0 23 [on]: the tester handles an unexpected AMS (soft reset) itself.</summary>
         public bool SetUnexpectedAMSHandle(bool enable)
         {
             return ProtocolConfig("SetUnexpectedAMSHandle", PROTO_UNEXPECTED_AMS, Flag(enable));
@@ -544,26 +545,26 @@ namespace BeltaRex
         #endregion
 
         #region Cable, TBT, fixtures
-        /// <summary>A0 04 [VCONN mV LE16] [option 1] [option 2] [option 3]: tester as cable tester supplying VCONN.</summary>
+        /// <summary>B0 04 [VCONN mV LE16] [option 1] [option 2] [option 3]: tester as cable tester supplying VCONN.</summary>
         public bool PrepareCableTesterMode(double vconn = 5.0, bool option1 = false, bool option2 = false, bool option3 = false)
         {
             return ProtocolConfig("PrepareCableTesterMode", PROTO_CABLE_TESTER, Bytes(Le16((int)Math.Round(vconn * 1000)), new[] { Flag(option1), Flag(option2), Flag(option3) }).ToArray());
         }
 
-        /// <summary>A0 05 [on]: external power connector of the tester.</summary>
+        /// <summary>B0 05 [on]: external power connector of the tester.</summary>
         public bool ControlExternalPowerConnector(bool enable)
         {
             return ProtocolConfig("ControlExternalPowerConnector", PROTO_EXT_POWER, Flag(enable));
         }
 
-        /// <summary>A0 20 [on]: flipped cable.</summary>
+        /// <summary>B0 20 [on]: flipped cable.</summary>
         public bool EnableCableflipMode(bool enable)
         {
             return ProtocolConfig("EnableCableflipMode", PROTO_CABLE_FLIP, Flag(enable));
         }
 
         /// <summary>
-        /// A0 22 [compensate] [cable kind] [cable] [port] [count] [port A LSADC channels ...]: cable
+        /// B0 22 [compensate] [cable kind] [cable] [port] [count] [port A LSADC channels ...]: cable
         /// IR drop compensation of the measured voltages.
         /// </summary>
         public bool CableIrDropConfiguration(bool compensate, LSADC_Configuration lsadc, IrDropCableTypes cableType, TestCable cable, ControllerPort port = ControllerPort.PORT_A)
@@ -574,13 +575,13 @@ namespace BeltaRex
             return ProtocolConfig("CableIrDropConfiguration", PROTO_CABLE_IRDROP, wBuffer.ToArray());
         }
 
-        /// <summary>A0 0D [configuration]: TBT fixture VBUS/VCONN shorting switches.</summary>
+        /// <summary>B0 0D [configuration]: TBT fixture VBUS/VCONN shorting switches.</summary>
         public bool SetTBTShortConfiguration(TBT_Configuration configuration)
         {
             return ProtocolConfig("SetTBTShortConfiguration :" + configuration, PROTO_TBT_SHORT, (byte)configuration);
         }
 
-        /// <summary>A0 28 [on] [time ms LE32] [VCONN] [CC1 Ra]: timed VBUS short of the TBT fixture.</summary>
+        /// <summary>B0 28 [on] [time ms LE32] [VCONN] [CC1 Ra]: timed VBUS short of the TBT fixture.</summary>
         public bool EnableTBTshorting(bool enable, uint time_ms)
         {
             return ProtocolConfig("EnableTBTshorting", PROTO_TBT_SHORTING, Bytes(new[] { Flag(enable) }, Le32(time_ms), new byte[] { 0, 0 }).ToArray());
@@ -592,13 +593,13 @@ namespace BeltaRex
             return ProtocolConfig("EnableVCONNTBTshorting", PROTO_TBT_SHORTING, Bytes(new[] { Flag(enable) }, Le32(time_ms), new[] { (byte)1, Flag(isCC1Ra) }).ToArray());
         }
 
-        /// <summary>A0 2D [configuration]: external BC 1.2 fixture.</summary>
+        /// <summary>B0 2D [configuration]: external BC 1.2 fixture.</summary>
         public bool BC_1_2_External_Fixtuer_Control(BC_1_2_TestConfiguration configuration)
         {
             return ProtocolConfig("BC_1_2_External_Fixtuer_Control", PROTO_BC12_FIXTURE, (byte)configuration);
         }
 
-        /// <summary>A0 21 [VDM command] [delay ms LE16]: delay before the tester answers this VDM.</summary>
+        /// <summary>B0 21 [VDM command] [delay ms LE16]: delay before the tester answers this VDM.</summary>
         public bool Config_VDM_Delay(VDM_CMD vdmCmd, double delay_ms)
         {
             return ProtocolConfig("Config_VDM_Delay", PROTO_VDM_DELAY, Bytes(new[] { (byte)vdmCmd }, Le16((int)Math.Round(delay_ms))).ToArray());

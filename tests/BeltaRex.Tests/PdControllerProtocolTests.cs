@@ -26,7 +26,7 @@ namespace BeltaRex.Tests
             PD_Controller controller = new PD_Controller { IsTesterCommEn = false };
             // UFP_D connected (1), enabled, HPD high: VDO 0x89
             Assert.True(controller.ConfigureDpAltModeStatus_Response_UFP(0xFF01, 1, 0, 1, 0, 0, 0, 1, 0));
-            Assert.Equal(new byte[] { 0xD5, 0x00, 0xA2, 0x08, 0x01, 0xFF, 0x89, 0x00, 0x00, 0x00 }, controller.m_databuffer_PDC);
+            Assert.Equal(new byte[] { 0xD5, 0x00, 0xB1, 0x08, 0x01, 0xFF, 0x89, 0x00, 0x00, 0x00 }, controller.m_databuffer_PDC);
         }
     }
 }
