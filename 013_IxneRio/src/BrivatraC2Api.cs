@@ -813,5 +813,70 @@ namespace IxneRio
         /// </summary>
         [Description("License Expired")]
         Expired = 2,
+
+        /// <summary>
+        /// The feature was never granted on this tester.
+        /// </summary>
+        Unlicensed = 3,
+    }
+
+    /// <summary>
+    /// Set_EPR_PPS_Eload_Configuration values: a reset the tester issues during the EPR AMS.
+    /// </summary>
+    public enum PPSELOADCFG : byte
+    {
+        NONE = 0,
+        ISSUE_SOFT_RESET_AFTER_FIRST_EPR_AMS,
+        ISSUE_SOFT_RESET_AFTER_SECOND_EPR_AMS,
+        ISSUE_CABLE_RESET_AFTER_FIRST_EPR_AMS,
+        ISSUE_CABLE_RESET_AFTER_SECOND_EPR_AMS,
+    }
+
+    /// <summary>
+    /// Bit_Manipulation_Response_Check error types (its iErrorType).
+    /// </summary>
+    public enum BitManipulationErrorType
+    {
+        BadPreambule = 1,
+        Bad4b5bCode = 2,
+        Bad_CRCVal = 3,
+        Bad_CRCToken = 4,
+        BadEOP = 5,
+    }
+
+    /// <summary>
+    /// PDO supply type field (bits 31-30 of a power data object).
+    /// </summary>
+    public enum Source_Type : uint
+    {
+        FixedPowerSupply = 0,
+        BatterySupply = 1,
+        VariablePowerSupply = 2,
+        ProgrammablePowerSupply = 3,
+    }
+
+    /// <summary>
+    /// First byte of a runtime register write (RegCodeRuntime): the instruction the tester runs.
+    /// VDM: [SOP] 4F [header] [payload]; SINK_CAP_MSG: 4E [count] [header LE16] [PDO LE32 ...].
+    /// </summary>
+    internal enum TesterInstruction : byte
+    {
+        SINK_CAP_MSG = 0x4E,
+        VDM = 0x4F,
+    }
+
+    /// <summary>
+    /// First byte of a configuration register write (RegCodeCfg).
+    /// CFG_MSG_TX: 95 [count] [header LE16] [PDO LE32 ...], the message the tester sends as its capabilities.
+    /// </summary>
+    internal enum TesterConfigType : byte
+    {
+        CFG_MSG_TX = 0x95,
+    }
+
+    internal static class Constants
+    {
+        /// <summary>Ten seconds in milliseconds (WaitFor takes milliseconds).</summary>
+        public const int TEN_SEC = 10000;
     }
 }

@@ -628,7 +628,7 @@ namespace IxneRio
         /// request, capabilities and Discover ACKs. Later matches overwrite earlier ones, so the
         /// last message of each kind wins. Returns true if any role-defining message was found.
         /// </summary>
-        private bool UpdateNonCableDutInfo(List<PDMessage> MsgList, SOP_TYPE DUT_SOP)
+        private bool UpdateNonCableDutInfo(List<PDMessage> MsgList, SOP_TYPE DUT_SOP = SOP_TYPE.SOP)
         {
             bool RetFlag = false;
             try
@@ -738,7 +738,7 @@ namespace IxneRio
         /// It only records Discover ID and SVIDs ACKs and may set UCSI_Device, never source or sink
         /// roles.
         /// </summary>
-        private bool UpdateCableDutInfo(List<PDMessage> MsgList, SOP_TYPE DUT_SOP)
+        private bool UpdateCableDutInfo(List<PDMessage> MsgList, SOP_TYPE DUT_SOP = SOP_TYPE.SOP_P)
         {
             bool RetFlag = false;
             try

@@ -436,7 +436,7 @@ namespace IxneRio
                     // the first byte is the low byte of the header. Example: bytes 0xA1 0x61 give
                     // header 0x61A1.
                     uint header = BitConverter.ToUInt16(headerValue, 0);
-                    MessageHeader msgHeader = UsbPDHelper.UpdateMsgHeader(header);
+                    SelvaDex.PD_Model.MessageHeader msgHeader = UsbPDHelper.UpdateMsgHeader(header);
 
                     Dictionary<byte, byte[]> payloadDic = new Dictionary<byte, byte[]>();
 
@@ -638,6 +638,26 @@ namespace IxneRio
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error,
                     $"{MethodBase.GetCurrentMethod().Name} - {ex}");
             }
+        }
+
+        /// <summary>
+        /// Reads one FTP reply. A multi-line reply ("226-...") runs to the line that starts with
+        /// the same code and a space; that last line is returned.
+        /// </summary>
+        private static string ReadFtpResponse(StreamReader reader)
+        {
+            string line = reader.ReadLine();
+            if (line == null)
+                throw new IOException("FTP connection closed.");
+            if (line.Length > 3 && line[3] == '-')
+            {
+                string end = line.Substring(0, 3) + " ";
+                string next;
+                while ((next = reader.ReadLine()) != null && !next.StartsWith(end)) { }
+                if (next != null)
+                    line = next;
+            }
+            return line;
         }
 
 

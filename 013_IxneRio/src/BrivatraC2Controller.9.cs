@@ -419,7 +419,7 @@ namespace IxneRio
             try
             {
                 SetCommPort(port);
-                m_C2Controller.SetTesterVBUSVoltageForGen2(0, voltageInVolt, currentLimitInAmps);
+                m_C2Controller.SetTesterVBUSVoltageForGen2(0, voltageInVolt, currentLimitInAmps, 0, 0, 0, 1);
                 status = GetConnectionStatus();
             }
             catch (Exception e)

@@ -484,7 +484,7 @@ namespace IxneRio
                 List<LSADC_Channel> channels = new List<LSADC_Channel>();
                 // The MeasurementChannel is added to an LSADC_Channel list, relying on the
                 // conversion between the two types.
-                channels.Add(channel);
+                channels.Add((LSADC_Channel)channel);
 
                 List<LSADC_DataRead> lsadcDataRead = m_C2Controller.ReadLSADCregisters(channels);
 
@@ -514,7 +514,7 @@ namespace IxneRio
             {
                 List<LSADC_Channel> channels = new List<LSADC_Channel>();
                 foreach (MeasurementChannel ch in channel)
-                    channels.Add(ch);
+                    channels.Add((LSADC_Channel)ch);
 
                 dValue = m_C2Controller.ReadLSADCregisters(channels);
 
@@ -538,7 +538,7 @@ namespace IxneRio
         {
             List<LSADC_Channel> channels = new List<LSADC_Channel>();
             foreach (MeasurementChannel ch in m_PlotDisplayChannel)
-                channels.Add(ch);
+                channels.Add((LSADC_Channel)ch);
 
             List<LSADC_DataRead> lsadcDataRead = m_C2Controller.ReadLSADCregisters(channels);
 
