@@ -783,7 +783,10 @@ namespace Brivatra.APIValidation
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.TS, MethodBase.GetCurrentMethod().Name + ex);
             }
         }
-        public void GenerateHTMLForTestSummary(List<PDTestResult> testResultCollec, string fileNameHTML, string testName, string testId)
+        /// <summary>
+        /// isTBTTable: the summary of a TBT script run; it is written in the same table layout.
+        /// </summary>
+        public void GenerateHTMLForTestSummary(List<PDTestResult> testResultCollec, string fileNameHTML, string testName, string testId, bool isTBTTable = false)
         {
             try
             {

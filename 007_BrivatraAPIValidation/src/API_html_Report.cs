@@ -155,10 +155,10 @@ namespace Brivatra.APIValidation
                     listHtmlColumn = new List<HtmlColumn>();
                     objHtmlColumn = new HtmlColumn(msgList[i].ActualGlobalIndex.ToString(), 101, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
-                    string startTime = TimeFormat(ModuleHelper.FormatTime(msgList[i].dStartTime));
+                    string startTime = TimeFormat(ModuleHelper.FormatTime(msgList[i].dStartTime, Units.UNITS_BLANK));
                     objHtmlColumn = new HtmlColumn(startTime, 200, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
-                    string stopTime = TimeFormat(ModuleHelper.FormatTime(msgList[i].dStopTime));
+                    string stopTime = TimeFormat(ModuleHelper.FormatTime(msgList[i].dStopTime, Units.UNITS_BLANK));
                     objHtmlColumn = new HtmlColumn(stopTime, 200, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
                     double dTempData = 0;
@@ -176,7 +176,7 @@ namespace Brivatra.APIValidation
                     if (i >= 1 && i < msgList.Count)
                     {
                         dTempData = msgList[i].dStartTime - msgList[i - 1].dStopTime;
-                        deltaTime = TimeFormat(ModuleHelper.FormatTime(dTempData));
+                        deltaTime = TimeFormat(ModuleHelper.FormatTime(dTempData, Units.UNITS_BLANK));
                         objHtmlColumn = new HtmlColumn(deltaTime, 200, 0, false, HorizontalAlign.Left, new Color());
                         listHtmlColumn.Add(objHtmlColumn);
                     }
