@@ -7,6 +7,7 @@ using PelvoTec;
 
 using TestCaseHelper;
 using AppFrameWork;
+using PD_REV = SelvaDex.PD_Spec_Revision;
 
 namespace USB_PDModule.CBChargerTest
 {

@@ -8,6 +8,7 @@ using BeltaRex;
 
 using SelvaDex;
 using TestCaseHelper;
+using PD_REV = SelvaDex.PD_Spec_Revision;
 
 namespace USB_PDModule.CBChargerTest
 {

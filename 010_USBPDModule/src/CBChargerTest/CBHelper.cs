@@ -13,6 +13,7 @@ using SelvaDex;
 using CalibLibrary;
 
 using TestCaseHelper;
+using AppType = AppFrameWork.AppType;
 
 namespace USB_PDModule.CBChargerTest
 {

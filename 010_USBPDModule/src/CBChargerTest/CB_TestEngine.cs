@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using TestCaseHelper;
+using Step3CaseScripts = TestCaseHelper.ComplianceTestEnum;
 
 namespace USB_PDModule.CBChargerTest
 {

@@ -565,7 +565,7 @@ namespace USB_PDModule.FunctionalTestCases
             }
         }
 
-        public void ValidateAverageValue(VoltageParameters vltParam, double dStartTime, double dTimeInterval, bool bIsTesterVltValidation, bool bGetStartTime = false)
+        public void ValidateAverageValue(VoltageParameters vltParam, double dStartTime, double dTimeInterval, bool bIsTesterVltValidation = false, bool bGetStartTime = false)
         {
             try
             {

@@ -158,7 +158,7 @@ namespace USB_PDModule.FunctionalTestCases
             return bRetVal;
         }
 
-        public PDTestResult Validate_Vconn(double dStartTime,double dStopTime,bool bProvideVconn)
+        public PDTestResult Validate_Vconn(double dStartTime,double dStopTime,bool bProvideVconn = true)
         {
             PDTestResult returnval = new PDTestResult(TestValidationPriority.Normal);
             returnval.TestName = "PUT's Vconn validation";

@@ -368,7 +368,7 @@ namespace USB_PDModule.FunctionalTestCases
         /// bIsActCC true selects the active CC line, false the other one (the VCONN line). Any
         /// active line number other than 1 or 2 leaves the result NA.
         /// </summary>
-        public LSADC_Channel GetVconn_or_ActiveCC_Line(bool bIsActCC, bool bIsCurrent_Ch = false)
+        public LSADC_Channel GetVconn_or_ActiveCC_Line(bool bIsActCC = false, bool bIsCurrent_Ch = false)
         {
             LSADC_Channel chnl = LSADC_Channel.NA;
             try
@@ -496,7 +496,7 @@ namespace USB_PDModule.FunctionalTestCases
         /// waiting up to dTimeOutSec per try. It then compares the reported vendor ids with the
         /// VIF. Any Error result is turned into Fail, and the client is always disposed.
         /// </summary>
-        public void ValidateEnumerationStatus_Auto(PDTestResult tstObj, bool bIsEnumeration, bool bIsKGDHost, int dTimeOutSec = 10, int iNumberOfRetry = 5)
+        public void ValidateEnumerationStatus_Auto(PDTestResult tstObj, bool bIsEnumeration = true, bool bIsKGDHost = false, int dTimeOutSec = 10, int iNumberOfRetry = 5)
         {
             try
             {

@@ -180,7 +180,7 @@ namespace USB_PDModule.FunctionalTestCases
         /// <param name="isHost"></param>
         /// <param name="is3_0_Speed"></param>
         /// <returns></returns>
-        public bool EnableDisableDataValidation(bool isHost, bool is3_0_Speed)
+        public bool EnableDisableDataValidation(bool isHost, bool is3_0_Speed = false)
         {
             bool result = false;
             try

@@ -222,7 +222,7 @@ namespace USB_PDModule.FunctionalTestCases
             return objTestResult;
         }
 
-        public TestCaseHelper.PDTestResult ValidateLSADCVoltage(ref PDTestResult retTestObj, AppFrameWork.LSADC_Channel lsadcChannel, double dStartTime_sec, double dTimeInterval_sec, double dMinVolt, double dmaxVolt, bool IsTester, Functional_Volt_Validation voltType = Functional_Volt_Validation.AVG, bool bRaisingEdge = true)
+        public TestCaseHelper.PDTestResult ValidateLSADCVoltage(ref PDTestResult retTestObj, AppFrameWork.LSADC_Channel lsadcChannel, double dStartTime_sec, double dTimeInterval_sec, double dMinVolt, double dmaxVolt, bool IsTester = false, Functional_Volt_Validation voltType = Functional_Volt_Validation.AVG, bool bRaisingEdge = true)
         {
             try
             {

@@ -10,6 +10,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using TestCaseHelper;
 using CalibLibrary;
+using AppType = AppFrameWork.AppType;
 namespace USB_PDModule.FunctionalTestCases
 {
     class FunctionalTestFactory

@@ -6,6 +6,7 @@ namespace USB_PDModule.FunctionalTestCases
     using System.Collections.Generic;
     using System.Linq;
     using TestCaseHelper;
+    using TD_API_Enums = TestCaseHelper.ComplianceTestEnum;
 
     /// <summary>
     /// Compliance test for a sink attached to a dual-role tester port. Configure drives nine data

@@ -70,7 +70,7 @@ namespace USB_PDModule.FunctionalTestCases
         /// The previous state comes before the present state here, the reverse of the field order.
         /// -1 for both times is what the TD_4_1_2 test passes.
         /// </summary>
-        public ProtocolParameters(MsgType msgTy, MsgTypeSec fsmPrev, MsgTypeSec fsmPres, double dMinDif_ms, double dMaxDif_ms, bool bValidateSecMsgTy = false , MsgTypeSec secMsg = MsgTypeSec.NA)
+        public ProtocolParameters(MsgType msgTy, MsgTypeSec fsmPrev = MsgTypeSec.NA, MsgTypeSec fsmPres = MsgTypeSec.NA, double dMinDif_ms = -1, double dMaxDif_ms = -1, bool bValidateSecMsgTy = false , MsgTypeSec secMsg = MsgTypeSec.NA)
         {
             m_msgType = msgTy;
             m_FSMPrevious = fsmPrev;
@@ -79,6 +79,13 @@ namespace USB_PDModule.FunctionalTestCases
             m_dTime_max_ms = dMaxDif_ms;
             m_SecMsgType = secMsg;
             m_bValidateSec = bValidateSecMsgTy;
+        }
+        /// <summary>
+        /// The first message whose secondary type is secCond1 is the one taken; no time limits.
+        /// </summary>
+        public ProtocolParameters(MsgType msgTy, MsgTypeSec fsmPrev, MsgTypeSec fsmPres, bool isFirstMsgPerCondition, MsgTypeSec secCond1)
+            : this(msgTy, fsmPrev, fsmPres, -1, -1, isFirstMsgPerCondition, secCond1)
+        {
         }
         /// <summary>
         /// Time limits default to -1, and secondary message validation stays off.

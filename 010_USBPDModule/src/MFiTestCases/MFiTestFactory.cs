@@ -7,6 +7,7 @@ using System.Reflection;
 using TestCaseHelper;
 using USB_PDModule.MFiTestCases;
 using BeltaRex;
+using TestCaseNames = TestCaseHelper.ComplianceTestEnum;
 
 namespace USB_PDModule.MFiTestCases
 {

@@ -1,6 +1,7 @@
 using System;
 using TestCaseHelper;
 using AppFrameWork;
+using USBDUTType = SelvaDex.USBPDDeviceType;
 
 namespace USB_PDModule.MFiTestCases
 {

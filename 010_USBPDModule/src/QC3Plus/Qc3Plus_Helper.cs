@@ -485,7 +485,7 @@ namespace USB_PDModule.QC3Plus
         /// If rounding throws, for example when afterDot is outside 0 to 15, the value is returned
         /// unrounded.
         /// </summary>
-        public double GetValueFormat(double actualVal, int afterDot)
+        public double GetValueFormat(double actualVal, int afterDot = 3)
         {
             double amountToConvert = actualVal;
             try

@@ -35,7 +35,7 @@ namespace USB_PDModule.QCTestCases
         /// and then PS_RDY. Port 2 reads the Port B capture, and any other value reads the default
         /// list. The status reports Aborted for UUT faults and Unexpected for tester-side faults.
         /// </summary>
-        public ReturnStatus GetRequestPacketSequence(int PDOInd, double Crnt, double voltage, out PDMessage Reqmsg, out PDMessage Acceptmsg, out PDMessage PSRdymsg,int iOccurance, int iStartIndex = 0, int iPortNumber =1)
+        public ReturnStatus GetRequestPacketSequence(int PDOInd, double Crnt, double voltage, out PDMessage Reqmsg, out PDMessage Acceptmsg, out PDMessage PSRdymsg,int iOccurance = 0, int iStartIndex = 0, int iPortNumber =1)
         {
             ReturnStatus objStatus = new ReturnStatus(false);
             Reqmsg = null;

@@ -31,14 +31,14 @@ namespace USB_PDModule.Robustness
             {
                 // Only a C2 device runs the base preconfiguration; any other type is marked
                 // NotApplicable and returns false.
-                if (SelvaDex.USBPDDeviceType.C2 == USB_PDModule.USBPD_Rev2.ModuleHelper.DUTType)
+                if (SelvaDex.USBPDDeviceType.C2 == USB_PDModule.ModuleHelper.DUTType)
                 {
                     isPreConfig = base.PreConfigure();
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.NotApplicable);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", USB_PDModule.USBPD_Rev2.ModuleHelper.DUTType), -1);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", USB_PDModule.ModuleHelper.DUTType), -1);
                 }
             }
             catch (Exception ex)

@@ -16,6 +16,8 @@ using System.Runtime.InteropServices;
 using System.IO;
 using Newtonsoft.Json;
 using System.CodeDom.Compiler;
+using TestcaseEnum = TestCaseHelper.ComplianceTestEnum;
+using BrivatraMsgTypeSec = SelvaDex.MsgTypeSec;
 
 namespace USB_PDModule.Robustness
 {

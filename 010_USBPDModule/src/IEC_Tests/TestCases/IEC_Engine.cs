@@ -4,6 +4,7 @@ using System.IO;
 using AppFrameWork;
 using SelvaDex;
 using USB_PDModule.USBPD_Rev2;
+using TestCaseIdEnum = TestCaseHelper.ComplianceTestEnum;
 
 namespace USB_PDModule.IEC_Tests.TestCases
 {
