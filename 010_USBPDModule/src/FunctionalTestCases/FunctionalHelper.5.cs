@@ -283,7 +283,7 @@ namespace USB_PDModule.FunctionalTestCases
         /// The obtained time comes in seconds and the limits in ms. For example, 0.0125 s becomes
         /// 12.5 ms and is checked against inclusive bounds.
         /// </summary>
-        public void ValidateTimeDiff(PDTestResult tstObj, double dMinTime_ms, double dMaxTime_ms, double dObtTime_Sec, bool bUpdateFail, string strErrDesc = "")
+        public void ValidateTimeDiff(PDTestResult tstObj, double dMinTime_ms, double dMaxTime_ms, double dObtTime_Sec, bool bUpdateFail = true, string strErrDesc = "")
         {
             try
             {
@@ -317,7 +317,7 @@ namespace USB_PDModule.FunctionalTestCases
         }
 
         public double ValidateTimeDiff(PDTestResult tstObj, PDMessage msgStPkt, PDMessage msgSpPkt,
-            double dExpTimeMin_ms, double dExpTimeMax_ms, bool bUpdateFail, string strErrDesc = "")
+            double dExpTimeMin_ms, double dExpTimeMax_ms, bool bUpdateFail = true, string strErrDesc = "")
         {
             // A value of -1 is returned when either packet is null or an exception is thrown.
             double dTimeDiff_ms = -1;
@@ -570,7 +570,7 @@ namespace USB_PDModule.FunctionalTestCases
             }
         }
 
-        public void Load_HighSpeedStatusForm(PDTestResult tstObj, bool bIsHostDUT, bool bIsEnumCeased, string testname)
+        public void Load_HighSpeedStatusForm(PDTestResult tstObj, bool bIsHostDUT, bool bIsEnumCeased = false, string testname = "")
         {
             try
             {

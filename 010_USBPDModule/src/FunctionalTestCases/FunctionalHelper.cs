@@ -117,7 +117,7 @@ namespace USB_PDModule.FunctionalTestCases
 
         #region Private Methods
         #region Validation methods
-        public TestCaseHelper.PDTestResult Validate_VDM_DiscoverID(int iStartIndex)
+        public TestCaseHelper.PDTestResult Validate_VDM_DiscoverID(int iStartIndex = 0)
         {
             //Validate Discover ID message
             PDTestResult objTestResult = new PDTestResult(TestValidationPriority.Priority1);

@@ -42,6 +42,10 @@ namespace USB_PDModule.FunctionalTestCases
         public bool bEnPortB = false;
         public int iTestId = 0;
         public byte bTestCaseSpecificIp = 0;
+        /// <summary>
+        /// Longest wait, in seconds, for a test state assertion packet (Read_Test_State_AssertionPkt's default).
+        /// </summary>
+        protected const int TestExecutionTimeOut = 120;
 
         public bool bIsDataEnumerationAutomated = false;
         

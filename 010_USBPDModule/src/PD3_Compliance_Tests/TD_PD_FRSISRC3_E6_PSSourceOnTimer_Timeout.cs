@@ -6,6 +6,7 @@ using SelvaDex;
 using BeltaRex;
 using AppFrameWork;
 using TestCaseHelper;
+using ConfigType = SelvaDex.ControllerConfigEnum;
 
 namespace USB_PDModule.PD3_Compliance_Tests
 {

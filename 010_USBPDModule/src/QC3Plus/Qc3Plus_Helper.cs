@@ -5,6 +5,7 @@ using SelvaDex;
 using AppFrameWork;
 using CalibLibrary;
 using TestCaseHelper;
+using RealTimeDataModule = AppFrameWork.RealTimeDataModule;
 
 namespace USB_PDModule.QC3Plus
 {

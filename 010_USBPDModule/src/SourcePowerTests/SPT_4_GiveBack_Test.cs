@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using TestCaseHelper;
 using USB_PDModule.QCTestCases;
+using ResultCode = AppFrameWork.TestResult;
 
 namespace USB_PDModule.SourcePowerTests
 {

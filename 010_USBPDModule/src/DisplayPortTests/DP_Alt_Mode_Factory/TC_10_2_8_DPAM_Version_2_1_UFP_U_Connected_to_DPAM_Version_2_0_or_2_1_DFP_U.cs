@@ -7,6 +7,11 @@ using SelvaDex;
 using NorveVo;
 using NorveVo.AMS_validation;
 using static SelvaDex.USB_PD_Module_C2_Enums;
+using DP_Alt_Mode_Device_Type = SelvaDex.DP_Alt_Mode_Device_Type;
+using SOP_DP_Capability = SelvaDex.SOP_DP_Capability;
+using DPAM_Version = SelvaDex.DPAM_Version;
+using SOP_DP_Receptacle_Indication = SelvaDex.SOP_DP_Receptacle_Indication;
+using SOP_USB2_Not_Used = SelvaDex.SOP_USB2_Not_Used;
 
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
