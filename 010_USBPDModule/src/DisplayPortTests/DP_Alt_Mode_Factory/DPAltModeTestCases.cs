@@ -13,6 +13,8 @@ using NorveVo;
 using NorveVo.AMS_validation;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
+using StreamerService = BeltaRex.DataStreamService;
+using SOP_Message_Detail = SelvaDex.MsgTypeSec;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 {
