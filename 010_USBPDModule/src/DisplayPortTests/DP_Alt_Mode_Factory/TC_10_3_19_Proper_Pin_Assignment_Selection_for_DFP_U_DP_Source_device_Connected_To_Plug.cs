@@ -8,7 +8,6 @@ using NorveVo.AMS_validation;
 using SelvaDex;
 
 using static NorveVo.AMS_validation.AMSName;
-using static SelvaDex.MsgType;
 using static SelvaDex.OriginType;
 using static SelvaDex.SOP_TYPE;
 using static SelvaDex.VDM_CMD;
