@@ -404,7 +404,7 @@ namespace USB_PDModule.FunctionalTestCases
         /// overall cap is iMaxTimeout_sec polls; without new messages the loop also ends after
         /// about 181 idle polls.
         /// </summary>
-        public PDMessage Read_AlternateMode_TestStatus(int iReqTestId, int iStartInd, int iMaxTimeout_sec = 120)
+        public PDMessage Read_AlternateMode_TestStatus(int iReqTestId, int iStartInd = 0, int iMaxTimeout_sec = 120)
         {
             PDMessage objStsPacket = null;
             try

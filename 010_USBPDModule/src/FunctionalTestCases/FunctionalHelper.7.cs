@@ -512,7 +512,7 @@ namespace USB_PDModule.FunctionalTestCases
         /// Validate max vbus voltage of 3.7V for suspend/resume of USB-C regression
         /// </summary>
         public PDTestResult ValidateVbusVoltageDuringRegression(PDMessage msgTstPt1,
-            PDTestResult resRegStart, int msgStop, int globalStart, bool isTester = false)
+            PDTestResult resRegStart, int msgStop, int globalStart = -1, bool isTester = false)
         {
             var MainRes = new PDTestResult("Regression Sequence", "");
             try

@@ -531,7 +531,7 @@ namespace USB_PDModule.FunctionalTestCases
         /// It stops after iMaxTimeout_sec polls, or after 31 polls in a row with no new message;
         /// for example 120 s at most. It returns the last matched message or null.
         /// </summary>
-        public PDMessage Read_Test_State_AssertionPkt(int iReqTestId, int iStartInd, bool bIsCeaseCheck,
+        public PDMessage Read_Test_State_AssertionPkt(int iReqTestId, int iStartInd, bool bIsCeaseCheck = false,
                 MsgTypeSec msgTySec = MsgTypeSec.Request_Data_Object, MsgType msgty = MsgType.Cease_Assertion, int iMaxTimeout_sec = 120)
         {
             PDMessage gMsg = null;
