@@ -5,6 +5,7 @@ using SelvaDex;
 using AppFrameWork;
 using CalibLibrary;
 using TestCaseHelper;
+using RealTimeDataModule = AppFrameWork.RealTimeDataModule;
 
 namespace USB_PDModule.QC3Plus
 {
@@ -485,7 +486,7 @@ namespace USB_PDModule.QC3Plus
         /// If rounding throws, for example when afterDot is outside 0 to 15, the value is returned
         /// unrounded.
         /// </summary>
-        public double GetValueFormat(double actualVal, int afterDot)
+        public double GetValueFormat(double actualVal, int afterDot = 3)
         {
             double amountToConvert = actualVal;
             try
