@@ -7,6 +7,7 @@ namespace Brivatra.Core.FilesManager
     {
         CSV,
         XML,
-        TXT
+        TXT,
+        CuttentMoi = CSV
     }
 }

@@ -47,6 +47,25 @@ namespace NorveVo
         public ReadPacketDatafromFile CClinePktRead = null;
         #endregion
 
+        /// <summary>
+        /// Channels the plot shows.
+        /// </summary>
+        public List<MeasurementChannel> _measurementChannels = new List<MeasurementChannel>();
+
+        public C2SnifferNew(List<MeasurementChannel> measurementChannels) : this()
+        {
+            _measurementChannels = measurementChannels;
+        }
+
+        /// <summary>
+        /// Shows the given channels from a fresh start: the stores are cleared as on a sniffer reset.
+        /// </summary>
+        public void ResetPlot(List<MeasurementChannel> measurementChannels)
+        {
+            _measurementChannels = measurementChannels;
+            GRLRTDataManager_ResetSniffer();
+        }
+
         public C2SnifferNew()
         {
             Initialize();

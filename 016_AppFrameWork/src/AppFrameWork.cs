@@ -91,6 +91,7 @@ namespace AppFrameWork
         ProceedButton = 19,
         RETRY = Retry,
         YES = Yes,
+        Okay = OK, Left = LEFT,
     }
 
     /// <summary>
@@ -509,6 +510,13 @@ namespace AppFrameWork
         Warning = WARNING,
         warning = WARNING,
         WARNING_TR = 281,
+        FWPass = PASS, FWFail = FAIL, FWIncomplete = INCOMPLETE, CriticalTestPass = PASS, CriticalTestFailed = CriticalFail,
+        RESULT_INCOMPLETE = INCOMPLETE, TestFailure = FAIL, TestPass = PASS, TestAbort = ABORTED, TC_NA = NA, BLOCKED = Blocked,
+        Boderline = Marginal_Result, Result_Error = ERROR, Result_Skip = SKIPPED, Skipped_Test_invalid = SKIPPED,
+        NA_NotAvailable_Test_not_available = NA,
+        TC_CHECK = Check, NotCompleted = NotComplete,
+        FailByError = 282, FailedFatal = 283, Display = 284, Tester_Fault = 285, FWNotImplemented = 286, Expecting_Pass = 287, EXP_PASS = Expecting_Pass,
+        Waiting = 288,
     }
 
     public enum TimeStampDebugMode
@@ -566,6 +574,12 @@ namespace AppFrameWork
         UNITS_GIGA = GIGA, UNITS_MEGA = MEGA, UNITS_KILO = KILO, UNITS_MILLI = MILLI,
         UNITS_MICRO = MICRO, UNITS_NANO = NANO, UNITS_PICO = PICO, UNITS_FEMTO = FEMTO,
         Micro = MICRO,
+        Milli = MILLI, Base = BASE_UNIT, Second = SECONDS, SEC = SECONDS, Sec = SECONDS, sec = SECONDS, s = SECONDS, S = SECONDS, _s = SECONDS,
+        SecondsTime = SECONDS, V = VOLTS, Volt = VOLTS, volts = VOLTS, _V = VOLTS, Amps = AMPERE, Ampere = AMPERE,
+        _ms = ms, MilliSec = ms, milliseconds = ms, mS = ms, e_Millisecond = ms, Time_ms = ms, millisec = ms, mSec = ms, msec = ms,
+        MilliSecond = ms, MILLI_SEC = ms, MILLISECONDS = ms,
+        // Display units with no factor (like ms): the value is passed in base units.
+        us = UNITS_DECIMAL + 1, Us = us, US_uSEC = us, Microseconds = us, mV, mVolt = mV, e_MilliVoltage = mV, ONLY_AVG,
     }
 
     /// <summary>
@@ -752,6 +766,7 @@ namespace AppFrameWork
         V5V = 35,
         Vconn_0V = 36,
         Vconn20 = 37,
+        off = OFF, is_5V = V5V, V_5V = V5V,
         VCONN_255v = 38,
         Vconn_2_75V = 39,
         Vconn2p9 = 40,
@@ -1355,6 +1370,8 @@ namespace AppFrameWork
         TIMER_CC_ASSERT = 337,
         IsGraphicalView_ENABLED = 338,
         AA_LASTSTATE_CONFIG = 339,
+        PID_QC3_0_Chmb_Temp = 340,
+        VOLTAGE_ITERATION = 341,
     }
 
     /// <summary>
@@ -1643,6 +1660,7 @@ namespace AppFrameWork
         Four_Port = 3,
         Dual = 4,
         Dual_Port = 5,
+        DUALPORT = Dual_Port,
         eDualTypeC = 6,
         eNone = 7,
         eSinglePortAPI = 8,

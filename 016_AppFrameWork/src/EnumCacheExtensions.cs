@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace AppFrameWork
 {
@@ -15,6 +16,7 @@ namespace AppFrameWork
         private static readonly ConcurrentDictionary<string, LSADC_Channel> _gen1Channels = new ConcurrentDictionary<string, LSADC_Channel>();
         private static readonly ConcurrentDictionary<Enum, string> _enumNames = new ConcurrentDictionary<Enum, string>();
         private static readonly ConcurrentDictionary<Enum, int> _enumValues = new ConcurrentDictionary<Enum, int>();
+        private static readonly ConcurrentDictionary<LSADC_Channel, string> _declaredNames = new ConcurrentDictionary<LSADC_Channel, string>();
 
         public static C2Gen2_LSADC_Channel IntToGen2ChannelEnumCached(this int channelId)
         {
@@ -24,6 +26,16 @@ namespace AppFrameWork
         public static LSADC_Channel StringToGen1ChannelEnumCached(this string channelName)
         {
             return _gen1Channels.GetOrAdd(channelName, name => (LSADC_Channel)Enum.Parse(typeof(LSADC_Channel), name));
+        }
+
+        /// <summary>
+        /// Name of the first member declared with the channel's number. Several names stand for one
+        /// channel, and ToString may give any of them; code that matches channels by name uses this.
+        /// </summary>
+        public static string DeclaredName(this LSADC_Channel channel)
+        {
+            return _declaredNames.GetOrAdd(channel, ch => typeof(LSADC_Channel).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .FirstOrDefault(f => (LSADC_Channel)f.GetValue(null) == ch)?.Name ?? ch.ToString());
         }
 
         public static string EnumToStringCached(this Enum value)

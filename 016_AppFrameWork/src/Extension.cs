@@ -25,6 +25,24 @@ namespace AppFrameWork
         }
 
         /// <summary>
+        /// Rounds up (toward +infinity) to the given decimals: 1.231, 2 gives 1.24.
+        /// </summary>
+        public static double RoundUp(this double value, int decimals)
+        {
+            double factor = System.Math.Pow(10, decimals);
+            return System.Math.Ceiling(value * factor) / factor;
+        }
+
+        /// <summary>
+        /// Rounds down (toward -infinity) to the given decimals: 1.239, 2 gives 1.23.
+        /// </summary>
+        public static double RoundDown(this double value, int decimals)
+        {
+            double factor = System.Math.Pow(10, decimals);
+            return System.Math.Floor(value * factor) / factor;
+        }
+
+        /// <summary>
         /// Cuts the value to the given decimals toward zero and shows exactly that many (1.23456, 3 gives "1.234").
         /// </summary>
         public static string GetDecimalWithoutRounding(this double value, int decimals)

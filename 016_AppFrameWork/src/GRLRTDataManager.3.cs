@@ -737,6 +737,39 @@ namespace AppFrameWork
             return GetAverageValue((int)device, startTime, timeIntervalInSeconds, out minValue, out maxValue, bWithAbs);
         }
 
+        /// <summary>
+        /// The same reads on a channel named by its LSADC_Channel member, or by its RTDataType.
+        /// </summary>
+        public double GetAverageValue(LSADC_Channel channel, double startTime, double timeIntervalInSeconds, bool bWithABS = true)
+        {
+            return GetAverageValue((int)channel, startTime, timeIntervalInSeconds, bWithABS);
+        }
+
+        public double GetAverageValue(LSADC_Channel channel, double startTime, double timeIntervalInSeconds, out double minValue, out double maxValue, bool bWithAbs = true)
+        {
+            return GetAverageValue((int)channel, startTime, timeIntervalInSeconds, out minValue, out maxValue, bWithAbs);
+        }
+
+        public long GetClockTickForValue(LSADC_Channel channel, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge)
+        {
+            return GetClockTickForValue((int)channel, startTime, timeIntervalInSeconds, thresholdValue, isRisingEdge);
+        }
+
+        public double GetAverageValue(RTDataType dataType, double startTime, double timeIntervalInSeconds, bool bWithABS = true)
+        {
+            return GetAverageValue((int)dataType, startTime, timeIntervalInSeconds, bWithABS);
+        }
+
+        /// <summary>
+        /// With no edge given, the crossing looked for is the one that leaves the side the channel
+        /// starts on: rising when the value at startTime is below the threshold, else falling.
+        /// </summary>
+        public long GetClockTickForValue(int channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue)
+        {
+            bool isRisingEdge = GetValueAtTime(channelNumber, GetTicksForTime(startTime), true) < thresholdValue;
+            return GetClockTickForValue(channelNumber, startTime, timeIntervalInSeconds, thresholdValue, isRisingEdge);
+        }
+
         public long GetClockTickForValue(RTDeviceType device, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge)
         {
             return GetClockTickForValue((int)device, startTime, timeIntervalInSeconds, thresholdValue, isRisingEdge);

@@ -133,6 +133,12 @@ namespace AppFrameWork
         /// Converts the times to ticks, finds the tick at which the channel crosses the threshold
         /// on the chosen edge, and converts that tick back to seconds.
         /// </summary>
+        public double GetClockTimeForVOltageValue(int channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue)
+        {
+            // The edge is taken as in the four-argument GetClockTickForValue.
+            return GetTimeForTicks(GetClockTickForValue(channelNumber, startTime, timeIntervalInSeconds, thresholdValue));
+        }
+
         public double GetClockTimeForVOltageValue(int channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge)
         {
             long clockTick = GetTicksForTime(startTime);
@@ -823,7 +829,7 @@ namespace AppFrameWork
                     {
                         foreach (var c2Gen2Chan in c2Gen2ChannelList)
                         {
-                            string selCh = gen1CollapseSenseLSADCChannelList[i].ToString();
+                            string selCh = gen1CollapseSenseLSADCChannelList[i].DeclaredName();
                             if (c2Gen2Chan.Equals(selCh))
                             {
                                 C2Gen2_LSADC_Channel c2Gen2_Chan = (C2Gen2_LSADC_Channel)Enum.Parse(typeof(C2Gen2_LSADC_Channel), c2Gen2Chan);

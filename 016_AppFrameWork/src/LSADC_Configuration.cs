@@ -30,12 +30,25 @@ namespace AppFrameWork
         {
             foreach (LSADC_Channel ch in channels)
             {
-                string name = ch.ToString().ToUpper();
+                string name = ch.DeclaredName().ToUpper();
                 List<LSADC_Channel> group = name.Contains("D_PLUS") || name.Contains("D_MINUS") ? Dp_Dm_Channels
                     : name.StartsWith("PORTB") ? PortB_Channels : PortA_Channels;
                 if (!group.Contains(ch))
                     group.Add(ch);
             }
+        }
+
+        public void AddChannelConfiguration(LSADC_Channel channel)
+        {
+            AddChannelConfiguration(new[] { channel });
+        }
+
+        /// <summary>
+        /// True when the channel is in any of the first-generation groups.
+        /// </summary>
+        public bool Contains(LSADC_Channel channel)
+        {
+            return PortA_Channels.Contains(channel) || PortB_Channels.Contains(channel) || Dp_Dm_Channels.Contains(channel);
         }
 
         public void AddGen2ChannelConfiguration(C2Gen2_LSADC_Channel[] channels)

@@ -30,7 +30,11 @@ namespace Brivatra.Report.SignLib
         /// <summary>
         /// JSON File
         /// </summary>
-        JSON
+        JSON,
+        /// <summary>
+        /// Text report in CSV form, signed as CSV
+        /// </summary>
+        TXT_FILE = CSV
     }
 
     /// <summary>

@@ -144,6 +144,7 @@ namespace NorveVo.AMS_validation
         public List<SOP_TYPE> SopTy;
         public bool IsTesterInit = false;
         public bool ChkAMSStatus = false;
+        public AMSName amsName { get => reqAMS; set => reqAMS = value; }
 
         /// <summary>
         /// ChkAMSStatus defaults to false here.

@@ -88,6 +88,39 @@ namespace USB_PDModule
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "ValidateMsgSeq -> ValidateMsgSeq() " + ex);
             }
         }
+        // The same constructors under the argument names the test families call them with. A named
+        // parameter's nullable type (bool?, int?) keeps positional calls on the constructors above.
+        public ValidateMsgSeq(VDM_CMD vdmint, VDM_CMD_Type vdmrsp, bool bTester, int lCBLS, MsgType otherMsgType)
+            : this(vdmint, vdmrsp, bTester, 0, (SOP_TYPE)lCBLS, 0, otherMsgType) { }
+        public ValidateMsgSeq(VDM_CMD vdmint, VDM_CMD_Type vdmrsp, int srcModeSeqIndex)
+            : this(vdmint, vdmrsp, false, srcModeSeqIndex) { }
+        public ValidateMsgSeq(VDM_CMD_QC vdmint, VDM_CMD_Type_QC vdmrsp, bool? expectedResponseAck, int numSkipCounter, SOP_TYPE sop_type, int dataMsgId, MsgType msgtype, bool responseTimerOnOff)
+            : this(vdmint, vdmrsp, expectedResponseAck == true, numSkipCounter, sop_type, dataMsgId, msgtype, responseTimerOnOff) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool? isTesterMsg, int occurInd = 0, SOP_TYPE sopType = SOP_TYPE.Sop_Control, int pktIndex = 0, MsgTypeSec msgTypeSec = MsgTypeSec.Invalid_PD_Rsp)
+            : this(tstermsg, isTesterMsg == true, occurInd, sopType, pktIndex, msgTypeSec) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool? is_TesterInit, int? bits_2to0, SOP_TYPE soptyp, int pktIndex, MsgTypeSec typeSecPDMsg)
+            : this(tstermsg, is_TesterInit == true, bits_2to0 ?? 0, soptyp, pktIndex, typeSecPDMsg) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool? isSOP, int occurInd, SOP_TYPE soptyp)
+            : this(tstermsg, isSOP == true, occurInd, soptyp) { }
+        public ValidateMsgSeq(MsgType msgType, bool? bUUT, int iCollisionIndex = 0, SOP_TYPE sop_type = SOP_TYPE.Sop_Control, int iPktIndex = 0)
+            : this(msgType, bUUT == true, iCollisionIndex, sop_type, iPktIndex) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool bTester, int lCBLS, MsgTypeSec headerExt)
+            : this(tstermsg, bTester, 0, (SOP_TYPE)lCBLS, 0, headerExt) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool Iststermsg, int? occurInd, MsgTypeSec? msgtype_sec = null, MsgTypeSec? sectype = null, MsgTypeSec? MsgTypeSec = null)
+            : this(tstermsg, Iststermsg, occurInd ?? 0, SOP_TYPE.Sop_Control, 0, msgtype_sec ?? sectype ?? MsgTypeSec ?? SelvaDex.MsgTypeSec.Invalid_PD_Rsp) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool Iststermsg, int occurInd, SOP_TYPE soptyp, int? msgid, MsgTypeSec msgIndSec)
+            : this(tstermsg, Iststermsg, occurInd, soptyp, msgid ?? 0, msgIndSec) { }
+        /// <summary>The second message sub-type is not kept.</summary>
+        public ValidateMsgSeq(MsgType tstermsg, bool Iststermsg, int occurInd, SOP_TYPE soptyp, int? loopCount, MsgTypeSec typeSecPDMsg, MsgTypeSec typeSec2 = MsgTypeSec.Invalid_PD_Rsp)
+            : this(tstermsg, Iststermsg, occurInd, soptyp, loopCount ?? 0, typeSecPDMsg) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool Iststermsg, int? D2, SOP_TYPE SopType, int Preamble, MsgTypeSec ptttCheck)
+            : this(tstermsg, Iststermsg, D2 ?? 0, SopType, Preamble, ptttCheck) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool Iststermsg, SOP_TYPE SopType, int GlobalIdx)
+            : this(tstermsg, Iststermsg, 0, SopType, GlobalIdx) { }
+        public ValidateMsgSeq(MsgType tstermsg, int expMsgCount, SOP_TYPE sop, MsgTypeSec rev)
+            : this(tstermsg, expMsgCount, sop, 0, rev) { }
+        public MsgType msgType { get => MsgTyp; set => MsgTyp = value; }
+        public bool IsTesterMsg { get => IstesterMsg; set => IstesterMsg = value; }
         public void Init(bool Iststrmsg, SOP_TYPE soptyp = SOP_TYPE.Sop_Control, int occurInd = 0)
         {
             try
