@@ -92,6 +92,7 @@ namespace AppFrameWork
         RETRY = Retry,
         YES = Yes,
         Okay = OK, Left = LEFT,
+        BeginTest = 20,
     }
 
     /// <summary>
@@ -514,7 +515,7 @@ namespace AppFrameWork
         RESULT_INCOMPLETE = INCOMPLETE, TestFailure = FAIL, TestPass = PASS, TestAbort = ABORTED, TC_NA = NA, BLOCKED = Blocked,
         Boderline = Marginal_Result, Result_Error = ERROR, Result_Skip = SKIPPED, Skipped_Test_invalid = SKIPPED,
         NA_NotAvailable_Test_not_available = NA,
-        TC_CHECK = Check, NotCompleted = NotComplete,
+        TC_CHECK = Check, NotCompleted = NotComplete, Nocheck = NoCheck,
         FailByError = 282, FailedFatal = 283, Display = 284, Tester_Fault = 285, FWNotImplemented = 286, Expecting_Pass = 287, EXP_PASS = Expecting_Pass,
         Waiting = 288,
     }
@@ -766,7 +767,7 @@ namespace AppFrameWork
         V5V = 35,
         Vconn_0V = 36,
         Vconn20 = 37,
-        off = OFF, is_5V = V5V, V_5V = V5V,
+        off = OFF, is_5V = V5V, V_5V = V5V, V_0V = V0,
         VCONN_255v = 38,
         Vconn_2_75V = 39,
         Vconn2p9 = 40,

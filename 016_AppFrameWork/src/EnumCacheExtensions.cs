@@ -16,7 +16,7 @@ namespace AppFrameWork
         private static readonly ConcurrentDictionary<string, LSADC_Channel> _gen1Channels = new ConcurrentDictionary<string, LSADC_Channel>();
         private static readonly ConcurrentDictionary<Enum, string> _enumNames = new ConcurrentDictionary<Enum, string>();
         private static readonly ConcurrentDictionary<Enum, int> _enumValues = new ConcurrentDictionary<Enum, int>();
-        private static readonly ConcurrentDictionary<LSADC_Channel, string> _declaredNames = new ConcurrentDictionary<LSADC_Channel, string>();
+        private static readonly ConcurrentDictionary<Enum, string> _declaredNames = new ConcurrentDictionary<Enum, string>();
 
         public static C2Gen2_LSADC_Channel IntToGen2ChannelEnumCached(this int channelId)
         {
@@ -29,13 +29,14 @@ namespace AppFrameWork
         }
 
         /// <summary>
-        /// Name of the first member declared with the channel's number. Several names stand for one
-        /// channel, and ToString may give any of them; code that matches channels by name uses this.
+        /// Name of the first member declared with the value. Where several names stand for one value
+        /// (LSADC channels, test results), ToString may give any of them; code that matches or shows
+        /// members by name uses this.
         /// </summary>
-        public static string DeclaredName(this LSADC_Channel channel)
+        public static string DeclaredName(this Enum value)
         {
-            return _declaredNames.GetOrAdd(channel, ch => typeof(LSADC_Channel).GetFields(BindingFlags.Public | BindingFlags.Static)
-                .FirstOrDefault(f => (LSADC_Channel)f.GetValue(null) == ch)?.Name ?? ch.ToString());
+            return _declaredNames.GetOrAdd(value, v => v.GetType().GetFields(BindingFlags.Public | BindingFlags.Static)
+                .FirstOrDefault(f => f.GetValue(null).Equals(v))?.Name ?? v.ToString());
         }
 
         public static string EnumToStringCached(this Enum value)

@@ -61,6 +61,12 @@ namespace AppFrameWork
             return host.ShowMessage(strMsg, strMsgTitle, buttons, icon, defaultButton, comboBoxEntries: comboItems, bEnableTimer: timerDelay > 0, timercount_Sec: timerDelay > 0 ? timerDelay : 15);
         }
 
+        /// <summary>Message box that closes itself after timercount_Sec seconds when bEnableTimer is set.</summary>
+        public static DialogResult ShowMessage(this Host host, string strMsg, string strMsgTitle, MessageBoxButtons buttons, MessageBoxIcon icon, bool bEnableTimer, int timercount_Sec)
+        {
+            return host.ShowMessage(strMsg, strMsgTitle, buttons, icon, bEnableTimer: bEnableTimer, timercount_Sec: timercount_Sec);
+        }
+
         /// <summary>Message box titled Name; the answer as a ResponseButton (same numbers as DialogResult).</summary>
         public static ResponseButton ShowMessage(this Host host, string strMsg, string Name = null, MessageBoxIcon Icon = MessageBoxIcon.Asterisk)
         {

@@ -755,6 +755,24 @@ namespace AppFrameWork
             return GetClockTickForValue((int)channel, startTime, timeIntervalInSeconds, thresholdValue, isRisingEdge);
         }
 
+        public double GetAverageValue(uint channelNumber, double startTime, double timeIntervalInSeconds, out double minValue, out double maxValue, bool bWithAbs = true)
+        {
+            return GetAverageValue((int)channelNumber, startTime, timeIntervalInSeconds, out minValue, out maxValue, bWithAbs);
+        }
+
+        public long GetClockTickForValue(uint channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge)
+        {
+            return GetClockTickForValue((int)channelNumber, startTime, timeIntervalInSeconds, thresholdValue, isRisingEdge);
+        }
+
+        /// <summary>
+        /// With no interval the average is the value at startTime.
+        /// </summary>
+        public double GetAverageValue(int channelNumber, double startTime)
+        {
+            return GetValueAtTime(channelNumber, startTime);
+        }
+
         public double GetAverageValue(RTDataType dataType, double startTime, double timeIntervalInSeconds, bool bWithABS = true)
         {
             return GetAverageValue((int)dataType, startTime, timeIntervalInSeconds, bWithABS);

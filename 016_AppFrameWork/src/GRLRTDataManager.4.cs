@@ -795,6 +795,14 @@ namespace AppFrameWork
             ticks = (Int64)(timeInSeconds / m_ClkTickTimeSec);
             return ticks;
         }
+        /// <summary>
+        /// Tick counts held as double (edge positions) are cut to whole ticks.
+        /// </summary>
+        public double GetTimeForTicks(double ticks)
+        {
+            return GetTimeForTicks((long)ticks);
+        }
+
         public double GetTimeForTicks(long ticks)
         {
             double timeinsec = 0;

@@ -771,6 +771,7 @@ namespace NorveVo.AMS_validation
         ExpPacketMissing_UUTEvent,
         ExpPacketMissing_UnexpUUTEvnet,
         Failure,
+        Fail = Failure,
         False,
         Finished_Successfully,
         Full_Pass,
@@ -1025,7 +1026,8 @@ namespace NorveVo.AMS_validation
         Sink_Standart,
         SrcWaitingSnk,
         WC_DFP_DRP_BU_Cond,
-        WC_UFP_BU_Cond
+        WC_UFP_BU_Cond,
+        BringUp_Configuration_Step_Wait_For_UUT_Negotiation_After_PDC
     }
 
     /// <summary>
