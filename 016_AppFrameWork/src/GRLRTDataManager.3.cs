@@ -773,6 +773,11 @@ namespace AppFrameWork
             return GetValueAtTime(channelNumber, startTime);
         }
 
+        public long GetClockTickForValue(LSADC_Channel channel, double startTime, double timeIntervalInSeconds, double thresholdValue)
+        {
+            return GetClockTickForValue((int)channel, startTime, timeIntervalInSeconds, thresholdValue);
+        }
+
         public double GetAverageValue(RTDataType dataType, double startTime, double timeIntervalInSeconds, bool bWithABS = true)
         {
             return GetAverageValue((int)dataType, startTime, timeIntervalInSeconds, bWithABS);

@@ -147,9 +147,9 @@ namespace NorveVo.AMS_validation
         public AMSName amsName { get => reqAMS; set => reqAMS = value; }
 
         /// <summary>
-        /// ChkAMSStatus defaults to false here.
+        /// ChkAMSStatus defaults to false here. Without reqAMS it is NONE until the caller sets it.
         /// </summary>
-        public GetDesiredAMS_Param(int iStAMSInd, int iSpAMSIndex, AMSName reqAMS, SOP_TYPE sopTy = SOP_TYPE.PD_SOP_TYPE_SOP, bool isAllSop = false, bool isTstrInit = false, bool chkAMSStatus = false)
+        public GetDesiredAMS_Param(int iStAMSInd, int iSpAMSIndex, AMSName reqAMS = AMSName.NONE, SOP_TYPE sopTy = SOP_TYPE.PD_SOP_TYPE_SOP, bool isAllSop = false, bool isTstrInit = false, bool chkAMSStatus = false)
         {
             this.iStAMSInd = iStAMSInd;
             this.iSpAMSIndex = iSpAMSIndex;

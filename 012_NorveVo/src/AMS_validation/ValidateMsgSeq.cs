@@ -69,7 +69,7 @@ namespace USB_PDModule
             IsVDMmsg_Validating = true;
             VdmInt = vdmint;
         }
-        public ValidateMsgSeq(VDM_CMD vdmint, VDM_CMD_Type vdmrsp, bool Iststrmsg, int occurInd = 0, SOP_TYPE soptyp = SOP_TYPE.Sop_Control, int pktIndex = 0, MsgType msgtype = MsgType.PD)
+        public ValidateMsgSeq(VDM_CMD vdmint, VDM_CMD_Type vdmrsp, bool Iststrmsg = false, int occurInd = 0, SOP_TYPE soptyp = SOP_TYPE.Sop_Control, int pktIndex = 0, MsgType msgtype = MsgType.PD)
         {
             try
             {
@@ -117,6 +117,10 @@ namespace USB_PDModule
             : this(tstermsg, Iststermsg, D2 ?? 0, SopType, Preamble, ptttCheck) { }
         public ValidateMsgSeq(MsgType tstermsg, bool Iststermsg, SOP_TYPE SopType, int GlobalIdx)
             : this(tstermsg, Iststermsg, 0, SopType, GlobalIdx) { }
+        public ValidateMsgSeq(MsgType tstermsg, SOP_TYPE? SOP, int iPktIndex, MsgTypeSec sec_Command)
+            : this(tstermsg, 0, SOP ?? SOP_TYPE.Sop_Control, iPktIndex, sec_Command) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool Iststermsg, SOP_TYPE? SOP, int iPktIndex, MsgTypeSec sec_Command)
+            : this(tstermsg, Iststermsg, 0, SOP ?? SOP_TYPE.Sop_Control, iPktIndex, sec_Command) { }
         public ValidateMsgSeq(MsgType tstermsg, int expMsgCount, SOP_TYPE sop, MsgTypeSec rev)
             : this(tstermsg, expMsgCount, sop, 0, rev) { }
         public MsgType msgType { get => MsgTyp; set => MsgTyp = value; }
