@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace AppFrameWork
 {
@@ -15,6 +16,7 @@ namespace AppFrameWork
         private static readonly ConcurrentDictionary<string, LSADC_Channel> _gen1Channels = new ConcurrentDictionary<string, LSADC_Channel>();
         private static readonly ConcurrentDictionary<Enum, string> _enumNames = new ConcurrentDictionary<Enum, string>();
         private static readonly ConcurrentDictionary<Enum, int> _enumValues = new ConcurrentDictionary<Enum, int>();
+        private static readonly ConcurrentDictionary<Enum, string> _declaredNames = new ConcurrentDictionary<Enum, string>();
 
         public static C2Gen2_LSADC_Channel IntToGen2ChannelEnumCached(this int channelId)
         {
@@ -24,6 +26,17 @@ namespace AppFrameWork
         public static LSADC_Channel StringToGen1ChannelEnumCached(this string channelName)
         {
             return _gen1Channels.GetOrAdd(channelName, name => (LSADC_Channel)Enum.Parse(typeof(LSADC_Channel), name));
+        }
+
+        /// <summary>
+        /// Name of the first member declared with the value. Where several names stand for one value
+        /// (LSADC channels, test results), ToString may give any of them; code that matches or shows
+        /// members by name uses this.
+        /// </summary>
+        public static string DeclaredName(this Enum value)
+        {
+            return _declaredNames.GetOrAdd(value, v => v.GetType().GetFields(BindingFlags.Public | BindingFlags.Static)
+                .FirstOrDefault(f => f.GetValue(null).Equals(v))?.Name ?? v.ToString());
         }
 
         public static string EnumToStringCached(this Enum value)

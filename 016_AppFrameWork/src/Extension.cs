@@ -25,6 +25,24 @@ namespace AppFrameWork
         }
 
         /// <summary>
+        /// Rounds up (toward +infinity) to the given decimals: 1.231, 2 gives 1.24.
+        /// </summary>
+        public static double RoundUp(this double value, int decimals)
+        {
+            double factor = System.Math.Pow(10, decimals);
+            return System.Math.Ceiling(value * factor) / factor;
+        }
+
+        /// <summary>
+        /// Rounds down (toward -infinity) to the given decimals: 1.239, 2 gives 1.23.
+        /// </summary>
+        public static double RoundDown(this double value, int decimals)
+        {
+            double factor = System.Math.Pow(10, decimals);
+            return System.Math.Floor(value * factor) / factor;
+        }
+
+        /// <summary>
         /// Cuts the value to the given decimals toward zero and shows exactly that many (1.23456, 3 gives "1.234").
         /// </summary>
         public static string GetDecimalWithoutRounding(this double value, int decimals)
@@ -41,6 +59,12 @@ namespace AppFrameWork
             MessageBoxIcon icon = MessageBoxIcon.Asterisk, MessageBoxDefaultButton defaultButton = MessageBoxDefaultButton.Button1, int timerDelay = 0, List<string> comboItems = null)
         {
             return host.ShowMessage(strMsg, strMsgTitle, buttons, icon, defaultButton, comboBoxEntries: comboItems, bEnableTimer: timerDelay > 0, timercount_Sec: timerDelay > 0 ? timerDelay : 15);
+        }
+
+        /// <summary>Message box that closes itself after timercount_Sec seconds when bEnableTimer is set.</summary>
+        public static DialogResult ShowMessage(this Host host, string strMsg, string strMsgTitle, MessageBoxButtons buttons, MessageBoxIcon icon, bool bEnableTimer, int timercount_Sec)
+        {
+            return host.ShowMessage(strMsg, strMsgTitle, buttons, icon, bEnableTimer: bEnableTimer, timercount_Sec: timercount_Sec);
         }
 
         /// <summary>Message box titled Name; the answer as a ResponseButton (same numbers as DialogResult).</summary>
