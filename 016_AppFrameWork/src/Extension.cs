@@ -79,5 +79,18 @@ namespace AppFrameWork
         {
             return host.ShowMessage(strMsg, image, strMsgTitle, option, messageBoxIcon, defbutton: responseButton);
         }
+
+        /// <summary>The message box with a picture, under the Info* argument names the system update uses.</summary>
+        public static WebUIMessageReply ShowMessage(this Host host, string InfoDescription, string InfoImageName, string InfoTitle, MessageBoxButtons InfoButtons, MessageBoxIcon InfoIcon,
+            MessageBoxDefaultButton InfoDefaultButton = MessageBoxDefaultButton.Button1, bool InfoRight2Left = false, ResponseButton ButtonVisiblity = ResponseButton.No, int BoxWidth = 400, int ControllerIndex = 0, string Message = "", bool showConfirmation = false)
+        {
+            return host.ShowMessage(InfoDescription, InfoImageName, InfoTitle, InfoButtons, InfoIcon, InfoDefaultButton, InfoRight2Left, ButtonVisiblity, BoxWidth, ControllerIndex, Message, showConfirmation);
+        }
+
+        /// <summary>The plain message box; the web message has no right-to-left layout, so rigthToLeft is not shown.</summary>
+        public static DialogResult ShowMessage(this Host host, string strMsg, string strMsgTitle, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, MessageBoxOptions options, bool rigthToLeft)
+        {
+            return host.ShowMessage(strMsg, strMsgTitle, buttons, icon, defaultButton, options);
+        }
     }
 }
