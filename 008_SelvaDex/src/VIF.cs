@@ -110,7 +110,7 @@ namespace SelvaDex
         /// This returns the dynamic object from UsbPDHelper for the first element whose Enum
         /// matches, not the raw VIFElementType, or null when nothing matches.
         /// </summary>
-        public object GetVifElement(USB_PD_Module_C2_Enums enumVal)
+        public dynamic GetVifElement(USB_PD_Module_C2_Enums enumVal)
         {
             dynamic retVal = null;
 
@@ -339,7 +339,7 @@ namespace SelvaDex
         /// </summary>
         /// <param name="enumVal"></param>
         /// <returns></returns>
-        public object GetNonComponentVIFElements(USB_PD_Module_C2_Enums enumVal)
+        public dynamic GetNonComponentVIFElements(USB_PD_Module_C2_Enums enumVal)
         {
             dynamic retVal = null;
 
@@ -669,7 +669,7 @@ namespace SelvaDex
         /// </summary>
         /// <param name="enumVal"></param>
         /// <returns></returns>
-        public object GetStaticPortElement(USB_PD_Module_C2_Enums enumVal)
+        public dynamic GetStaticPortElement(USB_PD_Module_C2_Enums enumVal)
         {
             dynamic retVal = null;
 
@@ -906,7 +906,7 @@ namespace SelvaDex
             m_vifFieldList = new List<VIFElementType>();
         }
 
-        public object GetStaticProductField(USB_PD_Module_C2_Enums enumVal)
+        public dynamic GetStaticProductField(USB_PD_Module_C2_Enums enumVal)
         {
             dynamic retVal = null;
             // A null list, for example after the setter assigns null, gives null instead of
@@ -934,7 +934,7 @@ namespace SelvaDex
         /// group wins. Dictionary order is not guaranteed to follow the order the groups were
         /// added.
         /// </summary>
-        public object GetUSB4Router(USB_PD_Module_C2_Enums enumVal)
+        public dynamic GetUSB4Router(USB_PD_Module_C2_Enums enumVal)
         {
             object retVal = null;
             if (m_USB4Routers == null ||m_USB4Routers.Count == 0)
