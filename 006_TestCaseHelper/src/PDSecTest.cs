@@ -53,7 +53,7 @@ namespace TestCaseHelper
         #endregion Localvariables
 
         #region Constructors
-        public PDSecTest(string name, string desc, TestResult res = TestResult.NotDecided)
+        public PDSecTest(string name, string desc = "", TestResult res = TestResult.NotDecided)
         {
             TestName = name;
             TestDesc = desc;

@@ -110,7 +110,8 @@ namespace TestCaseHelper
         /// The assertion text passed to Init already carries the " - " prefix. AddTest therefore
         /// finds it inside the name and does not append it twice.
         /// </summary>
-        public PDTestResult(string testName, string strAsserDesc = "")
+        /// uniqueIDPDRev2, the assertion id of the PD Rev2 test specification, is not kept.
+        public PDTestResult(string testName, string strAsserDesc = "", string uniqueIDPDRev2 = "")
         {
             if (strAsserDesc != "")
                 strAsserDesc = " - " + strAsserDesc;
@@ -119,6 +120,22 @@ namespace TestCaseHelper
         }
 
 
+
+        /// <summary>
+        /// Like PDTestResult(tstValidationPriority), the priority argument is ignored.
+        /// </summary>
+        public PDTestResult(string testName, TestValidationPriority tstValidationPriority)
+        {
+            Init(testName, 0);
+        }
+
+        /// <summary>
+        /// Like the other priority constructors, the priority argument is ignored.
+        /// </summary>
+        public PDTestResult(string testName, TestPriority priority)
+        {
+            Init(testName, 0);
+        }
 
         #endregion Constructors
         #region Init And Reset
@@ -333,23 +350,47 @@ namespace TestCaseHelper
         /// <summary>
         /// Description is added in to the test desctiption
         /// </summary>
-        /// <param name="strTesDesc">Description to be updated</param>
-        public void UpdateTestDesc(String strTesDesc, int iProtCaptureIndex = -1, bool ChkForPresence = false)
+        /// <param name="testDesc">Description to be updated</param>
+        /// <param name="descAppend">false: the description replaces the one held so far</param>
+        /// <param name="appendWithPrevious">true: added on the previous line instead of a new one</param>
+        /// <param name="addToReport">false: written to the debug log only, not to the report description</param>
+        /// <remarks>statusLevel, Position, stepNum, LogAlert, isDetailedDesNeeded and updateFailRes are taken
+        /// as the callers pass them; like iProtCaptureIndex they do not change the description.</remarks>
+        public void UpdateTestDesc(String testDesc, int iProtCaptureIndex = -1, bool ChkForPresence = false, int statusLevel = -1,
+            int Position = -1, int stepNum = -1, bool descAppend = true, bool appendWithPrevious = false, bool addToReport = true,
+            bool LogAlert = true, bool isDetailedDesNeeded = true, bool updateFailRes = true)
         {
-            if (strTesDesc != "")
+            if (testDesc != "")
             {
+                if (!addToReport)
+                {
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, TestName + " : " + testDesc);
+                    return;
+                }
+
                 if (ChkForPresence == true)
                 {
-                    if (TestDesc.Contains(strTesDesc))
+                    if (TestDesc.Contains(testDesc))
                         return;
                 }
 
-                if (TestDesc != "")
+                if (!descAppend)
+                    TestDesc = "";
+
+                if (TestDesc != "" && !appendWithPrevious)
                     TestDesc += "\n";
 
 
-                TestDesc += strTesDesc;
+                TestDesc += testDesc;
             }
+        }
+
+        /// <summary>
+        /// Same as UpdateTestDesc(testDesc); the flag is the caller's updateFailRes.
+        /// </summary>
+        public void UpdateTestDesc(String testDesc, bool updateFailRes)
+        {
+            UpdateTestDesc(testDesc, -1, false, updateFailRes: updateFailRes);
         }
 
 
@@ -412,8 +453,11 @@ namespace TestCaseHelper
 
         }
 
+        /// <remarks>addSopDetails (when given) is written before the packet index like packetDesc;
+        /// IsSOP, isTesterReq, isTesterUUT and whoSent are taken as the callers pass them.</remarks>
         public void MapPacketDetails(PDMessage Message, PDTestResult TestObj = null, PDMessage msgPortB = null,
-            bool updatePacketIndex = false, string packetDesc = "")
+            bool updatePacketIndex = false, string packetDesc = "", bool IsSOP = true, bool isTesterReq = false,
+            string addSopDetails = "", bool isTesterUUT = false, string whoSent = "")
         {
 
             try
@@ -423,6 +467,10 @@ namespace TestCaseHelper
                     if (updatePacketIndex)
                     {
                         UpdateTestDesc(string.Format("{0} {1}{2}", packetDesc, UsbPDHelper.PacketDesc, Message.ActualGlobalIndex));
+                    }
+                    if (addSopDetails != "")
+                    {
+                        UpdateTestDesc(string.Format("{0} {1}{2}", addSopDetails, UsbPDHelper.PacketDesc, Message.ActualGlobalIndex));
                     }
 
                     this.dStartCapTime = Message.dStartTime;
@@ -490,6 +538,14 @@ namespace TestCaseHelper
         public void SetTestResultUpdatePriority(TestValidationPriority val)
         {
             m_TestResultPriorityType = val;
+        }
+
+        /// <summary>
+        /// Back to the regular priority, the one of the current application mode.
+        /// </summary>
+        public void SetTestResultUpdatePriority()
+        {
+            m_TestResultPriorityType = SetTestresultPriority();
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace TestCaseHelper
         /// Electrical and power values always start at zero. Supply types keep their field
         /// defaults.
         /// </summary>
-        public PsTestSelection(int ind, bool is5V)
+        public PsTestSelection(int ind, bool is5V = true)
         {
             PsIndex = ind;
             Is5VSupply = is5V;

@@ -47,7 +47,7 @@ namespace TestCaseHelper
         /// empty element lists and a fresh result.
         /// </summary>
         public TestCaseDetails(ComplianceTestEnum compliamceEnum, string displayName, TestGroup testGroup, SupportedDevice supportedDevices,
-                            string testId, bool isBetaVersion = false)
+                            string testId = "", bool isBetaVersion = false)
         {
             Initialize(compliamceEnum, displayName, testGroup, supportedDevices, testId, isBetaVersion);
         }

@@ -66,6 +66,14 @@ namespace TestCaseHelper
         ValidatePriority1 = 50,
         primary = Primary,
         EqualsTestCaseResult = 51,
+        MEDIUM = Medium,
+        Informative = Informational,
+        ESSENTIAL = 52,
+        Fail = 53,
+        High_Validation = 54,
+        Optional = 55,
+        PDHigh = 56,
+        Warning = 57,
     }
 
     public enum ValidateEvent

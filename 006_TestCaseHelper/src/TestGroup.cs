@@ -493,5 +493,7 @@ namespace TestCaseHelper
         VconnSourcingCapability = 271,
         eNoGroup = 272,
         CB_Checks = 273,
+        SPT = Test_PD3_SPT_GROUP,
+        PD3_0_Group_L = 274,
     }
 }

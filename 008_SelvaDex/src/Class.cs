@@ -605,6 +605,15 @@ namespace SelvaDex
                 vconnldg = vConnLoad;
             }
         }
+
+        /// <summary>
+        /// Whole sink current (100%), eload turned off on HR / attach / detach; the VCONN loading is
+        /// LoadType while VConnEnable is set, else Disable_VCONN.
+        /// </summary>
+        public EloadConfig(C2EloadInd elodind, EloadMode elodmod, double dval, bool Isfwhandle_Enable, bool VConnEnable, VCONNLoading LoadType)
+            : this(elodind, elodmod, dval, Isfwhandle_Enable, 100, true, VConnEnable ? LoadType : VCONNLoading.Disable_VCONN)
+        {
+        }
     }
 
     /// <summary>

@@ -1862,6 +1862,10 @@ namespace SelvaDex
         vdm = VDM,
         vdmv1 = 958,
         vendor_defined_message = VENDOR_DEFINED_MESSAGE,
+        DISCOVER_SVIDS = Discover_SVIDs,
+        PD_CTRL_ACCEPT = Accept,
+        PD_CTRL_NOT_SUPPORTED = Not_Supported,
+        PD_CTRL_REJECT = Reject,
     };
 
     /// <summary>

@@ -304,9 +304,9 @@ namespace SelvaDex
         }
 
         /// <summary>
-        /// Element of the given kind in one decoded header or data object.
+        /// Element of the given kind in one decoded header or data object (also called on the object itself).
         /// </summary>
-        public static bool TryGetHeaderMsgElement(PDOData pdoData, PDOEnum en, out PDOElement element)
+        public static bool TryGetHeaderMsgElement(this PDOData pdoData, PDOEnum en, out PDOElement element)
         {
             element = new PDOElement();
             return pdoData != null && TryGetElement(pdoData, en, "", out element);

@@ -697,6 +697,16 @@ namespace SelvaDex
         }
 
         /// <summary>
+        /// The StaticPortElements value of the UUT port for the given Enum field as T, or T's
+        /// default (null for a nullable T) when it is missing or of another type.
+        /// </summary>
+        public T GetUUTPortElementValue<T>(USB_PD_Module_C2_Enums enumVal)
+        {
+            object val = GetStaticPortElement(enumVal);
+            return val is T ? (T)val : default(T);
+        }
+
+        /// <summary>
         /// 
         /// </summary>
         /// <param name="enumVal"></param>
