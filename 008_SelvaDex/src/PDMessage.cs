@@ -138,6 +138,14 @@ namespace SelvaDex
         public double dStopRpVolt = 0.0;
         public List<byte> PdoByteList = null;
         public double EloadConfiguredLoad = 0.0;
+        /// <summary>
+        /// ADC reading carried by an assertion message (e.g. the VBUS voltage of a VBUS_Voltage message).
+        /// </summary>
+        public double ADCData = 0.0;
+        /// <summary>
+        /// When set, the packet description given for this message instead of the one built from its fields.
+        /// </summary>
+        public string OverideDescription = "";
         public List<PDMessageErrorDetails> msgErrorLst = null;
         public int MsgInd = 0;
 
@@ -211,6 +219,8 @@ namespace SelvaDex
         public string GetPakcetDescription()
         {
             string str = "";
+            if (!string.IsNullOrEmpty(OverideDescription))
+                return OverideDescription;
             if (msgType == MsgType.GroupCmdTimingPkt)
             {
                 switch (msgTypeSec)

@@ -418,12 +418,26 @@ namespace SelvaDex
         public static string GetU3_Power(uint val) => Pick((int)val, "U3 with VBUS", "U3 with VBUS (limited)", "U3 without VBUS", "Reserved");
 
         /// <summary>
-        /// VIF element as a VIFElementClass (decoded value and spec value as numbers, hex or true/false).
+        /// VIF element as the type named by the field's Description: an enum of this assembly
+        /// (Status, PowerSupplyType ...) from the decoded name or else the spec value, the element
+        /// itself for VIFElementType, otherwise a VIFElementClass (decoded value and spec value as
+        /// numbers, hex or true/false).
         /// </summary>
         public static dynamic ConvertVIFElementToDynamicObject(USB_PD_Module_C2_Enums enumVal, VIFElementType element)
         {
             if (element == null)
                 return null;
+            string typeName = EnumHelper.GetEnumDescription(enumVal);
+            if (typeName == nameof(VIFElementType))
+                return element;
+            Type type = typeName == "" ? null : typeof(VIFElementClass).Assembly.GetType(typeof(VIFElementClass).Namespace + "." + typeName);
+            if (type != null && type.IsEnum)
+            {
+                string name = (element.DecodedValue ?? "").Trim();
+                if (name != "" && !char.IsDigit(name[0]) && Enum.GetNames(type).Contains(name, StringComparer.OrdinalIgnoreCase))
+                    return Enum.Parse(type, name, true);
+                return Enum.ToObject(type, (long)ToNumber(element.SpecValue != null && element.SpecValue.Trim() != "" ? element.SpecValue : element.DecodedValue));
+            }
             return new VIFElementClass(ToNumber(element.DecodedValue), (uint)ToNumber(element.SpecValue), element.Units);
         }
 
