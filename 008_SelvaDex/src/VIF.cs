@@ -110,7 +110,7 @@ namespace SelvaDex
         /// This returns the dynamic object from UsbPDHelper for the first element whose Enum
         /// matches, not the raw VIFElementType, or null when nothing matches.
         /// </summary>
-        public object GetVifElement(USB_PD_Module_C2_Enums enumVal)
+        public dynamic GetVifElement(USB_PD_Module_C2_Enums enumVal)
         {
             dynamic retVal = null;
 
@@ -339,7 +339,7 @@ namespace SelvaDex
         /// </summary>
         /// <param name="enumVal"></param>
         /// <returns></returns>
-        public object GetNonComponentVIFElements(USB_PD_Module_C2_Enums enumVal)
+        public dynamic GetNonComponentVIFElements(USB_PD_Module_C2_Enums enumVal)
         {
             dynamic retVal = null;
 
@@ -669,7 +669,7 @@ namespace SelvaDex
         /// </summary>
         /// <param name="enumVal"></param>
         /// <returns></returns>
-        public object GetStaticPortElement(USB_PD_Module_C2_Enums enumVal)
+        public dynamic GetStaticPortElement(USB_PD_Module_C2_Enums enumVal)
         {
             dynamic retVal = null;
 
@@ -694,6 +694,16 @@ namespace SelvaDex
                 }
             }
             return retVal;
+        }
+
+        /// <summary>
+        /// The StaticPortElements value of the UUT port for the given Enum field as T, or T's
+        /// default (null for a nullable T) when it is missing or of another type.
+        /// </summary>
+        public T GetUUTPortElementValue<T>(USB_PD_Module_C2_Enums enumVal)
+        {
+            object val = GetStaticPortElement(enumVal);
+            return val is T ? (T)val : default(T);
         }
 
         /// <summary>
@@ -906,7 +916,7 @@ namespace SelvaDex
             m_vifFieldList = new List<VIFElementType>();
         }
 
-        public object GetStaticProductField(USB_PD_Module_C2_Enums enumVal)
+        public dynamic GetStaticProductField(USB_PD_Module_C2_Enums enumVal)
         {
             dynamic retVal = null;
             // A null list, for example after the setter assigns null, gives null instead of
@@ -934,7 +944,7 @@ namespace SelvaDex
         /// group wins. Dictionary order is not guaranteed to follow the order the groups were
         /// added.
         /// </summary>
-        public object GetUSB4Router(USB_PD_Module_C2_Enums enumVal)
+        public dynamic GetUSB4Router(USB_PD_Module_C2_Enums enumVal)
         {
             object retVal = null;
             if (m_USB4Routers == null ||m_USB4Routers.Count == 0)
