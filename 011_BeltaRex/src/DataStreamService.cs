@@ -27,7 +27,7 @@ namespace BeltaRex
         public int m_iDMAReadFreq = 10;
 
         /// <summary>The service of the active controller index; newService replaces it with a fresh one.</summary>
-        public static DataStreamService getDatastreamerServiceObj(bool newService)
+        public static DataStreamService getDatastreamerServiceObj(bool newService = false)
         {
             int index = FWAppObj.FWHost.Controller_Index;
             lock (m_Services)

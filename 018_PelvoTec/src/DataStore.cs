@@ -918,6 +918,15 @@ namespace PelvoTec
             }
         }
 
+        /// <summary>
+        /// The form the engine calls with its sample scale, ADC resolution and offset constants; the stored
+        /// stream takes its gradient and offset from the channel calibration, so those constants are not kept.
+        /// </summary>
+        public void AddHSAdcRawData(int channel, List<ushort> points, long startTime, long sampleInterval, int sampleScale, int adcResolution, int offset)
+        {
+            AddHSAdcRawData(channel, points, startTime, sampleInterval);
+        }
+
         public void AddHSAdcRawData(int channel, List<ushort> points, long startTime, long sampleInterval)
         {
            
