@@ -1,5 +1,6 @@
 using AppFrameWork;
 using NorveVo;
+using static BeltaRex.PD_Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;

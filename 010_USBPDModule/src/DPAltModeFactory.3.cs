@@ -601,7 +601,7 @@ namespace USB_PDModule
         /// Detaches the DUT by pulsing VSAFE_0V, reapplies the controller mode and power request,
         /// optionally starts streaming, and then reattaches by enabling the CC pin.
         /// </summary>
-        public void Simulate_PDC_Detach(string testname, List<LSADC_Channel> ADCcnlList,
+        public void Simulate_PDC_Detach(string testname, List<LSADC_Channel> ADCcnlList = null,
            PsTestSelection PDO = null, ControllerConfigEnum testermode = ControllerConfigEnum.PD_Controller_Config, bool isStartSteamer = true)
         {
             try

@@ -361,7 +361,7 @@ namespace USB_PDModule
         /// The tester acts as sink and UFP responder and rejects DR_Swap, so the unit under test
         /// stays DFP and drives discovery. Always returns false.
         /// </summary>
-        public bool TC_10_1_1_Bring_Up_DFP(PDTestResult testObj, List<LSADC_Channel> ADCcnlList, bool IsValidatemsgs = true)
+        public bool TC_10_1_1_Bring_Up_DFP(PDTestResult testObj, List<LSADC_Channel> ADCcnlList = null, bool IsValidatemsgs = true)
         {
             bool IsSuccess = false;
             try

@@ -5,6 +5,7 @@ namespace USB_PDModule
     using System.Timers;
     using AppFrameWork;
     using CalibLibrary;
+    using LSADC_Channel = AppFrameWork.LSADC_Channel;
     using SelvaDex;
     using BeltaRex;
     using TestCaseHelper;

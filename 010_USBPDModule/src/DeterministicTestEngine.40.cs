@@ -2,6 +2,7 @@ namespace USB_PDModule
 {
     using AppFrameWork;
     using CalibLibrary;
+    using LSADC_Channel = AppFrameWork.LSADC_Channel;
     using NorveVo;
     using BeltaRex;
     using SelvaDex;

@@ -524,6 +524,23 @@ namespace USB_PDModule
                  typeof(bool),
                  false,
                  false));
+                // Read by the decode engine for every message: graphical view and CC assertion
+                // timer rows start off, the last PDM state starts as a fresh configuration.
+                FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
+                 PropertyItem.IsGraphicalView_ENABLED,
+                 typeof(bool),
+                 false,
+                 false));
+                FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
+                 PropertyItem.TIMER_CC_ASSERT,
+                 typeof(bool),
+                 false,
+                 false));
+                FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
+                 PropertyItem.AA_LASTSTATE_CONFIG,
+                 typeof(C2MoiConfigurations.PDMConfiguration),
+                 new C2MoiConfigurations.PDMConfiguration(),
+                 null));
 
             }
             catch (Exception e)
@@ -553,14 +570,14 @@ namespace USB_PDModule
                 foreach (var item in PD_Helper.BoardCaliData.BANK1_CalData)
                 {
                     //Find slope for current
-                    if (item.Key == lSADC_ChannelCurrent)
+                    if ((int)item.Key == (int)lSADC_ChannelCurrent)
                     {
                         // The channel must have at least five calibration points. With fewer, the
                         // fixed indices 0 to 4 throw IndexOutOfRangeException, which is caught
                         // below. Points beyond the fifth only enlarge the divisor Length - 1.
-                        int[] iList = new int[item.Value.CalData.Values.Count];
+                        int[] iList = new int[item.Value.CalData.Count];
                         int k = 0;
-                        foreach (ChannelElement data in item.Value.CalData.Values)
+                        foreach (ChannelElement data in item.Value.CalData.Select(c => c.Value))
                         {
                             iList[k] = data.ADCCount;
                             k++;
@@ -589,13 +606,13 @@ namespace USB_PDModule
                     }
 
                     //Find slope for voltage
-                    if (item.Key == lSADC_ChannelVoltage)
+                    if ((int)item.Key == (int)lSADC_ChannelVoltage)
                     {
                         // Same five-point precondition as the current list. Values are read in the
                         // dictionary's enumeration order, so the slope depends on that order.
-                        int[] vList = new int[item.Value.CalData.Values.Count];
+                        int[] vList = new int[item.Value.CalData.Count];
                         int p = 0;
-                        foreach (ChannelElement data in item.Value.CalData.Values)
+                        foreach (ChannelElement data in item.Value.CalData.Select(c => c.Value))
                         {
                             vList[p] = data.ADCCount;
                             p++;
@@ -627,11 +644,11 @@ namespace USB_PDModule
                 foreach (var item in PD_Helper.BoardCaliData.BANK2_CalData)
                 {
                     //Find slope for current
-                    if (item.Key == lSADC_ChannelCurrent)
+                    if ((int)item.Key == (int)lSADC_ChannelCurrent)
                     {
-                        int[] iList = new int[item.Value.CalData.Values.Count];
+                        int[] iList = new int[item.Value.CalData.Count];
                         int k = 0;
-                        foreach (ChannelElement data in item.Value.CalData.Values)
+                        foreach (ChannelElement data in item.Value.CalData.Select(c => c.Value))
                         {
                             iList[k] = data.ADCCount;
                             k++;
@@ -651,11 +668,11 @@ namespace USB_PDModule
                     }
 
                     //Find slope for voltage
-                    if (item.Key == lSADC_ChannelVoltage)
+                    if ((int)item.Key == (int)lSADC_ChannelVoltage)
                     {
-                        int[] vList = new int[item.Value.CalData.Values.Count];
+                        int[] vList = new int[item.Value.CalData.Count];
                         int p = 0;
-                        foreach (ChannelElement data in item.Value.CalData.Values)
+                        foreach (ChannelElement data in item.Value.CalData.Select(c => c.Value))
                         {
                             vList[p] = data.ADCCount;
                             p++;
@@ -696,11 +713,11 @@ namespace USB_PDModule
             {
                 foreach (var i in PD_Helper.BoardCaliData.BANK1_CalData)
                 {
-                    if (i.Key == lSADC_ChannelCurrent)
+                    if ((int)i.Key == (int)lSADC_ChannelCurrent)
                     {
                         // Only the first element in enumeration order is taken. The loop body runs
                         // at most once.
-                        foreach (ChannelElement data in i.Value.CalData.Values)
+                        foreach (ChannelElement data in i.Value.CalData.Select(c => c.Value))
                         {
                             initialADCCount = data.ADCCount;
                             break;
@@ -713,9 +730,9 @@ namespace USB_PDModule
                 // value wins.
                 foreach (var i in PD_Helper.BoardCaliData.BANK2_CalData)
                 {
-                    if (i.Key == lSADC_ChannelCurrent)
+                    if ((int)i.Key == (int)lSADC_ChannelCurrent)
                     {
-                        foreach (ChannelElement data in i.Value.CalData.Values)
+                        foreach (ChannelElement data in i.Value.CalData.Select(c => c.Value))
                         {
                             initialADCCount = data.ADCCount;
                             break;

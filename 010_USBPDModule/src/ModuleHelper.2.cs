@@ -139,7 +139,8 @@ namespace USB_PDModule
                 dictCTSInfo.Clear();
                 foreach (PDAppMode pDAppMode in Enum.GetValues(typeof(PDAppMode)))
                 {
-                    if (pDAppMode != PDAppMode.Paramterization && pDAppMode != PDAppMode.eAppmodeNone)
+                    // Aliased members come back from GetValues once per name: the key is added once.
+                    if (pDAppMode != PDAppMode.Paramterization && pDAppMode != PDAppMode.eAppmodeNone && !dictCTSInfo.ContainsKey(pDAppMode))
                         dictCTSInfo.Add(pDAppMode, new C2_CTS_Info(pDAppMode));
                 }
 

@@ -313,7 +313,7 @@ namespace USB_PDModule
             return retVal;
         }
 
-        public static string FormatVolt(double value, Units inUnits)
+        public static string FormatVolt(double value, Units inUnits = Units.NONE)
         {
             bool bIsNegative = false;
             // The sign is removed before formatting and put back in front, so the prefix logic
@@ -336,7 +336,7 @@ namespace USB_PDModule
             return strVal;
         }
 
-        public static string FormatTime(double value, Units inUnits)
+        public static string FormatTime(double value, Units inUnits = Units.NONE)
         {
             bool bIsNegative = false;
             if (value < 0)

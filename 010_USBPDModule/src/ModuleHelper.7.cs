@@ -622,7 +622,7 @@ namespace USB_PDModule
         /// This writes the messages as comma-separated lines under a description heading. The
         /// return value is never set to true, so it is always false.
         /// </summary>
-        public static bool AddPktsintoFile(string Fileloc, List<PDMessage> msglist ,string desc)
+        public static bool AddPktsintoFile(string Fileloc, List<PDMessage> msglist ,string desc = "")
         {
             bool isadded = false;
             try

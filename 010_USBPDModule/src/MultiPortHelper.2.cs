@@ -10,6 +10,7 @@ using TestCaseHelper;
 using NorveVo;
 using SelvaDex;
 using CalibLibrary;
+using AppType = AppFrameWork.AppType;
 using USB_PDModule.TBT;
 
 namespace USB_PDModule

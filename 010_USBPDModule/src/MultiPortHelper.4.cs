@@ -369,7 +369,7 @@ namespace USB_PDModule
         /// Works like GetRequestPacket_PortB, but the Request is matched on object position alone.
         /// The current and voltage elements are read and not compared.
         /// </summary>
-        public ReturnStatus GetRequestPacket_PortBWithoutCurrentValidation(List<PDMessage> msgList, int pdoInd, out PDMessage reqMsg, out PDMessage acceptMsg, int iOccurance)
+        public ReturnStatus GetRequestPacket_PortBWithoutCurrentValidation(List<PDMessage> msgList, int pdoInd, out PDMessage reqMsg, out PDMessage acceptMsg, int iOccurance = 0)
         {
             ReturnStatus Res = new ReturnStatus(false);
             reqMsg = new PDMessage();
@@ -482,7 +482,7 @@ namespace USB_PDModule
         /// Port A variant. It walks Request, GoodCRC, Accept, GoodCRC, PS_RDY, GoodCRC and returns
         /// the Request, Accept and PS_RDY messages found. The scan begins at iStInd.
         /// </summary>
-        public ReturnStatus GetRequestPacket_PortAWithoutCurrentValidation(List<PDMessage> msgList, int pdoInd, out PDMessage Reqmsg, out PDMessage Acceptmsg, out PDMessage PSRdymsg, int iOccurance, int iStInd = 0)
+        public ReturnStatus GetRequestPacket_PortAWithoutCurrentValidation(List<PDMessage> msgList, int pdoInd, out PDMessage Reqmsg, out PDMessage Acceptmsg, out PDMessage PSRdymsg, int iOccurance = 0, int iStInd = 0)
         {
             ReturnStatus Res = new ReturnStatus(false);
             Reqmsg = new PDMessage();
@@ -648,7 +648,7 @@ namespace USB_PDModule
         /// EPR variant of the Port A search. It matches EPR_Request messages instead of Request
         /// messages, and is otherwise the same sequence and rules.
         /// </summary>
-        public ReturnStatus EPRGetRequestPacket_PortAWithoutCurrentValidation(List<PDMessage> msgList, int pdoInd, out PDMessage Reqmsg, out PDMessage Acceptmsg, out PDMessage PSRdymsg, int iOccurance, int iStInd = 0)
+        public ReturnStatus EPRGetRequestPacket_PortAWithoutCurrentValidation(List<PDMessage> msgList, int pdoInd, out PDMessage Reqmsg, out PDMessage Acceptmsg, out PDMessage PSRdymsg, int iOccurance = 0, int iStInd = 0)
         {
             ReturnStatus Res = new ReturnStatus(false);
             Reqmsg = new PDMessage();

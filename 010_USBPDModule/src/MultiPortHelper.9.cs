@@ -4,6 +4,7 @@ using NorveVo;
 using BeltaRex;
 using BeltaRex.SysData.C2SysData;
 using SelvaDex;
+using CalibLibrary.SysData.C2EPR.Baseboard.Model;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -292,7 +292,7 @@ namespace USB_PDModule
         /// <param name="isSup">isSupported flag</param>
         /// <param name="secTest">PDSecTest object</param>
         /// <param name="iOccurInd">occurrence number</param>
-        public void VerifyGoodCRCResponse(List<PDMessage> msgList, MsgType msg, SOP_TYPE sop, Status? isSup, PDSecTest secTest, int iOccurInd)
+        public void VerifyGoodCRCResponse(List<PDMessage> msgList, MsgType msg, SOP_TYPE sop, Status? isSup, PDSecTest secTest, int iOccurInd = 0)
         {
             try
             {
@@ -414,7 +414,7 @@ namespace USB_PDModule
         /// <param name="isSup">isSupported flag</param>
         /// <param name="secTest">PDSecTest object</param>
         /// <param name="iOccurInd">occurrence number</param>
-        public void VerifyGoodCRCResponse_CABLE(List<PDMessage> msgList, MsgType msg, SOP_TYPE sop, Status? isSup, PDSecTest secTest, int iOccurInd)
+        public void VerifyGoodCRCResponse_CABLE(List<PDMessage> msgList, MsgType msg, SOP_TYPE sop, Status? isSup, PDSecTest secTest, int iOccurInd = 0)
         {
             try
             {

@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Threading;
 using TestCaseHelper;
 using static BeltaRex.PD_Controller;
+using static USB_PDModule.ModuleHelper;
 using TestResult = AppFrameWork.TestResult;
 
 /// <summary>

@@ -334,7 +334,7 @@ namespace USB_PDModule
         /// </summary>
         /// <param name="isUnchunked">Unchunked value for first PD object</param>
         /// <returns>Function execution result</returns>
-        public bool ConfigSRCPDO(bool isUnchunked)
+        public bool ConfigSRCPDO(bool isUnchunked = false)
         {
             // Stays false on every path, including success.
             bool retValue = false;

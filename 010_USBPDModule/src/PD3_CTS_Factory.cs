@@ -743,7 +743,7 @@ namespace USB_PDModule
             }
             return result;
         }
-        public bool InitGrpmsgs(FwMsgGrp msggrp, TestCaseDetails testObj, bool IsaddpktList, bool isStreamerstop = true)
+        public bool InitGrpmsgs(FwMsgGrp msggrp, TestCaseDetails testObj, bool IsaddpktList = true, bool isStreamerstop = true)
         {
             bool result = false;
             try

@@ -370,7 +370,7 @@ public class PD_TesterCommCfg
 
         }
 
-        public bool VerifyChangeInMsgCount(int iInitTimeoutSecs, int iExpPktCnt, int iEstTimeSecs)
+        public bool VerifyChangeInMsgCount(int iInitTimeoutSecs = 1, int iExpPktCnt = 4, int iEstTimeSecs = 2)
         {
             bool bPktReceived = false;
             try
@@ -420,7 +420,7 @@ public class PD_TesterCommCfg
         public bool VerifyIfFwConfigurationExecuted(int configWait)
         {
             bool bRes = false;
-            uint oldExecuteCnt = 0;
+            int oldExecuteCnt = 0;
             int retryCount = 0;
             int iExecCnt = 0;
             const int MaxExecTimeout = 200;

@@ -218,7 +218,7 @@ namespace USB_PDModule
         /// </summary>
         /// <param name="msglst"></param>
         /// <returns></returns>
-        public bool ValidatePDmsg_VDMmsgSeq(PDTestResult testObj, List<PDMessage> msglst, ValidateMsgSeq initMsg, ValidateMsgSeq respMsg, bool IsVDMmsg, bool IsNoResponsePASS = false, bool IsNack_NotsuppAccept = false, bool IsNAK_NA = false)
+        public bool ValidatePDmsg_VDMmsgSeq(PDTestResult testObj, List<PDMessage> msglst, ValidateMsgSeq initMsg, ValidateMsgSeq respMsg, bool IsVDMmsg = true, bool IsNoResponsePASS = false, bool IsNack_NotsuppAccept = false, bool IsNAK_NA = false)
         {
             bool bIsPass = false;
             try

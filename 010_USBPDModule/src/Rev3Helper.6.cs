@@ -59,7 +59,7 @@ namespace USB_PDModule
         /// tester GoodCRC, a DUT PS_RDY and a final tester GoodCRC. The stage flags are filled
         /// strictly in that order, one stage per message.
         /// </summary>
-        public ReturnStatus GetRequestPacket(List<PDMessage> MsgList, int PDOInd, double Crnt, double voltage, out PDMessage Reqmsg, out PDMessage Acceptmsg, out PDMessage PSRdymsg, int iOccurance, int iStInd = 0)
+        public ReturnStatus GetRequestPacket(List<PDMessage> MsgList, int PDOInd, double Crnt, double voltage, out PDMessage Reqmsg, out PDMessage Acceptmsg, out PDMessage PSRdymsg, int iOccurance = 0, int iStInd = 0)
         {
             ReturnStatus RetStatus = new ReturnStatus(false);
             Reqmsg = new PDMessage();

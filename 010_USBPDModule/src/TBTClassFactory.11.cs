@@ -1,5 +1,6 @@
 using AppFrameWork;
 using CalibLibrary;
+using AppType = AppFrameWork.AppType;
 using Brivatra.Core.FilesManager;
 using Brivatra.Report.SignLib;
 using NorveVo;

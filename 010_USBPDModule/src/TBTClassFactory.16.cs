@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 
 
 using TestCaseHelper;
+using TestCases = TestCaseHelper.ComplianceTestEnum;
 using SelvaDex;
 using AppFrameWork;
 using System.Reflection;

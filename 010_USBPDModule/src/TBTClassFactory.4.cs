@@ -7,6 +7,7 @@ using TestCaseHelper;
 using System.Windows;
 using System.Windows.Forms;
 using CalibLibrary;
+using AppType = AppFrameWork.AppType;
 using Brivatra.Core.FilesManager;
 using Microsoft.AspNetCore.Http.Features;
 using MigraDocCore.DocumentObjectModel;

@@ -18,6 +18,7 @@ using System.Net.Sockets;
 using Brivatra.Report.SignLib;
 using Microsoft.AspNetCore.Http.Features;
 using CalibLibrary;
+using AppType = AppFrameWork.AppType;
 
 namespace USB_PDModule
 {

@@ -440,7 +440,7 @@ namespace USB_PDModule
                     CapturedPktDets = (ConfiguredPacketDetails)
                         JSONSerializer.DeserializeData(FileNmae, typeof(ConfiguredPacketDetails));
                 }
-                little.ExecuteTestCasesOffline(CapturedPktDets, tstDetails);
+                little.ExecuteTestCasesOffline(CapturedPktDets, tstDetails, false);
                 var qc4EngineObj = new QC4_0_Factory(objtesterComm);
                 qc4EngineObj.ExecuteOfflineData_QC4();
 

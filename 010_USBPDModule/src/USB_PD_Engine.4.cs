@@ -86,13 +86,13 @@ namespace USB_PDModule
                 ModuleHelper.QCDeviceSupports = AppFrameWork.EnumHelper.GetEnumFromDescription<QCDUTSuppots>(Qc3configHelper.PdSupported);
 
 
-            ModuleHelper.dQCratedCrnt5V = Qc3configHelper.RatedCurrent5V;
-            ModuleHelper.dQCratedCrnt12V = Qc3configHelper.RatedCurrent12V;
-            ModuleHelper.dQCratedCrnt9V = Qc3configHelper.RatedCurrent9V;
-            ModuleHelper.dQCratedCrnt20V = Qc3configHelper.RatedCurrent20V;
+            ModuleHelper.dQCratedCrnt5V = (double)Qc3configHelper.RatedCurrent5V;
+            ModuleHelper.dQCratedCrnt12V = (double)Qc3configHelper.RatedCurrent12V;
+            ModuleHelper.dQCratedCrnt9V = (double)Qc3configHelper.RatedCurrent9V;
+            ModuleHelper.dQCratedCrnt20V = (double)Qc3configHelper.RatedCurrent20V;
             ModuleHelper.IsUUTsupports20V = Qc3configHelper.IsUUTSupports20V;
-            ModuleHelper.dQCratedPwr = Qc3configHelper.DutRatedPower;
-            ModuleHelper.dTypeAIRdrop = Qc3configHelper.IrDrop;
+            ModuleHelper.dQCratedPwr = (double)Qc3configHelper.DutRatedPower;
+            ModuleHelper.dTypeAIRdrop = (double)Qc3configHelper.IrDrop;
             if (Qc3configHelper.ConnectorType == "")
                 ModuleHelper.QCconnector = QCconnectorType.TypeA;
             else

@@ -77,7 +77,7 @@ namespace DevComponents.DotNetBar.SuperGrid
     }
     public class GridTextBoxXEditControl : DevComponents.DotNetBar.Controls.TextBoxX { }
     public class GridProgressBarXEditControl : ProgressBar { }
-    public class GridImageEditControl : Control { }
+    public class GridImageEditControl : Control { public ImageList ImageList { get; set; } public ImageSizeMode ImageSizeMode { get; set; } }
     public class GridCellEventArgs : EventArgs
     {
         public GridCellEventArgs(GridPanel panel, GridCell cell) { GridPanel = panel; GridCell = cell; }
