@@ -15,6 +15,7 @@ using Application = System.Windows.Application;
 using AppFrameWork;
 using C2MoiConfigurations = AppFrameWork.C2MoiConfigurations;
 using BeltaRex.SysData;
+using ChannelElement = CalibLibrary.DecoderBaseClass.Model.ChannelElement;
 using SelvaDex;
 using Flir.Atlas.Live.Device;
 using BeltaRex;

@@ -1,20 +1,8 @@
-// Other names the test factories use for the port-count, TBT-version, QC-type, RT-device and test-case enums.
-global using TbtPort = AppFrameWork.PortCount;
-global using USBCTBTPortNumber = AppFrameWork.PortCount;
-global using TbtPortsSelection = AppFrameWork.PortCount;
-global using TbtPortno = AppFrameWork.PortCount;
-global using TbtHostCC1_PortType = AppFrameWork.PortCount;
-global using TBTPortNo = AppFrameWork.PortCount;
-global using USB_PD_TestBench_Ports = AppFrameWork.PortCount;
-global using LegacyPortCnt = AppFrameWork.PortCount;
-global using MaxPorts = AppFrameWork.PortCount;
-global using TBT_TYPE = AppFrameWork.TBTVersion;
-global using QualcommType = AppFrameWork.QCLegacy_DUT_Type;
-global using QC_DevType = AppFrameWork.QCLegacy_DUT_Type;
-global using QCDeviceType = AppFrameWork.QCLegacy_DUT_Type;
-global using RTDataType = AppFrameWork.RTDeviceType;
+// Other names the factories use for the test-case enum.
 global using DEV_MESSAGE_TYPECEs = TestCaseHelper.ComplianceTestEnum;
 global using TestCaseType = TestCaseHelper.ComplianceTestEnum;
+global using TBT_TYPE = AppFrameWork.TBTVersion;
+using AppFrameWork;
 
 namespace USB_PDModule
 {
@@ -206,5 +194,96 @@ namespace USB_PDModule
     public enum TBT_Argon_CaseType
     {
         TBT_2_9_Power_Capacity_Host_with_Non_TBT = TestCaseHelper.ComplianceTestEnum.TBT_2_9_TBT_Load_Test_and_Steady_State_Power_Draw_Host_with_Non_TBT_Device,
+    }
+
+    /// <summary>
+    /// A supported/not-supported bit of a DUT's PD packet. The names are Status's for the same
+    /// values, because callers compare the two by member name.
+    /// </summary>
+    public enum UUT_IsSupported
+    {
+        NO = 0,
+        YES = 1,
+    }
+
+    // Port-count limits the TBT, multi-port, QC and report code compares ModuleHelper.TbtPortNo and
+    // QcLegPortCount with: PortCount values under the names those callers use.
+    public static class TbtPort
+    {
+        public const PortCount PortB = PortCount.Two_Port;
+        public const PortCount PortB_ComplianceReceptacleOff = PortCount.Two_Port;
+    }
+
+    public static class USBCTBTPortNumber
+    {
+        public const PortCount PORT_2 = PortCount.Two_Port;
+    }
+
+    public static class TbtPortsSelection
+    {
+        public const PortCount Dual_port_A_B = PortCount.Two_Port;
+    }
+
+    public static class TbtPortno
+    {
+        public const PortCount PortA = PortCount.Single_Port;
+    }
+
+    public static class TbtHostCC1_PortType
+    {
+        public const PortCount PortAB = PortCount.Two_Port;
+    }
+
+    public static class TBTPortNo
+    {
+        public const PortCount PORT_3 = PortCount.Four_Port;
+    }
+
+    public static class USB_PD_TestBench_Ports
+    {
+        public const PortCount TestPort3 = PortCount.Four_Port;
+    }
+
+    public static class LegacyPortCnt
+    {
+        public const PortCount Dual_Port = PortCount.Dual;
+    }
+
+    public static class MaxPorts
+    {
+        public const PortCount Two = PortCount.Dual;
+    }
+
+    // QC legacy DUT kinds compared with ModuleHelper.QCDutType.
+    public static class QualcommType
+    {
+        public const QCLegacy_DUT_Type QC2_x = QCLegacy_DUT_Type.QC2;
+    }
+
+    public static class QC_DevType
+    {
+        public const QCLegacy_DUT_Type QC2_0 = QCLegacy_DUT_Type.QC2;
+    }
+
+    public static class QCDeviceType
+    {
+        public const QCLegacy_DUT_Type QC_2_0 = QCLegacy_DUT_Type.QC2;
+    }
+
+    // RT data sources of GRLRTDataManager.GetAverageValue: VBUS voltage (power supply) and current (load).
+    public static class RTDataType
+    {
+        public const RTDeviceType RTDataType_VBUS_Value = RTDeviceType.PowerSupply;
+        public const RTDeviceType VOLTAGE = RTDeviceType.PowerSupply;
+        public const RTDeviceType RTDataType_VBUS_Current = RTDeviceType.ElectronicLoad;
+        public const RTDeviceType CURRENT = RTDeviceType.ElectronicLoad;
+    }
+}
+
+namespace USB_PDModule.TBT
+{
+    public static class TbtPortNum
+    {
+        public const PortCount TwoPort = PortCount.Two_Port;
     }
 }

@@ -327,9 +327,9 @@ namespace USB_PDModule
                             ObjCommunication.IsCustomConfigReqd_PPS = Request_Cfg_Type.PPS_Req;
                             // The contract is negotiated with Rp at 1.5A before the status check
                             // runs.
-                            ReturnStatus status = ObjCommunication.SimulatePDContract(ControllerConfigEnum.USBPDSrc, RpValue.Rp_1_5A, null, pdc, testobj.DisplayName, true);
+                            ReturnStatus pdcStatus = ObjCommunication.SimulatePDContract(ControllerConfigEnum.USBPDSrc, RpValue.Rp_1_5A, null, pdc, testobj.DisplayName, true);
                             ObjCommunication.IsCustomConfigReqd_PPS = Request_Cfg_Type.Request_None;
-                            if (status.Status)
+                            if (pdcStatus.Status)
                             {
                                 // Message groups are configured only after the contract succeeds,
                                 // so the check sees traffic from the PPS contract onward.
@@ -341,7 +341,7 @@ namespace USB_PDModule
                                 // On a failed contract the groups are reset with null, and the
                                 // failure is recorded against E27.
                                 InitGrpmsgs(null, testobj, true, true);
-                                UpdatePDC_Fail(ComplianceTestEnum.SRC3_E27_Status_message_sent_timely, status, true, true);
+                                UpdatePDC_Fail(ComplianceTestEnum.SRC3_E27_Status_message_sent_timely, pdcStatus, true, true);
                             }
                         }
 

@@ -721,7 +721,7 @@ public class PD_TesterCommCfg
         }
 
         public ReturnStatus SimulatePDContract(ControllerConfigEnum tstrMode, RpValue tstrRP, FwMsgGrp msgCfgGrp, 
-                                                Configure_PDC cfgPDC, string Testname, bool IsPD3Validate, 
+                                                Configure_PDC cfgPDC, string Testname, bool IsPD3Validate = false, 
                                                 List<LSADC_Channel> ADCcnlList = null, 
                                                 bool IsStreamerServiceStart = true, int iEstTestTimeSecs = 2, int iEstMsgCnt = 8,  bool EnableQD = false, 
                                                 bool EnableHsadc = false, bool EnableLSADC = true, bool EnablePortB = false, bool EnVconnELoad = false,

@@ -121,7 +121,7 @@ namespace USB_PDModule
         }
 
 
-        public bool Validate_MsgHeader(PDTestResult objtest, PDMessage pdmsg, Port_Power_Role portRl, PD_PORT_Type datarole,bool IsExtended,bool IsControlmsg, bool IsUpdateResult = false)
+        public bool Validate_MsgHeader(PDTestResult objtest, PDMessage pdmsg, Port_Power_Role portRl, PD_PORT_Type datarole,bool IsExtended = false,bool IsControlmsg = false, bool IsUpdateResult = false)
         {
             bool bretValue = false;
             try
@@ -742,7 +742,7 @@ namespace USB_PDModule
             return bretValue;
         }
 
-        public bool Validate_VDMHeader_Rev2(PDTestResult objtest, PDMessage pdmsg, uint uSVID, int VDMtype, uint VDMversion, int object_Position, bool IsUpdateResult = false)
+        public bool Validate_VDMHeader_Rev2(PDTestResult objtest, PDMessage pdmsg, uint uSVID, int VDMtype, uint VDMversion, int object_Position = 0, bool IsUpdateResult = false)
         {
             bool bretValue = false;
             try

@@ -94,13 +94,13 @@ namespace USB_PDModule.IRDrop
         /// Returns the controller's status code and waits 100 ms after configuring so the load can
         /// settle before the next step.
         /// </summary>
-        public int ConfigureEload(double maxCurrentInAmps, EloadChannel eloadChannel, SwitchState state, VCONNLoading vCONNLoading = VCONNLoading.Disable, ControllerPort pORT = ControllerPort.PORT1)
+        public int ConfigureEload(double maxCurrentInAmps, EloadChannel eloadChannel, SwitchState state, VCONNLoading vCONNLoading = VCONNLoading.Disable, ControllerPort tester = ControllerPort.PORT1)
         {
-            SetCommPort(pORT);
+            SetCommPort(tester);
             int eloadCHNum = (int)eloadChannel;
             // Port 2 loads are numbered after the two port 1 channels, so channel index n on port
             // 2 becomes n + 2 (channel 1 becomes 3).
-            if (pORT == ControllerPort.PORT2)
+            if (tester == ControllerPort.PORT2)
                 eloadCHNum = (int)eloadChannel+2 ;
             bool state1 = false;
             if (state == SwitchState.ON)
@@ -113,12 +113,12 @@ namespace USB_PDModule.IRDrop
         /// Exceptions are logged and swallowed; the result then stays 0, so callers cannot tell a
         /// thrown error from a returned 0.
         /// </summary>
-        public  int ConfigureEload(bool isEnableEload, List<EloadConfig> eloadConfigs, ControllerPort port = ControllerPort.PORT1)
+        public  int ConfigureEload(bool isEnableEload, List<EloadConfig> eloadConfigs, ControllerPort tester = ControllerPort.PORT1)
         {
             int result = 0;
             try
             {
-                SetCommPort(port);
+                SetCommPort(tester);
                 result = controller.ConfigEload(isEnableEload,eloadConfigs);
             }
             catch (Exception ex)
