@@ -289,7 +289,7 @@ namespace USB_PDModule
         /// returned unchanged, and an exception also returns whatever was computed up to that
         /// point. The vbusLoad, vconnLoad and currentChannel parameters are not read.
         /// </summary>
-        public double AddHWDrop(double actualVoltage, double vbusLoad, double vconnLoad, LSADC_Channel voltageChannel, LSADC_Channel currentChannel, bool isCC1, bool isTwoPort)
+        public double AddHWDrop(double actualVoltage, double vbusLoad, double vconnLoad, LSADC_Channel voltageChannel, LSADC_Channel currentChannel, bool isCC1 = true, bool isTwoPort = false)
         {
             double actualVoltageUpdated = actualVoltage;
 

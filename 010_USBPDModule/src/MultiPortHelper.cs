@@ -629,7 +629,7 @@ namespace USB_PDModule
         /// Returns true only when contract validation passes. For port 2 with TbtPortNo below 2,
         /// validation is skipped and the method reports attached. Any exception gives false.
         /// </summary>
-        public bool Validate_DUT_Attach(PDTestResult testObj, int port, bool Isteatersource = false,List<PDMessage> msglist = null)
+        public bool Validate_DUT_Attach(PDTestResult testObj, int port = 1, bool Isteatersource = false,List<PDMessage> msglist = null)
         {
             bool devAtt = false;
             try

@@ -1192,9 +1192,9 @@ public class PD_TesterCommCfg
                             int iReqCurnt = ModuleHelper.VIFInfo_GetCaps_Port2.GetVIFValueFromElement(PDVendorInfoFields.FR_SWAP_REQD_TYPE_C_CURRENT_AS_INITIAL_SOURCE).VIFDecodeValue;
                         
                             MultiPortHelper multiportHelper = new MultiPortHelper(USBPDDeviceType.USBPD_DRP, this);
-                            multiportHelper.Simulate_PDC_Port(testobj.DisplayName, cfgPDC: new PsTestSelection(0)
-                                                                                , IsSink: ControllerConfigEnum.ProvidePowerMode
-                                                                                , EnableHSADC: false, portType: 2, ValidateReq: false);
+                            multiportHelper.Simulate_PDC_Port(testobj.DisplayName, null, PDO: new PsTestSelection(0)
+                                                                                , testermode: ControllerConfigEnum.ProvidePowerMode
+                                                                                , EnQD: false, port: 2);
 
                             if(multiportHelper.Validate_DUT_Attach(testobj.TestResultObject, 2, false, null))
                             {
