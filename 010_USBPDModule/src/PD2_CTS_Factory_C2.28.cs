@@ -664,7 +664,7 @@ namespace USB_PDModule
 
         #region - Method : To check Type C sourcing VCONN Condition
 
-        private bool ValidateTypeCSourcingVCONN(ref PDTestResult tesobj, SelvaDex.PDMessage msg, SelvaDex.Status vstypecSRC, LSADC_Channel ActiveVCONNline, bool isVIFupdate, SelvaDex.ControllerConfigEnum testermode, bool iSVconnSwapcheck)
+        private bool ValidateTypeCSourcingVCONN(ref PDTestResult tesobj, SelvaDex.PDMessage msg, SelvaDex.Status vstypecSRC, LSADC_Channel ActiveVCONNline, bool isVIFupdate, SelvaDex.ControllerConfigEnum testermode, bool iSVconnSwapcheck = false)
         {
             bool bCheck = false;
             try

@@ -27,7 +27,7 @@ namespace USB_PDModule
             {               
                 // The returned count is never read. The group below is sent as a whole, and the
                 // capture is taken afterwards through GetUpdatedMsgs.
-                uint RxMsgCount = objHelper.GetMsgCount(1);
+                uint RxMsgCount = (uint)objHelper.GetMsgCount(1);
 
                 // Tester traffic stays off while the group is assembled. It is turned back on just
                 // before ConfigGroupMsgs, so the controller only receives the finished group.
@@ -205,7 +205,7 @@ namespace USB_PDModule
             bool bRetVal = false;
             try
             {
-                uint RxMsgCount = objHelper.GetMsgCount(1);
+                uint RxMsgCount = (uint)objHelper.GetMsgCount(1);
 
                 DevPdCtrl.IsTesterCommEn = false;
                 FwMsgGrp GrMsgs = new FwMsgGrp();
@@ -404,7 +404,7 @@ namespace USB_PDModule
 
                 if (DUTType != USBPDDeviceType.AudioAdapterC2C)
                 {
-                    uint RxMsgCount = objHelper.GetMsgCount(1);
+                    uint RxMsgCount = (uint)objHelper.GetMsgCount(1);
 
                     DevPdCtrl.IsTesterCommEn = false;
                     FwMsgGrp GrMsgs = new FwMsgGrp();
@@ -518,7 +518,7 @@ namespace USB_PDModule
 
             try
             {
-                uint RxMsgCount = objHelper.GetMsgCount(1);
+                uint RxMsgCount = (uint)objHelper.GetMsgCount(1);
 
                 DevPdCtrl.IsTesterCommEn = false;
                 FwMsgGrp GrMsgs = new FwMsgGrp();

@@ -2065,7 +2065,7 @@ public class PD_TesterCommCfg
         /// <summary>
         /// bEnDelay adds a fixed 5 s wait after the BIST data is sent.
         /// </summary>
-        public bool Send_BIST_TestData(RxTestEnum testEnum,int iBistTestDataCnt, SOP_TYPE sopType, bool bEnDelay = true, bool bInitAllpackets = false)
+        public bool Send_BIST_TestData(RxTestEnum testEnum,int iBistTestDataCnt, SOP_TYPE sopType = SOP_TYPE.SOP, bool bEnDelay = true, bool bInitAllpackets = false)
         {
             bool bRes = false;
             try
@@ -2420,7 +2420,7 @@ public class PD_TesterCommCfg
             }
         }
 
-        public List<LSADC_DataRead> MovingAvgFilter_withoutABS(List<LSADC_Channel> lsadclst, int m_time_ms)
+        public List<LSADC_DataRead> MovingAvgFilter_withoutABS(List<LSADC_Channel> lsadclst, int m_time_ms = 50)
         {
             List<LSADC_DataRead> lstReadings = null;
             try
