@@ -370,7 +370,7 @@ public class PD_TesterCommCfg
 
         }
 
-        public bool VerifyChangeInMsgCount(int iInitTimeoutSecs, int iExpPktCnt, int iEstTimeSecs)
+        public bool VerifyChangeInMsgCount(int iInitTimeoutSecs = 1, int iExpPktCnt = 4, int iEstTimeSecs = 2)
         {
             bool bPktReceived = false;
             try
@@ -420,7 +420,7 @@ public class PD_TesterCommCfg
         public bool VerifyIfFwConfigurationExecuted(int configWait)
         {
             bool bRes = false;
-            uint oldExecuteCnt = 0;
+            int oldExecuteCnt = 0;
             int retryCount = 0;
             int iExecCnt = 0;
             const int MaxExecTimeout = 200;
@@ -721,7 +721,7 @@ public class PD_TesterCommCfg
         }
 
         public ReturnStatus SimulatePDContract(ControllerConfigEnum tstrMode, RpValue tstrRP, FwMsgGrp msgCfgGrp, 
-                                                Configure_PDC cfgPDC, string Testname, bool IsPD3Validate, 
+                                                Configure_PDC cfgPDC, string Testname, bool IsPD3Validate = false, 
                                                 List<LSADC_Channel> ADCcnlList = null, 
                                                 bool IsStreamerServiceStart = true, int iEstTestTimeSecs = 2, int iEstMsgCnt = 8,  bool EnableQD = false, 
                                                 bool EnableHsadc = false, bool EnableLSADC = true, bool EnablePortB = false, bool EnVconnELoad = false,
@@ -1192,9 +1192,9 @@ public class PD_TesterCommCfg
                             int iReqCurnt = ModuleHelper.VIFInfo_GetCaps_Port2.GetVIFValueFromElement(PDVendorInfoFields.FR_SWAP_REQD_TYPE_C_CURRENT_AS_INITIAL_SOURCE).VIFDecodeValue;
                         
                             MultiPortHelper multiportHelper = new MultiPortHelper(USBPDDeviceType.USBPD_DRP, this);
-                            multiportHelper.Simulate_PDC_Port(testobj.DisplayName, cfgPDC: new PsTestSelection(0)
-                                                                                , IsSink: ControllerConfigEnum.ProvidePowerMode
-                                                                                , EnableHSADC: false, portType: 2, ValidateReq: false);
+                            multiportHelper.Simulate_PDC_Port(testobj.DisplayName, null, PDO: new PsTestSelection(0)
+                                                                                , testermode: ControllerConfigEnum.ProvidePowerMode
+                                                                                , EnQD: false, port: 2);
 
                             if(multiportHelper.Validate_DUT_Attach(testobj.TestResultObject, 2, false, null))
                             {
@@ -2065,7 +2065,7 @@ public class PD_TesterCommCfg
         /// <summary>
         /// bEnDelay adds a fixed 5 s wait after the BIST data is sent.
         /// </summary>
-        public bool Send_BIST_TestData(RxTestEnum testEnum,int iBistTestDataCnt, SOP_TYPE sopType, bool bEnDelay = true, bool bInitAllpackets = false)
+        public bool Send_BIST_TestData(RxTestEnum testEnum,int iBistTestDataCnt, SOP_TYPE sopType = SOP_TYPE.SOP, bool bEnDelay = true, bool bInitAllpackets = false)
         {
             bool bRes = false;
             try
@@ -2420,7 +2420,7 @@ public class PD_TesterCommCfg
             }
         }
 
-        public List<LSADC_DataRead> MovingAvgFilter_withoutABS(List<LSADC_Channel> lsadclst, int m_time_ms)
+        public List<LSADC_DataRead> MovingAvgFilter_withoutABS(List<LSADC_Channel> lsadclst, int m_time_ms = 50)
         {
             List<LSADC_DataRead> lstReadings = null;
             try
