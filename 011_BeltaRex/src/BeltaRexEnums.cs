@@ -1096,6 +1096,7 @@ namespace BeltaRex
         Success,
         SSBLInstSuccess,
         SSBLWriteSuccess,
+        Failed,
     }
 
     /// <summary>USB data lines the tester switches in safe state.</summary>

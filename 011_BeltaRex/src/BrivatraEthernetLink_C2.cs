@@ -22,6 +22,42 @@ namespace BeltaRex
     /// An 'S' frame asks for the next CC-line streamer buffer; the 'A' answer holds it as
     /// CClineStreamerData expects: a 4-byte header starting with the raw byte count (2 bytes LE),
     /// an 8-byte timestamp, then that many raw CC-line bytes.
+    ///
+    /// Tester-side test support (PD_Controller.Tester.cs, PD_Controller_C2Gen2) uses command
+    /// families: configuration writes D5 00 [family] [item] [arguments], arguments bool/byte/enum
+    /// 1 byte, int 2 bytes LE, uint 4 bytes LE, mV/mA/ms unless named otherwise:
+    ///   A0 charger tests: 01 QC legacy test ID, 02 QC3+ test ID, 03 rated current [mA] [V], 04 QC legacy
+    ///      mode, 05 QC source start/stop/reset, 06 QC DUT type, 07/08 clear QC3/QC3+ test ID, 09 QC3+ start,
+    ///      0A QC test list [n] [IDs], 0B QC3 rated current, 0C BC 1.2 mode, 0D BC 1.2 test ID, 0E country info
+    ///   A1 data lines: 01 float D+ and D-, 02 float D+ or D-, 03 float line, 04 D+/D- level, 05 step line
+    ///      voltage, 06 pulse widths, 07 D+/D- off, 08 high-speed line path, 09 LSADC ch 8 path
+    ///   A2 e-loads: 01 index to firmware, 02 load up to current foldback, 03 CR mode, 04 stop CR load,
+    ///      05 base current, 06 external e-load, 07 e-load COM port, 08 over-current protection, 09 resistors
+    ///   A3 supply and CC: 01 VCONN voltage, 02 Gen2 VCONN voltage, 03 tester VCONN, 04 VCONN during PD
+    ///      contract, 05 dual-role power, 06 Rd, 07 PDC voltage, 08 CC resistor, 09 CC swing level,
+    ///      0A CC orientation, 0B Type-C state, 0C VBUS to LSADC0/2, 0D report active CC line
+    ///   A4 noise: 01 group Gen1, 02 group Gen2, 03 bus idle, 04 DAC data, 05 variable resistor,
+    ///      06 group off, 07 bus idle off, 08 Gen2 receive noise, 09 Gen2 off, 0A group selection
+    ///   A5 protocol: 01 PS_RDY, 02 response delay, 03/04 initiate DR/PR swap, 05 timestamp insertion,
+    ///      06 tDebounce, 07 preamble, 08 bit-rate difference, 09 error masking, 0A GoodCRC delays off,
+    ///      0B SinkTxOK, 0C VBUS drop interrupt, 0D VBUS drop assertion, 0E Get_Source_Cap answer,
+    ///      0F Get_Sink_Cap answer, 10 protocol reset
+    ///   A6 ADCs: 01 HSADC window, 02 HSADC count, 03 HSADC off, 04 LSADC start/stop, 05 HSADC capture
+    ///      start [count LE32], 06 HSADC capture stop, 07 clear QD channels
+    ///   A7 test execution: 01 functional test [request], 02 resume after data validation, 03 end
+    ///      functional test, 04/05 RCTS configuration, 06 robustness test, 07 DP alt mode test,
+    ///      08 PDM test start, 09 controller reset
+    ///   A8 firmware update: 01 boot/program mode [firmware] [mode], 02 update reset, 03 flash erase,
+    ///      04 data chunk [firmware] [n LE16] [data]
+    ///   A9 Gen2: 01 CC cap load, 02 DP application active, 03 MFi channel, 04 MFi step, 05 MFi run,
+    ///      06 EPR exit, 07 EPR configuration, 08 firmware streamer off, 09/0A VBUS/VCONN e-load limits,
+    ///      0B temperature reporting, 0C/0D VCONN sense/power switch, 0E EPR_Request, 0F interference
+    ///      rejection shortened
+    ///   AA VIF data: 01 DP alt mode, 02 source PDOs, 03 sink PDOs, 04/05 PDM source/sink PDOs
+    /// Runtime queries DC 00 [code] [arguments], one answer each: 20 active CC line, 21 functional
+    /// test status, 22 LSADC values with time, 23 foldback result, 24 boot loader mode [side], 25
+    /// firmware write status [firmware], 26 ping, 27 temperature [port], 28 PDM test status, 29 DP
+    /// configuration VDO, 2A boot loader version [firmware], 2B HSADC samples.
     /// </summary>
     public class BrivatraEthernetLink_C2 : IDisposable
     {
@@ -41,6 +77,16 @@ namespace BeltaRex
         public uint m_databuffersize = 1024;
         /// <summary>Port of the open connection.</summary>
         public int m_ReadPort = 0;
+        /// <summary>Set when a write or read failed (the link is closed then) and by callers that know the tester restarts; cleared on connect.</summary>
+        public bool IsCommErrorOccured = false;
+        /// <summary>While set, streamer reads return nothing so reader threads end.</summary>
+        public bool IsThreadForceStopped = false;
+        /// <summary>Least time in ms between two command writes (throughput setting).</summary>
+        public int iWritetimeDelay = 0;
+        /// <summary>Least time in ms between two streamer reads (throughput setting).</summary>
+        public int iReadtimeDelay = 0;
+        DateTime m_LastWrite = DateTime.MinValue;
+        DateTime m_LastStreamRead = DateTime.MinValue;
 
         private static DebugLogger m_DebugLog = new DebugLogger();
         private TcpClient m_Client = null;
@@ -58,7 +104,12 @@ namespace BeltaRex
             m_FixedAddress = ipAddress;
         }
 
-        public bool IsPortOpen { get { return m_Client != null && m_Client.Connected; } }
+        /// <summary>True while connected; setting false closes the connection.</summary>
+        public bool IsPortOpen
+        {
+            get { return m_Client != null && m_Client.Connected; }
+            set { if (!value) Dispose(); }
+        }
 
         static int ReadPortSetting()
         {
@@ -87,6 +138,7 @@ namespace BeltaRex
                     m_Stream = m_Client.GetStream();
                     m_Stream.ReadTimeout = m_ReadTimeout;
                     m_ReadPort = m_TesterPort;
+                    IsCommErrorOccured = false;
                     return true;
                 }
                 catch (Exception ex)
@@ -100,7 +152,17 @@ namespace BeltaRex
 
         public bool Write(byte[] buffer, string desc)
         {
+            Pace(ref m_LastWrite, iWritetimeDelay);
             return Send(FRAME_COMMAND, buffer, desc);
+        }
+
+        /// <summary>Waits until delay ms have passed since last, then sets last to now.</summary>
+        static void Pace(ref DateTime last, int delay)
+        {
+            int wait = delay - (int)(DateTime.Now - last).TotalMilliseconds;
+            if (wait > 0)
+                System.Threading.Thread.Sleep(wait);
+            last = DateTime.Now;
         }
 
         /// <summary>Sends buffer as a read request and fills it from the start with the answer.</summary>
@@ -112,6 +174,9 @@ namespace BeltaRex
         /// <summary>Reads the next streamer buffer into buffer.</summary>
         public bool ReadDataStreamer(ref byte[] buffer, string desc)
         {
+            if (IsThreadForceStopped)
+                return false;
+            Pace(ref m_LastStreamRead, iReadtimeDelay);
             return Send(FRAME_STREAM, new byte[0], desc) && Receive(buffer, desc);
         }
 
@@ -135,6 +200,7 @@ namespace BeltaRex
                 catch (Exception ex)
                 {
                     m_DebugLog.WriteToDebugLogger(DebugType.Exception, "BrivatraEthernetLink_C2 : Write " + desc + " " + ex.Message);
+                    IsCommErrorOccured = true;
                     Close();
                     return false;
                 }
@@ -160,6 +226,7 @@ namespace BeltaRex
                 catch (Exception ex)
                 {
                     m_DebugLog.WriteToDebugLogger(DebugType.Exception, "BrivatraEthernetLink_C2 : Read " + desc + " " + ex.Message);
+                    IsCommErrorOccured = true;
                     Close();
                     return false;
                 }

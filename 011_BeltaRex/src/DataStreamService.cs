@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading;
 using AppFrameWork;
 using BeltaRex.HelperDataModels;
@@ -18,8 +19,31 @@ namespace BeltaRex
         static readonly Dictionary<int, DataStreamService> m_Services = new Dictionary<int, DataStreamService>();
         readonly Dictionary<int, CCStreamerStore> m_Stores = new Dictionary<int, CCStreamerStore>();
         readonly PD_Controller m_Controller = new PD_Controller();
-        Thread m_CClinethread = null;
+        /// <summary>CC-line reader thread; null while no capture runs.</summary>
+        public Thread m_CClinethread = null;
+        /// <summary>LSADC reader thread: LSADC samples are read on demand (PD_Controller.ReadLSADCregisters), so none runs.</summary>
+        public Thread m_LSADCthread = null;
         volatile bool m_Run = false;
+        bool m_HsadcRunning = false;
+        FileStream m_RawCCLineFile = null;
+
+        /// <summary>When false the reader takes buffers off the tester but does not decode them (other sniffing paused).</summary>
+        public static bool enSniffer = true;
+        /// <summary>Keep the raw streamer buffers in files under the data folder (settings SaveRaw*ToFile).</summary>
+        public static bool m_SaveRawLSADCToFile = false;
+        public static bool m_SaveRawHSADCToFile = false;
+        public static bool m_SaveRawCCLineToFile = false;
+        /// <summary>Waveforms saved by this service, by channel number (LSADC_Channel / USB_PD_Module_C2_Enums value).</summary>
+        public Dictionary<int, BRIVATRAWfm> dictBrivatraWmfSignalData = new Dictionary<int, BRIVATRAWfm>();
+        /// <summary>Test cables of port 1 and 2 for this capture (cable IR-drop compensation).</summary>
+        public TestCable TestCable_P1 = TestCable.TYPE_C_1_1;
+        public TestCable TestCable_P2 = TestCable.TYPE_C_1_1;
+        public bool IsEnableIRDropAPI = false;
+        public bool IsNoiseGroup_DRP_DutExecuted = false;
+        /// <summary>HSADC input the capture uses.</summary>
+        public VDPWR_HSADC_Channel HSADC_Channel;
+        /// <summary>LSADC quantisation step of the FPGA in volts (full-scale / counts).</summary>
+        public uint LSADC_FPGA_QUATI_VOLT = 31;
 
         /// <summary>Set by a detach request; the reader stops once the stream runs dry.</summary>
         public bool isDetachreq = false;
@@ -57,6 +81,96 @@ namespace BeltaRex
 
         public CClineStreamerData ObjCClinestreamer_PortA { get { return ActiveStore.GetActivePortStreamer(0); } }
         public CClineStreamerData ObjCClinestreamer_PortB { get { return ActiveStore.GetActivePortStreamer(1); } }
+        public CClineStreamerData m_objCClinestreamer_PortA { get { return ObjCClinestreamer_PortA; } }
+
+        static System.Threading.ThreadState StateOf(Thread t)
+        {
+            return t == null ? System.Threading.ThreadState.Stopped : t.ThreadState;
+        }
+
+        public System.Threading.ThreadState CCLineADCState { get { return StateOf(m_CClinethread); } }
+        public System.Threading.ThreadState LSADCState { get { return StateOf(m_LSADCthread); } }
+        public System.Threading.ThreadState HSADCState { get { return m_HsadcRunning ? System.Threading.ThreadState.Running : System.Threading.ThreadState.Stopped; } }
+        /// <summary>QD data comes with the LSADC reads.</summary>
+        public System.Threading.ThreadState QDDataState { get { return LSADCState; } }
+
+        /// <summary>Port B for the names of the second port, else port A.</summary>
+        static bool IsPortB(CommunicationPORT port)
+        {
+            string name = port.ToString();
+            return name.EndsWith("B") || name == "PORT2" || name == "Port2" || name == "Port_2" || name == "CHIP_2" || name == "PORT_SECOND";
+        }
+
+        CClineStreamerData Streamer(CommunicationPORT port)
+        {
+            return IsPortB(port) ? ObjCClinestreamer_PortB : ObjCClinestreamer_PortA;
+        }
+
+        /// <summary>Message categories GetNextPacket / GetPreviousPacket give on a port; null turns the filter off.</summary>
+        public void ConfigureMessageFilter(List<MsgCatagory> filterData, CommunicationPORT port = CommunicationPORT.PortA)
+        {
+            Streamer(port).ConfigureMessageFilter(filterData);
+        }
+
+        /// <summary>Next captured packet of the filtered categories from startIndex (-1: after the last one given).</summary>
+        public PDMessage GetNextPacket(int startIndex = -1, CommunicationPORT port = CommunicationPORT.PortA)
+        {
+            return Streamer(port).GetNextPacket(startIndex);
+        }
+
+        public PDMessage GetPreviousPacket(int startIndex = -1, CommunicationPORT port = CommunicationPORT.PortA)
+        {
+            return Streamer(port).GetPreviousPacket(startIndex);
+        }
+
+        /// <summary>Clears the captured CC-line messages of both ports and the saved waveforms.</summary>
+        public void ResetLSADC_CCLine_Data()
+        {
+            ClearCClineMessage_PortA();
+            ClearCClineMessage_PortB();
+            dictBrivatraWmfSignalData.Clear();
+        }
+
+        /// <summary>Clears the QD channel settings at the tester.</summary>
+        public void ClearQDConfiguation()
+        {
+            m_Controller.ClearQDConfiguration();
+        }
+
+        /// <summary>Starts an HSADC capture of sampleCount samples at the tester.</summary>
+        public bool StartHsadcRead(int sampleCount)
+        {
+            m_HsadcRunning = m_Controller.StartHsadcCapture((uint)sampleCount);
+            return m_HsadcRunning;
+        }
+
+        /// <summary>
+        /// Stops the HSADC capture; with saveToFile the samples are read from the tester into
+        /// fileName (under the data folder) and kept in dictBrivatraWmfSignalData under the channel.
+        /// </summary>
+        public bool StopHsadcRead(bool saveToFile, string fileName = "", LSADC_Channel channel = default(LSADC_Channel))
+        {
+            bool stopped = m_Controller.StopHsadcCapture();
+            m_HsadcRunning = false;
+            if (!saveToFile || !stopped)
+                return stopped;
+            ushort[] samples = m_Controller.ReadHsadcSamples();
+            if (samples == null)
+                return false;
+            string path = Path.Combine(FWAppObj.FWHost.TempFilePath ?? "", fileName + ".grlwfm");
+            BRIVATRAWfm wfm = new BRIVATRAWfm(path, true, BRIVATRAWfmType.AdcWaveForm);
+            wfm.SetStreamProperties((int)channel, 0, 1, 0, 16, 0, 0, false, false, (int)channel);
+            wfm.WriteData(samples, 0, samples.Length, 0);
+            wfm.m_StopTickIndex = samples.Length;
+            wfm.CloseWriteFile();
+            dictBrivatraWmfSignalData[(int)channel] = wfm;
+            return true;
+        }
+
+        public void StopHSADCThread()
+        {
+            StopHsadcRead(false);
+        }
 
         public List<PDMessage> GetCCLineMsg { get { return ObjCClinestreamer_PortA.objpdDecode.m_MsgList; } }
         public List<PDMessage> GetCCLineMsg_PortB { get { return ObjCClinestreamer_PortB.objpdDecode.m_MsgList; } }
@@ -105,7 +219,9 @@ namespace BeltaRex
             {
                 byte[] buffer = m_Controller.ReadStreamerBuffer();
                 bool gotData = buffer != null && (buffer[0] | (buffer[1] << 8)) > 0;
-                if (gotData)
+                if (gotData && m_SaveRawCCLineToFile)
+                    SaveRaw(buffer);
+                if (gotData && enSniffer)
                 {
                     ObjCClinestreamer_PortA.AddCClineRawData(buffer);
                     ObjCClinestreamer_PortA.DecodeCClineData();
@@ -113,6 +229,20 @@ namespace BeltaRex
                 else if (isDetachreq || buffer == null)
                     break;
                 Thread.Sleep(m_iDMAReadFreq);
+            }
+        }
+
+        void SaveRaw(byte[] buffer)
+        {
+            try
+            {
+                if (m_RawCCLineFile == null)
+                    m_RawCCLineFile = File.Create(Path.Combine(FWAppObj.FWHost.TempFilePath ?? "", "RawCCLine_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".bin"));
+                m_RawCCLineFile.Write(buffer, 0, 12 + (buffer[0] | (buffer[1] << 8)));
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "DataStreamService : SaveRaw() " + ex.Message);
             }
         }
 
@@ -127,6 +257,8 @@ namespace BeltaRex
             m_Run = false;
             stopped = stopped || m_CClinethread.Join(m_iDMAReadFreq * 10);
             m_CClinethread = null;
+            m_RawCCLineFile?.Dispose();
+            m_RawCCLineFile = null;
             return stopped;
         }
 

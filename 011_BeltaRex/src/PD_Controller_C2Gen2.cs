@@ -1,11 +1,14 @@
 using System;
 using SelvaDex;
+using NorveVo;
 
 namespace BeltaRex.C2Gen2
 {
     /// <summary>
-    /// Commands of the second-generation C2 controller (real-time clock, system on-time), sent
-    /// through the PD_Controller it is made with.
+    /// Commands of the second-generation C2 controller (real-time clock, system on-time, CC
+    /// capacitive load, MFi load profiles, EPR, e-load limits, temperature, VCONN switches, PDM
+    /// tests), sent through the PD_Controller it is made with. The Gen2 settings are configuration
+    /// writes D5 00 A9 [item] [arguments] (PD_Controller family F_GEN2, see BrivatraEthernetLink_C2).
     /// </summary>
     public class PD_Controller_C2Gen2
     {
@@ -18,6 +21,101 @@ namespace BeltaRex.C2Gen2
         {
             m_Controller = controller;
         }
+
+        bool Gen2(string desc, byte item, params byte[] args)
+        {
+            byte[] wBuffer = new byte[args.Length + 2];
+            wBuffer[0] = PD_Controller.F_GEN2;
+            wBuffer[1] = item;
+            args.CopyTo(wBuffer, 2);
+            return m_Controller.WriteReg(PD_Controller.DEST_CONFIG, 0x00, wBuffer, wBuffer.Length, desc);
+        }
+
+        static byte Flag(bool b) { return (byte)(b ? 1 : 0); }
+
+        /// <summary>A9 01 [on]: switches the capacitive load on the CC line.</summary>
+        public bool SetCCCapLoad(bool enable) { return Gen2("SetCCCapLoad", 0x01, Flag(enable)); }
+        /// <summary>A9 02: the tester tells the DP application it is active (HPD polling starts).</summary>
+        public bool SendDPApplicationActiveCommand() { return Gen2("SendDPApplicationActiveCommand", 0x02); }
+        /// <summary>A9 03 [channel]: e-load channel of the MFi load profile.</summary>
+        public bool SetMFiConfigControl(int channel) { return Gen2("SetMFiConfigControl", 0x03, (byte)channel); }
+        /// <summary>A9 04 [step] [current mA LE32] [duration LE32]: one step of the MFi load profile.</summary>
+        public bool SetMFiCurrentConfigurationl(int step, uint current_mA, uint duration)
+        {
+            byte[] c = BitConverter.GetBytes(current_mA), d = BitConverter.GetBytes(duration);
+            return Gen2("SetMFiCurrentConfigurationl", 0x04, (byte)step, c[0], c[1], c[2], c[3], d[0], d[1], d[2], d[3]);
+        }
+        /// <summary>A9 05 [state]: readies or runs the MFi load profile.</summary>
+        public bool SetMFiExecution(ExecutionState state) { return Gen2("SetMFiExecution", 0x05, (byte)state); }
+        /// <summary>A9 06: the tester sends EPR_Mode (exit).</summary>
+        public bool SendEPRExitMessage() { return Gen2("SendEPRExitMessage", 0x06); }
+        /// <summary>A9 07 [EPR flags] [on].</summary>
+        public bool EPRConfiguration(EPRConfig config, bool enable) { return Gen2("EPRConfiguration", 0x07, (byte)config, Flag(enable)); }
+        /// <summary>A9 08: stops the firmware's own test-execution streamer.</summary>
+        public bool DisableFWExecuteStreamer() { return Gen2("DisableFWExecuteStreamer", 0x08); }
+
+        bool EloadLimit(string desc, byte item, int current_mA, int overVoltage_mV, int underVoltage_mV, bool ocp, bool ovp, bool uvp, Error_Clear clear, ControllerPort port)
+        {
+            return Gen2(desc, item, (byte)current_mA, (byte)(current_mA >> 8), (byte)overVoltage_mV, (byte)(overVoltage_mV >> 8), (byte)underVoltage_mV, (byte)(underVoltage_mV >> 8),
+                        Flag(ocp), Flag(ovp), Flag(uvp), (byte)clear, (byte)port);
+        }
+        /// <summary>A9 09 [current mA LE16] [over-voltage mV LE16] [under-voltage mV LE16] [OCP] [OVP] [UVP] [error clear] [port]: VBUS e-load protection limits.</summary>
+        public bool SetEloadVBUSLimit(int current_mA, int overVoltage_mV, int underVoltage_mV, bool ocp, bool ovp, bool uvp, Error_Clear clear, ControllerPort port = ControllerPort.Port_A)
+        {
+            return EloadLimit("SetEloadVBUSLimit", 0x09, current_mA, overVoltage_mV, underVoltage_mV, ocp, ovp, uvp, clear, port);
+        }
+        /// <summary>A9 0A, the same for the VCONN e-load.</summary>
+        public bool SetEloadVCONNLimit(int current_mA, int overVoltage_mV, int underVoltage_mV, bool ocp, bool ovp, bool uvp, Error_Clear clear, ControllerPort port = ControllerPort.Port_A)
+        {
+            return EloadLimit("SetEloadVCONNLimit", 0x0A, current_mA, overVoltage_mV, underVoltage_mV, ocp, ovp, uvp, clear, port);
+        }
+        /// <summary>A9 0B [on]: periodic temperature and error reporting.</summary>
+        public bool ConfigTemperature(bool enable) { return Gen2("ConfigTemperature", 0x0B, Flag(enable)); }
+        /// <summary>
+        /// Query 27 [port]: error flags and temperatures as Rev3Helper.DecodeTemperatureData reads
+        /// them (bytes 0-17); an empty buffer of that size when the tester does not answer.
+        /// </summary>
+        public byte[] ReadTemperature(CommunicationPORT port)
+        {
+            byte[] answer = new byte[1024];
+            byte[] result = new byte[18];
+            if (m_Controller.WriteReg(PD_Controller.DEST_RUNTIME, 0x00, new byte[] { PD_Controller.Q_TEMPERATURE, (byte)port }, 2, "ReadTemperature")
+                && m_Controller.ReadReg(ref answer, "ReadTemperature"))
+                Array.Copy(answer, result, result.Length);
+            return result;
+        }
+        /// <summary>
+        /// Query 28: state of the running PDM test, answer [status] [code] [ADC data index LE32];
+        /// Unknown when the tester does not answer.
+        /// </summary>
+        public bool PDMTestCaseStatus(out PDMTestExecutionStatus status, out int statusCode, out long dataIndex)
+        {
+            byte[] answer = new byte[1024];
+            status = PDMTestExecutionStatus.Unknown;
+            statusCode = 0;
+            dataIndex = 0;
+            if (!m_Controller.WriteReg(PD_Controller.DEST_RUNTIME, 0x00, new byte[] { PD_Controller.Q_PDM_STATUS }, 1, "PDMTestCaseStatus")
+                || !m_Controller.ReadReg(ref answer, "PDMTestCaseStatus"))
+                return false;
+            status = (PDMTestExecutionStatus)answer[0];
+            statusCode = answer[1];
+            dataIndex = BitConverter.ToUInt32(answer, 2);
+            return true;
+        }
+        /// <summary>A9 0C [channel]: VCONN sense switch (which CC pin VCONN is measured on).</summary>
+        public bool SetVCONNSenseSwitch(int channel) { return Gen2("SetVCONNSenseSwitch", 0x0C, (byte)channel); }
+        /// <summary>A9 0D [channel]: VCONN power switch (which CC pin VCONN is supplied on).</summary>
+        public bool SetVCONNPowerSwitch(int channel) { return Gen2("SetVCONNPowerSwitch", 0x0D, (byte)channel); }
+        /// <summary>A9 0E [software config] [count] [RDO LE32...]: the tester sends this EPR_Request.</summary>
+        public bool SendEPRRequestMessage(RequestMessage request, bool isSWConfig)
+        {
+            System.Collections.Generic.List<byte> args = new System.Collections.Generic.List<byte> { Flag(isSWConfig), (byte)request.m_ReqMsgPowerDataObject.Count };
+            foreach (uint dataObject in request.m_ReqMsgPowerDataObject)
+                args.AddRange(BitConverter.GetBytes(dataObject));
+            return Gen2("SendEPRRequestMessage", 0x0E, args.ToArray());
+        }
+        /// <summary>A9 0F: runs the receiver interference rejection sweep in the tester's shortened form.</summary>
+        public bool TestCaseOptimization_Receiver_Interference_Rejection() { return Gen2("TestCaseOptimization_Receiver_Interference_Rejection", 0x0F); }
 
         /// <summary>Asks the controller to add its running time to the equipment on-time it keeps.</summary>
         public bool SystemOnTimeUpdate()
