@@ -157,11 +157,11 @@ namespace BeltaRex
         public bool FloatDatachnl(Datachannelmsg line, int state) { return Cmd("FloatDatachnl", F_DATALINES, 0x03, line, (byte)state); }
         /// <summary>A1 04 [D+] [mV]: drives D+ (true) or D- (false) at a voltage.</summary>
         public bool Config_DpDn_VoltageLevel(bool dPlus, double voltage) { return Cmd("Config_DpDn_VoltageLevel", F_DATALINES, 0x04, dPlus, Milli(voltage)); }
-        public bool DataLinesVoltageSetting(Datachannelmsg line, ChanelOpermsg operation, bool second, ChanelOpermsg secondOperation, int count = 0)
+        public bool DataLinesVoltageSetting(Datachannelmsg line, ChanelOpermsg operation, bool second, ChanelOpermsg secondOperation = default(ChanelOpermsg), int count = 0)
         {
             return Cmd("DataLinesVoltageSetting", F_DATALINES, 0x05, line, operation, second, secondOperation, (byte)count);
         }
-        public bool DataLinePulsewidth_Registerwrite(bool enable, int startWidth_us, int endWidth_us) { return Cmd("DataLinePulsewidth_Registerwrite", F_DATALINES, 0x06, enable, startWidth_us, endWidth_us); }
+        public bool DataLinePulsewidth_Registerwrite(bool enable, uint startWidth_us, uint endWidth_us) { return Cmd("DataLinePulsewidth_Registerwrite", F_DATALINES, 0x06, enable, (int)startWidth_us, (int)endWidth_us); }
         public bool DisableD_Pus_D_Minus() { return Cmd("DisableD_Pus_D_Minus", F_DATALINES, 0x07); }
         public bool Enabling_HS_Lines(USB_SafeState_Path path) { return Cmd("Enabling_HS_Lines", F_DATALINES, 0x08, path); }
         public bool Switch_LSADC_Ch8_Path_Between_PortA_TxRx_And_DpCurrent(bool dpCurrent = false) { return Cmd("Switch_LSADC_Ch8_Path", F_DATALINES, 0x09, dpCurrent); }
@@ -220,7 +220,7 @@ namespace BeltaRex
         public bool ConfigureTesterDualRolePower(bool enable) { return Cmd("ConfigureTesterDualRolePower", F_SUPPLY, 0x05, enable); }
         public bool SetTesterRd(bool enable) { return Cmd("SetTesterRd", F_SUPPLY, 0x06, enable); }
         public bool SetTesterPDCVoltage(bool enable, double voltage) { return Cmd("SetTesterPDCVoltage", F_SUPPLY, 0x07, enable, Milli(voltage)); }
-        public bool Config_CC_Line_Resistor(bool isCC1, bool isPullUp, int resistorValue) { return Cmd("Config_CC_Line_Resistor", F_SUPPLY, 0x08, isCC1, isPullUp, resistorValue); }
+        public bool Config_CC_Line_Resistor(bool isCC1, bool isPullUp, TypeCPinTerminations resistorValue) { return Cmd("Config_CC_Line_Resistor", F_SUPPLY, 0x08, isCC1, isPullUp, resistorValue); }
         public bool CC_Line_Voltage_Swing(CC_Line_Voltage_Level level) { return Cmd("CC_Line_Voltage_Swing", F_SUPPLY, 0x09, level); }
         public bool config_CCline_Orientation() { return Cmd("config_CCline_Orientation", F_SUPPLY, 0x0A); }
         public bool FSM_State(FSMState state) { return Cmd("FSM_State", F_SUPPLY, 0x0B, state); }
@@ -249,10 +249,13 @@ namespace BeltaRex
         #endregion
 
         #region Protocol timing and responses (family A5)
-        /// <summary>A5 01 [PS_RDY type] [on] [delay on] [delay ms] [default timer] [apply].</summary>
-        public bool Config_PS_RDY(PS_RDY_Type type, bool enable, bool delayEnable, uint delay_ms, bool defaultTimer = false, bool apply = false)
+        /// <summary>
+        /// A5 01 [PS_RDY type] [ignore count] [ignore message] [ignore time ms] [delay on] [apply]
+        /// [packet time ms]: how the tester sends or holds back PS_RDY.
+        /// </summary>
+        public bool Config_PS_RDY(PS_RDY_Type type, bool ignore_count = false, bool ignore_message = false, uint ignore_timeMs = 0, bool delayEnable = false, bool apply = false, uint pkttime = 0)
         {
-            return Cmd("Config_PS_RDY", F_PROTOCOL, 0x01, type, enable, delayEnable, (int)delay_ms, defaultTimer, apply);
+            return Cmd("Config_PS_RDY", F_PROTOCOL, 0x01, type, ignore_count, ignore_message, (int)ignore_timeMs, delayEnable, apply, (int)pkttime);
         }
         public bool ConfigureResponseDelay(MsgType msgType, VDM_CMD vdmCmd, VDM_CMD_Type vdmType, bool enable, int delay_ms) { return Cmd("ConfigureResponseDelay", F_PROTOCOL, 0x02, msgType, vdmCmd, vdmType, enable, delay_ms); }
         public bool ConfigureTimeDelay_RetryCntAndInitiateDRswap(int tDRSwapInit, int intDRSwapRetrCnt, bool IsResponseWaitReq) { return Cmd("InitiateDRswap", F_PROTOCOL, 0x03, tDRSwapInit, (byte)intDRSwapRetrCnt, IsResponseWaitReq); }

@@ -54,20 +54,23 @@ namespace BeltaRex.C2Gen2
         /// <summary>A9 08: stops the firmware's own test-execution streamer.</summary>
         public bool DisableFWExecuteStreamer() { return Gen2("DisableFWExecuteStreamer", 0x08); }
 
-        bool EloadLimit(string desc, byte item, int current_mA, int overVoltage_mV, int underVoltage_mV, bool ocp, bool ovp, bool uvp, Error_Clear clear, ControllerPort port)
+        bool EloadLimit(string desc, byte item, uint minVolt_mV, uint maxVolt_mV, uint maxCurrent_mA, bool setMinVolt, bool setMaxVolt, bool setMaxCurrent, Error_Clear clear, ControllerPort port)
         {
-            return Gen2(desc, item, (byte)current_mA, (byte)(current_mA >> 8), (byte)overVoltage_mV, (byte)(overVoltage_mV >> 8), (byte)underVoltage_mV, (byte)(underVoltage_mV >> 8),
-                        Flag(ocp), Flag(ovp), Flag(uvp), (byte)clear, (byte)port);
+            return Gen2(desc, item, (byte)minVolt_mV, (byte)(minVolt_mV >> 8), (byte)maxVolt_mV, (byte)(maxVolt_mV >> 8), (byte)maxCurrent_mA, (byte)(maxCurrent_mA >> 8),
+                        Flag(setMinVolt), Flag(setMaxVolt), Flag(setMaxCurrent), (byte)clear, (byte)port);
         }
-        /// <summary>A9 09 [current mA LE16] [over-voltage mV LE16] [under-voltage mV LE16] [OCP] [OVP] [UVP] [error clear] [port]: VBUS e-load protection limits.</summary>
-        public bool SetEloadVBUSLimit(int current_mA, int overVoltage_mV, int underVoltage_mV, bool ocp, bool ovp, bool uvp, Error_Clear clear, ControllerPort port = ControllerPort.Port_A)
+        /// <summary>
+        /// A9 09 [min mV LE16] [max mV LE16] [max current mA LE16] [set min] [set max] [set current]
+        /// [error clear] [port]: VBUS e-load protection limits.
+        /// </summary>
+        public bool SetEloadVBUSLimit(uint minVoltLimit, uint maxVoltLimit, uint maxCurLimit, bool isSetMinVolt, bool isSetMaxVolt, bool isSetMaxCur, Error_Clear error_Clear, ControllerPort port = ControllerPort.Port_A)
         {
-            return EloadLimit("SetEloadVBUSLimit", 0x09, current_mA, overVoltage_mV, underVoltage_mV, ocp, ovp, uvp, clear, port);
+            return EloadLimit("SetEloadVBUSLimit", 0x09, minVoltLimit, maxVoltLimit, maxCurLimit, isSetMinVolt, isSetMaxVolt, isSetMaxCur, error_Clear, port);
         }
         /// <summary>A9 0A, the same for the VCONN e-load.</summary>
-        public bool SetEloadVCONNLimit(int current_mA, int overVoltage_mV, int underVoltage_mV, bool ocp, bool ovp, bool uvp, Error_Clear clear, ControllerPort port = ControllerPort.Port_A)
+        public bool SetEloadVCONNLimit(uint minVoltLimit, uint maxVoltLimit, uint maxCurLimit, bool isSetMinVolt, bool isSetMaxVolt, bool isSetMaxCur, Error_Clear error_Clear, ControllerPort port = ControllerPort.Port_A)
         {
-            return EloadLimit("SetEloadVCONNLimit", 0x0A, current_mA, overVoltage_mV, underVoltage_mV, ocp, ovp, uvp, clear, port);
+            return EloadLimit("SetEloadVCONNLimit", 0x0A, minVoltLimit, maxVoltLimit, maxCurLimit, isSetMinVolt, isSetMaxVolt, isSetMaxCur, error_Clear, port);
         }
         /// <summary>A9 0B [on]: periodic temperature and error reporting.</summary>
         public bool ConfigTemperature(bool enable) { return Gen2("ConfigTemperature", 0x0B, Flag(enable)); }

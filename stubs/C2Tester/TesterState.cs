@@ -33,6 +33,18 @@ namespace C2Tester
         public uint[] SourceCapabilities = { (1u << 26) | (100u << 10) | 300u };   // fixed 5 V, 3 A, USB comms capable
         public uint[] SinkCapabilities = { (100u << 10) | 300u };
         public readonly byte[] Fram = NewFramImage();
+        // Test-support families (D5 00 [family] [item] ...), kept by family << 8 | item.
+        public readonly Dictionary<int, byte[]> FamilyRegisters = new Dictionary<int, byte[]>();
+        public byte ActiveCcLine = 1;
+        public byte FunctionalStatus = 0;            // 1: the functional test finished
+        public int FoldbackCurrent_mA = 0, FoldbackVoltage_mV = 5000;
+        public int HsadcCount = 0;
+        public string SsblVersion = "SSBL-1.0 (stand-in)";
+        // Boot loader mode by side (Check_Program_Mode value): 240 program, 239 boot.
+        public readonly Dictionary<byte, byte> ProgramMode = new Dictionary<byte, byte> { { 208, 240 }, { 209, 240 }, { 0xCE, 240 }, { 0xCF, 240 } };
+        // Firmware images written through the boot loader and their write status (SSBLWriteStatus: 0 none, 2 written, 3 failed), by Firmware_Selection value.
+        public readonly Dictionary<byte, List<byte>> FirmwareImages = new Dictionary<byte, List<byte>>();
+        public readonly Dictionary<byte, byte> WriteStatus = new Dictionary<byte, byte>();
         readonly Queue<byte> m_Stream = new Queue<byte>();
         byte[] m_Pending = null;
 
@@ -131,6 +143,8 @@ namespace C2Tester
                     pdos[i] = BitConverter.ToUInt32(d, 2 + 4 * i);
                 if (d[0] == 0x8E) SourceCapabilities = pdos; else SinkCapabilities = pdos;
             }
+            else if (d[0] >= 0xA0 && d[0] <= 0xAA && d.Length >= 2)
+                Family(d);
             else if (d[0] == 0x73 && d.Length >= 9 && d[5] != 0xFF && d[1] != 0xFF) // clock set
                 ClockOffset = new DateTime(d[7] | (d[8] << 8), d[6], d[5], d[3], d[2], d[1]) - DateTime.Now;
             else if (d[0] == 0xFE && d.Length >= 5 && d[1] == 0x01 && d[2] == 0x00)
@@ -141,6 +155,48 @@ namespace C2Tester
                     Streaming = d[4] == 0x01;
                 else if (d[3] == 0x08)
                     TimeStamp = 0;
+            }
+        }
+
+        /// <summary>Boot loader side of a Firmware_Selection value (DPAUX 5, USB 8, e-load 1/3/6, PPS 2/4/7).</summary>
+        static byte Side(byte firmware)
+        {
+            switch (firmware)
+            {
+                case 5: return 208;
+                case 8: return 209;
+                case 1: case 3: case 6: return 0xCE;
+                default: return 0xCF;
+            }
+        }
+
+        void Family(byte[] d)
+        {
+            FamilyRegisters[(d[0] << 8) | d[1]] = d;
+            int cmd = (d[0] << 8) | d[1];
+            byte fw = d.Length > 2 ? d[2] : (byte)0;
+            switch (cmd)
+            {
+                case 0xA202: // load up to foldback: the stand-in's source folds back at the configured maximum
+                    if (d.Length >= 10) FoldbackCurrent_mA = d[7] | (d[8] << 8);
+                    break;
+                case 0xA605: // HSADC capture: up to 500 samples kept
+                    if (d.Length >= 6) HsadcCount = (int)Math.Min(BitConverter.ToUInt32(d, 2), 500u);
+                    break;
+                case 0xA701: FunctionalStatus = 1; break;   // no test to run: reported finished
+                case 0xA703: FunctionalStatus = 0; break;
+                case 0xA801: // boot (1, 3) or program (2, 4) mode
+                    if (d.Length >= 4) ProgramMode[Side(fw)] = (byte)(d[3] == 1 || d[3] == 3 ? 239 : 240);
+                    break;
+                case 0xA803: // flash erase, boot mode only
+                    if (ProgramMode[Side(fw)] == 239) { FirmwareImages[fw] = new List<byte>(); WriteStatus[fw] = 0; }
+                    break;
+                case 0xA804: // data chunk: written only in boot mode after an erase
+                    int n = d.Length >= 5 ? d[3] | (d[4] << 8) : 0;
+                    bool ok = ProgramMode[Side(fw)] == 239 && FirmwareImages.ContainsKey(fw) && d.Length >= 5 + n;
+                    if (ok) { for (int i = 0; i < n; i++) FirmwareImages[fw].Add(d[5 + i]); }
+                    WriteStatus[fw] = (byte)(ok ? 2 : 3);
+                    break;
             }
         }
 
@@ -159,6 +215,39 @@ namespace C2Tester
                 case 0x08: // clock: s m h weekday date month year
                     DateTime c = DateTime.Now + ClockOffset;
                     m_Pending = new byte[] { (byte)c.Second, (byte)c.Minute, (byte)c.Hour, (byte)((int)c.DayOfWeek + 1), (byte)c.Day, (byte)c.Month, (byte)c.Year, (byte)(c.Year >> 8) };
+                    break;
+                case 0x20: m_Pending = new[] { ActiveCcLine }; break;
+                case 0x21: m_Pending = new[] { FunctionalStatus }; break;
+                case 0x22: // LSADC channels 0-3 with the time
+                    m_Pending = new byte[1 + 4 * 7];
+                    m_Pending[0] = 4;
+                    for (int i = 0; i < 4; i++)
+                    {
+                        m_Pending[1 + 7 * i] = (byte)i;
+                        m_Pending[2 + 7 * i] = (byte)AdcSample; m_Pending[3 + 7 * i] = (byte)(AdcSample >> 8);
+                        BitConverter.GetBytes((uint)TimeStamp).CopyTo(m_Pending, 4 + 7 * i);
+                    }
+                    break;
+                case 0x23: m_Pending = new byte[] { (byte)FoldbackCurrent_mA, (byte)(FoldbackCurrent_mA >> 8), (byte)FoldbackVoltage_mV, (byte)(FoldbackVoltage_mV >> 8), 0, 0 }; break;
+                case 0x24: // boot loader mode of a side
+                    byte mode;
+                    m_Pending = new[] { d.Length > 1 && ProgramMode.TryGetValue(d[1], out mode) ? mode : (byte)240 };
+                    break;
+                case 0x25: // write status of a firmware
+                    byte status;
+                    m_Pending = new[] { d.Length > 1 && WriteStatus.TryGetValue(d[1], out status) ? status : (byte)0 };
+                    break;
+                case 0x26: m_Pending = new byte[] { 1 }; break;
+                case 0x27: m_Pending = new byte[18]; m_Pending[16] = 40; m_Pending[17] = 45; break;   // no errors, PHY 40 C, FPGA 45 C
+                case 0x28: m_Pending = new byte[6]; break;                                           // PDM test completed, data index 0
+                case 0x29: // DP configuration VDO: pin assignment, signalling, configure as UFP_D
+                    m_Pending = d.Length >= 6 ? BitConverter.GetBytes((uint)((d[5] << 8) | (d[4] << 2) | 0x2)) : new byte[4];
+                    break;
+                case 0x2A: m_Pending = Text(SsblVersion); break;
+                case 0x2B: // HSADC samples
+                    m_Pending = new byte[2 + 2 * HsadcCount];
+                    m_Pending[0] = (byte)HsadcCount; m_Pending[1] = (byte)(HsadcCount >> 8);
+                    for (int i = 0; i < HsadcCount; i++) { m_Pending[2 + 2 * i] = (byte)AdcSample; m_Pending[3 + 2 * i] = (byte)(AdcSample >> 8); }
                     break;
                 case 0x09: // LSADC samples, one per channel asked
                     m_Pending = new byte[2 * (d.Length > 1 ? d[1] : 0)];
