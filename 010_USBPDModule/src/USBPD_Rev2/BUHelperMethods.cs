@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using NorveVo.AMS_validation;
 using TestCaseHelper;
+using RecordParameter = AppFrameWork.LSADC_Channel;
 
 namespace USB_PDModule.USBPD_Rev2
 {
@@ -73,7 +74,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// neighbouring mode entry exists, no entry is PD_2_0 and the list holds exactly four
         /// entries.
         /// </summary>
-        public string GetChunkingDetails(List<KeyValuePair<int, PDModeDetails>> val,int i,string strAdditionalInfo,bool IsDUTSrc)
+        public string GetChunkingDetails(List<KeyValuePair<int, PDModeDetails>> val,int i,string strAdditionalInfo,bool IsDUTSrc = true)
         {
             try
             {

@@ -31,6 +31,13 @@ using Newtonsoft.Json.Linq;
 using AppFrameWork;
 using USB_PDModule.DisplayPortTests;
 using System.IO;
+using NorveVo.AMS_validation;
+using File = System.IO.File;
+using VDM_CMD = SelvaDex.VDM_CMD;
+using MsgType = SelvaDex.MsgType;
+using MsgTypeSec = SelvaDex.MsgTypeSec;
+using SOP_TYPE = SelvaDex.SOP_TYPE;
+using PD_Spec_Revision = SelvaDex.PD_Spec_Revision;
 
 namespace USB_PDModule.USBPD_Rev2
 {
@@ -167,10 +174,10 @@ namespace USB_PDModule.USBPD_Rev2
         /// <summary>
         /// Function responsible to log exception to Debuglogger
         /// </summary>
-        /// <param name="objException"></param>
-        internal static void LogExceptionIntoDebugLogger(Exception objException)
+        /// <param name="ex"></param>
+        internal static void LogExceptionIntoDebugLogger(Exception ex)
         {
-            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Critical, $"{DebugLogErrDesc} Error: {objException} at: {Environment.StackTrace} ###  ###");
+            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Critical, $"{DebugLogErrDesc} Error: {ex} at: {Environment.StackTrace} ###  ###");
         }
 
         internal static void LogExceptionIntoDebugLogger(String error)
@@ -816,6 +823,20 @@ namespace USB_PDModule.USBPD_Rev2
         #region Test Case Specific Changes
 
         public List<ComplianceTestEnum> HSADCCapReq = null;
+
+        /// <summary>
+        /// HSADC captures the engine waits for in a test: one per test condition (at least one) for
+        /// a test in HSADCCapReq, none otherwise. expDataCnt is the buffered data count at which
+        /// the capture counts as complete: the sample count StartHsadcRead is given (10000000).
+        /// </summary>
+        public int GetHSADCCaptureCount(ComplianceTestEnum testCase, out double expDataCnt)
+        {
+            expDataCnt = 0;
+            if (HSADCCapReq == null || !HSADCCapReq.Contains(testCase))
+                return 0;
+            expDataCnt = 10000000;
+            return TestConditionCount > 0 ? TestConditionCount : 1;
+        }
         public List<ComplianceTestEnum> FwImpTestCases = null;
         #endregion
     }

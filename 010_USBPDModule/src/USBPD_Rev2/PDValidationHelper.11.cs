@@ -129,7 +129,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// 12.3 ms and is checked against [dMinTime_ms, dMaxTime_ms]. Both bounds are inclusive. A
         /// null tstObj records nothing and returns false.
         /// </summary>
-        public bool ValidateTimeDiff(PDTestResult tstObj, double dMinTime_ms, double dMaxTime_ms, double dObtTime_Sec, bool bUpdateFail, string strErrDesc = "", bool bAddMinTimeInDesc = true)
+        public bool ValidateTimeDiff(PDTestResult tstObj, double dMinTime_ms, double dMaxTime_ms, double dObtTime_Sec, bool bUpdateFail = true, string strErrDesc = "", bool bAddMinTimeInDesc = true)
         {
             bool bRetVal = false;
 

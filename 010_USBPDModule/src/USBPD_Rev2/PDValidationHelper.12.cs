@@ -7,6 +7,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using static SelvaDex.USB_PD_Module_C2_Enums;
+using Status = SelvaDex.Status;
 
 namespace USB_PDModule.USBPD_Rev2
 {
@@ -350,7 +351,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// <param name="thresholdValue">The threshold value to search for</param>
         /// <param name="isRisingEdge">Rising Edge Flag</param>
         /// <returns></returns>
-        public long GetClockTickForValue_InReverse(int channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge)
+        public long GetClockTickForValue_InReverse(int channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge = true)
         {
             try
             {

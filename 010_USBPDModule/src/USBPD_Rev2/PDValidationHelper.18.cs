@@ -685,7 +685,7 @@ namespace USB_PDModule.USBPD_Rev2
                     }
                     else
                     {
-                        PDValidationHelper.updatePDTestResult_usingParams(TestResult.Fail, Snk1Check, Snk2Check);
+                        updatePDTestResult_usingParams(TestResult.Fail, Snk1Check, Snk2Check);
 
                         // The message uses respMsg returned by the busy check; a null respMsg here
                         // throws and is only logged, with found left false.
@@ -703,7 +703,7 @@ namespace USB_PDModule.USBPD_Rev2
                     }
                     else
                     {
-                        PDValidationHelper.updatePDTestResult_usingParams(TestResult.Fail, Snk1Check, Snk2Check);
+                        updatePDTestResult_usingParams(TestResult.Fail, Snk1Check, Snk2Check);
 
                         Snk1Check.UpdateTestDesc(
                             string.Format("{0} responded with {1} Message more than {2} times at protocol index {3}.",

@@ -369,7 +369,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// if a later step fails.
         /// </summary>
         public bool Validate_Alt_Mode_Sequence(PDTestResult valTestResult, List<PDMessage> totalMsgList, int iOccurance,
-            int iStAmsIndex, int iSpAmsIndex, AMS_validation.AMSName amsName, VDM_CMD vdmCmd, VDM_CMD_Type vdmCmdType, ref PDMessage respPdMsg, ref AMS_validation.AtomicMessageSequence amsSeq, bool isTesterMsg, SOP_TYPE sopType = SOP_TYPE.SOP)
+            int iStAmsIndex, int iSpAmsIndex, AMS_validation.AMSName amsName, VDM_CMD vdmCmd, VDM_CMD_Type vdmCmdType, ref PDMessage respPdMsg, ref AMS_validation.AtomicMessageSequence amsSeq, bool isTesterMsg = false, SOP_TYPE sopType = SOP_TYPE.SOP)
         {
             bool result = false;
 
@@ -661,7 +661,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// <param name="vdmFieldsData"></param>
         /// <param name="isTesterMsg"></param>
         /// <param name="IsBudget_Support"></param>
-        public void Validate_Tester_SOP1_Discover_Mode_Configuration(PDTestResult valTestResult, PDMessage discModeRespPdMsg, VDMFieldsDataModel vdmFieldsData, bool isTesterMsg, bool IsBudget_Support = false)
+        public void Validate_Tester_SOP1_Discover_Mode_Configuration(PDTestResult valTestResult, PDMessage discModeRespPdMsg, VDMFieldsDataModel vdmFieldsData, bool isTesterMsg = true, bool IsBudget_Support = false)
         {
             try
             {
@@ -742,7 +742,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// either value and prints "1/2". A non-null bitIndex selects the field by bit position as
         /// well.
         /// </summary>
-        public void ValidateDFPUUTResponseMsgFields(PDTestResult valTestResult, PDMessage PdMsg, PDOEnum pdEnum, List<int> expectedValues, bool isTesterMsg, string bitIndex = null)
+        public void ValidateDFPUUTResponseMsgFields(PDTestResult valTestResult, PDMessage PdMsg, PDOEnum pdEnum, List<int> expectedValues, bool isTesterMsg = false, string bitIndex = null)
         {
             try
             {

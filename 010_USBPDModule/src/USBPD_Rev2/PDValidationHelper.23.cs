@@ -300,7 +300,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// <param name="pdoIndex">pdoIndex</param>
         /// <param name="isIncomplete">isIncomplete</param>
         /// <param name="desc">desc</param>
-        public void CheckPDOElement(PDTestResult res, PDOEnum reqPDOEle, double reqDecValue, PDMessage msg, int pdoIndex, bool isIncomplete = true,
+        public void CheckPDOElement(PDTestResult res, PDOEnum reqPDOEle, double reqDecValue, PDMessage msg, int pdoIndex = 0, bool isIncomplete = true,
                             string desc = "")
         { 
             try
@@ -371,7 +371,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// <param name="errDesc">errDesc</param>
         /// <param name="pdoDesc">pdoDesc</param>
         public void CheckPDOElement(PD_Error_Element errorEle, PDOEnum reqPDOEle, double reqDecValue,
-                PDMessage msg, int pdoIndex, string errDesc = "", string pdoDesc = "")
+                PDMessage msg, int pdoIndex = 0, string errDesc = "", string pdoDesc = "")
         {
             try
             {

@@ -8,6 +8,7 @@ using NorveVo.AMS_validation;
 using BeltaRex;
 using TestCaseHelper;
 using USB_PDModule;
+using VDMCommandType = SelvaDex.VDM_CMD_Type;
 
 namespace USB_PDModule.USBPD_Rev2
 {

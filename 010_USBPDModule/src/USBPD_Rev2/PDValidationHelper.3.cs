@@ -40,7 +40,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// match.
         /// </summary>
         public bool ValidateDFPUUTResponseMsgFields(PDTestResult valTestResult, PDMessage PdMsg,
-               PDOEnum pdEnum, int expectedValues, bool isTesterMsg, string bitIndex = null)
+               PDOEnum pdEnum, int expectedValues, bool isTesterMsg = false, string bitIndex = null)
         {
             bool isPass = false;
             try

@@ -7,6 +7,7 @@ using SelvaDex;
 using AppFrameWork;
 using TestCaseHelper;
 using System.Windows.Forms;
+using SOP_Type = SelvaDex.SOP_TYPE;
 
 namespace USB_PDModule.USBPD_Rev2
 {

@@ -66,7 +66,7 @@ namespace USB_PDModule.USBPD_Rev2
                 // null or too short, the description is left empty and the result is still Info.
                 GetTesterPowerContractWithUUT(stblpowerNegotiationString, amsSPWithHighPwr, objCurrentIterationDetail,
                     maximumCurrentDeviation);
-                valTestPowerNegotiation.UpdateTestResult(PDTestResult.TestResult.Info);
+                valTestPowerNegotiation.UpdateTestResult(TestResult.Info);
                 valTestPowerNegotiation.UpdateTestDesc(stblpowerNegotiationString.ToString());
 
                 if (isValpassed)
@@ -461,13 +461,13 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     isPassed = true;
 
-                    valTestResult.UpdateTestResult(PDTestResult.TestResult.Passed);
-                    s.Append($"[{PDTestResult.TestResult.Passed}]");
+                    valTestResult.UpdateTestResult(TestResult.Passed);
+                    s.Append($"[{TestResult.Passed}]");
                 }
                 else
                 {
-                    valTestResult.UpdateTestResult(PDTestResult.TestResult.Failed);
-                    s.Append($"[{PDTestResult.TestResult.Failed}]");
+                    valTestResult.UpdateTestResult(TestResult.Failed);
+                    s.Append($"[{TestResult.Failed}]");
                 }
 
 
@@ -532,13 +532,13 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     isPassed = true;
 
-                    valTestResult.UpdateTestResult(PDTestResult.TestResult.Passed);
-                    s.Append($"[{PDTestResult.TestResult.Passed}]");
+                    valTestResult.UpdateTestResult(TestResult.Passed);
+                    s.Append($"[{TestResult.Passed}]");
                 }
                 else
                 {
-                    valTestResult.UpdateTestResult(PDTestResult.TestResult.Failed);
-                    s.Append($"[{PDTestResult.TestResult.Failed}]");
+                    valTestResult.UpdateTestResult(TestResult.Failed);
+                    s.Append($"[{TestResult.Failed}]");
                 }
                 s.Append($" VCONN power Expected {PDSpecLimits.NonVGA_UFP_U_VPD_DP_Snk_VCONN_Max_Pwr} W and obtained {Math.Round(vconnAvgPower, 6)} W. ");
                 s.Append($"\n measured from message {stPDMessage.vdmCmd} at protocol index {stPDMessage.ActualGlobalIndex} to {spPDMessage.vdmCmd} at " +
@@ -623,17 +623,17 @@ namespace USB_PDModule.USBPD_Rev2
                                     // type falls through to Failed.
                                     if (FWAppObj.FWHost.ApplicationType == AppType.APP2_0 && deviationinPercentage >= 0 && deviationinPercentage <= PDSpecLimits.C2_EPR_Tolerance_Power)
                                     {
-                                        valTestResult.UpdateTestResult(PDTestResult.TestResult.Passed);
+                                        valTestResult.UpdateTestResult(TestResult.Passed);
                                     }
                                     else if (FWAppObj.FWHost.ApplicationType == AppType.APP1_0 && deviationinPercentage >= 0 && deviationinPercentage <= PDSpecLimits.C2_Tolerance_Power)
                                     {
-                                        valTestResult.UpdateTestResult(PDTestResult.TestResult.Passed);
+                                        valTestResult.UpdateTestResult(TestResult.Passed);
                                     }
                                     else
                                     {
                                         isValpassed = false;
                                         //We couldn't match the values within expecteed tolerance, consider this scenario as Fail for AMS
-                                        valTestResult.UpdateTestResult(PDTestResult.TestResult.Failed);
+                                        valTestResult.UpdateTestResult(TestResult.Failed);
 
                                     }
 
@@ -646,7 +646,7 @@ namespace USB_PDModule.USBPD_Rev2
                     }
                     else
                     {
-                        valTestResult.UpdateTestResult(PDTestResult.TestResult.Failed);
+                        valTestResult.UpdateTestResult(TestResult.Failed);
                         valTestResult.UpdateTestDesc($"{OriginType.Uut} failed to re-negotiates the power contract with the noted " +
                             $"{OriginType.Tester} power");
                     }

@@ -1,5 +1,6 @@
 using AppFrameWork;
 using NorveVo;
+using NorveVo.AMS_validation;
 using SelvaDex;
 using BeltaRex;
 using System;

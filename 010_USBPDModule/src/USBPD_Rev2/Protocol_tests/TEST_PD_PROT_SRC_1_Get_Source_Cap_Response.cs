@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
+using static AppFrameWork.TestResult;
 using USB_PDModule.USBPD_Rev2.Common_procedure;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests

@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
 using static SelvaDex.USB_PD_Module_C2_Enums;
+using Status = SelvaDex.Status;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {

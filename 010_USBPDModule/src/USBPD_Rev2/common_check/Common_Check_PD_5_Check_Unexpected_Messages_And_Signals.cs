@@ -349,7 +349,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                      || (Msg.msgType == MsgType.VDM && Msg.vdmCmdType != VDM_CMD_Type.VDM_CMD_NA && Msg.vdmCmdType != VDM_CMD_Type.ATTENTION))
                                 {
                                     // A message outside every sequence is always reported.
-                                    var amsElement = GetAMSForMsg(ListAMS, Msg.ActualGlobalIndex);
+                                    var amsElement = LibExtension.GetAMSForMsg(ListAMS, Msg.ActualGlobalIndex);
                                     if (amsElement == null)
                                     {
                                         Err4.AddMessageInd(Msg.ActualGlobalIndex);

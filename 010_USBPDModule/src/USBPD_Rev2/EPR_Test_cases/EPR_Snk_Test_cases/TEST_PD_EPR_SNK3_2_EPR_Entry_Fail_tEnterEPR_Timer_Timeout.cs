@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using TestCaseHelper;
+using static USB_PDModule.USBPD_Rev2.PDValidationHelper;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 {
