@@ -837,6 +837,24 @@ namespace USB_PDModule.USBPD_Rev2
             expDataCnt = 10000000;
             return TestConditionCount > 0 ? TestConditionCount : 1;
         }
+
+        /// <summary>
+        /// Name of a test condition as reports show it: the Description of the PDM_TestConditions member.
+        /// </summary>
+        public static string GetTestConditionName(PDM_TestConditions testCondition)
+        {
+            return testCondition.GetEnumDescription();
+        }
+
+        /// <summary>
+        /// Marks a device message the test has already judged, so the unexpected-message common
+        /// check (Common_Check_PD_5) skips it.
+        /// </summary>
+        public void AddIgnoreList(PDMessage msg, CurrentIterationDetails objCurrentIterationDetail)
+        {
+            if (msg != null)
+                IgnoreList.Add(new ComValIgnMod(msg.ActualGlobalIndex, false, CommonValTypeEn.Common_Check_PD_5_Check_Unexpected_Messages_and_Signals));
+        }
         public List<ComplianceTestEnum> FwImpTestCases = null;
         #endregion
     }

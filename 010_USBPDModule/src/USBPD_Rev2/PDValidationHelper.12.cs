@@ -208,6 +208,36 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>
+        /// Same search with the secondary status named sttype. With skipNodeData the child
+        /// sequences of each AMS are not searched, only the top-level ones.
+        /// </summary>
+        public AtomicMessageSequence GetDesiredAMS(GetDesiredAMS_Param param, bool bIsTesterInit, int iOccurance, bool skipNodeData,
+                                                    AMSStatus_Secondary sttype, AMSStatus amsStatus = AMSStatus.SUCCESS1)
+        {
+            if (!skipNodeData)
+                return GetDesiredAMS(param, bIsTesterInit, iOccurance, amsStatus, true, true, sttype);
+            AtomicMessageSequence msgRet = null;
+            int iCurrentOcc = 0;
+            bool IsAMSFound = false;
+            try
+            {
+                if (param.iStAMSInd < m_StrmServ.GetAMSList_PortA.Count && param.iSpAMSIndex < m_StrmServ.GetAMSList_PortA.Count && param.iStAMSInd > -1 && param.iSpAMSIndex > -1)
+                {
+                    for (int i = param.iStAMSInd; i <= param.iSpAMSIndex && !IsAMSFound; i++)
+                    {
+                        GetMatchingAMS(param, ref bIsTesterInit, iOccurance, ref amsStatus, true, true,
+                                        sttype, ref msgRet, ref iCurrentOcc, ref IsAMSFound, i, m_StrmServ.GetAMSList_PortA[i]);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LogExceptionIntoDebugLogger(ex);
+            }
+            return msgRet;
+        }
+
+        /// <summary>
         /// Matching sequences are counted across calls through iCurrentOcc. The one whose count
         /// equals iOccurance is returned, so with iOccurance 1 the second match is taken.
         /// </summary>

@@ -8,6 +8,7 @@ using TestCaseHelper;
 using System.Linq;
 using System.Windows.Documents;
 using NorveVo.AMS_validation;
+using VIFComponent = SelvaDex.VIFComponentModel;
 
 namespace USB_PDModule.USBPD_Rev2
 {

@@ -569,7 +569,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// end of the list otherwise. MsgInd is set on the match. Returns null when nothing is
         /// found or when an exception occurs.
         /// </summary>
-        public PDMessage GetPDMsgFromList(List<PDMessage> msgList, ValidateMsgSeq msgDetail, int iStartIndex, bool bIsFirstOccurance = false, int spIndex = 0)
+        public PDMessage GetPDMsgFromList(List<PDMessage> msgList, ValidateMsgSeq msgDetail, int iStartIndex = 0, bool bIsFirstOccurance = false, int spIndex = 0)
         {
             PDMessage msgPkt = null;
 

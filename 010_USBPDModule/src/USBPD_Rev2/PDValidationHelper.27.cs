@@ -281,7 +281,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// Looks up the EPR_Mode sequence on SOP within the given AMS range. When the tester
         /// initiated it, failures are reported as Warning instead of Fail.
         /// </summary>
-        public AtomicMessageSequence CheckEPREnterSequence(int iStAMS, int iSpAMS, PDTestResult asrt2Res, PDTestResult testCondRes, bool isTstrInit, bool checkDataField = true)
+        public AtomicMessageSequence CheckEPREnterSequence(int iStAMS, int iSpAMS, PDTestResult asrt2Res, PDTestResult testCondRes, bool isTstrInit = true, bool checkDataField = true)
         {
             AtomicMessageSequence eprEnter = null;
             try
@@ -440,7 +440,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// checks that the success arrives within tEnterEPR_Max (scaled by 1000) of the GoodCRC for
         /// the Enter request.
         /// </summary>
-        public PDMessage EPREnterSuccessSeqCheck(PDTestResult asrt3Res, AtomicMessageSequence eprEnter, bool isTester)
+        public PDMessage EPREnterSuccessSeqCheck(PDTestResult asrt3Res, AtomicMessageSequence eprEnter, bool isTester = false)
         {
             PDMessage eprModeKeepAckMsg = null;
             try
@@ -693,7 +693,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// tFirstSourceCap_Max (scaled by 1000) and checks its voltages. The completion-status
         /// verdict is added only when checkAMSCompletionstaus is set.
         /// </summary>
-        public AtomicMessageSequence EPRSourceCapValidation(PDTestResult asrt3Res, AtomicMessageSequence eprEnter, bool isTester, bool checkAMSCompletionstaus = false)
+        public AtomicMessageSequence EPRSourceCapValidation(PDTestResult asrt3Res, AtomicMessageSequence eprEnter, bool isTester = false, bool checkAMSCompletionstaus = false)
         {
             AtomicMessageSequence ObjAMS = null;
             try
@@ -759,7 +759,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// Returns the first message of the EPR_Enter_Success child sequence, or null when that
         /// child is absent or the lookup throws.
         /// </summary>
-        public PDMessage GetEPRModeSuccessMsg(AtomicMessageSequence eprEnter, bool isTester)
+        public PDMessage GetEPRModeSuccessMsg(AtomicMessageSequence eprEnter, bool isTester = false)
         {
             PDMessage eprModeKeepAckMsg = null;
             try

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using BeltaRex;
 using NorveVo.AMS_validation;
 using NorveVo;
+using ReportHelpers = SelvaDex.ReportHelpers;
 namespace USB_PDModule.USBPD_Rev2
 {
     public partial class PDValidationHelper

@@ -113,7 +113,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// Returns true only when the UUT sent an ACK to Exit Mode on the given SOP after the Enter
         /// Mode response.
         /// </summary>
-        public bool ValidateVDMExitMode(PDTestResult objTestCase, PDMessage respMsg_Enter_Mode, SOP_TYPE sopType)
+        public bool ValidateVDMExitMode(PDTestResult objTestCase, PDMessage respMsg_Enter_Mode, SOP_TYPE sopType = SOP_TYPE.SOP)
         {
             bool flag = false;
             try

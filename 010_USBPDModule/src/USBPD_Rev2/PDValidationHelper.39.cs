@@ -111,7 +111,7 @@ namespace USB_PDModule.USBPD_Rev2
         public int bISDualRolePower = -1;
         public int bIsUnChunked = -1;
 
-        public TesterFields_Validation (int bUsbCommCapable, int bISDualRolePower, int bIsUnchunked)
+        public TesterFields_Validation (int bUsbCommCapable = 0, int bISDualRolePower = 0, int bIsUnchunked = 0)
         {
             this.bUsbCommCapable = bUsbCommCapable;
             this.bISDualRolePower = bISDualRolePower;

@@ -655,7 +655,7 @@ namespace USB_PDModule.USBPD_Rev2
                 }
                 else
                 {
-                    valTestResult.UpdateTestResult(PDTestResult.TestResult.DidNotExecute);
+                    valTestResult.UpdateTestResult(TestResult.DidNotExecute);
                     valTestResult.UpdateTestDesc($"{OriginType.Tester} failed to establish the {NorveVo.AMS_validation.AMSName.PWR_NEG_TESTER_INITIATOR} AMS");
                 }
             }

@@ -33,7 +33,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// <param name="isSrccapReqVal"></param>
         /// <param name="specRev"></param>
         /// <returns></returns>
-        public bool CP18(CurrentIterationDetails objcurrentIterationDetails, PDTestResult objtestCase, int checkID, bool isSrccapReqVal = false, PD_Spec_Revision specRev = PD_Spec_Revision.Rev3)
+        public bool CP18(CurrentIterationDetails objcurrentIterationDetails, PDTestResult objtestCase, int checkID, bool isSrccapReqVal = false, PD_Spec_Revision rev = PD_Spec_Revision.Rev3)
         {
             // Stays false when the common procedure throws, because the catch only logs and the
             // return value is never set.
@@ -44,7 +44,7 @@ namespace USB_PDModule.USBPD_Rev2
                 // Results must be initialised before validation and added to the main result
                 // afterwards, so this order of init, validate and add matters.
                 ObjCommon.InitTestRes();
-                retVal = ObjCommon.ValidateCommonProc18(objcurrentIterationDetails, checkID,isSrccapReqVal, specRev);
+                retVal = ObjCommon.ValidateCommonProc18(objcurrentIterationDetails, checkID,isSrccapReqVal, rev);
                 ObjCommon.AddTesttoMain();
                 objtestCase.UpdateTestResult(ObjCommon.ValidationResult.TestResult);
                 // The procedure's description is copied only on a non-pass result, so a passing

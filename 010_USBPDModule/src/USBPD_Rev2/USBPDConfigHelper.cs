@@ -363,7 +363,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// <param name="txTimer"></param>
         /// <param name="rxTimer"></param>
         /// <returns></returns>
-        public FwMsgCfg ConfigurePDMessages(MsgType msgType, int specRev, int noOfData, bool isExd, List<uint> payloadData, bool msgRespExp = true,
+        public FwMsgCfg ConfigurePDMessages(MsgType msgType, int specRev, int noOfData, bool isExd = false, List<uint> payloadData = null, bool msgRespExp = true,
             bool msgRetry = true, SOP_TYPE sopType = SOP_TYPE.SOP, bool bNonPDMsg = false, uint txTimer = 200, uint rxTimer = 200)
         {
             FwMsgCfg ln_MsgCfgObj = new FwMsgCfg(msgRespExp, msgRetry, sopType, bNonPDMsg);

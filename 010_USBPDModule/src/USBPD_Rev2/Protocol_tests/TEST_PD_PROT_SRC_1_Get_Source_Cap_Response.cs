@@ -204,7 +204,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             if (objDesiredAMSforcheck != null)
             {
                 GetDesiredAMS_Param objGetAmsParam = new GetDesiredAMS_Param(iStAmsList, iSPAmsList, AMSName.Get_Source_Cap, SOP_TYPE.SOP,false, false);
-                AtomicMessageSequence objDesiredAMS2forcheck = m_ObjPD2Helper.GetDesiredAMS(objGetAmsParam, true, 0, skipNodeData:true,sttype: AtomicMessageSequence.AMSStatus_Secondary.AMS_Accept);
+                AtomicMessageSequence objDesiredAMS2forcheck = m_ObjPD2Helper.GetDesiredAMS(objGetAmsParam, true, 0, skipNodeData:true,sttype: AMSStatus_Secondary.AMS_Accept);
                 if (objDesiredAMS2forcheck != null)
                 {
                     // Element 1 of the sequence is taken as the device's reply. Element 0 is taken

@@ -196,7 +196,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (objDesiredAMSforcheck != null)
                 {
                     GetDesiredAMS_Param objGetAmsParam = new GetDesiredAMS_Param(iStAmsList, iSPAmsList, AMSName.Get_Source_Cap, SOP_TYPE.SOP, false, false);
-                    AtomicMessageSequence objDesiredAMS2forcheck = m_ObjPD2Helper.GetDesiredAMS(objGetAmsParam, true, 0, skipNodeData: true, sttype: AtomicMessageSequence.AMSStatus_Secondary.AMS_Accept);
+                    AtomicMessageSequence objDesiredAMS2forcheck = m_ObjPD2Helper.GetDesiredAMS(objGetAmsParam, true, 0, skipNodeData: true, sttype: AMSStatus_Secondary.AMS_Accept);
                     if (objDesiredAMS2forcheck != null)
                     {
                         // This registers an ignore entry for this sequence so that the common
@@ -271,7 +271,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             try
             {
                 GetDesiredAMS_Param objGetAmsParam = new GetDesiredAMS_Param(objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.Error_Recovery,SOP_TYPE.HardReset, false, false);
-                AtomicMessageSequence objDesiredAMS = this.m_ObjPD2Helper.GetDesiredAMS(objGetAmsParam, false, 0, skipNodeData: true, sttype: AtomicMessageSequence.AMSStatus_Secondary.AMS_Accept);
+                AtomicMessageSequence objDesiredAMS = this.m_ObjPD2Helper.GetDesiredAMS(objGetAmsParam, false, 0, skipNodeData: true, sttype: AMSStatus_Secondary.AMS_Accept);
                 if (objDesiredAMS != null)
                 {
                     // The first obtained index of element 0 is the Hard_Reset signal itself.

@@ -2,6 +2,7 @@ using AppFrameWork;
 using System;
 using System.Linq;
 using SelvaDex;
+using UUT_IsSupported = SelvaDex.Status;
 using TestCaseHelper;
 using static USB_PDModule.ModuleHelper;
 using BeltaRex;

@@ -1,5 +1,6 @@
 using AppFrameWork;
 using SelvaDex;
+using VPDMaxVbusVoltage = SelvaDex.Max_VBUS_Vlt_VDM_V2;
 using USB_PDModule.Properties;
 using TestCaseHelper;
 
