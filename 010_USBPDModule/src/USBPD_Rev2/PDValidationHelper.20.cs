@@ -99,7 +99,7 @@ namespace USB_PDModule.USBPD_Rev2
                 // Requests the AMS with validation on and status OK. A null result means the
                 // tester never completed sending the chunk, and this is reported as NoTest rather
                 // than as a device failure.
-                AMS_validation.AtomicMessageSequence amsCurrent = GetDesiredAMS(reqMsgAmsSetup, bIsAMSValidationNeeded: true, 0, AMS_validation.AMSStatus.OK);
+                AMS_validation.AtomicMessageSequence amsCurrent = GetDesiredAMS(reqMsgAmsSetup, true, 0, AMS_validation.AMSStatus.OK);
 
                 if (amsCurrent != null)
                 {
@@ -297,7 +297,7 @@ namespace USB_PDModule.USBPD_Rev2
                     sop_Type = SelvaDex.SOP_TYPE.SOP1;
                 }
                 AMS_validation.GetDesiredAMS_Param reqMsgAmsSetup = new AMS_validation.GetDesiredAMS_Param(iStIndex, iSpIndex, AMS_validation.AMSName.Chunked_Ext_Request_AMS, sop_Type);
-                AMS_validation.AtomicMessageSequence amsCurrent = GetDesiredAMS(reqMsgAmsSetup, bIsAMSValidationNeeded: true, 0, AMS_validation.AMSStatus.OK);
+                AMS_validation.AtomicMessageSequence amsCurrent = GetDesiredAMS(reqMsgAmsSetup, true, 0, AMS_validation.AMSStatus.OK);
 
                 if (amsCurrent != null)
                 {
@@ -697,12 +697,12 @@ namespace USB_PDModule.USBPD_Rev2
 
                     // The unvalidated search runs first. The validated search is tried only if
                     // that finds nothing.
-                    AMS_validation.AtomicMessageSequence amsdata = GetDesiredAMS(param, bIsAMSValidationNeeded: false, 0, AMS_validation.AMSStatus.OK);
+                    AMS_validation.AtomicMessageSequence amsdata = GetDesiredAMS(param, false, 0, AMS_validation.AMSStatus.OK);
 
                     //if not found, then go with force getting of ams sequence
                     if (amsdata == null)
                     {
-                        amsdata = GetDesiredAMS(param, bIsAMSValidationNeeded: true, 0, AMS_validation.AMSStatus.OK);
+                        amsdata = GetDesiredAMS(param, true, 0, AMS_validation.AMSStatus.OK);
                     }
 
                     if (amsdata != null)
@@ -777,7 +777,7 @@ namespace USB_PDModule.USBPD_Rev2
                     AMS_validation.GetDesiredAMS_Param param = new AMS_validation.GetDesiredAMS_Param(objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList,
                       AMS_validation.AMSName.HR_Release_power_AMS, SOP_TYPE.SOP, false, false, false);
 
-                    AMS_validation.AtomicMessageSequence amsdata = GetDesiredAMS(param, bIsAMSValidationNeeded: true, 0, AMS_validation.AMSStatus.OK);
+                    AMS_validation.AtomicMessageSequence amsdata = GetDesiredAMS(param, true, 0, AMS_validation.AMSStatus.OK);
 
                     if (amsdata != null)
                     {

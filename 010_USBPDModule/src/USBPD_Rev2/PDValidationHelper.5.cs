@@ -365,7 +365,7 @@ namespace USB_PDModule.USBPD_Rev2
             return isStatustoBeDone;
         }
 
-        public void Validate_DP_Configuration(PDTestResult valTestResult, PDMessage dpConfigurePdMsg, VDMFieldsDataModel vdmFieldsData, bool isTesterMsg, SOP_TYPE soptype = SOP_TYPE.SOP)
+        public void Validate_DP_Configuration(PDTestResult valTestResult, PDMessage dpConfigurePdMsg, VDMFieldsDataModel vdmFieldsData, bool isTesterMsg = false, SOP_TYPE sopType = SOP_TYPE.SOP)
         {
             try
             {
@@ -378,7 +378,7 @@ namespace USB_PDModule.USBPD_Rev2
                         ValidateDFPUUTResponseMsgFields(valTestResult, dpConfigurePdMsg, PDOEnum.DP_HPD_Signal, vdmFieldsData.DpSignal, isTesterMsg);
                         ValidateDFPUUTResponseMsgFields(valTestResult, dpConfigurePdMsg, PDOEnum.DPUFPPinAssignment, vdmFieldsData.UfpdPinAssignment, isTesterMsg);
                         // SOP' configurations only check the SOP' DPAM version, expected 0.
-                        if (soptype == SOP_TYPE.SOP)
+                        if (sopType == SOP_TYPE.SOP)
                         {
                             ValidateDFPUUTResponseMsgFields(valTestResult, dpConfigurePdMsg, PDOEnum.CableSupport, vdmFieldsData.CableSupport, isTesterMsg);
                             ValidateDFPUUTResponseMsgFields(valTestResult, dpConfigurePdMsg, PDOEnum.ActiveComponent, vdmFieldsData.ActiveComponent, isTesterMsg);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using AppFrameWork;
 using NorveVo;
 using NorveVo.AMS_validation;
+using AMSCompletionStatus = NorveVo.AMS_validation.AMSStatus;
 using SelvaDex;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;

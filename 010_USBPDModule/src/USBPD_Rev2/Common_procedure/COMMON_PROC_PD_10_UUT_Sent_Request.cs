@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using NorveVo;
 using NorveVo.AMS_validation;
+using AMSCompletionStatus = NorveVo.AMS_validation.AMSStatus;
 using SelvaDex;
 using AppFrameWork;
 using TestCaseHelper;

@@ -726,7 +726,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
         /// <param name="stInd"></param>
         /// <param name="spInd"></param>
         /// <param name="checkIdInd"></param>
-        public void HardResetAfterSourceCap(int spAMS, PDTestResult testCond, int stInd, int spInd, int checkIdInd)
+        public void HardResetAfterSourceCap(int spAMS, PDTestResult testCond, int stInd, int spInd, int checkIdInd = -1)
         {
             try
             {

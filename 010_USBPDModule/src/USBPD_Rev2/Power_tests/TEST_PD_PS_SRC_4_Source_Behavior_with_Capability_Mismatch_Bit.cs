@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using TestCaseHelper;
 using NorveVo.AMS_validation;
+using AMSCompletionStatus = NorveVo.AMS_validation.AMSStatus;
 using System.Runtime.InteropServices.ComTypes;
 using System.Data;
 using AMSName = NorveVo.AMS_validation.AMSName;

@@ -97,7 +97,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
         /// are not fully supported, the result is NotUpdated and the method returns false, so the
         /// test is skipped rather than failed.
         /// </summary>
-        public bool VIFFieldCheck(PDTestResult valTestResult, bool isVCONNCheck)
+        public bool VIFFieldCheck(PDTestResult valTestResult, bool isVCONNCheck = false)
         {
             bool retVal = false;
             try
