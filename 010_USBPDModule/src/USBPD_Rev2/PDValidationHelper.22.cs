@@ -10,6 +10,7 @@ using Flir.Atlas.Image;
 using System.Windows;
 using NorveVo;
 using TestCaseHelper;
+using SrcProgrammablePowerSupplyType = SelvaDex.ProgrammablePowerSupplyType;
 using DevComponents.DotNetBar;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement;
 using System.Windows.Documents;

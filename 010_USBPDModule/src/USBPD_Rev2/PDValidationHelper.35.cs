@@ -7,6 +7,7 @@ using NorveVo.AMS_validation;
 using SelvaDex;
 using TestCaseHelper;
 using AppFrameWork;
+using AMSProgTypeSecondaryEnum = SelvaDex.MsgTypeSec;
 
 namespace USB_PDModule.USBPD_Rev2
 

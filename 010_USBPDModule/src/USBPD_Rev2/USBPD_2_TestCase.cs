@@ -1,6 +1,7 @@
 using AppFrameWork;
 using NorveVo;
 using NorveVo.AMS_validation;
+using PDMEventType = SelvaDex.MsgTypeSec;
 using SelvaDex;
 using BeltaRex;
 using System;
