@@ -6,6 +6,7 @@ using NorveVo.AMS_validation;
 using SelvaDex;
 using USB_PDModule.USBPD_Rev2.Common_procedure;
 using AppFrameWork;
+using PDChannels = AppFrameWork.LSADC_Channel;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
 {

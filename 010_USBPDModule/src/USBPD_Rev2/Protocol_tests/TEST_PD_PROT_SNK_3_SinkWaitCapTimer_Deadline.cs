@@ -4,6 +4,7 @@ using SelvaDex;
 using AppFrameWork;
 using TestCaseHelper;
 using NorveVo.AMS_validation;
+using CaptureLibIndex = AppFrameWork.LSADC_Channel;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
