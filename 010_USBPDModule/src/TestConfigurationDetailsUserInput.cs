@@ -359,7 +359,7 @@ namespace USB_PDModule
 
                     SelvaDex.Status? bModeFixed = svid_comp_val.GetVifElement(eModeFixed);
                     if (bModeFixed != null)
-                        svidInfo.IsModeFixed = (SelvaDex.Status)bModeFixed;
+                        svidInfo.IsModeFixed = bModeFixed == SelvaDex.Status.YES ? SelectStatus.Yes : SelectStatus.No;
 
                     SelvaDex.VIFElementClass? eleModeMin = svid_comp_val.GetVifElement(eModeMin);
                     if (eleModeMin != null)

@@ -212,7 +212,7 @@ namespace USB_PDModule.DP_AUX_Decode
 
                             // Only SOP traffic is judged; cable-plug sequences are skipped and do
                             // not move the step order.
-                            if (ams.SopType != NorveVo.PD_CaptureHelper.DecodeSOP.SOP)
+                            if (ams.SopType != SOP_TYPE.SOP)
                             {
                                 continue;
                             }
