@@ -159,9 +159,9 @@ namespace BeltaRex
         /// <summary>Waits until delay ms have passed since last, then sets last to now.</summary>
         static void Pace(ref DateTime last, int delay)
         {
-            int wait = delay - (int)(DateTime.Now - last).TotalMilliseconds;
+            double wait = delay - (DateTime.Now - last).TotalMilliseconds;
             if (wait > 0)
-                System.Threading.Thread.Sleep(wait);
+                System.Threading.Thread.Sleep((int)wait);
             last = DateTime.Now;
         }
 
