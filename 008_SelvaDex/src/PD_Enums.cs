@@ -2030,6 +2030,7 @@ namespace SelvaDex
         kSink = 359,
         kSource = 360,
         providerOnly = Provider_Only,
+        ACCESSORY = 361, CHARGER = 362,
     }
 
     [Serializable]

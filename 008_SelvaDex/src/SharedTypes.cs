@@ -3005,6 +3005,7 @@ namespace SelvaDex
         unattached = 1034,
         StAssertion = 1035,
         USB_RESERVED = 1036,
+        STOP_ASSERT = 1037, Configure_Mode_Assert_Message = 1038, Mode_Assertment_Mismatch = 1039,
     };
     /// <summary>
     /// UUT is 0 and Tester is 1, so the default value of an uninitialized OriginType is UUT.

@@ -9,5 +9,6 @@ namespace SelvaDex
         STEP2,
         STEP3,
         STEP4,
+        STEP5A, STEP5B,
     }
 }

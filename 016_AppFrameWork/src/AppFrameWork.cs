@@ -518,6 +518,7 @@ namespace AppFrameWork
         TC_CHECK = Check, NotCompleted = NotComplete, Nocheck = NoCheck,
         FailByError = 282, FailedFatal = 283, Display = 284, Tester_Fault = 285, FWNotImplemented = 286, Expecting_Pass = 287, EXP_PASS = Expecting_Pass,
         Waiting = 288,
+        eRetry = 289,
     }
 
     public enum TimeStampDebugMode
@@ -1680,6 +1681,7 @@ namespace AppFrameWork
         Two = 19,
         TwoPort = Two_Port,
         TypeA_TypeB_TypeC = 20,
+        TBT_1 = Two_Port,
     }
     /// <summary>
     /// Here the index is zero-based: _1_port is 0 and _2_port is 1. This differs from PortCount,

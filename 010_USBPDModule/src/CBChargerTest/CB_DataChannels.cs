@@ -9,6 +9,15 @@ namespace USB_PDModule.CBChargerTest
     }
 
     /// <summary>
+    /// LSADC channels by their one-based channel number, as the CB cases read CC1/CC2.
+    /// </summary>
+    enum Channels
+    {
+        Ch5_CC2 = LSADC_Channel.PORTA_CC2_VOLTAGE,
+        Ch6_CC1 = LSADC_Channel.PORTA_CC1_VOLTAGE,
+    }
+
+    /// <summary>
     /// Ids of the steps of a CB case's result, in step order.
     /// </summary>
     enum CB_TestStep_enum

@@ -149,7 +149,7 @@ namespace USB_PDModule.FunctionalTestCases
                     true, 0, SOP_TYPE.SOP, 0, MsgType.VDM);
 
                     objInitMsg = m_ObjCommonConfi.objHelper.GetPDMsgFromList(PDMessageList,
-                        validateMsg, iStartIndex, startinFromLastIndex: false);
+                        validateMsg, iStartIndex, false);
 
                     //Added to set the start of index validation for VDM responds.
                     int startIndex = iStartIndex;
@@ -165,7 +165,7 @@ namespace USB_PDModule.FunctionalTestCases
                     if (objInitMsg == null)
                     {
                         objInitMsg = m_ObjCommonConfi.objHelper.GetPDMsgFromList(PDMessageList,
-                        validateMsg, startIndex, startinFromLastIndex: false);
+                        validateMsg, startIndex, false);
                     }
 
                     if (objInitMsg != null)
@@ -182,7 +182,7 @@ namespace USB_PDModule.FunctionalTestCases
                         if (checkDiscoverRespExp)
                         {
                             PDMessage objDiscoverRespMsg = m_ObjCommonConfi.objHelper.GetPDMsgResponseFromList(PDMessageList,
-                                      objInitMsg.MsgInd + 1, validateMsg, out index, MsgReceived: true);
+                                      objInitMsg.MsgInd + 1, validateMsg, out index, true);
 
                             if (objDiscoverRespMsg != null)
                             {
@@ -258,7 +258,7 @@ namespace USB_PDModule.FunctionalTestCases
                 double dMinVoltage_DEBUG = 0;
                 double dMaxVoltage_DEBUG = 0;
 
-                double averageValue = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)lsadcChannel, dStartTime_sec, dTimeInterval_sec, out dMinVoltage_DEBUG, out dMaxVoltage_DEBUG, StopAtDataCaptureIndex: true);
+                double averageValue = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)lsadcChannel, dStartTime_sec, dTimeInterval_sec, out dMinVoltage_DEBUG, out dMaxVoltage_DEBUG, true);
 
                 // MIN and MAX modes replace the average with the extreme value reported over the
                 // same window, so the range check and the reported value both use that extreme.
@@ -397,7 +397,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                         //Check if tester is requesting for Vconn Swap
                         ValidateMsgSeq validateSeq = new ValidateMsgSeq(MsgType.VCONN_Swap,
-                            VDMHeaderDir: true, 0, SOP_TYPE.SOP, 0, MsgTypeSec.PDO_Discovery);
+                            true, 0, SOP_TYPE.SOP, 0, MsgTypeSec.PDO_Discovery);
                         PDMessage objInitVconnSwaptMsg = m_ObjCommonConfi.objHelper.GetPDMsgFromList(PDMessageList, validateSeq, iPrevInd);
 
                         if (objInitVconnSwaptMsg != null)
@@ -413,7 +413,7 @@ namespace USB_PDModule.FunctionalTestCases
                             //Check if DUT responds
                             int Index;
                             PDMessage objVconnSwaptRespMsg = m_ObjCommonConfi.objHelper.GetPDMsgResponseFromList(PDMessageList,
-                                objInitVconnSwaptMsg.MsgInd + 1, validateSeq, out Index, MsgReceived: true);
+                                objInitVconnSwaptMsg.MsgInd + 1, validateSeq, out Index, true);
 
                             if (objVconnSwaptRespMsg != null)
                             {
@@ -425,7 +425,7 @@ namespace USB_PDModule.FunctionalTestCases
                                     validateSeq = new ValidateMsgSeq(MsgType.ACCEPT, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.PDO_Discovery);
 
                                     PDMessage objPeerpweReadyMsg = m_ObjCommonConfi.objHelper.GetPDMsgResponseFromList(PDMessageList,
-                                    objVconnSwaptRespMsg.MsgInd + 1, validateSeq, out Index, bIsPeerRespExp, MsgReceived: true);
+                                    objVconnSwaptRespMsg.MsgInd + 1, validateSeq, out Index, bIsPeerRespExp, true);
 
                                     // After Accept, the swap is confirmed only by a PS_RDY; any
                                     // other message or no message is reported as an incomplete
@@ -435,7 +435,7 @@ namespace USB_PDModule.FunctionalTestCases
                                         bIsAssertionValidated = true;
                                         iPrevInd = objPeerpweReadyMsg.MsgInd;
 
-                                        AppFrameWork.LSADC_Channel SinkTestObjVconn = GetVconn_or_ActiveCC_Line(channelCC2_vconOff_Vbus: false);
+                                        AppFrameWork.LSADC_Channel SinkTestObjVconn = GetVconn_or_ActiveCC_Line(false);
                                         PDTestResult SinkTestObj = new PDTestResult(TestValidationPriority.Priority1);
                                         SinkTestObj.TestName = "";
 

@@ -181,7 +181,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                         // Steps 1 to 5 are verified only inside the window from m_iProfileStIndex
                         // to m_iProfileEnIndex, with config validation turned off.
-                        ObjFuncHelper.VerifyTestCase(objFirstVconn, vListParameters, IsConfigValidationNeeded: false, m_iProfileStIndex, m_iProfileEnIndex);
+                        ObjFuncHelper.VerifyTestCase(objFirstVconn, vListParameters, false, m_iProfileStIndex, m_iProfileEnIndex);
 
 
                         #region steps 6-7

@@ -139,7 +139,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                 // Step 5 is always the first entry in ValParams. The last branch reads it back as
                 // ValParams[0], so nothing may be inserted before it.
-                ProtocolParameters ObjPtclCAP = new ProtocolParameters(MsgType.HardReset, MsgTypeSec.PresentAttachedSnk, MsgTypeSec.PresentImplicitSnkContract, sStartTime: -1, dValidationWindow: -1, bStartTimeCheck: false, fsmState_Present: MsgTypeSec.DefaultHandShake_OR_NA);
+                ProtocolParameters ObjPtclCAP = new ProtocolParameters(MsgType.HardReset, MsgTypeSec.PresentAttachedSnk, MsgTypeSec.PresentImplicitSnkContract, -1, -1, false, MsgTypeSec.DefaultHandShake_OR_NA);
                 ValParams.Add(new ValidationParameters(ObjPtclCAP, new List<VoltageParameters>(), true, "Step - 5", 1));
 
                 PDTestResult tstResStep_D_TDRPWait = new PDTestResult(TestValidationPriority.PrTestCase);
@@ -164,7 +164,7 @@ namespace USB_PDModule.FunctionalTestCases
                     ProtocolParameters ObjPtclStepNintMsg =
                     new ProtocolParameters(MsgType.HardReset,
                     MsgTypeSec.PresentImplicitSnkContract,
-                    MsgTypeSec.PresentUnattached, sStartTime: -1, dValidationWindow: -1, bStartTimeCheck: false, fsmState_Present: MsgTypeSec.DefaultHandShake_OR_NA);
+                    MsgTypeSec.PresentUnattached, -1, -1, false, MsgTypeSec.DefaultHandShake_OR_NA);
                     // The current window opens at tDRP_Max/1000 seconds and lasts 0.5 s. The
                     // averaged VBUS current must stay between 0 and 0.5, which is the 500 mA
                     // limit. For example, a tDRP_Max of 100 gives a window from 0.1 s to 0.6 s.
@@ -183,7 +183,7 @@ namespace USB_PDModule.FunctionalTestCases
                     ProtocolParameters ObjPtclSteNintMsg =
                                         new ProtocolParameters(MsgType.HardReset,
                                         MsgTypeSec.Present_HardReset,
-                                        MsgTypeSec.PresentAttachedSnk, sStartTime: -1, dValidationWindow: -1, bStartTimeCheck: false, fsmState_Present: MsgTypeSec.DefaultHandShake_OR_NA);
+                                        MsgTypeSec.PresentAttachedSnk, -1, -1, false, MsgTypeSec.DefaultHandShake_OR_NA);
                     ValidationParameters vpSetUnAttStatus = new ValidationParameters(ObjPtclSteNintMsg, new List<VoltageParameters>(), true, "Step - 11", 5);
                     ValParams.Add(vpSetUnAttStatus);
 
@@ -193,7 +193,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                     // VerifyTestCase fills validatedMsg in each entry. The time reads below depend
                     // on it running first.
-                    bool isValResult = ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, ValParams);
+                    ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, ValParams);
 
                     // Get the time taken for tDRP Validation window
                     double dValwinStartTime = ValParams[index_Step_7].validatedMsg.dStartTime;
@@ -223,7 +223,7 @@ namespace USB_PDModule.FunctionalTestCases
                     ProtocolParameters ObjPtclStepNintMsg =
                     new ProtocolParameters(MsgType.HardReset,
                     MsgTypeSec.PresentImplicitSnkContract,
-                    MsgTypeSec.PresentUnattached, sStartTime: -1, dValidationWindow: -1, bStartTimeCheck: false, fsmState_Present: MsgTypeSec.DefaultHandShake_OR_NA);
+                    MsgTypeSec.PresentUnattached, -1, -1, false, MsgTypeSec.DefaultHandShake_OR_NA);
                     VoltageParameters vMaxStepIFive = new VoltageParameters
                                                        ((LSADC_Channel)LSADC_Channel.VBUSI_Port,
                                                        new PDSecTest("PUT draws current up to 500mA", "", TestResult.NA),
@@ -237,14 +237,14 @@ namespace USB_PDModule.FunctionalTestCases
                     ProtocolParameters ObjPtclSteNintMsg =
                                         new ProtocolParameters(MsgType.HardReset,
                                         MsgTypeSec.Present_HardReset,
-                                        MsgTypeSec.PresentAttachedSnk, sStartTime: -1, dValidationWindow: -1, bStartTimeCheck: false, fsmState_Present: MsgTypeSec.DefaultHandShake_OR_NA);
+                                        MsgTypeSec.PresentAttachedSnk, -1, -1, false, MsgTypeSec.DefaultHandShake_OR_NA);
                     ValidationParameters vpSetUnAttStatus = new ValidationParameters(ObjPtclSteNintMsg, new List<VoltageParameters>(), true, "Step - 11", 5);
                     ValParams.Add(vpSetUnAttStatus);
 
                     int index_Step_11 = ValParams.Count - 1;
                     #endregion
 
-                    bool isValResult = ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, ValParams);
+                    ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, ValParams);
 
                     // Get the time taken from the GoodCRC message to Step 11
                     double dValwinStartTime = GoodCRCPresent.dStartTime;
@@ -265,13 +265,13 @@ namespace USB_PDModule.FunctionalTestCases
                     ProtocolParameters ObjPtclStepNintMsg =
                     new ProtocolParameters(MsgType.HardReset,
                     MsgTypeSec.PresentImplicitSnkContract,
-                    MsgTypeSec.PresentAttachedSnk, sStartTime: -1, dValidationWindow: -1, bStartTimeCheck: false, fsmState_Present: MsgTypeSec.DefaultHandShake_OR_NA);
+                    MsgTypeSec.PresentAttachedSnk, -1, -1, false, MsgTypeSec.DefaultHandShake_OR_NA);
                     // In this branch ValParams holds Step 5 at index 0, Step 4 at index 1 and Step
                     // 11 at index 2. The reads of [0] and [2] below depend on this order.
                     ValParams.Add(new ValidationParameters(ObjPtclStepNintMsg, new List<VoltageParameters>(), true, "Step - 11", 4));
 
 
-                    bool isValResult = ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, ValParams);
+                    ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, ValParams);
 
                     // Get the time taken for tDRP Expiry
                     double tDRPStartTime = ValParams[0].validatedMsg.dStartTime;

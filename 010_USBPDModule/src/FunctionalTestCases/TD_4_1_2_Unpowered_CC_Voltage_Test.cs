@@ -196,7 +196,7 @@ namespace USB_PDModule.FunctionalTestCases
                 lstTestParam.Add(new ValidationParameters(objProtocol, lstVoltageParam, true, "Step - 6"));
 
                 //Perform Validation.
-                ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, lstTestParam, T_FailOnTimmingMismatch: true);
+                ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, lstTestParam, true);
             }
             catch (Exception ex)
             {

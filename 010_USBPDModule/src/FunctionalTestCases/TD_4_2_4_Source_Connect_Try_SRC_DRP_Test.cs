@@ -110,7 +110,7 @@ namespace USB_PDModule.FunctionalTestCases
                 TestCaseHelper.PDTestResult tstValidation = ObjFuncHelper.Validate_PDC_Tester(SelvaDex.ControllerConfigEnum.Source, ref errorCode);
                 listValidationParameter.Add(new ValidationParameters(tstValidation, "Step - 11B", 8));
 
-                ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, listValidationParameter, forceResultStatus: true);
+                ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, listValidationParameter, true);
 
                 #endregion
 

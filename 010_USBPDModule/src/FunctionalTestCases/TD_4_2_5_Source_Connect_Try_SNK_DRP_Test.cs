@@ -93,7 +93,7 @@ namespace USB_PDModule.FunctionalTestCases
 
             // forceResultStatus is true here, unlike the VCONN test, which defers to a later
             // UpdateTestResult call.
-            ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, listValidationParameter, forceResultStatus: true);
+            ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, listValidationParameter, true);
             #endregion
             return ObjTestCaseDetails.TestResultObject;
         }

@@ -132,9 +132,9 @@ namespace USB_PDModule.FunctionalTestCases
             ValidationParameters VPMsgDiscoverID = new ValidationParameters(
                 PPMsgDiscoverID,
                 new List<VoltageParameters>(),
-                TestResultRequired: true,
-                StepInfo: "Step - 1",
-                StepNo: 1);
+                true,
+                "Step - 1",
+                1);
 
             lstAllTestPortions.Add(VPMsgDiscoverID);
 
@@ -154,9 +154,9 @@ namespace USB_PDModule.FunctionalTestCases
             ValidationParameters VPMSG1 = new ValidationParameters(
                 PPMSG1,
                 new List<VoltageParameters>(),
-                TestResultRequired: true,
-                StepInfo: "Step -2",
-                StepNo: 2);
+                true,
+                "Step -2",
+                2);
 
             lstAllTestPortions.Add(VPMSG1);
 
@@ -175,9 +175,9 @@ namespace USB_PDModule.FunctionalTestCases
             ValidationParameters VPPSRDYG3 = new ValidationParameters(
                 PPPSRDYG3,
                 new List<VoltageParameters>(),
-                TestResultRequired: true,
-                StepInfo: "Step -3",
-                StepNo: 3);
+                true,
+                "Step -3",
+                3);
 
             lstAllTestPortions.Add(VPPSRDYG3);
 
@@ -197,9 +197,9 @@ namespace USB_PDModule.FunctionalTestCases
             ValidationParameters VPMSG1Step5 = new ValidationParameters(
                 PPMSG1Step5,
                 new List<VoltageParameters>(),
-                TestResultRequired: true,
-                StepInfo: "Step -5",
-                StepNo: 5);
+                true,
+                "Step -5",
+                5);
 
 
             lstAllTestPortions.Add(VPMSG1Step5);
@@ -222,9 +222,9 @@ namespace USB_PDModule.FunctionalTestCases
             ValidationParameters VPMSG2Step5 = new ValidationParameters(
                 PPMSG2Step5,
                 new List<VoltageParameters>(),
-                TestResultRequired: true,
-                StepInfo: "Step -5",
-                StepNo: 6);
+                true,
+                "Step -5",
+                6);
 
 
             lstAllTestPortions.Add(VPMSG2Step5);
@@ -238,8 +238,8 @@ namespace USB_PDModule.FunctionalTestCases
             var RetStatus = ObjFuncHelper.Validate_PDC_Tester(ControllerConfigEnum.rdo220, ref iSkippedCount);
 
             lstAllTestPortions.Add(new ValidationParameters(RetStatus,
-                StepInfo: "Step - 6",
-                StepNo: 7));
+                "Step - 6",
+                7));
 
 
             
@@ -274,9 +274,9 @@ namespace USB_PDModule.FunctionalTestCases
             ValidationParameters VPSMgG6 = new ValidationParameters(
                 PPMSG2Step6,
                 MsgVolValidationStep6,
-                TestResultRequired: true,
-                StepInfo: "Step -7",
-                StepNo: 8);
+                true,
+                "Step -7",
+                8);
 
 
             lstAllTestPortions.Add(VPSMgG6);

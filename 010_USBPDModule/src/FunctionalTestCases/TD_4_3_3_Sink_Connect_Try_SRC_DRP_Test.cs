@@ -141,9 +141,9 @@ namespace USB_PDModule.FunctionalTestCases
                 ValidationParameters VPMsgDiscoverID = new ValidationParameters(
                     PPMsgDiscoverID,
                     new List<VoltageParameters>(),
-                    TestResultRequired: true,
-                    StepInfo: "Step - 1",
-                    StepNo: 1);
+                    true,
+                    "Step - 1",
+                    1);
 
                 lstAllTestPortions.Add(VPMsgDiscoverID);
 
@@ -163,9 +163,9 @@ namespace USB_PDModule.FunctionalTestCases
                 ValidationParameters VPMSG1 = new ValidationParameters(
                     PPMSG1,
                     new List<VoltageParameters>(),
-                    TestResultRequired: true,
-                    StepInfo: "Step - 2",
-                    StepNo: 2);
+                    true,
+                    "Step - 2",
+                    2);
 
                 lstAllTestPortions.Add(VPMSG1);
 
@@ -185,9 +185,9 @@ namespace USB_PDModule.FunctionalTestCases
                 ValidationParameters VPPSRDYG3 = new ValidationParameters(
                     PPPSRDYG3,
                     new List<VoltageParameters>(),
-                    TestResultRequired: true,
-                    StepInfo: "Step - 3",
-                    StepNo: 3);
+                    true,
+                    "Step - 3",
+                    3);
 
                 lstAllTestPortions.Add(VPPSRDYG3);
 
@@ -207,9 +207,9 @@ namespace USB_PDModule.FunctionalTestCases
                 ValidationParameters VPMSG1Step5 = new ValidationParameters(
                     PPMSG1Step5,
                     new List<VoltageParameters>(),
-                    TestResultRequired: true,
-                    StepInfo: "Step - 5",
-                    StepNo: 5);
+                    true,
+                    "Step - 5",
+                    5);
 
 
                 lstAllTestPortions.Add(VPMSG1Step5);
@@ -233,9 +233,9 @@ namespace USB_PDModule.FunctionalTestCases
                 ValidationParameters VPMSG2Step5 = new ValidationParameters(
                     PPMSG2Step5,
                     new List<VoltageParameters>(),
-                    TestResultRequired: true,
-                    StepInfo: "Step - 5",
-                    StepNo: 6);
+                    true,
+                    "Step - 5",
+                    6);
 
 
                 lstAllTestPortions.Add(VPMSG2Step5);
@@ -250,8 +250,8 @@ namespace USB_PDModule.FunctionalTestCases
                 var RetStatus = ObjFuncHelper.Validate_PDC_Tester(ControllerConfigEnum.rdo220, ref iSkippedCount);
 
                 lstAllTestPortions.Add(new ValidationParameters(RetStatus,
-                    StepInfo: "Step - 6",
-                    StepNo: 7));
+                    "Step - 6",
+                    7));
 
                 ProtocolParameters PPMSG2Step6 = new ProtocolParameters(
                     MsgType.SOP_,
@@ -283,9 +283,9 @@ namespace USB_PDModule.FunctionalTestCases
                 ValidationParameters VPSMgG6 = new ValidationParameters(
                     PPMSG2Step6,
                     MsgVolValidationStep6,
-                    TestResultRequired: true,
-                    StepInfo: "Step - 7",
-                    StepNo: 7);
+                    true,
+                    "Step - 7",
+                    7);
 
 
 

@@ -219,7 +219,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                     // The 9D result is attached to the Step 8 entry in TestList, so TestList
                     // indices are assumed to follow the order of listValidationParams.
-                    ObjTestCaseDetails.TestResultObject.TestList[iValidationStep_VCONNCheck].AddSecTest(SecTestResult9D, bUpdateTestStatus: true);
+                    ObjTestCaseDetails.TestResultObject.TestList[iValidationStep_VCONNCheck].AddSecTest(SecTestResult9D, updToPrimary: true);
                 }
                 #endregion
             }

@@ -125,9 +125,9 @@ namespace USB_PDModule.FunctionalTestCases
             ValidationParameters VPMSGCheckAccessoryMode = new ValidationParameters(
                 PPMSGCheckAccessoryMode,
                 new List<VoltageParameters>(),
-                TestResultRequired: true,
-                StepInfo: "",
-                StepNo: -1);
+                true,
+                "",
+                -1);
 
             lstAllTestPortions.Add(VPMSGCheckAccessoryMode);
 
@@ -148,9 +148,9 @@ namespace USB_PDModule.FunctionalTestCases
                 ValidationParameters VPMSGCheckExtendedCapa = new ValidationParameters(
                     PPMSGCheckExtendedCapa,
                     new List<VoltageParameters>(),
-                    TestResultRequired: true,
-                    StepInfo: "",
-                    StepNo: -1);
+                    true,
+                    "",
+                    -1);
 
                 lstAllTestPortions.Add(VPMSGCheckExtendedCapa);
             }
@@ -169,9 +169,9 @@ namespace USB_PDModule.FunctionalTestCases
             ValidationParameters VPMSGCheckCapa = new ValidationParameters(
                 PPMSGCheckCapa,
                 new List<VoltageParameters>(),
-                TestResultRequired: true,
-                StepInfo: "",
-                StepNo: -1);
+                true,
+                "",
+                -1);
 
             lstAllTestPortions.Add(VPMSGCheckCapa);
 
@@ -189,9 +189,9 @@ namespace USB_PDModule.FunctionalTestCases
             ValidationParameters VPMSGCheckAcceptance = new ValidationParameters(
                   PPMSGCheckAcceptance,
                   new List<VoltageParameters>(),
-                  TestResultRequired: true,
-                  StepInfo: "",
-                  StepNo: -1);
+                  true,
+                  "",
+                  -1);
 
             lstAllTestPortions.Add(VPMSGCheckAcceptance);
 
@@ -209,9 +209,9 @@ namespace USB_PDModule.FunctionalTestCases
             ValidationParameters VPMSGCheckPSRDY = new ValidationParameters(
                   PPMSGCheckPSRDY,
                   new List<VoltageParameters>(),
-                  TestResultRequired: true,
-                  StepInfo: "",
-                  StepNo: -1);
+                  true,
+                  "",
+                  -1);
 
             lstAllTestPortions.Add(VPMSGCheckPSRDY);
 
@@ -232,9 +232,9 @@ namespace USB_PDModule.FunctionalTestCases
             ValidationParameters VPMSGPSRDY = new ValidationParameters(
                   PPMSGPSRDY,
                   new List<VoltageParameters>(),
-                  TestResultRequired: false,
-                  StepInfo: "",
-                  StepNo: -1);
+                  false,
+                  "",
+                  -1);
 
             lstAllTestPortions.Add(VPMSGPSRDY);
 

@@ -167,7 +167,7 @@ namespace USB_PDModule.FunctionalTestCases
                         // The voltage window runs from 0 s to tCCDebounce_Max converted from ms to
                         // seconds. The average voltage on the active CC line must stay within the
                         // Rd default minimum and the 3 A maximum.
-                        VoltageParameters voltParam = new VoltageParameters(ActiveCCChannel, objTest, 0, (PDSpecLimits.tCCDebounce_Max / 1000f), PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, bValidateForContinuousDuration: false, functional_Volt_Validation: Functional_Volt_Validation.AVG);
+                        VoltageParameters voltParam = new VoltageParameters(ActiveCCChannel, objTest, 0, (PDSpecLimits.tCCDebounce_Max / 1000f), PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, false, Functional_Volt_Validation.AVG);
                         lstVoltageParam.Add(voltParam);
                         lstValidatParam.Add(new ValidationParameters(protocolParam_5, lstVoltageParam, true, "Step - 4"));
 
@@ -184,7 +184,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                         List<VoltageParameters> lstVoltageParam_2 = new List<VoltageParameters>();
                         PDSecTest objTest2 = new PDSecTest("Step - 10D(iii): PUT stops sourcing Vbus within tVbusOFF");
-                        VoltageParameters voltParam2 = new VoltageParameters(LSADC_Channel.SNK_Plus, objTest2, 0, (PDSpecLimits.tVBUSOFF_Max / 1000f), PDSpecLimits.vSafe0V_Min, PDSpecLimits.vSafe0V_Max, bValidateForContinuousDuration: false, functional_Volt_Validation: Functional_Volt_Validation.AVG);
+                        VoltageParameters voltParam2 = new VoltageParameters(LSADC_Channel.SNK_Plus, objTest2, 0, (PDSpecLimits.tVBUSOFF_Max / 1000f), PDSpecLimits.vSafe0V_Min, PDSpecLimits.vSafe0V_Max, false, Functional_Volt_Validation.AVG);
                         lstVoltageParam_2.Add(voltParam2);
                         if (IsPut_C == Status.STATUS_NO)
                         {
@@ -192,7 +192,7 @@ namespace USB_PDModule.FunctionalTestCases
                             PDSecTest objTest3 = new PDSecTest("Step - 10D(iv): PUT_R stops sourcing Vconn within tVconnOFF");
                             // The window is the Vconn off time plus the PD debounce time plus 10
                             // ms, in seconds. The voltage must stay from 0 V up to VConn_Min_V.
-                            VoltageParameters voltParam3 = new VoltageParameters(Vconn_or_ActiveCC_Line, objTest3, 0, (PDSpecLimits.tVCONNOFF_Max / 1000f) + (PDSpecLimits.tPDDebounce_Max / 1000f) + 0.01, 0, PDSpecLimits.VConn_Min_V, bValidateForContinuousDuration: false, functional_Volt_Validation: Functional_Volt_Validation.AVG);
+                            VoltageParameters voltParam3 = new VoltageParameters(Vconn_or_ActiveCC_Line, objTest3, 0, (PDSpecLimits.tVCONNOFF_Max / 1000f) + (PDSpecLimits.tPDDebounce_Max / 1000f) + 0.01, 0, PDSpecLimits.VConn_Min_V, false, Functional_Volt_Validation.AVG);
                             lstVoltageParam_2.Add(voltParam3);
                         }
                         lstValidatParam.Add(new ValidationParameters(protocolParam_10, lstVoltageParam_2, true, "Step - 10C"));

@@ -36,7 +36,7 @@ namespace USB_PDModule.FunctionalTestCases
         ///  Voltparams Class for validating Voltage.
         /// </summary>
         public VoltageParameters(LSADC_Channel lsadcCh, PDSecTest objSecTest, double dStTime_Offset_Sec, double dTimeInt_Sec, double dMinV, double dmaxV,
-                                     bool bRisingEdg, Functional_Volt_Validation funVoltVal = Functional_Volt_Validation.AVG, bool isTesterVltVaildation = false)
+                                     bool bRisingEdg = false, Functional_Volt_Validation funVoltVal = Functional_Volt_Validation.AVG, bool isTesterVltVaildation = false)
         {
             this.lsadcChannel = lsadcCh;
             this.dStartTime_Offset_Sec = dStTime_Offset_Sec;

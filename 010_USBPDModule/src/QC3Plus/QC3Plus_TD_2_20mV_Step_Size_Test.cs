@@ -116,7 +116,7 @@ namespace USB_PDModule.QC3Plus
                         // The window opens 100 ms before the first D+ pulse so the first edge is
                         // not missed. The value 20 is the expected pulse count for this step-size
                         // test.
-                        objQC3Plus.objQC3Helper.GetEdgeList(objStep21, LSADC_Channel.Cc2, dDpStartTime - 0.1, dDpStopTime, vSafe5VEdge, tZero: 0.0025, quickTransTime: 0.20, 20, out blStatus, out dEdgeTimestamp);
+                        objQC3Plus.objQC3Helper.GetEdgeList(objStep21, LSADC_Channel.Cc2, dDpStartTime - 0.1, dDpStopTime, vSafe5VEdge, 0.0025, 0.20, 20, out blStatus, out dEdgeTimestamp);
 
                         // measure dpedge details
                         if (blStatus)
@@ -159,7 +159,7 @@ namespace USB_PDModule.QC3Plus
                                     // The D- train is searched on Cc1, while the D+ train is
                                     // searched on Cc2. The window again opens 100 ms early, with
                                     // the same expected count of 20.
-                                    objQC3Plus.objQC3Helper.GetEdgeList(objStep23, LSADC_Channel.Cc1, dmStartMsg.dStartTime - 0.1, dmStopMsg.dStopTime, vSafe5VEdge, tZero: 0.0025, quickTransTime: 0.20, 20, out blStatus23, out dEdgeTimestamp23);
+                                    objQC3Plus.objQC3Helper.GetEdgeList(objStep23, LSADC_Channel.Cc1, dmStartMsg.dStartTime - 0.1, dmStopMsg.dStopTime, vSafe5VEdge, 0.0025, 0.20, 20, out blStatus23, out dEdgeTimestamp23);
                                     if (blStatus23)
                                     {
                                         objStep23.UpdateTestResult(TestResult.Pass);

@@ -147,7 +147,7 @@ namespace USB_PDModule.QC3Plus
                                     // Unlike the step-size test, this search uses a 2.5 ms quick
                                     // transition time and expects 16 pulses. Step6 is added
                                     // whether or not the edge search succeeded.
-                                    objQC3Plus.objQC3Helper.GetEdgeList(objStep6, LSADC_Channel.Cc2, dDpStartTime - 0.1, dDpStopTime, vSafe5VEdge, tZero: 0.0025, quickTransTime: 0.0025, 16, out blStatus, out dEdgeTimestamp);
+                                    objQC3Plus.objQC3Helper.GetEdgeList(objStep6, LSADC_Channel.Cc2, dDpStartTime - 0.1, dDpStopTime, vSafe5VEdge, 0.0025, 0.0025, 16, out blStatus, out dEdgeTimestamp);
                                     ObjTestCaseDetails.TestResultObject.AddTest(objStep6);
 
                                     //5.0
@@ -202,7 +202,7 @@ namespace USB_PDModule.QC3Plus
                                             double dSMPEdgeTimestamp;
                                             // The D- edges are read on Cc1 with the same 16-pulse
                                             // expectation and a window starting 100 ms early.
-                                            objQC3Plus.objQC3Helper.GetEdgeList(objStep9, LSADC_Channel.Cc1, dMstSMPTimestamp - 0.1, dMsSPTimestamp, vSafe5VEdge, tZero: 0.0025, quickTransTime: 0.0025, 16, out blStepSMPsatus, out dSMPEdgeTimestamp);
+                                            objQC3Plus.objQC3Helper.GetEdgeList(objStep9, LSADC_Channel.Cc1, dMstSMPTimestamp - 0.1, dMsSPTimestamp, vSafe5VEdge, 0.0025, 0.0025, 16, out blStepSMPsatus, out dSMPEdgeTimestamp);
                                             ObjTestCaseDetails.TestResultObject.AddTest(objStep9);
                                             // The marker extends 20 ms past the D- stop so the
                                             // final edge is visible.

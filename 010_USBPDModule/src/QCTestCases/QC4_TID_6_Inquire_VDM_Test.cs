@@ -305,7 +305,7 @@ namespace USB_PDModule.QCTestCases
                                                 ObjQC4.m_LastTempVdmIndex = ObjCommonConfi.m_StrmSrv.GetCCLineMsg.Count();
 
                                                ObjQC4.LoadCurrentAndRequestVdms(qc_caseTempResult, srcpktWithIOpe, 
-                                                                                      6, isReset, loadbyLSADC: 1);
+                                                                                      6, isReset, 1);
 
                                                 ObjQC4.Validate_QC4_VdmSeq(qc_caseTempResult,
                                                                                             msglist,
@@ -334,7 +334,7 @@ namespace USB_PDModule.QCTestCases
                                                 // 60 from the loop plus this 60 makes 120, which is
                                                 // the "2 minute" in the label.
                                                 ObjQC4.LoadCurrentAndRequestVdms(qc_caseTempResult, srcpktWithIOpe,
-                                                                      60, isReset, loadbyLSADC: 1);
+                                                                      60, isReset, 1);
 
                                                 ObjQC4.Validate_QC4_VdmSeq(qc_caseTempResult,
                                                                                             msglist,
@@ -357,7 +357,7 @@ namespace USB_PDModule.QCTestCases
                                             // Another 60 brings the total to 180, the "3 minute"
                                             // label.
                                             ObjQC4.LoadCurrentAndRequestVdms(qc_caseTempResult, srcpktWithIOpe,
-                                                                  60, isReset, loadbyLSADC: 1);
+                                                                  60, isReset, 1);
 
                                             ObjQC4.Validate_QC4_VdmSeq(qc_caseTempResult, msglist,
                                                                         "UUT's reponse for charger case temperature after applying load for 3 minute contains : ",
@@ -380,7 +380,7 @@ namespace USB_PDModule.QCTestCases
                                             // Only these last calls pass the starting temperatures
                                             // for comparison.
                                             ObjQC4.LoadCurrentAndRequestVdms(qc_caseTempResult, srcpktWithIOpe,
-                                                                  120, isReset, loadbyLSADC: 1);
+                                                                  120, isReset, 1);
 
                                             ObjQC4.Validate_QC4_VdmSeq(qc_caseTempResult, msglist,
                                                                         "UUT's reponse for charger case temperature after applying load for 5 minute contains : ",

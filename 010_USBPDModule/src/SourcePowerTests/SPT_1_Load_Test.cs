@@ -6,6 +6,7 @@ using SelvaDex;
 using AppFrameWork;
 using TestCaseHelper;
 using NorveVo;
+using TbtPortNo = AppFrameWork.PortCount;
 
 namespace USB_PDModule.SourcePowerTests
 {

@@ -106,7 +106,7 @@ namespace USB_PDModule.SourcePowerTests
                             double dMaxTempRequestCurrent = PDOlstPortA[iRPDO].Current;
                             // Important SNK Request Msg Should be final msg sent to DUT completing PD negotiation with spec
 
-                            PD3_PPS_Object.RequestMaxVolatgeAndCurrent(PDOlstPortA, 1, SkipPDNegotiation: false, dCurrent: dMaxTempRequestCurrent, dPdoExtendedPower: 0.0);
+                            PD3_PPS_Object.RequestMaxVolatgeAndCurrent(PDOlstPortA, 1, false, dMaxTempRequestCurrent, 0.0);
                             if (isDualPortTest)
                             {
                                 ObjCommonConfi.Read_All_Packets_Dynamic_Delay(360, 30);
@@ -116,7 +116,7 @@ namespace USB_PDModule.SourcePowerTests
                                 double dMaxTempRequestCurrentPortB = PDOlstPortB[iRPDOB].Current;
                                 // Important SNK Request Msg Should be final msg sent to DUT completing PD negotiation with spec
 
-                                PD3_PPS_Object.RequestMaxVolatgeAndCurrent(PDOlstPortB, 2, SkipPDNegotiation: false, dCurrent: dMaxTempRequestCurrentPortB, dPdoExtendedPower: 0.0);
+                                PD3_PPS_Object.RequestMaxVolatgeAndCurrent(PDOlstPortB, 2, false, dMaxTempRequestCurrentPortB, 0.0);
                             }
 
                             ObjCommonConfi.Read_All_Packets_Dynamic_Delay(360, 30);

@@ -73,14 +73,14 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.NA);
-                        ObjTestResults.UpdateTestDesc(in_sMessage: $"This test case is not applicable for DP_Capability - {enSOP_DP_Capability} ");
+                        ObjTestResults.UpdateTestDesc(testDesc: $"This test case is not applicable for DP_Capability - {enSOP_DP_Capability} ");
 
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NA);
-                    ObjTestResults.UpdateTestDesc(in_sMessage: $"This test case is not applicable for DP_Alt_Mode_Device_Type - {enDPAMDeviceType} ");
+                    ObjTestResults.UpdateTestDesc(testDesc: $"This test case is not applicable for DP_Alt_Mode_Device_Type - {enDPAMDeviceType} ");
                 }
             }
             catch (Exception Ex)
@@ -148,15 +148,15 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     PDTestResult VBUS_FSC_Result = new PDTestResult("tVBUSOn and tFirstSourceCap check");
                     // All twelve result objects are made before any check runs. A step that is
                     // skipped still appears in the report, in a fixed order.
-                    PDTestResult Disc_ID_Result = new PDTestResult($"{Source_Originated} message is received from the {UUT_Port} before the {SOP1} {Discover_Identity} check");
+                    PDTestResult Disc_ID_Result = new PDTestResult($"{Source_Originated} message is received from the {UUT_Port} before the {SOP1} {VDM_CMD.Discover_Identity} check");
                     PDTestResult explicit_Result = new PDTestResult("Explicit PD Contract check");
-                    PDTestResult Disc_ID_SOP1_Result = new PDTestResult($"{SOP1} {Discover_Identity} Header and  Passive Cable VDO check");
-                    PDTestResult Disc_ID_SOP_Result = new PDTestResult($"{SOP} {Discover_Identity} check");
-                    PDTestResult Disc_SVID_SOP1_Result = new PDTestResult($"{SOP1} {Discover_SVIDs} check");
-                    PDTestResult Disc_Mode_SOP1_Result = new PDTestResult($"{SOP1} {Discover_Modes} check");
-                    PDTestResult Disc_SVID_SOP_Result = new PDTestResult($"{SOP} {Discover_SVIDs} check");
-                    PDTestResult Disc_Mode_SOP_Result = new PDTestResult($"{SOP} {Discover_Modes} check");
-                    PDTestResult Enter_Mode_SOP = new PDTestResult($"{SOP} {Enter_Mode} check");
+                    PDTestResult Disc_ID_SOP1_Result = new PDTestResult($"{SOP1} {VDM_CMD.Discover_Identity} Header and  Passive Cable VDO check");
+                    PDTestResult Disc_ID_SOP_Result = new PDTestResult($"{SOP} {VDM_CMD.Discover_Identity} check");
+                    PDTestResult Disc_SVID_SOP1_Result = new PDTestResult($"{SOP1} {VDM_CMD.Discover_SVIDs} check");
+                    PDTestResult Disc_Mode_SOP1_Result = new PDTestResult($"{SOP1} {VDM_CMD.Discover_Modes} check");
+                    PDTestResult Disc_SVID_SOP_Result = new PDTestResult($"{SOP} {VDM_CMD.Discover_SVIDs} check");
+                    PDTestResult Disc_Mode_SOP_Result = new PDTestResult($"{SOP} {VDM_CMD.Discover_Modes} check");
+                    PDTestResult Enter_Mode_SOP = new PDTestResult($"{SOP} {VDM_CMD.Enter_Mode} check");
                     PDTestResult DP_StatusUpdate_Result = new PDTestResult($"{SOP} {DP_StatusUpdate} check");
                     PDTestResult Conf_Result = new PDTestResult($"{SOP} {DP_Configure} check");
 
@@ -211,7 +211,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             PDMessage DiscIDInititableVDO = null;
                             AtomicMessageSequence AMSseqDiscIdentityInititable = null;
 
-                            bIsValid = ObjValHelp.Validate_Alt_Mode_Sequence(Disc_ID_SOP_Result, objMsgList, iOccurance, ObjCurrentMsg.iStAmsList, ObjCurrentMsg.iSPAmsList, DisplayPort_Discover_Identity, Discover_Identity, VDM_Initiator, ref DiscIDInititableVDO, ref AMSseqDiscIdentityInititable);
+                            bIsValid = ObjValHelp.Validate_Alt_Mode_Sequence(Disc_ID_SOP_Result, objMsgList, iOccurance, ObjCurrentMsg.iStAmsList, ObjCurrentMsg.iSPAmsList, DisplayPort_Discover_Identity, VDM_CMD.Discover_Identity, VDM_Initiator, ref DiscIDInititableVDO, ref AMSseqDiscIdentityInititable);
 
                             #endregion
 
@@ -417,7 +417,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             {
                 PDMessage ErrorMessage = null;
                 // ErrorMessage is only a ref slot for the helper and is not read afterwards.
-                bStatus = ObjValHelp.Validate_Alt_Mode_Sequence(valEnterModeSOP, objCurentIterationDetail.msgList, iOccurance, objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, DisplayPort_Enter_Mode, Enter_Mode, VDM_Initiator, ref ErrorMessage, ref enterModeAmsSeq);
+                bStatus = ObjValHelp.Validate_Alt_Mode_Sequence(valEnterModeSOP, objCurentIterationDetail.msgList, iOccurance, objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, DisplayPort_Enter_Mode, VDM_CMD.Enter_Mode, VDM_Initiator, ref ErrorMessage, ref enterModeAmsSeq);
 
                 // The timeout is only checked when an Enter Mode AMS was found, even if validation
                 // failed. It does not change the return value.

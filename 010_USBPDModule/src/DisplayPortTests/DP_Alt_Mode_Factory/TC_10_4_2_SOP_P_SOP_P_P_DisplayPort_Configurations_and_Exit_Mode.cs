@@ -98,7 +98,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 
             // Only the first SOP'' capability entry is read. An empty collection or a missing
             // element falls back to Not_Supported, which makes the test not applicable.
-            SOPP_DP_Active_Component support =vp.Values.Select(v=>(object)v.GetVifElement(USB_PD_Module_C2_Enums.SOPP_DP_Active_Component)).FirstOrDefault() ?? SOPP_DP_Active_Component.Not_Supported;
+            SOPP_DP_Active_Component support =vp.Values.Select(v=>v.GetVifElement(USB_PD_Module_C2_Enums.SOPP_DP_Active_Component)).FirstOrDefault() ?? SOPP_DP_Active_Component.Not_Supported;
             if (support == SOPP_DP_Active_Component.DPAM_2_0_Supported || support == SOPP_DP_Active_Component.DPAM_2_1_Supported)
             {
                 bRetVal = true;
