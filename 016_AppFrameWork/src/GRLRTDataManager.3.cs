@@ -857,6 +857,16 @@ namespace AppFrameWork
             return crosOverPoint;
         }
 
+        /// <summary>
+        /// With no edge given, the crossing looked for is the one that leaves the side the channel
+        /// is on at startTime, going backwards: rising when that value is below the threshold.
+        /// </summary>
+        public long GetClockTickForValue_InReverse(int channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue)
+        {
+            bool isRisingEdge = GetValueAtTime(channelNumber, GetTicksForTime(startTime), true) < thresholdValue;
+            return GetClockTickForValue_InReverse(channelNumber, startTime, timeIntervalInSeconds, thresholdValue, isRisingEdge);
+        }
+
         public long GetClockTickForValue_InReverse(int channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge)
         {
             try

@@ -6,6 +6,8 @@ using System.Linq;
 using SelvaDex;
 using TestCaseHelper;
 using USB_PDModule.QCTestCases;
+using PowerRole = SelvaDex.PortPowerRole;
+using DataRole = SelvaDex.PortDataRole;
 
 
 namespace USB_PDModule.QCTestCases

@@ -268,7 +268,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     /*Packet Read Method will ensure that all packets are read*/
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLogging,
                         FWAppObj.FWHost.GetCurrentDateAndTime() + " - Start : Read_All_Packets_Dynamic_Delay",
-                        LogIdentifier: DebLogIdentifier.StackTrace);
+                        DebLogIdentifier.StackTrace);
 
                     ObjValHelp.Read_All_Packets_Dynamic_Delay(
                         dataReadingTimeoutInMs: ObjTstrUtil.MaxPktWaitTimeOut,
@@ -276,7 +276,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLogging,
                         FWAppObj.FWHost.GetCurrentDateAndTime() + " - Stop : Read_All_Packets_Dynamic_Delay",
-                        LogIdentifier: DebLogIdentifier.StackTrace);
+                        DebLogIdentifier.StackTrace);
 
                     ObjTstrUtil.m_objPDCtrl.IsTesterCommEn = true;
 

@@ -130,8 +130,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // The two lookups bound iteration i: one range over the AMS list and one over
                     // the raw message list. Their return values are discarded, so the indices are
                     // used as they come back.
-                    _ = ObjValHelp.m_SupportedPDModes_Details.GetAMSStSpInd(i, out int discModeReqStInd, out int discModeReqSpInd, portA_lstAMS, false);
-                    _ = ObjValHelp.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out int sVDMstartIndex, out int sVDMstopIndex, totalMsgList, false);
+                    ObjValHelp.m_SupportedPDModes_Details.GetAMSStSpInd(i, out int discModeReqStInd, out int discModeReqSpInd, portA_lstAMS, false);
+                    ObjValHelp.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out int sVDMstartIndex, out int sVDMstopIndex, totalMsgList, false);
                     CurrentIterationDetails curIterDetails = new(totalMsgList, sVDMstartIndex, sVDMstopIndex, portA_lstAMS, discModeReqStInd, discModeReqSpInd);
 
                     VDMFieldsDataModel vifModel = new()

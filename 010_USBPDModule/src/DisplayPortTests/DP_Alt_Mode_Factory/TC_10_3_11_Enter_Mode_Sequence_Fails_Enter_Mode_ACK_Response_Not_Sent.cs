@@ -210,7 +210,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 const bool isSopPrime = false;
                 // With checkForGoodCrc set to false, the search does not require a GoodCRC for the
                 // sequence to match.
-                GetDesiredAMS_Param objAMSParam = new GetDesiredAMS_Param(objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.DP_Status_Initiator, eSop, isSopPrime, isUnchunkedMsg: false, checkForGoodCrc: false);
+                GetDesiredAMS_Param objAMSParam = new GetDesiredAMS_Param(objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.DP_Status_Initiator, eSop, isSopPrime, false, false);
                 AtomicMessageSequence newAMS = ObjValHelp.GetDesiredAMS(objAMSParam, false, iOccurance, AMSStatus.Success, false, true);  // Skulk for Atomic Message Sequence
 
                 if (newAMS != null)
@@ -239,7 +239,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             {
                 const SOP_TYPE eSop = SOP_TYPE.SOP;
                 const bool isSopPrime = false;
-                GetDesiredAMS_Param objAMSParam = new GetDesiredAMS_Param(objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.Enter_Mode_Initiator, eSop, isSopPrime, isUnchunkedMsg: false, checkForGoodCrc: false);
+                GetDesiredAMS_Param objAMSParam = new GetDesiredAMS_Param(objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.Enter_Mode_Initiator, eSop, isSopPrime, false, false);
                 AtomicMessageSequence newAMS = ObjValHelp.GetDesiredAMS(objAMSParam, false, iOccurance, AMSStatus.Success, false, true);  // Skulk for Atomic Message Sequence
 
                 // The extra name check guards against the lookup returning a different AMS type.

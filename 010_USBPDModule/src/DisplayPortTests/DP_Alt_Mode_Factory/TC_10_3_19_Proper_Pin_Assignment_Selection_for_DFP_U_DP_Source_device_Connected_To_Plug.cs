@@ -166,10 +166,10 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     int iOccurance = 0;
                     // useStAmsList is false, so the range comes from the mode's own bounds and not
                     // from a stored start index.
-                    ObjValHelp.m_SupportedPDModes_Details.GetAMSStSpInd(iModeCount, out iStAmsList, out iSPAmsList, objAMSSeqList, useStAmsList: false);
+                    ObjValHelp.m_SupportedPDModes_Details.GetAMSStSpInd(iModeCount, out iStAmsList, out iSPAmsList, objAMSSeqList, false);
 
                     int iStMsgList, iSpMsgList;
-                    ObjValHelp.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(iModeCount, out iStMsgList, out iSpMsgList, objMsgList, useStAmsList: false);
+                    ObjValHelp.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(iModeCount, out iStMsgList, out iSpMsgList, objMsgList, false);
 
                     #region PRE- REQUISITE CHECKS
 
@@ -181,7 +181,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     {
                         // This result is overwritten at once by the contract check, so it does not
                         // gate the steps that follow.
-                        bIsValid = ObjValHelp.ValidateDFPUUTSop1DiscIdAms(Disc_ID_Result, objMsgList, iStAmsList, iSPAmsList, iOccurance, iStMsgList, iSpMsgList, useStAmsList: false);
+                        bIsValid = ObjValHelp.ValidateDFPUUTSop1DiscIdAms(Disc_ID_Result, objMsgList, iStAmsList, iSPAmsList, iOccurance, iStMsgList, iSpMsgList, false);
 
                         // Holds the mode's message and AMS bounds in one object. Its iStAmsList is
                         // moved later, before the configure step.

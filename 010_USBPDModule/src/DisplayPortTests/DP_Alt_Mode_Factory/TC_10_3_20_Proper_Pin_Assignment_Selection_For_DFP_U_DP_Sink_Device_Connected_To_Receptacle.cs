@@ -153,10 +153,10 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     int iOccurance = 0;
                     // useStAmsList is false, so the bounds come from the mode's own range in the
                     // capture.
-                    ObjValHelp.m_SupportedPDModes_Details.GetAMSStSpInd(iModeCount, out iStAmsList, out iSPAmsList, objAMSSeqList, useStAmsList: false);
+                    ObjValHelp.m_SupportedPDModes_Details.GetAMSStSpInd(iModeCount, out iStAmsList, out iSPAmsList, objAMSSeqList, false);
 
                     int iStMsgList, iSpMsgList;
-                    ObjValHelp.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(iModeCount, out iStMsgList, out iSpMsgList, objMsgList, useStAmsList: false);
+                    ObjValHelp.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(iModeCount, out iStMsgList, out iSpMsgList, objMsgList, false);
 
                     #region PRE- REQUISITE CHECKS
 
@@ -168,7 +168,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     {
                         // This result is overwritten by the contract check and does not gate the
                         // later steps.
-                        bIsValid = ObjValHelp.ValidateDFPUUTSop1DiscIdAms(Disc_ID_Result, objMsgList, iStAmsList, iSPAmsList, iOccurance, iStMsgList, iSpMsgList, useStAmsList: false);
+                        bIsValid = ObjValHelp.ValidateDFPUUTSop1DiscIdAms(Disc_ID_Result, objMsgList, iStAmsList, iSPAmsList, iOccurance, iStMsgList, iSpMsgList, false);
 
                         CurrentIterationDetails ObjCurrentMsg = new CurrentIterationDetails(objMsgList, iStMsgList, iSpMsgList, objAMSSeqList, iStAmsList, iSPAmsList);
 

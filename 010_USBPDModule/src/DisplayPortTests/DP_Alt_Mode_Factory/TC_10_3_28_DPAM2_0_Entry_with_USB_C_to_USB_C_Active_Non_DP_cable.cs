@@ -279,7 +279,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 PDMessage discmodeSop1PDmsg = null;
                 AtomicMessageSequence discmodeSop1AmsSeq = null;
 
-                GetDesiredAMS_Param dmGetDesiredAMSPara = new GetDesiredAMS_Param(objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.DISCOVER_MODE, SOP_TYPE.SOP1_TYPE, bStarting: false, bEnding: false, bTimer: false);
+                GetDesiredAMS_Param dmGetDesiredAMSPara = new GetDesiredAMS_Param(objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.DISCOVER_MODE, SOP_TYPE.SOP1_TYPE, false, false, false);
                 // This lookup always uses occurrence 0, not the iOccurrence parameter. It only
                 // peeks at the first SOP1 Discover Mode sequence to see which SVID it targets
                 // before running the full validation.
@@ -367,7 +367,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             try
             {
 
-                GetDesiredAMS_Param dmGetDesiredAMSPara = new GetDesiredAMS_Param(objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.ENTER_MODE, SOP_TYPE.SOP_TYPE, bStarting: false, bEnding: false, bTimer: false);
+                GetDesiredAMS_Param dmGetDesiredAMSPara = new GetDesiredAMS_Param(objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.ENTER_MODE, SOP_TYPE.SOP_TYPE, false, false, false);
                 AtomicMessageSequence dmGetDesiredAMS = ObjValHelp.GetDesiredAMS(dmGetDesiredAMSPara, bDeleteInvalidAMS: false, iOccurrence: iOccurrence, bExplicitstatus: AMSStatus.None, bDelayOnStartTimeCondition: false, bEndTimeCondition: true, bPartialStatus: AMSStatus_Secondary.ExistedAMS);
 
                 // A missing Enter Mode sequence is the only failure here. The contents of the

@@ -193,19 +193,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     }
                     // All sub-results are attached in a fixed order whether or not their step ran,
                     // so each cycle reports the same twelve entries.
-                    _ = ObjValHelp.AddTestResult(validation, sTvBusAndFcapValidation);
-                    _ = ObjValHelp.AddTestResult(validation, uutDiscover_ID_SOP1_AMSVal);
-                    _ = ObjValHelp.AddTestResult(validation, sPDCContractValidation);
-                    _ = ObjValHelp.AddTestResult(validation, uutDiscover_ID_SOP1_AMSValWithActiveVDO1_2);
-                    _ = ObjValHelp.AddTestResult(validation, uutDiscover_ID_SOP_AMSVal);
-                    _ = ObjValHelp.AddTestResult(validation, uutDiscover_SVIDs_SOP1_AMSVal);
-                    _ = ObjValHelp.AddTestResult(validation, uutDiscover_Modes_SOP1_AMSVal);
-                    _ = ObjValHelp.AddTestResult(validation, uutDiscover_SVIDs_SOP_AMSVal);
-                    _ = ObjValHelp.AddTestResult(validation, uutDiscover_Modes_SOP_AMSVal);
-                    _ = ObjValHelp.AddTestResult(validation, hostDpModeEnter_SOP_SOP1_SOP2_AMSVal);
-                    _ = ObjValHelp.AddTestResult(validation, hostDPStatus_SOP_AMSVal);
-                    _ = ObjValHelp.AddTestResult(validation, hostDPConfigure_ID_SOP_SOP1_SOP2_ISO_AMSVal);
-                    _ = testResult.AddTest(validation);
+                    ObjValHelp.AddTestResult(validation, sTvBusAndFcapValidation);
+                    ObjValHelp.AddTestResult(validation, uutDiscover_ID_SOP1_AMSVal);
+                    ObjValHelp.AddTestResult(validation, sPDCContractValidation);
+                    ObjValHelp.AddTestResult(validation, uutDiscover_ID_SOP1_AMSValWithActiveVDO1_2);
+                    ObjValHelp.AddTestResult(validation, uutDiscover_ID_SOP_AMSVal);
+                    ObjValHelp.AddTestResult(validation, uutDiscover_SVIDs_SOP1_AMSVal);
+                    ObjValHelp.AddTestResult(validation, uutDiscover_Modes_SOP1_AMSVal);
+                    ObjValHelp.AddTestResult(validation, uutDiscover_SVIDs_SOP_AMSVal);
+                    ObjValHelp.AddTestResult(validation, uutDiscover_Modes_SOP_AMSVal);
+                    ObjValHelp.AddTestResult(validation, hostDpModeEnter_SOP_SOP1_SOP2_AMSVal);
+                    ObjValHelp.AddTestResult(validation, hostDPStatus_SOP_AMSVal);
+                    ObjValHelp.AddTestResult(validation, hostDPConfigure_ID_SOP_SOP1_SOP2_ISO_AMSVal);
+                    testResult.AddTest(validation);
                 }
             }
             catch (Exception ex)
@@ -242,7 +242,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             usb_VID = (int)PDSpecLimits.DP_GRLVID,
                             isDiscID = true
                         };
-                        _ = ObjValHelp.Validate_Discover_ID_Responder_ACK(valTestResult, discIdRespPdMsgSOP1, objVDMHeader, true, SOP_TYPE.SOP1);
+                        ObjValHelp.Validate_Discover_ID_Responder_ACK(valTestResult, discIdRespPdMsgSOP1, objVDMHeader, true, SOP_TYPE.SOP1);
                         //check VDMObject           
                         objVDMHeader = new VDMFieldsDataModel
                         {
@@ -265,7 +265,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             isActiveVDO1 = true
                         };
 
-                        _ = ObjValHelp.ValidateCableDiscoverIDRespActivePassiveVDO1(valTestResult, discIdRespPdMsgSOP1, objVDMHeader, true, SOP_TYPE.SOP1);
+                        ObjValHelp.ValidateCableDiscoverIDRespActivePassiveVDO1(valTestResult, discIdRespPdMsgSOP1, objVDMHeader, true, SOP_TYPE.SOP1);
                         // Active cable VDO2 is only checked on cycle index 1; other cycles check
                         // the ID header and VDO1 only.
                         if (i == 1)
@@ -289,7 +289,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                 USB_Gen = (int)USB_GEN_SPEED.Gen2_10Gbps,
                                 isLRDActiveVDO2 = true
                             };
-                            _ = ObjValHelp.ValidateCableDiscoverIDRespActiveVDO2(valTestResult, discIdRespPdMsgSOP1, objVDMHeader, true, SOP_TYPE.SOP1);
+                            ObjValHelp.ValidateCableDiscoverIDRespActiveVDO2(valTestResult, discIdRespPdMsgSOP1, objVDMHeader, true, SOP_TYPE.SOP1);
                         }
                         // Later SOP' steps start their AMS search from the index of this Discover
                         // Identity sequence, so they only match messages that come after it. If
@@ -347,7 +347,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                 TBTAlternateMode = new List<int> { (int)TBT_ALT_MODE_SUPPORT.SUPPORTED }
                             };
                             objVDMHeader.isDiscMode = true;
-                            _ = ObjValHelp.ValidateSOP1TBTDiscoverModeResponse(valTestResult, discModeRespPdMsgSOP1, objVDMHeader, true, SOP_TYPE.SOP1);
+                            ObjValHelp.ValidateSOP1TBTDiscoverModeResponse(valTestResult, discModeRespPdMsgSOP1, objVDMHeader, true, SOP_TYPE.SOP1);
                             // The TBT Discover Modes exchange consumes one occurrence, so the
                             // DisplayPort Discover Modes search below starts at the next
                             // occurrence. When the TBT SVID is absent the index is not advanced
@@ -378,7 +378,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                     DpamVersion = new List<int> { (int)DPAM_VERSION.VERSION11_0 }
                                 };
                                 objVDMHeader.isDiscMode = true;
-                                _ = ObjValHelp.Validate_Tester_SOP1_Discover_Mode_Configuration(valTestResult, discModeRespPdMsgSOP1, objVDMHeader, true);
+                                ObjValHelp.Validate_Tester_SOP1_Discover_Mode_Configuration(valTestResult, discModeRespPdMsgSOP1, objVDMHeader, true);
                             }
                         }
                     }
