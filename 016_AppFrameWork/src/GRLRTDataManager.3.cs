@@ -760,6 +760,16 @@ namespace AppFrameWork
             return GetAverageValue((int)channelNumber, startTime, timeIntervalInSeconds, out minValue, out maxValue, bWithAbs);
         }
 
+        public long GetClockTickForValue_InReverse(uint channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue)
+        {
+            return GetClockTickForValue_InReverse((int)channelNumber, startTime, timeIntervalInSeconds, thresholdValue);
+        }
+
+        public double GetValueAtTime(uint channelNumber, double timeInSeconds)
+        {
+            return GetValueAtTime((int)channelNumber, timeInSeconds);
+        }
+
         public long GetClockTickForValue(uint channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge)
         {
             return GetClockTickForValue((int)channelNumber, startTime, timeIntervalInSeconds, thresholdValue, isRisingEdge);

@@ -84,7 +84,7 @@ namespace USB_PDModule.FunctionalTestCases
                                 // Transition packets are matched by iteration index with up to 120
                                 // as the timeout argument; a null result marks the whole data-line
                                 // result Incomplete.
-                                msgTstSetup = Read_Test_State_AssertionPkt(iTransCount, iVoltStartIndex, bWaitForVoltDetection: false, RefMsgTstSec: MsgTypeSec.TD_4_10_3_TestStateMsg, eRef: MsgType.TEST_STATE, iMaxTimeoutPeriod: 120);
+                                msgTstSetup = Read_Test_State_AssertionPkt(iTransCount, iVoltStartIndex, false, MsgTypeSec.TD_4_10_3_TestStateMsg, MsgType.TEST_STATE, 120);
                                 if (msgTstSetup != null)
                                 {
                                     double dIVB_Current = 0;

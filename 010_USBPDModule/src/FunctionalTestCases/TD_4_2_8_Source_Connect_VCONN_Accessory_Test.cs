@@ -120,7 +120,7 @@ namespace USB_PDModule.FunctionalTestCases
             int iVerifyTestCase = listValidationParameter.Count - 1;
             // Runs before the later entries are appended, so validatedMsg is filled in only for
             // the entries listed up to this point.
-            ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, listValidationParameter, forceResultStatus: false);
+            ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, listValidationParameter, false);
             #endregion
 
             #region STEP 2D(i)

@@ -281,7 +281,7 @@ namespace USB_PDModule.FunctionalTestCases
                         double dactStartTIme = pktToValidateStep16.dStartTime;
                         double dCCLineAvg = FWAppObj.FWHost.RTDataManager.
                             GetAverageValue((int)ObjFuncHelper.GetVconn_or_ActiveCC_Line(),
-                            pktToValidateStep16.dStartTime, dAvgDuation, out dCCMin, out dCCMax,actLevelNeed:true);
+                            pktToValidateStep16.dStartTime, dAvgDuation, out dCCMin, out dCCMax,true);
                         ObjFuncHelper.ValidateSignalLevel(PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, dCCLineAvg, objTempResult,
                             dactStartTIme, dAvgDuation, false, true, "Average CC line voltage level", true);
                         ObjFuncHelper.ValidateSignalLevel(PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, dCCMin, objTempResult,

@@ -2,6 +2,7 @@ extern alias DpAux;
 extern alias USBLib;
 using AppFrameWork;
 using SelvaDex;
+using NorveVo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
