@@ -1975,7 +1975,7 @@ namespace USB_PDModule.CBChargerTest
                         Double LoadMinValue = 0, LoadMaxValue = 0;
                         // The accepted band comes from ModuleHelper.GetValueLimits with a second
                         // argument of 1, around the requested load value.
-                        ModuleHelper.GetValueLimits((Double)(Double)setLoadValue, (Double)1, out LoadMinValue, out LoadMaxValue);
+                        ModuleHelper.GetValueLimits((Double)(Double)setLoadValue, 1, out LoadMinValue, out LoadMaxValue);
 
                         if (message.EloadConfiguredLoad >= LoadMinValue && message.EloadConfiguredLoad <= LoadMaxValue)
                         {

@@ -369,7 +369,7 @@ namespace USB_PDModule.FunctionalTestCases
                             // The search starts at iCurrMsgInd, which only moves forward, so each
                             // pass looks past the last matched request or response. A repeated
                             // Enter_Mode is therefore not matched twice.
-                            objValMsgSeq = new ValidateMsgSeq(VDM_CMD.Enter_Mode, VDM_CMD_Type.REQ, false, 0, sopTyp: SOP_TYPE.SOP, iMsgIndex: iCurrMsgInd);
+                            objValMsgSeq = new ValidateMsgSeq(VDM_CMD.Enter_Mode, VDM_CMD_Type.REQ, false, 0, SOP_TYPE.SOP, iCurrMsgInd);
                             msg2 = ObjCommonConfi.objHelper.Get_VDM_Message(lstPDMsg, objValMsgSeq, SOP_TYPE.SOP, null, iCurrMsgInd);
                             if (msg2 != null)
                             {

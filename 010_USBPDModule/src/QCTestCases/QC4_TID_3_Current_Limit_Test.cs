@@ -168,7 +168,7 @@ namespace USB_PDModule.QCTestCases
                                                 EloadMode.ConstantCurrentMode,5.5);
 
                                             double WaitForVbusMorethanVsafe5V = 1000;
-                                            PpsHelper.QC4WaitTimer(WaitForVbusMorethanVsafe5V, 10);
+                                            PpsHelper.QC4WaitTimer((int)WaitForVbusMorethanVsafe5V, 10);
 
                                             // Stops the ramp and removes the load. The RemoveEload
                                             // timestamp marks this point in the capture for later

@@ -290,7 +290,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 List<AtomicMessageSequence> AMSList_new = new List<AtomicMessageSequence>();
                 // The results passed in come from the base class field, not from the local
                 // objTestResults. That local is never assigned, so Validate always returns null.
-                AMSList_new = ObjValHelp.Generate_And_ValidateAMS(ObjTestResults, objCommonConfig: null);
+                AMSList_new = ObjValHelp.Generate_And_ValidateAMS(ObjTestResults, null);
 
                 ObjTstrUtil.StrmServ.GetAMSList_PortA = AMSList_new;
                 ConfiguredPacketDetails packetDet = ObjValHelp.m_SupportedPDModes_Details;
