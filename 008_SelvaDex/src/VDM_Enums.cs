@@ -378,6 +378,7 @@ namespace SelvaDex
         eUndefined = 49,
         initiator = REQ,
         nAK = NAK,
+        VDM_Initiator = REQ,
     }
 
     /// <summary>

@@ -732,7 +732,9 @@ namespace NorveVo.AMS_validation
         none,
         s_AMS_10_AttentionVDM_w_o_GoodCRC_raw,
         s_AMS_16_AttentionVDM_D2P,
-        sink_only_DFP
+        sink_only_DFP,
+        DisplayPort_Discover_Identity = Discover_Identity,
+        DisplayPort_Enter_Mode = Enter_Mode,
     }
 
     /// <summary>
