@@ -760,6 +760,16 @@ namespace AppFrameWork
             return GetAverageValue((int)channelNumber, startTime, timeIntervalInSeconds, out minValue, out maxValue, bWithAbs);
         }
 
+        public long GetClockTickForValue_InReverse(uint channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue)
+        {
+            return GetClockTickForValue_InReverse((int)channelNumber, startTime, timeIntervalInSeconds, thresholdValue);
+        }
+
+        public double GetValueAtTime(uint channelNumber, double timeInSeconds)
+        {
+            return GetValueAtTime((int)channelNumber, timeInSeconds);
+        }
+
         public long GetClockTickForValue(uint channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge)
         {
             return GetClockTickForValue((int)channelNumber, startTime, timeIntervalInSeconds, thresholdValue, isRisingEdge);
@@ -855,6 +865,16 @@ namespace AppFrameWork
 
 
             return crosOverPoint;
+        }
+
+        /// <summary>
+        /// With no edge given, the crossing looked for is the one that leaves the side the channel
+        /// is on at startTime, going backwards: rising when that value is below the threshold.
+        /// </summary>
+        public long GetClockTickForValue_InReverse(int channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue)
+        {
+            bool isRisingEdge = GetValueAtTime(channelNumber, GetTicksForTime(startTime), true) < thresholdValue;
+            return GetClockTickForValue_InReverse(channelNumber, startTime, timeIntervalInSeconds, thresholdValue, isRisingEdge);
         }
 
         public long GetClockTickForValue_InReverse(int channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge)
