@@ -23,11 +23,11 @@ namespace BeltaRex
         /// [RxExpTimer LE16] [length] [MsgHdrPld...]; flags bit 0 PD message, bit 1 reply expected,
         /// bit 2 tester command.
         /// </summary>
-        public bool ConfigGroupMsgs(FwMsgGrp msgGrp, FwMsgGroupCategory category)
+        public bool ConfigGroupMsgs(FwMsgGrp msgGrp, FwMsgGroupCategory msgGroupCategory = FwMsgGroupCategory.Default)
         {
             try
             {
-                List<byte> wBuffer = new List<byte> { CMD_GROUP_CONFIG, (byte)category, (byte)msgGrp.cfgType, (byte)msgGrp.msgList.Count };
+                List<byte> wBuffer = new List<byte> { CMD_GROUP_CONFIG, (byte)msgGroupCategory, (byte)msgGrp.cfgType, (byte)msgGrp.msgList.Count };
                 foreach (FwMsgCfg msg in msgGrp.msgList)
                 {
                     wBuffer.Add((byte)((msg.IsPDMessage ? 1 : 0) | (msg.ExpectResponse ? 2 : 0) | (msg.IsTesterCommand ? 4 : 0)));
@@ -36,7 +36,7 @@ namespace BeltaRex
                     wBuffer.Add((byte)msg.MsgHdrPld.Count);
                     wBuffer.AddRange(msg.MsgHdrPld);
                 }
-                return WriteReg(DEST_CONFIG, 0x00, wBuffer.ToArray(), wBuffer.Count, "ConfigGroupMsgs :" + category);
+                return WriteReg(DEST_CONFIG, 0x00, wBuffer.ToArray(), wBuffer.Count, "ConfigGroupMsgs :" + msgGroupCategory);
             }
             catch (Exception ex)
             {
