@@ -34,6 +34,16 @@ namespace BeltaRex
             IsTesterCommand = isEepromMsg;
         }
 
+        /// <summary>The same four flags under the names the automation API gives them.</summary>
+        public FwMsgCfg(SOP_TYPE sopType, bool isMsgAutomatic, bool isWaitResponse, bool isStreamMsg) : this(isMsgAutomatic, isWaitResponse, sopType, isStreamMsg)
+        {
+        }
+
+        /// <summary>The same flags as useHardCodedData (a PD message), IncludeInEval (reply expected), isTesterMsg.</summary>
+        public FwMsgCfg(bool useHardCodedData, SOP_TYPE sop_Type, bool IncludeInEval, bool isTesterMsg = false) : this(useHardCodedData, IncludeInEval, sop_Type, isTesterMsg)
+        {
+        }
+
         /// <summary>
         /// Sets the 16-bit message header (first two bytes, little-endian): the given header with
         /// the specification revision (bits 6-7), data object count (bits 12-14) and extended bit (bit 15) applied.
