@@ -2123,6 +2123,8 @@ namespace TestCaseHelper
         GoodCRC_Response_Chip_BIST_Eye_CM2_Fixture_Prime = 919,
         Good_CRC_Requirement = 920,
         Goodcrc_Header_CRC_Preceeded_with_soft_reset__SOP_Prime = 921,
+        IEC_TSI_EUT_035 = START_IEC,
+        IEC_TSI_EUT_045 = STOP_IEC,
         INITIAL_CAPTURE_BU_S2_1_0 = 922,
         INVALID = 923,
         Incorrect_Address = 924,

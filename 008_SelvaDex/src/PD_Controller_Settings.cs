@@ -144,6 +144,8 @@ namespace SelvaDex
         [Description("")]
         NONE,
         // Names the callers use: aliases of the members above, and new members.
+        Request_PowerSink = Sink,
+        Request_PowerSource = Source,
         CABLE = 5,
         CABLE_PLUG = CablePlug,
         CABLE_VCONN_SOURCE = 6,

@@ -1023,6 +1023,8 @@ namespace SelvaDex
         DPAM_Version_2_1_or_higher,
         None,
         // Names the callers use: aliases of the members above, and new members.
+        DPAM_V2_0 = DPAM_Version_2_0_or_earlier,
+        DPAM_V2_1 = DPAM_Version_2_1_or_higher,
         Both_2_0_and_2_1 = 3,
         DP14 = 4,
         DP20 = 5,

@@ -3464,6 +3464,8 @@ namespace SelvaDex
         DPS_Port,
         DP80LL_Loss_Budget_Support,
         // Names the callers use: aliases of the members above, and new members.
+        DP_Cfg_Select_Conf = Select_Config,
+        DP_Cfg_UFP_Pin_Assignment = Config_UFPU_with_UFPD_Pin_Assignments,
         ACTIVECOMPONENT_SOP_PORT = 287,
         ALL = 288,
         ALL_PDO = 289,

@@ -863,7 +863,7 @@ namespace USB_PDModule
         /// <param name="iStartIndex"></param>
         /// <param name="bIsFirstOccurance"></param>
         /// <returns></returns>
-        public PDMessage GetPDMsgFromList(List<PDMessage> msgList, ValidateMsgSeq msgDetail, int iStartIndex, bool bIsFirstOccurance = false)
+        public PDMessage GetPDMsgFromList(List<PDMessage> msgList, ValidateMsgSeq msgDetail, int iStartIndex = 0, bool bIsFirstOccurance = false)
         {
             PDMessage packmsgDetail = null;
             try

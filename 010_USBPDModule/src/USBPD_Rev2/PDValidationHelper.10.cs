@@ -503,7 +503,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     //GR1-DPM-TC5-6.4
                     retIsPktPresent = Validate_Alt_Mode_Sequence(objDiscIDSOP1, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList,
-                                                                     objCurrentIterationDetail.iSPAmsList, AMSName.DISCOVER_MODE, VDM_CMD.DISCOVER_MODE, VDM_CMD_Type.Response, ref discModeRespPdMsgSOP1, ref validAMSObj, isNotToValidCRC: false, sOP_TYPE: SOP_TYPE.SOP);
+                                                                     objCurrentIterationDetail.iSPAmsList, AMSName.DISCOVER_MODE, VDM_CMD.DISCOVER_MODE, VDM_CMD_Type.Response, ref discModeRespPdMsgSOP1, ref validAMSObj, isNotToValidCRC: false, sopType: SOP_TYPE.SOP);
                 }
                 // The SVID element is read again from whichever response the lookups left. The
                 // method returns true only when the packet exists and carries that element.

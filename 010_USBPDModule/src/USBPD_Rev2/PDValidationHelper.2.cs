@@ -369,7 +369,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// if a later step fails.
         /// </summary>
         public bool Validate_Alt_Mode_Sequence(PDTestResult valTestResult, List<PDMessage> totalMsgList, int iOccurance,
-            int iStAmsIndex, int iSpAmsIndex, AMS_validation.AMSName amsName, VDM_CMD vdmCmd, VDM_CMD_Type vdmCmdType, ref PDMessage respPdMsg, ref AMS_validation.AtomicMessageSequence amsSeq, bool isTesterMsg = false, SOP_TYPE sopType = SOP_TYPE.SOP)
+            int iStAmsIndex, int iSpAmsIndex, AMS_validation.AMSName amsName, VDM_CMD vdmCmd, VDM_CMD_Type vdmCmdType, ref PDMessage respPdMsg, ref AMS_validation.AtomicMessageSequence amsSeq, bool isTesterMsg = false, SOP_TYPE sopType = SOP_TYPE.SOP, bool isNotToValidCRC = false)
         {
             bool result = false;
 

@@ -251,7 +251,7 @@ namespace USB_PDModule.USBPD_Rev2
             }
             return isResult;
         }
-        public bool ValidateVDMMessagePDElementValue(PDTestResult valTestResult, PDMessage discStatusMessage, List<int> expectedDPSrcSnkValue, bool isTesterMsg, out int obtainedDPSrcSnkValue, PDOEnum pdoEnumVal, bool isTestResultNA = false)
+        public bool ValidateVDMMessagePDElementValue(PDTestResult valTestResult, PDMessage discStatusMessage, List<int> expectedDPSrcSnkValue, bool isTesterMsg, out int obtainedDPSrcSnkValue, PDOEnum pdoEnumVal, bool isTestResultNA = false, bool isUpdateRslt = true)
         {
             bool isResult = false;
             obtainedDPSrcSnkValue = 0;
@@ -264,10 +264,10 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     obtainedDPSrcSnkValue = (int)dpSrcSnkConnect.DecValue;
                     isResult = true;
-                    valTestResult.UpdateTestResult(TestResult.Pass);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} received value is {2} at protocol index {3}", TestResult.Pass, pdoEnumVal, dpSrcSnkConnect.DecValue, discStatusMessage.ActualGlobalIndex));
+                    if (isUpdateRslt) valTestResult.UpdateTestResult(TestResult.Pass);
+                    if (isUpdateRslt) valTestResult.UpdateTestDesc(string.Format("[{0}] {1} received value is {2} at protocol index {3}", TestResult.Pass, pdoEnumVal, dpSrcSnkConnect.DecValue, discStatusMessage.ActualGlobalIndex));
                 }
-                else
+                else if (isUpdateRslt)
                 {
                     string testerMessage = string.Empty;
                     // When isTestResultNA is set, a mismatch is reported as NA rather than as a
