@@ -679,6 +679,8 @@ namespace SelvaDex
         [Description("3:None")]
         None,
         // Names the callers use: aliases of the members above, and new members.
+        Programmable_Typec_Current_Supply_PPS_2 = SPR_Adjustable_Voltage_Supply,
+        ProgrammableVoltageTypecCurrent_EPR_1 = EPR_Adjustable_Voltage_Supply,
         APDO = 4,
         APPS_FIXED_SUPPLY = 5,
         AVS = 6,

@@ -2111,6 +2111,7 @@ namespace SelvaDex
         Polling_Data,
         Tester_Packet_Init,
         // Names the callers use: aliases of the members above, and new members.
+        Proc_Started = TestProc_St,
         ACCEPT = 209,
         ACK = 210,
         ACK_W_DATA = 211,

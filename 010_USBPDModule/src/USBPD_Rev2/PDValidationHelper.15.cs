@@ -84,8 +84,8 @@ namespace USB_PDModule.USBPD_Rev2
                     // this call.
                     PDOData Ack_SOP_Data = respMsg.PdoList[1]; //Ack Pdo List[1] maintains the VDO of the Device
 
-                    PDOElement Product_Type_UFP = Ack_SOP_Data.GetPDOElement((int)PDOEnum.PDO_VDO_PRODUCT_TYPE_UFP, ""); ;//VDO -ID Headaer Bit 27 - 29 are Product Type (UFP) for UFP Rev 3.0
-                    PDOElement Product_Type_DFP = Ack_SOP_Data.GetPDOElement((int)PDOEnum.PDO_VDO_PRODUCT_TYPE_DFP, ""); ;//VDO -ID Headaer  23 - 25 are Product Type(DFP) if support Captive_enabled
+                    PDOElement Product_Type_UFP = Ack_SOP_Data.GetPDOElement(PDOEnum.PDO_VDO_PRODUCT_TYPE_UFP, ""); ;//VDO -ID Headaer Bit 27 - 29 are Product Type (UFP) for UFP Rev 3.0
+                    PDOElement Product_Type_DFP = Ack_SOP_Data.GetPDOElement(PDOEnum.PDO_VDO_PRODUCT_TYPE_DFP, ""); ;//VDO -ID Headaer  23 - 25 are Product Type(DFP) if support Captive_enabled
                     if (rev == PD_Spec_Revision.REV2)
                     {
                         // Rev 2 reads only the UFP field; the DFP value fetched above is not used

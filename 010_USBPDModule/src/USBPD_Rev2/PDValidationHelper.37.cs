@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using AppFrameWork;
 using SelvaDex;
 using System.Reflection;
+using NorveVo;
 using NorveVo.AMS_validation;
 using TestCaseHelper;
 
