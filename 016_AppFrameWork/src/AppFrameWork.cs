@@ -191,6 +191,7 @@ namespace AppFrameWork
         Debug = 43,
         DEFAULT = 44,
         Disabled = 45,
+        DidNotExecute = NOT_EXECUTED,
         DNE = 46,
         DONE = 47,
         Done = DONE,
