@@ -752,7 +752,7 @@ namespace USB_PDModule.USBPD_Rev2
                         {
                             // When no Source_Capabilities is found, a secondary AMS status other
                             // than OK fails the bring-up. Otherwise the result is NoTest.
-                            if (amsdata.SecAMSStat != AMS_validation.AMSStatus.OK)
+                            if (amsdata.SecAMSStat != AMS_validation.AMSStatus_Secondary.OK)
                             {
                                 valOneTestResult.UpdateTestResult(TestResult.Failed);
                                 valOneTestResult.UpdateTestDesc("Check the Bring_up_Procedure");

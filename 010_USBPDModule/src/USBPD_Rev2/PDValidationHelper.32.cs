@@ -213,7 +213,7 @@ namespace USB_PDModule.USBPD_Rev2
                 // only if that sequence did not fail.
                 AtomicMessageSequence prvAms = amsCollec.GetPrevAMS(curAms.GlobalStIndex);
                 if (prvAms != null && prvAms.AMSType == AMSType.SOP
-                    && prvAms.AMSCompletionStatus != TestResult.Failed)
+                    && prvAms.AMSCompletionStatus != AMSStatus.Fail)
                 {
                     PDMessage spPdMsg = null;
                     PDMessage startPdMsg = null;

@@ -916,7 +916,8 @@ namespace NorveVo.AMS_validation
         UN_DEFINED,
         Unexpected_Msg,
         Wait,
-        ePass
+        ePass,
+        OK
     }
 
     /// <summary>
