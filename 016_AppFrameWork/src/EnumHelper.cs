@@ -27,7 +27,7 @@ namespace AppFrameWork
         /// that same field, but fields are visited in order, so with containsCheck an earlier field
         /// can match by substring before a later field that matches exactly.
         /// </summary>
-        public static T GetEnumFromDescription<T>(string description, bool containsCheck = false)
+        public static T GetEnumFromDescription<T>(this string description, bool containsCheck = false)
         {
             var _type = typeof(T);
             // For a non-enum T the loop is skipped and the method falls through to the error path
