@@ -679,6 +679,8 @@ namespace SelvaDex
         [Description("3:None")]
         None,
         // Names the callers use: aliases of the members above, and new members.
+        Programmable_Typec_Current_Supply_PPS_2 = SPR_Adjustable_Voltage_Supply,
+        ProgrammableVoltageTypecCurrent_EPR_1 = EPR_Adjustable_Voltage_Supply,
         APDO = 4,
         APPS_FIXED_SUPPLY = 5,
         AVS = 6,
@@ -1023,6 +1025,8 @@ namespace SelvaDex
         DPAM_Version_2_1_or_higher,
         None,
         // Names the callers use: aliases of the members above, and new members.
+        DPAM_V2_0 = DPAM_Version_2_0_or_earlier,
+        DPAM_V2_1 = DPAM_Version_2_1_or_higher,
         Both_2_0_and_2_1 = 3,
         DP14 = 4,
         DP20 = 5,

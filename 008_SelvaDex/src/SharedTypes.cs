@@ -2111,6 +2111,7 @@ namespace SelvaDex
         Polling_Data,
         Tester_Packet_Init,
         // Names the callers use: aliases of the members above, and new members.
+        Proc_Started = TestProc_St,
         ACCEPT = 209,
         ACK = 210,
         ACK_W_DATA = 211,
@@ -3465,6 +3466,8 @@ namespace SelvaDex
         DPS_Port,
         DP80LL_Loss_Budget_Support,
         // Names the callers use: aliases of the members above, and new members.
+        DP_Cfg_Select_Conf = Select_Config,
+        DP_Cfg_UFP_Pin_Assignment = Config_UFPU_with_UFPD_Pin_Assignments,
         ACTIVECOMPONENT_SOP_PORT = 287,
         ALL = 288,
         ALL_PDO = 289,

@@ -918,7 +918,8 @@ namespace NorveVo.AMS_validation
         UN_DEFINED,
         Unexpected_Msg,
         Wait,
-        ePass
+        ePass,
+        OK
     }
 
     /// <summary>
