@@ -3007,6 +3007,11 @@ namespace SelvaDex
         StAssertion = 1035,
         USB_RESERVED = 1036,
         STOP_ASSERT = 1037, Configure_Mode_Assert_Message = 1038, Mode_Assertment_Mismatch = 1039,
+        // PDM events of the tester stream (step assertion, test-condition information, assertion, transmitted message).
+        EventPDM_StepAssertMsg,
+        EventPDM_TestCondInfo,
+        EventPDM_AssertMsg,
+        Event180_TxMsg,
     };
     /// <summary>
     /// UUT is 0 and Tester is 1, so the default value of an uninitialized OriginType is UUT.

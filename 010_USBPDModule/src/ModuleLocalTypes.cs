@@ -6,6 +6,12 @@ using AppFrameWork;
 
 namespace USB_PDModule
 {
+    /// <summary>SVIDs a discovery answer names; PD3_0 is the USB PD SID (0xFF00) every PD port answers with.</summary>
+    public enum SvidValue
+    {
+        PD3_0 = 0xFF00,
+    }
+
     /// <summary>
     /// Secondary type of a DP_ALT_MODE packet in a DP AUX capture: a VDM command seen on SOP
     /// marks the start of a new flip.

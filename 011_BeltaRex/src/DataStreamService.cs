@@ -178,7 +178,15 @@ namespace BeltaRex
         public List<PDMessage> GetAssertionMsgs_PortB { get { return ObjCClinestreamer_PortB.objpdDecode.m_AssertionMsgs; } }
         public List<PDMessage> TotalPDMessages_PortA { get { return ObjCClinestreamer_PortA.TotalmsgList; } }
         public List<PDMessage> TotalPDMessages_PortB { get { return ObjCClinestreamer_PortB.TotalmsgList; } }
-        public List<AtomicMessageSequence> GetAMSList_PortA { get { return ObjCClinestreamer_PortA.objpdDecode.m_AMSSeqLst; } }
+        public List<AtomicMessageSequence> GetAMSList_PortA { get { return ObjCClinestreamer_PortA.objpdDecode.m_AMSSeqLst; } set { ObjCClinestreamer_PortA.objpdDecode.m_AMSSeqLst = value; } }
+
+        /// <summary>StartStreamer with the channels of an LSADC configuration.</summary>
+        public bool StartStreamer(string captureName, LSADC_Configuration lsadcConfig, int subSamplingRatio = 1, bool enableQD = false,
+                                  bool enableHSADC = false, bool portB = false, bool cableIRDropCompensation = false,
+                                  bool enableLSADC = true, bool enableCCLine = true)
+        {
+            return StartStreamer(captureName, lsadcConfig.GetAllChannels(), subSamplingRatio, enableQD, enableHSADC, portB, cableIRDropCompensation, enableLSADC, enableCCLine);
+        }
 
         /// <summary>
         /// Starts a capture: clears the ports' messages, turns CC-line streaming on at the tester

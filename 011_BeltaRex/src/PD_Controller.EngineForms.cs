@@ -32,5 +32,22 @@ namespace BeltaRex
         {
             return ConfigEload(eloadIndex, current, enable, operation, enableVconnLoad, LoadPecentage, LoadingMode, doInstantOCP);
         }
+
+        /// <summary>
+        /// Turns the listed e-loads on or off, each at its configured value; with no list, off turns every
+        /// e-load of the tester off. 1 when every write went out.
+        /// </summary>
+        public int ConfigEload(bool enable, List<EloadConfig> eloadConfigs = null)
+        {
+            IEnumerable<int> indices = eloadConfigs != null ? eloadConfigs.Select(c => (int)c.eloadInd)
+                                       : System.Enum.GetValues(typeof(C2EloadInd)).Cast<int>().Distinct();
+            int result = 1;
+            foreach (int index in indices)
+            {
+                double value = eloadConfigs?.First(c => (int)c.eloadInd == index).dEloadValue ?? 0;
+                result &= ConfigEload(index, value, enable);
+            }
+            return result;
+        }
     }
 }

@@ -333,21 +333,21 @@ namespace USB_PDModule.IRDrop
                     case MeasurementChannel.CC1:
                     case MeasurementChannel.CC2:
                     case MeasurementChannel.ISM_SRC:
-                    configuration.PortA_Channels.Add(channel); break;
+                    configuration.PortA_Channels.Add((LSADC_Channel)channel); break;
                     case MeasurementChannel.ISM_Observer:
                     case MeasurementChannel.CC1_SNK:
                     case MeasurementChannel.CC2_SNK:
                     case MeasurementChannel.VCONN_1:
                     case MeasurementChannel.ISM_SNK:
                     case MeasurementChannel.VBUS_SNK:
-                    configuration.PortB_Channels.Add(channel); break;
+                    configuration.PortB_Channels.Add((LSADC_Channel)channel); break;
                     case MeasurementChannel.VBUS_SENSE:
-                    configuration.PortB_Channels.Add(channel);
-                    configuration.Dp_Dm_Channels.Add(channel);
+                    configuration.PortB_Channels.Add((LSADC_Channel)channel);
+                    configuration.Dp_Dm_Channels.Add((LSADC_Channel)channel);
                     break;
                     case MeasurementChannel.DP: 
                     case MeasurementChannel.DM: 
-                    configuration.Dp_Dm_Channels.Add(channel); break;
+                    configuration.Dp_Dm_Channels.Add((LSADC_Channel)channel); break;
                 }
             }
             return configuration;

@@ -189,7 +189,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                                 // The hard reset is added to the ignore list so later generic
                                 // checks do not also flag it.
-                                ComValIgnMod PRS_HRS = new ComValIgnMod(expectedHardResetMsg.ActualGlobalIndex);
+                                ComValIgnMod PRS_HRS = new ComValIgnMod(expectedHardResetMsg.ActualGlobalIndex, false, CommonValTypeEn.Common_Check_PD_5_Check_Unexpected_Messages_And_Signals);
                                 IgnoreList.Add(PRS_HRS);
 
                                 // This passes when the gap from GoodCRC to hard reset is within 0

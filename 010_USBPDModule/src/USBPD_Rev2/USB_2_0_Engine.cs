@@ -1614,7 +1614,7 @@ namespace USB_PDModule.USBPD_Rev2
                             waitCnt++;
                         else
                             waitCnt = 0;
-                        presentVal = FwStatus.ExecutedpckCount;
+                        presentVal = (uint)FwStatus.ExecutedpckCount;
                     }
 
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} : PD merged: Group command configuration status {1} and count {2}/{3}",
