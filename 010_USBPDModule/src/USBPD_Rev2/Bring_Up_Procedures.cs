@@ -279,7 +279,7 @@ namespace USB_PDModule.USBPD_Rev2
                     (testEnum > ComplianceTestEnum.Test_499 && testEnum < ComplianceTestEnum.Test_509) ||
                     (testEnum > ComplianceTestEnum.Test_510 && testEnum < ComplianceTestEnum.Test_519) ||
                     (testEnum > ComplianceTestEnum.Test_477 && testEnum < ComplianceTestEnum.Test_488)) ||
-                    ((ModuleHelper.IsEPRTestCase(testEnum) && (testEnum > ComplianceTestEnum.Test_SRC_EPR_PC_4_11 && testEnum < ComplianceTestEnum.Test_SRC_EPR_PC_5_9)
+                    ((ModuleHelper.EnableEPRTestFlag(testEnum) && (testEnum > ComplianceTestEnum.Test_SRC_EPR_PC_4_11 && testEnum < ComplianceTestEnum.Test_SRC_EPR_PC_5_9)
                     || (testEnum > ComplianceTestEnum.Test_COMM_0_5 && testEnum < ComplianceTestEnum.Test_COMM_0_24)
                     || (testEnum > ComplianceTestEnum.Test_COMM_0_37 && testEnum < ComplianceTestEnum.Test_COMM_0_47)
                     || ((testEnum > ComplianceTestEnum.Test_SRC_EPR_PC_4_3 && testEnum < ComplianceTestEnum.Test_SRC_EPR_PC_4_7)

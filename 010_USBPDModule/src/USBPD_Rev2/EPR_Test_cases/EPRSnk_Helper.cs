@@ -8,6 +8,7 @@ using System.Linq;
 using System.Timers;
 using USB_PDModule.USBPD_Rev2.Common_procedure;
 using SelvaDex;
+using DUTType = SelvaDex.USBPDDeviceType;
 using System.Windows.Forms;
 using TestCaseHelper;
 
@@ -908,7 +909,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
 
             COMMON_PROC_PD_10_UUT_Sent_Request cp10 = new COMMON_PROC_PD_10_UUT_Sent_Request(m_ObjConfHelp, m_ObjPD2Helper);
 
-            cp10.Validate();
+            cp10.Validate(true, amsCurr.AmsIndex, iSpAMS);
             cp10.UpdateCommonTestDesc();
 
             cp10.AddTesttoMain();

@@ -258,7 +258,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                 // Only Vconn_Swap AMSs in the received secondary state count; finding none is a
                 // Pass because the UUT must not start this swap here.
                 AtomicMessageSequence objVconnSwapAMSUUTRespondReponse = this.m_ObjPD2Helper.GetDesiredAMS(objInParam,
-                    useSecStates: true, SecState: AMSStatus_Secondary.AMSReceivedState);
+                    amsStatus_Sec: AMSStatus_Secondary.AMSReceivedState);
                 if (objVconnSwapAMSUUTRespondReponse == null)
                 {
                     asrt3Res.UpdateTestResult(TestResult.Pass);
