@@ -2604,6 +2604,7 @@ namespace TestCaseHelper
         Test_540 = 1395,
         Test_541 = 1396,
         Test_542 = 1397,
+        PD3_1_537 = Test_537, PD3_1_538 = Test_538, PD3_1_539 = Test_539, PD3_1_540 = Test_540, PD3_1_542 = Test_542,
         Test_543 = 1398,
         Test_544 = 1399,
         Test_545 = 1400,

@@ -2798,6 +2798,7 @@ public enum EloadMode
         Not_Active = 5,
         Not_EPR_Capable = 6,
         SPR = 7,
+        EPR_Mode_Active = EPR,
     }
 
     /// <summary>

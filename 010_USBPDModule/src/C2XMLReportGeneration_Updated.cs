@@ -262,7 +262,7 @@ namespace USB_PDModule
         /// shortcut, and GoodCRC and PD reject flags are not compared. Returns null when nothing
         /// matches or an exception is logged.
         /// </summary>
-        public static ComValIgnMod GetMatchingElementNew(this List<ComValIgnMod> data, int index, bool isAMS, CommonValTypeEn commonCheck, SkipCondition skipCondition)
+        public static ComValIgnMod GetMatchingElementNew(this List<ComValIgnMod> data, int index, bool isAMS, CommonValTypeEn commonCheck, SkipCondition skipCondition = SkipCondition.None)
         {
             ComValIgnMod cmpMod = null;
             try

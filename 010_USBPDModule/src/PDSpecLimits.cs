@@ -98,6 +98,8 @@ namespace USB_PDModule
         public static uint uiTDrpTry_min_ms = 75; // ms
         public static uint tPSSourceOn_SPR_Min = 390; // ms
         public static uint tPSSourceOn_SPR_Max = 480; // ms
+        public static double tSource_ps_on_timer_max = tPSSourceOn_SPR_Max * USB_PDModuleC2.MilliSecondToSecond; // Sec
+        public const double nSecToMilliSec = 1000.0; // Sec to ms
         public static uint tChunkingNotSupported_Max = 50;// ms
         public static uint tChunkingNotSupported_Min = 40;// ms
 

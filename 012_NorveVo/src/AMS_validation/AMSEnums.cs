@@ -840,6 +840,7 @@ namespace NorveVo.AMS_validation
         UndefinedAMS,
         UnexpectedAMS,
         Unknown,
+        Valid,
         Validation_Successful,
         complete,
         default_ams,

@@ -1,4 +1,5 @@
 using SelvaDex;
+using NorveVo;
 using NorveVo.AMS_validation;
 using System;
 using System.Collections.Generic;
@@ -13,6 +14,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
 {
     class COMMON_PROC_PD_11_UUT_Sent_Source_Capabilities : CommonProcedure
     {
+        private const MsgType UninitMsgtype = MsgType.MsgType_None; // no message type to skip
         /// <summary>
         /// Each assertion is filled from its error elements in UpdateCommonTestDesc and attached to
         /// ValidationResult in AddTesttoMain.

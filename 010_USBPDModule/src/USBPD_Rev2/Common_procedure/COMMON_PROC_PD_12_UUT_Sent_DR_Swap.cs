@@ -180,7 +180,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 else
                 {
                     ValidationResult.UpdateTestResult(TestResult.Fail);
-                    ValidationResult.UpdateTestDesc(err_Desc: PDValidationHelper.m_VIF_Missing_Error_Desc);
+                    ValidationResult.UpdateTestDesc(PDValidationHelper.m_VIF_Missing_Error_Desc);
                 }
             }
             catch (Exception ex)

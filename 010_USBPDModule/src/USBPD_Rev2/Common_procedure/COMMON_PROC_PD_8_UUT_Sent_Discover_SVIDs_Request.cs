@@ -135,7 +135,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                     int vdm_ind = 0;
                                     // Searches from the message right after the request, so the
                                     // request itself is never picked up as its own response.
-                                    CmdResponse = m_ObjValHelper.GetPDMsgResponseFromList(msgList, DUT_VDM_Init.ActualGlobalIndex + 1, vdmval, out vdm_ind, isdutresp: true, checkindex: true, hardRst_prev: false);
+                                    CmdResponse = m_ObjValHelper.GetPDMsgResponseFromList(msgList, DUT_VDM_Init.ActualGlobalIndex + 1, vdmval, out vdm_ind, true, true, false);
                                     if (CmdResponse != null)
                                     {
                                         // Any tester reply other than an ACK is logged against the

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
+using EPRContractStates = SelvaDex.EPR_Contract_Status;
 
 namespace USB_PDModule.USBPD_Rev2.Common_procedure
 {
@@ -217,7 +218,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 {
                     if (prevAMS.AMSType == AMSType.SOP_AMS)
                     {
-                        if (prevAMS.AMSCompletionStatus != Status.NotApplicable)
+                        if (prevAMS.AMSCompletionStatus != AMSStatus.NotApplicable)
                         {
                             if (EprRequestAMS.m_AMSName != AMSName.SRC_SourceCap_AMS && EprRequestAMS.m_AMSName != AMSName.Response_to_Soft_Reset_AMS
                                 && EprRequestAMS.m_AMSName != AMSName.Response_to_Type_C_Error_Recovery_AMS)
@@ -254,7 +255,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             if (EprRequestAMS.AmsIndex > 1)
             {
                 AtomicMessageSequence prevAMS = amsList.GetPrevAMS(EprRequestAMS.GlobalStIndex);
-                if (prevAMS.m_AMSName == AMSName.SRC_SourceCap_AMS && prevAMS.AMSCompletionStatus != Status.NotApplicable)
+                if (prevAMS.m_AMSName == AMSName.SRC_SourceCap_AMS && prevAMS.AMSCompletionStatus != AMSStatus.NotApplicable)
                 {
                     if (EprRequestAMS.m_AMSName == AMSName.SRC_PartnerSent_SPR_Request)
                     {

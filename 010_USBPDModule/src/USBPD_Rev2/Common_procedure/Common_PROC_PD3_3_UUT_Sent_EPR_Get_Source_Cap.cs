@@ -370,7 +370,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 // All request fields are read from PdoList[1]; the object position there decides
                 // which supply type the request targets.
                 PDOElement reqObjPos = pktReq.PdoList[1].GetPDOElement(PDOEnum.ObjectPosition, "");
-                PowerSupplyType reqPDOType = reqObjPos.ParamValue.GetSupplyType();
+                PowerSupplyType reqPDOType = UsbPDHelper.GetSupplyType(reqObjPos.ParamValue);
                 // The voltage is compared only for SPR PPS and EPR AVS requests; every other
                 // supply type keeps voltageMatch true.
                 bool voltageMatch = true;
