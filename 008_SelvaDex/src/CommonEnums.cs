@@ -2379,6 +2379,7 @@ namespace SelvaDex
         tTypeCSendSourceCap = 280,
         wTExpectedTimerMaxi_Swap = 281,
         wTExpectedTimerMin_Norm = 282,
+        CP3_6_UUT_Sent_EPR_Mode_Enter = COMMON_PROC_PD3_6_UUT_Sent_EPR_Mode_Enter,
     }
 
     /// <summary>

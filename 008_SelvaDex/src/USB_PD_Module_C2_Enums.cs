@@ -2994,5 +2994,7 @@ namespace SelvaDex
         vif_var_d_num_source_pdo = 1419,
         vif_var_dpd_power_as_source = 1420,
         vif_var_has_invariant_tdi_state_flag = 1421,
+        Captive_Cable_Info = Captive_Cable,
+        Struct_UUT_Information_EPRSupportedAsDfp = 1422,
     }
 }

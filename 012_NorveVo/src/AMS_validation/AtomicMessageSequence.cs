@@ -270,7 +270,8 @@ namespace NorveVo.AMS_validation
                         && amsStat == ChildAMSLst[count].AMSCompletionStatus)
                     {
                         retAMS = ChildAMSLst[count];
-                        break;
+                        if (!expParam.vLast)
+                            break;
                     }
                 }
             }

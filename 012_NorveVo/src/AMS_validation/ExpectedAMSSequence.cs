@@ -144,6 +144,7 @@ namespace NorveVo.AMS_validation
         public List<SOP_TYPE> SopTy;
         public bool IsTesterInit = false;
         public bool ChkAMSStatus = false;
+        public bool vLast = false; // the last matching child, not the first
         public AMSName amsName { get => reqAMS; set => reqAMS = value; }
 
         /// <summary>
@@ -159,8 +160,9 @@ namespace NorveVo.AMS_validation
         /// The index fields stay 0 and ChkAMSStatus defaults to true, unlike the indexed
         /// constructor.
         /// </summary>
-        public GetDesiredAMS_Param(AMSName reqAMS, SOP_TYPE sopTy = SOP_TYPE.PD_SOP_TYPE_SOP, bool isAllSop = false, bool isTstrInit = false, bool chkAMSStatus = true)
+        public GetDesiredAMS_Param(AMSName reqAMS, SOP_TYPE sopTy = SOP_TYPE.PD_SOP_TYPE_SOP, bool isAllSop = false, bool isTstrInit = false, bool chkAMSStatus = true, bool vLast = false)
         {
+            this.vLast = vLast;
             InitCommonParam(reqAMS, sopTy, isAllSop, isTstrInit, chkAMSStatus);
         }
 

@@ -6,6 +6,7 @@ using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;
 using TestCaseHelper;
+using CommonVal = SelvaDex.CommonValTypeEn;
 
 
 namespace USB_PDModule.USBPD_Rev2.Common_procedure
@@ -341,8 +342,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                             {
                                 // updateFailRes is false, so a mismatch in action 2 or data 0 adds
                                 // detail but does not itself fail the assertion.
-                                m_ObjValHelper.CheckPDOElement(Assertion_2, PDOEnum.PDO0_ELEMENT1, 2, uut_Ack, 0, updateFailRes: false, message: string.Format("Action field set to 2 at protocol index {0}", uut_Ack.ActualGlobalIndex));
-                                m_ObjValHelper.CheckPDOElement(Assertion_2, PDOEnum.PDO0_ELEMENT2, 0, uut_Ack, 0, updateFailRes: false, message: string.Format("Data field set to 0 at protocol index {0}", uut_Ack.ActualGlobalIndex));
+                                m_ObjValHelper.CheckPDOElement(Assertion_2, PDOEnum.PDO0_ELEMENT1, 2, uut_Ack, 0, isIncomplete: true, desc: string.Format("Action field set to 2 at protocol index {0}", uut_Ack.ActualGlobalIndex));
+                                m_ObjValHelper.CheckPDOElement(Assertion_2, PDOEnum.PDO0_ELEMENT2, 0, uut_Ack, 0, isIncomplete: true, desc: string.Format("Data field set to 0 at protocol index {0}", uut_Ack.ActualGlobalIndex));
                             }
                         }
                         else
@@ -377,8 +378,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                             {
                                 // Unlike the acknowledge path, these checks use updateFailRes
                                 // true, so a wrong action or data value fails the given assertion.
-                                m_ObjValHelper.CheckPDOElement(assResult, PDOEnum.PDO0_ELEMENT1, 4, uut_Ack, 0, updateFailRes: true, message: string.Format("Action field set to 4 at protocol index {0}", uut_Ack.ActualGlobalIndex));
-                                m_ObjValHelper.CheckPDOElement(assResult, PDOEnum.PDO0_ELEMENT2, dataField, uut_Ack, 0, updateFailRes: true, message: string.Format("Data field set to 0 at protocol index {0}", uut_Ack.ActualGlobalIndex));
+                                m_ObjValHelper.CheckPDOElement(assResult, PDOEnum.PDO0_ELEMENT1, 4, uut_Ack, 0, isIncomplete: false, desc: string.Format("Action field set to 4 at protocol index {0}", uut_Ack.ActualGlobalIndex));
+                                m_ObjValHelper.CheckPDOElement(assResult, PDOEnum.PDO0_ELEMENT2, dataField, uut_Ack, 0, isIncomplete: false, desc: string.Format("Data field set to 0 at protocol index {0}", uut_Ack.ActualGlobalIndex));
                             }
                         }
                         else
@@ -402,7 +403,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 // Reads the Captive_Cable_Info VIF element. A missing value is treated as FALSE,
                 // so it still produces the "EPR Supported As Sink" error below.
                 Status? uutType = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS()
-                                                        .GetStaticPortElement(USB_PD_Module_C2_Enums.Enum_VC_PD_ElementName.Captive_Cable_Info);
+                                                        .GetStaticPortElement(USB_PD_Module_C2_Enums.Captive_Cable_Info);
                 if (!uutType.HasValue)
                     uutType = Status.FALSE;
                 // The enter request must be a data message not sent by the tester and must carry
@@ -410,8 +411,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 // directly.
                 if (TstEPREnterMsg.msgType == MsgType.Data && TstEPREnterMsg.msgTypeSec == MsgTypeSec.EPR_Mode_Enter && !TstEPREnterMsg.IsTesterMsg)
                 {
-                    m_ObjValHelper.CheckPDOElement(Assertion_1, PDOEnum.PDO0_ELEMENT1, 1, TstEPREnterMsg, 0, updateFailRes: false
-                        , message: string.Format("Action field set to 1 at protocol index {0}", TstEPREnterMsg.ActualGlobalIndex));
+                    m_ObjValHelper.CheckPDOElement(Assertion_1, PDOEnum.PDO0_ELEMENT1, 1, TstEPREnterMsg, 0, isIncomplete: true
+                        , desc: string.Format("Action field set to 1 at protocol index {0}", TstEPREnterMsg.ActualGlobalIndex));
                 }
                 else
                 {
@@ -638,8 +639,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         // The Discover Identity response's fifth PDO (index 4) is checked for
                         // element 7 equal to 2 and element 2 equal to 3, then bit 17 for the EPR
                         // mode capable flag.
-                        m_ObjValHelper.CheckPDOElement(Assertion_5, PDOEnum.PDO4_ELEMENT7, expectedVal, discIdResp, 4, updateFailRes: true);
-                        m_ObjValHelper.CheckPDOElement(Assertion_5, PDOEnum.PDO4_ELEMENT2, expectedVal1, discIdResp, 4, updateFailRes: true);
+                        m_ObjValHelper.CheckPDOElement(Assertion_5, PDOEnum.PDO4_ELEMENT7, expectedVal, discIdResp, 4, isIncomplete: false);
+                        m_ObjValHelper.CheckPDOElement(Assertion_5, PDOEnum.PDO4_ELEMENT2, expectedVal1, discIdResp, 4, isIncomplete: false);
                         bIncorrectData = ValidateEPRmodeCapableBit(Assertion_5, bIncorrectData, discIdResp, 17, 4, expectedVal2);
                     }
                     else
@@ -676,8 +677,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 PDMessage uut_Ack = m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[index];
                 if (uut_Ack.msgType == MsgType.Data && uut_Ack.msgTypeSec == MsgTypeSec.EPR_Mode_Enter_Failed && uut_Ack.IsTesterMsg)
                 {
-                    m_ObjValHelper.CheckPDOElement(assResult, PDOEnum.PDO0_ELEMENT1, 4, uut_Ack, 0, updateFailRes: true, message: string.Format("Action field set to 2 at protocol index {0}", uut_Ack.ActualGlobalIndex));
-                    m_ObjValHelper.CheckPDOElement(assResult, PDOEnum.PDO0_ELEMENT2, dataField, uut_Ack, 0, updateFailRes: true, message: string.Format("Data field set to 0 at protocol index {0}", uut_Ack.ActualGlobalIndex));
+                    m_ObjValHelper.CheckPDOElement(assResult, PDOEnum.PDO0_ELEMENT1, 4, uut_Ack, 0, isIncomplete: false, desc: string.Format("Action field set to 2 at protocol index {0}", uut_Ack.ActualGlobalIndex));
+                    m_ObjValHelper.CheckPDOElement(assResult, PDOEnum.PDO0_ELEMENT2, dataField, uut_Ack, 0, isIncomplete: false, desc: string.Format("Data field set to 0 at protocol index {0}", uut_Ack.ActualGlobalIndex));
                 }
             }
             catch (Exception ex)
@@ -733,7 +734,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 // Reads the EPRSupportedAsDfp VIF element. Only an explicit FALSE takes the VCONN
                 // path; TRUE or a missing value goes straight to the step 5 checks.
                 Status? DetectedVConnSourceVal = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS()
-                                                                              .GetStaticPortElement(USB_PD_Module_C2_Enums.Enum_VC_PD_ElementName.Struct_UUT_Information_EPRSupportedAsDfp);
+                                                                              .GetStaticPortElement(USB_PD_Module_C2_Enums.Struct_UUT_Information_EPRSupportedAsDfp);
                 if (DetectedVConnSourceVal == Status.FALSE)
                 {
                     m_ObjValHelper._AMSGenerator.objStateMachine.DUTState.GetDUTRoleForCurrentIndex(UUTEPREnterMsg.ActualGlobalIndex, out PowerDataRoles currDutRoles);

@@ -5,6 +5,9 @@ using SelvaDex;
 using NorveVo.AMS_validation;
 using TestCaseHelper;
 using static NorveVo.LibExtension;
+using GRLPDTests = TestCaseHelper.ComplianceTestEnum;
+using PDHeader_BitField = SelvaDex.PDOData;
+using PDOValue = SelvaDex.PDOElement;
 
 
 namespace USB_PDModule.USBPD_Rev2.Common_procedure
