@@ -1339,7 +1339,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                 if (powType != PowerSupplyType.AugmentedPowerSupply)
                                 {
                                     PDOElement powProfileType = sourceCaps.PdoList[k].GetPDOElement(PDOEnum.CTS_SupplyType);
-                                    PowerSupplyType pwrSupTy = powProfileType.ParamValue.GetSupplyType();
+                                    PowerSupplyType pwrSupTy = UsbPDHelper.GetSupplyType(powProfileType.ParamValue);
                                     PDOElement pdoVoltage = sourceCaps.PdoList[k].GetPDOElement(PDOEnum.CTS_Voltage);
                                     PDOElement pdoCurrent = sourceCaps.PdoList[k].GetPDOElement(PDOEnum.CTS_MaxCurrent);
 
