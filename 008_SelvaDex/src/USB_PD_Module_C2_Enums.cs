@@ -1418,7 +1418,7 @@ namespace SelvaDex
         /// <summary>
         ///  PD_VIF_361
         /// </summary>
-        [Description("VPDMaxVbusVoltage")]
+        [Description("Max_VBUS_Vlt_VDM_V2")]
         VPD_Max_VBUS_Voltage,
         /// <summary>
         ///  PD_VIF_362
