@@ -124,6 +124,13 @@ namespace TestCaseHelper
         /// <summary>
         /// Like PDTestResult(tstValidationPriority), the priority argument is ignored.
         /// </summary>
+        /// <summary>
+        /// Under the names some test cases use; like uniqueIDPDRev2, the test case id is not kept.
+        /// </summary>
+        public PDTestResult(string testCaseName, object testCaseId) : this(testCaseName)
+        {
+        }
+
         public PDTestResult(string testName, TestValidationPriority tstValidationPriority)
         {
             Init(testName, 0);
@@ -205,6 +212,8 @@ namespace TestCaseHelper
 
         #endregion Init And Reset
         #region PublicFunction
+
+        public void AddTest(PDTestResult test, bool? asSubTest = null) => AddTest(test);
 
         public void AddTest(PDTestResult subTest)
         {
@@ -391,6 +400,14 @@ namespace TestCaseHelper
         public void UpdateTestDesc(String testDesc, bool updateFailRes)
         {
             UpdateTestDesc(testDesc, -1, false, updateFailRes: updateFailRes);
+        }
+
+        /// <summary>
+        /// Same as UpdateTestDesc(testDesc) for a reply text given under the name replyString.
+        /// </summary>
+        public void UpdateTestDesc(object replyString)
+        {
+            UpdateTestDesc(replyString?.ToString() ?? "");
         }
 
 

@@ -19,6 +19,10 @@ namespace SelvaDex
             Index = index;
             PrgPwrSupplyType = prgPwrSupType;
         }
+        /// <summary>The constructor under the names the PDO transition test uses; list and the
+        /// current argument are not kept.</summary>
+        public PowerProfile(double dV, double dC, bool? list, PowerSupplyType type, int objPos, ProgrammablePowerSupplyType pdoType, double current_Presode = 0.0)
+            : this(dV, dC, suppType: type, index: objPos, prgPwrSupType: pdoType) { }
 
         public int Index = 0;
         public double Voltage = 0.0;

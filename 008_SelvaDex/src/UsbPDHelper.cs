@@ -285,9 +285,13 @@ namespace SelvaDex
         /// <summary>
         /// First element of the given kind in any data object of the list.
         /// </summary>
-        public static bool TryGetPayloadMsgElement(List<PDOData> pdoList, PDOEnum en, out PDOElement element)
+        public static bool TryGetPayloadMsgElement(this List<PDOData> pdoList, PDOEnum en, out PDOElement element)
         {
             return TryGetPayloadMsgElementWithBitIndex(pdoList, en, out element, "");
+        }
+        public static bool TryGetPayloadMsgElement(List<PDOData> pdoList, PDOEnum? expPDOEle, out PDOElement outPdoEle)
+        {
+            return TryGetPayloadMsgElementWithBitIndex(pdoList, expPDOEle ?? PDOEnum.Unknown, out outPdoEle, "");
         }
 
         public static bool TryGetPayloadMsgElementWithBitIndex(List<PDOData> pdoList, PDOEnum en, out PDOElement element, string bitIndex)
@@ -342,7 +346,7 @@ namespace SelvaDex
             return "0x" + s.PadLeft(digits, '0');
         }
 
-        public static PowerSupplyType GetSupplyType(uint val)
+        public static PowerSupplyType GetSupplyType(this uint val)
         {
             switch (val)
             {

@@ -318,6 +318,7 @@ namespace SelvaDex
         /// As it checks IsCtsDevice Flag
         /// </summary>
         /// <returns>VIFComponentModel</returns>
+        public VIFComponentModel GetStaticPortComponent_CTS() => GetVIFComponentModel_CTS();
         public VIFComponentModel GetVIFComponentModel_CTS(bool selectSecondary = false)
         {
             // Unlike GetVIFComponentModel, this returns a new empty model instead of null when the

@@ -54,6 +54,10 @@ namespace NorveVo
         /// Only the message type is required; the other fields default to unspecified or 0, the
         /// same as the parameterless constructor.
         /// </summary>
+        public PDCommandParameter(MsgType msgType, SOP_TYPE? pdPort, VDM_CMD vdmCMD, UInt32 p2ArgMsgHdrExt)
+            : this(msgType, pdPort ?? SOP_TYPE.unspecified, vdmCMD, p2ArgMsgHdrExt) { }
+        public PDCommandParameter(MsgType msgType, SOP_TYPE? sopType, VDM_CMD? vDMCMD, UInt32 commandArg)
+            : this(msgType, sopType ?? SOP_TYPE.unspecified, vDMCMD ?? VDM_CMD.unspecified, commandArg) { }
         public PDCommandParameter(MsgType msg, SOP_TYPE sop = SOP_TYPE.unspecified, VDM_CMD vdm = VDM_CMD.unspecified, UInt32 svid = 0)
         {
             msgType = msg;

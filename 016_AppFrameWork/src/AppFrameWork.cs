@@ -791,6 +791,8 @@ namespace AppFrameWork
         Volatge4 = 54,
         Volatge5 = 55,
         Volatge6 = 56,
+        USBPD_3_X_Volt = 57,
+        USBPD_TYP_Volt = 58,
     }
 
     /// <summary>

@@ -846,7 +846,8 @@ namespace NorveVo.AMS_validation
         default_ams,
         done_completely,
         ePass,
-        notYetInesitigated
+        notYetInesitigated,
+        COMPLETED_ALL_TX_PASSED
     }
 
     /// <summary>

@@ -230,6 +230,8 @@ namespace NorveVo.AMS_validation
         #endregion
 
         #region GetDesiiredAMSSeq
+        /// <summary>The first child AMS of that name, whatever its SOP.</summary>
+        public AtomicMessageSequence GetDesiredChildList(AMSName amsName) => ChildAMSLst.FirstOrDefault(ams => ams.m_AMSName == amsName);
         public AtomicMessageSequence GetDesiredChildList(AMSName amsName, SOP_TYPE SopType)
         {
             AtomicMessageSequence retAMS = null;

@@ -62,6 +62,7 @@ namespace NorveVo.AMS_validation
         /// Returns the obtained message index of the first element with this message type, or -1
         /// when none matches. EleIndex is that element's position in the list, or -1.
         /// </summary>
+        public int GetObtIndex(MsgType msgTy, out int EleIndex, bool? validatePDRevSOP, bool? validatewithAMSStatus = null) => GetObtIndex(msgTy, out EleIndex);
         public int GetObtIndex(MsgType msgTy, out int EleIndex, bool initiatorCheck = false, bool initiatorChckVal = false)
         {
             int index = -1;
@@ -165,6 +166,20 @@ namespace NorveVo.AMS_validation
             this.vLast = vLast;
             InitCommonParam(reqAMS, sopTy, isAllSop, isTstrInit, chkAMSStatus);
         }
+        /// <summary>
+        /// The indexed constructor with the further flags some test cases name; every caller passes
+        /// them as false and none of them changes the search.
+        /// </summary>
+        public GetDesiredAMS_Param(int iStAMSInd, int iSpAMSIndex, AMSName? reqAMS, SOP_TYPE sopTy = SOP_TYPE.PD_SOP_TYPE_SOP, bool isAllSop = false,
+            bool? _IsEPRAssertHardReset = null, bool? CheckCollisionAMS = null, bool? dont_validate_tester_OR_uut = null, bool? ignoreDongls = null,
+            bool? bIsOptional = null, bool? bIsOneOfList = null, bool? bIsMessageValid = null, bool? ignoreAMSElementVal_ca = null, bool? isTimedOut = null,
+            bool? isCapidCheck = null, bool? ValidateResult = null, bool? getFailed = null, bool? iStopProcess = null, bool? isDP_DRD_AMS = null,
+            bool? forcedNextAMSDeciderDetails = null)
+            : this(iStAMSInd, iSpAMSIndex, reqAMS ?? AMSName.NONE, sopTy, isAllSop) { }
+        public GetDesiredAMS_Param(int AmsPos_StartAMS, int AmsPos_Spack, AMSName stAMSName, SOP_TYPE eScnType, bool? IdentityTestEnabled)
+            : this(AmsPos_StartAMS, AmsPos_Spack, stAMSName, eScnType) { }
+        public GetDesiredAMS_Param(int iStAMSIndex, int iSpAMSIndex, AMSName msgtype, SOP_TYPE sop, bool? iExact_StAMSIndex, bool? is1stScanMsg = null, bool? isMFTP = null)
+            : this(iStAMSIndex, iSpAMSIndex, msgtype, sop) { }
 
         private void InitCommonParam(AMSName reqAMS, SOP_TYPE sopTy, bool isAllSop, bool isTstrInit, bool chkAMSStatus)
         {

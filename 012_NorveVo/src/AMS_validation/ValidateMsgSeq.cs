@@ -123,6 +123,27 @@ namespace USB_PDModule
             : this(tstermsg, Iststermsg, 0, SOP ?? SOP_TYPE.Sop_Control, iPktIndex, sec_Command) { }
         public ValidateMsgSeq(MsgType tstermsg, int expMsgCount, SOP_TYPE sop, MsgTypeSec rev)
             : this(tstermsg, expMsgCount, sop, 0, rev) { }
+        /// <summary>The sub-type given as its number (0xC2 is MsgTypeSec.NONE).</summary>
+        public ValidateMsgSeq(MsgType tstermsg, bool Iststermsg, int occurInd, SOP_TYPE soptyp, int pktIndex, int typeSecValue)
+            : this(tstermsg, Iststermsg, occurInd, soptyp, pktIndex, (MsgTypeSec)typeSecValue) { }
+        public ValidateMsgSeq(VDM_CMD vdmint, VDM_CMD_Type vdmrsp, bool Iststrmsg, int occurInd, SOP_TYPE soptyp, int? prevMsgInd, MsgType msgTypeToLook)
+            : this(vdmint, vdmrsp, Iststrmsg, occurInd, soptyp, prevMsgInd ?? 0, msgTypeToLook) { }
+        public ValidateMsgSeq(VDM_CMD vdmint, VDM_CMD_Type vdmrsp, bool? isTesterMsg, int occurInd, SOP_TYPE sopType, int pktIndex, MsgType msgtype)
+            : this(vdmint, vdmrsp, isTesterMsg == true, occurInd, sopType, pktIndex, msgtype) { }
+        public ValidateMsgSeq(MsgType MessageType, bool bResponse, int occurInd, SOP_TYPE? SOP, int startIndex, MsgTypeSec VDMPacketType)
+            : this(MessageType, bResponse, occurInd, SOP ?? SOP_TYPE.Sop_Control, startIndex, VDMPacketType) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool? IgnoreMATCH)
+            : this(tstermsg, IgnoreMATCH == true) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool Iststermsg, SOP_TYPE msgSOPType)
+            : this(tstermsg, Iststermsg, 0, msgSOPType) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool Iststermsg, SOP_TYPE? sOP_TYP, MsgTypeSec sec_msgType = MsgTypeSec.Invalid_PD_Rsp)
+            : this(tstermsg, Iststermsg, 0, sOP_TYP ?? SOP_TYPE.Sop_Control, 0, sec_msgType) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool? IsTesterMsg, MsgTypeSec? expMsgType = null, MsgTypeSec? MsgTypeSec = null)
+            : this(tstermsg, IsTesterMsg == true, 0, SOP_TYPE.Sop_Control, 0, expMsgType ?? MsgTypeSec ?? SelvaDex.MsgTypeSec.Invalid_PD_Rsp) { }
+        public ValidateMsgSeq(MsgType tstermsg, bool Iststermsg, int chekMsgIndex, SOP_TYPE sop_Type, int? searchStInd)
+            : this(tstermsg, Iststermsg, chekMsgIndex, sop_Type, searchStInd ?? 0) { }
+        public ValidateMsgSeq(MsgType objTestCaseMsgType, MsgTypeSec msgTypeSource)
+            : this(objTestCaseMsgType, 0, SOP_TYPE.Sop_Control, 0, msgTypeSource) { }
         public MsgType msgType { get => MsgTyp; set => MsgTyp = value; }
         public bool IsTesterMsg { get => IstesterMsg; set => IstesterMsg = value; }
         public void Init(bool Iststrmsg, SOP_TYPE soptyp = SOP_TYPE.Sop_Control, int occurInd = 0)
