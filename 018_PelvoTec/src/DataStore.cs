@@ -927,30 +927,13 @@ namespace PelvoTec
             AddHSAdcRawData(channel, points, startTime, sampleInterval);
         }
 
-        /// <summary>
-        /// The VDPWR form: the caller has already turned the HSADC key into an LSADC channel number, so the
-        /// samples are stored under that channel with its calibration instead of the C2 HSADC channel 5. Like
-        /// the C2 form, the length, chunk and overlap constants are not kept.
-        /// </summary>
-        public void AddHSAdcRawDataVDPWR(int channel, List<ushort> points, long startTime, long sampleInterval, int maxLength, int chunkSize, int overlap)
-        {
-            AddHSAdcRawData(channel, points, startTime, sampleInterval, true);
-        }
-
         public void AddHSAdcRawData(int channel, List<ushort> points, long startTime, long sampleInterval)
-        {
-            AddHSAdcRawData(channel, points, startTime, sampleInterval, false);
-        }
-
-        private void AddHSAdcRawData(int channel, List<ushort> points, long startTime, long sampleInterval, bool keepChannel)
         {
            
             try
             {
                 int correctIndex = 5;
-                int calibIndex = keepChannel ? channel : 40;
-                if (!keepChannel)
-                    channel = correctIndex;
+                channel = correctIndex;
                 if (!_chHsData.ContainsKey(channel))
                 {
                     string fileName = "ch5_5_" + channel.ToString() + ".bin";
@@ -964,8 +947,8 @@ namespace PelvoTec
                     {
                         var channelCalibInfo = FWAppObj.FWHost.RTDataManager.ChannelCalibrationInfo;
 
-                        dStream.Gradient = channelCalibInfo[(LSADC_Channel)calibIndex].Gradient;
-                        dStream.Offset = channelCalibInfo[(LSADC_Channel)calibIndex].ConstantOffset;
+                        dStream.Gradient = channelCalibInfo[(LSADC_Channel)40].Gradient;
+                        dStream.Offset = channelCalibInfo[(LSADC_Channel)40].ConstantOffset;
                     }
 
                     _chHsData.Add(channel, dStream);
