@@ -1628,11 +1628,7 @@ namespace AppFrameWork
         /// <summary>
         /// NONE is 1 &lt;&lt; 19 plus 1, which is 524289.
         /// </summary>
-        NONE = (1 << 19) + 1,
-        TD1 = NONE + 1,
-        TD2 = NONE + 2,
-        TD4 = NONE + 3,
-        CT2Probe = NONE + 4
+        NONE = (1 << 19) + 1
     }
 
     public enum PanelType
@@ -1802,9 +1798,6 @@ namespace AppFrameWork
         CH0 = 8,
         HSADC_Channel_7 = 9,
         VDPWR_Comparators = 10,
-        Channel_0 = PORTA_VBUS_VOLTAGE,
-        Channel_1 = PORTA_EXT_VBUS_SENSE_VOLTAGE,
-        Channel_2 = PORTA_VBUS_CURRENT,
     };
 
     /// <summary>

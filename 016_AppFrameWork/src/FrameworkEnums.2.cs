@@ -630,9 +630,6 @@ namespace AppFrameWork
         LSADC_G, LSADCCHB, lspsRD_1KOhm, lspsRD_1KOhm_G2, PB_SBU1, PB_SBU1_Port2, PCB_THERM_ADC_CH_LS_0p9_VCONN_FB_LS, PCB_THERM_ADC_CH_LS_1p5_VCONN_FB_RLINE,
         PCB_THERM_ADC_CH_LS_2p4_VCONN_FB_VLINE, PMIC_TMP, PORTC_HS_RX_CH1_N, PORTC_HS_RX_CH1_P, PORTC_HS_RX_CH2_N, PORTC_HS_RX_CH2_P, PPS_Current_HS, PSC_C,
         SBU1, SBU1_VOLT, SBU2, SBU2_Port2, SBU2_VOLT, State_MUX_PDCOM, TestLoad, TF2, TF4, TF5, THM, USB_DATA_READ, VCC_5, Vdd, Volt_Sense_1,
-        Channel_3 = PORTA_VBUS_VOLTAGE, Channel_6 = PORTA_D_PLUS, Channel_7 = PORTA_D_MINUS,
-        Switch_DCPD_PortA_AD0_Vbus_OCP0 = 384, Switch_DCPD_PortB_AD1_Vbus_OCP1, Switch_DCPD_PortA_AD2, Switch_DCPD_PortB_AD3, Switch_DCPD_PortA_AD4,
-        Switch_DCPD_PortA_AD5, Switch_OCP, Switch_mW, Switch_mA, Switch_W, Switch_A, Switch_V, Switch_CCA_Plus, Switch_CCB_Plus, Switch_DPlusA_LSADC, Switch_DPlusB_LSADC,
     };
 
     /// <summary>
@@ -1563,10 +1560,6 @@ namespace AppFrameWork
         Upd_USB3_2 = 524321,
         UpdUSBTypeCRobustnessCompliance = 524322,
         VDPWRCompliance = 524323,
-        TD1 = 524324,
-        TD2 = 524325,
-        TD4 = 524326,
-        ECapMeasLic = 524327,
     };
 
     /// <summary>
