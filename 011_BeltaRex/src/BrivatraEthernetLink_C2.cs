@@ -52,7 +52,7 @@ namespace BeltaRex
     ///   A9 Gen2: 01 CC cap load, 02 DP application active, 03 MFi channel, 04 MFi step, 05 MFi run,
     ///      06 EPR exit, 07 EPR configuration, 08 firmware streamer off, 09/0A VBUS/VCONN e-load limits,
     ///      0B temperature reporting, 0C/0D VCONN sense/power switch, 0E EPR_Request, 0F interference
-    ///      rejection shortened
+    ///      rejection shortened, 10 EPR mode, 11/12 EPR source/sink capabilities, 13 EPR_Request configuration
     ///   AA VIF data: 01 DP alt mode, 02 source PDOs, 03 sink PDOs, 04/05 PDM source/sink PDOs
     /// Runtime queries DC 00 [code] [arguments], one answer each: 20 active CC line, 21 functional
     /// test status, 22 LSADC values with time, 23 foldback result, 24 boot loader mode [side], 25
@@ -85,6 +85,10 @@ namespace BeltaRex
         public int iWritetimeDelay = 0;
         /// <summary>Least time in ms between two streamer reads (throughput setting).</summary>
         public int iReadtimeDelay = 0;
+        /// <summary>When set, every command written goes to the debug log as hex.</summary>
+        public bool m_DebugWrite = false;
+        /// <summary>When set, every answer read goes to the debug log as hex.</summary>
+        public bool m_DebugRead = false;
         DateTime m_LastWrite = DateTime.MinValue;
         DateTime m_LastStreamRead = DateTime.MinValue;
 
@@ -195,6 +199,8 @@ namespace BeltaRex
                     frame[2] = kind;
                     Array.Copy(payload, 0, frame, 3, payload.Length);
                     m_Stream.Write(frame, 0, frame.Length);
+                    if (m_DebugWrite && kind == FRAME_COMMAND)
+                        m_DebugLog.WriteToDebugLogger(DebugType.DEBUG, "Write " + desc + " : " + BitConverter.ToString(payload));
                     return true;
                 }
                 catch (Exception ex)
@@ -221,6 +227,8 @@ namespace BeltaRex
                     if (head[2] != FRAME_ANSWER)
                         return false;
                     Array.Copy(payload, 0, buffer, 0, Math.Min(payload.Length, buffer.Length));
+                    if (m_DebugRead)
+                        m_DebugLog.WriteToDebugLogger(DebugType.DEBUG, "Read " + desc + " : " + BitConverter.ToString(payload));
                     return payload.Length > 0;
                 }
                 catch (Exception ex)

@@ -49,6 +49,28 @@ namespace BeltaRex
         public bool isDetachreq = false;
         /// <summary>Streamer read interval in milliseconds.</summary>
         public int m_iDMAReadFreq = 10;
+        /// <summary>The reader decodes CC-line buffers only while set (StartStreamer sets it from enableCCLine).</summary>
+        public bool EnableCCStreaming = true;
+        /// <summary>LSADC samples wanted with the capture (StartStreamer sets it from enableLSADC); they are read on demand.</summary>
+        public bool EnableLSADC = true;
+        int m_TimerResetContrIndex = 0;
+
+        /// <summary>Setting it restarts the tester's streamer timestamp counter for that controller index.</summary>
+        public int TimerResetContrIndex
+        {
+            get { return m_TimerResetContrIndex; }
+            set
+            {
+                m_TimerResetContrIndex = value;
+                m_Controller.CClinePktStreaming_TimerReset();
+            }
+        }
+
+        /// <summary>A streamer store (both ports) for a controller index, for AddActiveController_CCStreamer.</summary>
+        public CCStreamerStore CreateStreamerStore()
+        {
+            return new CCStreamerStore();
+        }
 
         /// <summary>The service of the active controller index; newService replaces it with a fresh one.</summary>
         public static DataStreamService getDatastreamerServiceObj(bool newService = false)
@@ -200,6 +222,8 @@ namespace BeltaRex
             ClearCClineMessage_PortA();
             ClearCClineMessage_PortB();
             isDetachreq = false;
+            EnableCCStreaming = enableCCLine;
+            EnableLSADC = enableLSADC;
             if (enableCCLine)
             {
                 m_Controller.ConfigCClinePktStreaming_TimeStartStop(true, 1);
@@ -229,7 +253,7 @@ namespace BeltaRex
                 bool gotData = buffer != null && (buffer[0] | (buffer[1] << 8)) > 0;
                 if (gotData && m_SaveRawCCLineToFile)
                     SaveRaw(buffer);
-                if (gotData && enSniffer)
+                if (gotData && enSniffer && EnableCCStreaming)
                 {
                     ObjCClinestreamer_PortA.AddCClineRawData(buffer);
                     ObjCClinestreamer_PortA.DecodeCClineData();
@@ -277,14 +301,33 @@ namespace BeltaRex
             m_CClinethread = null;
         }
 
-        public void ClearCClineMessage_PortA()
+        /// <summary>Clears port A's captured messages: all of them, or the first msgCount.</summary>
+        public void ClearCClineMessage_PortA(int msgCount = 0)
         {
-            ActiveStore.SetActivePortStreamer(0, new CClineStreamerData(0));
+            ClearMessages(0, msgCount);
         }
 
-        public void ClearCClineMessage_PortB()
+        public void ClearCClineMessage_PortB(int msgCount = 0)
         {
-            ActiveStore.SetActivePortStreamer(1, new CClineStreamerData(1));
+            ClearMessages(1, msgCount);
+        }
+
+        void ClearMessages(int port, int msgCount)
+        {
+            if (msgCount <= 0)
+            {
+                ActiveStore.SetActivePortStreamer(port, new CClineStreamerData(port));
+                return;
+            }
+            List<PDMessage> messages = ActiveStore.GetActivePortStreamer(port).objpdDecode.m_MsgList;
+            messages.RemoveRange(0, Math.Min(msgCount, messages.Count));
+        }
+
+        /// <summary>Writes the rest of both ports' decoded CC-line data to their capture files.</summary>
+        public void Update_CCRawData()
+        {
+            ObjCClinestreamer_PortA.WriteRawBytesToFile();
+            ObjCClinestreamer_PortB.WriteRawBytesToFile();
         }
     }
 }

@@ -70,19 +70,19 @@ namespace BeltaRex
                 FWAppObj.FWHost.HW_Connection_Infos.Clear();
         }
 
-        /// <summary>Gives the active controller index its own link to the tester at ipAddress (multi-controller mode).</summary>
+        /// <summary>Gives this controller (at the active controller index) its own link to the tester at ipAddress (multi-controller mode).</summary>
         public void InitializeCustomEthernetCommunication(string ipAddress)
         {
             DisposeCustomEthernetCommunication();
-            multiPortEthernetLink[FWAppObj.FWHost.Controller_Index] = new BrivatraEthernetLink_C2(ipAddress);
+            multiPortEthernetLink = new BrivatraEthernetLink_C2(ipAddress);
+            s_ControllerLinks[FWAppObj.FWHost.Controller_Index] = multiPortEthernetLink;
         }
 
-        /// <summary>Closes the own link of the active controller index; InitilizePort opens it again.</summary>
+        /// <summary>Closes this controller's own link; InitilizePort opens it again.</summary>
         public void DisposeCustomEthernetCommunication()
         {
-            BrivatraEthernetLink_C2 link;
-            if (multiPortEthernetLink.TryGetValue(FWAppObj.FWHost.Controller_Index, out link))
-                link.Dispose();
+            if (multiPortEthernetLink != null)
+                multiPortEthernetLink.Dispose();
         }
         #endregion
 

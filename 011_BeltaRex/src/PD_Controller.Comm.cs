@@ -38,8 +38,10 @@ namespace BeltaRex
         public static string FwVersion = "";
 
         public DebugLogger m_DebugLog = new DebugLogger();
-        /// <summary>Links of individual controllers (multi-controller mode), by controller index.</summary>
-        public Dictionary<int, BrivatraEthernetLink_C2> multiPortEthernetLink = new Dictionary<int, BrivatraEthernetLink_C2>();
+        /// <summary>This controller's own link (multi-controller mode); null when it uses the shared link.</summary>
+        public BrivatraEthernetLink_C2 multiPortEthernetLink;
+        /// <summary>The own links of the controllers, by controller index.</summary>
+        static readonly Dictionary<int, BrivatraEthernetLink_C2> s_ControllerLinks = new Dictionary<int, BrivatraEthernetLink_C2>();
         /// <summary>
         /// When false, register writes are only built into m_databuffer_PDC (for a message group)
         /// and not sent.
@@ -63,25 +65,22 @@ namespace BeltaRex
         }
 
         /// <summary>Closes the link of the given controller index (the shared link for index 0).</summary>
-        public void DisposeBRIVATRAControllerLink(int controllerIndex)
+        public static void DisposeBRIVATRAControllerLink(int controllerIndex)
         {
             BrivatraEthernetLink_C2 link;
-            if (multiPortEthernetLink.TryGetValue(controllerIndex, out link))
+            if (s_ControllerLinks.TryGetValue(controllerIndex, out link))
             {
                 link.Dispose();
-                multiPortEthernetLink.Remove(controllerIndex);
+                s_ControllerLinks.Remove(controllerIndex);
             }
             else if (controllerIndex == 0)
                 EthernetCommunication.Dispose();
         }
 
-        /// <summary>The link of the active controller index, else the shared link.</summary>
+        /// <summary>This controller's own link, else the shared link.</summary>
         public BrivatraEthernetLink_C2 GetActiveEthernetCommunication()
         {
-            BrivatraEthernetLink_C2 link;
-            if (FWAppObj.FWHost != null && multiPortEthernetLink.TryGetValue(FWAppObj.FWHost.Controller_Index, out link))
-                return link;
-            return EthernetCommunication;
+            return multiPortEthernetLink ?? EthernetCommunication;
         }
 
         /// <summary>

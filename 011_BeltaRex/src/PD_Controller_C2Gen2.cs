@@ -120,6 +120,32 @@ namespace BeltaRex.C2Gen2
         /// <summary>A9 0F: runs the receiver interference rejection sweep in the tester's shortened form.</summary>
         public bool TestCaseOptimization_Receiver_Interference_Rejection() { return Gen2("TestCaseOptimization_Receiver_Interference_Rejection", 0x0F); }
 
+        /// <summary>A9 10 [on]: EPR mode of the tester (it enters or leaves EPR mode with its partner).</summary>
+        public bool SendEPRMode(bool enable) { return Gen2("SendEPRMode", 0x10, Flag(enable)); }
+
+        bool EPRDataObjects(string desc, byte item, System.Collections.Generic.IEnumerable<byte> head, System.Collections.Generic.List<uint> dataObjects)
+        {
+            System.Collections.Generic.List<byte> args = new System.Collections.Generic.List<byte>(head) { (byte)dataObjects.Count };
+            foreach (uint dataObject in dataObjects)
+                args.AddRange(BitConverter.GetBytes(dataObject));
+            return Gen2(desc, item, args.ToArray());
+        }
+        /// <summary>A9 11 [on] [count] [PDO LE32...]: the tester's EPR_Source_Capabilities.</summary>
+        public bool EPRSourceConfiguration(bool enable, SourceCapability sourceCapability)
+        {
+            return EPRDataObjects("EPRSourceConfiguration", 0x11, new[] { Flag(enable) }, sourceCapability.GetByteData());
+        }
+        /// <summary>A9 12 [on] [count] [PDO LE32...]: the tester's EPR_Sink_Capabilities.</summary>
+        public bool EPRSinkConfiguration(bool enable, SinkCapability sinkCapability)
+        {
+            return EPRDataObjects("EPRSinkConfiguration", 0x12, new[] { Flag(enable) }, sinkCapability.GetByteData());
+        }
+        /// <summary>A9 13 [configuration] [on] [PDO number] [count] [RDO LE32...]: the EPR_Request the tester (as sink) makes.</summary>
+        public bool EPRRequestMessage(EPRReqConfiguration configuration, bool enable, int pdoNumber, RequestMessage request)
+        {
+            return EPRDataObjects("EPRRequestMessage", 0x13, new[] { (byte)configuration, Flag(enable), (byte)pdoNumber }, request.m_ReqMsgPowerDataObject);
+        }
+
         /// <summary>Asks the controller to add its running time to the equipment on-time it keeps.</summary>
         public bool SystemOnTimeUpdate()
         {

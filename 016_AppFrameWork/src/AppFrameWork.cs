@@ -1623,6 +1623,10 @@ namespace AppFrameWork
 
         [Description("USB-PD-functionality")]
         USB_PD_functionality = 1 << 19,
+        TD1 = 1 << 20,
+        TD2 = 1 << 21,
+        TD4 = 1 << 22,
+        CT2Probe = 1 << 23,
         /// <summary>
         /// NONE is 1 &lt;&lt; 19 plus 1, which is 524289.
         /// </summary>
@@ -1796,6 +1800,7 @@ namespace AppFrameWork
         CH0 = 8,
         HSADC_Channel_7 = 9,
         VDPWR_Comparators = 10,
+        Channel_0 = PORTA_VBUS_VOLTAGE, Channel_1 = PORTA_EXT_VBUS_SENSE_VOLTAGE, Channel_2 = PORTA_VBUS_CURRENT,
     };
 
     /// <summary>

@@ -621,6 +621,7 @@ namespace AppFrameWork
         Voltage_Port_B = PortB_VBUS_VOLTAGE, VSNK_SINGLE_ENDED_B = PortB_VBUS_VOLTAGE,
         LSADC_32 = Unknown2,
         LSADC_35 = vHSADC_VBUS_CURRENT,
+        Channel_3 = PORTA_VBUS_VOLTAGE, Channel_6 = PORTA_D_PLUS, Channel_7 = PORTA_D_MINUS,
         // Channels of other boards and analog paths the test families name, with no channel above.
         A1_12V = 300, A1_5V, A2_12V, A2_5V, ADC_1_9, ADC_VFLDTF, ADC_VIN_PP_5V0, AIN_CINMID_VREF, AIN_LDROP_VREF, AIN_VCONN_VREF, Byg2_Eload2_CC3, C_Dut,
         C_Gnd, CC_Line_Center, CC_Line_Left, CC_Rx_In, CC_Tx_In, CH3_HV_PMON, CH7_SPARE_ADC7, Ch8_PortA_TxRx, CH8_SPARE2_ADC8, CH_2_MX4, CH_3_MX6, CH_5_MX2,
@@ -630,6 +631,8 @@ namespace AppFrameWork
         LSADC_G, LSADCCHB, lspsRD_1KOhm, lspsRD_1KOhm_G2, PB_SBU1, PB_SBU1_Port2, PCB_THERM_ADC_CH_LS_0p9_VCONN_FB_LS, PCB_THERM_ADC_CH_LS_1p5_VCONN_FB_RLINE,
         PCB_THERM_ADC_CH_LS_2p4_VCONN_FB_VLINE, PMIC_TMP, PORTC_HS_RX_CH1_N, PORTC_HS_RX_CH1_P, PORTC_HS_RX_CH2_N, PORTC_HS_RX_CH2_P, PPS_Current_HS, PSC_C,
         SBU1, SBU1_VOLT, SBU2, SBU2_Port2, SBU2_VOLT, State_MUX_PDCOM, TestLoad, TF2, TF4, TF5, THM, USB_DATA_READ, VCC_5, Vdd, Volt_Sense_1,
+        Switch_A, Switch_CCA_Plus, Switch_CCB_Plus, Switch_DCPD_PortA_AD0_Vbus_OCP0, Switch_DCPD_PortA_AD2, Switch_DCPD_PortA_AD4, Switch_DCPD_PortA_AD5,
+        Switch_DCPD_PortB_AD1_Vbus_OCP1, Switch_DCPD_PortB_AD3, Switch_DPlusA_LSADC, Switch_DPlusB_LSADC, Switch_OCP, Switch_V, Switch_W, Switch_mA, Switch_mW,
     };
 
     /// <summary>
@@ -1526,6 +1529,10 @@ namespace AppFrameWork
         /// </summary>
         NONE = 524289,
         BC1_2Compliance = 524290,
+        TD1 = 1 << 20,
+        TD2 = 1 << 21,
+        TD4 = 1 << 22,
+        ECapMeasLic = 1 << 23,
         C2_HARDWARELICENSE_DPDECODE = 524291,
         CBChargerDetection = 524292,
         DAC4IN1 = 524293,

@@ -84,6 +84,7 @@ namespace AppFrameWork
         V_DPWR = VDPWR,
         VDPWR_EPR = 13,
         TestCasesHeaderInsitution = 14,
+        LicenseBaseConn = 15,
     }
     public enum AppType
     {

@@ -929,11 +929,24 @@ namespace PelvoTec
 
         public void AddHSAdcRawData(int channel, List<ushort> points, long startTime, long sampleInterval)
         {
-           
-            try
-            {
                 int correctIndex = 5;
                 channel = correctIndex;
+                AddHSAdcPoints(channel, (LSADC_Channel)40, points, startTime, sampleInterval);
+        }
+
+        /// <summary>
+        /// HSADC samples of a VDPWR tester, kept under the given channel (numbered as the LSADC channels) with that
+        /// channel's calibration; the length, chunk and overlap figures are not used here, as in AddHSAdcRawData.
+        /// </summary>
+        public void AddHSAdcRawDataVDPWR(int channel, List<ushort> points, long startTime, long sampleInterval, int maxLength, int chunkSize, int overlap)
+        {
+            AddHSAdcPoints(channel, (LSADC_Channel)channel, points, startTime, sampleInterval);
+        }
+
+        void AddHSAdcPoints(int channel, LSADC_Channel calibChannel, List<ushort> points, long startTime, long sampleInterval)
+        {
+            try
+            {
                 if (!_chHsData.ContainsKey(channel))
                 {
                     string fileName = "ch5_5_" + channel.ToString() + ".bin";
@@ -947,8 +960,8 @@ namespace PelvoTec
                     {
                         var channelCalibInfo = FWAppObj.FWHost.RTDataManager.ChannelCalibrationInfo;
 
-                        dStream.Gradient = channelCalibInfo[(LSADC_Channel)40].Gradient;
-                        dStream.Offset = channelCalibInfo[(LSADC_Channel)40].ConstantOffset;
+                        dStream.Gradient = channelCalibInfo[calibChannel].Gradient;
+                        dStream.Offset = channelCalibInfo[calibChannel].ConstantOffset;
                     }
 
                     _chHsData.Add(channel, dStream);
