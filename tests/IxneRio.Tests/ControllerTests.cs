@@ -2,6 +2,9 @@ using BeltaRex;
 using C2Tester;
 using Xunit;
 
+// Both test classes set up the one Host of the process.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace IxneRio.Tests
 {
     public class ControllerTests
