@@ -354,11 +354,11 @@ namespace TestCaseHelper
         /// <param name="descAppend">false: the description replaces the one held so far</param>
         /// <param name="appendWithPrevious">true: added on the previous line instead of a new one</param>
         /// <param name="addToReport">false: written to the debug log only, not to the report description</param>
-        /// <remarks>statusLevel, Position, stepNum, LogAlert, isDetailedDesNeeded and updateFailRes are taken
+        /// <remarks>statusLevel, Position, stepNum, LogAlert, isDetailedDesNeeded, updateFailRes and logToPD are taken
         /// as the callers pass them; like iProtCaptureIndex they do not change the description.</remarks>
         public void UpdateTestDesc(String testDesc, int iProtCaptureIndex = -1, bool ChkForPresence = false, int statusLevel = -1,
             int Position = -1, int stepNum = -1, bool descAppend = true, bool appendWithPrevious = false, bool addToReport = true,
-            bool LogAlert = true, bool isDetailedDesNeeded = true, bool updateFailRes = true)
+            bool LogAlert = true, bool isDetailedDesNeeded = true, bool updateFailRes = true, bool logToPD = true)
         {
             if (testDesc != "")
             {

@@ -495,5 +495,6 @@ namespace TestCaseHelper
         CB_Checks = 273,
         SPT = Test_PD3_SPT_GROUP,
         PD3_0_Group_L = 274,
+        DP = 275,
     }
 }

@@ -46,9 +46,9 @@ namespace BeltaRex
     ///      start [count LE32], 06 HSADC capture stop, 07 clear QD channels
     ///   A7 test execution: 01 functional test [request], 02 resume after data validation, 03 end
     ///      functional test, 04/05 RCTS configuration, 06 robustness test, 07 DP alt mode test,
-    ///      08 PDM test start, 09 controller reset
+    ///      08 PDM test start, 09 controller reset, 0A check-ID / test start-stop marker
     ///   A8 firmware update: 01 boot/program mode [firmware] [mode], 02 update reset, 03 flash erase,
-    ///      04 data chunk [firmware] [n LE16] [data]
+    ///      04 data chunk [firmware] [n LE16] [data], 05 pcX controller update
     ///   A9 Gen2: 01 CC cap load, 02 DP application active, 03 MFi channel, 04 MFi step, 05 MFi run,
     ///      06 EPR exit, 07 EPR configuration, 08 firmware streamer off, 09/0A VBUS/VCONN e-load limits,
     ///      0B temperature reporting, 0C/0D VCONN sense/power switch, 0E EPR_Request, 0F interference
@@ -57,7 +57,7 @@ namespace BeltaRex
     /// Runtime queries DC 00 [code] [arguments], one answer each: 20 active CC line, 21 functional
     /// test status, 22 LSADC values with time, 23 foldback result, 24 boot loader mode [side], 25
     /// firmware write status [firmware], 26 ping, 27 temperature [port], 28 PDM test status, 29 DP
-    /// configuration VDO, 2A boot loader version [firmware], 2B HSADC samples.
+    /// configuration VDO, 2A boot loader version [firmware], 2B HSADC samples, 2C pcX update status.
     /// </summary>
     public class BrivatraEthernetLink_C2 : IDisposable
     {
@@ -89,6 +89,8 @@ namespace BeltaRex
         public bool m_DebugWrite = false;
         /// <summary>When set, every answer read goes to the debug log as hex.</summary>
         public bool m_DebugRead = false;
+        /// <summary>Set while the configuration controller page runs its capture.</summary>
+        public bool isConfigRead = false;
         DateTime m_LastWrite = DateTime.MinValue;
         DateTime m_LastStreamRead = DateTime.MinValue;
 

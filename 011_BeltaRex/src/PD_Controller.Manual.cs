@@ -63,5 +63,23 @@ namespace BeltaRex
         {
             return SetTesterVBUSVoltageForGen2(port, voltage, 0, 0, 0, 0, enable);
         }
+
+        /// <summary>Port A VBUS e-load on or off at the page's current and mode (ConfigEload).</summary>
+        public int SimulateEloadVBUS(bool enable, AppFrameWork.WebAppModels.EloadConfigModel config)
+        {
+            return ConfigEload((int)SelvaDex.C2EloadInd.PortA_VBUS, config.VbusCurrent, enable, (E_Loadoperations)config.EloadModeVbus);
+        }
+
+        /// <summary>Port A VCONN e-load on or off at the page's current, mode and VCONN line.</summary>
+        public int SimulateEloadVconn(bool enable, AppFrameWork.WebAppModels.EloadConfigModel config)
+        {
+            return ConfigEload((int)SelvaDex.C2EloadInd.PortA_VCONN, config.VconnCurrent, enable, (E_Loadoperations)config.EloadModeVconn, true, 100, (SelvaDex.VCONNLoading)config.VconnLdg);
+        }
+
+        /// <summary>Port A VBUS e-load loading the contract to the page's percentage, in its auto mode.</summary>
+        public int SimulateAutoEload(bool enable, AppFrameWork.WebAppModels.EloadConfigModel config)
+        {
+            return ConfigEload((int)SelvaDex.C2EloadInd.PortA_VBUS, 0, enable, (E_Loadoperations)config.AutoEloadMode, false, config.AutoEloadPercentage);
+        }
     }
 }

@@ -58,7 +58,8 @@ namespace BeltaRex
         public const byte F_CHARGER = 0xA0, F_DATALINES = 0xA1, F_ELOAD = 0xA2, F_SUPPLY = 0xA3, F_NOISE = 0xA4,
                           F_PROTOCOL = 0xA5, F_ADC = 0xA6, F_TESTEXEC = 0xA7, F_FIRMWARE = 0xA8, F_GEN2 = 0xA9, F_VIF = 0xAA;
         public const byte Q_CC_LINE = 0x20, Q_FUNCTIONAL_STATUS = 0x21, Q_LSADC_TIMESTAMP = 0x22, Q_FOLDBACK = 0x23, Q_PROGRAM_MODE = 0x24,
-                          Q_UPDATE_STATUS = 0x25, Q_PING = 0x26, Q_TEMPERATURE = 0x27, Q_PDM_STATUS = 0x28, Q_DP_CONFIG_VDO = 0x29, Q_SSBL_VERSION = 0x2A, Q_HSADC_SAMPLES = 0x2B;
+                          Q_UPDATE_STATUS = 0x25, Q_PING = 0x26, Q_TEMPERATURE = 0x27, Q_PDM_STATUS = 0x28, Q_DP_CONFIG_VDO = 0x29, Q_SSBL_VERSION = 0x2A, Q_HSADC_SAMPLES = 0x2B,
+                          Q_PCX_STATUS = 0x2C;
 
         /// <summary>Set when the tester reported Get_Cap handling (capabilities asked for by the tester).</summary>
         public static bool IsGetCap = false;
@@ -361,6 +362,8 @@ namespace BeltaRex
         }
         /// <summary>Restarts the tester's controller firmware (A7 09); the link must be reopened after it.</summary>
         public bool Reset_Controller() { return Cmd("Reset_Controller", F_TESTEXEC, 0x09); }
+        /// <summary>A7 0A [assertion mode] [index] [start/stop]: a check-ID or test start/stop marker in the tester's run (also left in m_databuffer_PDC for a message group).</summary>
+        public bool Config_CheckID_Tst_St_SP(TestCaseAssertionMode mode, int index, TestStSP startStop) { return Cmd("Config_CheckID_Tst_St_SP", F_TESTEXEC, 0x0A, mode, (byte)index, startStop); }
         /// <summary>Query 29 [SVID LE16] [version] [signalling] [pin assignment]: the DP configuration VDO the tester would send; 0 when unanswered.</summary>
         public uint GetVDO_DPConfig(uint svid, uint version, uint signalling, uint pinAssignment)
         {
@@ -429,6 +432,23 @@ namespace BeltaRex
             int end = Array.IndexOf(a, (byte)0);
             SSBLVersion = System.Text.Encoding.ASCII.GetString(a, 0, end < 0 ? a.Length : end).Trim();
             return SSBLVersion;
+        }
+        public string Get_PPS_SSBL_Version() { return Firmware_SSBL_Version(Firmware_Selection.PPS); }
+        public string Get_Eload_SSBL_Version() { return Firmware_SSBL_Version(Firmware_Selection.Eload); }
+        /// <summary>A8 05: the tester updates its pcX controller from the firmware folder it holds.</summary>
+        public bool Update_PCX_Firmware() { return Cmd("Update_PCX_Firmware", F_FIRMWARE, 0x05); }
+        /// <summary>Query 2C: pcX update [state] [percent] [stage]; state Unknown when unanswered.</summary>
+        public PCxUpdateStatus Get_PCX_Update_Status()
+        {
+            byte[] a = Ask("Get_PCX_Update_Status", Q_PCX_STATUS);
+            PCxUpdateStatus status = new PCxUpdateStatus { PCxState = PCxUpdateState.Unknown };
+            if (a != null)
+            {
+                status.PCxState = (PCxUpdateState)a[0];
+                status.PCxUpdatePercent = a[1];
+                status.PCxUpdateStage = a[2];
+            }
+            return status;
         }
         /// <summary>Query 25 [firmware]: the write status of the last update of that firmware; Failed when unanswered.</summary>
         public SSBLWriteStatus Get_PPS_Eload_Update_Status(Firmware_Selection pEloadOrPps_Val)

@@ -49,9 +49,9 @@ namespace NorveVo
         /// Returns the first field with a matching enum, or null. Duplicates after the first are
         /// never returned.
         /// </summary>
-        public object GetConfigElement(PDOEnumNew enumVal)
+        public PDMessageFieldModel GetConfigElement(PDOEnumNew enumVal)
         {
-            object retval = null;
+            PDMessageFieldModel retval = null;
             for (int iCnt = 0; iCnt < pdMsgFieldList.Count; iCnt++)
             {
                 if (pdMsgFieldList[iCnt].Enum == enumVal)
@@ -142,9 +142,9 @@ namespace NorveVo
         /// Uses ordinal string equality, so case counts and a null enumVal matches fields whose
         /// Enum is null.
         /// </summary>
-        public object GetConfigElement(string enumVal)
+        public PDMessageFieldModelNew GetConfigElement(string enumVal)
         {
-            object retval = null;
+            PDMessageFieldModelNew retval = null;
             for (int iCnt = 0; iCnt < pdMsgFieldList.Count; iCnt++)
             {
                 if (pdMsgFieldList[iCnt].Enum == enumVal)

@@ -622,6 +622,11 @@ namespace AppFrameWork
         LSADC_32 = Unknown2,
         LSADC_35 = vHSADC_VBUS_CURRENT,
         Channel_3 = PORTA_VBUS_VOLTAGE, Channel_6 = PORTA_D_PLUS, Channel_7 = PORTA_D_MINUS,
+        CC1_Voltage = PORTA_CC1_VOLTAGE, CC2_Voltage = PORTA_CC2_VOLTAGE, Voltage_CC1 = PORTA_CC1_VOLTAGE, Voltage_CC2 = PORTA_CC2_VOLTAGE,
+        Voltage_Dp = PORTA_D_PLUS, Voltage_Dn = PORTA_D_MINUS, Current_C1 = PORTA_CC1_CURRENT, Current_C2 = PORTA_CC2_CURRENT,
+        CC1_isense_I = PORTA_CC1_CURRENT, CC2_isense_I = PORTA_CC2_CURRENT, VBUS_Measure = PORTA_VBUS_VOLTAGE, VBUS_ADC_ch = PORTA_VBUS_VOLTAGE,
+        PortB_CC1 = PortB_CC1_VOLTAGE, PortB_CC2 = PortB_CC2_VOLTAGE, PortB_CC1_Voltage = PortB_CC1_VOLTAGE, PortB_CC2_Voltage = PortB_CC2_VOLTAGE,
+        PortB_VBUS_Voltage = PortB_VBUS_VOLTAGE, CH_END = NONE,
         // Channels of other boards and analog paths the test families name, with no channel above.
         A1_12V = 300, A1_5V, A2_12V, A2_5V, ADC_1_9, ADC_VFLDTF, ADC_VIN_PP_5V0, AIN_CINMID_VREF, AIN_LDROP_VREF, AIN_VCONN_VREF, Byg2_Eload2_CC3, C_Dut,
         C_Gnd, CC_Line_Center, CC_Line_Left, CC_Rx_In, CC_Tx_In, CH3_HV_PMON, CH7_SPARE_ADC7, Ch8_PortA_TxRx, CH8_SPARE2_ADC8, CH_2_MX4, CH_3_MX6, CH_5_MX2,
@@ -633,6 +638,10 @@ namespace AppFrameWork
         SBU1, SBU1_VOLT, SBU2, SBU2_Port2, SBU2_VOLT, State_MUX_PDCOM, TestLoad, TF2, TF4, TF5, THM, USB_DATA_READ, VCC_5, Vdd, Volt_Sense_1,
         Switch_A, Switch_CCA_Plus, Switch_CCB_Plus, Switch_DCPD_PortA_AD0_Vbus_OCP0, Switch_DCPD_PortA_AD2, Switch_DCPD_PortA_AD4, Switch_DCPD_PortA_AD5,
         Switch_DCPD_PortB_AD1_Vbus_OCP1, Switch_DCPD_PortB_AD3, Switch_DPlusA_LSADC, Switch_DPlusB_LSADC, Switch_OCP, Switch_V, Switch_W, Switch_mA, Switch_mW,
+        LSADC_VCONN1_Voltage, LSADC_VCONN2_Voltage, LSADC_VCONN1_Current, LSADC_VCONN2_Current, ALT_LSADC_VCONN1_Voltage, ALT_LSADC_VCONN2_Voltage,
+        ALT_LSADC_VCONN1_Current, ALT_LSADC_VCONN2_Current, Icc_Post_Series_Resistor, ALT_Icc_Post_Series_Resistor, ESD_SNK_VBUS, ALT_ESD_SNK_VBUS,
+        PS_CH_A, PS_CH_B, Vconn_Reading_CH_3, VBus_Sense_0_21V, VBUS_Sense_VP, VBUS_Sense_VM, VBUS_Power_SW, TESTER_TMP_RDT, TESTER_TMP_IS, SBU_A,
+        Batt2_Volt_CH_12,
     };
 
     /// <summary>

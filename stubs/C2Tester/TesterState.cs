@@ -40,6 +40,8 @@ namespace C2Tester
         public int FoldbackCurrent_mA = 0, FoldbackVoltage_mV = 5000;
         public int HsadcCount = 0;
         public string SsblVersion = "SSBL-1.0 (stand-in)";
+        /// <summary>pcX update state: 0 until an update is asked for; the stand-in holds no pcX firmware folder (169).</summary>
+        public byte PcxState = 0;
         // Boot loader mode by side (Check_Program_Mode value): 240 program, 239 boot.
         public readonly Dictionary<byte, byte> ProgramMode = new Dictionary<byte, byte> { { 208, 240 }, { 209, 240 }, { 0xCE, 240 }, { 0xCF, 240 } };
         // Firmware images written through the boot loader and their write status (SSBLWriteStatus: 0 none, 2 written, 3 failed), by Firmware_Selection value.
@@ -191,6 +193,7 @@ namespace C2Tester
                 case 0xA803: // flash erase, boot mode only
                     if (ProgramMode[Side(fw)] == 239) { FirmwareImages[fw] = new List<byte>(); WriteStatus[fw] = 0; }
                     break;
+                case 0xA805: PcxState = 169; break;   // pcX update: no firmware folder here
                 case 0xA804: // data chunk: written only in boot mode after an erase
                     int n = d.Length >= 5 ? d[3] | (d[4] << 8) : 0;
                     bool ok = ProgramMode[Side(fw)] == 239 && FirmwareImages.ContainsKey(fw) && d.Length >= 5 + n;
@@ -244,6 +247,7 @@ namespace C2Tester
                     m_Pending = d.Length >= 6 ? BitConverter.GetBytes((uint)((d[5] << 8) | (d[4] << 2) | 0x2)) : new byte[4];
                     break;
                 case 0x2A: m_Pending = Text(SsblVersion); break;
+                case 0x2C: m_Pending = new byte[] { PcxState, 0, 0 }; break;   // pcX update state, percent, stage
                 case 0x2B: // HSADC samples
                     m_Pending = new byte[2 + 2 * HsadcCount];
                     m_Pending[0] = (byte)HsadcCount; m_Pending[1] = (byte)(HsadcCount >> 8);

@@ -5,10 +5,8 @@ using SelvaDex;
 using System;
 using System.Collections.Generic;
 using PelvoTec;
-using PelvoTec.Model;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
-using Brivatra.Report.SignLib.Model;
 using IxneRio;
 
 namespace C2BrowserApp.Controllers

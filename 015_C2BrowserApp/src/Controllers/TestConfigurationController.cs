@@ -17,6 +17,7 @@ using System.Windows.Forms;
 using TestCaseHelper;
 using USB_PDModule;
 using TestCableLocation = SelvaDex.IrDropCableLocation;
+using C2MoiConfigurations = AppFrameWork.C2MoiConfigurations;
 
 namespace C2BrowserApp.Controllers
 {

@@ -231,7 +231,7 @@ namespace C2BrowserApp.Helpers
                 if (setPortSource)
                 {
                     //5. Cfg to source
-                    FwMsgCfg msgCfg5 = new FwMsgCfg(bCCEn: false, bClsTimer: false, sopType: SOP_TYPE.SOP, rpDataSel: true);
+                    FwMsgCfg msgCfg5 = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                     // Each SetControllerConfiguration call must come before its AddRange. Swapping
                     // the two would copy the buffer of the previous setting into this message.
                     ObjCommonConfi.objTester.SetControllerConfiguration(ControllerConfigEnum.POWER_ROLE_SOURCE);//Source - Yes
@@ -244,7 +244,7 @@ namespace C2BrowserApp.Helpers
 
                 // The DRP message is always added, so with setPortSource false the group holds
                 // only this one message.
-                FwMsgCfg msgCfg18 = new FwMsgCfg(bCCEn: false, bClsTimer: false, sopType: SOP_TYPE.SOP, rpDataSel: true);
+                FwMsgCfg msgCfg18 = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                 ObjCommonConfi.objTester.SetControllerConfiguration(ControllerConfigEnum.PORT_TYPE_DRP);//DRP
                 msgCfg18.MsgHdrPld.AddRange(ObjCommonConfi.objTester.m_databuffer_PDC);
                 msgCfg18.TxTimer = 500;
@@ -286,7 +286,7 @@ namespace C2BrowserApp.Helpers
                 ObjCommonConfi.objTester.IsTesterCommEn = false;
 
                 //1. Cfg
-                FwMsgCfg msgCfg1 = new FwMsgCfg(bCCEn: false, bClsTimer: false, sopType: SOP_TYPE.SOP, rpDataSel: true);
+                FwMsgCfg msgCfg1 = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                 // The steps run in list order: UFP port type, power off, VCONN 1, then optionally
                 // the sink power role. All of them are sent as one group.
                 ObjCommonConfi.objTester.SetControllerConfiguration(ControllerConfigEnum.PORT_TYPE_UFP);
@@ -296,7 +296,7 @@ namespace C2BrowserApp.Helpers
                 pd_Msg_grpCfg.msgList.Add(msgCfg1);
 
                 //2. Cfg
-                FwMsgCfg msgCfg2 = new FwMsgCfg(bCCEn: false, bClsTimer: false, sopType: SOP_TYPE.SOP, rpDataSel: true);
+                FwMsgCfg msgCfg2 = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                 ObjCommonConfi.objTester.SetControllerConfiguration(ControllerConfigEnum.Disable_Power);
                 msgCfg2.MsgHdrPld.AddRange(ObjCommonConfi.objTester.m_databuffer_PDC);
                 msgCfg2.TxTimer = 500;
@@ -304,7 +304,7 @@ namespace C2BrowserApp.Helpers
                 pd_Msg_grpCfg.msgList.Add(msgCfg2);
 
                 //3. Cfg
-                FwMsgCfg msgCfg3 = new FwMsgCfg(bCCEn: false, bClsTimer: false, sopType: SOP_TYPE.SOP, rpDataSel: true);
+                FwMsgCfg msgCfg3 = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                 ObjCommonConfi.objTester.SetControllerConfiguration(ControllerConfigEnum.VCONN_1_EN);
                 msgCfg3.MsgHdrPld.AddRange(ObjCommonConfi.objTester.m_databuffer_PDC);
                 msgCfg3.TxTimer = 500;
@@ -314,7 +314,7 @@ namespace C2BrowserApp.Helpers
                 if (setSink)
                 {
                     //4. Cfg
-                    FwMsgCfg msgCfg4 = new FwMsgCfg(bCCEn: false, bClsTimer: false, sopType: SOP_TYPE.SOP, rpDataSel: true);
+                    FwMsgCfg msgCfg4 = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                     ObjCommonConfi.objTester.SetControllerConfiguration(ControllerConfigEnum.POWER_ROLE_SINK);
                     msgCfg4.MsgHdrPld.AddRange(ObjCommonConfi.objTester.m_databuffer_PDC);
                     msgCfg4.TxTimer = 500;

@@ -192,7 +192,7 @@ namespace C2BrowserApp.Helpers
                         string pFw_loc = FWAppObj.FWHost.AppDataFolder + "C2EPR_FWupdate\\_PPS.txt";
                         if (File.Exists(pFw_loc))
                         {
-                            status = ControllerHelper.FirmwareUpdateManager.Update(FwPath: pFw_loc, pEloadOrPps_Val: Firmware_Selection.PPS);
+                            status = ControllerHelper.FirmwareUpdateManager.Update(pFw_loc, Firmware_Selection.PPS);
                             if (status)
                             {
                                 FWAppObj.FWHost.ShowMessage(InfoTitle: "", InfoDescription: "", InfoImageName: "", InfoButtons: MessageBoxButtons.OK, InfoIcon: MessageBoxIcon.Asterisk,
@@ -214,7 +214,7 @@ namespace C2BrowserApp.Helpers
                             if (SSBLVersionCheck(SSBLVersion, true))
                             {
                                 {
-                                    SSBLWriteStatus pFw_Update_Status = ControllerHelper.FirmwareUpdateManager.Get_PPS_Eload_Update_Status(pEloadOrPps_Val: Firmware_Selection.PPS);
+                                    SSBLWriteStatus pFw_Update_Status = ControllerHelper.FirmwareUpdateManager.Get_PPS_Eload_Update_Status(Firmware_Selection.PPS);
                                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Get_PPS_Eload_Update_Status - PPS - " + pFw_Update_Status.ToString(), DebLogIdentifier.BrowserApp);
                                     if (pFw_Update_Status != SSBLWriteStatus.SSBLWriteSuccess)
                                     {
@@ -275,7 +275,7 @@ namespace C2BrowserApp.Helpers
                         string EloadFw_loc = FWAppObj.FWHost.AppDataFolder + "C2EPR_FWupdate\\_Eload.txt";
                         if (File.Exists(EloadFw_loc))
                         {
-                            status = ControllerHelper.FirmwareUpdateManager.Update(FwPath: EloadFw_loc, pEloadOrPps_Val: Firmware_Selection.Eload);
+                            status = ControllerHelper.FirmwareUpdateManager.Update(EloadFw_loc, Firmware_Selection.Eload);
                             if (status)
                             {
                                 FWAppObj.FWHost.ShowMessage(InfoTitle: "", InfoDescription: "", InfoImageName: "", InfoButtons: MessageBoxButtons.OK, InfoIcon: MessageBoxIcon.Asterisk,
@@ -291,7 +291,7 @@ namespace C2BrowserApp.Helpers
                             ModuleHelper.WaitFor(2000);
                             if (SSBLVersionCheck(SSBLVersion, true))
                             {
-                                SSBLWriteStatus pFw_Update_Status = ControllerHelper.FirmwareUpdateManager.Get_PPS_Eload_Update_Status(pEloadOrPps_Val: Firmware_Selection.Eload);
+                                SSBLWriteStatus pFw_Update_Status = ControllerHelper.FirmwareUpdateManager.Get_PPS_Eload_Update_Status(Firmware_Selection.Eload);
                                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Get_PPS_Eload_Update_Status - Eload - " + pFw_Update_Status.ToString(), DebLogIdentifier.BrowserApp);
                                 if (pFw_Update_Status != SSBLWriteStatus.SSBLWriteSuccess)
                                 {

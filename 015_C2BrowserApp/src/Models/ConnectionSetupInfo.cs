@@ -8,7 +8,6 @@ namespace C2BrowserApp.Models
     using AppFrameWork;
 
     using USB_PDModule;
-    using USB_PDModule.TestCases;
 
 #pragma warning disable CS1591
 

@@ -5,7 +5,6 @@ namespace C2BrowserApp.Models
     using System;
     using AppFrameWork;
     using USB_PDModule;
-    using USB_PDModule.TestCases;
 
     /// <summary>
     /// This model stores the debug mode settings.

@@ -6,7 +6,6 @@ namespace C2BrowserApp.Models
     using System.Collections.Generic;
     using AppFrameWork;
     using TestCaseHelper;
-    using USB_PDModule.TestCases;
 
     /// <summary>
     /// This model is generated for polling test case execution results

@@ -157,6 +157,12 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
             while (found || mFramData.ReadOffset < (mFramData.RawData.Count - 1));
             return found;
         }
+        /// <summary>Decodes a FRAM image kept in a file (offline debugging) as LoadSysDataFromFRAM does.</summary>
+        public bool Decode_Fram_From_File_Offline_Debug(List<byte> framData)
+        {
+            return LoadSysDataFromFRAM(framData.ToArray());
+        }
+
         public bool LoadData(byte[] data)
         {
             return LoadSysDataFromFRAM(data);
