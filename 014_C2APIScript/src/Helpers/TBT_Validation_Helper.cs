@@ -5,6 +5,7 @@ namespace C2APIScript.Helpers
     using C2APIScript.ViewModel;
     using SelvaDex;
     using BeltaRex.SysData;
+    using C2SysData = CalibLibrary.SysData.C2EPR.Baseboard.Model;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -526,9 +527,9 @@ namespace C2APIScript.Helpers
                     // BitConverter follows the machine's byte order, which is little-endian on
                     // Windows, matching the PD header layout.
                     UInt16 pdMsgHeader = BitConverter.ToUInt16(data, 0); //Get PD Message Header Field (2 bytes)
-                    MessageHeader msgHeader = USB_PDModule.ModuleHelper.UpdateMsgHeader(pdMsgHeader);
+                    MessageHeader msgHeader = UsbPDHelper.UpdateMsgHeader(pdMsgHeader);
                     Dictionary<byte, byte[]> dictPayloads = new Dictionary<byte, byte[]>();
-                    MsgType msgtype = USB_PDModule.ModuleHelper.GetPD_MsgType((uint)msgHeader.MsgType, (uint)msgHeader.NoOfDataObj, (uint)msgHeader.SpecRev, (uint)msgHeader.Extended);
+                    MsgType msgtype = UsbPDHelper.GetPD_MsgType((uint)msgHeader.MsgType, (uint)msgHeader.NoOfDataObj, (uint)msgHeader.SpecRev, (uint)msgHeader.Extended);
                     bool blnIsValidPayload = true;
                     byte payloadCnt = 1;
                     int _currOffsetInCapabilityPayload = headerLen;
@@ -539,8 +540,8 @@ namespace C2APIScript.Helpers
                     {
                         while (blnIsValidPayload)
                         {
-                            byte[] payload4Bytes = USB_PDModule.ModuleHelper.GetPayloadBytes(payloadArr, ref _currOffsetInCapabilityPayload);
-                            blnIsValidPayload = USB_PDModule.ModuleHelper.IsValidPayload(payload4Bytes);
+                            byte[] payload4Bytes = UsbPDHelper.GetPayloadBytes(payloadArr, ref _currOffsetInCapabilityPayload);
+                            blnIsValidPayload = UsbPDHelper.IsValidPayload(payload4Bytes);
                             if (blnIsValidPayload)
                             {
                                 dictPayloads.Add(payloadCnt, payload4Bytes);
@@ -555,7 +556,7 @@ namespace C2APIScript.Helpers
                         // The extended header is read little-endian from the two bytes after the
                         // message header.
                         uint uintHeader = (uint)(((uint)eeprData[1] << 8) | (eeprData[0])) & 0xFFFF;
-                        var epRDOData = USB_PDModule.ModuleHelper.GetExtendedHeaderDetails(uintHeader);
+                        var epRDOData = UsbPDHelper.GetExtendedHeaderDetails(uintHeader);
                         var eprPDOElement = epRDOData.GetPDOElement(PDOEnum.poi_MaxEPRAVPPDOByte1, "");
                         // Offset 4 skips the 2-byte message header and the 2-byte extended header
                         // before the first EPR data object.
@@ -563,11 +564,11 @@ namespace C2APIScript.Helpers
                         int temprefValue = 0;
                         while (blnIsValidPayload)
                         {
-                            byte[] payload4Bytes = USB_PDModule.ModuleHelper.GetPayloadBytes(payloadArr, ref _currOffsetInCapabilityPayload);
+                            byte[] payload4Bytes = UsbPDHelper.GetPayloadBytes(payloadArr, ref _currOffsetInCapabilityPayload);
                             // The EPR check uses the maximum AVS PDO value from the extended
                             // header. temprefValue carries state between successive calls, so it
                             // must not be reset inside the loop.
-                            blnIsValidPayload = USB_PDModule.ModuleHelper.IsValidEPRPayload(payload4Bytes, eprPDOElement.ParamValue,ref temprefValue);
+                            blnIsValidPayload = UsbPDHelper.IsValidEPRPayload(payload4Bytes, eprPDOElement.ParamValue,ref temprefValue);
                             if (blnIsValidPayload)
                             {
                                 dictPayloads.Add(payloadCnt, payload4Bytes);
@@ -578,7 +579,7 @@ namespace C2APIScript.Helpers
                     List<byte> portPinAssgnmtDetailedCollec = new List<byte>();
                     // Pin-assignment details come back through the out parameter but are not used
                     // here.
-                    var pdoLst = USB_PDModule.ModuleHelper.DecodePayload(dictPayloads, msgtype, msgHeader.SpecRev, isTesterCapability, out portPinAssgnmtDetailedCollec);
+                    var pdoLst = UsbPDHelper.DecodePayload(dictPayloads, msgtype, msgHeader.SpecRev, isTesterCapability, out portPinAssgnmtDetailedCollec);
                     if (pdoLst != null)
                     {
                         pdMsg.PdoList.AddRange(pdoLst);

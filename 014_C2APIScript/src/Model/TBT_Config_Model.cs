@@ -27,7 +27,9 @@ namespace C2APIScript.Model
         /// <param name="vconnCurOrPwr"></param>
         /// <param name="objPostion"></param>
         /// <param name="isTesterMsg"></param>
-        public Tbt_Config_Model(int pdoIndex = 0, double vbusVolt = 5.0, double vbusCur = 3.0, double vconnCurOrPwr = 1.50, int objPostion = 1, bool isTesterMsg = false, bool isEnableEload = false, bool isCClineFlip = false)
+        /// <remarks>The scripts name the CC flip isCClineFlip, isCCLineFlip or IsCClineFlip; isFixed, isSrcPrime and EnableMultiPort are taken as they pass them.</remarks>
+        public Tbt_Config_Model(int pdoIndex = 0, double vbusVolt = 5.0, double vbusCur = 3.0, double vconnCurOrPwr = 1.50, int objPostion = 1, bool isTesterMsg = false, bool isEnableEload = false, bool isCClineFlip = false,
+                                bool isFixed = true, bool isSrcPrime = false, bool isCCLineFlip = false, bool EnableMultiPort = false, bool IsCClineFlip = false)
         {
             this.PdoIndex = pdoIndex;
             this.VBUSVolt = vbusVolt;
@@ -39,7 +41,7 @@ namespace C2APIScript.Model
             // Always starts empty. Add_E_LoadConfig adds entries in call order, and duplicates are
             // not checked.
             this.E_Load_Config = new List<EloadConfig>();
-            this.IsCClineFlip = isCClineFlip;
+            this.IsCClineFlip = isCClineFlip || isCCLineFlip || IsCClineFlip;
         }
         /// <summary>
         /// Appends the FW handle eload specific data to the existing List<EloadConfig>

@@ -16,6 +16,9 @@ namespace CalibLibrary.SysData.C2EPR.Baseboard.Model
         TBT_RESISTANCE_CHN_STEP_1 = 8,
         TBT_RESISTANCE_CHN_STEP_2 = 9,
         TBT_RESISTANCE_CHN_VBUS = 10,
+        CH_ZLT_2 = TBT_RESISTANCE_CHN_STEP_1,
+        CH_YLT_3 = TBT_RESISTANCE_CHN_STEP_2,
+        CH_YLT_4 = TBT_RESISTANCE_CHN_VBUS,
     }
 
 }
