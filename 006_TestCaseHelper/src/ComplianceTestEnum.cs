@@ -2958,6 +2958,7 @@ namespace TestCaseHelper
         TC_PD30_UFCS_START_CL = 1721,
         TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__1 = 1724, TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__7 = 1725,
         VDPWR_VALIDATION_PROPRTY_PARAMETERS_CHECK = 1726, VDPWR_TEST_SINK_PARAM_BATCH_UPDTE = 1727,
+        CTS_Mode = 1728, C2Sniffer = 1729,
         TSTCASE_PD_SNK_SinkWaitCapTimer_Deadline = TD_PD_SNK_E1_SinkWaitCapTimer_Deadline,
         TSTCASE_PD_SNK_SinkWaitCapTimer_Timeout = TD_PD_SNK_E2_SinkWaitCapTimer_Timeout,
         TSTCASE_PD_SNK_Request_Sent_Timely = TD_PD_SNK_E3_Request_Sent_Timely,
@@ -2970,7 +2971,7 @@ namespace TestCaseHelper
         TSTCASE_PD_SNK_GetSinkCap_in_Place_of_PS_RDY = TD_PD_SNK_E10_GetSinkCap_in_Place_of_PS_RDY,
         TSTCASE_PD_SNK_PDO_Transition = TD_PD_SNK_E11_PDO_Transition,
         TSTCASE_PD_SNK_Compatibility_with_PD3_Source = TD_PD_SNK_E12_Compatibility_with_PD3_Source,
-        TBT_4Port_HostPowerCapacity = 1728, TBT_4Port_DevicePowerCapacity = 1729,
-        TBT_4Port_Host_Sleep_Mode_Pwr_Capability = 1730, TBT_4Port_Host_PwrCapacity_In_Sleep_Mode = 1731,
+        TBT_4Port_HostPowerCapacity = 1730, TBT_4Port_DevicePowerCapacity = 1731,
+        TBT_4Port_Host_Sleep_Mode_Pwr_Capability = 1732, TBT_4Port_Host_PwrCapacity_In_Sleep_Mode = 1733,
     }
 }
