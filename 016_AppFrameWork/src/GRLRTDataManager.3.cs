@@ -403,6 +403,9 @@ namespace AppFrameWork
             return averagevalue;
         }
 
+        /// <summary>The interval given as the delay after startTime.</summary>
+        public double GetAverageValue(int channelNumber, double startTime, double? delay) => GetAverageValue(channelNumber, startTime, delay ?? 0.0);
+
         public double GetAverageValue(int channelNumber, double startTime, double timeIntervalInSeconds, bool bWithABS = true)
         {
             long startClockTick = GetTicksForTime(startTime);
@@ -876,6 +879,9 @@ namespace AppFrameWork
             bool isRisingEdge = GetValueAtTime(channelNumber, GetTicksForTime(startTime), true) < thresholdValue;
             return GetClockTickForValue_InReverse(channelNumber, startTime, timeIntervalInSeconds, thresholdValue, isRisingEdge);
         }
+
+        public long GetClockTickForValue_InReverse(int channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue, bool? isIncremental)
+            => GetClockTickForValue_InReverse(channelNumber, startTime, timeIntervalInSeconds, thresholdValue, isIncremental == true);
 
         public long GetClockTickForValue_InReverse(int channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge)
         {
