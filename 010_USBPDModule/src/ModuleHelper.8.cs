@@ -561,6 +561,12 @@ namespace USB_PDModule
             }
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public static void WaitFor(int? waitTimeMilli = null, int? time = null)
+        {
+            WaitFor((waitTimeMilli ?? time ?? default(int)));
+        }
+
         /// <summary>
         /// Maps a compliance test enum to its QC test number by offset from 411. Example: enum
         /// value 416 gives index 5, which is returned as 5. Anything outside the handled ranges

@@ -29,13 +29,22 @@ namespace USB_PDModule
         /// <summary>
         /// Values given this way mark the request as programmable, whatever the index holds.
         /// </summary>
-        public Configure_PDC(uint pdind, double opercrnt, double dmaxcrnt, double dvolt)
+        public Configure_PDC(uint pdind, double opercrnt, double dmaxcrnt, double dvolt = 5)
         {
             PDOIndex = pdind;
             OperCurrent = opercrnt;
             MaxCurrent = dmaxcrnt;
             dVoltage = dvolt;
             msgCategory = MsgType.Programmable_PD;
+        }
+
+
+
+        /// <summary>
+        /// Request by voltage and current (index 1); the power given is not kept.
+        /// </summary>
+        public Configure_PDC(double voltage, double current, double pwr) : this(1, current, current, voltage)
+        {
         }
         /// <summary>
         /// Only the unchunked flag is set here; all other fields keep their defaults.

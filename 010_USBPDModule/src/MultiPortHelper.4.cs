@@ -208,7 +208,7 @@ namespace USB_PDModule
         /// The replies that follow that Request are then walked step by step, and the scan stops at
         /// the first message out of sequence.
         /// </summary>
-        public ReturnStatus GetRequestPacket_PortB(List<PDMessage> MsgList, int PDOInd, double Crnt, double voltage, out PDMessage Reqmsg, out PDMessage Acceptmsg, int iOccurance)
+        public ReturnStatus GetRequestPacket_PortB(List<PDMessage> MsgList, int PDOInd, double Crnt, double voltage, out PDMessage Reqmsg, out PDMessage Acceptmsg, int iOccurance = 0)
         {
             ReturnStatus Res = new ReturnStatus(false);
             Reqmsg = new PDMessage();

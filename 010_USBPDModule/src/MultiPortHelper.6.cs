@@ -380,7 +380,7 @@ namespace USB_PDModule
 
         /// <param name="portNo"> 0: Port A, 1: Port B</param>
         /// <param name="measuredSrc"> C1 or C2, not applicable for 2B</param>
-        public void UpdateDMM_To_Tbt_1(double volt, int rowIndex, int portNo, bool ccLindFlip, string measuredSrc = "C2")
+        public void UpdateDMM_To_Tbt_1(double volt, int rowIndex, int portNo, bool ccLindFlip = false, string measuredSrc = "C2")
         {
             try
             {
@@ -472,7 +472,7 @@ namespace USB_PDModule
 
         /// <param name="portNo"> 0: Port A, 1: Port B</param>
         /// <param name="measuredSrc"> C1 or C2, not applicable for 2B</param>
-        public void UpdateDMM_To_Tbt_2(double volt, int rowIndex, int portNo, bool ccLindFlip, string measuredSrc = "C2")
+        public void UpdateDMM_To_Tbt_2(double volt, int rowIndex, int portNo, bool ccLindFlip = false, string measuredSrc = "C2")
         {
             try
             {

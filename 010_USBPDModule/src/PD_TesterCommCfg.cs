@@ -417,6 +417,12 @@ public class PD_TesterCommCfg
             return bPktReceived;
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public bool VerifyChangeInMsgCount(int? CCLineNum, int? iExpPktCnt = null, int? iEstTimeSecs = null, int? portCount = null)
+        {
+            return VerifyChangeInMsgCount((CCLineNum ?? 1), (iExpPktCnt ?? portCount ?? 4), (iEstTimeSecs ?? 2));
+        }
+
         public bool VerifyIfFwConfigurationExecuted(int configWait)
         {
             bool bRes = false;
@@ -720,6 +726,12 @@ public class PD_TesterCommCfg
             return retStatus;
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public ReturnStatus SimulatePDContract(ControllerConfigEnum? tstrMode, RpValue? tstrRP, Configure_PDC? cfgPDC, string? Testname, bool? IsPD3Validate, LSADC_Configuration? AdcChannelConfig, bool? IsStreamerServiceStart = null, FwMsgGrp? msgCfgGrp = null, int? iEstMsgCnt = null, Request_Cfg_Type? reqCfgTy = null, bool? EnableQD = null, bool? EnableHsadc = null, bool? bValidateReq = null, int? subSamplingCnt = null, bool? ignoreportDc = null, FwMsgGrp? Operating_Mode = null)
+        {
+            return SimulatePDContract((tstrMode).GetValueOrDefault(), (tstrRP).GetValueOrDefault(), (Configure_PDC)(cfgPDC), (string)(Testname), (IsPD3Validate ?? default(bool)), (LSADC_Configuration)(AdcChannelConfig), (IsStreamerServiceStart ?? ignoreportDc ?? default(bool)), (FwMsgGrp)(msgCfgGrp ?? Operating_Mode), (iEstMsgCnt ?? 8), (Request_Cfg_Type)(reqCfgTy ?? Request_Cfg_Type.DefaultRequestCfg), (EnableQD ?? false), (EnableHsadc ?? false), (bValidateReq ?? true), (subSamplingCnt ?? 100));
+        }
+
         public ReturnStatus SimulatePDContract(ControllerConfigEnum tstrMode, RpValue tstrRP, FwMsgGrp msgCfgGrp, 
                                                 Configure_PDC cfgPDC, string Testname, bool IsPD3Validate = false, 
                                                 List<LSADC_Channel> ADCcnlList = null, 
@@ -999,6 +1011,24 @@ public class PD_TesterCommCfg
             return retStatus;
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public ReturnStatus SimulatePDContract(ControllerConfigEnum? tstrMode, RpValue? tstrRP, FwMsgGrp? msgCfgGrp, Configure_PDC? cfgPDC, string? Testname, bool? power_on, List<LSADC_Channel>? ADCcnlList, bool? IsStreamerServiceStart, int? iEstTestTimeSecs, int? iEstMsgCnt, bool? EnableQD = null, bool? EnableHsadc = null, bool? EnableLSADC = null, bool? EnablePortB = null, bool? EnVconnELoad = null, bool? bValidateReq = null, bool? entermode_Ack = null, bool? aspcaptureAPDO = null, bool? TDcapture = null, bool? stopTmrCapture = null)
+        {
+            return SimulatePDContract((tstrMode).GetValueOrDefault(), (tstrRP).GetValueOrDefault(), (FwMsgGrp)(msgCfgGrp), (Configure_PDC)(cfgPDC), (string)(Testname), (power_on ?? false), (List<LSADC_Channel>)(ADCcnlList), (IsStreamerServiceStart ?? true), (iEstTestTimeSecs ?? 2), (iEstMsgCnt ?? 8), (EnableQD ?? aspcaptureAPDO ?? false), (EnableHsadc ?? TDcapture ?? false), (EnableLSADC ?? stopTmrCapture ?? true), (EnablePortB ?? false), (EnVconnELoad ?? false), (bValidateReq ?? true), (entermode_Ack ?? true));
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public ReturnStatus SimulatePDContract(ControllerConfigEnum? tstrMode, RpValue? tstrRP, FwMsgGrp? granularMessages, Configure_PDC? cfgPDC, string? Testname, bool? isAltMode, List<LSADC_Channel>? ADCcnlList, bool? isCapabilityMismatch, int? iEstTestTimeSecs, int? iEstMsgCnt, bool? EnableQD = null, bool? EnableHsadc = null, bool? EnableLSADC = null, bool? EnablePortB = null, bool? EnVconnELoad = null, bool? bValidateReq = null, bool? entermode_Ack = null, bool? isPRSwap = null)
+        {
+            return SimulatePDContract((tstrMode).GetValueOrDefault(), (tstrRP).GetValueOrDefault(), (FwMsgGrp)(granularMessages), (Configure_PDC)(cfgPDC), (string)(Testname), (isAltMode ?? false), (List<LSADC_Channel>)(ADCcnlList), (isCapabilityMismatch ?? true), (iEstTestTimeSecs ?? 2), (iEstMsgCnt ?? 8), (EnableQD ?? isPRSwap ?? false), (EnableHsadc ?? false), (EnableLSADC ?? true), (EnablePortB ?? false), (EnVconnELoad ?? false), (bValidateReq ?? true), (entermode_Ack ?? true));
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public ReturnStatus SimulatePDContract(ControllerConfigEnum? controllerConfigEnum = null, RpValue? tstrRP = null, FwMsgGrp? Configobjgrp = null, Configure_PDC? PDCfgInst = null, string? Testname = null, bool? bEnablePDTrace = null, List<LSADC_Channel>? ADCcnlList = null, bool? bEnableEvaluation = null, int? iEstTestTimeSecs = null, int? iEstMsgCnt = null, bool? EnableQD = null, bool? EnableHsadc = null, bool? EnableLSADC = null, bool? EnablePortB = null, bool? EnVconnELoad = null, bool? bValidateReq = null, bool? entermode_Ack = null, ControllerConfigEnum? tstrMode = null, FwMsgGrp? msgCfgGrp = null, Configure_PDC? cfgPDC = null, bool? IsPD3Validate = null, bool? IsStreamerServiceStart = null, int? RETRYCOUNT_Vbus = null, int? num_of_src_cap_packets = null, bool? is_Configure_PDC_withAM = null, bool? blValidateCCLinelogs = null, int? iPDCDelay = null, bool? isGetPPSRBOff = null, bool? isTurnONTstrTx = null, bool? IsValidate5V = null, bool? OtherControllerCfgMsgs = null, bool? isAnalyzeMeasurement = null, bool? IsPPSVBUSMonitorCtrlTestReq = null, bool? IsAllDevPresent = null, int? delay0x12SeqCount = null, List<LSADC_Channel>? lsadcCh = null, bool? isEnableSSTx = null, int? iPdcDelayInMs = null, FwMsgGrp? statusObj = null, Configure_PDC? testName = null, string? sadclist = null, bool? isConfigRequest = null, int? configuredPdcDelay = null, int? noOfMsgToBeConfigured = null, FwMsgGrp? responseGrp = null, Configure_PDC? pate = null, string? PDtestname = null, bool? bConfigTstrOnly = null, List<LSADC_Channel>? lsadcCableChannel = null, bool? bValidate = null, int? iTimeout = null, bool? bStartService = null, bool? bStopService = null, bool? bValidateSrcCap = null, int? iNumMsgCount = null, bool? IsPSCTest = null, int? VDM_Support = null, int? Evaluate_Load = null, bool? isVBUS_Valid = null, bool? isSBU_Valid = null, bool? isShortVBUS = null, bool? isDCAttach_ADCFilter = null, bool? isHubTest = null, bool? isFastRoleSwap = null, FwMsgGrp? config = null, Configure_PDC? test_name = null, string? adc_get_list = null, bool? isPingCheck = null, int? num_msgs = null, int? num_retries = null, bool? isSNKcapCheck = null, int? LengthPar = null, int? OffsetPar = null, bool? ChuckBitSet = null, bool? ExtHdrSet = null, bool? Isunchunked = null, bool? IsExtHdrChecked = null, bool? IsValidateSeqRespTime = null, bool? IsUserEntryReq = null, bool? reCaptureData = null, int? ProPortDelay = null, int? PrdDataRole = null, List<LSADC_Channel>? usedportlist = null, RpValue? m_MaxRPVal = null, FwMsgGrp? Msgset = null, Configure_PDC? ConfigPDC = null, string? strTestName = null, ControllerConfigEnum? controllerConfig = null, RpValue? rpValue = null, FwMsgGrp? fwMsgGrp = null, Configure_PDC? configurePdc = null, bool? pdauthentication = null, List<LSADC_Channel>? lsadc_Channels = null, bool? bTolerance = null, int? CCPin = null, int? ConfigureHr = null, bool? HrErrorCheck = null, bool? EnteredPPSMode = null, bool? AvsSupport = null, bool? CheckBoost = null, bool? isRelativePath = null, bool? NpdSupport = null, bool? UsbGen2Support = null, bool? presenceofEload = null, List<LSADC_Channel>? lstLoadS_ADCChannel = null, bool? PeriodicGetStatus = null, int? continous_Get_StatusTimes = null, int? MaxloopedCnt = null, bool? isEpr = null, bool? enableGoodCRC = null, bool? isOpModeOneData = null, bool? EnableLVP5 = null, bool? EnableOpDataOne = null, bool? EnableEPROPDATAOne = null, bool? bSleepReq = null)
+        {
+            return SimulatePDContract((controllerConfigEnum ?? tstrMode ?? controllerConfig).GetValueOrDefault(), (tstrRP ?? m_MaxRPVal ?? rpValue).GetValueOrDefault(), (FwMsgGrp)(Configobjgrp ?? msgCfgGrp ?? statusObj ?? responseGrp ?? config ?? Msgset ?? fwMsgGrp), (Configure_PDC)(PDCfgInst ?? cfgPDC ?? testName ?? pate ?? test_name ?? ConfigPDC ?? configurePdc), (string)(Testname ?? sadclist ?? PDtestname ?? adc_get_list ?? strTestName), (bEnablePDTrace ?? IsPD3Validate ?? isConfigRequest ?? bConfigTstrOnly ?? isPingCheck ?? reCaptureData ?? pdauthentication ?? presenceofEload ?? false), (List<LSADC_Channel>)(ADCcnlList ?? lsadcCh ?? lsadcCableChannel ?? usedportlist ?? lsadc_Channels ?? lstLoadS_ADCChannel), (bEnableEvaluation ?? IsStreamerServiceStart ?? isEnableSSTx ?? bValidate ?? IsPSCTest ?? bTolerance ?? PeriodicGetStatus ?? true), (iEstTestTimeSecs ?? RETRYCOUNT_Vbus ?? num_of_src_cap_packets ?? iPDCDelay ?? delay0x12SeqCount ?? iPdcDelayInMs ?? configuredPdcDelay ?? iTimeout ?? VDM_Support ?? num_msgs ?? LengthPar ?? ProPortDelay ?? CCPin ?? continous_Get_StatusTimes ?? 2), (iEstMsgCnt ?? noOfMsgToBeConfigured ?? iNumMsgCount ?? Evaluate_Load ?? num_retries ?? OffsetPar ?? PrdDataRole ?? ConfigureHr ?? MaxloopedCnt ?? 8), (EnableQD ?? is_Configure_PDC_withAM ?? blValidateCCLinelogs ?? isGetPPSRBOff ?? bStartService ?? isVBUS_Valid ?? isSNKcapCheck ?? ChuckBitSet ?? HrErrorCheck ?? isEpr ?? false), (EnableHsadc ?? isTurnONTstrTx ?? bStopService ?? isSBU_Valid ?? ExtHdrSet ?? EnteredPPSMode ?? enableGoodCRC ?? false), (EnableLSADC ?? IsValidate5V ?? bValidateSrcCap ?? isShortVBUS ?? Isunchunked ?? AvsSupport ?? isOpModeOneData ?? true), (EnablePortB ?? OtherControllerCfgMsgs ?? isDCAttach_ADCFilter ?? IsExtHdrChecked ?? CheckBoost ?? EnableLVP5 ?? false), (EnVconnELoad ?? isAnalyzeMeasurement ?? isHubTest ?? IsValidateSeqRespTime ?? isRelativePath ?? EnableOpDataOne ?? false), (bValidateReq ?? IsPPSVBUSMonitorCtrlTestReq ?? isFastRoleSwap ?? IsUserEntryReq ?? NpdSupport ?? EnableEPROPDATAOne ?? true), (entermode_Ack ?? IsAllDevPresent ?? UsbGen2Support ?? bSleepReq ?? true));
+        }
+
         public bool Start_Service(string testName, List<LSADC_Channel> ADCcnlList = null, bool EnableQD = false, bool EnableHsadc = false, bool EnablePortB = false)
         {
             bool bRes = false;
@@ -1027,6 +1057,12 @@ public class PD_TesterCommCfg
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, "PD_TesterCommCfg-> Start_Service()" + ex, DebLogIdentifier.Primary);
             }
             return bRes;
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public bool Start_Service(object testName, List<LSADC_Channel>? ADCcnlList = null, bool? EnableQD = null, bool? EnableHsadc = null, bool? EnablePortB = null, List<LSADC_Channel>? lsadcCh = null, bool? isMonitorOnly = null, bool? canRepeatOnFailure = null, bool? ControlsAccess = null, bool? bRecordPackets = null, bool? ValidateCCpins = null)
+        {
+            return Start_Service((string)(testName), (List<LSADC_Channel>)(ADCcnlList ?? lsadcCh), (EnableQD ?? isMonitorOnly ?? ControlsAccess ?? false), (EnableHsadc ?? canRepeatOnFailure ?? bRecordPackets ?? false), (EnablePortB ?? ValidateCCpins ?? false));
         }
 
         public void Stop_Service(string testName, bool IsAddPktList = true, TestCaseDetails testObj = null, bool IOPDeatchHandle = false, Param_QcStopService objQCStpServ = null)
@@ -1174,6 +1210,18 @@ public class PD_TesterCommCfg
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, "PD_TesterCommCfg-> Stop_Service()" + ex, DebLogIdentifier.Primary);
             }
             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Critic, "End of stop service " + DateTime.Now.ToString(), DebLogIdentifier.Primary);
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public void Stop_Service(string? testName, bool? power_off, TestCaseDetails? testObj, bool? IOPDeatchHandle = null, Param_QcStopService? objQCStpServ = null)
+        {
+            Stop_Service((string)(testName), (power_off ?? true), (TestCaseDetails)(testObj), (IOPDeatchHandle ?? false), (Param_QcStopService)(objQCStpServ));
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public void Stop_Service(object testName = null, bool? isCaptureStop = null, TestCaseDetails? testObj = null, bool? IOPDeatchHandle = null, Param_QcStopService? objQCStpServ = null, bool? IsAddPktList = null, bool? canValidate = null, object testCaseName = null, bool? Isport1 = null, bool? bCheckTestFailstatus = null, Param_QcStopService? objTestcaseSetting = null)
+        {
+            Stop_Service((string)(testName ?? testCaseName), (isCaptureStop ?? IsAddPktList ?? canValidate ?? Isport1 ?? true), (TestCaseDetails)(testObj), (IOPDeatchHandle ?? bCheckTestFailstatus ?? false), (Param_QcStopService)(objQCStpServ ?? objTestcaseSetting));
         }
 
         public bool ApplyLoadforFRswapTest(TestCaseDetails testobj)
@@ -1419,6 +1467,12 @@ public class PD_TesterCommCfg
             return RetVal;
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public bool Waitfor_CClineMsgs(object expectedSeqMsg, int? timeout_s = null, int? WaitDelay = null)
+        {
+            return Waitfor_CClineMsgs((ValidateMsgSeq)(expectedSeqMsg), (timeout_s ?? WaitDelay ?? default(int)));
+        }
+
         /// <summary>
         /// Get Message Count and store is as previous count.
         /// </summary>
@@ -1470,6 +1524,12 @@ public class PD_TesterCommCfg
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, "QC4_0_Factory-> WaitFor()" + ex, DebLogIdentifier.Primary);
             }
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public void WaitFor(int? waitTimeMilli = null, int? time = null)
+        {
+            WaitFor((waitTimeMilli ?? time ?? default(int)));
         }
         public bool IsValidRpAssertion(double starttime_s, double Stoptime_s, MsgType rpval, bool IsTesterRp = false)
         {
@@ -2499,6 +2559,12 @@ public class PD_TesterCommCfg
                     return;
 
             } while (itrCnt > 0);
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public void Read_All_Packets_Dynamic_Delay(int? iMaxTimeout_sec = null, int? iItrCnt_500ms = null, int? dataReadingTimeoutInMs = null, int? timeWaitForNextPktInSec = null, int? DelaySourceCapabilitiesTimout = null, int? DelaySink_Source_Responses = null)
+        {
+            Read_All_Packets_Dynamic_Delay((iMaxTimeout_sec ?? dataReadingTimeoutInMs ?? DelaySourceCapabilitiesTimout ?? 360), (iItrCnt_500ms ?? timeWaitForNextPktInSec ?? DelaySink_Source_Responses ?? 30));
         }
 
         public PDMessage UpdatePort_Two_Details_And_MapProtIndex(PDMessage msgCurrent, PDTestResult res = null)

@@ -241,6 +241,12 @@ namespace USB_PDModule
             }
             return usmsg;
         }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public PDMessage Get_PDMessage(object msglist = null, ValidateMsgSeq? Getmsgtype = null, SOP_TYPE? soptyp = null, ValidateMsgSeq? testerinitmsg = null, int? startIndex = null, SOP_TYPE? afterseqBy = null, ValidateMsgSeq? validateMsg = null, SOP_TYPE? sOP = null, ValidateMsgSeq? config = null, SOP_TYPE? vCompareTO = null, object portCLineMsg = null, ValidateMsgSeq? seq = null, SOP_TYPE? PktType = null, ValidateMsgSeq? seqPrev = null, SOP_TYPE? sop_type = null, ValidateMsgSeq? LoopType = null, int? IndexToStartSearch = null, ValidateMsgSeq? startmsgindex = null)
+        {
+            return Get_PDMessage((List<PDMessage>)(msglist ?? portCLineMsg), (ValidateMsgSeq)(Getmsgtype ?? validateMsg ?? seq), (SOP_TYPE)(soptyp ?? afterseqBy ?? sOP ?? vCompareTO ?? PktType ?? sop_type ?? SOP_TYPE.Sop), (ValidateMsgSeq)(testerinitmsg ?? config ?? seqPrev ?? LoopType ?? startmsgindex), (startIndex ?? IndexToStartSearch ?? 0));
+        }
         #endregion
 
         #region Source Tests
@@ -316,6 +322,12 @@ namespace USB_PDModule
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debuger_Default, "Rev3Helper-> Get_PDMessage()" + ex, DebLogIdentifier.None);
             }
             return usmsg;
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public PDMessage Get_VDM_Message(List<PDMessage>? msglist, ValidateMsgSeq? GetVDMtype, SOP_TYPE? soptyp, ValidateMsgSeq? testerinitmsg = null, int? iStartIndex = null, int? prevMsgInd = null, ValidateMsgSeq? validate = null, int? iMsgCurrInd = null)
+        {
+            return Get_VDM_Message((List<PDMessage>)(msglist), (ValidateMsgSeq)(GetVDMtype), (SOP_TYPE)(soptyp ?? SOP_TYPE.Sop), (ValidateMsgSeq)(testerinitmsg ?? validate), (iStartIndex ?? prevMsgInd ?? iMsgCurrInd ?? 0));
         }
         /// <summary>
         /// Gives the PDO List of Source_Cap Packet
@@ -787,7 +799,7 @@ namespace USB_PDModule
         /// <param name="maxTime_ms">Maximum value in specs in msecs.</param>
         /// <param name="minTime_ms">Minimum value in specs in msecs.</param>
         /// <returns></returns>
-        public double ValidateResponseTime_Msgpck(PDTestResult testObj, PDMessage startMsg, PDMessage stopmsg, double maxTime_ms, double minTime_ms)
+        public double ValidateResponseTime_Msgpck(PDTestResult testObj, PDMessage startMsg, PDMessage stopmsg, double maxTime_ms = -1, double minTime_ms = -1)
         {
             double dbResponseTime = -1;
             try

@@ -751,6 +751,12 @@ namespace USB_PDModule
             }
             return status;
         }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public bool SNK3_E15_Status_Checks(object testobj = null, List<PDMessage>? msglist = null, bool? IsUnchunkedSupp = null, PD_PORT_Type? PortType = null, int? startind = null, object testObj = null, List<PDMessage>? GetCCLineMsg = null, bool? IsDUTUnChunked = null, PD_PORT_Type? prevMsgCount = null)
+        {
+            return SNK3_E15_Status_Checks((PDTestResult)(testobj ?? testObj), (List<PDMessage>)(msglist ?? GetCCLineMsg), (IsUnchunkedSupp ?? IsDUTUnChunked ?? default(bool)), (PortType ?? prevMsgCount).GetValueOrDefault(), (startind ?? default(int)));
+        }
         #endregion
         #region SNK3_E16_ManufacturerInfo_Checks
         /// <summary>
@@ -799,6 +805,12 @@ namespace USB_PDModule
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "SinkTestsRev3->SNK3_E16_ManufacturerInfo_Checks()" + ex);
             }
             return status;
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public bool SNK3_E16_ManufacturerInfo_Checks(object testobj = null, List<PDMessage>? msglist = null, bool? IsUnchunkedSupp = null, int? startInd = null, object testObj = null, List<PDMessage>? GetCCLineMsg = null, bool? IsDUTUnChunked = null, int? option = null)
+        {
+            return SNK3_E16_ManufacturerInfo_Checks((PDTestResult)(testobj ?? testObj), (List<PDMessage>)(msglist ?? GetCCLineMsg), (IsUnchunkedSupp ?? IsDUTUnChunked ?? default(bool)), (startInd ?? option ?? default(int)));
         }
         #endregion
 
@@ -875,6 +887,12 @@ namespace USB_PDModule
             }
             return status;
         }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public bool SNK3_E17_ManufacturerInfo_Target_InvalidRef_Checks(object testobj = null, List<PDMessage>? msglist = null, bool? IsUnchunkedSupp = null, int? startInd = null, object testObj = null, List<PDMessage>? GetCCLineMsg = null, bool? IsDUTUnChunked = null, int? option = null)
+        {
+            return SNK3_E17_ManufacturerInfo_Target_InvalidRef_Checks((PDTestResult)(testobj ?? testObj), (List<PDMessage>)(msglist ?? GetCCLineMsg), (IsUnchunkedSupp ?? IsDUTUnChunked ?? default(bool)), (startInd ?? option ?? default(int)));
+        }
         #endregion
 
         #region SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks
@@ -928,6 +946,12 @@ namespace USB_PDModule
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "SinkTestsRev3->SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks()" + ex);
             }
             return status;
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public bool SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks(object testobj = null, List<PDMessage>? msglist = null, bool? IsUnchunkedSupp = null, int? startind = null, object testObj = null, List<PDMessage>? GetCCLineMsg = null, bool? IsDUTUnChunked = null, int? option = null)
+        {
+            return SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks((PDTestResult)(testobj ?? testObj), (List<PDMessage>)(msglist ?? GetCCLineMsg), (IsUnchunkedSupp ?? IsDUTUnChunked ?? default(bool)), (startind ?? option ?? default(int)));
         }
         #endregion
         #endregion

@@ -124,6 +124,12 @@ namespace USB_PDModule.USBPD_Rev2
 
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public void ValidatetSrcTransReqTimer(object objTestRes, List<PDMessage>? msgList, PDMessage? msgAcceptDUT, PDMessage? msgPS_RDY_DUT, bool? isEPRMode = null, bool? useMinTimer = null)
+        {
+            ValidatetSrcTransReqTimer((PDTestResult)(objTestRes), (List<PDMessage>)(msgList), (PDMessage)(msgAcceptDUT), (PDMessage)(msgPS_RDY_DUT), (isEPRMode ?? useMinTimer ?? false));
+        }
+
         /// <summary>
         /// dObtTime_Sec arrives in seconds and is compared in ms. For example, 0.0123 s becomes
         /// 12.3 ms and is checked against [dMinTime_ms, dMaxTime_ms]. Both bounds are inclusive. A
@@ -297,6 +303,12 @@ namespace USB_PDModule.USBPD_Rev2
             return bRetVal;
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public bool ValidateTimeDiff(PDTestResult? tstObj, PDMessage? msgStPkt, PDMessage? msgSpPkt, double? dExpTimeMin_ms, double? dExpTimeMax_ms = null, bool? bUpdateFail = null, String? strErrDesc = null, String? strPass_Desc = null, bool? bIgnoreTimingValidation = null, bool? Action = null, bool? IsTime_In_seconts = null)
+        {
+            return ValidateTimeDiff((PDTestResult)(tstObj), (PDMessage)(msgStPkt), (PDMessage)(msgSpPkt), (dExpTimeMin_ms ?? default(double)), (dExpTimeMax_ms ?? default(double)), (bUpdateFail ?? Action ?? IsTime_In_seconts ?? default(bool)), (String)(strErrDesc ?? ""), (String)(strPass_Desc ?? ""), (bIgnoreTimingValidation ?? false));
+        }
+
         /// <summary>
         /// Looks up the message in slot amsElementIndex of the expected sequence and compares it
         /// with validateMsg. It returns false when the slot is empty, when the type does not match,
@@ -387,6 +399,12 @@ namespace USB_PDModule.USBPD_Rev2
             }
             return result;
 
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public bool IsAMSElementPresentCheck(object curAMS, int? stElement, PDTestResult? testResult, ValidateMsgSeq? valMsgSeq, out PDMessage actualMsg, bool? isFirstPDMsgIndex = null, bool? bAppendErr = null, bool? warnActSeqMismatch = null)
+        {
+            return IsAMSElementPresentCheck((AtomicMessageSequence)(curAMS), (stElement ?? default(int)), (PDTestResult)(testResult), (ValidateMsgSeq)(valMsgSeq), out actualMsg, (isFirstPDMsgIndex ?? bAppendErr ?? warnActSeqMismatch ?? false));
         }
         /// <summary>
         /// Returns true exactly when the outcome recorded is FAIL. A tester-side gap without a
@@ -548,6 +566,12 @@ namespace USB_PDModule.USBPD_Rev2
             } while (iCurrItrVal > 0);
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public void Read_All_Packets_Dynamic_Delay(int? iMaxTimeout_sec = null, int? iItrCnt_500ms = null, int? dataReadingTimeoutInMs = null, int? timeWaitForNextPktInSec = null, int? DelaySourceCapabilitiesTimout = null, int? DelaySink_Source_Responses = null)
+        {
+            Read_All_Packets_Dynamic_Delay((iMaxTimeout_sec ?? dataReadingTimeoutInMs ?? DelaySourceCapabilitiesTimout ?? 120), (iItrCnt_500ms ?? timeWaitForNextPktInSec ?? DelaySink_Source_Responses ?? 30));
+        }
+
         /// <summary>
         /// Spins on DateTime.Now instead of sleeping, so the calling thread stays busy for the
         /// whole wait. Values of zero or less are raised to 1 ms.
@@ -582,6 +606,12 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 LogExceptionIntoDebugLogger(ex);
             }
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public static void WaitFor(int? waitTimeMilli = null, int? time = null)
+        {
+            WaitFor((waitTimeMilli ?? time ?? default(int)));
         }
 
         public List<AtomicMessageSequence> Generate_And_ValidateAMS(PDTestResult testObj, List<MsgType> skipMsg = null)
@@ -701,6 +731,12 @@ namespace USB_PDModule.USBPD_Rev2
                 LogExceptionIntoDebugLogger(ex);
             }
             return amsForcheckID;
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public AtomicMessageSequence FindAMSForCheckID(object baseTestResult, int? domain, CurrentIterationDetails? objCurrentIteration, out int amsIndex, out int amsSeq, AMSName? amsName = null, AMSName? addAmsToIgnoreList = null, AMSName? AMSType = null, AMSName? specialTestCaseAMS = null)
+        {
+            return FindAMSForCheckID((PDTestResult)(baseTestResult), (domain ?? default(int)), (CurrentIterationDetails)(objCurrentIteration), out amsIndex, out amsSeq, (AMSName)(amsName ?? addAmsToIgnoreList ?? AMSType ?? specialTestCaseAMS ?? AMSName.ALL));
         }
 
         public void FindAMSUsingCheckIDAssertion(PDTestResult objTestCase, int checkID, CurrentIterationDetails objCurrentIterationDetails, ref int grupCmdStepActualMsgInd, ref int nextCheckIDIndex, AMSName amsName, ref AtomicMessageSequence amsForcheckID, List<PDMessage> actualMgsList, PDMessage grupcheckID)

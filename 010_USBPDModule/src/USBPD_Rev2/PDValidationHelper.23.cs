@@ -360,6 +360,12 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public void CheckPDOElement(PDTestResult? res, PDOEnum? reqPDOEle, double? reqDecValue, PDMessage? msg, int? pdoIndex, bool? isIncomplete = null, string? desc = null, bool? FailIfMisMatch = null)
+        {
+            CheckPDOElement((PDTestResult)(res), (reqPDOEle).GetValueOrDefault(), (reqDecValue ?? default(double)), (PDMessage)(msg), (pdoIndex ?? 0), (isIncomplete ?? FailIfMisMatch ?? true), (string)(desc ?? ""));
+        }
+
         /// <summary>
         /// CheckPDOElement
         /// </summary>
@@ -466,6 +472,12 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public void CheckPDOElement(PD_Error_Element? errorEle, PDOEnum? reqPDOEle, double? reqDecValue, PDMessage? msg, int? pdoIndex = null, string? errDesc = null, string? pdoDesc = null, string? checkColor = null, string? sub_TC = null)
+        {
+            CheckPDOElement((PD_Error_Element)(errorEle), (reqPDOEle).GetValueOrDefault(), (reqDecValue ?? default(double)), (PDMessage)(msg), (pdoIndex ?? 0), (string)(errDesc ?? checkColor ?? ""), (string)(pdoDesc ?? sub_TC ?? ""));
+        }
+
         /// <summary>
         /// SkipValidation
         /// </summary>
@@ -518,6 +530,59 @@ namespace USB_PDModule.USBPD_Rev2
 
         /// <summary>
         /// UpdateVIFFields
+        /// <summary>
+        /// Skips every CC and CP check (the ranges SkipCc_CpValidation uses) for the given AMS and
+        /// for each message of msgList, from stMsgInd on, that lies inside that AMS.
+        /// </summary>
+        public void SkipAllCCandCPValidation(int stMsgInd, AtomicMessageSequence ams, List<PDMessage> msgList)
+        {
+            if (ams == null)
+                return;
+            for (CommonValTypeEn valLoop = CommonValTypeEn.Header; valLoop < CommonValTypeEn.PD3p0Multiple20VPPS; valLoop++)
+            {
+                IgnoreList.Add(new ComValIgnMod(ams.AmsIndex, true, valLoop));
+                for (int i = Math.Max(stMsgInd, 0); msgList != null && i < msgList.Count; i++)
+                {
+                    if (msgList[i].ActualGlobalIndex >= ams.GlobalStIndex && msgList[i].ActualGlobalIndex <= ams.GlobalSpIndex)
+                        IgnoreList.Add(new ComValIgnMod(msgList[i].ActualGlobalIndex, false, valLoop));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Skips the CC and CP checks on the message that follows each BIST message of the list:
+        /// in carrier mode the UUT answers with a carrier, not with a checked PD message.
+        /// </summary>
+        public void SkipCCandCPValBISTCMResponse(List<PDMessage> msgList)
+        {
+            for (int i = 0; msgList != null && i + 1 < msgList.Count; i++)
+            {
+                if (msgList[i].msgType != MsgType.BIST)
+                    continue;
+                for (CommonValTypeEn valLoop = CommonValTypeEn.Header; valLoop < CommonValTypeEn.PD3p0Multiple20VPPS; valLoop++)
+                    IgnoreList.Add(new ComValIgnMod(msgList[i + 1].ActualGlobalIndex, false, valLoop));
+            }
+        }
+
+        /// <summary>
+        /// Bus idle check of a BIST capture: the same check as ValidateBusIdle.
+        /// </summary>
+        public void ValidateBIST_BusIdle3(PDTestResult testObj, PDProtocolDecode protDec, SOP_TYPE sopType, NoiseValidationParam validationParam)
+        {
+            ValidateBusIdle(testObj, protDec, sopType, validationParam);
+        }
+
+        /// <summary>
+        /// Discover Mode response check for the given SOP: SOP goes to the SOP check, the others to the SOP' one.
+        /// </summary>
+        public void Validate_Tester_Discover_Mode_Configuration(PDTestResult valTestResult, PDMessage discModeRespPdMsg, DisplayPortTests.VDMFieldsDataModel vdmFieldsData, bool isTesterMsg, SOP_TYPE sopType)
+        {
+            if (sopType == SOP_TYPE.SOP)
+                Validate_Tester_SOP_Discover_Mode_Configuration(valTestResult, discModeRespPdMsg, vdmFieldsData, isTesterMsg);
+            else
+                Validate_Tester_SOP1_Discover_Mode_Configuration(valTestResult, discModeRespPdMsg, vdmFieldsData, isTesterMsg);
+        }
+
         /// </summary>
         public void UpdateVIFFields()
         {

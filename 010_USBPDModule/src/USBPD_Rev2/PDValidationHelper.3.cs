@@ -197,6 +197,12 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public void Validate_Discover_ID_Responder_ACK(PDTestResult? valTestResult, PDMessage? discModeRespPdMsg, USB_PDModule.DisplayPortTests.VDMFieldsDataModel? vdmFieldsData, bool? isTesterMsg, SOP_TYPE? sopType = null, SOP_TYPE? sSOPType = null)
+        {
+            Validate_Discover_ID_Responder_ACK((PDTestResult)(valTestResult), (PDMessage)(discModeRespPdMsg), (USB_PDModule.DisplayPortTests.VDMFieldsDataModel)(vdmFieldsData), (isTesterMsg ?? default(bool)), (SOP_TYPE)(sopType ?? sSOPType ?? SOP_TYPE.SOP));
+        }
+
         public void Validate_UFP_VDO(PDTestResult valTestResult, PDMessage discModeRespPdMsg, USB_PDModule.DisplayPortTests.VDMFieldsDataModel vdmFieldsData, bool isTesterMsg,int index)
         {
             try
@@ -531,6 +537,12 @@ namespace USB_PDModule.USBPD_Rev2
             return isPass;
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public bool Validate_UUT_DiscMode_Resp_SOP(PDTestResult? valDiscModeSOP, int? iOccurance, CurrentIterationDetails? objCurentIterationDetail, out AtomicMessageSequence discModeAmsSeq, USB_PDModule.DisplayPortTests.VDMFieldsDataModel? vdmFields = null, AtomicMessageSequence? discSVIDAMS = null, USB_PDModule.DisplayPortTests.VDMFieldsDataModel? discSVIDAMSObjs_Sp_SOP = null)
+        {
+            return Validate_UUT_DiscMode_Resp_SOP((PDTestResult)(valDiscModeSOP), (iOccurance ?? default(int)), (CurrentIterationDetails)(objCurentIterationDetail), out discModeAmsSeq, (USB_PDModule.DisplayPortTests.VDMFieldsDataModel)(vdmFields ?? discSVIDAMSObjs_Sp_SOP), (AtomicMessageSequence)(discSVIDAMS));
+        }
+
         public bool ValidateDiscoverModeForGivenSVID(PDTestResult valDiscMode, PDMessage discSVIDRespPdMsg,
                         CurrentIterationDetails objCurentIterationDetail, int startAMSIndex, int stopAMSIndex, out PDMessage discModeMsgOfREQSVID,
                             out AtomicMessageSequence discModeAMSOfREQSVID, bool isTesterMsg = false, int iSVIDVal = 0xFF01, SOP_TYPE sopType = SOP_TYPE.SOP)
@@ -614,6 +626,12 @@ namespace USB_PDModule.USBPD_Rev2
                 LogExceptionIntoDebugLogger(excep);
             }
             return isPass;
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public bool ValidateDiscoverModeForGivenSVID(PDTestResult? valDiscMode, PDMessage? discSVIDRespPdMsg, CurrentIterationDetails? objCurentIterationDetail, int? startAMSIndex, int? stopAMSIndex, out PDMessage discModeMsgOfREQSVID, out AtomicMessageSequence discModeAMSOfREQSVID, bool? isTesterMsg = null, int? iSVIDVal = null, SOP_TYPE? sopType = null, int? svid = null)
+        {
+            return ValidateDiscoverModeForGivenSVID((PDTestResult)(valDiscMode), (PDMessage)(discSVIDRespPdMsg), (CurrentIterationDetails)(objCurentIterationDetail), (startAMSIndex ?? default(int)), (stopAMSIndex ?? default(int)), out discModeMsgOfREQSVID, out discModeAMSOfREQSVID, (isTesterMsg ?? false), (iSVIDVal ?? svid ?? 0xFF01), (SOP_TYPE)(sopType ?? SOP_TYPE.SOP));
         }
 
         public bool Validate_UUT_DiscID_Resp_ModalOperationBit(PDMessage discIDRespPdMsg, PDTestResult valTestResult, bool isTesterMsg = false)

@@ -146,6 +146,12 @@ namespace USB_PDModule.USBPD_Rev2
             return appSinkPowerProfile;
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public PowerProfile UpdateSinkPDOProfile(double? voltage, double? current, bool? sinkTolerance = null, PowerSupplyType? powerSupplyType = null, bool? isDualRolePwr = null, bool? isHigherCap = null, bool? pr_swap = null, bool? frs = null, FRSwap? frSwapCap = null, bool? isExtPwr = null, bool? isUSBCommnCap = null, bool? isDataRoleSwap = null, bool? isFastRoleSupported = null, PowerSupplyType? frSwapSinkCapabilities = null, bool? statusBatteriesUnswappable = null, bool? setUnconstrPow = null, bool? setCommCapable = null, bool? setUSBSuspendSupported = null, FRSwap? hasExtPower = null)
+        {
+            return UpdateSinkPDOProfile((voltage ?? default(double)), (current ?? default(double)), (sinkTolerance ?? isExtPwr ?? isFastRoleSupported ?? default(bool)), (powerSupplyType ?? frSwapSinkCapabilities).GetValueOrDefault(), (isDualRolePwr ?? statusBatteriesUnswappable ?? default(bool)), (isHigherCap ?? setUnconstrPow ?? default(bool)), (pr_swap ?? isUSBCommnCap ?? setCommCapable ?? default(bool)), (frs ?? isDataRoleSwap ?? setUSBSuspendSupported ?? default(bool)), (frSwapCap ?? hasExtPower).GetValueOrDefault());
+        }
+
         public double GetCurrentFromFRSwap(FRSwap frSwapCap)
         {
             // Anything other than Max_1_5_A or Max_3_A, including Not_Supported, gives the 0.9

@@ -117,6 +117,12 @@ namespace USB_PDModule.USBPD_Rev2
             this.bISDualRolePower = bISDualRolePower;
             this.bIsUnChunked = bIsUnchunked;
         }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public TesterFields_Validation(int? bUsbCommCapable = null, int? bISDualRolePower = null, int? bIsUnchunked = null, int? mDPB = null, int? iDualRolePower = null, int? unChunked = null, int? UnChunked = null, int? Busy = null, int? Absent = null, int? Valid = null)
+            : this((bUsbCommCapable ?? mDPB ?? Busy ?? 0), (bISDualRolePower ?? iDualRolePower ?? Absent ?? 0), (bIsUnchunked ?? unChunked ?? UnChunked ?? Valid ?? 0))
+        {
+        }
     }
 
     public class PDMStepID
@@ -196,6 +202,24 @@ namespace USB_PDModule.USBPD_Rev2
             ConditionID = SkipCondition.None;
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public ComValIgnMod(int? entryIndex, bool? bINChkMsg, CommonValTypeEn? ctrlMsgType, bool? bINAMS, List<PDOEnum>? ignElements, bool? isPDCRej = null, AMSName? skipAMS = null, MsgType? skipMsg = null, VDM_CMD? vdmCmd = null, VDM_CMD_Type? vdmCmdTy = null, bool? bIgnoreBusIdleLine = null, AMSName? stAMS = null, MsgType? msgType = null, VDM_CMD? enMsgType = null, VDM_CMD_Type? cmdType = null)
+            : this((entryIndex ?? default(int)), (bINChkMsg ?? default(bool)), (ctrlMsgType).GetValueOrDefault(), (bINAMS ?? false), (List<PDOEnum>)(ignElements), (isPDCRej ?? bIgnoreBusIdleLine ?? false), (AMSName)(skipAMS ?? stAMS ?? AMSName.Unknown), (MsgType)(skipMsg ?? msgType ?? MsgType.Unknown_Const), (VDM_CMD)(vdmCmd ?? enMsgType ?? VDM_CMD.RESERVED), (VDM_CMD_Type)(vdmCmdTy ?? cmdType ?? VDM_CMD_Type.RESERVED))
+        {
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public ComValIgnMod(int? index, bool? chkIgnore, CommonValTypeEn? typeOfPdo, bool? isSrcSinkCaps, List<PDOEnum>? ignElements, bool? IsEPRMode, AMSName? skipAMS, MsgType? skipMsg, VDM_CMD? vdmCmd = null, VDM_CMD_Type? vdmCmdTy = null)
+            : this((index ?? default(int)), (chkIgnore ?? default(bool)), (typeOfPdo).GetValueOrDefault(), (isSrcSinkCaps ?? false), (List<PDOEnum>)(ignElements), (IsEPRMode ?? false), (AMSName)(skipAMS ?? AMSName.Unknown), (MsgType)(skipMsg ?? MsgType.Unknown_Const), (VDM_CMD)(vdmCmd ?? VDM_CMD.RESERVED), (VDM_CMD_Type)(vdmCmdTy ?? VDM_CMD_Type.RESERVED))
+        {
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public ComValIgnMod(int? IndexedPktCnt = null, bool? ignoreAnyIndexedPkt = null, CommonValTypeEn? commonVal = null, bool? validateDataReceived = null, List<PDOEnum>? ignVDOs = null, bool? validateDataSize = null, AMSName? skipAMS = null, MsgType? skipMsg = null, VDM_CMD? vdmCmd = null, VDM_CMD_Type? vdmCmdTy = null, int? index = null, bool? isAMS = null, CommonValTypeEn? commonCheck = null, bool? isGoodCRCNotExp = null, List<PDOEnum>? ignElements = null, bool? isPDCRej = null, int? Actual_HeaderIndexStart = null, bool? Ignore_Any_PD_Header = null, CommonValTypeEn? commontype = null, AMSName? amsName = null, AMSName? msgtype = null, bool? write_val = null, bool? check_val = null, CommonValTypeEn? cmnTyp = null, List<PDOEnum>? chdPkt = null, AMSName? msgType0 = null, List<PDOEnum>? m_Msg_ams = null, AMSName? msgType = null, VDM_CMD_Type? vdmCmdType = null, List<PDOEnum>? m_listPDO = null, bool? m_IsValidNot = null, bool? doIgnore = null, bool? isIgnRevComp = null, CommonValTypeEn? valType = null, List<PDOEnum>? ignoreErrSet = null, bool? isWindowsBased = null, VDM_CMD? extendedMsg = null, VDM_CMD_Type? vdm_CMD_Type = null, int? mIndex = null, bool? mAnyOrAll = null, CommonValTypeEn? commInstance = null, bool? validateVersion = null, List<PDOEnum>? ignoreMsgSeqList = null, bool? modeSupported = null, MsgType? checkMsgName = null, VDM_CMD? stVDMCommand = null, int? StepNo = null, bool? CheckForGoodCRCResponse = null, CommonValTypeEn? commonValType = null, bool? ValOSMsgReq = null, List<PDOEnum>? listPDOs = null, bool? isIgnoreComm = null, AMSName? CurAMS = null, MsgType? currMsgtype = null, VDM_CMD? AdoCmd = null, VDM_CMD_Type? AdoCmdType = null)
+            : this((IndexedPktCnt ?? index ?? Actual_HeaderIndexStart ?? mIndex ?? StepNo ?? default(int)), (ignoreAnyIndexedPkt ?? isAMS ?? Ignore_Any_PD_Header ?? write_val ?? doIgnore ?? mAnyOrAll ?? CheckForGoodCRCResponse ?? default(bool)), (commonVal ?? commonCheck ?? commontype ?? cmnTyp ?? valType ?? commInstance ?? commonValType).GetValueOrDefault(), (validateDataReceived ?? isGoodCRCNotExp ?? check_val ?? isIgnRevComp ?? validateVersion ?? ValOSMsgReq ?? false), (List<PDOEnum>)(ignVDOs ?? ignElements ?? chdPkt ?? m_Msg_ams ?? m_listPDO ?? ignoreErrSet ?? ignoreMsgSeqList ?? listPDOs), (validateDataSize ?? isPDCRej ?? m_IsValidNot ?? isWindowsBased ?? modeSupported ?? isIgnoreComm ?? false), (AMSName)(skipAMS ?? amsName ?? msgtype ?? msgType0 ?? msgType ?? CurAMS ?? AMSName.Unknown), (MsgType)(skipMsg ?? checkMsgName ?? currMsgtype ?? MsgType.Unknown_Const), (VDM_CMD)(vdmCmd ?? extendedMsg ?? stVDMCommand ?? AdoCmd ?? VDM_CMD.RESERVED), (VDM_CMD_Type)(vdmCmdTy ?? vdmCmdType ?? vdm_CMD_Type ?? AdoCmdType ?? VDM_CMD_Type.RESERVED))
+        {
+        }
+
         public ComValIgnMod(bool isSRExp, bool isHRExp, CommonValTypeEn commonCheck, List<MsgType> expMsgs = null)
         {
             IsSRExp = isSRExp;
@@ -213,6 +237,12 @@ namespace USB_PDModule.USBPD_Rev2
             ExpectedMsgs = expMsgs ?? new List<MsgType>();
             ConditionID = SkipCondition.None;
 
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public ComValIgnMod(bool? isSRExp = null, bool? isHRExp = null, CommonValTypeEn? commonCheck = null, List<MsgType>? expMsgs = null)
+            : this((isSRExp ?? default(bool)), (isHRExp ?? default(bool)), (commonCheck).GetValueOrDefault(), (List<MsgType>)(expMsgs))
+        {
         }
 
         public ComValIgnMod(bool isNotPDCAMS)
@@ -347,6 +377,12 @@ namespace USB_PDModule.USBPD_Rev2
             amsList = AMSList;
             iStAmsList = StAmsList;
             iSPAmsList = SpAmsList;
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public CurrentIterationDetails(object PDMsgList = null, int? StMsgList = null, int? SpMsgList = null, List<AtomicMessageSequence>? AMSList = null, int? StAmsList = null, int? SpAmsList = null, object pdStrmEvents = null, int? stAssertMsgInd = null, int? spAssertMsgInd = null, List<AtomicMessageSequence>? amsList = null, int? stAMSMsgInd = null, int? spAMSMsgInd = null, object plstMsg = null, int? iStartPktInd = null, int? iEndPktInd = null, List<AtomicMessageSequence>? iSPAmsList = null, int? iStartAMSInd = null, int? iEndAMSInd = null, int? iStAmsList = null)
+            : this((List<PDMessage>)(PDMsgList ?? pdStrmEvents ?? plstMsg), (StMsgList ?? stAssertMsgInd ?? iStartPktInd ?? default(int)), (SpMsgList ?? spAssertMsgInd ?? iEndPktInd ?? default(int)), (List<AtomicMessageSequence>)(AMSList ?? amsList ?? iSPAmsList), (StAmsList ?? stAMSMsgInd ?? iStartAMSInd ?? iStAmsList ?? default(int)), (SpAmsList ?? spAMSMsgInd ?? iEndAMSInd ?? default(int)))
+        {
         }
 
         public int GetNextAMSIndex(int currentIndex)

@@ -116,6 +116,14 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>
+        /// VIF component model of port 1, as ModuleHelper.GetVIFNewModel_P1 holds it.
+        /// </summary>
+        public VIFComponentModel GetVIFComponentModel_CTS(bool selectSecondary = false)
+        {
+            return ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(selectSecondary);
+        }
+
+        /// <summary>
         /// The instance is created lazily under the lock, so concurrent first calls get the same
         /// object. Constructor exceptions are only logged, so the instance can be partly
         /// initialised.
@@ -379,6 +387,12 @@ namespace USB_PDModule.USBPD_Rev2
             return ln_MsgCfgObj;
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public FwMsgCfg ConfigurePDMessages(MsgType? msgType, int? NoOfDataObj, int? isExtended, bool? UseCTCMsgExt, List<uint>? payloadData, bool? IsDiscardPreMsgs, bool? AutoRxAck, SOP_TYPE? sopType, bool? bNonPDMsg = null, uint? txTimer = null, uint? rxTimer = null, bool? UseEOPMarkerToWrap = null, uint? TxTimer = null, uint? RxTimerExp = null)
+        {
+            return ConfigurePDMessages((msgType).GetValueOrDefault(), (NoOfDataObj ?? default(int)), (isExtended ?? default(int)), (UseCTCMsgExt ?? false), (List<uint>)(payloadData), (IsDiscardPreMsgs ?? true), (AutoRxAck ?? true), (SOP_TYPE)(sopType ?? SOP_TYPE.SOP), (bNonPDMsg ?? UseEOPMarkerToWrap ?? false), (txTimer ?? TxTimer ?? 200), (rxTimer ?? RxTimerExp ?? 200));
+        }
+
         /// <summary>
         /// 
         /// </summary>
@@ -466,6 +480,12 @@ namespace USB_PDModule.USBPD_Rev2
                 // This runs even when building fails, so tester communication is never left off.
                 m_objPDCtrl.IsTesterCommEn = true;
             }
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public void AddTestInitToGrpCmdPhyTest(int? TestId = null, Status? isCaptive = null, bool? isEPR = null, int? testId = null, Status? ENBL_TestBitRegister = null, bool? SetTPCRegister = null)
+        {
+            AddTestInitToGrpCmdPhyTest((TestId ?? testId ?? default(int)), (isCaptive ?? ENBL_TestBitRegister).GetValueOrDefault(), (isEPR ?? SetTPCRegister ?? true));
         }
 
         /// <summary>
@@ -788,6 +808,12 @@ namespace USB_PDModule.USBPD_Rev2
             }
 
             return FwMsgGrp;
+        }
+
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public FwMsgGrp Configure_Mode(List<uint>? SVIDList, SOP_TYPE? soptype, int? iItrCount = null, bool? bConfigurePktInterruption_PD = null, bool? bPktInterruption_VDM = null, bool? bEnVDM = null, int? VDMVersion = null, bool? isInValidCase = null, bool? isFullMessageCount = null, bool? isInValidPacket = null)
+        {
+            return Configure_Mode((List<uint>)(SVIDList), (soptype).GetValueOrDefault(), (iItrCount ?? VDMVersion ?? 1), (bConfigurePktInterruption_PD ?? isInValidCase ?? false), (bPktInterruption_VDM ?? isFullMessageCount ?? false), (bEnVDM ?? isInValidPacket ?? true));
         }
 
 
