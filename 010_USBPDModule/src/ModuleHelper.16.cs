@@ -184,6 +184,14 @@ namespace USB_PDModule
         /// </summary>
         public static AppFrameWork.PortCount TbtPortNo;
 
+        /// <summary>
+        /// Port counts of the device chip, as compared with TbtPortNo.
+        /// </summary>
+        public static class DeviceChipType
+        {
+            public const AppFrameWork.PortCount DualPort = AppFrameWork.PortCount.Two_Port;
+        }
+
         //Source Power Test - DSX320 Power Input
         public static bool SPTPowerInputReset = false;
         public static AppFrameWork.TBTPoweredtype TbtpwredType = TBTPoweredtype.Unknown;
@@ -318,6 +326,11 @@ namespace USB_PDModule
 
         #region FUNCTIONAL MOI RELATED VARS
         public static bool P_Func_EnableHSValidation = false;
+
+        /// <summary>
+        /// Functional test case the data-line settings are worked out for.
+        /// </summary>
+        public static TestCaseHelper.ComplianceTestEnum P_Func_TestCase;
 
         public static bool P_Func_IsValidationAutomated = false;
         public static string P_Func_ServerURL = "";

@@ -562,7 +562,7 @@ namespace USB_PDModule
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public static void WaitFor(int? waitTimeMilli = null, int? time = null)
+        public static void WaitFor(int? time, int? waitTimeMilli = null)
         {
             WaitFor((waitTimeMilli ?? time ?? default(int)));
         }

@@ -79,6 +79,9 @@ namespace USB_PDModule
         public const uint tEnterEPR_Nom = 500; // ms
         public const double tRetry_PD3 = 0.195; // Sec
         public const double tRetry_PD2 = 0.075; // Sec
+        public const double tCRCReceive = 0.975; // added to tReceive_Max for the retry period
+        public const double tRetryConsumer_2_0 = 0.855; // added to tReceive_Max for the PD2 retry period
+        public const double tSinkDisconnect = 15; // ms
         public const double tDRSwapWait = 100; // ms
         public const double tDiscoverIdentity_min = 40; // ms
         public const double tDiscoverIdentity_Max = 50; // ms

@@ -148,7 +148,8 @@ namespace USB_PDModule
         CrossPt_Mid_P50mV,
         [Description("Mid Crossing Level - 50mV")]
         CrossPt_Mid_M50mV,
-        UNKNOWN
+        UNKNOWN,
+        Cross_Point_2_dby2 = CrossPt_Mid
     }
 
     public enum DUTPowerRole
@@ -199,7 +200,8 @@ namespace USB_PDModule
     }
     public enum ScopeChannel
     {
-        CH1, CH2, Ch3, Ch4
+        CH1, CH2, Ch3, Ch4,
+        SCALED_VBUS, SCALED_ILOAD
     }
     public enum RNS_Current_Probe_List
     {

@@ -177,12 +177,6 @@ namespace USB_PDModule.IRDrop
             SetCommPort(port);
             return controller.SetControllerConfiguration(configEnum);
         }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool SetControllerConfiguration(ControllerConfigEnum? configEnum = null, ControllerPort? port = null, ControllerConfigEnum? ConfigureDev = null, ControllerConfigEnum? controllerConfig = null, ControllerConfigEnum? controllerConfigEnum = null)
-        {
-            return SetControllerConfiguration((configEnum ?? ConfigureDev ?? controllerConfig ?? controllerConfigEnum).GetValueOrDefault(), (ControllerPort)(port ?? ControllerPort.PORT1));
-        }
         /// <summary>
         /// Gen2 applications use the extended call with the extra parameters zeroed; other
         /// application types use the plain VCONN setter.
@@ -219,12 +213,6 @@ namespace USB_PDModule.IRDrop
                 bResult = controller.SetTesterVBUSVoltage(itriggerInd, dVoltageInV, dCurrentFoldbackLimit);
             }
             return bResult;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool SetTesterVBUSVoltage(int? itriggerInd = null, double? dVoltageInV = null, double? dCurrentFoldbackLimit = null, ControllerPort? port = null, int? colorIndex = null, double? TestrVbusVolt = null, double? crntLimit = null)
-        {
-            return SetTesterVBUSVoltage((itriggerInd ?? colorIndex ?? default(int)), (dVoltageInV ?? TestrVbusVolt ?? default(double)), (dCurrentFoldbackLimit ?? crntLimit ?? default(double)), (ControllerPort)(port ?? ControllerPort.PORT1));
         }
         /// <summary>
         /// Detach and Attach are done by switching the controller configuration, to AcceptReject

@@ -565,7 +565,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void UpdateTesterField_BU_Validation(object val = null, object reqFieldsForBU = null)
+        public void UpdateTesterField_BU_Validation(object reqFieldsForBU, object val = null)
         {
             UpdateTesterField_BU_Validation((TesterFields_Validation)(val ?? reqFieldsForBU));
         }

@@ -566,10 +566,10 @@ namespace USB_PDModule.USBPD_Rev2
             } while (iCurrItrVal > 0);
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void Read_All_Packets_Dynamic_Delay(int? iMaxTimeout_sec = null, int? iItrCnt_500ms = null, int? dataReadingTimeoutInMs = null, int? timeWaitForNextPktInSec = null, int? DelaySourceCapabilitiesTimout = null, int? DelaySink_Source_Responses = null)
+        /// <summary>The call above under the names some callers give its two limits.</summary>
+        public void Read_All_Packets_Dynamic_Delay(int? dataReadingTimeoutInMs, int? timeWaitForNextPktInSec = null)
         {
-            Read_All_Packets_Dynamic_Delay((iMaxTimeout_sec ?? dataReadingTimeoutInMs ?? DelaySourceCapabilitiesTimout ?? 120), (iItrCnt_500ms ?? timeWaitForNextPktInSec ?? DelaySink_Source_Responses ?? 30));
+            Read_All_Packets_Dynamic_Delay(dataReadingTimeoutInMs ?? 120, timeWaitForNextPktInSec ?? 30);
         }
 
         /// <summary>
@@ -609,7 +609,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public static void WaitFor(int? waitTimeMilli = null, int? time = null)
+        public static void WaitFor(int? time, int? waitTimeMilli = null)
         {
             WaitFor((waitTimeMilli ?? time ?? default(int)));
         }

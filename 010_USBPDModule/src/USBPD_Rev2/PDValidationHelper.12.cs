@@ -493,7 +493,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public long GetClockTickForValue(int? channelNumber = null, double? startTime = null, double? timeIntervalInSeconds = null, double? thresholdValue = null, bool? isRisingEdge = null, int? voltageLevel = null, double? resolution = null, bool? IsTesterMsg = null)
+        public long GetClockTickForValue(bool? IsTesterMsg, int? channelNumber = null, double? startTime = null, double? timeIntervalInSeconds = null, double? thresholdValue = null, bool? isRisingEdge = null, int? voltageLevel = null, double? resolution = null)
         {
             return GetClockTickForValue((channelNumber ?? voltageLevel ?? default(int)), (startTime ?? default(double)), (timeIntervalInSeconds ?? resolution ?? default(double)), (thresholdValue ?? default(double)), (isRisingEdge ?? IsTesterMsg ?? default(bool)));
         }
@@ -711,7 +711,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void ValidateUUTRespMsg(MsgType? InitMsg = null, MsgType? RespMsg = null, TestCaseHelper.PDTestResult? valOneTestResult = null, PDMessage? respPDMsg = null, MsgType? msgType = null, MsgType? exepctedMsgType = null, TestCaseHelper.PDTestResult? testResult = null, PDMessage? recPDMsg = null)
+        public void ValidateUUTRespMsg(MsgType? exepctedMsgType, MsgType? InitMsg = null, MsgType? RespMsg = null, TestCaseHelper.PDTestResult? valOneTestResult = null, PDMessage? respPDMsg = null, MsgType? msgType = null, TestCaseHelper.PDTestResult? testResult = null, PDMessage? recPDMsg = null)
         {
             ValidateUUTRespMsg((InitMsg ?? msgType).GetValueOrDefault(), (RespMsg ?? exepctedMsgType).GetValueOrDefault(), (TestCaseHelper.PDTestResult)(valOneTestResult ?? testResult), (PDMessage)(respPDMsg ?? recPDMsg));
         }

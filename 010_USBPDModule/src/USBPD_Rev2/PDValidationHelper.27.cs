@@ -760,7 +760,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public AtomicMessageSequence EPRSourceCapValidation(object asrt3Res = null, AtomicMessageSequence? eprEnter = null, bool? isTester = null, bool? checkAMSCompletionstaus = null, object oAssertion8_EPRSrcCap = null, AtomicMessageSequence? epr_enter_ams = null, bool? action = null, bool? checkMinMaxpwrMatched = null)
+        public AtomicMessageSequence EPRSourceCapValidation(bool? action, object asrt3Res = null, AtomicMessageSequence? eprEnter = null, bool? isTester = null, bool? checkAMSCompletionstaus = null, object oAssertion8_EPRSrcCap = null, AtomicMessageSequence? epr_enter_ams = null, bool? checkMinMaxpwrMatched = null)
         {
             return EPRSourceCapValidation((PDTestResult)(asrt3Res ?? oAssertion8_EPRSrcCap), (AtomicMessageSequence)(eprEnter ?? epr_enter_ams), (isTester ?? action ?? false), (checkAMSCompletionstaus ?? checkMinMaxpwrMatched ?? false));
         }

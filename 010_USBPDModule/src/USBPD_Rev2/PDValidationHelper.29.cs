@@ -141,6 +141,14 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>
+        /// Firmware test ids of the EPR source tests (SRC 3.1 is 11, SRC 3.4 is 14 ...).
+        /// </summary>
+        public static class SrcEPRTestCases
+        {
+            public const int SRC_3_5 = 15;
+        }
+
+        /// <summary>
         /// Sets the test identifier (if new model is selected)
         /// </summary>
         public int SetTestId(int testId, ComplianceTestEnum en)

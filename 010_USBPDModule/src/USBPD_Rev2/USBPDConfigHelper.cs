@@ -483,7 +483,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void AddTestInitToGrpCmdPhyTest(int? TestId = null, Status? isCaptive = null, bool? isEPR = null, int? testId = null, Status? ENBL_TestBitRegister = null, bool? SetTPCRegister = null)
+        public void AddTestInitToGrpCmdPhyTest(Status? ENBL_TestBitRegister, int? TestId = null, Status? isCaptive = null, bool? isEPR = null, int? testId = null, bool? SetTPCRegister = null)
         {
             AddTestInitToGrpCmdPhyTest((TestId ?? testId ?? default(int)), (isCaptive ?? ENBL_TestBitRegister).GetValueOrDefault(), (isEPR ?? SetTPCRegister ?? true));
         }

@@ -321,7 +321,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool ValidateEprPdo(object eprSourcecap = null, object chunkmessage = null)
+        public bool ValidateEprPdo(object chunkmessage, object eprSourcecap = null)
         {
             return ValidateEprPdo((PDMessage)(eprSourcecap ?? chunkmessage));
         }
