@@ -864,7 +864,7 @@ namespace USB_PDModule
         /// <param name="msglist"></param>
         /// <param name="bDrsSupport"></param>
         /// <returns></returns>
-        public bool CheckDRS(PDTestResult testObj, List<PDMessage> msglist, bool bDrsSupport)
+        public bool CheckDRS(PDTestResult testObj, List<PDMessage> msglist, bool bDrsSupport = true)
         {
             bool bIsSuccess = false;
             try

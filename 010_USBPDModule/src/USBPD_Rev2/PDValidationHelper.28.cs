@@ -120,6 +120,12 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
+        /// <summary>The call above with both defaults.</summary>
+        public void Updatechunkdetails()
+        {
+            Updatechunkdetails(true, true);
+        }
+
         /// <summary>The call above under the other names callers give its parameters.</summary>
         public void Updatechunkdetails(bool? unchunked = null, bool? chunked = null, bool? Windowsize = null, bool? UpdatePartner = null, bool? cableResetSupport = null, bool? validateExtCbl = null, bool? skipVSRRev2SpecificChecks = null, bool? enable = null, bool? lookforMissedPackets = null)
         {

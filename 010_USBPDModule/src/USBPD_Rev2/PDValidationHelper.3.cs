@@ -715,7 +715,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// Compares each DP Status field of the response with the expected model. Every field is
         /// checked even after a mismatch, so all differences are reported.
         /// </summary>
-        public void Validate_DpStatus_Fields(PDTestResult valTestResult, VDMFieldsDataModel vdmFieldsData, PDMessage dpStatusRespPdMsg, bool isTesterMsg)
+        public void Validate_DpStatus_Fields(PDTestResult valTestResult, VDMFieldsDataModel vdmFieldsData, PDMessage dpStatusRespPdMsg, bool isTesterMsg = false)
         {
             try
             {

@@ -118,6 +118,11 @@ namespace USB_PDModule.USBPD_Rev2
             this.bIsUnChunked = bIsUnchunked;
         }
 
+        /// <summary>The constructor above with all three fields 0.</summary>
+        public TesterFields_Validation() : this(0, 0, 0)
+        {
+        }
+
         /// <summary>The call above under the other names callers give its parameters.</summary>
         public TesterFields_Validation(int? bUsbCommCapable = null, int? bISDualRolePower = null, int? bIsUnchunked = null, int? mDPB = null, int? iDualRolePower = null, int? unChunked = null, int? UnChunked = null, int? Busy = null, int? Absent = null, int? Valid = null)
             : this((bUsbCommCapable ?? mDPB ?? Busy ?? 0), (bISDualRolePower ?? iDualRolePower ?? Absent ?? 0), (bIsUnchunked ?? unChunked ?? UnChunked ?? Valid ?? 0))
