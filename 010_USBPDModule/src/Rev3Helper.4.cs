@@ -243,9 +243,9 @@ namespace USB_PDModule
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage Get_PDMessage(object msglist = null, ValidateMsgSeq? Getmsgtype = null, SOP_TYPE? soptyp = null, ValidateMsgSeq? testerinitmsg = null, int? startIndex = null, SOP_TYPE? afterseqBy = null, ValidateMsgSeq? validateMsg = null, SOP_TYPE? sOP = null, ValidateMsgSeq? config = null, SOP_TYPE? vCompareTO = null, SOP_TYPE? stop = null, object portCLineMsg = null, ValidateMsgSeq? seq = null, SOP_TYPE? PktType = null, ValidateMsgSeq? seqPrev = null, SOP_TYPE? sop_type = null, ValidateMsgSeq? LoopType = null, int? IndexToStartSearch = null, ValidateMsgSeq? startmsgindex = null)
+        public PDMessage Get_PDMessage(object msglist = null, ValidateMsgSeq? Getmsgtype = null, SOP_TYPE? soptyp = null, ValidateMsgSeq? testerinitmsg = null, int? startIndex = null, ValidateMsgSeq? afterseqBy = null, ValidateMsgSeq? validateMsg = null, SOP_TYPE? sOP = null, ValidateMsgSeq? config = null, ValidateMsgSeq? vCompareTO = null, ValidateMsgSeq? stop = null, object portCLineMsg = null, ValidateMsgSeq? seq = null, SOP_TYPE? PktType = null, ValidateMsgSeq? seqPrev = null, SOP_TYPE? sop_type = null, ValidateMsgSeq? LoopType = null, int? IndexToStartSearch = null, ValidateMsgSeq? startmsgindex = null)
         {
-            return Get_PDMessage((List<PDMessage>)(msglist ?? portCLineMsg), (ValidateMsgSeq)(Getmsgtype ?? validateMsg ?? seq), (SOP_TYPE)(soptyp ?? afterseqBy ?? sOP ?? vCompareTO ?? stop ?? PktType ?? sop_type ?? SOP_TYPE.Sop), (ValidateMsgSeq)(testerinitmsg ?? config ?? seqPrev ?? LoopType ?? startmsgindex), (startIndex ?? IndexToStartSearch ?? 0));
+            return Get_PDMessage((List<PDMessage>)(msglist ?? portCLineMsg), (ValidateMsgSeq)(Getmsgtype ?? validateMsg ?? seq), (SOP_TYPE)(soptyp ?? sOP ?? PktType ?? sop_type ?? SOP_TYPE.Sop), (ValidateMsgSeq)(testerinitmsg ?? afterseqBy ?? config ?? vCompareTO ?? stop ?? seqPrev ?? LoopType ?? startmsgindex), (startIndex ?? IndexToStartSearch ?? 0));
         }
         #endregion
 

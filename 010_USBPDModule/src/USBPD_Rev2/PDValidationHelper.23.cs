@@ -361,9 +361,9 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void CheckPDOElement(PDTestResult? res, PDOEnum? reqPDOEle, double? reqDecValue, PDMessage? msg, int? pdoIndex, bool? isIncomplete = null, string? desc = null, bool? FailIfMisMatch = null)
+        public void CheckPDOElement(PDTestResult? res, PDOEnum? reqPDOEle, double? reqDecValue, PDMessage? msg, int? pdoIndex = null, bool? isIncomplete = null, string? desc = null, string? sub_TC = null, bool? FailIfMisMatch = null)
         {
-            CheckPDOElement((PDTestResult)(res), (reqPDOEle).GetValueOrDefault(), (reqDecValue ?? default(double)), (PDMessage)(msg), (pdoIndex ?? 0), (isIncomplete ?? FailIfMisMatch ?? true), (string)(desc ?? ""));
+            CheckPDOElement((PDTestResult)(res), (reqPDOEle).GetValueOrDefault(), (reqDecValue ?? default(double)), (PDMessage)(msg), (pdoIndex ?? 0), (isIncomplete ?? FailIfMisMatch ?? true), (string)(desc ?? sub_TC ?? ""));
         }
 
         /// <summary>
@@ -470,12 +470,6 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 LogExceptionIntoDebugLogger(ex);
             }
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void CheckPDOElement(PD_Error_Element? errorEle, PDOEnum? reqPDOEle, double? reqDecValue, PDMessage? msg, int? pdoIndex = null, string? errDesc = null, string? pdoDesc = null, string? checkColor = null, string? sub_TC = null)
-        {
-            CheckPDOElement((PD_Error_Element)(errorEle), (reqPDOEle).GetValueOrDefault(), (reqDecValue ?? default(double)), (PDMessage)(msg), (pdoIndex ?? 0), (string)(errDesc ?? checkColor ?? ""), (string)(pdoDesc ?? sub_TC ?? ""));
         }
 
         /// <summary>
