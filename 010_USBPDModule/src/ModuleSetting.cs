@@ -42,6 +42,7 @@ namespace USB_PDModule
 
 
 
+
         /// <summary>
         /// Request by voltage and current (index 1); the power given is not kept.
         /// </summary>

@@ -106,6 +106,7 @@ namespace USB_PDModule
 
 
 
+
         /// <summary>
         /// VDM response check is different from normal message vdm response is vdm ack or naks
         /// </summary>

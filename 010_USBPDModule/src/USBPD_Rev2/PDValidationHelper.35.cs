@@ -367,6 +367,7 @@ namespace USB_PDModule.USBPD_Rev2
 
 
 
+
         /// <summary>
         /// Handle the busy count checks if the responce is not obtain till busyCount.
         /// </summary>
