@@ -87,6 +87,9 @@ namespace BeltaRex
 
         public void UpdateHeader(MsgType msgType, int rev) => UpdateHeader(msgType, rev, 0);
 
+        /// <summary>Header bits given as an int.</summary>
+        public void UpdateHeader(int header, int specRev = 0, int dataObjectCount = 0, bool extended = false) => UpdateHeader((uint)header, specRev, dataObjectCount, extended);
+
         /// <summary>Replaces the data objects after the header and sets the header's object count (bits 12-14).</summary>
         public void UpdatePayload(List<uint> dataObjects)
         {

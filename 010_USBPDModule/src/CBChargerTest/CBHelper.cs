@@ -1403,12 +1403,6 @@ namespace USB_PDModule.CBChargerTest
             return reqseqstatus;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public ReturnStatus GetRequestPacketSequence(int? PDOInd, double? Crnt, double? voltage, out PDMessage Reqmsg, out PDMessage Acceptmsg, out PDMessage PSRdymsg, int? iOccurance, int? iStartIndex, int? iPortNumber = null, int? repeations = null)
-        {
-            return GetRequestPacketSequence((PDOInd ?? default(int)), (Crnt ?? default(double)), (voltage ?? default(double)), out Reqmsg, out Acceptmsg, out PSRdymsg, (iOccurance ?? default(int)), (iStartIndex ?? 0), (iPortNumber ?? repeations ?? 1));
-        }
-
         /// <summary>
         /// fetch the particular message sequence from queue
         /// </summary>
@@ -2156,12 +2150,6 @@ namespace USB_PDModule.CBChargerTest
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, "CBHelper-> Simulate_PDC_Port()" + ex);
             }
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void Simulate_PDC_Port(string? testname, List<LSADC_Channel>? ADCcnlList, PsTestSelection? PDO, ControllerConfigEnum? testermode, bool? EnQD, int? port = null, bool? EnableVCONN = null, int? CCPin = null, bool? EnteredPPSMode = null)
-        {
-            Simulate_PDC_Port((string)(testname), (List<LSADC_Channel>)(ADCcnlList), (PsTestSelection)(PDO), (ControllerConfigEnum)(testermode ?? ControllerConfigEnum.CONFIG_DFP_TESTER), (EnQD ?? false), (port ?? CCPin ?? 1), (EnableVCONN ?? EnteredPPSMode ?? false));
         }
 
         /// <summary>
