@@ -480,7 +480,7 @@ namespace USB_PDModule
         /// Configures the port A electronic loads for VBUS and optionally VCONN. The controller
         /// comm port is switched to port A before anything else, even when an exception follows.
         /// </summary>
-        public bool EloadConfiguration_PortA(bool enEload, double dCurr,bool bLoadVconn = true, bool bIsFwHandled = false, double VConnPwr = 1.5,bool IssCClineFlip=false,bool bdefaultVconnpwr=true)
+        public bool EloadConfiguration_PortA(bool enEload = false, double dCurr = 0, bool bLoadVconn = true, bool bIsFwHandled = false, double VConnPwr = 1.5,bool IssCClineFlip=false,bool bdefaultVconnpwr=true)
         {
             bool retVal = false;
             PD_Controller.CommPORT = BeltaRex.CommunicationPORT.PORT_A;

@@ -17,7 +17,7 @@ namespace USB_PDModule
         /// and, when requested, a VCONN load. Every command is sent with CommPORT switched to
         /// PORT2, and CommPORT is set back to PORT1 on every path, including after an exception.
         /// </summary>
-        public bool EloadConfiguration_PortB(bool enEload, double dCurr, bool bLoadVconn = true, bool bIsFwHandled = false, double VConnPwr = 1.5, bool IsCClineFlip = false, bool bdefaultVconnpwr = true)
+        public bool EloadConfiguration_PortB(bool enEload = false, double dCurr = 0, bool bLoadVconn = true, bool bIsFwHandled = false, double VConnPwr = 1.5, bool IsCClineFlip = false, bool bdefaultVconnpwr = true)
         {
             bool ret = false;
             // The port must be selected before anything is built or sent, because later controller
