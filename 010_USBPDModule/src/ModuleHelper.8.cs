@@ -561,12 +561,6 @@ namespace USB_PDModule
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public static void WaitFor(int? time, int? waitTimeMilli = null)
-        {
-            WaitFor((waitTimeMilli ?? time ?? default(int)));
-        }
-
         /// <summary>
         /// Maps a compliance test enum to its QC test number by offset from 411. Example: enum
         /// value 416 gives index 5, which is returned as 5. Anything outside the handled ranges

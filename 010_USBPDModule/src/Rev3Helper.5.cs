@@ -91,18 +91,6 @@ namespace USB_PDModule
             return packmsgDetail;
         }
 
-        /// <summary>The call above under the names some callers give the message type and the tester flag.</summary>
-        public PDMessage VerifyGoodCRCresponse(List<PDMessage> msgList, MsgType? inmsgType, int msgInd, bool? bVerifyGoodCRCforHardResetAsWell, out int GoodCrcmsgInd, out bool IsGoodCRCfound, bool bSeekLastOcc = true)
-        {
-            return VerifyGoodCRCresponse(msgList, inmsgType.GetValueOrDefault(), msgInd, bVerifyGoodCRCforHardResetAsWell ?? false, out GoodCrcmsgInd, out IsGoodCRCfound, bSeekLastOcc);
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage VerifyGoodCRCresponse(List<PDMessage>? msgList, MsgType? msgtype, int? msgInd, bool? isVDM, out int GoodCrcmsgInd, out bool IsGoodCRCfound, bool? bSeekLastOcc = null)
-        {
-            return VerifyGoodCRCresponse((List<PDMessage>)(msgList), (msgtype).GetValueOrDefault(), (msgInd ?? default(int)), (isVDM ?? default(bool)), out GoodCrcmsgInd, out IsGoodCRCfound, (bSeekLastOcc ?? true));
-        }
-
 
 
 

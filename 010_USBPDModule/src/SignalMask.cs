@@ -230,12 +230,6 @@ namespace USB_PDModule
                 }
             return returnStatus;
             }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public ReturnStatus GetRequestPacketSequence(List<PDMessage>? MsgList, int? PDOInd, double? Crnt, double? voltage, out PDMessage Reqmsg, out PDMessage Acceptmsg, out PDMessage PSRdymsg, int? iOccurance, int? iStartIndex = null, int? iPortNumber = null, int? repeations = null)
-        {
-            return GetRequestPacketSequence((List<PDMessage>)(MsgList), (PDOInd ?? default(int)), (Crnt ?? default(double)), (voltage ?? default(double)), out Reqmsg, out Acceptmsg, out PSRdymsg, (iOccurance ?? default(int)), (iStartIndex ?? repeations ?? 0), (iPortNumber ?? 1));
-        }
         /// <summary>
         /// Updates the Mask in the List 
         /// </summary>

@@ -1802,12 +1802,6 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        private static void ValidateVoltageRange(PDTestResult? TestCond, double? TimeDiff, LSADC_Channel? ExpChannel, double? StTime, double? MinVlt, double? MaxVlt, bool? AddDesc = null, bool? isLog = null)
-        {
-            ValidateVoltageRange((PDTestResult)(TestCond), (TimeDiff ?? default(double)), (ExpChannel).GetValueOrDefault(), (StTime ?? default(double)), (MinVlt ?? default(double)), (MaxVlt ?? default(double)), (AddDesc ?? isLog ?? true));
-        }
-
         private double GetExpVCONNVoltage(AppFrameWork.VconnVoltage vconnVolt, PDTestResult testCond,double expVconnVlt, bool isVPD=false)
         {
             try

@@ -608,12 +608,6 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public static void WaitFor(int? time, int? waitTimeMilli = null)
-        {
-            WaitFor((waitTimeMilli ?? time ?? default(int)));
-        }
-
         public List<AtomicMessageSequence> Generate_And_ValidateAMS(PDTestResult testObj, List<MsgType> skipMsg = null)
         {
             List<AtomicMessageSequence> amsList = new List<AtomicMessageSequence>();

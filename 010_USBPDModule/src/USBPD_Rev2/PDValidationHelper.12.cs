@@ -350,12 +350,6 @@ namespace USB_PDModule.USBPD_Rev2
             return valueMean;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public double GetAverageValue(int? channelNumber, long? startClockTick = null, long? timeInterval = null, long? startTime = null, long? delay = null)
-        {
-            return GetAverageValue((channelNumber ?? default(int)), (startClockTick ?? startTime ?? default(long)), (timeInterval ?? delay ?? default(long)));
-        }
-
         public long GetTicksForTime(double timeInSeconds)
         {
             long noOfTicks = 0L;
@@ -410,12 +404,6 @@ namespace USB_PDModule.USBPD_Rev2
             // -1 means no tick was found or an error occurred, the same as the tick overload when
             // offline.
             return -1;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public long GetClockTickForValue_InReverse(int? channelNumber, double? startTime, double? timeIntervalInSeconds, double? thresholdValue, bool? isRisingEdge = null, bool? isIncremental = null)
-        {
-            return GetClockTickForValue_InReverse((channelNumber ?? default(int)), (startTime ?? default(double)), (timeIntervalInSeconds ?? default(double)), (thresholdValue ?? default(double)), (isRisingEdge ?? isIncremental ?? true));
         }
 
         /// <summary>
@@ -490,12 +478,6 @@ namespace USB_PDModule.USBPD_Rev2
             long startClockTick = GetTicksForTime(startTime);
             long timeInterval = GetTicksForTime(timeIntervalInSeconds);
             return GetClockTickForValue(channelNumber, startClockTick, timeInterval, thresholdValue, isRisingEdge);
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public long GetClockTickForValue(bool? IsTesterMsg, int? channelNumber = null, double? startTime = null, double? timeIntervalInSeconds = null, double? thresholdValue = null, bool? isRisingEdge = null, int? voltageLevel = null, double? resolution = null)
-        {
-            return GetClockTickForValue((channelNumber ?? voltageLevel ?? default(int)), (startTime ?? default(double)), (timeIntervalInSeconds ?? resolution ?? default(double)), (thresholdValue ?? default(double)), (isRisingEdge ?? IsTesterMsg ?? default(bool)));
         }
 
 

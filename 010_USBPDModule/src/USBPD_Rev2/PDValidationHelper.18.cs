@@ -216,12 +216,6 @@ namespace USB_PDModule.USBPD_Rev2
             return VDMmsg;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage Get_VDM_Message(List<PDMessage>? msglist, ValidateMsgSeq? GetVDMtype, SOP_TYPE? soptyp, ValidateMsgSeq? testerinitmsg = null, int? iStartIndex = null, bool? IsNeedtoBestopped = null, ValidateMsgSeq? stopMsg = null, int? prevMsgInd = null, ValidateMsgSeq? validate = null, int? iMsgCurrInd = null)
-        {
-            return Get_VDM_Message((List<PDMessage>)(msglist), (ValidateMsgSeq)(GetVDMtype), (SOP_TYPE)(soptyp ?? 0), (ValidateMsgSeq)(testerinitmsg ?? validate), (iStartIndex ?? prevMsgInd ?? iMsgCurrInd ?? 0), (IsNeedtoBestopped ?? false), (ValidateMsgSeq)(stopMsg));
-        }
-
 
         /// <summary>
         /// Compares the Sink_Capabilities data object count with the declared Num_Snk_PDO count;

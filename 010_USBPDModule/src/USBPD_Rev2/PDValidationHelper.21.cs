@@ -55,12 +55,6 @@ namespace USB_PDModule.USBPD_Rev2
             }
             return bResult;
         }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool VerifyChangeInMsgCount(int? CCLineNum, int? iExpPktCnt = null, int? iEstTimeSecs = null, int? portCount = null)
-        {
-            return VerifyChangeInMsgCount((CCLineNum ?? default(int)), (iExpPktCnt ?? portCount ?? default(int)), (iEstTimeSecs ?? default(int)));
-        }
         //Gets the Goodcrc response for a particular index
         public PDMessage GetGoodCRC_AfterTstrInit(PDMessage InitMsg, PDMessage respMsg, PDTestResult objtestCase, double dMaxTime_s, bool ValidateTiming = false)
         {

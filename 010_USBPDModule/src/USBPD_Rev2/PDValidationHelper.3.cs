@@ -537,12 +537,6 @@ namespace USB_PDModule.USBPD_Rev2
             return isPass;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool Validate_UUT_DiscMode_Resp_SOP(PDTestResult? valDiscModeSOP, int? iOccurance, CurrentIterationDetails? objCurentIterationDetail, out AtomicMessageSequence discModeAmsSeq, USB_PDModule.DisplayPortTests.VDMFieldsDataModel? vdmFields = null, AtomicMessageSequence? discSVIDAMS = null, USB_PDModule.DisplayPortTests.VDMFieldsDataModel? discSVIDAMSObjs_Sp_SOP = null)
-        {
-            return Validate_UUT_DiscMode_Resp_SOP((PDTestResult)(valDiscModeSOP), (iOccurance ?? default(int)), (CurrentIterationDetails)(objCurentIterationDetail), out discModeAmsSeq, (USB_PDModule.DisplayPortTests.VDMFieldsDataModel)(vdmFields ?? discSVIDAMSObjs_Sp_SOP), (AtomicMessageSequence)(discSVIDAMS));
-        }
-
         public bool ValidateDiscoverModeForGivenSVID(PDTestResult valDiscMode, PDMessage discSVIDRespPdMsg,
                         CurrentIterationDetails objCurentIterationDetail, int startAMSIndex, int stopAMSIndex, out PDMessage discModeMsgOfREQSVID,
                             out AtomicMessageSequence discModeAMSOfREQSVID, bool isTesterMsg = false, int iSVIDVal = 0xFF01, SOP_TYPE sopType = SOP_TYPE.SOP)

@@ -244,12 +244,6 @@ namespace USB_PDModule.USBPD_Rev2
 
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public ComValIgnMod(bool? isSRExp = null, bool? isHRExp = null, CommonValTypeEn? commonCheck = null, List<MsgType>? expMsgs = null)
-            : this((isSRExp ?? default(bool)), (isHRExp ?? default(bool)), (commonCheck).GetValueOrDefault(), (List<MsgType>)(expMsgs))
-        {
-        }
-
         public ComValIgnMod(bool isNotPDCAMS)
         {
             IsSRExp = false;

@@ -810,12 +810,6 @@ namespace USB_PDModule.USBPD_Rev2
             return FwMsgGrp;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public FwMsgGrp Configure_Mode(List<uint>? SVIDList, SOP_TYPE? soptype, int? iItrCount = null, bool? bConfigurePktInterruption_PD = null, bool? bPktInterruption_VDM = null, bool? bEnVDM = null, int? VDMVersion = null, bool? isInValidCase = null, bool? isFullMessageCount = null, bool? isInValidPacket = null)
-        {
-            return Configure_Mode((List<uint>)(SVIDList), (soptype).GetValueOrDefault(), (iItrCount ?? VDMVersion ?? 1), (bConfigurePktInterruption_PD ?? isInValidCase ?? false), (bPktInterruption_VDM ?? isFullMessageCount ?? false), (bEnVDM ?? isInValidPacket ?? true));
-        }
-
 
         /// <summary>
         /// 10/04/2023

@@ -404,12 +404,6 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        private void ValidateTimeDiff(List<PDMessage>? TotMsgLst, AtomicMessageSequence? amsSeq, int? j, int? k)
-        {
-            ValidateTimeDiff((List<PDMessage>)(TotMsgLst), (AtomicMessageSequence)(amsSeq), (j ?? default(int)), (k ?? default(int)));
-        }
-
         /// <summary>
         /// This reports whether the first obtained message of the AMS is an extended message with
         /// the Chunked bit set. The flag passed in is returned unchanged when the message is not
