@@ -537,6 +537,13 @@ namespace USB_PDModule.USBPD_Rev2
             return isPass;
         }
 
+        /// <summary>The call above with only the Discover SVIDs AMS, named as some callers name it.</summary>
+        public bool Validate_UUT_DiscMode_Resp_SOP(PDTestResult valDiscModeSOP, int iOccurance, CurrentIterationDetails objCurentIterationDetail,
+                                                       out AtomicMessageSequence discModeAmsSeq, AtomicMessageSequence discSVIDAMSObjs_Sp_SOP)
+        {
+            return Validate_UUT_DiscMode_Resp_SOP(valDiscModeSOP, iOccurance, objCurentIterationDetail, out discModeAmsSeq, null, discSVIDAMSObjs_Sp_SOP);
+        }
+
         public bool ValidateDiscoverModeForGivenSVID(PDTestResult valDiscMode, PDMessage discSVIDRespPdMsg,
                         CurrentIterationDetails objCurentIterationDetail, int startAMSIndex, int stopAMSIndex, out PDMessage discModeMsgOfREQSVID,
                             out AtomicMessageSequence discModeAMSOfREQSVID, bool isTesterMsg = false, int iSVIDVal = 0xFF01, SOP_TYPE sopType = SOP_TYPE.SOP)
