@@ -350,7 +350,7 @@ namespace USB_PDModule
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public TbtMeasurementsUpdate UpdateVBUS_VCONNGridCell(TestCaseHelper.PDTestResult? valTestResult, int? rowInd, int? portNo, double? stdVoltage, double? stdCurrent, double? obtVoltage, double? obtCurrent, double? obtVcVoltage, double? obtVcCurrent, TBTADCModel? tbtADCModel, bool? IsCCLineFlip, double? startTime = null, double? stopTime = null, int? slNo = null, bool? isDMMWrite = null, bool? vconnpwrval = null, bool? IsKnownZemaxPPS = null, double? dPortPDO = null)
+        public TbtMeasurementsUpdate UpdateVBUS_VCONNGridCell(TestCaseHelper.PDTestResult valTestResult, int? rowInd, int? portNo, double? stdVoltage, double? stdCurrent, double? obtVoltage, double? obtCurrent, double? obtVcVoltage, double? obtVcCurrent, TBTADCModel tbtADCModel, bool? IsCCLineFlip, double? startTime = null, double? stopTime = null, int? slNo = null, bool? isDMMWrite = null, bool? vconnpwrval = null, bool? IsKnownZemaxPPS = null, double? dPortPDO = null)
         {
             return UpdateVBUS_VCONNGridCell((TestCaseHelper.PDTestResult)(valTestResult), (rowInd ?? default(int)), (portNo ?? default(int)), (stdVoltage ?? default(double)), (stdCurrent ?? default(double)), (obtVoltage ?? default(double)), (obtCurrent ?? default(double)), (obtVcVoltage ?? default(double)), (obtVcCurrent ?? default(double)), (TBTADCModel)(tbtADCModel), (IsCCLineFlip ?? false), (startTime ?? dPortPDO ?? 0), (stopTime ?? 0), (slNo ?? 0), (isDMMWrite ?? false), (vconnpwrval ?? IsKnownZemaxPPS ?? true));
         }

@@ -394,7 +394,7 @@ namespace USB_PDModule
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void TBTNewReadVBUS_VCONN_VoltCrnt_PortB(List<LSADC_DataRead>? movingAvgFilter, out double dVBUSvolt, out double dVBUSCrnt, out double dVCONNVolt, out double dVCONNcrnt, ref double startTime, ref double stopTime, bool? isCCLineFlip)
+        public void TBTNewReadVBUS_VCONN_VoltCrnt_PortB(List<LSADC_DataRead> movingAvgFilter, out double dVBUSvolt, out double dVBUSCrnt, out double dVCONNVolt, out double dVCONNcrnt, ref double startTime, ref double stopTime, bool? isCCLineFlip)
         {
             TBTNewReadVBUS_VCONN_VoltCrnt_PortB((List<LSADC_DataRead>)(movingAvgFilter), out dVBUSvolt, out dVBUSCrnt, out dVCONNVolt, out dVCONNcrnt, ref startTime, ref stopTime, (isCCLineFlip ?? false));
         }

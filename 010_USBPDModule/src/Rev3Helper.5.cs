@@ -834,7 +834,7 @@ namespace USB_PDModule
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage GetPDMsgResponseFromList(List<PDMessage>? msgList, int? iStInd, ValidateMsgSeq? msgDetail, out int iGcrcInd, bool? IsPeerResponseExp = null, bool? bIsGodCRCExp = null, bool? needGoodCRC = null, bool? isMsgFromDut = null, bool? bCheckHeaderInfo = null, bool? bStopOnVDMResps = null, bool? isSinkOnlyDUT = null, bool? isRespExp = null, bool? global_msg_search = null, bool? includeCRC = null, bool? includeResetSeq = null, bool? ValidateData = null)
+        public PDMessage GetPDMsgResponseFromList(List<PDMessage> msgList, int? iStInd, ValidateMsgSeq msgDetail, out int iGcrcInd, bool? IsPeerResponseExp = null, bool? bIsGodCRCExp = null, bool? needGoodCRC = null, bool? isMsgFromDut = null, bool? bCheckHeaderInfo = null, bool? bStopOnVDMResps = null, bool? isSinkOnlyDUT = null, bool? isRespExp = null, bool? global_msg_search = null, bool? includeCRC = null, bool? includeResetSeq = null, bool? ValidateData = null)
         {
             return GetPDMsgResponseFromList((List<PDMessage>)(msgList), (iStInd ?? default(int)), (ValidateMsgSeq)(msgDetail), out iGcrcInd, (IsPeerResponseExp ?? needGoodCRC ?? bCheckHeaderInfo ?? isSinkOnlyDUT ?? isRespExp ?? includeCRC ?? ValidateData ?? true), (bIsGodCRCExp ?? isMsgFromDut ?? bStopOnVDMResps ?? global_msg_search ?? includeResetSeq ?? true));
         }
@@ -976,7 +976,7 @@ namespace USB_PDModule
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage GetPDMsgFromList(object msgList, ValidateMsgSeq? msgDetail, int? iStartIndex = null, bool? bIsFirstOccurance = null, int? dataStrtInd = null, bool? GetOnlyIncomingMsgs = null, bool? isStartInd = null)
+        public PDMessage GetPDMsgFromList(object msgList, ValidateMsgSeq msgDetail, int? iStartIndex = null, bool? bIsFirstOccurance = null, int? dataStrtInd = null, bool? GetOnlyIncomingMsgs = null, bool? isStartInd = null)
         {
             return GetPDMsgFromList((List<PDMessage>)(msgList), (ValidateMsgSeq)(msgDetail), (iStartIndex ?? dataStrtInd ?? 0), (bIsFirstOccurance ?? GetOnlyIncomingMsgs ?? isStartInd ?? false));
         }

@@ -753,7 +753,7 @@ namespace USB_PDModule
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool SNK3_E15_Status_Checks(List<PDMessage>? GetCCLineMsg, object testobj = null, List<PDMessage>? msglist = null, bool? IsUnchunkedSupp = null, PD_PORT_Type? PortType = null, int? startind = null, object testObj = null, bool? IsDUTUnChunked = null, PD_PORT_Type? prevMsgCount = null)
+        public bool SNK3_E15_Status_Checks(List<PDMessage> GetCCLineMsg, object testobj = null, List<PDMessage> msglist = null, bool? IsUnchunkedSupp = null, PD_PORT_Type? PortType = null, int? startind = null, object testObj = null, bool? IsDUTUnChunked = null, PD_PORT_Type? prevMsgCount = null)
         {
             return SNK3_E15_Status_Checks((PDTestResult)(testobj ?? testObj), (List<PDMessage>)(msglist ?? GetCCLineMsg), (IsUnchunkedSupp ?? IsDUTUnChunked ?? default(bool)), (PortType ?? prevMsgCount).GetValueOrDefault(), (startind ?? default(int)));
         }
@@ -808,7 +808,7 @@ namespace USB_PDModule
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool SNK3_E16_ManufacturerInfo_Checks(List<PDMessage>? GetCCLineMsg, object testobj = null, List<PDMessage>? msglist = null, bool? IsUnchunkedSupp = null, int? startInd = null, object testObj = null, bool? IsDUTUnChunked = null, int? option = null)
+        public bool SNK3_E16_ManufacturerInfo_Checks(List<PDMessage> GetCCLineMsg, object testobj = null, List<PDMessage> msglist = null, bool? IsUnchunkedSupp = null, int? startInd = null, object testObj = null, bool? IsDUTUnChunked = null, int? option = null)
         {
             return SNK3_E16_ManufacturerInfo_Checks((PDTestResult)(testobj ?? testObj), (List<PDMessage>)(msglist ?? GetCCLineMsg), (IsUnchunkedSupp ?? IsDUTUnChunked ?? default(bool)), (startInd ?? option ?? default(int)));
         }
@@ -889,7 +889,7 @@ namespace USB_PDModule
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool SNK3_E17_ManufacturerInfo_Target_InvalidRef_Checks(List<PDMessage>? GetCCLineMsg, object testobj = null, List<PDMessage>? msglist = null, bool? IsUnchunkedSupp = null, int? startInd = null, object testObj = null, bool? IsDUTUnChunked = null, int? option = null)
+        public bool SNK3_E17_ManufacturerInfo_Target_InvalidRef_Checks(List<PDMessage> GetCCLineMsg, object testobj = null, List<PDMessage> msglist = null, bool? IsUnchunkedSupp = null, int? startInd = null, object testObj = null, bool? IsDUTUnChunked = null, int? option = null)
         {
             return SNK3_E17_ManufacturerInfo_Target_InvalidRef_Checks((PDTestResult)(testobj ?? testObj), (List<PDMessage>)(msglist ?? GetCCLineMsg), (IsUnchunkedSupp ?? IsDUTUnChunked ?? default(bool)), (startInd ?? option ?? default(int)));
         }
@@ -949,7 +949,7 @@ namespace USB_PDModule
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks(List<PDMessage>? GetCCLineMsg, object testobj = null, List<PDMessage>? msglist = null, bool? IsUnchunkedSupp = null, int? startind = null, object testObj = null, bool? IsDUTUnChunked = null, int? option = null)
+        public bool SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks(List<PDMessage> GetCCLineMsg, object testobj = null, List<PDMessage> msglist = null, bool? IsUnchunkedSupp = null, int? startind = null, object testObj = null, bool? IsDUTUnChunked = null, int? option = null)
         {
             return SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks((PDTestResult)(testobj ?? testObj), (List<PDMessage>)(msglist ?? GetCCLineMsg), (IsUnchunkedSupp ?? IsDUTUnChunked ?? default(bool)), (startind ?? option ?? default(int)));
         }

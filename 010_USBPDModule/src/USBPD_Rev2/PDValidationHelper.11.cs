@@ -125,7 +125,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void ValidatetSrcTransReqTimer(object objTestRes, List<PDMessage>? msgList, PDMessage? msgAcceptDUT, PDMessage? msgPS_RDY_DUT, bool? isEPRMode = null, bool? useMinTimer = null)
+        public void ValidatetSrcTransReqTimer(object objTestRes, List<PDMessage> msgList, PDMessage msgAcceptDUT, PDMessage msgPS_RDY_DUT, bool? isEPRMode = null, bool? useMinTimer = null)
         {
             ValidatetSrcTransReqTimer((PDTestResult)(objTestRes), (List<PDMessage>)(msgList), (PDMessage)(msgAcceptDUT), (PDMessage)(msgPS_RDY_DUT), (isEPRMode ?? useMinTimer ?? false));
         }
@@ -304,7 +304,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool ValidateTimeDiff(PDTestResult? tstObj, PDMessage? msgStPkt, PDMessage? msgSpPkt, double? dExpTimeMin_ms, double? dExpTimeMax_ms = null, bool? bUpdateFail = null, String? strErrDesc = null, String? strPass_Desc = null, bool? bIgnoreTimingValidation = null, bool? Action = null, bool? IsTime_In_seconts = null)
+        public bool ValidateTimeDiff(PDTestResult tstObj, PDMessage msgStPkt, PDMessage msgSpPkt, double? dExpTimeMin_ms, double? dExpTimeMax_ms = null, bool? bUpdateFail = null, String strErrDesc = null, String strPass_Desc = null, bool? bIgnoreTimingValidation = null, bool? Action = null, bool? IsTime_In_seconts = null)
         {
             return ValidateTimeDiff((PDTestResult)(tstObj), (PDMessage)(msgStPkt), (PDMessage)(msgSpPkt), (dExpTimeMin_ms ?? default(double)), (dExpTimeMax_ms ?? default(double)), (bUpdateFail ?? Action ?? IsTime_In_seconts ?? default(bool)), (String)(strErrDesc ?? ""), (String)(strPass_Desc ?? ""), (bIgnoreTimingValidation ?? false));
         }
@@ -402,7 +402,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool IsAMSElementPresentCheck(object curAMS, int? stElement, PDTestResult? testResult, ValidateMsgSeq? valMsgSeq, out PDMessage actualMsg, bool? isFirstPDMsgIndex = null, bool? bAppendErr = null, bool? warnActSeqMismatch = null)
+        public bool IsAMSElementPresentCheck(object curAMS, int? stElement, PDTestResult testResult, ValidateMsgSeq valMsgSeq, out PDMessage actualMsg, bool? isFirstPDMsgIndex = null, bool? bAppendErr = null, bool? warnActSeqMismatch = null)
         {
             return IsAMSElementPresentCheck((AtomicMessageSequence)(curAMS), (stElement ?? default(int)), (PDTestResult)(testResult), (ValidateMsgSeq)(valMsgSeq), out actualMsg, (isFirstPDMsgIndex ?? bAppendErr ?? warnActSeqMismatch ?? false));
         }
@@ -728,7 +728,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public AtomicMessageSequence FindAMSForCheckID(object baseTestResult, int? domain, CurrentIterationDetails? objCurrentIteration, out int amsIndex, out int amsSeq, AMSName? amsName = null, AMSName? addAmsToIgnoreList = null, AMSName? AMSType = null, AMSName? specialTestCaseAMS = null)
+        public AtomicMessageSequence FindAMSForCheckID(object baseTestResult, int? domain, CurrentIterationDetails objCurrentIteration, out int amsIndex, out int amsSeq, AMSName? amsName = null, AMSName? addAmsToIgnoreList = null, AMSName? AMSType = null, AMSName? specialTestCaseAMS = null)
         {
             return FindAMSForCheckID((PDTestResult)(baseTestResult), (domain ?? default(int)), (CurrentIterationDetails)(objCurrentIteration), out amsIndex, out amsSeq, (AMSName)(amsName ?? addAmsToIgnoreList ?? AMSType ?? specialTestCaseAMS ?? AMSName.ALL));
         }

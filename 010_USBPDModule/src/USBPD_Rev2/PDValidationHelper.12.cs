@@ -693,7 +693,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void ValidateUUTRespMsg(MsgType? exepctedMsgType, MsgType? InitMsg = null, MsgType? RespMsg = null, TestCaseHelper.PDTestResult? valOneTestResult = null, PDMessage? respPDMsg = null, MsgType? msgType = null, TestCaseHelper.PDTestResult? testResult = null, PDMessage? recPDMsg = null)
+        public void ValidateUUTRespMsg(MsgType? exepctedMsgType, MsgType? InitMsg = null, MsgType? RespMsg = null, TestCaseHelper.PDTestResult valOneTestResult = null, PDMessage respPDMsg = null, MsgType? msgType = null, TestCaseHelper.PDTestResult testResult = null, PDMessage recPDMsg = null)
         {
             ValidateUUTRespMsg((InitMsg ?? msgType).GetValueOrDefault(), (RespMsg ?? exepctedMsgType).GetValueOrDefault(), (TestCaseHelper.PDTestResult)(valOneTestResult ?? testResult), (PDMessage)(respPDMsg ?? recPDMsg));
         }

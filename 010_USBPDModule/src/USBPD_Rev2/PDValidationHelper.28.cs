@@ -579,7 +579,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage ValidateWaitMessage(List<PDMessage>? msgList, int? stAMSIndex, int? spAMSIndex, AMSName? currAMS, ref bool isWaitResp, bool? usePlaceOfWaitMsg = null, int? expectedWaitAMSElement = null, bool? isTester_initiated = null, bool? isAsrt = null, int? checkIndex = null, bool? isTCDMode = null, int? tCD_Cnt = null, int? testCase = null)
+        public PDMessage ValidateWaitMessage(List<PDMessage> msgList, int? stAMSIndex, int? spAMSIndex, AMSName? currAMS, ref bool isWaitResp, bool? usePlaceOfWaitMsg = null, int? expectedWaitAMSElement = null, bool? isTester_initiated = null, bool? isAsrt = null, int? checkIndex = null, bool? isTCDMode = null, int? tCD_Cnt = null, int? testCase = null)
         {
             return ValidateWaitMessage((List<PDMessage>)(msgList), (stAMSIndex ?? default(int)), (spAMSIndex ?? default(int)), (currAMS).GetValueOrDefault(), ref isWaitResp, (usePlaceOfWaitMsg ?? isTester_initiated ?? isAsrt ?? isTCDMode ?? true), (expectedWaitAMSElement ?? checkIndex ?? tCD_Cnt ?? testCase ?? 1));
         }

@@ -198,7 +198,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void Validate_Discover_ID_Responder_ACK(PDTestResult? valTestResult, PDMessage? discModeRespPdMsg, USB_PDModule.DisplayPortTests.VDMFieldsDataModel? vdmFieldsData, bool? isTesterMsg, SOP_TYPE? sopType = null, SOP_TYPE? sSOPType = null)
+        public void Validate_Discover_ID_Responder_ACK(PDTestResult valTestResult, PDMessage discModeRespPdMsg, USB_PDModule.DisplayPortTests.VDMFieldsDataModel vdmFieldsData, bool? isTesterMsg, SOP_TYPE? sopType = null, SOP_TYPE? sSOPType = null)
         {
             Validate_Discover_ID_Responder_ACK((PDTestResult)(valTestResult), (PDMessage)(discModeRespPdMsg), (USB_PDModule.DisplayPortTests.VDMFieldsDataModel)(vdmFieldsData), (isTesterMsg ?? default(bool)), (SOP_TYPE)(sopType ?? sSOPType ?? SOP_TYPE.SOP));
         }
@@ -630,7 +630,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool ValidateDiscoverModeForGivenSVID(PDTestResult? valDiscMode, PDMessage? discSVIDRespPdMsg, CurrentIterationDetails? objCurentIterationDetail, int? startAMSIndex, int? stopAMSIndex, out PDMessage discModeMsgOfREQSVID, out AtomicMessageSequence discModeAMSOfREQSVID, bool? isTesterMsg = null, int? iSVIDVal = null, SOP_TYPE? sopType = null, int? svid = null)
+        public bool ValidateDiscoverModeForGivenSVID(PDTestResult valDiscMode, PDMessage discSVIDRespPdMsg, CurrentIterationDetails objCurentIterationDetail, int? startAMSIndex, int? stopAMSIndex, out PDMessage discModeMsgOfREQSVID, out AtomicMessageSequence discModeAMSOfREQSVID, bool? isTesterMsg = null, int? iSVIDVal = null, SOP_TYPE? sopType = null, int? svid = null)
         {
             return ValidateDiscoverModeForGivenSVID((PDTestResult)(valDiscMode), (PDMessage)(discSVIDRespPdMsg), (CurrentIterationDetails)(objCurentIterationDetail), (startAMSIndex ?? default(int)), (stopAMSIndex ?? default(int)), out discModeMsgOfREQSVID, out discModeAMSOfREQSVID, (isTesterMsg ?? false), (iSVIDVal ?? svid ?? 0xFF01), (SOP_TYPE)(sopType ?? SOP_TYPE.SOP));
         }

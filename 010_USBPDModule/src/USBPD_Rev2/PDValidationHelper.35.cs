@@ -357,7 +357,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage ValidateDiscoverID_nBusyCount(List<PDMessage>? pdMsgCollec, int? stAMSIndex, int? spAMSIndex, NorveVo.AMS_validation.AMSName? currAMS, SOP_TYPE? sopType, bool? uUTInitiatedCommonValidated, bool? resetWaitMsgCount, ref bool isVDMBusyResp)
+        public PDMessage ValidateDiscoverID_nBusyCount(List<PDMessage> pdMsgCollec, int? stAMSIndex, int? spAMSIndex, NorveVo.AMS_validation.AMSName? currAMS, SOP_TYPE? sopType, bool? uUTInitiatedCommonValidated, bool? resetWaitMsgCount, ref bool isVDMBusyResp)
         {
             return ValidateDiscoverID_nBusyCount((List<PDMessage>)(pdMsgCollec), (stAMSIndex ?? default(int)), (spAMSIndex ?? default(int)), (currAMS).GetValueOrDefault(), (sopType).GetValueOrDefault(), (uUTInitiatedCommonValidated ?? default(bool)), (resetWaitMsgCount ?? default(bool)), ref isVDMBusyResp);
         }

@@ -160,7 +160,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void ValidateBatteryField(PDTestResult? objTestResult, PDOElement? pdoSrcCapExtBatSubElement, PDMessage? respOfGetBatStatusPDMsg, PDMessage? extendedResponseMsg, uint? indxPid, int? batteryIndex)
+        public void ValidateBatteryField(PDTestResult objTestResult, PDOElement pdoSrcCapExtBatSubElement, PDMessage respOfGetBatStatusPDMsg, PDMessage extendedResponseMsg, uint? indxPid, int? batteryIndex)
         {
             ValidateBatteryField((PDTestResult)(objTestResult), (PDOElement)(pdoSrcCapExtBatSubElement), (PDMessage)(respOfGetBatStatusPDMsg), (PDMessage)(extendedResponseMsg), (indxPid ?? default(uint)), (batteryIndex ?? 0));
         }

@@ -193,7 +193,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void ValidateCableDiscoverIDRespActivePassiveVDO1(PDTestResult? valTestResult, PDMessage? discIDMsg, VDMFieldsDataModel? vdmFieldsData, bool? isTesterMsg, SOP_TYPE? sopType = null, SOP_TYPE? sSOPType = null)
+        public void ValidateCableDiscoverIDRespActivePassiveVDO1(PDTestResult valTestResult, PDMessage discIDMsg, VDMFieldsDataModel vdmFieldsData, bool? isTesterMsg, SOP_TYPE? sopType = null, SOP_TYPE? sSOPType = null)
         {
             ValidateCableDiscoverIDRespActivePassiveVDO1((PDTestResult)(valTestResult), (PDMessage)(discIDMsg), (VDMFieldsDataModel)(vdmFieldsData), (isTesterMsg ?? default(bool)), (SOP_TYPE)(sopType ?? sSOPType ?? SOP_TYPE.SOP));
         }
@@ -236,7 +236,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void ValidateCableDiscoverIDRespActiveVDO2(PDTestResult? valTestResult, PDMessage? discIDMsg, VDMFieldsDataModel? vdmFieldsData, bool? isTesterMsg, SOP_TYPE? sopType = null, SOP_TYPE? sSOPType = null)
+        public void ValidateCableDiscoverIDRespActiveVDO2(PDTestResult valTestResult, PDMessage discIDMsg, VDMFieldsDataModel vdmFieldsData, bool? isTesterMsg, SOP_TYPE? sopType = null, SOP_TYPE? sSOPType = null)
         {
             ValidateCableDiscoverIDRespActiveVDO2((PDTestResult)(valTestResult), (PDMessage)(discIDMsg), (VDMFieldsDataModel)(vdmFieldsData), (isTesterMsg ?? default(bool)), (SOP_TYPE)(sopType ?? sSOPType ?? SOP_TYPE.SOP));
         }

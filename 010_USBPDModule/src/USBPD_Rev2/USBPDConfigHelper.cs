@@ -388,7 +388,7 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public FwMsgCfg ConfigurePDMessages(MsgType? msgType, int? NoOfDataObj, int? isExtended, bool? UseCTCMsgExt, List<uint>? payloadData, bool? IsDiscardPreMsgs, bool? AutoRxAck, SOP_TYPE? sopType, bool? bNonPDMsg = null, uint? txTimer = null, uint? rxTimer = null, bool? UseEOPMarkerToWrap = null, uint? TxTimer = null, uint? RxTimerExp = null)
+        public FwMsgCfg ConfigurePDMessages(MsgType? msgType, int? NoOfDataObj, int? isExtended, bool? UseCTCMsgExt, List<uint> payloadData, bool? IsDiscardPreMsgs, bool? AutoRxAck, SOP_TYPE? sopType, bool? bNonPDMsg = null, uint? txTimer = null, uint? rxTimer = null, bool? UseEOPMarkerToWrap = null, uint? TxTimer = null, uint? RxTimerExp = null)
         {
             return ConfigurePDMessages((msgType).GetValueOrDefault(), (NoOfDataObj ?? default(int)), (isExtended ?? default(int)), (UseCTCMsgExt ?? false), (List<uint>)(payloadData), (IsDiscardPreMsgs ?? true), (AutoRxAck ?? true), (SOP_TYPE)(sopType ?? SOP_TYPE.SOP), (bNonPDMsg ?? UseEOPMarkerToWrap ?? false), (txTimer ?? TxTimer ?? 200), (rxTimer ?? RxTimerExp ?? 200));
         }

@@ -272,7 +272,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool EPR_Mode_Request(object test, CurrentIterationDetails? objCurrentIteration, bool? VIFCheck = null)
+        public bool EPR_Mode_Request(object test, CurrentIterationDetails objCurrentIteration, bool? VIFCheck = null)
         {
             return EPR_Mode_Request((PDTestResult)(test), (CurrentIterationDetails)(objCurrentIteration), (VIFCheck ?? false));
         }
@@ -904,7 +904,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool ValidateTimeDiff(PDTestResult? tstObj, PDMessage? msgStPkt, PDMessage? msgSpPkt, double? dExpTimeMin_ms, double? dExpTimeMax_ms = null, bool? bUpdateFail = null, string? strErrDesc = null, string? strPass_Desc = null, bool? Action = null, bool? IsTime_In_seconts = null)
+        public bool ValidateTimeDiff(PDTestResult tstObj, PDMessage msgStPkt, PDMessage msgSpPkt, double? dExpTimeMin_ms, double? dExpTimeMax_ms = null, bool? bUpdateFail = null, string strErrDesc = null, string strPass_Desc = null, bool? Action = null, bool? IsTime_In_seconts = null)
         {
             return ValidateTimeDiff((PDTestResult)(tstObj), (PDMessage)(msgStPkt), (PDMessage)(msgSpPkt), (dExpTimeMin_ms ?? default(double)), (dExpTimeMax_ms ?? default(double)), (bUpdateFail ?? Action ?? IsTime_In_seconts ?? default(bool)), (string)(strErrDesc ?? ""), (string)(strPass_Desc ?? ""));
         }
