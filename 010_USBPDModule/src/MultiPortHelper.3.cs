@@ -623,7 +623,7 @@ namespace USB_PDModule
         /// <summary>The call above under the other names callers give its parameters.</summary>
         public bool EloadConfiguration_PortA(bool? enEload, double? dCurr, bool? bLoadVconn, bool? isCalibrating, double? VConnPwr, bool? IssCClineFlip, bool? bdefaultVconnpwr)
         {
-            return EloadConfiguration_PortA((enEload ?? default(bool)), (dCurr ?? default(double)), (bLoadVconn ?? true), (isCalibrating ?? false), (VConnPwr ?? 1.5), (IssCClineFlip ?? false), (bdefaultVconnpwr ?? true));
+            return EloadConfiguration_PortA((enEload ?? false), (dCurr ?? 0), (bLoadVconn ?? true), (isCalibrating ?? false), (VConnPwr ?? 1.5), (IssCClineFlip ?? false), (bdefaultVconnpwr ?? true));
         }
         #endregion
     }
