@@ -197,6 +197,12 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public void Validate_Discover_ID_Responder_ACK(PDTestResult valTestResult, PDMessage discModeRespPdMsg, USB_PDModule.DisplayPortTests.VDMFieldsDataModel vdmFieldsData, bool? isTesterMsg, SOP_TYPE? sopType = null, SOP_TYPE? sSOPType = null)
+        {
+            Validate_Discover_ID_Responder_ACK((PDTestResult)(valTestResult), (PDMessage)(discModeRespPdMsg), (USB_PDModule.DisplayPortTests.VDMFieldsDataModel)(vdmFieldsData), (isTesterMsg ?? default(bool)), (SOP_TYPE)(sopType ?? sSOPType ?? SOP_TYPE.SOP));
+        }
+
         public void Validate_UFP_VDO(PDTestResult valTestResult, PDMessage discModeRespPdMsg, USB_PDModule.DisplayPortTests.VDMFieldsDataModel vdmFieldsData, bool isTesterMsg,int index)
         {
             try
@@ -531,6 +537,13 @@ namespace USB_PDModule.USBPD_Rev2
             return isPass;
         }
 
+        /// <summary>The call above with only the Discover SVIDs AMS, named as some callers name it.</summary>
+        public bool Validate_UUT_DiscMode_Resp_SOP(PDTestResult valDiscModeSOP, int iOccurance, CurrentIterationDetails objCurentIterationDetail,
+                                                       out AtomicMessageSequence discModeAmsSeq, AtomicMessageSequence discSVIDAMSObjs_Sp_SOP)
+        {
+            return Validate_UUT_DiscMode_Resp_SOP(valDiscModeSOP, iOccurance, objCurentIterationDetail, out discModeAmsSeq, null, discSVIDAMSObjs_Sp_SOP);
+        }
+
         public bool ValidateDiscoverModeForGivenSVID(PDTestResult valDiscMode, PDMessage discSVIDRespPdMsg,
                         CurrentIterationDetails objCurentIterationDetail, int startAMSIndex, int stopAMSIndex, out PDMessage discModeMsgOfREQSVID,
                             out AtomicMessageSequence discModeAMSOfREQSVID, bool isTesterMsg = false, int iSVIDVal = 0xFF01, SOP_TYPE sopType = SOP_TYPE.SOP)
@@ -616,6 +629,12 @@ namespace USB_PDModule.USBPD_Rev2
             return isPass;
         }
 
+        /// <summary>The call above under the other names callers give its parameters.</summary>
+        public bool ValidateDiscoverModeForGivenSVID(PDTestResult valDiscMode, PDMessage discSVIDRespPdMsg, CurrentIterationDetails objCurentIterationDetail, int? startAMSIndex, int? stopAMSIndex, out PDMessage discModeMsgOfREQSVID, out AtomicMessageSequence discModeAMSOfREQSVID, bool? isTesterMsg = null, int? iSVIDVal = null, SOP_TYPE? sopType = null, int? svid = null)
+        {
+            return ValidateDiscoverModeForGivenSVID((PDTestResult)(valDiscMode), (PDMessage)(discSVIDRespPdMsg), (CurrentIterationDetails)(objCurentIterationDetail), (startAMSIndex ?? default(int)), (stopAMSIndex ?? default(int)), out discModeMsgOfREQSVID, out discModeAMSOfREQSVID, (isTesterMsg ?? false), (iSVIDVal ?? svid ?? 0xFF01), (SOP_TYPE)(sopType ?? SOP_TYPE.SOP));
+        }
+
         public bool Validate_UUT_DiscID_Resp_ModalOperationBit(PDMessage discIDRespPdMsg, PDTestResult valTestResult, bool isTesterMsg = false)
         {
             bool isPass = false;
@@ -697,7 +716,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// Compares each DP Status field of the response with the expected model. Every field is
         /// checked even after a mismatch, so all differences are reported.
         /// </summary>
-        public void Validate_DpStatus_Fields(PDTestResult valTestResult, VDMFieldsDataModel vdmFieldsData, PDMessage dpStatusRespPdMsg, bool isTesterMsg)
+        public void Validate_DpStatus_Fields(PDTestResult valTestResult, VDMFieldsDataModel vdmFieldsData, PDMessage dpStatusRespPdMsg, bool isTesterMsg = false)
         {
             try
             {
