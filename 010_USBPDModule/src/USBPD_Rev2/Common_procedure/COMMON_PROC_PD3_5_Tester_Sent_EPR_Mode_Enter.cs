@@ -1,4 +1,5 @@
 using AppFrameWork;
+using DUTType = SelvaDex.USBPDDeviceType;
 using SelvaDex;
 using NorveVo.AMS_validation;
 using System;

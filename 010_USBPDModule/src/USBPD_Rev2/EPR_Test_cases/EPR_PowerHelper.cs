@@ -94,12 +94,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
         /// <summary>
         /// Method to validate the EPR Mode Capable field in the Source Capabilities message sent by the DUT
         /// </summary>
-        /// <param name="objtestCase_Check1"></param>
+        /// <param name="objTestCase_Check1"></param>
         /// <param name="iStAMS"></param>
         /// <param name="iSpAMS"></param>
         /// <param name="msgList"></param>
         /// <returns></returns>
-        public bool EPR_Mode_CapableCheck(PDTestResult objtestCase_Check1, int iStAMS, int iSpAMS, List<PDMessage> msgList)
+        public bool EPR_Mode_CapableCheck(PDTestResult objTestCase_Check1, int iStAMS, int iSpAMS, List<PDMessage> msgList)
         {
             // Becomes true only when the Src_Cap sent by the DUT has the EPR Mode Capable bit set.
             // Every other path returns false.
@@ -136,8 +136,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                         int iMsgInd = amsEPRCapableCheck.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
                         if (iMsgInd < 0)
                         {
-                            objtestCase_Check1.UpdateTestResult(TestResult.Fail);
-                            objtestCase_Check1.UpdateTestDesc(string.Format("Couldn't capture {0} {1} sequence", OriginType.TX, AMSName.Power_negotiation), -1);
+                            objTestCase_Check1.UpdateTestResult(TestResult.Fail);
+                            objTestCase_Check1.UpdateTestDesc(string.Format("Couldn't capture {0} {1} sequence", OriginType.TX, AMSName.Power_negotiation), -1);
                         }
                         else
                         {
@@ -145,12 +145,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                             // sequence completed.
                             if (amsEPRCapableCheck.SecAMSStat == AMSStatus_Secondary.Nak_Rcvd)
                             {
-                                objtestCase_Check1.UpdateTestResult(TestResult.Fail);
-                                objtestCase_Check1.UpdateTestDesc(string.Format("{0} respond with {1} message", OriginType.TX, MsgType.Not_Supported), -1);
+                                objTestCase_Check1.UpdateTestResult(TestResult.Fail);
+                                objTestCase_Check1.UpdateTestDesc(string.Format("{0} respond with {1} message", OriginType.TX, MsgType.Not_Supported), -1);
                             }
                             else
                             {
-                                m_ObjPD2Helper.CheckVoltageValueForAMS(amsEPRCapableCheck, objtestCase_Check1);
+                                m_ObjPD2Helper.CheckVoltageValueForAMS(amsEPRCapableCheck, objTestCase_Check1);
 
                                 // This picks the first Src_Cap that does not come from the tester,
                                 // at or after the start of the sequence. The comparison mixes the
@@ -159,36 +159,36 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                 PDMessage msg = msgList.Find(x => x.msgType == MsgType.Src_Cap && x.ActualGlobalIndex >= iMsgInd && !x.IsTesterMsg);
                                 if (msg != null && msg.msgType == MsgType.Src_Cap)
                                 {
-                                    objtestCase_Check1.MapPacketDetails(msg, objtestCase_Check1);
+                                    objTestCase_Check1.MapPacketDetails(msg, objTestCase_Check1);
                                     // The flag is read only from the first PDO. A zero value fails
                                     // the check (CP3_3).
                                     uint value = msg.PdoList[0].GetPDOElement(PDOEnum.IsEPRModeSupported).ParamValue;
                                     if (value == 0) // CP3_3 check
                                     {
-                                        objtestCase_Check1.UpdateTestResult(TestResult.Fail);
+                                        objTestCase_Check1.UpdateTestResult(TestResult.Fail);
                                     }
                                     else
                                     {
-                                        objtestCase_Check1.UpdateTestResult(TestResult.Pass);
+                                        objTestCase_Check1.UpdateTestResult(TestResult.Pass);
                                         bEPRModeCapable = true;
                                     }
-                                    objtestCase_Check1.UpdateTestDesc(string.Format("EPR Mode capable set to {0} in {1} message sent by {2} at protocol index {3}", (uint)value, msg.msgType, OriginType.TX, msg.ActualGlobalIndex), -1);
+                                    objTestCase_Check1.UpdateTestDesc(string.Format("EPR Mode capable set to {0} in {1} message sent by {2} at protocol index {3}", (uint)value, msg.msgType, OriginType.TX, msg.ActualGlobalIndex), -1);
                                 }
                                 else
                                 {
-                                    objtestCase_Check1.UpdateTestResult(TestResult.Fail);
-                                    objtestCase_Check1.UpdateTestDesc(string.Format("{0} failed to send the {1} message", OriginType.TX, MsgType.Src_Cap), -1);
+                                    objTestCase_Check1.UpdateTestResult(TestResult.Fail);
+                                    objTestCase_Check1.UpdateTestDesc(string.Format("{0} failed to send the {1} message", OriginType.TX, MsgType.Src_Cap), -1);
                                 }
                             }
                         }
                     }
                     else
-                        m_ObjPD2Helper.UpdateInComplete_Seq(objtestCase_Check1, amsEPRCapableCheck);
+                        m_ObjPD2Helper.UpdateInComplete_Seq(objTestCase_Check1, amsEPRCapableCheck);
                 }
                 else
                 {
-                    objtestCase_Check1.UpdateTestResult(TestResult.Fail);
-                    objtestCase_Check1.UpdateTestDesc("Check the AMS and confirm the failure", -1);
+                    objTestCase_Check1.UpdateTestResult(TestResult.Fail);
+                    objTestCase_Check1.UpdateTestDesc("Check the AMS and confirm the failure", -1);
                 }
             }
             catch (Exception ex)
@@ -281,14 +281,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
         /// <summary>
         /// CP4.1, EPR_Enter Message verification Method
         /// </summary>
-        /// <param name="objCheck2"></param>
+        /// <param name="objAssertion"></param>
         /// <param name="msgList"></param>
         /// <returns></returns>
-        public bool EPR_EnterMessageCheck(int iStAMS, int iSpAMS, List<PDMessage> msgList, PDTestResult objCheck2, bool status, bool isPowerAsSourceSet = false)
+        public bool EPR_EnterMessageCheck(int iStAMS, int iSpAMS, List<PDMessage> msgList, PDTestResult objAssertion, bool isPass, bool isPowerAsSourceSet = false, bool isPriority = false)
         {
-            // The status argument that comes in is always overwritten, so the caller's value never
+            // The isPass argument that comes in is always overwritten, so the caller's value never
             // affects the result. It is only set to false on the two "sequence missing" paths.
-            status = true;
+            isPass = true;
             try
             {
                 int AMSIndex = -1;
@@ -303,15 +303,15 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                     // reaches the list lookup in the else branch.
                     if (indexEPRMode < 0 && !(indexEPRMode < msgList.Count))
                     {
-                        status = false;
-                        objCheck2.UpdateTestResult(TestResult.Incomplete);
-                        objCheck2.UpdateTestDesc("Check the EPR_Mode_Enter AMS sequence and confirm the failure", -1);
+                        isPass = false;
+                        objAssertion.UpdateTestResult(TestResult.Incomplete);
+                        objAssertion.UpdateTestDesc("Check the EPR_Mode_Enter AMS sequence and confirm the failure", -1);
                     }
                     else
                     {
                         PDMessage msg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[indexEPRMode];
                         // Checks run only for a tester-sent EPR_Mode message whose secondary type
-                        // equals 0xA7. Any other message leaves status true and records nothing.
+                        // equals 0xA7. Any other message leaves isPass true and records nothing.
                         if (msg.msgType == MsgType.EPR_Mode && (int)msg.msgTypeSec == 0xA7 && msg.IsTesterMsg)
                         {
                             // The default expected Data value is 140 W. When isPowerAsSourceSet is
@@ -330,17 +330,17 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                 {
                                     // A missing VIF entry fails the check, but the comparison that
                                     // follows still uses the 140 W default.
-                                    objCheck2.UpdateTestDesc($"{USB_PD_Module_C2_Enums.mPPS1_TarPWR} not found in VIF file");
-                                    objCheck2.UpdateTestResult(TestResult.Fail);
+                                    objAssertion.UpdateTestDesc($"{USB_PD_Module_C2_Enums.mPPS1_TarPWR} not found in VIF file");
+                                    objAssertion.UpdateTestResult(TestResult.Fail);
                                 }
                             }
 
                             /////check epr_mode message action is equal to 1
-                            m_ObjPD2Helper.CheckPDOElement(objCheck2, PDOEnum.EPR_MODE_ACTION, 1, msg, 0, true,
+                            m_ObjPD2Helper.CheckPDOElement(objAssertion, PDOEnum.EPR_MODE_ACTION, 1, msg, 0, true,
                                 string.Format("Action field set to 1(Enter) at protocol index {0}", msg.ActualGlobalIndex));
 
                             ////check epr_mode message data is equal to the required PDP
-                            m_ObjPD2Helper.CheckPDOElement(objCheck2, PDOEnum.EPR_MODE_DATA, requiredPDP, msg, 0, true,
+                            m_ObjPD2Helper.CheckPDOElement(objAssertion, PDOEnum.EPR_MODE_DATA, requiredPDP, msg, 0, true,
                                 string.Format("Data field set to 140W at protocol index {0}", msg.ActualGlobalIndex));
 
                             // Element 1 of the sequence is passed to CP3_5 as the message that
@@ -348,21 +348,21 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                             int iEREnterInd = amsEPRMode1.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
                             PDMessage EREnterGoodCRCmsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[iEREnterInd];
 
-                            CP3_5(iStAMS, iSpAMS, objCheck2, amsEPRMode1, EREnterGoodCRCmsg);
+                            CP3_5(iStAMS, iSpAMS, objAssertion, amsEPRMode1, EREnterGoodCRCmsg);
                         }
                     }
                 }
                 else
                 {
-                    status = false;
-                    m_ObjPD2Helper.UpdateInComplete_Seq(objCheck2, amsEPRMode1);
+                    isPass = false;
+                    m_ObjPD2Helper.UpdateInComplete_Seq(objAssertion, amsEPRMode1);
                 }
             }
             catch (Exception ex)
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
-            return status;
+            return isPass;
         }
 
         /// <summary>

@@ -668,6 +668,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         /// Passes only when both VIF battery counts are present and at least one of them is zero.
         /// Fails if either field is missing from the VIF.
         /// </summary>
+        const USB_PD_Module_C2_Enums FixedBatteryCount = USB_PD_Module_C2_Enums.Num_Fixed_Batteries, SwappableBatteryCount = USB_PD_Module_C2_Enums.Num_Swappable_Battery_Slots;
         void ValidateVIFElements(TestCaseHelper.PDTestResult testCaseResult)
         {
             var fixedBatPP = (VIFElementClass)ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(FixedBatteryCount);

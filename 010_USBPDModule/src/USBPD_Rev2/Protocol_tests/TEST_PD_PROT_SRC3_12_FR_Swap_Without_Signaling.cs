@@ -131,7 +131,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         {
             try
             {
-                List<KeyValuePair<int, NorveVo.PDModeDetails>> lstPDModes = m_ObjPD2Helper.m_SupportedPDModes_Details.DictPDModeIndex.ToList();
+                List<KeyValuePair<int, PDModeDetails>> lstPDModes = m_ObjPD2Helper.m_SupportedPDModes_Details.DictPDModeIndex.ToList();
 
                 for (int i = 0; i < lstPDModes.Count; i++)
                 {

@@ -417,7 +417,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         {
             try
             {
-                Dictionary<int, USB_PDModule.TestFwConfiguration.PDModeDetails> dictsuppspec = m_ObjPD2Helper.m_SupportedPDModes_Details.DictPDModeIndex;
+                Dictionary<int, PDModeDetails> dictsuppspec = m_ObjPD2Helper.m_SupportedPDModes_Details.DictPDModeIndex;
                 // Iterates by position while reading the dictionary by key. This assumes the keys
                 // are 0..Count-1.
                 for (int i = 0; i < dictsuppspec.Count; i++)

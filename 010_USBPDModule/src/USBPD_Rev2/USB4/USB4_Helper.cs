@@ -31,6 +31,8 @@ namespace USB_PDModule.USBPD_Rev2.USB4
         internal Status USB4_DP_Tunneling_Supported;
         internal Status USB4_TBT3_Compatibility_Supported;
         internal USB_SPEED Device_Speed;
+        // Check-ID lookups of the Data_Reset tests that hold both a VCONN_Swap and a Data_Reset sequence: no AMS name filter.
+        internal const AMSName strDataReset_VConnSwap_USB = AMSName.ALL;
         internal VDM_PRODUCT_Type_DFP Product_Type_DFP_SOP;
         internal USBPDConfigHelper m_ObjConfHelp = null;
         internal PDValidationHelper m_ObjPD2Helper = null;
