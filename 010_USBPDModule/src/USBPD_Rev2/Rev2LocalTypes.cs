@@ -180,4 +180,49 @@ namespace USB_PDModule.USBPD_Rev2
             public const NorveVo.AMS_validation.AMSStatus Success = NorveVo.AMS_validation.AMSStatus.AMSComplete;
         }
     }
+
+    /// <summary>Occurrence argument of GetDesiredAMS: 0 takes the first sequence found.</summary>
+    public static class ExpValueType
+    {
+        public const int Any = 0;
+    }
+
+    public static class EPR_Mode_MessageID
+    {
+        public const MsgTypeSec Enter = MsgTypeSec.EPR_Mode_Enter;
+    }
+
+    /// <summary>Port A messages are built on plain SOP.</summary>
+    public enum PortState
+    {
+        PORTA = SOP_TYPE.SOP,
+    }
+
+    /// <summary>Firmware test ids (SetTestId) of the EPR tests, in the order of the EPR test list.</summary>
+    public enum TestId
+    {
+        Fail_by_wait_message = 29,
+        snk_EPR_EntryFailed_SrcCap = 32,
+    }
+
+    public enum PD_TEST_ID
+    {
+        TEST_ID_152 = 152,
+    }
+
+    // Ids of the EPR source tests after SNK3_10 (33), in the order of the EPR test list.
+    public enum PDCTestCases
+    {
+        EPR_PartnerRespondToOperativeVconn = 34,
+    }
+
+    public enum SrcInitEnum
+    {
+        DPRD_Request = 35,
+    }
+
+    public static class PSTestList
+    {
+        public const int TEST_PD_EPR_SRC3_15_DiscoverIdentityCounter_and_DiscoverIdentityTimer_check_for_SOP1 = 36;
+    }
 }

@@ -1,3 +1,4 @@
+using TestCaseEn = TestCaseHelper.ComplianceTestEnum;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -49,7 +49,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 result = base.PreConfigure();
 
                 //Change samplingRatio
-                m_ObjConfHelp.m_Stmr_Requisites.SubSamplingRatio = ModuleHelper.SetSamplingRatio(6, false, 100);
+                m_ObjConfHelp.m_Stmr_Requisites.SubSamplingRatio = (int)ModuleHelper.SetSamplingRatio(6, false, 100);
             }
             catch (Exception ee)
             {

@@ -1,4 +1,5 @@
 using AppFrameWork;
+using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;
 using BeltaRex;

@@ -606,7 +606,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc("DUT's Max VBUS Voltage mismatch wrt VI file " + "{" +
                                         "DUT sent: " + MaxVBUSElement.ParamValue
-                                        + " ~ Vi-File:" + Max_VBUS_Vlt_VDM_V2.FIFTY_V + "}");
+                                        + " ~ Vi-File:" + SelvaDex.Max_VBUS_Vlt_VDM_V2.FIFTY_V + "}");
                                 }
                             }
                             #endregion
@@ -1152,7 +1152,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc("DUT's Max VBUS Voltage mismatch wrt VI file " + "{" +
                                         "DUT sent: " + MaxVBUSElement.ParamValue
-                                        + " ~ Vi-File:" + Max_VBUS_Vlt_VDM_V2.FIFTY_V + "}");
+                                        + " ~ Vi-File:" + SelvaDex.Max_VBUS_Vlt_VDM_V2.FIFTY_V + "}");
                                 }
                             }
 

@@ -144,14 +144,14 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     // Find returns the first tester Get_EPR_Snk_Cap anywhere
                                     // before this packet, not necessarily the one nearest to it.
                                     PDMessage _tmpTstMsg = m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Find(
-                                        x => x.msgTypeSec == MsgType.Get_EPR_Snk_Cap && x.IsTesterMsg && x.ActualGlobalIndex < eprSinkCap.ActualGlobalIndex);
+                                        x => x.msgTypeSec == MsgTypeSec.EPR_Get_Sink_Cap && x.IsTesterMsg && x.ActualGlobalIndex < eprSinkCap.ActualGlobalIndex);
 
                                     // The checks run only when the VIF declares EPR capability as
                                     // a sink. For any other value, packets are silently passed
                                     // over.
                                     if (VIFEprSnkSupAsSnk == Status.CTS)
                                     {
-                                        if (_tmpTstMsg != null && _tmpTstMsg.msgTypeSec == MsgType.Get_EPR_Snk_Cap)
+                                        if (_tmpTstMsg != null && _tmpTstMsg.msgTypeSec == MsgTypeSec.EPR_Get_Sink_Cap)
                                         {
                                             // The expected size in bytes is (7 + (VIF sink PDO
                                             // count − Number of Source PDOs)) × 4, at 4 bytes per

@@ -1,3 +1,4 @@
+using TestCase_List_PD = TestCaseHelper.ComplianceTestEnum;
 using AppFrameWork;
 using SelvaDex;
 using NorveVo;

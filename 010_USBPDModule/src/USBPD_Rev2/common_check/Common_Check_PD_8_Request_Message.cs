@@ -633,7 +633,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             try
             {
                 // Reserved
-                PDOElement headerData = UsbPDHelper.GetHeaderDetails(msgDUTrequest.Header, msgDUTrequest.sopType, msgDUTrequest.msgType);
+                PDOData headerData = UsbPDHelper.GetHeaderDetails(msgDUTrequest.Header, msgDUTrequest.sopType, msgDUTrequest.msgType);
                 PDOElement eleSpecRev = headerData.GetPDOElement(PDOEnum.H2_Spec_Revision);
 
                 // A header Spec Revision value of 1 gets the B31 check; value 2 gets the checks

@@ -117,7 +117,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 // The test id selects the Wait-message failure scenario, so the tester answers the
                 // EPR request with Wait.
                 int IntTestId = m_ObjPD2Helper.SetTestId((int)TestId.Fail_by_wait_message, ObjTestCaseDetails.TestCaseEnum);
-                m_ObjConfHelp.AddTestInitToGrpCmdPhyTest(IntTestId, (bool)m_ObjPD2Helper.IscaptiveCable); 
+                m_ObjConfHelp.AddTestInitToGrpCmdPhyTest(IntTestId, m_ObjPD2Helper.IscaptiveCable.Value); 
 
             }
             catch (Exception e)

@@ -109,7 +109,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 // The test id selects the scenario in which the tester sends source caps the sink
                 // cannot accept.
                 int IntTestId = m_ObjPD2Helper.SetTestId((int)TestId.snk_EPR_EntryFailed_SrcCap, ObjTestCaseDetails.TestCaseEnum);
-                m_ObjConfHelp.AddTestInitToGrpCmdPhyTest(IntTestId, (bool)m_ObjPD2Helper.IscaptiveCable);
+                m_ObjConfHelp.AddTestInitToGrpCmdPhyTest(IntTestId, m_ObjPD2Helper.IscaptiveCable.Value);
 
             }
             catch (Exception e)

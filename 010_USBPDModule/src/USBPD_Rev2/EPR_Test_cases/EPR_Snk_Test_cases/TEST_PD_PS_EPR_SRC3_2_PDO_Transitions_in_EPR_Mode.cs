@@ -103,7 +103,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 // The value 153 selects the test ID passed to the tester, and the returned index
                 // locates the init command in the group.
                 int msgIndex = m_ObjPD2Helper.SetTestId(153, ObjTestCaseDetails.TestCaseEnum);
-                m_ObjConfHelp.AddTestInitToGrpCmdPhyTest(msgIndex, (bool)m_ObjPD2Helper.IscaptiveCable, true);
+                m_ObjConfHelp.AddTestInitToGrpCmdPhyTest(msgIndex, m_ObjPD2Helper.IscaptiveCable.Value, true);
             }
             catch (Exception ex)
             {
