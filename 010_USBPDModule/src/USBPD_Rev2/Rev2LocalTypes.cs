@@ -225,4 +225,10 @@ namespace USB_PDModule.USBPD_Rev2
     {
         public const int TEST_PD_EPR_SRC3_15_DiscoverIdentityCounter_and_DiscoverIdentityTimer_check_for_SOP1 = 36;
     }
+
+    /// <summary>Tester interrupt/assertion markers are decoded with msgTypeSec INTERRUPT_MSG and the check ID in msgID.</summary>
+    public enum MessagesTypeSec
+    {
+        Interrupt_Postmark = MsgTypeSec.INTERRUPT_MSG,
+    }
 }
