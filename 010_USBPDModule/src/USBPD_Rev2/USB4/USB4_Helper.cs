@@ -1030,11 +1030,11 @@ namespace USB_PDModule.USBPD_Rev2.USB4
         }
         /// <summary>
         /// This checks the device's reply to the tester's Enter_USB against the VIF. When
-        /// isExpectedResp is false, the reply must agree with the Support_for_USB4_Devices and
+        /// uUTInitiatedCommonValidated (the expected-response flag) is false, the reply must agree with the Support_for_USB4_Devices and
         /// Supports_USB4 fields. When it is true, Wait and Accept pass, Not_Supported is a Warning,
         /// and anything else fails.
         /// </summary>
-        public bool ValidateEnterUSB_ValidCase(List<PDMessage> pdMsgCollec, AtomicMessageSequence pdAMS, PDTestResult valTestResult, int checkID, SOP_TYPE sopType, bool isExpectedResp)
+        public bool ValidateEnterUSB_ValidCase(List<PDMessage> pdMsgCollec, AtomicMessageSequence pdAMS, PDTestResult valTestResult, int checkID, SOP_TYPE sopType, bool uUTInitiatedCommonValidated)
         {
             bool isCommandPassed = false;
             try
@@ -1053,7 +1053,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                             PDMessage portUUTResponsePDMsg = m_ObjPD2Helper.GetPDMsgResponseFromList(pdMsgCollec, objMsgArg.iPktIndex, objMsgArg, out AMSMsgSetIndex, true);
                             if (portUUTResponsePDMsg != null)
                             {
-                                if (!isExpectedResp)
+                                if (!uUTInitiatedCommonValidated)
                                 {
                                     // Reject passes only when the VIF declares that Enter_USB is
                                     // not supported. Any other VIF value, including a missing
@@ -1146,7 +1146,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                     }
                                 }
                             }
-                            else if(portUUTResponsePDMsg == null && !isExpectedResp)
+                            else if(portUUTResponsePDMsg == null && !uUTInitiatedCommonValidated)
                             {
                                 if (Enter_USB_Supported == Status.DeviceNotPresent)
                                 {
