@@ -133,6 +133,7 @@ namespace USB_PDModule.USBPD_Rev2
     {
         public const PDOEnum Action = PDOEnum.EPR_ACTION;
         public const PDOEnum Data = PDOEnum.EPR_MODE_MSG_DATA;
+        public const PDOEnum Object = PDOEnum.Object_Position;
     }
 
     public static class Msg_Spec_Rev
@@ -230,5 +231,22 @@ namespace USB_PDModule.USBPD_Rev2
     public enum MessagesTypeSec
     {
         Interrupt_Postmark = MsgTypeSec.INTERRUPT_MSG,
+    }
+
+    /// <summary>Discover Identity and Request fields under the PDOEnum names the decoder fills.</summary>
+    public static class VDMstruct
+    {
+        public const PDOEnum VendorID = PDOEnum.USB_Vendor_ID;
+        public const PDOEnum Product_Type_UFP = PDOEnum.Product_Type_UFP_Cable;
+    }
+
+    public static class dataObjElement
+    {
+        public const PDOEnum ProductType_DFP = PDOEnum.Product_Type_DFP;
+    }
+
+    public static class e_SRC_CAP5A_Bit
+    {
+        public const PDOEnum MaxOperatingCurrent = PDOEnum.Max_Current;
     }
 }
