@@ -306,7 +306,7 @@ namespace USB_PDModule.QCTestCases
                             break;
                         }
                     }
-                    dPcktCnt = objConfigStatus.ExecutedpckCount;
+                    dPcktCnt = (uint)objConfigStatus.ExecutedpckCount;
                     // This also runs on the poll where execution completes, so the result reflects
                     // the last scan done before completion.
                     iNextEloadIndex = inextTemp;
