@@ -26,6 +26,7 @@ namespace USB_PDModule.QCTestCases
         Random_PlugIn_PlugOut_Manual_check ObjRandomForm = null;
         PDTestResult PluginPlugoutIteration = null;
         bool IsAttachMsgFound = false;
+        ControllerConfigEnum CtrlCfg = ControllerConfigEnum.DRD;
                
 
         public QC4_IOP_15_Random_PlugIn_PlugOut_Manual(TestCaseHelper.TestCaseDetails objTestCaseDetails, PD_TesterCommCfg objCommonConfi)

@@ -181,7 +181,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     {
                         // This result is overwritten at once by the contract check, so it does not
                         // gate the steps that follow.
-                        bIsValid = ObjValHelp.ValidateDFPUUTSop1DiscIdAms(Disc_ID_Result, objMsgList, iStAmsList, iSPAmsList, iOccurance, iStMsgList, iSpMsgList, false);
+                        bIsValid = ObjValHelp.ValidateDFPUUTSop1DiscIdAms(Disc_ID_Result, objMsgList, iStAmsList, iSPAmsList, iOccurance, iStMsgList, iSpMsgList, false) != null;
 
                         // Holds the mode's message and AMS bounds in one object. Its iStAmsList is
                         // moved later, before the configure step.

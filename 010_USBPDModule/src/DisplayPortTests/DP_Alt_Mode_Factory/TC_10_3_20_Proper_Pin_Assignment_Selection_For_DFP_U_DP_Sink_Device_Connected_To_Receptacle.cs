@@ -168,7 +168,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     {
                         // This result is overwritten by the contract check and does not gate the
                         // later steps.
-                        bIsValid = ObjValHelp.ValidateDFPUUTSop1DiscIdAms(Disc_ID_Result, objMsgList, iStAmsList, iSPAmsList, iOccurance, iStMsgList, iSpMsgList, false);
+                        bIsValid = ObjValHelp.ValidateDFPUUTSop1DiscIdAms(Disc_ID_Result, objMsgList, iStAmsList, iSPAmsList, iOccurance, iStMsgList, iSpMsgList, false) != null;
 
                         CurrentIterationDetails ObjCurrentMsg = new CurrentIterationDetails(objMsgList, iStMsgList, iSpMsgList, objAMSSeqList, iStAmsList, iSPAmsList);
 
