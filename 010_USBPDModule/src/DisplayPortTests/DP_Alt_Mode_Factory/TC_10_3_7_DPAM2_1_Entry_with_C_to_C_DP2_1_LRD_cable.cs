@@ -7,6 +7,7 @@ using USB_PDModule.USBPD_Rev2;
 using SelvaDex;
 using System.Windows.Forms;
 using NorveVo.AMS_validation;
+using Pin_Assignment = USB_PDModule.DisplayPortTests.PinAssignment;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 {
