@@ -46,6 +46,10 @@ namespace USB_PDModule.FunctionalTestCases
         /// Longest wait, in seconds, for a test state assertion packet (Read_Test_State_AssertionPkt's default).
         /// </summary>
         protected const int TestExecutionTimeOut = 120;
+        /// <summary>
+        /// Debug log level of the functional tests.
+        /// </summary>
+        protected const DebugModeType DebugMode = DebugModeType.FuncDebugMode;
 
         public bool bIsDataEnumerationAutomated = false;
         

@@ -481,7 +481,7 @@ namespace USB_PDModule.FunctionalTestCases
                                                 secIdentifyVbusRange, 0, dValDur, PDSpecLimits.vSafe5V_Min,
                                                 PDSpecLimits.vSafe5V_Max, true, Functional_Volt_Validation.AVG, false);
                         ObjFuncHelper.ValidateAverageValue(paramVbusOff, dValStepStartTime, dValDur,
-                            requiredIfEval: false, requiredIfFail: false);
+                            false, false);
                     }
                     else
                     {
@@ -708,7 +708,7 @@ namespace USB_PDModule.FunctionalTestCases
                     {
                         var edgeList = FWAppObj.FWHost.RTDataManager.GetEdgeList((int)activeCC,
                         dStarttime, timeIntervalSec,
-                        new Edge(dLogOneLevel, atLeastEscapeLatencyV: escapeOffset, EdgeType.Both));
+                        new Edge(dLogOneLevel, absHysterisys: escapeOffset, EdgeType.Both));
 
                         if (edgeList != null)
                         {

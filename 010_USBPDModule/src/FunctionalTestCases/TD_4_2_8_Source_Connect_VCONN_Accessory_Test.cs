@@ -198,7 +198,7 @@ namespace USB_PDModule.FunctionalTestCases
                 debounceResult.TestName = "Step - 2A: DUT should source Vbus";
                 // Vbus must be within vSafe5V from the matched start time until tCCDebounce_Max +
                 // tVBUSON_Max, both converted from milliseconds to seconds.
-                ObjFuncHelper.ValidateLSADCVoltage(ref debounceResult, LSADC_Channel.Vbus, attachedMsg.dStartTime, PDSpecLimits.tCCDebounce_Max / 1000d + PDSpecLimits.tVBUSON_Max / 1000d, PDSpecLimits.vSafe5V_Min, PDSpecLimits.vSafe5V_Max, debugEnabled: true);
+                ObjFuncHelper.ValidateLSADCVoltage(ref debounceResult, LSADC_Channel.Vbus, attachedMsg.dStartTime, PDSpecLimits.tCCDebounce_Max / 1000d + PDSpecLimits.tVBUSON_Max / 1000d, PDSpecLimits.vSafe5V_Min, PDSpecLimits.vSafe5V_Max);
                 listValidationParameter.Add(new ValidationParameters(debounceResult, "Step-2A", (int)ProtocolStatesList.Source_initial_state));
 
                 #region STEP 2C (USB-PD Module Logic)

@@ -63,7 +63,7 @@ namespace USB_PDModule.FunctionalTestCases
                         {
                             ChannelList.Add(LSADC_Channel.PP_CC2);
                         }
-                        StartStreamer(ChannelList, bEnDataFrames: false, PortB: bEnPortB);
+                        StartStreamer(ChannelList, bEnablePortB: bEnPortB);
 
                         // Capture runs for one second before the tester sequence starts, so the
                         // early CC traffic is recorded.

@@ -67,6 +67,14 @@ namespace USB_PDModule.FunctionalTestCases
 
         }
 
+        /// <summary>
+        /// A protocol event of the UUT with no voltage check.
+        /// </summary>
+        public ValidationParameters(ProtocolParameters objProParam, string tstStepNum, int iStepIndex = -1, string strTstname = "")
+            : this(objProParam, (VoltageParameters)null, false, tstStepNum, iStepIndex, strTstname)
+        {
+        }
+
         public ValidationParameters(PDTestResult objTstRes, string tstStepNum = "", int iStepIndex = -1, string strTstname = "")
         {
             objTestResult = objTstRes;

@@ -157,7 +157,7 @@ namespace USB_PDModule.QC3Plus
                                     // Validate PDMessage Increments 
 
                                     bool bRes = false;
-                                    double[] edgeTimes;
+                                    double edgeTimes;
                                     // The search starts 100 ms before the first pulse, so the
                                     // leading edge falls inside the window. The helper writes its
                                     // own pass or fail into TestResult6, and the 16 is passed to
@@ -217,7 +217,7 @@ namespace USB_PDModule.QC3Plus
                                             // Validate PDMessage Increments 
 
                                             bool bRes2 = false;
-                                            double[] edgeTimes2;
+                                            double edgeTimes2;
                                             // Same edge search as Step6, applied to D-.
                                             objQC3Plus.objQC3Helper.GetEdgeList(TestResult9, LSADC_Channel.DMINUS, pulseStartTimeD3 - 0.1, pulseStopTimeD3, edgeDef, 0.0025, 0.0025, 16, out bRes2, out edgeTimes2);
                                             ObjTestCaseDetails.TestResultObject.AddTest(TestResult9);
