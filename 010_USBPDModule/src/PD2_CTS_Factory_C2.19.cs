@@ -167,7 +167,7 @@ namespace USB_PDModule
                     // message, plus a 3 s margin for the DUT to finish the swap.
                     objHelper.WaitFor((int)grp.GetTotalTime_TxRx() + (grp.msgList.Count * 500) + 3000);
                     GetUpdatedMsgs(0);
-                    ValidatePRSwap_TesterInit(objHelper.m_StrmSrv.GetCCLineMsg, testResult2);
+                    ValidatePRSwap_TesterInit(objHelper.m_StrmSrv.GetCCLineMsg, testResult2, ControllerConfigEnum.Sink);
                     // The steps after the swap run only if the swap is validated. Otherwise only
                     // the swap result is recorded.
                     if (testResult2.TestResult == TestResult.PASS)

@@ -183,9 +183,9 @@ namespace USB_PDModule
                                         // then rejected by the null check below.
                                         uint headerData = remotePdmsg != null ? (uint)((remotePdmsg.PdoByteList[1] << 8) | remotePdmsg.PdoByteList[0]) : 0;
                                         PDOData hdrStatus = dpStatus.GetExtendedHeaderDetails(headerData);
-                                        PDOElement status = null;
-                                        UsbPDHelper.TryGetHeaderMsgElement(hdrStatus, PDOEnum.DataSize, out status);
-                                        if (remotePdmsg != null && status != null && status.ParamValue == 1)
+                                        PDOElement dataSize = null;
+                                        UsbPDHelper.TryGetHeaderMsgElement(hdrStatus, PDOEnum.DataSize, out dataSize);
+                                        if (remotePdmsg != null && dataSize != null && dataSize.ParamValue == 1)
                                         {
                                             // The response time for this request is measured
                                             // against tester chunk 6 with a lower bound of 15,

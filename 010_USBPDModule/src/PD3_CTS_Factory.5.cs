@@ -55,7 +55,7 @@ namespace USB_PDModule
                         // the catch only logs, and the check at the end still reloads an empty
                         // group.
                         Temp_Status = false;
-                        SelvaDex.ValidateMsgSeq msg = new ValidateMsgSeq(SelvaDex.MsgType.EXTD_CTL, true, 0, 0, 0, (MsgTypeSec)PPS_Msg.ALERT);
+                        ValidateMsgSeq msg = new ValidateMsgSeq(SelvaDex.MsgType.EXTD_CTL, true, 0, 0, 0, (MsgTypeSec)PPS_Msg.ALERT);
                         // The search starts at index 0 because this is the first capture of the
                         // test.
                         PDMessage ExpectedAlert = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, msg, SOP_TYPE.SOP, null, 0);

@@ -27,7 +27,7 @@ namespace USB_PDModule
             try
             {
                 var objConfig = new Configure_PDC(MsgType.SPR_PPS);
-                ConfigurePPSPDO(out objConfig, IsPpsPDOReq: true);
+                ConfigurePPSPDO(out objConfig, Is4VReq: true);
 
                 // A source with no APDO cannot run this check, so it is marked not applicable.
                 // This return comes before the closing PPS_Auto_Request(false) and Stop_Service
@@ -269,7 +269,7 @@ namespace USB_PDModule
             try
             {
                 var objConfig = new Configure_PDC(MsgType.SPR_PPS);
-                ConfigurePPSPDO(out objConfig, IsPpsPDOReq: true);
+                ConfigurePPSPDO(out objConfig, Is4VReq: true);
 
                 if (!objConfig.IsAPDO_Req){
                     testObj.TestResultObject.UpdateTestResult(TestResult.Error_NotApplicable);
@@ -436,7 +436,7 @@ namespace USB_PDModule
             try
             {
                 var objConfig = new Configure_PDC(MsgType.SPR_PPS);
-                ConfigurePPSPDO(out objConfig, IsPpsPDOReq: true);
+                ConfigurePPSPDO(out objConfig, Is4VReq: true);
 
                 if (!objConfig.IsAPDO_Req){
                     testObj.TestResultObject.UpdateTestResult(TestResult.Error_NotApplicable);

@@ -723,6 +723,11 @@ namespace USB_PDModule
         }
 
         /// <summary>
+        /// GetResistance for another operation on the line: the same search as getQCLegacyMsg.
+        /// </summary>
+        public PDMessage GetResistance(List<PDMessage> msglist, Datachannelmsg datamsg, ChanelOpermsg chnldata, int startind = 0, int iOccur = 0) => getQCLegacyMsg(msglist, datamsg, chnldata, startind, iOccur);
+
+        /// <summary>
         /// This matches GetResistance operations on the given line, and uses the same start index
         /// and skip rule as getQCLegacyMsg.
         /// </summary>

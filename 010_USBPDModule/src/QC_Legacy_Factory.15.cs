@@ -68,10 +68,15 @@ namespace USB_PDModule
             return bPresent;
         }
         /// <summary>
+        /// validateFloat for another operation on the line (e.g. the D+/D- pulses): passes when the
+        /// iOccur-th message of that operation is in the capture.
+        /// </summary>
+        public bool validateFloat(PDTestResult testobj, List<PDMessage> msglist, Datachannelmsg dataline, ChanelOpermsg chnlOper, int iOccur = 0) => validateFloat(testobj, msglist, dataline, iOccur, chnlOper);
+        /// <summary>
         /// iOccur is zero-based: 0 takes the first float_data_end on the line, 1 the second, and so
         /// on. With iOccur 2 and only two matching messages the check fails.
         /// </summary>
-        public bool validateFloat(PDTestResult testobj, List<PDMessage> msglist, Datachannelmsg dataline, int iOccur = 0)
+        public bool validateFloat(PDTestResult testobj, List<PDMessage> msglist, Datachannelmsg dataline, int iOccur = 0, ChanelOpermsg chnlOper = ChanelOpermsg.float_data_end)
         {
             bool bPresent = false;
             try
@@ -82,7 +87,7 @@ namespace USB_PDModule
                 {
                     if (dataline == msglist[i].QCField.D_plusor_minus)
                     {
-                        if (msglist[i].QCField.Channel_oper == ChanelOpermsg.float_data_end)
+                        if (msglist[i].QCField.Channel_oper == chnlOper)
                         {
                             if (iDp < iOccur)
                             {

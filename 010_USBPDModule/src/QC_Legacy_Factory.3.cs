@@ -416,7 +416,7 @@ namespace USB_PDModule
             {
                 // With two or more ports, CC2 and VC are captured too, and port 1 gets its own
                 // e-load.
-                if (ModuleHelper.QcLegPortCount >= 2)
+                if ((int)ModuleHelper.QcLegPortCount >= 2)
                 {
                     o_Chnls = new List<LSADC_Channel>() {
                 {LSADC_Channel.VCONN_ANALOG_CC1},
@@ -444,7 +444,7 @@ namespace USB_PDModule
                 //Configure Input Current limit of control setting
                 objTester.ConfigRatedCurrent(ModuleHelper.dQCratedCrnt5V, VoltageCap.V5);
 
-                if (ModuleHelper.QcLegPortCount >= 2)
+                if ((int)ModuleHelper.QcLegPortCount >= 2)
                 {
                     objTester.SetControllerConfiguration(ControllerConfigEnum.Enable_EloadCC2);
                     double d_ResVal = 3;
@@ -585,7 +585,7 @@ namespace USB_PDModule
             {
                 // Port-1 cleanup mirrors the setup above: VCONN is turned back on and the e-load
                 // turned off, then CommPORT is returned to PORT0.
-                if (!(ModuleHelper.QcLegPortCount < 2))
+                if (!((int)ModuleHelper.QcLegPortCount < 2))
                 {
                     PD_Controller.CommPORT = CommunicationPORT.PORT1;
                     objTester.SetControllerConfiguration(ControllerConfigEnum.EnableVCONN);
