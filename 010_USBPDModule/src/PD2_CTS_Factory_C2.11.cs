@@ -212,7 +212,7 @@ namespace USB_PDModule
                                 // The response time is checked against 15 ms. The tolerance of -1
                                 // is passed as is to the helper.
                                 objHelper.objHelper.ValidateResponseTime_VDMmsg(
-                                            result2, m_msgList, inpFirstMgs, outPut, responseTimemsTime: 15, toleranceVal: -1);
+                                            result2, m_msgList, inpFirstMgs, outPut, maxTime_ms: 15, minTime_ms: -1);
 
 
                                 var sopMsg1 = new PDSecTest("PROT_MSG_DATA_VDM_ID_ACK", "", TestResult.Information);
@@ -251,7 +251,7 @@ namespace USB_PDModule
                                 // The SVID response time is recorded in result3, the same object
                                 // that holds the sequence check, and not in a separate result.
                                 objHelper.objHelper.ValidateResponseTime_VDMmsg(
-                                            result3, m_msgList, inpFirstMgs, outPut, responseTimemsTime: 15, toleranceVal: -1);
+                                            result3, m_msgList, inpFirstMgs, outPut, maxTime_ms: 15, minTime_ms: -1);
 
 
 
@@ -324,7 +324,7 @@ namespace USB_PDModule
                                         if (modesResMsg != null)
                                         {
                                             objHelper.objHelper.ValidateResponseTime_VDMmsg(
-                                                result5, m_msgList, inpFirstMgs, outPut, responseTimemsTime: 15, toleranceVal: -1);
+                                                result5, m_msgList, inpFirstMgs, outPut, maxTime_ms: 15, minTime_ms: -1);
 
                                             sopMsg1 = new PDSecTest("PROT_MSG_DATA_VDM_MODES_ACK", "", TestResult.Information);
                                             secondaryCheck.Verify_SecondayMsgCheck(sopMsg1, m_msgList, MsgType.Data, false, SOP_TYPE.SOP, VDM_CMD.Discover_Modes, VDM_CMD_Type.ACK);
@@ -362,7 +362,7 @@ namespace USB_PDModule
                                             if (objHelper.objHelper.ValidatePDmsg_VDMmsgSeq(result7, m_msgList, enterModeInp, enterModeOp))
                                             {
                                                 objHelper.objHelper.ValidateResponseTime_VDMmsg(
-                                                                                result7, m_msgList, enterModeInp, enterModeOp, responseTimemsTime: 15, toleranceVal: -1);
+                                                                                result7, m_msgList, enterModeInp, enterModeOp, maxTime_ms: 15, minTime_ms: -1);
 
                                                 // The ACK sequence is built and validated a second
                                                 // time into result7 after the response time check.

@@ -41,7 +41,7 @@ namespace USB_PDModule
 
                     // The tester takes the source role on port B here so that a contract is in
                     // place before the DUT's own source behaviour is driven.
-                    ReturnStatus reGulaRe = objHelper.SimulatePDContract(ControllerConfigEnum.PORTB_TESTER_SRC, m_testerRpval, config: config, test_name: testObj.DisplayName, adc_get_list: adclist, isPingCheck: true, num_msgs: 2, num_retries: 8, isSNKcapCheck: true);
+                    ReturnStatus reGulaRe = objHelper.SimulatePDContract(ControllerConfigEnum.PORTB_TESTER_SRC, m_testerRpval, msgCfgGrp: null, cfgPDC: config, Testname: testObj.DisplayName, ADCcnlList: adclist, IsStreamerServiceStart: true, iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: true);
 
 
                     if (reGulaRe.Status)
@@ -287,7 +287,7 @@ namespace USB_PDModule
                         config.setCapMismatchbit = ModuleHelper.EnableCapMismatchPortA;
                         setCall_MisMatchbit = Request_Cfg_Type.DISABLE_CAP_MISMATCH;
                     }
-                    ReturnStatus reGulaRe = objHelper.SimulatePDContract(ControllerConfigEnum.PORTA_TESTER_SRC, m_testerRpval, config: config, test_name: testObj.DisplayName, adc_get_list: adclist, isPingCheck: true, num_msgs: 2, num_retries: 8, isSNKcapCheck: true);
+                    ReturnStatus reGulaRe = objHelper.SimulatePDContract(ControllerConfigEnum.PORTA_TESTER_SRC, m_testerRpval, msgCfgGrp: null, cfgPDC: config, Testname: testObj.DisplayName, ADCcnlList: adclist, IsStreamerServiceStart: true, iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: true);
 
                     /************** PRE TEST SETUP ***************/
                     if (reGulaRe.Status)

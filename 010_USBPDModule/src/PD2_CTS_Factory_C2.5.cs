@@ -251,7 +251,7 @@ namespace USB_PDModule
                 // runs with that value.
                 int crvValue = 0;
                 SpecRevision? crvValobj = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.Cable_CRC_Calculated);
-                bool crvValState = ModuleHelper.TryGetVIFElementStatus_New(crvValobj, testInfo.TestResultObject, USB_PD_Module_C2_Enums.Cable_CRC_Calculated, needToCheckValidity: true);
+                bool crvValState = ModuleHelper.TryGetVIFElementStatus_New(crvValobj, testInfo.TestResultObject, USB_PD_Module_C2_Enums.Cable_CRC_Calculated, IsDesNeeded: true);
                 // The cast reads .Value only after the status check passes; crvValobj can be null
                 // when the element is absent.
                 if (crvValState) crvValue = (int)crvValobj.Value;

@@ -37,12 +37,12 @@ namespace USB_PDModule
                 // This contract is negotiated with isCapabilityMismatch true. On failure the
                 // capture is stopped here and the method returns early, so the shared Stop_Service
                 // after the catch is not reached on this path.
-                ReturnStatus returnStatus = objHelper.SimulatePDContract(opType, m_testerRpval, null, new Configure_PDC(1u, 0.1, 0.1, 5.0), testInfo.DisplayName, isAltMode: false, null, isCapabilityMismatch: true, 2, 8, isPRSwap: false);
+                ReturnStatus returnStatus = objHelper.SimulatePDContract(opType, m_testerRpval, null, new Configure_PDC(1u, 0.1, 0.1, 5.0), testInfo.DisplayName, IsPD3Validate: false, null, IsStreamerServiceStart: true, 2, 8, EnableQD: false);
                 if (!returnStatus.Status)
                 {
                     testInfo.TestResultObject.UpdateTestResult(TestResult.FAIL);
                     testInfo.TestResultObject.UpdateTestDesc("PD Contract is not negotiated");
-                    objHelper.Stop_Service(testInfo.DisplayName, isCaptureStop: true, testInfo);
+                    objHelper.Stop_Service(testInfo.DisplayName, IsAddPktList: true, testInfo);
                     return returnStatus.Status;
                 }
                 FwMsgGrp fwMsgGrp = new FwMsgGrp();
@@ -59,10 +59,10 @@ namespace USB_PDModule
                     objHelper.GetMsgCount(1);
                     fwMsgGrp = new FwMsgGrp();
                     fwMsgGrp.cfgType = FwMsgCfgType.NoCfg;
-                    FwMsgCfg fwMsgCfg = new FwMsgCfg(updateSendResponse: true, isSpclMsg: false, SOP_TYPE.SOP);
+                    FwMsgCfg fwMsgCfg = new FwMsgCfg(txEn: true, rxEn: false, SOP_TYPE.SOP);
                     fwMsgCfg.UpdateHeader(MsgType.GetSourceCap, 1);
                     fwMsgGrp.msgList.Add(fwMsgCfg);
-                    fwMsgCfg = new FwMsgCfg(updateSendResponse: true, isSpclMsg: false, SOP_TYPE.SOP);
+                    fwMsgCfg = new FwMsgCfg(txEn: true, rxEn: false, SOP_TYPE.SOP);
                     fwMsgCfg.UpdateHeader(MsgType.GetSinkCap, 1);
                     fwMsgGrp.msgList.Add(fwMsgCfg);
                     DevPdCtrl.IsTesterCommEn = true;
@@ -232,12 +232,12 @@ namespace USB_PDModule
                     if (DUTType == USBPDDeviceType.HostSink)
                     {
                         opType = ControllerConfigEnum.Tester_Consumer;
-                        returnStatus = objHelper.SimulatePDContract(opType, m_testerRpval, null, new Configure_PDC(1u, 0.1, 0.1, 5.0), testInfo.DisplayName, isAltMode: false, null, isCapabilityMismatch: false, 2, 8, isPRSwap: false);
+                        returnStatus = objHelper.SimulatePDContract(opType, m_testerRpval, null, new Configure_PDC(1u, 0.1, 0.1, 5.0), testInfo.DisplayName, IsPD3Validate: false, null, IsStreamerServiceStart: false, 2, 8, EnableQD: false);
                         if (!returnStatus.Status)
                         {
                             testInfo.TestResultObject.UpdateTestResult(TestResult.FAIL);
                             testInfo.TestResultObject.UpdateTestDesc("PD Contract is not negotiated");
-                            objHelper.Stop_Service(testInfo.DisplayName, isCaptureStop: true, testInfo);
+                            objHelper.Stop_Service(testInfo.DisplayName, IsAddPktList: true, testInfo);
                             return returnStatus.Status;
                         }
                     }
@@ -246,10 +246,10 @@ namespace USB_PDModule
                     objHelper.GetMsgCount(1);
                     fwMsgGrp = new FwMsgGrp();
                     fwMsgGrp.cfgType = FwMsgCfgType.NoCfg;
-                    FwMsgCfg fwMsgCfg2 = new FwMsgCfg(updateSendResponse: true, isSpclMsg: false, SOP_TYPE.SOP);
+                    FwMsgCfg fwMsgCfg2 = new FwMsgCfg(txEn: true, rxEn: false, SOP_TYPE.SOP);
                     fwMsgCfg2.UpdateHeader(MsgType.GetSourceCap, 1);
                     fwMsgGrp.msgList.Add(fwMsgCfg2);
-                    fwMsgCfg2 = new FwMsgCfg(updateSendResponse: true, isSpclMsg: false, SOP_TYPE.SOP);
+                    fwMsgCfg2 = new FwMsgCfg(txEn: true, rxEn: false, SOP_TYPE.SOP);
                     fwMsgCfg2.UpdateHeader(MsgType.GetSinkCap, 1);
                     fwMsgGrp.msgList.Add(fwMsgCfg2);
                     DevPdCtrl.IsTesterCommEn = true;
@@ -411,7 +411,7 @@ namespace USB_PDModule
             }
             // This shared cleanup runs after a normal finish or a caught exception. It is skipped
             // only by the early returns, which stop the service themselves.
-            objHelper.Stop_Service(testInfo.DisplayName, isCaptureStop: true, testInfo);
+            objHelper.Stop_Service(testInfo.DisplayName, IsAddPktList: true, testInfo);
             return flag;
         }
 
@@ -441,12 +441,12 @@ namespace USB_PDModule
                     objHelper.IsVDM3AConfig = true;
                     // The contract uses isCapabilityMismatch true, like the first contract in the
                     // capability sequence test.
-                    ReturnStatus returnStatus = objHelper.SimulatePDContract(opType, m_testerRpval, null, new Configure_PDC(1u, 0.1, 0.1, 5.0), displayName, isAltMode: false, null, isCapabilityMismatch: true, 2, 8, isPRSwap: false);
+                    ReturnStatus returnStatus = objHelper.SimulatePDContract(opType, m_testerRpval, null, new Configure_PDC(1u, 0.1, 0.1, 5.0), displayName, IsPD3Validate: false, null, IsStreamerServiceStart: true, 2, 8, EnableQD: false);
                     if (!returnStatus.Status)
                     {
                         testInfo.TestResultObject.UpdateTestResult(TestResult.FAIL);
                         testInfo.TestResultObject.UpdateTestDesc("PD Contract is not negotiated");
-                        objHelper.Stop_Service(testInfo.DisplayName, isCaptureStop: true, testInfo);
+                        objHelper.Stop_Service(testInfo.DisplayName, IsAddPktList: true, testInfo);
                         objHelper.IsVDM3AConfig = false;
                         return returnStatus.Status;
                     }
@@ -526,7 +526,7 @@ namespace USB_PDModule
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.LogFileMsg, "ComplianceTest : ProtocolTest_PT_13_12_2_BMC_PROT_SEQ_CHKCAP_P_PC() -> ", ex);
             }
             objHelper.IsVDM3AConfig = false;
-            objHelper.Stop_Service(testInfo.DisplayName, isCaptureStop: true, testInfo);
+            objHelper.Stop_Service(testInfo.DisplayName, IsAddPktList: true, testInfo);
             return flag;
         }
     }

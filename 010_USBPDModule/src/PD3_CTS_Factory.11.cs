@@ -120,7 +120,7 @@ namespace USB_PDModule
                             if (ObjPosition.ParamValue != 1) //Valid Object position
                             {
                                 //[2]-Validate Message Header Fields
-                                objHelper.Validate_MsgHeader(testObj.TestResultObject, _APDORequestMsg, Port_Power_Role.Sink, PD_PORT_Type.UFP, SPR_Supported: false, EPR_Supported: false, PPS_Supported: true);
+                                objHelper.Validate_MsgHeader(testObj.TestResultObject, _APDORequestMsg, Port_Power_Role.Sink, PD_PORT_Type.UFP, IsExtended: false, IsControlmsg: false, IsUpdateResult: true);
                                 PDOElement OperatingCurrent = null, MinimumOperatingCurrent = null, OutputVoltage = null, EPR_CapabilityMismatch = null, EPR_Mode = null;
                                 UsbPDHelper.TryGetPayloadMsgElement(_APDORequestMsg.PdoList, PDOEnum.OperatingCurrent, out OperatingCurrent);
                                 UsbPDHelper.TryGetPayloadMsgElement(_APDORequestMsg.PdoList, PDOEnum.EPR_CapabilityMismatch, out EPR_CapabilityMismatch);
@@ -284,7 +284,7 @@ namespace USB_PDModule
                     // VerifyChangeInMsgCount measures only the traffic this pass triggers.
                     ObjCommunication.GetMsgCount();
                     this.objTester.ConfigGroupMsgs(msgGrp: msgGrp26, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                    this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                    this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                     ObjCommunication.WaitFor(m_captureDelay);
 
                     // Both passes and every test here use the same arguments to this check, so a
@@ -314,7 +314,7 @@ namespace USB_PDModule
                         msgGrp26.cfgType = FwMsgCfgType.FWCMD_WRITE;
                         ObjCommunication.GetMsgCount();
                         this.objTester.ConfigGroupMsgs(msgGrp: msgGrp26, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                        this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                        this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                         ObjCommunication.WaitFor(m_captureDelay);
 
                         ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
@@ -425,7 +425,7 @@ namespace USB_PDModule
                     ObjCommunication.GetMsgCount();
                     msgGrp28.cfgType = FwMsgCfgType.FWCMD_WRITE;
                     this.objTester.ConfigGroupMsgs(msgGrp: msgGrp28, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                    this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                    this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                     ObjCommunication.WaitFor(m_captureDelay);
 
                     ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
@@ -456,7 +456,7 @@ namespace USB_PDModule
                         ObjCommunication.GetMsgCount();
                         msgGrp28.cfgType = FwMsgCfgType.FWCMD_WRITE;
                         this.objTester.ConfigGroupMsgs(msgGrp: msgGrp28, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                        this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                        this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                         ObjCommunication.WaitFor(m_captureDelay);
 
                         ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
@@ -562,7 +562,7 @@ namespace USB_PDModule
                     ObjCommunication.GetMsgCount();
                     msgGrp29.cfgType = FwMsgCfgType.FWCMD_WRITE;
                     this.objTester.ConfigGroupMsgs(msgGrp: msgGrp29, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                    this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                    this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                     ObjCommunication.WaitFor(m_captureDelay);
 
                     ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
@@ -590,7 +590,7 @@ namespace USB_PDModule
                         ObjCommunication.GetMsgCount();
                         msgGrp29.cfgType = FwMsgCfgType.FWCMD_WRITE;
                         this.objTester.ConfigGroupMsgs(msgGrp: msgGrp29, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                        this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                        this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                         ObjCommunication.WaitFor(m_captureDelay);
 
                         ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
@@ -695,7 +695,7 @@ namespace USB_PDModule
                     ObjCommunication.GetMsgCount();
                     msgGrp30.cfgType = FwMsgCfgType.FWCMD_WRITE;
                     this.objTester.ConfigGroupMsgs(msgGrp: msgGrp30, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                    this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                    this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                     ObjCommunication.WaitFor(m_captureDelay);
 
                     ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
@@ -723,7 +723,7 @@ namespace USB_PDModule
                         ObjCommunication.GetMsgCount();
                         msgGrp30.cfgType = FwMsgCfgType.FWCMD_WRITE;
                         this.objTester.ConfigGroupMsgs(msgGrp: msgGrp30, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                        this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                        this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                         ObjCommunication.WaitFor(m_captureDelay);
 
                         ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);

@@ -85,7 +85,7 @@ namespace USB_PDModule
                             {
                                 // A NotSupported reply has only an upper bound of 40 on its
                                 // response time. timeFrom of -1 means there is no lower bound.
-                                objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, objValidateMsgSeq, ObjResponseValidateMsgSeq, timeFrom: -1, timeTo: 40, IsExactTimeNeeded: false, 0, false);
+                                objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, objValidateMsgSeq, ObjResponseValidateMsgSeq, maxTime_ms: -1, minTime_ms: 40, isStartmsgGoodCRC: false, 0, false);
                             }
                             else
                             {
@@ -132,7 +132,7 @@ namespace USB_PDModule
                                                 // to this re-request. It must be at least 15, and
                                                 // there is no upper bound (-1).
                                                 objValidateMsgSeq = new ValidateMsgSeq(MsgType.Chunk, false, 6, SOP_TYPE.SOP, 0, MsgTypeSec.rev3dot0);
-                                                if (objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, objValidateMsgSeq, ObjResponseValidateMsgSeq, timeFrom: 15, timeTo: -1, IsExactTimeNeeded: false, 0, false))
+                                                if (objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, objValidateMsgSeq, ObjResponseValidateMsgSeq, maxTime_ms: 15, minTime_ms: -1, isStartmsgGoodCRC: false, 0, false))
                                                 {
                                                     objHelper.Validate_MsgHeader(testObj.TestResultObject, chunkObj, Port_Power_Role.Cable_Plug__VCONN_Source_, PD_PORT_Type.MUT, true, false, true);
                                                     objHelper.Validate_ExtendedHeader(testObj.TestResultObject, chunkObj, 1, Request_chk.Request_Chunk, 1, 0, true, ObjCommunication.IsDUTUnChunked, -1);
@@ -505,7 +505,7 @@ namespace USB_PDModule
                         // is then checked with a lower bound of 15 and no upper bound.
                         if (objHelper.ValidatePDmsg_VDMmsgSeq(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, ObjresponseValidateMsgSeq2, ObjValidateMsgSeq2, false, false, true))
                         {
-                            objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, ObjresponseValidateMsgSeq2, ObjValidateMsgSeq2, timeFrom: 15, timeTo: -1);
+                            objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, ObjresponseValidateMsgSeq2, ObjValidateMsgSeq2, maxTime_ms: 15, minTime_ms: -1);
                         }
 
                     }

@@ -35,8 +35,8 @@ namespace USB_PDModule
                     SimulateConfig.SetUnchunkedExtnSupp = true;
 
                     ObjCommunication.ControllerMode = TesterMode;
-                    ReturnStatus res = ObjCommunication.SimulatePDContract(TesterMode, RpValue.Rp3A0, null, SimulateConfig, testObj.DisplayName, true, null, true, LengthPar: 2,
-                                        OffsetPar: 8, ChuckBitSet: false, ExtHdrSet: false, Isunchunked: true, IsExtHdrChecked: false, IsValidateSeqRespTime: true, IsUserEntryReq: true);
+                    ReturnStatus res = ObjCommunication.SimulatePDContract(TesterMode, RpValue.Rp3A0, null, SimulateConfig, testObj.DisplayName, true, null, true, iEstTestTimeSecs: 2,
+                                        iEstMsgCnt: 8, EnableQD: false, EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: true, bValidateReq: true);
                     if (!res.Status)
                     {
                         testObj.TestResultObject.UpdateTestResult(res.PDCtestRes);
@@ -132,7 +132,7 @@ namespace USB_PDModule
                         ValidateMsgSeq val3 = new ValidateMsgSeq(MsgType.VDM, true, 0);
                         if (msgVif != null)
                         {
-                            ValidateMsgSeq val4 = new ValidateMsgSeq(msgVif.msgType, IgnoreMATCH: false);
+                            ValidateMsgSeq val4 = new ValidateMsgSeq(msgVif.msgType, Iststermsg: false);
                             if (objHelper.ValidatePDmsg_VDMmsgSeq(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, val3, val4))
                             {
                                 // Both branches call the same response-time check with the same 15
@@ -184,15 +184,15 @@ namespace USB_PDModule
                 if (testermode == ControllerConfigEnum.SnkCfg)
                 {
                     //src_cap
-                    var PDOcf = new FwMsgCfg(IsAutoGoodCRC: false, UnlockMsg: false, SOPMsgType: soptype, IsSrctypeCfg: true);
-                    PDOcf.UpdateHeader(MsgID: 282, PdoCount: 0, DataObject: 0, AutoCRC11_9: false);
+                    var PDOcf = new FwMsgCfg(txEn: false, rxEn: false, sop: soptype, isEepromMsg: true);
+                    PDOcf.UpdateHeader(header: 282, specRev: 0, dataObjectCount: 0, extended: false);
                     //Message ID 282!
                     fwMsgGrps.msgList.Add(PDOcf);
                 }
 
                 // Auto GoodCRC and unlock are on for the Security_Request, so the tester
                 // acknowledges the DUT's reply and any second GoodCRC is ignored.
-                FwMsgCfg InvalidMsg = new FwMsgCfg(IsAutoGoodCRC: true, UnlockMsg: true, SOPMsgType: soptype, IsSrctypeCfg: false);
+                FwMsgCfg InvalidMsg = new FwMsgCfg(txEn: true, rxEn: true, sop: soptype, isEepromMsg: false);
                 InvalidMsg.UpdateHeader(MsgType.SECURITY_REQUEST, 2, 2, true);
                 //To catch only chunked Extended Message and auto good CRC (2nd Message) is ignored from tester
                 uint mp7, mp7_1;
@@ -315,7 +315,7 @@ namespace USB_PDModule
                 if (ModuleHelper.TryGetVIFElementStatus_New(status, testObj.TestResultObject, vif_offset) && status == Status.Fail)
                 {
                     ValidateMsgSeq val1 = new ValidateMsgSeq(MsgType.SECURITY_REQUEST, true, 0, try_sop);
-                    ValidateMsgSeq val2 = new ValidateMsgSeq(MsgType.NOT_SUPPORTED, IgnoreMATCH: false);
+                    ValidateMsgSeq val2 = new ValidateMsgSeq(MsgType.NOT_SUPPORTED, Iststermsg: false);
                     PDMessage msg = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, val1, try_sop);
 
                     int msgPos;
@@ -438,13 +438,13 @@ namespace USB_PDModule
             try
             {
                 //discard auto good CRC response message
-                FwMsgCfg fwGetMsg = new FwMsgCfg(IsAutoGoodCRC: false, UnlockMsg: false, SOPMsgType: SOP_TYPE.SOP, IsSrctypeCfg: true);
+                FwMsgCfg fwGetMsg = new FwMsgCfg(txEn: false, rxEn: false, sop: SOP_TYPE.SOP, isEepromMsg: true);
                 // This first message has auto GoodCRC off, so its reply is discarded. It uses
                 // header value 282, the same as in Config_VNDI_Tests7.
                 fwGetMsg.UpdateHeader(282, 0, 0, false);
                 fwMsgGrps.msgList.Add(fwGetMsg);
 
-                FwMsgCfg fwGoodCRC1 = new FwMsgCfg(IsAutoGoodCRC: true, UnlockMsg: true, SOPMsgType: SOP_TYPE.SOP, IsSrctypeCfg: false);
+                FwMsgCfg fwGoodCRC1 = new FwMsgCfg(txEn: true, rxEn: true, sop: SOP_TYPE.SOP, isEepromMsg: false);
                 // The Get_Sink_Cap that follows is sent on SOP with auto GoodCRC and unlock on.
                 fwGoodCRC1.UpdateHeader(MsgType.GET_SINK_CAP, 2, 0, false);
                 fwMsgGrps.msgList.Add(fwGoodCRC1);

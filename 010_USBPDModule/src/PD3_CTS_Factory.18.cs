@@ -52,7 +52,7 @@ namespace USB_PDModule
                     configType = ControllerConfigEnum.Source;
                 ObjCommunication.ControllerMode = configType;
                 ReturnStatus objRetStatus = ObjCommunication.SimulatePDContract(configType, RpValue._3_0A_RpRd,
-                    null, new Configure_PDC(MsgType.Get_Sink_Cap), testObj.DisplayName, power_on: true, null, true, 2, 8, aspcaptureAPDO: false, TDcapture: false, stopTmrCapture: true);
+                    null, new Configure_PDC(MsgType.Get_Sink_Cap), testObj.DisplayName, IsPD3Validate: true, null, true, 2, 8, EnableQD: false, EnableHsadc: false, EnableLSADC: true);
                 // The result comes from the contract attempt itself. The service is stopped here
                 // because returning from inside the try skips the Stop_Service call at the end of
                 // the method.
@@ -60,7 +60,7 @@ namespace USB_PDModule
                 {
                     testObj.TestResultObject.UpdateTestResult(objRetStatus.PDCtestRes);
                     testObj.TestResultObject.UpdateTestDesc(objRetStatus.GetError(), -1);
-                    ObjCommunication.Stop_Service(testObj.DisplayName, power_off: true, testObj);
+                    ObjCommunication.Stop_Service(testObj.DisplayName, IsAddPktList: true, testObj);
                     return;
                 }
 
@@ -86,7 +86,7 @@ namespace USB_PDModule
                 PDMessage mGetSink = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, vGetSinkCap);
                 // The reply is searched for relative to the request through vCompareTO, so a
                 // Snk_Cap that is not tied to this Get_Sink_Cap is not picked up.
-                PDMessage mSinkCaps = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, vSinkCaps, vCompareTO: vGetSinkCap);
+                PDMessage mSinkCaps = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, vSinkCaps, testerinitmsg: vGetSinkCap);
                 // A missing request points to a capture problem, so the result is ReTest. A
                 // missing reply after the request is blamed on the device, so the result is Fail.
                 if (mGetSink != null)
@@ -129,7 +129,7 @@ namespace USB_PDModule
                         // When the field is missing, the helper is handed the result object, and
                         // no comparison is made.
                         bool isVIFSpecRev = ModuleHelper.TryGetVIFElementStatus_New(svRev, testObj.TestResultObject,
-                            USB_PD_Module_C2_Enums.SPEC_REV, isModuleC2: true);
+                            USB_PD_Module_C2_Enums.SPEC_REV, IsDesNeeded: true);
                         if (isVIFSpecRev == true)
                         {
                             // sink capability message's spec revision value is uint format.
@@ -150,7 +150,7 @@ namespace USB_PDModule
                         // from inside the try.
                         if (pwrRole.ParamValue == 1)
                         {
-                            ObjCommunication.Stop_Service(testObj.DisplayName, power_off: true, testObj);
+                            ObjCommunication.Stop_Service(testObj.DisplayName, IsAddPktList: true, testObj);
                             return;
                         }
 
@@ -158,7 +158,7 @@ namespace USB_PDModule
                         FRSwap? frswap = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().
                             GetStaticPortElement(USB_PD_Module_C2_Enums.FRSwapReqdTypeCCurrent);
                         bool isFwap = ModuleHelper.TryGetVIFElementStatus_New(frswap, testObj.TestResultObject,
-                            USB_PD_Module_C2_Enums.FRSwapReqdTypeCCurrent, isModuleC2: true);
+                            USB_PD_Module_C2_Enums.FRSwapReqdTypeCCurrent, IsDesNeeded: true);
                         // If the vendor info field is missing, the expected value stays 0. The
                         // comparison below still runs against that 0, on top of the Fail recorded
                         // for the missing field.
@@ -200,7 +200,7 @@ namespace USB_PDModule
                                 PDOElement supplytype = mSinkCaps.PdoList[iSinkPDOCountTemp].GetPDOElement(PDOEnum.SupplyType, "");
                                 PowerSupplyType? vifstype = iObj.Value.GetVifElement(USB_PD_Module_C2_Enums.SupplyType);
                                 isSupplyType = ModuleHelper.TryGetVIFElementStatus_New(vifstype, testObj.TestResultObject,
-                                    USB_PD_Module_C2_Enums.SupplyType, isModuleC2: true);
+                                    USB_PD_Module_C2_Enums.SupplyType, IsDesNeeded: true);
                                 if (isSupplyType == true)
                                 {
                                     int convert = (int)vifstype;
@@ -395,7 +395,7 @@ namespace USB_PDModule
                             GetStaticPortElement(USB_PD_Module_C2_Enums.PDPowerAsSink);
 
                         bool isPowerAsSink = ModuleHelper.TryGetVIFElementStatus_New(vPowerAsSink, testObj.TestResultObject,
-                            USB_PD_Module_C2_Enums.PDPowerAsSink, isModuleC2: true);
+                            USB_PD_Module_C2_Enums.PDPowerAsSink, IsDesNeeded: true);
                         // This branch depends only on whether the element is null.
                         if (vPowerAsSink != null)
                         {
@@ -441,7 +441,7 @@ namespace USB_PDModule
             }
             // Powers off and stops the service on every path that did not return early, including
             // after a caught exception.
-            ObjCommunication.Stop_Service(testObj.DisplayName, power_off: true, testObj);
+            ObjCommunication.Stop_Service(testObj.DisplayName, IsAddPktList: true, testObj);
         }
         #endregion
         #endregion

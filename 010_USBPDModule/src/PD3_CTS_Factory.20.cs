@@ -313,16 +313,16 @@ namespace USB_PDModule
                                     {
                                         // This value is replaced two lines below before any use.
                                         // The GoodCRC lookup uses its own arguments.
-                                        seq2 = new ValidateMsgSeq(MsgType.GoodCRC, false, msgSOPType: SOP_TYPE.SOP);//delay between GCRC for Message which is sent by Tester to the time of Hard reset message
+                                        seq2 = new ValidateMsgSeq(MsgType.GoodCRC, false, soptyp: SOP_TYPE.SOP);//delay between GCRC for Message which is sent by Tester to the time of Hard reset message
                                         // Finds the GoodCRC that acknowledged the tester's
                                         // Vendor_Defined message, to time the Hard_Reset from its
                                         // end.
                                         PDMessage MsgSntPd2 = objHelper.VerifyGoodCRCresponse(new PDTestResult(TestValidationPriority.High), pdMsgSnt, MsgType.Vendor_Defined, SOP_TYPE.SOP, 0, true, true, 0);
-                                        seq2 = new ValidateMsgSeq(MsgType.Hard_Reset, false, msgSOPType: SOP_TYPE.Hrd_Rst);
+                                        seq2 = new ValidateMsgSeq(MsgType.Hard_Reset, false, soptyp: SOP_TYPE.Hrd_Rst);
                                         // Searches for the Hard_Reset from the start of the log
                                         // and stops at the first Vendor_Defined match given as the
                                         // stop sequence.
-                                        pdMsg2 = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, seq2, startIndex: 0, stop: seq1);
+                                        pdMsg2 = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, seq2, startIndex: 0, testerinitmsg: seq1);
                                         // Gap from GoodCRC stop to Hard_Reset start must be under
                                         // 0.015, in the time units of the captured messages. For
                                         // example, a stop time of 1.200 and a start time of 1.210

@@ -49,7 +49,7 @@ namespace USB_PDModule
                     ControllerConfigEnum.CONFIG_PD_PORT_CC1DETECT,
                     RpValue.RP_3A_1, null, objConfig,
                     testObj.DisplayName,
-                    reCaptureData: true, ProPortDelay: 2, PrdDataRole: 8);
+                    IsPD3Validate: true, iEstTestTimeSecs: 2, iEstMsgCnt: 8);
 
                 ObjCommunication.IsCustomConfigReqd_PPS = Request_Cfg_Type.None;
                 if (!rsSimulatePDContract.Status)
@@ -293,7 +293,7 @@ namespace USB_PDModule
                     ControllerConfigEnum.CONFIG_PD_PORT_CC1DETECT,
                     RpValue.RP_3A_1, null, objConfig,
                     testObj.DisplayName,
-                    reCaptureData: true, ProPortDelay: 2, PrdDataRole: 8);
+                    IsPD3Validate: true, iEstTestTimeSecs: 2, iEstMsgCnt: 8);
 
                 ObjCommunication.IsCustomConfigReqd_PPS = Request_Cfg_Type.None;
                 if (!rsSimulatePDContract.Status)
@@ -449,7 +449,7 @@ namespace USB_PDModule
                     ControllerConfigEnum.CONFIG_PD_PORT_CC1DETECT,
                     RpValue.RP_3A_1, null, objConfig,
                     testObj.DisplayName,
-                    reCaptureData: true, ProPortDelay: 2, PrdDataRole: 8);
+                    IsPD3Validate: true, iEstTestTimeSecs: 2, iEstMsgCnt: 8);
 
                 ObjCommunication.IsCustomConfigReqd_PPS = Request_Cfg_Type.None;
                 if (!rsSimulatePDContract.Status)
