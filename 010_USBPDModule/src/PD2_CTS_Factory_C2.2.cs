@@ -346,7 +346,7 @@ namespace USB_PDModule
                 ValidateMsgSeq val_cclnmsg = new ValidateMsgSeq(MsgType.GET_CABLE_CAPABILITIES, true,0, soptype);
                 PDMessage iInd_ccline = objHelper.objHelper.Get_PDMessage(objHelper.m_StrmSrv.GetCCLineMsg, val_cclnmsg);
 
-                PDMessage goodcrc = objHelper.objHelper.VerifyGoodCRCresponse(testobj, objHelper.m_StrmSrv.GetCCLineMsg, MsgType.GET_CABLE_CAPABILITIES, soptype);
+                PDMessage goodcrc = objHelper.objHelper.VerifyGoodCRCresponse(testobj, objHelper.m_StrmSrv.GetCCLineMsg, MsgType.GET_CABLE_CAPABILITIES, soptype, 0);
 
                 if (iInd_ccline != null && goodcrc != null)
                 {

@@ -310,7 +310,7 @@ namespace USB_PDModule
             {
                 // The streamer gets up to 60000 ms to stop. Cleanup then continues below the
                 // catch, so detach and Stop_Service still run after an exception.
-                objHelper.m_StrmSrv.StopStreamer(60000);
+                objHelper.m_StrmSrv.StopStreamer(60000, false);
                 TestCaseResult = false;
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Normal, "PD2_CTS_Factory_C1-> PT_3_6_1_CAB_PROT_DISCOV()" + ex);
             }

@@ -293,9 +293,11 @@ namespace USB_PDModule
 
                     PDTestResult SNK_Test15_Chunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(True)");
                     objSinkTests.SNK3_E15_Status_Checks(
-                        testObj: SNK_Test15_Chunked,
-                        GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                        IsDUTUnChunked: ObjCommunication.IsDUTUnChunked
+                        testobj: SNK_Test15_Chunked,
+                        msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                        IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                        PortType: PD_PORT_Type.SRC,
+                        startind: 0
                         );
                     testObj.TestResultObject.AddTest(SNK_Test15_Chunked);
                     #endregion
@@ -324,10 +326,11 @@ namespace USB_PDModule
                         // ObjCommunication.IsDUTUnChunked.
                         PDTestResult SNK_Test15_UnChunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(false)");
                         objSinkTests.SNK3_E15_Status_Checks(
-                            testObj: SNK_Test15_UnChunked,
-                            GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                            IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                            prevMsgCount: ObjCommunication.m_PrevMsgind
+                            testobj: SNK_Test15_UnChunked,
+                            msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                            IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                            PortType: PD_PORT_Type.SRC,
+                            startind: ObjCommunication.m_PrevMsgind
                             );
                         testObj.TestResultObject.AddTest(SNK_Test15_UnChunked);
                         #endregion
@@ -432,10 +435,10 @@ namespace USB_PDModule
 
                     PDTestResult SNK_Test16_Chunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(True)");
                     objSinkTests.SNK3_E16_ManufacturerInfo_Checks(
-                            testObj: SNK_Test16_Chunked,
-                            GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                            IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                            option: 0
+                            testobj: SNK_Test16_Chunked,
+                            msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                            IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                            startInd: 0
                             );
 
                     testObj.TestResultObject.AddTest(SNK_Test16_Chunked);
@@ -463,10 +466,10 @@ namespace USB_PDModule
 
                         PDTestResult SNK_Test16_UnChunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(false)");
                         objSinkTests.SNK3_E16_ManufacturerInfo_Checks(
-                           testObj: SNK_Test16_UnChunked,
-                           GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                           IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                           option: ObjCommunication.m_PrevMsgind
+                           testobj: SNK_Test16_UnChunked,
+                           msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                           IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                           startInd: ObjCommunication.m_PrevMsgind
                            );
 
                         testObj.TestResultObject.AddTest(SNK_Test16_UnChunked);
@@ -569,10 +572,10 @@ namespace USB_PDModule
 
                     PDTestResult SNK_Test17_Chunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(True)");
                     objSinkTests.SNK3_E17_ManufacturerInfo_Target_InvalidRef_Checks(
-                            testObj: SNK_Test17_Chunked,
-                            GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                            IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                            option: 0
+                            testobj: SNK_Test17_Chunked,
+                            msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                            IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                            startInd: 0
                             );
 
                     testObj.TestResultObject.AddTest(SNK_Test17_Chunked);
@@ -597,10 +600,10 @@ namespace USB_PDModule
 
                         PDTestResult SNK_Test17_UnChunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(False)");
                         objSinkTests.SNK3_E17_ManufacturerInfo_Target_InvalidRef_Checks(
-                           testObj: SNK_Test17_UnChunked,
-                           GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                           IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                           option: ObjCommunication.m_PrevMsgind
+                           testobj: SNK_Test17_UnChunked,
+                           msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                           IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                           startInd: ObjCommunication.m_PrevMsgind
                            );
 
                         testObj.TestResultObject.AddTest(SNK_Test17_UnChunked);
@@ -702,10 +705,10 @@ namespace USB_PDModule
 
                     PDTestResult SNK_Test18_Chunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(True)");
                     objSinkTests.SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks(
-                            testObj: SNK_Test18_Chunked,
-                            GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                            IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                            option: 0
+                            testobj: SNK_Test18_Chunked,
+                            msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                            IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                            startind: 0
                             );
 
                     testObj.TestResultObject.AddTest(SNK_Test18_Chunked);
@@ -730,10 +733,10 @@ namespace USB_PDModule
 
                         PDTestResult SNK_Test18_UnChunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(False)");
                         objSinkTests.SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks(
-                           testObj: SNK_Test18_UnChunked,
-                           GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                           IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                           option: ObjCommunication.m_PrevMsgind
+                           testobj: SNK_Test18_UnChunked,
+                           msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                           IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                           startind: ObjCommunication.m_PrevMsgind
                            );
 
                         testObj.TestResultObject.AddTest(SNK_Test18_UnChunked);

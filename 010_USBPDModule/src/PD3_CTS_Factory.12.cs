@@ -193,7 +193,7 @@ namespace USB_PDModule
                                             toValidate_Tester3_MsgSeq_result = new ValidateMsgSeq(MsgType.MessageChunk, false, 6, SOP_TYPE.SOP, 0);
                                             if (objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, toValidate_Tester3_MsgSeq_result, toValidate_Remote3_MsgSeq_result, 15, -1, false, cntIndex))
                                             {
-                                                objHelper.Validate_MsgHeader(testObj.TestResultObject, remotePdmsg);
+                                                objHelper.Validate_MsgHeader(testObj.TestResultObject, remotePdmsg, Port_Power_Role.Cable_Plug__VCONN_Source_, PD_PORT_Type.MUT, true, false, true);
                                                 objHelper.Validate_ExtendedHeader(testObj.TestResultObject, remotePdmsg, 1, Request_chk.Requested, 1, 0);
                                             }
                                         }
