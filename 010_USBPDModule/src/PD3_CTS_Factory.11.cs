@@ -120,7 +120,7 @@ namespace USB_PDModule
                             if (ObjPosition.ParamValue != 1) //Valid Object position
                             {
                                 //[2]-Validate Message Header Fields
-                                objHelper.Validate_MsgHeader(testObj.TestResultObject, _APDORequestMsg, Port_Power_Role.Sink, PD_PORT_Type.UFP, SPR_Supported: false, EPR_Supported: false, PPS_Supported: true);
+                                objHelper.Validate_MsgHeader(testObj.TestResultObject, _APDORequestMsg, Port_Power_Role.Sink, PD_PORT_Type.UFP, IsExtended: false, IsControlmsg: false, IsUpdateResult: true);
                                 PDOElement OperatingCurrent = null, MinimumOperatingCurrent = null, OutputVoltage = null, EPR_CapabilityMismatch = null, EPR_Mode = null;
                                 UsbPDHelper.TryGetPayloadMsgElement(_APDORequestMsg.PdoList, PDOEnum.OperatingCurrent, out OperatingCurrent);
                                 UsbPDHelper.TryGetPayloadMsgElement(_APDORequestMsg.PdoList, PDOEnum.EPR_CapabilityMismatch, out EPR_CapabilityMismatch);
@@ -284,7 +284,7 @@ namespace USB_PDModule
                     // VerifyChangeInMsgCount measures only the traffic this pass triggers.
                     ObjCommunication.GetMsgCount();
                     this.objTester.ConfigGroupMsgs(msgGrp: msgGrp26, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                    this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                    this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                     ObjCommunication.WaitFor(m_captureDelay);
 
                     // Both passes and every test here use the same arguments to this check, so a
@@ -293,9 +293,11 @@ namespace USB_PDModule
 
                     PDTestResult SNK_Test15_Chunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(True)");
                     objSinkTests.SNK3_E15_Status_Checks(
-                        testObj: SNK_Test15_Chunked,
-                        GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                        IsDUTUnChunked: ObjCommunication.IsDUTUnChunked
+                        testobj: SNK_Test15_Chunked,
+                        msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                        IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                        PortType: PD_PORT_Type.SRC,
+                        startind: 0
                         );
                     testObj.TestResultObject.AddTest(SNK_Test15_Chunked);
                     #endregion
@@ -314,7 +316,7 @@ namespace USB_PDModule
                         msgGrp26.cfgType = FwMsgCfgType.FWCMD_WRITE;
                         ObjCommunication.GetMsgCount();
                         this.objTester.ConfigGroupMsgs(msgGrp: msgGrp26, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                        this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                        this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                         ObjCommunication.WaitFor(m_captureDelay);
 
                         ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
@@ -324,10 +326,11 @@ namespace USB_PDModule
                         // ObjCommunication.IsDUTUnChunked.
                         PDTestResult SNK_Test15_UnChunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(false)");
                         objSinkTests.SNK3_E15_Status_Checks(
-                            testObj: SNK_Test15_UnChunked,
-                            GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                            IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                            prevMsgCount: ObjCommunication.m_PrevMsgind
+                            testobj: SNK_Test15_UnChunked,
+                            msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                            IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                            PortType: PD_PORT_Type.SRC,
+                            startind: ObjCommunication.m_PrevMsgind
                             );
                         testObj.TestResultObject.AddTest(SNK_Test15_UnChunked);
                         #endregion
@@ -425,17 +428,17 @@ namespace USB_PDModule
                     ObjCommunication.GetMsgCount();
                     msgGrp28.cfgType = FwMsgCfgType.FWCMD_WRITE;
                     this.objTester.ConfigGroupMsgs(msgGrp: msgGrp28, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                    this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                    this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                     ObjCommunication.WaitFor(m_captureDelay);
 
                     ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
 
                     PDTestResult SNK_Test16_Chunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(True)");
                     objSinkTests.SNK3_E16_ManufacturerInfo_Checks(
-                            testObj: SNK_Test16_Chunked,
-                            GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                            IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                            option: 0
+                            testobj: SNK_Test16_Chunked,
+                            msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                            IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                            startInd: 0
                             );
 
                     testObj.TestResultObject.AddTest(SNK_Test16_Chunked);
@@ -456,17 +459,17 @@ namespace USB_PDModule
                         ObjCommunication.GetMsgCount();
                         msgGrp28.cfgType = FwMsgCfgType.FWCMD_WRITE;
                         this.objTester.ConfigGroupMsgs(msgGrp: msgGrp28, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                        this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                        this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                         ObjCommunication.WaitFor(m_captureDelay);
 
                         ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
 
                         PDTestResult SNK_Test16_UnChunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(false)");
                         objSinkTests.SNK3_E16_ManufacturerInfo_Checks(
-                           testObj: SNK_Test16_UnChunked,
-                           GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                           IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                           option: ObjCommunication.m_PrevMsgind
+                           testobj: SNK_Test16_UnChunked,
+                           msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                           IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                           startInd: ObjCommunication.m_PrevMsgind
                            );
 
                         testObj.TestResultObject.AddTest(SNK_Test16_UnChunked);
@@ -562,17 +565,17 @@ namespace USB_PDModule
                     ObjCommunication.GetMsgCount();
                     msgGrp29.cfgType = FwMsgCfgType.FWCMD_WRITE;
                     this.objTester.ConfigGroupMsgs(msgGrp: msgGrp29, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                    this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                    this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                     ObjCommunication.WaitFor(m_captureDelay);
 
                     ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
 
                     PDTestResult SNK_Test17_Chunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(True)");
                     objSinkTests.SNK3_E17_ManufacturerInfo_Target_InvalidRef_Checks(
-                            testObj: SNK_Test17_Chunked,
-                            GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                            IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                            option: 0
+                            testobj: SNK_Test17_Chunked,
+                            msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                            IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                            startInd: 0
                             );
 
                     testObj.TestResultObject.AddTest(SNK_Test17_Chunked);
@@ -590,17 +593,17 @@ namespace USB_PDModule
                         ObjCommunication.GetMsgCount();
                         msgGrp29.cfgType = FwMsgCfgType.FWCMD_WRITE;
                         this.objTester.ConfigGroupMsgs(msgGrp: msgGrp29, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                        this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                        this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                         ObjCommunication.WaitFor(m_captureDelay);
 
                         ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
 
                         PDTestResult SNK_Test17_UnChunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(False)");
                         objSinkTests.SNK3_E17_ManufacturerInfo_Target_InvalidRef_Checks(
-                           testObj: SNK_Test17_UnChunked,
-                           GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                           IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                           option: ObjCommunication.m_PrevMsgind
+                           testobj: SNK_Test17_UnChunked,
+                           msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                           IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                           startInd: ObjCommunication.m_PrevMsgind
                            );
 
                         testObj.TestResultObject.AddTest(SNK_Test17_UnChunked);
@@ -695,17 +698,17 @@ namespace USB_PDModule
                     ObjCommunication.GetMsgCount();
                     msgGrp30.cfgType = FwMsgCfgType.FWCMD_WRITE;
                     this.objTester.ConfigGroupMsgs(msgGrp: msgGrp30, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                    this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                    this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                     ObjCommunication.WaitFor(m_captureDelay);
 
                     ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
 
                     PDTestResult SNK_Test18_Chunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(True)");
                     objSinkTests.SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks(
-                            testObj: SNK_Test18_Chunked,
-                            GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                            IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                            option: 0
+                            testobj: SNK_Test18_Chunked,
+                            msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                            IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                            startind: 0
                             );
 
                     testObj.TestResultObject.AddTest(SNK_Test18_Chunked);
@@ -723,17 +726,17 @@ namespace USB_PDModule
                         ObjCommunication.GetMsgCount();
                         msgGrp30.cfgType = FwMsgCfgType.FWCMD_WRITE;
                         this.objTester.ConfigGroupMsgs(msgGrp: msgGrp30, msgGroupCategory: FwMsgGroupCategory.USER_AND_SELECTED);
-                        this.objTester.SetControllerConfiguration(controllerConfig: ControllerConfigEnum.PPC_UsrMsg);
+                        this.objTester.SetControllerConfiguration(ControllerConfigEnum.PPC_UsrMsg);
                         ObjCommunication.WaitFor(m_captureDelay);
 
                         ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
 
                         PDTestResult SNK_Test18_UnChunked = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_Unchunked(False)");
                         objSinkTests.SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks(
-                           testObj: SNK_Test18_UnChunked,
-                           GetCCLineMsg: ObjCommunication.m_StrmSrv.GetCCLineMsg,
-                           IsDUTUnChunked: ObjCommunication.IsDUTUnChunked,
-                           option: ObjCommunication.m_PrevMsgind
+                           testobj: SNK_Test18_UnChunked,
+                           msglist: ObjCommunication.m_StrmSrv.GetCCLineMsg,
+                           IsUnchunkedSupp: ObjCommunication.IsDUTUnChunked,
+                           startind: ObjCommunication.m_PrevMsgind
                            );
 
                         testObj.TestResultObject.AddTest(SNK_Test18_UnChunked);

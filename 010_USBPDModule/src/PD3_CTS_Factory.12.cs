@@ -183,9 +183,9 @@ namespace USB_PDModule
                                         // then rejected by the null check below.
                                         uint headerData = remotePdmsg != null ? (uint)((remotePdmsg.PdoByteList[1] << 8) | remotePdmsg.PdoByteList[0]) : 0;
                                         PDOData hdrStatus = dpStatus.GetExtendedHeaderDetails(headerData);
-                                        PDOElement status = null;
-                                        UsbPDHelper.TryGetHeaderMsgElement(hdrStatus, PDOEnum.DataSize, out status);
-                                        if (remotePdmsg != null && status != null && status.ParamValue == 1)
+                                        PDOElement dataSize = null;
+                                        UsbPDHelper.TryGetHeaderMsgElement(hdrStatus, PDOEnum.DataSize, out dataSize);
+                                        if (remotePdmsg != null && dataSize != null && dataSize.ParamValue == 1)
                                         {
                                             // The response time for this request is measured
                                             // against tester chunk 6 with a lower bound of 15,
@@ -193,7 +193,7 @@ namespace USB_PDModule
                                             toValidate_Tester3_MsgSeq_result = new ValidateMsgSeq(MsgType.MessageChunk, false, 6, SOP_TYPE.SOP, 0);
                                             if (objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, toValidate_Tester3_MsgSeq_result, toValidate_Remote3_MsgSeq_result, 15, -1, false, cntIndex))
                                             {
-                                                objHelper.Validate_MsgHeader(testObj.TestResultObject, remotePdmsg);
+                                                objHelper.Validate_MsgHeader(testObj.TestResultObject, remotePdmsg, Port_Power_Role.Cable_Plug__VCONN_Source_, PD_PORT_Type.MUT, true, false, true);
                                                 objHelper.Validate_ExtendedHeader(testObj.TestResultObject, remotePdmsg, 1, Request_chk.Requested, 1, 0);
                                             }
                                         }

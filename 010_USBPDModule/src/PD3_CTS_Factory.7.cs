@@ -27,7 +27,7 @@ namespace USB_PDModule
             try
             {
                 var objConfig = new Configure_PDC(MsgType.SPR_PPS);
-                ConfigurePPSPDO(out objConfig, IsPpsPDOReq: true);
+                ConfigurePPSPDO(out objConfig, Is4VReq: true);
 
                 // A source with no APDO cannot run this check, so it is marked not applicable.
                 // This return comes before the closing PPS_Auto_Request(false) and Stop_Service
@@ -49,7 +49,7 @@ namespace USB_PDModule
                     ControllerConfigEnum.CONFIG_PD_PORT_CC1DETECT,
                     RpValue.RP_3A_1, null, objConfig,
                     testObj.DisplayName,
-                    reCaptureData: true, ProPortDelay: 2, PrdDataRole: 8);
+                    IsPD3Validate: true, iEstTestTimeSecs: 2, iEstMsgCnt: 8);
 
                 ObjCommunication.IsCustomConfigReqd_PPS = Request_Cfg_Type.None;
                 if (!rsSimulatePDContract.Status)
@@ -269,7 +269,7 @@ namespace USB_PDModule
             try
             {
                 var objConfig = new Configure_PDC(MsgType.SPR_PPS);
-                ConfigurePPSPDO(out objConfig, IsPpsPDOReq: true);
+                ConfigurePPSPDO(out objConfig, Is4VReq: true);
 
                 if (!objConfig.IsAPDO_Req){
                     testObj.TestResultObject.UpdateTestResult(TestResult.Error_NotApplicable);
@@ -293,7 +293,7 @@ namespace USB_PDModule
                     ControllerConfigEnum.CONFIG_PD_PORT_CC1DETECT,
                     RpValue.RP_3A_1, null, objConfig,
                     testObj.DisplayName,
-                    reCaptureData: true, ProPortDelay: 2, PrdDataRole: 8);
+                    IsPD3Validate: true, iEstTestTimeSecs: 2, iEstMsgCnt: 8);
 
                 ObjCommunication.IsCustomConfigReqd_PPS = Request_Cfg_Type.None;
                 if (!rsSimulatePDContract.Status)
@@ -436,7 +436,7 @@ namespace USB_PDModule
             try
             {
                 var objConfig = new Configure_PDC(MsgType.SPR_PPS);
-                ConfigurePPSPDO(out objConfig, IsPpsPDOReq: true);
+                ConfigurePPSPDO(out objConfig, Is4VReq: true);
 
                 if (!objConfig.IsAPDO_Req){
                     testObj.TestResultObject.UpdateTestResult(TestResult.Error_NotApplicable);
@@ -449,7 +449,7 @@ namespace USB_PDModule
                     ControllerConfigEnum.CONFIG_PD_PORT_CC1DETECT,
                     RpValue.RP_3A_1, null, objConfig,
                     testObj.DisplayName,
-                    reCaptureData: true, ProPortDelay: 2, PrdDataRole: 8);
+                    IsPD3Validate: true, iEstTestTimeSecs: 2, iEstMsgCnt: 8);
 
                 ObjCommunication.IsCustomConfigReqd_PPS = Request_Cfg_Type.None;
                 if (!rsSimulatePDContract.Status)
