@@ -602,7 +602,7 @@ namespace USB_PDModule
         /// optionally starts streaming, and then reattaches by enabling the CC pin.
         /// </summary>
         public void Simulate_PDC_Detach(string testname, List<LSADC_Channel> ADCcnlList = null,
-           PsTestSelection PDO = null, ControllerConfigEnum testermode = ControllerConfigEnum.PD_Controller_Config, bool isStartSteamer = true)
+           PsTestSelection psTest = null, ControllerConfigEnum testermode = ControllerConfigEnum.PD_Controller_Config, bool IsLiveRun = true)
         {
             try
             {
@@ -621,16 +621,16 @@ namespace USB_PDModule
 
                 // When no PDO is given, the default requests 5 V at 0.1 A at index 0, which is
                 // sent as object position 1.
-                if (PDO == null)
+                if (psTest == null)
                 {
-                    PDO = new PsTestSelection(0, true);
-                    PDO.Current = 0.1;
-                    PDO.Voltage = 5;
+                    psTest = new PsTestSelection(0, true);
+                    psTest.Current = 0.1;
+                    psTest.Voltage = 5;
                 }
                 // Only PD controller mode sends a request. Every other mode advertises fixed
                 // source capabilities instead.
-                if (PDO != null && testermode == ControllerConfigEnum.PD_Controller_Config)
-                    objTester.RequestPacketSetting(USbRegCode.FixedSupply, (uint)(PDO.PsIndex + 1), PDO.Current, PDO.Current, false,
+                if (psTest != null && testermode == ControllerConfigEnum.PD_Controller_Config)
+                    objTester.RequestPacketSetting(USbRegCode.FixedSupply, (uint)(psTest.PsIndex + 1), psTest.Current, psTest.Current, false,
               false, false, false, Request_Cfg_Type.PD_RevV20, true);
                 else
                     objTester.SetSourceCapabilities(2, 5, 3, 9, 3);
@@ -643,7 +643,7 @@ namespace USB_PDModule
                 ADCcnlList.Add(LSADC_Channel.VBUS_VOLT);
 
 
-                if (ADCcnlList != null && isStartSteamer)
+                if (ADCcnlList != null && IsLiveRun)
                 {
                     LSADC_Configuration lsadcPortConfig = new LSADC_Configuration();
                     lsadcPortConfig.PortA_Channels.AddRange(ADCcnlList);

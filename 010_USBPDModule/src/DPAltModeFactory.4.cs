@@ -63,7 +63,7 @@ namespace USB_PDModule
         /// Modes and Enter Mode, with a DR_Swap first when needed. The list order is the send
         /// order.
         /// </summary>
-        public FwMsgGrp ConfigureDiscID_Init_msgs(SOP_TYPE soptyp)
+        public FwMsgGrp ConfigureDiscID_Init_msgs(SOP_TYPE soptyp = SOP_TYPE.SOP)
         {
             // Cleared on every call, so the flag only shows whether this build added a DR_Swap.
             m_IsDataRoleSawpInitiated = false;

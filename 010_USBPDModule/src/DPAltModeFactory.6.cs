@@ -7,6 +7,12 @@ using System.Linq;
 using System.Text;
 using static SelvaDex.PDOEnum;
 using static SelvaDex.USB_PD_Module_C2_Enums;
+using VDM_CMD = SelvaDex.VDM_CMD;
+using MsgType = SelvaDex.MsgType;
+using MsgTypeSec = SelvaDex.MsgTypeSec;
+using Status = SelvaDex.Status;
+using DP_Alt_Mode_Device_Type = SelvaDex.DP_Alt_Mode_Device_Type;
+using SOP_DP_Capability = SelvaDex.SOP_DP_Capability;
 
 namespace USB_PDModule
 {
@@ -91,7 +97,7 @@ namespace USB_PDModule
                     if (ufpDiscoverIDMsg != null)
                     {
                         SubTestObj.TestResultObject.MapPacketDetails(ufpDiscoverIDMsg, SubTestObj.TestResultObject);
-                        if (UsbPDHelper.TryGetHeaderMsgElement(ufpDiscoverIDMsg.PdoList[1], Connector_Type, out paramElementsToValidateSOP))
+                        if (UsbPDHelper.TryGetHeaderMsgElement(ufpDiscoverIDMsg.PdoList[1], PDOEnum.Connector_Type, out paramElementsToValidateSOP))
                         {
                             // Connector_Type 0 maps to captive (1) and 1 maps to not captive (0).
                             // Any other value leaves CaptiveStatus at 0.

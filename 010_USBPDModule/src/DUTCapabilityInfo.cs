@@ -1167,7 +1167,7 @@ namespace USB_PDModule
                 FwMsgGrp msggrp = new FwMsgGrp();
 
                 msggrp.cfgType = FwMsgCfgType.TX;
-                int data_type = 0x104F;
+                uint data_type = 0x104F;
                 uint flow_discoverid = 0xFF008001;
                 uint flow_discoversvid = 0xFF008002;
                 // Revision 2 uses a different data type and different VDM header words from the

@@ -146,7 +146,7 @@ namespace USB_PDModule
         {
             try
             {
-                if (ModuleHelper.TbtPortNo >= PortNumber.TBTPortNum3)
+                if (ModuleHelper.TbtPortNo >= PortCount.Four_Port)
                 {
                     PDMessage getReqMsg = null;
                     PDMessage getDataMsg = null;
@@ -451,7 +451,7 @@ namespace USB_PDModule
                     objtester.ConfigEload(1, 0, false, 0, false);
                     objtester.ConfigEload(3, 0, false, 0, false);
 
-                    if (ModuleHelper.TbtPortNo >= PortNumber.TBTPortNum3)
+                    if (ModuleHelper.TbtPortNo >= PortCount.Four_Port)
                     {
                         // Loads 4 and 2 belong to Port B and need COMMPORT_B selected. The port is
                         // restored to A afterwards because later commands assume Port A.
@@ -475,7 +475,7 @@ namespace USB_PDModule
         /// </summary>
         /// <param name="EPRSrcCap">EPR Src Cap Message</param>
         /// <param name="i">Index to Select PDO</param>
-        public void Send_EPRRequest(PDMessage EPRSrcCap, int i, bool isSWConfig = false)
+        public void Send_EPRRequest(PDMessage EPRSrcCap, int i, bool isSWConfig = false, bool IsPPS = false)
         {
             #region Request
             // Reads the supply type and current fields of the PDO at index i. i is both the list

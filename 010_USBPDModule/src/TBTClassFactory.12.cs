@@ -30,7 +30,7 @@ namespace USB_PDModule
                     ModuleHelper.objportBdatalst_CClineFlip.Clear();
                     // Port A attaches as DFP/DRD with the CC2 line flip. Port A must hold a
                     // contract before Port B is attached later in this branch.
-                    ReturnStatus attachResult = AttachPortA(string.Empty, isDfpOrDrd: true, isCC2CCLineFlip: true, isCC1Config: false);
+                    ReturnStatus attachResult = AttachPortA(string.Empty, true, true, false);
                     if (!attachResult.Status)
                     {
                         cc2MainDeviceTestResult.UpdateTestResult(TestResult.Warn);
@@ -165,7 +165,7 @@ namespace USB_PDModule
                     /*1. Connect plug to PortA receptacle. This will signal PSU on PortA. Verify PD negotiation is successful*/
                     m_multiPortHelper.ClearPDOCollections();
                     
-                    ReturnStatus ObjAttachStatus = AttachPortA(displayName, isDfpOrDrd: false, isCC2CCLineFlip:true, isCC1Config: false);
+                    ReturnStatus ObjAttachStatus = AttachPortA(displayName, false, true, false);
                     if(!ObjAttachStatus.Status)
                     {
                         cc2MainDeviceTestResult.UpdateTestResult(TestResult.Warn);
@@ -452,7 +452,7 @@ namespace USB_PDModule
         /// On an exception the index advanced so far is returned.
         /// </summary>
         private int ReadLoadOnDevicePortB(PDTestResult pdoPortBCombinationTestResult, int portBGridRowIndex,
-            int pdoIndex, double portBCur, bool isCCLineFlip = false)
+            int pdoIndex = 0, double portBCur = 0, bool isCCLineFlip = false)
         {
             try
             {

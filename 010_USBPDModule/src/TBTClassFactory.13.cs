@@ -121,7 +121,7 @@ namespace USB_PDModule
         /// Requests the first source profile on port B, applies its load and records the result. If
         /// the request fails, the message exchange is validated instead.
         /// </summary>
-        private void ExecuteAndValidateDeviceSidePortB(string testCaseEnum, out PDMessage reqMsg, out PDMessage accMsg, out TestCaseHelper.PDTestResult pdoPortBCombinationTestResult, ref int portBGridRowIndex, ref int rowIndexPortB, bool isCCLineFlip = false)
+        private void ExecuteAndValidateDeviceSidePortB(string testCaseEnum, out PDMessage reqMsg, out PDMessage accMsg, out TestCaseHelper.PDTestResult pdoPortBCombinationTestResult, ref int portBGridRowIndex, ref int rowIndexPortB, bool isCCLineFlip = false, bool SkipDefaultLoad = false)
         {
             SetPort_Communication(false);
             // Port B rows are added to the grid before any request is sent, and the updated row

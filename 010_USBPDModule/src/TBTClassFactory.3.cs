@@ -116,17 +116,17 @@ namespace USB_PDModule
                     // All three sequences use the current of the first advertised profile and
                     // change only the target voltage: 4.00 V, 4.75 V, then 5.50 V. If no PDO was
                     // parsed, profiles[0] throws, and the catch below logs it.
-                    Power_ConsumptionTestcase(result1, targetVoltageInVolts: 4.00, targetCurrentInAmps: profiles[0].Current);
+                    Power_ConsumptionTestcase(result1, 4.00, profiles[0].Current);
                     testObj.TestResultObject.AddTest(result1);
                     #endregion Test Sequence 1
                     #region Test Sequence 2
                     PDTestResult result2 = new PDTestResult(testObj.DisplayName + "_2", "");
-                    Power_ConsumptionTestcase(result2, targetVoltageInVolts: 4.75, targetCurrentInAmps: profiles[0].Current);
+                    Power_ConsumptionTestcase(result2, 4.75, profiles[0].Current);
                     testObj.TestResultObject.AddTest(result2);
                     #endregion Test Sequence 2
                     #region Test Sequence 3
                     PDTestResult result3 = new PDTestResult(testObj.DisplayName + "_3", "");
-                    Power_ConsumptionTestcase(result3, targetVoltageInVolts: 5.50, targetCurrentInAmps: profiles[0].Current);
+                    Power_ConsumptionTestcase(result3, 5.50, profiles[0].Current);
                     testObj.TestResultObject.AddTest(result3);
                     #endregion Test Sequence 3
                 }

@@ -98,7 +98,7 @@ namespace USB_PDModule
                                     // SetPort_Communication(true) is used before the port A
                                     // request and false here. The port B request below depends on
                                     // this switch having been made.
-                                    SetPort_Communication(port: false);
+                                    SetPort_Communication(false);
 
                                     m_multiPortHelper.UpdatePDOFromLatestCapabilities(2, true);
 

@@ -268,7 +268,7 @@ namespace USB_PDModule
         /// </summary>
         /// <param name="displayName"></param>
         /// <param name="isCCLineFlip"></param>
-        private void AttachPortB(string displayName, bool isCCLineFlip = false)
+        private void AttachPortB(string displayName, bool isCCLineFlip = false, bool IsAttachToSinkingDevice = false)
         {
             try
             {
@@ -317,7 +317,7 @@ namespace USB_PDModule
         /// <param name="portB"></param>
         /// <param name="isCCLineFlip"></param>
         /// <param name="mainPortB"></param>
-        private TestCaseHelper.ReturnStatus AttachPortA(string displayName, bool portB, bool isCCLineFlip = false, bool mainPortB = false)
+        private TestCaseHelper.ReturnStatus AttachPortA(string displayName, bool portB = false, bool isCCLineFlip = false, bool mainPortB = false)
         {
             // Returns null if anything throws before SimulatePDContract completes.
             TestCaseHelper.ReturnStatus cStatus = null;
