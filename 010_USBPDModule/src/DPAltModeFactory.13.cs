@@ -21,6 +21,7 @@ using System.Windows.Threading;
 using TestCaseHelper;
 using DPAuxDecoder;
 using USB_PDModule.USBPD_Rev2;
+using PDMessageType = SelvaDex.MsgTypeSec;
 using Brivatra.Report.SignLib;
 using SelvaDex;
 using Brivatra.Core.FilesManager;
