@@ -476,7 +476,7 @@ namespace USB_PDModule
                 if (prechecks == true)
                 {
                     Process apiScriptProcess = new Process();
-                    apiScriptProcess.StartInfo.FileName = @"C:\Fabrikam\USBPD-C2-Browser-App\API\Tbt_Libraries\C2APIScript.exe";
+                    apiScriptProcess.StartInfo.FileName = FWAppObj.FWHost.AppDataFolder + @"API\Tbt_Libraries\C2APIScript.exe";
                     bool processStarted = apiScriptProcess.Start();
 
                     if (processStarted)

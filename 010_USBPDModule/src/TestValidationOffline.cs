@@ -286,7 +286,7 @@ namespace USB_PDModule
                         TestLst = new List<OfflineValidationModel>(); //Offline Validation
                         UpdateTstCaseLst(folderLoc);//Offline Validation ---> Update tst Case
 
-                        string CurrentRunfolder_Path_DP = @"C:\BRIVATRA\USBPD-C2-Browser-App\Report\TempReport\OfflineCapture\";
+                        string CurrentRunfolder_Path_DP = FWAppObj.FWHost.DirTempreport + "OfflineCapture\\";
                         string CurrentRunRep_Path_DP = "";
                         string Analysis_FolderPath_DP = "";
 
@@ -425,7 +425,7 @@ namespace USB_PDModule
                 // reloads a trace.
                 UpdateTstCaseLstJSON(unitTestModel);//Offline Validation ---> Update tst Case
 
-                string CurrentRunfolder_Path = @"C:\BRIVATRA\USBPD-C2-Browser-App\Report\TempReport\OfflineCapture\";
+                string CurrentRunfolder_Path = FWAppObj.FWHost.DirTempreport + "OfflineCapture\\";
 
                 string FolderName = "Offline_" + Extension.ToFolderPath(System.DateTime.Now.ToString());
                 string CurrentRunRep_Path = CurrentRunfolder_Path + FolderName;

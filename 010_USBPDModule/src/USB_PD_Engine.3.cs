@@ -363,7 +363,7 @@ namespace USB_PDModule
         {
             try
             {
-                var reportpath = @"E:\DPAux";
+                var reportpath = FWAppObj.FWHost.AppDataFolder + "DPAux";
 
                 if (!Directory.Exists(reportpath))
                 {
