@@ -389,7 +389,11 @@ namespace USB_PDModule
 
 
 
-        public FwMsgGrp Configure_Mode(List<uint> SVIDList, SOP_TYPE soptype, int iItrCount = 1, bool bConfigurePktInterruption_PD = false, bool bPktInterruption_VDM = false, bool bEnVDM = true)
+        // VDMVersion: the Structured VDM Version field (bits 13-14 of the VDM header) as sent, 0 = 1.0, 1 = 2.0.
+        // isInValidCase, isFullMessageCount, isInValidPacket: taken from the callers; nothing in the project says how
+        // they change the frames, so the group is the same as without them.
+        public FwMsgGrp Configure_Mode(List<uint> SVIDList, SOP_TYPE soptype, int iItrCount = 1, bool bConfigurePktInterruption_PD = false, bool bPktInterruption_VDM = false, bool bEnVDM = true,
+                                       int VDMVersion = 0, bool isInValidCase = false, bool isFullMessageCount = true, bool isInValidPacket = false)
         {
             FwMsgGrp fwTestcfg = null;
 
@@ -466,6 +470,7 @@ namespace USB_PDModule
 
                         // Send discover modes command
                         uint val = ( SVIDList[itrInd] << 16) + (0x8003);
+                        val |= (uint)(VDMVersion & 3) << 13;
 
                         fwEnterMode.UpdatePayload(new List<uint>() { val });
 
@@ -532,7 +537,12 @@ namespace USB_PDModule
         }
 
 
-        public FwMsgGrp Configure_Enter_Exit_Mode(int iModesCnt, uint uiSVID, int iItr = 1, bool bCfgExitMode = true, bool bpktInterruption_PD = false, int iModeStIndex = 0, bool bpktInterruption_VDM = false, bool bEnVDM = true)
+        // VDMVersion: the Structured VDM Version field (bits 13-14 of the VDM header) as sent, 0 = 1.0, 1 = 2.0.
+        // isForInit false with iResponseType >= 0 (1 = ACK, 2 = NAK, 3 = BUSY): the commands go out with that command type
+        // (bits 6-7) instead of as initiator. isFullMessageCount, isInValidPacket: taken from the callers; nothing in the
+        // project says how they change the frames, so the group is the same as without them.
+        public FwMsgGrp Configure_Enter_Exit_Mode(int iModesCnt, uint uiSVID, int iItr = 1, bool bCfgExitMode = true, bool bpktInterruption_PD = false, int iModeStIndex = 0, bool bpktInterruption_VDM = false, bool bEnVDM = true,
+                                                  int VDMVersion = 0, bool isForInit = true, bool isFullMessageCount = true, int iResponseType = -1, bool isInValidPacket = false)
         {
 
             SOP_TYPE sopType = SOP_TYPE.SOP;
@@ -608,6 +618,9 @@ namespace USB_PDModule
                         // 0xFF018104.
                         uint val = (uiSVID << 16) + (0x8004);
                         val |= (index<<8);
+                        val |= (uint)(VDMVersion & 3) << 13;
+                        if (!isForInit && iResponseType >= 0)
+                            val |= (uint)(iResponseType & 3) << 6;
                         fwEnterMode.UpdatePayload(new List<uint>() { val });
 
                         // Short tx and rx-expect timers, so the enter/exit sequence steps along
@@ -643,6 +656,9 @@ namespace USB_PDModule
                             // Send exit mode command
                             val = (uiSVID << 16) + (0x8005);
                             val |= (index << 8);
+                            val |= (uint)(VDMVersion & 3) << 13;
+                            if (!isForInit && iResponseType >= 0)
+                                val |= (uint)(iResponseType & 3) << 6;
                             fwEnterMode.UpdatePayload(new List<uint>() { val });
 
                             fwEnterMode.RxExpTimer = 80;
