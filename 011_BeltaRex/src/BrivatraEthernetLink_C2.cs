@@ -43,7 +43,7 @@ namespace BeltaRex
     ///      0B SinkTxOK, 0C VBUS drop interrupt, 0D VBUS drop assertion, 0E Get_Source_Cap answer,
     ///      0F Get_Sink_Cap answer, 10 protocol reset
     ///   A6 ADCs: 01 HSADC window, 02 HSADC count, 03 HSADC off, 04 LSADC start/stop, 05 HSADC capture
-    ///      start [count LE32], 06 HSADC capture stop, 07 clear QD channels
+    ///      start [count LE32], 06 HSADC capture stop, 07 clear QD channels, 08 add QD channel [channel] [level LE32]
     ///   A7 test execution: 01 functional test [request], 02 resume after data validation, 03 end
     ///      functional test, 04/05 RCTS configuration, 06 robustness test, 07 DP alt mode test,
     ///      08 PDM test start, 09 controller reset, 0A check-ID / test start-stop marker

@@ -159,6 +159,12 @@ namespace BeltaRex
             m_Controller.ClearQDConfiguration();
         }
 
+        /// <summary>Adds a QD channel at the tester, at the level the configuration holds in raw counts.</summary>
+        public void AddQDConfiguation(Qd_Channels_Config config)
+        {
+            m_Controller.AddQDConfiguration(config.m_Channel, config.uiRawVal);
+        }
+
         /// <summary>Starts an HSADC capture of sampleCount samples at the tester.</summary>
         public bool StartHsadcRead(int sampleCount)
         {

@@ -26,13 +26,6 @@ namespace BeltaRex
             return WriteCapabilities(0x8F, "SetSinkCapabilities", pdos.Count, pdos.SelectMany(p => new[] { p.Voltage, p.Current }).ToArray());
         }
 
-        /// <summary>ConfigEload with the VCONN loading named LoadingMode, as the tester configuration names it.</summary>
-        public int ConfigEload(int eloadIndex, double current, bool enable, E_Loadoperations operation, bool enableVconnLoad, VCONNLoading LoadingMode,
-                               int LoadPecentage = 100, bool doInstantOCP = false)
-        {
-            return ConfigEload(eloadIndex, current, enable, operation, enableVconnLoad, LoadPecentage, LoadingMode, doInstantOCP);
-        }
-
         /// <summary>
         /// Turns the listed e-loads on or off, each at its configured value; with no list, off turns every
         /// e-load of the tester off. 1 when every write went out.

@@ -47,16 +47,40 @@ namespace BeltaRex
 
         /// <summary>
         /// Sets e-load eloadIndex: 72 [index] [on] [operation] [current mA LE16] [VCONN load on]
-        /// [load %] [VCONN loading] [instant OCP]. Returns 1 when written, 0 otherwise.
+        /// [load %] [VCONN loading] [instant OCP] [maximum loading voltage, % of the contract; 0 none].
+        /// LoadingMode, when given, is the VCONN loading (the tester configuration's name for it).
+        /// Returns 1 when written, 0 otherwise.
         /// </summary>
         public int ConfigEload(int eloadIndex, double current, bool enable = false, E_Loadoperations operation = E_Loadoperations.CONTINUOUS,
-                               bool enableVconnLoad = false, int LoadPecentage = 100, VCONNLoading vCONNLoading = VCONNLoading.VCONN_Off, bool doInstantOCP = false)
+                               bool enableVconnLoad = false, int LoadPecentage = 100, VCONNLoading vCONNLoading = VCONNLoading.VCONN_Off, bool doInstantOCP = false,
+                               VCONNLoading? LoadingMode = null, int maxLoadingVoltage = 0)
         {
             int milliAmps = (int)Math.Round(current * 1000);
             byte[] wBuffer = new byte[] { CMD_ELOAD_CONFIG, (byte)eloadIndex, (byte)(enable ? 1 : 0), (byte)operation,
                                           (byte)milliAmps, (byte)(milliAmps >> 8), (byte)(enableVconnLoad ? 1 : 0),
-                                          (byte)LoadPecentage, (byte)vCONNLoading, (byte)(doInstantOCP ? 1 : 0) };
+                                          (byte)LoadPecentage, (byte)(LoadingMode ?? vCONNLoading), (byte)(doInstantOCP ? 1 : 0), (byte)maxLoadingVoltage };
             return WriteReg(DEST_CONFIG, 0x00, wBuffer, wBuffer.Length, "ConfigEload") ? 1 : 0;
+        }
+
+        /// <summary>ConfigEload on the e-load of the line an LSADC channel measures: VBUS or VCONN (CC) of port A or B.</summary>
+        public int ConfigEload(AppFrameWork.LSADC_Channel channel, double current, bool enable = false, E_Loadoperations operation = E_Loadoperations.CONTINUOUS,
+                               bool enableVconnLoad = false, int LoadPecentage = 100, VCONNLoading vCONNLoading = VCONNLoading.VCONN_Off, bool doInstantOCP = false)
+        {
+            C2EloadInd eload;
+            switch (channel)
+            {
+                case AppFrameWork.LSADC_Channel.PORTA_CC1_VOLTAGE: case AppFrameWork.LSADC_Channel.PORTA_CC2_VOLTAGE:
+                case AppFrameWork.LSADC_Channel.PORTA_CC1_CURRENT: case AppFrameWork.LSADC_Channel.PORTA_CC2_CURRENT:
+                    eload = C2EloadInd.PortA_VCONN; break;
+                case AppFrameWork.LSADC_Channel.PortB_CC1_VOLTAGE: case AppFrameWork.LSADC_Channel.PortB_CC2_VOLTAGE:
+                case AppFrameWork.LSADC_Channel.PortB_CC1_CURRENT: case AppFrameWork.LSADC_Channel.PortB_CC2_CURRENT:
+                    eload = C2EloadInd.PortB_VCONN; break;
+                case AppFrameWork.LSADC_Channel.PortB_VBUS_VOLTAGE: case AppFrameWork.LSADC_Channel.PortB_VBUS_CURRENT:
+                    eload = C2EloadInd.PortB_VBUS; break;
+                default:
+                    eload = C2EloadInd.PortA_VBUS; break;
+            }
+            return ConfigEload((int)eload, current, enable, operation, enableVconnLoad, LoadPecentage, vCONNLoading, doInstantOCP);
         }
     }
 }

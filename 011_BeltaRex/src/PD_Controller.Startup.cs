@@ -29,7 +29,7 @@ namespace BeltaRex
         }
 
         /// <summary>77 [count] [message type] [VDM command] [on]: skip sending this message count times.</summary>
-        public bool CfgCnt_Not_To_Send_Packet(int count, MsgType msgType, VDM_CMD vdmCmd, bool enable = false)
+        public bool CfgCnt_Not_To_Send_Packet(int count, MsgType msgType, VDM_CMD vdmCmd = VDM_CMD.Reserved, bool enable = false)
         {
             return Config("CfgCnt_Not_To_Send_Packet", 0x77, (byte)count, (byte)msgType, (byte)vdmCmd, Flag(enable));
         }
@@ -86,7 +86,7 @@ namespace BeltaRex
         }
 
         /// <summary>80 [level mV LE16] [threshold] [on]: CC-line level that counts as a fast role swap signal.</summary>
-        public bool CClineThresholdfor_FRswapDetection(int level_mV, byte threshold, bool enable = false)
+        public bool CClineThresholdfor_FRswapDetection(int level_mV, byte threshold = 52, bool enable = false)
         {
             return Config("CClineThresholdfor_FRswapDetection", 0x80, (byte)level_mV, (byte)(level_mV >> 8), threshold, Flag(enable));
         }

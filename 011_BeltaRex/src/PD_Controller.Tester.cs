@@ -289,6 +289,8 @@ namespace BeltaRex
         public bool StartHsadcCapture(uint sampleCount) { return Cmd("StartHsadcCapture", F_ADC, 0x05, sampleCount); }
         public bool StopHsadcCapture() { return Cmd("StopHsadcCapture", F_ADC, 0x06); }
         public bool ClearQDConfiguration() { return Cmd("ClearQDConfiguration", F_ADC, 0x07); }
+        /// <summary>A6 08 [channel] [level, raw ADC counts LE32]: adds a QD channel the tester watches for that level.</summary>
+        public bool AddQDConfiguration(LSADC_Channel channel, uint rawLevel) { return Cmd("AddQDConfiguration", F_ADC, 0x08, (byte)channel, rawLevel); }
         /// <summary>Query 2B: the samples of the last HSADC capture, answer [count LE16] [sample LE16...]; null when unanswered.</summary>
         public ushort[] ReadHsadcSamples()
         {

@@ -64,17 +64,17 @@ namespace BeltaRex
             m_Channel = chnl;
             dValue = dval;
 
-            BeltaRex.SysData.ChannelCalibrationData currChCalData = null;
+            CalibLibrary.DecoderBaseClass.C2EPRChannelCalibrationData currChCalData = null;
             if (chnl >= AppFrameWork.LSADC_Channel.LSADC_Channel_CH0 && chnl <= AppFrameWork.LSADC_Channel.LSADC_Channel_ISENSE1)
             {
-                currChCalData = PD_Helper.BoardCaliData.BANK1_CalData[chnl];
+                currChCalData = PD_Helper.BoardCaliData.BANK1_CalData[(CalibLibrary.LSADC_Channel)chnl];
                 currChCalData.GetMinValuePair(out v, out Roffset);
                 // The uint cast drops the fractional part of the product.
                 uiRawVal = (uint)(v * dval);
             }
             else if (chnl >= AppFrameWork.LSADC_Channel.LSADC_Channel_NTC_THM2 && chnl <= AppFrameWork.LSADC_Channel.LSADC_Channel_Vmid)
             {
-                currChCalData = PD_Helper.BoardCaliData.BANK2_CalData[chnl];
+                currChCalData = PD_Helper.BoardCaliData.BANK2_CalData[(CalibLibrary.LSADC_Channel)chnl];
                 currChCalData.GetMaxValuePair(out v, out Roffset);
                 // Both operands are int, so the quotient is truncated before widening to double,
                 // e.g. v = 1000 and Roffset = 3.7 give 1000 / 3 = 333. A Roffset below 1 casts to
@@ -84,7 +84,7 @@ namespace BeltaRex
             }
             else
             {
-                currChCalData = PD_Helper.BoardCaliData.BANK3_CalData[chnl];
+                currChCalData = PD_Helper.BoardCaliData.BANK3_CalData[(CalibLibrary.LSADC_Channel)chnl];
                 currChCalData.GetMaxValuePair(out v, out Roffset);
                 // v is overwritten with the truncated quotient, so dval scales the divided value,
                 // not the raw calibration point.

@@ -100,7 +100,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
 
                     // Enabling the FR-swap-capable sink state before the wait lets the DUT's
                     // bring-up traffic, including Get_Sink_Cap, be captured.
-                    objTester.SetControllerConfiguration(controllerConfigEnum: ControllerConfigEnum.Snk_FR_Swap_Enabled_DRD);
+                    objTester.SetControllerConfiguration(ControllerConfigEnum.Snk_FR_Swap_Enabled_DRD);
                     m_ObjComm.WaitFor(5000 + objMsgGrp.GetTotalTime_TxRx());
 
                     //Validating Get_Sink_Cap message
@@ -122,7 +122,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
 					// The order matters: the tester first changes its configuration, then arranges
 					// to withhold GoodCRC, and only then raises the FRS signal, so the DUT's
 					// PS_RDY goes unacknowledged.
-					objTester.SetControllerConfiguration(controllerConfigEnum: ControllerConfigEnum.A4_1A_SSEND_SHUTDOWN);
+					objTester.SetControllerConfiguration(ControllerConfigEnum.A4_1A_SSEND_SHUTDOWN);
 					objTester.Configure_FRS_AMS_GoodCRC(false, true, false);
 					objTester.ConfigureTesterDisableMessages(new List<TesterDisableMessages> { TesterDisableMessages.Controller_Does_Not_Respond_GoodCRC }, false, false);
 					objTester.FRS_Signal_Init();
