@@ -105,11 +105,11 @@ namespace USB_PDModule
 
             ModuleHelper.SupplyTypeInput_Qc = Qc3configHelper.InputSupplyVoltage;
 
-            // Ports is matched against the enum names rather than the descriptions. A value
+            // Ports is matched against the names Single and Dual rather than the descriptions. A value
             // matching neither Single nor Dual leaves QcLegPortCount as it was before this call.
-            if (Qc3configHelper.Ports == PortCount.Single.ToString())
+            if (Qc3configHelper.Ports == nameof(PortCount.Single))
                 ModuleHelper.QcLegPortCount = PortCount.Single;
-            else if (Qc3configHelper.Ports == PortCount.Dual.ToString())
+            else if (Qc3configHelper.Ports == nameof(PortCount.Dual))
                 ModuleHelper.QcLegPortCount = PortCount.Dual;
 
 
