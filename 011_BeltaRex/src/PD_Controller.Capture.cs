@@ -30,10 +30,10 @@ namespace BeltaRex
             return Config("EnableDisable_TimeStampAssertionPacket", 0x86, Flag(enable));
         }
 
-        /// <summary>87 [assertion ID] [count]: the tester puts a timestamped assertion message with this ID into the captured stream.</summary>
-        public bool InsertAssertionMessageListTimestamp(byte assertionId = 1, int count = 1)
+        /// <summary>87 [assertion packet number] [iteration]: the tester puts a timestamped assertion message with this number into the captured stream.</summary>
+        public bool InsertAssertionMessageListTimestamp(byte custompacketnumber = 1, int currentiteration = 1)
         {
-            return Config("InsertAssertionMessageListTimestamp", 0x87, assertionId, (byte)count);
+            return Config("InsertAssertionMessageListTimestamp", 0x87, custompacketnumber, (byte)currentiteration);
         }
 
         /// <summary>88 [on]: PD interrupts to the host.</summary>

@@ -17,7 +17,7 @@ namespace BeltaRex
         static byte Flag(bool b) { return (byte)(b ? 1 : 0); }
 
         /// <summary>75 [delay ms LE16] [on] [send on VBUS on] [port]: Source_Capabilities delay after VBUS on.</summary>
-        public bool ConfigSrcCapDelayAfterVBusON(uint delay_ms, bool enable, bool afterVbusOn, int port = 1)
+        public bool ConfigSrcCapDelayAfterVBusON(uint delay_ms, bool enable = true, bool afterVbusOn = true, int port = 1)
         {
             return Config("ConfigSrcCapDelayAfterVBusON", 0x75, (byte)delay_ms, (byte)(delay_ms >> 8), Flag(enable), Flag(afterVbusOn), (byte)port);
         }
@@ -28,10 +28,10 @@ namespace BeltaRex
             return Config("ConfigNotToSendPkt", 0x76, Flag(enable), (byte)msgType, (byte)vdmCmd, Flag(cablePlug));
         }
 
-        /// <summary>77 [count] [message type] [VDM command] [on]: skip sending this message count times.</summary>
-        public bool CfgCnt_Not_To_Send_Packet(int count, MsgType msgType, VDM_CMD vdmCmd = VDM_CMD.Reserved, bool enable = false)
+        /// <summary>77 [count] [message type] [VDM command] [VDM message]: skip sending this message count times.</summary>
+        public bool CfgCnt_Not_To_Send_Packet(int count, MsgType msgType, VDM_CMD vdmCmd = VDM_CMD.Reserved, bool hasVDM = false)
         {
-            return Config("CfgCnt_Not_To_Send_Packet", 0x77, (byte)count, (byte)msgType, (byte)vdmCmd, Flag(enable));
+            return Config("CfgCnt_Not_To_Send_Packet", 0x77, (byte)count, (byte)msgType, (byte)vdmCmd, Flag(hasVDM));
         }
 
         /// <summary>78 [message type] [kind] [delay in 0.1 ms LE16] [on]: delay before the tester sends the message.</summary>
@@ -49,7 +49,7 @@ namespace BeltaRex
         }
 
         /// <summary>7A [on] [SOP]: the SOP the tester's messages use.</summary>
-        public bool Configure_SOP(bool enable = true, int sop = 0)
+        public bool Configure_SOP(bool enable = true, long sop = 0)
         {
             return Config("Configure_SOP", 0x7A, Flag(enable), (byte)sop);
         }

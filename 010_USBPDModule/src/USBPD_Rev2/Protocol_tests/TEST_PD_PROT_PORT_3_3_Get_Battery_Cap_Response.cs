@@ -294,7 +294,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (expAMS.ExpAMS.AmsElement.Count > 1)
                     {
                         int recGetBatCapIndx = expAMS.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
-                        recGetBatCapRlySt = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(indx: recGetBatCapIndx);
+                        recGetBatCapRlySt = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(recGetBatCapIndx);
 
                         // A message sent by the tester at the reply position does not count as a
                         // response.
@@ -421,13 +421,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (expAMS.ExpAMS.AmsElement.Count > 1)
                     {
                         int reqGetBatCapIndx = expAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
-                        PDMessage reqGetBatCap = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(indx: reqGetBatCapIndx);
+                        PDMessage reqGetBatCap = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(reqGetBatCapIndx);
                         
                         int recGetBatCapIndx = expAMS.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
                         // The stream cursor moves to the reply so that later searches start after
                         // it.
                         currentIterationDetails.iStMsgList = recGetBatCapIndx;
-                        PDMessage recGetBatCapRlySt = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(indx: recGetBatCapIndx);
+                        PDMessage recGetBatCapRlySt = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(recGetBatCapIndx);
 
                         //Get_battery_cap request should be a stream message
                         if (recGetBatCapRlySt == null)
