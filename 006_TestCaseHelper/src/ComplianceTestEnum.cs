@@ -2959,6 +2959,8 @@ namespace TestCaseHelper
         TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__1 = 1724, TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__7 = 1725,
         VDPWR_VALIDATION_PROPRTY_PARAMETERS_CHECK = 1726, VDPWR_TEST_SINK_PARAM_BATCH_UPDTE = 1727,
         CTS_Mode = 1728, C2Sniffer = 1729,
+        // Upper bound of the cases CB_TestEngine runs (from CB_TID_9_Off_Mode): the CB group's end marker.
+        CB_TID_9_Prohibited_Slew_Rate = STOP_CB,
         TSTCASE_PD_SNK_SinkWaitCapTimer_Deadline = TD_PD_SNK_E1_SinkWaitCapTimer_Deadline,
         TSTCASE_PD_SNK_SinkWaitCapTimer_Timeout = TD_PD_SNK_E2_SinkWaitCapTimer_Timeout,
         TSTCASE_PD_SNK_Request_Sent_Timely = TD_PD_SNK_E3_Request_Sent_Timely,

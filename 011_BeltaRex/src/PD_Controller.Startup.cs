@@ -79,10 +79,10 @@ namespace BeltaRex
             return Config("FR_swap_Enable", 0x7E, Flag(enable));
         }
 
-        /// <summary>7F [start] [QC3]: legacy Quick Charge handshake.</summary>
-        public bool QC_Legacy_start_Cmd(bool start, bool qc3 = false)
+        /// <summary>7F [D+/D- legacy handshake on] [D+/D- off]: legacy Quick Charge handshake on the data lines.</summary>
+        public bool QC_Legacy_start_Cmd(bool enableDpDm, bool disableDpDm = false)
         {
-            return Config("QC_Legacy_start_Cmd", 0x7F, Flag(start), Flag(qc3));
+            return Config("QC_Legacy_start_Cmd", 0x7F, Flag(enableDpDm), Flag(disableDpDm));
         }
 
         /// <summary>80 [level mV LE16] [threshold] [on]: CC-line level that counts as a fast role swap signal.</summary>

@@ -1269,7 +1269,7 @@ namespace AppFrameWork
             }
         }
 
-        public WebUIMessageReply ShowMessage(string strMsg, string image, string strMsgTitle, System.Windows.Forms.MessageBoxButtons msgBtn = System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon msgIcon = System.Windows.Forms.MessageBoxIcon.Asterisk, System.Windows.Forms.MessageBoxDefaultButton messageBoxDefaultButton = System.Windows.Forms.MessageBoxDefaultButton.Button1, bool bEnableTimer = false, ResponseButton defbutton = ResponseButton.No, int timercount_Sec = 400, int iSpinnerId = 0, string strSpinDesc = "", bool bMandatePopUp = false, List<string> comboBoxEntries = null, bool hasInput = false, ThunderboltPowerData requiredInputsObj = null, string hyperLinkURL = null, string hyperLinkText = null)
+        public WebUIMessageReply ShowMessage(string strMsg, string image, string strMsgTitle, System.Windows.Forms.MessageBoxButtons msgBtn = System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon msgIcon = System.Windows.Forms.MessageBoxIcon.Asterisk, System.Windows.Forms.MessageBoxDefaultButton messageBoxDefaultButton = System.Windows.Forms.MessageBoxDefaultButton.Button1, bool bEnableTimer = false, ResponseButton defbutton = ResponseButton.No, int timercount_Sec = 400, int iSpinnerId = 0, string strSpinDesc = "", bool bMandatePopUp = false, List<string> comboBoxEntries = null, bool hasInput = false, ThunderboltPowerData requiredInputsObj = null, string hyperLinkURL = null, string hyperLinkText = null, bool bSilentMode = false)
         {
             // In API mode this returns the current reply object without raising a prompt. It may
             // be null if no prompt has been shown yet.
@@ -1326,9 +1326,9 @@ namespace AppFrameWork
                         iCounter = (timercount_Sec + 5);
                     double iTimer = 0;
 
-                    // A nonzero spinner id does not wait for a reply. It pauses 2 s and returns
+                    // A nonzero spinner id, or silent mode, does not wait for a reply. It pauses 2 s and returns
                     // the reply object, which may still have HasResponse false.
-                    if (iSpinnerId == 0)
+                    if (iSpinnerId == 0 && !bSilentMode)
                     {
                         while (UIMessageResponse.HasResponse == false && (iTimer < iCounter || this.FivePortEnabled == false))
                         {

@@ -267,7 +267,7 @@ namespace USB_PDModule.FunctionalTestCases
                 {
                     if (ModuleHelper.P_Func_EnableHSValidation &&
                         (ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS()
-                             .GetDynamicPortElement(USB_PD_Module_C2_Enums.C2_Gen2_Board_Connected) == Status.Pass ||
+                             .GetStaticPortElement(USB_PD_Module_C2_Enums.C2_Gen2_Board_Connected) == Status.Pass ||
                          ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS()
                              .GetStaticPortElement(USB_PD_Module_C2_Enums.C2_Cable_Connected) == Status.Pass))
                     {
