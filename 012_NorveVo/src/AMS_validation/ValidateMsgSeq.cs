@@ -4,6 +4,12 @@ using SelvaDex;
 
 namespace USB_PDModule
 {
+    public enum RcvMsgFormType
+    {
+        MSGTYP_NO_VALUE,
+        EQUAL_MSGTYP,
+    }
+
     /// <summary>
     /// Describes one expected message in a sequence check: its type, which occurrence to match, the
     /// packet index, and whether the tester sent it.
@@ -144,6 +150,16 @@ namespace USB_PDModule
             : this(tstermsg, Iststermsg, chekMsgIndex, sop_Type, searchStInd ?? 0) { }
         public ValidateMsgSeq(MsgType objTestCaseMsgType, MsgTypeSec msgTypeSource)
             : this(objTestCaseMsgType, 0, SOP_TYPE.Sop_Control, 0, msgTypeSource) { }
+        /// <summary>
+        /// No packet index given: the search starts at the first message.
+        /// </summary>
+        public const int INVALID_MSGID = 0;
+        /// <summary>
+        /// The received-form argument stands where the others take the tester flag: EQUAL_MSGTYP is the
+        /// tester's message, MSGTYP_NO_VALUE the UUT's.
+        /// </summary>
+        public ValidateMsgSeq(MsgType tstermsg, RcvMsgFormType rcvForm, int occurInd, SOP_TYPE soptyp, int pktIndex, MsgTypeSec typeSecPDMsg)
+            : this(tstermsg, rcvForm == RcvMsgFormType.EQUAL_MSGTYP, occurInd, soptyp, pktIndex, typeSecPDMsg) { }
         public MsgType msgType { get => MsgTyp; set => MsgTyp = value; }
         public bool IsTesterMsg { get => IstesterMsg; set => IstesterMsg = value; }
         public void Init(bool Iststrmsg, SOP_TYPE soptyp = SOP_TYPE.Sop_Control, int occurInd = 0)
