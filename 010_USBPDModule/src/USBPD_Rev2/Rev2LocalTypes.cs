@@ -249,4 +249,10 @@ namespace USB_PDModule.USBPD_Rev2
     {
         public const PDOEnum MaxOperatingCurrent = PDOEnum.Max_Current;
     }
+
+    /// <summary>Label of the contract-state timing line in the PR_Swap error-recovery check.</summary>
+    public enum USBPDActiveContract
+    {
+        ContractState,
+    }
 }

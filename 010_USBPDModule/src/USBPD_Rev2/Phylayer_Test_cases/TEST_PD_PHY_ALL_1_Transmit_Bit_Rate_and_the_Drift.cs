@@ -103,6 +103,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
         /// assertions; outside multi-capture the result stays empty apart from the ignore-list
         /// update.
         /// </summary>
+        const TestValidationPriority ValPriEnum_Testcase = TestValidationPriority.TestCase;
         public override PDTestResult Validate()
         {
             PDTestResult objpdTstRes = new PDTestResult(ValPriEnum_Testcase);

@@ -267,6 +267,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
         /// Produces two assertions per test condition. The VCONN label passed to the eye analysis
         /// comes from the loop index.
         /// </summary>
+        const TestValidationPriority ValPriEnum_Testcase = TestValidationPriority.TestCase;
         public override PDTestResult Validate()
         {
             PDTestResult objpdTstRes = new PDTestResult(ValPriEnum_Testcase);

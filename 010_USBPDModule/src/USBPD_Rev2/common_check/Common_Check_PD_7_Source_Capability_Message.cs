@@ -4,6 +4,7 @@ using System.Linq;
 using AppFrameWork;
 using SelvaDex;
 using TestCaseHelper;
+using TestCaseEnum = TestCaseHelper.ComplianceTestEnum;
 using NorveVo.AMS_validation;
 
 namespace USB_PDModule.USBPD_Rev2.common_check
@@ -271,8 +272,8 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                                         {
                                                             if (!msgDUTSrcCap.IsTesterMsg)
                                                             {
-                                                                if (this.TestCase == (Int32)TestCaseEnum.USB_Comp_Test_Source_Capabilities_Message_Response_Uninterruptible_Power_or_PPS_Suppor
-                                                                    || this.TestCase == (Int32)TestCaseEnum.USB_Comp_Test_Source_Capabilities_Message_Response_Uninterruptible_Power_or_PPS_Suppor_For_EPR_Mode)
+                                                                if (this.TestCase == TestCaseEnum.USB_Comp_Test_Source_Capabilities_Message_Response_Uninterruptible_Power_or_PPS_Suppor
+                                                                    || this.TestCase == TestCaseEnum.USB_Comp_Test_Source_Capabilities_Message_Response_Uninterruptible_Power_or_PPS_Suppor_For_EPR_Mode)
                                                                 {
                                                                     // For these test cases the cable check is skipped
                                                                     // when a cable read occurred just before but no SOP'
