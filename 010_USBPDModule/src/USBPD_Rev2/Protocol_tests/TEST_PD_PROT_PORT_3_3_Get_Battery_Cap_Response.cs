@@ -25,7 +25,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
         #region constructor
         public TEST_PD_PROT_PORT_3_3_Get_Battery_Cap_Response(TestCaseDetails objtstCaseDetails, USBPDConfigHelper tstrUtil, PDValidationHelper valHelper)
-            : base(test_case_details: objtstCaseDetails, atstrUtil: tstrUtil, valHelper)
+            : base(objtstCaseDetails, tstrUtil, valHelper)
         {
             // IsFWImple decides between the firmware-configured path and the locally built message
             // group, in both Configure and Validate.
