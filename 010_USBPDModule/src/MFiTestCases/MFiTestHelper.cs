@@ -341,7 +341,7 @@ namespace USB_PDModule.MFiTestCases
                                 }
 
                                 ocpRequTest.UpdateTestResult(TestResult.Fail);
-                                ocpRequTest.UpdateTestDesc("Could not load Over current(160%). Max load current was " + ModuleHelper.FormatNumber(maxCurrent) + " A");
+                                ocpRequTest.UpdateTestDesc("Could not load Over current(160%). Max load current was " + ModuleHelper.FormatNumber(maxCurrent, Units.NONE) + " A");
                             }
                         }
                         else
