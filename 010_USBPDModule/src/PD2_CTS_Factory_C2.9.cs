@@ -67,7 +67,7 @@ namespace USB_PDModule
 
                         // The DUT acts as source, so its Source_Capabilities appear on the CC line
                         // and are read after the contract.
-                        TestCaseHelper.ReturnStatus returnStatus = objHelper.SimulatePDContract(configuration, m_testerRpval, null, new Configure_PDC(1), testInfo.DisplayName, false, null, true, 2, 8, false, false, true, false, false, true, true);
+                        TestCaseHelper.ReturnStatus returnStatus = objHelper.SimulatePDContract(configuration, m_testerRpval, null, new Configure_PDC(1u, 0.5, 0.5), testInfo.DisplayName, false, null, true, 2, 8, false, false, true, false, false, true, true);
 
 
                         // This is restored right after the contract, so the false value set above
@@ -203,7 +203,7 @@ namespace USB_PDModule
                     
                     ControllerConfigEnum configuration = ControllerConfigEnum.DUT_SINK;
 
-                    TestCaseHelper.ReturnStatus returnStatus = objHelper.SimulatePDContract(configuration, m_testerRpval, null, new Configure_PDC(1), testInfo.DisplayName, false, null, true, 2, 8, false, false, true, false, false, true, true);
+                    TestCaseHelper.ReturnStatus returnStatus = objHelper.SimulatePDContract(configuration, m_testerRpval, null, new Configure_PDC(1u, 0.5, 0.5), testInfo.DisplayName, false, null, true, 2, 8, false, false, true, false, false, true, true);
 
                     if (!returnStatus.Status)
                     {
@@ -344,7 +344,7 @@ namespace USB_PDModule
                         // SimulatePDContract as the CC IDs to measure during the contract.
                         List<LSADC_Channel> lstCCIDsToMeasure = new List<LSADC_Channel> { LSADC_Channel.CC1_10K, LSADC_Channel.CC1_3A, LSADC_Channel.CC1_Cs_SOP1, LSADC_Channel.CC2_10K, LSADC_Channel.CC2_3A, LSADC_Channel.CC2_Cs_SOP1 };
 
-                        TestCaseHelper.ReturnStatus returnStatus = objHelper.SimulatePDContract(configuration, m_testerRpval, null, new Configure_PDC(1), testInfo.DisplayName, false, lstCCIDsToMeasure, true, 2, 8, false, false, true, false, false, true, true);
+                        TestCaseHelper.ReturnStatus returnStatus = objHelper.SimulatePDContract(configuration, m_testerRpval, null, new Configure_PDC(1u, 0.5, 0.5), testInfo.DisplayName, false, lstCCIDsToMeasure, true, 2, 8, false, false, true, false, false, true, true);
 
                         if (!returnStatus.Status)
                         {
@@ -480,7 +480,7 @@ namespace USB_PDModule
                     // Packet error masking is turned on before the source contract only.
                     DevPdCtrl.packet_Error_masking();
 
-                    TestCaseHelper.ReturnStatus returnStatus = objHelper.SimulatePDContract(configuration, m_testerRpval, null, new Configure_PDC(1), testInfo.DisplayName,
+                    TestCaseHelper.ReturnStatus returnStatus = objHelper.SimulatePDContract(configuration, m_testerRpval, null, new Configure_PDC(1u, 0.5, 0.5), testInfo.DisplayName,
                         false, null, true, 2, 8, false, false, true, false, false, true, true);
 
                     objHelper.isCustomConfigRequired = true;
@@ -555,7 +555,7 @@ namespace USB_PDModule
                     // Short pause after the source section, or at the start for sink-only DUTs,
                     // before the sink contract is set up.
                     objHelper.WaitFor(400);
-                    Configure_PDC configurePDC = new Configure_PDC(1);
+                    Configure_PDC configurePDC = new Configure_PDC(1u, 0.5, 0.5);
                     SelvaDex.PowerProfile profile = new SelvaDex.PowerProfile(configurePDC.dVoltage, configurePDC.OperCurrent, true, PowerSupplyType.Fixed, 0, ProgrammablePowerSupplyType.Undefined, 0);
 
                     // The tester's source PDO advertises DR swap and USB comm as cleared, so a DR
