@@ -68,7 +68,7 @@ namespace USB_PDModule
                         ValidateMsgSeq objReq = new ValidateMsgSeq(VDM_CMD.VDM_DISCOVER_IDENTITY, VDM_CMD_Type.ACK,
                                     false, 0, SOP_TYPE.SOP_PACKET, 0, MsgType.DATA_VENDOR_DEFINED);
                         PDMessage getReqMsg = objTestComm.objHelper.Get_VDM_Message(objTestComm.m_StrmSrv.GetCCLineMsg,
-                                        objReq, SOP_TYPE.SOP_PACKET, null, (double)0);
+                                        objReq, SOP_TYPE.SOP_PACKET, null, 0);
 
                         // The status exchange is only attempted after the DUT has ACKed Discover
                         // Identity on SOP. Otherwise no result is recorded.
@@ -100,7 +100,7 @@ namespace USB_PDModule
                             // This confirms the tester actually put the DP_Status request on the
                             // line before looking for the DUT's answer to it.
                             PDMessage objVenVarReq = objTestComm.objHelper.Get_VDM_Message(objTestComm.m_StrmSrv.GetCCLineMsg,
-                                                    VenReq, SOP_TYPE.SOP_PACKET, null, (double)0);
+                                                    VenReq, SOP_TYPE.SOP_PACKET, null, 0);
 
                             // Returning here skips the Stop_Service call at the end of the method.
                             // Only this path leaves the services running.
@@ -277,7 +277,7 @@ namespace USB_PDModule
                 // This reads Port A's total message list directly rather than the combined CC line
                 // list used by the test cases.
                 PDMessage responseMsg = pDHelper.Get_VDM_Message(objTestComm.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList,
-                                objectValidateMsgSeq, SOP_TYPE.SOP_PACKET, null, (double)0);
+                                objectValidateMsgSeq, SOP_TYPE.SOP_PACKET, null, 0);
             }
             catch (Exception exc)
             {

@@ -282,22 +282,22 @@ namespace USB_PDModule
                 if (FWAppObj.FWHost.ApplicationType == AppType.MidiCtrlLib)
                 {
                     // Assertion flow setting VCONN off to on
-                    objTester.SetTesterVBUSVoltageForGen2(functionCode: 0, tstrVbusVolt: VbusVot, crntLimit: 5.0, iCableTransMode: 0, TesterType: 0, FntChannel: 0, validate: 0);
+                    objTester.SetTesterVBUSVoltageForGen2(0, VbusVot, 5.0, 0, 0, 0, 0);
                     objTestComm.WaitFor(100);
                     objTester.SetTesterVCONNVoltageForGen2(VconnVotage: VconnVolt, crntLimit: 0, testerType: 0, channel: 0, validate: 1, applytimer: 0, issubticks: true);
 
                     objTestComm.WaitFor(100);
-                    objTester.SetTesterVBUSVoltageForGen2(functionCode: 0, tstrVbusVolt: VbusVot, crntLimit: 5.0, iCableTransMode: 0, TesterType: 0, FntChannel: 0, validate: 1);
+                    objTester.SetTesterVBUSVoltageForGen2(0, VbusVot, 5.0, 0, 0, 0, 1);
                     objTestComm.WaitFor(100);
                     objTester.SetTesterVCONNVoltageForGen2(VconnVotage: VconnVolt, crntLimit: 0, testerType: 0, channel: 0, validate: 1, applytimer: 0, issubticks: true);
 
                     objTestComm.WaitFor(100);
-                    objTester.SetTesterVBUSVoltageForGen2(functionCode: 0, tstrVbusVolt: VbusVot, crntLimit: 5.0, iCableTransMode: 0, TesterType: 0, FntChannel: 0, validate: 0);
+                    objTester.SetTesterVBUSVoltageForGen2(0, VbusVot, 5.0, 0, 0, 0, 0);
                     objTestComm.WaitFor(100);
                     objTester.SetTesterVCONNVoltageForGen2(VconnVotage: VconnVolt, crntLimit: 0, testerType: 0, channel: 0, validate: 1, applytimer: 0, issubticks: true);
 
                     objTestComm.WaitFor(100);
-                    objTester.SetTesterVBUSVoltageForGen2(functionCode: 0, tstrVbusVolt: VbusVot, crntLimit: 5.0, iCableTransMode: 0, TesterType: 0, FntChannel: 0, validate: 0);
+                    objTester.SetTesterVBUSVoltageForGen2(0, VbusVot, 5.0, 0, 0, 0, 0);
                     objTestComm.WaitFor(100);
                     objTester.SetTesterVCONNVoltageForGen2(VconnVotage: VconnVolt, crntLimit: 0, testerType: 0, channel: 0, validate: 1, applytimer: 0, issubticks: true);
                 }
@@ -306,22 +306,22 @@ namespace USB_PDModule
                     // On other testers the steps differ only in colorIndex. The second step uses
                     // index 1, and the rest use 0.
                     objTestComm.WaitFor(100);
-                    objTester.SetTesterVBUSVoltage(colorIndex: 0, TestrVbusVolt: VbusVot, crntLimit: 5.0);
+                    objTester.SetTesterVBUSVoltage(0, VbusVot, 5.0);
                     objTestComm.WaitFor(100);
                     objTester.SetVCONN_Voltage(VconnVotage: VconnVolt, testerType: false);
 
                     objTestComm.WaitFor(100);
-                    objTester.SetTesterVBUSVoltage(colorIndex: 1, TestrVbusVolt: VbusVot, crntLimit: 5.0);
+                    objTester.SetTesterVBUSVoltage(1, VbusVot, 5.0);
                     objTestComm.WaitFor(100);
                     objTester.SetVCONN_Voltage(VconnVotage: VconnVolt, testerType: false);
 
                     objTestComm.WaitFor(100);
-                    objTester.SetTesterVBUSVoltage(colorIndex: 0, TestrVbusVolt: VbusVot, crntLimit: 5.0);
+                    objTester.SetTesterVBUSVoltage(0, VbusVot, 5.0);
                     objTestComm.WaitFor(100);
                     objTester.SetVCONN_Voltage(VconnVotage: VconnVolt, testerType: false);
 
                     objTestComm.WaitFor(100);
-                    objTester.SetTesterVBUSVoltage(colorIndex: 0, TestrVbusVolt: VbusVot, crntLimit: 5.0);
+                    objTester.SetTesterVBUSVoltage(0, VbusVot, 5.0);
                     objTestComm.WaitFor(100);
                     objTester.SetVCONN_Voltage(VconnVotage: VconnVolt, testerType: false);
                     objTestComm.WaitFor(100);
