@@ -107,7 +107,7 @@ namespace USB_PDModule
                     #region Configure Source
                     // Re-advertises the DUT's own PDOs from the tester, with a 5 V / 0.1 A default
                     // VBUS and a 3 A cable limit.
-                    objtester.SetSourceCapabilities(profiles, defaultVbus_V: 5.00, defaultVbusOperCurrent_A: 0.1, inputVoltage_V: 5.00, inputOperCurrent_A: 2, setOperCurrent_A: 5, maxCableCurrentSupported_A: 3);
+                    objtester.SetSourceCapabilities(profiles, 5.00, 0.1, 5.00, 2, 5, 3);
                     #endregion Configure Source
                     #region Test Sequence 1
                     // The "_1", "_2" and "_3" suffixes keep the three sub-results separate in the
