@@ -44,6 +44,14 @@ namespace USB_PDModule
 
 
         /// <summary>
+        /// Request of the given PDO index; the other fields keep their defaults.
+        /// </summary>
+        public Configure_PDC(uint pdind) : this()
+        {
+            PDOIndex = pdind;
+        }
+
+        /// <summary>
         /// Request by voltage and current (index 1); the power given is not kept.
         /// </summary>
         public Configure_PDC(double voltage, double current, double pwr) : this(1, current, current, voltage)

@@ -204,6 +204,18 @@ namespace USB_PDModule.USBPD_Rev2
             return bRetVal;
         }
 
+        /// <summary>The call above with the fail-update flag named Action, as some callers name it.</summary>
+        public bool ValidateTimeDiff(PDTestResult tstObj, double dMinTime_ms, double dMaxTime_ms, double dObtTime_Sec, bool? Action)
+        {
+            return ValidateTimeDiff(tstObj, dMinTime_ms, dMaxTime_ms, dObtTime_Sec, Action ?? true);
+        }
+
+        /// <summary>The call above with the fail-update flag named IsTime_In_seconts, as some callers name it.</summary>
+        public bool ValidateTimeDiff(PDTestResult tstObj, double dMinTime_ms, double dMaxTime_ms, double dObtTime_Sec, bool? IsTime_In_seconts, string strErrDesc = "")
+        {
+            return ValidateTimeDiff(tstObj, dMinTime_ms, dMaxTime_ms, dObtTime_Sec, IsTime_In_seconts ?? true, strErrDesc);
+        }
+
         /// <summary>
         /// The gap runs from the stop of msgStPkt to the start of msgSpPkt, in ms. With
         /// bIgnoreTimingValidation set the test passes and the method still returns false. tstObj
