@@ -124,6 +124,13 @@ namespace TestCaseHelper
         /// <summary>
         /// Like PDTestResult(tstValidationPriority), the priority argument is ignored.
         /// </summary>
+        /// <summary>
+        /// Under the names some test cases use; like uniqueIDPDRev2, the test case id is not kept.
+        /// </summary>
+        public PDTestResult(string testCaseName, object testCaseId) : this(testCaseName)
+        {
+        }
+
         public PDTestResult(string testName, TestValidationPriority tstValidationPriority)
         {
             Init(testName, 0);
@@ -205,6 +212,8 @@ namespace TestCaseHelper
 
         #endregion Init And Reset
         #region PublicFunction
+
+        public void AddTest(PDTestResult test, bool? asSubTest = null) => AddTest(test);
 
         public void AddTest(PDTestResult subTest)
         {
@@ -354,11 +363,11 @@ namespace TestCaseHelper
         /// <param name="descAppend">false: the description replaces the one held so far</param>
         /// <param name="appendWithPrevious">true: added on the previous line instead of a new one</param>
         /// <param name="addToReport">false: written to the debug log only, not to the report description</param>
-        /// <remarks>statusLevel, Position, stepNum, LogAlert, isDetailedDesNeeded and updateFailRes are taken
+        /// <remarks>statusLevel, Position, stepNum, LogAlert, isDetailedDesNeeded, updateFailRes and logToPD are taken
         /// as the callers pass them; like iProtCaptureIndex they do not change the description.</remarks>
         public void UpdateTestDesc(String testDesc, int iProtCaptureIndex = -1, bool ChkForPresence = false, int statusLevel = -1,
             int Position = -1, int stepNum = -1, bool descAppend = true, bool appendWithPrevious = false, bool addToReport = true,
-            bool LogAlert = true, bool isDetailedDesNeeded = true, bool updateFailRes = true)
+            bool LogAlert = true, bool isDetailedDesNeeded = true, bool updateFailRes = true, bool logToPD = true)
         {
             if (testDesc != "")
             {
@@ -391,6 +400,14 @@ namespace TestCaseHelper
         public void UpdateTestDesc(String testDesc, bool updateFailRes)
         {
             UpdateTestDesc(testDesc, -1, false, updateFailRes: updateFailRes);
+        }
+
+        /// <summary>
+        /// Same as UpdateTestDesc(testDesc) for a reply text given under the name replyString.
+        /// </summary>
+        public void UpdateTestDesc(object replyString)
+        {
+            UpdateTestDesc(replyString?.ToString() ?? "");
         }
 
 
