@@ -361,9 +361,9 @@ namespace USB_PDModule.USBPD_Rev2
         }
 
         /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void CheckPDOElement(PDTestResult res, PDOEnum? reqPDOEle, double? reqDecValue, PDMessage msg, int? pdoIndex = null, bool? isIncomplete = null, string desc = null, string sub_TC = null, bool? FailIfMisMatch = null)
+        public void CheckPDOElement(PDTestResult res, PDOEnum? reqPDOEle, double? reqDecValue, PDMessage msg, int? pdoIndex = null, bool? isIncomplete = null, string desc = null, string sub_TC = null, bool? FailIfMisMatch = null, bool? checkInds = null, int? dataObjArrayIndex = null)
         {
-            CheckPDOElement((PDTestResult)(res), (reqPDOEle).GetValueOrDefault(), (reqDecValue ?? default(double)), (PDMessage)(msg), (pdoIndex ?? 0), (isIncomplete ?? FailIfMisMatch ?? true), (string)(desc ?? sub_TC ?? ""));
+            CheckPDOElement((PDTestResult)(res), (reqPDOEle).GetValueOrDefault(), (reqDecValue ?? default(double)), (PDMessage)(msg), (pdoIndex ?? dataObjArrayIndex ?? 0), (isIncomplete ?? FailIfMisMatch ?? checkInds ?? true), (string)(desc ?? sub_TC ?? ""));
         }
 
         /// <summary>
