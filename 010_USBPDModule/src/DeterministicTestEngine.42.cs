@@ -68,7 +68,7 @@ namespace USB_PDModule
 
                 // The three messages are queued in the order added: response after 2000 ms, then
                 // request and ACK after 500 ms each.
-                objTester.ConfigGroupMsgs(fwMsgGrp, groupCategory: BeltaRex.FwMsgGroupCategory.CommonSetting);
+                objTester.ConfigGroupMsgs(fwMsgGrp, BeltaRex.FwMsgGroupCategory.CommonSetting);
                 objTester.SetControllerConfiguration(ControllerConfigEnum.EDPS_WITH_SINK_PD_VNDI_5_SINKCAP);
                 // Wait for the whole group's transmit and receive time to elapse, then a further
                 // 3000 ms, before the data-role swap is sent.

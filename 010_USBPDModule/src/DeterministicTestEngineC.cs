@@ -77,8 +77,8 @@ namespace USB_PDModule
                     numOfPdMsgsInReplyToPDI = objTstrComm.m_StrmSrv.GetCCLineMsg.Count;
                     // The sink-capability message group is configured before the controller
                     // configuration changes, and the wait for new traffic comes after both.
-                    objTester.ConfigGroupMsgs(Configobjgrp: ConfigobjGrp2, eCategory: FwMsgGroupCategory.SinkVNDCapabilities);
-                    objTester.SetControllerConfiguration(ConfigureDev: ControllerConfigEnum.SiPrMsg);
+                    objTester.ConfigGroupMsgs(ConfigobjGrp2, FwMsgGroupCategory.SinkVNDCapabilities);
+                    objTester.SetControllerConfiguration(ControllerConfigEnum.SiPrMsg);
 
                     objTstrComm.VerifyChangeInMsgCount(CCLineNum: 1, 40, 2);
                 }
