@@ -4788,6 +4788,7 @@ namespace SelvaDex
         usb_VID = USBVID,
         vdm_svid = 1366,
         vdoVersionEmbed_ResSVID_SpecificCmd = 1367,
+        Experimental_Message_Information_Field_Extracted_from_PD_Message = 1368,
     }
     /// <summary>USB data speed a VIF port declares (USB4_SETTING, device speed).</summary>
     public enum USB_SPEED

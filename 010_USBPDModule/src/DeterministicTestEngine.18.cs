@@ -258,7 +258,7 @@ namespace USB_PDModule
                 if (objTstrComm.PDOList.Count != 7)
                     tempObjPos = (uint)(objTstrComm.PDOList.Count+1);
                 Configure_PDC pdcCfg = new Configure_PDC(tempObjPos);
-                objTstrComm.SimulatePDContract(ControllerConfigEnum.LSADC_Ch3, m_RpValue, pdcCfg);
+                objTstrComm.SimulatePDContract(ControllerConfigEnum.LSADC_Ch3, m_RpValue, null, pdcCfg, "");
                 // This waits for at least one new message on the CC line so that the Request and
                 // the DUT's reply are in the capture before they are searched.
                 objTstrComm.VerifyChangeInMsgCount(1, 25);

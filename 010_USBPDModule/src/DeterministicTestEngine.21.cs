@@ -73,7 +73,7 @@ namespace USB_PDModule
                         if (objSrcCapPdMsg != null)
                         {
                             testObj.TestResultObject.MapPacketDetails(objSrcCapPdMsg, testObj.TestResultObject);
-                            objHelperclass.Validate_MsgHeader_Rev2_Deterministic(testObj.TestResultObject, objSrcCapPdMsg);
+                            objHelperclass.Validate_MsgHeader_Rev2_Deterministic(testObj.TestResultObject, objSrcCapPdMsg, objSrcCapPdMsg.PdoList.Count, 0, Port_Power_Role.Source, PD_PORT_Type.Port1, true, false);
                         }
                         else
                         {

@@ -88,7 +88,7 @@ namespace USB_PDModule
                 var GetVNDMsgObject = new ValidateMsgSeq(MessageType: MsgType.Sink_Capabilities, bResponse: false, 0, SOP: SOP_TYPE.SOP, startIndex: 0,
                     VDMPacketType: MsgTypeSec.Vendor_DMs);
 
-                var Output2 = this.objHelperclass.Get_PDMessage(ListOfMessages, validateMsg: GetVNDMsgObject, sOP: SOP_TYPE.SOP, config: null, numOfMsgsToIgnore: numOfPdMsgsInReplyToPDI);
+                var Output2 = this.objHelperclass.Get_PDMessage(ListOfMessages, GetVNDMsgObject, SOP_TYPE.SOP, null, numOfPdMsgsInReplyToPDI);
 
                 if (Output2 != null)
                 {
@@ -515,7 +515,7 @@ namespace USB_PDModule
                     // The request is searched for without filtering on direction, starting after
                     // the last consumed message.
                     var msg = this.objHelperclass.GetPDMsgFromList(ListOfMessages, GetPRSwapMsgObject,
-                        startInd: numOfPdMsgsInReplyToPDI, GetOnlyIncomingMsgs: false);
+                        numOfPdMsgsInReplyToPDI, false);
 
                     var msgIndex = 0;
                     if (msg != null)

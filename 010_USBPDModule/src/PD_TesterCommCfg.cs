@@ -417,6 +417,23 @@ public class PD_TesterCommCfg
             return bPktReceived;
         }
 
+        /// <summary>
+        /// Waits until the capture holds at least expectedCount - variationcount messages sent by the given side,
+        /// polling once a second for up to iEstTimeSecs seconds; true when reached.
+        /// </summary>
+        public bool VerifyChangeInMsgCount(TxType txType, int expectedCount, int variationcount = 0, int iEstTimeSecs = 2)
+        {
+            for (int iTimeout_secs = 0; ; iTimeout_secs++)
+            {
+                int sent = m_StrmSrv.GetCCLineMsg.Count(msg => msg.IsTesterMsg != (txType == TxType.TX_BY_DUT));
+                if (sent >= expectedCount - variationcount)
+                    return true;
+                if (iTimeout_secs >= iEstTimeSecs)
+                    return false;
+                WaitFor(1000);
+            }
+        }
+
         /// <summary>The call above under the other names callers give its parameters.</summary>
         public bool VerifyChangeInMsgCount(int? CCLineNum, int? iExpPktCnt = null, int? iEstTimeSecs = null, int? portCount = null)
         {
