@@ -789,7 +789,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
         {
             ///Sub Step 2.2
             long tick = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)ATE_RTInterface.StreamDataTypes.VBUS_StreamedData, FRSwapDisconnectionMsg.dStopTime,
-                0.2, PDSpecLimits.vSafe5V_Min, detExist: false);
+                0.2, PDSpecLimits.vSafe5V_Min, false);
             double t_vol = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetTimeForTicks(tick);
             double Vol = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)ATE_RTInterface.StreamDataTypes.VBUS_StreamedData, t_vol, 0.01);
 

@@ -74,9 +74,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         RequestMessage Variable = new RequestMessage();
 
                         //Create Variable Request
-                        Variable.AddFixedVariableRequestDataObj(ReqExpCurrent: 10, MinOpCurrent: 10, ObjPos: 1,
-                                                                IsCapMisMatch: true, IsGiveBackSupported: true, IsUsbCommunicationCapable: false,
-                                                                IsNoUsbSuspend: false, IsUnChunkedSupported: false, IsEprModeCapable: false);
+                        Variable.AddFixedVariableRequestDataObj(10, 10, 1,
+                                                                false, false, false,
+                                                                true, true, false);
 
                         m_ObjConfHelp.ReqMsg = Variable;
 

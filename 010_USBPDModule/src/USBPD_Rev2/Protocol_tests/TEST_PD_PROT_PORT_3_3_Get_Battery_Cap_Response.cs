@@ -86,7 +86,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         RequestMessage reqMsgObj = new RequestMessage(false);
                         // Fixed request of 10 mA for both operating and maximum current, object
                         // position 1, with the unchunked-support flag cleared.
-                        reqMsgObj.AddFixedVariableRequestDataObj(reqOpCurInmA: 10, reqMaxCurInmA: 10, ObjposBits: 1, giveBackFlg: true, capMisMatch: true, commCapable: false, noUsbSuspend: false, unChunkedExtMsgSupport: false, epReqMsgSupported: false);
+                        reqMsgObj.AddFixedVariableRequestDataObj(10, 10, 1, false, false, false, true, true, false);
                         m_ObjConfHelp.ReqMsg = reqMsgObj;
                         // This assumes Src_PDO holds at least one entry. An empty list throws, and
                         // the exception is only logged, leaving retStatus with its last value.
@@ -279,7 +279,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 int stIndexOfAMS, spIndexOfAMS;
 
                 //Find the AMS at required step
-                AtomicMessageSequence expAMS = m_ObjPD2Helper.FindAMSForCheckID(baseTestResult: testCaseResult, chkIndx: ii, currentIterationDetails: currentIterationDetails, expStrtInd: out stIndexOfAMS, expEndInd: out spIndexOfAMS, AMSType: AMSName.GET_BATTERY_CAP_RESPONDER);
+                AtomicMessageSequence expAMS = m_ObjPD2Helper.FindAMSForCheckID(testCaseResult, ii, currentIterationDetails, out stIndexOfAMS, out spIndexOfAMS, AMSName.GET_BATTERY_CAP_RESPONDER);
 
                 TestResult rslt;
 
@@ -414,7 +414,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                 // Check ID 2 selects the AMS for the per-reference requests.
                 int g = 2;
-                AtomicMessageSequence expAMS = m_ObjPD2Helper.FindAMSForCheckID(rev3TestResult, g, currentIterationDetails: currentIterationDetails, expStrtInd: out int stIndex, expEndInd: out int spIndex, AMSType: AMSName.GET_BATTERY_CAP_RESPONDER);
+                AtomicMessageSequence expAMS = m_ObjPD2Helper.FindAMSForCheckID(rev3TestResult, g, currentIterationDetails, out int stIndex, out int spIndex, AMSName.GET_BATTERY_CAP_RESPONDER);
 
                 if (expAMS != null)
                 {

@@ -251,7 +251,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // the capture times. Both ends are exclusive.
                         if ((oTime > (PDSpecLimits.tTypeCSendSourceCap_Min / 1000)) && (oTime < (PDSpecLimits.tTypeCSendSourceCap_Max / 1000)))
                         {
-                            PDMessage goodcrcMsg = PDStateMachine.VerifyGoodCRCresponse(objCurrentIterationDetails.msgList, inmsgType: MsgType.Source_Capabilities, Reqmsg.ActualGlobalIndex, bVerifyGoodCRCforHardResetAsWell: true, out int goodCrcIndex, out IsResponseFound, true);
+                            PDMessage goodcrcMsg = PDStateMachine.VerifyGoodCRCresponse(objCurrentIterationDetails.msgList, MsgType.Source_Capabilities, Reqmsg.ActualGlobalIndex, true, out int goodCrcIndex, out IsResponseFound, true);
                             // With no GoodCRC, the loop goes on to the next retry while the total
                             // is still within 0.62 s.
                             if (goodcrcMsg != null)

@@ -147,10 +147,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         RequestMessage reqMsg = new RequestMessage(false);
                         // Requests object position 1 at 10 mA operating and maximum,
                         // USB-communication capable and no USB suspend.
-                        reqMsg.AddFixedVariableRequestDataObj(OpCurrentIn_mA: 10, OpCurrentInMax_mA: 10,
-                                                              objectPosition: 1, bIsGiveBackSupported: false,
-                                                              bIsUsbCommCapableSupported: true, bIsNoUSBSuspendSupported: true,
-                                                              bIsCapMismatchSupported: false, bIsEPRModeCapableSupported: false);
+                        reqMsg.AddFixedVariableRequestDataObj(10, 10,
+                                                              1, false,
+                                                              true, true,
+                                                              false, false, false);
                         m_ObjConfHelp.ReqMsg = reqMsg;
 
                         // The value 1 is passed as the usbCommnCapable flag for bring-up

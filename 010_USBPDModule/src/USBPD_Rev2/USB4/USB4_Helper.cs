@@ -1001,7 +1001,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                             vdmTestResult.UpdateTestDesc(string.Format("{0} initiated {1} command at protocol index {2}", OriginType.Tester, discoverIDMsg.msgType, discoverIDMsg.ActualGlobalIndex));
                             // isVDM is passed as false here, so the GoodCRC search treats the
                             // message as an ordinary one.
-                            PDMessage discoverIDAckMsg = PDStateMachine.VerifyGoodCRCresponse(objCurentIterationDetail.msgList, MsgType.VDM, discoverIDMsg.ActualGlobalIndex, isVDM: false, out AMSMsgSetIndex, out isGoodCRCFound);
+                            PDMessage discoverIDAckMsg = PDStateMachine.VerifyGoodCRCresponse(objCurentIterationDetail.msgList, MsgType.VDM, discoverIDMsg.ActualGlobalIndex, false, out AMSMsgSetIndex, out isGoodCRCFound);
                             if (discoverIDAckMsg != null)
                                 Validate_tCtsDataResetDiscovEntry(vdmTestResult, discoverIDAckMsg, UsbPdAms, isGoodCRCFound, SOP);
                         }

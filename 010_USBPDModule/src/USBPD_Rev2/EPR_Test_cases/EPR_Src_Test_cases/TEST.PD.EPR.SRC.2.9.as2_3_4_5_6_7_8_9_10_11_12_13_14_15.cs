@@ -661,8 +661,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         {
                             // The request must name object position 1 and set the maximum
                             // operating current to 0.1 A, i.e. 100 mA.
-                            m_ObjPD2Helper.CheckPDOElement(asrt10Res, RecMsgStruct.Object, 0x1, objPDMSG, checkInds: true, Comment: $"Object field set to 1 at protocol index {objPDMSG.ActualGlobalIndex}");
-                            m_ObjPD2Helper.CheckPDOElement(asrt10Res, e_SRC_CAP5A_Bit.MaxOperatingCurrent, 0.1, objPDMSG, checkInds: true, Comment: $"Maximum Operating Current field set to 100mA at protocol index {objPDMSG.ActualGlobalIndex}");
+                            m_ObjPD2Helper.CheckPDOElement(asrt10Res, RecMsgStruct.Object, 0x1, objPDMSG, checkInds: true, desc: $"Object field set to 1 at protocol index {objPDMSG.ActualGlobalIndex}");
+                            m_ObjPD2Helper.CheckPDOElement(asrt10Res, e_SRC_CAP5A_Bit.MaxOperatingCurrent, 0.1, objPDMSG, checkInds: true, desc: $"Maximum Operating Current field set to 100mA at protocol index {objPDMSG.ActualGlobalIndex}");
                             bool isvconnMsg = false;
                             //within 15 Wait messages
                             int waitCnt = PDSpecLimits.nCtsWaitCount + 1;
@@ -757,8 +757,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         if (status)
                         {
                             // Action 5 is Exit, and the Data field must be 0.
-                            m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Action, 0x05, PdMessage, checkInds: true, Comment: $"Action field set to 5 at protocol index {PdMessage.ActualGlobalIndex}");
-                            m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Data, 0x00, PdMessage, checkInds: true, Comment: $"Data field set to 0 at protocol index {PdMessage.ActualGlobalIndex}");
+                            m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Action, 0x05, PdMessage, checkInds: true, desc: $"Action field set to 5 at protocol index {PdMessage.ActualGlobalIndex}");
+                            m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Data, 0x00, PdMessage, checkInds: true, desc: $"Data field set to 0 at protocol index {PdMessage.ActualGlobalIndex}");
                         }
                     }
                     else
@@ -778,8 +778,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     bool status = m_ObjPD2Helper.IsAMSElementPresentCheck(objAMSTypeC_EPR_EXIT, checkIndex, asrt12Res, objValidateMsgSeq, out PDMessage PdMessage);
                     if (status)
                     {
-                        m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Action, 0x05, PdMessage, checkInds: true, Comment: $"Action field set to 5 at protocol index {PdMessage.ActualGlobalIndex}");
-                        m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Data, 0x00, PdMessage, checkInds: true, Comment: $"Data field set to 0 at protocol index {PdMessage.ActualGlobalIndex}");
+                        m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Action, 0x05, PdMessage, checkInds: true, desc: $"Action field set to 5 at protocol index {PdMessage.ActualGlobalIndex}");
+                        m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Data, 0x00, PdMessage, checkInds: true, desc: $"Data field set to 0 at protocol index {PdMessage.ActualGlobalIndex}");
                     }
                 }
             }

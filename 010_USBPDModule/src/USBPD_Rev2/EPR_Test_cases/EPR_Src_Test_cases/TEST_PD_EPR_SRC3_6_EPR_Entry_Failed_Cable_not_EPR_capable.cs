@@ -273,7 +273,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                                             // returns null, the next dereference throws. The
                                                             // catch then only logs the exception, so asrt5Res
                                                             // keeps whatever state it had before.
-                                                            var eprSoftRstResetmsg = m_ObjPD2Helper.objHelper.Get_PDMessage(msgList, valMsg_obj, SOP_TYPE.SOP, startmsgindex: eprEnterMsg.ActualGlobalIndex/*start index*/);
+                                                            var eprSoftRstResetmsg = m_ObjPD2Helper.objHelper.Get_PDMessage(msgList, valMsg_obj, SOP_TYPE.SOP, null, eprEnterMsg.ActualGlobalIndex/*start index*/);
                                                             double eprModeExitStTime = eprModeExitMsg.dStartTime;
                                                             // The timing window runs from the stop time of the
                                                             // Soft_Reset to the start time of the EPR_Mode Enter
