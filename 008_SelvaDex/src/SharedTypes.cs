@@ -3098,6 +3098,8 @@ namespace SelvaDex
         tester = Tester,
         zTester = 67,
         zUUT = 68,
+        Source_Originated = 69,
+        UUT_Port = 70,
     };
     /// <summary>
     /// NO_ERROR is the last member, with value 11, and not 0. So a default-initialized PDErrorType

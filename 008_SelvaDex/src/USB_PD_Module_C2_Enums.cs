@@ -2996,5 +2996,13 @@ namespace SelvaDex
         vif_var_has_invariant_tdi_state_flag = 1421,
         Captive_Cable_Info = Captive_Cable,
         Struct_UUT_Information_EPRSupportedAsDfp = 1422,
+        Dp_connection_as_UFP_capable = 1423,
+        Dp_connection_as_DFP_capable = 1424,
+        SOP_DFP_DP_PIN_ASSIGNMENT = SOP_DP_Source_Pin_Assignments,
+        SOP_UFP_DP_PIN_ASSIGNMENT = SOP_DP_Sink_Pin_Assignments,
+        SOP_DP_RECEPT_INDICATION = SOP_DP_Receptacle_Indication,
+        SOP_DP_USB2_0_SIGNALING_NOT_USED = SOP_USB2_Not_Used,
+        SOP_DP_SIGNALING = SOP_Signaling_For_Transport_Of_DisplayPort_Protocol,
+        SOP_DP_ALT_MODE_VERSION = SOP_DPAM_Version,
     }
 }
