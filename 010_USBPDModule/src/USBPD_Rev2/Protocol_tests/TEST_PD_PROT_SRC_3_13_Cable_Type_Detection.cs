@@ -282,7 +282,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(pdmCounter, out iStmsgList, out iSPmsgList, msgList);
 
                     CurrentIterationDetails objCurrentIterationDetail = new CurrentIterationDetails(msgList, iStmsgList, iSPmsgList, amsList,
-                                                                                                                iStAmsList: iStAmsList, iSPAmsList: iSPAmsList);
+                                                                                                                iStAmsList, iSPAmsList);
                     bool proceedNxtitr = true;
                     // Three assertions, one for each cable emulated in
                     // ConstructAfterPDCMessageGroup. Assertions 1 and 2 pass iOccur 0 and 1. The
