@@ -43,7 +43,8 @@ namespace BeltaRex
     ///      0B SinkTxOK, 0C VBUS drop interrupt, 0D VBUS drop assertion, 0E Get_Source_Cap answer,
     ///      0F Get_Sink_Cap answer, 10 protocol reset
     ///   A6 ADCs: 01 HSADC window, 02 HSADC count, 03 HSADC off, 04 LSADC start/stop, 05 HSADC capture
-    ///      start [count LE32], 06 HSADC capture stop, 07 clear QD channels, 08 add QD channel [channel] [level LE32]
+    ///      start [count LE32], 06 HSADC capture stop, 07 clear QD channels, 08 add QD channel [channel] [level LE32],
+    ///      09/0A/0B LSADC 0/1/2 channels [SPI clock] [count] [channels]
     ///   A7 test execution: 01 functional test [request], 02 resume after data validation, 03 end
     ///      functional test, 04/05 RCTS configuration, 06 robustness test, 07 DP alt mode test,
     ///      08 PDM test start, 09 controller reset, 0A check-ID / test start-stop marker
@@ -52,7 +53,8 @@ namespace BeltaRex
     ///   A9 Gen2: 01 CC cap load, 02 DP application active, 03 MFi channel, 04 MFi step, 05 MFi run,
     ///      06 EPR exit, 07 EPR configuration, 08 firmware streamer off, 09/0A VBUS/VCONN e-load limits,
     ///      0B temperature reporting, 0C/0D VCONN sense/power switch, 0E EPR_Request, 0F interference
-    ///      rejection shortened, 10 EPR mode, 11/12 EPR source/sink capabilities, 13 EPR_Request configuration
+    ///      rejection shortened, 10 EPR mode, 11/12 EPR source/sink capabilities, 13 EPR_Request configuration,
+    ///      14 Gen2 LSADC channels [ADC] [clock] [count] [channels], 15 LSADC sample rate [ADC] [LE32], 16 sub-sampled channels
     ///   AA VIF data: 01 DP alt mode, 02 source PDOs, 03 sink PDOs, 04/05 PDM source/sink PDOs
     /// Runtime queries DC 00 [code] [arguments], one answer each: 20 active CC line, 21 functional
     /// test status, 22 LSADC values with time, 23 foldback result, 24 boot loader mode [side], 25

@@ -289,6 +289,19 @@ namespace BeltaRex
         public bool StartHsadcCapture(uint sampleCount) { return Cmd("StartHsadcCapture", F_ADC, 0x05, sampleCount); }
         public bool StopHsadcCapture() { return Cmd("StopHsadcCapture", F_ADC, 0x06); }
         public bool ClearQDConfiguration() { return Cmd("ClearQDConfiguration", F_ADC, 0x07); }
+        bool ConfigureLSADC(string desc, byte item, List<LSADC_Channel> channels, LSADC_SPI_CLOCK clock)
+        {
+            List<byte> b = new List<byte> { (byte)channels.Count };
+            foreach (LSADC_Channel channel in channels)
+                b.Add((byte)channel);
+            return Cmd(desc, F_ADC, item, clock, b.ToArray());
+        }
+        /// <summary>A6 09 [SPI clock] [count] [channels]: LSADC 0 converts port A's channels of the configuration.</summary>
+        public bool ConfigurePortA_LSADC0(LSADC_Configuration config, LSADC_SPI_CLOCK clock) { return ConfigureLSADC("ConfigurePortA_LSADC0", 0x09, config.PortA_Channels, clock); }
+        /// <summary>A6 0A, the same for LSADC 1 and port B's channels.</summary>
+        public bool ConfigurePortB_LSADC1(LSADC_Configuration config, LSADC_SPI_CLOCK clock) { return ConfigureLSADC("ConfigurePortB_LSADC1", 0x0A, config.PortB_Channels, clock); }
+        /// <summary>A6 0B, the same for LSADC 2 and the D+/D- channels.</summary>
+        public bool ConfigurePortA_LSADC2(LSADC_Configuration config, LSADC_SPI_CLOCK clock) { return ConfigureLSADC("ConfigurePortA_LSADC2", 0x0B, config.Dp_Dm_Channels, clock); }
         /// <summary>A6 08 [channel] [level, raw ADC counts LE32]: adds a QD channel the tester watches for that level.</summary>
         public bool AddQDConfiguration(LSADC_Channel channel, uint rawLevel) { return Cmd("AddQDConfiguration", F_ADC, 0x08, (byte)channel, rawLevel); }
         /// <summary>Query 2B: the samples of the last HSADC capture, answer [count LE16] [sample LE16...]; null when unanswered.</summary>

@@ -146,6 +146,32 @@ namespace BeltaRex.C2Gen2
             return EPRDataObjects("EPRRequestMessage", 0x13, new[] { (byte)configuration, Flag(enable), (byte)pdoNumber }, request.m_ReqMsgPowerDataObject);
         }
 
+        static byte[] Channels(System.Collections.Generic.List<AppFrameWork.C2Gen2_LSADC_Channel> channels)
+        {
+            System.Collections.Generic.List<byte> b = new System.Collections.Generic.List<byte> { (byte)channels.Count };
+            foreach (AppFrameWork.C2Gen2_LSADC_Channel channel in channels)
+                b.Add((byte)channel);
+            return b.ToArray();
+        }
+        /// <summary>A9 14 [ADC] [SPI clock] [count] [channels]: the channels one LSADC of the Gen2 board converts.</summary>
+        public bool ConfigureLSADC(System.Collections.Generic.List<AppFrameWork.C2Gen2_LSADC_Channel> channels, LSADC_SPI_CLOCK clock, int adcIndex)
+        {
+            System.Collections.Generic.List<byte> args = new System.Collections.Generic.List<byte> { (byte)adcIndex, (byte)clock };
+            args.AddRange(Channels(channels));
+            return Gen2("ConfigureLSADC", 0x14, args.ToArray());
+        }
+        /// <summary>A9 15 [ADC] [samples per second LE32]: sample rate of one LSADC.</summary>
+        public bool ConfigureSampleRate(int adcIndex, int sampleRate)
+        {
+            byte[] r = BitConverter.GetBytes(sampleRate);
+            return Gen2("ConfigureSampleRate", 0x15, (byte)adcIndex, r[0], r[1], r[2], r[3]);
+        }
+        /// <summary>A9 16 [count] [channels]: the channels whose samples the sub-sampler thins out.</summary>
+        public bool EnableSubSamplerForLSADCs(System.Collections.Generic.List<AppFrameWork.C2Gen2_LSADC_Channel> channels)
+        {
+            return Gen2("EnableSubSamplerForLSADCs", 0x16, Channels(channels));
+        }
+
         /// <summary>Asks the controller to add its running time to the equipment on-time it keeps.</summary>
         public bool SystemOnTimeUpdate()
         {
