@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using TestCaseHelper;
-using USB_PD_Module_C2_Enums = USB_PDModule.SourceCapVifFields;
 
 
 namespace USB_PDModule
