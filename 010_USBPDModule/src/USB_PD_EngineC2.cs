@@ -104,7 +104,7 @@ namespace USB_PDModule
                 this.objtesterComm.objTester.SetStreamerBufferSize(BeltaRex.STREAMER_BUFFER_SIZE.BUFFER_1024BYTES_4KSAMPLES);
 
                 // All setup below happens only when the controller answers the version read.
-                // Otherwise the connection status properties are left untouched.
+                // Otherwise only the connection status is recorded, as ConnectionFailed.
                 bool bResponce = this.objtesterComm.objTester.ReadControllerVersion();
                 var conStatus = C2HWConnStatus.ConnectionFailed;
                 if (bResponce)
@@ -112,15 +112,10 @@ namespace USB_PDModule
                     this.objtesterComm.objTester.GetApplicationStatus();
                     ModuleHelper.TestProjectPath = "";
 
-                    // Only demo builds continue past this point. For any other application type
-                    // the method returns here, after the version read and the status query.
+                    // Demo builds also update the system on-time.
                     if (FWAppObj.FWHost.ApplicationType == AppType.AppC2OutForDemo)
                     {
                         this.objtesterComm.objTesterGen2.SystemOnTimeUpdate();
-                    }
-                    else
-                    {
-                        return;
                     }
                     this.objtesterComm.objTester.Reset_Controller_DefaultState_WithoutPowerCycle();
 
@@ -208,12 +203,15 @@ namespace USB_PDModule
                     dynamic Eloadver = FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.EloadVerForClientZip);
                     if (Eloadver != "")
                         ModuleHelper.EloadversionObt = Eloadver;
+                    ModuleHelper.TstConnectionSetupInfostore[FWAppObj.FWHost.Controller_Index] = new TesterConnectionSetupInfo();
                     // Only the licence type of each hardware licence is copied into the property.
                     Dictionary<C2_hardwareLicense, LicenseType> licInfo = new Dictionary<C2_hardwareLicense, LicenseType>();
                     foreach (C2_hardwareLicense lic in UsbPDHelper.LicenseInfo.LicenseList.Keys)
                         licInfo.Add(lic, UsbPDHelper.LicenseInfo.LicenseList[lic].licType);
                     FWAppObj.FWHost.PropertyBag.UpdateProperty(PropertyItem.C2HWLicense, licInfo);
                 }
+                else
+                    FWAppObj.FWHost.PropertyBag.UpdateProperty(PropertyItem.C2HWConnStatus, conStatus);
 
             }
             catch (Exception ex)

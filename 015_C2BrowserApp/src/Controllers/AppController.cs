@@ -1023,6 +1023,26 @@ namespace C2BrowserApp.Controllers
         }
 
         /// <summary>
+        /// Connects the engine to the tester at the given address and answers the connection status
+        /// and the identity the engine stored for this controller (firmware / e-load version, serial).
+        /// </summary>
+        [HttpPut("PutC2Connection")]
+        public Models.ConnectionSetupInfo PutC2Connection([FromBody] Models.C2AddressModel address)
+        {
+            ControllerHelper.C2Engine.InitializeC2HWComm(address.IPAddress);
+            Models.ConnectionSetupInfo info = new Models.ConnectionSetupInfo(DateTime.MinValue, DateTime.MinValue) { TesterIpAddress = address.IPAddress };
+            C2HWConnStatus status = _propertyBag.GetPropertyValue(PropertyItem.C2HWConnStatus);
+            info.TesterStatus = status.ToString();
+            TesterConnectionSetupInfo tester;
+            if (status == C2HWConnStatus.Connected && ModuleHelper.TstConnectionSetupInfostore.TryGetValue(FWAppObj.FWHost.Controller_Index, out tester))
+            {
+                info.FirmwareVersion = tester.FirmwareVersion;
+                info.SerialNumber = tester.SerialNumber;
+            }
+            return info;
+        }
+
+        /// <summary>
         /// The baseboard is handled first and pcX second. A successful pcX flash resets the
         /// controller straight away.
         /// </summary>
