@@ -1,5 +1,6 @@
 // Stand-in for the libusbK USB driver library (libusbK.dll and its .NET wrapper): the called
-// members only. It drives no USB hardware: device lists are always empty, so no device is found.
+// members only. It drives no USB hardware: the device list holds LoopbackDevices plain USB
+// loopback devices (none unless set), whose bulk IN pipe gives back what the OUT pipe last took.
 using System;
 
 namespace libusbK
@@ -31,20 +32,39 @@ namespace libusbK
         bool SetCleanupCallback(KLIB_HANDLE_CLEANUP_CB CleanupCallback);
     }
 
-    /// <summary>Driver entry points. No device is ever present.</summary>
+    /// <summary>Driver entry points.</summary>
     public static class AllKFunctions
     {
+        /// <summary>Loopback devices attached (0: none).</summary>
+        public static int LoopbackDevices = 0;
+        static byte[] m_Looped = new byte[0];
+
         public static IntPtr LibK_GetContext(IntPtr Handle, KLIB_HANDLE_TYPE HandleType) { return IntPtr.Zero; }
         public static bool LibK_SetContext(IntPtr Handle, KLIB_HANDLE_TYPE HandleType, IntPtr ContextValue) { return Handle != IntPtr.Zero; }
         public static bool LibK_SetCleanupCallback(IntPtr Handle, KLIB_HANDLE_TYPE HandleType, KLIB_HANDLE_CLEANUP_CB CleanupCB) { return Handle != IntPtr.Zero; }
 
-        /// <summary>Builds the list of attached devices: always empty here.</summary>
+        /// <summary>Builds the list of attached devices.</summary>
         public static bool LstK_Init(out IntPtr DeviceList, int Flags) { DeviceList = IntPtr.Zero; return true; }
-        public static bool LstK_Count(IntPtr DeviceList, ref uint Count) { Count = 0; return true; }
+        public static bool LstK_Count(IntPtr DeviceList, ref uint Count) { Count = (uint)LoopbackDevices; return true; }
         public static bool LstK_Free(IntPtr DeviceList) { return true; }
 
-        /// <summary>Bulk transfers: there is no device handle, so they fail.</summary>
-        public static bool UsbK_WritePipe(IntPtr InterfaceHandle, byte PipeID, byte[] Buffer, int BufferLength, out int LengthTransferred, IntPtr Overlapped) { LengthTransferred = 0; return false; }
-        public static bool UsbK_ReadPipe(IntPtr InterfaceHandle, byte PipeID, byte[] Buffer, int BufferLength, out int LengthTransferred, IntPtr Overlapped) { LengthTransferred = 0; return false; }
+        /// <summary>Bulk transfers: fail while no device is attached.</summary>
+        public static bool UsbK_WritePipe(IntPtr InterfaceHandle, byte PipeID, byte[] Buffer, int BufferLength, out int LengthTransferred, IntPtr Overlapped)
+        {
+            LengthTransferred = LoopbackDevices > 0 ? BufferLength : 0;
+            if (LengthTransferred > 0)
+            {
+                m_Looped = new byte[BufferLength];
+                Array.Copy(Buffer, m_Looped, BufferLength);
+            }
+            return LengthTransferred > 0;
+        }
+
+        public static bool UsbK_ReadPipe(IntPtr InterfaceHandle, byte PipeID, byte[] Buffer, int BufferLength, out int LengthTransferred, IntPtr Overlapped)
+        {
+            LengthTransferred = LoopbackDevices > 0 ? Math.Min(BufferLength, m_Looped.Length) : 0;
+            Array.Copy(m_Looped, Buffer, LengthTransferred);
+            return LengthTransferred > 0;
+        }
     }
 }
