@@ -289,7 +289,7 @@ namespace PowerApp
         {
             // Flags the port 1 source capabilities for update once the port is detached.
             blnUpdateSourceCap_Port1 = true;
-            Detach1(isSweep: true);
+            Detach1(true);
 
             sourceTest1 = false;
             setVbusVal1 = false;

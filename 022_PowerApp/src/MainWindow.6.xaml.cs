@@ -293,8 +293,9 @@ namespace PowerApp
         /// background report thread. The UI reset is queued with BeginInvoke, so the code after it
         /// can run before that reset has happened.
         /// </summary>
-        public void Detach1(bool GenerateReport = true, string OptionalID = "", int ActualTestID = -1)
+        public void Detach1(bool bStopSequence = true, string reportID = "", int nInputType = -1)
         {
+            bool GenerateReport = bStopSequence; string OptionalID = reportID; int ActualTestID = nInputType; // the sequencer steps name the arguments
             try
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
@@ -433,8 +434,9 @@ namespace PowerApp
         /// Resets port 2 to idle on the UI thread, stops its PPS timer and worker, and can start a
         /// battery-charging report thread.
         /// </summary>
-        public void Detach2(bool GenerateReport = true, string OptionalID = "", int ActualTestID = -1)
+        public void Detach2(bool bStopSequence = true, string reportID = "", int nInputType = -1)
         {
+            bool GenerateReport = bStopSequence; string OptionalID = reportID; int ActualTestID = nInputType; // the sequencer steps name the arguments
             try
             {
                 this.Dispatcher.Invoke(new Action(() =>

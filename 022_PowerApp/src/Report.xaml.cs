@@ -321,6 +321,21 @@ namespace PowerApp
             isAbortCalled = false;
         }
 
+        /// <summary>
+        /// Engineering (11, 12) and battery charging reports: the test's result page is written as
+        /// SaveData writes it, under the sequencer id when one is given.
+        /// </summary>
+        public void CreateEngineeringTestReport(int id, string PlotDataPath, string SequencerID = "")
+        {
+            if (SequencerID == "") SaveData(id, PlotDataPath);
+            else SaveData(id, PlotDataPath, SequencerID);
+        }
+
+        public void CreateBatteryChargingTestReport(int id, string PlotDataPath = "", string SequencerID = "")
+        {
+            CreateEngineeringTestReport(id, PlotDataPath, SequencerID);
+        }
+
         public void SaveData(int id, string PlotDataPath, string SequencerID)
         {
             string ID = id.ToString();

@@ -1873,7 +1873,7 @@ namespace PowerApp
                                         // missing Y throws and is swallowed.
                                         if (double.TryParse(splitVal[nVal], out check))
                                         {
-                                            dictLineGraph[objLineName].AddPoint(double.Parse(splitVal[nVal]), double.Parse(splitVal[nVal + 1]), isAutoMove: true);
+                                            dictLineGraph[objLineName].AddPoint(double.Parse(splitVal[nVal]), double.Parse(splitVal[nVal + 1]), true);
                                         }
                                     }
                                     catch (Exception)

@@ -549,7 +549,7 @@ namespace PowerApp.SequencerModules
                     // Cleared first so the list shows only this step's PDOs.
                     main.Source1.lstSourcePDO.Items.Clear();
                     main.Source1.LoadPDO(main.Source1.lstSourcePDO, this.AcceptedPDOs);
-                    SourceCapability srcCaps = new SourceCapability(bEPR:false);
+                    SourceCapability srcCaps = new SourceCapability(false);
 
                     foreach (PowerApp.EmulatorModules.HTML_TableValues pdo in AcceptedPDOs)
                     {
@@ -560,10 +560,10 @@ namespace PowerApp.SequencerModules
                                 // Fixed supply units are 50 mV and 10 mA: 9 V, 3 A gives 180 and
                                 // 300. The cast happens before the division, so remainders are
                                 // dropped.
-                                srcCaps.AddFixedSupply((uint)(pdo.Voltage * 1000) / 50, (uint)(pdo.Current * 1000) / 10, highPowerCapable: false, usbCommsCapable: false, usbSuspendSupported: false, noUsbSuspend: false, unconstrainedPower: false, peakCurrent2: false, peakCurrent1: PeakCurrentCapability.Nominal, addEPRSpr22Apdo: true);
+                                srcCaps.AddFixedSupply((uint)(pdo.Voltage * 1000) / 50, (uint)(pdo.Current * 1000) / 10, false, false, false, false, false, false, PeakCurrentCapability.Nominal, true);
                             } else
                             {
-                                srcCaps.AddFixedSupply((uint)(pdo.Voltage * 1000) / 50, (uint)(pdo.Current * 1000) / 10, highPowerCapable: false, usbCommsCapable: false, usbSuspendSupported: false, noUsbSuspend: false, unconstrainedPower: false, peakCurrent2: false, peakCurrent1: PeakCurrentCapability.Nominal, addEPRSpr22Apdo: false);
+                                srcCaps.AddFixedSupply((uint)(pdo.Voltage * 1000) / 50, (uint)(pdo.Current * 1000) / 10, false, false, false, false, false, false, PeakCurrentCapability.Nominal, false);
                             }
                         }
                             
@@ -590,7 +590,7 @@ namespace PowerApp.SequencerModules
 
                     main.Source2.lstSourcePDO.Items.Clear();
                     main.Source2.LoadPDO(main.Source2.lstSourcePDO, this.AcceptedPDOs);
-                    SourceCapability srcCaps = new SourceCapability(bEPR:false);
+                    SourceCapability srcCaps = new SourceCapability(false);
 
                     foreach (PowerApp.EmulatorModules.HTML_TableValues pdo in AcceptedPDOs)
                     {
@@ -598,10 +598,10 @@ namespace PowerApp.SequencerModules
                         {
                             if (main.bC2EPRMode)
                             {
-                                srcCaps.AddFixedSupply((uint)(pdo.Voltage * 1000) / 50, (uint)(pdo.Current * 1000) / 10, highPowerCapable: false, usbCommsCapable: false, usbSuspendSupported: false, noUsbSuspend: false, unconstrainedPower: false, peakCurrent2: false, peakCurrent1: PeakCurrentCapability.Nominal, addEPRSpr22Apdo: true);
+                                srcCaps.AddFixedSupply((uint)(pdo.Voltage * 1000) / 50, (uint)(pdo.Current * 1000) / 10, false, false, false, false, false, false, PeakCurrentCapability.Nominal, true);
                             } else
                             {
-                                srcCaps.AddFixedSupply((uint)(pdo.Voltage * 1000) / 50, (uint)(pdo.Current * 1000) / 10, highPowerCapable: false, usbCommsCapable: false, usbSuspendSupported: false, noUsbSuspend: false, unconstrainedPower: false, peakCurrent2: false, peakCurrent1: PeakCurrentCapability.Nominal, addEPRSpr22Apdo: false);
+                                srcCaps.AddFixedSupply((uint)(pdo.Voltage * 1000) / 50, (uint)(pdo.Current * 1000) / 10, false, false, false, false, false, false, PeakCurrentCapability.Nominal, false);
                             }
                         }
                             
