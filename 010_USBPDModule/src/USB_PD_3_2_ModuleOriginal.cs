@@ -640,8 +640,17 @@ namespace USB_PDModule
         /// <summary>
         /// NONE follows the last section marker and belongs to no section.
         /// </summary>
-        NONE
-
+        NONE,
+        // Names the PowerApp emulator and sequencer read VIF fields by: aliases of the fields above, and new fields.
+        USBVendorID = USB_VID,
+        USBProductID = PID,
+        UsbHostCapability = DATA_CAPABLE_AS_USB_HOST,
+        UsbDevCapability = DATA_CAPABLE_AS_USB_DEVICE,
+        ProductType = PRODUCT_TYPE,
+        ModalOp = MODAL_OPERATION_SUPPORTED,
+        DataRoleSwapResp = NONE + 1,
+        USB3Capability, UsbTypeCCap, UsbPDCap, CertificationStatVDO, USBDevcToHostConfig, USBPDBitField,
+        VendorPortConExit1, ProductPage, CertStat, VendorPortConenct1, VL_VID_Present, ADP_ProductID, ADP_VendorID
     }
 
     public enum PR_SWAP_VALIDATION

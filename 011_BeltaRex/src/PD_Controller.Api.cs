@@ -78,6 +78,12 @@ namespace BeltaRex
             s_ControllerLinks[FWAppObj.FWHost.Controller_Index] = multiPortEthernetLink;
         }
 
+        /// <summary>Gives this controller its own link to the tester address UpdateBRIVATRAControllerConfig recorded.</summary>
+        public void InitBRIVATRAEthernetlink()
+        {
+            InitializeCustomEthernetCommunication(BrivatraEthernetLink_C2.m_ipAddress);
+        }
+
         /// <summary>Closes this controller's own link; InitilizePort opens it again.</summary>
         public void DisposeCustomEthernetCommunication()
         {

@@ -43,6 +43,12 @@ namespace BeltaRex
         Applied = 0x01,
         DeviceStartupWith28V = 0x02,
         configHwEPRStateMC = 0x04,
+        // Actions the desktop program (PowerApp) asks for: enter (and leave) EPR, send the EPR capabilities,
+        // enter and keep EPR mode, send the source capabilities and leave EPR.
+        EPR_ENTER_EXIT = 0x08,
+        CAP = 0x10,
+        configEnterAndKeepEPRMode = 0x20,
+        SEND_SRC_CAP_AND_EXIT_EPR = 0x40,
     }
 
     /// <summary>

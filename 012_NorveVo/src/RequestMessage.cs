@@ -281,6 +281,13 @@ namespace NorveVo
 
         }
 
+        /// <summary>As UpdateHeader(revision, extended), with the data object count given instead of 2 (9 for EPR).</summary>
+        public void UpdateHeader(UInt32 specificationRevision, UInt32 dataObjectCount, bool extended)
+        {
+            UpdateHeader(specificationRevision, extended ? 1u : 0u);
+            msgHeader = (msgHeader & ~0x0Fu) | (dataObjectCount & 0x0F);
+        }
+
         /// <summary>
         /// The object count is fixed at 2, or 9 for EPR, no matter how many objects the list holds.
         /// For example, revision 2 with extended 0 gives 0x1082.

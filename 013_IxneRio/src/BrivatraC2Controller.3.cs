@@ -863,7 +863,7 @@ namespace IxneRio
             double voltageInVolts,
             double maxCurrentInAmps,
             SwitchState state,
-            EloadChannel channel, ControllerPort port = ControllerPort.PORT_A
+            EloadChannel channel, ControllerPort port = ControllerPort.PORT_A, bool isEPRModel = false
             )
         {
             int retVal = 1;

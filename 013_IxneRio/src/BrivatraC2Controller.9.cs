@@ -602,7 +602,7 @@ namespace IxneRio
         /// <param name="enableQCMode">true if you want to set the tester as quick charge sink, false otherwise</param>
         /// <param name="enablePDSupportInQCMode">true to support the PD messaging in the quick charge sink modes</param>
         /// <returns>0 on success 1 on failiure</returns>
-        public int SetTesterAsQuickChargeSink(bool enableQCMode, bool enablePDSupportInQCMode)
+        public int SetTesterAsQuickChargeSink(bool enableQCMode, bool enablePDSupportInQCMode = false)
         {
             int status = 1;
             try
