@@ -212,6 +212,7 @@ namespace USB_PDModule
                 }
                 else
                     FWAppObj.FWHost.PropertyBag.UpdateProperty(PropertyItem.C2HWConnStatus, conStatus);
+                FWAppObj.FWHost.EthernetConnectionStatus = bResponce ? EthernetConnectionState.CONNECTED : EthernetConnectionState.DISCONNECTED;
 
             }
             catch (Exception ex)

@@ -34,6 +34,7 @@ namespace C2BrowserApp.Tests
             Assert.Equal("Connected", (string)info["testerStatus"]);
             Assert.Equal("4711", (string)info["serialNumber"]);
             Assert.Equal("FW-9.9 / " + state.EloadVersion, (string)info["firmwareVersion"]);
+            Assert.Contains("\"CONNECTED\"", await program.Client.GetStringAsync("api/App/GetAppState"));
         }
 
         [Fact]
@@ -46,6 +47,7 @@ namespace C2BrowserApp.Tests
             JObject info = await Connect(port);
             Assert.Equal("ConnectionFailed", (string)info["testerStatus"]);
             Assert.Equal("N/A", (string)info["serialNumber"]);
+            Assert.Contains("DISCONNECTED", await program.Client.GetStringAsync("api/App/GetAppState"));
         }
     }
 }
