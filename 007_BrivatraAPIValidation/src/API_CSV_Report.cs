@@ -254,11 +254,11 @@ namespace Brivatra.APIValidation
                     dutMsg = null;
                     cblMsg = null;
                     if (colorTheme == "T->")
-                        testerMsg = TotalMessageList[i].msgType.ToString();
+                        testerMsg = TotalMessageList[i].msgType.DeclaredName();
                     else if (colorTheme == "<-D")
-                        dutMsg = TotalMessageList[i].msgType.ToString();
+                        dutMsg = TotalMessageList[i].msgType.DeclaredName();
                     else
-                        cblMsg = TotalMessageList[i].msgType.ToString();
+                        cblMsg = TotalMessageList[i].msgType.DeclaredName();
                     SOP = TotalMessageList[i].sopType.ToString();
                     PdoDetail = GetHeaderDetails(TotalMessageList[i]);
                     PortType = TotalMessageList[i].msgDataRole.ToString() + "/" + TotalMessageList[i].msgPwrRole.ToString() + PdoDetail;

@@ -212,13 +212,13 @@ namespace Brivatra.APIValidation
 
                     objHtmlColumn = new HtmlColumn(sSourceType, 101, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
-                    string primMeg = msgList[i].msgType.ToString();
+                    string primMeg = msgList[i].msgType.DeclaredName();
                     // The message type goes in the tester column or the device column depending on
                     // the sender, and the other column is left empty. This keeps both header cells
                     // aligned.
                     if (msgList[i].IsTesterMsg == true)
                     {
-                        objHtmlColumn = new HtmlColumn(msgList[i].msgType.ToString(), 150, 0, false, HorizontalAlign.Left, new Color());
+                        objHtmlColumn = new HtmlColumn(msgList[i].msgType.DeclaredName(), 150, 0, false, HorizontalAlign.Left, new Color());
                         listHtmlColumn.Add(objHtmlColumn);
                         objHtmlColumn = new HtmlColumn(string.Empty, 150, 0, false, HorizontalAlign.Left, new Color());
                         listHtmlColumn.Add(objHtmlColumn);
@@ -227,7 +227,7 @@ namespace Brivatra.APIValidation
                     {
                         objHtmlColumn = new HtmlColumn(string.Empty, 150, 0, false, HorizontalAlign.Left, new Color());
                         listHtmlColumn.Add(objHtmlColumn);
-                        objHtmlColumn = new HtmlColumn(msgList[i].msgType.ToString(), 150, 0, false, HorizontalAlign.Left, new Color());
+                        objHtmlColumn = new HtmlColumn(msgList[i].msgType.DeclaredName(), 150, 0, false, HorizontalAlign.Left, new Color());
                         listHtmlColumn.Add(objHtmlColumn);
                     }
                     string secMeg = "";

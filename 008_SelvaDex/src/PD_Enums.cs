@@ -266,7 +266,7 @@ namespace SelvaDex
         STT_SOP1 = SOP1,
         SoftRst1 = 178,
         Sop = SOP,
-        Sop_Control = 179,
+        Sop_Control = SOP,
         Sop_PPr = SOP2,
         Sop_Pr = SOP1,
         Sop_prime = SOP1,

@@ -159,7 +159,7 @@ namespace USB_PDModule
                                 double timeDiff = objpdmsg.dStartTime - prevPkt.dStopTime;
 
                                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "PktPrev - "
-                                              + prevPkt.vdmCmd.ToString() + " Pkt -" + objpdmsg.msgType.ToString() + "PktPrev Stop Time - " + prevPkt.dStopTime.ToString() +
+                                              + prevPkt.vdmCmd.ToString() + " Pkt -" + objpdmsg.msgType.DeclaredName() + "PktPrev Stop Time - " + prevPkt.dStopTime.ToString() +
                                               "Pkt Start Time -" + objpdmsg.dStartTime.ToString() + "Differe - " + timeDiff.ToString());
                                 // Only the packet directly before the GoodCRC is checked. A
                                 // GoodCRC that follows anything else is ignored.

@@ -637,7 +637,7 @@ namespace USB_PDModule
                             else
                             {
                                 testObj.UpdateTestResult(TestResult.FAIL);
-                                testObj.UpdateTestDesc(string.Format("DUT sent unexpected packet - {0}", pdMSg.msgType.ToString()));
+                                testObj.UpdateTestDesc(string.Format("DUT sent unexpected packet - {0}", pdMSg.msgType.DeclaredName()));
                             }
                         }
                         else

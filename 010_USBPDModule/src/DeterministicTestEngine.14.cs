@@ -706,7 +706,7 @@ namespace USB_PDModule
                         else
                         {
                             testObj.UpdateTestResult(AppFrameWork.TestResult.TestFailure);
-                            testObj.UpdateTestDesc("DUT sent " + GoodCrcMsg.msgType.ToString() + " for SoftReset");
+                            testObj.UpdateTestDesc("DUT sent " + GoodCrcMsg.msgType.DeclaredName() + " for SoftReset");
                         }
                     }
                     else

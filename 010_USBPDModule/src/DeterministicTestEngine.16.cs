@@ -265,7 +265,7 @@ namespace USB_PDModule
                                 else
                                 {
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Hold);
-                                    testObj.TestResultObject.UpdateTestDesc("Tester sent " + StackRequest.msgType.ToString() + " instead of request");
+                                    testObj.TestResultObject.UpdateTestDesc("Tester sent " + StackRequest.msgType.DeclaredName() + " instead of request");
                                 }
                             }
                             else
@@ -411,7 +411,7 @@ namespace USB_PDModule
                                 else
                                 {
                                     testObj.TestResultObject.UpdateTestResult(TestResult.ResultFail);
-                                    testObj.TestResultObject.UpdateTestDesc("DUT sent " + HardReset.msgType.ToString() + " instead of HardReset");
+                                    testObj.TestResultObject.UpdateTestDesc("DUT sent " + HardReset.msgType.DeclaredName() + " instead of HardReset");
                                 }
                             }
                             else
@@ -524,7 +524,7 @@ namespace USB_PDModule
                                 else
                                 {
                                     testObj.TestResultObject.UpdateTestResult(TestResult.ResultFail);
-                                    testObj.TestResultObject.UpdateTestDesc("DUT sent " + HardReset.msgType.ToString() + " instead of Hard Reset");
+                                    testObj.TestResultObject.UpdateTestDesc("DUT sent " + HardReset.msgType.DeclaredName() + " instead of Hard Reset");
                                 }
                             }
                         }

@@ -104,7 +104,7 @@ namespace USB_PDModule
                                 else
                                 {
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                                    testObj.TestResultObject.UpdateTestDesc("DUT sent " + objPrevPDMsg.msgType.ToString() + " instead of Accept", -1);
+                                    testObj.TestResultObject.UpdateTestDesc("DUT sent " + objPrevPDMsg.msgType.DeclaredName() + " instead of Accept", -1);
                                 }
                             }
                             else
@@ -116,7 +116,7 @@ namespace USB_PDModule
                         else
                         {
                             testObj.TestResultObject.UpdateTestResult(TestResult.Indecisive);
-                            testObj.TestResultObject.UpdateTestDesc("Tester sent " + objPrevPDMsg.msgType.ToString() + " instead of request", -1);
+                            testObj.TestResultObject.UpdateTestDesc("Tester sent " + objPrevPDMsg.msgType.DeclaredName() + " instead of request", -1);
                         }
                     }
                     else

@@ -319,7 +319,7 @@ namespace USB_PDModule
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
                             else
                             {
-                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + repMsg.msgType.ToString() + " instead of reject message");
+                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + repMsg.msgType.DeclaredName() + " instead of reject message");
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
                             }
                         }
@@ -444,7 +444,7 @@ namespace USB_PDModule
                                 else
                                 {
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                                    testObj.TestResultObject.UpdateTestDesc("DUT sent " + repMsg.msgType.ToString() + " instead of source cap message");
+                                    testObj.TestResultObject.UpdateTestDesc("DUT sent " + repMsg.msgType.DeclaredName() + " instead of source cap message");
                                 }
                             }
                             else

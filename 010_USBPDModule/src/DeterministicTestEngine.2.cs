@@ -324,7 +324,7 @@ namespace USB_PDModule
                                     else
                                     {
                                         subTestObj.UpdateTestResult(TestResult.FAIL);
-                                        subTestObj.UpdateTestDesc("DUT sent " + respMsg.msgType.ToString() + " instead of PS_Rdy");
+                                        subTestObj.UpdateTestDesc("DUT sent " + respMsg.msgType.DeclaredName() + " instead of PS_Rdy");
                                     }
                                 }
                                 else
@@ -338,7 +338,7 @@ namespace USB_PDModule
                             else
                             {
                                 subTestObj.UpdateTestResult(TestResult.FAIL);
-                                subTestObj.UpdateTestDesc("DUT sent " + respMsg.msgType.ToString() + " for Request");
+                                subTestObj.UpdateTestDesc("DUT sent " + respMsg.msgType.DeclaredName() + " for Request");
                             }
                         }
                         else
@@ -442,7 +442,7 @@ namespace USB_PDModule
                                     || msglist[iInd + 1].msgType == MsgType.CABLE_RESET)
                                 {
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc("UUT sent  unexpected message(" + msglist[iInd + 1].msgType.ToString() + " ). Please verify the protocol capture and confirm failure");
+                                    testObj.UpdateTestDesc("UUT sent  unexpected message(" + msglist[iInd + 1].msgType.DeclaredName() + " ). Please verify the protocol capture and confirm failure");
                                     return;
                                 }
 

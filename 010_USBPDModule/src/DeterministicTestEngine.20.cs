@@ -565,7 +565,7 @@ namespace USB_PDModule
                             else
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Failed);
-                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + objMsgReq.msgType.ToString() + " instead of Request packet");
+                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + objMsgReq.msgType.DeclaredName() + " instead of Request packet");
                             }
                         }
                         else

@@ -382,7 +382,7 @@ namespace USB_PDModule
                                                                 else
                                                                 {
                                                                     testObj.TestResultObject.UpdateTestResult(TestResult.FAIL);
-                                                                    testObj.TestResultObject.UpdateTestDesc("DUT sent " + pdmsgResp.msgType.ToString() + " instead of request message");
+                                                                    testObj.TestResultObject.UpdateTestDesc("DUT sent " + pdmsgResp.msgType.DeclaredName() + " instead of request message");
                                                                 }
                                                             }
                                                             else
@@ -412,7 +412,7 @@ namespace USB_PDModule
                                             else
                                             {
                                                 testObj.TestResultObject.UpdateTestResult(TestResult.FAIL);
-                                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + pdmsgResp.msgType.ToString() + " instead of SoftReset");
+                                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + pdmsgResp.msgType.DeclaredName() + " instead of SoftReset");
                                             }
                                         }
                                         else
@@ -424,7 +424,7 @@ namespace USB_PDModule
                                     else
                                     {
                                         testObj.TestResultObject.UpdateTestResult(TestResult.INCOMPLETE);
-                                        testObj.TestResultObject.UpdateTestDesc("Tester sent " + pdmsgResp.msgType.ToString() + " instead of Get_Sink_Cap");
+                                        testObj.TestResultObject.UpdateTestDesc("Tester sent " + pdmsgResp.msgType.DeclaredName() + " instead of Get_Sink_Cap");
                                     }
                                 }
                                 else
@@ -436,7 +436,7 @@ namespace USB_PDModule
                             else
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.FAIL);
-                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + pdmsgResp.msgType.ToString());
+                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + pdmsgResp.msgType.DeclaredName());
                             }
                         }
                         else

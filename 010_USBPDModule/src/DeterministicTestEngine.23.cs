@@ -282,7 +282,7 @@ namespace USB_PDModule
                             else
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.FAIL);
-                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + objReceiveMessage.msgType.ToString() + " instead of Request");
+                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + objReceiveMessage.msgType.DeclaredName() + " instead of Request");
                             }
                         }
                         else

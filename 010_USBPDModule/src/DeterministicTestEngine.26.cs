@@ -185,7 +185,7 @@ namespace USB_PDModule
                             // tester's side of the sequence did not run. That makes the result
                             // incomplete, not a DUT failure.
                             testObj.UpdateTestResult(TestResult.INCOMPLETE);
-                            testObj.UpdateTestDesc(msgPSRdy.msgType.ToString() + " instead of PS_Ready", -1);
+                            testObj.UpdateTestDesc(msgPSRdy.msgType.DeclaredName() + " instead of PS_Ready", -1);
                         }
                     }
                     else

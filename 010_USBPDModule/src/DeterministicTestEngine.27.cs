@@ -177,7 +177,7 @@ namespace USB_PDModule
                             // Reached when the first matched message was not PS_RDY. Its actual
                             // type is reported.
                             testObj.TestResultObject.UpdateTestResult(TestResult.INCOMPLETE);
-                            testObj.TestResultObject.UpdateTestDesc("Tester sent " + TstrMsgIn.msgType.ToString() + " instead of PS_Ready", -1);
+                            testObj.TestResultObject.UpdateTestDesc("Tester sent " + TstrMsgIn.msgType.DeclaredName() + " instead of PS_Ready", -1);
                         }
                     }
                     else
@@ -434,7 +434,7 @@ namespace USB_PDModule
                                         else
                                         {
                                             testObj.TestResultObject.UpdateTestResult(TestResult.FAIL);
-                                            testObj.TestResultObject.UpdateTestDesc("DUT sent " + TstrMsgIn.msgType.ToString() + " instead of PS_Ready", -1);
+                                            testObj.TestResultObject.UpdateTestDesc("DUT sent " + TstrMsgIn.msgType.DeclaredName() + " instead of PS_Ready", -1);
                                         }
 
                                     }
@@ -461,7 +461,7 @@ namespace USB_PDModule
                         else
                         {
                             testObj.TestResultObject.UpdateTestResult(TestResult.FAIL);
-                            testObj.TestResultObject.UpdateTestDesc("DUT sent " + TstrMsgIn.msgType.ToString() + " instead of PS_Ready", -1);
+                            testObj.TestResultObject.UpdateTestDesc("DUT sent " + TstrMsgIn.msgType.DeclaredName() + " instead of PS_Ready", -1);
                         }
                     }
                     else

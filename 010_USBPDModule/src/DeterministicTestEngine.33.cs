@@ -198,7 +198,7 @@ namespace USB_PDModule
                                         else
                                         {
                                             testObj.UpdateTestResult(TestResult.Fail);
-                                            testObj.UpdateTestDesc(string.Format("DUT responded with {0} for {1}", msgResp.msgType.ToString(), vdmCmd));
+                                            testObj.UpdateTestDesc(string.Format("DUT responded with {0} for {1}", msgResp.msgType.DeclaredName(), vdmCmd));
                                         }
                                     }
                                     else

@@ -249,13 +249,13 @@ namespace USB_PDModule
 
                     objHtmlColumn = new HtmlColumn(packetType, iTab6Col4, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                     listHtmlColumn.Add(objHtmlColumn);
-                    string msgInfo = TotalMessageList[itr].msgType.ToString();
+                    string msgInfo = TotalMessageList[itr].msgType.DeclaredName();
                     // Tester messages fill the "Message" column and all others fill the unlabeled
                     // column beside it. Both branches add two cells, so the row stays 13 cells
                     // wide.
                     if (TotalMessageList[itr].IsTesterMsg)
                     {
-                        objHtmlColumn = new HtmlColumn(TotalMessageList[itr].msgType.ToString(), iTableCol5, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
+                        objHtmlColumn = new HtmlColumn(TotalMessageList[itr].msgType.DeclaredName(), iTableCol5, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                         listHtmlColumn.Add(objHtmlColumn);
                         objHtmlColumn = new HtmlColumn("", iTableCol5, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                         listHtmlColumn.Add(objHtmlColumn);
@@ -264,7 +264,7 @@ namespace USB_PDModule
                     {
                         objHtmlColumn = new HtmlColumn("", iTableCol5, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                         listHtmlColumn.Add(objHtmlColumn);
-                        objHtmlColumn = new HtmlColumn(TotalMessageList[itr].msgType.ToString(), iTableCol5, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
+                        objHtmlColumn = new HtmlColumn(TotalMessageList[itr].msgType.DeclaredName(), iTableCol5, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                         listHtmlColumn.Add(objHtmlColumn);
                     }
 

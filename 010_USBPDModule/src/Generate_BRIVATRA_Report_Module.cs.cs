@@ -339,7 +339,7 @@ namespace USB_PDModule
                             if (outVal)
                             {
                                 string _col1 = FilterGoodCRC[i].ActualGlobalIndex.ToString();
-                                string _col2 = FilterGoodCRC[i].msgType.ToString();
+                                string _col2 = FilterGoodCRC[i].msgType.DeclaredName();
                                 // The time difference runs from the start of the BIST message to
                                 // the stop of its GoodCRC. For example, start 10.0 and stop 10.5
                                 // give 0.5, in the units of the stream times.
@@ -351,7 +351,7 @@ namespace USB_PDModule
                             else
                             {
                                 string _col1 = FilterGoodCRC[i].ActualGlobalIndex.ToString();
-                                string _col2 = FilterGoodCRC[i].msgType.ToString();
+                                string _col2 = FilterGoodCRC[i].msgType.DeclaredName();
                                 // When no GoodCRC was found, the row still appears, with the time
                                 // fixed at "0.0" and status N.
                                 string _col3 = "0.0";

@@ -528,7 +528,7 @@ namespace USB_PDModule
                         string strheaderDetails = ModuleHelper.GetHeaderDetails(pkt);
                         data.Add(pkt.msgDataRole.ToString() + "/" + pkt.msgPwrRole.ToString() + strheaderDetails);
                         data.Add(pkt.msgID.ToString());
-                        data.Add(pkt.msgType.ToString());
+                        data.Add(pkt.msgType.DeclaredName());
                         if (pkt.msgType == MsgType.ProgrammableMessage)//PPS Timeout
                             data.Add(pkt.GetPakcetDescription());
                         else
@@ -655,7 +655,7 @@ namespace USB_PDModule
                         string strheaderDetails = ModuleHelper.GetHeaderDetails(pkt);
                         data.Add(pkt.msgDataRole.ToString() + "/" + pkt.msgPwrRole.ToString() + strheaderDetails);
                         data.Add(pkt.msgID.ToString());
-                        data.Add(pkt.msgType.ToString());
+                        data.Add(pkt.msgType.DeclaredName());
                         if (pkt.msgType == MsgType.ProgrammableMessage)//PPS Timeout
                             data.Add(pkt.GetPakcetDescription());
                         else

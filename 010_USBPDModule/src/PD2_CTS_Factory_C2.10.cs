@@ -175,7 +175,7 @@ namespace USB_PDModule
 						pdMagPrime = objHelper.objHelper.Get_PDMessage(objHelper.m_StrmSrv.GetCCLineMsg, VconnMsgIndex, SOP_TYPE.SOP);
 					}
 					if (pdMagPrime != null)
-						FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.MINIMAL, "PDmesgtype- " + pdMagPrime.msgType.ToString() + "Time: " + pdMagPrime.dStopTime.ToString());
+						FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.MINIMAL, "PDmesgtype- " + pdMagPrime.msgType.DeclaredName() + "Time: " + pdMagPrime.dStopTime.ToString());
 					/////////////////////// For Sourcing vconn 
 
 					PDTestResult VCONNSrc1 = new PDTestResult("PT_" + testInfo.TestCaseEnum.ToString() + "_DUT_Src_1_2", 0);

@@ -60,7 +60,7 @@ namespace USB_PDModule
                                 string msg = ModuleHelper.FormatTime(dDiffTime, Units.Seconds);
 
                                 secTest.UpdateTestResult(TestResult.Failed);
-                                secTest.UpdateTestDesc(MsgList[i - 1].msgType.ToString() + " Message GoodCRC timing error. Measured=" + msg + " (Limit:25us-195us), Start Time of the GoodCRC message: " + MsgList[i].dStartTime.ToString());
+                                secTest.UpdateTestDesc(MsgList[i - 1].msgType.DeclaredName() + " Message GoodCRC timing error. Measured=" + msg + " (Limit:25us-195us), Start Time of the GoodCRC message: " + MsgList[i].dStartTime.ToString());
                             }
                         }
 

@@ -401,11 +401,11 @@ namespace USB_PDModule
                                             // Reject or NC is recorded against the tester's
                                             // DR_Swap packet (MsgList[i]), while the other
                                             // outcomes are recorded against the DUT's message.
-                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[i], "DUT responded with " + MsgList[nextInd].msgType.ToString() + " for data role swap message", TestResult.Failed));
+                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[i], "DUT responded with " + MsgList[nextInd].msgType.DeclaredName() + " for data role swap message", TestResult.Failed));
                                         }
                                         else if (MsgList[nextInd].msgType == MsgType.SoftReset || MsgList[nextInd].msgType == MsgType.HardReset)
                                         {
-                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent" + MsgList[nextInd].msgType.ToString() + " message. Please rerun the test", TestResult.Aborted));
+                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent" + MsgList[nextInd].msgType.DeclaredName() + " message. Please rerun the test", TestResult.Aborted));
                                         }
                                         else
                                         {
@@ -419,7 +419,7 @@ namespace USB_PDModule
                                                 testObj.UpdateTestDesc("DUT failed to send Reject/Accept message");
                                                 break;
                                             }
-                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent unexpected message: " + MsgList[nextInd].msgType.ToString(), TestResult.Failed));
+                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent unexpected message: " + MsgList[nextInd].msgType.DeclaredName(), TestResult.Failed));
                                         }
                                     }
                                     else
@@ -435,7 +435,7 @@ namespace USB_PDModule
                                         }
                                         else if (MsgList[nextInd].msgType == MsgType.SoftReset || MsgList[nextInd].msgType == MsgType.HardReset)
                                         {
-                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent" + MsgList[nextInd].msgType.ToString() + " message. Please rerun the test", TestResult.Aborted));
+                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent" + MsgList[nextInd].msgType.DeclaredName() + " message. Please rerun the test", TestResult.Aborted));
                                         }
                                         else
                                         {
@@ -445,7 +445,7 @@ namespace USB_PDModule
                                                 testObj.UpdateTestDesc("DUT failed to send Reject/Accept message");
                                                 break;
                                             }
-                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent unexpected message: " + MsgList[nextInd].msgType.ToString(), TestResult.Failed));
+                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent unexpected message: " + MsgList[nextInd].msgType.DeclaredName(), TestResult.Failed));
                                         }
                                     }
                                 }
@@ -462,11 +462,11 @@ namespace USB_PDModule
                                 // exchange are examined.
                                 if (MsgList[nextInd].msgType == MsgType.SoftReset || MsgList[nextInd].msgType == MsgType.HardReset)
                                 {
-                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent" + MsgList[nextInd].msgType.ToString() + " message. Please rerun the test", TestResult.Aborted));
+                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent" + MsgList[nextInd].msgType.DeclaredName() + " message. Please rerun the test", TestResult.Aborted));
                                 }
                                 else
                                 {
-                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent unexpected message: " + MsgList[nextInd].msgType.ToString(), TestResult.Failed));
+                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent unexpected message: " + MsgList[nextInd].msgType.DeclaredName(), TestResult.Failed));
                                 }
                             }
                         }
@@ -614,15 +614,15 @@ namespace USB_PDModule
                                         }
                                         else if (MsgList[nextInd].msgType == MsgType.Reject || MsgList[nextInd].msgType == MsgType.NC)
                                         {
-                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT " + MsgList[nextInd].msgType.ToString() + " VCONN swap message", TestResult.Failed));
+                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT " + MsgList[nextInd].msgType.DeclaredName() + " VCONN swap message", TestResult.Failed));
                                         }
                                         else if (MsgList[nextInd].msgType == MsgType.SoftReset || MsgList[nextInd].msgType == MsgType.HardReset)
                                         {
-                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent" + MsgList[nextInd].msgType.ToString() + " message. Please rerun the test", TestResult.Aborted));
+                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent" + MsgList[nextInd].msgType.DeclaredName() + " message. Please rerun the test", TestResult.Aborted));
                                         }
                                         else
                                         {
-                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent unexpected message: " + MsgList[nextInd].msgType.ToString(), TestResult.Failed));
+                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent unexpected message: " + MsgList[nextInd].msgType.DeclaredName(), TestResult.Failed));
                                         }
                                         #endregion
                                     }
@@ -639,11 +639,11 @@ namespace USB_PDModule
                                         }
                                         else if (MsgList[nextInd].msgType == MsgType.SoftReset || MsgList[nextInd].msgType == MsgType.HardReset)
                                         {
-                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent" + MsgList[nextInd].msgType.ToString() + " message. Please rerun the test", TestResult.Aborted));
+                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent" + MsgList[nextInd].msgType.DeclaredName() + " message. Please rerun the test", TestResult.Aborted));
                                         }
                                         else
                                         {
-                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent unexpected message: " + MsgList[nextInd].msgType.ToString(), TestResult.Failed));
+                                            testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent unexpected message: " + MsgList[nextInd].msgType.DeclaredName(), TestResult.Failed));
                                         }
                                     }
                                 }
@@ -658,11 +658,11 @@ namespace USB_PDModule
 
                                 if (MsgList[nextInd].msgType == MsgType.SoftReset || MsgList[nextInd].msgType == MsgType.HardReset)
                                 {
-                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent" + MsgList[nextInd].msgType.ToString() + " message. Please rerun the test", TestResult.Aborted));
+                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent" + MsgList[nextInd].msgType.DeclaredName() + " message. Please rerun the test", TestResult.Aborted));
                                 }
                                 else
                                 {
-                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent unexpected message: " + MsgList[nextInd].msgType.ToString(), TestResult.Failed));
+                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[nextInd], "DUT sent unexpected message: " + MsgList[nextInd].msgType.DeclaredName(), TestResult.Failed));
                                 }
                             }
                         }

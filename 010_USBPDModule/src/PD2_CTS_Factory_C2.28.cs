@@ -99,11 +99,11 @@ namespace USB_PDModule
                                                 }
                                                 else if ((MsgList[j].msgType == SelvaDex.MsgType.Soft_Reset || MsgList[j].msgType == SelvaDex.MsgType.Hard_Reset) && MsgList[j].sopType == SelvaDex.SOP_TYPE.SOP)
                                                 {
-                                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent" + MsgList[j].msgType.ToString() + " message. Please rerun the test", TestResult.Information));
+                                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent" + MsgList[j].msgType.DeclaredName() + " message. Please rerun the test", TestResult.Information));
                                                 }
                                                 else
                                                 {
-                                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent unexpected message: " + MsgList[j].msgType.ToString(), TestResult.Fail));
+                                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent unexpected message: " + MsgList[j].msgType.DeclaredName(), TestResult.Fail));
                                                 }
                                             }
                                             else
@@ -120,11 +120,11 @@ namespace USB_PDModule
                                                 }
                                                 else if ((MsgList[j].msgType == SelvaDex.MsgType.Soft_Reset || MsgList[j].msgType == SelvaDex.MsgType.Hard_Reset) && MsgList[j].sopType == SelvaDex.SOP_TYPE.SOP)
                                                 {
-                                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent" + MsgList[j].msgType.ToString() + " message. Please rerun the test", TestResult.Information));
+                                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent" + MsgList[j].msgType.DeclaredName() + " message. Please rerun the test", TestResult.Information));
                                                 }
                                                 else
                                                 {
-                                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent unexpected message: " + MsgList[j].msgType.ToString(), TestResult.Fail));
+                                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent unexpected message: " + MsgList[j].msgType.DeclaredName(), TestResult.Fail));
                                                 }
                                             }
                                         }
@@ -137,11 +137,11 @@ namespace USB_PDModule
                                 }
                                 else if ((MsgList[j].msgType == SelvaDex.MsgType.Soft_Reset || MsgList[j].msgType == SelvaDex.MsgType.Hard_Reset) && MsgList[j].sopType == SelvaDex.SOP_TYPE.SOP)
                                 {
-                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent" + MsgList[j].msgType.ToString() + " message. Please rerun the test", TestResult.Information));
+                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent" + MsgList[j].msgType.DeclaredName() + " message. Please rerun the test", TestResult.Information));
                                 }
                                 else
                                 {
-                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent unexpected message: " + MsgList[j].msgType.ToString(), TestResult.Fail));
+                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent unexpected message: " + MsgList[j].msgType.DeclaredName(), TestResult.Fail));
                                 }
                             }
                             else
@@ -387,11 +387,11 @@ namespace USB_PDModule
                                 }
                                 else if (MsgList[j].msgType == MsgType.Soft_Reset || MsgList[j].msgType == MsgType.Hard_Reset)
                                 {
-                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent" + MsgList[j].msgType.ToString() + " message. Verify the protocol capture and rerun the test if required", TestResult.Information));
+                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent" + MsgList[j].msgType.DeclaredName() + " message. Verify the protocol capture and rerun the test if required", TestResult.Information));
                                 }
                                 else
                                 {
-                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent unexpected message: " + MsgList[j].msgType.ToString(), TestResult.Fail));
+                                    testObj.AddTest(testObj.MapPacketDetail_PD3(MsgList[j], "DUT sent unexpected message: " + MsgList[j].msgType.DeclaredName(), TestResult.Fail));
                                 }
                             }
                             else

@@ -287,12 +287,12 @@ namespace USB_PDModule
                             {
                                 pDSecTest5.UpdateTestResult(TestResult.PASS);
                                 // Both sub-tests report the same Reject message and index.
-                                text4 = "DUT responded with " + pDMessage6.msgType.ToString() + " message at protocol index #" + (objHelper.ProtCapStartInd + pDMessage6.ActualGlobalIndex);
+                                text4 = "DUT responded with " + pDMessage6.msgType.DeclaredName() + " message at protocol index #" + (objHelper.ProtCapStartInd + pDMessage6.ActualGlobalIndex);
                                 pDSecTest5.ProtCaptureIndex = objHelper.ProtCapStartInd + pDMessage6.ActualGlobalIndex;
                                 pDSecTest5.StartTime = pDMessage6.dStartTime;
                                 pDSecTest5.StopTime = pDMessage6.dStopTime;
                                 pDSecTest6.UpdateTestResult(TestResult.PASS);
-                                text5 = "DUT responded with " + pDMessage6.msgType.ToString() + " message at protocol index #" + (objHelper.ProtCapStartInd + pDMessage6.ActualGlobalIndex);
+                                text5 = "DUT responded with " + pDMessage6.msgType.DeclaredName() + " message at protocol index #" + (objHelper.ProtCapStartInd + pDMessage6.ActualGlobalIndex);
                                 pDSecTest6.ProtCaptureIndex = objHelper.ProtCapStartInd + pDMessage6.ActualGlobalIndex;
                                 pDSecTest6.StartTime = pDMessage6.dStartTime;
                                 pDSecTest6.StopTime = pDMessage6.dStopTime;
@@ -317,7 +317,7 @@ namespace USB_PDModule
                             if (pDMessage6 != null)
                             {
                                 pDSecTest6.UpdateTestResult(TestResult.PASS);
-                                text5 = "DUT responded with " + pDMessage6.msgType.ToString() + " message at protocol index #" + (objHelper.ProtCapStartInd + pDMessage6.ActualGlobalIndex);
+                                text5 = "DUT responded with " + pDMessage6.msgType.DeclaredName() + " message at protocol index #" + (objHelper.ProtCapStartInd + pDMessage6.ActualGlobalIndex);
                                 pDSecTest6.ProtCaptureIndex = objHelper.ProtCapStartInd + pDMessage6.ActualGlobalIndex;
                                 pDSecTest6.StartTime = pDMessage6.dStartTime;
                                 pDSecTest6.StopTime = pDMessage6.dStopTime;

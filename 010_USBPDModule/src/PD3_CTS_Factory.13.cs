@@ -162,7 +162,7 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                        testObj.TestResultObject.UpdateTestDesc("DUT Sent invalid message " + ObjPdMessage.msgType.ToString(), -1, false);
+                        testObj.TestResultObject.UpdateTestDesc("DUT Sent invalid message " + ObjPdMessage.msgType.DeclaredName(), -1, false);
                     }
                 }
                 else

@@ -497,7 +497,7 @@ namespace USB_PDModule
                                     if (chunkval != 0)// 0 for false,else if true
                                     {
                                         testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                                        testObj.TestResultObject.UpdateTestDesc("DUT sent " + newmsg.msgType.ToString() + " to Chunking message,VI File chunking Implemented SOP mismatch");
+                                        testObj.TestResultObject.UpdateTestDesc("DUT sent " + newmsg.msgType.DeclaredName() + " to Chunking message,VI File chunking Implemented SOP mismatch");
                                     }
 
                                     else
@@ -542,7 +542,7 @@ namespace USB_PDModule
                         else
                         {
                             testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                            testObj.TestResultObject.UpdateTestDesc("DUT responded with " + newmsg.msgType.ToString());
+                            testObj.TestResultObject.UpdateTestDesc("DUT responded with " + newmsg.msgType.DeclaredName());
                         }
                     }
                     else //that means DUT failed to respond with a vendor or unchunk message

@@ -618,7 +618,7 @@ namespace USB_PDModule
                         rowData.Add(pkt.sopType.ToString());
                         rowData.Add(pkt.msgDataRole + "/" + pkt.msgPwrRole);
                         rowData.Add(pkt.msgID.ToString());
-                        rowData.Add(pkt.msgType.ToString());
+                        rowData.Add(pkt.msgType.DeclaredName());
                         rowData.Add(pkt.MsgDesc);
                         string strStartTime = GetTimeStamp(pkt.dStartIndex);
                         rowData.Add(strStartTime);

@@ -413,7 +413,7 @@ namespace USB_PDModule
                                     {
                                         resetFound = true;
                                         testObj.UpdateTestResult(TestResult.FAIL);
-                                        testObj.UpdateTestDesc("DUT sent  unexpected message(" + initMsg.Get_MsgName(msglst[respIndex].msgType.ToString()) + " ). Please verify the protocol capture and confirm failure", -1, false);
+                                        testObj.UpdateTestDesc("DUT sent  unexpected message(" + initMsg.Get_MsgName(msglst[respIndex].msgType.DeclaredName()) + " ). Please verify the protocol capture and confirm failure", -1, false);
                                         return false;
                                     }
                                     // Expected reply: the same QC command as the initiator, with
@@ -461,7 +461,7 @@ namespace USB_PDModule
                                             {
                                                 testObj.UpdateTestResult(TestResult.NA);
                                                 if (msglst[respIndex].msgType == MsgType.Not_Supported)
-                                                    testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[respIndex].msgType.ToString()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[respIndex].vdmCmd.ToString()), -1, false);
+                                                    testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[respIndex].msgType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[respIndex].vdmCmd.ToString()), -1, false);
                                                 else
                                                     testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[respIndex].vdmCmdType.ToString()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[respIndex].vdmCmd.ToString()), -1, false);
                                             }
@@ -469,7 +469,7 @@ namespace USB_PDModule
                                             {
                                                 testObj.UpdateTestResult(TestResult.FAIL);
                                                 if (msglst[respIndex].msgType == MsgType.Not_Supported)
-                                                    testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[respIndex].msgType.ToString()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[respIndex].vdmCmd.ToString()), -1, false);
+                                                    testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[respIndex].msgType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[respIndex].vdmCmd.ToString()), -1, false);
                                                 else
                                                     testObj.UpdateTestDesc("DUT did not sent ACK VDM response message", -1, false);
                                             }
@@ -477,7 +477,7 @@ namespace USB_PDModule
                                         else if (msglst[respIndex].msgType == MsgType.Not_Supported)
                                         {
                                             testObj.UpdateTestResult(TestResult.PASS);
-                                            testObj.UpdateTestDesc("DUT sent " + initMsg.Get_MsgName(msglst[respIndex].msgType.ToString()) + " message.", -1, false);
+                                            testObj.UpdateTestDesc("DUT sent " + initMsg.Get_MsgName(msglst[respIndex].msgType.DeclaredName()) + " message.", -1, false);
                                         }
                                         else
                                         {
@@ -524,12 +524,12 @@ namespace USB_PDModule
                             {
                                 resetFound = true;
                                 testObj.UpdateTestResult(TestResult.FAIL);
-                                testObj.UpdateTestDesc(initMsg.Get_MsgName(msglst[respIndex].msgType.ToString()) + " message sent. Verify the capture and confirm the failure. Re-run the test if required", -1, false);
+                                testObj.UpdateTestDesc(initMsg.Get_MsgName(msglst[respIndex].msgType.DeclaredName()) + " message sent. Verify the capture and confirm the failure. Re-run the test if required", -1, false);
                             }
                             else
                             {
                                 testObj.UpdateTestResult(TestResult.FAIL);
-                                testObj.UpdateTestDesc("DUT sent unexpected message: " + initMsg.Get_MsgName(msglst[respIndex].msgType.ToString()), -1, false);
+                                testObj.UpdateTestDesc("DUT sent unexpected message: " + initMsg.Get_MsgName(msglst[respIndex].msgType.DeclaredName()), -1, false);
                             }
                         }
                     }

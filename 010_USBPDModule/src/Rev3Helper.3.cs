@@ -243,7 +243,7 @@ namespace USB_PDModule
                 int j = (int)initMsg.iPktIndex;
                 while (j < msglst.Count)
                 {
-                    string s = msglst[j].msgType.ToString();
+                    string s = msglst[j].msgType.DeclaredName();
                     if (((initMsg.IsVDMmsg_Validating == IsVDMmsg) && (msglst[j].msgType == initMsg.MsgTyp) && (msglst[j].IsTesterMsg == initMsg.IstesterMsg) && (msglst[j].sopType == initMsg.soptype)))
                     {
                         // For VDM checks the command and command type must also match; other
@@ -302,11 +302,11 @@ namespace USB_PDModule
                                                 // reports the DUT's last SOP0 message ID before it
                                                 // against an expected value of 0.
                                                 int MsgID = VerifyMsgIdafterPRSwap(msglst, msglst[i].msgType, i);
-                                                testObj.UpdateTestDesc("Tester sent " + string.Format("{0} message. MsgID Exp:0 Obt: {1} ", initMsg.Get_MsgName(msglst[i].msgType.ToString()), MsgID));
+                                                testObj.UpdateTestDesc("Tester sent " + string.Format("{0} message. MsgID Exp:0 Obt: {1} ", initMsg.Get_MsgName(msglst[i].msgType.DeclaredName()), MsgID));
                                             }
                                             else
                                             {
-                                                testObj.UpdateTestDesc("DUT sent unexpected message(" + initMsg.Get_MsgName(msglst[i].msgType.ToString()) + " ). Please verify the protocol capture and confirm failure");
+                                                testObj.UpdateTestDesc("DUT sent unexpected message(" + initMsg.Get_MsgName(msglst[i].msgType.DeclaredName()) + " ). Please verify the protocol capture and confirm failure");
                                             }
                                             return false;
                                         }
@@ -341,7 +341,7 @@ namespace USB_PDModule
                                                     else
                                                         testObj.UpdateTestResult(TestResult.FAIL);
 
-                                                    testObj.UpdateTestDesc("DUT responded with " + initMsg.Get_MsgName(msglst[i].msgType.ToString()) + " message");
+                                                    testObj.UpdateTestDesc("DUT responded with " + initMsg.Get_MsgName(msglst[i].msgType.DeclaredName()) + " message");
                                                     bIsPass = false;
                                                     break;
                                                 }
@@ -375,7 +375,7 @@ namespace USB_PDModule
                                                         {
                                                             testObj.UpdateTestResult(TestResult.INFO);
                                                             if (msglst[i].msgType == MsgType.NACK)
-                                                                testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].msgType.ToString()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.ToString()));
+                                                                testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].msgType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.ToString()));
                                                             else
                                                                 testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].vdmCmdType.ToString()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.ToString()));
                                                         }
@@ -383,7 +383,7 @@ namespace USB_PDModule
                                                         {
                                                             testObj.UpdateTestResult(TestResult.PASS);
                                                             if (msglst[i].msgType == MsgType.NACK)
-                                                                testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].msgType.ToString()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.ToString()));
+                                                                testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].msgType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.ToString()));
                                                             else
                                                             {
                                                                 testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].vdmCmdType.ToString()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.ToString()));
@@ -393,7 +393,7 @@ namespace USB_PDModule
                                                     else if (msglst[i].msgType == MsgType.NACK)
                                                     {
                                                         testObj.UpdateTestResult(TestResult.PASS);
-                                                        testObj.UpdateTestDesc("DUT sent " + initMsg.Get_MsgName(msglst[i].msgType.ToString()) + " message.");
+                                                        testObj.UpdateTestDesc("DUT sent " + initMsg.Get_MsgName(msglst[i].msgType.DeclaredName()) + " message.");
                                                     }
 
                                                     else
@@ -451,12 +451,12 @@ namespace USB_PDModule
                                         else
                                             sdes = "DUT";
                                         testObj.UpdateTestResult(TestResult.FAIL);
-                                        testObj.UpdateTestDesc(initMsg.Get_MsgName(msglst[i].msgType.ToString()) + " message sent by " + sdes + ". Verify the capture and confirm the failure. Re-run the test if required");
+                                        testObj.UpdateTestDesc(initMsg.Get_MsgName(msglst[i].msgType.DeclaredName()) + " message sent by " + sdes + ". Verify the capture and confirm the failure. Re-run the test if required");
                                     }
                                     else
                                     {
                                         testObj.UpdateTestResult(TestResult.FAIL);
-                                        testObj.UpdateTestDesc("DUT sent unexpected message: " + initMsg.Get_MsgName(msglst[i].msgType.ToString()));
+                                        testObj.UpdateTestDesc("DUT sent unexpected message: " + initMsg.Get_MsgName(msglst[i].msgType.DeclaredName()));
                                     }
                                 }
                             }
@@ -569,7 +569,7 @@ namespace USB_PDModule
                                 testObj.MapPacketDetails(msglst[i + 1], testObj);
                                 testObj.UpdateTestResult(TestResult.FAIL);
                                 testObj.UpdateTestDesc("GoodCRC Response missing.");
-                                testObj.UpdateTestDesc(s + " sent (" + msglst[i + 1].msgType.ToString() + " ). Please verify the protocol capture and confirm failure");
+                                testObj.UpdateTestDesc(s + " sent (" + msglst[i + 1].msgType.DeclaredName() + " ). Please verify the protocol capture and confirm failure");
                                 return respmsg;
                             }
                             else if (currcnt < iOccurance)
@@ -680,7 +680,7 @@ namespace USB_PDModule
                                 || msglst[i + 1].msgType == MsgType.Get_Status)
                             {
                                 testObj.UpdateTestResult(TestResult.FAIL);
-                                testObj.UpdateTestDesc("DUT sent  unexpected message(" + msglst[i + 1].msgType.ToString() + " ). Please verify the protocol capture and confirm failure");
+                                testObj.UpdateTestDesc("DUT sent  unexpected message(" + msglst[i + 1].msgType.DeclaredName() + " ). Please verify the protocol capture and confirm failure");
                                 return respmsg;
                             }
                             else if (currcnt < iOccurance)
@@ -918,13 +918,13 @@ namespace USB_PDModule
                                         else if (msglist[currentMsgInd].msgType == MsgType.Soft_Reset || msglist[currentMsgInd].msgType == MsgType.Hard_Reset)
                                         {
                                             testObj.UpdateTestResult(TestResult.ERROR);
-                                            testObj.UpdateTestDesc("DUT sent" + msglist[currentMsgInd].msgType.ToString() + " message. Please rerun the test");
+                                            testObj.UpdateTestDesc("DUT sent" + msglist[currentMsgInd].msgType.DeclaredName() + " message. Please rerun the test");
                                             bIsSuccess = false;
                                         }
                                         else
                                         {
                                             testObj.UpdateTestResult(TestResult.FAIL);
-                                            testObj.UpdateTestDesc("DUT sent unexpected message: " + msglist[currentMsgInd].msgType.ToString());
+                                            testObj.UpdateTestDesc("DUT sent unexpected message: " + msglist[currentMsgInd].msgType.DeclaredName());
                                             bIsSuccess = false;
                                         }
                                     }
@@ -944,13 +944,13 @@ namespace USB_PDModule
                                         else if (msglist[currentMsgInd].msgType == MsgType.Soft_Reset || msglist[currentMsgInd].msgType == MsgType.Hard_Reset)
                                         {
                                             testObj.UpdateTestResult(TestResult.ERROR);
-                                            testObj.UpdateTestDesc("DUT sent" + msglist[currentMsgInd].msgType.ToString() + " message. Please rerun the test");
+                                            testObj.UpdateTestDesc("DUT sent" + msglist[currentMsgInd].msgType.DeclaredName() + " message. Please rerun the test");
                                             bIsSuccess = false;
                                         }
                                         else
                                         {
                                             testObj.UpdateTestResult(TestResult.FAIL);
-                                            testObj.UpdateTestDesc("DUT sent unexpected message: " + msglist[currentMsgInd].msgType.ToString());
+                                            testObj.UpdateTestDesc("DUT sent unexpected message: " + msglist[currentMsgInd].msgType.DeclaredName());
                                             bIsSuccess = false;
                                         }
                                     }
@@ -967,13 +967,13 @@ namespace USB_PDModule
                             else if (msglist[currentMsgInd].msgType == MsgType.Soft_Reset || msglist[currentMsgInd].msgType == MsgType.Hard_Reset)
                             {
                                 testObj.UpdateTestResult(TestResult.ERROR);
-                                testObj.UpdateTestDesc("DUT sent" + msglist[currentMsgInd].msgType.ToString() + " message. Please rerun the test");
+                                testObj.UpdateTestDesc("DUT sent" + msglist[currentMsgInd].msgType.DeclaredName() + " message. Please rerun the test");
                                 bIsSuccess = false;
                             }
                             else
                             {
                                 testObj.UpdateTestResult(TestResult.FAIL);
-                                testObj.UpdateTestDesc("DUT sent unexpected message: " + msglist[currentMsgInd].msgType.ToString());
+                                testObj.UpdateTestDesc("DUT sent unexpected message: " + msglist[currentMsgInd].msgType.DeclaredName());
                                 bIsSuccess = false;
                             }
                         }

@@ -77,12 +77,12 @@ namespace USB_PDModule
                                         {
 
                                             testObj.UpdateTestResult(TestResult.Warning);
-                                            testObj.UpdateTestDesc("DUT sent" + Msglist[j].msgType.ToString() + " message. Please rerun the test", -1);
+                                            testObj.UpdateTestDesc("DUT sent" + Msglist[j].msgType.DeclaredName() + " message. Please rerun the test", -1);
                                         }
                                         else
                                         {
                                             testObj.UpdateTestResult(TestResult.Fail);
-                                            testObj.UpdateTestDesc("DUT sent unexpected message: " + Msglist[j].msgType.ToString(), -1);
+                                            testObj.UpdateTestDesc("DUT sent unexpected message: " + Msglist[j].msgType.DeclaredName(), -1);
                                         }
                                     }
                                     else
@@ -105,12 +105,12 @@ namespace USB_PDModule
                                         else if (Msglist[j].msgType == MsgType.Wait || Msglist[j].msgType == MsgType.Soft_Reset)
                                         {
                                             testObj.UpdateTestResult(TestResult.Warning);
-                                            testObj.UpdateTestDesc("DUT sent" + Msglist[j].msgType.ToString() + " message. Please rerun the test", -1);
+                                            testObj.UpdateTestDesc("DUT sent" + Msglist[j].msgType.DeclaredName() + " message. Please rerun the test", -1);
                                         }
                                         else
                                         {
                                             testObj.UpdateTestResult(TestResult.Fail);
-                                            testObj.UpdateTestDesc("DUT sent unexpected message: " + Msglist[j].msgType.ToString(), -1);
+                                            testObj.UpdateTestDesc("DUT sent unexpected message: " + Msglist[j].msgType.DeclaredName(), -1);
                                         }
                                     }
                                 }
@@ -123,12 +123,12 @@ namespace USB_PDModule
                             else if (Msglist[j].msgType == MsgType.Wait || Msglist[j].msgType == MsgType.Soft_Reset)
                             {
                                 testObj.UpdateTestResult(TestResult.Warning);
-                                testObj.UpdateTestDesc("DUT sent" + Msglist[j].msgType.ToString() + " message. Please rerun the test", -1); ;
+                                testObj.UpdateTestDesc("DUT sent" + Msglist[j].msgType.DeclaredName() + " message. Please rerun the test", -1); ;
                             }
                             else
                             {
                                 testObj.UpdateTestResult(TestResult.Fail);
-                                testObj.UpdateTestDesc("DUT sent unexpected message: " + Msglist[j].msgType.ToString(), -1);
+                                testObj.UpdateTestDesc("DUT sent unexpected message: " + Msglist[j].msgType.DeclaredName(), -1);
                             }
                         }
                         else

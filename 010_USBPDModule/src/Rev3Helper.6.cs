@@ -401,7 +401,7 @@ namespace USB_PDModule
                     //Check: Specrevision
                     if (PDOelemnt.ParamValue != 2)
                     {
-                        objtest.UpdateTestResult(TestResult.NOT_COMPLIANCE); objtest.UpdateTestDesc(pdmsg.msgType.ToString() + " is not Rev3");
+                        objtest.UpdateTestResult(TestResult.NOT_COMPLIANCE); objtest.UpdateTestDesc(pdmsg.msgType.DeclaredName() + " is not Rev3");
                         val_962_963 = false;
                     }
                     else
@@ -413,7 +413,7 @@ namespace USB_PDModule
                     {
                         if (Extelement.ParamValue != 1)
                         {
-                            objtest.UpdateTestResult(TestResult.NOT_COMPLIANCE); objtest.UpdateTestDesc("DUT failed to set " + pdmsg.msgType.ToString() + " message as Extended message");
+                            objtest.UpdateTestResult(TestResult.NOT_COMPLIANCE); objtest.UpdateTestDesc("DUT failed to set " + pdmsg.msgType.DeclaredName() + " message as Extended message");
                             val_962_963 = false;
                         }
                         else
@@ -423,7 +423,7 @@ namespace USB_PDModule
                     {
                         if (Extelement.ParamValue != 0)
                         {
-                            objtest.UpdateTestResult(TestResult.NOT_COMPLIANCE); objtest.UpdateTestDesc("DUT sent " + pdmsg.msgType.ToString() + " message as Extended message");
+                            objtest.UpdateTestResult(TestResult.NOT_COMPLIANCE); objtest.UpdateTestDesc("DUT sent " + pdmsg.msgType.DeclaredName() + " message as Extended message");
                             val_962_963 = false;
                         }
                         else

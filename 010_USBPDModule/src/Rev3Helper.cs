@@ -238,7 +238,7 @@ namespace USB_PDModule
                 if (numofdataobjects.ParamValue != (uint)PDRevEnum.Ver3)
                 {
                     objtest.UpdateTestResult(TestResult.Failed);
-                    objtest.UpdateTestDesc(pdmsg.msgType.ToString() + " is not Rev3", -1, false);
+                    objtest.UpdateTestDesc(pdmsg.msgType.DeclaredName() + " is not Rev3", -1, false);
                     bretValue = false;
                 }
                 else
@@ -251,7 +251,7 @@ namespace USB_PDModule
                     if (eh.ParamValue != (uint)PDExtendedMsg.value_enable)
                     {
                         objtest.UpdateTestResult(TestResult.Failed);
-                        objtest.UpdateTestDesc("DUT failed to set " + pdmsg.msgType.ToString() + " message as Extended message", -1, false);
+                        objtest.UpdateTestDesc("DUT failed to set " + pdmsg.msgType.DeclaredName() + " message as Extended message", -1, false);
                         bretValue = false;
                     }
                     else
@@ -265,7 +265,7 @@ namespace USB_PDModule
                     if (eh.ParamValue != (uint)PDExtendedMsg.value_disable)
                     {
                         objtest.UpdateTestResult(TestResult.Failed);
-                        objtest.UpdateTestDesc("DUT sent " + pdmsg.msgType.ToString() + " message as Extended message", -1, false);
+                        objtest.UpdateTestDesc("DUT sent " + pdmsg.msgType.DeclaredName() + " message as Extended message", -1, false);
                         bretValue = false;
                     }
                     else
@@ -530,7 +530,7 @@ namespace USB_PDModule
                     objtest.UpdateTestResult(TestResult.Failed);
                     objtest.UpdateTestDesc("DUT sent invalid No.of Data objects in header message, [Sent:"
                                         + numofdataobjects.ParamValue.ToString() + " - Expected:" + No_of_DataObjts.ToString() + "] for"
-                                        + pdmsg.msgType.ToString() + " message", -1, false);
+                                        + pdmsg.msgType.DeclaredName() + " message", -1, false);
                     bretValue = false;
                 }
                 else
@@ -543,7 +543,7 @@ namespace USB_PDModule
                     objtest.UpdateTestResult(TestResult.Failed);
                     objtest.UpdateTestDesc("DUT sent invalid Message-ID in header message, [Sent:"
                                         + MsgID.ParamValue.ToString() + " - Expected:" + msgID.ToString() + "] for "
-                                        + pdmsg.msgType.ToString() + " message", -1, false);
+                                        + pdmsg.msgType.DeclaredName() + " message", -1, false);
                     bretValue = false;
                 }
                 else
@@ -610,7 +610,7 @@ namespace USB_PDModule
                     objtest.UpdateTestResult(TestResult.Failed);
                     objtest.UpdateTestDesc("DUT sent invalid No.of Data objects in header message, [Sent:"
                                         + numofdataobjects.ParamValue.ToString() + " - Expected:" + No_of_DataObjts.ToString() + "] for"
-                                        + pdmsg.msgType.ToString() + " message", -1, false);
+                                        + pdmsg.msgType.DeclaredName() + " message", -1, false);
                     bretValue = false;
                 }
                 else
@@ -625,7 +625,7 @@ namespace USB_PDModule
                         objtest.UpdateTestResult(TestResult.Failed);
                         objtest.UpdateTestDesc("DUT sent invalid Message-ID in header message, [Sent:"
                                             + MsgID.ParamValue.ToString() + " - Expected:" + msgID.ToString() + "] for "
-                                            + pdmsg.msgType.ToString() + " message", -1, false);
+                                            + pdmsg.msgType.DeclaredName() + " message", -1, false);
                         bretValue = false;
                     }
                     else
@@ -658,7 +658,7 @@ namespace USB_PDModule
                 if (revId.ParamValue != (uint)PDRevEnum.Ver2 && revId.ParamValue != (uint)PDRevEnum.Ver3)
                 {
                     objtest.UpdateTestResult(TestResult.Failed);
-                    objtest.UpdateTestDesc(pdmsg.msgType.ToString() + " is not Rev2 or 3", -1, false);
+                    objtest.UpdateTestDesc(pdmsg.msgType.DeclaredName() + " is not Rev2 or 3", -1, false);
                     bretValue = false;
                 }
                 else
@@ -714,7 +714,7 @@ namespace USB_PDModule
                         objtest.UpdateTestResult(TestResult.Failed);
                         objtest.UpdateTestDesc("DUT sent invalid Message-ID in header message, [Sent:"
                                             + MsgID.ParamValue.ToString() + " - Expected:" + msgID.ToString() + "] for "
-                                            + pdmsg.msgType.ToString() + " message", -1, false);
+                                            + pdmsg.msgType.DeclaredName() + " message", -1, false);
                         bretValue = false;
                         // A Message ID mismatch also sets RetStatus.Status on objtest, in addition
                         // to failing the test.

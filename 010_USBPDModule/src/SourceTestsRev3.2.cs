@@ -516,7 +516,7 @@ namespace USB_PDModule
                     PDMessage mni = objHelper.GetPDMsgFromList(msglist, manuinfr,0,false);
 
                     if(res && mni != null)
-                        testobj.AddTest(testobj.MapPacketDetail_PD3(mni, "DUT sent "+ mni.msgType.ToString() +" message", testobj.TestResult));
+                        testobj.AddTest(testobj.MapPacketDetail_PD3(mni, "DUT sent "+ mni.msgType.DeclaredName() +" message", testobj.TestResult));
                 }
 
             }

@@ -197,7 +197,7 @@ namespace USB_PDModule
                         if (objHelper.ValidateResponseTime_Msgpck(testobj, msglist, validReq, validResp, 15, -1, false, 0, false))
                         {
                             if (Reqmsg != null)
-                                testobj.AddTest(testobj.MapPacketDetail_PD3(Reqmsg, "DUT responded with " + Reqmsg.msgType.ToString()+" message.", testobj.TestResult));
+                                testobj.AddTest(testobj.MapPacketDetail_PD3(Reqmsg, "DUT responded with " + Reqmsg.msgType.DeclaredName()+" message.", testobj.TestResult));
                         }
                     }
                     else
@@ -248,7 +248,7 @@ namespace USB_PDModule
                     // is failed without one.
                     bool ret = objHelper.ValidateResponseTime_Msgpck(testobj, msglist, validReq, validResp, 15, -1, false, 0, false);
                     if (ret)
-                        testobj.AddTest(testobj.MapPacketDetail_PD3(PPS_status_Msg, "DUT responded with " + PPS_status_Msg.msgType.ToString() + " message", testobj.TestResult));
+                        testobj.AddTest(testobj.MapPacketDetail_PD3(PPS_status_Msg, "DUT responded with " + PPS_status_Msg.msgType.DeclaredName() + " message", testobj.TestResult));
                 }
                 else
                 {
@@ -279,7 +279,7 @@ namespace USB_PDModule
                         }
                         if (PPS_status_Msg != null)
                         {
-                            testobj.AddTest(testobj.MapPacketDetail_PD3(PPS_status_Msg, "DUT Responded with " + PPS_status_Msg.msgType.ToString() + " message.", TestResult.Fail));
+                            testobj.AddTest(testobj.MapPacketDetail_PD3(PPS_status_Msg, "DUT Responded with " + PPS_status_Msg.msgType.DeclaredName() + " message.", TestResult.Fail));
                         }
                         else
                         {
@@ -474,7 +474,7 @@ namespace USB_PDModule
                         }
                         if (PPS_status_Msg != null)
                         {
-                            testobj.AddTest(testobj.MapPacketDetail_PD3(PPS_status_Msg, "DUT Responded with " + PPS_status_Msg.msgType.ToString() + " message.", TestResult.Fail));
+                            testobj.AddTest(testobj.MapPacketDetail_PD3(PPS_status_Msg, "DUT Responded with " + PPS_status_Msg.msgType.DeclaredName() + " message.", TestResult.Fail));
                         }
                         else
                         {
@@ -519,7 +519,7 @@ namespace USB_PDModule
                     //Validate Response Time of the Country_Codes message send by Duts.
                     if (objHelper.ValidateResponseTime_Msgpck(testobj, msglist, validReq, validResp, 15, -1, false, 0, false))
                         if (ReqMsg != null)
-                            testobj.AddTest(testobj.MapPacketDetail_PD3(ReqMsg, "DUT responded with " + ReqMsg.msgType.ToString() + " message", testobj.TestResult));
+                            testobj.AddTest(testobj.MapPacketDetail_PD3(ReqMsg, "DUT responded with " + ReqMsg.msgType.DeclaredName() + " message", testobj.TestResult));
                 }
             }
             catch (Exception ex)
@@ -665,7 +665,7 @@ namespace USB_PDModule
                             // capabilities add to a single entry.
                             SourcecapsConsistancy_Checks(hashofSrccaps, srctestresult.TestDesc);
                             
-                            testobj.AddTest(testobj.MapPacketDetail_PD3(dutSrcCaps, "DUT sent " + dutSrcCaps.msgType.ToString()+" message", srctestresult.TestResult));
+                            testobj.AddTest(testobj.MapPacketDetail_PD3(dutSrcCaps, "DUT sent " + dutSrcCaps.msgType.DeclaredName()+" message", srctestresult.TestResult));
                         }
                         else
                         {

@@ -73,7 +73,7 @@ namespace USB_PDModule
                         testobj.AddTest(testobj.MapPacketDetail_PD3(srcCap, "First PDO is not a Fixed Supply PDO", TestResult.Fail));
                 }
                 objHelper.Power_Rules(testobj, srcCap, true);
-                testobj.AddTest(testobj.MapPacketDetail_PD3(srcCap, "DUT sent " + srcCap.msgType.ToString() + " message", testobj.TestResult));
+                testobj.AddTest(testobj.MapPacketDetail_PD3(srcCap, "DUT sent " + srcCap.msgType.DeclaredName() + " message", testobj.TestResult));
             }
             catch (Exception ex)
             {
@@ -109,7 +109,7 @@ namespace USB_PDModule
                 {
                     objHelper.Validate_MsgHeader(testobj, accMsg, Port_Power_Role.Source, PD_PORT_Type.DFP, false, true, true);
                     objHelper.ValidateResponseTime_Msgpck(testobj, reqMsg, accMsg, PDSpecLimits.tReceiverResponse_Max);
-                    testobj.AddTest(testobj.MapPacketDetail_PD3(accMsg, "DUT responded with " + accMsg.msgType.ToString(), testobj.TestResult));
+                    testobj.AddTest(testobj.MapPacketDetail_PD3(accMsg, "DUT responded with " + accMsg.msgType.DeclaredName(), testobj.TestResult));
                 }
             }
             catch (Exception ex)
@@ -147,7 +147,7 @@ namespace USB_PDModule
                 }
                 objHelper.Validate_MsgHeader(testobj, psrdyMsg, Port_Power_Role.Source, PD_PORT_Type.DFP, false, true, true);
                 objHelper.ValidateResponseTime_Msgpck(testobj, accMsg, psrdyMsg, PDSpecLimits.tPSTransition_max_ms);
-                testobj.AddTest(testobj.MapPacketDetail_PD3(psrdyMsg, "DUT sent " + psrdyMsg.msgType.ToString(), testobj.TestResult));
+                testobj.AddTest(testobj.MapPacketDetail_PD3(psrdyMsg, "DUT sent " + psrdyMsg.msgType.DeclaredName(), testobj.TestResult));
             }
             catch (Exception ex)
             {
@@ -183,7 +183,7 @@ namespace USB_PDModule
                     // Bits 7..6 of the message header hold the Specification Revision.
                     uint rev = (msg.Header >> 6) & 0x03;
                     if (rev != 2)
-                        testobj.AddTest(testobj.MapPacketDetail_PD3(msg, "DUT sent " + msg.msgType.ToString() + " with Specification Revision " + rev + " after a Rev3.0 contract", TestResult.Fail));
+                        testobj.AddTest(testobj.MapPacketDetail_PD3(msg, "DUT sent " + msg.msgType.DeclaredName() + " with Specification Revision " + rev + " after a Rev3.0 contract", TestResult.Fail));
                 }
                 if (checkedCnt == 0)
                 {
@@ -258,7 +258,7 @@ namespace USB_PDModule
                 }
                 else
                     testobj.AddTest(testobj.MapPacketDetail_PD3(extMsg, "DUT sent Invalid Byte List", TestResult.Fail));
-                testobj.AddTest(testobj.MapPacketDetail_PD3(extMsg, "DUT responded with " + extMsg.msgType.ToString(), testobj.TestResult));
+                testobj.AddTest(testobj.MapPacketDetail_PD3(extMsg, "DUT responded with " + extMsg.msgType.DeclaredName(), testobj.TestResult));
             }
             catch (Exception ex)
             {
@@ -335,12 +335,12 @@ namespace USB_PDModule
                 else if (dutResp == null)
                     testobj.AddTest(testobj.MapPacketDetail_PD3(testerMsg, "DUT failed to respond to the unrecognized message", TestResult.Fail));
                 else if (dutResp.msgType != MsgType.Not_Supported)
-                    testobj.AddTest(testobj.MapPacketDetail_PD3(dutResp, "DUT responded with " + dutResp.msgType.ToString() + " instead of Not_Supported", TestResult.Fail));
+                    testobj.AddTest(testobj.MapPacketDetail_PD3(dutResp, "DUT responded with " + dutResp.msgType.DeclaredName() + " instead of Not_Supported", TestResult.Fail));
                 else
                 {
                     objHelper.Validate_MsgHeader(testobj, dutResp, Port_Power_Role.Source, PD_PORT_Type.DFP, false, true, true);
                     objHelper.ValidateResponseTime_Msgpck(testobj, testerMsg, dutResp, PDSpecLimits.tReceiverResponse_Max);
-                    testobj.AddTest(testobj.MapPacketDetail_PD3(dutResp, "DUT responded with " + dutResp.msgType.ToString(), testobj.TestResult));
+                    testobj.AddTest(testobj.MapPacketDetail_PD3(dutResp, "DUT responded with " + dutResp.msgType.DeclaredName(), testobj.TestResult));
                 }
             }
             catch (Exception ex)
@@ -436,7 +436,7 @@ namespace USB_PDModule
                 else
                 {
                     objHelper.ValidateResponseTime_Msgpck(testobj, reqMsg, respMsg, PDSpecLimits.tReceiverResponse_Max);
-                    testobj.AddTest(testobj.MapPacketDetail_PD3(respMsg, "DUT responded with " + respMsg.msgType.ToString(), testobj.TestResult));
+                    testobj.AddTest(testobj.MapPacketDetail_PD3(respMsg, "DUT responded with " + respMsg.msgType.DeclaredName(), testobj.TestResult));
                 }
             }
             catch (Exception ex)
@@ -483,7 +483,7 @@ namespace USB_PDModule
                     testobj.AddTest(testobj.MapPacketDetail_PD3(bsMsg, "DUT failed to set Invalid Battery Reference for an invalid battery reference", TestResult.Fail));
                 else if (!invalidRef && invalidBit)
                     testobj.AddTest(testobj.MapPacketDetail_PD3(bsMsg, "DUT set Invalid Battery Reference for battery reference 0", TestResult.Warning));
-                testobj.AddTest(testobj.MapPacketDetail_PD3(bsMsg, "DUT responded with " + bsMsg.msgType.ToString(), testobj.TestResult));
+                testobj.AddTest(testobj.MapPacketDetail_PD3(bsMsg, "DUT responded with " + bsMsg.msgType.DeclaredName(), testobj.TestResult));
             }
             catch (Exception ex)
             {

@@ -43,7 +43,7 @@ namespace USB_PDModule
                 bool cbRes = objHelper.Validate_MsgHeader(testobj, retmsg, Port_Power_Role.Sink, PD_PORT_Type.DRP, false, true, true);
                 // The packet detail is added only when the header check passes. It reuses the
                 // result testobj already holds.
-                if (cbRes) testobj.AddTest(testobj.MapPacketDetail_PD3(retmsg, "DUT responded with " + retmsg.msgType.ToString(), testobj.TestResult));
+                if (cbRes) testobj.AddTest(testobj.MapPacketDetail_PD3(retmsg, "DUT responded with " + retmsg.msgType.DeclaredName(), testobj.TestResult));
             }
         }
         else
@@ -176,12 +176,12 @@ namespace USB_PDModule
                         // request to the start of the reply. For example, a stop of 1.2000 and a
                         // start of 1.2120 give 12 ms, which passes. A gap of exactly 15 ms fails.
                         if (reqStatusMsg.dStartTime - retmsg.dStopTime < 0.015)
-                            testobj.AddTest(testobj.MapPacketDetail_PD3(reqStatusMsg, "DUT responded with " + reqStatusMsg.msgType.ToString(), TestResult.Pass));
+                            testobj.AddTest(testobj.MapPacketDetail_PD3(reqStatusMsg, "DUT responded with " + reqStatusMsg.msgType.DeclaredName(), TestResult.Pass));
                         else
                             testobj.AddTest(testobj.MapPacketDetail_PD3(reqStatusMsg, "DUT response for Get Status message is more than tReceiverResponse. [Limit = 15ms]", TestResult.Fail));
                     }
                     else
-                        testobj.AddTest(testobj.MapPacketDetail_PD3(reqStatusMsg, "DUT sent unexpected response for Get Status message " + reqStatusMsg.msgType.ToString(), TestResult.Fail));
+                        testobj.AddTest(testobj.MapPacketDetail_PD3(reqStatusMsg, "DUT sent unexpected response for Get Status message " + reqStatusMsg.msgType.DeclaredName(), TestResult.Fail));
 
                 }
                 else

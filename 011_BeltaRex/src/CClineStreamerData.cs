@@ -648,7 +648,7 @@ namespace BeltaRex
                         string strSender = "  <D";
                         if (objpdDecode.m_MsgList[i].IsTesterMsg)
                             strSender = ">T";
-                        string strType = objpdDecode.m_MsgList[i].msgType.ToString();
+                        string strType = objpdDecode.m_MsgList[i].msgType.DeclaredName();
                         string strHeader = objpdDecode.m_MsgList[i].Header.ToString("X").PadLeft(4, '0');
                         string strMsgDuration = (objpdDecode.m_MsgList[i].dStopTime - objpdDecode.m_MsgList[i].dStartTime).ToString();
                         string strTimeStampStart = HelperC2Lib.FormatTime(objpdDecode.m_MsgList[i].dStartTime, Units.Micro);

@@ -794,7 +794,7 @@ namespace NorveVo
                 if (m_LogBMCDecoded)
                 {
                     string str = DateTime.Now.ToString();
-                    FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.ErrorCase, pdMsg.msgType.ToString() + " -PDM# " + str, AppFrameWork.DebLogIdentifier.BRIVATRAStart);
+                    FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.ErrorCase, pdMsg.msgType.DeclaredName() + " -PDM# " + str, AppFrameWork.DebLogIdentifier.BRIVATRAStart);
                     string strErrorMsg = "";
                     if (pdMsg.msgErrorLst.Count > 0)
                         FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.ErrorCase, "Error Description", AppFrameWork.DebLogIdentifier.BRIVATRAStart);
@@ -891,7 +891,7 @@ namespace NorveVo
                 SelvaDex.PDOElement pdoRev = header.GetPDOElement(SelvaDex.PDOEnum.Hdr_Revision, "");
 
                 // The header revision field counts from zero, so field value 1 is shown as "Rev2".
-                strMsg = pdMsg.sopType.ToString() + "-" + "Rev" + (pdoRev.ParamValue + 1).ToString() + "-" + pdMsg.msgType.ToString() + "-TstrMsg:" + pdMsg.IsTesterMsg.ToString() + "-" + pdMsg.MsgDesc;
+                strMsg = pdMsg.sopType.ToString() + "-" + "Rev" + (pdoRev.ParamValue + 1).ToString() + "-" + pdMsg.msgType.DeclaredName() + "-TstrMsg:" + pdMsg.IsTesterMsg.ToString() + "-" + pdMsg.MsgDesc;
 
                 m_PacketCount++;
                 m_PacketCount++;
@@ -1141,7 +1141,7 @@ namespace NorveVo
                 }
                 else
                 {
-                    AppFrameWork.BusElement ele = new AppFrameWork.BusElement(iStTickInd, iSpTickInd, msg.msgType.ToString(), (byte)msg.msgType);
+                    AppFrameWork.BusElement ele = new AppFrameWork.BusElement(iStTickInd, iSpTickInd, msg.msgType.DeclaredName(), (byte)msg.msgType);
                     ele.IsRightDirected = msg.IsTesterMsg;
 
                     List<string> subeleInfo = new List<string>();
@@ -1229,7 +1229,7 @@ namespace NorveVo
                     if (msg.msgType == SelvaDex.MsgType.USBHOST)
                         is_TesterMsg = null;
 
-                    string msgType = msg.msgType.ToString();
+                    string msgType = msg.msgType.DeclaredName();
                     if (!include_scramreq_msg)
                     {
                         if (msg.msgType == SelvaDex.MsgType.FUNC_ASSERTION_MSG)
@@ -3252,7 +3252,7 @@ namespace NorveVo
                     }
                 }
 
-                strMsgType = pdMsg.msgType.ToString();
+                strMsgType = pdMsg.msgType.DeclaredName();
             }
             catch (Exception ex)
             {

@@ -22,6 +22,7 @@ using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using NorveVo;
 
+using AppFrameWork;
 namespace PowerApp
 {
     public partial class MainWindow : Window
@@ -108,11 +109,11 @@ namespace PowerApp
                 // port. Repeated polls of the same message then add no duplicate state entry and
                 // cause no list rebuild. A genuinely repeated identical message is skipped as
                 // well.
-                if (KeyMsg1 == (msg.msgType.ToString() + msg.MsgDesc))
+                if (KeyMsg1 == (msg.msgType.DeclaredName() + msg.MsgDesc))
                     return;
 
-                KeyMsg1 = msg.msgType.ToString() + msg.MsgDesc;
-                switch (msg.msgType.ToString())
+                KeyMsg1 = msg.msgType.DeclaredName() + msg.MsgDesc;
+                switch (msg.msgType.DeclaredName())
                 {
                     case "SourceCap":
                     case "EPR_Source_Capabilities":
@@ -127,7 +128,7 @@ namespace PowerApp
                                 // plain SourceCap would otherwise overwrite the EPR PDOs shown.
                                 if (bC2EPRMode)
                                 {
-                                    if (msg.msgType.ToString() == "EPR_Source_Capabilities")
+                                    if (msg.msgType.DeclaredName() == "EPR_Source_Capabilities")
                                     {
                                         ShowSourceCap(msg.MsgDesc, Sink1.lstRequestPDO, 1, true);
                                     }
@@ -210,11 +211,11 @@ namespace PowerApp
             try
             {
                 // Same de-duplication as port 1, using its own last-message key.
-                if (KeyMsg2 == (msg.msgType.ToString() + msg.MsgDesc))
+                if (KeyMsg2 == (msg.msgType.DeclaredName() + msg.MsgDesc))
                     return;
 
-                KeyMsg2 = (msg.msgType.ToString() + msg.MsgDesc);
-                switch (msg.msgType.ToString())
+                KeyMsg2 = (msg.msgType.DeclaredName() + msg.MsgDesc);
+                switch (msg.msgType.DeclaredName())
                 {
                     case "SourceCap":
                     case "EPR_Source_Capabilities":
@@ -224,7 +225,7 @@ namespace PowerApp
                             {
                                 if (bC2EPRMode)
                                 {
-                                    if (msg.msgType.ToString() == "EPR_Source_Capabilities")
+                                    if (msg.msgType.DeclaredName() == "EPR_Source_Capabilities")
                                     {
                                         ShowSourceCap(msg.MsgDesc, Sink2.lstRequestPDO, 2, true);
                                     }
@@ -733,7 +734,7 @@ namespace PowerApp
                                         Port1PDMessageList.AddPDMessage(new rptPdMsg()
                                         {
                                             PowerRole = msg.msgPwrRole.ToString(),
-                                            MessageType = msg.msgType.ToString(),
+                                            MessageType = msg.msgType.DeclaredName(),
                                             Description = msg.MsgDesc
                                         });
                                         // The view update and key-message handling run on the UI
@@ -742,7 +743,7 @@ namespace PowerApp
                                         lstFullMessage1.Dispatcher.BeginInvoke(new ThreadStart(() =>
                                         {
                                             ListViewItem item = new ListViewItem();
-                                            item.Content = msg.msgPwrRole.ToString() + ",\t" + msg.msgType.ToString() + ", " + msg.MsgDesc;
+                                            item.Content = msg.msgPwrRole.ToString() + ",\t" + msg.msgType.DeclaredName() + ", " + msg.MsgDesc;
                                             lstFullMessage1.Items.Add(item);
 
                                             ShowKeyMessage1(msg);
@@ -753,7 +754,7 @@ namespace PowerApp
                                         Emulator.Dispatcher.BeginInvoke(new ThreadStart(() =>
                                         {
                                             ListViewItem itemEmulator = new ListViewItem();
-                                            itemEmulator.Content = msg.msgPwrRole.ToString() + ",\t" + msg.msgType.ToString() + ", " + msg.MsgDesc;
+                                            itemEmulator.Content = msg.msgPwrRole.ToString() + ",\t" + msg.msgType.DeclaredName() + ", " + msg.MsgDesc;
                                             Emulator.lstFullMessageEmulator.Items.Add(itemEmulator);
                                         }));
 
@@ -875,13 +876,13 @@ namespace PowerApp
                                         Port2PDMessageList.AddPDMessage(new rptPdMsg()
                                         {
                                             PowerRole = msg.msgPwrRole.ToString(),
-                                            MessageType = msg.msgType.ToString(),
+                                            MessageType = msg.msgType.DeclaredName(),
                                             Description = msg.MsgDesc
                                         });
                                         lstFullMessage2.Dispatcher.BeginInvoke(new ThreadStart(() =>
                                         {
                                             ListViewItem item = new ListViewItem();
-                                            item.Content = msg.msgPwrRole.ToString() + ",\t" + msg.msgType.ToString() + ", " + msg.MsgDesc;
+                                            item.Content = msg.msgPwrRole.ToString() + ",\t" + msg.msgType.DeclaredName() + ", " + msg.MsgDesc;
                                             lstFullMessage2.Items.Add(item);
 
                                             ShowKeyMessage2(msg);

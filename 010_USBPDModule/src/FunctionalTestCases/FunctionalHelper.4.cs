@@ -556,7 +556,7 @@ namespace USB_PDModule.FunctionalTestCases
                         else
                         {
                             testObj.UpdateTestResult(TestResult.FAIL);
-                            testObj.UpdateTestDesc(string.Format("{0} responded with {1} for DR_Swap", OriginType.DUT, msgResponse.msgType.ToString()));
+                            testObj.UpdateTestDesc(string.Format("{0} responded with {1} for DR_Swap", OriginType.DUT, msgResponse.msgType.DeclaredName()));
                         }
                     }
                     else
@@ -624,7 +624,7 @@ namespace USB_PDModule.FunctionalTestCases
                             else if (msgResponse.msgType != MsgType.Wait)
                             {
                                 testObj.UpdateTestResult(TestResult.FAIL);
-                                testObj.UpdateTestDesc(string.Format("{0} responded with {1} for DR_Swap", OriginType.DUT, msgResponse.msgType.ToString()));
+                                testObj.UpdateTestDesc(string.Format("{0} responded with {1} for DR_Swap", OriginType.DUT, msgResponse.msgType.DeclaredName()));
                                 break;
                             }
                             if (i >= 9)

@@ -350,7 +350,7 @@ namespace USB_PDModule.FunctionalTestCases
             string strMsgValName = "";
             try
             {
-                strMsgValName += msg.msgType.ToString();
+                strMsgValName += msg.msgType.DeclaredName();
                 // VDM command and command type are appended only when they are not RESERVED,
                 // giving e.g. "Type -> Cmd -> CmdType".
                 if (!msg.vdmCmd.Equals(VDM_CMD.RESERVED))

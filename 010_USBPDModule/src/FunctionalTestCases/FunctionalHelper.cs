@@ -507,7 +507,7 @@ namespace USB_PDModule.FunctionalTestCases
                                     }
 
                                     objTestResult.UpdateTestResult(TestResult.Fail);
-                                    objTestResult.UpdateTestDesc("PUT responded with " + objVconnSwaptRespMsg.msgType.ToString() + " for VConn swap");
+                                    objTestResult.UpdateTestDesc("PUT responded with " + objVconnSwaptRespMsg.msgType.DeclaredName() + " for VConn swap");
                                 }
                             }
                             else

@@ -598,7 +598,7 @@ namespace USB_PDModule.MFiTestCases
                         {
                             retStat.Status = false;
                             retStat.PDCtestRes = TestResult.Fail;
-                            retStat.UpdateError("Unexpected message(" + Acceptmsg.msgType.ToString() + ") received from UUT instead of ACCEPT." + GetProtocolIndReferDesc(Acceptmsg.MsgInd));
+                            retStat.UpdateError("Unexpected message(" + Acceptmsg.msgType.DeclaredName() + ") received from UUT instead of ACCEPT." + GetProtocolIndReferDesc(Acceptmsg.MsgInd));
                         }
                         else if (iAcceptCRC_MsgInd < 0)
                         {
@@ -630,8 +630,8 @@ namespace USB_PDModule.MFiTestCases
                                     {
                                         retStat.Status = false;
                                         retStat.PDCtestRes = TestResult.Fail;
-                                        retStat.UpdateError("Unexpected message(" + PSRdymsg.msgType.ToString() + ") received from UUT instead of PS_RDY." + GetProtocolIndReferDesc(PSRdymsg.ActualGlobalIndex));
-                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DeveloperDebug, "QC_PPS_Helper-> Unexpected message" + PSRdymsg.msgType.ToString() + " received from UUT instead of PS_RDY." + GetProtocolIndReferDesc(PSRdymsg.ActualGlobalIndex), DebLogIdentifier.Critical);
+                                        retStat.UpdateError("Unexpected message(" + PSRdymsg.msgType.DeclaredName() + ") received from UUT instead of PS_RDY." + GetProtocolIndReferDesc(PSRdymsg.ActualGlobalIndex));
+                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DeveloperDebug, "QC_PPS_Helper-> Unexpected message" + PSRdymsg.msgType.DeclaredName() + " received from UUT instead of PS_RDY." + GetProtocolIndReferDesc(PSRdymsg.ActualGlobalIndex), DebLogIdentifier.Critical);
                                     }
                                 }
 

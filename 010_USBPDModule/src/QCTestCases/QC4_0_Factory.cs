@@ -2311,7 +2311,7 @@ namespace USB_PDModule.QCTestCases
                         if (nxtpkt.msgType != MsgType.CTL_Eload_Off_CCLine)
                         {
                             secTest.UpdateTestResult(TestResult.Failure);
-                            secTest.UpdateTestDesc("Unexpected  detach in the PD protocol capture" + currpkt.msgType.ToString());
+                            secTest.UpdateTestDesc("Unexpected  detach in the PD protocol capture" + currpkt.msgType.DeclaredName());
                         }
                     }
                 }
@@ -2416,7 +2416,7 @@ namespace USB_PDModule.QCTestCases
                 for (int i = 0; i < m_TstrComm.m_StrmSrv.GetAssertionMsgs.Count; i++)
                 {
                     eloadPktLcl = m_TstrComm.m_StrmSrv.GetAssertionMsgs[i];
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "EloadPkt-msgType: " + eloadPktLcl.msgType.ToString() + "EloadPkt.MsgInd: " + eloadPktLcl.MsgInd.ToString());
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "EloadPkt-msgType: " + eloadPktLcl.msgType.DeclaredName() + "EloadPkt.MsgInd: " + eloadPktLcl.MsgInd.ToString());
 
                     // An assertion only matches when both its firmware index and its configured
                     // load fit. The load must fall inside the window from
@@ -2459,7 +2459,7 @@ namespace USB_PDModule.QCTestCases
                     {
                         PDSecTest secTest = new PDSecTest(testResultObj.TestName, "", TestResult.Not_Executed);
                         secTest.UpdateTestResult(TestResult.Failure);
-                        secTest.UpdateTestDesc("Unexpected packet detected in PD protocol capture : " + currpkt.msgType.ToString() + " at index #" + (i + 1).ToString(), i + 1);
+                        secTest.UpdateTestDesc("Unexpected packet detected in PD protocol capture : " + currpkt.msgType.DeclaredName() + " at index #" + (i + 1).ToString(), i + 1);
                         testResultObj.AddSecTest(secTest);
                     }
                 }

@@ -148,13 +148,13 @@ namespace USB_PDModule.QCTestCases
                 if (RspMsg != null && validReponseMsgType.Contains(RspMsg.msgType))
                 {
                     msgSeqResult.UpdateTestResult(TestResult.Pass);
-                    msgSeqResult.UpdateTestDesc("DUT responded with " + RspMsg.msgType.ToString() + " message", PDMsg.MsgInd);
+                    msgSeqResult.UpdateTestDesc("DUT responded with " + RspMsg.msgType.DeclaredName() + " message", PDMsg.MsgInd);
                 }
                 else
                 {
                     msgSeqResult.UpdateTestResult(TestResult.Warning);
                     if (RspMsg != null)
-                        msgSeqResult.UpdateTestDesc("DUT responded with " + RspMsg.msgType.ToString() + " message", PDMsg.MsgInd);
+                        msgSeqResult.UpdateTestDesc("DUT responded with " + RspMsg.msgType.DeclaredName() + " message", PDMsg.MsgInd);
                     else
                         msgSeqResult.UpdateTestDesc("DUT failed to respond to " + requestMsgType.ToString() + " message from tester", PDMsg.MsgInd);
                 }

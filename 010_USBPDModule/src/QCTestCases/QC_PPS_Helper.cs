@@ -142,7 +142,7 @@ namespace USB_PDModule.QCTestCases
                         {
                             objStatus.Status = false;
                             objStatus.PDCtestRes = TestResult.Aborted;
-                            objStatus.UpdateError("Unexpected message(" + Acceptmsg.msgType.ToString() + ") received from UUT instead of ACCEPT.");
+                            objStatus.UpdateError("Unexpected message(" + Acceptmsg.msgType.DeclaredName() + ") received from UUT instead of ACCEPT.");
                         }
                         else if (iTmp <= -1)
                         {
@@ -171,9 +171,9 @@ namespace USB_PDModule.QCTestCases
                                 {
                                     objStatus.Status = false;
                                     objStatus.PDCtestRes = TestResult.Aborted;
-                                    objStatus.UpdateError("Unexpected message(" + PSRdymsg.msgType.ToString() + ") received from UUT instead of PS_RDY." + GetProtocolIndReferDesc(PSRdymsg.ActualGlobalIndex));
+                                    objStatus.UpdateError("Unexpected message(" + PSRdymsg.msgType.DeclaredName() + ") received from UUT instead of PS_RDY." + GetProtocolIndReferDesc(PSRdymsg.ActualGlobalIndex));
                                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error,
-                                                                       "QC_PPS_Helper-> Unexpected message" + PSRdymsg.msgType.ToString() + " received from UUT instead of PS_RDY." + GetProtocolIndReferDesc(PSRdymsg.ActualGlobalIndex));
+                                                                       "QC_PPS_Helper-> Unexpected message" + PSRdymsg.msgType.DeclaredName() + " received from UUT instead of PS_RDY." + GetProtocolIndReferDesc(PSRdymsg.ActualGlobalIndex));
                                 }
                             }
                             else
@@ -579,7 +579,7 @@ namespace USB_PDModule.QCTestCases
                         else if (!(nxtMsg.msgType == MsgType.Soft_Attach_HighPWR))
                         {
                             testResultObj.UpdateTestResult(TestResult.Aborted);
-                            testResultObj.UpdateTestDesc("Unexpected  detach in the PD protocol capture" + pdTMsg.msgType.ToString());
+                            testResultObj.UpdateTestDesc("Unexpected  detach in the PD protocol capture" + pdTMsg.msgType.DeclaredName());
                         }
                     }
                 }

@@ -609,7 +609,7 @@ namespace USB_PDModule.USBPD_Rev2
                     else
                     {
                         testResSrcCapTiming.UpdateTestResult(TestResult.Fail);
-                        testResSrcCapTiming.UpdateTestDesc("Unexpected " + sourceCapMsg.msgType.ToString() + " message found at protocol index " + sourceCapMsg.ActualGlobalIndex);
+                        testResSrcCapTiming.UpdateTestDesc("Unexpected " + sourceCapMsg.msgType.DeclaredName() + " message found at protocol index " + sourceCapMsg.ActualGlobalIndex);
                     }
                     #endregion
 

@@ -139,7 +139,7 @@ namespace USB_PDModule.USBPD_Rev2
                             {
                                 bRetVal = false;
                                 s1_ChunkResponse.UpdateTestResult(TestResult.Failed);
-                                s1_ChunkResponse.UpdateTestDesc("UUT is a cable plug and respond with :" + resMsg.msgType.ToString(), -1);
+                                s1_ChunkResponse.UpdateTestDesc("UUT is a cable plug and respond with :" + resMsg.msgType.DeclaredName(), -1);
                             }
                         }
                         else
@@ -192,7 +192,7 @@ namespace USB_PDModule.USBPD_Rev2
                             {
                                 bRetVal = false;
                                 s1_ChunkResponse.UpdateTestResult(TestResult.Failed);
-                                s1_ChunkResponse.UpdateTestDesc("UUT  respond with :" + resMsg.msgType.ToString(), -1);
+                                s1_ChunkResponse.UpdateTestDesc("UUT  respond with :" + resMsg.msgType.DeclaredName(), -1);
                             }
                         }
 
@@ -321,7 +321,7 @@ namespace USB_PDModule.USBPD_Rev2
                             {
                                 bRetVal = false;
                                 s1_ChunkResponse.UpdateTestResult(TestResult.Failed);
-                                s1_ChunkResponse.UpdateTestDesc("UUT is a cable plug and respond with :" + resMsg.msgType.ToString(), -1);
+                                s1_ChunkResponse.UpdateTestDesc("UUT is a cable plug and respond with :" + resMsg.msgType.DeclaredName(), -1);
                             }
                         }
                         else
@@ -357,7 +357,7 @@ namespace USB_PDModule.USBPD_Rev2
                             {
                                 bRetVal = false;
                                 s1_ChunkResponse.UpdateTestResult(TestResult.Failed);
-                                s1_ChunkResponse.UpdateTestDesc("UUT  respond with :" + resMsg.msgType.ToString(), -1);
+                                s1_ChunkResponse.UpdateTestDesc("UUT  respond with :" + resMsg.msgType.DeclaredName(), -1);
                             }
                         }
                         else
@@ -746,12 +746,12 @@ namespace USB_PDModule.USBPD_Rev2
                                     reqPdMsg = resPdmsg2;
                                     passed = true;
                                     valOneTestResult.UpdateTestResult(TestResult.Passed);
-                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT, resPdmsg2.msgType.ToString()));
+                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT, resPdmsg2.msgType.DeclaredName()));
                                 }
                                 else
                                 {
                                     valOneTestResult.UpdateTestResult(TestResult.Failed);
-                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT, resPdmsg2.msgType.ToString()));
+                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT, resPdmsg2.msgType.DeclaredName()));
                                 }
                             }
                             else
@@ -810,12 +810,12 @@ namespace USB_PDModule.USBPD_Rev2
                                     reqPdMsg = resPdmsg2;
                                     passed = true;
                                     valOneTestResult.UpdateTestResult(TestResult.Passed);
-                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT, resPdmsg2.msgType.ToString()));
+                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT, resPdmsg2.msgType.DeclaredName()));
                                 }
                                 else
                                 {
                                     valOneTestResult.UpdateTestResult(TestResult.Failed);
-                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT, resPdmsg2.msgType.ToString()));
+                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT, resPdmsg2.msgType.DeclaredName()));
                                 }
 
                             }

@@ -338,7 +338,7 @@ namespace C2BrowserApp.Controllers
                        new CClinePktData(lstassertionMessgae[i].PlotIndex,
                        lstassertionMessgae[i].StartTickIndex, lstassertionMessgae[i].StopTickIndex,
                        ModuleHelper.GRLplot.ObjSniffer.CClinePktRead.DecodeEngine.m_iPortIndex, lstassertionMessgae[i].IsTesterMsg,
-                       lstassertionMessgae[i].msgType.ToString(), lstassertionMessgae[i].MsgDesc,
+                       lstassertionMessgae[i].msgType.DeclaredName(), lstassertionMessgae[i].MsgDesc,
                        lstassertionMessgae[i].sopType.ToString(), Revisition,
                        lstassertionMessgae[i].msgDataRole.ToString(),
                        lstassertionMessgae[i].msgPwrRole.ToString(), ""

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 
+using AppFrameWork;
 namespace PowerApp.TestCase
 {
     /// <summary>
@@ -117,7 +118,7 @@ namespace PowerApp.TestCase
                     SelvaDex.PDMessage pdMsg = arrMsg1[i];
                     mParent.Dispatcher.BeginInvoke((ThreadStart)delegate
                     {
-                        mParent.lstFullMessage1.Items.Add(pdMsg.msgPwrRole.ToString() + ",\t" + pdMsg.msgType.ToString() + ", " + pdMsg.MsgDesc);
+                        mParent.lstFullMessage1.Items.Add(pdMsg.msgPwrRole.ToString() + ",\t" + pdMsg.msgType.DeclaredName() + ", " + pdMsg.MsgDesc);
                         mParent.ShowKeyMessage1(pdMsg);
                     });
                 }
@@ -285,7 +286,7 @@ namespace PowerApp.TestCase
                     SelvaDex.PDMessage pdMsg = arrMsg1[i];
                     mParent.Dispatcher.BeginInvoke((ThreadStart)delegate
                     {
-                        mParent.lstFullMessage1.Items.Add(pdMsg.msgPwrRole.ToString() + ",\t" + pdMsg.msgType.ToString() + ", " + pdMsg.MsgDesc);
+                        mParent.lstFullMessage1.Items.Add(pdMsg.msgPwrRole.ToString() + ",\t" + pdMsg.msgType.DeclaredName() + ", " + pdMsg.MsgDesc);
                         mParent.ShowKeyMessage1(pdMsg);
                     });
                 }

@@ -328,7 +328,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                             // tester-sent packet at the same index does not pass the check.
                             if (GetSinkCapPckt != null && GetSinkCapPckt.msgType == MsgType.DATA_GET_SINK_CAP && !GetSinkCapPckt.IsTesterMsg)
                             {
-                                SubCase1.UpdateTestDesc(GetSinkCapPckt.msgType.ToString() + " message is received " + UsbPDHelper.PacketDesc + " " + GetSinkCapPckt.ActualGlobalIndex);
+                                SubCase1.UpdateTestDesc(GetSinkCapPckt.msgType.DeclaredName() + " message is received " + UsbPDHelper.PacketDesc + " " + GetSinkCapPckt.ActualGlobalIndex);
                                 SubCase1.UpdateTestResult(TestResult.Pass);
                             }
                             else

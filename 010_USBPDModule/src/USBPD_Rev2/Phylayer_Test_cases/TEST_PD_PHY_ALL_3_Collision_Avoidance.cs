@@ -435,7 +435,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                     // GoodCRC.
                                     if ((msgList[resnextAddress].msgType == MsgType.MSGTYP_REJECT_WAIT) || (msgList[resnextAddress].msgType == MsgType.MSGTYP_NOTSUPPT))
                                     {
-                                        pdtest.UpdateTestDesc("Received unexpected message " + msgList[resnextAddress].msgType.ToString(), -1);
+                                        pdtest.UpdateTestDesc("Received unexpected message " + msgList[resnextAddress].msgType.DeclaredName(), -1);
                                     }
                                 }
                             }

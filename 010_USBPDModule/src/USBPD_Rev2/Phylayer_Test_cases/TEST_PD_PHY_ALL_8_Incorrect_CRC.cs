@@ -673,7 +673,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                                     if (ModuleHelper.DUTType == USBPDDeviceType.SOURCE_USBPD && (TesterMsg[temp2].msgType == MsgType.Not_Supported || TesterMsg[temp2].msgType == MsgType.Vdm_Busy))
                                                     {
                                                        pDTest.UpdateTestResult(TestResult.Fail);
-                                                       pDTest.UpdateTestDesc(string.Format("DUT responded unexpected {0} message for consumer Only DUT.", TesterMsg[temp2].msgType.ToString()));   
+                                                       pDTest.UpdateTestDesc(string.Format("DUT responded unexpected {0} message for consumer Only DUT.", TesterMsg[temp2].msgType.DeclaredName()));   
                                                     }
                                                     
                                                 }
@@ -696,7 +696,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                                     if(TesterMsg[temp2].vdmCmdType != VDM_CMD_Type.REQUEST_CMD)
                                                     {
                                                         pDTest.UpdateTestResult(TestResult.Fail);
-                                                        pDTest.UpdateTestDesc(string.Format("DUT responded {0} message to Cable DUT", TesterMsg[temp2].msgType.ToString()));
+                                                        pDTest.UpdateTestDesc(string.Format("DUT responded {0} message to Cable DUT", TesterMsg[temp2].msgType.DeclaredName()));
                                                     }
                                                 }
                                                 else if (isSup == SelectStatus.NotSupported)
@@ -753,7 +753,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                     }
                                     if (TesterMsg[temp1].msgType == MsgType.Soft_Reset || TesterMsg[temp1].msgType == MsgType.Hard_Reset)
                                     {
-                                        pDTest.UpdateTestDesc("Received Unexpected Protocol reset message " + TesterMsg[temp1].msgType.ToString());
+                                        pDTest.UpdateTestDesc("Received Unexpected Protocol reset message " + TesterMsg[temp1].msgType.DeclaredName());
                                     }
                                 }
                                 
@@ -846,7 +846,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                         // The verdict still comes from isResponse below.
                                         if (msgList[temp1].msgType == MsgType.Soft_Reset || msgList[temp1].msgType == MsgType.Hard_Reset)
                                         {
-                                            pdtest.UpdateTestDesc("Received unexpected message " + msgList[temp1].msgType.ToString());
+                                            pdtest.UpdateTestDesc("Received unexpected message " + msgList[temp1].msgType.DeclaredName());
                                         }
                                     }
 
@@ -940,7 +940,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                         isResponse = true;
                                         if (msgList[temp1].msgType == MsgType.Soft_Reset || msgList[temp1].msgType == MsgType.Hard_Reset)
                                         {
-                                            pdtest.UpdateTestDesc("Received unexpected message " + msgList[temp1].msgType.ToString());
+                                            pdtest.UpdateTestDesc("Received unexpected message " + msgList[temp1].msgType.DeclaredName());
                                         }
                                     }
 

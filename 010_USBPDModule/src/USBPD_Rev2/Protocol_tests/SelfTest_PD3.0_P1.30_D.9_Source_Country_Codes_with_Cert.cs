@@ -266,7 +266,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // incorrect-message branch.
                                 if (objPDMsg.msgType == MsgType.Country_Codes && objPDMsg.IsTesterMsg != true)
                                 {
-                                    checkResult.UpdateTestDesc("UUT respond " + objPDMsg.msgType.ToString() + " message to Get_Country_Codes message");
+                                    checkResult.UpdateTestDesc("UUT respond " + objPDMsg.msgType.DeclaredName() + " message to Get_Country_Codes message");
                                     checkResult.UpdateTestResult(TestResult.Pass);
                                     CountryCodeDataBlockResult.MapPacketDetails(objPDMsg);
                                     PDOElement pdoResult = null;
@@ -318,7 +318,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else if (objPDMsg.msgType == MsgType.Not_Supported)
                                 {
-                                    checkResult.UpdateTestDesc("UUT respond " + objPDMsg.msgType.ToString() + " to Get_Country_Codes message");
+                                    checkResult.UpdateTestDesc("UUT respond " + objPDMsg.msgType.DeclaredName() + " to Get_Country_Codes message");
                                     checkResult.UpdateTestResult(TestResult.Pass);
                                     // Not_Supported is an accepted answer and ends the search, so
                                     // no further AMS are inspected.
@@ -431,7 +431,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             checkResult.MapPacketDetails(objPDMsg);
                             if (objPDMsg.msgType == MsgType.Country_Codes && objPDMsg.IsTesterMsg != true)
                             {                                
-                                checkResult.UpdateTestDesc("UUT respond " + objPDMsg.msgType.ToString() + " message to Get_Country_Codes message");
+                                checkResult.UpdateTestDesc("UUT respond " + objPDMsg.msgType.DeclaredName() + " message to Get_Country_Codes message");
                                 checkResult.UpdateTestResult(TestResult.Pass);
                                 CountryCodeDataBlockResult.MapPacketDetails(objPDMsg);
                                 PDOElement pdoResult = null;
@@ -467,7 +467,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             
                             else if (objPDMsg.msgType == MsgType.Not_Supported)
                             {
-                                checkResult.UpdateTestDesc("UUT respond " + objPDMsg.msgType.ToString() + " to Get_Country_Codes message");
+                                checkResult.UpdateTestDesc("UUT respond " + objPDMsg.msgType.DeclaredName() + " to Get_Country_Codes message");
                                 checkResult.UpdateTestResult(TestResult.Pass);
                             }
                             else

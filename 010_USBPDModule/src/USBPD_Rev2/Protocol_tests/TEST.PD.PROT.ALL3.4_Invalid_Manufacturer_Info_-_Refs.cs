@@ -262,7 +262,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     }
                                     else
                                     {
-                                        ObjResponse.UpdateTestDesc("DUT sent " + resMsg.msgType.ToString() + " message for the Get_Manufacturer_Info", -1, false);
+                                        ObjResponse.UpdateTestDesc("DUT sent " + resMsg.msgType.DeclaredName() + " message for the Get_Manufacturer_Info", -1, false);
                                         ObjResponse.UpdateTestResult(TestResult.Fail);
                                         // The response is marked as failed, but the string check
                                         // is reduced to a warning because a cable is allowed not
@@ -289,12 +289,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 ObjAddCheck.UpdateTestResult(TestResult.Pass);
                                                 ObjAddCheck.MapPacketDetails(resMsg, null, null);
                                             }
-                                            ObjResponse.UpdateTestDesc("DUT sent " + resMsg.msgType.ToString() + " message for the Get_Manufacturer_Info", -1, false);
+                                            ObjResponse.UpdateTestDesc("DUT sent " + resMsg.msgType.DeclaredName() + " message for the Get_Manufacturer_Info", -1, false);
                                             ObjResponse.UpdateTestResult(TestResult.Pass);
                                         }
                                         else
                                         {
-                                            ObjResponse.UpdateTestDesc("DUT sent " + resMsg.msgType.ToString() + " message for the Get_Manufacturer_Info", -1, false);
+                                            ObjResponse.UpdateTestDesc("DUT sent " + resMsg.msgType.DeclaredName() + " message for the Get_Manufacturer_Info", -1, false);
                                             ObjResponse.UpdateTestResult(TestResult.Fail);
                                             ObjAddCheck.UpdateTestResult(TestResult.Warn);
 
@@ -397,7 +397,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else
                                 {
-                                    ObjResponse.UpdateTestDesc("DUT sent " + resMsg.msgType.ToString() + " message for the Get_Manufacturer_Info", -1, false);
+                                    ObjResponse.UpdateTestDesc("DUT sent " + resMsg.msgType.DeclaredName() + " message for the Get_Manufacturer_Info", -1, false);
                                     ObjResponse.UpdateTestResult(TestResult.Fail);
                                     ObjAddCheck.UpdateTestResult(TestResult.Pass);
                                     ObjAddCheck.UpdateTestDesc("Cable UUT can ignore the Get_Manufacturer_Info", -1, false);
@@ -419,7 +419,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             ObjAddCheck.UpdateTestResult(TestResult.Pass);
                                             ObjAddCheck.MapPacketDetails(resMsg, null, null);
                                         }
-                                        ObjResponse.UpdateTestDesc("DUT sent " + resMsg.msgType.ToString() + " message for the Get_Manufacturer_Info", -1, false);
+                                        ObjResponse.UpdateTestDesc("DUT sent " + resMsg.msgType.DeclaredName() + " message for the Get_Manufacturer_Info", -1, false);
                                         ObjResponse.UpdateTestResult(TestResult.Pass);
                                     }
                                 }

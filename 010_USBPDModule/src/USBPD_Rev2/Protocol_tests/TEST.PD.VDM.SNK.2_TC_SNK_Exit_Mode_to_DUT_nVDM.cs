@@ -163,7 +163,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else
                                 {
-                                    objtestCase.UpdateTestDesc("UUT respond with : "+respPDmsg.msgType.ToString(), -1, false);
+                                    objtestCase.UpdateTestDesc("UUT respond with : "+respPDmsg.msgType.DeclaredName(), -1, false);
                                     objtestCase.UpdateTestResult(AppFrameWork.TestResult.Failure);
                                 }
                             }
@@ -509,7 +509,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (!bis_PRbusyHandled)
                                         {
                                             objtestCase.UpdateTestResult(AppFrameWork.TestResult.Failure);
-                                            objtestCase.UpdateTestDesc(OriginType.Port_Partner + " responded with " + respPDmsg.msgType.ToString() + " PD Message more than "
+                                            objtestCase.UpdateTestDesc(OriginType.Port_Partner + " responded with " + respPDmsg.msgType.DeclaredName() + " PD Message more than "
                                             +PDSpecLimits.nBusyCount + " at protocol index "+respPDmsg.ActualGlobalIndex+".");
 
                                         }

@@ -437,7 +437,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 else
                 {
-                    ObjAddCheck.UpdateTestDesc("Check the SOP type of " + msgType_Status.msgType.ToString(), statusLevel: -1, appendWithPrevious: false);
+                    ObjAddCheck.UpdateTestDesc("Check the SOP type of " + msgType_Status.msgType.DeclaredName(), statusLevel: -1, appendWithPrevious: false);
                     ObjAddCheck.UpdateTestResult(TestResult.Fail);
                 }
 
@@ -867,7 +867,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     }
                                     else
                                     {
-                                        ObjResponse.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.ToString() + " message for the Get_Status", statusLevel: -1, appendWithPrevious: false);
+                                        ObjResponse.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.DeclaredName() + " message for the Get_Status", statusLevel: -1, appendWithPrevious: false);
                                         ObjResponse.UpdateTestResult(TestResult.Fail);
                                         ObjResponse.MapPacketDetails(objtmpMsg_SrcStatus, ObjResponse);
                                         ObjAddCheck.UpdateTestResult(TestResult.NA);// ACR-347
@@ -890,18 +890,18 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             else if (objtmpMsg_SrcStatus.msgType == MsgType.NOT_SUPPORTED)
                                             {
                                                 ObjAddCheck.UpdateTestResult(TestResult.NA);
-                                                ObjAddCheck.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.ToString() + string.Format(" message for the Get_Status at protocol index {0}",
+                                                ObjAddCheck.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.DeclaredName() + string.Format(" message for the Get_Status at protocol index {0}",
                                                                     objtmpMsg_SrcStatus.ActualGlobalIndex), statusLevel: -1, appendWithPrevious: false);
                                                 ObjAddCheck.MapPacketDetails(objtmpMsg_SrcStatus, ObjAddCheck);
                                             }
-                                            ObjResponse.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.ToString() + string.Format(" message for the Get_Status at protocol index {0}",
+                                            ObjResponse.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.DeclaredName() + string.Format(" message for the Get_Status at protocol index {0}",
                                                                     objtmpMsg_SrcStatus.ActualGlobalIndex), statusLevel: -1, appendWithPrevious: false);
                                             ObjResponse.UpdateTestResult(TestResult.Pass);
 
                                         }
                                         else
                                         {
-                                            ObjResponse.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.ToString() + string.Format(" message for the Get_Status at protocol index {0}",
+                                            ObjResponse.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.DeclaredName() + string.Format(" message for the Get_Status at protocol index {0}",
                                                                     objtmpMsg_SrcStatus.ActualGlobalIndex), statusLevel: -1, appendWithPrevious: false);
                                             ObjResponse.UpdateTestResult(TestResult.Fail);
                                             ObjResponse.MapPacketDetails(objtmpMsg_SrcStatus, ObjResponse);
@@ -1015,7 +1015,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else
                                 {
-                                    ObjResponse.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.ToString() + " message for the Get_Status", statusLevel: -1, appendWithPrevious: false);
+                                    ObjResponse.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.DeclaredName() + " message for the Get_Status", statusLevel: -1, appendWithPrevious: false);
                                     ObjResponse.UpdateTestResult(TestResult.Fail);
                                     ObjResponse.MapPacketDetails(objtmpMsg_SrcStatus, ObjResponse);
                                     ObjAddCheck.UpdateTestResult(TestResult.Pass);
@@ -1035,15 +1035,15 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         else if (objtmpMsg_SrcStatus.msgType == MsgType.NOT_SUPPORTED)
                                         {
                                             ObjAddCheck.UpdateTestResult(TestResult.Pass);
-                                            ObjAddCheck.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.ToString() + " message for the Get_Status", statusLevel: -1, appendWithPrevious: false);
+                                            ObjAddCheck.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.DeclaredName() + " message for the Get_Status", statusLevel: -1, appendWithPrevious: false);
                                             ObjAddCheck.MapPacketDetails(objtmpMsg_SrcStatus, ObjAddCheck);
                                         }
-                                        ObjResponse.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.ToString() + " message for the Get_Status", statusLevel: -1, appendWithPrevious: false);
+                                        ObjResponse.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.DeclaredName() + " message for the Get_Status", statusLevel: -1, appendWithPrevious: false);
                                         ObjResponse.UpdateTestResult(TestResult.Pass);
                                     }
                                     else
                                     {
-                                        ObjResponse.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.ToString() + " message for the Get_Status", statusLevel: -1, appendWithPrevious: false);
+                                        ObjResponse.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.DeclaredName() + " message for the Get_Status", statusLevel: -1, appendWithPrevious: false);
                                         ObjResponse.UpdateTestResult(TestResult.Fail);
                                         ObjResponse.MapPacketDetails(objtmpMsg_SrcStatus, ObjResponse);
                                     }

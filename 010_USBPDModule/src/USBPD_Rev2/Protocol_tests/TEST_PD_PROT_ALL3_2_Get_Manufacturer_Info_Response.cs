@@ -311,7 +311,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else
                                 {
-                                    ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.ToString() + " message for the Get_Manufacturer_Info");
+                                    ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.DeclaredName() + " message for the Get_Manufacturer_Info");
                                     ObjResponse.UpdateTestResult(TestResult.Fail);
                                     ObjResponse.MapPacketDetails(RxMsg);
                                     ObjAddCheck.UpdateTestResult(TestResult.Pass);
@@ -332,7 +332,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (RxMsg.msgType == MsgType.Manufacturer_Info)
                                         {
                                             isResponseMsg = true;
-                                            ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.ToString() + " message for the Get_Manufacturer_Info");
+                                            ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.DeclaredName() + " message for the Get_Manufacturer_Info");
                                             ObjResponse.UpdateTestResult(TestResult.Pass);
                                             ObjAddCheck.UpdateTestResult(TestResult.Pass);
                                             if (!FieldChunked)
@@ -343,11 +343,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         }
                                         else if (RxMsg.msgType == MsgType.Not_Supported)
                                         {
-                                            ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.ToString() + " message for the Get_Manufacturer_Info");
+                                            ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.DeclaredName() + " message for the Get_Manufacturer_Info");
                                             ObjResponse.UpdateTestResult(TestResult.Pass);
                                             ObjAddCheck.UpdateTestResult(TestResult.Pass);
                                             ObjAddCheck.MapPacketDetails(RxMsg);
-                                            ObjAddCheck.UpdateTestDesc("DUT responded with " + RxMsg.msgType.ToString() + " message ");
+                                            ObjAddCheck.UpdateTestDesc("DUT responded with " + RxMsg.msgType.DeclaredName() + " message ");
 
                                             if (FieldChunked)
                                             {
@@ -357,7 +357,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         }
                                         else
                                         {
-                                            ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.ToString() + " message for the Get_Manufacturer_Info");
+                                            ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.DeclaredName() + " message for the Get_Manufacturer_Info");
                                             ObjResponse.UpdateTestResult(TestResult.Fail);
                                             ObjAddCheck.UpdateTestResult(TestResult.Fail);
                                         }
@@ -545,7 +545,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     }
                                     else
                                     {
-                                        ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.ToString() + $" message for the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
+                                        ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.DeclaredName() + $" message for the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
                                         ObjResponse.UpdateTestResult(TestResult.Fail);
                                         ObjResponse.MapPacketDetails(RxMsg);
                                         ObjAddCheck.UpdateTestResult(TestResult.Info);
@@ -570,7 +570,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 }
                                                 else
                                                 {
-                                                    ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.ToString() + $" message for the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
+                                                    ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.DeclaredName() + $" message for the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
                                                     ObjResponse.UpdateTestResult(TestResult.Pass);
                                                 }
                                             }
@@ -581,7 +581,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 // for a Manufacturer_Info reply.
                                                 ObjAddCheck.UpdateTestResult(TestResult.Info);
                                                 ObjAddCheck.MapPacketDetails(RxMsg);
-                                                ObjAddCheck.UpdateTestDesc("DUT responded with " + RxMsg.msgType.ToString() + " message ");
+                                                ObjAddCheck.UpdateTestDesc("DUT responded with " + RxMsg.msgType.DeclaredName() + " message ");
 
                                                 if (FieldChunked)
                                                 {
@@ -590,14 +590,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 }
                                                 else
                                                 {
-                                                    ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.ToString() + $" message for the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
+                                                    ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.DeclaredName() + $" message for the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
                                                     ObjResponse.UpdateTestResult(TestResult.Pass);
                                                 }
                                             }
                                         }
                                         else
                                         {
-                                            ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.ToString() + $" message for the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
+                                            ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.DeclaredName() + $" message for the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
                                             ObjResponse.UpdateTestResult(TestResult.Fail);
                                             ObjAddCheck.UpdateTestResult(TestResult.Info);
                                         }

@@ -9,6 +9,7 @@ using NorveVo.AMS_validation;
 using TestCaseHelper;
 
 
+using AppFrameWork;
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
     /// <summary>
@@ -285,7 +286,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     }
                                     else
                                     {
-                                        ObjResponse.UpdateTestDesc("DUT sent " + Ack.msgType.ToString() + " message for the Get_Manufacturer_Info at protocol index "+ Ack.ActualGlobalIndex.ToString());
+                                        ObjResponse.UpdateTestDesc("DUT sent " + Ack.msgType.DeclaredName() + " message for the Get_Manufacturer_Info at protocol index "+ Ack.ActualGlobalIndex.ToString());
                                         ObjResponse.UpdateTestResult(AppFrameWork.TestResult.CriticalTestFailed);
                                         ObjResponse.MapPacketDetails(Ack);
                                         ObjAddCheck.UpdateTestResult(AppFrameWork.TestResult.Failed);
@@ -310,13 +311,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 ObjAddCheck.UpdateTestDesc("DUT response Not_supported message to the Get_Manufacturer_Info");
                                                 ObjAddCheck.MapPacketDetails(Ack);
                                             }
-                                            ObjResponse.UpdateTestDesc(string.Format("DUT sent {0} message for the Get_Manufacturer_Info at protocol index #{1}", Ack.msgType.ToString(), Ack.ActualGlobalIndex));
+                                            ObjResponse.UpdateTestDesc(string.Format("DUT sent {0} message for the Get_Manufacturer_Info at protocol index #{1}", Ack.msgType.DeclaredName(), Ack.ActualGlobalIndex));
                                             ObjResponse.UpdateTestResult(AppFrameWork.TestResult.CriticalTestPass);
                                             ObjResponse.MapPacketDetails(Ack);
                                         }
                                         else
                                         {
-                                            ObjResponse.UpdateTestDesc(string.Format("DUT sent {0} message for the Get_Manufacturer_Info at protocol index #{1}", Ack.msgType.ToString(), Ack.ActualGlobalIndex));
+                                            ObjResponse.UpdateTestDesc(string.Format("DUT sent {0} message for the Get_Manufacturer_Info at protocol index #{1}", Ack.msgType.DeclaredName(), Ack.ActualGlobalIndex));
                                             ObjResponse.UpdateTestResult(AppFrameWork.TestResult.CriticalTestFailed);
                                             ObjResponse.MapPacketDetails(Ack);
                                             ObjAddCheck.UpdateTestResult(AppFrameWork.TestResult.Failed);
@@ -421,7 +422,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else
                                 {
-                                    ObjResponse.UpdateTestDesc("DUT sent " + Ack.msgType.ToString() + " message for the Get_Manufacturer_Info at protocol index " + Ack.ActualGlobalIndex.ToString());
+                                    ObjResponse.UpdateTestDesc("DUT sent " + Ack.msgType.DeclaredName() + " message for the Get_Manufacturer_Info at protocol index " + Ack.ActualGlobalIndex.ToString());
                                     ObjResponse.UpdateTestResult(AppFrameWork.TestResult.CriticalTestFailed);
                                     ObjResponse.MapPacketDetails(Ack);
                                     ObjAddCheck.UpdateTestResult(AppFrameWork.TestResult.CriticalTestPass);
@@ -446,7 +447,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             ObjAddCheck.UpdateTestDesc("DUT response Not_supported message to the Get_Manufacturer_Info");
                                             ObjAddCheck.MapPacketDetails(Ack);
                                         }
-                                        ObjResponse.UpdateTestDesc(string.Format("DUT sent {0} message for the Get_Manufacturer_Info at protocol index #{1}", Ack.msgType.ToString(), Ack.ActualGlobalIndex));
+                                        ObjResponse.UpdateTestDesc(string.Format("DUT sent {0} message for the Get_Manufacturer_Info at protocol index #{1}", Ack.msgType.DeclaredName(), Ack.ActualGlobalIndex));
                                         ObjResponse.UpdateTestResult(AppFrameWork.TestResult.CriticalTestPass);
                                         ObjResponse.MapPacketDetails(Ack);
                                     }

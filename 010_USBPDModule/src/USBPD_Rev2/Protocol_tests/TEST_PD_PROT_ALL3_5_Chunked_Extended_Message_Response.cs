@@ -734,7 +734,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (PkdRevObj.ParamValue != 0x02)
                 {
                     objtest.UpdateTestResult(TestResult.Fail);
-                    objtest.UpdateTestDesc(pdmsg.msgType.ToString() + string.Format(" is not Rev3 at protocol index: {0}", pdmsg.ActualGlobalIndex), -1, false);
+                    objtest.UpdateTestDesc(pdmsg.msgType.DeclaredName() + string.Format(" is not Rev3 at protocol index: {0}", pdmsg.ActualGlobalIndex), -1, false);
                     Is_successful = false;
                 }
                 else

@@ -689,7 +689,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             sinkResponsePDMsg_MsgAvailable.msgType != MsgType.Not_Supported && sinkResponsePDMsg_MsgAvailable.msgType != MsgType.Reject)
                                 {
                                     origSinkCap_st2R.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                    origSinkCap_st2R.UpdateTestDesc($@"{OriginType.SinkUUT} initiated {sinkResponsePDMsg_MsgAvailable.msgType.ToString()} " +
+                                    origSinkCap_st2R.UpdateTestDesc($@"{OriginType.SinkUUT} initiated {sinkResponsePDMsg_MsgAvailable.msgType.DeclaredName()} " +
                                         "for Get_Sink_Capability message at protocol index " + sinkResponsePDMsg_MsgAvailable.ActualGlobalIndex.ToString());
                                 }
                                 else if (ModuleHelper.DUTType == USBPDDeviceType.USB_PD_Sink || ModuleHelper.DUTType == USBPDDeviceType.USB_PD_Source_Sink

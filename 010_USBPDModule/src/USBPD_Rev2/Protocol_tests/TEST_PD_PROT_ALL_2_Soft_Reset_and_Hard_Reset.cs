@@ -610,7 +610,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 ObjSourceTestResult.UpdateTestResult(TestResult.Fail);
-                                ObjSourceTestResult.UpdateTestDesc("UUT initiated " + respsourcemsg.msgType.ToString() + " for Get_Sink_Capability message" +
+                                ObjSourceTestResult.UpdateTestDesc("UUT initiated " + respsourcemsg.msgType.DeclaredName() + " for Get_Sink_Capability message" +
                                     " at protocol index " + respsourcemsg.ActualGlobalIndex.ToString());
                             }
                         }

@@ -779,13 +779,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     {
                                         ulReqResult.UpdateTestResult(TestResult.Pass);
                                         ulReqResult.UpdateTestDesc(string.Format("UUT Responded with {0} message at protocol index {1}",
-                                                                                   PwrRdymsg.msgType.ToString(), PwrRdymsg.ActualGlobalIndex));
+                                                                                   PwrRdymsg.msgType.DeclaredName(), PwrRdymsg.ActualGlobalIndex));
                                     }
                                     else
                                     {
                                         ulReqResult.UpdateTestResult(TestResult.Fail);
                                         ulReqResult.UpdateTestDesc(string.Format("Unexpected {0} message found at protocol index {1}",
-                                                                              PwrRdymsg.msgType.ToString(), PwrRdymsg.ActualGlobalIndex));
+                                                                              PwrRdymsg.msgType.DeclaredName(), PwrRdymsg.ActualGlobalIndex));
                                     }
                                 }
                                 else
@@ -1044,7 +1044,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 ul_GetSnkCapRes.UpdateTestResult(TestResult.Pass);
                                 ul_GetSnkCapRes.UpdateTestDesc(
-                                  string.Format("Responded with {0} message for tester initiated Discover ID at protocol index#{1}", UUT_res.msgType.ToString(), UUT_res.ActualGlobalIndex));
+                                  string.Format("Responded with {0} message for tester initiated Discover ID at protocol index#{1}", UUT_res.msgType.DeclaredName(), UUT_res.ActualGlobalIndex));
                                 lastInd = UUT_res.ActualGlobalIndex;
                             }
                             else

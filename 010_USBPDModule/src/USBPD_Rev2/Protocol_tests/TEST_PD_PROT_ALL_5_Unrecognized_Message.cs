@@ -273,7 +273,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else st2Src_R_Snk.UpdateTestResult(TestResult.ResultTrue);
 
                                 st2Src_R_Snk.UpdateTestDesc(String.Format("DUT responded with {0} message, Packet index : {1}",
-                                         respPktData.msgType.ToString(), respPktData.ActualGlobalIndex));
+                                         respPktData.msgType.DeclaredName(), respPktData.ActualGlobalIndex));
                             }
                             else
                             {

@@ -7,6 +7,7 @@ using NorveVo.AMS_validation;
 using SelvaDex;
 using BeltaRex;
 
+using AppFrameWork;
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
     internal class TEST_PD_PROT_PORT_3_1_Get_Battery_Status_Response : USBPD_2_TestCase
@@ -407,7 +408,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     // BatteryStatus_Reserved3.
                                     PDOEnum batteryStatusTarget = (respPDMsg.msgType == MsgType.Battery_Status_Reserved3 ? PDOEnum.Battery_Status : PDOEnum.BatteryStatus_Reserved3);
 
-                                    valTwoTestResult.UpdateTestDesc($"{OriginType.UUT} respond {batteryStatus.msgType.ToString()} PD Message." +
+                                    valTwoTestResult.UpdateTestDesc($"{OriginType.UUT} respond {batteryStatus.msgType.DeclaredName()} PD Message." +
                                         $"{UsbPDHelper.PacketDesc} index {batteryStatus.ActualGlobalIndex}");
                                     valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Passed);
 

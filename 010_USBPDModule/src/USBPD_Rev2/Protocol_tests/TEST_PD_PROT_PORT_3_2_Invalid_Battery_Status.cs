@@ -291,7 +291,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else if (respmulReqMsg.msgType == MsgType.Battery_Status)
                             {
                                 Get_Battery_StatusCmd.UpdateTestResult(TestResult.Passed);
-                                Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.UUT} respond {respmulReqMsg.msgType.ToString()} to Get_Battery_Status message");
+                                Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.UUT} respond {respmulReqMsg.msgType.DeclaredName()} to Get_Battery_Status message");
                                 // Assumes at least one data object is present. If there is none,
                                 // the exception is caught below, and neither batteryInfo nor
                                 // Get_Battery_StatusCmd is added for this mode.

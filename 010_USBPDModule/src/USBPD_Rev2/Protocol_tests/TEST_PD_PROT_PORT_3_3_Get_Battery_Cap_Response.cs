@@ -440,7 +440,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         }
                         else if (recGetBatCapRlySt.msgType == MsgType.BATTERY_CAP)
                         {
-                            checkResult.UpdateTestDesc(testDesc: "UUT respond " + recGetBatCapRlySt.msgType.ToString() + " to Get_Battery_Cap message");
+                            checkResult.UpdateTestDesc(testDesc: "UUT respond " + recGetBatCapRlySt.msgType.DeclaredName() + " to Get_Battery_Cap message");
 
                             //Validate the VIF Elements
                             ValidateVIFElements(checkResult, false, recGetBatCapRlySt);

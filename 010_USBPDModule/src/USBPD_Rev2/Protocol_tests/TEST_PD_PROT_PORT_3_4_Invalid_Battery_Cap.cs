@@ -341,7 +341,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // Battery_Capabilities leads on to the content checks.
                         if(msg.msgType == MsgType.BATTERY_CAPABILITIES)
                         {
-                            testRes2.UpdateTestDesc("UUT respond " + msg.msgType.ToString() + " to Get_Battery_Cap message");
+                            testRes2.UpdateTestDesc("UUT respond " + msg.msgType.DeclaredName() + " to Get_Battery_Cap message");
                             testRes2.UpdateTestResult(TestResult.Pass);
                             PDOElement batTypeElement = null;
 
@@ -433,7 +433,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             testRes2.UpdateTestResult(TestResult.Fail);
-                            testRes2.UpdateTestDesc("UUT respond " + msg.msgType.ToString() + " to Get_Battery_Cap message");
+                            testRes2.UpdateTestDesc("UUT respond " + msg.msgType.DeclaredName() + " to Get_Battery_Cap message");
                         }
                     }
                     else
@@ -512,7 +512,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (msg_4.msgType == MsgType.SOURCE_CAPABILITIES_EXTENDED || msg_4.msgType == MsgType.NOT_SUPPORTED)
                         {
                             testRes4.UpdateTestResult(TestResult.Pass);
-                            testRes4.UpdateTestDesc("UUT respond " + msg_4.msgType.ToString() + " to Get_Source_Cap_Extended message");
+                            testRes4.UpdateTestDesc("UUT respond " + msg_4.msgType.DeclaredName() + " to Get_Source_Cap_Extended message");
                         }
                         else
                         {
@@ -560,7 +560,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     if (msg_5.msgType == MsgType.BATTERY_CAPABILITIES)
                     {
-                        testRes5.UpdateTestDesc("UUT respond " + msg_5.msgType.ToString() + " to Get_Battery_Cap message");
+                        testRes5.UpdateTestDesc("UUT respond " + msg_5.msgType.DeclaredName() + " to Get_Battery_Cap message");
                         testRes5.UpdateTestResult(TestResult.Pass);
                         PDOElement batTypeElement = null;
                         
@@ -627,7 +627,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         testRes5.UpdateTestResult(TestResult.Fail);
-                        testRes5.UpdateTestDesc("UUT respond " + msg_5.msgType.ToString() + " to Get_Battery_Cap message");
+                        testRes5.UpdateTestDesc("UUT respond " + msg_5.msgType.DeclaredName() + " to Get_Battery_Cap message");
                     }
                 }
                 else

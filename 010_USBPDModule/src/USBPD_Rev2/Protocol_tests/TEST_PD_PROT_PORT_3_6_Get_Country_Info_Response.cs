@@ -262,7 +262,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // tester cannot produce a pass.
                                 if (PdMessage1.msgType == MsgType.PD_DATA_MSG_COUNTRY_CODES && !PdMessage1.IsTesterMsg)
                                 {
-                                    getcountryCodes.UpdateTestDesc("UUT respond " + PdMessage1.msgType.ToString() + " message to Get_Country_Codes message");
+                                    getcountryCodes.UpdateTestDesc("UUT respond " + PdMessage1.msgType.DeclaredName() + " message to Get_Country_Codes message");
                                     getcountryCodes.UpdateTestResult(TestResult.ePass);
                                     bool isSATAMSStatusFound1 = false;
                                     int amsNo1 = 0;
@@ -289,7 +289,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 {
                                                     if (PdMessage2.msgType == MsgType.PD_DATA_MSG_COUNTRY_INFO)
                                                     {
-                                                        getcountryInfo.UpdateTestDesc("UUT respond " + PdMessage2.msgType.ToString() + " to Get_Country_Info message");
+                                                        getcountryInfo.UpdateTestDesc("UUT respond " + PdMessage2.msgType.DeclaredName() + " to Get_Country_Info message");
                                                         getcountryInfo.UpdateTestResult(TestResult.ePass);
                                                         // Element 0 of the AMS is the tester's
                                                         // Get_Country_Info request. Its payload holds the
@@ -357,7 +357,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                     }
                                                     else if (PdMessage2.msgType == MsgType.PD_CTRL_MSG_REJECT)
                                                     {
-                                                        getcountryInfo.UpdateTestDesc("UUT respond " + PdMessage2.msgType.ToString() + " message to Get_Country_Info");
+                                                        getcountryInfo.UpdateTestDesc("UUT respond " + PdMessage2.msgType.DeclaredName() + " message to Get_Country_Info");
                                                         getcountryInfo.UpdateTestResult(TestResult.ePass);
                                                         // A Reject is an accepted answer to
                                                         // Get_Country_Info. It still ends the search, so
@@ -408,7 +408,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else if (PdMessage1.msgType == MsgType.PD_CTRL_MSG_REJECT)
                                 {
-                                    getcountryCodes.UpdateTestDesc("UUT respond " + PdMessage1.msgType.ToString() + " to Get_Country_Codes message");
+                                    getcountryCodes.UpdateTestDesc("UUT respond " + PdMessage1.msgType.DeclaredName() + " to Get_Country_Codes message");
                                     getcountryCodes.UpdateTestResult(TestResult.ePass);
                                     // Reject is a valid answer to Get_Country_Codes. Country_Info
                                     // checks are skipped, because no codes were offered.
@@ -530,7 +530,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 getcountryCodes.MapPacketDetails(PdMessage1);
                                 if (PdMessage1.msgType == MsgType.PD_DATA_MSG_COUNTRY_CODES && !PdMessage1.IsTesterMsg)
                                 {
-                                    getcountryCodes.UpdateTestDesc("UUT respond " + PdMessage1.msgType.ToString() + " message to Get_Country_Codes message");
+                                    getcountryCodes.UpdateTestDesc("UUT respond " + PdMessage1.msgType.DeclaredName() + " message to Get_Country_Codes message");
                                     getcountryCodes.UpdateTestResult(TestResult.ePass);
                                     bool isSATAMSStatusFound1 = false;
                                     int amsNo1 = 0;
@@ -552,7 +552,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 {
                                                     if (PdMessage2.msgType == MsgType.PD_DATA_MSG_COUNTRY_INFO)
                                                     {
-                                                        getcountryInfo.UpdateTestDesc("UUT respond " + PdMessage2.msgType.ToString() + " to Get_Country_Info message");
+                                                        getcountryInfo.UpdateTestDesc("UUT respond " + PdMessage2.msgType.DeclaredName() + " to Get_Country_Info message");
                                                         getcountryInfo.UpdateTestResult(TestResult.ePass);
                                                         expmsgIndex = objAms2.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
                                                         PDMessage PdMessage3 = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(expmsgIndex);
@@ -605,7 +605,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                     }
                                                     else if (PdMessage2.msgType == MsgType.PD_CTRL_MSG_REJECT)
                                                     {
-                                                        getcountryInfo.UpdateTestDesc("UUT respond " + PdMessage2.msgType.ToString() + " message to Get_Country_Info");
+                                                        getcountryInfo.UpdateTestDesc("UUT respond " + PdMessage2.msgType.DeclaredName() + " message to Get_Country_Info");
                                                         getcountryInfo.UpdateTestResult(TestResult.ePass);
                                                         isSATAMSStatusFound1 = true;
                                                     }
@@ -648,7 +648,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else if (PdMessage1.msgType == MsgType.PD_CTRL_MSG_REJECT)
                                 {
-                                    getcountryCodes.UpdateTestDesc("UUT respond " + PdMessage1.msgType.ToString() + " to Get_Country_Codes message");
+                                    getcountryCodes.UpdateTestDesc("UUT respond " + PdMessage1.msgType.DeclaredName() + " to Get_Country_Codes message");
                                     getcountryCodes.UpdateTestResult(TestResult.ePass);
                                     isStatusFound = true;
 

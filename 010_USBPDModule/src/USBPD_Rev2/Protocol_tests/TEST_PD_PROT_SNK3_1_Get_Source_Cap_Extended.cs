@@ -9,6 +9,7 @@ using static USB_PDModule.USBPD_Rev2.PDModeDetails;
 using System;
 using System.Linq;
 
+using AppFrameWork;
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
 
@@ -274,7 +275,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             testResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                            testResult.UpdateTestDesc($"DUT responded with {msg.msgType.ToString()} for Get_Source_Cap_Extended message at protocol index {pdMsg.ActualGlobalIndex }", -1);
+                            testResult.UpdateTestDesc($"DUT responded with {msg.msgType.DeclaredName()} for Get_Source_Cap_Extended message at protocol index {pdMsg.ActualGlobalIndex }", -1);
                         }
 
                     }

@@ -387,7 +387,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 requestTiming_Check.UpdateTestResult(TestResult.Fail);
-                                requestTiming_Check.UpdateTestDesc(string.Format("{0} initiated {1} message instead of Request message.", OriginType.Tester, testerRequestmsg.msgType.ToString()));
+                                requestTiming_Check.UpdateTestDesc(string.Format("{0} initiated {1} message instead of Request message.", OriginType.Tester, testerRequestmsg.msgType.DeclaredName()));
                             }
                         }
                         else

@@ -378,7 +378,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         }
                                         else
                                         {
-                                            valSixTestResult.UpdateTestDesc("Tester sent " + PktVal.msgType.ToString() + " message", -1, false);
+                                            valSixTestResult.UpdateTestDesc("Tester sent " + PktVal.msgType.DeclaredName() + " message", -1, false);
                                             valSixTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                         }
                                     }
@@ -806,7 +806,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             }
                                             else
                                             {
-                                                valSixTestResult.UpdateTestDesc("Tester sent " + PktVal.msgType.ToString() + " message", -1, false);
+                                                valSixTestResult.UpdateTestDesc("Tester sent " + PktVal.msgType.DeclaredName() + " message", -1, false);
                                                 valSixTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             }
                                         }
@@ -1316,7 +1316,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     vconnSwapPkt = true;
                     cfgCnt++;
                     isWaitResp = false;
-                    testCaseResult.UpdateTestDesc("UUT respond " + pdMsg.msgType.ToString() + " message to VCONN_Swap", -1);
+                    testCaseResult.UpdateTestDesc("UUT respond " + pdMsg.msgType.DeclaredName() + " message to VCONN_Swap", -1);
                     testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                 }
             }

@@ -214,7 +214,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 st1SinkCapResp.UpdateTestResult(TestResult.Failed);
-                                st1SinkCapResp.UpdateTestDesc("UUT sent unexpected [" + sinkMsg.msgType.ToString() + "] response for Get_Sink_Capability");
+                                st1SinkCapResp.UpdateTestDesc("UUT sent unexpected [" + sinkMsg.msgType.DeclaredName() + "] response for Get_Sink_Capability");
                             }
                         }
                         else

@@ -244,7 +244,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (responseMsg.msgType != MsgType.GoodCRC)
                             {
                                 result.UpdateTestResult(TestResult.Fail);
-                                result.UpdateTestDesc("DUT responded with unexpected message: " + responseMsg.msgType.ToString() + " message ");
+                                result.UpdateTestDesc("DUT responded with unexpected message: " + responseMsg.msgType.DeclaredName() + " message ");
                                 return;
                             }
                             else
@@ -252,7 +252,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // A match is recorded as NO_Validate, not Pass, with the message's
                                 // protocol index in the description.
                                 result.UpdateTestResult(TestResult.NO_Validate);
-                                result.UpdateTestDesc($"DUT responded with {responseMsg.msgType.ToString()} message at protocol index{responseMsg.ActualGlobalIndex}");
+                                result.UpdateTestDesc($"DUT responded with {responseMsg.msgType.DeclaredName()} message at protocol index{responseMsg.ActualGlobalIndex}");
                                 return;
                             }
                         }
@@ -261,13 +261,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (responseMsg.msgType != MsgType.SNK_CP)
                             {
                                 result.UpdateTestResult(TestResult.Fail);
-                                result.UpdateTestDesc("DUT responded with unexpected message: " + responseMsg.msgType.ToString() + " message ");
+                                result.UpdateTestDesc("DUT responded with unexpected message: " + responseMsg.msgType.DeclaredName() + " message ");
                                 return;
                             }
                             else
                             {
                                 result.UpdateTestResult(TestResult.NO_Validate);
-                                result.UpdateTestDesc($"DUT responded with {responseMsg.msgType.ToString()} message at protocol index{responseMsg.ActualGlobalIndex}");
+                                result.UpdateTestDesc($"DUT responded with {responseMsg.msgType.DeclaredName()} message at protocol index{responseMsg.ActualGlobalIndex}");
                                 return;
                             }
                         }
@@ -277,7 +277,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (responseMsg.msgType == MsgType.SRC_CAP)
                         {
                             result.UpdateTestResult(TestResult.NO_Validate);
-                            result.UpdateTestDesc($"DUT responded with {responseMsg.msgType.ToString()} message at protocol index" +
+                            result.UpdateTestDesc($"DUT responded with {responseMsg.msgType.DeclaredName()} message at protocol index" +
                             $"{responseMsg.ActualGlobalIndex}");
                             return;
                         }

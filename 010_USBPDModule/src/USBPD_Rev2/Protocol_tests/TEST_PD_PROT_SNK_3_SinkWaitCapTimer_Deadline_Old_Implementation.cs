@@ -252,7 +252,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             st1Waitcaptimer.UpdateTestResult(TestResult.Fail);
                             name = "UUT";
                         }
-                        testResult.UpdateTestDesc($"{name} sent {RespMsg.msgType.ToString()} after HardReset");
+                        testResult.UpdateTestDesc($"{name} sent {RespMsg.msgType.DeclaredName()} after HardReset");
                         return;
 
                     }
@@ -327,14 +327,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         result.UpdateTestResult(TestResult.Fail);
-                        result.UpdateTestDesc("After Hardreset DUT responded with " + mag.msgType.ToString() + " message for tester initiated Sourcecap");
+                        result.UpdateTestDesc("After Hardreset DUT responded with " + mag.msgType.DeclaredName() + " message for tester initiated Sourcecap");
                         return;
                     }
                 }
                 else
                 {
                     result.UpdateTestResult(TestResult.Fail);
-                    result.UpdateTestDesc($"No response message found after {respmsg.msgType.ToString()} at protocol index#{respmsg.ActualGlobalIndex}");
+                    result.UpdateTestDesc($"No response message found after {respmsg.msgType.DeclaredName()} at protocol index#{respmsg.ActualGlobalIndex}");
                     return;
                 }
             }

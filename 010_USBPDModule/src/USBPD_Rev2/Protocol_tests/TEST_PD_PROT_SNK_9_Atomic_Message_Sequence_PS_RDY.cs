@@ -325,7 +325,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                             Check1.UpdateTestResult(TestResult.Failed);
                             Check1.UpdateTestDesc("DUT sent "
-                                        + falsemsg.msgType.ToString() + " message instead of sending Request message");
+                                        + falsemsg.msgType.DeclaredName() + " message instead of sending Request message");
                         }
                         ValidateMsgSeq valmsgSeq2 = new ValidateMsgSeq(MsgType.Get_Sink_Cap, true, 0, SOP_TYPE.SOP, stInd);
                         var msgget_sincap = m_ObjPD2Helper.objHelper.Get_PDMessage(msglist, valmsgSeq2, SOP_TYPE.SOP, null, get_sincapInd);
@@ -349,7 +349,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     Check2.UpdateTestResult(TestResult.Failed);
                                     Check2.UpdateTestDesc("DUT initiated "
-                                                + msgAccept.msgType.ToString() + " instead of HardReset message");
+                                                + msgAccept.msgType.DeclaredName() + " instead of HardReset message");
                                 }
                                 else
                                 {

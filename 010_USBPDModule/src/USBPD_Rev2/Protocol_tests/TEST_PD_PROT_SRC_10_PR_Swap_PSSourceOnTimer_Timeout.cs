@@ -5,6 +5,7 @@ using NorveVo;
 using NorveVo.AMS_validation;
 using SelvaDex;
 
+using AppFrameWork;
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
     internal class TEST_PD_PROT_SRC_10_PR_Swap_PSSourceOnTimer_Timeout : USBPD_2_TestCase
@@ -547,7 +548,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     else
                                     {
                                         flag = false;
-                                        pdtestResult.UpdateTestDesc("UUT respond " + messageFromTotallist2.msgType.ToString() + " to PR_Swap message.", -1, false);
+                                        pdtestResult.UpdateTestDesc("UUT respond " + messageFromTotallist2.msgType.DeclaredName() + " to PR_Swap message.", -1, false);
                                         pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                     }
                                 }

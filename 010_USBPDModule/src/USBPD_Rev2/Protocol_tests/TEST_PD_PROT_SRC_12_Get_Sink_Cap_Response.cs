@@ -178,7 +178,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (msg.msgType == MsgType.Reject)
                                 {
-                                    SinkCapResult.UpdateTestDesc(string.Format("UUT respond {0} to Get_Sink_Cap message.Protocol index {1}", msg.msgType.ToString(), msg.ActualGlobalIndex));
+                                    SinkCapResult.UpdateTestDesc(string.Format("UUT respond {0} to Get_Sink_Cap message.Protocol index {1}", msg.msgType.DeclaredName(), msg.ActualGlobalIndex));
                                     if (specRev == PD_Spec_Revision.PD2)
                                         SinkCapResult.UpdateTestResult(TestResult.PASS);
                                     else
@@ -186,7 +186,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else
                                 {
-                                    SinkCapResult.UpdateTestDesc(string.Format("UUT respond {0} to Get_Sink_Cap message at protocol index {1}", msg.msgType.ToString(), msg.ActualGlobalIndex));
+                                    SinkCapResult.UpdateTestDesc(string.Format("UUT respond {0} to Get_Sink_Cap message at protocol index {1}", msg.msgType.DeclaredName(), msg.ActualGlobalIndex));
                                     if (msg.msgType == MsgType.Not_Supported)
                                     {
                                         if (specRev == PD_Spec_Revision.PD3)
@@ -207,7 +207,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if (msg.msgType == MsgType.SinkCapabilities
                                    && msg.IsTesterMsg == false)
                                 {
-                                    SinkCapResult.UpdateTestDesc(string.Format("UUT respond {0} to Get_Sink_Cap message.Protocol index {1}", msg.msgType.ToString(), msg.ActualGlobalIndex));
+                                    SinkCapResult.UpdateTestDesc(string.Format("UUT respond {0} to Get_Sink_Cap message.Protocol index {1}", msg.msgType.DeclaredName(), msg.ActualGlobalIndex));
                                     SinkCapResult.UpdateTestResult(TestResult.PASS);
                                 }
                                 else

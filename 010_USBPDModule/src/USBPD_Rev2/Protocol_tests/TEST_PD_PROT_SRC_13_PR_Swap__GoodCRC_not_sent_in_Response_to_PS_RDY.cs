@@ -617,7 +617,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         // Checks two and three are marked as passed because no
                                         // swap took place.
                                         contFlag = false;
-                                        valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType.ToString() + " to PR_Swap message "
+                                        valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType.DeclaredName() + " to PR_Swap message "
                                             + "at protocol index " + uutResp.ActualGlobalIndex + ".");
                                         valOneTestResult.UpdateTestResult(TestResult.Fail);
                                         valTwoTestResult.UpdateTestResult(TestResult.Pass);

@@ -494,7 +494,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                         else
                         {
-                            srcCapTstResult.UpdateTestDesc(string.Format("UUT sent " + msgSorCap.msgType.ToString() + " message"));
+                            srcCapTstResult.UpdateTestDesc(string.Format("UUT sent " + msgSorCap.msgType.DeclaredName() + " message"));
                             srcCapTstResult.UpdateTestResult(TestResult.Failed);
                         }
                     }

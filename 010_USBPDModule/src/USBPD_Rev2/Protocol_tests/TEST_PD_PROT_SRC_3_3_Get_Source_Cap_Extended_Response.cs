@@ -256,12 +256,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if ((objNewMsgResponse.msgType == MsgType.SOFT_RESET && objNewMsgResponse.IsTesterMsg == false) || (objNewMsgResponse.msgType == MsgType.NOT_SUPPORTED))
                                 {
                                     objTestResultAssertion_2.UpdateTestResult(TestResult.Warning);
-                                    objTestResultAssertion_2.UpdateTestDesc("UUT respond " + objNewMsgResponse.msgType.ToString() + " to Get_Source_Cap_Extended message.");
+                                    objTestResultAssertion_2.UpdateTestDesc("UUT respond " + objNewMsgResponse.msgType.DeclaredName() + " to Get_Source_Cap_Extended message.");
                                 }
                                 else
                                 {
                                     objTestResultAssertion_2.UpdateTestResult(TestResult.Fail);
-                                    objTestResultAssertion_2.UpdateTestDesc("UUT respond " + objNewMsgResponse.msgType.ToString() + " to Get_Source_Cap_Extended message.");
+                                    objTestResultAssertion_2.UpdateTestDesc("UUT respond " + objNewMsgResponse.msgType.DeclaredName() + " to Get_Source_Cap_Extended message.");
                                 }
                             }
                             else

@@ -537,13 +537,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         isValidated_a_10 = true;
 
-                        testCaseResult.UpdateTestDesc("UUT respond " + pdMsg.msgType.ToString() + " to DR_Swap message and DR_Swap_To_UFP_Supported field is No " + indexMsg + ".");
+                        testCaseResult.UpdateTestDesc("UUT respond " + pdMsg.msgType.DeclaredName() + " to DR_Swap message and DR_Swap_To_UFP_Supported field is No " + indexMsg + ".");
                         testCaseResult.UpdateTestResult(TestResult.PASS);
                     }
                     else
                     {
                         testCaseResult.UpdateTestDesc(
-                            "UUT respond " + pdMsg.msgType.ToString() + " to DR_Swap message and DR_Swap_To_UFP_Supported field is Yes " +
+                            "UUT respond " + pdMsg.msgType.DeclaredName() + " to DR_Swap message and DR_Swap_To_UFP_Supported field is Yes " +
                             indexMsg + ".");
                         testCaseResult.UpdateTestResult(TestResult.FAIL);
                     }
@@ -553,13 +553,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (drSwapDFP == Status.No)
                     {
                         isValidated_a_10 = true;
-                        testCaseResult.UpdateTestDesc("UUT respond " + pdMsg.msgType.ToString() + " to DR_Swap message and DR_Swap_To_DFP_Supported field is No " + indexMsg + ".");
+                        testCaseResult.UpdateTestDesc("UUT respond " + pdMsg.msgType.DeclaredName() + " to DR_Swap message and DR_Swap_To_DFP_Supported field is No " + indexMsg + ".");
                         testCaseResult.UpdateTestResult(TestResult.PASS);
                     }
                     else
                     {
                         testCaseResult.UpdateTestDesc(
-                            "UUT respond " + pdMsg.msgType.ToString() + " to DR_Swap message and DR_Swap_To_DFP_Supported field is Yes " +
+                            "UUT respond " + pdMsg.msgType.DeclaredName() + " to DR_Swap message and DR_Swap_To_DFP_Supported field is Yes " +
                             indexMsg + ".");
                         testCaseResult.UpdateTestResult(TestResult.FAIL);
                     }
@@ -641,7 +641,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 isValidated_a_10 = false;
                 isWaitResp = false;
                 cfgCnt = cfgCnt + 1;
-                testCaseResult.UpdateTestDesc("UUT respond " + pdMsg.msgType.ToString() + " to DR_Swap message " + indexMsg + ".");
+                testCaseResult.UpdateTestDesc("UUT respond " + pdMsg.msgType.DeclaredName() + " to DR_Swap message " + indexMsg + ".");
                 testCaseResult.UpdateTestResult(TestResult.PASS);
             }
             #endregion "--- Test Case. ---"

@@ -473,7 +473,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         }
                                         else
                                         {
-                                            valFourTestResult.UpdateTestDesc(string.Format("{0} sent {1} message", OriginType.PortPartner, psrdy.msgType.ToString()),-1,false);
+                                            valFourTestResult.UpdateTestDesc(string.Format("{0} sent {1} message", OriginType.PortPartner, psrdy.msgType.DeclaredName()),-1,false);
                                             valFourTestResult.UpdateTestResult(TestResult.Fail);
                                         }
                                     }

@@ -343,7 +343,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             }
                                             else
                                             {
-                                                valFiveTestResult.UpdateTestDesc("Tester incorrectly respond " + messageGoodCrc.msgType.ToString() + " to Accept message.");
+                                                valFiveTestResult.UpdateTestDesc("Tester incorrectly respond " + messageGoodCrc.msgType.DeclaredName() + " to Accept message.");
                                                 valFiveTestResult.UpdateTestResult(TestResult.Failed);
                                             }
                                         }
@@ -394,7 +394,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     else
                                     {
                                         BwaitPktrcvd = false;
-                                        valFiveTestResult.UpdateTestDesc("UUT respond " + messageReceived.msgType.ToString() + " to PR_Swap message.");
+                                        valFiveTestResult.UpdateTestDesc("UUT respond " + messageReceived.msgType.DeclaredName() + " to PR_Swap message.");
                                         if(messageReceived.msgType== MsgType.CTRL_MSG_21)
                                          valFiveTestResult.UpdateTestResult(TestResult.Passed);
                                         else 
@@ -475,7 +475,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 else
                 {
-                    valFiveTestResult.UpdateTestDesc("Tester respond " + psRdyPdMsg.msgType.ToString() + " message after received Accept.");
+                    valFiveTestResult.UpdateTestDesc("Tester respond " + psRdyPdMsg.msgType.DeclaredName() + " message after received Accept.");
                     valFiveTestResult.UpdateTestResult(TestResult.Failed);
                 }
             }

@@ -327,7 +327,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (rev == PD_Spec_Revision.REV_30)
                     {
                         if (RespMsg != null)
-                            st1_Object.UpdateTestDesc("UUT failed to respond with a Not_Supported message for Unstructured VDM, UUT response :" + RespMsg.msgType.ToString(), -1);
+                            st1_Object.UpdateTestDesc("UUT failed to respond with a Not_Supported message for Unstructured VDM, UUT response :" + RespMsg.msgType.DeclaredName(), -1);
                         else
                             st1_Object.UpdateTestDesc("UUT failed to respond with a Not_Supported message for Unstructured VDM", -1);
 

@@ -1361,7 +1361,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             else
                                             {
                                                 stDPSinkUUT.UpdateTestResult(TestResult.Fail);
-                                                stDPSinkUUT.UpdateTestDesc(string.Format("Unexpected {0} message found at protocol index {1}", VerifyGoodCrcCheck.msgType.ToString(), VerifyGoodCrcCheck.ActualGlobalIndex));
+                                                stDPSinkUUT.UpdateTestDesc(string.Format("Unexpected {0} message found at protocol index {1}", VerifyGoodCrcCheck.msgType.DeclaredName(), VerifyGoodCrcCheck.ActualGlobalIndex));
                                             }
 
                                         }
@@ -1374,7 +1374,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     else
                                     {
                                         stDPSinkUUT.UpdateTestResult(TestResult.Abort);
-                                        stDPSinkUUT.UpdateTestDesc(string.Format("Unexpected {0} message found after SoftReset at protocol index {1}", Verify_Destination.msgType.ToString(), Verify_Destination.ActualGlobalIndex));
+                                        stDPSinkUUT.UpdateTestDesc(string.Format("Unexpected {0} message found after SoftReset at protocol index {1}", Verify_Destination.msgType.DeclaredName(), Verify_Destination.ActualGlobalIndex));
                                     }
                                 }
                                 else
