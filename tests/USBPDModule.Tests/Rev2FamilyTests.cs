@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using AppFrameWork;
+using BeltaRex;
+using NorveVo;
+using SelvaDex;
+using TestCaseHelper;
+using USB_PDModule;
+using USB_PDModule.USBPD_Rev2;
+using Xunit;
+
+// The engine, its checks and the module helper are shared by the whole program: the tests take turns.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace USBPDModule.Tests
+{
+    /// <summary>
+    /// The USB-PD Rev 2/3 family (USB_2_0_Engine) validating a capture offline, as the program's offline
+    /// validation runs it after the licence check: PD messages are decoded from CC-line records into the
+    /// port A streamer, then one protocol test and the common checks run over them.
+    /// </summary>
+    public class Rev2FamilyTests
+    {
+        public Rev2FamilyTests()
+        {
+            lock (s_Lock)
+                if (s_Program == null)
+                    s_Program = new USB_PD_Engine();   // the program's start: host, settings, module helper
+        }
+
+        static readonly object s_Lock = new object();
+        static USB_PD_Engine s_Program;
+
+        #region CC-line records (BMC half-bits of one SOP packet, then the codeword; bytes bit-reversed)
+        static readonly uint[] Sym = { 0x1E, 0x09, 0x14, 0x15, 0x0A, 0x0B, 0x0E, 0x0F, 0x12, 0x13, 0x16, 0x17, 0x1A, 0x1B, 0x1C, 0x1D };
+
+        static void Add(List<int> bits, uint sym) { for (int i = 0; i < 5; i++) bits.Add((int)(sym >> i) & 1); }
+
+        static byte Rev(byte b) { byte r = 0; for (int i = 0; i < 8; i++) r |= (byte)(((b >> i) & 1) << (7 - i)); return r; }
+
+        /// <summary>Tester is the source (spec revision 3.0); type, message ID and data objects as given.</summary>
+        static PDMessageStSpCwInd Record(bool tester, byte time, uint type, uint id, params uint[] data)
+        {
+            uint header = type | (tester ? 0x120u : 0) | (2u << 6) | (id << 9) | ((uint)data.Length << 12);
+            List<int> bits = Enumerable.Range(0, 64).Select(i => i % 2).ToList();
+            foreach (uint k in new uint[] { 0x18, 0x18, 0x18, 0x11 }) Add(bits, k);
+            List<byte> bytes = new List<byte> { (byte)header, (byte)(header >> 8) };
+            foreach (uint d in data) bytes.AddRange(BitConverter.GetBytes(d));
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in bytes) { crc ^= b; for (int i = 0; i < 8; i++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1; }
+            foreach (byte b in bytes.Concat(BitConverter.GetBytes(~crc))) { Add(bits, Sym[b & 0xF]); Add(bits, Sym[b >> 4]); }
+            Add(bits, 0x0D);
+            List<int> half = new List<int> { 0 };
+            int level = 0;
+            foreach (int b in bits) { level ^= 1; half.Add(level); level ^= b; half.Add(level); }
+            while (half.Count % 8 != 0 || half.Count < bits.Count * 2 + 16) half.Add(0);
+            List<byte> view = new List<byte>();
+            for (int i = 0; i < half.Count; i += 8) view.Add((byte)half.Skip(i).Take(8).Aggregate(0, (a, h) => (a << 1) | h));
+            PDMessageStSpCwInd record = new PDMessageStSpCwInd(view.Count);
+            byte[] tail = new byte[31];
+            tail[0] = (byte)((tester ? 1 : 0) << 1);
+            tail[1] = tail[2] = 0xFF;
+            tail[9] = tail[10] = tail[17] = tail[18] = Rev(time);
+            record.Rawdatalst.AddRange(view.Concat(tail).Select(Rev));
+            return record;
+        }
+        #endregion
+
+        /// <summary>Runs one Rev2 test case offline over the given records and returns its details.</summary>
+        static TestCaseDetails RunOffline(ComplianceTestEnum test, params PDMessageStSpCwInd[] records)
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                object val = engineType.GetField("m_objValidationhelper").GetValue(engine);
+                ModuleHelper.TestCaseList.Clear();
+                object checks = engineType.GetField("ObjCCEngine").GetValue(null);
+                checks.GetType().GetMethod("InstantiateAllChecks").Invoke(checks, null);
+                foreach (string parse in new[] { "PDMBUJsonParser", "PDMBUJsonParserNew", "PDMBUJsonParserNew_AllTestCase" })
+                    val.GetType().GetMethod(parse, Type.EmptyTypes).Invoke(val, null);
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in records)
+                    decode.DecodeCClineInfo(r, out bool _);
+                USBPDConfigHelper.GetPDConfigHelper.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+
+                var cfg = new ConfiguredPacketDetails();
+                cfg.AddElementToDictionary(new PDModeDetails { rev = PD_Spec_Revision.R3_0, GlobalStInd_CfgAsserMsg = 0, FirstAMSInd_CurrentMode = 0 });
+                TestCaseDetails details = new TestCaseDetails(test, test.ToString(), TestGroup.O_GeneralChecksGroup, null, test.ToString(), false);
+                bool fw = (bool)engineType.GetMethod("FWImplementedTestCases").Invoke(engine, new object[] { test });
+                PDValidationHelper.IsNewImp = false;
+                engineType.GetMethod("ExecuteTestCasesOffline").Invoke(engine, new object[] { cfg, details, false, "" });
+                engineType.GetMethod("UpdateCommonChkProcTstRes").Invoke(null, null);
+                return details;
+            }
+        }
+
+        /// <summary>The tester offers 5 V 3 A, the device requests it, the tester accepts and is ready; each message gets its GoodCRC.</summary>
+        static List<PDMessageStSpCwInd> Contract() => new List<PDMessageStSpCwInd>
+        {
+            Record(true, 1, 1, 0, 0x0001912C), Record(false, 2, 1, 0),
+            Record(false, 3, 2, 0, 0x1304B12C), Record(true, 4, 1, 0),
+            Record(true, 5, 3, 1), Record(false, 6, 1, 1),
+            Record(true, 7, 6, 2), Record(false, 8, 1, 2),
+        };
+
+        static PDTestResult Find(PDTestResult r, string id) =>
+            r.TestAssertionDesc == id ? r : r.TestList.Select(c => Find(c, id)).FirstOrDefault(c => c != null);
+
+        /// <summary>The common check results as the report lists them (the COMMON_CHK entry of the test list).</summary>
+        static PDTestResult CommonChecks() =>
+            ModuleHelper.TestCaseList.Single(t => t.TestCaseEnum == ComplianceTestEnum.COMMON_CHK_S2_2_0).TestResultObject;
+
+        [Fact]
+        public void ProtocolTestAndCommonChecksOfAContractReachTheReport()
+        {
+            TestCaseDetails test = RunOffline(ComplianceTestEnum.TEST_PD_PROT_SNK_14_ValidUseof_GoodCRC_on_Powerup, Contract().ToArray());
+
+            // the tester steps the test configured are not marked in this capture: the test is not complete
+            Assert.Equal(TestResult.Fail, test.TestResultObject.TestResult);
+            Assert.Contains("Few test steps were not executed", test.TestResultObject.TestDesc);
+            Assert.Equal(TestResult.Pass, Find(CommonChecks(), "COMMON.CHECK.PD.5#1").TestResult);
+            Assert.Equal(TestResult.Pass, Find(CommonChecks(), "COMMON.CHECK.PD.6#1").TestResult);
+        }
+
+        [Fact]
+        public void SoftResetTheDeviceSendsUnaskedFailsCommonCheck5()
+        {
+            List<PDMessageStSpCwInd> capture = Contract();
+            capture.Add(Record(false, 9, 0x0D, 3));
+            capture.Add(Record(true, 10, 1, 3));
+            RunOffline(ComplianceTestEnum.TEST_PD_PROT_SNK_14_ValidUseof_GoodCRC_on_Powerup, capture.ToArray());
+
+            PDTestResult softReset = Find(CommonChecks(), "COMMON.CHECK.PD.5#1");
+            Assert.Equal(TestResult.Fail, softReset.TestResult);
+            Assert.Contains("Refer packet index : 8", softReset.TestDesc);
+            Assert.Equal(TestResult.Pass, Find(CommonChecks(), "COMMON.CHECK.PD.6#1").TestResult);
+        }
+    }
+}
