@@ -3012,6 +3012,8 @@ namespace SelvaDex
         EventPDM_TestCondInfo,
         EventPDM_AssertMsg,
         Event180_TxMsg,
+        // Type-C states of the port state machine (PDFSM_State in the USB4 tests).
+        CC_Inactive, Trans_CC_Active, Wait_To_Detach,
     };
     /// <summary>
     /// UUT is 0 and Tester is 1, so the default value of an uninitialized OriginType is UUT.

@@ -225,6 +225,12 @@ namespace USB_PDModule.USBPD_Rev2
         {
         }
 
+        /// <summary>The AMS, message and VDM command to skip, in every common check and at any index.</summary>
+        public ComValIgnMod(AMSName skipAMS, MsgType skipMsg, VDM_CMD vdmCmd, VDM_CMD_Type vdmCmdTy)
+            : this(-1, true, CommonValTypeEn.CommonCheck_PD_All, false, null, false, skipAMS, skipMsg, vdmCmd, vdmCmdTy)
+        {
+        }
+
         public ComValIgnMod(bool isSRExp, bool isHRExp, CommonValTypeEn commonCheck, List<MsgType> expMsgs = null)
         {
             IsSRExp = isSRExp;

@@ -7,6 +7,7 @@ using SelvaDex;
 using NorveVo.AMS_validation;
 using TestCaseHelper;
 using System.Windows.Forms;
+using PDFSM_State = SelvaDex.MsgTypeSec;
 
 namespace USB_PDModule.USBPD_Rev2.USB4
 {
