@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using AppFrameWork;
-using BeltaRex;
 using NorveVo;
 using SelvaDex;
 using TestCaseHelper;
@@ -89,7 +87,8 @@ namespace USBPDModule.Tests
                 var cfg = new ConfiguredPacketDetails();
                 cfg.AddElementToDictionary(new PDModeDetails { rev = PD_Spec_Revision.R3_0, GlobalStInd_CfgAsserMsg = 0, FirstAMSInd_CurrentMode = 0 });
                 TestCaseDetails details = new TestCaseDetails(test, test.ToString(), TestGroup.O_GeneralChecksGroup, null, test.ToString(), false);
-                bool fw = (bool)engineType.GetMethod("FWImplementedTestCases").Invoke(engine, new object[] { test });
+                // as the offline validation: the firmware-implementation flag of the test, then the run with the capture's mode details
+                engineType.GetMethod("FWImplementedTestCases").Invoke(engine, new object[] { test });
                 PDValidationHelper.IsNewImp = false;
                 engineType.GetMethod("ExecuteTestCasesOffline").Invoke(engine, new object[] { cfg, details, false, "" });
                 engineType.GetMethod("UpdateCommonChkProcTstRes").Invoke(null, null);
