@@ -3012,6 +3012,8 @@ namespace SelvaDex
         EventPDM_TestCondInfo,
         EventPDM_AssertMsg,
         Event180_TxMsg,
+        // Type-C states of the port state machine (PDFSM_State in the USB4 tests).
+        CC_Inactive, Trans_CC_Active, Wait_To_Detach,
     };
     /// <summary>
     /// UUT is 0 and Tester is 1, so the default value of an uninitialized OriginType is UUT.
@@ -4056,7 +4058,7 @@ namespace SelvaDex
         NUM_OF_BATTERIES = 753,
         NUM_OF_DATA_OPERATIONS = 754,
         Neg_Snk_PDP = 755,
-        NoDataObject = 756,
+        NoDataObject = No_of_Data_objects,
         NoOfDataObject = 757,
         NoOfDataObjects = No_of_Data_objects,
         NoOfDoDetail = 758,
@@ -4078,7 +4080,7 @@ namespace SelvaDex
         NumberPDO_Req = 770,
         Number_Of_Batteries = 771,
         Number_Of_Battery_Slots = 772,
-        Number_of_Data_Objects = 773,
+        Number_of_Data_Objects = No_of_Data_objects,
         NumberofDataObjects = No_of_Data_objects,
         OBJECT_POSITION = Object_Position,
         OBJECT_POS_01 = 774,
