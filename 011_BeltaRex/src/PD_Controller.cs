@@ -396,6 +396,11 @@ namespace BeltaRex
                     wBuffer = new byte[] { 0x18, 0x02 };
                 else if (tMode == ControllerConfigEnum.LOOPBACK_MODE)
                     wBuffer = new byte[] { 0x18, 0x05 };
+                // Attach / detach events of the manual control page: the raw 18 01 / 18 00 commands.
+                else if (tMode == ControllerConfigEnum.Event_AttachToC2Port)
+                    return SetControllerAttach();
+                else if (tMode == ControllerConfigEnum.Event_DetachFromC2Port)
+                    return SetControllerDetach();
                 else if (tMode == ControllerConfigEnum.LS_TESTER_CC2_MODE)
                     wBuffer = new byte[] { 0x1C, 0x0B };
                 else if (tMode == ControllerConfigEnum.CTRL_ONLY_PD2_MODE)

@@ -509,6 +509,9 @@ namespace IxneRio
         }
 
 
+        /// <summary>FTP control port of the tester (setting "C2FtpPort", 21 when unset).</summary>
+        public static int FtpPort = int.TryParse(System.Configuration.ConfigurationManager.AppSettings["C2FtpPort"], out int ftpPort) ? ftpPort : 21;
+
         public void UploadFile(string serverIP, string username, string password, string remotePath, string localPath, ref bool transferSuccess)
         {
             // The flag starts true and is cleared only by the catch block, so any exception from
@@ -521,7 +524,7 @@ namespace IxneRio
                 using (TcpClient client = new TcpClient())
                 {
                     // 1) Non-blocking connect with manual timeout
-                    Task connectTask = client.ConnectAsync(serverIP, 21);
+                    Task connectTask = client.ConnectAsync(serverIP, FtpPort);
                     // ConnectAsync is awaited with a bounded Wait so an unreachable server fails
                     // after five seconds instead of blocking on the operating system connect
                     // timeout; the timeout exception is caught below and turns into

@@ -1,6 +1,6 @@
 // Stands in for the C2 USB-PD tester hardware: a console program that listens on 127.0.0.1 and
 // answers the frames BeltaRex's BrivatraEthernetLink_C2 sends, from its own state (TesterState).
-// Usage: C2Tester [--port N]   (default 5002, the link's "C2TesterPort" default)
+// Usage: C2Tester [--port N] [--ftp-port M]   (default 5002, the link's "C2TesterPort" default; M: the "C2FtpPort" setting, FtpServer.cs)
 using System;
 using System.IO;
 using System.Net;
@@ -20,6 +20,9 @@ namespace C2Tester
             TesterServer server = new TesterServer(new TesterState(), port);
             server.Start();
             Console.WriteLine("C2 tester stand-in listening on 127.0.0.1:" + server.Port);
+            for (int i = 0; i + 1 < args.Length; i++)
+                if (args[i] == "--ftp-port")
+                    new FtpServer(int.Parse(args[i + 1])).Start();
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }

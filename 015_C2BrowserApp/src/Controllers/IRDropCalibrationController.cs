@@ -40,7 +40,7 @@ namespace C2BrowserApp.Controllers
 				double ISlope = 0;
 				// VSlope and ISlope start at zero and are filled in by this call. If ISlope stays
 				// zero, the division below gives infinity or NaN before the int cast.
-				ControllerHelper.C2Engine.objInitIRDrop.Calculate_VSlope_ISlope(EloadChannel.IrDropCalibration, ref VSlope, ref ISlope);
+				ControllerHelper.C2Engine.objInitIRDrop.Calculate_VSlope_ISlope(EloadChannel.IrDropCalibration, ref ISlope, ref VSlope, LSADC_Channel.VBUS_DIV_100, LSADC_Channel.VBUS_Live);
 
 				// Rewrites VbusImpedance on the shared calibration entries in place, so the
 				// dictionary returned below carries the recomputed values.
