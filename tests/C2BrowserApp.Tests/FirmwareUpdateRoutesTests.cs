@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+using AppFrameWork;
+using C2Tester;
+using IxneRio;
+using Newtonsoft.Json.Linq;
+using USB_PDModule;
+using Xunit;
+
+namespace C2BrowserApp.Tests
+{
+    /// <summary>The browser's side of the message boxes: answers each prompt (not spinners) while a route runs.</summary>
+    static class Prompts
+    {
+        public static async Task<List<string>> AnswerWhile(HttpClient client, Task route, Func<string, string> answer)
+        {
+            List<string> seen = new List<string>();
+            int last = -1;
+            while (!route.IsCompleted)
+            {
+                JObject m = JObject.Parse(await client.GetStringAsync("api/App/GetMessageBox"));
+                int index = (int)m.GetValue("index", StringComparison.OrdinalIgnoreCase);
+                if ((bool)m.GetValue("isValid", StringComparison.OrdinalIgnoreCase) && index != last
+                    && (int)m.GetValue("spinnerId", StringComparison.OrdinalIgnoreCase) == 0)
+                {
+                    last = index;
+                    string text = m.GetValue("title", StringComparison.OrdinalIgnoreCase) + ": " + m.GetValue("message", StringComparison.OrdinalIgnoreCase);
+                    seen.Add(text);
+                    await client.PutAsync("api/App/PutMessageBoxResponse", StandIn.Json("{\"ResponseButton\": \"" + answer(text) + "\"}"));
+                }
+                await Task.Delay(200);
+            }
+            await route;
+            return seen;
+        }
+    }
+
+    [Collection("Program")]
+    public class FirmwareUpdateRoutesTests
+    {
+        readonly HttpClient client;
+        public FirmwareUpdateRoutesTests(ProgramFixture program) { client = program.Client; }
+
+        static string Answer(string prompt)
+        {
+            return prompt.StartsWith("BaseBoard update") ? "Yes" : prompt.StartsWith("pcX update") ? "No" : "OK";
+        }
+
+        async Task<List<string>> UpdateVdpwrSystem()
+        {
+            TesterServer tester = StandIn.Start(new TesterState());
+            AppRegReadMode mode = FWAppObj.FWHost.AppReadmode;
+            FWAppObj.FWHost.AppReadmode = AppRegReadMode.V_DPWR;
+            try
+            {
+                return await Prompts.AnswerWhile(client, client.GetAsync("api/App/GetUpdateSystemFirmware"), Answer);
+            }
+            finally
+            {
+                FWAppObj.FWHost.AppReadmode = mode;
+                tester.Stop();
+            }
+        }
+
+        [Fact]
+        public async Task VdpwrSystemUpdateUploadsTheListedFirmwareToTheTester()
+        {
+            FtpServer ftp = new FtpServer(0);
+            ftp.Start();
+            BrivatraC2Controller.FtpPort = ftp.Port;
+            string fields = Path.Combine(Directory.GetCurrentDirectory(), "Resource", "VDPWR Resource", "FWUpdateFields.json");
+            string image = Path.Combine(ModuleHelper.FW_Location(), "BOOT.BIN");
+            Directory.CreateDirectory(Path.GetDirectoryName(fields));
+            Directory.CreateDirectory(Path.GetDirectoryName(image));
+            File.WriteAllText(fields, "{\"username\": \"root\", \"password\": \"pw\", \"destPath\": \"\\\\mnt\\\\fw\", \"fileNames\": [\"BOOT.BIN\"]}");
+            File.WriteAllBytes(image, new byte[] { 1, 2, 3, 250 });
+            try
+            {
+                await UpdateVdpwrSystem();
+                Assert.Equal(new byte[] { 1, 2, 3, 250 }, ftp.Files["/mnt/fw/BOOT.BIN"]);
+            }
+            finally
+            {
+                File.Delete(fields);
+                File.Delete(image);
+                ftp.Stop();
+            }
+        }
+
+        [Fact]
+        public async Task VdpwrSystemUpdateWithoutItsFieldFileReportsAFailedUpdate()
+        {
+            List<string> prompts = await UpdateVdpwrSystem();
+            Assert.Contains(prompts, p => p.Contains("Firmware update failed. Please verify the setup and try again."));
+        }
+    }
+}
