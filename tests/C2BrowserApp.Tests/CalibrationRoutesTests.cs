@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
+using System.Linq;
 using C2Tester;
 using Xunit;
 
@@ -31,6 +32,8 @@ namespace C2BrowserApp.Tests
             var prompts = await Prompts.AnswerWhile(client, client.PutAsync("api/ConfigControl/putTbtSelfCalibrationData", StandIn.Json("{\"IsPortA\": false, \"IsCC1\": true}")), p => "OK");
             // 90 [port 2] [on] ... [TBT]: port B VCONN load stepped on the CC1 (TBT) line; the stand-in's
             // reading never falls in the 1.48-1.52 W window, so no FRAM write (D5 00 6B) and a failure report.
+            // The route ends with the fifth CC2-open configuration (D5 00 00).
+            Assert.True(StandIn.Until(state, () => state.Commands.Count(c => c.Length == 3 && c[2] == 0) == 5));
             Assert.Contains(state.Commands, c => c.Length > 11 && c[2] == 0x90 && c[3] == 2 && c[4] == 1 && c[11] == 1);
             Assert.DoesNotContain(state.Commands, c => c.Length > 2 && c[0] == 0xD5 && c[2] == 0x6B);
             Assert.Contains(prompts, p => p.EndsWith("TBT self-calibration failed"));

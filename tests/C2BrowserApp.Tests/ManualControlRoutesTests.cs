@@ -21,6 +21,19 @@ namespace C2BrowserApp.Tests
             return server;
         }
 
+        /// <summary>Waits (up to 3 s) until the stand-in, which serves the link on its own thread, shows the condition.</summary>
+        public static bool Until(TesterState state, System.Func<bool> condition)
+        {
+            for (int i = 0; i < 60; i++)
+            {
+                lock (state)
+                    if (condition())
+                        return true;
+                System.Threading.Thread.Sleep(50);
+            }
+            return false;
+        }
+
         public static StringContent Json(string json) { return new StringContent(json, Encoding.UTF8, "application/json"); }
     }
 
@@ -37,11 +50,12 @@ namespace C2BrowserApp.Tests
             TesterServer server = StandIn.Start(state);
             HttpResponseMessage write = await client.PutAsync("api/ConfigControl/PutConfigWriteRegData", StandIn.Json("[\"0x14\", \"0A\"]"));
             Assert.Equal("Write Sucess -  0x14 0A ", await write.Content.ReadAsStringAsync());
+            Assert.True(StandIn.Until(state, () => state.ConfigRegisters.ContainsKey(0x14)));
             Assert.Equal(new byte[] { 0x14, 0x0A }, state.ConfigRegisters[0x14]);
             (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/true", null)).EnsureSuccessStatusCode();
-            Assert.True(state.Attached);
+            Assert.True(StandIn.Until(state, () => state.Attached));
             (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/false", null)).EnsureSuccessStatusCode();
-            Assert.False(state.Attached);
+            Assert.True(StandIn.Until(state, () => !state.Attached));
             server.Stop();
         }
 
@@ -58,6 +72,7 @@ namespace C2BrowserApp.Tests
             TesterState state = new TesterState();
             TesterServer server = StandIn.Start(state);
             (await client.PutAsync("api/ConfigControl/PutEnableDisableVbusEload/true", StandIn.Json("{\"VbusCurrent\": 1.5}"))).EnsureSuccessStatusCode();
+            Assert.True(StandIn.Until(state, () => state.ConfigRegisters.ContainsKey(0x72)));
             byte[] eload = state.ConfigRegisters[0x72];   // 72 [e-load] [on] [mode] [mA LE16] ...
             Assert.Equal((byte)SelvaDex.C2EloadInd.PortA_VBUS, eload[1]);
             Assert.Equal(1, eload[2]);

@@ -1,6 +1,11 @@
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using AppFrameWork;
+using PelvoTec;
 using Xunit;
 
 namespace C2BrowserApp.Tests
@@ -16,6 +21,31 @@ namespace C2BrowserApp.Tests
         {
             HttpResponseMessage res = await client.PutAsync("api/Plot/PutLoadWaveformFile", StandIn.Json("{\"FilePath\": \"\"}"));
             Assert.Equal(HttpStatusCode.BadRequest, res.StatusCode);
+        }
+    
+        [Fact]
+        public async Task UploadedTraceFileIsWhatThePlotShows()
+        {
+            // A trace of one LSADC channel (5) of 400 samples, written by the program's trace store.
+            string signalFiles = Path.Combine(FWAppObj.FWHost.AppDataFolder, "SignalFiles");
+            Directory.CreateDirectory(signalFiles);
+            File.WriteAllBytes(Path.Combine(signalFiles, "mdata.gdat"), new byte[0]);
+            File.WriteAllBytes(Path.Combine(signalFiles, "pktdata.gpkt"), new byte[0]);
+            string dir = Path.Combine(Path.GetTempPath(), "plotroute");
+            DataStore writer = new DataStore { TestApp = true };
+            writer.AddRawData(5, Enumerable.Repeat((ushort)1000, 400).ToList(), 1000, 10);
+            Assert.True(writer.SaveTrace(dir, "capture"));
+            MultipartFormDataContent form = new MultipartFormDataContent();
+            form.Add(new ByteArrayContent(File.ReadAllBytes(Path.Combine(dir, "capture.grltrace"))), "WaveformFile", "capture.grltrace");
+            var mode = USB_PDModule.ModuleHelper.appMode;
+            (await client.PutAsync("api/Plot/PutWaveformFile", form)).EnsureSuccessStatusCode();
+            USB_PDModule.ModuleHelper.appMode = mode;
+            Directory.Delete(dir, true);
+            Assert.Equal("[5]", await client.GetStringAsync("api/Plot/GetChannelList"));
+            // 400 samples 10 ns apart from 1 us: the trace ends at 5 us.
+            Assert.Equal(5e-5, double.Parse(await client.GetStringAsync("api/Plot/GetWaveformStopTime"), CultureInfo.InvariantCulture), 9);
+            string plot = await client.GetStringAsync("api/Plot/GetPlotData?startTime=0&stopTime=1&numberOfSamples=10&channelNumber=5");
+            Assert.Contains("\"yaxisMax\":998", plot);   // raw 1000 less the store's offset 2
         }
     }
 }
