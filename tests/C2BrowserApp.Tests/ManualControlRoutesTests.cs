@@ -1,8 +1,10 @@
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
+using AppFrameWork;
 using BeltaRex;
 using C2Tester;
+using USB_PDModule;
 using Xunit;
 
 namespace C2BrowserApp.Tests
@@ -44,19 +46,37 @@ namespace C2BrowserApp.Tests
         public ManualControlRoutesTests(ProgramFixture program) { client = program.Client; }
 
         [Fact]
-        public async Task RegisterWriteAndAttachDetachReachTheTester()
+        public async Task ConfiguredCaptureWithRegisterWriteAndAttachReachesTheTester()
         {
             TesterState state = new TesterState();
             TesterServer server = StandIn.Start(state);
-            HttpResponseMessage write = await client.PutAsync("api/ConfigControl/PutConfigWriteRegData", StandIn.Json("[\"0x14\", \"0A\"]"));
-            Assert.Equal("Write Sucess -  0x14 0A ", await write.Content.ReadAsStringAsync());
-            Assert.True(StandIn.Until(state, () => state.ConfigRegisters.ContainsKey(0x14)));
-            Assert.Equal(new byte[] { 0x14, 0x0A }, state.ConfigRegisters[0x14]);
-            (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/true", null)).EnsureSuccessStatusCode();
-            Assert.True(StandIn.Until(state, () => state.Attached));
-            (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/false", null)).EnsureSuccessStatusCode();
-            Assert.True(StandIn.Until(state, () => !state.Attached));
-            server.Stop();
+            var hostState = FWAppObj.FWHost.HostState;
+            var appMode = ModuleHelper.appMode;
+            try
+            {
+                // CTS mode, PD 3.0 messages: message revision 2 is set on the tester (89 02 01).
+                (await client.PutAsync("api/ConfigControl/PutC2Configuration", StandIn.Json("{\"AppMode\": 0, \"PDSpecType\": 1, \"CableEmulation\": 3}"))).EnsureSuccessStatusCode();
+                Assert.True(StandIn.Until(state, () => state.ConfigRegisters.ContainsKey(0x89)));
+                Assert.Equal(new byte[] { 0x89, 0x02, 0x01 }, state.ConfigRegisters[0x89]);
+                (await client.PutAsync("api/ConfigControl/PutConfigControllerStartCapture", StandIn.Json("{\"ISCheckedVbus\": true}"))).EnsureSuccessStatusCode();
+                Assert.True(StandIn.Until(state, () => state.Streaming));
+                HttpResponseMessage write = await client.PutAsync("api/ConfigControl/PutConfigWriteRegData", StandIn.Json("[\"0x14\", \"0A\"]"));
+                Assert.Equal("Write Sucess -  0x14 0A ", await write.Content.ReadAsStringAsync());
+                Assert.True(StandIn.Until(state, () => state.ConfigRegisters.ContainsKey(0x14) && state.ConfigRegisters[0x14][1] == 0x0A));
+                (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/true", null)).EnsureSuccessStatusCode();
+                Assert.True(StandIn.Until(state, () => state.Attached));
+                (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/false", null)).EnsureSuccessStatusCode();
+                Assert.True(StandIn.Until(state, () => !state.Attached));
+                Assert.EndsWith("CTS_Mode.grltrace", await client.GetStringAsync("api/ConfigControl/GetConfigControllerStopCapture"));
+                Assert.True(StandIn.Until(state, () => !state.Streaming));
+                (await client.GetAsync("api/ConfigControl/GetCaptureFile")).EnsureSuccessStatusCode();
+            }
+            finally
+            {
+                FWAppObj.FWHost.HostState = hostState;
+                ModuleHelper.appMode = appMode;
+                server.Stop();
+            }
         }
 
         [Fact]
