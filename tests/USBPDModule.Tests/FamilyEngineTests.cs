@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using AppFrameWork;
+using SelvaDex;
+using TestCaseHelper;
+using USB_PDModule;
+using USB_PDModule.USBPD_Rev2;
+using Xunit;
+
+namespace USBPDModule.Tests
+{
+    /// <summary>
+    /// One test case per family, run as its engine runs it once the licence check has passed:
+    /// the script is created from its enum name with (details, comm config, family helper), and
+    /// Validate reads the messages of the stream service that the test puts there.
+    /// </summary>
+    public class FamilyEngineTests : IClassFixture<EngineFixture>
+    {
+        static readonly Assembly Module = typeof(USB_PD_Engine).Assembly;
+        readonly PD_TesterCommCfg m_Comm = PD_TesterCommCfg.GetTesterCommCfgObject();
+
+        public FamilyEngineTests(EngineFixture fixture) { }
+
+        static object New(string typeName, params object[] args)
+        {
+            Type type = Module.GetTypes().First(t => t.Name.ToUpper() == typeName.ToUpper());
+            return Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
+        }
+
+        /// <summary>Creates the script of a test case as the family engine does and returns it with its details.</summary>
+        TestCase Script(ComplianceTestEnum id, string helper, out TestCaseDetails details)
+        {
+            details = ModuleHelper.PDMerged_TestCaseDetails(id);
+            return (TestCase)New(id.ToString(), details, m_Comm, New(helper, m_Comm));
+        }
+
+        /// <summary>A message as the CC-line decoder leaves it (payload decoded as decodeAs); searched for as type.</summary>
+        static PDMessage Msg(MsgType type, bool tester, uint header, params uint[] objects) => Msg(type, type, tester, header, objects);
+
+        static PDMessage Msg(MsgType type, MsgType decodeAs, bool tester, uint header, params uint[] objects)
+        {
+            var msg = new PDMessage { msgType = decodeAs, sopType = SOP_TYPE.SOP, IsTesterMsg = tester, Header = header };
+            msg.PdoByteList = objects.SelectMany(BitConverter.GetBytes).ToList();
+            msg.PayloadList = objects.ToList();
+            msg.PdoList = UsbPDHelper.GetPdoDataListRev3(UsbPDHelper.GetHeaderDetails(header, SOP_TYPE.SOP, decodeAs), SOP_TYPE.SOP, msg.PdoByteList, decodeAs, tester, msg);
+            msg.msgType = type;
+            return msg;
+        }
+
+        /// <summary>SOP header: type, spec revision, source power role, object count.</summary>
+        static uint Header(uint type, uint rev, bool source, int objects) =>
+            type | (rev << 6) | (source ? 1u << 8 : 0) | ((uint)objects << 12);
+
+        void SetCcLine(params PDMessage[] msgs)
+        {
+            m_Comm.m_StrmSrv.GetCCLineMsg.Clear();
+            m_Comm.m_StrmSrv.GetCCLineMsg.AddRange(msgs);
+        }
+
+        static T Call<T>(object target, string method, params object[] args) =>
+            (T)target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
+
+        /// <summary>CB_TID_12: the two Source_Capabilities of the run must hold the same PDOs.</summary>
+        [Fact]
+        public void CbSourceCapsConsistencyFailsOnAChangedPdo()
+        {
+            const uint fixed5V3A = (1u << 26) | (100u << 10) | 300u, fixed9V3A = (180u << 10) | 300u, fixed9V2A = (180u << 10) | 200u;
+            object helper = New("CBHelper", m_Comm);
+            var verdicts = new List<TestResult>();
+            foreach (uint second in new[] { fixed9V3A, fixed9V2A })
+            {
+                var result = new PDTestResult("Source power consistency", 1);
+                Call<object>(helper, "Validate_Source_Caps", Msg(MsgType.SourceCap, false, Header(1, 2, true, 2), fixed5V3A, fixed9V3A),
+                    Msg(MsgType.SourceCap, false, Header(1, 2, true, 2), fixed5V3A, second), result);
+                verdicts.Add(result.TestResult);
+            }
+            Assert.Equal(new[] { TestResult.Passed, TestResult.Failed }, verdicts.ToArray());
+        }
+
+        /// <summary>MFi TD 4.9.5, created and configured as MFiTestFactory does: a loaded VIF of a charger passes, of a consumer fails.</summary>
+        [Fact]
+        public void MfiVifCheckPassesForAChargerVif()
+        {
+            bool vif = ModuleHelper.IsVIFLoaded;
+            USBPDDeviceType dut = ModuleHelper.DUTType;
+            var verdicts = new List<TestResult>();
+            try
+            {
+                ModuleHelper.IsVIFLoaded = true;
+                foreach (USBPDDeviceType type in new[] { USBPDDeviceType.CHARGER, USBPDDeviceType.CONSUMER_ONLY })
+                {
+                    ModuleHelper.DUTType = type;
+                    TestCaseDetails details;
+                    TestCase script = Script(ComplianceTestEnum.MFi_TD_4_9_5_Charger_VIF_Check, "MFiTestHelper", out details);
+                    Assert.False(script.Configure());
+                    verdicts.Add(script.Validate().TestResult);
+                }
+            }
+            finally { ModuleHelper.IsVIFLoaded = vif; ModuleHelper.DUTType = dut; }
+            Assert.Equal(new[] { TestResult.RESULT_PASS, TestResult.RESULT_FAIL }, verdicts.ToArray());
+        }
+
+        /// <summary>BC 1.2 initial power-up, validated as BC_1_2_TestEngine does: no VBUS assertion from the tester leaves step 1 incomplete, not failed.</summary>
+        [Fact]
+        public void Bc12PowerUpWithoutTesterAssertionIsIncomplete()
+        {
+            m_Comm.m_StrmSrv.GetAssertionMsgs.Clear();
+            TestCaseDetails details;
+            Script(ComplianceTestEnum.QC_BC_SNK_1_Initial_Power_up_Test, "BC_1_2_Helper", out details).Validate();
+            Assert.Equal(TestResult.Incomplete, details.TestResultObject.TestList[0].TestResult);
+        }
+
+        /// <summary>IEC group result: the sub-test results folded into the group, a failing sub-test fails it.</summary>
+        [Fact]
+        public void IecGroupResultFollowsItsSubTests()
+        {
+            object helper = New("IEC_Helper", m_Comm, null);
+            var verdicts = new List<TestResult>();
+            foreach (TestResult sub in new[] { TestResult.PASS, TestResult.FAIL })
+            {
+                TestCaseDetails group = ModuleHelper.PDMerged_TestCaseDetails(ComplianceTestEnum.Message_Insertion);
+                ModuleHelper.TestCaseList_IEC = new[] { TestResult.PASS, sub }.Select(r =>
+                {
+                    TestCaseDetails t = ModuleHelper.PDMerged_TestCaseDetails(ComplianceTestEnum.PD_ReceiverTestID72_VerifyTolerance_Zero_Crossings);
+                    t.TestResultObject.UpdateTestResult(r);
+                    return t;
+                }).ToList();
+                Call<object>(helper, "UpdateMainTestResult", group);
+                verdicts.Add(group.TestResultObject.TestResult);
+            }
+            Assert.Equal(new[] { TestResult.PASS, TestResult.FAIL }, verdicts.ToArray());
+        }
+
+        /// <summary>QC legacy time check: an interval within the limit plus 10 % is only reported, a longer one fails.</summary>
+        [Fact]
+        public void QcLegacyTimeIntervalFailsPastTheToleratedLimit()
+        {
+            var factory = new QC_Legacy_Factory(USBPDDeviceType.DUT, m_Comm);
+            var verdicts = new List<TestResult>();
+            foreach (double stop in new[] { 1.105, 1.2 })
+            {
+                var result = new PDTestResult("tGlitch", 1);
+                Call<bool>(factory, "ValidateTimeInterval", result, 0.1, 1.0, stop, true);
+                verdicts.Add(result.TestResult);
+            }
+            Assert.Equal(new[] { TestResult.Info, TestResult.Fail }, verdicts.ToArray());
+        }
+
+        /// <summary>QC 4.0 IOP PPS monotonicity: a higher request must read higher.</summary>
+        [Fact]
+        public void Qc4MonotonicityFailsWhenVbusDoesNotRise()
+        {
+            object helper = New("QC4_IOP_Helper", m_Comm);
+            var verdicts = new List<TestResult>();
+            foreach (double read in new[] { 9.1, 8.95 })
+            {
+                var result = new PDTestResult("PPS step", 1);
+                Call<object>(helper, "MonotonictyCheck", 9.1, read, 9.0, 9.1, 9.0, result);
+                verdicts.Add(result.TestResult);
+            }
+            Assert.Equal(new[] { TestResult.Pass, TestResult.Fail }, verdicts.ToArray());
+        }
+
+        /// <summary>QC3+ measured value check: in range passes, out of range is incomplete when asked so.</summary>
+        [Fact]
+        public void Qc3PlusValueOutOfRangeIsNotPassed()
+        {
+            object helper = New("Qc3Plus_Helper", m_Comm);
+            var verdicts = new List<TestResult>();
+            foreach (double volt in new[] { 3.62, 3.9 })
+            {
+                var result = new PDTestResult("VBUS", 1);
+                Assert.True(Call<bool>(helper, "ValidateValues", result, 3.5, 3.7, volt, "V", true));
+                verdicts.Add(result.TestResult);
+            }
+            Assert.Equal(new[] { TestResult.Pass, TestResult.incomplete }, verdicts.ToArray());
+        }
+
+        /// <summary>Robustness TC 10 SoC rule, on the script created as VDPWR_TestEngine does: no SoC limit is an error.</summary>
+        [Fact]
+        public void RobustnessSocWithoutLimitIsAnError()
+        {
+            const string name = "TC_10_Battery_Charge_and_Discharge_Test_Exit_Criteria_Validation";
+            var details = new TestCaseDetails(ComplianceTestEnum.OTHERS, name, TestGroup.NONE, new SupportedDevice(), name);
+            USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+            object script = New(name, details, config, new PDValidationHelper(config));
+            var msgs = new List<PDMessage> { Msg(MsgType.Get_Battery_Status, true, Header(3, 2, true, 0)) };
+            PDTestResult status = new PDTestResult("status", 1), soc = new PDTestResult("soc", 2), done = new PDTestResult("done", 3);
+            Call<object>(script, "ValidateSoc", new CurrentIterationDetails(msgs, 0, 1, null, 0, 0), status, soc, done, null, true);
+            Assert.Equal(TestResult.Error, soc.TestResult);
+        }
+    }
+}
