@@ -9,6 +9,9 @@ using USB_PDModule;
 using USB_PDModule.USBPD_Rev2;
 using Xunit;
 
+// The engine's start sets process-wide state (host, property bag, test lists): test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace USBPDModule.Tests
 {
     /// <summary>
