@@ -15,9 +15,9 @@ using Xunit;
 namespace USBPDModule.Tests
 {
     /// <summary>
-    /// One test case per family, run as its engine runs it once the licence check has passed:
-    /// the script is created from its enum name with (details, comm config, family helper), and
-    /// Validate reads the messages of the stream service that the test puts there.
+    /// One check per test family, behind the family's licence check: a test case script created
+    /// as its engine creates it (from the enum name, with details, comm config and family helper),
+    /// or the family's rule that turns measurements or messages into the verdict.
     /// </summary>
     public class FamilyEngineTests : IClassFixture<EngineFixture>
     {
@@ -39,28 +39,19 @@ namespace USBPDModule.Tests
             return (TestCase)New(id.ToString(), details, m_Comm, New(helper, m_Comm));
         }
 
-        /// <summary>A message as the CC-line decoder leaves it (payload decoded as decodeAs); searched for as type.</summary>
-        static PDMessage Msg(MsgType type, bool tester, uint header, params uint[] objects) => Msg(type, type, tester, header, objects);
-
-        static PDMessage Msg(MsgType type, MsgType decodeAs, bool tester, uint header, params uint[] objects)
+        /// <summary>A message as the CC-line decoder leaves it: header and payload decoded.</summary>
+        static PDMessage Msg(MsgType type, bool tester, uint header, params uint[] objects)
         {
-            var msg = new PDMessage { msgType = decodeAs, sopType = SOP_TYPE.SOP, IsTesterMsg = tester, Header = header };
+            var msg = new PDMessage { msgType = type, sopType = SOP_TYPE.SOP, IsTesterMsg = tester, Header = header };
             msg.PdoByteList = objects.SelectMany(BitConverter.GetBytes).ToList();
             msg.PayloadList = objects.ToList();
-            msg.PdoList = UsbPDHelper.GetPdoDataListRev3(UsbPDHelper.GetHeaderDetails(header, SOP_TYPE.SOP, decodeAs), SOP_TYPE.SOP, msg.PdoByteList, decodeAs, tester, msg);
-            msg.msgType = type;
+            msg.PdoList = UsbPDHelper.GetPdoDataListRev3(UsbPDHelper.GetHeaderDetails(header, SOP_TYPE.SOP, type), SOP_TYPE.SOP, msg.PdoByteList, type, tester, msg);
             return msg;
         }
 
         /// <summary>SOP header: type, spec revision, source power role, object count.</summary>
         static uint Header(uint type, uint rev, bool source, int objects) =>
             type | (rev << 6) | (source ? 1u << 8 : 0) | ((uint)objects << 12);
-
-        void SetCcLine(params PDMessage[] msgs)
-        {
-            m_Comm.m_StrmSrv.GetCCLineMsg.Clear();
-            m_Comm.m_StrmSrv.GetCCLineMsg.AddRange(msgs);
-        }
 
         static T Call<T>(object target, string method, params object[] args) =>
             (T)target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
