@@ -2956,8 +2956,8 @@ namespace TestCaseHelper
         QC40_ALT_VIF = 1719,
         QC40_PPS_MAIN = 1720,
         TC_PD30_UFCS_START_CL = 1721,
-        // The first and last MFi test cases under the names MFiTestFactory bounds its run by.
-        TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__1 = MFi_TD_4_9_1_Voltage_Drop_Between_Transition_Test, TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__7 = MFi_TD_4_9_5_Charger_VIF_Check,
+        // The markers around the MFi test cases under the names MFiTestFactory bounds its run by.
+        TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__1 = START_MFi, TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__7 = STOP_MFi,
         VDPWR_VALIDATION_PROPRTY_PARAMETERS_CHECK = 1726, VDPWR_TEST_SINK_PARAM_BATCH_UPDTE = 1727,
         CTS_Mode = 1728, C2Sniffer = 1729,
         // Upper bound of the cases CB_TestEngine runs (from CB_TID_9_Off_Mode): the CB group's end marker.

@@ -10,7 +10,6 @@ using USB_PDModule.USBPD_Rev2;
 using Xunit;
 
 // The engine, its checks and the module helper are shared by the whole program: the tests take turns.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace USBPDModule.Tests
 {
