@@ -2982,5 +2982,6 @@ namespace TestCaseHelper
         UUT_RED_USBPD_3_0_TEST_PROC_8_16_2_2F_SUPPORTED_SEND_VCONN_SWAP_TO_OFF_EXPLICIT_CONTRACT = 1740,
         USB_Comp_Test_Source_Capabilities_Message_Response_Uninterruptible_Power_or_PPS_Suppor = 1741,
         USB_Comp_Test_Source_Capabilities_Message_Response_Uninterruptible_Power_or_PPS_Suppor_For_EPR_Mode = 1742,
+        Cable_ElecMarker_SOP_MarginResult_Pass = 1743, Cable_ElecMarker_SOPPrim_MarginResult_Pass = 1744,
     }
 }

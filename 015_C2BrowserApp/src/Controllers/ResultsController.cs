@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Mvc;
 using TestCaseHelper;
 using USB_PDModule;
+using TestCase_USBPD_C2_Enum = TestCaseHelper.ComplianceTestEnum;
 
 namespace C2BrowserApp.Controllers
 {

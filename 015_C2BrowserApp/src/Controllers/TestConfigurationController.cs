@@ -650,6 +650,65 @@ namespace C2BrowserApp.Controllers
             ControllerHelper.C2Engine.TestCfg.UpdateUSBPDFunConfiguration(usbPDFunConfig);
         }
 
+        bool ShouldMoiBeAdded(AppFrameWork.PDAppMode moiName)
+        {
+            //Current Certification
+            Object certObj = _propertyBag.GetPropertyValue(PropertyItem.MoiCertificationType);
+            // Each call also stores the current certification in ModuleHelper as a side effect.
+            // The switch compares the boxed value against the enum cases.
+            ModuleHelper.CurrentCertification = (MoiCertification)certObj;
+            switch (certObj)
+            {
+                // AllMoi accepts every MOI. An unlisted certification, or an MOI not named under
+                // its case, gives false.
+                case MoiCertification.AllMoi:
+                    return true;
+                case MoiCertification.PD_3_1_Certification:
+                    if(moiName == PDAppMode.QC4)
+                    {
+                        return true;
+                    }
+                    break;
+                case MoiCertification.PD_3_2_Certification:
+                    if (moiName == PDAppMode.FW || moiName == PDAppMode.QC4)
+                    {
+                        return true;
+                    }
+                    break;
+                case MoiCertification.PD_3_0_Certification:
+                    if (moiName == PDAppMode.FW || moiName == PDAppMode.QC4 ||
+                        moiName == PDAppMode.PD3 || moiName == PDAppMode.DPAltMode ||
+                        moiName == PDAppMode.Compliance || moiName == PDAppMode.TBT ||
+                        moiName == PDAppMode.BatteryCharging || moiName == PDAppMode.QC3)
+                    {
+                        return true;
+                    }
+                    break;
+                case MoiCertification.PD_2_0_Certification:
+                    if(moiName == PDAppMode.B2S)
+                    {
+                        return true;
+                    }
+                    break;
+                case MoiCertification.PD_2_0_BC_Certification:
+                    if (moiName == PDAppMode.FW || moiName == PDAppMode.QC4 || moiName == PDAppMode.BatteryCharging)
+                    {
+                        return true;
+                    }
+                    break;
+                case MoiCertification.PD_3_0_Certification_WoCommon:
+                    if (moiName == PDAppMode.FW || moiName == PDAppMode.QC4 ||
+                        moiName == PDAppMode.Compliance || moiName == PDAppMode.B2S || moiName == PDAppMode.FunctionalTests)
+                    {
+                        return true;
+                    }
+                    break;
+                default:
+                    break;
+            }
+            return false;
+        }
+
         [HttpGet]
         [Route("GetMfiChargerConfiguration")]
         public C2MoiConfigurations.MfiChargerConfiguration GetMfiChargerConfiguration()
