@@ -542,7 +542,15 @@ namespace USB_PDModule
                  typeof(C2MoiConfigurations.PDMConfiguration),
                  new C2MoiConfigurations.PDMConfiguration(),
                  null));
-
+                // The product capability page and the test list filter start from the shipped
+                // defaults: both ports "Provider Only" without a VIF, every certification shown.
+                FWAppObj.FWHost.PropertyBag.AddProperty(new Property(PropertyItem.ProductCapability_ProductCapabilityProps,
+                 typeof(ProductCapabilityModel), new ProductCapabilityModel(), null));
+                FWAppObj.FWHost.PropertyBag.AddProperty(new Property(PropertyItem.ProductCapability_IsExecutionModeSingle, typeof(bool), false, false));
+                FWAppObj.FWHost.PropertyBag.AddProperty(new Property(PropertyItem.DeviceType_P1,
+                 typeof(USBPDDeviceType), USBPDDeviceType.Provider_Only, USBPDDeviceType.Provider_Only));
+                FWAppObj.FWHost.PropertyBag.AddProperty(new Property(PropertyItem.MoiCertificationType,
+                 typeof(MoiCertification), MoiCertification.All_Cert, MoiCertification.All_Cert));
             }
             catch (Exception e)
             {

@@ -1471,7 +1471,8 @@ namespace AppFrameWork
         IEC_Safety_Testing,
         [Description("USB PD functionality")]
         Robustness_Testing,
-        AllMoi = 10,
+        [Description("All Supported Certifications")]
+        AllMoi = All_Cert,
         BrivatraForIEC = 11,
         CBLPC = 12,
         DIRECTIVE_IEC = 13,
