@@ -17,22 +17,64 @@ namespace C2BrowserApp.Tests
         readonly ProgramFixture program;
         public RunAndResultsRoutesTests(ProgramFixture program) { this.program = program; }
 
-        [Fact]
-        public async Task RunAskedForBeforeTheTesterWaitsForCommandsIsRefused()
+        Task<HttpResponseMessage> PostRun() => program.Client.PostAsync("api/TestConfiguration/PostTestListToExecute/0",
+            new StringContent("[\"Case One\"]", Encoding.UTF8, "application/json"));
+
+        // Waits for the program's next message box and answers it.
+        async Task<string> Answer(string button)
         {
-            // without a tester the program is READY, not waiting for a command: the run is refused with a message
-            var post = program.Client.PostAsync("api/TestConfiguration/PostTestListToExecute/0",
-                new StringContent("[\"Case One\"]", Encoding.UTF8, "application/json"));
             JObject box = null;
-            for (int i = 0; i < 100 && (box == null || box["isValid"]?.Value<bool>() != true); i++)
+            for (int i = 0; i < 100 && box?["isValid"]?.Value<bool>() != true; i++)
             {
                 await Task.Delay(100);
                 box = JObject.Parse(await program.Client.GetStringAsync("api/App/GetMessageBox"));
             }
-            Assert.Contains("already in progress", (string)box["message"]);
-            await program.Client.PutAsync("api/App/PutMessageBoxResponse", new StringContent("{\"ResponseButton\":\"OK\"}", Encoding.UTF8, "application/json"));
-            Assert.True((await post).IsSuccessStatusCode);
-            Assert.Equal(HostState.READY, FWAppObj.FWHost.HostState);
+            await program.Client.PutAsync("api/App/PutMessageBoxResponse", new StringContent("{\"ResponseButton\":\"" + button + "\"}", Encoding.UTF8, "application/json"));
+            return (string)box["message"];
+        }
+
+        [Fact]
+        public async Task UnlicensedRunLeavesTheSelectedCaseUndecided()
+        {
+            // behind the licence check: the case list a licensed tester offers; the run itself checks the licence again
+            var tc = new TestCaseDetails(ComplianceTestEnum.OTHERS, "Case One", TestGroup.NONE, new SupportedDevice(), "7");
+            ModuleHelper.C2TestCaseList = new Dictionary<PDAppMode, List<TestCaseDetails>> { { PDAppMode.DeterministicTest, new List<TestCaseDetails> { tc } } };
+            FWAppObj.FWHost.HostState = HostState.WaitingforCommand; // as a connected tester leaves it
+            try
+            {
+                var post = PostRun();
+                Assert.Contains("incompatible firmware", await Answer("Yes"));
+                Assert.True((await post).IsSuccessStatusCode);
+                JObject poll = null;
+                for (int i = 0; i < 300 && (string)poll?["appStatus"]["appState"] != "CONFIGURATION"; i++)
+                {
+                    await Task.Delay(100);
+                    poll = JObject.Parse(await program.Client.GetStringAsync("api/Results/GetTestResults"));
+                }
+                var family = poll["testResults"].Single();
+                Assert.Equal("DeterministicTest", (string)family["id"]);
+                Assert.Equal("NotDecided", (string)family["children"].Single()["result"]);
+                Assert.True(tc.IsSelected);
+            }
+            finally
+            {
+                FWAppObj.FWHost.HostState = HostState.READY;
+                await program.Client.PutAsync("api/Results/PutClearTestResults", null);
+            }
+        }
+
+        [Fact]
+        public async Task RunAskedForDuringAnotherIsRefused()
+        {
+            FWAppObj.FWHost.HostState = HostState.BUSY;
+            try
+            {
+                var post = PostRun();
+                Assert.Contains("already in progress", await Answer("OK"));
+                Assert.True((await post).IsSuccessStatusCode);
+                Assert.Equal(HostState.BUSY, FWAppObj.FWHost.HostState);
+            }
+            finally { FWAppObj.FWHost.HostState = HostState.READY; }
         }
 
         [Fact]

@@ -84,6 +84,7 @@ namespace C2BrowserApp.Tests
         {
             try
             {
+                // without a connected tester the batch's run is refused (a message the batch does not wait long for)
                 await Put("api/TestConfiguration/PutFivePortTestingConfig", "[{\"NewProjectName\":\"P1\"},{\"NewProjectName\":\"P2\"}]");
                 Assert.Equal("P2", ModuleHelper.FivePortExecData[PortNumber.ExPortB].TestConfig.NewProjectName);
             }
