@@ -26,6 +26,23 @@ namespace C2BrowserApp.Tests
         }
 
         [Fact]
+        public async Task PortConfigurationSetsTheDeviceTypeAndItsStateMachine()
+        {
+            string body = "{\"VifFileName\":\"dut.xml\",\"Ports\":{\"PortA\":{\"DutType\":\"Consumer Only\"},\"PortB\":{}}}";
+            try
+            {
+                await program.Client.PutAsync("api/ProductCapability/PutPortConfigurations", new StringContent(body, Encoding.UTF8, "application/json"));
+                string cfg = await program.Client.GetStringAsync("api/ProductCapability/GetPortConfigurations");
+                Assert.Contains("Consumer Only", cfg);
+                Assert.Equal(SelvaDex.Type_C_State_Machine.SinkOnly, USB_PDModule.ModuleHelper.DUT_Type_C_State_Machine);
+            }
+            finally
+            {
+                await program.Client.PutAsync("api/ProductCapability/PutPortConfigurations", new StringContent("{}", Encoding.UTF8, "application/json"));
+            }
+        }
+
+        [Fact]
         public async Task CapabilityOfAPortOtherThanAOrBIsEmpty()
         {
             // only PortA and PortB have capabilities: any other port answers no content
