@@ -64,6 +64,23 @@ namespace C2BrowserApp.Tests
         }
 
         [Fact]
+        public async Task StopLeavesTheHostIdleAndTheRunInterrupted()
+        {
+            try
+            {
+                await program.Client.GetAsync("api/TestConfiguration/StopTestExecution");
+                for (int i = 0; i < 100 && FWAppObj.FWHost.HostState != HostState.Idle; i++) await Task.Delay(100);
+                Assert.Equal(HostState.Idle, FWAppObj.FWHost.HostState);
+                Assert.True(ModuleHelper.bIsTestExecutionInterrupted);
+            }
+            finally
+            {
+                ModuleHelper.bIsTestExecutionInterrupted = false;
+                FWAppObj.FWHost.HostState = HostState.READY;
+            }
+        }
+
+        [Fact]
         public async Task RunAskedForDuringAnotherIsRefused()
         {
             FWAppObj.FWHost.HostState = HostState.BUSY;
