@@ -100,11 +100,11 @@ namespace C2BrowserApp.Helpers
 
                 // Only ports 1 and 2 are reset; any other value leaves both cached models as they
                 // were.
-                if (PortNumber == PortNumber.Port1)
+                if (PortNumber == PortNumber.PortA)
                 {
                     ModuleHelper.GetDeviceCaps_P1.ResetVIFInfoModelNew();
                 }
-                else if (PortNumber == PortNumber.Port2)
+                else if (PortNumber == PortNumber.PortB)
                 {
                     ModuleHelper.GetDeviceCaps_P2.ResetVIFInfoModelNew();
                 }
@@ -116,7 +116,7 @@ namespace C2BrowserApp.Helpers
                 // The hex rewrite is applied to the port 1 model whichever port was read.
                 UpdateHexValues(ModuleHelper.GetDeviceCaps_P1);
 
-                getCapsData = (PortNumber == PortNumber.Port1) ? ModuleHelper.GetDeviceCaps_P1 : ModuleHelper.GetDeviceCaps_P2;
+                getCapsData = (PortNumber == PortNumber.PortA) ? ModuleHelper.GetDeviceCaps_P1 : ModuleHelper.GetDeviceCaps_P2;
 
                 FWAppObj.FWHost.HostState = _hostState;
             }
