@@ -1,0 +1,118 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using AppFrameWork;
+using Newtonsoft.Json.Linq;
+using TestCaseHelper;
+using USB_PDModule;
+using Xunit;
+
+namespace C2BrowserApp.Tests
+{
+    [Collection("Program")]
+    public class RunAndResultsRoutesTests
+    {
+        readonly ProgramFixture program;
+        public RunAndResultsRoutesTests(ProgramFixture program) { this.program = program; }
+
+        Task<HttpResponseMessage> PostRun() => program.Client.PostAsync("api/TestConfiguration/PostTestListToExecute/0",
+            new StringContent("[\"Case One\"]", Encoding.UTF8, "application/json"));
+
+        // Waits for the program's next message box and answers it.
+        async Task<string> Answer(string button)
+        {
+            JObject box = null;
+            for (int i = 0; i < 100 && box?["isValid"]?.Value<bool>() != true; i++)
+            {
+                await Task.Delay(100);
+                box = JObject.Parse(await program.Client.GetStringAsync("api/App/GetMessageBox"));
+            }
+            await program.Client.PutAsync("api/App/PutMessageBoxResponse", new StringContent("{\"ResponseButton\":\"" + button + "\"}", Encoding.UTF8, "application/json"));
+            return (string)box["message"];
+        }
+
+        [Fact]
+        public async Task UnlicensedRunLeavesTheSelectedCaseUndecided()
+        {
+            // behind the licence check: the case list a licensed tester offers; the run itself checks the licence again
+            var tc = new TestCaseDetails(ComplianceTestEnum.OTHERS, "Case One", TestGroup.NONE, new SupportedDevice(), "7");
+            ModuleHelper.C2TestCaseList = new Dictionary<PDAppMode, List<TestCaseDetails>> { { PDAppMode.DeterministicTest, new List<TestCaseDetails> { tc } } };
+            FWAppObj.FWHost.HostState = HostState.WaitingforCommand; // as a connected tester leaves it
+            try
+            {
+                var post = PostRun();
+                Assert.Contains("incompatible firmware", await Answer("Yes"));
+                Assert.True((await post).IsSuccessStatusCode);
+                JObject poll = null;
+                for (int i = 0; i < 300 && (string)poll?["appStatus"]["appState"] != "CONFIGURATION"; i++)
+                {
+                    await Task.Delay(100);
+                    poll = JObject.Parse(await program.Client.GetStringAsync("api/Results/GetTestResults"));
+                }
+                var family = poll["testResults"].Single();
+                Assert.Equal("DeterministicTest", (string)family["id"]);
+                Assert.Equal("NotDecided", (string)family["children"].Single()["result"]);
+                Assert.True(tc.IsSelected);
+            }
+            finally
+            {
+                FWAppObj.FWHost.HostState = HostState.READY;
+                await program.Client.PutAsync("api/Results/PutClearTestResults", null);
+            }
+        }
+
+        [Fact]
+        public async Task StopLeavesTheHostIdleAndTheRunInterrupted()
+        {
+            try
+            {
+                await program.Client.GetAsync("api/TestConfiguration/StopTestExecution");
+                for (int i = 0; i < 100 && FWAppObj.FWHost.HostState != HostState.Idle; i++) await Task.Delay(100);
+                Assert.Equal(HostState.Idle, FWAppObj.FWHost.HostState);
+                Assert.True(ModuleHelper.bIsTestExecutionInterrupted);
+            }
+            finally
+            {
+                ModuleHelper.bIsTestExecutionInterrupted = false;
+                FWAppObj.FWHost.HostState = HostState.READY;
+            }
+        }
+
+        [Fact]
+        public async Task RunAskedForDuringAnotherIsRefused()
+        {
+            FWAppObj.FWHost.HostState = HostState.BUSY;
+            try
+            {
+                var post = PostRun();
+                Assert.Contains("already in progress", await Answer("OK"));
+                Assert.True((await post).IsSuccessStatusCode);
+                Assert.Equal(HostState.BUSY, FWAppObj.FWHost.HostState);
+            }
+            finally { FWAppObj.FWHost.HostState = HostState.READY; }
+        }
+
+        [Fact]
+        public async Task ResultOfASelectedCaseIsPolledUnderItsFamily()
+        {
+            // behind the licence check: the case list a run leaves, one case selected and failed
+            var tc = new TestCaseDetails(ComplianceTestEnum.OTHERS, "Case One", TestGroup.NONE, new SupportedDevice(), "7") { IsSelected = true };
+            tc.TestResultObject.TestResult = TestResult.Fail;
+            var skipped = new TestCaseDetails(ComplianceTestEnum.OTHERS, "Case Two", TestGroup.NONE, new SupportedDevice(), "8");
+            ModuleHelper.AllMoiTestList = new Dictionary<PDAppMode, List<TestCaseDetails>> { { PDAppMode.B2S, new List<TestCaseDetails> { tc, skipped } } };
+            try
+            {
+                var poll = JObject.Parse(await program.Client.GetStringAsync("api/Results/GetTestResults"));
+                var family = (JObject)poll["testResults"].Single();
+                Assert.Equal("7", (string)family["children"].Single()["id"]);
+                Assert.Equal(TestResult.Fail.ToString(), (string)family["result"]);
+            }
+            finally
+            {
+                await program.Client.PutAsync("api/Results/PutClearTestResults", null);
+            }
+        }
+    }
+}
