@@ -54,6 +54,7 @@ namespace C2BrowserApp.Tests
             TesterServer tester = StandIn.Start(new TesterState());
             AppRegReadMode mode = FWAppObj.FWHost.AppReadmode;
             FWAppObj.FWHost.AppReadmode = AppRegReadMode.V_DPWR;
+            ModuleHelper.FWversionObt = ModuleHelper.pcXFWVersionObt = "";   // versions as read from a tester that reports none
             try
             {
                 return await Prompts.AnswerWhile(client, client.GetAsync("api/App/GetUpdateSystemFirmware"), Answer);
