@@ -431,6 +431,20 @@ namespace USB_PDModule
                  false,
                  false));
 
+                // Runs of the controller self-test per request (AppController.GetControllerSelfTest).
+                FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
+                 PropertyItem.RepeatNum,
+                 typeof(int),
+                 1,
+                 1));
+
+                // Report layout of the detailed results: the test tree unless a compliance report is asked for.
+                FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
+                 PropertyItem.IsComplainceTestReport,
+                 typeof(bool),
+                 false,
+                 false));
+
                 FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
                  PropertyItem.CurrentTriggerValue,
                  typeof(int),

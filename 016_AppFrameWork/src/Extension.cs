@@ -87,10 +87,20 @@ namespace AppFrameWork
             return host.ShowMessage(InfoDescription, InfoImageName, InfoTitle, InfoButtons, InfoIcon, InfoDefaultButton, InfoRight2Left, ButtonVisiblity, BoxWidth, ControllerIndex, Message, showConfirmation);
         }
 
+        /// <summary>The message box with a progress bar: the web message shows it as its spinner, with KeyWordMessage as the spinner text (an empty text clears it).</summary>
+        public static WebUIMessageReply ShowMessage(this Host host, string strMsg, string image, string strMsgTitle, MessageBoxButtons buttons, MessageBoxIcon icon,
+            MessageBoxDefaultButton defaultButton, bool bEnableTimer, ResponseButton responseButton, ProgressBarType progressBarType, string KeyWordMessage)
+        {
+            return host.ShowMessage(strMsg, image, strMsgTitle, buttons, icon, defaultButton, bEnableTimer, responseButton, iSpinnerId: (int)progressBarType, strSpinDesc: KeyWordMessage);
+        }
+
         /// <summary>The plain message box; the web message has no right-to-left layout, so rigthToLeft is not shown.</summary>
         public static DialogResult ShowMessage(this Host host, string strMsg, string strMsgTitle, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, MessageBoxOptions options, bool rigthToLeft)
         {
             return host.ShowMessage(strMsg, strMsgTitle, buttons, icon, defaultButton, options);
         }
     }
+
+    /// <summary>Progress bar of a message box: the number is the web page's spinner id (11, the "please wait" spinner the controller self-test shows).</summary>
+    public enum ProgressBarType { MARQUEE = 11 }
 }

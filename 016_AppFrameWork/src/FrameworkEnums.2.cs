@@ -644,7 +644,8 @@ namespace AppFrameWork
         LSADC_VCONN1_Voltage, LSADC_VCONN2_Voltage, LSADC_VCONN1_Current, LSADC_VCONN2_Current, ALT_LSADC_VCONN1_Voltage, ALT_LSADC_VCONN2_Voltage,
         ALT_LSADC_VCONN1_Current, ALT_LSADC_VCONN2_Current, Icc_Post_Series_Resistor, ALT_Icc_Post_Series_Resistor, ESD_SNK_VBUS, ALT_ESD_SNK_VBUS,
         PS_CH_A, PS_CH_B, Vconn_Reading_CH_3, VBus_Sense_0_21V, VBUS_Sense_VP, VBUS_Sense_VM, VBUS_Power_SW, TESTER_TMP_RDT, TESTER_TMP_IS, SBU_A,
-        Batt2_Volt_CH_12,
+        Batt2_Volt_CH_12, CC1_iload, CC1_isense_R, CC1_isense_L, CC1_vload_I,
+        UNKNOWN = Unknown, CC1_ADC_ch = PORTA_CC1_VOLTAGE, CC2_ADC_ch = PORTA_CC2_VOLTAGE,
     };
 
     /// <summary>

@@ -20,8 +20,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using TestCaseHelper;
 using USB_PDModule;
-using usbpdModule.ReportDataModule;
-using static AppFrameWork.GlobalConstants;
 using UnitTestModel = USB_PDModule.USBPD_Rev2.UnitTest.UnitTestModel;
 using UnitTesting = USB_PDModule.USBPD_Rev2.UnitTest.UnitTesting;
 using ValidationOffline = USB_PDModule.TestValidationOffline;

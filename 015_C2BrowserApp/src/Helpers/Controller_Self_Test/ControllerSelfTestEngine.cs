@@ -114,9 +114,9 @@ namespace C2BrowserApp.Helpers.Controller_Self_Test
             try
             {
                 TestCaseDetails testObj = null;
-                // The upper bound is exclusive, so Controller_Self_Test_PDC_Check itself is not
-                // run, and the enum values between the two bounds must be contiguous.
-                for (int i = (int)ComplianceTestEnum.Controller_Self_Test_CCN_Enable; i < (int)ComplianceTestEnum.Controller_Self_Test_PDC_Check; i++)
+                // The self-test group between its start and end markers (the upper bound is
+                // exclusive); the values between the two markers must be contiguous.
+                for (int i = (int)ComplianceTestEnum.START_Controller_SelfTest + 1; i < (int)ComplianceTestEnum.STOP_Controller_SelfTest; i++)
                 {
                     ComplianceTestEnum testName = (ComplianceTestEnum)i;
                     string Description = EnumHelper.GetEnumDescription(testName);
