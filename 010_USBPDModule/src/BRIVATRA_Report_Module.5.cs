@@ -96,22 +96,22 @@ namespace USB_PDModule
 
                     //write the Sub node
                     writer.WriteStartElement("Test_Information");
-                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.TestLab.ToString())))
+                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.ReportInputTestLab.ToString())))
                         strtestlab = "NA";
                     else
                     { 
-                        strtestlab = HostRef.PropertyBag.GetValue(PropertyItem.TestLab.ToString()).ToString();
+                        strtestlab = HostRef.PropertyBag.GetValue(PropertyItem.ReportInputTestLab.ToString()).ToString();
                         strtestlab = strtestlab.Replace('<', ' ').Replace('>', ' ');
                     }
 
                     writer.WriteStartElement("Test_Lab");
                     writer.WriteString(strtestlab);
                     writer.WriteEndElement();
-                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.TestEngineer.ToString())))
+                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.ReportInputTestEngineer.ToString())))
                         strengneer = "NA";
                     else
                     { 
-                        strengneer = HostRef.PropertyBag.GetValue(PropertyItem.TestEngineer.ToString()).ToString();
+                        strengneer = HostRef.PropertyBag.GetValue(PropertyItem.ReportInputTestEngineer.ToString()).ToString();
                         strengneer = strengneer.Replace('<', ' ').Replace('>', ' ');
                     }
 
@@ -119,11 +119,11 @@ namespace USB_PDModule
                     writer.WriteString(strengneer);
                     writer.WriteEndElement();
 
-                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.Remarks.ToString())))
+                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.ReportInputRemarks.ToString())))
                         strRemarks = "NA";
                     else
                     { 
-                        strRemarks = HostRef.PropertyBag.GetValue(PropertyItem.Remarks.ToString()).ToString();
+                        strRemarks = HostRef.PropertyBag.GetValue(PropertyItem.ReportInputRemarks.ToString()).ToString();
                         strRemarks = strRemarks.Replace('<', ' ').Replace('>', ' ');
                     }
 

@@ -112,8 +112,8 @@ namespace USB_PDModule
 
                 // Falls back to the ModuleHelper value whenever the bag has no non-empty entry, so
                 // the row is always present, even if its value is blank.
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.TestLab.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.TestLab.ToString()), iTab123Col2)
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputTestLab.ToString())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputTestLab.ToString()), iTab123Col2)
                     : new HtmlColumn(ModuleHelper.TestLab, iTab123Col2);
                 listHtmlColumn.Add(objHtmlColumn);
 
@@ -123,8 +123,8 @@ namespace USB_PDModule
                 listHtmlColumn = new List<HtmlColumn>();
                 objHtmlColumn = new HtmlColumn(CommonReportEnums.Tester.ToString(), 300);
                 listHtmlColumn.Add(objHtmlColumn);
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.Tester.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.Tester.ToString()), 300)
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputTestEngineer.ToString())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputTestEngineer.ToString()), 300)
                    : new HtmlColumn(ModuleHelper.TestEngineer, iTab123Col2);
                 listHtmlColumn.Add(objHtmlColumn);
 
@@ -135,8 +135,8 @@ namespace USB_PDModule
                 objHtmlColumn = new HtmlColumn("Remarks", 300);
                 listHtmlColumn.Add(objHtmlColumn);
              
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.Remarks.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.Remarks.ToString()), iTab123Col2)
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputRemarks.ToString())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputRemarks.ToString()), iTab123Col2)
                     : new HtmlColumn(ModuleHelper.Remarks, iTab123Col2);
                 listHtmlColumn.Add(objHtmlColumn);
             

@@ -406,8 +406,8 @@ namespace USB_PDModule
                 listHtmlColumn = new List<HtmlColumn>();
                 objHtmlColumn = new HtmlColumn("Test Lab", 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.TestLab.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.TestLab.ToString()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputTestLab.ToString())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputTestLab.ToString()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
                     new HtmlColumn(ModuleHelper.TestLab, iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
                 objHtmlTable.AddTableRow(listHtmlColumn);
@@ -417,8 +417,8 @@ namespace USB_PDModule
                 listHtmlColumn.Add(objHtmlColumn);
                 // If the property is null or empty, the ModuleHelper default is used, as in the
                 // other rows.
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.Tester.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.Tester.ToString()), 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputTestEngineer.ToString())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputTestEngineer.ToString()), 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
                     new HtmlColumn(ModuleHelper.TestEngineer, iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
 
                 listHtmlColumn.Add(objHtmlColumn);
@@ -427,8 +427,8 @@ namespace USB_PDModule
                 listHtmlColumn = new List<HtmlColumn>();
                 objHtmlColumn = new HtmlColumn("Remarks", 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.Remarks.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.Remarks.ToString()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputRemarks.ToString())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputRemarks.ToString()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
                     new HtmlColumn(ModuleHelper.Remarks, iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
                 objHtmlTable.AddTableRow(listHtmlColumn);

@@ -771,6 +771,7 @@ namespace USB_PDModule
 
                 if (objPdfWriter.SaveReportToFile(saveFilePath))
                 {
+                    reportSigner.SignReport(new ReportSignParam(saveFilePath, Brivatra.Report.SignLib.FileType.PDF));
                 }
             }
             catch (Exception ex)

@@ -598,11 +598,11 @@ namespace USB_PDModule
                 }
 
 
-                // The save result is not used. A failed save leaves no trace apart from any
-                // exception it throws.
+                // A saved PDF is signed; a failed save leaves no trace apart from any exception
+                // it throws.
                 if (objPdfWriter.SaveReportToFile(filename))
                 {
-
+                    reportSigner.SignReport(new Brivatra.Report.SignLib.ReportSignParam(filename, Brivatra.Report.SignLib.FileType.PDF));
                 }
 
             }

@@ -8,7 +8,6 @@ using System.Text;
 using System.Threading.Tasks;
 using AppFrameWork;
 using Newtonsoft.Json.Linq;
-using TestCaseHelper;
 using USB_PDModule;
 using Xunit;
 
@@ -21,16 +20,22 @@ namespace C2BrowserApp.Tests
         public ReportRoutesTests(ProgramFixture program) { this.program = program; }
 
         [Fact]
-        public async Task EngineReportOfARunIsListedVerifiedRefusedWhenTamperedZippedAndDeleted()
+        public async Task EngineReportsOfARunCarryTheInputsAreListedVerifiedRefusedWhenTamperedZippedAndDeleted()
         {
             HttpClient client = program.Client;
+            string lab = "Lab-" + Guid.NewGuid().ToString("N");
+            (await client.PostAsync("api/ReportsGeneration/PostUpdateReportInputs", MessageBoxes.Json(new JObject { ["TestLab"] = lab, ["ReportFolderPath"] = "" }.ToString()))).EnsureSuccessStatusCode();
+            Assert.Equal(lab, (string)MessageBoxes.Field(JObject.Parse(await client.GetStringAsync("api/ReportsGeneration/GetReportInputs")), "TestLab"));
+
             string run = Path.Combine(FWAppObj.FWHost.AppDataFolder + FWAppObj.FWHost.TempReportPath, "Run_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(run);
-            var check = new TestCaseDetails(ComplianceTestEnum.IEC_Self_Test_Vbus_Voltage_Check_Minimum_Level, "Vbus Voltage Check - Minimum Level",
-                TestGroup.IEC_ControllerSelfTest, new SupportedDevice(true, true, true, true, true, true), "IEC_Self_Test_Vbus_Voltage_Check_Minimum_Level", false);
-            check.TestResultObject.UpdateTestResult(TestResult.PASS);
-            new Generate_BRIVATRA_Report_Module().GenerateHTML_IEC_ControllerSelfTest(run, new List<TestCaseDetails> { check });
+            var engine = new Generate_BRIVATRA_Report_Module();
+            engine.GenerateHTML_Summary_Exeuted_TestCases(run);
+            engine.GeneratePDF_Summary_Exeuted_TestCases(run);
+            engine.GenerateCSV_Summary_Exeuted_TestCases(run);
+            new XML_Format().GenerateXMLReport(run, "run");
             string html = Directory.GetFiles(run, "*.html").Single();
+            Assert.Contains(lab, File.ReadAllText(html));
 
             JArray runs = JArray.Parse(await client.GetStringAsync("api/ReportsGeneration/GetTestRunInfo"));
             int index = runs.Select(r => (string)MessageBoxes.Field((JObject)r, "ResultsFolder")).ToList().FindIndex(f => f.EndsWith(Path.GetFileName(run)));
@@ -40,12 +45,13 @@ namespace C2BrowserApp.Tests
                 MessageBoxes.Json(new JObject { ["signVerifyReportpath"] = run }.ToString()))).Content.ReadAsStringAsync());
             JObject result = await verify();
             Assert.False((bool)MessageBoxes.Field(result, "IsTampered"));
-            Assert.Equal(1, (int)MessageBoxes.Field(result, "GeniuneReportCount"));
-            File.WriteAllText(html, File.ReadAllText(html).Replace("Pass", "Fail"));
-            Assert.True((bool)MessageBoxes.Field(await verify(), "IsTampered"));
+            Assert.Equal(3, (int)MessageBoxes.Field(result, "GeniuneReportCount"));   // HTML, PDF, XML
+            File.WriteAllText(html, File.ReadAllText(html).Replace(lab, "Lab"));
+            Assert.Equal(1, (int)MessageBoxes.Field(await verify(), "TamperedReportCount"));
 
-            byte[] zip = await (await client.PostAsync($"api/ReportsGeneration/PostTestReportForIndex/{index}", null)).Content.ReadAsByteArrayAsync();
-            Assert.Contains(Path.GetFileName(html), Encoding.ASCII.GetString(zip));
+            string zip = Encoding.ASCII.GetString(await (await client.PostAsync($"api/ReportsGeneration/PostTestReportForIndex/{index}", null)).Content.ReadAsByteArrayAsync());
+            foreach (string report in Directory.GetFiles(run))
+                Assert.Contains(Path.GetFileName(report), zip);
             (await client.GetAsync($"api/ReportsGeneration/GetDeleteTestResult/{index}")).EnsureSuccessStatusCode();
             Assert.False(Directory.Exists(run));
         }
