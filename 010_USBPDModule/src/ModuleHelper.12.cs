@@ -438,6 +438,17 @@ namespace USB_PDModule
                  1,
                  1));
 
+                // Tester details the engine copies to ModuleHelper (UpdateStaticVariable_Port_Details):
+                // an empty value, or DHCP, leaves the copied field as it is.
+                foreach (PropertyItem item in new[] { PropertyItem.OBTIPAddress, PropertyItem.FWVersion, PropertyItem.EloadVersion,
+                    PropertyItem.OBTCOMPort, PropertyItem.TesterStatus, PropertyItem.BoardInformation })
+                    FWAppObj.FWHost.PropertyBag.AddProperty(new Property(item, typeof(string), "", ""));
+                FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
+                 PropertyItem.IpConfigType,
+                 typeof(IPConfigType),
+                 IPConfigType.Dynamic,
+                 IPConfigType.Dynamic));
+
                 // Report layout of the detailed results: the test tree unless a compliance report is asked for.
                 FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
                  PropertyItem.IsComplainceTestReport,
