@@ -2975,6 +2975,8 @@ namespace TestCaseHelper
         TSTCASE_PD_SNK_Compatibility_with_PD3_Source = TD_PD_SNK_E12_Compatibility_with_PD3_Source,
         TBT_4Port_HostPowerCapacity = 1730, TBT_4Port_DevicePowerCapacity = 1731,
         TBT_4Port_Host_Sleep_Mode_Pwr_Capability = 1732, TBT_4Port_Host_PwrCapacity_In_Sleep_Mode = 1733,
+        TBT_2_11_Hos_Four_Power_Cap = TBT_4Port_HostPowerCapacity, TBT_4_2_Minimun_PDO_Check_Four_Port = TBT_4_2_Minimum_PDO_Check_Four_Port,
+        TBT_4_3_Power_Check_UUT_Sleep_Mode = TBT_4_3_Power_Check_in_UUT_Sleep_Mode,
         CHIPIDandFWRevisionWithoutCablePlug = 1734, AlternateModeChipInfoTest = 1735, Common_Check_PD_5_Check_Unexpected_Messages = 1736,
         UUT_RED_USBPD_2_0_TEST_PROC_8_16_2_2_NOT_SUPPORTED_SEND_VCONN_SWAP = 1737,
         UUT_RED_USBPD_3_0_TEST_PROC_8_16_2_2_1_NOT_SUPPORTED_SEND_VCONN_SWAP_TO_OFF = 1738,

@@ -3012,6 +3012,8 @@ namespace SelvaDex
         EventPDM_TestCondInfo,
         EventPDM_AssertMsg,
         Event180_TxMsg,
+        // The time-stamp marker the tester puts into the message list (InsertAssertionMessageListTimestamp).
+        Time_Stamped = Group_Cmd_TS_Assertion,
     };
     /// <summary>
     /// UUT is 0 and Tester is 1, so the default value of an uninitialized OriginType is UUT.

@@ -476,7 +476,9 @@ namespace USB_PDModule
                 if (prechecks == true)
                 {
                     Process apiScriptProcess = new Process();
-                    apiScriptProcess.StartInfo.FileName = FWAppObj.FWHost.AppDataFolder + @"API\Tbt_Libraries\C2APIScript.exe";
+                    apiScriptProcess.StartInfo.FileName = (FWAppObj.FWHost.AppDataFolder + @"API\Tbt_Libraries\C2APIScript.exe").Replace('\\', Path.DirectorySeparatorChar);
+                    // Started directly (no shell): Mono finds no shell handler for a program file.
+                    apiScriptProcess.StartInfo.UseShellExecute = false;
                     bool processStarted = apiScriptProcess.Start();
 
                     if (processStarted)

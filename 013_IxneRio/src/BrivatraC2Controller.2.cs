@@ -443,8 +443,10 @@ namespace IxneRio
         /// <summary>
         /// With includeAllBusEvents set, the full message lists are returned; otherwise only the CC
         /// line lists. GetPDMsg uses the full lists, while GetPDMessage uses the CC line lists.
+        /// isCleanup / clearReadMsgCache (the names callers give it): the messages returned are
+        /// taken out of the stored list, so a later call gets only what came after.
         /// </summary>
-        public List<PDMessage> GetMessages(ControllerPort port = ControllerPort.PortA, bool includeAllBusEvents = true)
+        public List<PDMessage> GetMessages(ControllerPort port = ControllerPort.PortA, bool includeAllBusEvents = true, bool isCleanup = false, bool clearReadMsgCache = false)
         {
             List<PDMessage> pdMessage = new List<PDMessage>();
             try
@@ -466,6 +468,12 @@ namespace IxneRio
                     else if (port == ControllerPort.PortB)
                         pdMessage = m_C2DataCenter.GetCCLineMsg_PortB;
 
+                }
+                if (isCleanup || clearReadMsgCache)
+                {
+                    List<PDMessage> stored = pdMessage;
+                    pdMessage = new List<PDMessage>(stored);
+                    stored.Clear();
                 }
             }
 

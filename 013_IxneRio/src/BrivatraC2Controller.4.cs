@@ -100,6 +100,13 @@ namespace IxneRio
             try
             {
                 error = SelvaDex.Error.UnSpecified;
+                // "ip:port" gives this tester its own TCP port (two testers on one machine).
+                int portSep = ipAddress.LastIndexOf(':');
+                if (portSep > 0)
+                {
+                    BrivatraEthernetLink_C2.m_TesterPort = int.Parse(ipAddress.Substring(portSep + 1));
+                    ipAddress = ipAddress.Substring(0, portSep);
+                }
                 m_ipAddress = ipAddress;
                 {
                     // Multi-controller mode uses the controller's own Ethernet link; otherwise the
@@ -404,6 +411,26 @@ namespace IxneRio
                 FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Debug, MethodInfo.GetCurrentMethod().Name, ex);
             }
             return status;
+        }
+
+        /// <summary>
+        /// The call above under the other names callers give its parameters (channels, timer
+        /// duration, port); onlyDecode, isSoP, isStreamOnly, loadSelect and isADCReset have no
+        /// counterpart in this capture and are not used.
+        /// </summary>
+        public int StartCapture(ControllerPort port, List<MeasurementChannel> channels, int timerDurationMs, bool onlyDecode, bool isSoP, bool isStreamOnly, int loadSelect, bool isADCReset)
+        {
+            return StartCapture(channels, timerDurationMs, port: port);
+        }
+
+        /// <summary>
+        /// The call above under the other names callers give its parameters (usbMux is the port);
+        /// doForceReset, waitForEvent, sniffCapture, usbDegree and controlADCRead have no
+        /// counterpart in this capture and are not used.
+        /// </summary>
+        public int StartCapture(List<MeasurementChannel> listOfMeasurementChannel, int subSamplingRatio, ControllerPort usbMux, bool doForceReset, bool waitForEvent, bool sniffCapture, int usbDegree, bool controlADCRead)
+        {
+            return StartCapture(listOfMeasurementChannel, subSamplingRatio, port: usbMux);
         }
 
         /// <summary>

@@ -749,7 +749,11 @@ namespace IxneRio
             }
         }
 
-        public void ControlFileBufferUpdate(bool isEnable)
+        /// <summary>
+        /// Switches the timed signal-file update on or off; without an argument (as callers call it
+        /// while the sniffer is stopped, before writing the data out) it is switched off.
+        /// </summary>
+        public void ControlFileBufferUpdate(bool isEnable = false)
         {
             try
             {
@@ -781,7 +785,7 @@ namespace IxneRio
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, MethodBase.GetCurrentMethod().Name + ex, DebLogIdentifier.not_Specified);
             }
         }
-        public int StopCapture(int Timeout = 5000)
+        public int StopCapture(int waitTimeMilliSec = 5000)
         {
             int status = 0;
             try
@@ -796,7 +800,7 @@ namespace IxneRio
                 if (m_C2Controller != null)
                 {
                     m_C2DataCenter.isDetachreq = false;
-                    m_C2DataCenter.StopStreamer(Timeout, false);
+                    m_C2DataCenter.StopStreamer(waitTimeMilliSec, false);
                     status = GetConnectionStatus(); ;
                 }
                 if (USB_PDModule.ModuleHelper.GRLplot != null)

@@ -23,11 +23,12 @@ namespace IxneRio
         /// C2 Sniffer Controller
         /// </summary>
         /// <param name="isStop"></param>
-        public void Control_Sniffer(bool isStop)
+        /// <param name="CaptureState">the name callers give the opposite of isStop: false stops the sniffer</param>
+        public void Control_Sniffer(bool isStop = true, bool? CaptureState = null)
         {
             try
             {
-                ModuleHelper.GRLplot.StopActiveSniffer_SignalRead(isStop);
+                ModuleHelper.GRLplot.StopActiveSniffer_SignalRead(CaptureState.HasValue ? !CaptureState.Value : isStop);
             }
             catch (Exception e) { FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, $"{MethodBase.GetCurrentMethod().Name}{e}"); }
         }
@@ -52,8 +53,8 @@ namespace IxneRio
         /// <summary>
         /// Enable or disable ADC read
         /// </summary>
-        /// <param name="isEnabledAdcRead"></param>
-        public void Control_ADC_Read(bool isEnabledAdcRead)
+        /// <param name="ADCState"></param>
+        public void Control_ADC_Read(bool ADCState)
         {
             try
             {
@@ -61,7 +62,7 @@ namespace IxneRio
                 {
                     if (FWAppObj.FWHost.RTDataManager != null)
                     {
-                        FWAppObj.FWHost.RTDataManager.IsEnabled_ADC_Read = isEnabledAdcRead;
+                        FWAppObj.FWHost.RTDataManager.IsEnabled_ADC_Read = ADCState;
                     }
                 }
             }

@@ -21,6 +21,7 @@ namespace C2APIScript.Helpers
     using Newtonsoft.Json;
     using SelvaDex.PD_Model;
     using System.Runtime.CompilerServices;
+    using TestType = SelvaDex.MsgTypeSec;
 
     /// <summary>
     /// Checks each port of the tester against its limits. It reads values from the real-time

@@ -58,7 +58,7 @@ namespace C2APIScript.Model
             {
                 // Each entry is marked as automation handled and not yet sent to the eload. The
                 // loading percentage defaults to 100.
-                EloadConfig config = new EloadConfig(channelIndex, eloadMode, curOrPower, isFwHandle, loadingPercentage: iPercent, isAutomationHandle: true, vCONNLoading: vCONNLoading, isUpdateToEload: false);
+                EloadConfig config = new EloadConfig(channelIndex, eloadMode, curOrPower, isFwHandle, iPercent, vConnLoad: vCONNLoading);
                 this.E_Load_Config.Add(config);
             }
             catch (Exception ex)

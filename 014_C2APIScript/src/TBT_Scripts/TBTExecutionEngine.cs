@@ -14,6 +14,10 @@ namespace C2APIScript.TBT_Scripts
         {
             try
             {               
+                // The factory reads the module settings (ModuleHelper) before any script starts
+                // the host, and those settings are made from the host.
+                if (FWAppObj.FWHost == null)
+                    FWAppObj.FWHost = new Host(string.Empty, false);
                 TBTFactory tbtFactory = new TBTFactory();
                 tbtFactory.RunScript();
             }            

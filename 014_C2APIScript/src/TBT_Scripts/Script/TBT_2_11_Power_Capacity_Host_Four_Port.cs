@@ -66,7 +66,7 @@ namespace C2APIScript.TBT_Scripts.Script
                 TBT_Validation_Helper tbtValidationHelper = new TBT_Validation_Helper(objController);
                 List<Iteration_Data> fourPortIterDatas = new List<Iteration_Data>();
                 FourPort_Validation_Data = new Port_Validation_Data();
-                FourPort_Validation_Data.UpdateTestDetails((TestCaseHelper.ComplianceTestEnum)TestCaseHelper.ComplianceTestEnum.TBT_2_11_Hos_Four_Power_Cap, testCaseName, TestGroup.COMPLIANCE_Type_C_Port_Power_Capability, new SupportedDevice(eHost_Devive: true, eHub_Device: false, ePD_Compliance_Device: false, eUFP_Device: false, eDFP_Device: true, eBroadcast_Device: false), testCaseId);
+                FourPort_Validation_Data.UpdateTestDetails((TestCaseHelper.ComplianceTestEnum)TestCaseHelper.ComplianceTestEnum.TBT_2_11_Hos_Four_Power_Cap, testCaseName, TestGroup.COMPLIANCE_Type_C_Port_Power_Capability, new SupportedDevice(false, true, false, false, false, true), testCaseId);
                 FourPort_Validation_Data.TestDetails.MoiEnumValue = PDAppMode.USBPDMOI_TbtHost_Four_PowerCapacity;
                 FourPort_Validation_Data.TestDetails.IsSelected = true;
                 tbtValidationHelper.ComplianceTestEnum = testCaseName;
@@ -76,7 +76,7 @@ namespace C2APIScript.TBT_Scripts.Script
                 string nonMainCCLinePort1Capture = testCaseName + "Ctrl2_Port1_Capture";
                 string nonMainCCLinePort2Capture = testCaseName + "Ctrl2_Port2_Capture";
                 // Debug test mode is set before either controller is initialized.
-                objController.ApiHelper.SetTestMode(isDebugMode: true);
+                objController.ApiHelper.SetTestMode(true);
                 objController.SetControllerIndex(ControllerOneIndex);
                 string controller1Add = "192.168.255.1";
                 string controller2Add = "192.168.255.1";

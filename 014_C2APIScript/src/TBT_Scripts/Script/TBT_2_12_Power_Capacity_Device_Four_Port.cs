@@ -180,7 +180,7 @@ namespace C2APIScript.TBT_Scripts.Script
                     // hardware drop, and only then does validation run over the iteration list.
                     tbtValidationHelper.UpdateTheMeasurement(fourPortIterDatas);
                     tbtValidationHelper.AddHardwareDrop(fourPortIterDatas);
-                    tbtValidationHelper.ValidateTheMeasurement(fourPortIterDatas, FourPort_Validation_Data, isMainPort: true);
+                    tbtValidationHelper.ValidateTheMeasurement(fourPortIterDatas, FourPort_Validation_Data, true);
                     #endregion Message Capture End
 
                     #region Save the information on Report
@@ -1016,7 +1016,7 @@ namespace C2APIScript.TBT_Scripts.Script
         {
             // Records the data under whichever controller is currently selected, so callers must
             // switch the controller before calling.
-            var port_Execution_data = tbtValidationHelper.Compose_Port_Execution_Data(FWAppObj.FWHost.Controller_Index, activePort, configModel.PdoIndex, configModel.VBUSVolt, configModel.VBUSCurrent, configModel.VCONNCurOrPwr, isMainPort: isMainPort, IsCClineFlip: configModel.IsCClineFlip);
+            var port_Execution_data = tbtValidationHelper.Compose_Port_Execution_Data(FWAppObj.FWHost.Controller_Index, activePort, configModel.PdoIndex, configModel.VBUSVolt, configModel.VBUSCurrent, configModel.VCONNCurOrPwr, isMainPort: isMainPort, isCClineFlip: configModel.IsCClineFlip);
             iterationData.PortExecutionDatas.Add(port_Execution_data);
         }
     }
