@@ -540,12 +540,12 @@ namespace IxneRio
 
         }
 
-        public bool SaveTestPDPacketInCSV(List<PDMessage> msgColle, string filename, bool isVoltageUpdate = false)
+        public bool SaveTestPDPacketInCSV(List<PDMessage> msgColle, string fileName, bool isVoltageUpdate = false)
         {
             bool isSucess = false;
             try
             {
-                isSucess = ApiHelper.SavePDPacketInCSV(msgColle, filename, isVoltageUpdate);
+                isSucess = ApiHelper.SavePDPacketInCSV(msgColle, fileName, isVoltageUpdate);
             }
             catch (Exception ex)
             {

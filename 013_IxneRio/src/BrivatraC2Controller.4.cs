@@ -89,9 +89,10 @@ namespace IxneRio
         /// First to communicate to controller IP needs to be provided.
         /// </summary>
         /// <param name="ipAddress">IP address of Controller which needs to be connected</param>
+        /// <param name="enableStreamer">the name callers give the streamer set-up, which this call always does</param>
         /// <returns>Controller connection Status</returns>
         /// 
-        public int Initialize(string ipAddress, int controllerIndex = 0, bool isClearCommn = true)
+        public int Initialize(string ipAddress, int controllerIndex = 0, bool isClearCommn = true, bool enableStreamer = true)
         {
             // Status starts at 0, meaning success; it is replaced by the final GetConnectionStatus
             // result whenever no exception is thrown, so the IP and calibration error codes set
@@ -421,6 +422,24 @@ namespace IxneRio
         public int StartCapture(ControllerPort port, List<MeasurementChannel> channels, int timerDurationMs, bool onlyDecode, bool isSoP, bool isStreamOnly, int loadSelect, bool isADCReset)
         {
             return StartCapture(channels, timerDurationMs, port: port);
+        }
+
+        /// <summary>
+        /// The call above with the port named controllerPort.
+        /// </summary>
+        public int StartCapture(List<MeasurementChannel> listOfMeasurementChannel, int subSamplingRatio, ControllerPort controllerPort)
+        {
+            return StartCapture(listOfMeasurementChannel, subSamplingRatio, port: controllerPort);
+        }
+
+        /// <summary>
+        /// The call above under the other names callers give its parameters (sampleRate is the
+        /// sub-sampling, with the channels already listed); enableSPLMonitor, enableUsbPd,
+        /// enablecheckcapsmarker and busvoltage have no counterpart in this capture and are not used.
+        /// </summary>
+        public int StartCapture(int sampleRate, bool enableSPLMonitor, bool enableUsbPd, bool enablecheckcapsmarker, uint busvoltage, ControllerPort port)
+        {
+            return StartCapture(null, sampleRate, port: port);
         }
 
         /// <summary>

@@ -640,7 +640,9 @@ namespace IxneRio
 
         #region  API functions
 
-        public BrivatraC2Controller(bool isCreateNewInstance = true)
+        /// <param name="enableFastCapture">named by callers of another version; no counterpart here, not used</param>
+        /// <param name="bEnableLogger">named by callers of another version; the host's logger is always on, not used</param>
+        public BrivatraC2Controller(bool isCreateNewInstance = true, bool enableFastCapture = false, bool bEnableLogger = true)
         {
 
             // Passing false skips host start-up and property loading, so this instance relies on

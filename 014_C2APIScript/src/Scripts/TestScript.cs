@@ -18,6 +18,9 @@ namespace C2APIScript.Scripts
 
         public abstract BrivatraC2Controller ObjController { get; set; }
 
+        /// <summary>The port under test: the helper's Controller_Port.</summary>
+        public SelvaDex.ControllerPort UP { get { return ObjApiHelper.Controller_Port; } }
+
         public abstract void RunTest();
     }
 }
