@@ -277,6 +277,12 @@ namespace IxneRio
         }
 
 
+        /// <summary>The call below with the cable given as its CableType (its value is the cable type number).</summary>
+        public bool SetCableType(CableType cableType, ControllerPort port = ControllerPort.PortA)
+        {
+            return SetCableType((int)cableType, port);
+        }
+
         public bool SetCableType(int cableType = 0, ControllerPort port = ControllerPort.PortA)
         {
             bool isSucessful = false;
@@ -457,7 +463,7 @@ namespace IxneRio
         }
 
 
-        public void SaveHTMLForPDPackets(string fileNameHTML, string testName, string testId, bool isVoltageUpdate = false)
+        public void SaveHTMLForPDPackets(string fileNameHTML, string testName, string testId = "", bool isVoltageUpdate = false)
         {
             try
             {

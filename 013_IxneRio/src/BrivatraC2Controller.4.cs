@@ -435,9 +435,10 @@ namespace IxneRio
         /// <summary>
         /// The call above under the other names callers give its parameters (sampleRate is the
         /// sub-sampling, with the channels already listed); enableSPLMonitor, enableUsbPd,
-        /// enablecheckcapsmarker and busvoltage have no counterpart in this capture and are not used.
+        /// enablecheckcapsmarker, busvoltage and enableBistRxMonitor have no counterpart in this capture
+        /// and are not used.
         /// </summary>
-        public int StartCapture(int sampleRate, bool enableSPLMonitor, bool enableUsbPd, bool enablecheckcapsmarker, uint busvoltage, ControllerPort port)
+        public int StartCapture(int sampleRate, bool enableSPLMonitor = false, bool enableUsbPd = true, bool enablecheckcapsmarker = false, uint busvoltage = 0, ControllerPort port = ControllerPort.PORT2, bool enableBistRxMonitor = false)
         {
             return StartCapture(null, sampleRate, port: port);
         }

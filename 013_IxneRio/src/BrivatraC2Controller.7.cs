@@ -263,9 +263,10 @@ namespace IxneRio
         /// <summary>
         /// Consumes the bytes waiting in MsgPayload as this message's payload. The header's data
         /// object count is one per 4 bytes, so 8 bytes give 2 objects. When an extended header
-        /// payload is given, its byte count is used instead.
+        /// payload is given, its byte count is used instead. Without a revision or SOP the message
+        /// goes as the controller's default (revision 2.0) on SOP.
         /// </summary>
-        public bool GroupMessageAdd(MsgType pdMsgType, SpecRevision specRev, SOP_TYPE sopType, bool extHeader = false, int txTimerInMilliSec = 500, List<byte> extHeaderPayload = null)
+        public bool GroupMessageAdd(MsgType pdMsgType, SpecRevision specRev = SpecRevision.USBPD_REV_20, SOP_TYPE sopType = SOP_TYPE.SOP, bool extHeader = false, int txTimerInMilliSec = 500, List<byte> extHeaderPayload = null)
         {
             bool result = true;
             try
