@@ -3014,6 +3014,8 @@ namespace SelvaDex
         Event180_TxMsg,
         // Type-C states of the port state machine (PDFSM_State in the USB4 tests).
         CC_Inactive, Trans_CC_Active, Wait_To_Detach,
+        // The time-stamp marker the tester puts into the message list (InsertAssertionMessageListTimestamp).
+        Time_Stamped = Group_Cmd_TS_Assertion,
     };
     /// <summary>
     /// UUT is 0 and Tester is 1, so the default value of an uninitialized OriginType is UUT.

@@ -89,9 +89,10 @@ namespace IxneRio
         /// First to communicate to controller IP needs to be provided.
         /// </summary>
         /// <param name="ipAddress">IP address of Controller which needs to be connected</param>
+        /// <param name="enableStreamer">the name callers give the streamer set-up, which this call always does</param>
         /// <returns>Controller connection Status</returns>
         /// 
-        public int Initialize(string ipAddress, int controllerIndex = 0, bool isClearCommn = true)
+        public int Initialize(string ipAddress, int controllerIndex = 0, bool isClearCommn = true, bool enableStreamer = true)
         {
             // Status starts at 0, meaning success; it is replaced by the final GetConnectionStatus
             // result whenever no exception is thrown, so the IP and calibration error codes set
@@ -100,6 +101,13 @@ namespace IxneRio
             try
             {
                 error = SelvaDex.Error.UnSpecified;
+                // "ip:port" gives this tester its own TCP port (two testers on one machine).
+                int portSep = ipAddress.LastIndexOf(':');
+                if (portSep > 0)
+                {
+                    BrivatraEthernetLink_C2.m_TesterPort = int.Parse(ipAddress.Substring(portSep + 1));
+                    ipAddress = ipAddress.Substring(0, portSep);
+                }
                 m_ipAddress = ipAddress;
                 {
                     // Multi-controller mode uses the controller's own Ethernet link; otherwise the
@@ -404,6 +412,45 @@ namespace IxneRio
                 FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Debug, MethodInfo.GetCurrentMethod().Name, ex);
             }
             return status;
+        }
+
+        /// <summary>
+        /// The call above under the other names callers give its parameters (channels, timer
+        /// duration, port); onlyDecode, isSoP, isStreamOnly, loadSelect and isADCReset have no
+        /// counterpart in this capture and are not used.
+        /// </summary>
+        public int StartCapture(ControllerPort port, List<MeasurementChannel> channels, int timerDurationMs, bool onlyDecode, bool isSoP, bool isStreamOnly, int loadSelect, bool isADCReset)
+        {
+            return StartCapture(channels, timerDurationMs, port: port);
+        }
+
+        /// <summary>
+        /// The call above with the port named controllerPort.
+        /// </summary>
+        public int StartCapture(List<MeasurementChannel> listOfMeasurementChannel, int subSamplingRatio, ControllerPort controllerPort)
+        {
+            return StartCapture(listOfMeasurementChannel, subSamplingRatio, port: controllerPort);
+        }
+
+        /// <summary>
+        /// The call above under the other names callers give its parameters (sampleRate is the
+        /// sub-sampling, with the channels already listed); enableSPLMonitor, enableUsbPd,
+        /// enablecheckcapsmarker, busvoltage and enableBistRxMonitor have no counterpart in this capture
+        /// and are not used.
+        /// </summary>
+        public int StartCapture(int sampleRate, bool enableSPLMonitor = false, bool enableUsbPd = true, bool enablecheckcapsmarker = false, uint busvoltage = 0, ControllerPort port = ControllerPort.PORT2, bool enableBistRxMonitor = false)
+        {
+            return StartCapture(null, sampleRate, port: port);
+        }
+
+        /// <summary>
+        /// The call above under the other names callers give its parameters (usbMux is the port);
+        /// doForceReset, waitForEvent, sniffCapture, usbDegree and controlADCRead have no
+        /// counterpart in this capture and are not used.
+        /// </summary>
+        public int StartCapture(List<MeasurementChannel> listOfMeasurementChannel, int subSamplingRatio, ControllerPort usbMux, bool doForceReset, bool waitForEvent, bool sniffCapture, int usbDegree, bool controlADCRead)
+        {
+            return StartCapture(listOfMeasurementChannel, subSamplingRatio, port: usbMux);
         }
 
         /// <summary>

@@ -640,7 +640,9 @@ namespace IxneRio
 
         #region  API functions
 
-        public BrivatraC2Controller(bool isCreateNewInstance = true)
+        /// <param name="enableFastCapture">named by callers of another version; no counterpart here, not used</param>
+        /// <param name="bEnableLogger">named by callers of another version; the host's logger is always on, not used</param>
+        public BrivatraC2Controller(bool isCreateNewInstance = true, bool enableFastCapture = false, bool bEnableLogger = true)
         {
 
             // Passing false skips host start-up and property loading, so this instance relies on
@@ -749,7 +751,11 @@ namespace IxneRio
             }
         }
 
-        public void ControlFileBufferUpdate(bool isEnable)
+        /// <summary>
+        /// Switches the timed signal-file update on or off; without an argument (as callers call it
+        /// while the sniffer is stopped, before writing the data out) it is switched off.
+        /// </summary>
+        public void ControlFileBufferUpdate(bool isEnable = false)
         {
             try
             {
@@ -781,7 +787,7 @@ namespace IxneRio
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, MethodBase.GetCurrentMethod().Name + ex, DebLogIdentifier.not_Specified);
             }
         }
-        public int StopCapture(int Timeout = 5000)
+        public int StopCapture(int waitTimeMilliSec = 5000)
         {
             int status = 0;
             try
@@ -796,7 +802,7 @@ namespace IxneRio
                 if (m_C2Controller != null)
                 {
                     m_C2DataCenter.isDetachreq = false;
-                    m_C2DataCenter.StopStreamer(Timeout, false);
+                    m_C2DataCenter.StopStreamer(waitTimeMilliSec, false);
                     status = GetConnectionStatus(); ;
                 }
                 if (USB_PDModule.ModuleHelper.GRLplot != null)
