@@ -29,29 +29,32 @@ namespace USBPDModule.Tests
         }
 
         [Fact]
-        public void TestListIsBuiltForEveryModeAndKeepsOnlyAllowedUnsupportedCases()
+        public void TestListIsBuiltForEveryModeAndIsEmptyWithoutALicence()
         {
             Dictionary<PDAppMode, List<TestCaseDetails>> all = ModuleHelper.Get_All_C2Tests(true);
 
+            // modes 1..18 each get a list; no licence is held, so every family's builder adds nothing
             Assert.Equal(Enumerable.Range(1, 18).Select(i => (PDAppMode)i), all.Keys.OrderBy(k => (int)k));
-            foreach (TestCaseDetails test in all.Values.SelectMany(l => l).Where(t => !t.IsSupported))
-                Assert.InRange((int)test.TestCaseEnum, 477, 685);
+            Assert.All(all.Values, Assert.Empty);
         }
 
         [Fact]
         public void SelectionIsAppliedAndModesAreOrderedAsSelected()
         {
-            PDAppMode first = (PDAppMode)1, second = (PDAppMode)2;
+            // the run group of a test comes from its name's ComplianceTestEnum range
+            const string pd = "E0_6100_Contract_Negotiation", dp = "E2_600_Vendor_Defined_Messages";
+            PDAppMode first = PDAppMode.PDCompliance, second = PDAppMode.DP_Compliance;
             ModuleHelper.AllMoiTestList = new Dictionary<PDAppMode, List<TestCaseDetails>>
             {
-                { first, new List<TestCaseDetails> { MakeTest("A1", TestResult.NA), MakeTest("A2", TestResult.NA) } },
-                { second, new List<TestCaseDetails> { MakeTest("B1", TestResult.NA) } },
+                { first, new List<TestCaseDetails> { MakeTest("E0_94_PDEXNEG14", TestResult.NA), MakeTest(pd, TestResult.NA) } },
+                { second, new List<TestCaseDetails> { MakeTest(dp, TestResult.NA) } },
             };
+            ModuleHelper.C2TestCaseList = ModuleHelper.AllMoiTestList;   // a new project's first run starts from the built list
 
             MethodInfo reorder = typeof(USB_PD_Engine).GetMethod("UpdateTestSelectionAndReorder", BindingFlags.Instance | BindingFlags.NonPublic);
-            var order = (Dictionary<int, PDAppMode>)reorder.Invoke(m_Fixture.Engine, new object[] { new List<string> { "B1", "A2" } });
+            var order = (Dictionary<int, PDAppMode>)reorder.Invoke(m_Fixture.Engine, new object[] { new List<string> { dp, pd } });
 
-            Assert.Equal(new[] { second, first }, order.OrderBy(kv => kv.Key).Select(kv => kv.Value));
+            Assert.Equal(new[] { (int)second, (int)first }, order.OrderBy(kv => kv.Key).Select(kv => (int)kv.Value));
             Assert.Equal(new[] { false, true }, ModuleHelper.AllMoiTestList[first].Select(t => t.IsSelected));
             Assert.True(ModuleHelper.AllMoiTestList[second][0].IsSelected);
         }
@@ -70,12 +73,13 @@ namespace USBPDModule.Tests
             string folder = Path.Combine(Path.GetTempPath(), "USBPDModuleTests_" + Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
 
+            FWAppObj.FWHost.AppdModePD = mode;   // the run sets the family being reported
             var report = new Generate_BRIVATRA_Report_Module();
             report.GenerateCSV_File_MOI_TestSummary(folder, mode);
             report.GenerateHTML_File_MOI_TestSummary(folder, mode);
 
             string csv = File.ReadAllText(Path.Combine(folder, mode + ".csv"));
-            Assert.Contains("Passing test,PASS", csv);
+            Assert.Contains("1,Passing test,Passing test," + TestResult.PASS, csv);
             Assert.DoesNotContain("Not selected", csv);
             string html = File.ReadAllText(Path.Combine(folder, mode + ".html"));
             Assert.Contains("Passing test", html);
