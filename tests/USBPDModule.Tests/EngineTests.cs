@@ -15,7 +15,8 @@ namespace USBPDModule.Tests
         public USB_PD_Engine Engine { get; } = new USB_PD_Engine();
     }
 
-    public class EngineTests : IClassFixture<EngineFixture>
+    [Collection("Engine")]
+    public class EngineTests
     {
         private readonly EngineFixture m_Fixture;
 

@@ -1,0 +1,108 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AppFrameWork;
+using BeltaRex;
+using C2Tester;
+using TestCaseHelper;
+using USB_PDModule;
+using Xunit;
+
+namespace USBPDModule.Tests
+{
+    [CollectionDefinition("Engine")]
+    public class EngineCollection : ICollectionFixture<EngineFixture> { }
+
+    /// <summary>
+    /// Each test starts where the engine goes once a family's licence check has passed: the
+    /// family's factory or engine on the shared tester configuration, its test list holding the
+    /// one selected case, the tester being the C2 stand-in on loopback.
+    /// </summary>
+    [Collection("Engine")]
+    public class FamilyFactoryTests
+    {
+        readonly TesterState m_State = new TesterState();
+        readonly PD_TesterCommCfg m_Comm;
+
+        public FamilyFactoryTests(EngineFixture engine)
+        {
+            TesterServer server = new TesterServer(m_State, 0);
+            server.Start();
+            ModuleHelper.InitHWCommunication(ControllerCommSelect.Ethernet, "127.0.0.1");
+            BrivatraEthernetLink_C2.m_TesterPort = server.Port;
+            PD_Controller.EthernetCommunication.InitilizePort();
+            m_Comm = PD_TesterCommCfg.GetTesterCommCfgObject(true);
+        }
+
+        static TestCaseDetails Select(ComplianceTestEnum test)
+        {
+            var details = new TestCaseDetails(test, test.ToString(), TestGroup.NONE, new SupportedDevice(), "1");
+            details.IsSelected = true;
+            ModuleHelper.TestCaseList = new List<TestCaseDetails> { details };
+            return details;
+        }
+
+        // No VIF loaded: the functional cable test needs the VIF to name a cable.
+        [Fact]
+        public void FunctionalCableTestFailsWhenTheVifNamesNoCable()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.TD_4_13_5_Cable_EnterUSB_and_Data_Reset_Test);
+            new USB_PDModule.FunctionalTestCases.FunctionalTestFactory(m_Comm).ExecuteTestCase();
+            Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
+            Assert.Contains("is not set to Cable", test.TestResultObject.TestDesc);
+        }
+
+        // The charger VIF check passes for a charger whose VIF is loaded (the factory's own case range
+        // lies outside the MFi cases, so the case is made as the factory makes it).
+        [Fact]
+        public void MfiChargerVifCheckPassesForALoadedChargerVif()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.MFi_TD_4_9_5_Charger_VIF_Check);
+            ModuleHelper.IsVIFLoaded = true;
+            ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.CHARGER;
+            try
+            {
+                var helper = new USB_PDModule.MFiTestCases.MFiTestHelper(m_Comm);
+                Assert.False(new USB_PDModule.MFiTestCases.MFi_TD_4_9_5_Charger_VIF_Check(test, m_Comm, helper).Configure());
+            }
+            finally { ModuleHelper.IsVIFLoaded = false; }
+            Assert.Equal(TestResult.RESULT_PASS, test.TestResultObject.TestResult);
+        }
+
+        [Fact]
+        public void Qc4VendorIdCheckNeedsTheVendorInfoFile()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.TC_ICR_Y_01_Vendor_ID_Check_1_And_0);
+            new USB_PDModule.QCTestCases.QC4_0_Factory(m_Comm).ExecuteQcTestCase();
+            Assert.Contains("Vendor info file was not loaded", test.TestResultObject.TestDesc);
+        }
+
+        [Fact]
+        public void PpsLoadTestIsIncompleteWithoutTheVendorInfoFile()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.SPT_1_Load_Test);
+            new USB_PDModule.SourcePowerTests.PD3_PPS_Factory(m_Comm).ExecuteComplianceTest();
+            Assert.Equal(TestResult.TR_INCOMPLETE, test.TestResultObject.TestResult);
+            Assert.Contains("Vendor info file was not loaded", test.TestResultObject.TestDesc);
+        }
+
+        [Fact]
+        public void Pd3FastRoleSwapTestAsksForTheVif()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.TD_PD_FRSISNK3_E1_Normal_Conditions);
+            new PD3_CTS_Factory(m_Comm).ExecuteComplianceTest();
+            Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
+            Assert.Contains("Load the VIF", test.TestResultObject.TestDesc);
+        }
+
+        // The stand-in partner never answers as a charger: no PD contract, the case fails.
+        [Fact]
+        public void CbSourcePowerConsistencyFailsWithoutAContract()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.CB_TID_12_Source_Power_Consistency);
+            new USB_PDModule.CBChargerTest.CB_TestEngine(m_Comm).ExecuteTestCase();
+            Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
+            Assert.Contains("PD contract negotiation error", test.TestResultObject.TestDesc);
+        }
+    }
+}
