@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using System.IO;
+using AppFrameWork;
+using Brivatra.Report.SignLib.Concrete;
+using Brivatra.Report.SignLib.Context;
+using TestCaseHelper;
+using USB_PDModule;
+using Xunit;
+
+namespace USBPDModule.Tests
+{
+    [Collection("Engine")]
+    public class ReportTests
+    {
+        readonly string m_Folder = Path.Combine(Path.GetTempPath(), "USBPDModuleReports_" + Path.GetRandomFileName());
+
+        public ReportTests(EngineFixture engine) { Directory.CreateDirectory(m_Folder); }
+
+        static TestCaseDetails Executed(PDAppMode mode, string name, TestResult result)
+        {
+            var test = new TestCaseDetails(ComplianceTestEnum.OTHERS, name, TestGroup.NONE, new SupportedDevice(), "7");
+            test.TestResultObject.TestResult = result;
+            test.IsSelected = test.IsExecuted = true;
+            test.MoiEnumValue = mode;
+            return test;
+        }
+
+        // The XML report lists the selected compliance results and is signed as it is saved.
+        [Fact]
+        public void XmlReportHoldsTheSelectedResultAndIsSigned()
+        {
+            ModuleHelper.TestCaseList = new List<TestCaseDetails> { Executed(PDAppMode.Compliance, "TD.PD.1 Source caps check", TestResult.FAIL) };
+
+            new XML_Format().GenerateXMLReport(m_Folder, "t1");
+
+            // the title drops the test's leading id; the run's score follows its one failed test
+            string xml = File.ReadAllText(Path.Combine(m_Folder, "BRIVATRAReport.xml"));
+            Assert.Contains("<test tcID=\"7\">\n              <title>Source caps check </title>\n              <score value=\"fail\" />", xml.Replace("\r", ""));
+            var verdict = new HMACVerifier(new HMACSignatureStrategy()).VerifySignatureReports(m_Folder);
+            Assert.False(verdict.IsTampered, verdict.StatusMessage);
+            Assert.Equal(1, verdict.GeniuneReportCount);
+        }
+
+        [Fact]
+        public void PdfSummaryIsWrittenForTheRun()
+        {
+            PDAppMode mode = (PDAppMode)1;
+            FWAppObj.FWHost.AppdModePD = mode;
+            ModuleHelper.AllMoiTestList = new Dictionary<PDAppMode, List<TestCaseDetails>>
+            {
+                { mode, new List<TestCaseDetails> { Executed(mode, "Passing test", TestResult.PASS) } },
+            };
+
+            new Generate_BRIVATRA_Report_Module().GeneratePDF_Summary_Selected_TestCases(m_Folder);
+
+            string[] pdfs = Directory.GetFiles(m_Folder, "BRIVATRA_USB_PD_Report_Run_*.pdf");
+            Assert.Single(pdfs);
+            Assert.StartsWith("%PDF", File.ReadAllText(pdfs[0]));
+        }
+    }
+}
