@@ -182,6 +182,27 @@ namespace USB_PDModule
             }
         }
 
+        /// <summary>
+        /// Shows the plot (as GRLplotHandler.ShowPlot does): the sniffer is initialised again on
+        /// its own thread so the call returns at once. The channel list and name are the
+        /// caller's; this handler's sniffer plots the channels it was set up with.
+        /// </summary>
+        public int ShowPlot(List<AppFrameWork.LSADC_Channel> channelList = null, string name = "", bool plotvisibility = true)
+        {
+            int retval = 0;
+            try
+            {
+                new System.Threading.Thread(new System.Threading.ThreadStart(ObjSniffer.Initialize)).Start();
+                retval = (int)ExecutionStatus.E_NO_ERROR;
+            }
+            catch (Exception ex)
+            {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, MethodBase.GetCurrentMethod().Name + ex.ToString());
+                retval = (int)ExecutionStatus.E_EXECUTION_FAILED;
+            }
+            return retval;
+        }
+
         public void StopActiveSniffer_SignalRead(bool isStop = true)
         {
             try

@@ -2019,9 +2019,11 @@ namespace USB_PDModule.CBChargerTest
         /// <param name="testermode"> default dfp/Ufp/ dual </param>
         /// <param name="EnQD"> whether to enable quiet detach, default = false </param>
         /// <param name="port"> port to be simulated, default = 1 </param>
-        public void Simulate_PDC_Port(string testname, List<LSADC_Channel> ADCcnlList, PsTestSelection PDO = null,
+        public ReturnStatus Simulate_PDC_Port(string testname, List<LSADC_Channel> ADCcnlList, PsTestSelection PDO = null,
             ControllerConfigEnum testermode = ControllerConfigEnum.CONFIG_DFP_TESTER, bool EnQD = false, int port = 1, bool EnableVCONN = false)
         {
+            // Status is set once the port has been detached, configured and attached again.
+            ReturnStatus objStatus = new ReturnStatus(false);
             try
             {
                 // PORTB is selected before the detach so the quiet detach and the later settings
@@ -2145,11 +2147,13 @@ namespace USB_PDModule.CBChargerTest
                 // The static port is reset to A on normal exit. An exception leaves whatever port
                 // was last selected.
                 PD_Controller.CommPORT = CommunicationPORT.PORTA;
+                objStatus.Status = true;
             }
             catch (Exception ex)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, "CBHelper-> Simulate_PDC_Port()" + ex);
             }
+            return objStatus;
         }
 
         /// <summary>

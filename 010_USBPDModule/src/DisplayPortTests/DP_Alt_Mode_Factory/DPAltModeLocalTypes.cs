@@ -10,6 +10,18 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
         HPD = 2,
     }
 
+    /// <summary>The log section a DP cable case files a description under (TC_10_4_2: SOP' DisplayPort capability).</summary>
+    public enum PDLogFilter { SOPP_DisplayPortCapability }
+
+    public static class PDLogFilterExtensions
+    {
+        /// <summary>Adds the description as UpdateTestDesc(testDesc) does; the result keeps one description list, whatever the section.</summary>
+        public static void UpdateTestDesc(this TestCaseHelper.PDTestResult result, string testDesc, PDLogFilter filter)
+        {
+            result.UpdateTestDesc(testDesc);
+        }
+    }
+
     // Expected field values of the Discover Identity / Discover Modes / DP Configure VDOs the DP Alt
     // Mode cable cases check (USB PD r3.1 ID Header, UFP, Active Cable and TBT3 cable Discover Mode
     // VDOs; VESA DP Alt Mode DisplayPort Capabilities and Configure VDOs).

@@ -192,7 +192,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     isDiscMode = true
                 };
 
-                ObjValHelp.Validate_Tester_SOP_Discover_Mode_Configuration(valTestResult, discModeRespPdMsg, validationDataModel);
+                ObjValHelp.Validate_Tester_SOP_Discover_Mode_Configuration(valTestResult, discModeRespPdMsg, validationDataModel, true);
             }
             catch (Exception ex)
             {
