@@ -104,5 +104,6 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
             Assert.Contains("PD contract negotiation error", test.TestResultObject.TestDesc);
         }
+
     }
 }
