@@ -105,5 +105,28 @@ namespace USBPDModule.Tests
             Assert.Contains("PD contract negotiation error", test.TestResultObject.TestDesc);
         }
 
+        // The DP cable case is run as the DP 2.1 engine runs its cases (PreConfigure first): with no
+        // VIF the cable product type is Reserved and the case only informs.
+        [Fact]
+        public void DpCableCaseIsNotApplicableWithoutACableProductType()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.OTHERS);
+            var cfg = USB_PDModule.USBPD_Rev2.USBPDConfigHelper.GetPDConfigHelper;
+            var dp = new USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory.TC_10_4_2_SOP_P_SOP_P_P_DisplayPort_Configurations_and_Exit_Mode(test, cfg, new USB_PDModule.USBPD_Rev2.PDValidationHelper(cfg), m_Comm);
+            Assert.False(dp.PreConfigure());
+            Assert.Equal(TestResult.Info, test.TestResultObject.TestResult);
+            Assert.Contains("not applicable when Product_Type_Cable_USB3_1_Supplement set to Reserved", test.TestResultObject.TestDesc);
+        }
+
+        // QC3+ validation of a capture holding no assertions (the factory's case range lies outside
+        // the QC3+ cases, so the case is made as the factory makes it).
+        [Fact]
+        public void Qc3PlusPowerCapabilityIsIncompleteOnAnEmptyCapture()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.QC3Plus_TD_10_Power_Capability_Test);
+            new USB_PDModule.QC3Plus.QC3Plus_TD_10_Power_Capability_Test(test, m_Comm).Validate();
+            Assert.Equal(TestResult.TR_INCOMPLETE, test.TestResultObject.TestResult);
+            Assert.Contains("Verify the signal capture", test.TestResultObject.TestDesc);
+        }
     }
 }
