@@ -2254,6 +2254,16 @@ public class PD_TesterCommCfg
             return bPktReceived;
         }
 
+        /// <summary>
+        /// The wait above under the names SPT_2 gives its parameters (the initial wait in
+        /// seconds, the expected packet count, the estimated time in seconds, the port), counted
+        /// from PreviousCount as the positional callers pass it (0).
+        /// </summary>
+        public bool VerifyChgInMsgCnt(int Is0OrMaxMsgCount, int MinExpectedMsgCount, int MaxExpectedMsgCount, CommunicationPORT Port, int PreviousCount = 0)
+        {
+            return VerifyChgInMsgCnt(Is0OrMaxMsgCount, MinExpectedMsgCount, MaxExpectedMsgCount, PreviousCount, Port);
+        }
+
         public bool CheckQC_legacyCableOrientation()
         {
             bool flage = false;
