@@ -23,9 +23,11 @@ namespace USBPDModule.Tests
     {
         readonly TesterState m_State = new TesterState();
         readonly PD_TesterCommCfg m_Comm;
+        readonly USB_PD_Engine m_Engine;
 
         public FamilyFactoryTests(EngineFixture engine)
         {
+            m_Engine = engine.Engine;
             TesterServer server = new TesterServer(m_State, 0);
             server.Start();
             ModuleHelper.InitHWCommunication(ControllerCommSelect.Ethernet, "127.0.0.1");
@@ -127,6 +129,22 @@ namespace USBPDModule.Tests
             new USB_PDModule.QC3Plus.QC3Plus_TD_10_Power_Capability_Test(test, m_Comm).Validate();
             Assert.Equal(TestResult.TR_INCOMPLETE, test.TestResultObject.TestResult);
             Assert.Contains("Verify the signal capture", test.TestResultObject.TestDesc);
+        }
+
+        // A run of the functional family as the engine makes it: the tester holds no licence, so
+        // the family is skipped and its case is left undecided, not run.
+        [Fact]
+        public void EngineRunSkipsAnUnlicensedFamily()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.TD_4_13_5_Cable_EnterUSB_and_Data_Reset_Test);
+            ModuleHelper.AllMoiTestList = new Dictionary<PDAppMode, List<TestCaseDetails>> { { PDAppMode.FunctionalTest, ModuleHelper.TestCaseList } };
+            ModuleHelper.RunDirectory = Path.Combine(Path.GetTempPath(), "USBPDModuleRun_" + Path.GetRandomFileName());
+            typeof(USB_PD_Engine).GetMethod("ExecuteTestCase_AllMOIs", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(m_Engine, new object[] { new Dictionary<int, PDAppMode> { { 1, PDAppMode.FunctionalTest } } });
+
+            Assert.False(ModuleHelper.UpdateMOI_BasedOn_License(C2_hardwareLicense.FunctionalTestCases));
+            Assert.Equal(TestResult.NotDecided, test.TestResultObject.TestResult);
+            Assert.True(Directory.Exists(ModuleHelper.Current_MOIFolder));
         }
     }
 }
