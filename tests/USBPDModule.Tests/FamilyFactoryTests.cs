@@ -28,6 +28,8 @@ namespace USBPDModule.Tests
         public FamilyFactoryTests(EngineFixture engine)
         {
             m_Engine = engine.Engine;
+            ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.Unknown;   // no DUT described, no VIF loaded
+            ModuleHelper.IsVIFLoaded = false;
             TesterServer server = new TesterServer(m_State, 0);
             server.Start();
             ModuleHelper.InitHWCommunication(ControllerCommSelect.Ethernet, "127.0.0.1");
@@ -62,12 +64,8 @@ namespace USBPDModule.Tests
             TestCaseDetails test = Select(ComplianceTestEnum.MFi_TD_4_9_5_Charger_VIF_Check);
             ModuleHelper.IsVIFLoaded = true;
             ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.CHARGER;
-            try
-            {
-                var helper = new USB_PDModule.MFiTestCases.MFiTestHelper(m_Comm);
-                Assert.False(new USB_PDModule.MFiTestCases.MFi_TD_4_9_5_Charger_VIF_Check(test, m_Comm, helper).Configure());
-            }
-            finally { ModuleHelper.IsVIFLoaded = false; }
+            var helper = new USB_PDModule.MFiTestCases.MFiTestHelper(m_Comm);
+            Assert.False(new USB_PDModule.MFiTestCases.MFi_TD_4_9_5_Charger_VIF_Check(test, m_Comm, helper).Configure());
             Assert.Equal(TestResult.RESULT_PASS, test.TestResultObject.TestResult);
         }
 
@@ -145,6 +143,19 @@ namespace USBPDModule.Tests
             Assert.False(ModuleHelper.UpdateMOI_BasedOn_License(C2_hardwareLicense.FunctionalTestCases));
             Assert.Equal(TestResult.NotDecided, test.TestResultObject.TestResult);
             Assert.True(Directory.Exists(ModuleHelper.Current_MOIFolder));
+        }
+
+        // Robustness (VDPWR) case made as its engine makes it: it tests sink DUTs only.
+        [Fact]
+        public void RobustnessControlMessageCaseIsNotApplicableToASource()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.OTHERS);
+            ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.Provider_Only;
+            var cfg = USB_PDModule.USBPD_Rev2.USBPDConfigHelper.GetPDConfigHelper;
+            var tc = new USB_PDModule.Robustness.TC_2_Verification_of_control_message_response(test, cfg, new USB_PDModule.USBPD_Rev2.PDValidationHelper(cfg));
+            Assert.False(tc.PreConfigure());
+            Assert.Equal(TestResult.NA, test.TestResultObject.TestResult);
+            Assert.Contains("not applicable for DUTType - " + SelvaDex.USBPDDeviceType.Provider_Only, test.TestResultObject.TestDesc);
         }
     }
 }
