@@ -157,5 +157,16 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.NA, test.TestResultObject.TestResult);
             Assert.Contains("not applicable for DUTType - " + SelvaDex.USBPDDeviceType.Provider_Only, test.TestResultObject.TestDesc);
         }
+
+        // BC 1.2 SDP detection made as its engine makes it, validating a capture with no BC assertions.
+        [Fact]
+        public void Bc12SdpDetectionFailsWhenTheTesterAppliedNothing()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.QC_BC_Snk_4_Sdp_Detection_Test);
+            var helper = new USB_PDModule.BC_1_2_Tests.BC_1_2_Helper(m_Comm);
+            new USB_PDModule.BC_1_2_Tests.QC_BC_Snk_4_Sdp_Detection_Test(test, m_Comm, helper).Validate();
+            Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
+            Assert.Equal("Step 1 : Tester failed to apply 0V to D+ via 15K resistor", test.TestResultObject.TestList[0].TestName);
+        }
     }
 }
