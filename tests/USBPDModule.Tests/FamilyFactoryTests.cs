@@ -1,0 +1,172 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AppFrameWork;
+using BeltaRex;
+using C2Tester;
+using TestCaseHelper;
+using USB_PDModule;
+using Xunit;
+
+namespace USBPDModule.Tests
+{
+    [CollectionDefinition("Engine")]
+    public class EngineCollection : ICollectionFixture<EngineFixture> { }
+
+    /// <summary>
+    /// Each test starts where the engine goes once a family's licence check has passed: the
+    /// family's factory or engine on the shared tester configuration, its test list holding the
+    /// one selected case, the tester being the C2 stand-in on loopback.
+    /// </summary>
+    [Collection("Engine")]
+    public class FamilyFactoryTests
+    {
+        readonly TesterState m_State = new TesterState();
+        readonly PD_TesterCommCfg m_Comm;
+        readonly USB_PD_Engine m_Engine;
+
+        public FamilyFactoryTests(EngineFixture engine)
+        {
+            m_Engine = engine.Engine;
+            ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.Unknown;   // no DUT described, no VIF loaded
+            ModuleHelper.IsVIFLoaded = false;
+            TesterServer server = new TesterServer(m_State, 0);
+            server.Start();
+            ModuleHelper.InitHWCommunication(ControllerCommSelect.Ethernet, "127.0.0.1");
+            BrivatraEthernetLink_C2.m_TesterPort = server.Port;
+            PD_Controller.EthernetCommunication.InitilizePort();
+            m_Comm = PD_TesterCommCfg.GetTesterCommCfgObject(true);
+        }
+
+        static TestCaseDetails Select(ComplianceTestEnum test)
+        {
+            var details = new TestCaseDetails(test, test.ToString(), TestGroup.NONE, new SupportedDevice(), "1");
+            details.IsSelected = true;
+            ModuleHelper.TestCaseList = new List<TestCaseDetails> { details };
+            return details;
+        }
+
+        // No VIF loaded: the functional cable test needs the VIF to name a cable.
+        [Fact]
+        public void FunctionalCableTestFailsWhenTheVifNamesNoCable()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.TD_4_13_5_Cable_EnterUSB_and_Data_Reset_Test);
+            new USB_PDModule.FunctionalTestCases.FunctionalTestFactory(m_Comm).ExecuteTestCase();
+            Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
+            Assert.Contains("is not set to Cable", test.TestResultObject.TestDesc);
+        }
+
+        // The charger VIF check passes for a charger whose VIF is loaded (the factory's own case range
+        // lies outside the MFi cases, so the case is made as the factory makes it).
+        [Fact]
+        public void MfiChargerVifCheckPassesForALoadedChargerVif()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.MFi_TD_4_9_5_Charger_VIF_Check);
+            ModuleHelper.IsVIFLoaded = true;
+            ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.CHARGER;
+            var helper = new USB_PDModule.MFiTestCases.MFiTestHelper(m_Comm);
+            Assert.False(new USB_PDModule.MFiTestCases.MFi_TD_4_9_5_Charger_VIF_Check(test, m_Comm, helper).Configure());
+            Assert.Equal(TestResult.RESULT_PASS, test.TestResultObject.TestResult);
+        }
+
+        [Fact]
+        public void Qc4VendorIdCheckNeedsTheVendorInfoFile()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.TC_ICR_Y_01_Vendor_ID_Check_1_And_0);
+            new USB_PDModule.QCTestCases.QC4_0_Factory(m_Comm).ExecuteQcTestCase();
+            Assert.Contains("Vendor info file was not loaded", test.TestResultObject.TestDesc);
+        }
+
+        [Fact]
+        public void PpsLoadTestIsIncompleteWithoutTheVendorInfoFile()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.SPT_1_Load_Test);
+            new USB_PDModule.SourcePowerTests.PD3_PPS_Factory(m_Comm).ExecuteComplianceTest();
+            Assert.Equal(TestResult.TR_INCOMPLETE, test.TestResultObject.TestResult);
+            Assert.Contains("Vendor info file was not loaded", test.TestResultObject.TestDesc);
+        }
+
+        [Fact]
+        public void Pd3FastRoleSwapTestAsksForTheVif()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.TD_PD_FRSISNK3_E1_Normal_Conditions);
+            new PD3_CTS_Factory(m_Comm).ExecuteComplianceTest();
+            Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
+            Assert.Contains("Load the VIF", test.TestResultObject.TestDesc);
+        }
+
+        // The stand-in partner never answers as a charger: no PD contract, the case fails.
+        [Fact]
+        public void CbSourcePowerConsistencyFailsWithoutAContract()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.CB_TID_12_Source_Power_Consistency);
+            new USB_PDModule.CBChargerTest.CB_TestEngine(m_Comm).ExecuteTestCase();
+            Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
+            Assert.Contains("PD contract negotiation error", test.TestResultObject.TestDesc);
+        }
+
+        // The DP cable case is run as the DP 2.1 engine runs its cases (PreConfigure first): with no
+        // VIF the cable product type is Reserved and the case only informs.
+        [Fact]
+        public void DpCableCaseIsNotApplicableWithoutACableProductType()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.OTHERS);
+            var cfg = USB_PDModule.USBPD_Rev2.USBPDConfigHelper.GetPDConfigHelper;
+            var dp = new USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory.TC_10_4_2_SOP_P_SOP_P_P_DisplayPort_Configurations_and_Exit_Mode(test, cfg, new USB_PDModule.USBPD_Rev2.PDValidationHelper(cfg), m_Comm);
+            Assert.False(dp.PreConfigure());
+            Assert.Equal(TestResult.Info, test.TestResultObject.TestResult);
+            Assert.Contains("not applicable when Product_Type_Cable_USB3_1_Supplement set to Reserved", test.TestResultObject.TestDesc);
+        }
+
+        // QC3+ validation of a capture holding no assertions (the factory's case range lies outside
+        // the QC3+ cases, so the case is made as the factory makes it).
+        [Fact]
+        public void Qc3PlusPowerCapabilityIsIncompleteOnAnEmptyCapture()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.QC3Plus_TD_10_Power_Capability_Test);
+            new USB_PDModule.QC3Plus.QC3Plus_TD_10_Power_Capability_Test(test, m_Comm).Validate();
+            Assert.Equal(TestResult.TR_INCOMPLETE, test.TestResultObject.TestResult);
+            Assert.Contains("Verify the signal capture", test.TestResultObject.TestDesc);
+        }
+
+        // A run of the functional family as the engine makes it: the tester holds no licence, so
+        // the family is skipped and its case is left undecided, not run.
+        [Fact]
+        public void EngineRunSkipsAnUnlicensedFamily()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.TD_4_13_5_Cable_EnterUSB_and_Data_Reset_Test);
+            ModuleHelper.AllMoiTestList = new Dictionary<PDAppMode, List<TestCaseDetails>> { { PDAppMode.FunctionalTest, ModuleHelper.TestCaseList } };
+            ModuleHelper.RunDirectory = Path.Combine(Path.GetTempPath(), "USBPDModuleRun_" + Path.GetRandomFileName());
+            typeof(USB_PD_Engine).GetMethod("ExecuteTestCase_AllMOIs", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(m_Engine, new object[] { new Dictionary<int, PDAppMode> { { 1, PDAppMode.FunctionalTest } } });
+
+            Assert.False(ModuleHelper.UpdateMOI_BasedOn_License(C2_hardwareLicense.FunctionalTestCases));
+            Assert.Equal(TestResult.NotDecided, test.TestResultObject.TestResult);
+            Assert.True(Directory.Exists(ModuleHelper.Current_MOIFolder));
+        }
+
+        // Robustness (VDPWR) case made as its engine makes it: it tests sink DUTs only.
+        [Fact]
+        public void RobustnessControlMessageCaseIsNotApplicableToASource()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.OTHERS);
+            ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.Provider_Only;
+            var cfg = USB_PDModule.USBPD_Rev2.USBPDConfigHelper.GetPDConfigHelper;
+            var tc = new USB_PDModule.Robustness.TC_2_Verification_of_control_message_response(test, cfg, new USB_PDModule.USBPD_Rev2.PDValidationHelper(cfg));
+            Assert.False(tc.PreConfigure());
+            Assert.Equal(TestResult.NA, test.TestResultObject.TestResult);
+            Assert.Contains("not applicable for DUTType - " + SelvaDex.USBPDDeviceType.Provider_Only, test.TestResultObject.TestDesc);
+        }
+
+        // BC 1.2 SDP detection made as its engine makes it, validating a capture with no BC assertions.
+        [Fact]
+        public void Bc12SdpDetectionFailsWhenTheTesterAppliedNothing()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.QC_BC_Snk_4_Sdp_Detection_Test);
+            var helper = new USB_PDModule.BC_1_2_Tests.BC_1_2_Helper(m_Comm);
+            new USB_PDModule.BC_1_2_Tests.QC_BC_Snk_4_Sdp_Detection_Test(test, m_Comm, helper).Validate();
+            Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
+            Assert.Equal("Step 1 : Tester failed to apply 0V to D+ via 15K resistor", test.TestResultObject.TestList[0].TestName);
+        }
+    }
+}
