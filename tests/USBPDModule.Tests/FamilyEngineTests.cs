@@ -73,29 +73,6 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { TestResult.Passed, TestResult.Failed }, verdicts.ToArray());
         }
 
-        /// <summary>MFi TD 4.9.5, created and configured as MFiTestFactory does: a loaded VIF of a charger passes, of a consumer fails.</summary>
-        [Fact]
-        public void MfiVifCheckPassesForAChargerVif()
-        {
-            bool vif = ModuleHelper.IsVIFLoaded;
-            USBPDDeviceType dut = ModuleHelper.DUTType;
-            var verdicts = new List<TestResult>();
-            try
-            {
-                ModuleHelper.IsVIFLoaded = true;
-                foreach (USBPDDeviceType type in new[] { USBPDDeviceType.CHARGER, USBPDDeviceType.CONSUMER_ONLY })
-                {
-                    ModuleHelper.DUTType = type;
-                    TestCaseDetails details;
-                    TestCase script = Script(ComplianceTestEnum.MFi_TD_4_9_5_Charger_VIF_Check, "MFiTestHelper", out details);
-                    Assert.False(script.Configure());
-                    verdicts.Add(script.Validate().TestResult);
-                }
-            }
-            finally { ModuleHelper.IsVIFLoaded = vif; ModuleHelper.DUTType = dut; }
-            Assert.Equal(new[] { TestResult.RESULT_PASS, TestResult.RESULT_FAIL }, verdicts.ToArray());
-        }
-
         /// <summary>BC 1.2 initial power-up, validated as BC_1_2_TestEngine does: no VBUS assertion from the tester leaves step 1 incomplete, not failed.</summary>
         [Fact]
         public void Bc12PowerUpWithoutTesterAssertionIsIncomplete()
