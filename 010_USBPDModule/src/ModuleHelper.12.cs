@@ -443,6 +443,11 @@ namespace USB_PDModule
                 foreach (PropertyItem item in new[] { PropertyItem.OBTIPAddress, PropertyItem.FWVersion, PropertyItem.EloadVersion,
                     PropertyItem.OBTCOMPort, PropertyItem.TesterStatus, PropertyItem.BoardInformation })
                     FWAppObj.FWHost.PropertyBag.AddProperty(new Property(item, typeof(string), "", ""));
+                // Vendor and report dialog fields the engine copies to ModuleHelper before a run: empty leaves them as they are.
+                foreach (PropertyItem item in new[] { PropertyItem.PDMainMoiVendorInfoDlgManufacturer, PropertyItem.PDMainMoiVendorInfoDlgModelNumber,
+                    PropertyItem.PDMainMoiVendorInfoDlgSerialNumber, PropertyItem.PDMainMoiTestReportDlgTestLab, PropertyItem.PDMainMoiTestReportDlgReportSavePath,
+                    PropertyItem.PDMainMoiTestReportDlgTestEngineer, PropertyItem.MOITestReportDlgRemarks })
+                    FWAppObj.FWHost.PropertyBag.AddProperty(new Property(item, typeof(string), "", ""));
                 FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
                  PropertyItem.IpConfigType,
                  typeof(IPConfigType),

@@ -20,8 +20,8 @@ namespace C2Tester
         /// <summary>
         /// One streamer record, as a bit string read bit 0 of each byte first: preamble, SOP,
         /// header and data objects, CRC-32 and EOP as 4b5b symbols (bit 0 first), zero padding,
-        /// then 7 detail bits, the codeword 0 + sixteen 1s + 0 (placed so that one whole byte is
-        /// 0xFF), 7 detail bits (the first: sent by the tester), the start and stop timestamps (64 bits
+        /// then 7 detail bits, the codeword 0 + sixteen 1s + 0 (detail and leading 0 fill the byte before
+        /// the two whole 0xFF bytes), 7 detail bits (the first: sent by the tester), the start and stop timestamps (64 bits
         /// each: high word then low word, each bit 0 first) and zero padding up to 30 bytes after
         /// the 0xFF byte, where CClineStreamerData ends the message.
         /// </summary>
@@ -44,8 +44,8 @@ namespace C2Tester
                 AddSymbol(bits, Symbol4b5b[b >> 4]);
             }
             AddSymbol(bits, EOP);
-            int ffByte = (bits.Count + 12 + 7) / 8;
-            while (bits.Count < 8 * ffByte - 12)
+            int ffByte = (bits.Count + 8 + 7) / 8;
+            while (bits.Count < 8 * ffByte - 8)
                 bits.Add(false);
             AddBits(bits, 0, 7);                       // detail 1
             bits.Add(false);

@@ -38,6 +38,7 @@ namespace C2BrowserApp.Tests
         {
             // behind the licence check: the case list a licensed tester offers; the run itself checks the licence again
             var tc = new TestCaseDetails(ComplianceTestEnum.OTHERS, "Case One", TestGroup.NONE, new SupportedDevice(), "7");
+            var lists = ModuleHelper.C2TestCaseList;
             ModuleHelper.C2TestCaseList = new Dictionary<PDAppMode, List<TestCaseDetails>> { { PDAppMode.DeterministicTest, new List<TestCaseDetails> { tc } } };
             FWAppObj.FWHost.HostState = HostState.WaitingforCommand; // as a connected tester leaves it
             try
@@ -59,6 +60,7 @@ namespace C2BrowserApp.Tests
             finally
             {
                 FWAppObj.FWHost.HostState = HostState.READY;
+                ModuleHelper.C2TestCaseList = lists;
                 await program.Client.PutAsync("api/Results/PutClearTestResults", null);
             }
         }
@@ -101,6 +103,7 @@ namespace C2BrowserApp.Tests
             var tc = new TestCaseDetails(ComplianceTestEnum.OTHERS, "Case One", TestGroup.NONE, new SupportedDevice(), "7") { IsSelected = true };
             tc.TestResultObject.TestResult = TestResult.Fail;
             var skipped = new TestCaseDetails(ComplianceTestEnum.OTHERS, "Case Two", TestGroup.NONE, new SupportedDevice(), "8");
+            var all = ModuleHelper.AllMoiTestList;
             ModuleHelper.AllMoiTestList = new Dictionary<PDAppMode, List<TestCaseDetails>> { { PDAppMode.B2S, new List<TestCaseDetails> { tc, skipped } } };
             try
             {
@@ -111,6 +114,7 @@ namespace C2BrowserApp.Tests
             }
             finally
             {
+                ModuleHelper.AllMoiTestList = all;
                 await program.Client.PutAsync("api/Results/PutClearTestResults", null);
             }
         }
