@@ -19,7 +19,8 @@ namespace USBPDModule.Tests
     /// as its engine creates it (from the enum name, with details, comm config and family helper),
     /// or the family's rule that turns measurements or messages into the verdict.
     /// </summary>
-    public class FamilyEngineTests : IClassFixture<EngineFixture>
+    [Collection("Engine")]
+    public class FamilyEngineTests
     {
         static readonly Assembly Module = typeof(USB_PD_Engine).Assembly;
         readonly PD_TesterCommCfg m_Comm = PD_TesterCommCfg.GetTesterCommCfgObject();

@@ -18,17 +18,14 @@ namespace USBPDModule.Tests
     /// validation runs it after the licence check: PD messages are decoded from CC-line records into the
     /// port A streamer, then one protocol test and the common checks run over them.
     /// </summary>
+    [Collection("Engine")]
     public class Rev2FamilyTests
     {
-        public Rev2FamilyTests()
-        {
-            lock (s_Lock)
-                if (s_Program == null)
-                    s_Program = new USB_PD_Engine();   // the program's start: host, settings, module helper
-        }
+        // The program's start (host, settings, module helper) is the one engine all test classes share:
+        // a second engine would start a second host writing the same debug log.
+        public Rev2FamilyTests(EngineFixture fixture) { }
 
         static readonly object s_Lock = new object();
-        static USB_PD_Engine s_Program;
 
         #region CC-line records (BMC half-bits of one SOP packet, then the codeword; bytes bit-reversed)
         static readonly uint[] Sym = { 0x1E, 0x09, 0x14, 0x15, 0x0A, 0x0B, 0x0E, 0x0F, 0x12, 0x13, 0x16, 0x17, 0x1A, 0x1B, 0x1C, 0x1D };
@@ -89,7 +86,9 @@ namespace USBPDModule.Tests
                 // as the offline validation: the firmware-implementation flag of the test, then the run with the capture's mode details
                 engineType.GetMethod("FWImplementedTestCases").Invoke(engine, new object[] { test });
                 PDValidationHelper.IsNewImp = false;
+                bool fixture = ModuleHelper.isEPRFixtureConnected;
                 engineType.GetMethod("ExecuteTestCasesOffline").Invoke(engine, new object[] { cfg, details, false, "" });
+                ModuleHelper.isEPRFixtureConnected = fixture;   // the offline run marks the EPR fixture connected
                 engineType.GetMethod("UpdateCommonChkProcTstRes").Invoke(null, null);
                 return details;
             }
