@@ -443,6 +443,11 @@ namespace IxneRio
             return StartCapture(null, sampleRate, port: port);
         }
 
+        public int StartCapture(List<MeasurementChannel> plotDisplayChannels, int sampleRate, bool enableSPLMonitor, bool enableUsbPd, bool enablecheckcapsmarker, uint busvoltage, ControllerPort port, bool enableBistRxMonitor)
+        {
+            return StartCapture(plotDisplayChannels, sampleRate, port: port);
+        }
+
         /// <summary>
         /// The call above under the other names callers give its parameters (usbMux is the port);
         /// doForceReset, waitForEvent, sniffCapture, usbDegree and controlADCRead have no

@@ -88,7 +88,7 @@ namespace C2APIScript
                     RequestMessage requestMsg = new RequestMessage(false);
                     // The request uses the same value as the last fixed supply offered by both
                     // capabilities (300), so it matches an advertised entry.
-                    requestMsg.AddFixedVariableRequestDataObj(300);
+                    requestMsg.AddFixedVariableRequestDataObj(300, 300);
                     api.SetSinkRequestMessage(requestMsg, port_2);
 
                     // Sink capability and request must be set before this attach, or the sink

@@ -30,7 +30,7 @@ namespace C2APIScript
             {
 
                 // Errors go to the framework debug log, not to the console.
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, MethodBase.GetCurrentMethod().Name + e, ControllerPort: DebLogIdentifier.None);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, MethodBase.GetCurrentMethod().Name + e, filter: DebLogIdentifier.None);
             }
 
         }

@@ -70,7 +70,7 @@ namespace C2APIScript
                     double current=0;
                     // Index 0 is taken as voltage and index 1 as current, following the order they
                     // were added. If fewer values come back, they stay 0 and the check fails.
-                    List<double> measurements = objBrivatraC2Controller.GetPresentMeasurementValue();
+                    List<double> measurements = (List<double>)objBrivatraC2Controller.GetPresentMeasurementValue();
                     for (int index = 0; index < measurements.Count; index++)
                     {
                         if (index == 0)
@@ -130,7 +130,7 @@ namespace C2APIScript
                     // The label says PortB whatever port is used.
                     voltCurrent = DateTime.Now.ToString() + ", PortB eload status ," + readingstatus.ToString() + ","
                            + volt.ToString() + "," + current.ToString();
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.All, voltCurrent, ControllerPort: DebLogIdentifier.None);
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.All, voltCurrent, filter: DebLogIdentifier.None);
                 }
             }
             catch (Exception e)

@@ -60,9 +60,9 @@ namespace C2APIScript
                 // later.
                 obj.SetEloadState(EloadChannel.CH_1, SwitchState.ON);
                 obj.WaitFor(5000);
-                obj.SetEloadCurrent(5, 3, SwitchState.ON);
+                obj.SetEloadCurrent(5, 3, SwitchState.ON, EloadChannel.CH_1, port);
                 // API Implementation
-                obj.SetEloadCurrentRange(0.0, 1000.0, 100, 1000, 0, 1);
+                obj.SetEloadCurrentRange(0.0, 1000.0, 100, 1000, 0, 1, EloadChannel.CH_1, port);
 
                 obj.WaitFor(1000);
                 Console.WriteLine("Attach done");

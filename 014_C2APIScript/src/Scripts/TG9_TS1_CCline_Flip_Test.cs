@@ -76,7 +76,7 @@ namespace C2APIScript.Scripts
             // Both stay 0 and are passed unchanged to every message lookup in both passes.
             int dataRole = 0; int portPartnerRole = 0;
             // Verifying whether the packet is captured in CC2
-            PDMessage Discover_ID = ObjController.GetAssertionPDMsg(ControllerPort.Port0, MsgTypeSec.ControllerCC2ActiveSuccess);
+            PDMessage Discover_ID = (PDMessage)ObjController.GetAssertionPDMsg(ControllerPort.Port0, MsgTypeSec.ControllerCC2ActiveSuccess);
             // The packet checks run only if the tester reports CC2 as active; otherwise the result
             // is Error.
             if (Discover_ID != null && Discover_ID.MsgDesc == MsgTypeSec.ControllerCC2ActiveSuccess.ToString())
@@ -144,7 +144,7 @@ namespace C2APIScript.Scripts
             uutPacket = ObjController.GetMessages(ObjApiHelper.Controller_Port);
             // Repeats the CC2 checks for CC1, and whatever is written here replaces the CC2 result
             // and description.
-            Discover_ID = ObjController.GetAssertionPDMsg(ControllerPort.Port0, MsgTypeSec.ControllerCC1ActiveSuccess);
+            Discover_ID = (PDMessage)ObjController.GetAssertionPDMsg(ControllerPort.Port0, MsgTypeSec.ControllerCC1ActiveSuccess);
             if (Discover_ID != null && Discover_ID.MsgDesc == MsgTypeSec.ControllerCC1ActiveSuccess.ToString())
             {
                 PDMessage Discover_ID_Req = ObjController.ApiHelper.GetInitiatePDMessage(uutPacket, MsgType.DISCOVER_ID, false, dataRole, SOP_TYPE.SOP, portPartnerRole);
