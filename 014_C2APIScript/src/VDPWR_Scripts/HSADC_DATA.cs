@@ -80,7 +80,7 @@ namespace C2APIScript.VDPWR_Scripts
                 // sends the last two requests, so both transitions fall inside the capture.
                 Task hsadcTask = Task.Run(() =>
                 {
-                    objController.m_C2DataCenter.StartHsadcRead();
+                    objController.m_C2DataCenter.StartHsadcRead(10000000);
                     objController.WaitFor(10000);
 
                 });
@@ -189,7 +189,7 @@ namespace C2APIScript.VDPWR_Scripts
         public void DisableHsadcAsync(BrivatraC2Controller objController)
         {
             objController.C2EPR_API_Controller.ConfigureHSADC_DMAReg(0x00, 0x00, false, true);
-            objController.m_C2DataCenter.StopHsadcRead();
+            objController.m_C2DataCenter.StopHsadcRead(false);
             objController.PushHSADC_Trace_VDPWR("HSADC_DATA", "");
         }
     }

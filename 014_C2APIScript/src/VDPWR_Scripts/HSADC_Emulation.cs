@@ -80,12 +80,12 @@ namespace C2APIScript.VDPWR_Scripts
 
 
                     Console.WriteLine("HSADC read started");
-                    objController.m_C2DataCenter.StartHsadcRead();
+                    objController.m_C2DataCenter.StartHsadcRead(10000000);
                     // Reading runs for about five seconds before it is stopped; this window sets
                     // how much data is captured.
                     objController.WaitFor(5000);
 
-                    objController.m_C2DataCenter.StopHsadcRead();
+                    objController.m_C2DataCenter.StopHsadcRead(false);
                 }
                 else
                 {

@@ -103,7 +103,7 @@ namespace C2APIScript.VDPWR_Scripts
 
             // StartHsadcRead is never called in this script, and enableHsadc is never called from
             // RunScript.
-            objController.m_C2DataCenter.StopHsadcRead();
+            objController.m_C2DataCenter.StopHsadcRead(false);
 
             string folderPath = objController.GetReportFolderPath();
             objController.SaveTestPDPacketInCSV(initialMessages, "HsadcStreamer");
@@ -174,9 +174,9 @@ namespace C2APIScript.VDPWR_Scripts
             objController.C2EPR_API_Controller.ConfigureHSADC_DMAReg(0x00, 0x00, true, true);
             objController.WaitFor(2000);
             objController.C2EPR_API_Controller.ConfigureHSADC_DMAReg(0x00, 0x00, false, true);
-            objController.m_C2DataCenter.StartHsadcRead();
+            objController.m_C2DataCenter.StartHsadcRead(10000000);
             objController.WaitFor(10000);
-            objController.m_C2DataCenter.StopHsadcRead();
+            objController.m_C2DataCenter.StopHsadcRead(false);
         }
     }
 }
