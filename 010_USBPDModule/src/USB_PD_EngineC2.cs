@@ -209,6 +209,8 @@ namespace USB_PDModule
                     foreach (C2_hardwareLicense lic in UsbPDHelper.LicenseInfo.LicenseList.Keys)
                         licInfo.Add(lic, UsbPDHelper.LicenseInfo.LicenseList[lic].licType);
                     FWAppObj.FWHost.PropertyBag.UpdateProperty(PropertyItem.C2HWLicense, licInfo);
+                    // A connected tester leaves the host waiting for a command: the state a run starts from.
+                    FWAppObj.FWHost.HostState = HostState.WaitingforCommand;
                 }
                 else
                     FWAppObj.FWHost.PropertyBag.UpdateProperty(PropertyItem.C2HWConnStatus, conStatus);

@@ -29,12 +29,21 @@ namespace C2BrowserApp.Tests
             var state = new C2Tester.TesterState { SerialNumber = "4711", FirmwareVersion = "FW-9.9" };
             var server = new C2Tester.TesterServer(state, 0);
             server.Start();
-            JObject info = await Connect(server.Port);
-            server.Stop();
-            Assert.Equal("Connected", (string)info["testerStatus"]);
-            Assert.Equal("4711", (string)info["serialNumber"]);
-            Assert.Equal("FW-9.9 / " + state.EloadVersion, (string)info["firmwareVersion"]);
-            Assert.Contains("\"CONNECTED\"", await program.Client.GetStringAsync("api/App/GetAppState"));
+            try
+            {
+                JObject info = await Connect(server.Port);
+                Assert.Equal("Connected", (string)info["testerStatus"]);
+                Assert.Equal("4711", (string)info["serialNumber"]);
+                Assert.Equal("FW-9.9 / " + state.EloadVersion, (string)info["firmwareVersion"]);
+                string appState = await program.Client.GetStringAsync("api/App/GetAppState");
+                Assert.Contains("\"CONNECTED\"", appState);
+                Assert.Contains("\"WaitingforCommand\"", appState);   // a run can start
+            }
+            finally
+            {
+                server.Stop();
+                AppFrameWork.FWAppObj.FWHost.HostState = AppFrameWork.HostState.READY;
+            }
         }
 
         [Fact]
