@@ -97,8 +97,14 @@ namespace BeltaRex
         DateTime m_LastStreamRead = DateTime.MinValue;
 
         private static DebugLogger m_DebugLog = new DebugLogger();
-        private TcpClient m_Client = null;
-        private NetworkStream m_Stream = null;
+        // The shared link (no fixed address) holds one connection per controller index (FWHost.Controller_Index):
+        // callers select a tester by the index, then Dispose / InitilizePort / Write / Read on this one object.
+        private readonly System.Collections.Generic.Dictionary<int, TcpClient> m_Clients = new System.Collections.Generic.Dictionary<int, TcpClient>();
+        private readonly System.Collections.Generic.Dictionary<int, NetworkStream> m_Streams = new System.Collections.Generic.Dictionary<int, NetworkStream>();
+        [ThreadStatic] private static int? m_PinnedIndex;
+        private int Index { get { return m_PinnedIndex ?? (m_FixedAddress == null && AppFrameWork.FWAppObj.FWHost != null ? AppFrameWork.FWAppObj.FWHost.Controller_Index : 0); } }
+        private TcpClient m_Client { get { TcpClient c; m_Clients.TryGetValue(Index, out c); return c; } set { m_Clients[Index] = value; } }
+        private NetworkStream m_Stream { get { NetworkStream s; m_Streams.TryGetValue(Index, out s); return s; } set { m_Streams[Index] = value; } }
         private readonly object m_Lock = new object();
         private readonly string m_FixedAddress = null;
 
@@ -176,7 +182,18 @@ namespace BeltaRex
         /// <summary>Sends buffer as a read request and fills it from the start with the answer.</summary>
         public bool Read(ref byte[] buffer, string desc)
         {
-            return Send(FRAME_READ, buffer, desc) && Receive(buffer, desc);
+            return SendReceive(FRAME_READ, buffer, buffer, desc);
+        }
+
+        /// <summary>Request and answer on the connection of one controller index, though another thread selects another meanwhile.</summary>
+        private bool SendReceive(byte kind, byte[] payload, byte[] buffer, string desc)
+        {
+            lock (m_Lock)
+            {
+                m_PinnedIndex = Index;
+                try { return Send(kind, payload, desc) && Receive(buffer, desc); }
+                finally { m_PinnedIndex = null; }
+            }
         }
 
         /// <summary>Reads the next streamer buffer into buffer.</summary>
@@ -185,7 +202,7 @@ namespace BeltaRex
             if (IsThreadForceStopped)
                 return false;
             Pace(ref m_LastStreamRead, iReadtimeDelay);
-            return Send(FRAME_STREAM, new byte[0], desc) && Receive(buffer, desc);
+            return SendReceive(FRAME_STREAM, new byte[0], buffer, desc);
         }
 
         private bool Send(byte kind, byte[] payload, string desc)

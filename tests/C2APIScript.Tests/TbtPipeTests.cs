@@ -26,45 +26,84 @@ public class TbtPipeTests
         FWAppObj.FWHost.AppDataFolder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TbtData") + "/";
     }
 
-    /// <summary>
-    /// The two testers' addresses go to the host's store as "ip:port": the first a tester stand-in on
-    /// loopback, the second a loopback port where nothing answers (that tester is switched off).
-    /// </summary>
-    static void StoreTesterAddresses()
+    /// <summary>A tester stand-in on a loopback port; its address as "ip:port".</summary>
+    static string StartTester(TesterState state)
     {
-        TesterServer server = new TesterServer(new TesterState(), 0);
+        TesterServer server = new TesterServer(state, 0);
         server.Start();
-        TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
-        closed.Start();
-        int closedPort = ((IPEndPoint)closed.LocalEndpoint).Port;
-        closed.Stop();
-        ModuleHelper.IpAddsStore = new Dictionary<int, string> { { 0, "127.0.0.1:" + server.Port }, { 1, "127.0.0.1:" + closedPort } };
-    }
-
-    static TestCaseDetails RunFourPort()
-    {
-        TestCaseDetails test = new TestCaseDetails(ComplianceTestEnum.TBT_4Port_HostPowerCapacity, "TBT_4Port_HostPowerCapacity", TestGroup.NONE, new SupportedDevice(), "TBT_2_11");
-        ModuleHelper.TbtDevicetyp = TBTDeviceType.Host;
-        ModuleHelper.TBT_EloadDuration = 0;
-        Engine.objtesterComm.m_testID = "TBT_2_11";
-        TBTClassFactory factory = new TBTClassFactory(SelvaDex.USBPDDeviceType.Provider_Only, Engine.objtesterComm);
-        // The pipe server the four-port cases run (behind the calibration and setup-image prompts).
-        Task run = (Task)typeof(TBTClassFactory).GetMethod("TBT_2_11_Power_Capacity_Host_Or_Device_Four_Port_Test", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(factory, new object[] { test });
-        Assert.True(run.Wait(TimeSpan.FromMinutes(3)));
-        return test;
+        return "127.0.0.1:" + server.Port;
     }
 
     /// <summary>
-    /// TBTClassFactory starts C2APIScript.exe and sends the run over "FourPortPipe"; the script finds the
-    /// second tester silent, runs no step, and its TBTTestData (result and description) comes back.
+    /// TBTClassFactory starts C2APIScript.exe and sends the run over "FourPortPipe"; with the second
+    /// tester switched off (a loopback port where nothing answers) the script runs no step, and its
+    /// TBTTestData (result and description) comes back.
     /// </summary>
     [Fact]
     public void FourPortRun_SecondTesterSilent_ScriptResultComesBackOverThePipe()
     {
-        StoreTesterAddresses();
-        TestCaseDetails test = RunFourPort();
+        TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+        closed.Start();
+        int closedPort = ((IPEndPoint)closed.LocalEndpoint).Port;
+        closed.Stop();
+        Dictionary<int, string> addresses = ModuleHelper.IpAddsStore;
+        TBTDeviceType deviceType = ModuleHelper.TbtDevicetyp;
+        TestCaseDetails test = new TestCaseDetails(ComplianceTestEnum.TBT_4Port_HostPowerCapacity, "TBT_4Port_HostPowerCapacity", TestGroup.NONE, new SupportedDevice(), "TBT_2_11");
+        try
+        {
+            ModuleHelper.IpAddsStore = new Dictionary<int, string> { { 0, StartTester(new TesterState()) }, { 1, "127.0.0.1:" + closedPort } };
+            ModuleHelper.TbtDevicetyp = TBTDeviceType.Host;
+            Engine.objtesterComm.m_testID = "TBT_2_11";
+            TBTClassFactory factory = new TBTClassFactory(SelvaDex.USBPDDeviceType.Provider_Only, Engine.objtesterComm);
+            // The pipe server the four-port cases run (behind the calibration and setup-image prompts).
+            MethodInfo fourPort = typeof(TBTClassFactory).GetMethod("TBT_2_11_Power_Capacity_Host_Or_Device_Four_Port_Test", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(Task.Run(() => ((Task)fourPort.Invoke(factory, new object[] { test })).Wait()).Wait(TimeSpan.FromMinutes(3)));
+        }
+        finally
+        {
+            ModuleHelper.IpAddsStore = addresses;
+            ModuleHelper.TbtDevicetyp = deviceType;
+        }
         Assert.Equal(TestResult.NotDecided, test.TestResultObject.TestResult);
         Assert.Equal("[NotDecided] -", test.TestResultObject.TestDesc.Trim());
+    }
+
+    /// <summary>
+    /// The four-port scripts' set-up: one API object, two testers selected by controller index. The
+    /// driver's shared link keeps a connection per index, so the API's Attach with controller 1
+    /// selected again reaches tester 1 only.
+    /// </summary>
+    [Fact]
+    public void TwoTesters_AttachReachesTheSelectedControllersTester()
+    {
+        TesterState first = new TesterState(), second = new TesterState();
+        int port = BeltaRex.BrivatraEthernetLink_C2.m_TesterPort;
+        string ip = BeltaRex.BrivatraEthernetLink_C2.m_ipAddress, serial0 = ModuleHelper.SerialNoCtrl_0, serial1 = ModuleHelper.SerialNoCtrl_1;
+        IxneRio.BrivatraC2Controller api = new IxneRio.BrivatraC2Controller(true);
+        try
+        {
+            api.SetControllerIndex(0);
+            Assert.Equal(0, api.Initialize(StartTester(first), 0, true));
+            api.SetControllerIndex(1);
+            Assert.Equal(0, api.Initialize(StartTester(second), 1, false));
+            api.SetControllerIndex(0);
+            api.Attach(SelvaDex.ControllerPort.Port1);
+            for (int i = 0; i < 50 && !first.Attached; i++)
+                System.Threading.Thread.Sleep(20);   // the stand-in takes the frame on its own thread
+            Assert.True(first.Attached);
+            Assert.False(second.Attached);
+        }
+        finally
+        {
+            api.SetControllerIndex(1);
+            BeltaRex.PD_Controller.EthernetCommunication.Dispose();
+            api.SetControllerIndex(0);
+            BeltaRex.PD_Controller.EthernetCommunication.Dispose();
+            BeltaRex.BrivatraEthernetLink_C2.m_TesterPort = port;
+            BeltaRex.BrivatraEthernetLink_C2.m_ipAddress = ip;
+            ModuleHelper.SerialNoCtrl_0 = serial0;
+            ModuleHelper.SerialNoCtrl_1 = serial1;
+        }
     }
 
     /// <summary>The host's side of the pipe in-process: a device type with no four-port script gets no TBTTestData, and the engine still closes with "exit".</summary>
