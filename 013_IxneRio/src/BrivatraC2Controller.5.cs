@@ -49,7 +49,9 @@ namespace IxneRio
 
         private TimeSpan tStartTime = (DateTime.Now.TimeOfDay);
 
-        private bool StreamerStatus = false;
+        // Capture running, per controller index: the four-port scripts start one capture on each tester.
+        private readonly Dictionary<int, bool> m_StreamerStatus = new Dictionary<int, bool>();
+        private bool StreamerStatus { get { bool on; return m_StreamerStatus.TryGetValue(FWAppObj.FWHost.Controller_Index, out on) && on; } set { m_StreamerStatus[FWAppObj.FWHost.Controller_Index] = value; } }
         private bool IsTesterCableConnected = true;
 
         bool IsMultipleHW_CommCalled = false;

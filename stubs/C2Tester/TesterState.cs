@@ -246,6 +246,16 @@ namespace C2Tester
                 case 0x29: // DP configuration VDO: pin assignment, signalling, configure as UFP_D
                     m_Pending = d.Length >= 6 ? BitConverter.GetBytes((uint)((d[5] << 8) | (d[4] << 2) | 0x2)) : new byte[4];
                     break;
+                case 0xB2: // B2 42 [tester]: the Source_Capabilities message on the line, [length LE16] [header LE16] [data objects LE32]
+                    if (d.Length > 1 && d[1] == 0x42)
+                    {
+                        m_Pending = new byte[4 + 4 * SourceCapabilities.Length];
+                        m_Pending[0] = (byte)(m_Pending.Length - 2);
+                        BitConverter.GetBytes(PdMessage.Header(1, 0, true, SourceCapabilities.Length)).CopyTo(m_Pending, 2);
+                        for (int i = 0; i < SourceCapabilities.Length; i++)
+                            BitConverter.GetBytes(SourceCapabilities[i]).CopyTo(m_Pending, 4 + 4 * i);
+                    }
+                    break;
                 case 0x2A: m_Pending = Text(SsblVersion); break;
                 case 0x2C: m_Pending = new byte[] { PcxState, 0, 0 }; break;   // pcX update state, percent, stage
                 case 0x2B: // HSADC samples

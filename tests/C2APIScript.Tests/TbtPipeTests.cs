@@ -69,14 +69,11 @@ public class TbtPipeTests
     }
 
     /// <summary>
-    /// The four-port scripts' set-up: one API object, two testers selected by controller index. The
-    /// driver's shared link keeps a connection per index, so the API's Attach with controller 1
-    /// selected again reaches tester 1 only.
+    /// The four-port scripts' set-up: one API object, two testers selected by controller index
+    /// (the driver's shared link keeps a connection per index); run is called with the API object.
     /// </summary>
-    [Fact]
-    public void TwoTesters_AttachReachesTheSelectedControllersTester()
+    static void WithTwoTesters(TesterState first, TesterState second, Action<IxneRio.BrivatraC2Controller> run)
     {
-        TesterState first = new TesterState(), second = new TesterState();
         int port = BeltaRex.BrivatraEthernetLink_C2.m_TesterPort;
         string ip = BeltaRex.BrivatraEthernetLink_C2.m_ipAddress, serial0 = ModuleHelper.SerialNoCtrl_0, serial1 = ModuleHelper.SerialNoCtrl_1;
         IxneRio.BrivatraC2Controller api = new IxneRio.BrivatraC2Controller(true);
@@ -86,12 +83,7 @@ public class TbtPipeTests
             Assert.Equal(0, api.Initialize(StartTester(first), 0, true));
             api.SetControllerIndex(1);
             Assert.Equal(0, api.Initialize(StartTester(second), 1, false));
-            api.SetControllerIndex(0);
-            api.Attach(SelvaDex.ControllerPort.Port1);
-            for (int i = 0; i < 50 && !first.Attached; i++)
-                System.Threading.Thread.Sleep(20);   // the stand-in takes the frame on its own thread
-            Assert.True(first.Attached);
-            Assert.False(second.Attached);
+            run(api);
         }
         finally
         {
@@ -104,6 +96,74 @@ public class TbtPipeTests
             ModuleHelper.SerialNoCtrl_0 = serial0;
             ModuleHelper.SerialNoCtrl_1 = serial1;
         }
+    }
+
+    /// <summary>With controller 0 selected again after both Initialize calls, the API's Attach reaches tester 0 only.</summary>
+    [Fact]
+    public void TwoTesters_AttachReachesTheSelectedControllersTester()
+    {
+        TesterState first = new TesterState(), second = new TesterState();
+        WithTwoTesters(first, second, api =>
+        {
+            api.SetControllerIndex(0);
+            api.Attach(SelvaDex.ControllerPort.Port1);
+            for (int i = 0; i < 50 && !first.Attached; i++)
+                System.Threading.Thread.Sleep(20);   // the stand-in takes the frame on its own thread
+            Assert.True(first.Attached);
+            Assert.False(second.Attached);
+        });
+    }
+
+    /// <summary>
+    /// The four-port scripts start a capture on the second controller, then on the first: each
+    /// controller's capture is its own, so the second StartCapture turns the first tester's stream on too.
+    /// </summary>
+    [Fact]
+    public void TwoTesters_EachControllersStartCaptureStartsItsTestersStream()
+    {
+        TesterState first = new TesterState(), second = new TesterState();
+        WithTwoTesters(first, second, api =>
+        {
+            try
+            {
+                api.SetControllerIndex(1);
+                api.StartCapture(null, 100, port: SelvaDex.ControllerPort.Port1);
+                api.SetControllerIndex(0);
+                api.StartCapture(null, 100, port: SelvaDex.ControllerPort.Port1);
+                for (int i = 0; i < 50 && !(first.Streaming && second.Streaming); i++)
+                    System.Threading.Thread.Sleep(20);
+                Assert.True(second.Streaming);
+                Assert.True(first.Streaming);
+            }
+            finally
+            {
+                api.StopCapture(1000);
+                api.SetControllerIndex(1);
+                api.StopCapture(1000);
+            }
+        });
+    }
+
+    /// <summary>
+    /// The minimum-PDO check of the four-port run (4_2) reads each port's source capabilities from
+    /// its own tester: 5 V / 3 A on the first passes, 5 V / 1.5 A on the second fails and says so.
+    /// </summary>
+    [Fact]
+    public void TwoTesters_MinimumPdoCheckReadsEachTestersSourceCapabilities()
+    {
+        TesterState second = new TesterState();
+        second.SourceCapabilities = new[] { (1u << 26) | (100u << 10) | 150u };   // fixed 5 V, 1.5 A
+        PDTestResult result = new PDTestResult("TBT_4_2");
+        WithTwoTesters(new TesterState(), second, api =>
+        {
+            C2APIScript.Helpers.TBT_Validation_Helper helper = new C2APIScript.Helpers.TBT_Validation_Helper(api);
+            api.SetControllerIndex(0);
+            Assert.True(ModuleHelper.Validate_Thunderbolt_MaxPDO(true, helper.GetPDOCollec(SelvaDex.ControllerPort.Port1, false), null, result, helper.GetTesterDesc(0)));
+            api.SetControllerIndex(1);
+            Assert.False(ModuleHelper.Validate_Thunderbolt_MaxPDO(true, helper.GetPDOCollec(SelvaDex.ControllerPort.Port1, false), null, result, helper.GetTesterDesc(1)));
+        });
+        Assert.Equal(TestResult.FAIL, result.TestResult);
+        Assert.Equal("Tester 2 Port 1: Target failed to support minimum PDO 5V@3A", result.TestDesc.Trim());
     }
 
     /// <summary>The host's side of the pipe in-process: a device type with no four-port script gets no TBTTestData, and the engine still closes with "exit".</summary>
