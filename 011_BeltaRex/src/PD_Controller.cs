@@ -396,10 +396,10 @@ namespace BeltaRex
                     wBuffer = new byte[] { 0x18, 0x02 };
                 else if (tMode == ControllerConfigEnum.LOOPBACK_MODE)
                     wBuffer = new byte[] { 0x18, 0x05 };
-                // Attach / detach events of the manual control page and the API's Attach / Detach: the raw 18 01 / 18 00 commands.
-                else if (tMode == ControllerConfigEnum.Event_AttachToC2Port || tMode == ControllerConfigEnum.ConfigAttachTx)
+                // Attach / detach events of the manual control page: the raw 18 01 / 18 00 commands.
+                else if (tMode == ControllerConfigEnum.Event_AttachToC2Port)
                     return SetControllerAttach();
-                else if (tMode == ControllerConfigEnum.Event_DetachFromC2Port || tMode == ControllerConfigEnum.ConfigDetachTx)
+                else if (tMode == ControllerConfigEnum.Event_DetachFromC2Port)
                     return SetControllerDetach();
                 else if (tMode == ControllerConfigEnum.LS_TESTER_CC2_MODE)
                     wBuffer = new byte[] { 0x1C, 0x0B };
