@@ -21,7 +21,9 @@ namespace BeltaRex
     /// the result of the last command that produced one (FRAM bytes, identity text, status).
     /// An 'S' frame asks for the next CC-line streamer buffer; the 'A' answer holds it as
     /// CClineStreamerData expects: a 4-byte header starting with the raw byte count (2 bytes LE),
-    /// an 8-byte timestamp, then that many raw CC-line bytes.
+    /// an 8-byte timestamp, then that many raw CC-line bytes. An 'S' frame with payload 01 asks for the
+    /// LSADC streamer's buffer, as GRLRTDataManager decodes it: the same 12-byte header, then 16-bit
+    /// words (channel << 12 | value; channel 15: four words of timestamp).
     ///
     /// Tester-side test support (PD_Controller.Tester.cs, PD_Controller_C2Gen2) uses command
     /// families: configuration writes D5 00 [family] [item] [arguments], arguments bool/byte/enum
@@ -196,13 +198,13 @@ namespace BeltaRex
             }
         }
 
-        /// <summary>Reads the next streamer buffer into buffer.</summary>
-        public bool ReadDataStreamer(ref byte[] buffer, string desc)
+        /// <summary>Reads the next streamer buffer into buffer: CC-line, or with lsadc the LSADC streamer's.</summary>
+        public bool ReadDataStreamer(ref byte[] buffer, string desc, bool lsadc = false)
         {
             if (IsThreadForceStopped)
                 return false;
             Pace(ref m_LastStreamRead, iReadtimeDelay);
-            return SendReceive(FRAME_STREAM, new byte[0], buffer, desc);
+            return SendReceive(FRAME_STREAM, lsadc ? new byte[] { 1 } : new byte[0], buffer, desc);
         }
 
         private bool Send(byte kind, byte[] payload, string desc)

@@ -12,7 +12,9 @@ namespace BeltaRex
     /// <summary>
     /// Capture service: while a capture runs, a reader thread takes the tester's CC-line streamer
     /// buffers and hands them to the port's CClineStreamerData, which splits and decodes them into
-    /// PD messages. One service per controller index.
+    /// PD messages, and (while the host's ADC read is on) the LSADC streamer buffers to the host's
+    /// real-time data manager, whose decode timer it starts. It reads the selected controller's
+    /// tester; each controller index has its own message stores.
     /// </summary>
     public class DataStreamService
     {
@@ -21,7 +23,7 @@ namespace BeltaRex
         readonly PD_Controller m_Controller = new PD_Controller();
         /// <summary>CC-line reader thread; null while no capture runs.</summary>
         public Thread m_CClinethread = null;
-        /// <summary>LSADC reader thread: LSADC samples are read on demand (PD_Controller.ReadLSADCregisters), so none runs.</summary>
+        /// <summary>LSADC reader thread: the CC-line reader reads the LSADC streamer too, so none runs.</summary>
         public Thread m_LSADCthread = null;
         volatile bool m_Run = false;
         bool m_HsadcRunning = false;
@@ -51,7 +53,7 @@ namespace BeltaRex
         public int m_iDMAReadFreq = 10;
         /// <summary>The reader decodes CC-line buffers only while set (StartStreamer sets it from enableCCLine).</summary>
         public bool EnableCCStreaming = true;
-        /// <summary>LSADC samples wanted with the capture (StartStreamer sets it from enableLSADC); they are read on demand.</summary>
+        /// <summary>The reader reads LSADC buffers only while set (StartStreamer sets it from enableLSADC).</summary>
         public bool EnableLSADC = true;
         int m_TimerResetContrIndex = 0;
 
@@ -247,6 +249,7 @@ namespace BeltaRex
             if (m_CClinethread != null && m_CClinethread.IsAlive)
                 return;
             m_Run = true;
+            FWAppObj.FWHost.RTDataManager?.Control_ADCTimer(true);
             m_CClinethread = new Thread(ReadLoop) { IsBackground = true, Name = "CC-line streamer" };
             m_CClinethread.Start();
         }
@@ -255,6 +258,12 @@ namespace BeltaRex
         {
             while (m_Run)
             {
+                if (EnableLSADC && FWAppObj.FWHost.RTDataManager != null && FWAppObj.FWHost.RTDataManager.IsEnabled_ADC_Read)
+                {
+                    byte[] adc = m_Controller.ReadStreamerBuffer(true);
+                    if (adc != null && (adc[0] | (adc[1] << 8)) > 0)
+                        FWAppObj.FWHost.RTDataManager.AddRawADCData(12 + (adc[0] | (adc[1] << 8)), adc);
+                }
                 byte[] buffer = m_Controller.ReadStreamerBuffer();
                 bool gotData = buffer != null && (buffer[0] | (buffer[1] << 8)) > 0;
                 if (gotData && m_SaveRawCCLineToFile)

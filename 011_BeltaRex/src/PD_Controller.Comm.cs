@@ -273,12 +273,12 @@ namespace BeltaRex
             return WriteReg(DEST_CONFIG, 0x00, wBuffer, wBuffer.Length, "CClinePktStreaming_TimerReset");
         }
 
-        /// <summary>Reads the next CC-line streamer buffer (m_databuffersize bytes).</summary>
-        public byte[] ReadStreamerBuffer()
+        /// <summary>Reads the next CC-line (or with lsadc LSADC) streamer buffer (m_databuffersize bytes).</summary>
+        public byte[] ReadStreamerBuffer(bool lsadc = false)
         {
             BrivatraEthernetLink_C2 link = GetActiveEthernetCommunication();
             byte[] buffer = new byte[link.m_databuffersize];
-            return link.ReadDataStreamer(ref buffer, "ReadStreamerBuffer") ? buffer : null;
+            return link.ReadDataStreamer(ref buffer, "ReadStreamerBuffer", lsadc) ? buffer : null;
         }
     }
 }

@@ -111,7 +111,7 @@ namespace AppFrameWork
         C2EPR = 22,
         C2_EPR = C2EPR,
         C2G2 = 23,
-        C2Gen1 = 24,
+        C2Gen1 = C2,
         C2GEN2 = C2Gen2,
         C2GEN2_TBT3 = 25,
         C2Mini = 26,

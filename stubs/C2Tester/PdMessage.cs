@@ -1,5 +1,5 @@
 // Stands in for the C2 USB-PD tester hardware: encodes the PD messages the stand-in's CC line
-// carries into streamer records (4b5b line bits, codeword marker, timestamps).
+// carries into streamer records (4b5b symbols as BMC half-bits, codeword marker, timestamps).
 using System;
 using System.Collections.Generic;
 
@@ -18,8 +18,9 @@ namespace C2Tester
         }
 
         /// <summary>
-        /// One streamer record, as a bit string read bit 0 of each byte first: preamble, SOP,
-        /// header and data objects, CRC-32 and EOP as 4b5b symbols (bit 0 first), zero padding,
+        /// One streamer record, as a bit string read bit 0 of each byte first: 8 idle half-bits, then
+        /// preamble, SOP, header and data objects, CRC-32 and EOP as 4b5b symbols (bit 0 first), each
+        /// bit as two BMC half-bits (a level change at every bit, and mid-bit for a 1), zero padding,
         /// then 7 detail bits, the codeword 0 + sixteen 1s + 0 (detail and leading 0 fill the byte before
         /// the two whole 0xFF bytes), 7 detail bits (the first: sent by the tester), the start and stop timestamps (64 bits
         /// each: high word then low word, each bit 0 first) and zero padding up to 30 bytes after
@@ -44,6 +45,7 @@ namespace C2Tester
                 AddSymbol(bits, Symbol4b5b[b >> 4]);
             }
             AddSymbol(bits, EOP);
+            bits = Bmc(bits);
             int ffByte = (bits.Count + 8 + 7) / 8;
             while (bits.Count < 8 * ffByte - 8)
                 bits.Add(false);
@@ -64,6 +66,21 @@ namespace C2Tester
                 if (bits[i])
                     rec[i / 8] |= (byte)(1 << (i % 8));
             return rec;
+        }
+
+        static List<bool> Bmc(List<bool> bits)
+        {
+            List<bool> line = new List<bool>(new bool[8]);
+            bool level = false;
+            foreach (bool bit in bits)
+            {
+                level = !level;
+                line.Add(level);
+                if (bit)
+                    level = !level;
+                line.Add(level);
+            }
+            return line;
         }
 
         static void AddBits(List<bool> bits, uint value, int count)

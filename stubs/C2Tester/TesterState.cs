@@ -83,7 +83,7 @@ namespace C2Tester
                     m_Pending = null;
                     return a;
                 case FRAME_STREAM:
-                    return NextStreamBuffer();
+                    return p.Length > 0 && p[0] == 1 ? NextLsadcBuffer() : NextStreamBuffer();
                 default:
                     return new byte[0];
             }
@@ -315,6 +315,31 @@ namespace C2Tester
             BitConverter.GetBytes(TimeStamp).CopyTo(b, 4);
             for (int i = 0; i < count; i++)
                 b[12 + i] = m_Stream.Dequeue();
+            return b;
+        }
+
+        /// <summary>
+        /// LSADC streamer buffer, while capturing: count (2 bytes LE), DMA index, overflow, 8 bytes, then
+        /// words (channel in the top 4 bits, 12-bit value): the timestamp as four channel-15 words, 12 bits
+        /// each, low first, and one sample of each channel the LSADC 0 set-up (A6 09) names, else channel 0.
+        /// </summary>
+        byte[] NextLsadcBuffer()
+        {
+            List<byte> words = new List<byte>();
+            if (Streaming)
+            {
+                byte[] setup;
+                byte[] channels = FamilyRegisters.TryGetValue(0xA609, out setup) && setup.Length > 4 ? Slice(setup, 4) : new byte[1];
+                for (int i = 0; i < 4; i++)
+                    words.AddRange(new[] { (byte)(TimeStamp >> (12 * i)), (byte)(0xF0 | ((TimeStamp >> (12 * i + 8)) & 0x0F)) });
+                foreach (byte channel in channels)
+                    words.AddRange(new[] { (byte)AdcSample, (byte)((channel << 4) | ((AdcSample >> 8) & 0x0F)) });
+                TimeStamp += 100;
+            }
+            byte[] b = new byte[12 + words.Count];
+            b[0] = (byte)words.Count; b[1] = (byte)(words.Count >> 8);
+            b[2] = 1;
+            words.CopyTo(b, 12);
             return b;
         }
 

@@ -35,10 +35,31 @@ public class TbtPipeTests
     }
 
     /// <summary>
-    /// TBTClassFactory starts C2APIScript.exe and sends the run over "FourPortPipe"; with the second
-    /// tester switched off (a loopback port where nothing answers) the script runs no step, and its
-    /// TBTTestData (result and description) comes back.
+    /// TBTClassFactory starts C2APIScript.exe and sends the run over "FourPortPipe" (the pipe server the
+    /// four-port cases run, behind the calibration and setup-image prompts), with the testers at
+    /// these addresses; the script's TBTTestData (result and description) comes back into the test.
     /// </summary>
+    static void RunFourPort(TestCaseDetails test, string testId, string tester1, string tester2)
+    {
+        Dictionary<int, string> addresses = ModuleHelper.IpAddsStore;
+        TBTDeviceType deviceType = ModuleHelper.TbtDevicetyp;
+        try
+        {
+            ModuleHelper.IpAddsStore = new Dictionary<int, string> { { 0, tester1 }, { 1, tester2 } };
+            ModuleHelper.TbtDevicetyp = TBTDeviceType.Host;
+            Engine.objtesterComm.m_testID = testId;
+            TBTClassFactory factory = new TBTClassFactory(SelvaDex.USBPDDeviceType.Provider_Only, Engine.objtesterComm);
+            MethodInfo fourPort = typeof(TBTClassFactory).GetMethod("TBT_2_11_Power_Capacity_Host_Or_Device_Four_Port_Test", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(Task.Run(() => ((Task)fourPort.Invoke(factory, new object[] { test })).Wait()).Wait(TimeSpan.FromMinutes(4)));
+        }
+        finally
+        {
+            ModuleHelper.IpAddsStore = addresses;
+            ModuleHelper.TbtDevicetyp = deviceType;
+        }
+    }
+
+    /// <summary>With the second tester switched off (a loopback port where nothing answers) the script runs no step.</summary>
     [Fact]
     public void FourPortRun_SecondTesterSilent_ScriptResultComesBackOverThePipe()
     {
@@ -46,26 +67,28 @@ public class TbtPipeTests
         closed.Start();
         int closedPort = ((IPEndPoint)closed.LocalEndpoint).Port;
         closed.Stop();
-        Dictionary<int, string> addresses = ModuleHelper.IpAddsStore;
-        TBTDeviceType deviceType = ModuleHelper.TbtDevicetyp;
         TestCaseDetails test = new TestCaseDetails(ComplianceTestEnum.TBT_4Port_HostPowerCapacity, "TBT_4Port_HostPowerCapacity", TestGroup.NONE, new SupportedDevice(), "TBT_2_11");
-        try
-        {
-            ModuleHelper.IpAddsStore = new Dictionary<int, string> { { 0, StartTester(new TesterState()) }, { 1, "127.0.0.1:" + closedPort } };
-            ModuleHelper.TbtDevicetyp = TBTDeviceType.Host;
-            Engine.objtesterComm.m_testID = "TBT_2_11";
-            TBTClassFactory factory = new TBTClassFactory(SelvaDex.USBPDDeviceType.Provider_Only, Engine.objtesterComm);
-            // The pipe server the four-port cases run (behind the calibration and setup-image prompts).
-            MethodInfo fourPort = typeof(TBTClassFactory).GetMethod("TBT_2_11_Power_Capacity_Host_Or_Device_Four_Port_Test", BindingFlags.NonPublic | BindingFlags.Instance);
-            Assert.True(Task.Run(() => ((Task)fourPort.Invoke(factory, new object[] { test })).Wait()).Wait(TimeSpan.FromMinutes(3)));
-        }
-        finally
-        {
-            ModuleHelper.IpAddsStore = addresses;
-            ModuleHelper.TbtDevicetyp = deviceType;
-        }
+        RunFourPort(test, "TBT_2_11", StartTester(new TesterState()), "127.0.0.1:" + closedPort);
         Assert.Equal(TestResult.NotDecided, test.TestResultObject.TestResult);
         Assert.Equal("[NotDecided] -", test.TestResultObject.TestDesc.Trim());
+    }
+
+    /// <summary>
+    /// The minimum-PDO case (4_2) on two stand-ins: the script captures both testers' streams, waits
+    /// till the host has decoded each one's CC-line messages and LSADC samples, and the second
+    /// tester's 5 V / 1.5 A source fails the 5 V / 3 A minimum: the run fails, and its steps list the
+    /// first tester's two ports only.
+    /// </summary>
+    [Fact]
+    public void FourPortRun_MinimumPdoCheck_SecondTesterShortOfCurrentFails()
+    {
+        TesterState second = new TesterState();
+        second.SourceCapabilities = new[] { (1u << 26) | (100u << 10) | 150u };   // fixed 5 V, 1.5 A
+        TestCaseDetails test = new TestCaseDetails(ComplianceTestEnum.TBT_4_2_Minimum_PDO_Check_Four_Port, "TBT_4_2_Minimum_PDO_Check_Four_Port", TestGroup.NONE, new SupportedDevice(), "TBT_4_2");
+        RunFourPort(test, "TBT_4_2", StartTester(new TesterState()), StartTester(second));
+        Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
+        Assert.Equal(new[] { "[Pass] - Tester 1 PORT:port_1 Supports minimum PDO 5V@3A", "[Pass] - Tester 1 PORT:C2Port2 Supports minimum PDO 5V@3A" },
+            test.TestResultObject.TestDesc.Trim().Split('\n'));
     }
 
     /// <summary>
