@@ -49,6 +49,12 @@ namespace BeltaRex
         CAP = 0x10,
         configEnterAndKeepEPRMode = 0x20,
         SEND_SRC_CAP_AND_EXIT_EPR = 0x40,
+        // Names the API scripts use: entering EPR at plug-in and keeping it; the source's normal EPR flow (entry succeeds,
+        // the valid EPR capabilities are sent); and a new action: the tester sends a Hard Reset.
+        enterEPRToPlugIn = configEnterAndKeepEPRMode,
+        OnlyValid = CAP,
+        EPREnterSucess = CAP,
+        SEND_HARD_RESET = 0x80,
     }
 
     /// <summary>

@@ -101,7 +101,7 @@ namespace C2APIScript.Scripts
 
             // The armed message is only sent on this trigger, and the 10000 ms wait after it is
             // the window for the unit under test to react.
-            ObjController.GroupMessageConfigure(FwMsgCfgType.Trigger);
+            ObjController.GroupMessageConfigure(BeltaRex.FwMsgCfgType.Trigger);
 
             ObjController.WaitFor(10000);
 

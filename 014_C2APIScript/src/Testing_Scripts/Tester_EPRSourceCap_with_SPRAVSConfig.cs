@@ -34,14 +34,14 @@ namespace C2APIScript.Testing_Scripts
                 c2Lib.SetEPRMode(true, ControllerPort.PORT_ONE);// enable epr mode
 
                 SourceCapability srcCap = new SourceCapability(false);
-                srcCap.AddFixedSupply(fixedPDOVoltageIn50mV: 100, operatingCurrentIn10mA: 300, dataSwitch: false, epr_modecapable: false, unchunkSuppHost: false, unchunkSuppDevice: false, dualRoleData: false, dualRolePower: false, peakCurrent: PeakCurrentCapability.Default);
-                srcCap.AddFixedSupply(fixedPDOVoltageIn50mV: 180, operatingCurrentIn10mA: 300, dataSwitch: false, epr_modecapable: false, unchunkSuppHost: false, unchunkSuppDevice: false, dualRoleData: false, dualRolePower: false, peakCurrent: PeakCurrentCapability.Default);
-                srcCap.AddFixedSupply(fixedPDOVoltageIn50mV: 300, operatingCurrentIn10mA: 300, dataSwitch: false, epr_modecapable: false, unchunkSuppHost: false, unchunkSuppDevice: false, dualRoleData: false, dualRolePower: false, peakCurrent: PeakCurrentCapability.Default);
-                srcCap.AddFixedSupply(fixedPDOVoltageIn50mV: 400, operatingCurrentIn10mA: 325, dataSwitch: false, epr_modecapable: false, unchunkSuppHost: false, unchunkSuppDevice: false, dualRoleData: false, dualRolePower: false, peakCurrent: PeakCurrentCapability.Default);
-                srcCap.AddSPRAVSAPdo(maxVoltageIn50mV: 300, maxCurrentIn10mA: 325, pduaPowerInW: 1, pps: ProgrammablePowerSupplyType.SPR_AVS);
-                srcCap.AddPpsApdo(minimumVoltageIn100mV: 59, maximumVoltageIn100mV: 33, maximumCurrentIn50mA: 60, pps: true);
-                srcCap.AddPpsApdo(minimumVoltageIn100mV: 110, maximumVoltageIn100mV: 33, maximumCurrentIn50mA: 55, pps: true);
-                srcCap.AddFixedSupply(fixedPDOVoltageIn50mV: 560, operatingCurrentIn10mA: 500u, dataSwitch: false, epr_modecapable: false, unchunkSuppHost: false, unchunkSuppDevice: false, dualRoleData: false, dualRolePower: false, peakCurrent: PeakCurrentCapability.Default, eprMode: true);
+                srcCap.AddFixedSupply(100, 300, false, false, false, false, false, false, PeakCurrentCapability.Default);
+                srcCap.AddFixedSupply(180, 300, false, false, false, false, false, false, PeakCurrentCapability.Default);
+                srcCap.AddFixedSupply(300, 300, false, false, false, false, false, false, PeakCurrentCapability.Default);
+                srcCap.AddFixedSupply(400, 325, false, false, false, false, false, false, PeakCurrentCapability.Default);
+                srcCap.AddSPRAVSAPdo(maxCurrent15VIn10mA: 300, maxCurrent20VIn10mA: 325, peakCurrent: 1, pps: ProgrammablePowerSupplyType.SPR_AVS);
+                srcCap.AddPpsApdo(MaxVolt_100mV_Unit: 59, MinVolt_100mV_Unit: 33, MaxCurrent_50mA_Unit: 60, PPS_Power_Limited: true);
+                srcCap.AddPpsApdo(MaxVolt_100mV_Unit: 110, MinVolt_100mV_Unit: 33, MaxCurrent_50mA_Unit: 55, PPS_Power_Limited: true);
+                srcCap.AddFixedSupply(560, 500u, false, false, false, false, false, false, PeakCurrentCapability.Default, isEPRCapable: true);
                 c2Lib.Set_EPR_SourceCap_Configuration(srcCap, ControllerPort.PORT_ONE);
 
                 c2Lib.SetEPRActionConfiguration(EPRConfig.EPREnterSucess, ControllerPort.PORT_ONE);
