@@ -71,9 +71,9 @@ namespace C2APIScript.Scripts
             ObjController.WaitFor(1000);
             ObjController.GroupMessageClear();
             VendorDefinedMessage objActionResVDM = new VendorDefinedMessage();
-            // Structured VDM header with command 0 and SVID 0x0001. Its bytes become the payload
+            // Structured VDM header with command 0 and SVID 0xFF00. Its bytes become the payload
             // for the VDM added to the group below.
-            objActionResVDM.AddStructuredVDMHeader(SVID: 0x0001, VDM_COMMAND: 0x00, VDM_COMMAND_TYPE: 0x00, OBJECT_POSITION: 0x00,VENDOR_ID:0xFF00,STRUCTURE_VERSION: 0x01);
+            objActionResVDM.AddStructuredVDMHeader(VDM_Type: 0x0001, Command: 0x00, Command_Type: 0x00, Object_Position: 0x00,SVID:0xFF00,VDM_Version: 0x01);
             byte[] msg_payload = objActionResVDM.GetRawData_InBytes();
             ObjController.SetMessagePayload(msg_payload);
             // The payload set just above is used by this VDM entry, so SetMessagePayload must come
@@ -104,7 +104,7 @@ namespace C2APIScript.Scripts
 
                 // A soft reset is the only accepted response; any other message, or none, fails
                 // the test.
-                PDMessage respPDMessage = ObjController.ApiHelper.GetResponsePDMessage(lstMessageRecv, objInitiateVDMMessage, MsgType.VDM, expectedMessageType: MsgType.SOFTRESET, false, expectedObjCount: 0, SOP_TYPE.SOP, expectedHeaderPos: 0, "");
+                PDMessage respPDMessage = ObjController.ApiHelper.GetResponsePDMessage(lstMessageRecv, objInitiateVDMMessage, MsgType.VDM, respPdMsgType: MsgType.SOFTRESET, false, occurInd: 0, SOP_TYPE.SOP, startInd: 0, "");
 
                 if (respPDMessage!=null && respPDMessage.msgType == MsgType.SOFTRESET)
                 {

@@ -75,13 +75,13 @@ namespace C2APIScript.Scripts
             int delayMsgNumber = 0;
             Console.WriteLine(pdMessages.Count);
 
-            PDMessage msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, actualGlobalIndex: delayMsgNumber );
+            PDMessage msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, startInd: delayMsgNumber );
             if(msg1 != null && msg1.msgType == MsgType.Source_Capabilities)
             {
                 PDMessage msg2 = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
-                                                           msgInitiated: msg1,
-                                                           msgCheck: MsgType.Source_Capabilities,
-                                                           msgExpected: MsgType.Reject);
+                                                           initPdMsg: msg1,
+                                                           initPdMsgType: MsgType.Source_Capabilities,
+                                                           respPdMsgType: MsgType.Reject, isTesterMsg: true);
 
                 // With Rp at 3.0 A, Reject, Not_Supported or Hard_Reset passes.
                 if ((msg2 != null && msg2.msgType == MsgType.Reject && msg2.CurrentRp == RpValue.Rp_3A0) ||

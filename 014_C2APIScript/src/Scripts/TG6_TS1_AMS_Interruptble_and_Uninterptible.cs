@@ -71,12 +71,12 @@ namespace C2APIScript.Scripts
             // Interruption 1: Invalid VDM message.
             ObjController.Interruption_by_PD_Message();
             VendorDefinedMessage vdm = new VendorDefinedMessage();
-            vdm.AddStructuredVDMHeader(structuredVdmVersionMajor: 0x01,
-                                        structuredVdmVersionMinor: 0,
-                                 svid: 0,
-                                 vdmType: 0,
-                                 vendorDefinedVDMHeader: 0xFF00,
-                                 objPosistion: 0x01);
+            vdm.AddStructuredVDMHeader(VDM_Version: 0x01,
+                                        Command_Type: 0,
+                                 Command: 0,
+                                 VDM_Type: 0,
+                                 SVID: 0xFF00,
+                                 Object_Position: 0x01);
             // The payload has to be set before GroupMessageAdd, because the add takes the payload
             // that was set last.
             byte[] msg_payload = vdm.GetRawData_InBytes();
@@ -86,12 +86,12 @@ namespace C2APIScript.Scripts
             // Interruption 2: Error VDM message.
             ObjController.Interruption_by_PD_Message();
             VendorDefinedMessage vdm1 = new VendorDefinedMessage();
-            vdm1.AddStructuredVDMHeader(structuredVdmVersionMajor: 0x02,
-                                        structuredVdmVersionMinor: 0,
-                                 svid: 0,
-                                 vdmType: 0,
-                                 vendorDefinedVDMHeader: 0xFF00,
-                                 objPosistion: 0x01);
+            vdm1.AddStructuredVDMHeader(VDM_Version: 0x02,
+                                        Command_Type: 0,
+                                 Command: 0,
+                                 VDM_Type: 0,
+                                 SVID: 0xFF00,
+                                 Object_Position: 0x01);
             msg_payload = vdm1.GetRawData_InBytes();
             ObjController.SetMessagePayload(msg_payload);                                           
             ObjController.GroupMessageAdd(MsgType.Vendor_Defined_Message);
@@ -108,7 +108,7 @@ namespace C2APIScript.Scripts
 
             int portNo = 0;
             int delayMsgNumber = 0;
-            PDMessage msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Vendor_Defined_Message, portNo: portNo, sop: SelvaDex.SOP_TYPE.SOP, actualGlobalIndex: delayMsgNumber );
+            PDMessage msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Vendor_Defined_Message, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
             if(msg1 != null && (msg1.msgType == MsgType.Vendor_Defined_Message))
             {
                 // The first VDM counts as sent correctly only if the captured reply command is
@@ -116,16 +116,16 @@ namespace C2APIScript.Scripts
                 if(msg1 != null && (msg1.vdmCmd == VDM_CMD.BUSY))
                 {
 
-                    PDMessage msg2 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, portNo: portNo, sop: SelvaDex.SOP_TYPE.SOP, actualGlobalIndex: delayMsgNumber);
+                    PDMessage msg2 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
                     if (msg2 != null && (msg2.msgType == MsgType.Source_Capabilities))
                     {
                         PDMessage reSendMsg = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
-                                                                   msgInitiated: msg2,
-                                                                   msgCheck: MsgType.Source_Capabilities,
-                                                                   msgExpected: MsgType.Not_Supported,
-                                                                   checkForAllStepRelated: true,
-                                                                   portNo: portNo,
-                                                                   sop: SOP_TYPE.SOP);
+                                                                   initPdMsg: msg2,
+                                                                   initPdMsgType: MsgType.Source_Capabilities,
+                                                                   respPdMsgType: MsgType.Not_Supported,
+                                                                   isTesterMsg: true,
+                                                                   occurInd: portNo,
+                                                                   sopType: SOP_TYPE.SOP);
 
                         // Beyond Not_Supported, any reply whose VDM command type is REQ or ACK
                         // also passes.
@@ -170,22 +170,22 @@ namespace C2APIScript.Scripts
             // Get Error message
             portNo = 1;
             delayMsgNumber = 0;
-            msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Vendor_Defined_Message, portNo: portNo, sop: SelvaDex.SOP_TYPE.SOP, actualGlobalIndex: delayMsgNumber );
+            msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Vendor_Defined_Message, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
             if(msg1 != null && (msg1.msgType == MsgType.Vendor_Defined_Message))
             {
                 if(msg1 != null && (msg1.vdmCmd == VDM_CMD.NOT_SUPPORTED))
                 {
 
-                    PDMessage msg2 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, portNo: portNo, sop: SelvaDex.SOP_TYPE.SOP, actualGlobalIndex: delayMsgNumber);
+                    PDMessage msg2 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
                     if (msg2 != null && (msg2.msgType == MsgType.Source_Capabilities))
                     {
                         PDMessage reSendMsg = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
-                                                                   msgInitiated: msg2,
-                                                                   msgCheck: MsgType.Source_Capabilities,
-                                                                   msgExpected: MsgType.Not_Supported,
-                                                                   checkForAllStepRelated: true,
-                                                                   portNo: portNo,
-                                                                   sop: SOP_TYPE.SOP);
+                                                                   initPdMsg: msg2,
+                                                                   initPdMsgType: MsgType.Source_Capabilities,
+                                                                   respPdMsgType: MsgType.Not_Supported,
+                                                                   isTesterMsg: true,
+                                                                   occurInd: portNo,
+                                                                   sopType: SOP_TYPE.SOP);
 
                         if ((reSendMsg != null && reSendMsg.msgType == MsgType.Not_Supported) ||
                             (reSendMsg != null && reSendMsg.vdmCmdType == VDM_CMD_Type.REQ) ||

@@ -64,13 +64,13 @@ namespace C2APIScript.Scripts
 
             // initiator_type true and cable_plug not_retry differ from TG6_TS2, and they decide
             // how the tester sends the interrupted sequence.
-            ObjController.Configure_Message_To_AMS_Interupt(messageType_1st_Attempt: MsgType.Soft_Reset,
-                                                           messageType_2nd_Attempt: MsgType.Source_Capabilities,
-                                                           cable_plug: Type_of_Msg.not_retry,
-                                                           source: Type_of_Msg.Not_used,
-                                                           attempt_number: SOP_TYPE.SOP,
-                                                           initiator_type: true,
-                                                           controllerPort: ControllerPort.Port2);
+            ObjController.Configure_Message_To_AMS_Interupt(setdefault: false, ExpectedMessage: MsgType.Soft_Reset,
+                                                           ConfiguredMessage: MsgType.Source_Capabilities,
+                                                           ExpectedMessageType: Type_of_Msg.not_retry,
+                                                           ConfiguredMessageType: Type_of_Msg.Not_used,
+                                                           sopType: SOP_TYPE.SOP,
+                                                           interruptTxMsg: true,
+                                                           port: ControllerPort.Port2);
             ObjController.GroupMessageConfigure(FwMsgCfgType.RepeatGroupDisable);
 
             ObjController.SetCableType((int)ObjApiHelper.Cable_Type, ControllerPort.Port2);
@@ -85,22 +85,22 @@ namespace C2APIScript.Scripts
             List<PDMessage> pdMessages = ObjController.GetMessages(ControllerPort.Port2);
             int portNo = 0;
             int delayMsgNumber = 0;
-            PDMessage msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Soft_Reset, isPort1Partner: true, portNo: portNo, sop: SelvaDex.SOP_TYPE.SOP, actualGlobalIndex: delayMsgNumber );
+            PDMessage msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Soft_Reset, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
             if(msg1 != null && (msg1.msgType == MsgType.Soft_Reset))
             {
                 // The Source_Capabilities is looked up from index 0, not from after msg1, so any
                 // Source_Capabilities in the log can match.
-                PDMessage msg2 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isPort1Partner: true, portNo: portNo, sop: SelvaDex.SOP_TYPE.SOP, actualGlobalIndex: delayMsgNumber);
+                PDMessage msg2 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
 
                 if(msg2 != null && (msg2.msgType == MsgType.Source_Capabilities))
                 {
                     PDMessage reSendMsg = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
-                                                               msgInitiated: msg2,
-                                                               msgCheck: MsgType.Source_Capabilities,
-                                                               msgExpected: MsgType.Not_Supported,
-                                                               checkForAllStepRelated: true,
-                                                               portNo: portNo,
-                                                               sop: SOP_TYPE.SOP);
+                                                               initPdMsg: msg2,
+                                                               initPdMsgType: MsgType.Source_Capabilities,
+                                                               respPdMsgType: MsgType.Not_Supported,
+                                                               isTesterMsg: true,
+                                                               occurInd: portNo,
+                                                               sopType: SOP_TYPE.SOP);
 
                     if (reSendMsg != null && reSendMsg.msgType == MsgType.Not_Supported)
                     {

@@ -66,11 +66,11 @@ namespace C2APIScript.Scripts
 
             // The interruption has to be configured after GroupMessageClear and before Attach, or
             // it would be cleared or miss the contract that Attach starts.
-            ObjController.Configure_Message_To_AMS_Interupt(messageType_1st_Attempt: MsgType.Request,
-                                                           messageType_2nd_Attempt: MsgType.Source_Capabilities,
-                                                           cable_plug: Type_of_Msg.Not_used,
-                                                           source: Type_of_Msg.Not_used,
-                                                           attempt_number: SOP_TYPE.SOP);
+            ObjController.Configure_Message_To_AMS_Interupt(setdefault: false, ExpectedMessage: MsgType.Request,
+                                                           ConfiguredMessage: MsgType.Source_Capabilities,
+                                                           ExpectedMessageType: Type_of_Msg.Not_used,
+                                                           ConfiguredMessageType: Type_of_Msg.Not_used,
+                                                           sopType: SOP_TYPE.SOP);
             ObjController.GroupMessageConfigure(FwMsgCfgType.RepeatGroupDisable);
             ObjController.SetCableType((int)ObjApiHelper.Cable_Type);
             ObjController.Attach();
@@ -86,24 +86,24 @@ namespace C2APIScript.Scripts
             List<PDMessage> pdMessages = ObjController.GetMessages();
             int portNo = 0;
             int delayMsgNumber = 0;
-            // isPort1Partner is false here, unlike TG6_TS1, so the Request is looked up on the
+            // isTesterMsg is false here, unlike TG6_TS1, so the Request is looked up on the
             // partner side of port 1.
-            PDMessage msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Request, isPort1Partner: false, portNo: portNo, sop: SelvaDex.SOP_TYPE.SOP, actualGlobalIndex: delayMsgNumber );
+            PDMessage msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Request, isTesterMsg: false, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
             if(msg1 != null && (msg1.msgType == MsgType.Request))
             {
-                PDMessage msg2 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, portNo: portNo, sop: SelvaDex.SOP_TYPE.SOP, actualGlobalIndex: delayMsgNumber);
+                PDMessage msg2 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
 
                 if(msg2 != null && (msg2.msgType == MsgType.Source_Capabilities))
                 {
-                    // msgExpected asks for Wait, but the verdict below passes only on
+                    // respPdMsgType asks for Wait, but the verdict below passes only on
                     // Not_Supported, so a Wait reply is judged FAIL.
                     PDMessage reSendMsg = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
-                                                               msgInitiated: msg2,
-                                                               msgCheck: MsgType.Source_Capabilities,
-                                                               msgExpected: MsgType.Wait,
-                                                               checkForAllStepRelated: true,
-                                                               portNo: portNo,
-                                                               sop: SOP_TYPE.SOP);
+                                                               initPdMsg: msg2,
+                                                               initPdMsgType: MsgType.Source_Capabilities,
+                                                               respPdMsgType: MsgType.Wait,
+                                                               isTesterMsg: true,
+                                                               occurInd: portNo,
+                                                               sopType: SOP_TYPE.SOP);
 
                     if (reSendMsg != null && reSendMsg.msgType == MsgType.Not_Supported)
                     {
