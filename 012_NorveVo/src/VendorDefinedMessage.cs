@@ -12,6 +12,8 @@ namespace NorveVo
     public class VendorDefinedMessage
     {
         const int PDOCountLimit = 7;
+        /// <summary>Standard ID (SID) of the USB PD structured VDMs, the SVID of their header.</summary>
+        public const UInt32 USB_PD_SID = 0xFF00;
         List<UInt32> m_VDMDataObject;
         public List<KeyValuePair<string, string>> Header = new List<KeyValuePair<string, string>>();
         public List<Dictionary<string, string>> PDO = new List<Dictionary<string, string>>();

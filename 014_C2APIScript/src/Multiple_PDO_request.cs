@@ -60,7 +60,7 @@ namespace C2APIScript
                 RequestMessage requestMsg = new RequestMessage(false);
                 // A single request data object with value 300 is built, then converted to bytes
                 // for the payload.
-                requestMsg.AddFixedVariableRequestDataObj(300);
+                requestMsg.AddFixedVariableRequestDataObj(300, 300);
 
                 byte[] payload = requestMsg.GetRawData_InBytes();
                 // The payload must be set before GroupMessageAdd so the queued Request carries
@@ -77,7 +77,7 @@ namespace C2APIScript
 
                 List<PDMessage> messages = api.GetPDMessages(ControllerPort.un_Port);
 
-                api.SaveTestPDPacketInCSV(messages);
+                api.SaveTestPDPacketInCSV(messages, test_Name);
 
                 string reportFolderPath = api.GetReportFolderPath();
 

@@ -41,9 +41,8 @@ namespace C2APIScript
                 objBrivatraC2Controller.Attach(ControllerPort.PortA);
                 // The 7 s wait lets the source send its capabilities before the log is read.
                 objBrivatraC2Controller.WaitFor(7000);
-                // isinitialmsgignore is true, so messages flagged as initial by the library are
-                // left out.
-                List<PDMessage> messages = objBrivatraC2Controller.GetMessages(port: ControllerPort.PortA, isinitialmsgignore: true);
+                // Every captured message is read: PDMessage has no flag of initial messages to leave out.
+                List<PDMessage> messages = objBrivatraC2Controller.GetMessages(port: ControllerPort.PortA);
                 if (messages.Count > 0) //Getting source cap message 
                 {
                     SourceCapability sourceCapability = null;

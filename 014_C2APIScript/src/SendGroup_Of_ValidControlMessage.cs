@@ -41,10 +41,10 @@ namespace C2APIScript
                 objBrivatraC2Controller.SetControllerMode(ControllerMode.Sink);//emulator set as Sink
                 objBrivatraC2Controller.WaitFor(1000);//wait for few seconds
                 // The WaitFor calls between GroupMessageAdd calls only pause the script; message
-                // spacing comes from delayInMs.
-                objBrivatraC2Controller.GroupMessageAdd(MsgType.Reject, SpecRevision.Rev20, SOP_TYPE.SOP, isPRLRetryEnable: false, delayInMs: (int)500, data: null);
+                // spacing comes from txTimerInMilliSec.
+                objBrivatraC2Controller.GroupMessageAdd(MsgType.Reject, SpecRevision.Rev20, SOP_TYPE.SOP, txTimerInMilliSec: (int)500, extHeaderPayload: null);
                 objBrivatraC2Controller.WaitFor(5000);//wait for few seconds
-                objBrivatraC2Controller.GroupMessageAdd(MsgType.GoodCRC, SpecRevision.Rev20, SOP_TYPE.SOP, isPRLRetryEnable: false, delayInMs: (int)500, data: null);
+                objBrivatraC2Controller.GroupMessageAdd(MsgType.GoodCRC, SpecRevision.Rev20, SOP_TYPE.SOP, txTimerInMilliSec: (int)500, extHeaderPayload: null);
                 objBrivatraC2Controller.WaitFor(2000);//wait for few seconds
                 // The group is configured as periodic after all messages are added and before
                 // attach, which starts sending.
@@ -52,7 +52,7 @@ namespace C2APIScript
                 objBrivatraC2Controller.Attach(port);//emulator attach
                 objBrivatraC2Controller.WaitFor(10000);//wait for few seconds
 
-                List<PDMessage> messages = objBrivatraC2Controller.GetMessages(port, isinitialmsgignore: true);
+                List<PDMessage> messages = objBrivatraC2Controller.GetMessages(port);
                 // Uses MsgType.Good_CRC here, while GoodCRC is used elsewhere.
                 objBrivatraC2Controller.ApiHelper.ValidatePDMessageResponse(messages, MsgType.Reject, MsgType.Good_CRC, true, port,
                      0, SOP_TYPE.SOP, 0, "Validate Control Message", SpecRevision.Rev20);
@@ -70,7 +70,7 @@ namespace C2APIScript
             }
             catch (Exception e)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, MethodBase.GetCurrentMethod().Name + e, ControllerPort: DebLogIdentifier.None);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, MethodBase.GetCurrentMethod().Name + e, filter: DebLogIdentifier.None);
             }
         }
 

@@ -62,9 +62,9 @@ namespace C2APIScript
                 objController.WaitFor(1000);
 
                 //Configure the messages to interrupt AMS and GroupMsgList execution
-                objController.Configure_Message_To_AMS_Interupt(enable: false, msgType: MsgType.Attention, msgTypeSec: MsgType.GetSourceCapExtended,
-                                                            element1: Type_of_Msg.Interruptable, element2: Type_of_Msg.Interruptable,
-                                                            sop: SOP_TYPE.SOP, false);
+                objController.Configure_Message_To_AMS_Interupt(setdefault: false, ExpectedMessage: MsgType.Attention, ConfiguredMessage: MsgType.GetSourceCapExtended,
+                                                            ExpectedMessageType: Type_of_Msg.Interruptable, ConfiguredMessageType: Type_of_Msg.Interruptable,
+                                                            sopType: SOP_TYPE.SOP, false);
 
                 //Configure the GetSourceCapExtended message for Group Messages
                 objController.GroupMessageAdd(MsgType.GetSourceCapExtended, SpecRevision.USB_PD_R3_0, SOP_TYPE.SOP, false, 500);

@@ -66,16 +66,16 @@ namespace C2APIScript
                 objController.UseTesterCable(null, ControllerPort.CC1_Port);
 
                 //Configure the messages to interrupt AMS and GroupMsgList execution
-                objController.Configure_Message_To_AMS_Interupt(enable: false, msgType: MsgType.Vconn_Swap, msgTypeSec: MsgType.Attention,
-                                                            element1: Type_of_Msg.Uninterruptable, element2: Type_of_Msg.Interruptable,
-                                                            sop: SOP_TYPE.SOP, true);
+                objController.Configure_Message_To_AMS_Interupt(setdefault: false, ExpectedMessage: MsgType.Vconn_Swap, ConfiguredMessage: MsgType.Attention,
+                                                            ExpectedMessageType: Type_of_Msg.Uninterruptable, ConfiguredMessageType: Type_of_Msg.Interruptable,
+                                                            sopType: SOP_TYPE.SOP, true);
 
                 //Configure the Attention payload for Group Messages
                 VendorDefinedMessage vdm = new VendorDefinedMessage();
                 // Builds a structured VDM header with the PD standard SID and the Attention
                 // command; its raw bytes become the payload for the grouped messages.
-                vdm.AddStructuredVDMHeader(standard_or_vendor_id: VendorDefinedMessage.USB_PD_SID, vdm_cmd_type: 0, object_pos: 0,
-                                            command_type: 0, command: VendorDefinedMessage.STRUCT_VDM_CMD.Attention, specVersion: 1);
+                vdm.AddStructuredVDMHeader(SVID: VendorDefinedMessage.USB_PD_SID, Object_Position: 0,
+                                            Command_Type: 0, Command: (uint)VDM_CMD.Attention, VDM_Version: 1);
                 byte[] vdoList = vdm.GetRawData_InBytes();
 
                 // The payload must be set before GroupMessageAdd so the queued messages pick it
