@@ -755,15 +755,15 @@ namespace SelvaDex
         NONE,
         // Names the callers use: aliases of the members above, and new members.
         BOTH_SAME = 5,
-        Default = 6,
-        IOC_Default = 7,
+        Default = Default_Ioc,
+        IOC_Default = Default_Ioc,
         NOT_SUPPORTED = 8,
-        NoOverload = 9,
-        Nominal = 10,
-        Off = 11,
-        OverloadCapOne = 12,
-        Peak1 = 13,
-        PeakCurNone = 14,
+        NoOverload = Default_Ioc,
+        Nominal = Default_Ioc,
+        Off = Default_Ioc,
+        OverloadCapOne = OverloadCapability1,
+        Peak1 = OverloadCapability1,
+        PeakCurNone = Default_Ioc,
         preset_1 = 15,
     }
 

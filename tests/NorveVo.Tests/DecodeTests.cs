@@ -38,6 +38,16 @@ namespace NorveVo.Tests
             Assert.All(msgs, m => Assert.Empty(m.msgErrorLst));
         }
 
+        /// <summary>The peak-current names the callers give a fixed PDO are the spec's levels: no overload (00) and 130% (01).</summary>
+        [Fact]
+        public void FixedSupplyPeakCurrentNamesGiveTheirLevels()
+        {
+            SourceCapability caps = new SourceCapability();
+            caps.AddFixedSupply(100, 300, peakCurrent: PeakCurrentCapability.NoOverload);
+            caps.AddFixedSupply(100, 300, peakCurrent: PeakCurrentCapability.Peak1);
+            Assert.Equal(new List<uint> { FixedPdo5V3A, FixedPdo5V3A | (1u << 20) }, caps.GetByteData());
+        }
+
         [Fact]
         public void CorruptedCrcIsFlagged()
         {
