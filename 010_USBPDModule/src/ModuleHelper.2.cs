@@ -262,7 +262,7 @@ namespace USB_PDModule
                     {
                         if (UpdateMOI_BasedOn_License(C2_hardwareLicense.UpdTypecPortHW))
                         {
-                            for (int a = 355; a <= 410; a++)
+                            for (int a = (int)ComplianceTestEnum.START_DP; a <= (int)ComplianceTestEnum.STOP_DP; a++)
                             {
                                 TestCaseDetails TestCase = GetTestCaseDetails_DpAltMode((ComplianceTestEnum)a);
                                 if (TestCase != null)
@@ -328,9 +328,8 @@ namespace USB_PDModule
                         {
                             if (UpdateMOI_BasedOn_License(C2_hardwareLicense.UpdCB))
                             {
-                                // The bound "< 702 + 1" is inclusive of 702, giving 690 through
-                                // 702, which is 13 values. The QC4 loops use the same form.
-                                for (int a = 690; a < 702 + 1; a++)
+                                // Every member between START_CB and STOP_CB, the markers left out.
+                                for (int a = (int)ComplianceTestEnum.START_CB + 1; a < (int)ComplianceTestEnum.STOP_CB; a++)
                                 {
                                     TestCaseDetails TestCase = GetTestCaseDetails_CB((ComplianceTestEnum)a);
                                     testCaseList.Add(TestCase);
@@ -386,7 +385,7 @@ namespace USB_PDModule
                         {
                             if (UpdateMOI_BasedOn_License(C2_hardwareLicense.Upd_USB3_2))
                             {
-                                for (int a = 412; a <= 458; a++)
+                                for (int a = (int)ComplianceTestEnum.START_QCL + 1; a < (int)ComplianceTestEnum.STOP_QCL; a++)
                                 {
                                     TestCaseDetails TestCase = GetTestCaseDetails_QCL((ComplianceTestEnum)a);
                                     if (TestCase != null)
@@ -398,7 +397,7 @@ namespace USB_PDModule
                         {
                             if (UpdateMOI_BasedOn_License(C2_hardwareLicense.UpdMfi))
                             {
-                                for (int a = 713; a < 718; a++)
+                                for (int a = (int)ComplianceTestEnum.START_MFi + 1; a < (int)ComplianceTestEnum.STOP_MFi; a++)
                                 {
                                     TestCaseDetails TestCase = GetTestCaseDetails_MFi((ComplianceTestEnum)(a));
                                     if (TestCase != null)
@@ -410,10 +409,8 @@ namespace USB_PDModule
                         {
                             if (UpdateMOI_BasedOn_License(C2_hardwareLicense.UpdTypecPortHW))
                             {
-                                for (int a = 477; a <= 685; a++)
+                                for (int a = (int)ComplianceTestEnum.START_PD_MERGED + 1; a < (int)ComplianceTestEnum.STOP_PD_MERGED; a++)
                                 {
-                                    // These four values are skipped inside the range 477 to 685.
-                                    if (a == 582 || a == 583 || a == 576 || a == 637) continue; // Remove already existing/split test cases)
                                     TestCaseDetails TestCase = GetTestCaseDetails_PDMerged((ComplianceTestEnum)(a));
                                     if (TestCase != null)
                                     {
@@ -426,9 +423,8 @@ namespace USB_PDModule
                         {
                             if (UpdateMOI_BasedOn_License(C2_hardwareLicense.UpdBC))
                             {
-                                // "712 - 2" makes the upper bound 710, so the range is 706 to 710
-                                // inclusive.
-                                for (int a = 706; a <= 712 - 2; a++)
+                                // Every member between START_BC_1_2 and STOP_BC_1_2, the markers left out.
+                                for (int a = (int)ComplianceTestEnum.START_BC_1_2 + 1; a <= (int)ComplianceTestEnum.STOP_BC_1_2 - 1; a++)
                                 {
                                     TestCaseDetails TestCase = GetTestCaseDetails_BC_1_2((ComplianceTestEnum)(a));
                                     if (TestCase != null)
@@ -452,7 +448,7 @@ namespace USB_PDModule
                         {
                             if (UpdateMOI_BasedOn_License(C2_hardwareLicense.UpdQC3Plus))
                             {
-                                for (int a = 720; a < 730; a++)
+                                for (int a = (int)ComplianceTestEnum.START_QC3Plus + 1; a < (int)ComplianceTestEnum.STOP_QC3Plus; a++)
                                 {
                                     TestCaseDetails TestCase = GetTestCaseDetails_QC3Plus((ComplianceTestEnum)a);
                                     if (TestCase != null)
@@ -464,10 +460,9 @@ namespace USB_PDModule
                         {
                             if (UpdateMOI_BasedOn_License(C2_hardwareLicense.UpdUSBTypeCRobustnessCompliance))
                             {
-                                // The upper bound is exclusive, giving 759 to 768. The factory
-                                // accepts 758 to 769, so 758 and 769 are never requested from
-                                // here.
-                                for (int a = 759; a < 769; a++)
+                                // The ten Robustness members lie together, Test_1 lowest and Test_9
+                                // highest (Test_10 sorts after Test_1).
+                                for (int a = (int)ComplianceTestEnum.USB_Type_C_Rev_2_3_Robustness_Compliance_Test_1; a < (int)ComplianceTestEnum.USB_Type_C_Rev_2_3_Robustness_Compliance_Test_9 + 1; a++)
                                 {
                                     TestCaseDetails TestCase = GetTestCaseDetails_Robustness_Compliance((ComplianceTestEnum)(a));
                                     if (TestCase != null)
@@ -499,7 +494,7 @@ namespace USB_PDModule
 
 
         /// <summary>
-        /// Returns null for values outside 758 to 769, for values with no case, and for test 7 when
+        /// Returns null for values outside the Robustness members, for values with no case, and for test 7 when
         /// the sink-only license is missing. Any case that is built also has its m_IsSupported set
         /// for the current DUT type and mode.
         /// </summary>
@@ -508,7 +503,7 @@ namespace USB_PDModule
             TestCaseDetails testCaseDetails = null;
             try
             {
-                if ((int)testCaseEnum >= 758 && (int)testCaseEnum <= 769)
+                if ((int)testCaseEnum >= (int)ComplianceTestEnum.USB_Type_C_Rev_2_3_Robustness_Compliance_Test_1 && (int)testCaseEnum <= (int)ComplianceTestEnum.USB_Type_C_Rev_2_3_Robustness_Compliance_Test_9)
                 {
                     string cmDisplayName = GetTestCaseDisplayName(testCaseEnum);
                     switch (testCaseEnum)
@@ -589,7 +584,7 @@ namespace USB_PDModule
 
         /// <summary>
         /// Appends TBT tests to the given list according to TbtDevicetyp and TbtPortNo. With no
-        /// device type or no port count set, the full range 462 to 473 is added instead. The checks
+        /// device type or no port count set, every TBT member is added instead. The checks
         /// are separate ifs, so the first block and one of the later ones can both run.
         /// </summary>
         public static void UpdateTBTMoi_TestList(List<TestCaseDetails> testCaseList)
@@ -598,7 +593,7 @@ namespace USB_PDModule
             {
                 if (TbtDevicetyp == TBTDeviceType.eTBTNone || TbtPortNo == PortCount.eNone)
                 {
-                    for (int t = 462; t <= 473; t++)
+                    for (int t = (int)ComplianceTestEnum.START_TBT + 1; t < (int)ComplianceTestEnum.STOP_TBT; t++)
                     {
                         TestCaseDetails TestCase = GetTestCaseDetails_TBT((ComplianceTestEnum)(t));
                         if (TestCase != null) testCaseList.Add(TestCase);

@@ -171,19 +171,19 @@ namespace USB_PDModule
             TestCaseDetails testCaseDetails = null;
             try
             {
-                const int LOWEST_DP_ALT_MODE_ENUM = 355;
-                const int HIGHEST_DP_ALT_MODE_ENUM = 410;
+                const int LOWEST_DP_ALT_MODE_ENUM = (int)ComplianceTestEnum.START_DP;
+                const int HIGHEST_DP_ALT_MODE_ENUM = (int)ComplianceTestEnum.STOP_DP;
                 int testCaseEnumInt = (int)testCaseEnum;
 
-                // Unlike the PD3 and CE builders, this range is inclusive at both ends, 355
-                // through 410.
+                // Unlike the PD3 and CE builders, this range is inclusive at both ends, START_DP
+                // through STOP_DP.
                 if (testCaseEnumInt >= LOWEST_DP_ALT_MODE_ENUM && testCaseEnumInt <= HIGHEST_DP_ALT_MODE_ENUM)
                 {
                     string testCaseDisplayName = GetTestCaseDisplayName(testCaseEnum);
 
                     SupportedDevice suppDev;
-                    // Only the enum members listed below get details. Any other value inside 355
-                    // to 410 leaves testCaseDetails null, skips the support check, and returns
+                    // Only the enum members listed below get details. Any other value inside the
+                    // DP range leaves testCaseDetails null, skips the support check, and returns
                     // null without a log entry.
                     switch (testCaseEnum)
                     {
@@ -599,10 +599,10 @@ namespace USB_PDModule
             TestCaseDetails testCaseDetails = null;
             try
             {
-                // The outer range, 461 through 473, is inclusive. The values 470 through 472
-                // inside it are excluded and return null.
-                const int LOWEST_TBT_ENUM = 461;
-                const int HIGHEST_TBT_ENUM = 473;
+                // The outer range, START_TBT through the last TBT member, is inclusive. The
+                // sink-only values 470 through 472 lie outside it.
+                const int LOWEST_TBT_ENUM = (int)ComplianceTestEnum.START_TBT;
+                const int HIGHEST_TBT_ENUM = (int)ComplianceTestEnum.STOP_TBT - 1;
                 const int LOWEST_TBT_SNK_ONLY_ENUM = 470;
                 const int HIGHEST_TBT_SNK_ONLY_ENUM = 472;
                 SupportedDevice testSupDevice;
@@ -616,8 +616,8 @@ namespace USB_PDModule
                 if (testnameArray.Length > 1)
                     testCaseGroupDisplayName = testnameArray[0];
 
-                // Values 461 to 469 and 473 get details. 470 to 472 fall into the empty branch and
-                // leave the result null.
+                // Values in the TBT range get details. 470 to 472 would fall into the empty branch
+                // and leave the result null.
                 if (testCaseEnumInt >= LOWEST_TBT_ENUM && testCaseEnumInt <= HIGHEST_TBT_ENUM)
                 {
                     //Check and exclude SNK ONLY Test Cases.
@@ -638,8 +638,7 @@ namespace USB_PDModule
                 }
                 else
                 {
-                    // This branch runs only for values outside 461 to 473, and 472 is inside that
-                    // range, so this comparison is false whenever it is reached.
+                    // This branch runs only for values outside the TBT range; 472 is outside it.
                     if (testCaseEnumInt == HIGHEST_TBT_SNK_ONLY_ENUM)
                     {
                         testSupDevice = new SupportedDevice(false, true, true, true, true, true);
@@ -666,10 +665,10 @@ namespace USB_PDModule
             TestCaseDetails testCaseDetails = null;
             try
             {
-                // Inclusive range, 412 through 458; values outside it return null without a log
-                // entry.
-                const int LOWEST_QC_LEGACY_ENUM = 412;
-                const int HIGHEST_QC_LEGACY_ENUM = 458;
+                // Inclusive range, the members between START_QCL and STOP_QCL; values outside it
+                // return null without a log entry.
+                const int LOWEST_QC_LEGACY_ENUM = (int)ComplianceTestEnum.START_QCL + 1;
+                const int HIGHEST_QC_LEGACY_ENUM = (int)ComplianceTestEnum.STOP_QCL - 1;
                 int testCaseEnumInt = (int)testEnum;
 
                 if (testCaseEnumInt >= LOWEST_QC_LEGACY_ENUM && testCaseEnumInt <= HIGHEST_QC_LEGACY_ENUM)

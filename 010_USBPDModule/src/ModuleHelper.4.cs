@@ -166,11 +166,9 @@ namespace USB_PDModule
 
                 SupportedDevice Supdevices;
 
-                // The range is bounded by enum members rather than literal numbers. It covers
-                // every value declared between these two members, inclusive, so the source test
-                // must stay declared first and the sink test last.
-                int mfiStartEnumnum = (int)ComplianceTestEnum.USBPD_MFi_PD2p0_Dr1_7_1_Unmanaged_PPS_Source_Parameter_Test;
-                int mfiEndEnumnum = (int)ComplianceTestEnum.USBPD_MFi_PD2p0_Dr1_7_1_Unmanaged_PPS_Sink_Parameter_Test;
+                // The range covers every member between START_MFi and STOP_MFi, inclusive.
+                int mfiStartEnumnum = (int)ComplianceTestEnum.START_MFi + 1;
+                int mfiEndEnumnum = (int)ComplianceTestEnum.STOP_MFi - 1;
                 if ((int)testCaseEnum >= mfiStartEnumnum && (int)testCaseEnum <= mfiEndEnumnum)
                 {
                     string testCaseDisplayName = GetTestCaseDisplayName(testCaseEnum);
@@ -214,10 +212,10 @@ namespace USB_PDModule
             try
             {
 
-                // The start and end members bound an inclusive range by declaration order in
-                // ComplianceTestEnum.
-                int mfiStartEnumnum = (int)ComplianceTestEnum.DP_QC2_3_1_Start_Request_For_New_Request_SRC;
-                int mfiEndEnumnum = (int)ComplianceTestEnum.USB_PD_EMCA_Receptacle_Input;
+                // The inclusive range covers every value between START_PD_MERGED and
+                // STOP_PD_MERGED.
+                int mfiStartEnumnum = (int)ComplianceTestEnum.START_PD_MERGED + 1;
+                int mfiEndEnumnum = (int)ComplianceTestEnum.STOP_PD_MERGED - 1;
 
                 // Enums outside this range return null without touching the lookup or the beta
                 // check.
@@ -266,10 +264,9 @@ namespace USB_PDModule
             {
                 SupportedDevice Supdevices;
 
-                // This inclusive range runs from 7_20_1 to the 9v_12v_20v member, in declaration
-                // order.
-                int mQc3PlusStartEnumnum = (int)ComplianceTestEnum.USB_PD3_0_QC3_Plus_7_20_1;
-                int mQc3PlusEndEnumnum = (int)ComplianceTestEnum.USB_PD3_0_QC3_Plus_7_20_2_9v_12v_20v;
+                // This inclusive range covers every member between START_QC3Plus and STOP_QC3Plus.
+                int mQc3PlusStartEnumnum = (int)ComplianceTestEnum.START_QC3Plus + 1;
+                int mQc3PlusEndEnumnum = (int)ComplianceTestEnum.STOP_QC3Plus - 1;
                 if ((int)testCaseEnum >= mQc3PlusStartEnumnum && (int)testCaseEnum <= mQc3PlusEndEnumnum)
                 {
 

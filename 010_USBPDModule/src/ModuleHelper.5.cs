@@ -335,7 +335,7 @@ namespace USB_PDModule
                 int test = (int)testEnum;
 
                 // Every range in this method uses strict bounds, so the enum values at both ends
-                // are excluded. For example, test > 600 && test < 606 covers only 601 to 605.
+                // are excluded. For example, a START_/STOP_ pair covers only the members between them.
                 if (test > (int)ComplianceTestEnum.Test_PDMergeDevSpec1_1_Support && test < (int)ComplianceTestEnum.Test_PDMergeDevSpec3_3_Support)
                 {
                     supDevice = new SupportedDevice(true, true, true, true, true, true);
@@ -416,7 +416,7 @@ namespace USB_PDModule
                     }
                     supDevice.TestGroup = TestGroup.MFI_Spr_PPS_Snk;
                 }
-                if (test > 592 && test < (int)ComplianceTestEnum.Test_Sprmer_Spr_3_0_2_Explicit_Contract_Spr_Snk)
+                if (test > (int)ComplianceTestEnum.START_PD_MER_4_5_1 && test < (int)ComplianceTestEnum.Test_Sprmer_Spr_3_0_2_Explicit_Contract_Spr_Snk)
                 {
                     supDevice = new SupportedDevice(false, true, false, true, true, true);
                     supDevice.TestGroup = TestGroup.MFI_Spr_PPS_Snk_Numbering;
@@ -426,30 +426,30 @@ namespace USB_PDModule
                     supDevice = new SupportedDevice(false, false, true, true, true, true);
                     supDevice.TestGroup = TestGroup.MFI_Spr_Cable_Snk;
                 }
-                // test > 589 && test < 591 matches only 590. Likewise 597/599 matches only 598.
-                if (test > 589 && test < 591)
+                // Each of these two ranges holds the single member of its sub-group.
+                if (test > (int)ComplianceTestEnum.START_PD_MER_4_7_1 && test < (int)ComplianceTestEnum.STOP_PD_MER_4_7_1)
                 {
                     supDevice = new SupportedDevice(true, true, true, true, true, true); //IsProv is used as Dut port 
                     supDevice.TestGroup = TestGroup.MFI_Spr_Cable_Src_9_07;
                 }
-                if (test > 597 && test < 599)
+                if (test > (int)ComplianceTestEnum.START_PD_MER_4_7_2 && test < (int)ComplianceTestEnum.STOP_PD_MER_4_7_2)
                 {
                     supDevice = new SupportedDevice(true, true, true, true, true, true);
                     supDevice.TestGroup = TestGroup.MFI_EPR_Cable_Discovery;
                 }
-                // 605 is the only test in 601-605 that also enables the fifth flag.
-                if (test > 600 && test < 606)
+                // Source Hard Reset is the only test here that also enables the fifth flag.
+                if (test > (int)ComplianceTestEnum.START_PD_MER_5_1_1 && test < (int)ComplianceTestEnum.STOP_PD_MER_5_1_1)
                 {
-                    if (test == 605)
+                    if (test == (int)ComplianceTestEnum.TEST_PD_PS_SRC_5_Source_Hard_Reset_Test)
                         supDevice = new SupportedDevice(false, true, false, true, true, true);
                     else
                         supDevice = new SupportedDevice(false, true, false, true, false, true);
                     supDevice.TestGroup = TestGroup.MFI_Spr_EPR_Snk;
                 }
-                // 608-610 share MFI_EPR_Cable_Snk. Test 610 alone clears the third flag as well.
-                if (test > 607 && test < 611)
+                // These share MFI_EPR_Cable_Snk. Test PS_SNK_3 alone clears the third flag as well.
+                if (test > (int)ComplianceTestEnum.START_PD_MER_5_2_1 && test < (int)ComplianceTestEnum.STOP_PD_MER_5_2_1)
                 {
-                    if (test == 610)
+                    if (test == (int)ComplianceTestEnum.TEST_PD_PS_SNK_3_Multiple_Request_Load_Test_Post_PRSwap)
                     {
                         supDevice = new SupportedDevice(false, false, false, false, true, true);
                         supDevice.TestGroup = TestGroup.MFI_EPR_Cable_Snk;
@@ -460,72 +460,72 @@ namespace USB_PDModule
                         supDevice.TestGroup = TestGroup.MFI_EPR_Cable_Snk;
                     }
                 }
-                if (test > 666 && test < 671)
+                if (test > (int)ComplianceTestEnum.START_PD_MER_9_1_1 && test < (int)ComplianceTestEnum.TEST_PD_USB4_DRST_5_Data_Reset_command_response_of_DFP_UUT_Sourcing_Vconn)
                 {
                     supDevice = new SupportedDevice(false, false, true, false, true, true);
                     supDevice.TestGroup = TestGroup.MFI_EPR_Cable_Src;
                 }
-                // 671 to 673 also land in MFI_EPR_Cable_Src but with a different device set than
-                // 667 to 670. Since 670 fails the second check, the two ranges do not overlap.
-                if (test > 670 && test < 674)
+                // The DFP tests also land in MFI_EPR_Cable_Src but with a different device set than
+                // the UFP tests above; the two ranges do not overlap.
+                if (test > (int)ComplianceTestEnum.TEST_PD_USB4_DRST_4_DataReset_command_response_of_UFP_UUT_Sourcing_Vconn_Invalid_Sequence && test < (int)ComplianceTestEnum.STOP_PD_MER_9_1_1)
                 {
                     supDevice = new SupportedDevice(false, true, false, true, false, true);
                     supDevice.TestGroup = TestGroup.MFI_EPR_Cable_Src;
                 }
-                if (test > 675 && test < 681)
+                if (test > (int)ComplianceTestEnum.START_PD_MER_9_2_1 && test < (int)ComplianceTestEnum.STOP_PD_MER_9_2_1)
                 {
                     supDevice = new SupportedDevice(false, true, true, true, true, true);
                     supDevice.TestGroup = TestGroup.MFI_Spr_Cable_VDM_MER_Src;
                 }
-                if (test > 682 && test < 685)
+                if (test > (int)ComplianceTestEnum.START_PD_MER_9_3_1 && test < (int)ComplianceTestEnum.STOP_PD_MER_9_3_1)
                 {
                     supDevice = new SupportedDevice(true, true, true, true, true, true);
                     supDevice.TestGroup = TestGroup.MFI_Spr_Cable_VDM_MER_Snk;
                 }
-                // Outside Offline read mode the ranges 650-655 and 658-664 are mapped here. In
+                // Outside Offline read mode the 8.1.1 and 8.2.1 ranges are mapped here. In
                 // Offline mode they are skipped and those tests keep whatever an earlier block
                 // assigned, or null if no block matched.
                 if (FWAppObj.FWHost.AppReadmode != AppRegReadMode.Offline)
                 {
-                    if (test > 649 && test < 656)
+                    if (test > (int)ComplianceTestEnum.START_PD_MER_8_1_1 && test < (int)ComplianceTestEnum.STOP_PD_MER_8_1_1)
                     {
-                        // Within 650-655 this condition always holds, so the all-false branch is
-                        // never taken. Test 651 is then narrowed to a single supported flag.
-                        if (test >= 650 && test <= 655)
+                        // Within the range this condition always holds, so the all-false branch is
+                        // never taken. FRS_SRC3_2 is then narrowed to a single supported flag.
+                        if (test >= (int)ComplianceTestEnum.START_PD_MER_8_1_1 + 1 && test <= (int)ComplianceTestEnum.STOP_PD_MER_8_1_1 - 1)
                             supDevice = new SupportedDevice(false, true, false, true, false, true);
                         else
                             supDevice = new SupportedDevice(false, false, false, false, false, false);
-                        if (test == 651)
+                        if (test == (int)ComplianceTestEnum.TEST_PD_FRS_SRC3_2_Provider_Only_Checks)
                             supDevice = new SupportedDevice(false, true, false, false, false, false);
                         supDevice.TestGroup = TestGroup.MFI_Spr_Cable_Proto_SNK;
                     }
-                    if (test > 657 && test < 665)
+                    if (test > (int)ComplianceTestEnum.START_PD_MER_8_2_1 && test < (int)ComplianceTestEnum.STOP_PD_MER_8_2_1)
                     {
                         supDevice = new SupportedDevice(false, false, true, true, true, true);    //IsProv is used as Dut port 
-                        // Inside 658-664, test 659 is overridden after the range default, so the
-                        // order of the two assignments matters.
-                        if (test == 659)
+                        // FRS_SNK3_2 is overridden after the range default, so the order of the two
+                        // assignments matters.
+                        if (test == (int)ComplianceTestEnum.TEST_PD_FRS_SNK3_2_Normal_Conditions_Consumer_Only)
                             supDevice = new SupportedDevice(false, false, true, false, false, false);
                         supDevice.TestGroup = TestGroup.MFI_Spr_Cable_Proto_SRC;
                     }
                 }
                 // The three EPR-only ranges below are assigned only when the EPR licence check
                 // passes, or the test is one of the two listed by SPR_Supported_EPR_TestCases, or
-                // the test is 625 in Offline mode. Otherwise a test in 613-628, 631-643 or 646-647
+                // the test is 625 in Offline mode. Otherwise a test in the EPR SRC, SNK or power ranges
                 // keeps any earlier assignment or stays null.
                 if (UpdateMOI_BasedOn_License(C2_hardwareLicense.EPR) || SPR_Supported_EPR_TestCases(test) || (test == 625 && FWAppObj.FWHost.AppReadmode == AppRegReadMode.Offline))
                 {
-                    if (test > 612 && test < 629)
+                    if (test > (int)ComplianceTestEnum.START_EPR_SRC && test < (int)ComplianceTestEnum.STOP_EPR_SRC)
                     {
                         supDevice = new SupportedDevice(false, true, false, true, true, true);
                         supDevice.TestGroup = TestGroup.MFI_Spr_Proto_UoI_SNK;
                     }
-                    if (test > 630 && test < 644)
+                    if (test > (int)ComplianceTestEnum.START_EPR_SNK && test < (int)ComplianceTestEnum.STOP_EPR_SNK)
                     {
                         supDevice = new SupportedDevice(false, false, true, false, true, true);
                         supDevice.TestGroup = TestGroup.MFI_EPR_Cable_Proto_SRc;
                     }
-                    if (test > 645 && test < 648)
+                    if (test > (int)ComplianceTestEnum.START_EPR_POWER_SRC && test < (int)ComplianceTestEnum.STOP_EPR_POWER_SRC)
                     {
                         supDevice = new SupportedDevice(false, true, false, true, true, true);
                         supDevice.TestGroup = TestGroup.MFI_EPR_Cable_Proto_Snk;
@@ -901,10 +901,11 @@ namespace USB_PDModule
             bool isEPRTestEnum = false;
             try
             {
-                // Exclusive bounds, so EPR tests are 613 to 647. This is the same span covered by
-                // the licence-gated block in GetSupDeviceListFromEnum_C2_PD_Merged.
-                if ((int)testCaseEnum > 612 &&
-                    (int)testCaseEnum < 648)
+                // Exclusive bounds, so EPR tests lie between START_EPR_SRC and STOP_EPR_POWER_SRC.
+                // This is the same span covered by the licence-gated block in
+                // GetSupDeviceListFromEnum_C2_PD_Merged.
+                if ((int)testCaseEnum > (int)ComplianceTestEnum.START_EPR_SRC &&
+                    (int)testCaseEnum < (int)ComplianceTestEnum.STOP_EPR_POWER_SRC)
                 {
                     isEPRTestEnum = true;
                 }

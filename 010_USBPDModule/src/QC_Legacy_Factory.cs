@@ -229,7 +229,7 @@ namespace USB_PDModule
 
                 // Marks the last enum value for this composite run. It must be set before any test
                 // case runs.
-                LastenumCount = 411;
+                LastenumCount = (int)ComplianceTestEnum.START_QCL;
                 objTester.ConfigurePDInterrupts(false);
 
                 if (ModuleHelper.QCconnector == QCconnectorType.TypeA)

@@ -118,8 +118,7 @@ namespace USBPDModule.Tests
             Assert.Contains("not applicable when Product_Type_Cable_USB3_1_Supplement set to Reserved", test.TestResultObject.TestDesc);
         }
 
-        // QC3+ validation of a capture holding no assertions (the factory's case range lies outside
-        // the QC3+ cases, so the case is made as the factory makes it).
+        // QC3+ validation of a capture holding no assertions, the case made as the factory makes it.
         [Fact]
         public void Qc3PlusPowerCapabilityIsIncompleteOnAnEmptyCapture()
         {
@@ -127,6 +126,16 @@ namespace USBPDModule.Tests
             new USB_PDModule.QC3Plus.QC3Plus_TD_10_Power_Capability_Test(test, m_Comm).Validate();
             Assert.Equal(TestResult.TR_INCOMPLETE, test.TestResultObject.TestResult);
             Assert.Contains("Verify the signal capture", test.TestResultObject.TestDesc);
+        }
+
+        // The QC3+ list and factory take the members between START_QC3Plus and STOP_QC3Plus.
+        [Fact]
+        public void Qc3PlusDetailsCoverTheQc3PlusMembers()
+        {
+            var details = typeof(ModuleHelper).GetMethod("GetTestCaseDetails_QC3Plus", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            Assert.NotNull(details.Invoke(null, new object[] { ComplianceTestEnum.QC3Plus_TD_1_QC3Plus_Detection_Test }));
+            Assert.NotNull(details.Invoke(null, new object[] { ComplianceTestEnum.QC3Plus_TD_10_Power_Capability_Test }));
+            Assert.Null(details.Invoke(null, new object[] { ComplianceTestEnum.STOP_QC3Plus }));
         }
 
         // A run of the functional family as the engine makes it: the tester holds no licence, so

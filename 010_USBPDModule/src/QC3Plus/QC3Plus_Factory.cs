@@ -68,9 +68,9 @@ namespace USB_PDModule.QC3Plus
                 m_TstrComm.m_StrmSrv.isDetachreq = false;
                 m_TstrComm.IsDetachReq = false;
                 m_TstrComm.m_StopServiceDelay = 4000;
-                // 719 is the lower limit of the enum range run below; only values from 720 to 729
-                // qualify.
-                LastenumCount = 719;
+                // START_QC3Plus is the lower limit of the enum range run below; only the members
+                // before STOP_QC3Plus qualify.
+                LastenumCount = (int)TestCaseHelper.ComplianceTestEnum.START_QC3Plus;
                 // PD interrupts stay off and both data lines float during the QC3+ run. Both are
                 // restored after the loop, even when an exception ends it.
                 m_TstrComm.objTester.ConfigurePDInterrupts(false);
@@ -90,8 +90,8 @@ namespace USB_PDModule.QC3Plus
                     TestCaseHelper.TestCaseDetails testObj = ModuleHelper.TestCaseList[i];
                     if (testObj.IsSelected)
                     {
-                        if ((int)testObj.TestCaseEnum > 719 &&
-                            (int)testObj.TestCaseEnum < 730)
+                        if ((int)testObj.TestCaseEnum > (int)TestCaseHelper.ComplianceTestEnum.START_QC3Plus &&
+                            (int)testObj.TestCaseEnum < (int)TestCaseHelper.ComplianceTestEnum.STOP_QC3Plus)
                         {
                             m_TstrComm.DebugLogging(testObj.DisplayName, true, System.DateTime.Now.ToLongTimeString(), testObj,false);
                             objQC3Helper.SetTester_Disable_PD();

@@ -33,8 +33,8 @@ namespace USB_PDModule.QC3Plus
                 // of this test uses them.
                 ObjReadPacketDelay.MaxPktWaitTimeOut = 300;
                 ObjReadPacketDelay.PacketReadWaitTimer_Sec = 50;
-                // The tester configuration index is the test case enum value minus 719.
-                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration(((int)ObjTestCaseDetails.TestCaseEnum - 719));
+                // The tester configuration index is the test case enum value minus START_QC3Plus.
+                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration(((int)ObjTestCaseDetails.TestCaseEnum - (int)ComplianceTestEnum.START_QC3Plus));
 
             }
             catch (Exception ex)

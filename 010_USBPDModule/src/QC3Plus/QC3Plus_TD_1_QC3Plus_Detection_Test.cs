@@ -47,7 +47,7 @@ namespace USB_PDModule.QC3Plus
             bool isBCOnfig = true;
             try
             {
-                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((Int32)ObjTestCaseDetails.TestCaseEnum - 719);
+                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((Int32)ObjTestCaseDetails.TestCaseEnum - (int)ComplianceTestEnum.START_QC3Plus);
             }
             catch (Exception ex)
             {

@@ -41,10 +41,10 @@ namespace USB_PDModule.QC3Plus
             {
                 //Configure the tester based on the scenario
                 ObjCommonConfi.WaitFor(600);
-                // The enum value minus 0x2CF is the scenario index the tester expects, so enum
-                // value 720 selects scenario 1. Reordering the enum would select a different
+                // The enum value minus START_QC3Plus is the scenario index the tester expects, so enum
+                // value START_QC3Plus + 1 selects scenario 1. Reordering the enum would select a different
                 // tester scenario.
-                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)ObjTestCaseDetails.TestCaseEnum - 0x2CF);  //QC3_HV_20mVStepSize -719
+                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)ObjTestCaseDetails.TestCaseEnum - (int)ComplianceTestEnum.START_QC3Plus);  //QC3_HV_20mVStepSize
             }
             catch (Exception e)
             {

@@ -28,7 +28,7 @@ namespace USB_PDModule.QC3Plus
 
         /// <summary>
         /// Unlike the step-size test, there is no 600 ms wait before configuring the tester. The
-        /// same 0x2CF offset maps the enum to the tester scenario.
+        /// same START_QC3Plus offset maps the enum to the tester scenario.
         /// </summary>
         public override bool Configure()
         {
@@ -36,7 +36,7 @@ namespace USB_PDModule.QC3Plus
             try
             {
                 //Configure the tester based on the scenario
-                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)ObjTestCaseDetails.TestCaseEnum - 0x2CF);
+                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)ObjTestCaseDetails.TestCaseEnum - (int)ComplianceTestEnum.START_QC3Plus);
             
             }
             catch (Exception e)

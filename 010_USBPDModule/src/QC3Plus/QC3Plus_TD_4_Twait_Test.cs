@@ -42,7 +42,7 @@ namespace USB_PDModule.QC3Plus
             try
             {
                 //Get the corresponding test setting sfrom the configruation xml file
-                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)ObjTestCaseDetails.TestCaseEnum - 719);
+                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)ObjTestCaseDetails.TestCaseEnum - (int)ComplianceTestEnum.START_QC3Plus);
             }
             catch (Exception ex)
             {

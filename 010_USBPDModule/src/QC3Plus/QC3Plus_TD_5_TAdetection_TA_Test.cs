@@ -30,9 +30,9 @@ namespace USB_PDModule.QC3Plus
             try
             {
                 // The tester configuration index is the test case enum value minus a fixed offset
-                // of 719. Renumbering or reordering the enum changes which configuration the
+                // of START_QC3Plus. Renumbering or reordering the enum changes which configuration the
                 // tester loads.
-                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)ObjTestCaseDetails.TestCaseEnum - 719);
+                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)ObjTestCaseDetails.TestCaseEnum - (int)ComplianceTestEnum.START_QC3Plus);
             }
             catch (Exception ex)
             {

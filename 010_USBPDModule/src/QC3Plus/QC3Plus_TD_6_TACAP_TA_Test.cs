@@ -29,8 +29,8 @@ namespace USB_PDModule.QC3Plus
             try
             {
                 // The tester configuration index is derived from the test case enum by subtracting
-                // 719. Renumbering the enum changes the configuration sent to the tester.
-                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)ObjTestCaseDetails.TestCaseEnum - 719);
+                // START_QC3Plus. Renumbering the enum changes the configuration sent to the tester.
+                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)ObjTestCaseDetails.TestCaseEnum - (int)ComplianceTestEnum.START_QC3Plus);
             }
             catch (Exception ex)
             {

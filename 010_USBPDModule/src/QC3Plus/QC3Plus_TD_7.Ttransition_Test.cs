@@ -33,10 +33,10 @@ namespace USB_PDModule.QC3Plus
             bool bRetVal = true;
             try
             {
-                // The test case enum value, offset by 719, selects the tester configuration index.
+                // The test case enum value, offset by START_QC3Plus, selects the tester configuration index.
                 // Configure reports success even when this call throws; the exception is only
                 // logged.
-                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)(ObjTestCaseDetails.TestCaseEnum) - 719);
+                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)(ObjTestCaseDetails.TestCaseEnum) - (int)ComplianceTestEnum.START_QC3Plus);
             }
             catch (Exception ex)
             {

@@ -37,10 +37,10 @@ namespace USB_PDModule.QC3Plus
             bool ret = true;
             try
             {
-                // The test case enum value minus 719 is sent to the tester as the QC3+
+                // The test case enum value minus START_QC3Plus is sent to the tester as the QC3+
                 // configuration number, so this stays correct only while these test cases keep the
                 // same enum order.
-                this.ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)this.ObjTestCaseDetails.TestCaseEnum - 719);
+                this.ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)this.ObjTestCaseDetails.TestCaseEnum - (int)ComplianceTestEnum.START_QC3Plus);
             }
             catch (Exception ex)
             {

@@ -35,9 +35,9 @@ namespace USB_PDModule.QC3Plus
             bool breturn = true;
             try
             {
-                // The tester configuration index is the test enum offset by 719, so the first QC3+
+                // The tester configuration index is the test enum offset by START_QC3Plus, so the first QC3+
                 // case in the enum maps to index 0.
-                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)ObjTestCaseDetails.TestCaseEnum - 719);
+                ObjCommonConfi.objTester.QC3_Plus_Test_Configuration((int)ObjTestCaseDetails.TestCaseEnum - (int)ComplianceTestEnum.START_QC3Plus);
             }
             catch (Exception ex)
             {

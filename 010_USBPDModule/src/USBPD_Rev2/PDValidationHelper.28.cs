@@ -350,15 +350,15 @@ namespace USB_PDModule.USBPD_Rev2
             bool status = false;
             try
             {
-                // With E-load revision 3 every test validates voltage. Otherwise only test case
-                // enum values 630 to 644 inclusive do.
+                // With E-load revision 3 every test validates voltage. Otherwise only the EPR SNK
+                // range, START_EPR_SNK to STOP_EPR_SNK inclusive, does.
                 if (PD_Helper.BoardCaliData.Systemdata.ELoad_Revision == 3)
                 {
                     status = true;
                 }
                 else
                 {
-                    if ((int)objTestCase.TestCaseEnum >= 630 && (int)objTestCase.TestCaseEnum <= 644)
+                    if ((int)objTestCase.TestCaseEnum >= (int)TestCaseHelper.ComplianceTestEnum.START_EPR_SNK && (int)objTestCase.TestCaseEnum <= (int)TestCaseHelper.ComplianceTestEnum.STOP_EPR_SNK)
                     {
                         status = true;
                     }

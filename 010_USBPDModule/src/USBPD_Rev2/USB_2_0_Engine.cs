@@ -92,10 +92,10 @@ namespace USB_PDModule.USBPD_Rev2
                     // PD2NoiseType description.
                     ModuleHelper.NoiseTypePDM = string.IsNullOrEmpty(pdmConfig?.NoiseType) ? 0 : EnumHelper.GetEnumFromDescription<PD2NoiseType>(pdmConfig.NoiseType);
 
-                    // Only enum values 477 to 685 are handled by this engine. The loop below skips
-                    // anything outside 476..686 as well, so the two range checks must change
-                    // together.
-                    TestCaseDetails isAnyTestSelected = execTstList.Find(x => x.IsSelected && (int)x.TestCaseEnum > 476 && (int)x.TestCaseEnum < 686);
+                    // Only the values between START_PD_MERGED and STOP_PD_MERGED are handled by this
+                    // engine. The loop below skips anything outside them as well, so the two range
+                    // checks must change together.
+                    TestCaseDetails isAnyTestSelected = execTstList.Find(x => x.IsSelected && (int)x.TestCaseEnum > (int)ComplianceTestEnum.START_PD_MERGED && (int)x.TestCaseEnum < (int)ComplianceTestEnum.STOP_PD_MERGED);
 
                     if (isAnyTestSelected != null)
                     {
@@ -109,7 +109,7 @@ namespace USB_PDModule.USBPD_Rev2
                             TestCaseDetails testObj = execTstList[k];
                             // Keep this range the same as the one in the isAnyTestSelected search
                             // and in CheckOnlyEPRTestCase_Selected.
-                            if ((int)testObj.TestCaseEnum < 476 || (int)testObj.TestCaseEnum > 686)
+                            if ((int)testObj.TestCaseEnum < (int)ComplianceTestEnum.START_PD_MERGED || (int)testObj.TestCaseEnum > (int)ComplianceTestEnum.STOP_PD_MERGED)
                                 continue;
                             if (testObj.IsSelected && testObj.IsSupported)
                             {
@@ -247,10 +247,10 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     // reset the test condition index count
                     ((USBPD_2_TestCase)testScriptObject).TestCondInd = 0;
-                    // Tests 630 to 644 also stream port B with VCC1 and VBUS at a sub-sampling
+                    // EPR SNK tests also stream port B with VCC1 and VBUS at a sub-sampling
                     // ratio of 10. Every other test disables port B, so a setting never carries
                     // over between tests.
-                    if ((int)testObj.TestCaseEnum >= 630 && (int)testObj.TestCaseEnum <= 644)
+                    if ((int)testObj.TestCaseEnum >= (int)ComplianceTestEnum.START_EPR_SNK && (int)testObj.TestCaseEnum <= (int)ComplianceTestEnum.STOP_EPR_SNK)
                     {
                         // Special handling for required streamers to stop and the other to start when power supply control can be taken
                         LSADC_Configuration cfg = new LSADC_Configuration();
@@ -454,13 +454,13 @@ namespace USB_PDModule.USBPD_Rev2
             for (int k = 0; k < ModuleHelper.TestCaseList.Count; k++)
             {
                 TestCaseDetails testObj = ModuleHelper.TestCaseList[k];
-                if ((int)testObj.TestCaseEnum < 476 || (int)testObj.TestCaseEnum > 686)
+                if ((int)testObj.TestCaseEnum < (int)ComplianceTestEnum.START_PD_MERGED || (int)testObj.TestCaseEnum > (int)ComplianceTestEnum.STOP_PD_MERGED)
                     continue;
                 if (testObj.IsSelected)
                 {
-                    // Tests 612 to 648 count as EPR here. This band is narrower than the one used
+                    // START_EPR_SRC to STOP_EPR_POWER_SRC count as EPR here. This band is narrower than the one used
                     // by CheckEPRTestCaseEnumRange elsewhere, so both are kept separately.
-                    if ((int)testObj.TestCaseEnum < 612 || (int)testObj.TestCaseEnum > 648)
+                    if ((int)testObj.TestCaseEnum < (int)ComplianceTestEnum.START_EPR_SRC || (int)testObj.TestCaseEnum > (int)ComplianceTestEnum.STOP_EPR_POWER_SRC)
                     {
                         // Non EPR Test Case Selected
                         onlyEPR = false;
@@ -919,79 +919,79 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 if (ModuleHelper.PDMFWImpleConfig)
                 {
-                    if ((int)TestCaseEnum >= 649 && (int)TestCaseEnum <= 665)
+                    if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_8_1_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_8_2_1)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 484 && (int)TestCaseEnum <= 487)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.TEST_PD_PHY_ALL_6_Invalid_SOP_ALL && (int)TestCaseEnum <= (int)ComplianceTestEnum.TEST_PD_PHY_ALL_9_Receiver_Input_Impedance)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 489 && (int)TestCaseEnum <= 491)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_3_2_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_3_2_1)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 492 && (int)TestCaseEnum <= 498)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_4_1_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_4_1_1)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 499 && (int)TestCaseEnum <= 508)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_4_1_2 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_4_1_2)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 511 && (int)TestCaseEnum <= 519)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_4_2_2 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_4_2_2)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 535 && (int)TestCaseEnum <= 551)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_4_3_2 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_4_3_2)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 520 && (int)TestCaseEnum <= 534)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_4_3_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_4_3_1)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 552 && (int)TestCaseEnum <= 567)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_4_4_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_4_4_1)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 568 && (int)TestCaseEnum <= 578)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_4_4_2 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_4_4_2)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 589 && (int)TestCaseEnum <= 591)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_4_7_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_4_7_1)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 597 && (int)TestCaseEnum <= 599)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_4_7_2 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_4_7_2)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 592 && (int)TestCaseEnum <= 596)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_4_5_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_4_5_1)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 579 && (int)TestCaseEnum <= 588)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_4_6_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_4_6_1)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 607 && (int)TestCaseEnum <= 611)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_5_2_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_5_2_1)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 612 && (int)TestCaseEnum <= 629)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_EPR_SRC && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_EPR_SRC)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 630 && (int)TestCaseEnum <= 644)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_EPR_SNK && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_EPR_SNK)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 645 && (int)TestCaseEnum <= 648)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_EPR_POWER_SRC && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_EPR_POWER_SRC)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 600 && (int)TestCaseEnum <= 606)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_5_1_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_5_1_1)
                     {
                         retVar = true;
                     }
@@ -999,15 +999,15 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 666 && (int)TestCaseEnum <= 674)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_9_1_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_9_1_1)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 675 && (int)TestCaseEnum <= 681)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_9_2_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_9_2_1)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 682 && (int)TestCaseEnum <= 685)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_9_3_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_9_3_1)
                     {
                         retVar = true;
                     }
@@ -1018,16 +1018,15 @@ namespace USB_PDModule.USBPD_Rev2
                 }
                 else
                 {
-                    if ((int)TestCaseEnum >= 649 && (int)TestCaseEnum <= 656)
+                    if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_8_1_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_8_1_1)
                     {
                         retVar = true;
                     }
-                    else if ((int)TestCaseEnum >= 657 && (int)TestCaseEnum <= 665)
+                    else if ((int)TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_8_2_1 && (int)TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_8_2_1)
                     {
                         retVar = true;
                     }
-                    else if (TestCaseEnum == (ComplianceTestEnum)507 || TestCaseEnum == (ComplianceTestEnum)576 ||
-                        TestCaseEnum == (ComplianceTestEnum)549 || TestCaseEnum == (ComplianceTestEnum)577)
+                    else if (TestCaseEnum == ComplianceTestEnum.TEST_PD_PROT_ALL3_8_Get_Revision_Response || TestCaseEnum == ComplianceTestEnum.TEST_PD_PROT_SRC3_14_Source_Info)
                     {
                         retVar = true;
                     }
@@ -2499,7 +2498,7 @@ namespace USB_PDModule.USBPD_Rev2
                         }
                     }
                 }
-                else if ((int)testObj.TestCaseEnum >= 649 && (int)testObj.TestCaseEnum <= 656)
+                else if ((int)testObj.TestCaseEnum >= (int)ComplianceTestEnum.START_PD_MER_8_1_1 && (int)testObj.TestCaseEnum <= (int)ComplianceTestEnum.STOP_PD_MER_8_1_1)
                 {
                     Status? eprSrcSupport = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.EPR_SUPPORTED_AS_A_SRC);
                     bool isEprSource = eprSrcSupport == Status.YES;
