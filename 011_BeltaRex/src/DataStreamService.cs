@@ -12,9 +12,10 @@ namespace BeltaRex
     /// <summary>
     /// Capture service: while a capture runs, a reader thread takes the tester's CC-line streamer
     /// buffers and hands them to the port's CClineStreamerData, which splits and decodes them into
-    /// PD messages, and (while the host's ADC read is on) the LSADC streamer buffers to the host's
-    /// real-time data manager, whose decode timer it starts. It reads the selected controller's
-    /// tester; each controller index has its own message stores.
+    /// PD messages; in a multi-controller capture (the four-port scripts) also, while the host's ADC
+    /// read is on, the LSADC streamer buffers to the host's real-time data manager, whose decode
+    /// timer it starts. It reads the selected controller's tester; each controller index has its
+    /// own message stores.
     /// </summary>
     public class DataStreamService
     {
@@ -53,7 +54,7 @@ namespace BeltaRex
         public int m_iDMAReadFreq = 10;
         /// <summary>The reader decodes CC-line buffers only while set (StartStreamer sets it from enableCCLine).</summary>
         public bool EnableCCStreaming = true;
-        /// <summary>The reader reads LSADC buffers only while set (StartStreamer sets it from enableLSADC).</summary>
+        /// <summary>The reader reads LSADC buffers (multi-controller captures) only while set (StartStreamer sets it from enableLSADC).</summary>
         public bool EnableLSADC = true;
         int m_TimerResetContrIndex = 0;
 
@@ -249,7 +250,8 @@ namespace BeltaRex
             if (m_CClinethread != null && m_CClinethread.IsAlive)
                 return;
             m_Run = true;
-            FWAppObj.FWHost.RTDataManager?.Control_ADCTimer(true);
+            if (FWAppObj.FWHost.IsMultiControllerMode)
+                FWAppObj.FWHost.RTDataManager?.Control_ADCTimer(true);
             m_CClinethread = new Thread(ReadLoop) { IsBackground = true, Name = "CC-line streamer" };
             m_CClinethread.Start();
         }
@@ -258,7 +260,7 @@ namespace BeltaRex
         {
             while (m_Run)
             {
-                if (EnableLSADC && FWAppObj.FWHost.RTDataManager != null && FWAppObj.FWHost.RTDataManager.IsEnabled_ADC_Read)
+                if (EnableLSADC && FWAppObj.FWHost.IsMultiControllerMode && FWAppObj.FWHost.RTDataManager != null && FWAppObj.FWHost.RTDataManager.IsEnabled_ADC_Read)
                 {
                     byte[] adc = m_Controller.ReadStreamerBuffer(true);
                     if (adc != null && (adc[0] | (adc[1] << 8)) > 0)
