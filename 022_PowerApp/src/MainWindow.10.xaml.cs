@@ -442,13 +442,22 @@ namespace PowerApp
         /// Builds every control for port 1 and fills its fields. The holder grid is assembled last,
         /// from the pieces built above.
         /// </summary>
+        // The port modes in the order the mode buttons and the SelectionChanged handlers select them by
+        // index (port 2 has the first six, then the flip cycle), named as the sequencer's test list names
+        // them; the report combo boxes follow them.
+        private static readonly string[] Port1Modes = { "Manual - Port as Source", "Manual - Port as Sink", "OCP & IV Curves",
+            "Power Efficiency", "PD Sink Capabilities", "Battery Cycler", "Multi-port Loading", "PD Hub Power Passthrough",
+            "Cable E-Marker and Power Cap", "Sniffer Mode", "Simulate Attach Detach (Sink/Source) Flip Cycle" };
+        private static readonly string[] Port2Modes = Port1Modes.Take(6).Concat(Port1Modes.Skip(10)).ToArray();
+
         private Border BuildPort1Panel()
         {
             // The combo items are added before SelectionChanged is hooked, so adding them raises
             // nothing in cboPort1_SelectionChanged.
             cboPort1 = new ComboBox();
-            cboPort1.Items.Add(cmbTestPowerEfficiency1 = new ComboBoxItem());
-            cboPort1.Items.Add(cmbTestSnifferMode1 = new ComboBoxItem());
+            foreach (string mode in Port1Modes) cboPort1.Items.Add(new ComboBoxItem { Content = mode });
+            cmbTestPowerEfficiency1 = (ComboBoxItem)cboPort1.Items[3];
+            cmbTestSnifferMode1 = (ComboBoxItem)cboPort1.Items[9];
             cboPort1.SelectionChanged += cboPort1_SelectionChanged;
 
             Port1_SelectionHolder = AddTo(new Grid(),
@@ -573,7 +582,8 @@ namespace PowerApp
         private Border BuildPort2Panel()
         {
             cboPort2 = new ComboBox();
-            cboPort2.Items.Add(cmbTestPowerEfficiency2 = new ComboBoxItem());
+            foreach (string mode in Port2Modes) cboPort2.Items.Add(new ComboBoxItem { Content = mode });
+            cmbTestPowerEfficiency2 = (ComboBoxItem)cboPort2.Items[3];
             cboPort2.SelectionChanged += cboPort2_SelectionChanged;
 
             // The timer label is passed first, so it takes row 0 and the combo box takes row 1.
@@ -686,11 +696,11 @@ namespace PowerApp
             Grid report2Area = AddTo(new Grid(), Port2Report = new StackPanel());
             AddOverlay(report2Area, Port2GeneratingReportOverlay = new Grid());
 
-            // The report combo boxes start empty when their handlers are attached, so the handlers
+            // The report combo boxes have no selection when their handlers are attached, so the handlers
             // must accept a selection with no item.
-            cboPort1r = new ComboBox();
+            cboPort1r = new ComboBox { ItemsSource = Port1Modes };
             cboPort1r.SelectionChanged += CboPort1r_SelectionChanged;
-            cboPort2r = new ComboBox();
+            cboPort2r = new ComboBox { ItemsSource = Port2Modes };
             cboPort2r.SelectionChanged += CboPort2r_SelectionChanged;
 
             return tabResults = new TabItem
