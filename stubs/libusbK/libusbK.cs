@@ -1,6 +1,7 @@
 // Stand-in for the libusbK USB driver library (libusbK.dll and its .NET wrapper): the called
 // members only. It drives no USB hardware: the device list holds LoopbackDevices plain USB
 // loopback devices (none unless set), whose bulk IN pipe gives back what the OUT pipe last took.
+// The count is taken at start from the environment variable LIBUSBK_LOOPBACK_DEVICES (default 0).
 using System;
 
 namespace libusbK
@@ -35,8 +36,8 @@ namespace libusbK
     /// <summary>Driver entry points.</summary>
     public static class AllKFunctions
     {
-        /// <summary>Loopback devices attached (0: none).</summary>
-        public static int LoopbackDevices = 0;
+        /// <summary>Loopback devices attached (0: none), from LIBUSBK_LOOPBACK_DEVICES.</summary>
+        public static int LoopbackDevices = int.TryParse(Environment.GetEnvironmentVariable("LIBUSBK_LOOPBACK_DEVICES"), out int devices) ? devices : 0;
         static byte[] m_Looped = new byte[0];
 
         public static IntPtr LibK_GetContext(IntPtr Handle, KLIB_HANDLE_TYPE HandleType) { return IntPtr.Zero; }

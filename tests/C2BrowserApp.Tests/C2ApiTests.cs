@@ -1,4 +1,7 @@
+using System.Linq;
 using System.Threading.Tasks;
+using C2Tester;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace C2BrowserApp.Tests
@@ -23,6 +26,36 @@ namespace C2BrowserApp.Tests
         public async Task MessageIndexOutsideTheCaptureIsAnsweredAsAnError()
         {
             Assert.Equal("Error: Invalid message index", await program.Client.GetStringAsync("api/C2ApiLib/REQMSG/PDMessageHeaderNameValuePair?iMsgInd=0"));
+        }
+
+        [Fact]
+        public async Task ConnectCaptureAndReadTheMessagesOfAnAttach()
+        {
+            TesterState state = new TesterState { SerialNumber = "4321" };
+            TesterServer server = StandIn.Start(state);
+            try
+            {
+                var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                closed.Start();
+                int closedPort = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+                closed.Stop();
+                Assert.Equal("1", await program.Client.GetStringAsync("api/C2Api/GetC2Connection?ipAdds=127.0.0.1:" + closedPort));
+                Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/GetC2Connection?ipAdds=127.0.0.1:" + server.Port));
+                Assert.Equal("4321", await program.Client.GetStringAsync("api/C2Api/GetSerialNumber"));
+                Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/StartCapture"));
+                Assert.True(StandIn.Until(state, () => state.Streaming));
+                Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/Attach"));
+                Assert.True(StandIn.Until(state, () => state.Attached));
+                JArray messages = null;
+                for (int i = 0; i < 60 && (messages == null || messages.Count < 8); i++, await Task.Delay(50))
+                    messages = JArray.Parse(await program.Client.GetStringAsync("api/C2Api/GetPDMessages"));
+                Assert.Equal(new[] { "PDMSG_SRC_CAP", "DataMessage_Request", "PD_Message_Accept", "PSRdy" },
+                    messages.Select(m => (string)m["msgType"]).Where(t => t != "_CTRLDA_GoodCRC"));
+                Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/Detach"));
+                Assert.True(StandIn.Until(state, () => !state.Attached));
+                Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/StopCapture"));
+            }
+            finally { server.Stop(); }
         }
 
         [Fact]

@@ -5,22 +5,20 @@ using SelvaDex;
 namespace C2BrowserApp.Controllers
 {
     /// <summary>
-    /// All routes are relative to "api/C2Api". Most actions log a start entry and return 0, false,
-    /// null or an empty list without contacting the instrument.
+    /// All routes are relative to "api/C2Api". Each action hands on to the program's automation
+    /// controller (ControllerHelper.C2PythonController) and answers what it returns.
     /// </summary>
     [Route("api/[controller]")]
     [ApiController]
 
     public class C2ApiController : ControllerBase
     {
+        static BrivatraC2Controller C2 { get { return Helpers.ControllerHelper.C2PythonController; } }
+
         [HttpGet("GetBrivatraC2Controller")]
         public void GetBrivatraC2Controller()
         {
-            // Start and Stop entries use the reflected method name, so renaming an action changes
-            // its log text.
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            // The try block is empty, so the catch never runs and only the Start and Stop entries
-            // are logged.
             try
             {
             }
@@ -38,20 +36,20 @@ namespace C2BrowserApp.Controllers
         {
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
             int res = 0;
-            // A null, empty or whitespace-only address returns 1. Any other string returns 0, with
-            // no attempt to reach the instrument.
+            // A null, empty or whitespace-only address returns 1.
             if (string.IsNullOrWhiteSpace(ipAdds))
                 res = 1;
+            else
+                res = C2.Initialize(ipAdds);
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Stop");
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetSerialNumber")]
         public string GetSerialNumber()
         {
-            // An empty string is returned as the serial number.
             string res = string.Empty;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            // The logged Start has no matching Stop entry. The same holds for most actions below.
+            res = C2.GetSerialNumber();
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("Attach")]
@@ -59,40 +57,42 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.Attach(port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("Detach")]
         public int Detach(ControllerPort port = ControllerPort.PortA)
         {
             int res = 0;
-            // Detach writes no log entries at all.
+            res = C2.Detach(port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetPDMessages")]
         public ActionResult<List<PDMessage>> GetPDMessages(ControllerPort port = ControllerPort.PortA)
         {
             List<PDMessage> result = new List<PDMessage>();
-
-            // An empty list serialises as [], so callers can tell "no messages" apart from the 204
-            // sent for null.
+            result = C2.GetPDMessages(port);
             return result;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetMeasurementValue")]
         public double GetMeasurementValue(MeasurementChannel channel, double dTimeInSeconds)
         {
             double res = 0.0;
+            res = C2.GetMeasurementValue(channel, dTimeInSeconds);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetPresentMeasurementValue")]
         public double GetPresentMeasurementValue(MeasurementChannel channel)
         {
             double res = 0.0;
+            res = C2.GetPresentMeasurementValue(channel);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("StartCapture")]
         public int StartCapture(List<MeasurementChannel> listOfMeasurementChannel = null, int subSamplingRatio = 1000, bool enCableDrop = false, bool bEnableLSADC = true, bool bEnableCCLine = true, int socBufferSize = 1)
         {
             int res = 0;
+            res = C2.StartCapture(listOfMeasurementChannel, subSamplingRatio, enCableDrop, bEnableLSADC, bEnableCCLine, socBufferSize);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("StopCapture")]
@@ -102,6 +102,7 @@ namespace C2BrowserApp.Controllers
             // that produced no file, never reports the file from an earlier capture.
             C2ApiLib.CaptureFilenameWithPath = "";
             int res = 0;
+            res = C2.StopCapture(timeOutInMilliSec);
             System.Threading.Thread.Sleep(1);
             if (saveCapture)
             {
@@ -113,9 +114,9 @@ namespace C2BrowserApp.Controllers
                 // The directory and the name are joined by plain concatenation, so DirSignalPath
                 // must already end with a path separator or the file name is glued onto the folder
                 // name.
-                C2ApiLib.CaptureFilenameWithPath = USB_PDModule.ModuleHelper.DirSignalPath + InitialCaptureFilename;
-                // Exists tests this exact string with no extension added, so the path is kept only
-                // when a file of exactly this name is present; otherwise it is reported as empty.
+                // The trace is saved with the .grltrace extension.
+                C2ApiLib.CaptureFilenameWithPath = USB_PDModule.ModuleHelper.DirSignalPath + InitialCaptureFilename + ".grltrace";
+                // The path is kept only when the file is present; otherwise it is reported as empty.
                 if (!System.IO.File.Exists(C2ApiLib.CaptureFilenameWithPath))
                     C2ApiLib.CaptureFilenameWithPath = "";
             }
@@ -134,6 +135,7 @@ namespace C2BrowserApp.Controllers
         {
             PDMessage ReqMsg = null;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            ReqMsg = C2.GetPDMessage(port, msgType) as PDMessage;
             // A null object result is sent by ASP.NET Core as 204 No Content by default, not as a
             // JSON null. The same applies to every action here that returns null.
             return ReqMsg;
@@ -143,6 +145,7 @@ namespace C2BrowserApp.Controllers
         {
             double res = 0.0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.GetTimeAtVoltageValue(channel, startTime, timeIntervalInSec, thresholdVal, isRisingEdge);
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Stop");
             return res;
         }
@@ -151,6 +154,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.GetConnectionStatus();
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetCommandExecutionStatus")]
@@ -158,6 +162,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.GetCommandExecutionStatus();
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetCaptureStatus")]
@@ -165,6 +170,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.GetCaptureStatus();
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetPdStatus")]
@@ -172,22 +178,23 @@ namespace C2BrowserApp.Controllers
         {
             int result = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            result = C2.GetPdStatus(port);
             return result;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetControllerMode")]
         public ControllerMode GetControllerMode(ControllerPort port = ControllerPort.PortA)
         {
-            // PD_MODE is returned whatever port is asked for.
             ControllerMode res = ControllerMode.PD_MODE;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.GetControllerMode(port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetDutSourceCapability")]
         public NorveVo.SourceCapability GetDutSourceCapability(ControllerPort port = ControllerPort.PortA)
         {
-            // Callers receive 204 No Content rather than a capability object.
             NorveVo.SourceCapability res = null;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.GetDutSourceCapability(port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetDutSinkCapability")]
@@ -195,6 +202,7 @@ namespace C2BrowserApp.Controllers
         {
             NorveVo.SinkCapability res =null;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.GetDutSinkCapability(port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetCableCapability")]
@@ -202,6 +210,7 @@ namespace C2BrowserApp.Controllers
         {
             NorveVo.VendorDefinedMessage res =null;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.GetCableCapability(port);
             return res;
         }
         /// <summary>
@@ -213,6 +222,7 @@ namespace C2BrowserApp.Controllers
         {
             NorveVo.SourceCapability res = null;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.GetSourceCapabilityFromPDMessageObject(pdMsg, port);
             return res;
         }
 
@@ -221,17 +231,16 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetRpValue(rpValue, port);
             return res;
         }
 
-        /// <summary>
-        /// The default mode here is SINK_MODE, while GetControllerMode reports PD_MODE.
-        /// </summary>
         [Microsoft.AspNetCore.Mvc.HttpGet("SetControllerMode")]
         public int SetControllerMode(ControllerMode mode = ControllerMode.SINK_MODE, ControllerPort port = ControllerPort.PortA)
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetControllerMode(mode, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetSinkRequestMessage")]
@@ -239,6 +248,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetSinkRequestMessage(C2ApiLib.objreqmsg, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetSourceCapability")]
@@ -246,12 +256,14 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetSourceCapability(C2ApiLib.objsourcecap, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetTesterVBUSCapacitance")]
         public void SetTesterVBUSCapacitance(Tester_VBus_Capacitance capacitance)
         {
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            C2.SetTesterVBUSCapacitance(capacitance);
             return;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetSinkCapability")]
@@ -259,6 +271,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetSinkCapability(C2ApiLib.objsinkcap, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SendPdoRequestMessage")]
@@ -266,6 +279,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SendPdoRequestMessage(C2ApiLib.objreqmsg, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SendVendorDefinedMessage")]
@@ -273,6 +287,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SendVendorDefinedMessage(C2ApiLib.objVendDef, sopType, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetVendorDefinedMessageResponse")]
@@ -280,6 +295,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetVendorDefinedMessageResponse(cmdType, C2ApiLib.objVendDef, sopType, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetSourceCapabilityExtended")]
@@ -301,6 +317,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SendControlMessage(msg, port);
             return res;
         }
 
@@ -309,6 +326,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.ConfigureControlMessageResponse(receivedMessageType, responseMessageType, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetBatteryStatusMessage")]
@@ -316,6 +334,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetBatteryStatusMessage(batteryStatusMesaage, batteryStatus, InvalidBatteryReference, BatteryisPresent, BatteryPresentCapacity, port);
             return res;
         }
 
@@ -324,6 +343,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.UseTesterCable(C2ApiLib.objVendDef, port, emulateCableOn);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("UseTypeCCable")]
@@ -331,6 +351,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.UseTypeCCable(port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetVbusVoltage")]
@@ -338,6 +359,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetVbusVoltage(voltageInVolt, currentLimitInAmps, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetEloadCurrent")]
@@ -345,6 +367,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetEloadCurrent(voltageInVolts, maxCurrentInAmps, state, channel, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetEloadCurrentRange")]
@@ -352,6 +375,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetEloadCurrentRange(LoadStart_Amps, LoadStop_Amps, LoadStep_MilliAmps, StepIntervalMilliSec, LoadMode, LoadStopCondition_VoltageDropMin_Volts, channel, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetEloadState")]
@@ -359,6 +383,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetEloadState(channel, state, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetVbusSwitch")]
@@ -373,15 +398,15 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetNotToSendRequestMessageResponse(msgType, dontSendResponse, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("CreatePlotDisplayList")]
         public List<MeasurementChannel> CreatePlotDisplayList(MeasurementChannel channel = MeasurementChannel.IA)
         {
-            // A new empty list is returned on every call, so channels added through these
-            // endpoints are not kept between requests.
             List<MeasurementChannel> res = new List<MeasurementChannel>();
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.CreatePlotDisplayList(channel);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("AddPlotDisplayList")]
@@ -389,6 +414,7 @@ namespace C2BrowserApp.Controllers
         {
             List<MeasurementChannel> res = new List<MeasurementChannel>();
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.AddPlotDisplayList(channel);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetTesterAsQuickChargeSink")]
@@ -396,6 +422,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetTesterAsQuickChargeSink(enableQCMode, enablePDSupportInQCMode);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetQCVoltageChangeRequest")]
@@ -403,6 +430,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetQCVoltageChangeRequest(Voltage);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetBISTSharedTestEntryMode")]
@@ -410,6 +438,7 @@ namespace C2BrowserApp.Controllers
         {
             bool res = false;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetBISTSharedTestEntryMode(bistType, sopType);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetBISTSharedTestExitMode")]
@@ -417,6 +446,7 @@ namespace C2BrowserApp.Controllers
         {
             bool res = false;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetBISTSharedTestExitMode(bistType, sopType);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetSnifferMode")]
@@ -424,6 +454,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetSnifferMode(enableSnifferMode, IsBRIVATRA_SPL_TestCable_UsedOnBothC2Ports);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetQCVoltageIncrementRequest_200mV")]
@@ -431,6 +462,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetQCVoltageIncrementRequest_200mV();
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetQCVoltageDecrementRequest_200mV")]
@@ -438,28 +470,33 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetQCVoltageDecrementRequest_200mV();
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("WaitFor")]
         public void WaitFor(int waitTimeMilli)
         {
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            C2.WaitFor(waitTimeMilli);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SendFRSwapSignal")]
         public void SendFRSwapSignal()
         {
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            C2.SendFRSwapSignal();
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetFRSwapDetection")]
         public void SetFRSwapDetection(bool isFRSwapEnable = true)
         {
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            C2.SetFRSwapDetection(isFRSwapEnable);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetVconnLoadCurrent")]
         public int SetVconnLoadCurrent(double Vconn_Current, VCONNLoading vCONNLoading = VCONNLoading.VCONN_LOAD_CURRENT_100mA, ControllerPort port = ControllerPort.PortA)
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetVconnLoadCurrent(Vconn_Current, vCONNLoading, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetTotalPDMessageCount")]
@@ -467,6 +504,7 @@ namespace C2BrowserApp.Controllers
         {
             int MessageCount = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            MessageCount = C2.GetTotalPDMessageCount(port);
             return MessageCount;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetPDMessageFromIndex")]
@@ -474,6 +512,7 @@ namespace C2BrowserApp.Controllers
         {
             PDMessage res = null;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.GetPDMessageFromIndex(iMsgInd, port);
             return res;
         }
         /// <summary>
@@ -485,6 +524,7 @@ namespace C2BrowserApp.Controllers
         {
             int result = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            result = C2.ClearPDMessages(port);
             return result;
         }
         [Microsoft.AspNetCore.Mvc.HttpDelete("ClearPlotDisplayList")]
@@ -492,6 +532,7 @@ namespace C2BrowserApp.Controllers
         {
             List<MeasurementChannel> channelList = new List<MeasurementChannel>();
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            channelList = C2.ClearPlotDisplayList();
             return channelList;
         }
     }
