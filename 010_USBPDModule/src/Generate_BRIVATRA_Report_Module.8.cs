@@ -91,16 +91,19 @@ namespace USB_PDModule
 
                 /**************************************************************************************************************************************************************/
 
+                // As in the HTML report: the browser's report inputs (PostUpdateReportInputs) when given, else the engine's values.
+                Func<PropertyItem, string, string> reportInput = (item, engineValue) =>
+                    string.IsNullOrEmpty(objPropertyBag.GetValue(item.ToString())) ? engineValue : objPropertyBag.GetValue(item.ToString());
                 objPdfWriter.Add_SubTitle("DUT Information");
-                objPdfWriter.Add_ParameterValuePair("Manufacturer", ModuleHelper.Manufacturer.ToString());
-                objPdfWriter.Add_ParameterValuePair("Model", ModuleHelper.ModelNumber.ToString());
+                objPdfWriter.Add_ParameterValuePair("Manufacturer", reportInput(PropertyItem.ReportInputManufacturer, ModuleHelper.Manufacturer));
+                objPdfWriter.Add_ParameterValuePair("Model", reportInput(PropertyItem.ReportInputModelNumber, ModuleHelper.ModelNumber));
                 objPdfWriter.Add_ParameterValuePair("Serial No.", objPropertyBag.GetValue(PropertyItem.SerialNumber.ToString()));
                 objPdfWriter.AddEmptyLine();
 
                 objPdfWriter.Add_SubTitle("Test Information");
-                objPdfWriter.Add_ParameterValuePair("Test Lab", ModuleHelper.TestLab.ToString());
-                objPdfWriter.Add_ParameterValuePair(CommonReportEnums.TestEngineer.ToString(),  ModuleHelper.TestEngineer.ToString());
-                objPdfWriter.Add_ParameterValuePair("Remarks", ModuleHelper.Remarks.ToString());
+                objPdfWriter.Add_ParameterValuePair("Test Lab", reportInput(PropertyItem.ReportInputTestLab, ModuleHelper.TestLab));
+                objPdfWriter.Add_ParameterValuePair(CommonReportEnums.TestEngineer.ToString(), reportInput(PropertyItem.ReportInputTestEngineer, ModuleHelper.TestEngineer));
+                objPdfWriter.Add_ParameterValuePair("Remarks", reportInput(PropertyItem.ReportInputRemarks, ModuleHelper.Remarks));
                 objPdfWriter.Add_ParameterValuePair("Date", date);
                 objPdfWriter.AddEmptyLine();
                 objPdfWriter.AddEmptyLine();

@@ -306,6 +306,11 @@ namespace USB_PDModule
                 typeof(MfiChargerConfiguration),
                 new C2MoiConfigurations.MfiChargerConfiguration(),
                 null));
+                FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
+                PropertyItem.MOI_Func_Configuration,
+                typeof(FunctionalConfiguration),
+                new C2MoiConfigurations.FunctionalConfiguration(),
+                null));
                 // The starting certification is the combined enum member with every lane at zero,
                 // used for both values.
                 MoiCertification PD3_LANE_0_2_Certified = MoiCertification.TBT0_MSO0_DP0_SPT0_PD0_BC1P2_0_MFI0;
@@ -485,6 +490,12 @@ namespace USB_PDModule
                  typeof(bool),
                  false,
                  true));
+
+                FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
+                 PropertyItem.IsAppModeCTS,
+                 typeof(bool),
+                 false,
+                 false));
 
                 FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
                  PropertyItem.USB_PDStates,

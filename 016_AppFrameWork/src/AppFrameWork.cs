@@ -1303,7 +1303,7 @@ namespace AppFrameWork
         PDMainMoiVendorInfoDlgModelNumber = 262,
         PDMainMoiVendorInfoDlgSerialNumber = 263,
         PDMConfigInfo = 264,
-        PdState = 265,
+        PdState = USB_PDStates,
         PORT_AUTO_CONNECTED = 266,
         PowerCyclePortStatus = 267,
         PPSStatusQueryIntervalMilliSec = 268,

@@ -20,6 +20,23 @@ namespace C2BrowserApp.Tests
             Assert.Equal(HttpStatusCode.BadRequest, res.StatusCode);
             Assert.Equal("IR drop trace is not available", await res.Content.ReadAsStringAsync());
         }
+
+        [Fact]
+        public async Task IrDropTraceIsDownloadedFromTheRunFolder()
+        {
+            // the trace a calibration opens (USB_PD_Engine: a run folder without a closing separator)
+            var irDrop = C2BrowserApp.Helpers.ControllerHelper.C2Engine.objInitIRDrop;
+            string folder = AppFrameWork.FWAppObj.FWHost.CableIRDrop + "CableCompensation_test";
+            Assert.True(irDrop.InitializeStreamWrite("IRDrop_Log", folder));
+            irDrop.CloseStream();
+            try
+            {
+                HttpResponseMessage res = await client.GetAsync("api/IRDropCalibration/GetDownloadIrDropFile");
+                Assert.Equal(HttpStatusCode.OK, res.StatusCode);
+                Assert.Equal("IRDrop_Log.csv", res.Content.Headers.ContentDisposition.FileName);
+            }
+            finally { irDrop.LogFileName = ""; System.IO.Directory.Delete(folder, true); }
+        }
     
         [Fact]
         public async Task TbtSelfCalibrationOfPortBLoadsPortBVconnAndReportsTheOutcome()

@@ -17,11 +17,14 @@ namespace C2BrowserApp.Tests
         public ProgramStartTests(ProgramFixture program) { this.program = program; }
 
         [Fact]
-        public async Task StartedProgramAnswersStateVersionAndSwagger()
+        public async Task StartedProgramAnswersStateModesDefaultsVersionAndSwagger()
         {
             HttpClient client = program.Client;
             string state = await client.GetStringAsync("api/App/GetAppState");
             Assert.Contains("READY", state);
+            Assert.Equal("\"Cablesetup\"", await client.GetStringAsync("api/App/GetAppStatusMode"));
+            Assert.Equal("\"UnInitialized\"", await client.GetStringAsync("api/App/GetPdModeStatus"));
+            Assert.Contains("\"isHSValidationEnabled\":false", await client.GetStringAsync("api/TestConfiguration/GetFunctionalConfiguration"));
             // SWVersion of the shipped appconfiguration.bin
             Assert.Equal("1.0.0", await client.GetStringAsync("api/App/GetSoftwareVersion"));
             string swagger = await client.GetStringAsync("swagger/v0.1/swagger.json");

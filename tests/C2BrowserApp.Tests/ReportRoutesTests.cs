@@ -24,7 +24,8 @@ namespace C2BrowserApp.Tests
         {
             HttpClient client = program.Client;
             string lab = "Lab-" + Guid.NewGuid().ToString("N");
-            (await client.PostAsync("api/ReportsGeneration/PostUpdateReportInputs", MessageBoxes.Json(new JObject { ["TestLab"] = lab, ["ReportFolderPath"] = "" }.ToString()))).EnsureSuccessStatusCode();
+            (await client.PostAsync("api/ReportsGeneration/PostUpdateReportInputs", MessageBoxes.Json(new JObject { ["TestLab"] = lab,
+                ["TestEngineer"] = "Eve Engineer", ["Remarks"] = "first remark", ["ReportFolderPath"] = "" }.ToString()))).EnsureSuccessStatusCode();
             Assert.Equal(lab, (string)MessageBoxes.Field(JObject.Parse(await client.GetStringAsync("api/ReportsGeneration/GetReportInputs")), "TestLab"));
 
             string run = Path.Combine(FWAppObj.FWHost.AppDataFolder + FWAppObj.FWHost.TempReportPath, "Run_" + Guid.NewGuid().ToString("N"));
@@ -36,6 +37,14 @@ namespace C2BrowserApp.Tests
             new XML_Format().GenerateXMLReport(run, "run");
             string html = Directory.GetFiles(run, "*.html").Single();
             Assert.Contains(lab, File.ReadAllText(html));
+            engine.GeneratePDF_Summary_Selected_TestCases(run);
+            string pdf = Directory.GetFiles(run, "BRIVATRA_USB_PD_Report_Run_*.pdf").Single();
+            using (var document = UglyToad.PdfPig.PdfDocument.Open(pdf))
+            {
+                string text = string.Join(" ", document.GetPage(1).GetWords().Select(w => w.Text));
+                foreach (string given in new[] { lab, "Eve Engineer", "first remark" })
+                    Assert.Contains(given, text);
+            }
 
             JArray runs = JArray.Parse(await client.GetStringAsync("api/ReportsGeneration/GetTestRunInfo"));
             int index = runs.Select(r => (string)MessageBoxes.Field((JObject)r, "ResultsFolder")).ToList().FindIndex(f => f.EndsWith(Path.GetFileName(run)));
@@ -45,7 +54,7 @@ namespace C2BrowserApp.Tests
                 MessageBoxes.Json(new JObject { ["signVerifyReportpath"] = run }.ToString()))).Content.ReadAsStringAsync());
             JObject result = await verify();
             Assert.False((bool)MessageBoxes.Field(result, "IsTampered"));
-            Assert.Equal(3, (int)MessageBoxes.Field(result, "GeniuneReportCount"));   // HTML, PDF, XML
+            Assert.Equal(4, (int)MessageBoxes.Field(result, "GeniuneReportCount"));   // HTML, two PDFs, XML
             File.WriteAllText(html, File.ReadAllText(html).Replace(lab, "Lab"));
             Assert.Equal(1, (int)MessageBoxes.Field(await verify(), "TamperedReportCount"));
 

@@ -119,9 +119,8 @@ namespace C2BrowserApp.Controllers
 			{
 				if (!string.IsNullOrEmpty(ControllerHelper.C2Engine.objInitIRDrop.LogFileName))
 				{
-					// The path is built by plain concatenation, so LogFilePath must already end
-					// with a directory separator.
-					string path = ControllerHelper.C2Engine.objInitIRDrop.LogFilePath + ControllerHelper.C2Engine.objInitIRDrop.LogFileName;
+					// The trace file as InitializeStreamWrite wrote it: the log folder combined with the file name.
+					string path = Path.Combine(ControllerHelper.C2Engine.objInitIRDrop.LogFilePath, ControllerHelper.C2Engine.objInitIRDrop.LogFileName);
 					// The stream is passed to File(), which disposes it once the response has been
 					// written.
 					var fs = new FileStream(path, FileMode.Open);
