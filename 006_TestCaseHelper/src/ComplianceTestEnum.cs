@@ -2979,6 +2979,8 @@ namespace TestCaseHelper
         TBT_2_11_Hos_Four_Power_Cap = TBT_4Port_HostPowerCapacity, TBT_4_2_Minimun_PDO_Check_Four_Port = TBT_4_2_Minimum_PDO_Check_Four_Port,
         TBT_4_3_Power_Check_UUT_Sleep_Mode = TBT_4_3_Power_Check_in_UUT_Sleep_Mode,
         CHIPIDandFWRevisionWithoutCablePlug = 1734, AlternateModeChipInfoTest = 1735, Common_Check_PD_5_Check_Unexpected_Messages = 1736,
+        // Cases the GoodCRC common check (COMMON.CHECK.PD.3) treats apart.
+        CBStep6_5A = 1790, CBStep6_5B = 1791, BRGoodCRCStep20B = 1792,
         UUT_RED_USBPD_2_0_TEST_PROC_8_16_2_2_NOT_SUPPORTED_SEND_VCONN_SWAP = 1737,
         UUT_RED_USBPD_3_0_TEST_PROC_8_16_2_2_1_NOT_SUPPORTED_SEND_VCONN_SWAP_TO_OFF = 1738,
         UUT_RED_USBPD_3_0_TEST_PROC_8_16_2_2B_SUPPORTED_SEND_VCONN_SWAP_TO_ON = 1739,

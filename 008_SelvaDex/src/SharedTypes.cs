@@ -3831,7 +3831,7 @@ namespace SelvaDex
         ExtendedMessageType = 574,
         ExtendedPDO = 575,
         ExtendedPowerRange_EPR_Mode_Capable = 576,
-        Extended_Bit = 577,
+        Extended_Bit = Extended,
         Extended_Data_Size = 578,
         Extenededd = Extended,
         ExternalPower = 579,

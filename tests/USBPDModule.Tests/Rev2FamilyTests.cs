@@ -120,6 +120,26 @@ namespace USBPDModule.Tests
             Assert.Contains("Few test steps were not executed", test.TestResultObject.TestDesc);
             Assert.Equal(TestResult.Pass, Find(CommonChecks(), "COMMON.CHECK.PD.5#1").TestResult);
             Assert.Equal(TestResult.Pass, Find(CommonChecks(), "COMMON.CHECK.PD.6#1").TestResult);
+            // the GoodCRC common check marks a header fault as a warning; with none it stays not tested
+            Assert.Equal(TestResult.NT, Find(CommonChecks(), "COMMON.CHECK.PD.3#2").TestResult);
+        }
+
+        /// <summary>
+        /// A case the engine finds by its enum name (FR_Swap without the Fast Role Swap signal) run over a contract
+        /// whose last GoodCRC from the device names another message ID than the PS_RDY it answers.
+        /// </summary>
+        [Fact]
+        public void FrSwapCaseRunsAndTheGoodCrcCheckCatchesAWrongMessageId()
+        {
+            List<PDMessageStSpCwInd> capture = Contract();
+            capture[7] = Record(false, 8, 1, 3);
+            TestCaseDetails test = RunOffline(ComplianceTestEnum.TEST_PD_PROT_SRC3_12_FR_Swap_Without_Signaling, capture.ToArray());
+
+            Assert.Equal(TestResult.Fail, test.TestResultObject.TestResult);
+            Assert.Contains("Few test steps were not executed", test.TestResultObject.TestDesc);
+            PDTestResult goodCrc = Find(CommonChecks(), "COMMON.CHECK.PD.3#2");
+            Assert.Equal(TestResult.WA, goodCrc.TestResult);
+            Assert.Contains("Message ID.  Refer packet index : 7", goodCrc.TestDesc);
         }
 
         [Fact]

@@ -79,7 +79,9 @@ namespace USB_PDModule.PD3_Compliance_Tests
                    new Configure_PDC(MsgType.PSourceOn),
                    testObj.DisplayName,
                    true,
-                   ModuleHelper.GetPort1ChannelConfiguration()
+                   ModuleHelper.GetPort1ChannelConfiguration(),
+                   true,
+                   null
                    );
                 if (retval.Status)
                 {
@@ -342,7 +344,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
             // The search for V_SINK crossing the given level starts at the stop time of the last
             // FR_Swap. A tick of -1 means no crossing was found, and that is reported as a
             // timeout.
-            long tick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)NorveVo.DATA_ID.V_SINK,
+            long tick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)RTDSType.Vbus,
                                 finalFRSwapMsg.dStopTime, 0.1, 4.75);
 
             if (tick > -1)

@@ -73,7 +73,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                 objTester = m_ObjComm.objTester;
                 // The tester advertises its own source capabilities before the contract so the DUT
                 // sees a fixed set of capabilities.
-                objTester.SetSourceCapabilities(VDoMnumber:1 ,IMax_clampTo3A:5, VDo:3,VMin: 0, VMax: 0, IMax: 0, Vmax_clampto: 0);
+                objTester.SetSourceCapabilities(pdoCount: 1, v1: 5, i1: 3, v2: 0, i2: 0, v3: 0, i3: 0);
 
                 List<PowerProfile> capabiblities = new List<PowerProfile>();
                 // The single sink profile declares FRS support with Default_Power current, which
@@ -91,7 +91,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                     new Configure_PDC(1, 0.500, 0.500, 5),
                     (testObj).DisplayName,
                     true,
-                    ModuleHelper.GetPort1ChannelConfiguration(), ignoreportDc: true, Operating_Mode: Request_Cfg_Type.FRS).Status;
+                    ModuleHelper.GetPort1ChannelConfiguration(), IsStreamerServiceStart: true, msgCfgGrp: null, reqCfgTy: Request_Cfg_Type.FRS).Status;
                 if (bContract)
                 {
                     FwMsgGrp objMsgGrp = ConfigureGetSourceCap();
@@ -146,7 +146,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                 // Restores normal GoodCRC handling even after an exception, so the next test
                 // starts with a tester that acknowledges messages.
                 objTester.Configure_FRS_AMS_GoodCRC(false, false, false);
-                m_ObjComm.Stop_Service(testCaseName: (testObj).DisplayName, Isport1: true, testObj: (TestCaseHelper.TestCaseDetails)testObj, bCheckTestFailstatus: false, objTestcaseSetting: null);
+                m_ObjComm.Stop_Service(testName: (testObj).DisplayName, IsAddPktList: true, testObj: (TestCaseHelper.TestCaseDetails)testObj, IOPDeatchHandle: false, objQCStpServ: null);
             }
             // Always returns false; the outcome is carried only in TestResultObject.
             return bRet;
@@ -180,7 +180,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
             try
             {
                 TotalCmmdObj.cfgType = FwMsgCfgType.Configure;
-                FwMsgCfg Firstcommand = new FwMsgCfg(isTxExp: true, isCompareExpdata: true, cfg_PktType: SOP_TYPE.SOP_MSG, isValidationReq: false);
+                FwMsgCfg Firstcommand = new FwMsgCfg(txEn: true, rxEn: true, sop: SOP_TYPE.SOP_MSG, isEepromMsg: false);
                 Firstcommand.UpdateHeader(MsgType.Get_Source_Cap, 2, 0, false);
                 TotalCmmdObj.msgList.Add(Firstcommand);
             }
@@ -297,7 +297,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                 // Without Test_Terminated in the capture the swap sequence never ran, and the
                 // outcome depends on what the VIF declares for FRS current.
                 ValidateMsgSeq SeqTestTerminated = new ValidateMsgSeq(MsgType.Test_Terminated, RcvMsgFormType.MSGTYP_NO_VALUE, 0, SOP_TYPE.SOP_MSG, ValidateMsgSeq.INVALID_MSGID, MsgTypeSec.NoSecValidation);
-                PDMessage pdMsg = m_ObjComm.objHelper.Get_PDMessage(portCLineMsg: m_ObjComm.m_StrmSrv.GetCCLineMsg, seq: SeqTestTerminated, PktType: SelvaDex.SOP_TYPE.SOP_MSG, seqPrev: null, startIndex: 0);
+                PDMessage pdMsg = m_ObjComm.objHelper.Get_PDMessage(msglist: m_ObjComm.m_StrmSrv.GetCCLineMsg, Getmsgtype: SeqTestTerminated, soptyp: SelvaDex.SOP_TYPE.SOP_MSG, testerinitmsg: null, startIndex: 0);
                 if (pdMsg != null)
                 {
                     int iOccurance = 0;

@@ -88,7 +88,7 @@ namespace USB_PDModule.QCTestCases
                             {
                                 if (objSrcPDO[Sno_PDO].supplytype == PowerSupplyType.Fixed)
                                 {
-                                    FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Running test on PDO#" + (Sno_PDO + 1).ToString(), MessageType.Success));
+                                    FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Running test on PDO#" + (Sno_PDO + 1).ToString()));
 
                                     PdoTestResult = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + objSrcPDO[Sno_PDO].supplytype.ToString() + "_" + (Sno_PDO + 1), Sno_PDO + 1);
 

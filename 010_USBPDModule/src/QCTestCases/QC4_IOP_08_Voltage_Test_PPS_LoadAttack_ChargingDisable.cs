@@ -91,7 +91,7 @@ namespace USB_PDModule.QCTestCases
                                 {
                                     IsPPSFound = true;
 
-                                    FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Running test on PDO#" + (Sno_PDO + 1).ToString(), MessageType.Success));
+                                    FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Running test on PDO#" + (Sno_PDO + 1).ToString()));
 
                                     List<double> PpsPpsRList = new List<double>();
 

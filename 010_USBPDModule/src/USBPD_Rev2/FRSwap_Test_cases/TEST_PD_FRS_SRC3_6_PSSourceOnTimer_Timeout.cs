@@ -813,8 +813,8 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 FwMsgCfg msgdescForSet = new FwMsgCfg(false, true, SOP_TYPE.SOP);
                 // SetSourceCapabilities fills the buffer copied into msgdescForSet next, so the
                 // two lines must stay together.
-                m_ObjConfHelp.m_objPDCtrl.SetSourceCapabilities(m_ObjConfHelp.CapabilityResp_Src_PDO, t_NoResponseTimerAssertion: 5, tPDCtoCPUportSRCPDO: 0.1,
-                t_SenderResponseTimer: 5, tPDCtoCPUportSinkRequest: 2, tSoftReset: 5, tReceiverResponse: 3);
+                m_ObjConfHelp.m_objPDCtrl.SetSourceCapabilities(m_ObjConfHelp.CapabilityResp_Src_PDO, v1: 5, i1: 0.1,
+                v2: 5, i2: 2, v3: 5, i3: 3);
 
                 msgdescForSet.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 msgdescForSet.TxTimer = 1;

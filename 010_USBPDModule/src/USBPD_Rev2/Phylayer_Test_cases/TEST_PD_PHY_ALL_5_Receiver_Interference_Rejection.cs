@@ -68,7 +68,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
 
                 // Multi-capture HSADC path. A SrcAccept_DP DUT gets two test conditions, VCONN 5V
                 // then VCONN 0V, in the order the expected levels are added.
-                if (FWAppObj.RealTimeDataModule.HSADCHelper.IsHSADCMultiCap)
+                if (AppFrameWork.RealTimeDataModule.HSADCHelper.IsHSADCMultiCap)
                 {
                     if (ModuleHelper.DUTType == USBPDDeviceType.SrcAccept_DP)
                     {
@@ -151,7 +151,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                     SOP_TYPE sopType = SOP_TYPE.SOP;
                     if (ModuleHelper.DUTType == USBPDDeviceType.SrcAccept_DP)
                         sopType = SOP_TYPE.SOP_P;
-                if (FWAppObj.RealTimeDataModule.HSADCHelper.IsHSADCMultiCap)
+                if (AppFrameWork.RealTimeDataModule.HSADCHelper.IsHSADCMultiCap)
                 {
                     //Disable the Local Tester Logic
                     

@@ -67,9 +67,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 m_ObjConfHelp.m_objPDCtrl.IsTesterCommEn = false;
                 FwMsgGrp msgGroup = m_ObjConfHelp.MessageGroup_AfterPDC;
                 FwMsgCfg msgCfg = new FwMsgCfg(true, true);
-                // A Power_role of 2 is used, with no PR object, so that FR_Swap goes out as a bare
+                // Specification revision 2 (PD 3.0) and no data objects: FR_Swap goes out as a bare
                 // control message with no Fast Role Swap signal before it.
-                msgCfg.UpdateHeader(MsgType.FR_Swap, Power_role: 2, SendPRobj: false);
+                msgCfg.UpdateHeader(MsgType.FR_Swap, 2, 0, false);
                 msgGroup.msgList.Add(msgCfg);
                 m_ObjConfHelp.m_objPDCtrl.IsTesterCommEn = false;
             }
@@ -323,12 +323,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                 m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out int StPack, out int EndPack, lstPDMessages);
                 CurrentIterationDetails ciDet = new CurrentIterationDetails(
-                    plstMsg: lstPDMessages,
-                    iStartPktInd: StPack,
-                    iEndPktInd: EndPack,
-                    iSPAmsList: lstAMS,
-                    iStartAMSInd: StAMsInex,
-                    iEndAMSInd: SpAMsIndex);
+                    PDMsgList: lstPDMessages,
+                    StMsgList: StPack,
+                    SpMsgList: EndPack,
+                    AMSList: lstAMS,
+                    StAmsList: StAMsInex,
+                    SpAmsList: SpAMsIndex);
 
 
 
@@ -361,7 +361,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         var pAMSParams = new GetDesiredAMS_Param(AMS1.AmsIndex, ciDet.iSPAmsList, AMSName.Rx_Supported_Message, SOP_TYPE.SOP_None, ignoreAMSElementVal_ca: false);
-                        var newams = m_ObjPD2Helper.GetDesiredAMS(pAMSParams, isAmsFound_ca: false);
+                        var newams = m_ObjPD2Helper.GetDesiredAMS(pAMSParams, bIsTesterInit: false);
 
                         if (newams != null)
                         {

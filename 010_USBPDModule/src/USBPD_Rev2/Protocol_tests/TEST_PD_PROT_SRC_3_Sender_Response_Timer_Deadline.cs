@@ -56,11 +56,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 FwMsgCfg obj_sendPDCInfo = m_ObjConfHelp.ConfigureNonPDMessages(ControllerConfigEnum.Driver__HardReset__Start, false, false, SOP_TYPE.SOP, true, 5, 100);
                 msgGroup.msgList.Add(obj_sendPDCInfo);
 
-                FwMsgCfg obj_sendPktFInfo = new FwMsgCfg(hasChunking: false, HasExtHeader: false, sop_type: SOP_TYPE.SOP, Crcenabled: true);
-                RequestMessage objPDO = new RequestMessage(objectReference: false);
+                FwMsgCfg obj_sendPktFInfo = new FwMsgCfg(txEn: false, rxEn: false, sop: SOP_TYPE.SOP, isEepromMsg: true);
+                RequestMessage objPDO = new RequestMessage(isEprReq: false);
                 // The request is built with the capability-mismatch flag set, for object position
                 // 0x0A.
-                objPDO.AddFixedVariableRequestDataObj(objectPosition: 0x0A, operatingCurrOutputV: 10, reqOpCurrOutputV: 1, giveBackFlag: false, capabilityMismatch: true, usbCommCap: false, noUsbSuspend: false, unChunkedMsgT: false, usbSuspend: false);
+                objPDO.AddFixedVariableRequestDataObj(ObjPosition: 0x0A, operatingCurrent_10mA_Unit: 10, maxOperatingCurrent_10mA_Unit: 1, GiveBack_Flag: false, CapMismatch: true, UsbCommCapable: false, NoUsbSuspended: false, UnchkExtendedMsgSupport: false);
                 m_ObjConfHelp.m_objPDCtrl.RequestPacketSetting(USbRegCode.MESSAGE_PACKET_A_TX, Request_Cfg_Type.PDO_RDO_SETTING, objPDO, 3, addPDH: true);
                 obj_sendPktFInfo.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 obj_sendPktFInfo.TxTimer = 100;
@@ -69,7 +69,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 FwMsgCfg obj_sendPDCInfof = m_ObjConfHelp.ConfigureNonPDMessages(ControllerConfigEnum.Driver__SoftReset__Start, false, false, SOP_TYPE.SOP, true, 5, 100);
                 msgGroup.msgList.Add(obj_sendPDCInfof);
 
-                FwMsgCfg obj_sendPktFInfoNoResponse = new FwMsgCfg(hasChunking: false, HasExtHeader: false, sop_type: SOP_TYPE.SOP, Crcenabled: true);
+                FwMsgCfg obj_sendPktFInfoNoResponse = new FwMsgCfg(txEn: false, rxEn: false, sop: SOP_TYPE.SOP, isEepromMsg: true);
                 obj_sendPktFInfoNoResponse.TxTimer = 5;
 
                 // The delay is set to one unit below the revision's tCtsSnkRequest maximum, so the
@@ -82,7 +82,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                 FwMsgCfg obj_PC_Response_Timer_Deadline = m_ObjConfHelp.ConfigureNonPDMessages(ControllerConfigEnum.Driver_Src_Response__Timer__Deadline, false, false, SOP_TYPE.SOP, true, 5, 100);
                 msgGroup.msgList.Add(obj_PC_Response_Timer_Deadline);
-                FwMsgCfg obj_PC_Response_Timer_Deadline2 = new FwMsgCfg(hasChunking: false, HasExtHeader: false, sop_type: SOP_TYPE.SOP, Crcenabled: true);
+                FwMsgCfg obj_PC_Response_Timer_Deadline2 = new FwMsgCfg(txEn: false, rxEn: false, sop: SOP_TYPE.SOP, isEepromMsg: true);
                 // The final message asserts that exactly one message was sent in total during its
                 // 1000 ms window.
                 m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)FW_Assertion.ASM_VERIFY_MSG_SENT_TOTAL_COUNT, 0x01);

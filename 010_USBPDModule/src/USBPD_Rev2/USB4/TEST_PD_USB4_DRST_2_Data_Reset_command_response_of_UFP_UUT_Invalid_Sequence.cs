@@ -175,34 +175,34 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     ErrorRecoveryCheckTestResult = new PDTestResult("Error recovery check", "TEST.PD.USB4.DRST.2#4");
                 }
 
-                NorveVo.AMS_validation.ComValIgnMod ignoreComVal;
-                ignoreComVal = new NorveVo.AMS_validation.ComValIgnMod(
-                    dataObjIndex: -1,
-                    comValueAvailable: true,
-                    comValuetype: CommonValTypeEn.PpsData_T_HwOcpFixedOp,
-                    setIgnAllOnMsOut: false,
-                    m_pdo_instance_to_Ignore: null,
-                    ignoreMsgAttributesInSeg: false,
-                    amsname: NorveVo.AMS_validation.AMSName.VDM_DiscoverID,
-                    msgtype: MsgType.Vendor_Defined_Message,
+                ComValIgnMod ignoreComVal;
+                ignoreComVal = new ComValIgnMod(
+                    index: -1,
+                    isAMS: true,
+                    commonCheck: CommonValTypeEn.PpsData_T_HwOcpFixedOp,
+                    isGoodCRCNotExp: false,
+                    ignElements: null,
+                    isPDCRej: false,
+                    skipAMS: NorveVo.AMS_validation.AMSName.VDM_DiscoverID,
+                    skipMsg: MsgType.Vendor_Defined_Message,
                     vdmCmd: VDM_CMD.DiscoverIdentity,
-                    vdmCmdTyp: VDM_CMD_Type.ACK
+                    vdmCmdTy: VDM_CMD_Type.ACK
                     );
                 m_ObjPD2Helper.IgnoreList.Add(ignoreComVal);
 
                 // A second ignore rule skips the message length of cable Discover Identity ACKs;
                 // both rules are added again on each call.
-                ignoreComVal = new NorveVo.AMS_validation.ComValIgnMod(
-                    dataObjIndex: -1,
-                    comValueAvailable: true,
-                    comValuetype: CommonValTypeEn.MsgLength_in_Byte,
-                    setIgnAllOnMsOut: false,
-                    m_pdo_instance_to_Ignore: null,
-                    ignoreMsgAttributesInSeg: false,
-                    amsname: NorveVo.AMS_validation.AMSName.VDM_DiscoverID_Cable,
-                    msgtype: MsgType.Vendor_Defined_Message,
+                ignoreComVal = new ComValIgnMod(
+                    index: -1,
+                    isAMS: true,
+                    commonCheck: CommonValTypeEn.MsgLength_in_Byte,
+                    isGoodCRCNotExp: false,
+                    ignElements: null,
+                    isPDCRej: false,
+                    skipAMS: NorveVo.AMS_validation.AMSName.VDM_DiscoverID_Cable,
+                    skipMsg: MsgType.Vendor_Defined_Message,
                     vdmCmd: VDM_CMD.DiscoverIdentity,
-                    vdmCmdTyp: VDM_CMD_Type.ACK
+                    vdmCmdTy: VDM_CMD_Type.ACK
                     );
                 m_ObjPD2Helper.IgnoreList.Add(ignoreComVal);
 

@@ -105,8 +105,8 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             {
                 // In these two test cases the GoodCRC check is reported as not tested, and no
                 // message is examined.
-                if (this.TestCase == TestCase.CBStep6_5A  ||
-                    this.TestCase == TestCase.CBStep6_5B)
+                if (this.TestCase == ComplianceTestEnum.CBStep6_5A  ||
+                    this.TestCase == ComplianceTestEnum.CBStep6_5B)
                 {
                     ValidationResult.UpdateTestResult(TestResult.NT);
                     return;
@@ -219,7 +219,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     {
                         // In step 20B an SOP' Reject from the tester gets no GoodCRC from the
                         // device, so a missing one is expected there.
-                        if (this.TestCase == TestCase.BRGoodCRCStep20B && msgTesterPkt.msgType == MsgType.Reject && msgTesterPkt.sopType==SOP_TYPE.SOP_Prime && msgTesterPkt.IsTesterMsg)
+                        if (this.TestCase == ComplianceTestEnum.BRGoodCRCStep20B && msgTesterPkt.msgType == MsgType.Reject && msgTesterPkt.sopType==SOP_TYPE.SOP_Prime && msgTesterPkt.IsTesterMsg)
                         {
                             //Skip, because DUT does not send GoodCRC for SOP' messages
                             return;
@@ -482,8 +482,8 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         {
                             if (msgGoodCRC.ActualGlobalIndex == amsCurr.ExpAMS.AmsElement[obtInd].GoodCRCInd)
                             {
-                                // Any value above ESPR_SOURCE is out of range for a power role.
-                                if (msgGoodCRC.msgPwrRole > PD_PORT_Type.ESPR_SOURCE || (msgGoodCRC.msgPwrRole != msgTesterPkt.msgPwrRole))
+                                // The Port Power Role bit holds Sink (0) or Source (1); any other value is out of range.
+                                if (msgGoodCRC.msgPwrRole > Port_Power_Role.Source || (msgGoodCRC.msgPwrRole != msgTesterPkt.msgPwrRole))
                                 {
                                     Err_2C_D.AddMessageInd(msgGoodCRC.ActualGlobalIndex);
                                 }
@@ -547,14 +547,14 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             // GoodCRC must carry the opposite role to the tester message.
             if (amsSeq.m_AMSName == AMSName.AMS06 || amsSeq.m_AMSName == AMSName.AMS21)
             {
-                if (msgGoodCRC.msgPwrRole > PD_PORT_Type.ESPR_SOURCE)
+                if (msgGoodCRC.msgPwrRole > Port_Power_Role.Source)
                 {
                     Err_2C_D.AddMessageInd(msgGoodCRC.ActualGlobalIndex);
                 }
             }
             else
             {
-                if (msgGoodCRC.msgPwrRole > PD_PORT_Type.ESPR_SOURCE
+                if (msgGoodCRC.msgPwrRole > Port_Power_Role.Source
                     || (msgGoodCRC.msgPwrRole == msgTesterPkt.msgPwrRole))
                 {
                     Err_2C_D.AddMessageInd(msgGoodCRC.ActualGlobalIndex);

@@ -139,7 +139,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
         //Method defined to Validate the test execution
         public override PDTestResult Validate()
         {
-            PDTestResult testCase = new PDTestResult(AppFrameWork.PDTestCaseIDs.TestCaseIDs.TEST_PD_EPR_SNK3_2_EPR_Entry_Fail_tEnterEPR_Timer_Timeout.ToString());
+            PDTestResult testCase = new PDTestResult(ComplianceTestEnum.TEST_PD_EPR_SNK3_2_EPR_Entry_Fail_tEnterEPR_Timer_Timeout.DeclaredName());
 
             try
             {
@@ -148,18 +148,18 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                 //Calling the base validate method
                 base.Validate();
-                // Data_0 values are still written but not checked during common validation.
-                var tempIgnMod1 = new ComValIgnMod(write_val: true, check_val: false, cmnTyp: CommonValTypeEn.Data_0);
+                // A Data_0 ignore entry at any packet index.
+                var tempIgnMod1 = new ComValIgnMod(index: -1, isAMS: true, commonCheck: CommonValTypeEn.Data_0, isGoodCRCNotExp: false);
                 m_ObjPD2Helper.IgnoreList.Add(tempIgnMod1);
 
-                // With -1 the rule is not tied to one packet index. The Exit_Mode message inside a
-                // Status VDM AMS is written without being flagged.
-                var tempIgnMod3 = new ComValIgnMod(-1, write_val: true, cmnTyp: CommonValTypeEn.AMSName, chdPkt: AMS_validation.AMSName.Status__VDM, msgType0: MsgType.PD_24_VDM__Exit_Mode);
+                // With -1 the rule is not tied to one packet index: the Exit_Mode message inside a
+                // Status VDM AMS is skipped.
+                var tempIgnMod3 = new ComValIgnMod(-1, isAMS: true, commonCheck: CommonValTypeEn.AMSName, skipAMS: AMS_validation.AMSName.Status__VDM, skipMsg: MsgType.PD_24_VDM__Exit_Mode);
                 m_ObjPD2Helper.IgnoreList.Add(tempIgnMod3);
 
-                // Discover_ID inside a Multi Soft_Reset VDM AMS is neither written nor checked.
-                // This can come up around the reset this test expects.
-                var tempIgnMod2 = new ComValIgnMod(-1, write_val: false, cmnTyp: CommonValTypeEn.Msg, chdPkt: AMS_validation.AMSName.Multi_Soft_Reset__VDM, msgType0: MsgType.PD_19_VDM__Discover_ID);
+                // Discover_ID inside a Multi Soft_Reset VDM AMS is skipped. This can come up around
+                // the reset this test expects.
+                var tempIgnMod2 = new ComValIgnMod(-1, isAMS: false, commonCheck: CommonValTypeEn.Msg, skipAMS: AMS_validation.AMSName.Multi_Soft_Reset__VDM, skipMsg: MsgType.PD_19_VDM__Discover_ID);
                 m_ObjPD2Helper.IgnoreList.Add(tempIgnMod2);
 
                 var TestCond = new PDTestResult(objEPRSnkHelper.GetTestCond_Name(PDM_TestConditions.TC_16));
@@ -312,7 +312,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                     // not flag the Soft_Reset at this global index. This
                                                     // is the expected end of the sequence, not an error.
                                                     ComValIgnMod tempIgnMod3 = new ComValIgnMod(softReset_msg.ActualGlobalIndex,
-                                                      write_val: false, cmnTyp: CommonValTypeEn.Data_0, chdPkt: AMS_validation.AMSName.Multi_Soft_Reset__VDM, msgType0: MsgType.PD_12_CONTROL__Soft_Reset);
+                                                      isAMS: false, commonCheck: CommonValTypeEn.Data_0, skipAMS: AMS_validation.AMSName.Multi_Soft_Reset__VDM, skipMsg: MsgType.PD_12_CONTROL__Soft_Reset);
                                                     m_ObjPD2Helper.IgnoreList.Add(tempIgnMod3);
 
                                                     objtestCase_Check4.UpdateTestResult(TestResult.Pass);
