@@ -26,7 +26,7 @@ namespace AppFramworkComponents
         /// <summary>Python interpreter the event and test scripts run with: appSetting "PythonPath", default "python3".</summary>
         public static string PythonPath = System.Configuration.ConfigurationManager.AppSettings["PythonPath"] ?? "python3";
 
-        public static BRIVATRALicenseManager LicenseManager = new BRIVATRALicenseManager();
+        public static AppFrameWork.BRIVATRALicenseManager LicenseManager = new AppFrameWork.BRIVATRALicenseManager();
 
         public static TestConditionContainer TestConditionContainer = new TestConditionContainer();
 

@@ -19,7 +19,9 @@ namespace AppFrameWork
     }
 
     /// <summary>
-    /// Name, location, version and licence options of an installed application module.
+    /// One installed module (or sub-app) as a module manager lists it: its licence name, display name,
+    /// assembly path and version, the licences it needs or may use, and its licence state once the
+    /// licence manager has read it.
     /// </summary>
     public class ModuleInfo
     {
@@ -28,7 +30,9 @@ namespace AppFrameWork
         public string ModulePath { get; set; }
         public string Version { get; set; }
         public bool IsEnabled { get; set; }
-        public IModule ModuleObj { get; set; }
+        public LicenseType License { get; set; } = LicenseType.EXPIRED;
+        /// <summary>The created module instance, kept with its details.</summary>
+        public object ModuleObj { get; set; }
         public List<List<string>> RequiredLicenses { get; } = new List<List<string>>();
         public List<string> OptionalLicenses { get; } = new List<string>();
 

@@ -144,7 +144,7 @@ namespace PowerApp
                 }
                 else
                 {
-                    AppFramworkComponents.ModuleInfo minfo = new AppFramworkComponents.ModuleInfo(PowerAppLicenseName, PowerAppName, "", PowerAppVersion, true);
+                    AppFrameWork.ModuleInfo minfo = new AppFrameWork.ModuleInfo(PowerAppLicenseName, PowerAppName, "", PowerAppVersion, true);
 
                     // This is IMPORTANT  DON'T REMOVE
                     try
@@ -152,7 +152,7 @@ namespace PowerApp
                         // The module has to be registered with the module manager before its
                         // status is queried and before the licence manager copies the list.
                         AppFramworkComponents.AppFrameWorkHelper.moduleManager.Modules.Add(minfo);
-                        List<AppFramworkComponents.ModuleInfo> mdlist = new List<AppFramworkComponents.ModuleInfo>();
+                        List<AppFrameWork.ModuleInfo> mdlist = new List<AppFrameWork.ModuleInfo>();
                         mdlist.Add(minfo);
                         int Resulto = AppFramworkComponents.AppFrameWorkHelper.moduleManager.GetLicenseStatus(PowerAppLicenseName);
                         // copy the licenses collection from main form that initialize LicenseManager

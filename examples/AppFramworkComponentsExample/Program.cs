@@ -12,6 +12,8 @@ static class Program
     [STAThread]
     static int Main(string[] args)
     {
+        // The framework host, created as the program creates it, before the components that take it.
+        AppFrameWork.FWAppObj.FWHost = new AppFrameWork.Host(string.Empty, false);
         string root = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "AppFramworkComponentsExample");
         AppFrameWorkHelper.FrameworkPath = root;
         AppFrameWorkHelper.AppName = "Example";
@@ -45,10 +47,7 @@ static class Program
             Console.WriteLine("Run script ended: " + runScript.StateOperation.RunEnded + ", i = " + runScript.StateOperation.dictOverallVars[RunScript.Main.MainRoutineName]["i"].VarValue);
         }
 
-        // 3. An I/O command to the VISA instrument (the stand-in answers *IDN?). The VISA layer logs through
-        // the host; a host without its start-up configuration (appconfiguration.bin) will do here.
-        if (AppFrameWork.FWAppObj.FWHost == null)
-            AppFrameWork.FWAppObj.FWHost = (AppFrameWork.Host)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(AppFrameWork.Host));
+        // 3. An I/O command to the VISA instrument (the stand-in answers *IDN?). The VISA layer logs through the host.
         GenericVISA instrument = new GenericVISA();
         instrument.SetResourceName(Ivi.Visa.Interop.VisaStandIn.ResourceName);
         Console.WriteLine("Instrument connected: " + instrument.Connect());

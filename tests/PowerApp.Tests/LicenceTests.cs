@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using AppFrameWork;
-using ModuleInfo = AppFramworkComponents.ModuleInfo;
-using BRIVATRALicenseManager = AppFramworkComponents.BRIVATRALicenseManager;
 using AppFramworkComponents;
 using Microsoft.Win32;
 using Xunit;
