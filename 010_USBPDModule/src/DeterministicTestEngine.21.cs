@@ -32,7 +32,7 @@ namespace USB_PDModule
                 // The first contract only establishes the connection. The trailing true and the
                 // delay sequence count of 2 are passed through to the contract routine unchanged.
                 ReturnStatus objReturn = objTstrComm.SimulatePDContract(ControllerConfigEnum.CFG_ID__CONN_T_TO_D, m_RpValue, null, new Configure_PDC(MsgType.NONE), testdesc, false, ADC,
-                    true, delay0x12SeqCount: initialDelay);
+                    true, iEstTestTimeSecs: initialDelay);
                 if (objReturn.Status)
                 {
                     // Messages before this index belong to the first contract; every search below
@@ -41,7 +41,7 @@ namespace USB_PDModule
 
                     //after connection is successful, close the contract
                     objTstrComm.SimulatePDContract(ControllerConfigEnum.CFG_ID__CONN_T_TO_D, m_RpValue, null, new Configure_PDC(MsgType.NONE), testdesc, false, ADC,
-                       false, delay0x12SeqCount: initialDelay);
+                       false, iEstTestTimeSecs: initialDelay);
                     // Waits for at least ten more device-sent messages, allowing a variation of
                     // one, so that the Source Cap and Request exchange is captured before slicing.
                     objTstrComm.VerifyChangeInMsgCount(TxType.TX_BY_DUT, TotalMsgsBeforeTest + 10, variationcount: 1);
@@ -243,7 +243,7 @@ namespace USB_PDModule
                 //simulate PDC
                 int initialDelay = iPDCDelay;
                 TestCaseHelper.ReturnStatus objReturn = objTstrComm.SimulatePDContract(ControllerConfigEnum.CFG_ID__CONN_T_TO_D, m_RpValue, null, new Configure_PDC(MsgType.NONE), testObj.DisplayName, false, ADC,
-                    true, delay0x12SeqCount: initialDelay);
+                    true, iEstTestTimeSecs: initialDelay);
                 if (objReturn.Status)
                 {
                     int TotalMsgsBeforeTest = objTstrComm.m_StrmSrv.GetCCLineMsg.Count;
@@ -275,7 +275,7 @@ namespace USB_PDModule
                                 objValMsgSeq = new ValidateMsgSeq(MsgType.ACCEPT, true);
                                 objValMsgSeqGoodCRC = new ValidateMsgSeq(MsgType.HARD_RESET, false);
 
-                                PDMessage objrequirdpdmsg2 = objHelperclass.Get_PDMessage(LMsg, objValMsgSeqGoodCRC, afterseqBy: objValMsgSeq);
+                                PDMessage objrequirdpdmsg2 = objHelperclass.Get_PDMessage(LMsg, objValMsgSeqGoodCRC, testerinitmsg: objValMsgSeq);
                                 if (objrequirdpdmsg2 != null)
                                 {
                                     // Measured from the end of the Accept to the start of the Hard
@@ -401,7 +401,7 @@ namespace USB_PDModule
                 bool bIsTestMsgBal = false;
                 List<AppFrameWork.LSADC_Channel> ADC = new List<AppFrameWork.LSADC_Channel>();
                 TestCaseHelper.ReturnStatus objReturn = objTstrComm.SimulatePDContract(ControllerConfigEnum.CFG_ID__CONN_T_TO_D, m_RpValue, null, new Configure_PDC(MsgType.NONE), testdesc, false, ADC,
-                    true, delay0x12SeqCount: initialDelay);
+                    true, iEstTestTimeSecs: initialDelay);
                 if (objReturn.Status)
                 {
                     int TotalMsgsBeforeTest = objTstrComm.m_StrmSrv.GetCCLineMsg.Count;
@@ -420,7 +420,7 @@ namespace USB_PDModule
                         // Searches from the message after the Source Cap for the device's reply;
                         // this call requires a GoodCRC.
                         secondmsg = objHelperclass.GetPDMsgResponseFromList(LMsg, firstmsg.MsgInd + 1, valMsgSeqKey, out FoundIndex
-                            , needGoodCRC: true, isMsgFromDut: true);
+                            , IsPeerResponseExp: true, bIsGodCRCExp: true);
                         if (secondmsg != null)
                         {
                             testObj.TestResultObject.MapPacketDetails(secondmsg, testObj.TestResultObject);
@@ -571,7 +571,7 @@ namespace USB_PDModule
                 bool bIsTestMsgBal = false;
                 List<AppFrameWork.LSADC_Channel> ADC = new List<AppFrameWork.LSADC_Channel>();
                 TestCaseHelper.ReturnStatus objReturn = objTstrComm.SimulatePDContract(ControllerConfigEnum.CFG_ID__CONN_T_TO_D, m_RpValue, null, new Configure_PDC(MsgType.NONE), testdesc, false, ADC,
-                    true, delay0x12SeqCount: initialDelay);
+                    true, iEstTestTimeSecs: initialDelay);
                 if (objReturn.Status)
                 {
                     int TotalMsgsBeforeTest = objTstrComm.m_StrmSrv.GetCCLineMsg.Count;

@@ -78,7 +78,7 @@ namespace USB_PDModule
                     // Looks for the tester-initiated Exit Mode VDM on the given SOP type. Messages
                     // before iPrevInd are ignored, so an earlier Exit Mode cannot match.
                     valSeq = new ValidateMsgSeq(VDM_CMD.Exit_Mode, VDM_CMD_Type.Initiator, true, 0, sopType, 0, MsgType.VDM);
-                    disc = objHelperclass.Get_VDM_Message(MsgList, valSeq, sopType, prevMsgInd: iPrevInd);
+                    disc = objHelperclass.Get_VDM_Message(MsgList, valSeq, sopType, iStartIndex: iPrevInd);
                     // If exit mode send by tester is successful
                     if (disc != null)
                     {
@@ -250,7 +250,7 @@ namespace USB_PDModule
                 valSeq = new ValidateMsgSeq(VDM_CMD.Discover_Identity, VDM_CMD_Type.Initiator, true, 0, sopType, prevMsgInd: iPrevInd, msgTypeToLook: MsgType.VDM);
                 // The search starts at iPrevInd, which the caller sets to the message count taken
                 // just before this call.
-                iniMsg = objHelperclass.Get_VDM_Message(MsgList, valSeq, sopType, prevMsgInd: iPrevInd);
+                iniMsg = objHelperclass.Get_VDM_Message(MsgList, valSeq, sopType, iStartIndex: iPrevInd);
                 // If Discover ID is Tx-Ed successfully
                 if (iniMsg != null)
                 {
@@ -364,7 +364,7 @@ namespace USB_PDModule
                 for (int i = 0; i < numOfDiscIDs; i++)
                 {
                     int respInd = 0;
-                    iniMsg = objHelperclass.Get_VDM_Message(objTstrComm.m_StrmSrv.GetCCLineMsg, valSeq, sopType, prevMsgInd: iPrevInd);
+                    iniMsg = objHelperclass.Get_VDM_Message(objTstrComm.m_StrmSrv.GetCCLineMsg, valSeq, sopType, iStartIndex: iPrevInd);
 
                     // If Discover ID is Tx-Ed successfully
                     if (iniMsg != null)
@@ -522,7 +522,7 @@ namespace USB_PDModule
                 ValidateMsgSeq valSeq = new ValidateMsgSeq(VDM_CMD.Discover_Identity, VDM_CMD_Type.Initiator, true, 0, sopType, 0, MsgType.None);
                 // Searches from iPrevInd with MsgType.None, using a different lookup from the VDM
                 // searches elsewhere in this file.
-                PDMessage iniMsg = objHelperclass.GetPDMsgFromList(objTstrComm.m_StrmSrv.GetCCLineMsg, valSeq, dataStrtInd: iPrevInd);
+                PDMessage iniMsg = objHelperclass.GetPDMsgFromList(objTstrComm.m_StrmSrv.GetCCLineMsg, valSeq, iStartIndex: iPrevInd);
                 PDMessage respMsg = null;
                 List<PDMessage> CCLineMsgs = objTstrComm.m_StrmSrv.GetCCLineMsg;
 
@@ -636,7 +636,7 @@ namespace USB_PDModule
                 for (int i = 0; i < numOfDiscIDs; i++)
                 {
                     int respInd = 0;
-                    iniMsg = objHelperclass.Get_VDM_Message(objTstrComm.m_StrmSrv.GetCCLineMsg, valSeq, sopType, prevMsgInd: iPrevInd);
+                    iniMsg = objHelperclass.Get_VDM_Message(objTstrComm.m_StrmSrv.GetCCLineMsg, valSeq, sopType, iStartIndex: iPrevInd);
 
                     if (iniMsg != null)
                     {

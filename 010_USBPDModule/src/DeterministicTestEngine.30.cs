@@ -29,7 +29,7 @@ namespace USB_PDModule
 
                 //validate Discover ID Received
                 objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_ID, VDM_CMD_Type.INITIATOR, true, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, validate: null, iMsgCurrInd: iPrevInd);
+                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
                 if (objMsgDisValiResp != null)
                 {
                     //Display the packet details
@@ -39,7 +39,7 @@ namespace USB_PDModule
                     iPrevInd = objMsgDisValiResp.MsgInd;
 
                     //Retrive the GoodCRC packet from Dut
-                    objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, bCheckHeaderInfo: true, bStopOnVDMResps: true);
+                    objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
                     if (objMsgDisValiResp != null)
                     {
                         //Display the packet details
@@ -76,7 +76,7 @@ namespace USB_PDModule
                 if (isAllSuccess)
                 {
                     objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_SVID, VDM_CMD_Type.INITIATOR, true, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                    objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, validate: null, iMsgCurrInd: iPrevInd);
+                    objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
                     if (objMsgDisValiResp != null)
                     {
                         //Display the packet details
@@ -86,7 +86,7 @@ namespace USB_PDModule
                         iPrevInd = objMsgDisValiResp.MsgInd;
 
                         //Retrive the GoodCRC packet from Dut
-                        objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, bCheckHeaderInfo: true, bStopOnVDMResps: true);
+                        objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
                         if (objMsgDisValiResp != null)
                         {
                             //Display the packet details
@@ -115,7 +115,7 @@ namespace USB_PDModule
                 // The Discover ID ACK is searched from index 0, not from iPrevInd. Because of
                 // that, an ACK captured in an earlier round can decide isPD3 for the current
                 // round.
-                PDMessage objMsgDisSVIDResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, validate: null, iMsgCurrInd: 0);
+                PDMessage objMsgDisSVIDResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: 0);
                 if (objMsgDisSVIDResp != null)
                 {
                      testObj.MapPacketDetails(objMsgDisSVIDResp, testObj, null, false, "");
@@ -132,7 +132,7 @@ namespace USB_PDModule
 
                 //get svid information
                 objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_SVID, VDM_CMD_Type.ACK, false, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                objMsgDisSVIDResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, validate: null, iMsgCurrInd: iPrevInd);
+                objMsgDisSVIDResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
                 List<uint> lstSvid = new List<uint>();
                 if (objMsgDisSVIDResp != null)
                 {
@@ -168,7 +168,7 @@ namespace USB_PDModule
                     {
                         //validate Discover Mode Received
                         objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_MODE, VDM_CMD_Type.INITIATOR, true, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                        objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, validate: null, iMsgCurrInd: iPrevInd);
+                        objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
                         if (objMsgDisValiResp != null)
                         {
                             //Display the packet details
@@ -178,7 +178,7 @@ namespace USB_PDModule
                             iPrevInd = objMsgDisValiResp.MsgInd;
 
                             //Retrive the GoodCRC packet from Dut
-                            objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, bCheckHeaderInfo: true, bStopOnVDMResps: true);
+                            objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
                             // When no response follows a Discover Mode initiator, no result is
                             // recorded for that SVID.
                             if (objMsgDisValiResp != null)
@@ -230,13 +230,13 @@ namespace USB_PDModule
 
                 // Two repeating VDMs with payloads 0xFF008001 and 0xFF008002 are sent 200 ms
                 // apart. The message count check afterwards expects a change of 2.
-                FwMsgCfg fw1 = new FwMsgCfg(isRx: true, isRepeat: true, msgType: sopType);
+                FwMsgCfg fw1 = new FwMsgCfg(txEn: true, rxEn: true, sop: sopType);
                 fw1.TxTimer = 200;
                 fw1.UpdateHeader(4175, 1, 1);
                 fw1.UpdatePayload(new List<uint>() { 0xFF008001U });
                 msg.msgList.Add(fw1);
 
-                FwMsgCfg fw2 = new FwMsgCfg(isRx: true, isRepeat: true, msgType: sopType);
+                FwMsgCfg fw2 = new FwMsgCfg(txEn: true, rxEn: true, sop: sopType);
                 fw2.TxTimer = 200;
                 fw2.UpdateHeader(4175, 1, 1);
                 fw2.UpdatePayload(new List<uint>() { 0xFF008002U });
@@ -278,13 +278,13 @@ namespace USB_PDModule
                 {
                     sopType = SOP_TYPE.SOP;
                     objStatus = objTstrComm.SimulatePDContract(ControllerConfigEnum.PD_DRIVEN_MSG_PASS, m_RpValue, null,
-                                    new Configure_PDC(MsgType.CONTROL_MESSAGE), testObj.DisplayName, false, lsadcCh: lstLsadcCh, isEnableSSTx: true, iPdcDelayInMs: iDelayAfter);
+                                    new Configure_PDC(MsgType.CONTROL_MESSAGE), testObj.DisplayName, false, ADCcnlList: lstLsadcCh, IsStreamerServiceStart: true, iEstTestTimeSecs: iDelayAfter);
                 }
                 else
                 {
                     sopType = SOP_TYPE.SOP_PRIME;
                     objTester.PrepareCableTesterMode(m_dVConn, false, true, true);
-                    objTstrComm.Start_Service(testObj.DisplayName, lsadcCh: lsadcChCable, isMonitorOnly: false, canRepeatOnFailure: false);
+                    objTstrComm.Start_Service(testObj.DisplayName, ADCcnlList: lsadcChCable, EnableQD: false, EnableHsadc: false);
                     Config_Cable_PreRequisites();
                     // The cable path performs no contract, so the status is forced to true and the
                     // rounds always run for a cable.
@@ -319,7 +319,7 @@ namespace USB_PDModule
             }
             // Stop_Service runs after the try/catch, so the service is stopped even when an
             // exception was logged.
-            objTstrComm.Stop_Service(testObj.DisplayName, canValidate: true, testObj: testObj);
+            objTstrComm.Stop_Service(testObj.DisplayName, IsAddPktList: true, testObj: testObj);
 
             return btestStatus;
         }
@@ -331,7 +331,7 @@ namespace USB_PDModule
                 FwMsgGrp msg = new FwMsgGrp();
                 msg.cfgType = FwMsgCfgType.MESSAGE;
 
-                FwMsgCfg fw1 = new FwMsgCfg(isRx: true, isRepeat: true, msgType: sopType);
+                FwMsgCfg fw1 = new FwMsgCfg(txEn: true, rxEn: true, sop: sopType);
                 // The same two VDMs as E8, but with 80 ms transmit and receive-expect timers. The
                 // count check afterwards expects a change of 0.
                 fw1.TxTimer = 80;
@@ -340,7 +340,7 @@ namespace USB_PDModule
                 fw1.UpdatePayload(new List<uint>() { 0xFF008001 });
                 msg.msgList.Add(fw1);
 
-                FwMsgCfg fw2 = new FwMsgCfg(isRx: true, isRepeat: true, msgType: sopType);
+                FwMsgCfg fw2 = new FwMsgCfg(txEn: true, rxEn: true, sop: sopType);
                 fw2.TxTimer = 80;
                 fw2.RxExpTimer = 80;
                 fw2.UpdateHeader(4175, 1, 1);
@@ -377,7 +377,7 @@ namespace USB_PDModule
 
                 //validate Discover ID Received
                 objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_ID, VDM_CMD_Type.INITIATOR, true, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, validate: null, iMsgCurrInd: iPrevInd);
+                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
                 if (objMsgDisValiResp != null)
                 {
                     //Display the packet details
@@ -387,7 +387,7 @@ namespace USB_PDModule
                     iPrevInd = objMsgDisValiResp.MsgInd;
 
                     //Retrive the GoodCRC packet from Dut
-                    objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, bCheckHeaderInfo: true, bStopOnVDMResps: true);
+                    objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
                     if (objMsgDisValiResp != null)
                     {
                         //Display the packet details
@@ -422,7 +422,7 @@ namespace USB_PDModule
                 {
                     //validate Discover SVID Received
                     objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_SVID, VDM_CMD_Type.INITIATOR, true, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                    objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, validate: null, iMsgCurrInd: iPrevInd);
+                    objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
                     if (objMsgDisValiResp != null)
                     {
                         //Display the packet details
@@ -432,7 +432,7 @@ namespace USB_PDModule
                         iPrevInd = objMsgDisValiResp.MsgInd;
 
                         //Retrive the GoodCRC packet from Dut
-                        objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, bCheckHeaderInfo: true, bStopOnVDMResps: true);
+                        objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
                         if (objMsgDisValiResp != null)
                         {
                             //Display the packet details
@@ -458,7 +458,7 @@ namespace USB_PDModule
                 {
                     //get svid information
                     objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_SVID, VDM_CMD_Type.ACK, false, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                    PDMessage objMsgDisSVIDResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, validate: null, iMsgCurrInd: iPrevInd);
+                    PDMessage objMsgDisSVIDResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
                     List<uint> lstSvid = new List<uint>();
                     if (objMsgDisSVIDResp != null)
                     {
@@ -508,7 +508,7 @@ namespace USB_PDModule
                                 // and response moves iPrevInd forward, each Enter/Exit exchange is
                                 // consumed once, in capture order.
                                 objSeq = new ValidateMsgSeq(VDM_CMD.ENTER_MODE, VDM_CMD_Type.INITIATOR, true, 0, sopType, iPrevInd, MsgType.VENDOR_DEFINED_MESSAGE);
-                                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, validate: null, iMsgCurrInd: iPrevInd);
+                                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
 
                                 if (objMsgDisValiResp != null)
                                 {
@@ -519,7 +519,7 @@ namespace USB_PDModule
                                     iPrevInd = objMsgDisValiResp.MsgInd;
 
                                     //Retrive the GoodCRC packet from Dut
-                                    objMsgResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, bCheckHeaderInfo: true, bStopOnVDMResps: true);
+                                    objMsgResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
                                     if (objMsgResp != null)
                                     {
                                         //Display the packet details
@@ -573,7 +573,7 @@ namespace USB_PDModule
                                     break;
                                 }
                                 objSeq = new ValidateMsgSeq(VDM_CMD.EXIT_MODE, VDM_CMD_Type.INITIATOR, true, 0, sopType, iPrevInd, MsgType.VENDOR_DEFINED_MESSAGE);
-                                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, validate: null, iMsgCurrInd: iPrevInd);
+                                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
 
                                 if (objMsgDisValiResp != null)
                                 {
@@ -584,7 +584,7 @@ namespace USB_PDModule
                                     iPrevInd = objMsgDisValiResp.MsgInd;
 
                                     //Retrive the GoodCRC packet from Dut
-                                    objMsgResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, bCheckHeaderInfo: true, bStopOnVDMResps: true);
+                                    objMsgResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
                                     if (objMsgResp != null)
                                     {
                                         //Display the packet details
@@ -665,13 +665,13 @@ namespace USB_PDModule
                 {
                     sopType = SOP_TYPE.SOP;
                     objStatus = objTstrComm.SimulatePDContract(ControllerConfigEnum.PD_DRIVEN_MSG_PASS, m_RpValue, null,
-                                    new Configure_PDC(MsgType.CONTROL_MESSAGE), testObj.DisplayName, false, lsadcCh: lstLsadcCh, isEnableSSTx: true, iPdcDelayInMs: iDelayAfter);
+                                    new Configure_PDC(MsgType.CONTROL_MESSAGE), testObj.DisplayName, false, ADCcnlList: lstLsadcCh, IsStreamerServiceStart: true, iEstTestTimeSecs: iDelayAfter);
                 }
                 else
                 {
                     sopType = SOP_TYPE.SOP_PRIME;
                     objTester.PrepareCableTesterMode(m_dVConn, false, true, true);
-                    objTstrComm.Start_Service(testObj.DisplayName, lsadcCh: lsadcChCable, isMonitorOnly: false, canRepeatOnFailure: false);
+                    objTstrComm.Start_Service(testObj.DisplayName, ADCcnlList: lsadcChCable, EnableQD: false, EnableHsadc: false);
                     Config_Cable_PreRequisites();
                     objStatus = new ReturnStatus(true);
                     objStatus.Status = true;
@@ -704,7 +704,7 @@ namespace USB_PDModule
                 btestStatus = false;
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ALL, ("DeterministicTestEngine->TD_PD_VDMU_E9_tVDMReceiverResponse_Enter_and_Exit_Mode() " + ex), 0);
             }
-            objTstrComm.Stop_Service(testObj.DisplayName, canValidate: true, testObj: testObj);
+            objTstrComm.Stop_Service(testObj.DisplayName, IsAddPktList: true, testObj: testObj);
 
             return btestStatus;
         }
@@ -719,7 +719,7 @@ namespace USB_PDModule
             {
                 FwMsgGrp msg = new FwMsgGrp();
                 msg.cfgType = FwMsgCfgType.MESSAGE;
-                FwMsgCfg fw = new FwMsgCfg(isRx: true, isRepeat: true, msgType: soptype);
+                FwMsgCfg fw = new FwMsgCfg(txEn: true, rxEn: true, sop: soptype);
                 fw.UpdateHeader(4175, 1, 1);
                 fw.UpdatePayload(new List<uint>() { 0xEEEE8001 });
                 msg.msgList.Add(fw);

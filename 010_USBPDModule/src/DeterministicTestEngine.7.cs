@@ -131,7 +131,7 @@ namespace USB_PDModule
                     testObj.MapPacketDetails(pdmsg);
                     iPrevInd = pdmsg.MsgInd;
                     // Check for GoodCRC
-                    pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, nMSGIDmatch: true, nOrder: true, iPrevInd: iPrevInd);
+                    pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, IsTestermsg: true, IsRespexpected: true, iStartInd: iPrevInd);
                     if (pdmsg_temp != null)
                     {
                         //Get the goodCRC for received packet with SOP'
@@ -161,7 +161,7 @@ namespace USB_PDModule
                             if (UUTtype != USBPDDeviceType.HostMode)
                             {
                                 //--DUT wont transmit a goodCRC for all the 10 packets sent  --Hence changing the implementation to filter and particularly check a valid goodCRCResp is sent by DUT
-                                pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, nMSGIDmatch: true, nOrder: true, iPrevInd: iPrevInd);
+                                pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, IsTestermsg: true, IsRespexpected: true, iStartInd: iPrevInd);
                                 if (pdmsg_temp != null)
                                 {
                                     testObj.MapPacketDetails(pdmsg_temp);
@@ -235,17 +235,17 @@ namespace USB_PDModule
                         ctrlConf = ControllerConfigEnum.CC_NoResp_NoRejs;
                     retVal = objTstrComm.SimulatePDContract(
                                          ctrlConf, m_RpValue,
-                                         responseGrp: null,
-                                        pate: new Configure_PDC(MsgType.BIST_Test_Data),
-                                        PDtestname: testObj.DisplayName,
-                                        bConfigTstrOnly: false,
-                                        lsadcCableChannel: null,
-                                        bValidate: true,
-                                        iTimeout: iDelaytime,
-                                        iNumMsgCount: iNumMsgPostSimulation,
-                                        bStartService: false,
-                                        bStopService: false,
-                                        bValidateSrcCap: true);
+                                         msgCfgGrp: null,
+                                        cfgPDC: new Configure_PDC(MsgType.BIST_Test_Data),
+                                        Testname: testObj.DisplayName,
+                                        IsPD3Validate: false,
+                                        ADCcnlList: null,
+                                        IsStreamerServiceStart: true,
+                                        iEstTestTimeSecs: iDelaytime,
+                                        iEstMsgCnt: iNumMsgPostSimulation,
+                                        EnableQD: false,
+                                        EnableHsadc: false,
+                                        EnableLSADC: true);
                     if (retVal.Status == true)
                     {
                         //--TEST Case flow
@@ -273,17 +273,17 @@ namespace USB_PDModule
                             iNumMsgPostSimulation = iNumMsgPreSimulation + 8;
                             retVal = objTstrComm.SimulatePDContract(
                                                           ctrlConf, m_RpValue,
-                                                          responseGrp: null,
-                                                         pate: new Configure_PDC(MsgType.BIST_Test_Data),
-                                                         PDtestname: testObj.DisplayName,
-                                                         bConfigTstrOnly: false,
-                                                         lsadcCableChannel: null,
-                                                         bValidate: false,
-                                                         iTimeout: iDelaytime,
-                                                         iNumMsgCount: iNumMsgPostSimulation,
-                                                         bStartService: false,
-                                                         bStopService: false,
-                                                         bValidateSrcCap: true);
+                                                          msgCfgGrp: null,
+                                                         cfgPDC: new Configure_PDC(MsgType.BIST_Test_Data),
+                                                         Testname: testObj.DisplayName,
+                                                         IsPD3Validate: false,
+                                                         ADCcnlList: null,
+                                                         IsStreamerServiceStart: false,
+                                                         iEstTestTimeSecs: iDelaytime,
+                                                         iEstMsgCnt: iNumMsgPostSimulation,
+                                                         EnableQD: false,
+                                                         EnableHsadc: false,
+                                                         EnableLSADC: true);
 
                             if (retVal.Status == true)
                             {
@@ -441,7 +441,7 @@ namespace USB_PDModule
                 {
                     testObj.MapPacketDetails(pdmsg);
                     iPrevInd = pdmsg.MsgInd;
-                    PDMessage pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, nMSGIDmatch: true, nOrder: true, iPrevInd: iPrevInd);
+                    PDMessage pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, IsTestermsg: true, IsRespexpected: true, iStartInd: iPrevInd);
                     if (pdmsg_temp != null)
                     {
                         //Get the goodCRC for received packet with SOPp
@@ -509,17 +509,17 @@ namespace USB_PDModule
 
                     retVal = objTstrComm.SimulatePDContract(
                                       ctrlConf, m_RpValue,
-                                      responseGrp: null,
-                                      pate: new Configure_PDC(MsgType.BIST_Test_Data),
-                                      PDtestname: testObj.DisplayName,
-                                      bConfigTstrOnly: false,
-                                      lsadcCableChannel: null,
-                                      bValidate: true,
-                                      iTimeout: iDelaytime,
-                                      iNumMsgCount: 10,
-                                      bStartService: false,
-                                      bStopService: false,
-                                      bValidateSrcCap: true);
+                                      msgCfgGrp: null,
+                                      cfgPDC: new Configure_PDC(MsgType.BIST_Test_Data),
+                                      Testname: testObj.DisplayName,
+                                      IsPD3Validate: false,
+                                      ADCcnlList: null,
+                                      IsStreamerServiceStart: true,
+                                      iEstTestTimeSecs: iDelaytime,
+                                      iEstMsgCnt: 10,
+                                      EnableQD: false,
+                                      EnableHsadc: false,
+                                      EnableLSADC: true);
 
                     if (retVal.Status == true)
                     {
@@ -537,17 +537,17 @@ namespace USB_PDModule
                             ctrlConf = ControllerConfigEnum.CC_NoResp_AllRejs;
                             retVal = objTstrComm.SimulatePDContract(
                             ctrlConf, m_RpValue,
-                            responseGrp: null,
-                            pate: new Configure_PDC(MsgType.BIST_Test_Data),
-                            PDtestname: testObj.DisplayName,
-                            bConfigTstrOnly: false,
-                            lsadcCableChannel: null,
-                            bValidate: false,
-                            iTimeout: 5,
-                            iNumMsgCount: 10,
-                            bStartService: false,
-                            bStopService: false,
-                            bValidateSrcCap: true);
+                            msgCfgGrp: null,
+                            cfgPDC: new Configure_PDC(MsgType.BIST_Test_Data),
+                            Testname: testObj.DisplayName,
+                            IsPD3Validate: false,
+                            ADCcnlList: null,
+                            IsStreamerServiceStart: false,
+                            iEstTestTimeSecs: 5,
+                            iEstMsgCnt: 10,
+                            EnableQD: false,
+                            EnableHsadc: false,
+                            EnableLSADC: true);
                             if (retVal.Status == true)
                             {
                                 Initiaite_BIST_Test_Phy_Test_Prerequisite(dfp_soptype, objTester.IsTesterCommEn);

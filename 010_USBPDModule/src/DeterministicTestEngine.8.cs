@@ -206,7 +206,7 @@ namespace USB_PDModule
                         objTester.PrepareCableTesterMode(m_dVConn,false, true, true);
 
                         /*Start PD service and ADC service*/
-                        objTstrComm.Start_Service(testObj.DisplayName, lsadcChCable, ControlsAccess: false, bRecordPackets: false, ValidateCCpins: false);
+                        objTstrComm.Start_Service(testObj.DisplayName, lsadcChCable, EnableQD: false, EnableHsadc: false, EnablePortB: false);
 
                         Config_Cable_PreRequisites();
 
@@ -312,7 +312,7 @@ namespace USB_PDModule
                 // The method waits for the group's full transmit and receive time, then for the CC
                 // log to grow, before returning so validation reads a complete log.
                 objTstrComm.WaitFor(grp.GetTotalTime_TxRx());
-                objTstrComm.VerifyChangeInMsgCount(2, portCount: 200);
+                objTstrComm.VerifyChangeInMsgCount(2, iExpPktCnt: 200);
 
             }
             catch (Exception ex)
@@ -495,7 +495,7 @@ namespace USB_PDModule
                     objTester.PrepareCableTesterMode(m_dVConn,false, true, true);
 
                     /*Start PD service and ADC service*/
-                    objTstrComm.Start_Service(testObj.DisplayName, lsadcChCable, ControlsAccess: false, bRecordPackets: false, ValidateCCpins: false);
+                    objTstrComm.Start_Service(testObj.DisplayName, lsadcChCable, EnableQD: false, EnableHsadc: false, EnablePortB: false);
 
                     Config_Cable_PreRequisites();
 
@@ -562,7 +562,7 @@ namespace USB_PDModule
                 objTstrComm.WaitFor(grp.GetTotalTime_TxRx());
                 // The method waits for the log to grow after the first group, so the count read
                 // below includes its frames.
-                objTstrComm.VerifyChangeInMsgCount(3, portCount: 200);
+                objTstrComm.VerifyChangeInMsgCount(3, iExpPktCnt: 200);
 
                 // The log count is taken after the first group has finished and before the
                 // corrupted group is sent. It becomes the upper bound the validator uses when it
@@ -601,7 +601,7 @@ namespace USB_PDModule
                 objTester.ConfigGroupMsgs(grp, FwMsgGroupCategory.TX_BUFFER);
                 objTester.SetControllerConfiguration(ControllerConfigEnum.CONFIG_TX_BUFFER_10s_WAIT);
                 objTstrComm.WaitFor(grp.GetTotalTime_TxRx());
-                objTstrComm.VerifyChangeInMsgCount(3, portCount: 200);
+                objTstrComm.VerifyChangeInMsgCount(3, iExpPktCnt: 200);
             }
             catch (Exception ex)
             {

@@ -55,9 +55,9 @@ namespace USB_PDModule
                 // sink-capability search below starts at the first captured message.
                 if ((UUTtype != USBPDDeviceType.Type_E_Cable))
                 {
-                    var srcReturnStatus = objTstrComm.SimulatePDContract(controllerConfigEnum: ControllerConfigEnum.CCLine1, m_RpValue, Configobjgrp: null,
-                        PDCfgInst: new Configure_PDC(MsgType.ExternalRdo), displayName,
-                        bEnablePDTrace: false, listOfMonitoringChannels, bEnableEvaluation: true, iTemptPDCDelay);
+                    var srcReturnStatus = objTstrComm.SimulatePDContract(tstrMode: ControllerConfigEnum.CCLine1, m_RpValue, msgCfgGrp: null,
+                        cfgPDC: new Configure_PDC(MsgType.ExternalRdo), displayName,
+                        IsPD3Validate: false, listOfMonitoringChannels, IsStreamerServiceStart: true, iTemptPDCDelay);
 
                     // When the contract fails, the result reported is the one returned by the
                     // controller, not a fixed Fail, so that call decides whether this counts as
@@ -80,7 +80,7 @@ namespace USB_PDModule
                     objTester.ConfigGroupMsgs(ConfigobjGrp2, FwMsgGroupCategory.SinkVNDCapabilities);
                     objTester.SetControllerConfiguration(ControllerConfigEnum.SiPrMsg);
 
-                    objTstrComm.VerifyChangeInMsgCount(CCLineNum: 1, 40, 2);
+                    objTstrComm.VerifyChangeInMsgCount(iInitTimeoutSecs: 1, 40, 2);
                 }
 
                 var ListOfMessages = objTstrComm.m_StrmSrv.GetCCLineMsg;
@@ -526,7 +526,7 @@ namespace USB_PDModule
                         numOfPdMsgsInReplyToPDI = msg.MsgInd;
                         // The reply is looked for from the message right after the request.
                         var logicalResponse = this.objHelperclass.GetPDMsgResponseFromList(ListOfMessages, msg.MsgInd + 1,
-                            GetPRSwapMsgObject, out msgIndex, isSinkOnlyDUT: true);
+                            GetPRSwapMsgObject, out msgIndex, IsPeerResponseExp: true);
 
                         if (logicalResponse != null)
                         {

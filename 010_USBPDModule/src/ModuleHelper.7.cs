@@ -166,12 +166,6 @@ namespace USB_PDModule
             return lstPdoData;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public static List<PsTestSelection> GetPDO_SrcList(object SrcPkt, bool? IsSinkPDOs = null, bool? isDryConfig = null)
-        {
-            return GetPDO_SrcList((PDMessage)(SrcPkt), (IsSinkPDOs ?? isDryConfig ?? false));
-        }
-
         /// <summary>
         /// Here the current fields are picked by IsSrCPDOs, true meaning source, which is the
         /// reverse sense of the flag in GetPDO_SrcList. Only recognised types are added, so list

@@ -48,11 +48,6 @@ namespace USB_PDModule
             return true;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public static bool TryGetVIFElementStatus_New(object obj, PDTestResult tstObj, USB_PD_Module_C2_Enums? en, bool? IsDesNeeded = null, bool? needToCheckValidity = null, bool? isModuleC2 = null)
-        {
-            return TryGetVIFElementStatus_New((dynamic)(obj), (PDTestResult)(tstObj), (USB_PD_Module_C2_Enums)(en ?? USB_PD_Module_C2_Enums.None), (IsDesNeeded ?? needToCheckValidity ?? isModuleC2 ?? true));
-        }
         /// <summary>
         /// Overload for error elements: records the missing entry as an error description and does
         /// not change any test result.

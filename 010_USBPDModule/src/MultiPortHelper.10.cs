@@ -251,12 +251,6 @@ namespace USB_PDModule
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void GetLastEloadAssertionCommand(bool? isPortA, double? configuredEload, bool? isTwoPort = null, bool? enableMaxRequest_VBUS = null)
-        {
-            GetLastEloadAssertionCommand((isPortA ?? true), (configuredEload ?? 0), (isTwoPort ?? enableMaxRequest_VBUS ?? false));
-        }
-
         /// <summary>
         /// This method is used to get the PD message from last
         /// </summary>

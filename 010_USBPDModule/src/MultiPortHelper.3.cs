@@ -349,12 +349,6 @@ namespace USB_PDModule
             return objMeasurementupdate;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public TbtMeasurementsUpdate UpdateVBUS_VCONNGridCell(TestCaseHelper.PDTestResult valTestResult, int? rowInd, int? portNo, double? stdVoltage, double? stdCurrent, double? obtVoltage, double? obtCurrent, double? obtVcVoltage, double? obtVcCurrent, TBTADCModel tbtADCModel, bool? IsCCLineFlip, double? startTime = null, double? stopTime = null, int? slNo = null, bool? isDMMWrite = null, bool? vconnpwrval = null, bool? IsKnownZemaxPPS = null, double? dPortPDO = null)
-        {
-            return UpdateVBUS_VCONNGridCell((TestCaseHelper.PDTestResult)(valTestResult), (rowInd ?? default(int)), (portNo ?? default(int)), (stdVoltage ?? default(double)), (stdCurrent ?? default(double)), (obtVoltage ?? default(double)), (obtCurrent ?? default(double)), (obtVcVoltage ?? default(double)), (obtVcCurrent ?? default(double)), (TBTADCModel)(tbtADCModel), (IsCCLineFlip ?? false), (startTime ?? dPortPDO ?? 0), (stopTime ?? 0), (slNo ?? 0), (isDMMWrite ?? false), (vconnpwrval ?? IsKnownZemaxPPS ?? true));
-        }
-
         ///Limits assigned dynamically to achieve apt fine in automode 
         private static void VoltagelimitOffSet(double offSet, out double minLimitHigh, out double minLimitLow, out double maxLimitHigh, out double maxLimitLow, double dVbusMinLimit, double dVbusMaxLimit)
         {
@@ -620,11 +614,6 @@ namespace USB_PDModule
             return retVal;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool EloadConfiguration_PortA(bool? enEload, double? dCurr, bool? bLoadVconn, bool? isCalibrating, double? VConnPwr, bool? IssCClineFlip, bool? bdefaultVconnpwr)
-        {
-            return EloadConfiguration_PortA((enEload ?? false), (dCurr ?? 0), (bLoadVconn ?? true), (isCalibrating ?? false), (VConnPwr ?? 1.5), (IssCClineFlip ?? false), (bdefaultVconnpwr ?? true));
-        }
         #endregion
     }
 }

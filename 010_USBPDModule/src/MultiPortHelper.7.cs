@@ -408,12 +408,6 @@ namespace USB_PDModule
             return ccChannels;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public List<LSADC_Channel> GetFilteredChannels(bool? isPortA, bool? isCC1)
-        {
-            return GetFilteredChannels((isPortA ?? false), (isCC1 ?? false));
-        }
-
         /// <summary>
         /// fills the host and device port PDOs list
         /// </summary>
@@ -489,12 +483,6 @@ namespace USB_PDModule
             }
 
             return rowIndex;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public int Update_Host_And_Device_MainPortA_PDOstoGrid(int? rowIndex, int? packetIndex, bool? isCCLineFlip = null, bool? UpdateCapInGrid = null)
-        {
-            return Update_Host_And_Device_MainPortA_PDOstoGrid((rowIndex ?? default(int)), (packetIndex ?? default(int)), (isCCLineFlip ?? UpdateCapInGrid ?? default(bool)));
         }
 
         /// <summary>

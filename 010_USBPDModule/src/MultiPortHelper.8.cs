@@ -393,12 +393,6 @@ namespace USB_PDModule
             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Normal, "Port B: After add VCONN offset final VCONN current: " + dVCONNcrnt.ToString());
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void TBTNewReadVBUS_VCONN_VoltCrnt_PortB(List<LSADC_DataRead> movingAvgFilter, out double dVBUSvolt, out double dVBUSCrnt, out double dVCONNVolt, out double dVCONNcrnt, ref double startTime, ref double stopTime, bool? isCCLineFlip)
-        {
-            TBTNewReadVBUS_VCONN_VoltCrnt_PortB((List<LSADC_DataRead>)(movingAvgFilter), out dVBUSvolt, out dVBUSCrnt, out dVCONNVolt, out dVCONNcrnt, ref startTime, ref stopTime, (isCCLineFlip ?? false));
-        }
-
         /// <summary>
         /// PD Cable Type 5A-2.2 Clearing PDO collections if any data present in them
         /// </summary>

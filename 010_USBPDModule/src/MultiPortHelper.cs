@@ -210,11 +210,6 @@ namespace USB_PDModule
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void Simulate_PDC_Port(string testname, List<LSADC_Channel> ADCcnlList, PsTestSelection PDO, ControllerConfigEnum? testermode, bool? EnQD, int? port = null, bool? EnableVCONN = null, int? CCPin = null, bool? EnteredPPSMode = null)
-        {
-            Simulate_PDC_Port((string)(testname), (List<LSADC_Channel>)(ADCcnlList), (PsTestSelection)(PDO), (ControllerConfigEnum)(testermode ?? ControllerConfigEnum.SNK), (EnQD ?? false), (port ?? CCPin ?? 1), (EnableVCONN ?? EnteredPPSMode ?? false));
-        }
         #endregion
 
         #region RUN VBUS Ceasing Current TEST

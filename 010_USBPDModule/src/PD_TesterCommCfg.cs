@@ -434,12 +434,6 @@ public class PD_TesterCommCfg
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool VerifyChangeInMsgCount(int? CCLineNum, int? iExpPktCnt = null, int? iEstTimeSecs = null, int? portCount = null)
-        {
-            return VerifyChangeInMsgCount((CCLineNum ?? 1), (iExpPktCnt ?? portCount ?? 4), (iEstTimeSecs ?? 2));
-        }
-
         public bool VerifyIfFwConfigurationExecuted(int configWait)
         {
             bool bRes = false;
@@ -544,7 +538,7 @@ public class PD_TesterCommCfg
 
         public ReturnStatus SimulatePDContract(ControllerConfigEnum tstrMode, RpValue tstrRP, 
                                                 Configure_PDC cfgPDC, string Testname, bool IsPD3Validate, 
-                                                LSADC_Configuration AdcChannelConfig, bool IsStreamerServiceStart, FwMsgGrp msgCfgGrp,
+                                                LSADC_Configuration AdcChannelConfig, bool IsStreamerServiceStart = true, FwMsgGrp msgCfgGrp = null,
                                                 int iEstMsgCnt = 8, Request_Cfg_Type reqCfgTy = Request_Cfg_Type.DefaultRequestCfg, bool EnableQD = false, bool EnableHsadc = false,
                                                 bool bValidateReq = true, int subSamplingCnt = 100)
         {
@@ -741,12 +735,6 @@ public class PD_TesterCommCfg
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, "PD_TesterCommCfg-> SimulatePDContract()" + ex, DebLogIdentifier.Primary);
             }
             return retStatus;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public ReturnStatus SimulatePDContract(ControllerConfigEnum? tstrMode, RpValue? tstrRP, Configure_PDC cfgPDC, string Testname, bool? IsPD3Validate, LSADC_Configuration AdcChannelConfig, bool? IsStreamerServiceStart = null, FwMsgGrp msgCfgGrp = null, int? iEstMsgCnt = null, Request_Cfg_Type? reqCfgTy = null, bool? EnableQD = null, bool? EnableHsadc = null, bool? bValidateReq = null, int? subSamplingCnt = null, bool? ignoreportDc = null, Request_Cfg_Type? Operating_Mode = null)
-        {
-            return SimulatePDContract((tstrMode).GetValueOrDefault(), (tstrRP).GetValueOrDefault(), (Configure_PDC)(cfgPDC), (string)(Testname), (IsPD3Validate ?? default(bool)), (LSADC_Configuration)(AdcChannelConfig), (IsStreamerServiceStart ?? ignoreportDc ?? default(bool)), (FwMsgGrp)(msgCfgGrp), (iEstMsgCnt ?? 8), (Request_Cfg_Type)(reqCfgTy ?? Operating_Mode ?? Request_Cfg_Type.DefaultRequestCfg), (EnableQD ?? false), (EnableHsadc ?? false), (bValidateReq ?? true), (subSamplingCnt ?? 100));
         }
 
         public ReturnStatus SimulatePDContract(ControllerConfigEnum tstrMode, RpValue tstrRP, FwMsgGrp msgCfgGrp, 
@@ -1028,24 +1016,6 @@ public class PD_TesterCommCfg
             return retStatus;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public ReturnStatus SimulatePDContract(ControllerConfigEnum? tstrMode, RpValue? tstrRP, FwMsgGrp msgCfgGrp, Configure_PDC cfgPDC, string Testname, bool? power_on, List<LSADC_Channel> ADCcnlList, bool? IsStreamerServiceStart, int? iEstTestTimeSecs, int? iEstMsgCnt, bool? EnableQD = null, bool? EnableHsadc = null, bool? EnableLSADC = null, bool? EnablePortB = null, bool? EnVconnELoad = null, bool? bValidateReq = null, bool? entermode_Ack = null, bool? aspcaptureAPDO = null, bool? TDcapture = null, bool? stopTmrCapture = null)
-        {
-            return SimulatePDContract((tstrMode).GetValueOrDefault(), (tstrRP).GetValueOrDefault(), (FwMsgGrp)(msgCfgGrp), (Configure_PDC)(cfgPDC), (string)(Testname), (power_on ?? false), (List<LSADC_Channel>)(ADCcnlList), (IsStreamerServiceStart ?? true), (iEstTestTimeSecs ?? 2), (iEstMsgCnt ?? 8), (EnableQD ?? aspcaptureAPDO ?? false), (EnableHsadc ?? TDcapture ?? false), (EnableLSADC ?? stopTmrCapture ?? true), (EnablePortB ?? false), (EnVconnELoad ?? false), (bValidateReq ?? true), (entermode_Ack ?? true));
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public ReturnStatus SimulatePDContract(ControllerConfigEnum? tstrMode, RpValue? tstrRP, FwMsgGrp granularMessages, Configure_PDC cfgPDC, string Testname, bool? isAltMode, List<LSADC_Channel> ADCcnlList, bool? isCapabilityMismatch, int? iEstTestTimeSecs, int? iEstMsgCnt, bool? EnableQD = null, bool? EnableHsadc = null, bool? EnableLSADC = null, bool? EnablePortB = null, bool? EnVconnELoad = null, bool? bValidateReq = null, bool? entermode_Ack = null, bool? isPRSwap = null)
-        {
-            return SimulatePDContract((tstrMode).GetValueOrDefault(), (tstrRP).GetValueOrDefault(), (FwMsgGrp)(granularMessages), (Configure_PDC)(cfgPDC), (string)(Testname), (isAltMode ?? false), (List<LSADC_Channel>)(ADCcnlList), (isCapabilityMismatch ?? true), (iEstTestTimeSecs ?? 2), (iEstMsgCnt ?? 8), (EnableQD ?? isPRSwap ?? false), (EnableHsadc ?? false), (EnableLSADC ?? true), (EnablePortB ?? false), (EnVconnELoad ?? false), (bValidateReq ?? true), (entermode_Ack ?? true));
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public ReturnStatus SimulatePDContract(ControllerConfigEnum? controllerConfigEnum = null, RpValue? tstrRP = null, FwMsgGrp Configobjgrp = null, Configure_PDC PDCfgInst = null, string Testname = null, bool? bEnablePDTrace = null, List<LSADC_Channel> ADCcnlList = null, bool? bEnableEvaluation = null, int? iEstTestTimeSecs = null, int? iEstMsgCnt = null, bool? EnableQD = null, bool? EnableHsadc = null, bool? EnableLSADC = null, bool? EnablePortB = null, bool? EnVconnELoad = null, bool? bValidateReq = null, bool? entermode_Ack = null, ControllerConfigEnum? tstrMode = null, FwMsgGrp msgCfgGrp = null, Configure_PDC cfgPDC = null, bool? IsPD3Validate = null, bool? IsStreamerServiceStart = null, int? RETRYCOUNT_Vbus = null, int? num_of_src_cap_packets = null, bool? is_Configure_PDC_withAM = null, bool? blValidateCCLinelogs = null, int? iPDCDelay = null, bool? isGetPPSRBOff = null, bool? isTurnONTstrTx = null, bool? IsValidate5V = null, bool? OtherControllerCfgMsgs = null, bool? isAnalyzeMeasurement = null, bool? IsPPSVBUSMonitorCtrlTestReq = null, bool? IsAllDevPresent = null, int? delay0x12SeqCount = null, List<LSADC_Channel> lsadcCh = null, bool? isEnableSSTx = null, int? iPdcDelayInMs = null, Configure_PDC statusObj = null, string testName = null, List<LSADC_Channel> sadclist = null, bool? isConfigRequest = null, int? configuredPdcDelay = null, int? noOfMsgToBeConfigured = null, FwMsgGrp responseGrp = null, Configure_PDC pate = null, string PDtestname = null, bool? bConfigTstrOnly = null, List<LSADC_Channel> lsadcCableChannel = null, bool? bValidate = null, int? iTimeout = null, bool? bStartService = null, bool? bStopService = null, bool? bValidateSrcCap = null, int? iNumMsgCount = null, bool? IsPSCTest = null, int? VDM_Support = null, int? Evaluate_Load = null, bool? isVBUS_Valid = null, bool? isSBU_Valid = null, bool? isShortVBUS = null, bool? isDCAttach_ADCFilter = null, bool? isHubTest = null, bool? isFastRoleSwap = null, Configure_PDC config = null, string test_name = null, List<LSADC_Channel> adc_get_list = null, bool? isPingCheck = null, int? num_msgs = null, int? num_retries = null, bool? isSNKcapCheck = null, int? LengthPar = null, int? OffsetPar = null, bool? ChuckBitSet = null, bool? ExtHdrSet = null, bool? Isunchunked = null, bool? IsExtHdrChecked = null, bool? IsValidateSeqRespTime = null, bool? IsUserEntryReq = null, bool? reCaptureData = null, int? ProPortDelay = null, int? PrdDataRole = null, List<LSADC_Channel> usedportlist = null, RpValue? m_MaxRPVal = null, FwMsgGrp Msgset = null, Configure_PDC ConfigPDC = null, string strTestName = null, ControllerConfigEnum? controllerConfig = null, RpValue? rpValue = null, FwMsgGrp fwMsgGrp = null, Configure_PDC configurePdc = null, bool? pdauthentication = null, List<LSADC_Channel> lsadc_Channels = null, bool? bTolerance = null, int? CCPin = null, int? ConfigureHr = null, bool? HrErrorCheck = null, bool? EnteredPPSMode = null, bool? AvsSupport = null, bool? CheckBoost = null, bool? isRelativePath = null, bool? NpdSupport = null, bool? UsbGen2Support = null, bool? presenceofEload = null, List<LSADC_Channel> lstLoadS_ADCChannel = null, bool? PeriodicGetStatus = null, int? continous_Get_StatusTimes = null, int? MaxloopedCnt = null, bool? isEpr = null, bool? enableGoodCRC = null, bool? isOpModeOneData = null, bool? EnableLVP5 = null, bool? EnableOpDataOne = null, bool? EnableEPROPDATAOne = null, bool? bSleepReq = null)
-        {
-            return SimulatePDContract((controllerConfigEnum ?? tstrMode ?? controllerConfig).GetValueOrDefault(), (tstrRP ?? m_MaxRPVal ?? rpValue).GetValueOrDefault(), (FwMsgGrp)(Configobjgrp ?? msgCfgGrp ?? responseGrp ?? Msgset ?? fwMsgGrp), (Configure_PDC)(PDCfgInst ?? cfgPDC ?? statusObj ?? pate ?? config ?? ConfigPDC ?? configurePdc), (string)(Testname ?? testName ?? PDtestname ?? test_name ?? strTestName), (bEnablePDTrace ?? IsPD3Validate ?? bConfigTstrOnly ?? reCaptureData ?? pdauthentication ?? presenceofEload ?? false), (List<LSADC_Channel>)(ADCcnlList ?? lsadcCh ?? sadclist ?? lsadcCableChannel ?? adc_get_list ?? usedportlist ?? lsadc_Channels ?? lstLoadS_ADCChannel), (bEnableEvaluation ?? IsStreamerServiceStart ?? isEnableSSTx ?? isConfigRequest ?? bValidate ?? IsPSCTest ?? isPingCheck ?? bTolerance ?? PeriodicGetStatus ?? true), (iEstTestTimeSecs ?? RETRYCOUNT_Vbus ?? num_of_src_cap_packets ?? iPDCDelay ?? delay0x12SeqCount ?? iPdcDelayInMs ?? configuredPdcDelay ?? iTimeout ?? VDM_Support ?? num_msgs ?? LengthPar ?? ProPortDelay ?? CCPin ?? continous_Get_StatusTimes ?? 2), (iEstMsgCnt ?? noOfMsgToBeConfigured ?? iNumMsgCount ?? Evaluate_Load ?? num_retries ?? OffsetPar ?? PrdDataRole ?? ConfigureHr ?? MaxloopedCnt ?? 8), (EnableQD ?? is_Configure_PDC_withAM ?? blValidateCCLinelogs ?? isGetPPSRBOff ?? bStartService ?? isVBUS_Valid ?? isSNKcapCheck ?? ChuckBitSet ?? HrErrorCheck ?? isEpr ?? false), (EnableHsadc ?? isTurnONTstrTx ?? bStopService ?? isSBU_Valid ?? ExtHdrSet ?? EnteredPPSMode ?? enableGoodCRC ?? false), (EnableLSADC ?? IsValidate5V ?? bValidateSrcCap ?? isShortVBUS ?? Isunchunked ?? AvsSupport ?? isOpModeOneData ?? true), (EnablePortB ?? OtherControllerCfgMsgs ?? isDCAttach_ADCFilter ?? IsExtHdrChecked ?? CheckBoost ?? EnableLVP5 ?? false), (EnVconnELoad ?? isAnalyzeMeasurement ?? isHubTest ?? IsValidateSeqRespTime ?? isRelativePath ?? EnableOpDataOne ?? false), (bValidateReq ?? IsPPSVBUSMonitorCtrlTestReq ?? isFastRoleSwap ?? IsUserEntryReq ?? NpdSupport ?? EnableEPROPDATAOne ?? true), (entermode_Ack ?? IsAllDevPresent ?? UsbGen2Support ?? bSleepReq ?? true));
-        }
-
         public bool Start_Service(string testName, List<LSADC_Channel> ADCcnlList = null, bool EnableQD = false, bool EnableHsadc = false, bool EnablePortB = false)
         {
             bool bRes = false;
@@ -1074,12 +1044,6 @@ public class PD_TesterCommCfg
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, "PD_TesterCommCfg-> Start_Service()" + ex, DebLogIdentifier.Primary);
             }
             return bRes;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool Start_Service(object testName, List<LSADC_Channel> ADCcnlList = null, bool? EnableQD = null, bool? EnableHsadc = null, bool? EnablePortB = null, List<LSADC_Channel> lsadcCh = null, bool? isMonitorOnly = null, bool? canRepeatOnFailure = null, bool? ControlsAccess = null, bool? bRecordPackets = null, bool? ValidateCCpins = null)
-        {
-            return Start_Service((string)(testName), (List<LSADC_Channel>)(ADCcnlList ?? lsadcCh), (EnableQD ?? isMonitorOnly ?? ControlsAccess ?? false), (EnableHsadc ?? canRepeatOnFailure ?? bRecordPackets ?? false), (EnablePortB ?? ValidateCCpins ?? false));
         }
 
         public void Stop_Service(string testName, bool IsAddPktList = true, TestCaseDetails testObj = null, bool IOPDeatchHandle = false, Param_QcStopService objQCStpServ = null)
@@ -1227,18 +1191,6 @@ public class PD_TesterCommCfg
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, "PD_TesterCommCfg-> Stop_Service()" + ex, DebLogIdentifier.Primary);
             }
             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Critic, "End of stop service " + DateTime.Now.ToString(), DebLogIdentifier.Primary);
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void Stop_Service(string testName, bool? power_off, TestCaseDetails testObj, bool? IOPDeatchHandle = null, Param_QcStopService objQCStpServ = null)
-        {
-            Stop_Service((string)(testName), (power_off ?? true), (TestCaseDetails)(testObj), (IOPDeatchHandle ?? false), (Param_QcStopService)(objQCStpServ));
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void Stop_Service(object testName = null, bool? isCaptureStop = null, TestCaseDetails testObj = null, bool? IOPDeatchHandle = null, Param_QcStopService objQCStpServ = null, bool? IsAddPktList = null, bool? canValidate = null, object testCaseName = null, bool? Isport1 = null, bool? bCheckTestFailstatus = null, Param_QcStopService objTestcaseSetting = null)
-        {
-            Stop_Service((string)(testName ?? testCaseName), (isCaptureStop ?? IsAddPktList ?? canValidate ?? Isport1 ?? true), (TestCaseDetails)(testObj), (IOPDeatchHandle ?? bCheckTestFailstatus ?? false), (Param_QcStopService)(objQCStpServ ?? objTestcaseSetting));
         }
 
         public bool ApplyLoadforFRswapTest(TestCaseDetails testobj)
@@ -1484,12 +1436,6 @@ public class PD_TesterCommCfg
             return RetVal;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool Waitfor_CClineMsgs(object expectedSeqMsg, int? timeout_s = null, int? WaitDelay = null)
-        {
-            return Waitfor_CClineMsgs((ValidateMsgSeq)(expectedSeqMsg), (timeout_s ?? WaitDelay ?? default(int)));
-        }
-
         /// <summary>
         /// Get Message Count and store is as previous count.
         /// </summary>
@@ -1543,11 +1489,6 @@ public class PD_TesterCommCfg
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void WaitFor(int? time, int? waitTimeMilli = null)
-        {
-            WaitFor((waitTimeMilli ?? time ?? default(int)));
-        }
         public bool IsValidRpAssertion(double starttime_s, double Stoptime_s, MsgType rpval, bool IsTesterRp = false)
         {
             bool bRes = false;

@@ -133,7 +133,7 @@ namespace USB_PDModule
         /// message's occurrence index and its last-of-run rule. The interval runs from the end of
         /// the start message to the beginning of the stop message.
         /// </summary>
-        public bool ValidateResponseTime_Msgpck(TestCaseHelper.PDTestResult testObj, List<PDMessage> msglst, ValidateMsgSeq stmsgIndex, ValidateMsgSeq spmsgIndex, double maxTime_ms, double minTime_ms, bool isStartmsgGoodCRC = false, int stIndex = 0, bool onlyStartMsginDesc = false)
+        public bool ValidateResponseTime_Msgpck(TestCaseHelper.PDTestResult testObj, List<PDMessage> msglst, ValidateMsgSeq stmsgIndex, ValidateMsgSeq spmsgIndex, double maxTime_ms, double minTime_ms = 0, bool isStartmsgGoodCRC = false, int stIndex = 0, bool onlyStartMsginDesc = false)
         {
             bool isValid = false;
             try
@@ -234,12 +234,6 @@ namespace USB_PDModule
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Rev3Helper -> ValidateResponseTime() " + ex.ToString(), DebLogIdentifier.General);
             }
             return isValid;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool ValidateResponseTime_Msgpck(object testObj, List<PDMessage> msglst, ValidateMsgSeq stmsgIndex, ValidateMsgSeq spmsgIndex, double? timeFrom = null, double? timeTo = null, bool? IsExactTimeNeeded = null, int? stIndex = null, bool? onlyStartMsginDesc = null, double? maxTime_ms = null, double? minTime_ms = null, bool? isStartmsgGoodCRC = null)
-        {
-            return ValidateResponseTime_Msgpck((TestCaseHelper.PDTestResult)(testObj), (List<PDMessage>)(msglst), (ValidateMsgSeq)(stmsgIndex), (ValidateMsgSeq)(spmsgIndex), (timeFrom ?? maxTime_ms ?? default(double)), (timeTo ?? minTime_ms ?? default(double)), (IsExactTimeNeeded ?? isStartmsgGoodCRC ?? false), (stIndex ?? 0), (onlyStartMsginDesc ?? false));
         }
 
         /// <summary>
@@ -573,12 +567,6 @@ namespace USB_PDModule
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Rev3Helper -> ValidateVDMmsgSeq() " + ex.ToString(), DebLogIdentifier.General);
             }
             return isValid;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool ValidateQCmsg_VDMmsgSeq(object testObj, List<PDMessage> msglst, ValidateMsgSeq initMsg, ValidateMsgSeq respMsg, bool? IsVDMmsg = null, bool? IsNoResponsePASS = null, bool? IsNack_NotsuppAccept = null, bool? IsNAK_NA = null, bool? IOPValidation = null, bool? isgetUFP1_DFP0 = null, bool? isInitiatorLogColored = null, bool? isResponderhideshow = null, bool? isTestLog = null)
-        {
-            return ValidateQCmsg_VDMmsgSeq((TestCaseHelper.PDTestResult)(testObj), (List<PDMessage>)(msglst), (ValidateMsgSeq)(initMsg), (ValidateMsgSeq)(respMsg), (IsVDMmsg ?? isgetUFP1_DFP0 ?? default(bool)), (IsNoResponsePASS ?? isInitiatorLogColored ?? false), (IsNack_NotsuppAccept ?? isResponderhideshow ?? false), (IsNAK_NA ?? isTestLog ?? false), (IOPValidation ?? false));
         }
 
         /// <summary>

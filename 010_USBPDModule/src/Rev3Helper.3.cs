@@ -146,12 +146,6 @@ namespace USB_PDModule
             return bIsPass;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool ValidateResponseTime_VDMmsg(object testObj, List<PDMessage> msglst, ValidateMsgSeq stmsgIndex, ValidateMsgSeq spmsgIndex, double? maxTime_ms = null, double? minTime_ms = null, double? responseTimemsTime = null, double? toleranceVal = null)
-        {
-            return ValidateResponseTime_VDMmsg((PDTestResult)(testObj), (List<PDMessage>)(msglst), (ValidateMsgSeq)(stmsgIndex), (ValidateMsgSeq)(spmsgIndex), (maxTime_ms ?? responseTimemsTime ?? default(double)), (minTime_ms ?? toleranceVal ?? default(double)));
-        }
-
         public bool ValidateReqMsgVolt(double dstarttime, double dstoptime, PDTestResult testobj)
         {
             // bIsSuccess is never set to true, so this always returns false; callers read the
@@ -630,11 +624,6 @@ namespace USB_PDModule
             return respmsg;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage VerifyGoodCRCresponse(PDTestResult testObj, List<PDMessage> msglst, MsgType? msgtype, SOP_TYPE? soptype, int? iOccurance, bool? IsTestermsg = null, bool? IsRespexpected = null, int? iStartInd = null, bool? nMSGIDmatch = null, bool? nOrder = null, int? iPrevInd = null)
-        {
-            return VerifyGoodCRCresponse((PDTestResult)(testObj), (List<PDMessage>)(msglst), (msgtype).GetValueOrDefault(), (soptype).GetValueOrDefault(), (iOccurance ?? 0), (IsTestermsg ?? nMSGIDmatch ?? false), (IsRespexpected ?? nOrder ?? true), (iStartInd ?? iPrevInd ?? 0));
-        }
         /// <summary>
         /// This function is used to validate goodCRC response.
         /// </summary>
@@ -794,12 +783,6 @@ namespace USB_PDModule
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ErrorLog, ex.StackTrace);
             }
             return lstPsTestSel;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public List<PsTestSelection> GetPDOListFromLastSrcPkt(List<PDMessage> pdMsgCollec, bool? bfrcurreMsg, int? currMsgInd = null, int? testCaseId = null)
-        {
-            return GetPDOListFromLastSrcPkt((List<PDMessage>)(pdMsgCollec), (bfrcurreMsg ?? false), (currMsgInd ?? testCaseId ?? 0));
         }
 
       

@@ -242,11 +242,6 @@ namespace USB_PDModule
             return usmsg;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage Get_PDMessage(object msglist = null, ValidateMsgSeq Getmsgtype = null, SOP_TYPE? soptyp = null, ValidateMsgSeq testerinitmsg = null, int? startIndex = null, ValidateMsgSeq afterseqBy = null, ValidateMsgSeq validateMsg = null, SOP_TYPE? sOP = null, ValidateMsgSeq config = null, ValidateMsgSeq vCompareTO = null, ValidateMsgSeq stop = null, object portCLineMsg = null, ValidateMsgSeq seq = null, SOP_TYPE? PktType = null, ValidateMsgSeq seqPrev = null, SOP_TYPE? sop_type = null, ValidateMsgSeq LoopType = null, int? IndexToStartSearch = null, ValidateMsgSeq startmsgindex = null)
-        {
-            return Get_PDMessage((List<PDMessage>)(msglist ?? portCLineMsg), (ValidateMsgSeq)(Getmsgtype ?? validateMsg ?? seq), (SOP_TYPE)(soptyp ?? sOP ?? PktType ?? sop_type ?? SOP_TYPE.Sop), (ValidateMsgSeq)(testerinitmsg ?? afterseqBy ?? config ?? vCompareTO ?? stop ?? seqPrev ?? LoopType ?? startmsgindex), (startIndex ?? IndexToStartSearch ?? 0));
-        }
         #endregion
 
         #region Source Tests
@@ -324,11 +319,6 @@ namespace USB_PDModule
             return usmsg;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage Get_VDM_Message(List<PDMessage> msglist, ValidateMsgSeq GetVDMtype, SOP_TYPE? soptyp, ValidateMsgSeq testerinitmsg = null, int? iStartIndex = null, int? prevMsgInd = null, ValidateMsgSeq validate = null, int? iMsgCurrInd = null)
-        {
-            return Get_VDM_Message((List<PDMessage>)(msglist), (ValidateMsgSeq)(GetVDMtype), (SOP_TYPE)(soptyp ?? SOP_TYPE.Sop), (ValidateMsgSeq)(testerinitmsg ?? validate), (iStartIndex ?? prevMsgInd ?? iMsgCurrInd ?? 0));
-        }
         /// <summary>
         /// Gives the PDO List of Source_Cap Packet
         /// </summary>

@@ -833,11 +833,6 @@ namespace USB_PDModule
             return responsePackDetail;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage GetPDMsgResponseFromList(List<PDMessage> msgList, int? iStInd, ValidateMsgSeq msgDetail, out int iGcrcInd, bool? IsPeerResponseExp = null, bool? bIsGodCRCExp = null, bool? needGoodCRC = null, bool? isMsgFromDut = null, bool? bCheckHeaderInfo = null, bool? bStopOnVDMResps = null, bool? isSinkOnlyDUT = null, bool? isRespExp = null, bool? global_msg_search = null, bool? includeCRC = null, bool? includeResetSeq = null, bool? ValidateData = null)
-        {
-            return GetPDMsgResponseFromList((List<PDMessage>)(msgList), (iStInd ?? default(int)), (ValidateMsgSeq)(msgDetail), out iGcrcInd, (IsPeerResponseExp ?? needGoodCRC ?? bCheckHeaderInfo ?? isSinkOnlyDUT ?? isRespExp ?? includeCRC ?? ValidateData ?? true), (bIsGodCRCExp ?? isMsgFromDut ?? bStopOnVDMResps ?? global_msg_search ?? includeResetSeq ?? true));
-        }
         /// <summary>
         /// in PD Rev3.0 vdm command sequence response checking it mandatory that we look at vdm command 
         /// since we may receive NAK/busy or any command in a timer window
@@ -975,11 +970,6 @@ namespace USB_PDModule
             return packmsgDetail;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage GetPDMsgFromList(object msgList, ValidateMsgSeq msgDetail, int? iStartIndex = null, bool? bIsFirstOccurance = null, int? dataStrtInd = null, bool? GetOnlyIncomingMsgs = null, bool? isStartInd = null)
-        {
-            return GetPDMsgFromList((List<PDMessage>)(msgList), (ValidateMsgSeq)(msgDetail), (iStartIndex ?? dataStrtInd ?? 0), (bIsFirstOccurance ?? GetOnlyIncomingMsgs ?? isStartInd ?? false));
-        }
         /// <summary>
         /// get request pkt from CC-LINE
         /// </summary>

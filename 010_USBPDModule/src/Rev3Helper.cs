@@ -293,12 +293,6 @@ namespace USB_PDModule
             return bretValue;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool Validate_MsgHeader(PDTestResult objtest, PDMessage pdmsg, Port_Power_Role? portRl, PD_PORT_Type? datarole, bool? IsExtended = null, bool? IsControlmsg = null, bool? IsUpdateResult = null, bool? SPR_Supported = null, bool? EPR_Supported = null, bool? PPS_Supported = null)
-        {
-            return Validate_MsgHeader((PDTestResult)(objtest), (PDMessage)(pdmsg), (portRl).GetValueOrDefault(), (datarole).GetValueOrDefault(), (IsExtended ?? SPR_Supported ?? false), (IsControlmsg ?? EPR_Supported ?? false), (IsUpdateResult ?? PPS_Supported ?? false));
-        }
-
         public bool Validate_ExtendedHeader(PDTestResult objtest, PDMessage pdmg, int No_of_data_objts, Request_chk reqchk, int chunkNO, int maxdataSize, bool isupdateRst = false, bool IsUnchunkedSupp = false, int mindataSize = -1)
         {
             bool bretValue = false;

@@ -752,11 +752,6 @@ namespace USB_PDModule
             return status;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool SNK3_E15_Status_Checks(List<PDMessage> GetCCLineMsg, object testobj = null, List<PDMessage> msglist = null, bool? IsUnchunkedSupp = null, PD_PORT_Type? PortType = null, int? startind = null, object testObj = null, bool? IsDUTUnChunked = null, PD_PORT_Type? prevMsgCount = null)
-        {
-            return SNK3_E15_Status_Checks((PDTestResult)(testobj ?? testObj), (List<PDMessage>)(msglist ?? GetCCLineMsg), (IsUnchunkedSupp ?? IsDUTUnChunked ?? default(bool)), (PortType ?? prevMsgCount).GetValueOrDefault(), (startind ?? default(int)));
-        }
         #endregion
         #region SNK3_E16_ManufacturerInfo_Checks
         /// <summary>
@@ -807,11 +802,6 @@ namespace USB_PDModule
             return status;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool SNK3_E16_ManufacturerInfo_Checks(List<PDMessage> GetCCLineMsg, object testobj = null, List<PDMessage> msglist = null, bool? IsUnchunkedSupp = null, int? startInd = null, object testObj = null, bool? IsDUTUnChunked = null, int? option = null)
-        {
-            return SNK3_E16_ManufacturerInfo_Checks((PDTestResult)(testobj ?? testObj), (List<PDMessage>)(msglist ?? GetCCLineMsg), (IsUnchunkedSupp ?? IsDUTUnChunked ?? default(bool)), (startInd ?? option ?? default(int)));
-        }
         #endregion
 
         #region SNK3_E17_ManufacturerInfo_Target_InvalidRef_Checks
@@ -888,11 +878,6 @@ namespace USB_PDModule
             return status;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool SNK3_E17_ManufacturerInfo_Target_InvalidRef_Checks(List<PDMessage> GetCCLineMsg, object testobj = null, List<PDMessage> msglist = null, bool? IsUnchunkedSupp = null, int? startInd = null, object testObj = null, bool? IsDUTUnChunked = null, int? option = null)
-        {
-            return SNK3_E17_ManufacturerInfo_Target_InvalidRef_Checks((PDTestResult)(testobj ?? testObj), (List<PDMessage>)(msglist ?? GetCCLineMsg), (IsUnchunkedSupp ?? IsDUTUnChunked ?? default(bool)), (startInd ?? option ?? default(int)));
-        }
         #endregion
 
         #region SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks
@@ -948,11 +933,6 @@ namespace USB_PDModule
             return status;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks(List<PDMessage> GetCCLineMsg, object testobj = null, List<PDMessage> msglist = null, bool? IsUnchunkedSupp = null, int? startind = null, object testObj = null, bool? IsDUTUnChunked = null, int? option = null)
-        {
-            return SNK3_E18_ManufacturerInfo_Ref_InvalidRef_Checks((PDTestResult)(testobj ?? testObj), (List<PDMessage>)(msglist ?? GetCCLineMsg), (IsUnchunkedSupp ?? IsDUTUnChunked ?? default(bool)), (startind ?? option ?? default(int)));
-        }
         #endregion
         #endregion
 

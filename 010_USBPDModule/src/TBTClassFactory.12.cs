@@ -186,10 +186,10 @@ namespace USB_PDModule
                         }
                         ModuleHelper.Validate_Thunderbolt_MaxPDO(true,ModuleHelper.SourcePDOs_PortA, ModuleHelper.SourcePDOs_PortB, cc2MainDeviceTestResult, "");
                                             
-                        // The moving-average channel set is chosen with isPortA false and the
+                        // The moving-average channel set is chosen with isPortB false and the
                         // CC-flip flag set. That pairing is what this flipped single-port path
                         // reads through.
-                        var  movingAvgFilter_Port_A = m_multiPortHelper.GetFilteredChannels(isPortA: false, true);
+                        var  movingAvgFilter_Port_A = m_multiPortHelper.GetFilteredChannels(isPortB: false, true);
                         double cur_portA = 0, prevVoltage = 0, portA_vconVol = 0, portA_vconCur = 0;
                         TBTADCModel objAnalogModel_PortA = new TBTADCModel();
                        
@@ -470,12 +470,12 @@ namespace USB_PDModule
                 List<LSADC_Channel> filteredPortBChannels;
                 if (isCCLineFlip)
                 {
-                    // The channel set is picked with isPortA true, together with the CC-flip flag.
-                    filteredPortBChannels = m_multiPortHelper.GetFilteredChannels(isPortA: true, true);
+                    // The channel set is picked with isPortB true, together with the CC-flip flag.
+                    filteredPortBChannels = m_multiPortHelper.GetFilteredChannels(isPortB: true, true);
                 }
                 else
                 {
-                    filteredPortBChannels = m_multiPortHelper.GetFilteredChannels(isPortA: true, false);
+                    filteredPortBChannels = m_multiPortHelper.GetFilteredChannels(isPortB: true, false);
                 }
 
                 if (portBCur > 0)
@@ -484,7 +484,7 @@ namespace USB_PDModule
                     // 0.3 is the expected-current value passed to AddHWDrop when Port B is loaded.
                     // The zero-current branch passes 0 and skips the drop correction.
                     expectedCrnt = 0.3;
-                    m_multiPortHelper.TBTNewReadVBUS_VCONN_VoltCrnt_PortB(movingAvgFilter:
+                    m_multiPortHelper.TBTNewReadVBUS_VCONN_VoltCrnt_PortB(dataread:
                         m_multiPortHelper.MovingAvgFilter(filteredPortBChannels, iMovFilter, false, false), out measurementValue_0,
                         out measurementValue_1,
                         out measurementValue_2,
@@ -532,7 +532,7 @@ namespace USB_PDModule
                     cur_portBCrnt = portBCur;
                     expectedCrnt = 0.0;
 
-                    m_multiPortHelper.TBTNewReadVBUS_VCONN_VoltCrnt_PortB(movingAvgFilter:
+                    m_multiPortHelper.TBTNewReadVBUS_VCONN_VoltCrnt_PortB(dataread:
                       m_multiPortHelper.MovingAvgFilter(filteredPortBChannels, iMovFilter, false, false), out measurementValue_0,
                       out measurementValue_1,
                       out measurementValue_2,

@@ -51,7 +51,7 @@ namespace USB_PDModule
                         }
                     }
                     objComm.SimulatePDContract(ControllerConfigEnum.DFP_Source5VDefault, RpValue.RpDef, null, objConfi, testObj.TestName,
-                        presenceofEload: true, lstLoadS_ADCChannel: LstLoadS_ADCChannel, PeriodicGetStatus: false, continous_Get_StatusTimes: 2, MaxloopedCnt: 8, isEpr: false, enableGoodCRC: false, isOpModeOneData: true, EnableLVP5: false, EnableOpDataOne: false, EnableEPROPDATAOne: true, bSleepReq: true);
+                        IsPD3Validate: true, ADCcnlList: LstLoadS_ADCChannel, IsStreamerServiceStart: false, iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: false, EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: false, bValidateReq: true, entermode_Ack: true);
                 }
                 else
                 {
@@ -397,17 +397,17 @@ namespace USB_PDModule
                     if (IsCC1Ra)
                         objComm.EnableRa_CC1 = true;
                     ReturnStatus Retval = null;
-                    // The two builds differ only in EnableOpDataOne, which is false for Gen2 and
+                    // The two builds differ only in EnVconnELoad, which is false for Gen2 and
                     // true otherwise.
                     if (FWAppObj.FWHost.ApplicationType == AppType.C2GEN2)
                     {
                         Retval = objComm.SimulatePDContract(ControllerConfigEnum.DFP_Source5VDefault, RpValue.RpDef, null, objConfi, testObj.TestName,
-                        presenceofEload: true, lstLoadS_ADCChannel: LstLoadS_ADCChannel, PeriodicGetStatus: false, continous_Get_StatusTimes: 2, MaxloopedCnt: 8, isEpr: false, enableGoodCRC: false, isOpModeOneData: true, EnableLVP5: false, EnableOpDataOne: false, EnableEPROPDATAOne: true, bSleepReq: true);
+                        IsPD3Validate: true, ADCcnlList: LstLoadS_ADCChannel, IsStreamerServiceStart: false, iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: false, EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: false, bValidateReq: true, entermode_Ack: true);
                     }
                     else
                     {
                         Retval = objComm.SimulatePDContract(ControllerConfigEnum.DFP_Source5VDefault, RpValue.RpDef, null, objConfi, testObj.TestName,
-                            presenceofEload: true, lstLoadS_ADCChannel: LstLoadS_ADCChannel, PeriodicGetStatus: false, continous_Get_StatusTimes: 2, MaxloopedCnt: 8, isEpr: false, enableGoodCRC: false, isOpModeOneData: true, EnableLVP5: false, EnableOpDataOne: true, EnableEPROPDATAOne: true, bSleepReq: true);
+                            IsPD3Validate: true, ADCcnlList: LstLoadS_ADCChannel, IsStreamerServiceStart: false, iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: false, EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: true, bValidateReq: true, entermode_Ack: true);
                     }
                     // A 6-second settle follows contract setup on both ports before the attach
                     // check.

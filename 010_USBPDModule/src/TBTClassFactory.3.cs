@@ -52,7 +52,7 @@ namespace USB_PDModule
 
                 #region Configure DUT
 
-                ReturnStatus returnStatus = objComm.SimulatePDContract(ControllerConfigEnum.USB4_PowerBurst, RpValue.One_A_5, granularMessages: null, new Configure_PDC(MsgType.SOURCE_CAP_ALL_PROFILE), testObj.DisplayName, true,
+                ReturnStatus returnStatus = objComm.SimulatePDContract(ControllerConfigEnum.USB4_PowerBurst, RpValue.One_A_5, msgCfgGrp: null, new Configure_PDC(MsgType.SOURCE_CAP_ALL_PROFILE), testObj.DisplayName, true,
                                 listADCChannel, true, 2, 8, false,
                                 false, true, false, false, true, true);
                 // Waits for the PD contract to settle before checking attach.
@@ -187,7 +187,7 @@ namespace USB_PDModule
                 objComm.objTester.SetOverCurrentProtection(true, true, 5.5);
                 Configure_PDC configure_PDC = new Configure_PDC(MsgType.SOURCE_CAP_ALL_PROFILE);
                 configure_PDC.OperCurrent = 3;
-                ReturnStatus returnStatus = objComm.SimulatePDContract(ControllerConfigEnum.USB4_PowerBurst, RpValue.One_A_5, granularMessages: null, configure_PDC, testObj.DisplayName, true,
+                ReturnStatus returnStatus = objComm.SimulatePDContract(ControllerConfigEnum.USB4_PowerBurst, RpValue.One_A_5, msgCfgGrp: null, configure_PDC, testObj.DisplayName, true,
                                  listADCChannel, true, 2, 8, false,
                                  false, true, false, false, true, true);
                 objComm.WaitFor(5000);
@@ -434,7 +434,7 @@ namespace USB_PDModule
                 // sub-sampling.
                 objComm.LSADC_FPGA_SUB_SAMPLE = 1000;
                 #endregion Test Configuration Variables
-                ReturnStatus returnStatus = objComm.SimulatePDContract(ControllerConfigEnum.None, RpValue.One_A_5, granularMessages: null, new Configure_PDC(MsgType.SOURCE_CAP_ALL_PROFILE), testObj.DisplayName, true,
+                ReturnStatus returnStatus = objComm.SimulatePDContract(ControllerConfigEnum.None, RpValue.One_A_5, msgCfgGrp: null, new Configure_PDC(MsgType.SOURCE_CAP_ALL_PROFILE), testObj.DisplayName, true,
                                  listADCChannel, true, 2, 8, false,
                                  false, true, false, false, true, true);
                 // Lets the contract and the sink's Request settle before the capture is read.

@@ -99,12 +99,6 @@ namespace USB_PDModule
             return bRet;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool StartStreamer(object channelList, bool? bEnQD = null, bool? bEnHSADC = null, bool? bEnablePortB = null, bool? bEnDataFrames = null, bool? PortB = null)
-        {
-            return StartStreamer((List<LSADC_Channel>)(channelList), (bEnQD ?? bEnDataFrames ?? false), (bEnHSADC ?? PortB ?? false), (bEnablePortB ?? false));
-        }
-
         public virtual bool StopStreamer()
         {
             bool bRet = true;

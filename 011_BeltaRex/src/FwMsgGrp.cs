@@ -34,18 +34,6 @@ namespace BeltaRex
             IsTesterCommand = isEepromMsg;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public FwMsgCfg(bool? updateSendResponse, bool? isSpclMsg, SOP_TYPE? sop, bool? isEepromMsg = null)
-            : this((updateSendResponse ?? default(bool)), (isSpclMsg ?? false), (SOP_TYPE)(sop ?? SOP_TYPE.SOP), (isEepromMsg ?? false))
-        {
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public FwMsgCfg(bool? IsResetCounters = null, bool? rxEn = null, SOP_TYPE? sop = null, bool? isEepromMsg = null, bool? txEn = null, bool? isRx = null, bool? isRepeat = null, SOP_TYPE? msgType = null, bool? IsCollisionAvoidance = null, bool? VCONN_Role = null, bool? data_role = null, bool? NoMsgTx = null, bool? isACKRequired = null, bool? isMsgHdrRequired = null, SOP_TYPE? sopType = null, bool? isFFCRC = null, bool? IsAutoGoodCRC = null, bool? UnlockMsg = null, SOP_TYPE? SOPMsgType = null, bool? IsSrctypeCfg = null, bool? isTxExp = null, bool? isCompareExpdata = null, SOP_TYPE? cfg_PktType = null, bool? isValidationReq = null, bool? blsDataValid = null, bool? bLocadCon = null, SOP_TYPE? _eSopType = null, bool? _iFSeqNumOK = null, bool? hasChunking = null, bool? HasExtHeader = null, SOP_TYPE? sop_type = null, bool? Crcenabled = null)
-            : this((IsResetCounters ?? txEn ?? isRx ?? VCONN_Role ?? isACKRequired ?? IsAutoGoodCRC ?? isTxExp ?? blsDataValid ?? hasChunking ?? default(bool)), (rxEn ?? isRepeat ?? data_role ?? isMsgHdrRequired ?? UnlockMsg ?? isCompareExpdata ?? bLocadCon ?? HasExtHeader ?? false), (SOP_TYPE)(sop ?? msgType ?? sopType ?? SOPMsgType ?? cfg_PktType ?? _eSopType ?? sop_type ?? SOP_TYPE.SOP), (isEepromMsg ?? IsCollisionAvoidance ?? NoMsgTx ?? isFFCRC ?? IsSrctypeCfg ?? isValidationReq ?? _iFSeqNumOK ?? Crcenabled ?? false))
-        {
-        }
-
         /// <summary>The same four flags under the names the automation API gives them.</summary>
         public FwMsgCfg(SOP_TYPE sopType, bool isMsgAutomatic, bool isWaitResponse, bool isStreamMsg) : this(isMsgAutomatic, isWaitResponse, sopType, isStreamMsg)
         {
@@ -71,12 +59,6 @@ namespace BeltaRex
                 MsgHdrPld.Add(0);
             MsgHdrPld[0] = (byte)header;
             MsgHdrPld[1] = (byte)(header >> 8);
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void UpdateHeader(uint? header = null, int? specRev = null, int? dataObjectCount = null, bool? extended = null, uint? MsgID = null, int? PdoCount = null, int? DataObject = null, bool? AutoCRC11_9 = null, int? Power_role = null, bool? SendPRobj = null)
-        {
-            UpdateHeader((header ?? MsgID ?? default(uint)), (specRev ?? PdoCount ?? Power_role ?? 0), (dataObjectCount ?? DataObject ?? 0), (extended ?? AutoCRC11_9 ?? SendPRobj ?? false));
         }
 
         /// <summary>Header of a message type: its type code in bits 0-4.</summary>

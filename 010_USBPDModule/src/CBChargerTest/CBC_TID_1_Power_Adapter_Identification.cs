@@ -33,7 +33,7 @@ namespace USB_PDModule.CBChargerTest
                 // expected to return 2.
                 ObjCommonConfi.objTester.SetTesterMsgRevNum(2);
                 ObjCommonConfi.WaitFor(500);
-                ReturnStatus statusObj = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.AssertionPktVin3_3, RpValue.R3_0AMPS, null, new Configure_PDC(MsgType.PD3_SourceCapabilities), testValue, false, ChannelList, true, RETRYCOUNT_Vbus: 8);
+                ReturnStatus statusObj = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.AssertionPktVin3_3, RpValue.R3_0AMPS, null, new Configure_PDC(MsgType.PD3_SourceCapabilities), testValue, false, ChannelList, true, iEstTestTimeSecs: 8);
                 if (statusObj.Status == true)
                 {
                     bStatus = true;
@@ -69,7 +69,7 @@ namespace USB_PDModule.CBChargerTest
                 {
                     PDSpecRetPD30ResTest1.UpdateTestResult(TestResult.Pass);
                     ObjCBHelper.Initiate_Discov_ID_Msg(1);
-                    ObjCommonConfi.Waitfor_CClineMsgs(new ValidateMsgSeq(VDM_CMD.Discover_Identity, VDM_CMD_Type.Reply_ACK), WaitDelay: 10);
+                    ObjCommonConfi.Waitfor_CClineMsgs(new ValidateMsgSeq(VDM_CMD.Discover_Identity, VDM_CMD_Type.Reply_ACK), timeout_s: 10);
                     PDTestResult VDMComRespTest = new PDTestResult("Identification #1: Discover_ID message response check for PD3.0 mode", "");
                     List<PDMessage> PackList = ObjCommonConfi.m_StrmSrv.GetCCLineMsg;
                     ObjCBHelper.Valiate_Discover_ID_Response(VDMComRespTest, PackList);
@@ -88,7 +88,7 @@ namespace USB_PDModule.CBChargerTest
                 ObjCommonConfi.WaitFor(500);
                 // Renegotiation at message revision 1. The argument that was true in Configure is
                 // false here.
-                retstatus = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.AssertionPktVin3_3, RpValue.R3_0AMPS, null, new Configure_PDC(MsgType.PD3_SourceCapabilities), testValue, false, ChannelList, false, RETRYCOUNT_Vbus: 8);
+                retstatus = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.AssertionPktVin3_3, RpValue.R3_0AMPS, null, new Configure_PDC(MsgType.PD3_SourceCapabilities), testValue, false, ChannelList, false, iEstTestTimeSecs: 8);
                 if (retstatus.Status == true)
                 {
                     List<PDMessage> ccPackList = ObjCBHelper.GetRangeCCLinePacketsBetweenRange(ccPktsCnt, ObjCommonConfi.m_StrmSrv.GetCCLineMsg);//See only PD2.0 version and check with the PD spec revision
@@ -113,7 +113,7 @@ namespace USB_PDModule.CBChargerTest
                             // the 1 set in the constructor. It stays at 0 for the rest of the run.
                             ObjCommonConfi.objTester.SetVDMRevNum(0);
                             ObjCBHelper.Initiate_Discov_ID_Msg(1);
-                            ObjCommonConfi.Waitfor_CClineMsgs(new ValidateMsgSeq(VDM_CMD.Discover_Identity, VDM_CMD_Type.Reply_ACK), WaitDelay: 10);
+                            ObjCommonConfi.Waitfor_CClineMsgs(new ValidateMsgSeq(VDM_CMD.Discover_Identity, VDM_CMD_Type.Reply_ACK), timeout_s: 10);
                             List<PDMessage> CCLinPacket = ObjCBHelper.GetRangeCCLinePacketsBetweenRange(ccPktsCnt, ObjCommonConfi.m_StrmSrv.GetCCLineMsg);//See only PD2.0 version and check with the PD spec revision
                             ObjCBHelper.Valiate_Discover_ID_Response(PDComVDMRespPD20, CCLinPacket);
                         }

@@ -46,8 +46,8 @@ namespace USB_PDModule.MFiTestCases
                 // IBUS, so the voltage during each transition can be checked in Validate.
                 ReturnStatus rs = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.SourceOnly, RpValue.Rp_1_5A, null, new Configure_PDC(MsgType.ATTACH_DEV_MODE), ObjTestCaseDetails.DisplayName, false,
                     new List<LSADC_Channel>() { LSADC_Channel.VBUS, LSADC_Channel.CC2, LSADC_Channel.SBU2, LSADC_Channel.CC1, LSADC_Channel.IBUS, LSADC_Channel.SBU1 },
-                    IsPSCTest: true, VDM_Support: 2, Evaluate_Load: 8, isVBUS_Valid: false,
-                    isSBU_Valid: false, isShortVBUS: true, isDCAttach_ADCFilter: false, isHubTest: false, isFastRoleSwap: true);
+                    IsStreamerServiceStart: true, iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: false,
+                    EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: false, bValidateReq: true);
 
                 // When the contract fails, the result is marked FAIL with the contract error and
                 // streaming stops, so Validate works with no capture.

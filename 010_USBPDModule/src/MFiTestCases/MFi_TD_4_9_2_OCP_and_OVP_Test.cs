@@ -53,9 +53,9 @@ namespace USB_PDModule.MFiTestCases
                 ReturnStatus rs = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.SourceOnly, RpValue.Rp_1_5A, null, new Configure_PDC(MsgType.ATTACH_DEV_MODE),
                     ObjTestCaseDetails.DisplayName, false,
                     new List<LSADC_Channel>() { LSADC_Channel.VBUS, LSADC_Channel.CC2, LSADC_Channel.SBU2, LSADC_Channel.CC1, LSADC_Channel.SBU1, LSADC_Channel.IBUS },
-                    IsPSCTest: true, VDM_Support: 2,
-                    Evaluate_Load: 8, isVBUS_Valid: false, isSBU_Valid: false, isShortVBUS: true, isDCAttach_ADCFilter: false,
-                    isHubTest: false, isFastRoleSwap: true);
+                    IsStreamerServiceStart: true, iEstTestTimeSecs: 2,
+                    iEstMsgCnt: 8, EnableQD: false, EnableHsadc: false, EnableLSADC: true, EnablePortB: false,
+                    EnVconnELoad: false, bValidateReq: true);
 
                 // On contract failure the result is FAIL with the contract error and streaming
                 // stops.

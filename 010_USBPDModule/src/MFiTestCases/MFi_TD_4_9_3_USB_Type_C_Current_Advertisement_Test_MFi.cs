@@ -39,8 +39,8 @@ namespace USB_PDModule.MFiTestCases
                 ObjCommonConfi.LSADC_FPGA_SUB_SAMPLE = 100;
                 ReturnStatus rs = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.SourceOnly, RpValue.Rp_1_5A, null, new Configure_PDC(MsgType.ATTACH_DEV_MODE), ObjTestCaseDetails.DisplayName, false,
                     new List<LSADC_Channel>() { LSADC_Channel.VBUS, LSADC_Channel.CC2, LSADC_Channel.SBU2, LSADC_Channel.CC1, LSADC_Channel.SBU1, LSADC_Channel.IBUS },
-                    IsPSCTest: true, VDM_Support: 2, Evaluate_Load: 8, isVBUS_Valid: false,
-                    isSBU_Valid: false, isShortVBUS: true, isDCAttach_ADCFilter: false, isHubTest: false, isFastRoleSwap: true);
+                    IsStreamerServiceStart: true, iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: false,
+                    EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: false, bValidateReq: true);
 
                 // On contract failure the result is FAIL with the contract error and streaming
                 // stops.
@@ -94,7 +94,7 @@ namespace USB_PDModule.MFiTestCases
                     if (pdMessage_Src_Cap.PdoList.Count > 0)
                     {
                         // Index 0 is taken as the 5V PDO, so PDO 1 decides the 5V/3A check.
-                        List<PsTestSelection> listAvailableSourceCap = ModuleHelper.GetPDO_SrcList(pdMessage_Src_Cap, isDryConfig: false);
+                        List<PsTestSelection> listAvailableSourceCap = ModuleHelper.GetPDO_SrcList(pdMessage_Src_Cap, IsSinkPDOs: false);
                         //Verify PDO 1
                         double upToCurrent = listAvailableSourceCap[0].Current;
 

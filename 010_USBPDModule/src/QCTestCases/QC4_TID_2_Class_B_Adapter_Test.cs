@@ -46,7 +46,7 @@ namespace USB_PDModule.QCTestCases
 
                 // The contract is simulated before any offers are read. The captured CC line
                 // messages are then what the class B check parses.
-                var PD_Sim_stat = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.TD_1_1_AMS, RpValue.RpRd, null, new Configure_PDC(MsgType.PRSWAP), Purpose, usedportlist: usedportlist);
+                var PD_Sim_stat = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.TD_1_1_AMS, RpValue.RpRd, null, new Configure_PDC(MsgType.PRSWAP), Purpose, ADCcnlList: usedportlist);
 
                 if (PD_Sim_stat.Status)
                 {

@@ -179,8 +179,8 @@ namespace USB_PDModule.QCTestCases
                                                             responseTimerOnOff: true);
 
                     if (objHelper.ValidateQCmsg_VDMmsgSeq(testObj.TestResultObject, msglist, vdmMsgSeq1, vdmMsgSeq2,
-                                                                   isgetUFP1_DFP0: true, isInitiatorLogColored: false,
-                                                                   isResponderhideshow: true, isTestLog: false))
+                                                                   IsVDMmsg: true, IsNoResponsePASS: false,
+                                                                   IsNack_NotsuppAccept: true, IsNAK_NA: false))
                     {
                         // The limit 15 applies to the time between request and ACK. -1 is passed
                         // on to the helper unchanged.

@@ -144,8 +144,8 @@ namespace USB_PDModule.QCTestCases
                                                                     responseTimerOnOff: true);
 
                             if (objHelper.ValidateQCmsg_VDMmsgSeq(ObjTestCaseDetails.TestResultObject, msglist, vdmMsgSeq1, vdmMsgSeq2,
-                                                                          isgetUFP1_DFP0: true, isInitiatorLogColored: false,
-                                                                          isResponderhideshow: true, isTestLog: false))
+                                                                          IsVDMmsg: true, IsNoResponsePASS: false,
+                                                                          IsNack_NotsuppAccept: true, IsNAK_NA: false))
                             {
                                 // Result only records the timing check. The pass or fail written
                                 // below comes from the ACK payload.

@@ -77,7 +77,7 @@ namespace USB_PDModule.Robustness
             {
                 // Every later step depends on this contract setup. On failure, its result and
                 // error are recorded and the remaining steps become NotApplicable.
-                ReturnStatus Rstatus = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.VIFSETUP, m_MaxRPVal: RpValue.rpValueDefault, Msgset: null, ConfigPDC: new Configure_PDC(MsgType.NONE), strTestName: ObjTestCaseDetails.DisplayName);
+                ReturnStatus Rstatus = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.VIFSETUP, tstrRP: RpValue.rpValueDefault, msgCfgGrp: null, cfgPDC: new Configure_PDC(MsgType.NONE), Testname: ObjTestCaseDetails.DisplayName);
                 PDTestResult establish_pdc = new PDTestResult("Initial PDC", 0);
                 PDTestResult res_tFSC = new PDTestResult("First source capability timer", 1);
                 PDTestResult res_reqin = new PDTestResult("Tester Request", 2);

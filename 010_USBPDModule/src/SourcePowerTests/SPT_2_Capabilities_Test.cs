@@ -65,9 +65,9 @@ namespace USB_PDModule.SourcePowerTests
                     // Validate must run after Configure.
                     ObjCommonConfi.LSADC_FPGA_SUB_SAMPLE = 100;
                     
-                    ReturnStatus rtnResult = ObjCommonConfi.SimulatePDContract(controllerConfig: ControllerConfigEnum.PD3_A_nd_PD3_PPS_Test, rpValue: RpValue.Minus500mVMinus150mA, fwMsgGrp: null,
-                        configurePdc: new Configure_PDC(MsgType.Source_Capabilities), strTestName: m_AggregatedTestResult.TestName, pdauthentication: false, lsadc_Channels: AdcChMsgList, bTolerance: true,
-                        CCPin: 2, ConfigureHr: 8, HrErrorCheck: true, EnteredPPSMode: false, AvsSupport: true, CheckBoost: isDualPortTest, isRelativePath: false, NpdSupport: true, UsbGen2Support: true);
+                    ReturnStatus rtnResult = ObjCommonConfi.SimulatePDContract(tstrMode: ControllerConfigEnum.PD3_A_nd_PD3_PPS_Test, tstrRP: RpValue.Minus500mVMinus150mA, msgCfgGrp: null,
+                        cfgPDC: new Configure_PDC(MsgType.Source_Capabilities), Testname: m_AggregatedTestResult.TestName, IsPD3Validate: false, ADCcnlList: AdcChMsgList, IsStreamerServiceStart: true,
+                        iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: true, EnableHsadc: false, EnableLSADC: true, EnablePortB: isDualPortTest, EnVconnELoad: false, bValidateReq: true, entermode_Ack: true);
 
                     if (rtnResult.Status)
                     {
@@ -76,7 +76,7 @@ namespace USB_PDModule.SourcePowerTests
                         if (isDualPortTest)
                         {
                             PD3_PPS_Object.m_multiPortHelper.Simulate_PDC_Port(m_AggregatedTestResult.TestName, null, null, ControllerConfigEnum.PD3_A_nd_PD3_PPS_Test,
-                                        false, CCPin: 2, EnteredPPSMode: true);
+                                        false, port: 2, EnableVCONN: true);
                             // Expects exactly 8 messages on the BC_Device port after the second
                             // port is simulated.
                             ObjCommonConfi.VerifyChgInMsgCnt(Is0OrMaxMsgCount: (int)MsgCountTest.Is0OrMaxMsgCount, MinExpectedMsgCount: 8, MaxExpectedMsgCount: 8,
@@ -94,7 +94,7 @@ namespace USB_PDModule.SourcePowerTests
                             //  Get capabilities from Port_A and request suitable max power capability; PPS/ FixedPDO
                             //  Port_A = 1, Port_B = 2
                             // Port A Logic Here
-                            PDOlstPortA = ObjCommonConfi.objHelper.GetPDOListFromLastSrcPkt(ObjCommonConfi.m_StrmSrv.GetCCLineMsg, false, testCaseId: 0);
+                            PDOlstPortA = ObjCommonConfi.objHelper.GetPDOListFromLastSrcPkt(ObjCommonConfi.m_StrmSrv.GetCCLineMsg, false, currMsgInd: 0);
                             
                             // Port B PDO
                             PDOlstPortB = null;
@@ -111,7 +111,7 @@ namespace USB_PDModule.SourcePowerTests
                             {
                                 ObjCommonConfi.Read_All_Packets_Dynamic_Delay(360, 30);
                                 // Get capabilities from Port_B and request suitable max power capability; PPS/ FixedPDO
-                                PDOlstPortB = ObjCommonConfi.objHelper.GetPDOListFromLastSrcPkt(ObjCommonConfi.m_StrmSrv.GetCCLineMsg_PortB, false, testCaseId: 0);
+                                PDOlstPortB = ObjCommonConfi.objHelper.GetPDOListFromLastSrcPkt(ObjCommonConfi.m_StrmSrv.GetCCLineMsg_PortB, false, currMsgInd: 0);
                                 int iRPDOB = PD3_PPS_Object.GetPDOWithMaxVolt(PDOlstPortB);
                                 double dMaxTempRequestCurrentPortB = PDOlstPortB[iRPDOB].Current;
                                 // Important SNK Request Msg Should be final msg sent to DUT completing PD negotiation with spec
@@ -141,7 +141,7 @@ namespace USB_PDModule.SourcePowerTests
 
             }
             // Fixed 5 s wait so the contracts settle, then the eload is turned off on every path.
-            ObjCommonConfi.WaitFor(time: 5000);
+            ObjCommonConfi.WaitFor(waitTimeMilli: 5000);
             ObjCommonConfi.objTester.ConfigEload(0, 0, false, 0, false, 0, VCONNLoading.VCONNOff, true);
             return bStatus;
         }

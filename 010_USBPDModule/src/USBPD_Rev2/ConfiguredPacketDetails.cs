@@ -122,11 +122,6 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void GetAMSStSpInd(int? iCurrentModeInd, out int iStInd, out int iSpInd, List<NorveVo.AMS_validation.AtomicMessageSequence> amsLst, bool? bIsAfterPDC = null, bool? printSrtSp = null, bool? isGetAllFromVDM = null, bool? checkFromEnd = null)
-        {
-            GetAMSStSpInd((iCurrentModeInd ?? default(int)), out iStInd, out iSpInd, (List<NorveVo.AMS_validation.AtomicMessageSequence>)(amsLst), (bIsAfterPDC ?? printSrtSp ?? isGetAllFromVDM ?? checkFromEnd ?? false));
-        }
         public void GetAssertionPacketStSpInd(int iCurrentModeInd, out int iStInd, out int iSpInd,
             List<PDMessage> msgLst, bool bIsAfterPDC = false)
         {
@@ -150,11 +145,6 @@ namespace USB_PDModule.USBPD_Rev2
             catch(Exception ex) { PDValidationHelper.LogExceptionIntoDebugLogger(ex); }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void GetAssertionPacketStSpInd(int? iCurrentModeInd, out int iStInd, out int iSpInd, List<PDMessage> msgLst = null, bool? bIsAfterPDC = null, bool? printSrtSp = null, List<PDMessage> pdStrmEvents = null, bool? isGetAllFromVDM = null, bool? checkFromEnd = null)
-        {
-            GetAssertionPacketStSpInd((iCurrentModeInd ?? default(int)), out iStInd, out iSpInd, (List<PDMessage>)(msgLst ?? pdStrmEvents), (bIsAfterPDC ?? printSrtSp ?? isGetAllFromVDM ?? checkFromEnd ?? false));
-        }
         /// <summary>
         /// Wrapper to update mode details; used to preserve Amended mode status
         /// </summary>

@@ -564,12 +564,6 @@ namespace USB_PDModule.USBPD_Rev2
             tstrBU_ValidationFields = val;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void UpdateTesterField_BU_Validation(object reqFieldsForBU, object val = null)
-        {
-            UpdateTesterField_BU_Validation((TesterFields_Validation)(val ?? reqFieldsForBU));
-        }
-
         public void Update_BU_Testresult(PDTestResult val)
         {
             testResBringUp = val;

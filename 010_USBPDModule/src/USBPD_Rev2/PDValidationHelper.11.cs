@@ -124,12 +124,6 @@ namespace USB_PDModule.USBPD_Rev2
 
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void ValidatetSrcTransReqTimer(object objTestRes, List<PDMessage> msgList, PDMessage msgAcceptDUT, PDMessage msgPS_RDY_DUT, bool? isEPRMode = null, bool? useMinTimer = null)
-        {
-            ValidatetSrcTransReqTimer((PDTestResult)(objTestRes), (List<PDMessage>)(msgList), (PDMessage)(msgAcceptDUT), (PDMessage)(msgPS_RDY_DUT), (isEPRMode ?? useMinTimer ?? false));
-        }
-
         /// <summary>
         /// dObtTime_Sec arrives in seconds and is compared in ms. For example, 0.0123 s becomes
         /// 12.3 ms and is checked against [dMinTime_ms, dMaxTime_ms]. Both bounds are inclusive. A
@@ -221,7 +215,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// bIgnoreTimingValidation set the test passes and the method still returns false. tstObj
         /// is dereferenced there without a null check, unlike the other paths.
         /// </summary>
-        public bool ValidateTimeDiff(PDTestResult tstObj, PDMessage msgStPkt, PDMessage msgSpPkt, double dExpTimeMin_ms, double dExpTimeMax_ms, bool bUpdateFail, String strErrDesc = "", String strPass_Desc = "", bool bIgnoreTimingValidation = false)
+        public bool ValidateTimeDiff(PDTestResult tstObj, PDMessage msgStPkt, PDMessage msgSpPkt, double dExpTimeMin_ms, double dExpTimeMax_ms, bool bUpdateFail = true, String strErrDesc = "", String strPass_Desc = "", bool bIgnoreTimingValidation = false)
         {
             bool bRetVal = false;
 
@@ -313,12 +307,6 @@ namespace USB_PDModule.USBPD_Rev2
                 LogExceptionIntoDebugLogger(ex);
             }
             return bRetVal;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool ValidateTimeDiff(PDTestResult tstObj, PDMessage msgStPkt, PDMessage msgSpPkt, double? dExpTimeMin_ms, double? dExpTimeMax_ms = null, bool? bUpdateFail = null, String strErrDesc = null, String strPass_Desc = null, bool? bIgnoreTimingValidation = null, bool? Action = null, bool? IsTime_In_seconts = null)
-        {
-            return ValidateTimeDiff((PDTestResult)(tstObj), (PDMessage)(msgStPkt), (PDMessage)(msgSpPkt), (dExpTimeMin_ms ?? default(double)), (dExpTimeMax_ms ?? default(double)), (bUpdateFail ?? Action ?? IsTime_In_seconts ?? default(bool)), (String)(strErrDesc ?? ""), (String)(strPass_Desc ?? ""), (bIgnoreTimingValidation ?? false));
         }
 
         /// <summary>
@@ -413,11 +401,6 @@ namespace USB_PDModule.USBPD_Rev2
 
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool IsAMSElementPresentCheck(object curAMS, int? stElement, PDTestResult testResult, ValidateMsgSeq valMsgSeq, out PDMessage actualMsg, bool? isFirstPDMsgIndex = null, bool? bAppendErr = null, bool? warnActSeqMismatch = null)
-        {
-            return IsAMSElementPresentCheck((AtomicMessageSequence)(curAMS), (stElement ?? default(int)), (PDTestResult)(testResult), (ValidateMsgSeq)(valMsgSeq), out actualMsg, (isFirstPDMsgIndex ?? bAppendErr ?? warnActSeqMismatch ?? false));
-        }
         /// <summary>
         /// Returns true exactly when the outcome recorded is FAIL. A tester-side gap without a
         /// device fault returns false with a WARNING.
@@ -737,12 +720,6 @@ namespace USB_PDModule.USBPD_Rev2
                 LogExceptionIntoDebugLogger(ex);
             }
             return amsForcheckID;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public AtomicMessageSequence FindAMSForCheckID(object baseTestResult, int? domain, CurrentIterationDetails objCurrentIteration, out int amsIndex, out int amsSeq, AMSName? amsName = null, AMSName? addAmsToIgnoreList = null, AMSName? AMSType = null, AMSName? specialTestCaseAMS = null)
-        {
-            return FindAMSForCheckID((PDTestResult)(baseTestResult), (domain ?? default(int)), (CurrentIterationDetails)(objCurrentIteration), out amsIndex, out amsSeq, (AMSName)(amsName ?? addAmsToIgnoreList ?? AMSType ?? specialTestCaseAMS ?? AMSName.ALL));
         }
 
         public void FindAMSUsingCheckIDAssertion(PDTestResult objTestCase, int checkID, CurrentIterationDetails objCurrentIterationDetails, ref int grupCmdStepActualMsgInd, ref int nextCheckIDIndex, AMSName amsName, ref AtomicMessageSequence amsForcheckID, List<PDMessage> actualMgsList, PDMessage grupcheckID)

@@ -207,12 +207,6 @@ namespace USB_PDModule.USBPD_Rev2
             return msgRet;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public AtomicMessageSequence GetDesiredAMS(object param = null, bool? bIsTesterInit = null, int? iOccurance = null, AMSStatus? expLastSampledAmsStatus = null, bool? IsAMSStatusComplete = null, bool? bCheckAMSInitiator = null, AMSStatus_Secondary? amsStatus_Sec = null, AMSStatus? amsStatus = null, bool? SearchTesterAMS = null, int? occurance = null, AMSStatus? objStatus = null, bool? isSingleStatusSeq = null, bool? isPrimaryStatusSeq = null, AMSStatus_Secondary? secondaryStatus = null, bool? bDeleteInvalidAMS = null, int? iOccurrence = null, AMSStatus? bExplicitstatus = null, bool? bDelayOnStartTimeCondition = null, bool? bEndTimeCondition = null, AMSStatus_Secondary? bPartialStatus = null, bool? isSequenceNumCheck = null, bool? validateWithNormalMessageWindowTiming = null, int? occuranceIndex = null, bool? isResetAddrChkReqd = null, bool? strictChkReqd = null, AMSStatus_Secondary? amsStatusSecondary = null, bool? is_ProtocolIndUpd = null, bool? isUpdatePrevInd = null, bool? hard_rst_check = null, AMSStatus_Secondary? amssts_scnd = null, bool? isTstrInit = null, bool? atomicMessage_Required = null, int? objIgnoreUnwnatedAMSID = null, bool? setSearchCond = null, bool? ams_type_source = null, AMSStatus? ams_status = null, object _desiredAMS_Param = null, int? batRef = null, bool? bFindAMSSameAsStart = null, int? iStartIndex = null, AMSStatus? objAMSStatus = null, bool? bFindNextAMS = null, bool? bIsStatusSpecific = null, AMSStatus_Secondary? objAMSStatusSecondary = null, bool? isAmsFound_ca = null, bool? isCapidCheck = null, AMSStatus_Secondary? sAMS_state = null, bool? ignoreLocSpecific = null, int? uiStartPos = null, AMSStatus? AMSStatus_Primary = null, bool? bStartAMSPassThru = null, bool? b_perform_AMS_callback_activate = null, AMSStatus_Secondary? AMSStatus_Secondary = null)
-        {
-            return GetDesiredAMS((GetDesiredAMS_Param)(param ?? _desiredAMS_Param), (bIsTesterInit ?? SearchTesterAMS ?? bDeleteInvalidAMS ?? validateWithNormalMessageWindowTiming ?? isTstrInit ?? atomicMessage_Required ?? setSearchCond ?? ams_type_source ?? bFindAMSSameAsStart ?? isAmsFound_ca ?? ignoreLocSpecific ?? true), (iOccurance ?? occurance ?? iOccurrence ?? occuranceIndex ?? objIgnoreUnwnatedAMSID ?? batRef ?? iStartIndex ?? uiStartPos ?? 0), (AMSStatus)(expLastSampledAmsStatus ?? amsStatus ?? objStatus ?? bExplicitstatus ?? ams_status ?? objAMSStatus ?? AMSStatus_Primary ?? AMSStatus.SUCCESS1), (IsAMSStatusComplete ?? isSingleStatusSeq ?? bDelayOnStartTimeCondition ?? isSequenceNumCheck ?? isResetAddrChkReqd ?? is_ProtocolIndUpd ?? hard_rst_check ?? bFindNextAMS ?? bStartAMSPassThru ?? true), (bCheckAMSInitiator ?? isPrimaryStatusSeq ?? bEndTimeCondition ?? strictChkReqd ?? isUpdatePrevInd ?? bIsStatusSpecific ?? isCapidCheck ?? b_perform_AMS_callback_activate ?? true), (global::NorveVo.AMS_validation.AMSStatus_Secondary)(amsStatus_Sec ?? secondaryStatus ?? bPartialStatus ?? amsStatusSecondary ?? amssts_scnd ?? objAMSStatusSecondary ?? sAMS_state ?? AMSStatus_Secondary ?? global::NorveVo.AMS_validation.AMSStatus_Secondary.NotInitiated));
-        }
-
         /// <summary>
         /// Same search with the secondary status named sttype. With skipNodeData the child
         /// sequences of each AMS are not searched, only the top-level ones.
@@ -621,12 +615,6 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void GetInitRespMsg_BatteryCases(TesterPowerRole? tstrPwrRole, int? indx, out MsgType reqMsg_sentByTester, out MsgType respMsg_toBeReceivedByTester)
-        {
-            GetInitRespMsg_BatteryCases((tstrPwrRole).GetValueOrDefault(), (indx ?? default(int)), out reqMsg_sentByTester, out respMsg_toBeReceivedByTester);
-        }
-
         public void ValidateUUTRespMsg(MsgType InitMsg, MsgType RespMsg, TestCaseHelper.PDTestResult valOneTestResult, PDMessage respPDMsg)
         {
             try
@@ -690,12 +678,6 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 LogExceptionIntoDebugLogger(ex);
             }
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void ValidateUUTRespMsg(MsgType? exepctedMsgType, MsgType? InitMsg = null, MsgType? RespMsg = null, TestCaseHelper.PDTestResult valOneTestResult = null, PDMessage respPDMsg = null, MsgType? msgType = null, TestCaseHelper.PDTestResult testResult = null, PDMessage recPDMsg = null)
-        {
-            ValidateUUTRespMsg((InitMsg ?? msgType).GetValueOrDefault(), (RespMsg ?? exepctedMsgType).GetValueOrDefault(), (TestCaseHelper.PDTestResult)(valOneTestResult ?? testResult), (PDMessage)(respPDMsg ?? recPDMsg));
         }
 
         public void validationUUTResponse(TestCaseHelper.PDTestResult objCheck1, TestCaseHelper.PDTestResult objCheck2, PDMessage accmsg, PDMessage psrdymsg)

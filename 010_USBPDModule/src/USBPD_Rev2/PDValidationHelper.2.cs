@@ -521,12 +521,6 @@ namespace USB_PDModule.USBPD_Rev2
             return result;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool Validate_Alt_Mode_Sequence(PDTestResult valTestResult, List<PDMessage> totalMsgList, int? iOccurance, int? iStAmsIndex, int? iSpAmsIndex, AMS_validation.AMSName? amsName, VDM_CMD? vdmCmd, VDM_CMD_Type? command_type, ref PDMessage respPdMsg, ref AMS_validation.AtomicMessageSequence amsSeq, bool? isTesterMsg = null, SOP_TYPE? sopType = null, bool? isNotToValidCRC = null, bool? isSourceRole = null, SOP_TYPE? sTxSOP = null, bool? isMsgValRequired = null, SOP_TYPE? SopType = null, bool? b_MMToProtIndexSame = null, SOP_TYPE? originType = null)
-        {
-            return Validate_Alt_Mode_Sequence((PDTestResult)(valTestResult), (List<PDMessage>)(totalMsgList), (iOccurance ?? default(int)), (iStAmsIndex ?? default(int)), (iSpAmsIndex ?? default(int)), (amsName).GetValueOrDefault(), (vdmCmd).GetValueOrDefault(), (command_type).GetValueOrDefault(), ref respPdMsg, ref amsSeq, (isTesterMsg ?? isSourceRole ?? isMsgValRequired ?? b_MMToProtIndexSame ?? false), (SOP_TYPE)(sopType ?? sTxSOP ?? SopType ?? originType ?? SOP_TYPE.SOP), (isNotToValidCRC ?? false));
-        }
-
         /// <summary>
         /// This inverts isTesterMsg through ref and returns the origin label for the new value:
         /// true gives "UUT" and false gives "Tester". The caller's variable is changed, so calling

@@ -516,12 +516,6 @@ namespace USB_PDModule.USBPD_Rev2
             return msgPkt;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage GetPDMsgResponseFromList(List<PDMessage> msgList, int? iStInd, ValidateMsgSeq msgDetail, out int iGcrcInd, bool? IsPeerResponseExp = null, bool? bIsGodCRCExp = null, bool? bLastRespMsg = null, bool? needGoodCRC = null, bool? isMsgFromDut = null, bool? bCheckHeaderInfo = null, bool? bStopOnVDMResps = null, bool? isSinkOnlyDUT = null, bool? isRespExp = null, bool? global_msg_search = null, bool? bResponseMsgMustToImmediatelyFollow = null, bool? bGetPreciseMessageOnly = null, bool? bCheckCompProtocol = null, bool? includeCRC = null, bool? includeResetSeq = null, bool? ValidateData = null)
-        {
-            return GetPDMsgResponseFromList((List<PDMessage>)(msgList), (iStInd ?? default(int)), (ValidateMsgSeq)(msgDetail), out iGcrcInd, (IsPeerResponseExp ?? needGoodCRC ?? bCheckHeaderInfo ?? isSinkOnlyDUT ?? isRespExp ?? bGetPreciseMessageOnly ?? includeCRC ?? ValidateData ?? true), (bIsGodCRCExp ?? isMsgFromDut ?? bStopOnVDMResps ?? global_msg_search ?? bCheckCompProtocol ?? includeResetSeq ?? true), (bLastRespMsg ?? bResponseMsgMustToImmediatelyFollow ?? false));
-        }
-
         /// <summary>
         /// Advances from index i while the following packets equal msg, and returns the last equal
         /// one. iRetryCount counts how many repeats were passed. The walk stops at the end of the
@@ -681,11 +675,6 @@ namespace USB_PDModule.USBPD_Rev2
             return msgPkt;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage GetPDMsgFromList(object msgList, ValidateMsgSeq msgDetail, int? iStartIndex = null, bool? bIsFirstOccurance = null, int? spIndex = null, int? dataStrtInd = null, bool? GetOnlyIncomingMsgs = null, int? iMsgListStartIndex = null, bool? bIsTesterMessage = null, int? iCollisionIndex = null, bool? isStartInd = null)
-        {
-            return GetPDMsgFromList((List<PDMessage>)(msgList), (ValidateMsgSeq)(msgDetail), (iStartIndex ?? dataStrtInd ?? iMsgListStartIndex ?? 0), (bIsFirstOccurance ?? GetOnlyIncomingMsgs ?? bIsTesterMessage ?? isStartInd ?? false), (spIndex ?? iCollisionIndex ?? 0));
-        }
         #endregion
 
         #region Get Source_Capabilities for below DUTs

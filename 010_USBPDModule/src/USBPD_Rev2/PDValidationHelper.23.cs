@@ -360,13 +360,6 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void CheckPDOElement(PDTestResult res, PDOEnum? reqPDOEle, double? reqDecValue, PDMessage msg, int? pdoIndex = null, bool? isIncomplete = null, string desc = null, string sub_TC = null, bool? FailIfMisMatch = null, bool? checkInds = null, int? dataObjArrayIndex = null, Status? checkColor = null)
-        {
-            // A mandatory check (checkColor) reports a mismatch as Fail.
-            CheckPDOElement((PDTestResult)(res), (reqPDOEle).GetValueOrDefault(), (reqDecValue ?? default(double)), (PDMessage)(msg), (pdoIndex ?? dataObjArrayIndex ?? 0), (isIncomplete ?? FailIfMisMatch ?? checkInds ?? checkColor != Status.MANDATORY), (string)(desc ?? sub_TC ?? ""));
-        }
-
         /// <summary>
         /// CheckPDOElement
         /// </summary>

@@ -483,12 +483,6 @@ namespace USB_PDModule.USBPD_Rev2
             return eprModeKeepAckMsg;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage EPREnterSuccessSeqCheck(object asrt3Res = null, AtomicMessageSequence eprEnter = null, bool? isTester = null, object asrt_Assertion7 = null, AtomicMessageSequence eprEnterAMS = null, bool? checkEnter = null, bool? isPriority = null)
-        {
-            return EPREnterSuccessSeqCheck((PDTestResult)(asrt3Res ?? asrt_Assertion7), (AtomicMessageSequence)(eprEnter ?? eprEnterAMS), (isTester ?? checkEnter ?? isPriority ?? false));
-        }
-
         /// <summary>
         /// Looks for a Discover Identity request on SOP' inside the EPR entry sequence. If none is
         /// found there, it searches the whole range and accepts one sent by the tester.
@@ -757,12 +751,6 @@ namespace USB_PDModule.USBPD_Rev2
                 LogExceptionIntoDebugLogger(e);
             }
             return ObjAMS;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public AtomicMessageSequence EPRSourceCapValidation(bool? action, object asrt3Res = null, AtomicMessageSequence eprEnter = null, bool? isTester = null, bool? checkAMSCompletionstaus = null, object oAssertion8_EPRSrcCap = null, AtomicMessageSequence epr_enter_ams = null, bool? checkMinMaxpwrMatched = null)
-        {
-            return EPRSourceCapValidation((PDTestResult)(asrt3Res ?? oAssertion8_EPRSrcCap), (AtomicMessageSequence)(eprEnter ?? epr_enter_ams), (isTester ?? action ?? false), (checkAMSCompletionstaus ?? checkMinMaxpwrMatched ?? false));
         }
 
 

@@ -126,11 +126,6 @@ namespace USB_PDModule.USBPD_Rev2
             Updatechunkdetails(true, true);
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void Updatechunkdetails(bool? unchunked = null, bool? chunked = null, bool? Windowsize = null, bool? UpdatePartner = null, bool? cableResetSupport = null, bool? validateExtCbl = null, bool? skipVSRRev2SpecificChecks = null, bool? enable = null, bool? lookforMissedPackets = null)
-        {
-            Updatechunkdetails((unchunked ?? Windowsize ?? cableResetSupport ?? enable ?? true), (chunked ?? UpdatePartner ?? validateExtCbl ?? skipVSRRev2SpecificChecks ?? lookforMissedPackets ?? true));
-        }
         /// <summary>
         /// All three modes share one fields instance, so changing it through one mode is seen by
         /// the others. With fewer than three modes the indexer throws after the earlier
@@ -292,11 +287,6 @@ namespace USB_PDModule.USBPD_Rev2
             return status;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool captiveCableCheck(object ObjTestResults, bool? checkCaptiveCable = null, bool? action = null)
-        {
-            return captiveCableCheck((TestCaseHelper.PDTestResult)(ObjTestResults), (checkCaptiveCable ?? action ?? true));
-        }
         /// <summary>
         /// isEPRSRC true reads EPR_Sink_Capability and false reads EPR_Source_Capability. It
         /// returns true only when the chosen field is YES.
@@ -340,11 +330,6 @@ namespace USB_PDModule.USBPD_Rev2
             return status;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool CheckEPRSupportField_VIF(object ObjTestResults, bool? isEPRSRC = null, bool? action = null, bool? isEnabled = null)
-        {
-            return CheckEPRSupportField_VIF((TestCaseHelper.PDTestResult)(ObjTestResults), (isEPRSRC ?? action ?? isEnabled ?? true));
-        }
         public bool IsVoltageValidationRequired(TestCaseHelper.TestCaseDetails objTestCase)
         {
             bool status = false;
@@ -576,12 +561,6 @@ namespace USB_PDModule.USBPD_Rev2
                 LogExceptionIntoDebugLogger(excep);
             }
             return waitMsg;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage ValidateWaitMessage(List<PDMessage> msgList, int? stAMSIndex, int? spAMSIndex, AMSName? currAMS, ref bool isWaitResp, bool? usePlaceOfWaitMsg = null, int? expectedWaitAMSElement = null, bool? isTester_initiated = null, bool? isAsrt = null, int? checkIndex = null, bool? isTCDMode = null, int? tCD_Cnt = null, int? testCase = null)
-        {
-            return ValidateWaitMessage((List<PDMessage>)(msgList), (stAMSIndex ?? default(int)), (spAMSIndex ?? default(int)), (currAMS).GetValueOrDefault(), ref isWaitResp, (usePlaceOfWaitMsg ?? isTester_initiated ?? isAsrt ?? isTCDMode ?? true), (expectedWaitAMSElement ?? checkIndex ?? tCD_Cnt ?? testCase ?? 1));
         }
 
 

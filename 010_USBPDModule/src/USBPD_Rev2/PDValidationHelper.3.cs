@@ -197,12 +197,6 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void Validate_Discover_ID_Responder_ACK(PDTestResult valTestResult, PDMessage discModeRespPdMsg, USB_PDModule.DisplayPortTests.VDMFieldsDataModel vdmFieldsData, bool? isTesterMsg, SOP_TYPE? sopType = null, SOP_TYPE? sSOPType = null)
-        {
-            Validate_Discover_ID_Responder_ACK((PDTestResult)(valTestResult), (PDMessage)(discModeRespPdMsg), (USB_PDModule.DisplayPortTests.VDMFieldsDataModel)(vdmFieldsData), (isTesterMsg ?? default(bool)), (SOP_TYPE)(sopType ?? sSOPType ?? SOP_TYPE.SOP));
-        }
-
         public void Validate_UFP_VDO(PDTestResult valTestResult, PDMessage discModeRespPdMsg, USB_PDModule.DisplayPortTests.VDMFieldsDataModel vdmFieldsData, bool isTesterMsg,int index)
         {
             try
@@ -627,12 +621,6 @@ namespace USB_PDModule.USBPD_Rev2
                 LogExceptionIntoDebugLogger(excep);
             }
             return isPass;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool ValidateDiscoverModeForGivenSVID(PDTestResult valDiscMode, PDMessage discSVIDRespPdMsg, CurrentIterationDetails objCurentIterationDetail, int? startAMSIndex, int? stopAMSIndex, out PDMessage discModeMsgOfREQSVID, out AtomicMessageSequence discModeAMSOfREQSVID, bool? isTesterMsg = null, int? iSVIDVal = null, SOP_TYPE? sopType = null, int? svid = null)
-        {
-            return ValidateDiscoverModeForGivenSVID((PDTestResult)(valDiscMode), (PDMessage)(discSVIDRespPdMsg), (CurrentIterationDetails)(objCurentIterationDetail), (startAMSIndex ?? default(int)), (stopAMSIndex ?? default(int)), out discModeMsgOfREQSVID, out discModeAMSOfREQSVID, (isTesterMsg ?? false), (iSVIDVal ?? svid ?? 0xFF01), (SOP_TYPE)(sopType ?? SOP_TYPE.SOP));
         }
 
         public bool Validate_UUT_DiscID_Resp_ModalOperationBit(PDMessage discIDRespPdMsg, PDTestResult valTestResult, bool isTesterMsg = false)

@@ -123,7 +123,7 @@ namespace USB_PDModule.USBPD_Rev2
        
 
 
-        public PowerProfile UpdateSinkPDOProfile(double voltage, double current, bool isExtPwr, PowerSupplyType powerSupplyType, bool isDualRolePwr, bool isHigherCap, bool isUSBCommnCap, bool isDataRoleSwap, FRSwap frSwapCap)
+        public PowerProfile UpdateSinkPDOProfile(double voltage, double current, bool isExtPwr = false, PowerSupplyType powerSupplyType = PowerSupplyType.Fixed, bool isDualRolePwr = false, bool isHigherCap = false, bool isUSBCommnCap = false, bool isDataRoleSwap = false, FRSwap frSwapCap = FRSwap.FR_Swap_Not_Supported)
         {
             // If the constructor throws, the exception is logged and null is returned, so callers
             // must handle null.
@@ -144,12 +144,6 @@ namespace USB_PDModule.USBPD_Rev2
 
 
             return appSinkPowerProfile;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PowerProfile UpdateSinkPDOProfile(double? voltage, double? current, bool? sinkTolerance = null, PowerSupplyType? powerSupplyType = null, bool? isDualRolePwr = null, bool? isHigherCap = null, bool? pr_swap = null, bool? frs = null, FRSwap? frSwapCap = null, bool? isExtPwr = null, bool? isUSBCommnCap = null, bool? isDataRoleSwap = null, bool? isFastRoleSupported = null, FRSwap? frSwapSinkCapabilities = null, bool? statusBatteriesUnswappable = null, bool? setUnconstrPow = null, bool? setCommCapable = null, bool? setUSBSuspendSupported = null, FRSwap? hasExtPower = null)
-        {
-            return UpdateSinkPDOProfile((voltage ?? default(double)), (current ?? default(double)), (sinkTolerance ?? isExtPwr ?? isFastRoleSupported ?? default(bool)), (powerSupplyType).GetValueOrDefault(), (isDualRolePwr ?? statusBatteriesUnswappable ?? default(bool)), (isHigherCap ?? setUnconstrPow ?? default(bool)), (pr_swap ?? isUSBCommnCap ?? setCommCapable ?? default(bool)), (frs ?? isDataRoleSwap ?? setUSBSuspendSupported ?? default(bool)), (frSwapCap ?? hasExtPower ?? frSwapSinkCapabilities).GetValueOrDefault());
         }
 
         public double GetCurrentFromFRSwap(FRSwap frSwapCap)

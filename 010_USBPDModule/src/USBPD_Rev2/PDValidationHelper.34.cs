@@ -163,12 +163,6 @@ namespace USB_PDModule.USBPD_Rev2
             return PDO;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public double GetSourceCapVoltageForConfiguredPDO(AtomicMessageSequence powerNegAMS, PDTestResult maxPDOTestRes, int? objPosValue, bool? isTesterMsg = null, bool? requestPDO = null)
-        {
-            return GetSourceCapVoltageForConfiguredPDO((AtomicMessageSequence)(powerNegAMS), (PDTestResult)(maxPDOTestRes), (objPosValue ?? default(int)), (isTesterMsg ?? requestPDO ?? false));
-        }
-
 
 
 

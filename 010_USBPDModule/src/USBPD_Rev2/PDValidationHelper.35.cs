@@ -356,12 +356,6 @@ namespace USB_PDModule.USBPD_Rev2
             return vdmInitRespPdMsg;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage ValidateDiscoverID_nBusyCount(List<PDMessage> pdMsgCollec, int? stAMSIndex, int? spAMSIndex, NorveVo.AMS_validation.AMSName? currAMS, SOP_TYPE? sopType, bool? uUTInitiatedCommonValidated, bool? resetWaitMsgCount, ref bool isVDMBusyResp)
-        {
-            return ValidateDiscoverID_nBusyCount((List<PDMessage>)(pdMsgCollec), (stAMSIndex ?? default(int)), (spAMSIndex ?? default(int)), (currAMS).GetValueOrDefault(), (sopType).GetValueOrDefault(), (uUTInitiatedCommonValidated ?? default(bool)), (resetWaitMsgCount ?? default(bool)), ref isVDMBusyResp);
-        }
-
         /// <summary>The call above with the tester-initiated flag named ValidateResult.</summary>
         public PDMessage ValidateDiscoverID_nBusyCount(List<PDMessage> pdMsgCollec, int stAMSIndex, int spAMSIndex, NorveVo.AMS_validation.AMSName currAMS, SOP_TYPE sopType, bool ValidateResult, bool? isAmsStatus, ref bool isVDMBusyResp)
         {

@@ -159,12 +159,6 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void ValidateBatteryField(PDTestResult objTestResult, PDOElement pdoSrcCapExtBatSubElement, PDMessage respOfGetBatStatusPDMsg, PDMessage extendedResponseMsg, uint? indxPid, int? batteryIndex)
-        {
-            ValidateBatteryField((PDTestResult)(objTestResult), (PDOElement)(pdoSrcCapExtBatSubElement), (PDMessage)(respOfGetBatStatusPDMsg), (PDMessage)(extendedResponseMsg), (indxPid ?? default(uint)), (batteryIndex ?? 0));
-        }
-
         /// <summary>
         /// This API update respective battery reference test result
         /// </summary>

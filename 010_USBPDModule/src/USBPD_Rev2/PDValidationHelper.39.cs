@@ -123,11 +123,6 @@ namespace USB_PDModule.USBPD_Rev2
         {
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public TesterFields_Validation(int? bUsbCommCapable = null, int? bISDualRolePower = null, int? bIsUnchunked = null, int? mDPB = null, int? iDualRolePower = null, int? unChunked = null, int? UnChunked = null, int? Busy = null, int? Absent = null, int? Valid = null)
-            : this((bUsbCommCapable ?? mDPB ?? Busy ?? 0), (bISDualRolePower ?? iDualRolePower ?? Absent ?? 0), (bIsUnchunked ?? unChunked ?? UnChunked ?? Valid ?? 0))
-        {
-        }
     }
 
     public class PDMStepID
@@ -207,21 +202,14 @@ namespace USB_PDModule.USBPD_Rev2
             ConditionID = SkipCondition.None;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public ComValIgnMod(int? entryIndex, bool? bINChkMsg, CommonValTypeEn? ctrlMsgType, bool? bINAMS, List<PDOEnum> ignElements, bool? isPDCRej = null, AMSName? skipAMS = null, MsgType? skipMsg = null, VDM_CMD? vdmCmd = null, VDM_CMD_Type? vdmCmdTy = null, bool? bIgnoreBusIdleLine = null, AMSName? stAMS = null, MsgType? msgType = null, VDM_CMD? enMsgType = null, VDM_CMD_Type? cmdType = null)
-            : this((entryIndex ?? default(int)), (bINChkMsg ?? default(bool)), (ctrlMsgType).GetValueOrDefault(), (bINAMS ?? false), (List<PDOEnum>)(ignElements), (isPDCRej ?? bIgnoreBusIdleLine ?? false), (AMSName)(skipAMS ?? stAMS ?? AMSName.Unknown), (MsgType)(skipMsg ?? msgType ?? MsgType.Unknown_Const), (VDM_CMD)(vdmCmd ?? enMsgType ?? VDM_CMD.RESERVED), (VDM_CMD_Type)(vdmCmdTy ?? cmdType ?? VDM_CMD_Type.RESERVED))
+        /// <summary>The message at this index, in every common check.</summary>
+        public ComValIgnMod(int index) : this(index, false, CommonValTypeEn.CommonCheck_PD_All)
         {
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public ComValIgnMod(int? index, bool? chkIgnore, CommonValTypeEn? typeOfPdo, bool? isSrcSinkCaps, List<PDOEnum> ignElements, bool? IsEPRMode, AMSName? skipAMS, MsgType? skipMsg, VDM_CMD? vdmCmd = null, VDM_CMD_Type? vdmCmdTy = null)
-            : this((index ?? default(int)), (chkIgnore ?? default(bool)), (typeOfPdo).GetValueOrDefault(), (isSrcSinkCaps ?? false), (List<PDOEnum>)(ignElements), (IsEPRMode ?? false), (AMSName)(skipAMS ?? AMSName.Unknown), (MsgType)(skipMsg ?? MsgType.Unknown_Const), (VDM_CMD)(vdmCmd ?? VDM_CMD.RESERVED), (VDM_CMD_Type)(vdmCmdTy ?? VDM_CMD_Type.RESERVED))
-        {
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public ComValIgnMod(int? IndexedPktCnt = null, bool? ignoreAnyIndexedPkt = null, CommonValTypeEn? commonVal = null, bool? validateDataReceived = null, List<PDOEnum> ignVDOs = null, bool? validateDataSize = null, AMSName? skipAMS = null, MsgType? skipMsg = null, VDM_CMD? vdmCmd = null, VDM_CMD_Type? vdmCmdTy = null, int? index = null, bool? isAMS = null, CommonValTypeEn? commonCheck = null, bool? isGoodCRCNotExp = null, List<PDOEnum> ignElements = null, bool? isPDCRej = null, int? Actual_HeaderIndexStart = null, bool? Ignore_Any_PD_Header = null, CommonValTypeEn? commontype = null, AMSName? amsName = null, MsgType? msgtype = null, bool? write_val = null, bool? check_val = null, CommonValTypeEn? cmnTyp = null, AMSName? chdPkt = null, MsgType? msgType0 = null, AMSName? m_Msg_ams = null, MsgType? msgType = null, VDM_CMD_Type? vdmCmdType = null, List<PDOEnum> m_listPDO = null, bool? m_IsValidNot = null, int? commonMessageIndex = null, bool? isStartIndex = null, CommonValTypeEn? comValType = null, bool? checkForReceivedStatus = null, bool? ClearAllAMS = null, List<PDOEnum> objPDOList = null, AMSName? ignoreAMSnAMS = null, VDM_CMD? command = null, VDM_CMD_Type? commandType = null, bool? doIgnore = null, bool? isIgnRevComp = null, CommonValTypeEn? valType = null, List<PDOEnum> ignoreErrSet = null, bool? isWindowsBased = null, VDM_CMD? extendedMsg = null, VDM_CMD_Type? vdm_CMD_Type = null, int? mIndex = null, bool? mAnyOrAll = null, CommonValTypeEn? commInstance = null, bool? validateVersion = null, List<PDOEnum> ignoreMsgSeqList = null, bool? modeSupported = null, MsgType? checkMsgName = null, VDM_CMD? stVDMCommand = null, int? StepNo = null, bool? CheckForGoodCRCResponse = null, CommonValTypeEn? commonValType = null, bool? ValOSMsgReq = null, List<PDOEnum> listPDOs = null, bool? isIgnoreComm = null, AMSName? CurAMS = null, MsgType? currMsgtype = null, VDM_CMD? AdoCmd = null, VDM_CMD_Type? AdoCmdType = null)
-            : this((IndexedPktCnt ?? index ?? Actual_HeaderIndexStart ?? commonMessageIndex ?? mIndex ?? StepNo ?? default(int)), (ignoreAnyIndexedPkt ?? isAMS ?? Ignore_Any_PD_Header ?? write_val ?? isStartIndex ?? doIgnore ?? mAnyOrAll ?? CheckForGoodCRCResponse ?? default(bool)), (commonVal ?? commonCheck ?? commontype ?? cmnTyp ?? comValType ?? valType ?? commInstance ?? commonValType).GetValueOrDefault(), (validateDataReceived ?? isGoodCRCNotExp ?? check_val ?? checkForReceivedStatus ?? isIgnRevComp ?? validateVersion ?? ValOSMsgReq ?? false), (List<PDOEnum>)(ignVDOs ?? ignElements ?? m_listPDO ?? objPDOList ?? ignoreErrSet ?? ignoreMsgSeqList ?? listPDOs), (validateDataSize ?? isPDCRej ?? m_IsValidNot ?? ClearAllAMS ?? isWindowsBased ?? modeSupported ?? isIgnoreComm ?? false), (AMSName)(skipAMS ?? amsName ?? chdPkt ?? m_Msg_ams ?? ignoreAMSnAMS ?? CurAMS ?? AMSName.Unknown), (MsgType)(skipMsg ?? msgtype ?? msgType0 ?? msgType ?? checkMsgName ?? currMsgtype ?? MsgType.Unknown_Const), (VDM_CMD)(vdmCmd ?? command ?? extendedMsg ?? stVDMCommand ?? AdoCmd ?? VDM_CMD.RESERVED), (VDM_CMD_Type)(vdmCmdTy ?? vdmCmdType ?? commandType ?? vdm_CMD_Type ?? AdoCmdType ?? VDM_CMD_Type.RESERVED))
+        /// <summary>The check to skip with no message index (Index -1), optionally for one message type.</summary>
+        public ComValIgnMod(bool isAMS, CommonValTypeEn commonCheck, bool isGoodCRCNotExp = false, MsgType? skipMsg = null)
+            : this(-1, isAMS, commonCheck, isGoodCRCNotExp, null, false, AMSName.Unknown, skipMsg ?? MsgType.Unknown_Const)
         {
         }
 
@@ -382,12 +370,6 @@ namespace USB_PDModule.USBPD_Rev2
             amsList = AMSList;
             iStAmsList = StAmsList;
             iSPAmsList = SpAmsList;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public CurrentIterationDetails(object PDMsgList = null, int? StMsgList = null, int? SpMsgList = null, List<AtomicMessageSequence> AMSList = null, int? StAmsList = null, int? SpAmsList = null, object pdStrmEvents = null, int? stAssertMsgInd = null, int? spAssertMsgInd = null, List<AtomicMessageSequence> amsList = null, int? stAMSMsgInd = null, int? spAMSMsgInd = null, object plstMsg = null, int? iStartPktInd = null, int? iEndPktInd = null, List<AtomicMessageSequence> iSPAmsList = null, int? iStartAMSInd = null, int? iEndAMSInd = null, int? iStAmsList = null)
-            : this((List<PDMessage>)(PDMsgList ?? pdStrmEvents ?? plstMsg), (StMsgList ?? stAssertMsgInd ?? iStartPktInd ?? default(int)), (SpMsgList ?? spAssertMsgInd ?? iEndPktInd ?? default(int)), (List<AtomicMessageSequence>)(AMSList ?? amsList ?? iSPAmsList), (StAmsList ?? stAMSMsgInd ?? iStartAMSInd ?? iStAmsList ?? default(int)), (SpAmsList ?? spAMSMsgInd ?? iEndAMSInd ?? default(int)))
-        {
         }
 
         public int GetNextAMSIndex(int currentIndex)

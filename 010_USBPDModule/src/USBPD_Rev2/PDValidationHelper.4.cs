@@ -192,12 +192,6 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void ValidateCableDiscoverIDRespActivePassiveVDO1(PDTestResult valTestResult, PDMessage discIDMsg, VDMFieldsDataModel vdmFieldsData, bool? isTesterMsg, SOP_TYPE? sopType = null, SOP_TYPE? sSOPType = null)
-        {
-            ValidateCableDiscoverIDRespActivePassiveVDO1((PDTestResult)(valTestResult), (PDMessage)(discIDMsg), (VDMFieldsDataModel)(vdmFieldsData), (isTesterMsg ?? default(bool)), (SOP_TYPE)(sopType ?? sSOPType ?? SOP_TYPE.SOP));
-        }
-
         public void ValidateCableDiscoverIDRespActiveVDO2(PDTestResult valTestResult, PDMessage discIDMsg, VDMFieldsDataModel vdmFieldsData, bool isTesterMsg, SOP_TYPE sopType= SOP_TYPE.SOP)
         {
             try
@@ -235,11 +229,6 @@ namespace USB_PDModule.USBPD_Rev2
             }
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void ValidateCableDiscoverIDRespActiveVDO2(PDTestResult valTestResult, PDMessage discIDMsg, VDMFieldsDataModel vdmFieldsData, bool? isTesterMsg, SOP_TYPE? sopType = null, SOP_TYPE? sSOPType = null)
-        {
-            ValidateCableDiscoverIDRespActiveVDO2((PDTestResult)(valTestResult), (PDMessage)(discIDMsg), (VDMFieldsDataModel)(vdmFieldsData), (isTesterMsg ?? default(bool)), (SOP_TYPE)(sopType ?? sSOPType ?? SOP_TYPE.SOP));
-        }
         public AtomicMessageSequence ValidateDFPUUTSop1DiscIdAms(PDTestResult valTestResult, List<PDMessage> totalMsgList, int stAMSIndex, int spAMSIndex, int iOccurance, int startIndex, int stopIndex, bool isDiscIDInAnyOrder = false)
         {
             AtomicMessageSequence disvery_Id_Ams = new AtomicMessageSequence();

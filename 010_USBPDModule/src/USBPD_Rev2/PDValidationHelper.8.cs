@@ -534,10 +534,5 @@ namespace USB_PDModule.USBPD_Rev2
             return isResult;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool ValidateVoltageRange(PDTestResult valTestResult, double? voltageVal, double? minValue, double? maxValue, LSADC_Channel? measurementChannel, PDMessage stPDMessage, bool? isTesterMsg = null, bool? isLog = null)
-        {
-            return ValidateVoltageRange((PDTestResult)(valTestResult), (voltageVal ?? default(double)), (minValue ?? default(double)), (maxValue ?? default(double)), (measurementChannel).GetValueOrDefault(), (PDMessage)(stPDMessage), (isTesterMsg ?? isLog ?? false));
-        }
     }
 }

@@ -387,12 +387,6 @@ namespace USB_PDModule.USBPD_Rev2
             return ln_MsgCfgObj;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public FwMsgCfg ConfigurePDMessages(MsgType? msgType, int? NoOfDataObj, int? isExtended, bool? UseCTCMsgExt, List<uint> payloadData, bool? IsDiscardPreMsgs, bool? AutoRxAck, SOP_TYPE? sopType, bool? bNonPDMsg = null, uint? txTimer = null, uint? rxTimer = null, bool? UseEOPMarkerToWrap = null, uint? TxTimer = null, uint? RxTimerExp = null)
-        {
-            return ConfigurePDMessages((msgType).GetValueOrDefault(), (NoOfDataObj ?? default(int)), (isExtended ?? default(int)), (UseCTCMsgExt ?? false), (List<uint>)(payloadData), (IsDiscardPreMsgs ?? true), (AutoRxAck ?? true), (SOP_TYPE)(sopType ?? SOP_TYPE.SOP), (bNonPDMsg ?? UseEOPMarkerToWrap ?? false), (txTimer ?? TxTimer ?? 200), (rxTimer ?? RxTimerExp ?? 200));
-        }
-
         /// <summary>
         /// 
         /// </summary>
@@ -480,12 +474,6 @@ namespace USB_PDModule.USBPD_Rev2
                 // This runs even when building fails, so tester communication is never left off.
                 m_objPDCtrl.IsTesterCommEn = true;
             }
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void AddTestInitToGrpCmdPhyTest(Status? ENBL_TestBitRegister, int? TestId = null, Status? isCaptive = null, bool? isEPR = null, int? testId = null, bool? SetTPCRegister = null)
-        {
-            AddTestInitToGrpCmdPhyTest((TestId ?? testId ?? default(int)), (isCaptive ?? ENBL_TestBitRegister).GetValueOrDefault(), (isEPR ?? SetTPCRegister ?? true));
         }
 
         /// <summary>

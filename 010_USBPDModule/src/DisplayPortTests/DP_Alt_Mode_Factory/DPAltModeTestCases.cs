@@ -61,10 +61,10 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 ObjTstrUtil.m_objPDCtrl.IsTesterCommEn = false;
                 // No ACK and no header: the payload is added raw from the controller buffer after
                 // the test runs.
-                FwMsgCfg teststruct = new FwMsgCfg(isACKRequired: false,
-                                                   isMsgHdrRequired: false,
-                                                   sopType: SOP_TYPE.SOP,
-                                                   isFFCRC: true);                
+                FwMsgCfg teststruct = new FwMsgCfg(txEn: false,
+                                                   rxEn: false,
+                                                   sop: SOP_TYPE.SOP,
+                                                   isEepromMsg: true);                
 
                 // Default mapping from the test enum to the controller's test index, for enum
                 // values laid out in the same order. Every case below overrides this default

@@ -369,7 +369,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             try
             {
                 GetDesiredAMS_Param param = new GetDesiredAMS_Param(objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.DR_Swap, SOP_TYPE.SOP_Packet);
-                AtomicMessageSequence amsTesterDRSwap = ObjValHelp.GetDesiredAMS(param, SearchTesterAMS: true);
+                AtomicMessageSequence amsTesterDRSwap = ObjValHelp.GetDesiredAMS(param, bIsTesterInit: true);
 
                 if (amsTesterDRSwap != null && amsTesterDRSwap.m_AMSName == AMSName.DR_Swap && amsTesterDRSwap.BIsTesterInit == true)
                 {
@@ -525,7 +525,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             try
             {
                 GetDesiredAMS_Param param = new GetDesiredAMS_Param(objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.Discover_Identity, SOP_TYPE.SOP_Packet);
-                AtomicMessageSequence porttPartneramsDPALtMode = ObjValHelp.GetDesiredAMS(param, SearchTesterAMS: false);
+                AtomicMessageSequence porttPartneramsDPALtMode = ObjValHelp.GetDesiredAMS(param, bIsTesterInit: false);
 
                 if (porttPartneramsDPALtMode != null && porttPartneramsDPALtMode.m_AMSName == AMSName.Discover_Identity)
                 {

@@ -159,7 +159,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                 // 2 or more) no position matches, so r7 fails.
                                 if ((j == 0 && nParamPassIndex == 1) || (j == 1 && nParamPassIndex == 2))
                                 {
-                                    bRetVal = ObjValHelp.ValidateDiscoverModeForGivenSVID(r8, rfmsg1, objCurrIterDetail, discSvidAmsSeq.AmsIndex, objCurrIterDetail.iSPAmsList, out pdmsg, out amsSeq, svid: 0xFF01);
+                                    bRetVal = ObjValHelp.ValidateDiscoverModeForGivenSVID(r8, rfmsg1, objCurrIterDetail, discSvidAmsSeq.AmsIndex, objCurrIterDetail.iSPAmsList, out pdmsg, out amsSeq, iSVIDVal: 0xFF01);
                                     if (bRetVal)
                                     {
                                         ValidateDiscoverModeMsgTimer(r8, totalMsgList, amsSeq, endMsg);

@@ -211,7 +211,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             {
                 PDMessage rxMsgPD3_Discover_ID = null;
                 AtomicMessageSequence amsForRevision_Discover_ID = null;
-                if (ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.DiscoverIdentity, VDM_CMD.Discover_Identity, VDM_CMD_Type.INIT, ref rxMsgPD3_Discover_ID, ref amsForRevision_Discover_ID, sTxSOP: SOP_TYPE.SOP1) && rxMsgPD3_Discover_ID != null)
+                if (ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.DiscoverIdentity, VDM_CMD.Discover_Identity, VDM_CMD_Type.INIT, ref rxMsgPD3_Discover_ID, ref amsForRevision_Discover_ID, sopType: SOP_TYPE.SOP1) && rxMsgPD3_Discover_ID != null)
                 {
                     VDMFieldsDataModel objVDMFields = new VDMFieldsDataModel
                     {
@@ -226,7 +226,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         isDiscID = true
                     };
 
-                    ObjValHelp.Validate_Discover_ID_Responder_ACK(valTestResult, rxMsgPD3_Discover_ID, objVDMFields, true, sSOPType: SOP_TYPE.SOP1);
+                    ObjValHelp.Validate_Discover_ID_Responder_ACK(valTestResult, rxMsgPD3_Discover_ID, objVDMFields, true, sopType: SOP_TYPE.SOP1);
 
                     objVDMFields = new VDMFieldsDataModel()
                     {
@@ -251,7 +251,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // This flag makes the VDO1 check use the active cable layout, which has fields
                     // such as SOP2_Controller_Present that the passive layout does not.
                     objVDMFields.isActiveVDO1 = true;
-                    ObjValHelp.ValidateCableDiscoverIDRespActivePassiveVDO1(valTestResult, rxMsgPD3_Discover_ID, objVDMFields, true,sSOPType: SOP_TYPE.SOP1);
+                    ObjValHelp.ValidateCableDiscoverIDRespActivePassiveVDO1(valTestResult, rxMsgPD3_Discover_ID, objVDMFields, true,sopType: SOP_TYPE.SOP1);
 
                     objVDMFields = new VDMFieldsDataModel()
                     {
@@ -270,7 +270,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         Optically_Isolated_Active_Cable = 0,
                         USB_Gen = 1,
                     };
-                    ObjValHelp.ValidateCableDiscoverIDRespActiveVDO2(valTestResult, rxMsgPD3_Discover_ID, objVDMFields, true,sSOPType: SOP_TYPE.SOP1);
+                    ObjValHelp.ValidateCableDiscoverIDRespActiveVDO2(valTestResult, rxMsgPD3_Discover_ID, objVDMFields, true,sopType: SOP_TYPE.SOP1);
                 }
             }
             catch (Exception ex)
@@ -297,7 +297,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             {
                 PDMessage rxMsgPD3_Discover_MODE = null;
                 AtomicMessageSequence amsForRevision_Discover_MODE = null;
-                bStatus = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.DiscoverModes, VDM_CMD.Discover_Modes, VDM_CMD_Type.INIT, ref rxMsgPD3_Discover_MODE, ref amsForRevision_Discover_MODE, sTxSOP: SOP_TYPE.SOP1);
+                bStatus = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.DiscoverModes, VDM_CMD.Discover_Modes, VDM_CMD_Type.INIT, ref rxMsgPD3_Discover_MODE, ref amsForRevision_Discover_MODE, sopType: SOP_TYPE.SOP1);
                 if (bStatus && rxMsgPD3_Discover_MODE != null)
                 {
                     PDOElement pdoElement = new PDOElement();
@@ -348,7 +348,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // bStatus is overwritten here, so the value returned to Validate() reflects
                     // only this second lookup; a failed TBT SVID check above is kept only in
                     // valTestResult.
-                    bStatus = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.DiscoverModes, VDM_CMD.Discover_Modes, VDM_CMD_Type.INIT, ref rxMsgPD3_Discover_MODE, ref amsForRevision_Discover_MODE, sTxSOP: SOP_TYPE.SOP1);
+                    bStatus = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.DiscoverModes, VDM_CMD.Discover_Modes, VDM_CMD_Type.INIT, ref rxMsgPD3_Discover_MODE, ref amsForRevision_Discover_MODE, sopType: SOP_TYPE.SOP1);
                     if (bStatus && rxMsgPD3_Discover_MODE != null)
                     {
                         objVDMFields = new VDMFieldsDataModel()
@@ -425,16 +425,16 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 AtomicMessageSequence amsForRevision_Enter_Mode = null;
 
                 // EnterMode_SOP’
-                ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.EnterMode, VDM_CMD.Enter_Mode, VDM_CMD_Type.INIT, ref rxMsgPD3_Enter_Mode, ref amsForRevision_Enter_Mode, sTxSOP: SOP_TYPE.SOP1);
+                ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.EnterMode, VDM_CMD.Enter_Mode, VDM_CMD_Type.INIT, ref rxMsgPD3_Enter_Mode, ref amsForRevision_Enter_Mode, sopType: SOP_TYPE.SOP1);
                 // EnterMode_SOP”
                 PDMessage rxMsgPD3_Enter_Mode_SOP1 = null;
                 AtomicMessageSequence enterModeSeq1 = null;
-                ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.EnterMode, VDM_CMD.Enter_Mode, VDM_CMD_Type.INIT, ref rxMsgPD3_Enter_Mode_SOP1, ref enterModeSeq1, sTxSOP: SOP_TYPE.SOP2);
+                ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.EnterMode, VDM_CMD.Enter_Mode, VDM_CMD_Type.INIT, ref rxMsgPD3_Enter_Mode_SOP1, ref enterModeSeq1, sopType: SOP_TYPE.SOP2);
                 // EnterMode_SOP
                 PDMessage rxMsgPD3_Enter_Mode_SOP2 = null;
                 // enterModeAmsSeq is filled from the SOP Enter Mode sequence. Validate() then uses
                 // it as the point from which DP Status is looked for.
-                bStatus = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.EnterMode, VDM_CMD.Enter_Mode, VDM_CMD_Type.INIT, ref rxMsgPD3_Enter_Mode_SOP2, ref enterModeAmsSeq, sTxSOP: SOP_TYPE.SOP);
+                bStatus = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.EnterMode, VDM_CMD.Enter_Mode, VDM_CMD_Type.INIT, ref rxMsgPD3_Enter_Mode_SOP2, ref enterModeAmsSeq, sopType: SOP_TYPE.SOP);
             }
             catch (Exception ex)
             {

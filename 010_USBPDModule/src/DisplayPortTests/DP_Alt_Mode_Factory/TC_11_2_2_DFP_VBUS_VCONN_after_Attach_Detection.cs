@@ -217,8 +217,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     var stElement = 0;
                     PDMessage reqPdMsg;
                     isSeqPresent = ObjValHelp.IsAMSElementPresentCheck(seq3asAMS, //expected AMS(the AMS list is hardcoded in DPAltModeTestCases)
-                        stElement: stElement, testResult: vconnLoadPwrTestResult, valMsgSeq: expPDMsg,
-                        actualMsg: out reqPdMsg);
+                        amsElementIndex: stElement, valTestResult: vconnLoadPwrTestResult, validateMsg: expPDMsg,
+                        pdMsg: out reqPdMsg);
                     if (isSeqPresent)
                     {
                         // The value is cast to int, so the -1 returned when the field is missing
@@ -227,7 +227,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         if (customIndex > 0)
                         {
                             //get the highest pdo from the PDC at the index requested.
-                            highestPDO = ObjValHelp.GetSourceCapVoltageForConfiguredPDO(powerNegAMS, valDFP_UFPVoltage, customIndex, requestPDO: true);
+                            highestPDO = ObjValHelp.GetSourceCapVoltageForConfiguredPDO(powerNegAMS, valDFP_UFPVoltage, customIndex, isTesterMsg: true);
                             //verify the Accept message, UUT is expected to accepts the request
                             var expAcceptMsg = new ValidateMsgSeq(MsgType.Accept, expMsgCount: 0, sop: SOP_TYPE.SOP, rev: MsgTypeSec.Rev3);
                             stElement += 1;
@@ -352,8 +352,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     var stElement = 0;
                     PDMessage hardResetOTsMsg;
                     isVerified = ObjValHelp.IsAMSElementPresentCheck(hardResetAMS, //expected AMS(the AMS list is hardcoded in DPAltModeTestCases)
-                        stElement: stElement, testResult: hardResetTestResult, valMsgSeq: hardResetMessage,
-                        actualMsg: out hardResetOTsMsg);
+                        amsElementIndex: stElement, valTestResult: hardResetTestResult, validateMsg: hardResetMessage,
+                        pdMsg: out hardResetOTsMsg);
                     if (isVerified)
                     {
                         StringBuilder msgDescription = new StringBuilder();

@@ -271,12 +271,6 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
             return retVal;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool EPR_Mode_Request(object test, CurrentIterationDetails objCurrentIteration, bool? VIFCheck = null)
-        {
-            return EPR_Mode_Request((PDTestResult)(test), (CurrentIterationDetails)(objCurrentIteration), (VIFCheck ?? false));
-        }
-
         /// <summary>
         /// To get the AMS based on request msg
         /// </summary>
@@ -826,7 +820,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
         /// tstObj is null, nothing is recorded beyond the debug log. A missing packet records a
         /// skip but never a fail.
         /// </summary>
-        public bool ValidateTimeDiff(PDTestResult tstObj, PDMessage msgStPkt, PDMessage msgSpPkt, double dExpTimeMin_ms, double dExpTimeMax_ms, bool bUpdateFail, string strErrDesc = "", string strPass_Desc = "")
+        public bool ValidateTimeDiff(PDTestResult tstObj, PDMessage msgStPkt, PDMessage msgSpPkt, double dExpTimeMin_ms, double dExpTimeMax_ms, bool bUpdateFail = true, string strErrDesc = "", string strPass_Desc = "")
         {
             bool retVal = false;
             try
@@ -901,12 +895,6 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
             }
 
             return retVal;
-        }
-
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool ValidateTimeDiff(PDTestResult tstObj, PDMessage msgStPkt, PDMessage msgSpPkt, double? dExpTimeMin_ms, double? dExpTimeMax_ms = null, bool? bUpdateFail = null, string strErrDesc = null, string strPass_Desc = null, bool? Action = null, bool? IsTime_In_seconts = null)
-        {
-            return ValidateTimeDiff((PDTestResult)(tstObj), (PDMessage)(msgStPkt), (PDMessage)(msgSpPkt), (dExpTimeMin_ms ?? default(double)), (dExpTimeMax_ms ?? default(double)), (bUpdateFail ?? Action ?? IsTime_In_seconts ?? default(bool)), (string)(strErrDesc ?? ""), (string)(strPass_Desc ?? ""));
         }
 
         public void CP10(

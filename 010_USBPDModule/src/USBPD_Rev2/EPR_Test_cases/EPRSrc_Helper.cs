@@ -320,12 +320,6 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
 
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool ValidateEprPdo(object chunkmessage, object eprSourcecap = null)
-        {
-            return ValidateEprPdo((PDMessage)(eprSourcecap ?? chunkmessage));
-        }
-
         /// <summary>
         /// For an EPR source UUT only an EPR_Source_Capabilities reply with EPR_Supported_As_Source
         /// = Pass passes; for other UUT types the accepted reply depends on both VIF source and

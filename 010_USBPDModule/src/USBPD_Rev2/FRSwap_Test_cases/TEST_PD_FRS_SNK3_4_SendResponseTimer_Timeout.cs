@@ -181,8 +181,8 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         FRSwapMsgSent = new PDTestResult("Check to verify DUT sends FR Swap message is sent by the UUT", "TEST.PD.FRS.SNK3.4#1");
                         PSRdyRecieved = new PDTestResult("Check to verify if PS_RDY message is recieved from the UUT", "TEST.PD.FRS.SNK3.4#2");
                         int domain = 1, amsIndex, amsSeq;
-                        AtomicMessageSequence amsForFrsTest = m_ObjPD2Helper.FindAMSForCheckID(indPDResult, domain:  domain,
-                            objCurrentIteration: objCurrentIteration, amsIndex: out amsIndex, amsSeq: out amsSeq,
+                        AtomicMessageSequence amsForFrsTest = m_ObjPD2Helper.FindAMSForCheckID(indPDResult, checkID:  domain,
+                            objCurrentIterationDetails: objCurrentIteration, grupCmdStepActualMsgInd: out amsIndex, nextCheckIDIndex: out amsSeq,
                             AMSName.MSG_SAMPLED_ASSERT_SIGNAL_FR_SWAP_SINK);
                         if (amsForFrsTest != null)
                         {
@@ -191,7 +191,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                             // The PR_Swap sequence is also accepted when its secondary status
                             // shows a CRC error on GoodCRC, since the tester disables its own
                             // GoodCRC during setup.
-                            AtomicMessageSequence prAmsSequence = m_ObjPD2Helper.GetDesiredAMS(frsAmsCriteria, false, 0,expLastSampledAmsStatus: AMSStatus.AMS_PASS, false, true, AMSStatus_Secondary.AMS_PASS_CRC_ERROR_ON_GOODCRC);
+                            AtomicMessageSequence prAmsSequence = m_ObjPD2Helper.GetDesiredAMS(frsAmsCriteria, false, 0,amsStatus: AMSStatus.AMS_PASS, false, true, AMSStatus_Secondary.AMS_PASS_CRC_ERROR_ON_GOODCRC);
                             if (prAmsSequence != null)
                             {
                                 PDMessage frsSampledMessage = null;
@@ -348,8 +348,8 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 // advertised FRS requirement.
                 snkPDOMinCurrentAmpSettingInAmps = m_ObjPD2Helper.GetCurrentFromFRSwap(frSwapSinkCapabilities.Value);
                 List<PowerProfile> listSnkPDos = new List<PowerProfile>();
-                var PDO = m_ObjPD2Helper.UpdateSinkPDOProfile(snkPDOVoltageVoltsInVolts, snkPDOMinCurrentAmpSettingInAmps, false, PowerSupplyType.FixedSupply, true, true, pr_swap: false,
-                    frs: false, frSwapSinkCapabilities.Value);
+                var PDO = m_ObjPD2Helper.UpdateSinkPDOProfile(snkPDOVoltageVoltsInVolts, snkPDOMinCurrentAmpSettingInAmps, false, PowerSupplyType.FixedSupply, true, true, isUSBCommnCap: false,
+                    isDataRoleSwap: false, frSwapSinkCapabilities.Value);
                 if (PDO != null)
                     listSnkPDos.Add(PDO);
 

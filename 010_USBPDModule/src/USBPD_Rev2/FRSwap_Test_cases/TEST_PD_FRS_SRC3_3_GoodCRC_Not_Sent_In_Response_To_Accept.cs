@@ -154,11 +154,11 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     VIFElementClass cur = kvValue.GetVifElement(USB_PD_Module_C2_Enums.Maximum_Operating_Current10ma_10);
                     VIFElementClass vol = kvValue.GetVifElement(USB_PD_Module_C2_Enums.Maximum_Voltage_Snk);
                     PowerSupplyType pst = kvValue.GetVifElement(USB_PD_Module_C2_Enums.Power_Supply_Type_8);
-                    // Each sink PDO from VIF is turned into a profile; hasExtPower follows the FR
+                    // Each sink PDO from VIF is turned into a profile; frSwapCap follows the FR
                     // swap capability found above.
-                    var profile = m_ObjPD2Helper.UpdateSinkPDOProfile(cur.DecodedVal, vol.DecodedVal, sinkTolerance: true, pst,
-                        statusBatteriesUnswappable: true, setUnconstrPow: false, setCommCapable: false,
-                        setUSBSuspendSupported: false, hasExtPower: fRSReqdCurr.Value);
+                    var profile = m_ObjPD2Helper.UpdateSinkPDOProfile(cur.DecodedVal, vol.DecodedVal, isExtPwr: true, pst,
+                        isDualRolePwr: true, isHigherCap: false, isUSBCommnCap: false,
+                        isDataRoleSwap: false, frSwapCap: fRSReqdCurr.Value);
                     pp.Add(profile);
                 }
                 m_ObjConfHelp.CapabilityResp_Src_PDO = pp;
@@ -345,7 +345,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     // The FR_SWAP AMS is added to the ignore list so the common validation does
                     // not judge its missing GoodCRC on its own.
                     AtomicMessageSequence FRSwapAms = m_ObjPD2Helper.FindAMSForCheckID(SelectedTestCond, checkID, ckList,
-                            out iStAMS, out iSpAMS, addAmsToIgnoreList: AMSName.FR_SWAP_Port_Power_Role);
+                            out iStAMS, out iSpAMS, amsName: AMSName.FR_SWAP_Port_Power_Role);
 
                     if (FRSwapAms != null)
                     {
@@ -514,7 +514,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                 {
                                     var rsthrdParam = new GetDesiredAMS_Param(currentIterationDetails.iStAmsList, currentIterationDetails.iSPAmsList, AMSName.ErrorRecovery,
                            SOP_TYPE.HARD_RESET);
-                                    var rsthrdResp = m_ObjPD2Helper.GetDesiredAMS(rsthrdParam, atomicMessage_Required: true);
+                                    var rsthrdResp = m_ObjPD2Helper.GetDesiredAMS(rsthrdParam, bIsTesterInit: true);
                                     if (rsthrdResp != null)
                                     {
                                         if (rsthrdResp.ExpAMS.AmsElement.Count > 0)
@@ -747,7 +747,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         {
                             var rsthrdParam = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.ErrorRecovery,
                    SOP_TYPE.HARD_RESET);
-                            var rsthrdResp = m_ObjPD2Helper.GetDesiredAMS(rsthrdParam, atomicMessage_Required: true);
+                            var rsthrdResp = m_ObjPD2Helper.GetDesiredAMS(rsthrdParam, bIsTesterInit: true);
                             ind = rsthrdResp.ExpAMS.GetObtIndex(MsgType.Hard_Reset, out exp);
                             var rstMsg = MsgLst.ElementAtOrDefault(ind);
                             // Pass limit here is a fixed 1.115 instead of the tProtErrHardReset_ms

@@ -343,7 +343,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // bounded by the iteration's stop AMS index, so a Get_Sink_Cap from
                         // another PD mode is never picked up.
                         GetDesiredAMS_Param stpIndex = new GetDesiredAMS_Param(curAms.AmsIndex, iSPAmsList, AMSName.Get_Sink_Cap);
-                        AtomicMessageSequence getSinkCapFirstAms1 = m_ObjPD2Helper.GetDesiredAMS(stpIndex, ams_type_source: true);
+                        AtomicMessageSequence getSinkCapFirstAms1 = m_ObjPD2Helper.GetDesiredAMS(stpIndex, bIsTesterInit: true);
 
                         checkId = 0xB;
                         curAms = m_ObjPD2Helper.FindAMSForCheckID(ObjTestResult, checkId, objCurrentIterationData, out cmdIndex,
@@ -351,7 +351,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (curAms != null)
                         {
                             stpIndex = new GetDesiredAMS_Param(curAms.AmsIndex, iSPAmsList, AMSName.Get_Sink_Cap);
-                            AtomicMessageSequence getSinkCapFirstAms2 = m_ObjPD2Helper.GetDesiredAMS(stpIndex, ams_type_source: true);
+                            AtomicMessageSequence getSinkCapFirstAms2 = m_ObjPD2Helper.GetDesiredAMS(stpIndex, bIsTesterInit: true);
 
                             // A second soft reset without its own Get_Sink_Cap marks the whole
                             // test Incomplete, while the first pass is still validated and
@@ -398,7 +398,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         //Initiating source caps  
                         GetDesiredAMS_Param stpIndex = new GetDesiredAMS_Param(curAms.AmsIndex, iSPAmsList, AMSName.Discover_ID, SOP_TYPE.SOPP);
-                        AtomicMessageSequence getDiscoverIdFirstAms1 = m_ObjPD2Helper.GetDesiredAMS(stpIndex, ams_type_source: true);
+                        AtomicMessageSequence getDiscoverIdFirstAms1 = m_ObjPD2Helper.GetDesiredAMS(stpIndex, bIsTesterInit: true);
                         checkId = 0xB;
                         cmdIndex = 0;
                         curAms = m_ObjPD2Helper.FindAMSForCheckID(ObjTestResult, checkId, objCurrentIterationData, out cmdIndex,
@@ -407,7 +407,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (curAms != null)
                         {
                             stpIndex = new GetDesiredAMS_Param(curAms.AmsIndex, iSPAmsList, AMSName.Discover_ID, SOP_TYPE.SOPP);
-                            AtomicMessageSequence getDiscoverIdFirstAms2 = m_ObjPD2Helper.GetDesiredAMS(stpIndex, ams_type_source: true);
+                            AtomicMessageSequence getDiscoverIdFirstAms2 = m_ObjPD2Helper.GetDesiredAMS(stpIndex, bIsTesterInit: true);
 
                             if (getDiscoverIdFirstAms1 != null)
                             {
@@ -710,7 +710,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                         //Validating check 7
                         GetDesiredAMS_Param getStSpId = new GetDesiredAMS_Param(seqGetSNKCap.AmsIndex, objCurrentIterationDetails.iSPAmsList, AMSName.Soft_Reset);
-                        AtomicMessageSequence softResetAms = m_ObjPD2Helper.GetDesiredAMS(getStSpId, ams_status: AMSStatus.STRICT_InOrder);
+                        AtomicMessageSequence softResetAms = m_ObjPD2Helper.GetDesiredAMS(getStSpId, amsStatus: AMSStatus.STRICT_InOrder);
                         int firstPktIndex = softResetAms.GlobalStIndex;
                         PDMessage pdSoftReset = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(firstPktIndex);
                         if (pdSoftReset != null)
@@ -839,7 +839,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             GetDesiredAMS_Param getStSpInd = new GetDesiredAMS_Param(softResetAms.AmsIndex, objCurrentIterationDetails.iSPAmsList, AMSName.Hard_Reset, SOP_TYPE.CABLE_CABLE_PRIME,
                                                 bIsOptional: false, bIsOneOfList: false, bIsMessageValid: false);
 
-                                            AtomicMessageSequence hardResetAms = m_ObjPD2Helper.GetDesiredAMS(getStSpInd, ams_status: AMSStatus.STRICT_InOrder);
+                                            AtomicMessageSequence hardResetAms = m_ObjPD2Helper.GetDesiredAMS(getStSpInd, amsStatus: AMSStatus.STRICT_InOrder);
 
                                             if (hardResetAms != null)
                                             {
@@ -1127,7 +1127,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             // retransmission.
                             ValidateMsgSeq IsExp2 = new ValidateMsgSeq(VDM_CMD.DISCOVER_ID, VDM_CMD_Type.RESPONDER_ACK,false, 0, SOP_TYPE.SOPP, respMessage.ActualGlobalIndex, MsgType.DATA);
                             PDMessage respMessage1 = m_ObjPD2Helper.GetPDMsgResponseFromList(objCurrentIterationData.msgList, respMessage.ActualGlobalIndex + 2, IsExp2, out int indexRc1, 
-                                isRespExp: false, global_msg_search: false);
+                                IsPeerResponseExp: false, bIsGodCRCExp: false);
 
                             if (indexRc1 == -1)
                             {

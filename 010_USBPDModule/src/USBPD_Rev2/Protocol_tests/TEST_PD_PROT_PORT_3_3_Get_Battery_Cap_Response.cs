@@ -262,16 +262,16 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             {
                 amsList = m_ObjConfHelp.StrmServ.GetAMSList_PortA;
                 PDMessageList = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
-                m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(i, out stIndex, out spIndex, amsList, isGetAllFromVDM: false);
+                m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(i, out stIndex, out spIndex, amsList, bIsAfterPDC: false);
 
                 int assertStInd, assertSpInd;
-                m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out assertStInd, out assertSpInd, pdStrmEvents: PDMessageList, isGetAllFromVDM: false);
+                m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out assertStInd, out assertSpInd, msgLst: PDMessageList, bIsAfterPDC: false);
 
-                CurrentIterationDetails currentIterationDetails = new CurrentIterationDetails(pdStrmEvents: PDMessageList, stAssertMsgInd: assertStInd, spAssertMsgInd: assertSpInd, amsList: amsList, stAMSMsgInd: stIndex, spAMSMsgInd: spIndex);
+                CurrentIterationDetails currentIterationDetails = new CurrentIterationDetails(PDMsgList: PDMessageList, StMsgList: assertStInd, SpMsgList: assertSpInd, AMSList: amsList, StAmsList: stIndex, SpAmsList: spIndex);
 
                 MsgType reqMsg_sentByTester, respMsg_toBeReceivedByTester;
 
-                m_ObjPD2Helper.GetInitRespMsg_BatteryCases(tstrPwrRole, indx: i, reqMsg_sentByTester: out reqMsg_sentByTester, respMsg_toBeReceivedByTester: out respMsg_toBeReceivedByTester);
+                m_ObjPD2Helper.GetInitRespMsg_BatteryCases(tstrPwrRole, testConditionIndex: i, InitMsg: out reqMsg_sentByTester, RespMsg: out respMsg_toBeReceivedByTester);
 
                 // Check ID 1 selects the first responder AMS, which is used for the initial
                 // request/response pair.
@@ -303,7 +303,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             PDMessage strmedPDMsg = recGetBatCapRlySt;
 
                             checkResult.MapPacketDetails(strmedPDMsg, null, null, isTesterUUT: false, whoSent: "");
-                            m_ObjPD2Helper.ValidateUUTRespMsg(msgType: reqMsg_sentByTester, exepctedMsgType: respMsg_toBeReceivedByTester, testResult: checkResult, recPDMsg: strmedPDMsg);
+                            m_ObjPD2Helper.ValidateUUTRespMsg(InitMsg: reqMsg_sentByTester, RespMsg: respMsg_toBeReceivedByTester, valOneTestResult: checkResult, respPDMsg: strmedPDMsg);
                         }
                         else
                         {
@@ -463,7 +463,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // from the VIF or from the earlier reply.
                                 if(noOfBatterySlots > -1)
                                 {
-                                    m_ObjPD2Helper.ValidateBatteryField(checkResultBatCap, batteries, recGetBatCapRlySt, respPDMsg, indxPid: batRefEle.ParamValue, batteryIndex);
+                                    m_ObjPD2Helper.ValidateBatteryField(checkResultBatCap, batteries, recGetBatCapRlySt, respPDMsg, batteryReference: batRefEle.ParamValue, batteryIndex);
                                 }
                                 else
                                 {
@@ -584,9 +584,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     m_ObjConfHelp.m_iDualRolePower = 0;
                 }
 
-                TesterFields_Validation reqGBgs = new TesterFields_Validation(mDPB: 0, iDualRolePower: m_ObjConfHelp.m_iDualRolePower, unChunked: unChunked);
+                TesterFields_Validation reqGBgs = new TesterFields_Validation(bUsbCommCapable: 0, bISDualRolePower: m_ObjConfHelp.m_iDualRolePower, bIsUnchunked: unChunked);
 
-                m_ObjPD2Helper.UpdateTesterField_BU_Validation(reqFieldsForBU: reqGBgs);
+                m_ObjPD2Helper.UpdateTesterField_BU_Validation(val: reqGBgs);
             }
             catch (Exception ex)
             {

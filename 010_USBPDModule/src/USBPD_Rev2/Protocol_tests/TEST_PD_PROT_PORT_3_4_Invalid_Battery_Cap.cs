@@ -272,7 +272,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 int tmpAmsindex = 0;
                 int messageIndex = 0;
                 // Check ID 1 is searched for in the special invalid-battery AMS set.
-                AtomicMessageSequence currentAms = m_ObjPD2Helper.FindAMSForCheckID(testCaseResult, currentAMSCheckID, _currentIterationDetails, out tmpAmsindex, out messageIndex, specialTestCaseAMS: AMSName.PD31_Spl_InvalidBattery);
+                AtomicMessageSequence currentAms = m_ObjPD2Helper.FindAMSForCheckID(testCaseResult, currentAMSCheckID, _currentIterationDetails, out tmpAmsindex, out messageIndex, amsName: AMSName.PD31_Spl_InvalidBattery);
 
                 PDMessage getBatCap = null;
 
@@ -318,7 +318,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 currentAMSCheckID = 2;
                 int enterFlowIndex = 0;
                 // Check ID 2 is the Get_Battery_Cap exchange.
-                currentAms = m_ObjPD2Helper.FindAMSForCheckID(testCaseResult, currentAMSCheckID, _currentIterationDetails, out enterFlowIndex, out messageIndex, specialTestCaseAMS: AMSName.PD31_Spl_InvalidBattery);//GET_BATTERY_CAP
+                currentAms = m_ObjPD2Helper.FindAMSForCheckID(testCaseResult, currentAMSCheckID, _currentIterationDetails, out enterFlowIndex, out messageIndex, amsName: AMSName.PD31_Spl_InvalidBattery);//GET_BATTERY_CAP
                
                 if (currentAms == null)
                 {
@@ -539,7 +539,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             var _desiredAMSParam1 = new GetDesiredAMS_Param(startIndex, spilitIndex, AMSName.PD31_InvalidBatteryRef_TC, SOP_TYPE.SOP, false, false, false);
             // batCapRef - batCapRef always evaluates to 0, so this searches with battery reference
             // 0.
-            AtomicMessageSequence currentAms1 = m_ObjPD2Helper.GetDesiredAMS(_desiredAMS_Param: _desiredAMSParam1, batRef: (int)(batCapRef - batCapRef));//GET_BATTERY_CAP
+            AtomicMessageSequence currentAms1 = m_ObjPD2Helper.GetDesiredAMS(param: _desiredAMSParam1, iOccurance: (int)(batCapRef - batCapRef));//GET_BATTERY_CAP
 
             if (currentAms1 == null)
             {

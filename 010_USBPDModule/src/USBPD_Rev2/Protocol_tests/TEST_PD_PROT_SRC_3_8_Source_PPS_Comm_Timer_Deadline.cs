@@ -210,7 +210,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                 // Errors with a reversed comparison are ignored. The source is expected to send an
                 // invalid response to the stale request.
-                ComValIgnMod ignInvalidRx = new ComValIgnMod(doIgnore: false, isIgnRevComp: true, valType: CommonValTypeEn.ErrChkEnum, msgType: null);
+                ComValIgnMod ignInvalidRx = new ComValIgnMod(isAMS: false, isGoodCRCNotExp: true, commonCheck: CommonValTypeEn.ErrChkEnum, skipMsg: null);
                 m_ObjPD2Helper.IgnoreList.Add(ignInvalidRx);
 
                 // If the PC/CP assertion check returns true, the result is returned at once and no
@@ -297,7 +297,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // Reset AMS. That index is excluded from the common error checks before
                         // its timing is measured.
                         iMsgInd = HardResetAMS.ExpAMS.AmsElement[0].FirstObtainedPDMsgIndex;
-                        ComValIgnMod ign = new ComValIgnMod(index: iMsgInd, doIgnore: false, valType: CommonValTypeEn.ErrChkEnum, isIgnRevComp: false, ignoreErrSet: null, isWindowsBased: false, amsName: AMSName.Unknown, msgType: MsgType.HARD_RESET, extendedMsg: VDM_CMD.VDM_REQ_UUID, vdm_CMD_Type: VDM_CMD_Type.INIT);
+                        ComValIgnMod ign = new ComValIgnMod(index: iMsgInd, isAMS: false, commonCheck: CommonValTypeEn.ErrChkEnum, isGoodCRCNotExp: false, ignElements: null, isPDCRej: false, skipAMS: AMSName.Unknown, skipMsg: MsgType.HARD_RESET, vdmCmd: VDM_CMD.VDM_REQ_UUID, vdmCmdTy: VDM_CMD_Type.INIT);
                         m_ObjPD2Helper.IgnoreList.Add(ign);
 
                         PDMessage msg_hr = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[iMsgInd];
@@ -383,7 +383,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             // This marks the DUT's Hard Reset as an expected
                                             // message at its global index. The common error checks
                                             // then do not flag it.
-                                            ComValIgnMod ign = new ComValIgnMod(index: respMsg.ActualGlobalIndex, doIgnore: false, valType: CommonValTypeEn.ErrChkEnum, isIgnRevComp: false, ignoreErrSet: null, isWindowsBased: false, amsName: AMSName.Unknown, msgType: MsgType.HARD_RESET, extendedMsg: VDM_CMD.VDM_REQ_UUID, vdm_CMD_Type: VDM_CMD_Type.INIT);
+                                            ComValIgnMod ign = new ComValIgnMod(index: respMsg.ActualGlobalIndex, isAMS: false, commonCheck: CommonValTypeEn.ErrChkEnum, isGoodCRCNotExp: false, ignElements: null, isPDCRej: false, skipAMS: AMSName.Unknown, skipMsg: MsgType.HARD_RESET, vdmCmd: VDM_CMD.VDM_REQ_UUID, vdmCmdTy: VDM_CMD_Type.INIT);
                                             m_ObjPD2Helper.IgnoreList.Add(ign);
 
                                             // The GoodCRC search starts one message before the
@@ -483,7 +483,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                         // scanned with a single tCD count. Only a final
                                                         // Reject, with the scan not continuing, leads on to
                                                         // the PS_RDY and Hard Reset checks.
-                                                        PDMessage nextmsj = m_ObjPD2Helper.ValidateWaitMessage(objCurrentIterationDetail.msgList, iSTAMSSeqSensure.AmsIndex, objCurrentIterationDetail.iSPAmsList, expAMSname, ref iscont, isTCDMode: true, tCD_Cnt: 1);
+                                                        PDMessage nextmsj = m_ObjPD2Helper.ValidateWaitMessage(objCurrentIterationDetail.msgList, iSTAMSSeqSensure.AmsIndex, objCurrentIterationDetail.iSPAmsList, expAMSname, ref iscont, isTester_initiated: true, expectedWaitAMSElement: 1);
                                                         if (nextmsj != null && (!iscont) && nextmsj.msgType == MsgType.Reject)
                                                         {
                                                             objTestResult_Wait_Res.UpdateTestResult(TestResult.Failed);

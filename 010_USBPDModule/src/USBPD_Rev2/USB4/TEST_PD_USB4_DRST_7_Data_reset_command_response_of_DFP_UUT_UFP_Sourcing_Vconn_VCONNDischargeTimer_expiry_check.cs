@@ -110,9 +110,9 @@ namespace USB_PDModule.USBPD_Rev2.USB4 {
                 // This ignore entry is added to the helper's shared list before any lookups run,
                 // so the common message checks skip it in this sequence; the list is not cleared
                 // here, so a call for each test condition adds another entry.
-                ComValIgnMod comValIgnMod = new ComValIgnMod(StepNo: -1, CheckForGoodCRCResponse: true,
-                                       commonValType: CommonValTypeEn.MessageCheck, ValOSMsgReq: false,
-                                       listPDOs: null, isIgnoreComm: false, CurAMS: AMSName.VCONN_SWP, currMsgtype: MsgType.Not_Supported, AdoCmd: VDM_CMD.Exit_Mode, AdoCmdType: VDM_CMD_Type.INIT);
+                ComValIgnMod comValIgnMod = new ComValIgnMod(index: -1, isAMS: true,
+                                       commonCheck: CommonValTypeEn.MessageCheck, isGoodCRCNotExp: false,
+                                       ignElements: null, isPDCRej: false, skipAMS: AMSName.VCONN_SWP, skipMsg: MsgType.Not_Supported, vdmCmd: VDM_CMD.Exit_Mode, vdmCmdTy: VDM_CMD_Type.INIT);
                 m_ObjPD2Helper.IgnoreList.Add(comValIgnMod);
 
                 bool validateVconnSwapResponse = false;
@@ -149,7 +149,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4 {
                                         // message is never taken as the answer.
                                         ValidateMsgSeq validateMsgSeq = new ValidateMsgSeq(MsgType.Data_Reset, true, SOP: SOP_TYPE.SOP_Default, iPktIndex: getmsg.ActualGlobalIndex + 1, sec_Command: MsgTypeSec.Data_Rst_Req);
                                         int nextIndex = -1;
-                                        PDMessage DataRstDUTResponseMessage = m_ObjPD2Helper.GetPDMsgResponseFromList(CurrentIterMessages.msgList, validateMsgSeq.iPktIndex, validateMsgSeq, out nextIndex, ValidateData: true);
+                                        PDMessage DataRstDUTResponseMessage = m_ObjPD2Helper.GetPDMsgResponseFromList(CurrentIterMessages.msgList, validateMsgSeq.iPktIndex, validateMsgSeq, out nextIndex, IsPeerResponseExp: true);
                                         if (DataRstDUTResponseMessage != null) {
                                             bool ValidateData_Response = uSB4_Helper.ValidateDataResetResponse(TstCondDRSTDataResetCommandResponseToUut, DataRstDUTResponseMessage);
                                             if (ValidateData_Response) {

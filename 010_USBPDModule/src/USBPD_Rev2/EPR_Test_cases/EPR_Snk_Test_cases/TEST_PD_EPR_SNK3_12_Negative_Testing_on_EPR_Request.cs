@@ -94,7 +94,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 // EPR mode entry and exit response timing for Vendor_Defined messages is excluded
                 // from the common checks for the whole run, and it has to be added before
                 // base.Validate reads the ignore list.
-                ComValIgnMod ignListForVDMRespTime = new ComValIgnMod(Ignore_Any_PD_Header: true, commontype: CommonValTypeEn.EPR_Mode_Entry_Exit_Response_Timing, msgtype: MsgType.Vendor_Defined);
+                ComValIgnMod ignListForVDMRespTime = new ComValIgnMod(isAMS: true, commonCheck: CommonValTypeEn.EPR_Mode_Entry_Exit_Response_Timing, skipMsg: MsgType.Vendor_Defined);
                 this.m_ObjPD2Helper.IgnoreList.Add(ignListForVDMRespTime);
                 base.Validate();
                 this.ValidateFWImplementation(baseTestResult);
@@ -478,7 +478,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                         {
                                             // Same suppression as in the reject path, starting at
                                             // this Reject's index.
-                                            ComValIgnMod ignListForPDO = new ComValIgnMod(Actual_HeaderIndexStart: rejectMessage.ActualGlobalIndex, Ignore_Any_PD_Header: false, commontype: CommonValTypeEn.Any_Protocol_Validation, amsName: AMSName.None, msgtype: MsgType.Vendor_Defined);
+                                            ComValIgnMod ignListForPDO = new ComValIgnMod(index: rejectMessage.ActualGlobalIndex, isAMS: false, commonCheck: CommonValTypeEn.Any_Protocol_Validation, skipAMS: AMSName.None, skipMsg: MsgType.Vendor_Defined);
                                             this.m_ObjPD2Helper.IgnoreList.Add(ignListForPDO);
                                             // The port's EPR_Mode is passed in as the message
                                             // whose GoodCRC starts the timing, and the Reject is
@@ -540,7 +540,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         // From the Reject onward, any-protocol validation of Vendor_Defined
                         // messages is skipped for this iteration, because the port is expected to
                         // leave the normal flow.
-                        ComValIgnMod ignListForPDO = new ComValIgnMod(Actual_HeaderIndexStart: rejectMessage.ActualGlobalIndex, Ignore_Any_PD_Header: false, commontype: CommonValTypeEn.Any_Protocol_Validation, amsName: AMSName.None, msgtype: MsgType.Vendor_Defined);
+                        ComValIgnMod ignListForPDO = new ComValIgnMod(index: rejectMessage.ActualGlobalIndex, isAMS: false, commonCheck: CommonValTypeEn.Any_Protocol_Validation, skipAMS: AMSName.None, skipMsg: MsgType.Vendor_Defined);
                         this.m_ObjPD2Helper.IgnoreList.Add(ignListForPDO);
 
                         isValid = this.ValidateHardReset_tProtErr(this.assertionTestCase6, eprSourceCapAMS, objCurrentIterationDetails, eprRequestMessage, sequenceIndex);
@@ -623,7 +623,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         // Hard_Reset stays subject to time-limit validation.
                         if (hardResetMessage?.msgType == MsgType.Hard_Reset && hardResetMessage.IsTesterMsg == false)
                         {
-                            ComValIgnMod ignListTimeLimit = new ComValIgnMod(Actual_HeaderIndexStart: hardResetMessage.ActualGlobalIndex, Ignore_Any_PD_Header: false, commontype: CommonValTypeEn.Time_Limit, amsName: AMSName.None, msgtype: MsgType.Hard_Reset);
+                            ComValIgnMod ignListTimeLimit = new ComValIgnMod(index: hardResetMessage.ActualGlobalIndex, isAMS: false, commonCheck: CommonValTypeEn.Time_Limit, skipAMS: AMSName.None, skipMsg: MsgType.Hard_Reset);
                             this.m_ObjPD2Helper.IgnoreList.Add(ignListTimeLimit);
                         }
                     }

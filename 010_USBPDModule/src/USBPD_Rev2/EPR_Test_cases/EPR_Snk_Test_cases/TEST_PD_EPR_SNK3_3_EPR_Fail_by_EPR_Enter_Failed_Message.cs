@@ -127,8 +127,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 // The test ID is built from 25 and the test case enum.
                 int testId = m_ObjPD2Helper.SetTestId(25, ObjTestCaseDetails.TestCaseEnum);
                 // The test bit register is enabled only for a captive cable.
-                m_ObjConfHelp.AddTestInitToGrpCmdPhyTest(testId: testId,
-                    ENBL_TestBitRegister: m_ObjPD2Helper.IscaptiveCable.Value, SetTPCRegister: true);
+                m_ObjConfHelp.AddTestInitToGrpCmdPhyTest(TestId: testId,
+                    isCaptive: m_ObjPD2Helper.IscaptiveCable.Value, isEPR: true);
             }
             catch (Exception ex)
             {
@@ -192,8 +192,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 // The search uses occurrence 0 with strict checking, so the first EPR Mode entry
                 // sequence in the window is the one validated.
                 AtomicMessageSequence EPREnterAssert = m_ObjPD2Helper.GetDesiredAMS(param,
-                    validateWithNormalMessageWindowTiming: false, occuranceIndex: 0, amsStatus: AMSStatus.Normal, isResetAddrChkReqd: false,
-                    strictChkReqd: true, amsStatusSecondary: AMSStatus_Secondary.Normal);
+                    bIsTesterInit: false, iOccurance: 0, amsStatus: AMSStatus.Normal, IsAMSStatusComplete: false,
+                    bCheckAMSInitiator: true, amsStatus_Sec: AMSStatus_Secondary.Normal);
 
                 if (EPREnterAssert != null)
                 {
@@ -491,8 +491,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         false, false);
 
                     AtomicMessageSequence SoftResetFollowup = m_ObjPD2Helper.GetDesiredAMS(param,
-                        validateWithNormalMessageWindowTiming: false, occuranceIndex: 0, amsStatus: AMSStatus.Normal, isResetAddrChkReqd: false,
-                        strictChkReqd: true, amsStatusSecondary: AMSStatus_Secondary.Normal);
+                        bIsTesterInit: false, iOccurance: 0, amsStatus: AMSStatus.Normal, IsAMSStatusComplete: false,
+                        bCheckAMSInitiator: true, amsStatus_Sec: AMSStatus_Secondary.Normal);
 
                     if (SoftResetFollowup != null)
                     {
@@ -508,8 +508,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             ComValIgnMod ignoreGoodCRCSRST;
                             // This entry stops GoodCRC response checks from being reported for PDC
                             // VDM messages at the Soft Reset sequence index.
-                            ignorePDCGoodCRCEPR = new ComValIgnMod(SoftResetFollowup.AmsIndex, ignoreAnyIndexedPkt: true,
-                                commonVal: CommonValTypeEn.GoodCRCResponse, false, null, false, AMSName.None,
+                            ignorePDCGoodCRCEPR = new ComValIgnMod(SoftResetFollowup.AmsIndex, isAMS: true,
+                                commonCheck: CommonValTypeEn.GoodCRCResponse, false, null, false, AMSName.None,
                                 MsgType.Ext_VdmMsg, VDM_CMD.ObjectUnknown, VDM_CMD_Type.PDC_CompareCDFields);
 
                             m_ObjPD2Helper.IgnoreList.Add(ignorePDCGoodCRCEPR);
@@ -517,8 +517,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             // This entry stops the message start-time check at the Soft Reset's
                             // own global index, so only the 15 ms measurement below decides
                             // timing.
-                            ignoreGoodCRCSRST = new ComValIgnMod(dutSoftReset.ActualGlobalIndex, ignoreAnyIndexedPkt: false,
-                                commonVal: CommonValTypeEn.MsgStartTime, false, null, false, AMSName.None,
+                            ignoreGoodCRCSRST = new ComValIgnMod(dutSoftReset.ActualGlobalIndex, isAMS: false,
+                                commonCheck: CommonValTypeEn.MsgStartTime, false, null, false, AMSName.None,
                                 MsgType.SoftReset, VDM_CMD.ObjectUnknown, VDM_CMD_Type.PDC_CompareCDFields);
 
                             m_ObjPD2Helper.IgnoreList.Add(ignoreGoodCRCSRST);
@@ -594,14 +594,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                 // This entry stops message start-time checks on every indexed packet.
                 ComValIgnMod ignoreLaterStartDP = new ComValIgnMod(
-                    ignoreAnyIndexedPkt: true, commonVal: CommonValTypeEn.MsgStartTime);
+                    isAMS: true, commonCheck: CommonValTypeEn.MsgStartTime);
 
                 m_ObjPD2Helper.IgnoreList.Add(ignoreLaterStartDP);
 
                 // This entry stops RX failure object checks on every indexed packet for extended
                 // VDM messages.
-                ComValIgnMod ignoreRxExt = new ComValIgnMod(IndexedPktCnt: -1, ignoreAnyIndexedPkt: true,
-                    commonVal: CommonValTypeEn.RxFailureObject, false, null, false, AMSName.Other, MsgType.Ext_VdmMsg, VDM_CMD.ObjectUnknown, VDM_CMD_Type.PDC_CompareCDFields);
+                ComValIgnMod ignoreRxExt = new ComValIgnMod(index: -1, isAMS: true,
+                    commonCheck: CommonValTypeEn.RxFailureObject, false, null, false, AMSName.Other, MsgType.Ext_VdmMsg, VDM_CMD.ObjectUnknown, VDM_CMD_Type.PDC_CompareCDFields);
 
                 m_ObjPD2Helper.IgnoreList.Add(ignoreRxExt);
                 // A single condition result gathers the checks from every PD mode iteration.
@@ -641,7 +641,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                     // Checks 2 and 3 depend on check 1. When the sink's EPR mode capability
                     // request fails, both are skipped.
-                    bool testPassed = objEPRSnkHelper.EPR_Mode_Request(test: SinkCapChk, paramObj);
+                    bool testPassed = objEPRSnkHelper.EPR_Mode_Request(objTestCase_Check1: SinkCapChk, paramObj);
                     if (!testPassed)
                     {
                         EPR_ModeChk.UpdateTestResult(AppFrameWork.TestResult.Skip);

@@ -105,7 +105,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 // Tester communication is turned off so the firmware sequence, not the software
                 // tester, drives the exchange.
                 m_ObjConfHelp.m_objPDCtrl.IsTesterCommEn = false;                           //SW mode
-                FwMsgCfg TxMsgCfg = new FwMsgCfg(blsDataValid: false, bLocadCon: false, _eSopType: SOP_TYPE.SOP, _iFSeqNumOK: true);
+                FwMsgCfg TxMsgCfg = new FwMsgCfg(txEn: false, rxEn: false, sop: SOP_TYPE.SOP, isEepromMsg: true);
                 bool bIsEPRSupport = ModuleHelper.EnableEPRTestFlag(ObjTestCaseDetails.TestCaseEnum);
                 // PDM mode keeps the firmware from sending its own GoodCRC, letting the sequence
                 // decide how each message is acknowledged.
@@ -136,7 +136,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
             PDTestResult PDTestResult_TEST_PD_EPR_SNK_EPR_Fail_by_Wait_Message = new PDTestResult("TEST_PD_EPR_SNK_EPR_Fail_by_Wait_Message", "");
             // Chunk details must be refreshed before base.Validate so the partner's chunking is
             // known when messages are decoded.
-            m_ObjPD2Helper.Updatechunkdetails(Windowsize: false, UpdatePartner: true);
+            m_ObjPD2Helper.Updatechunkdetails(unchunked: false, chunked: true);
             base.Validate();
             try
             {

@@ -97,7 +97,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
             try
             {
                 m_ObjConfHelp.m_objPDCtrl.IsTesterCommEn = false;                           //SW mode
-                FwMsgCfg TxMsgCfg = new FwMsgCfg(blsDataValid: false, bLocadCon: false, _eSopType: SOP_TYPE.SOP, _iFSeqNumOK: true);
+                FwMsgCfg TxMsgCfg = new FwMsgCfg(txEn: false, rxEn: false, sop: SOP_TYPE.SOP, isEepromMsg: true);
                 bool bIsEPRSupport = ModuleHelper.EnableEPRTestFlag(ObjTestCaseDetails.TestCaseEnum);
                 // PDM mode stops the firmware from sending GoodCRC on its own, leaving
                 // acknowledgement to the configured sequence.
@@ -128,7 +128,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
             PDTestResult PDTestResult_TEST_PD_EPR_SNK3_9_EPR_Entry_failed_due_to_SourceCap = new PDTestResult("TEST_PD_EPR_SNK3_9_EPR_Entry_failed_due_to_SourceCap", "");
             // Chunk details are refreshed before base.Validate so decoding uses the partner's
             // chunk settings.
-            m_ObjPD2Helper.Updatechunkdetails(Windowsize: false, UpdatePartner: true);
+            m_ObjPD2Helper.Updatechunkdetails(unchunked: false, chunked: true);
             base.Validate();
             try
             {

@@ -42,10 +42,10 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
             {
                 // Both VIF checks must pass before the base pre configuration runs; if either
                 // returns false, the base step is skipped and the method reports failure.
-                bool isEPRSupportField = m_ObjPD2Helper.CheckEPRSupportField_VIF(ObjTestResults, action: true);
+                bool isEPRSupportField = m_ObjPD2Helper.CheckEPRSupportField_VIF(ObjTestResults, isEPRSRC: true);
                 if (isEPRSupportField)
                 {
-                    bool isCaptiveChecked = m_ObjPD2Helper.captiveCableCheck(ObjTestResults, action: true);
+                    bool isCaptiveChecked = m_ObjPD2Helper.captiveCableCheck(ObjTestResults, checkCaptiveCable: true);
                     if (isCaptiveChecked)
                     {
                         result = base.PreConfigure();
@@ -117,7 +117,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
             {
                 // This must run before base.Validate so that the chunked extended messages in the
                 // log already carry their payloads when the checks read them.
-                m_ObjPD2Helper.Updatechunkdetails(cableResetSupport: true, validateExtCbl: true); //update the payload data from the initial chunk message, it maps the chunk recieved in the logs for the validation
+                m_ObjPD2Helper.Updatechunkdetails(unchunked: true, chunked: true); //update the payload data from the initial chunk message, it maps the chunk recieved in the logs for the validation
                 base.Validate();
                 List<AtomicMessageSequence> amsList = m_ObjConfHelp.StrmServ.GetAMSList_PortA;
                 Dictionary<int, PDModeDetails> dictPDModeIndex = m_ObjPD2Helper.m_SupportedPDModes_Details.DictPDModeIndex;
@@ -175,7 +175,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     AtomicMessageSequence oAMSEPRCap = m_ObjPD2Helper.GetDesiredAMS(paramsToEPRSrcCap, false, 0, default(AMSStatus), true);
                     if (oAMSEPRCap != null)
                     {
-                        var voUnexpValidation = new ComValIgnMod(oAMSEPRCap.AmsIndex, true, CommonValTypeEn.Ext, validateDataReceived: false, ignVDOs: null, validateDataSize: false, AMSName.None, MsgType.None, VDM_CMD.None, VDM_CMD_Type.None);
+                        var voUnexpValidation = new ComValIgnMod(oAMSEPRCap.AmsIndex, true, CommonValTypeEn.Ext, isGoodCRCNotExp: false, ignElements: null, isPDCRej: false, AMSName.None, MsgType.None, VDM_CMD.None, VDM_CMD_Type.None);
                         m_ObjPD2Helper.IgnoreList.Add(voUnexpValidation);
                     }
                     bool testStatus = true;
@@ -203,11 +203,11 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                     ValidateUUTdiscoverIDMessage_As6(objCurentIterationDetail: objCurrentIterationDetail, asrt6Res: objAssertion6, eprModeEnterAMS: eprEnterAMS);
                                 }
                                 ///Validate EPR Entry successful message
-                                m_ObjPD2Helper.EPREnterSuccessSeqCheck(asrt_Assertion7: objAssertion7, eprEnterAMS: eprEnterAMS, checkEnter: false);
+                                m_ObjPD2Helper.EPREnterSuccessSeqCheck(asrt3Res: objAssertion7, eprEnter: eprEnterAMS, isTester: false);
                                 // Min and max power matching is switched off here. Assertion 9
                                 // checks the contract separately against the returned capabilities
                                 // AMS.
-                                AtomicMessageSequence eprCapAMS = m_ObjPD2Helper.EPRSourceCapValidation(oAssertion8_EPRSrcCap: objAssertion8, epr_enter_ams: eprEnterAMS, action: false, checkMinMaxpwrMatched: false);
+                                AtomicMessageSequence eprCapAMS = m_ObjPD2Helper.EPRSourceCapValidation(asrt3Res: objAssertion8, eprEnter: eprEnterAMS, isTester: false, checkAMSCompletionstaus: false);
                                 if (eprCapAMS != null)
                                     objEprSrcHelper.CP3_2(spIndAms, objAssertion9, eprCapAMS);
                                 else
@@ -280,13 +280,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     int checkIndex = 0;
                     // Element 0 must be the tester's VCONN swap. A mismatch between the actual and
                     // expected sequence is not reported as a warning here.
-                    status = m_ObjPD2Helper.IsAMSElementPresentCheck(vconnSwapAMS, checkIndex, asrt2Res, objValidateMsgSeq,out _, warnActSeqMismatch:false);
+                    status = m_ObjPD2Helper.IsAMSElementPresentCheck(vconnSwapAMS, checkIndex, asrt2Res, objValidateMsgSeq,out _, isFirstPDMsgIndex:false);
                     if (status)
                     {
                         // Element 1 is the UUT's reply. Wait replies are counted up to
                         // nCtsWaitCount retries, and the last reply is returned.
                         PDMessage waitMsg = m_ObjPD2Helper.ValidateWaitMessage(objCurrentIterationDetail.msgList, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList,
-                               AMSName.Vconn_Swap, ref isvconnMsg, isAsrt: true, checkIndex: 1);
+                               AMSName.Vconn_Swap, ref isvconnMsg, isTester_initiated: true, expectedWaitAMSElement: 1);
                         //When test ignores the retry then we end up with null value
                         if (waitMsg != null && isvconnMsg == false && waitMsg.msgType == MsgType.Accept)
                         { 
@@ -451,8 +451,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 {
                     // Index checks are switched off for these two fields, so only their values are
                     // compared.
-                    m_ObjPD2Helper.CheckPDOElement(asrt4Res, RecMsgStruct.Action, 0x02, eprEntrySuccessMsg, checkInds: false);
-                    m_ObjPD2Helper.CheckPDOElement(asrt4Res, RecMsgStruct.Data, 0x00, eprEntrySuccessMsg, checkInds: false); //EPR enter success
+                    m_ObjPD2Helper.CheckPDOElement(asrt4Res, RecMsgStruct.Action, 0x02, eprEntrySuccessMsg, isIncomplete: false);
+                    m_ObjPD2Helper.CheckPDOElement(asrt4Res, RecMsgStruct.Data, 0x00, eprEntrySuccessMsg, isIncomplete: false); //EPR enter success
                     if (asrt4Res.TestResult == TestResult.Fail)
                     {
                         testStatus = false;
@@ -489,7 +489,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     {
                         ValidateMsgSeq objValidateMsgSeq = new ValidateMsgSeq(MsgType.Vconn_Swap, isTesterMsg: false, 0, sopType: SOP_TYPE.SOP, 0, msgTypeSec: MsgTypeSec.VDO);
                         int checkIndex = 0;
-                        bool status = m_ObjPD2Helper.IsAMSElementPresentCheck(objDiscIdAms, checkIndex, asrt5Res, objValidateMsgSeq,out PDMessage vconnSwapMsg,warnActSeqMismatch:false);
+                        bool status = m_ObjPD2Helper.IsAMSElementPresentCheck(objDiscIdAms, checkIndex, asrt5Res, objValidateMsgSeq,out PDMessage vconnSwapMsg,isFirstPDMsgIndex:false);
                         if (status)
                         {
                             // Element 1 of the entry AMS is the EPR mode acknowledgement. The 2
@@ -582,9 +582,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             asrt6Res.UpdateTestDesc($"{OriginType.FromUUT} sent {VDM_CMD_Type.Resp} message at protocol index {discoverIDRespMsg.ActualGlobalIndex}");
                             // Checks fields in the response's data objects at the indices given.
                             // The expected values come from the emulated cable identity.
-                            m_ObjPD2Helper.CheckPDOElement(asrt6Res, VDMstruct.VendorID, 2, discoverIDRespMsg, dataObjArrayIndex: 4);
-                            m_ObjPD2Helper.CheckPDOElement(asrt6Res, VDMstruct.Product_Type_UFP, 3, discoverIDRespMsg, dataObjArrayIndex: 4);
-                            m_ObjPD2Helper.CheckPDOElement(asrt6Res, dataObjElement.ProductType_DFP, 3, discoverIDRespMsg, dataObjArrayIndex: 1);
+                            m_ObjPD2Helper.CheckPDOElement(asrt6Res, VDMstruct.VendorID, 2, discoverIDRespMsg, pdoIndex: 4);
+                            m_ObjPD2Helper.CheckPDOElement(asrt6Res, VDMstruct.Product_Type_UFP, 3, discoverIDRespMsg, pdoIndex: 4);
+                            m_ObjPD2Helper.CheckPDOElement(asrt6Res, dataObjElement.ProductType_DFP, 3, discoverIDRespMsg, pdoIndex: 1);
                         }
                         else
                         {
@@ -635,7 +635,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     var firstChunkmsg = objCurrentIterationDetail.msgList[objAMSTypeCExtVconnStatus.ExpAMS.AmsElement[0].ObtainedPDMsgIndex];
                     // The first chunk of that AMS is checked for EPR PDOs. A true result sends the
                     // method down the branch where capabilities have no EPR PDOs.
-                    isEMarkerDetected = objEprSrcHelper.ValidateEprPdo(chunkmessage: firstChunkmsg);
+                    isEMarkerDetected = objEprSrcHelper.ValidateEprPdo(eprSourcecap: firstChunkmsg);
                 }
                 if (objAMSTypeCExtVconnStatus != null && isEMarkerDetected)
                 {
@@ -661,15 +661,15 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         {
                             // The request must name object position 1 and set the maximum
                             // operating current to 0.1 A, i.e. 100 mA.
-                            m_ObjPD2Helper.CheckPDOElement(asrt10Res, RecMsgStruct.Object, 0x1, objPDMSG, checkInds: true, desc: $"Object field set to 1 at protocol index {objPDMSG.ActualGlobalIndex}");
-                            m_ObjPD2Helper.CheckPDOElement(asrt10Res, e_SRC_CAP5A_Bit.MaxOperatingCurrent, 0.1, objPDMSG, checkInds: true, desc: $"Maximum Operating Current field set to 100mA at protocol index {objPDMSG.ActualGlobalIndex}");
+                            m_ObjPD2Helper.CheckPDOElement(asrt10Res, RecMsgStruct.Object, 0x1, objPDMSG, isIncomplete: true, desc: $"Object field set to 1 at protocol index {objPDMSG.ActualGlobalIndex}");
+                            m_ObjPD2Helper.CheckPDOElement(asrt10Res, e_SRC_CAP5A_Bit.MaxOperatingCurrent, 0.1, objPDMSG, isIncomplete: true, desc: $"Maximum Operating Current field set to 100mA at protocol index {objPDMSG.ActualGlobalIndex}");
                             bool isvconnMsg = false;
                             //within 15 Wait messages
                             int waitCnt = PDSpecLimits.nCtsWaitCount + 1;
                             // The retry lookup is keyed on the VCONN swap AMS name and element
                             // index 1, the same call the swap check uses.
                             PDMessage waitMsg = m_ObjPD2Helper.ValidateWaitMessage(objCurrentIterationDetail.msgList, objCurrentIterationDetail.iStAmsList,
-                                   objCurrentIterationDetail.iSPAmsList, AMSName.Vconn_Swap, ref isvconnMsg, isAsrt: true, checkIndex: 1);
+                                   objCurrentIterationDetail.iSPAmsList, AMSName.Vconn_Swap, ref isvconnMsg, isTester_initiated: true, expectedWaitAMSElement: 1);
                             if (!isvconnMsg)
                             {
                                 objTestCase_Check14.UpdateTestResult(TestResult.Pass);
@@ -692,7 +692,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                     {
                                         // PS_RDY must follow the Accept within the source
                                         // transition timer. The minimum limit is applied as well.
-                                        m_ObjPD2Helper.ValidatetSrcTransReqTimer(asrt11Res, objCurrentIterationDetail.msgList, waitMsg, psrdyMsg, useMinTimer: true);
+                                        m_ObjPD2Helper.ValidatetSrcTransReqTimer(asrt11Res, objCurrentIterationDetail.msgList, waitMsg, psrdyMsg, isEPRMode: true);
                                     }
                                 }
                                 else
@@ -757,8 +757,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         if (status)
                         {
                             // Action 5 is Exit, and the Data field must be 0.
-                            m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Action, 0x05, PdMessage, checkInds: true, desc: $"Action field set to 5 at protocol index {PdMessage.ActualGlobalIndex}");
-                            m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Data, 0x00, PdMessage, checkInds: true, desc: $"Data field set to 0 at protocol index {PdMessage.ActualGlobalIndex}");
+                            m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Action, 0x05, PdMessage, isIncomplete: true, desc: $"Action field set to 5 at protocol index {PdMessage.ActualGlobalIndex}");
+                            m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Data, 0x00, PdMessage, isIncomplete: true, desc: $"Data field set to 0 at protocol index {PdMessage.ActualGlobalIndex}");
                         }
                     }
                     else
@@ -778,8 +778,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     bool status = m_ObjPD2Helper.IsAMSElementPresentCheck(objAMSTypeC_EPR_EXIT, checkIndex, asrt12Res, objValidateMsgSeq, out PDMessage PdMessage);
                     if (status)
                     {
-                        m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Action, 0x05, PdMessage, checkInds: true, desc: $"Action field set to 5 at protocol index {PdMessage.ActualGlobalIndex}");
-                        m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Data, 0x00, PdMessage, checkInds: true, desc: $"Data field set to 0 at protocol index {PdMessage.ActualGlobalIndex}");
+                        m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Action, 0x05, PdMessage, isIncomplete: true, desc: $"Action field set to 5 at protocol index {PdMessage.ActualGlobalIndex}");
+                        m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Data, 0x00, PdMessage, isIncomplete: true, desc: $"Data field set to 0 at protocol index {PdMessage.ActualGlobalIndex}");
                     }
                 }
             }

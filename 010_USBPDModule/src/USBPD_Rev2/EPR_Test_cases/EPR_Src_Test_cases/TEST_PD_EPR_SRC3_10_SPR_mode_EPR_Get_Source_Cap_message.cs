@@ -65,16 +65,16 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
             List<PDOEnum> PDOList = new List<PDOEnum>();
             PDOList.Add(PDOEnum.EPRModes);
             ComValIgnMod objFM2 = new ComValIgnMod(-1, false, CommonValTypeEn.VDM_Discover_SVIDS_Vendor_Id,
-                m_listPDO: PDOList,
-                m_IsValidNot: true,
-                m_Msg_ams: AMSName.EPR_Enter_Mode, msgType: MsgType.NONE, vdmCmd: VDM_CMD.Enter_Mode, vdmCmdType: VDM_CMD_Type.INITIATOR);
+                ignElements: PDOList,
+                isPDCRej: true,
+                skipAMS: AMSName.EPR_Enter_Mode, skipMsg: MsgType.NONE, vdmCmd: VDM_CMD.Enter_Mode, vdmCmdTy: VDM_CMD_Type.INITIATOR);
             // This ignore entry is added before base.Validate so that it applies to the base
             // validation. objFM1 is added afterwards and only affects later checks.
             m_ObjPD2Helper.IgnoreList.Add(objFM2);
             m_ObjPD2Helper.Updatechunkdetails(true, true);
             base.Validate();
             ComValIgnMod objFM1 = new ComValIgnMod(-1, true, CommonValTypeEn.VDO_Header_Flag_Rerserved_4,
-                m_Msg_ams: AMSName.Enter_Mode, msgType: MsgType.NONE, vdmCmd: VDM_CMD.Enter_Mode, vdmCmdType: VDM_CMD_Type.INITIATOR);
+                skipAMS: AMSName.Enter_Mode, skipMsg: MsgType.NONE, vdmCmd: VDM_CMD.Enter_Mode, vdmCmdTy: VDM_CMD_Type.INITIATOR);
             m_ObjPD2Helper.IgnoreList.Add(objFM1);
             PDTestResult objTestCase = new PDTestResult("TEST_PD_EPR_SRC3_10_SPR_mode_EPR_Get_Source_Cap_message", "");
             try
@@ -237,15 +237,15 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     if (eprenteraMS != null)
                     {
                         ComValIgnMod objFM1 = new ComValIgnMod(eprenteraMS.AmsIndex, true, CommonValTypeEn.VDM_Header_Object_Position,
-                        m_Msg_ams: AMSName.EPR_Enter_Mode, msgType: MsgType.NONE, vdmCmd: VDM_CMD.Enter_Mode, vdmCmdType: VDM_CMD_Type.INITIATOR);
+                        skipAMS: AMSName.EPR_Enter_Mode, skipMsg: MsgType.NONE, vdmCmd: VDM_CMD.Enter_Mode, vdmCmdTy: VDM_CMD_Type.INITIATOR);
                         m_ObjPD2Helper.IgnoreList.Add(objFM1);
                         ComValIgnMod objFM = new ComValIgnMod(eprenteraMS.AmsIndex, true, CommonValTypeEn.VDM_Discover_SVIDS_Vendor_Id,
-                           m_Msg_ams: AMSName.EPR_Enter_Mode, msgType: MsgType.NONE, vdmCmd: VDM_CMD.Enter_Mode, vdmCmdType: VDM_CMD_Type.INITIATOR);
+                           skipAMS: AMSName.EPR_Enter_Mode, skipMsg: MsgType.NONE, vdmCmd: VDM_CMD.Enter_Mode, vdmCmdTy: VDM_CMD_Type.INITIATOR);
                         m_ObjPD2Helper.IgnoreList.Add(objFM);
                     }
                     // The acknowledge is expected to carry EPR mode data with value 1. This check
                     // is mandatory and is reported under step 1.
-                    m_ObjPD2Helper.CheckPDOElement(objTestCase1, PDOEnum.EPRModes, 1, eprenterACkmessageInfo, checkColor: Status.MANDATORY, sub_TC: "Tester's EPR request");
+                    m_ObjPD2Helper.CheckPDOElement(objTestCase1, PDOEnum.EPRModes, 1, eprenterACkmessageInfo, isIncomplete: false, desc: "Tester's EPR request");
 
                     // The reset is searched from the acknowledge's global index on SOP_PRIME. The
                     // follow-up check below confirms the message type.
@@ -254,7 +254,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     if (softReset != null && (softReset.msgType == MsgType.Soft_Reset))
                     {
                         ComValIgnMod objFM = new ComValIgnMod(softReset.ActualGlobalIndex, false, CommonValTypeEn.EPR_Mode_ID,
-                            m_Msg_ams: AMSName.EPR_Enter_Mode, msgType: MsgType.Soft_Reset, vdmCmd: VDM_CMD.Enter_Mode, vdmCmdType: VDM_CMD_Type.INITIATOR);
+                            skipAMS: AMSName.EPR_Enter_Mode, skipMsg: MsgType.Soft_Reset, vdmCmd: VDM_CMD.Enter_Mode, vdmCmdTy: VDM_CMD_Type.INITIATOR);
                         m_ObjPD2Helper.IgnoreList.Add(objFM);
                         // Pass is set before the timing check. ValidateTimeDiff then measures the
                         // gap from the acknowledge to the reset against tProtErrHardReset_ms.

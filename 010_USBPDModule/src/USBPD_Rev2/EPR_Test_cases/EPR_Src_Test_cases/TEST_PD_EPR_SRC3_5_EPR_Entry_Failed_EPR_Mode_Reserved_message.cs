@@ -224,8 +224,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     iSP_AMS, AMSName.UUT_Soft_Reset, dont_validate_tester_OR_uut: false);
 
                 var uutSourcCapAms = m_ObjPD2Helper.GetDesiredAMS(getDesiredAMSParam,
-                    amsStatus: AMSStatus.done_completely, hard_rst_check: true,
-                    amssts_scnd: AMSStatus_Secondary.NORMAL_CASE);
+                    amsStatus: AMSStatus.done_completely, IsAMSStatusComplete: true,
+                    amsStatus_Sec: AMSStatus_Secondary.NORMAL_CASE);
 
                 if (uutSourcCapAms != null)
                 {

@@ -117,16 +117,16 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
             // Vconn_Swap_Sequence sequences are registered for ignore before base validation runs
             // on the common messages. The index of -1 covers the whole capture rather than one
             // sequence.
-            ComValIgnMod objComValIgnMod = new ComValIgnMod(commonMessageIndex: -1,
-                    isStartIndex: true,
-                    comValType: CommonValTypeEn.AMS,
-                    checkForReceivedStatus: false,
-                    ClearAllAMS: false,
-                    objPDOList: null,
-                    ignoreAMSnAMS: AMS_validation.AMSName.Vconn_Swap_Sequence,
-                    msgType: MsgType.ID_Message,
-                    command: VDM_CMD.DPM_Enter_Mode,
-                    commandType: VDM_CMD_Type.INITIATOR);
+            ComValIgnMod objComValIgnMod = new ComValIgnMod(index: -1,
+                    isAMS: true,
+                    commonCheck: CommonValTypeEn.AMS,
+                    isGoodCRCNotExp: false,
+                    isPDCRej: false,
+                    ignElements: null,
+                    skipAMS: AMS_validation.AMSName.Vconn_Swap_Sequence,
+                    skipMsg: MsgType.ID_Message,
+                    vdmCmd: VDM_CMD.DPM_Enter_Mode,
+                    vdmCmdTy: VDM_CMD_Type.INITIATOR);
             m_ObjPD2Helper.IgnoreList.Add(objComValIgnMod);
             //Final Test Result
             PDTestResult TstCaseAssertRes18 = new PDTestResult("EPR_mode_Request_message_response", "");
@@ -180,16 +180,16 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     AtomicMessageSequence objVconnAMS = m_ObjPD2Helper.GetDesiredAMS(objparam);
                     if (objVconnAMS != null)
                     {
-                        ComValIgnMod objVconnSwapMsgIgnore = new ComValIgnMod(commonMessageIndex: objVconnAMS.AmsIndex,
-                            isStartIndex: true,
-                            comValType: CommonValTypeEn.Ams_rename,
-                            checkForReceivedStatus: false,
-                            ClearAllAMS: false,
-                            objPDOList: null,
-                            ignoreAMSnAMS: AMS_validation.AMSName.SourceVDM_DPM_Enter_Mode,
-                            msgType: MsgType.ID_Message,
-                            command: VDM_CMD.DPM_Enter_Mode,
-                            commandType: VDM_CMD_Type.INITIATOR);
+                        ComValIgnMod objVconnSwapMsgIgnore = new ComValIgnMod(index: objVconnAMS.AmsIndex,
+                            isAMS: true,
+                            commonCheck: CommonValTypeEn.Ams_rename,
+                            isGoodCRCNotExp: false,
+                            isPDCRej: false,
+                            ignElements: null,
+                            skipAMS: AMS_validation.AMSName.SourceVDM_DPM_Enter_Mode,
+                            skipMsg: MsgType.ID_Message,
+                            vdmCmd: VDM_CMD.DPM_Enter_Mode,
+                            vdmCmdTy: VDM_CMD_Type.INITIATOR);
 
                         m_ObjPD2Helper.IgnoreList.Add(objVconnSwapMsgIgnore);
                     }
@@ -255,16 +255,16 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 
                     if (objAMS != null)
                     {
-                        ComValIgnMod objVconnSwapMsgIgnore = new ComValIgnMod(commonMessageIndex: objAMS.AmsIndex,
-                        isStartIndex: true,
-                        comValType: CommonValTypeEn.ams_hard_reset,
-                        checkForReceivedStatus: false,
-                        ClearAllAMS: false,
-                        objPDOList: null,
-                        ignoreAMSnAMS: AMS_validation.AMSName.SourceVDM_DPM_Enter_Mode,
-                        msgType: MsgType.ID_Message,
-                        command: VDM_CMD.DPM_Enter_Mode,
-                        commandType: VDM_CMD_Type.INITIATOR);
+                        ComValIgnMod objVconnSwapMsgIgnore = new ComValIgnMod(index: objAMS.AmsIndex,
+                        isAMS: true,
+                        commonCheck: CommonValTypeEn.ams_hard_reset,
+                        isGoodCRCNotExp: false,
+                        isPDCRej: false,
+                        ignElements: null,
+                        skipAMS: AMS_validation.AMSName.SourceVDM_DPM_Enter_Mode,
+                        skipMsg: MsgType.ID_Message,
+                        vdmCmd: VDM_CMD.DPM_Enter_Mode,
+                        vdmCmdTy: VDM_CMD_Type.INITIATOR);
 
                         m_ObjPD2Helper.IgnoreList.Add(objVconnSwapMsgIgnore);
                     }
@@ -362,16 +362,16 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             AtomicMessageSequence amsCurrent2 = LibExtension.GetAMSForMsg(m_ObjConfHelp.StrmServ.GetAMSList_PortA, eprReqMsg.ActualGlobalIndex, false);
                             if (amsCurrent2 != null)
                             {
-                                ComValIgnMod objComValIgnMod = new ComValIgnMod(commonMessageIndex: amsCurrent2.AmsIndex,
-              isStartIndex: true,
-              comValType: CommonValTypeEn.ClearAllVIFVal,
-              checkForReceivedStatus: false,
-              ClearAllAMS: false,
-              objPDOList: null,
-              ignoreAMSnAMS: AMS_validation.AMSName.SourceVDM_DPM_Enter_Mode,
-              msgType: MsgType.ID_Message,
-              command: VDM_CMD.DPM_Enter_Mode,
-              commandType: VDM_CMD_Type.INITIATOR);
+                                ComValIgnMod objComValIgnMod = new ComValIgnMod(index: amsCurrent2.AmsIndex,
+              isAMS: true,
+              commonCheck: CommonValTypeEn.ClearAllVIFVal,
+              isGoodCRCNotExp: false,
+              isPDCRej: false,
+              ignElements: null,
+              skipAMS: AMS_validation.AMSName.SourceVDM_DPM_Enter_Mode,
+              skipMsg: MsgType.ID_Message,
+              vdmCmd: VDM_CMD.DPM_Enter_Mode,
+              vdmCmdTy: VDM_CMD_Type.INITIATOR);
                                 m_ObjPD2Helper.IgnoreList.Add(objComValIgnMod);
                             }
 
@@ -443,16 +443,16 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     // unchanged only when no successful hard reset sequence is found or its
                     // obtained index is negative.
                     initMsgIndex = amsCurrent.ExpAMS.AmsElement[0].FirstObtainedPDMsgIndex;
-                    ComValIgnMod objComValIgnMod = new ComValIgnMod(commonMessageIndex: initMsgIndex,
-                      isStartIndex: false,
-                      comValType: CommonValTypeEn.hard_rst,
-                      checkForReceivedStatus: false,
-                      ClearAllAMS: false,
-                      objPDOList: null,
-                      ignoreAMSnAMS: AMS_validation.AMSName.SourceVDM_DPM_Enter_Mode,
-                      msgType: MsgType.Hard_Reset,
-                      command: VDM_CMD.DPM_Enter_Mode,
-                      commandType: VDM_CMD_Type.INITIATOR);
+                    ComValIgnMod objComValIgnMod = new ComValIgnMod(index: initMsgIndex,
+                      isAMS: false,
+                      commonCheck: CommonValTypeEn.hard_rst,
+                      isGoodCRCNotExp: false,
+                      isPDCRej: false,
+                      ignElements: null,
+                      skipAMS: AMS_validation.AMSName.SourceVDM_DPM_Enter_Mode,
+                      skipMsg: MsgType.Hard_Reset,
+                      vdmCmd: VDM_CMD.DPM_Enter_Mode,
+                      vdmCmdTy: VDM_CMD_Type.INITIATOR);
                     m_ObjPD2Helper.IgnoreList.Add(objComValIgnMod);
 
                     PDMessage hardResetMsg = null;
@@ -536,7 +536,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     fail = TestResult.Warning;
                 }
                 GetDesiredAMS_Param param = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.EPR_Mode_Entry, ignoreDongls: false);
-                amsCurrent = m_ObjPD2Helper.GetDesiredAMS(param, isTstrInit: isTstrInit);
+                amsCurrent = m_ObjPD2Helper.GetDesiredAMS(param, bIsTesterInit: isTstrInit);
                 if (amsCurrent != null)
                 {
                     if (amsCurrent.AMSCompletionStatus == AMSStatus.Success)

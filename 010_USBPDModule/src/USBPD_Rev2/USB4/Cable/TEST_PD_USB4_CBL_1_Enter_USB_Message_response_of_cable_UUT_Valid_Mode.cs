@@ -156,16 +156,16 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                 if (uSB4_Helper.Enter_USB_Supported != Status.Enabled)
                 {
                     ComValIgnMod newIgnMod = new ComValIgnMod(
-                        mIndex: -1,
-                        mAnyOrAll: true, //NOTE: By default is set as 'true'. Change it to 'false' if the case being true requires that all the messages be received and not just any
-                        commInstance: CommonValTypeEn.ENTER_USB_NOT_SUPPORTED_BY_CABLE2,
-                        validateVersion: false,
-                        ignoreMsgSeqList: null,
-                        modeSupported: false,
-                        amsName: AMSName.ENTER_USB_by_CBL2,
-                        checkMsgName: MsgType.Unknown,
-                        stVDMCommand: VDM_CMD.Enter_USB,
-                        vdmCmdType: VDM_CMD_Type.RESPONDER_NAK
+                        index: -1,
+                        isAMS: true, //NOTE: By default is set as 'true'. Change it to 'false' if the case being true requires that all the messages be received and not just any
+                        commonCheck: CommonValTypeEn.ENTER_USB_NOT_SUPPORTED_BY_CABLE2,
+                        isGoodCRCNotExp: false,
+                        ignElements: null,
+                        isPDCRej: false,
+                        skipAMS: AMSName.ENTER_USB_by_CBL2,
+                        skipMsg: MsgType.Unknown,
+                        vdmCmd: VDM_CMD.Enter_USB,
+                        vdmCmdTy: VDM_CMD_Type.RESPONDER_NAK
                         );
                     m_ObjPD2Helper.IgnoreList.Add(newIgnMod);
                 }

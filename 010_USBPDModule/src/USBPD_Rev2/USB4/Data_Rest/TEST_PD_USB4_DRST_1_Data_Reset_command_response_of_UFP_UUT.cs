@@ -147,16 +147,16 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Data_Rest
                     // It is added again on each loop pass, so the list grows by one entry for each
                     // test condition.
                     ComValIgnMod newIgnMod = new ComValIgnMod(
-                                mIndex: -1,
-                                mAnyOrAll: true, //NOTE: By default is set as 'true'. Change it to 'false' if the case being true requires that all the messages be received and not just any
-                                commInstance: CommonValTypeEn.PDPORT_LOCATION_DATAROLE,
-                                validateVersion: false,
-                                ignoreMsgSeqList: null,
-                                modeSupported: false,
-                                amsName: AMSName.Data_Reset,
-                                checkMsgName: MsgType.Unknown,
-                                stVDMCommand: VDM_CMD.Enter_USB,
-                                vdmCmdType: VDM_CMD_Type.RESPONDER_NAK
+                                index: -1,
+                                isAMS: true, //NOTE: By default is set as 'true'. Change it to 'false' if the case being true requires that all the messages be received and not just any
+                                commonCheck: CommonValTypeEn.PDPORT_LOCATION_DATAROLE,
+                                isGoodCRCNotExp: false,
+                                ignElements: null,
+                                isPDCRej: false,
+                                skipAMS: AMSName.Data_Reset,
+                                skipMsg: MsgType.Unknown,
+                                vdmCmd: VDM_CMD.Enter_USB,
+                                vdmCmdTy: VDM_CMD_Type.RESPONDER_NAK
                                 );
                     m_ObjPD2Helper.IgnoreList.Add(newIgnMod);
 

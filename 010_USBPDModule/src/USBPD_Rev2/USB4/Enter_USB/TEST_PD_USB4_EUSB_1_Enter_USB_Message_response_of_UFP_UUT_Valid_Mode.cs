@@ -200,7 +200,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         // passed by ref, but its value is not read afterwards
                                         // here.
                                         PDMessage retmsg = m_ObjPD2Helper.ValidateWaitMessage(tmpIterDetails.msgList, tmpIterDetails.iStAmsList,
-                                                                                             tmpIterDetails.iSPAmsList, AMSName.UFP_WAIT_MSG, ref BusyCountFlag, true, testCase: 1);
+                                                                                             tmpIterDetails.iSPAmsList, AMSName.UFP_WAIT_MSG, ref BusyCountFlag, true, expectedWaitAMSElement: 1);
 
                                         if (retmsg != null)
                                         {
@@ -322,13 +322,11 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                             if (msgObj.msgType == MsgType.Vendor_Defined && msgObj.vdmCmdType == VDM_CMD_Type.INITIATOR)
                                             {
                                                 bool busyCntFail = false;
-                                                // resetWaitMsgCount: false keeps the Wait-message
-                                                // count from the earlier step, so busy counting
-                                                // spans the whole sequence. busyCntFail reports
-                                                // whether the count limit was broken.
+                                                // busyCntFail reports whether the count limit was
+                                                // broken.
                                                 PDMessage retmsg = m_ObjPD2Helper.ValidateDiscoverID_nBusyCount(tmpIterDetails.msgList, tmpIterDetails.iStAmsList,
                                                                                                         tmpIterDetails.iSPAmsList, AMSName.UFP_WAIT_END, SOP_TYPE.SOP,
-                                                                                                        uUTInitiatedCommonValidated: true, resetWaitMsgCount: false, ref busyCntFail);
+                                                                                                        isTesterInitAMS: true, isAmsStatus: false, ref busyCntFail);
                                                 if (retmsg != null)
                                                 {
                                                     valDiscIdUUFResult.UpdateTestDesc(string.Format("UUT respond {0} to {1}-{2} PD Message", retmsg.msgType, MsgType.Vendor_Defined, msgObj.vdmCmdType));

@@ -176,7 +176,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                     {
                                         bool BusyCountFlag = false;
                                         PDMessage retmsg = m_ObjPD2Helper.ValidateWaitMessage(tmpIterDetails.msgList, tmpIterDetails.iStAmsList,
-                                                                                              tmpIterDetails.iSPAmsList, AMSName.UFP_WAIT_MSG, ref BusyCountFlag, true, testCase: 1);
+                                                                                              tmpIterDetails.iSPAmsList, AMSName.UFP_WAIT_MSG, ref BusyCountFlag, true, expectedWaitAMSElement: 1);
 
                                         if (retmsg != null)
                                         {
@@ -287,7 +287,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                                 // limit here.
                                                 PDMessage retmsg = m_ObjPD2Helper.ValidateDiscoverID_nBusyCount(tmpIterDetails.msgList, tmpIterDetails.iStAmsList,
                                                                                                                 tmpIterDetails.iSPAmsList, AMSName.UFP_WAIT_END, SOP_TYPE.SOP,
-                                                                                                                uUTInitiatedCommonValidated: true, resetWaitMsgCount: false, ref busyCntFail);
+                                                                                                                isTesterInitAMS: true, isAmsStatus: false, ref busyCntFail);
                                                 if (retmsg != null)
                                                 {
                                                     // The protocol index of the response is recorded in
