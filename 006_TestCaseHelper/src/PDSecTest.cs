@@ -73,7 +73,7 @@ namespace TestCaseHelper
         public string GetTestDetails()
         {
 
-            string str = TestName + ":, " + TestResult.ToString() + "#:, " + TestDesc;
+            string str = TestName + ":, " + TestResult.DeclaredName() + "#:, " + TestDesc;
             return str;
         }
 

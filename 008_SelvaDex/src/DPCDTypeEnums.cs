@@ -17,7 +17,7 @@ namespace SelvaDex
         // Names the callers use: aliases of the members above, and new members.
         DP_HBR = 6,
         DP_HBR2 = 7,
-        DP_HBR3 = 8,
+        DP_HBR3 = HBR3_Supported,
         NoPreference = 9,
     }
 

@@ -2848,7 +2848,7 @@ namespace SelvaDex
         VIF_Enum_PowerSupplyType = 1282,
         VIF_Enum_SRCPDO_MaximumCurrent_10mA = 1283,
         VIF_Enum_SRCPDO_MaximumVoltage_50mv = 1284,
-        VIF_FIELD_ACCEPTS_PR_SWAP_AS_SRC = 1285,
+        VIF_FIELD_ACCEPTS_PR_SWAP_AS_SRC = Accepts_PR_Swap_As_Src,
         VIF_FRSwap = 1286,
         VIF_FR_Swap_Type_C_Current_Capability_As_Initial_Sink = 1287,
         VIF_Field_Names = 1288,

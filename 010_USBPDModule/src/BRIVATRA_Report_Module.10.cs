@@ -360,7 +360,7 @@ namespace USB_PDModule
                     //4.2 Produce the "2" column of Regression Result Test Case start
                     objHtmlColumn = new AppFrameWork.HtmlColumn(testcaseDetail.DisplayName, 35, 0, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, default(Color), 0);
                     lstHtmlColumn.Add(objHtmlColumn);
-                    objHtmlColumn = new AppFrameWork.HtmlColumn(testcaseDetail.TestResultObject.TestResult.ToString(), 30, 0, true, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, default(Color), 0);
+                    objHtmlColumn = new AppFrameWork.HtmlColumn(testcaseDetail.TestResultObject.TestResult.DeclaredName(), 30, 0, true, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, default(Color), 0);
                     lstHtmlColumn.Add(objHtmlColumn);
 
                     objHtmlTable.AddTableRow(lstHtmlColumn, false, 3, "PKT" + testcaseDetail.TestId, -1, "null", -1, false);

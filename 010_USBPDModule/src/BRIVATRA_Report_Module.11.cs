@@ -200,7 +200,7 @@ namespace USB_PDModule
                                                 listComTestReportLst.Add(serialnumber.ToString());
                                                 listComTestReportLst.Add(customeTestCaseList[i].TestId);
                                                 listComTestReportLst.Add(customeTestCaseList[i].DisplayName);
-                                                listComTestReportLst.Add(customeTestCaseList[i].TestResultObject.TestResult.ToString());
+                                                listComTestReportLst.Add(customeTestCaseList[i].TestResultObject.TestResult.DeclaredName());
                                                 streamWriter.WriteLine(listComTestReportLst[0] + "," + listComTestReportLst[1] + "," + listComTestReportLst[2] + "," + listComTestReportLst[3]);
 
                                                 serialnumber++;
@@ -260,7 +260,7 @@ namespace USB_PDModule
                                                             {
                                                                 if (customeTestCaseList[customeTestCasItr].TestResultObject.TestResult == TestResult.Passed || customeTestCaseList[customeTestCasItr].TestResultObject.TestResult == TestResult.Failed || customeTestCaseList[customeTestCasItr].TestResultObject.TestResult == TestResult.Aborted)
                                                                 {
-                                                                    strTestResult = customeTestCaseList[customeTestCasItr].TestResultObject.TestResult.ToString();
+                                                                    strTestResult = customeTestCaseList[customeTestCasItr].TestResultObject.TestResult.DeclaredName();
                                                                     break;
                                                                 }
                                                             }
@@ -503,7 +503,7 @@ namespace USB_PDModule
                     string testCategory = (i + 1).ToString()
                                     + "," + (testCaseDetails.TestId)
                                     + "," + testCaseDetails.DisplayName
-                                    + "," + testCaseDetails.TestResultObject.TestResult.ToString();
+                                    + "," + testCaseDetails.TestResultObject.TestResult.DeclaredName();
 
                     sw.WriteLine(testCategory);
                 }
@@ -525,7 +525,7 @@ namespace USB_PDModule
             List<string> testResLst = new List<string>();
             // The post-increment hands out the current number and then moves the shared counter
             // on, so numbers keep rising across the whole recursion.
-            testResLst.Add(m_TestResultSlNo++ + "," + testResult.TestName + "," + testResult.TestResult.ToString());
+            testResLst.Add(m_TestResultSlNo++ + "," + testResult.TestName + "," + testResult.TestResult.DeclaredName());
             testResLst.Add("," + testResult.TestDesc);
 
             for (int i = 0; i < testResult.TestList.Count; i++)
@@ -693,7 +693,7 @@ namespace USB_PDModule
                         wfm += testCase.DisplayName + ",";
                         wfm += ((int)(testCase.TestCaseEnum)).ToString() + ",";
                         wfm += testCase.TestResultObject.ProtCaptureIndex + ",";
-                        wfm += testCase.TestResultObject.TestResult.ToString() + ",";
+                        wfm += testCase.TestResultObject.TestResult.DeclaredName() + ",";
                         wfm += testCase.FilenameCCLine + ",";
                         wfm += testCase.DisplayName + ",";
                         wfm += testCase.TestId + ",";

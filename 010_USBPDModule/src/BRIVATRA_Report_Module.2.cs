@@ -354,7 +354,7 @@ namespace USB_PDModule
                                 RowList.Add(keeper5.ToString());
                                 RowList.Add(objTestCase[i].TestId);
                                 RowList.Add(objTestCase[i].DisplayName);
-                                RowList.Add(objTestCase[i].TestResultObject.TestResult.ToString());
+                                RowList.Add(objTestCase[i].TestResultObject.TestResult.DeclaredName());
                                 TabGroupResult.AddTableRow(RowList);
                                 keeper5++;
                             }
@@ -427,7 +427,7 @@ namespace USB_PDModule
                                                         objTestCase[TestCaselistcnt_FAIL].TestResultObject.TestResult == TestResult.Warning) ||
                                                         objTestCase[TestCaselistcnt_FAIL].TestResultObject.TestResult == TestResult.Debug)
                                                     {
-                                                        Js4 = objTestCase[TestCaselistcnt_FAIL].TestResultObject.TestResult.ToString();
+                                                        Js4 = objTestCase[TestCaselistcnt_FAIL].TestResultObject.TestResult.DeclaredName();
                                                         break;
                                                     }
                                                 }
@@ -478,7 +478,7 @@ namespace USB_PDModule
                             RowList.Add(inttestresult1.ToString());
                             RowList.Add(testCase.TestId);
                             RowList.Add(testCase.DisplayName);
-                            RowList.Add(testCase.TestResultObject.TestResult.ToString());
+                            RowList.Add(testCase.TestResultObject.TestResult.DeclaredName());
 
                             TabGroupResult.AddTableRow(RowList);
                             // Sub-results are flattened into rows down to six child levels.
@@ -498,7 +498,7 @@ namespace USB_PDModule
                                 TempList.Add("");
                                 TempList.Add("");
                                 TempList.Add(strTestCasename);
-                                TempList.Add(testCase.TestResultObject.TestList[TestIndex].TestResult.ToString());
+                                TempList.Add(testCase.TestResultObject.TestList[TestIndex].TestResult.DeclaredName());
                                 TabGroupResult.AddTableRow(TempList);
 
                                 //Child Level 1    
@@ -515,7 +515,7 @@ namespace USB_PDModule
                                     TempList.Add("");
                                     TempList.Add("");
                                     TempList.Add(strTestCasename);
-                                    TempList.Add(ChildLayer1[ChildLayer1Index].TestResult.ToString());
+                                    TempList.Add(ChildLayer1[ChildLayer1Index].TestResult.DeclaredName());
                                     TabGroupResult.AddTableRow(TempList);
 
                                     //Child Level 2    
@@ -532,7 +532,7 @@ namespace USB_PDModule
                                         TempList.Add("");
                                         TempList.Add("");
                                         TempList.Add(strTestCasename);
-                                        TempList.Add(ChildLayer2[ChildLayer2Index1].TestResult.ToString());
+                                        TempList.Add(ChildLayer2[ChildLayer2Index1].TestResult.DeclaredName());
                                         TabGroupResult.AddTableRow(TempList);
 
                                         //Child Level 3    
@@ -550,7 +550,7 @@ namespace USB_PDModule
                                             TempList.Add("");
                                             TempList.Add("");
                                             TempList.Add(strTestCasename);
-                                            TempList.Add(ChildLayer3[ChildLayer3Index].TestResult.ToString());
+                                            TempList.Add(ChildLayer3[ChildLayer3Index].TestResult.DeclaredName());
                                             TabGroupResult.AddTableRow(TempList);
 
 
@@ -568,7 +568,7 @@ namespace USB_PDModule
                                                 TempList.Add("");
                                                 TempList.Add("");
                                                 TempList.Add(strTestCasename);
-                                                TempList.Add(ChildLayer4[ChildLayer4Index].TestResult.ToString());
+                                                TempList.Add(ChildLayer4[ChildLayer4Index].TestResult.DeclaredName());
                                                 TabGroupResult.AddTableRow(TempList);
 
                                                 //Child Level 5    
@@ -585,7 +585,7 @@ namespace USB_PDModule
                                                     TempList.Add("");
                                                     TempList.Add("");
                                                     TempList.Add(strTestCasename);
-                                                    TempList.Add(ChildLayer5[ChildLayer5Index].TestResult.ToString());
+                                                    TempList.Add(ChildLayer5[ChildLayer5Index].TestResult.DeclaredName());
                                                     TabGroupResult.AddTableRow(TempList);
 
                                                     //Child Level 6    
@@ -602,7 +602,7 @@ namespace USB_PDModule
                                                         TempList.Add("");
                                                         TempList.Add("");
                                                         TempList.Add(strTestCasename);
-                                                        TempList.Add(ChildLayer6[ChildLayer6Index].TestResult.ToString());
+                                                        TempList.Add(ChildLayer6[ChildLayer6Index].TestResult.DeclaredName());
                                                         TabGroupResult.AddTableRow(TempList);
                                                     }
                                                 }

@@ -405,7 +405,7 @@ namespace USB_PDModule
                     aRowData.Add((i + 1).ToString());
                     aRowData.Add(testCaseObj.TestId.ToString());
                     aRowData.Add(testCaseObj.DisplayName);
-                    aRowData.Add(testCaseObj.TestResultObject.TestResult.ToString());
+                    aRowData.Add(testCaseObj.TestResultObject.TestResult.DeclaredName());
                     // Calling ToString on TestDesc throws if it is null. That aborts the whole PDF
                     // section, and the method returns false.
                     aRowData.Add(testCaseObj.TestResultObject.TestDesc.ToString());
@@ -421,7 +421,7 @@ namespace USB_PDModule
                 for (int i = 0; i < testCaseList.Count; i++)
                 {
                     TestCaseDetails testCaseObj = testCaseList[i];
-                    string sDesc = testCaseObj.DisplayName.ToString() + " - " + testCaseObj.TestResultObject.TestResult.ToString();
+                    string sDesc = testCaseObj.DisplayName.ToString() + " - " + testCaseObj.TestResultObject.TestResult.DeclaredName();
                     // Tests with no secondary results get no detail table, but they still appear
                     // in the summary.
                     if (testCaseObj.TestResultObject.SecTestList.Count > 0)

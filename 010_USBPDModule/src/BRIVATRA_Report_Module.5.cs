@@ -275,7 +275,7 @@ namespace USB_PDModule
                                 inputcontents.Add(slno.ToString());
                                 inputcontents.Add(executedTestGrpList[i].TestId);
                                 inputcontents.Add(executedTestGrpList[i].DisplayName);
-                                inputcontents.Add(executedTestGrpList[i].TestResultObject.TestResult.ToString());
+                                inputcontents.Add(executedTestGrpList[i].TestResultObject.TestResult.DeclaredName());
 
                                 writer.WriteStartElement("Sl_No");
                                 writer.WriteString(inputcontents[0]);
@@ -353,7 +353,7 @@ namespace USB_PDModule
                                             {
                                                 if (executedTestGrpList[k].TestResultObject.TestResult == TestResult.FAIL || executedTestGrpList[k].TestResultObject.TestResult == TestResult.CalibrationFailWithWarning)
                                                 {
-                                                    m_TestGrpResults = executedTestGrpList[k].TestResultObject.TestResult.ToString();
+                                                    m_TestGrpResults = executedTestGrpList[k].TestResultObject.TestResult.DeclaredName();
                                                     // This break only leaves the search over executed
                                                     // tests for the current member. The outer loop still
                                                     // checks the remaining members of the group.
@@ -413,7 +413,7 @@ namespace USB_PDModule
                         writer.WriteString(executedRow.DisplayName);
                         writer.WriteEndElement();
                         writer.WriteStartElement("Test_Result");
-                        writer.WriteString(executedRow.TestResultObject.TestResult.ToString());
+                        writer.WriteString(executedRow.TestResultObject.TestResult.DeclaredName());
                         writer.WriteEndElement();
                         writer.WriteEndElement();
                     }

@@ -177,7 +177,7 @@ namespace USB_PDModule
 
                                 // TestResultObject must not be null for any selected test case, or
                                 // this line throws. The catch below then ends the whole report.
-                                clm1 = new HtmlColumn(testCases.TestResultObject.TestResult.ToString(), iTab6Col4, 0, false, HorizontalAlign.Left, default, 0);
+                                clm1 = new HtmlColumn(testCases.TestResultObject.TestResult.DeclaredName(), iTab6Col4, 0, false, HorizontalAlign.Left, default, 0);
                                 lst1.Add(clm1);
 
                                 tblDutInfo.AddTableRow(lst1, false, -1, "null", -1, "null", -1, false);
@@ -236,7 +236,7 @@ namespace USB_PDModule
                                             {
                                                 if (TestCaseList[l].TestResultObject.TestResult == TestResult.Pass || TestCaseList[l].TestResultObject.TestResult == TestResult.Fail || TestCaseList[l].TestResultObject.TestResult == TestResult.ForcedPass)
                                                 {
-                                                    FinalTestResult = TestCaseList[l].TestResultObject.TestResult.ToString();
+                                                    FinalTestResult = TestCaseList[l].TestResultObject.TestResult.DeclaredName();
                                                     break;
                                                 }
 

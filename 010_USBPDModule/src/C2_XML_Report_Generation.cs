@@ -155,7 +155,7 @@ namespace USB_PDModule
             try
             {
                 XmlAttribute xmlAttrName = xmlDoc.CreateAttribute("name");
-                xmlAttrName.Value = tstGroup.ToString();
+                xmlAttrName.Value = tstGroup.DeclaredName();
                 xmlnode.Attributes.Append(xmlAttrName);
 
                 XmlNode xmlTitle = xmlDoc.CreateElement("title");
@@ -251,7 +251,7 @@ namespace USB_PDModule
                     // The per-test Score element holds the group's enum name, not the test's
                     // result.
                     XmlElement xmlScoreNode = xmlDoc.CreateElement("Score");
-                    xmlScoreNode.InnerText = tstGroup.ToString();
+                    xmlScoreNode.InnerText = tstGroup.DeclaredName();
                     xmlTest.AppendChild(xmlScoreNode);
 
                     XmlNode xmlComment = xmlDoc.CreateElement("Comment");

@@ -573,7 +573,7 @@ namespace USB_PDModule
                     var assembly = Assembly.GetExecutingAssembly();
                     // Finds the test class whose name matches the test enum, ignoring case; First
                     // throws when none exists, so the null check below never fails.
-                    var tcType = assembly.GetTypes().First(t => t.Name.ToString().ToUpper() == testObj.TestCaseEnum.ToString().ToUpper());
+                    var tcType = assembly.GetTypes().First(t => t.Name.ToString().ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
 
                     if (tcType != null)
                     {
@@ -680,7 +680,7 @@ namespace USB_PDModule
 
                     /*[1] Initialize Module varaibles & other properties*/
                     var assembly = Assembly.GetExecutingAssembly();
-                    var tcType = assembly.GetTypes().First(t => t.Name.ToString().ToUpper() == testObjDetails.TestCaseEnum.ToString().ToUpper());
+                    var tcType = assembly.GetTypes().First(t => t.Name.ToString().ToUpper() == testObjDetails.TestCaseEnum.DeclaredName().ToUpper());
 
                     if (tcType != null)
                     {

@@ -330,7 +330,7 @@ namespace USB_PDModule
                                     RowdataLst.Add(slno.ToString());
                                     RowdataLst.Add(Selected_MOI_RunList[j].TestId);
                                     RowdataLst.Add(Selected_MOI_RunList[j].DisplayName);
-                                    RowdataLst.Add(Selected_MOI_RunList[j].TestResultObject.TestResult.ToString());
+                                    RowdataLst.Add(Selected_MOI_RunList[j].TestResultObject.TestResult.DeclaredName());
                                     objrepPCSumtable.AddTableRow(RowdataLst);
                                     slno++;
                                 }
@@ -383,7 +383,7 @@ namespace USB_PDModule
                                                 {
                                                     if ((Selected_MOI_RunList[result].TestResultObject.TestResult == TestResult.NA || Selected_MOI_RunList[result].TestResultObject.TestResult == TestResult.NS) || Selected_MOI_RunList[result].TestResultObject.TestResult == TestResult.Paused)
                                                     {
-                                                        strTestResult = Selected_MOI_RunList[result].TestResultObject.TestResult.ToString();
+                                                        strTestResult = Selected_MOI_RunList[result].TestResultObject.TestResult.DeclaredName();
                                                         // This break exits only the inner loop. A later test
                                                         // in the group can still overwrite the result with
                                                         // its own NA, NS or Paused.
@@ -438,7 +438,7 @@ namespace USB_PDModule
                                 RowData1.Add(slno.ToString());
                                 RowData1.Add(tObject.TestId);
                                 RowData1.Add(tObject.DisplayName);
-                                RowData1.Add(tObject.TestResultObject.TestResult.ToString());
+                                RowData1.Add(tObject.TestResultObject.TestResult.DeclaredName());
                                 rObjPDMOITable.AddTableRow(RowData1);
 
                                 // Sub-results are walked to six nested levels below the test.
@@ -457,7 +457,7 @@ namespace USB_PDModule
                                     RowData1.Add("");
                                     RowData1.Add("");
                                     RowData1.Add(displaystring);
-                                    RowData1.Add(tObject.TestResultObject.TestList[j].TestResult.ToString());
+                                    RowData1.Add(tObject.TestResultObject.TestList[j].TestResult.DeclaredName());
                                     rObjPDMOITable.AddTableRow(RowData1);
 
                                     var teslist = tObject.TestResultObject.TestList[j].TestList;
@@ -474,7 +474,7 @@ namespace USB_PDModule
                                         RowData1.Add("");
                                         RowData1.Add("");
                                         RowData1.Add(displaystring);
-                                        RowData1.Add(teslist[k].TestResult.ToString());
+                                        RowData1.Add(teslist[k].TestResult.DeclaredName());
                                         rObjPDMOITable.AddTableRow(RowData1);
 
                                         var teslist1 = teslist[k].TestList;
@@ -489,7 +489,7 @@ namespace USB_PDModule
                                             RowData1.Add("");
                                             RowData1.Add("");
                                             RowData1.Add(displaystring);
-                                            RowData1.Add(teslist1[l].TestResult.ToString());
+                                            RowData1.Add(teslist1[l].TestResult.DeclaredName());
                                             rObjPDMOITable.AddTableRow(RowData1);
 
                                             var teslist2 = teslist1[l].TestList;
@@ -505,7 +505,7 @@ namespace USB_PDModule
                                                 RowData1.Add("");
                                                 RowData1.Add("");
                                                 RowData1.Add(displaystring);
-                                                RowData1.Add(teslist2[m].TestResult.ToString());
+                                                RowData1.Add(teslist2[m].TestResult.DeclaredName());
                                                 rObjPDMOITable.AddTableRow(RowData1);
 
                                                 var teslist3 = teslist2[m].TestList;
@@ -520,7 +520,7 @@ namespace USB_PDModule
                                                     RowData1.Add("");
                                                     RowData1.Add("");
                                                     RowData1.Add(displaystring);
-                                                    RowData1.Add(teslist3[n].TestResult.ToString());
+                                                    RowData1.Add(teslist3[n].TestResult.DeclaredName());
                                                     rObjPDMOITable.AddTableRow(RowData1);
 
                                                     var teslist4 = teslist3[n].TestList;
@@ -535,7 +535,7 @@ namespace USB_PDModule
                                                         RowData1.Add("");
                                                         RowData1.Add("");
                                                         RowData1.Add(displaystring);
-                                                        RowData1.Add(teslist4[p].TestResult.ToString());
+                                                        RowData1.Add(teslist4[p].TestResult.DeclaredName());
                                                         rObjPDMOITable.AddTableRow(RowData1);
 
                                                         var teslist5 = teslist4[p].TestList;
@@ -550,7 +550,7 @@ namespace USB_PDModule
                                                             RowData1.Add("");
                                                             RowData1.Add("");
                                                             RowData1.Add(displaystring);
-                                                            RowData1.Add(teslist5[q].TestResult.ToString());
+                                                            RowData1.Add(teslist5[q].TestResult.DeclaredName());
                                                             rObjPDMOITable.AddTableRow(RowData1);
                                                         }
                                                     }

@@ -160,7 +160,7 @@ namespace USB_PDModule
                                     tcList32.Add(a.ToString());
                                     tcList32.Add(tcList[j].TestId);
                                     tcList32.Add(tcList[j].DisplayName);
-                                    tcList32.Add(tcList[j].TestResultObject.TestResult.ToString());
+                                    tcList32.Add(tcList[j].TestResultObject.TestResult.DeclaredName());
                                     tbl.AddTableRow(tcList32);
 
                                     ++a;
@@ -221,7 +221,7 @@ namespace USB_PDModule
                                                 {
                                                     if (tcList[j1].TestResultObject.TestResult == TestResult.PASS || tcList[j1].TestResultObject.TestResult == TestResult.FAIL || tcList[j1].TestResultObject.TestResult == TestResult.INC)
                                                     {
-                                                        result = tcList[j1].TestResultObject.TestResult.ToString();
+                                                        result = tcList[j1].TestResultObject.TestResult.DeclaredName();
                                                         break;
                                                     }
                                                 }
@@ -269,7 +269,7 @@ namespace USB_PDModule
                                 row72.Add(i.ToString());
                                 row72.Add(tcObj.TestId);
                                 row72.Add(tcObj.DisplayName);
-                                row72.Add(tcObj.TestResultObject.TestResult.ToString());
+                                row72.Add(tcObj.TestResultObject.TestResult.DeclaredName());
                                 tbl7.AddTableRow(row72);
 
                                 // Sub-results are flattened into rows under the test, down to six
@@ -291,7 +291,7 @@ namespace USB_PDModule
                                     row73.Add("");
                                     row73.Add("");
                                     row73.Add(parName);
-                                    row73.Add(tcObj.TestResultObject.TestList[k].TestResult.ToString());
+                                    row73.Add(tcObj.TestResultObject.TestList[k].TestResult.DeclaredName());
                                     tbl7.AddTableRow(row73);
 
                                     List<PDTestResult> parList2 = tcObj.TestResultObject.TestList[k].TestList;
@@ -306,7 +306,7 @@ namespace USB_PDModule
                                         row73.Add("");
                                         row73.Add("");
                                         row73.Add(parName);
-                                        row73.Add(parList2[m].TestResult.ToString());
+                                        row73.Add(parList2[m].TestResult.DeclaredName());
                                         tbl7.AddTableRow(row73);
 
                                         List<PDTestResult> parList3 = parList2[m].TestList;
@@ -321,7 +321,7 @@ namespace USB_PDModule
                                             row73.Add("");
                                             row73.Add("");
                                             row73.Add(parName);
-                                            row73.Add(parList3[n].TestResult.ToString());
+                                            row73.Add(parList3[n].TestResult.DeclaredName());
                                             tbl7.AddTableRow(row73);
 
                                             List<PDTestResult> parList4 = parList3[n].TestList;
@@ -336,7 +336,7 @@ namespace USB_PDModule
                                                 row73.Add("");
                                                 row73.Add("");
                                                 row73.Add(parName);
-                                                row73.Add(parList4[n1].TestResult.ToString());
+                                                row73.Add(parList4[n1].TestResult.DeclaredName());
                                                 tbl7.AddTableRow(row73);
 
                                                 List<PDTestResult> parList5 = parList4[n1].TestList;
@@ -351,7 +351,7 @@ namespace USB_PDModule
                                                     row73.Add("");
                                                     row73.Add("");
                                                     row73.Add(parName);
-                                                    row73.Add(parList5[y1].TestResult.ToString());
+                                                    row73.Add(parList5[y1].TestResult.DeclaredName());
                                                     tbl7.AddTableRow(row73);
 
 
@@ -367,7 +367,7 @@ namespace USB_PDModule
                                                         row73.Add("");
                                                         row73.Add("");
                                                         row73.Add(parName);
-                                                        row73.Add(parList6[y2].TestResult.ToString());
+                                                        row73.Add(parList6[y2].TestResult.DeclaredName());
                                                         tbl7.AddTableRow(row73);
 
 
@@ -383,7 +383,7 @@ namespace USB_PDModule
                                                             row73.Add("");
                                                             row73.Add("");
                                                             row73.Add(parName);
-                                                            row73.Add(parList7[y7].TestResult.ToString());
+                                                            row73.Add(parList7[y7].TestResult.DeclaredName());
                                                             tbl7.AddTableRow(row73);
 
                                                         }
@@ -588,7 +588,7 @@ namespace USB_PDModule
                             rowDat3.Add((j + 1).ToString());
                             rowDat3.Add(tcList4[j].TestId);
                             rowDat3.Add(tcList4[j].DisplayName);
-                            rowDat3.Add(tcList4[j].TestResultObject.TestResult.ToString());
+                            rowDat3.Add(tcList4[j].TestResultObject.TestResult.DeclaredName());
                             tbl4.AddTableRow(rowDat3);
 
                         }
@@ -645,7 +645,7 @@ namespace USB_PDModule
                     dataList.Add((j + 1).ToString());
                     dataList.Add(tfObj.TestId.ToString());
                     dataList.Add(tfObj.DisplayName);
-                    dataList.Add(tfObj.TestResultObject.TestResult.ToString());
+                    dataList.Add(tfObj.TestResultObject.TestResult.DeclaredName());
                     // TestDesc is called with ToString, so a null description throws and leaves
                     // the table unwritten.
                     dataList.Add(tfObj.TestResultObject.TestDesc.ToString());
@@ -658,7 +658,7 @@ namespace USB_PDModule
                 for (int j = 0; j < testCaseList.Count; j++)
                 {
                     TestCaseDetails tfObj = testCaseList[j];
-                    string subsecTitle = tfObj.DisplayName.ToString() + " - " + tfObj.TestResultObject.TestResult.ToString();
+                    string subsecTitle = tfObj.DisplayName.ToString() + " - " + tfObj.TestResultObject.TestResult.DeclaredName();
 
                     if (tfObj.TestResultObject.SecTestList.Count > 0)
                     {

@@ -294,7 +294,7 @@ namespace USB_PDModule
 
                     sw.WriteLine("Sl No, Test Name, Test Result");
 
-                    string _line = objTestCaseDetails.TestId + "," + objTestCaseDetails.DisplayName + "," + objTestCaseDetails.TestResultObject.TestResult.ToString();
+                    string _line = objTestCaseDetails.TestId + "," + objTestCaseDetails.DisplayName + "," + objTestCaseDetails.TestResultObject.TestResult.DeclaredName();
                     sw.WriteLine(_line);
 
                     sw.WriteLine("");

@@ -405,7 +405,7 @@ namespace USB_PDModule
                                     else
                                         testResultObj1.TestResult = TestResult.FAIL;
 
-                                    string strdesc = testResultObj1.TestResult.ToString();
+                                    string strdesc = testResultObj1.TestResult.DeclaredName();
                                     string tstname = "Load set to " + GetFormattedDecimalNumber(0, 2) + "A: " + strdesc + " Vbus voltage before load " + GetFormattedDecimalNumber(dPresentLoadVoltMeas, 3) + "V, and after Load: " + GetFormattedDecimalNumber(dupdatedVBUS, 3) + "V , Limit:[" + GetFormattedDecimalNumber(dPrevCurVoltMeas, 3) + "-" + GetFormattedDecimalNumber(dCurrVoltMeas, 3) + "V] at Protocol index #" + (objHelper.ProtCapStartInd + nextmsg.ActualGlobalIndex) + "[ Measurement after timestamp" + ModuleHelper.FormatTime(nextmsg.dStartTime, Units.SecondsTime) + "]";
                                     testResultObj1.TestName = tstname;
                                     testResultObj1.ProtCaptureIndex = (nextmsg.ActualGlobalIndex + objHelper.ProtCapStartInd);

@@ -170,7 +170,7 @@ namespace USB_PDModule
                         pdResult.UpdateTestResult(TestResult.Fail);
 
                     }
-                    overallResult = pdResult.TestResult.ToString();
+                    overallResult = pdResult.TestResult.DeclaredName();
 
                     currentCheck = " Vbus voltage before load " + GetFormattedDecimalNumber(beforeInc_V, 3) + "V, and after load " + GetFormattedDecimalNumber(AfterInc_V, 3) +
                                                    "V, Limit:[" + lowerLimit + "-" + upperLimit + "V]" + timestmp;

@@ -480,7 +480,7 @@ namespace USB_PDModule
                             }
                             //SPR : #:1353  start
                             var executingAssembly = Assembly.GetExecutingAssembly();
-                            var testCaseType = executingAssembly.GetTypes().FirstOrDefault(t => t.Name == testObj.TestCaseEnum.ToString());
+                            var testCaseType = executingAssembly.GetTypes().FirstOrDefault(t => t.Name == testObj.TestCaseEnum.DeclaredName());
                             if (testCaseType != null)
                             {
                                 if (!AppFrameWork.FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.Compliance))

@@ -190,7 +190,7 @@ namespace USB_PDModule
                 // First throws when no type in this assembly has the enum's name, so the null
                 // check below never catches that case. The outer catch only logs it, and the
                 // second report is then skipped.
-                Type thisType = assem.GetTypes().First(t => t.Name == testverobj.TestCaseEnum.ToString());
+                Type thisType = assem.GetTypes().First(t => t.Name == testverobj.TestCaseEnum.DeclaredName());
                 if (thisType != null)
                 {
                     // The matched type must have a constructor taking (TestCaseDetails,

@@ -526,7 +526,7 @@ namespace USB_PDModule
 
                 List<PDMessage> messageLst = new List<PDMessage>();
 
-                USBPD_Rev2.UnitTest.TestCaseModel testCaseModel = unitTestModel.testCaseModels.Find(x => x.TestCaseName == currentTestCaseEnum.ToString());
+                USBPD_Rev2.UnitTest.TestCaseModel testCaseModel = unitTestModel.testCaseModels.Find(x => x.TestCaseName == currentTestCaseEnum.DeclaredName());
 
                 if (testCaseModel != null)
                 {

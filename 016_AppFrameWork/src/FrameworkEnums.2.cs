@@ -112,7 +112,7 @@ namespace AppFrameWork
         Boot = 0xee,
         Program = 0xdd,
         BOOT_OR_LEGACY_MODE = 239,
-        PROGRAM_MODE = 240,
+        PROGRAM_MODE = Program,
     }
 
     public enum Check_Program_Mode
@@ -1024,7 +1024,7 @@ namespace AppFrameWork
         DFPGender = 3,
         DRD = 4,
         Generic = 5,
-        Source_Device = 6,
+        Source_Device = DP_Source,
         UFP_DPDevice = 7,
         UFPGender = 8,
     };
@@ -1148,11 +1148,11 @@ namespace AppFrameWork
         UpdateInProgress = 0xA5,
         UpdateFailed = 0xA6,
         UpdateSuccess = 0xA7,
-        Fail = 168,
+        Fail = UpdateFailed,
         FolderNotExist = 169,
         NoPcXController = 170,
         Skipped = 171,
-        Success = 172,
+        Success = UpdateSuccess,
     };
 
     public enum PD2NoiseType

@@ -106,7 +106,7 @@ namespace USB_PDModule.FunctionalTestCases
                         // ignoring case. If no type matches, the test is skipped silently and only
                         // the debug log entry below is written.
                         Type testCaseType = m_executingAssembly.GetTypes()
-                            .FirstOrDefault(t => t.Name.ToString().ToUpper() == testObj.TestCaseEnum.ToString().ToUpper());
+                            .FirstOrDefault(t => t.Name.ToString().ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
 
                         if (testCaseType != null)
                         {
@@ -332,7 +332,7 @@ namespace USB_PDModule.FunctionalTestCases
                 Assembly m_executingAssembly = Assembly.GetExecutingAssembly();
                 // Unlike the online run, this lookup matches type names case-sensitively.
                 Type testCaseType = m_executingAssembly.GetTypes()
-                    .FirstOrDefault(t => t.Name == objTestCaseObj.TestCaseEnum.ToString());
+                    .FirstOrDefault(t => t.Name == objTestCaseObj.TestCaseEnum.DeclaredName());
                 if (testCaseType != null)
                 {
                     var testCaseObj = (TestCase)Activator.CreateInstance(testCaseType, objTestCaseObj, this.m_ObjCommonConfi, m_ObjFunHelper);

@@ -100,7 +100,7 @@ namespace USB_PDModule.QC3Plus
                             // The case class is found by reflection: its type name must equal the
                             // enum name exactly. If no type matches, the case is skipped and only
                             // a console line is logged.
-                            Type myclass = assembly.GetTypes().FirstOrDefault(t => t.Name == testObj.TestCaseEnum.ToString());
+                            Type myclass = assembly.GetTypes().FirstOrDefault(t => t.Name == testObj.TestCaseEnum.DeclaredName());
                             if (myclass != null)
                             {
                                 var caseClass = Activator.CreateInstance(myclass, testObj, m_TstrComm);
@@ -161,7 +161,7 @@ namespace USB_PDModule.QC3Plus
                 Assembly assembly = Assembly.GetExecutingAssembly();
                 // First throws when no type matches, so the null check below never fires; the
                 // catch logs the failure instead.
-                Type myclass = assembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.ToString());
+                Type myclass = assembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.DeclaredName());
                 if (myclass != null)
                 {
                     var caseClass = Activator.CreateInstance(myclass, testObj, m_TstrComm);

@@ -140,7 +140,7 @@ namespace USB_PDModule.QCTestCases
                                 // The test class is found by matching its type name to the enum
                                 // name. First throws when there is no match, so the null branch is
                                 // not reached; the outer catch ends the run.
-                                Type testType = myAssembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.ToString());
+                                Type testType = myAssembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.DeclaredName());
                                 if (testType != null)
                                 {
                                     // Every test class needs a constructor taking
@@ -194,7 +194,7 @@ namespace USB_PDModule.QCTestCases
                                 m_TstrComm.DebugLogging(testObj.TestCaseEnum.ToString(), true, System.DateTime.Now.ToLongTimeString(), testObj, false);
                                 if (FWAppObj.FWHost.StopRunSequence) bRes = false;
                                 Assembly myAssembly = Assembly.GetExecutingAssembly();
-                                Type testType = myAssembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.ToString());
+                                Type testType = myAssembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.DeclaredName());
                                 if (testType != null)
                                 {
                                     TestCase tempObj = (TestCase)Activator.CreateInstance(testType, new object[] { testObj, m_TstrComm });
@@ -288,7 +288,7 @@ namespace USB_PDModule.QCTestCases
                 // trace, without configuring the hardware.
                 TestCaseDetails testObj = new TestCaseDetails(ComplianceTestEnum.TC_ICR_P_01_PD2_0_Simulation, "", TestGroup.QC_4_0_ICR_Test, DevCap, "1");
                 Assembly myAssembly = Assembly.GetExecutingAssembly();
-                Type testType = myAssembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.ToString());
+                Type testType = myAssembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.DeclaredName());
                 if (testType != null)
                 {
                     TestCase tempObj = (TestCase)Activator.CreateInstance(testType, new object[] { testObj, m_TstrComm });

@@ -219,7 +219,7 @@ namespace USB_PDModule.SourcePowerTests
 
 
                                 //Get the type to use                                
-                                Type getType = thisAssembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.ToString());
+                                Type getType = thisAssembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.DeclaredName());
 
 
                                 // Add packext type filter                                    
@@ -1881,7 +1881,7 @@ namespace USB_PDModule.SourcePowerTests
 
                 Assembly thisAssembly = Assembly.GetExecutingAssembly();
                 //Get the type to use
-                Type getType = thisAssembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.ToString());
+                Type getType = thisAssembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.DeclaredName());
                 if (getType != null)
                 {
                     TestCase obj = (TestCase)Activator.CreateInstance(getType, new object[] { testObj, m_TestCommObj });

@@ -655,7 +655,7 @@ namespace USB_PDModule.USBPD_Rev2
                         else
                         {
                             objTestCase.UpdateTestResult(TestResult.WARNING);
-                            objTestCase.UpdateTestDesc($"[{objTestCase.TestResult.ToString()}] Measured Vbus current is {Math.Round(MeasuredCurrentValue, 5)}A and " +
+                            objTestCase.UpdateTestDesc($"[{objTestCase.TestResult.DeclaredName()}] Measured Vbus current is {Math.Round(MeasuredCurrentValue, 5)}A and " +
                                 $"expected is [Min - {Math.Round(minVal, 5)} and Max - {Math.Round(maxVal, 5)}]A");
                         }
 
@@ -731,7 +731,7 @@ namespace USB_PDModule.USBPD_Rev2
                         }
                         // The description is written after the result is set, so its bracketed
                         // prefix shows the final result.
-                        objTestCase.UpdateTestDesc($"[{objTestCase.TestResult.ToString()}] Measured Vbus voltage is {Math.Round(VoltageValue, 3)}V and " +
+                        objTestCase.UpdateTestDesc($"[{objTestCase.TestResult.DeclaredName()}] Measured Vbus voltage is {Math.Round(VoltageValue, 3)}V and " +
                             $"expected is [Min - {Math.Round(minVal, 3)} and Max - {Math.Round(maxVal, 3)}]V");
 
                     }

@@ -1102,7 +1102,7 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 // First throws when no type matches. The catch turns that into null, so callers
                 // treat "no class" as skip.
-                obj = assembly.GetTypes().First(t => t.Name.ToString().ToUpper() == testObj.TestCaseEnum.ToString().ToUpper());
+                obj = assembly.GetTypes().First(t => t.Name.ToString().ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
             }
             catch (Exception ex)
             {

@@ -29,10 +29,10 @@ namespace SelvaDex.DPEnum
         Phase2 = 17,
         Phase3 = 18,
         Phase4 = 19,
-        PhaseIndex_CR = 20,
-        PhaseIndex_EQ = 21,
+        PhaseIndex_CR = CR_Phase,
+        PhaseIndex_EQ = EQ_SL_Phase,
         PhaseIndex_Idle = 22,
-        PhaseIndex_Post_LT = 23,
+        PhaseIndex_Post_LT = Post_LT,
         PreClock = 24,
         Reset = 25,
     }

@@ -92,7 +92,7 @@ namespace C2BrowserApp.Helpers.Controller_Self_Test
             for (int i = 0; i < lsTestCases.Count; i++)
             {
                 objTestResult = new ControllerSelfTestModel((i + 1).ToString(), lsTestCases[i].TestCaseEnum.ToString(),
-                    lsTestCases[i].TestResultObject.TestResult.ToString());
+                    lsTestCases[i].TestResultObject.TestResult.DeclaredName());
                 lsTestResult.Add(objTestResult);
             }
         }
@@ -128,7 +128,7 @@ namespace C2BrowserApp.Helpers.Controller_Self_Test
                     Assembly thisAssem = Assembly.GetExecutingAssembly();
                     // First throws when no type has this exact name, which ends the whole loop
                     // through the catch; the null check below is never reached with null.
-                    Type t1 = thisAssem.GetTypes().First(t => t.Name == testObj.TestCaseEnum.ToString());
+                    Type t1 = thisAssem.GetTypes().First(t => t.Name == testObj.TestCaseEnum.DeclaredName());
 
                     if (t1 != null)
                     {
