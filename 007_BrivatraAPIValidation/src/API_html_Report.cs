@@ -507,27 +507,27 @@ namespace Brivatra.APIValidation
             {
                 case TestResult.Check:
                     fontColor = Color.Black;
-                    strData = resultdetail.ToString();
+                    strData = resultdetail.DeclaredName();
                     break;
                 case TestResult.Passed:
                     fontColor = Color.Green;
-                    strData = resultdetail.ToString();
+                    strData = resultdetail.DeclaredName();
                     break;
                 case TestResult.Failed:
                     fontColor = Color.Red;
-                    strData = resultdetail.ToString();
+                    strData = resultdetail.DeclaredName();
                     break;
                 case TestResult.Manual:
                     fontColor = Color.Blue;
-                    strData = resultdetail.ToString();
+                    strData = resultdetail.DeclaredName();
                     break;
                 case TestResult.Info:
                     fontColor = Color.DarkBlue;
-                    strData = resultdetail.ToString();
+                    strData = resultdetail.DeclaredName();
                     break;
                 case TestResult.Test:
                     fontColor = Color.DarkGoldenrod;
-                    strData = resultdetail.ToString();
+                    strData = resultdetail.DeclaredName();
                     break;
                 default:
                     fontColor = Color.DarkSlateGray;

@@ -531,22 +531,22 @@ namespace USB_PDModule
             if (resultdetail == TestResult.Pass || resultdetail == TestResult.Manual)
             {
                 FontColor = Color.Green;
-                stringvalue = resultdetail.ToString();
+                stringvalue = resultdetail.DeclaredName();
             }
             else if (resultdetail == TestResult.Fail || resultdetail == TestResult.Done)
             {
                 FontColor = Color.Red;
-                stringvalue = resultdetail.ToString();
+                stringvalue = resultdetail.DeclaredName();
             }
             else if (resultdetail == TestResult.Warn)
             {
                 FontColor = Color.DarkBlue;
-                stringvalue = resultdetail.ToString();
+                stringvalue = resultdetail.DeclaredName();
             }
 
             else if (resultdetail == TestResult.Info) {
                 FontColor = Color.DarkGoldenrod;
-                stringvalue = resultdetail.ToString();
+                stringvalue = resultdetail.DeclaredName();
             }
             else
             {

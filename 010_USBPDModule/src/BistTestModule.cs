@@ -960,11 +960,11 @@ namespace USB_PDModule
                         {
                             // Only Source DUTs add the VConn voltage to the name, with no
                             // separator before the verdict.
-                            locationFileName = tmpFileLocationPath + "\\" + tmpFileLocation + "_" + eyeCrsPt.ToString() + "_"+ vConnVoltage + TestRes_ED.ToString() + "__" + tmpEDIMG + tmpFileExt;
+                            locationFileName = tmpFileLocationPath + "\\" + tmpFileLocation + "_" + eyeCrsPt.ToString() + "_"+ vConnVoltage + TestRes_ED.DeclaredName() + "__" + tmpEDIMG + tmpFileExt;
                         }
                         else
                         {
-                            locationFileName = tmpFileLocationPath + "\\" + tmpFileLocation + "_" + eyeCrsPt.ToString() + "_" +  TestRes_ED.ToString() + "__" + tmpEDIMG + tmpFileExt;
+                            locationFileName = tmpFileLocationPath + "\\" + tmpFileLocation + "_" + eyeCrsPt.ToString() + "_" +  TestRes_ED.DeclaredName() + "__" + tmpEDIMG + tmpFileExt;
                         }
                         bool bFileDeted = false;
                         // The name carries a timestamp to the second, so a clash happens only for

@@ -202,7 +202,7 @@ namespace USB_PDModule
                         group_result = testDetail.TestResultObject.TestResult;
                     }
 
-                    xmlScore.InnerText = group_result.ToString();
+                    xmlScore.InnerText = group_result.DeclaredName();
 
                     xmlnode.AppendChild(xmlScore);
                 }

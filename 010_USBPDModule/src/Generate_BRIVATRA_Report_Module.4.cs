@@ -638,27 +638,27 @@ namespace USB_PDModule
             {
                 case TestResult.PassData:
                     result = System.Drawing.Color.Black;
-                    sresult = resultdetail.ToString();
+                    sresult = resultdetail.DeclaredName();
                     break;
                 case TestResult.Pass:
                     result = System.Drawing.Color.Green;
-                    sresult = resultdetail.ToString();
+                    sresult = resultdetail.DeclaredName();
                     break;
                 case TestResult.Fail:
                     result = System.Drawing.Color.Red;
-                    sresult = resultdetail.ToString();
+                    sresult = resultdetail.DeclaredName();
                     break;
                 case TestResult.Impact:
                     result = System.Drawing.Color.Blue;
-                    sresult = resultdetail.ToString();
+                    sresult = resultdetail.DeclaredName();
                     break;
                 case TestResult.Info:
                     result = System.Drawing.Color.DarkBlue;
-                    sresult = resultdetail.ToString();
+                    sresult = resultdetail.DeclaredName();
                     break;
                 case TestResult.BOLDNot_Executed:
                     result = System.Drawing.Color.DarkGoldenrod;
-                    sresult = resultdetail.ToString();
+                    sresult = resultdetail.DeclaredName();
                     break;
                 default:
                     result = System.Drawing.Color.DarkSlateGray; ;

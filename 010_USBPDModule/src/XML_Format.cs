@@ -825,7 +825,7 @@ namespace USB_PDModule
 
             else
             {
-                s = PresentTestResult.ToString();
+                s = PresentTestResult.DeclaredName();
             }
 
             return s;

@@ -170,8 +170,9 @@ namespace C2BrowserApp
                 .AddJsonOptions(options =>
                 {
                     // Enums travel as their names in JSON. DescribeAllEnumsAsStrings keeps the
-                    // Swagger description consistent with this.
-                    options.SerializerSettings.Converters.Add(new Newtonsoft.Json.Converters.StringEnumConverter());
+                    // Swagger description consistent with this. A value with several names is
+                    // written under its declared name.
+                    options.SerializerSettings.Converters.Add(new DeclaredNameEnumConverter());
                 });
 
             #region Swagger
@@ -235,6 +236,22 @@ namespace C2BrowserApp
                 // message.
                 FWAppObj.FWHost.ShowMessage("Unexpected Error while launching the browser", null);
             }
+        }
+    }
+
+    /// <summary>
+    /// Writes an enum under the name declared first for its value (ToString may give any name of a
+    /// value that has several); reads any of its names as StringEnumConverter does.
+    /// </summary>
+    public class DeclaredNameEnumConverter : StringEnumConverter
+    {
+        public override void WriteJson(Newtonsoft.Json.JsonWriter writer, object value, Newtonsoft.Json.JsonSerializer serializer)
+        {
+            FieldInfo field = value is Enum ? value.GetType().GetField(((Enum)value).DeclaredName()) : null;
+            if (field != null && !field.IsDefined(typeof(System.Runtime.Serialization.EnumMemberAttribute), false))
+                writer.WriteValue(field.Name);
+            else
+                base.WriteJson(writer, value, serializer);
         }
     }
 }

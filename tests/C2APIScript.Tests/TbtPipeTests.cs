@@ -87,7 +87,7 @@ public class TbtPipeTests
         TestCaseDetails test = new TestCaseDetails(ComplianceTestEnum.TBT_4_2_Minimum_PDO_Check_Four_Port, "TBT_4_2_Minimum_PDO_Check_Four_Port", TestGroup.NONE, new SupportedDevice(), "TBT_4_2");
         RunFourPort(test, "TBT_4_2", StartTester(new TesterState()), StartTester(second));
         Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
-        Assert.Equal(new[] { "[Pass] - Tester 1 PORT:port_1 Supports minimum PDO 5V@3A", "[Pass] - Tester 1 PORT:C2Port2 Supports minimum PDO 5V@3A" },
+        Assert.Equal(new[] { "[PASS] - Tester 1 PORT:port_1 Supports minimum PDO 5V@3A", "[PASS] - Tester 1 PORT:C2Port2 Supports minimum PDO 5V@3A" },
             test.TestResultObject.TestDesc.Trim().Split('\n'));
     }
 

@@ -182,7 +182,7 @@ namespace C2APIScript.TBT_Scripts
                     }
                     else
                     {
-                        testDesc.AppendLine(String.Format("[{0}] - ", testResult.TestResult) + testResult.TestDesc);
+                        testDesc.AppendLine(String.Format("[{0}] - ", testResult.TestResult.DeclaredName()) + testResult.TestDesc);
                     }
                 }
 

@@ -116,7 +116,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             valDPStatusRcpt.UpdateTestResult(TestResult.Fail);
-                            valDPStatusRcpt.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} AMS", ((TestResult)TestResult.Fail), OriginType.Tester, SOP_TYPE.SOP, AMSName.AMS113), -1, false);
+                            valDPStatusRcpt.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} AMS", TestResult.Fail.DeclaredName(), OriginType.Tester, SOP_TYPE.SOP, AMSName.AMS113), -1, false);
                         }
                     }
                     // The Status check is added even when the earlier validation failed, so each

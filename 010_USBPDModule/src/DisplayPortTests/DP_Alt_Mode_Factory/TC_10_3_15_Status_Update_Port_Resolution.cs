@@ -182,7 +182,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 else
                 {
                     valDPStatusSOP.UpdateTestResult(TestResult.Fail);
-                    valDPStatusSOP.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} AMS", ((TestResult)TestResult.Fail), OriginType.Tester, SOP_TYPE.SOP, AMSName.AMS113), -1, false);
+                    valDPStatusSOP.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} AMS", TestResult.Fail.DeclaredName(), OriginType.Tester, SOP_TYPE.SOP, AMSName.AMS113), -1, false);
                 }
             }
             catch (Exception ex)

@@ -1181,7 +1181,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.Error);
-                            valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the Tester initiated PD Message and confirm the failure", valTestResult.TestResult));
+                            valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the Tester initiated PD Message and confirm the failure", valTestResult.TestResult.DeclaredName()));
                         }
                     }
                     else
@@ -1269,7 +1269,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.Error);
-                            valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the Tester initiated PD Message and confirm the failure", valTestResult.TestResult));
+                            valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the Tester initiated PD Message and confirm the failure", valTestResult.TestResult.DeclaredName()));
                         }
                     }
                     else
@@ -1356,7 +1356,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.Error);
-                            valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the Tester initiated PD Message and confirm the failure", valTestResult.TestResult));
+                            valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the Tester initiated PD Message and confirm the failure", valTestResult.TestResult.DeclaredName()));
                         }
                     }
                     else
