@@ -110,7 +110,7 @@ namespace C2BrowserApp.Tests
                 var poll = JObject.Parse(await program.Client.GetStringAsync("api/Results/GetTestResults"));
                 var family = (JObject)poll["testResults"].Single();
                 Assert.Equal("7", (string)family["children"].Single()["id"]);
-                Assert.Equal(TestResult.Fail.ToString(), (string)family["result"]);
+                Assert.Equal("FAIL", (string)family["result"]);   // the declared name, whichever name ToString gives
             }
             finally
             {
