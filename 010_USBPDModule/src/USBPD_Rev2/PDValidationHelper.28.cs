@@ -126,11 +126,6 @@ namespace USB_PDModule.USBPD_Rev2
             Updatechunkdetails(true, true);
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public void Updatechunkdetails(bool? unchunked = null, bool? chunked = null, bool? Windowsize = null, bool? UpdatePartner = null, bool? cableResetSupport = null, bool? validateExtCbl = null, bool? skipVSRRev2SpecificChecks = null, bool? enable = null, bool? lookforMissedPackets = null)
-        {
-            Updatechunkdetails((unchunked ?? Windowsize ?? cableResetSupport ?? enable ?? true), (chunked ?? UpdatePartner ?? validateExtCbl ?? skipVSRRev2SpecificChecks ?? lookforMissedPackets ?? true));
-        }
         /// <summary>
         /// All three modes share one fields instance, so changing it through one mode is seen by
         /// the others. With fewer than three modes the indexer throws after the earlier
@@ -292,11 +287,6 @@ namespace USB_PDModule.USBPD_Rev2
             return status;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool captiveCableCheck(object ObjTestResults, bool? checkCaptiveCable = null, bool? action = null)
-        {
-            return captiveCableCheck((TestCaseHelper.PDTestResult)(ObjTestResults), (checkCaptiveCable ?? action ?? true));
-        }
         /// <summary>
         /// isEPRSRC true reads EPR_Sink_Capability and false reads EPR_Source_Capability. It
         /// returns true only when the chosen field is YES.
@@ -340,11 +330,6 @@ namespace USB_PDModule.USBPD_Rev2
             return status;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public bool CheckEPRSupportField_VIF(object ObjTestResults, bool? isEPRSRC = null, bool? action = null, bool? isEnabled = null)
-        {
-            return CheckEPRSupportField_VIF((TestCaseHelper.PDTestResult)(ObjTestResults), (isEPRSRC ?? action ?? isEnabled ?? true));
-        }
         public bool IsVoltageValidationRequired(TestCaseHelper.TestCaseDetails objTestCase)
         {
             bool status = false;
@@ -578,12 +563,6 @@ namespace USB_PDModule.USBPD_Rev2
             return waitMsg;
         }
 
-        /// <summary>The call above under the other names callers give its parameters.</summary>
-        public PDMessage ValidateWaitMessage(List<PDMessage> msgList, int? stAMSIndex, int? spAMSIndex, AMSName? currAMS, ref bool isWaitResp, bool? usePlaceOfWaitMsg = null, int? expectedWaitAMSElement = null, bool? isTester_initiated = null, bool? isAsrt = null, int? checkIndex = null, bool? isTCDMode = null, int? tCD_Cnt = null, int? testCase = null)
-        {
-            return ValidateWaitMessage((List<PDMessage>)(msgList), (stAMSIndex ?? default(int)), (spAMSIndex ?? default(int)), (currAMS).GetValueOrDefault(), ref isWaitResp, (usePlaceOfWaitMsg ?? isTester_initiated ?? isAsrt ?? isTCDMode ?? true), (expectedWaitAMSElement ?? checkIndex ?? tCD_Cnt ?? testCase ?? 1));
-        }
-
 
         public double VoltageCheckDuringAccept_PdRdy(TestCaseHelper.PDTestResult objTestResult, PDMessage PDmsg, PDMessage SrcCapMsg, PDMessage ReqMsg)
         {
@@ -676,7 +655,7 @@ namespace USB_PDModule.USBPD_Rev2
                         else
                         {
                             objTestCase.UpdateTestResult(TestResult.WARNING);
-                            objTestCase.UpdateTestDesc($"[{objTestCase.TestResult.ToString()}] Measured Vbus current is {Math.Round(MeasuredCurrentValue, 5)}A and " +
+                            objTestCase.UpdateTestDesc($"[{objTestCase.TestResult.DeclaredName()}] Measured Vbus current is {Math.Round(MeasuredCurrentValue, 5)}A and " +
                                 $"expected is [Min - {Math.Round(minVal, 5)} and Max - {Math.Round(maxVal, 5)}]A");
                         }
 
@@ -752,7 +731,7 @@ namespace USB_PDModule.USBPD_Rev2
                         }
                         // The description is written after the result is set, so its bracketed
                         // prefix shows the final result.
-                        objTestCase.UpdateTestDesc($"[{objTestCase.TestResult.ToString()}] Measured Vbus voltage is {Math.Round(VoltageValue, 3)}V and " +
+                        objTestCase.UpdateTestDesc($"[{objTestCase.TestResult.DeclaredName()}] Measured Vbus voltage is {Math.Round(VoltageValue, 3)}V and " +
                             $"expected is [Min - {Math.Round(minVal, 3)} and Max - {Math.Round(maxVal, 3)}]V");
 
                     }
