@@ -83,11 +83,12 @@ namespace USBPDModule.Tests
                 var cfg = new ConfiguredPacketDetails();
                 cfg.AddElementToDictionary(new PDModeDetails { rev = PD_Spec_Revision.R3_0, GlobalStInd_CfgAsserMsg = 0, FirstAMSInd_CurrentMode = 0 });
                 TestCaseDetails details = new TestCaseDetails(test, test.ToString(), TestGroup.O_GeneralChecksGroup, null, test.ToString(), false);
-                // as the offline validation: the firmware-implementation flag of the test, then the run with the capture's mode details
-                engineType.GetMethod("FWImplementedTestCases").Invoke(engine, new object[] { test });
-                PDValidationHelper.IsNewImp = false;
+                // as the offline validation: a test the firmware implements runs by its bring-up and test-condition data
+                // (the data files beside the program), any other by the capture's mode details alone
+                bool fw = (bool)engineType.GetMethod("FWImplementedTestCases").Invoke(engine, new object[] { test });
+                PDValidationHelper.IsNewImp = fw;
                 bool fixture = ModuleHelper.isEPRFixtureConnected;
-                engineType.GetMethod("ExecuteTestCasesOffline").Invoke(engine, new object[] { cfg, details, false, "" });
+                engineType.GetMethod(fw ? "ExecuteTestCasesOffline_New" : "ExecuteTestCasesOffline").Invoke(engine, new object[] { cfg, details, false, "" });
                 ModuleHelper.isEPRFixtureConnected = fixture;   // the offline run marks the EPR fixture connected
                 engineType.GetMethod("UpdateCommonChkProcTstRes").Invoke(null, null);
                 return details;
