@@ -61,7 +61,7 @@ namespace USB_PDModule
             {
                 List<TestGroup> lstTestGroup = new List<TestGroup>();
 
-                if (FWAppObj.FWHost.AppdModePD.ToString() == "COMPLIANCE_TEST_PD3")
+                if (FWAppObj.FWHost.AppdModePD.DeclaredName() == "COMPLIANCE_TEST_PD3")
                 {
                     lstTestGroup.Add(TestGroup.GROUP_COMPLIANCE_ALERT);
                     lstTestGroup.Add(TestGroup.GROUP_COMPLIANCE_SRC3_0);
@@ -72,7 +72,7 @@ namespace USB_PDModule
                     lstTestGroup.Add(TestGroup.GROUP_COMPLIANCE_CABLE_SNK);
                     lstTestGroup.Add(TestGroup.GROUP_COMPLIANCE_USB4_VPD);
                 }
-                else if (FWAppObj.FWHost.AppdModePD.ToString() == "DETERMINISTIC_TESTS")
+                else if (FWAppObj.FWHost.AppdModePD.DeclaredName() == "DETERMINISTIC_TESTS")
                 {
                     lstTestGroup.Add(TestGroup.GROUP_DETERMINISTIC_ALERT);
                     lstTestGroup.Add(TestGroup.GROUP_DETERMINISTIC_SM);
@@ -84,7 +84,7 @@ namespace USB_PDModule
                     lstTestGroup.Add(TestGroup.GROUP_DETERMINISTIC_PPS);
                     lstTestGroup.Add(TestGroup.GROUP_DETERMINISTIC_EMCA);
                 }
-                else if (FWAppObj.FWHost.AppdModePD.ToString() == "QC_LEGACY")
+                else if (FWAppObj.FWHost.AppdModePD.DeclaredName() == "QC_LEGACY")
                 {
                     lstTestGroup.Add(TestGroup.GROUP_QC_SNK_FUNCTIONAL);
                     lstTestGroup.Add(TestGroup.GROUP_QC_SNK_COMPLIANCE);
@@ -96,7 +96,7 @@ namespace USB_PDModule
                     lstTestGroup.Add(TestGroup.GROUP_QC_PTCL);
                     lstTestGroup.Add(TestGroup.GROUP_QC_LEGACY_MODE);
                 }
-                else if (FWAppObj.FWHost.AppdModePD.ToString() == "FUNCTIONAL_TESTS")
+                else if (FWAppObj.FWHost.AppdModePD.DeclaredName() == "FUNCTIONAL_TESTS")
                 {
                     lstTestGroup.Add(TestGroup.GROUP_FUNCTIONAL_SNK_PDO);
                     lstTestGroup.Add(TestGroup.GROUP_FUNCTIONAL_SNK_OPERATIONAL);
@@ -111,11 +111,11 @@ namespace USB_PDModule
                     lstTestGroup.Add(TestGroup.GROUP_FUNCTIONAL_VCCFAIL_SNK_VBUSLOAD);
                     lstTestGroup.Add(TestGroup.GROUP_FUNCTIONAL_SRC_DRSWAP);
                 }
-                else if (FWAppObj.FWHost.AppdModePD.ToString() == "QC4_TEST")
+                else if (FWAppObj.FWHost.AppdModePD.DeclaredName() == "QC4_TEST")
                 {
                     lstTestGroup.Add(TestGroup.GROUP_QC4);
                 }
-                else if (FWAppObj.FWHost.AppdModePD.ToString() == "TBT_POWER_TESTING")
+                else if (FWAppObj.FWHost.AppdModePD.DeclaredName() == "TBT_POWER_TESTING")
                 {
                     lstTestGroup.Add(TestGroup.GROUP_COMPLIANCE_TBT_HOST);
                     lstTestGroup.Add(TestGroup.GROUP_COMPLIANCE_TBT_DEVICE);
@@ -161,7 +161,7 @@ namespace USB_PDModule
                 XmlNode xmlTitle = xmlDoc.CreateElement("title");
                 // The title text is filled only in the PD3 compliance mode. In every other mode it
                 // stays empty.
-                if (FWAppObj.FWHost.AppdModePD.ToString() == "COMPLIANCE_TEST_PD3")
+                if (FWAppObj.FWHost.AppdModePD.DeclaredName() == "COMPLIANCE_TEST_PD3")
                     xmlTitle.InnerText = ModuleHelper.TestGroupDescription_PD3(tstGroup);
                 xmlnode.AppendChild(xmlTitle);
 

@@ -254,7 +254,7 @@ namespace USB_PDModule
                 if (ObjTestCaseDetails.TestResultObject.TestResult != TestResult.Aborted)
                 {
                     StringBuilder strDesc = new StringBuilder();
-                    strDesc.Append($"{FWAppObj.FWHost.AppdModePD} -> {ModuleHelper.PresentExecuTestEnum}");
+                    strDesc.Append($"{FWAppObj.FWHost.AppdModePD.DeclaredName()} -> {ModuleHelper.PresentExecuTestEnum}");
                     CheckPacket_SignalDetails(ObjTestCaseDetails.TestResultObject, strDesc);
 
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.HighLevel, $"Packet and signal mapping list {strDesc}");

@@ -75,7 +75,7 @@ namespace USB_PDModule
                     // result-summary section for that MOI. The href rebuilds the file name from
                     // RunCount and today, so it only resolves while the name format on line 33
                     // stays the same.
-                    string str = ("<a style=\"FONT-SIZE: 10pt;FONT-WEIGHT: bold; \"  name= " + summary.MOIs[i].Moi.ToString() + " href=../Summary_Run_" + ModuleHelper.RunCount.ToString() + "_" + today + ".html#" + mrsHtmlId + ">" + summary.MOIs[i].Moi.ToString() + " </a> ");
+                    string str = ("<a style=\"FONT-SIZE: 10pt;FONT-WEIGHT: bold; \"  name= " + summary.MOIs[i].Moi.DeclaredName() + " href=../Summary_Run_" + ModuleHelper.RunCount.ToString() + "_" + today + ".html#" + mrsHtmlId + ">" + summary.MOIs[i].Moi.DeclaredName() + " </a> ");
                     string x = EnumHelper.GetEnumDescription(summary.MOIs[i].Moi);
                     // The fragment is the enum description with spaces replaced by underscores
                     // plus the header suffix. It has to match the TableHeader_Id set on line 135,

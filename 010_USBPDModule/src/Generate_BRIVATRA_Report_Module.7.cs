@@ -60,7 +60,7 @@ namespace USB_PDModule
                     outputFile.WriteLine("");
                     for (int mecIndex = 0; mecIndex < objOverallSummary.MOIs.Count; mecIndex++)
                     {
-                        string strMOIName = objOverallSummary.MOIs[mecIndex].Moi.ToString();
+                        string strMOIName = objOverallSummary.MOIs[mecIndex].Moi.DeclaredName();
                         outputFile.WriteLine(strMOIName + "- Test Summary");
                         outputFile.WriteLine("");
                         outputFile.WriteLine("PASS,FAIL,INCOMPLETE,NOT_SELECTED,OTHERS");
@@ -144,7 +144,7 @@ namespace USB_PDModule
                         bool Found = ModuleHelper.AllMoiTestList.TryGetValue(NonSelectedMOIAppMode[i], out objTestCases1);
                         if (objTestCases1.Count > 0)
                         {
-                            outputFile.WriteLine("Not Selected MOI in Current Certification: " + NonSelectedMOIAppMode[i].ToString());
+                            outputFile.WriteLine("Not Selected MOI in Current Certification: " + NonSelectedMOIAppMode[i].DeclaredName());
                             outputFile.WriteLine("");
                             outputFile.WriteLine("");
                             outputFile.WriteLine("Sl No, Test Name, Test Result");

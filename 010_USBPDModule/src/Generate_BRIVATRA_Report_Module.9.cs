@@ -111,7 +111,7 @@ namespace USB_PDModule
                 for (int i = 0; i < _testRunCompletedInfo.MOIs.Count; i++)
                 {
                     List<string> row71 = new List<string>();
-                    row71.Add(_testRunCompletedInfo.MOIs[i].Moi.ToString());
+                    row71.Add(_testRunCompletedInfo.MOIs[i].Moi.DeclaredName());
                     row71.Add(_testRunCompletedInfo.MOIs[i].TotalTestCaseCount.ToString());
                     row71.Add(_testRunCompletedInfo.MOIs[i].PassCount.ToString());
                     row71.Add(_testRunCompletedInfo.MOIs[i].FailCount.ToString());
@@ -255,7 +255,7 @@ namespace USB_PDModule
                         if (tcList.Count > 0 && moitype1 != PDAppMode.TB3_TITLE)
                         {
                             tbl7 = new ReportTable();
-                            tbl7.TableHeader = moitype1.ToString() + " Result";
+                            tbl7.TableHeader = moitype1.DeclaredName() + " Result";
                             tbl7.TableHeadingRequired = true;
                             tbl7.AddHeader("Sl No", 5);
                             tbl7.AddHeader("Test ID", 20);
@@ -575,7 +575,7 @@ namespace USB_PDModule
                     if (tcList4.Count > 0)
                     {
                         ReportTable tbl4 = new ReportTable();
-                        tbl4.TableHeader = "Not Selected MOI - " + moiNotExecuted[i1].ToString();
+                        tbl4.TableHeader = "Not Selected MOI - " + moiNotExecuted[i1].DeclaredName();
                         tbl4.TableHeadingRequired = true;
                         tbl4.AddHeader("Sl No", 5);
                         tbl4.AddHeader("Test ID", 20);

@@ -503,7 +503,7 @@ namespace USB_PDModule
 
                 // The summary file is named after the MOI, so each mode writes one file per folder
                 // and a rerun replaces it.
-                var fileNameHtml = HTMLPath + @"\" + MOI.ToString()  + ".html";
+                var fileNameHtml = HTMLPath + @"\" + MOI.DeclaredName()  + ".html";
 
                 ReportHtml objHtmlWriter = new ReportHtml(fileNameHtml);
                 StreamWriter objWriter = new StreamWriter(fileNameHtml, false, Encoding.GetEncoding("windows-1250"));

@@ -381,7 +381,7 @@ namespace USB_PDModule
             {
                 // One file per MOI, named after the mode, for example "Noise.csv". It is
                 // overwritten on each call.
-                string fileName = folderLocation + "\\" + selectedMOI.ToString() + ".csv";
+                string fileName = folderLocation + "\\" + selectedMOI.DeclaredName() + ".csv";
                 using (var sw = new System.IO.StreamWriter(fileName, false, System.Text.Encoding.GetEncoding("windows-1250")))
                 {
                     // Header
@@ -514,7 +514,7 @@ namespace USB_PDModule
 
                     for (int i = 0; i < objTestRunCompInfo.MOIs.Count; i++)
                     {
-                        string _moi = objTestRunCompInfo.MOIs[i].Moi.ToString();
+                        string _moi = objTestRunCompInfo.MOIs[i].Moi.DeclaredName();
                         sw.WriteLine(_moi + "- Test Summary");
                         sw.WriteLine("");
                         sw.WriteLine("PASS,FAIL,INCOMPLETE,NOT_SELECTED,OTHERS");

@@ -638,7 +638,7 @@ namespace USB_PDModule
                 if (appmode == PDAppMode.TBT_Compliance) moiStr = "TBT";
                 if (appmode == PDAppMode.USB_PD3_SPT) moiStr = "SPT";
 
-                if (moiStr == "") moiStr = appmode.ToString();
+                if (moiStr == "") moiStr = appmode.DeclaredName();
             }
             catch (Exception)
             {

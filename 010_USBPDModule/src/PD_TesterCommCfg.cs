@@ -1628,7 +1628,7 @@ public class PD_TesterCommCfg
                         if (testobj.TestResultObject.TestResult != TestResult.Skipped)
                         {
                             StringBuilder strDesc = new StringBuilder();
-                            strDesc.Append(string.Format("{0} -> {1}", FWAppObj.FWHost.AppdModePD, ModuleHelper.PresentExecuTestEnum));
+                            strDesc.Append(string.Format("{0} -> {1}", FWAppObj.FWHost.AppdModePD.DeclaredName(), ModuleHelper.PresentExecuTestEnum));
                             objHelper.CheckPacket_SignalDetails(testobj.TestResultObject, strDesc);
                             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, string.Format("Packet and signal mapping list {0}",strDesc), DebLogIdentifier.Primary);
                         }

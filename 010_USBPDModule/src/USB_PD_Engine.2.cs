@@ -534,11 +534,11 @@ namespace USB_PDModule
                         XML_Format x = new XML_Format();
                         // DateTime.Now.ToString() uses the current culture, so the timestamp text
                         // in the XML depends on machine regional settings.
-                        x.GenerateXMLReport(ModuleHelper.Current_MOIFolder, DateTime.Now.ToString(), objtesterComm.pdappActiveCTS.ToString());
+                        x.GenerateXMLReport(ModuleHelper.Current_MOIFolder, DateTime.Now.ToString(), objtesterComm.pdappActiveCTS.DeclaredName());
                         break;
                     case AppFrameWork.PDAppMode.FunctionalTest:
                         XML_Format x1 = new XML_Format();
-                        x1.GenerateXMLReport(ModuleHelper.Current_MOIFolder, DateTime.Now.ToString(), objtesterComm.pdappActiveCTS.ToString());
+                        x1.GenerateXMLReport(ModuleHelper.Current_MOIFolder, DateTime.Now.ToString(), objtesterComm.pdappActiveCTS.DeclaredName());
                         break;
                 }
 

@@ -400,7 +400,7 @@ namespace USB_PDModule
                             // CTS entry. The catch below then stops the build, so every row after
                             // this point is missing.
                             C2_CTS_Info ctsInfoObj = ModuleHelper.dictCTSInfo[ModuleHelper.Selected_AppModes[ctsincr]];
-                            _ControllerInfoValues.Add(new ControllerInfoDetails(ModuleHelper.Selected_AppModes[ctsincr] + " CTS Version", ctsInfoObj.strCTS_Version, false));
+                            _ControllerInfoValues.Add(new ControllerInfoDetails(ModuleHelper.Selected_AppModes[ctsincr].DeclaredName() + " CTS Version", ctsInfoObj.strCTS_Version, false));
                         }
 
                         //Add Specversion 

@@ -37,6 +37,27 @@ namespace USBPDModule.Tests
             // modes 1..18 each get a list; no licence is held, so every family's builder adds nothing
             Assert.Equal(Enumerable.Range(1, 18).Select(i => (PDAppMode)i), all.Keys.OrderBy(k => (int)k));
             Assert.All(all.Values, Assert.Empty);
+
+            // behind the licence check (its state granted in memory), for a dual-role DUT: each mode's
+            // branch builds its family; the C2 builds Thunderbolt, the UPD testers' branch the others
+            foreach (C2_hardwareLicense licence in System.Enum.GetValues(typeof(C2_hardwareLicense)))
+                SelvaDex.UsbPDHelper.LicenseInfo.UpdateLicenseMod(licence, LicenseType.Enchelon);
+            SelvaDex.USBPDDeviceType dut = ModuleHelper.DUTType;
+            ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.USB_Embedded_DRP;
+            try
+            {
+                Assert.Equal(new[] { PDAppMode.TBT_POWER_TESTING }, ModuleHelper.Get_All_C2Tests(true).Where(kv => kv.Value.Count > 0).Select(kv => kv.Key).ToArray());
+                BeltaRex.PD_Controller.HWVer = BeltaRex.HardwareSelect.UPD1;
+                Assert.Equal(new[] { PDAppMode.PD_Merged, PDAppMode.DETERMINISTIC_TESTS, PDAppMode.USB_C_SOURCE_POWER_TEST, PDAppMode.COMPLIANCE_TEST_PD3,
+                    PDAppMode.QC4_TEST, PDAppMode.TBT_POWER_TESTING, PDAppMode.CHROME_BOOK_TEST, PDAppMode.BC_1_2_TESTS },
+                    ModuleHelper.Get_All_C2Tests(true).Where(kv => kv.Value.Count > 0).Select(kv => kv.Key).OrderBy(k => (int)k).ToArray());
+            }
+            finally
+            {
+                BeltaRex.PD_Controller.HWVer = BeltaRex.HardwareSelect.C2;
+                ModuleHelper.DUTType = dut;
+                SelvaDex.UsbPDHelper.LicenseInfo.ResetLicense();
+            }
         }
 
         [Fact]
@@ -79,10 +100,10 @@ namespace USBPDModule.Tests
             report.GenerateCSV_File_MOI_TestSummary(folder, mode);
             report.GenerateHTML_File_MOI_TestSummary(folder, mode);
 
-            string csv = File.ReadAllText(Path.Combine(folder, mode + ".csv"));
+            string csv = File.ReadAllText(Path.Combine(folder, mode.DeclaredName() + ".csv"));
             Assert.Contains("1,Passing test,Passing test," + TestResult.PASS, csv);
             Assert.DoesNotContain("Not selected", csv);
-            string html = File.ReadAllText(Path.Combine(folder, mode + ".html"));
+            string html = File.ReadAllText(Path.Combine(folder, mode.DeclaredName() + ".html"));
             Assert.Contains("Passing test", html);
         }
     }

@@ -1845,7 +1845,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (ObjTestCaseDetails.TestResultObject.TestResult != TestResult.NotApplicable)
                 {
                     StringBuilder AnalyzerSignalProimity = new StringBuilder();
-                    AnalyzerSignalProimity.Append($"{FWAppObj.FWHost.AppdModePD} -> {ModuleHelper.PresentExecuTestEnum}");
+                    AnalyzerSignalProimity.Append($"{FWAppObj.FWHost.AppdModePD.DeclaredName()} -> {ModuleHelper.PresentExecuTestEnum}");
                     m_objValidationhelper.objHelper.CheckPacket_SignalDetails(ObjTestCaseDetails.TestResultObject, AnalyzerSignalProimity);
                     //   Update signals Proximity to current test result
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Testing, $"Packet and signal mapping list {AnalyzerSignalProimity}", DebLogIdentifier.DbgUI);

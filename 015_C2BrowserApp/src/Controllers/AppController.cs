@@ -918,7 +918,7 @@ namespace C2BrowserApp.Controllers
                 {
                     if (!keyValuePairs.ContainsKey(EnumHelper.GetEnumDescription(item)))
                     {
-                        keyValuePairs.Add(EnumHelper.GetEnumDescription(item), item.ToString());
+                        keyValuePairs.Add(EnumHelper.GetEnumDescription(item), item.DeclaredName());
                     }
 
 

@@ -257,7 +257,7 @@ namespace C2BrowserApp.Controllers
                     Test_Auto_Data Data = new Test_Auto_Data
                     {
                         Test_Name = testcaseDetails[i].DisplayName,
-                        MOI_Name = testcaseDetails[i].MoiEnumValue.ToString(),
+                        MOI_Name = testcaseDetails[i].MoiEnumValue.DeclaredName(),
                         IsCable = testcaseDetails[i].m_SupportedDevices.IsCable,
                         IsProv = testcaseDetails[i].m_SupportedDevices.IsProv,
                         IsCons = testcaseDetails[i].m_SupportedDevices.IsCons,

@@ -73,7 +73,7 @@ namespace C2BrowserApp.Controllers
                 TestResultsModel moiDisplayRoot = new TestResultsModel()
                 {
                     DisplayString = EnumHelper.GetEnumDescription(moiMode),
-                    Id = moiMode.ToString(),
+                    Id = moiMode.DeclaredName(),
                     Result = TestResult.Not_Run,
                     Children = new List<TestResultsModel>()
                 };

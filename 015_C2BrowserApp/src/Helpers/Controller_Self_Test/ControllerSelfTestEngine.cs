@@ -259,7 +259,7 @@ namespace C2BrowserApp.Helpers.Controller_Self_Test
                 ModuleHelper.DeleteAppSignalFile(true);
                 ModuleHelper.BackUpFolder(true);
                 //To Update the global variable moiFolder
-                string moiFolder = Path.Combine(MainFolder, PDAppMode.CONTROLLER_SELF_TEST.ToString());
+                string moiFolder = Path.Combine(MainFolder, PDAppMode.CONTROLLER_SELF_TEST.DeclaredName());
                 ModuleHelper.Current_MOIFolder = moiFolder;
                 if (!Directory.Exists(ModuleHelper.Current_MOIFolder))
                 {
