@@ -300,7 +300,7 @@ namespace USB_PDModule
                             streamWriter.WriteLine("");
                             streamWriter.WriteLine("");
 
-                            streamWriter.WriteLine(itr.ToString() + " Result Summary:");
+                            streamWriter.WriteLine(itr.DeclaredName() + " Result Summary:");
                             streamWriter.WriteLine("");
                             streamWriter.WriteLine("");
 

@@ -463,7 +463,7 @@ namespace USB_PDModule
                     if (objTestCase.Count > 0 && pDAppMode != PDAppMode.Functional)
                     {
                         ReportTable TabGroupResult = new ReportTable();
-                        TabGroupResult.TableHeader = pDAppMode.ToString() + " Result";
+                        TabGroupResult.TableHeader = pDAppMode.DeclaredName() + " Result";
                         TabGroupResult.TableHeadingRequired = true;
                         TabGroupResult.AddHeader("Sl No", 5);
                         TabGroupResult.AddHeader("Test ID", 20);

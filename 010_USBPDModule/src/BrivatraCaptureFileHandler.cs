@@ -94,7 +94,7 @@ namespace USB_PDModule
                 // With exactly one mode the file is named after that mode. Otherwise it is named
                 // Multiple_MOI, and an existing file of that name is replaced.
                 if (selectedtestcases.Count == 1)
-                    fileSaveName = selectedtestcases.First().Key.ToString() ?? "";
+                    fileSaveName = selectedtestcases.First().Key.DeclaredName() ?? "";
 
                 string fileSaveLocation = System.IO.Path.Combine(saveLocation, fileSaveName + "_Capture.gcap");
 

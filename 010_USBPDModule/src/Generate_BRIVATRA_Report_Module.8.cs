@@ -421,7 +421,7 @@ namespace USB_PDModule
                             objPdfWriter.AddEmptyLine();
                             ReportTable rObjPDMOITable = new ReportTable();
                             // The table title is the raw enum name followed by " Result".
-                            rObjPDMOITable.TableHeader = currPDMode.ToString() + " Result";
+                            rObjPDMOITable.TableHeader = currPDMode.DeclaredName() + " Result";
                             rObjPDMOITable.TableHeadingRequired = true;
                             rObjPDMOITable.AddHeader("Sl No", 5);
                             rObjPDMOITable.AddHeader("Test ID", 20);

@@ -425,7 +425,7 @@ namespace USB_PDModule
                             sw.WriteLine("Test_Result_Summary");
                             sw.WriteLine("");
                             sw.WriteLine("");
-                            sw.WriteLine(enumValue.ToString() + " Result Summary:");
+                            sw.WriteLine(enumValue.DeclaredName() + " Result Summary:");
                             sw.WriteLine("");
                             sw.WriteLine("");
                             WrireTestResultSummary(sw, _SelectedList);
@@ -677,7 +677,7 @@ namespace USB_PDModule
                         sw.WriteLine("Test_Result_Summary");
                         sw.WriteLine("");
                         sw.WriteLine("");
-                        sw.WriteLine(enumValue.ToString() + " Result Summary:");
+                        sw.WriteLine(enumValue.DeclaredName() + " Result Summary:");
                         sw.WriteLine("");
                         sw.WriteLine("");
                         WrireTestResultSummary(sw, _SelectedList);

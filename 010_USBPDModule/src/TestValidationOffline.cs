@@ -351,7 +351,7 @@ namespace USB_PDModule
                         Overall_ReportFormat(Analysis_FolderPath_DP);
                         break;
                     default:
-                        FWAppObj.FWHost.ShowMessage($"Offline Validation is not supported for {appMode}");
+                        FWAppObj.FWHost.ShowMessage($"Offline Validation is not supported for {appMode.DeclaredName()}");
                         break;
                 }
 

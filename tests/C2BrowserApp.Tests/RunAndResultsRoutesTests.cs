@@ -53,7 +53,7 @@ namespace C2BrowserApp.Tests
                     poll = JObject.Parse(await program.Client.GetStringAsync("api/Results/GetTestResults"));
                 }
                 var family = poll["testResults"].Single();
-                Assert.Equal("DeterministicTest", (string)family["id"]);
+                Assert.Equal("DETERMINISTIC_TESTS", (string)family["id"]);
                 Assert.Equal("NotDecided", (string)family["children"].Single()["result"]);
                 Assert.True(tc.IsSelected);
             }
@@ -61,6 +61,57 @@ namespace C2BrowserApp.Tests
             {
                 FWAppObj.FWHost.HostState = HostState.READY;
                 ModuleHelper.C2TestCaseList = lists;
+                await program.Client.PutAsync("api/Results/PutClearTestResults", null);
+            }
+        }
+
+        [Fact]
+        public async Task LicensedThunderboltListRunsTwoCasesThroughItsFamily()
+        {
+            // behind the licence check: the licence state the engine reads, granted in memory, for a dual-role DUT
+            foreach (C2_hardwareLicense licence in System.Enum.GetValues(typeof(C2_hardwareLicense)))
+                SelvaDex.UsbPDHelper.LicenseInfo.UpdateLicenseMod(licence, LicenseType.Enchelon);
+            SelvaDex.USBPDDeviceType dut = ModuleHelper.DUTType;
+            ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.USB_Embedded_DRP;
+            var tester = new C2Tester.TesterServer(new C2Tester.TesterState(), 0);
+            tester.Start();
+            try
+            {
+                // on the C2 the Thunderbolt branch is the one that builds a list (the others need UPD testers)
+                var family = JArray.Parse(await program.Client.GetStringAsync("api/TestConfiguration/GetTestCaseList"))[0]["children"].Single();
+                Assert.Equal("Thunderbolt Power Tests", (string)family["title"]);
+                string[] cases = family["children"].Select(c => (string)c["key"]).Where(c => c.StartsWith("TBT.2.10 ") || c.StartsWith("TBT.2.15 ")).ToArray();
+
+                // two of its cases run on a connected tester
+                BeltaRex.BrivatraEthernetLink_C2.m_TesterPort = tester.Port;
+                await program.Client.PutAsync("api/App/PutC2Connection", new StringContent("{\"IPAddress\":\"127.0.0.1\",\"IsActive\":true}", Encoding.UTF8, "application/json"));
+                var post = program.Client.PostAsync("api/TestConfiguration/PostTestListToExecute/0",
+                    new StringContent("[\"" + cases[0] + "\",\"" + cases[1] + "\"]", Encoding.UTF8, "application/json"));
+                JObject poll = null;
+                for (int i = 0; i < 1800 && (string)poll?["appStatus"]["appState"] != "CONFIGURATION"; i++)
+                {
+                    await Task.Delay(100);
+                    var box = JObject.Parse(await program.Client.GetStringAsync("api/App/GetMessageBox"));
+                    if (box["isValid"]?.Value<bool>() == true)
+                    {
+                        string button = ((string)box["message"]).Contains("incompatible firmware") ? "Yes" : "OK";
+                        await program.Client.PutAsync("api/App/PutMessageBoxResponse", new StringContent("{\"ResponseButton\":\"" + button + "\"}", Encoding.UTF8, "application/json"));
+                    }
+                    poll = JObject.Parse(await program.Client.GetStringAsync("api/Results/GetTestResults"));
+                }
+                Assert.True((await post).IsSuccessStatusCode);
+                // the Thunderbolt factory ran both cases against the stand-in: each has a result
+                var run = poll["testResults"].Single();
+                Assert.Equal("TBT_POWER_TESTING", (string)run["id"]);
+                Assert.Equal(new[] { "TBT.2.10", "TBT.2.15" }, run["children"].Select(c => (string)c["id"]));
+                Assert.DoesNotContain(TestResult.NotDecided.ToString(), run["children"].Select(c => (string)c["result"]));
+            }
+            finally
+            {
+                tester.Stop();
+                FWAppObj.FWHost.HostState = HostState.READY;
+                ModuleHelper.DUTType = dut;
+                SelvaDex.UsbPDHelper.LicenseInfo.ResetLicense();
                 await program.Client.PutAsync("api/Results/PutClearTestResults", null);
             }
         }
