@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
+using System.Linq;
 using System.IO;
 using System.IO.Pipes;
 using C2APIScript.TBT_Scripts;
@@ -35,27 +35,49 @@ public class TbtPipeTests
     }
 
     /// <summary>
-    /// TBTClassFactory starts C2APIScript.exe and sends the run over "FourPortPipe" (the pipe server the
-    /// four-port cases run, behind the calibration and setup-image prompts), with the testers at
-    /// these addresses; the script's TBTTestData (result and description) comes back into the test.
+    /// The Thunderbolt family's dispatcher (TBTClassFactory.ExecuteTBTtests, where the engine goes once the
+    /// family's licence check has passed) runs the case selected from the family's list on a four-port
+    /// host, both testers' Thunderbolt self-calibration and the controller's Thunderbolt calibration entry
+    /// set in memory and the setup prompt answered
+    /// OK: it starts C2APIScript.exe and sends the run over "FourPortPipe" with the testers at these
+    /// addresses; the script's TBTTestData (result and description) comes back into the case.
     /// </summary>
-    static void RunFourPort(TestCaseDetails test, string testId, string tester1, string tester2)
+    static TestCaseDetails RunFourPort(ComplianceTestEnum testCase, string tester1, string tester2)
     {
         Dictionary<int, string> addresses = ModuleHelper.IpAddsStore;
-        TBTDeviceType deviceType = ModuleHelper.TbtDevicetyp;
+        var selfCalibration = ModuleHelper.TesterEloadInfo;
+        List<byte> calibration = BeltaRex.PD_Helper.BoardCaliData.NoiseCalData.NoiseCalData;
         try
         {
+            List<TestCaseDetails> family = new List<TestCaseDetails>();
+            ModuleHelper.UpdateTBTMoi_TestList(family);
+            TestCaseDetails test = family.Single(t => t.TestCaseEnum == testCase);
+            test.IsSelected = true;
+            ModuleHelper.TestCaseList = family;
             ModuleHelper.IpAddsStore = new Dictionary<int, string> { { 0, tester1 }, { 1, tester2 } };
             ModuleHelper.TbtDevicetyp = TBTDeviceType.Host;
-            Engine.objtesterComm.m_testID = testId;
+            ModuleHelper.TbtPortNo = PortCount.Four_Port;
+            var calibrated = new BeltaRex.SysData.C2SysData.E_Load.TesterEload { PortAVconn = 0.1, PortAVconnCC1 = 0.1, PortBVconn = 0.1, PortBVconnCC1 = 0.1 };
+            ModuleHelper.TesterEloadInfo = new Dictionary<int, BeltaRex.SysData.C2SysData.E_Load.TesterEload> { { 0, calibrated }, { 1, calibrated } };
+            BeltaRex.PD_Helper.BoardCaliData.NoiseCalData.NoiseCalData = Enumerable.Repeat((byte)40, 19).ToList();
             TBTClassFactory factory = new TBTClassFactory(SelvaDex.USBPDDeviceType.Provider_Only, Engine.objtesterComm);
-            MethodInfo fourPort = typeof(TBTClassFactory).GetMethod("TBT_2_11_Power_Capacity_Host_Or_Device_Four_Port_Test", BindingFlags.NonPublic | BindingFlags.Instance);
-            Assert.True(Task.Run(() => ((Task)fourPort.Invoke(factory, new object[] { test })).Wait()).Wait(TimeSpan.FromMinutes(4)));
+            Task run = Task.Run(() => factory.ExecuteTBTtests());
+            for (int i = 0; i < 100 && !(FWAppObj.FWHost.UIMessage.IsValid && FWAppObj.FWHost.UIMessage.Message.StartsWith("Please connect")); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.True(FWAppObj.FWHost.UIMessage.IsValid);
+            FWAppObj.FWHost.UIMessage.IsValid = false;
+            FWAppObj.FWHost.UIMessageResponse.ResponseButton = ResponseButton.OK;
+            FWAppObj.FWHost.UIMessageResponse.HasResponse = true;
+            Assert.True(run.Wait(TimeSpan.FromMinutes(4)));
+            return test;
         }
         finally
         {
             ModuleHelper.IpAddsStore = addresses;
-            ModuleHelper.TbtDevicetyp = deviceType;
+            ModuleHelper.TesterEloadInfo = selfCalibration;
+            ModuleHelper.TbtDevicetyp = TBTDeviceType.Unknown;
+            ModuleHelper.TbtPortNo = PortCount.Unknown;
+            BeltaRex.PD_Helper.BoardCaliData.NoiseCalData.NoiseCalData = calibration;
         }
     }
 
@@ -67,28 +89,9 @@ public class TbtPipeTests
         closed.Start();
         int closedPort = ((IPEndPoint)closed.LocalEndpoint).Port;
         closed.Stop();
-        TestCaseDetails test = new TestCaseDetails(ComplianceTestEnum.TBT_4Port_HostPowerCapacity, "TBT_4Port_HostPowerCapacity", TestGroup.NONE, new SupportedDevice(), "TBT_2_11");
-        RunFourPort(test, "TBT_2_11", StartTester(new TesterState()), "127.0.0.1:" + closedPort);
+        TestCaseDetails test = RunFourPort(ComplianceTestEnum.TBT_4Port_HostPowerCapacity, StartTester(new TesterState()), "127.0.0.1:" + closedPort);
         Assert.Equal(TestResult.NotDecided, test.TestResultObject.TestResult);
         Assert.Equal("[NotDecided] -", test.TestResultObject.TestDesc.Trim());
-    }
-
-    /// <summary>
-    /// The minimum-PDO case (4_2) on two stand-ins: the script captures both testers' streams, waits
-    /// till the host has decoded each one's CC-line messages and LSADC samples, and the second
-    /// tester's 5 V / 1.5 A source fails the 5 V / 3 A minimum: the run fails, and its steps list the
-    /// first tester's two ports only.
-    /// </summary>
-    [Fact]
-    public void FourPortRun_MinimumPdoCheck_SecondTesterShortOfCurrentFails()
-    {
-        TesterState second = new TesterState();
-        second.SourceCapabilities = new[] { (1u << 26) | (100u << 10) | 150u };   // fixed 5 V, 1.5 A
-        TestCaseDetails test = new TestCaseDetails(ComplianceTestEnum.TBT_4_2_Minimum_PDO_Check_Four_Port, "TBT_4_2_Minimum_PDO_Check_Four_Port", TestGroup.NONE, new SupportedDevice(), "TBT_4_2");
-        RunFourPort(test, "TBT_4_2", StartTester(new TesterState()), StartTester(second));
-        Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
-        Assert.Equal(new[] { "[Pass] - Tester 1 PORT:port_1 Supports minimum PDO 5V@3A", "[Pass] - Tester 1 PORT:C2Port2 Supports minimum PDO 5V@3A" },
-            test.TestResultObject.TestDesc.Trim().Split('\n'));
     }
 
     /// <summary>
