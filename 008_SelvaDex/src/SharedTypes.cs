@@ -1569,7 +1569,7 @@ namespace SelvaDex
         Rp_Value = 737,
         Rqst = 738,
         Rsvd = 739,
-        SCRAMBLEREQ = 740,
+        SCRAMBLEREQ = NONE,
         SECURITY = 741,
         SECURITY_REQUEST = Security_Request,
         SECURITY_RESPONSE = Security_Response,

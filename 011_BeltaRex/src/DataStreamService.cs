@@ -12,10 +12,11 @@ namespace BeltaRex
     /// <summary>
     /// Capture service: while a capture runs, a reader thread takes the tester's CC-line streamer
     /// buffers and hands them to the port's CClineStreamerData, which splits and decodes them into
-    /// PD messages; in a multi-controller capture (the four-port scripts) also, while the host's ADC
-    /// read is on, the LSADC streamer buffers to the host's real-time data manager, whose decode
-    /// timer it starts. It reads the selected controller's tester; each controller index has its
-    /// own message stores.
+    /// PD messages, and (while the host's ADC read is on) the LSADC streamer buffers to the host's
+    /// real-time data manager, whose decode timer it starts; in a single-tester capture it also
+    /// starts the plot's signal update (the multi-controller scripts switch it themselves), and on
+    /// stop it writes the listed messages to the packet files a saved trace holds. It reads the
+    /// selected controller's tester; each controller index has its own message stores.
     /// </summary>
     public class DataStreamService
     {
@@ -54,7 +55,7 @@ namespace BeltaRex
         public int m_iDMAReadFreq = 10;
         /// <summary>The reader decodes CC-line buffers only while set (StartStreamer sets it from enableCCLine).</summary>
         public bool EnableCCStreaming = true;
-        /// <summary>The reader reads LSADC buffers (multi-controller captures) only while set (StartStreamer sets it from enableLSADC).</summary>
+        /// <summary>The reader reads LSADC buffers only while set (StartStreamer sets it from enableLSADC).</summary>
         public bool EnableLSADC = true;
         int m_TimerResetContrIndex = 0;
 
@@ -220,8 +221,9 @@ namespace BeltaRex
         }
 
         /// <summary>
-        /// Starts a capture: clears the ports' messages, turns CC-line streaming on at the tester
-        /// (port 1, and port 2 when portB) and starts the reader thread.
+        /// Starts a capture: clears the ports' messages, sets the tester's LSADCs to the channels
+        /// (with enableLSADC), turns CC-line streaming on at the tester (port 1, and port 2 when
+        /// portB) and starts the reader thread.
         /// </summary>
         public bool StartStreamer(string captureName, List<LSADC_Channel> channels, int subSamplingRatio = 1, bool enableQD = false,
                                   bool enableHSADC = false, bool portB = false, bool cableIRDropCompensation = false,
@@ -233,6 +235,15 @@ namespace BeltaRex
             isDetachreq = false;
             EnableCCStreaming = enableCCLine;
             EnableLSADC = enableLSADC;
+            if (enableLSADC && channels != null && channels.Count > 0)
+            {
+                LSADC_Configuration lsadc = new LSADC_Configuration();
+                lsadc.AddChannelConfiguration(channels);
+                m_Controller.ConfigurePortA_LSADC0(lsadc, LSADC_SPI_CLOCK.Spi_Clk_153_6M);
+                m_Controller.ConfigurePortB_LSADC1(lsadc, LSADC_SPI_CLOCK.Spi_Clk_153_6M);
+                m_Controller.ConfigurePortA_LSADC2(lsadc, LSADC_SPI_CLOCK.Spi_Clk_153_6M);
+                m_Controller.EnableLSADCs(false, lsadc.PortA_Channels.Count > 0, lsadc.PortB_Channels.Count > 0, lsadc.Dp_Dm_Channels.Count > 0);
+            }
             if (enableCCLine)
             {
                 m_Controller.ConfigCClinePktStreaming_TimeStartStop(true, 1);
@@ -250,8 +261,9 @@ namespace BeltaRex
             if (m_CClinethread != null && m_CClinethread.IsAlive)
                 return;
             m_Run = true;
-            if (FWAppObj.FWHost.IsMultiControllerMode)
-                FWAppObj.FWHost.RTDataManager?.Control_ADCTimer(true);
+            FWAppObj.FWHost.RTDataManager?.Control_ADCTimer(true);
+            if (!FWAppObj.FWHost.IsMultiControllerMode)
+                FWAppObj.FWHost.RTDataManager?.SignalControl?.Invoke(true);
             m_CClinethread = new Thread(ReadLoop) { IsBackground = true, Name = "CC-line streamer" };
             m_CClinethread.Start();
         }
@@ -260,7 +272,7 @@ namespace BeltaRex
         {
             while (m_Run)
             {
-                if (EnableLSADC && FWAppObj.FWHost.IsMultiControllerMode && FWAppObj.FWHost.RTDataManager != null && FWAppObj.FWHost.RTDataManager.IsEnabled_ADC_Read)
+                if (EnableLSADC && FWAppObj.FWHost.RTDataManager != null && FWAppObj.FWHost.RTDataManager.IsEnabled_ADC_Read)
                 {
                     byte[] adc = m_Controller.ReadStreamerBuffer(true);
                     if (adc != null && (adc[0] | (adc[1] << 8)) > 0)
@@ -295,7 +307,10 @@ namespace BeltaRex
             }
         }
 
-        /// <summary>Turns streaming off and waits up to timeout ms for the reader to take the rest.</summary>
+        /// <summary>
+        /// Turns streaming off, waits up to timeout ms for the reader to take the rest and writes the
+        /// ports' packet files.
+        /// </summary>
         public bool StopStreamer(int timeout, bool portB)
         {
             if (m_CClinethread == null)
@@ -308,6 +323,7 @@ namespace BeltaRex
             m_CClinethread = null;
             m_RawCCLineFile?.Dispose();
             m_RawCCLineFile = null;
+            Update_CCRawData();
             return stopped;
         }
 

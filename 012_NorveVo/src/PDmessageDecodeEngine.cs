@@ -358,7 +358,7 @@ namespace NorveVo
                                 // byte at that index is read as the 0x0A/0x1A direction marker.
                                 if (byteList.Count > pdMsgStSpCwInd.iCodeWordIndex)
                                 {
-                                    if (strMsgType == SelvaDex.MsgType.SCRAMBLEREQ.ToString() &&
+                                    if (strMsgType == SelvaDex.MsgType.SCRAMBLEREQ.DeclaredName() &&
                                             (pdMsgStSpCwInd.Rawdatalst[pdMsgStSpCwInd.iCodeWordIndex] == 0x0A ||
                                                 pdMsgStSpCwInd.Rawdatalst[pdMsgStSpCwInd.iCodeWordIndex] == 0x1A))
                                     {

@@ -600,12 +600,16 @@ namespace AppFrameWork
 			finally
 			{
 				// Runs even when decoding throws, so the last ADC timestamp and the CC packet
-				// count reflect whatever was stored before the failure.
-				if (AdcDataStore.Count > 0 && AdcDataStore.Last() != null)
-					m_LastADCTimeStamp = AdcDataStore.Last().TimeStamp;
+				// count reflect whatever was stored before the failure. The stores read null
+				// while the active controller index has no data model (another controller's
+				// index, or inside Initialize's reset of the models); nothing is taken then.
+				List<RTDataChunk> adcStore = AdcDataStore;
+				if (adcStore != null && adcStore.Count > 0 && adcStore.Last() != null)
+					m_LastADCTimeStamp = adcStore.Last().TimeStamp;
 
-				if (CCLinePktStore.Count > 0)
-					m_TotalCC_Cnt = CCLinePktStore.Count;
+				List<RealTimeDataModule.CClinePktData> ccStore = CCLinePktStore;
+				if (ccStore != null && ccStore.Count > 0)
+					m_TotalCC_Cnt = ccStore.Count;
 			}
 		}
 
@@ -759,11 +763,14 @@ namespace AppFrameWork
 			}
 			finally
 			{
-				if (AdcDataStore.Count > 0 && AdcDataStore.Last() != null)
-					m_LastADCTimeStamp = AdcDataStore.Last().TimeStamp;
+				// As in LSADC_Decode: no store while the active controller has no data model.
+				List<RTDataChunk> adcStore = AdcDataStore;
+				if (adcStore != null && adcStore.Count > 0 && adcStore.Last() != null)
+					m_LastADCTimeStamp = adcStore.Last().TimeStamp;
 
-				if (CCLinePktStore.Count > 0)
-					m_TotalCC_Cnt = CCLinePktStore.Count;
+				List<RealTimeDataModule.CClinePktData> ccStore = CCLinePktStore;
+				if (ccStore != null && ccStore.Count > 0)
+					m_TotalCC_Cnt = ccStore.Count;
 			}
 		}
 

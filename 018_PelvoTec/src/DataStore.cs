@@ -740,7 +740,7 @@ namespace PelvoTec
             try
             {
                 bool bRetVal = false;
-                uint? traceFileVersionInMetaData = FWAppObj.FWHost.TraceMetaDat.GetMetaData(MetaDataTyp.TraceFileVersion, out bRetVal) ?? 0;
+                uint? traceFileVersionInMetaData = FWAppObj.FWHost.TraceMetaDat.GetMetaData(MetaDataTyp.TraceFileVersion, out bRetVal) ?? 0u;
                 if (traceFileVersionInMetaData < PlotHelper.BRIVATRATraceFileVersion)
                 {
                     string version = "Signal capture could not be loaded. Please use BRIVATRA-C2 Browser Application ";

@@ -7,7 +7,7 @@ using System.Text;
 
 namespace C2Tester
 {
-    public class TesterState
+    public partial class TesterState
     {
         public const byte FRAME_COMMAND = 0x57, FRAME_READ = 0x52, FRAME_STREAM = 0x53, FRAME_ANSWER = 0x41;
         const byte DEST_CONFIG = 0xD5, DEST_RUNTIME = 0xDC;
@@ -79,7 +79,7 @@ namespace C2Tester
                     Command(p);
                     return null;
                 case FRAME_READ:
-                    byte[] a = m_Pending ?? new byte[0];
+                    byte[] a = m_Pending ?? RegisterRead(p);
                     m_Pending = null;
                     return a;
                 case FRAME_STREAM:
@@ -154,7 +154,10 @@ namespace C2Tester
                 if (d[3] == 0x05)
                     StreamBufferSize = new[] { 1024, 8192, 8192, 16384, 32768, 63488 }[Math.Min((int)d[4], 5)];
                 else if (d[3] == 0x06)
+                {
                     Streaming = d[4] == 0x01;
+                    StreamDpAux(d.Length > 5 ? d[5] : (byte)1);
+                }
                 else if (d[3] == 0x08)
                     TimeStamp = 0;
             }
@@ -321,7 +324,7 @@ namespace C2Tester
         /// <summary>
         /// LSADC streamer buffer, while capturing: count (2 bytes LE), DMA index, overflow, 8 bytes, then
         /// words (channel in the top 4 bits, 12-bit value): the timestamp as four channel-15 words, 12 bits
-        /// each, low first, and one sample of each channel the LSADC 0 set-up (A6 09) names, else channel 0.
+        /// each, low first, and one sample of each channel the LSADC set-ups (A6 09, 0A, 0B) name, else channel 0.
         /// </summary>
         byte[] NextLsadcBuffer()
         {
@@ -329,7 +332,11 @@ namespace C2Tester
             if (Streaming)
             {
                 byte[] setup;
-                byte[] channels = FamilyRegisters.TryGetValue(0xA609, out setup) && setup.Length > 4 ? Slice(setup, 4) : new byte[1];
+                List<byte> set = new List<byte>();
+                for (int adc = 0xA609; adc <= 0xA60B; adc++)
+                    if (FamilyRegisters.TryGetValue(adc, out setup) && setup.Length > 4)
+                        set.AddRange(Slice(setup, 4));
+                byte[] channels = set.Count > 0 ? set.ToArray() : new byte[1];
                 for (int i = 0; i < 4; i++)
                     words.AddRange(new[] { (byte)(TimeStamp >> (12 * i)), (byte)(0xF0 | ((TimeStamp >> (12 * i + 8)) & 0x0F)) });
                 foreach (byte channel in channels)

@@ -1,7 +1,9 @@
 using System.Net.Http;
 using System.Threading.Tasks;
+using AppFrameWork;
 using BeltaRex;
 using C2Tester;
+using SelvaDex;
 using Xunit;
 
 namespace C2BrowserApp.Tests
@@ -30,8 +32,24 @@ namespace C2BrowserApp.Tests
             var state = new TesterState();
             TesterServer server = StandIn(state);
             HttpClient client = program.Client;
-            (await client.PutAsync("api/DpAuxDecode/PutStartDpAuxSniffer", null)).EnsureSuccessStatusCode();
-            Assert.True(state.Streaming);
+            var appMode = USB_PDModule.ModuleHelper.appMode;
+            // DP AUX mode; the test begins behind the DP AUX licence check, set here in memory.
+            (await client.PutAsync("api/ConfigControl/PutC2Configuration", C2BrowserApp.Tests.StandIn.Json("{\"AppMode\": 1, \"CableEmulation\": 3}"))).EnsureSuccessStatusCode();
+            USB_PDModule.ModuleHelper.appMode = appMode;
+            UsbPDHelper.LicenseInfo.UpdateLicenseMod(C2_hardwareLicense.C2_HARDWARELICENSE_DPDECODE, LicenseType.Demo);
+            try
+            {
+                (await client.PutAsync("api/DpAuxDecode/PutStartDpAuxSniffer", null)).EnsureSuccessStatusCode();
+                Assert.True(state.Streaming);
+                // The stand-in's DPCD read of its receiver capability (00000h, 3 bytes) and the sink's reply, decoded.
+                string packets = await C2BrowserApp.Tests.StandIn.Polled(client, "api/Plot/GetCCLinePackets?stopTime=1&lastPacketIndex=0", "AUX_ACK");
+                Assert.Contains("NATIVE: Command: READAddr: 0x00000 Len: 2", packets);
+                Assert.Contains("AUX_ACK", packets);
+            }
+            finally
+            {
+                UsbPDHelper.LicenseInfo.UpdateLicenseMod(C2_hardwareLicense.C2_HARDWARELICENSE_DPDECODE, LicenseType.None);
+            }
             (await client.PutAsync("api/DpAuxDecode/PutEndDpAuxSniffer", null)).EnsureSuccessStatusCode();
             Assert.False(state.Streaming);
             int sent = state.Commands.Count;

@@ -37,6 +37,26 @@ namespace C2BrowserApp.Tests
         }
 
         public static StringContent Json(string json) { return new StringContent(json, Encoding.UTF8, "application/json"); }
+
+        /// <summary>Polls the route (up to 5 s) until its answer holds the text; returns the last answer.</summary>
+        public static async Task<string> Polled(HttpClient client, string route, string text)
+        {
+            string answer = "";
+            for (int i = 0; i < 50 && !answer.Contains(text); i++, await Task.Delay(100))
+                answer = await client.GetStringAsync(route);
+            return answer;
+        }
+
+        /// <summary>A CTS-mode capture of an attach through the manual control routes; returns the saved trace's path.</summary>
+        public static async Task<string> CapturedAttach(HttpClient client, TesterState state)
+        {
+            (await client.PutAsync("api/ConfigControl/PutC2Configuration", Json("{\"AppMode\": 0, \"PDSpecType\": 1, \"CableEmulation\": 3}"))).EnsureSuccessStatusCode();
+            (await client.PutAsync("api/ConfigControl/PutConfigControllerStartCapture", Json("{\"ISCheckedVbus\": true}"))).EnsureSuccessStatusCode();
+            Assert.True(Until(state, () => state.Streaming));
+            (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/true", null)).EnsureSuccessStatusCode();
+            Assert.Contains("PS_RDY", await Polled(client, "api/Plot/GetCCLinePackets?stopTime=1&lastPacketIndex=0", "PS_RDY"));
+            return await client.GetStringAsync("api/ConfigControl/GetConfigControllerStopCapture");
+        }
     }
 
     [Collection("Program")]
@@ -63,8 +83,13 @@ namespace C2BrowserApp.Tests
                 HttpResponseMessage write = await client.PutAsync("api/ConfigControl/PutConfigWriteRegData", StandIn.Json("[\"0x14\", \"0A\"]"));
                 Assert.Equal("Write Sucess -  0x14 0A ", await write.Content.ReadAsStringAsync());
                 Assert.True(StandIn.Until(state, () => state.ConfigRegisters.ContainsKey(0x14) && state.ConfigRegisters[0x14][1] == 0x0A));
+                HttpResponseMessage read = await client.PutAsync("api/ConfigControl/PutConfigReadRegData", StandIn.Json("[\"0x14\"]"));
+                Assert.Equal("Read Sucess -  0x14 : 0A ", await read.Content.ReadAsStringAsync());
                 (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/true", null)).EnsureSuccessStatusCode();
                 Assert.True(StandIn.Until(state, () => state.Attached));
+                // The attach's contract in the packets, and the captured VBUS channel (3) in the plot store.
+                Assert.Contains("\"pktType\":\"SourceCap\"", await StandIn.Polled(client, "api/Plot/GetCCLinePackets?stopTime=1&lastPacketIndex=0", "PS_RDY"));
+                Assert.Equal("[3]", await StandIn.Polled(client, "api/Plot/GetChannelList", "3"));
                 (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/false", null)).EnsureSuccessStatusCode();
                 Assert.True(StandIn.Until(state, () => !state.Attached));
                 Assert.EndsWith("CTS_Mode.grltrace", await client.GetStringAsync("api/ConfigControl/GetConfigControllerStopCapture"));

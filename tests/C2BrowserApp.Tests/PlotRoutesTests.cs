@@ -5,6 +5,8 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using AppFrameWork;
+using C2Tester;
+using Newtonsoft.Json.Linq;
 using PelvoTec;
 using Xunit;
 
@@ -24,6 +26,35 @@ namespace C2BrowserApp.Tests
         }
     
         [Fact]
+        public async Task SavedCaptureLoadsBackWithItsPacketsAndChannels()
+        {
+            TesterState state = new TesterState();
+            TesterServer server = StandIn.Start(state);
+            var hostState = FWAppObj.FWHost.HostState;
+            var appMode = USB_PDModule.ModuleHelper.appMode;
+            var appType = FWAppObj.FWHost.ApplicationType;
+            try
+            {
+                string trace = await StandIn.CapturedAttach(client, state);
+                string types(string packets) => string.Join(",", JArray.Parse(packets).Select(p => (string)p["pktType"]));
+                string captured = types(await client.GetStringAsync("api/Plot/GetCCLinePackets?stopTime=1&lastPacketIndex=0"));
+                Assert.Equal("SourceCap,GoodCRC,Request,GoodCRC,Accept,GoodCRC,PS_RDY,GoodCRC", captured);
+                (await client.PutAsync("api/Plot/PutLoadWaveformFile", StandIn.Json(new JObject { ["FilePath"] = trace }.ToString()))).EnsureSuccessStatusCode();
+                Assert.Equal(captured, types(await client.GetStringAsync("api/Plot/GetCCLinePackets?stopTime=1&lastPacketIndex=0")));
+                Assert.Equal("[3]", await client.GetStringAsync("api/Plot/GetChannelList"));
+                string plot = await client.GetStringAsync("api/Plot/GetPlotData?startTime=0&stopTime=1&numberOfSamples=10&channelNumber=3");
+                Assert.DoesNotContain("\"displayDataChunk\":[]", plot);
+            }
+            finally
+            {
+                FWAppObj.FWHost.HostState = hostState;
+                USB_PDModule.ModuleHelper.appMode = appMode;
+                FWAppObj.FWHost.ApplicationType = appType;
+                server.Stop();
+            }
+        }
+
+        [Fact]
         public async Task UploadedTraceFileIsWhatThePlotShows()
         {
             // A trace of one LSADC channel (5) of 400 samples, written by the program's trace store.
@@ -38,8 +69,10 @@ namespace C2BrowserApp.Tests
             MultipartFormDataContent form = new MultipartFormDataContent();
             form.Add(new ByteArrayContent(File.ReadAllBytes(Path.Combine(dir, "capture.grltrace"))), "WaveformFile", "capture.grltrace");
             var mode = USB_PDModule.ModuleHelper.appMode;
+            var appType = FWAppObj.FWHost.ApplicationType;
             (await client.PutAsync("api/Plot/PutWaveformFile", form)).EnsureSuccessStatusCode();
             USB_PDModule.ModuleHelper.appMode = mode;
+            FWAppObj.FWHost.ApplicationType = appType;   // a loaded trace sets it
             Directory.Delete(dir, true);
             Assert.Equal("[5]", await client.GetStringAsync("api/Plot/GetChannelList"));
             // 400 samples 10 ns apart from 1 us: the trace ends at 5 us.

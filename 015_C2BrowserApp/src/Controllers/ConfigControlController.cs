@@ -510,7 +510,7 @@ namespace C2BrowserApp.Controllers
                     isRead = ControllerHelper.C2Engine.objtesterComm.objTester.ReadReg(ref readData, "ReadFromFRAM", false);
                     System.Threading.Thread.Sleep(100);
                     if (isRead) {
-                        result = "Read Sucess - " + strSentData + " ";
+                        result = "Read Sucess - " + strSentData + " : " + BitConverter.ToString(readData).Replace('-', ' ') + " ";
                     }
                 }
             } catch (Exception ex) {

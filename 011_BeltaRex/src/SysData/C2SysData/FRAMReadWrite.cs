@@ -24,6 +24,7 @@ namespace BeltaRex.SysData.C2SysData
         public FRAMReadWrite()
         {
             mFramData = new FramData();
+            mFramSheet = new FramSheet();
         }
 
         public bool Decode(string fileName, int startAddress, FramInput framInput)
@@ -64,7 +65,7 @@ namespace BeltaRex.SysData.C2SysData
             string[] RowData= new string[1];
             try
             {  
-                string Path = @"C:\BRIVATRA\USBPD-C2\System Update\";
+                string Path = FWAppObj.FWHost.SystemDrive + @"\BRIVATRA\USBPD-C2\System Update\";
                 mDateTime = System.DateTime.Now;
                 string currDate = string.Format("_{0}_{1}_{2}_{3}_{4}_{5}",mDateTime.Year ,mDateTime.Month.ToString("D2"), mDateTime.Day.ToString("D2"),
                                                                       mDateTime.Hour.ToString("D2"), mDateTime.Minute.ToString("D2") , mDateTime.Second.ToString("D2"));
