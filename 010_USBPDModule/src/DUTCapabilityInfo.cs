@@ -278,7 +278,8 @@ namespace USB_PDModule
                     ControllerConfigEnum modeToSet = ControllerConfigEnum.SinkMode;
                     // For these device types the tester acts as source, and the device as sink.
                     // All other types leave the tester in sink mode.
-                    if (m_DevType == USBPDDeviceType.PWR_DFP
+                    if (m_DevType == USBPDDeviceType.Consumer_Only
+                        || m_DevType == USBPDDeviceType.PWR_DFP
                         || m_DevType == USBPDDeviceType.PWR_DRP
                         || m_DevType == USBPDDeviceType.USB3_2_DEVICE)
                     {

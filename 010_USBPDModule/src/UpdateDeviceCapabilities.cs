@@ -103,7 +103,7 @@ namespace USB_PDModule
                             UsbPDHelper.TryGetHeaderMsgElement(pdodata, PDOEnum.Message_Type, out eMType);
                             UsbPDHelper.TryGetHeaderMsgElement(pdodata, PDOEnum.Specification_Revision, out eRevision);
                             PDOElement pMsgSec = pdodata.GetPDOElement(PDOEnum.MsgTypeSec, "");
-                            MsgType msTypeSec = UsbPDHelper.GetPD_MsgType(eMType.ParamValue, ePort.ParamValue, eRevision.ParamValue, pMsgSec.ParamValue);
+                            MsgType msTypeSec = UsbPDHelper.GetPD_MsgType(eMType.ParamValue, (uint)MsgList[k].iDataObjCnt, eRevision.ParamValue, pMsgSec.ParamValue);
                             //Get Header RisvSpecInfo value for Spec  for Revision 2 digit hex to int.
                             int ispec = (int)eRevision.ParamValue;
                             // Only header revision values 1..3 are considered. revspec is
@@ -279,7 +279,7 @@ namespace USB_PDModule
                             UsbPDHelper.TryGetHeaderMsgElement(pdodata, PDOEnum.Message_Type, out eMType);
                             UsbPDHelper.TryGetHeaderMsgElement(pdodata, PDOEnum.Specification_Revision, out eRevision);
                             PDOElement pMsgSec = pdodata.GetPDOElement(PDOEnum.MsgTypeSec, "");
-                            MsgType msTypeSec = UsbPDHelper.GetPD_MsgType(eMType.ParamValue, ePort.ParamValue, eRevision.ParamValue, pMsgSec.ParamValue);
+                            MsgType msTypeSec = UsbPDHelper.GetPD_MsgType(eMType.ParamValue, (uint)MsgList[k].iDataObjCnt, eRevision.ParamValue, pMsgSec.ParamValue);
 
                             if (msTypeSec == MsgType.Get_Status || msTypeSec == MsgType.Get_Source_Info)
                                 {

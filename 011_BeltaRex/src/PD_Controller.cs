@@ -352,7 +352,8 @@ namespace BeltaRex
                 byte dest = 0xD5;
                 byte sub_dest = 0x0;
                 // One-byte placeholder. Modes that send a bare command byte overwrite only index 0
-                // and keep this length of one. An unmatched mode sends a single zero byte.
+                // and keep this length of one. An unmatched mode sends a single zero byte; the
+                // tester's role and contract modes take theirs from PD_Controller.Modes.cs.
                 byte[] wBuffer = new byte[1];
 
                 #region Modes
@@ -674,6 +675,7 @@ namespace BeltaRex
                 else if (tMode == ControllerConfigEnum.STOP_SPOOFING_2)
                     wBuffer = new byte[] { 0xFE, 0x01, 0x02, 0x60, 0x02, 0x00, 0x00, 0x00 };
                 #endregion Modes
+                wBuffer = ModeCommand(tMode) ?? wBuffer;
                 // The enum name is added to the log label so each write can be traced to its mode.
                 bResult = WriteReg(dest, sub_dest, wBuffer, wBuffer.Length, "Setting Controller Configuaton :" + tMode.ToString());
                 // Ten sleeps of 1 ms, roughly 10 ms or more in total, because the Windows timer

@@ -21,8 +21,9 @@ namespace C2Tester
         /// One streamer record, as a bit string read bit 0 of each byte first: 8 idle half-bits, then
         /// preamble, SOP, header and data objects, CRC-32 and EOP as 4b5b symbols (bit 0 first), each
         /// bit as two BMC half-bits (a level change at every bit, and mid-bit for a 1), zero padding,
-        /// then 7 detail bits, the codeword 0 + sixteen 1s + 0 (detail and leading 0 fill the byte before
-        /// the two whole 0xFF bytes), 7 detail bits (the first: sent by the tester), the start and stop timestamps (64 bits
+        /// then 7 detail bits (the last: sent by the tester, the bit the decoder reads as bit 0), the codeword
+        /// 0 + sixteen 1s + 0 (detail and leading 0 fill the byte before the two whole 0xFF bytes), 7 detail
+        /// bits, the start and stop timestamps (64 bits
         /// each: high word then low word, each bit 0 first) and zero padding up to 30 bytes after
         /// the 0xFF byte, where CClineStreamerData ends the message.
         /// </summary>
@@ -49,12 +50,12 @@ namespace C2Tester
             int ffByte = (bits.Count + 8 + 7) / 8;
             while (bits.Count < 8 * ffByte - 8)
                 bits.Add(false);
-            AddBits(bits, 0, 7);                       // detail 1
+            AddBits(bits, fromTester ? 0x40u : 0u, 7); // detail 1
             bits.Add(false);
             for (int i = 0; i < 16; i++)
                 bits.Add(true);
             bits.Add(false);
-            AddBits(bits, fromTester ? 1u : 0u, 7);    // detail 2
+            AddBits(bits, 0, 7);                       // detail 2
             AddBits(bits, (uint)(start >> 32), 32);
             AddBits(bits, (uint)start, 32);
             AddBits(bits, (uint)(stop >> 32), 32);

@@ -1,6 +1,7 @@
 // Stands in for the C2 USB-PD tester hardware: a console program that listens on 127.0.0.1 and
 // answers the frames BeltaRex's BrivatraEthernetLink_C2 sends, from its own state (TesterState).
-// Usage: C2Tester [--port N] [--ftp-port M]   (default 5002, the link's "C2TesterPort" default; M: the "C2FtpPort" setting, FtpServer.cs)
+// Usage: C2Tester [--port N] [--ftp-port M] [--dut provider|consumer:V/A[,V/A...]]   (default 5002, the link's "C2TesterPort" default;
+// M: the "C2FtpPort" setting, FtpServer.cs; the DUT on the CC line: TesterState.Dut.cs)
 using System;
 using System.IO;
 using System.Net;
@@ -14,10 +15,13 @@ namespace C2Tester
         public static int Main(string[] args)
         {
             int port = 5002;
+            TesterState state = new TesterState();
             for (int i = 0; i + 1 < args.Length; i++)
                 if (args[i] == "--port")
                     port = int.Parse(args[i + 1]);
-            TesterServer server = new TesterServer(new TesterState(), port);
+                else if (args[i] == "--dut")
+                    state.Dut = Dut.Parse(args[i + 1]);
+            TesterServer server = new TesterServer(state, port);
             server.Start();
             Console.WriteLine("C2 tester stand-in listening on 127.0.0.1:" + server.Port);
             for (int i = 0; i + 1 < args.Length; i++)

@@ -7,7 +7,7 @@ using System.Text;
 
 namespace C2Tester
 {
-    public class TesterState
+    public partial class TesterState
     {
         public const byte FRAME_COMMAND = 0x57, FRAME_READ = 0x52, FRAME_STREAM = 0x53, FRAME_ANSWER = 0x41;
         const byte DEST_CONFIG = 0xD5, DEST_RUNTIME = 0xDC;
@@ -138,6 +138,8 @@ namespace C2Tester
             ConfigRegisters[d[0]] = d;
             if (d[0] == 0x14 && d.Length >= 2)
                 Mode = d[1];
+            else if ((d[0] == 0x13 || d[0] == 0x15 || d[0] == 0x18) && d.Length >= 2) // role, contract, loopback mode (TesterState.Dut.cs)
+                ContractSetting(d);
             else if ((d[0] == 0x8E || d[0] == 0x8F) && d.Length >= 2) // source / sink capabilities
             {
                 uint[] pdos = new uint[Math.Min(d[1], (d.Length - 2) / 4)];
@@ -299,10 +301,10 @@ namespace C2Tester
         void AddRecord(bool fromTester, ushort header, uint[] data)
         {
             ulong start = TimeStamp;
-            TimeStamp += 500;
+            TimeStamp += 50000;    // 10 ns ticks: 0.5 ms on the line, then 50 us to the next message
             foreach (byte b in PdMessage.StreamRecord(fromTester, header, data, start, TimeStamp))
                 m_Stream.Enqueue(b);
-            TimeStamp += 200;
+            TimeStamp += 5000;
         }
 
         /// <summary>Streamer buffer: count (2 bytes LE), 2 header bytes, 8-byte timestamp, raw bytes.</summary>

@@ -1,9 +1,12 @@
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using AppFrameWork;
+using C2Tester;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace C2BrowserApp.Tests
@@ -38,6 +41,30 @@ namespace C2BrowserApp.Tests
             }
             finally
             {
+                await program.Client.PutAsync("api/ProductCapability/PutPortConfigurations", new StringContent("{}", Encoding.UTF8, "application/json"));
+            }
+        }
+
+        [Fact]
+        public async Task CapabilityReadOfAProviderGivesItsSourcePdos()
+        {
+            // the stand-in's DUT makes its contract with the tester as sink when the read puts the tester in loopback mode
+            var state = new TesterState { Dut = Dut.Parse("provider:5/3,9/2,15/3") };
+            TesterServer server = StandIn.Start(state);
+            try
+            {
+                await program.Client.PutAsync("api/ProductCapability/PutPortConfigurations", StandIn.Json("{\"Ports\":{\"PortA\":{\"DutType\":\"Provider Only\"},\"PortB\":{}}}"));
+                JToken caps = JObject.Parse(await program.Client.GetStringAsync("api/ProductCapability/GetCapability/PortA"))["vifComponents"][0];
+                Assert.Equal("YES", (string)caps["staticPortElements"].First(e => (string)e["enum"] == "PdSupport")["decodedValue"]);
+                var pdos = caps["sourcePDOs"].Values().Select(p => p["vifFieldList"].First(f => (string)f["enum"] == "pFixed_Supply_VoltageinV")["decodedValue"]
+                    + "/" + p["vifFieldList"].First(f => (string)f["enum"] == "pFixed_Supply_MaxCurrentinmA")["decodedValue"]);
+                Assert.Equal(new[] { "5000/3000", "9000/2000", "15000/3000" }, pdos);
+                JToken read = JObject.Parse(await program.Client.GetStringAsync("api/Results/GetCapsResults"))["testResults"][0]["children"][0];
+                Assert.Equal("Notapplicable", (string)read["result"]);
+            }
+            finally
+            {
+                server.Stop();
                 await program.Client.PutAsync("api/ProductCapability/PutPortConfigurations", new StringContent("{}", Encoding.UTF8, "application/json"));
             }
         }
