@@ -147,7 +147,7 @@ namespace USB_PDModule
                 if ((UUTtype == SelvaDex.USBPDDeviceType.SNK) || (UUTtype == SelvaDex.USBPDDeviceType.EPR_SNK))
                     m_iPDCMode = SelvaDex.ControllerConfigEnum.PDCMSG_TESTERROLE_DFP;
 
-                ReturnStatus RetStatus = objTstrComm.SimulatePDContract(m_iPDCMode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.GET_Sink_Cap), testObj.DisplayName, false, null, true, iTP, 8, EnableQD: true);
+                ReturnStatus RetStatus = objTstrComm.SimulatePDContract(m_iPDCMode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.GET_Sink_Cap), testObj.DisplayName, false, null, true, iTP, 8);
 
                 // The log length is captured before the soft reset group is sent, so validation
                 // searches only traffic added after this point.
@@ -185,7 +185,7 @@ namespace USB_PDModule
                         // The controller is reset before the new contract, so it starts the
                         // swapped role from a clean state.
                         objTester.SetControllerConfiguration(SelvaDex.ControllerConfigEnum.RESET_PD_CONTROLLER);
-                        RetStatus = objTstrComm.SimulatePDContract(m_iPDCMode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.GET_Sink_Cap), testObj.DisplayName,false,null,false,4, 8, EnableQD: true);
+                        RetStatus = objTstrComm.SimulatePDContract(m_iPDCMode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.GET_Sink_Cap), testObj.DisplayName,false,null,false,4, 8);
 
                         if (RetStatus.Status)
                         {                            
@@ -403,7 +403,7 @@ namespace USB_PDModule
                 // the capture.
                 CCLineList.Add(LSADC_Channel.VBUS);
                 
-                ReturnStatus RetStatus = objTstrComm.SimulatePDContract(m_iPDCMode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.GET_Sink_Cap), testObj.DisplayName, false, CCLineList, true, iTP, 10,EnableQD:true);
+                ReturnStatus RetStatus = objTstrComm.SimulatePDContract(m_iPDCMode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.GET_Sink_Cap), testObj.DisplayName, false, CCLineList, true, iTP, 10);
                 
                 if (RetStatus.Status)
                 {
@@ -429,7 +429,7 @@ namespace USB_PDModule
                         else
                             m_iPDCMode = SelvaDex.ControllerConfigEnum.PDCMSG_TESTERROLE_DFP;
 
-                        RetStatus = objTstrComm.SimulatePDContract(m_iPDCMode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.GET_Sink_Cap), testObj.DisplayName, false, CCLineList, false, iTP,10,EnableQD:true);
+                        RetStatus = objTstrComm.SimulatePDContract(m_iPDCMode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.GET_Sink_Cap), testObj.DisplayName, false, CCLineList, false, iTP,10);
 
                         if (RetStatus.Status)
                         {
@@ -619,7 +619,7 @@ namespace USB_PDModule
                 // The CCLineList is empty here, so no ADC channel is monitored alongside CC
                 // traffic for this test.
                 List<LSADC_Channel> CCLineList = new List<LSADC_Channel>();
-                ReturnStatus RetStatus = objTstrComm.SimulatePDContract(m_iPDCMode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.GET_Sink_Cap), testObj.DisplayName, false, CCLineList, true, iTP, 10, EnableQD: true);
+                ReturnStatus RetStatus = objTstrComm.SimulatePDContract(m_iPDCMode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.GET_Sink_Cap), testObj.DisplayName, false, CCLineList, true, iTP, 10);
                 
                 if (RetStatus.Status)
                 {
@@ -638,7 +638,7 @@ namespace USB_PDModule
                         else
                             m_iPDCMode = SelvaDex.ControllerConfigEnum.PDCMSG_TESTERROLE_DFP;
 
-                        RetStatus = objTstrComm.SimulatePDContract(m_iPDCMode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.GET_Sink_Cap), testObj.DisplayName, false, CCLineList, false, iTP, 10,EnableQD:true);
+                        RetStatus = objTstrComm.SimulatePDContract(m_iPDCMode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.GET_Sink_Cap), testObj.DisplayName, false, CCLineList, false, iTP, 10);
 
                         if (RetStatus.Status)
                             Validate_LL_5_Soft_Reset(Res_2_testObj, iPrevInd, iGoodCRCInd);

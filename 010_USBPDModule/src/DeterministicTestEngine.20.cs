@@ -125,7 +125,7 @@ namespace USB_PDModule
                 List<LSADC_Channel> objReqLSch = new List<LSADC_Channel>();
                 objReqLSch.Add(LSADC_Channel.LSADC_CC);
                 ReturnStatus obRs;
-                obRs = objTstrComm.SimulatePDContract(ControllerConfigEnum.Source, m_RpValue, null, new Configure_PDC(MsgType.Msg_None), strDispName, false, objReqLSch, true, iEstTestTimeSecs: iRtDelay, EnableQD: false, EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: true,bValidateReq:false,entermode_Ack:true);
+                obRs = objTstrComm.SimulatePDContract(ControllerConfigEnum.Source, m_RpValue, null, new Configure_PDC(MsgType.Msg_None), strDispName, false, objReqLSch, true, iEstTestTimeSecs: iRtDelay);
                 if (obRs.Status)
                 {
                     // Packet count before configuring. Searches start from this index so that
@@ -342,7 +342,7 @@ namespace USB_PDModule
                 objReqLSch.Add(LSADC_Channel.LSADC_VCONN);
                 objTstrComm.LSADC_FPGA_SUB_SAMPLE = LSADC_FPGA_SUB_SAMPLE;
                 ReturnStatus obRs;
-                obRs = objTstrComm.SimulatePDContract(ControllerConfigEnum.Source, RpValue.RpLevel_3_0A, null, new Configure_PDC(MsgType.Msg_None), strDispName, false, objReqLSch, true, iEstTestTimeSecs: iRtDelay, EnableQD: false, EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: true,bValidateReq:false, entermode_Ack: true);
+                obRs = objTstrComm.SimulatePDContract(ControllerConfigEnum.Source, RpValue.RpLevel_3_0A, null, new Configure_PDC(MsgType.Msg_None), strDispName, false, objReqLSch, true, iEstTestTimeSecs: iRtDelay);
                 if (!obRs.Status)
                 {
                     testObj.TestResultObject.UpdateTestResult(obRs.PDCtestRes);
@@ -522,7 +522,7 @@ namespace USB_PDModule
                 int iRtDelay = iPDCDelay;
                 List<LSADC_Channel> objReqLSch = new List<LSADC_Channel>();
                 ReturnStatus obRs;
-                obRs = objTstrComm.SimulatePDContract(ControllerConfigEnum.Source, m_RpValue, null, new Configure_PDC(MsgType.Msg_None), strDispName, false, objReqLSch, true, iEstTestTimeSecs: iRtDelay, EnableQD: false, EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: true,bValidateReq:false,entermode_Ack:true);
+                obRs = objTstrComm.SimulatePDContract(ControllerConfigEnum.Source, m_RpValue, null, new Configure_PDC(MsgType.Msg_None), strDispName, false, objReqLSch, true, iEstTestTimeSecs: iRtDelay);
                 if (obRs.Status)
                 {
 
@@ -530,7 +530,7 @@ namespace USB_PDModule
                     // A second contract simulation is run with the flag in the eighth position
                     // cleared. Its source capabilities and the DUT's Request are the packets
                     // measured here. Its return status is not checked.
-                    objTstrComm.SimulatePDContract(ControllerConfigEnum.Source, m_RpValue, null, new Configure_PDC(MsgType.Msg_None), strDispName, false, objReqLSch, false, iEstTestTimeSecs: iRtDelay, EnableQD: false, EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: true,bValidateReq:false, entermode_Ack: true);
+                    objTstrComm.SimulatePDContract(ControllerConfigEnum.Source, m_RpValue, null, new Configure_PDC(MsgType.Msg_None), strDispName, false, objReqLSch, false, iEstTestTimeSecs: iRtDelay);
                     //2. Get the TX Sent message from the Original packet start index
                     objTstrComm.VerifyChangeInMsgCount(1,  iPrePktCnt+10, 1);
                     List<PDMessage> EvPkts = objTstrComm.m_StrmSrv.GetCCLineMsg;

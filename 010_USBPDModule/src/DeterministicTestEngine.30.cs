@@ -284,7 +284,7 @@ namespace USB_PDModule
                 {
                     sopType = SOP_TYPE.SOP_PRIME;
                     objTester.PrepareCableTesterMode(m_dVConn, false, true, true);
-                    objTstrComm.Start_Service(testObj.DisplayName, ADCcnlList: lsadcChCable, EnableQD: false, EnableHsadc: false);
+                    objTstrComm.Start_Service(testObj.DisplayName, ADCcnlList: lsadcChCable);
                     Config_Cable_PreRequisites();
                     // The cable path performs no contract, so the status is forced to true and the
                     // rounds always run for a cable.
@@ -319,7 +319,7 @@ namespace USB_PDModule
             }
             // Stop_Service runs after the try/catch, so the service is stopped even when an
             // exception was logged.
-            objTstrComm.Stop_Service(testObj.DisplayName, IsAddPktList: true, testObj: testObj);
+            objTstrComm.Stop_Service(testObj.DisplayName, testObj: testObj);
 
             return btestStatus;
         }
@@ -671,7 +671,7 @@ namespace USB_PDModule
                 {
                     sopType = SOP_TYPE.SOP_PRIME;
                     objTester.PrepareCableTesterMode(m_dVConn, false, true, true);
-                    objTstrComm.Start_Service(testObj.DisplayName, ADCcnlList: lsadcChCable, EnableQD: false, EnableHsadc: false);
+                    objTstrComm.Start_Service(testObj.DisplayName, ADCcnlList: lsadcChCable);
                     Config_Cable_PreRequisites();
                     objStatus = new ReturnStatus(true);
                     objStatus.Status = true;
@@ -704,7 +704,7 @@ namespace USB_PDModule
                 btestStatus = false;
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ALL, ("DeterministicTestEngine->TD_PD_VDMU_E9_tVDMReceiverResponse_Enter_and_Exit_Mode() " + ex), 0);
             }
-            objTstrComm.Stop_Service(testObj.DisplayName, IsAddPktList: true, testObj: testObj);
+            objTstrComm.Stop_Service(testObj.DisplayName, testObj: testObj);
 
             return btestStatus;
         }

@@ -63,7 +63,7 @@ namespace USB_PDModule
                 int PDC_RESP_WAITTIME = iPDCDelay;
                 List<LSADC_Channel> sadclist = new List<LSADC_Channel>();
                 
-                ReturnStatus res = objTstrComm.SimulatePDContract(ControllerConfigEnum.UUT_AS_SOURCE, this.m_RpValue, msgCfgGrp: null, cfgPDC: new Configure_PDC(), Testname: testObj.DisplayName, IsPD3Validate: false, ADCcnlList: sadclist, IsStreamerServiceStart: true, iEstTestTimeSecs: PDC_RESP_WAITTIME);
+                ReturnStatus res = objTstrComm.SimulatePDContract(ControllerConfigEnum.UUT_AS_SOURCE, this.m_RpValue, msgCfgGrp: null, cfgPDC: new Configure_PDC(), Testname: testObj.DisplayName, ADCcnlList: sadclist, iEstTestTimeSecs: PDC_RESP_WAITTIME);
                 if (res.Status != true)
                 {
                     testObj.TestResultObject.UpdateTestResult(res.PDCtestRes);
@@ -246,7 +246,7 @@ namespace USB_PDModule
                 // restores a single 5 V 3 A PDO even if the test throws.
                 objTstrComm.Src_PDOs.Clear();
                 objTstrComm.Src_PDOs.Add(new PowerProfile(5.0, 3.0, false, PowerSupplyType.FIXED_SUPPLY, 0, ProgrammablePowerSupplyType.NONE, 0));
-                res = objTstrComm.SimulatePDContract(ControllerConfigEnum.UUT_AS_SINK, this.m_RpValue, msgCfgGrp: null, cfgPDC: new Configure_PDC(), Testname: testObj.DisplayName, IsPD3Validate: false, ADCcnlList: null, IsStreamerServiceStart: true, iEstTestTimeSecs: PDC_RESP_WAITTIME, iEstMsgCnt: 8);
+                res = objTstrComm.SimulatePDContract(ControllerConfigEnum.UUT_AS_SINK, this.m_RpValue, msgCfgGrp: null, cfgPDC: new Configure_PDC(), Testname: testObj.DisplayName, ADCcnlList: null, iEstTestTimeSecs: PDC_RESP_WAITTIME);
                 if (res.Status)//Tester is DRP
                 {
                     //start of pr_swap
@@ -387,7 +387,7 @@ namespace USB_PDModule
                 int PDC_RESP_WAITTIME = iPDCDelay;
                 List<LSADC_Channel> sadclist = new List<LSADC_Channel>();
 
-                ReturnStatus res = objTstrComm.SimulatePDContract(testermode, this.m_RpValue, msgCfgGrp: null, cfgPDC: Param_Obj, Testname: testObj.DisplayName, IsPD3Validate: false, ADCcnlList: sadclist, IsStreamerServiceStart: true, iEstTestTimeSecs: PDC_RESP_WAITTIME);
+                ReturnStatus res = objTstrComm.SimulatePDContract(testermode, this.m_RpValue, msgCfgGrp: null, cfgPDC: Param_Obj, Testname: testObj.DisplayName, ADCcnlList: sadclist, iEstTestTimeSecs: PDC_RESP_WAITTIME);
                 if (res.Status != true)
                 {
                     testObj.TestResultObject.UpdateTestResult(res.PDCtestRes);

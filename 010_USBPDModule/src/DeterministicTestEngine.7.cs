@@ -238,14 +238,10 @@ namespace USB_PDModule
                                          msgCfgGrp: null,
                                         cfgPDC: new Configure_PDC(MsgType.BIST_Test_Data),
                                         Testname: testObj.DisplayName,
-                                        IsPD3Validate: false,
                                         ADCcnlList: null,
-                                        IsStreamerServiceStart: true,
                                         iEstTestTimeSecs: iDelaytime,
                                         iEstMsgCnt: iNumMsgPostSimulation,
-                                        EnableQD: false,
-                                        EnableHsadc: false,
-                                        EnableLSADC: true);
+                                        IsStreamerServiceStart: false);
                     if (retVal.Status == true)
                     {
                         //--TEST Case flow
@@ -276,14 +272,10 @@ namespace USB_PDModule
                                                           msgCfgGrp: null,
                                                          cfgPDC: new Configure_PDC(MsgType.BIST_Test_Data),
                                                          Testname: testObj.DisplayName,
-                                                         IsPD3Validate: false,
                                                          ADCcnlList: null,
-                                                         IsStreamerServiceStart: false,
                                                          iEstTestTimeSecs: iDelaytime,
                                                          iEstMsgCnt: iNumMsgPostSimulation,
-                                                         EnableQD: false,
-                                                         EnableHsadc: false,
-                                                         EnableLSADC: true);
+                                                         IsStreamerServiceStart: false);
 
                             if (retVal.Status == true)
                             {
@@ -512,14 +504,10 @@ namespace USB_PDModule
                                       msgCfgGrp: null,
                                       cfgPDC: new Configure_PDC(MsgType.BIST_Test_Data),
                                       Testname: testObj.DisplayName,
-                                      IsPD3Validate: false,
                                       ADCcnlList: null,
-                                      IsStreamerServiceStart: true,
                                       iEstTestTimeSecs: iDelaytime,
                                       iEstMsgCnt: 10,
-                                      EnableQD: false,
-                                      EnableHsadc: false,
-                                      EnableLSADC: true);
+                                      IsStreamerServiceStart: false);
 
                     if (retVal.Status == true)
                     {
@@ -540,14 +528,10 @@ namespace USB_PDModule
                             msgCfgGrp: null,
                             cfgPDC: new Configure_PDC(MsgType.BIST_Test_Data),
                             Testname: testObj.DisplayName,
-                            IsPD3Validate: false,
                             ADCcnlList: null,
-                            IsStreamerServiceStart: false,
                             iEstTestTimeSecs: 5,
                             iEstMsgCnt: 10,
-                            EnableQD: false,
-                            EnableHsadc: false,
-                            EnableLSADC: true);
+                            IsStreamerServiceStart: false);
                             if (retVal.Status == true)
                             {
                                 Initiaite_BIST_Test_Phy_Test_Prerequisite(dfp_soptype, objTester.IsTesterCommEn);

@@ -206,7 +206,7 @@ namespace USB_PDModule
                         objTester.PrepareCableTesterMode(m_dVConn,false, true, true);
 
                         /*Start PD service and ADC service*/
-                        objTstrComm.Start_Service(testObj.DisplayName, lsadcChCable, EnableQD: false, EnableHsadc: false, EnablePortB: false);
+                        objTstrComm.Start_Service(testObj.DisplayName, lsadcChCable);
 
                         Config_Cable_PreRequisites();
 
@@ -495,7 +495,7 @@ namespace USB_PDModule
                     objTester.PrepareCableTesterMode(m_dVConn,false, true, true);
 
                     /*Start PD service and ADC service*/
-                    objTstrComm.Start_Service(testObj.DisplayName, lsadcChCable, EnableQD: false, EnableHsadc: false, EnablePortB: false);
+                    objTstrComm.Start_Service(testObj.DisplayName, lsadcChCable);
 
                     Config_Cable_PreRequisites();
 

@@ -56,8 +56,7 @@ namespace USB_PDModule
                 if ((UUTtype != USBPDDeviceType.Type_E_Cable))
                 {
                     var srcReturnStatus = objTstrComm.SimulatePDContract(tstrMode: ControllerConfigEnum.CCLine1, m_RpValue, msgCfgGrp: null,
-                        cfgPDC: new Configure_PDC(MsgType.ExternalRdo), displayName,
-                        IsPD3Validate: false, listOfMonitoringChannels, IsStreamerServiceStart: true, iTemptPDCDelay);
+                        cfgPDC: new Configure_PDC(MsgType.ExternalRdo), displayName, ADCcnlList: listOfMonitoringChannels, iEstTestTimeSecs: iTemptPDCDelay);
 
                     // When the contract fails, the result reported is the one returned by the
                     // controller, not a fixed Fail, so that call decides whether this counts as
@@ -80,7 +79,7 @@ namespace USB_PDModule
                     objTester.ConfigGroupMsgs(ConfigobjGrp2, FwMsgGroupCategory.SinkVNDCapabilities);
                     objTester.SetControllerConfiguration(ControllerConfigEnum.SiPrMsg);
 
-                    objTstrComm.VerifyChangeInMsgCount(iInitTimeoutSecs: 1, 40, 2);
+                    objTstrComm.VerifyChangeInMsgCount(iExpPktCnt: 40, iEstTimeSecs: 2);
                 }
 
                 var ListOfMessages = objTstrComm.m_StrmSrv.GetCCLineMsg;

@@ -50,8 +50,7 @@ namespace USB_PDModule
                             c2EprObjTester.EPRConfiguration(EPRConfig.Applied, true);
                         }
                     }
-                    objComm.SimulatePDContract(ControllerConfigEnum.DFP_Source5VDefault, RpValue.RpDef, null, objConfi, testObj.TestName,
-                        IsPD3Validate: true, ADCcnlList: LstLoadS_ADCChannel, IsStreamerServiceStart: false, iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: false, EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: false, bValidateReq: true, entermode_Ack: true);
+                    objComm.SimulatePDContract(ControllerConfigEnum.DFP_Source5VDefault, RpValue.RpDef, null, objConfi, testObj.TestName, ADCcnlList: LstLoadS_ADCChannel);
                 }
                 else
                 {
@@ -397,17 +396,14 @@ namespace USB_PDModule
                     if (IsCC1Ra)
                         objComm.EnableRa_CC1 = true;
                     ReturnStatus Retval = null;
-                    // The two builds differ only in EnVconnELoad, which is false for Gen2 and
-                    // true otherwise.
+                    // The two builds make the same contract call.
                     if (FWAppObj.FWHost.ApplicationType == AppType.C2GEN2)
                     {
-                        Retval = objComm.SimulatePDContract(ControllerConfigEnum.DFP_Source5VDefault, RpValue.RpDef, null, objConfi, testObj.TestName,
-                        IsPD3Validate: true, ADCcnlList: LstLoadS_ADCChannel, IsStreamerServiceStart: false, iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: false, EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: false, bValidateReq: true, entermode_Ack: true);
+                        Retval = objComm.SimulatePDContract(ControllerConfigEnum.DFP_Source5VDefault, RpValue.RpDef, null, objConfi, testObj.TestName, ADCcnlList: LstLoadS_ADCChannel);
                     }
                     else
                     {
-                        Retval = objComm.SimulatePDContract(ControllerConfigEnum.DFP_Source5VDefault, RpValue.RpDef, null, objConfi, testObj.TestName,
-                            IsPD3Validate: true, ADCcnlList: LstLoadS_ADCChannel, IsStreamerServiceStart: false, iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: false, EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: true, bValidateReq: true, entermode_Ack: true);
+                        Retval = objComm.SimulatePDContract(ControllerConfigEnum.DFP_Source5VDefault, RpValue.RpDef, null, objConfi, testObj.TestName, ADCcnlList: LstLoadS_ADCChannel);
                     }
                     // A 6-second settle follows contract setup on both ports before the attach
                     // check.

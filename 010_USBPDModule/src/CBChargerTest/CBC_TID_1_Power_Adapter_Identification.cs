@@ -33,7 +33,7 @@ namespace USB_PDModule.CBChargerTest
                 // expected to return 2.
                 ObjCommonConfi.objTester.SetTesterMsgRevNum(2);
                 ObjCommonConfi.WaitFor(500);
-                ReturnStatus statusObj = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.AssertionPktVin3_3, RpValue.R3_0AMPS, null, new Configure_PDC(MsgType.PD3_SourceCapabilities), testValue, false, ChannelList, true, iEstTestTimeSecs: 8);
+                ReturnStatus statusObj = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.AssertionPktVin3_3, RpValue.R3_0AMPS, null, new Configure_PDC(MsgType.PD3_SourceCapabilities), testValue, false, ChannelList, true);
                 if (statusObj.Status == true)
                 {
                     bStatus = true;
@@ -88,7 +88,7 @@ namespace USB_PDModule.CBChargerTest
                 ObjCommonConfi.WaitFor(500);
                 // Renegotiation at message revision 1. The argument that was true in Configure is
                 // false here.
-                retstatus = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.AssertionPktVin3_3, RpValue.R3_0AMPS, null, new Configure_PDC(MsgType.PD3_SourceCapabilities), testValue, false, ChannelList, false, iEstTestTimeSecs: 8);
+                retstatus = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.AssertionPktVin3_3, RpValue.R3_0AMPS, null, new Configure_PDC(MsgType.PD3_SourceCapabilities), testValue, false, ChannelList, false);
                 if (retstatus.Status == true)
                 {
                     List<PDMessage> ccPackList = ObjCBHelper.GetRangeCCLinePacketsBetweenRange(ccPktsCnt, ObjCommonConfi.m_StrmSrv.GetCCLineMsg);//See only PD2.0 version and check with the PD spec revision

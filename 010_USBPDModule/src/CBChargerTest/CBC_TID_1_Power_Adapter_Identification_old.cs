@@ -49,7 +49,7 @@ namespace USB_PDModule.CBChargerTest
                 // Passing true here and false in the renegotiation inside Validate is the only
                 // difference between the two contract calls.
                 ReturnStatus objReturnStatus = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.Adaptive_Présence_Sensation_contrôleurs, RpValue.Rp_3A_0, null, new Configure_PDC(MsgType.SOP),
-                    strTestCaseName, false, ChannelList, true, iEstTestTimeSecs: 2);
+                    strTestCaseName, false, ChannelList, true, iEstMsgCnt: 2);
                 if (objReturnStatus.Status)
                 {
                     bStatus = true;
@@ -128,7 +128,7 @@ namespace USB_PDModule.CBChargerTest
                     //-- Step[5-2] : PD Contract
                     PDTestResult objMainTestCase3 = new PDTestResult("Step [6-7] : PD specification revision check - Tester as PD2.0 Sink", 3);
                     objReturnStatus = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.Adaptive_Présence_Sensation_contrôleurs, RpValue.Rp_3A_0, null, new Configure_PDC(MsgType.SOP),
-                        strTestCaseName, false, ChannelList, false, iEstTestTimeSecs: 2);
+                        strTestCaseName, false, ChannelList, false, iEstMsgCnt: 2);
                     if (objReturnStatus.Status)
                     {
                         //-- Validate SPEC Revision Check. In PD2.0, DUT should not negotiate PD3.0 mode

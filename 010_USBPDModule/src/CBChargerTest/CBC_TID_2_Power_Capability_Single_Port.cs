@@ -43,7 +43,7 @@ namespace USB_PDModule.CBChargerTest
                 String strTestCaseName = GetType().Name.ToString().Trim();
                 ObjCommonConfi.objTester.SetTesterMsgRevNum(2, true);
                 ReturnStatus objReturnStatus = ObjCommonConfi.SimulatePDContract(SelvaDex.ControllerConfigEnum.Adaptive_Présence_Sensation_contrôleurs, RpValue.Rp_3A_0, null,
-                                            new Configure_PDC(MsgType.SOP), strTestCaseName, false , ChannelList, true, iEstTestTimeSecs: 2);
+                                            new Configure_PDC(MsgType.SOP), strTestCaseName, false , ChannelList, true, iEstMsgCnt: 2);
                 if (objReturnStatus.Status)
                 {
                     var dResult = ObjCBHelper.ValidtePDSpecRev(ObjCommonConfi.m_StrmSrv.GetCCLineMsg, ObjTestCaseDetails.TestResultObject, MsgType.Get_Sink_Cap);

@@ -44,7 +44,7 @@ namespace USB_PDModule.CBChargerTest
                 ObjCommonConfi.objTester.SetTesterMsgRevNum(2, true);
                 ReturnStatus objReturnStatus = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.Adaptive_Présence_Sensation_contrôleurs,
                                                     RpValue.Rp_3A_0, null, new Configure_PDC(MsgType.SOP),
-                                            strTestCaseName, false, ChannelList, true, iEstTestTimeSecs: 2);
+                                            strTestCaseName, false, ChannelList, true, iEstMsgCnt: 2);
                 if (objReturnStatus.Status)
                 {
                     bStatus = true;

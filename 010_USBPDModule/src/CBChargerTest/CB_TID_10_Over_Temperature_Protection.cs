@@ -57,7 +57,7 @@ namespace USB_PDModule.CBChargerTest
                 }
                 ObjCommonConfi.objTester.SetTesterMsgRevNum(2, false);
                 ReturnStatus status = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.Configuration_PD_SINK, RpValue.Rp1, null,
-                    new Configure_PDC(MsgType.DR_SWAP), strTestname, false, ChannelList, true, 2, 8, EnableQD: false);
+                    new Configure_PDC(MsgType.DR_SWAP), strTestname, false, ChannelList, true, 2, 8);
                 if (status.Status)
                 {
                     testResult = true;

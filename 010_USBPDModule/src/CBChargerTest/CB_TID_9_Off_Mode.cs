@@ -46,7 +46,7 @@ namespace USB_PDModule.CBChargerTest
                 int currentAssertionStreamCnt = ObjCommonConfi.m_StrmSrv.GetAssertionMsgs.Count;
                 #region Simulate BC1.2, PD Contract
                 ReturnStatus status = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.Configuration_PD_SINK,
-                    RpValue.Rp1, null, new Configure_PDC(MsgType.DR_SWAP), scriptName, false, base.ChannelList, false, 2, 8, EnableQD: false);
+                    RpValue.Rp1, null, new Configure_PDC(MsgType.DR_SWAP), scriptName, false, base.ChannelList, false, 2, 8);
                 #endregion
                 if (status.Status)
                 {

@@ -45,9 +45,7 @@ namespace USB_PDModule.MFiTestCases
                 // Sets up the tester as source-only with Rp 1.5A and captures VBUS, CC, SBU and
                 // IBUS, so the voltage during each transition can be checked in Validate.
                 ReturnStatus rs = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.SourceOnly, RpValue.Rp_1_5A, null, new Configure_PDC(MsgType.ATTACH_DEV_MODE), ObjTestCaseDetails.DisplayName, false,
-                    new List<LSADC_Channel>() { LSADC_Channel.VBUS, LSADC_Channel.CC2, LSADC_Channel.SBU2, LSADC_Channel.CC1, LSADC_Channel.IBUS, LSADC_Channel.SBU1 },
-                    IsStreamerServiceStart: true, iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: false,
-                    EnableHsadc: false, EnableLSADC: true, EnablePortB: false, EnVconnELoad: false, bValidateReq: true);
+                    new List<LSADC_Channel>() { LSADC_Channel.VBUS, LSADC_Channel.CC2, LSADC_Channel.SBU2, LSADC_Channel.CC1, LSADC_Channel.IBUS, LSADC_Channel.SBU1 });
 
                 // When the contract fails, the result is marked FAIL with the contract error and
                 // streaming stops, so Validate works with no capture.

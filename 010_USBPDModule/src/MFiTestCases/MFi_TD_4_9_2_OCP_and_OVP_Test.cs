@@ -52,10 +52,7 @@ namespace USB_PDModule.MFiTestCases
                 // ADC channel order differs.
                 ReturnStatus rs = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.SourceOnly, RpValue.Rp_1_5A, null, new Configure_PDC(MsgType.ATTACH_DEV_MODE),
                     ObjTestCaseDetails.DisplayName, false,
-                    new List<LSADC_Channel>() { LSADC_Channel.VBUS, LSADC_Channel.CC2, LSADC_Channel.SBU2, LSADC_Channel.CC1, LSADC_Channel.SBU1, LSADC_Channel.IBUS },
-                    IsStreamerServiceStart: true, iEstTestTimeSecs: 2,
-                    iEstMsgCnt: 8, EnableQD: false, EnableHsadc: false, EnableLSADC: true, EnablePortB: false,
-                    EnVconnELoad: false, bValidateReq: true);
+                    new List<LSADC_Channel>() { LSADC_Channel.VBUS, LSADC_Channel.CC2, LSADC_Channel.SBU2, LSADC_Channel.CC1, LSADC_Channel.SBU1, LSADC_Channel.IBUS });
 
                 // On contract failure the result is FAIL with the contract error and streaming
                 // stops.

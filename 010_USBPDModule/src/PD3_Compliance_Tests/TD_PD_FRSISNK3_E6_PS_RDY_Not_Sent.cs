@@ -91,7 +91,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                     new Configure_PDC(1, 0.500, 0.500, 5),
                     (testObj).DisplayName,
                     true,
-                    ModuleHelper.GetPort1ChannelConfiguration(), IsStreamerServiceStart: true, msgCfgGrp: null, reqCfgTy: Request_Cfg_Type.FRS).Status;
+                    ModuleHelper.GetPort1ChannelConfiguration(), reqCfgTy: Request_Cfg_Type.FRS).Status;
                 if (bContract)
                 {
                     FwMsgGrp objMsgGrp = ConfigureGetSourceCap();
@@ -146,7 +146,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                 // Restores normal GoodCRC handling even after an exception, so the next test
                 // starts with a tester that acknowledges messages.
                 objTester.Configure_FRS_AMS_GoodCRC(false, false, false);
-                m_ObjComm.Stop_Service(testName: (testObj).DisplayName, IsAddPktList: true, testObj: (TestCaseHelper.TestCaseDetails)testObj, IOPDeatchHandle: false, objQCStpServ: null);
+                m_ObjComm.Stop_Service(testName: (testObj).DisplayName, testObj: (TestCaseHelper.TestCaseDetails)testObj, objQCStpServ: null);
             }
             // Always returns false; the outcome is carried only in TestResultObject.
             return bRet;

@@ -66,8 +66,7 @@ namespace USB_PDModule.SourcePowerTests
                     ObjCommonConfi.LSADC_FPGA_SUB_SAMPLE = 100;
                     
                     ReturnStatus rtnResult = ObjCommonConfi.SimulatePDContract(tstrMode: ControllerConfigEnum.PD3_A_nd_PD3_PPS_Test, tstrRP: RpValue.Minus500mVMinus150mA, msgCfgGrp: null,
-                        cfgPDC: new Configure_PDC(MsgType.Source_Capabilities), Testname: m_AggregatedTestResult.TestName, IsPD3Validate: false, ADCcnlList: AdcChMsgList, IsStreamerServiceStart: true,
-                        iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: true, EnableHsadc: false, EnableLSADC: true, EnablePortB: isDualPortTest, EnVconnELoad: false, bValidateReq: true, entermode_Ack: true);
+                        cfgPDC: new Configure_PDC(MsgType.Source_Capabilities), Testname: m_AggregatedTestResult.TestName, ADCcnlList: AdcChMsgList, EnablePortB: isDualPortTest);
 
                     if (rtnResult.Status)
                     {

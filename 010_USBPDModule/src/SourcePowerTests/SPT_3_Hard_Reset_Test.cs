@@ -49,8 +49,7 @@ namespace USB_PDModule.SourcePowerTests
                     LSADC_Channel.VBUS_OverVoltage_VBUS_IN_P2 };
 
                 rtnResult = ObjCommonConfi.SimulatePDContract(tstrMode: ControllerConfigEnum.PD3_A_nd_PD3_PPS_Test, tstrRP: RpValue.Minus500mVMinus150mA, msgCfgGrp: null,
-                        cfgPDC: new Configure_PDC(MsgType.Source_Capabilities), Testname: ObjTestCaseDetails.DisplayName, IsPD3Validate:false, ADCcnlList: adcChMsgList, IsStreamerServiceStart: true,
-                        iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: true, EnableHsadc: false, EnableLSADC: true, EnablePortB: false);
+                        cfgPDC: new Configure_PDC(MsgType.Source_Capabilities), Testname: ObjTestCaseDetails.DisplayName, ADCcnlList: adcChMsgList);
 
                 // The PDO list is read before the contract status is checked, so it is filled even
                 // when negotiation failed, though it is only used on success.
