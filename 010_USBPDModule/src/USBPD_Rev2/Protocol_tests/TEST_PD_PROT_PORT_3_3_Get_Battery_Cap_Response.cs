@@ -584,7 +584,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     m_ObjConfHelp.m_iDualRolePower = 0;
                 }
 
-                TesterFields_Validation reqGBgs = new TesterFields_Validation(bUsbCommCapable: 0, bISDualRolePower: m_ObjConfHelp.m_iDualRolePower, bIsUnchunked: unChunked);
+                TesterFields_Validation reqGBgs = new TesterFields_Validation(bISDualRolePower: m_ObjConfHelp.m_iDualRolePower, bIsUnchunked: unChunked);
 
                 m_ObjPD2Helper.UpdateTesterField_BU_Validation(val: reqGBgs);
             }

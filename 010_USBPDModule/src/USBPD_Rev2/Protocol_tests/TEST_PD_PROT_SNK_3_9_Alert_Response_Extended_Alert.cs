@@ -106,7 +106,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             {
                 // Adds an ignore entry to the shared helper's list before the per-mode loop, so it
                 // is in place for every mode in this run.
-                ComValIgnMod commonMsgIgnoreModifier = new ComValIgnMod(index: -1, isAMS: true, commonCheck: CommonValTypeEn.GetSinkCap, isGoodCRCNotExp: false, null, isPDCRej: false, skipAMS: AMSName.GetSinkCap, skipMsg: MsgType.Sink_Capabilities, vdmCmd: VDM_CMD.VDM_Discover_Identity_REQ, vdmCmdTy: VDM_CMD_Type.INITIATOR);
+                ComValIgnMod commonMsgIgnoreModifier = new ComValIgnMod(index: -1, commonCheck: CommonValTypeEn.GetSinkCap, isAMS: false, ignElements: null, skipAMS: AMSName.GetSinkCap, skipMsg: MsgType.Sink_Capabilities, vdmCmd: VDM_CMD.VDM_Discover_Identity_REQ, vdmCmdTy: VDM_CMD_Type.INITIATOR);
                 m_ObjPD2Helper.IgnoreList.Add(commonMsgIgnoreModifier);
                 int spAMSIndex = 0;
                 int spMsgIndex = 0;

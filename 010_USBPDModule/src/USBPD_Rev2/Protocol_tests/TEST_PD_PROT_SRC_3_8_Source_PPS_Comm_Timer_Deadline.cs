@@ -210,7 +210,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                 // Errors with a reversed comparison are ignored. The source is expected to send an
                 // invalid response to the stale request.
-                ComValIgnMod ignInvalidRx = new ComValIgnMod(isAMS: false, isGoodCRCNotExp: true, commonCheck: CommonValTypeEn.ErrChkEnum, skipMsg: null);
+                ComValIgnMod ignInvalidRx = new ComValIgnMod(isAMS: false, commonCheck: CommonValTypeEn.ErrChkEnum, skipMsg: null);
                 m_ObjPD2Helper.IgnoreList.Add(ignInvalidRx);
 
                 // If the PC/CP assertion check returns true, the result is returned at once and no
@@ -297,7 +297,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // Reset AMS. That index is excluded from the common error checks before
                         // its timing is measured.
                         iMsgInd = HardResetAMS.ExpAMS.AmsElement[0].FirstObtainedPDMsgIndex;
-                        ComValIgnMod ign = new ComValIgnMod(index: iMsgInd, isAMS: false, commonCheck: CommonValTypeEn.ErrChkEnum, isGoodCRCNotExp: false, ignElements: null, isPDCRej: false, skipAMS: AMSName.Unknown, skipMsg: MsgType.HARD_RESET, vdmCmd: VDM_CMD.VDM_REQ_UUID, vdmCmdTy: VDM_CMD_Type.INIT);
+                        ComValIgnMod ign = new ComValIgnMod(index: iMsgInd, isAMS: false, commonCheck: CommonValTypeEn.ErrChkEnum, ignElements: null, skipAMS: AMSName.Unknown, skipMsg: MsgType.HARD_RESET, vdmCmd: VDM_CMD.VDM_REQ_UUID, vdmCmdTy: VDM_CMD_Type.INIT);
                         m_ObjPD2Helper.IgnoreList.Add(ign);
 
                         PDMessage msg_hr = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[iMsgInd];
@@ -383,7 +383,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             // This marks the DUT's Hard Reset as an expected
                                             // message at its global index. The common error checks
                                             // then do not flag it.
-                                            ComValIgnMod ign = new ComValIgnMod(index: respMsg.ActualGlobalIndex, isAMS: false, commonCheck: CommonValTypeEn.ErrChkEnum, isGoodCRCNotExp: false, ignElements: null, isPDCRej: false, skipAMS: AMSName.Unknown, skipMsg: MsgType.HARD_RESET, vdmCmd: VDM_CMD.VDM_REQ_UUID, vdmCmdTy: VDM_CMD_Type.INIT);
+                                            ComValIgnMod ign = new ComValIgnMod(index: respMsg.ActualGlobalIndex, isAMS: false, commonCheck: CommonValTypeEn.ErrChkEnum, ignElements: null, skipAMS: AMSName.Unknown, skipMsg: MsgType.HARD_RESET, vdmCmd: VDM_CMD.VDM_REQ_UUID, vdmCmdTy: VDM_CMD_Type.INIT);
                                             m_ObjPD2Helper.IgnoreList.Add(ign);
 
                                             // The GoodCRC search starts one message before the

@@ -64,7 +64,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         ConstructAfterPDCMessageGroup();
                         // All busy, absent and valid tester fields are zeroed, so bring-up
                         // validation starts from a known state for this test.
-                        TesterFields_Validation testFields = new TesterFields_Validation(bUsbCommCapable: 0, bISDualRolePower: 0, bIsUnchunked: 0);
+                        TesterFields_Validation testFields = new TesterFields_Validation();
                         m_ObjPD2Helper.UpdateTesterField_BU_Validation(testFields);
                         bRetVal = base.Configure();
                         m_ObjConfHelp.dVconn_Volt = AppFrameWork.VconnVoltage.V_0V;
@@ -73,7 +73,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         ConstructAfterPDCMessageGroup();
-                        TesterFields_Validation testFields = new TesterFields_Validation(bUsbCommCapable: 0, bISDualRolePower: 0, bIsUnchunked: 0);
+                        TesterFields_Validation testFields = new TesterFields_Validation();
                         m_ObjPD2Helper.UpdateTesterField_BU_Validation(testFields);
                         bRetVal = base.Configure();
                     }

@@ -110,9 +110,9 @@ namespace USB_PDModule.USBPD_Rev2.USB4 {
                 // This ignore entry is added to the helper's shared list before any lookups run,
                 // so the common message checks skip it in this sequence; the list is not cleared
                 // here, so a call for each test condition adds another entry.
-                ComValIgnMod comValIgnMod = new ComValIgnMod(index: -1, isAMS: true,
-                                       commonCheck: CommonValTypeEn.MessageCheck, isGoodCRCNotExp: false,
-                                       ignElements: null, isPDCRej: false, skipAMS: AMSName.VCONN_SWP, skipMsg: MsgType.Not_Supported, vdmCmd: VDM_CMD.Exit_Mode, vdmCmdTy: VDM_CMD_Type.INIT);
+                ComValIgnMod comValIgnMod = new ComValIgnMod(index: -1, isAMS: true, isGoodCRCNotExp: false,
+                                       commonCheck: CommonValTypeEn.MessageCheck,
+                                       ignElements: null, skipAMS: AMSName.VCONN_SWP, skipMsg: MsgType.Not_Supported, vdmCmd: VDM_CMD.Exit_Mode, vdmCmdTy: VDM_CMD_Type.INIT);
                 m_ObjPD2Helper.IgnoreList.Add(comValIgnMod);
 
                 bool validateVconnSwapResponse = false;

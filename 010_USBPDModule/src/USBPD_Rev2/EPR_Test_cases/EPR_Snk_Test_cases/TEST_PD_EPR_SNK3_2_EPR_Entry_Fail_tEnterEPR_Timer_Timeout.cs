@@ -148,8 +148,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                 //Calling the base validate method
                 base.Validate();
-                // A Data_0 ignore entry at any packet index.
-                var tempIgnMod1 = new ComValIgnMod(index: -1, isAMS: true, commonCheck: CommonValTypeEn.Data_0, isGoodCRCNotExp: false);
+                // Data_0 values are not checked during common validation.
+                var tempIgnMod1 = new ComValIgnMod(CommonValTypeEn.Data_0);
                 m_ObjPD2Helper.IgnoreList.Add(tempIgnMod1);
 
                 // With -1 the rule is not tied to one packet index: the Exit_Mode message inside a

@@ -175,7 +175,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     AtomicMessageSequence oAMSEPRCap = m_ObjPD2Helper.GetDesiredAMS(paramsToEPRSrcCap, false, 0, default(AMSStatus), true);
                     if (oAMSEPRCap != null)
                     {
-                        var voUnexpValidation = new ComValIgnMod(oAMSEPRCap.AmsIndex, true, CommonValTypeEn.Ext, isGoodCRCNotExp: false, ignElements: null, isPDCRej: false, AMSName.None, MsgType.None, VDM_CMD.None, VDM_CMD_Type.None);
+                        var voUnexpValidation = new ComValIgnMod(oAMSEPRCap.AmsIndex, true, CommonValTypeEn.Ext, ignElements: null, skipAMS: AMSName.None, skipMsg: MsgType.None, vdmCmd: VDM_CMD.None, vdmCmdTy: VDM_CMD_Type.None);
                         m_ObjPD2Helper.IgnoreList.Add(voUnexpValidation);
                     }
                     bool testStatus = true;

@@ -66,7 +66,6 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
             PDOList.Add(PDOEnum.EPRModes);
             ComValIgnMod objFM2 = new ComValIgnMod(-1, false, CommonValTypeEn.VDM_Discover_SVIDS_Vendor_Id,
                 ignElements: PDOList,
-                isPDCRej: true,
                 skipAMS: AMSName.EPR_Enter_Mode, skipMsg: MsgType.NONE, vdmCmd: VDM_CMD.Enter_Mode, vdmCmdTy: VDM_CMD_Type.INITIATOR);
             // This ignore entry is added before base.Validate so that it applies to the base
             // validation. objFM1 is added afterwards and only affects later checks.

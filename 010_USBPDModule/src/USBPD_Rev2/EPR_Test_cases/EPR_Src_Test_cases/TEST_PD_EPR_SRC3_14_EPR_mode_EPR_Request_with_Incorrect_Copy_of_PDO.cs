@@ -225,11 +225,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             amsForRespnse.AmsIndex,
                             isAMS: true,
                             commonCheck: CommonValTypeEn.Incoorect_EPR_Request_Copy_of_PDO,
-                            isGoodCRCNotExp: false,
-                            null,
-                            isPDCRej: false,
-                            AMSName.EPR_Request_UUT,
-                            MsgType.Incorrect_EPR_Request
+                            ignElements: null,
+                            skipAMS: AMSName.EPR_Request_UUT,
+                            skipMsg: MsgType.Incorrect_EPR_Request
                         );
 
                         m_ObjPD2Helper.IgnoreList.Add(eprReqAMSMsgIgnore);
@@ -253,11 +251,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                                 rejMsgDesiredMsg.ActualGlobalIndex,
                                                 isAMS: false,
                                                 commonCheck: CommonValTypeEn.EPRModeIncorrectCopyofPDO_PDCRejMsg,
-                                                isGoodCRCNotExp: false,
-                                                null,
-                                                isPDCRej: false,
-                                                AMSName.UUT_Reject_to_Incorrect_EPR_Request,
-                                                MsgType.Incorrect_EPR_Request
+                                                ignElements: null,
+                                                skipAMS: AMSName.UUT_Reject_to_Incorrect_EPR_Request,
+                                                skipMsg: MsgType.Incorrect_EPR_Request
                                             );
                                 m_ObjPD2Helper.IgnoreList.Add(rejAMSMsgIgnore);
                                 // Pass is set before the timing check; ValidateTimeDiff or the

@@ -159,9 +159,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                         index: -1,
                         isAMS: true, //NOTE: By default is set as 'true'. Change it to 'false' if the case being true requires that all the messages be received and not just any
                         commonCheck: CommonValTypeEn.ENTER_USB_NOT_SUPPORTED_BY_CABLE2,
-                        isGoodCRCNotExp: false,
                         ignElements: null,
-                        isPDCRej: false,
                         skipAMS: AMSName.ENTER_USB_by_CBL2,
                         skipMsg: MsgType.Unknown,
                         vdmCmd: VDM_CMD.Enter_USB,

@@ -150,9 +150,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Data_Rest
                                 index: -1,
                                 isAMS: true, //NOTE: By default is set as 'true'. Change it to 'false' if the case being true requires that all the messages be received and not just any
                                 commonCheck: CommonValTypeEn.PDPORT_LOCATION_DATAROLE,
-                                isGoodCRCNotExp: false,
                                 ignElements: null,
-                                isPDCRej: false,
                                 skipAMS: AMSName.Data_Reset,
                                 skipMsg: MsgType.Unknown,
                                 vdmCmd: VDM_CMD.Enter_USB,
