@@ -420,7 +420,7 @@ namespace USB_PDModule
                         // Searches from the message after the Source Cap for the device's reply;
                         // this call requires a GoodCRC.
                         secondmsg = objHelperclass.GetPDMsgResponseFromList(LMsg, firstmsg.MsgInd + 1, valMsgSeqKey, out FoundIndex
-                            , IsPeerResponseExp: true, bIsGodCRCExp: true);
+                            , bIsGodCRCExp: true);
                         if (secondmsg != null)
                         {
                             testObj.TestResultObject.MapPacketDetails(secondmsg, testObj.TestResultObject);

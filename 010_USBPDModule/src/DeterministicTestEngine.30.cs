@@ -29,7 +29,7 @@ namespace USB_PDModule
 
                 //validate Discover ID Received
                 objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_ID, VDM_CMD_Type.INITIATOR, true, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
+                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, iStartIndex: iPrevInd);
                 if (objMsgDisValiResp != null)
                 {
                     //Display the packet details
@@ -39,7 +39,7 @@ namespace USB_PDModule
                     iPrevInd = objMsgDisValiResp.MsgInd;
 
                     //Retrive the GoodCRC packet from Dut
-                    objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
+                    objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult);
                     if (objMsgDisValiResp != null)
                     {
                         //Display the packet details
@@ -76,7 +76,7 @@ namespace USB_PDModule
                 if (isAllSuccess)
                 {
                     objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_SVID, VDM_CMD_Type.INITIATOR, true, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                    objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
+                    objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, iStartIndex: iPrevInd);
                     if (objMsgDisValiResp != null)
                     {
                         //Display the packet details
@@ -86,7 +86,7 @@ namespace USB_PDModule
                         iPrevInd = objMsgDisValiResp.MsgInd;
 
                         //Retrive the GoodCRC packet from Dut
-                        objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
+                        objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult);
                         if (objMsgDisValiResp != null)
                         {
                             //Display the packet details
@@ -115,7 +115,7 @@ namespace USB_PDModule
                 // The Discover ID ACK is searched from index 0, not from iPrevInd. Because of
                 // that, an ACK captured in an earlier round can decide isPD3 for the current
                 // round.
-                PDMessage objMsgDisSVIDResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: 0);
+                PDMessage objMsgDisSVIDResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, iStartIndex: 0);
                 if (objMsgDisSVIDResp != null)
                 {
                      testObj.MapPacketDetails(objMsgDisSVIDResp, testObj, null, false, "");
@@ -132,7 +132,7 @@ namespace USB_PDModule
 
                 //get svid information
                 objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_SVID, VDM_CMD_Type.ACK, false, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                objMsgDisSVIDResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
+                objMsgDisSVIDResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, iStartIndex: iPrevInd);
                 List<uint> lstSvid = new List<uint>();
                 if (objMsgDisSVIDResp != null)
                 {
@@ -168,7 +168,7 @@ namespace USB_PDModule
                     {
                         //validate Discover Mode Received
                         objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_MODE, VDM_CMD_Type.INITIATOR, true, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                        objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
+                        objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, iStartIndex: iPrevInd);
                         if (objMsgDisValiResp != null)
                         {
                             //Display the packet details
@@ -178,7 +178,7 @@ namespace USB_PDModule
                             iPrevInd = objMsgDisValiResp.MsgInd;
 
                             //Retrive the GoodCRC packet from Dut
-                            objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
+                            objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult);
                             // When no response follows a Discover Mode initiator, no result is
                             // recorded for that SVID.
                             if (objMsgDisValiResp != null)
@@ -377,7 +377,7 @@ namespace USB_PDModule
 
                 //validate Discover ID Received
                 objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_ID, VDM_CMD_Type.INITIATOR, true, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
+                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, iStartIndex: iPrevInd);
                 if (objMsgDisValiResp != null)
                 {
                     //Display the packet details
@@ -387,7 +387,7 @@ namespace USB_PDModule
                     iPrevInd = objMsgDisValiResp.MsgInd;
 
                     //Retrive the GoodCRC packet from Dut
-                    objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
+                    objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult);
                     if (objMsgDisValiResp != null)
                     {
                         //Display the packet details
@@ -422,7 +422,7 @@ namespace USB_PDModule
                 {
                     //validate Discover SVID Received
                     objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_SVID, VDM_CMD_Type.INITIATOR, true, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                    objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
+                    objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, iStartIndex: iPrevInd);
                     if (objMsgDisValiResp != null)
                     {
                         //Display the packet details
@@ -432,7 +432,7 @@ namespace USB_PDModule
                         iPrevInd = objMsgDisValiResp.MsgInd;
 
                         //Retrive the GoodCRC packet from Dut
-                        objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
+                        objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult);
                         if (objMsgDisValiResp != null)
                         {
                             //Display the packet details
@@ -458,7 +458,7 @@ namespace USB_PDModule
                 {
                     //get svid information
                     objSeq = new ValidateMsgSeq(VDM_CMD.DISCOVER_SVID, VDM_CMD_Type.ACK, false, 0, sopType, 0, MsgType.VENDOR_DEFINED_MESSAGE);
-                    PDMessage objMsgDisSVIDResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
+                    PDMessage objMsgDisSVIDResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, iStartIndex: iPrevInd);
                     List<uint> lstSvid = new List<uint>();
                     if (objMsgDisSVIDResp != null)
                     {
@@ -508,7 +508,7 @@ namespace USB_PDModule
                                 // and response moves iPrevInd forward, each Enter/Exit exchange is
                                 // consumed once, in capture order.
                                 objSeq = new ValidateMsgSeq(VDM_CMD.ENTER_MODE, VDM_CMD_Type.INITIATOR, true, 0, sopType, iPrevInd, MsgType.VENDOR_DEFINED_MESSAGE);
-                                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
+                                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, iStartIndex: iPrevInd);
 
                                 if (objMsgDisValiResp != null)
                                 {
@@ -519,7 +519,7 @@ namespace USB_PDModule
                                     iPrevInd = objMsgDisValiResp.MsgInd;
 
                                     //Retrive the GoodCRC packet from Dut
-                                    objMsgResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
+                                    objMsgResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult);
                                     if (objMsgResp != null)
                                     {
                                         //Display the packet details
@@ -573,7 +573,7 @@ namespace USB_PDModule
                                     break;
                                 }
                                 objSeq = new ValidateMsgSeq(VDM_CMD.EXIT_MODE, VDM_CMD_Type.INITIATOR, true, 0, sopType, iPrevInd, MsgType.VENDOR_DEFINED_MESSAGE);
-                                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, testerinitmsg: null, iStartIndex: iPrevInd);
+                                objMsgDisValiResp = objHelperclass.Get_VDM_Message(lstCCMsgs, objSeq, sopType, iStartIndex: iPrevInd);
 
                                 if (objMsgDisValiResp != null)
                                 {
@@ -584,7 +584,7 @@ namespace USB_PDModule
                                     iPrevInd = objMsgDisValiResp.MsgInd;
 
                                     //Retrive the GoodCRC packet from Dut
-                                    objMsgResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult, IsPeerResponseExp: true, bIsGodCRCExp: true);
+                                    objMsgResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult);
                                     if (objMsgResp != null)
                                     {
                                         //Display the packet details

@@ -525,7 +525,7 @@ namespace USB_PDModule
                         numOfPdMsgsInReplyToPDI = msg.MsgInd;
                         // The reply is looked for from the message right after the request.
                         var logicalResponse = this.objHelperclass.GetPDMsgResponseFromList(ListOfMessages, msg.MsgInd + 1,
-                            GetPRSwapMsgObject, out msgIndex, IsPeerResponseExp: true);
+                            GetPRSwapMsgObject, out msgIndex);
 
                         if (logicalResponse != null)
                         {

@@ -179,8 +179,7 @@ namespace USB_PDModule.QCTestCases
                                                             responseTimerOnOff: true);
 
                     if (objHelper.ValidateQCmsg_VDMmsgSeq(testObj.TestResultObject, msglist, vdmMsgSeq1, vdmMsgSeq2,
-                                                                   IsVDMmsg: true, IsNoResponsePASS: false,
-                                                                   IsNack_NotsuppAccept: true, IsNAK_NA: false))
+                                                                   IsVDMmsg: true))
                     {
                         // The limit 15 applies to the time between request and ACK. -1 is passed
                         // on to the helper unchanged.

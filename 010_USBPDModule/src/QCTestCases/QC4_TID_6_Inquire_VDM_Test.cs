@@ -184,8 +184,7 @@ namespace USB_PDModule.QCTestCases
                                 // Each of the three pairs writes to its own child result. Result
                                 // ends up holding only the last response time check.
                                 if (objHelper.ValidateQCmsg_VDMmsgSeq(qc_caseTempResult, msglist, vdmMsgSeq1, vdmMsgSeq2,
-                                                                  IsVDMmsg: true, IsNoResponsePASS: false,
-                                                                  IsNack_NotsuppAccept: true, IsNAK_NA: false))
+                                                                  IsVDMmsg: true))
                                 {
                                     Result = objHelper.ValidateResponseTime_VDMmsg_QC(qc_caseTempResult, msglist, vdmMsgSeq1, vdmMsgSeq2, 15, -1);
 
@@ -207,8 +206,7 @@ namespace USB_PDModule.QCTestCases
                                                                    responseTimerOnOff: true);
 
                                 if (objHelper.ValidateQCmsg_VDMmsgSeq(qc_connTempResult, msglist, vdmMsgSeq1, vdmMsgSeq2,
-                                                                 IsVDMmsg: true, IsNoResponsePASS: false,
-                                                                 IsNack_NotsuppAccept: true, IsNAK_NA: false))
+                                                                 IsVDMmsg: true))
                                 {
                                     Result = objHelper.ValidateResponseTime_VDMmsg_QC(qc_connTempResult, msglist,
                                                                 vdmMsgSeq1, vdmMsgSeq2, 15, -1);
@@ -231,8 +229,7 @@ namespace USB_PDModule.QCTestCases
                                                            responseTimerOnOff: true);
 
                                 if (objHelper.ValidateQCmsg_VDMmsgSeq(qc_v2pTempResult, msglist, vdmMsgSeq1, vdmMsgSeq2,
-                                                                 IsVDMmsg: true, IsNoResponsePASS: false,
-                                                                 IsNack_NotsuppAccept: true, IsNAK_NA: false))
+                                                                 IsVDMmsg: true))
                                 {
                                     Result = objHelper.ValidateResponseTime_VDMmsg_QC(qc_v2pTempResult, msglist, vdmMsgSeq1, vdmMsgSeq2, 15, -1);
 

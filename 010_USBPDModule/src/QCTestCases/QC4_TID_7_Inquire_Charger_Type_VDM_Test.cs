@@ -144,8 +144,7 @@ namespace USB_PDModule.QCTestCases
                                                                     responseTimerOnOff: true);
 
                             if (objHelper.ValidateQCmsg_VDMmsgSeq(ObjTestCaseDetails.TestResultObject, msglist, vdmMsgSeq1, vdmMsgSeq2,
-                                                                          IsVDMmsg: true, IsNoResponsePASS: false,
-                                                                          IsNack_NotsuppAccept: true, IsNAK_NA: false))
+                                                                          IsVDMmsg: true))
                             {
                                 // Result only records the timing check. The pass or fail written
                                 // below comes from the ACK payload.

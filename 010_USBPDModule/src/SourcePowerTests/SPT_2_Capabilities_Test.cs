@@ -93,7 +93,7 @@ namespace USB_PDModule.SourcePowerTests
                             //  Get capabilities from Port_A and request suitable max power capability; PPS/ FixedPDO
                             //  Port_A = 1, Port_B = 2
                             // Port A Logic Here
-                            PDOlstPortA = ObjCommonConfi.objHelper.GetPDOListFromLastSrcPkt(ObjCommonConfi.m_StrmSrv.GetCCLineMsg, false, currMsgInd: 0);
+                            PDOlstPortA = ObjCommonConfi.objHelper.GetPDOListFromLastSrcPkt(ObjCommonConfi.m_StrmSrv.GetCCLineMsg, false);
                             
                             // Port B PDO
                             PDOlstPortB = null;
@@ -110,7 +110,7 @@ namespace USB_PDModule.SourcePowerTests
                             {
                                 ObjCommonConfi.Read_All_Packets_Dynamic_Delay(360, 30);
                                 // Get capabilities from Port_B and request suitable max power capability; PPS/ FixedPDO
-                                PDOlstPortB = ObjCommonConfi.objHelper.GetPDOListFromLastSrcPkt(ObjCommonConfi.m_StrmSrv.GetCCLineMsg_PortB, false, currMsgInd: 0);
+                                PDOlstPortB = ObjCommonConfi.objHelper.GetPDOListFromLastSrcPkt(ObjCommonConfi.m_StrmSrv.GetCCLineMsg_PortB, false);
                                 int iRPDOB = PD3_PPS_Object.GetPDOWithMaxVolt(PDOlstPortB);
                                 double dMaxTempRequestCurrentPortB = PDOlstPortB[iRPDOB].Current;
                                 // Important SNK Request Msg Should be final msg sent to DUT completing PD negotiation with spec

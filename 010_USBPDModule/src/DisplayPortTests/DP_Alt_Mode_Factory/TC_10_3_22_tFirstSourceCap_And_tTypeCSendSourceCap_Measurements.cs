@@ -163,7 +163,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 GetDesiredAMS_Param _params = new GetDesiredAMS_Param(objCurrentIterationDetails.iStAmsList,
                        objCurrentIterationDetails.iSPAmsList, AMSName.UUT_initiated_Power_Negotiation);
                 AtomicMessageSequence foundPD3PowerNegotiationAMS = ObjValHelp.GetDesiredAMS(_params, iOccurance: iOccurance,
-                    amsStatus: AMSStatus.Success, IsAMSStatusComplete: false, bCheckAMSInitiator: true, amsStatus_Sec: AMSStatus_Secondary.AMS_Completed);
+                    amsStatus: AMSStatus.Success, amsStatus_Sec: AMSStatus_Secondary.AMS_Completed);
 
                 // Expected an UUT_initiated_Power_Negotiation is success.
                 if (foundPD3PowerNegotiationAMS != null && foundPD3PowerNegotiationAMS.m_AMSName == AMSName.UUT_initiated_Power_Negotiation
@@ -176,7 +176,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         iOccurance, SOP_TYPE.SOP, 0);
                     int index = 0;
                     status = ObjValHelp.IsAMSElementPresentCheck(foundPD3PowerNegotiationAMS, index, valFirstSCap,
-                            capMsg, out firstSourceCap, isFirstPDMsgIndex: true);
+                            capMsg, out firstSourceCap);
                     if (status)
                     {
                         Validate_tFirstSourceCap(valFirstSCap, firstSourceCap);

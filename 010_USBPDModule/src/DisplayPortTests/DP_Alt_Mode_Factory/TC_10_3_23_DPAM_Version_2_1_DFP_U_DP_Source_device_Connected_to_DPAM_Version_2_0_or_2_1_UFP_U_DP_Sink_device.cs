@@ -199,7 +199,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // The second Discover Identity is searched from the index where the first one
                     // matched, in the non-source role, so the two exchanges must appear in this
                     // order.
-                    retStatus = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, totalMsgList, iOccurrence, discoveridentityAmsSeq1.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.ALT_DFP_DiscIdentity_Rcv1, VDM_CMD.DiscoverIdentity, VDM_CMD_Type.INITIATOR, ref revDiscoveridentityMsg, ref revDiscoveridentityAmsSeq, isTesterMsg: false);
+                    retStatus = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, totalMsgList, iOccurrence, discoveridentityAmsSeq1.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.ALT_DFP_DiscIdentity_Rcv1, VDM_CMD.DiscoverIdentity, VDM_CMD_Type.INITIATOR, ref revDiscoveridentityMsg, ref revDiscoveridentityAmsSeq);
 
                     if (retStatus)
                     {
@@ -215,7 +215,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             AtomicMessageSequence DiscoverSvidAmsSeq = null;
                             // Searched in the non-source role; on success its AMS index becomes
                             // the starting point for mode entry.
-                            retStatus = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, totalMsgList, iOccurrence, DiscoverSvidAmsSeqRcv.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.ALT_DFPTR_DSC_SVIDS_ACK_REA_P2, VDM_CMD.DiscoverModes, VDM_CMD_Type.INITIATOR, ref DiscoverSvidMsg, ref DiscoverSvidAmsSeq, isTesterMsg: false);
+                            retStatus = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, totalMsgList, iOccurrence, DiscoverSvidAmsSeqRcv.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.ALT_DFPTR_DSC_SVIDS_ACK_REA_P2, VDM_CMD.DiscoverModes, VDM_CMD_Type.INITIATOR, ref DiscoverSvidMsg, ref DiscoverSvidAmsSeq);
 
                             if (retStatus)
                             {

@@ -283,7 +283,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 // This lookup always uses occurrence 0, not the iOccurrence parameter. It only
                 // peeks at the first SOP1 Discover Mode sequence to see which SVID it targets
                 // before running the full validation.
-                AtomicMessageSequence dmGetDesiredAMS = ObjValHelp.GetDesiredAMS(dmGetDesiredAMSPara, bIsTesterInit: false, iOccurance: 0, amsStatus: AMSStatus.None, IsAMSStatusComplete: false, bCheckAMSInitiator: true, amsStatus_Sec: AMSStatus_Secondary.ExistedAMS);
+                AtomicMessageSequence dmGetDesiredAMS = ObjValHelp.GetDesiredAMS(dmGetDesiredAMSPara, iOccurance: 0, amsStatus: AMSStatus.None, amsStatus_Sec: AMSStatus_Secondary.ExistedAMS);
                 // Count > 1 means the sequence has at least a request and one more element, so
                 // element 0 points to a captured message index. Without that check, a one-element
                 // sequence could still be read, but it would have no response to look at.
@@ -368,7 +368,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             {
 
                 GetDesiredAMS_Param dmGetDesiredAMSPara = new GetDesiredAMS_Param(objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.ENTER_MODE, SOP_TYPE.SOP_TYPE, false, false, false);
-                AtomicMessageSequence dmGetDesiredAMS = ObjValHelp.GetDesiredAMS(dmGetDesiredAMSPara, bIsTesterInit: false, iOccurance: iOccurrence, amsStatus: AMSStatus.None, IsAMSStatusComplete: false, bCheckAMSInitiator: true, amsStatus_Sec: AMSStatus_Secondary.ExistedAMS);
+                AtomicMessageSequence dmGetDesiredAMS = ObjValHelp.GetDesiredAMS(dmGetDesiredAMSPara, iOccurance: iOccurrence, amsStatus: AMSStatus.None, amsStatus_Sec: AMSStatus_Secondary.ExistedAMS);
 
                 // A missing Enter Mode sequence is the only failure here. The contents of the
                 // Enter Mode response are not checked.

@@ -207,7 +207,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 // Looks for the first not-yet-investigated SOP' sequence of this AMS type within
                 // the iteration's AMS range. The sequence number check is enabled.
                 GetDesiredAMS_Param amsParam = new GetDesiredAMS_Param(stAMSIndex, spAMSIndex, AMSName.s_AMS_10_AttentionVDM_w_o_GoodCRC_raw, SOP_TYPE.SOP_1);
-                AtomicMessageSequence objAtomicSeq_Uut = ObjValHelp.GetDesiredAMS(amsParam, false, iOccurance, AMSStatus.notYetInesitigated, IsAMSStatusComplete: true);
+                AtomicMessageSequence objAtomicSeq_Uut = ObjValHelp.GetDesiredAMS(amsParam, false, iOccurance, AMSStatus.notYetInesitigated);
                 // The returned sequence is re-checked by name, so a null result or a sequence of
                 // another type both count as "UUT did not send".
                 if (objAtomicSeq_Uut != null && objAtomicSeq_Uut.m_AMSName == AMSName.s_AMS_10_AttentionVDM_w_o_GoodCRC_raw)

@@ -195,7 +195,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 AtomicMessageSequence objAms = null;
                 // The identity fields are compared below against explicit expectations. The null
                 // test makes sure the field checks only run when a message was actually returned.
-                if (ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurentIterationDetail.msgList, iOccurance, objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.SOP1DiscID_VDM_response, VDM_CMD.Discover_Identity, VDM_CMD_Type.ACK, ref pdMsg, ref objAms, isTesterMsg: false, sopType: SOP_TYPE.SOP1) && pdMsg != null)
+                if (ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurentIterationDetail.msgList, iOccurance, objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.SOP1DiscID_VDM_response, VDM_CMD.Discover_Identity, VDM_CMD_Type.ACK, ref pdMsg, ref objAms, sopType: SOP_TYPE.SOP1) && pdMsg != null)
                 {
                     // ID header check
                     VDMFieldsDataModel _vdmRespData = new VDMFieldsDataModel()
@@ -252,7 +252,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 PDMessage pdMsg = null;
                 AtomicMessageSequence objAms = null;
                 // The named SOP1 parameter makes the search look at SOP' traffic, not SOP.
-                pResult = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurentIterationDetail.msgList, iOccurance, objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.SOP1DiscSVIDACK_VDM_response, VDM_CMD.Discover_SVIDs, VDM_CMD_Type.ACK, ref pdMsg, ref objAms, isTesterMsg: false, sopType: SOP_TYPE.SOP1);
+                pResult = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurentIterationDetail.msgList, iOccurance, objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.SOP1DiscSVIDACK_VDM_response, VDM_CMD.Discover_SVIDs, VDM_CMD_Type.ACK, ref pdMsg, ref objAms, sopType: SOP_TYPE.SOP1);
                 if (pResult && pdMsg != null)
                 {
                     // The SVID field checks add their lines to the same result. They do not change
@@ -279,7 +279,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 PDMessage pdMsg = null;
                 AtomicMessageSequence objAms = null;
                 // Same SOP' search as above, this time for the Discover Modes ACK.
-                pResult = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurentIterationDetail.msgList, iOccurance, objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.SOP1DiscModes_VDM_Response, VDM_CMD.Discover_Modes, VDM_CMD_Type.ACK, ref pdMsg, ref objAms, isTesterMsg: false, sopType: SOP_TYPE.SOP1);
+                pResult = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurentIterationDetail.msgList, iOccurance, objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.SOP1DiscModes_VDM_Response, VDM_CMD.Discover_Modes, VDM_CMD_Type.ACK, ref pdMsg, ref objAms, sopType: SOP_TYPE.SOP1);
                 if (pResult && pdMsg != null)
                 {
                     //Discover Mode Checks
@@ -493,7 +493,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 AtomicMessageSequence objAms = null;
                 // The search runs on SOP' traffic, and the field checks below replace the generic
                 // message validation.
-                pResult = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurentIterationDetail.msgList, iOccurance, objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.SOP1DiscID_VDM_response, VDM_CMD.Discover_Identity, VDM_CMD_Type.ACK, ref pdMsg, ref objAms, isTesterMsg: false, sopType: SOP_TYPE.SOP1);
+                pResult = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, objCurentIterationDetail.msgList, iOccurance, objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.SOP1DiscID_VDM_response, VDM_CMD.Discover_Identity, VDM_CMD_Type.ACK, ref pdMsg, ref objAms, sopType: SOP_TYPE.SOP1);
                 if (pResult && pdMsg != null)
                 {
                     // ID header check

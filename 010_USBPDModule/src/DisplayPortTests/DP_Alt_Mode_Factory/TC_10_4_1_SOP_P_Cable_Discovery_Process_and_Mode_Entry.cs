@@ -130,8 +130,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             AtomicMessageSequence ams_1 = null;
                             status = ObjValHelp.Validate_Alt_Mode_Sequence(objEntryConditions_SOP1, TotalAssertionPacket,
                             PDSopPacketCount, iterationDetails.iStAmsList, iterationDetails.iSPAmsList,
-                            AMSName.DiscoverSVIDs, VDM_CMD.DiscoverSVIDs, vdmCmdType: VDM_CMD_Type.INITIATOR, ref msg_1, ref ams_1,
-                            isTesterMsg: true, sopType: SOP_TYPE.SOP_P);
+                            AMSName.DiscoverSVIDs, VDM_CMD.DiscoverSVIDs, vdmCmdType: VDM_CMD_Type.INITIATOR, ref msg_1, ref ams_1, sopType: SOP_TYPE.SOP_P);
                             if (status)
                             {
                                 // The version is checked a second time on the Discover SVIDs
@@ -153,8 +152,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                         // index, so Discover Modes must follow it.
                                         status = ObjValHelp.Validate_Alt_Mode_Sequence(objEntryConditions_SOP1_DiscMode, TotalAssertionPacket,
                                         iAMS_Svid, ams_1.AmsIndex, iterationDetails.iSPAmsList,
-                                        AMSName.DiscoverModes, VDM_CMD.DiscoverModes, vdmCmdType: VDM_CMD_Type.INITIATOR, ref msg_2, ref ams_2,
-                                        isTesterMsg: true, sopType: SOP_TYPE.SOP_P);
+                                        AMSName.DiscoverModes, VDM_CMD.DiscoverModes, vdmCmdType: VDM_CMD_Type.INITIATOR, ref msg_2, ref ams_2, sopType: SOP_TYPE.SOP_P);
                                         if (status)
                                         {
                                             ObjValHelp.ValidateDiscoverModeVDODPAMVer2_0_2_1(msg_2, objEntryConditions_SOP1_DiscMode);
@@ -167,8 +165,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                             // Mode.
                                             status = ObjValHelp.Validate_Alt_Mode_Sequence(objEntryConditions_SOP1_Enter, TotalAssertionPacket,
                                                 PDSopPacketCount, ams_2.AmsIndex, iterationDetails.iSPAmsList,
-                                                AMSName.EnterMode, VDM_CMD.EnterMode, vdmCmdType: VDM_CMD_Type.INITIATOR, ref msg_3, ref ams_3,
-                                                isTesterMsg: true, sopType: SOP_TYPE.SOP_P);
+                                                AMSName.EnterMode, VDM_CMD.EnterMode, vdmCmdType: VDM_CMD_Type.INITIATOR, ref msg_3, ref ams_3, sopType: SOP_TYPE.SOP_P);
                                             if (status)
                                             {
                                                 ObjValHelp.Validate_UUT_DiscEnterMode_DPSVID(objEntryConditions_SOP1_Enter, msg_3);
@@ -190,8 +187,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                     // checked.
                                                     status = ObjValHelp.Validate_Alt_Mode_Sequence(objEntryConditions_SOPP_Enter, TotalAssertionPacket,
                                                     PDSopPacketCount, ams_2.AmsIndex, iterationDetails.iSPAmsList,
-                                                    AMSName.EnterMode, VDM_CMD.EnterMode, vdmCmdType: VDM_CMD_Type.INITIATOR, ref msg_4, ref ams_4,
-                                                    isTesterMsg: true, sopType: SOP_TYPE.SOP_PP);
+                                                    AMSName.EnterMode, VDM_CMD.EnterMode, vdmCmdType: VDM_CMD_Type.INITIATOR, ref msg_4, ref ams_4, sopType: SOP_TYPE.SOP_PP);
                                                     if (status)
                                                     {
                                                         ObjValHelp.Validate_UUT_DiscEnterMode_DPSVID(objEntryConditions_SOPP_Enter, msg_4);

@@ -227,7 +227,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         if (customIndex > 0)
                         {
                             //get the highest pdo from the PDC at the index requested.
-                            highestPDO = ObjValHelp.GetSourceCapVoltageForConfiguredPDO(powerNegAMS, valDFP_UFPVoltage, customIndex, isTesterMsg: true);
+                            highestPDO = ObjValHelp.GetSourceCapVoltageForConfiguredPDO(powerNegAMS, valDFP_UFPVoltage, customIndex);
                             //verify the Accept message, UUT is expected to accepts the request
                             var expAcceptMsg = new ValidateMsgSeq(MsgType.Accept, expMsgCount: 0, sop: SOP_TYPE.SOP, rev: MsgTypeSec.Rev3);
                             stElement += 1;

@@ -180,7 +180,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // Only the magnitude is compared, so a negative ADC reading is judged by its
                     // absolute value.
                     volt = Math.Abs(voltUsed);
-                    result = ObjValHelp.ValidateVoltageRange(valTestResult, volt, lowerLimit, upperLimit, LSADC_Channel.Vbus, stPDMessage, isTesterMsg: true);
+                    result = ObjValHelp.ValidateVoltageRange(valTestResult, volt, lowerLimit, upperLimit, LSADC_Channel.Vbus, stPDMessage);
                 }
                 else
                 {
@@ -206,7 +206,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, System.Reflection.MethodBase.GetCurrentMethod().Name + $"VCONN voltage {voltUsed.ToString()} V");
                     volt = Math.Abs(voltUsed);
-                    result = ObjValHelp.ValidateVoltageRange(valTestResult, volt, lowerLimit, upperLimit, CCIndex, stPDMessage, isTesterMsg: true);
+                    result = ObjValHelp.ValidateVoltageRange(valTestResult, volt, lowerLimit, upperLimit, CCIndex, stPDMessage);
                 }
 
             }

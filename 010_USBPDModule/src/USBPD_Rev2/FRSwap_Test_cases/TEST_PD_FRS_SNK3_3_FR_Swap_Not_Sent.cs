@@ -343,7 +343,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 #region Adding message in the allowablecount 3
                 #region Update PDO
                 List<PowerProfile> Snk_PDO = new List<PowerProfile>();
-                PowerProfile objProfile = m_ObjPD2Helper.UpdateSinkPDOProfile(vsnk, i_snk, isExtPwr: true, frSwapCap: frSwapSinkCapabilities.Value);
+                PowerProfile objProfile = m_ObjPD2Helper.UpdateSinkPDOProfile(vsnk, i_snk, frSwapCap: frSwapSinkCapabilities.Value);
                 if (objProfile != null)
                 {
                     // A null profile is not added, so Snk_PDO can be empty and is still assigned.

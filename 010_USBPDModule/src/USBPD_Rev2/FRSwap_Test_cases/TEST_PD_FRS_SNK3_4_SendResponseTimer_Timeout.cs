@@ -348,8 +348,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 // advertised FRS requirement.
                 snkPDOMinCurrentAmpSettingInAmps = m_ObjPD2Helper.GetCurrentFromFRSwap(frSwapSinkCapabilities.Value);
                 List<PowerProfile> listSnkPDos = new List<PowerProfile>();
-                var PDO = m_ObjPD2Helper.UpdateSinkPDOProfile(snkPDOVoltageVoltsInVolts, snkPDOMinCurrentAmpSettingInAmps, false, PowerSupplyType.FixedSupply, true, true, isUSBCommnCap: false,
-                    isDataRoleSwap: false, frSwapSinkCapabilities.Value);
+                var PDO = m_ObjPD2Helper.UpdateSinkPDOProfile(snkPDOVoltageVoltsInVolts, snkPDOMinCurrentAmpSettingInAmps, false, PowerSupplyType.FixedSupply, true, true, frSwapCap: frSwapSinkCapabilities.Value);
                 if (PDO != null)
                     listSnkPDos.Add(PDO);
 

@@ -156,9 +156,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     PowerSupplyType pst = kvValue.GetVifElement(USB_PD_Module_C2_Enums.Power_Supply_Type_8);
                     // Each sink PDO from VIF is turned into a profile; frSwapCap follows the FR
                     // swap capability found above.
-                    var profile = m_ObjPD2Helper.UpdateSinkPDOProfile(cur.DecodedVal, vol.DecodedVal, isExtPwr: true, pst,
-                        isDualRolePwr: true, isHigherCap: false, isUSBCommnCap: false,
-                        isDataRoleSwap: false, frSwapCap: fRSReqdCurr.Value);
+                    var profile = m_ObjPD2Helper.UpdateSinkPDOProfile(cur.DecodedVal, vol.DecodedVal, powerSupplyType: pst, isExtPwr: false, isUSBCommnCap: false, frSwapCap: fRSReqdCurr.Value);
                     pp.Add(profile);
                 }
                 m_ObjConfHelp.CapabilityResp_Src_PDO = pp;
@@ -514,7 +512,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                 {
                                     var rsthrdParam = new GetDesiredAMS_Param(currentIterationDetails.iStAmsList, currentIterationDetails.iSPAmsList, AMSName.ErrorRecovery,
                            SOP_TYPE.HARD_RESET);
-                                    var rsthrdResp = m_ObjPD2Helper.GetDesiredAMS(rsthrdParam, bIsTesterInit: true);
+                                    var rsthrdResp = m_ObjPD2Helper.GetDesiredAMS(rsthrdParam);
                                     if (rsthrdResp != null)
                                     {
                                         if (rsthrdResp.ExpAMS.AmsElement.Count > 0)
@@ -747,7 +745,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         {
                             var rsthrdParam = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.ErrorRecovery,
                    SOP_TYPE.HARD_RESET);
-                            var rsthrdResp = m_ObjPD2Helper.GetDesiredAMS(rsthrdParam, bIsTesterInit: true);
+                            var rsthrdResp = m_ObjPD2Helper.GetDesiredAMS(rsthrdParam);
                             ind = rsthrdResp.ExpAMS.GetObtIndex(MsgType.Hard_Reset, out exp);
                             var rstMsg = MsgLst.ElementAtOrDefault(ind);
                             // Pass limit here is a fixed 1.115 instead of the tProtErrHardReset_ms

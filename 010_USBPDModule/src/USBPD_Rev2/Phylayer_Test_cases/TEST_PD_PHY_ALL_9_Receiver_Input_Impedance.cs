@@ -551,7 +551,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                 UUTControllerMode = ControllerConfigEnum.Iso_EntryPt;
                 ValidateMsgSeq objValMsgSeqPing = new ValidateMsgSeq(MsgType.BIST, true, 0, soptype);
                 PDMessage PING = m_ObjPD2Helper.objHelper.Get_PDMessage(msgList, objValMsgSeqPing, SOP_TYPE.SOP, startIndex: stIndex);
-                PDMessage objPDMsgGCRC = m_ObjPD2Helper.objHelper.VerifyGoodCRCresponse(testobj, msgList, MsgType.BIST, soptype, iOccurance: 0, IsTestermsg: true, IsRespexpected: true, iStartInd: stIndex);
+                PDMessage objPDMsgGCRC = m_ObjPD2Helper.objHelper.VerifyGoodCRCresponse(testobj, msgList, MsgType.BIST, soptype, iStartInd: stIndex);
 
                 if ((PING != null) && (objPDMsgGCRC != null))
                 {

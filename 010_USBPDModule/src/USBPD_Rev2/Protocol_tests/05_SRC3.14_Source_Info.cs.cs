@@ -502,7 +502,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (curAMS.m_AMSName != AMSName.GetSourceInfo)
                     {
                         GetDesiredAMS_Param iP = new GetDesiredAMS_Param(curAMS.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.GetSourceInfo, SOP_TYPE.SOP, false, false);
-                        curAMS = m_ObjPD2Helper.GetDesiredAMS(iP, true, iOccurance: txAMSNum);
+                        curAMS = m_ObjPD2Helper.GetDesiredAMS(iP, true);
                     }
                     if (curAMS != null)
                     {
@@ -533,7 +533,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         // AMS found before this request. If that AMS is absent,
                                         // both PDP values stay 0.
                                         GetDesiredAMS_Param iP = new GetDesiredAMS_Param(objCurrentIterationDetail.iStAmsList, curAMS.AmsIndex, AMSName.AttachDetachCompletion);
-                                        AtomicMessageSequence curAMS2 = m_ObjPD2Helper.GetDesiredAMS(iP, false, iOccurance: txAMSNum);
+                                        AtomicMessageSequence curAMS2 = m_ObjPD2Helper.GetDesiredAMS(iP, false);
                                         if (curAMS2 != null)
                                         {
                                             int indx = curAMS2.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;

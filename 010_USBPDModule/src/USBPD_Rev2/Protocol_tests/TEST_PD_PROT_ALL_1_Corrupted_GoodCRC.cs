@@ -436,7 +436,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         GetDesiredAMS_Param objGetAMSParam = new GetDesiredAMS_Param(amsSegnew.AmsIndex, iSPAMS_Ind, AMSName.AS7, SOP_TYPE.SOP, false, false, false);
                         var st1ObtAMSeg = m_ObjPD2Helper.GetDesiredAMS(
                             objGetAMSParam
-                            , bIsTesterInit: true);
+                            );
                         // The second lookup reuses amsSegnew. After this, amsSegnew points at the
                         // check 6 marker, not check 1.
                         checkId = 6;
@@ -448,7 +448,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             objGetAMSParam = new GetDesiredAMS_Param(amsSegnew.AmsIndex, iSPAMS_Ind, AMSName.AS7, SOP_TYPE.SOP, false, false, false);
                             var st2obtAMSeg = m_ObjPD2Helper.GetDesiredAMS(
                                 objGetAMSParam
-                                , bIsTesterInit: true);
+                                );
                             if (st1ObtAMSeg != null)
                             {
                                 int st1iSPsMsgIndex = st1ObtAMSeg.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
@@ -469,7 +469,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         objGetAMSParam = new GetDesiredAMS_Param(amsSegnew.AmsIndex, iSPAMS_Ind, AMSName.AS7, SOP_TYPE.SOP, false, false, false);
                                         var obtAMSeg = m_ObjPD2Helper.GetDesiredAMS(
                       objGetAMSParam
-                                                , bIsTesterInit: true);
+                                                );
                                         if (obtAMSeg != null)
                                         {
                                             // Step 3 reuses the step 2 message index and uses
@@ -519,7 +519,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         GetDesiredAMS_Param objGetAMSParam = new GetDesiredAMS_Param(amsSegnew.AmsIndex, iSPAMS_Ind, AMSName.AS20, SOP_TYPE.SOP_P, false, false, false);
                         var st1ObtAMSeg = m_ObjPD2Helper.GetDesiredAMS(
                             objGetAMSParam
-                            , bIsTesterInit: true);
+                            );
                         /************ Step 6************/
                         checkId = 6;
                         iStMsg = 0;
@@ -533,7 +533,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             objGetAMSParam = new GetDesiredAMS_Param(amsSegnew.AmsIndex, iSPAMS_Ind, AMSName.AS20, SOP_TYPE.SOP_P, false, false, false);
                             st2obtAMSeg = m_ObjPD2Helper.GetDesiredAMS(
                                 objGetAMSParam
-                                , bIsTesterInit: true);
+                                );
                         }
                         if (st1ObtAMSeg != null)
                         {
@@ -1021,7 +1021,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 var objGetAMSParam = new GetDesiredAMS_Param(amsSeq.AmsIndex, objCurrentIterationData.iSPAmsList,
                                     AMSName.AS6, SOP_TYPE.SOP, false, false, false);
-                                st12amsSegnew = m_ObjPD2Helper.GetDesiredAMS(objGetAMSParam, bIsTesterInit: true);
+                                st12amsSegnew = m_ObjPD2Helper.GetDesiredAMS(objGetAMSParam);
                                 // Step 12 needs an AS6 started by the tester, whose first element
                                 // is Get_Source_Cap.
                                 if ((st12amsSegnew != null) && (st12amsSegnew.BIsTesterInit == true))

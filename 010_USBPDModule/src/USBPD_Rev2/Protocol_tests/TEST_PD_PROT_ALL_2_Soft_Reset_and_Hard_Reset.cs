@@ -343,7 +343,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // bounded by the iteration's stop AMS index, so a Get_Sink_Cap from
                         // another PD mode is never picked up.
                         GetDesiredAMS_Param stpIndex = new GetDesiredAMS_Param(curAms.AmsIndex, iSPAmsList, AMSName.Get_Sink_Cap);
-                        AtomicMessageSequence getSinkCapFirstAms1 = m_ObjPD2Helper.GetDesiredAMS(stpIndex, bIsTesterInit: true);
+                        AtomicMessageSequence getSinkCapFirstAms1 = m_ObjPD2Helper.GetDesiredAMS(stpIndex);
 
                         checkId = 0xB;
                         curAms = m_ObjPD2Helper.FindAMSForCheckID(ObjTestResult, checkId, objCurrentIterationData, out cmdIndex,
@@ -351,7 +351,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (curAms != null)
                         {
                             stpIndex = new GetDesiredAMS_Param(curAms.AmsIndex, iSPAmsList, AMSName.Get_Sink_Cap);
-                            AtomicMessageSequence getSinkCapFirstAms2 = m_ObjPD2Helper.GetDesiredAMS(stpIndex, bIsTesterInit: true);
+                            AtomicMessageSequence getSinkCapFirstAms2 = m_ObjPD2Helper.GetDesiredAMS(stpIndex);
 
                             // A second soft reset without its own Get_Sink_Cap marks the whole
                             // test Incomplete, while the first pass is still validated and
@@ -398,7 +398,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         //Initiating source caps  
                         GetDesiredAMS_Param stpIndex = new GetDesiredAMS_Param(curAms.AmsIndex, iSPAmsList, AMSName.Discover_ID, SOP_TYPE.SOPP);
-                        AtomicMessageSequence getDiscoverIdFirstAms1 = m_ObjPD2Helper.GetDesiredAMS(stpIndex, bIsTesterInit: true);
+                        AtomicMessageSequence getDiscoverIdFirstAms1 = m_ObjPD2Helper.GetDesiredAMS(stpIndex);
                         checkId = 0xB;
                         cmdIndex = 0;
                         curAms = m_ObjPD2Helper.FindAMSForCheckID(ObjTestResult, checkId, objCurrentIterationData, out cmdIndex,
@@ -407,7 +407,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (curAms != null)
                         {
                             stpIndex = new GetDesiredAMS_Param(curAms.AmsIndex, iSPAmsList, AMSName.Discover_ID, SOP_TYPE.SOPP);
-                            AtomicMessageSequence getDiscoverIdFirstAms2 = m_ObjPD2Helper.GetDesiredAMS(stpIndex, bIsTesterInit: true);
+                            AtomicMessageSequence getDiscoverIdFirstAms2 = m_ObjPD2Helper.GetDesiredAMS(stpIndex);
 
                             if (getDiscoverIdFirstAms1 != null)
                             {
@@ -1127,7 +1127,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             // retransmission.
                             ValidateMsgSeq IsExp2 = new ValidateMsgSeq(VDM_CMD.DISCOVER_ID, VDM_CMD_Type.RESPONDER_ACK,false, 0, SOP_TYPE.SOPP, respMessage.ActualGlobalIndex, MsgType.DATA);
                             PDMessage respMessage1 = m_ObjPD2Helper.GetPDMsgResponseFromList(objCurrentIterationData.msgList, respMessage.ActualGlobalIndex + 2, IsExp2, out int indexRc1, 
-                                IsPeerResponseExp: false, bIsGodCRCExp: false);
+                                IsPeerResponseExp: false);
 
                             if (indexRc1 == -1)
                             {

@@ -262,10 +262,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             {
                 amsList = m_ObjConfHelp.StrmServ.GetAMSList_PortA;
                 PDMessageList = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
-                m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(i, out stIndex, out spIndex, amsList, bIsAfterPDC: false);
+                m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(i, out stIndex, out spIndex, amsList);
 
                 int assertStInd, assertSpInd;
-                m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out assertStInd, out assertSpInd, msgLst: PDMessageList, bIsAfterPDC: false);
+                m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out assertStInd, out assertSpInd, msgLst: PDMessageList);
 
                 CurrentIterationDetails currentIterationDetails = new CurrentIterationDetails(PDMsgList: PDMessageList, StMsgList: assertStInd, SpMsgList: assertSpInd, AMSList: amsList, StAmsList: stIndex, SpAmsList: spIndex);
 

@@ -539,7 +539,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             var _desiredAMSParam1 = new GetDesiredAMS_Param(startIndex, spilitIndex, AMSName.PD31_InvalidBatteryRef_TC, SOP_TYPE.SOP, false, false, false);
             // batCapRef - batCapRef always evaluates to 0, so this searches with battery reference
             // 0.
-            AtomicMessageSequence currentAms1 = m_ObjPD2Helper.GetDesiredAMS(param: _desiredAMSParam1, iOccurance: (int)(batCapRef - batCapRef));//GET_BATTERY_CAP
+            AtomicMessageSequence currentAms1 = m_ObjPD2Helper.GetDesiredAMS(param: _desiredAMSParam1);//GET_BATTERY_CAP
 
             if (currentAms1 == null)
             {

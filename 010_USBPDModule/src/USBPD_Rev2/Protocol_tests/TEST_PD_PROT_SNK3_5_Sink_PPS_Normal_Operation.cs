@@ -162,11 +162,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // Index and indexMaxPwr are reset to -1 for each mode, so a failed lookup
                     // cannot reuse the previous mode's bounds.
                     Index = -1; rev = keyValuePairs[i].Value.rev; indexMaxPwr = -1;
-                    m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(i, out Index, out indexMaxPwr, List_AMS_PortA, bIsAfterPDC: false);
+                    m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(i, out Index, out indexMaxPwr, List_AMS_PortA);
 
                     List<PDMessage> msgList = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     int ss_st = 0, ss_sp = 0;
-                    m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out ss_st, out ss_sp, msgList, bIsAfterPDC: false);
+                    m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out ss_st, out ss_sp, msgList);
 
                     CurrentIterationDetails currentIterationDetails = new CurrentIterationDetails(msgList, ss_st, ss_sp, List_AMS_PortA, Index, indexMaxPwr);
 

@@ -161,7 +161,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         GetDesiredAMS_Param objAMSParam1 = new GetDesiredAMS_Param(AmsPos_StartAMS: objCurrentIterationDetail.iStAmsList,
                             AmsPos_Spack: objCurrentIterationDetail.iSPAmsList, stAMSName: AMSName.AlertResponseSNK, eScnType: SOP_TYPE.SOP_TYPE_SOP, IdentityTestEnabled: false);
-                        objSTAMS = m_ObjPD2Helper.GetDesiredAMS(objAMSParam1, bIsTesterInit: true, iOccurance: 0, amsStatus: AMSStatus.AMSInProgressOrCompleted, IsAMSStatusComplete: false, bCheckAMSInitiator: true, amsStatus_Sec: AMSStatus_Secondary.Completed);
+                        objSTAMS = m_ObjPD2Helper.GetDesiredAMS(objAMSParam1, amsStatus: AMSStatus.AMSInProgressOrCompleted, IsAMSStatusComplete: true, amsStatus_Sec: AMSStatus_Secondary.Completed);
                     }
 
                     if (objSTAMS != null)
@@ -177,7 +177,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 // Looks for the sink's reply anywhere after the Alert; the reply
                                 // does not need to follow right away.
-                                PDMessage msgItem = m_ObjPD2Helper.GetPDMsgResponseFromList(objCurrentIterationDetail.msgList, objmsg.ActualGlobalIndex + 1, validateMsgSeq, out int packetIndex, true, true, bLastRespMsg: false);
+                                PDMessage msgItem = m_ObjPD2Helper.GetPDMsgResponseFromList(objCurrentIterationDetail.msgList, objmsg.ActualGlobalIndex + 1, validateMsgSeq, out int packetIndex, true, true);
                                 // A Soft_Reset or Not_Supported from the sink is a valid outcome,
                                 // but it depends on the algorithm and may be a false negative, so
                                 // it is not marked passed.
@@ -240,8 +240,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         GetDesiredAMS_Param objAMSParam1 = new GetDesiredAMS_Param(AmsPos_StartAMS: objSTAMS.AmsIndex,
                         AmsPos_Spack: objCurrentIterationDetail.iSPAmsList, stAMSName: AMSName.Negotiation, eScnType: SOP_TYPE.SOP_TYPE_SOP, IdentityTestEnabled: false);
-                        objSTAMS = m_ObjPD2Helper.GetDesiredAMS(objAMSParam1, bIsTesterInit: true, iOccurance: 0, amsStatus: AMSStatus.AMSInProgressOrCompleted,
-                                            IsAMSStatusComplete: false, bCheckAMSInitiator: true, amsStatus_Sec: AMSStatus_Secondary.Completed);
+                        objSTAMS = m_ObjPD2Helper.GetDesiredAMS(objAMSParam1, amsStatus: AMSStatus.AMSInProgressOrCompleted, IsAMSStatusComplete: true, amsStatus_Sec: AMSStatus_Secondary.Completed);
                     }
 
                     if (objSTAMS != null)

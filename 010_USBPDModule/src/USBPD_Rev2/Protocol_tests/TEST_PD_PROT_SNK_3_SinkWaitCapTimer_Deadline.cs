@@ -180,7 +180,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 ValidateRpPackets(objCurrentIterationDetails, hardRstCheck_As1);
                             validateMsgSeq = new ValidateMsgSeq(msgType: MsgType.Source_Capabilities, bUUT: true, iCollisionIndex: 0, sop_type: SOP_TYPE.SOP_TYPE_SOP, iPktIndex: msgSrcCap.ActualGlobalIndex);
                             PDMessage reqGoodCRCmsg = m_ObjPD2Helper.GetPDMsgResponseFromList(objCurrentIterationDetails.msgList, msgSrcCap.ActualGlobalIndex + 1,
-                                validateMsgSeq, out int packetIndex, IsPeerResponseExp: true, bIsGodCRCExp: true, bLastRespMsg: false);
+                                validateMsgSeq, out int packetIndex);
 
                             // With no response message, the result is not changed here; true tells
                             // the caller to check the retries.
@@ -235,7 +235,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     PDMessage Reqmsg = null;
                     ValidateMsgSeq validateMsgSeq = new ValidateMsgSeq(msgType: MsgType.Source_Capabilities, bUUT: true, iCollisionIndex: 0, sop_type: SOP_TYPE.SOP_TYPE_SOP, iPktIndex: msgSrcCap.ActualGlobalIndex);
-                    Reqmsg = m_ObjPD2Helper.GetPDMsgFromList(objCurrentIterationDetails.msgList, validateMsgSeq, iStartIndex: validateMsgSeq.iPktIndex + 1, bIsFirstOccurance: true, spIndex: 0);
+                    Reqmsg = m_ObjPD2Helper.GetPDMsgFromList(objCurrentIterationDetails.msgList, validateMsgSeq, iStartIndex: validateMsgSeq.iPktIndex + 1);
                     if ((Reqmsg != null) && (Reqmsg.msgType == MsgType.Source_Capabilities))
                     {
                         // oTime is the gap from the start of the previous Source_Capabilities to
@@ -258,7 +258,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 validateMsgSeq = new ValidateMsgSeq(msgType: MsgType.Source_Capabilities, bUUT: true, iCollisionIndex: 0, sop_type: SOP_TYPE.SOP_TYPE_SOP, iPktIndex: Reqmsg.ActualGlobalIndex);
                                 var responseMsg = m_ObjPD2Helper.GetPDMsgResponseFromList(objCurrentIterationDetails.msgList, Reqmsg.ActualGlobalIndex + 1,
-                                    validateMsgSeq, out int packetIndex, IsPeerResponseExp: true, bIsGodCRCExp: true, bLastRespMsg: false);
+                                    validateMsgSeq, out int packetIndex);
 
                                 if ((responseMsg != null) && (responseMsg.msgType == MsgType.Request))
                                 {

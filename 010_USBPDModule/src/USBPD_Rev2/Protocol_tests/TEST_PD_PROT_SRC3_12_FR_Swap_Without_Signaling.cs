@@ -361,7 +361,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         var pAMSParams = new GetDesiredAMS_Param(AMS1.AmsIndex, ciDet.iSPAmsList, AMSName.Rx_Supported_Message, SOP_TYPE.SOP_None, ignoreAMSElementVal_ca: false);
-                        var newams = m_ObjPD2Helper.GetDesiredAMS(pAMSParams, bIsTesterInit: false);
+                        var newams = m_ObjPD2Helper.GetDesiredAMS(pAMSParams);
 
                         if (newams != null)
                         {

@@ -175,7 +175,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             // The search starts one past the Alert, so the Alert itself is never
                             // taken as the response.
                             PDMessage objRspMsg = m_ObjPD2Helper.GetPDMsgResponseFromList(objCurrentIterationDetail.msgList, devicePartnerResponse.ActualGlobalIndex + 1
-                                                                                   , valSequence, out _, IsPeerResponseExp: true, bIsGodCRCExp: true);
+                                                                                   , valSequence, out _, bIsGodCRCExp: true);
                             // The response must come from the UUT, not the tester, and be Accept
                             // or Acknowledge to pass.
                             if (objRspMsg != null && (objRspMsg.msgType == MsgType.ACCEPT || objRspMsg.msgType == MsgType.ACKNOWLEDGE) &&
@@ -244,7 +244,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (devicePartnerResponse != null && (devicePartnerResponse.msgType == MsgType.GETSNKCAP && devicePartnerResponse.IsTesterMsg == true))
                         {
                             PDMessage objRspMsgAccept = m_ObjPD2Helper.GetPDMsgResponseFromList(objCurrentIterationDetail.msgList, devicePartnerResponse.ActualGlobalIndex + 1
-                                                                                   , valSequence, out _, IsPeerResponseExp: true, bIsGodCRCExp: true);
+                                                                                   , valSequence, out _, bIsGodCRCExp: true);
                             if (objRspMsgAccept != null && ((objRspMsgAccept.msgType == MsgType.ACCEPT || objRspMsgAccept.msgType == MsgType.ACKNOWLEDGE) && objRspMsgAccept.IsTesterMsg != true))
                             {
                                 objOneTestResult.UpdateTestResult(TestResult.Informational);

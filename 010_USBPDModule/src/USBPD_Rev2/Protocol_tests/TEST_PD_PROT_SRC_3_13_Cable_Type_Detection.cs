@@ -627,12 +627,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     }
 
                     m_ObjPD2Helper.CheckPDOElement(testResult, PDOEnum.UFPVDOVersion, UFPProductType, testerVDMResponse, 4,
-                                             isIncomplete: true);
+                                             isIncomplete: false);
                     m_ObjPD2Helper.CheckPDOElement(testResult, PDOEnum.ProductType, productType, testerVDMResponse, 4,
-                                             isIncomplete: true);
+                                             isIncomplete: false);
 
                     m_ObjPD2Helper.CheckPDOElement(testResult, PDOEnum.USBCommunicationCapable_AsUSBDevice, USB, testerVDMResponse, 1,
-                                             isIncomplete: true);
+                                             isIncomplete: false);
 
                 }
             }

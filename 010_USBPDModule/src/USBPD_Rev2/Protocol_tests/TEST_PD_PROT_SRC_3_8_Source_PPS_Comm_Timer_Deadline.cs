@@ -483,7 +483,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                         // scanned with a single tCD count. Only a final
                                                         // Reject, with the scan not continuing, leads on to
                                                         // the PS_RDY and Hard Reset checks.
-                                                        PDMessage nextmsj = m_ObjPD2Helper.ValidateWaitMessage(objCurrentIterationDetail.msgList, iSTAMSSeqSensure.AmsIndex, objCurrentIterationDetail.iSPAmsList, expAMSname, ref iscont, isTester_initiated: true, expectedWaitAMSElement: 1);
+                                                        PDMessage nextmsj = m_ObjPD2Helper.ValidateWaitMessage(objCurrentIterationDetail.msgList, iSTAMSSeqSensure.AmsIndex, objCurrentIterationDetail.iSPAmsList, expAMSname, ref iscont);
                                                         if (nextmsj != null && (!iscont) && nextmsj.msgType == MsgType.Reject)
                                                         {
                                                             objTestResult_Wait_Res.UpdateTestResult(TestResult.Failed);

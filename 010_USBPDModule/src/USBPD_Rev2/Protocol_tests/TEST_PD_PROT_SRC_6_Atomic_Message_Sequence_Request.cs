@@ -253,7 +253,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     GetDesiredAMS_Param objAMSrequestObj = new GetDesiredAMS_Param(AmsList_St, AmsList_SP, AMSName.First_Src_Cap, SOP_TYPE.SOP, false,
                     isTimedOut: false, isCapidCheck: false);
 
-                    AtomicMessageSequence ObjActResetAMS = m_ObjPD2Helper.GetDesiredAMS(objAMSrequestObj, false, 0, AMSStatus.ExecutionCompleted, false, bCheckAMSInitiator: true,
+                    AtomicMessageSequence ObjActResetAMS = m_ObjPD2Helper.GetDesiredAMS(objAMSrequestObj, false, 0, AMSStatus.ExecutionCompleted, false,
                         amsStatus_Sec: AMSStatus_Secondary.ExecutionCompleted);
 
                     if (ObjActResetAMS != null)
@@ -296,7 +296,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     // This searches from the start index of the sequence. If no
                                     // device Source_Capabilities is found, the timer is measured
                                     // on the first message of the sequence instead.
-                                    PDMessage refSrc_cap = m_ObjPD2Helper.GetPDMsgFromList(objPDmessagelist, objValidateMsg, ObjActResetAMS.GlobalStIndex, bIsFirstOccurance: true);
+                                    PDMessage refSrc_cap = m_ObjPD2Helper.GetPDMsgFromList(objPDmessagelist, objValidateMsg, ObjActResetAMS.GlobalStIndex);
                                     
                                     if (refSrc_cap != null)
                                     {
@@ -346,7 +346,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             // The sequence is searched with the Reset state,
                                             // because the Soft_Reset ends the Request sequence
                                             // that the tester replaced.
-                                            AtomicMessageSequence ObjAMS_Accept_Req = m_ObjPD2Helper.GetDesiredAMS(objAMSObj, false, 0, AMSStatus.Reset, false, bCheckAMSInitiator: true,
+                                            AtomicMessageSequence ObjAMS_Accept_Req = m_ObjPD2Helper.GetDesiredAMS(objAMSObj, false, 0, AMSStatus.Reset, false,
                                                 amsStatus_Sec: AMSStatus_Secondary.ExecutionCompleted);
 
                                             if (ObjAMS_Accept_Req != null && ObjAMS_Accept_Req.m_AMSName == AMSName.RequestCaps)

@@ -149,7 +149,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4 {
                                         // message is never taken as the answer.
                                         ValidateMsgSeq validateMsgSeq = new ValidateMsgSeq(MsgType.Data_Reset, true, SOP: SOP_TYPE.SOP_Default, iPktIndex: getmsg.ActualGlobalIndex + 1, sec_Command: MsgTypeSec.Data_Rst_Req);
                                         int nextIndex = -1;
-                                        PDMessage DataRstDUTResponseMessage = m_ObjPD2Helper.GetPDMsgResponseFromList(CurrentIterMessages.msgList, validateMsgSeq.iPktIndex, validateMsgSeq, out nextIndex, IsPeerResponseExp: true);
+                                        PDMessage DataRstDUTResponseMessage = m_ObjPD2Helper.GetPDMsgResponseFromList(CurrentIterMessages.msgList, validateMsgSeq.iPktIndex, validateMsgSeq, out nextIndex);
                                         if (DataRstDUTResponseMessage != null) {
                                             bool ValidateData_Response = uSB4_Helper.ValidateDataResetResponse(TstCondDRSTDataResetCommandResponseToUut, DataRstDUTResponseMessage);
                                             if (ValidateData_Response) {

@@ -128,7 +128,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 int testId = m_ObjPD2Helper.SetTestId(25, ObjTestCaseDetails.TestCaseEnum);
                 // The test bit register is enabled only for a captive cable.
                 m_ObjConfHelp.AddTestInitToGrpCmdPhyTest(TestId: testId,
-                    isCaptive: m_ObjPD2Helper.IscaptiveCable.Value, isEPR: true);
+                    isCaptive: m_ObjPD2Helper.IscaptiveCable.Value);
             }
             catch (Exception ex)
             {
@@ -191,9 +191,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     AMSName.EPR_Mode_Entry_Request, SOP_TYPE.SOP0, false, false, false);
                 // The search uses occurrence 0 with strict checking, so the first EPR Mode entry
                 // sequence in the window is the one validated.
-                AtomicMessageSequence EPREnterAssert = m_ObjPD2Helper.GetDesiredAMS(param,
-                    bIsTesterInit: false, iOccurance: 0, amsStatus: AMSStatus.Normal, IsAMSStatusComplete: false,
-                    bCheckAMSInitiator: true, amsStatus_Sec: AMSStatus_Secondary.Normal);
+                AtomicMessageSequence EPREnterAssert = m_ObjPD2Helper.GetDesiredAMS(param, iOccurance: 0, amsStatus: AMSStatus.Normal, amsStatus_Sec: AMSStatus_Secondary.Normal);
 
                 if (EPREnterAssert != null)
                 {
@@ -490,9 +488,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     GetDesiredAMS_Param param = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.SoftReset, SOP_TYPE.SOP0, false,
                         false, false);
 
-                    AtomicMessageSequence SoftResetFollowup = m_ObjPD2Helper.GetDesiredAMS(param,
-                        bIsTesterInit: false, iOccurance: 0, amsStatus: AMSStatus.Normal, IsAMSStatusComplete: false,
-                        bCheckAMSInitiator: true, amsStatus_Sec: AMSStatus_Secondary.Normal);
+                    AtomicMessageSequence SoftResetFollowup = m_ObjPD2Helper.GetDesiredAMS(param, iOccurance: 0, amsStatus: AMSStatus.Normal, amsStatus_Sec: AMSStatus_Secondary.Normal);
 
                     if (SoftResetFollowup != null)
                     {

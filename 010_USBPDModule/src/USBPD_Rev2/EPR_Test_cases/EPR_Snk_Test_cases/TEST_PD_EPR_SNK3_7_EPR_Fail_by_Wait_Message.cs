@@ -136,7 +136,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
             PDTestResult PDTestResult_TEST_PD_EPR_SNK_EPR_Fail_by_Wait_Message = new PDTestResult("TEST_PD_EPR_SNK_EPR_Fail_by_Wait_Message", "");
             // Chunk details must be refreshed before base.Validate so the partner's chunking is
             // known when messages are decoded.
-            m_ObjPD2Helper.Updatechunkdetails(unchunked: false, chunked: true);
+            m_ObjPD2Helper.Updatechunkdetails();
             base.Validate();
             try
             {

@@ -128,7 +128,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
             PDTestResult PDTestResult_TEST_PD_EPR_SNK3_9_EPR_Entry_failed_due_to_SourceCap = new PDTestResult("TEST_PD_EPR_SNK3_9_EPR_Entry_failed_due_to_SourceCap", "");
             // Chunk details are refreshed before base.Validate so decoding uses the partner's
             // chunk settings.
-            m_ObjPD2Helper.Updatechunkdetails(unchunked: false, chunked: true);
+            m_ObjPD2Helper.Updatechunkdetails();
             base.Validate();
             try
             {

@@ -42,10 +42,10 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
             {
                 // Both VIF checks must pass before the base pre configuration runs; if either
                 // returns false, the base step is skipped and the method reports failure.
-                bool isEPRSupportField = m_ObjPD2Helper.CheckEPRSupportField_VIF(ObjTestResults, isEPRSRC: true);
+                bool isEPRSupportField = m_ObjPD2Helper.CheckEPRSupportField_VIF(ObjTestResults);
                 if (isEPRSupportField)
                 {
-                    bool isCaptiveChecked = m_ObjPD2Helper.captiveCableCheck(ObjTestResults, checkCaptiveCable: true);
+                    bool isCaptiveChecked = m_ObjPD2Helper.captiveCableCheck(ObjTestResults);
                     if (isCaptiveChecked)
                     {
                         result = base.PreConfigure();
@@ -117,7 +117,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
             {
                 // This must run before base.Validate so that the chunked extended messages in the
                 // log already carry their payloads when the checks read them.
-                m_ObjPD2Helper.Updatechunkdetails(unchunked: true, chunked: true); //update the payload data from the initial chunk message, it maps the chunk recieved in the logs for the validation
+                m_ObjPD2Helper.Updatechunkdetails(); //update the payload data from the initial chunk message, it maps the chunk recieved in the logs for the validation
                 base.Validate();
                 List<AtomicMessageSequence> amsList = m_ObjConfHelp.StrmServ.GetAMSList_PortA;
                 Dictionary<int, PDModeDetails> dictPDModeIndex = m_ObjPD2Helper.m_SupportedPDModes_Details.DictPDModeIndex;
@@ -203,11 +203,11 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                     ValidateUUTdiscoverIDMessage_As6(objCurentIterationDetail: objCurrentIterationDetail, asrt6Res: objAssertion6, eprModeEnterAMS: eprEnterAMS);
                                 }
                                 ///Validate EPR Entry successful message
-                                m_ObjPD2Helper.EPREnterSuccessSeqCheck(asrt3Res: objAssertion7, eprEnter: eprEnterAMS, isTester: false);
+                                m_ObjPD2Helper.EPREnterSuccessSeqCheck(asrt3Res: objAssertion7, eprEnter: eprEnterAMS);
                                 // Min and max power matching is switched off here. Assertion 9
                                 // checks the contract separately against the returned capabilities
                                 // AMS.
-                                AtomicMessageSequence eprCapAMS = m_ObjPD2Helper.EPRSourceCapValidation(asrt3Res: objAssertion8, eprEnter: eprEnterAMS, isTester: false, checkAMSCompletionstaus: false);
+                                AtomicMessageSequence eprCapAMS = m_ObjPD2Helper.EPRSourceCapValidation(asrt3Res: objAssertion8, eprEnter: eprEnterAMS);
                                 if (eprCapAMS != null)
                                     objEprSrcHelper.CP3_2(spIndAms, objAssertion9, eprCapAMS);
                                 else
@@ -280,13 +280,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     int checkIndex = 0;
                     // Element 0 must be the tester's VCONN swap. A mismatch between the actual and
                     // expected sequence is not reported as a warning here.
-                    status = m_ObjPD2Helper.IsAMSElementPresentCheck(vconnSwapAMS, checkIndex, asrt2Res, objValidateMsgSeq,out _, isFirstPDMsgIndex:false);
+                    status = m_ObjPD2Helper.IsAMSElementPresentCheck(vconnSwapAMS, checkIndex, asrt2Res, objValidateMsgSeq,out _);
                     if (status)
                     {
                         // Element 1 is the UUT's reply. Wait replies are counted up to
                         // nCtsWaitCount retries, and the last reply is returned.
                         PDMessage waitMsg = m_ObjPD2Helper.ValidateWaitMessage(objCurrentIterationDetail.msgList, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList,
-                               AMSName.Vconn_Swap, ref isvconnMsg, isTester_initiated: true, expectedWaitAMSElement: 1);
+                               AMSName.Vconn_Swap, ref isvconnMsg, expectedWaitAMSElement: 1);
                         //When test ignores the retry then we end up with null value
                         if (waitMsg != null && isvconnMsg == false && waitMsg.msgType == MsgType.Accept)
                         { 
@@ -451,8 +451,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 {
                     // Index checks are switched off for these two fields, so only their values are
                     // compared.
-                    m_ObjPD2Helper.CheckPDOElement(asrt4Res, RecMsgStruct.Action, 0x02, eprEntrySuccessMsg, isIncomplete: false);
-                    m_ObjPD2Helper.CheckPDOElement(asrt4Res, RecMsgStruct.Data, 0x00, eprEntrySuccessMsg, isIncomplete: false); //EPR enter success
+                    m_ObjPD2Helper.CheckPDOElement(asrt4Res, RecMsgStruct.Action, 0x02, eprEntrySuccessMsg);
+                    m_ObjPD2Helper.CheckPDOElement(asrt4Res, RecMsgStruct.Data, 0x00, eprEntrySuccessMsg); //EPR enter success
                     if (asrt4Res.TestResult == TestResult.Fail)
                     {
                         testStatus = false;
@@ -489,7 +489,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     {
                         ValidateMsgSeq objValidateMsgSeq = new ValidateMsgSeq(MsgType.Vconn_Swap, isTesterMsg: false, 0, sopType: SOP_TYPE.SOP, 0, msgTypeSec: MsgTypeSec.VDO);
                         int checkIndex = 0;
-                        bool status = m_ObjPD2Helper.IsAMSElementPresentCheck(objDiscIdAms, checkIndex, asrt5Res, objValidateMsgSeq,out PDMessage vconnSwapMsg,isFirstPDMsgIndex:false);
+                        bool status = m_ObjPD2Helper.IsAMSElementPresentCheck(objDiscIdAms, checkIndex, asrt5Res, objValidateMsgSeq,out PDMessage vconnSwapMsg);
                         if (status)
                         {
                             // Element 1 of the entry AMS is the EPR mode acknowledgement. The 2
@@ -661,15 +661,15 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         {
                             // The request must name object position 1 and set the maximum
                             // operating current to 0.1 A, i.e. 100 mA.
-                            m_ObjPD2Helper.CheckPDOElement(asrt10Res, RecMsgStruct.Object, 0x1, objPDMSG, isIncomplete: true, desc: $"Object field set to 1 at protocol index {objPDMSG.ActualGlobalIndex}");
-                            m_ObjPD2Helper.CheckPDOElement(asrt10Res, e_SRC_CAP5A_Bit.MaxOperatingCurrent, 0.1, objPDMSG, isIncomplete: true, desc: $"Maximum Operating Current field set to 100mA at protocol index {objPDMSG.ActualGlobalIndex}");
+                            m_ObjPD2Helper.CheckPDOElement(asrt10Res, RecMsgStruct.Object, 0x1, objPDMSG, desc: $"Object field set to 1 at protocol index {objPDMSG.ActualGlobalIndex}");
+                            m_ObjPD2Helper.CheckPDOElement(asrt10Res, e_SRC_CAP5A_Bit.MaxOperatingCurrent, 0.1, objPDMSG, desc: $"Maximum Operating Current field set to 100mA at protocol index {objPDMSG.ActualGlobalIndex}");
                             bool isvconnMsg = false;
                             //within 15 Wait messages
                             int waitCnt = PDSpecLimits.nCtsWaitCount + 1;
                             // The retry lookup is keyed on the VCONN swap AMS name and element
                             // index 1, the same call the swap check uses.
                             PDMessage waitMsg = m_ObjPD2Helper.ValidateWaitMessage(objCurrentIterationDetail.msgList, objCurrentIterationDetail.iStAmsList,
-                                   objCurrentIterationDetail.iSPAmsList, AMSName.Vconn_Swap, ref isvconnMsg, isTester_initiated: true, expectedWaitAMSElement: 1);
+                                   objCurrentIterationDetail.iSPAmsList, AMSName.Vconn_Swap, ref isvconnMsg, expectedWaitAMSElement: 1);
                             if (!isvconnMsg)
                             {
                                 objTestCase_Check14.UpdateTestResult(TestResult.Pass);
@@ -692,7 +692,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                     {
                                         // PS_RDY must follow the Accept within the source
                                         // transition timer. The minimum limit is applied as well.
-                                        m_ObjPD2Helper.ValidatetSrcTransReqTimer(asrt11Res, objCurrentIterationDetail.msgList, waitMsg, psrdyMsg, isEPRMode: true);
+                                        m_ObjPD2Helper.ValidatetSrcTransReqTimer(asrt11Res, objCurrentIterationDetail.msgList, waitMsg, psrdyMsg);
                                     }
                                 }
                                 else
@@ -757,8 +757,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         if (status)
                         {
                             // Action 5 is Exit, and the Data field must be 0.
-                            m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Action, 0x05, PdMessage, isIncomplete: true, desc: $"Action field set to 5 at protocol index {PdMessage.ActualGlobalIndex}");
-                            m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Data, 0x00, PdMessage, isIncomplete: true, desc: $"Data field set to 0 at protocol index {PdMessage.ActualGlobalIndex}");
+                            m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Action, 0x05, PdMessage, desc: $"Action field set to 5 at protocol index {PdMessage.ActualGlobalIndex}");
+                            m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Data, 0x00, PdMessage, desc: $"Data field set to 0 at protocol index {PdMessage.ActualGlobalIndex}");
                         }
                     }
                     else
@@ -778,8 +778,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     bool status = m_ObjPD2Helper.IsAMSElementPresentCheck(objAMSTypeC_EPR_EXIT, checkIndex, asrt12Res, objValidateMsgSeq, out PDMessage PdMessage);
                     if (status)
                     {
-                        m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Action, 0x05, PdMessage, isIncomplete: true, desc: $"Action field set to 5 at protocol index {PdMessage.ActualGlobalIndex}");
-                        m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Data, 0x00, PdMessage, isIncomplete: true, desc: $"Data field set to 0 at protocol index {PdMessage.ActualGlobalIndex}");
+                        m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Action, 0x05, PdMessage, desc: $"Action field set to 5 at protocol index {PdMessage.ActualGlobalIndex}");
+                        m_ObjPD2Helper.CheckPDOElement(asrt12Res, RecMsgStruct.Data, 0x00, PdMessage, desc: $"Data field set to 0 at protocol index {PdMessage.ActualGlobalIndex}");
                     }
                 }
             }

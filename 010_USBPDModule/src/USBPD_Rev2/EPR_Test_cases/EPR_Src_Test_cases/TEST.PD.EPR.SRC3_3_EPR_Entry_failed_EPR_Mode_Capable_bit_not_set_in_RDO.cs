@@ -104,7 +104,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 
             // Chunk details are refreshed before base validation so that base.Validate sees the
             // current chunking state, with the Rev2-specific VSR checks skipped.
-            m_ObjPD2Helper.Updatechunkdetails(false, chunked: true);
+            m_ObjPD2Helper.Updatechunkdetails(false);
 
             base.Validate();
 

@@ -97,7 +97,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 
         public override PDTestResult Validate()
         {
-            m_ObjPD2Helper.Updatechunkdetails(unchunked: true, chunked: true);
+            m_ObjPD2Helper.Updatechunkdetails();
             // The base validation runs before the local ignore entries are added, so they only
             // affect checks that run after this point.
             base.Validate();

@@ -31,7 +31,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
             bool RetrunValue = false;
             try
             {
-                bool b_isSupported = m_ObjPD2Helper.CheckEPRSupportField_VIF(ObjTestResults, isEPRSRC: true);
+                bool b_isSupported = m_ObjPD2Helper.CheckEPRSupportField_VIF(ObjTestResults);
 
                 if (b_isSupported)
                 {
@@ -121,13 +121,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     revition = AMS2PDO[indx].Value.rev;
 
                     //Validate section for Current source revision PDO
-                    m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(indx, out StAmsIndex, out SpAmsIndex, _lstActualAMSlist, bIsAfterPDC: false);
+                    m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(indx, out StAmsIndex, out SpAmsIndex, _lstActualAMSlist);
                     // This is a reference to the live capture list, so later additions to it are
                     // visible through msgList.
                     List<PDMessage> msgList = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     int StPkIndx = 0;
                     int SpPkIndx = 0;
-                    m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(indx, out StPkIndx, out SpPkIndx, msgList, bIsAfterPDC: false);
+                    m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(indx, out StPkIndx, out SpPkIndx, msgList);
 
                     TestCaseHelper.PDTestResult objTestCase_Check1 = new TestCaseHelper.PDTestResult("EPR Mode Capable field check", "TEST.PD.EPR.SRC3.14#1");
                     TestCaseHelper.PDTestResult objTestCase_Check2 = new TestCaseHelper.PDTestResult("EPR Mode Enter message check", "TEST.PD.EPR.SRC3.14#2");

@@ -34,7 +34,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
             bool RetrunValue = false;
             try
             {
-                bool b_isSupported = m_ObjPD2Helper.CheckEPRSupportField_VIF(ObjTestResults, isEPRSRC: true);
+                bool b_isSupported = m_ObjPD2Helper.CheckEPRSupportField_VIF(ObjTestResults);
 
                 if (b_isSupported)
                 {
@@ -95,10 +95,10 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     revition = DictPdModeIndex[ind].rev;
 
                     //Validate section for Current source revision PDO
-                    m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(ind, out StAmsIndex, out SpAmsIndex, _lstActualAMSlist, bIsAfterPDC: false);
+                    m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(ind, out StAmsIndex, out SpAmsIndex, _lstActualAMSlist);
                     // The start and stop indexes bound every later search to the slice of the
                     // capture that belongs to this mode entry.
-                    m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(ind, out StPkIndx, out SpPkIndx, totalMsgList, bIsAfterPDC: false);
+                    m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(ind, out StPkIndx, out SpPkIndx, totalMsgList);
 
 
                     TestCaseHelper.PDTestResult objAssertion1 = new TestCaseHelper.PDTestResult(PDOEnum.EPRCapable.ToString() + " field check", "TEST.PD.EPR.SRC3.16#1");
@@ -246,7 +246,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 
             try
             {
-                PDMessage msg = m_ObjPD2Helper.EPREnterSuccessSeqCheck(objAssertion3, eprModeEnterAMS, isTester: true);
+                PDMessage msg = m_ObjPD2Helper.EPREnterSuccessSeqCheck(objAssertion3, eprModeEnterAMS);
 
                 // The message must come from the unit, not the tester, and must be EPR_Mode with
                 // the Enter_Succeeded subtype. Anything else counts as a unit failure.

@@ -224,7 +224,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     iSP_AMS, AMSName.UUT_Soft_Reset, dont_validate_tester_OR_uut: false);
 
                 var uutSourcCapAms = m_ObjPD2Helper.GetDesiredAMS(getDesiredAMSParam,
-                    amsStatus: AMSStatus.done_completely, IsAMSStatusComplete: true,
+                    amsStatus: AMSStatus.done_completely,
                     amsStatus_Sec: AMSStatus_Secondary.NORMAL_CASE);
 
                 if (uutSourcCapAms != null)

@@ -176,7 +176,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                     {
                                         bool BusyCountFlag = false;
                                         PDMessage retmsg = m_ObjPD2Helper.ValidateWaitMessage(tmpIterDetails.msgList, tmpIterDetails.iStAmsList,
-                                                                                              tmpIterDetails.iSPAmsList, AMSName.UFP_WAIT_MSG, ref BusyCountFlag, true, expectedWaitAMSElement: 1);
+                                                                                              tmpIterDetails.iSPAmsList, AMSName.UFP_WAIT_MSG, ref BusyCountFlag, true);
 
                                         if (retmsg != null)
                                         {

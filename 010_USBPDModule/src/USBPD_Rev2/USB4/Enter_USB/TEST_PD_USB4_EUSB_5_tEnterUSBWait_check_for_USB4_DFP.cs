@@ -165,7 +165,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         // This looks for the UUT's reply to the resolution request
                                         // within this condition's AMS range. Only a GoodCRC counts
                                         // as a correct response.
-                                        PDMessage usb4ResResponseMsg = this.m_ObjPD2Helper.ValidateWaitMessage(objCurentIterationDetail.msgList, objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.USB4_Epr_Request_Resolution, ref IsMessageExchangeDone, isTester_initiated: true, 1);
+                                        PDMessage usb4ResResponseMsg = this.m_ObjPD2Helper.ValidateWaitMessage(objCurentIterationDetail.msgList, objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.USB4_Epr_Request_Resolution, ref IsMessageExchangeDone, expectedWaitAMSElement: 1);
 
                                         if (usb4ResResponseMsg != null)
                                         {
@@ -340,8 +340,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                     is1stScanMsg: false, isMFTP: false);
 
                 AtomicMessageSequence objAMS = m_ObjPD2Helper.GetDesiredAMS(
-                    scanAMS_Param1, bIsTesterInit: false, iOccurance: 0, amsStatus: AMSStatus.Pass,
-                    IsAMSStatusComplete: false, bCheckAMSInitiator: true, amsStatus_Sec: AMSStatus_Secondary.Fail);
+                    scanAMS_Param1, amsStatus: AMSStatus.Pass, amsStatus_Sec: AMSStatus_Secondary.Fail);
 
                 if (objAMS != null)
                 {
@@ -478,8 +477,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                     is1stScanMsg: false, isMFTP: false);
 
                 AtomicMessageSequence objAMS = m_ObjPD2Helper.GetDesiredAMS(
-                    scanAMS_Param1, bIsTesterInit: false, iOccurance: 0, amsStatus: AMSStatus.Pass,
-                    IsAMSStatusComplete: false, bCheckAMSInitiator: true, amsStatus_Sec: AMSStatus_Secondary.Fail);
+                    scanAMS_Param1, amsStatus: AMSStatus.Pass, amsStatus_Sec: AMSStatus_Secondary.Fail);
 
                 if (objAMS != null)
                 {
@@ -595,8 +593,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                     is1stScanMsg: false, isMFTP: false);
 
                 AtomicMessageSequence objAMS = m_ObjPD2Helper.GetDesiredAMS(
-                    scanAMS_Param1, bIsTesterInit: false, iOccurance: 0, amsStatus: AMSStatus.Pass,
-                    IsAMSStatusComplete: false, bCheckAMSInitiator: true, amsStatus_Sec: AMSStatus_Secondary.Fail);
+                    scanAMS_Param1, amsStatus: AMSStatus.Pass, amsStatus_Sec: AMSStatus_Secondary.Fail);
 
                 if (objAMS != null)
                 {
