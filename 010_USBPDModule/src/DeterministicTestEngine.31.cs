@@ -181,7 +181,7 @@ namespace USB_PDModule
                 // way through never leaves it off.
                 objTester.IsTesterCommEn = false;
                 controllerMsgGroup.cfgType = FwMsgCfgType.Fixed;
-                FwMsgCfg msgDiD = new FwMsgCfg(txEn: true, true, soptype, isEepromMsg: false);
+                FwMsgCfg msgDiD = new FwMsgCfg(txEn: true, true, soptype);
                 msgDiD.UpdateHeader(0x104F, 1, 1, false);
                 // The high half of this payload word is the 0xEEEE SVID that the validator expects
                 // the DUT to echo in a NAK. Change both together, or a correct NAK will be
@@ -336,14 +336,14 @@ namespace USB_PDModule
 
                 objTester.IsTesterCommEn = false;
                 controllerMsgGroup.cfgType = FwMsgCfgType.Fixed;
-                FwMsgCfg msgDiD = new FwMsgCfg(txEn: true, true, soptype, isEepromMsg: false);
+                FwMsgCfg msgDiD = new FwMsgCfg(txEn: true, true, soptype);
                 msgDiD.UpdateHeader(0x104F, 1, 1, false);
                 // The group sends two messages in order: a Discover Identity setup message, then
                 // the Discover Modes message under test. The validator looks for the Discover
                 // Identity request before the Discover Modes one, so this order must match it.
                 msgDiD.UpdatePayload(new List<uint> { 0xFF008001 });
                 controllerMsgGroup.msgList.Add(msgDiD);
-                FwMsgCfg msgDm = new FwMsgCfg(txEn: true, true, soptype, isEepromMsg: false);
+                FwMsgCfg msgDm = new FwMsgCfg(txEn: true, true, soptype);
                 msgDm.UpdateHeader(0x104F, 1, 1, false);
                 msgDm.UpdatePayload(new List<uint> { 0xFF008003 });
                 controllerMsgGroup.msgList.Add(msgDm);
@@ -553,11 +553,11 @@ namespace USB_PDModule
 
                 objTester.IsTesterCommEn = false;
                 controllerMsgGroup.cfgType = FwMsgCfgType.Fixed;
-                FwMsgCfg msgDiD = new FwMsgCfg(txEn: true, true, soptype, isEepromMsg: false);
+                FwMsgCfg msgDiD = new FwMsgCfg(txEn: true, true, soptype);
                 msgDiD.UpdateHeader(0x104F, 1, 1, false);
                 msgDiD.UpdatePayload(new List<uint> { 0xFF008001 });
                 controllerMsgGroup.msgList.Add(msgDiD);
-                FwMsgCfg msgDm = new FwMsgCfg(txEn: true, true, soptype, isEepromMsg: false);
+                FwMsgCfg msgDm = new FwMsgCfg(txEn: true, true, soptype);
                 msgDm.UpdateHeader(0x104F, 1, 1, false);
                 // Same two-step order as E12: a Discover Identity setup message, then the Enter
                 // Mode message whose high half holds 0xFF00. The validator checks the response for

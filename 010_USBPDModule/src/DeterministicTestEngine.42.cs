@@ -20,7 +20,7 @@ namespace USB_PDModule
                 fwMsgGrp = new FwMsgGrp();
                 //3 Construct the sequence
                 fwMsgGrp.cfgType = FwMsgCfgType.TX_MANY__RX_MANY;
-                FwMsgCfg fwMsgCfg_GoodCRC = new FwMsgCfg(txEn: true, rxEn: true, sop: SOP_TYPE.SOP, isEepromMsg: false);
+                FwMsgCfg fwMsgCfg_GoodCRC = new FwMsgCfg(sop: SOP_TYPE.SOP, txEn: true);
                 // The single message in this group is a DR_Swap header sent on SOP.
                 fwMsgCfg_GoodCRC.UpdateHeader(MsgType.DRSwap, 1, 0, false);
                 fwMsgGrp.msgList.Add(fwMsgCfg_GoodCRC);
@@ -43,9 +43,9 @@ namespace USB_PDModule
                 objTester.IsTesterCommEn = false;
                 FwMsgGrp fwMsgGrp = new FwMsgGrp();
                 fwMsgGrp.cfgType = FwMsgCfgType.TX_MANY__RX_MANY;
-                // isEepromMsg is true for every message in this group, so each entry carries a loaded
-                // payload instead of a built header.
-                FwMsgCfg fwMsgCfg_Response = new FwMsgCfg(false, false, SOP_TYPE.SOP, isEepromMsg: true);
+                // No message in this group is sent from a built header: each entry carries a loaded
+                // payload.
+                FwMsgCfg fwMsgCfg_Response = new FwMsgCfg(false, false, SOP_TYPE.SOP);
                 // Each SetControllerConfiguration load refills m_databuffer_PDC, so its contents
                 // must be copied into a message before the next load replaces them.
                 objTester.SetControllerConfiguration(ControllerConfigEnum.LOAD_E6_VNDI_4_SRCcap);
@@ -53,13 +53,13 @@ namespace USB_PDModule
                 fwMsgCfg_Response.MsgHdrPld.AddRange(objTester.m_databuffer_PDC);
                 fwMsgGrp.msgList.Add(fwMsgCfg_Response);
 
-                FwMsgCfg fwMsgCfg_Request = new FwMsgCfg(false, false, SOP_TYPE.SOP, isEepromMsg: true);
+                FwMsgCfg fwMsgCfg_Request = new FwMsgCfg(false, false, SOP_TYPE.SOP);
                 objTester.SetControllerConfiguration(ControllerConfigEnum.LOAD_E5_SOP__1REQ_VDM);
                 fwMsgCfg_Request.TxTimer = 500;
                 fwMsgCfg_Request.MsgHdrPld.AddRange(objTester.m_databuffer_PDC);
                 fwMsgGrp.msgList.Add(fwMsgCfg_Request);
 
-                FwMsgCfg fwMsgCfg_Resp_ACK = new FwMsgCfg(false, false, SOP_TYPE.SOP, isEepromMsg: true);
+                FwMsgCfg fwMsgCfg_Resp_ACK = new FwMsgCfg(false, false, SOP_TYPE.SOP);
                 objTester.SetControllerConfiguration(ControllerConfigEnum.LOAD_E6_VNDI_1_ACK);
                 fwMsgCfg_Resp_ACK.TxTimer = 500;
                 fwMsgCfg_Resp_ACK.MsgHdrPld.AddRange(objTester.m_databuffer_PDC);

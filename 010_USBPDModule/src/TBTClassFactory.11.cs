@@ -195,7 +195,7 @@ namespace USB_PDModule
                                 // First pass sets zero load so the reading that follows is the
                                 // no-load baseline for this PDO.
                                 m_multiPortHelper.EloadConfiguration_PortA(true, 0,
-                                true, bIsFwHandled: false, 1.5, false, true);
+                                true, VConnPwr: 1.5, IssCClineFlip: false, bdefaultVconnpwr: true);
                                 objComm.WaitFor(defaulteLoadDuration);
                                 double vbusMaxRequestCurrent = 0;
                                 double vbus_HWDrop = 0;
@@ -204,7 +204,7 @@ namespace USB_PDModule
                                 // vbusMaxRequestCurrent and vbus_HWDrop are still 0 here, so the
                                 // no-load reading gets no drop correction beyond what AddHWDrop
                                 // does with zero inputs.
-                                m_multiPortHelper.GetLastEloadAssertionCommand(true, vbusMaxRequestCurrent, isTwoPort: false);
+                                m_multiPortHelper.GetLastEloadAssertionCommand(true, vbusMaxRequestCurrent);
                                 m_multiPortHelper.ReadVBUS_VCONN_VoltCrnt_PortA(m_multiPortHelper.MovingAvgFilter(filteredchannels, iMovFilter),
                                     out vBusVolatge, out vConnVolatge, out vbusCurr, out vConnCurr, objTBTADC);
                                 vBusVolatge = m_multiPortHelper.AddHWDrop(vBusVolatge, vbusMaxRequestCurrent, vbus_HWDrop,
@@ -222,14 +222,14 @@ namespace USB_PDModule
                                 {
                                     obj = m_multiPortHelper.UpdateVBUS_VCONNGridCell(testdPDOResult, iVCONN_Indx++, iPortAInd,
                                     ModuleHelper.SourcePDOs_PortA[i].Voltage, 0, dmmVbusVoltage, vConnVolatge, dmmVbusCurrent, vConnCurr,
-                                    objTBTADC, false, 0, 0, slNo++, isDMMWrite, vconnpwrval: true);
+                                    objTBTADC, false, 0, 0, slNo++, isDMMWrite);
                                     WriteDMMData(obj, dmmVbusVoltage, dmmVbusCurrent);
                                 }
                                 else
                                 {
                                     m_multiPortHelper.UpdateVBUS_VCONNGridCell(testdPDOResult, iVCONN_Indx++, iPortAInd,
                                     ModuleHelper.SourcePDOs_PortA[i].Voltage, 0, vBusVolatge, vConnVolatge, vbusCurr, vConnCurr,
-                                    objTBTADC, false, 0, 0, slNo++, false, vconnpwrval: true);
+                                    objTBTADC, false, 0, 0, slNo++, false);
                                     obj.VBus_PowerCalulation = obj.dMeasure_Vbus_V * obj.dMeasure_VBUS_crnt;
                                     obj.VCONN_PowerCalulation = obj.dMeasure_VCONN_Volt * obj.dMeasure_VCONN_crnt;
                                 }
@@ -255,15 +255,15 @@ namespace USB_PDModule
                                 // current (for 3 A: 0.75, 1.5, 2.25, 3 A), with the wait only
                                 // after the last step.
                                 m_multiPortHelper.EloadConfiguration_PortA(true, vbusMaxRequestCurrent * 0.25,
-                                true, bIsFwHandled: false, 1.5, false, true);
+                                true, VConnPwr: 1.5, IssCClineFlip: false, bdefaultVconnpwr: true);
                                 m_multiPortHelper.EloadConfiguration_PortA(true, vbusMaxRequestCurrent * 0.5,
-                                true, bIsFwHandled: false, 1.5, false, true);
+                                true, VConnPwr: 1.5, IssCClineFlip: false, bdefaultVconnpwr: true);
                                 m_multiPortHelper.EloadConfiguration_PortA(true, vbusMaxRequestCurrent * 0.75,
-                                true, bIsFwHandled: false, 1.5, false, true);
+                                true, VConnPwr: 1.5, IssCClineFlip: false, bdefaultVconnpwr: true);
                                 m_multiPortHelper.EloadConfiguration_PortA(true, vbusMaxRequestCurrent,
-                                true, bIsFwHandled: false, 1.5, false, true);
+                                true, VConnPwr: 1.5, IssCClineFlip: false, bdefaultVconnpwr: true);
                                 objComm.WaitFor(eLoadDuration);
-                                m_multiPortHelper.GetLastEloadAssertionCommand(true, vbusMaxRequestCurrent, isTwoPort: false);
+                                m_multiPortHelper.GetLastEloadAssertionCommand(true, vbusMaxRequestCurrent);
                                 m_multiPortHelper.ReadVBUS_VCONN_VoltCrnt_PortA(m_multiPortHelper.MovingAvgFilter(filteredchannels, iMovFilter),
                                     out vBusVolatge, out vConnVolatge, out vbusCurr, out vConnCurr, objTBTADC);
                                 vBusVolatge = m_multiPortHelper.AddHWDrop(vBusVolatge, vbusMaxRequestCurrent, vbus_HWDrop,
@@ -283,7 +283,7 @@ namespace USB_PDModule
                                     obj = m_multiPortHelper.UpdateVBUS_VCONNGridCell(testdPDOResult, iVCONN_Indx++, iPortAInd,
                                                 ModuleHelper.SourcePDOs_PortA[i].Voltage, ModuleHelper.SourcePDOs_PortA[i].Current,
                                                 dmmVbusVoltage, vConnVolatge, dmmVbusCurrent, vConnCurr,
-                                                objTBTADC, false, 0, 0, slNo++, isDMMWrite, vconnpwrval: true);
+                                                objTBTADC, false, 0, 0, slNo++, isDMMWrite);
                                     WriteDMMData(obj, dmmVbusVoltage, dmmVbusCurrent);
                                 }
                                 else
@@ -291,7 +291,7 @@ namespace USB_PDModule
                                     m_multiPortHelper.UpdateVBUS_VCONNGridCell(testdPDOResult, iVCONN_Indx++, iPortAInd,
                                     ModuleHelper.SourcePDOs_PortA[i].Voltage, ModuleHelper.SourcePDOs_PortA[i].Current,
                                     vBusVolatge, vConnVolatge, vbusCurr, vConnCurr,
-                                    objTBTADC, false, 0, 0, slNo++, false, vconnpwrval: true);
+                                    objTBTADC, false, 0, 0, slNo++, false);
                                     obj.VBus_PowerCalulation = obj.dMeasure_Vbus_V * obj.dMeasure_VBUS_crnt;
                                     obj.VCONN_PowerCalulation = obj.dMeasure_VCONN_Volt * obj.dMeasure_VCONN_crnt;
                                 }
@@ -310,11 +310,11 @@ namespace USB_PDModule
                             // is turned off before the next PDO.
                             if (FWAppObj.FWHost.ApplicationType == AppType.VMApp)
                             {
-                                m_multiPortHelper.EloadConfiguration_PortA(true, 0, true, bIsFwHandled: false, 1.5, false, true);
+                                m_multiPortHelper.EloadConfiguration_PortA(true, 0, true, VConnPwr: 1.5, IssCClineFlip: false, bdefaultVconnpwr: true);
                             }
                             else
                             {
-                                m_multiPortHelper.EloadConfiguration_PortA(false, 0, true, bIsFwHandled: false, 1.5, false, true);
+                                m_multiPortHelper.EloadConfiguration_PortA(false, 0, true, VConnPwr: 1.5, IssCClineFlip: false, bdefaultVconnpwr: true);
                             }
                             objComm.WaitFor(defaulteLoadDuration);
                             // The PDO result is added even if the request failed; with neither EPR
@@ -466,7 +466,7 @@ namespace USB_PDModule
                                     portAGridRowIndex = ReadLoadOnDevicePortA(pdoPortACombinationTestResult, portAGridRowIndex, i, load1);
                                     DisableLoadInPortA_PortB();
                                     load1 = 0;
-                                    m_multiPortHelper.GetLastEloadAssertionCommand(false, load1, isTwoPort: true);
+                                    m_multiPortHelper.GetLastEloadAssertionCommand(false, load1);
                                     portAGridRowIndex = ReadLoadOnDevicePortA(pdoPortACombinationTestResult, portAGridRowIndex, i, load1);
                                     portBGridRowIndex = ReadLoadOnDevicePortB(pdoPortBCombinationTestResult, portBGridRowIndex);
                                 }
@@ -490,7 +490,7 @@ namespace USB_PDModule
                                 portAGridRowIndex = ReadLoadOnDevicePortA(pdoPortACombinationTestResult, portAGridRowIndex, i, load1);
                                 DisableLoadInPortA_PortB();
                                 load1 = 0;
-                                m_multiPortHelper.GetLastEloadAssertionCommand(false, load1, isTwoPort: true);
+                                m_multiPortHelper.GetLastEloadAssertionCommand(false, load1);
                                 portAGridRowIndex = ReadLoadOnDevicePortA(pdoPortACombinationTestResult, portAGridRowIndex, i, load1);
                                 // EPR exit is sent only after the last Port A PDO, and only when
                                 // it is above 21 V.

@@ -619,7 +619,7 @@ namespace USB_PDModule
                                         dPortVconnVoltageADPApplied = m_multiPortHelper.AddHWDrop(dPortVconnVoltageADPApplied, dAssert, dDutyCycle, LSADC_Channel.Eload2CC1_EloadCC_Sel, LSADC_Channel.Byg2_Eload2_CC3);
                                         // idx++ moves to the next grid row, and slNo++ numbers
                                         // each measured offer across the whole run.
-                                        TbtMeasurementsUpdate obj_resultrdo = m_multiPortHelper.UpdateVBUS_VCONNGridCell(div_result_Adp, idx++, iPortAInd, ModuleHelper.SourcePDOs_PortA[idxA].Voltage, ModuleHelper.SourcePDOs_PortA[idxA].Current, dPortVBUSVoltageADPApplied, dPortCCVoltageADPApplied, dPortVconnVoltageADPApplied, dPortVconnCurrentADPApplied, objADCADPApplied, false, startTime: slNo++);
+                                        TbtMeasurementsUpdate obj_resultrdo = m_multiPortHelper.UpdateVBUS_VCONNGridCell(div_result_Adp, idx++, iPortAInd, ModuleHelper.SourcePDOs_PortA[idxA].Voltage, ModuleHelper.SourcePDOs_PortA[idxA].Current, dPortVBUSVoltageADPApplied, dPortCCVoltageADPApplied, dPortVconnVoltageADPApplied, dPortVconnCurrentADPApplied, objADCADPApplied, false, slNo: slNo++);
                                         // Power is volts times amps. For example, 20 V at 4.9 A
                                         // gives 98 W.
                                         obj_resultrdo.VBus_PowerCalulation = obj_resultrdo.dMeasure_Vbus_V * obj_resultrdo.dMeasure_VBUS_crnt;

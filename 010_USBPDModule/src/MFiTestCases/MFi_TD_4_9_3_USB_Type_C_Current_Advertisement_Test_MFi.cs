@@ -92,7 +92,7 @@ namespace USB_PDModule.MFiTestCases
                     if (pdMessage_Src_Cap.PdoList.Count > 0)
                     {
                         // Index 0 is taken as the 5V PDO, so PDO 1 decides the 5V/3A check.
-                        List<PsTestSelection> listAvailableSourceCap = ModuleHelper.GetPDO_SrcList(pdMessage_Src_Cap, IsSinkPDOs: false);
+                        List<PsTestSelection> listAvailableSourceCap = ModuleHelper.GetPDO_SrcList(pdMessage_Src_Cap);
                         //Verify PDO 1
                         double upToCurrent = listAvailableSourceCap[0].Current;
 

@@ -180,7 +180,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
             try
             {
                 TotalCmmdObj.cfgType = FwMsgCfgType.Configure;
-                FwMsgCfg Firstcommand = new FwMsgCfg(txEn: true, rxEn: true, sop: SOP_TYPE.SOP_MSG, isEepromMsg: false);
+                FwMsgCfg Firstcommand = new FwMsgCfg(txEn: true, sop: SOP_TYPE.SOP_MSG);
                 Firstcommand.UpdateHeader(MsgType.Get_Source_Cap, 2, 0, false);
                 TotalCmmdObj.msgList.Add(Firstcommand);
             }

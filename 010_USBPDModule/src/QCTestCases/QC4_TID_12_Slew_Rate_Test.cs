@@ -118,7 +118,7 @@ namespace USB_PDModule.QCTestCases
                                 }
 
                                 ReturnStatus device2AttachOK = PpsHelper.GetRequestPacketSequence(PDOlst[PDO_Trans_iter].PsIndex + 1, Current,
-                                   Voltage, out SRC_RDOmsg, out SNK_RDOmsg, out PSrdyPolledMsg, 0, StRange, iPortNumber: 1);
+                                   Voltage, out SRC_RDOmsg, out SNK_RDOmsg, out PSrdyPolledMsg, 0, StRange);
                                 #endregion RecordPSrdy
                                 if (device2AttachOK.Status)
                                 {

@@ -75,7 +75,7 @@ namespace USB_PDModule.SourcePowerTests
                         if (isDualPortTest)
                         {
                             PD3_PPS_Object.m_multiPortHelper.Simulate_PDC_Port(m_AggregatedTestResult.TestName, null, null, ControllerConfigEnum.PD3_A_nd_PD3_PPS_Test,
-                                        false, port: 2, EnableVCONN: true);
+                                        false, port: 2);
                             // Expects exactly 8 messages on the BC_Device port after the second
                             // port is simulated.
                             ObjCommonConfi.VerifyChgInMsgCnt(Is0OrMaxMsgCount: (int)MsgCountTest.Is0OrMaxMsgCount, MinExpectedMsgCount: 8, MaxExpectedMsgCount: 8,

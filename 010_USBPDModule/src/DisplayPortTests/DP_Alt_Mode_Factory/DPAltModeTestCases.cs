@@ -61,10 +61,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 ObjTstrUtil.m_objPDCtrl.IsTesterCommEn = false;
                 // No ACK and no header: the payload is added raw from the controller buffer after
                 // the test runs.
-                FwMsgCfg teststruct = new FwMsgCfg(txEn: false,
-                                                   rxEn: false,
-                                                   sop: SOP_TYPE.SOP,
-                                                   isEepromMsg: true);                
+                FwMsgCfg teststruct = new FwMsgCfg(txEn: false, rxEn: false,
+                                                   sop: SOP_TYPE.SOP);                
 
                 // Default mapping from the test enum to the controller's test index, for enum
                 // values laid out in the same order. Every case below overrides this default

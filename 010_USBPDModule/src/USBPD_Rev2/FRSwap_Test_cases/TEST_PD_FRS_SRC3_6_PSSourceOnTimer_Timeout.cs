@@ -813,8 +813,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 FwMsgCfg msgdescForSet = new FwMsgCfg(false, true, SOP_TYPE.SOP);
                 // SetSourceCapabilities fills the buffer copied into msgdescForSet next, so the
                 // two lines must stay together.
-                m_ObjConfHelp.m_objPDCtrl.SetSourceCapabilities(m_ObjConfHelp.CapabilityResp_Src_PDO, v1: 5, i1: 0.1,
-                v2: 5, i2: 2, v3: 5, i3: 3);
+                m_ObjConfHelp.m_objPDCtrl.SetSourceCapabilities(m_ObjConfHelp.CapabilityResp_Src_PDO);
 
                 msgdescForSet.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 msgdescForSet.TxTimer = 1;

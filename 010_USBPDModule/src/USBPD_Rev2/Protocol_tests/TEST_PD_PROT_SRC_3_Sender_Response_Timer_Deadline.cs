@@ -56,8 +56,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 FwMsgCfg obj_sendPDCInfo = m_ObjConfHelp.ConfigureNonPDMessages(ControllerConfigEnum.Driver__HardReset__Start, false, false, SOP_TYPE.SOP, true, 5, 100);
                 msgGroup.msgList.Add(obj_sendPDCInfo);
 
-                FwMsgCfg obj_sendPktFInfo = new FwMsgCfg(txEn: false, rxEn: false, sop: SOP_TYPE.SOP, isEepromMsg: true);
-                RequestMessage objPDO = new RequestMessage(isEprReq: false);
+                FwMsgCfg obj_sendPktFInfo = new FwMsgCfg(txEn: false, sop: SOP_TYPE.SOP);
+                RequestMessage objPDO = new RequestMessage();
                 // The request is built with the capability-mismatch flag set, for object position
                 // 0x0A.
                 objPDO.AddFixedVariableRequestDataObj(ObjPosition: 0x0A, operatingCurrent_10mA_Unit: 10, maxOperatingCurrent_10mA_Unit: 1, GiveBack_Flag: false, CapMismatch: true, UsbCommCapable: false, NoUsbSuspended: false, UnchkExtendedMsgSupport: false);
@@ -69,7 +69,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 FwMsgCfg obj_sendPDCInfof = m_ObjConfHelp.ConfigureNonPDMessages(ControllerConfigEnum.Driver__SoftReset__Start, false, false, SOP_TYPE.SOP, true, 5, 100);
                 msgGroup.msgList.Add(obj_sendPDCInfof);
 
-                FwMsgCfg obj_sendPktFInfoNoResponse = new FwMsgCfg(txEn: false, rxEn: false, sop: SOP_TYPE.SOP, isEepromMsg: true);
+                FwMsgCfg obj_sendPktFInfoNoResponse = new FwMsgCfg(txEn: false, sop: SOP_TYPE.SOP);
                 obj_sendPktFInfoNoResponse.TxTimer = 5;
 
                 // The delay is set to one unit below the revision's tCtsSnkRequest maximum, so the
@@ -82,7 +82,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                 FwMsgCfg obj_PC_Response_Timer_Deadline = m_ObjConfHelp.ConfigureNonPDMessages(ControllerConfigEnum.Driver_Src_Response__Timer__Deadline, false, false, SOP_TYPE.SOP, true, 5, 100);
                 msgGroup.msgList.Add(obj_PC_Response_Timer_Deadline);
-                FwMsgCfg obj_PC_Response_Timer_Deadline2 = new FwMsgCfg(txEn: false, rxEn: false, sop: SOP_TYPE.SOP, isEepromMsg: true);
+                FwMsgCfg obj_PC_Response_Timer_Deadline2 = new FwMsgCfg(txEn: false, sop: SOP_TYPE.SOP);
                 // The final message asserts that exactly one message was sent in total during its
                 // 1000 ms window.
                 m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)FW_Assertion.ASM_VERIFY_MSG_SENT_TOTAL_COUNT, 0x01);

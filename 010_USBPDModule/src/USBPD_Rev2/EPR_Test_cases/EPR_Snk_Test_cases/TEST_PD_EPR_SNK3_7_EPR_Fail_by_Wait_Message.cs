@@ -105,7 +105,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 // Tester communication is turned off so the firmware sequence, not the software
                 // tester, drives the exchange.
                 m_ObjConfHelp.m_objPDCtrl.IsTesterCommEn = false;                           //SW mode
-                FwMsgCfg TxMsgCfg = new FwMsgCfg(txEn: false, rxEn: false, sop: SOP_TYPE.SOP, isEepromMsg: true);
+                FwMsgCfg TxMsgCfg = new FwMsgCfg(txEn: false, sop: SOP_TYPE.SOP);
                 bool bIsEPRSupport = ModuleHelper.EnableEPRTestFlag(ObjTestCaseDetails.TestCaseEnum);
                 // PDM mode keeps the firmware from sending its own GoodCRC, letting the sequence
                 // decide how each message is acknowledged.

@@ -97,7 +97,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
             try
             {
                 m_ObjConfHelp.m_objPDCtrl.IsTesterCommEn = false;                           //SW mode
-                FwMsgCfg TxMsgCfg = new FwMsgCfg(txEn: false, rxEn: false, sop: SOP_TYPE.SOP, isEepromMsg: true);
+                FwMsgCfg TxMsgCfg = new FwMsgCfg(txEn: false, sop: SOP_TYPE.SOP);
                 bool bIsEPRSupport = ModuleHelper.EnableEPRTestFlag(ObjTestCaseDetails.TestCaseEnum);
                 // PDM mode stops the firmware from sending GoodCRC on its own, leaving
                 // acknowledgement to the configured sequence.
