@@ -131,7 +131,7 @@ namespace USB_PDModule
                     testObj.MapPacketDetails(pdmsg);
                     iPrevInd = pdmsg.MsgInd;
                     // Check for GoodCRC
-                    pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, IsTestermsg: true, IsRespexpected: true, iStartInd: iPrevInd);
+                    pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, iStartInd: iPrevInd);
                     if (pdmsg_temp != null)
                     {
                         //Get the goodCRC for received packet with SOP'
@@ -161,7 +161,7 @@ namespace USB_PDModule
                             if (UUTtype != USBPDDeviceType.HostMode)
                             {
                                 //--DUT wont transmit a goodCRC for all the 10 packets sent  --Hence changing the implementation to filter and particularly check a valid goodCRCResp is sent by DUT
-                                pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, IsTestermsg: true, IsRespexpected: true, iStartInd: iPrevInd);
+                                pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, iStartInd: iPrevInd);
                                 if (pdmsg_temp != null)
                                 {
                                     testObj.MapPacketDetails(pdmsg_temp);
@@ -238,14 +238,10 @@ namespace USB_PDModule
                                          msgCfgGrp: null,
                                         cfgPDC: new Configure_PDC(MsgType.BIST_Test_Data),
                                         Testname: testObj.DisplayName,
-                                        IsPD3Validate: false,
                                         ADCcnlList: null,
-                                        IsStreamerServiceStart: true,
                                         iEstTestTimeSecs: iDelaytime,
                                         iEstMsgCnt: iNumMsgPostSimulation,
-                                        EnableQD: false,
-                                        EnableHsadc: false,
-                                        EnableLSADC: true);
+                                        IsStreamerServiceStart: false);
                     if (retVal.Status == true)
                     {
                         //--TEST Case flow
@@ -276,14 +272,10 @@ namespace USB_PDModule
                                                           msgCfgGrp: null,
                                                          cfgPDC: new Configure_PDC(MsgType.BIST_Test_Data),
                                                          Testname: testObj.DisplayName,
-                                                         IsPD3Validate: false,
                                                          ADCcnlList: null,
-                                                         IsStreamerServiceStart: false,
                                                          iEstTestTimeSecs: iDelaytime,
                                                          iEstMsgCnt: iNumMsgPostSimulation,
-                                                         EnableQD: false,
-                                                         EnableHsadc: false,
-                                                         EnableLSADC: true);
+                                                         IsStreamerServiceStart: false);
 
                             if (retVal.Status == true)
                             {
@@ -441,7 +433,7 @@ namespace USB_PDModule
                 {
                     testObj.MapPacketDetails(pdmsg);
                     iPrevInd = pdmsg.MsgInd;
-                    PDMessage pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, IsTestermsg: true, IsRespexpected: true, iStartInd: iPrevInd);
+                    PDMessage pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, iStartInd: iPrevInd);
                     if (pdmsg_temp != null)
                     {
                         //Get the goodCRC for received packet with SOPp
@@ -512,14 +504,10 @@ namespace USB_PDModule
                                       msgCfgGrp: null,
                                       cfgPDC: new Configure_PDC(MsgType.BIST_Test_Data),
                                       Testname: testObj.DisplayName,
-                                      IsPD3Validate: false,
                                       ADCcnlList: null,
-                                      IsStreamerServiceStart: true,
                                       iEstTestTimeSecs: iDelaytime,
                                       iEstMsgCnt: 10,
-                                      EnableQD: false,
-                                      EnableHsadc: false,
-                                      EnableLSADC: true);
+                                      IsStreamerServiceStart: false);
 
                     if (retVal.Status == true)
                     {
@@ -540,14 +528,10 @@ namespace USB_PDModule
                             msgCfgGrp: null,
                             cfgPDC: new Configure_PDC(MsgType.BIST_Test_Data),
                             Testname: testObj.DisplayName,
-                            IsPD3Validate: false,
                             ADCcnlList: null,
-                            IsStreamerServiceStart: false,
                             iEstTestTimeSecs: 5,
                             iEstMsgCnt: 10,
-                            EnableQD: false,
-                            EnableHsadc: false,
-                            EnableLSADC: true);
+                            IsStreamerServiceStart: false);
                             if (retVal.Status == true)
                             {
                                 Initiaite_BIST_Test_Phy_Test_Prerequisite(dfp_soptype, objTester.IsTesterCommEn);

@@ -66,8 +66,7 @@ namespace USB_PDModule.SourcePowerTests
                     ObjCommonConfi.LSADC_FPGA_SUB_SAMPLE = 100;
                     
                     ReturnStatus rtnResult = ObjCommonConfi.SimulatePDContract(tstrMode: ControllerConfigEnum.PD3_A_nd_PD3_PPS_Test, tstrRP: RpValue.Minus500mVMinus150mA, msgCfgGrp: null,
-                        cfgPDC: new Configure_PDC(MsgType.Source_Capabilities), Testname: m_AggregatedTestResult.TestName, IsPD3Validate: false, ADCcnlList: AdcChMsgList, IsStreamerServiceStart: true,
-                        iEstTestTimeSecs: 2, iEstMsgCnt: 8, EnableQD: true, EnableHsadc: false, EnableLSADC: true, EnablePortB: isDualPortTest, EnVconnELoad: false, bValidateReq: true, entermode_Ack: true);
+                        cfgPDC: new Configure_PDC(MsgType.Source_Capabilities), Testname: m_AggregatedTestResult.TestName, ADCcnlList: AdcChMsgList, EnablePortB: isDualPortTest);
 
                     if (rtnResult.Status)
                     {
@@ -76,7 +75,7 @@ namespace USB_PDModule.SourcePowerTests
                         if (isDualPortTest)
                         {
                             PD3_PPS_Object.m_multiPortHelper.Simulate_PDC_Port(m_AggregatedTestResult.TestName, null, null, ControllerConfigEnum.PD3_A_nd_PD3_PPS_Test,
-                                        false, port: 2, EnableVCONN: true);
+                                        false, port: 2);
                             // Expects exactly 8 messages on the BC_Device port after the second
                             // port is simulated.
                             ObjCommonConfi.VerifyChgInMsgCnt(Is0OrMaxMsgCount: (int)MsgCountTest.Is0OrMaxMsgCount, MinExpectedMsgCount: 8, MaxExpectedMsgCount: 8,
@@ -94,7 +93,7 @@ namespace USB_PDModule.SourcePowerTests
                             //  Get capabilities from Port_A and request suitable max power capability; PPS/ FixedPDO
                             //  Port_A = 1, Port_B = 2
                             // Port A Logic Here
-                            PDOlstPortA = ObjCommonConfi.objHelper.GetPDOListFromLastSrcPkt(ObjCommonConfi.m_StrmSrv.GetCCLineMsg, false, currMsgInd: 0);
+                            PDOlstPortA = ObjCommonConfi.objHelper.GetPDOListFromLastSrcPkt(ObjCommonConfi.m_StrmSrv.GetCCLineMsg, false);
                             
                             // Port B PDO
                             PDOlstPortB = null;
@@ -111,7 +110,7 @@ namespace USB_PDModule.SourcePowerTests
                             {
                                 ObjCommonConfi.Read_All_Packets_Dynamic_Delay(360, 30);
                                 // Get capabilities from Port_B and request suitable max power capability; PPS/ FixedPDO
-                                PDOlstPortB = ObjCommonConfi.objHelper.GetPDOListFromLastSrcPkt(ObjCommonConfi.m_StrmSrv.GetCCLineMsg_PortB, false, currMsgInd: 0);
+                                PDOlstPortB = ObjCommonConfi.objHelper.GetPDOListFromLastSrcPkt(ObjCommonConfi.m_StrmSrv.GetCCLineMsg_PortB, false);
                                 int iRPDOB = PD3_PPS_Object.GetPDOWithMaxVolt(PDOlstPortB);
                                 double dMaxTempRequestCurrentPortB = PDOlstPortB[iRPDOB].Current;
                                 // Important SNK Request Msg Should be final msg sent to DUT completing PD negotiation with spec

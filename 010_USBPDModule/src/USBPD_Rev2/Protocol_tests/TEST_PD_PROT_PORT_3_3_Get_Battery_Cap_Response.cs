@@ -262,10 +262,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             {
                 amsList = m_ObjConfHelp.StrmServ.GetAMSList_PortA;
                 PDMessageList = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
-                m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(i, out stIndex, out spIndex, amsList, bIsAfterPDC: false);
+                m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(i, out stIndex, out spIndex, amsList);
 
                 int assertStInd, assertSpInd;
-                m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out assertStInd, out assertSpInd, msgLst: PDMessageList, bIsAfterPDC: false);
+                m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out assertStInd, out assertSpInd, msgLst: PDMessageList);
 
                 CurrentIterationDetails currentIterationDetails = new CurrentIterationDetails(PDMsgList: PDMessageList, StMsgList: assertStInd, SpMsgList: assertSpInd, AMSList: amsList, StAmsList: stIndex, SpAmsList: spIndex);
 
@@ -584,7 +584,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     m_ObjConfHelp.m_iDualRolePower = 0;
                 }
 
-                TesterFields_Validation reqGBgs = new TesterFields_Validation(bUsbCommCapable: 0, bISDualRolePower: m_ObjConfHelp.m_iDualRolePower, bIsUnchunked: unChunked);
+                TesterFields_Validation reqGBgs = new TesterFields_Validation(bISDualRolePower: m_ObjConfHelp.m_iDualRolePower, bIsUnchunked: unChunked);
 
                 m_ObjPD2Helper.UpdateTesterField_BU_Validation(val: reqGBgs);
             }
