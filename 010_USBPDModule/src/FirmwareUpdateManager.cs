@@ -489,6 +489,11 @@ namespace USB_PDModule
                     // This log names the USB side even though the DPAUX side was queried.
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, string.Format("Firmware_Selection :{0} - {1}", Check_Program_Mode.USB_SIDE, mode));
                 }
+                else if (EloadPpsSide(firmware_Selection) != null)
+                {
+                    // The e-load and PPS firmware have boot loader sides of their own (Check_Program_Mode).
+                    mode = _pdController.Get_SSBL_Program_Mode(EloadPpsSide(firmware_Selection).Value);
+                }
                 else
                 {
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, "Firmware_Selection Error Case");
@@ -522,6 +527,8 @@ namespace USB_PDModule
                                     mode = _pdController.Get_SSBL_Program_Mode(Check_Program_Mode.USB_SIDE);
                                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, "Value we are getting for " + Check_Program_Mode.USB_SIDE.ToString() + " - " + mode);
                                 }
+                                else
+                                    mode = _pdController.Get_SSBL_Program_Mode(EloadPpsSide(firmware_Selection).Value);
                                 if (mode == Get_Program_Mode.BOOT_OR_LEGACY_MODE)
                                 {
                                     //Came to Boot Mode
@@ -572,6 +579,17 @@ namespace USB_PDModule
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, MethodBase.GetCurrentMethod().Name + ex);
             }
             return false;
+        }
+
+        /// <summary>Boot loader side of an e-load or PPS firmware selection; null for the others.</summary>
+        static Check_Program_Mode? EloadPpsSide(Firmware_Selection firmware_Selection)
+        {
+            switch (firmware_Selection)
+            {
+                case Firmware_Selection.Eload: case Firmware_Selection.C2Eload: case Firmware_Selection.Eloadfw: return Check_Program_Mode.ELoad;
+                case Firmware_Selection.PPS: case Firmware_Selection.C2PPS: case Firmware_Selection.PPSfw: return Check_Program_Mode.PPS;
+                default: return null;
+            }
         }
 
         public SSBLWriteStatus Get_PPS_Eload_Update_Status(Firmware_Selection FWSelection)

@@ -111,6 +111,11 @@ namespace USB_PDModule
                 {
                     this.objtesterComm.objTester.GetApplicationStatus();
                     ModuleHelper.TestProjectPath = "";
+                    // The controller's data stores, and its board data read from the tester's FRAM in
+                    // the layout of its generation (ADC calibration, cable IR drop table).
+                    ModuleHelper.InitializeReqData(null, FWAppObj.FWHost.Controller_Index);
+                    if (FWAppObj.FWHost.ApplicationType == AppType.C2 || FWAppObj.FWHost.ApplicationType == AppType.C2Gen2)
+                        this.objtesterComm.objTester.LoadBoardDataFromFRAM((CalibLibrary.AppType)(int)FWAppObj.FWHost.ApplicationType);
 
                     // Demo builds also update the system on-time.
                     if (FWAppObj.FWHost.ApplicationType == AppType.AppC2OutForDemo)

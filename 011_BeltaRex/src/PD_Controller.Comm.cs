@@ -175,6 +175,16 @@ namespace BeltaRex
             return fram.RawData.Count >= 2 ? (fram.RawData[0] | (fram.RawData[1] << 8)).ToString() : "";
         }
 
+        /// <summary>
+        /// Loads the active controller's board data (PD_Helper.BoardCaliData) from the tester's FRAM
+        /// image, decoded in the FRAM layout of the given board generation; false when it does not decode.
+        /// </summary>
+        public bool LoadBoardDataFromFRAM(CalibLibrary.AppType layout)
+        {
+            CalibLibrary.Helper.HelperModule.ApplicationType = layout;
+            return PD_Helper.BoardCaliData.LoadSysDataFromFRAM(new SysData.Data.FramData().GetFRAMdata().ToArray());
+        }
+
         public string ReadEloadVersion()
         {
             return QueryText(QueryCode.EloadVersion);

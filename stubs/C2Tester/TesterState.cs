@@ -39,7 +39,11 @@ namespace C2Tester
         public byte FunctionalStatus = 0;            // 1: the functional test finished
         public int FoldbackCurrent_mA = 0, FoldbackVoltage_mV = 5000;
         public int HsadcCount = 0;
-        public string SsblVersion = "SSBL-1.0 (stand-in)";
+        public string SsblVersion = "3_1";          // boot loader version "major_minor", as the update reads it
+        // Supplies and loads the LSADC reads measure: tester VBUS (93) and VCONN (A3 01) set points,
+        // e-load currents (72, 90) and VCONN load power (90), through a cable of CableOhms from port A to B.
+        public double VbusVolts = 0, VconnVolts = 5, VbusLoadAmps = 0, VconnLoadAmps = 0, VconnLoadWatts = 0;
+        public double CableOhms = 0.1;
         /// <summary>pcX update state: 0 until an update is asked for; the stand-in holds no pcX firmware folder (169).</summary>
         public byte PcxState = 0;
         // Boot loader mode by side (Check_Program_Mode value): 240 program, 239 boot.
@@ -62,7 +66,22 @@ namespace C2Tester
             int length = 1422;
             f[0] = 0x0A; f[1] = 0x0A;
             f[2] = (byte)length; f[3] = (byte)(length >> 8);
-            f[7] = 9;
+            f[4] = 0x0A; f[5] = 0x0A; f[7] = 9;                  // SYSTEM_DETAILS block (id 0), layout revision 9
+            // ADC bank 1 (block 3): per channel [bank 1] [channel] ['A'|'V'] then (value, count) pairs up to ';':
+            // currents in 10 mA (0 A at count 100, 6 A at 4095), voltages in 100 mV (0 V at 0, 25.5 V at 4095).
+            int a = 80;
+            f[a++] = 0x0A; f[a++] = 0x0A; f[a++] = 3;
+            foreach (byte ch in new byte[] { 0, 1, 2, 3, 4, 5, 9, 10, 11, 12, 13, 14 })
+            {
+                bool volts = IsVoltageChannel(ch);
+                f[a++] = 1; f[a++] = ch; f[a++] = (byte)(volts ? 'V' : 'A');
+                foreach (int v in new[] { 0, volts ? 0 : 100, volts ? 255 : 600, 4095 })
+                {
+                    f[a++] = (byte)v; f[a++] = (byte)(v >> 8);
+                }
+                f[a++] = 0x3B;
+            }
+            f[1238] = 0x0A; f[1239] = 0x0A; f[1240] = 18;          // customized cable IR drop records (block 18) at 1241, 35 bytes each
             f[1381] = 0x0A; f[1382] = 0x0A; f[1383] = 19;
             f[1384] = 1234 & 0xFF; f[1385] = 1234 >> 8;
             for (int i = 1418; i < length; i++)
@@ -97,13 +116,7 @@ namespace C2Tester
             switch (p[0])
             {
                 case 0x6B: // FRAM write: 6B 01 xx [n+2] hi lo data
-                    if (p.Length >= 6)
-                    {
-                        int addr = (p[4] << 8) | p[5];
-                        int n = Math.Min(p[3] - 2, p.Length - 6);
-                        if (n > 0 && addr + n <= Fram.Length)
-                            Array.Copy(p, 6, Fram, addr, n);
-                    }
+                    FramWrite(p);
                     return;
                 case 0x6C: // FRAM read: 6C 01 xx n 02 hi lo
                     if (p.Length >= 7)
@@ -133,10 +146,35 @@ namespace C2Tester
             }
         }
 
+        void FramWrite(byte[] p)
+        {
+            if (p.Length >= 6)
+            {
+                int addr = (p[4] << 8) | p[5];
+                int n = Math.Min(p[3] - 2, p.Length - 6);
+                if (n > 0 && addr + n <= Fram.Length)
+                    Array.Copy(p, 6, Fram, addr, n);
+            }
+        }
+
         void Config(byte[] d)
         {
             ConfigRegisters[d[0]] = d;
-            if (d[0] == 0x14 && d.Length >= 2)
+            if (d[0] == 0x6B)                                   // FRAM write as a configuration write
+                FramWrite(d);
+            else if (d[0] == 0x93 && d.Length >= 4)             // 93 [port] [VBUS mV]
+                VbusVolts = (d[2] | (d[3] << 8)) / 1000.0;
+            else if (d[0] == 0x72 && d.Length >= 6)             // 72 [e-load] [on] [operation] [mA]: VCONN e-loads 2, 8, 20, else VBUS
+            {
+                double amps = d[2] == 1 ? (d[4] | (d[5] << 8)) / 1000.0 : 0;
+                if (d[1] == 2 || d[1] == 8 || d[1] == 20) VconnLoadAmps = amps; else VbusLoadAmps = amps;
+            }
+            else if (d[0] == 0x90 && d.Length >= 10)            // 90 [port] [on] [VBUS mA] [VCONN load] [CR] [VCONN mW]
+            {
+                VbusLoadAmps = d[2] == 1 ? (d[3] | (d[4] << 8)) / 1000.0 : 0;
+                VconnLoadWatts = d[2] == 1 && d[5] == 1 ? (d[7] | (d[8] << 8)) / 1000.0 : 0;
+            }
+            else if (d[0] == 0x14 && d.Length >= 2)
                 Mode = d[1];
             else if ((d[0] == 0x8E || d[0] == 0x8F) && d.Length >= 2) // source / sink capabilities
             {
@@ -194,6 +232,7 @@ namespace C2Tester
                     if (ProgramMode[Side(fw)] == 239) { FirmwareImages[fw] = new List<byte>(); WriteStatus[fw] = 0; }
                     break;
                 case 0xA805: PcxState = 169; break;   // pcX update: no firmware folder here
+                case 0xA301: if (d.Length >= 4) VconnVolts = (d[2] | (d[3] << 8)) / 1000.0; break;   // tester VCONN mV
                 case 0xA804: // data chunk: written only in boot mode after an erase
                     int n = d.Length >= 5 ? d[3] | (d[4] << 8) : 0;
                     bool ok = ProgramMode[Side(fw)] == 239 && FirmwareImages.ContainsKey(fw) && d.Length >= 5 + n;
@@ -263,9 +302,13 @@ namespace C2Tester
                     m_Pending[0] = (byte)HsadcCount; m_Pending[1] = (byte)(HsadcCount >> 8);
                     for (int i = 0; i < HsadcCount; i++) { m_Pending[2 + 2 * i] = (byte)AdcSample; m_Pending[3 + 2 * i] = (byte)(AdcSample >> 8); }
                     break;
-                case 0x09: // LSADC samples, one per channel asked
+                case 0x09: // LSADC samples, one per channel asked (09 [count] [channel...])
                     m_Pending = new byte[2 * (d.Length > 1 ? d[1] : 0)];
-                    for (int i = 0; i < m_Pending.Length; i += 2) { m_Pending[i] = (byte)AdcSample; m_Pending[i + 1] = (byte)(AdcSample >> 8); }
+                    for (int i = 0; i < m_Pending.Length; i += 2)
+                    {
+                        int raw = d.Length > 2 + i / 2 ? AdcCount(d[2 + i / 2]) : AdcSample;
+                        m_Pending[i] = (byte)raw; m_Pending[i + 1] = (byte)(raw >> 8);
+                    }
                     break;
             }
         }
@@ -341,6 +384,31 @@ namespace C2Tester
             b[2] = 1;
             words.CopyTo(b, 12);
             return b;
+        }
+
+        static bool IsVoltageChannel(int ch) { return ch == 3 || ch == 4 || ch == 5 || ch == 12 || ch == 13 || ch == 14; }
+
+        /// <summary>
+        /// Count of a calibrated channel (the FRAM's ADC bank 1) for what it measures: port A at the supplies,
+        /// port B past the cable's drop, the e-load currents on both ends (port B adds the VCONN load power);
+        /// other channels read AdcSample.
+        /// </summary>
+        int AdcCount(int ch)
+        {
+            double vconnAmps = VconnLoadAmps + (VconnVolts > 0 ? VconnLoadWatts / VconnVolts : 0);
+            double value;
+            switch (ch)
+            {
+                case 0: case 9: value = VbusLoadAmps; break;
+                case 3: value = VbusVolts; break;
+                case 12: value = Math.Max(0, VbusVolts - VbusLoadAmps * CableOhms); break;
+                case 1: case 2: value = VconnLoadAmps; break;
+                case 10: case 11: value = vconnAmps; break;
+                case 4: case 5: value = VconnVolts; break;
+                case 13: case 14: value = Math.Max(0, VconnVolts - VconnLoadAmps * CableOhms); break;
+                default: return AdcSample;
+            }
+            return IsVoltageChannel(ch) ? (int)Math.Round(value / 25.5 * 4095) : (int)Math.Round(100 + value / 6.0 * 3995);
         }
 
         static byte[] Text(string s) { return Encoding.ASCII.GetBytes(s + "\0"); }

@@ -1,8 +1,12 @@
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Linq;
+using AppFrameWork;
+using BeltaRex;
 using C2Tester;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace C2BrowserApp.Tests
@@ -21,22 +25,65 @@ namespace C2BrowserApp.Tests
             Assert.Equal("IR drop trace is not available", await res.Content.ReadAsStringAsync());
         }
     
+        /// <summary>Connects the program to the stand-in by its route (the tester port is the C2TesterPort setting).</summary>
+        async Task Connect(TesterServer server)
+        {
+            BrivatraEthernetLink_C2.m_TesterPort = server.Port;
+            (await client.PutAsync("api/App/PutC2Connection", StandIn.Json("{\"IPAddress\":\"127.0.0.1\",\"IsActive\":true}"))).EnsureSuccessStatusCode();
+        }
+
         [Fact]
-        public async Task TbtSelfCalibrationOfPortBLoadsPortBVconnAndReportsTheOutcome()
+        public async Task IrDropCalibrationStoresTheCableTableThatLetsTheFivePortBatchPastItsCheck()
         {
             TesterState state = new TesterState();
             TesterServer server = StandIn.Start(state);
-            // Connected as the program connects a tester (the controller's e-load offsets are set up there).
-            C2BrowserApp.Helpers.ControllerHelper.C2PythonController.Initialize("127.0.0.1");
+            HostState hostState = FWAppObj.FWHost.HostState;
+            TestCable cable = USB_PDModule.ModuleHelper.TestCable_P1;
+            try
+            {
+                await Connect(server);
+                var prompts = await Prompts.AnswerWhile(client, client.PutAsync("api/IRDropCalibration/PutIRDropCalibration", StandIn.Json("{\"cableType\": 0, \"cableName\": \"cab0\"}")), p => "OK");
+                Assert.Equal("Success", await client.GetStringAsync("api/IRDropCalibration/GetIrDropCalibrationStatus"));
+                // The stand-in's 0.1 ohm cable: 8 voltage counts less at port B per 333 load-current counts,
+                // stored as that ratio * 2^16 in the record of location 1 (FRAM 1241).
+                await Connect(server);
+                JToken loc1 = JObject.Parse(await client.GetStringAsync("api/IRDropCalibration/GetIRDropCalibrationTableValues"))["Loc_1"];
+                Assert.Equal("cab0", (string)loc1["cableName"]);
+                Assert.InRange((int)loc1["vbuSresistancePA"], 1500, 1650);
+
+                // Port A's test cable is BRIVATRA-SPL cable 1, the one calibrated: the batch starts its run.
+                await client.PutAsync("api/ProductCapability/PutPortConfigurations", StandIn.Json("{\"Ports\":{\"PortA\":{},\"PortB\":{}}}"));
+                prompts = await Prompts.AnswerWhile(client, client.PutAsync("api/TestConfiguration/PutFivePortTestingConfig", StandIn.Json("[{\"PortNumber\": \"Port 1\"}]")),
+                                                    p => p.StartsWith("Firmware Alert") ? "Yes" : "OK");
+                Assert.DoesNotContain(prompts, p => p.Contains("Cable IR drop calibration is not done"));
+                Assert.True(SpinWait.SpinUntil(() => FWAppObj.FWHost.HostState != HostState.CommandInProgress, 60000));
+            }
+            finally
+            {
+                FWAppObj.FWHost.FivePortEnabled = false;
+                FWAppObj.FWHost.HostState = hostState;
+                await client.PutAsync("api/ProductCapability/PutPortConfigurations", StandIn.Json("{}"));
+                USB_PDModule.ModuleHelper.TestCable_P1 = cable;
+                C2BrowserApp.Helpers.ControllerHelper.C2Engine.objInitIRDrop.LogFileName = "";   // no calibration trace for the other tests
+                server.Stop();
+            }
+        }
+
+        [Fact]
+        public async Task TbtSelfCalibrationOfPortBStoresTheVconnPowerThatLoads1_5W()
+        {
+            TesterState state = new TesterState();
+            TesterServer server = StandIn.Start(state);
+            await Connect(server);
             state.Commands.Clear();
             var prompts = await Prompts.AnswerWhile(client, client.PutAsync("api/ConfigControl/putTbtSelfCalibrationData", StandIn.Json("{\"IsPortA\": false, \"IsCC1\": true}")), p => "OK");
-            // 90 [port 2] [on] ... [TBT]: port B VCONN load stepped on the CC1 (TBT) line; the stand-in's
-            // reading never falls in the 1.48-1.52 W window, so no FRAM write (D5 00 6B) and a failure report.
+            // 90 [port 2] [on] ... [TBT]: port B VCONN load stepped on the CC1 (TBT) line from 1.4 W up to the
+            // 1.5 W the stand-in's readings give back, stored as 1.5 * 20 at the port B CC1 address (0x37B).
             // The route ends with the fifth CC2-open configuration (D5 00 00).
             Assert.True(StandIn.Until(state, () => state.Commands.Count(c => c.Length == 3 && c[2] == 0) == 5));
             Assert.Contains(state.Commands, c => c.Length > 11 && c[2] == 0x90 && c[3] == 2 && c[4] == 1 && c[11] == 1);
-            Assert.DoesNotContain(state.Commands, c => c.Length > 2 && c[0] == 0xD5 && c[2] == 0x6B);
-            Assert.Contains(prompts, p => p.EndsWith("TBT self-calibration failed"));
+            Assert.Equal(30, state.Fram[0x37B]);
+            Assert.Contains(prompts, p => p.EndsWith("TBT self-calibration done succesfully"));
             server.Stop();
         }
     }

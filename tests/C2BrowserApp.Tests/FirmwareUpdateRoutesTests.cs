@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using AppFrameWork;
@@ -88,6 +89,37 @@ namespace C2BrowserApp.Tests
                 File.Delete(fields);
                 File.Delete(image);
                 ftp.Stop();
+            }
+        }
+
+        [Fact]
+        public async Task SystemUpdateWritesThePpsAndEloadImagesThroughTheBootLoader()
+        {
+            TesterState state = new TesterState();
+            TesterServer tester = StandIn.Start(state);
+            ModuleHelper.PPSFWVersionObt = ModuleHelper.EloadversionObt = ModuleHelper.FWversionObt = "";   // versions other than the expected ones
+            string folder = FWAppObj.FWHost.AppDataFolder + @"C2EPR_FWupdate\";
+            byte[] pps = new byte[300], eload = new byte[640];
+            for (int i = 0; i < eload.Length; i++) eload[i] = (byte)(i * 7);
+            for (int i = 0; i < pps.Length; i++) pps[i] = (byte)(255 - i);
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(folder + "_PPS.txt", string.Join(" ", pps.Select(b => b.ToString("X2"))));
+            File.WriteAllText(folder + "_Eload.txt", string.Join("\r\n", eload.Select(b => b.ToString("X2"))));
+            try
+            {
+                List<string> prompts = await Prompts.AnswerWhile(client, client.GetAsync("api/App/GetUpdateSystemFirmware"), p => "OK");
+                // Each image goes through its boot loader side (boot mode, erase, 256-byte chunks) once the
+                // boot loader version ("3_1") passes the check.
+                Assert.Equal(pps, state.FirmwareImages[(byte)Firmware_Selection.PPS]);
+                Assert.Equal(eload, state.FirmwareImages[(byte)Firmware_Selection.Eload]);
+                Assert.DoesNotContain(prompts, p => p.Contains("PPS firmware update failed") || p.Contains("Eload firmware update failed"));
+                // The base board's image goes on the tester's SD card, a removable drive this PC does not see.
+                Assert.Contains(prompts, p => p.Contains("Unable to access the C2 controller"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+                tester.Stop();
             }
         }
 

@@ -1193,7 +1193,7 @@ namespace USB_PDModule.IRDrop
                 updateStatus = this.IRDropUpdate.UpdateVBUSSenseValues(IrDropVal_VBUS, IrDropVal_VBUS);
                 if (updateStatus)
                 {
-                    FWAppObj.FWHost.ShowMessage(string.Format("Manual Resistance values are updated.\n Please restart the {0} if you are done with resistance update", FWAppObj.FWHost.ApplicationType), null, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+                    FWAppObj.FWHost.ShowMessage(string.Format("Manual Resistance values are updated.\n Please restart the {0} if you are done with resistance update", FWAppObj.FWHost.ApplicationType.DeclaredName()), null, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
                     status = "Success";
                 }
             }

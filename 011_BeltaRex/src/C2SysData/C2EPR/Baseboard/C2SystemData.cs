@@ -780,21 +780,23 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
                     double actualValue = 0;
                     if (HelperModule.ApplicationType == AppType.C2)
                     {
+                        // Stored in 1 mA / 10 mA and 10 mV / 100 mV steps; kept in mA and mV, the units the
+                        // channel decode (ChannelBaseClass.DecodeADC, which divides by 1000) reads, as on Gen2.
                         if (type == (int)'A')
                         {
                             if (8 == channel)
-                                actualValue = mFramData.Get2ByteInt() * 0.001; //Current
+                                actualValue = mFramData.Get2ByteInt() * 1; //Current, mA
                             else
-                                actualValue = mFramData.Get2ByteInt() * 0.01; //Current
+                                actualValue = mFramData.Get2ByteInt() * 10; //Current, mA
                         }
 
                         if (type == (int)'V')
                         {
                             if (15 == channel)
-                                actualValue = mFramData.Get2ByteInt() * 0.01; //Voltage
+                                actualValue = mFramData.Get2ByteInt() * 10; //Voltage, mV
                             else
                             {
-                                actualValue = mFramData.Get2ByteInt() * 0.1;  //Voltage
+                                actualValue = mFramData.Get2ByteInt() * 100;  //Voltage, mV
                             }
                         }
                     }
@@ -815,7 +817,8 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
                     ChannelElement element = new ChannelElement(uncalibratedValue, 0, 0);
                     calData.AddCalData(element, actualValue);
                     readcount++;
-                    if (mFramData.RawData[mFramData.ReadOffset + 1] == 0x3B && readcount == slopcount)
+                    // A C2 entry holds no point count (slopcount stays 0): it ends at its ";".
+                    if (mFramData.RawData[mFramData.ReadOffset + 1] == 0x3B && (slopcount == 0 || readcount == slopcount))
                     {
                         //Read end
                         mFramData.ReadOffset++;
