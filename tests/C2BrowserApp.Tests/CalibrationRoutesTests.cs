@@ -3,6 +3,7 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Linq;
+using System.Collections.Generic;
 using AppFrameWork;
 using BeltaRex;
 using C2Tester;
@@ -39,6 +40,8 @@ namespace C2BrowserApp.Tests
             TesterServer server = StandIn.Start(state);
             HostState hostState = FWAppObj.FWHost.HostState;
             TestCable cable = USB_PDModule.ModuleHelper.TestCable_P1;
+            AppType type = FWAppObj.FWHost.ApplicationType;
+            FWAppObj.FWHost.ApplicationType = AppType.C2;   // a trace loaded before sets the trace's type
             try
             {
                 await Connect(server);
@@ -64,6 +67,7 @@ namespace C2BrowserApp.Tests
                 FWAppObj.FWHost.HostState = hostState;
                 await client.PutAsync("api/ProductCapability/PutPortConfigurations", StandIn.Json("{}"));
                 USB_PDModule.ModuleHelper.TestCable_P1 = cable;
+                FWAppObj.FWHost.ApplicationType = type;
                 C2BrowserApp.Helpers.ControllerHelper.C2Engine.objInitIRDrop.LogFileName = "";   // no calibration trace for the other tests
                 server.Stop();
             }
@@ -74,9 +78,16 @@ namespace C2BrowserApp.Tests
         {
             TesterState state = new TesterState();
             TesterServer server = StandIn.Start(state);
-            await Connect(server);
-            state.Commands.Clear();
-            var prompts = await Prompts.AnswerWhile(client, client.PutAsync("api/ConfigControl/putTbtSelfCalibrationData", StandIn.Json("{\"IsPortA\": false, \"IsCC1\": true}")), p => "OK");
+            AppType type = FWAppObj.FWHost.ApplicationType;
+            FWAppObj.FWHost.ApplicationType = AppType.C2;
+            List<string> prompts;
+            try
+            {
+                await Connect(server);
+                state.Commands.Clear();
+                prompts = await Prompts.AnswerWhile(client, client.PutAsync("api/ConfigControl/putTbtSelfCalibrationData", StandIn.Json("{\"IsPortA\": false, \"IsCC1\": true}")), p => "OK");
+            }
+            finally { FWAppObj.FWHost.ApplicationType = type; }
             // 90 [port 2] [on] ... [TBT]: port B VCONN load stepped on the CC1 (TBT) line from 1.4 W up to the
             // 1.5 W the stand-in's readings give back, stored as 1.5 * 20 at the port B CC1 address (0x37B).
             // The route ends with the fifth CC2-open configuration (D5 00 00).

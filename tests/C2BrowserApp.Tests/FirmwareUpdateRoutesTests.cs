@@ -105,6 +105,8 @@ namespace C2BrowserApp.Tests
             Directory.CreateDirectory(folder);
             File.WriteAllText(folder + "_PPS.txt", string.Join(" ", pps.Select(b => b.ToString("X2"))));
             File.WriteAllText(folder + "_Eload.txt", string.Join("\r\n", eload.Select(b => b.ToString("X2"))));
+            AppType type = FWAppObj.FWHost.ApplicationType;
+            FWAppObj.FWHost.ApplicationType = AppType.C2;   // a trace loaded before sets the trace's type
             try
             {
                 List<string> prompts = await Prompts.AnswerWhile(client, client.GetAsync("api/App/GetUpdateSystemFirmware"), p => "OK");
@@ -118,6 +120,7 @@ namespace C2BrowserApp.Tests
             }
             finally
             {
+                FWAppObj.FWHost.ApplicationType = type;
                 Directory.Delete(folder, true);
                 tester.Stop();
             }
