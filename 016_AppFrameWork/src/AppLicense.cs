@@ -281,17 +281,17 @@ namespace AppFrameWork
                 }
                 else if (pair[0].Contains("LCT"))
                 {
-                    if (pair[1] == LicenseType.DEMO.ToString())
+                    if (pair[1] == LicenseType.DEMO.DeclaredName())
                         licType = LicenseType.DEMO;
-                    else if (pair[1].Contains(LicenseType.EVAL.ToString()))
+                    else if (pair[1].Contains(LicenseType.EVAL.DeclaredName()))
                         licType = LicenseType.EVAL;
-                    else if (pair[1].Contains(LicenseType.EXPIRED.ToString()))
+                    else if (pair[1].Contains(LicenseType.EXPIRED.DeclaredName()))
                         licType = LicenseType.EXPIRED;
-                    else if (pair[1] == LicenseType.PERM.ToString())
+                    else if (pair[1] == LicenseType.PERM.DeclaredName())
                         licType = LicenseType.PERM;
-                    else if (pair[1] == LicenseType.PERM_DEVELOPER.ToString())
+                    else if (pair[1] == LicenseType.PERM_DEVELOPER.DeclaredName())
                         licType = LicenseType.PERM_DEVELOPER;
-                    else if (pair[1].Contains(LicenseType.DEMO_DEVELOPER.ToString()))
+                    else if (pair[1].Contains(LicenseType.DEMO_DEVELOPER.DeclaredName()))
                         licType = LicenseType.DEMO_DEVELOPER;
                     else
                         licType = LicenseType.EXPIRED;
@@ -377,7 +377,7 @@ namespace AppFrameWork
         public string GetKey()
         {
             var keyName = "AN:" + m_AppLicenseName;
-            keyName += ",LIC:" + m_License.ToString();
+            keyName += ",LIC:" + m_License.DeclaredName();
             keyName += ",SN:" + m_SerialNumber.ToString();
             return keyName;
         }
@@ -398,7 +398,7 @@ namespace AppFrameWork
                 return UpdateAllRegistry();
                 // Nothing to verify. it's Full license
             }
-            else if (m_License.ToString().Contains("PERM"))
+            else if (m_License.DeclaredName().Contains("PERM"))
             {
                 return UpdateAllRegistry();
             }

@@ -459,7 +459,7 @@ namespace AppFrameWork
                                     if (chData != null)
                                     {
                                         int LSADC_Ch = 40;
-                                        m_DebugLog.WriteLine(string.Format("{0}", LSADC_Channel.HSADC_CCLine));
+                                        m_DebugLog.WriteLine(string.Format("{0}", LSADC_Channel.HSADC_CCLine.DeclaredName()));
                                         for (int j = 0; j < chData.Data.Count; j++)
                                         {
                                             dValue = Decode12BitADCValue(LSADC_Ch, (int)chData.Data[j]);

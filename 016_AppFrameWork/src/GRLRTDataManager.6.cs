@@ -22,7 +22,7 @@ namespace AppFrameWork
             C2Gen2_LSADC_Channel channel = C2Gen2_LSADC_Channel.FREE_CHANNEL_1;
             try
             {
-                var channelName = c2ConfiguredChannel.ToString();
+                var channelName = c2ConfiguredChannel.DeclaredName();
                 var exportChannelNames = Enum.GetNames(typeof(C2Gen2_LSADC_Channel));
 
                 foreach (var exportChannelName in exportChannelNames)

@@ -910,7 +910,7 @@ namespace AppFrameWork
                 if(filter == DebLogIdentifier.WebServ)
                     return;
                 if(filter != DebLogIdentifier.NONE)
-                    str = string.Format("{0}#### ", filter) + str;
+                    str = string.Format("{0}#### ", filter.DeclaredName()) + str;
                 m_DebugLogs.Enqueue(str);
             }
             catch

@@ -32,7 +32,7 @@ namespace AppFrameWork
                     // "...ApplicationMode X" directly followed by "Reinstall".
                     throw new AppConfigurationException(
                         "The application configuration declares an unsupported ApplicationMode " +
-                        appMetaData.ApplicationMode.ToString() + "Reinstall the application.");
+                        appMetaData.ApplicationMode.DeclaredName() + "Reinstall the application.");
                 }
 
                 return appMetaData;

@@ -115,7 +115,7 @@ namespace AppFrameWork
             lock (m_Lock)
             {
                 foreach (Property p in m_Properties.Values)
-                    root[p.Id.ToString()] = p.Value == null ? JValue.CreateNull() : JToken.FromObject(p.Value);
+                    root[p.Id.DeclaredName()] = p.Value == null ? JValue.CreateNull() : JToken.FromObject(p.Value);
             }
             File.WriteAllText(m_FilePath, root.ToString(Formatting.Indented));
         }

@@ -267,7 +267,7 @@ namespace AppFrameWork
                             }
 
                             finaldata = htmlLineDetail.LineDetail + " : <d style=\"Color:" + resultstringcolor.Name + "\"> "
-                                + htmlLineDetail.TestResultDetails.ToString() + " </d>";
+                                + htmlLineDetail.TestResultDetails.DeclaredName() + " </d>";
                             
                         }
                         else
@@ -373,35 +373,35 @@ namespace AppFrameWork
                         Color textcolor;
                         // Cell colours are chosen by exact, case-sensitive comparison of the cell
                         // text with the enum names.
-                        if (lstHtmlColumn[j].ColumnData == TestResult.PASS.ToString() || lstHtmlColumn[j].ColumnData == TestResult.NA.ToString())
+                        if (lstHtmlColumn[j].ColumnData == TestResult.PASS.DeclaredName() || lstHtmlColumn[j].ColumnData == TestResult.NA.DeclaredName())
                         {
                             backgroundcolor = Color.LawnGreen;
                             textcolor = Color.Blue;
 
                             stylevalue = " style=\"color:" + textcolor + ";background-color:" + backgroundcolor.Name + ";\" ";
                         }
-                        else if (lstHtmlColumn[j].ColumnData == TestResult.FAIL.ToString())
+                        else if (lstHtmlColumn[j].ColumnData == TestResult.FAIL.DeclaredName())
                         {
                             backgroundcolor = Color.Red;
                             textcolor = Color.Blue;
 
                             stylevalue = " style=\"color:" + textcolor + ";background-color:" + backgroundcolor.Name + ";\" ";
                         }
-                        else if (lstHtmlColumn[j].ColumnData == TestResult.WARNING.ToString())
+                        else if (lstHtmlColumn[j].ColumnData == TestResult.WARNING.DeclaredName())
                         {
                             backgroundcolor = Color.LightBlue;
                             textcolor = Color.Blue;
 
                             stylevalue = " style=\"color:" + textcolor + ";background-color:" + backgroundcolor.Name + ";\" ";
                         }
-                        else if (lstHtmlColumn[j].ColumnData == TestResult.INCOMPLETE.ToString())
+                        else if (lstHtmlColumn[j].ColumnData == TestResult.INCOMPLETE.DeclaredName())
                         {
                             backgroundcolor = Color.Gold;
                             textcolor = Color.Blue;
 
                             stylevalue = " style=\"color:" + textcolor + ";background-color:" + backgroundcolor.Name + ";\" ";
                         }
-                        else if (lstHtmlColumn[j].ColumnData == TestResult.NOT_EXECUTED.ToString())
+                        else if (lstHtmlColumn[j].ColumnData == TestResult.NOT_EXECUTED.DeclaredName())
                         {
                             backgroundcolor = Color.DarkGoldenrod;
                             textcolor = Color.Blue;

@@ -406,7 +406,7 @@ namespace AppFrameWork.TCPIPServer
                                         HostState hostState = FWAppObj.FWHost.RemoteAPIStatus;
                                         if (FWAppObj.FWHost.RemoteAPIStatus == HostState.READY)
                                             hostState = FWAppObj.FWHost.HostState;
-                                        strResponse = hostState.ToString();
+                                        strResponse = hostState.DeclaredName();
                                     }
                                     else if (args[2].ToUpper().Contains("GETERROR") == true)
                                     {
