@@ -58,7 +58,7 @@ namespace SelvaDex
                     data.ElementList.Add(new PDOElement(PDOEnum.Max_Voltage, maxVoltage, maxVoltage_val, DecValuetoString(maxVoltage_val, "V"), s4));
                     data.ElementList.Add(new PDOElement(PDOEnum.Peak_Current, peakC, peakC, "", s3));
                     data.ElementList.Add(new PDOElement(PDOEnum.programmable_power_Supply_Type, ppsType, ppsType, DecValuetoString(ppsType, ""), s2));
-                    data.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, pdoType, pdoType, supplyType.ToString(), s1));
+                    data.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, pdoType, pdoType, supplyType.DeclaredName(), s1));
 
                     // The "#.##" format prints nothing for a value of zero, so an all-zero field
                     // leaves an empty slot in the summary, such as "(~)V W".
@@ -82,7 +82,7 @@ namespace SelvaDex
                     string s4 = "[25:20]";
                     string s5 = "[19:10]";
                     string s6 = "[9:0]";
-                    data.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, pdoType, pdoType, supplyType.ToString(), s1));
+                    data.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, pdoType, pdoType, supplyType.DeclaredName(), s1));
                     data.ElementList.Add(new PDOElement(PDOEnum.programmable_power_Supply_Type, ppsType, ppsType, DecValuetoString(ppsType, ""), s2));
                     string[] arr = EnumHelper.GetEnumDescription((PeakCurrentCapability)peakC).Split(':');
                     string str = "";
@@ -130,7 +130,7 @@ namespace SelvaDex
                     data.ElementList.Add(new PDOElement(PDOEnum.Reserved, peakC, peakC, "", s4));
                     data.ElementList.Add(new PDOElement(PDOEnum.PPS_Power_Limited, zero1, zero1, BitValuetoString(zero1), s3));
                     data.ElementList.Add(new PDOElement(PDOEnum.programmable_power_Supply_Type, ppsType, ppsType, DecValuetoString(ppsType, ""), s2));
-                    data.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, pdoType, pdoType, supplyType.ToString(), s1));
+                    data.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, pdoType, pdoType, supplyType.DeclaredName(), s1));
                     data.PdoDesc = strEPRDesc + "PPS: " + "(" + minVoltage_val.ToString("#.##") + "~" + maxVoltage_val.ToString("#.##") + ")V " + maxCurrent_val.ToString("#.##") + "A";
                 }
             }
@@ -186,7 +186,7 @@ namespace SelvaDex
                     data.ElementList.Add(new PDOElement(PDOEnum.Max_Voltage, maxVoltage, maxVoltage_val, DecValuetoString(maxVoltage_val, "V"), s4));
                     data.ElementList.Add(new PDOElement(PDOEnum.Reserved, peakC, peakC, "", s3));
                     data.ElementList.Add(new PDOElement(PDOEnum.programmable_power_Supply_Type, ppsType, ppsType, DecValuetoString(ppsType, ""), s2));
-                    data.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, pdoType, pdoType, supplyType.ToString(), s1));
+                    data.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, pdoType, pdoType, supplyType.DeclaredName(), s1));
 
                     data.PdoDesc = "EPR AVS: " + "(" + minVoltage_val.ToString("#.##") + "~" + maxVoltage_val.ToString("#.##") + ")V " + maxPower_val.ToString("#.##") + "W";
                 }
@@ -204,7 +204,7 @@ namespace SelvaDex
                     string s3 = "[27:20]";
                     string s4 = "[19:10]";
                     string s5 = "[9:0]";
-                    data.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, pdoType, pdoType, supplyType.ToString(), s1));
+                    data.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, pdoType, pdoType, supplyType.DeclaredName(), s1));
                     data.ElementList.Add(new PDOElement(PDOEnum.programmable_power_Supply_Type, ppsType, ppsType, DecValuetoString(ppsType, ""), s2));
                     data.ElementList.Add(new PDOElement(PDOEnum.Reserved, reserved, reserved, "", s3));
                     data.ElementList.Add(new PDOElement(PDOEnum.Max_Current_15V, maxCurrent15v, maxCurrent15v_val, DecValuetoString(maxCurrent15v_val, "A"), s4,10));
@@ -241,7 +241,7 @@ namespace SelvaDex
                     data.ElementList.Add(new PDOElement(PDOEnum.Max_Voltage, maxVoltage, maxVoltage_val, DecValuetoString(maxVoltage_val, "V"), s4));
                     data.ElementList.Add(new PDOElement(PDOEnum.Reserved, peakC, peakC, "", s3));
                     data.ElementList.Add(new PDOElement(PDOEnum.programmable_power_Supply_Type, ppsType, ppsType, DecValuetoString(ppsType, ""), s2));
-                    data.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, pdoType, pdoType, supplyType.ToString(), s1));
+                    data.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, pdoType, pdoType, supplyType.DeclaredName(), s1));
 
                     data.PdoDesc = "PPS: " + "(" + minVoltage_val.ToString("#.##") + "~" + maxVoltage_val.ToString("#.##") + ")V " + maxCurrent_val.ToString("#.##") + "A";
                 }
@@ -361,14 +361,14 @@ namespace SelvaDex
                             // The position printed here must use the same width as the one used
                             // for the lookup. Otherwise the summary would name a different PDO
                             // than the one decoded.
-                            data.PdoDesc = "PDO#" + ObjectPos1.ToString() + " " + EPRsourceType.ToString() +
+                            data.PdoDesc = "PDO#" + ObjectPos1.ToString() + " " + EPRsourceType.DeclaredName() +
                             "; OpCurrent = " + OperationalCurrent_val.ToString("#0.##") + "A; " + maxVal + MaxCurrent_val.ToString("#0.##") + "A";
                         }
                         else
                         {
                             // In the older layout the position comes from the 3-bit field,
                             // matching the width used for the lookup.
-                            data.PdoDesc = "PDO#" + ObjectPos.ToString() + " " + EPRsourceType.ToString() +
+                            data.PdoDesc = "PDO#" + ObjectPos.ToString() + " " + EPRsourceType.DeclaredName() +
                             "; OpCurrent = " + OperationalCurrent_val.ToString("#0.##") + "A; " + maxVal + MaxCurrent_val.ToString("#0.##") + "A";
                         }
                     }
@@ -428,12 +428,12 @@ namespace SelvaDex
                         data.ElementList.Add(new PDOElement(PDOEnum.Give_Back_Flag, GiveBackFlag, GiveBackFlag, BitValuetoString(GiveBackFlag), s4, 1));
                         if (specRev == 2)
                         {
-                            data.PdoDesc = "PDO#" + ObjectPos1.ToString() + " " + EPRsourceType.ToString() +
+                            data.PdoDesc = "PDO#" + ObjectPos1.ToString() + " " + EPRsourceType.DeclaredName() +
                             "; Operational Power = " + OperationalPower_val.ToString("0.###") + "W";
                         }
                         else
                         {
-                            data.PdoDesc = "PDO#" + ObjectPos.ToString() + " " + EPRsourceType.ToString() +
+                            data.PdoDesc = "PDO#" + ObjectPos.ToString() + " " + EPRsourceType.DeclaredName() +
                             "; Operational Power = " + OperationalPower_val.ToString("0.###") + "W";
                         }
                     }
@@ -488,7 +488,7 @@ namespace SelvaDex
                             data.ElementList.Add(new PDOElement(PDOEnum.Object_Position, ObjectPos1, ObjectPos1, "", s2, 4));
                             // This summary always names AVS, whatever the looked-up supply type
                             // is.
-                            data.PdoDesc = "PDO#" + ObjectPos1.ToString() + " " + PowerSupplyType.AVS.ToString() + ": OpVoltage = " + OperationalVoltage_val.ToString("0.##") + "V; OpCurrent=" + OperationalCurrent_val.ToString("0.##") + "A";
+                            data.PdoDesc = "PDO#" + ObjectPos1.ToString() + " " + PowerSupplyType.AVS.DeclaredName() + ": OpVoltage = " + OperationalVoltage_val.ToString("0.##") + "V; OpCurrent=" + OperationalCurrent_val.ToString("0.##") + "A";
                         }
                         else
                         {
@@ -534,7 +534,7 @@ namespace SelvaDex
                             data.ElementList.Add(new PDOElement(PDOEnum.Object_Position, ObjectPos1, ObjectPos1, "", s2, 4));
                             // This summary uses the looked-up supply type name, unlike the AVS
                             // branch above.
-                            data.PdoDesc = "PDO#" + ObjectPos1.ToString() + " " + EPRsourceType.ToString() + ": OpVoltage = " + OperationalVoltage_val.ToString("0.##") + "V; OpCurrent=" + OperationalCurrent_val.ToString("0.##") + "A";
+                            data.PdoDesc = "PDO#" + ObjectPos1.ToString() + " " + EPRsourceType.DeclaredName() + ": OpVoltage = " + OperationalVoltage_val.ToString("0.##") + "V; OpCurrent=" + OperationalCurrent_val.ToString("0.##") + "A";
                         }
                     }
                     else
@@ -606,7 +606,7 @@ namespace SelvaDex
                             // This writes back to the caller's message, so the BIST type seen by
                             // later processing of that message comes from this decode.
                             msg.BistType = bt;
-                            bis = bt.ToString(); ;
+                            bis = bt.DeclaredName(); ;
                             data.PdoDesc = bis;
                             data.ElementList.Add(new PDOElement(PDOEnum.BIST_TYPE, bdoType, bdoType, bis, s1));
                             data.ElementList.Add(new PDOElement(PDOEnum.Reserved, UnusedBits1, UnusedBits1, "", s3));
@@ -635,8 +635,8 @@ namespace SelvaDex
                             // This writes back to the caller's message in the same way as the
                             // revision 2 path.
                             msg.BistType = bt;
-                            data.PdoDesc = bt.ToString(); ;
-                            data.ElementList.Add(new PDOElement(PDOEnum.BIST_TYPE, bdoType, bdoType, bt.ToString(), s1));
+                            data.PdoDesc = bt.DeclaredName(); ;
+                            data.ElementList.Add(new PDOElement(PDOEnum.BIST_TYPE, bdoType, bdoType, bt.DeclaredName(), s1));
                             data.ElementList.Add(new PDOElement(PDOEnum.Reserved, UnusedBits, UnusedBits, "", s2));
                             data.ElementList.Add(new PDOElement(PDOEnum.BIST_Counter, bistCounter, bistCounter, "", s4));
                         }

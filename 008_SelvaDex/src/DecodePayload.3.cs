@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
+using AppFrameWork;
 
 namespace SelvaDex
 {
@@ -139,7 +140,7 @@ namespace SelvaDex
                             // always comes from the enum name. For example, Discover_ID becomes
                             // "Discover ID".
                             vdmCmd = UsbPDHelper.GetVDMCommandEnum(VDM_cmd);
-                            str_Vdm_Cmd = vdmCmd.ToString().Replace("_", " ");
+                            str_Vdm_Cmd = vdmCmd.DeclaredName().Replace("_", " ");
 
 
                             // The header description reads "command;type; hex". Elements are then
@@ -532,14 +533,14 @@ namespace SelvaDex
                 if (portRole == Port_Power_Role.CablePlug)
                 {
 
-                    Str_ProductTypeUfp = ((VDM_PRODUCT_Type_Cable)ProductType).ToString();
+                    Str_ProductTypeUfp = ((VDM_PRODUCT_Type_Cable)ProductType).DeclaredName();
                     prodType_Cab = (VDM_PRODUCT_Type_Cable)ProductType;
                     prodTypeUFP = (VDM_PRODUCT_Type_UFP)ProductType;
                 }
                 else
                 {
                     prodTypeUFP = (VDM_PRODUCT_Type_UFP)ProductType;
-                    Str_ProductTypeUfp = ((VDM_PRODUCT_Type_UFP)ProductType).ToString();
+                    Str_ProductTypeUfp = ((VDM_PRODUCT_Type_UFP)ProductType).DeclaredName();
 
                     // For revision 1, UFP product type 3 is shown as Reserved. Only the label
                     // changes; the returned prodTypeUFP still carries the cast value.
@@ -556,7 +557,7 @@ namespace SelvaDex
                 // prodTypeDFP stays UNKNOWN, and the caller's DRD and DFP checks depend on that.
                 if (specRev == 2)
                 {
-                    Str_ProductTypeDFP = ((VDM_PRODUCT_Type_DFP)Product_Type_DFP).ToString();
+                    Str_ProductTypeDFP = ((VDM_PRODUCT_Type_DFP)Product_Type_DFP).DeclaredName();
                     prodTypeDFP = (VDM_PRODUCT_Type_DFP)Product_Type_DFP;
                 }
 

@@ -670,7 +670,7 @@ namespace SelvaDex
 
 
                 // soptype is formatted into the description through the enum's name.
-                objData.PdoDesc = string.Format("{0} DP Configuration VDO: ", soptype) + UsbPDHelper.GetHexString(uiPDO, 32);
+                objData.PdoDesc = string.Format("{0} DP Configuration VDO: ", soptype.DeclaredName()) + UsbPDHelper.GetHexString(uiPDO, 32);
 
                 objData.ElementList.Add(new PDOElement(PDOEnum.Select_Config, B1to0_PortConfigu, B1to0_PortConfigu, strPortConfigu, strB1to0_PortConfigu, 0));
                 objData.ElementList.Add(new PDOElement(PDOEnum.Displayport_Signaling, B5to2_Signaling, B5to2_Signaling, strSignaling, strB5to2_Signaling, 0));

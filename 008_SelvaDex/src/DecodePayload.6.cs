@@ -228,10 +228,10 @@ namespace SelvaDex
                         PdI.PdoRawData = pdoList[0];
                         PdI.PdoDesc = "No-answer_Charger_Status_NACK";
                         data.Add(PdI);
-                        PDOData PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.ToString());
+                        PDOData PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.DeclaredName());
                         for (int i = 1; i < pdoList.Count; i++)
                         {
-                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.ToString());
+                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.DeclaredName());
                             PdI2.PdoRawData = pdoList[i];
                             data.Add(PdI2);
                         }
@@ -266,10 +266,10 @@ namespace SelvaDex
                         PdI.PdoRawData = pdoList[0];
                         PdI.PdoDesc = "No-answer Charger Temperature";
                         data.Add(PdI);
-                        PDOData PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.ToString());
+                        PDOData PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.DeclaredName());
                         for (int i = 1; i < pdoList.Count; i++)
                         {
-                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.ToString());
+                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.DeclaredName());
                             PdI2.PdoRawData = pdoList[i];
                             data.Add(PdI2);
                         }
@@ -308,7 +308,7 @@ namespace SelvaDex
                         PDOData PdI2 = new PDOData("No-answer Charger Connector Temperature");
                         for (int i = 1; i < pdoList.Count; i++)
                         {
-                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.ToString());
+                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.DeclaredName());
                             PdI2.PdoRawData = pdoList[i];
                             data.Add(PdI2);
                         }
@@ -356,7 +356,7 @@ namespace SelvaDex
                         PDOData PdI2 = new PDOData("Answer_Charger_Type_NACK");
                         for (int i = 1; i < pdoList.Count; i++)
                         {
-                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.ToString());
+                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.DeclaredName());
                             PdI2.PdoRawData = pdoList[i];
                             data.Add(PdI2);
                         }
@@ -396,7 +396,7 @@ namespace SelvaDex
                         PDOData PdI2 = new PDOData("No-answer Charger Protocol version");
                         for (int i = 1; i < pdoList.Count; i++)
                         {
-                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.ToString());
+                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.DeclaredName());
                             PdI2.PdoRawData = pdoList[i];
                             data.Add(PdI2);
                         }
@@ -433,7 +433,7 @@ namespace SelvaDex
                         PDOData PdI2 = new PDOData("No-answer Charger Case Temperature");
                         for (int i = 1; i < pdoList.Count; i++)
                         {
-                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.ToString());
+                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.DeclaredName());
                             PdI2.PdoRawData = pdoList[i];
                             data.Add(PdI2);
                         }
@@ -474,7 +474,7 @@ namespace SelvaDex
                         // is listed as a plain NACK entry next to the trailing words.
                         for (int i = 0; i < pdoList.Count; i++)
                         {
-                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.ToString());
+                            PdI2 = new PDOData(VDM_CMD_Type_QC.NACK.DeclaredName());
                             PdI2.PdoRawData = pdoList[i];
                             data.Add(PdI2);
                         }

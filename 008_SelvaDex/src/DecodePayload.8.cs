@@ -543,11 +543,11 @@ namespace SelvaDex
 
                     if (tempEnum != PDOEnum.Reserved)
                     {
-                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Action, action, (double)action, tempEnum.ToString(), bytesAction));
+                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Action, action, (double)action, tempEnum.DeclaredName(), bytesAction));
                     }
                     else
                     {
-                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Action, action, action, PDOEnum.Reserved.ToString(), bytesAction));
+                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Action, action, action, PDOEnum.Reserved.DeclaredName(), bytesAction));
                     }
 
 
@@ -593,19 +593,19 @@ namespace SelvaDex
                     }
                     else if (tempEnum == PDOEnum.EnterFailed)
                     {
-                        string temp = tempEnum.ToString() + " - " + message;
+                        string temp = tempEnum.DeclaredName() + " - " + message;
                         pdoData.ElementList.Add(new PDOElement(PDOEnum.Data, rdoPosition, (double)rdoPosition, temp, bytesRdo));
                     }
                     else
                     {
-                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Data, rdoPosition, rdoPosition, PDOEnum.Reserved.ToString(), bytesRdo));
+                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Data, rdoPosition, rdoPosition, PDOEnum.Reserved.DeclaredName(), bytesRdo));
                     }
 
 
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reserved, reserved, PDOEnum.Reserved.ToString(), bytesReserved));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reserved, reserved, PDOEnum.Reserved.DeclaredName(), bytesReserved));
 
 
-                    pdoData.PdoDesc = "EPR Mode Data Object --> " + tempEnum.ToString();
+                    pdoData.PdoDesc = "EPR Mode Data Object --> " + tempEnum.DeclaredName();
                     ePDOList.Add(pdoData);
 
                 }

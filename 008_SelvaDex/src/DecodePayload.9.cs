@@ -256,7 +256,7 @@ namespace SelvaDex
                                 pdoData.ElementList.Add(new PDOElement(PDOEnum.Object_Position, objectPos, objectPos, "", Op_Position));
                                 // The summary labels this object AVS even though PdoType is
                                 // Augmented_PDO.
-                                pdoData.PdoDesc = "PDO#" + objectPos.ToString() + " " + PowerSupplyType.AVS.ToString() + ": OpVoltage = " + maxOpVoltDec.ToString("#.##") + "V; OpCurrent=" + maxCurrDec.ToString("#.##") + "A";
+                                pdoData.PdoDesc = "PDO#" + objectPos.ToString() + " " + PowerSupplyType.AVS.DeclaredName() + ": OpVoltage = " + maxOpVoltDec.ToString("#.##") + "V; OpCurrent=" + maxCurrDec.ToString("#.##") + "A";
                             }
                             else //if SPR apdo
                             {
@@ -310,7 +310,7 @@ namespace SelvaDex
                                 pdoData.ElementList.Add(new PDOElement(PDOEnum.Capability_Mismatch, vmic, vmic, BitValuetoString(vmic), VmicBitPos));
                                 pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reserved2, reserved2, "", Reserved_BitPos));
                                 pdoData.ElementList.Add(new PDOElement(PDOEnum.Object_Position, objectPos, objectPos, "", Op_Position));
-                                pdoData.PdoDesc = "PDO#" + objectPos.ToString() + " " + PowerSupplyType.Augmented_PDO.ToString() + ": OpVoltage = " + maxOpVoltDec.ToString("#.##") + "V; OpCurrent=" + maxCurrDec.ToString("#.##") + "A";
+                                pdoData.PdoDesc = "PDO#" + objectPos.ToString() + " " + PowerSupplyType.Augmented_PDO.DeclaredName() + ": OpVoltage = " + maxOpVoltDec.ToString("#.##") + "V; OpCurrent=" + maxCurrDec.ToString("#.##") + "A";
                             }
                         }
                         else

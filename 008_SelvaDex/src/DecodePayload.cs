@@ -141,7 +141,7 @@ namespace SelvaDex
             {
                 for (int i = 0; i < pdoList.Count; i++)
                 {
-                    PDOData pdoData = new PDOData(MsgType.Reserved.ToString());
+                    PDOData pdoData = new PDOData(MsgType.Reserved.DeclaredName());
 
                     pdoData.PdoRawData = pdoList[i];
                     pdoDataList.Add(pdoData);
@@ -190,7 +190,7 @@ namespace SelvaDex
 
                 // Default entry named after the message type. It is appended bare when no branch
                 // below replaces it.
-                PDOData pData = new PDOData(pkt.ToString());
+                PDOData pData = new PDOData(pkt.DeclaredName());
 
                 List<PDOData> pDataList = new List<PDOData>();
 
@@ -553,7 +553,7 @@ namespace SelvaDex
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Unconstrained_Power, UnConstrained, UnConstrained, BitValuetoString(UnConstrained), strUnConstrained, 1));
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.USB_Suspend_Supported, HigherCap, HigherCap, BitValuetoString(HigherCap), strHigherCap, 1));
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Dual_Role_Power, DualRolePwr, DualRolePwr, BitValuetoString(DualRolePwr), strDualRolePwr, 1));
-                        descPdoData.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, supplyType, supplyType, PwType.ToString(), strSupplyType, 2));
+                        descPdoData.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, supplyType, supplyType, PwType.DeclaredName(), strSupplyType, 2));
                         descPdoData.PdoDesc = strDesc + "FS: " + vv.ToString("#.##") + "V " + ii.ToString("#.##") + "A";
                     }
                     else if (PwType == PowerSupplyType.Battery)
@@ -575,7 +575,7 @@ namespace SelvaDex
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Max_Power, MaxI, maxpwr, DecValuetoString(maxpwr, "W"), strMaxI, 10));
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Max_Voltage, V, vv, DecValuetoString(vv, "V"), strV, 10));
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Min_Voltage, MaxV, maxvv, DecValuetoString(maxvv, "V"), strMaxV, 10));
-                        descPdoData.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, supplyType, supplyType, PwType.ToString(), strSupplyType, 2));
+                        descPdoData.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, supplyType, supplyType, PwType.DeclaredName(), strSupplyType, 2));
                         // The description shows the range as bits 19:10 to bits 29:20, then the
                         // power.
                         descPdoData.PdoDesc = strDesc + "BS: (" + maxvv.ToString("#.##") + "~" + vv.ToString("#.##") + ")V " + maxpwr.ToString("#.###") + "W";
@@ -598,7 +598,7 @@ namespace SelvaDex
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Max_Current, MaxI, maxi, DecValuetoString(maxi, "A"), strMaxI, 10));
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Min_Voltage, MaxV, maxvv, DecValuetoString(maxvv, "V"), strMaxV, 10));
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Max_Voltage, V, vv, DecValuetoString(vv, "V"), strV, 10));
-                        descPdoData.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, supplyType, supplyType, PwType.ToString(), strSupplyType, 2));
+                        descPdoData.ElementList.Add(new PDOElement(PDOEnum.Supply_Type, supplyType, supplyType, PwType.DeclaredName(), strSupplyType, 2));
                         descPdoData.PdoDesc = strDesc + "VS: (" + maxvv.ToString("#.##") + "~" + vv.ToString("#.##") + ")V " + maxi.ToString("#.##") + "A";
                     }
                     else if (PwType == PowerSupplyType.Augmented_PDO)

@@ -90,8 +90,8 @@ namespace SelvaDex
                         string strPDO = "";
                         foreach (byte b in list[i].PdoByteList)
                             strPDO += "0x" + b.ToString("X2") + "-";
-                        stwriter.WriteLine(string.Join(",", (i + 1).ToString().PadRight(5), list[i].sopType.ToString().PadRight(10),
-                            (list[i].msgDataRole + "/" + list[i].msgPwrRole).PadRight(20), list[i].msgID.ToString().PadRight(4),
+                        stwriter.WriteLine(string.Join(",", (i + 1).ToString().PadRight(5), list[i].sopType.DeclaredName().PadRight(10),
+                            (list[i].msgDataRole.DeclaredName() + "/" + list[i].msgPwrRole.DeclaredName()).PadRight(20), list[i].msgID.ToString().PadRight(4),
                             list[i].msgType.DeclaredName().PadRight(20), FormatTime(list[i].dStartTime, Units.BASE_UNIT),
                             FormatTime(list[i].dStopTime, Units.BASE_UNIT), list[i].MsgDesc.PadRight(20),
                             ("0x" + list[i].Header.ToString("X4")).PadRight(10), strPDO.PadRight(30)));

@@ -42,7 +42,7 @@ namespace SelvaDex
                 // The Request_Chunk description chooses which static buffer is used: response
                 // chunks go to Response_Dic, everything else to Request_Dic. Both buffers are
                 // shared by all instances.
-                if (pdoExdHdr.GetPDOElement(PDOEnum.Request_Chunk, "").Desc == Request_chk.Response_Chunk.ToString()) tempDic = Response_Dic;
+                if (pdoExdHdr.GetPDOElement(PDOEnum.Request_Chunk, "").Desc == Request_chk.Response_Chunk.DeclaredName()) tempDic = Response_Dic;
                 else tempDic = Request_Dic;
 
                 if (isChunked)
@@ -82,7 +82,7 @@ namespace SelvaDex
 
                 // The buffer is written back so that later chunks of the same message append to
                 // it.
-                if (pdoExdHdr.GetPDOElement(PDOEnum.Request_Chunk, "").Desc == Request_chk.Response_Chunk.ToString()) Response_Dic = tempDic;
+                if (pdoExdHdr.GetPDOElement(PDOEnum.Request_Chunk, "").Desc == Request_chk.Response_Chunk.DeclaredName()) Response_Dic = tempDic;
                 else Request_Dic = tempDic;
             }
             catch (Exception e)

@@ -1,6 +1,7 @@
 using System;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json;
+using AppFrameWork;
 
 namespace SelvaDex
 {
@@ -35,11 +36,11 @@ namespace SelvaDex
             return result1;
         }
         /// <summary>
-        /// Writes the enum as its name string.
+        /// Writes the enum under its declared name (the first of the names its value has).
         /// </summary>
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-            writer.WriteValue(value?.ToString());
+            writer.WriteValue((value as Enum)?.DeclaredName());
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SelvaDex.DPEnum;
+using AppFrameWork;
 
 namespace SelvaDex
 {
@@ -205,7 +206,7 @@ namespace SelvaDex
         {
             if (err != PDErrorType.NO_ERROR)
             {
-                ErrorTypeDesc += err.ToString() + "\n";
+                ErrorTypeDesc += err.DeclaredName() + "\n";
             }
         }
         public string GetError()
@@ -234,7 +235,7 @@ namespace SelvaDex
                         {
                             // Needs QCField set; the constructor creates one, but a null assigned
                             // later would throw here.
-                            str = QCField.D_plusor_minus.ToString() + " - " + QCField.Channel_oper.ToString();
+                            str = QCField.D_plusor_minus.DeclaredName() + " - " + QCField.Channel_oper.DeclaredName();
                         }
                         break;
                     default:
@@ -251,15 +252,15 @@ namespace SelvaDex
         public override string ToString()
         {
             string rtnStr = "";
-            string str = $@"Message type: {msgType}";
+            string str = $@"Message type: {msgType.DeclaredName()}";
             if (msgTypeSec != MsgTypeSec.NONE)
             {
-                str += $" - {msgTypeSec}";
+                str += $" - {msgTypeSec.DeclaredName()}";
             }
             rtnStr = str;
             if (msgType == MsgType.VendorDefined)
             {
-                rtnStr = $@"{str} - {vdmCmd} - {vdmCmdType}";
+                rtnStr = $@"{str} - {vdmCmd.DeclaredName()} - {vdmCmdType.DeclaredName()}";
             }
             // Appends the global index so otherwise identical messages can be told apart.
             return rtnStr += $" - {ActualGlobalIndex}";
@@ -317,7 +318,7 @@ namespace SelvaDex
 
         public string GetMessageName()
         {
-            return msgType.ToString();
+            return msgType.DeclaredName();
         }
     }
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using AppFrameWork;
 
 namespace SelvaDex
 {
@@ -64,13 +65,13 @@ namespace SelvaDex
         #endregion pdosubelement
         public string getBitIndex(PDOEnum en)
         {
-            string strBitIdx = en.ToString() + " " + BitIndexRange;
+            string strBitIdx = en.DeclaredName() + " " + BitIndexRange;
             return strBitIdx;
         }
         public override string ToString()
         {
             string rtnStr = "";
-            rtnStr = string.Format("{0} ParVal:{1} DecVal:{2}", PdoType, ParamValue, DecValue);
+            rtnStr = string.Format("{0} ParVal:{1} DecVal:{2}", PdoType.DeclaredName(), ParamValue, DecValue);
 
             return rtnStr;
         }

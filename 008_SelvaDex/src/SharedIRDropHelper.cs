@@ -246,7 +246,7 @@ namespace SelvaDex
                         // message box and returns 1.
                         default:
                             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Logs_Normal, MethodBase.GetCurrentMethod().Name + "" +
-                                                               $@" - unexpected cable type {currentCableType} in {FWAppObj.FWHost.ApplicationType}");
+                                                               $@" - unexpected cable type {currentCableType} in {FWAppObj.FWHost.ApplicationType.DeclaredName()}");
                             FWAppObj.FWHost.ShowMessage("Unexpected Cable Type", "IR Drop Cable Type");
 
                             break;
@@ -273,7 +273,7 @@ namespace SelvaDex
                             break;
                         default:
                             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Logs_Normal, MethodBase.GetCurrentMethod().Name + "" +
-                                                               $@" - unexpected cable type {currentCableType} in {FWAppObj.FWHost.ApplicationType}");
+                                                               $@" - unexpected cable type {currentCableType} in {FWAppObj.FWHost.ApplicationType.DeclaredName()}");
                             FWAppObj.FWHost.ShowMessage("Unexpected Cable Type", "IR Drop Cable Type");
                             break;
                     }

@@ -82,13 +82,13 @@ namespace SelvaDex
             pd.PdoRawData = header & 0xFFFF;
             pd.ByteCount = 2;
             bool cable = sopType == SOP_TYPE.SOP1 || sopType == SOP_TYPE.SOP2;
-            pd.ElementList.Add(new PDOElement(PDOEnum.Message_Type, h.MsgType, h.MsgType, "Message Type : " + msgType, "[4:0]", 5));
+            pd.ElementList.Add(new PDOElement(PDOEnum.Message_Type, h.MsgType, h.MsgType, "Message Type : " + msgType.DeclaredName(), "[4:0]", 5));
             pd.ElementList.Add(new PDOElement(PDOEnum.Port_Data_Role, h.PortDataRoleOrResv, h.PortDataRoleOrResv,
                 cable ? "Reserved" : "Port Data Role : " + (h.PortDataRoleOrResv == 1 ? "DFP" : "UFP"), "[5]", 1));
             pd.ElementList.Add(new PDOElement(PDOEnum.Spec_Rev, h.SpecRev, h.SpecRev, "Specification Revision : " + GetSpecRevision(h.SpecRev), "[7:6]", 2));
             Port_Power_Role role = GetPD_Port_PowerRole(h.PortPowerRoleOrCablePlug, sopType);
             pd.ElementList.Add(new PDOElement(cable ? PDOEnum.Cable_Plug : PDOEnum.Port_Power_Role, h.PortPowerRoleOrCablePlug, h.PortPowerRoleOrCablePlug,
-                (cable ? "Cable Plug : " : "Port Power Role : ") + role, "[8]", 1));
+                (cable ? "Cable Plug : " : "Port Power Role : ") + role.DeclaredName(), "[8]", 1));
             pd.ElementList.Add(new PDOElement(PDOEnum.Message_ID, h.MsgId, h.MsgId, "Message ID : " + h.MsgId, "[11:9]", 3));
             pd.ElementList.Add(new PDOElement(PDOEnum.No_of_Data_objects, h.NoOfDataObj, h.NoOfDataObj, "Number of Data Objects : " + h.NoOfDataObj, "[14:12]", 3));
             pd.ElementList.Add(new PDOElement(PDOEnum.Extended, h.Extended, h.Extended, "Extended : " + h.Extended, "[15]", 1));
@@ -258,13 +258,13 @@ namespace SelvaDex
 
         public static string GetPayloadDesc(MsgType msgType, List<PDOData> pdoList)
         {
-            return msgType + (pdoList == null ? "" : string.Concat(pdoList.Select(p => Environment.NewLine + p.PdoDesc)));
+            return msgType.DeclaredName() + (pdoList == null ? "" : string.Concat(pdoList.Select(p => Environment.NewLine + p.PdoDesc)));
         }
 
         public static List<KeyValuePair<string, string>> GetHeaderNameValuePair(PDMessage msg)
         {
             return GetHeaderDetails(msg.Header, msg.sopType, msg.msgType).ElementList
-                .Select(e => new KeyValuePair<string, string>(e.PdoType.ToString(), e.Desc)).ToList();
+                .Select(e => new KeyValuePair<string, string>(e.PdoType.DeclaredName(), e.Desc)).ToList();
         }
 
         public static List<Dictionary<string, string>> GetPayLoadNameValuePair(PDMessage msg)
@@ -274,7 +274,7 @@ namespace SelvaDex
             {
                 Dictionary<string, string> d = new Dictionary<string, string>();
                 foreach (PDOElement e in pd.ElementList)
-                    d[e.PdoType.ToString()] = e.Desc;
+                    d[e.PdoType.DeclaredName()] = e.Desc;
                 r.Add(d);
             }
             return r;
