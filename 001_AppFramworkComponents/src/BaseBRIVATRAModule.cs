@@ -358,13 +358,13 @@ namespace AppFramworkComponents
                         if (GetInstalledLicenses()["Beltara General Rx Test"] == LicenseType.DEMO_DEVELOPER ||
                             GetInstalledLicenses()["Beltara General Rx Test"] == LicenseType.PERM_DEVELOPER )
                         {
-                            ((BaseBRIVATRAPanel)(panel)).SetMode(AppModeDecryptKey.Replace("XXXX", AppFrameWork.AppMode.DEVELOPER.ToString()));
+                            ((BaseBRIVATRAPanel)(panel)).SetMode(AppModeDecryptKey.Replace("XXXX", AppFrameWork.AppMode.DEVELOPER.DeclaredName()));
                             ((BaseBRIVATRAPanel)(panel)).DoDeveloperMode();
                             AppFrameWork.FWAppObj.AppMode = AppFrameWork.AppMode.DEVELOPER;
                         }
                         else
                         {
-                            ((BaseBRIVATRAPanel)(panel)).SetMode(AppModeDecryptKey.Replace("XXXX", AppFrameWork.AppMode.USER.ToString()));
+                            ((BaseBRIVATRAPanel)(panel)).SetMode(AppModeDecryptKey.Replace("XXXX", AppFrameWork.AppMode.USER.DeclaredName()));
                             ((BaseBRIVATRAPanel)(panel)).DoUserMode();
                             AppFrameWork.FWAppObj.AppMode = AppFrameWork.AppMode.USER;
                         }
@@ -374,13 +374,13 @@ namespace AppFramworkComponents
                     if (License == LicenseType.DEMO_DEVELOPER ||
                         License == LicenseType.PERM_DEVELOPER)
                     {
-                        ((BaseBRIVATRAPanel)(panel)).SetMode(AppModeDecryptKey.Replace("XXXX", AppFrameWork.AppMode.DEVELOPER.ToString()));
+                        ((BaseBRIVATRAPanel)(panel)).SetMode(AppModeDecryptKey.Replace("XXXX", AppFrameWork.AppMode.DEVELOPER.DeclaredName()));
                         ((BaseBRIVATRAPanel)(panel)).DoDeveloperMode();
                         AppFrameWork.FWAppObj.AppMode = AppFrameWork.AppMode.DEVELOPER;
                     }
                     else
                     {
-                        ((BaseBRIVATRAPanel)(panel)).SetMode(AppModeDecryptKey.Replace("XXXX", AppFrameWork.AppMode.USER.ToString()));
+                        ((BaseBRIVATRAPanel)(panel)).SetMode(AppModeDecryptKey.Replace("XXXX", AppFrameWork.AppMode.USER.DeclaredName()));
                         ((BaseBRIVATRAPanel)(panel)).DoUserMode();
                         AppFrameWork.FWAppObj.AppMode = AppFrameWork.AppMode.USER;
                     }
@@ -518,7 +518,7 @@ namespace AppFramworkComponents
             foreach (var itm in AppFrameWorkHelper.LicenseManager.AppLicenseList)
             {
                 Licenses.Add(EncryptString(itm.AppLicenseName, EncryptKey),
-                    EncryptString(itm.License.ToString(), EncryptKey));
+                    EncryptString(itm.License.DeclaredName(), EncryptKey));
             }
             return Licenses;
         }

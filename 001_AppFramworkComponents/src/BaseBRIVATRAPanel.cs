@@ -171,9 +171,9 @@ namespace AppFramworkComponents
             string endFix = AppModeDecryptKey.Substring(indxBase + 4);
             strMode = strMode.Replace(startFix, "");
             strMode = strMode.Replace(endFix, "");
-            if (strMode == AppFrameWork.AppMode.USER.ToString())
+            if (strMode == AppFrameWork.AppMode.USER.DeclaredName())
                 AppMode = AppFrameWork.AppMode.USER;
-            if (strMode == AppFrameWork.AppMode.DEVELOPER.ToString())
+            if (strMode == AppFrameWork.AppMode.DEVELOPER.DeclaredName())
             {
                 AppMode = AppFrameWork.AppMode.DEVELOPER;
                 // Only developer mode shows the include checkbox, so users cannot change which

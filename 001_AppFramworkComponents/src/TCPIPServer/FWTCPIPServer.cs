@@ -398,7 +398,7 @@ namespace AppFramworkComponents.TCPIPServer
                                             if (FWAppObj.FWHost.RemoteAPIStatus == HostState.NotImplemented)
                                                 remoteAPIStatus = FWAppObj.FWHost.HostState;
 
-                                            strData = remoteAPIStatus.ToString();
+                                            strData = remoteAPIStatus.DeclaredName();
                                         }
                                         else if (strHost[2].ToUpper().Contains("GETERROR"))
                                         {
