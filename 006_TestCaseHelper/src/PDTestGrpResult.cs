@@ -37,7 +37,7 @@ namespace TestCaseHelper
 
         public PDTestGrpResult(TestGroup grpname, string description)
         {
-            this.Testgrpname = grpname.ToString();
+            this.Testgrpname = grpname.DeclaredName();
 
             // Assumes the enum name is at least 9 characters long, a fixed 8-character prefix plus
             // one more. A shorter name throws. If the 9th character is "_", it is dropped as well.

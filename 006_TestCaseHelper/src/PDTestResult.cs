@@ -541,7 +541,7 @@ namespace TestCaseHelper
         }
         public override string ToString()
         {
-            string message = string.Format("{0} : {1}", this.TestResult, TestDesc);
+            string message = string.Format("{0} : {1}", this.TestResult.DeclaredName(), TestDesc);
 
             return message;
 

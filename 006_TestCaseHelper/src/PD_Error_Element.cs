@@ -61,7 +61,7 @@ namespace TestCaseHelper
                 string str = "";
                 if (errorId_Com_Check != CommonCheck_PD_Error.Invalid)
                 {
-                    str = errorId_Com_Check.ToString();
+                    str = errorId_Com_Check.DeclaredName();
                 }
                 else if (errorId_Com_Procedure != CommonProcedure_PD_Error.NA)
                 {
