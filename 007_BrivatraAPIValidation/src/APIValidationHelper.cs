@@ -346,7 +346,7 @@ namespace Brivatra.APIValidation
                     {
                         testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_PASS);
                         string testDesc = string.Format("UUT respond {0} message to {1} message Expected time is within tSenderResponse Min {2}ms Obtained time : {3} ms." +
-                        "Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                        "Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
                         PDSpecLimits.tSenderResponse_Min, timeRespose, respPdMsg.ActualGlobalIndex);
                         testResultObj.UpdateTestDesc(testDesc);
                     }
@@ -354,7 +354,7 @@ namespace Brivatra.APIValidation
                     {
                         testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                         string testDesc = string.Format("UUT respond {0} message to {1} message Expected time is within tSenderResponse Min {2}ms Obtained time : {3} ms." +
-                        "Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                        "Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
                         PDSpecLimits.tSenderResponse_Min, timeRespose, respPdMsg.ActualGlobalIndex);
                         testResultObj.UpdateTestDesc(testDesc);
                     }
@@ -367,7 +367,7 @@ namespace Brivatra.APIValidation
                     {
                         testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_PASS);
                         string testDesc = string.Format("UUT respond {0} message to {1} message Expected time is within tPSSourceOn SPR Min {2}ms Obtained time : {3} ms." +
-                        "Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                        "Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
                         PDSpecLimits.tPSSourceOn_SPR_Min, timeRespose, respPdMsg.ActualGlobalIndex);
                         testResultObj.UpdateTestDesc(testDesc);
                     }
@@ -375,7 +375,7 @@ namespace Brivatra.APIValidation
                     {
 						testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
 						string testDesc = string.Format("UUT respond {0} message to {1} message Expected time is withintPSSourceOn SPR Min {2}ms Obtained time : {3} ms." +
-                        "Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                        "Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
 						PDSpecLimits.tPSSourceOn_SPR_Min, timeRespose, respPdMsg.ActualGlobalIndex);
                         testResultObj.UpdateTestDesc(testDesc);
                     }
@@ -414,7 +414,7 @@ namespace Brivatra.APIValidation
                                             testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_PASS);
                                             string testDesc = string.Format("UUT respondeded {0} message to {1} message Expected time : tChunkingNotSupported(40ms <= X <= 50ms)" +
                                             " Obtained time : {2} ms." +
-                                            "Packet index#{3}", respPdMsg.msgType, initPdMsg.msgType, timeRespose, respPdMsg.ActualGlobalIndex);
+                                            "Packet index#{3}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(), timeRespose, respPdMsg.ActualGlobalIndex);
                                             testResultObj.UpdateTestDesc(testDesc);
                                         }
                                         else
@@ -422,7 +422,7 @@ namespace Brivatra.APIValidation
                                             testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                                             string testDesc = string.Format("UUT responded {0} message to {1} message Expected time :  tChunkingNotSupported(40ms <= X <= 50ms)" +
                                             " Obtained time : {2} ms." +
-                                            "Packet index#{3}", respPdMsg.msgType, initPdMsg.msgType, timeRespose, respPdMsg.ActualGlobalIndex);
+                                            "Packet index#{3}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(), timeRespose, respPdMsg.ActualGlobalIndex);
                                             testResultObj.UpdateTestDesc(testDesc);
                                         }
                                     }
@@ -432,7 +432,7 @@ namespace Brivatra.APIValidation
                                         {
                                             testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_PASS);
                                             string testDesc = string.Format("UUT responded {0} message to {1} message Expected time is within tSenderResponse Min {2}ms Obtained time : {3} ms." +
-                                            "Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                                            "Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
                                             PDSpecLimits.tSenderResponse_Min, timeRespose, respPdMsg.ActualGlobalIndex);
                                             testResultObj.UpdateTestDesc(testDesc);
                                         }
@@ -440,7 +440,7 @@ namespace Brivatra.APIValidation
                                         {
                                             testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                                             string testDesc = string.Format("UUT responded {0} message to {1} message Expected time is within tSenderResponse Min {2}ms Obtained time : {3} ms." +
-                                            "Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                                            "Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
                                             PDSpecLimits.tSenderResponse_Min, timeRespose, respPdMsg.ActualGlobalIndex);
                                             testResultObj.UpdateTestDesc(testDesc);
                                         }
@@ -452,7 +452,7 @@ namespace Brivatra.APIValidation
                                     testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                                     string testDesc = string.Format("UUT respond {0} message to {1} message Expected time :  tChunkingNotSupported(40ms <= X <= 50ms)" +
                                     " Obtained time : {2} ms." +
-                                    "Packet index#{3}", respPdMsg.msgType, initPdMsg.msgType, timeRespose, respPdMsg.ActualGlobalIndex);
+                                    "Packet index#{3}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(), timeRespose, respPdMsg.ActualGlobalIndex);
                                     testResultObj.UpdateTestDesc(testDesc);
                                 }
                             }
@@ -464,7 +464,7 @@ namespace Brivatra.APIValidation
                                 {
                                     testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_PASS);
                                     string testDesc = string.Format("UUT respond {0} message to {1} message Expected time is within tSenderResponse Min {2}ms Obtained time : {3} ms." +
-                                    "Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                                    "Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
                                     PDSpecLimits.tSenderResponse_Min, timeRespose, respPdMsg.ActualGlobalIndex);
                                     testResultObj.UpdateTestDesc(testDesc);
                                 }
@@ -472,7 +472,7 @@ namespace Brivatra.APIValidation
                                 {
                                     testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                                     string testDesc = string.Format("UUT respond {0} message to {1} message Expected time is within tSenderResponse Min {2}ms Obtained time : {3} ms." +
-                                    "Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                                    "Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
                                     PDSpecLimits.tSenderResponse_Min, timeRespose, respPdMsg.ActualGlobalIndex);
                                     testResultObj.UpdateTestDesc(testDesc);
                                 }
@@ -484,7 +484,7 @@ namespace Brivatra.APIValidation
                             {
                                 testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_PASS);
                                 string testDesc = string.Format("UUT responded {0} message to {1} message Expected time is within tSenderResponse Min {2}ms Obtained time : {3} ms." +
-                                "Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                                "Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
                                 PDSpecLimits.tSenderResponse_Min, timeRespose, respPdMsg.ActualGlobalIndex);
                                 testResultObj.UpdateTestDesc(testDesc);
                             }
@@ -492,7 +492,7 @@ namespace Brivatra.APIValidation
                             {
                                 testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                                 string testDesc = string.Format("UUT responded {0} message to {1} message Expected time is within tSenderResponse Min {2}ms Obtained time : {3} ms." +
-                                "Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                                "Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
                                 PDSpecLimits.tSenderResponse_Min, timeRespose, respPdMsg.ActualGlobalIndex);
                                 testResultObj.UpdateTestDesc(testDesc);
                             }
@@ -508,7 +508,7 @@ namespace Brivatra.APIValidation
                             {
                                 testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_PASS);
                                 string testDesc = string.Format("UUT responded {0} message to {1} message Expected time is within tSenderResponse Min {2}ms Obtained time : {3} ms." +
-                                "Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                                "Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
                                 PDSpecLimits.tSenderResponse_Min, timeRespose, respPdMsg.ActualGlobalIndex);
                                 testResultObj.UpdateTestDesc(testDesc);
                             }
@@ -516,7 +516,7 @@ namespace Brivatra.APIValidation
                             {
                                 testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                                 string testDesc = string.Format("UUT responded {0} message to {1} message Expected time is within tSenderResponse Min {2}ms Obtained time : {3} ms." +
-                                "Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                                "Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
                                 PDSpecLimits.tSenderResponse_Min, timeRespose, respPdMsg.ActualGlobalIndex);
                                 testResultObj.UpdateTestDesc(testDesc);
                             }
@@ -533,8 +533,8 @@ namespace Brivatra.APIValidation
                                 testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                                 string testDesc = string.Format("UUT respondeded {0} message to {1} message. Expected message is Reject. " +
                                                         "Expected time should be within tSenderResponse Min {2}ms Obtained time : {3} ms." +
-                                                        "Packet index#{4}", respPdMsg.msgType,
-                                                        initPdMsg.msgType, PDSpecLimits.tSenderResponse_Min, timeRespose, respPdMsg.ActualGlobalIndex);
+                                                        "Packet index#{4}", respPdMsg.msgType.DeclaredName(),
+                                                        initPdMsg.msgType.DeclaredName(), PDSpecLimits.tSenderResponse_Min, timeRespose, respPdMsg.ActualGlobalIndex);
                                 testResultObj.UpdateTestDesc(testDesc);
                             }
                         }
@@ -565,14 +565,14 @@ namespace Brivatra.APIValidation
                 {
                     testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_PASS);
                     string testDesc = string.Format("UUT respond {0} message to {1} message Expected time is within tSoftReset_Max" +
-                    "  {2}ms Obtained time : {3} ms. Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                    "  {2}ms Obtained time : {3} ms. Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
                     PDSpecLimits.tSoftReset_Max, timeRespose, respPdMsg.ActualGlobalIndex);
                     testResultObj.UpdateTestDesc(testDesc);
                 }
                 else
                 {
                     testResultObj.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
-                    string testDesc = string.Format("UUT respond {0} message to {1} message Expected time is within tSoftReset_Max {2}ms Obtained time : {3} ms. Packet index#{4}", respPdMsg.msgType, initPdMsg.msgType,
+                    string testDesc = string.Format("UUT respond {0} message to {1} message Expected time is within tSoftReset_Max {2}ms Obtained time : {3} ms. Packet index#{4}", respPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(),
                     PDSpecLimits.tSoftReset_Max, timeRespose, respPdMsg.ActualGlobalIndex);
                     testResultObj.UpdateTestDesc(testDesc);
                 }
@@ -594,7 +594,7 @@ namespace Brivatra.APIValidation
             iGoodCRCInd = -1;
             PDMessage retRespPdMsg = null;
             PDMessage initPdMsg = null;
-            string initPdMsgName = initPdMsgType.ToString();
+            string initPdMsgName = initPdMsgType.DeclaredName();
 
             PDTestResult resultObj = new PDTestResult(testCaseName, "");
             PDSecTest secTestObj = new PDSecTest(initPdMsgName, "", AppFrameWork.TestResult.TR_PENDING);
@@ -618,7 +618,7 @@ namespace Brivatra.APIValidation
                     {
                         secTestObj.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                         secTestObj.UpdateTestDesc(string.Format("UUT failed to respond for {0} message. Expected Message:{1}." +
-                            "Packet index#{2}", initPdMsg.msgType, respPdMsgType, initPdMsg.ActualGlobalIndex));
+                            "Packet index#{2}", initPdMsg.msgType.DeclaredName(), respPdMsgType.DeclaredName(), initPdMsg.ActualGlobalIndex));
                     }
                     else if (retRespPdMsg.msgType == respPdMsgType || (retRespPdMsg.msgType == MsgType.MT_CHUNK) || retRespPdMsg.msgType == MsgType.MT_EXTENDED || retRespPdMsg.msgType == MsgType.MT_REJECT)
                     {
@@ -637,7 +637,7 @@ namespace Brivatra.APIValidation
                     {
                         secTestObj.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                         secTestObj.UpdateTestDesc(string.Format("Invalid response {0} received for {1} message Expected Message:{2}." +
-                            "Packet index#{3}", retRespPdMsg.msgType, initPdMsg.msgType, respPdMsgType, retRespPdMsg.ActualGlobalIndex));
+                            "Packet index#{3}", retRespPdMsg.msgType.DeclaredName(), initPdMsg.msgType.DeclaredName(), respPdMsgType.DeclaredName(), retRespPdMsg.ActualGlobalIndex));
                     }
                 }
                 else
@@ -967,9 +967,9 @@ namespace Brivatra.APIValidation
             bool retValue = false;
             try
             {
-                PDTestResult secCtrl1Port = new PDTestResult(string.Format("{0}_{1} message at controller1", testName, pdMsgCtrl1Port1.msgType), "");
-                PDTestResult secCtrl2Port = new PDTestResult(string.Format("{0}_{1} message at controller2", testName, pdMsgCtrl1Port1.msgType), "");
-                PDTestResult secCtrlsPorts = new PDTestResult(string.Format("{0}_{1} Between controller1 and controller2", testName, pdMsgCtrl1Port1.msgType), "");
+                PDTestResult secCtrl1Port = new PDTestResult(string.Format("{0}_{1} message at controller1", testName, pdMsgCtrl1Port1.msgType.DeclaredName()), "");
+                PDTestResult secCtrl2Port = new PDTestResult(string.Format("{0}_{1} message at controller2", testName, pdMsgCtrl1Port1.msgType.DeclaredName()), "");
+                PDTestResult secCtrlsPorts = new PDTestResult(string.Format("{0}_{1} Between controller1 and controller2", testName, pdMsgCtrl1Port1.msgType.DeclaredName()), "");
                 double timeBwCtrl1Port1Port2 = pdMsgCtrl1Port2.dStartTime - pdMsgCtrl1Port1.dStartTime;
                 double timeBwCtrl2Port1Port2 = pdMsgCtrl2Port2.dStartTime - pdMsgCtrl2Port1.dStartTime;
                 double timeBwCtrl1Port1Ctrl2Port1 = pdMsgCtrl2Port1.dStartTime - pdMsgCtrl1Port1.dStartTime;
@@ -992,7 +992,7 @@ namespace Brivatra.APIValidation
                         secCtrl1Port.UpdateTestResult(AppFrameWork.TestResult.TR_PASS);
                         secCtrl1Port.UpdateTestDesc(string.Format("Controller#1: {0} message event time difference between Port1 {1} Message #{2} and Port2 " +
                             " {3} Message #{4} is {5}s. ",
-                            pdMsgCtrl1Port1.msgType, pdMsgCtrl1Port1.msgType, pdMsgCtrl1Port1.ActualGlobalIndex, pdMsgCtrl1Port2.msgType, pdMsgCtrl1Port2.ActualGlobalIndex,
+                            pdMsgCtrl1Port1.msgType.DeclaredName(), pdMsgCtrl1Port1.msgType.DeclaredName(), pdMsgCtrl1Port1.ActualGlobalIndex, pdMsgCtrl1Port2.msgType.DeclaredName(), pdMsgCtrl1Port2.ActualGlobalIndex,
                             timeBwCtrl1Port1Port2));
                     }
                     else
@@ -1000,7 +1000,7 @@ namespace Brivatra.APIValidation
                         secCtrl1Port.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                         secCtrl1Port.UpdateTestDesc(string.Format("Controller#1: {0} message event time difference between Port1 {1} Message #{2} and Port2 " +
                         " {3} Message #{4} is {5}s",
-                            pdMsgCtrl1Port1.msgType, pdMsgCtrl1Port1.msgType, pdMsgCtrl1Port1.ActualGlobalIndex, pdMsgCtrl1Port2.msgType, pdMsgCtrl1Port2.ActualGlobalIndex,
+                            pdMsgCtrl1Port1.msgType.DeclaredName(), pdMsgCtrl1Port1.msgType.DeclaredName(), pdMsgCtrl1Port1.ActualGlobalIndex, pdMsgCtrl1Port2.msgType.DeclaredName(), pdMsgCtrl1Port2.ActualGlobalIndex,
                             timeBwCtrl1Port1Port2));
                     }
                 }
@@ -1016,7 +1016,7 @@ namespace Brivatra.APIValidation
                         secCtrl2Port.UpdateTestResult(AppFrameWork.TestResult.TR_PASS);
                         secCtrl2Port.UpdateTestDesc(string.Format("Controller#2: {0} message event time difference between Port1 {1} Message #{2} and Port2 "+
                             " {3} Message #{4} is {5}s",
-                            pdMsgCtrl2Port1.msgType,pdMsgCtrl2Port1.msgType,pdMsgCtrl2Port1.ActualGlobalIndex,pdMsgCtrl2Port2.msgType,pdMsgCtrl2Port2.ActualGlobalIndex,
+                            pdMsgCtrl2Port1.msgType.DeclaredName(),pdMsgCtrl2Port1.msgType.DeclaredName(),pdMsgCtrl2Port1.ActualGlobalIndex,pdMsgCtrl2Port2.msgType.DeclaredName(),pdMsgCtrl2Port2.ActualGlobalIndex,
                             timeBwCtrl2Port1Port2));
                     }
                     else
@@ -1024,7 +1024,7 @@ namespace Brivatra.APIValidation
                         secCtrl2Port.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                         secCtrl2Port.UpdateTestDesc(string.Format("Controller#2: {0} message event time difference between Port1 {1} Message #{2} and Port2 "+
                             " {3} Message #{4} is {5}s",
-                            pdMsgCtrl2Port1.msgType,pdMsgCtrl2Port1.msgType,pdMsgCtrl2Port1.ActualGlobalIndex,pdMsgCtrl2Port2.msgType,pdMsgCtrl2Port2.ActualGlobalIndex,
+                            pdMsgCtrl2Port1.msgType.DeclaredName(),pdMsgCtrl2Port1.msgType.DeclaredName(),pdMsgCtrl2Port1.ActualGlobalIndex,pdMsgCtrl2Port2.msgType.DeclaredName(),pdMsgCtrl2Port2.ActualGlobalIndex,
                             timeBwCtrl2Port1Port2));
                     }
                 }
@@ -1033,7 +1033,7 @@ namespace Brivatra.APIValidation
                     secCtrlsPorts.UpdateTestResult(AppFrameWork.TestResult.TR_PASS);
                     secCtrlsPorts.UpdateTestDesc(string.Format("{0} message event time difference between Controller#1 Port1 {1} Message #{2} and Controller#2 Port1 "+
                         " {3} Message #{4} is {5}s",
-                        pdMsgCtrl2Port1.msgType, pdMsgCtrl1Port1.msgType, pdMsgCtrl1Port1.ActualGlobalIndex, pdMsgCtrl2Port1.msgType, pdMsgCtrl2Port1.ActualGlobalIndex,
+                        pdMsgCtrl2Port1.msgType.DeclaredName(), pdMsgCtrl1Port1.msgType.DeclaredName(), pdMsgCtrl1Port1.ActualGlobalIndex, pdMsgCtrl2Port1.msgType.DeclaredName(), pdMsgCtrl2Port1.ActualGlobalIndex,
                         timeBwCtrl1Port1Ctrl2Port1));
                 }
                 else
@@ -1041,7 +1041,7 @@ namespace Brivatra.APIValidation
                     secCtrlsPorts.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                     secCtrlsPorts.UpdateTestDesc(string.Format("{0} message event time difference between Controller#1 Port1 {1} Message #{2} and Controller#2 Port1 "+
                         " {3} Message #{4} is {5}s",
-                        pdMsgCtrl2Port1.msgType, pdMsgCtrl1Port1.msgType, pdMsgCtrl1Port1.ActualGlobalIndex, pdMsgCtrl2Port1.msgType, pdMsgCtrl2Port1.ActualGlobalIndex,
+                        pdMsgCtrl2Port1.msgType.DeclaredName(), pdMsgCtrl1Port1.msgType.DeclaredName(), pdMsgCtrl1Port1.ActualGlobalIndex, pdMsgCtrl2Port1.msgType.DeclaredName(), pdMsgCtrl2Port1.ActualGlobalIndex,
                         timeBwCtrl1Port1Ctrl2Port1));
                 }
                 // Sections are added only after all three are evaluated. An exception before this
@@ -1067,7 +1067,7 @@ namespace Brivatra.APIValidation
             bool retValue = false;
             try
             {
-                var secCtrl1Port = new PDTestResult(string.Format("{0}_{1} message at controller1", testName, pdMsgCtrl1Port1.msgType), "");
+                var secCtrl1Port = new PDTestResult(string.Format("{0}_{1} message at controller1", testName, pdMsgCtrl1Port1.msgType.DeclaredName()), "");
                 double timeBwCtrl1Port1Port2 = pdMsgCtrl1Port2.dStartTime - pdMsgCtrl1Port1.dStartTime;
                 timeBwCtrl1Port1Port2 = Math.Abs(timeBwCtrl1Port1Port2);
                 if (pdMsgCtrl1Port1.dStartTime <= 0 || pdMsgCtrl1Port2.dStartTime <= 0)
@@ -1083,7 +1083,7 @@ namespace Brivatra.APIValidation
                         secCtrl1Port.UpdateTestResult(AppFrameWork.TestResult.TR_PASS);
                         secCtrl1Port.UpdateTestDesc(string.Format("{0} message event time difference between Port1 {1} Message #{2} and Port2 "+
                             " {3} Message #{4} is {5}s. ",
-                            pdMsgCtrl1Port1.msgType, pdMsgCtrl1Port1.msgType, pdMsgCtrl1Port1.ActualGlobalIndex, pdMsgCtrl1Port2.msgType, pdMsgCtrl1Port2.ActualGlobalIndex,
+                            pdMsgCtrl1Port1.msgType.DeclaredName(), pdMsgCtrl1Port1.msgType.DeclaredName(), pdMsgCtrl1Port1.ActualGlobalIndex, pdMsgCtrl1Port2.msgType.DeclaredName(), pdMsgCtrl1Port2.ActualGlobalIndex,
                             timeBwCtrl1Port1Port2));
                     }
                     else
@@ -1091,7 +1091,7 @@ namespace Brivatra.APIValidation
                         secCtrl1Port.UpdateTestResult(AppFrameWork.TestResult.TR_FAIL);
                         secCtrl1Port.UpdateTestDesc(string.Format("{0} message event time difference between Port1 {1} Message #{2} and Port2 "+
                             " {3} Message #{4} is {5}s",
-                            pdMsgCtrl1Port1.msgType,pdMsgCtrl1Port1.msgType,pdMsgCtrl1Port1.ActualGlobalIndex,pdMsgCtrl1Port2.msgType,pdMsgCtrl1Port2.ActualGlobalIndex,
+                            pdMsgCtrl1Port1.msgType.DeclaredName(),pdMsgCtrl1Port1.msgType.DeclaredName(),pdMsgCtrl1Port1.ActualGlobalIndex,pdMsgCtrl1Port2.msgType.DeclaredName(),pdMsgCtrl1Port2.ActualGlobalIndex,
                             timeBwCtrl1Port1Port2));
                     }
                 }

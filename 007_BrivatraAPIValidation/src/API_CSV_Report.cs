@@ -101,7 +101,7 @@ namespace Brivatra.APIValidation
             List<string> headerData = new List<string>();
             // m_TestResultSlNo is an instance field that is never reset, so serial numbers keep
             // counting up across nested results and across repeated calls on the same instance.
-            headerData.Add((m_TestResultSlNo++).ToString() + "," + testResult.TestName +"," + testResult.TestDesc + "," + testResult.TestResult);
+            headerData.Add((m_TestResultSlNo++).ToString() + "," + testResult.TestName +"," + testResult.TestDesc + "," + testResult.TestResult.DeclaredName());
             for (int i = 0; i < testResult.TestList.Count; i++)
             {
                 headerData.AddRange(GetPrimaryTestResults(testResult.TestList[i]));
@@ -259,9 +259,9 @@ namespace Brivatra.APIValidation
                         dutMsg = TotalMessageList[i].msgType.DeclaredName();
                     else
                         cblMsg = TotalMessageList[i].msgType.DeclaredName();
-                    SOP = TotalMessageList[i].sopType.ToString();
+                    SOP = TotalMessageList[i].sopType.DeclaredName();
                     PdoDetail = GetHeaderDetails(TotalMessageList[i]);
-                    PortType = TotalMessageList[i].msgDataRole.ToString() + "/" + TotalMessageList[i].msgPwrRole.ToString() + PdoDetail;
+                    PortType = TotalMessageList[i].msgDataRole.DeclaredName() + "/" + TotalMessageList[i].msgPwrRole.DeclaredName() + PdoDetail;
                     MsgID = TotalMessageList[i].msgID.ToString();
                     MsgDesc = TotalMessageList[i].MsgDesc;
                     // For this message type and category, the PDO column shows the configured

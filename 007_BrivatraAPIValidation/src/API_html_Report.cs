@@ -235,15 +235,15 @@ namespace Brivatra.APIValidation
                     // empty.
                     if ((int)msgList[i].msgTypeSec != 0xc1)
                     {
-                        secMeg = msgList[i].msgTypeSec.ToString();
+                        secMeg = msgList[i].msgTypeSec.DeclaredName();
                     }
                     objHtmlColumn = new HtmlColumn(secMeg, 150, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
 
-                    objHtmlColumn = new HtmlColumn(msgList[i].sopType.ToString(), 120, 0, false, HorizontalAlign.Left, new Color());
+                    objHtmlColumn = new HtmlColumn(msgList[i].sopType.DeclaredName(), 120, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
                     string header = ModuleHelper.GetHeaderDetails(msgList[i]);
-                    string temp2 = msgList[i].msgDataRole.ToString() + "/" + msgList[i].msgPwrRole.ToString() + header;
+                    string temp2 = msgList[i].msgDataRole.DeclaredName() + "/" + msgList[i].msgPwrRole.DeclaredName() + header;
                     objHtmlColumn = new HtmlColumn(temp2, 150, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
                     objHtmlColumn = new HtmlColumn(msgList[i].msgID.ToString(), 100, 0, false, HorizontalAlign.Left, new Color());
@@ -747,13 +747,13 @@ namespace Brivatra.APIValidation
                 for (int i = 0; i < amsSequence.Count; i++)
                 {
                     listHtmlColumn = new List<HtmlColumn>();
-                    objHtmlColumn = new HtmlColumn(amsSequence[i].AMSName.ToString(), 100, 0, false, HorizontalAlign.Left, new Color());
+                    objHtmlColumn = new HtmlColumn(amsSequence[i].AMSName.DeclaredName(), 100, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
                     objHtmlColumn = new HtmlColumn(amsSequence[i].AMSStartIndex.ToString(), 100, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
                     objHtmlColumn = new HtmlColumn(amsSequence[i].AMSStopIndex.ToString(), 100, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
-                    objHtmlColumn = new HtmlColumn(amsSequence[i].AMSStatus.ToString(), 100, 0, false, HorizontalAlign.Left, new Color());
+                    objHtmlColumn = new HtmlColumn(amsSequence[i].AMSStatus.DeclaredName(), 100, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
                     objHtmlColumn = new HtmlColumn(amsSequence[i].ChildAMSCout.ToString(), 100, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
