@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using DPAuxDecoder.Models;
 using SelvaDex.DPEnum;
+using AppFrameWork;
 
 namespace DPAuxDecoder
 {
@@ -147,14 +148,14 @@ namespace DPAuxDecoder
                                 + " : " + ((auxPackets[i].StartTime - prevStopTime) * 1000).ToString("#0.###") + "ms" + ",";
                             string trasaction = string.Format("{0}{1}->{2}->{3}",
                                 toWrFile,
-                                auxPackets[i].MsgType,
-                                auxPackets[i].TransactType,
-                                auxPackets[i].CmdType);
+                                auxPackets[i].MsgType.DeclaredName(),
+                                auxPackets[i].TransactType.DeclaredName(),
+                                auxPackets[i].CmdType.DeclaredName());
                             // Reply command type is appended only when the partner packet exists,
                             // which keeps indexing inside the list.
                             if (i + 1 < auxPackets.Count)
                                 trasaction += string.Format("->{0},",
-                                   auxPackets[i + 1].CmdType);
+                                   auxPackets[i + 1].CmdType.DeclaredName());
                             trasaction += auxPackets[i].Data32bDesc;
                             if (auxPackets[i].MsgType == Enums.AUXMessageType.I2CDevice)
                                 trasaction += string.Format(",0x{0},{1}",
@@ -188,7 +189,7 @@ namespace DPAuxDecoder
                                 else
                                 {
                                     /// Including Address details
-                                    trasaction += string.Format(",{0}", pldInfo.FieldAddrMap);
+                                    trasaction += string.Format(",{0}", pldInfo.FieldAddrMap.DeclaredName());
                                     /// Getting the Payload and Manipulated payload values
                                     /*****************************************************************/
                                     PldHelper.GetDPCDPayloadDetails(pldInfo, out editPayload, out ManipPayLoad, out shortPayload);

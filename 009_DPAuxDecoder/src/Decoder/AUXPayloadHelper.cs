@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
+using AppFrameWork;
 
 namespace DPAuxDecoder.Decoder
 {
@@ -367,7 +368,7 @@ namespace DPAuxDecoder.Decoder
                         case Enums.DPCDFieldName.L3SymbolErrorCount_L3SymbolErrorCount_Lane3:
                             // Underscores are stripped along with letters so only the digits in
                             // the member name stay.
-                            string laneNo = Regex.Replace(payload.MainFldName.ToString(), "[a-zA-Z_]", "");
+                            string laneNo = Regex.Replace(payload.MainFldName.DeclaredName(), "[a-zA-Z_]", "");
 
                             retDesc = "L" + laneNo + "::";
                             break;
@@ -459,7 +460,7 @@ namespace DPAuxDecoder.Decoder
                 for (int fieldInd = 0; fieldInd < payload.MainElements.Count; fieldInd++)
                 {
                     DPCDPldMainEle mainPld = payload.MainElements[fieldInd];
-                    pldDet += String.Format("\"{0},0x{1} ", mainPld.MainFldName, mainPld.Value.ToString("X")) + mainPld.Desc + "\n\"";
+                    pldDet += String.Format("\"{0},0x{1} ", mainPld.MainFldName.DeclaredName(), mainPld.Value.ToString("X")) + mainPld.Desc + "\n\"";
                     
                     // A space follows every piece, even an empty one, so unlabelled fields leave
                     // runs of spaces.

@@ -5,6 +5,7 @@ using SelvaDex.DPEnum;
 using System.Reflection;
 using DPAuxDecoder.Decoder;
 using DPAuxDecoder;
+using AppFrameWork;
 
 namespace DPAuxDecoder.Decoder
 {
@@ -130,7 +131,7 @@ namespace DPAuxDecoder.Decoder
                     HelperObj.TransactRef = new TransactionReference((int)newAddress, auxPacket.MsgType, auxPacket.TransactType, auxPacket.CmdType, auxPacket.MOT);
 
                 }
-                string debugStr = $"{auxPacket.MsgType},{auxPacket.TransactType},{auxPacket.CmdType}";
+                string debugStr = $"{auxPacket.MsgType.DeclaredName()},{auxPacket.TransactType.DeclaredName()},{auxPacket.CmdType.DeclaredName()}";
                 Helper.WriteToLogger(debugStr);
 
             }

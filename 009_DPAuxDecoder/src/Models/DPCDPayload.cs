@@ -238,7 +238,7 @@ namespace DPAuxDecoder.Models
             string ret = "";
 
             if (MainElements.Count > 0)
-                ret += String.Format("{0}", MainElements[0].MainFldName);
+                ret += String.Format("{0}", MainElements[0].MainFldName.DeclaredName());
 
             return ret;
         }

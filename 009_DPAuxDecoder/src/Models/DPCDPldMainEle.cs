@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using SelvaDex.DPEnum;
+using AppFrameWork;
 
 namespace DPAuxDecoder.Models
 {
@@ -36,7 +37,7 @@ namespace DPAuxDecoder.Models
         public override string ToString()
         {
             string str = "";
-            str = string.Format("{0}: {1}", this.MainFldName, this.Value);
+            str = string.Format("{0}: {1}", this.MainFldName.DeclaredName(), this.Value);
             return str;
         }
     }
