@@ -642,9 +642,9 @@ namespace BeltaRex
                     for (int i = 0; i < objpdDecode.m_MsgList.Count; i++)
                     {
                         string strMessageId = objpdDecode.m_MsgList[i].msgID.ToString();
-                        string strMessage = objpdDecode.m_MsgList[i].sopType.ToString();
-                        string strMessageDataRole = objpdDecode.m_MsgList[i].msgDataRole.ToString();
-                        string strMessagePowerRole = objpdDecode.m_MsgList[i].msgPwrRole.ToString();
+                        string strMessage = objpdDecode.m_MsgList[i].sopType.DeclaredName();
+                        string strMessageDataRole = objpdDecode.m_MsgList[i].msgDataRole.DeclaredName();
+                        string strMessagePowerRole = objpdDecode.m_MsgList[i].msgPwrRole.DeclaredName();
                         string strSender = "  <D";
                         if (objpdDecode.m_MsgList[i].IsTesterMsg)
                             strSender = ">T";

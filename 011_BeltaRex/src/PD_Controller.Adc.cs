@@ -33,7 +33,7 @@ namespace BeltaRex
                     uint raw = (uint)(answer[2 * i] | (answer[2 * i + 1] << 8));
                     CalibLibrary.LSADC_Channel calChannel;
                     double value = double.NaN;
-                    if (PD_Helper.BoardCaliData != null && Enum.TryParse(channels[i].ToString(), out calChannel))
+                    if (PD_Helper.BoardCaliData != null && Enum.TryParse(channels[i].DeclaredName(), out calChannel))
                         value = PD_Helper.BoardCaliData.DecodeADC(calChannel, (int)raw);
                     values.Add(new LSADC_DataRead(channels[i], value, raw));
                 }

@@ -183,7 +183,7 @@ namespace BeltaRex
         /// <summary>TBT fixture VCONN shorting (B0 0D with the VCONN byte set), on the CC line that has Ra (CC1 when isCC1Ra).</summary>
         public bool SetTBTVConnShortConfiguration(TBT_Configuration configuration, bool isCC1Ra)
         {
-            return ProtocolConfig("SetTBTVConnShortConfiguration :" + configuration, PROTO_TBT_SHORT, (byte)configuration, 1, Flag(isCC1Ra));
+            return ProtocolConfig("SetTBTVConnShortConfiguration :" + configuration.DeclaredName(), PROTO_TBT_SHORT, (byte)configuration, 1, Flag(isCC1Ra));
         }
 
         /// <summary>Type-C current (mA) the tester advertises without PD; enable false leaves it to the PD settings.</summary>

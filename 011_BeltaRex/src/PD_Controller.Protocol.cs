@@ -142,7 +142,7 @@ namespace BeltaRex
         /// <summary>B2 01 [message type LE16] [SOP] [VDM command] [SVID LE16]: the tester sends one message now.</summary>
         public bool SendCommand(PDCommandParameter cmd)
         {
-            return ProtocolSend("SendCommand :" + cmd.msgType, SEND_PD_COMMAND, Bytes(Le16((int)cmd.msgType), new[] { (byte)cmd.sopType, (byte)cmd.vdmCmd }, Le16((int)cmd.SVID)).ToArray());
+            return ProtocolSend("SendCommand :" + cmd.msgType.DeclaredName(), SEND_PD_COMMAND, Bytes(Le16((int)cmd.msgType), new[] { (byte)cmd.sopType, (byte)cmd.vdmCmd }, Le16((int)cmd.SVID)).ToArray());
         }
 
         /// <summary>B2 02 [wait for the next message]: the tester sends Hard_Reset.</summary>
@@ -165,7 +165,7 @@ namespace BeltaRex
         public bool SendRuntimeCommand(VDM_CMD vdmCmd, byte[] data, SOP_TYPE sopType = SOP_TYPE.SOP)
         {
             data = data ?? new byte[0];
-            return ProtocolSend("SendRuntimeCommand :" + vdmCmd, SEND_RUNTIME_VDM, Bytes(new[] { (byte)vdmCmd, (byte)sopType, (byte)data.Length }, data).ToArray());
+            return ProtocolSend("SendRuntimeCommand :" + vdmCmd.DeclaredName(), SEND_RUNTIME_VDM, Bytes(new[] { (byte)vdmCmd, (byte)sopType, (byte)data.Length }, data).ToArray());
         }
 
         /// <summary>B2 05 [count] [fixed-supply PDO LE32 ...]: the tester sends Source_Capabilities with these PDOs.</summary>
@@ -180,7 +180,7 @@ namespace BeltaRex
         /// <summary>B2 06 [SOP] [BIST mode]: BIST message.</summary>
         public bool SendBistTestData(SOP_TYPE sopType, BIST_TYPE bistType)
         {
-            return ProtocolSend("SendBistTestData :" + bistType, SEND_BIST_DATA, (byte)sopType, (byte)bistType);
+            return ProtocolSend("SendBistTestData :" + bistType.DeclaredName(), SEND_BIST_DATA, (byte)sopType, (byte)bistType);
         }
 
         /// <summary>B2 07 [SOP]: BIST Carrier Mode 2.</summary>
@@ -522,7 +522,7 @@ namespace BeltaRex
         /// <summary>B0 18 [mask LE16]: packet errors the tester does not report.</summary>
         public bool MaskPacketErrors(MaskPacketError mask)
         {
-            return ProtocolConfig("MaskPacketErrors :" + mask, PROTO_MASK_ERRORS, Le16((int)mask));
+            return ProtocolConfig("MaskPacketErrors :" + mask.DeclaredName(), PROTO_MASK_ERRORS, Le16((int)mask));
         }
 
         /// <summary>B0 19 [delay] [chunk] [on]: delay before a chunk.</summary>
@@ -578,7 +578,7 @@ namespace BeltaRex
         /// <summary>B0 0D [configuration]: TBT fixture VBUS/VCONN shorting switches.</summary>
         public bool SetTBTShortConfiguration(TBT_Configuration configuration)
         {
-            return ProtocolConfig("SetTBTShortConfiguration :" + configuration, PROTO_TBT_SHORT, (byte)configuration);
+            return ProtocolConfig("SetTBTShortConfiguration :" + configuration.DeclaredName(), PROTO_TBT_SHORT, (byte)configuration);
         }
 
         /// <summary>B0 28 [on] [time ms LE32] [VCONN] [CC1 Ra]: timed VBUS short of the TBT fixture.</summary>

@@ -353,7 +353,7 @@ namespace BeltaRex
         static double Decode(LSADC_Channel channel, uint raw)
         {
             CalibLibrary.LSADC_Channel calChannel;
-            if (PD_Helper.BoardCaliData != null && Enum.TryParse(channel.ToString(), out calChannel))
+            if (PD_Helper.BoardCaliData != null && Enum.TryParse(channel.DeclaredName(), out calChannel))
                 return PD_Helper.BoardCaliData.DecodeADC(calChannel, (int)raw);
             return double.NaN;
         }

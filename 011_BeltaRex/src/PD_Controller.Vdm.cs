@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using NorveVo;
 using SelvaDex;
+using AppFrameWork;
 
 namespace BeltaRex
 {
@@ -109,7 +110,7 @@ namespace BeltaRex
         public bool Configure_VDM_Response_GENERIC(VDM_CMD vdmCmd, VendorDefinedMessage vdm, SOP_TYPE sopType = SOP_TYPE.SOP)
         {
             List<uint> vdos = vdm.GetByteData();
-            return VdmConfig("Configure_VDM_Response_GENERIC :" + vdmCmd, VDM_GENERIC_RESP, Bytes(new[] { (byte)vdmCmd, (byte)sopType, (byte)vdos.Count }, Vdos(vdos)).ToArray());
+            return VdmConfig("Configure_VDM_Response_GENERIC :" + vdmCmd.DeclaredName(), VDM_GENERIC_RESP, Bytes(new[] { (byte)vdmCmd, (byte)sopType, (byte)vdos.Count }, Vdos(vdos)).ToArray());
         }
 
         /// <summary>

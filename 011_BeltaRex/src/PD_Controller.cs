@@ -677,7 +677,7 @@ namespace BeltaRex
                 #endregion Modes
                 wBuffer = ModeCommand(tMode) ?? wBuffer;
                 // The enum name is added to the log label so each write can be traced to its mode.
-                bResult = WriteReg(dest, sub_dest, wBuffer, wBuffer.Length, "Setting Controller Configuaton :" + tMode.ToString());
+                bResult = WriteReg(dest, sub_dest, wBuffer, wBuffer.Length, "Setting Controller Configuaton :" + tMode.DeclaredName());
                 // Ten sleeps of 1 ms, roughly 10 ms or more in total, because the Windows timer
                 // resolution can stretch each one. This gives the board a short gap before the
                 // next command.
@@ -760,13 +760,13 @@ namespace BeltaRex
                         {
                             // An unknown size is only logged. The one-byte placeholder is still
                             // written below, and the host limit and timer are left unchanged.
-                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SingleLine, string.Format("Invalid buffer size configured in the property file = {0}", ethBufferSize), DebLogIdentifier.LogAlways);
+                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SingleLine, string.Format("Invalid buffer size configured in the property file = {0}", ethBufferSize.DeclaredName()), DebLogIdentifier.LogAlways);
                             break;
                         }
                 }
 
                 // The label adds "K" after the enum name, which already ends in "k".
-                bResult = WriteReg(dest, sub_dest, wBuffer, wBuffer.Length, "Setting Controller Configuaton :" + ethBufferSize.ToString() + "K");
+                bResult = WriteReg(dest, sub_dest, wBuffer, wBuffer.Length, "Setting Controller Configuaton :" + ethBufferSize.DeclaredName() + "K");
                 for (int i = 0; i < 10; i++)
                 {
                     System.Threading.Thread.Sleep(1);
