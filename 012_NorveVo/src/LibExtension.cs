@@ -61,7 +61,7 @@ namespace NorveVo
             string textToLog = "";
             foreach (KeyValuePair<int, PowerDataRoles> kvp in dutBehavior)
             {
-                textToLog += string.Format("{0} Pow:{1} Dat:{2} Vconn Src:{3}\n", kvp.Key, kvp.Value.PowerRole_DUT, kvp.Value.DataRole_DUT, kvp.Value.IsVconnSource);
+                textToLog += string.Format("{0} Pow:{1} Dat:{2} Vconn Src:{3}\n", kvp.Key, kvp.Value.PowerRole_DUT.DeclaredName(), kvp.Value.DataRole_DUT.DeclaredName(), kvp.Value.IsVconnSource);
             }
             return textToLog;
         }

@@ -2,6 +2,7 @@ using SelvaDex;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
+using AppFrameWork;
 
 namespace NorveVo
 {
@@ -29,7 +30,7 @@ namespace NorveVo
         }
         public override string ToString()
         {
-            string simpleModel = String.Format("{0}", Enum);
+            string simpleModel = String.Format("{0}", Enum.DeclaredName());
             return simpleModel;
         }
     }

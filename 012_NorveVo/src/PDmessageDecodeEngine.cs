@@ -414,7 +414,7 @@ namespace NorveVo
                                             msgDp.AuxCmd = auxpkt.CmdType;
                                             msgDp.AuxTransTy = auxpkt.TransactType;
 
-                                            msgDp.MsgDesc = string.Format("{0}: {1}: {2}", auxpkt.TransactType, auxpkt.MsgType, auxpkt.CmdType);
+                                            msgDp.MsgDesc = string.Format("{0}: {1}: {2}", auxpkt.TransactType.DeclaredName(), auxpkt.MsgType.DeclaredName(), auxpkt.CmdType.DeclaredName());
                                             if (auxpkt.MsgType == SelvaDex.DPEnum.Enums.AUXMessageType.Command)
                                             {
                                                 msgDp.MsgDesc += string.Format("Addr: 0x{0} Len: {1}",
@@ -647,7 +647,7 @@ namespace NorveVo
             int icodewrdInd, UInt32 startrp, UInt32 stopRp, int iportInd, int imsgInd, out bool bMsgAdded)
         {
             bMsgAdded = false;
-            string strMsg = String.Format("{0}", SelvaDex.MsgType.SCRAMBLEREQ);
+            string strMsg = String.Format("{0}", SelvaDex.MsgType.SCRAMBLEREQ.DeclaredName());
 
             try
             {
@@ -777,7 +777,7 @@ namespace NorveVo
                 if (bCodewordExist == false)
                 {
                     pdMsg.UpdateErrorType(SelvaDex.PDErrorType.NOCC_FOUND);
-                    pdMsg.UpdateError(SelvaDex.PDErrorType.NOCC_FOUND.ToString());
+                    pdMsg.UpdateError(SelvaDex.PDErrorType.NOCC_FOUND.DeclaredName());
                 }
 
                 // The factory is reset before each message so no state carries over from the
@@ -801,7 +801,7 @@ namespace NorveVo
 
                     foreach (SelvaDex.PDMessageErrorDetails errDetails in pdMsg.msgErrorLst)
                     {
-                        strErrorMsg = "Error Type: " + errDetails.PDErrType.ToString() + "Error Description: " + errDetails.ErrorDescription + " Error Index: " + errDetails.BitLstStIndex.ToString() + "\n";
+                        strErrorMsg = "Error Type: " + errDetails.PDErrType.DeclaredName() + "Error Description: " + errDetails.ErrorDescription + " Error Index: " + errDetails.BitLstStIndex.ToString() + "\n";
 
                         FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.ErrorCase, strErrorMsg, AppFrameWork.DebLogIdentifier.BRIVATRAStart);
                     }
@@ -853,12 +853,12 @@ namespace NorveVo
 
                     if (m_LogBMCDecoded)
                         FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.LocalLog,
-                            "pdm# Message type: " + pdMsg.msgType + "\npdm# VDM packet details " + pdMsg.vdmCmd + " , " + pdMsg.vdmCmdType, AppFrameWork.DebLogIdentifier.BRIVATRAStart);
+                            "pdm# Message type: " + pdMsg.msgType.DeclaredName() + "\npdm# VDM packet details " + pdMsg.vdmCmd.DeclaredName() + " , " + pdMsg.vdmCmdType.DeclaredName(), AppFrameWork.DebLogIdentifier.BRIVATRAStart);
                 }
                 else
                 {
                     if (m_LogBMCDecoded)
-                        FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.LocalLog, "pdm# Message type: " + pdMsg.msgType, AppFrameWork.DebLogIdentifier.BRIVATRAStart);
+                        FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.LocalLog, "pdm# Message type: " + pdMsg.msgType.DeclaredName(), AppFrameWork.DebLogIdentifier.BRIVATRAStart);
                 }
 
                 // An ASSERTION type from the factory keeps the whole record as payload bytes,
@@ -891,7 +891,7 @@ namespace NorveVo
                 SelvaDex.PDOElement pdoRev = header.GetPDOElement(SelvaDex.PDOEnum.Hdr_Revision, "");
 
                 // The header revision field counts from zero, so field value 1 is shown as "Rev2".
-                strMsg = pdMsg.sopType.ToString() + "-" + "Rev" + (pdoRev.ParamValue + 1).ToString() + "-" + pdMsg.msgType.DeclaredName() + "-TstrMsg:" + pdMsg.IsTesterMsg.ToString() + "-" + pdMsg.MsgDesc;
+                strMsg = pdMsg.sopType.DeclaredName() + "-" + "Rev" + (pdoRev.ParamValue + 1).ToString() + "-" + pdMsg.msgType.DeclaredName() + "-TstrMsg:" + pdMsg.IsTesterMsg.ToString() + "-" + pdMsg.MsgDesc;
 
                 m_PacketCount++;
                 m_PacketCount++;
@@ -1099,7 +1099,7 @@ namespace NorveVo
                             {
                                 List<DPCDPldSubEle> subEle = payload.MainElements[indPldSubele].PldSubElements;
 
-                                str += string.Format(";{0};0x{1:X};{2}$", payload.MainElements[indPldSubele].MainFldName,
+                                str += string.Format(";{0};0x{1:X};{2}$", payload.MainElements[indPldSubele].MainFldName.DeclaredName(),
                                      payload.MainElements[indPldSubele].Value, payload.MainElements[indPldSubele].Desc);
                                 str += "Bits ; Field-Type ; Spec-Value ; Decoded-Value; Description $";
 
@@ -1113,7 +1113,7 @@ namespace NorveVo
                                 // show up in the detail view.
                                 if (subEle.Count == 0)
                                 {
-                                    str += string.Format("{0};0x{1:X};{2}$", payload.MainElements[indPldSubele].MainFldName,
+                                    str += string.Format("{0};0x{1:X};{2}$", payload.MainElements[indPldSubele].MainFldName.DeclaredName(),
                                      payload.MainElements[indPldSubele].Value, payload.MainElements[indPldSubele].Desc);
                                 }
 
@@ -1154,7 +1154,7 @@ namespace NorveVo
 
                     for (int indStr = 0; indStr < header.ElementList.Count; indStr++)
                     {
-                        str += header.ElementList[indStr].BitIndexRange + ";" + header.ElementList[indStr].PdoType.ToString() +
+                        str += header.ElementList[indStr].BitIndexRange + ";" + header.ElementList[indStr].PdoType.DeclaredName() +
                             ";0x" + header.ElementList[indStr].ParamValue.ToString("X") + ";" + header.ElementList[indStr].DecValue.ToString() + ";" + header.ElementList[indStr].Desc + "$";
 
                     }
@@ -1187,7 +1187,7 @@ namespace NorveVo
 
                                 for (int indStr = 0; indStr < msg.PdoList[indPdo].ElementList.Count; indStr++)
                                 {
-                                    str += msg.PdoList[indPdo].ElementList[indStr].BitIndexRange + ";" + msg.PdoList[indPdo].ElementList[indStr].PdoType.ToString() +
+                                    str += msg.PdoList[indPdo].ElementList[indStr].BitIndexRange + ";" + msg.PdoList[indPdo].ElementList[indStr].PdoType.DeclaredName() +
                                         ";0x" + msg.PdoList[indPdo].ElementList[indStr].ParamValue.ToString("X") + ";" + msg.PdoList[indPdo].ElementList[indStr].DecValue.ToString() + ";" + msg.PdoList[indPdo].ElementList[indStr].Desc + "$";
                                 }
                             }
@@ -1198,7 +1198,7 @@ namespace NorveVo
 
                                 for (int indStr = 0; indStr < msg.PdoList[indPdo].ElementList.Count; indStr++)
                                 {
-                                    str += msg.PdoList[indPdo].ElementList[indStr].BitIndexRange + ";" + msg.PdoList[indPdo].ElementList[indStr].PdoType.ToString() +
+                                    str += msg.PdoList[indPdo].ElementList[indStr].BitIndexRange + ";" + msg.PdoList[indPdo].ElementList[indStr].PdoType.DeclaredName() +
                                         ";0x" + msg.PdoList[indPdo].ElementList[indStr].ParamValue.ToString("X") + ";" + msg.PdoList[indPdo].ElementList[indStr].DecValue.ToString() + ";" + msg.PdoList[indPdo].ElementList[indStr].Desc + "$";
                                 }
                             }
@@ -1210,7 +1210,7 @@ namespace NorveVo
 
                             for (int indStr = 0; indStr < msg.PdoList[indPdo].ElementList.Count; indStr++)
                             {
-                                str += msg.PdoList[indPdo].ElementList[indStr].BitIndexRange + ";" + msg.PdoList[indPdo].ElementList[indStr].PdoType.ToString() +
+                                str += msg.PdoList[indPdo].ElementList[indStr].BitIndexRange + ";" + msg.PdoList[indPdo].ElementList[indStr].PdoType.DeclaredName() +
                                     ";0x" + msg.PdoList[indPdo].ElementList[indStr].ParamValue.ToString("X") + ";" + msg.PdoList[indPdo].ElementList[indStr].DecValue.ToString() + ";" + msg.PdoList[indPdo].ElementList[indStr].Desc + "$";
                             }
                         }
@@ -1220,9 +1220,9 @@ namespace NorveVo
                     }
                     string msgDataRole = AppFrameWork.EnumHelper.GetEnumDescription(msg.msgDataRole);
                     string msgPwrRole = AppFrameWork.EnumHelper.GetEnumDescription(msg.msgPwrRole);
-                    string sopType = SelvaDex.SOP_TYPE.SOP.ToString();
+                    string sopType = SelvaDex.SOP_TYPE.SOP.DeclaredName();
 
-                    sopType = msg.sopType.ToString();
+                    sopType = msg.sopType.DeclaredName();
                     bool? is_TesterMsg = msg.IsTesterMsg;
                     // USB host packets carry no direction, so the display gets null instead of
                     // tester/DUT.
@@ -1599,21 +1599,21 @@ namespace NorveVo
                 {
                     pdMsg.msgType = SelvaDex.MsgType.ASSERTION_MSG;
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.AS_CC1_OCP_SET;
-                    pdMsg.MsgDesc += pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc += pdMsg.msgTypeSec.DeclaredName();
                     pdMsg.IsTesterMsg = false;
                 }
                 else if (AssertionId == 34)
                 {
                     pdMsg.msgType = SelvaDex.MsgType.ASSERTION_RES;
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.ASSERTION_RESET;
-                    pdMsg.MsgDesc += pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc += pdMsg.msgTypeSec.DeclaredName();
                     pdMsg.IsTesterMsg = true;
                 }
                 else if (AssertionId == 2)
                 {
                     pdMsg.msgType = SelvaDex.MsgType.ASSERTION_RES;
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.ASSERTION_RESET;
-                    pdMsg.MsgDesc += pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc += pdMsg.msgTypeSec.DeclaredName();
                     pdMsg.IsTesterMsg = false;
                 }
                 else if (AssertionId == 5)
@@ -1621,20 +1621,20 @@ namespace NorveVo
                     pdMsg.msgType = SelvaDex.MsgType.ASSERTION_MSG;
                     pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.ASSERTION;
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.AS_RP_ZERO;
-                    pdMsg.MsgDesc += pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc += pdMsg.msgTypeSec.DeclaredName();
                     pdMsg.IsTesterMsg = false;
                     // Replaces the text appended two lines above, so the description is just the
                     // secondary type.
-                    pdMsg.MsgDesc = pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc = pdMsg.msgTypeSec.DeclaredName();
                 }
                 else if (AssertionId == 9)
                 {
                     pdMsg.msgType = SelvaDex.MsgType.ASSERTION_MSG;
                     pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.ASSERTION;
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.AS_RD_ZERO;
-                    pdMsg.MsgDesc += pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc += pdMsg.msgTypeSec.DeclaredName();
                     pdMsg.IsTesterMsg = false;
-                    pdMsg.MsgDesc = pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc = pdMsg.msgTypeSec.DeclaredName();
                 }
                 else if (AssertionId == 13)
                 {
@@ -1642,7 +1642,7 @@ namespace NorveVo
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.RP_36K_900mA;
                     pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.ASSERTION;
                     pdMsg.IsTesterMsg = true;
-                    pdMsg.MsgDesc = pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc = pdMsg.msgTypeSec.DeclaredName();
                 }
                 else if (AssertionId == 17)
                 {
@@ -1650,7 +1650,7 @@ namespace NorveVo
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.RP_12K_1_5A;
                     pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.ASSERTION;
                     pdMsg.IsTesterMsg = true;
-                    pdMsg.MsgDesc = pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc = pdMsg.msgTypeSec.DeclaredName();
                 }
                 else if (AssertionId == 21)
                 {
@@ -1658,28 +1658,28 @@ namespace NorveVo
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.RP_4_7K_3A;
                     pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.ASSERTION;
                     pdMsg.IsTesterMsg = true;
-                    pdMsg.MsgDesc = pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc = pdMsg.msgTypeSec.DeclaredName();
                 }
                 else if (AssertionId == 12)
                 {
                     pdMsg.msgType = SelvaDex.MsgType.RP_DETECTION;
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.AS_CC1_OCP_SET;
                     pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.ASSERTION;
-                    pdMsg.MsgDesc = pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc = pdMsg.msgTypeSec.DeclaredName();
                 }
                 else if (AssertionId == 16)
                 {
                     pdMsg.msgType = SelvaDex.MsgType.RP_DETECTION;
                     pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.ASSERTION;
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.AS_RP_ZERO;
-                    pdMsg.MsgDesc = pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc = pdMsg.msgTypeSec.DeclaredName();
                 }
                 else if (AssertionId == 20)
                 {
                     pdMsg.msgType = SelvaDex.MsgType.RP_DETECTION;
                     pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.ASSERTION;
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.AS_RD_ZERO;
-                    pdMsg.MsgDesc = pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc = pdMsg.msgTypeSec.DeclaredName();
                 }
                 else if (AssertionId == 23)
                 {
@@ -1704,7 +1704,7 @@ namespace NorveVo
                         pdMsg.QCField.D_plusor_minus = (SelvaDex.Datachannelmsg)((tempRev32Bits >> 15) & 0b1);
                         pdMsg.QCField.Channel_oper = (SelvaDex.ChanelOpermsg)((tempRev32Bits >> 16) & 0b11111111);
 
-                        pdMsg.MsgDesc = pdMsg.QCField.D_plusor_minus.ToString() + " - " + pdMsg.QCField.Channel_oper.ToString();
+                        pdMsg.MsgDesc = pdMsg.QCField.D_plusor_minus.DeclaredName() + " - " + pdMsg.QCField.Channel_oper.DeclaredName();
                     }
 
                     if ((tempRev32Bits & 0b111) == 0b000)
@@ -1739,7 +1739,7 @@ namespace NorveVo
                                 pdMsg.EloadConfiguredLoad = (iLimit / 1000.0);
                             }
 
-                            pdMsg.MsgDesc = string.Format("{0}:{1}A", pdMsg.msgTypeSec, pdMsg.EloadConfiguredLoad);
+                            pdMsg.MsgDesc = string.Format("{0}:{1}A", pdMsg.msgTypeSec.DeclaredName(), pdMsg.EloadConfiguredLoad);
                         }
 
 
@@ -1899,7 +1899,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FUNC_VBUS_3V;
-                                pdMsg.MsgDesc += pdMsg.msgTypeSec.ToString();
+                                pdMsg.MsgDesc += pdMsg.msgTypeSec.DeclaredName();
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
 
@@ -1909,7 +1909,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FUNC_VBUS_5V;
-                                pdMsg.MsgDesc += pdMsg.msgTypeSec.ToString();
+                                pdMsg.MsgDesc += pdMsg.msgTypeSec.DeclaredName();
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
 
@@ -1919,7 +1919,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FUNC_VBUS_9V;
-                                pdMsg.MsgDesc += pdMsg.msgTypeSec.ToString();
+                                pdMsg.MsgDesc += pdMsg.msgTypeSec.DeclaredName();
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
 
@@ -1929,7 +1929,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FUNC_VBUS_15V;
-                                pdMsg.MsgDesc += pdMsg.msgTypeSec.ToString();
+                                pdMsg.MsgDesc += pdMsg.msgTypeSec.DeclaredName();
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
 
@@ -1957,7 +1957,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FUNC_VBUS_20V;
-                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgID = (int)val1;
@@ -1966,7 +1966,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FUNC_VBUS_0_5V;
-                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgID = (int)val1;
@@ -1975,7 +1975,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_DET_ST;
-                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgID = (int)val1;
@@ -1984,7 +1984,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_DET;
-                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgID = (int)val1;
@@ -2002,7 +2002,7 @@ namespace NorveVo
                                 if (pdMsg.msgID >= 0 && pdMsg.msgID <= 4)
                                 {
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_PUTD + (pdMsg.msgID - 1);
-                                    pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec);
+                                    pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
                                 }
                                 else
                                 {
@@ -2014,7 +2014,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_SRC_ROLE_TOGGLE;
-                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgID = (int)val1;
@@ -2023,7 +2023,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_SNK_ROLE_TOGGLE;
-                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgID = (int)val1;
@@ -2032,7 +2032,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_USB_PORT_MODE_SUSPEND;
-                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgID = (int)val1;
@@ -2071,7 +2071,7 @@ namespace NorveVo
                                     pdMsg.msgType = SelvaDex.MsgType.RD_DETECTION;
 
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.INTERRUPT_MSG;
-                                pdMsg.MsgDesc += string.Format("{0}", SelvaDex.MsgTypeSec.INTERRUPT_MSG);
+                                pdMsg.MsgDesc += string.Format("{0}", SelvaDex.MsgTypeSec.INTERRUPT_MSG.DeclaredName());
 
                                 UInt32 val11 = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgID = (int)val11;
@@ -2096,7 +2096,7 @@ namespace NorveVo
 
                                 pdMsg.IsTesterMsg = true;
 
-                                pdMsg.MsgDesc = string.Format("{0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc = string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
                             else if (AssertStateval == 0x1C)
                             {
@@ -2112,7 +2112,7 @@ namespace NorveVo
 
                                 pdMsg.IsTesterMsg = true;
 
-                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
                             else if (AssertStateval == 0x1E)
                             {
@@ -2121,14 +2121,14 @@ namespace NorveVo
 
                                 pdMsg.IsTesterMsg = true;
 
-                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                                 pdMsg.msgID = 0;
                             }
                             else if (AssertStateval == 0x1F)
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_BIST_OFF;
-                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgID = (int)val1;
@@ -2137,7 +2137,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_BIST_ON;
-                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgID = (int)val1;
@@ -2146,7 +2146,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_CC_value;
-                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgID = (int)val1;
@@ -2155,7 +2155,7 @@ namespace NorveVo
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_Undefined_value;
-                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
                                 UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgID = (int)val1;
@@ -2257,7 +2257,7 @@ namespace NorveVo
                                 UInt32 valData = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.BIST_REPORT;
                                 pdMsg.iGrpCmdInd = (int)valData;
-                                pdMsg.MsgDesc = string.Format("{0} - {1}", valData, SelvaDex.MsgTypeSec.BIST_REPORT);
+                                pdMsg.MsgDesc = string.Format("{0} - {1}", valData, SelvaDex.MsgTypeSec.BIST_REPORT.DeclaredName());
                                 pdMsg.IsTesterMsg = true;
                             }
                             else if (val3 == 0x09)
@@ -2274,7 +2274,7 @@ namespace NorveVo
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.BIST_TEST_NO_DATA;
                                 }
                                 pdMsg.IsTesterMsg = true;
-                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
                             else if (val3 == 0x0A)
                             {
@@ -2312,7 +2312,7 @@ namespace NorveVo
                                 else
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.ASSERTION_RESET;
                                 pdMsg.IsTesterMsg = true;
-                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
                             else if (val3 == 0x0F)
                             {
@@ -2322,7 +2322,7 @@ namespace NorveVo
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TCS_READY_VOLT_CLASS_ANY;
                                 }
                                 pdMsg.IsTesterMsg = true;
-                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
                             else if (val3 == 0x10)
                             {
@@ -2332,7 +2332,7 @@ namespace NorveVo
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.Cable_Dis_ID_Unsupported_App_Type;
                                 }
                                 pdMsg.IsTesterMsg = true;
-                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
                             else if (val3 == 0x11)
                             {
@@ -2342,7 +2342,7 @@ namespace NorveVo
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.GOODCRC_ERROR_INCORRECT_ID;
                                 }
                                 pdMsg.IsTesterMsg = true;
-                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
                         }
 
@@ -2441,7 +2441,7 @@ namespace NorveVo
                                         pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.OHM_100_NC_PULLDN_FT;
                                         break;
                                 }
-                                pdMsg.MsgDesc = string.Format("{0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc = string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
                             else if (val3 == 0x07)
                             {
@@ -2452,7 +2452,7 @@ namespace NorveVo
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FOUR_DOT_23_ADP_VDIFF_FT;
                                 else if (val4 == 0x03)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.NINE_DOT_39_ADP_VDIFF_FT;
-                                pdMsg.MsgDesc = string.Format("{0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc = string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
                             else if (val3 == 0x08)
                             {
@@ -2462,7 +2462,7 @@ namespace NorveVo
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.EIG_10U_AND_0_01U_FT;
                                 else if (val4 == 0x03)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.EIG_5U_FT;
-                                pdMsg.MsgDesc = string.Format("{0}", pdMsg.msgTypeSec);
+                                pdMsg.MsgDesc = string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
                             else if (val3 == 0x09)
                             {
@@ -2475,12 +2475,12 @@ namespace NorveVo
                                 if (val4 == 0x01)
                                 {
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TC_NG_STATUS;
-                                    pdMsg.MsgDesc = string.Format("{0}", SelvaDex.MsgTypeSec.TC_NG_STATUS);
+                                    pdMsg.MsgDesc = string.Format("{0}", SelvaDex.MsgTypeSec.TC_NG_STATUS.DeclaredName());
                                 }
                                 else if (val4 == 0x02)
                                 {
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TC_OK_STATUS;
-                                    pdMsg.MsgDesc = string.Format("{0}", SelvaDex.MsgTypeSec.TC_OK_STATUS);
+                                    pdMsg.MsgDesc = string.Format("{0}", SelvaDex.MsgTypeSec.TC_OK_STATUS.DeclaredName());
                                 }
                             }
                             else if (val3 == 0x0B)
@@ -2524,7 +2524,7 @@ namespace NorveVo
                                 conf = FWAppObj.FWHost.PropertyBag.GetPropertyValue(AppFrameWork.PropertyItem.AA_LASTSTATE_CONFIG);
 
                                 AppFrameWork.PDM_CableEnd cableEnd = conf.cableEnd;
-                                string str = pdmTestCondition.ToString();
+                                string str = pdmTestCondition.DeclaredName();
 
                                 // For these resistance conditions the cable-end number is appended
                                 // to the condition name.
@@ -2558,7 +2558,7 @@ namespace NorveVo
                                 if (valData == 0x04)
                                     strTC_TEMPERATURE_ERROR = "HS_TEMP>AMB";
 
-                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec, strTC_TEMPERATURE_ERROR);
+                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec.DeclaredName(), strTC_TEMPERATURE_ERROR);
 
                                 pdMsg.msgID = (int)valData;
 
@@ -2588,7 +2588,7 @@ namespace NorveVo
                                     strTCS_TEMPERATURE_ERROR = "INVALID CURRENT REQUEST";
 
 
-                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec, strTCS_TEMPERATURE_ERROR);
+                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec.DeclaredName(), strTCS_TEMPERATURE_ERROR);
 
                                 pdMsg.msgID = (int)valData;
 
@@ -2618,7 +2618,7 @@ namespace NorveVo
                                     strCABLE_TESTER_TEMPERATURE_ERROR = "INVALID CURRENT REQUEST";
 
 
-                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec, strCABLE_TESTER_TEMPERATURE_ERROR);
+                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec.DeclaredName(), strCABLE_TESTER_TEMPERATURE_ERROR);
 
                                 pdMsg.msgID = (int)valData;
 
@@ -2647,7 +2647,7 @@ namespace NorveVo
                                 if (valData == 0x08)
                                     strTESTER_BRINGUP_ERROR = "AV";
 
-                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec, strTESTER_BRINGUP_ERROR);
+                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec.DeclaredName(), strTESTER_BRINGUP_ERROR);
 
                                 pdMsg.msgID = (int)valData;
 
@@ -2689,7 +2689,7 @@ namespace NorveVo
                                     strTESTER_LOWER_PORT_ERROR = "Source Short";
 
 
-                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec, strTESTER_LOWER_PORT_ERROR);
+                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec.DeclaredName(), strTESTER_LOWER_PORT_ERROR);
 
                                 pdMsg.msgID = (int)valData;
 
@@ -2730,7 +2730,7 @@ namespace NorveVo
                                     strTESTER_UPPER_PORT_ERROR = "Source Short";
 
 
-                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec, strTESTER_UPPER_PORT_ERROR);
+                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec.DeclaredName(), strTESTER_UPPER_PORT_ERROR);
 
                                 pdMsg.msgID = (int)valData;
 
@@ -2779,7 +2779,7 @@ namespace NorveVo
                                 if (valData == 0x0c)
                                     strTESTER_BRINGUP_PGM_REV1 = "BringUp_12";
 
-                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec, strTESTER_BRINGUP_PGM_REV1);
+                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec.DeclaredName(), strTESTER_BRINGUP_PGM_REV1);
 
                                 pdMsg.msgID = (int)valData;
 
@@ -2795,7 +2795,7 @@ namespace NorveVo
                                 if (valData == 0x03 || valData == 0x04)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TESTER_OVER_TEMPERATURE;
 
-                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec, valData);
+                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec.DeclaredName(), valData);
 
                                 pdMsg.msgID = (int)valData;
 
@@ -2806,7 +2806,7 @@ namespace NorveVo
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFFFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.LOWER_PORT_FAILURE;
 
-                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec, valData);
+                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec.DeclaredName(), valData);
 
                                 pdMsg.msgID = (int)valData;
 
@@ -2818,7 +2818,7 @@ namespace NorveVo
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFFFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.UPPER_PORT_FAILURE;
 
-                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec, valData);
+                                pdMsg.MsgDesc = string.Format("{0} : {1}", pdMsg.msgTypeSec.DeclaredName(), valData);
 
                                 pdMsg.msgID = (int)valData;
 
@@ -3062,7 +3062,7 @@ namespace NorveVo
                         {
                             FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.LocalLog,
                                     string.Format("{0} is object is not initialized. Packet index {1}",
-                                    SelvaDex.MsgCatagory.TimeStampData,
+                                    SelvaDex.MsgCatagory.TimeStampData.DeclaredName(),
                                     pdMsg.ActualGlobalIndex), AppFrameWork.DebLogIdentifier.BRIVATRAStart);
                         }
                     }
@@ -3091,7 +3091,7 @@ namespace NorveVo
                         pdMsg.fsmState_Present = (SelvaDex.MsgTypeSec)iPre_fsmstate;
                         pdMsg.fsmState_Previous = (SelvaDex.MsgTypeSec)iCurr_fsmstate;
 
-                        pdMsg.MsgDesc += (pdMsg.fsmState_Previous + " -> " + pdMsg.fsmState_Present);
+                        pdMsg.MsgDesc += (pdMsg.fsmState_Previous.DeclaredName() + " -> " + pdMsg.fsmState_Present.DeclaredName());
                         pdMsg.IsTesterMsg = true;
                     }
                     else if (iModule == 1)
@@ -3173,21 +3173,21 @@ namespace NorveVo
                     pdMsg.msgType = SelvaDex.MsgType.RP_CHANGE;
                     pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.ASSERTION;
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.RP_36K_900mA;
-                    pdMsg.MsgDesc = pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc = pdMsg.msgTypeSec.DeclaredName();
                 }
                 else if (AssertionId == 0b110000)
                 {
                     pdMsg.msgType = SelvaDex.MsgType.RP_CHANGE;
                     pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.ASSERTION;
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.RP_12K_1_5A;
-                    pdMsg.MsgDesc = pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc = pdMsg.msgTypeSec.DeclaredName();
                 }
                 else if (AssertionId == 0b110100)
                 {
                     pdMsg.msgType = SelvaDex.MsgType.RP_CHANGE;
                     pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.ASSERTION;
                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.RP_4_7K_3A;
-                    pdMsg.MsgDesc = pdMsg.msgTypeSec.ToString();
+                    pdMsg.MsgDesc = pdMsg.msgTypeSec.DeclaredName();
                 }
 
                 // Always uses the fixed multiplier, not RTDataManager, so these times may differ
@@ -3337,7 +3337,7 @@ namespace NorveVo
             string strUpdated = "None";
             try
             {
-                strUpdated = "Execution Time " + DateTime.Now.ToString() + " " + string.Format("Msg : {0},", pdMsg.msgTypeSec) +
+                strUpdated = "Execution Time " + DateTime.Now.ToString() + " " + string.Format("Msg : {0},", pdMsg.msgTypeSec.DeclaredName()) +
                     " Desc : " + pdMsg.MsgDesc + "," + string.Format(" Error Msg ID {0},", pdMsg.msgID) +
                     string.Format(" Actual packet time stamp {0},", pdMsg.dStartTime) + string.Format(" Packet Index {0}", pdMsg.ActualGlobalIndex);
 

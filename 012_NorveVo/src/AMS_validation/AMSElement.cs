@@ -1,5 +1,6 @@
 using SelvaDex;
 using System.Collections.Generic;
+using AppFrameWork;
 namespace NorveVo.AMS_validation
 {
     /// <summary>
@@ -154,9 +155,9 @@ namespace NorveVo.AMS_validation
         /// </summary>
         public override string ToString()
         {
-            return string.Format("MTy:{0}, MTySec:{1}, IsTstr:{2}, Msg:{3}, ", this.ReqMsgType,
-                this.ReqMsgTypeSec, this.IsTesterMsg, this._ObtPDMsgIndex)
-                + string.Format("GC:{0} Rev:{1}", this._bGoodCRCInd, this.SpecRev);
+            return string.Format("MTy:{0}, MTySec:{1}, IsTstr:{2}, Msg:{3}, ", this.ReqMsgType.DeclaredName(),
+                this.ReqMsgTypeSec.DeclaredName(), this.IsTesterMsg, this._ObtPDMsgIndex)
+                + string.Format("GC:{0} Rev:{1}", this._bGoodCRCInd, this.SpecRev.DeclaredName());
         }
     }
 }

@@ -386,18 +386,18 @@ namespace NorveVo.AMS_validation
                         // Stored times are divided by 1000 and written with invariant culture, so
                         // the decimal point stays a dot and does not clash with the comma
                         // separator.
-                        string amsStrLog = amsSeq.m_AMSName + "," + amsSeq.AMSCompletionStatus
+                        string amsStrLog = amsSeq.m_AMSName.DeclaredName() + "," + amsSeq.AMSCompletionStatus.DeclaredName()
                             + "," + string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.000}", objStateMachine.objLogHolder.objLogCatPC.msg[amsSeq.GlobalStIndex].MsgStartTimestamp_usec / 1000.0)
                             + "," + string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.000}", objStateMachine.objLogHolder.objLogCatPC.msg[amsSeq.GlobalSpIndex].dStopTime / 1000.0)
-                            + "," + amsSeq.GlobalStIndex + "," + amsSeq.GlobalSpIndex + "," + amsSeq.SopType + "," + amsSeq.BIsTesterInit + ","
-                            + amsSeq.BIsSpecVersNoMismatchOccured + "," + amsSeq.BBFSKVerified + "," + amsSeq.BmcStatus + "," + amsSeq.PPDOInd + "," + amsSeq.PwrRole + ",";
+                            + "," + amsSeq.GlobalStIndex + "," + amsSeq.GlobalSpIndex + "," + amsSeq.SopType.DeclaredName() + "," + amsSeq.BIsTesterInit + ","
+                            + amsSeq.BIsSpecVersNoMismatchOccured + "," + amsSeq.BBFSKVerified + "," + amsSeq.BmcStatus + "," + amsSeq.PPDOInd + "," + amsSeq.PwrRole.DeclaredName() + ",";
                         string strMsgErr = amsSeq.ErrorDesc;
                         // Newlines become underscores to keep each sequence on a single CSV row.
                         string strErr = strMsgErr.Replace("\n", "_");
                         amsStrLog = amsStrLog + strErr + ",";
                         for (int j = 0; j < amsSeq.ExpAMS.AmsElement.Count; j++)
                         {
-                            amsStrLog = amsStrLog + ";O=" + amsSeq.ExpAMS.AmsElement[j].ObtainedPDMsgIndex.ToString() + "_" + amsSeq.ExpAMS.AmsElement[j].ReqMsgType;
+                            amsStrLog = amsStrLog + ";O=" + amsSeq.ExpAMS.AmsElement[j].ObtainedPDMsgIndex.ToString() + "_" + amsSeq.ExpAMS.AmsElement[j].ReqMsgType.DeclaredName();
                         }
                         // This NewLine assignment is overwritten on the next line.
                         string retStr = sw.NewLine;

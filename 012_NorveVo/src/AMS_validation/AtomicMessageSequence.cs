@@ -224,7 +224,7 @@ namespace NorveVo.AMS_validation
         #region ViewAMSReport
         public override string ToString()
         {
-            string retStr = String.Format("{0}:{1} St:{2} Sp:{3} ChildAMSCnt:{4}", m_AMSName, AMSCompletionStatus, GlobalStIndex, GlobalSpIndex, ChildAMSLst.Count);
+            string retStr = String.Format("{0}:{1} St:{2} Sp:{3} ChildAMSCnt:{4}", m_AMSName.DeclaredName(), AMSCompletionStatus.DeclaredName(), GlobalStIndex, GlobalSpIndex, ChildAMSLst.Count);
             return retStr;
         }//Method ends
         #endregion
@@ -291,7 +291,7 @@ namespace NorveVo.AMS_validation
             int e = ExpAMS.AmsElement.Count;
             for (int i = 0; i < e; i++)
             {
-                RevStat += $"{ExpAMS.AmsElement[i].ObtainedPDMsgIndex}:{ExpAMS.AmsElement[i].SpecRev}, ";
+                RevStat += $"{ExpAMS.AmsElement[i].ObtainedPDMsgIndex}:{ExpAMS.AmsElement[i].SpecRev.DeclaredName()}, ";
             }
 
             return RevStat;

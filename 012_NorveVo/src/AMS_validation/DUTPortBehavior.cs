@@ -40,7 +40,7 @@ namespace NorveVo.AMS_validation
         }
         public override string ToString()
         {
-            return string.Format("{0} {1} IsVCSrc: {2} EPRState: {3}", DataRole_DUT, PowerRole_DUT, IsVconnSource, EPRContractStatus);
+            return string.Format("{0} {1} IsVCSrc: {2} EPRState: {3}", DataRole_DUT.DeclaredName(), PowerRole_DUT.DeclaredName(), IsVconnSource, EPRContractStatus.DeclaredName());
         }
     }
 
@@ -74,7 +74,7 @@ namespace NorveVo.AMS_validation
             {
                 DictDUTDetails.Add(iGlobalActualInd, role);
                 FWAppObj.FWHost.WriteToDebugLogger(FWAppObj.DebTyp, string.Format("DUT Behaviour -- Index: {0}, ROLE: {1} DataRole_DUT: {2} IsVconnSource: {3} PowerRole_DUT: {4}",
-                    iGlobalActualInd, role.EPRContractStatus, role.DataRole_DUT, role.IsVconnSource, role.PowerRole_DUT));
+                    iGlobalActualInd, role.EPRContractStatus.DeclaredName(), role.DataRole_DUT.DeclaredName(), role.IsVconnSource, role.PowerRole_DUT.DeclaredName()));
             }
             else
             {

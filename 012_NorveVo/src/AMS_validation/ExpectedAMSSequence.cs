@@ -255,7 +255,7 @@ namespace NorveVo.AMS_validation
             string sTemp = "";
             try
             {
-                sTemp = string.Format("{0}: Stat:{1} SecStat:{2} SOP:{3} Mandate:{4}", AMSTitle, Status, SecStatus, SopTy, IsMandate);
+                sTemp = string.Format("{0}: Stat:{1} SecStat:{2} SOP:{3} Mandate:{4}", AMSTitle.DeclaredName(), Status.DeclaredName(), SecStatus, SopTy.DeclaredName(), IsMandate);
             }
             catch (Exception)
             {

@@ -384,7 +384,7 @@ namespace DPAUXModule
                     {
                         // The label comes from m_PacketSubType, so GetSubType must already have
                         // run, or the label shows NONE.
-                        m_PacketHeaderFields.Add(new PacketField(m_PacketSubType.ToString(), value, value.ToString(), 2, "Bit 1:0"));
+                        m_PacketHeaderFields.Add(new PacketField(m_PacketSubType.DeclaredName(), value, value.ToString(), 2, "Bit 1:0"));
                         m_PacketHeaderFields.Add(new PacketField("NA", RplyField, RplyField.ToString(), 2, "Bit 3:2"));
                     }
                     else if (m_PacketCommandType == MsgType.REPLY)
@@ -392,7 +392,7 @@ namespace DPAUXModule
                         // For replies the two 2-bit fields swap roles compared with requests. Bits
                         // 3:2 carry the subtype and bits 1:0 are shown as "NA".
                         m_PacketHeaderFields.Add(new PacketField("NA", value, value.ToString(), 2, "Bit 1:0"));
-                        m_PacketHeaderFields.Add(new PacketField(m_PacketSubType.ToString(), RplyField, RplyField.ToString(), 2, "Bit 3:2"));
+                        m_PacketHeaderFields.Add(new PacketField(m_PacketSubType.DeclaredName(), RplyField, RplyField.ToString(), 2, "Bit 3:2"));
                     }
                 }
             }
