@@ -273,8 +273,8 @@ namespace IxneRio
                     dutInformation = 1;
                 }
 
-                Console.WriteLine(DUTType);
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, DUTType.ToString(), DebLogIdentifier.USBPD);
+                Console.WriteLine(DUTType.DeclaredName());
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, DUTType.DeclaredName(), DebLogIdentifier.USBPD);
 
                 #endregion
 
@@ -545,7 +545,7 @@ namespace IxneRio
                 for (int i = 0; i < lstMsg.Count; i++)
                 {
                     // This compares the text exactly, including case, with the enum member name.
-                    if (lstMsg[i].MsgDesc == msgTypeSec.ToString())
+                    if (lstMsg[i].MsgDesc == msgTypeSec.DeclaredName())
                     {
                         count = count + 1;
                         if (count == iOccur) // for that Nth occurrence
@@ -704,22 +704,22 @@ namespace IxneRio
             // out of every list rather than throwing.
             Dictionary<string, LSADC_Channel> measurementChannelMappings = new Dictionary<string, LSADC_Channel>()
             {
-                { MeasurementChannel.Switch_DCPD_PortA_AD0_Vbus_OCP0.ToString(), LSADC_Channel.Switch_DCPD_PortA_AD0_Vbus_OCP0},
-                { MeasurementChannel.Switch_DCPD_PortB_AD1_Vbus_OCP1.ToString(), LSADC_Channel.Switch_DCPD_PortB_AD1_Vbus_OCP1},
-                { MeasurementChannel.Switch_DCPD_PortA_AD2.ToString(), LSADC_Channel.Switch_DCPD_PortA_AD2},
-                { MeasurementChannel.Switch_DCPD_PortB_AD3.ToString(), LSADC_Channel.Switch_DCPD_PortB_AD3},
-                { MeasurementChannel.Switch_DCPD_PortA_AD4.ToString(), LSADC_Channel.Switch_DCPD_PortA_AD4},
-                { MeasurementChannel.Switch_DCPD_PortA_AD5.ToString(), LSADC_Channel.Switch_DCPD_PortA_AD5},
-                { MeasurementChannel.Switch_OCP.ToString(), LSADC_Channel.Switch_OCP},
-                { MeasurementChannel.Switch_mW.ToString(), LSADC_Channel.Switch_mW},
-                { MeasurementChannel.Switch_mA.ToString(), LSADC_Channel.Switch_mA},
-                { MeasurementChannel.Switch_W.ToString(), LSADC_Channel.Switch_W},
-                { MeasurementChannel.Switch_A.ToString(), LSADC_Channel.Switch_A},
-                { MeasurementChannel.Switch_V.ToString(), LSADC_Channel.Switch_V},
-                { MeasurementChannel.Switch_CCA_Plus.ToString(), LSADC_Channel.Switch_CCA_Plus},
-                { MeasurementChannel.Switch_CCB_Plus.ToString(), LSADC_Channel.Switch_CCB_Plus},
-                { MeasurementChannel.Switch_DPlusA_LSADC.ToString(), LSADC_Channel.Switch_DPlusA_LSADC},
-                { MeasurementChannel.Switch_DPlusB_LSADC.ToString(), LSADC_Channel.Switch_DPlusB_LSADC}
+                { MeasurementChannel.Switch_DCPD_PortA_AD0_Vbus_OCP0.DeclaredName(), LSADC_Channel.Switch_DCPD_PortA_AD0_Vbus_OCP0},
+                { MeasurementChannel.Switch_DCPD_PortB_AD1_Vbus_OCP1.DeclaredName(), LSADC_Channel.Switch_DCPD_PortB_AD1_Vbus_OCP1},
+                { MeasurementChannel.Switch_DCPD_PortA_AD2.DeclaredName(), LSADC_Channel.Switch_DCPD_PortA_AD2},
+                { MeasurementChannel.Switch_DCPD_PortB_AD3.DeclaredName(), LSADC_Channel.Switch_DCPD_PortB_AD3},
+                { MeasurementChannel.Switch_DCPD_PortA_AD4.DeclaredName(), LSADC_Channel.Switch_DCPD_PortA_AD4},
+                { MeasurementChannel.Switch_DCPD_PortA_AD5.DeclaredName(), LSADC_Channel.Switch_DCPD_PortA_AD5},
+                { MeasurementChannel.Switch_OCP.DeclaredName(), LSADC_Channel.Switch_OCP},
+                { MeasurementChannel.Switch_mW.DeclaredName(), LSADC_Channel.Switch_mW},
+                { MeasurementChannel.Switch_mA.DeclaredName(), LSADC_Channel.Switch_mA},
+                { MeasurementChannel.Switch_W.DeclaredName(), LSADC_Channel.Switch_W},
+                { MeasurementChannel.Switch_A.DeclaredName(), LSADC_Channel.Switch_A},
+                { MeasurementChannel.Switch_V.DeclaredName(), LSADC_Channel.Switch_V},
+                { MeasurementChannel.Switch_CCA_Plus.DeclaredName(), LSADC_Channel.Switch_CCA_Plus},
+                { MeasurementChannel.Switch_CCB_Plus.DeclaredName(), LSADC_Channel.Switch_CCB_Plus},
+                { MeasurementChannel.Switch_DPlusA_LSADC.DeclaredName(), LSADC_Channel.Switch_DPlusA_LSADC},
+                { MeasurementChannel.Switch_DPlusB_LSADC.DeclaredName(), LSADC_Channel.Switch_DPlusB_LSADC}
             };
 
             // Order and duplicates in listMeasCh carry through, so a channel listed twice is added
@@ -727,7 +727,7 @@ namespace IxneRio
             foreach (MeasurementChannel measCh in listMeasCh)
             {
                 LSADC_Channel mappedChannel;
-                if (measurementChannelMappings.TryGetValue(measCh.ToString(), out mappedChannel))
+                if (measurementChannelMappings.TryGetValue(measCh.DeclaredName(), out mappedChannel))
                 {
                     // Add to the appropriate list based on MeasurementChannel value
                     switch (measCh)
@@ -772,7 +772,7 @@ namespace IxneRio
                 else
                 {
                     // Handle the case where no mapping is found for a channel
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"Channel mapping not found for {measCh}", DebLogIdentifier.USBPD);
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"Channel mapping not found for {measCh.DeclaredName()}", DebLogIdentifier.USBPD);
                 }
             }
 

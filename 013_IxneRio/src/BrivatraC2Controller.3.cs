@@ -646,7 +646,7 @@ namespace IxneRio
             // An empty description falls back to the enum member name.
             if (string.IsNullOrEmpty(label))
             {
-                return status.ToString();
+                return status.DeclaredName();
             }
 
             // A label that already mentions a licence, such as "No valid licence", is returned
@@ -671,11 +671,11 @@ namespace IxneRio
                 string desc = EnumHelper.GetEnumDescription(value);
                 // This never returns an empty string or throws, so licence error messages always
                 // contain some name.
-                return string.IsNullOrEmpty(desc) ? value.ToString() : desc;
+                return string.IsNullOrEmpty(desc) ? value.DeclaredName() : desc;
             }
             catch (Exception)
             {
-                return value.ToString();
+                return value.DeclaredName();
             }
         }
 

@@ -215,7 +215,7 @@ namespace IxneRio
                 if (!retVal)
                 {
                     testResult.UpdateTestResult(TestResult.FAIL);
-                    testResult.UpdateTestDesc($"{OriginType.DUT} failed to support minimum PDO 5V@3A");
+                    testResult.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} failed to support minimum PDO 5V@3A");
                 }
             }
             catch (Exception e) { FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $" {MethodBase.GetCurrentMethod().Name}{e}"); }
@@ -249,7 +249,7 @@ namespace IxneRio
                 if (!retVal)
                 {
                     testResult.UpdateTestResult(TestResult.FAIL);
-                    testResult.UpdateTestDesc($"{OriginType.DUT} couldn't sent minimum supported PDO");
+                    testResult.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} couldn't sent minimum supported PDO");
                 }
             }
             catch (Exception e) { FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $" {MethodBase.GetCurrentMethod().Name}{e}"); }
@@ -398,7 +398,7 @@ namespace IxneRio
                 }
 
                 // This should rarely happen if all enum values are mapped
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"No LSADC mapping found for VDPWR_HSADC_Channel: {sourceChannel}");
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"No LSADC mapping found for VDPWR_HSADC_Channel: {sourceChannel.DeclaredName()}");
                 return 0;
             }
             catch (Exception ex)

@@ -234,7 +234,7 @@ namespace IxneRio
                 configPacket.Add((byte)SOPType);
                 configPacket.AddRange(data);
 
-                m_C2Controller.WriteReg(RegCodeRuntime, DevAddress, configPacket.ToArray(), configPacket.Count, msgType.ToString());
+                m_C2Controller.WriteReg(RegCodeRuntime, DevAddress, configPacket.ToArray(), configPacket.Count, msgType.DeclaredName());
                 Response = GetConnectionStatus();
             }
             catch (Exception ex)
@@ -277,7 +277,7 @@ namespace IxneRio
             // Unsupported types return an empty list after logging. They do not throw.
             if (!MsgTypeCommands.TryGetValue(msgType, out var commands))
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"{MethodBase.GetCurrentMethod().Name}: Unsupported MsgType - {msgType}", DebLogIdentifier.PDString);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"{MethodBase.GetCurrentMethod().Name}: Unsupported MsgType - {msgType.DeclaredName()}", DebLogIdentifier.PDString);
                 return configPacket;
             }
 
@@ -457,7 +457,7 @@ namespace IxneRio
                         break;
 
                     default:
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"Unknown supply type: {supplyType}", DebLogIdentifier.PDString);
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"Unknown supply type: {supplyType.DeclaredName()}", DebLogIdentifier.PDString);
                         return -1;
                 }
 
