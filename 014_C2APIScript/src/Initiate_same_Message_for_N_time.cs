@@ -83,8 +83,8 @@ namespace C2APIScript
                         {
                             testCase1.UpdateTestResult(AppFrameWork.TestResult.Pass);
                             testCase1.UpdateTestDesc(string.Format("UUT respond {0} message to {1} message #{2}",
-                                                                    resp.msgType,
-                                                                    reqMsg.msgType,
+                                                                    resp.msgType.DeclaredName(),
+                                                                    reqMsg.msgType.DeclaredName(),
                                                                     reqMsg.ActualGlobalIndex));
 
                         }
@@ -92,8 +92,8 @@ namespace C2APIScript
                         {
                             testCase1.UpdateTestResult(AppFrameWork.TestResult.Fail);
                             testCase1.UpdateTestDesc(string.Format("UUT respond {0} message to {1} message #{2}",
-                                                                  resp.msgType,
-                                                                  reqMsg.msgType,
+                                                                  resp.msgType.DeclaredName(),
+                                                                  reqMsg.msgType.DeclaredName(),
                                                                   reqMsg.ActualGlobalIndex));
                         }
 
@@ -101,7 +101,7 @@ namespace C2APIScript
                     else
                     {
                         testCase1.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                        testCase1.UpdateTestDesc(string.Format("UUT failed to respond {0} message", reqMsg.msgType));
+                        testCase1.UpdateTestDesc(string.Format("UUT failed to respond {0} message", reqMsg.msgType.DeclaredName()));
                     }
                     testresult.AddTest(testCase1);
                     cnt += 1;
@@ -132,7 +132,7 @@ namespace C2APIScript
                         double hardRstReqVolt = objController.GetMeasurementValue(MeasurementChannel.CCTop_Current, dPulseStartTime + 0.1);
 
                         testCase2.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                        testCase2.UpdateTestDesc(string.Format("Tester send {0} message{1}: {2}  #{3} voltage", hardRstMsg.msgType, Math.Round(dPulseStartTime, 5),
+                        testCase2.UpdateTestDesc(string.Format("Tester send {0} message{1}: {2}  #{3} voltage", hardRstMsg.msgType.DeclaredName(), Math.Round(dPulseStartTime, 5),
                                                                         hardRstMsg.ActualGlobalIndex, hardRstReqVolt));
                         testresult.AddTest(testCase2);
                     }
@@ -180,8 +180,8 @@ namespace C2APIScript
                             {
                                 testCase3.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                 testCase3.UpdateTestDesc(string.Format("UUT respond {0} message to {1} message #{2}",
-                                                                        resp.msgType,
-                                                                        reqMsg.msgType,
+                                                                        resp.msgType.DeclaredName(),
+                                                                        reqMsg.msgType.DeclaredName(),
                                                                         reqMsg.ActualGlobalIndex));
 
                             }
@@ -189,8 +189,8 @@ namespace C2APIScript
                             {
                                 testCase3.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                 testCase3.UpdateTestDesc(string.Format("UUT respond {0} message to {1} message #{2}",
-                                                                      resp.msgType,
-                                                                      reqMsg.msgType,
+                                                                      resp.msgType.DeclaredName(),
+                                                                      reqMsg.msgType.DeclaredName(),
                                                                       reqMsg.ActualGlobalIndex));
                             }
 
@@ -210,14 +210,14 @@ namespace C2APIScript
                             // With no response, cnt1 is not advanced, so the next pass checks the
                             // same request.
                             testCase3.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                            testCase3.UpdateTestDesc(string.Format("UUT failed to respond {0} message", reqMsg.msgType));
+                            testCase3.UpdateTestDesc(string.Format("UUT failed to respond {0} message", reqMsg.msgType.DeclaredName()));
                         }
 
                     }
                     else
                     {
                         testCase3.UpdateTestResult(AppFrameWork.TestResult.Inconclusive);
-                        testCase3.UpdateTestDesc(string.Format("Tester didn't initiate {0} message", reqMsg.msgType));
+                        testCase3.UpdateTestDesc(string.Format("Tester didn't initiate {0} message", reqMsg.msgType.DeclaredName()));
                     }
                     // This adds every outcome, unlike the hard-reset loop, which adds only passes.
                     testresult.AddTest(testCase3);

@@ -173,12 +173,12 @@ namespace C2APIScript
                         if (!(respPDMsg.msgType != MsgType.ACCEPT && respPDMsg.msgType != MsgType.WAIT) || respPDMsg.msgType == MsgType.SOFT_RESET)
                         {
                             subTestRslt.UpdateTestResult(TestResult.FAIL);
-                            subTestRslt.UpdateTestDesc("UUT respond " + respPDMsg.msgType + " message to " + reqPDMsg.msgType + " message: PDO0" + " #" + reqPDMsg.ActualGlobalIndex);
+                            subTestRslt.UpdateTestDesc("UUT respond " + respPDMsg.msgType.DeclaredName() + " message to " + reqPDMsg.msgType.DeclaredName() + " message: PDO0" + " #" + reqPDMsg.ActualGlobalIndex);
                         }
                         else
                         {
                             subTestRslt.UpdateTestResult(TestResult.PASS);
-                            subTestRslt.UpdateTestDesc("UUT respond " + respPDMsg.msgType + " message to " + reqPDMsg.msgType + " message: PDO0" + " #" + reqPDMsg.ActualGlobalIndex);
+                            subTestRslt.UpdateTestDesc("UUT respond " + respPDMsg.msgType.DeclaredName() + " message to " + reqPDMsg.msgType.DeclaredName() + " message: PDO0" + " #" + reqPDMsg.ActualGlobalIndex);
                         }
 
                         // After an accepted or waited request the search start is reset to 2,
@@ -197,13 +197,13 @@ namespace C2APIScript
                     else
                     {
                         subTestRslt.UpdateTestResult(TestResult.PASS);
-                        subTestRslt.UpdateTestDesc("UUT failed to respond " + reqPDMsg.msgType + " message");
+                        subTestRslt.UpdateTestDesc("UUT failed to respond " + reqPDMsg.msgType.DeclaredName() + " message");
                     }
                 }
                 else
                 {
                     subTestRslt.UpdateTestResult(TestResult.NOT_RUN);
-                    subTestRslt.UpdateTestDesc("Tester didn't initiate " + MsgType.REQUEST + " message");
+                    subTestRslt.UpdateTestDesc("Tester didn't initiate " + MsgType.REQUEST.DeclaredName() + " message");
                 }
                 sumTestRslt.AddTest(subTestRslt);
 
@@ -226,12 +226,12 @@ namespace C2APIScript
                         if (!(respPDMsg0.msgType != MsgType.ACCEPT && respPDMsg0.msgType != MsgType.WAIT) || respPDMsg0.msgType == MsgType.SOFT_RESET)
                         {
                             subTestRslt0.UpdateTestResult(TestResult.FAIL);
-                            subTestRslt0.UpdateTestDesc("UUT respond " + respPDMsg0.msgType + " message to " + reqPDMsg0.msgType + " message: PDO8" + " #" + reqPDMsg0.ActualGlobalIndex);
+                            subTestRslt0.UpdateTestDesc("UUT respond " + respPDMsg0.msgType.DeclaredName() + " message to " + reqPDMsg0.msgType.DeclaredName() + " message: PDO8" + " #" + reqPDMsg0.ActualGlobalIndex);
                         }
                         else
                         {
                             subTestRslt0.UpdateTestResult(TestResult.PASS);
-                            subTestRslt0.UpdateTestDesc("UUT respond " + respPDMsg0.msgType + " message to " + reqPDMsg0.msgType + " message: PDO8" + " #" + reqPDMsg0.ActualGlobalIndex);
+                            subTestRslt0.UpdateTestDesc("UUT respond " + respPDMsg0.msgType.DeclaredName() + " message to " + reqPDMsg0.msgType.DeclaredName() + " message: PDO8" + " #" + reqPDMsg0.ActualGlobalIndex);
                         }
 
                         if (respPDMsg0.msgType == MsgType.ACCEPT || respPDMsg0.msgType == MsgType.WAIT)
@@ -246,13 +246,13 @@ namespace C2APIScript
                     else
                     {
                         subTestRslt0.UpdateTestResult(TestResult.PASS);
-                        subTestRslt0.UpdateTestDesc("UUT failed to respond " + reqPDMsg0.msgType + " message");
+                        subTestRslt0.UpdateTestDesc("UUT failed to respond " + reqPDMsg0.msgType.DeclaredName() + " message");
                     }
                 }
                 else
                 {
                     subTestRslt0.UpdateTestResult(TestResult.NOT_RUN);
-                    subTestRslt0.UpdateTestDesc("Tester didn't initiate " + MsgType.REQUEST + " message");
+                    subTestRslt0.UpdateTestDesc("Tester didn't initiate " + MsgType.REQUEST.DeclaredName() + " message");
                 }
                 sumTestRslt.AddTest(subTestRslt0);
 
@@ -337,12 +337,12 @@ namespace C2APIScript
                                 if (respPDMsg1.msgType == MsgType.PSRDY)
                                 {
                                     subTestRslt1.UpdateTestResult(TestResult.FAIL);
-                                    subTestRslt1.UpdateTestDesc("UUT respond " + respPDMsg1.msgType + " message to " + reqPDMsg1.msgType + " message: " + " PDO" + k + " #" + reqPDMsg1.ActualGlobalIndex);
+                                    subTestRslt1.UpdateTestDesc("UUT respond " + respPDMsg1.msgType.DeclaredName() + " message to " + reqPDMsg1.msgType.DeclaredName() + " message: " + " PDO" + k + " #" + reqPDMsg1.ActualGlobalIndex);
                                 }
                                 else
                                 {
                                     subTestRslt1.UpdateTestResult(TestResult.PASS);
-                                    subTestRslt1.UpdateTestDesc("UUT respond " + respPDMsg1.msgType + " message to " + reqPDMsg1.msgType + " message: " + " PDO" + k + " #" + reqPDMsg1.ActualGlobalIndex);
+                                    subTestRslt1.UpdateTestDesc("UUT respond " + respPDMsg1.msgType.DeclaredName() + " message to " + reqPDMsg1.msgType.DeclaredName() + " message: " + " PDO" + k + " #" + reqPDMsg1.ActualGlobalIndex);
                                 }
 
                                 if (respPDMsg1.msgType == MsgType.ACCEPT || respPDMsg1.msgType == MsgType.WAIT)
@@ -357,13 +357,13 @@ namespace C2APIScript
                             else
                             {
                                 subTestRslt1.UpdateTestResult(TestResult.PASS);
-                                subTestRslt1.UpdateTestDesc("UUT failed to respond " + reqPDMsg1.msgType + " message");
+                                subTestRslt1.UpdateTestDesc("UUT failed to respond " + reqPDMsg1.msgType.DeclaredName() + " message");
                             }
                         }
                         else
                         {
                             subTestRslt1.UpdateTestResult(TestResult.NOT_RUN);
-                            subTestRslt1.UpdateTestDesc("Tester didn't initiate " + MsgType.REQUEST + " message");
+                            subTestRslt1.UpdateTestDesc("Tester didn't initiate " + MsgType.REQUEST.DeclaredName() + " message");
                         }
                         sumTestRslt.AddTest(subTestRslt1);
                     }
@@ -383,12 +383,12 @@ namespace C2APIScript
                                 if (respPDMsg1.msgType == MsgType.PSRDY)
                                 {
                                     subTestRslt1.UpdateTestResult(TestResult.FAIL);
-                                    subTestRslt1.UpdateTestDesc("UUT respond " + respPDMsg1.msgType + " message to " + reqPDMsg1.msgType + " message: " + "PDO" + k + " #" + reqPDMsg1.ActualGlobalIndex);
+                                    subTestRslt1.UpdateTestDesc("UUT respond " + respPDMsg1.msgType.DeclaredName() + " message to " + reqPDMsg1.msgType.DeclaredName() + " message: " + "PDO" + k + " #" + reqPDMsg1.ActualGlobalIndex);
                                 }
                                 else
                                 {
                                     subTestRslt1.UpdateTestResult(TestResult.PASS);
-                                    subTestRslt1.UpdateTestDesc("UUT respond " + respPDMsg1.msgType + " message to " + reqPDMsg1.msgType + " message: " + "PDO" + k + " #" + reqPDMsg1.ActualGlobalIndex);
+                                    subTestRslt1.UpdateTestDesc("UUT respond " + respPDMsg1.msgType.DeclaredName() + " message to " + reqPDMsg1.msgType.DeclaredName() + " message: " + "PDO" + k + " #" + reqPDMsg1.ActualGlobalIndex);
                                 }
 
                                 if (respPDMsg1.msgType == MsgType.ACCEPT || respPDMsg1.msgType == MsgType.WAIT)
@@ -403,13 +403,13 @@ namespace C2APIScript
                             else
                             {
                                 subTestRslt1.UpdateTestResult(TestResult.PASS);
-                                subTestRslt1.UpdateTestDesc("UUT failed to respond " + reqPDMsg1.msgType + " message");
+                                subTestRslt1.UpdateTestDesc("UUT failed to respond " + reqPDMsg1.msgType.DeclaredName() + " message");
                             }
                         }
                         else
                         {
                             subTestRslt1.UpdateTestResult(TestResult.NOT_RUN);
-                            subTestRslt1.UpdateTestDesc("Tester didn't initiate " + MsgType.REQUEST + " message");
+                            subTestRslt1.UpdateTestDesc("Tester didn't initiate " + MsgType.REQUEST.DeclaredName() + " message");
                         }
                         sumTestRslt.AddTest(subTestRslt1);
                     }
@@ -468,24 +468,24 @@ namespace C2APIScript
                         if (!(respPDMsg.msgType != MsgType.SOFT_RESET && respPDMsg.msgType != MsgType.WAIT) || respPDMsg.msgType == MsgType.REJECT)
                         {
                             subTestRslt.UpdateTestResult(TestResult.FAIL);
-                            subTestRslt.UpdateTestDesc("UUT respond " + respPDMsg.msgType + " message to " + initPDMsg.msgType + " message: " + " #" + initPDMsg.ActualGlobalIndex);
+                            subTestRslt.UpdateTestDesc("UUT respond " + respPDMsg.msgType.DeclaredName() + " message to " + initPDMsg.msgType.DeclaredName() + " message: " + " #" + initPDMsg.ActualGlobalIndex);
                         }
                         else
                         {
                             subTestRslt.UpdateTestResult(TestResult.PASS);
-                            subTestRslt.UpdateTestDesc("UUT respond " + respPDMsg.msgType + " message to " + initPDMsg.msgType + " message: " + "#" + initPDMsg.ActualGlobalIndex);
+                            subTestRslt.UpdateTestDesc("UUT respond " + respPDMsg.msgType.DeclaredName() + " message to " + initPDMsg.msgType.DeclaredName() + " message: " + "#" + initPDMsg.ActualGlobalIndex);
                         }
                     }
                     else
                     {
                         subTestRslt.UpdateTestResult(TestResult.PASS);
-                        subTestRslt.UpdateTestDesc("UUT failed to respond " + initPDMsg.msgType + " message");
+                        subTestRslt.UpdateTestDesc("UUT failed to respond " + initPDMsg.msgType.DeclaredName() + " message");
                     }
                 }
                 else
                 {
                     subTestRslt.UpdateTestResult(TestResult.NOT_RUN);
-                    subTestRslt.UpdateTestDesc("Tester didn't initiate " + MsgType.ACCEPT + " message");
+                    subTestRslt.UpdateTestDesc("Tester didn't initiate " + MsgType.ACCEPT.DeclaredName() + " message");
                 }
                 ModuleHelper.ComplTestList.Add(subTestRslt);
             }
@@ -545,38 +545,38 @@ namespace C2APIScript
                         if ((respMsg.CurrentRp == RpValue.SOURCE && respMsg.msgType == responseMessage) || (respMsg.CurrentRp == RpValue.SOURCE && respMsg.msgType == MsgType.REJECT))
                         {
                             subTestRslt.UpdateTestResult(TestResult.FAIL);
-                            subTestRslt.UpdateTestDesc("UUT respond " + respMsg.msgType + " message to " + testMsg.msgType + " message");
+                            subTestRslt.UpdateTestDesc("UUT respond " + respMsg.msgType.DeclaredName() + " message to " + testMsg.msgType.DeclaredName() + " message");
                         }
                         else if (respMsg.CurrentRp == RpValue.SINK || respMsg.CurrentRp == RpValue.DRP)
                         {
                             if (respMsg.msgType == MsgType.ACCEPT || respMsg.msgType == MsgType.WAIT)
                             {
                                 subTestRslt.UpdateTestResult(TestResult.FAIL);
-                                subTestRslt.UpdateTestDesc("UUT respond " + respMsg.msgType + " message to " + testMsg.msgType + " message");
+                                subTestRslt.UpdateTestDesc("UUT respond " + respMsg.msgType.DeclaredName() + " message to " + testMsg.msgType.DeclaredName() + " message");
                             }
                             else
                             {
                                 subTestRslt.UpdateTestResult(TestResult.PASS);
-                                subTestRslt.UpdateTestDesc("UUT respond " + respMsg.msgType + " message to " + testMsg.msgType + " message");
+                                subTestRslt.UpdateTestDesc("UUT respond " + respMsg.msgType.DeclaredName() + " message to " + testMsg.msgType.DeclaredName() + " message");
                             }
                         }
                         else
                         {
                             subTestRslt.UpdateTestResult(TestResult.PASS);
-                            subTestRslt.UpdateTestDesc("UUT respond " + respMsg.msgType + " message to " + testMsg.msgType + " message");
+                            subTestRslt.UpdateTestDesc("UUT respond " + respMsg.msgType.DeclaredName() + " message to " + testMsg.msgType.DeclaredName() + " message");
                         }
                     }
                     else
                     {
                         // No reply counts as a pass, as in the other validators.
                         subTestRslt.UpdateTestResult(TestResult.PASS);
-                        subTestRslt.UpdateTestDesc("UUT failed to respond " + testMsg.msgType + " message");
+                        subTestRslt.UpdateTestDesc("UUT failed to respond " + testMsg.msgType.DeclaredName() + " message");
                     }
                 }
                 else
                 {
                     subTestRslt.UpdateTestResult(TestResult.NOT_RUN);
-                    subTestRslt.UpdateTestDesc("Tester didn't initiate " + initMessage + " message");
+                    subTestRslt.UpdateTestDesc("Tester didn't initiate " + initMessage.DeclaredName() + " message");
                 }
                 ModuleHelper.ComplTestList.Add(subTestRslt);
             }

@@ -114,12 +114,12 @@ namespace C2APIScript
                             {
                                 testResult.UpdateTestResult(TestResult.ePass);
                                 testResult.UpdateTestDesc(String.Format("UUT Not respond any message for Error {0} message  So Tester sent  {1} message: #{2}"
-                                    , msgGSC_Req.msgType, msgReq.msgType, msgReq.ActualGlobalIndex));
+                                    , msgGSC_Req.msgType.DeclaredName(), msgReq.msgType.DeclaredName(), msgReq.ActualGlobalIndex));
                             }
                             else
                             {
                                 testResult.UpdateTestResult(TestResult.eFail);
-                                testResult.UpdateTestDesc(String.Format("UUT respond {0} message to {1} message: #{2}", respMsg.msgType, msgGSC_Req.msgType, msgGSC_Req.ActualGlobalIndex));
+                                testResult.UpdateTestDesc(String.Format("UUT respond {0} message to {1} message: #{2}", respMsg.msgType.DeclaredName(), msgGSC_Req.msgType.DeclaredName(), msgGSC_Req.ActualGlobalIndex));
                             }
                         }
                         else
@@ -127,7 +127,7 @@ namespace C2APIScript
                             testResult.UpdateTestResult(TestResult.eFail);
                             // No response at all fails, and the text reports the Request type, not
                             // the corrupted message.
-                            testResult.UpdateTestDesc(String.Format("UUT failed to respond {0} message", msgReq.msgType));
+                            testResult.UpdateTestDesc(String.Format("UUT failed to respond {0} message", msgReq.msgType.DeclaredName()));
                         }
 
                     }

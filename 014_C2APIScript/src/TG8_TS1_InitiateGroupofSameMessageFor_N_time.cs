@@ -91,8 +91,8 @@ namespace C2APIScript
                         {
                             testCase1.UpdateTestResult(AppFrameWork.TestResult.Pass);
                             testCase1.UpdateTestDesc(string.Format("UUT respond {0} message to {1} message #{2}",
-                                                                    resp.msgType,
-                                                                    reqMsg.msgType,
+                                                                    resp.msgType.DeclaredName(),
+                                                                    reqMsg.msgType.DeclaredName(),
                                                                     reqMsg.ActualGlobalIndex));
 
                         }
@@ -100,8 +100,8 @@ namespace C2APIScript
                         {
                             testCase1.UpdateTestResult(AppFrameWork.TestResult.Fail);
                             testCase1.UpdateTestDesc(string.Format("UUT respond {0} message to {1} message #{2}",
-                                                                  resp.msgType,
-                                                                  reqMsg.msgType,
+                                                                  resp.msgType.DeclaredName(),
+                                                                  reqMsg.msgType.DeclaredName(),
                                                                   reqMsg.ActualGlobalIndex));
                         }
 
@@ -109,7 +109,7 @@ namespace C2APIScript
                     else
                     {
                         testCase1.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                        testCase1.UpdateTestDesc(string.Format("UUT failed to respond {0} message", reqMsg.msgType));
+                        testCase1.UpdateTestDesc(string.Format("UUT failed to respond {0} message", reqMsg.msgType.DeclaredName()));
                     }
                     testresult.AddTest(testCase1);
 
@@ -131,8 +131,8 @@ namespace C2APIScript
                         {
                             testcase2.UpdateTestResult(AppFrameWork.TestResult.Pass);
                             testcase2.UpdateTestDesc(string.Format("UUT respond {0} message to {1} message #{2}",
-                                                                    softRstResp.msgType,
-                                                                    softRstMsg.msgType,
+                                                                    softRstResp.msgType.DeclaredName(),
+                                                                    softRstMsg.msgType.DeclaredName(),
                                                                     softRstMsg.ActualGlobalIndex));
 
                         }
@@ -140,8 +140,8 @@ namespace C2APIScript
                         {
                             testcase2.UpdateTestResult(AppFrameWork.TestResult.Fail);
                             testcase2.UpdateTestDesc(string.Format("UUT respond {0} message to {1} message #{2}",
-                                                                  softRstResp.msgType,
-                                                                  softRstMsg.msgType,
+                                                                  softRstResp.msgType.DeclaredName(),
+                                                                  softRstMsg.msgType.DeclaredName(),
                                                                   softRstMsg.ActualGlobalIndex));
                         }
 
@@ -149,7 +149,7 @@ namespace C2APIScript
                     else
                     {
                         testcase2.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                        testcase2.UpdateTestDesc(string.Format("UUT failed to respond {0} message", softRstMsg.msgType));
+                        testcase2.UpdateTestDesc(string.Format("UUT failed to respond {0} message", softRstMsg.msgType.DeclaredName()));
                     }
                     testresult.AddTest(testcase2);
 
@@ -172,7 +172,7 @@ namespace C2APIScript
                         double hardRstReqVolt = objController.GetMeasurementValue(MeasurementChannel.CCTop_Current, dPulseStartTime + 0.1);
 
                         testCase3.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                        testCase3.UpdateTestDesc(string.Format("Tester send {0} message{1}: {2}  #{3} voltage", hardRstMsg.msgType, Math.Round(dPulseStartTime, 5),
+                        testCase3.UpdateTestDesc(string.Format("Tester send {0} message{1}: {2}  #{3} voltage", hardRstMsg.msgType.DeclaredName(), Math.Round(dPulseStartTime, 5),
                                                                         hardRstMsg.ActualGlobalIndex, hardRstReqVolt));
                         // Only passing hard-reset checks are added to the result. Inconclusive
                         // ones are dropped.

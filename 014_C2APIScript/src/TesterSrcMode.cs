@@ -92,7 +92,7 @@ namespace C2APIScript
                     bool isPS_RDYfound = false;
                     foreach (PDMessage msg in logs)
                     {
-                        Console.WriteLine("Msg :" + msg.msgType);
+                        Console.WriteLine("Msg :" + msg.msgType.DeclaredName());
                         if (msg.msgType == MsgType.PS_RDY)
                         {
                             Console.WriteLine("Found PS Ready");
@@ -108,7 +108,7 @@ namespace C2APIScript
                     // second measurement never run.
                     if (sourceCap.PDO.Count > 1)
                     {
-                        double.TryParse(sourceCap.PDO[1][PDOEnum.CURR.ToString()], out pdVBus);
+                        double.TryParse(sourceCap.PDO[1][PDOEnum.CURR.DeclaredName()], out pdVBus);
                         pdIBus = m_brivatraController.GetPresentMeasurementValue(MeasurementChannel.IBUS);
                         Console.WriteLine("VBUS Current = " + pdIBus);
                         pdVBus = m_brivatraController.GetPresentMeasurementValue(MeasurementChannel.VBUS);

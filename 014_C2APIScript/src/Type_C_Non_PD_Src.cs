@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using IxneRio;
 using SelvaDex;
+using AppFrameWork;
 
 
 
@@ -108,7 +109,7 @@ namespace C2APIScript
             objCtrler.Detach(ControllerPort.USB_PD_PORT1);
 
             Thread.Sleep(1000);
-            Console.WriteLine("Set controller mode as " + controllerMode.ToString());
+            Console.WriteLine("Set controller mode as " + controllerMode.DeclaredName());
             objCtrler.SetControllerMode(controllerMode, ControllerPort.USB_PD_PORT1);
 
             Thread.Sleep(1000);

@@ -207,11 +207,11 @@ namespace C2APIScript.Helpers
                     // apart in the report.
                     if (mainPortData.IsCCLineFlip)
                     {
-                        valTestResult.TestName = string.Format("CCline flip: Controller_{0}_Main Port_{1}", mainPortData.TesterIndex, mainPortData.Port);
+                        valTestResult.TestName = string.Format("CCline flip: Controller_{0}_Main Port_{1}", mainPortData.TesterIndex, mainPortData.Port.DeclaredName());
                     }
                     else
                     {
-                        valTestResult.TestName = string.Format("Controller_{0}_Main Port_{1}", mainPortData.TesterIndex, mainPortData.Port);
+                        valTestResult.TestName = string.Format("Controller_{0}_Main Port_{1}", mainPortData.TesterIndex, mainPortData.Port.DeclaredName());
                     }
 
                     // The ordered per-iteration table is written before the per-port rows below.
@@ -222,7 +222,7 @@ namespace C2APIScript.Helpers
                     for (int iportexedata = 0; iportexedata < iterationDatum.PortExecutionDatas.Count; iportexedata++)
                     {
                         Port_Execution_Model portExeDatum = iterationDatum.PortExecutionDatas[iportexedata];
-                        PDTestResult singleTestResult = new PDTestResult(string.Format("Controller {0} - Port {1} - PDO#: {2} VBUS {3}V@{4}A VCONN {5}V@{6}A", portExeDatum.TesterIndex, portExeDatum.Port, portExeDatum.PdoIndex, portExeDatum.Applied_VBUS_Voltage, portExeDatum.Applied_VBUS_Cur, portExeDatum.Applied_VCONN_Voltage, portExeDatum.Applied_VCONN_Cur), "");
+                        PDTestResult singleTestResult = new PDTestResult(string.Format("Controller {0} - Port {1} - PDO#: {2} VBUS {3}V@{4}A VCONN {5}V@{6}A", portExeDatum.TesterIndex, portExeDatum.Port.DeclaredName(), portExeDatum.PdoIndex, portExeDatum.Applied_VBUS_Voltage, portExeDatum.Applied_VBUS_Cur, portExeDatum.Applied_VCONN_Voltage, portExeDatum.Applied_VCONN_Cur), "");
                         double vbusMinLimit = Get_VBUS_Min_Limit(portExeDatum.Applied_VBUS_Voltage);
                         double vbusMaxLimit = Get_VBUS_Max_Limit(portExeDatum.Applied_VBUS_Voltage);
                         // The VCONN window is fixed at 4.25 V to 5.5 V for every PDO. The same
@@ -289,18 +289,18 @@ namespace C2APIScript.Helpers
                     if (vbusVolt >= vbusMinLimit && vbusVolt <= vbusMaxLimit)
                     {
                         valTestResult.UpdateTestResult(TestResult.Pass);
-                        valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VBUS voltage within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port, vbusVolt.ToString("0.######"), vbusMinLimit, vbusMaxLimit));
+                        valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VBUS voltage within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port.DeclaredName(), vbusVolt.ToString("0.######"), vbusMinLimit, vbusMaxLimit));
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Fail);
-                        valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VBUS voltage is not within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port, vbusVolt.ToString("0.######"), vbusMinLimit, vbusMaxLimit));
+                        valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VBUS voltage is not within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port.DeclaredName(), vbusVolt.ToString("0.######"), vbusMinLimit, vbusMaxLimit));
                     }
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Fail_Tester_Load_Not_Applied);
-                    valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} Tester failed to apply the e-Load. Obtained current {2}A", testerIndex, port, vbusCur.ToString("0.######")));
+                    valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} Tester failed to apply the e-Load. Obtained current {2}A", testerIndex, port.DeclaredName(), vbusCur.ToString("0.######")));
                 }
             }
             catch (Exception ex) { FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"{MethodBase.GetCurrentMethod().Name}{ex}",DebLogIdentifier.Message); }
@@ -324,12 +324,12 @@ namespace C2APIScript.Helpers
                         if (vconnVolt >= vconnMinLimit && vconnVolt <= vconnMaxLimit)
                         {
                             valTestResult.UpdateTestResult(TestResult.Pass);
-                            valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN voltage within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port, vconnVolt.ToString("0.######"), vconnMinLimit, vconnMaxLimit));
+                            valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN voltage within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port.DeclaredName(), vconnVolt.ToString("0.######"), vconnMinLimit, vconnMaxLimit));
                         }
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.Fail);
-                            valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN voltage is not within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port, vconnVolt.ToString("0.######"), vconnMinLimit, vconnMaxLimit));
+                            valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN voltage is not within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port.DeclaredName(), vconnVolt.ToString("0.######"), vconnMinLimit, vconnMaxLimit));
                         }
                     }
                     else
@@ -343,19 +343,19 @@ namespace C2APIScript.Helpers
                             if (vconnCur < maxCurrentLimitForDisabled)
                             {
                                 valTestResult.UpdateTestResult(TestResult.Fail_Tester_Load_Not_Applied);
-                                valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN Current is not within range. Obtained current {2}A.", testerIndex, port, vconnCur.ToString("0.######")));
+                                valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN Current is not within range. Obtained current {2}A.", testerIndex, port.DeclaredName(), vconnCur.ToString("0.######")));
                             }
                             else
                             {
                                 if (vconnVolt >= vconnMinLimit && vconnVolt <= vconnMaxLimit)
                                 {
                                     valTestResult.UpdateTestResult(TestResult.Pass);
-                                    valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN voltage within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port, vconnVolt.ToString("0.######"), vconnMinLimit, vconnMaxLimit));
+                                    valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN voltage within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port.DeclaredName(), vconnVolt.ToString("0.######"), vconnMinLimit, vconnMaxLimit));
                                 }
                                 else
                                 {
                                     valTestResult.UpdateTestResult(TestResult.Fail);
-                                    valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN voltage is not within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port, vconnVolt.ToString("0.######"), vconnMinLimit, vconnMaxLimit));
+                                    valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN voltage is not within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port.DeclaredName(), vconnVolt.ToString("0.######"), vconnMinLimit, vconnMaxLimit));
                                 }
                             }
                         }
@@ -364,7 +364,7 @@ namespace C2APIScript.Helpers
                             // VCONN power was applied but the current stayed at or below 0.1 A, so
                             // the load is treated as not applied.
                             valTestResult.UpdateTestResult(TestResult.Fail_Tester_Load_Not_Applied);
-                            valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN Current is not within range. Obtained current {2}A.", testerIndex, port, vconnCur.ToString("0.######")));
+                            valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN Current is not within range. Obtained current {2}A.", testerIndex, port.DeclaredName(), vconnCur.ToString("0.######")));
                         }
                     }
 
@@ -374,12 +374,12 @@ namespace C2APIScript.Helpers
                     if (vconnVolt >= vconnMinLimit && vconnVolt <= vconnMaxLimit)
                     {
                         valTestResult.UpdateTestResult(TestResult.Pass);
-                        valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN voltage within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port, vconnVolt.ToString("0.######"), vconnMinLimit, vconnMaxLimit));
+                        valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN voltage within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port.DeclaredName(), vconnVolt.ToString("0.######"), vconnMinLimit, vconnMaxLimit));
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Fail);
-                        valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN voltage is not within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port, vconnVolt.ToString("0.######"), vconnMinLimit, vconnMaxLimit));
+                        valTestResult.UpdateTestDesc(string.Format("Tester_{0}:Port_{1} VCONN voltage is not within range. Obtained voltage {2}V. Spec limit {3}V: {4}V", testerIndex, port.DeclaredName(), vconnVolt.ToString("0.######"), vconnMinLimit, vconnMaxLimit));
                     }
                 }
             }
@@ -724,7 +724,7 @@ namespace C2APIScript.Helpers
                 {
                     case LSADC_Channel.DMA3:
                     case LSADC_Channel.DMA42:
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"DMA voltage: {LSADC_Channel.DMA42}: {actualVoltage}");
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"DMA voltage: {LSADC_Channel.DMA42.DeclaredName()}: {actualVoltage}");
                         // The resistance table is indexed by FWHost.Controller_Index. The caller
                         // must select the controller before calling, or the other tester's
                         // calibration is applied.
@@ -758,7 +758,7 @@ namespace C2APIScript.Helpers
                         break;
                     case LSADC_Channel.DMA12:
                     case LSADC_Channel.DMA43:
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"DMA voltage: {LSADC_Channel.DMA43}: {actualVoltage}");
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"DMA voltage: {LSADC_Channel.DMA43.DeclaredName()}: {actualVoltage}");
                         rv = USB_PDModule.ModuleHelper.GetResistance(false, C2SysData.TBT_RESISTANCE_CHANNEL.CH_ZLT_2, LSADC_Channel.DMA43, USB_PDModule.ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
                         p1VBUS = rv * p2VbusCur;
                         if (isCC1)
@@ -785,7 +785,7 @@ namespace C2APIScript.Helpers
                         measuredVoltage = actualVoltage + p1VCONN + p2VCONN + p1VBUS + p2VBus;
                         break;
                     case LSADC_Channel.DMA5:
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"DMA voltage: {LSADC_Channel.DMA5}: {actualVoltage}");
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"DMA voltage: {LSADC_Channel.DMA5.DeclaredName()}: {actualVoltage}");
                         rv = USB_PDModule.ModuleHelper.GetResistance(true, C2SysData.TBT_RESISTANCE_CHANNEL.CH_YLT_3, LSADC_Channel.DMA42, USB_PDModule.ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
                         p1VBUS = rv * p1VbusCur;
                         rv = USB_PDModule.ModuleHelper.GetResistance(true, C2SysData.TBT_RESISTANCE_CHANNEL.CH_YLT_3, LSADC_Channel.DMA5, USB_PDModule.ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
@@ -797,7 +797,7 @@ namespace C2APIScript.Helpers
                         measuredVoltage = actualVoltage + p1VCONN + p2VCONN + p2VBus + p1VBUS;
                         break;
                     case LSADC_Channel.DMA4:
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"DMA voltage: {LSADC_Channel.DMA4}: {actualVoltage}");
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"DMA voltage: {LSADC_Channel.DMA4.DeclaredName()}: {actualVoltage}");
                         rv = USB_PDModule.ModuleHelper.GetResistance(true, C2SysData.TBT_RESISTANCE_CHANNEL.CH_YLT_4, LSADC_Channel.DMA42, USB_PDModule.ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
                         p1VBUS = rv * p1VbusCur;
                         rv = USB_PDModule.ModuleHelper.GetResistance(true, C2SysData.TBT_RESISTANCE_CHANNEL.CH_YLT_4, LSADC_Channel.DMA4, USB_PDModule.ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
@@ -809,7 +809,7 @@ namespace C2APIScript.Helpers
                         measuredVoltage = actualVoltage + p1VCONN + p2VCONN + p2VBus + p1VBUS;
                         break;
                     case LSADC_Channel.DMA14:
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"DMA voltage: {LSADC_Channel.DMA14}: {actualVoltage}");
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"DMA voltage: {LSADC_Channel.DMA14.DeclaredName()}: {actualVoltage}");
                         rv = USB_PDModule.ModuleHelper.GetResistance(false, C2SysData.TBT_RESISTANCE_CHANNEL.CH_YLT_3, LSADC_Channel.DMA42, USB_PDModule.ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
                         p1VBUS = rv * p1VbusCur;
                         rv = USB_PDModule.ModuleHelper.GetResistance(false, C2SysData.TBT_RESISTANCE_CHANNEL.CH_YLT_3, LSADC_Channel.DMA5, USB_PDModule.ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
@@ -821,7 +821,7 @@ namespace C2APIScript.Helpers
                         measuredVoltage = actualVoltage + p1VCONN + p2VCONN + p2VBus + p1VBUS;
                         break;
                     case LSADC_Channel.DMA13:
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"DMA voltage: {LSADC_Channel.DMA13}: {actualVoltage}");
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"DMA voltage: {LSADC_Channel.DMA13.DeclaredName()}: {actualVoltage}");
                         rv = USB_PDModule.ModuleHelper.GetResistance(false, C2SysData.TBT_RESISTANCE_CHANNEL.CH_YLT_4, LSADC_Channel.DMA42, USB_PDModule.ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
                         p1VBUS = rv * p1VbusCur;
                         rv = USB_PDModule.ModuleHelper.GetResistance(false, C2SysData.TBT_RESISTANCE_CHANNEL.CH_YLT_4, LSADC_Channel.DMA4, USB_PDModule.ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
@@ -886,7 +886,7 @@ namespace C2APIScript.Helpers
         public string GetTesterDesc(int controllerNum)
         {
             // Tester numbers shown to the user start at 1, so controller index 0 becomes tester 1.
-            return $"{OriginType.Tester} {controllerNum + 1}";
+            return $"{OriginType.Tester.DeclaredName()} {controllerNum + 1}";
         }
 
         #endregion

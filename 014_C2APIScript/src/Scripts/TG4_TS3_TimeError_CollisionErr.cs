@@ -93,7 +93,7 @@ namespace C2APIScript.Scripts
                 }
                 else if(msg2 == null || msg2.CurrentRp == RpValue.Rp_1A5 || msg2.CurrentRp == RpValue.Rp_DEF)
                 {
-                    if(msg2 != null && (msg2.msgType == MsgType.Wait || msg2.GetMessageName() == MsgType.Accept.ToString()))
+                    if(msg2 != null && (msg2.msgType == MsgType.Wait || msg2.GetMessageName() == MsgType.Accept.DeclaredName()))
                     {
                         pdTestResult.UpdateTestResult(TestResult.PASS);
                         pdTestResult.UpdateTestDesc($"UUT responded with {msg2.GetMessageName()} #{msg2.ActualGlobalIndex}");

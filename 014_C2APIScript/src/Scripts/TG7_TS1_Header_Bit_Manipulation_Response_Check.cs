@@ -94,8 +94,8 @@ namespace C2APIScript.Scripts
                     if (RejectMsgDUT != null && RejectMsgDUT.msgType == MsgType.Reject)
                     {
                         tr_PD.UpdateTestResult(TestResult.Fail);
-                        tr_PD.UpdateTestDesc($"UUT responded {RejectMsgDUT.msgType} Message for " +
-                            $"Error message: {PPSSourceCap.msgType} #{PPSSourceCap.ActualGlobalIndex}", -1, false);
+                        tr_PD.UpdateTestDesc($"UUT responded {RejectMsgDUT.msgType.DeclaredName()} Message for " +
+                            $"Error message: {PPSSourceCap.msgType.DeclaredName()} #{PPSSourceCap.ActualGlobalIndex}", -1, false);
                     }
                     else
                     {
@@ -104,8 +104,8 @@ namespace C2APIScript.Scripts
                         {
                             // The message describes a non-Reject reply, even though its wording
                             // matches the Fail text.
-                            tr_PD.UpdateTestDesc($"UUT responded {RejectMsgDUT.msgType} Message for " +
-                                $"Error message: {PPSSourceCap.msgType} #{PPSSourceCap.ActualGlobalIndex}", -1, false);
+                            tr_PD.UpdateTestDesc($"UUT responded {RejectMsgDUT.msgType.DeclaredName()} Message for " +
+                                $"Error message: {PPSSourceCap.msgType.DeclaredName()} #{PPSSourceCap.ActualGlobalIndex}", -1, false);
                         }
                         else
                         {

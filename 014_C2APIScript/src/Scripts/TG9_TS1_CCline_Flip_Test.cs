@@ -79,7 +79,7 @@ namespace C2APIScript.Scripts
             PDMessage Discover_ID = (PDMessage)ObjController.GetAssertionPDMsg(ControllerPort.Port0, MsgTypeSec.ControllerCC2ActiveSuccess);
             // The packet checks run only if the tester reports CC2 as active; otherwise the result
             // is Error.
-            if (Discover_ID != null && Discover_ID.MsgDesc == MsgTypeSec.ControllerCC2ActiveSuccess.ToString())
+            if (Discover_ID != null && Discover_ID.MsgDesc == MsgTypeSec.ControllerCC2ActiveSuccess.DeclaredName())
             {
                 PDMessage Discover_ID_Req = ObjController.ApiHelper.GetInitiatePDMessage(uutPacket, MsgType.DISCOVER_ID, false, dataRole, SOP_TYPE.SOP, portPartnerRole);
                 if (Discover_ID_Req != null && Discover_ID_Req.msgType == MsgType.DISCOVER_ID)
@@ -145,7 +145,7 @@ namespace C2APIScript.Scripts
             // Repeats the CC2 checks for CC1, and whatever is written here replaces the CC2 result
             // and description.
             Discover_ID = (PDMessage)ObjController.GetAssertionPDMsg(ControllerPort.Port0, MsgTypeSec.ControllerCC1ActiveSuccess);
-            if (Discover_ID != null && Discover_ID.MsgDesc == MsgTypeSec.ControllerCC1ActiveSuccess.ToString())
+            if (Discover_ID != null && Discover_ID.MsgDesc == MsgTypeSec.ControllerCC1ActiveSuccess.DeclaredName())
             {
                 PDMessage Discover_ID_Req = ObjController.ApiHelper.GetInitiatePDMessage(uutPacket, MsgType.DISCOVER_ID, false, dataRole, SOP_TYPE.SOP, portPartnerRole);
                 if (Discover_ID_Req != null && Discover_ID_Req.msgType == MsgType.DISCOVER_ID)

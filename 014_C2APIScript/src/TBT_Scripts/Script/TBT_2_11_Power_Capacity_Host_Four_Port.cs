@@ -59,7 +59,7 @@ namespace C2APIScript.TBT_Scripts.Script
         {
             try
             {
-                string testCaseName = ((TestCaseHelper.ComplianceTestEnum)TestCaseHelper.ComplianceTestEnum.TBT_2_11_Hos_Four_Power_Cap).ToString();
+                string testCaseName = ((TestCaseHelper.ComplianceTestEnum)TestCaseHelper.ComplianceTestEnum.TBT_2_11_Hos_Four_Power_Cap).DeclaredName();
                 string testCaseId = "TBT_2_11";
                 BrivatraC2Controller objController = new BrivatraC2Controller(true);
                 TBT_Config_Helper tbtConfigHelper = new TBT_Config_Helper(objController);

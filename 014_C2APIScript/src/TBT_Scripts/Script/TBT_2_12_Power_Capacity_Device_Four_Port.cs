@@ -48,7 +48,7 @@ namespace C2APIScript.TBT_Scripts.Script
         {
             try
             {
-                string execName = ComplianceTestEnum.TBT_2_12.ToString();
+                string execName = ComplianceTestEnum.TBT_2_12.DeclaredName();
                 string tbtVersion = "TBT_2_12";
                 BrivatraC2Controller objController = new BrivatraC2Controller(true);
                 TBT_Config_Helper tbtConfigHelper = new TBT_Config_Helper(objController);

@@ -32,7 +32,7 @@ namespace C2APIScript.TBT_Scripts.Script
                 #region Variables
 
                 //Test Mode enum string
-                string complianceTestStr = ComplianceTestEnum.TBT_4_2_Minimum_PDO_Check_Four_Port.ToString();
+                string complianceTestStr = ComplianceTestEnum.TBT_4_2_Minimum_PDO_Check_Four_Port.DeclaredName();
 
                 // Test Case Easy Id
                 string testCaseEasyId = "TBT_4_2";
@@ -430,11 +430,11 @@ namespace C2APIScript.TBT_Scripts.Script
                 // asks for position 1.
                 tbtConfigHelper.ConfigureAndSendFixedRequestMsg(tbtConfigHelper.ActivePort, ((uint)maxOPCurr * 100), ((uint)maxOPCurr * 100), objPosition + 1, false, false, false, false, false, false);
                 //SUCCESS TEST STEP ADDED TO REPORT
-                PDTestResult testResult4 = new PDTestResult(string.Format("{0} PORT:{1}", tbtValidationHelper.GetTesterDesc(ControllerIndex), tbtConfigHelper.ActivePort));
+                PDTestResult testResult4 = new PDTestResult(string.Format("{0} PORT:{1}", tbtValidationHelper.GetTesterDesc(ControllerIndex), tbtConfigHelper.ActivePort.DeclaredName()));
                 testResult4.UpdateTestResult(TestResult.Pass);
                 // The description always says 5V@3A, even when the current sent was 1.5 A or the
                 // last PDO's current.
-                testResult4.UpdateTestDesc(string.Format("{0} PORT:{1} Supports minimum PDO 5V@3A", tbtValidationHelper.GetTesterDesc(ControllerIndex), tbtConfigHelper.ActivePort));
+                testResult4.UpdateTestDesc(string.Format("{0} PORT:{1} Supports minimum PDO 5V@3A", tbtValidationHelper.GetTesterDesc(ControllerIndex), tbtConfigHelper.ActivePort.DeclaredName()));
                 baseTestResult.AddTest(testResult4);
             }
             catch (Exception errObj) {

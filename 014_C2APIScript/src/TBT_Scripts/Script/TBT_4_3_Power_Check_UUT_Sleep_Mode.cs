@@ -43,7 +43,7 @@ namespace C2APIScript.TBT_Scripts.Script
         {
             try
             {
-                string testCase = ComplianceTestEnum.TBT_410.ToString();
+                string testCase = ComplianceTestEnum.TBT_410.DeclaredName();
                 string ucId = "TBT_4_3";
 
                 BrivatraC2Controller objController = new BrivatraC2Controller(true);
@@ -501,13 +501,13 @@ namespace C2APIScript.TBT_Scripts.Script
                         if(!isValid)
                         {
                             testResult.UpdateTestResult(TestResult.FAIL);
-                            testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Port1} failed to support minimum power {minPwr}W");
+                            testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Port1.DeclaredName()} failed to support minimum power {minPwr}W");
                         }
                     }
                     else
                     {
                         testResult.UpdateTestResult(TestResult.FAIL);
-                        testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Port1} failed to support minimum power {minPwr}W");
+                        testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Port1.DeclaredName()} failed to support minimum power {minPwr}W");
                     }
                 }
                 else
@@ -526,13 +526,13 @@ namespace C2APIScript.TBT_Scripts.Script
                         if(!isValid)
                         {
                             testResult.UpdateTestResult(TestResult.FAIL);
-                            testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Port1} failed to support minimum power {minPwr}W");
+                            testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Port1.DeclaredName()} failed to support minimum power {minPwr}W");
                         }
                     }
                     else
                     {
                         testResult.UpdateTestResult(TestResult.FAIL);
-                        testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Port1} failed to support minimum power {minPwr}W");
+                        testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Port1.DeclaredName()} failed to support minimum power {minPwr}W");
                     }
                 }
             }
