@@ -104,7 +104,7 @@ namespace C2BrowserApp
         /// </summary>
         private bool CheckAppState()
         {
-            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.GlobalLog, $"{FWAppObj.FWHost.AppExecutionState}");
+            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.GlobalLog, $"{FWAppObj.FWHost.AppExecutionState.DeclaredName()}");
             // Always returns false after logging the execution state.
             return false;
         }

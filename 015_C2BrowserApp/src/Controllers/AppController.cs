@@ -266,8 +266,8 @@ namespace C2BrowserApp.Controllers
             // different versions and lead to a flash without a prompt.
             if (expectedVersion == obtainedVersion)
             {
-                string message = $"This controller test equipment is updated with the compatible {currentFWName} firmware version {obtainedVersion}, Click Yes to reupdate the firmware version {expectedVersion}.";
-                WebUIMessageReply reply = FWAppObj.FWHost.ShowMessage(message, "", $"{currentFWName} update", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
+                string message = $"This controller test equipment is updated with the compatible {currentFWName.DeclaredName()} firmware version {obtainedVersion}, Click Yes to reupdate the firmware version {expectedVersion}.";
+                WebUIMessageReply reply = FWAppObj.FWHost.ShowMessage(message, "", $"{currentFWName.DeclaredName()} update", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
 
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"V-DPWR-EPR: Update Firmware {reply.ResponseButton == ResponseButton.Yes}", DebLogIdentifier.None);
 
@@ -853,7 +853,7 @@ namespace C2BrowserApp.Controllers
             FWAppObj.FWHost.UIMessageResponse.requiredInputsObj = reply.requiredInputsObj;
             // A button name that does not parse leaves parsedResponseButton at the enum's default
             // value.
-            Enum.TryParse(reply.ResponseButton.ToString(), out ResponseButton parsedResponseButton);
+            Enum.TryParse(reply.ResponseButton.DeclaredName(), out ResponseButton parsedResponseButton);
             FWAppObj.FWHost.UIMessageResponse.ResponseButton = parsedResponseButton;
             // HasResponse is set last, so the reply fields are all filled in before the flag turns
             // true.

@@ -477,7 +477,7 @@ namespace C2BrowserApp.Controllers
                 {
                     average_Impedance = vbusADCValue * (iSlope * 1000) / (vSlope * Math.Pow(2, 12));
                 }
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"Channel: {vConnADCChannel.ToString()}, iSlope: {iSlope}, vSlope: {vSlope}, Average impedance: {average_Impedance}");
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"Channel: {vConnADCChannel.DeclaredName()}, iSlope: {iSlope}, vSlope: {vSlope}, Average impedance: {average_Impedance}");
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"FRAM ADC value for impedance {average_Impedance}mOhm: {vbusADCValue}");
 
                 if (FWAppObj.FWHost.ApplicationType == AppType.Type_C)
@@ -489,7 +489,7 @@ namespace C2BrowserApp.Controllers
                     vbusADCValue = average_Impedance * vSlope / (iSlope * 1000) * Math.Pow(2, 12);
                 }
 
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"Channel: {vConnADCChannel.ToString()}, iSlope: {iSlope}, vSlope: {vSlope}, Average impedance: {average_Impedance}");
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"Channel: {vConnADCChannel.DeclaredName()}, iSlope: {iSlope}, vSlope: {vSlope}, Average impedance: {average_Impedance}");
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"FRAM ADC value for impedance {average_Impedance}mOhm: {vbusADCValue}");
 
 

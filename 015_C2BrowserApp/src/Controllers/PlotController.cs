@@ -276,11 +276,11 @@ namespace C2BrowserApp.Controllers
                 if (System.IO.File.Exists(singlaFileName))
                 {
                     string Appmode = Path.GetFileNameWithoutExtension(WaveformFile.FileName);
-                    if (Appmode == ComplianceTestEnum.USBPD_PD3_0_E_Marker.ToString())
+                    if (Appmode == ComplianceTestEnum.USBPD_PD3_0_E_Marker.DeclaredName())
                         ModuleHelper.appMode = ComplianceTestEnum.USBPD_PD3_0_E_Marker;
-                    else if (Appmode == ComplianceTestEnum.USBPD_PD3_0_Port_Partner.ToString())
+                    else if (Appmode == ComplianceTestEnum.USBPD_PD3_0_Port_Partner.DeclaredName())
                         ModuleHelper.appMode = ComplianceTestEnum.USBPD_PD3_0_Port_Partner;
-                    else if (Appmode == ComplianceTestEnum.USBPD_PD3_0_Universal_Serial_Bus.ToString())
+                    else if (Appmode == ComplianceTestEnum.USBPD_PD3_0_Universal_Serial_Bus.DeclaredName())
                         ModuleHelper.appMode = ComplianceTestEnum.USBPD_PD3_0_Universal_Serial_Bus;
                     else
                         ModuleHelper.appMode = ComplianceTestEnum.USBPD_PD2_0;
@@ -339,9 +339,9 @@ namespace C2BrowserApp.Controllers
                        lstassertionMessgae[i].StartTickIndex, lstassertionMessgae[i].StopTickIndex,
                        ModuleHelper.GRLplot.ObjSniffer.CClinePktRead.DecodeEngine.m_iPortIndex, lstassertionMessgae[i].IsTesterMsg,
                        lstassertionMessgae[i].msgType.DeclaredName(), lstassertionMessgae[i].MsgDesc,
-                       lstassertionMessgae[i].sopType.ToString(), Revisition,
-                       lstassertionMessgae[i].msgDataRole.ToString(),
-                       lstassertionMessgae[i].msgPwrRole.ToString(), ""
+                       lstassertionMessgae[i].sopType.DeclaredName(), Revisition,
+                       lstassertionMessgae[i].msgDataRole.DeclaredName(),
+                       lstassertionMessgae[i].msgPwrRole.DeclaredName(), ""
                        ));
                 }
                 ControllerHelper.C2PythonController.WaitFor(1000);

@@ -179,7 +179,7 @@ namespace C2BrowserApp.Controllers
            
 
                 // If it's a control type, simply send the control message
-                if (Enum.IsDefined(typeof(controlMessageTypes), messageType.ToString()))
+                if (Enum.IsDefined(typeof(controlMessageTypes), messageType.DeclaredName()))
                 {
                     // Control messages carry no payload and always go to port_1, whatever
                     // portIndex the message holds.

@@ -238,8 +238,8 @@ namespace C2BrowserApp.Controllers
                                 for (int i = startIdx; i <= endIdx; i++)
                                 {
                                     TestSelectionNode groupNode = new TestSelectionNode();
-                                    groupNode.Key = ((TestGroup)i).ToString();
-                                    groupNode.Title = ((TestGroup)i).ToString();
+                                    groupNode.Key = ((TestGroup)i).DeclaredName();
+                                    groupNode.Title = ((TestGroup)i).DeclaredName();
                                     foreach (TestCaseDetails testDetail in dictC2TestCases[eMOI])
                                     {
                                         if ((int)testDetail.TestGroup == i)
@@ -499,7 +499,7 @@ namespace C2BrowserApp.Controllers
                 }
                 else
                 {
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"TestConfigurationController : critical error : App state: " + FWAppObj.FWHost.HostState.ToString());
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"TestConfigurationController : critical error : App state: " + FWAppObj.FWHost.HostState.DeclaredName());
 
                     FWAppObj.FWHost.ShowMessage("Test execution is already in progress. To stop the ongoing test execution, force stop the C2 Browser application and launch it again");
                 }

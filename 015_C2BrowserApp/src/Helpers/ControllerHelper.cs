@@ -179,7 +179,7 @@ namespace C2BrowserApp.Helpers
                     {
                         for (int j = 0; j < getCapsData.VifComponents[i].StaticPortElements.Count; j++)
                         {
-                            if (getCapsData.VifComponents[i].StaticPortElements[j].Enum.ToString() == UsbPDHelper.metaDataEle[idx].VifFieldEnum)
+                            if (getCapsData.VifComponents[i].StaticPortElements[j].Enum.DeclaredName() == UsbPDHelper.metaDataEle[idx].VifFieldEnum)
                             {
                                 uint _tempValue;
                                 // A spec value that does not parse as a decimal uint yields zero,

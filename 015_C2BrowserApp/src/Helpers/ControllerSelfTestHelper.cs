@@ -73,7 +73,7 @@ namespace C2BrowserApp.Helpers
 
                     // Values are rounded to 4 decimals for display only; the unrounded value is
                     // returned. For example, 4.987654 is shown as 4.9877 V.
-                    FWAppObj.FWHost.ShowMessage(string.Format("{0} at {1}: {2} {3}", meanString, channel, Math.Round(returnValue, 4), unit),
+                    FWAppObj.FWHost.ShowMessage(string.Format("{0} at {1}: {2} {3}", meanString, channel.DeclaredName(), Math.Round(returnValue, 4), unit),
                         FWAppObj.FWHost.AppDisplayName, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1,
                         MessageBoxOptions.DefaultDesktopOnly, true);
                 }
@@ -107,7 +107,7 @@ namespace C2BrowserApp.Helpers
                 if (objCheckID == null)
                 {
                     objTestCase.UpdateTestResult(TestResult.Fail);
-                    objTestCase.UpdateTestDesc(string.Format("Check the {0} {1} assertion in the protocol trace", MsgTypeSec.BIST_Msg, checkID),logToPD:false);
+                    objTestCase.UpdateTestDesc(string.Format("Check the {0} {1} assertion in the protocol trace", MsgTypeSec.BIST_Msg.DeclaredName(), checkID),logToPD:false);
                 }
                 return objCheckID;
             }
@@ -162,7 +162,7 @@ namespace C2BrowserApp.Helpers
             }
             // The measured value and limits are rounded to 4 decimals and the time to 5, only for
             // the description text.
-            ObjTestCase.UpdateTestDesc(string.Format("Measured {0} {1} in {2} {3}{4} ", name, type, objLSADCChannel, Math.Round(measuredValue, 4), unit) +
+            ObjTestCase.UpdateTestDesc(string.Format("Measured {0} {1} in {2} {3}{4} ", name, type, objLSADCChannel.DeclaredName(), Math.Round(measuredValue, 4), unit) +
                 string.Format("at time {0}S, Expected [{1} - {2}]{3}", Math.Round(measuredTime, 5), Math.Round(minValue, 4), Math.Round(maxValue, 4), unit));
             // Links the test case to the packet at the measured time.
             ObjTestCase.MapPacketDetails(measuredTime);
@@ -192,7 +192,7 @@ namespace C2BrowserApp.Helpers
                     if (vbus > 2.5)
                     {
                         objTestCase.UpdateTestResult(TestResult.Warning);
-                        objTestCase.UpdateTestDesc(string.Format("Measure Voltage {0}v during the {1} ", vbus, MsgTypeSec.Test_End) +
+                        objTestCase.UpdateTestDesc(string.Format("Measure Voltage {0}v during the {1} ", vbus, MsgTypeSec.Test_End.DeclaredName()) +
                                                          string.Format("at the protocol index {0}s", msg2.dStopTime),logToPD:false);
                         ModuleHelper.IECUnExpectedBehaviour = true;
                     }

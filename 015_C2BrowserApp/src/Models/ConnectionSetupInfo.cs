@@ -115,7 +115,7 @@ namespace C2BrowserApp.Models
             this.NoiseWarning = "";
             // ApplicationMode holds the enum name, while BuildMode holds the enum's description
             // text.
-            ApplicationMode = FWAppObj.FWHost.ApplicationType.ToString();
+            ApplicationMode = FWAppObj.FWHost.ApplicationType.DeclaredName();
             BuildMode = EnumHelper.GetEnumDescription(FWAppObj.FWHost.BuildMode).ToString();
             invalidFRAMVersion = false;
             framWarning = "";

@@ -91,7 +91,7 @@ namespace C2BrowserApp.Helpers.Controller_Self_Test
             // Result rows are numbered from 1 in execution order.
             for (int i = 0; i < lsTestCases.Count; i++)
             {
-                objTestResult = new ControllerSelfTestModel((i + 1).ToString(), lsTestCases[i].TestCaseEnum.ToString(),
+                objTestResult = new ControllerSelfTestModel((i + 1).ToString(), lsTestCases[i].TestCaseEnum.DeclaredName(),
                     lsTestCases[i].TestResultObject.TestResult.DeclaredName());
                 lsTestResult.Add(objTestResult);
             }
@@ -122,9 +122,9 @@ namespace C2BrowserApp.Helpers.Controller_Self_Test
                     string Description = EnumHelper.GetEnumDescription(testName);
                     SupportedDevice supportedDevice = new SupportedDevice(true, true, true, true, true, true);
                     testObj = new TestCaseDetails(testName, Description, TestGroup.IEC_ControllerSelfTest, supportedDevice,
-                       testName.ToString(), false);
+                       testName.DeclaredName(), false);
                     testObj.IsSelected = true;
-                    objtesterComm.DebugLogging(testObj.TestCaseEnum.ToString(), true, DateTime.Now.ToLongTimeString(), testObj);
+                    objtesterComm.DebugLogging(testObj.TestCaseEnum.DeclaredName(), true, DateTime.Now.ToLongTimeString(), testObj);
                     Assembly thisAssem = Assembly.GetExecutingAssembly();
                     // First throws when no type has this exact name, which ends the whole loop
                     // through the catch; the null check below is never reached with null.
@@ -177,7 +177,7 @@ namespace C2BrowserApp.Helpers.Controller_Self_Test
                         objSelfTstHlper.IntialState(objtesterComm);
 
                         objtesterComm.Stop_Service(testObj.DisplayName, true, testObj);
-                        objtesterComm.DebugLogging(testObj.TestCaseEnum.ToString(), false, DateTime.Now.ToLongTimeString(), testObj);
+                        objtesterComm.DebugLogging(testObj.TestCaseEnum.DeclaredName(), false, DateTime.Now.ToLongTimeString(), testObj);
 
                     }
                     else
