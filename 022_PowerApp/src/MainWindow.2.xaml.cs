@@ -20,6 +20,7 @@ using ComboBox = System.Windows.Controls.ComboBox;
 using ContextMenu = System.Windows.Forms.ContextMenu;
 using MenuItem = System.Windows.Forms.MenuItem;
 using Orientation = System.Windows.Controls.Orientation;
+using AppFrameWork;
 
 namespace PowerApp
 {
@@ -175,7 +176,7 @@ namespace PowerApp
                                     nNumberOfDaysLeftMax = item.NumberOfDaysLeft;
                                     // make A Trial / Activated License
                                     PowerAppLicenseDuration = item.NumberOfDaysLeft.ToString();
-                                    PowerAppLicenseType = item.License.ToString().ToUpper();
+                                    PowerAppLicenseType = item.License.DeclaredName().ToUpper();
                                 }
                             }
                         }

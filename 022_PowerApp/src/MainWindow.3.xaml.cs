@@ -120,7 +120,7 @@ namespace PowerApp
 
                         // Only capabilities sent by the source role fill the list. The SOURCE_CAP
                         // state entry below is still added whatever the role.
-                        if (msg.msgPwrRole.ToString() == "Source")
+                        if (msg.msgPwrRole.DeclaredName() == "Source")
                         {
                             if (blnUpdateSourceCap_Port1)
                             {
@@ -219,7 +219,7 @@ namespace PowerApp
                 {
                     case "SourceCap":
                     case "EPR_Source_Capabilities":
-                        if (msg.msgPwrRole.ToString() == "Source")
+                        if (msg.msgPwrRole.DeclaredName() == "Source")
                         {
                             if (blnUpdateSourceCap_Port2)
                             {
@@ -733,7 +733,7 @@ namespace PowerApp
                                     {
                                         Port1PDMessageList.AddPDMessage(new rptPdMsg()
                                         {
-                                            PowerRole = msg.msgPwrRole.ToString(),
+                                            PowerRole = msg.msgPwrRole.DeclaredName(),
                                             MessageType = msg.msgType.DeclaredName(),
                                             Description = msg.MsgDesc
                                         });
@@ -743,7 +743,7 @@ namespace PowerApp
                                         lstFullMessage1.Dispatcher.BeginInvoke(new ThreadStart(() =>
                                         {
                                             ListViewItem item = new ListViewItem();
-                                            item.Content = msg.msgPwrRole.ToString() + ",\t" + msg.msgType.DeclaredName() + ", " + msg.MsgDesc;
+                                            item.Content = msg.msgPwrRole.DeclaredName() + ",\t" + msg.msgType.DeclaredName() + ", " + msg.MsgDesc;
                                             lstFullMessage1.Items.Add(item);
 
                                             ShowKeyMessage1(msg);
@@ -754,7 +754,7 @@ namespace PowerApp
                                         Emulator.Dispatcher.BeginInvoke(new ThreadStart(() =>
                                         {
                                             ListViewItem itemEmulator = new ListViewItem();
-                                            itemEmulator.Content = msg.msgPwrRole.ToString() + ",\t" + msg.msgType.DeclaredName() + ", " + msg.MsgDesc;
+                                            itemEmulator.Content = msg.msgPwrRole.DeclaredName() + ",\t" + msg.msgType.DeclaredName() + ", " + msg.MsgDesc;
                                             Emulator.lstFullMessageEmulator.Items.Add(itemEmulator);
                                         }));
 
@@ -875,14 +875,14 @@ namespace PowerApp
                                     {
                                         Port2PDMessageList.AddPDMessage(new rptPdMsg()
                                         {
-                                            PowerRole = msg.msgPwrRole.ToString(),
+                                            PowerRole = msg.msgPwrRole.DeclaredName(),
                                             MessageType = msg.msgType.DeclaredName(),
                                             Description = msg.MsgDesc
                                         });
                                         lstFullMessage2.Dispatcher.BeginInvoke(new ThreadStart(() =>
                                         {
                                             ListViewItem item = new ListViewItem();
-                                            item.Content = msg.msgPwrRole.ToString() + ",\t" + msg.msgType.DeclaredName() + ", " + msg.MsgDesc;
+                                            item.Content = msg.msgPwrRole.DeclaredName() + ",\t" + msg.msgType.DeclaredName() + ", " + msg.MsgDesc;
                                             lstFullMessage2.Items.Add(item);
 
                                             ShowKeyMessage2(msg);

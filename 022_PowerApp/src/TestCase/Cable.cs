@@ -118,7 +118,7 @@ namespace PowerApp.TestCase
                     SelvaDex.PDMessage pdMsg = arrMsg1[i];
                     mParent.Dispatcher.BeginInvoke((ThreadStart)delegate
                     {
-                        mParent.lstFullMessage1.Items.Add(pdMsg.msgPwrRole.ToString() + ",\t" + pdMsg.msgType.DeclaredName() + ", " + pdMsg.MsgDesc);
+                        mParent.lstFullMessage1.Items.Add(pdMsg.msgPwrRole.DeclaredName() + ",\t" + pdMsg.msgType.DeclaredName() + ", " + pdMsg.MsgDesc);
                         mParent.ShowKeyMessage1(pdMsg);
                     });
                 }
@@ -286,7 +286,7 @@ namespace PowerApp.TestCase
                     SelvaDex.PDMessage pdMsg = arrMsg1[i];
                     mParent.Dispatcher.BeginInvoke((ThreadStart)delegate
                     {
-                        mParent.lstFullMessage1.Items.Add(pdMsg.msgPwrRole.ToString() + ",\t" + pdMsg.msgType.DeclaredName() + ", " + pdMsg.MsgDesc);
+                        mParent.lstFullMessage1.Items.Add(pdMsg.msgPwrRole.DeclaredName() + ",\t" + pdMsg.msgType.DeclaredName() + ", " + pdMsg.MsgDesc);
                         mParent.ShowKeyMessage1(pdMsg);
                     });
                 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Serialization;
+using AppFrameWork;
 
 namespace PowerApp.UserAccount
 {
@@ -64,7 +65,7 @@ namespace PowerApp.UserAccount
             {
                 if (item.AppLicenseName.ToLower() == productID.ToLower())
                 {
-                    licenseType = item.License.ToString().ToUpper();
+                    licenseType = item.License.DeclaredName().ToUpper();
                     daysLeft = item.NumberOfDaysLeft;
                 }
             }
