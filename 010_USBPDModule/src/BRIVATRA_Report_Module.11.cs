@@ -49,9 +49,9 @@ namespace USB_PDModule
                         streamWriter.WriteLine("");
                         streamWriter.WriteLine("Test Information");
                         streamWriter.WriteLine("Test Lab: ," + ModuleHelper.TestLab);
-                        streamWriter.WriteLine(CommonReportEnums.Operator_name.ToString() + ", " + ModuleHelper.TestEngineer);
+                        streamWriter.WriteLine(CommonReportEnums.Operator_name.DeclaredName() + ", " + ModuleHelper.TestEngineer);
                         streamWriter.WriteLine("Remarks: ," + ModuleHelper.Remarks);
-                        streamWriter.WriteLine(CommonReportEnums.ReportGenerated.ToString() + ", " + timeStamp);
+                        streamWriter.WriteLine(CommonReportEnums.ReportGenerated.DeclaredName() + ", " + timeStamp);
                         streamWriter.WriteLine("");
 
                         // Insert Controller and Instrument Information
@@ -238,7 +238,7 @@ namespace USB_PDModule
                                                         {
                                                             if (ModuleHelper.ComplTestGrpList[i].TestList[j].TestCaseEnum == customeTestCaseList[customeTestCasItr].TestCaseEnum)
                                                             {
-                                                                strTestResult = TestResult.NA.ToString();
+                                                                strTestResult = TestResult.NA.DeclaredName();
                                                                 break;
                                                             }
                                                         }
@@ -705,8 +705,8 @@ namespace USB_PDModule
                             // Keeps only the parent folder name of the recorded file and joins it
                             // with the channel name. This needs at least two path segments, and it
                             // replaces the WaveformFiles prefix built above.
-                            folderInfo = "\\" + splitPath[splitPath.Length - 2] + "\\" + lsadcChan.ToString() + ".gwfm";
-                            wfm += lsadcChan.ToString() + "," + folderInfo + ",";
+                            folderInfo = "\\" + splitPath[splitPath.Length - 2] + "\\" + lsadcChan.DeclaredName() + ".gwfm";
+                            wfm += lsadcChan.DeclaredName() + "," + folderInfo + ",";
                         }
                         sw.WriteLine(wfm);
                     }

@@ -83,12 +83,12 @@ namespace USB_PDModule
                 pdf.Add_SubTitle("DUT Information");
                 pdf.Add_ParameterValuePair("Manufacturer", ModuleHelper.Manufacturer.ToString());
                 pdf.Add_ParameterValuePair("Model", ModuleHelper.ModelNumber.ToString());
-                pdf.Add_ParameterValuePair("Serial No.", Infos.GetValue(PropertyItem.SerialNumber.ToString()));
+                pdf.Add_ParameterValuePair("Serial No.", Infos.GetValue(PropertyItem.SerialNumber.DeclaredName()));
                 pdf.AddEmptyLine();
 
                 pdf.Add_SubTitle("Test Information");
                 pdf.Add_ParameterValuePair("Test Lab", ModuleHelper.TestLab.ToString());
-                pdf.Add_ParameterValuePair(CommonReportEnums.OperatorName.ToString(), ModuleHelper.TestEngineer.ToString());
+                pdf.Add_ParameterValuePair(CommonReportEnums.OperatorName.DeclaredName(), ModuleHelper.TestEngineer.ToString());
                 pdf.Add_ParameterValuePair("Remarks", ModuleHelper.Remarks.ToString());
                 pdf.Add_ParameterValuePair("Date", timeStamp);
                 pdf.AddEmptyLine();
@@ -108,8 +108,8 @@ namespace USB_PDModule
                     report2.AddHeader("Value", 70);
 
                     bool isVIfileLOaded = false;
-                    bool.TryParse(Infos.GetValue(PropertyItem.IsVIfileLoaded.ToString()), out isVIfileLOaded);
-                    string strVIFirst5LinesJSON = Infos.GetValue(PropertyItem.VIFirst5LinesJSON.ToString());
+                    bool.TryParse(Infos.GetValue(PropertyItem.IsVIfileLoaded.DeclaredName()), out isVIfileLOaded);
+                    string strVIFirst5LinesJSON = Infos.GetValue(PropertyItem.VIFirst5LinesJSON.DeclaredName());
 
                     List<string> listRow = new List<string>();
 
@@ -395,7 +395,7 @@ namespace USB_PDModule
                                             {
                                                 if (ModuleHelper.ComplTestGrpList[k].TestList[testlistcnt].TestCaseEnum == objTestCase[TestCaselistcnt_SKIP].TestCaseEnum)
                                                 {
-                                                    Js4 = TestResult.NotExecuted.ToString();
+                                                    Js4 = TestResult.NotExecuted.DeclaredName();
                                                     break;
                                                 }
                                             }
@@ -722,7 +722,7 @@ namespace USB_PDModule
                             // Power is computed here as measured voltage times measured current.
                             // For example, 20.0 V × 3.0 A gives 60 W.
                             TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportAdatalst[kl].dMeasure_Vbus_V * ModuleHelper.objportAdatalst[kl].dMeasure_VBUS_crnt, iDigitCount));
-                            TempList.Add(ModuleHelper.objportAdatalst[kl].resultVBUSvolt.ToString());
+                            TempList.Add(ModuleHelper.objportAdatalst[kl].resultVBUSvolt.DeclaredName());
                             TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportAdatalst[kl].dSpecLimitVBUSmin, iDigitCount));
                             TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportAdatalst[kl].dSpecLimitVBUSmax, iDigitCount));
                             if (ModuleHelper.IsDmmEnable)
@@ -737,7 +737,7 @@ namespace USB_PDModule
                                 TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportBdatalst[kl].dMeasure_Vbus_V, iDigitCount));
                                 TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportBdatalst[kl].dMeasure_VBUS_crnt, iDigitCount));
                                 TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportBdatalst[kl].dMeasure_Vbus_V * ModuleHelper.objportBdatalst[kl].dMeasure_VBUS_crnt, iDigitCount));
-                                TempList.Add(ModuleHelper.objportBdatalst[kl].resultVBUSvolt.ToString());
+                                TempList.Add(ModuleHelper.objportBdatalst[kl].resultVBUSvolt.DeclaredName());
                                 TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportBdatalst[kl].dSpecLimitVBUSmin, iDigitCount));
                                 TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportBdatalst[kl].dSpecLimitVBUSmax, iDigitCount));
                             }
@@ -752,7 +752,7 @@ namespace USB_PDModule
                             // Vconn power uses the same rule. For example, 5.0 V × 0.2 A gives 1
                             // W.
                             TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportAdatalst[kl].dMeasure_VCONN_Volt * ModuleHelper.objportAdatalst[kl].dMeasure_VCONN_crnt, iDigitCount));
-                            TempList.Add(ModuleHelper.objportAdatalst[kl].resultVCONNvolt.ToString());
+                            TempList.Add(ModuleHelper.objportAdatalst[kl].resultVCONNvolt.DeclaredName());
                             TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportAdatalst[kl].dSpecLimitVCONNmin, iDigitCount));
                             TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportAdatalst[kl].dSpecLimitVCONNmax, iDigitCount));
                             if (ModuleHelper.IsDmmEnable)
@@ -767,7 +767,7 @@ namespace USB_PDModule
                                 TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportBdatalst[kl].dMeasure_VCONN_Volt, iDigitCount));
                                 TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportBdatalst[kl].dMeasure_VCONN_crnt, iDigitCount));
                                 TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportBdatalst[kl].dMeasure_VCONN_Volt * ModuleHelper.objportBdatalst[kl].dMeasure_VCONN_crnt, iDigitCount));
-                                TempList.Add(ModuleHelper.objportBdatalst[kl].resultVCONNvolt.ToString());
+                                TempList.Add(ModuleHelper.objportBdatalst[kl].resultVCONNvolt.DeclaredName());
                                 TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportBdatalst[kl].dSpecLimitVCONNmin, iDigitCount));
                                 TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportBdatalst[kl].dSpecLimitVCONNmax, iDigitCount));
                             }

@@ -157,7 +157,7 @@ namespace USB_PDModule
                             {
                                 string str = lPdo.VifFieldList[j].DecodedValue.ToString();
                                 lStrParamVIfile.Add(str);
-                                string strName = lPdo.VifFieldList[j].Enum.ToString() + " #" + (iloop + 1).ToString();
+                                string strName = lPdo.VifFieldList[j].Enum.DeclaredName() + " #" + (iloop + 1).ToString();
                                 lStrParamVIfile1.Add(strName);
                                 // Dictionary.Add throws on a duplicate key. If one offer repeats a
                                 // field enum, the catch ends the method and only rows built so far
@@ -167,7 +167,7 @@ namespace USB_PDModule
                             }
                             else
                             {
-                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "SourcePDO_UpdateDeviceinfo_NewFromList" + " ::  VIF" + " -->> " + lPdo.VifFieldList[j].Enum.ToString() + "-->> null", DebLogIdentifier.Framework);
+                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "SourcePDO_UpdateDeviceinfo_NewFromList" + " ::  VIF" + " -->> " + lPdo.VifFieldList[j].Enum.DeclaredName() + "-->> null", DebLogIdentifier.Framework);
                             }
                         }
                         iloop++;
@@ -187,13 +187,13 @@ namespace USB_PDModule
                             {
                                 string str = lPdo.VifFieldList[j].DecodedValue.ToString();
                                 lStrParamProdCap.Add(str);
-                                string strName = lPdo.VifFieldList[j].Enum.ToString() + " #" + (iloop + 1).ToString();
+                                string strName = lPdo.VifFieldList[j].Enum.DeclaredName() + " #" + (iloop + 1).ToString();
                                 lStrParamProdCap1.Add(strName);
                                 DLStrParamProdCap.Add(strName, str);
                             }
                             else
                             {
-                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "SourcePDO_UpdateDeviceinfo_NewFromList" + " :: DUT" + "-->> " + lPdo.VifFieldList[j].Enum.ToString() + "-->> null", DebLogIdentifier.Framework);
+                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "SourcePDO_UpdateDeviceinfo_NewFromList" + " :: DUT" + "-->> " + lPdo.VifFieldList[j].Enum.DeclaredName() + "-->> null", DebLogIdentifier.Framework);
                             }
                         }
                         iloop++;
@@ -258,13 +258,13 @@ namespace USB_PDModule
                             {
                                 string str = lPdo.VifFieldList[j].DecodedValue.ToString();
                                 lStrParamVIfile.Add(str);
-                                string strName = lPdo.VifFieldList[j].Enum.ToString() + " #" + (iloop + 1).ToString();
+                                string strName = lPdo.VifFieldList[j].Enum.DeclaredName() + " #" + (iloop + 1).ToString();
                                 lStrParamVIfile1.Add(strName);
                                 DLStrParamVIfile.Add(strName, str);
                             }
                             else
                             {
-                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "SinkPDO_UpdateDeviceinfo_NewFromList" + " ::  VIF" + " -->> " + lPdo.VifFieldList[j].Enum.ToString() + "-->> null", DebLogIdentifier.Framework);
+                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "SinkPDO_UpdateDeviceinfo_NewFromList" + " ::  VIF" + " -->> " + lPdo.VifFieldList[j].Enum.DeclaredName() + "-->> null", DebLogIdentifier.Framework);
                             }
                         }
                         iloop++;
@@ -282,13 +282,13 @@ namespace USB_PDModule
                             {
                                 string str = lPdo.VifFieldList[j].DecodedValue.ToString();
                                 lStrParamProdCap.Add(str);
-                                string strName = lPdo.VifFieldList[j].Enum.ToString() + " #" + (iloop + 1).ToString();
+                                string strName = lPdo.VifFieldList[j].Enum.DeclaredName() + " #" + (iloop + 1).ToString();
                                 lStrParamProdCap1.Add(strName);
                                 DLStrParamProdCap.Add(strName, str);
                             }
                             else
                             {
-                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "SinkPDO_UpdateDeviceinfo_NewFromList" + " :: DUT" + "-->> " + lPdo.VifFieldList[j].Enum.ToString() + "-->> null", DebLogIdentifier.Framework);
+                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "SinkPDO_UpdateDeviceinfo_NewFromList" + " :: DUT" + "-->> " + lPdo.VifFieldList[j].Enum.DeclaredName() + "-->> null", DebLogIdentifier.Framework);
                             }
                         }
                         iloop++;
@@ -337,15 +337,15 @@ namespace USB_PDModule
                         {
                             if (lSvid.VifFieldList[j].DecodedValue != null)
                             {
-                                lStrModule.Add(new PD_ReportDataRowInfo(lSvid.VifFieldList[j].Enum.ToString(), lSvid.VifFieldList[j].DecodedValue.ToString(), ""));
+                                lStrModule.Add(new PD_ReportDataRowInfo(lSvid.VifFieldList[j].Enum.DeclaredName(), lSvid.VifFieldList[j].DecodedValue.ToString(), ""));
                             }
                             else if (lSvid.VifFieldList[j].SpecValue != null)
                             {
-                                lStrModule.Add(new PD_ReportDataRowInfo(lSvid.VifFieldList[j].Enum.ToString(), lSvid.VifFieldList[j].SpecValue.ToString(), ""));
+                                lStrModule.Add(new PD_ReportDataRowInfo(lSvid.VifFieldList[j].Enum.DeclaredName(), lSvid.VifFieldList[j].SpecValue.ToString(), ""));
                             }
                             else
                             {
-                                lStrModule.Add(new PD_ReportDataRowInfo(lSvid.VifFieldList[j].Enum.ToString(), "", ""));
+                                lStrModule.Add(new PD_ReportDataRowInfo(lSvid.VifFieldList[j].Enum.DeclaredName(), "", ""));
                             }
                         }
                     }
@@ -369,7 +369,7 @@ namespace USB_PDModule
             {
                 for (int i = 0; i < ModuleHelper.GetVIFNewModel_P1.NonComponentVIFElements.Count; i++)
                 {
-                    string strParamName = ModuleHelper.GetVIFNewModel_P1.NonComponentVIFElements[i].Enum.ToString();
+                    string strParamName = ModuleHelper.GetVIFNewModel_P1.NonComponentVIFElements[i].Enum.DeclaredName();
                     string strVIFValue = ModuleHelper.GetVIFNewModel_P1.NonComponentVIFElements[i].DecodedValue.ToString();
                     lStrModule.Add(new PD_ReportDataRowInfo(strParamName, strVIFValue, ""));
                 }
@@ -396,7 +396,7 @@ namespace USB_PDModule
                 for (int i = 0; i < ElementList.Count; i++)
                 {
 
-                    string strParamName = ElementList[i].Enum.ToString();
+                    string strParamName = ElementList[i].Enum.DeclaredName();
                     if (ElementList[i].DecodedValue != null)
                     {
                         DecodedVIFValueString = ElementList[i].DecodedValue.ToString();
@@ -423,11 +423,11 @@ namespace USB_PDModule
         /// </summary>
         public string CompareElemets_VIF_GetCaps(VIFElementType Elem)
         {
-            string ElemEnum = Elem.Enum.ToString();
+            string ElemEnum = Elem.Enum.DeclaredName();
             string getcapsElementval = "";
             for (int j = 0; j < ModuleHelper.GetDeviceCaps_P1.VifComponents[0].StaticPortElements.Count; j++)
             {
-                if (ModuleHelper.GetDeviceCaps_P1.VifComponents[0].StaticPortElements[j].Enum.ToString() == ElemEnum)
+                if (ModuleHelper.GetDeviceCaps_P1.VifComponents[0].StaticPortElements[j].Enum.DeclaredName() == ElemEnum)
                 {
                     getcapsElementval = ModuleHelper.GetDeviceCaps_P1.VifComponents[0].StaticPortElements[j].DecodedValue;
                     return getcapsElementval;
@@ -454,7 +454,7 @@ namespace USB_PDModule
                     string getcapsElementval = "";
                     for (int i = 0; i < ModuleHelper.GetVIFNewModel_P1.VifComponents[0].StaticPortElements.Count; i++)
                     {
-                        string strParamName = ModuleHelper.GetVIFNewModel_P1.VifComponents[0].StaticPortElements[i].Enum.ToString();
+                        string strParamName = ModuleHelper.GetVIFNewModel_P1.VifComponents[0].StaticPortElements[i].Enum.DeclaredName();
                         if (ModuleHelper.GetVIFNewModel_P1.VifComponents[0].StaticPortElements[i].DecodedValue != null)
                         {
                             DecodedVIFValueString = ModuleHelper.GetVIFNewModel_P1.VifComponents[0].StaticPortElements[i].DecodedValue.ToString();
@@ -473,7 +473,7 @@ namespace USB_PDModule
                 {
                     for (int i = 0; i < ModuleHelper.GetVIFNewModel_P1.VifComponents[0].StaticPortElements.Count; i++)
                     {
-                        string strParamName = ModuleHelper.GetVIFNewModel_P1.VifComponents[0].StaticPortElements[i].Enum.ToString();
+                        string strParamName = ModuleHelper.GetVIFNewModel_P1.VifComponents[0].StaticPortElements[i].Enum.DeclaredName();
                         if (ModuleHelper.GetVIFNewModel_P1.VifComponents[0].StaticPortElements[i].DecodedValue != null)
                         {
                             DecodedVIFValueString = ModuleHelper.GetVIFNewModel_P1.VifComponents[0].StaticPortElements[i].DecodedValue.ToString();
@@ -491,7 +491,7 @@ namespace USB_PDModule
                     string strParamVIfile = "";
                     for (int i = 0; i < ModuleHelper.GetDeviceCaps_P1.VifComponents[0].StaticPortElements.Count; i++)
                     {
-                        string strParamName = ModuleHelper.GetDeviceCaps_P1.VifComponents[0].StaticPortElements[i].Enum.ToString();
+                        string strParamName = ModuleHelper.GetDeviceCaps_P1.VifComponents[0].StaticPortElements[i].Enum.DeclaredName();
                         if (ModuleHelper.GetDeviceCaps_P1.VifComponents[0].StaticPortElements[i].DecodedValue != null)
                         {
                             strParamVIfile = ModuleHelper.GetDeviceCaps_P1.VifComponents[0].StaticPortElements[i].DecodedValue.ToString();
@@ -531,7 +531,7 @@ namespace USB_PDModule
                 {
                     VIFElement elem = ModuleHelper.VIFInfo_VIF_Port1.GetVIFValueFromElement((PDVendorInfoFields)i);
                     VIFElement elemProdCaps = ModuleHelper.VIFInfo_GetCaps_Port1.GetVIFValueFromElement((PDVendorInfoFields)i);
-                    lStrModule.Add(new PD_ReportDataRowInfo(((PDVendorInfoFields)i).ToString(), elem.VIFSpecValueDesc, elemProdCaps.VIFSpecValueDesc));
+                    lStrModule.Add(new PD_ReportDataRowInfo(((PDVendorInfoFields)i).DeclaredName(), elem.VIFSpecValueDesc, elemProdCaps.VIFSpecValueDesc));
                 }
                 //SVID SOP
                 int nSVIDElements_VIF = ModuleHelper.VIFInfo_VIF_Port1.GetVIFValueFromElement(PDVendorInfoFields.NUM_SVIDS_MAX).VIFSpecValue;
@@ -556,7 +556,7 @@ namespace USB_PDModule
                             strSVIDSOP.strParamVIfile = ModuleHelper.VIFInfo_VIF_Port1.SVIDList[i].SVIDValue.ToString("X");
                             strModeMin.strParamVIfile = ModuleHelper.VIFInfo_VIF_Port1.SVIDList[i].iModeMin.ToString();
                             strModeMax.strParamVIfile = ModuleHelper.VIFInfo_VIF_Port1.SVIDList[i].iModeMax.ToString();
-                            strMode.strParamVIfile = ModuleHelper.VIFInfo_VIF_Port1.SVIDList[i].IsModeFixed.ToString();
+                            strMode.strParamVIfile = ModuleHelper.VIFInfo_VIF_Port1.SVIDList[i].IsModeFixed.DeclaredName();
                         }
                         if (ModuleHelper.VIFInfo_GetCaps_Port1.SVIDList[i] != null)
                         {
@@ -564,7 +564,7 @@ namespace USB_PDModule
                             strSVIDSOP.strParamProdCap = ModuleHelper.VIFInfo_GetCaps_Port1.SVIDList[i].SVIDValue.ToString("X");
                             strModeMin.strParamProdCap = ModuleHelper.VIFInfo_GetCaps_Port1.SVIDList[i].iModeMin.ToString();
                             strModeMax.strParamProdCap = ModuleHelper.VIFInfo_GetCaps_Port1.SVIDList[i].iModeMax.ToString();
-                            strMode.strParamProdCap = ModuleHelper.VIFInfo_GetCaps_Port1.SVIDList[i].IsModeFixed.ToString();
+                            strMode.strParamProdCap = ModuleHelper.VIFInfo_GetCaps_Port1.SVIDList[i].IsModeFixed.DeclaredName();
                         }
                         lStrModule.Add(strSVIDSOP);
                         lStrModule.Add(strModeMin);
@@ -581,9 +581,9 @@ namespace USB_PDModule
                             // modes apart.
                             PD_ReportDataRowInfo strMODE = new PD_ReportDataRowInfo("SVID" + (i + 1).ToString() + "Mode1 Enter Mode");
                             if (ModuleHelper.VIFInfo_VIF_Port1.SVIDList[i] != null && j < numVIF_Mode)
-                                strMODE.strParamVIfile = ModuleHelper.VIFInfo_VIF_Port1.SVIDList[i].ModeList[j].IsEnterEnabled.ToString();
+                                strMODE.strParamVIfile = ModuleHelper.VIFInfo_VIF_Port1.SVIDList[i].ModeList[j].IsEnterEnabled.DeclaredName();
                             if (ModuleHelper.VIFInfo_GetCaps_Port1.SVIDList[i] != null && j < numPCap_Mode)
-                                strMODE.strParamProdCap = ModuleHelper.VIFInfo_GetCaps_Port1.SVIDList[i].ModeList[j].IsEnterEnabled.ToString();
+                                strMODE.strParamProdCap = ModuleHelper.VIFInfo_GetCaps_Port1.SVIDList[i].ModeList[j].IsEnterEnabled.DeclaredName();
                             lStrModule.Add(strMODE);
                         }
                     }
@@ -614,20 +614,20 @@ namespace USB_PDModule
                 {
                     VIFElement elem = ModuleHelper.VIFInfo_VIF_Port1.GetVIFValueFromElement((PDVendorInfoFields)i);
                     VIFElement elemProdCaps = ModuleHelper.VIFInfo_GetCaps_Port1.GetVIFValueFromElement((PDVendorInfoFields)i);
-                    lStrModule.Add(new PD_ReportDataRowInfo(((PDVendorInfoFields)i).ToString(), elem.VIFSpecValueDesc, elemProdCaps.VIFSpecValueDesc));
+                    lStrModule.Add(new PD_ReportDataRowInfo(((PDVendorInfoFields)i).DeclaredName(), elem.VIFSpecValueDesc, elemProdCaps.VIFSpecValueDesc));
                 }
                 for (int i = 0; i < ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO.Count; i++)
                 {
                     PD_ReportDataRowInfo SupplyType = new PD_ReportDataRowInfo("Supply Type #" + (i + 1).ToString());
                     if (ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[i] != null)
-                        SupplyType.strParamVIfile = ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[i].Supply_Type.ToString();
+                        SupplyType.strParamVIfile = ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[i].Supply_Type.DeclaredName();
                     if (ModuleHelper.VIFInfo_GetCaps_Port1.ListSourcePDO[i] != null)
-                        SupplyType.strParamProdCap = ModuleHelper.VIFInfo_GetCaps_Port1.ListSourcePDO[i].Supply_Type.ToString();
+                        SupplyType.strParamProdCap = ModuleHelper.VIFInfo_GetCaps_Port1.ListSourcePDO[i].Supply_Type.DeclaredName();
                     lStrModule.Add(SupplyType);
                     // A FIXED type on either side chooses the fixed layout: peak current, voltage
                     // and max current. Otherwise both sides get the min/max voltage layout. A side
                     // with another type is still shown in the layout the other side chose.
-                    if (SupplyType.strParamVIfile == PowerSupplyType.FIXED.ToString() || SupplyType.strParamProdCap == PowerSupplyType.FIXED.ToString())
+                    if (SupplyType.strParamVIfile == PowerSupplyType.FIXED.DeclaredName() || SupplyType.strParamProdCap == PowerSupplyType.FIXED.DeclaredName())
                     {
                         PD_ReportDataRowInfo PeakCurrent = new PD_ReportDataRowInfo("Peak Current #" + (i + 1).ToString());
                         PD_ReportDataRowInfo Voltage = new PD_ReportDataRowInfo("Voltage #" + (i + 1).ToString());
@@ -670,7 +670,7 @@ namespace USB_PDModule
                         lStrModule.Add(MaxVol);
                         // BATTERY is checked before VARIABLE. When the two sides differ between
                         // these types, the battery row wins.
-                        if (SupplyType.strParamVIfile == PowerSupplyType.BATTERY.ToString() || SupplyType.strParamProdCap == PowerSupplyType.BATTERY.ToString())
+                        if (SupplyType.strParamVIfile == PowerSupplyType.BATTERY.DeclaredName() || SupplyType.strParamProdCap == PowerSupplyType.BATTERY.DeclaredName())
                         {
                             PD_ReportDataRowInfo MaxPower = new PD_ReportDataRowInfo("Max Power #" + (i + 1).ToString());
                             if (ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[i] != null)
@@ -679,7 +679,7 @@ namespace USB_PDModule
                                 MaxPower.strParamProdCap = string.Format("0x{0:X}", ModuleHelper.VIFInfo_GetCaps_Port1.ListSourcePDO[i].MaxVoltage.SpecValue) + "(" + ModuleHelper.VIFInfo_GetCaps_Port1.ListSourcePDO[i].MaxVoltage.DecValue.ToString("#.##") + "W)";
                             lStrModule.Add(MaxPower);
                         }
-                        else if (SupplyType.strParamVIfile == PowerSupplyType.VARIABLE.ToString() || SupplyType.strParamProdCap == PowerSupplyType.VARIABLE.ToString())
+                        else if (SupplyType.strParamVIfile == PowerSupplyType.VARIABLE.DeclaredName() || SupplyType.strParamProdCap == PowerSupplyType.VARIABLE.DeclaredName())
                         {
                             PD_ReportDataRowInfo MaxCurret = new PD_ReportDataRowInfo("Max Current #" + (i + 1).ToString());
                             if (ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[i] != null)

@@ -33,7 +33,7 @@ namespace USB_PDModule
                     VIFElement c = ModuleHelper.VIFInfo_GetCaps_Port1.GetVIFValueFromElement((PDVendorInfoFields)idx1);
                     // If either lookup returns null, reading VIFSpecValueDesc throws, and the
                     // catch below returns only the rows added so far.
-                    reportlist.Add(new PD_ReportDataRowInfo(((PDVendorInfoFields)idx1).ToString(), v.VIFSpecValueDesc,
+                    reportlist.Add(new PD_ReportDataRowInfo(((PDVendorInfoFields)idx1).DeclaredName(), v.VIFSpecValueDesc,
                                                             c.VIFSpecValueDesc));
                 }
 
@@ -47,15 +47,15 @@ namespace USB_PDModule
                     // Null entries are padding added by copyPowerinfo. That side then keeps the
                     // row's default value, so the table still lines up with the other side.
                     if (ModuleHelper.VIFInfo_VIF_Port1.ListSinkPDO[j] != null)
-                        prData1.strParamVIfile = ModuleHelper.VIFInfo_VIF_Port1.ListSinkPDO[j].Supply_Type.ToString();
+                        prData1.strParamVIfile = ModuleHelper.VIFInfo_VIF_Port1.ListSinkPDO[j].Supply_Type.DeclaredName();
                     if (ModuleHelper.VIFInfo_GetCaps_Port1.ListSinkPDO[j] != null)
-                        prData1.strParamProdCap = ModuleHelper.VIFInfo_GetCaps_Port1.ListSinkPDO[j].Supply_Type.ToString();
+                        prData1.strParamProdCap = ModuleHelper.VIFInfo_GetCaps_Port1.ListSinkPDO[j].Supply_Type.DeclaredName();
                     reportlist.Add(prData1);
                     // The row set is chosen if either side says Fixed. When the vendor and the
                     // device disagree, the Fixed rows win, and the other side's values are still
                     // filled in from its own PDO.
-                    if (prData1.strParamVIfile == PowerSupplyType.Fixed.ToString() ||
-                        prData1.strParamProdCap == PowerSupplyType.Fixed.ToString())
+                    if (prData1.strParamVIfile == PowerSupplyType.Fixed.DeclaredName() ||
+                        prData1.strParamProdCap == PowerSupplyType.Fixed.DeclaredName())
                     {
                         PD_ReportDataRowInfo prData2 = new PD_ReportDataRowInfo("Voltage #" + (j + 1).ToString());
                         PD_ReportDataRowInfo prData3 = new PD_ReportDataRowInfo("OP Current #" + (j + 1).ToString());
@@ -119,8 +119,8 @@ namespace USB_PDModule
                         // This check is made again after the min/max rows are added. Variable adds
                         // an Op Power row and Battery adds an Op Current row. If the two sides
                         // name different non-Fixed types, Variable is tested first and wins.
-                        if (prData1.strParamVIfile == PowerSupplyType.Variable.ToString() ||
-                            prData1.strParamProdCap == PowerSupplyType.Variable.ToString())
+                        if (prData1.strParamVIfile == PowerSupplyType.Variable.DeclaredName() ||
+                            prData1.strParamProdCap == PowerSupplyType.Variable.DeclaredName())
                         {
                             PD_ReportDataRowInfo prData2 = new PD_ReportDataRowInfo("Op Power #" + (j + 1).ToString());
                             if (ModuleHelper.VIFInfo_VIF_Port1.ListSinkPDO[j] != null)
@@ -140,8 +140,8 @@ namespace USB_PDModule
 
                             reportlist.Add(prData2);
                         }
-                        else if (prData1.strParamVIfile == PowerSupplyType.Battery.ToString() ||
-                                 prData1.strParamProdCap == PowerSupplyType.Battery.ToString())
+                        else if (prData1.strParamVIfile == PowerSupplyType.Battery.DeclaredName() ||
+                                 prData1.strParamProdCap == PowerSupplyType.Battery.DeclaredName())
                         {
                             PD_ReportDataRowInfo prData2 = new PD_ReportDataRowInfo("Op Current #" + (j + 1).ToString());
                             if (ModuleHelper.VIFInfo_VIF_Port1.ListSinkPDO[j] != null)
@@ -214,7 +214,7 @@ namespace USB_PDModule
                 {
                     VIFElement v = ModuleHelper.VIFInfo_VIF_Port1.GetVIFValueFromElement((PDVendorInfoFields)idx1);
                     VIFElement c = ModuleHelper.VIFInfo_GetCaps_Port1.GetVIFValueFromElement((PDVendorInfoFields)idx1);
-                    reportlist.Add(new PD_ReportDataRowInfo(((PDVendorInfoFields)idx1).ToString(), v.VIFSpecValueDesc,
+                    reportlist.Add(new PD_ReportDataRowInfo(((PDVendorInfoFields)idx1).DeclaredName(), v.VIFSpecValueDesc,
                                                             c.VIFSpecValueDesc));
                 }
             }
@@ -241,7 +241,7 @@ namespace USB_PDModule
                 {
                     VIFElement v = ModuleHelper.VIFInfo_VIF_Port1.GetVIFValueFromElement((PDVendorInfoFields)idx1);
                     VIFElement c = ModuleHelper.VIFInfo_GetCaps_Port1.GetVIFValueFromElement((PDVendorInfoFields)idx1);
-                    reportlist.Add(new PD_ReportDataRowInfo(((PDVendorInfoFields)idx1).ToString(), v.VIFSpecValueDesc,
+                    reportlist.Add(new PD_ReportDataRowInfo(((PDVendorInfoFields)idx1).DeclaredName(), v.VIFSpecValueDesc,
                                                             c.VIFSpecValueDesc));
                 }
             }
@@ -445,7 +445,7 @@ namespace USB_PDModule
                             List<String> aRowData = new List<String>();
                             aRowData.Add((j + 1).ToString());
                             aRowData.Add(testCaseObj.TestResultObject.SecTestList[j].TestName.ToString());
-                            aRowData.Add(testCaseObj.TestResultObject.SecTestList[j].GetTestResult().ToString());
+                            aRowData.Add(testCaseObj.TestResultObject.SecTestList[j].GetTestResult().DeclaredName());
                             aRowData.Add(testCaseObj.TestResultObject.SecTestList[j].TestDesc.ToString());
                             objDataTable.AddTableRow(aRowData);
                         }

@@ -54,11 +54,11 @@ namespace USB_PDModule
 
                     // Empty or missing property values are written as "NA", so each element always
                     // has text.
-                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.ManufacturerName.ToString())))
+                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.ManufacturerName.DeclaredName())))
                         strManufacturer = "NA";
                     else
                     {
-                        strManufacturer = HostRef.PropertyBag.GetValue(PropertyItem.ManufacturerName.ToString()).ToString();
+                        strManufacturer = HostRef.PropertyBag.GetValue(PropertyItem.ManufacturerName.DeclaredName()).ToString();
                         // Angle brackets in operator-entered text are turned into spaces, so the
                         // report text never contains '<' or '>' from these fields. The same rule
                         // is applied to every DUT and test field below.
@@ -70,22 +70,22 @@ namespace USB_PDModule
                     writer.WriteString(strManufacturer);
                     writer.WriteEndElement();
 
-                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.ModelNumber.ToString())))
+                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.ModelNumber.DeclaredName())))
                         strModelNumber = "NA";
                     else
                     { 
-                        strModelNumber = HostRef.PropertyBag.GetValue(PropertyItem.ModelNumber.ToString()).ToString();
+                        strModelNumber = HostRef.PropertyBag.GetValue(PropertyItem.ModelNumber.DeclaredName()).ToString();
                         strModelNumber = strModelNumber.Replace('<', ' ').Replace('>', ' ');
                     }
 
                     writer.WriteStartElement("Model_Number");
                     writer.WriteString(strModelNumber);
                     writer.WriteEndElement();
-                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.SerialNumber.ToString())))
+                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.SerialNumber.DeclaredName())))
                         strSerialno = "NA";
                     else
                     { 
-                        strSerialno = HostRef.PropertyBag.GetValue(PropertyItem.SerialNumber.ToString()).ToString();
+                        strSerialno = HostRef.PropertyBag.GetValue(PropertyItem.SerialNumber.DeclaredName()).ToString();
                         strSerialno = strSerialno.Replace('<', ' ').Replace('>', ' ');
                     }
 
@@ -96,22 +96,22 @@ namespace USB_PDModule
 
                     //write the Sub node
                     writer.WriteStartElement("Test_Information");
-                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.ReportInputTestLab.ToString())))
+                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.ReportInputTestLab.DeclaredName())))
                         strtestlab = "NA";
                     else
                     { 
-                        strtestlab = HostRef.PropertyBag.GetValue(PropertyItem.ReportInputTestLab.ToString()).ToString();
+                        strtestlab = HostRef.PropertyBag.GetValue(PropertyItem.ReportInputTestLab.DeclaredName()).ToString();
                         strtestlab = strtestlab.Replace('<', ' ').Replace('>', ' ');
                     }
 
                     writer.WriteStartElement("Test_Lab");
                     writer.WriteString(strtestlab);
                     writer.WriteEndElement();
-                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.ReportInputTestEngineer.ToString())))
+                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.ReportInputTestEngineer.DeclaredName())))
                         strengneer = "NA";
                     else
                     { 
-                        strengneer = HostRef.PropertyBag.GetValue(PropertyItem.ReportInputTestEngineer.ToString()).ToString();
+                        strengneer = HostRef.PropertyBag.GetValue(PropertyItem.ReportInputTestEngineer.DeclaredName()).ToString();
                         strengneer = strengneer.Replace('<', ' ').Replace('>', ' ');
                     }
 
@@ -119,11 +119,11 @@ namespace USB_PDModule
                     writer.WriteString(strengneer);
                     writer.WriteEndElement();
 
-                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.ReportInputRemarks.ToString())))
+                    if (string.IsNullOrEmpty(HostRef.PropertyBag.GetValue(PropertyItem.ReportInputRemarks.DeclaredName())))
                         strRemarks = "NA";
                     else
                     { 
-                        strRemarks = HostRef.PropertyBag.GetValue(PropertyItem.ReportInputRemarks.ToString()).ToString();
+                        strRemarks = HostRef.PropertyBag.GetValue(PropertyItem.ReportInputRemarks.DeclaredName()).ToString();
                         strRemarks = strRemarks.Replace('<', ' ').Replace('>', ' ');
                     }
 
@@ -180,7 +180,7 @@ namespace USB_PDModule
                     writer.WriteEndElement();
 
                     //write the Sub node
-                    string signalSource = HostRef.PropertyBag.GetValue(PropertyItem.SourceType.ToString());
+                    string signalSource = HostRef.PropertyBag.GetValue(PropertyItem.SourceType.DeclaredName());
                     string signal = "Signal Source";
                     // The element name written under Environment_Information depends on the source
                     // type. Offline runs record the waveform file name, and every other source
@@ -189,12 +189,12 @@ namespace USB_PDModule
                     if (signalSource.ToString() == SourceType.OFFLINE.ToString())
                     {
                         signal = "Signal_Source_Filename";
-                        strtestlab = HostRef.PropertyBag.GetValue(PropertyItem.WaveForm_FileName.ToString());
+                        strtestlab = HostRef.PropertyBag.GetValue(PropertyItem.WaveForm_FileName.DeclaredName());
                     }
                     else
                     {
                         signal = "Signal_Source_Channel_Number";
-                        strtestlab = HostRef.PropertyBag.GetValue(PropertyItem.GenericExternalUsbPdSource.ToString());
+                        strtestlab = HostRef.PropertyBag.GetValue(PropertyItem.GenericExternalUsbPdSource.DeclaredName());
                     }
 
                     //Test_Node for Environment Info.
@@ -242,7 +242,7 @@ namespace USB_PDModule
                     int deviceValue = 5;
                     // The device type comes from the property bag as an integer and is cast
                     // directly to USBPDDeviceType.
-                    int.TryParse(HostRef.PropertyBag.GetValue(PropertyItem.DeviceType.ToString()), out deviceValue);
+                    int.TryParse(HostRef.PropertyBag.GetValue(PropertyItem.DeviceType.DeclaredName()), out deviceValue);
 
                     USBPDDeviceType _type = (USBPDDeviceType)deviceValue;
 
@@ -331,7 +331,7 @@ namespace USB_PDModule
                                         {
                                             if (ModuleHelper.ComplTestGrpList[j].TestList[i].TestCaseEnum == executedTestGrpList[k].TestCaseEnum)
                                             {
-                                                m_TestGrpResults = TestResult.PASS.ToString();
+                                                m_TestGrpResults = TestResult.PASS.DeclaredName();
                                                 break;
                                             }
                                         }

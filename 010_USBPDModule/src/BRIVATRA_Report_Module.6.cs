@@ -213,7 +213,7 @@ namespace USB_PDModule
                                         {
                                             if (tst.TestCaseEnum == extTst.TestCaseEnum)
                                             {
-                                                FinalTestResult = TestResult.NotDone.ToString();
+                                                FinalTestResult = TestResult.NotDone.DeclaredName();
                                                 break;
                                             }
                                         }
@@ -322,7 +322,7 @@ namespace USB_PDModule
 
                                 // Convert.ToString is used so that a null status gives an empty
                                 // cell instead of an exception.
-                                clm1 = new HtmlColumn(Convert.ToString(ModuleHelper.PDOTransCollec[i].Status), 100, 0, false, HorizontalAlign.Left);
+                                clm1 = new HtmlColumn(Convert.ToString(ModuleHelper.PDOTransCollec[i].Status.DeclaredName()), 100, 0, false, HorizontalAlign.Left);
                                 lst1.Add(clm1);
 
                                 tblDutInfo.AddTableRow(lst1, false, -1, "null", -1, "null", -1, false);
@@ -425,7 +425,7 @@ namespace USB_PDModule
                             // decimals, not the two values.
                             clm1 = new HtmlColumn((ModuleHelper.objportAdatalst[i].dMeasure_Vbus_V * ModuleHelper.objportAdatalst[i].dMeasure_VBUS_crnt).GetDecimalWithoutRounding(nDatePrec), 100, 0, false, HorizontalAlign.Left);
                             lst1.Add(clm1);
-                            clm1 = new HtmlColumn(ModuleHelper.objportAdatalst[i].resultVBUSvolt.ToString(), 100, 0, false, HorizontalAlign.Left);
+                            clm1 = new HtmlColumn(ModuleHelper.objportAdatalst[i].resultVBUSvolt.DeclaredName(), 100, 0, false, HorizontalAlign.Left);
                             lst1.Add(clm1);
                             clm1 = new HtmlColumn(ModuleHelper.objportAdatalst[i].dSpecLimitVBUSmin.GetDecimalWithoutRounding(nDatePrec), 100, 0, false, HorizontalAlign.Left);
                             lst1.Add(clm1);
@@ -454,7 +454,7 @@ namespace USB_PDModule
                                 lst1.Add(clm1);
                                 clm1 = new HtmlColumn((ModuleHelper.objportBdatalst[i].dMeasure_Vbus_V * ModuleHelper.objportBdatalst[i].dMeasure_VBUS_crnt).GetDecimalWithoutRounding(nDatePrec), 100, 0, false, HorizontalAlign.Left);
                                 lst1.Add(clm1);
-                                clm1 = new HtmlColumn(ModuleHelper.objportBdatalst[i].resultVBUSvolt.ToString(), 100, 0, false, HorizontalAlign.Left);
+                                clm1 = new HtmlColumn(ModuleHelper.objportBdatalst[i].resultVBUSvolt.DeclaredName(), 100, 0, false, HorizontalAlign.Left);
                                 lst1.Add(clm1);
                                 clm1 = new HtmlColumn(ModuleHelper.objportBdatalst[i].dSpecLimitVBUSmin.GetDecimalWithoutRounding(nDatePrec), 100, 0, false, HorizontalAlign.Left);
                                 lst1.Add(clm1);
@@ -476,7 +476,7 @@ namespace USB_PDModule
                             lst1.Add(clm1);
                             clm1 = new HtmlColumn((ModuleHelper.objportAdatalst[i].dMeasure_VCONN_Volt * ModuleHelper.objportAdatalst[i].dMeasure_VCONN_crnt).GetDecimalWithoutRounding(nDatePrec), 100, 0, false, HorizontalAlign.Left);
                             lst1.Add(clm1);
-                            clm1 = new HtmlColumn(ModuleHelper.objportAdatalst[i].resultVCONNvolt.ToString(), 100, 0, false, HorizontalAlign.Left);
+                            clm1 = new HtmlColumn(ModuleHelper.objportAdatalst[i].resultVCONNvolt.DeclaredName(), 100, 0, false, HorizontalAlign.Left);
                             lst1.Add(clm1);
                             clm1 = new HtmlColumn(ModuleHelper.objportAdatalst[i].dSpecLimitVCONNmin.GetDecimalWithoutRounding(nDatePrec), 100, 0, false, HorizontalAlign.Left);
                             lst1.Add(clm1);
@@ -503,7 +503,7 @@ namespace USB_PDModule
                                 lst1.Add(clm1);
                                 clm1 = new HtmlColumn((ModuleHelper.objportBdatalst[i].dMeasure_VCONN_Volt * ModuleHelper.objportBdatalst[i].dMeasure_VCONN_crnt).GetDecimalWithoutRounding(nDatePrec), 100, 0, false, HorizontalAlign.Left);
                                 lst1.Add(clm1);
-                                clm1 = new HtmlColumn(ModuleHelper.objportBdatalst[i].resultVCONNvolt.ToString(), 100, 0, false, HorizontalAlign.Left);
+                                clm1 = new HtmlColumn(ModuleHelper.objportBdatalst[i].resultVCONNvolt.DeclaredName(), 100, 0, false, HorizontalAlign.Left);
                                 lst1.Add(clm1);
                                 clm1 = new HtmlColumn(ModuleHelper.objportBdatalst[i].dSpecLimitVCONNmin.GetDecimalWithoutRounding(nDatePrec), 100, 0, false, HorizontalAlign.Left);
                                 lst1.Add(clm1);

@@ -50,8 +50,8 @@ namespace USB_PDModule
                 // A non-empty value from the property bag wins; an empty or null one falls back to
                 // the ModuleHelper default. The Model Number and Serial Number rows follow the
                 // same rule.
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.Manufacturer.ToString())) ?
-                  new HtmlColumn(objPropBag.GetValue(PropertyItem.Manufacturer.ToString()), iTab123Col2)
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.Manufacturer.DeclaredName())) ?
+                  new HtmlColumn(objPropBag.GetValue(PropertyItem.Manufacturer.DeclaredName()), iTab123Col2)
                   : new HtmlColumn(ModuleHelper.Manufacturer, iTab123Col2);
                 listHtmlColumn.Add(objHtmlColumn);
 
@@ -61,8 +61,8 @@ namespace USB_PDModule
                 listHtmlColumn = new List<HtmlColumn>();
                 objHtmlColumn = new HtmlColumn("Model Number", 300);
                 listHtmlColumn.Add(objHtmlColumn);
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ModelNumber.ToString())) ?
-                  new HtmlColumn(objPropBag.GetValue(PropertyItem.ModelNumber.ToString()), iTab123Col2)
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ModelNumber.DeclaredName())) ?
+                  new HtmlColumn(objPropBag.GetValue(PropertyItem.ModelNumber.DeclaredName()), iTab123Col2)
                   : new HtmlColumn(ModuleHelper.ModelNumber, iTab123Col2);
                 listHtmlColumn.Add(objHtmlColumn);
 
@@ -72,8 +72,8 @@ namespace USB_PDModule
                 listHtmlColumn = new List<HtmlColumn>();
                 objHtmlColumn = new HtmlColumn("Serial Number", 300);
                 listHtmlColumn.Add(objHtmlColumn);
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.SerialNumber.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.SerialNumber.ToString()), iTab123Col2)
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.SerialNumber.DeclaredName())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.SerialNumber.DeclaredName()), iTab123Col2)
                     : new HtmlColumn(ModuleHelper.RG_SerialNumber, iTab123Col2);
                 listHtmlColumn.Add(objHtmlColumn);
 
@@ -112,8 +112,8 @@ namespace USB_PDModule
 
                 // Falls back to the ModuleHelper value whenever the bag has no non-empty entry, so
                 // the row is always present, even if its value is blank.
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputTestLab.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputTestLab.ToString()), iTab123Col2)
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputTestLab.DeclaredName())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputTestLab.DeclaredName()), iTab123Col2)
                     : new HtmlColumn(ModuleHelper.TestLab, iTab123Col2);
                 listHtmlColumn.Add(objHtmlColumn);
 
@@ -121,10 +121,10 @@ namespace USB_PDModule
                 objHtmlTable.AddTableRow(listHtmlColumn);
 
                 listHtmlColumn = new List<HtmlColumn>();
-                objHtmlColumn = new HtmlColumn(CommonReportEnums.Tester.ToString(), 300);
+                objHtmlColumn = new HtmlColumn(CommonReportEnums.Tester.DeclaredName(), 300);
                 listHtmlColumn.Add(objHtmlColumn);
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputTestEngineer.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputTestEngineer.ToString()), 300)
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputTestEngineer.DeclaredName())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputTestEngineer.DeclaredName()), 300)
                    : new HtmlColumn(ModuleHelper.TestEngineer, iTab123Col2);
                 listHtmlColumn.Add(objHtmlColumn);
 
@@ -135,8 +135,8 @@ namespace USB_PDModule
                 objHtmlColumn = new HtmlColumn("Remarks", 300);
                 listHtmlColumn.Add(objHtmlColumn);
              
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputRemarks.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputRemarks.ToString()), iTab123Col2)
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputRemarks.DeclaredName())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputRemarks.DeclaredName()), iTab123Col2)
                     : new HtmlColumn(ModuleHelper.Remarks, iTab123Col2);
                 listHtmlColumn.Add(objHtmlColumn);
             
@@ -144,7 +144,7 @@ namespace USB_PDModule
                 objHtmlTable.AddTableRow(listHtmlColumn);
 
                 listHtmlColumn = new List<HtmlColumn>();
-                objHtmlColumn = new HtmlColumn(CommonReportEnums.TestTime.ToString(), 300);
+                objHtmlColumn = new HtmlColumn(CommonReportEnums.TestTime.DeclaredName(), 300);
                 listHtmlColumn.Add(objHtmlColumn);
                 // The timestamp is printed exactly as the caller formatted it; it is not parsed or
                 // checked here.

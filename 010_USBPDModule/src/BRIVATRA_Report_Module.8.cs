@@ -367,7 +367,7 @@ namespace USB_PDModule
                 for (int i = 0; i < amsSeq.Count; i++)
                 {
                     listHtmlColumn = new List<HtmlColumn>();
-                    objHtmlColumn = new HtmlColumn(amsSeq[i].AMSName.ToString(), 100, 0, false,
+                    objHtmlColumn = new HtmlColumn(amsSeq[i].AMSName.DeclaredName(), 100, 0, false,
                      HorizontalAlign.Left, System.Drawing.Color.Empty, 0);
                     listHtmlColumn.Add(objHtmlColumn);
                     objHtmlColumn = new HtmlColumn(amsSeq[i].AMSStartIndex.ToString(), 100, 0, false,
@@ -376,7 +376,7 @@ namespace USB_PDModule
                     objHtmlColumn = new HtmlColumn(amsSeq[i].AMSStopIndex.ToString(), 100, 0, false,
                      HorizontalAlign.Left, System.Drawing.Color.Empty, 0);
                     listHtmlColumn.Add(objHtmlColumn);
-                    objHtmlColumn = new HtmlColumn(amsSeq[i].AMSStatus.ToString(), 100, 0, false,
+                    objHtmlColumn = new HtmlColumn(amsSeq[i].AMSStatus.DeclaredName(), 100, 0, false,
                      HorizontalAlign.Left, System.Drawing.Color.Empty, 0);
                     listHtmlColumn.Add(objHtmlColumn);
                     // ChildAMSCout is used as the member name as it stands.

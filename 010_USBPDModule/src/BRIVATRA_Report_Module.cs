@@ -125,7 +125,7 @@ namespace USB_PDModule
                 // decoded value can still follow a non-empty description.
                 if (ModuleHelper.VIFInfo_VIF_Port1.GetVIFValueFromElement(PDVendorInfoFields.VENDOR_NAME).VIFDecodeValueDesc == "")
                 {
-                    StrManufactureTxt = ModuleHelper.DUTType.ToString();
+                    StrManufactureTxt = ModuleHelper.DUTType.DeclaredName();
                 }
                 // Reports are written under the host's data folder; the appended name assumes
                 // AppDataFolder already ends with a path separator.

@@ -317,19 +317,19 @@ namespace USB_PDModule
                         else
                         {
                             pdTestResult.UpdateTestResult(TestResult.Fail);
-                            pdTestResult.UpdateTestDesc($"UUT failed to send {MsgType.GoodCrc} within time limit [ X > 25us && X < 195us]. Obtained time {(tdiff * 1e6).ToString("#.####")}us");
+                            pdTestResult.UpdateTestDesc($"UUT failed to send {MsgType.GoodCrc.DeclaredName()} within time limit [ X > 25us && X < 195us]. Obtained time {(tdiff * 1e6).ToString("#.####")}us");
                         }
                     }
                     else
                     {
                         pdTestResult.UpdateTestResult(TestResult.Fail);
-                        pdTestResult.UpdateTestDesc($"UUT failed to send {MsgType.GoodCrc}");
+                        pdTestResult.UpdateTestDesc($"UUT failed to send {MsgType.GoodCrc.DeclaredName()}");
                     }
                 }
                 else
                 {
                     pdTestResult.UpdateTestResult(TestResult.InProgress);
-                    pdTestResult.UpdateTestDesc($"Tester failed to initiate {MsgType.BIST}");
+                    pdTestResult.UpdateTestDesc($"Tester failed to initiate {MsgType.BIST.DeclaredName()}");
                 }
 
             }
@@ -436,7 +436,7 @@ namespace USB_PDModule
                     for (int eCrssPtCnt = 1; eCrssPtCnt <= 9; eCrssPtCnt++)
                     {
                         var tmpEyeCrsPt = (EyeCrossPoint)eCrssPtCnt;
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, DateTime.Now.ToLongTimeString() + ": Eye diagram crossing print : " + tmpEyeCrsPt.ToString(), DebLogIdentifier.Internal);
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, DateTime.Now.ToLongTimeString() + ": Eye diagram crossing print : " + tmpEyeCrsPt.DeclaredName(), DebLogIdentifier.Internal);
                   
                         pktBIST_Pattern = GetBistMessageForGivenCCorssPoint(tmpEyeCrsPt);
                         testRes_ED_BIST_PATTERN.TestResult = PlotEyeDiagram(pktBIST_Pattern, ref retStatus, tmpEyeCrsPt, vConnVoltage, isPDM);
@@ -960,11 +960,11 @@ namespace USB_PDModule
                         {
                             // Only Source DUTs add the VConn voltage to the name, with no
                             // separator before the verdict.
-                            locationFileName = tmpFileLocationPath + "\\" + tmpFileLocation + "_" + eyeCrsPt.ToString() + "_"+ vConnVoltage + TestRes_ED.DeclaredName() + "__" + tmpEDIMG + tmpFileExt;
+                            locationFileName = tmpFileLocationPath + "\\" + tmpFileLocation + "_" + eyeCrsPt.DeclaredName() + "_"+ vConnVoltage + TestRes_ED.DeclaredName() + "__" + tmpEDIMG + tmpFileExt;
                         }
                         else
                         {
-                            locationFileName = tmpFileLocationPath + "\\" + tmpFileLocation + "_" + eyeCrsPt.ToString() + "_" +  TestRes_ED.DeclaredName() + "__" + tmpEDIMG + tmpFileExt;
+                            locationFileName = tmpFileLocationPath + "\\" + tmpFileLocation + "_" + eyeCrsPt.DeclaredName() + "_" +  TestRes_ED.DeclaredName() + "__" + tmpEDIMG + tmpFileExt;
                         }
                         bool bFileDeted = false;
                         // The name carries a timestamp to the second, so a clash happens only for

@@ -120,7 +120,7 @@ namespace USB_PDModule
 
                 // The file is named after the test case enum, so saving the same test case again
                 // overwrites its capture.
-                string fileSaveLocation = Path.Combine(saveLocation, selectedtestcases.TestCaseEnum.ToString() + "_Capture.gcap");
+                string fileSaveLocation = Path.Combine(saveLocation, selectedtestcases.TestCaseEnum.DeclaredName() + "_Capture.gcap");
 
                 SerializerDeserializer.Serialize(this, fileSaveLocation);
             }

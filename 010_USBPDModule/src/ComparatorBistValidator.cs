@@ -337,7 +337,7 @@ namespace USB_PDModule
             if (bistRequest == null)
             {
                 this.ProtocolResponseResult = TestResult.Incomplete;
-                this.ProtocolResponseDesc = "Tester failed to initiate " + SelvaDex.MsgType.BIST.ToString();
+                this.ProtocolResponseDesc = "Tester failed to initiate " + SelvaDex.MsgType.BIST.DeclaredName();
                 return;
             }
 
@@ -350,7 +350,7 @@ namespace USB_PDModule
             if (goodCRCmessage == null || goodCRCmessage.msgType != SelvaDex.MsgType.GoodCrc)
             {
                 this.ProtocolResponseResult = TestResult.Failed;
-                this.ProtocolResponseDesc = "UUT failed to send " + SelvaDex.MsgType.GoodCrc.ToString();
+                this.ProtocolResponseDesc = "UUT failed to send " + SelvaDex.MsgType.GoodCrc.DeclaredName();
                 return;
             }
 
@@ -366,7 +366,7 @@ namespace USB_PDModule
             else
             {
                 this.ProtocolResponseResult = TestResult.Failed;
-                this.ProtocolResponseDesc = "UUT failed to send " + SelvaDex.MsgType.GoodCrc.ToString()
+                this.ProtocolResponseDesc = "UUT failed to send " + SelvaDex.MsgType.GoodCrc.DeclaredName()
                     + " within time limit [ X > 25us && X < 195us]. Obtained time "
                     + (timediff * 1000000.0).ToString("#.####") + "us";
             }

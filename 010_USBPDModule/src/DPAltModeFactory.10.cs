@@ -427,7 +427,7 @@ namespace USB_PDModule
                         {
                             bReturn = false;
                             testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                            testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for Device_Power_Source : {0}", sinkOrSrc));
+                            testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for Device_Power_Source : {0}", sinkOrSrc?.DeclaredName()));
                         }
                         else
                         {
@@ -438,14 +438,14 @@ namespace USB_PDModule
                     {
                         bReturn = false;
                         testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                        testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability : {0}", eSop_Cablability));
+                        testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability : {0}", eSop_Cablability.DeclaredName()));
                     }
                 }
                 else
                 {
                     bReturn = false;
                     testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                    testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Alt_Mode_Device_Type : {0}",dpDeviceType));
+                    testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Alt_Mode_Device_Type : {0}",dpDeviceType.DeclaredName()));
                 }
                 if (bReturn)
                 {
@@ -594,7 +594,7 @@ namespace USB_PDModule
                                         {
                                             testObj.TestResultObject.UpdateTestResult(TestResult.NotTested);
                                         }
-                                        testObj.TestResultObject.UpdateTestDesc("[" + testObj.TestResultObject.TestResult + "]: Tester sent " + SrcCapMsg.msgType + " after " + tVBUSMinus.ToString("0.####") + " s and time at VBUS5V: " + TimeAtVBUSPositive.ToString("0.####") + "s and SrcCap starttime: " + dStatrtTime.ToString("0.####") + "s, while testing with " + uiDelayVal + " ms Time delay at packet Index " + SrcCapMsg.ActualGlobalIndex);
+                                        testObj.TestResultObject.UpdateTestDesc("[" + testObj.TestResultObject.TestResult.DeclaredName() + "]: Tester sent " + SrcCapMsg.msgType.DeclaredName() + " after " + tVBUSMinus.ToString("0.####") + " s and time at VBUS5V: " + TimeAtVBUSPositive.ToString("0.####") + "s and SrcCap starttime: " + dStatrtTime.ToString("0.####") + "s, while testing with " + uiDelayVal + " ms Time delay at packet Index " + SrcCapMsg.ActualGlobalIndex);
                                     }
                                     // Skips past everything captured so far, so the next pass
                                     // starts at its own first packet.

@@ -47,14 +47,14 @@ namespace USB_PDModule
                     {
                         bRet = false;
                         testObj.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
-                        testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability : {0}", spDPCapPortA), -1, false);
+                        testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability : {0}", spDPCapPortA.DeclaredName()), -1, false);
                     }
                 }
                 else
                 {
                     bRet = false;
                     testObj.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
-                    testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type : {0}", dpDevTypePortA), -1, false);
+                    testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type : {0}", dpDevTypePortA.DeclaredName()), -1, false);
                 }
 
                 // Only reached when both VIF checks passed.

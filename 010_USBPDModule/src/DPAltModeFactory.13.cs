@@ -254,7 +254,7 @@ namespace USB_PDModule
                 if (ObjTestCaseDetails.TestResultObject.TestResult != TestResult.Aborted)
                 {
                     StringBuilder strDesc = new StringBuilder();
-                    strDesc.Append($"{FWAppObj.FWHost.AppdModePD.DeclaredName()} -> {ModuleHelper.PresentExecuTestEnum}");
+                    strDesc.Append($"{FWAppObj.FWHost.AppdModePD.DeclaredName()} -> {ModuleHelper.PresentExecuTestEnum.DeclaredName()}");
                     CheckPacket_SignalDetails(ObjTestCaseDetails.TestResultObject, strDesc);
 
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.HighLevel, $"Packet and signal mapping list {strDesc}");
@@ -559,7 +559,7 @@ namespace USB_PDModule
                 {
                     testObj = ModuleHelper.TestCaseList.Find(x => x.TestCaseEnum == testCaseEnum);
 
-                    testObj = new TestCaseDetails(testCaseEnum, testCaseEnum.ToString() ?? "", TestGroup.PD_ExplicitContractPhase, null, "10", false);
+                    testObj = new TestCaseDetails(testCaseEnum, testCaseEnum.DeclaredName() ?? "", TestGroup.PD_ExplicitContractPhase, null, "10", false);
                     testObj.IsSelected = true;
                 }
                 else

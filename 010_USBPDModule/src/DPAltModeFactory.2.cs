@@ -213,7 +213,7 @@ namespace USB_PDModule
                 {
                     // The not-applicable note names both VIF fields so the reason is visible in
                     // the report.
-                    MarkTestCaseNA(testObj, $"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_Device_Type}: {dP_Alt_Mode_Device_Type} and {USB_PD_Module_C2_Enums.SOP_DP_Capability}: {DFP_Dynamic_Available_PinOptions}");
+                    MarkTestCaseNA(testObj, $"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_Device_Type.DeclaredName()}: {dP_Alt_Mode_Device_Type.DeclaredName()} and {USB_PD_Module_C2_Enums.SOP_DP_Capability.DeclaredName()}: {DFP_Dynamic_Available_PinOptions.DeclaredName()}");
 
                 }
                 #endregion
@@ -451,13 +451,13 @@ namespace USB_PDModule
                     }
                     else
                     {
-                        PDhelper.UpdateTestResult_with_Desc(testObj, $"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DP_Capability}: {DFP_Dynamic_Available_PinOptions}", TestResult.Info);
+                        PDhelper.UpdateTestResult_with_Desc(testObj, $"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DP_Capability.DeclaredName()}: {DFP_Dynamic_Available_PinOptions.DeclaredName()}", TestResult.Info);
                     }
 
                 }
                 else
                 {
-                    PDhelper.UpdateTestResult_with_Desc(testObj, $"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_Device_Type}: {dP_Alt_Mode_Device_Type}", TestResult.Info);
+                    PDhelper.UpdateTestResult_with_Desc(testObj, $"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_Device_Type.DeclaredName()}: {dP_Alt_Mode_Device_Type.DeclaredName()}", TestResult.Info);
                 }
             }
             catch (Exception ex)

@@ -391,7 +391,7 @@ namespace USB_PDModule
                     vconncurr = LSADC_Channel.VCONN_CURRENT2;
                     vconnchnl = LSADC_Channel.VCONN_VOLT2;
                 }
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Console, string.Format("vcnnCrnt : {0} and activeCCLineIndex {1}", vconncurr, objTestComm.VconnChnl), DebLogIdentifier.Default);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Console, string.Format("vcnnCrnt : {0} and activeCCLineIndex {1}", vconncurr.DeclaredName(), objTestComm.VconnChnl.DeclaredName()), DebLogIdentifier.Default);
                 //Get VBUS / VCONN
                 double dMinValue = 0.0, dCenterFreq = 0.0;
                 double Vbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS_VOLT, pdmsg.dStartTime + 0.5, 0.008, out dCenterFreq, out dMinValue, true);

@@ -159,7 +159,7 @@ namespace USB_PDModule
                                 double timeDiff = objpdmsg.dStartTime - prevPkt.dStopTime;
 
                                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "PktPrev - "
-                                              + prevPkt.vdmCmd.ToString() + " Pkt -" + objpdmsg.msgType.DeclaredName() + "PktPrev Stop Time - " + prevPkt.dStopTime.ToString() +
+                                              + prevPkt.vdmCmd.DeclaredName() + " Pkt -" + objpdmsg.msgType.DeclaredName() + "PktPrev Stop Time - " + prevPkt.dStopTime.ToString() +
                                               "Pkt Start Time -" + objpdmsg.dStartTime.ToString() + "Differe - " + timeDiff.ToString());
                                 // Only the packet directly before the GoodCRC is checked. A
                                 // GoodCRC that follows anything else is ignored.
@@ -576,7 +576,7 @@ namespace USB_PDModule
             // 0x0000 follows 0xFF01 in the SVID response list.
             SVIDArray.Add(0x0000);
             int msgIndex = objTestComm.GetMsgCount(1);
-            PDTestResult testObjt = new PDTestResult((testObj.TestCaseEnum.ToString() + test_Case_Interation), 0);
+            PDTestResult testObjt = new PDTestResult((testObj.TestCaseEnum.DeclaredName() + test_Case_Interation), 0);
 
             //start from state where system booted and tester is not attached
             Simulate_PDC_Detach(m_DpPDCFilename);

@@ -34,7 +34,7 @@ namespace USB_PDModule
             // Takes a message-count snapshot so that the capture slice below holds only traffic
             // from this run.
             objTestComm.GetMsgCount(1);
-            var testResult = new PDTestResult(testObj.TestCaseEnum.ToString() + test_Case_Interation);
+            var testResult = new PDTestResult(testObj.TestCaseEnum.DeclaredName() + test_Case_Interation);
             // Detach happens before the responses are configured, so the next attach comes up with
             // the new discovery, enter-mode and status replies.
             Simulate_PDC_Detach(m_DpPDCFilename);
@@ -107,7 +107,7 @@ namespace USB_PDModule
             };
 
             objTestComm.GetMsgCount(1);
-            var testResult = new PDTestResult(testObj.TestCaseEnum.ToString() + test_Case_Interation);
+            var testResult = new PDTestResult(testObj.TestCaseEnum.DeclaredName() + test_Case_Interation);
             Simulate_PDC_Detach(m_DpPDCFilename);
             // Port capability 2 offers only the DFP_D pin mask.
             objTester.ConfigureDpAltModeVDM_DiscovMode_Response(65281, 2, 1, receptacle_Indication,
@@ -161,7 +161,7 @@ namespace USB_PDModule
             };
 
             objTestComm.GetMsgCount(1);
-            var testResult = new PDTestResult(testObj.TestCaseEnum.ToString() + test_Case_Interation);
+            var testResult = new PDTestResult(testObj.TestCaseEnum.DeclaredName() + test_Case_Interation);
             Simulate_PDC_Detach(m_DpPDCFilename);
             objTester.ConfigureDpAltModeVDM_DiscovMode_Response(65281, 2, 1, receptacle_Indication,
                    1, dfp_d_Pin_Assignments, 0, dpamVersion);
@@ -463,13 +463,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
-                        testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Capability : {UFPDCapability}");
+                        testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Capability : {UFPDCapability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
-                    testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for  DP_Alt_Mode_Device_Type : {DeviceType}");
+                    testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for  DP_Alt_Mode_Device_Type : {DeviceType.DeclaredName()}");
                 }
 
             }
@@ -546,13 +546,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
-                        testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Capability : {UFPDCapability}");
+                        testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Capability : {UFPDCapability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
-                    testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type : {DeviceType}");
+                    testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type : {DeviceType.DeclaredName()}");
                 }
 
             }

@@ -277,13 +277,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.Info);
-                        testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Capability : {dp_Capability}");
+                        testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Capability : {dp_Capability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.Info);
-                    testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type : {dp_Alt_Mode_Device_Type}");
+                    testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type : {dp_Alt_Mode_Device_Type.DeclaredName()}");
                 }
             }
             catch (Exception ex)
@@ -325,13 +325,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.Info);
-                        testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Capability : {dp_Capability}");
+                        testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Capability : {dp_Capability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.Info);
-                    testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type : {dp_Alt_Mode_Device_Type}");
+                    testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type : {dp_Alt_Mode_Device_Type.DeclaredName()}");
                 }
             }
             catch (Exception ex)
@@ -388,13 +388,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.Info);
-                        testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Capability : {dp_Capability}");
+                        testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Capability : {dp_Capability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.Info);
-                    testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type : {dp_Alt_Mode_Device_Type}");
+                    testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type : {dp_Alt_Mode_Device_Type.DeclaredName()}");
                 }
 
             }
@@ -574,7 +574,7 @@ namespace USB_PDModule
                             // Defaults to VCHK1. VCHK2 is used only when it is the active VCONN
                             // channel.
                             if (objTestComm.VconnChnl == LSADC_Channel.VCHK2) channel = LSADC_Channel.VCHK2;
-                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("Active CCLine Index {0}", objTestComm.VconnChnl));
+                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("Active CCLine Index {0}", objTestComm.VconnChnl.DeclaredName()));
                             // If the loaded step returns null, no result is recorded.
                             if (Pmax != null)
                             {

@@ -367,13 +367,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                        testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.SOP_DP_Capability, DP_Capability));
+                        testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.SOP_DP_Capability.DeclaredName(), DP_Capability.DeclaredName()));
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                    testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DP_Alt_Mode_Device_Type, Port_Role));
+                    testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DP_Alt_Mode_Device_Type.DeclaredName(), Port_Role.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -444,7 +444,7 @@ namespace USB_PDModule
                         // The port must be configured before the detach, so the re-attach below
                         // uses this port setup.
                         objTester.SetControllerConfiguration(ControllerConfigEnum.Port_1_BringUp_Second_Pkt);
-                        PDTestResult testResult_10_3_1 = new PDTestResult(testObj.TestCaseEnum.ToString() + "_1");
+                        PDTestResult testResult_10_3_1 = new PDTestResult(testObj.TestCaseEnum.DeclaredName() + "_1");
 
                         // The SVID responses, DR swap and DP configuration must all be set between
                         // the detach and the attach, so the UUT sees them from the start of the
@@ -484,7 +484,7 @@ namespace USB_PDModule
                         // Records the current message position in m_PrevMsgind; pass 2 uses it so
                         // that messages from pass 1 are not checked again.
                         objTestComm.GetMsgCount(1);
-                        PDTestResult testResult_10_3_1_2 = new PDTestResult(testObj.TestCaseEnum.ToString() + "_2");
+                        PDTestResult testResult_10_3_1_2 = new PDTestResult(testObj.TestCaseEnum.DeclaredName() + "_2");
 
                         // The last argument is false here, unlike pass 1; no DR swap follows, so
                         // the role left from pass 1 is kept.
@@ -521,13 +521,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                        testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Capability : {0}", DP_Capability));
+                        testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Capability : {0}", DP_Capability.DeclaredName()));
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                    testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Alt_Mode_Device_Type : {0}", Port_Role));
+                    testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Alt_Mode_Device_Type : {0}", Port_Role.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -612,13 +612,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                        testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Capability : {0}", DP_Capability));
+                        testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Capability : {0}", DP_Capability.DeclaredName()));
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                    testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Alt_Mode_Device_Type : {0}", Port_Role));
+                    testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Alt_Mode_Device_Type : {0}", Port_Role.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -671,13 +671,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                        testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Capability : {0}", DP_Capability));
+                        testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Capability : {0}", DP_Capability.DeclaredName()));
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                    testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Alt_Mode_Device_Type : {0}", Port_Role));
+                    testObj.TestResultObject.UpdateTestDesc(string.Format("DP_Alt_Mode_Device_Type : {0}", Port_Role.DeclaredName()));
                 }
             }
             catch (Exception ex)

@@ -77,13 +77,13 @@ namespace USB_PDModule
                     {
                         // Partner already is having receptacle and cable connected ie., required capability
                         testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                        testObj.TestResultObject.UpdateTestDesc($"DP_Capability : {eDP_Source_Capability}");
+                        testObj.TestResultObject.UpdateTestDesc($"DP_Capability : {eDP_Source_Capability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                    testObj.TestResultObject.UpdateTestDesc($"DP_Alt_Mode_Device_Type : {eDP_Alt_Mode_Device_Type}");
+                    testObj.TestResultObject.UpdateTestDesc($"DP_Alt_Mode_Device_Type : {eDP_Alt_Mode_Device_Type.DeclaredName()}");
                 }
 
             }
@@ -148,13 +148,13 @@ namespace USB_PDModule
                     {
                         // Partner already is having receptacle and cable connected ie., required capability
                         testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                        testObj.TestResultObject.UpdateTestDesc($"DP_Capability : {eDP_Source_Capability}");
+                        testObj.TestResultObject.UpdateTestDesc($"DP_Capability : {eDP_Source_Capability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                    testObj.TestResultObject.UpdateTestDesc($"DP_Alt_Mode_Device_Type : {eDP_Alt_Mode_Device_Type}");
+                    testObj.TestResultObject.UpdateTestDesc($"DP_Alt_Mode_Device_Type : {eDP_Alt_Mode_Device_Type.DeclaredName()}");
                 }
 
             }
@@ -221,13 +221,13 @@ namespace USB_PDModule
                     {
                         // Partner already is having receptacle and cable connected ie., required capability
                         testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                        testObj.TestResultObject.UpdateTestDesc($"DP_Capability : {eDP_Source_Capability}");
+                        testObj.TestResultObject.UpdateTestDesc($"DP_Capability : {eDP_Source_Capability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                    testObj.TestResultObject.UpdateTestDesc($"DP_Alt_Mode_Device_Type : {eDP_Alt_Mode_Device_Type}");
+                    testObj.TestResultObject.UpdateTestDesc($"DP_Alt_Mode_Device_Type : {eDP_Alt_Mode_Device_Type.DeclaredName()}");
                 }
 
             }
@@ -344,13 +344,13 @@ namespace USB_PDModule
                     {
                         // Partner already is having receptacle and cable connected ie., required capability
                         testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                        testObj.TestResultObject.UpdateTestDesc($"DP_Capability : {eDP_Source_Capability}");
+                        testObj.TestResultObject.UpdateTestDesc($"DP_Capability : {eDP_Source_Capability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                    testObj.TestResultObject.UpdateTestDesc($"DP_Alt_Mode_Device_Type : {eDP_Alt_Mode_Device_Type}");
+                    testObj.TestResultObject.UpdateTestDesc($"DP_Alt_Mode_Device_Type : {eDP_Alt_Mode_Device_Type.DeclaredName()}");
                 }
 
             }
@@ -444,13 +444,13 @@ namespace USB_PDModule
                     {
                         // Partner already is having receptacle and cable connected ie., required capability
                         testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                        testObj.TestResultObject.UpdateTestDesc($"DP_Capability : {eDP_Source_Capability}");
+                        testObj.TestResultObject.UpdateTestDesc($"DP_Capability : {eDP_Source_Capability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                    testObj.TestResultObject.UpdateTestDesc($"DP_Alt_Mode_Device_Type : {eDP_Alt_Mode_Device_Type}");
+                    testObj.TestResultObject.UpdateTestDesc($"DP_Alt_Mode_Device_Type : {eDP_Alt_Mode_Device_Type.DeclaredName()}");
                 }
 
             }
@@ -637,13 +637,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                        testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DP_Capability}: {eDP_Source_Capability}");
+                        testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DP_Capability.DeclaredName()}: {eDP_Source_Capability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                    testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_Device_Type}: {eDP_Alt_Mode_Device_Type}");
+                    testObj.TestResultObject.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_Device_Type.DeclaredName()}: {eDP_Alt_Mode_Device_Type.DeclaredName()}");
                 }
             }
             catch (Exception ex)

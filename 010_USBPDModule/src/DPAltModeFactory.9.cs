@@ -66,13 +66,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                        testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.SOP_DP_Capablity, objDpApplicable));
+                        testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.SOP_DP_Capablity.DeclaredName(), objDpApplicable.DeclaredName()));
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                    testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DPDgctype, objDP_Alt_Device));
+                    testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DPDgctype.DeclaredName(), objDP_Alt_Device.DeclaredName()));
                 }
             }
             catch (Exception eX)
@@ -132,8 +132,8 @@ namespace USB_PDModule
                 if (powerRole == Type_C_Power_SRC.DRP)
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                    testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.Dynamic_Power_Role,
-                        powerRole));
+                    testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.Dynamic_Power_Role.DeclaredName(),
+                        powerRole?.DeclaredName()));
                 }
                 else
                 {
@@ -197,13 +197,13 @@ namespace USB_PDModule
                         else
                         {
                             testObj.TestResultObject.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                            testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.SOP_DP_Capablity, objDpApplicable));
+                            testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.SOP_DP_Capablity.DeclaredName(), objDpApplicable.DeclaredName()));
                         }
                     }
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                        testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DPDgctype, objDP_Alt_Device));
+                        testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DPDgctype.DeclaredName(), objDP_Alt_Device.DeclaredName()));
                     }
                 }
             }
@@ -264,13 +264,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                        testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.SOP_DP_Capablity, objDpApplicable));
+                        testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.SOP_DP_Capablity.DeclaredName(), objDpApplicable.DeclaredName()));
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                    testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DPDgctype, objDP_Alt_Device));
+                    testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DPDgctype.DeclaredName(), objDP_Alt_Device.DeclaredName()));
                 }
             }
             catch (Exception eX)
@@ -326,13 +326,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                        testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.SOP_DP_Capablity, objDpApplicable));
+                        testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.SOP_DP_Capablity.DeclaredName(), objDpApplicable.DeclaredName()));
                     }
                 }
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                    testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DPDgctype, objDP_Alt_Device));
+                    testObj.TestResultObject.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DPDgctype.DeclaredName(), objDP_Alt_Device.DeclaredName()));
                 }
             }
             catch (Exception eX)

@@ -692,7 +692,7 @@ namespace USB_PDModule
                 else
                 {                   
                     MarkTestCaseNA(testObj, string.Format("This test case is not applicable for {0}: {1} and {2}: {3}",
-                        SelvaDex.USB_PD_Module_C2_Enums.PD_MODULE_DP_ALTMODE_DEVICE_TYPE_SRC, AM_Type, SelvaDex.USB_PD_Module_C2_Enums.PD_MODULE_SOP_DISPLAY_PORT_FPDO_SRC, SOP_DP_C));
+                        SelvaDex.USB_PD_Module_C2_Enums.PD_MODULE_DP_ALTMODE_DEVICE_TYPE_SRC.DeclaredName(), AM_Type.DeclaredName(), SelvaDex.USB_PD_Module_C2_Enums.PD_MODULE_SOP_DISPLAY_PORT_FPDO_SRC.DeclaredName(), SOP_DP_C.DeclaredName()));
                 }
             }
             catch (Exception ex)

@@ -344,7 +344,7 @@ namespace USB_PDModule
                     }
                     // The result title names the tester's role, for example "Tester as SinkMode".
                     PDTestResult PDtstresult = new PDTestResult
-                        ($"{OriginType.Tester} as {modeToSet}", "");
+                        ($"{OriginType.Tester.DeclaredName()} as {modeToSet.DeclaredName()}", "");
 
 
                     // This runs before the empty check, so the PD support field is still recorded
@@ -370,7 +370,7 @@ namespace USB_PDModule
                     // after this point, including all of the DR_Swap and VDM frames below.
                     iDUTrev = validateDUTrev(lsPDPackets, modeToSet, out strSpecRevDesc);
                     PDtstresult.UpdateTestResult(TestResult.NA);
-                    PDtstresult.UpdateTestDesc($"Detected {OriginType.Device}'s PD specification version :{strSpecRevDesc}\n");
+                    PDtstresult.UpdateTestDesc($"Detected {OriginType.Device.DeclaredName()}'s PD specification version :{strSpecRevDesc}\n");
                     objtestCaseDetail.TestResultObject.AddTest(PDtstresult);
 
                     isDUTconnected = true;
@@ -649,7 +649,7 @@ namespace USB_PDModule
                         objComm.WaitFor(1500);
                         lsPDPackets.AddRange(GetStreamerPackets(6));
                         PDTestResult PDtstresult1 = new PDTestResult(
-    $"{OriginType.Tester} as {modeToSet}", "");
+    $"{OriginType.Tester.DeclaredName()} as {modeToSet.DeclaredName()}", "");
 
                         // Pass or fail depends on the loopback capture at line 512, not on later
                         // packets. The revision returned by validateDUTrev here is not stored into
@@ -658,7 +658,7 @@ namespace USB_PDModule
                         {
                             validateDUTrev(lsPDPackets, modeToSet, out strSpecRevDesc);
                             PDtstresult1.UpdateTestResult(TestResult.NA);
-                            PDtstresult1.UpdateTestDesc($"Detected {OriginType.Device}'s PD specification version :{strSpecRevDesc}\n");
+                            PDtstresult1.UpdateTestDesc($"Detected {OriginType.Device.DeclaredName()}'s PD specification version :{strSpecRevDesc}\n");
                         }
                         else
                         {

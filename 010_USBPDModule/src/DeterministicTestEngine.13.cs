@@ -71,7 +71,7 @@ namespace USB_PDModule
                     Config_TD_PD_LL_E1(1);
 
                     PDTestResult testObj1 = null;
-                    testObj1 = new PDTestResult(testObj.DisplayName + " Delay - 1, tester mode is " + controllerConfigEnum.ToString(), 0);
+                    testObj1 = new PDTestResult(testObj.DisplayName + " Delay - 1, tester mode is " + controllerConfigEnum.DeclaredName(), 0);
                     // The window is given in seconds. 23e-6 to 28e-6 means a first-delay GoodCRC
                     // must fall between 23 us and 28 us.
                     Validate_PDMessage_Retransmission(ref testObj1,
@@ -87,7 +87,7 @@ namespace USB_PDModule
                     // With nothing new on the line, the bring-up is marked FAIL.
                     if (pdMSgList.Count > startInd)
                     {
-                        testObj1 = new PDTestResult(testObj.DisplayName + " Delay - 2, tester mode is " + controllerConfigEnum.ToString(), 1);
+                        testObj1 = new PDTestResult(testObj.DisplayName + " Delay - 2, tester mode is " + controllerConfigEnum.DeclaredName(), 1);
                         Validate_PDMessage_Retransmission(ref testObj1,
                             controllerConfigEnum, pdMSgList,
                             expMsgType, startInd, 0.8e-3, 0.95e-3, 2);
@@ -131,7 +131,7 @@ namespace USB_PDModule
                         Config_TD_PD_LL_E1(1);
 
                         PDTestResult testObj1 = null;
-                        testObj1 = new PDTestResult(testObj.DisplayName + " Delay - 1, tester mode is " + controllerConfigEnum.ToString(), 0);
+                        testObj1 = new PDTestResult(testObj.DisplayName + " Delay - 1, tester mode is " + controllerConfigEnum.DeclaredName(), 0);
                         Validate_PDMessage_Retransmission(ref testObj1,
                             controllerConfigEnum, pdMSgList,
                             expMsgType, startInd, 20e-6, 55e-6, 1);
@@ -141,7 +141,7 @@ namespace USB_PDModule
                         Config_TD_PD_LL_E1(2);
                         if (pdMSgList.Count > startInd)
                         {
-                            testObj1 = new PDTestResult(testObj.DisplayName + " Delay - 2, tester mode is " + controllerConfigEnum.ToString(), 1);
+                            testObj1 = new PDTestResult(testObj.DisplayName + " Delay - 2, tester mode is " + controllerConfigEnum.DeclaredName(), 1);
                             Validate_PDMessage_Retransmission(ref testObj1,
                                 controllerConfigEnum, pdMSgList,
                                 expMsgType, startInd, 0.8e-3, 0.95e-3, 2);
@@ -428,13 +428,13 @@ namespace USB_PDModule
                     else
                     {
                         testObj.UpdateTestResult(TestResult.FAIL);
-                        testObj.UpdateTestDesc("DUT failed to retransmit " + msgType.ToString());
+                        testObj.UpdateTestDesc("DUT failed to retransmit " + msgType.DeclaredName());
                     }
                 }
                 else
                 {
                     testObj.UpdateTestResult(TestResult.FAIL);
-                    testObj.UpdateTestDesc("DUT failed to send " + msgType.ToString());
+                    testObj.UpdateTestDesc("DUT failed to send " + msgType.DeclaredName());
                 }
             }
             catch (Exception exc)
@@ -643,7 +643,7 @@ namespace USB_PDModule
                         else
                         {
                             testObj.UpdateTestResult(TestResult.FAIL);
-                            testObj.UpdateTestDesc("DUT failed to respond for " + msgType.ToString());
+                            testObj.UpdateTestDesc("DUT failed to respond for " + msgType.DeclaredName());
                         }
                     }
                     else

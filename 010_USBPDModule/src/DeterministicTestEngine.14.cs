@@ -530,7 +530,7 @@ namespace USB_PDModule
                     else
                     {
                         testObj.UpdateTestResult(AppFrameWork.TestResult.TestFailure);
-                        testObj.UpdateTestDesc(string.Format("DUT responded with {0} for Get_Sink_Cap",iResMsgType));
+                        testObj.UpdateTestDesc(string.Format("DUT responded with {0} for Get_Sink_Cap",iResMsgType.DeclaredName()));
                     }
                 }
 

@@ -136,7 +136,7 @@ namespace USB_PDModule
                                                         else
                                                         {
                                                             testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                                            testObj.TestResultObject.UpdateTestDesc("DUT sent " + srtMsg.msgType + " instead of Source cap", -1);
+                                                            testObj.TestResultObject.UpdateTestDesc("DUT sent " + srtMsg.msgType.DeclaredName() + " instead of Source cap", -1);
                                                         }
                                                     }
                                                     else
@@ -151,7 +151,7 @@ namespace USB_PDModule
                                                     // they mean the tester did not drive the scenario.
                                                     // Deviations by the DUT give Failed.
                                                     testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Warning);
-                                                    testObj.TestResultObject.UpdateTestDesc("Tester sent " + srtMsg.msgType + " instead of Accept", -1);
+                                                    testObj.TestResultObject.UpdateTestDesc("Tester sent " + srtMsg.msgType.DeclaredName() + " instead of Accept", -1);
                                                 }
                                             }
                                             else
@@ -163,7 +163,7 @@ namespace USB_PDModule
                                         else
                                         {
                                             testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                            testObj.TestResultObject.UpdateTestDesc("DUT sent " + srtMsg.msgType + " instead of soft_reset message", -1);
+                                            testObj.TestResultObject.UpdateTestDesc("DUT sent " + srtMsg.msgType.DeclaredName() + " instead of soft_reset message", -1);
                                         }
                                     }
                                     else
@@ -176,7 +176,7 @@ namespace USB_PDModule
                                 else
                                 {
                                     testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Warning);
-                                    testObj.TestResultObject.UpdateTestDesc("Tester sent " + srtMsg.msgType + " instead of Get_Sink_Cap", -1);
+                                    testObj.TestResultObject.UpdateTestDesc("Tester sent " + srtMsg.msgType.DeclaredName() + " instead of Get_Sink_Cap", -1);
                                 }
 
 
@@ -579,7 +579,7 @@ namespace USB_PDModule
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Warning);
-                    testObj.TestResultObject.UpdateTestDesc("Test is not applicable for " + UUTtype.ToString() + " DUT's");
+                    testObj.TestResultObject.UpdateTestDesc("Test is not applicable for " + UUTtype.DeclaredName() + " DUT's");
                 }
             }
             catch (Exception exp)

@@ -478,7 +478,7 @@ namespace USB_PDModule
 
 
                         testObj.UpdateTestResult(TestResult.FAIL);
-                        testObj.UpdateTestDesc(str + " failed to respond GoodCRC for (" + (iCurrInd + 1) + ") " + MsgType.ExSa_VDM_Attn.ToString() + " message");
+                        testObj.UpdateTestDesc(str + " failed to respond GoodCRC for (" + (iCurrInd + 1) + ") " + MsgType.ExSa_VDM_Attn.DeclaredName() + " message");
                         return;
 
                     }

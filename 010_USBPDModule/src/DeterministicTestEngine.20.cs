@@ -427,13 +427,13 @@ namespace USB_PDModule
                         else
                         {
                             testObj.TestResultObject.UpdateTestResult(TestResult.Failed);
-                            testObj.TestResultObject.UpdateTestDesc("DUT responded with " + objHardResetMsg.msgType +  " for HardReset");
+                            testObj.TestResultObject.UpdateTestDesc("DUT responded with " + objHardResetMsg.msgType.DeclaredName() +  " for HardReset");
                         }
                     }
                     else if (objDiscModeMsg != null)
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.Error);
-                        testObj.TestResultObject.UpdateTestDesc("Tester initiates " + objDiscModeMsg.msgType + " after hard reset");
+                        testObj.TestResultObject.UpdateTestDesc("Tester initiates " + objDiscModeMsg.msgType.DeclaredName() + " after hard reset");
                     }
                     else
                     {

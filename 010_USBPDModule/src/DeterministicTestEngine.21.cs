@@ -457,7 +457,7 @@ namespace USB_PDModule
                                         else
                                         {
                                             testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                            testObj.TestResultObject.UpdateTestDesc("DUT sent " + secondmsg.msgType + " instead of Hard_Reset");
+                                            testObj.TestResultObject.UpdateTestDesc("DUT sent " + secondmsg.msgType.DeclaredName() + " instead of Hard_Reset");
                                         }
                                     }
                                     else
@@ -475,7 +475,7 @@ namespace USB_PDModule
                             else
                             {
                                 testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + secondmsg.msgType + " instead of Source Cap message");
+                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + secondmsg.msgType.DeclaredName() + " instead of Source Cap message");
 
                             }
                         }
@@ -636,7 +636,7 @@ namespace USB_PDModule
                                             }
                                             else
                                             {
-                                                testObj.TestResultObject.UpdateTestDesc("Tester sent " + secondmsg.msgType + " instead of PS_RDY");
+                                                testObj.TestResultObject.UpdateTestDesc("Tester sent " + secondmsg.msgType.DeclaredName() + " instead of PS_RDY");
                                                 testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Warning);
                                             }
                                         }
@@ -649,7 +649,7 @@ namespace USB_PDModule
                                     else
                                     {
                                         testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Warning);
-                                        testObj.TestResultObject.UpdateTestDesc("Tester sent " + secondmsg.msgType + " instead of Accept");
+                                        testObj.TestResultObject.UpdateTestDesc("Tester sent " + secondmsg.msgType.DeclaredName() + " instead of Accept");
                                     }
                                 }
                                 else
@@ -661,7 +661,7 @@ namespace USB_PDModule
                             else
                             {
                                 testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + secondmsg.msgType + " instead of Request");
+                                testObj.TestResultObject.UpdateTestDesc("DUT sent " + secondmsg.msgType.DeclaredName() + " instead of Request");
                             }
                         }
                         else

@@ -450,7 +450,7 @@ namespace USB_PDModule
                                         {
                                             testObj.UpdateTestResult(TestResult.FAIL);
                                             string str = ModuleHelper.FormatTime(num2, Units.milliseconds);
-                                            testObj.UpdateTestDesc("DUT sent " + MsgType.PS_RDY.ToString() + " at " + str, -1);
+                                            testObj.UpdateTestDesc("DUT sent " + MsgType.PS_RDY.DeclaredName() + " at " + str, -1);
                                         }
                                     }
                                     else

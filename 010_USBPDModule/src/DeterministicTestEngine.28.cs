@@ -459,7 +459,7 @@ namespace USB_PDModule
                                 if (ProductType.ParamValue >= 6)
                                 {
                                     testObj.UpdateTestResult(TestResult.NotExecuted);
-                                    testObj.UpdateTestDesc(pdMsg.vdmCmd.ToString() + "-" + pdMsg.vdmCmdType.ToString() + " has invalid product type");
+                                    testObj.UpdateTestDesc(pdMsg.vdmCmd.DeclaredName() + "-" + pdMsg.vdmCmdType.DeclaredName() + " has invalid product type");
                                 }
                                 var ProductTypeVDM = UsbPDHelper.GetHeaderDetails(pdMsg.Header, sopType, pdMsg.msgType);
                                 var PSValue = ProductTypeVDM.GetPDOElement(PDOEnum.PortSource);
@@ -476,7 +476,7 @@ namespace USB_PDModule
                                     if (NoOfDO.ParamValue != 0x04)
                                     {
                                         testObj.UpdateTestResult(TestResult.NotExecuted);
-                                        testObj.UpdateTestDesc(pdMsg.vdmCmd.ToString() + "-" + pdMsg.vdmCmdType.ToString() + " has No.of Data objects mismatch with respect to product type");
+                                        testObj.UpdateTestDesc(pdMsg.vdmCmd.DeclaredName() + "-" + pdMsg.vdmCmdType.DeclaredName() + " has No.of Data objects mismatch with respect to product type");
                                     }
                                 }
                                 // Product types 3, 4 and 5 must declare exactly 5 data objects.
@@ -496,7 +496,7 @@ namespace USB_PDModule
                                     if (NoOfDO.ParamValue != 0x05)
                                     {
                                         testObj.UpdateTestResult(TestResult.NotExecuted);
-                                        testObj.UpdateTestDesc(pdMsg.vdmCmd.ToString() + "-" + pdMsg.vdmCmdType.ToString() + " has No.of Data objects mismatch with respect to product type");
+                                        testObj.UpdateTestDesc(pdMsg.vdmCmd.DeclaredName() + "-" + pdMsg.vdmCmdType.DeclaredName() + " has No.of Data objects mismatch with respect to product type");
                                     }
                                 }
 

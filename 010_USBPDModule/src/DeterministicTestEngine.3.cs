@@ -250,7 +250,7 @@ namespace USB_PDModule
                 {
                     firstMsg = lastMsg;
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, String.Format("#DEb msg Message type {0} start - {1}",
-                                                                                      firstMsg.msgType, firstMsg.dStartTime.ToString()),
+                                                                                      firstMsg.msgType.DeclaredName(), firstMsg.dStartTime.ToString()),
                                                                                       DebLogIdentifier.NA);
                 }
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, String.Format("Packet count BIST {0} and goodCRC {1}", iTempBISTCnt, iTempGoodCRCCnt), DebLogIdentifier.NA);

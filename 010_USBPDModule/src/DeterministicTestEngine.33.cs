@@ -150,11 +150,11 @@ namespace USB_PDModule
 
                                         //Make as Fail instead of indicate Not Applicable
                                         if (vdmCmd == VDM_CMD.Enter || vdmCmd == VDM_CMD.Exit)
-                                            testObj.UpdateTestDesc("DUT did not responded with NAK for " + vdmCmd.ToString());
+                                            testObj.UpdateTestDesc("DUT did not responded with NAK for " + vdmCmd.DeclaredName());
                                         else if (vdmCmd == VDM_CMD.UFPU)
-                                            testObj.UpdateTestDesc("DUT did not responded with ACK for " + vdmCmd.ToString());
+                                            testObj.UpdateTestDesc("DUT did not responded with ACK for " + vdmCmd.DeclaredName());
                                         else if (vdmCmd == VDM_CMD.DiscoverSvid || vdmCmd == VDM_CMD.DiscoverMode)
-                                            testObj.UpdateTestDesc("DUT did not responded with ACK or NAK for " + vdmCmd.ToString());
+                                            testObj.UpdateTestDesc("DUT did not responded with ACK or NAK for " + vdmCmd.DeclaredName());
                                     }
                                 }
                                 else
@@ -189,7 +189,7 @@ namespace USB_PDModule
                                                 else if (msgResp1.msgType == MsgType.Evaluate_Cap || msgResp1.msgType == MsgType.Alert)
                                                 {
                                                     testObj.UpdateTestResult(TestResult.Fail);
-                                                    testObj.UpdateTestDesc(string.Format("DUT responded with {0}", msgResp1.msgType));
+                                                    testObj.UpdateTestDesc(string.Format("DUT responded with {0}", msgResp1.msgType.DeclaredName()));
                                                 }
                                                 else
                                                     testObj.UpdateTestResult(TestResult.Pass);
@@ -198,7 +198,7 @@ namespace USB_PDModule
                                         else
                                         {
                                             testObj.UpdateTestResult(TestResult.Fail);
-                                            testObj.UpdateTestDesc(string.Format("DUT responded with {0} for {1}", msgResp.msgType.DeclaredName(), vdmCmd));
+                                            testObj.UpdateTestDesc(string.Format("DUT responded with {0} for {1}", msgResp.msgType.DeclaredName(), vdmCmd.DeclaredName()));
                                         }
                                     }
                                     else
@@ -212,7 +212,7 @@ namespace USB_PDModule
                         else
                         {
                             testObj.UpdateTestResult(TestResult.Incomplete);
-                            testObj.UpdateTestDesc(string.Format("Tester initiated {0} instead of get_sink_cap", msgGetSkResp.msgType));
+                            testObj.UpdateTestDesc(string.Format("Tester initiated {0} instead of get_sink_cap", msgGetSkResp.msgType.DeclaredName()));
                         }
                     }
                     else if ((msgCommInt != null))
@@ -237,7 +237,7 @@ namespace USB_PDModule
                         if (dInterframeGap < dComminterFrameRange)
                         {
                             testObj.UpdateTestResult(TestResult.Fail);
-                            testObj.UpdateTestDesc(string.Format("DUT initiated {0} within interframe gap", msgCommInt.msgType));
+                            testObj.UpdateTestDesc(string.Format("DUT initiated {0} within interframe gap", msgCommInt.msgType.DeclaredName()));
                         }
                         else
                         {
@@ -587,13 +587,13 @@ namespace USB_PDModule
                                         else
                                         {
                                             testObj.UpdateTestResult(TestResult.Fail);
-                                            testObj.UpdateTestDesc("Unexpected response from DUT for " + vdmCmd_Inter.ToString());
+                                            testObj.UpdateTestDesc("Unexpected response from DUT for " + vdmCmd_Inter.DeclaredName());
                                         }
                                     }
                                     else
                                     {
                                         testObj.UpdateTestResult(TestResult.Fail);
-                                        testObj.UpdateTestDesc("DUT failed to respond for" + vdmCmd_Inter.ToString() + " .Case:" + vdmCmd.ToString());
+                                        testObj.UpdateTestDesc("DUT failed to respond for" + vdmCmd_Inter.DeclaredName() + " .Case:" + vdmCmd.DeclaredName());
                                     }
                                 }
                                 else
@@ -617,7 +617,7 @@ namespace USB_PDModule
                     else
                     {
                         testObj.UpdateTestResult(TestResult.Incomplete);
-                        testObj.UpdateTestDesc("Tester failed to initiate " + vdmCmd_Inter.ToString() + " - within interframe gap delay for " + vdmCmd.ToString());
+                        testObj.UpdateTestDesc("Tester failed to initiate " + vdmCmd_Inter.DeclaredName() + " - within interframe gap delay for " + vdmCmd.DeclaredName());
                     }
 
                     // This check runs whatever the outcome above. An ACK to the interrupted
@@ -632,7 +632,7 @@ namespace USB_PDModule
                         // This overrides any Pass recorded above, because the interrupted command
                         // should have gone unanswered.
                         testObj.UpdateTestResult(TestResult.Fail);
-                        testObj.UpdateTestDesc("DUT responded for " + vdmCmd.ToString());
+                        testObj.UpdateTestDesc("DUT responded for " + vdmCmd.DeclaredName());
                     }
                     else
                     {
@@ -642,7 +642,7 @@ namespace USB_PDModule
                 else
                 {
                     testObj.UpdateTestResult(TestResult.Incomplete);
-                    testObj.UpdateTestDesc("Tester failed to send " + vdmCmd.ToString());
+                    testObj.UpdateTestDesc("Tester failed to send " + vdmCmd.DeclaredName());
                 }
             }
             catch (Exception ex)

@@ -119,7 +119,7 @@ namespace USB_PDModule
                             if (resVDM.vdmCmdType == VDM_CMD_Type.ACK)
                             {
                                 sectest.UpdateTestResult(TestResult.PASS);
-                                sectest.UpdateTestDesc("DUT responded with ack for " + vdmCmd.ToString());
+                                sectest.UpdateTestDesc("DUT responded with ack for " + vdmCmd.DeclaredName());
                             }
                             else if (resVDM.vdmCmdType == VDM_CMD_Type.Reserved)
                                 sectest.UpdateTestResult(TestResult.NON_BRIVATRA);
@@ -130,7 +130,7 @@ namespace USB_PDModule
                                 else
                                 {
                                     sectest.UpdateTestResult(TestResult.PASS);
-                                    sectest.UpdateTestDesc(string.Format("DUT responds with {0} for {1}", resVDM.msgType, vdmCmd));
+                                    sectest.UpdateTestDesc(string.Format("DUT responds with {0} for {1}", resVDM.msgType.DeclaredName(), vdmCmd.DeclaredName()));
                                 }
 
                             }
@@ -142,13 +142,13 @@ namespace USB_PDModule
                     else
                     {
                         sectest.UpdateTestResult(TestResult.PASS);
-                        sectest.UpdateTestDesc("DUT failed to send GoodCRC for " + vdmCmd.ToString());
+                        sectest.UpdateTestDesc("DUT failed to send GoodCRC for " + vdmCmd.DeclaredName());
                     }
                 }
                 else
                 {
                     sectest.UpdateTestResult(TestResult.TESTER_DUT_COMM_ERROR);
-                    sectest.UpdateTestDesc("Tester failed to send " + vdmCmd.ToString());
+                    sectest.UpdateTestDesc("Tester failed to send " + vdmCmd.DeclaredName());
                 }
             }
             catch (Exception ex)
@@ -208,7 +208,7 @@ namespace USB_PDModule
                 for (int i = 0; i < 5; i++){
                     // Each command gets its own sub-result keyed by its position, so the order of
                     // VDM_Cmd is also the order of sub-results in the report.
-                    sectest = new PDTestResult(VDM_Cmd[i].ToString(), i);
+                    sectest = new PDTestResult(VDM_Cmd[i].DeclaredName(), i);
                     // The returned value is ignored; grading is carried only through the fields
                     // set on sectest.
                     Validate_TD_PD_VDMD_E4_Applicability(sectest, VDM_CMD_Type.InitiatorCmd, VDM_Cmd[i]);

@@ -116,7 +116,7 @@ namespace USB_PDModule
                                 {
                                     // The mismatch text shows both values by enum name, not by raw
                                     // number.
-                                    val = "VIF: " + cblType.ToString() + " ,PD packet: " + ((VDM_PRODUCT_Type_Cable)prdctTyp.ParamValue).ToString();
+                                    val = "VIF: " + cblType?.DeclaredName() + " ,PD packet: " + ((VDM_PRODUCT_Type_Cable)prdctTyp.ParamValue).DeclaredName();
                                     isFail = true;
                                     testObj.UpdateTestResult(TestResult.FAIL);
                                     testObj.UpdateTestDesc(Convert.ToString("DUT's Product type mismatch with respect to VI file " + val));
@@ -141,9 +141,9 @@ namespace USB_PDModule
                                 // Compared by enum member name, so Status and UUT_IsSupported must
                                 // use the same names for matching values. Equal numbers with
                                 // different names still count as a mismatch.
-                                if (((UUT_IsSupported)devModeSup.ParamValue).ToString() != mos.ToString())
+                                if (((UUT_IsSupported)devModeSup.ParamValue).ToString() != (mos?.DeclaredName() ?? ""))
                                 {
-                                    val = "VIF: " + mos.ToString() + " ,PD packet: " + ((UUT_IsSupported)devModeSup.ParamValue).ToString();
+                                    val = "VIF: " + mos?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)devModeSup.ParamValue).ToString();
                                     isFail = true;
                                     testObj.UpdateTestResult(TestResult.FAIL);
                                     testObj.UpdateTestDesc(Convert.ToString("DUT's Modal Operation Supported mismatch with respect to VI file " + val));
@@ -153,9 +153,9 @@ namespace USB_PDModule
                             Status? UsbHstCCbl = (Status?)ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.DATA_CAP_AS_USB_HOST_CABLE);
                             if (ModuleHelper.TryGetVIFElementStatus_New(UsbHstCCbl, testObj, USB_PD_Module_C2_Enums.DATA_CAP_AS_USB_HOST_CABLE, true))
                             {
-                                if (((UUT_IsSupported)usbHstCap.ParamValue).ToString() != UsbHstCCbl.ToString())
+                                if (((UUT_IsSupported)usbHstCap.ParamValue).ToString() != (UsbHstCCbl?.DeclaredName() ?? ""))
                                 {
-                                    val = "VIF: " + UsbHstCCbl.ToString() + " ,PD packet: " + ((UUT_IsSupported)usbHstCap.ParamValue).ToString();
+                                    val = "VIF: " + UsbHstCCbl?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)usbHstCap.ParamValue).ToString();
                                     isFail = true;
                                     testObj.UpdateTestResult(TestResult.FAIL);
                                     testObj.UpdateTestDesc(Convert.ToString("DUT's Data capable as USB Host mismatch with respect to VI file " + val));
@@ -166,9 +166,9 @@ namespace USB_PDModule
 
                             if (ModuleHelper.TryGetVIFElementStatus_New(UsbDevice, testObj, USB_PD_Module_C2_Enums.DATA_CAP_AS_USB_DEVICE, true))
                             {
-                                if (((UUT_IsSupported)usbDevCap.ParamValue).ToString() != UsbDevice.ToString())
+                                if (((UUT_IsSupported)usbDevCap.ParamValue).ToString() != (UsbDevice?.DeclaredName() ?? ""))
                                 {
-                                    val = "VIF: " + UsbDevice.ToString() + " ,PD packet: " + ((UUT_IsSupported)usbDevCap.ParamValue).ToString();
+                                    val = "VIF: " + UsbDevice?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)usbDevCap.ParamValue).ToString();
                                     isFail = true;
                                     testObj.UpdateTestResult(TestResult.FAIL);
                                     testObj.UpdateTestDesc(Convert.ToString("DUT's Data capable as USB device mismatch with respect to VI file " + val));
@@ -326,7 +326,7 @@ namespace USB_PDModule
                                     // value mismatch.
                                     if (cVDOsop.PdoType == PDOEnum.UnknownMessage)
                                     {
-                                        string errMsg = string.Format("Value for {0} is missing in DUT's response", PDOEnum.Cable_VDO2_SOP_Controller);
+                                        string errMsg = string.Format("Value for {0} is missing in DUT's response", PDOEnum.Cable_VDO2_SOP_Controller.DeclaredName());
                                         testObj.UpdateTestResult(TestResult.FAIL);
                                         testObj.UpdateTestDesc(Convert.ToString(errMsg));
                                     }
@@ -363,7 +363,7 @@ namespace USB_PDModule
                             // a BUSY can be told apart in the report.
                             isFail = true;
                             testObj.UpdateTestResult(TestResult.FAIL);
-                            testObj.UpdateTestDesc("DUT responded with Discover-Id " + capMsg.vdmCmdType.ToString() + " message");
+                            testObj.UpdateTestDesc("DUT responded with Discover-Id " + capMsg.vdmCmdType.DeclaredName() + " message");
                         }
                     }
                     else

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
+using AppFrameWork;
 
 #endregion NameSpaces
 
@@ -239,7 +240,7 @@ namespace USB_PDModule
 
                                     if ((vifProd != VDM_PRODUCT_Type_UFP.UUT_VCONN_POWERED && (int)vifProd != (int)RspVProdType.ParamValue))
                                     {
-                                        sValue = $"Product type(VIF): {vifProd} " +
+                                        sValue = $"Product type(VIF): {vifProd?.DeclaredName()} " +
                                                                     $".Product type(PD packet): {RspVProdType.ParamValue}";
 
                                         testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
@@ -279,9 +280,9 @@ namespace USB_PDModule
                                         // The vendor file status and the packet bit are compared
                                         // as upper-cased enum names, so the raw bit value must map
                                         // to the same Status name for the check to pass.
-                                        if (objModal.ToString().ToUpper() != ((Status)RspModalOp.ParamValue).ToString().ToUpper())
+                                        if ((objModal?.DeclaredName() ?? "").ToUpper() != ((Status)RspModalOp.ParamValue).DeclaredName().ToUpper())
                                         {
-                                            sValue = $"Modal operation: VIF = {objModal.ToString().ToUpper()} , PD packet = {((Status)RspModalOp.ParamValue).ToString()}";
+                                            sValue = $"Modal operation: VIF = {(objModal?.DeclaredName() ?? "").ToUpper()} , PD packet = {((Status)RspModalOp.ParamValue).DeclaredName()}";
 
                                             testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             testObj.TestResultObject.UpdateTestDesc($"DUT's Modal Operation Supported mismatch with respect to VI file {sValue}", -1);
@@ -290,7 +291,7 @@ namespace USB_PDModule
                                     else
                                     {
                                         testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                        testObj.TestResultObject.UpdateTestDesc($"Expected VIF field {USB_PD_Module_C2_Enums.MODAL_OPERATION} is missing", -1);
+                                        testObj.TestResultObject.UpdateTestDesc($"Expected VIF field {USB_PD_Module_C2_Enums.MODAL_OPERATION.DeclaredName()} is missing", -1);
                                     }
 
                                     // The element read here is UsbCommCapableAsUsbDevice, yet it
@@ -303,9 +304,9 @@ namespace USB_PDModule
 
                                     if (dataHost)
                                     {
-                                        if (objDataHost.ToString().ToUpper() != ((Status)RspUsbHost.ParamValue).ToString().ToUpper())
+                                        if ((objDataHost?.DeclaredName() ?? "").ToUpper() != ((Status)RspUsbHost.ParamValue).DeclaredName().ToUpper())
                                         {
-                                            sValue = $"Data capable as USB host mismatch: VIF = {objDataHost.ToString()} , PD packet = {((Status)RspUsbHost.ParamValue).ToString()}";
+                                            sValue = $"Data capable as USB host mismatch: VIF = {objDataHost?.DeclaredName()} , PD packet = {((Status)RspUsbHost.ParamValue).DeclaredName()}";
                                             testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             testObj.TestResultObject.UpdateTestDesc(sValue, -1);
                                         }
@@ -317,9 +318,9 @@ namespace USB_PDModule
                                     var dataDev = ModuleHelper.TryGetVIFElementStatus_New(objDataDev, testObj.TestResultObject, USB_PD_Module_C2_Enums.USBCommCapableAsUsbHost, true);
                                     if (dataDev)
                                     {
-                                        if (objDataDev.ToString().ToUpper() != ((Status)RspUsbDevice.ParamValue).ToString().ToUpper())
+                                        if ((objDataDev?.DeclaredName() ?? "").ToUpper() != ((Status)RspUsbDevice.ParamValue).DeclaredName().ToUpper())
                                         {
-                                            sValue = $"VIF = {objDataDev.ToString().ToUpper()} , PD packet = {((Status)RspUsbDevice.ParamValue).ToString()}";
+                                            sValue = $"VIF = {(objDataDev?.DeclaredName() ?? "").ToUpper()} , PD packet = {((Status)RspUsbDevice.ParamValue).DeclaredName()}";
 
                                             testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             testObj.TestResultObject.UpdateTestDesc($"DUT's Data capable as USB device mismatch with respect to VI file {sValue}", -1);
@@ -391,7 +392,7 @@ namespace USB_PDModule
                                 {
                                     testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                     testObj.TestResultObject.UpdateTestDesc($"DUT responded with" +
-                                                                                            $" Discover-Id {objMsgUnSupp.vdmCmdType} message", -1);
+                                                                                            $" Discover-Id {objMsgUnSupp.vdmCmdType.DeclaredName()} message", -1);
                                 }
                             }
                             else

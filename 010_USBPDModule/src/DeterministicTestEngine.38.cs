@@ -253,7 +253,7 @@ namespace USB_PDModule
                                 else
                                 {
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                                    testObj.TestResultObject.UpdateTestDesc(string.Format("Expected VIF field {0} is missing", USB_PD_Module_C2_Enums.V_RESPONDS_TO_DISCOV_SOP_UFP));
+                                    testObj.TestResultObject.UpdateTestDesc(string.Format("Expected VIF field {0} is missing", USB_PD_Module_C2_Enums.V_RESPONDS_TO_DISCOV_SOP_UFP.DeclaredName()));
                                 }
 
                             }
@@ -283,7 +283,7 @@ namespace USB_PDModule
                                     if (respondsUfpStatus != Status.YES)
                                     {
                                         testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                                        testObj.TestResultObject.UpdateTestDesc(string.Format("{0} is not set to YES in VIF", USB_PD_Module_C2_Enums.V_RESPONDS_TO_DISCOV_SOP_P1));
+                                        testObj.TestResultObject.UpdateTestDesc(string.Format("{0} is not set to YES in VIF", USB_PD_Module_C2_Enums.V_RESPONDS_TO_DISCOV_SOP_P1.DeclaredName()));
                                     }
                                     else
                                     {

@@ -601,7 +601,7 @@ namespace USB_PDModule
                                 {
                                     testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.TC_FAIL);
                                     testObj.TestResultObject.UpdateTestDesc($"Expected VIF field " +
-                                        $"{SelvaDex.USB_PD_Module_C2_Enums.Supported_VDM_Versions} is missing");
+                                        $"{SelvaDex.USB_PD_Module_C2_Enums.Supported_VDM_Versions.DeclaredName()} is missing");
                                 }
                             }
                             // to check if VDM discover SVID is not supported by DUT

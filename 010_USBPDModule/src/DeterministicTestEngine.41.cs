@@ -144,8 +144,8 @@ namespace USB_PDModule
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Failed);
                                 testObj.TestResultObject.UpdateTestDesc("Power role bit value mismatch with VI file", -1, false);
-                                testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Src is " + VNDI_Prefer_Src_Pwr_Role.ToString(), -1, false);
-                                testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Snk is " + VNDI_Prefer_Snk_Pwr_Role.ToString(), -1, false);
+                                testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Src is " + VNDI_Prefer_Src_Pwr_Role?.DeclaredName(), -1, false);
+                                testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Snk is " + VNDI_Prefer_Snk_Pwr_Role?.DeclaredName(), -1, false);
                                 testObj.TestResultObject.UpdateTestDesc("Power role bit is " + pdoPowerRole.ParamValue.ToString(), -1, false);
                             }
                         }
@@ -153,8 +153,8 @@ namespace USB_PDModule
                         {
                             testObj.TestResultObject.UpdateTestResult(TestResult.Failed);
                             testObj.TestResultObject.UpdateTestDesc("Power role bit value mismatch with VI file", -1, false);
-                            testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Src is " + VNDI_Prefer_Src_Pwr_Role.ToString(), -1, false);
-                            testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Snk is " + VNDI_Prefer_Snk_Pwr_Role.ToString(), -1, false);
+                            testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Src is " + VNDI_Prefer_Src_Pwr_Role?.DeclaredName(), -1, false);
+                            testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Snk is " + VNDI_Prefer_Snk_Pwr_Role?.DeclaredName(), -1, false);
                             testObj.TestResultObject.UpdateTestDesc("Power role bit is " + pdoPowerRole.ParamValue.ToString(), -1, false);
 
                         }
@@ -432,13 +432,13 @@ namespace USB_PDModule
                             if (pdSwapAcptRes.msgType != MsgType.Accept && pdSwapAcptRes.msgType != MsgType.Wait && pdSwapAcptRes.msgType != MsgType.Reject)
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Failed);
-                                testObj.TestResultObject.UpdateTestDesc("Unexpected response for " + lstMaps[i].ToString(), -1, false);
+                                testObj.TestResultObject.UpdateTestDesc("Unexpected response for " + lstMaps[i].DeclaredName(), -1, false);
                             }
                         }
                         else
                         {
                             testObj.TestResultObject.UpdateTestResult(TestResult.Failed);
-                            testObj.TestResultObject.UpdateTestDesc("DUT failed to respond for " + lstMaps[i].ToString(), -1, false);
+                            testObj.TestResultObject.UpdateTestDesc("DUT failed to respond for " + lstMaps[i].DeclaredName(), -1, false);
                         }
                     }
                     else
@@ -446,7 +446,7 @@ namespace USB_PDModule
                         // A missing request means the tester never sent the swap, so the result is
                         // Stopped rather than blaming the DUT.
                         testObj.TestResultObject.UpdateTestResult(TestResult.Stopped);
-                        testObj.TestResultObject.UpdateTestDesc("Tester failed to initiate " + lstMaps[i].ToString(), -1, false);
+                        testObj.TestResultObject.UpdateTestDesc("Tester failed to initiate " + lstMaps[i].DeclaredName(), -1, false);
                     }
                 }
                 // The PR_Swap outcome is compared only against the source-role VIF flag. An
@@ -467,11 +467,11 @@ namespace USB_PDModule
                 if (!UfpDRAccepted && VNDI_DR_Snk_to_UFP == Status.Yes)
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.Failed);
-                    testObj.TestResultObject.UpdateTestDesc(string.Format("DR_Swap response mismatch with VIF representation.DR_Swap to UFP is set to {0}", VNDI_DR_Snk_to_UFP), -1, false);
+                    testObj.TestResultObject.UpdateTestDesc(string.Format("DR_Swap response mismatch with VIF representation.DR_Swap to UFP is set to {0}", VNDI_DR_Snk_to_UFP?.DeclaredName()), -1, false);
                 }else if(UfpDRAccepted && VNDI_DR_Snk_to_UFP == Status.No)
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.Failed);
-                    testObj.TestResultObject.UpdateTestDesc(string.Format("DR_Swap response mismatch with VIF representation.DR_Swap to UFP is set to {0}", VNDI_DR_Snk_to_UFP), -1, false);
+                    testObj.TestResultObject.UpdateTestDesc(string.Format("DR_Swap response mismatch with VIF representation.DR_Swap to UFP is set to {0}", VNDI_DR_Snk_to_UFP?.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)

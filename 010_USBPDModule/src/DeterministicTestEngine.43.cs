@@ -487,7 +487,7 @@ namespace USB_PDModule
                                 double time = prsMsg.dStartTime - spMsg.dStopTime;
 
                                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, string.Format("PR Swap msg: {0}", prsMsg.ActualGlobalIndex) +
-                                    string.Format(" and Last AMS last msg: {0} and {1}", spMsg.ActualGlobalIndex, spMsg.msgType));
+                                    string.Format(" and Last AMS last msg: {0} and {1}", spMsg.ActualGlobalIndex, spMsg.msgType.DeclaredName()));
 
                                 testRes.UpdateTestDesc("Time difference: " + (time).ToString("#0.###") + "S");
                                 time = time * 1000;

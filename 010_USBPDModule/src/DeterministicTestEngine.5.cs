@@ -645,7 +645,7 @@ namespace USB_PDModule
                             {
                                 testObj.UpdateTestResult(TestResult.Fail);
                                 testObj.UpdateTestDesc(String.Format(
-                                    "Incomplete capture. Alternating 0s and 1s is not captured. {0}", pdMsgNext.msgType), -1);
+                                    "Incomplete capture. Alternating 0s and 1s is not captured. {0}", pdMsgNext.msgType.DeclaredName()), -1);
                             }
                         }
                         else

@@ -316,7 +316,7 @@ namespace USB_PDModule
                 {
                     testObj.UpdateTestResult(TestResult.FAIL);
 
-                    testObj.UpdateTestDesc("Missing expected message sequence( " + msgType + "). Verify the protocol capture and confirm the failure. Rerun the test if required", -1, false);
+                    testObj.UpdateTestDesc("Missing expected message sequence( " + msgType.DeclaredName() + "). Verify the protocol capture and confirm the failure. Rerun the test if required", -1, false);
 
                     return;
                 }
@@ -365,7 +365,7 @@ namespace USB_PDModule
                         if ((pGoodCRC.msgType == pdMsgReTx.msgType) && (pGoodCRC.IsTesterMsg == pdMsgReTx.IsTesterMsg))
                         {
                             testObj.UpdateTestResult(TestResult.FAIL);
-                            testObj.UpdateTestDesc("DUT have re-transmitted " + pGoodCRC.msgType + " message");
+                            testObj.UpdateTestDesc("DUT have re-transmitted " + pGoodCRC.msgType.DeclaredName() + " message");
                         }
                         else
                         {

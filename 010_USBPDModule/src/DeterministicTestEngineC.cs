@@ -206,8 +206,8 @@ namespace USB_PDModule
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
                                 testObj.TestResultObject.UpdateTestDesc("Power role bit value mismatch with VI file");
-                                testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Src is " + V_Accepts_PR_Swap_As_Src);
-                                testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Snk is " + V_Accepts_PR_Swap_As_Snk);
+                                testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Src is " + V_Accepts_PR_Swap_As_Src?.DeclaredName());
+                                testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Snk is " + V_Accepts_PR_Swap_As_Snk?.DeclaredName());
                                 testObj.TestResultObject.UpdateTestDesc("Power role bit is " + dualRolePwr.ParamValue);
                             }
                         }
@@ -219,8 +219,8 @@ namespace USB_PDModule
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
                                 testObj.TestResultObject.UpdateTestDesc("Power role bit value mismatch with VI file");
-                                testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Src is " + V_Accepts_PR_Swap_As_Src);
-                                testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Snk is " + V_Accepts_PR_Swap_As_Snk);
+                                testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Src is " + V_Accepts_PR_Swap_As_Src?.DeclaredName());
+                                testObj.TestResultObject.UpdateTestDesc("V_Accepts_PR_Swap_As_Snk is " + V_Accepts_PR_Swap_As_Snk?.DeclaredName());
                                 testObj.TestResultObject.UpdateTestDesc("Power role bit is " + dualRolePwr.ParamValue);
                             }
                         }
@@ -541,7 +541,7 @@ namespace USB_PDModule
                         else
                         {
                             testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                            testObj.TestResultObject.UpdateTestDesc("DUT failed to respond for " + reqMsgtype[i]);
+                            testObj.TestResultObject.UpdateTestDesc("DUT failed to respond for " + reqMsgtype[i].DeclaredName());
                         }
                     }
                     else
@@ -549,7 +549,7 @@ namespace USB_PDModule
                         // If the request itself is missing, the tester did not send it. That is
                         // reported as Aborted, not as a DUT failure.
                         testObj.TestResultObject.UpdateTestResult(TestResult.Aborted);
-                        testObj.TestResultObject.UpdateTestDesc("Tester failed to initiate " + reqMsgtype[i]);
+                        testObj.TestResultObject.UpdateTestDesc("Tester failed to initiate " + reqMsgtype[i].DeclaredName());
                     }
                 }
 

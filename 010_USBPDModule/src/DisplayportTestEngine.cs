@@ -457,7 +457,7 @@ namespace USB_PDModule
                     else
                     {
                         testObj.UpdateTestResult(TestResult.Fail);
-                        testObj.UpdateTestDesc(String.Format("Decoded NO DPAM SUSPEND : {0} but VIF value {1}",(SOP_DP_Suspend_Support)no_DPAMSuspend.ParamValue, NO_Suspend_Support_FromVIF));
+                        testObj.UpdateTestDesc(String.Format("Decoded NO DPAM SUSPEND : {0} but VIF value {1}",((SOP_DP_Suspend_Support)no_DPAMSuspend.ParamValue).DeclaredName(), NO_Suspend_Support_FromVIF.DeclaredName()));
                     }
                 }
                 mainTestObj.AddTest(testObj);
@@ -1907,7 +1907,7 @@ namespace USB_PDModule
                 if (TstrSrcStsRMsg == null)
                 {
                     testObj.UpdateTestResult(TestResult.Error);
-                    testObj.UpdateTestDesc("Tester did not send a " + testerPkt.ToString() + " messege");
+                    testObj.UpdateTestDesc("Tester did not send a " + testerPkt.DeclaredName() + " messege");
                     return false;
                 }
                 //Check UUT's messege In Response to Tester's messege
@@ -1916,14 +1916,14 @@ namespace USB_PDModule
                 if (UFPSrcStsMsg == null)
                 {
                     testObj.UpdateTestResult(TestResult.Fail);
-                    testObj.UpdateTestDesc("UUT did not send a response to " + uutPkt.ToString() + " messege");
+                    testObj.UpdateTestDesc("UUT did not send a response to " + uutPkt.DeclaredName() + " messege");
                     return false;
                 }
                 //Check the time taken by UUT to send the resposnse, should be less than 15ms ( no Message from UUT should take more than 15ms (tReceiverResponse)
                 if (0.015 < (UFPSrcStsMsg.dStartTime - TstrSrcStsRMsg.dStopTime))
                 {
                     testObj.UpdateTestResult(TestResult.Fail);
-                    testObj.UpdateTestDesc(testerPkt.ToString()+" messege not sent with in 15ms");
+                    testObj.UpdateTestDesc(testerPkt.DeclaredName()+" messege not sent with in 15ms");
                     return false;
                 }
                 //Check if GoodCRC was sent with in 195us,i.e (tReceiverResponse - tTransitionTime) and GoodCRC is also a UUT messege
@@ -1934,7 +1934,7 @@ namespace USB_PDModule
                 if (GoodCRC == null)
                 {
                     testObj.UpdateTestResult(TestResult.Fail);
-                    testObj.UpdateTestDesc("UUT did not send a GoodCRc messege in response to the " + testerPkt.ToString() + " messege");
+                    testObj.UpdateTestDesc("UUT did not send a GoodCRc messege in response to the " + testerPkt.DeclaredName() + " messege");
                     return false;
                 }
                 if (0.000195 < (GoodCRC.dStartTime - UFPSrcStsMsg.dStopTime))

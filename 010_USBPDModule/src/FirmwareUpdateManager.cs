@@ -481,13 +481,13 @@ namespace USB_PDModule
                 if (firmware_Selection == Firmware_Selection.USB_SIDE_FIRMWARE)
                 {
                     mode = _pdController.Get_SSBL_Program_Mode(Check_Program_Mode.USB_SIDE);
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, string.Format("Firmware_Selection : {0} - {1}", Check_Program_Mode.USB_SIDE, mode));
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, string.Format("Firmware_Selection : {0} - {1}", Check_Program_Mode.USB_SIDE, mode.DeclaredName()));
                 }
                 else if (firmware_Selection == Firmware_Selection.DPAUX_SIDE_FIRMWARE)
                 {
                     mode = _pdController.Get_SSBL_Program_Mode(Check_Program_Mode.DPAUX_SIDE);
                     // This log names the USB side even though the DPAUX side was queried.
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, string.Format("Firmware_Selection :{0} - {1}", Check_Program_Mode.USB_SIDE, mode));
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, string.Format("Firmware_Selection :{0} - {1}", Check_Program_Mode.USB_SIDE, mode.DeclaredName()));
                 }
                 else
                 {
@@ -498,7 +498,7 @@ namespace USB_PDModule
                 if (mode == Get_Program_Mode.PROGRAM_MODE)
                 {
                     //Program Mode
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, mode.ToString() + " Mode");
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, mode.DeclaredName() + " Mode");
 
                     //method to select the program mode
                     if (_pdController.Firmware_Program_Selection(firmware_Selection, Program_Mode_Selection.BOOT_MODE))
@@ -515,12 +515,12 @@ namespace USB_PDModule
                                 if (firmware_Selection == Firmware_Selection.DPAUX_SIDE_FIRMWARE)
                                 {
                                     mode = _pdController.Get_SSBL_Program_Mode(Check_Program_Mode.DPAUX_SIDE);
-                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, "Value we are getting for " + Check_Program_Mode.DPAUX_SIDE.ToString() + " -  " + mode);
+                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, "Value we are getting for " + Check_Program_Mode.DPAUX_SIDE.ToString() + " -  " + mode.DeclaredName());
                                 }
                                 else if (firmware_Selection == Firmware_Selection.USB_SIDE_FIRMWARE)
                                 {
                                     mode = _pdController.Get_SSBL_Program_Mode(Check_Program_Mode.USB_SIDE);
-                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, "Value we are getting for " + Check_Program_Mode.USB_SIDE.ToString() + " - " + mode);
+                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, "Value we are getting for " + Check_Program_Mode.USB_SIDE.ToString() + " - " + mode.DeclaredName());
                                 }
                                 if (mode == Get_Program_Mode.BOOT_OR_LEGACY_MODE)
                                 {
@@ -549,7 +549,7 @@ namespace USB_PDModule
                     if (mode == Get_Program_Mode.BOOT_OR_LEGACY_MODE)
                     {
                         //Boot Mode
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, string.Format("{0} Mode", Get_Program_Mode.BOOT_OR_LEGACY_MODE));
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, string.Format("{0} Mode", Get_Program_Mode.BOOT_OR_LEGACY_MODE.DeclaredName()));
                         if (_pdController.Firmware_Update_Reset(firmware_Selection))
                         {
                             ModuleHelper.WaitFor(1000);

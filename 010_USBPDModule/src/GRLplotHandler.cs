@@ -167,7 +167,7 @@ namespace USB_PDModule
                 // Channels are matched by their upper-cased enum name. Names with no matching
                 // MeasurementChannel are dropped without notice, and an empty input gives an empty
                 // list.
-                if (Enum.TryParse(adcchnllist[i].ToString().ToUpper(), out result))
+                if (Enum.TryParse(adcchnllist[i].DeclaredName().ToUpper(), out result))
                     listmeasuremntchannel.Add(result);
             }
             return listmeasuremntchannel;

@@ -43,7 +43,7 @@ namespace USB_PDModule
                 listHtmlColumn.Add(objHtmlColumn);
                 objHtmlColumn = new HtmlColumn(portAudpate[i].VBus_PowerCalulation.GetDecimalWithoutRounding(iRoundedDecimal), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
                 listHtmlColumn.Add(objHtmlColumn);
-                objHtmlColumn = new HtmlColumn(portAudpate[i].resultVBUSvolt.ToString(), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
+                objHtmlColumn = new HtmlColumn(portAudpate[i].resultVBUSvolt.DeclaredName(), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
                 listHtmlColumn.Add(objHtmlColumn);
                 objHtmlColumn = new HtmlColumn(portAudpate[i].dSpecLimitVBUSmin.GetDecimalWithoutRounding(iRoundedDecimal), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
                 listHtmlColumn.Add(objHtmlColumn);
@@ -85,7 +85,7 @@ namespace USB_PDModule
                         objHtmlColumn = new HtmlColumn(portBUpdate[i].VBus_PowerCalulation.GetDecimalWithoutRounding(iRoundedDecimal), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
                         listHtmlColumn.Add(objHtmlColumn);
 
-                        objHtmlColumn = new HtmlColumn(portBUpdate[i].resultVBUSvolt.ToString(), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
+                        objHtmlColumn = new HtmlColumn(portBUpdate[i].resultVBUSvolt.DeclaredName(), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
                         listHtmlColumn.Add(objHtmlColumn);
                         objHtmlColumn = new HtmlColumn(portBUpdate[i].dSpecLimitVBUSmin.GetDecimalWithoutRounding(iRoundedDecimal), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
                         listHtmlColumn.Add(objHtmlColumn);
@@ -131,7 +131,7 @@ namespace USB_PDModule
                 objHtmlColumn = new HtmlColumn(portAudpate[i].VCONN_PowerCalulation.GetDecimalWithoutRounding(iRoundedDecimal), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
                 listHtmlColumn.Add(objHtmlColumn);
 
-                objHtmlColumn = new HtmlColumn(portAudpate[i].resultVCONNvolt.ToString(), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
+                objHtmlColumn = new HtmlColumn(portAudpate[i].resultVCONNvolt.DeclaredName(), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
                 listHtmlColumn.Add(objHtmlColumn);
                 objHtmlColumn = new HtmlColumn(portAudpate[i].dSpecLimitVCONNmin.GetDecimalWithoutRounding(iRoundedDecimal), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
                 listHtmlColumn.Add(objHtmlColumn);
@@ -166,7 +166,7 @@ namespace USB_PDModule
                         objHtmlColumn = new HtmlColumn(portBUpdate[i].VCONN_PowerCalulation.GetDecimalWithoutRounding(iRoundedDecimal), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
                         listHtmlColumn.Add(objHtmlColumn);
 
-                        objHtmlColumn = new HtmlColumn(portBUpdate[i].resultVCONNvolt.ToString(), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
+                        objHtmlColumn = new HtmlColumn(portBUpdate[i].resultVCONNvolt.DeclaredName(), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
                         listHtmlColumn.Add(objHtmlColumn);
                         objHtmlColumn = new HtmlColumn(portBUpdate[i].dSpecLimitVCONNmin.GetDecimalWithoutRounding(iRoundedDecimal), 100, 0, false, HorizontalAlign.Left, default(Color), 0);
                         listHtmlColumn.Add(objHtmlColumn);

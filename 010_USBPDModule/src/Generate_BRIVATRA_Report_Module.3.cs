@@ -238,7 +238,7 @@ namespace USB_PDModule
                             objHtmlColumn_Capserrors = new HtmlColumn(ModuleHelper.PDOTransCollec[i].VoltageInfo, 100, 0, false, HorizontalAlign.Left, new Color(), 0);
                             TableRawsColumnsCapErrors.Add(objHtmlColumn_Capserrors);
 
-                            objHtmlColumn_Capserrors = new HtmlColumn(Convert.ToString(ModuleHelper.PDOTransCollec[i].Status), 100, 0, false, HorizontalAlign.Left, new Color(), 0);
+                            objHtmlColumn_Capserrors = new HtmlColumn(Convert.ToString(ModuleHelper.PDOTransCollec[i].Status.DeclaredName()), 100, 0, false, HorizontalAlign.Left, new Color(), 0);
                             TableRawsColumnsCapErrors.Add(objHtmlColumn_Capserrors);
 
                             objHtmlTableCapErrors.AddTableRow(TableRawsColumnsCapErrors, false);

@@ -196,7 +196,7 @@ namespace USB_PDModule
                     true, true, true);
 
                 // applicable mois in current cerification
-                HtmlTable objHTMLTableJ = new HtmlTable("Selected Certification - " + ModuleHelper.CurrentCertification.ToString(), 100, 0, 0, 2, "");
+                HtmlTable objHTMLTableJ = new HtmlTable("Selected Certification - " + ModuleHelper.CurrentCertification.DeclaredName(), 100, 0, 0, 2, "");
                 List<HtmlColumn> li4 = new List<HtmlColumn>();
                 HtmlColumn oc4 = new HtmlColumn("SI.No", 10, 0, false, HorizontalAlign.Left);
                 li4.Add(oc4);
@@ -364,13 +364,13 @@ namespace USB_PDModule
                     li = new List<HtmlColumn>();
                     oc = new HtmlColumn(Stepdata[i].AMSIndex.ToString(), 100, 0, false, HorizontalAlign.Left);
                     li.Add(oc);
-                    oc = new HtmlColumn(Stepdata[i].AMSName.ToString(), 100, 0, false, HorizontalAlign.Left);
+                    oc = new HtmlColumn(Stepdata[i].AMSName.DeclaredName(), 100, 0, false, HorizontalAlign.Left);
                     li.Add(oc);
                     oc = new HtmlColumn(Stepdata[i].AMSStartIndex.ToString(), 100, 0, false, HorizontalAlign.Left);
                     li.Add(oc);
                     oc = new HtmlColumn(Stepdata[i].AMSStopIndex.ToString(), 100, 0, false, HorizontalAlign.Left);
                     li.Add(oc);
-                    oc = new HtmlColumn(Stepdata[i].AMSStatus.ToString(), 100, 0, false, HorizontalAlign.Left);
+                    oc = new HtmlColumn(Stepdata[i].AMSStatus.DeclaredName(), 100, 0, false, HorizontalAlign.Left);
                     li.Add(oc);
                     oc = new HtmlColumn(Stepdata[i].ChildAMSCout.ToString(), 100, 0, false, HorizontalAlign.Left);
                     li.Add(oc);

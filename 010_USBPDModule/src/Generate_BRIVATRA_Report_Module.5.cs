@@ -94,7 +94,7 @@ namespace USB_PDModule
                 List<HtmlColumn> temphtmlColumns = new List<HtmlColumn>();
 
                 string testHeaderString = objTestCaseDetails.TestId;
-                string testEnumMsg = objTestCaseDetails.TestCaseEnum.ToString();
+                string testEnumMsg = objTestCaseDetails.TestCaseEnum.DeclaredName();
 
                 string packetString = "";
                 if (IsHyperLinkNeed)
@@ -273,19 +273,19 @@ namespace USB_PDModule
                     // name.
                     if (!(TotalMessageList[itr].msgTypeSec == MsgType_Sec.USB_RESERVED))
                     {
-                        msgSecInfo = TotalMessageList[itr].msgTypeSec.ToString();
+                        msgSecInfo = TotalMessageList[itr].msgTypeSec.DeclaredName();
                     }
                     objHtmlColumn = new HtmlColumn(msgSecInfo, iTableCol5, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                     listHtmlColumn.Add(objHtmlColumn);
 
-                    objHtmlColumn = new HtmlColumn(TotalMessageList[itr].sopType.ToString(), 120, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
+                    objHtmlColumn = new HtmlColumn(TotalMessageList[itr].sopType.DeclaredName(), 120, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                     listHtmlColumn.Add(objHtmlColumn);
 
                     string headerdetails = ModuleHelper.GetHeaderDetails(TotalMessageList[itr]);
                     // The "Port Type" cell combines data role and power role with the header
                     // details. For example, it reads "<data role>/<power role><details>".
-                    string portOriginsec = TotalMessageList[itr].msgDataRole.ToString() + "/" +
-                                           TotalMessageList[itr].msgPwrRole.ToString() + headerdetails;
+                    string portOriginsec = TotalMessageList[itr].msgDataRole.DeclaredName() + "/" +
+                                           TotalMessageList[itr].msgPwrRole.DeclaredName() + headerdetails;
                     objHtmlColumn = new HtmlColumn(portOriginsec, iTableCol5, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                     listHtmlColumn.Add(objHtmlColumn);
 
@@ -351,8 +351,8 @@ namespace USB_PDModule
                 listHtmlColumn.Add(objHtmlColumn);
                 // If the property is null or empty, the ModuleHelper default is used. The Model
                 // Number and Serial Number rows below follow the same rule.
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.Manufacturer.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.Manufacturer.ToString()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.Manufacturer.DeclaredName())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.Manufacturer.DeclaredName()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
                     new HtmlColumn(ModuleHelper.Manufacturer, iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
                 objHtmlTable.AddTableRow(listHtmlColumn);
@@ -361,8 +361,8 @@ namespace USB_PDModule
                 listHtmlColumn = new List<HtmlColumn>();
                 objHtmlColumn = new HtmlColumn("Model Number", 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ModelNumber.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ModelNumber.ToString()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ModelNumber.DeclaredName())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ModelNumber.DeclaredName()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
                     new HtmlColumn(ModuleHelper.ModelNumber, iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
                 objHtmlTable.AddTableRow(listHtmlColumn);
@@ -370,8 +370,8 @@ namespace USB_PDModule
                 listHtmlColumn = new List<HtmlColumn>();
                 objHtmlColumn = new HtmlColumn("Serial Number", 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.SerialNumber.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.SerialNumber.ToString()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.SerialNumber.DeclaredName())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.SerialNumber.DeclaredName()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
                     new HtmlColumn(ModuleHelper.RG_SerialNumber, iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
                 objHtmlTable.AddTableRow(listHtmlColumn);
@@ -406,19 +406,19 @@ namespace USB_PDModule
                 listHtmlColumn = new List<HtmlColumn>();
                 objHtmlColumn = new HtmlColumn("Test Lab", 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputTestLab.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputTestLab.ToString()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputTestLab.DeclaredName())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputTestLab.DeclaredName()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
                     new HtmlColumn(ModuleHelper.TestLab, iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
                 objHtmlTable.AddTableRow(listHtmlColumn);
 
                 listHtmlColumn = new List<HtmlColumn>();
-                objHtmlColumn = new HtmlColumn(CommonReportEnums.Tester.ToString(), 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
+                objHtmlColumn = new HtmlColumn(CommonReportEnums.Tester.DeclaredName(), 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
                 // If the property is null or empty, the ModuleHelper default is used, as in the
                 // other rows.
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputTestEngineer.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputTestEngineer.ToString()), 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputTestEngineer.DeclaredName())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputTestEngineer.DeclaredName()), 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
                     new HtmlColumn(ModuleHelper.TestEngineer, iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
 
                 listHtmlColumn.Add(objHtmlColumn);
@@ -427,14 +427,14 @@ namespace USB_PDModule
                 listHtmlColumn = new List<HtmlColumn>();
                 objHtmlColumn = new HtmlColumn("Remarks", 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
-                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputRemarks.ToString())) ?
-                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputRemarks.ToString()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
+                objHtmlColumn = !string.IsNullOrEmpty(objPropBag.GetValue(PropertyItem.ReportInputRemarks.DeclaredName())) ?
+                    new HtmlColumn(objPropBag.GetValue(PropertyItem.ReportInputRemarks.DeclaredName()), iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0) :
                     new HtmlColumn(ModuleHelper.Remarks, iTab123Col2, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
                 objHtmlTable.AddTableRow(listHtmlColumn);
 
                 listHtmlColumn = new List<HtmlColumn>();
-                objHtmlColumn = new HtmlColumn(CommonReportEnums.ReportGenerationTime.ToString(), 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
+                objHtmlColumn = new HtmlColumn(CommonReportEnums.ReportGenerationTime.DeclaredName(), 300, (int)Heading.Heading1, false, System.Windows.Forms.VisualStyles.HorizontalAlign.Left, Color.Empty, 0);
                 listHtmlColumn.Add(objHtmlColumn);
                 // The timeStamp argument is overwritten with the current local time in the default
                 // culture format. It is not a ref parameter, so the caller never sees this value.

@@ -199,7 +199,7 @@ namespace USB_PDModule
                     objHtmlTable.AddTableRow(lisOfHtmlColumn, true, -1, "null", -1, "null", -1, false);
 
                     AddUSBPDFuncInfoRow(objHtmlTable, "Charging Type", ModuleHelper.usbPDFun_ChargingType.ToString());
-                    AddUSBPDFuncInfoRow(objHtmlTable, "Test Charger Type", ModuleHelper.usbPDFun_testChargerType.ToString());
+                    AddUSBPDFuncInfoRow(objHtmlTable, "Test Charger Type", ModuleHelper.usbPDFun_testChargerType.DeclaredName());
                     AddUSBPDFuncInfoRow(objHtmlTable, "Time Duration", ModuleHelper.usbPDFun_TimeDuration.ToString());
                     AddUSBPDFuncInfoRow(objHtmlTable, "CurrentThreshold", ModuleHelper.usbPDFun_CurntThreshold.ToString());
                     AddUSBPDFuncInfoRow(objHtmlTable, "SoC limit", ModuleHelper.usbPDFun_socLimit.ToString());
@@ -236,7 +236,7 @@ namespace USB_PDModule
             {
                 for (int i = 0; i < ModuleHelper.GetVIFNewModel_P1.NonComponentVIFElements.Count; i++)
                 {
-                    string enumVal = ModuleHelper.GetVIFNewModel_P1.NonComponentVIFElements[i].Enum.ToString();
+                    string enumVal = ModuleHelper.GetVIFNewModel_P1.NonComponentVIFElements[i].Enum.DeclaredName();
                     string decVal = ModuleHelper.GetVIFNewModel_P1.NonComponentVIFElements[i].DecodedValue.ToString();
                     _deviceupdatelist.Add(new PD_ReportDataRowInfo(enumVal, decVal, ""));
                 }
@@ -260,12 +260,12 @@ namespace USB_PDModule
         /// </summary>
         public string CompareElemets_VIF_GetCaps(VIFElementType Elem)
         {
-            string strUserVIFile = Elem.Enum.ToString();
+            string strUserVIFile = Elem.Enum.DeclaredName();
 
             string strPGetCaps = "";
             for (int i = 0; i < ModuleHelper.GetDeviceCaps_P1.VifComponents[0].StaticPortElements.Count; i++)
             {
-                if (ModuleHelper.GetDeviceCaps_P1.VifComponents[0].StaticPortElements[i].Enum.ToString() == strUserVIFile)
+                if (ModuleHelper.GetDeviceCaps_P1.VifComponents[0].StaticPortElements[i].Enum.DeclaredName() == strUserVIFile)
                 {
                     strPGetCaps = ModuleHelper.GetDeviceCaps_P1.VifComponents[0].StaticPortElements[i].DecodedValue;
                     return strPGetCaps;
@@ -297,7 +297,7 @@ namespace USB_PDModule
                     for (int i = 0; i < ModuleHelper.GetVIFNewModel_P1.VifComponents[iPortIndex].StaticPortElements.Count; i++)
                     {
 
-                        string sEnumVal = ModuleHelper.GetVIFNewModel_P1.VifComponents[iPortIndex].StaticPortElements[i].Enum.ToString();
+                        string sEnumVal = ModuleHelper.GetVIFNewModel_P1.VifComponents[iPortIndex].StaticPortElements[i].Enum.DeclaredName();
                         // DecodedValue is preferred over SpecValue. If both are null the cell is
                         // empty, which keeps the row count the same as the element count.
                         if (ModuleHelper.GetVIFNewModel_P1.VifComponents[iPortIndex].StaticPortElements[i].DecodedValue != null)
@@ -325,7 +325,7 @@ namespace USB_PDModule
                 {
                     for (int i = 0; i < ModuleHelper.GetVIFNewModel_P1.VifComponents[iPortIndex].StaticPortElements.Count; i++)
                     {
-                        string sEnumVal = ModuleHelper.GetVIFNewModel_P1.VifComponents[iPortIndex].StaticPortElements[i].Enum.ToString();
+                        string sEnumVal = ModuleHelper.GetVIFNewModel_P1.VifComponents[iPortIndex].StaticPortElements[i].Enum.DeclaredName();
                         if (ModuleHelper.GetVIFNewModel_P1.VifComponents[iPortIndex].StaticPortElements[i].DecodedValue != null)
                         {
                             sDecVal = ModuleHelper.GetVIFNewModel_P1.VifComponents[iPortIndex].StaticPortElements[i].DecodedValue.ToString();
@@ -349,7 +349,7 @@ namespace USB_PDModule
                     string strPGetCaps = "";
                     for (int i = 0; i < ModuleHelper.GetDeviceCaps_P1.VifComponents[iPortIndex].StaticPortElements.Count; i++)
                     {
-                        string sEnumVal = ModuleHelper.GetDeviceCaps_P1.VifComponents[iPortIndex].StaticPortElements[i].Enum.ToString();
+                        string sEnumVal = ModuleHelper.GetDeviceCaps_P1.VifComponents[iPortIndex].StaticPortElements[i].Enum.DeclaredName();
                         if (ModuleHelper.GetDeviceCaps_P1.VifComponents[iPortIndex].StaticPortElements[i].DecodedValue != null)
                         {
                             strPGetCaps = ModuleHelper.GetDeviceCaps_P1.VifComponents[iPortIndex].StaticPortElements[i].DecodedValue.ToString();
@@ -470,7 +470,7 @@ namespace USB_PDModule
                     }
                     else
                     {
-                        decstr = desc + " " + units.ToString();
+                        decstr = desc + " " + units.DeclaredName();
                     }
                 }
             }
@@ -521,7 +521,7 @@ namespace USB_PDModule
                                     string descstr = item.VifFieldList[j].DecodedValue.ToString();
                                     descstr = AddUnitToDesc(descstr, item.VifFieldList[j].Units);
                                     sVIFDecStr.Add(descstr);
-                                    string paramName = item.VifFieldList[j].Enum.ToString() + " #" + (iSourcePDOIndex + 1).ToString();
+                                    string paramName = item.VifFieldList[j].Enum.DeclaredName() + " #" + (iSourcePDOIndex + 1).ToString();
                                     sParamVIFStr.Add(paramName);
                                     // A key is the field name plus a 1-based PDO number, such as
                                     // "X #2" for the second PDO. A duplicate field inside one PDO
@@ -531,7 +531,7 @@ namespace USB_PDModule
                                 }
                                 else
                                 {
-                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, "SourcePDO_UpdateDeviceinfo_NewFromList ::  VIF -->> " + item.VifFieldList[j].Enum.ToString() + "-->> null");
+                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, "SourcePDO_UpdateDeviceinfo_NewFromList ::  VIF -->> " + item.VifFieldList[j].Enum.DeclaredName() + "-->> null");
                                 }
                             }
                             // The PDO number goes up once per PDO, even if every field in it was
@@ -557,13 +557,13 @@ namespace USB_PDModule
                                     string descstr = item.VifFieldList[j].DecodedValue.ToString();
                                     descstr = AddUnitToDesc(descstr, item.VifFieldList[j].Units);
                                     sUSBCVDecStr.Add(descstr);
-                                    string paramName = item.VifFieldList[j].Enum.ToString() + " #" + (iSourcePDOIndex + 1).ToString();
+                                    string paramName = item.VifFieldList[j].Enum.DeclaredName() + " #" + (iSourcePDOIndex + 1).ToString();
                                     sParamUSBCVStr.Add(paramName);
                                     dicParamUSBCVDecVal.Add(paramName, descstr);
                                 }
                                 else
                                 {
-                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, "SourcePDO_UpdateDeviceinfo_NewFromList :: DUT-->> " + item.VifFieldList[j].Enum.ToString() + "-->> null");
+                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, "SourcePDO_UpdateDeviceinfo_NewFromList :: DUT-->> " + item.VifFieldList[j].Enum.DeclaredName() + "-->> null");
                                 }
                             }
                             iSourcePDOIndex++;

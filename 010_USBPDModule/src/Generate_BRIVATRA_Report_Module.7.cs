@@ -72,7 +72,7 @@ namespace USB_PDModule
                     }
                     outputFile.WriteLine("");
                     outputFile.WriteLine("");
-                    outputFile.WriteLine("Selected Certification - " + ModuleHelper.CurrentCertification);
+                    outputFile.WriteLine("Selected Certification - " + ModuleHelper.CurrentCertification.DeclaredName());
                     outputFile.WriteLine("");
                     // The header has no comma, so it spans one column while the rows below have
                     // two.
@@ -106,7 +106,7 @@ namespace USB_PDModule
                         {
                             outputFile.WriteLine("");
                             outputFile.WriteLine("");
-                            outputFile.WriteLine("Detailed Compliance Test Result: " + item.ToString());
+                            outputFile.WriteLine("Detailed Compliance Test Result: " + item.DeclaredName());
                             outputFile.WriteLine("");
                             outputFile.WriteLine("");
                             outputFile.WriteLine("Sl No, Test Name, Test Result");
@@ -264,7 +264,7 @@ namespace USB_PDModule
 
             // Every row at every depth uses the same m_TestResultSlNo value, because nothing here
             // increments it.
-            TestResultArray.Add(this.m_TestResultSlNo.ToString() + "," + testResult.TestName + "," + testResult.TestResult);
+            TestResultArray.Add(this.m_TestResultSlNo.ToString() + "," + testResult.TestName + "," + testResult.TestResult.DeclaredName());
             // The leading comma puts the description in the second column, under Test Name.
             TestResultArray.Add("," + testResult.TestDesc);
 
@@ -314,7 +314,7 @@ namespace USB_PDModule
                     TestCaseDetails objTemp = testCaseLst[i];
                     // Field values are not quoted, so a comma inside DisplayName or a result
                     // shifts the later columns.
-                    string strResult = ((i + 1).ToString() + "," + objTemp.TestId + "," + objTemp.DisplayName + "," + objTemp.TestResultObject.TestResult);
+                    string strResult = ((i + 1).ToString() + "," + objTemp.TestId + "," + objTemp.DisplayName + "," + objTemp.TestResultObject.TestResult.DeclaredName());
                     sw.WriteLine(strResult);
                 }
             }

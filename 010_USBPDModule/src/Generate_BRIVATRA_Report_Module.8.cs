@@ -93,16 +93,16 @@ namespace USB_PDModule
 
                 // As in the HTML report: the browser's report inputs (PostUpdateReportInputs) when given, else the engine's values.
                 Func<PropertyItem, string, string> reportInput = (item, engineValue) =>
-                    string.IsNullOrEmpty(objPropertyBag.GetValue(item.ToString())) ? engineValue : objPropertyBag.GetValue(item.ToString());
+                    string.IsNullOrEmpty(objPropertyBag.GetValue(item.DeclaredName())) ? engineValue : objPropertyBag.GetValue(item.DeclaredName());
                 objPdfWriter.Add_SubTitle("DUT Information");
                 objPdfWriter.Add_ParameterValuePair("Manufacturer", reportInput(PropertyItem.ReportInputManufacturer, ModuleHelper.Manufacturer));
                 objPdfWriter.Add_ParameterValuePair("Model", reportInput(PropertyItem.ReportInputModelNumber, ModuleHelper.ModelNumber));
-                objPdfWriter.Add_ParameterValuePair("Serial No.", objPropertyBag.GetValue(PropertyItem.SerialNumber.ToString()));
+                objPdfWriter.Add_ParameterValuePair("Serial No.", objPropertyBag.GetValue(PropertyItem.SerialNumber.DeclaredName()));
                 objPdfWriter.AddEmptyLine();
 
                 objPdfWriter.Add_SubTitle("Test Information");
                 objPdfWriter.Add_ParameterValuePair("Test Lab", reportInput(PropertyItem.ReportInputTestLab, ModuleHelper.TestLab));
-                objPdfWriter.Add_ParameterValuePair(CommonReportEnums.TestEngineer.ToString(), reportInput(PropertyItem.ReportInputTestEngineer, ModuleHelper.TestEngineer));
+                objPdfWriter.Add_ParameterValuePair(CommonReportEnums.TestEngineer.DeclaredName(), reportInput(PropertyItem.ReportInputTestEngineer, ModuleHelper.TestEngineer));
                 objPdfWriter.Add_ParameterValuePair("Remarks", reportInput(PropertyItem.ReportInputRemarks, ModuleHelper.Remarks));
                 objPdfWriter.Add_ParameterValuePair("Date", date);
                 objPdfWriter.AddEmptyLine();
@@ -125,8 +125,8 @@ namespace USB_PDModule
 
                 bool isVifLoaded = false;
                 // If the stored value is missing or unparsable, TryParse leaves isVifLoaded false.
-                bool.TryParse(objPropertyBag.GetValue(PropertyItem.IsVIFLoaded.ToString()), out isVifLoaded);
-                string dutInfo = objPropertyBag.GetValue(PropertyItem.DUT_Information.ToString());
+                bool.TryParse(objPropertyBag.GetValue(PropertyItem.IsVIFLoaded.DeclaredName()), out isVifLoaded);
+                string dutInfo = objPropertyBag.GetValue(PropertyItem.DUT_Information.DeclaredName());
                 var RowData = new List<string>();
 
                 // Each tester info entry becomes one Parameter/Value row. The mismatch flag is
@@ -367,7 +367,7 @@ namespace USB_PDModule
                                             {
                                                 if (ModuleHelper.ComplTestGrpList[i1].TestList[k].TestCaseEnum == Selected_MOI_RunList[notrun].TestCaseEnum)
                                                 {
-                                                    strTestResult = TestResult.NotRun.ToString();
+                                                    strTestResult = TestResult.NotRun.DeclaredName();
                                                     break;
                                                 }
                                             }
@@ -699,7 +699,7 @@ namespace USB_PDModule
                                 // Power is the measured voltage times the measured current. For
                                 // example, 5 V at 3 A gives 15 W.
                                 RowData.Add((ModuleHelper.objportAdatalst[i].dMeasure_Vbus_V * ModuleHelper.objportAdatalst[i].dMeasure_VBUS_crnt).GetDecimalWithoutRounding(iDeci));
-                                RowData.Add(ModuleHelper.objportAdatalst[i].resultVBUSvolt.ToString());
+                                RowData.Add(ModuleHelper.objportAdatalst[i].resultVBUSvolt.DeclaredName());
                                 RowData.Add(ModuleHelper.objportAdatalst[i].dSpecLimitVBUSmin.GetDecimalWithoutRounding(iDeci));
                                 RowData.Add(ModuleHelper.objportAdatalst[i].dSpecLimitVBUSmax.GetDecimalWithoutRounding(iDeci));
 
@@ -720,7 +720,7 @@ namespace USB_PDModule
                                     RowData.Add(ModuleHelper.objportBdatalst[i].dMeasure_Vbus_V.GetDecimalWithoutRounding(iDeci));
                                     RowData.Add(ModuleHelper.objportBdatalst[i].dMeasure_VBUS_crnt.GetDecimalWithoutRounding(iDeci));
                                     RowData.Add((ModuleHelper.objportBdatalst[i].dMeasure_Vbus_V * ModuleHelper.objportBdatalst[i].dMeasure_VBUS_crnt).GetDecimalWithoutRounding(iDeci));
-                                    RowData.Add(ModuleHelper.objportBdatalst[i].resultVBUSvolt.ToString());
+                                    RowData.Add(ModuleHelper.objportBdatalst[i].resultVBUSvolt.DeclaredName());
                                     RowData.Add(ModuleHelper.objportBdatalst[i].dSpecLimitVBUSmin.GetDecimalWithoutRounding(iDeci));
                                     RowData.Add(ModuleHelper.objportBdatalst[i].dSpecLimitVBUSmax.GetDecimalWithoutRounding(iDeci));
                                 }
@@ -736,7 +736,7 @@ namespace USB_PDModule
                                 RowData.Add(ModuleHelper.objportAdatalst[i].dMeasure_VCONN_Volt.GetDecimalWithoutRounding(iDeci));
                                 RowData.Add(ModuleHelper.objportAdatalst[i].dMeasure_VCONN_crnt.GetDecimalWithoutRounding(iDeci));
                                 RowData.Add((ModuleHelper.objportAdatalst[i].dMeasure_VCONN_Volt * ModuleHelper.objportAdatalst[i].dMeasure_VCONN_crnt).GetDecimalWithoutRounding(iDeci));
-                                RowData.Add(ModuleHelper.objportAdatalst[i].resultVCONNvolt.ToString());
+                                RowData.Add(ModuleHelper.objportAdatalst[i].resultVCONNvolt.DeclaredName());
                                 RowData.Add(ModuleHelper.objportAdatalst[i].dSpecLimitVCONNmin.GetDecimalWithoutRounding(iDeci));
                                 RowData.Add(ModuleHelper.objportAdatalst[i].dSpecLimitVCONNmax.GetDecimalWithoutRounding(iDeci));
 
@@ -754,7 +754,7 @@ namespace USB_PDModule
                                     RowData.Add(ModuleHelper.objportBdatalst[i].dMeasure_VCONN_Volt.GetDecimalWithoutRounding(iDeci));
                                     RowData.Add(ModuleHelper.objportBdatalst[i].dMeasure_VCONN_crnt.GetDecimalWithoutRounding(iDeci));
                                     RowData.Add((ModuleHelper.objportBdatalst[i].dMeasure_VCONN_Volt * ModuleHelper.objportBdatalst[i].dMeasure_VCONN_crnt).GetDecimalWithoutRounding(iDeci));
-                                    RowData.Add(ModuleHelper.objportBdatalst[i].resultVCONNvolt.ToString());
+                                    RowData.Add(ModuleHelper.objportBdatalst[i].resultVCONNvolt.DeclaredName());
                                     RowData.Add(ModuleHelper.objportBdatalst[i].dSpecLimitVCONNmin.GetDecimalWithoutRounding(iDeci));
                                     RowData.Add(ModuleHelper.objportBdatalst[i].dSpecLimitVCONNmax.GetDecimalWithoutRounding(iDeci));
                                 }

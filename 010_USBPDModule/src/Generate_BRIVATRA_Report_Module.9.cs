@@ -60,7 +60,7 @@ namespace USB_PDModule
                 
                 
                 ReportTable tbl7 = new ReportTable();
-                tbl7.TableHeader = "Selected Certification - " + ModuleHelper.CurrentCertification.ToString();
+                tbl7.TableHeader = "Selected Certification - " + ModuleHelper.CurrentCertification.DeclaredName();
                 
                 tbl7.TableHeadingRequired = true;
                 tbl7.AddHeader("Sl No", 10);
@@ -199,7 +199,7 @@ namespace USB_PDModule
                                             {
                                                 if (ModuleHelper.ComplTestGrpList[k].TestList[i].TestCaseEnum == tcList[j1].TestCaseEnum)
                                                 {
-                                                    result = TestResult.SKIPPED.ToString();
+                                                    result = TestResult.SKIPPED.DeclaredName();
                                                     break;
                                                 }
                                             }
@@ -506,7 +506,7 @@ namespace USB_PDModule
                                 // from the requested values. For example, 20.0 V × 3.0 A gives
                                 // 60.000000 W.
                                 tblRow.Add((ModuleHelper.objportAdatalst[i].dMeasure_Vbus_V * ModuleHelper.objportAdatalst[i].dMeasure_VBUS_crnt).GetDecimalWithoutRounding(back));
-                                tblRow.Add(ModuleHelper.objportAdatalst[i].resultVBUSvolt.ToString());
+                                tblRow.Add(ModuleHelper.objportAdatalst[i].resultVBUSvolt.DeclaredName());
                                 tblRow.Add(ModuleHelper.objportAdatalst[i].dSpecLimitVBUSmin.GetDecimalWithoutRounding(back));
                                 tblRow.Add(ModuleHelper.objportAdatalst[i].dSpecLimitVBUSmax.GetDecimalWithoutRounding(back));
 
@@ -517,7 +517,7 @@ namespace USB_PDModule
                                     tblRow.Add(ModuleHelper.objportBdatalst[i].dMeasure_Vbus_V.GetDecimalWithoutRounding(back));
                                     tblRow.Add(ModuleHelper.objportBdatalst[i].dMeasure_VBUS_crnt.GetDecimalWithoutRounding(back));
                                     tblRow.Add((ModuleHelper.objportBdatalst[i].dMeasure_Vbus_V * ModuleHelper.objportBdatalst[i].dMeasure_VBUS_crnt).GetDecimalWithoutRounding(back));
-                                    tblRow.Add(ModuleHelper.objportBdatalst[i].resultVBUSvolt.ToString());
+                                    tblRow.Add(ModuleHelper.objportBdatalst[i].resultVBUSvolt.DeclaredName());
                                     tblRow.Add(ModuleHelper.objportBdatalst[i].dSpecLimitVBUSmin.GetDecimalWithoutRounding(back));
                                     tblRow.Add(ModuleHelper.objportBdatalst[i].dSpecLimitVBUSmax.GetDecimalWithoutRounding(back));
                                 }
@@ -530,7 +530,7 @@ namespace USB_PDModule
                                 tblRow.Add(ModuleHelper.objportAdatalst[i].dMeasure_VCONN_Volt.GetDecimalWithoutRounding(back));
                                 tblRow.Add(ModuleHelper.objportAdatalst[i].dMeasure_VCONN_crnt.GetDecimalWithoutRounding(back));
                                 tblRow.Add((ModuleHelper.objportAdatalst[i].dMeasure_VCONN_Volt * ModuleHelper.objportAdatalst[i].dMeasure_VCONN_crnt).GetDecimalWithoutRounding(back));
-                                tblRow.Add(ModuleHelper.objportAdatalst[i].resultVCONNvolt.ToString());
+                                tblRow.Add(ModuleHelper.objportAdatalst[i].resultVCONNvolt.DeclaredName());
                                 tblRow.Add(ModuleHelper.objportAdatalst[i].dSpecLimitVCONNmin.GetDecimalWithoutRounding(back));
                                 tblRow.Add(ModuleHelper.objportAdatalst[i].dSpecLimitVCONNmax.GetDecimalWithoutRounding(back));
 
@@ -541,7 +541,7 @@ namespace USB_PDModule
                                     tblRow.Add(ModuleHelper.objportBdatalst[i].dMeasure_VCONN_Volt.GetDecimalWithoutRounding(back));
                                     tblRow.Add(ModuleHelper.objportBdatalst[i].dMeasure_VCONN_crnt.GetDecimalWithoutRounding(back));
                                     tblRow.Add((ModuleHelper.objportBdatalst[i].dMeasure_VCONN_Volt * ModuleHelper.objportBdatalst[i].dMeasure_VCONN_crnt).GetDecimalWithoutRounding(back));
-                                    tblRow.Add(ModuleHelper.objportBdatalst[i].resultVCONNvolt.ToString());
+                                    tblRow.Add(ModuleHelper.objportBdatalst[i].resultVCONNvolt.DeclaredName());
                                     tblRow.Add(ModuleHelper.objportBdatalst[i].dSpecLimitVCONNmin.GetDecimalWithoutRounding(back));
                                     tblRow.Add(ModuleHelper.objportBdatalst[i].dSpecLimitVCONNmax.GetDecimalWithoutRounding(back));
                                 }
@@ -686,7 +686,7 @@ namespace USB_PDModule
                             List<string> dataList = new List<string>();
                             dataList.Add((k + 1).ToString());
                             dataList.Add(tfObj.TestResultObject.SecTestList[k].TestName.ToString());
-                            dataList.Add(tfObj.TestResultObject.SecTestList[k].GetTestResult().ToString());
+                            dataList.Add(tfObj.TestResultObject.SecTestList[k].GetTestResult().DeclaredName());
                             dataList.Add(tfObj.TestResultObject.SecTestList[k].TestDesc.ToString());
                             tbl5.AddTableRow(dataList);
                         }

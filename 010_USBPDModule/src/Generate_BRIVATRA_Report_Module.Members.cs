@@ -108,7 +108,7 @@ namespace USB_PDModule
                 var DateFolder = DateTime.Now.ToString("yyyy_MM_dd");
                 var fileNameHtml = HTMLPath + @"\" + objTestCaseDetails.TestId + ".html";
                 ReportHtml objHtmlWriter = new ReportHtml(fileNameHtml);
-                ModuleHelper.HTML_Location_SelectedTestCases[objTestCaseDetails.TestCaseEnum.ToString()] = fileNameHtml;
+                ModuleHelper.HTML_Location_SelectedTestCases[objTestCaseDetails.TestCaseEnum.DeclaredName()] = fileNameHtml;
 
                 objHtmlWriter.AddTitleWithBrivatraLogo(ModuleHelper.GetReportTitle(MOI));
                 UpdateInformationHeaderMOI_HTML(MOI, objHtmlWriter);

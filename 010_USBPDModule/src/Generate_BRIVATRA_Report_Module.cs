@@ -428,11 +428,11 @@ namespace USB_PDModule
                 // The key is the test case enum name, so only the first noise group of a test case
                 // is recorded here. Later groups of the same test case hit this branch and are
                 // logged instead of added.
-                if (ModuleHelper.HTML_Location_SelectedTestCases.ContainsKey(objTestCaseDetails.TestCaseEnum.ToString()))
+                if (ModuleHelper.HTML_Location_SelectedTestCases.ContainsKey(objTestCaseDetails.TestCaseEnum.DeclaredName()))
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error,
                         "Ciritical Exception -->> Generate_BRIVATRA_Report_Module -->> Duplication in dictionary ");
                 else
-                    ModuleHelper.HTML_Location_SelectedTestCases.Add(objTestCaseDetails.TestCaseEnum.ToString(), fileNameHtml);
+                    ModuleHelper.HTML_Location_SelectedTestCases.Add(objTestCaseDetails.TestCaseEnum.DeclaredName(), fileNameHtml);
 
                 // The writer opens with append set to false, so an existing file at this path is
                 // truncated. It is closed before CreateHtmlDoc writes the finished document to the

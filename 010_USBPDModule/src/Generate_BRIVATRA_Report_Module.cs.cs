@@ -49,7 +49,7 @@ namespace USB_PDModule
                                     // example the second PDO gives "<Enum> #2". This keeps the
                                     // same field unique across PDOs, so the vendor and device rows
                                     // can be paired by name.
-                                    string _enumvalue = _vifProperties.VifFieldList[k].Enum.ToString() + " #" + (pdocount + 1).ToString();
+                                    string _enumvalue = _vifProperties.VifFieldList[k].Enum.DeclaredName() + " #" + (pdocount + 1).ToString();
                                     _listNameVI.Add(_enumvalue);
                                     // Dictionary.Add throws on a duplicate key. If one PDO holds
                                     // the same enum twice, the catch below ends the method and
@@ -57,7 +57,7 @@ namespace USB_PDModule
                                     _dicVIInfo.Add(_enumvalue, value);
                                 }
                                 else
-                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.BRIVATRAInfo, "SinkPDO_UpdateDeviceinfo_NewFromList ::  VIF -->> " + _vifProperties.VifFieldList[k].Enum.ToString() + "-->> null", DebLogIdentifier.BRIVATRAFramework);
+                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.BRIVATRAInfo, "SinkPDO_UpdateDeviceinfo_NewFromList ::  VIF -->> " + _vifProperties.VifFieldList[k].Enum.DeclaredName() + "-->> null", DebLogIdentifier.BRIVATRAFramework);
                             }
                             // The PDO number advances once per PDO, even when all of its fields
                             // were null. Numbering then follows position in the dictionary and is
@@ -84,12 +84,12 @@ namespace USB_PDModule
                                     string value = _vifProperties.VifFieldList[k].DecodedValue.ToString();
                                     value = AddUnitToDesc(_vifProperties.VifFieldList[k].DecodedValue.ToString(), _vifProperties.VifFieldList[k].Units);
                                     _listDescDut.Add(value);
-                                    string _enumvalue = _vifProperties.VifFieldList[k].Enum.ToString() + " #" + (pdocount + 1).ToString();
+                                    string _enumvalue = _vifProperties.VifFieldList[k].Enum.DeclaredName() + " #" + (pdocount + 1).ToString();
                                     _listNameDut.Add(_enumvalue);
                                     _dicDutInfo.Add(_enumvalue, value);
                                 }
                                 else
-                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.BRIVATRAInfo, "SinkPDO_UpdateDeviceinfo_NewFromList :: DUT-->> " + _vifProperties.VifFieldList[k].Enum.ToString() + "-->> null", DebLogIdentifier.BRIVATRAFramework);
+                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.BRIVATRAInfo, "SinkPDO_UpdateDeviceinfo_NewFromList :: DUT-->> " + _vifProperties.VifFieldList[k].Enum.DeclaredName() + "-->> null", DebLogIdentifier.BRIVATRAFramework);
                             }
                             pdocount++;
                         }
@@ -171,15 +171,15 @@ namespace USB_PDModule
             {
                 if (_vifProperties.VifFieldList[j].DecodedValue != null)
                 {
-                    listPDCap.Add(new PD_ReportDataRowInfo(_vifProperties.VifFieldList[j].Enum.ToString(), AddUnitToDesc(_vifProperties.VifFieldList[j].DecodedValue.ToString(), _vifProperties.VifFieldList[j].Units), ""));
+                    listPDCap.Add(new PD_ReportDataRowInfo(_vifProperties.VifFieldList[j].Enum.DeclaredName(), AddUnitToDesc(_vifProperties.VifFieldList[j].DecodedValue.ToString(), _vifProperties.VifFieldList[j].Units), ""));
                 }
                 else if (_vifProperties.VifFieldList[j].SpecValue != null)
                 {
-                    listPDCap.Add(new PD_ReportDataRowInfo(_vifProperties.VifFieldList[j].Enum.ToString(), AddUnitToDesc(_vifProperties.VifFieldList[j].SpecValue.ToString(), _vifProperties.VifFieldList[j].Units), ""));
+                    listPDCap.Add(new PD_ReportDataRowInfo(_vifProperties.VifFieldList[j].Enum.DeclaredName(), AddUnitToDesc(_vifProperties.VifFieldList[j].SpecValue.ToString(), _vifProperties.VifFieldList[j].Units), ""));
                 }
                 else
                 {
-                    listPDCap.Add(new PD_ReportDataRowInfo(_vifProperties.VifFieldList[j].Enum.ToString(), "", ""));
+                    listPDCap.Add(new PD_ReportDataRowInfo(_vifProperties.VifFieldList[j].Enum.DeclaredName(), "", ""));
                 }
             }
         }
@@ -525,9 +525,9 @@ namespace USB_PDModule
 
                     // The ten-port label is written as True when FivePortEnabled is set.
                     if (!FWAppObj.FWHost.FivePortEnabled)
-                        sw.WriteLine(CommonReportEnums.TenPortCheckbox.ToString() + ", False");
+                        sw.WriteLine(CommonReportEnums.TenPortCheckbox.DeclaredName() + ", False");
                     else
-                        sw.WriteLine(CommonReportEnums.TenPortCheckbox.ToString() + ", True");
+                        sw.WriteLine(CommonReportEnums.TenPortCheckbox.DeclaredName() + ", True");
 
                     sw.WriteLine("");
                     sw.WriteLine("");
@@ -543,9 +543,9 @@ namespace USB_PDModule
                     // Test Information
                     sw.WriteLine("Test Information");
                     sw.WriteLine("Test Lab: ," + ModuleHelper.TestLab);
-                    sw.WriteLine(CommonReportEnums.TestEngineer.ToString() + ", " + ModuleHelper.TestEngineer);
+                    sw.WriteLine(CommonReportEnums.TestEngineer.DeclaredName() + ", " + ModuleHelper.TestEngineer);
                     sw.WriteLine("Remarks: ," + ModuleHelper.Remarks);
-                    sw.WriteLine(CommonReportEnums.ReportFileDate.ToString() + "," + dateTime);
+                    sw.WriteLine(CommonReportEnums.ReportFileDate.DeclaredName() + "," + dateTime);
 
                     sw.WriteLine("");
 

@@ -100,7 +100,7 @@ namespace USB_PDModule
                         tableCol = new HtmlColumn(objTestCaseDetails.DisplayName, 35);
                     tableRow.Add(tableCol);
 
-                    tableCol = new HtmlColumn(Convert.ToString(objTestCaseDetails.TestResultObject.TestResult), 30, 0,
+                    tableCol = new HtmlColumn(Convert.ToString(objTestCaseDetails.TestResultObject.TestResult.DeclaredName()), 30, 0,
                                               true, HorizontalAlign.Left);
                     tableRow.Add(tableCol);
                     // The "PKT" + TestId key matches the Linkdatavalue set in the detailed results
@@ -236,7 +236,7 @@ namespace USB_PDModule
                         // link.
                         if (dr.ObjhtmlTitleAndLinkDetail.TestResultDetails != TestResult.NotAvailable)/*Since this is Detail Result Compliance and not overall result, no need to check for "No data availble for test case"*/
                         {
-                            ModuleHelper.HTML_Location_SelectedTestCases.TryGetValue(testCaselst[Indx].TestCaseEnum.ToString(), out var runTimeCaseReport);
+                            ModuleHelper.HTML_Location_SelectedTestCases.TryGetValue(testCaselst[Indx].TestCaseEnum.DeclaredName(), out var runTimeCaseReport);
                             // The AMS check cases never get a trace link, even when
                             // IsHyperLinkNeed is true.
                             if (IsHyperLinkNeed && (testCaselst[Indx].TestCaseEnum != ComplianceTestEnum.AMSCheck) &&
@@ -264,7 +264,7 @@ namespace USB_PDModule
                                     columnData = " <d style=\"FONT-SIZE: 10pt\">" + trimmedString + "  </d> <a style=\"FONT-SIZE: 10pt;FONT-WEIGHT: bold; \"  name= " + dr.ObjhtmlTitleAndLinkDetail.Linkdatavalue + "></a> ";
                                 }
                                 else
-                                    columnData = " <d style=\"FONT-SIZE: 10pt\">" + trimmedString + "  </d> <a style=\"FONT-SIZE: 10pt;FONT-WEIGHT: bold; \"  name= " + dr.ObjhtmlTitleAndLinkDetail.Linkdatavalue + " href=" + cmd + "#" + testCaselst[Indx].TestCaseEnum.ToString() + ">(Click to View Protocol Trace) </a> ";
+                                    columnData = " <d style=\"FONT-SIZE: 10pt\">" + trimmedString + "  </d> <a style=\"FONT-SIZE: 10pt;FONT-WEIGHT: bold; \"  name= " + dr.ObjhtmlTitleAndLinkDetail.Linkdatavalue + " href=" + cmd + "#" + testCaselst[Indx].TestCaseEnum.DeclaredName() + ">(Click to View Protocol Trace) </a> ";
 
                             }
                             else /*If it is AMS_Valid_DataPresent do not give hyperlink for Action required command table*/
@@ -336,7 +336,7 @@ namespace USB_PDModule
                                 telement = Path.Combine(RelativePath_MOI, testCaselst[Indx].TestId);
                                 string cmd = telement + "\\" +  testCaselst[Indx].TestId + ".html";
 
-                                columnData = " <d style=\"FONT-SIZE: 10pt\">" + trimmedFormattedString + "  </d> <a style=\"FONT-SIZE: 10pt;FONT-WEIGHT: bold; \"  name= " + dr.ObjhtmlTitleAndLinkDetail.Linkdatavalue + " href=../" + cmd + "#" + testCaselst[Indx].TestCaseEnum.ToString() + ">(Click to View Protocol Trace) </a> ";
+                                columnData = " <d style=\"FONT-SIZE: 10pt\">" + trimmedFormattedString + "  </d> <a style=\"FONT-SIZE: 10pt;FONT-WEIGHT: bold; \"  name= " + dr.ObjhtmlTitleAndLinkDetail.Linkdatavalue + " href=../" + cmd + "#" + testCaselst[Indx].TestCaseEnum.DeclaredName() + ">(Click to View Protocol Trace) </a> ";
                             }
                             else
                                 columnData = trimmedFormattedString;
@@ -461,7 +461,7 @@ namespace USB_PDModule
 
                 var testRow = new List<HtmlColumn>();
                 string TId=objTestCaseDetails.TestId;
-                string TName= objTestCaseDetails.TestCaseEnum.ToString();
+                string TName= objTestCaseDetails.TestCaseEnum.DeclaredName();
                 // LinkData is computed here but is not placed in any row of this table.
                 string LinkData="";
                 if (IsHyperLinkNeed)
@@ -525,13 +525,13 @@ namespace USB_PDModule
                     tableRow = new List<HtmlColumn>();
                     tableCol = new HtmlColumn(amsDetailsList[i].AMSIndex.ToString(), 100);
                     tableRow.Add(tableCol);
-                    tableCol = new HtmlColumn(amsDetailsList[i].AMSName.ToString(), 100);
+                    tableCol = new HtmlColumn(amsDetailsList[i].AMSName.DeclaredName(), 100);
                     tableRow.Add(tableCol);
                     tableCol = new HtmlColumn(amsDetailsList[i].AMSStartIndex.ToString(), 100);
                     tableRow.Add(tableCol);
                     tableCol = new HtmlColumn(amsDetailsList[i].AMSStopIndex.ToString(), 100);
                     tableRow.Add(tableCol);
-                    tableCol = new HtmlColumn(amsDetailsList[i].AMSStatus.ToString(), 100);
+                    tableCol = new HtmlColumn(amsDetailsList[i].AMSStatus.DeclaredName(), 100);
                     tableRow.Add(tableCol);
 
                     tableCol = new HtmlColumn(amsDetailsList[i].ChildAMSCout.ToString(), 100);

@@ -346,19 +346,19 @@ namespace USB_PDModule
             VconnVoltage voltageLevelStatus = VconnVoltage.CrossPt_Mid;
             try
             {
-                if (voltageLevel.Contains($"{VconnVoltage._4p0}"))
+                if (voltageLevel.Contains($"{VconnVoltage._4p0.DeclaredName()}"))
                 {
                     voltageLevelStatus = VconnVoltage._4p0;
                 }
-                else if (voltageLevel.Contains($"{VconnVoltage._4p1}"))
+                else if (voltageLevel.Contains($"{VconnVoltage._4p1.DeclaredName()}"))
                 {
                     voltageLevelStatus = VconnVoltage._4p1;
                 }
-                else if (voltageLevel.Contains($"{VconnVoltage._2p7}"))
+                else if (voltageLevel.Contains($"{VconnVoltage._2p7.DeclaredName()}"))
                 {
                     voltageLevelStatus = VconnVoltage._2p7;
                 }
-                else if (voltageLevel.Contains($"{VconnVoltage._0p0}"))
+                else if (voltageLevel.Contains($"{VconnVoltage._0p0.DeclaredName()}"))
                 {
                     voltageLevelStatus = VconnVoltage._0p0;
                 }

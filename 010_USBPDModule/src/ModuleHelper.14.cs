@@ -63,13 +63,13 @@ namespace USB_PDModule
                         if (result == false)
                         {
                             testResult.UpdateTestResult(TestResult.FAIL);
-                            testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Target} failed to support minimum PDO 5V@3A");
+                            testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Target.DeclaredName()} failed to support minimum PDO 5V@3A");
                         }
                     }
                     else
                     {
                         testResult.UpdateTestResult(TestResult.FAIL);
-                        testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Target} failed to support minimum PDO 5V@3A");
+                        testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Target.DeclaredName()} failed to support minimum PDO 5V@3A");
                     }
                 }
                 else
@@ -93,13 +93,13 @@ namespace USB_PDModule
                         if (result == false)
                         {
                             testResult.UpdateTestResult(TestResult.FAIL);
-                            testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Target} failed to support minimum PDO 5V@3A");
+                            testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Target.DeclaredName()} failed to support minimum PDO 5V@3A");
                         }
                     }
                     else
                     {
                         testResult.UpdateTestResult(TestResult.FAIL);
-                        testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Target} failed to support minimum PDO 5V@3A");
+                        testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Target.DeclaredName()} failed to support minimum PDO 5V@3A");
                     }
                 }
             }
@@ -144,14 +144,14 @@ namespace USB_PDModule
                         if (result == false)
                         {
                             testResult.UpdateTestResult(TestResult.FAIL);
-                            testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Target} failed to support minimum power 3W");
+                            testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Target.DeclaredName()} failed to support minimum power 3W");
                         }
 
                     }
                     else
                     {
                         testResult.UpdateTestResult(TestResult.FAIL);
-                        testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Target} failed to support minimum power 3W");
+                        testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Target.DeclaredName()} failed to support minimum power 3W");
                     }
                 }
                 else
@@ -171,13 +171,13 @@ namespace USB_PDModule
                         if (result == false)
                         {
                             testResult.UpdateTestResult(TestResult.FAIL);
-                            testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Target} failed to support minimum power 3W");
+                            testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Target.DeclaredName()} failed to support minimum power 3W");
                         }
                     }
                     else
                     {
                         testResult.UpdateTestResult(TestResult.FAIL);
-                        testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Target} failed to support minimum power 3W");
+                        testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Target.DeclaredName()} failed to support minimum power 3W");
                     }
                 }
             }
@@ -228,7 +228,7 @@ namespace USB_PDModule
                         if (isMinimumPDOSupported == false)
                         {
                             testResult.UpdateTestResult(TestResult.FAIL);
-                            testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Target} failed to support minimum PDO");
+                            testResult.UpdateTestDesc($"{desc} Port 1: {OriginType.Target.DeclaredName()} failed to support minimum PDO");
                         }
                     }
                 }
@@ -253,7 +253,7 @@ namespace USB_PDModule
                         if (isMinimumPDOSupported == false)
                         {
                             testResult.UpdateTestResult(TestResult.FAIL);
-                            testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Target} failed to support minimum PDO");
+                            testResult.UpdateTestDesc($"{desc} Port 2: {OriginType.Target.DeclaredName()} failed to support minimum PDO");
                         }
                     }
                 }
@@ -594,7 +594,7 @@ namespace USB_PDModule
                         // Cables are matched by comparing the names of two different enum types as
                         // strings, so both enums must keep the same member names for a match to
                         // happen.
-                        if (ModuleHelper.TestCable_P1.ToString() == tbtResistance.CableNumber.ToString())
+                        if (ModuleHelper.TestCable_P1.DeclaredName() == tbtResistance.CableNumber.DeclaredName())
                         {
                             break;
                         }
@@ -602,7 +602,7 @@ namespace USB_PDModule
 
                     else
                     {
-                        if (ModuleHelper.TestCable_P2.ToString() == tbtResistance.CableNumber.ToString())
+                        if (ModuleHelper.TestCable_P2.DeclaredName() == tbtResistance.CableNumber.DeclaredName())
                         {
                             break;
                         }
@@ -683,7 +683,7 @@ namespace USB_PDModule
                         break;
                 }
 
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug_Info, $"{channelName.ToString()} TBT Resistance value = {value} ohm", DebLogIdentifier.ScriptLog);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug_Info, $"{channelName.DeclaredName()} TBT Resistance value = {value} ohm", DebLogIdentifier.ScriptLog);
             }
             catch (Exception err)
             {

@@ -513,7 +513,7 @@ namespace USB_PDModule
                 else
                 {
                     // Out-of-range enums are logged with their name and produce null.
-                    m_Host.WriteToDebugLogger(DebugModeType.Error, "Invalid DP Alt Mode Test Enum " + testCaseEnum.ToString(), DebLogIdentifier.Module_ComplianceTest);
+                    m_Host.WriteToDebugLogger(DebugModeType.Error, "Invalid DP Alt Mode Test Enum " + testCaseEnum.DeclaredName(), DebLogIdentifier.Module_ComplianceTest);
                 }
             }
             catch (Exception ex)
@@ -747,7 +747,7 @@ namespace USB_PDModule
                 else
                 {
                     // Out-of-range enums are logged with their name and produce null.
-                    m_Host.WriteToDebugLogger(DebugModeType.Error, "Invalid SPT Enum " + testCaseEnum.ToString(), DebLogIdentifier.Module_ComplianceTest);
+                    m_Host.WriteToDebugLogger(DebugModeType.Error, "Invalid SPT Enum " + testCaseEnum.DeclaredName(), DebLogIdentifier.Module_ComplianceTest);
                 }
             }
             catch (Exception ex)

@@ -735,7 +735,7 @@ namespace USB_PDModule
             if (activeCTS == PDAppMode.ComplianceAdvanced)
             {
                 m_Host.WriteToDebugLogger(DebugModeType.Error, string.Format("USBPD : ModuleHelper : CheckIfTestCaseSupported() PDAppMode: {0} and dut:{1} TestCaseobj.m_ISsupported: {2}",
-                    activeCTS, dutType, testCaseObj.m_IsSupported), DebLogIdentifier.All);
+                    activeCTS.DeclaredName(), dutType.DeclaredName(), testCaseObj.m_IsSupported), DebLogIdentifier.All);
                 UpdatedProtocolTestList(dutType, testCaseObj);
             }
 
@@ -879,7 +879,7 @@ namespace USB_PDModule
             // "XXX" is returned if GetEnumDescription throws. The failure is logged at Info level,
             // not Error.
             string TestCaseDisplayName = "XXX";
-            string TestCaseName = testCaseEnum.ToString();
+            string TestCaseName = testCaseEnum.DeclaredName();
             try
             {
                 TestCaseDisplayName = testCaseEnum.GetEnumDescription();

@@ -959,10 +959,10 @@ namespace USB_PDModule
                     // columns are index from 1, SOP type, roles, ID, type, data rate, start and
                     // stop times, description, header in hex, and data bytes joined by "-".
                     strData += (i + 1).ToString().PadRight(5) + ",";
-                    strData += (list[i].sopType).ToString().PadRight(10) + ",";
-                    strData += (list[i].msgDataRole + "/" + list[i].msgPwrRole).ToString().PadRight(20) + ",";
+                    strData += (list[i].sopType).DeclaredName().PadRight(10) + ",";
+                    strData += (list[i].msgDataRole.DeclaredName() + "/" + list[i].msgPwrRole.DeclaredName()).ToString().PadRight(20) + ",";
                     strData += (list[i].msgID).ToString().PadRight(4) + ",";
-                    strData += (list[i].msgType).ToString().PadRight(LEN) + ",";
+                    strData += (list[i].msgType).DeclaredName().PadRight(LEN) + ",";
                     strData += FormatNumber(list[i].dDataRate, Units.NONE).ToString().PadRight(10) + ",";
                     // Times go through FormatTime with no unit conversion, so seconds are shown
                     // with an engineering prefix, for example "1.500 mS".

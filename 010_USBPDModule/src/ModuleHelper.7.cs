@@ -518,9 +518,9 @@ namespace USB_PDModule
                         if (msgList[i].m_MsgCategory == MsgCatagory.BIST)
                             continue;
 
-                        data.Add(pkt.sopType.ToString());
+                        data.Add(pkt.sopType.DeclaredName());
                         string strheaderDetails = ModuleHelper.GetHeaderDetails(pkt);
-                        data.Add(pkt.msgDataRole.ToString() + "/" + pkt.msgPwrRole.ToString() + strheaderDetails);
+                        data.Add(pkt.msgDataRole.DeclaredName() + "/" + pkt.msgPwrRole.DeclaredName() + strheaderDetails);
                         data.Add(pkt.msgID.ToString());
                         data.Add(pkt.msgType.DeclaredName());
                         if (pkt.msgType == MsgType.ProgrammableMessage)//PPS Timeout
@@ -584,7 +584,7 @@ namespace USB_PDModule
                         string strErrors = "";
                         foreach (PDMessageErrorDetails val in pkt.msgErrorLst)
                         {
-                            strErrors = strErrors + " " + val.PDErrType.ToString();
+                            strErrors = strErrors + " " + val.PDErrType.DeclaredName();
                         }
                         // The gap column holds the time from the previous message's stop to this
                         // message's start. The first row gets 0 and sets the reference.
@@ -606,8 +606,8 @@ namespace USB_PDModule
                         data.Add(pkt.ExtHeader);
                         data.Add(pkt.PdoByteList);
                         data.Add((int)pkt.sopType);
-                        data.Add(pkt.CurrentRp.ToString());
-                        data.Add(pkt.FPGAStopRp.ToString());
+                        data.Add(pkt.CurrentRp.DeclaredName());
+                        data.Add(pkt.FPGAStopRp.DeclaredName());
                         oPacketListTable.AddRowData(data);
                     }
                 }
@@ -645,9 +645,9 @@ namespace USB_PDModule
 
                         ArrayList data = new ArrayList();
                         PDMessage pkt = msglist[i];
-                        data.Add(pkt.sopType.ToString());
+                        data.Add(pkt.sopType.DeclaredName());
                         string strheaderDetails = ModuleHelper.GetHeaderDetails(pkt);
-                        data.Add(pkt.msgDataRole.ToString() + "/" + pkt.msgPwrRole.ToString() + strheaderDetails);
+                        data.Add(pkt.msgDataRole.DeclaredName() + "/" + pkt.msgPwrRole.DeclaredName() + strheaderDetails);
                         data.Add(pkt.msgID.ToString());
                         data.Add(pkt.msgType.DeclaredName());
                         if (pkt.msgType == MsgType.ProgrammableMessage)//PPS Timeout
@@ -699,7 +699,7 @@ namespace USB_PDModule
                         string strErrors = "";
                         foreach (PDMessageErrorDetails val in pkt.msgErrorLst)
                         {
-                            strErrors = strErrors + " " + val.PDErrType.ToString();
+                            strErrors = strErrors + " " + val.PDErrType.DeclaredName();
                         }
                         if (i == 0)
                         {
@@ -717,8 +717,8 @@ namespace USB_PDModule
                         data.Add(pkt.ExtHeader);
                         data.Add(pkt.PdoByteList);
                         data.Add((int)pkt.sopType);
-                        data.Add(pkt.CurrentRp.ToString());
-                        data.Add(pkt.FPGAStopRp.ToString());
+                        data.Add(pkt.CurrentRp.DeclaredName());
+                        data.Add(pkt.FPGAStopRp.DeclaredName());
                         string message = "";
                         for (int val1 = 0; val1 < data.Count; val1++)
                         {

@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using System.Windows;
 using System.Windows.Controls;
 using SelvaDex;
+using AppFrameWork;
 namespace USB_PDModule
 {
     public static partial class ModuleHelper
@@ -791,7 +792,7 @@ namespace USB_PDModule
                 if (tstObj != null)
                 {
                     tstObj.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                    tstObj.UpdateTestDesc("VIF value for " + en.ToString() + " is missing. Please load the VIF and try again", -1);
+                    tstObj.UpdateTestDesc("VIF value for " + en.DeclaredName() + " is missing. Please load the VIF and try again", -1);
                 }
                 return false;
             }

@@ -41,7 +41,7 @@ namespace USB_PDModule
                 {
                     tstObj.UpdateTestResult(TestResult.FAIL);
                     if (IsDesNeeded)
-                        tstObj.UpdateTestDesc("VIF value for " + en.ToString() + " is missing. Please load the right VIF and try again", -1);
+                        tstObj.UpdateTestDesc("VIF value for " + en.DeclaredName() + " is missing. Please load the right VIF and try again", -1);
                 }
                 return false;
             }
@@ -58,7 +58,7 @@ namespace USB_PDModule
             {
                 if (tstObj != null)
                 {
-                    tstObj.AddErrorDescription("VIF value for " + en.ToString() + " is missing. Please load the right VIF and try again");
+                    tstObj.AddErrorDescription("VIF value for " + en.DeclaredName() + " is missing. Please load the right VIF and try again");
                 }
                 return false;
             }
@@ -76,7 +76,7 @@ namespace USB_PDModule
                 {
                     tstObj.UpdateTestResult(TestResult.FAIL);
                     if (IsDesNeeded)
-                        tstObj.UpdateTestDesc("VIF value for " + en.ToString() + " is missing. Please check the VIF and try again", -1);
+                        tstObj.UpdateTestDesc("VIF value for " + en.DeclaredName() + " is missing. Please check the VIF and try again", -1);
                 }
                 return false;
             }

@@ -146,7 +146,7 @@ namespace USB_PDModule
         public static string FW_Location()
         {
             string path;
-            string m_fw = FWAppObj.FWHost.ApplicationType.ToString();
+            string m_fw = FWAppObj.FWHost.ApplicationType.DeclaredName();
             // The folder name is the application type name. Two special cases override it, and the
             // VDPWR_EPR read mode is checked last, so it wins over the GRLEValidator mapping.
             if (FWAppObj.FWHost.ApplicationType == AppType.GRLEValidator)
@@ -291,7 +291,7 @@ namespace USB_PDModule
 
             // This logs once per call, even after an exception, so the trace always shows the
             // final flag value.
-            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug_Mode, $"Present Test case {currentTestCaseEnum} EPR Flag Status {retVal} and enableForNonTestCases {enableForNonTestCases}");
+            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug_Mode, $"Present Test case {currentTestCaseEnum.DeclaredName()} EPR Flag Status {retVal} and enableForNonTestCases {enableForNonTestCases}");
 
             return retVal;
         }

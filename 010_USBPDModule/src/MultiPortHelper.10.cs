@@ -59,9 +59,9 @@ namespace USB_PDModule
                                 // isADC picks raw ADC counts; otherwise the converted values are
                                 // written, while the summary rows always use converted values.
                                 if (isADC)
-                                    dataTable.Rows.Add(dmaRead.Channel, dmaRead.DMAADC[k]);
+                                    dataTable.Rows.Add(dmaRead.Channel.DeclaredName(), dmaRead.DMAADC[k]);
                                 else
-                                    dataTable.Rows.Add(dmaRead.Channel, dmaRead.DMAConvertedVal[k]);
+                                    dataTable.Rows.Add(dmaRead.Channel.DeclaredName(), dmaRead.DMAConvertedVal[k]);
                             }
                         }
                         else
@@ -88,7 +88,7 @@ namespace USB_PDModule
                     for (int j = 0; j < streamerInfos[chIndex].Count; j++)
                     {
                         var dmaRead = streamerInfos[chIndex][j];
-                        dataTable.Rows.Add(dmaRead.Channel, dmaRead.MinConvertedValue, dmaRead.MaxConvertedValue, dmaRead.AvgConvertedValue);
+                        dataTable.Rows.Add(dmaRead.Channel.DeclaredName(), dmaRead.MinConvertedValue, dmaRead.MaxConvertedValue, dmaRead.AvgConvertedValue);
                     }
                 }
 

@@ -93,7 +93,7 @@ namespace USB_PDModule
                         {
                             objMeasurementupdate.resultVBUSvolt = TestResult.Incomplete;
                             tempValTestResultVBUS.UpdateTestResult(TestResult.Incomplete);
-                            tempValTestResultVBUS.UpdateTestDesc(string.Format("{0}could not load expected current", FWAppObj.FWHost.ApplicationType), -1, false);
+                            tempValTestResultVBUS.UpdateTestDesc(string.Format("{0}could not load expected current", FWAppObj.FWHost.ApplicationType.DeclaredName()), -1, false);
                         }
                         else
                         {
@@ -161,7 +161,7 @@ namespace USB_PDModule
                             // changing it to TestFail.
                             objMeasurementupdate.resultVBUSvolt = TestResult.Incomplete;
                             tempValTestResultVBUS.UpdateTestResult(TestResult.Incomplete);
-                            tempValTestResultVBUS.UpdateTestDesc(string.Format("{0} could not load expected current", FWAppObj.FWHost.ApplicationType), -1, false);
+                            tempValTestResultVBUS.UpdateTestDesc(string.Format("{0} could not load expected current", FWAppObj.FWHost.ApplicationType.DeclaredName()), -1, false);
                             if (obtVoltage < dVbusMinLimit || obtVoltage > dVbusMaxLimit)
                             {
                                 objMeasurementupdate.resultVBUSvolt = TestResult.TestFail;
@@ -205,7 +205,7 @@ namespace USB_PDModule
                                             if (obtVcVoltage < PDSpecLimits.vconnSafe5V_Min || obtVcVoltage > PDSpecLimits.vconnSafe5V_Max)
                                             {
                                                 tempValTestResultVCONN.UpdateTestResult(TestResult.Incomplete);
-                                                tempValTestResultVCONN.UpdateTestDesc(string.Format("{0} could not load expected current", FWAppObj.FWHost.ApplicationType), -1, false);
+                                                tempValTestResultVCONN.UpdateTestDesc(string.Format("{0} could not load expected current", FWAppObj.FWHost.ApplicationType.DeclaredName()), -1, false);
                                                 objMeasurementupdate.resultVCONNvolt = TestResult.Incomplete;
                                             }
                                             else
@@ -232,7 +232,7 @@ namespace USB_PDModule
                                                 else
                                                 {
                                                     tempValTestResultVCONN.UpdateTestResult(TestResult.Incomplete);
-                                                    tempValTestResultVCONN.UpdateTestDesc(string.Format("{0} could not load expected current", FWAppObj.FWHost.ApplicationType), -1, false);
+                                                    tempValTestResultVCONN.UpdateTestDesc(string.Format("{0} could not load expected current", FWAppObj.FWHost.ApplicationType.DeclaredName()), -1, false);
                                                     objMeasurementupdate.resultVCONNvolt = TestResult.Incomplete;
                                                 }
                                             }
@@ -262,7 +262,7 @@ namespace USB_PDModule
                             {
                                 objMeasurementupdate.resultVCONNvolt = TestResult.Incomplete;
                                 tempValTestResultVCONN.UpdateTestResult(TestResult.Incomplete);
-                                tempValTestResultVCONN.UpdateTestDesc(string.Format("{0} could not load expected current", FWAppObj.FWHost.ApplicationType), -1, false);
+                                tempValTestResultVCONN.UpdateTestDesc(string.Format("{0} could not load expected current", FWAppObj.FWHost.ApplicationType.DeclaredName()), -1, false);
                             }
                             else
                             {

@@ -351,7 +351,7 @@ namespace USB_PDModule
                     if (voltageChannel == LSADC_Channel.PD_VOLTAGE_IN || voltageChannel == LSADC_Channel.VBUS_DMA_VOLTAGE)
                     {
 
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"DMA voltage: {LSADC_Channel.VBUS_DMA_VOLTAGE}: {actualVoltage}", DebLogIdentifier.NONE);
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"DMA voltage: {LSADC_Channel.VBUS_DMA_VOLTAGE.DeclaredName()}: {actualVoltage}", DebLogIdentifier.NONE);
 
                         // The first argument of GetResistance selects port A resistance data in
                         // the port-A branches and port B data in the port-B branches.
@@ -390,7 +390,7 @@ namespace USB_PDModule
                     }
                     else if (voltageChannel == LSADC_Channel.PD_VOLTAGE_IN_PORTB || voltageChannel == LSADC_Channel.VBUS_DMA_VOLTAGE_PORTB)
                     {
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"DMA voltage: {LSADC_Channel.VBUS_DMA_VOLTAGE_PORTB}: {actualVoltage}", DebLogIdentifier.NONE);
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"DMA voltage: {LSADC_Channel.VBUS_DMA_VOLTAGE_PORTB.DeclaredName()}: {actualVoltage}", DebLogIdentifier.NONE);
                         R1 = ModuleHelper.GetResistance(false, TBT_RESISTANCE_CHANNEL.TBT_RESISTANCE_CHN_STEP_1, LSADC_Channel.VBUS_DMA_VOLTAGE_PORTB, ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
                         VConnPortBLastPort = R1 * vconnB;
 
@@ -420,7 +420,7 @@ namespace USB_PDModule
                     }
                     else if (voltageChannel == LSADC_Channel.VCONN_VOLTAGE_CC1)
                     {
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"DMA voltage: {LSADC_Channel.VCONN_VOLTAGE_CC1}: {actualVoltage}", DebLogIdentifier.NONE);
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"DMA voltage: {LSADC_Channel.VCONN_VOLTAGE_CC1.DeclaredName()}: {actualVoltage}", DebLogIdentifier.NONE);
 
                         R1 = ModuleHelper.GetResistance(true, TBT_RESISTANCE_CHANNEL.TBT_RESISTANCE_CHN_STEP_2, LSADC_Channel.VBUS_DMA_VOLTAGE, ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
                         VConnLastPort = R1 * vconnA;
@@ -440,7 +440,7 @@ namespace USB_PDModule
                     }
                     else if (voltageChannel == LSADC_Channel.VCONN_VOLTAGE_CC2)
                     {
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"DMA voltage: {LSADC_Channel.VCONN_VOLTAGE_CC2}: {actualVoltage}", DebLogIdentifier.NONE);
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"DMA voltage: {LSADC_Channel.VCONN_VOLTAGE_CC2.DeclaredName()}: {actualVoltage}", DebLogIdentifier.NONE);
 
                         R1 = ModuleHelper.GetResistance(true, TBT_RESISTANCE_CHANNEL.TBT_RESISTANCE_CHN_VBUS, LSADC_Channel.VBUS_DMA_VOLTAGE, ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
                         VConnLastPort = R1 * vconnA;
@@ -460,7 +460,7 @@ namespace USB_PDModule
                     }
                     else if (voltageChannel == LSADC_Channel.VCONN_VOLTAGE_CC1_PORTB)
                     {
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"DMA voltage: {LSADC_Channel.VCONN_VOLTAGE_CC1_PORTB}: {actualVoltage}", DebLogIdentifier.NONE);
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"DMA voltage: {LSADC_Channel.VCONN_VOLTAGE_CC1_PORTB.DeclaredName()}: {actualVoltage}", DebLogIdentifier.NONE);
                         R1 = ModuleHelper.GetResistance(false, TBT_RESISTANCE_CHANNEL.TBT_RESISTANCE_CHN_STEP_2, LSADC_Channel.VBUS_DMA_VOLTAGE, ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
                         VConnLastPort = R1 * vconnA;
 
@@ -476,7 +476,7 @@ namespace USB_PDModule
                     }
                     else if (voltageChannel == LSADC_Channel.VCONN_VOLTAGE_CC2_PORTB)
                     {
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"DMA voltage: {LSADC_Channel.VCONN_VOLTAGE_CC2_PORTB}: {actualVoltage}", DebLogIdentifier.NONE);
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"DMA voltage: {LSADC_Channel.VCONN_VOLTAGE_CC2_PORTB.DeclaredName()}: {actualVoltage}", DebLogIdentifier.NONE);
                         R1 = ModuleHelper.GetResistance(false, TBT_RESISTANCE_CHANNEL.TBT_RESISTANCE_CHN_VBUS, LSADC_Channel.VBUS_DMA_VOLTAGE, ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index]);
                         VConnLastPort = R1 * vconnA;
 

@@ -457,19 +457,19 @@ namespace USB_PDModule
                         if (crnt_Meas > 0.9)
                         {
                             valTestResult.UpdateTestResult(TestResult.FAIL);
-                            valTestResult.UpdateTestDesc(OriginType.DUT.ToString() + " ceased the VCONN current at :" + crnt_Meas.ToString("#0.#####") + "A Spec Limit [" + vcMinLimit.ToString()
+                            valTestResult.UpdateTestDesc(OriginType.DUT.DeclaredName() + " ceased the VCONN current at :" + crnt_Meas.ToString("#0.#####") + "A Spec Limit [" + vcMinLimit.ToString()
                                 + "  ~900mA] VCONN. Measured at " + vcEloadAsrtLst.dStartTime, -1);
                         }
                         else if (crnt_Meas < 0.1)
                         {
                             valTestResult.UpdateTestResult(TestResult.ERROR);
-                            valTestResult.UpdateTestDesc(OriginType.TESTER.ToString() + " could not increase VCONN e-Load. Measured VCONN is :" + crnt_Meas.ToString("#0.#####") + " A at " + vcEloadAsrtLst.dStartTime, -1);
+                            valTestResult.UpdateTestDesc(OriginType.TESTER.DeclaredName() + " could not increase VCONN e-Load. Measured VCONN is :" + crnt_Meas.ToString("#0.#####") + " A at " + vcEloadAsrtLst.dStartTime, -1);
 
                         }
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.PASS);
-                            valTestResult.UpdateTestDesc(OriginType.DUT.ToString() + " ceased the VCONN current at :" + crnt_Meas.ToString("#0.#####") + " A :Spec Limit["
+                            valTestResult.UpdateTestDesc(OriginType.DUT.DeclaredName() + " ceased the VCONN current at :" + crnt_Meas.ToString("#0.#####") + " A :Spec Limit["
                                 + vcMinLimit.ToString() + "  ~ 900mA].  Measured at " + vcEloadAsrtLst.dStartTime, -1);
                         }
                         valTestResult.MapPacketDetails(vcEloadAsrtLst);
@@ -477,7 +477,7 @@ namespace USB_PDModule
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.ERROR);
-                        valTestResult.UpdateTestDesc(OriginType.TESTER.ToString() + " could not increase VCONN e-Load.", -1);
+                        valTestResult.UpdateTestDesc(OriginType.TESTER.DeclaredName() + " could not increase VCONN e-Load.", -1);
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("portNo-{0},Assertions count P1-{1},Assertions count P2-{2}",
                         portNo, objComm.m_StrmSrv.GetAssertionMsgs.Count, objComm.m_StrmSrv.GetAssertionMsgs_PortB.Count), DebLogIdentifier.Category3);
                     }
@@ -499,7 +499,7 @@ namespace USB_PDModule
                     {
                         valTestResult.UpdateTestResult(TestResult.PASS);
                     }
-                    valTestResult.UpdateTestDesc(OriginType.DUT.ToString() + " ceased the VCONN current at :" + dCurrentFb.ToString("#0.#####") + " A :Spec Limit[" +
+                    valTestResult.UpdateTestDesc(OriginType.DUT.DeclaredName() + " ceased the VCONN current at :" + dCurrentFb.ToString("#0.#####") + " A :Spec Limit[" +
                         vcMinLimit.ToString() + " ~ 900mA].", -1);
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("dCur-{0},dVolt-{1},dTimeout-{2},vcMinLimit-{3}", dCurrentFb, dVoltFb, dTimeOutFb, vcMinLimit), DebLogIdentifier.Category3);
                 }

@@ -178,7 +178,7 @@ namespace USB_PDModule
 						FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.MINIMAL, "PDmesgtype- " + pdMagPrime.msgType.DeclaredName() + "Time: " + pdMagPrime.dStopTime.ToString());
 					/////////////////////// For Sourcing vconn 
 
-					PDTestResult VCONNSrc1 = new PDTestResult("PT_" + testInfo.TestCaseEnum.ToString() + "_DUT_Src_1_2", 0);
+					PDTestResult VCONNSrc1 = new PDTestResult("PT_" + testInfo.TestCaseEnum.DeclaredName() + "_DUT_Src_1_2", 0);
 					msggrpVconn.cfgType = FwMsgCfgType.TIME_DEFINED;
 					this.DevPdCtrl.ConfigGroupMsgs(msggrpVconn, FwMsgGroupCategory.Dummy);
 					objHelper.GetMsgCount(1);
@@ -194,7 +194,7 @@ namespace USB_PDModule
 					testInfo.TestResultObject.AddTest(VCONNSrc1);
 
 
-					PDTestResult VCONNSrc2 = new PDTestResult(testInfo.TestCaseEnum.ToString() + "DUT_Src_7", 1);
+					PDTestResult VCONNSrc2 = new PDTestResult(testInfo.TestCaseEnum.DeclaredName() + "DUT_Src_7", 1);
 					ValidateMsgSeq Reqsrcsts = new ValidateMsgSeq(MsgType.VCONN_SWAP, true, 0, SOP_TYPE.SOP, 0, MsgTypeSec.VDM_NOT_BRIVATRA_SPL);
 
 					ValidateMsgSeq PsRdysts = new ValidateMsgSeq(MsgType.ACCEPT, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.VDM_NOT_BRIVATRA_SPL);
@@ -236,7 +236,7 @@ namespace USB_PDModule
 					// null.
 					if (cDut != null)
 					{
-						PDTestResult VCONNSrc3 = new PDTestResult("PT_" + testInfo.TestCaseEnum.ToString() + "_DUT_Src_3_4", 0);
+						PDTestResult VCONNSrc3 = new PDTestResult("PT_" + testInfo.TestCaseEnum.DeclaredName() + "_DUT_Src_3_4", 0);
 						msggrpVconn.cfgType = FwMsgCfgType.TIME_DEFINED;
 						objHelper.GetMsgCount(1);
 						this.DevPdCtrl.ConfigGroupMsgs(msggrpVconn, FwMsgGroupCategory.Dummy);
@@ -297,11 +297,11 @@ namespace USB_PDModule
 					if (ModuleHelper.Enable_Ra)
 						TempActiveLine = Status.Disabled;
 
-					PDTestResult VCONNSnk1 = new PDTestResult(testInfo.TestCaseEnum.ToString() + "DUT_Snk_7", 1);
+					PDTestResult VCONNSnk1 = new PDTestResult(testInfo.TestCaseEnum.DeclaredName() + "DUT_Snk_7", 1);
 					ValidateTypeCSourcingVCONN(ref VCONNSnk1, objHelper.m_StrmSrv.GetCCLineMsg.Last(), TempActiveLine, CABLECapabilitiesCheck_CCline, false, configSetting, false);
 					testInfo.TestResultObject.AddTest(VCONNSnk1);
 
-					PDTestResult VCONNSnk2 = new PDTestResult("PT_" + testInfo.TestCaseEnum.ToString() + "_DUT_Snk_8_9", 0);
+					PDTestResult VCONNSnk2 = new PDTestResult("PT_" + testInfo.TestCaseEnum.DeclaredName() + "_DUT_Snk_8_9", 0);
 					this.DevPdCtrl.ConfigGroupMsgs(msggrpVconn, FwMsgGroupCategory.Dummy);
 					objHelper.GetMsgCount(1);
 					this.DevPdCtrl.SetControllerConfiguration(ControllerConfigEnum.GET_CHRGNG_LSADC_VALUE);
@@ -327,7 +327,7 @@ namespace USB_PDModule
 						objHelper.WaitFor(msggrpVconn.GetTotalTime_TxRx() + 3000);
 						GetUpdatedMsgs();
 
-						PDTestResult VCONNSnk3 = new PDTestResult("PT_" + testInfo.TestCaseEnum.ToString() + "_DUT_Snk_12_13", 0);
+						PDTestResult VCONNSnk3 = new PDTestResult("PT_" + testInfo.TestCaseEnum.DeclaredName() + "_DUT_Snk_12_13", 0);
 						// CCLineVconnReqMsg is dereferenced here without a null check, so if the
 						// first swap returned null the exception is caught below and the result
 						// becomes false.

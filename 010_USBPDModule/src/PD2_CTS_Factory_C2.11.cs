@@ -176,13 +176,13 @@ namespace USB_PDModule
                 {
                     // Discover ID
 
-                    var result1 = new PDTestResult(testInfo.TestCaseEnum.ToString() +"_1", 1);
+                    var result1 = new PDTestResult(testInfo.TestCaseEnum.DeclaredName() +"_1", 1);
                     // The numbers 1, 2, 3, 5 and 7 given to the results are the sub-test indices
                     // used in the report; 4 and 6 are not created in this method.
-                    var result2 = new PDTestResult(testInfo.TestCaseEnum.ToString() + "_2", 2);
-                    var result3 = new PDTestResult(testInfo.TestCaseEnum.ToString() + "_3", 3);
-                    var result5 = new PDTestResult(testInfo.TestCaseEnum.ToString() + "_5", 5);
-                    var result7 = new PDTestResult(testInfo.TestCaseEnum.ToString() + "_7", 7);
+                    var result2 = new PDTestResult(testInfo.TestCaseEnum.DeclaredName() + "_2", 2);
+                    var result3 = new PDTestResult(testInfo.TestCaseEnum.DeclaredName() + "_3", 3);
+                    var result5 = new PDTestResult(testInfo.TestCaseEnum.DeclaredName() + "_5", 5);
+                    var result7 = new PDTestResult(testInfo.TestCaseEnum.DeclaredName() + "_7", 7);
 
 
 

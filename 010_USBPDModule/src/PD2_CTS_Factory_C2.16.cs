@@ -318,7 +318,7 @@ namespace USB_PDModule
                 DevPdCtrl.SetControllerConfiguration(ControllerConfigEnum.SREQTSTR);
                 objHelper.WaitFor(6000);
                 GetUpdatedMsgs(0);
-                PDTestResult testResult = new PDTestResult(testObj.TestCaseEnum.ToString() + "_1", 1);
+                PDTestResult testResult = new PDTestResult(testObj.TestCaseEnum.DeclaredName() + "_1", 1);
                 ValidatePRSwap_TesterInit(objHelper.m_StrmSrv.GetCCLineMsg, testResult, enConfig);
 
                 testObj.TestResultObject.AddTest(testResult);

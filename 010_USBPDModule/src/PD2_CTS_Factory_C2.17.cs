@@ -188,7 +188,7 @@ namespace USB_PDModule
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult((TestResult)TestResult.NA);
-                    testObj.TestResultObject.UpdateTestDesc("Test is not applicable for " + DUTType.ToString() + " DUT's", -1);
+                    testObj.TestResultObject.UpdateTestDesc("Test is not applicable for " + DUTType.DeclaredName() + " DUT's", -1);
                 }
 
                 // The waveform image is captured with the same ADC channels that were sampled
@@ -323,7 +323,7 @@ namespace USB_PDModule
                         DevPdCtrl.SetControllerConfiguration(ControllerConfigEnum.START_DRIVING_WAVEFORM);
                         objHelper.WaitFor(5000);
                         GetUpdatedMsgs();
-                        PDTestResult PowerAccPPC1 = new PDTestResult(testObj.TestCaseEnum.ToString() + "_1", 1);
+                        PDTestResult PowerAccPPC1 = new PDTestResult(testObj.TestCaseEnum.DeclaredName() + "_1", 1);
                         ValidatePRSwap_TesterInit(objHelper.m_StrmSrv.GetCCLineMsg, PowerAccPPC1, ControllerConfigEnum.PORTA_TESTER_SRC);
                         testObj.TestResultObject.AddTest(PowerAccPPC1);
                         // The transition checks continue when the swap is NotProper or is a clean
@@ -439,7 +439,7 @@ namespace USB_PDModule
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult((AppFrameWork.TestResult)AppFrameWork.TestResult.NA);
-                    testObj.TestResultObject.UpdateTestDesc("Test is not applicable for " + DUTType.ToString() + " DUT's");
+                    testObj.TestResultObject.UpdateTestDesc("Test is not applicable for " + DUTType.DeclaredName() + " DUT's");
                 }
             }
             catch (Exception exp)

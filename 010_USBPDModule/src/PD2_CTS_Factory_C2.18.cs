@@ -71,7 +71,7 @@ namespace USB_PDModule
 
                         // The result starts as Ignore and becomes Passed only once
                         // Sink_Capabilities is found.
-                        PDSecTest objPdTest = new PDSecTest(testObj.TestCaseEnum.ToString() + "_1", "", TestResult.Ignore);
+                        PDSecTest objPdTest = new PDSecTest(testObj.TestCaseEnum.DeclaredName() + "_1", "", TestResult.Ignore);
                         if (objPdMsg != null)
                         {
                             objPdTest.UpdateTestResult(TestResult.Passed);
@@ -356,7 +356,7 @@ namespace USB_PDModule
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NA);
-                    testObj.TestResultObject.UpdateTestDesc("Test is not applicable for " + DUTType.ToString() + " DUT's", -1);
+                    testObj.TestResultObject.UpdateTestDesc("Test is not applicable for " + DUTType.DeclaredName() + " DUT's", -1);
                 }
             }
             catch (Exception ex)

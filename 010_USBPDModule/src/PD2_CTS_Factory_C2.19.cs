@@ -478,7 +478,7 @@ namespace USB_PDModule
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                    testObj.TestResultObject.UpdateTestDesc("Test is not applicable for " + DUTType.ToString() + " DUT's");
+                    testObj.TestResultObject.UpdateTestDesc("Test is not applicable for " + DUTType.DeclaredName() + " DUT's");
                 }
             }
             catch (Exception ex)

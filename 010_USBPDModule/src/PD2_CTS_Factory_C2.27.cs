@@ -194,17 +194,17 @@ namespace USB_PDModule
                                         if (status && PortStatus.Value == SelvaDex.Status.Ok)
                                         {
                                             testObj.UpdateTestResult(TestResult.Passed);
-                                            testObj.UpdateTestDesc(string.Format("UUT respond {0} message to {1}.VIF field {2} value is {3}", uutMsg.msgType, pDMessage.msgType, USB_PD_Module_C2_Enums.Port_1_AFE_OC.ToString(), PortStatus.Value));
+                                            testObj.UpdateTestDesc(string.Format("UUT respond {0} message to {1}.VIF field {2} value is {3}", uutMsg.msgType.DeclaredName(), pDMessage.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Port_1_AFE_OC.DeclaredName(), PortStatus.Value.DeclaredName()));
                                         }
                                         else if (status && PortStatus.Value == SelvaDex.Status.Fail)
                                         {
                                             testObj.UpdateTestResult(TestResult.Failed);
-                                            testObj.UpdateTestDesc(string.Format("UUT respond {0} message to {1}.VIF field {2} value is {3}", uutMsg.msgType, pDMessage.msgType, USB_PD_Module_C2_Enums.Port_1_AFE_OC.ToString(), PortStatus.Value));
+                                            testObj.UpdateTestDesc(string.Format("UUT respond {0} message to {1}.VIF field {2} value is {3}", uutMsg.msgType.DeclaredName(), pDMessage.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Port_1_AFE_OC.DeclaredName(), PortStatus.Value.DeclaredName()));
                                         }
                                         else
                                         {
                                             testObj.UpdateTestResult(TestResult.Failed);
-                                            testObj.UpdateTestDesc(string.Format("UUT respond {0} message to {1}.VIF field {2} is missing", uutMsg.msgType, pDMessage.msgType, USB_PD_Module_C2_Enums.Port_1_AFE_OC.ToString()));
+                                            testObj.UpdateTestDesc(string.Format("UUT respond {0} message to {1}.VIF field {2} is missing", uutMsg.msgType.DeclaredName(), pDMessage.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Port_1_AFE_OC.DeclaredName()));
                                         }
                                     }
                                     else if (testermode == ControllerConfigEnum.Source)
@@ -215,17 +215,17 @@ namespace USB_PDModule
                                         if (status && PortStatus.Value == SelvaDex.Status.Ok)
                                         {
                                             testObj.UpdateTestResult(TestResult.Passed);
-                                            testObj.UpdateTestDesc(string.Format("UUT respond {0} message to {1}.VIF field {2} value is {3}", uutMsg.msgType, pDMessage.msgType, USB_PD_Module_C2_Enums.Port_2_AFE_OC.ToString(), PortStatus.Value));
+                                            testObj.UpdateTestDesc(string.Format("UUT respond {0} message to {1}.VIF field {2} value is {3}", uutMsg.msgType.DeclaredName(), pDMessage.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Port_2_AFE_OC.DeclaredName(), PortStatus.Value.DeclaredName()));
                                         }
                                         else if (status && PortStatus.Value == SelvaDex.Status.Fail)
                                         {
                                             testObj.UpdateTestResult(TestResult.Failed);
-                                            testObj.UpdateTestDesc(string.Format("UUT respond {0} message to {1}.VIF field {2} value is {3}", uutMsg.msgType, pDMessage.msgType, USB_PD_Module_C2_Enums.Port_2_AFE_OC.ToString(), PortStatus.Value));
+                                            testObj.UpdateTestDesc(string.Format("UUT respond {0} message to {1}.VIF field {2} value is {3}", uutMsg.msgType.DeclaredName(), pDMessage.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Port_2_AFE_OC.DeclaredName(), PortStatus.Value.DeclaredName()));
                                         }
                                         else
                                         {
                                             testObj.UpdateTestResult(TestResult.Failed);
-                                            testObj.UpdateTestDesc(string.Format("UUT respond {0} message to {1}.VIF field {2} is missing", uutMsg.msgType, pDMessage.msgType, USB_PD_Module_C2_Enums.Port_2_AFE_OC.ToString()));
+                                            testObj.UpdateTestDesc(string.Format("UUT respond {0} message to {1}.VIF field {2} is missing", uutMsg.msgType.DeclaredName(), pDMessage.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Port_2_AFE_OC.DeclaredName()));
                                         }
                                     }
                                 }

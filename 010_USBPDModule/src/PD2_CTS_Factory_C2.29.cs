@@ -206,22 +206,22 @@ namespace USB_PDModule
                 switch (sopType)
                 {
                     case SOP_TYPE.SOP:
-                        sopTypeVifDescription = Enum.GetName(typeof(USB_PD_Module_C2_Enums), USB_PD_Module_C2_Enums.Message_DUT_SINK);
+                        sopTypeVifDescription = USB_PD_Module_C2_Enums.Message_DUT_SINK.DeclaredName();
                         break;
                     case SOP_TYPE.SOP1:
-                        sopTypeVifDescription = Enum.GetName(typeof(USB_PD_Module_C2_Enums), USB_PD_Module_C2_Enums.Message_DFP_Cable);
+                        sopTypeVifDescription = USB_PD_Module_C2_Enums.Message_DFP_Cable.DeclaredName();
                         break;
                     case SOP_TYPE.SOP2:
-                        sopTypeVifDescription = Enum.GetName(typeof(USB_PD_Module_C2_Enums), USB_PD_Module_C2_Enums.Message_UFP_Cable);
+                        sopTypeVifDescription = USB_PD_Module_C2_Enums.Message_UFP_Cable.DeclaredName();
                         break;
                     case SOP_TYPE.SOP1_DBG:
-                        sopTypeVifDescription = Enum.GetName(typeof(USB_PD_Module_C2_Enums), USB_PD_Module_C2_Enums.Message_DFP_Cable_DBG);
+                        sopTypeVifDescription = USB_PD_Module_C2_Enums.Message_DFP_Cable_DBG.DeclaredName();
                         break;
                     case SOP_TYPE.SOP2_DBG:
-                        sopTypeVifDescription = Enum.GetName(typeof(USB_PD_Module_C2_Enums), USB_PD_Module_C2_Enums.Message_UFP_Cable_DBG);
+                        sopTypeVifDescription = USB_PD_Module_C2_Enums.Message_UFP_Cable_DBG.DeclaredName();
                         break;
                     default:
-                        sopTypeVifDescription = sopType.ToString();
+                        sopTypeVifDescription = sopType.DeclaredName();
                         break;
                 }
             }

@@ -400,9 +400,9 @@ namespace USB_PDModule
                 }
                 // The three sub-results are indexed 0, 1 and 2. They correspond to no-noise idle,
                 // idle after forward noise, and the 600 kHz differential noise capture.
-                PDTestResult provres = new PDTestResult(testObj.DisplayName + "1_Tstr" + ContllConfig.ToString(), 0);
-                PDTestResult provres1 = new PDTestResult(testObj.DisplayName + "2_Tstr" + ContllConfig.ToString(), 1);
-                PDTestResult provres2 = new PDTestResult(testObj.DisplayName + "3_Tstr" + ContllConfig.ToString(), 2);
+                PDTestResult provres = new PDTestResult(testObj.DisplayName + "1_Tstr" + ContllConfig.DeclaredName(), 0);
+                PDTestResult provres1 = new PDTestResult(testObj.DisplayName + "2_Tstr" + ContllConfig.DeclaredName(), 1);
+                PDTestResult provres2 = new PDTestResult(testObj.DisplayName + "3_Tstr" + ContllConfig.DeclaredName(), 2);
 
                 DevPdCtrl.SetControllerConfiguration(ControllerConfigEnum.REMOVE_NOISE);
 

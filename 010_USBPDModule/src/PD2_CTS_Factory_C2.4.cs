@@ -397,9 +397,9 @@ namespace USB_PDModule
                 }
                 PDTestResult PDBistTestData_BIST_CntObj;
 
-                PDBistTestData_BIST_CntObj = new PDTestResult(testInfo.TestName + "_" + BistDatatestCaseNo + "_Tstr" + modeTester.ToString(), 0);
-                PDTestResult PDNoiseGrp1 = new PDTestResult(testInfo.TestName + "_" + NoiseGrpTestCasNo + "_Tstr" + modeTester.ToString() + "NoiseGrp1", 1);
-                PDTestResult PDNoiseGrp2 = new PDTestResult(testInfo.TestName + "_" + NoiseGrpTestCasNo1 + "_Tstr" + modeTester.ToString() + noiseGrp.ToString(), 2);
+                PDBistTestData_BIST_CntObj = new PDTestResult(testInfo.TestName + "_" + BistDatatestCaseNo + "_Tstr" + modeTester.DeclaredName(), 0);
+                PDTestResult PDNoiseGrp1 = new PDTestResult(testInfo.TestName + "_" + NoiseGrpTestCasNo + "_Tstr" + modeTester.DeclaredName() + "NoiseGrp1", 1);
+                PDTestResult PDNoiseGrp2 = new PDTestResult(testInfo.TestName + "_" + NoiseGrpTestCasNo1 + "_Tstr" + modeTester.DeclaredName() + noiseGrp.ToString(), 2);
 
                 //Send BistData Message
                 FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Sending BIST Test Data message..." + PDBistTestData_BIST_CntObj.TestName));

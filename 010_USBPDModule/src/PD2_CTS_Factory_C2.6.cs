@@ -226,7 +226,7 @@ namespace USB_PDModule
                 DevPdCtrl.IsTesterCommEn = true;
                 DevPdCtrl.ConfigGroupMsgs(GrMsgs, FwMsgGroupCategory.Raw_TCPF_Msgs);
                 DevPdCtrl.SetControllerConfiguration(ControllerConfigEnum.SendTestMsg);
-                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Sent " + tempMsg.ToString() + " messages...", StatusType.NORMAL)); ;
+                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Sent " + tempMsg.DeclaredName() + " messages...", StatusType.NORMAL)); ;
 
                 objHelper.WaitFor(GrMsgs.GetTotalTime_TxRx() + 2000);
                 GetUpdatedMsgs(0);
@@ -315,7 +315,7 @@ namespace USB_PDModule
                         if (ResObjMsg2.msgID == firstID)
                         {
                             subtestObj1.UpdateTestResult(TestResult.Pass);
-                            subtestObj1.UpdateTestDesc("Message-ID initialization for " + tempMsg.ToString() + " is incremented.");
+                            subtestObj1.UpdateTestDesc("Message-ID initialization for " + tempMsg.DeclaredName() + " is incremented.");
 
                             testObj.AddSecTest(testObj.MapPacetDetails_PD2(subtestObj1, ResObjMsg2), true);
 
@@ -323,7 +323,7 @@ namespace USB_PDModule
                         else
                         {
                             subtestObj1.UpdateTestResult(TestResult.Fail);
-                            subtestObj1.UpdateTestDesc("Message-ID initialization for " + tempMsg.ToString() + " is not incremented.");
+                            subtestObj1.UpdateTestDesc("Message-ID initialization for " + tempMsg.DeclaredName() + " is not incremented.");
                             testObj.AddSecTest(testObj.MapPacetDetails_PD2(subtestObj1, ResObjMsg2), true);
                         }
                     }
@@ -359,13 +359,13 @@ namespace USB_PDModule
                         if (ResObjMsg3.msgID == secID)
                         {
                             subtestObj2.UpdateTestResult(TestResult.Pass);
-                            subtestObj2.UpdateTestDesc("Message-ID initialization for " + tempMsg.ToString() + " is incremented.");
+                            subtestObj2.UpdateTestDesc("Message-ID initialization for " + tempMsg.DeclaredName() + " is incremented.");
                             testObj.AddSecTest(testObj.MapPacetDetails_PD2(subtestObj2, ResObjMsg3), true);
                         }
                         else
                         {
                             subtestObj2.UpdateTestResult(TestResult.Fail);
-                            subtestObj2.UpdateTestDesc("Message-ID initialization for " + tempMsg.ToString() + " is not incremented.");
+                            subtestObj2.UpdateTestDesc("Message-ID initialization for " + tempMsg.DeclaredName() + " is not incremented.");
                             testObj.AddSecTest(testObj.MapPacetDetails_PD2(subtestObj2, ResObjMsg3), true);
                         }
                     }
@@ -379,7 +379,7 @@ namespace USB_PDModule
                 else
                 {
                     testObj.UpdateTestResult(TestResult.Unknown);
-                    testObj.UpdateTestDesc("Tester could not able to send " + tempMsg.ToString() + " .", -1, false);
+                    testObj.UpdateTestDesc("Tester could not able to send " + tempMsg.DeclaredName() + " .", -1, false);
                 }
             }
             catch (Exception ex)
@@ -559,7 +559,7 @@ namespace USB_PDModule
                 DevPdCtrl.IsTesterCommEn = true;
                 DevPdCtrl.ConfigGroupMsgs(GrMsgs, FwMsgGroupCategory.Raw_TCPF_Msgs);
                 DevPdCtrl.SetControllerConfiguration(ControllerConfigEnum.SendTestMsg);
-                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Sent " + tempMsg.ToString() + " message with message ID disabled. ", StatusType.NORMAL)); ;
+                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Sent " + tempMsg.DeclaredName() + " message with message ID disabled. ", StatusType.NORMAL)); ;
 
                 objHelper.WaitFor(GrMsgs.GetTotalTime_TxRx() + 5000);
                 GetUpdatedMsgs(0);

@@ -51,8 +51,8 @@ namespace USB_PDModule
                 // tester as provider.
                 if (DUTType == USBPDDeviceType.LegacyAdapter || DUTType == USBPDDeviceType.PowerBank || DUTType == USBPDDeviceType.HostSink)
                 {
-                    PDTestResult pdTestResult = new PDTestResult("" + testInfo.DisplayName + "_GetSourceCap_UUT_Type-(" + opType2.ToString() + ")");
-                    PDTestResult pdTestResult2 = new PDTestResult("" + testInfo.DisplayName + "_GetSinkCap_UUT-Type-(" + opType2.ToString() + ")");
+                    PDTestResult pdTestResult = new PDTestResult("" + testInfo.DisplayName + "_GetSourceCap_UUT_Type-(" + opType2.DeclaredName() + ")");
+                    PDTestResult pdTestResult2 = new PDTestResult("" + testInfo.DisplayName + "_GetSinkCap_UUT-Type-(" + opType2.DeclaredName() + ")");
                     // The two requests are queued with ConfigGroupMsgs before the controller is
                     // switched to Tester_Consumer_RP5V. The switch starts the exchange, so it must
                     // come after the queueing.
@@ -224,8 +224,8 @@ namespace USB_PDModule
                 if (DUTType == USBPDDeviceType.ChargingAdapter || DUTType == USBPDDeviceType.BasicHost || DUTType == USBPDDeviceType.HostSink)
                 {
                     opType2 = ControllerConfigEnum.Tester_Provider;
-                    PDTestResult pDTestResult2 = new PDTestResult("" + testInfo.DisplayName + "_GetSourceCap_UUT-Type-(" + opType2.ToString() + ")");
-                    PDTestResult pDTestResult3 = new PDTestResult("" + testInfo.DisplayName + "_GetSinkCap_UUT-Type_(" + opType2.ToString() + ")");
+                    PDTestResult pDTestResult2 = new PDTestResult("" + testInfo.DisplayName + "_GetSourceCap_UUT-Type-(" + opType2.DeclaredName() + ")");
+                    PDTestResult pDTestResult3 = new PDTestResult("" + testInfo.DisplayName + "_GetSinkCap_UUT-Type_(" + opType2.DeclaredName() + ")");
                     // HostSink already ran the block above, so it renegotiates with the tester as
                     // consumer. This time isCapabilityMismatch is false. A failure exits early,
                     // the same way as the first contract.
@@ -512,7 +512,7 @@ namespace USB_PDModule
                     // captive-cable reason even for an excluded DUT type.
                     if (!(ModuleHelper.TestCable_P1 == TestCable.FlippedCableTestFixtureC))
                     {
-                        testInfo.TestResultObject.UpdateTestDesc("Test is not applicable to " + DUTType.ToString() + " DUT's.");
+                        testInfo.TestResultObject.UpdateTestDesc("Test is not applicable to " + DUTType.DeclaredName() + " DUT's.");
                     }
                     else
                     {

@@ -129,7 +129,7 @@ namespace USB_PDModule
                     else
                     {
                         testInfo.TestResultObject.UpdateTestResult(TestResult.Skipped);
-                        testInfo.TestResultObject.UpdateTestDesc("Test is not applicable to " + DUTType.ToString() + " DUT's.", -1);
+                        testInfo.TestResultObject.UpdateTestDesc("Test is not applicable to " + DUTType.DeclaredName() + " DUT's.", -1);
                     }
                 }
                 else
@@ -404,7 +404,7 @@ namespace USB_PDModule
                     else
                     {
                         testInfo.TestResultObject.UpdateTestResult(TestResult.Skipped);
-                        testInfo.TestResultObject.UpdateTestDesc("Test case is not applicable to " + DUTType.ToString() + "'s. ", -1);
+                        testInfo.TestResultObject.UpdateTestDesc("Test case is not applicable to " + DUTType.DeclaredName() + "'s. ", -1);
                     }
                 }
                 else

@@ -367,7 +367,7 @@ namespace USB_PDModule
                                     if (isSup == Status.UnSupported)
                                 {
                                     secTest.UpdateTestResult(TestResult.Fail);
-                                    secTest.UpdateTestDesc(string.Format("DUT sent GoodCRC response for {0} message initiated by Tester, that is not acceptable as per test procedure. VIF field {1} value is {2}", msg, GetVIFDescriptionForSOPType(sop), isSup));
+                                    secTest.UpdateTestDesc(string.Format("DUT sent GoodCRC response for {0} message initiated by Tester, that is not acceptable as per test procedure. VIF field {1} value is {2}", msg.DeclaredName(), GetVIFDescriptionForSOPType(sop), isSup?.DeclaredName()));
                                 }
 
                             }
@@ -377,7 +377,7 @@ namespace USB_PDModule
                                 if (isSup == Status.Supported)
                                 {
                                     secTest.UpdateTestResult(TestResult.Fail);
-                                    secTest.UpdateTestDesc(string.Format("UUT failed to respond GoodCRC for {0} message initiated by Tester.{1} value is {2}", msg, GetVIFDescriptionForSOPType(sop), isSup));
+                                    secTest.UpdateTestDesc(string.Format("UUT failed to respond GoodCRC for {0} message initiated by Tester.{1} value is {2}", msg.DeclaredName(), GetVIFDescriptionForSOPType(sop), isSup?.DeclaredName()));
                                 }
 
                                 else

@@ -265,7 +265,7 @@ namespace USB_PDModule
                             PDOData dpHeaderExpected = UsbPDHelper.GetHeaderDetails(DisID_Ack.Header, DisID_Ack.sopType, DisID_Ack.msgType);
                             PDOElement NoDataObj_expected = dpHeaderExpected.GetPDOElement(PDOEnum.NoOfDoDetail);
 
-                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("DUTType : {0}", DUTType), DebLogIdentifier.BRIVATRA);
+                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("DUTType : {0}", DUTType.DeclaredName()), DebLogIdentifier.BRIVATRA);
 
                             if (DUTType == USBPDDeviceType.DUT_CBL_ACTIVE)
                             {
@@ -339,12 +339,12 @@ namespace USB_PDModule
                                     if (((TypeC_Plg_Typ.ParamValue != 2) && (TypeC_Plg_Typ.ParamValue != 3)) || (TypeC_Plg_Typ.PdoType != PDOEnum.TpC_Plg_To_TpAB_C_Cap))
                                     {
                                         testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                        testObj.TestResultObject.UpdateTestDesc(string.Format("(Active Cable VDO): {0} Obt value:{1} Dut sent Invalid message, USB Type-C plug to USB TypeC/Captive field", TypeC_Plg_Typ.PdoType, TypeC_Plg_Typ.ParamValue));
+                                        testObj.TestResultObject.UpdateTestDesc(string.Format("(Active Cable VDO): {0} Obt value:{1} Dut sent Invalid message, USB Type-C plug to USB TypeC/Captive field", TypeC_Plg_Typ.PdoType.DeclaredName(), TypeC_Plg_Typ.ParamValue));
                                     }
                                     else
                                     {
                                         testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Info);
-                                        testObj.TestResultObject.UpdateTestDesc(string.Format("(Active Cable VDO#1):{0} Obt Value:{1}", TypeC_Plg_Typ.PdoType, TypeC_Plg_Typ.ParamValue));
+                                        testObj.TestResultObject.UpdateTestDesc(string.Format("(Active Cable VDO#1):{0} Obt Value:{1}", TypeC_Plg_Typ.PdoType.DeclaredName(), TypeC_Plg_Typ.ParamValue));
                                     }
 
                                     if (((PassiveCable.PdoRawData >> 20) & 0x01) != 0)

@@ -105,11 +105,11 @@ namespace USB_PDModule
                             // but held a wrong value.
                             if (VDO4_DFPType.ParamValue == uint.MaxValue)
                             {
-                                testObj.TestResultObject.UpdateTestDesc(string.Format("(DFP VDO) {0} field is missing in the protocol trace", PDOEnum.UFP_VDO_VERSION_VDO3), -1);
+                                testObj.TestResultObject.UpdateTestDesc(string.Format("(DFP VDO) {0} field is missing in the protocol trace", PDOEnum.UFP_VDO_VERSION_VDO3.DeclaredName()), -1);
                             }
                             else
                             {
-                                testObj.TestResultObject.UpdateTestDesc(string.Format("(DFP VDO) : Dut sent Invalid message: {0} field : {1}", PDOEnum.UFP_VDO_VERSION_VDO3, VDO4_DFPType.ParamValue), -1);
+                                testObj.TestResultObject.UpdateTestDesc(string.Format("(DFP VDO) : Dut sent Invalid message: {0} field : {1}", PDOEnum.UFP_VDO_VERSION_VDO3.DeclaredName(), VDO4_DFPType.ParamValue), -1);
                             }
                         }
                         // Bits 27 and 28 of the DFP VDO must be zero; shifting right 27 and

@@ -137,7 +137,7 @@ namespace USB_PDModule
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
                                 testObj.TestResultObject.UpdateTestDesc($"Spec Revision mismatch with respect to VI file, DUT sent" +
-                                    $"{pwrRole.ParamValue.ToString()}~ VIF file{svRev.ToString()}", -1);
+                                    $"{pwrRole.ParamValue.ToString()}~ VIF file{svRev?.DeclaredName()}", -1);
                             }
                             else
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Pass);

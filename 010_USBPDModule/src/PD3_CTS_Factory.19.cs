@@ -171,7 +171,7 @@ namespace USB_PDModule
                         else
                         {
                             testObj.TestResultObject.UpdateTestResult(TestResult.NO);
-                            testObj.TestResultObject.UpdateTestDesc(PDOEnum.MAX_POWER.ToString() + " value is missing in " + PdMsg.msgType.DeclaredName() + " PDO");
+                            testObj.TestResultObject.UpdateTestDesc(PDOEnum.MAX_POWER.DeclaredName() + " value is missing in " + PdMsg.msgType.DeclaredName() + " PDO");
                         }
                     }
                 }

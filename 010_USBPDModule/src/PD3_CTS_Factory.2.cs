@@ -99,7 +99,7 @@ namespace USB_PDModule
                                 if (ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1].msgType == msgType)
                                 {
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                                    testObj.TestResultObject.UpdateTestDesc("DUT ignores tester GoodCRC and retrying message{" + msgType.ToString() + "} ");
+                                    testObj.TestResultObject.UpdateTestDesc("DUT ignores tester GoodCRC and retrying message{" + msgType.DeclaredName() + "} ");
                                     PDMessage msg2 = ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1];
                                     testObj.TestResultObject.MapPacketDetails(msg2, testObj.TestResultObject);
                                 }
@@ -119,7 +119,7 @@ namespace USB_PDModule
                                         //Should initiate retransmission count 3
                                         if (ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1].msgType == msgType)
                                         {
-                                            sTestDesc = "DUT ignores tester GoodCRC and retrying message{" + msgType.ToString() + "} ";
+                                            sTestDesc = "DUT ignores tester GoodCRC and retrying message{" + msgType.DeclaredName() + "} ";
                                             PDMessage msg2 = ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1];
                                             testObj.TestResultObject.MapPacketDetail_PD3(msg2, sTestDesc, TestResult.Fail);
                                         }
@@ -135,7 +135,7 @@ namespace USB_PDModule
                                                 //Should initiate retransmission count 4
                                                 if (ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1].msgType == msgType)
                                                 {
-                                                    sTestDesc = "DUT ignores tester GoodCRC and retrying message{" + msgType.ToString() + "} ";
+                                                    sTestDesc = "DUT ignores tester GoodCRC and retrying message{" + msgType.DeclaredName() + "} ";
                                                     PDMessage msg2 = ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1];
                                                     testObj.TestResultObject.MapPacketDetail_PD3(msg2, sTestDesc, TestResult.Fail);
                                                 }
@@ -332,7 +332,7 @@ namespace USB_PDModule
                                         {
                                             //If Dut sends GoodCrc to tester initiated message - PD3 PE DUT keeps retrying
                                             testObj.TestResultObject.UpdateTestResult(TestResult.Review);
-                                            testObj.TestResultObject.UpdateTestDesc(string.Format("Tester responded with {0} for UUT response", MsgType.GoodCrc));
+                                            testObj.TestResultObject.UpdateTestDesc(string.Format("Tester responded with {0} for UUT response", MsgType.GoodCrc.DeclaredName()));
                                             bResultOk = false;
                                         }
                                         else break;
@@ -356,21 +356,21 @@ namespace USB_PDModule
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
                                 testObj.TestResultObject.UpdateTestDesc(string.Format("DUT ignored {0} message initiated by Tester",
-                                                                    MsgType.Request));
+                                                                    MsgType.Request.DeclaredName()));
                             }
                         }
                         else
                         {
                             testObj.TestResultObject.UpdateTestResult(TestResult.Review);
                             testObj.TestResultObject.UpdateTestDesc(string.Format("Tester failed to initiate {0} message.",
-                                                                   MsgType.Request));
+                                                                   MsgType.Request.DeclaredName()));
                         }
                     }
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.Review);
                         testObj.TestResultObject.UpdateTestDesc(string.Format("Tester failed to initiate {0} message.",
-                                                                   MsgType.Request));
+                                                                   MsgType.Request.DeclaredName()));
                     }
                     #endregion 2 Min
                     #endregion Verify retry from initiator.

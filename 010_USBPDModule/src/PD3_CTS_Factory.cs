@@ -557,7 +557,7 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                        testObj.TestResultObject.UpdateTestDesc("DUT Sent invalid message " + ExtnextendedData.msgType);
+                        testObj.TestResultObject.UpdateTestDesc("DUT Sent invalid message " + ExtnextendedData.msgType.DeclaredName());
                     }
                 }
                 else
@@ -718,7 +718,7 @@ namespace USB_PDModule
             {
                 #region SIMULATE PD CONTRACT AND VERIFY PRE-REQUISITES
                 var stat = ObjCommunication.SimulatePDContract(testermode, RpValue.RpValue56, null, new Configure_PDC(IsunChunked),
-                                          testObj.TestCaseEnum.ToString(), true, null, IsStreamerstart);
+                                          testObj.TestCaseEnum.DeclaredName(), true, null, IsStreamerstart);
           
                 if (stat.Status)
                 {

@@ -5,6 +5,7 @@ using System.Xml.Schema;
 using Flir.Atlas.Image;
 using TestCaseHelper;
 using FrameWork = AppFrameWork;
+using AppFrameWork;
 
 namespace USB_PDModule
 {
@@ -706,7 +707,7 @@ namespace USB_PDModule
                             UpdateGridCellValue(colorpicker(enm), TestCaseRow, 2);
                             UpdateGridCellValue("RUNNING", TestCaseRow, 3);
                             //this message will be displayed in popup update window status till test starts
-                            testName = Enum.ToString() ;
+                            testName = Enum.DeclaredName() ;
                             UpdateStatusLabel("");
                         }
                         else
@@ -714,9 +715,9 @@ namespace USB_PDModule
                             UpdateGridCellValue(colorpicker(enm), TestCaseRow, 2);
                             UpdateGridCellValue(TestReslt, TestCaseRow, 3);
                             if (TestDesc != "")
-                                richtextboxstatusupdate.Invoke(new Action(() => richtextboxstatusupdate.Text = Enum.ToString() + ": " + TestReslt + "->" + TestDesc));
+                                richtextboxstatusupdate.Invoke(new Action(() => richtextboxstatusupdate.Text = Enum.DeclaredName() + ": " + TestReslt + "->" + TestDesc));
                             else
-                                richtextboxstatusupdate.Invoke(new Action(() => richtextboxstatusupdate.Text = Enum.ToString() + ": " + TestReslt));
+                                richtextboxstatusupdate.Invoke(new Action(() => richtextboxstatusupdate.Text = Enum.DeclaredName() + ": " + TestReslt));
 
                         }
                         if (!IsTestStarting)

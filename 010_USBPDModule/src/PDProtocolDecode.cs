@@ -141,7 +141,7 @@ namespace USB_PDModule
                         UpdateCRC(pkt);
                         UpdateVDMParam(ref pkt);
 
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Regular, $"## Message type : {pkt.msgType} " +
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Regular, $"## Message type : {pkt.msgType.DeclaredName()} " +
                             $"Start time : {pkt.dStartTime} Stop time : {pkt.dStopTime}");
 
                         this.MsgList.Add(pkt);
@@ -615,8 +615,8 @@ namespace USB_PDModule
                     {
                         ArrayList rowData = new ArrayList();
                         PDMessage pkt = MsgList[i];
-                        rowData.Add(pkt.sopType.ToString());
-                        rowData.Add(pkt.msgDataRole + "/" + pkt.msgPwrRole);
+                        rowData.Add(pkt.sopType.DeclaredName());
+                        rowData.Add(pkt.msgDataRole.DeclaredName() + "/" + pkt.msgPwrRole.DeclaredName());
                         rowData.Add(pkt.msgID.ToString());
                         rowData.Add(pkt.msgType.DeclaredName());
                         rowData.Add(pkt.MsgDesc);

@@ -558,7 +558,7 @@ public class PD_TesterCommCfg
                     return retStatus;
                 }
                 objTester.SetControllerConfiguration(ControllerConfigEnum.RestFirmware);
-                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject(DateTime.Now.ToLongTimeString() + ": Start of PD-Contract, Tester Mode:" + tstrMode.ToString()));
+                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject(DateTime.Now.ToLongTimeString() + ": Start of PD-Contract, Tester Mode:" + tstrMode.DeclaredName()));
                 objTester.SetControllerConfiguration(ControllerConfigEnum.AutoCapScalingOff);
 
                 WaitFor(10);
@@ -727,7 +727,7 @@ public class PD_TesterCommCfg
 					sPDCStatus = "failed to establish";
 				}                
                 retStatus = testObj.RetStatus;
-                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject(DateTime.Now.ToLongTimeString() + ": Tester " + sPDCStatus + " PD-Contract, Tester Mode:" + tstrMode.ToString()));
+                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject(DateTime.Now.ToLongTimeString() + ": Tester " + sPDCStatus + " PD-Contract, Tester Mode:" + tstrMode.DeclaredName()));
             }
             catch (Exception ex)
             {
@@ -771,7 +771,7 @@ public class PD_TesterCommCfg
                 int iPrevMsgCount = m_StrmSrv.GetCCLineMsg.Count;
                 objTester.SetControllerConfiguration(ControllerConfigEnum.RestFirmware);
                 objTester.SetControllerConfiguration(ControllerConfigEnum.OverideVBUS_ON);
-                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject(DateTime.Now.ToLongTimeString() + ": Start of PD-Contract, Tester Mode:" + tstrMode.ToString()));
+                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject(DateTime.Now.ToLongTimeString() + ": Start of PD-Contract, Tester Mode:" + tstrMode.DeclaredName()));
                 objTester.SetControllerConfiguration(ControllerConfigEnum.AutoCapScalingOff);
 
                 WaitFor(10);
@@ -1001,7 +1001,7 @@ public class PD_TesterCommCfg
                 // The status returned is testObj.RetStatus. The result of validata_VBUS above only
                 // picks the "established" or "failed to establish" wording of the status message.
                 retStatus = testObj.RetStatus;
-                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject(DateTime.Now.ToLongTimeString() + ": Tester " + sPDCStatus + " PD-Contract, Tester Mode:" + tstrMode.ToString()));
+                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject(DateTime.Now.ToLongTimeString() + ": Tester " + sPDCStatus + " PD-Contract, Tester Mode:" + tstrMode.DeclaredName()));
                 // Resets the subsampling ratio and drops configvdm at the end of each contract, so
                 // the next contract starts with the default ratio and rebuilds its VDM setup. An
                 // exception skips both resets.
@@ -1062,7 +1062,7 @@ public class PD_TesterCommCfg
                         testObj.TestResultObject.TestResult = TestResult.Failed;
                         testObj.TestResultObject.TestDesc = "";
                         testObj.TestResultObject.UpdateTestDesc("DUT Rp level is not within the expected range, Check the Rp value in the trace file and confirm the failure", -1);
-                        testObj.TestResultObject.UpdateTestDesc(string.Format("Please look for the text {0} at the index {1} in the trace file", Failedmsg.msgTypeSec, Failedmsg.ActualGlobalIndex), -1);
+                        testObj.TestResultObject.UpdateTestDesc(string.Format("Please look for the text {0} at the index {1} in the trace file", Failedmsg.msgTypeSec.DeclaredName(), Failedmsg.ActualGlobalIndex), -1);
                         testObj.TestResultObject.MapPacketDetails(Failedmsg);
                         testObj.TestResultObject.UpdateTestResult(TestResult.Failed);
                     }
@@ -1569,7 +1569,7 @@ public class PD_TesterCommCfg
                         if (testobj.TestResultObject.TestResult != TestResult.Skipped)
                         {
                             StringBuilder strDesc = new StringBuilder();
-                            strDesc.Append(string.Format("{0} -> {1}", FWAppObj.FWHost.AppdModePD.DeclaredName(), ModuleHelper.PresentExecuTestEnum));
+                            strDesc.Append(string.Format("{0} -> {1}", FWAppObj.FWHost.AppdModePD.DeclaredName(), ModuleHelper.PresentExecuTestEnum.DeclaredName()));
                             objHelper.CheckPacket_SignalDetails(testobj.TestResultObject, strDesc);
                             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, string.Format("Packet and signal mapping list {0}",strDesc), DebLogIdentifier.Primary);
                         }
@@ -1587,7 +1587,7 @@ public class PD_TesterCommCfg
 
                         TestTimeDetails t = new TestTimeDetails(testobj.TestCaseEnum, ModuleHelper.TestCaseStartTime, ModuleHelper.TestCaseStopTime);
                         ModuleHelper.TestCaseTiming.Add(t);
-                        string strTimediff = testobj.TestCaseEnum.ToString() + "  -- StartTime :  " + ModuleHelper.TestCaseStartTime + ", StopTime : " + ModuleHelper.TestCaseStopTime;
+                        string strTimediff = testobj.TestCaseEnum.DeclaredName() + "  -- StartTime :  " + ModuleHelper.TestCaseStartTime + ", StopTime : " + ModuleHelper.TestCaseStopTime;
                         if (FWAppObj.FWHost.AppdModePD != PDAppMode.PD3_0_Validation_Tests)
                             FWAppObj.FWHost.WriteToDebugLogger_TestStatus(TimeStampDebugMode.Key_Info, strTimediff);
 
@@ -1753,7 +1753,7 @@ public class PD_TesterCommCfg
                     if (index2 > 0)
                     {
 
-                        testObj.strPD3SecTest = "Rp_value_for_" + rpvalue.ToString() + ",";
+                        testObj.strPD3SecTest = "Rp_value_for_" + rpvalue.DeclaredName() + ",";
 
                         if (m_StrmSrv.GetCCLineMsg[index2].rpVal != RpValue.Rp3frSinkTxOK)
                         {
@@ -1761,7 +1761,7 @@ public class PD_TesterCommCfg
                                 testObj.strPD3SecTest = "Fail ,";
                             else if (testerMode == ControllerConfigEnum.ConsumePowerMode)
                                 testObj.strPD3SecTest = "Incomplete ,";
-                            testObj.strPD3SecTest = "RP value is not SinkTxOK (" + m_StrmSrv.GetCCLineMsg[index2].rpVal + "),";
+                            testObj.strPD3SecTest = "RP value is not SinkTxOK (" + m_StrmSrv.GetCCLineMsg[index2].rpVal.DeclaredName() + "),";
                         }
                         else
                             testObj.strPD3SecTest = "PASS ,";
@@ -2211,7 +2211,7 @@ public class PD_TesterCommCfg
             try
             {
                 List<LSADC_Channel> lsadclst = new List<LSADC_Channel>() { LSADC_Channel.Lsadc_Dn_Vol, LSADC_Channel.Lsadc_Dp_Vol };
-                Start_Service(ComplianceTestEnum.PD_CE_CCTEST.ToString(), lsadclst, false);
+                Start_Service(ComplianceTestEnum.PD_CE_CCTEST.DeclaredName(), lsadclst, false);
                 objTester.Config_DpDn_VoltageLevel(true, 3.3);
                 WaitFor(3000);
                 PDMessage stpmsg = getQCLegacyMsg(m_StrmSrv.GetAssertionMsgs, Datachannelmsg.D_PLUS, ChanelOpermsg.DrivenLow);

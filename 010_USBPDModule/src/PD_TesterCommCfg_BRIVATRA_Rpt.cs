@@ -56,7 +56,7 @@ namespace USB_PDModule
                         int channelCount = allChannelIds.Count;
                         // Convert enum channel IDs into friendly names
                         var channelNames = allChannelIds
-                            .Select(id => ((AppFrameWork.LSADC_Channel)id).ToString())
+                            .Select(id => ((AppFrameWork.LSADC_Channel)id).DeclaredName())
                             .ToList();
 
                         //2. Total sample count across all chunks/channels
@@ -99,7 +99,7 @@ namespace USB_PDModule
                                 return new
                                 {
                                     ChannelId = channelId,
-                                    ChannelName = ((AppFrameWork.LSADC_Channel)channelId).ToString(),
+                                    ChannelName = ((AppFrameWork.LSADC_Channel)channelId).DeclaredName(),
                                     TotalSamples = channelSamples,
                                     SampleRateHz = sampleRateHz,
                                     SamplingInterval = 1/sampleRateHz

@@ -1200,7 +1200,7 @@ namespace USB_PDModule
                 xml_Node.AppendChild(GetXMLElement(xmlDoc, XPDO_Index, obj.PDO_Index.ToString(), obj.PDO_Index.ToString()));
                 // The type name goes in the text and its numeric value in the attribute. The XML
                 // reader matches the type by name.
-                xml_Node.AppendChild(GetXMLElement(xmlDoc, XSupply_Type, obj.Supply_Type.ToString(), ((int)obj.Supply_Type).ToString()));
+                xml_Node.AppendChild(GetXMLElement(xmlDoc, XSupply_Type, obj.Supply_Type.DeclaredName(), ((int)obj.Supply_Type).ToString()));
                 // FIXED
                 if (obj.Supply_Type == PowerSupplyType.FIXED) {
                     xml_Node.AppendChild(GetXMLElement(xmlDoc, XP_Voltage, obj.Voltage.DecStrValue, obj.Voltage.SpecStrValue));
@@ -1231,7 +1231,7 @@ namespace USB_PDModule
             XmlNode xml_Node = xmlDoc.CreateElement("Sink_PDO");
             try {
                 xml_Node.AppendChild(GetXMLElement(xmlDoc, XPDO_Index, obj.PDO_Index.ToString(), obj.PDO_Index.ToString()));
-                xml_Node.AppendChild(GetXMLElement(xmlDoc, XSupply_Type, obj.Supply_Type.ToString(), ((int)obj.Supply_Type).ToString()));
+                xml_Node.AppendChild(GetXMLElement(xmlDoc, XSupply_Type, obj.Supply_Type.DeclaredName(), ((int)obj.Supply_Type).ToString()));
                 //FIXED
                 if (obj.Supply_Type == PowerSupplyType.FIXED) {
                     xml_Node.AppendChild(GetXMLElement(xmlDoc, XP_Voltage, obj.Voltage.DecStrValue, obj.Voltage.SpecStrValue));
@@ -1478,11 +1478,11 @@ namespace USB_PDModule
                     {
                         // Supply type is recognised by name, case-insensitively, in the order
                         // VARIABLE, BATTERY, FIXED. Any other text leaves the PDO's default type.
-                        if (strVal.ToUpper().Contains(PowerSupplyType.VARIABLE.ToString().ToUpper()))
+                        if (strVal.ToUpper().Contains(PowerSupplyType.VARIABLE.DeclaredName().ToUpper()))
                             objSrcPDO.Supply_Type = PowerSupplyType.VARIABLE;
-                        else if (strVal.ToUpper().Contains(PowerSupplyType.BATTERY.ToString().ToUpper()))
+                        else if (strVal.ToUpper().Contains(PowerSupplyType.BATTERY.DeclaredName().ToUpper()))
                             objSrcPDO.Supply_Type = PowerSupplyType.BATTERY;
-                        else if (strVal.ToUpper().Contains(PowerSupplyType.FIXED.ToString().ToUpper()))
+                        else if (strVal.ToUpper().Contains(PowerSupplyType.FIXED.DeclaredName().ToUpper()))
                             objSrcPDO.Supply_Type = PowerSupplyType.FIXED;
                     }
                     else 
@@ -1554,11 +1554,11 @@ namespace USB_PDModule
                     }
                     else if (strNodeName == XSupply_Type)
                     {
-                        if (strVal.ToUpper().Contains(PowerSupplyType.VARIABLE.ToString().ToUpper()))
+                        if (strVal.ToUpper().Contains(PowerSupplyType.VARIABLE.DeclaredName().ToUpper()))
                             objSinkPDO.Supply_Type = PowerSupplyType.VARIABLE;
-                        else if (strVal.ToUpper().Contains(PowerSupplyType.BATTERY.ToString().ToUpper()))
+                        else if (strVal.ToUpper().Contains(PowerSupplyType.BATTERY.DeclaredName().ToUpper()))
                             objSinkPDO.Supply_Type = PowerSupplyType.BATTERY;
-                        else if (strVal.ToUpper().Contains(PowerSupplyType.FIXED.ToString().ToUpper()))
+                        else if (strVal.ToUpper().Contains(PowerSupplyType.FIXED.DeclaredName().ToUpper()))
                             objSinkPDO.Supply_Type = PowerSupplyType.FIXED;
                     }
                     else 

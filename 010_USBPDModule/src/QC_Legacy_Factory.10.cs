@@ -40,7 +40,7 @@ namespace USB_PDModule
           // Quantization settings for D+ and D-. They are cleared after the try block.
           this.objtesterComm.m_StrmSrv.AddQDConfiguation(new Qd_Channels_Config(LSADC_Channel.Dplus, 1.0));
           this.objtesterComm.m_StrmSrv.AddQDConfiguation(new Qd_Channels_Config(LSADC_Channel.Dminus, 1.0));
-          this.objtesterComm.Start_Service(Enum.GetName(typeof (ComplianceTestEnum), (object) ComplianceTestEnum.TC_LG_31_Cumulative_tolerance_of_Vbus_cont_step), lsadcEnableChlLst, false, false, false);
+          this.objtesterComm.Start_Service(((ComplianceTestEnum)(object) ComplianceTestEnum.TC_LG_31_Cumulative_tolerance_of_Vbus_cont_step).DeclaredName(), lsadcEnableChlLst, false, false, false);
           this.objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.TC_LG_31_Cumulative_tolerance_of_Vbus_cont_step));
           this.WaitforQCMessages(this.m_DatalineDelay, Datachannelmsg.CCline2, ChanelOpermsg.Pulse02, 1);
           this.objtesterComm.WaitFor(10000);
@@ -355,11 +355,11 @@ namespace USB_PDModule
         // The service is started before the connector check. Because of that, the Stop_Service at
         // the end is needed on the Type-B path too.
         this.objtesterComm.LSADC_FPGA_SUB_SAMPLE = 50U;
-        this.objtesterComm.Start_Service(Enum.GetName(typeof (ComplianceTestEnum), (object) ComplianceTestEnum.TC_LG_32_Verify_CC1_and_CC2_During_Inc_Requests), lsadcEnableChlLst, false, false, false);
+        this.objtesterComm.Start_Service(((ComplianceTestEnum)(object) ComplianceTestEnum.TC_LG_32_Verify_CC1_and_CC2_During_Inc_Requests).DeclaredName(), lsadcEnableChlLst, false, false, false);
         if (ModuleHelper.QCconnector == QCconnectorType.TypeB)
         {
           testObj.TestResultObject.UpdateTestResult(TestResult.eNotApplicable);
-          testObj.TestResultObject.UpdateTestDesc(string.Format("Test case is not applicable for {0}", (object) ModuleHelper.QCconnector), -1, false);
+          testObj.TestResultObject.UpdateTestDesc(string.Format("Test case is not applicable for {0}", (object) ModuleHelper.QCconnector.DeclaredName()), -1, false);
         }
         else
         {

@@ -26,14 +26,14 @@ namespace USB_PDModule
                 // rate. It is set back to 50 after the try block, so any later change inside the
                 // test is undone.
                 objtesterComm.LSADC_FPGA_SUB_SAMPLE = 50;
-                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_33_Verify_CC1_and_CC2_During_Dec_Requests.ToString(), ActiveChannel);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_33_Verify_CC1_and_CC2_During_Dec_Requests.DeclaredName(), ActiveChannel);
                 #region Configuring and receiving 
                 // Type-A connectors have no CC lines, so this test only reports NotApplicable for
                 // them. The capture and stop-service steps below still run.
                 if (ModuleHelper.QCconnector == QCconnectorType.TypeA)
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
-                    testObj.TestResultObject.UpdateTestDesc($"Test case is not applicable for {ModuleHelper.QCconnector}");
+                    testObj.TestResultObject.UpdateTestDesc($"Test case is not applicable for {ModuleHelper.QCconnector.DeclaredName()}");
                 }
                 else
                 {
@@ -191,7 +191,7 @@ namespace USB_PDModule
             {
                 try
                 {
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_34_Transition_from_10V_to_5V.ToString(), ActiveChannel);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_34_Transition_from_10V_to_5V.DeclaredName(), ActiveChannel);
 
                     #region Configuring and receiving
                     objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC_LG_TC_34_Transition_from_10V_to_5V));
@@ -340,7 +340,7 @@ namespace USB_PDModule
                 List<LSADC_Channel> ActiveChannel = new List<LSADC_Channel>() { LSADC_Channel.Vbus_Mon, LSADC_Channel.Cur_Mon, LSADC_Channel.DM, LSADC_Channel.DP };
                 try
                 {
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_35_Transition_from_5V_to_12V.ToString(), ActiveChannel);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_35_Transition_from_5V_to_12V.DeclaredName(), ActiveChannel);
 
                     #region Configuring and receiving
                     objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC_LG_TC_35_Transition_from_5V_to_12V));
@@ -476,7 +476,7 @@ namespace USB_PDModule
             {
                 try
                 {
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_36_Transition_from_12V_to_9V.ToString(), ActiveChannel);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_36_Transition_from_12V_to_9V.DeclaredName(), ActiveChannel);
 
                     #region Configuring and receiving
                     objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC_LG_TC_36_Transition_from_12V_to_9V));

@@ -37,7 +37,7 @@ namespace USB_PDModule
                 {
                     if (ModuleHelper.QCDutType != QCLegacy_DUT_Type.eNoneQC)
                     {
-                        objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_36a_Transition_from_9_V_to_20_V.ToString(), _channelsoflist);
+                        objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_36a_Transition_from_9_V_to_20_V.DeclaredName(), _channelsoflist);
                         blPCMOpen = true;
 
                         objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC_LG_TC_36a_Transition_from_9_V_to_20_V));
@@ -260,7 +260,7 @@ namespace USB_PDModule
                 // begins.
                 objtesterComm.m_StrmSrv.AddQDConfiguation(new Qd_Channels_Config(LSADC_Channel.CHANNEL_FOR_VBUS_ACTUAL, 0.01));
 
-                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_37_Incrementing_Vslew_max.ToString(), _channelsoflist);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_37_Incrementing_Vslew_max.DeclaredName(), _channelsoflist);
 
                 if (iqcDut_Type == 1)
                     ShowPopUpIfPowerBank();
@@ -453,7 +453,7 @@ namespace USB_PDModule
             {
                 objtesterComm.m_StrmSrv.AddQDConfiguation(new Qd_Channels_Config(LSADC_Channel.CHANNEL_FOR_VBUS_ACTUAL, 0.01));
 
-                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_38_Decremeting_Vslew_max.ToString(), _channelsoflist);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_38_Decremeting_Vslew_max.DeclaredName(), _channelsoflist);
 
                 // The rated current is configured before the QC test configuration is sent, so the
                 // load is set when the sequence starts.
@@ -603,7 +603,7 @@ namespace USB_PDModule
 
                 try
                 {
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_39_Minimum_Vbus_cont_range.ToString(), _channelsoflist);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_39_Minimum_Vbus_cont_range.DeclaredName(), _channelsoflist);
 
                     objTester.ConfigRatedCurrent(3, 5);
 
@@ -637,7 +637,7 @@ namespace USB_PDModule
                                 if (dVbusScrnAv1 < 2)
                                 {
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                                    testObj.TestResultObject.UpdateTestDesc("[" + TestResult.Fail + "] VBUS Collapsed all the way after D- pulse.");
+                                    testObj.TestResultObject.UpdateTestDesc("[" + TestResult.Fail.DeclaredName() + "] VBUS Collapsed all the way after D- pulse.");
                                 }
                                 else
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
@@ -671,13 +671,13 @@ namespace USB_PDModule
                                         if (dVbusScrnAv1 >= 5.5)
                                         {
                                             testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                                            testObj.TestResultObject.UpdateTestDesc("[" + TestResult.Fail + "] Measured Vbus Voltage: " +
+                                            testObj.TestResultObject.UpdateTestDesc("[" + TestResult.Fail.DeclaredName() + "] Measured Vbus Voltage: " +
                                                 ModuleHelper.FormatVolt(dVbusScrnAv1, Units.mV) + ", but expected should not be greater than 5.5V");
                                         }
                                         else
                                         {
                                             testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
-                                            testObj.TestResultObject.UpdateTestDesc("[" + TestResult.Pass + "] Measured VBUS voltage at current 0.2A is :" +
+                                            testObj.TestResultObject.UpdateTestDesc("[" + TestResult.Pass.DeclaredName() + "] Measured VBUS voltage at current 0.2A is :" +
                                                 ModuleHelper.FormatVolt(dVbusScrnAv1, Units.mV));
                                         }
                                     }
@@ -686,17 +686,17 @@ namespace USB_PDModule
                                         if (dVbusScrnAv1 > 3.8)
                                         {
                                             testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                                            testObj.TestResultObject.UpdateTestDesc("[" + TestResult.Fail + "] VBUS was out of limits" + ModuleHelper.FormatVolt(dVbusScrnAv1, Units.mV) + " [Limit <=3.8v]");
+                                            testObj.TestResultObject.UpdateTestDesc("[" + TestResult.Fail.DeclaredName() + "] VBUS was out of limits" + ModuleHelper.FormatVolt(dVbusScrnAv1, Units.mV) + " [Limit <=3.8v]");
                                         }
                                         else if (dVbusScrnAv1 < 2 )
                                         {
                                             testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
-                                            testObj.TestResultObject.UpdateTestDesc("[" + TestResult.Fail + "] VBUS Collapsed all the time, Vbus Voltage:  " + ModuleHelper.FormatVolt(dVbusScrnAv1, Units.mV));
+                                            testObj.TestResultObject.UpdateTestDesc("[" + TestResult.Fail.DeclaredName() + "] VBUS Collapsed all the time, Vbus Voltage:  " + ModuleHelper.FormatVolt(dVbusScrnAv1, Units.mV));
                                         }
                                         else
                                         {
                                             testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
-                                            testObj.TestResultObject.UpdateTestDesc("[" + TestResult.Pass + "] Measured VBUS voltage at current 0.2A is :" +
+                                            testObj.TestResultObject.UpdateTestDesc("[" + TestResult.Pass.DeclaredName() + "] Measured VBUS voltage at current 0.2A is :" +
                                                 ModuleHelper.FormatVolt(dVbusScrnAv1, Units.mV) + ", Limit:[<=3.8V]");
                                         }
                                     }

@@ -38,7 +38,7 @@ namespace USB_PDModule
                     loadPointB = 0;
                     vmaximumvolt = 0;
                     double dValue9V = 0;
-                    objtesterComm.Start_Service(ComplianceTestEnum.Qc_2_0_3_5_Load_A_and_Minimum_Power_Test.ToString(), RTPerChlist);
+                    objtesterComm.Start_Service(ComplianceTestEnum.Qc_2_0_3_5_Load_A_and_Minimum_Power_Test.DeclaredName(), RTPerChlist);
                     if (iqcDut_Type == 1)
                         ShowPopUpIfPowerBank();
 
@@ -431,7 +431,7 @@ namespace USB_PDModule
                             testObj.TestResultObject.UpdateTestDesc("Test case is Not applicable if DUT VBUS voltage is >=9V", -1, false);
                             return true;
                         }
-                        objtesterComm.Start_Service(ComplianceTestEnum.Qc_2_0_Transition_from_Load_Point_B_to_Load_Point_A.ToString(), RTPerChlist);
+                        objtesterComm.Start_Service(ComplianceTestEnum.Qc_2_0_Transition_from_Load_Point_B_to_Load_Point_A.DeclaredName(), RTPerChlist);
                         objTester.QC_Legacy_Test_Configuration((int)ModuleHelper.getQCTestID(
                         ComplianceTestEnum.Qc_2_0_Transition_from_Load_Point_B_to_Load_Point_A));
 

@@ -38,12 +38,12 @@ namespace USB_PDModule
                         // capture is running, so its messages are recorded.
                         objtesterComm.WaitFor(2000);
                         objtesterComm.WaitFor(1000);
-                        objtesterComm.Start_Service(ComplianceTestEnum.TC_43_QC_and_USB_PD_transition_test.ToString(), listch, false, false, false);
+                        objtesterComm.Start_Service(ComplianceTestEnum.TC_43_QC_and_USB_PD_transition_test.DeclaredName(), listch, false, false, false);
                         objtesterComm.WaitFor(2000);
                     
                     // This result covers only the legacy-mode phase. The PD-mode phase gets its
                     // own result further down.
-                    PDTestResult objtest = new PDTestResult(testObj.TestCaseEnum.ToString() + "_DUT_in_QC_Mode", "");
+                    PDTestResult objtest = new PDTestResult(testObj.TestCaseEnum.DeclaredName() + "_DUT_in_QC_Mode", "");
 
                     objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.TC_43_QC_and_USB_PD_transition_test));
 
@@ -248,7 +248,7 @@ namespace USB_PDModule
                     #region Switching to PD mode to test transitions back and forth between current profiles
 
                     #region Configure interrup masks for PD contract
-                    PDTestResult objtestDatLineVoltageIncDec = new PDTestResult(testObj.TestCaseEnum.ToString() + "_DUT_in_PD_Mode", "");
+                    PDTestResult objtestDatLineVoltageIncDec = new PDTestResult(testObj.TestCaseEnum.DeclaredName() + "_DUT_in_PD_Mode", "");
                     // The order of the steps matters: PD interrupts are enabled, then VBUS plus
                     // Rp, then TX publish to VBUS. Each step is followed by a wait for the
                     // hardware to settle, before the contract is simulated.

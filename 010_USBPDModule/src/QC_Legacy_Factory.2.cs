@@ -108,7 +108,7 @@ namespace USB_PDModule
             List<LSADC_Channel> chkGraph = new List<LSADC_Channel>() { LSADC_Channel.LSADC_CH3, LSADC_Channel.LSADC_CH0, LSADC_Channel.LSADC_CH6, LSADC_Channel.LSADC_CH7 };
             try
             {
-                objtesterComm.Start_Service(ComplianceTestEnum.QC_Legacy_1_sec_Glitch.ToString(), chkGraph,false,false);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC_Legacy_1_sec_Glitch.DeclaredName(), chkGraph,false,false);
 
                 // A DUT type of 1 shows the power-bank prompt before the test is configured.
                 if(iqcDut_Type == 1)
@@ -250,7 +250,7 @@ namespace USB_PDModule
                     dCompensationResistance = (res / 100.0);
                 }
 
-                objtesterComm.Start_Service(ComplianceTestEnum.QC_Legacy_RDCP_DAT.ToString(), ChkGraph,false,false);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC_Legacy_RDCP_DAT.DeclaredName(), ChkGraph,false,false);
 
                 if (iqcDut_Type == 1)
                 {
@@ -396,7 +396,7 @@ namespace USB_PDModule
                     int res = PD_Helper.BoardCaliData.QC_Leagecy.RDM_DWN_RES_COMPENSATION;
                     dCompensationResistance = (res / 100.0);
                 }
-                objtesterComm.Start_Service(ComplianceTestEnum.QC_Legacy_RDM_DWN.ToString(), ChkGraph,false,false);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC_Legacy_RDM_DWN.DeclaredName(), ChkGraph,false,false);
 
                 if (iqcDut_Type == 1)
                 {

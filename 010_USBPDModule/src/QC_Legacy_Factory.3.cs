@@ -47,7 +47,7 @@ namespace USB_PDModule
                 {LSADC_Channel.CC_BUS_VOLT},
                 {LSADC_Channel.D_PLUS_VOLT},
                 {LSADC_Channel.VBUS_VOLT} };
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_Leagecy_RDAT_LKG.ToString(), o_Chnls);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_Leagecy_RDAT_LKG.DeclaredName(), o_Chnls);
                 }
                 // Type 1 DUTs get the power-bank prompt before the test is configured.
                 if (iqcDut_Type == 1)
@@ -427,7 +427,7 @@ namespace USB_PDModule
                 {LSADC_Channel.VC_VOLT}  };
                 }
 
-                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_Leagecy_Taper1.ToString(), o_Chnls);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_Leagecy_Taper1.DeclaredName(), o_Chnls);
 
                 if (iqcDut_Type == 1)
                     ShowPopUpIfPowerBank();
@@ -623,7 +623,7 @@ namespace USB_PDModule
             try
             {
 
-                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_Leagecy_DP06_Taper2.ToString(), oChnls);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_Leagecy_DP06_Taper2.DeclaredName(), oChnls);
 
                 //Configure
                 objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC_LG_Leagecy_DP06_Taper2));

@@ -25,7 +25,7 @@ namespace USB_PDModule
                 // is recorded in the capture and waveform.
                 if ((int)ModuleHelper.QcLegPortCount >= 2)
                     objLSADCchannelMaster = new List<LSADC_Channel>() { LSADC_Channel.CH1, LSADC_Channel.CH4, LSADC_Channel.CH7, LSADC_Channel.CH8 ,LSADC_Channel.CH13,LSADC_Channel.CH10};
-                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_12_Tolerance_of_12V_output.ToString(), objLSADCchannelMaster);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_12_Tolerance_of_12V_output.DeclaredName(), objLSADCchannelMaster);
                 // Sets the 12 V rated current that ValidateCurrent later compares against.
                 objTester.ConfigRatedCurrent(ModuleHelper.dQCratedCrnt12V, 12);
 
@@ -205,7 +205,7 @@ namespace USB_PDModule
 
             try
             {
-                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_14_Transition_from_12v_to_9V.ToString(), objLSADCchannelMaster);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_14_Transition_from_12v_to_9V.DeclaredName(), objLSADCchannelMaster);
                 objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC_LG_TC_14_Transition_from_12v_to_9V));
                 // Waits for the message with no data lines and D+ set to 0, which marks the
                 // request to change from 12 V to 9 V.
@@ -318,7 +318,7 @@ namespace USB_PDModule
                 if ((int)ModuleHelper.QcLegPortCount >= 2)
                     objLSADCchannelMaster = new List<LSADC_Channel>() { LSADC_Channel.CH1, LSADC_Channel.CH4, LSADC_Channel.CH7, LSADC_Channel.CH8, LSADC_Channel.CH13, LSADC_Channel.CH10 };
 
-                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_13_Tolerance_of_9V_output.ToString(), objLSADCchannelMaster);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_13_Tolerance_of_9V_output.DeclaredName(), objLSADCchannelMaster);
                 // Sets the 9 V rated current that ValidateCurrent later compares against the
                 // captured message.
                 objTester.ConfigRatedCurrent(ModuleHelper.dQCratedCrnt9V, 9);
@@ -483,7 +483,7 @@ namespace USB_PDModule
                 // is never started on this path.
                 if (!ModuleHelper.IsUUTsupports20V) // not applicable for 20V UUT
                 {
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_15_Maintain_9V_with_Reserved_Request.ToString(), objLSADCchannelMaster);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_15_Maintain_9V_with_Reserved_Request.DeclaredName(), objLSADCchannelMaster);
                     bServiceStarted = true;
                     objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC_LG_TC_15_Maintain_9V_with_Reserved_Request));
                     // Waits for the D- 3.3 V message with D+ at 0, which is the reserved request.
@@ -575,7 +575,7 @@ namespace USB_PDModule
                 // is never started.
                 if (ModuleHelper.IsUUTsupports20V) // applicable only for 20V UUT
                 {
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_12_a_Transition_from_9_V_to_20_V.ToString(), objLSADCchannelMaster);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_12_a_Transition_from_9_V_to_20_V.DeclaredName(), objLSADCchannelMaster);
                     bServiceStarted = true;
                     objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC_LG_TC_12_a_Transition_from_9_V_to_20_V));
                     // The D- 3.3 V and D+ 0 message starts the change from 9 V to 20 V.

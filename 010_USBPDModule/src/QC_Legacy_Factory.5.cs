@@ -41,7 +41,7 @@ namespace USB_PDModule
 
                     // The channel list must be final before this call, because the service is
                     // started with it.
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC2p0_TC_12b_Tolerance_of_20_Volt_Output.ToString(), LSADCList, false, false, false);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC2p0_TC_12b_Tolerance_of_20_Volt_Output.DeclaredName(), LSADCList, false, false, false);
 
                     bServiceStarted = true;
 
@@ -247,7 +247,7 @@ namespace USB_PDModule
 
             try
             {
-                objtesterComm.Start_Service(ComplianceTestEnum.QC2p0_TC_13_Maintain_9V_or_20V_with_Continious_Request.ToString(), LSADCList, false, false, false);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC2p0_TC_13_Maintain_9V_or_20V_with_Continious_Request.DeclaredName(), LSADCList, false, false, false);
 
                 objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC2p0_TC_13_Maintain_9V_or_20V_with_Continious_Request));
 
@@ -396,7 +396,7 @@ namespace USB_PDModule
                     // Both data lines are floated before the service starts, so the sequence
                     // begins from an attached state with no request.
                     objTester.FloatBothDpDn();
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC2p0_TC13a_Continuous_Mode_Test.ToString(), LSADCList, false, false, false);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC2p0_TC13a_Continuous_Mode_Test.DeclaredName(), LSADCList, false, false, false);
                     bServiceStarted = true;
 
                     objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC2p0_TC13a_Continuous_Mode_Test));
@@ -560,7 +560,7 @@ namespace USB_PDModule
 
             try
             {
-                objtesterComm.Start_Service(ComplianceTestEnum.QC3_TC_05_Transition_from_12V_to_5V.ToString(), LSADCList, false, false, false);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC3_TC_05_Transition_from_12V_to_5V.DeclaredName(), LSADCList, false, false, false);
 
                 objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC3_TC_05_Transition_from_12V_to_5V));
 

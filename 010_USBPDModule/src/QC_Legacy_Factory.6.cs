@@ -27,7 +27,7 @@ namespace USB_PDModule
                 // caught.
                 objtesterComm.LSADC_FPGA_SUB_SAMPLE = 10;
 
-                objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_20_Recovery_from_External_Short.ToString(), captureList, false);
+                objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_20_Recovery_from_External_Short.DeclaredName(), captureList, false);
 
                 objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_20_Recovery_from_External_Short));
 
@@ -355,7 +355,7 @@ namespace USB_PDModule
                 if (ModuleHelper.QCconnector == QCconnectorType.TYPE_C)
                 {
                     //start capture service
-                    objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_21_Verify_CC1_CC2_during_Transition_5V_to_12V.ToString(), captureList, false);
+                    objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_21_Verify_CC1_CC2_during_Transition_5V_to_12V.DeclaredName(), captureList, false);
 
                     // The flag is set only after the service has started, so the waveform capture
                     // and Stop_Service at the end run only when a capture exists.
@@ -526,7 +526,7 @@ namespace USB_PDModule
                 if (ModuleHelper.QCconnector == QCconnectorType.TYPE_C)
                 {
                     //start capture service
-                    objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_22_Verify_CC1_CC2_during_Transition_12V_to_9V.ToString(), captureList, false);
+                    objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_22_Verify_CC1_CC2_during_Transition_12V_to_9V.DeclaredName(), captureList, false);
 
                     startCapture = true;
                     objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_22_Verify_CC1_CC2_during_Transition_12V_to_9V));

@@ -30,7 +30,7 @@ namespace USB_PDModule
             {
                 //Need set both D+ and D- Float
                 objTester.FloatBothDpDn();
-                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_23.ToString(), lstSelectedChans, false, false, false);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_23.DeclaredName(), lstSelectedChans, false, false, false);
                 objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC_LG_TC_23));
                 // Waits for the D+ Glitch_dDPDetach message, the last one the sequence produces,
                 // so the checks below run on a complete message list.
@@ -302,7 +302,7 @@ namespace USB_PDModule
             List<LSADC_Channel> lstSelectedChans = new List<LSADC_Channel>() { LSADC_Channel.VBUS, LSADC_Channel.CC1, LSADC_Channel.DP, LSADC_Channel.DM };
             try
             {
-                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_24.ToString(), lstSelectedChans, false, false, false);
+                objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_24.DeclaredName(), lstSelectedChans, false, false, false);
                 objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC_LG_TC_24));
                 // Waits for D- DrivingLow with a count of 1 before reading the messages.
                 WaitforQCMessages(m_DatalineDelay, Datachannelmsg.DM, ChanelOpermsg.DrivingLow,1);

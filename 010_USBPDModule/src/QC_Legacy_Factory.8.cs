@@ -30,7 +30,7 @@ namespace USB_PDModule
                     // A sub-sample of 10 gives finer time resolution than the default of 100. That
                     // resolution matters because this test resolves steps to the millisecond.
                     objtesterComm.LSADC_FPGA_SUB_SAMPLE = 10;
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_25_Tv_cont_change_and_Vbus_cont_step_at_Upper_Boundof_Dminus_Tglitch_cont_change.ToString(), channelList);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_25_Tv_cont_change_and_Vbus_cont_step_at_Upper_Boundof_Dminus_Tglitch_cont_change.DeclaredName(), channelList);
 
 
                     // The test waits 600 ms after capture starts so the DUT can settle before the
@@ -62,8 +62,8 @@ namespace USB_PDModule
                                 // already held.
                                 dStartCaptime_Sec = pdMsg.dStartTime - 0.015;
                                 dStopCaptime_Sec = pdMsg.dStartTime + 0.015;
-                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, testObj.TestCaseEnum.ToString() + "_StartTime: " + dStartCaptime_Sec.ToString("#0.######"));
-                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, testObj.TestCaseEnum.ToString() + "_StopTime: " + dStopCaptime_Sec.ToString("#0.######"));
+                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, testObj.TestCaseEnum.DeclaredName() + "_StartTime: " + dStartCaptime_Sec.ToString("#0.######"));
+                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, testObj.TestCaseEnum.DeclaredName() + "_StopTime: " + dStopCaptime_Sec.ToString("#0.######"));
                                 // On CHANNEL_I3_A, this finds the first falling crossing of 3.2 V,
                                 // searching 500 ms starting 300 ms before the message. The second
                                 // search, from that time, finds the rising crossing, and the gap
@@ -258,7 +258,7 @@ namespace USB_PDModule
                 {
                     //start capture
                     objtesterComm.LSADC_FPGA_SUB_SAMPLE = 50;
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_26_Lower_Bound_of_Dminus_Tglitch_Cont_change.ToString(), channelList);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_26_Lower_Bound_of_Dminus_Tglitch_Cont_change.DeclaredName(), channelList);
                     objtesterComm.WaitFor(600);// min 600ms to stabilze dut VDM
                     // start test
                     objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC_LG_TC_26_Lower_Bound_of_Dminus_Tglitch_Cont_change));
@@ -275,8 +275,8 @@ namespace USB_PDModule
                                 // narrower than in the other tests.
                                 dStartCaptime_Sec = pdMsg.dStartTime - 0.01;
                                 dStopCaptime_Sec = pdMsg.dStartTime + 0.01;
-                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, testObj.TestCaseEnum.ToString() + "_StartTime: " + dStartCaptime_Sec.ToString("#0.######"));
-                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, testObj.TestCaseEnum.ToString() + "_StopTime: " + dStopCaptime_Sec.ToString("#0.######"));
+                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, testObj.TestCaseEnum.DeclaredName() + "_StartTime: " + dStartCaptime_Sec.ToString("#0.######"));
+                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, testObj.TestCaseEnum.DeclaredName() + "_StopTime: " + dStopCaptime_Sec.ToString("#0.######"));
 
                                 //verify L_data not ramping to 0.3V - PD-56-R14-V10
                                 long clockTicks = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.CHANNEL_I3_A, pdMsg.dStartTime - 0.3, 2, 2, false);
@@ -370,7 +370,7 @@ namespace USB_PDModule
                     // PHY_CONTINUE is set before capture starts. It is not restored at the end of
                     // this method.
                     objTester.SetControllerConfiguration(ControllerConfigEnum.PHY_CONTINUE);
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_27_Lower_bound_of_D_Minus_T_inactive.ToString(), channelList);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC_LG_TC_27_Lower_bound_of_D_Minus_T_inactive.DeclaredName(), channelList);
                     // min 600ms to stabilze dut VDM
                     objtesterComm.WaitFor(600);
 
@@ -391,8 +391,8 @@ namespace USB_PDModule
                             {
                                 dStartCaptime_Sec = pdMsg.dStartTime - 0.015;
                                 dStopCaptime_Sec = pdMsg.dStartTime + 0.015;
-                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, testObj.TestCaseEnum.ToString() + "_StartTime: " + dStartCaptime_Sec.ToString("#0.######"));
-                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, testObj.TestCaseEnum.ToString() + "_StopTime: " + dStopCaptime_Sec.ToString("#0.######"));
+                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, testObj.TestCaseEnum.DeclaredName() + "_StartTime: " + dStartCaptime_Sec.ToString("#0.######"));
+                                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, testObj.TestCaseEnum.DeclaredName() + "_StopTime: " + dStopCaptime_Sec.ToString("#0.######"));
                                 // get time for vbus 3.3V transitions
                                 //verify L_data not ramping to 0.3V - PD-56-R05-V15 , PD-56-S06-V10-P1
                                 long clockTicks = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.CHANNEL_I3_A, pdMsg.dStartTime - 0.3, 2, 1, false);

@@ -42,7 +42,7 @@ namespace USB_PDModule
                     // try block. Any path that skips that reset leaves later tests sampling at
                     // this rate.
                     objtesterComm.LSADC_FPGA_SUB_SAMPLE = 50;
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC_30_LG_TC_28.ToString(), smpleChannel, false, false, false);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC_30_LG_TC_28.DeclaredName(), smpleChannel, false, false, false);
 
                     objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC_30_LG_TC_28));
                     WaitforQCMessages(m_DatalineDelay, Datachannelmsg.QC_35K, ChanelOpermsg.T_Glitch_Continuous_Change, 1);
@@ -250,7 +250,7 @@ namespace USB_PDModule
                 try
                 {
                     objtesterComm.LSADC_FPGA_SUB_SAMPLE = 50;
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC_30_LG_TC_29.ToString(), smpleChannel, false, false, false);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC_30_LG_TC_29.DeclaredName(), smpleChannel, false, false, false);
                     // This waits 600 ms after the service starts and before the tester is
                     // configured, so sampling is already running when the first D+ change happens.
                     objtesterComm.WaitFor(600);
@@ -358,7 +358,7 @@ namespace USB_PDModule
                     // because the divider edges it measures are short. The rate is still restored
                     // to 100 afterwards.
                     objtesterComm.LSADC_FPGA_SUB_SAMPLE = 10;
-                    objtesterComm.Start_Service(ComplianceTestEnum.QC_30_LG_TC_30.ToString(), smpleChannel, false, false, false);
+                    objtesterComm.Start_Service(ComplianceTestEnum.QC_30_LG_TC_30.DeclaredName(), smpleChannel, false, false, false);
 
                     objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(ComplianceTestEnum.QC_30_LG_TC_30));
                     WaitforQCMessages(m_DatalineDelay, Datachannelmsg.QC_35K, ChanelOpermsg.T_Glitch_Continuous_Change, 1);

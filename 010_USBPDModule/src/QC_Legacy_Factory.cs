@@ -513,7 +513,7 @@ namespace USB_PDModule
             try
             {
                 testObj.Reset();
-                objtesterComm.Start_Service(ComplianceTestEnum.TC_Td_bc_2s_SHORT_EXIT_TIMING.ToString(), m_ADCchnlList, false, false);
+                objtesterComm.Start_Service(ComplianceTestEnum.TC_Td_bc_2s_SHORT_EXIT_TIMING.DeclaredName(), m_ADCchnlList, false, false);
                 // iqcDut_Type is never assigned in this class, so it stays 0. These branches run
                 // only if Powerbank equals 0.
                 if (iqcDut_Type == (int)QCDUTtype.Powerbank)
@@ -694,7 +694,7 @@ namespace USB_PDModule
             List<LSADC_Channel> m_ADCchnlList = new List<LSADC_Channel> { LSADC_Channel.VBUS_Voltage, LSADC_Channel.LINE_DATAP_1_0V, LSADC_Channel.LINE_DATAN_0V };
             try
             {
-                objtesterComm.Start_Service(ComplianceTestEnum.TC_D_M_Shorted_3_3V.ToString(), m_ADCchnlList, false, false);
+                objtesterComm.Start_Service(ComplianceTestEnum.TC_D_M_Shorted_3_3V.DeclaredName(), m_ADCchnlList, false, false);
                 SetTester_Disable_PD();
                 if (iqcDut_Type == (int)QCDUTtype.Powerbank)
                     ShowPopUpIfPowerBank();

@@ -47,7 +47,7 @@ namespace USB_PDModule
 
                 if ((ModuleHelper.QCconnector == QCconnectorType.TYPE_C) || (ModuleHelper.QCconnector == QCconnectorType.MICRO_B))
                 {
-                    objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_16_Portable_Device_Removalfor_TypeC_ConnectorOnly.ToString(), lstAttachedChannels);
+                    objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_16_Portable_Device_Removalfor_TypeC_ConnectorOnly.DeclaredName(), lstAttachedChannels);
                     objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_16_Portable_Device_Removalfor_TypeC_ConnectorOnly));
                     // Waits for two NegotiatedDataLines messages on the D+ command service before
                     // reading the assertions.
@@ -257,7 +257,7 @@ namespace USB_PDModule
 
                 if (ModuleHelper.QCconnector == QCconnectorType.TYPE_C)
                 {
-                    objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_17_Portable_Device_Reconnect_Timefor_TypeC_ConnectorOnly.ToString(), lstAttachedChannels);
+                    objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_17_Portable_Device_Reconnect_Timefor_TypeC_ConnectorOnly.DeclaredName(), lstAttachedChannels);
                     // Ra is configured only when enabled, and before the Type-C connected state is
                     // set.
                     if(ModuleHelper.Enable_Ra)
@@ -457,7 +457,7 @@ namespace USB_PDModule
             List<LSADC_Channel> lstAttachedChannels = new List<LSADC_Channel>() { LSADC_Channel.VBUS, LSADC_Channel.D_Plus, LSADC_Channel.CC2, LSADC_Channel.VConnLocal };
             try
             {
-                objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_18_Square_Wave_Error_Rejection.ToString(), lstAttachedChannels);
+                objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_18_Square_Wave_Error_Rejection.DeclaredName(), lstAttachedChannels);
 
                 // The power-bank prompt is shown only when the DUT type is 1, before the tester
                 // configuration starts the sequence.
@@ -577,7 +577,7 @@ namespace USB_PDModule
 
             try
             {
-                objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_19_External_Short_Error_Rejection.ToString(), lstAttachedChannels);
+                objtesterComm.Start_Service(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_19_External_Short_Error_Rejection.DeclaredName(), lstAttachedChannels);
                 objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(TestCaseHelper.ComplianceTestEnum.QC_LG_TC_19_External_Short_Error_Rejection));
 
                 // Waits for one Valid_Voltage message, since this test needs only a single

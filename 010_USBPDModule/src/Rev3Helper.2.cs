@@ -101,7 +101,7 @@ namespace USB_PDModule
                             // Math.Abs keeps a negative interval that passed the checks from
                             // showing up as negative milliseconds.
                             double actualTime = Math.Abs(responseTime * 1000);
-                            testObj.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message. ", spmsgIndex.MsgTyp, stmsgIndex.MsgTyp) + string.Format("Actual time interval is: {0}ms", Math.Round(actualTime, 3)), -1, false);
+                            testObj.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message. ", spmsgIndex.MsgTyp.DeclaredName(), stmsgIndex.MsgTyp.DeclaredName()) + string.Format("Actual time interval is: {0}ms", Math.Round(actualTime, 3)), -1, false);
                         }
                     }
                     else
@@ -211,9 +211,9 @@ namespace USB_PDModule
                             // With onlyStartMsginDesc, the PASS text reports the global index of
                             // the stop message instead of the time.
                             if (!onlyStartMsginDesc)
-                                testObj.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message. Actual time interval is: {2}ms", spmsgIndex.MsgTyp, stmsgIndex.MsgTyp, Math.Round(actualTime, 3)), -1, false);
+                                testObj.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message. Actual time interval is: {2}ms", spmsgIndex.MsgTyp.DeclaredName(), stmsgIndex.MsgTyp.DeclaredName(), Math.Round(actualTime, 3)), -1, false);
                             else
-                                testObj.UpdateTestDesc(string.Format("DUT sent {0} message at protocol index {1}", spmsgIndex.MsgTyp, stopMsg.ActualGlobalIndex), -1, false);
+                                testObj.UpdateTestDesc(string.Format("DUT sent {0} message at protocol index {1}", spmsgIndex.MsgTyp.DeclaredName(), stopMsg.ActualGlobalIndex), -1, false);
                         }
                     }
                     else
@@ -317,9 +317,9 @@ namespace USB_PDModule
                             testObj.UpdateTestResult(TestResult.PASS);
                             double actualTime = Math.Abs(responseTime * 1000);
                             if (!onlyStartMsginDesc)
-                                testObj.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message. Actual time interval is: {2}ms", spmsgIndex.MsgTyp, stmsgIndex.MsgTyp, Math.Round(actualTime, 3)), -1, false);
+                                testObj.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message. Actual time interval is: {2}ms", spmsgIndex.MsgTyp.DeclaredName(), stmsgIndex.MsgTyp.DeclaredName(), Math.Round(actualTime, 3)), -1, false);
                             else
-                                testObj.UpdateTestDesc(string.Format("DUT sent {0} message at protocol index {1}", spmsgIndex.MsgTyp, stopMsg.ActualGlobalIndex), -1, false);
+                                testObj.UpdateTestDesc(string.Format("DUT sent {0} message at protocol index {1}", spmsgIndex.MsgTyp.DeclaredName(), stopMsg.ActualGlobalIndex), -1, false);
                         }
                     }
                     else
@@ -429,12 +429,12 @@ namespace USB_PDModule
                                         respMsg.iPktIndex = respIndex;
                                         if (ModuleHelper.P_QC4_DUTType == QC4DUTTypeEnum.QC5)
                                         {
-                                            testObj.UpdateTestDesc("DUT repond with NACK for the " + initMsg.VdmInt_QC.ToString() + ", for QC5 DUT ACK is expected", -1, false);
+                                            testObj.UpdateTestDesc("DUT repond with NACK for the " + initMsg.VdmInt_QC.DeclaredName() + ", for QC5 DUT ACK is expected", -1, false);
                                             testObj.UpdateTestResult(TestResult.FAIL);
                                         }
                                         else
                                         {
-                                            testObj.UpdateTestDesc("DUT repond with NACK for the " + initMsg.VdmInt_QC.ToString(), -1, false);
+                                            testObj.UpdateTestDesc("DUT repond with NACK for the " + initMsg.VdmInt_QC.DeclaredName(), -1, false);
                                             testObj.UpdateTestResult(TestResult.WARNING);
                                         }
                                         isValid = true;
@@ -455,15 +455,15 @@ namespace USB_PDModule
                                             {
                                                 testObj.UpdateTestResult(TestResult.NA);
                                                 if (msglst[respIndex].msgType == MsgType.Not_Supported)
-                                                    testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[respIndex].msgType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[respIndex].vdmCmd.ToString()), -1, false);
+                                                    testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[respIndex].msgType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[respIndex].vdmCmd.DeclaredName()), -1, false);
                                                 else
-                                                    testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[respIndex].vdmCmdType.ToString()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[respIndex].vdmCmd.ToString()), -1, false);
+                                                    testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[respIndex].vdmCmdType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[respIndex].vdmCmd.DeclaredName()), -1, false);
                                             }
                                             else
                                             {
                                                 testObj.UpdateTestResult(TestResult.FAIL);
                                                 if (msglst[respIndex].msgType == MsgType.Not_Supported)
-                                                    testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[respIndex].msgType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[respIndex].vdmCmd.ToString()), -1, false);
+                                                    testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[respIndex].msgType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[respIndex].vdmCmd.DeclaredName()), -1, false);
                                                 else
                                                     testObj.UpdateTestDesc("DUT did not sent ACK VDM response message", -1, false);
                                             }
@@ -503,9 +503,9 @@ namespace USB_PDModule
                                     testObj.UpdateTestResult(TestResult.INCOMPLETE);
                                 }
                                 if (initMsg.IsVDMmsg_Validating)
-                                    testObj.UpdateTestDesc(sender + " does not responded with " + initMsg.Get_MsgName(respMsg.VdmInt.ToString()) + " message", -1, false);
+                                    testObj.UpdateTestDesc(sender + " does not responded with " + initMsg.Get_MsgName(respMsg.VdmInt.DeclaredName()) + " message", -1, false);
                                 else
-                                    testObj.UpdateTestDesc(sender + " does not responded with " + initMsg.Get_MsgName(respMsg.MsgTyp.ToString()) + " message", -1, false);
+                                    testObj.UpdateTestDesc(sender + " does not responded with " + initMsg.Get_MsgName(respMsg.MsgTyp.DeclaredName()) + " message", -1, false);
                             }
                         }
                         else
@@ -550,9 +550,9 @@ namespace USB_PDModule
                         testObj.UpdateTestResult(TestResult.INCOMPLETE);
                     }
                     if (initMsg.IsVDMmsg_Validating)
-                        testObj.UpdateTestDesc(sender + " does not responded with " + initMsg.Get_MsgName(respMsg.VdmInt.ToString()) + " message", -1, false);
+                        testObj.UpdateTestDesc(sender + " does not responded with " + initMsg.Get_MsgName(respMsg.VdmInt.DeclaredName()) + " message", -1, false);
                     else
-                        testObj.UpdateTestDesc(sender + " does not responded with " + initMsg.Get_MsgName(respMsg.MsgTyp.ToString()) + " message", -1, false);
+                        testObj.UpdateTestDesc(sender + " does not responded with " + initMsg.Get_MsgName(respMsg.MsgTyp.DeclaredName()) + " message", -1, false);
                 }
                 else if (!initMsgFound)
                 {

@@ -369,18 +369,18 @@ namespace USB_PDModule
                                                         {
                                                             testObj.UpdateTestResult(TestResult.INFO);
                                                             if (msglst[i].msgType == MsgType.NACK)
-                                                                testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].msgType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.ToString()));
+                                                                testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].msgType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.DeclaredName()));
                                                             else
-                                                                testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].vdmCmdType.ToString()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.ToString()));
+                                                                testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].vdmCmdType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.DeclaredName()));
                                                         }
                                                         else
                                                         {
                                                             testObj.UpdateTestResult(TestResult.PASS);
                                                             if (msglst[i].msgType == MsgType.NACK)
-                                                                testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].msgType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.ToString()));
+                                                                testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].msgType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.DeclaredName()));
                                                             else
                                                             {
-                                                                testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].vdmCmdType.ToString()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.ToString()));
+                                                                testObj.UpdateTestDesc("UUT sent " + initMsg.Get_MsgName(msglst[i].vdmCmdType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.DeclaredName()));
                                                             }
                                                         }
                                                     }
@@ -394,7 +394,7 @@ namespace USB_PDModule
                                                     {
 
                                                         testObj.UpdateTestResult(TestResult.FAIL);
-                                                        testObj.UpdateTestDesc("DUT sent " + initMsg.Get_MsgName(msglst[i].vdmCmdType.ToString()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.ToString()));
+                                                        testObj.UpdateTestDesc("DUT sent " + initMsg.Get_MsgName(msglst[i].vdmCmdType.DeclaredName()) + " message in Response to VDM: " + initMsg.Get_MsgName(msglst[i].vdmCmd.DeclaredName()));
                                                     }
                                                     break;
                                                 }
@@ -422,11 +422,11 @@ namespace USB_PDModule
                                         }
                                         if (initMsg.IsVDMmsg_Validating)
                                         {
-                                            testObj.UpdateTestDesc(desc + " does not responded with " + initMsg.Get_MsgName(respMsg.VdmInt.ToString()) + " message");
+                                            testObj.UpdateTestDesc(desc + " does not responded with " + initMsg.Get_MsgName(respMsg.VdmInt.DeclaredName()) + " message");
                                         }
                                         else
                                         {
-                                            testObj.UpdateTestDesc(desc + " does not responded with " + initMsg.Get_MsgName(respMsg.MsgTyp.ToString()) + " message");
+                                            testObj.UpdateTestDesc(desc + " does not responded with " + initMsg.Get_MsgName(respMsg.MsgTyp.DeclaredName()) + " message");
                                         }
                                     }
                                 }
@@ -489,11 +489,11 @@ namespace USB_PDModule
                     }
                     if (initMsg.IsVDMmsg_Validating)
                     {
-                        testObj.UpdateTestDesc(desc + " does not responded with " + initMsg.Get_MsgName(respMsg.VdmInt.ToString()) + " message");
+                        testObj.UpdateTestDesc(desc + " does not responded with " + initMsg.Get_MsgName(respMsg.VdmInt.DeclaredName()) + " message");
                     }
                     else
                     {
-                        testObj.UpdateTestDesc(desc + " does not responded with " + initMsg.Get_MsgName(respMsg.MsgTyp.ToString()) + " message");
+                        testObj.UpdateTestDesc(desc + " does not responded with " + initMsg.Get_MsgName(respMsg.MsgTyp.DeclaredName()) + " message");
                     }
                 }
                 else if (!IsFound_InitMsg)
@@ -597,7 +597,7 @@ namespace USB_PDModule
                         if (!IsTestermsg)
                             desc = "Tester";
                         testObj.UpdateTestResult(TestResult.FAIL);
-                        testObj.UpdateTestDesc(desc + " failed to respond GoodCRC for " + msgtype.ToString() + " message");
+                        testObj.UpdateTestDesc(desc + " failed to respond GoodCRC for " + msgtype.DeclaredName() + " message");
                     }
                 }
                 else
@@ -610,7 +610,7 @@ namespace USB_PDModule
                         if (!IsTestermsg)
                             desc = "Tester";
                         testObj.UpdateTestResult(TestResult.FAIL);
-                        testObj.UpdateTestDesc(desc + " responded GoodCRC for " + msgtype.ToString() + " message");
+                        testObj.UpdateTestDesc(desc + " responded GoodCRC for " + msgtype.DeclaredName() + " message");
                     }
                 }
 
@@ -692,7 +692,7 @@ namespace USB_PDModule
                 if (!bIsPacketpresnt)
                 {
                     testObj.UpdateTestResult(TestResult.ERROR);
-                    testObj.UpdateTestDesc(string.Format("Tester packet {0}->{1} with {2} is not initiated", vdmCmd, vdm_cmdtype, soptype));
+                    testObj.UpdateTestDesc(string.Format("Tester packet {0}->{1} with {2} is not initiated", vdmCmd.DeclaredName(), vdm_cmdtype.DeclaredName(), soptype.DeclaredName()));
 
                 }
                 else if (IsRespexpected)
@@ -711,7 +711,7 @@ namespace USB_PDModule
                         }
                         else
                             testObj.UpdateTestResult(TestResult.FAIL);
-                        testObj.UpdateTestDesc(desc + " failed to respond GoodCRC for " + vdmCmd.ToString() + "-" + vdm_cmdtype.ToString() + " message");
+                        testObj.UpdateTestDesc(desc + " failed to respond GoodCRC for " + vdmCmd.DeclaredName() + "-" + vdm_cmdtype.DeclaredName() + " message");
                     }
                 }
                 else
@@ -729,7 +729,7 @@ namespace USB_PDModule
                         else
                             testObj.UpdateTestResult(TestResult.FAIL);
 
-                        testObj.UpdateTestDesc(desc + " responded GoodCRC for " + vdmCmd.ToString() + "-" + vdm_cmdtype.ToString() + " message");
+                        testObj.UpdateTestDesc(desc + " responded GoodCRC for " + vdmCmd.DeclaredName() + "-" + vdm_cmdtype.DeclaredName() + " message");
                     }
                 }
 

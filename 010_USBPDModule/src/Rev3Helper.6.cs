@@ -383,7 +383,7 @@ namespace USB_PDModule
                     //Check: MsgPwrRole
                     if (pdmsg.msgPwrRole != portRl)
                     {
-                        objtest.UpdateTestResult(TestResult.NOT_COMPLIANCE); objtest.UpdateTestDesc("Port power role mismatch: Dut port power Role was " + pdmsg.msgPwrRole.ToString() + " but expected " + portRl.ToString());
+                        objtest.UpdateTestResult(TestResult.NOT_COMPLIANCE); objtest.UpdateTestDesc("Port power role mismatch: Dut port power Role was " + pdmsg.msgPwrRole.DeclaredName() + " but expected " + portRl.DeclaredName());
                         val_962_963 = false;
                     }
                     else
@@ -392,7 +392,7 @@ namespace USB_PDModule
                     //Check: Data role
                     if (pdmsg.msgDataRole != datarole)
                     {
-                        objtest.UpdateTestResult(TestResult.NOT_COMPLIANCE); objtest.UpdateTestDesc("Port Data role mismatch: Dut port data Role was " + pdmsg.msgDataRole.ToString() + " but expected " + datarole.ToString());
+                        objtest.UpdateTestResult(TestResult.NOT_COMPLIANCE); objtest.UpdateTestDesc("Port Data role mismatch: Dut port data Role was " + pdmsg.msgDataRole.DeclaredName() + " but expected " + datarole.DeclaredName());
                         val_962_963 = false;
                     }
                     else

@@ -715,7 +715,7 @@ namespace USB_PDModule
                         testResult.UpdateTestResult(TestResult.Pass);
 
                         // The gap shown is the absolute value, rounded to microsecond precision.
-                        testResult.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message. Actual time interval is: {2}ms", stopPdMsg.msgType, startPdMsg.msgType, Math.Round(Math.Abs(actualValInSecs * 1000), 3)));
+                        testResult.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message. Actual time interval is: {2}ms", stopPdMsg.msgType.DeclaredName(), startPdMsg.msgType.DeclaredName(), Math.Round(Math.Abs(actualValInSecs * 1000), 3)));
                     }
                 }
                 else

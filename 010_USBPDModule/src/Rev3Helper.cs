@@ -45,7 +45,7 @@ namespace USB_PDModule
             bool b_APPLICATION_RESP_ERR_RESP_FLAG;
             try
             {
-                string propvalue = FWAppObj.FWHost.PropertyBag.GetValue(PropertyItem.APPLICATION_RESP_ERR_RESP_FLAG.ToString());
+                string propvalue = FWAppObj.FWHost.PropertyBag.GetValue(PropertyItem.APPLICATION_RESP_ERR_RESP_FLAG.DeclaredName());
                 bool.TryParse(propvalue, out b_APPLICATION_RESP_ERR_RESP_FLAG);
                 if (b_APPLICATION_RESP_ERR_RESP_FLAG)
                 {
@@ -216,7 +216,7 @@ namespace USB_PDModule
                 if (pdmsg.msgPwrRole != portRl)
                 {
                     objtest.UpdateTestResult(TestResult.Failed);
-                    objtest.UpdateTestDesc("Port power role mismatch: Dut port power Role was " + pdmsg.msgPwrRole.ToString() + " but expected " + portRl.ToString(), -1, false);
+                    objtest.UpdateTestDesc("Port power role mismatch: Dut port power Role was " + pdmsg.msgPwrRole.DeclaredName() + " but expected " + portRl.DeclaredName(), -1, false);
                     bretValue = false;
                 }
                 else
@@ -227,7 +227,7 @@ namespace USB_PDModule
                 if (pdmsg.msgDataRole != datarole)
                 {
                     objtest.UpdateTestResult(TestResult.Failed);
-                    objtest.UpdateTestDesc("Port Data role mismatch: Dut port data Role was " + pdmsg.msgDataRole.ToString() + " but expected " + datarole.ToString(), -1, false);
+                    objtest.UpdateTestDesc("Port Data role mismatch: Dut port data Role was " + pdmsg.msgDataRole.DeclaredName() + " but expected " + datarole.DeclaredName(), -1, false);
                     bretValue = false;
                 }
                 else
@@ -406,7 +406,7 @@ namespace USB_PDModule
                 if (requestchunk_Data.ParamValue != (uint)reqchk)
                 {
                     objtest.UpdateTestResult(TestResult.Failed);
-                    objtest.UpdateTestDesc("DUT sent " + ((Request_chk)requestchunk_Data.ParamValue).ToString() + " but expected " + reqchk.ToString(), -1, false);
+                    objtest.UpdateTestDesc("DUT sent " + ((Request_chk)requestchunk_Data.ParamValue).DeclaredName() + " but expected " + reqchk.DeclaredName(), -1, false);
                     bretValue = false;
                 }
                 // A request for chunk 1 or later (reqchk of 1 with a nonzero chunk number) must
@@ -548,7 +548,7 @@ namespace USB_PDModule
                 if (pdmsg.msgPwrRole != portRl)
                 {
                     objtest.UpdateTestResult(TestResult.Failed);
-                    objtest.UpdateTestDesc("Port power role mismatch: Dut port power Role was " + pdmsg.msgPwrRole.ToString() + " but expected " + portRl.ToString(), -1, false);
+                    objtest.UpdateTestDesc("Port power role mismatch: Dut port power Role was " + pdmsg.msgPwrRole.DeclaredName() + " but expected " + portRl.DeclaredName(), -1, false);
                     bretValue = false;
                 }
                 else
@@ -559,7 +559,7 @@ namespace USB_PDModule
                 if (pdmsg.msgDataRole != datarole)
                 {
                     objtest.UpdateTestResult(TestResult.Failed);
-                    objtest.UpdateTestDesc("Port Data role mismatch: Dut port data Role was " + pdmsg.msgDataRole.ToString() + " but expected " + datarole.ToString(), -1, false);
+                    objtest.UpdateTestDesc("Port Data role mismatch: Dut port data Role was " + pdmsg.msgDataRole.DeclaredName() + " but expected " + datarole.DeclaredName(), -1, false);
                     bretValue = false;
                 }
                 else
@@ -631,7 +631,7 @@ namespace USB_PDModule
                 if (pdmsg.msgPwrRole != portRl)
                 {
                     objtest.UpdateTestResult(TestResult.Failed);
-                    objtest.UpdateTestDesc("Port power role mismatch: Dut port power Role was " + pdmsg.msgPwrRole.ToString() + " but expected " + portRl.ToString(), -1, false);
+                    objtest.UpdateTestDesc("Port power role mismatch: Dut port power Role was " + pdmsg.msgPwrRole.DeclaredName() + " but expected " + portRl.DeclaredName(), -1, false);
                     bretValue = false;
                 }
                 else
@@ -642,7 +642,7 @@ namespace USB_PDModule
                 if (pdmsg.msgDataRole != datarole)
                 {
                     objtest.UpdateTestResult(TestResult.Failed);
-                    objtest.UpdateTestDesc("Port Data role mismatch: Dut port data Role was " + pdmsg.msgDataRole.ToString() + " but expected " + datarole.ToString(), -1, false);
+                    objtest.UpdateTestDesc("Port Data role mismatch: Dut port data Role was " + pdmsg.msgDataRole.DeclaredName() + " but expected " + datarole.DeclaredName(), -1, false);
                     bretValue = false;
                 }
                 else
@@ -762,7 +762,7 @@ namespace USB_PDModule
                         objtest.UpdateTestResult(TestResult.Failed);
                         // SVIDs are printed as at least four uppercase hex digits, such as 0x00FF.
                         objtest.UpdateTestDesc("DUT sent invalid SVID in VDO header message, [Sent:0x" + (SVID.ParamValue.ToString("X")).ToUpper().PadLeft(4, '0') +
-                                            " - Expected: 0x" + (uSVID.ToString("X")).ToUpper().PadLeft(4, '0') + "] for" + pdmsg.vdmCmd.ToString() + "-" + pdmsg.vdmCmdType.ToString() + " message", -1, false);
+                                            " - Expected: 0x" + (uSVID.ToString("X")).ToUpper().PadLeft(4, '0') + "] for" + pdmsg.vdmCmd.DeclaredName() + "-" + pdmsg.vdmCmdType.DeclaredName() + " message", -1, false);
                         bretValue = false;
                     }
                     else
@@ -841,7 +841,7 @@ namespace USB_PDModule
                 else
                 {
                     objtest.UpdateTestResult(TestResult.Failed);
-                    objtest.UpdateTestDesc(pdmsg.vdmCmd.ToString() + "-" + pdmsg.vdmCmdType.ToString() + " has insufficient VDOs", -1, false);
+                    objtest.UpdateTestDesc(pdmsg.vdmCmd.DeclaredName() + "-" + pdmsg.vdmCmdType.DeclaredName() + " has insufficient VDOs", -1, false);
 
                 }
             }

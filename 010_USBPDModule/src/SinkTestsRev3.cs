@@ -188,7 +188,7 @@ namespace USB_PDModule
                     if (objHelper.ValidateResponseTime_Msgpck(testObj, msglist, validateMsgSeqVdm, validateMsgSeqGoodCRC, 15, -1, false, 0, false))
                     {
                         if (goodCrcMsgsVdm != null)
-                            testObj.AddTest(testObj.MapPacketDetail_PD3(goodCrcMsgsVdm, "DUT responded with " + goodCrcMsgsVdm.msgType + " message", testObj.TestResult));
+                            testObj.AddTest(testObj.MapPacketDetail_PD3(goodCrcMsgsVdm, "DUT responded with " + goodCrcMsgsVdm.msgType.DeclaredName() + " message", testObj.TestResult));
                     }
                 }
             }
@@ -532,7 +532,7 @@ namespace USB_PDModule
                         15, -1, false, 0))
                     {
                         if (statusRcvd != null)
-                            testObj.AddTest(testObj.MapPacketDetail_PD3(statusRcvd, "DUT responded with " + statusRcvd.msgType, testObj.TestResult));
+                            testObj.AddTest(testObj.MapPacketDetail_PD3(statusRcvd, "DUT responded with " + statusRcvd.msgType.DeclaredName(), testObj.TestResult));
                     }
                 }
             }
@@ -563,7 +563,7 @@ namespace USB_PDModule
                         validateMsgSeqMfrInfo, 15, -1, false, 0);
                     if (mfrInfoRcvd != null && validateCondition)
                         testObj.AddTest(testObj.MapPacketDetail_PD3(mfrInfoRcvd, "DUT responded with"
-                                                   +mfrInfoRcvd.msgType + " message", testObj.TestResult));
+                                                   +mfrInfoRcvd.msgType.DeclaredName() + " message", testObj.TestResult));
                 }
             }
             catch (Exception Ex) { FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "SinkTestsRev3-> SNK3_E9_Manufacturer_Info_Sent_Timely()" + Ex); }
@@ -598,7 +598,7 @@ namespace USB_PDModule
                     {
                         if (SrcCapextRcvd != null)
                             testObj.AddTest(testObj.MapPacketDetail_PD3(SrcCapextRcvd,
-                                               "DUT responded with " + SrcCapextRcvd.msgType + " message", testObj.TestResult));
+                                               "DUT responded with " + SrcCapextRcvd.msgType.DeclaredName() + " message", testObj.TestResult));
                     }
                 }
             }

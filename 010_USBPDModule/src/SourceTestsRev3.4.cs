@@ -135,7 +135,7 @@ namespace USB_PDModule
                             Status? Eflagg = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VID_Product_Feature_Supported);
                             Boolean t = ModuleHelper.TryGetVIFElementStatus_New(Eflagg, testobj, USB_PD_Module_C2_Enums.VID_Product_Feature_Supported, true);
                             testobj.UpdateTestResult(TestResult.Fail);
-                            testobj.UpdateTestDesc("DUT not responded Manufacturer Info message ,in VIF Manufacturer Info Support updated as: " + Eflagg.ToString().ToUpper() + ".", -1);
+                            testobj.UpdateTestDesc("DUT not responded Manufacturer Info message ,in VIF Manufacturer Info Support updated as: " + (Eflagg?.DeclaredName() ?? "").ToUpper() + ".", -1);
                         }
                     }
                 }//end valid flag            

@@ -306,7 +306,7 @@ namespace USB_PDModule
                 if (dminvol != 3.3)
                 {
                     testobj.UpdateTestResult(TestResult.Fail);
-                    testobj.UpdateTestDesc($"Invalid {PDOEnum.Augmented}, Minimum voltage needs to be 3.3V", -1, false);
+                    testobj.UpdateTestDesc($"Invalid {PDOEnum.Augmented.DeclaredName()}, Minimum voltage needs to be 3.3V", -1, false);
                 }
                 // Maps a programmable range to the lowest standard level covering its maximum:
                 // 3.3–11 V gives 9 V. Above 21 V the maximum itself is returned and flagged

@@ -429,10 +429,10 @@ namespace USB_PDModule
                 if (reqMsg == null)
                 {
                     testobj.UpdateTestResult(TestResult.Skip);
-                    testobj.UpdateTestDesc("Tester failed to initiate " + reqType.ToString() + " message.");
+                    testobj.UpdateTestDesc("Tester failed to initiate " + reqType.DeclaredName() + " message.");
                 }
                 else if (respMsg == null)
-                    testobj.AddTest(testobj.MapPacketDetail_PD3(reqMsg, "DUT failed to send response for " + reqType.ToString() + " message.", TestResult.Fail));
+                    testobj.AddTest(testobj.MapPacketDetail_PD3(reqMsg, "DUT failed to send response for " + reqType.DeclaredName() + " message.", TestResult.Fail));
                 else
                 {
                     objHelper.ValidateResponseTime_Msgpck(testobj, reqMsg, respMsg, PDSpecLimits.tReceiverResponse_Max);

@@ -402,7 +402,7 @@ namespace USB_PDModule
 
                     // Communication must point at Port A before the request is sent.
                     SetPort_Communication(true);
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("PortA EPR/SPR : {0}", pdMsg.msgType), DebLogIdentifier.None);
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("PortA EPR/SPR : {0}", pdMsg.msgType.DeclaredName()), DebLogIdentifier.None);
                     if (pdMsg.msgType == MsgType.ExtendedControl)
                     {
                         pdoPortACombinationTestResult = new PDTestResult(string.Concat(testCaseEnum, "_Port_A_PDO#", ModuleHelper.SourcePDOs_PortA[i].PsIndex.ToString(),

@@ -212,8 +212,8 @@ namespace USB_PDModule
                                 }
                                 else
                                 {
-                                    string _des = ModuleHelper.TestCable_P1.ToString();
-                                    if (iPort == 2) _des = ModuleHelper.TestCable_P2.ToString();
+                                    string _des = ModuleHelper.TestCable_P1.DeclaredName();
+                                    if (iPort == 2) _des = ModuleHelper.TestCable_P2.DeclaredName();
                                     // If automatic recovery fails, the operator power cycles the
                                     // UUT and removes the test cable; a successful attach
                                     // afterwards still counts as Pass, and a failed one as
@@ -385,10 +385,10 @@ namespace USB_PDModule
                     PDTestResult cc1MainHostTestResult = new PDTestResult(testObj.DisplayName + "_CCLine", "");
                     // The sequence runs twice, first with the normal CC orientation and then
                     // flipped, and each pass gets its own result node.
-                    TBT_2_9_Power_Capacity_Host_with_MultiPort_CC1_Execution(cc1MainHostTestResult, testObj.DisplayName, testObj.TestCaseEnum.ToString(), iCCLineOrientation);
+                    TBT_2_9_Power_Capacity_Host_with_MultiPort_CC1_Execution(cc1MainHostTestResult, testObj.DisplayName, testObj.TestCaseEnum.DeclaredName(), iCCLineOrientation);
                     iCCLineOrientation = true;
                     PDTestResult cc2MainHostTestResult = new PDTestResult(testObj.DisplayName + "_CCLineFlip", "");
-                    TBT_2_9_Power_Capacity_Host_with_MultiPort_CC2_Execution(cc2MainHostTestResult, testObj.DisplayName, testObj.TestCaseEnum.ToString(), iCCLineOrientation);
+                    TBT_2_9_Power_Capacity_Host_with_MultiPort_CC2_Execution(cc2MainHostTestResult, testObj.DisplayName, testObj.TestCaseEnum.DeclaredName(), iCCLineOrientation);
 
                     AddTestResult(testObj.TestResultObject, cc1MainHostTestResult);
                     AddTestResult(testObj.TestResultObject, cc2MainHostTestResult);

@@ -328,7 +328,7 @@ namespace USB_PDModule
                         tbtSetupImage = m_multiPortHelper.GetTBTPortImage(ModuleHelper.TbtPortNo);
                         // The dialog defaults to Cancel, so only an explicit OK starts the
                         // four-port test.
-                        WebUIMessageReply response = FWAppObj.FWHost.ShowMessage(string.Format("Please connect {0} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", OriginType.PDO), tbtSetupImage, ModuleHelper.AppName, MessageBoxButtons.OKCancel, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, true, ResponseButton.CANCEL, 400);
+                        WebUIMessageReply response = FWAppObj.FWHost.ShowMessage(string.Format("Please connect {0} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", OriginType.PDO.DeclaredName()), tbtSetupImage, ModuleHelper.AppName, MessageBoxButtons.OKCancel, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, true, ResponseButton.CANCEL, 400);
                         if (response.ResponseButton == ResponseButton.OK)
                         {
                             Task tbtHostExecution = TBT_2_11_Power_Capacity_Host_Or_Device_Four_Port_Test(testObj);
@@ -344,7 +344,7 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.DRYRUN);
-                        testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for {0}.", ModuleHelper.TbtPortNo));
+                        testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for {0}.", ModuleHelper.TbtPortNo.DeclaredName()));
                     }
                 }
                 else if (ModuleHelper.TbtDevicetyp == TBTDeviceType.Host && (int)testObj.TestCaseEnum == (int)TestCases.TBT_4Port_DevicePowerCapacity)
@@ -359,7 +359,7 @@ namespace USB_PDModule
                     {
                         string tbtSetupImage = string.Empty;
                         tbtSetupImage = m_multiPortHelper.GetTBTPortImage(ModuleHelper.TbtPortNo);
-                        WebUIMessageReply response = FWAppObj.FWHost.ShowMessage(string.Format("Please connect {0} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", OriginType.PDO), tbtSetupImage, ModuleHelper.AppName, MessageBoxButtons.OKCancel, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, true, ResponseButton.CANCEL, 400);
+                        WebUIMessageReply response = FWAppObj.FWHost.ShowMessage(string.Format("Please connect {0} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", OriginType.PDO.DeclaredName()), tbtSetupImage, ModuleHelper.AppName, MessageBoxButtons.OKCancel, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, true, ResponseButton.CANCEL, 400);
                         if (response.ResponseButton == ResponseButton.OK)
                         {
                             Task tbtDeviceExecution = TBT_2_11_Power_Capacity_Host_Or_Device_Four_Port_Test(testObj);
@@ -376,7 +376,7 @@ namespace USB_PDModule
                     else
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.DRYRUN);
-                        testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for {0}.", ModuleHelper.TbtPortNo));
+                        testObj.TestResultObject.UpdateTestDesc(string.Format("This test case is not applicable for {0}.", ModuleHelper.TbtPortNo.DeclaredName()));
                     }
                 }
                 else if (ModuleHelper.TbtDevicetyp == TBTDeviceType.Device && (int)testObj.TestCaseEnum == (int)TestCases.TBT_4Port_HostPowerCapacity)
@@ -401,7 +401,7 @@ namespace USB_PDModule
 
                     // The DialogResult overload is used here, so OK is checked against
                     // DialogResult rather than ResponseButton.
-                    DialogResult result = FWAppObj.FWHost.ShowMessage(sleepmodeInfo, string.Format("{0}", testObj.TestCaseEnum), MessageBoxButtons.OKCancel, MessageBoxIcon.Information, MessageBoxDefaultButton.Button3, MessageBoxOptions.DefaultDesktopOnly, true, null, true, ResponseButton.NONE, 400);
+                    DialogResult result = FWAppObj.FWHost.ShowMessage(sleepmodeInfo, string.Format("{0}", testObj.TestCaseEnum.DeclaredName()), MessageBoxButtons.OKCancel, MessageBoxIcon.Information, MessageBoxDefaultButton.Button3, MessageBoxOptions.DefaultDesktopOnly, true, null, true, ResponseButton.NONE, 400);
                     if (result == DialogResult.OK)
                     {
                         Task tbtHostExecution = TBT_2_11_Power_Capacity_Host_Or_Device_Four_Port_Test(testObj);

@@ -63,7 +63,7 @@ namespace USB_PDModule
 
                     // The second argument is the port index of the sub-result: 0 for port 1 and 1
                     // for port 2.
-                    PDTestResult TestObj1 = new PDTestResult(testObj.TestCaseEnum.ToString() + "_Port_1", 0);
+                    PDTestResult TestObj1 = new PDTestResult(testObj.TestCaseEnum.DeclaredName() + "_Port_1", 0);
                     Short_Protection_VCONN_New(TestObj1, 1, false);
                     testObj.TestResultObject.AddTest(TestObj1);
                     // Each sub-result is passed up to the parent result. With several sub-tests,
@@ -75,7 +75,7 @@ namespace USB_PDModule
                     objtester.SetControllerConfiguration(ControllerConfigEnum.DUT_Discharge);
                     objtester.SetControllerConfiguration(ControllerConfigEnum.CC1_VCONN);
 
-                    PDTestResult TestObj2 = new PDTestResult(testObj.TestCaseEnum.ToString() + "_Port_1_CC2_Communication", 0);
+                    PDTestResult TestObj2 = new PDTestResult(testObj.TestCaseEnum.DeclaredName() + "_Port_1_CC2_Communication", 0);
                     Short_Protection_VCONN_New(TestObj2, 1, true);
                     testObj.TestResultObject.AddTest(TestObj2);
                     testObj.TestResultObject.UpdateTestResult(TestObj2.TestResult);
@@ -87,13 +87,13 @@ namespace USB_PDModule
                     objComm.EnableRa_CC1 = false;
                     if (ModuleHelper.TbtPortNo >= PortCount.PortDual)
                     {
-                        PDTestResult TestObj3 = new PDTestResult(testObj.TestCaseEnum.ToString() + "_Port_2", 1);
+                        PDTestResult TestObj3 = new PDTestResult(testObj.TestCaseEnum.DeclaredName() + "_Port_2", 1);
                         Short_Protection_VCONN_New(TestObj3, 2, false);
                         testObj.TestResultObject.AddTest(TestObj3);
                         testObj.TestResultObject.UpdateTestResult(TestObj3.TestResult);
                         objtester.SetControllerConfiguration(ControllerConfigEnum.DUT_Discharge);
 
-                        PDTestResult TestObj4 = new PDTestResult(testObj.TestCaseEnum.ToString() + "_Port_2_CC2_Communication", 1);
+                        PDTestResult TestObj4 = new PDTestResult(testObj.TestCaseEnum.DeclaredName() + "_Port_2_CC2_Communication", 1);
                         Short_Protection_VCONN_New(TestObj4, 2, true);
                         testObj.TestResultObject.AddTest(TestObj4);
                         testObj.TestResultObject.UpdateTestResult(TestObj4.TestResult);

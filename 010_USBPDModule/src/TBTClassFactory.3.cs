@@ -256,7 +256,7 @@ namespace USB_PDModule
                 if (ModuleHelper.TbtDevicetyp == TBTDeviceType.Device_4x && Convert.ToInt32(testObj.TestCaseEnum) == 463)
                 {
                     string message = m_multiPortHelper.GetTBTPortImage(ModuleHelper.TbtPortNo);
-                    WebUIMessageReply response = FWAppObj.FWHost.ShowMessage($"Please connect {OriginType.None} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", message, ModuleHelper.AppName, MessageBoxButtons.OKCancel,
+                    WebUIMessageReply response = FWAppObj.FWHost.ShowMessage($"Please connect {OriginType.None.DeclaredName()} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", message, ModuleHelper.AppName, MessageBoxButtons.OKCancel,
                         MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, true, ResponseButton.No, 400, 0, "", false, null, false, null, null, null);
                     // Any reply other than Yes, including Cancel, marks the test SKIP.
                     if (response.ResponseButton == ResponseButton.Yes)
@@ -298,7 +298,7 @@ namespace USB_PDModule
                             // Lets the capture service start before the multi-port check runs.
                             objComm.WaitFor(5000);
                             PDTestResult testres1 = new PDTestResult(testObj.DisplayName, "");
-                            TBT_4_2_Minimun_PDO_Check_MultiPort_Execution(testres1, testObj.DisplayName, testObj.TestCaseEnum.ToString());
+                            TBT_4_2_Minimun_PDO_Check_MultiPort_Execution(testres1, testObj.DisplayName, testObj.TestCaseEnum.DeclaredName());
                             AddTestResult(testObj.TestResultObject, testres1);
                             objComm.Stop_Service(testObj.DisplayName, true, testObj);
                         }
@@ -342,7 +342,7 @@ namespace USB_PDModule
                 if (ModuleHelper.TbtDevicetyp == TBTDeviceType.Device_4x && Convert.ToInt32(testObj.TestCaseEnum) == 464)
                 {
                     string message = m_multiPortHelper.GetTBTPortImage(ModuleHelper.TbtPortNo);
-                    WebUIMessageReply response = FWAppObj.FWHost.ShowMessage($"Please connect {OriginType.None} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", message, ModuleHelper.AppName, MessageBoxButtons.OKCancel,
+                    WebUIMessageReply response = FWAppObj.FWHost.ShowMessage($"Please connect {OriginType.None.DeclaredName()} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", message, ModuleHelper.AppName, MessageBoxButtons.OKCancel,
                         MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, true, ResponseButton.No, 400, 0, "", false, null, false, null, null, null);
                     if (response.ResponseButton == ResponseButton.Yes)
                     {
@@ -359,7 +359,7 @@ namespace USB_PDModule
                             string msg = "Please switch the Host DUT to sleep mode.Click OK to proceed or Cancel to skip the test execution";
                             // The operator must put the host into sleep before capture starts,
                             // because this test measures power in that state.
-                            DialogResult Response1 = FWAppObj.FWHost.ShowMessage(msg, $"{testObj.TestCaseEnum}", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button3,
+                            DialogResult Response1 = FWAppObj.FWHost.ShowMessage(msg, $"{testObj.TestCaseEnum.DeclaredName()}", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button3,
                                                         MessageBoxOptions.DefaultDesktopOnly, true, null, true, ResponseButton.Default, 400, false, false);
                             // A Cancel at this second prompt only logs. Unlike the first prompt,
                             // it records no SKIP result.
@@ -386,7 +386,7 @@ namespace USB_PDModule
                                 objComm.Start_Service(testObj.DisplayName, adcChannels, false, false, CCReqd);
                                 objComm.WaitFor(5000);
                                 PDTestResult testres1 = new PDTestResult(testObj.DisplayName, "");
-                                TBT_4_3_Power_Check_UUT_Sleep_Mode_Multi_Port_Execution(testres1, testObj.DisplayName, testObj.TestCaseEnum.ToString());
+                                TBT_4_3_Power_Check_UUT_Sleep_Mode_Multi_Port_Execution(testres1, testObj.DisplayName, testObj.TestCaseEnum.DeclaredName());
                                 AddTestResult(testObj.TestResultObject, testres1);
                                 objComm.Stop_Service(testObj.DisplayName, true, testObj);
                             }
@@ -504,7 +504,7 @@ namespace USB_PDModule
                     // The found message is reported by its type so the log shows what was captured
                     // instead of a Request.
                     testObj.TestResultObject.UpdateTestResult(TestResult.ERROR);
-                    testObj.TestResultObject.UpdateTestDesc($"Unable to find SourceCap message: {mes.msgType}");
+                    testObj.TestResultObject.UpdateTestDesc($"Unable to find SourceCap message: {mes.msgType.DeclaredName()}");
                 }
             }
             catch (Exception ex)

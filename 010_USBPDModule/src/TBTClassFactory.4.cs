@@ -165,7 +165,7 @@ namespace USB_PDModule
                                         else
                                         {
                                             testres1.UpdateTestResult(TestResult.FAIL);
-                                            testres1.UpdateTestDesc(string.Format("[FAIL]Source Profile: [Voltage: {0}V Current: {1}A] DUT did not respond with goodCRC for Tester initiated {2} message", srcPdoVoltage[i], srcPdoCurrent[currentInd], MsgType.SS));
+                                            testres1.UpdateTestDesc(string.Format("[FAIL]Source Profile: [Voltage: {0}V Current: {1}A] DUT did not respond with goodCRC for Tester initiated {2} message", srcPdoVoltage[i], srcPdoCurrent[currentInd], MsgType.SS.DeclaredName()));
                                             continue;
                                         }
                                     }
@@ -216,13 +216,13 @@ namespace USB_PDModule
                                 else
                                 {
                                     testres1.UpdateTestResult(TestResult.INCOMPLETE);
-                                    testres1.UpdateTestDesc(string.Format("Source Profile: [Voltage: {0}V Current: {1}A] : Tester failed to initiate {2} message", srcPdoVoltage[i], srcPdoCurrent[currentInd], MsgType.SS));
+                                    testres1.UpdateTestDesc(string.Format("Source Profile: [Voltage: {0}V Current: {1}A] : Tester failed to initiate {2} message", srcPdoVoltage[i], srcPdoCurrent[currentInd], MsgType.SS.DeclaredName()));
                                 }
                             }
                             else
                             {
                                 testres1.UpdateTestResult(TestResult.INCOMPLETE);
-                                testres1.UpdateTestDesc(string.Format("Source Profile: [Voltage: {0}V Current: {1}A] : [Incomplete] : Tester responded with {2} for DUT's {3} message", srcPdoVoltage[i], srcPdoCurrent[currentInd], goodCRCmsgDevice.msgType, MsgType.Request));
+                                testres1.UpdateTestDesc(string.Format("Source Profile: [Voltage: {0}V Current: {1}A] : [Incomplete] : Tester responded with {2} for DUT's {3} message", srcPdoVoltage[i], srcPdoCurrent[currentInd], goodCRCmsgDevice.msgType.DeclaredName(), MsgType.Request.DeclaredName()));
                             }
                         }
                         else
@@ -231,13 +231,13 @@ namespace USB_PDModule
                             // reported.
                             testres1.UpdateTestResult(TestResult.FAIL);
                             testres1.UpdateTestDesc(string.Format("[FAIL]Source Profile: [Voltage: {0}V Current: {1}A] DUT failed to respond to the {2} message initiated by the Tester at protocol index: {3}",
-                                    srcPdoVoltage[i], srcPdoCurrent[currentInd], MsgType.ER, msgAssertionCfg_ED1.ActualGlobalIndex));
+                                    srcPdoVoltage[i], srcPdoCurrent[currentInd], MsgType.ER.DeclaredName(), msgAssertionCfg_ED1.ActualGlobalIndex));
                         }
                     }
                     else
                     {
                         testres1.UpdateTestResult(TestResult.INCOMPLETE);
-                        testres1.UpdateTestDesc(string.Format("Tester failed to initiate {0} message",MsgType.ER));
+                        testres1.UpdateTestDesc(string.Format("Tester failed to initiate {0} message",MsgType.ER.DeclaredName()));
                     }
                 }
                 // The report is added once, after all profiles are checked. An exception leaves it
@@ -411,7 +411,7 @@ namespace USB_PDModule
                 // SKIPPED, and the reverse pairing is handled the same way further down.
                 if (ModuleHelper.TbtDevicetyp == TBTDeviceType.Host_TBT2_0 && testObj.TestCaseEnum == ComplianceTestEnum.TBT_2_2_Power_Capacity_Host)
                 {
-                    WebUIMessageReply messageReply = FWAppObj.FWHost.ShowMessage(string.Format("Please connect {0} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", OriginType.TBT), imgpath,
+                    WebUIMessageReply messageReply = FWAppObj.FWHost.ShowMessage(string.Format("Please connect {0} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", OriginType.TBT.DeclaredName()), imgpath,
                         ModuleHelper.AppName, MessageBoxButtons.OKCancel, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, true, ResponseButton.None, 400);
                     if (messageReply.ResponseButton == ResponseButton.OK)
                     {
@@ -451,7 +451,7 @@ namespace USB_PDModule
                         objComm.WaitFor(5000);
 
                         PDTestResult testObjcc1 = new PDTestResult(testObj.DisplayName + "_CCLine", "");//Without Flip
-                        TBT_5_2_Power_Capacity_Host_CC1_Execution(testObjcc1, testObj.DisplayName, testObj.TestCaseEnum.ToString());
+                        TBT_5_2_Power_Capacity_Host_CC1_Execution(testObjcc1, testObj.DisplayName, testObj.TestCaseEnum.DeclaredName());
                         AddTestResult(testObj.TestResultObject, testObjcc1);
 
                         // In the host flow the measurement swap runs straight after each pass, and
@@ -462,7 +462,7 @@ namespace USB_PDModule
                         if (IsFlipNeeded == true)
                         {
                             PDTestResult testObjcc2 = new PDTestResult(testObj.DisplayName + "_CCLineFlip", "");
-                            TBT_5_2_Power_Capacity_Host_CC2_Execution(testObjcc2, testObj.DisplayName, testObj.TestCaseEnum.ToString());
+                            TBT_5_2_Power_Capacity_Host_CC2_Execution(testObjcc2, testObj.DisplayName, testObj.TestCaseEnum.DeclaredName());
                             AddTestResult(testObj.TestResultObject, testObjcc2);
 
                             SwapTBTMeasurementInTable(false);
@@ -490,7 +490,7 @@ namespace USB_PDModule
 
                 if (ModuleHelper.TbtDevicetyp == TBTDeviceType.Device_TBT2_1 && testObj.TestCaseEnum == ComplianceTestEnum.TBT_2_3_Power_Capacity_Device)
                 {
-                    WebUIMessageReply messageReply = FWAppObj.FWHost.ShowMessage(string.Format("Please connect {0} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", OriginType.TBT), imgpath,
+                    WebUIMessageReply messageReply = FWAppObj.FWHost.ShowMessage(string.Format("Please connect {0} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", OriginType.TBT.DeclaredName()), imgpath,
                         ModuleHelper.AppName, MessageBoxButtons.OKCancel, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, true, ResponseButton.None, 400);
                     if (messageReply.ResponseButton == ResponseButton.OK)
                     {
@@ -527,14 +527,14 @@ namespace USB_PDModule
                         objComm.WaitFor(5000);
 
                         PDTestResult testObjcc1 = new PDTestResult(testObj.DisplayName + "_CCLine", ""); //Without Flip
-                        TBT_5_2_Power_Capacity_Device_CC1_Execution(testObjcc1, testObj.DisplayName, testObj.TestCaseEnum.ToString());
+                        TBT_5_2_Power_Capacity_Device_CC1_Execution(testObjcc1, testObj.DisplayName, testObj.TestCaseEnum.DeclaredName());
                         AddTestResult(testObj.TestResultObject, testObjcc1);
 
                         
                         if (IsFlipNeeded == true)
                         {
                             PDTestResult testObjcc2 = new PDTestResult(testObj.DisplayName + "_CCLineFlip", "");
-                            TBT_5_2_Power_Capacity_Device_CC2_Execution(testObjcc2, testObj.DisplayName, testObj.TestCaseEnum.ToString());
+                            TBT_5_2_Power_Capacity_Device_CC2_Execution(testObjcc2, testObj.DisplayName, testObj.TestCaseEnum.DeclaredName());
                             AddTestResult(testObj.TestResultObject, testObjcc2);
                         }
                         SwapTBTMeasurementInTable(true);

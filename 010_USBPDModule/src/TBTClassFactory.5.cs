@@ -83,13 +83,13 @@ namespace USB_PDModule
                                             }
                                             else
                                             {
-                                                testResult.UpdateTestDesc(string.Format("Tester failed to send GoodCRC to {0} message", pdMsg.msgType), -1, false);
+                                                testResult.UpdateTestDesc(string.Format("Tester failed to send GoodCRC to {0} message", pdMsg.msgType.DeclaredName()), -1, false);
                                                 testResult.UpdateTestResult(TestResult.Error);
                                             }
                                         }
                                         else
                                         {
-                                            testResult.UpdateTestDesc(string.Format("UUT failed to respond to {0} message", MsgType.Msg_Accept), -1, false);
+                                            testResult.UpdateTestDesc(string.Format("UUT failed to respond to {0} message", MsgType.Msg_Accept.DeclaredName()), -1, false);
                                             testResult.UpdateTestResult(TestResult.Error);
                                         }
                                     }
@@ -97,19 +97,19 @@ namespace USB_PDModule
                                     {
                                         // pdMsg here still holds the Accept, so the description
                                         // names Accept as the message left unacknowledged.
-                                        testResult.UpdateTestDesc(string.Format("Tester failed to send GoodCRC to {0} message", pdMsg.msgType), -1, false);
+                                        testResult.UpdateTestDesc(string.Format("Tester failed to send GoodCRC to {0} message", pdMsg.msgType.DeclaredName()), -1, false);
                                         testResult.UpdateTestResult(TestResult.Failed);
                                     }
                                 }
                                 else
                                 {
-                                    testResult.UpdateTestDesc(string.Format("UUT failed to respond {0} message", pdMsgs[iX].msgType), -1, false);
+                                    testResult.UpdateTestDesc(string.Format("UUT failed to respond {0} message", pdMsgs[iX].msgType.DeclaredName()), -1, false);
                                     testResult.UpdateTestResult(TestResult.Error);
                                 }
                             }
                             else
                             {
-                                testResult.UpdateTestDesc(string.Format("UUT failed to send GoodCRC to {0} message", pdMsgs[iX].msgType), -1, false);
+                                testResult.UpdateTestDesc(string.Format("UUT failed to send GoodCRC to {0} message", pdMsgs[iX].msgType.DeclaredName()), -1, false);
                                 testResult.UpdateTestResult(TestResult.Error);
                             }
                             // Only the first tester Request in the trace is validated. Later

@@ -97,7 +97,7 @@ namespace USB_PDModule
                                         // ports.
                                         SetPort_Communication(true);
                                         List<PDMessage> Lstms = null;
-                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.slot2, $"PortA EPR/SPR : {obj_port_A_DPM.msgType}");
+                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.slot2, $"PortA EPR/SPR : {obj_port_A_DPM.msgType.DeclaredName()}");
                                         if (obj_port_A_DPM.msgType == MsgType.EPR_Source_Capabilities)
                                         {
                                             // In the EPR branch the result name uses PsIndex as it

@@ -47,7 +47,7 @@ namespace USB_PDModule
                             SetPort_Communication(true);
 
                             enumTestResultPortA.UpdateTestResult(AppFrameWork.TestResult.PASS);
-                            enumTestResultPortA.UpdateTestDesc($"Port A: {SelvaDex.OriginType.DUT} support minimum PDO 5V@3A");
+                            enumTestResultPortA.UpdateTestDesc($"Port A: {SelvaDex.OriginType.DUT.DeclaredName()} support minimum PDO 5V@3A");
 
                             double requestvoltage = 1.50d;
                             // Take the CC-line message count before sending the request.
@@ -145,7 +145,7 @@ namespace USB_PDModule
                                         if (rVal.Status)
                                         {
                                             enumTestResultPortB.UpdateTestResult(AppFrameWork.TestResult.PASS);
-                                            enumTestResultPortB.UpdateTestDesc($"Port B: {SelvaDex.OriginType.DUT} support minimum PDO 5V@3A");
+                                            enumTestResultPortB.UpdateTestDesc($"Port B: {SelvaDex.OriginType.DUT.DeclaredName()} support minimum PDO 5V@3A");
                                         }
                                         else
                                         {
@@ -213,7 +213,7 @@ namespace USB_PDModule
                             objComm.WaitFor(8000);
 
                             minPDOTestResult.UpdateTestResult(AppFrameWork.TestResult.PASS);
-                            minPDOTestResult.UpdateTestDesc($"Port A: {SelvaDex.OriginType.DUT} support minimum PDO 5V@3A");
+                            minPDOTestResult.UpdateTestDesc($"Port A: {SelvaDex.OriginType.DUT.DeclaredName()} support minimum PDO 5V@3A");
                         }
                     }
                     else

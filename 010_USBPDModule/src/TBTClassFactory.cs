@@ -315,12 +315,12 @@ namespace USB_PDModule
                 {
                     imgName = m_multiPortHelper.GetTBTPortImage(ModuleHelper.TbtPortNo);
                 }
-                var reply = FWAppObj.FWHost.ShowMessage(string.Format("Please connect {0} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", OriginType.Orign1), imgName, ModuleHelper.AppName, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, true, AppFrameWork.ResponseButton.No, 400, 0, "", false, null, false, null, null, null);
+                var reply = FWAppObj.FWHost.ShowMessage(string.Format("Please connect {0} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", OriginType.Orign1.DeclaredName()), imgName, ModuleHelper.AppName, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, true, AppFrameWork.ResponseButton.No, 400, 0, "", false, null, false, null, null, null);
                 // Any response other than Yes, including closing or timing out the prompt, skips
                 // the test and writes an error to the log.
                 if (reply.ResponseButton == AppFrameWork.ResponseButton.Yes)
                 {
-                    PDTestResult testObjtestRes = new PDTestResult($"{testObj.TestCaseEnum}_Port_1", 0);
+                    PDTestResult testObjtestRes = new PDTestResult($"{testObj.TestCaseEnum.DeclaredName()}_Port_1", 0);
 
                     List<LSADC_Channel> channelList = null;
                     if (ModuleHelper.TbtPortNo == PortCount.Single)
@@ -337,7 +337,7 @@ namespace USB_PDModule
                     testObj.TestResultObject.AddTest(testObjtestRes);
                     if (ModuleHelper.TbtPortNo >= PortCount.Dual)
                     {
-                        PDTestResult testObjtestRes2 = new PDTestResult($"{testObj.TestCaseEnum}_Port_2", 1);
+                        PDTestResult testObjtestRes2 = new PDTestResult($"{testObj.TestCaseEnum.DeclaredName()}_Port_2", 1);
                         Current_Limit_VBUS_New(ref testObjtestRes2, 2);
                         testObj.TestResultObject.AddTest(testObjtestRes2);
                         // Current_Limit_VBUS_New may leave the shared port on Part_2 after testing
@@ -403,12 +403,12 @@ namespace USB_PDModule
                     PD_Controller.CommPORT = CommunicationPORT.Part_1;
                     // In multi-port setups each port gets its own sub-result, and the parent
                     // result is updated from each one, port A first and then port B.
-                    PDTestResult testObjtestResDup = new PDTestResult($"{testObj.TestCaseEnum}_PortA", "");
+                    PDTestResult testObjtestResDup = new PDTestResult($"{testObj.TestCaseEnum.DeclaredName()}_PortA", "");
                     Short_Protection_VBUS_New(testObjtestResDup, 1);
                     testObj.TestResultObject.AddTest(testObjtestResDup);
                     testObj.TestResultObject.UpdateTestResult(testObjtestResDup.TestResult);
                     PD_Controller.CommPORT = CommunicationPORT.Part_2;
-                    testObjtestResDup = new PDTestResult($"{testObj.TestCaseEnum}_PortB", "");
+                    testObjtestResDup = new PDTestResult($"{testObj.TestCaseEnum.DeclaredName()}_PortB", "");
                     Short_Protection_VBUS_New(testObjtestResDup, 2);
                     testObj.TestResultObject.AddTest(testObjtestResDup);
                     testObj.TestResultObject.UpdateTestResult(testObjtestResDup.TestResult);
@@ -462,7 +462,7 @@ namespace USB_PDModule
                     {
                         imgName = m_multiPortHelper.GetTBTPortImage(ModuleHelper.TbtPortNo);
                     }
-                    var reply = FWAppObj.FWHost.ShowMessage(string.Format("Please connect {0} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", OriginType.Orign1), imgName, ModuleHelper.AppName, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, true, AppFrameWork.ResponseButton.No, 400, 0, "", false, null, false, null, null, null);
+                    var reply = FWAppObj.FWHost.ShowMessage(string.Format("Please connect {0} to Controller as per image. Click OK to proceed or Cancel to skip the test execution.", OriginType.Orign1.DeclaredName()), imgName, ModuleHelper.AppName, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, true, AppFrameWork.ResponseButton.No, 400, 0, "", false, null, false, null, null, null);
                     if (reply.ResponseButton == AppFrameWork.ResponseButton.Yes)
                     {
                         List<LSADC_Channel> channelList = null;
@@ -482,7 +482,7 @@ namespace USB_PDModule
                             objComm.WaitFor(100);
                         }
 
-                        PDTestResult testObjtestRes = new PDTestResult($"{testObj.TestCaseEnum}_Port_1", 0);
+                        PDTestResult testObjtestRes = new PDTestResult($"{testObj.TestCaseEnum.DeclaredName()}_Port_1", 0);
                         Current_Limit_VCONN_New(ref testObjtestRes, 1, false);
                         testObj.TestResultObject.AddTest(testObjtestRes);
 
@@ -490,7 +490,7 @@ namespace USB_PDModule
                         // for each port uses the CC2 configuration.
                         objtester.SetControllerConfiguration(ControllerConfigEnum.CCIncrease);
 
-                        PDTestResult testObjtestResCC2 = new PDTestResult($"{testObj.TestCaseEnum}_Port_1_CC2_Communication", 0);
+                        PDTestResult testObjtestResCC2 = new PDTestResult($"{testObj.TestCaseEnum.DeclaredName()}_Port_1_CC2_Communication", 0);
                         Current_Limit_VCONN_New(ref testObjtestResCC2, 1, true);
                         testObj.TestResultObject.AddTest(testObjtestResCC2);
 
@@ -501,11 +501,11 @@ namespace USB_PDModule
 
                         if (ModuleHelper.TbtPortNo >= PortCount.Dual)
                         {
-                            PDTestResult testObjtestRes2 = new PDTestResult($"{testObj.TestCaseEnum}_Port_2", 1);
+                            PDTestResult testObjtestRes2 = new PDTestResult($"{testObj.TestCaseEnum.DeclaredName()}_Port_2", 1);
                             Current_Limit_VCONN_New(ref testObjtestRes2, 2,false);
                             testObj.TestResultObject.AddTest(testObjtestRes2);
 
-                            PDTestResult testObjtestResCC = new PDTestResult($"{testObj.TestCaseEnum}_Port_2_CC2_Communication", 1);
+                            PDTestResult testObjtestResCC = new PDTestResult($"{testObj.TestCaseEnum.DeclaredName()}_Port_2_CC2_Communication", 1);
                             Current_Limit_VCONN_New(ref testObjtestResCC, 2,true);
                             testObj.TestResultObject.AddTest(testObjtestResCC);
 

@@ -1142,12 +1142,12 @@ namespace USB_PDModule
                         objCheck9_Pps = new PDTestResult("Check tPpsSrcTransSmall", "TEST.PD.PS.SRC.2#9");
                         objCheck10_Pps = new PDTestResult("Check tPpsSrcTransLarge", "TEST.PD.PS.SRC.2#10");
                         objCheck11 = new PDTestResult("Check vPpsValid", "TEST.PD.PS.SRC.2#11");
-                        objCheck12 = new PDTestResult($"Check vPpsNew and {OriginType.Source} {MsgType.Control} message", "TEST.PD.PS.SRC.2#12");
+                        objCheck12 = new PDTestResult($"Check vPpsNew and {OriginType.Source.DeclaredName()} {MsgType.Control.DeclaredName()} message", "TEST.PD.PS.SRC.2#12");
                         objCheck13 = new PDTestResult("Check vAvsSlewPos and vAvsSlewNeg", "TEST.PD.PS.SRC.2#13");
                         objCheck14 = new PDTestResult("Check tAvsSrcTransSmall", "TEST.PD.PS.SRC.2#14");
                         objCheck15 = new PDTestResult("Check tAvsSrcTransLarge", "TEST.PD.PS.SRC.2#15");
                         objCheck16 = new PDTestResult("Check vAvsValid", "TEST.PD.PS.SRC.2#16");
-                        objCheck17 = new PDTestResult($"Check vAvsNew and {OriginType.Source} {MsgType.Control} message", "TEST.PD.PS.SRC.2#17");
+                        objCheck17 = new PDTestResult($"Check vAvsNew and {OriginType.Source.DeclaredName()} {MsgType.Control.DeclaredName()} message", "TEST.PD.PS.SRC.2#17");
                     }
                     catch (Exception ex)
                     {
@@ -1241,7 +1241,7 @@ namespace USB_PDModule
                             if (!validate)
                                 retResult = TestResult.Fail;
                             objSmallStepCheck.UpdateTestResult(retResult);
-                            objSmallStepCheck.UpdateTestDesc($"[{retResult}]VBUS Observed voltage is {Math.Round(vBusVoltage, 5)}V .VBUS limits are Min={vNewMin}V, Max={vNewMax}V and " +
+                            objSmallStepCheck.UpdateTestDesc($"[{retResult.DeclaredName()}]VBUS Observed voltage is {Math.Round(vBusVoltage, 5)}V .VBUS limits are Min={vNewMin}V, Max={vNewMax}V and " +
                                 $"observed transition time is {Math.Round(tTransSmall, 5) * PDSpecLimits.Thousand}ms at protocol index {psRdyMsg.ActualGlobalIndex}.");
                         }
                         else
@@ -1253,8 +1253,8 @@ namespace USB_PDModule
                                 retResult = TestResult.Fail;
                             }
                             objSmallStepCheck.UpdateTestResult(retResult);
-                            objSmallStepCheck.UpdateTestDesc($"[{retResult}]VBUS Min={vNewMin}V, Max={vNewMax}V, Observed={Math.Round(vBusVoltage, 5)}V; " +
-                                $"{psRdyMsg.msgType} Delay={Math.Round(tTransSmall, 5) * PDSpecLimits.Thousand}ms, Allowed={PDSpecLimits.tAvsSrcTransSmall * PDSpecLimits.Thousand}ms at protocol index {psRdyMsg.ActualGlobalIndex}.");
+                            objSmallStepCheck.UpdateTestDesc($"[{retResult.DeclaredName()}]VBUS Min={vNewMin}V, Max={vNewMax}V, Observed={Math.Round(vBusVoltage, 5)}V; " +
+                                $"{psRdyMsg.msgType.DeclaredName()} Delay={Math.Round(tTransSmall, 5) * PDSpecLimits.Thousand}ms, Allowed={PDSpecLimits.tAvsSrcTransSmall * PDSpecLimits.Thousand}ms at protocol index {psRdyMsg.ActualGlobalIndex}.");
                         }
                     }
                     catch (Exception ex)
@@ -1289,7 +1289,7 @@ namespace USB_PDModule
                                 // operating current; a missing current field makes reqCurrent 0.
                                 checkCLMode = observedCurrent <= reqCurrent ? true : false;
                                 string observedMessage = $"Observed [Current ={Math.Round(observedCurrent, 5)}A]" +
-                                    $" and {reqPdMsg.msgType} RDO is current = {reqCurrent}A at protocol index {reqPdMsg.ActualGlobalIndex}.";
+                                    $" and {reqPdMsg.msgType.DeclaredName()} RDO is current = {reqCurrent}A at protocol index {reqPdMsg.ActualGlobalIndex}.";
 
 
                                 // A pass or fail result is recorded only in CL mode; otherwise
@@ -1302,11 +1302,11 @@ namespace USB_PDModule
                                         retResult = TestResult.Fail;
                                     }
                                     objLargeStepCheck.UpdateTestResult(retResult);
-                                    objLargeStepCheck.UpdateTestDesc($"[{retResult}]VBUS Min={vNewMin}V, Max={vNewMax}V, observed={Math.Round(vBusVoltage, 5)}V; " +
-                                            $"{psRdyMsg.msgType} Time difference ={Math.Round(tTransLarge, 5)}sec, Allowed={Math.Round(tTransLargeLimit, 5)}sec.");
+                                    objLargeStepCheck.UpdateTestDesc($"[{retResult.DeclaredName()}]VBUS Min={vNewMin}V, Max={vNewMax}V, observed={Math.Round(vBusVoltage, 5)}V; " +
+                                            $"{psRdyMsg.msgType.DeclaredName()} Time difference ={Math.Round(tTransLarge, 5)}sec, Allowed={Math.Round(tTransLargeLimit, 5)}sec.");
                                 }
 
-                                objLargeStepCheck.UpdateTestDesc(checkCLMode ? $"[{retResult}]PPS large-step : is in CL-mode {observedMessage}" : $"[{retResult}]PPS large-step : not in CL-mode  {observedMessage}.");
+                                objLargeStepCheck.UpdateTestDesc(checkCLMode ? $"[{retResult.DeclaredName()}]PPS large-step : is in CL-mode {observedMessage}" : $"[{retResult.DeclaredName()}]PPS large-step : not in CL-mode  {observedMessage}.");
                                 AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"CL mode check : current {observedCurrent}A and start time {psRdyMsg.dStopTime}sec, time interval {tTransLarge}sec.");
                             }
                         }
@@ -1317,8 +1317,8 @@ namespace USB_PDModule
                                 retResult = TestResult.Fail;
                             }
                             objLargeStepCheck.UpdateTestResult(retResult);
-                            objLargeStepCheck.UpdateTestDesc($"[{retResult}]VBUS Min={vNewMin}V, Max={vNewMax}V, observed={Math.Round(vBusVoltage, 5)}V; " +
-                                $"{psRdyMsg.msgType} Time difference ={Math.Round(tTransLarge, 5) * PDSpecLimits.Thousand}ms, Allowed={tTransLargeLimit * PDSpecLimits.Thousand}ms.");
+                            objLargeStepCheck.UpdateTestDesc($"[{retResult.DeclaredName()}]VBUS Min={vNewMin}V, Max={vNewMax}V, observed={Math.Round(vBusVoltage, 5)}V; " +
+                                $"{psRdyMsg.msgType.DeclaredName()} Time difference ={Math.Round(tTransLarge, 5) * PDSpecLimits.Thousand}ms, Allowed={tTransLargeLimit * PDSpecLimits.Thousand}ms.");
                         }
                     }
                     catch (Exception ex)
@@ -1362,7 +1362,7 @@ namespace USB_PDModule
                             retResult = TestResult.Fail;
                         }
                         objCheckVoltageValidRange.UpdateTestResult(retResult);
-                        objCheckVoltageValidRange.UpdateTestDesc($"[{retResult}]Measured VBUS voltage {msgCheck} Voltage is {Math.Round(vBusAtPsRdy, 5)}V and {msg} limits are [min={vNewMin}V ~ max={vNewMax}V] at protocol index {psRdyMsg.ActualGlobalIndex}.");
+                        objCheckVoltageValidRange.UpdateTestDesc($"[{retResult.DeclaredName()}]Measured VBUS voltage {msgCheck} Voltage is {Math.Round(vBusAtPsRdy, 5)}V and {msg} limits are [min={vNewMin}V ~ max={vNewMax}V] at protocol index {psRdyMsg.ActualGlobalIndex}.");
                         AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, $"VBUS Valid Range check {vBusAtPsRdy}V and start time {psRdyMsg.dStopTime} ,time interval {tTransSmall}sec.");
                     }
                     catch (Exception ex)
@@ -1383,7 +1383,7 @@ namespace USB_PDModule
                         if (!invVolt)
                             retResult = TestResult.Fail;
                         objUUTps_RdyCheck.UpdateTestResult(retResult);
-                        objUUTps_RdyCheck.UpdateTestDesc($"[{retResult}]Measured VBUS voltage at {psRdyMsg.msgType} {Math.Round(vBusAtPsRdy, 5)}V at protocol index {psRdyMsg.ActualGlobalIndex}. Expected {findMsg} limits are [{vNewMin}V ~ {vNewMax}V].");
+                        objUUTps_RdyCheck.UpdateTestDesc($"[{retResult.DeclaredName()}]Measured VBUS voltage at {psRdyMsg.msgType.DeclaredName()} {Math.Round(vBusAtPsRdy, 5)}V at protocol index {psRdyMsg.ActualGlobalIndex}. Expected {findMsg} limits are [{vNewMin}V ~ {vNewMax}V].");
                     }
                     catch (Exception ex)
                     {

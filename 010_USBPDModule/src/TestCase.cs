@@ -86,7 +86,7 @@ namespace USB_PDModule
             {
                 // Logging happens before the service starts, with the test case name and the
                 // current local time.
-                ObjCommonConfi.DebugLogging(this.ObjTestCaseDetails.TestCaseEnum.ToString(), true, DateTime.Now.ToLongTimeString(), ObjTestCaseDetails, false);
+                ObjCommonConfi.DebugLogging(this.ObjTestCaseDetails.TestCaseEnum.DeclaredName(), true, DateTime.Now.ToLongTimeString(), ObjTestCaseDetails, false);
                 ObjCommonConfi.Start_Service(this.ObjTestCaseDetails.DisplayName, channelList, bEnQD, bEnHSADC, bEnablePortB);
             }
             catch(Exception e1)

@@ -424,8 +424,8 @@ namespace USB_PDModule
         {
             FWAppObj.FWHost.PropertyBag.UpdateProperty(PropertyItem.ProductCapability_ProductCapabilityProps, ProductCapabilityProps);
 
-            PortModel portA = ProductCapabilityProps.Ports[PortNumber.PortA.ToString()];
-            PortModel portB = ProductCapabilityProps.Ports[PortNumber.PortB.ToString()];
+            PortModel portA = ProductCapabilityProps.Ports[PortNumber.PortA.DeclaredName()];
+            PortModel portB = ProductCapabilityProps.Ports[PortNumber.PortB.DeclaredName()];
 
             FWAppObj.FWHost.PropertyBag.UpdateProperty(PropertyItem.ProductCapability_IsExecutionModeSingle,
                 ProductCapabilityProps.ExecutionMode == AppExecutionMode.Single ? true : false);

@@ -197,7 +197,7 @@ namespace USB_PDModule
                         {
 
                             string current_TestCase = "";
-                            string CurrentTestCaseDesc = TestLst[i].TestName.ToString();
+                            string CurrentTestCaseDesc = TestLst[i].TestName.DeclaredName();
                             if (! string.IsNullOrEmpty(TestLst[i].CornerCase)) CurrentTestCaseDesc = TestLst[i].CornerCase;
 
                             string parentName = Directory.GetParent(TestLst[i].CaptureLocation).Name;
@@ -233,8 +233,8 @@ namespace USB_PDModule
 
 
                             TestCaseHelper.TestCaseDetails tc = null;
-                            tc = new TestCaseHelper.TestCaseDetails(TestLst[i].TestName, string.Format("{0}", TestLst[i].TestName),
-                                                    TestCaseHelper.TestGroup.O_GeneralChecksGroup, null, string.Format("{0}", TestLst[i].TestName),false);
+                            tc = new TestCaseHelper.TestCaseDetails(TestLst[i].TestName, string.Format("{0}", TestLst[i].TestName.DeclaredName()),
+                                                    TestCaseHelper.TestGroup.O_GeneralChecksGroup, null, string.Format("{0}", TestLst[i].TestName.DeclaredName()),false);
 
 
 
@@ -298,7 +298,7 @@ namespace USB_PDModule
                         {
 
                             string current_TestCase = "";
-                            string CurrentTestCaseDesc = TestLst[i].TestName.ToString();
+                            string CurrentTestCaseDesc = TestLst[i].TestName.DeclaredName();
                             if (!string.IsNullOrEmpty(TestLst[i].CornerCase)) CurrentTestCaseDesc = TestLst[i].CornerCase;
 
                             string parentName = Directory.GetParent(TestLst[i].CaptureLocation).Name;
@@ -324,8 +324,8 @@ namespace USB_PDModule
                             usbPdEngine.objtesterComm.m_StrmSrv.ObjCClinestreamer_PortA.objpdDecode = ModuleHelper.GRLplot.ObjSniffer.CClinePktRead.DecodeEngine;
 
 
-                            TestCaseDetails tc1 = new TestCaseDetails(TestLst[i].TestName, string.Format("{0}", TestLst[i].TestName),
-                                                                    TestGroup.O_GeneralChecksGroup, null, string.Format("{0}", TestLst[i].TestName),false);
+                            TestCaseDetails tc1 = new TestCaseDetails(TestLst[i].TestName, string.Format("{0}", TestLst[i].TestName.DeclaredName()),
+                                                                    TestGroup.O_GeneralChecksGroup, null, string.Format("{0}", TestLst[i].TestName.DeclaredName()),false);
 
                             // Only DP alternate mode tests between Override6 and COPS_I5, by enum
                             // order, are executed. Others are created but produce no result.
@@ -443,7 +443,7 @@ namespace USB_PDModule
                 {
 
                     string current_TestCase = "";
-                    string CurrentTestCaseDesc = TestLst[i].TestName.ToString();
+                    string CurrentTestCaseDesc = TestLst[i].TestName.DeclaredName();
                     if (!string.IsNullOrEmpty(TestLst[i].CornerCase)) CurrentTestCaseDesc = TestLst[i].CornerCase;
 
                     current_TestCase = Path.Combine(CurrentRunRep_Path, CurrentTestCaseDesc);
@@ -469,8 +469,8 @@ namespace USB_PDModule
                     ReadPacketDetails(unitTestModel, mPDMEngine, TestLst[i].TestName);
 
                     TestCaseDetails tc = null;
-                    tc = new TestCaseDetails(TestLst[i].TestName, string.Format("{0}", TestLst[i].TestName),
-                                            TestCaseHelper.TestGroup.O_GeneralChecksGroup, null, string.Format("{0}", TestLst[i].TestName),false);
+                    tc = new TestCaseDetails(TestLst[i].TestName, string.Format("{0}", TestLst[i].TestName.DeclaredName()),
+                                            TestCaseHelper.TestGroup.O_GeneralChecksGroup, null, string.Format("{0}", TestLst[i].TestName.DeclaredName()),false);
 
 
 

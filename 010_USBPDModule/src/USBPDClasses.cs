@@ -270,7 +270,7 @@ namespace USB_PDModule
                 // parses and lies in 0..2. A failed parse gives 0, which is also accepted.
                 TestPort = TEST_PORT_TYPE.TEST_PORT_DFP;
                 int autoConnectedPort = 0;
-                int.TryParse(PB.GetValue(PropertyItem.PORT_AUTO_CONNECTED.ToString()), out autoConnectedPort);
+                int.TryParse(PB.GetValue(PropertyItem.PORT_AUTO_CONNECTED.DeclaredName()), out autoConnectedPort);
                 if ((autoConnectedPort >= 0) && (autoConnectedPort <= 2))
                 {
                     TestPort = (TEST_PORT_TYPE)autoConnectedPort;

@@ -646,7 +646,7 @@ namespace USB_PDModule
                 {
                     for (int i = 0; i < m_EdgeArray.Count; ++i)
                     {
-                        writer.WriteLine(i.ToString() + "," + m_EdgeArray[i].Type.ToString() + "," + m_EdgeArray[i].EdgeValue.ToString());
+                        writer.WriteLine(i.ToString() + "," + m_EdgeArray[i].Type.DeclaredName() + "," + m_EdgeArray[i].EdgeValue.ToString());
                     }
                     writer.Close();
                 }
@@ -664,10 +664,10 @@ namespace USB_PDModule
                 double dSlopevariation = 0.4;
                 double dMinAcceptSlope = 0.25;
                 bool bEnableInjectionGlitch = false;
-                bool.TryParse(FWAppObj.FWHost.PropertyBag.GetValue(PropertyItem.PD2_0_INJECTION_GLITCH_FILTER_ENABLED_HIDDEN.ToString()), out bEnableInjectionGlitch);
+                bool.TryParse(FWAppObj.FWHost.PropertyBag.GetValue(PropertyItem.PD2_0_INJECTION_GLITCH_FILTER_ENABLED_HIDDEN.DeclaredName()), out bEnableInjectionGlitch);
                 if (bEnableInjectionGlitch)
                 {
-                    double.TryParse(FWAppObj.FWHost.PropertyBag.GetValue(PropertyItem.PD2_0_TIME_FILTER_HIDDEN.ToString()), out dMinAcceptSlope);
+                    double.TryParse(FWAppObj.FWHost.PropertyBag.GetValue(PropertyItem.PD2_0_TIME_FILTER_HIDDEN.DeclaredName()), out dMinAcceptSlope);
                     // The stored time filter setting is divided by 1000 before use as a voltage
                     // step, replacing the default 0.25.
                     dMinAcceptSlope /= 1000;

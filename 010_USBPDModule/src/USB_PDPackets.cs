@@ -659,7 +659,7 @@ namespace USB_PDModule
             }
             if (msgType == MsgType.PD_MSGTYPE_BIST)
             {
-                MsgName = MsgType.PD_MSGTYPE_BIST.ToString();
+                MsgName = MsgType.PD_MSGTYPE_BIST.DeclaredName();
             }
             else if (msgType == MsgType.PD_MSGTYPE_CABLERESET)
             {

@@ -587,7 +587,7 @@ namespace USB_PDModule
                                 // in "EyeDiagram Images".
                                 if (vconnVoltage != VconnVoltage.V_3p30 && ModuleHelper.DUTType == USBPDDeviceType.UFP)
                                 {
-                                    folderName = folderName + @"\" + folderName + vconnVoltage.ToString();
+                                    folderName = folderName + @"\" + folderName + vconnVoltage.DeclaredName();
                                 }
 
                                 if (Directory.Exists(ModuleHelper.Current_MOIFolder))

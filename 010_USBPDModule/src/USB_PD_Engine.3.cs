@@ -399,15 +399,15 @@ namespace USB_PDModule
                                     // Every other element is collected as header detail.
                                     if (curElem.PdoType == PDOEnum.DP_BS_MOUT_PIN_ASSIGN)
                                         payloadDet +=
-                                $"\"{curElem.PdoType} : {curElem.ParamValue} : {curElem.Desc} : {curElem.BitIndexRange}\n\"";
+                                $"\"{curElem.PdoType.DeclaredName()} : {curElem.ParamValue} : {curElem.Desc} : {curElem.BitIndexRange}\n\"";
                                     else
                                         headerDet +=
-                                $"\"{curElem.PdoType} : {curElem.ParamValue} : {curElem.Desc} : {curElem.BitIndexRange}\n\"";
+                                $"\"{curElem.PdoType.DeclaredName()} : {curElem.ParamValue} : {curElem.Desc} : {curElem.BitIndexRange}\n\"";
                                 }
                             }
                             // The header value is written in uppercase hex with a 0x prefix, for
                             // example 26 becomes 0x1A.
-                            writer.WriteLine($"{txtRow.ActualGlobalIndex},{txtRow.DPAuxPacketDirection},{txtRow.msgType},{txtRow.msgTypeSec},0x{txtRow.Header.ToString("X")},{payloadDet},{headerDet},{manchester}");
+                            writer.WriteLine($"{txtRow.ActualGlobalIndex},{txtRow.DPAuxPacketDirection},{txtRow.msgType.DeclaredName()},{txtRow.msgTypeSec.DeclaredName()},0x{txtRow.Header.ToString("X")},{payloadDet},{headerDet},{manchester}");
                         }
                     }
                     writer.Close();

@@ -47,7 +47,7 @@ namespace USB_PDModule
                 if (ModuleHelper.Selected_AppModes.Contains(PDAppMode.TBT))
                 {
                     _moiConfig = new Dictionary<string, string>();
-                    _moiConfig.Add($"TBT Device type ", $"{ModuleHelper.TbtDevicetyp.ToString()}");
+                    _moiConfig.Add($"TBT Device type ", $"{ModuleHelper.TbtDevicetyp.DeclaredName()}");
                     string porttype = "Single_Port";
                     if (ModuleHelper.TbtPortNo == PortCount.Two_Port)
                         porttype = "Two_Port";
@@ -62,7 +62,7 @@ namespace USB_PDModule
                     _moiConfig.Add($"Enable Giveback flagPortB", $"{ModuleHelper.TBT_EnableGivebackflagPortB.ToString()}");
                     _moiConfig.Add($"Stress Test Timer(mins)", $"{ModuleHelper.TBT_StressTiming}");
                     _moiConfig.Add($"Eload Duration (secs)", $"{ModuleHelper.TBT_EloadDuration}");
-                    _moiConfig.Add($"TBT Version", $"{ModuleHelper.TBT_Version}");
+                    _moiConfig.Add($"TBT Version", $"{ModuleHelper.TBT_Version.DeclaredName()}");
                     _moiConfig.Add($"DMM Manufacturer", $"{ModuleHelper.TBT_DmmManufacturer}");
                     _moiConfig.Add($"DMM Model", $"{ModuleHelper.TBT_DmmModel}");
                     // When TesterEloadInfo is null, the lifted comparison with a null count is
@@ -94,9 +94,9 @@ namespace USB_PDModule
                     _moiConfig = new Dictionary<string, string>();
 
                     _moiConfig.Add("QC DUT type ", EnumHelper.GetEnumDescription(ModuleHelper.QCDutType));
-                    _moiConfig.Add("QC Connector type ", ModuleHelper.QCconnector.ToString());
-                    _moiConfig.Add("QC Port Count ", ModuleHelper.QcLegPortCount.ToString());
-                    _moiConfig.Add("QC Device Type", ModuleHelper.QCDeviceType.ToString());
+                    _moiConfig.Add("QC Connector type ", ModuleHelper.QCconnector.DeclaredName());
+                    _moiConfig.Add("QC Port Count ", ModuleHelper.QcLegPortCount.DeclaredName());
+                    _moiConfig.Add("QC Device Type", ModuleHelper.QCDeviceType.DeclaredName());
                     _moiConfig.Add("PD Support", ModuleHelper.QCDeviceSupports.ToString());
                     // The format "#0.####" keeps at least one integer digit and at most four
                     // decimals with no trailing zeros, so 1.5 gives "1.5A" and 0.25 gives "0.25A".
@@ -153,7 +153,7 @@ namespace USB_PDModule
                 if (ModuleHelper.Selected_AppModes.Contains(PDAppMode.DPAM))
                 {
                     _moiConfig = new Dictionary<string, string>();
-                    _moiConfig.Add("DP Alt Mode DUT Type", ModuleHelper.DpDeviceType.ToString());
+                    _moiConfig.Add("DP Alt Mode DUT Type", ModuleHelper.DpDeviceType.DeclaredName());
                     if (ModuleHelper.DpDeviceType == DPAltModeDeviceType.Source_Device)
                     {
                         _moiConfig.Add("DP Alt Mode DUT Caps", ModuleHelper.DPDeviceCaps.ToString());
@@ -174,7 +174,7 @@ namespace USB_PDModule
                 {
                     _moiConfig = new Dictionary<string, string>();
                     // SPT reuses the TBT device type setting, but its label has no "TBT" prefix.
-                    _moiConfig.Add($"Device type ", $"{ModuleHelper.TbtDevicetyp.ToString()}");
+                    _moiConfig.Add($"Device type ", $"{ModuleHelper.TbtDevicetyp.DeclaredName()}");
                     string porttype = "Single_Port";
                     // SPT reports only two port types. Any count from Two_Port upward, such as
                     // Four_Port, is shown as "Two_Port". The TBT section above tells two and four
@@ -200,7 +200,7 @@ namespace USB_PDModule
                 {
                     _moiConfig = new Dictionary<string, string>();
                     _moiConfig.Add($"Charging Type", $"{ModuleHelper.usbPDFun_ChargingType}");
-                    _moiConfig.Add($"Test Charger Type", $"{ModuleHelper.usbPDFun_testChargerType}");
+                    _moiConfig.Add($"Test Charger Type", $"{ModuleHelper.usbPDFun_testChargerType.DeclaredName()}");
                     _moiConfig.Add($"Time Duration", $"{ModuleHelper.usbPDFun_TimeDuration}");
                     _moiConfig.Add($"CurrentThreshold", $"{ModuleHelper.usbPDFun_CurntThreshold}");
                     _moiConfig.Add($"SoC limit", $"{ModuleHelper.usbPDFun_socLimit}");
@@ -269,18 +269,18 @@ namespace USB_PDModule
                     {
                         #region Get_Hardware details
                         string asemblysrno = ModuleHelper.TstConnectionSetupInfostore[controllerindex].SerialNumber;
-                        _ControllerInfoValues.Add(new ControllerInfoDetails(((CommonReportEnums)CommonReportEnums.ASM_SNO).ToString(), asemblysrno, false));
+                        _ControllerInfoValues.Add(new ControllerInfoDetails(((CommonReportEnums)CommonReportEnums.ASM_SNO).DeclaredName(), asemblysrno, false));
 
-                        _ControllerInfoValues.Add(new ControllerInfoDetails(((CommonReportEnums)CommonReportEnums.SW_Version).ToString(), ModuleHelper.GetSWVersion(), false));
+                        _ControllerInfoValues.Add(new ControllerInfoDetails(((CommonReportEnums)CommonReportEnums.SW_Version).DeclaredName(), ModuleHelper.GetSWVersion(), false));
 
                         string FW_version = ModuleHelper.TstConnectionSetupInfostore[controllerindex].FirmwareVersion.Split('/')[0].Trim();
                         if (FW_version == ModuleHelper.FWversion)
                         {
-                            _ControllerInfoValues.Add(new ControllerInfoDetails(((CommonReportEnums)CommonReportEnums.FW_Version).ToString(), (FW_version ?? ""), false));
+                            _ControllerInfoValues.Add(new ControllerInfoDetails(((CommonReportEnums)CommonReportEnums.FW_Version).DeclaredName(), (FW_version ?? ""), false));
                         }
                         else
                         {
-                            _ControllerInfoValues.Add(new ControllerInfoDetails(((CommonReportEnums)CommonReportEnums.FW_Version).ToString(), FW_version + " (Compatible: " + ModuleHelper.FWversion + ")", true));
+                            _ControllerInfoValues.Add(new ControllerInfoDetails(((CommonReportEnums)CommonReportEnums.FW_Version).DeclaredName(), FW_version + " (Compatible: " + ModuleHelper.FWversion + ")", true));
                         }
 
                         _ControllerInfoValues.Add(new ControllerInfoDetails("Tesvora USB-PD Ethernet Buffer Size", FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.GRLUSBPD2EthBufferSize) + "K"));
@@ -389,7 +389,7 @@ namespace USB_PDModule
                         }
 
                         //Add Cable type information
-                        _ControllerInfoValues.Add(new ControllerInfoDetails("Cable Type", $"{ModuleHelper.TestCable_P1}", false));
+                        _ControllerInfoValues.Add(new ControllerInfoDetails("Cable Type", $"{ModuleHelper.TestCable_P1.DeclaredName()}", false));
                         int impedance = CalculateImpedenceValue_Cable();
                         _ControllerInfoValues.Add(new ControllerInfoDetails($"Impedance (milli ohm)", $"{impedance}", false));
 

@@ -374,7 +374,7 @@ namespace USB_PDModule
                         {
                             
                             FWAppObj.FWHost.ShowMessage(string.Format("IR drop Values are updated.\n Please restart the {0} if you are done with cable {1}"
-                           , FWAppObj.FWHost.ApplicationType, strResult), null, MessageBoxButtons.OK, MessageBoxIcon.Information,
+                           , FWAppObj.FWHost.ApplicationType.DeclaredName(), strResult), null, MessageBoxButtons.OK, MessageBoxIcon.Information,
                            MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                             isSuccess = "Success";
                         }

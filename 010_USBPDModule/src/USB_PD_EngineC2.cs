@@ -313,7 +313,7 @@ namespace USB_PDModule
                 else
                 {
                     if (cab == TestCable.TestCable_NotYetUpdated)
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLogger_Error, string.Format("Warning cable type is not updated {0}",cab), DebLogIdentifier.DebLogAll); 
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLogger_Error, string.Format("Warning cable type is not updated {0}",cab.DeclaredName()), DebLogIdentifier.DebLogAll); 
                     birdrop_succ = true;
                 }
             }

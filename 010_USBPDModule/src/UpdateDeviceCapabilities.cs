@@ -415,13 +415,13 @@ namespace USB_PDModule
                         {
                         pdoElem.DecValue = 1;
                         pdoElem.ParamValue = 1;
-                        pdoElem.Desc = Status.YES.ToString();
+                        pdoElem.Desc = Status.YES.DeclaredName();
                         }
                     else
                         {
                         pdoElem.DecValue = 0;
                         pdoElem.ParamValue = 0;
-                        pdoElem.Desc = Status.NO.ToString();
+                        pdoElem.Desc = Status.NO.DeclaredName();
                         }
                     AddVIFElementTypeToCompModel_Status(pdoElem, USB_PD_Module_C2_Enums.Attempts_Discov_SOP);
                     }
@@ -506,7 +506,7 @@ namespace USB_PDModule
                     {
                     pdoCount.DecValue = 1;
                     pdoCount.ParamValue = 1;
-                    pdoCount.Desc = USBPDDeviceType.Cable.ToString();
+                    pdoCount.Desc = USBPDDeviceType.Cable.DeclaredName();
                     }
                 else
                     {
@@ -651,7 +651,7 @@ namespace USB_PDModule
                 // Only the first DUT Source_Capabilities and the first DUT Request in capture
                 // order are inspected.
                 PDMessage msg = MsgList.Find(x => x.msgType == MsgType.Source_Capabilities && x.IsTesterMsg == false);
-                PDOElement eExtendedCap = new PDOElement() { Desc = Status.NO.ToString(), DecValue = 0, ParamValue = 0 };
+                PDOElement eExtendedCap = new PDOElement() { Desc = Status.NO.DeclaredName(), DecValue = 0, ParamValue = 0 };
                 if (msg != null)
                     {
                     // The Ext header bit is read from PdoList[0], which is expected to hold the
@@ -661,7 +661,7 @@ namespace USB_PDModule
                     UsbPDHelper.TryGetHeaderMsgElement(msg.PdoList[0], PDOEnum.Ext, out eExtendedCap);
                     if (eExtendedCap != null && eExtendedCap.ParamValue == 1)
                         {
-                        eExtendedCap.Desc = Status.YES.ToString();
+                        eExtendedCap.Desc = Status.YES.DeclaredName();
                         eExtendedCap.DecValue = 1;
                         eExtendedCap.ParamValue = 1;
                         }
@@ -670,13 +670,13 @@ namespace USB_PDModule
 
                 PDMessage msg2 = MsgList.Find(x => x.msgType == MsgType.Request && x.IsTesterMsg == false);
 
-                PDOElement eExtendedCap2 = new PDOElement() { Desc = Status.NO.ToString(), DecValue = 0, ParamValue = 0 };
+                PDOElement eExtendedCap2 = new PDOElement() { Desc = Status.NO.DeclaredName(), DecValue = 0, ParamValue = 0 };
                 if (msg2 != null)
                     {
                     UsbPDHelper.TryGetHeaderMsgElement(msg2.PdoList[0], PDOEnum.Ext, out eExtendedCap2);
                     if (eExtendedCap2 != null && eExtendedCap2.ParamValue == 1)
                         {
-                        eExtendedCap2.Desc = Status.YES.ToString();
+                        eExtendedCap2.Desc = Status.YES.DeclaredName();
                         eExtendedCap2.DecValue = 1;
                         eExtendedCap2.ParamValue = 1;
                         }
@@ -693,8 +693,8 @@ namespace USB_PDModule
         private void UpdateVCONNSwapFields(List<PDMessage> MsgList)
             {
             //default
-            PDOElement ePortSwap = new PDOElement() { Desc = Status.NO.ToString(), ParamValue = 0, DecValue = 0 };
-            PDOElement eCableSwap = new PDOElement() { Desc = Status.NO.ToString(), ParamValue = 0, DecValue = 0 };
+            PDOElement ePortSwap = new PDOElement() { Desc = Status.NO.DeclaredName(), ParamValue = 0, DecValue = 0 };
+            PDOElement eCableSwap = new PDOElement() { Desc = Status.NO.DeclaredName(), ParamValue = 0, DecValue = 0 };
             AddVIFElementTypeToCompModel_Status(ePortSwap, USB_PD_Module_C2_Enums.VCONNSwapByPortSourceSupport);
             AddVIFElementTypeToCompModel_Status(eCableSwap, USB_PD_Module_C2_Enums.VCONN_Swap_Supported_By_Cable);
 
@@ -725,7 +725,7 @@ namespace USB_PDModule
                                     // support.
                                     if (nfsrResponse.msgType == MsgType.Ps_Ready && nfsrResponse.IsTesterMsg == true)
                                         {
-                                        ePortSwap.Desc = Status.YES.ToString();
+                                        ePortSwap.Desc = Status.YES.DeclaredName();
                                         ePortSwap.ParamValue = 1;
                                         ePortSwap.DecValue = 1;
                                         AddVIFElementTypeToCompModel_Status(ePortSwap, USB_PD_Module_C2_Enums.VCONNSwapByPortSourceSupport);
@@ -733,7 +733,7 @@ namespace USB_PDModule
                                     else
                                         if (nfsrResponse.msgType == MsgType.Ps_Ready && nfsrResponse.IsTesterMsg == false)
                                         {
-                                        eCableSwap.Desc = Status.YES.ToString();
+                                        eCableSwap.Desc = Status.YES.DeclaredName();
                                         eCableSwap.ParamValue = 1;
                                         eCableSwap.DecValue = 1;
                                         AddVIFElementTypeToCompModel_Status(eCableSwap, USB_PD_Module_C2_Enums.VCONN_Swap_Supported_By_Cable);
@@ -743,12 +743,12 @@ namespace USB_PDModule
                             else
                                 if (grpResponse.msgType == MsgType.Reject || grpResponse.msgType == MsgType.Not_Supported)
                                 {
-                                ePortSwap.Desc = Status.NO.ToString();
+                                ePortSwap.Desc = Status.NO.DeclaredName();
                                 ePortSwap.ParamValue = 0;
                                 ePortSwap.DecValue = 0;
                                 AddVIFElementTypeToCompModel_Status(ePortSwap, USB_PD_Module_C2_Enums.VCONNSwapByPortSourceSupport);
 
-                                eCableSwap.Desc = Status.NO.ToString();
+                                eCableSwap.Desc = Status.NO.DeclaredName();
                                 eCableSwap.ParamValue = 0;
                                 eCableSwap.DecValue = 0;
                                 AddVIFElementTypeToCompModel_Status(eCableSwap, USB_PD_Module_C2_Enums.VCONN_Swap_Supported_By_Cable);
@@ -793,7 +793,7 @@ namespace USB_PDModule
             VIFElementType ele_Dat = new VIFElementType();
             // DecValue is truncated to uint before mapping, so 1.0 gives YES while 2 or 0.5 do
             // not. A negative DecValue cast to uint does not map to 0 or 1, so it gives ERROR.
-            ele_Dat.DecodedValue = GetVifModelSelectStatus((uint)pdoEle.DecValue).ToString();
+            ele_Dat.DecodedValue = GetVifModelSelectStatus((uint)pdoEle.DecValue).DeclaredName();
             ele_Dat.SpecValue = pdoEle.ParamValue.ToString();
             ele_Dat.Enum = en;
             return ele_Dat;
@@ -1162,7 +1162,7 @@ namespace USB_PDModule
                         }
                     else
                         {
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("Supply Type in the PDO is {0}", supplyType.PdoType));
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("Supply Type in the PDO is {0}", supplyType.PdoType.DeclaredName()));
                         }
                     }
                 //Update MaxPower
@@ -1359,7 +1359,7 @@ namespace USB_PDModule
                         }
                     else
                         {
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("Supply Type in the PDO is {0}", supplyType.PdoType));
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("Supply Type in the PDO is {0}", supplyType.PdoType.DeclaredName()));
                         }
                     }
                 // The demand is the largest per-PDO value, rounded up to 3 decimals, then scaled
@@ -1673,14 +1673,14 @@ namespace USB_PDModule
                         {
                         esvid.ParamValue = 1;
                         esvid.DecValue = 1;
-                        esvid.Desc = Status.YES.ToString();
+                        esvid.Desc = Status.YES.DeclaredName();
                         }
                     else
                     if (!(ebdo_Count.ParamValue < ePdo_Count.ParamValue))
                         {
                         esvid.ParamValue = 0;
                         esvid.DecValue = 0;
-                        esvid.Desc = Status.NO.ToString();
+                        esvid.Desc = Status.NO.DeclaredName();
                         }
                     AddVIFElementTypeToCompModel_Status(esvid, USB_PD_Module_C2_Enums.SVIDSuPorted);
                     }
@@ -1690,7 +1690,7 @@ namespace USB_PDModule
                     PDOElement esvi = new PDOElement();
                     esvi.ParamValue = 0;
                     esvi.DecValue = 0;
-                    esvi.Desc = Status.NO.ToString();
+                    esvi.Desc = Status.NO.DeclaredName();
                     AddVIFElementTypeToCompModel_int(esvi, USB_PD_Module_C2_Enums.SVIDSuPorted);
 
                     PDOElement ebdo_Count = new PDOElement();
@@ -2498,13 +2498,13 @@ namespace USB_PDModule
                 PDOElement pDualRolePowerDRP = new PDOElement();
                 if (isValid)
                     {
-                    pDualRolePowerDRP.Desc = Status.YES.ToString();
+                    pDualRolePowerDRP.Desc = Status.YES.DeclaredName();
                     pDualRolePowerDRP.ParamValue = 1;
                     pDualRolePowerDRP.DecValue = 1;
                     }
                 else
                     {
-                    pDualRolePowerDRP.Desc = Status.NO.ToString();
+                    pDualRolePowerDRP.Desc = Status.NO.DeclaredName();
                     pDualRolePowerDRP.ParamValue = 0;
                     pDualRolePowerDRP.DecValue = 0;
                     }

@@ -122,7 +122,7 @@ namespace USB_PDModule
             {
                 string temp = null;
                 bool isSpecValPres = false;
-                temp = objVIFInfo.Key.ToString();
+                temp = objVIFInfo.Key.DeclaredName();
                 // An empty description means the value is absent. VIFElement starts both
                 // descriptions as empty strings, so this test also covers elements that were never
                 // filled in.
@@ -168,7 +168,7 @@ namespace USB_PDModule
                         // then its fixed-mode flag and its minimum and maximum mode counts.
                         var sopStatement = baseString + (i + 1).ToString() + "_SOP: " + objvifinfo.SVIDList[i].SVIDValue.ToString();
                         writeVIF.WriteLine(sopStatement);
-                        var sop_isModeFixed_statement = baseString + (i + 1).ToString() + "_modes_fixed_SOP: " + objvifinfo.SVIDList[i].IsModeFixed.ToString();
+                        var sop_isModeFixed_statement = baseString + (i + 1).ToString() + "_modes_fixed_SOP: " + objvifinfo.SVIDList[i].IsModeFixed.DeclaredName();
                         writeVIF.WriteLine(sop_isModeFixed_statement);
                         var sop_modeMin_statement = baseString + (i + 1).ToString() + "_num_modes_min_SOP" + objvifinfo.SVIDList[i].iModeMin.ToString();
                         writeVIF.WriteLine(sop_modeMin_statement);
@@ -179,7 +179,7 @@ namespace USB_PDModule
                         // order of ModeList.
                         for (int j = 0; j < objvifinfo.SVIDList[i].ModeList.Count(); j++)
                         {
-                            var sop_isModeEnterEnabled_statement = baseString + (i + 1).ToString() + "_mode-enter_SOP" + objvifinfo.SVIDList[i].ModeList[j].IsEnterEnabled.ToString();
+                            var sop_isModeEnterEnabled_statement = baseString + (i + 1).ToString() + "_mode-enter_SOP" + objvifinfo.SVIDList[i].ModeList[j].IsEnterEnabled.DeclaredName();
                             writeVIF.WriteLine(sop_isModeEnterEnabled_statement);
                         }
                     }
@@ -205,7 +205,7 @@ namespace USB_PDModule
                 // The caller's index is appended straight to the field-name prefix held in
                 // VIFInfo. For example, with a prefix "X" and ind 2 the line starts "X2: ". The
                 // caller decides whether numbering starts at 0 or 1.
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + srcp.Supply_Type.ToString();
+                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + srcp.Supply_Type.DeclaredName();
                 writeVIF.WriteLine(str1);
                 // The decoded value is written as the entry. The spec text follows after ';', so
                 // it is treated as a comment on that line.
@@ -237,7 +237,7 @@ namespace USB_PDModule
         {
             try
             {
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + srcp.Supply_Type.ToString();
+                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + srcp.Supply_Type.DeclaredName();
                 writeVIF.WriteLine(str1);
                 string str2 = objvifinfo.XP_MaxCurrent + (ind).ToString()  + ": " + srcp.MaxCurrent.m_DecStrValue.ToString() + "    ;" + srcp.MaxCurrent.m_SpecStrValue.ToString();
                 writeVIF.WriteLine(str2);
@@ -264,7 +264,7 @@ namespace USB_PDModule
         {
             try
             {
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + srcp.Supply_Type.ToString();
+                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + srcp.Supply_Type.DeclaredName();
                 writeVIF.WriteLine(str1);
                 string str2 = objvifinfo.XP_MinVoltage + (ind).ToString() + ": " + srcp.MinVoltage.m_DecStrValue.ToString() + "    ;" + srcp.MinVoltage.m_SpecStrValue.ToString();
                 writeVIF.WriteLine(str2);
@@ -319,7 +319,7 @@ namespace USB_PDModule
         {
             try
             {
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + snkcp.Supply_Type.ToString();
+                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + snkcp.Supply_Type.DeclaredName();
                 writeVIF.WriteLine(str1);
                 string str2 = objvifinfo.XP_Voltage + (ind).ToString()  + ": " + snkcp.Voltage.m_DecStrValue.ToString() + "    ;" + snkcp.Voltage.m_SpecStrValue.ToString();
                 writeVIF.WriteLine(str2);
@@ -344,7 +344,7 @@ namespace USB_PDModule
         {
             try
             {
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + snkcp.Supply_Type.ToString();
+                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + snkcp.Supply_Type.DeclaredName();
                 writeVIF.WriteLine(str1);
                 string str2 = objvifinfo.XP_OpCurrent + (ind).ToString()  + ": " + snkcp.OpCurrent.m_DecStrValue.ToString() + "    ;" + snkcp.OpCurrent.m_SpecStrValue.ToString();
                 writeVIF.WriteLine(str2);
@@ -371,7 +371,7 @@ namespace USB_PDModule
         {
             try
             {
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + snkcp.Supply_Type.ToString();
+                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + snkcp.Supply_Type.DeclaredName();
                 writeVIF.WriteLine(str1);
                 string str2 = objvifinfo.XP_MinVoltage + (ind).ToString()  + ": " + snkcp.MinVoltage.m_DecStrValue.ToString() + "    ;" + snkcp.MinVoltage.m_SpecStrValue.ToString();
                 writeVIF.WriteLine(str2);

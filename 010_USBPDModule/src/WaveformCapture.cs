@@ -88,7 +88,7 @@ namespace USB_PDModule
                         using (Pen pen = new Pen(TraceColors[t % TraceColors.Length]))
                         {
                             g.DrawLines(pen, points);
-                            g.DrawString(traces[t].Key.ToString(), font, pen.Brush, plot.Left + 5 + 160 * t, plot.Bottom + 20);
+                            g.DrawString(traces[t].Key.DeclaredName(), font, pen.Brush, plot.Left + 5 + 160 * t, plot.Bottom + 20);
                         }
                     }
                     bmp.Save(fileName, ImageFormat.Png);

@@ -112,7 +112,7 @@ namespace USB_PDModule.BC_1_2_Tests
                                 testcaseInstance.StopStreamer();
                             }
 
-                           m_objCommConfig.DebugLogging(testObj.TestCaseEnum.ToString(), false, DateTime.Now.ToLongTimeString(), testObj,false);
+                           m_objCommConfig.DebugLogging(testObj.TestCaseEnum.DeclaredName(), false, DateTime.Now.ToLongTimeString(), testObj,false);
 
                         }
 
@@ -120,7 +120,7 @@ namespace USB_PDModule.BC_1_2_Tests
                     }
                     else
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info,
-                              string.Format("BC 1.2 :: ExecuteTestCase :: Unable to find test script which goes by the name {0}", testObj.TestCaseEnum), DebLogIdentifier.Current_Thread_Log);
+                              string.Format("BC 1.2 :: ExecuteTestCase :: Unable to find test script which goes by the name {0}", testObj.TestCaseEnum.DeclaredName()), DebLogIdentifier.Current_Thread_Log);
                 }
 
                 #region Disable BC 12 Filter

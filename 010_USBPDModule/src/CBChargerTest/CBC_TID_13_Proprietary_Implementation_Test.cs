@@ -127,7 +127,7 @@ namespace USB_PDModule.CBChargerTest
                     List<LSADC_Channel> tmpChannelList = new List<LSADC_Channel>() { LSADC_Channel.VBUS_VCON, LSADC_Channel.Dp_IDENT_TRIM, LSADC_Channel.Dn_IDENT_TRIM, LSADC_Channel.CC1_IDENT_TRIM };
                     // The capture service has to be running before NonQCLegacyMessage starts the
                     // replay. Otherwise the early status packets and VBUS samples are missed.
-                    ObjCommonConfi.Start_Service(ComplianceTestEnum.QC_PROPRIETARY_IMP_IDENT_CLEAN_ATTACH_VBUS_VALID.ToString(), tmpChannelList, false, false, false);
+                    ObjCommonConfi.Start_Service(ComplianceTestEnum.QC_PROPRIETARY_IMP_IDENT_CLEAN_ATTACH_VBUS_VALID.DeclaredName(), tmpChannelList, false, false, false);
                     ObjCommonConfi.WaitFor(500);
                     ObjCommonConfi.objTester.SetControllerConfiguration(ControllerConfigEnum.NonQCLegacyMessage);
                     ObjCommonConfi.VerifyIfFwConfigurationExecuted(300);

@@ -121,7 +121,7 @@ namespace USB_PDModule.CBChargerTest
                     bool bPpsSupported = false;
                     for (int i = 0; i < lstPDOs.Count; i++)
                     {
-                        var supp_type = lstPDOs[i].supplytype.ToString();
+                        var supp_type = lstPDOs[i].supplytype.DeclaredName();
                         // Augmented PDOs show as PPS, fixed supplies as FS, and other types under
                         // their enum name. Each PDO adds a description line and sets PASS.
                         if (lstPDOs[i].supplytype == PowerSupplyType.AugmentedPowerDataObject)

@@ -138,7 +138,7 @@ namespace USB_PDModule.CBChargerTest
                         PDSecTest pdSrCaps = new PDSecTest("DUT's source capabilities", "", TestResult.PASS);
                         for (int i = 0; i < lstPDOs.Count; i++)
                         {
-                            var supp_type = lstPDOs[i].supplytype.ToString();
+                            var supp_type = lstPDOs[i].supplytype.DeclaredName();
                             if (lstPDOs[i].supplytype == PowerSupplyType.AugmentedPowerDataObject)
                                 supp_type = "PPS";
                             else if (lstPDOs[i].supplytype == PowerSupplyType.FIXED_SUPPLY)

@@ -1329,7 +1329,7 @@ namespace USB_PDModule.CBChargerTest
                         {
                             reqseqstatus.Status = false;
                             reqseqstatus.PDCtestRes = TestResult.Failed;
-                            reqseqstatus.UpdateError("Unexpected message(" + Acceptmsg.msgType + ") received from UUT instead of ACCEPT." + GetProtocolIndReferDesc(Acceptmsg.MsgInd));
+                            reqseqstatus.UpdateError("Unexpected message(" + Acceptmsg.msgType.DeclaredName() + ") received from UUT instead of ACCEPT." + GetProtocolIndReferDesc(Acceptmsg.MsgInd));
                         }
                         else if (goodCRCInd <= -1)
                         {
@@ -1364,8 +1364,8 @@ namespace USB_PDModule.CBChargerTest
                                         // This branch reports ActualGlobalIndex where the other
                                         // branches report MsgInd, so the protocol index in the
                                         // text is computed from a different base here.
-                                        reqseqstatus.UpdateError("Unexpected message(" + PSRdymsg.msgType + ") received from UUT instead of PS_RDY." + GetProtocolIndReferDesc(PSRdymsg.ActualGlobalIndex));
-                                        FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Information, "QC_PPS_Helper-> Unexpected message" + PSRdymsg.msgType + " received from UUT instead of PS_RDY." + GetProtocolIndReferDesc(PSRdymsg.ActualGlobalIndex));
+                                        reqseqstatus.UpdateError("Unexpected message(" + PSRdymsg.msgType.DeclaredName() + ") received from UUT instead of PS_RDY." + GetProtocolIndReferDesc(PSRdymsg.ActualGlobalIndex));
+                                        FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Information, "QC_PPS_Helper-> Unexpected message" + PSRdymsg.msgType.DeclaredName() + " received from UUT instead of PS_RDY." + GetProtocolIndReferDesc(PSRdymsg.ActualGlobalIndex));
                                     }
                                 }
                             }

@@ -164,7 +164,7 @@ namespace USB_PDModule.CBChargerTest
                         }
                         else
                         {
-                            valGetSinkCapMsg.UpdateTestDesc("This source UUT respond " + sinkCapResponse.msgType + " to Get_Sink_Cap message");
+                            valGetSinkCapMsg.UpdateTestDesc("This source UUT respond " + sinkCapResponse.msgType.DeclaredName() + " to Get_Sink_Cap message");
                             valGetSinkCapMsg.UpdateTestResult(TestResult.Failed);
                         }
                     }
@@ -176,7 +176,7 @@ namespace USB_PDModule.CBChargerTest
                 }
                 else
                 {
-                    valGetSinkCapMsg.UpdateTestDesc("The Tester initiated " + msgGetSinkCap.msgType + " instead of Get_Sink_Cap message.Please check Tester");
+                    valGetSinkCapMsg.UpdateTestDesc("The Tester initiated " + msgGetSinkCap.msgType.DeclaredName() + " instead of Get_Sink_Cap message.Please check Tester");
                     valGetSinkCapMsg.UpdateTestResult(TestResult.Failed);
                 }
             }

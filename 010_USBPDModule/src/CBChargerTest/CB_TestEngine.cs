@@ -75,7 +75,7 @@ namespace USB_PDModule.CBChargerTest
 
                         if (testObj.IsSelected)
                         {
-                            m_ObjCommonConfi.DebugLogging(testObj.TestCaseEnum.ToString(), true, (DateTime.Now).ToLongTimeString(), testObj);
+                            m_ObjCommonConfi.DebugLogging(testObj.TestCaseEnum.DeclaredName(), true, (DateTime.Now).ToLongTimeString(), testObj);
                             m_ObjCommonConfi.objTester.MaskPacketErrors((MaskPacketError)(0));
                             // Get the type using the typeName. For the full name of Class include namespace also with dot
                             Type type = assembly.GetTypes().First(t => t.Name.ToString().ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
@@ -94,13 +94,13 @@ namespace USB_PDModule.CBChargerTest
                                 }
 
                                 cs.StopStreamer();
-                                m_ObjCommonConfi.DebugLogging(testObj.TestCaseEnum.ToString(), false, (DateTime.Now).ToLongTimeString(), testObj);
+                                m_ObjCommonConfi.DebugLogging(testObj.TestCaseEnum.DeclaredName(), false, (DateTime.Now).ToLongTimeString(), testObj);
                             }
                         }
                         else
                         {
                             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.FmwDebug, string.Format("CBTestEngine :: ExecuteTestCase :: Unable to find test script which goes by the name {0}",
-                                testObj.TestCaseEnum));
+                                testObj.TestCaseEnum.DeclaredName()));
                         }
                     }
                 }

@@ -348,7 +348,7 @@ namespace USB_PDModule.DP_AUX_Decode
                                 {
                                     CurrTestObj.UpdateTestResult(TestResult.Failed);
                                     CurrTestObj.UpdateTestDesc(string.Format(@"Device responds with {0} for {1}",
-                                         ams.ExpAMS.AmsElement[1].VdmCMDTy, ams.ExpAMS.AmsElement[1].VdmCMD));
+                                         ams.ExpAMS.AmsElement[1].VdmCMDTy.DeclaredName(), ams.ExpAMS.AmsElement[1].VdmCMD.DeclaredName()));
                                 }
 
                                 CurrTestObj.UpdateTestDesc(string.Format(@"{0}{1}", UsbPDHelper.PacketDesc,
@@ -553,12 +553,12 @@ namespace USB_PDModule.DP_AUX_Decode
                     {
                         res.UpdateTestResult(TestResult.Failed);
                     }
-                    res.UpdateTestDesc(string.Format(@"{0} is set to {1} {2}", CurrEn, PdoEle.DecValue, PdoEle.Desc));
+                    res.UpdateTestDesc(string.Format(@"{0} is set to {1} {2}", CurrEn.DeclaredName(), PdoEle.DecValue, PdoEle.Desc));
                 }
                 else
                 {
                     res.UpdateTestResult(TestResult.Failed);
-                    res.UpdateTestDesc(string.Format(@"{0} is missing", CurrEn));
+                    res.UpdateTestDesc(string.Format(@"{0} is missing", CurrEn.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -604,7 +604,7 @@ namespace USB_PDModule.DP_AUX_Decode
                 {
 
                     // A type mismatch sets no result, only the missing note.
-                    res.UpdateTestDesc(string.Format(@"{0} is missing", pdoEn));
+                    res.UpdateTestDesc(string.Format(@"{0} is missing", pdoEn.DeclaredName()));
                 }
             }
             catch (Exception ex)

@@ -437,7 +437,7 @@ namespace USB_PDModule.FunctionalTestCases
                                 // Without an anchor time the window cannot be placed, so a rerun
                                 // is requested instead of a measurement.
                                 objVolParam.objSecTstRes.UpdateTestResult(TestResult.ReRunRequired);
-                                objVolParam.objSecTstRes.UpdateTestDesc("Incomplete capture to validate " + objVolParam.lsadcChannel.ToString() + ". Could not get the start time. Please rerun the test case");
+                                objVolParam.objSecTstRes.UpdateTestDesc("Incomplete capture to validate " + objVolParam.lsadcChannel.DeclaredName() + ". Could not get the start time. Please rerun the test case");
                             }
                             else
                             {
@@ -453,7 +453,7 @@ namespace USB_PDModule.FunctionalTestCases
                         if (objValParam.validatedMsg == null)
                         {
                             objVolParam.objSecTstRes.UpdateTestResult(TestResult.ReRunRequired);
-                            objVolParam.objSecTstRes.UpdateTestDesc("Incomplete capture to validate " + objVolParam.lsadcChannel.ToString() + ". Could not get the start time. Please rerun the test case");
+                            objVolParam.objSecTstRes.UpdateTestDesc("Incomplete capture to validate " + objVolParam.lsadcChannel.DeclaredName() + ". Could not get the start time. Please rerun the test case");
                         }
                         else
                         {
@@ -608,7 +608,7 @@ namespace USB_PDModule.FunctionalTestCases
                 }
 
                 String sDesc = "Validation time range : " + dStartTime.ToString("#0.###") + "sec to " + (dStartTime + dTimeInterval).ToString("#0.###") + "sec";
-                String sValType = "Expected " + sChannel + " in " + vltParam.lsadcChannel.ToString() + ": Min = " + vltParam.dMinVolt.ToString("#0.###") + sUnit + " and Max = " + vltParam.dMaxVolt.ToString("#0.###") + sUnit;
+                String sValType = "Expected " + sChannel + " in " + vltParam.lsadcChannel.DeclaredName() + ": Min = " + vltParam.dMinVolt.ToString("#0.###") + sUnit + " and Max = " + vltParam.dMaxVolt.ToString("#0.###") + sUnit;
                 double dMinValMinVolt = 0;
                 double dMinValMaxVolt = 0;
                 double dAvg = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)vltParam.lsadcChannel, dStartTime, dTimeInterval, out dMinValMinVolt, out dMinValMaxVolt);

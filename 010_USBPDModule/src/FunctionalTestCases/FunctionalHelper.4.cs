@@ -499,7 +499,7 @@ namespace USB_PDModule.FunctionalTestCases
                 if (pdStatus == Status.FAIL)
                 {
                     testObj.UpdateTestResult(TestResult.NA);
-                    testObj.UpdateTestDesc(string.Format("{0} does not support PD", OriginType.DUT));
+                    testObj.UpdateTestDesc(string.Format("{0} does not support PD", OriginType.DUT.DeclaredName()));
                     return retValue;
                 }
                 iStartInd = UpdateTestCaseStartIndexStatus(null, iStartInd);
@@ -512,7 +512,7 @@ namespace USB_PDModule.FunctionalTestCases
                 {
                     msgDRSwap = msgResponse_DR_SWAP;
                     m_ObjCommonConfi.UpdatePort_Two_Details_And_MapProtIndex(msgResponse_DR_SWAP, testObj);
-                    testObj.UpdateTestDesc(string.Format("{0} initiated at {1}S", MsgType.DrSwap, msgDRSwap.dStartTime.ToString("#0.###")));
+                    testObj.UpdateTestDesc(string.Format("{0} initiated at {1}S", MsgType.DrSwap.DeclaredName(), msgDRSwap.dStartTime.ToString("#0.###")));
                     retValue = msgResponse_DR_SWAP.MsgInd;
                     int iInd;
                     PDMessage msgResponse = m_ObjCommonConfi.objHelper.GetPDMsgResponseFromList(m_ObjCommonConfi.m_StrmSrv.GetCCLineMsg, msgResponse_DR_SWAP.MsgInd + 1, objMsgSeq8, out iInd); //DR_WAIT or DR_ACCEPT or DR_REJECT
@@ -542,34 +542,34 @@ namespace USB_PDModule.FunctionalTestCases
                             if (isWaitResp)
                             {
                                 testObj.UpdateTestResult(TestResult.FAIL);
-                                testObj.UpdateTestDesc(string.Format("{0} send DR_Swap for 10 times", OriginType.Tester));
+                                testObj.UpdateTestDesc(string.Format("{0} send DR_Swap for 10 times", OriginType.Tester.DeclaredName()));
                             }
                             // Any count other than exactly 10 retried DR_Swaps is reported as ERR.
                             // This overwrites a PASS or FAIL set during the retries.
                             if (iRetConfigDRSwap != 10)
                             {
                                 testObj.UpdateTestResult(TestResult.ERR);
-                                testObj.UpdateTestDesc(string.Format("{0} failed to initiate DR_Swap", OriginType.Tester));
+                                testObj.UpdateTestDesc(string.Format("{0} failed to initiate DR_Swap", OriginType.Tester.DeclaredName()));
                             }
 
                         }
                         else
                         {
                             testObj.UpdateTestResult(TestResult.FAIL);
-                            testObj.UpdateTestDesc(string.Format("{0} responded with {1} for DR_Swap", OriginType.DUT, msgResponse.msgType.DeclaredName()));
+                            testObj.UpdateTestDesc(string.Format("{0} responded with {1} for DR_Swap", OriginType.DUT.DeclaredName(), msgResponse.msgType.DeclaredName()));
                         }
                     }
                     else
                     {
                         testObj.UpdateTestResult(TestResult.FAIL);
-                        testObj.UpdateTestDesc(string.Format("{0} failed to respond for DR_Swap", OriginType.DUT));
+                        testObj.UpdateTestDesc(string.Format("{0} failed to respond for DR_Swap", OriginType.DUT.DeclaredName()));
                     }
 
                 }
                 else
                 {
                     testObj.UpdateTestResult(TestResult.ERR);
-                    testObj.UpdateTestDesc(string.Format("{0} failed to initiate DR_Swap", OriginType.Tester));
+                    testObj.UpdateTestDesc(string.Format("{0} failed to initiate DR_Swap", OriginType.Tester.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -598,7 +598,7 @@ namespace USB_PDModule.FunctionalTestCases
                         if (timeGap > msTime_120ms)
                             break;
                         configDRSwap += 1;
-                        testObj.UpdateTestDesc(string.Format("{0} initiated at {1}S", MsgType.DrSwap, MsgDRSwap.dStartTime.ToString("#0.###")));
+                        testObj.UpdateTestDesc(string.Format("{0} initiated at {1}S", MsgType.DrSwap.DeclaredName(), MsgDRSwap.dStartTime.ToString("#0.###")));
                         iRetValue = MsgDRSwap.MsgInd;
                         int iInd;
                         msgResponse = m_ObjCommonConfi.objHelper.GetPDMsgResponseFromList(m_ObjCommonConfi.m_StrmSrv.GetCCLineMsg, MsgDRSwap.MsgInd + 1, objMsgSeq8, out iInd); //DR_WAIT or DR_ACCEPT or DR_REJECT
@@ -624,7 +624,7 @@ namespace USB_PDModule.FunctionalTestCases
                             else if (msgResponse.msgType != MsgType.Wait)
                             {
                                 testObj.UpdateTestResult(TestResult.FAIL);
-                                testObj.UpdateTestDesc(string.Format("{0} responded with {1} for DR_Swap", OriginType.DUT, msgResponse.msgType.DeclaredName()));
+                                testObj.UpdateTestDesc(string.Format("{0} responded with {1} for DR_Swap", OriginType.DUT.DeclaredName(), msgResponse.msgType.DeclaredName()));
                                 break;
                             }
                             if (i >= 9)
@@ -638,7 +638,7 @@ namespace USB_PDModule.FunctionalTestCases
                             // A missing response is not a break. The loop retries from the
                             // unchanged iRetValue, which is the index of the DR_Swap.
                             testObj.UpdateTestResult(TestResult.FAIL);
-                            testObj.UpdateTestDesc(string.Format("{0} failed to respond for DR_Swap", OriginType.DUT));
+                            testObj.UpdateTestDesc(string.Format("{0} failed to respond for DR_Swap", OriginType.DUT.DeclaredName()));
                         }
                     }
                     else

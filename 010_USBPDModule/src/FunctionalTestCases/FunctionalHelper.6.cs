@@ -354,9 +354,9 @@ namespace USB_PDModule.FunctionalTestCases
                 // VDM command and command type are appended only when they are not RESERVED,
                 // giving e.g. "Type -> Cmd -> CmdType".
                 if (!msg.vdmCmd.Equals(VDM_CMD.RESERVED))
-                    strMsgValName += $" -> {msg.vdmCmd}";
+                    strMsgValName += $" -> {msg.vdmCmd.DeclaredName()}";
                 if (!msg.vdmCmdType.Equals(VDM_CMD_Type.RESERVED))
-                    strMsgValName += $" -> {msg.vdmCmdType}";
+                    strMsgValName += $" -> {msg.vdmCmdType.DeclaredName()}";
             } catch (Exception ex)
             {
                 FunctionalTestFactory.LogExceptionIntoDebugLogger(ex);

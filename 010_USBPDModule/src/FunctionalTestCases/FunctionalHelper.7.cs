@@ -298,7 +298,7 @@ namespace USB_PDModule.FunctionalTestCases
                         WebUIMessageReply msg = FWHost.ShowMessage(
                             "Please remove only the C2-Functional-BRD board from existing setup and proceed testing.",
                             "",
-                            string.Format("USB Type - C Functional - {0}", currEnum),
+                            string.Format("USB Type - C Functional - {0}", currEnum.DeclaredName()),
                             MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, false,
                             ResponseButton.OK);
                     }

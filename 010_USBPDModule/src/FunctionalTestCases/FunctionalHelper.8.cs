@@ -99,7 +99,7 @@ namespace USB_PDModule.FunctionalTestCases
                                 else
                                 {
                                     res.UpdateTestDesc(
-                                       string.Format("{0} failed to drop the Vbus", OriginType.Tester), MsgIndexConstants.InActiveState, false);
+                                       string.Format("{0} failed to drop the Vbus", OriginType.Tester.DeclaredName()), MsgIndexConstants.InActiveState, false);
                                     res.UpdateTestResult(TestResult.Fail);
                                 }
                             }
@@ -607,7 +607,7 @@ namespace USB_PDModule.FunctionalTestCases
                 }
 
                 string sStTime = "Time interval " + dStTime.ToString("#0.###") + "s - " + dStopCapTime.ToString("#0.###") + "s";
-                string sExpVal = string.Format("Expected value in {0}: Min = {1}A and Max = {2}A", LSADC_Channel.VBUS_I.ToString(), dMinvalue_A, dmaxValue_A);
+                string sExpVal = string.Format("Expected value in {0}: Min = {1}A and Max = {2}A", LSADC_Channel.VBUS_I.DeclaredName(), dMinvalue_A, dmaxValue_A);
                 string sObtVal = " . Obtained value is " + AverageI.ToString("#0.###") + "A";
 
                 tstObj.UpdateTestDesc(sStTime + sExpVal + sObtVal, MsgIndexConstants.InActiveState, false);

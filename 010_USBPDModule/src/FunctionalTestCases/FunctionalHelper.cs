@@ -196,13 +196,13 @@ namespace USB_PDModule.FunctionalTestCases
                                 else
                                 {
                                     objTestResult.UpdateTestResult(TestResult.Fail);
-                                    objTestResult.UpdateTestDesc($"Unexpected response from {OriginType.DUT}");
+                                    objTestResult.UpdateTestDesc($"Unexpected response from {OriginType.DUT.DeclaredName()}");
                                 }
                             }
                             else
                             {
                                 objTestResult.UpdateTestResult(TestResult.Fail);
-                                objTestResult.UpdateTestDesc($"{OriginType.DUT} failed to respond for {VDM_CMD.DiscoverID} {VDM_CMD_Type.Responder}");
+                                objTestResult.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} failed to respond for {VDM_CMD.DiscoverID.DeclaredName()} {VDM_CMD_Type.Responder.DeclaredName()}");
                             }
                         }
                         else
@@ -211,7 +211,7 @@ namespace USB_PDModule.FunctionalTestCases
                     else
                     {
                         objTestResult.UpdateTestResult(TestResult.Fail);
-                        objTestResult.UpdateTestDesc($"{OriginType.Tester} failed to initiate {VDM_CMD.DiscoverID} {VDM_CMD_Type.Responder}");
+                        objTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to initiate {VDM_CMD.DiscoverID.DeclaredName()} {VDM_CMD_Type.Responder.DeclaredName()}");
                     }
                 }
             }
@@ -251,7 +251,7 @@ namespace USB_PDModule.FunctionalTestCases
                     dStartTime_sec = dStartTime;
                     
                     retTestObj.dStartCapTime = dStartTime_sec;
-                    retTestObj.UpdateTestDesc("Expected voltage in " + lsadcChannel.ToString() + " is met at " +
+                    retTestObj.UpdateTestDesc("Expected voltage in " + lsadcChannel.DeclaredName() + " is met at " +
                         retTestObj.dStartCapTime.ToString("#0.###") + "sec", -1);
                 }
 
@@ -309,7 +309,7 @@ namespace USB_PDModule.FunctionalTestCases
                 if (lstCurrentVoltageChannels.Contains(lsadcChannel))
                     UnitStr = "A";
 
-                string strTestDesc = "Expected range in " + lsadcChannel.ToString() + " : Min = " + dMinVolt.ToString("#0.###") + UnitStr +
+                string strTestDesc = "Expected range in " + lsadcChannel.DeclaredName() + " : Min = " + dMinVolt.ToString("#0.###") + UnitStr +
                             " and Max = " + dmaxVolt.ToString("#0.###") + UnitStr + ", obtained value is " + averageValue.ToString("#0.###") + UnitStr;
 
                 retTestObj.UpdateTestDesc(strTestDesc);
@@ -461,7 +461,7 @@ namespace USB_PDModule.FunctionalTestCases
                                                 if (dPSRdyandVDMAckSpecTime > PDSpecLimits.tVCONNSourceOn / 1000.0)
                                                 {
                                                     objTestResult.UpdateTestResult(TestResult.Fail);
-                                                    objTestResult.UpdateTestDesc($"PUT failed to send {MsgType.PSRdy} within {PDSpecLimits.tVCONNSourceOn}ms at protocol index {objPeerpweReadyMsg.ActualGlobalIndex}");
+                                                    objTestResult.UpdateTestDesc($"PUT failed to send {MsgType.PSRdy.DeclaredName()} within {PDSpecLimits.tVCONNSourceOn}ms at protocol index {objPeerpweReadyMsg.ActualGlobalIndex}");
                                                 }
                                                 else
                                                 {

@@ -155,12 +155,12 @@ namespace USB_PDModule.FunctionalTestCases
                             }
                         }
 
-                        m_ObjCommonConfi.DebugLogging(testObj.TestCaseEnum.ToString(), false, DateTime.Now.ToLongTimeString(), testObj);
+                        m_ObjCommonConfi.DebugLogging(testObj.TestCaseEnum.DeclaredName(), false, DateTime.Now.ToLongTimeString(), testObj);
 
                     }
                     else
                     {
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.LOG_ONLY, "FunctionalTestFactory :: ExecuteTestCase :: Unable to find test script which goes by the name " + testObj.TestCaseEnum);
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.LOG_ONLY, "FunctionalTestFactory :: ExecuteTestCase :: Unable to find test script which goes by the name " + testObj.TestCaseEnum.DeclaredName());
                     }
 
                 }

@@ -179,7 +179,7 @@ namespace USB_PDModule.FunctionalTestCases
                 if (this.arrTstInitReq.Length > 2)
                     iSelection = this.arrTstInitReq[2];
 
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.BrivatraDebugAppLine, string.Format("Selected {0}", (TestCaseHelper.ComplianceTestEnum)(254 + iSelection)));
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.BrivatraDebugAppLine, string.Format("Selected {0}", ((TestCaseHelper.ComplianceTestEnum)(254 + iSelection)).DeclaredName()));
 
                 ObjCommonConfi.objTester.Exe_Functional_Test(this.arrTstInitReq);
 

@@ -42,7 +42,7 @@ namespace USB_PDModule.FunctionalTestCases
                 if (ObjFuncHelper.DUT_PDSupport_Status != Status.ENABLED)
                 {
                     ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NOT_TESTED);
-                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"VIF field USB_PD_Support is set to {ObjFuncHelper.DUT_PDSupport_Status}. This test is not applicable", -1);
+                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"VIF field USB_PD_Support is set to {ObjFuncHelper.DUT_PDSupport_Status?.DeclaredName()}. This test is not applicable", -1);
                     bflag = false;
                     return bflag;
                 }
@@ -50,7 +50,7 @@ namespace USB_PDModule.FunctionalTestCases
                 if (portType == USBPDDeviceType.SINK)
                 {
                     ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NOT_TESTED);
-                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"VIF field PD_Port_Type is set to {portType}. This test is not applicable", -1);
+                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"VIF field PD_Port_Type is set to {portType?.DeclaredName()}. This test is not applicable", -1);
                     bflag = false;
                     return bflag;
                 }
@@ -70,7 +70,7 @@ namespace USB_PDModule.FunctionalTestCases
                         else
                         {
                             ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NOT_TESTED);
-                            ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"VIF field PD_Port_Type is set to {portType}. This test is not applicable", -1);
+                            ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"VIF field PD_Port_Type is set to {portType?.DeclaredName()}. This test is not applicable", -1);
                             bflag = false;
                             return bflag;
                         }
@@ -233,7 +233,7 @@ namespace USB_PDModule.FunctionalTestCases
                     // the first swap.
                     int iPrevInd6 = iCableCondition;
                     TestCaseHelper.PDTestResult objTestResult7 = new TestCaseHelper.PDTestResult(TestCaseHelper.TestValidationPriority.MEDIUM);
-                    objTestResult7.TestName = string.Format("PUT sources Vconn until after the CVS transmits {0}", MsgType.PS_RDY);
+                    objTestResult7.TestName = string.Format("PUT sources Vconn until after the CVS transmits {0}", MsgType.PS_RDY.DeclaredName());
                     ValidateVconnSwap(objTestResult7, ref iPrevInd6, msgTypes[iCnt], true, true, true, true);
                     lstValParam.Add(new ValidationParameters(objTestResult7, "Step-5,6 and 8", 7));
                     ValidateVconnSwap(objTestResult6, ref iCableCondition, msgTypes[iCnt], true, true, true);
@@ -462,7 +462,7 @@ namespace USB_PDModule.FunctionalTestCases
                 if (msgVConnSwap == null)
                 {
                     objTestResult.UpdateTestResult(TestResult.INCOMPLETE);
-                    objTestResult.UpdateTestDesc($"{OriginType.PETitioner} failed to initiate {MsgType.VCONN_SWAP}");
+                    objTestResult.UpdateTestDesc($"{OriginType.PETitioner.DeclaredName()} failed to initiate {MsgType.VCONN_SWAP.DeclaredName()}");
                     return;
                 }
                 PDMessage testpacketInit = null;
@@ -497,7 +497,7 @@ namespace USB_PDModule.FunctionalTestCases
                     if (msgVConnSwap == null)
                     {
                         objTestResult.UpdateTestResult(TestResult.INCOMPLETE);
-                        objTestResult.UpdateTestDesc($"{OriginType.PETitioner} failed to initiate {MsgType.VCONN_SWAP}");
+                        objTestResult.UpdateTestDesc($"{OriginType.PETitioner.DeclaredName()} failed to initiate {MsgType.VCONN_SWAP.DeclaredName()}");
                         return;
                     }
                     else if (dMsgTransmitStartTime == -1)
@@ -539,7 +539,7 @@ namespace USB_PDModule.FunctionalTestCases
                             if (responseIn10S > VconnSwitchTime)
                             {
                                 objTestResult.UpdateTestResult(TestResult.FAIL);
-                                objTestResult.UpdateTestDesc($"PUT failed to send {MsgType.ACCEPT} " +
+                                objTestResult.UpdateTestDesc($"PUT failed to send {MsgType.ACCEPT.DeclaredName()} " +
                                    $"within {VconnSwitchTime}s at protocol index {msgVConnSwapResp.ActualGlobalIndex}");
                             }
                             else
@@ -565,13 +565,13 @@ namespace USB_PDModule.FunctionalTestCases
                             else
                             {
                                 objTestResult.UpdateTestResult(TestResult.INCOMPLETE);
-                                objTestResult.UpdateTestDesc($"{OriginType.PETitioner} {MsgType.PS_RDY} not found for VConn swap");
+                                objTestResult.UpdateTestDesc($"{OriginType.PETitioner.DeclaredName()} {MsgType.PS_RDY.DeclaredName()} not found for VConn swap");
                             }
                         }
                         else
                         {
                             objTestResult.UpdateTestResult(TestResult.FAIL);
-                            objTestResult.UpdateTestDesc($"PUT responded with unexpected {msgVConnSwapResp.msgType} for VConn swap");
+                            objTestResult.UpdateTestDesc($"PUT responded with unexpected {msgVConnSwapResp.msgType.DeclaredName()} for VConn swap");
                             // Any reply other than Not_Supported or Accept ends the search with a
                             // failure, and no retry follows.
                             break;
@@ -591,12 +591,12 @@ namespace USB_PDModule.FunctionalTestCases
                 if (!bVConnSuccessStatus && iOuterIndex >= 10)
                 {
                     objTestResult.UpdateTestResult(TestResult.FAIL);
-                    objTestResult.UpdateTestDesc($"PUT didn't respond with {MsgType.ACCEPT} for VConn swap after 10 retries");
+                    objTestResult.UpdateTestDesc($"PUT didn't respond with {MsgType.ACCEPT.DeclaredName()} for VConn swap after 10 retries");
                 }
                 else if (!bVConnSuccessStatus)
                 {
                     objTestResult.UpdateTestResult(TestResult.FAIL);
-                    objTestResult.UpdateTestDesc($"PUT didn't respond with {MsgType.ACCEPT} for VConn swap");
+                    objTestResult.UpdateTestDesc($"PUT didn't respond with {MsgType.ACCEPT.DeclaredName()} for VConn swap");
                 }
             }
             catch (Exception ex)
@@ -636,7 +636,7 @@ namespace USB_PDModule.FunctionalTestCases
                         if (iPrevAcceptInTime > PDSpecLimits.tVCONNSourceOn / 1000d)
                         {
                             objTestResult.UpdateTestResult(TestResult.FAIL);
-                            objTestResult.UpdateTestDesc($"PUT failed to send {MsgType.PS_RDY} " +
+                            objTestResult.UpdateTestDesc($"PUT failed to send {MsgType.PS_RDY.DeclaredName()} " +
                                 $"within {PDSpecLimits.tVCONNSourceOn}ms at protocol index {msgReq.ActualGlobalIndex}");
                         }
                         else

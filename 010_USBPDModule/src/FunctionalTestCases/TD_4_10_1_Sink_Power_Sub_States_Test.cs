@@ -722,7 +722,7 @@ CV tool instruction : " + strDescStepIndex, MessageBoxButtons.YesNoCancel, Messa
                     tstObj.UpdateTestResult(TestResult.Fail);
                 }
                 string str = "Time interval " + dStTime.ToString("#0.###") + "s - " + endTime.ToString("#0.###") + "s";
-                string expValstr = string.Format("Expected value in {0}: Min = {1}A and Max = {2}A", LSADC_Channel.VBUS_POS_1.ToString(), dMinvalue_A, dmaxValue_A);
+                string expValstr = string.Format("Expected value in {0}: Min = {1}A and Max = {2}A", LSADC_Channel.VBUS_POS_1.DeclaredName(), dMinvalue_A, dmaxValue_A);
                 string strobtainval = " . Obtained value is " + dbVal.ToString("#0.###") + "A";
                 tstObj.UpdateTestDesc(str + expValstr + strobtainval);
 

@@ -565,7 +565,7 @@ namespace USB_PDModule.FunctionalTestCases
                     tstObj.UpdateTestResult(TestResult.FAIL);
                 }
                 string strExpectedValue = string.Format("Expected value in {0}: Min = {1}A and Max = {2}A",
-                                                  LSADC_Channel.VBUS_CURRENT.ToString(), dMinvalue_amp, dmaxValue_amp);
+                                                  LSADC_Channel.VBUS_CURRENT.DeclaredName(), dMinvalue_amp, dmaxValue_amp);
                 string strTestResultSum = "Time interval " + dStTime_Sec.ToString("#0.###") + "s - " + dStpTimeofWindow.ToString("#0.###") + "s";
                 string strDummyResult = " . Obtained value is " + AvgValue.ToString("#0.###") + "A";
                 tstObj.UpdateTestDesc(strTestResultSum + strExpectedValue + strDummyResult, -1);
@@ -713,7 +713,7 @@ namespace USB_PDModule.FunctionalTestCases
                                                         {
                                                             result.Key.UpdateTestResult(TestResult.FAIL);
                                                             result.Key.UpdateTestDesc(string.Format("Type_C_Power_Source {0} ; device - {1} ; interface - {2} ; bmattributes {3}",
-                                                                selSrcPower, deviceSel.DeviceName, deviceSel.Interfaces[j].Handle, attributes));
+                                                                selSrcPower?.DeclaredName(), deviceSel.DeviceName, deviceSel.Interfaces[j].Handle, attributes));
                                                         }
                                                     }
                                                 }

@@ -47,7 +47,7 @@ namespace USB_PDModule.FunctionalTestCases
                 if (ObjFuncHelper.DUT_PDSupport_Status != Status.YES)
                 {
                     ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.WARNING);
-                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"VIF field USB_PD_Support is set to {ObjFuncHelper.DUT_PDSupport_Status}. This test is not applicable", -1, false);
+                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"VIF field USB_PD_Support is set to {ObjFuncHelper.DUT_PDSupport_Status?.DeclaredName()}. This test is not applicable", -1, false);
                     IsAutomationEnabled = false;
                     return IsAutomationEnabled;
                 }
@@ -219,7 +219,7 @@ namespace USB_PDModule.FunctionalTestCases
                             {
                                 #region step 9c
                                 PDTestResult objResult_2 = new PDTestResult(TestCaseHelper.TestValidationPriority.HIGH);
-                                objResult_2.TestName = $"PUT sources Vconn until after the CVS transmits {MsgType.PD_MSG}";
+                                objResult_2.TestName = $"PUT sources Vconn until after the CVS transmits {MsgType.PD_MSG.DeclaredName()}";
 
                                 // Starts again from iVconnEn_Index, not from the index advanced by
                                 // the swap-off check, and its return value is discarded, so the
@@ -348,7 +348,7 @@ namespace USB_PDModule.FunctionalTestCases
                                     // recorded as not applicable rather than left without a
                                     // result.
                                     objVconnOff.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                                    objVconnOff.UpdateTestDesc("PUT not supports USB 3.2 data for conditions " + msgTypes[counter], -1, false);
+                                    objVconnOff.UpdateTestDesc("PUT not supports USB 3.2 data for conditions " + msgTypes[counter].DeclaredName(), -1, false);
                                     vListParameters.Add(new ValidationParameters(objVconnOff, "Stpe-10", 10, ""));
                                 }
                             }

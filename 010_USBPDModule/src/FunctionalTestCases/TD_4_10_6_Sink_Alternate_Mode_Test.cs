@@ -60,7 +60,7 @@ namespace USB_PDModule.FunctionalTestCases
                     // false without calling base.Configure.
                     if (ModuleHelper.DUTType == USBPDDeviceType.Src_Only)
                     {
-                        this.ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("VIF PD_Port_Type is set to {0}. This test is not applicable.", ModuleHelper.DUTType));
+                        this.ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("VIF PD_Port_Type is set to {0}. This test is not applicable.", ModuleHelper.DUTType.DeclaredName()));
                         this.ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
                         return false;
                     }
@@ -78,7 +78,7 @@ namespace USB_PDModule.FunctionalTestCases
                         Status ds_to_ufp = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.DR_Swap_To_UFP_Supported) ?? Status.Dont_Care;
 
                         this.ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("VIF Type_C_State_Machine is set to {0},DR_Swap_To_UFP_Supported is set to {1}, and USB_PD_Support is set to {2}. This test is not applicable.", 
-                            ModuleHelper.DUT_Type_C_State_Machine, ds_to_ufp, ObjFuncHelper.DUT_PDSupport_Status));
+                            ModuleHelper.DUT_Type_C_State_Machine.DeclaredName(), ds_to_ufp.DeclaredName(), ObjFuncHelper.DUT_PDSupport_Status?.DeclaredName()));
                         this.ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
                     }
                 }
@@ -160,7 +160,7 @@ namespace USB_PDModule.FunctionalTestCases
                 if (responseMsgToDisAlertMsgOrEnterUSBTransitionMsg == null || responseMsgToEnterAMMsgOrDiscoverModes == null)
                 {
                     this.ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Fail);
-                    this.ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("Alternate mode test failed. Could not find {0} messages in the log.Check the capture and confirm failure.",MsgType.Good_CRC));
+                    this.ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("Alternate mode test failed. Could not find {0} messages in the log.Check the capture and confirm failure.",MsgType.Good_CRC.DeclaredName()));
                 }
                 else
                 {
@@ -415,7 +415,7 @@ namespace USB_PDModule.FunctionalTestCases
                             else
                             {
                                 testObj.UpdateTestResult(TestResult.Fail);
-                                testObj.UpdateTestDesc(string.Format("PUT failed to send Responder_ACK for {0}", VDM_CMD.Discover_SVIDs));
+                                testObj.UpdateTestDesc(string.Format("PUT failed to send Responder_ACK for {0}", VDM_CMD.Discover_SVIDs.DeclaredName()));
                             }
                         }
                         else
@@ -423,13 +423,13 @@ namespace USB_PDModule.FunctionalTestCases
                             // No response to Discover SVIDs is recorded as a pass, and
                             // isProceedTest stays false, so the later steps are not added.
                             testObj.UpdateTestResult(TestResult.Pass);
-                            testObj.UpdateTestDesc(string.Format("No response for {0}", VDM_CMD.Discover_SVIDs));
+                            testObj.UpdateTestDesc(string.Format("No response for {0}", VDM_CMD.Discover_SVIDs.DeclaredName()));
                         }
                     }
                     else
                     {
                         testObj.UpdateTestResult(TestResult.NotExecuted);
-                        testObj.UpdateTestDesc(string.Format("Tester failed to send {0}", VDM_CMD.Discover_SVIDs));
+                        testObj.UpdateTestDesc(string.Format("Tester failed to send {0}", VDM_CMD.Discover_SVIDs.DeclaredName()));
                     }
 
                 }
@@ -499,7 +499,7 @@ namespace USB_PDModule.FunctionalTestCases
                             if (checkValidField && model_oper_field != null && model_oper_field.DecValue == 0)
                             {
                                 tempTestObj.UpdateTestResult(TestResult.Pass);
-                                tempTestObj.UpdateTestDesc(string.Format("Model Operation Supported field set to {0}", Status.No));
+                                tempTestObj.UpdateTestDesc(string.Format("Model Operation Supported field set to {0}", Status.No.DeclaredName()));
 
                             }
                             else
@@ -757,7 +757,7 @@ namespace USB_PDModule.FunctionalTestCases
         {
             bool isSuccess = true;
 
-            string VDMcmd = VDM_CMD.Discover_ID.ToString();
+            string VDMcmd = VDM_CMD.Discover_ID.DeclaredName();
 
 
             try
@@ -774,8 +774,8 @@ namespace USB_PDModule.FunctionalTestCases
                 if(is_discov_ufp_val == Status.Dont_Care || is_discov_dfp_val == Status.Dont_Care || is_attempts_discov_val == Status.Dont_Care)
                 {
                     objDiscoverID.UpdateTestResult(TestResult.Fail);
-                    objDiscoverID.UpdateTestDesc(string.Format("Check the VIF field [{0},{1} and {2} ] in VIF and re-run the test case, if required", USB_PD_Module_C2_Enums.Is_Discov_Id_DFP_Supported,
-                        USB_PD_Module_C2_Enums.Is_Atempts_Discov_Id_UFP_Supported, USB_PD_Module_C2_Enums.Is_Discov_Id_UFP_Supported));
+                    objDiscoverID.UpdateTestDesc(string.Format("Check the VIF field [{0},{1} and {2} ] in VIF and re-run the test case, if required", USB_PD_Module_C2_Enums.Is_Discov_Id_DFP_Supported.DeclaredName(),
+                        USB_PD_Module_C2_Enums.Is_Atempts_Discov_Id_UFP_Supported.DeclaredName(), USB_PD_Module_C2_Enums.Is_Discov_Id_UFP_Supported.DeclaredName()));
 
                 }
                 else
@@ -794,10 +794,10 @@ namespace USB_PDModule.FunctionalTestCases
                     if (respMsg == null)
                     {
                         objDiscoverID.UpdateTestResult(TestResult.Fail);
-                        objDiscoverID.UpdateTestDesc(string.Format("{0} ignored the response message for {1}. ", OriginType.Responder, VDMcmd) +
-                            "VIF field value are : " + string.Format("{0} = {1}, ", USB_PD_Module_C2_Enums.Is_Discov_Id_UFP_Supported, is_discov_ufp_val) +
-                            string.Format("{0} = {1}, ", USB_PD_Module_C2_Enums.Is_Atempts_Discov_Id_UFP_Supported, is_attempts_discov_val) +
-                            string.Format("{0} = {1}.", USB_PD_Module_C2_Enums.Is_Discov_Id_DFP_Supported, is_discov_dfp_val));
+                        objDiscoverID.UpdateTestDesc(string.Format("{0} ignored the response message for {1}. ", OriginType.Responder.DeclaredName(), VDMcmd) +
+                            "VIF field value are : " + string.Format("{0} = {1}, ", USB_PD_Module_C2_Enums.Is_Discov_Id_UFP_Supported.DeclaredName(), is_discov_ufp_val?.DeclaredName()) +
+                            string.Format("{0} = {1}, ", USB_PD_Module_C2_Enums.Is_Atempts_Discov_Id_UFP_Supported.DeclaredName(), is_attempts_discov_val?.DeclaredName()) +
+                            string.Format("{0} = {1}.", USB_PD_Module_C2_Enums.Is_Discov_Id_DFP_Supported.DeclaredName(), is_discov_dfp_val?.DeclaredName()));
 
                         isSuccess = false;
                     }
@@ -809,15 +809,15 @@ namespace USB_PDModule.FunctionalTestCases
                                 if (!isVIFvalid)
                                 {
                                     objDiscoverID.UpdateTestResult(TestResult.Pass);
-                                    objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} for {2} at protocol index {3}", OriginType.Responder, MsgType.Not_Supported, VDMcmd, respMsg.ActualGlobalIndex));
+                                    objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} for {2} at protocol index {3}", OriginType.Responder.DeclaredName(), MsgType.Not_Supported.DeclaredName(), VDMcmd, respMsg.ActualGlobalIndex));
                                 }
                                 else
                                 {
                                     objDiscoverID.UpdateTestResult(TestResult.Fail);
-                                    objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} the response message for {2} at protocol index {3}. ", OriginType.Responder, MsgType.Not_Supported, VDMcmd, respMsg.ActualGlobalIndex) +
-                                       "VIF field value are : " + string.Format("{0} = {1}, ", USB_PD_Module_C2_Enums.Is_Discov_Id_UFP_Supported, is_discov_ufp_val) +
-                                       string.Format("{0} = {1}, ", USB_PD_Module_C2_Enums.Is_Atempts_Discov_Id_UFP_Supported, is_attempts_discov_val) +
-                                       string.Format("{0} = {1}.", USB_PD_Module_C2_Enums.Is_Discov_Id_DFP_Supported, is_discov_dfp_val));
+                                    objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} the response message for {2} at protocol index {3}. ", OriginType.Responder.DeclaredName(), MsgType.Not_Supported.DeclaredName(), VDMcmd, respMsg.ActualGlobalIndex) +
+                                       "VIF field value are : " + string.Format("{0} = {1}, ", USB_PD_Module_C2_Enums.Is_Discov_Id_UFP_Supported.DeclaredName(), is_discov_ufp_val?.DeclaredName()) +
+                                       string.Format("{0} = {1}, ", USB_PD_Module_C2_Enums.Is_Atempts_Discov_Id_UFP_Supported.DeclaredName(), is_attempts_discov_val?.DeclaredName()) +
+                                       string.Format("{0} = {1}.", USB_PD_Module_C2_Enums.Is_Discov_Id_DFP_Supported.DeclaredName(), is_discov_dfp_val?.DeclaredName()));
 
                                     isSuccess = false;
                                 }
@@ -832,7 +832,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                             default:
                                 objDiscoverID.UpdateTestResult(TestResult.Fail);
-                                objDiscoverID.UpdateTestDesc(string.Format("{0} responded with {1} for the Tester initiated {2} at protocol index {3}", OriginType.Responder, respMsg.msgType, VDMcmd, respMsg.ActualGlobalIndex));
+                                objDiscoverID.UpdateTestDesc(string.Format("{0} responded with {1} for the Tester initiated {2} at protocol index {3}", OriginType.Responder.DeclaredName(), respMsg.msgType.DeclaredName(), VDMcmd, respMsg.ActualGlobalIndex));
                                 break;
                         }
                     }
@@ -858,15 +858,15 @@ namespace USB_PDModule.FunctionalTestCases
                         if (is_discov_ufp_val == Status.No && supportsStructuredVDMs)
                         {
                             objDiscoverID.UpdateTestResult(TestResult.Pass);
-                            objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} for{2} at protocol index {3}.", OriginType.Responder, respMsg.vdmCmdType, VDMcmd, respMsg.ActualGlobalIndex));
+                            objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} for{2} at protocol index {3}.", OriginType.Responder.DeclaredName(), respMsg.vdmCmdType.DeclaredName(), VDMcmd, respMsg.ActualGlobalIndex));
                         }
                         else
                         {
                             objDiscoverID.UpdateTestResult(TestResult.Fail);
-                            objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} the response message for {2} at protocol index {3} and ", OriginType.Responder, respMsg.vdmCmdType, VDMcmd, respMsg.ActualGlobalIndex) +
-                             "VIF field value are : " + string.Format("{0} = {1}, ", USB_PD_Module_C2_Enums.Is_Discov_Id_UFP_Supported, is_discov_ufp_val) +
-                             string.Format("{0} = {1}, ", USB_PD_Module_C2_Enums.Is_Atempts_Discov_Id_UFP_Supported, is_attempts_discov_val) +
-                             string.Format("{0} = {1}.", USB_PD_Module_C2_Enums.Is_Discov_Id_DFP_Supported, is_discov_dfp_val));
+                            objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} the response message for {2} at protocol index {3} and ", OriginType.Responder.DeclaredName(), respMsg.vdmCmdType.DeclaredName(), VDMcmd, respMsg.ActualGlobalIndex) +
+                             "VIF field value are : " + string.Format("{0} = {1}, ", USB_PD_Module_C2_Enums.Is_Discov_Id_UFP_Supported.DeclaredName(), is_discov_ufp_val?.DeclaredName()) +
+                             string.Format("{0} = {1}, ", USB_PD_Module_C2_Enums.Is_Atempts_Discov_Id_UFP_Supported.DeclaredName(), is_attempts_discov_val?.DeclaredName()) +
+                             string.Format("{0} = {1}.", USB_PD_Module_C2_Enums.Is_Discov_Id_DFP_Supported.DeclaredName(), is_discov_dfp_val?.DeclaredName()));
 
                             isSuccess = false;
                         }
@@ -880,14 +880,14 @@ namespace USB_PDModule.FunctionalTestCases
                         if (!isResend)
                         {
                             objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} {2} {3} for {4} at protocol index {5} and Tester has resent Discover Identity Command for {6} times.",
-                                OriginType.Responder, respMsg.msgType, respMsg.vdmCmd, respMsg.vdmCmdType, VDMcmd, respMsg.ActualGlobalIndex, PDSpecLimits.nBusyCount));
+                                OriginType.Responder.DeclaredName(), respMsg.msgType.DeclaredName(), respMsg.vdmCmd.DeclaredName(), respMsg.vdmCmdType.DeclaredName(), VDMcmd, respMsg.ActualGlobalIndex, PDSpecLimits.nBusyCount));
 
                             objDiscoverID.UpdateTestResult(TestResult.Fail);
                         }
                         else
                         {
                             objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} {2} {3} for {4} at protocol index {5}.",
-                                OriginType.Responder, respMsg.msgType, respMsg.vdmCmd, respMsg.vdmCmdType, VDMcmd, respMsg.ActualGlobalIndex));
+                                OriginType.Responder.DeclaredName(), respMsg.msgType.DeclaredName(), respMsg.vdmCmd.DeclaredName(), respMsg.vdmCmdType.DeclaredName(), VDMcmd, respMsg.ActualGlobalIndex));
 
                             objDiscoverID.UpdateTestResult(TestResult.Pass);
                         }
@@ -898,14 +898,14 @@ namespace USB_PDModule.FunctionalTestCases
                         if (is_discov_ufp_val == Status.No)
                         {
                             objDiscoverID.UpdateTestResult(TestResult.Fail);
-                            objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} for {2} at the protocol index  {3}", OriginType.Responder, respMsg.vdmCmdType, VDMcmd, respMsg.ActualGlobalIndex) +
-                                string.Format(" but {0} :", USB_PD_Module_C2_Enums.Is_Discov_Id_UFP_Supported) + is_discov_ufp_val);
+                            objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} for {2} at the protocol index  {3}", OriginType.Responder.DeclaredName(), respMsg.vdmCmdType.DeclaredName(), VDMcmd, respMsg.ActualGlobalIndex) +
+                                string.Format(" but {0} :", USB_PD_Module_C2_Enums.Is_Discov_Id_UFP_Supported.DeclaredName()) + is_discov_ufp_val?.DeclaredName());
                             isSuccess = false;
                         }
                         else
                         {
-                            objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} for {2} and {3} : {4} at protocol index {5}.", OriginType.Responder,
-                                respMsg.vdmCmdType, VDMcmd, USB_PD_Module_C2_Enums.Is_Discov_Id_UFP_Supported, is_discov_ufp_val, respMsg.ActualGlobalIndex));
+                            objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} for {2} and {3} : {4} at protocol index {5}.", OriginType.Responder.DeclaredName(),
+                                respMsg.vdmCmdType.DeclaredName(), VDMcmd, USB_PD_Module_C2_Enums.Is_Discov_Id_UFP_Supported.DeclaredName(), is_discov_ufp_val?.DeclaredName(), respMsg.ActualGlobalIndex));
 
                             PDOElement model_oper_field = null;
                             bool checkValidField = SelvaDex.UsbPDHelper.TryGetPayloadMsgElement(respMsg.PdoList, PDOEnum.Model_Opera_Supported, out model_oper_field);
@@ -924,8 +924,8 @@ namespace USB_PDModule.FunctionalTestCases
                                 TestResult result = dcsModel == Status.Yes && SOP_Status == Status.Yes ? TestResult.Pass : TestResult.Fail;
 
                                 objDiscoverID.UpdateTestResult(result);
-                                objDiscoverID.UpdateTestDesc(string.Format("[{0}]{1} field set to {2}", result, USB_PD_Module_C2_Enums.DCS_Model, dcsModel));
-                                objDiscoverID.UpdateTestDesc(string.Format("[{0}]{1} field set to {2}", result, USB_PD_Module_C2_Enums.Is_Discov_ID_Resp_ACK_Not_Sent_SOPPrime, SOP_Status));
+                                objDiscoverID.UpdateTestDesc(string.Format("[{0}]{1} field set to {2}", result.DeclaredName(), USB_PD_Module_C2_Enums.DCS_Model.DeclaredName(), dcsModel?.DeclaredName()));
+                                objDiscoverID.UpdateTestDesc(string.Format("[{0}]{1} field set to {2}", result.DeclaredName(), USB_PD_Module_C2_Enums.Is_Discov_ID_Resp_ACK_Not_Sent_SOPPrime.DeclaredName(), SOP_Status?.DeclaredName()));
 
                                 bDiscSVID = true;
                                 isProceedTest = true;
@@ -939,7 +939,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                     default:
                         objDiscoverID.UpdateTestResult(TestResult.Fail);
-                        objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} for {2} at protocol index {3}.", OriginType.Responder, respMsg.vdmCmdType, VDMcmd, respMsg.ActualGlobalIndex));
+                        objDiscoverID.UpdateTestDesc(string.Format("{0} sent {1} for {2} at protocol index {3}.", OriginType.Responder.DeclaredName(), respMsg.vdmCmdType.DeclaredName(), VDMcmd, respMsg.ActualGlobalIndex));
                         isSuccess = false;
                         break;
                 }
@@ -956,7 +956,7 @@ namespace USB_PDModule.FunctionalTestCases
         {
             bool isSuccess = true;
 
-            string VDMcmd = string.Format("{0}", VDM_CMD.Discover_SVIDs);
+            string VDMcmd = string.Format("{0}", VDM_CMD.Discover_SVIDs.DeclaredName());
 
             try
             {
@@ -966,7 +966,7 @@ namespace USB_PDModule.FunctionalTestCases
                 {
                     if (modalOprSupported == Status.Dont_Care)
                     {
-                        objSVIDCheck.UpdateTestDesc("Check the " + string.Format("{0}", USB_PD_Module_C2_Enums.DCS_Model) + " in VIF");
+                        objSVIDCheck.UpdateTestDesc("Check the " + string.Format("{0}", USB_PD_Module_C2_Enums.DCS_Model.DeclaredName()) + " in VIF");
 
                         objSVIDCheck.UpdateTestResult(TestResult.Fail);
 
@@ -979,7 +979,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                         if (respMsg == null)
                         {
-                            objSVIDCheck.UpdateTestDesc(string.Format("{0} ignored the response message for {1}", OriginType.Responder, VDMcmd));
+                            objSVIDCheck.UpdateTestDesc(string.Format("{0} ignored the response message for {1}", OriginType.Responder.DeclaredName(), VDMcmd));
 
                             objSVIDCheck.UpdateTestResult(TestResult.Fail);
 
@@ -992,7 +992,7 @@ namespace USB_PDModule.FunctionalTestCases
                                 case MsgType.Not_Supported:
 
                                     objSVIDCheck.UpdateTestResult(TestResult.Fail);
-                                    objSVIDCheck.UpdateTestDesc(string.Format("{0} sent {1} for {2} at protocol index {3}", OriginType.Responder, MsgType.Not_Supported, VDMcmd, respMsg.ActualGlobalIndex));
+                                    objSVIDCheck.UpdateTestDesc(string.Format("{0} sent {1} for {2} at protocol index {3}", OriginType.Responder.DeclaredName(), MsgType.Not_Supported.DeclaredName(), VDMcmd, respMsg.ActualGlobalIndex));
 
                                     isSuccess = false;
                                     break;
@@ -1003,7 +1003,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                                 default:
                                     objSVIDCheck.UpdateTestResult(TestResult.Fail);
-                                    objSVIDCheck.UpdateTestDesc(string.Format("Unexpected message type {0} received for {1} at protocol index {2}.", respMsg.msgType, VDMcmd, respMsg.ActualGlobalIndex));
+                                    objSVIDCheck.UpdateTestDesc(string.Format("Unexpected message type {0} received for {1} at protocol index {2}.", respMsg.msgType.DeclaredName(), VDMcmd, respMsg.ActualGlobalIndex));
 
                                     isSuccess = false;
                                     break;
@@ -1013,7 +1013,7 @@ namespace USB_PDModule.FunctionalTestCases
                 }
                 else
                 {
-                    objSVIDCheck.UpdateTestDesc("Check the " + string.Format("{0}", USB_PD_Module_C2_Enums.DCS_Model) + " in VIF");
+                    objSVIDCheck.UpdateTestDesc("Check the " + string.Format("{0}", USB_PD_Module_C2_Enums.DCS_Model.DeclaredName()) + " in VIF");
 
                     objSVIDCheck.UpdateTestResult(TestResult.Fail);
 
@@ -1042,8 +1042,8 @@ namespace USB_PDModule.FunctionalTestCases
                 {
 
                     case VDM_CMD_Type.RespNAK:
-                        objSVIDCheck.UpdateTestDesc(string.Format("{0} sent {1} {2} {3} for {4} and {5} in VIF is {6} at protocol index {7}.", OriginType.Responder,
-                                    respMsg.msgType, respMsg.vdmCmd, respMsg.vdmCmdType, VDMCMD, USB_PD_Module_C2_Enums.DCS_Model, modalOprSupported, respMsg.ActualGlobalIndex));
+                        objSVIDCheck.UpdateTestDesc(string.Format("{0} sent {1} {2} {3} for {4} and {5} in VIF is {6} at protocol index {7}.", OriginType.Responder.DeclaredName(),
+                                    respMsg.msgType.DeclaredName(), respMsg.vdmCmd.DeclaredName(), respMsg.vdmCmdType.DeclaredName(), VDMCMD, USB_PD_Module_C2_Enums.DCS_Model.DeclaredName(), modalOprSupported.DeclaredName(), respMsg.ActualGlobalIndex));
 
                         // A NAK to Discover SVIDs is correct only when the VIF declares no modal
                         // operation. An ACK in the ACK case below requires Yes.
@@ -1060,20 +1060,20 @@ namespace USB_PDModule.FunctionalTestCases
                         if (isResend)
                         {
                             objSVIDCheck.UpdateTestResult(TestResult.Pass);
-                            objSVIDCheck.UpdateTestDesc(string.Format("{0} sent {1} for {2} at protocol index {3}.", OriginType.Responder, respMsg.vdmCmdType, VDMCMD, respMsg.ActualGlobalIndex));
+                            objSVIDCheck.UpdateTestDesc(string.Format("{0} sent {1} for {2} at protocol index {3}.", OriginType.Responder.DeclaredName(), respMsg.vdmCmdType.DeclaredName(), VDMCMD, respMsg.ActualGlobalIndex));
                         }
                         else
                         {
                             objSVIDCheck.UpdateTestDesc(string.Format("{0} sent {1} {2} {3} for {4} at protocol index {5} and Tester has resent Discover Identity Command for {6} times.",
-                                OriginType.Responder, respMsg.msgType, respMsg.vdmCmd, respMsg.vdmCmdType, VDMCMD, respMsg.ActualGlobalIndex, PDSpecLimits.nBusyCount));
+                                OriginType.Responder.DeclaredName(), respMsg.msgType.DeclaredName(), respMsg.vdmCmd.DeclaredName(), respMsg.vdmCmdType.DeclaredName(), VDMCMD, respMsg.ActualGlobalIndex, PDSpecLimits.nBusyCount));
 
                             objSVIDCheck.UpdateTestResult(TestResult.Fail);
                         }
                         break;
 
                     case VDM_CMD_Type.RespACK:
-                        objSVIDCheck.UpdateTestDesc(string.Format("{0} sent {1} for {2} and {3} in VIF is {4} at protocol index {5}.", OriginType.Responder,
-                                respMsg.vdmCmdType, VDMCMD, USB_PD_Module_C2_Enums.DCS_Model, modalOprSupported, respMsg.ActualGlobalIndex));
+                        objSVIDCheck.UpdateTestDesc(string.Format("{0} sent {1} for {2} and {3} in VIF is {4} at protocol index {5}.", OriginType.Responder.DeclaredName(),
+                                respMsg.vdmCmdType.DeclaredName(), VDMCMD, USB_PD_Module_C2_Enums.DCS_Model.DeclaredName(), modalOprSupported.DeclaredName(), respMsg.ActualGlobalIndex));
 
                         isSuccess = modalOprSupported == Status.Yes;
 
@@ -1082,7 +1082,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                     default:
                         objSVIDCheck.UpdateTestResult(TestResult.Fail);
-                        objSVIDCheck.UpdateTestDesc(string.Format("{0} sent {1} for {2} at protocol index {3}.", OriginType.Responder, respMsg.vdmCmdType, VDMCMD, respMsg.ActualGlobalIndex));
+                        objSVIDCheck.UpdateTestDesc(string.Format("{0} sent {1} for {2} at protocol index {3}.", OriginType.Responder.DeclaredName(), respMsg.vdmCmdType.DeclaredName(), VDMCMD, respMsg.ActualGlobalIndex));
                         
                         isSuccess = false;
                         break;

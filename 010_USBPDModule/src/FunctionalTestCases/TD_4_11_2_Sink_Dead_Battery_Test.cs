@@ -214,7 +214,7 @@ namespace USB_PDModule.FunctionalTestCases
                     tstResStep_D_TDRPWait.UpdateTestResult(TestResult.Blocked);
 
                     ValParams.Add(new ValidationParameters(tstResStep_D_TDRPWait,
-                    string.Format("Step - 4 : The VIF field Type_C_State_Machine is {0}. the PUT presents Rd termination on through CC pin", ModuleHelper.DUT_Type_C_State_Machine),
+                    string.Format("Step - 4 : The VIF field Type_C_State_Machine is {0}. the PUT presents Rd termination on through CC pin", ModuleHelper.DUT_Type_C_State_Machine.DeclaredName()),
                     2));
 
 
@@ -260,7 +260,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                     ValParams.Add(new ValidationParameters(tstResStep_D_TDRPWait,
                     string.Format("Step - 4 : The VIF field Type_C_State_Machine {0}",
-                    ModuleHelper.DUT_Type_C_State_Machine), 3));
+                    ModuleHelper.DUT_Type_C_State_Machine.DeclaredName()), 3));
 
                     ProtocolParameters ObjPtclStepNintMsg =
                     new ProtocolParameters(MsgType.HardReset,
@@ -331,7 +331,7 @@ namespace USB_PDModule.FunctionalTestCases
                 {
                     tstResStep8.UpdateTestResult(TestResult.Fail);
                     tstResStep8.UpdateTestDesc(string.
-                        Format("{0} did not provide vbus", OriginType.Port_A), -1, false);
+                        Format("{0} did not provide vbus", OriginType.Port_A.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)

@@ -229,7 +229,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                         ValidateIteration(ValParam1, ref iNumUFP, k.Value.UsbPdSupported);
 
-                        TestResStep3A.UpdateTestDesc(string.Format("State Machine: {0}", (Type_C_State_Machine)k.Value.VIFEle.VIFSpecValue), -1);
+                        TestResStep3A.UpdateTestDesc(string.Format("State Machine: {0}", ((Type_C_State_Machine)k.Value.VIFEle.VIFSpecValue).DeclaredName()), -1);
 
                         ObjFuncHelper.UpdateTestResult(TestResStep3A, ValParam1, true);
                     }

@@ -217,14 +217,14 @@ namespace USB_PDModule.FunctionalTestCases
                     {
                         tstObj.UpdateTestResult(TestResult.FAIL);
                         if (ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VIF_Cable_IsVconnPoweredAcc_CTS_C3_R210) != Status.YES)
-                            tstObj.UpdateTestDesc(string.Format("{0} is not set to YES", USB_PD_Module_C2_Enums.VIF_Cable_IsVconnPoweredAcc_CTS_C3_R210));
+                            tstObj.UpdateTestDesc(string.Format("{0} is not set to YES", USB_PD_Module_C2_Enums.VIF_Cable_IsVconnPoweredAcc_CTS_C3_R210.DeclaredName()));
                     }
                 }
                 else
                 {
                     tstObj.UpdateTestResult(TestResult.FAIL);
                     if (ModuleHelper.GetVIFNewModel_P1.GetNonComponentVIFElements(USB_PD_Module_C2_Enums.VIF_ProductType_C_R205) != VIF_Product_Type.VPT_Cable_111)
-                        tstObj.UpdateTestDesc(string.Format("{0} is not set to Cable", USB_PD_Module_C2_Enums.VIF_ProductType_C_R205));
+                        tstObj.UpdateTestDesc(string.Format("{0} is not set to Cable", USB_PD_Module_C2_Enums.VIF_ProductType_C_R205.DeclaredName()));
 
                 }
 
@@ -241,9 +241,9 @@ namespace USB_PDModule.FunctionalTestCases
             msg = null;
             PDTestResult retTestObj = new PDTestResult(TestValidationPriority.Normal);
             if (string.IsNullOrEmpty(step))
-                retTestObj.TestName = string.Format("Discover ID validation : {0}", sopTy);
+                retTestObj.TestName = string.Format("Discover ID validation : {0}", sopTy.DeclaredName());
             else
-                retTestObj.TestName = string.Format("{0} : Discover ID validation : {1}", step, sopTy);
+                retTestObj.TestName = string.Format("{0} : Discover ID validation : {1}", step, sopTy.DeclaredName());
             try
             {
                 // A USB4_Supported field with no value counts as NO, and the whole check then
@@ -304,14 +304,14 @@ namespace USB_PDModule.FunctionalTestCases
                         else
                         {
                             retTestObj.UpdateTestResult(TestResult.FAIL);
-                            retTestObj.UpdateTestDesc(string.Format("PUT failed to respond for Discover ID {0} initiator", sopTy));
+                            retTestObj.UpdateTestDesc(string.Format("PUT failed to respond for Discover ID {0} initiator", sopTy.DeclaredName()));
                         }
                     }
                     else
                     {
                         // A request the tester never sent makes the result Unknown, not FAIL.
                         retTestObj.UpdateTestResult(TestResult.Unknown);
-                        retTestObj.UpdateTestDesc(string.Format("Tester failed to initiate Discover ID {0} initiator", sopTy));
+                        retTestObj.UpdateTestDesc(string.Format("Tester failed to initiate Discover ID {0} initiator", sopTy.DeclaredName()));
                     }
                 }
                 else
@@ -369,7 +369,7 @@ namespace USB_PDModule.FunctionalTestCases
                     else
                     {
                         retTestObj.UpdateTestResult(TestResult.FAIL);
-                        retTestObj.UpdateTestDesc(string.Format("{0} is not available", USB_PD_Module_C2_Enums.Product_Type_SOP1_R106));
+                        retTestObj.UpdateTestDesc(string.Format("{0} is not available", USB_PD_Module_C2_Enums.Product_Type_SOP1_R106.DeclaredName()));
                     }
                 }
                 else
@@ -404,15 +404,15 @@ namespace USB_PDModule.FunctionalTestCases
                     {
                         retTestObj.UpdateTestResult(TestResult.FAIL);
                         if (dmin != dmax)
-                            retTestObj.UpdateTestDesc(string.Format("{0} : Expected : Min {1} and max {2} , obtained : {3}", ele.PdoType, dmin, dmax, ele.DecValue));
+                            retTestObj.UpdateTestDesc(string.Format("{0} : Expected : Min {1} and max {2} , obtained : {3}", ele.PdoType.DeclaredName(), dmin, dmax, ele.DecValue));
                         else
-                            retTestObj.UpdateTestDesc(string.Format("{0} : Expected : {1} , obtained : {2}", ele.PdoType, dmin, ele.DecValue));
+                            retTestObj.UpdateTestDesc(string.Format("{0} : Expected : {1} , obtained : {2}", ele.PdoType.DeclaredName(), dmin, ele.DecValue));
                     }
                 }
                 else
                 {
                     retTestObj.UpdateTestResult(TestResult.Unknown);
-                    retTestObj.UpdateTestDesc(string.Format("{0} value is missing", actualField));
+                    retTestObj.UpdateTestDesc(string.Format("{0} value is missing", actualField.DeclaredName()));
                 }
 
             }
@@ -428,7 +428,7 @@ namespace USB_PDModule.FunctionalTestCases
             msgResp = new PDMessage();
             //** Tester should send EnterUSB to CPUT if PUT does not initiate
             PDTestResult retTestObj = new PDTestResult(TestValidationPriority.Normal);
-            retTestObj.TestName = string.Format("{0} : Enter USB validation {1}", step, sopTy);
+            retTestObj.TestName = string.Format("{0} : Enter USB validation {1}", step, sopTy.DeclaredName());
             try
             {
                 Status? usb4Supported = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VIF_USB4_Supported);
@@ -463,7 +463,7 @@ namespace USB_PDModule.FunctionalTestCases
                         if (!cbT.HasValue)
                         {
                             retTestObj.UpdateTestResult(TestResult.FAIL);
-                            retTestObj.UpdateTestDesc(string.Format("VIF field {0} is not updated", USB_PD_Module_C2_Enums.Product_Type_SOP1_R106));
+                            retTestObj.UpdateTestDesc(string.Format("VIF field {0} is not updated", USB_PD_Module_C2_Enums.Product_Type_SOP1_R106.DeclaredName()));
                             return retTestObj;
                         }
                         // Only active cables must accept Enter USB. Unknown, reserved or undefined
@@ -474,7 +474,7 @@ namespace USB_PDModule.FunctionalTestCases
                                 retTestObj.UpdateTestResult(TestResult.FAIL);
                             else
                                 retTestObj.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                            retTestObj.UpdateTestDesc(string.Format("VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.Product_Type_SOP1_R106, cbT));
+                            retTestObj.UpdateTestDesc(string.Format("VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.Product_Type_SOP1_R106.DeclaredName(), cbT?.DeclaredName()));
                             return retTestObj;
                         }
                         if (msgEnterUSBResp != null)
@@ -488,7 +488,7 @@ namespace USB_PDModule.FunctionalTestCases
                             else
                             {
                                 retTestObj.UpdateTestResult(TestResult.FAIL);
-                                retTestObj.UpdateTestDesc(string.Format("DUT responded with {0} for Enter USB", msgEnterUSBResp.msgType));
+                                retTestObj.UpdateTestDesc(string.Format("DUT responded with {0} for Enter USB", msgEnterUSBResp.msgType.DeclaredName()));
                             }
                         }
                         else

@@ -2,6 +2,7 @@ using SelvaDex;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using AppFrameWork;
 
 namespace USB_PDModule.FunctionalTestCases
 {
@@ -251,7 +252,7 @@ namespace USB_PDModule.FunctionalTestCases
                         else if (type_C_Pow_Src != Type_C_Power_SRC.Unknown)
                         {
                             tstObj.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
-                            tstObj.UpdateTestDesc(string.Format("TYPE_C_POWER_SOURCE is not externally powered. Value - {0}", type_C_Pow_Src));
+                            tstObj.UpdateTestDesc(string.Format("TYPE_C_POWER_SOURCE is not externally powered. Value - {0}", type_C_Pow_Src?.DeclaredName()));
                         }
                         else
                         {
@@ -267,7 +268,7 @@ namespace USB_PDModule.FunctionalTestCases
                         {
                             bRetVal = false;
                             tstObj.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
-                            tstObj.UpdateTestDesc(string.Format("TYPE_C_POWER_SOURCE is set to UFP powered. Value - {0}", type_C_Pow_Src));
+                            tstObj.UpdateTestDesc(string.Format("TYPE_C_POWER_SOURCE is set to UFP powered. Value - {0}", type_C_Pow_Src?.DeclaredName()));
                         }
                     }
                 }

@@ -90,7 +90,7 @@ namespace USB_PDModule.FunctionalTestCases
                         var tstState = ModuleHelper.DUT_Type_C_State_Machine;
                         ObjTestCaseDetails.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Aborted);
                         ObjTestCaseDetails.TestResultObject.UpdateTestDesc("Type_C_State_Machine Expected state: " +
-                            Type_C_State_Machine.SRC_UNATTACHED.ToString() + ". Obtained state: " + tstState.ToString());
+                            Type_C_State_Machine.SRC_UNATTACHED.DeclaredName() + ". Obtained state: " + tstState.DeclaredName());
                     }
                 }
             }

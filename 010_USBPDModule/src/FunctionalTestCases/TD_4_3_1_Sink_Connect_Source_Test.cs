@@ -360,7 +360,7 @@ namespace USB_PDModule.FunctionalTestCases
                 else
                 {
                     resStep10.UpdateTestResult(TestResult.Pass);
-                    resStep10.UpdateTestDesc($"DUT didn't maintain its CC line termination. Tester transition to {pktFilterList[0].fsmState_Present}");
+                    resStep10.UpdateTestDesc($"DUT didn't maintain its CC line termination. Tester transition to {pktFilterList[0].fsmState_Present.DeclaredName()}");
                 }
             }
         }

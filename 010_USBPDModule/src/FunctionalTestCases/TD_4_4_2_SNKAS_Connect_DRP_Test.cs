@@ -386,7 +386,7 @@ namespace USB_PDModule.FunctionalTestCases
                 // themselves are not counted. A count of exactly 5 still passes.
                 if (iCycleCount > 5)
                 {
-                    computeTestStatus.UpdateTestDesc(string.Format("CVS transition to {0} more than 5 times", MsgTypeSec.Enter_Unattached_SNK));
+                    computeTestStatus.UpdateTestDesc(string.Format("CVS transition to {0} more than 5 times", MsgTypeSec.Enter_Unattached_SNK.DeclaredName()));
                     computeTestStatus.UpdateTestResult(TestResult.Fail);
                 }
                 else

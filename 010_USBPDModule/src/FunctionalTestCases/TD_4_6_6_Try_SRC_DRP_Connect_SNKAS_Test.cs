@@ -77,7 +77,7 @@ namespace USB_PDModule.FunctionalTestCases
                                 ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
                                 if (iSts != Status.Enable)
                                 {
-                                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"{USB_PD_Module_C2_Enums.TYPE_C_IMPLEMENTS_TRY_SRC} is not set to YES");
+                                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"{USB_PD_Module_C2_Enums.TYPE_C_IMPLEMENTS_TRY_SRC.DeclaredName()} is not set to YES");
                                 }
                             }
                         }
@@ -92,7 +92,7 @@ namespace USB_PDModule.FunctionalTestCases
                     ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
                     if (ModuleHelper.DUT_Type_C_State_Machine != Type_C_State_Machine.Type_C_State_Machine_0_DRP)
                     {
-                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"{USB_PD_Module_C2_Enums.Type_C_State_Machine} is not DRP");
+                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"{USB_PD_Module_C2_Enums.Type_C_State_Machine.DeclaredName()} is not DRP");
                     }
                     bRetVal = false;
                 }

@@ -34,7 +34,7 @@ namespace USB_PDModule.FunctionalTestCases
                 if (ObjFuncHelper.DUT_PDSupport_Status != Status.STATUS_YES)
                 {
                     ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.TcNotApplicable);
-                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("VIF field USB_PD_Support is set to {0}. This test is not applicable", ObjFuncHelper.DUT_PDSupport_Status), -1);
+                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("VIF field USB_PD_Support is set to {0}. This test is not applicable", ObjFuncHelper.DUT_PDSupport_Status?.DeclaredName()), -1);
                     bRetVal = false;
                     return bRetVal;
                 }

@@ -105,9 +105,9 @@ namespace USB_PDModule.FunctionalTestCases
                 {
 
                     if (m_ProtocolParam.m_msgType == MsgType.FSM)
-                        objTestResult.TestName += m_ProtocolParam.m_FSMPrevious + " -> " + m_ProtocolParam.m_FSMPresent;
+                        objTestResult.TestName += m_ProtocolParam.m_FSMPrevious.DeclaredName() + " -> " + m_ProtocolParam.m_FSMPresent.DeclaredName();
                     else
-                        objTestResult.TestName += m_ProtocolParam.m_msgType.ToString();
+                        objTestResult.TestName += m_ProtocolParam.m_msgType.DeclaredName();
                 }
                 else
                 {
@@ -115,7 +115,7 @@ namespace USB_PDModule.FunctionalTestCases
                     objTestResult.TestName += m_StrTestCaseName;
                 }
                 if (m_ProtocolParam.m_SecMsgType != MsgTypeSec.NONE_VAL)
-                    objTestResult.TestName += " - " + m_ProtocolParam.m_SecMsgType;
+                    objTestResult.TestName += " - " + m_ProtocolParam.m_SecMsgType.DeclaredName();
 
             }
             catch (Exception ex)

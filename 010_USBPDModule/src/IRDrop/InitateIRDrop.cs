@@ -214,7 +214,7 @@ namespace USB_PDModule.IRDrop
 
             // The header line names the loaded end, so each sweep section in the CSV can be told
             // apart.
-            OutputFile.WriteLine(eloadChannel.ToString());
+            OutputFile.WriteLine(eloadChannel.DeclaredName());
 
             //Rest port A
             Reset(ControllerPort.CommPort1);
@@ -284,7 +284,7 @@ namespace USB_PDModule.IRDrop
 
             // Capture has to be running before the eload steps, because the reads in the loop come
             // from this stream.
-            controller.StartCapture(channels, 1000, isIRdropEnabled, vCONNLoading.ToString());
+            controller.StartCapture(channels, 1000, isIRdropEnabled, vCONNLoading.DeclaredName());
             UpdateStatus = "Streamer started";
 
             //Set VBUS Voltage
@@ -378,7 +378,7 @@ namespace USB_PDModule.IRDrop
                     mLSADC_DataRead = controller.ReadLSADCregisters(LSADC_ChannelList);
                     controller.Wait(1000);
 
-                    exportLogs.Add(string.Format("vCONNLoading {0}", vCONNLoading));
+                    exportLogs.Add(string.Format("vCONNLoading {0}", vCONNLoading.DeclaredName()));
                     exportLogs.Add("");
                     exportLogs.Add("");
                     if (vCONNLoading == VCONNLoading.VCONN1)
@@ -396,7 +396,7 @@ namespace USB_PDModule.IRDrop
                                 // scaled value. The EPR path computes from these counts.
                                 UpdateStatus = "CC1 current Count  port A : " + (rawPortACurrentCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC1CurrentValuePA}, {rawPortACurrentCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC1CurrentValuePA}, {rawPortACurrentCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.CC1_Voltage_PortA)
                             {
@@ -404,7 +404,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC1 voltage dValue port A : " + CC1VoltageValuePA;
                                 UpdateStatus = "CC1 voltage Count  port A : " + (rawPortAVoltageCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC1VoltageValuePA}, {rawPortAVoltageCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC1VoltageValuePA}, {rawPortAVoltageCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.CC1_Current_PortB)
                             {
@@ -412,7 +412,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC1 current dValue port B : " + CC1CurrentValuePB;
                                 UpdateStatus = "CC1 current Count  port B : " + (rawPortBCurrentCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC1CurrentValuePB}, {rawPortBCurrentCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC1CurrentValuePB}, {rawPortBCurrentCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.CC1_Voltage_PortB)
                             {
@@ -420,7 +420,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC1 voltage dValue port B : " + CC1VoltageValuePB;
                                 UpdateStatus = "CC1 voltage Count  port B : " + (rawPortBVoltageCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC1VoltageValuePB}, {rawPortBVoltageCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC1VoltageValuePB}, {rawPortBVoltageCount}");
                             }
                         }
                     }
@@ -434,7 +434,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC2 current dValue port A : " + CC2CurrentValuePA;
                                 UpdateStatus = "CC2 current Count  port A : " + (rawPortACurrentCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC2CurrentValuePA}, {rawPortACurrentCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC2CurrentValuePA}, {rawPortACurrentCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.CC2_Voltage_PortA)
                             {
@@ -442,7 +442,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC2 voltage dValue port A : " + CC2VoltageValuePA;
                                 UpdateStatus = "CC2 voltage Count  port A : " + (rawPortAVoltageCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC2VoltageValuePA}, {rawPortAVoltageCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC2VoltageValuePA}, {rawPortAVoltageCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.CC2_Current_PortB)
                             {
@@ -450,7 +450,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC2 current dValue port B : " + CC2CurrentValuePB;
                                 UpdateStatus = "CC2 current Count  port B : " + (rawPortBCurrentCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC2CurrentValuePB}, {rawPortBCurrentCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC2CurrentValuePB}, {rawPortBCurrentCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.CC2_Voltage_PortB)
                             {
@@ -458,7 +458,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC2 voltage dValue port B : " + CC2VoltageValuePB;
                                 UpdateStatus = "CC2 voltage Count  port B : " + (rawPortBVoltageCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC2VoltageValuePB}, {rawPortBVoltageCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC2VoltageValuePB}, {rawPortBVoltageCount}");
                             }
                         }
                     }
@@ -472,7 +472,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "VBUS current dValue port A : " + VBUSCurrentValuePA;
                                 UpdateStatus = "VBUS current Count  port A : " + (rawPortACurrentCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {VBUSCurrentValuePA}, {rawPortACurrentCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {VBUSCurrentValuePA}, {rawPortACurrentCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.VBUS_Voltage_PortA)
                             {
@@ -480,7 +480,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "VBUS voltage dValue port A : " + VBUSVoltageValuePA;
                                 UpdateStatus = "VBUS voltage Count  port A : " + (rawPortAVoltageCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {VBUSVoltageValuePA}, {rawPortAVoltageCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {VBUSVoltageValuePA}, {rawPortAVoltageCount}");
 
                             }
                             if (routine.m_Channel == LSADC_Channel.VBUS_Current_PortB)
@@ -489,7 +489,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "VBUS current dValue port B : " + VBUSCurrentValuePB;
                                 UpdateStatus = "VBUS current Count  port B : " + (rawPortBCurrentCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {VBUSCurrentValuePB}, {rawPortBCurrentCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {VBUSCurrentValuePB}, {rawPortBCurrentCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.VBUS_Voltage_PortB)
                             {
@@ -497,7 +497,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "VBUS voltage dValue port B : " + VBUSVoltageValuePB;
                                 UpdateStatus = "VBUS voltage Count  port B : " + (rawPortBVoltageCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {VBUSVoltageValuePB}, {rawPortBVoltageCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {VBUSVoltageValuePB}, {rawPortBVoltageCount}");
                             }
                         }
                     }
@@ -698,7 +698,7 @@ namespace USB_PDModule.IRDrop
             }
 
             //For Stopping the Streamer
-            controller.StopCapture(5000, vCONNLoading.ToString());
+            controller.StopCapture(5000, vCONNLoading.DeclaredName());
             UpdateStatus = "Streaming stopped";
 
             // On C2 the flag registers on both testers are rewritten with zero load before the
@@ -818,7 +818,7 @@ namespace USB_PDModule.IRDrop
                 {
                     double highMarginVoltage = 5.5; //5.5 Volt
                     double lowMarginVoltage = 4.5; //4.5 Volt
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, string.Format("{0} - {1} : {2}", methodname, routine.m_Channel, routine.dValue));
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, string.Format("{0} - {1} : {2}", methodname, routine.m_Channel.DeclaredName(), routine.dValue));
                     if (!((routine.dValue > lowMarginVoltage) && (routine.dValue < highMarginVoltage)))
                     {
                         status = false;
@@ -1193,7 +1193,7 @@ namespace USB_PDModule.IRDrop
                 updateStatus = this.IRDropUpdate.UpdateVBUSSenseValues(IrDropVal_VBUS, IrDropVal_VBUS);
                 if (updateStatus)
                 {
-                    FWAppObj.FWHost.ShowMessage(string.Format("Manual Resistance values are updated.\n Please restart the {0} if you are done with resistance update", FWAppObj.FWHost.ApplicationType), null, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+                    FWAppObj.FWHost.ShowMessage(string.Format("Manual Resistance values are updated.\n Please restart the {0} if you are done with resistance update", FWAppObj.FWHost.ApplicationType.DeclaredName()), null, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
                     status = "Success";
                 }
             }
@@ -1253,7 +1253,7 @@ namespace USB_PDModule.IRDrop
             channels = new List<MeasurementChannel>();
             UpdateStatus = "IR drop process started - \nFile loc: " + Path.Combine(this.LogFilePath, "IRDrop.csv");
 
-            OutputFile.WriteLine(eloadChannel.ToString());
+            OutputFile.WriteLine(eloadChannel.DeclaredName());
 
             //Rest port A
             Reset(ControllerPort.CommPort1);
@@ -1323,7 +1323,7 @@ namespace USB_PDModule.IRDrop
             }
 
 
-            controller.StartCapture(channels, 1000, isIRdropEnabled, vCONNLoading.ToString());
+            controller.StartCapture(channels, 1000, isIRdropEnabled, vCONNLoading.DeclaredName());
             UpdateStatus = "Streamer started";
 
             // The zero-load current offset is read after the capture starts and before any load is
@@ -1410,7 +1410,7 @@ namespace USB_PDModule.IRDrop
                     mLSADC_DataRead = controller.ReadLSADCregisters(LSADC_ChannelList);
                     controller.Wait(1000);
 
-                    exportLogs.Add(string.Format("vCONNLoading {0}", vCONNLoading));
+                    exportLogs.Add(string.Format("vCONNLoading {0}", vCONNLoading.DeclaredName()));
                     exportLogs.Add("");
                     exportLogs.Add("");
                     if (vCONNLoading == VCONNLoading.VCONN1)
@@ -1424,7 +1424,7 @@ namespace USB_PDModule.IRDrop
 
                                 UpdateStatus = "CC1 current Count  port A : " + (rawPortACurrentCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC1CurrentValuePA}, {rawPortACurrentCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC1CurrentValuePA}, {rawPortACurrentCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.CC1_Voltage_PortA)
                             {
@@ -1432,7 +1432,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC1 voltage dValue port A : " + CC1VoltageValuePA;
                                 UpdateStatus = "CC1 voltage Count  port A : " + (rawPortAVoltageCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC1VoltageValuePA}, {rawPortAVoltageCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC1VoltageValuePA}, {rawPortAVoltageCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.CC1_Current_PortB)
                             {
@@ -1440,7 +1440,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC1 current dValue port B : " + CC1CurrentValuePB;
                                 UpdateStatus = "CC1 current Count  port B : " + (rawPortBCurrentCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC1CurrentValuePB}, {rawPortBCurrentCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC1CurrentValuePB}, {rawPortBCurrentCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.CC1_Voltage_PortB)
                             {
@@ -1448,7 +1448,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC1 voltage dValue port B : " + CC1VoltageValuePB;
                                 UpdateStatus = "CC1 voltage Count  port B : " + (rawPortBVoltageCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC1VoltageValuePB}, {rawPortBVoltageCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC1VoltageValuePB}, {rawPortBVoltageCount}");
                             }
                         }
                     }
@@ -1462,7 +1462,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC2 current dValue port A : " + CC2CurrentValuePA;
                                 UpdateStatus = "CC2 current Count  port A : " + (rawPortACurrentCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC2CurrentValuePA}, {rawPortACurrentCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC2CurrentValuePA}, {rawPortACurrentCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.CC2_Voltage_PortA)
                             {
@@ -1470,7 +1470,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC2 voltage dValue port A : " + CC2VoltageValuePA;
                                 UpdateStatus = "CC2 voltage Count  port A : " + (rawPortAVoltageCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC2VoltageValuePA}, {rawPortAVoltageCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC2VoltageValuePA}, {rawPortAVoltageCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.CC2_Current_PortB)
                             {
@@ -1478,7 +1478,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC2 current dValue port B : " + CC2CurrentValuePB;
                                 UpdateStatus = "CC2 current Count  port B : " + (rawPortBCurrentCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC2CurrentValuePB}, {rawPortBCurrentCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC2CurrentValuePB}, {rawPortBCurrentCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.CC2_Voltage_PortB)
                             {
@@ -1486,7 +1486,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "CC2 voltage dValue port B : " + CC2VoltageValuePB;
                                 UpdateStatus = "CC2 voltage Count  port B : " + (rawPortBVoltageCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {CC2VoltageValuePB}, {rawPortBVoltageCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {CC2VoltageValuePB}, {rawPortBVoltageCount}");
                             }
                         }
                     }
@@ -1500,7 +1500,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "VBUS current dValue port A : " + VBUSCurrentValuePA;
                                 UpdateStatus = "VBUS current Count  port A : " + (rawPortACurrentCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {VBUSCurrentValuePA}, {rawPortACurrentCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {VBUSCurrentValuePA}, {rawPortACurrentCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.VBUS_Voltage_PortA)
                             {
@@ -1508,7 +1508,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "VBUS voltage dValue port A : " + VBUSVoltageValuePA;
                                 UpdateStatus = "VBUS voltage Count  port A : " + (rawPortAVoltageCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {VBUSVoltageValuePA}, {rawPortAVoltageCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {VBUSVoltageValuePA}, {rawPortAVoltageCount}");
 
                             }
                             if (routine.m_Channel == LSADC_Channel.VBUS_Current_PortB)
@@ -1517,7 +1517,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "VBUS current dValue port B : " + VBUSCurrentValuePB;
                                 UpdateStatus = "VBUS current Count  port B : " + (rawPortBCurrentCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {VBUSCurrentValuePB}, {rawPortBCurrentCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {VBUSCurrentValuePB}, {rawPortBCurrentCount}");
                             }
                             if (routine.m_Channel == LSADC_Channel.VBUS_Voltage_PortB)
                             {
@@ -1525,7 +1525,7 @@ namespace USB_PDModule.IRDrop
                                 UpdateStatus = "VBUS voltage dValue port B : " + VBUSVoltageValuePB;
                                 UpdateStatus = "VBUS voltage Count  port B : " + (rawPortBVoltageCount = (int)routine.uiRawVal).ToString("0.####");
                                 UpdateStatus = "";
-                                exportLogs.Add($"{routine.m_Channel}, {VBUSVoltageValuePB}, {rawPortBVoltageCount}");
+                                exportLogs.Add($"{routine.m_Channel.DeclaredName()}, {VBUSVoltageValuePB}, {rawPortBVoltageCount}");
                             }
                         }
                     }
@@ -1715,7 +1715,7 @@ namespace USB_PDModule.IRDrop
             }
 
             //For Stopping the Streamer
-            controller.StopCapture(5000, vCONNLoading.ToString());
+            controller.StopCapture(5000, vCONNLoading.DeclaredName());
             UpdateStatus = "Streaming stopped";
 
             if (FWAppObj.FWHost.ApplicationType == AppType.C2)

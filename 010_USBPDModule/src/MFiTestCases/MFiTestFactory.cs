@@ -146,11 +146,11 @@ namespace USB_PDModule.MFiTestCases
                             }
 
                             //Once the Test Completes log it to Debug Window
-                            m_ObjCommonConfi.DebugLogging($"{testObj.TestCaseEnum.ToString()}", false, DateTime.Now.ToLongTimeString(), testObj, false);
+                            m_ObjCommonConfi.DebugLogging($"{testObj.TestCaseEnum.DeclaredName()}", false, DateTime.Now.ToLongTimeString(), testObj, false);
                         }
                         else
                         {
-                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugOff, $@"MFiTestFactory :: ExecuteMFiTestCase :: Unable to find test script which goes by the name {testObj.TestCaseEnum}");
+                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugOff, $@"MFiTestFactory :: ExecuteMFiTestCase :: Unable to find test script which goes by the name {testObj.TestCaseEnum.DeclaredName()}");
                         }
                     }
                 }

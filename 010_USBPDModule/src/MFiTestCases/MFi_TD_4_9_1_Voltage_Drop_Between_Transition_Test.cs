@@ -36,7 +36,7 @@ namespace USB_PDModule.MFiTestCases
             try
             {
                 // Logs the test-case name and start time before any tester state is changed.
-                this.ObjCommonConfi.DebugLogging(ObjTestCaseDetails.TestCaseEnum.ToString(), true, DateTime.Now.ToLongTimeString(), ObjTestCaseDetails, false);
+                this.ObjCommonConfi.DebugLogging(ObjTestCaseDetails.TestCaseEnum.DeclaredName(), true, DateTime.Now.ToLongTimeString(), ObjTestCaseDetails, false);
 
                 // Saves the current sub-sample so it can be put back after the contract is set up,
                 // leaving later tests unaffected.

@@ -35,7 +35,7 @@ namespace USB_PDModule.MFiTestCases
             try
             {
                 // Log it
-                this.ObjCommonConfi.DebugLogging(ObjTestCaseDetails.TestCaseEnum.ToString(), true, DateTime.Now.ToLongTimeString(), ObjTestCaseDetails, false);
+                this.ObjCommonConfi.DebugLogging(ObjTestCaseDetails.TestCaseEnum.DeclaredName(), true, DateTime.Now.ToLongTimeString(), ObjTestCaseDetails, false);
 
                 // Saves the current sub-sample so it can be restored once the contract is set up.
                 uint currentSub_Sample = ObjCommonConfi.LSADC_FPGA_SUB_SAMPLE;

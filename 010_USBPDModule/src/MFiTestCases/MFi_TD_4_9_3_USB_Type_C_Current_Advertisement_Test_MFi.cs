@@ -31,7 +31,7 @@ namespace USB_PDModule.MFiTestCases
             try
             {
                 // Log it
-                this.ObjCommonConfi.DebugLogging(ObjTestCaseDetails.TestCaseEnum.ToString(), true, DateTime.Now.ToLongTimeString(), ObjTestCaseDetails, false);
+                this.ObjCommonConfi.DebugLogging(ObjTestCaseDetails.TestCaseEnum.DeclaredName(), true, DateTime.Now.ToLongTimeString(), ObjTestCaseDetails, false);
 
                 uint currentSub_Sample = ObjCommonConfi.LSADC_FPGA_SUB_SAMPLE;
                 // Samples at 100 while the contract is set up. The saved value is put back

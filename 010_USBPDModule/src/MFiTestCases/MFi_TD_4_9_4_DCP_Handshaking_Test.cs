@@ -46,8 +46,8 @@ namespace USB_PDModule.MFiTestCases
 
                 // The four channels listed above are the only ADC channels recorded for this run,
                 // and Validate averages VBUS, D+, D- and CC1 from them.
-                ObjCommonConfi.DebugLogging(ObjTestCaseDetails.TestCaseEnum.ToString(), true, DateTime.Now.ToLongTimeString(), ObjTestCaseDetails, false);
-                ObjCommonConfi.Start_Service(ComplianceTestEnum.MFI_4_9_4_DCP_Handshaking_Test.ToString(), lsadcChnls, false, false, false);
+                ObjCommonConfi.DebugLogging(ObjTestCaseDetails.TestCaseEnum.DeclaredName(), true, DateTime.Now.ToLongTimeString(), ObjTestCaseDetails, false);
+                ObjCommonConfi.Start_Service(ComplianceTestEnum.MFI_4_9_4_DCP_Handshaking_Test.DeclaredName(), lsadcChnls, false, false, false);
                 ObjCommonConfi.WaitFor(500);
                 objPdContol.SetControllerConfiguration(ControllerConfigEnum.PARAMETRIC_WithDirectDP_DN_CONECTION);
                 ObjCommonConfi.WaitFor(500);

@@ -191,9 +191,9 @@ namespace USB_PDModule.PD3_Compliance_Tests
                                     // i+1 and i+2; the entries at those offsets are logged so the
                                     // actual layout can be checked when the nested matches skipped
                                     // over other messages.
-                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Accept message type " + Capmsglst[i + 2].msgType, DebLogIdentifier.Functional);
+                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Accept message type " + Capmsglst[i + 2].msgType.DeclaredName(), DebLogIdentifier.Functional);
                                     if (i + 3 < Capmsglst.Count)
-                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Next to Accept " + Capmsglst[i + 3].msgType, DebLogIdentifier.Functional);
+                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Next to Accept " + Capmsglst[i + 3].msgType.DeclaredName(), DebLogIdentifier.Functional);
                                     fro_index = i + 2;
                                     jmessage = Capmsglst[i + 2];
                                     break;
@@ -428,12 +428,12 @@ namespace USB_PDModule.PD3_Compliance_Tests
                         // The time is converted back to ms for the description. For example,
                         // 0.0123 s is shown as 12.3 ms.
                         double timeConfigured = Math.Abs(diffTime * 1000);
-                        testObj.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message. Actual time interval is: {2}ms", spmsgIndex.MsgTyp, stmsgIndex.MsgTyp, Math.Round(timeConfigured, 3)));
+                        testObj.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message. Actual time interval is: {2}ms", spmsgIndex.MsgTyp.DeclaredName(), stmsgIndex.MsgTyp.DeclaredName(), Math.Round(timeConfigured, 3)));
                     }
                 }
                 else{
                     testObj.UpdateTestResult(TestResult.FAIL);
-                    testObj.UpdateTestDesc(string.Format("DUT failed to send {0} message", spmsgIndex.MsgTyp));
+                    testObj.UpdateTestDesc(string.Format("DUT failed to send {0} message", spmsgIndex.MsgTyp.DeclaredName()));
                 }              
             }
             catch (Exception ex)

@@ -488,7 +488,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                         isresult = true;
                         testObj.UpdateTestResult(TestResult.ConditionalPass);
                         // The actual interval is shown in ms, as seconds multiplied by 1000.
-                        testObj.UpdateTestDesc(respondor + " respond " + spmsgIndex.MsgTyp + " message to " + stmsgIndex.MsgTyp + " message.Actual time interval is: " + (errfmargin * 1000).ToString("#0.####") + "ms");
+                        testObj.UpdateTestDesc(respondor + " respond " + spmsgIndex.MsgTyp.DeclaredName() + " message to " + stmsgIndex.MsgTyp.DeclaredName() + " message.Actual time interval is: " + (errfmargin * 1000).ToString("#0.####") + "ms");
                     }
                 }
                 else

@@ -47,7 +47,7 @@ namespace USB_PDModule.QC3Plus
             {
                 m_TstrComm.LSADC_FPGA_SUB_SAMPLE = 10;
             }
-            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ConsoleOnly, string.Format("{0} and {1}", FWAppObj.FWHost.ApplicationType, m_TstrComm.LSADC_FPGA_SUB_SAMPLE), DebLogIdentifier.Debug);
+            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ConsoleOnly, string.Format("{0} and {1}", FWAppObj.FWHost.ApplicationType.DeclaredName(), m_TstrComm.LSADC_FPGA_SUB_SAMPLE), DebLogIdentifier.Debug);
             LastenumCount = 0;
             objQC3Helper = new Qc3Plus_Helper(m_TstrComm);
             listCh = new List<AppFrameWork.LSADC_Channel>() { AppFrameWork.LSADC_Channel.LSADCCHVBUS, AppFrameWork.LSADC_Channel.LSADCCHDP, AppFrameWork.LSADC_Channel.LSADCCHISNK, AppFrameWork.LSADC_Channel.LSADCCHVCONN };

@@ -241,7 +241,7 @@ namespace USB_PDModule.QC3Plus
                             else
                             {
                                 objTestCase.UpdateTestResult(TestResult.incomplete);
-                                objTestCase.UpdateTestDesc("Invalid edge transition Previous Edge Type " + prevEdge.Type + " and Present Edge Type " + presEdge.Type);
+                                objTestCase.UpdateTestDesc("Invalid edge transition Previous Edge Type " + prevEdge.Type.DeclaredName() + " and Present Edge Type " + presEdge.Type.DeclaredName());
                             }
                         }
                         else if (prevEdge.Type == lastEdgeType)//Last Edge Type
@@ -270,13 +270,13 @@ namespace USB_PDModule.QC3Plus
                             else
                             {
                                 objTestCase.UpdateTestResult(TestResult.incomplete);
-                                objTestCase.UpdateTestDesc("Invalid edge transition Previous Edge Type " + prevEdge.Type + " and Present Edge Type " + presEdge.Type);
+                                objTestCase.UpdateTestDesc("Invalid edge transition Previous Edge Type " + prevEdge.Type.DeclaredName() + " and Present Edge Type " + presEdge.Type.DeclaredName());
                             }
                         }
                         else
                         {
                             objTestCase.UpdateTestResult(TestResult.incomplete);
-                            objTestCase.UpdateTestDesc("Invalid edge transition Previous Edge Type " + prevEdge.Type + " and Present Edge Type " + presEdge.Type);
+                            objTestCase.UpdateTestDesc("Invalid edge transition Previous Edge Type " + prevEdge.Type.DeclaredName() + " and Present Edge Type " + presEdge.Type.DeclaredName());
                         }
                     }
                     // Each edge is compared only with the one just before it, so two edges of the

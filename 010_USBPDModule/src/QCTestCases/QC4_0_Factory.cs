@@ -134,7 +134,7 @@ namespace USB_PDModule.QCTestCases
                             else
                             {
                                 m_TstrComm.m_StrmSrv.ConfigureMessageFilter(new List<MsgCatagory>() { MsgCatagory.QC_Trans, MsgCatagory.PD }, CommunicationPORT.PORT_1);
-                                m_TstrComm.DebugLogging(testObj.TestCaseEnum.ToString(), true, System.DateTime.Now.ToLongTimeString(), testObj, false);
+                                m_TstrComm.DebugLogging(testObj.TestCaseEnum.DeclaredName(), true, System.DateTime.Now.ToLongTimeString(), testObj, false);
                                 if (FWAppObj.FWHost.StopRunSequence) bRes = false;
                                 Assembly myAssembly = Assembly.GetExecutingAssembly();
                                 // The test class is found by matching its type name to the enum
@@ -155,7 +155,7 @@ namespace USB_PDModule.QCTestCases
                                 {
                                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "ComplianceTest : ExecuteQCtests() -> ", DebLogIdentifier.General);
                                 }
-                                m_TstrComm.DebugLogging(testObj.TestCaseEnum.ToString(), false, System.DateTime.Now.ToLongTimeString(), testObj, false);
+                                m_TstrComm.DebugLogging(testObj.TestCaseEnum.DeclaredName(), false, System.DateTime.Now.ToLongTimeString(), testObj, false);
                             }
 
                         }
@@ -191,7 +191,7 @@ namespace USB_PDModule.QCTestCases
                             else
                             {
                                 m_TstrComm.m_StrmSrv.ConfigureMessageFilter(new List<MsgCatagory>() { MsgCatagory.QC_Trans, MsgCatagory.PD}, CommunicationPORT.PORT_1);
-                                m_TstrComm.DebugLogging(testObj.TestCaseEnum.ToString(), true, System.DateTime.Now.ToLongTimeString(), testObj, false);
+                                m_TstrComm.DebugLogging(testObj.TestCaseEnum.DeclaredName(), true, System.DateTime.Now.ToLongTimeString(), testObj, false);
                                 if (FWAppObj.FWHost.StopRunSequence) bRes = false;
                                 Assembly myAssembly = Assembly.GetExecutingAssembly();
                                 Type testType = myAssembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.DeclaredName());
@@ -244,9 +244,9 @@ namespace USB_PDModule.QCTestCases
                                 }
                                 else
                                 {
-                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "QC4_0_factory - ExecuteQcTestCase() -> Test enum mismatch - " + testObj.TestCaseEnum.ToString(), DebLogIdentifier.General);
+                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "QC4_0_factory - ExecuteQcTestCase() -> Test enum mismatch - " + testObj.TestCaseEnum.DeclaredName(), DebLogIdentifier.General);
                                 }
-                                m_TstrComm.DebugLogging(testObj.TestCaseEnum.ToString(), false, System.DateTime.Now.ToLongTimeString(), testObj, false);
+                                m_TstrComm.DebugLogging(testObj.TestCaseEnum.DeclaredName(), false, System.DateTime.Now.ToLongTimeString(), testObj, false);
                             }
                         }
                         #endregion
@@ -306,7 +306,7 @@ namespace USB_PDModule.QCTestCases
         {
             try
             {
-                string ExceptionMsg = testCaseDetails.TestCaseEnum.ToString() + "-->>" + methoCat.ToString() + "()-->>" + Exception;
+                string ExceptionMsg = testCaseDetails.TestCaseEnum.DeclaredName() + "-->>" + methoCat.DeclaredName() + "()-->>" + Exception;
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, ExceptionMsg, DebLogIdentifier.General);
                 testCaseDetails.TestResultObject.UpdateTestDesc("Unknown error occured check the packet sequence and verify the failure ", -1, false);
                 testCaseDetails.TestResultObject.UpdateTestResult(TestResult.Failure);
@@ -1982,7 +1982,7 @@ namespace USB_PDModule.QCTestCases
                         if (successtemppacket == false)
                         {
                             tempVDMValidation.UpdateTestResult(TestResult.Failure);
-                            tempVDMValidation.UpdateTestDesc("[FAIL] DUT failed to respond to requested vdm message with a ACK :" + commandType.ToString(), -1, false);
+                            tempVDMValidation.UpdateTestDesc("[FAIL] DUT failed to respond to requested vdm message with a ACK :" + commandType.DeclaredName(), -1, false);
                         }
                     }
                     else
@@ -1997,7 +1997,7 @@ namespace USB_PDModule.QCTestCases
                         else if (successtemppacket == false)
                         {
                             tempVDMValidation.UpdateTestResult(TestResult.Failure);
-                            tempVDMValidation.UpdateTestDesc("[FAIL] DUT failed to respond to requested vdm message with a ACK :" + commandType.ToString(), -1, false);
+                            tempVDMValidation.UpdateTestDesc("[FAIL] DUT failed to respond to requested vdm message with a ACK :" + commandType.DeclaredName(), -1, false);
                         }
                     }
                 }
@@ -2542,7 +2542,7 @@ namespace USB_PDModule.QCTestCases
                                         // assertion search position; it is overwritten with the
                                         // found assertion index after each step.
                                         iApdoIndex++;
-                                        PDTestResult pdResult = new PDTestResult(testObj.DisplayName + "_" + PDOList[i].supplytype.ToString() + "_" + (i + 1).ToString(), i + 1);
+                                        PDTestResult pdResult = new PDTestResult(testObj.DisplayName + "_" + PDOList[i].supplytype.DeclaredName() + "_" + (i + 1).ToString(), i + 1);
 
                                         PDSecTest secTestVoltRange = new PDSecTest("Vbus Range Test", "", TestResult.Pass);
                                         PDSecTest secVbusRecovery = new PDSecTest("Vbus Recovery Test", "Check if DUT recovered after removing load", TestResult.Pass);

@@ -94,7 +94,7 @@ namespace USB_PDModule.QCTestCases
                             {
                                 FWAppObj.FWHost.UpdateStatusDelegate(new AppFrameWork.StatusObject("Running test on PDO#" + (i + 1), 0));
                                 List<double> voltageList = new List<double>();
-                                objPDResult = new TestCaseHelper.PDTestResult(ObjTestCaseDetails.DisplayName + "_" + objPDO_List[i].supplytype + "_" + (i + 1), (i + 1));
+                                objPDResult = new TestCaseHelper.PDTestResult(ObjTestCaseDetails.DisplayName + "_" + objPDO_List[i].supplytype.DeclaredName() + "_" + (i + 1), (i + 1));
                                 double volt = objPDO_List[i].Voltage;
                                 double objLoad = objPDO_List[i].Current;
                                 // PsIndex is zero-based while the request packet takes a one-based

@@ -84,7 +84,7 @@ namespace USB_PDModule.QCTestCases
                                 testCasePDO = true;
                                 FWAppObj.FWHost.UpdateStatusDelegate(new AppFrameWork.StatusObject("Running test on PDO#" + (i + 1), 0));
                                 List<double> sinkvoltCur = new List<double>();
-                                objPDResult = new TestCaseHelper.PDTestResult(ObjTestCaseDetails.DisplayName + "_" + objPDO_List[i].supplytype + "_" + (i + 1), (i + 1));
+                                objPDResult = new TestCaseHelper.PDTestResult(ObjTestCaseDetails.DisplayName + "_" + objPDO_List[i].supplytype.DeclaredName() + "_" + (i + 1), (i + 1));
                                 double objLoad = objPDO_List[i].Current;
                                 int psIndex = objPDO_List[i].PsIndex + 1;
 

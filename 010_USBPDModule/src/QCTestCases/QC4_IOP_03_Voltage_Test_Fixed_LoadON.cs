@@ -85,7 +85,7 @@ namespace USB_PDModule.QCTestCases
                                 // QC4_IOP_LOAD_CURRENT_OFFSET, e.g. 3 A times 0.9 would draw 2.7
                                 // A.
                                 double eloadLoad = objPDO_List[i].Current * QC4_IOP_Helper.QC4_IOP_LOAD_CURRENT_OFFSET;
-                                string DisplayName = ObjTestCaseDetails.DisplayName + "_" + objPDO_List[i].supplytype + "-" + (i + 1) + "_";
+                                string DisplayName = ObjTestCaseDetails.DisplayName + "_" + objPDO_List[i].supplytype.DeclaredName() + "-" + (i + 1) + "_";
                                 DisplayName = DisplayName + Math.Round(volt, 2) + "V_" + Math.Round(objLoad, 3) + "A";
                                 objPDResult = new TestCaseHelper.PDTestResult(DisplayName, (i + 1));
                                 int psIndex = objPDO_List[i].PsIndex + 1;

@@ -95,7 +95,7 @@ namespace USB_PDModule.QCTestCases
                                     // The per-profile result name joins the display name, the
                                     // supply type and the 1-based list position, such as
                                     // "_ProgrammableSupply_3".
-                                    objPPSPDOResult = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + piTestSelcetion[j].supplytype.ToString() + "_" + (j + 1).ToString(), (j + 1));
+                                    objPPSPDOResult = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + piTestSelcetion[j].supplytype.DeclaredName() + "_" + (j + 1).ToString(), (j + 1));
                                     double idblCurrent = piTestSelcetion[j].Current;
                                     double dblVoltage = piTestSelcetion[j].Voltage;
                                     double dblMinVoltage = ModuleHelper.ValidateMinVoltage_BasedOnFRAM(piTestSelcetion[j].MinVoltage);                              

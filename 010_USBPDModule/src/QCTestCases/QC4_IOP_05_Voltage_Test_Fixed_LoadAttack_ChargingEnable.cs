@@ -87,7 +87,7 @@ namespace USB_PDModule.QCTestCases
                                 {
                                     FWAppObj.FWHost.UpdateStatusDelegate.Invoke(new StatusObject("Running test on PDO#" + (j + 1).ToString(), 0));
                                     List<double> pintVoltageList = new List<double>();
-                                    objTestResult = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + piTestSelcetion[j].supplytype.ToString() + "_" + (j + 1).ToString(), (j + 1));
+                                    objTestResult = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + piTestSelcetion[j].supplytype.DeclaredName() + "_" + (j + 1).ToString(), (j + 1));
                                     double dblVoltage = piTestSelcetion[j].Voltage;
                                     double idblCurrent = piTestSelcetion[j].Current;
                                     // The attack load is the profile's current scaled by

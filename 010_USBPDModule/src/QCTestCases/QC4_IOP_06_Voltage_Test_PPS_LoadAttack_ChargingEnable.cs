@@ -94,7 +94,7 @@ namespace USB_PDModule.QCTestCases
                                     bPPSFound = true;
                                     FWAppObj.FWHost.UpdateStatusDelegate.Invoke(new StatusObject("Running test on PDO#" + (j + 1).ToString(), 0));
                                     List<double> pintVoltageList = new List<double>();
-                                    objPPSPDOResult = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + piTestSelcetion[j].supplytype.ToString() + "_" + (j + 1).ToString(), (j + 1));
+                                    objPPSPDOResult = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + piTestSelcetion[j].supplytype.DeclaredName() + "_" + (j + 1).ToString(), (j + 1));
                                     int iPDOIndex = piTestSelcetion[j].PsIndex + 1;
                                     double idblCurrent = piTestSelcetion[j].Current;
                                     double dAttackrCurrent = piTestSelcetion[j].Current * QC4_IOP_Helper.QC4_IOP_LOAD_CURRENT_OFFSET;

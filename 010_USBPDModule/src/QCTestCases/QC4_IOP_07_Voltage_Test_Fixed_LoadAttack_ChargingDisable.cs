@@ -90,7 +90,7 @@ namespace USB_PDModule.QCTestCases
                                 {
                                     FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Running test on PDO#" + (Sno_PDO + 1).ToString()));
 
-                                    PdoTestResult = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + objSrcPDO[Sno_PDO].supplytype.ToString() + "_" + (Sno_PDO + 1), Sno_PDO + 1);
+                                    PdoTestResult = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + objSrcPDO[Sno_PDO].supplytype.DeclaredName() + "_" + (Sno_PDO + 1), Sno_PDO + 1);
 
 
                                     double RequestVoltage = objSrcPDO[Sno_PDO].Voltage;

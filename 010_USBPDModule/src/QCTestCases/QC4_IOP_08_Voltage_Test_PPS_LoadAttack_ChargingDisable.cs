@@ -95,7 +95,7 @@ namespace USB_PDModule.QCTestCases
 
                                     List<double> PpsPpsRList = new List<double>();
 
-                                    PpsTestResult = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + objSrcPDO[Sno_PDO].supplytype.ToString() + "_" + (Sno_PDO + 1), Sno_PDO + 1);
+                                    PpsTestResult = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + objSrcPDO[Sno_PDO].supplytype.DeclaredName() + "_" + (Sno_PDO + 1), Sno_PDO + 1);
 
                                     int RequestPdoPosition = objSrcPDO[Sno_PDO].PsIndex + 1;
                                     double RequestCurrent = objSrcPDO[Sno_PDO].Current;

@@ -105,7 +105,7 @@ namespace USB_PDModule.QCTestCases
                     PpsHelper.Read_All_Packets_Dynamic_Delay(20, 6, 1); 
 
                     PacketIndex++;
-                    PDTestResult objEloadIncresse = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + PDOList[packToSend].supplytype.ToString() + "_" + (packToSend + 1).ToString(), packToSend + 1);
+                    PDTestResult objEloadIncresse = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + PDOList[packToSend].supplytype.DeclaredName() + "_" + (packToSend + 1).ToString(), packToSend + 1);
                     PDTestResult Collapse = new PDTestResult("Vbus Recovery Test", 0);
                     PDTestResult overCurr = new PDTestResult("Over Current Check", 0);
 

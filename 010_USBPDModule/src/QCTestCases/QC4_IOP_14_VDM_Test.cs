@@ -163,7 +163,7 @@ namespace USB_PDModule.QCTestCases
                     else
                     {
                         tempVdmvalidation.UpdateTestResult(TestResult.Unknown);
-                        tempVdmvalidation.UpdateTestDesc("UUT sent NACK message in Response to VDM: " + vdmCharger.vdmCmd.ToString(), -1);
+                        tempVdmvalidation.UpdateTestDesc("UUT sent NACK message in Response to VDM: " + vdmCharger.vdmCmd.DeclaredName(), -1);
                     }
                 }
             }
@@ -231,7 +231,7 @@ namespace USB_PDModule.QCTestCases
                     else
                     {
                         tempVdmvalidation.UpdateTestResult(TestResult.Unknown);
-                        tempVdmvalidation.UpdateTestDesc("UUT sent NACK message in Response to VDM: " + vdmprotcolVersion.vdmCmd.ToString(), -1);
+                        tempVdmvalidation.UpdateTestDesc("UUT sent NACK message in Response to VDM: " + vdmprotcolVersion.vdmCmd.DeclaredName(), -1);
                     }
                 }
             }

@@ -695,7 +695,7 @@ namespace USB_PDModule.QCTestCases
         public PDTestResult ValidateVDM_TempWithOutLoad(double min, double max, double avg, PDTestResult WithoutLoad, bool ChargerCase = true)
         {
             string chargerEnv_contxt = null;
-            chargerEnv_contxt = FWAppObj.FWHost.PropertyBag.GetValue(AppFrameWork.PropertyItem.PID_QC3_0_Chmb_Temp.ToString());
+            chargerEnv_contxt = FWAppObj.FWHost.PropertyBag.GetValue(AppFrameWork.PropertyItem.PID_QC3_0_Chmb_Temp.DeclaredName());
             double result = 0;
             double.TryParse(chargerEnv_contxt, out result);
             double Validation_1 = min - max;
@@ -759,12 +759,12 @@ namespace USB_PDModule.QCTestCases
                 TestCase ObjTestCase = new QC4_IOP_00_BringUpProcedure_PDContract(ObjQC3Detail, m_TstrComm);
 
                 //Log status in debugger
-                m_TstrComm.DebugLogging(ObjQC3Detail.TestCaseEnum.ToString(), true, DateTime.Now.ToLongTimeString(), ObjQC3Detail, false);
+                m_TstrComm.DebugLogging(ObjQC3Detail.TestCaseEnum.DeclaredName(), true, DateTime.Now.ToLongTimeString(), ObjQC3Detail, false);
                 ObjTestCase.Configure();
                 ObjTestCase.Validate();
                 m_TstrComm.Stop_Service(ObjQC3Detail.DisplayName, true, ObjQC3Detail, true);
                 testResults.TestResult = ObjTestCase.ObjTestResults.TestResult;
-                m_TstrComm.DebugLogging(ObjQC3Detail.TestCaseEnum.ToString(), false, DateTime.Now.ToLongTimeString(), ObjQC3Detail, false);
+                m_TstrComm.DebugLogging(ObjQC3Detail.TestCaseEnum.DeclaredName(), false, DateTime.Now.ToLongTimeString(), ObjQC3Detail, false);
             }
             catch (Exception ex)
             {

@@ -143,7 +143,7 @@ namespace USB_PDModule.QCTestCases
                             if (PDOList[iCount].supplytype == PowerSupplyType.APDO)
                             {
                                 iValidIndex++;
-                                PDTestResult objParentTest = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + PDOList[iCount].supplytype.ToString() + "_" + (iCount + 1).ToString(), iCount + 1);
+                                PDTestResult objParentTest = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + PDOList[iCount].supplytype.DeclaredName() + "_" + (iCount + 1).ToString(), iCount + 1);
                                 PDSecTest Vbus_Range_Test = new PDSecTest("Vbus Range Test", "", TestResult.Pass);
                                 PDSecTest Vbus_Recovery_Test = new PDSecTest("Vbus Recovery Test", "Check if DUT recovered after removing load", TestResult.Pass);
 

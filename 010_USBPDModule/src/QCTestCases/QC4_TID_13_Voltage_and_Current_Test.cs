@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using AppFrameWork;
 
 namespace USB_PDModule.QCTestCases
 {
@@ -137,7 +138,7 @@ namespace USB_PDModule.QCTestCases
                                     // TryParse leaves 0 when the property is missing or not
                                     // numeric. The next line turns 0 into the default of 500,
                                     // which is a 0.5 V step once divided by 1000.
-                                    int.TryParse(AppFrameWork.FWAppObj.FWHost.PropertyBag.GetValue(AppFrameWork.PropertyItem.VOLTAGE_ITERATION.ToString()), out iVoltage_Iteration);
+                                    int.TryParse(AppFrameWork.FWAppObj.FWHost.PropertyBag.GetValue(AppFrameWork.PropertyItem.VOLTAGE_ITERATION.DeclaredName()), out iVoltage_Iteration);
                                     if (iVoltage_Iteration == 0) iVoltage_Iteration = 500;
 
                                     child = null;
@@ -162,7 +163,7 @@ namespace USB_PDModule.QCTestCases
                                             AppFrameWork.FWAppObj.FWHost.UpdateStatusDelegate.Invoke(new AppFrameWork.StatusObject("Running test on PDO#" + (pdoIndex + 1), 0));
                                             List<double> VolCol = new List<double>();
 
-                                            child = new TestCaseHelper.PDTestResult(ObjTestCaseDetails.DisplayName + "_" + PDOList[pdoIndex].supplytype + "_" + (pdoIndex + 1), pdoIndex + 1);
+                                            child = new TestCaseHelper.PDTestResult(ObjTestCaseDetails.DisplayName + "_" + PDOList[pdoIndex].supplytype.DeclaredName() + "_" + (pdoIndex + 1), pdoIndex + 1);
 
                                             // Waits for the source to discharge from the previous
                                             // PDO before the next request.

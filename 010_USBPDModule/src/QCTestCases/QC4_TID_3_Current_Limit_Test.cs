@@ -111,7 +111,7 @@ namespace USB_PDModule.QCTestCases
                                         if (PDOList[jj].supplytype == PowerSupplyType.PPS)
                                         {
                                             tempcnt++;
-                                            PDTestResult objCurrentResult = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + PDOList[jj].supplytype 
+                                            PDTestResult objCurrentResult = new PDTestResult(ObjTestCaseDetails.DisplayName + "_" + PDOList[jj].supplytype.DeclaredName() 
                                             + "_" + (jj + 1).ToString()
                                                 , (jj + 1));
                                             PDSecTest OverCurrentSubtest = new PDSecTest("Over Current Check ", "Check the Vbus range is within the limit", TestResult.Pass);

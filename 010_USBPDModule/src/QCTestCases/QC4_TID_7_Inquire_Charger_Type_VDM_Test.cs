@@ -221,7 +221,7 @@ namespace USB_PDModule.QCTestCases
                                         ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Failed);
 
                                         // The NAK message uses vdmCmd, not vdmCmd_QC, in its text.
-                                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc("UUT sent NACK message in Response to VDM: " + expectedChargerInfo.vdmCmd.ToString(), -1);
+                                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc("UUT sent NACK message in Response to VDM: " + expectedChargerInfo.vdmCmd.DeclaredName(), -1);
                                     }
                                 }
 

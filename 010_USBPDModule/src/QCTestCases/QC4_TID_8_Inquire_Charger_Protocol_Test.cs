@@ -157,7 +157,7 @@ namespace USB_PDModule.QCTestCases
                                 else
                                 {
                                     ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Fail);
-                                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc("UUT sent NACK message in Response to VDM: " + RxVDMmsg.vdmCmd.ToString());
+                                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc("UUT sent NACK message in Response to VDM: " + RxVDMmsg.vdmCmd.DeclaredName());
                                 }
                             }
                         }

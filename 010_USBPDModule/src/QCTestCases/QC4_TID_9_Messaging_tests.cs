@@ -156,13 +156,13 @@ namespace USB_PDModule.QCTestCases
                     if (RspMsg != null)
                         msgSeqResult.UpdateTestDesc("DUT responded with " + RspMsg.msgType.DeclaredName() + " message", PDMsg.MsgInd);
                     else
-                        msgSeqResult.UpdateTestDesc("DUT failed to respond to " + requestMsgType.ToString() + " message from tester", PDMsg.MsgInd);
+                        msgSeqResult.UpdateTestDesc("DUT failed to respond to " + requestMsgType.DeclaredName() + " message from tester", PDMsg.MsgInd);
                 }
             }
             else
             {
                 msgSeqResult.UpdateTestResult(TestResult.Incomplete);
-                msgSeqResult.UpdateTestDesc("Tester failed to initiate " + requestMsgType.ToString() + " message");
+                msgSeqResult.UpdateTestDesc("Tester failed to initiate " + requestMsgType.DeclaredName() + " message");
             }
         }
         

@@ -340,7 +340,7 @@ namespace USB_PDModule.Robustness
                                         failedOrigin = OriginType.Tester;
                                     }
                                     valAssertion1.UpdateTestResult(failResult);
-                                    valAssertion1.UpdateTestDesc($"{failedOrigin} failed to send {MsgType.PS_RDY} message at packet index{AcceptMsg.ActualGlobalIndex}");
+                                    valAssertion1.UpdateTestDesc($"{failedOrigin.DeclaredName()} failed to send {MsgType.PS_RDY.DeclaredName()} message at packet index{AcceptMsg.ActualGlobalIndex}");
                                     valAssertion1.MapPacketDetails(AcceptMsg);
                                 }
                             }
@@ -358,7 +358,7 @@ namespace USB_PDModule.Robustness
                                     failedOrigin = OriginType.Tester;
                                 }
                                 valAssertion1.UpdateTestResult(failResult);
-                                valAssertion1.UpdateTestDesc($"{failedOrigin} failed to send {MsgType.Accept} message at packet index{RequestMsg.ActualGlobalIndex}");
+                                valAssertion1.UpdateTestDesc($"{failedOrigin.DeclaredName()} failed to send {MsgType.Accept.DeclaredName()} message at packet index{RequestMsg.ActualGlobalIndex}");
                                 valAssertion1.MapPacketDetails(RequestMsg);
                             }
                         }
@@ -376,7 +376,7 @@ namespace USB_PDModule.Robustness
                                 failedOrigin = OriginType.Tester;
                             }
                             valAssertion1.UpdateTestResult(failResult);
-                            valAssertion1.UpdateTestDesc($"{failedOrigin} failed to send {MsgType.Request} message at packet index{SrcCapMsg.ActualGlobalIndex}");
+                            valAssertion1.UpdateTestDesc($"{failedOrigin.DeclaredName()} failed to send {MsgType.Request.DeclaredName()} message at packet index{SrcCapMsg.ActualGlobalIndex}");
                             valAssertion1.MapPacketDetails(SrcCapMsg);
 
                         }
@@ -396,7 +396,7 @@ namespace USB_PDModule.Robustness
                             failedOrigin = OriginType.Tester;
                         }
                         valAssertion1.UpdateTestResult(failResult);
-                        valAssertion1.UpdateTestDesc($"{failedOrigin} failed to send {MsgType.Source_Capabilities} message.");
+                        valAssertion1.UpdateTestDesc($"{failedOrigin.DeclaredName()} failed to send {MsgType.Source_Capabilities.DeclaredName()} message.");
                         AMSElement firstElement = currentAMS.ExpAMS.AmsElement.Count > 0 ? currentAMS.ExpAMS.AmsElement[0] : null;
                         if (firstElement != null && firstElement.FirstObtainedPDMsgIndex >= 0 && firstElement.FirstObtainedPDMsgIndex < objCurrentIterationDetail.msgList.Count)
                         {
@@ -547,7 +547,7 @@ namespace USB_PDModule.Robustness
                             if (voltage.ParamValue == 20 && maxCurrent.ParamValue == 5)
                             {
                                 isValidPDO = true;
-                                valAssertion1.UpdateTestDesc($"{OriginType.Tester} sent {srcCapPdMsg.msgType} with SPR range PDO's at packet index {srcCapPdMsg.ActualGlobalIndex}");
+                                valAssertion1.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} sent {srcCapPdMsg.msgType.DeclaredName()} with SPR range PDO's at packet index {srcCapPdMsg.ActualGlobalIndex}");
                                 valAssertion1.UpdateTestResult(TestResult.Pass);
                             }
                             else
@@ -560,7 +560,7 @@ namespace USB_PDModule.Robustness
                     if (!isValidPDO)
                     {
                         valAssertion1.UpdateTestResult(TestResult.Error);
-                        valAssertion1.UpdateTestDesc($"{OriginType.Tester} failed to sent PDO in SPR range.");
+                        valAssertion1.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to sent PDO in SPR range.");
                     }
                     else
                     {
@@ -667,12 +667,12 @@ namespace USB_PDModule.Robustness
                             if (tempElement.ParamValue == 0)
                             {
                                 initialTempRes.UpdateTestResult(TestResult.Fail);
-                                initialTempRes.UpdateTestDesc($"{OriginType.DUT} sent first Status message with temperature {tempElement.ParamValue}.UUT feature is not supported at packet index{initialStatusMsg.ActualGlobalIndex}");
+                                initialTempRes.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} sent first Status message with temperature {tempElement.ParamValue}.UUT feature is not supported at packet index{initialStatusMsg.ActualGlobalIndex}");
                             }
                             else
                             {
                                 initialTempRes.UpdateTestResult(TestResult.Pass);
-                                initialTempRes.UpdateTestDesc($"{OriginType.DUT} sent first Status message with temperature {tempElement.ParamValue} at packet index{initialStatusMsg.ActualGlobalIndex}");
+                                initialTempRes.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} sent first Status message with temperature {tempElement.ParamValue} at packet index{initialStatusMsg.ActualGlobalIndex}");
 
                                 PDMessage finalGetStatusMsg = objCurrentIterationDetail.msgList.FindLast(x => x.msgType == MsgType.Get_Status && x.IsTesterMsg && x.ActualGlobalIndex > intialGetStatusMsg.ActualGlobalIndex && x.ActualGlobalIndex < objCurrentIterationDetail.iSpMsgList);
                                 if (finalGetStatusMsg != null && finalGetStatusMsg.msgType == MsgType.Get_Status)
@@ -697,7 +697,7 @@ namespace USB_PDModule.Robustness
                                                 {
                                                     FinalTempRes.MapPacketDetails(finalStatusMsg);
                                                     FinalTempRes.UpdateTestResult(TestResult.Fail);
-                                                    FinalTempRes.UpdateTestDesc($"{OriginType.DUT} sent last Status message with temperature {tempElement.ParamValue}c , exp temperature {ModuleHelper.usbPDFun_tempLimit}c at packet index{finalStatusMsg.ActualGlobalIndex}");
+                                                    FinalTempRes.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} sent last Status message with temperature {tempElement.ParamValue}c , exp temperature {ModuleHelper.usbPDFun_tempLimit}c at packet index{finalStatusMsg.ActualGlobalIndex}");
 
                                                     double stopTime = stopAssertionMsg.dStartTime;
                                                     double elapsedTimeInMinutes = (stopTime - startTime) / 60;
@@ -725,47 +725,47 @@ namespace USB_PDModule.Robustness
                                             {
                                                 FinalTempRes.MapPacketDetails(finalStatusMsg);
                                                 FinalTempRes.UpdateTestResult(TestResult.Pass);
-                                                FinalTempRes.UpdateTestDesc($"{OriginType.DUT} sent last Status message with temperature {tempElement.ParamValue}c , exp temperature {ModuleHelper.usbPDFun_tempLimit}c at packet index{finalStatusMsg.ActualGlobalIndex}");
+                                                FinalTempRes.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} sent last Status message with temperature {tempElement.ParamValue}c , exp temperature {ModuleHelper.usbPDFun_tempLimit}c at packet index{finalStatusMsg.ActualGlobalIndex}");
                                             }
                                         }
                                         else
                                         {
                                             FinalTempRes.MapPacketDetails(finalGetStatusMsg);
                                             FinalTempRes.UpdateTestResult(TestResult.Fail);
-                                            FinalTempRes.UpdateTestDesc($"{OriginType.DUT} failed to respond GetStatus message at packet index{finalGetStatusMsg.ActualGlobalIndex}");
+                                            FinalTempRes.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} failed to respond GetStatus message at packet index{finalGetStatusMsg.ActualGlobalIndex}");
                                         }
                                     }
                                     else
                                     {
                                         FinalTempRes.MapPacketDetails(finalGetStatusMsg);
                                         FinalTempRes.UpdateTestResult(TestResult.Error);
-                                        FinalTempRes.UpdateTestDesc($"{OriginType.Tester} failed to send GetStatus message.");
+                                        FinalTempRes.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send GetStatus message.");
                                     }
                                 }
                                 else
                                 {
                                     FinalTempRes.MapPacketDetails(initialStatusMsg);
                                     FinalTempRes.UpdateTestResult(TestResult.Error);
-                                    FinalTempRes.UpdateTestDesc($"{OriginType.Tester} failed to send GetStatus message.");
+                                    FinalTempRes.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send GetStatus message.");
                                 }
                             }
                         }
                         else
                         {
                             initialStatusRes.UpdateTestResult(TestResult.Fail);
-                            initialStatusRes.UpdateTestDesc($"{OriginType.DUT} failed to respond GetStatus message at packet index{intialGetStatusMsg.ActualGlobalIndex}");
+                            initialStatusRes.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} failed to respond GetStatus message at packet index{intialGetStatusMsg.ActualGlobalIndex}");
                         }
                     }
                     else
                     {
                         initialStatusRes.UpdateTestResult(TestResult.Error);
-                        initialStatusRes.UpdateTestDesc($"{OriginType.Tester} failed to send GetStatus message.");
+                        initialStatusRes.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send GetStatus message.");
                     }
                 }
                 else
                 {
                     initialStatusRes.UpdateTestResult(TestResult.Error);
-                    initialStatusRes.UpdateTestDesc($"{OriginType.Tester} failed to send GetStatus message.");
+                    initialStatusRes.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send GetStatus message.");
                 }
             }
             catch (Exception ex)
@@ -819,7 +819,7 @@ namespace USB_PDModule.Robustness
 
                 objValAssertion8.MapPacketDetails(startMsg);
                 vBusCurrent = Math.Abs(vBusCurrent);
-                objValAssertion8.UpdateTestDesc($"{OriginType.DUT} drawn current is {vBusCurrent:F3}A and user current limit is {Math.Abs(userCurrentLimit_A):F3}A.");
+                objValAssertion8.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} drawn current is {vBusCurrent:F3}A and user current limit is {Math.Abs(userCurrentLimit_A):F3}A.");
 
                 bool isWithinLimit = vBusCurrent <= Math.Abs(userCurrentLimit_A);
                 objValAssertion8.UpdateTestResult(isWithinLimit ? TestResult.Pass : TestResult.Fail);
@@ -863,7 +863,7 @@ namespace USB_PDModule.Robustness
                             {
                                 objBatteryStatusTestResult.MapPacketDetails(batteryStatusMsg);
                                 objBatteryStatusTestResult.UpdateTestResult(TestResult.Fail);
-                                objBatteryStatusTestResult.UpdateTestDesc($"{OriginType.DUT} failed to respond to {MsgType.Get_Battery_Status} message at packet index {getBatteryStatusMsgs[i].ActualGlobalIndex}.");
+                                objBatteryStatusTestResult.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} failed to respond to {MsgType.Get_Battery_Status.DeclaredName()} message at packet index {getBatteryStatusMsgs[i].ActualGlobalIndex}.");
                                 break;
                             }
 
@@ -873,7 +873,7 @@ namespace USB_PDModule.Robustness
                             {
                                 objSoCTestResult.MapPacketDetails(batteryStatusMsg);
                                 objSoCTestResult.UpdateTestResult(TestResult.Fail);
-                                objSoCTestResult.UpdateTestDesc($"{PDOEnum.Battery_Present_Capacity} not found at packet index {batteryStatusMsg.ActualGlobalIndex}.");
+                                objSoCTestResult.UpdateTestDesc($"{PDOEnum.Battery_Present_Capacity.DeclaredName()} not found at packet index {batteryStatusMsg.ActualGlobalIndex}.");
                                 break;
                             }
 
@@ -906,7 +906,7 @@ namespace USB_PDModule.Robustness
                             // The packet index is used both as a global index and as a position in
                             // the iteration's message list.
                             int packetIndex = responseCount > 0 ? batteryStatusMsgs[responseCount - 1].ActualGlobalIndex : objCurrentIterationDetail.msgList[0].ActualGlobalIndex;
-                            objSoCTestResult.UpdateTestDesc($"{OriginType.DUT} SOC and user SOC limit mismatch at packet index {packetIndex}.");
+                            objSoCTestResult.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} SOC and user SOC limit mismatch at packet index {packetIndex}.");
                             objSoCTestResult.MapPacketDetails(objCurrentIterationDetail.msgList[packetIndex]);
                         }
                     }
@@ -914,12 +914,12 @@ namespace USB_PDModule.Robustness
                     {
                         objBatteryStatusTestResult.MapPacketDetails(getBatteryStatusMsgs[0]);
                         objBatteryStatusTestResult.UpdateTestResult(TestResult.Fail);
-                        objBatteryStatusTestResult.UpdateTestDesc($"{OriginType.DUT} failed to respond to {MsgType.Get_Battery_Status} message at packet index {getBatteryStatusMsgs[0].ActualGlobalIndex}.");
+                        objBatteryStatusTestResult.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} failed to respond to {MsgType.Get_Battery_Status.DeclaredName()} message at packet index {getBatteryStatusMsgs[0].ActualGlobalIndex}.");
                     }
                     else
                     {
                         objBatteryStatusTestResult.UpdateTestResult(TestResult.Error);
-                        objBatteryStatusTestResult.UpdateTestDesc($"{OriginType.Tester} failed to send {MsgType.Get_Battery_Status}.");
+                        objBatteryStatusTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send {MsgType.Get_Battery_Status.DeclaredName()}.");
                     }
                 }
             }
@@ -962,7 +962,7 @@ namespace USB_PDModule.Robustness
                         break;
                 }
 
-                AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Verbose, $"VDPWR TC.10: {ModuleHelper.usbPDFun_ChargingType} mode exit criteria : {chargerType} User entered = {TestResult}.");
+                AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Verbose, $"VDPWR TC.10: {ModuleHelper.usbPDFun_ChargingType} mode exit criteria : {chargerType.DeclaredName()} User entered = {TestResult}.");
 
             }
             catch (Exception ex)

@@ -34,7 +34,7 @@ namespace USB_PDModule.Robustness
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NOTAPPLICABLE);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType));
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -205,7 +205,7 @@ namespace USB_PDModule.Robustness
                 }
                 else
                 {
-                    valtReqMsg.UpdateTestDesc(String.Format("UUT did not send the {0} message.Please check the trace and confirm the failure", MsgType.RequestMessage));
+                    valtReqMsg.UpdateTestDesc(String.Format("UUT did not send the {0} message.Please check the trace and confirm the failure", MsgType.RequestMessage.DeclaredName()));
                     valtReqMsg.UpdateTestResult(TestResult.FAIL);
                 }
             }
@@ -255,32 +255,32 @@ namespace USB_PDModule.Robustness
                                 uint Version_String = (uint)Req_sec_ESC.PdoList[0].GetPDOElement(PDOEnum.Version_String).DecValue;
                                 uint Test_Id = (uint)Req_sec_ESC.PdoList[0].GetPDOElement(PDOEnum.Test_Id).DecValue;
 
-                                valGetRev.UpdateTestDesc(string.Format("UUT responded {0} message with specification revision - {1}.{2}.{3}.{4} for Tester's {5} message at packet index {6}", Req_sec_ESC.msgType, Major_Ver, Minor_Ver, Version_String, Test_Id, MsgType.Security_Request, Req_sec_ESC.ActualGlobalIndex));
+                                valGetRev.UpdateTestDesc(string.Format("UUT responded {0} message with specification revision - {1}.{2}.{3}.{4} for Tester's {5} message at packet index {6}", Req_sec_ESC.msgType.DeclaredName(), Major_Ver, Minor_Ver, Version_String, Test_Id, MsgType.Security_Request.DeclaredName(), Req_sec_ESC.ActualGlobalIndex));
                                 valGetRev.UpdateTestResult(TestResult.PASS);
                             }
                             else
                             {
-                                valGetRev.UpdateTestDesc(String.Format("UUT responded with {0} message for Tester's {1} message", Req_sec_ESC.msgType, MsgType.Security_Request));
+                                valGetRev.UpdateTestDesc(String.Format("UUT responded with {0} message for Tester's {1} message", Req_sec_ESC.msgType.DeclaredName(), MsgType.Security_Request.DeclaredName()));
                                 valGetRev.UpdateTestResult(TestResult.FAIL);
                             }
                             valGetRev.MapPacketDetails(Req_sec_ESC);
                         }
                         else
                         {
-                            valGetRev.UpdateTestDesc(String.Format("UUT failed to respond for Tester's {0} message", MsgType.Security_Request));
+                            valGetRev.UpdateTestDesc(String.Format("UUT failed to respond for Tester's {0} message", MsgType.Security_Request.DeclaredName()));
                             valGetRev.UpdateTestResult(TestResult.FAIL);
                             valGetRev.MapPacketDetails(request_Gesc);
                         }
                     }
                     else
                     {
-                        valGetRev.UpdateTestDesc(String.Format("UUT failed to respond for Tester's {0} message", MsgType.Security_Request));
+                        valGetRev.UpdateTestDesc(String.Format("UUT failed to respond for Tester's {0} message", MsgType.Security_Request.DeclaredName()));
                         valGetRev.UpdateTestResult(TestResult.FAIL);
                     }
                 }
                 else
                 {
-                    valGetRev.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.Security_Request));
+                    valGetRev.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.Security_Request.DeclaredName()));
                     // If the tester never sent the request, the step is reported as NOTTESTED, not
                     // FAIL, because the UUT was never asked.
                     valGetRev.UpdateTestResult(TestResult.NOTTESTED);
@@ -324,7 +324,7 @@ namespace USB_PDModule.Robustness
                         {
                             if (objAccept_msg.msgType == MsgType.Accept_Msg)
                             {
-                                valSR.UpdateTestDesc(string.Format("UUT responded with accept message for Tester's {0} at packet index {1}", MsgType.Soft_Reset, objAccept_msg.ActualGlobalIndex));
+                                valSR.UpdateTestDesc(string.Format("UUT responded with accept message for Tester's {0} at packet index {1}", MsgType.Soft_Reset.DeclaredName(), objAccept_msg.ActualGlobalIndex));
                                 // After the Accept, a new contract must be formed inside the Soft
                                 // Reset sequence. That check sets the final result for this step.
                                 ObjValHelp.Validate_UUT_PDC_Check(valSR, objCurrentIterationDetail, objAmsSCR);
@@ -332,7 +332,7 @@ namespace USB_PDModule.Robustness
                             else
                             {
                                 valSR.UpdateTestResult(TestResult.FAIL);
-                                valSR.UpdateTestDesc(string.Format("UUT failed to send {0} message at packet index{1}", MsgType.Accept_Msg, SoftRestMsg.ActualGlobalIndex));
+                                valSR.UpdateTestDesc(string.Format("UUT failed to send {0} message at packet index{1}", MsgType.Accept_Msg.DeclaredName(), SoftRestMsg.ActualGlobalIndex));
                                 valSR.MapPacketDetails(SoftRestMsg);
                             }
                         }

@@ -39,7 +39,7 @@ namespace USB_PDModule.Robustness
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NA);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType));
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -95,11 +95,11 @@ namespace USB_PDModule.Robustness
                     // carry over into the next. All six are added to the overall result, even for
                     // steps that were skipped.
                     PDTestResult valGetInitCheck_As2 = new PDTestResult("Initial PD Contract Verification", "TC_2#1");
-                    PDTestResult valGetRev_As2 = new PDTestResult(MsgType.GetSourceCap + " Response Verification", "TC_2#2");
-                    PDTestResult valGetCountry_As3 = new PDTestResult(MsgType.Get_Country_Codes + " Response Verification", "TC_2#3");
-                    PDTestResult valGetStatus_As4 = new PDTestResult(MsgType.Get_PPS_Status + " Response Verification", "TC_2#4");
-                    PDTestResult valGetRev_As5 = new PDTestResult(MsgType.Get_SourceCap_Extended + " Response Verification", "TC_2#5");
-                    PDTestResult valGetStmStat_As6 = new PDTestResult(MsgType.Get_Status + " Response Verification", "TC_2#6");
+                    PDTestResult valGetRev_As2 = new PDTestResult(MsgType.GetSourceCap.DeclaredName() + " Response Verification", "TC_2#2");
+                    PDTestResult valGetCountry_As3 = new PDTestResult(MsgType.Get_Country_Codes.DeclaredName() + " Response Verification", "TC_2#3");
+                    PDTestResult valGetStatus_As4 = new PDTestResult(MsgType.Get_PPS_Status.DeclaredName() + " Response Verification", "TC_2#4");
+                    PDTestResult valGetRev_As5 = new PDTestResult(MsgType.Get_SourceCap_Extended.DeclaredName() + " Response Verification", "TC_2#5");
+                    PDTestResult valGetStmStat_As6 = new PDTestResult(MsgType.Get_Status.DeclaredName() + " Response Verification", "TC_2#6");
 
                     // Both capture lists come from port A only. A change in port would need to be
                     // made in every helper below, since they all read ObjCClinestreamer_PortA.
@@ -213,26 +213,26 @@ namespace USB_PDModule.Robustness
                                 valGetRev_As2.UpdateTestResult(TestResult.Failed);
                             }
 
-                            valGetRev_As2.UpdateTestDesc(string.Format("{0} responded with {1} message for Tester's {2} message at packet index {3}.", OriginType.UUT, Source_Cap.msgType, MsgType.GetSourceCap, Source_Cap.ActualGlobalIndex));
+                            valGetRev_As2.UpdateTestDesc(string.Format("{0} responded with {1} message for Tester's {2} message at packet index {3}.", OriginType.UUT.DeclaredName(), Source_Cap.msgType.DeclaredName(), MsgType.GetSourceCap.DeclaredName(), Source_Cap.ActualGlobalIndex));
                             valGetRev_As2.MapPacketDetails(Source_Cap);
 
 
                         }
                         else
                         {
-                            valGetRev_As2.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message", OriginType.UUT, MsgType.GetSourceCap));
+                            valGetRev_As2.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message", OriginType.UUT.DeclaredName(), MsgType.GetSourceCap.DeclaredName()));
                             valGetRev_As2.UpdateTestResult(TestResult.Failed);
                         }
                     }
                     else
                     {
-                        valGetRev_As2.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message", OriginType.UUT, MsgType.GetSourceCap));
+                        valGetRev_As2.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message", OriginType.UUT.DeclaredName(), MsgType.GetSourceCap.DeclaredName()));
                         valGetRev_As2.UpdateTestResult(TestResult.Failed);
                     }
                 }
                 else
                 {
-                    valGetRev_As2.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester, MsgType.GetSourceCap));
+                    valGetRev_As2.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester.DeclaredName(), MsgType.GetSourceCap.DeclaredName()));
                     valGetRev_As2.UpdateTestResult(TestResult.NotInitiated);
                 }
             }
@@ -270,24 +270,24 @@ namespace USB_PDModule.Robustness
                             // the device.
                             bValidationStatus = (pd_Status.msgType == MsgType.Status || pd_Status.msgType == MsgType.Not_Supported) && !pd_Status.IsTesterMsg;
                             valGetStatus_As6.UpdateTestResult(bValidationStatus ? TestResult.Passed: TestResult.Failed);
-                            valGetStatus_As6.UpdateTestDesc(string.Format("{0} responded with {1} message for Tester's {2} message at packet index {3}", OriginType.UUT, pd_Status.msgType, MsgType.Get_Status, pd_Status.ActualGlobalIndex));
+                            valGetStatus_As6.UpdateTestDesc(string.Format("{0} responded with {1} message for Tester's {2} message at packet index {3}", OriginType.UUT.DeclaredName(), pd_Status.msgType.DeclaredName(), MsgType.Get_Status.DeclaredName(), pd_Status.ActualGlobalIndex));
                             valGetStatus_As6.MapPacketDetails(pd_Status);
                         }
                         else
                         {
-                            valGetStatus_As6.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message", OriginType.UUT, MsgType.Get_Status));
+                            valGetStatus_As6.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message", OriginType.UUT.DeclaredName(), MsgType.Get_Status.DeclaredName()));
                             valGetStatus_As6.UpdateTestResult(TestResult.Failed);
                         }
                     }
                     else
                     {
-                        valGetStatus_As6.UpdateTestDesc(string.Format("{0}  failed to respond for Tester's {1} message", OriginType.UUT, MsgType.Get_Status));
+                        valGetStatus_As6.UpdateTestDesc(string.Format("{0}  failed to respond for Tester's {1} message", OriginType.UUT.DeclaredName(), MsgType.Get_Status.DeclaredName()));
                         valGetStatus_As6.UpdateTestResult(TestResult.Failed);
                     }
                 }                
                 else
                 {
-                    valGetStatus_As6.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester, MsgType.Get_Status));
+                    valGetStatus_As6.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester.DeclaredName(), MsgType.Get_Status.DeclaredName()));
                     valGetStatus_As6.UpdateTestResult(TestResult.NotInitiated);
                 }
             }
@@ -331,12 +331,12 @@ namespace USB_PDModule.Robustness
                             {
                                 bValidationStatus = Src_Cap_Ext.msgType == MsgType.SourceCap_Extended && !Src_Cap_Ext.IsTesterMsg;
                                 valGetRev_As5.UpdateTestResult(bValidationStatus ? TestResult.Passed: TestResult.Failed);
-                                valGetRev_As5.UpdateTestDesc(string.Format("{0} responded with {1} message for Tester's {2} message at packet index {3}", OriginType.UUT, Src_Cap_Ext.msgType, MsgType.Get_SourceCap_Extended, Src_Cap_Ext.ActualGlobalIndex));
+                                valGetRev_As5.UpdateTestDesc(string.Format("{0} responded with {1} message for Tester's {2} message at packet index {3}", OriginType.UUT.DeclaredName(), Src_Cap_Ext.msgType.DeclaredName(), MsgType.Get_SourceCap_Extended.DeclaredName(), Src_Cap_Ext.ActualGlobalIndex));
                                 valGetRev_As5.MapPacketDetails(Src_Cap_Ext);
                             }
                             else
                             {
-                                valGetRev_As5.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message", OriginType.UUT, MsgType.Get_SourceCap_Extended));
+                                valGetRev_As5.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message", OriginType.UUT.DeclaredName(), MsgType.Get_SourceCap_Extended.DeclaredName()));
                                 valGetRev_As5.UpdateTestResult(TestResult.Failed);
                                 valGetRev_As5.MapPacketDetails(GetSrcCap_Ext);
                             }
@@ -345,20 +345,20 @@ namespace USB_PDModule.Robustness
                         {
                             // This message points at the tester's request packet, since the device
                             // sent no reply packet to point at.
-                            valGetRev_As5.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message at packet index {2}.", OriginType.UUT, MsgType.Get_SourceCap_Extended, GetSrcCap_Ext.ActualGlobalIndex));
+                            valGetRev_As5.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message at packet index {2}.", OriginType.UUT.DeclaredName(), MsgType.Get_SourceCap_Extended.DeclaredName(), GetSrcCap_Ext.ActualGlobalIndex));
                             valGetRev_As5.UpdateTestResult(TestResult.Failed);
                             valGetRev_As5.MapPacketDetails(GetSrcCap_Ext);
                         }
                     }
                     else
                     {
-                        valGetRev_As5.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester, MsgType.Get_SourceCap_Extended));
+                        valGetRev_As5.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester.DeclaredName(), MsgType.Get_SourceCap_Extended.DeclaredName()));
                         valGetRev_As5.UpdateTestResult(TestResult.NotInitiated);
                     }
                 }
                 else
                 {
-                    valGetRev_As5.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester, MsgType.Get_SourceCap_Extended));
+                    valGetRev_As5.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester.DeclaredName(), MsgType.Get_SourceCap_Extended.DeclaredName()));
                     valGetRev_As5.UpdateTestResult(TestResult.NotInitiated);
                 }
             }
@@ -399,32 +399,32 @@ namespace USB_PDModule.Robustness
                                 // came from the device.
                                 bValidationStatus = (PPS_Status.msgType == MsgType.PPS_Status || PPS_Status.msgType == MsgType.Not_Supported) && !PPS_Status.IsTesterMsg;
                                 valGetStatusMsg_As4.UpdateTestResult(bValidationStatus ? TestResult.Passed: TestResult.Failed);
-                                valGetStatusMsg_As4.UpdateTestDesc(string.Format("{0} responded with {1} message for Tester's {2} message at packet index {3}", OriginType.UUT, PPS_Status.msgType, MsgType.Get_PPS_Status, PPS_Status.ActualGlobalIndex));
+                                valGetStatusMsg_As4.UpdateTestDesc(string.Format("{0} responded with {1} message for Tester's {2} message at packet index {3}", OriginType.UUT.DeclaredName(), PPS_Status.msgType.DeclaredName(), MsgType.Get_PPS_Status.DeclaredName(), PPS_Status.ActualGlobalIndex));
                                 valGetStatusMsg_As4.MapPacketDetails(PPS_Status);
                             }
                             else
                             {
-                                valGetStatusMsg_As4.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message at packet index {2}.", OriginType.UUT, MsgType.Get_PPS_Status, Get_PPS_Status.ActualGlobalIndex));
+                                valGetStatusMsg_As4.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message at packet index {2}.", OriginType.UUT.DeclaredName(), MsgType.Get_PPS_Status.DeclaredName(), Get_PPS_Status.ActualGlobalIndex));
                                 valGetStatusMsg_As4.UpdateTestResult(TestResult.Failed);
                                 valGetStatusMsg_As4.MapPacketDetails(Get_PPS_Status);
                             }
                         }
                         else
                         {
-                            valGetStatusMsg_As4.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message at packet index {2}.", OriginType.UUT, MsgType.Get_PPS_Status, Get_PPS_Status.ActualGlobalIndex));
+                            valGetStatusMsg_As4.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message at packet index {2}.", OriginType.UUT.DeclaredName(), MsgType.Get_PPS_Status.DeclaredName(), Get_PPS_Status.ActualGlobalIndex));
                             valGetStatusMsg_As4.UpdateTestResult(TestResult.Failed);
                             valGetStatusMsg_As4.MapPacketDetails(Get_PPS_Status);
                         }
                     }
                     else
                     {
-                        valGetStatusMsg_As4.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester, MsgType.Get_PPS_Status));
+                        valGetStatusMsg_As4.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester.DeclaredName(), MsgType.Get_PPS_Status.DeclaredName()));
                         valGetStatusMsg_As4.UpdateTestResult(TestResult.NotInitiated);
                     }
                 }
                 else
                 {
-                    valGetStatusMsg_As4.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester, MsgType.Get_PPS_Status));
+                    valGetStatusMsg_As4.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester.DeclaredName(), MsgType.Get_PPS_Status.DeclaredName()));
                     valGetStatusMsg_As4.UpdateTestResult(TestResult.NotInitiated);
                 }
             }
@@ -466,32 +466,32 @@ namespace USB_PDModule.Robustness
                                 // came from the device.
                                 bValidationStatus = (Country_Info.msgType == MsgType.Country_Info || Country_Info.msgType == MsgType.Not_Supported) && !Country_Info.IsTesterMsg;
                                 valGetRev_As3.UpdateTestResult(bValidationStatus ? TestResult.Passed : TestResult.Failed);
-                                valGetRev_As3.UpdateTestDesc(string.Format("{0} responded with {1} message for Tester's {2} message at packet index {3}", OriginType.UUT, Country_Info.msgType, MsgType.Get_Country_Codes, Country_Info.ActualGlobalIndex));
+                                valGetRev_As3.UpdateTestDesc(string.Format("{0} responded with {1} message for Tester's {2} message at packet index {3}", OriginType.UUT.DeclaredName(), Country_Info.msgType.DeclaredName(), MsgType.Get_Country_Codes.DeclaredName(), Country_Info.ActualGlobalIndex));
                                 valGetRev_As3.MapPacketDetails(Country_Info);
                             }
                             else
                             {
-                                valGetRev_As3.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message at packet index {2}.", OriginType.UUT, MsgType.Get_Country_Codes, Get_Country_Codes.ActualGlobalIndex));
+                                valGetRev_As3.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message at packet index {2}.", OriginType.UUT.DeclaredName(), MsgType.Get_Country_Codes.DeclaredName(), Get_Country_Codes.ActualGlobalIndex));
                                 valGetRev_As3.UpdateTestResult(TestResult.Failed);
                                 valGetRev_As3.MapPacketDetails(Get_Country_Codes);
                             }
                         }
                         else
                         {
-                            valGetRev_As3.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message at packet index {2}.", OriginType.UUT, MsgType.Get_Country_Codes, Get_Country_Codes.ActualGlobalIndex));
+                            valGetRev_As3.UpdateTestDesc(string.Format("{0} failed to respond for Tester's {1} message at packet index {2}.", OriginType.UUT.DeclaredName(), MsgType.Get_Country_Codes.DeclaredName(), Get_Country_Codes.ActualGlobalIndex));
                             valGetRev_As3.UpdateTestResult(TestResult.Failed);
                             valGetRev_As3.MapPacketDetails(Get_Country_Codes);
                         }
                     }
                     else
                     {
-                        valGetRev_As3.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester, MsgType.Get_Country_Codes));
+                        valGetRev_As3.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester.DeclaredName(), MsgType.Get_Country_Codes.DeclaredName()));
                         valGetRev_As3.UpdateTestResult(TestResult.NotInitiated);
                     }
                 }
                 else
                 {
-                    valGetRev_As3.UpdateTestDesc(string.Format("Tester failed to initiate {0} message", MsgType.Get_Country_Codes));
+                    valGetRev_As3.UpdateTestDesc(string.Format("Tester failed to initiate {0} message", MsgType.Get_Country_Codes.DeclaredName()));
                     valGetRev_As3.UpdateTestResult(TestResult.NotInitiated);
                 }
             }
@@ -541,20 +541,20 @@ namespace USB_PDModule.Robustness
                                 if (Accept != null && Accept.msgType == MsgType.Accept_)
                                 {
                                     objTestRes_As2.UpdateTestResult(TestResult.Passed);
-                                    objTestRes_As2.UpdateTestDesc(string.Format("{0} send {1} message at packet index {2}.", OriginType.UUT, MsgType.Accept_, Accept.ActualGlobalIndex));
+                                    objTestRes_As2.UpdateTestDesc(string.Format("{0} send {1} message at packet index {2}.", OriginType.UUT.DeclaredName(), MsgType.Accept_.DeclaredName(), Accept.ActualGlobalIndex));
                                     objTestRes_As2.MapPacketDetails(Accept);
                                 }
                                 else
                                 {
                                     objTestRes_As2.UpdateTestResult(TestResult.Failed);
-                                    objTestRes_As2.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index {2}", OriginType.UUT, MsgType.Accept_, Sink_Request.ActualGlobalIndex));
+                                    objTestRes_As2.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index {2}", OriginType.UUT.DeclaredName(), MsgType.Accept_.DeclaredName(), Sink_Request.ActualGlobalIndex));
                                     objTestRes_As2.MapPacketDetails(Sink_Request);
                                 }
                             }
                             else
                             {
                                 objTestRes_As2.UpdateTestResult(TestResult.Failed);
-                                objTestRes_As2.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index {2}", OriginType.UUT, MsgType.Request_, GoodCRC.ActualGlobalIndex));
+                                objTestRes_As2.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index {2}", OriginType.UUT.DeclaredName(), MsgType.Request_.DeclaredName(), GoodCRC.ActualGlobalIndex));
                                 objTestRes_As2.MapPacketDetails(GoodCRC);
                             }
 
@@ -564,7 +564,7 @@ namespace USB_PDModule.Robustness
                             // A missing GoodCRC at the start is counted as the tester's failure,
                             // so the result is NotInitiated, not Failed.
                             objTestRes_As2.UpdateTestResult(TestResult.NotInitiated);
-                            objTestRes_As2.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index {2}", OriginType.Tester, MsgType.Good_CRC, GetSrcCap.GlobalSpIndex));
+                            objTestRes_As2.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index {2}", OriginType.Tester.DeclaredName(), MsgType.Good_CRC.DeclaredName(), GetSrcCap.GlobalSpIndex));
                         }
                     }
                 }

@@ -33,7 +33,7 @@ namespace USB_PDModule.Robustness
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NA);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType), -1);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType.DeclaredName()), -1);
                 }
             }
             catch (Exception ex)
@@ -223,7 +223,7 @@ namespace USB_PDModule.Robustness
                         if (deltaTime > 25.0*0.001)
                         {
                             valAssertion5.UpdateTestResult(TestResult.Warning);
-                            valAssertion5.UpdateTestDesc(string.Format("{0} Message is not within 25ms.Kindly verify trace and confirm failure", hardRestMsg.msgType));
+                            valAssertion5.UpdateTestDesc(string.Format("{0} Message is not within 25ms.Kindly verify trace and confirm failure", hardRestMsg.msgType.DeclaredName()));
                             valAssertion5.MapPacketDetails(hardRestMsg);
                         }
                         else
@@ -284,26 +284,26 @@ namespace USB_PDModule.Robustness
                             else
                                 valAssertion8.UpdateTestResult(TestResult.Fail);
 
-                            valAssertion8.UpdateTestDesc(string.Format("UUT responded with {0} message for Tester's {1} message at packet index {2}", msg2.msgType, MsgType.DR_Swap, msg2.ActualGlobalIndex));
+                            valAssertion8.UpdateTestDesc(string.Format("UUT responded with {0} message for Tester's {1} message at packet index {2}", msg2.msgType.DeclaredName(), MsgType.DR_Swap.DeclaredName(), msg2.ActualGlobalIndex));
                             valAssertion8.MapPacketDetails(msg2);
                         }
                         else
                         {
-                            valAssertion8.UpdateTestDesc(string.Format("UUT failed to respond for Tester's {0} message at packet index {1}", MsgType.DR_Swap, msg1.ActualGlobalIndex));
+                            valAssertion8.UpdateTestDesc(string.Format("UUT failed to respond for Tester's {0} message at packet index {1}", MsgType.DR_Swap.DeclaredName(), msg1.ActualGlobalIndex));
                             valAssertion8.UpdateTestResult(TestResult.Fail);
                             valAssertion8.MapPacketDetails(msg1);
                         }
                     }
                     else
                     {
-                        valAssertion8.UpdateTestDesc(string.Format("UUT failed to respond for Tester's {0} messageat packet index {1}", MsgType.DR_Swap, msg1.ActualGlobalIndex));
+                        valAssertion8.UpdateTestDesc(string.Format("UUT failed to respond for Tester's {0} messageat packet index {1}", MsgType.DR_Swap.DeclaredName(), msg1.ActualGlobalIndex));
                         valAssertion8.UpdateTestResult(TestResult.Fail);
                         valAssertion8.MapPacketDetails(msg1);
                     }
                 }
                 else
                 {
-                    valAssertion8.UpdateTestDesc(string.Format("Tester failed to initiate {0} message", MsgType.DR_Swap));
+                    valAssertion8.UpdateTestDesc(string.Format("Tester failed to initiate {0} message", MsgType.DR_Swap.DeclaredName()));
                     valAssertion8.UpdateTestResult(TestResult.Warning);
                 }
             }
@@ -379,7 +379,7 @@ namespace USB_PDModule.Robustness
                         else
                         {
                             valtReqMsg.UpdateTestDesc(
-                            string.Format("UUT did not send the {0} message.Please check the trace and confirm the failure",MsgType.Source_Capabilities));
+                            string.Format("UUT did not send the {0} message.Please check the trace and confirm the failure",MsgType.Source_Capabilities.DeclaredName()));
                             valtReqMsg.UpdateTestResult(TestResult.Fail);
                         }
                     }
@@ -494,7 +494,7 @@ namespace USB_PDModule.Robustness
                 else
                 {
                     valtReqMsg.UpdateTestDesc(
-                    string.Format("UUT did not send the {0} message.Please check the trace and confirm the failure", MsgType.Source_Capabilities));
+                    string.Format("UUT did not send the {0} message.Please check the trace and confirm the failure", MsgType.Source_Capabilities.DeclaredName()));
                     valtReqMsg.UpdateTestResult(TestResult.Fail);
                 }
                 

@@ -43,7 +43,7 @@ namespace USB_PDModule.Robustness
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.TR_NOT_APPLICABLE);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType));
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -96,7 +96,7 @@ namespace USB_PDModule.Robustness
                 {
                     #region create Iteration test results
                     PDTestResult m_Iteration = new PDTestResult(string.Format("Test Procedure Iteration {0}", i), "");
-                    PDTestResult m_SubAssertion1 = new PDTestResult(string.Format("PD contract and {0} Response Verification without Request", MsgType.PD_CTRL_MSG_GET_SRC_CAP), "TC_4#1");
+                    PDTestResult m_SubAssertion1 = new PDTestResult(string.Format("PD contract and {0} Response Verification without Request", MsgType.PD_CTRL_MSG_GET_SRC_CAP.DeclaredName()), "TC_4#1");
                     PDTestResult m_SubAssertion2 = new PDTestResult("Hard Reset Timing Verification", "TC_4#2");
                     PDTestResult m_SubAssertion3 = new PDTestResult("Post-Hard Reset PD Contract Verification", "TC_4#3");
                     PDTestResult m_SubAssertion4 = new PDTestResult("Post-Recovery VBUS Stability Verification", "TC_4#4");
@@ -307,7 +307,7 @@ namespace USB_PDModule.Robustness
                                         // The description names the AMS the contract was found in.
                                         // This is either the hard reset AMS itself or the
                                         // Source_Capabilities AMS found after it.
-                                        retTestRes.UpdateTestDesc(string.Format("PD contract establishment after {0}", currentAMS.m_AMSName));
+                                        retTestRes.UpdateTestDesc(string.Format("PD contract establishment after {0}", currentAMS.m_AMSName.DeclaredName()));
                                     }
                                     else
                                     {
@@ -316,7 +316,7 @@ namespace USB_PDModule.Robustness
                                         // the last message that was present before the missing
                                         // PS_RDY.
                                         retTestRes.UpdateTestDesc(string.Format("UUT failed to send {0} mesaage at packet index {1}",
-                                         MsgType.PD_CTRL_MSG_PS_RDY, AcceptmsgObj.ActualGlobalIndex));
+                                         MsgType.PD_CTRL_MSG_PS_RDY.DeclaredName(), AcceptmsgObj.ActualGlobalIndex));
                                         retTestRes.MapPacketDetails(AcceptmsgObj);
                                     }
                                 }
@@ -324,7 +324,7 @@ namespace USB_PDModule.Robustness
                                 {
                                     retTestRes.UpdateTestResult(TestResult.TR_FAIL);
                                     retTestRes.UpdateTestDesc(string.Format("UUT failed to send {0} mesaage at packet index {1}",
-                                         MsgType.PD_CTRL_MSG_ACCEPT, reqPDMessageObj.ActualGlobalIndex));
+                                         MsgType.PD_CTRL_MSG_ACCEPT.DeclaredName(), reqPDMessageObj.ActualGlobalIndex));
                                     retTestRes.MapPacketDetails(reqPDMessageObj);
                                 }
                             }
@@ -335,12 +335,12 @@ namespace USB_PDModule.Robustness
                                 if (pdoIndex < 16)
                                 {
                                     retTestRes.UpdateTestDesc(string.Format("Tester failed to send {0} mesaage with PDO#1 at packet index {1}",
-                                     MsgType.PD_CTRL_MSG_REQ, srcCapPDMessageObj.ActualGlobalIndex));
+                                     MsgType.PD_CTRL_MSG_REQ.DeclaredName(), srcCapPDMessageObj.ActualGlobalIndex));
                                 }
                                 else
                                 {
                                     retTestRes.UpdateTestDesc(string.Format("Tester failed to send {0} mesaage with highest PDO at packet index {1}",
-                                     MsgType.PD_CTRL_MSG_REQ, srcCapPDMessageObj.ActualGlobalIndex));
+                                     MsgType.PD_CTRL_MSG_REQ.DeclaredName(), srcCapPDMessageObj.ActualGlobalIndex));
                                 }
                             }
                         }
@@ -350,7 +350,7 @@ namespace USB_PDModule.Robustness
                             // and points at the Source_Capabilities packet.
                             retTestRes.UpdateTestResult(TestResult.TR_INCOMPLETE);
                             retTestRes.UpdateTestDesc(string.Format("Tester failed to send {0} mesaage at packet index{1}",
-                             MsgType.PD_CTRL_MSG_REQ, srcCapPDMessageObj.ActualGlobalIndex));
+                             MsgType.PD_CTRL_MSG_REQ.DeclaredName(), srcCapPDMessageObj.ActualGlobalIndex));
                             retTestRes.MapPacketDetails(srcCapPDMessageObj);
                         }
                     }
@@ -358,7 +358,7 @@ namespace USB_PDModule.Robustness
                     {
                         retTestRes.UpdateTestResult(TestResult.TR_FAIL);
                         retTestRes.UpdateTestDesc(string.Format("UUT failed to send {0} mesaage.",
-                         MsgType.PD_DATA_MSG_SRC_CAP));
+                         MsgType.PD_DATA_MSG_SRC_CAP.DeclaredName()));
                     }
                 }
                 else
@@ -490,7 +490,7 @@ namespace USB_PDModule.Robustness
                                         {
                                             valassertion1.UpdateTestResult(TestResult.TR_INCOMPLETE);
                                             valassertion1.UpdateTestDesc(string.Format("Tester sent {0} message for UUT's {1} message at packet index {2}",
-                                           MsgType.PD_CTRL_MSG_REQ, MsgType.PD_DATA_MSG_SRC_CAP, testmsg.ActualGlobalIndex));
+                                           MsgType.PD_CTRL_MSG_REQ.DeclaredName(), MsgType.PD_DATA_MSG_SRC_CAP.DeclaredName(), testmsg.ActualGlobalIndex));
                                             valassertion1.MapPacketDetails(testmsg);
                                         }
                                     }
@@ -500,7 +500,7 @@ namespace USB_PDModule.Robustness
                                         // passes, as when there is no third element at all.
                                         valassertion1.UpdateTestResult(TestResult.TR_PASS);
                                         valassertion1.UpdateTestDesc(string.Format("After receiving {0} for tester's {1} message, tester did not initiate request message at packet index {2}",
-                                       MsgType.PD_DATA_MSG_SRC_CAP, MsgType.PD_CTRL_MSG_GET_SRC_CAP, uutPDMsg.ActualGlobalIndex));
+                                       MsgType.PD_DATA_MSG_SRC_CAP.DeclaredName(), MsgType.PD_CTRL_MSG_GET_SRC_CAP.DeclaredName(), uutPDMsg.ActualGlobalIndex));
                                         valassertion1.MapPacketDetails(uutPDMsg);
                                     }
 
@@ -509,14 +509,14 @@ namespace USB_PDModule.Robustness
                                 {
                                     valassertion1.UpdateTestResult(TestResult.TR_PASS);
                                     valassertion1.UpdateTestDesc(string.Format("After receiving {0} message, tester did not initiate request message at packet index {1}",
-                                   MsgType.PD_DATA_MSG_SRC_CAP, uutPDMsg.ActualGlobalIndex));
+                                   MsgType.PD_DATA_MSG_SRC_CAP.DeclaredName(), uutPDMsg.ActualGlobalIndex));
                                     valassertion1.MapPacketDetails(uutPDMsg);
                                 }
                             }
                             else
                             {
                                 valassertion1.UpdateTestDesc(string.Format("UUT responded with {0} message for Tester's {1} messageat packet index {2}",
-                              uutPDMsg.msgType, MsgType.PD_CTRL_MSG_GET_SRC_CAP, uutPDMsg.ActualGlobalIndex));
+                              uutPDMsg.msgType.DeclaredName(), MsgType.PD_CTRL_MSG_GET_SRC_CAP.DeclaredName(), uutPDMsg.ActualGlobalIndex));
                                 valassertion1.UpdateTestResult(TestResult.TR_FAIL);
                                 valassertion1.MapPacketDetails(uutPDMsg);
                             }
@@ -524,7 +524,7 @@ namespace USB_PDModule.Robustness
                         else
                         {
                             valassertion1.UpdateTestDesc(string.Format("UUT failed to respond {0} for Tester's {1} message at packet index {2}",
-                              MsgType.PD_DATA_MSG_SRC_CAP, MsgType.PD_CTRL_MSG_GET_SRC_CAP, UUtsourcecap.ActualGlobalIndex));
+                              MsgType.PD_DATA_MSG_SRC_CAP.DeclaredName(), MsgType.PD_CTRL_MSG_GET_SRC_CAP.DeclaredName(), UUtsourcecap.ActualGlobalIndex));
                             valassertion1.UpdateTestResult(TestResult.TR_FAIL);
                             valassertion1.MapPacketDetails(UUtsourcecap);
 
@@ -533,14 +533,14 @@ namespace USB_PDModule.Robustness
                     else
                     {
                         valassertion1.UpdateTestDesc(string.Format("UUT failed to respond for Tester's {0} message",
-                          MsgType.PD_CTRL_MSG_GET_SRC_CAP));
+                          MsgType.PD_CTRL_MSG_GET_SRC_CAP.DeclaredName()));
                         valassertion1.UpdateTestResult(TestResult.TR_FAIL);
                     }
                 }
                 else
                 {
                     valassertion1.UpdateTestDesc(string.Format("Tester failed to initiate {0} message",
-                       MsgType.PD_CTRL_MSG_GET_SRC_CAP));
+                       MsgType.PD_CTRL_MSG_GET_SRC_CAP.DeclaredName()));
                     valassertion1.UpdateTestResult(TestResult.TR_INCOMPLETE);
                 }
             }

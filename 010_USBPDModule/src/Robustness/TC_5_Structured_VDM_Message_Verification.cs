@@ -43,7 +43,7 @@ namespace USB_PDModule.Robustness
         else
         {
           ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-          ObjTestResults.UpdateTestDesc($"This test case is not applicable for DUTType - {ModuleHelper.DUTType} ",-1);
+          ObjTestResults.UpdateTestDesc($"This test case is not applicable for DUTType - {ModuleHelper.DUTType.DeclaredName()} ",-1);
         }
       }
       catch (Exception e)
@@ -201,7 +201,7 @@ namespace USB_PDModule.Robustness
                 valAssertion1.UpdateTestResult(TestResult.Pass);
                 isValid = true;
                 //DR Swap PD Message verification start
-                valAssertion1.UpdateTestDesc($"UUT responded with {pdMsg.msgType} message for Tester's {MsgType.PR_Swap} message at paket index {pdMsg.ActualGlobalIndex}");
+                valAssertion1.UpdateTestDesc($"UUT responded with {pdMsg.msgType.DeclaredName()} message for Tester's {MsgType.PR_Swap.DeclaredName()} message at paket index {pdMsg.ActualGlobalIndex}");
                 valAssertion1.MapPacketDetails(pdMsg);
               }
               else if(pdMsg.msgType == MsgType.Accept || pdMsg.msgType == MsgType.Not_Supported)
@@ -209,7 +209,7 @@ namespace USB_PDModule.Robustness
                 // Accept or Not_Supported makes the assertion NotApplicable, and isValid stays
                 // false, so the VDM checks do not run.
                 valAssertion1.UpdateTestResult(TestResult.NotApplicable);
-                valAssertion1.UpdateTestDesc($"[{TestResult.NotApplicable}] UUT responded with {pdMsg.msgType} message for Tester's {MsgType.PR_Swap} message at paket index {pdMsg.ActualGlobalIndex}");
+                valAssertion1.UpdateTestDesc($"[{TestResult.NotApplicable.DeclaredName()}] UUT responded with {pdMsg.msgType.DeclaredName()} message for Tester's {MsgType.PR_Swap.DeclaredName()} message at paket index {pdMsg.ActualGlobalIndex}");
                 valAssertion1.MapPacketDetails(pdMsg);
               }
               else if (pdMsg.msgType == MsgType.Wait)
@@ -243,13 +243,13 @@ namespace USB_PDModule.Robustness
                             valAssertion1.UpdateTestResult(TestResult.Pass);
                             isValid = true;
                             //DR Swap PD Message verification start
-                            valAssertion1.UpdateTestDesc($"UUT responded with {pdMsg.msgType} message for Tester's {MsgType.PR_Swap} message at paket index {pdMsg.ActualGlobalIndex}");
+                            valAssertion1.UpdateTestDesc($"UUT responded with {pdMsg.msgType.DeclaredName()} message for Tester's {MsgType.PR_Swap.DeclaredName()} message at paket index {pdMsg.ActualGlobalIndex}");
                             break;
                           }
                           else if (pdMsg.msgType == MsgType.Wait)
                           {
                             valAssertion1.UpdateTestResult(TestResult.Fail);
-                            valAssertion1.UpdateTestDesc($"UUT responded with {pdMsg.msgType} message for Tester's {MsgType.PR_Swap} message at paket index {pdMsg.ActualGlobalIndex}");
+                            valAssertion1.UpdateTestDesc($"UUT responded with {pdMsg.msgType.DeclaredName()} message for Tester's {MsgType.PR_Swap.DeclaredName()} message at paket index {pdMsg.ActualGlobalIndex}");
                             continue;
                           }
                           else
@@ -257,14 +257,14 @@ namespace USB_PDModule.Robustness
                             // Any reply other than GoodCRC or Wait ends the search as
                             // NotApplicable.
                             valAssertion1.UpdateTestResult(TestResult.NotApplicable);
-                            valAssertion1.UpdateTestDesc($"[{TestResult.NotApplicable}] UUT responded with {pdMsg.msgType} message for Tester's {MsgType.PR_Swap} message at paket index {pdMsg.ActualGlobalIndex}");
+                            valAssertion1.UpdateTestDesc($"[{TestResult.NotApplicable.DeclaredName()}] UUT responded with {pdMsg.msgType.DeclaredName()} message for Tester's {MsgType.PR_Swap.DeclaredName()} message at paket index {pdMsg.ActualGlobalIndex}");
                             break;
                           }
                         }
                         else
                         {
                           valAssertion1.UpdateTestResult(TestResult.Fail);
-                          valAssertion1.UpdateTestDesc($"UUT failed to respond for Tester's {MsgType.PR_Swap} message at paket index {pdMsgs.ActualGlobalIndex}");
+                          valAssertion1.UpdateTestDesc($"UUT failed to respond for Tester's {MsgType.PR_Swap.DeclaredName()} message at paket index {pdMsgs.ActualGlobalIndex}");
                         }
                       }
                     }
@@ -282,13 +282,13 @@ namespace USB_PDModule.Robustness
                 {
                   // A Wait with no resend in the window fails.
                   valAssertion1.UpdateTestResult(TestResult.Fail);
-                  valAssertion1.UpdateTestDesc($"UUT responded with {pdMsg.msgType} message for Tester's {MsgType.PR_Swap} message at paket index {pdMsg.ActualGlobalIndex}");
+                  valAssertion1.UpdateTestDesc($"UUT responded with {pdMsg.msgType.DeclaredName()} message for Tester's {MsgType.PR_Swap.DeclaredName()} message at paket index {pdMsg.ActualGlobalIndex}");
                   valAssertion1.MapPacketDetails(pdMsg);
                 }
               }
               else
               {
-                valAssertion1.UpdateTestDesc($"UUT responded with {pdMsg.msgType} message for Tester's {MsgType.PR_Swap} message at paket index {pdMsg.ActualGlobalIndex}");
+                valAssertion1.UpdateTestDesc($"UUT responded with {pdMsg.msgType.DeclaredName()} message for Tester's {MsgType.PR_Swap.DeclaredName()} message at paket index {pdMsg.ActualGlobalIndex}");
                 valAssertion1.MapPacketDetails(pdMsg);
                 valAssertion1.UpdateTestResult(TestResult.Fail);
               }
@@ -296,13 +296,13 @@ namespace USB_PDModule.Robustness
             else
             {
               // Without a device reply, the packet index reported is the sequence start.
-              valAssertion1.UpdateTestDesc($"UUT failed to respond for Tester's {MsgType.PR_Swap} messageat packet index {curAms.GlobalStIndex}");
+              valAssertion1.UpdateTestDesc($"UUT failed to respond for Tester's {MsgType.PR_Swap.DeclaredName()} messageat packet index {curAms.GlobalStIndex}");
               valAssertion1.UpdateTestResult(TestResult.Fail);
             }
           }
           else
           {
-            valAssertion1.UpdateTestDesc($"Tester failed to initiate {MsgType.PR_Swap} message");
+            valAssertion1.UpdateTestDesc($"Tester failed to initiate {MsgType.PR_Swap.DeclaredName()} message");
             // A sequence with no reply element means the tester never completed its request, so
             // the result is Skip rather than Fail.
             valAssertion1.UpdateTestResult(TestResult.Skip);
@@ -364,7 +364,7 @@ namespace USB_PDModule.Robustness
                 {
                   respMsg = stucturAckMsg;
                   valTestResult.UpdateTestResult(TestResult.Pass);
-                  valTestResult.UpdateTestDesc($"{OriginType.DUT} responded with {VDM_CMD_Type.ACK} for tester's {vdmCmd} message at packet index {stucturAckMsg.ActualGlobalIndex}");
+                  valTestResult.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} responded with {VDM_CMD_Type.ACK.DeclaredName()} for tester's {vdmCmd.DeclaredName()} message at packet index {stucturAckMsg.ActualGlobalIndex}");
                   valTestResult.MapPacketDetails(stucturAckMsg);
                   isValid = true;
                 }
@@ -389,38 +389,38 @@ namespace USB_PDModule.Robustness
                     else
                       valTestResult.UpdateTestResult(TestResult.Fail);
 
-                    valTestResult.UpdateTestDesc($"{OriginType.DUT} responded with NAK and Modal operation field in Discover ID is set to {modalOpBit} at packet index {stucturAckMsg.ActualGlobalIndex}");
+                    valTestResult.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} responded with NAK and Modal operation field in Discover ID is set to {modalOpBit.DeclaredName()} at packet index {stucturAckMsg.ActualGlobalIndex}");
                     valTestResult.MapPacketDetails(stucturAckMsg);
                   }
                 }
                 else
                 {
                   valTestResult.UpdateTestResult(TestResult.Fail);
-                  valTestResult.UpdateTestDesc($"{OriginType.DUT} failed to respond for {vdmCmd} message at packet index {stucturVDMMs.ActualGlobalIndex}");
+                  valTestResult.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} failed to respond for {vdmCmd.DeclaredName()} message at packet index {stucturVDMMs.ActualGlobalIndex}");
                 }
               }
               else
               {
                 valTestResult.UpdateTestResult(TestResult.Fail);
-                valTestResult.UpdateTestDesc($"{OriginType.DUT} failed to respond for Tester's {vdmCmd} message at packet index {stucturVDMMs.ActualGlobalIndex}");
+                valTestResult.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} failed to respond for Tester's {vdmCmd.DeclaredName()} message at packet index {stucturVDMMs.ActualGlobalIndex}");
                 valTestResult.MapPacketDetails(stucturVDMMs);
               }
             }
             else
             {
               valTestResult.UpdateTestResult(TestResult.Fail);
-              valTestResult.UpdateTestDesc($"{OriginType.DUT} failed to respond for {vdmCmd} message at packet index {stucturVDMMs.ActualGlobalIndex}");
+              valTestResult.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} failed to respond for {vdmCmd.DeclaredName()} message at packet index {stucturVDMMs.ActualGlobalIndex}");
             }
           }
           else
           {
-            valTestResult.UpdateTestDesc($"{OriginType.TST} failed to send the {amsName} PD Message");
+            valTestResult.UpdateTestDesc($"{OriginType.TST.DeclaredName()} failed to send the {amsName.DeclaredName()} PD Message");
             valTestResult.UpdateTestResult(TestResult.Skip);
           }
         }
         else
         {
-          valTestResult.UpdateTestDesc($"{OriginType.TST} failed to send the {amsName} PD Message");
+          valTestResult.UpdateTestDesc($"{OriginType.TST.DeclaredName()} failed to send the {amsName.DeclaredName()} PD Message");
           valTestResult.UpdateTestResult(TestResult.Skip);
         }
       }
@@ -482,7 +482,7 @@ namespace USB_PDModule.Robustness
                     if (stucturAckMsg != null && stucturAckMsg.vdmCmdType == VDM_CMD_Type.ACK)
                     {
                       valAssertion4.UpdateTestResult(TestResult.Pass);
-                      valAssertion4.UpdateTestDesc($"{OriginType.DUT} responded with {stucturAckMsg.vdmCmdType} for Tester's {stucturVDMmsPD.vdmCmd} Message at packet index {stucturAckMsg.ActualGlobalIndex}");
+                      valAssertion4.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} responded with {stucturAckMsg.vdmCmdType.DeclaredName()} for Tester's {stucturVDMmsPD.vdmCmd.DeclaredName()} Message at packet index {stucturAckMsg.ActualGlobalIndex}");
                       valAssertion4.MapPacketDetails(stucturAckMsg);
 
                       // Set the test case iteration start index to the current mode AMS since same array is being
@@ -496,27 +496,27 @@ namespace USB_PDModule.Robustness
                     else
                     {
                       valAssertion4.UpdateTestResult(TestResult.Fail);
-                      valAssertion4.UpdateTestDesc($"{OriginType.DUT} failed to send {VDM_CMD_Type.ACK} for Tester's {AMSName.DiscMode_ResponderToInitiator} Message");
+                      valAssertion4.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} failed to send {VDM_CMD_Type.ACK.DeclaredName()} for Tester's {AMSName.DiscMode_ResponderToInitiator.DeclaredName()} Message");
                       valAssertion5.MapPacketDetails(stucturVDMmsPD);
                     }
                   }
                   else
                   {
                     valAssertion4.UpdateTestResult(TestResult.Skip);
-                    valAssertion4.UpdateTestDesc($"{OriginType.TST} send the {AMSName.DiscMode_ResponderToInitiator} message with SVID value, Exp:{discModeSVID.DecValue} and Obt:{svidVal} at packet index{stucturVDMmsPD.ActualGlobalIndex}");
+                    valAssertion4.UpdateTestDesc($"{OriginType.TST.DeclaredName()} send the {AMSName.DiscMode_ResponderToInitiator.DeclaredName()} message with SVID value, Exp:{discModeSVID.DecValue} and Obt:{svidVal} at packet index{stucturVDMmsPD.ActualGlobalIndex}");
                     valAssertion5.MapPacketDetails(stucturVDMmsPD);
                   }
                 }
                 else
                 {
-                  valAssertion4.UpdateTestDesc($"{OriginType.TST} failed to send the {AMSName.DiscMode_ResponderToInitiator} message");
+                  valAssertion4.UpdateTestDesc($"{OriginType.TST.DeclaredName()} failed to send the {AMSName.DiscMode_ResponderToInitiator.DeclaredName()} message");
                   valAssertion4.UpdateTestResult(TestResult.Skip);
                   valAssertion5.MapPacketDetails(stucturVDMmsPD);
                 }
               }
               else
               {
-                valAssertion4.UpdateTestDesc($"{OriginType.TST} failed to send the {AMSName.DiscMode_ResponderToInitiator} AMS");
+                valAssertion4.UpdateTestDesc($"{OriginType.TST.DeclaredName()} failed to send the {AMSName.DiscMode_ResponderToInitiator.DeclaredName()} AMS");
                 valAssertion4.UpdateTestResult(TestResult.Skip);
               }
               // The counter moves on even when this sequence was skipped or failed, so the next
@@ -569,39 +569,39 @@ namespace USB_PDModule.Robustness
               if (stucturAckMsg != null && stucturAckMsg.vdmCmdType == VDM_CMD_Type.ACK)
               {
                 valAssertion5.UpdateTestResult(TestResult.Pass);
-                valAssertion5.UpdateTestDesc($"{OriginType.DUT} responded with {stucturAckMsg.vdmCmdType} for Tester's {stucturVDMmsPD.vdmCmd} Message at packet index {stucturAckMsg.ActualGlobalIndex}");
+                valAssertion5.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} responded with {stucturAckMsg.vdmCmdType.DeclaredName()} for Tester's {stucturVDMmsPD.vdmCmd.DeclaredName()} Message at packet index {stucturAckMsg.ActualGlobalIndex}");
                 valAssertion5.MapPacketDetails(stucturAckMsg);
               }
               else
               {
                 valAssertion5.UpdateTestResult(TestResult.Fail);
-                valAssertion5.UpdateTestDesc($"{OriginType.DUT} failed to send {VDM_CMD_Type.ACK} for Tester's {stucturVDMmsPD.vdmCmd} Message");
+                valAssertion5.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} failed to send {VDM_CMD_Type.ACK.DeclaredName()} for Tester's {stucturVDMmsPD.vdmCmd.DeclaredName()} Message");
                 valAssertion5.MapPacketDetails(stucturVDMmsPD);
               }
             }
             else
             {
               valAssertion5.UpdateTestResult(TestResult.Fail);
-              valAssertion5.UpdateTestDesc($"{OriginType.DUT} failed to send {VDM_CMD_Type.ACK} for Tester's {stucturVDMmsPD.vdmCmd} Message");
+              valAssertion5.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} failed to send {VDM_CMD_Type.ACK.DeclaredName()} for Tester's {stucturVDMmsPD.vdmCmd.DeclaredName()} Message");
               valAssertion5.MapPacketDetails(stucturVDMmsPD);
             }
           }
           else
           {
             valAssertion5.UpdateTestResult(TestResult.Skip);
-            valAssertion5.UpdateTestDesc($"{OriginType.TST} send the {stucturVDMmsPD.vdmCmd} message with SVID value, Exp:{dpSvidElement.DecValue} and Obt:{svidVal} at packet index{stucturVDMmsPD.ActualGlobalIndex}");
+            valAssertion5.UpdateTestDesc($"{OriginType.TST.DeclaredName()} send the {stucturVDMmsPD.vdmCmd.DeclaredName()} message with SVID value, Exp:{dpSvidElement.DecValue} and Obt:{svidVal} at packet index{stucturVDMmsPD.ActualGlobalIndex}");
             valAssertion5.MapPacketDetails(stucturVDMmsPD);
           }
         }
         else
         {
-          valAssertion5.UpdateTestDesc($"{OriginType.TST} failed to send the {amsName} message");
+          valAssertion5.UpdateTestDesc($"{OriginType.TST.DeclaredName()} failed to send the {amsName.DeclaredName()} message");
           valAssertion5.UpdateTestResult(TestResult.Skip);
         }
       }
       else
       {
-        valAssertion5.UpdateTestDesc($"{OriginType.TST} failed to send the {amsName} AMS");
+        valAssertion5.UpdateTestDesc($"{OriginType.TST.DeclaredName()} failed to send the {amsName.DeclaredName()} AMS");
         valAssertion5.UpdateTestResult(TestResult.Skip);
       }
     }
@@ -631,7 +631,7 @@ namespace USB_PDModule.Robustness
               if (stucturAckMsg == null)
               {
                 valAssertion7.UpdateTestResult(TestResult.Pass);
-                valAssertion7.UpdateTestDesc($"{OriginType.DUT} did not responded for Tester's {VDM_CMD.Attention} Message at packet index {stucturVDMMs.ActualGlobalIndex}");
+                valAssertion7.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} did not responded for Tester's {VDM_CMD.Attention.DeclaredName()} Message at packet index {stucturVDMMs.ActualGlobalIndex}");
                 valAssertion7.MapPacketDetails(stucturVDMMs);
               }
               else
@@ -646,7 +646,7 @@ namespace USB_PDModule.Robustness
                 {
                   valAssertion7.UpdateTestResult(TestResult.Pass);
                 }
-                valAssertion7.UpdateTestDesc($"{OriginType.DUT} responded with {stucturAckMsg} for Tester's {VDM_CMD.Attention} Message at packet index {stucturAckMsg.ActualGlobalIndex}");
+                valAssertion7.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} responded with {stucturAckMsg} for Tester's {VDM_CMD.Attention.DeclaredName()} Message at packet index {stucturAckMsg.ActualGlobalIndex}");
                 valAssertion7.MapPacketDetails(stucturAckMsg);
               }
             }
@@ -654,19 +654,19 @@ namespace USB_PDModule.Robustness
             {
               // With no reply element at all, the device did not answer, which passes.
               valAssertion7.UpdateTestResult(TestResult.Pass);
-              valAssertion7.UpdateTestDesc($"{OriginType.DUT} did not responded for Tester's {VDM_CMD.Attention} Message at packet index {stucturVDMMs.ActualGlobalIndex}");
+              valAssertion7.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} did not responded for Tester's {VDM_CMD.Attention.DeclaredName()} Message at packet index {stucturVDMMs.ActualGlobalIndex}");
               valAssertion7.MapPacketDetails(stucturVDMMs);
             }
           }
           else
           {
-            valAssertion7.UpdateTestDesc($"{OriginType.TST} failed to send the {VDM_CMD.Attention} message");
+            valAssertion7.UpdateTestDesc($"{OriginType.TST.DeclaredName()} failed to send the {VDM_CMD.Attention.DeclaredName()} message");
             valAssertion7.UpdateTestResult(TestResult.Skip);
           }
         }
         else
         {
-          valAssertion7.UpdateTestDesc($"{OriginType.TST} failed to send the {AMSName.Attention_ResponderToInitiator} AMS");
+          valAssertion7.UpdateTestDesc($"{OriginType.TST.DeclaredName()} failed to send the {AMSName.Attention_ResponderToInitiator.DeclaredName()} AMS");
           valAssertion7.UpdateTestResult(TestResult.Skip);
         }
       }

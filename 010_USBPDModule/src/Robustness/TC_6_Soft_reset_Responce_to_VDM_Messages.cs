@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using NorveVo.AMS_validation;
+using AppFrameWork;
 
 namespace USB_PDModule.Robustness
 {
@@ -38,7 +39,7 @@ namespace USB_PDModule.Robustness
                 else
                 {
                     ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.NotApplicable);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", USB_PDModule.ModuleHelper.DUTType), -1);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", USB_PDModule.ModuleHelper.DUTType.DeclaredName()), -1);
                 }
             }
             catch (Exception ex)
@@ -258,7 +259,7 @@ namespace USB_PDModule.Robustness
                             if (vdmRespPdMsg != null && vdmRespPdMsg.msgType == SelvaDex.MsgType.Vendor_Defined && vdmRespPdMsg.vdmCmdType == SelvaDex.VDM_CMD_Type.ACK)
                             {
                                 valTestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                                valTestResult.UpdateTestDesc(string.Format("{0} responed with {1} for Tester's {2} message at packet index {3}", SelvaDex.OriginType.UUT, SelvaDex.VDM_CMD_Type.ACK, vdmCmd, vdmRespPdMsg.ActualGlobalIndex), -1);
+                                valTestResult.UpdateTestDesc(string.Format("{0} responed with {1} for Tester's {2} message at packet index {3}", SelvaDex.OriginType.UUT.DeclaredName(), SelvaDex.VDM_CMD_Type.ACK.DeclaredName(), vdmCmd.DeclaredName(), vdmRespPdMsg.ActualGlobalIndex), -1);
                                 // previousAMS advances only on Pass, so after a failed replay the
                                 // next replay in the same chain still names the last good AMS in
                                 // its warning text.
@@ -268,20 +269,20 @@ namespace USB_PDModule.Robustness
                             else
                             {
                                 valTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                valTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} for Tester's {2} message at packet index {3}", SelvaDex.OriginType.UUT, SelvaDex.VDM_CMD_Type.ACK, vdmCmd, pdMsg.ActualGlobalIndex), -1);
+                                valTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} for Tester's {2} message at packet index {3}", SelvaDex.OriginType.UUT.DeclaredName(), SelvaDex.VDM_CMD_Type.ACK.DeclaredName(), vdmCmd.DeclaredName(), pdMsg.ActualGlobalIndex), -1);
                                 valTestResult.MapPacketDetails(pdMsg, null, null);
                             }
                         }
                         else
                         {
                             valTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                            valTestResult.UpdateTestDesc(string.Format("{0} failed to respond for {1} message at packet index {2}", SelvaDex.OriginType.UUT, vdmCmd, pdMsg.ActualGlobalIndex), -1);
+                            valTestResult.UpdateTestDesc(string.Format("{0} failed to respond for {1} message at packet index {2}", SelvaDex.OriginType.UUT.DeclaredName(), vdmCmd.DeclaredName(), pdMsg.ActualGlobalIndex), -1);
                             valTestResult.MapPacketDetails(pdMsg, null, null);
                         }
                     }
                     else
                     {
-                        valTestResult.UpdateTestDesc(string.Format("{0} failed to send the {1} message", SelvaDex.OriginType.Tester, amsName), -1);
+                        valTestResult.UpdateTestDesc(string.Format("{0} failed to send the {1} message", SelvaDex.OriginType.Tester.DeclaredName(), amsName.DeclaredName()), -1);
                         valTestResult.UpdateTestResult(AppFrameWork.TestResult.Warning);
                     }
                 }
@@ -290,7 +291,7 @@ namespace USB_PDModule.Robustness
                     // previousAMS is dereferenced here even when no AMS was found; it must be
                     // non-null on entry, otherwise the exception is caught and logged and the
                     // result is left unchanged.
-                    valTestResult.UpdateTestDesc(string.Format("{0} failed to send the {1} message after {2} at packet index {3}", SelvaDex.OriginType.Tester, amsName, previousAMS.m_AMSName, previousAMS.GlobalSpIndex), -1);
+                    valTestResult.UpdateTestDesc(string.Format("{0} failed to send the {1} message after {2} at packet index {3}", SelvaDex.OriginType.Tester.DeclaredName(), amsName.DeclaredName(), previousAMS.m_AMSName.DeclaredName(), previousAMS.GlobalSpIndex), -1);
                     valTestResult.UpdateTestResult(AppFrameWork.TestResult.Warning);
                 }
             }
@@ -341,7 +342,7 @@ namespace USB_PDModule.Robustness
                             {
                                 sendsSoftReset = true;
                                 valTestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                                valTestResult.UpdateTestDesc(string.Format("{0} respond with {1} for UUT's {2} message at packet index {3}", SelvaDex.OriginType.UUT, SelvaDex.MsgType.Soft_Reset, vdmCmd, vdmRespPdMsg.ActualGlobalIndex), -1);
+                                valTestResult.UpdateTestDesc(string.Format("{0} respond with {1} for UUT's {2} message at packet index {3}", SelvaDex.OriginType.UUT.DeclaredName(), SelvaDex.MsgType.Soft_Reset.DeclaredName(), vdmCmd.DeclaredName(), vdmRespPdMsg.ActualGlobalIndex), -1);
                                 valTestResult.MapPacketDetails(vdmRespPdMsg, null, null);
                                 //checking Assertion2 for complete contract after SoftReset
                                 ObjValHelp.Validate_UUT_PDC_Check(valAssertion2, objCurrentIterationDetail, objAMS1);
@@ -354,13 +355,13 @@ namespace USB_PDModule.Robustness
                             {
                                 valTestResult.MapPacketDetails(pdMsg, null, null);
                                 valTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                valTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} for UUT's {2} message at packet index {3}", SelvaDex.OriginType.UUT, SelvaDex.MsgType.Soft_Reset, vdmCmd, pdMsg.ActualGlobalIndex), -1);
+                                valTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} for UUT's {2} message at packet index {3}", SelvaDex.OriginType.UUT.DeclaredName(), SelvaDex.MsgType.Soft_Reset.DeclaredName(), vdmCmd.DeclaredName(), pdMsg.ActualGlobalIndex), -1);
                             }
                         }
                         else
                         {
                             valTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                            valTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} for UUT's {2} message at packet index {3}", SelvaDex.OriginType.UUT, SelvaDex.MsgType.Soft_Reset, vdmCmd, pdMsg.ActualGlobalIndex), -1);
+                            valTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} for UUT's {2} message at packet index {3}", SelvaDex.OriginType.UUT.DeclaredName(), SelvaDex.MsgType.Soft_Reset.DeclaredName(), vdmCmd.DeclaredName(), pdMsg.ActualGlobalIndex), -1);
                             valTestResult.MapPacketDetails(pdMsg, null, null);
                         }
                     }
@@ -372,11 +373,11 @@ namespace USB_PDModule.Robustness
                         if (vdmCmd == SelvaDex.VDM_CMD.Discover_Identity)
                         {
                             valTestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                            valTestResult.UpdateTestDesc(string.Format("{0} did not send {1} message at packet index {2}", SelvaDex.OriginType.Tester, amsName, currentAMS.GlobalSpIndex), -1);
+                            valTestResult.UpdateTestDesc(string.Format("{0} did not send {1} message at packet index {2}", SelvaDex.OriginType.Tester.DeclaredName(), amsName.DeclaredName(), currentAMS.GlobalSpIndex), -1);
                         }
                         else
                         {
-                            valTestResult.UpdateTestDesc(string.Format("{0} failed to send the {1} message at packet index {2}", SelvaDex.OriginType.Tester, amsName, currentAMS.GlobalSpIndex), -1);
+                            valTestResult.UpdateTestDesc(string.Format("{0} failed to send the {1} message at packet index {2}", SelvaDex.OriginType.Tester.DeclaredName(), amsName.DeclaredName(), currentAMS.GlobalSpIndex), -1);
                             valTestResult.UpdateTestResult(AppFrameWork.TestResult.Warning);
                         }
                     }
@@ -388,11 +389,11 @@ namespace USB_PDModule.Robustness
                     if (vdmCmd == SelvaDex.VDM_CMD.Discover_Identity)
                     {
                         valTestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                        valTestResult.UpdateTestDesc(string.Format("{0} did not send {1} message at packet index {2}", SelvaDex.OriginType.Tester, amsName, currentAMS.GlobalSpIndex), -1);
+                        valTestResult.UpdateTestDesc(string.Format("{0} did not send {1} message at packet index {2}", SelvaDex.OriginType.Tester.DeclaredName(), amsName.DeclaredName(), currentAMS.GlobalSpIndex), -1);
                     }
                     else
                     {
-                        valTestResult.UpdateTestDesc(string.Format("{0} failed to send the {1} message at packet index {2}", SelvaDex.OriginType.Tester, amsName, currentAMS.GlobalSpIndex), -1);
+                        valTestResult.UpdateTestDesc(string.Format("{0} failed to send the {1} message at packet index {2}", SelvaDex.OriginType.Tester.DeclaredName(), amsName.DeclaredName(), currentAMS.GlobalSpIndex), -1);
                         valTestResult.UpdateTestResult(AppFrameWork.TestResult.Warning);
                     }
                 }

@@ -30,7 +30,7 @@ namespace USB_PDModule.Robustness
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NA);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType));
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType.DeclaredName()));
                 }
                 
             }
@@ -231,7 +231,7 @@ namespace USB_PDModule.Robustness
                     {
                         if (uutSendPDMsg.msgType == MsgType.Dot_Extended_MessageHeader && uutSendPDMsg.msgTypeSec == MsgTypeSec.EPR_Mode_EnterSucceeded)
                         {
-                            valAssertion3.UpdateTestDesc($"{OriginType.Src} sent Enter_Mode(Enter Succeeded) message at protocol index {uutSendPDMsg.ActualGlobalIndex}");
+                            valAssertion3.UpdateTestDesc($"{OriginType.Src.DeclaredName()} sent Enter_Mode(Enter Succeeded) message at protocol index {uutSendPDMsg.ActualGlobalIndex}");
                             valAssertion3.UpdateTestResult(TestResult.Pass);
                             enterStatus = true;
                             // EPR source caps are checked only after Enter Succeeded is confirmed.
@@ -240,22 +240,22 @@ namespace USB_PDModule.Robustness
                         }
                         else
                         {
-                            valAssertion3.UpdateTestDesc($"{OriginType.Src} sent {uutSendPDMsg.msgType} - {uutSendPDMsg.msgTypeSec} " +
-                                    $"at protocol index {uutSendPDMsg.ActualGlobalIndex} but expected is {MsgType.Dot_Extended_MessageHeader} - {MsgTypeSec.EPR_Mode_EnterSucceeded}");
+                            valAssertion3.UpdateTestDesc($"{OriginType.Src.DeclaredName()} sent {uutSendPDMsg.msgType.DeclaredName()} - {uutSendPDMsg.msgTypeSec.DeclaredName()} " +
+                                    $"at protocol index {uutSendPDMsg.ActualGlobalIndex} but expected is {MsgType.Dot_Extended_MessageHeader.DeclaredName()} - {MsgTypeSec.EPR_Mode_EnterSucceeded.DeclaredName()}");
                             valAssertion3.UpdateTestResult(TestResult.Fail);
                         }
                         valAssertion3.MapPacketDetails(uutSendPDMsg);
                     }
                     else
                     {
-                        valAssertion3.UpdateTestDesc($"{OriginType.Src} failed to send the Enter_Mode(Enter Succeeded) message at protocol index {uutEPREnter.ActualGlobalIndex}");
+                        valAssertion3.UpdateTestDesc($"{OriginType.Src.DeclaredName()} failed to send the Enter_Mode(Enter Succeeded) message at protocol index {uutEPREnter.ActualGlobalIndex}");
                         valAssertion3.UpdateTestResult(TestResult.Fail);
                         valAssertion3.MapPacketDetails(uutEPREnter);
                     }
                 }
                 else
                 {
-                    valAssertion3.UpdateTestDesc($"{OriginType.Src} failed to send the Enter_Mode(Enter Succeeded) message at protocol index {uutEPREnter.ActualGlobalIndex}");
+                    valAssertion3.UpdateTestDesc($"{OriginType.Src.DeclaredName()} failed to send the Enter_Mode(Enter Succeeded) message at protocol index {uutEPREnter.ActualGlobalIndex}");
                     valAssertion3.UpdateTestResult(TestResult.Fail);
                     valAssertion3.MapPacketDetails(uutEPREnter);
 
@@ -305,27 +305,27 @@ namespace USB_PDModule.Robustness
                                 // is overwritten by this result.
                                 srcEnterStatus = uutEPREnter.msgType == MsgType.Dot_Extended_MessageHeader && uutEPREnter.msgTypeSec == MsgTypeSec.EPR_Mode_EnterAcknowledged;
                                 valAssertion2.UpdateTestResult(srcEnterStatus? TestResult.Pass:TestResult.Fail);
-                                valAssertion2.UpdateTestDesc($"{OriginType.Src} sent {uutEPREnter.msgType} - {uutEPREnter.msgTypeSec} at protocol index {uutEPREnter.ActualGlobalIndex}");
+                                valAssertion2.UpdateTestDesc($"{OriginType.Src.DeclaredName()} sent {uutEPREnter.msgType.DeclaredName()} - {uutEPREnter.msgTypeSec.DeclaredName()} at protocol index {uutEPREnter.ActualGlobalIndex}");
                                 valAssertion2.MapPacketDetails(uutEPREnter);
                             }
                             else
                             {
                                 valAssertion2.UpdateTestResult(TestResult.Incomplete);
-                                valAssertion2.UpdateTestDesc($"{OriginType.Snk} failed to initiate the EPR_Mode(Ack) for the UUT's EPR_Mode(Enter) at protocol index {testerEprEnterMsg.ActualGlobalIndex}");
+                                valAssertion2.UpdateTestDesc($"{OriginType.Snk.DeclaredName()} failed to initiate the EPR_Mode(Ack) for the UUT's EPR_Mode(Enter) at protocol index {testerEprEnterMsg.ActualGlobalIndex}");
                                 valAssertion2.MapPacketDetails(testerEprEnterMsg);
                             }
                         }
                         else
                         {
                             valAssertion2.UpdateTestResult(TestResult.Fail);
-                            valAssertion2.UpdateTestDesc($"{OriginType.Src} sent {testerEprEnterMsg.msgType} at protocol index {testerEprEnterMsg.ActualGlobalIndex} but expected is EPR_Mode(Enter)");
+                            valAssertion2.UpdateTestDesc($"{OriginType.Src.DeclaredName()} sent {testerEprEnterMsg.msgType.DeclaredName()} at protocol index {testerEprEnterMsg.ActualGlobalIndex} but expected is EPR_Mode(Enter)");
                             valAssertion2.MapPacketDetails(testerEprEnterMsg);
                         }
                     }
                     else
                     {
                         valAssertion2.UpdateTestResult(TestResult.Fail);
-                        valAssertion2.UpdateTestDesc($"{OriginType.Src} failed to send the EPR_Mode(Enter) message at protocol index {currentAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex}");
+                        valAssertion2.UpdateTestDesc($"{OriginType.Src.DeclaredName()} failed to send the EPR_Mode(Enter) message at protocol index {currentAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex}");
 
                     }
                 }
@@ -387,7 +387,7 @@ namespace USB_PDModule.Robustness
                                     else
                                     {
                                         valAssertion1.UpdateTestResult(TestResult.Fail);
-                                        valAssertion1.UpdateTestDesc($"UUT failed to send {MsgType.PS_RDY} message at packet index{uutReqMsg.ActualGlobalIndex}");
+                                        valAssertion1.UpdateTestDesc($"UUT failed to send {MsgType.PS_RDY.DeclaredName()} message at packet index{uutReqMsg.ActualGlobalIndex}");
                                         valAssertion1.MapPacketDetails(uutReqMsg);
                                     }
 
@@ -395,21 +395,21 @@ namespace USB_PDModule.Robustness
                                 else
                                 {
                                     valAssertion1.UpdateTestResult(TestResult.Fail);
-                                    valAssertion1.UpdateTestDesc($"UUT failed to send {MsgType.Accept_Msg} message at packet index{testerReqMsg.ActualGlobalIndex}");
+                                    valAssertion1.UpdateTestDesc($"UUT failed to send {MsgType.Accept_Msg.DeclaredName()} message at packet index{testerReqMsg.ActualGlobalIndex}");
                                     valAssertion1.MapPacketDetails(testerReqMsg);
                                 }
                             }
                             else
                             {
                                 valAssertion1.UpdateTestResult(TestResult.Incomplete);
-                                valAssertion1.UpdateTestDesc($"{PDOEnum.EPRMode_Capable} bit is set to 0 in {testerReqMsg.msgType} message at packet index{testerReqMsg.ActualGlobalIndex}");
+                                valAssertion1.UpdateTestDesc($"{PDOEnum.EPRMode_Capable.DeclaredName()} bit is set to 0 in {testerReqMsg.msgType.DeclaredName()} message at packet index{testerReqMsg.ActualGlobalIndex}");
                                 valAssertion1.MapPacketDetails(testerReqMsg);
                             }
                         }
                         else
                         {
                             valAssertion1.UpdateTestResult(TestResult.Incomplete);
-                            valAssertion1.UpdateTestDesc($"Tester failed to send {MsgType.Request_Msg} message at packet index{uutSrcCap.ActualGlobalIndex}");
+                            valAssertion1.UpdateTestDesc($"Tester failed to send {MsgType.Request_Msg.DeclaredName()} message at packet index{uutSrcCap.ActualGlobalIndex}");
                             valAssertion1.MapPacketDetails(uutSrcCap);
                         }
                     }
@@ -418,20 +418,20 @@ namespace USB_PDModule.Robustness
                         // A source that does not advertise EPR makes the assertion NA rather than
                         // Fail.
                         valAssertion1.UpdateTestResult(TestResult.NA);
-                        valAssertion1.UpdateTestDesc($"{PDOEnum.EPRMode_Capable} bit is set to 0 in {uutSrcCap.msgType} message at packet index{uutSrcCap.ActualGlobalIndex}");
+                        valAssertion1.UpdateTestDesc($"{PDOEnum.EPRMode_Capable.DeclaredName()} bit is set to 0 in {uutSrcCap.msgType.DeclaredName()} message at packet index{uutSrcCap.ActualGlobalIndex}");
                         valAssertion1.MapPacketDetails(uutSrcCap);
                     }
                 }
                 else
                 {
                     valAssertion1.UpdateTestResult(TestResult.Fail);
-                    valAssertion1.UpdateTestDesc($"UUT failed to send {MsgType.Source_Cap} message.");
+                    valAssertion1.UpdateTestDesc($"UUT failed to send {MsgType.Source_Cap.DeclaredName()} message.");
                 }
             }
             else
             {
                 valAssertion1.UpdateTestResult(TestResult.Fail);
-                valAssertion1.UpdateTestDesc($"{OriginType.Src} did not send the {MsgType.Source_Cap} message.Please check the trace and confirm the failure");
+                valAssertion1.UpdateTestDesc($"{OriginType.Src.DeclaredName()} did not send the {MsgType.Source_Cap.DeclaredName()} message.Please check the trace and confirm the failure");
             }
 
             return validateSPRCap;
@@ -461,12 +461,12 @@ namespace USB_PDModule.Robustness
                         if (setLoadMsg.ActualGlobalIndex > ocpTrigger.ActualGlobalIndex)
                         {
                             valAssertion7.UpdateTestResult(TestResult.Fail);
-                            valAssertion7.UpdateTestDesc($"{ocpTrigger.msgType} Message is not within 25ms.Kindly verify trace and confirm failure");
+                            valAssertion7.UpdateTestDesc($"{ocpTrigger.msgType.DeclaredName()} Message is not within 25ms.Kindly verify trace and confirm failure");
                         }
                         else
                         {
                             valAssertion7.UpdateTestResult(TestResult.Pass);
-                            valAssertion7.UpdateTestDesc($"{OriginType.Src} triggered the {ocpTrigger.msgType} Message at packet index{ocpTrigger.ActualGlobalIndex}");
+                            valAssertion7.UpdateTestDesc($"{OriginType.Src.DeclaredName()} triggered the {ocpTrigger.msgType.DeclaredName()} Message at packet index{ocpTrigger.ActualGlobalIndex}");
                         }
                         valAssertion7.MapPacketDetails(ocpTrigger);
                     }
@@ -535,20 +535,20 @@ namespace USB_PDModule.Robustness
                             else
                             {
                                 valAssertion4.UpdateTestResult(TestResult.Pass);
-                                valAssertion4.UpdateTestDesc($"{OriginType.Src} sent {testerEprRdoMsg.msgType} with SPR RDO #index {eprRdoPdo.ParamValue} at protocol index# {testerEprRdoMsg.ActualGlobalIndex}");
+                                valAssertion4.UpdateTestDesc($"{OriginType.Src.DeclaredName()} sent {testerEprRdoMsg.msgType.DeclaredName()} with SPR RDO #index {eprRdoPdo.ParamValue} at protocol index# {testerEprRdoMsg.ActualGlobalIndex}");
                                 valAssertion4.MapPacketDetails(testerEprRdoMsg);
                             }
                         }
                     }
                     else
                     {
-                        valAssertion4.UpdateTestDesc($"{OriginType.Snk} failed to initiate the {MsgType.EPR_Source_Cap} message ");
+                        valAssertion4.UpdateTestDesc($"{OriginType.Snk.DeclaredName()} failed to initiate the {MsgType.EPR_Source_Cap.DeclaredName()} message ");
                         valAssertion4.UpdateTestResult(TestResult.Incomplete);
                     }
                 }
                 else
                 {
-                    valAssertion4.UpdateTestDesc($"{OriginType.Snk} failed to initiate the {MsgType.EPR_Source_Cap} message ");
+                    valAssertion4.UpdateTestDesc($"{OriginType.Snk.DeclaredName()} failed to initiate the {MsgType.EPR_Source_Cap.DeclaredName()} message ");
                     valAssertion4.UpdateTestResult(TestResult.Incomplete);
                 }
 
@@ -624,7 +624,7 @@ namespace USB_PDModule.Robustness
                         }
                         else
                         {
-                            valtReqMsg.UpdateTestDesc($"UUT did not send the {MsgType.EPR_Source_Cap} message.Please check the trace and confirm the failure");
+                            valtReqMsg.UpdateTestDesc($"UUT did not send the {MsgType.EPR_Source_Cap.DeclaredName()} message.Please check the trace and confirm the failure");
                             valtReqMsg.UpdateTestResult(TestResult.Fail);
                         }
 
@@ -715,21 +715,21 @@ namespace USB_PDModule.Robustness
                                 if (uutMsgPSRDY != null && uutMsgPSRDY.msgType == MsgType.PS_RDY)
                                 {
                                     valtReqMsg.UpdateTestResult(TestResult.Pass);
-                                    valtReqMsg.UpdateTestDesc($"{OriginType.Src} sent {uutMsgPSRDY.msgType} message at packet index{uutMsgPSRDY.ActualGlobalIndex}");
+                                    valtReqMsg.UpdateTestDesc($"{OriginType.Src.DeclaredName()} sent {uutMsgPSRDY.msgType.DeclaredName()} message at packet index{uutMsgPSRDY.ActualGlobalIndex}");
                                     valtReqMsg.MapPacketDetails(uutMsgPSRDY);
 
                                 }
                                 else
                                 {
                                     valtReqMsg.UpdateTestResult(TestResult.Fail);
-                                    valtReqMsg.UpdateTestDesc($"{OriginType.Src} failed to send PSRDY message at packet index{uutMsgAccept.ActualGlobalIndex}");
+                                    valtReqMsg.UpdateTestDesc($"{OriginType.Src.DeclaredName()} failed to send PSRDY message at packet index{uutMsgAccept.ActualGlobalIndex}");
                                     valtReqMsg.MapPacketDetails(uutMsgAccept);
                                 }
                             }
                             else
                             {
                                 valtReqMsg.UpdateTestResult(TestResult.Fail);
-                                valtReqMsg.UpdateTestDesc($"{OriginType.Src} failed to send accept message at packet index{uutReqMsg.ActualGlobalIndex}");
+                                valtReqMsg.UpdateTestDesc($"{OriginType.Src.DeclaredName()} failed to send accept message at packet index{uutReqMsg.ActualGlobalIndex}");
                                 valtReqMsg.MapPacketDetails(uutReqMsg);
                             }
                         }
@@ -737,7 +737,7 @@ namespace USB_PDModule.Robustness
                 }
                 else
                 {
-                    valtReqMsg.UpdateTestDesc($"UUT did not send the {MsgType.Source_Cap} message.Please check the trace and confirm the failure");
+                    valtReqMsg.UpdateTestDesc($"UUT did not send the {MsgType.Source_Cap.DeclaredName()} message.Please check the trace and confirm the failure");
                     valtReqMsg.UpdateTestResult(TestResult.Fail);
                 }
             }

@@ -29,7 +29,7 @@ namespace USB_PDModule.Robustness
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType));
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -178,7 +178,7 @@ namespace USB_PDModule.Robustness
                                 {
                                     respMsg = pdMsg;
                                     valTestResult.UpdateTestResult(TestResult.Pass);
-                                    valTestResult.UpdateTestDesc(string.Format("{0} responded {1} {2} {3} PD Message.{4}{5}", OriginType.TESTER, pdMsg.msgType, pdMsg.vdmCmd, pdMsg.vdmCmdType, UsbPDHelper.PacketDesc, pdMsg.ActualGlobalIndex));
+                                    valTestResult.UpdateTestDesc(string.Format("{0} responded {1} {2} {3} PD Message.{4}{5}", OriginType.TESTER.DeclaredName(), pdMsg.msgType.DeclaredName(), pdMsg.vdmCmd.DeclaredName(), pdMsg.vdmCmdType.DeclaredName(), UsbPDHelper.PacketDesc, pdMsg.ActualGlobalIndex));
                                     valTestResult.MapPacketDetails(pdMsg);
                                     ret = true;
                                 }
@@ -200,13 +200,13 @@ namespace USB_PDModule.Robustness
                                             if (dateRole == Status.Enabled)
                                             {
                                                 valTestResult.UpdateTestResult(TestResult.Pass);
-                                                valTestResult.UpdateTestDesc(string.Format("{0} responded {1} {2} {3} PD Message and {4} field is set to {5}.{6}{7}.", OriginType.TESTER, pdMsg.msgType, pdMsg.vdmCmd, pdMsg.vdmCmdType, PDOEnum.attention_obj_cmd, dateRole, UsbPDHelper.PacketDesc, pdMsg.ActualGlobalIndex));
+                                                valTestResult.UpdateTestDesc(string.Format("{0} responded {1} {2} {3} PD Message and {4} field is set to {5}.{6}{7}.", OriginType.TESTER.DeclaredName(), pdMsg.msgType.DeclaredName(), pdMsg.vdmCmd.DeclaredName(), pdMsg.vdmCmdType.DeclaredName(), PDOEnum.attention_obj_cmd.DeclaredName(), dateRole.DeclaredName(), UsbPDHelper.PacketDesc, pdMsg.ActualGlobalIndex));
                                                 valTestResult.MapPacketDetails(pdMsg);
                                             }
                                             else
                                             {
                                                 valTestResult.UpdateTestResult(TestResult.Fail);
-                                                valTestResult.UpdateTestDesc(string.Format("[{0}]{1} responded {2} {3} {4} PD Message and {5} field is set to {6}.{7}{8}.", TestResult.Fail, OriginType.TESTER, pdMsg.msgType, pdMsg.vdmCmd, pdMsg.vdmCmdType, PDOEnum.attention_obj_cmd, dateRole, UsbPDHelper.PacketDesc, pdMsg.ActualGlobalIndex));
+                                                valTestResult.UpdateTestDesc(string.Format("[{0}]{1} responded {2} {3} {4} PD Message and {5} field is set to {6}.{7}{8}.", TestResult.Fail.DeclaredName(), OriginType.TESTER.DeclaredName(), pdMsg.msgType.DeclaredName(), pdMsg.vdmCmd.DeclaredName(), pdMsg.vdmCmdType.DeclaredName(), PDOEnum.attention_obj_cmd.DeclaredName(), dateRole.DeclaredName(), UsbPDHelper.PacketDesc, pdMsg.ActualGlobalIndex));
                                                 valTestResult.MapPacketDetails(pdMsg);
                                             }
                                         }
@@ -214,7 +214,7 @@ namespace USB_PDModule.Robustness
                                     else
                                     {
                                         valTestResult.UpdateTestResult(TestResult.Fail);
-                                        valTestResult.UpdateTestDesc(string.Format("{0} responded {1} {2} {3} PD Message.{4}{5}", OriginType.TESTER, pdMsg.msgType, pdMsg.vdmCmd, pdMsg.vdmCmdType, UsbPDHelper.PacketDesc, pdMsg.ActualGlobalIndex));
+                                        valTestResult.UpdateTestDesc(string.Format("{0} responded {1} {2} {3} PD Message.{4}{5}", OriginType.TESTER.DeclaredName(), pdMsg.msgType.DeclaredName(), pdMsg.vdmCmd.DeclaredName(), pdMsg.vdmCmdType.DeclaredName(), UsbPDHelper.PacketDesc, pdMsg.ActualGlobalIndex));
                                         valTestResult.MapPacketDetails(pdMsg);
                                     }
                                 }
@@ -223,26 +223,26 @@ namespace USB_PDModule.Robustness
                             else
                             {
                                 valTestResult.UpdateTestResult(TestResult.Fail);
-                                valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond for {2} PD Message at packet index {3}", TestResult.Fail, OriginType.TESTER, vdmCmd, cmdPdMsg.ActualGlobalIndex));
+                                valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond for {2} PD Message at packet index {3}", TestResult.Fail.DeclaredName(), OriginType.TESTER.DeclaredName(), vdmCmd.DeclaredName(), cmdPdMsg.ActualGlobalIndex));
                                 valTestResult.MapPacketDetails(cmdPdMsg);
                             }
                         }
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.Fail);
-                            valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond for {2} PD Message at packet index {3}", TestResult.Fail, OriginType.TESTER, vdmCmd, cmdPdMsg.ActualGlobalIndex));
+                            valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond for {2} PD Message at packet index {3}", TestResult.Fail.DeclaredName(), OriginType.TESTER.DeclaredName(), vdmCmd.DeclaredName(), cmdPdMsg.ActualGlobalIndex));
                             valTestResult.MapPacketDetails(cmdPdMsg);
                         }
                     }
                     else
                     {
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} PD Message", TestResult.NotDetected, OriginType.DUT, amsName));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} PD Message", TestResult.NotDetected.DeclaredName(), OriginType.DUT.DeclaredName(), amsName.DeclaredName()));
                         valTestResult.UpdateTestResult(TestResult.NotDetected);
                     }
                 }
                 else
                 {
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} PD Message", TestResult.NotDetected, OriginType.DUT, amsName));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} PD Message", TestResult.NotDetected.DeclaredName(), OriginType.DUT.DeclaredName(), amsName.DeclaredName()));
                     valTestResult.UpdateTestResult(TestResult.NotDetected);
                 }
             }
@@ -301,7 +301,7 @@ namespace USB_PDModule.Robustness
                                         if ((respPdMsg != null) && (respPdMsg.vdmCmdType == VDM_CMD_Type.ACK))
                                         {
                                             valAssertion4.UpdateTestResult(TestResult.Pass);
-                                            valAssertion4.UpdateTestDesc(string.Format("[{0}] {1} sent {2} {3} {4} for Tester's {5} Message at packet index {6}", TestResult.Pass, OriginType.TESTER, respPdMsg.msgType, respPdMsg.vdmCmd, respPdMsg.vdmCmdType, AMSName.Discover_Modes, respPdMsg.ActualGlobalIndex));
+                                            valAssertion4.UpdateTestDesc(string.Format("[{0}] {1} sent {2} {3} {4} for Tester's {5} Message at packet index {6}", TestResult.Pass.DeclaredName(), OriginType.TESTER.DeclaredName(), respPdMsg.msgType.DeclaredName(), respPdMsg.vdmCmd.DeclaredName(), respPdMsg.vdmCmdType.DeclaredName(), AMSName.Discover_Modes.DeclaredName(), respPdMsg.ActualGlobalIndex));
                                             valAssertion4.MapPacketDetails(respPdMsg);
                                             // A later search starts from this Discover Modes AMS,
                                             // so a following SVID will not match an earlier AMS
@@ -311,19 +311,19 @@ namespace USB_PDModule.Robustness
                                         else
                                         {
                                             valAssertion4.UpdateTestResult(TestResult.Fail);
-                                            valAssertion4.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} for Tester's {3} message at packet index {4}", TestResult.Fail, OriginType.TESTER, VDM_CMD_Type.ACK, AMSName.Discover_Modes, pdMsg.ActualGlobalIndex));
+                                            valAssertion4.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} for Tester's {3} message at packet index {4}", TestResult.Fail.DeclaredName(), OriginType.TESTER.DeclaredName(), VDM_CMD_Type.ACK.DeclaredName(), AMSName.Discover_Modes.DeclaredName(), pdMsg.ActualGlobalIndex));
                                             valAssertion4.MapPacketDetails(pdMsg);
                                         }
                                     }
                                     else
                                     {
                                         valAssertion4.UpdateTestResult(TestResult.NotDetected);
-                                        valAssertion4.UpdateTestDesc(string.Format("[{0}] {1} send the {2} message with SVID value, Exp:{3} and Obt:{4} at packet index{5}", TestResult.NotDetected, OriginType.DUT, AMSName.Discover_Modes, dpSvidElement.DecValue, disDpSvidValue, pdMsg.ActualGlobalIndex));
+                                        valAssertion4.UpdateTestDesc(string.Format("[{0}] {1} send the {2} message with SVID value, Exp:{3} and Obt:{4} at packet index{5}", TestResult.NotDetected.DeclaredName(), OriginType.DUT.DeclaredName(), AMSName.Discover_Modes.DeclaredName(), dpSvidElement.DecValue, disDpSvidValue, pdMsg.ActualGlobalIndex));
                                     }
                                 }
                                 else
                                 {
-                                    valAssertion4.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} message", TestResult.NotDetected, OriginType.DUT, AMSName.Discover_Modes));
+                                    valAssertion4.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} message", TestResult.NotDetected.DeclaredName(), OriginType.DUT.DeclaredName(), AMSName.Discover_Modes.DeclaredName()));
                                     valAssertion4.UpdateTestResult(TestResult.NotDetected);
                                 }
 
@@ -335,7 +335,7 @@ namespace USB_PDModule.Robustness
                             }
                             else
                             {
-                                valAssertion4.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} AMS", TestResult.NotDetected, OriginType.DUT, AMSName.Discover_Modes));
+                                valAssertion4.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} AMS", TestResult.NotDetected.DeclaredName(), OriginType.DUT.DeclaredName(), AMSName.Discover_Modes.DeclaredName()));
                                 valAssertion4.UpdateTestResult(TestResult.NotDetected);
 
                             }
@@ -380,31 +380,31 @@ namespace USB_PDModule.Robustness
                             if ((respPdMsg != null) && (respPdMsg.vdmCmdType == VDM_CMD_Type.ACK))
                             {
                                 valAssertion5.UpdateTestResult(TestResult.Pass);
-                                valAssertion5.UpdateTestDesc(string.Format("[{0}] {1} sent {2} {3} {4} for Tester's {5} message at packet index {6}.", TestResult.Pass, OriginType.TESTER, respPdMsg.msgType, respPdMsg.vdmCmd, respPdMsg.vdmCmdType, VDM_CMD.ENTER_MODE, respPdMsg.ActualGlobalIndex));
+                                valAssertion5.UpdateTestDesc(string.Format("[{0}] {1} sent {2} {3} {4} for Tester's {5} message at packet index {6}.", TestResult.Pass.DeclaredName(), OriginType.TESTER.DeclaredName(), respPdMsg.msgType.DeclaredName(), respPdMsg.vdmCmd.DeclaredName(), respPdMsg.vdmCmdType.DeclaredName(), VDM_CMD.ENTER_MODE.DeclaredName(), respPdMsg.ActualGlobalIndex));
                                 valAssertion5.MapPacketDetails(respPdMsg);
                             }
                             else
                             {
                                 valAssertion5.UpdateTestResult(TestResult.Fail);
-                                valAssertion5.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} for Tester's {3} Message at packet index {4}", TestResult.Fail, OriginType.TESTER, VDM_CMD_Type.ACK, VDM_CMD.ENTER_MODE, pdMsg.ActualGlobalIndex));
+                                valAssertion5.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} for Tester's {3} Message at packet index {4}", TestResult.Fail.DeclaredName(), OriginType.TESTER.DeclaredName(), VDM_CMD_Type.ACK.DeclaredName(), VDM_CMD.ENTER_MODE.DeclaredName(), pdMsg.ActualGlobalIndex));
                                 valAssertion5.MapPacketDetails(pdMsg);
                             }
                         }
                         else
                         {
                             valAssertion5.UpdateTestResult(TestResult.NotDetected);
-                            valAssertion5.UpdateTestDesc(string.Format("[{0}] {1} send the {2} message with SVID value, Exp:{3} and Obt:{4} at packet index{5}", TestResult.NotDetected, OriginType.DUT, VDM_CMD.ENTER_MODE, dpSvidElement.DecValue, dpSvidValue, pdMsg.ActualGlobalIndex));
+                            valAssertion5.UpdateTestDesc(string.Format("[{0}] {1} send the {2} message with SVID value, Exp:{3} and Obt:{4} at packet index{5}", TestResult.NotDetected.DeclaredName(), OriginType.DUT.DeclaredName(), VDM_CMD.ENTER_MODE.DeclaredName(), dpSvidElement.DecValue, dpSvidValue, pdMsg.ActualGlobalIndex));
                         }
                     }
                     else
                     {
-                        valAssertion5.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} message", TestResult.NotDetected, OriginType.DUT, VDM_CMD.ENTER_MODE));
+                        valAssertion5.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} message", TestResult.NotDetected.DeclaredName(), OriginType.DUT.DeclaredName(), VDM_CMD.ENTER_MODE.DeclaredName()));
                         valAssertion5.UpdateTestResult(TestResult.NotDetected);
                     }
                 }
                 else
                 {
-                    valAssertion5.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} AMS", TestResult.NotDetected, OriginType.DUT, amsName));
+                    valAssertion5.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} AMS", TestResult.NotDetected.DeclaredName(), OriginType.DUT.DeclaredName(), amsName.DeclaredName()));
                     valAssertion5.UpdateTestResult(TestResult.NotDetected);
                 }
             }
@@ -434,13 +434,13 @@ namespace USB_PDModule.Robustness
                         if (respPdMsg == null)
                         {
                             valAssertion7.UpdateTestResult(TestResult.Pass);
-                            valAssertion7.UpdateTestDesc(string.Format("[{0}] {1} ignored the Tester's {2} Message at packet index {3}", TestResult.Pass, OriginType.TESTER, VDM_CMD.ATTENTION, pdMsg.ActualGlobalIndex));
+                            valAssertion7.UpdateTestDesc(string.Format("[{0}] {1} ignored the Tester's {2} Message at packet index {3}", TestResult.Pass.DeclaredName(), OriginType.TESTER.DeclaredName(), VDM_CMD.ATTENTION.DeclaredName(), pdMsg.ActualGlobalIndex));
                             valAssertion7.MapPacketDetails(pdMsg);
                         }
                         else if (respPdMsg.vdmCmdType == VDM_CMD_Type.ACK || respPdMsg.vdmCmdType == VDM_CMD_Type.NAK || respPdMsg.vdmCmdType == VDM_CMD_Type.BUSY)
                         {
                             valAssertion7.UpdateTestResult(TestResult.Fail);
-                            valAssertion7.UpdateTestDesc(string.Format("[{0}] {1} responded with {2} for Tester's {3} Message at packet index {4}", TestResult.Fail, OriginType.TESTER, respPdMsg, VDM_CMD.ATTENTION, respPdMsg.ActualGlobalIndex));
+                            valAssertion7.UpdateTestDesc(string.Format("[{0}] {1} responded with {2} for Tester's {3} Message at packet index {4}", TestResult.Fail.DeclaredName(), OriginType.TESTER.DeclaredName(), respPdMsg, VDM_CMD.ATTENTION.DeclaredName(), respPdMsg.ActualGlobalIndex));
                             valAssertion7.MapPacketDetails(respPdMsg);
 
                         }
@@ -449,19 +449,19 @@ namespace USB_PDModule.Robustness
                             // Any other message after the Attention is not treated as an answer,
                             // so the assertion still passes.
                             valAssertion7.UpdateTestResult(TestResult.Pass);
-                            valAssertion7.UpdateTestDesc(string.Format("[{0}] {1} responded with {2} for Tester's {3} Message at packet index {4}", TestResult.Pass, OriginType.TESTER, respPdMsg.msgType, VDM_CMD.ATTENTION, respPdMsg.ActualGlobalIndex));
+                            valAssertion7.UpdateTestDesc(string.Format("[{0}] {1} responded with {2} for Tester's {3} Message at packet index {4}", TestResult.Pass.DeclaredName(), OriginType.TESTER.DeclaredName(), respPdMsg.msgType.DeclaredName(), VDM_CMD.ATTENTION.DeclaredName(), respPdMsg.ActualGlobalIndex));
                             valAssertion7.MapPacketDetails(pdMsg);
                         }
                     }
                     else
                     {
-                        valAssertion7.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} message", TestResult.NotDetected, OriginType.DUT, VDM_CMD.ATTENTION));
+                        valAssertion7.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} message", TestResult.NotDetected.DeclaredName(), OriginType.DUT.DeclaredName(), VDM_CMD.ATTENTION.DeclaredName()));
                         valAssertion7.UpdateTestResult(TestResult.NotDetected);
                     }
                 }
                 else
                 {
-                    valAssertion7.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} AMS", TestResult.NotDetected, OriginType.DUT, AMSName.Attention));
+                    valAssertion7.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} AMS", TestResult.NotDetected.DeclaredName(), OriginType.DUT.DeclaredName(), AMSName.Attention.DeclaredName()));
                     valAssertion7.UpdateTestResult(TestResult.NotDetected);
                 }
             }

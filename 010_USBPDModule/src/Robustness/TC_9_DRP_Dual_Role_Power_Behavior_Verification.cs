@@ -46,7 +46,7 @@ namespace USB_PDModule.Robustness
                 {
                     // This test is only for UUT - DRP
                     ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType), -1);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DUTType - {0} ", ModuleHelper.DUTType.DeclaredName()), -1);
                 }
             }
             catch (Exception ex)
@@ -90,7 +90,7 @@ namespace USB_PDModule.Robustness
                 for (int iPDModeIndex = 0; iPDModeIndex < dicPDModeIndex.Count; iPDModeIndex++)
                 {
                     PDTestResult objTestResultPdContractForFirstPrSwap = new PDTestResult("PD Contract and Initial PR_Swap Response Verification", "TC_9#1");
-                    PDTestResult objTestResultSourceSafeVoltBeforePsRDY = new PDTestResult(string.Format("{0} after driving the VBUS voltage to vSafe0V Verification", MsgType.PS_RDY), "TC_9#2");
+                    PDTestResult objTestResultSourceSafeVoltBeforePsRDY = new PDTestResult(string.Format("{0} after driving the VBUS voltage to vSafe0V Verification", MsgType.PS_RDY.DeclaredName()), "TC_9#2");
                     PDTestResult objTestResultSrcPsRdyAfterVbtTrans = new PDTestResult("Source-to-Sink PS_RDY Timing Verification and Re-established PD Contract", "TC_9#3");
                     PDTestResult objTestResultPdContractForSecondPrSwap = new PDTestResult("Second PR_Swap Response Verification", "TC_9#4");
                     PDTestResult objTestResultRoleSwitchedInterval = new PDTestResult("Sink-to-Source Power Transition Initiation Verification", "TC_9#5");
@@ -226,25 +226,25 @@ namespace USB_PDModule.Robustness
                             }
 
                             // update packet data to results
-                            objTestResultPrSwap.UpdateTestDesc(string.Format("{0} responded with {1} message for Tester's {2} message at packet index {3}.", OriginType.UUT, acceptMsg.msgType, MsgType.PR_Swap, acceptMsg.ActualGlobalIndex));
+                            objTestResultPrSwap.UpdateTestDesc(string.Format("{0} responded with {1} message for Tester's {2} message at packet index {3}.", OriginType.UUT.DeclaredName(), acceptMsg.msgType.DeclaredName(), MsgType.PR_Swap.DeclaredName(), acceptMsg.ActualGlobalIndex));
                             objTestResultPrSwap.MapPacketDetails(acceptMsg);
                         }
                         else
                         {
-                            objTestResultPrSwap.UpdateTestDesc(string.Format("UUT failed to respond for Tester's {0} message at packet index {1}", MsgType.PR_Swap, curAMS.GlobalStIndex));
+                            objTestResultPrSwap.UpdateTestDesc(string.Format("UUT failed to respond for Tester's {0} message at packet index {1}", MsgType.PR_Swap.DeclaredName(), curAMS.GlobalStIndex));
                             objTestResultPrSwap.UpdateTestResult(TestResult.Fail);
                             objTestResultPrSwap.MapPacketDetails(txPdMsg);
                         }
                     }
                     else
                     {
-                        objTestResultPrSwap.UpdateTestDesc(string.Format("Tester failed to initiate {0} message", MsgType.PR_Swap));
+                        objTestResultPrSwap.UpdateTestDesc(string.Format("Tester failed to initiate {0} message", MsgType.PR_Swap.DeclaredName()));
                         objTestResultPrSwap.UpdateTestResult(TestResult.FailedToExecuteTest);
                     }
                 }
                 else
                 {
-                    objTestResultPrSwap.UpdateTestDesc(string.Format("Tester failed to initiate {0} message", MsgType.PR_Swap));
+                    objTestResultPrSwap.UpdateTestDesc(string.Format("Tester failed to initiate {0} message", MsgType.PR_Swap.DeclaredName()));
                     objTestResultPrSwap.UpdateTestResult(TestResult.FailedToExecuteTest);
                 }
             }
@@ -314,12 +314,12 @@ namespace USB_PDModule.Robustness
                                 // validate the voltage
                                 if (rdOccVal < PDSpecLimits.vSafe0V_Max)
                                 {
-                                    valAssertion2.UpdateTestDesc(string.Format("{0} respond {1} message to PR_SWap after VBUS voltage to vSafe0V(0V - 0.8V).The present voltage is {2}V", OriginType.UUT, MsgType.PS_RDY, rdOccVal.ToString("#0.####")));
+                                    valAssertion2.UpdateTestDesc(string.Format("{0} respond {1} message to PR_SWap after VBUS voltage to vSafe0V(0V - 0.8V).The present voltage is {2}V", OriginType.UUT.DeclaredName(), MsgType.PS_RDY.DeclaredName(), rdOccVal.ToString("#0.####")));
                                     valAssertion2.UpdateTestResult(TestResult.Pass);
                                 }
                                 else
                                 {
-                                    valAssertion2.UpdateTestDesc(string.Format("{0} respond {1} message to PR_SWap,but VBUS voltage not within vSafe0V(0V - 0.8V).The present voltage is {2}V", OriginType.UUT, MsgType.PS_RDY, rdOccVal.ToString("#0.####")));
+                                    valAssertion2.UpdateTestDesc(string.Format("{0} respond {1} message to PR_SWap,but VBUS voltage not within vSafe0V(0V - 0.8V).The present voltage is {2}V", OriginType.UUT.DeclaredName(), MsgType.PS_RDY.DeclaredName(), rdOccVal.ToString("#0.####")));
                                     valAssertion2.UpdateTestResult(TestResult.Fail);
                                 }
                                 valAssertion2.MapPacketDetails(nxtpdMessage);
@@ -329,12 +329,12 @@ namespace USB_PDModule.Robustness
 
                                 if (delta < deltaPdclmt)
                                 {
-                                    valAssertion3.UpdateTestDesc(string.Format("{0} respond {1} within tPSSourceOff_Min(750ms) time.The present interval is {2}ms", OriginType.UUT, MsgType.PS_RDY, Math.Round(delta, 5) * PDSpecLimits.Thousand));
+                                    valAssertion3.UpdateTestDesc(string.Format("{0} respond {1} within tPSSourceOff_Min(750ms) time.The present interval is {2}ms", OriginType.UUT.DeclaredName(), MsgType.PS_RDY.DeclaredName(), Math.Round(delta, 5) * PDSpecLimits.Thousand));
                                     valAssertion3.UpdateTestResult(TestResult.Pass);
                                 }
                                 else
                                 {
-                                    valAssertion3.UpdateTestDesc(string.Format("{0} respond PS_RDY not within tPSSourceOff_Min(750ms) time.The present interval is {1}ms", OriginType.UUT, Math.Round(delta, 5) * PDSpecLimits.Thousand));
+                                    valAssertion3.UpdateTestDesc(string.Format("{0} respond PS_RDY not within tPSSourceOff_Min(750ms) time.The present interval is {1}ms", OriginType.UUT.DeclaredName(), Math.Round(delta, 5) * PDSpecLimits.Thousand));
                                     valAssertion3.UpdateTestResult(TestResult.Fail);
                                 }
 
@@ -376,7 +376,7 @@ namespace USB_PDModule.Robustness
                                         }
 
                                         // update packet details to results
-                                        valAssertion3.UpdateTestDesc(string.Format("Tester respond {0} message to UUT message.Expected VBUS voltage range is vSafe5V(4.75V - 5.5V) and measured voltage is {1}V", MsgType.PS_RDY, mxOccVal.ToString("#0.####")));
+                                        valAssertion3.UpdateTestDesc(string.Format("Tester respond {0} message to UUT message.Expected VBUS voltage range is vSafe5V(4.75V - 5.5V) and measured voltage is {1}V", MsgType.PS_RDY.DeclaredName(), mxOccVal.ToString("#0.####")));
                                         valAssertion3.MapPacketDetails(tstrPsRdyPdMsg);
                                     }
                                     else
@@ -393,13 +393,13 @@ namespace USB_PDModule.Robustness
                             }
                             else
                             {
-                                valAssertion2.UpdateTestDesc(string.Format("UUT not sent {0} message after received {1}.", MsgType.PS_RDY, MsgType.Accept));
+                                valAssertion2.UpdateTestDesc(string.Format("UUT not sent {0} message after received {1}.", MsgType.PS_RDY.DeclaredName(), MsgType.Accept.DeclaredName()));
                                 valAssertion2.UpdateTestResult(TestResult.Fail);
                             }
                         }
                         else
                         {
-                            valAssertion2.UpdateTestDesc(string.Format("UUT not sent {0} message after received {1}.", MsgType.PS_RDY, MsgType.Accept));
+                            valAssertion2.UpdateTestDesc(string.Format("UUT not sent {0} message after received {1}.", MsgType.PS_RDY.DeclaredName(), MsgType.Accept.DeclaredName()));
                             valAssertion2.UpdateTestResult(TestResult.Fail);
                         }
                     }
@@ -483,7 +483,7 @@ namespace USB_PDModule.Robustness
                                 orgType = (flag ? OriginType.Port_A : OriginType.UUT);
                                 retTestRes.UpdateTestResult(TestResult.Pass);
                                 retTestRes.MapPacketDetails(objPDLogMsg3);
-                                retTestRes.UpdateTestDesc(string.Format("{0} sent {1} message at packet index {2}.", orgType, MsgType.PS_RDY, objPDLogMsg3.ActualGlobalIndex));
+                                retTestRes.UpdateTestDesc(string.Format("{0} sent {1} message at packet index {2}.", orgType.DeclaredName(), MsgType.PS_RDY.DeclaredName(), objPDLogMsg3.ActualGlobalIndex));
                             }
                             else
                             {
@@ -493,7 +493,7 @@ namespace USB_PDModule.Robustness
                                 objTestRslt = (flag) ? TestResult.FailedToExecuteTest : TestResult.Fail;
                                 orgType = (flag ? OriginType.Port_A : OriginType.UUT);
                                 retTestRes.UpdateTestResult(objTestRslt);
-                                retTestRes.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index{2}.", orgType, MsgType.PS_RDY, objPDLogMsg2.ActualGlobalIndex));
+                                retTestRes.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index{2}.", orgType.DeclaredName(), MsgType.PS_RDY.DeclaredName(), objPDLogMsg2.ActualGlobalIndex));
                                 retTestRes.MapPacketDetails(objPDLogMsg2);
                             }
                         }
@@ -502,7 +502,7 @@ namespace USB_PDModule.Robustness
                             objTestRslt = (flag) ? TestResult.FailedToExecuteTest : TestResult.Fail;
                             orgType = (flag ? OriginType.Port_A : OriginType.UUT);
                             retTestRes.UpdateTestResult(objTestRslt);
-                            retTestRes.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index{2}.", orgType, MsgType.Accept, objPDLogMsg1.ActualGlobalIndex));
+                            retTestRes.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index{2}.", orgType.DeclaredName(), MsgType.Accept.DeclaredName(), objPDLogMsg1.ActualGlobalIndex));
                             retTestRes.MapPacketDetails(objPDLogMsg1);
                         }
                     }
@@ -511,7 +511,7 @@ namespace USB_PDModule.Robustness
                         objTestRslt = (flag ? TestResult.FailedToExecuteTest : TestResult.Fail);
                         orgType = (flag ? OriginType.Port_A : OriginType.UUT);
                         retTestRes.UpdateTestResult(objTestRslt);
-                        retTestRes.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index{2}.", orgType, MsgType.Request, objPDLogMsg.ActualGlobalIndex));
+                        retTestRes.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index{2}.", orgType.DeclaredName(), MsgType.Request.DeclaredName(), objPDLogMsg.ActualGlobalIndex));
                         retTestRes.MapPacketDetails(objPDLogMsg);
                     }
                 }
@@ -520,7 +520,7 @@ namespace USB_PDModule.Robustness
                     objTestRslt = (flag) ? TestResult.FailedToExecuteTest : TestResult.Fail;
                     orgType = (flag ? OriginType.Port_A : OriginType.UUT);
                     retTestRes.UpdateTestResult(objTestRslt);
-                    retTestRes.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index {2}.", orgType, MsgType.Source_Capabilities, currentAMS.GlobalStIndex));
+                    retTestRes.UpdateTestDesc(string.Format("{0} failed to send {1} message at packet index {2}.", orgType.DeclaredName(), MsgType.Source_Capabilities.DeclaredName(), currentAMS.GlobalStIndex));
                 }
             }
             catch (Exception ex)
@@ -630,7 +630,7 @@ namespace USB_PDModule.Robustness
                 valAssertion5.UpdateTestResult(time < PDSpecLimits.tSafe0V_Max ? TestResult.Pass : TestResult.FailedToExecuteTest);
 
                 // update the reason
-                valAssertion5.UpdateTestDesc(string.Format("{0} drives the VBUS voltage to vSafe0V. ", OriginType.Port_A) +
+                valAssertion5.UpdateTestDesc(string.Format("{0} drives the VBUS voltage to vSafe0V. ", OriginType.Port_A.DeclaredName()) +
                     string.Format("Expected time: {0} ms and measured time: {1} ms.", (PDSpecLimits.tSafe0V_Max * PDSpecLimits.Thousand), Math.Round(time * PDSpecLimits.Thousand, 3)));
             }
             catch (Exception ex)
@@ -709,24 +709,24 @@ namespace USB_PDModule.Robustness
                     // range test. It is logged both before and after rounding, so the two values
                     // can be compared in the debug log.
                     double calcudropVbusMsg = m_ObjPD2Helper.RoundDown_Custom(av_vSafe0V, 3, 10);
-                    AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger((AppFrameWork.DebugModeType.Diag), string.Format("[TC.9] UUT sent {0} message protocol index {1}.", psRdyPdMsg.msgType, psRdyPdMsg.ActualGlobalIndex) + string.Format("After round down value is (dRndDwnVal_10mA){0}V and before round down value is (present voltage) {1}V min {2}V and max={3}V.", calcudropVbusMsg, av_vSafe0V, rdOccVal, mxOccVal));
+                    AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger((AppFrameWork.DebugModeType.Diag), string.Format("[TC.9] UUT sent {0} message protocol index {1}.", psRdyPdMsg.msgType.DeclaredName(), psRdyPdMsg.ActualGlobalIndex) + string.Format("After round down value is (dRndDwnVal_10mA){0}V and before round down value is (present voltage) {1}V min {2}V and max={3}V.", calcudropVbusMsg, av_vSafe0V, rdOccVal, mxOccVal));
 
                     bool isWithInLmt = calcudropVbusMsg <= PDSpecLimits.vSafe5V_Max && calcudropVbusMsg >= PDSpecLimits.vSafe5V_Min;
                     valAssertion7.UpdateTestResult(isWithInLmt ? TestResult.Pass : TestResult.Fail);
                     // A description is only written for a failure. A pass adds an empty string.
-                    valAssertion7.UpdateTestDesc((valAssertion7.TestResult == TestResult.Fail ? string.Format("{0} sent {1} message at packet index {2}. ", OriginType.UUT, psRdyPdMsg.msgType, uutPsrdyPdMsg.ActualGlobalIndex) +
+                    valAssertion7.UpdateTestDesc((valAssertion7.TestResult == TestResult.Fail ? string.Format("{0} sent {1} message at packet index {2}. ", OriginType.UUT.DeclaredName(), psRdyPdMsg.msgType.DeclaredName(), uutPsrdyPdMsg.ActualGlobalIndex) +
                     string.Format("Measured voltage: {0:#0.######} V, Expected range: {1} V to {2} V.", calcudropVbusMsg, PDSpecLimits.vSafe5V_Min, PDSpecLimits.vSafe5V_Max) : string.Empty));
 
                     // delta1 is in seconds and tPSSourceOn_SPR_Min is in milliseconds, so delta1
                     // is scaled by Thousand first. For example, 0.3 s becomes 300 ms.
                     bool isDelinLmt = (delta1 * PDSpecLimits.Thousand) < PDSpecLimits.tPSSourceOn_SPR_Min;
                     valAssertion8.UpdateTestResult(isDelinLmt ? TestResult.Pass : TestResult.Fail);
-                    valAssertion8.UpdateTestDesc(string.Format("{0} responded {1} at packet index {2}.Measured time is {3}ms and Expected time is {4}ms .", OriginType.UUT, uutPsrdyPdMsg.msgType, uutPsrdyPdMsg.ActualGlobalIndex, Math.Round(delta1, 5) * PDSpecLimits.Thousand, PDSpecLimits.tPSSourceOn_SPR_Min));
+                    valAssertion8.UpdateTestDesc(string.Format("{0} responded {1} at packet index {2}.Measured time is {3}ms and Expected time is {4}ms .", OriginType.UUT.DeclaredName(), uutPsrdyPdMsg.msgType.DeclaredName(), uutPsrdyPdMsg.ActualGlobalIndex, Math.Round(delta1, 5) * PDSpecLimits.Thousand, PDSpecLimits.tPSSourceOn_SPR_Min));
                     valAssertion8.MapPacketDetails(uutPsrdyPdMsg);
                 }
                 else
                 {
-                    valAssertion7.UpdateTestDesc(string.Format("{0} not sent {1} message after received {2}.", OriginType.UUT, MsgType.PS_RDY, MsgType.Accept));
+                    valAssertion7.UpdateTestDesc(string.Format("{0} not sent {1} message after received {2}.", OriginType.UUT.DeclaredName(), MsgType.PS_RDY.DeclaredName(), MsgType.Accept.DeclaredName()));
                     valAssertion7.UpdateTestResult(TestResult.Fail);
                 }
             }
@@ -763,7 +763,7 @@ namespace USB_PDModule.Robustness
                                 true);
                     bool isAssertedRVal = av_vSafe0V < PDSpecLimits.vSafe5V_Max;
                     valAssertion6.UpdateTestResult(isAssertedRVal ? TestResult.Pass : TestResult.Fail);
-                    valAssertion6.UpdateTestDesc(string.Format("{0} asserts Rp at protocol index {1}.The measured voltage is {2}V and expected range below {3}V.", OriginType.UUT, rpValPdmsg.ActualGlobalIndex, Math.Round(av_vSafe0V, 5), PDSpecLimits.vSafe5V_Max));
+                    valAssertion6.UpdateTestDesc(string.Format("{0} asserts Rp at protocol index {1}.The measured voltage is {2}V and expected range below {3}V.", OriginType.UUT.DeclaredName(), rpValPdmsg.ActualGlobalIndex, Math.Round(av_vSafe0V, 5), PDSpecLimits.vSafe5V_Max));
                 }
                 else
                 {
@@ -877,7 +877,7 @@ namespace USB_PDModule.Robustness
                 // any other value selects CC2.
                 LSADC_Channel chant = m_ObjConfHelp.m_objPDCtrl.GetCCLineActive() == 1 ? LSADC_Channel.CCLINE_1 : LSADC_Channel.CCLINE_2;
                 double av_vCCLine = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)chant, startTime, 0.001, out rdOccVal, out mxOccVal);
-                AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger((AppFrameWork.DebugModeType.Diag), string.Format("TC.9#6 Obtained voltage:{0},Limit:min {1}V and max{2}V and Active CC line:{3}", av_vCCLine, PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, chant));
+                AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger((AppFrameWork.DebugModeType.Diag), string.Format("TC.9#6 Obtained voltage:{0},Limit:min {1}V and max{2}V and Active CC line:{3}", av_vCCLine, PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, chant.DeclaredName()));
 
                 // The average must fall between the lowest default-Rd and highest 3 A Rd voltages
                 // before it is treated as a valid Rp level.
@@ -887,12 +887,12 @@ namespace USB_PDModule.Robustness
                     double endTime = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetValueAtTime((int)LSADC_Channel.VBUS, startingTime);
                     bool isAssertedRVal = av_vCCLine >= PDSpecLimits.vSafe5V_Min && av_vCCLine <= PDSpecLimits.vSafe5V_Max;
                     valAssertion6.UpdateTestResult(isAssertedRVal ? TestResult.Pass : TestResult.Fail);
-                    valAssertion6.UpdateTestDesc(string.Format("{0} Rp asserted found. The measured voltage is {1}V and expected range between {2}V to {3}V.", OriginType.UUT, Math.Round(av_vCCLine, 5), PDSpecLimits.vSafe5V_Min, PDSpecLimits.vSafe5V_Max));
+                    valAssertion6.UpdateTestDesc(string.Format("{0} Rp asserted found. The measured voltage is {1}V and expected range between {2}V to {3}V.", OriginType.UUT.DeclaredName(), Math.Round(av_vCCLine, 5), PDSpecLimits.vSafe5V_Min, PDSpecLimits.vSafe5V_Max));
                 }
                 else
                 {
                     valAssertion6.UpdateTestResult(TestResult.Fail);
-                    valAssertion6.UpdateTestDesc(string.Format("{0} Rp asserted voltage not found in expected range. The measured voltage is {1}V and expected range between {2}V to {3}V.", OriginType.UUT, Math.Round(av_vCCLine, 5), PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max));
+                    valAssertion6.UpdateTestDesc(string.Format("{0} Rp asserted voltage not found in expected range. The measured voltage is {1}V and expected range between {2}V to {3}V.", OriginType.UUT.DeclaredName(), Math.Round(av_vCCLine, 5), PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max));
                 }
             }
             catch (Exception ex)

@@ -37,7 +37,7 @@ namespace USB_PDModule.Robustness
                 // returning false stops the run.
                 if ((ModuleHelper.DUTType != USBPDDeviceType.DRD) && (ModuleHelper.DUTType != USBPDDeviceType.Hub))
                 {
-                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("VIF PD_Port_Type is set to {0}. This test is not applicable.", ModuleHelper.DUTType), -1);
+                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("VIF PD_Port_Type is set to {0}. This test is not applicable.", ModuleHelper.DUTType.DeclaredName()), -1);
                     ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
                     return false;
                 }
@@ -148,7 +148,7 @@ namespace USB_PDModule.Robustness
                             // Source_Capabilities. For example, VBUS up at 1.200 s and the message
                             // at 1.350 s give 0.150 s.
                             double tFirstSourceCap = pd1.dStartTime - newtVSafe0V;
-                            res_tFSC.UpdateTestDesc(string.Format("Vbus up time: {0:#0.###}s and {1} time: {2:#0.###}s at protocol index #{3}", newtVSafe0V, MsgType.Source_Capabilities, pd1.dStartTime, pd1.ActualGlobalIndex));
+                            res_tFSC.UpdateTestDesc(string.Format("Vbus up time: {0:#0.###}s and {1} time: {2:#0.###}s at protocol index #{3}", newtVSafe0V, MsgType.Source_Capabilities.DeclaredName(), pd1.dStartTime, pd1.ActualGlobalIndex));
                             // Limits are in milliseconds while the measured value is in seconds,
                             // so the maximum is scaled by 1000 before the comparison.
                             ObjValHelp.ValidateTimeDiff(res_tFSC, 0, PDSpecLimits.tFirstSourceCap_Max * 1000, tFirstSourceCap);
@@ -199,12 +199,12 @@ namespace USB_PDModule.Robustness
                             if (accWaitRejMsg != null && (!IsDutToDie) && (accWaitRejMsg.msgType == MsgType.Accept))
                             {
                                 res_valdreqin.UpdateTestResult(TestResult.Pass);
-                                res_valdreqin.UpdateTestDesc(string.Format("{0} sent {1} message.", OriginType.AMS_Responder, MsgType.Accept));
+                                res_valdreqin.UpdateTestDesc(string.Format("{0} sent {1} message.", OriginType.AMS_Responder.DeclaredName(), MsgType.Accept.DeclaredName()));
                             }
                             else
                             {
                                 res_valdreqin.UpdateTestResult(TestResult.Fail);
-                                res_valdreqin.UpdateTestDesc(string.Format("{0} didn't send the {1} message.", OriginType.AMS_Responder, MsgType.Accept));
+                                res_valdreqin.UpdateTestDesc(string.Format("{0} didn't send the {1} message.", OriginType.AMS_Responder.DeclaredName(), MsgType.Accept.DeclaredName()));
                                 ObjValHelp.updatePDTestResult_usingParams(TestResult.NotApplicable, res_tSrcTransReq);
                             }
 
@@ -227,13 +227,13 @@ namespace USB_PDModule.Robustness
                                 }
                                 else
                                 {
-                                    res_tSrcTransReq.UpdateTestDesc(string.Format("UUT failed to send {0} message", MsgType.PS_RDY));
+                                    res_tSrcTransReq.UpdateTestDesc(string.Format("UUT failed to send {0} message", MsgType.PS_RDY.DeclaredName()));
                                     res_tSrcTransReq.UpdateTestResult(TestResult.Fail);
                                 }
                             }
                             else
                             {
-                                res_tSrcTransReq.UpdateTestDesc(string.Format("UUT failed to send {0} message", MsgType.PS_RDY));
+                                res_tSrcTransReq.UpdateTestDesc(string.Format("UUT failed to send {0} message", MsgType.PS_RDY.DeclaredName()));
                                 res_tSrcTransReq.UpdateTestResult(TestResult.Fail);
                             }
 

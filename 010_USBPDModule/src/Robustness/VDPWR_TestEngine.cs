@@ -579,7 +579,7 @@ namespace USB_PDModule.Robustness
                 if (ObjTestCaseDetails.TestResultObject.TestResult != TestResult.NA)
                 {
                     StringBuilder sSpecificationMapping = new StringBuilder();
-                    sSpecificationMapping.Append($"{FWAppObj.FWHost.AppdModePD.DeclaredName()} -> {ModuleHelper.PresentExecuTestEnum}");
+                    sSpecificationMapping.Append($"{FWAppObj.FWHost.AppdModePD.DeclaredName()} -> {ModuleHelper.PresentExecuTestEnum.DeclaredName()}");
                     m_objValidationhelper.objHelper.CheckPacket_SignalDetails(ObjTestCaseDetails.TestResultObject, sSpecificationMapping);
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.InfoMode, $"Packet and signal mapping list {sSpecificationMapping}");
                 }

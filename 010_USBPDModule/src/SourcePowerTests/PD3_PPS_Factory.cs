@@ -207,7 +207,7 @@ namespace USB_PDModule.SourcePowerTests
                             }
                             else
                             {
-                                m_TestCommObj.DebugLogging(testObj.TestCaseEnum.ToString(), true, DateTime.Now.ToLongTimeString(), testObj);
+                                m_TestCommObj.DebugLogging(testObj.TestCaseEnum.DeclaredName(), true, DateTime.Now.ToLongTimeString(), testObj);
 
                                 //User might have stop it from GUI
                                 if (FWAppObj.FWHost.StopRunSequence)
@@ -271,10 +271,10 @@ namespace USB_PDModule.SourcePowerTests
                                 }
 
                                 else
-                                    LogExceptionIntoDebugLogger(new Exception(string.Format("Unable to find test script which goes by the name {0}", testObj.TestCaseEnum)));
+                                    LogExceptionIntoDebugLogger(new Exception(string.Format("Unable to find test script which goes by the name {0}", testObj.TestCaseEnum.DeclaredName())));
 
                                 
-                                m_TestCommObj.DebugLogging(testObj.TestCaseEnum.ToString(), false, DateTime.Now.ToLongTimeString(), testObj);
+                                m_TestCommObj.DebugLogging(testObj.TestCaseEnum.DeclaredName(), false, DateTime.Now.ToLongTimeString(), testObj);
                             }
                         } //Is selected?                    
                     } // for loop

@@ -211,7 +211,7 @@ namespace USB_PDModule.SourcePowerTests
                         m_AggregatedTestResult.AddTest(tst);
                         if (Two_Port_Device == true)
                         {
-                            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Supp :" + portb_PD_Sup.ToString() + " Twoport Device :" + ModuleHelper.TbtPortNo.ToString(), DebLogIdentifier.GUI_Related);
+                            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Supp :" + portb_PD_Sup.ToString() + " Twoport Device :" + ModuleHelper.TbtPortNo.DeclaredName(), DebLogIdentifier.GUI_Related);
                             if (portb_PD_Sup == false)
                             {                            
                                 PDTestResult tst2 = new PDTestResult("Validate Port B for Non PD Device", "");
@@ -637,7 +637,7 @@ namespace USB_PDModule.SourcePowerTests
                         // here repeat those of Configure's non-PD path.
                         if (portb_PD_Sup == false && ModuleHelper.TbtPortNo >= TbtPortNo.TBT_1)
                         {
-                            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Supp :" + portb_PD_Sup.ToString() + " Twoport Device :" + ModuleHelper.TbtPortNo.ToString(), DebLogIdentifier.GUI_Related);
+                            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Supp :" + portb_PD_Sup.ToString() + " Twoport Device :" + ModuleHelper.TbtPortNo.DeclaredName(), DebLogIdentifier.GUI_Related);
                             PDTestResult tst2 = new PDTestResult("Validate Port B for non pd device", "");
                             AttachAndLoadNonPdPort(tst2, 2);
                             m_AggregatedTestResult.AddTest(tst2);

@@ -36,7 +36,7 @@ namespace USB_PDModule.SourcePowerTests
             bool bStatus = true;
             try
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DiagLog, $"Device Port : {ModuleHelper.TbtPortNo}");
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DiagLog, $"Device Port : {ModuleHelper.TbtPortNo.DeclaredName()}");
 
                 // Single-port devices are marked Incomplete. The lists then stay empty and
                 // PDC_Status false, so Validate adds nothing.

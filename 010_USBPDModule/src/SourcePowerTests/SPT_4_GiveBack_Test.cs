@@ -44,7 +44,7 @@ namespace USB_PDModule.SourcePowerTests
                 PD_Controller.CommPORT = CommunicationPORT.CYPD_CommPORT;
                 bool isDecoderLoaded = false;
 
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Trace, string.Format("Device Port : {0}", ModuleHelper.TbtPortNo));
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Trace, string.Format("Device Port : {0}", ModuleHelper.TbtPortNo.DeclaredName()));
 
                 // Only multi-port devices run this test. Any other port count is reported as
                 // NotApplicable, and both PDO lists stay null.

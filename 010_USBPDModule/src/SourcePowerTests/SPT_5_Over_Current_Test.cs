@@ -109,7 +109,7 @@ namespace USB_PDModule.SourcePowerTests
                             // skipped and get no sub-result.
                             if (PDOList[i].supplytype == PowerSupplyType.Fixed || PDOList[i].supplytype == PowerSupplyType.Variable)
                             {
-                                PDTestResult subTestCase = new PDTestResult($"Validating {PDOList[i].supplytype.ToString().ToLower()} PDO# {i + 1}", 0);
+                                PDTestResult subTestCase = new PDTestResult($"Validating {PDOList[i].supplytype.DeclaredName().ToLower()} PDO# {i + 1}", 0);
                                 PDTestResult reachVSafe5V = new PDTestResult("vSafe5V Test", 0);
                                 PDTestResult reachVSafe0V = new PDTestResult("vSafe0V Test", 0);
                                 double aSnkOperatingCurrent = PDOList[i].Current;

@@ -54,7 +54,7 @@ namespace USB_PDModule.SourcePowerTests
                 if (result == false)
                 {
                     m_AggregatedTestResult.UpdateTestDesc(
-                           String.Format("Check the '{0}' value in VIF and re-run", USB_PD_Module_C2_Enums.SPT_VBUS_Drop));
+                           String.Format("Check the '{0}' value in VIF and re-run", USB_PD_Module_C2_Enums.SPT_VBUS_Drop.DeclaredName()));
                     m_AggregatedTestResult.UpdateTestResult(TestResult.Failed);
                     return false;
                 }
@@ -67,7 +67,7 @@ namespace USB_PDModule.SourcePowerTests
                 if (otgoneEnableStatus == Status.Disabled)
                 {
                     m_AggregatedTestResult.UpdateTestDesc(
-                        String.Format("Check the '{0}' value in VIF  is {1} ", USB_PD_Module_C2_Enums.SPT_VBUS_Drop, otgoneEnableStatus));
+                        String.Format("Check the '{0}' value in VIF  is {1} ", USB_PD_Module_C2_Enums.SPT_VBUS_Drop.DeclaredName(), otgoneEnableStatus?.DeclaredName()));
                     m_AggregatedTestResult.UpdateTestResult(TestResult.Passed);
                     return false;
                 }
@@ -112,7 +112,7 @@ namespace USB_PDModule.SourcePowerTests
                             
                             if (PDOList[j].supplytype == PowerSupplyType.Fixed|| PDOList[j].supplytype == PowerSupplyType.SPR_PPS)
                             {
-                                PDTestResult testResult = new PDTestResult("Validating " + PDOList[j].supplytype.ToString().ToLower() + " PDO# " + (j + 1).ToString(), 0);
+                                PDTestResult testResult = new PDTestResult("Validating " + PDOList[j].supplytype.DeclaredName().ToLower() + " PDO# " + (j + 1).ToString(), 0);
                                 if (ModuleHelper.SPTPowerInputReset)
                                 {
                                     // The first PDO uses the contract made above. Every later PDO
@@ -309,7 +309,7 @@ namespace USB_PDModule.SourcePowerTests
 
                     if (_tickVal <= 0)
                     {
-                        string _failStatus = $"[{TestResult.Failed}] : UUT failed to drop the VBUS voltage after e-Load. Last e-Load packet time {eloadPktTime.ToString("#0.####")}s.";
+                        string _failStatus = $"[{TestResult.Failed.DeclaredName()}] : UUT failed to drop the VBUS voltage after e-Load. Last e-Load packet time {eloadPktTime.ToString("#0.####")}s.";
                         
                         vSafe5vTest.UpdateTestResult(TestResult.Failed);
                         vSafe5vTest.UpdateTestDesc(_failStatus);
@@ -331,12 +331,12 @@ namespace USB_PDModule.SourcePowerTests
                         if (_delta > PDSpecLimits.tSafe5V_Max)
                         {
                             vSafe5vTest.UpdateTestResult(TestResult.Failed);
-                            vSafe5vTest.UpdateTestDesc($"[{TestResult.Failed}] : {_status}");
+                            vSafe5vTest.UpdateTestDesc($"[{TestResult.Failed.DeclaredName()}] : {_status}");
                         }
                         else
                         {
                             vSafe5vTest.UpdateTestResult(TestResult.Passed);
-                            vSafe5vTest.UpdateTestDesc($"[{TestResult.Passed}] : {_status}");
+                            vSafe5vTest.UpdateTestDesc($"[{TestResult.Passed.DeclaredName()}] : {_status}");
                         }
 
                         // Uses the same packet time and 1s window as the vSafe5V search.
@@ -371,7 +371,7 @@ namespace USB_PDModule.SourcePowerTests
                     if (_tickVal <= 0)
                     {
                         vSafe0vTest.UpdateTestResult(TestResult.Failed);
-                        vSafe0vTest.UpdateTestDesc($"[{TestResult.Failed}] : UUT failed to drop the VBUS " +
+                        vSafe0vTest.UpdateTestDesc($"[{TestResult.Failed.DeclaredName()}] : UUT failed to drop the VBUS " +
                             $"voltage after e-Load. Last e-Load packet time {eloadPktTime.ToString("#0.####")}s");
                     }
                     else
@@ -388,12 +388,12 @@ namespace USB_PDModule.SourcePowerTests
                         if (_delta > PDSpecLimits.tSafe0V_Max)
                         {
                             vSafe0vTest.UpdateTestResult(TestResult.Failed);
-                            vSafe0vTest.UpdateTestDesc($"[{TestResult.Failed}] : {_status}");
+                            vSafe0vTest.UpdateTestDesc($"[{TestResult.Failed.DeclaredName()}] : {_status}");
                         }
                         else
                         {
                             vSafe0vTest.UpdateTestResult(TestResult.Passed);
-                            vSafe0vTest.UpdateTestDesc($"[{TestResult.Passed}] : {_status}");
+                            vSafe0vTest.UpdateTestDesc($"[{TestResult.Passed.DeclaredName()}] : {_status}");
                         }
                     }
                 }

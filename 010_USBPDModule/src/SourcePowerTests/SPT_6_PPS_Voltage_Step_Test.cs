@@ -90,7 +90,7 @@ namespace USB_PDModule.SourcePowerTests
                         if (PDOList.Count > 0)
                         {
                             int StatusQueryInterval = 0;
-                            int.TryParse(FWAppObj.FWHost.PropertyBag.GetValue(PropertyItem.PPSStatusQueryIntervalMilliSec.ToString()), out StatusQueryInterval);
+                            int.TryParse(FWAppObj.FWHost.PropertyBag.GetValue(PropertyItem.PPSStatusQueryIntervalMilliSec.DeclaredName()), out StatusQueryInterval);
                             // If the property is missing, cannot be parsed or is zero, 500 ms is
                             // used. Note that the interval is not used afterwards.
                             if (StatusQueryInterval == 0) StatusQueryInterval = 500;
@@ -103,7 +103,7 @@ namespace USB_PDModule.SourcePowerTests
                                 {
                                     bPPSFound = true;
 
-                                    PDTestResult objTestPDO = new PDTestResult("Validating " + PDOList[pdoIndex].supplytype.ToString().ToLower() + " PDO# " + (pdoIndex + 1).ToString(), 0);
+                                    PDTestResult objTestPDO = new PDTestResult("Validating " + PDOList[pdoIndex].supplytype.DeclaredName().ToLower() + " PDO# " + (pdoIndex + 1).ToString(), 0);
 
                                     if (PDOList[pdoIndex].CurrentAmp < 1)
                                     {

@@ -236,7 +236,7 @@ namespace USB_PDModule.SourcePowerTests
                     PsTestSelection pdos = PDOList[item.PdoIndex];
 
                     PDTestResult pdoResult = new PDTestResult(String.Format("Validating {0} PDO# {1}",
-                        pdos.supplytype.ToString().ToLower(),
+                        pdos.supplytype.DeclaredName().ToLower(),
                         (pdos.PsIndex + 1)), 0);
                     foreach (var volt in listVolt)
                     {

@@ -37,7 +37,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (obtPdo.ParamValue != iExp)
                 {
                     res.UpdateTestResult(TestResult.Incomplete);
-                    res.UpdateTestDesc(string.Format("Mismatch in {0} Expected: {1} and obtained: {2}", en, iExp, obtPdo.ParamValue), -1);
+                    res.UpdateTestDesc(string.Format("Mismatch in {0} Expected: {1} and obtained: {2}", en.DeclaredName(), iExp, obtPdo.ParamValue), -1);
 
                 }
             }
@@ -167,7 +167,7 @@ namespace USB_PDModule.USBPD_Rev2
                         testerSourceCapMsg = msgList[obtInd];
                     if (testerSourceCapMsg != null)
                     {
-                        res.UpdateTestDesc(string.Format("{0} {1}{2}", testerSourceCapMsg.msgType, UsbPDHelper.PacketDesc, testerSourceCapMsg.ActualGlobalIndex));
+                        res.UpdateTestDesc(string.Format("{0} {1}{2}", testerSourceCapMsg.msgType.DeclaredName(), UsbPDHelper.PacketDesc, testerSourceCapMsg.ActualGlobalIndex));
                         res.MapPacketDetails(testerSourceCapMsg);
                         // With only one AMS element there is no response slot, so -1 is used and
                         // fails the check below, which leads to the "failed to initiate request"
@@ -181,7 +181,7 @@ namespace USB_PDModule.USBPD_Rev2
                         {
                             testResStep3.MapPacketDetails(reqMsg);
                             testResStep3.UpdateTestResult(TestResult.Pass);
-                            testResStep3.UpdateTestDesc(string.Format("{0} {1}{2}", reqMsg.msgType, UsbPDHelper.PacketDesc, reqMsg.ActualGlobalIndex));
+                            testResStep3.UpdateTestDesc(string.Format("{0} {1}{2}", reqMsg.msgType.DeclaredName(), UsbPDHelper.PacketDesc, reqMsg.ActualGlobalIndex));
                         }
                         else
                         {
@@ -243,7 +243,7 @@ namespace USB_PDModule.USBPD_Rev2
                         testerSourceCapMsg = msgList[obtInd];
                     if (testerSourceCapMsg != null)
                     {
-                        res.UpdateTestDesc(string.Format("{0} {1}{2}", testerSourceCapMsg.msgType, UsbPDHelper.PacketDesc, testerSourceCapMsg.ActualGlobalIndex));
+                        res.UpdateTestDesc(string.Format("{0} {1}{2}", testerSourceCapMsg.msgType.DeclaredName(), UsbPDHelper.PacketDesc, testerSourceCapMsg.ActualGlobalIndex));
                         res.MapPacketDetails(testerSourceCapMsg);
 
                         // check tSrcReady max limit
@@ -275,7 +275,7 @@ namespace USB_PDModule.USBPD_Rev2
                         {
                             testResStep3.MapPacketDetails(reqMsg);
                             testResStep3.UpdateTestResult(TestResult.Pass);
-                            testResStep3.UpdateTestDesc(string.Format("{0} {1}{2}", reqMsg.msgType, UsbPDHelper.PacketDesc, reqMsg.ActualGlobalIndex));
+                            testResStep3.UpdateTestDesc(string.Format("{0} {1}{2}", reqMsg.msgType.DeclaredName(), UsbPDHelper.PacketDesc, reqMsg.ActualGlobalIndex));
                         }
                         else
                         {
@@ -296,7 +296,7 @@ namespace USB_PDModule.USBPD_Rev2
                             // that wrote to it.
                             res.UpdateTestResult(TestResult.Pass);
                             res.MapPacketDetails(acceptMsg);
-                            res.UpdateTestDesc(string.Format("{0} {1}{2}", acceptMsg.msgType, UsbPDHelper.PacketDesc, acceptMsg.ActualGlobalIndex));
+                            res.UpdateTestDesc(string.Format("{0} {1}{2}", acceptMsg.msgType.DeclaredName(), UsbPDHelper.PacketDesc, acceptMsg.ActualGlobalIndex));
                         }
                         else
                         {
@@ -320,7 +320,7 @@ namespace USB_PDModule.USBPD_Rev2
                             // res at Pass, so a failed timing keeps its own description last.
                             if(res.TestResult == TestResult.Pass)
                             {
-                                res.UpdateTestDesc(string.Format("{0} {1}{2}", psRdyMsg.msgType, UsbPDHelper.PacketDesc, psRdyMsg.ActualGlobalIndex));
+                                res.UpdateTestDesc(string.Format("{0} {1}{2}", psRdyMsg.msgType.DeclaredName(), UsbPDHelper.PacketDesc, psRdyMsg.ActualGlobalIndex));
                             }
                         }
                         else
@@ -393,14 +393,14 @@ namespace USB_PDModule.USBPD_Rev2
                                 if (resMessage.msgType == MsgType.ACCEPT && resMessage.IsTesterMsg)
                                 {
                                     testResPrSwap.UpdateTestResult(TestResult.Pass);
-                                    testResPrSwap.UpdateTestDesc("Tester responded with " + (MsgType.ACCEPT) + " for " + TstrMessage.msgType + " at protocol index: " + TstrMessage.ActualGlobalIndex);
+                                    testResPrSwap.UpdateTestDesc("Tester responded with " + (MsgType.ACCEPT.DeclaredName()) + " for " + TstrMessage.msgType.DeclaredName() + " at protocol index: " + TstrMessage.ActualGlobalIndex);
 
                                     ValidatePsRdy(testResPrSwap, testResRpAssertion, testResSrcCapTiming, testResReqResponse, testResPsRdytiming_2, testResPsRdy, testResPsRdytiming, pdMsgCollec, PowerRoleSwapSequence, ref bIsValComplete, rev);
                                 }
                                 else
                                 {
                                     testResPrSwap.UpdateTestResult(TestResult.Incomplete);
-                                    testResPrSwap.UpdateTestDesc("Tester failed to respond with " + (MsgType.ACCEPT) + " for " + TstrMessage.msgType + " at protocol index: " + TstrMessage.ActualGlobalIndex);
+                                    testResPrSwap.UpdateTestDesc("Tester failed to respond with " + (MsgType.ACCEPT.DeclaredName()) + " for " + TstrMessage.msgType.DeclaredName() + " at protocol index: " + TstrMessage.ActualGlobalIndex);
                                 }
                             }
                         }
@@ -444,7 +444,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         // now, and a later Reject, timeout or missing retry
                                         // overwrites it.
                                         testResPrSwap.UpdateTestResult(TestResult.Pass);
-                                        testResPrSwap.UpdateTestDesc(string.Format("UUT responded {0} to {1} message", resMessage.msgType, TstrMessage.msgType));
+                                        testResPrSwap.UpdateTestDesc(string.Format("UUT responded {0} to {1} message", resMessage.msgType.DeclaredName(), TstrMessage.msgType.DeclaredName()));
                                         PowerRoleSwapSequence = ValHelper.GetDesiredAMS(param, true, iWaitCount, default(AMSStatus), true);
                                         if (PowerRoleSwapSequence != null)
                                         {
@@ -454,7 +454,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         else
                                         {
                                             testResPrSwap.UpdateTestResult(TestResult.Incomplete);
-                                            testResPrSwap.UpdateTestDesc(string.Format("{0} failed to resent {1}", OriginType.DUT, MsgType.PR_SWAP));
+                                            testResPrSwap.UpdateTestDesc(string.Format("{0} failed to resent {1}", OriginType.DUT.DeclaredName(), MsgType.PR_SWAP.DeclaredName()));
                                             break;
                                         }
                                     }
@@ -466,7 +466,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         if (resMessage.msgType == MsgType.REJECT || resMessage.msgType == MsgType.NOT_SUPPORTED)
                                         {
                                             testResPrSwap.UpdateTestResult(TestResult.Fail);
-                                            testResPrSwap.UpdateTestDesc(string.Format("UUT responded {0} to {1} message", resMessage.msgType, TstrMessage.msgType));
+                                            testResPrSwap.UpdateTestDesc(string.Format("UUT responded {0} to {1} message", resMessage.msgType.DeclaredName(), TstrMessage.msgType.DeclaredName()));
                                             bIsValComplete = false;
                                             break;
                                         }
@@ -479,14 +479,14 @@ namespace USB_PDModule.USBPD_Rev2
                                             break;
                                         }
                                         testResPrSwap.UpdateTestResult(TestResult.Fail);
-                                        testResPrSwap.UpdateTestDesc(string.Format("UUT failed to respond for {0} message", TstrMessage.msgType));
+                                        testResPrSwap.UpdateTestDesc(string.Format("UUT failed to respond for {0} message", TstrMessage.msgType.DeclaredName()));
                                         break;
                                     }
                                 }
                                 else
                                 {
                                     testResPrSwap.UpdateTestResult(TestResult.Fail);
-                                    testResPrSwap.UpdateTestDesc(string.Format("UUT failed to respond for {0} message", MsgType.PR_SWAP));
+                                    testResPrSwap.UpdateTestDesc(string.Format("UUT failed to respond for {0} message", MsgType.PR_SWAP.DeclaredName()));
                                     break;
                                 }
                             }
@@ -526,13 +526,13 @@ namespace USB_PDModule.USBPD_Rev2
                     if (totalTime < totalTimeDiff)
                     {
                         testResPrSwap.UpdateTestResult(TestResult.Pass);
-                        testResPrSwap.UpdateTestDesc((OriginType.DUT) + " responded with " + resMessage.msgType + " message within tPSSourceOff_Min(" + (totalTimeDiff * PDSpecLimits.nSecToMilliSec) + "ms) time.The present interval is " + totalTime.ToString("#0.####") + "s");
+                        testResPrSwap.UpdateTestDesc((OriginType.DUT.DeclaredName()) + " responded with " + resMessage.msgType.DeclaredName() + " message within tPSSourceOff_Min(" + (totalTimeDiff * PDSpecLimits.nSecToMilliSec) + "ms) time.The present interval is " + totalTime.ToString("#0.####") + "s");
                     }
                     else
                     {
                         testResPrSwap.UpdateTestResult(TestResult.Fail);
                         testResPrSwap.UpdateTestDesc
-                            (OriginType.DUT + " did not respond for " + resMessage.msgType + " message with tPSSourceOff_Min(" + (totalTimeDiff * PDSpecLimits.nSecToMilliSec) + "ms) time.The present interval is " + totalTime.ToString("#0.####") + "s");
+                            (OriginType.DUT.DeclaredName() + " did not respond for " + resMessage.msgType.DeclaredName() + " message with tPSSourceOff_Min(" + (totalTimeDiff * PDSpecLimits.nSecToMilliSec) + "ms) time.The present interval is " + totalTime.ToString("#0.####") + "s");
                     }
                     // The Rp check samples VBUS just before this response starts, while VBUS
                     // should still be below vSafe5V.
@@ -575,7 +575,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (sourceCapMsg.msgType == MsgType.SOURCE_CAPABILITIES && !sourceCapMsg.IsTesterMsg)
                     {
                         testResSrcCapTiming.UpdateTestResult(TestResult.Pass);
-                        testResSrcCapTiming.UpdateTestDesc("UUT sent " + sourceCapMsg.msgType + " message");
+                        testResSrcCapTiming.UpdateTestDesc("UUT sent " + sourceCapMsg.msgType.DeclaredName() + " message");
 
                         // Looks back from the Source_Capabilities start over tFirstSourceCap_Max
                         // plus 50 ms for the moment VBUS reached vSafe5V_Min. A value of -1 means
@@ -592,12 +592,12 @@ namespace USB_PDModule.USBPD_Rev2
                             if (timeDif > 0.020 && timeDif < PDSpecLimits.tFirstSourceCap_Max)
                             {
                                 testResSrcCapTiming.UpdateTestResult(TestResult.Pass);
-                                testResSrcCapTiming.UpdateTestDesc("DUT initiated " + sourceCapMsg.msgType + " message within 250ms. Obtained time difference is " + timeDif + " ms");
+                                testResSrcCapTiming.UpdateTestDesc("DUT initiated " + sourceCapMsg.msgType.DeclaredName() + " message within 250ms. Obtained time difference is " + timeDif + " ms");
                             }
                             else
                             {
                                 testResSrcCapTiming.UpdateTestResult(TestResult.Fail);
-                                testResSrcCapTiming.UpdateTestDesc("DUT failed to initiate " + sourceCapMsg.msgType + " message within 250ms. Obtained time difference is " + timeDif + " ms");
+                                testResSrcCapTiming.UpdateTestDesc("DUT failed to initiate " + sourceCapMsg.msgType.DeclaredName() + " message within 250ms. Obtained time difference is " + timeDif + " ms");
                             }
                         }
                         else // vbus null
@@ -628,12 +628,12 @@ namespace USB_PDModule.USBPD_Rev2
                         if (acceptMsgFromDut.msgType == MsgType.ACCEPT)
                         {
                             testResReqResponse.UpdateTestResult(TestResult.Pass);
-                            testResReqResponse.UpdateTestDesc("DUT sent " + acceptMsgFromDut.msgType + " message as response for Tester's " + reqMsgFromTstr.msgType + " message");
+                            testResReqResponse.UpdateTestDesc("DUT sent " + acceptMsgFromDut.msgType.DeclaredName() + " message as response for Tester's " + reqMsgFromTstr.msgType.DeclaredName() + " message");
                         }
                         else
                         {
                             testResReqResponse.UpdateTestResult(TestResult.Fail);
-                            testResReqResponse.UpdateTestDesc("DUT sent " + acceptMsgFromDut.msgType + " message as response for Tester's " + reqMsgFromTstr.msgType + " message");
+                            testResReqResponse.UpdateTestDesc("DUT sent " + acceptMsgFromDut.msgType.DeclaredName() + " message as response for Tester's " + reqMsgFromTstr.msgType.DeclaredName() + " message");
                             bIsValComplete = false;
                         }
 
@@ -651,7 +651,7 @@ namespace USB_PDModule.USBPD_Rev2
                             // A missing DUT PS_RDY fails the timing step directly, because there
                             // is no message to time.
                             testResPsRdytiming_2.UpdateTestResult(TestResult.Fail);
-                            testResPsRdytiming_2.UpdateTestDesc("DUT " + MsgType.PS_RDY + " is missing");
+                            testResPsRdytiming_2.UpdateTestDesc("DUT " + MsgType.PS_RDY.DeclaredName() + " is missing");
                         }
 
                         #endregion //end of ps_rdy
@@ -659,7 +659,7 @@ namespace USB_PDModule.USBPD_Rev2
                     else
                     {
                         testResReqResponse.UpdateTestResult(TestResult.Fail);
-                        testResReqResponse.UpdateTestDesc("DUT failed to send " + MsgType.ACCEPT + " message as response for Tester's " + reqMsgFromTstr.msgType + " message");
+                        testResReqResponse.UpdateTestDesc("DUT failed to send " + MsgType.ACCEPT.DeclaredName() + " message as response for Tester's " + reqMsgFromTstr.msgType.DeclaredName() + " message");
                     }
                     #endregion
                 }
@@ -807,12 +807,12 @@ namespace USB_PDModule.USBPD_Rev2
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Verbous, string.Format("BU7 #3: Obtained voltage:{0}V,Limit:{1}V at time {2}sec", iobtlt400, PDSpecLimits.vSafe0V_Max, sStartTime));
                     if (iobtlt400 < vsafe0V)
                     {
-                        testResSrcTransition.UpdateTestDesc((OriginType.DUT) + " respond " + resMessage.msgType + " message after VBUS voltage to vSafe0V(0V - 0.8V).The present voltage is " + iobtlt400.ToString("#0.####") + "V at protocol index " + resMessage.ActualGlobalIndex + ".");
+                        testResSrcTransition.UpdateTestDesc((OriginType.DUT.DeclaredName()) + " respond " + resMessage.msgType.DeclaredName() + " message after VBUS voltage to vSafe0V(0V - 0.8V).The present voltage is " + iobtlt400.ToString("#0.####") + "V at protocol index " + resMessage.ActualGlobalIndex + ".");
                         testResSrcTransition.UpdateTestResult(TestResult.Pass);
                     }
                     else
                     {
-                        testResSrcTransition.UpdateTestDesc((OriginType.DUT) + " respond " + resMessage.msgType + " message,but VBUS voltage not within vSafe0V(0V - 0.8V).The present voltage is " + iobtlt400.ToString("#0.####") + "V at protocol index " + resMessage.ActualGlobalIndex + ".");
+                        testResSrcTransition.UpdateTestDesc((OriginType.DUT.DeclaredName()) + " respond " + resMessage.msgType.DeclaredName() + " message,but VBUS voltage not within vSafe0V(0V - 0.8V).The present voltage is " + iobtlt400.ToString("#0.####") + "V at protocol index " + resMessage.ActualGlobalIndex + ".");
                         testResSrcTransition.UpdateTestResult(TestResult.Fail);
                     }
 
@@ -822,19 +822,19 @@ namespace USB_PDModule.USBPD_Rev2
                     // GoodCRC to the start of PS_RDY.
                     if (totalTime < intervalTimeDif)
                     {
-                        testResSrcTransition.UpdateTestDesc((OriginType.DUT) + " respond " + resMessage.msgType + " within tSrcSwapStdby_Max(" + (intervalTimeDif * PDSpecLimits.nSecToMilliSec) + "ms) time.The interval is " + totalTime.ToString("#0.####") + "s at protocol index " + resMessage.ActualGlobalIndex + ".");
+                        testResSrcTransition.UpdateTestDesc((OriginType.DUT.DeclaredName()) + " respond " + resMessage.msgType.DeclaredName() + " within tSrcSwapStdby_Max(" + (intervalTimeDif * PDSpecLimits.nSecToMilliSec) + "ms) time.The interval is " + totalTime.ToString("#0.####") + "s at protocol index " + resMessage.ActualGlobalIndex + ".");
                         testResSrcTransition.UpdateTestResult(TestResult.Pass);
                     }
                     else
                     {
-                        testResSrcTransition.UpdateTestDesc((OriginType.DUT) + " respond " + resMessage.msgType + ",but not within tSrcSwapStdby_Max(" + (intervalTimeDif * PDSpecLimits.nSecToMilliSec) + "ms) time.The interval is " + totalTime.ToString("#0.####") + "s at protocol index " + resMessage.ActualGlobalIndex + ".");
+                        testResSrcTransition.UpdateTestDesc((OriginType.DUT.DeclaredName()) + " respond " + resMessage.msgType.DeclaredName() + ",but not within tSrcSwapStdby_Max(" + (intervalTimeDif * PDSpecLimits.nSecToMilliSec) + "ms) time.The interval is " + totalTime.ToString("#0.####") + "s at protocol index " + resMessage.ActualGlobalIndex + ".");
                         testResSrcTransition.UpdateTestResult(TestResult.Fail);
                     }
 
                 }
                 else
                 {
-                    testResSrcTransition.UpdateTestDesc(OriginType.DUT + " respond " + resMessage.msgType + " message after received Accept.");
+                    testResSrcTransition.UpdateTestDesc(OriginType.DUT.DeclaredName() + " respond " + resMessage.msgType.DeclaredName() + " message after received Accept.");
                     testResSrcTransition.UpdateTestResult(TestResult.Fail);
                 }
             }
@@ -1118,7 +1118,7 @@ namespace USB_PDModule.USBPD_Rev2
                     else
                     {
                         tstrDesc = "Tester's PS_Rdy packet is not captured";
-                        DUTDesc = "" + TstrPsRdyMsg.msgType + " is received";
+                        DUTDesc = "" + TstrPsRdyMsg.msgType.DeclaredName() + " is received";
                         UpdateTstRes(mainTstRes, tstrDesc, DUTDesc, bIsPRDFP);
                     }
                 }
@@ -1234,12 +1234,12 @@ namespace USB_PDModule.USBPD_Rev2
                 if (prSwapSeq.BIsTesterInit.Value)
                 {
                     testStep2.UpdateTestResult(TestResult.Fail);
-                    testStep2.UpdateTestDesc("PUT responds with " + PRSwapRespObt.msgType + " for PR_Swap");
+                    testStep2.UpdateTestDesc("PUT responds with " + PRSwapRespObt.msgType.DeclaredName() + " for PR_Swap");
                 }
                 else
                 {
                     mainTstRes.UpdateTestResult(TestResult.Incomplete);
-                    mainTstRes.UpdateTestDesc("Tester responds with " + PRSwapRespObt.msgType + " for PR_Swap");
+                    mainTstRes.UpdateTestDesc("Tester responds with " + PRSwapRespObt.msgType.DeclaredName() + " for PR_Swap");
                 }
             }
         }
@@ -1272,7 +1272,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     testRes.MapPacketDetails(accMsg);
-                    UpdateTstRes(testRes, string.Format("Tester responds with {0}", accMsg.msgType), string.Format("DUT responds with {0}", accMsg.msgType), isTstrMsg);
+                    UpdateTstRes(testRes, string.Format("Tester responds with {0}", accMsg.msgType.DeclaredName()), string.Format("DUT responds with {0}", accMsg.msgType.DeclaredName()), isTstrMsg);
                 }
                 // The packet reference is added whether the message was an Accept or not.
                 testRes.UpdateTestDesc(string.Format("{0}{1}", UsbPDHelper.PacketDesc, accMsg.ActualGlobalIndex));
@@ -1365,7 +1365,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         // The result is true only when the requested PDO's supply type text equals
                         // EPR_ADJUSTABLE.
-                        if (msgSourceCapDUT.PdoList[i].GetPDOElement(PDOEnum.PWR_SUPPLY_TYPE, "").Desc == PowerSupplyType.EPR_ADJUSTABLE.ToString())
+                        if (msgSourceCapDUT.PdoList[i].GetPDOElement(PDOEnum.PWR_SUPPLY_TYPE, "").Desc == PowerSupplyType.EPR_ADJUSTABLE.DeclaredName())
                             bRet = true;
                         else
                             break;

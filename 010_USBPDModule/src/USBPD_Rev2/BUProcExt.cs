@@ -678,7 +678,7 @@ namespace USB_PDModule.USBPD_Rev2
                     pdRev = modeList[i].Value.rev;
                     string chunkingStr = "";
                     chunkingStr = BUHelper.GetChunkingDetails(modeList, i, chunkingStr, true);
-                    PDTestResult newtestRes = new PDTestResult(Bring_Up_Procedures.COMMON_PROC_BU_11_Bring_up_Source_UUT_for_Captive_Cable_Test + " - " + pdRev.ToString() + " " + chunkingStr);
+                    PDTestResult newtestRes = new PDTestResult(Bring_Up_Procedures.COMMON_PROC_BU_11_Bring_up_Source_UUT_for_Captive_Cable_Test + " - " + pdRev.DeclaredName() + " " + chunkingStr);
                     GetDesiredAMS_Param param = new GetDesiredAMS_Param(stAMSInd, spAMSInd, AMSName.NONE, SOP_TYPE.SOP, false, false, false);
                     // The first lookup asks for a complete AMS. When that fails, the fallback
                     // below retries without that condition.
@@ -982,12 +982,12 @@ namespace USB_PDModule.USBPD_Rev2
                     if (msgAcceptDUT != null && !isWaitValidated && msgAcceptDUT.msgType == MsgType.Accept)
                     {
                         testResStep5.UpdateTestResult(TestResult.PASS);
-                        testResStep5.UpdateTestDesc(string.Format("DUT Responds with {0} within {1} Retry count", msgAcceptDUT.msgType, PDSpecLimits.nCtsWaitCount));
+                        testResStep5.UpdateTestDesc(string.Format("DUT Responds with {0} within {1} Retry count", msgAcceptDUT.msgType.DeclaredName(), PDSpecLimits.nCtsWaitCount));
                     }
                     else
                     {
                         testResStep5.UpdateTestResult(TestResult.FAIL);
-                        testResStep5.UpdateTestDesc(string.Format("DUT Responds with {0} after {1} Retry count", MsgType.Wait, PDSpecLimits.nCtsWaitCount));
+                        testResStep5.UpdateTestDesc(string.Format("DUT Responds with {0} after {1} Retry count", MsgType.Wait.DeclaredName(), PDSpecLimits.nCtsWaitCount));
                         msgAcceptDUT = null;
 
                     }
@@ -996,7 +996,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     testResStep5.UpdateTestResult(TestResult.FAIL);
                     testResStep5.MapPacketDetails(msgAcceptDUT);
-                    testResStep5.UpdateTestDesc(string.Format("DUT responded with {0}", msgAcceptDUT.msgType));
+                    testResStep5.UpdateTestDesc(string.Format("DUT responded with {0}", msgAcceptDUT.msgType.DeclaredName()));
                 }
                 // In the Wait failure path msgAcceptDUT is null at this point, so this line
                 // throws. The outer catch then logs the exception.
@@ -1124,7 +1124,7 @@ namespace USB_PDModule.USBPD_Rev2
                     pdRev = modeList[i].Value.rev;
                     string chunkingStr = "";
                     chunkingStr = BUHelper.GetChunkingDetails(modeList, i, chunkingStr, false);
-                    PDTestResult newtestRes = new PDTestResult("COMMON.PROC.BU.6 - " + pdRev.ToString() + " " + chunkingStr);
+                    PDTestResult newtestRes = new PDTestResult("COMMON.PROC.BU.6 - " + pdRev.DeclaredName() + " " + chunkingStr);
 
                     GetDesiredAMS_Param param = new GetDesiredAMS_Param(stAMSInd, spAMSInd, AMSName.NONE, SOP_TYPE.SOP);
                     AtomicMessageSequence amsCurrent = ValHelper.GetDesiredAMS(param, true, 0, AMSStatus.Complete, true);
@@ -1376,7 +1376,7 @@ namespace USB_PDModule.USBPD_Rev2
                     pdRev = modeList[i].Value.rev;
                     string chunkingStr = "";
                     chunkingStr = BUHelper.GetChunkingDetails(modeList, i, chunkingStr, true);
-                    PDTestResult newtestRes = new PDTestResult(string.Format("{0} - {1} {2}", testObj.TestName, pdRev, chunkingStr));
+                    PDTestResult newtestRes = new PDTestResult(string.Format("{0} - {1} {2}", testObj.TestName, pdRev.DeclaredName(), chunkingStr));
 
                     GetDesiredAMS_Param param = new GetDesiredAMS_Param(stAMSInd, spAMSInd, AMSName.NONE, SOP_TYPE.SOP);
                     AtomicMessageSequence amsCurrent = ValHelper.GetDesiredAMS(param, true, 0, AMSStatus.Complete, true);
@@ -1519,7 +1519,7 @@ namespace USB_PDModule.USBPD_Rev2
                     pdRev = modeList[i].Value.rev;
                     string chunkingStr = "";
                     chunkingStr = BUHelper.GetChunkingDetails(modeList, i, chunkingStr, true);
-                    PDTestResult newtestRes = new PDTestResult(testObj.TestName + " - " + pdRev.ToString() + " " + chunkingStr);
+                    PDTestResult newtestRes = new PDTestResult(testObj.TestName + " - " + pdRev.DeclaredName() + " " + chunkingStr);
 
                     GetDesiredAMS_Param param = new GetDesiredAMS_Param(stAMSInd, spAMSInd, AMSName.NONE, SOP_TYPE.SOP);
                     AtomicMessageSequence amsCurrent = ValHelper.GetDesiredAMS(param, false, 0, AMSStatus.Complete, true);
@@ -1746,7 +1746,7 @@ namespace USB_PDModule.USBPD_Rev2
             finally
             {
                 // This runs whether or not an exception occurred, and logs the running total.
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug_Log, string.Format("Validated: {0} {1} packets", TotalPacketsValidated,MsgType.Vconn_Swap), DebLogIdentifier.All);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug_Log, string.Format("Validated: {0} {1} packets", TotalPacketsValidated,MsgType.Vconn_Swap.DeclaredName()), DebLogIdentifier.All);
 
             }
         }
@@ -1789,7 +1789,7 @@ namespace USB_PDModule.USBPD_Rev2
                         testRes8.UpdateTestResult(TestResult.FAIL);
                     else
                         testRes8.UpdateTestResult(TestResult.PASS);
-                    testRes8.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is set to {2} at protocol index #{3}", VCONN_SWAP_PDMsg1.msgType, USB_PD_Module_C2_Enums.Is_UUT_VCONN_Source_Capable1, vConnSwapSupported, VCONN_SWAP_PDMsg1.ActualGlobalIndex));
+                    testRes8.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is set to {2} at protocol index #{3}", VCONN_SWAP_PDMsg1.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Is_UUT_VCONN_Source_Capable1.DeclaredName(), vConnSwapSupported.DeclaredName(), VCONN_SWAP_PDMsg1.ActualGlobalIndex));
                 }
                 else if (VCONN_SWAP_PDMsg1.msgType == MsgType.Accept)
                 {
@@ -1797,12 +1797,12 @@ namespace USB_PDModule.USBPD_Rev2
                         testRes8.UpdateTestResult(TestResult.FAIL);
                     else
                         testRes8.UpdateTestResult(TestResult.PASS);
-                    testRes8.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is set to {2} at protocol index #{3}", VCONN_SWAP_PDMsg1.msgType, USB_PD_Module_C2_Enums.Is_UUT_VCONN_Source_Capable1, vConnSwapSupported, VCONN_SWAP_PDMsg1.ActualGlobalIndex));
+                    testRes8.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is set to {2} at protocol index #{3}", VCONN_SWAP_PDMsg1.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Is_UUT_VCONN_Source_Capable1.DeclaredName(), vConnSwapSupported.DeclaredName(), VCONN_SWAP_PDMsg1.ActualGlobalIndex));
                 }
                 else if (vConnSwapSupported == Status.ENABLE && VCONN_SWAP_PDMsg1.msgType == MsgType.Accept)
                 {
                     testRes8.UpdateTestResult(TestResult.FAIL);
-                    testRes8.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is set to {2} at protocol index #{3}", VCONN_SWAP_PDMsg1.msgType, USB_PD_Module_C2_Enums.Is_UUT_VCONN_Source_Capable1, vConnSwapSupported, VCONN_SWAP_PDMsg1.ActualGlobalIndex));
+                    testRes8.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is set to {2} at protocol index #{3}", VCONN_SWAP_PDMsg1.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Is_UUT_VCONN_Source_Capable1.DeclaredName(), vConnSwapSupported.DeclaredName(), VCONN_SWAP_PDMsg1.ActualGlobalIndex));
                 }
 
             }
@@ -1926,14 +1926,14 @@ namespace USB_PDModule.USBPD_Rev2
                         else
                         {
                             testRes4.UpdateTestResult(TestResult.INCOMPLETE);
-                            testRes4.UpdateTestDesc(string.Format("Check the AMS {0} and confirm the failure", currentAMS.m_AMSName));
+                            testRes4.UpdateTestDesc(string.Format("Check the AMS {0} and confirm the failure", currentAMS.m_AMSName.DeclaredName()));
                             isProceedNxt = false;
                         }
                     }
                     else
                     {
                         testRes4.UpdateTestResult(TestResult.INCOMPLETE);
-                        testRes4.UpdateTestDesc(string.Format("Check the {0} and confirm the failure", currentAMS.m_AMSName));
+                        testRes4.UpdateTestDesc(string.Format("Check the {0} and confirm the failure", currentAMS.m_AMSName.DeclaredName()));
                         isProceedNxt = false;
                     }
                 }
@@ -1962,7 +1962,7 @@ namespace USB_PDModule.USBPD_Rev2
                                     var responsePDCMsg = ValHelper.objHelper.GetPDMsgResponseFromList(pdMsgCollec, returnPDCmsgresult.ActualGlobalIndex + 1, valiMsgSeq, out iIndex, true, true);
                                     if (responsePDCMsg != null)
                                     {
-                                        testRes4.UpdateTestDesc(string.Format("UUT responded with {0} at the protocol index {1}", responsePDCMsg.msgType, responsePDCMsg.ActualGlobalIndex));
+                                        testRes4.UpdateTestDesc(string.Format("UUT responded with {0} at the protocol index {1}", responsePDCMsg.msgType.DeclaredName(), responsePDCMsg.ActualGlobalIndex));
                                         if (responsePDCMsg.msgType == MsgType.Accept)
                                         {
                                             testRes4.UpdateTestResult(TestResult.PASS);
@@ -2011,7 +2011,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 }
                                 else
                                 {
-                                    testRes4.UpdateTestDesc(string.Format("Check the {0} and confirm the failure", currentAMS.m_AMSName));
+                                    testRes4.UpdateTestDesc(string.Format("Check the {0} and confirm the failure", currentAMS.m_AMSName.DeclaredName()));
                                     testRes4.UpdateTestResult(TestResult.INCOMPLETE);
                                     isProceedNxt = false;
                                     break;
@@ -2027,7 +2027,7 @@ namespace USB_PDModule.USBPD_Rev2
                         }
                         else
                         {
-                            testRes4.UpdateTestDesc(string.Format("Tester failed to initiate the {0} message is missing", MsgType.PR_Swap));
+                            testRes4.UpdateTestDesc(string.Format("Tester failed to initiate the {0} message is missing", MsgType.PR_Swap.DeclaredName()));
                             testRes4.UpdateTestResult(TestResult.INCOMPLETE);
                             isProceedNxt = false;
                             break;
@@ -2177,13 +2177,13 @@ namespace USB_PDModule.USBPD_Rev2
                             }
                             else
                             {
-                                testRes4.UpdateTestDesc(string.Format("UUT not sent {0} message after received {1}.", MsgType.PS_RDY, MsgType.Accept));
+                                testRes4.UpdateTestDesc(string.Format("UUT not sent {0} message after received {1}.", MsgType.PS_RDY.DeclaredName(), MsgType.Accept.DeclaredName()));
                                 testRes4.UpdateTestResult(TestResult.FAIL);
                             }
                         }
                         else
                         {
-                            testRes4.UpdateTestDesc(string.Format("UUT not sent {0} message after received {1}.", MsgType.PS_RDY, MsgType.Accept));
+                            testRes4.UpdateTestDesc(string.Format("UUT not sent {0} message after received {1}.", MsgType.PS_RDY.DeclaredName(), MsgType.Accept.DeclaredName()));
                             testRes4.UpdateTestResult(TestResult.FAIL);
                         }
                     }
@@ -2229,7 +2229,7 @@ namespace USB_PDModule.USBPD_Rev2
                         {
                             if (requestPDMsg.msgType == MsgType.Request && !requestPDMsg.IsTesterMsg)
                             {
-                                objTestResult.UpdateTestDesc(string.Format("UUT respond {0} to Source_Cap message.", requestPDMsg.msgType));
+                                objTestResult.UpdateTestDesc(string.Format("UUT respond {0} to Source_Cap message.", requestPDMsg.msgType.DeclaredName()));
                                 objTestResult.UpdateTestResult(TestResult.PASS);
                                 if (isBU12_execution)
                                 {
@@ -2239,7 +2239,7 @@ namespace USB_PDModule.USBPD_Rev2
                                     if ((supplyType == PowerSupplyType.Augmented_Power_Data_Object) && ppsSuppType == ProgrammablePowerSupplyType.Programmable_Power_Supplies_PPS)
                                     {
                                         objTestResult.UpdateTestResult(TestResult.PASS);
-                                        objTestResult.UpdateTestDesc(string.Format("UUT respond {0} to Source_Cap message with {1} {2} at protocol index {3}.", requestPDMsg.msgType, supplyType, ppsSuppType, requestPDMsg.ActualGlobalIndex));
+                                        objTestResult.UpdateTestDesc(string.Format("UUT respond {0} to Source_Cap message with {1} {2} at protocol index {3}.", requestPDMsg.msgType.DeclaredName(), supplyType.DeclaredName(), ppsSuppType.DeclaredName(), requestPDMsg.ActualGlobalIndex));
                                     }
                                     else
                                     {
@@ -2330,7 +2330,7 @@ namespace USB_PDModule.USBPD_Rev2
                     pdRev = modeList[i].Value.rev;
                     string chunkingStr = "";
                     chunkingStr = BUHelper.GetChunkingDetails(modeList, i, chunkingStr, true);
-                    PDTestResult newtestRes = new PDTestResult(string.Format("{0} - {1} {2}", testObj.TestName, pdRev, chunkingStr));
+                    PDTestResult newtestRes = new PDTestResult(string.Format("{0} - {1} {2}", testObj.TestName, pdRev.DeclaredName(), chunkingStr));
 
                     GetDesiredAMS_Param param = new GetDesiredAMS_Param(stAMSInd, spAMSInd, AMSName.NONE, SOP_TYPE.SOP);
                     AtomicMessageSequence amsCurrent = ValHelper.GetDesiredAMS(param, true, 0, AMSStatus.Complete, true);
@@ -2472,7 +2472,7 @@ namespace USB_PDModule.USBPD_Rev2
                     pdRev = modeList[i].Value.rev;
                     string chunkingStr = "";
                     chunkingStr = BUHelper.GetChunkingDetails(modeList, i, chunkingStr, true);
-                    PDTestResult newtestRes = new PDTestResult(testObj.TestName + " - " + pdRev.ToString() + " " + chunkingStr);
+                    PDTestResult newtestRes = new PDTestResult(testObj.TestName + " - " + pdRev.DeclaredName() + " " + chunkingStr);
 
                     GetDesiredAMS_Param param = new GetDesiredAMS_Param(stAMSInd, spAMSInd, AMSName.NONE, SOP_TYPE.SOP);
                     AtomicMessageSequence amsCurrent = ValHelper.GetDesiredAMS(param, false, 0, AMSStatus.Complete, true);
@@ -2687,7 +2687,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         if (bVal)
                                         {
                                             objTestResult.UpdateTestDesc(string.Format("{0} responded with PPS APDO {1} at protocol index {2} within 5sec.",
-                                                OriginType.UUT, requestPDMsg.msgType, requestPDMsg.ActualGlobalIndex)
+                                                OriginType.UUT.DeclaredName(), requestPDMsg.msgType.DeclaredName(), requestPDMsg.ActualGlobalIndex)
                                                 );
 
                                             //Validate tSrcTransReq after the PPS request
@@ -2705,14 +2705,14 @@ namespace USB_PDModule.USBPD_Rev2
                                                 }
                                                 else
                                                 {
-                                                    objTestResult.UpdateTestDesc(string.Format("{0} not responded with {1} message at protocol index {2}.", OriginType.Tester, MsgType.PS_RDY, acceptMsg2.ActualGlobalIndex));
+                                                    objTestResult.UpdateTestDesc(string.Format("{0} not responded with {1} message at protocol index {2}.", OriginType.Tester.DeclaredName(), MsgType.PS_RDY.DeclaredName(), acceptMsg2.ActualGlobalIndex));
                                                     objTestResult.UpdateTestResult(TestResult.INCOMPLETE);
                                                 }
 
                                             }
                                             else
                                             {
-                                                objTestResult.UpdateTestDesc(string.Format("{0} not responded with {1} message at protocol index {2}.", OriginType.Tester, MsgType.Accept, requestPDMsg.ActualGlobalIndex));
+                                                objTestResult.UpdateTestDesc(string.Format("{0} not responded with {1} message at protocol index {2}.", OriginType.Tester.DeclaredName(), MsgType.Accept.DeclaredName(), requestPDMsg.ActualGlobalIndex));
                                                 objTestResult.UpdateTestResult(TestResult.INCOMPLETE);
                                             }
                                         }
@@ -2720,7 +2720,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         {
                                             objTestResult.UpdateTestResult(TestResult.PASS);
                                             objTestResult.UpdateTestDesc(string.Format("{0} responded with {1} at protocol index {2} not within 5sec.",
-                                                OriginType.UUT, requestPDMsg.msgType, requestPDMsg.ActualGlobalIndex)
+                                                OriginType.UUT.DeclaredName(), requestPDMsg.msgType.DeclaredName(), requestPDMsg.ActualGlobalIndex)
                                                 );
                                         }
                                     }
@@ -2728,7 +2728,7 @@ namespace USB_PDModule.USBPD_Rev2
                                     {
                                         objTestResult.UpdateTestResult(TestResult.PASS);
                                         objTestResult.UpdateTestDesc(string.Format("{0} not responded with PPS APDO {1} message at protocol index {2}.",
-                                            OriginType.UUT, MsgType.Request, sinkTxOkMsg.ActualGlobalIndex)
+                                            OriginType.UUT.DeclaredName(), MsgType.Request.DeclaredName(), sinkTxOkMsg.ActualGlobalIndex)
                                             );
                                     }
                                 }
@@ -2736,21 +2736,21 @@ namespace USB_PDModule.USBPD_Rev2
                                 {
                                     objTestResult.UpdateTestResult(TestResult.PASS);
                                     objTestResult.UpdateTestDesc(string.Format("{0} not responded with {1} message at protocol index {2}.",
-                                        OriginType.UUT, MsgType.Request, sinkTxOkMsg.ActualGlobalIndex)
+                                        OriginType.UUT.DeclaredName(), MsgType.Request.DeclaredName(), sinkTxOkMsg.ActualGlobalIndex)
                                         );
                                 }
                             }
                             else
                             {
                                 isValidResponse = false;
-                                objTestResult.UpdateTestDesc(string.Format("{0} failed to initiate the PPS APDO {1} message.", OriginType.UUT, MsgType.Request));
+                                objTestResult.UpdateTestDesc(string.Format("{0} failed to initiate the PPS APDO {1} message.", OriginType.UUT.DeclaredName(), MsgType.Request.DeclaredName()));
                                 objTestResult.UpdateTestResult(TestResult.PASS);
                             }
                         }
                         else
                         {
                             isValidResponse = false;
-                            objTestResult.UpdateTestDesc(string.Format("{0} not present in {1} state.", OriginType.Tester, MsgTypeSec.SNK_TX));
+                            objTestResult.UpdateTestDesc(string.Format("{0} not present in {1} state.", OriginType.Tester.DeclaredName(), MsgTypeSec.SNK_TX.DeclaredName()));
                             objTestResult.UpdateTestResult(TestResult.PASS);
                         }
 
@@ -2758,7 +2758,7 @@ namespace USB_PDModule.USBPD_Rev2
                     else
                     {
                         objTestResult.UpdateTestDesc(string.Format("{0} not responded with {1} message at protocol index {2}.",
-                                      OriginType.Tester, MsgType.PS_RDY, accept_pdMsg.ActualGlobalIndex)
+                                      OriginType.Tester.DeclaredName(), MsgType.PS_RDY.DeclaredName(), accept_pdMsg.ActualGlobalIndex)
                                       );
                         objTestResult.UpdateTestResult(TestResult.INCOMPLETE);
                     }
@@ -2766,7 +2766,7 @@ namespace USB_PDModule.USBPD_Rev2
                 }
                 else
                 {
-                    objTestResult.UpdateTestDesc(string.Format("{0} not respond with {1} message.", OriginType.Tester, MsgType.Accept));
+                    objTestResult.UpdateTestDesc(string.Format("{0} not respond with {1} message.", OriginType.Tester.DeclaredName(), MsgType.Accept.DeclaredName()));
                     objTestResult.UpdateTestResult(TestResult.INCOMPLETE);
                 }
             }

@@ -874,7 +874,7 @@ namespace USB_PDModule.USBPD_Rev2
                     }
                     else
                     {
-                        AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DEBUG_INFO, string.Format("Bring up procedure for {0} is not defined", testObj.TestCaseEnum), DebLogIdentifier.TestBench);
+                        AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DEBUG_INFO, string.Format("Bring up procedure for {0} is not defined", testObj.TestCaseEnum.DeclaredName()), DebLogIdentifier.TestBench);
                     }
                 }
             }
@@ -1361,7 +1361,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                     rev = ConfigurationTestList[propIdx].Value.rev;
                     string strTestDesc = ConfigurationTestList[propIdx].Value.TestConditionName;
-                    PDTestResult tempRes = new PDTestResult("COMMON.PROC.BU.1 - " + rev.ToString() + " " + strTestDesc, "");
+                    PDTestResult tempRes = new PDTestResult("COMMON.PROC.BU.1 - " + rev.DeclaredName() + " " + strTestDesc, "");
 
                     GetDesiredAMS_Param param = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.State_Transition_Source_to_Vbus_wo_GC);
                     AtomicMessageSequence amsCurrent = objValHelper.GetDesiredAMS(param, false, 0, AMSStatus.PASS);
@@ -1436,7 +1436,7 @@ namespace USB_PDModule.USBPD_Rev2
                         double actualTimeDiff = msgSourceCapDUT.dStartTime - expStTime;
 
                         testResStep3.UpdateTestDesc(string.Format("Vbus up time: {0}s and {1} time: {2}s at protocol index #{3}", expStTime.ToString("#0.###"),
-                            MsgType.Source_Capabilities, msgSourceCapDUT.dStartTime.ToString("#0.###"), msgSourceCapDUT.ActualGlobalIndex));
+                            MsgType.Source_Capabilities.DeclaredName(), msgSourceCapDUT.dStartTime.ToString("#0.###"), msgSourceCapDUT.ActualGlobalIndex));
 
                         objValHelper.ValidateTimeDiff(testResStep3, 0, PDSpecLimits.tFirstSourceCap_Max * 1000d, actualTimeDiff);
 
@@ -1522,12 +1522,12 @@ namespace USB_PDModule.USBPD_Rev2
                             if (msgDutAccept != null && !bWaitValComplete && msgDutAccept.msgType == MsgType.Accept)
                             {
                                 testResStep5.UpdateTestResult(TestResult.Pass);
-                                testResStep5.UpdateTestDesc(string.Format("{0} sent {1} message at protocol index {2}.", OriginType.DUT, MsgType.Accept, msgDutAccept.ActualGlobalIndex));
+                                testResStep5.UpdateTestDesc(string.Format("{0} sent {1} message at protocol index {2}.", OriginType.DUT.DeclaredName(), MsgType.Accept.DeclaredName(), msgDutAccept.ActualGlobalIndex));
                             }
                             else
                             {
                                 testResStep5.UpdateTestResult(TestResult.Incomplete);
-                                testResStep5.UpdateTestDesc(string.Format("{0} didn't sent the {1} message.", OriginType.DUT, MsgType.Accept));
+                                testResStep5.UpdateTestDesc(string.Format("{0} didn't sent the {1} message.", OriginType.DUT.DeclaredName(), MsgType.Accept.DeclaredName()));
                             }
                             if (testResStep5.TestResult == TestResult.Pass)
                             {
@@ -1545,7 +1545,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 }
                                 else
                                 {
-                                    testResStep6.UpdateTestDesc(string.Format("UUT failed to send {0} message", MsgType.PS_RDY));
+                                    testResStep6.UpdateTestDesc(string.Format("UUT failed to send {0} message", MsgType.PS_RDY.DeclaredName()));
                                     testResStep6.UpdateTestResult(TestResult.Incomplete);
                                 }
 
@@ -1618,7 +1618,7 @@ namespace USB_PDModule.USBPD_Rev2
                     iSpAMS = BUHelper.UpdateStopAMSIndex(iStAMS, iSpAMS);
                     rev = ConfigurationTestList[propIdx].Value.rev;
                     string strTestDesc = ConfigurationTestList[propIdx].Value.TestConditionName;
-                    PDTestResult tempRes = new PDTestResult("COMMON.PROC.BU.2 - " + rev.ToString() + " " + strTestDesc, "");
+                    PDTestResult tempRes = new PDTestResult("COMMON.PROC.BU.2 - " + rev.DeclaredName() + " " + strTestDesc, "");
 
                     GetDesiredAMS_Param param = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.State_Transition_Source_to_Vbus_wo_GC);
                     AtomicMessageSequence amsCurrent = objValHelper.GetDesiredAMS(param, true, 0, AMSStatus.PASS, true);
@@ -1705,8 +1705,8 @@ namespace USB_PDModule.USBPD_Rev2
                     if (ModuleHelper.DUTType != USBPDDeviceType.Cable_NonChunk)
                         strTestDesc = BUHelper.GetChunkingDetails(ConfigurationTestList, propIdx, strTestDesc);
                     else
-                        strTestDesc = string.Format(" {0}", ConfigurationTestList[propIdx].Value.VconnLev);
-                    PDTestResult tempRes = new PDTestResult("COMMON.PROC.BU.3 - " + rev.ToString() + " " + strTestDesc, "");
+                        strTestDesc = string.Format(" {0}", ConfigurationTestList[propIdx].Value.VconnLev.DeclaredName());
+                    PDTestResult tempRes = new PDTestResult("COMMON.PROC.BU.3 - " + rev.DeclaredName() + " " + strTestDesc, "");
 
                     // A negative start or stop index means no assertion window was found; the
                     // condition is then added without a result.
@@ -1787,13 +1787,13 @@ namespace USB_PDModule.USBPD_Rev2
                 // to the debug log.
                 if(AddDesc)
                     TestCond.UpdateTestDesc(string.Format("{0} Obtained Voltage: {1}V. Expected Min: {2} ",
-                        ExpChannel, actualVal.ToString("#0.###"), MinVlt.ToString("#0.###")) + "and Max: " + MaxVlt.ToString("#0.###"));
+                        ExpChannel.DeclaredName(), actualVal.ToString("#0.###"), MinVlt.ToString("#0.###")) + "and Max: " + MaxVlt.ToString("#0.###"));
                 else
                 {
                     TestCond.UpdateTestDesc(string.Format("{0} Obtained Voltage: {1}V. Expected Min: {2} ",
-                        ExpChannel, actualVal.ToString("#0.###"), MinVlt.ToString("#0.###")) + "and Max: " + MaxVlt.ToString("#0.###"));
+                        ExpChannel.DeclaredName(), actualVal.ToString("#0.###"), MinVlt.ToString("#0.###")) + "and Max: " + MaxVlt.ToString("#0.###"));
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DEBUG_INFO, string.Format("{0} Obtained Voltage: {1}V. Expected Min: {2} ",
-                        ExpChannel, actualVal.ToString("#0.###"), MinVlt.ToString("#0.###")) + "and Max: " + MaxVlt.ToString("#0.###"), DebLogIdentifier.TestBench);
+                        ExpChannel.DeclaredName(), actualVal.ToString("#0.###"), MinVlt.ToString("#0.###")) + "and Max: " + MaxVlt.ToString("#0.###"), DebLogIdentifier.TestBench);
                 }
             }
             catch (Exception ex)
@@ -1877,7 +1877,7 @@ namespace USB_PDModule.USBPD_Rev2
                     rev = ConfigurationTestList[propIdx].Value.rev;
                     string strTestDesc = "";
                     strTestDesc = BUHelper.GetChunkingDetails(ConfigurationTestList, propIdx, strTestDesc,true);
-                    PDTestResult tempRes = new PDTestResult("COMMON.PROC.BU.4 - " + rev.ToString() + " " + strTestDesc, "");
+                    PDTestResult tempRes = new PDTestResult("COMMON.PROC.BU.4 - " + rev.DeclaredName() + " " + strTestDesc, "");
 
                     GetDesiredAMS_Param param = new GetDesiredAMS_Param(iStAMS, iSpAMS);
                     AtomicMessageSequence amsCurrent = objValHelper.GetDesiredAMS(param, false, 0, AMSStatus.PASS, true);
@@ -1986,7 +1986,7 @@ namespace USB_PDModule.USBPD_Rev2
                             {
                                 res.UpdateTestResult(TestResult.Fail);
                                 res.UpdateTestDesc(string.Format("Mismatch in {0} Expected: 0 and obtained: {1}",
-                                    PDOEnum.No_USB_Suspend, adpo_LE.ParamValue));
+                                    PDOEnum.No_USB_Suspend.DeclaredName(), adpo_LE.ParamValue));
                             }
                             PDOElement adpo_UsbCommCap = msgTestRequest.PdoList[0].GetPDOElement(PDOEnum.USB_Communications_Capable);
                             if (adpo_UsbCommCap.ParamValue != (uint)fieldval.bUsbCommCapable)
@@ -1995,7 +1995,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 // field errors can add up on one result.
                                 res.UpdateTestResult(TestResult.Fail);
                                 res.UpdateTestDesc(string.Format("Mismatch in {0} Expected: {1} and obtained: {2}",
-                                    PDOEnum.USB_Communications_Capable, fieldval.bUsbCommCapable, adpo_UsbCommCap.ParamValue));
+                                    PDOEnum.USB_Communications_Capable.DeclaredName(), fieldval.bUsbCommCapable, adpo_UsbCommCap.ParamValue));
 
                             }
                             PDOElement adpo_CapMismatch = msgTestRequest.PdoList[0].GetPDOElement(PDOEnum.Capability_Mismatch);
@@ -2004,7 +2004,7 @@ namespace USB_PDModule.USBPD_Rev2
                             {
                                 res.UpdateTestResult(TestResult.Fail);
                                 res.UpdateTestDesc(string.Format("Mismatch in {0} Expected: 1 and obtained: {1}",
-                                    PDOEnum.Capability_Mismatch, adpo_CapMismatch.ParamValue));
+                                    PDOEnum.Capability_Mismatch.DeclaredName(), adpo_CapMismatch.ParamValue));
 
                             }
                             if (rev == PD_Spec_Revision.REV_3_0)
@@ -2014,7 +2014,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 {
                                     res.UpdateTestResult(TestResult.Fail);
                                     res.UpdateTestDesc(string.Format("Mismatch in {0} Expected: {1} and obtained: {2}", 
-                                        PDOEnum.Unchunked_Extended_Msg_Support, fieldval.bIsUnChunked, unCh_Msg_Cap.ParamValue));
+                                        PDOEnum.Unchunked_Extended_Msg_Support.DeclaredName(), fieldval.bIsUnChunked, unCh_Msg_Cap.ParamValue));
 
                                 }
                             }
@@ -2169,7 +2169,7 @@ namespace USB_PDModule.USBPD_Rev2
                     string strTestDesc = "";
                     strTestDesc = BUHelper.GetChunkingDetails(ConfigurationTestList, propIdx, strTestDesc);
 
-                    PDTestResult tempRes = new PDTestResult("COMMON.PROC.BU.5 - " + rev.ToString() + " " + strTestDesc, "");
+                    PDTestResult tempRes = new PDTestResult("COMMON.PROC.BU.5 - " + rev.DeclaredName() + " " + strTestDesc, "");
                     GetDesiredAMS_Param param = new GetDesiredAMS_Param(iStAMS, iSpAMS);
                     AtomicMessageSequence amsCurrent = objValHelper.GetDesiredAMS(param, true, 0, AMSStatus.PASS, true);
                     bool bIsValComplete = false;
@@ -2241,7 +2241,7 @@ namespace USB_PDModule.USBPD_Rev2
                         else
                         {
                             testResStep3.UpdateTestResult(TestResult.Incomplete);
-                            testResStep3.UpdateTestDesc(string.Format("DUT responded with {0}", msgTestResp.msgType));
+                            testResStep3.UpdateTestDesc(string.Format("DUT responded with {0}", msgTestResp.msgType.DeclaredName()));
                         }
                         testResStep3.MapPacketDetails(msgTestResp);
                         testResStep3.UpdateTestDesc(string.Format("{0}{1}", UsbPDHelper.PacketDesc, 
@@ -2272,7 +2272,7 @@ namespace USB_PDModule.USBPD_Rev2
                         else
                         {
                             res.UpdateTestResult(TestResult.Fail);
-                            res.UpdateTestDesc(string.Format("Tester responded with {0} for Request message", msgTestAccept.msgType));
+                            res.UpdateTestDesc(string.Format("Tester responded with {0} for Request message", msgTestAccept.msgType.DeclaredName()));
 
                         }
                     }
@@ -2650,8 +2650,8 @@ namespace USB_PDModule.USBPD_Rev2
                     objValHelper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(propIdx, out iStAMS, out iSpAMS, msgList);
 
                     rev = procRetVal[propIdx].rev;
-                    string strTestDesc = string.Format(" {0}", procRetVal[propIdx].VconnLev);
-                    PDTestResult tempRes = new PDTestResult(string.Format("COMMON.PROC.BU.10 - {0} {1}", rev, strTestDesc), "");
+                    string strTestDesc = string.Format(" {0}", procRetVal[propIdx].VconnLev.DeclaredName());
+                    PDTestResult tempRes = new PDTestResult(string.Format("COMMON.PROC.BU.10 - {0} {1}", rev.DeclaredName(), strTestDesc), "");
 
                     if (iStAMS >= 0 && iSpAMS >= 0)
                     {
@@ -2809,7 +2809,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 break;
                             default:
                                 res.UpdateTestResult(TestResult.Fail);
-                                res.UpdateTestDesc(string.Format("{0} PowerSupplyType is missing.", OriginType.Tester));
+                                res.UpdateTestDesc(string.Format("{0} PowerSupplyType is missing.", OriginType.Tester.DeclaredName()));
                                 break;
                         }
                     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelvaDex;
+using AppFrameWork;
 namespace USB_PDModule.USBPD_Rev2
 {
     [Serializable]
@@ -47,7 +48,7 @@ namespace USB_PDModule.USBPD_Rev2
         public override string ToString()
         {
             string retstr = "";
-            retstr += string.Format("CfgMsgCnt: {0};;SupMode: {1};;", this.TotalConfiguredMessageCount, this.m_suppMode);
+            retstr += string.Format("CfgMsgCnt: {0};;SupMode: {1};;", this.TotalConfiguredMessageCount, this.m_suppMode.DeclaredName());
             foreach (var item in this.DictPDModeIndex)
             {
                 PDModeDetails curMode = item.Value;

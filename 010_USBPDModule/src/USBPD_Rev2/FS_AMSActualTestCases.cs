@@ -301,7 +301,7 @@ namespace USB_PDModule.USBPD_Rev2
             string str = "[";
             for (int i = 0; i < DeviceTypes.Count; i++)
             {
-                str += string.Format("{0},", DeviceTypes[i]);
+                str += string.Format("{0},", DeviceTypes[i].DeclaredName());
             }
             str += "]";
             return str;

@@ -148,19 +148,19 @@ namespace USB_PDModule.USBPD_Rev2
                         }//End of AMS Element Count
                         else
                         {
-                            valAttentionSOP.UpdateTestDesc($"{OriginType.UUT} failed to initiate {AMSName.ATTN} AMS", -1, false);
+                            valAttentionSOP.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to initiate {AMSName.ATTN.DeclaredName()} AMS", -1, false);
                             valAttentionSOP.UpdateTestResult(TestResult.FAILED);
                         }
                     }
                     else
                     {
-                        valAttentionSOP.UpdateTestDesc($"{OriginType.UUT} failed to initiate {AMSName.ATTN} AMS", -1, false);
+                        valAttentionSOP.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to initiate {AMSName.ATTN.DeclaredName()} AMS", -1, false);
                         valAttentionSOP.UpdateTestResult(TestResult.FAILED);
                     }
                 }
                 else
                 {
-                    valAttentionSOP.UpdateTestDesc($"{OriginType.UUT} failed to initiate {AMSName.ATTN} AMS", -1, false);
+                    valAttentionSOP.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to initiate {AMSName.ATTN.DeclaredName()} AMS", -1, false);
                     valAttentionSOP.UpdateTestResult(TestResult.FAILED);
                 }
             }
@@ -324,8 +324,8 @@ namespace USB_PDModule.USBPD_Rev2
             // A missing BiStatus poll is reported as a warning, not a failure, because the capture
             // may simply be incomplete.
             retTestRes.UpdateTestResult(TestResult.WARNING);
-            retTestRes.UpdateTestDesc($"{MsgTypeSec.BiStatus} assertion is missing. Kindly re-run and check the capture to confirm the failure", -1, false);
-            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Critical, $"Last {MsgTypeSec.BiStatus} message present at protocol index {lastIndex}");
+            retTestRes.UpdateTestDesc($"{MsgTypeSec.BiStatus.DeclaredName()} assertion is missing. Kindly re-run and check the capture to confirm the failure", -1, false);
+            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Critical, $"Last {MsgTypeSec.BiStatus.DeclaredName()} message present at protocol index {lastIndex}");
             // The firmware execute streamer is disabled once the result is recorded, here and on
             // operator decline.
             m_ObjConfHelp.m_objPDCtrlGen2.DisableFWExecuteStreamer(); //GR1-DPM-TC5-13
@@ -413,7 +413,7 @@ namespace USB_PDModule.USBPD_Rev2
                     // The index of the first expected element is taken as the packet position in
                     // totalMsgList. Index 0 or below skips mapping packet details.
                     int idx = ENT_MODE_Resp_AMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
-                    valTestResult.UpdateTestDesc($"{OriginType.UUT}  sends an Enter Mode message at protocol index {idx}", -1, false);
+                    valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()}  sends an Enter Mode message at protocol index {idx}", -1, false);
                     // For this check, a successful Enter Mode from the UUT counts as a failure,
                     // and its absence is recorded as Non_Executed rather than passed.
                     valTestResult.UpdateTestResult(TestResult.FAILED);
@@ -427,7 +427,7 @@ namespace USB_PDModule.USBPD_Rev2
                 }
                 else
                 {
-                    valTestResult.UpdateTestDesc($"{OriginType.UUT} not initiated an Enter Mode message ", -1, false);
+                    valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not initiated an Enter Mode message ", -1, false);
                     valTestResult.UpdateTestResult(TestResult.Non_Executed);
                 }
             }
@@ -476,7 +476,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.FAILED);
-                    valTestResult.UpdateTestDesc($"Invalid DPAM Version - {dpamVersion} ", -1, false);
+                    valTestResult.UpdateTestDesc($"Invalid DPAM Version - {dpamVersion.DeclaredName()} ", -1, false);
                 }
             }
             catch (Exception Ex)

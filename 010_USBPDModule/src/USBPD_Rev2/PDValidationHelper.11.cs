@@ -86,12 +86,12 @@ namespace USB_PDModule.USBPD_Rev2
                             if (goodCRC.IsTesterMsg)
                             {
                                 objTestRes.UpdateTestResult(TestResult.FAIL);
-                                objTestRes.UpdateTestDesc(String.Format("{0} failed to respond {1} PD message", OriginType.DEVICE, msgAcceptDUT.msgType));
+                                objTestRes.UpdateTestDesc(String.Format("{0} failed to respond {1} PD message", OriginType.DEVICE.DeclaredName(), msgAcceptDUT.msgType.DeclaredName()));
                             }
                             else
                             {
                                 objTestRes.UpdateTestResult(TestResult.WARNING);
-                                objTestRes.UpdateTestDesc(String.Format("{0} failed to respond {1} PD message", OriginType.TESTER, msgAcceptDUT.msgType));
+                                objTestRes.UpdateTestDesc(String.Format("{0} failed to respond {1} PD message", OriginType.TESTER.DeclaredName(), msgAcceptDUT.msgType.DeclaredName()));
                             }
                         }
                     }
@@ -102,12 +102,12 @@ namespace USB_PDModule.USBPD_Rev2
                         if (msgAcceptDUT.IsTesterMsg)
                         {
                             objTestRes.UpdateTestResult(TestResult.FAIL);
-                            objTestRes.UpdateTestDesc(String.Format("{0} failed to respond with {1} for the {2} at the protocol index {3}", OriginType.DEVICE, MsgType.MsgType_Good_CRC, MsgType.MsgType_Accept, msgAcceptDUT.ActualGlobalIndex));
+                            objTestRes.UpdateTestDesc(String.Format("{0} failed to respond with {1} for the {2} at the protocol index {3}", OriginType.DEVICE.DeclaredName(), MsgType.MsgType_Good_CRC.DeclaredName(), MsgType.MsgType_Accept.DeclaredName(), msgAcceptDUT.ActualGlobalIndex));
                         }
                         else
                         {
                             objTestRes.UpdateTestResult(TestResult.WARNING);
-                            objTestRes.UpdateTestDesc(String.Format("{0} failed to respond with {1} for the {2} at the protocol index {3}", OriginType.TESTER, MsgType.MsgType_Good_CRC, MsgType.MsgType_Accept, msgAcceptDUT.ActualGlobalIndex));
+                            objTestRes.UpdateTestDesc(String.Format("{0} failed to respond with {1} for the {2} at the protocol index {3}", OriginType.TESTER.DeclaredName(), MsgType.MsgType_Good_CRC.DeclaredName(), MsgType.MsgType_Accept.DeclaredName(), msgAcceptDUT.ActualGlobalIndex));
                         }
                     }
                 }
@@ -153,13 +153,13 @@ namespace USB_PDModule.USBPD_Rev2
                         }
 
                         tstObj.UpdateTestResult(TestResult.PASS);
-                        tstObj.UpdateTestDesc(string.Format("[{0}] {1}", TestResult.PASS, maxDesc));
+                        tstObj.UpdateTestDesc(string.Format("[{0}] {1}", TestResult.PASS.DeclaredName(), maxDesc));
                         bRetVal = true;
                     }
                     else
                     {
                         String desc = "";
-                        string strFail = TestResult.FAIL.ToString();
+                        string strFail = TestResult.FAIL.DeclaredName();
                         if (!bAddMinTimeInDesc)
                         {
                             //skip minTime
@@ -179,7 +179,7 @@ namespace USB_PDModule.USBPD_Rev2
                         }
                         else
                         {
-                            strFail = TestResult.WARNING.ToString();
+                            strFail = TestResult.WARNING.DeclaredName();
                             tstObj.UpdateTestResult(TestResult.WARNING);
 
                         }
@@ -359,7 +359,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (pdMsg.msgType == validateMsg.MsgTyp && validateMsg.msgTypeSec == pdMsg.msgTypeSec)
                     {
                         valTestResult.UpdateTestResult(TestResult.PASS);
-                        valTestResult.UpdateTestDesc(String.Format("{0} sent {1} {2} message", pdMsg.IsTesterMsg ? OriginType.TESTER : OriginType.DEVICE, pdMsg.msgType, (int)validateMsg.msgTypeSec == (int)MsgTypeSec.NONE ? "" : validateMsg.msgTypeSec.ToString()));
+                        valTestResult.UpdateTestDesc(String.Format("{0} sent {1} {2} message", (pdMsg.IsTesterMsg ? OriginType.TESTER : OriginType.DEVICE).DeclaredName(), pdMsg.msgType.DeclaredName(), (int)validateMsg.msgTypeSec == (int)MsgTypeSec.NONE ? "" : validateMsg.msgTypeSec.DeclaredName()));
                         valTestResult.MapPacketDetails(pdMsg);
                     }
                     else if (pdMsg.msgType == MsgType.MsgType_Vendor_Defined)
@@ -372,7 +372,7 @@ namespace USB_PDModule.USBPD_Rev2
                         {
                             valTestResult.UpdateTestResult(TestResult.FAIL);
                         }
-                        valTestResult.UpdateTestDesc(String.Format("{0} sent {1} {2} message", pdMsg.IsTesterMsg ? OriginType.TESTER : OriginType.DEVICE, pdMsg.msgType, validateMsg.VdmInt == VDM_CMD.NONE ? "" : validateMsg.VdmInt.ToString()));
+                        valTestResult.UpdateTestDesc(String.Format("{0} sent {1} {2} message", (pdMsg.IsTesterMsg ? OriginType.TESTER : OriginType.DEVICE).DeclaredName(), pdMsg.msgType.DeclaredName(), validateMsg.VdmInt == VDM_CMD.NONE ? "" : validateMsg.VdmInt.DeclaredName()));
                         valTestResult.MapPacketDetails(pdMsg);
                     }
                     else
@@ -380,7 +380,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // A wrong message sent by the tester is only a WARNING. A wrong message
                         // sent by the device is a FAIL.
                         valTestResult.UpdateTestResult(pdMsg.IsTesterMsg ? TestResult.WARNING : TestResult.FAIL);
-                        valTestResult.UpdateTestDesc(String.Format("{0} sent {1} {2} message", pdMsg.IsTesterMsg ? OriginType.TESTER : OriginType.DEVICE, pdMsg.msgType, (int)validateMsg.msgTypeSec == (int)MsgTypeSec.NONE ? "" : validateMsg.msgTypeSec.ToString()));
+                        valTestResult.UpdateTestDesc(String.Format("{0} sent {1} {2} message", (pdMsg.IsTesterMsg ? OriginType.TESTER : OriginType.DEVICE).DeclaredName(), pdMsg.msgType.DeclaredName(), (int)validateMsg.msgTypeSec == (int)MsgTypeSec.NONE ? "" : validateMsg.msgTypeSec.DeclaredName()));
                         valTestResult.MapPacketDetails(pdMsg);
                         result = false;
                     }
@@ -388,7 +388,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     valTestResult.UpdateTestResult(validateMsg.IstesterMsg ? TestResult.WARNING : TestResult.FAIL);
-                    valTestResult.UpdateTestDesc(String.Format("{0} {1} message is missing", validateMsg.IstesterMsg ? OriginType.TESTER : OriginType.DEVICE, validateMsg.MsgTyp));
+                    valTestResult.UpdateTestDesc(String.Format("{0} {1} message is missing", (validateMsg.IstesterMsg ? OriginType.TESTER : OriginType.DEVICE).DeclaredName(), validateMsg.MsgTyp.DeclaredName()));
                     result = false;
                 }
             }
@@ -413,7 +413,7 @@ namespace USB_PDModule.USBPD_Rev2
                 string amsDetails = "";
                 if (amsCurrent != null)
                 {
-                    amsDetails = String.Format(" in {0}", amsCurrent.m_AMSName);
+                    amsDetails = String.Format(" in {0}", amsCurrent.m_AMSName.DeclaredName());
                 }
                 // amsCurrent is read here even when it is null, so a null sequence ends in the
                 // catch with nothing recorded.
@@ -503,7 +503,7 @@ namespace USB_PDModule.USBPD_Rev2
                     res.UpdateTestResult(TestResult.WARNING);
                 else res.UpdateTestResult(TestResult.FAIL);
 
-                res.UpdateTestDesc(String.Format("Specification revision in {0} is {1}, Expected {2}", msgRequestTester.msgType, (PD_Spec_Revision)(int)msgData.GetPDOElement(PDOEnum.PDOCOLHEAD_SPEC_REVISION).DecValue, rev));
+                res.UpdateTestDesc(String.Format("Specification revision in {0} is {1}, Expected {2}", msgRequestTester.msgType.DeclaredName(), ((PD_Spec_Revision)(int)msgData.GetPDOElement(PDOEnum.PDOCOLHEAD_SPEC_REVISION).DecValue).DeclaredName(), rev.DeclaredName()));
                 bIsValComplete = true;
             }
 
@@ -662,7 +662,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (temp == null)
                 {
                     objTestCase.UpdateTestResult(TestResult.WARNING);
-                    objTestCase.UpdateTestDesc(String.Format("Check the {0} {1} assertion in the protocol trace", MsgTypeSec.STEP_REQUEST_ASSERTION, stepID));
+                    objTestCase.UpdateTestDesc(String.Format("Check the {0} {1} assertion in the protocol trace", MsgTypeSec.STEP_REQUEST_ASSERTION.DeclaredName(), stepID));
                 }
                 else
                 {
@@ -673,7 +673,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (DataStrmService.ObjCClinestreamer_PortA.TotalmsgList.Count <= grupCmdStepActualMsgInd + 1)
                     {
                         objTestCase.UpdateTestResult(TestResult.WARNING);
-                        objTestCase.UpdateTestDesc(String.Format("Check the packets after the {0} {1} assertion in the protocol trace", MsgTypeSec.STEP_REQUEST_ASSERTION, stepID));
+                        objTestCase.UpdateTestDesc(String.Format("Check the packets after the {0} {1} assertion in the protocol trace", MsgTypeSec.STEP_REQUEST_ASSERTION.DeclaredName(), stepID));
                         return amsForstep;
                     }
                     var msgForstep = DataStrmService.ObjCClinestreamer_PortA.TotalmsgList[grupCmdStepActualMsgInd + 1];
@@ -711,7 +711,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     objTestCase.UpdateTestResult(TestResult.WARNING);
-                    objTestCase.UpdateTestDesc(String.Format("Check the {0} {1} assertion in the protocol trace.", MsgTypeSec.CHECK_ASSERTION, checkID));
+                    objTestCase.UpdateTestDesc(String.Format("Check the {0} {1} assertion in the protocol trace.", MsgTypeSec.CHECK_ASSERTION.DeclaredName(), checkID));
                     return amsForcheckID;
                 }
             }
@@ -727,7 +727,7 @@ namespace USB_PDModule.USBPD_Rev2
             if (grupcheckID == null)
             {
                 objTestCase.UpdateTestResult(TestResult.WARNING);
-                objTestCase.UpdateTestDesc(String.Format("Check the {0} {1} assertion in the protocol trace", MsgTypeSec.CHECK_ASSERTION, checkID));
+                objTestCase.UpdateTestDesc(String.Format("Check the {0} {1} assertion in the protocol trace", MsgTypeSec.CHECK_ASSERTION.DeclaredName(), checkID));
             }
             else
             {
@@ -736,7 +736,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (DataStrmService.ObjCClinestreamer_PortA.TotalmsgList.Count <= grupCmdStepActualMsgInd)
                 {
                     objTestCase.UpdateTestResult(TestResult.WARNING);
-                    objTestCase.UpdateTestDesc(String.Format("Check the packets after the {0} {1} assertion in the protocol trace", MsgTypeSec.CHECK_ASSERTION, checkID));
+                    objTestCase.UpdateTestDesc(String.Format("Check the packets after the {0} {1} assertion in the protocol trace", MsgTypeSec.CHECK_ASSERTION.DeclaredName(), checkID));
                     return;
                 }
 

@@ -627,7 +627,7 @@ namespace USB_PDModule.USBPD_Rev2
                         {
                             valOneTestResult.UpdateTestResult((respPDMsg.msgType == MsgType.NotSuportMsg) ? TestResult.Pass : TestResult.Fail);   
                             valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message and {3} type is {4} at protocol index {5}.",
-                                                                            OriginType.UUT, respPDMsg.msgType, InitMsg, OriginType.UUT, ModuleHelper.DUTType, respPDMsg.ActualGlobalIndex));
+                                                                            OriginType.UUT.DeclaredName(), respPDMsg.msgType.DeclaredName(), InitMsg.DeclaredName(), OriginType.UUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName(), respPDMsg.ActualGlobalIndex));
                         }
                         else
                         {
@@ -649,7 +649,7 @@ namespace USB_PDModule.USBPD_Rev2
                                     break;
                             }
                             valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message and [{3} type = {4}],[{5} = {6}] at protocol index {7}.",
-                                                                            OriginType.UUT, respPDMsg.msgType, InitMsg, OriginType.UUT, ModuleHelper.DUTType, USBPD_PORT, connStat, respPDMsg.ActualGlobalIndex));
+                                                                            OriginType.UUT.DeclaredName(), respPDMsg.msgType.DeclaredName(), InitMsg.DeclaredName(), OriginType.UUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName(), USBPD_PORT.DeclaredName(), connStat?.DeclaredName(), respPDMsg.ActualGlobalIndex));
                         }
 
                         break;
@@ -664,13 +664,13 @@ namespace USB_PDModule.USBPD_Rev2
                             valOneTestResult.UpdateTestResult((respPDMsg.msgType == RespMsg) ? TestResult.Pass : TestResult.Fail);
                         }
                         valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message and {3} type is {4} at protocol index {5}.",
-                                                                        OriginType.UUT, respPDMsg.msgType, InitMsg, OriginType.UUT, ModuleHelper.DUTType, respPDMsg.ActualGlobalIndex));
+                                                                        OriginType.UUT.DeclaredName(), respPDMsg.msgType.DeclaredName(), InitMsg.DeclaredName(), OriginType.UUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName(), respPDMsg.ActualGlobalIndex));
                         break;
                     default:
                         // Any initiating message other than the two capability queries cannot be
                         // judged, so the result is Incomplete.
                         valOneTestResult.UpdateTestResult(TestResult.Incomplete);
-                        valOneTestResult.UpdateTestDesc(string.Format("{0} sent unexpected message and kindly check the capture and confirm failure.", OriginType.Tester));
+                        valOneTestResult.UpdateTestDesc(string.Format("{0} sent unexpected message and kindly check the capture and confirm failure.", OriginType.Tester.DeclaredName()));
                         break;
                 }
             }
@@ -923,7 +923,7 @@ namespace USB_PDModule.USBPD_Rev2
                         rs.PDCtestRes = TestResult.Incomplete;
                         rs.Status = false;
                         rs.UpdateError(string.Format("Tester failed to send the {0} message at the packet# index {1}.",
-                            MsgType.SrcReq,
+                            MsgType.SrcReq.DeclaredName(),
                             ((Reqmsg != null) ? Reqmsg.ActualGlobalIndex : -1)));
                     }
                     else if (!bTesterGdCRCfnd)
@@ -931,7 +931,7 @@ namespace USB_PDModule.USBPD_Rev2
                         rs.PDCtestRes = TestResult.Fail;
                         rs.Status = false;
                         rs.UpdateError(string.Format("UUT failed to send the {0} message at the packet# index {1}",
-                            MsgType.PSAccept,
+                            MsgType.PSAccept.DeclaredName(),
                             ((Reqmsg != null) ? Reqmsg.ActualGlobalIndex : -1)));
                     }
                     else
@@ -939,7 +939,7 @@ namespace USB_PDModule.USBPD_Rev2
                         rs.PDCtestRes = TestResult.Fail;
                         rs.Status = false;
                         rs.UpdateError(string.Format("UUT failed to send the {0} message at the packet# index {1}",
-                            MsgType.PSRdy,
+                            MsgType.PSRdy.DeclaredName(),
                             ((Acceptmsg != null) ? Acceptmsg.ActualGlobalIndex : -1)));
                     }
 

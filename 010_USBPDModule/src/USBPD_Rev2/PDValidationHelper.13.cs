@@ -178,7 +178,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         objstate.PDCtestRes = TestResult.Skip;
                         objstate.Status = false;
-                        objstate.UpdateError(String.Format("Tester failed to send the {0} message at the packet# index {1}.", MsgType.Request, ReqMsg.ActualGlobalIndex));
+                        objstate.UpdateError(String.Format("Tester failed to send the {0} message at the packet# index {1}.", MsgType.Request.DeclaredName(), ReqMsg.ActualGlobalIndex));
                     }
                     else
                     {
@@ -189,13 +189,13 @@ namespace USB_PDModule.USBPD_Rev2
                         {
                             objstate.PDCtestRes = TestResult.Fail;
                             objstate.Status = false;
-                            objstate.UpdateError(String.Format("UUT failed to send the {0} message at the packet# index {1}", MsgType.Accept, ReqMsg.ActualGlobalIndex));
+                            objstate.UpdateError(String.Format("UUT failed to send the {0} message at the packet# index {1}", MsgType.Accept.DeclaredName(), ReqMsg.ActualGlobalIndex));
                         }
                         else
                         {
                             objstate.PDCtestRes = TestResult.Fail;
                             objstate.Status = false;
-                            objstate.UpdateError(String.Format("UUT failed to send the {0} message at the packet# index {1}", MsgType.PS_RDY, AcceptMsg.ActualGlobalIndex));
+                            objstate.UpdateError(String.Format("UUT failed to send the {0} message at the packet# index {1}", MsgType.PS_RDY.DeclaredName(), AcceptMsg.ActualGlobalIndex));
 
                         }
 

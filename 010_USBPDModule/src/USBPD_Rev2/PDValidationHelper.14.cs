@@ -78,7 +78,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         Product_Type_UFP.UpdateTestResult(TestResult.Pass);
                     }
-                    SecDescForVIFComp(Product_Type_UFP, Product_Type_UFP_SOPVIF.ToString(), ((VDM_PRODUCT_Type_UFP)UFPData_capable_as_a_USB_HostSOP.ParamValue).ToString());
+                    SecDescForVIFComp(Product_Type_UFP, (Product_Type_UFP_SOPVIF?.DeclaredName() ?? ""), ((VDM_PRODUCT_Type_UFP)UFPData_capable_as_a_USB_HostSOP.ParamValue).DeclaredName());
 
                     objtestresult.AddTest(Product_Type_UFP);
                 }
@@ -116,7 +116,7 @@ namespace USB_PDModule.USBPD_Rev2
                     }
                     // The expected and actual values are written whether the check passed or
                     // failed, so the report always shows both.
-                    SecDescForVIFComp(Product_Type_UFP, Product_Type_UFP_SOPVIF.ToString(), ((VDM_PRODUCT_Type_UFP)UFPData_capable_as_a_USB_HostSOP.ParamValue).ToString());
+                    SecDescForVIFComp(Product_Type_UFP, (Product_Type_UFP_SOPVIF?.DeclaredName() ?? ""), ((VDM_PRODUCT_Type_UFP)UFPData_capable_as_a_USB_HostSOP.ParamValue).DeclaredName());
 
                     objtestresult.AddTest(Product_Type_UFP);
 
@@ -157,7 +157,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         Product_Type_DFP.UpdateTestResult(TestResult.Pass);
                     }
-                    SecDescForVIFComp(Product_Type_DFP, Product_Type_DFP_SOPVIF.ToString(), ((VDM_PRODUCT_Type_DFP)ProductType_DFP.ParamValue).ToString());
+                    SecDescForVIFComp(Product_Type_DFP, (Product_Type_DFP_SOPVIF?.DeclaredName() ?? ""), ((VDM_PRODUCT_Type_DFP)ProductType_DFP.ParamValue).DeclaredName());
                     objtestresult.AddTest(Product_Type_DFP);
 
 
@@ -383,12 +383,12 @@ namespace USB_PDModule.USBPD_Rev2
                 }
                 else
                 {
-                    sub_Check.UpdateTestDesc(String.Format("[FAIL] B{0} does not match VIF field {1}", objPdoelem.BitIndexRange, objPdoelem.PdoType));
+                    sub_Check.UpdateTestDesc(String.Format("[FAIL] B{0} does not match VIF field {1}", objPdoelem.BitIndexRange, objPdoelem.PdoType.DeclaredName()));
                     sub_Check.UpdateTestResult(TestResult.Fail);
                 }
                 // Expected and actual values are recorded for both outcomes. A null vifParam is
                 // shown as an empty string.
-                SecDescForVIFComp(sub_Check, vifParam.ToString(), ((Status)objPdoelem.ParamValue).ToString());
+                SecDescForVIFComp(sub_Check, (vifParam?.DeclaredName() ?? ""), ((Status)objPdoelem.ParamValue).DeclaredName());
             }
             objtestresult.AddTest(sub_Check);
         }

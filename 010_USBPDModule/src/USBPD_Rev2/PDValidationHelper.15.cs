@@ -40,12 +40,12 @@ namespace USB_PDModule.USBPD_Rev2
                         if ((VDM_PRODUCT_Type_Cable)prodType == VDM_PRODUCT_Type_Cable.ACTIVE)
                         {
                             if (numDataObj == 5) { objTestResult.UpdateTestResult(TestResult.Passed); }else { objTestResult.UpdateTestResult(TestResult.Failed); }
-                            objTestResult.UpdateTestDesc($"Product Type is {prodType} and Number of Data Obj is {numDataObj}");
+                            objTestResult.UpdateTestDesc($"Product Type is {prodType.DeclaredName()} and Number of Data Obj is {numDataObj}");
                         }
                         else if((VDM_PRODUCT_Type_Cable)prodType == VDM_PRODUCT_Type_Cable.PASSIVE)
                         {
                             if (numDataObj == 5) { objTestResult.UpdateTestResult(TestResult.Passed); } else { objTestResult.UpdateTestResult(TestResult.Failed); }
-                            objTestResult.UpdateTestDesc($"Product Type is {prodType} and Number of Data Obj is {numDataObj}");
+                            objTestResult.UpdateTestDesc($"Product Type is {prodType.DeclaredName()} and Number of Data Obj is {numDataObj}");
                         }
                         else
                         {
@@ -59,17 +59,17 @@ namespace USB_PDModule.USBPD_Rev2
                         if ((VDM_PRODUCT_Type_Cable)prodType == VDM_PRODUCT_Type_Cable.ACTIVE)
                         {
                             if (numDataObj == 6) { objTestResult.UpdateTestResult(TestResult.Passed); } else { objTestResult.UpdateTestResult(TestResult.Failed); }
-                            objTestResult.UpdateTestDesc($"Product Type is {prodType} and Number of Data Obj is {numDataObj}");
+                            objTestResult.UpdateTestDesc($"Product Type is {prodType.DeclaredName()} and Number of Data Obj is {numDataObj}");
                         }
                         else if ((VDM_PRODUCT_Type_Cable)prodType == VDM_PRODUCT_Type_Cable.PASSIVE)
                         {
                             if (numDataObj == 5) { objTestResult.UpdateTestResult(TestResult.Passed); } else { objTestResult.UpdateTestResult(TestResult.Failed); }
-                            objTestResult.UpdateTestDesc($"Product Type is {prodType} and Number of Data Obj is {numDataObj}");
+                            objTestResult.UpdateTestDesc($"Product Type is {prodType.DeclaredName()} and Number of Data Obj is {numDataObj}");
                         }
                         else if ((VDM_PRODUCT_Type_Cable)prodType == VDM_PRODUCT_Type_Cable.VPD)
                         {
                             if (numDataObj == 5) { objTestResult.UpdateTestResult(TestResult.Passed); } else { objTestResult.UpdateTestResult(TestResult.Failed); }
-                            objTestResult.UpdateTestDesc($"Product Type is {prodType} and Number of Data Obj is {numDataObj}");
+                            objTestResult.UpdateTestDesc($"Product Type is {prodType.DeclaredName()} and Number of Data Obj is {numDataObj}");
                         }
                         else
                         {
@@ -96,22 +96,22 @@ namespace USB_PDModule.USBPD_Rev2
                             if (numDataObj == 4) { objTestResult.UpdateTestResult(TestResult.Passed); } else { objTestResult.UpdateTestResult(TestResult.Failed); }
                             // The raw value is cast to VDM_PRODUCT_Type_UFP only to name it in the
                             // description.
-                            objTestResult.UpdateTestDesc($"Product Type is {(VDM_PRODUCT_Type_UFP)Product_Type_UFP.ParamValue} and Number of Data Obj is {numDataObj}");
+                            objTestResult.UpdateTestDesc($"Product Type is {((VDM_PRODUCT_Type_UFP)Product_Type_UFP.ParamValue).DeclaredName()} and Number of Data Obj is {numDataObj}");
                         }
                         else if (Product_Type_UFP.ParamValue == 0x1) // Hub
                         {
                             if (numDataObj == 4) { objTestResult.UpdateTestResult(TestResult.Passed); } else { objTestResult.UpdateTestResult(TestResult.Failed); }
-                            objTestResult.UpdateTestDesc($"Product Type is {(VDM_PRODUCT_Type_UFP)Product_Type_UFP.ParamValue} and Number of Data Obj is {numDataObj}");
+                            objTestResult.UpdateTestDesc($"Product Type is {((VDM_PRODUCT_Type_UFP)Product_Type_UFP.ParamValue).DeclaredName()} and Number of Data Obj is {numDataObj}");
                         }
                         else if (Product_Type_UFP.ParamValue == 0x2) // Peripheral
                         {
                             if (numDataObj == 4) { objTestResult.UpdateTestResult(TestResult.Passed); } else { objTestResult.UpdateTestResult(TestResult.Failed); }
-                            objTestResult.UpdateTestDesc($"Product Type is {(VDM_PRODUCT_Type_UFP)Product_Type_UFP.ParamValue} and Number of Data Obj is {numDataObj}");
+                            objTestResult.UpdateTestDesc($"Product Type is {((VDM_PRODUCT_Type_UFP)Product_Type_UFP.ParamValue).DeclaredName()} and Number of Data Obj is {numDataObj}");
                         }
                         else if (Product_Type_UFP.ParamValue == 0x5)
                         {
                             if (numDataObj == 5) { objTestResult.UpdateTestResult(TestResult.Passed); } else { objTestResult.UpdateTestResult(TestResult.Failed); }
-                            objTestResult.UpdateTestDesc($"Product Type is {(VDM_PRODUCT_Type_UFP)Product_Type_UFP.ParamValue} and Number of Data Obj is {numDataObj}");
+                            objTestResult.UpdateTestDesc($"Product Type is {((VDM_PRODUCT_Type_UFP)Product_Type_UFP.ParamValue).DeclaredName()} and Number of Data Obj is {numDataObj}");
                         }
                         else
                         {
@@ -256,7 +256,7 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 objTestResult.UpdateTestResult(TestResult.Failed);
             }
-            objTestResult.UpdateTestDesc($"VDM_PRODUCT_Type_UFP {UFP} and VDM_PRODUCT_Type_DFP {DFP} and the Number of Data Object is {numDataObj}");
+            objTestResult.UpdateTestDesc($"VDM_PRODUCT_Type_UFP {UFP.DeclaredName()} and VDM_PRODUCT_Type_DFP {DFP.DeclaredName()} and the Number of Data Object is {numDataObj}");
             if (numDataObj == 7)
             {
                 // Only reached when numDataObj is 7, so index 6 is taken to exist in PdoList. A

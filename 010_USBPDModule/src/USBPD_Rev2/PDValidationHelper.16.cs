@@ -93,7 +93,7 @@ namespace USB_PDModule.USBPD_Rev2
                         objDataCapableAsUsbHostSOP_PDTest.UpdateTestDesc("Check fails, B31 does not match VIF field Data_Capable_as_USB_Host_SOP", -1, false);
                         objDataCapableAsUsbHostSOP_PDTest.UpdateTestResult(TestResult.FAIL);
                     }
-                    SecDescForVIFComp(objDataCapableAsUsbHostSOP_PDTest, vifUSBHostSOP.ToString(), ((Status)idheaderUSBHost.ParamValue).ToString());
+                    SecDescForVIFComp(objDataCapableAsUsbHostSOP_PDTest, (vifUSBHostSOP?.DeclaredName() ?? ""), ((Status)idheaderUSBHost.ParamValue).DeclaredName());
                 }
 
                 //update ID Header Data_Capable_as_USB_Device_SOP
@@ -114,7 +114,7 @@ namespace USB_PDModule.USBPD_Rev2
                         objDataCapableAsUsbDevSOP_PDTest.UpdateTestDesc("Check fails, B30 does not match VIF field Data_Capable_as_USB_Device_SOP", -1, false);
                         objDataCapableAsUsbDevSOP_PDTest.UpdateTestResult(TestResult.FAIL);
                     }
-                    SecDescForVIFComp(objDataCapableAsUsbDevSOP_PDTest, vifUSBDeviceSOP.ToString(), ((Status)idHeaderUSBDevice.ParamValue).ToString());
+                    SecDescForVIFComp(objDataCapableAsUsbDevSOP_PDTest, (vifUSBDeviceSOP?.DeclaredName() ?? ""), ((Status)idHeaderUSBDevice.ParamValue).DeclaredName());
                 }
                 //update ID Header Product_Type_UFP_SOP
                 bool vifUFPSOPCheckStatus = false;
@@ -177,7 +177,7 @@ namespace USB_PDModule.USBPD_Rev2
                         objProdTypeUFPSOP_PDTest.UpdateTestResult(TestResult.PASS);
                     }
                 }
-                SecDescForVIFComp(objProdTypeUFPSOP_PDTest, vifUFPSop.ToString(), ((VDM_PRODUCT_Type_UFP)idHeaderUFPType.ParamValue).ToString());
+                SecDescForVIFComp(objProdTypeUFPSOP_PDTest, (vifUFPSop?.DeclaredName() ?? ""), ((VDM_PRODUCT_Type_UFP)idHeaderUFPType.ParamValue).DeclaredName());
 
                 //update ID Header Modal_Operation_Supported_SOP
                 bool vifmodalOpSupportedStatus = false;
@@ -197,8 +197,8 @@ namespace USB_PDModule.USBPD_Rev2
                         objModalOpSupportedSOP_PDTest.UpdateTestDesc("Check fails, B26 does not match VIF field Modal_Operation_Supported_SOP", -1, false);
                         objModalOpSupportedSOP_PDTest.UpdateTestResult(TestResult.FAIL);
                     }
-                    SecDescForVIFComp(objModalOpSupportedSOP_PDTest, vifModalOpSupported.ToString(),
-                      ((Status)idHeaderUSBCommunication.ParamValue).ToString());
+                    SecDescForVIFComp(objModalOpSupportedSOP_PDTest, (vifModalOpSupported?.DeclaredName() ?? ""),
+                      ((Status)idHeaderUSBCommunication.ParamValue).DeclaredName());
                 }
 
                 //update ID Header Product_Type_DFP_SOP
@@ -231,8 +231,8 @@ namespace USB_PDModule.USBPD_Rev2
                         objProdTypeDFPSOP_PDTest.UpdateTestResult(TestResult.PASS);
                     }
 
-                    SecDescForVIFComp(objProdTypeDFPSOP_PDTest, vifDFPSop.ToString(),
-                      ((VDM_PRODUCT_Type_DFP)idHeaderDFPType.ParamValue).ToString());
+                    SecDescForVIFComp(objProdTypeDFPSOP_PDTest, (vifDFPSop?.DeclaredName() ?? ""),
+                      ((VDM_PRODUCT_Type_DFP)idHeaderDFPType.ParamValue).DeclaredName());
                 }
 
                 bool busStatusCheckStatus = false;
@@ -488,8 +488,8 @@ namespace USB_PDModule.USBPD_Rev2
                             string val_HWVersion = UsbPDHelper.GetHexValue(idHeader1_hwVersion.ParamValue);
                             string val_FWVersion = UsbPDHelper.GetHexValue(idHeader1_fwVersion.ParamValue);
                             string val_VconnPwr = ((AMA_VCONN_POWER)idHeader1_vconnPwr.ParamValue).ToString();
-                            string val_VconnReqd = ((Status)idHeader1_vconnReqd.ParamValue).ToString();
-                            string val_VbusReqd = ((Status)idHeader1_vbusReqd.ParamValue).ToString();
+                            string val_VconnReqd = ((Status)idHeader1_vconnReqd.ParamValue).DeclaredName();
+                            string val_VbusReqd = ((Status)idHeader1_vbusReqd.ParamValue).DeclaredName();
                             string val_SSSSsupport = ((AMA_SS_Support)idHeader1_SSSupport.ParamValue).ToString();
 
                             VIFElementClass objHWAMA_VersTestVif= ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement
@@ -575,7 +575,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                             if (vifAMAStatus == true)
                             {
-                                if (val_VconnReqd == objAMA_VCONN_Reqd_TestVif.ToString())
+                                if (val_VconnReqd == (objAMA_VCONN_Reqd_TestVif?.DeclaredName() ?? ""))
                                 {
                                     objAMATestResult.UpdateTestResult(TestResult.PASS);
                                 }
@@ -592,7 +592,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                             if (vifAMAStatus == true)
                             {
-                                if (val_VbusReqd == objAMA_Vbus_Reqd_TestVif.ToString())
+                                if (val_VbusReqd == (objAMA_Vbus_Reqd_TestVif?.DeclaredName() ?? ""))
                                 {
                                     objAMATestResult.UpdateTestResult(TestResult.PASS);
                                 }

@@ -52,7 +52,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else if(resdfp == Status.RFU_N_A_NOT_APPLICABLE_1 && resufp == Status.RFU_N_A_NOT_APPLICABLE_1)
                 {
                     objtestResult.UpdateTestResult(TestResult.Fail);
-                    objtestResult.UpdateTestDesc("DUT respond with ACK for the tester initiated SVID but VIF filed 'Responds_To_Discov_SOP_UFP' :" + resdfp.ToString() + "and 'Responds_To_Discov_SOP_DFP' :" + resufp.ToString());
+                    objtestResult.UpdateTestDesc("DUT respond with ACK for the tester initiated SVID but VIF filed 'Responds_To_Discov_SOP_UFP' :" + resdfp?.DeclaredName() + "and 'Responds_To_Discov_SOP_DFP' :" + resufp?.DeclaredName());
                 }
                 else
                 {
@@ -254,7 +254,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     result.UpdateTestResult(USBTestReport.USBTestResult.Fail);
-                    result.UpdateTestDesc(string.Format("{0} PDO max current not in {1}mA range", MsgType.SOURCE_CAPABILITIES, 500d));
+                    result.UpdateTestDesc(string.Format("{0} PDO max current not in {1}mA range", MsgType.SOURCE_CAPABILITIES.DeclaredName(), 500d));
                 }
             }
             catch (Exception ex)
@@ -344,7 +344,7 @@ namespace USB_PDModule.USBPD_Rev2
                             {
                                 tr = TestResult.Fail;                                
                                 isFailed = true;
-                                objTestResult.UpdateTestDesc(string.Format("[{0}] Invalid SVID: [{1}] not found in VIF.", tr, uiSVIDLst[i]));
+                                objTestResult.UpdateTestDesc(string.Format("[{0}] Invalid SVID: [{1}] not found in VIF.", tr.DeclaredName(), uiSVIDLst[i]));
                                 // Only the first bad SVID is reported; the loop stops here.
                                 break;
                             }
@@ -352,7 +352,7 @@ namespace USB_PDModule.USBPD_Rev2
                             {
                                 tr = TestResult.Fail;                                
                                 isFailed = true;
-                                objTestResult.UpdateTestDesc(string.Format("[{0}] SVID order mismatch for value [{1}].", tr, uiSVIDLst[i]));
+                                objTestResult.UpdateTestDesc(string.Format("[{0}] SVID order mismatch for value [{1}].", tr.DeclaredName(), uiSVIDLst[i]));
                                 break;
                             }
                             previousIndex = index;
@@ -369,7 +369,7 @@ namespace USB_PDModule.USBPD_Rev2
                             {
                                 tr = TestResult.Fail;
                                 objTestResult.UpdateTestResult(tr);
-                                objTestResult.UpdateTestDesc(string.Format("[{0}]SVID not found in {1} {2} message.", tr, respMsg.vdmCmd.ToString(), respMsg.vdmCmdType.ToString()));
+                                objTestResult.UpdateTestDesc(string.Format("[{0}]SVID not found in {1} {2} message.", tr.DeclaredName(), respMsg.vdmCmd.DeclaredName(), respMsg.vdmCmdType.DeclaredName()));
                                 isFailed = true;
                             }
 
@@ -382,18 +382,18 @@ namespace USB_PDModule.USBPD_Rev2
                     if (!isFailed)
                     {
                         objTestResult.UpdateTestResult(USBTestReport.USBTestResult.Pass);
-                        objTestResult.UpdateTestDesc(string.Format("[PASS] All SVIDs in {0} {1} message are valid as per VIF and VIF field {2} set to {3}.", respMsg.vdmCmd.ToString(),
-                            respMsg.vdmCmdType.ToString(), isSvIDFixed ? USB_PD_Module_C2_Enums.PID_CTS_FIXED_SVIDS_VDM_STANDARD_OR_FREE_CHOICE_SEQ :
-                            USB_PD_Module_C2_Enums.PID_CTS_DISCOVER_SVIDS_VDM_STANDARD_OR_FREE_CHOICE_SEQ, freeVdmSequence));
+                        objTestResult.UpdateTestDesc(string.Format("[PASS] All SVIDs in {0} {1} message are valid as per VIF and VIF field {2} set to {3}.", respMsg.vdmCmd.DeclaredName(),
+                            respMsg.vdmCmdType.DeclaredName(), (isSvIDFixed ? USB_PD_Module_C2_Enums.PID_CTS_FIXED_SVIDS_VDM_STANDARD_OR_FREE_CHOICE_SEQ :
+                            USB_PD_Module_C2_Enums.PID_CTS_DISCOVER_SVIDS_VDM_STANDARD_OR_FREE_CHOICE_SEQ).DeclaredName(), freeVdmSequence?.DeclaredName()));
                     }
 
                     //Validate the minimum, maximum no of SVIDs
                     tr = uiSVIDLst.Count >= min.SpecVal && uiSVIDLst.Count <= max.SpecVal ? TestResult.Pass : TestResult.Fail;
                     objTestResult.UpdateTestResult(tr);
-                    objTestResult.UpdateTestDesc(string.Format("[{0}]Evaluate the number of SVIDs in {1} {2} message and checks against VIF fields ", tr, respMsg.vdmCmd.ToString(), respMsg.vdmCmdType.ToString()) +
-                        string.Format("{0} : {1} and ", isSvIDFixed ? USB_PD_Module_C2_Enums.PID_CTS_CABLE_SVIDS_SOP_MAX_2 : USB_PD_Module_C2_Enums.PID_CTS_SVIDS_SOP_MAX, max.SpecVal) +
-                        string.Format("{0}: {1}, ", isSvIDFixed ? USB_PD_Module_C2_Enums.PID_CTS_CABLE_SVIDS_SOP_MIN_2 : USB_PD_Module_C2_Enums.PID_CTS_SVIDS_SOP_MIN, min.SpecVal) +
-                        string.Format("Number of SVIDs in the {0} {1} message is : {2}.", respMsg.vdmCmd.ToString(), respMsg.vdmCmdType.ToString(), uiSVIDLst.Count));
+                    objTestResult.UpdateTestDesc(string.Format("[{0}]Evaluate the number of SVIDs in {1} {2} message and checks against VIF fields ", tr.DeclaredName(), respMsg.vdmCmd.DeclaredName(), respMsg.vdmCmdType.DeclaredName()) +
+                        string.Format("{0} : {1} and ", (isSvIDFixed ? USB_PD_Module_C2_Enums.PID_CTS_CABLE_SVIDS_SOP_MAX_2 : USB_PD_Module_C2_Enums.PID_CTS_SVIDS_SOP_MAX).DeclaredName(), max.SpecVal) +
+                        string.Format("{0}: {1}, ", (isSvIDFixed ? USB_PD_Module_C2_Enums.PID_CTS_CABLE_SVIDS_SOP_MIN_2 : USB_PD_Module_C2_Enums.PID_CTS_SVIDS_SOP_MIN).DeclaredName(), min.SpecVal) +
+                        string.Format("Number of SVIDs in the {0} {1} message is : {2}.", respMsg.vdmCmd.DeclaredName(), respMsg.vdmCmdType.DeclaredName(), uiSVIDLst.Count));
 					// This runs only inside the valid min/max branch, so the VDO bit checks are
 					// skipped when the VIF limits are unusable.
 					ValidateVdoSvIdBitData(objTestResult, respMsg);

@@ -317,7 +317,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                     objTestCase.MapPacketDetails(msg);
                     objTestCase.UpdateTestResult(TestResult.Pass);
-                    objTestCase.UpdateTestDesc("Tester initiated " + vdmCmd + " message");
+                    objTestCase.UpdateTestDesc("Tester initiated " + vdmCmd.DeclaredName() + " message");
 
                     //Now check is there any Get_Snk_Cap messages received or not before the peer response message
                     int ind = amsCurrent.AmsIndex;
@@ -402,12 +402,12 @@ namespace USB_PDModule.USBPD_Rev2
                                             {
                                                 respMsg = pktOBJ;
                                                 objTestCase.UpdateTestResult(TestResult.Pass);
-                                                objTestCase.UpdateTestDesc(string.Format("DUT responded with {0} message for the tester initiated {1} message", pktOBJ.vdmCmdType, vdmCmd));
+                                                objTestCase.UpdateTestDesc(string.Format("DUT responded with {0} message for the tester initiated {1} message", pktOBJ.vdmCmdType.DeclaredName(), vdmCmd.DeclaredName()));
                                             }
                                             else
                                             {
                                                 objTestCase.UpdateTestResult(TestResult.Fail);
-                                                objTestCase.UpdateTestDesc("[FAIL] DUT not responded with ACK message for the tester initiated " + vdmCmd);
+                                                objTestCase.UpdateTestDesc("[FAIL] DUT not responded with ACK message for the tester initiated " + vdmCmd.DeclaredName());
                                             }
 
                                         }
@@ -415,7 +415,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         {
 
                                             validateSrcCaps.UpdateTestResult(TestResult.Fail);
-                                            validateSrcCaps.UpdateTestDesc(string.Format("[FAIL] DUT sent {0} message for the Get_Sink_Cap",amsCurrent.ChildAMSLst[i].ExpAMS.AmsElement[1].ReqMsgType));
+                                            validateSrcCaps.UpdateTestDesc(string.Format("[FAIL] DUT sent {0} message for the Get_Sink_Cap",amsCurrent.ChildAMSLst[i].ExpAMS.AmsElement[1].ReqMsgType.DeclaredName()));
                                         }
 
                                         // The Get_Sink_Cap sub-result is attached only when the
@@ -494,7 +494,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else if (amsName == AMSName.DiscSVID_Seq)
                     AMSNAme = "Discover SVID";
                 else
-                    AMSNAme = amsName.ToString();
+                    AMSNAme = amsName.DeclaredName();
 
               
                 GetDesiredAMS_Param parms = new GetDesiredAMS_Param(iStAMS, iSpAMS, amsName);
@@ -573,7 +573,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else if (amsName == AMSName.DiscSVID_Seq)
                     AMSNAme = "Discover SVID";
                 else
-                    AMSNAme = amsName.ToString();
+                    AMSNAme = amsName.DeclaredName();
 
                 AtomicMessageSequence amsCurrent = null;
 
@@ -691,7 +691,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // throws and is only logged, with found left false.
                         Snk1Check.UpdateTestDesc(
                             string.Format("{0} responded with {1} Message more than {2} times at protocol index {3}.",
-                            OriginType.Device, respMsg.msgType, PDSpecLimits.nBusyCount, respMsg.ActualGlobalIndex));
+                            OriginType.Device.DeclaredName(), respMsg.msgType.DeclaredName(), PDSpecLimits.nBusyCount, respMsg.ActualGlobalIndex));
                     }
                 }
                 else
@@ -707,7 +707,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                         Snk1Check.UpdateTestDesc(
                             string.Format("{0} responded with {1} Message more than {2} times at protocol index {3}.",
-                            OriginType.Device, respMsg.msgType, PDSpecLimits.nBusyCount, respMsg.ActualGlobalIndex));
+                            OriginType.Device.DeclaredName(), respMsg.msgType.DeclaredName(), PDSpecLimits.nBusyCount, respMsg.ActualGlobalIndex));
                     }
 
                 }

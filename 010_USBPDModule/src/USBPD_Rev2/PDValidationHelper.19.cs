@@ -66,7 +66,7 @@ namespace USB_PDModule.USBPD_Rev2
                         else
                         {
                             Snk1Check.UpdateTestResult(TestResult.Fail);
-                            Snk1Check.UpdateTestDesc("DUT ignored the response message for " + VDMData + "but in VIF Responds_To_Discov_SOP_UFP : " + Responds_To_Discover_SOP_UFP.ToString() + ",Attempts_Discov_SOP :" + Attempts_Discov_SOP.ToString() + " and Responds_To_Discov_SOP_DFP :" + Responds_To_Discov_SOP_DFP.ToString());
+                            Snk1Check.UpdateTestDesc("DUT ignored the response message for " + VDMData + "but in VIF Responds_To_Discov_SOP_UFP : " + Responds_To_Discover_SOP_UFP?.DeclaredName() + ",Attempts_Discov_SOP :" + Attempts_Discov_SOP?.DeclaredName() + " and Responds_To_Discov_SOP_DFP :" + Responds_To_Discov_SOP_DFP?.DeclaredName());
                             Snk2Check.UpdateTestResult(TestResult.Fail);
                             retVal = false;
                         }
@@ -75,7 +75,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         // Under any revision other than 2.0, silence always fails regardless of
                         // the VIF fields.
-                        Snk1Check.UpdateTestDesc("DUT ignored the response message for " + VDMData + " in " + specRevision.ToString());
+                        Snk1Check.UpdateTestDesc("DUT ignored the response message for " + VDMData + " in " + specRevision.DeclaredName());
                         Snk1Check.UpdateTestResult(TestResult.Fail);
                         Snk2Check.UpdateTestResult(TestResult.Fail);
                         retVal = false;
@@ -96,14 +96,14 @@ namespace USB_PDModule.USBPD_Rev2
                         else
                         {
                             Snk1Check.UpdateTestResult(TestResult.Fail);
-                            Snk1Check.UpdateTestDesc("DUT sent Not_Supported for " + VDMData + " but in VIF Responds_To_Discov_SOP_UFP : " + Responds_To_Discover_SOP_UFP.ToString() + ",Attempts_Discov_SOP :" + Attempts_Discov_SOP.ToString() + " and Responds_To_Discov_SOP_DFP :" + Responds_To_Discov_SOP_DFP.ToString());
+                            Snk1Check.UpdateTestDesc("DUT sent Not_Supported for " + VDMData + " but in VIF Responds_To_Discov_SOP_UFP : " + Responds_To_Discover_SOP_UFP?.DeclaredName() + ",Attempts_Discov_SOP :" + Attempts_Discov_SOP?.DeclaredName() + " and Responds_To_Discov_SOP_DFP :" + Responds_To_Discov_SOP_DFP?.DeclaredName());
                             Snk2Check.UpdateTestResult(TestResult.Fail);
                             retVal = false;
                         }
                     }
                     else
                     {
-                        Snk1Check.UpdateTestDesc(OriginType.DUT + " sent " + MsgType.NOT_SUPPORTED + " for " + VDMData + " in " + specRevision.ToString());
+                        Snk1Check.UpdateTestDesc(OriginType.DUT.DeclaredName() + " sent " + MsgType.NOT_SUPPORTED.DeclaredName() + " for " + VDMData + " in " + specRevision.DeclaredName());
                         Snk1Check.UpdateTestResult(TestResult.Fail);
                         Snk2Check.UpdateTestResult(TestResult.Fail);
                         retVal = false;
@@ -122,7 +122,7 @@ namespace USB_PDModule.USBPD_Rev2
                     else
                     {
                         Snk1Check.UpdateTestResult(TestResult.Fail);
-                        Snk1Check.UpdateTestDesc("DUT sent Responder_NAK for " + VDMData + " but in VIF Responds_To_Discov_SOP_UFP : " + Responds_To_Discover_SOP_UFP.ToString() + ",Attempts_Discov_SOP :" + Attempts_Discov_SOP.ToString() + " and Responds_To_Discov_SOP_DFP :" + Responds_To_Discov_SOP_DFP.ToString());
+                        Snk1Check.UpdateTestDesc("DUT sent Responder_NAK for " + VDMData + " but in VIF Responds_To_Discov_SOP_UFP : " + Responds_To_Discover_SOP_UFP?.DeclaredName() + ",Attempts_Discov_SOP :" + Attempts_Discov_SOP?.DeclaredName() + " and Responds_To_Discov_SOP_DFP :" + Responds_To_Discov_SOP_DFP?.DeclaredName());
                         Snk2Check.UpdateTestResult(TestResult.Fail);
                         retVal = false;
                     }
@@ -150,7 +150,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (Responds_To_Discover_SOP_UFP == Status.No)
                     {
                         Snk1Check.UpdateTestResult(TestResult.Fail);
-                        Snk1Check.UpdateTestDesc("DUT sent Responder_ACK for " + VDMData + " but Responds_To_Discov_SOP_UFP :" + Responds_To_Discover_SOP_UFP.ToString());
+                        Snk1Check.UpdateTestDesc("DUT sent Responder_ACK for " + VDMData + " but Responds_To_Discov_SOP_UFP :" + Responds_To_Discover_SOP_UFP?.DeclaredName());
                         Snk2Check.UpdateTestResult(TestResult.Fail);
                         retVal = false;
                     }
@@ -170,7 +170,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     // Any other message fails Snk1 only; Snk2 and retVal keep their prior values.
                     Snk1Check.UpdateTestResult(TestResult.Fail);
-                    Snk1Check.UpdateTestDesc(string.Format("DUT responded with {0} for the Tester initiated {1} at protocol index {2}",respMsg.msgType,VDMData,respMsg.ActualGlobalIndex));
+                    Snk1Check.UpdateTestDesc(string.Format("DUT responded with {0} for the Tester initiated {1} at protocol index {2}",respMsg.msgType.DeclaredName(),VDMData,respMsg.ActualGlobalIndex));
                 }
             }
             catch (Exception ex)
@@ -274,7 +274,7 @@ namespace USB_PDModule.USBPD_Rev2
                     }
                     else
                     {
-                        Snk1Check.UpdateTestDesc(string.Format("{0} sent {1} {2} for {3} at protocol index {4}.", OriginType.DUT, respMsg.vdmCmd, respMsg.vdmCmdType, VDMData, respMsg.ActualGlobalIndex));
+                        Snk1Check.UpdateTestDesc(string.Format("{0} sent {1} {2} for {3} at protocol index {4}.", OriginType.DUT.DeclaredName(), respMsg.vdmCmd.DeclaredName(), respMsg.vdmCmdType.DeclaredName(), VDMData, respMsg.ActualGlobalIndex));
                         retVal = true;
                         if (amsName == AMSName.DISCOVER_IDENTITY)
                             Validate_Discover_Responder_Ack_Header(Snk2Check, respMsg, specRevision);
@@ -355,13 +355,13 @@ namespace USB_PDModule.USBPD_Rev2
                                         else
                                         {
                                             testObj.UpdateTestResult(TestResult.Fail);
-                                            testObj.UpdateTestDesc("Unexpected response from DUT for " + vdmCmd_Inter.ToString());
+                                            testObj.UpdateTestDesc("Unexpected response from DUT for " + vdmCmd_Inter.DeclaredName());
                                         }
                                     }
                                     else
                                     {
                                         testObj.UpdateTestResult(TestResult.Fail);
-                                        testObj.UpdateTestDesc("DUT failed to respond for" + vdmCmd_Inter.ToString() + " .Case:" + vdmCmd.ToString());
+                                        testObj.UpdateTestDesc("DUT failed to respond for" + vdmCmd_Inter.DeclaredName() + " .Case:" + vdmCmd.DeclaredName());
                                     }
                                 }
                                 else
@@ -385,7 +385,7 @@ namespace USB_PDModule.USBPD_Rev2
                     else
                     {
                         testObj.UpdateTestResult(TestResult.Undefined);
-                        testObj.UpdateTestDesc("Tester failed to initiate " + vdmCmd_Inter.ToString() + " - within interframe gap delay for " + vdmCmd.ToString());
+                        testObj.UpdateTestDesc("Tester failed to initiate " + vdmCmd_Inter.DeclaredName() + " - within interframe gap delay for " + vdmCmd.DeclaredName());
                     }
 
                     // This runs whatever the outcome above, searching from just after the first
@@ -400,7 +400,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // an earlier Pass; finding none sets Pass, which can likewise overwrite an
                         // earlier Fail or Undefined verdict.
                         testObj.UpdateTestResult(TestResult.Fail);
-                        testObj.UpdateTestDesc("DUT responded for " + vdmCmd.ToString());
+                        testObj.UpdateTestDesc("DUT responded for " + vdmCmd.DeclaredName());
                     }
                     else
                     {
@@ -410,7 +410,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     testObj.UpdateTestResult(TestResult.Undefined);
-                    testObj.UpdateTestDesc("Tester failed to send " + vdmCmd.ToString());
+                    testObj.UpdateTestDesc("Tester failed to send " + vdmCmd.DeclaredName());
                 }
             }
             catch (Exception ex)

@@ -40,12 +40,12 @@ namespace USB_PDModule.USBPD_Rev2
                     if (diffPdMsgs > 0.000025 && diffPdMsgs < (PDSpecLimits.tReceiverResponse_Max / PDSpecLimits.Thousand))
                     {
                         valTestResult.UpdateTestResult(TestResult.Passed);
-                        testResult = TestResult.Passed.ToString();
+                        testResult = TestResult.Passed.DeclaredName();
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Failed);
-                        testResult = TestResult.Failed.ToString();
+                        testResult = TestResult.Failed.DeclaredName();
                     }
                     // The gap is reported in milliseconds with up to six decimals. For example,
                     // 0.0012 s prints as "1.2". The packet index points at the first message, not
@@ -87,7 +87,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (diffPdMsgs > 0.000025 && diffPdMsgs < (PDSpecLimits.tVDMReceiverResponse_max_ms / 1000d))
                     {
                         valTestResult.UpdateTestResult(TestResult.Passed);
-                        testResult = TestResult.Passed.ToString();
+                        testResult = TestResult.Passed.DeclaredName();
                     }
                     else
                     {
@@ -133,12 +133,12 @@ namespace USB_PDModule.USBPD_Rev2
                     if (diffPdMsgs < PDSpecLimits.tPSTransition_max_sec)
                     {
                         valTestResult.UpdateTestResult(TestResult.Passed);
-                        testResult = TestResult.Passed.ToString();
+                        testResult = TestResult.Passed.DeclaredName();
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Failed);
-                        testResult = TestResult.Failed.ToString();
+                        testResult = TestResult.Failed.DeclaredName();
                     }
 
                     // The comparison uses the seconds constant, while the printed limit is the
@@ -184,12 +184,12 @@ namespace USB_PDModule.USBPD_Rev2
                     if (diffPdMsgs > 0.000025 && diffPdMsgs < 0.000195)
                     {
                         valTestResult.UpdateTestResult(TestResult.Passed);
-                        testResult = TestResult.Passed.ToString();
+                        testResult = TestResult.Passed.DeclaredName();
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Failed);
-                        testResult = TestResult.Failed.ToString();
+                        testResult = TestResult.Failed.DeclaredName();
                     }
                     // This is reported in microseconds. For example, a gap of 0.00015 s prints as
                     // "150".
@@ -231,12 +231,12 @@ namespace USB_PDModule.USBPD_Rev2
                     if (diffPdMsgs > 0.000025 && diffPdMsgs < (PDSpecLimits.tVDMEnterMode_ms / PDSpecLimits.Thousand))
                     {
                         valTestResult.UpdateTestResult(TestResult.Passed);
-                        testResult = TestResult.Passed.ToString();
+                        testResult = TestResult.Passed.DeclaredName();
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Failed);
-                        testResult = TestResult.Failed.ToString();
+                        testResult = TestResult.Failed.DeclaredName();
                     }
                     // The packet index is that of the Enter Mode message, the later of the two.
                     valTestResult.UpdateTestDesc(string.Format("[{0}] Time difference: {1}ms. tVDMEnterMode Limit [{2}]ms.{3}{4}", testResult, (diffPdMsgs * PDSpecLimits.Thousand).ToString("0.######"), PDSpecLimits.tVDMEnterMode_ms, UsbPDHelper.PacketDesc, enterModePdMsg.ActualGlobalIndex));
@@ -274,12 +274,12 @@ namespace USB_PDModule.USBPD_Rev2
                     if (diffPdMsgs < (PDSpecLimits.tAMETimeout_ms / PDSpecLimits.Thousand))
                     {
                         valTestResult.UpdateTestResult(TestResult.Passed);
-                        testResult = TestResult.Passed.ToString();
+                        testResult = TestResult.Passed.DeclaredName();
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Failed);
-                        testResult = TestResult.Failed.ToString();
+                        testResult = TestResult.Failed.DeclaredName();
                     }
 
                     valTestResult.UpdateTestDesc(string.Format("[{0}] Time difference: {1}ms. tAMETimeout Limit [{2}]ms.{3}{4}", testResult, (diffPdMsgs * PDSpecLimits.Thousand).ToString("0.######"), PDSpecLimits.tAMETimeout_ms, UsbPDHelper.PacketDesc, enterModeAckPdMsg.ActualGlobalIndex));
@@ -323,7 +323,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (diffPdMsgs < (PDSpecLimits.Tester_Timeout_In_Sec))
                     {
                         valTestResult.UpdateTestResult(TestResult.Passed);
-                        testResult = TestResult.Passed.ToString();
+                        testResult = TestResult.Passed.DeclaredName();
                         result = true;
                     }
                     else
@@ -333,12 +333,12 @@ namespace USB_PDModule.USBPD_Rev2
                         if (isTestResultNA)
                         {
                             valTestResult.UpdateTestResult(TestResult.NotAvailable);
-                            testResult = TestResult.NotAvailable.ToString();
+                            testResult = TestResult.NotAvailable.DeclaredName();
                         }
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.Failed);
-                            testResult = TestResult.Failed.ToString();
+                            testResult = TestResult.Failed.DeclaredName();
                         }
                     }
                     // The packet index is the first message of the present AMS, where the gap
@@ -379,7 +379,7 @@ namespace USB_PDModule.USBPD_Rev2
                 string strMsg = "failed to send";
                 // Before GetDUTType flips it, isTesterMsg true labels the origin as UUT. This
                 // label is only used when no AMS is found.
-                string originType = isTesterMsg ? OriginType.UUT.ToString() : OriginType.Tester.ToString();
+                string originType = isTesterMsg ? OriginType.UUT.DeclaredName() : OriginType.Tester.DeclaredName();
 
                 // Step 1: 
                 // Get the Expected Vs Obtained AMS with the Status type Completed & Present
@@ -419,7 +419,7 @@ namespace USB_PDModule.USBPD_Rev2
                         if (goodcrcIndex < 0)
                         {
                             GetTester_UUTTestRes(valTestResult, isTesterMsg, ref testResult);
-                            valTestResult.UpdateTestDesc(string.Format("[{0}] {1} {2} {3} for {4} {5}. {6} {7}", testResult, originType, strMsg, MsgType.GoodCRCControlMsg, sopType, firstPDMsg.vdmCmd, UsbPDHelper.PacketDesc, firstPDMsg.ActualGlobalIndex));
+                            valTestResult.UpdateTestDesc(string.Format("[{0}] {1} {2} {3} for {4} {5}. {6} {7}", testResult, originType, strMsg, MsgType.GoodCRCControlMsg.DeclaredName(), sopType.DeclaredName(), firstPDMsg.vdmCmd.DeclaredName(), UsbPDHelper.PacketDesc, firstPDMsg.ActualGlobalIndex));
                             // This re-applies the result already set by GetTester_UUTTestRes. It
                             // keeps the outcome recorded after the description update.
                             valTestResult.UpdateTestResult(valTestResult.TestResult);
@@ -444,7 +444,7 @@ namespace USB_PDModule.USBPD_Rev2
                                     GetTester_UUTTestRes(valTestResult, isTesterMsg, ref testResult);
                                     result = false;
                                     valTestResult.UpdateTestResult(valTestResult.TestResult);
-                                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond {2} {3} PD Message.{4} {5}", testResult, originType, sopType, vdmCmd, UsbPDHelper.PacketDesc, firstPDMsg.ActualGlobalIndex));
+                                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond {2} {3} PD Message.{4} {5}", testResult, originType, sopType.DeclaredName(), vdmCmd.DeclaredName(), UsbPDHelper.PacketDesc, firstPDMsg.ActualGlobalIndex));
                                 }
                                 else
                                 {
@@ -466,7 +466,7 @@ namespace USB_PDModule.USBPD_Rev2
                                             originType = GetDUTType(ref isTesterMsg);
                                             GetTester_UUTTestRes(valTestResult, isTesterMsg, ref testResult);
                                             result = false;
-                                            valTestResult.UpdateTestDesc(string.Format("[{0}] {1} {2} {3} for {4} {5}. {6} {7}", testResult, originType, strMsg, MsgType.GoodCRCControlMsg, cableRespPdMsg.vdmCmd, cableRespPdMsg.vdmCmdType, UsbPDHelper.PacketDesc, cableRespPdMsg.ActualGlobalIndex));
+                                            valTestResult.UpdateTestDesc(string.Format("[{0}] {1} {2} {3} for {4} {5}. {6} {7}", testResult, originType, strMsg, MsgType.GoodCRCControlMsg.DeclaredName(), cableRespPdMsg.vdmCmd.DeclaredName(), cableRespPdMsg.vdmCmdType.DeclaredName(), UsbPDHelper.PacketDesc, cableRespPdMsg.ActualGlobalIndex));
                                             valTestResult.UpdateTestResult(valTestResult.TestResult);
                                         }
                                         #endregion
@@ -480,7 +480,7 @@ namespace USB_PDModule.USBPD_Rev2
                                             // a timing failure already recorded.
                                             T_VDMReceiverResponse_Validation(valTestResult, firstPDMsg, cableRespPdMsg);
                                             valTestResult.UpdateTestResult(TestResult.Passed);
-                                            valTestResult.UpdateTestDesc(string.Format("[{0}]{1} respond {2} for {3} PD Message.{4} {5}", TestResult.Passed, originType, vdmCmdType, vdmCmd, UsbPDHelper.PacketDesc, cableRespPdMsg.ActualGlobalIndex));
+                                            valTestResult.UpdateTestDesc(string.Format("[{0}]{1} respond {2} for {3} PD Message.{4} {5}", TestResult.Passed.DeclaredName(), originType, vdmCmdType.DeclaredName(), vdmCmd.DeclaredName(), UsbPDHelper.PacketDesc, cableRespPdMsg.ActualGlobalIndex));
                                         }
                                     }
                                     else
@@ -488,7 +488,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         GetTester_UUTTestRes(valTestResult, isTesterMsg, ref testResult);
                                         result = false;
                                         valTestResult.UpdateTestResult(valTestResult.TestResult);
-                                        valTestResult.UpdateTestDesc(string.Format("[{0}] Kindly check the {1} response for {2} PD Message.{3} {4}", testResult, originType, vdmCmd, UsbPDHelper.PacketDesc, firstPDMsg.ActualGlobalIndex));
+                                        valTestResult.UpdateTestDesc(string.Format("[{0}] Kindly check the {1} response for {2} PD Message.{3} {4}", testResult, originType, vdmCmd.DeclaredName(), UsbPDHelper.PacketDesc, firstPDMsg.ActualGlobalIndex));
                                     }
                                 }
                             }
@@ -499,7 +499,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 GetTester_UUTTestRes(valTestResult, isTesterMsg, ref testResult);
                                 result = false;
                                 valTestResult.UpdateTestResult(valTestResult.TestResult);
-                                valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond for {2} PD Message.{3} {4}", testResult, originType, vdmCmd, UsbPDHelper.PacketDesc, firstPDMsg.ActualGlobalIndex));
+                                valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond for {2} PD Message.{3} {4}", testResult, originType, vdmCmd.DeclaredName(), UsbPDHelper.PacketDesc, firstPDMsg.ActualGlobalIndex));
                             }
                         }
                     }
@@ -507,7 +507,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     GetTester_UUTTestRes(valTestResult, isTesterMsg, ref testResult);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} {2} the {3} PD Message in {4}", testResult, originType, strMsg, amsName, sopType));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} {2} the {3} PD Message in {4}", testResult, originType, strMsg, amsName.DeclaredName(), sopType.DeclaredName()));
                     valTestResult.UpdateTestResult(valTestResult.TestResult);
                 }
             }
@@ -537,7 +537,7 @@ namespace USB_PDModule.USBPD_Rev2
                 isTesterMsg = true;
             }
 
-            string originType = isTesterMsg ? OriginType.UUT.ToString() : OriginType.Tester.ToString();
+            string originType = isTesterMsg ? OriginType.UUT.DeclaredName() : OriginType.Tester.DeclaredName();
             return originType;
         }
 
@@ -551,12 +551,12 @@ namespace USB_PDModule.USBPD_Rev2
             if (isTesterMsg)
             {
                 valTestResult.UpdateTestResult(TestResult.Information);
-                testResult = TestResult.Information.ToString();
+                testResult = TestResult.Information.DeclaredName();
             }
             else
             {
                 valTestResult.UpdateTestResult(TestResult.Failed);
-                testResult = TestResult.Failed.ToString();
+                testResult = TestResult.Failed.DeclaredName();
             }
 
             return testResult;
@@ -642,7 +642,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     // The reason text is attached only to the Discover SVID result. All five
                     // results are set to NotAvailable.
-                    valDiscSVIDSOP1.UpdateTestDesc(string.Format("{0} in field set to {1}", USB_PD_Module_C2_Enums.DUTDataFlag, cs));
+                    valDiscSVIDSOP1.UpdateTestDesc(string.Format("{0} in field set to {1}", USB_PD_Module_C2_Enums.DUTDataFlag.DeclaredName(), cs?.DeclaredName()));
                     updatePDTestResult_usingParams(TestResult.NotAvailable, valDiscIDSOP1, valDiscSVIDSOP1, valDiscModeSOP1, valEnterModeSOP1, valDPConfigSOP1);
                 }
             }
@@ -766,14 +766,14 @@ namespace USB_PDModule.USBPD_Rev2
                     if (expectedValues.Contains((int)objPDOElement.DecValue))
                     {
                         valTestResult.UpdateTestResult(TestResult.Passed);
-                        testResult = TestResult.Passed.ToString();
+                        testResult = TestResult.Passed.DeclaredName();
                     }
                     else
                     {
                         GetTester_UUTTestRes(valTestResult, isTesterMsg, ref testResult);
                     }
 
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} value Exp:{2} and Obt:{3}. {4} {5}", testResult, pdEnum, string.Join("/", expectedValues), objPDOElement.DecValue, UsbPDHelper.PacketDesc, PdMsg.ActualGlobalIndex));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} value Exp:{2} and Obt:{3}. {4} {5}", testResult, pdEnum.DeclaredName(), string.Join("/", expectedValues), objPDOElement.DecValue, UsbPDHelper.PacketDesc, PdMsg.ActualGlobalIndex));
                 }
                 else
                 {
@@ -781,7 +781,7 @@ namespace USB_PDModule.USBPD_Rev2
                     // tester side, Failed otherwise.
                     GetTester_UUTTestRes(valTestResult, isTesterMsg, ref testResult);
                     valTestResult.UpdateTestResult(valTestResult.TestResult);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} field/fieldValue is missing", valTestResult.TestResult, pdEnum));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} field/fieldValue is missing", valTestResult.TestResult.DeclaredName(), pdEnum.DeclaredName()));
                 }
             }
             catch (System.Exception exception)

@@ -735,18 +735,18 @@ namespace USB_PDModule.USBPD_Rev2
                                     reqPdMsg = resPdmsg2;
                                     passed = true;
                                     valOneTestResult.UpdateTestResult(TestResult.Passed);
-                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT, resPdmsg2.msgType.DeclaredName()));
+                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT.DeclaredName(), resPdmsg2.msgType.DeclaredName()));
                                 }
                                 else
                                 {
                                     valOneTestResult.UpdateTestResult(TestResult.Failed);
-                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT, resPdmsg2.msgType.DeclaredName()));
+                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT.DeclaredName(), resPdmsg2.msgType.DeclaredName()));
                                 }
                             }
                             else
                             {
                                 valOneTestResult.UpdateTestResult(TestResult.Failed);
-                                valOneTestResult.UpdateTestDesc(string.Format("{0} failed respond to Source_Cap message.", OriginType.UUT));
+                                valOneTestResult.UpdateTestDesc(string.Format("{0} failed respond to Source_Cap message.", OriginType.UUT.DeclaredName()));
                             }
                         }
                         else
@@ -799,25 +799,25 @@ namespace USB_PDModule.USBPD_Rev2
                                     reqPdMsg = resPdmsg2;
                                     passed = true;
                                     valOneTestResult.UpdateTestResult(TestResult.Passed);
-                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT, resPdmsg2.msgType.DeclaredName()));
+                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT.DeclaredName(), resPdmsg2.msgType.DeclaredName()));
                                 }
                                 else
                                 {
                                     valOneTestResult.UpdateTestResult(TestResult.Failed);
-                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT, resPdmsg2.msgType.DeclaredName()));
+                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded {1} for Source_Cap message.", OriginType.UUT.DeclaredName(), resPdmsg2.msgType.DeclaredName()));
                                 }
 
                             }
                             else
                             {
                                 valOneTestResult.UpdateTestResult(TestResult.Failed);
-                                valOneTestResult.UpdateTestDesc(string.Format("{0} failed respond to Source_Cap message.", OriginType.UUT));
+                                valOneTestResult.UpdateTestDesc(string.Format("{0} failed respond to Source_Cap message.", OriginType.UUT.DeclaredName()));
                             }
                         }
                         else
                         {
                             valOneTestResult.UpdateTestResult(TestResult.NoTest);
-                            valOneTestResult.UpdateTestDesc(string.Format("{0}  didn't initiate Source_Cap message.", OriginType.PowerAnalyzer));
+                            valOneTestResult.UpdateTestDesc(string.Format("{0}  didn't initiate Source_Cap message.", OriginType.PowerAnalyzer.DeclaredName()));
                         }
                     }
                     else

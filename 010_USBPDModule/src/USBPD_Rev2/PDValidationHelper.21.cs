@@ -133,7 +133,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (nCount >= PDSpecLimits.nBusyCount)
                 {
                     objtestCase.UpdateTestResult(TestResult.Fail);
-                    objtestCase.UpdateTestDesc(string.Format("{0} didn't responded to {1} {2} command . Retry count is {3}", OriginType.Initiator, OriginType.Tester, VDM_CMD.Discover_Identity, nCount));
+                    objtestCase.UpdateTestDesc(string.Format("{0} didn't responded to {1} {2} command . Retry count is {3}", OriginType.Initiator.DeclaredName(), OriginType.Tester.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName(), nCount));
                 }
             }
             catch (Exception e)
@@ -328,19 +328,19 @@ namespace USB_PDModule.USBPD_Rev2
                         if (curPdo.ParamValue != 1)
                         {
                             testResult.UpdateTestResult(TestResult.Incomplete);
-                            testResult.UpdateTestDesc(string.Format("Mismatch in {0} Expected: {1} and obtained: {2}", curPdo.PdoType, 1, curPdo.ParamValue));
+                            testResult.UpdateTestDesc(string.Format("Mismatch in {0} Expected: {1} and obtained: {2}", curPdo.PdoType.DeclaredName(), 1, curPdo.ParamValue));
                         }
                     }
                     else
                     {
                         testResult.UpdateTestResult(TestResult.Incomplete);
-                        testResult.UpdateTestDesc(string.Format("Tester initiated {0} instead of {1}", pdMsg.msgType, MsgType.REQUEST));
+                        testResult.UpdateTestDesc(string.Format("Tester initiated {0} instead of {1}", pdMsg.msgType.DeclaredName(), MsgType.REQUEST.DeclaredName()));
                     }
                 }
                 else
                 {
                     testResult.UpdateTestResult(TestResult.Incomplete);
-                    testResult.UpdateTestDesc(string.Format("No {0} found after PDC", MsgType.REQUEST));
+                    testResult.UpdateTestDesc(string.Format("No {0} found after PDC", MsgType.REQUEST.DeclaredName()));
                 }
             }
             catch (Exception e)
@@ -430,7 +430,7 @@ namespace USB_PDModule.USBPD_Rev2
                             else
                             {
                                 ObjAddCheck.UpdateTestResult(TestResult.Fail);
-                                ObjAddCheck.UpdateTestDesc(val.PdoType + " Exp:0x0000 but Obt:" + val.ParamValue.ToString("X"));
+                                ObjAddCheck.UpdateTestDesc(val.PdoType.DeclaredName() + " Exp:0x0000 but Obt:" + val.ParamValue.ToString("X"));
                             }
                         }
                         else
@@ -600,7 +600,7 @@ namespace USB_PDModule.USBPD_Rev2
                                     if (validationParam.GCExp)
                                     {
                                         testObj.UpdateTestResult(TestResult.NA);
-                                        testObj.UpdateTestDesc(string.Format("{0} respond {1} to {2}", OriginType.Initiator, MsgType.GOOD_CRC, MsgType.GET_SOURCE_CAP_EXTENDED));
+                                        testObj.UpdateTestDesc(string.Format("{0} respond {1} to {2}", OriginType.Initiator.DeclaredName(), MsgType.GOOD_CRC.DeclaredName(), MsgType.GET_SOURCE_CAP_EXTENDED.DeclaredName()));
                                     }
                                     return;
                                 }
@@ -626,7 +626,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (bistStopInd < 0)
                     {
                         testObj.UpdateTestResult(TestResult.Incomplete);
-                        testObj.UpdateTestDesc(string.Format("{0} initiated {1} PD message is not captured. Re-run the test", OriginType.Tester, MsgType.GET_SOURCE_CAP_EXTENDED));
+                        testObj.UpdateTestDesc(string.Format("{0} initiated {1} PD message is not captured. Re-run the test", OriginType.Tester.DeclaredName(), MsgType.GET_SOURCE_CAP_EXTENDED.DeclaredName()));
                         return;
                     }
 
@@ -656,7 +656,7 @@ namespace USB_PDModule.USBPD_Rev2
                         if (VppPkt >= 0.9 && VppPkt <= 1.5)
                         {
                             testObj.UpdateTestResult(TestResult.NA);
-                            testObj.UpdateTestDesc(string.Format("{0} respond {1} to {2}", OriginType.Initiator, MsgType.GOOD_CRC, MsgType.GET_SOURCE_CAP_EXTENDED));
+                            testObj.UpdateTestDesc(string.Format("{0} respond {1} to {2}", OriginType.Initiator.DeclaredName(), MsgType.GOOD_CRC.DeclaredName(), MsgType.GET_SOURCE_CAP_EXTENDED.DeclaredName()));
                         }
                         else
                         {
@@ -671,12 +671,12 @@ namespace USB_PDModule.USBPD_Rev2
                                 if (VppPkt >= 0.9 && VppPkt <= 1.5)
                                 {
                                     testObj.UpdateTestResult(TestResult.NA);
-                                    testObj.UpdateTestDesc(string.Format("{0} respond {1} to {2}", OriginType.Initiator, MsgType.GOOD_CRC, MsgType.GET_SOURCE_CAP_EXTENDED));
+                                    testObj.UpdateTestDesc(string.Format("{0} respond {1} to {2}", OriginType.Initiator.DeclaredName(), MsgType.GOOD_CRC.DeclaredName(), MsgType.GET_SOURCE_CAP_EXTENDED.DeclaredName()));
                                 }
                                 else
                                 {
                                     testObj.UpdateTestResult(TestResult.Fail);
-                                    testObj.UpdateTestDesc(string.Format("{0} failed to respond {1}. Please verify the signal capture and confirm the test failure", OriginType.Initiator, MsgType.GOOD_CRC));
+                                    testObj.UpdateTestDesc(string.Format("{0} failed to respond {1}. Please verify the signal capture and confirm the test failure", OriginType.Initiator.DeclaredName(), MsgType.GOOD_CRC.DeclaredName()));
                                 }
                             }
                         }

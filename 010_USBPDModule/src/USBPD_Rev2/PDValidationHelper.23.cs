@@ -333,20 +333,20 @@ namespace USB_PDModule.USBPD_Rev2
                                     res.UpdateTestDesc(desc, -1, true);
 
                                 res.UpdateTestDesc(string.Format("PDO Validation: {0}{1}", UsbPDHelper.PacketDesc, msg.ActualGlobalIndex), -1, true);
-                                res.UpdateTestDesc(string.Format("{0}: Expected val: {1} , Obtained val:{2}", reqPDOEle, reqDecValue,
+                                res.UpdateTestDesc(string.Format("{0}: Expected val: {1} , Obtained val:{2}", reqPDOEle.DeclaredName(), reqDecValue,
                                     pdo.ParamValue), -1, true);
                             }
                         }
                         else
                         {
                             res.UpdateTestResult(TestResult.Incomplete);
-                            res.UpdateTestDesc(string.Format("{0} is missing", reqPDOEle), -1, true);
+                            res.UpdateTestDesc(string.Format("{0} is missing", reqPDOEle.DeclaredName()), -1, true);
                         }
                     }
                     else
                     {
                         res.UpdateTestResult(TestResult.Incomplete);
-                        res.UpdateTestDesc(string.Format("Couldn't validate {0}", reqPDOEle));
+                        res.UpdateTestDesc(string.Format("Couldn't validate {0}", reqPDOEle.DeclaredName()));
                     }
                 }
                 else
@@ -404,7 +404,7 @@ namespace USB_PDModule.USBPD_Rev2
                         }
                         else
                         {
-                            errorEle.AddErrorDescription(string.Format("Couldn't validate {0}", reqPDOEle));
+                            errorEle.AddErrorDescription(string.Format("Couldn't validate {0}", reqPDOEle.DeclaredName()));
                         }
                     }
 
@@ -427,12 +427,12 @@ namespace USB_PDModule.USBPD_Rev2
                             if(pdo.PdoType == PDOEnum.DATA_OBJ_COUNT)
                             {
                                 errorEle.AddErrorDescription(string.Format("Bit{0} {1} {2}: Expected val: {3} , Obtained val:{4}, Header val: {5}",
-                                    pdo.BitIndexRange, reqPDOEle, PD_Ver, reqDecValue, pdo.DecValue, reqDecValue));
+                                    pdo.BitIndexRange, reqPDOEle.DeclaredName(), PD_Ver, reqDecValue, pdo.DecValue, reqDecValue));
                             }
                             else
                             {
                                 errorEle.AddErrorDescription(string.Format("Bit{0} {1} {2}: Expected val: {3} , Obtained val:{4}",
-                                    pdo.BitIndexRange, reqPDOEle, PD_Ver, reqDecValue, pdo.DecValue));
+                                    pdo.BitIndexRange, reqPDOEle.DeclaredName(), PD_Ver, reqDecValue, pdo.DecValue));
                             }
                         }
                         else
@@ -440,7 +440,7 @@ namespace USB_PDModule.USBPD_Rev2
                     }
                     else
                     {
-                        errorEle.AddErrorDescription(string.Format("{0} is missing", reqPDOEle));
+                        errorEle.AddErrorDescription(string.Format("{0} is missing", reqPDOEle.DeclaredName()));
                     }
 
                     // Records the packet's global index against the error element whenever the

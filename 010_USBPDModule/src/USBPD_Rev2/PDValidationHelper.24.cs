@@ -212,7 +212,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     strError =
-                        $"Power Rules: {OriginType.SOURCE} failed to send pdos as specified in VIF." +
+                        $"Power Rules: {OriginType.SOURCE.DeclaredName()} failed to send pdos as specified in VIF." +
                         $"Expected:{vifSRCSrcCap.Count} obtained:{lsSrcCapPDO.Count}\n";
                     result = TestResult.FAIL;
                 }
@@ -387,7 +387,7 @@ namespace USB_PDModule.USBPD_Rev2
                             Validate20V_Prog(expPwrRule, obtPwrRule, ref strError, ref result, progMinVlt, volt_21V, voltage, advCurr, dRndUpVal_50mA, dRndDwnVal_50mA);
                             break;
                         default:
-                            strError += $"Power Rules: {OriginType.SOURCE} failed to set PPS voltage based on PDP table in PD3 specification.\n";
+                            strError += $"Power Rules: {OriginType.SOURCE.DeclaredName()} failed to set PPS voltage based on PDP table in PD3 specification.\n";
                             result = TestResult.FAIL;
                             break;
                     }
@@ -408,7 +408,7 @@ namespace USB_PDModule.USBPD_Rev2
                             break;
                         case volt_12V:
                             // A 12 V fixed PDO adds a message but leaves result unchanged.
-                            strError += $"Power Rules: {OriginType.SOURCE} applied an additional voltage of {voltage}V in a fixed " +
+                            strError += $"Power Rules: {OriginType.SOURCE.DeclaredName()} applied an additional voltage of {voltage}V in a fixed " +
                                         $"PDO, violating the SPR PDO table in the PD3 specification.\n";
                             break;
                         case volt_15V:
@@ -418,7 +418,7 @@ namespace USB_PDModule.USBPD_Rev2
                             Validate20VFixedPDO(expPwrRule, obtPwrRule, ref strError, ref result, volt_20V, voltage, advCurr, dRndUpVal_10mA, dRndDwnVal_10mA);
                             break;
                         default:
-                            strError += $"Power Rules: {OriginType.SOURCE} failed to set fixed PDO voltage based on PDP table in PD3 specification.\n";
+                            strError += $"Power Rules: {OriginType.SOURCE.DeclaredName()} failed to set fixed PDO voltage based on PDP table in PD3 specification.\n";
                             result = TestResult.FAIL;
                             break;
                     }
@@ -447,7 +447,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (expCurr15V != advCurr15v)
                         {
-                            strError += $"Power Rules: {OriginType.SOURCE} failed to set SPR AVS Max current (9V - 15V) range .\n";
+                            strError += $"Power Rules: {OriginType.SOURCE.DeclaredName()} failed to set SPR AVS Max current (9V - 15V) range .\n";
                             result = TestResult.FAIL;
                         }
                         else
@@ -462,7 +462,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (expCurr20V != advCurr20v)
                         {
-                            strError += $"Power Rules: {OriginType.SOURCE} failed to set SPR AVS Max current (15V - 20V) range .\n";
+                            strError += $"Power Rules: {OriginType.SOURCE.DeclaredName()} failed to set SPR AVS Max current (15V - 20V) range .\n";
                             result = TestResult.FAIL;
                         }
                         else
@@ -498,13 +498,13 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (progMinVlt != 5)
                         {
-                            strError += $"Power Rules: {OriginType.SOURCE} failed to set Min voltage to 5V for 9V Prog PDO.\n";
+                            strError += $"Power Rules: {OriginType.SOURCE.DeclaredName()} failed to set Min voltage to 5V for 9V Prog PDO.\n";
                             result = TestResult.FAIL;
                         }
                         // Current must lie within the rounded range, inclusive at both ends.
                         if (voltage != volt_9VProg || advCurr < dRndDwnVal_50mA || dRndUpVal_50mA < advCurr)
                         {
-                            strError += $"Power Rules: {OriginType.SOURCE} failed to set 9V Prog PDO.\n";
+                            strError += $"Power Rules: {OriginType.SOURCE.DeclaredName()} failed to set 9V Prog PDO.\n";
                             result = TestResult.FAIL;
                         }
                         else
@@ -520,12 +520,12 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (progMinVlt != 5)
                         {
-                            strError += $"Power Rules: {OriginType.SOURCE} failed to set Min voltage to 5V for 9V Prog PDO.\n";
+                            strError += $"Power Rules: {OriginType.SOURCE.DeclaredName()} failed to set Min voltage to 5V for 9V Prog PDO.\n";
                             result = TestResult.FAIL;
                         }
                         if (voltage != volt_9VProg || advCurr < dRndDwnVal_50mA || dRndUpVal_50mA < advCurr)
                         {
-                            strError += $"Power Rules: {OriginType.SOURCE} failed to set 9V Prog PDO." +
+                            strError += $"Power Rules: {OriginType.SOURCE.DeclaredName()} failed to set 9V Prog PDO." +
                                         $"Obtained current: {advCurr}A\n";
                             result = TestResult.FAIL;
                         }

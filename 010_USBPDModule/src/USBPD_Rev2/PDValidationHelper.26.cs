@@ -76,7 +76,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (expPwrRule.FixedPdoCnt + expPwrRule.AdditionalFixedPdoCnt < obtPwrRule.FixedPdoCnt)
                     {
                         testErrorDesc += string.Format("{0} failed to send Fixed PDO's based on PDP. Obatined Fixed PDO's count: {1}, Exp:{2} \n",
-                            OriginType.Module, obtPwrRule.FixedPdoCnt, expPwrRule.FixedPdoCnt + expPwrRule.AdditionalFixedPdoCnt);
+                            OriginType.Module.DeclaredName(), obtPwrRule.FixedPdoCnt, expPwrRule.FixedPdoCnt + expPwrRule.AdditionalFixedPdoCnt);
                         objTestResult.UpdateTestResult(TestResult.Fail);
                     }
                 }
@@ -85,7 +85,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (expPwrRule.FixedPdoCnt != obtPwrRule.FixedPdoCnt)
                     {
                         testErrorDesc += string.Format("{0} failed to send Fixed PDO's based on PDP. Obtained Fixed PDO's count: {1}, Exp:{2} \n",
-                            OriginType.Module, obtPwrRule.FixedPdoCnt, expPwrRule.FixedPdoCnt);
+                            OriginType.Module.DeclaredName(), obtPwrRule.FixedPdoCnt, expPwrRule.FixedPdoCnt);
                         objTestResult.UpdateTestResult(TestResult.Fail);
                     }
 
@@ -96,7 +96,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (expPwrRule.AugPdoCnt > obtPwrRule.AugPdoCnt)
                 {
                     testErrorDesc += string.Format("{0} failed to send {1} based on PDP. Obtained: {2}, Expected: {3}",
-                        OriginType.Module, ProgrammablePowerSupplyType.SPRProgrammableSupply, obtPwrRule.AugPdoCnt, expPwrRule.AugPdoCnt);
+                        OriginType.Module.DeclaredName(), ProgrammablePowerSupplyType.SPRProgrammableSupply.DeclaredName(), obtPwrRule.AugPdoCnt, expPwrRule.AugPdoCnt);
                     objTestResult.UpdateTestResult(TestResult.Fail);
                 }
 
@@ -106,14 +106,14 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     if (expPwrRule.SPR_AVSPdoCnt > obtPwrRule.SPR_AVSPdoCnt)
                     {
-                        testErrorDesc += string.Format("{0} failed to send {1} based on PDP", OriginType.Module, ProgrammablePowerSupplyType.SPRProgrammableSupply);
+                        testErrorDesc += string.Format("{0} failed to send {1} based on PDP", OriginType.Module.DeclaredName(), ProgrammablePowerSupplyType.SPRProgrammableSupply.DeclaredName());
                         objTestResult.UpdateTestResult(TestResult.Fail);
                     }
                 }
 
                 if (expPwrRule.AVSPdoCnt > obtPwrRule.AVSPdoCnt)
                 {
-                    testErrorDesc += string.Format("{0} failed to send EPR Proprammable PDO's based on PDP", OriginType.Module);
+                    testErrorDesc += string.Format("{0} failed to send EPR Proprammable PDO's based on PDP", OriginType.Module.DeclaredName());
                     objTestResult.UpdateTestResult(TestResult.Fail);
                 }
 

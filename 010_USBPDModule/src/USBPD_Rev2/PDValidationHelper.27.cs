@@ -472,7 +472,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         asrt3Res.UpdateTestResult(TestResult.Fail);
                         asrt3Res.UpdateTestDesc(string.Format("Check the {0} and confirm the failure",
-                        AMSName.EPR_Enter_Success));
+                        AMSName.EPR_Enter_Success.DeclaredName()));
                     }
                 }
             }
@@ -534,7 +534,7 @@ namespace USB_PDModule.USBPD_Rev2
                         if (objAMSCurrent != null)
                         {
                             asrt3Res.UpdateTestResult(TestResult.Pass);
-                            asrt3Res.UpdateTestDesc(string.Format("{0} sent {1} message", OriginType.Tester, VDM_CMD.Discover_Id));
+                            asrt3Res.UpdateTestDesc(string.Format("{0} sent {1} message", OriginType.Tester.DeclaredName(), VDM_CMD.Discover_Id.DeclaredName()));
                         }
                         else
                         {
@@ -620,7 +620,7 @@ namespace USB_PDModule.USBPD_Rev2
                                                     }
                                                     else
                                                     {
-                                                        asrt3Res.UpdateTestDesc(string.Format("Expected is {0} but received is {1} at the protocol index {2} ", MsgType.CTR, eprSrcCapWaitMsg.msgType, eprSrcCapWaitMsg.ActualGlobalIndex));
+                                                        asrt3Res.UpdateTestDesc(string.Format("Expected is {0} but received is {1} at the protocol index {2} ", MsgType.CTR.DeclaredName(), eprSrcCapWaitMsg.msgType.DeclaredName(), eprSrcCapWaitMsg.ActualGlobalIndex));
                                                         asrt3Res.UpdateTestResult(TestResult.Fail);
                                                     }
                                                 }
@@ -638,7 +638,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         }
                                         else
                                         {
-                                            asrt3Res.UpdateTestDesc(string.Format("Expected is {0} but received is {1} at the protocol index {2} ", MsgType.DATA, eprSrcCapReqMsg.msgType, eprSrcCapReqMsg.ActualGlobalIndex));
+                                            asrt3Res.UpdateTestDesc(string.Format("Expected is {0} but received is {1} at the protocol index {2} ", MsgType.DATA.DeclaredName(), eprSrcCapReqMsg.msgType.DeclaredName(), eprSrcCapReqMsg.ActualGlobalIndex));
                                             asrt3Res.UpdateTestResult(TestResult.Fail);
                                         }
                                     }

@@ -207,13 +207,13 @@ namespace USB_PDModule.USBPD_Rev2
                             else
                             {
                                 testCond.UpdateTestResult(TestResult.FAIL);
-                                testCond.UpdateTestDesc($"{OriginType.UUT} failed to initiate {MsgType.Hard_Reset} message.");
+                                testCond.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to initiate {MsgType.Hard_Reset.DeclaredName()} message.");
                             }
                         }
                         else
                         {
                             testCond.UpdateTestResult(TestResult.FAIL);
-                            testCond.UpdateTestDesc($"{OriginType.UUT} failed to respond with {MsgType.GoodCRC} for {MsgType.EPR_Mode} {MsgTypeSec.CMD_EN_EPR_MODE}.");
+                            testCond.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond with {MsgType.GoodCRC.DeclaredName()} for {MsgType.EPR_Mode.DeclaredName()} {MsgTypeSec.CMD_EN_EPR_MODE.DeclaredName()}.");
                         }
                         // Voltage is checked whenever the hard reset sequence was found, even
                         // after a timing failure above.
@@ -222,7 +222,7 @@ namespace USB_PDModule.USBPD_Rev2
                     else
                     {
                         testCond.UpdateTestResult(TestResult.FAIL);
-                        testCond.UpdateTestDesc($"{OriginType.UUT} failed to initiate {MsgType.Hard_Reset} message.");
+                        testCond.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to initiate {MsgType.Hard_Reset.DeclaredName()} message.");
                     }
                 }
                 else
@@ -232,7 +232,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (isEPRModeExitExpected)
                     {
                         testCond.UpdateTestResult(TestResult.WARNING);
-                        testCond.UpdateTestDesc($"{OriginType.Tester} failed to initiate EPR mode exit");
+                        testCond.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to initiate EPR mode exit");
                     }
                     else
                     {
@@ -306,20 +306,20 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     status = false;
                     ObjTestResults.UpdateTestResult(TestResult.NOT_EXECUTED);
-                    ObjTestResults.UpdateTestDesc($"Check the {moduleParam} in VIF");
+                    ObjTestResults.UpdateTestDesc($"Check the {moduleParam.DeclaredName()} in VIF");
                 }
                 else
                 {
                     if (sinkEPRVal == Status.YES)
                     {
                         status = true;
-                        ObjTestResults.UpdateTestDesc($"{moduleParam} is set to YES in VIF");
+                        ObjTestResults.UpdateTestDesc($"{moduleParam.DeclaredName()} is set to YES in VIF");
                     }
                     else
                     {
                         status = false;
                         ObjTestResults.UpdateTestResult(TestResult.NOT_EXECUTED);
-                        ObjTestResults.UpdateTestDesc($"{moduleParam} is set to NO in VIF");
+                        ObjTestResults.UpdateTestDesc($"{moduleParam.DeclaredName()} is set to NO in VIF");
                     }
                 }
             }
@@ -395,10 +395,10 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     if (!UpdateTestResult)
-                        LogExceptionIntoDebugLogger($"{msgTyp} is not found in the {currentAMS.m_AMSName} at AMS index {currentAMS.AmsIndex}");
+                        LogExceptionIntoDebugLogger($"{msgTyp.DeclaredName()} is not found in the {currentAMS.m_AMSName.DeclaredName()} at AMS index {currentAMS.AmsIndex}");
                     else
                     {
-                        objTestCase.UpdateTestDesc($"{msgTyp} is not found in the {currentAMS.m_AMSName} at AMS index {currentAMS.AmsIndex}");
+                        objTestCase.UpdateTestDesc($"{msgTyp.DeclaredName()} is not found in the {currentAMS.m_AMSName.DeclaredName()} at AMS index {currentAMS.AmsIndex}");
                         objTestCase.UpdateTestResult(TestResult.FAIL);
                     }
                 }
@@ -584,7 +584,7 @@ namespace USB_PDModule.USBPD_Rev2
                     else
                         currVoltage = avgValue;
 
-                    tmpResTesCase = new TestCaseHelper.PDTestResult(string.Format($"Voltage value during the {PDmsg.msgType} ") + string.Format($"at the protocol in index {PDmsg.ActualGlobalIndex}"), "");
+                    tmpResTesCase = new TestCaseHelper.PDTestResult(string.Format($"Voltage value during the {PDmsg.msgType.DeclaredName()} ") + string.Format($"at the protocol in index {PDmsg.ActualGlobalIndex}"), "");
                     // The result starts as PASS. Only the PS_Ready path below can change it,
                     // through the range check.
                     tmpResTesCase.UpdateTestResult(TestResult.PASS);
@@ -605,7 +605,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     // Other message types add no result and return 0.
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.PDMHelper, $"Checking Voltage/Current reading during the {PDmsg.msgType}", DebLogIdentifier.NULL_type);
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.PDMHelper, $"Checking Voltage/Current reading during the {PDmsg.msgType.DeclaredName()}", DebLogIdentifier.NULL_type);
                 }
             }
             catch (Exception excp)
@@ -665,7 +665,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // An object position of 0 is invalid, so this ends as a warning instead of
                         // a lookup.
                         objTestCase.UpdateTestResult(TestResult.WARNING);
-                        objTestCase.UpdateTestDesc($"Check the Object_Position in the {Request.msgType} at the protocol index {Request.ActualGlobalIndex}");
+                        objTestCase.UpdateTestDesc($"Check the Object_Position in the {Request.msgType.DeclaredName()} at the protocol index {Request.ActualGlobalIndex}");
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"Critical Error -->> ValdiateVoltageRange -- objPos < 0  ref the protocol index {Request.ActualGlobalIndex}", DebLogIdentifier.NULL_type);
                     }
                 }
@@ -738,7 +738,7 @@ namespace USB_PDModule.USBPD_Rev2
                     else
                     {
                         objTestCase.UpdateTestResult(TestResult.WARNING);
-                        objTestCase.UpdateTestDesc($"Check the Object_Position in the {Request.msgType} at the protocol index {Request.ActualGlobalIndex}");
+                        objTestCase.UpdateTestDesc($"Check the Object_Position in the {Request.msgType.DeclaredName()} at the protocol index {Request.ActualGlobalIndex}");
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"Critical Error -->> ValdiateVoltageRange -- objPos < 0  ref the protocol index {Request.ActualGlobalIndex}", DebLogIdentifier.NULL_type);
                     }
                 }

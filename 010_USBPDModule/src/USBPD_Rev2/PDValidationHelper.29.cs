@@ -768,7 +768,7 @@ namespace USB_PDModule.USBPD_Rev2
                     // Fail and false is returned.
                     if (frSwapSinkCapabilities.Value == default(FRSwap))
                     {
-                        assertionTestResult.UpdateTestDesc(string.Format("UUT unable to support for FRSwap.VIF field {0} is {1}", USB_PD_Module_C2_Enums.VDO_DualRoleSwapsToSinkAndSourceRequired, frSwapSinkCapabilities.Value));
+                        assertionTestResult.UpdateTestDesc(string.Format("UUT unable to support for FRSwap.VIF field {0} is {1}", USB_PD_Module_C2_Enums.VDO_DualRoleSwapsToSinkAndSourceRequired.DeclaredName(), frSwapSinkCapabilities.Value.DeclaredName()));
                         assertionTestResult.UpdateTestResult(TestResult.Fail);
                     }
                     else
@@ -806,7 +806,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     if (frSwapSrcCapabilities.Value == default(FRSwap))
                     {
-                        assertionTestResult.UpdateTestDesc(string.Format("UUT unable to support for FRSwap.VIF field {0} is {1}", USB_PD_Module_C2_Enums.VDO_DualRoleSwapsToSourceBeforeSink, frSwapSrcCapabilities.Value));
+                        assertionTestResult.UpdateTestDesc(string.Format("UUT unable to support for FRSwap.VIF field {0} is {1}", USB_PD_Module_C2_Enums.VDO_DualRoleSwapsToSourceBeforeSink.DeclaredName(), frSwapSrcCapabilities.Value.DeclaredName()));
                         assertionTestResult.UpdateTestResult(TestResult.Fail);
                     }
                     else

@@ -62,7 +62,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (expectedValues == pdo.DecValue)
                 {
                     valTestResult.UpdateTestResult(TestResult.PASS);
-                    status = TestResult.PASS.ToString();
+                    status = TestResult.PASS.DeclaredName();
                     isPass = true;
                 }
 
@@ -71,24 +71,24 @@ namespace USB_PDModule.USBPD_Rev2
                     if (isTesterMsg == true)
                     {
                         valTestResult.UpdateTestResult(TestResult.WARNING);
-                        status = TestResult.WARNING.ToString();
+                        status = TestResult.WARNING.DeclaredName();
                     }
 
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.FAIL);
-                        status = TestResult.FAIL.ToString();
+                        status = TestResult.FAIL.DeclaredName();
                     }
                 }
                 // The description prints ParamValue while the comparison uses DecValue, so the Obt
                 // value shown can differ from the value that was compared.
-                valTestResult.UpdateTestDesc(string.Format("[{0}] {1} value Exp:{2} and Obt:{3}.  {4}{5}", status, pdEnum, expectedValues.ToString("X"), pdo.ParamValue.ToString("X"), UsbPDHelper.PacketDesc, PdMsg.ActualGlobalIndex), -1, false);
+                valTestResult.UpdateTestDesc(string.Format("[{0}] {1} value Exp:{2} and Obt:{3}.  {4}{5}", status, pdEnum.DeclaredName(), expectedValues.ToString("X"), pdo.ParamValue.ToString("X"), UsbPDHelper.PacketDesc, PdMsg.ActualGlobalIndex), -1, false);
             }
             else
             {
                 GetTester_UUTTestRes(valTestResult, isTesterMsg, ref status);
                 valTestResult.UpdateTestResult(valTestResult.TestResult);
-                valTestResult.UpdateTestDesc(string.Format("[{0}] {1} field is missing", valTestResult.TestResult, pdEnum), -1, false);
+                valTestResult.UpdateTestDesc(string.Format("[{0}] {1} field is missing", valTestResult.TestResult.DeclaredName(), pdEnum.DeclaredName()), -1, false);
             }
             }
             
@@ -122,7 +122,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (expectedValues == pdo.DecValue)
                     {
                         valTestResult.UpdateTestResult(TestResult.PASS);
-                        status = TestResult.PASS.ToString();
+                        status = TestResult.PASS.DeclaredName();
                     }
 
                     else
@@ -130,22 +130,22 @@ namespace USB_PDModule.USBPD_Rev2
                         if (isTesterMsg == true)
                         {
                             valTestResult.UpdateTestResult(TestResult.WARNING);
-                            status = TestResult.WARNING.ToString();
+                            status = TestResult.WARNING.DeclaredName();
                         }
 
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.FAIL);
-                            status = TestResult.FAIL.ToString();
+                            status = TestResult.FAIL.DeclaredName();
                         }
                     }
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} value Exp:{2} and Obt:{3}.  {4}{5}", status, pdEnum, expectedValues.ToString("X"), pdo.DecValue, UsbPDHelper.PacketDesc, PdMsg.ActualGlobalIndex), -1, false);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} value Exp:{2} and Obt:{3}.  {4}{5}", status, pdEnum.DeclaredName(), expectedValues.ToString("X"), pdo.DecValue, UsbPDHelper.PacketDesc, PdMsg.ActualGlobalIndex), -1, false);
                 }
                 else
                 {
                     GetTester_UUTTestRes(valTestResult, isTesterMsg, ref status);
                     valTestResult.UpdateTestResult(valTestResult.TestResult);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} field is missing", valTestResult.TestResult, pdEnum), -1, false);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} field is missing", valTestResult.TestResult.DeclaredName(), pdEnum.DeclaredName()), -1, false);
                 }
             }
 
@@ -293,7 +293,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                         if (globalIndex < 0)
                         {
-                            valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3}{4}", TestResult.FAIL, OriginType.Tester, MsgType.GoodCRC, UsbPDHelper.PacketDesc, discidIniPdMsg.ActualGlobalIndex), -1, false);
+                            valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3}{4}", TestResult.FAIL.DeclaredName(), OriginType.Tester.DeclaredName(), MsgType.GoodCRC.DeclaredName(), UsbPDHelper.PacketDesc, discidIniPdMsg.ActualGlobalIndex), -1, false);
                             valTestResult.UpdateTestResult(TestResult.FAIL);
                             isPass = false;
                         }
@@ -326,7 +326,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 {
                                     isPass = false;
                                     valTestResult.UpdateTestResult(TestResult.FAIL);
-                                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond {2} PD Message.{3}{4}", TestResult.FAIL, OriginType.Tester, vdmCmd, UsbPDHelper.PacketDesc, discidIniPdMsg.ActualGlobalIndex), -1, false);
+                                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond {2} PD Message.{3}{4}", TestResult.FAIL.DeclaredName(), OriginType.Tester.DeclaredName(), vdmCmd.DeclaredName(), UsbPDHelper.PacketDesc, discidIniPdMsg.ActualGlobalIndex), -1, false);
                                     
                                 }
 
@@ -344,7 +344,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         if (globalIndex < 0)
                                         {
                                             isPass = false;
-                                            valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3}{4}", TestResult.WARNING, OriginType.UUT, MsgType.GoodCRC, UsbPDHelper.PacketDesc, discidRespMsg.ActualGlobalIndex), -1, false);
+                                            valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3}{4}", TestResult.WARNING.DeclaredName(), OriginType.UUT.DeclaredName(), MsgType.GoodCRC.DeclaredName(), UsbPDHelper.PacketDesc, discidRespMsg.ActualGlobalIndex), -1, false);
                                             valTestResult.UpdateTestResult(TestResult.WARNING);
                                            
                                         }
@@ -371,7 +371,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                                             valTestResult.UpdateTestResult(TestResult.PASS);
                                            
-                                            valTestResult.UpdateTestDesc(string.Format("{0} respond {1} for {2} PD Message.{3}{4}", OriginType.Tester, vdmCmdType, vdmCmd,UsbPDHelper.PacketDesc, discidRespMsg.ActualGlobalIndex), -1, false);
+                                            valTestResult.UpdateTestDesc(string.Format("{0} respond {1} for {2} PD Message.{3}{4}", OriginType.Tester.DeclaredName(), vdmCmdType.DeclaredName(), vdmCmd.DeclaredName(),UsbPDHelper.PacketDesc, discidRespMsg.ActualGlobalIndex), -1, false);
                                         }
 
                                     }
@@ -386,14 +386,14 @@ namespace USB_PDModule.USBPD_Rev2
 
                                         valTestResult.UpdateTestResult(TestResult.PASS);
                                        
-                                        valTestResult.UpdateTestDesc(string.Format("{0} respond {1} for {2} PD Message.{3}{4}", OriginType.Tester, vdmCmdType, vdmCmd, UsbPDHelper.PacketDesc, discidRespMsg.ActualGlobalIndex), -1, false);
+                                        valTestResult.UpdateTestDesc(string.Format("{0} respond {1} for {2} PD Message.{3}{4}", OriginType.Tester.DeclaredName(), vdmCmdType.DeclaredName(), vdmCmd.DeclaredName(), UsbPDHelper.PacketDesc, discidRespMsg.ActualGlobalIndex), -1, false);
                                     }
 
                                     else
                                     {
                                         isPass = false;
                                         valTestResult.UpdateTestResult(TestResult.FAIL);
-                                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond for {2} PD Message.{3}{4}", TestResult.FAIL, OriginType.Tester, vdmCmd, UsbPDHelper.PacketDesc, discidIniPdMsg.ActualGlobalIndex), -1, false);
+                                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond for {2} PD Message.{3}{4}", TestResult.FAIL.DeclaredName(), OriginType.Tester.DeclaredName(), vdmCmd.DeclaredName(), UsbPDHelper.PacketDesc, discidIniPdMsg.ActualGlobalIndex), -1, false);
                                     }
                                 }
 
@@ -403,7 +403,7 @@ namespace USB_PDModule.USBPD_Rev2
                             {
                                 isPass = false;
                                 valTestResult.UpdateTestResult(TestResult.FAIL);
-                                valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond for {2} PD Message.{3}{4}", TestResult.FAIL, OriginType.Tester, vdmCmd, UsbPDHelper.PacketDesc, discidIniPdMsg.ActualGlobalIndex), -1, false);
+                                valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to respond for {2} PD Message.{3}{4}", TestResult.FAIL.DeclaredName(), OriginType.Tester.DeclaredName(), vdmCmd.DeclaredName(), UsbPDHelper.PacketDesc, discidIniPdMsg.ActualGlobalIndex), -1, false);
                             }
 
                         }
@@ -415,7 +415,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     // Reached when no AMS of the requested name is found at the given occurrence.
                     // This is recorded as a WARNING rather than a FAIL, and isPass stays false.
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} PD Message", TestResult.WARNING, OriginType.UUT, amsName), -1, false);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send the {2} PD Message", TestResult.WARNING.DeclaredName(), OriginType.UUT.DeclaredName(), amsName.DeclaredName()), -1, false);
                     valTestResult.UpdateTestResult(TestResult.WARNING);
                 }
             }
@@ -447,13 +447,13 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         // A match only adds a PASS description and does not call UpdateTestResult,
                         // so the stored result keeps whatever earlier checks set.
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} message SVID {2} at protocol index {3}", TestResult.PASS, discMessageRespPdMsg, PDSpecLimits.DP_SID, discMessageRespPdMsg.ActualGlobalIndex), -1, false);
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} message SVID {2} at protocol index {3}", TestResult.PASS.DeclaredName(), discMessageRespPdMsg, PDSpecLimits.DP_SID, discMessageRespPdMsg.ActualGlobalIndex), -1, false);
                         isPass = true;
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.FAIL);
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] check value of SVID at protocol index {1} ", TestResult.FAIL, discMessageRespPdMsg.ActualGlobalIndex), -1, false);
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] check value of SVID at protocol index {1} ", TestResult.FAIL.DeclaredName(), discMessageRespPdMsg.ActualGlobalIndex), -1, false);
                     }
                 
             }
@@ -549,7 +549,7 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 List<uint> svidList = GetSVIDList(discSVIDRespPdMsg);
                 string status = string.Empty;
-                string actor = isTesterMsg ? OriginType.UUT.ToString() : OriginType.Tester.ToString();
+                string actor = isTesterMsg ? OriginType.UUT.DeclaredName() : OriginType.Tester.DeclaredName();
                 // Each SVID listed in the Discover SVID response gives one occurrence number i,
                 // and the i-th UFP_Alt_Mode AMS in the window is examined. The loop stops at the
                 // first one whose request names iSVIDVal and whose sequence validates.
@@ -602,7 +602,7 @@ namespace USB_PDModule.USBPD_Rev2
                         {
                             GetTester_UUTTestRes(valDiscMode, isTesterMsg, ref status);
                             valDiscMode.UpdateTestResult(valDiscMode.TestResult);
-                            valDiscMode.UpdateTestDesc(string.Format("[{0}] {1} failed to initiate {2}  at protocol index {3}", status, actor, VDM_CMD.DiscModeREQ, discSVIDRespPdMsg.ActualGlobalIndex), -1, false);
+                            valDiscMode.UpdateTestDesc(string.Format("[{0}] {1} failed to initiate {2}  at protocol index {3}", status, actor, VDM_CMD.DiscModeREQ.DeclaredName(), discSVIDRespPdMsg.ActualGlobalIndex), -1, false);
                         }
                     }
                 }
@@ -613,7 +613,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     GetTester_UUTTestRes(valDiscMode, isTesterMsg, ref status);
                     valDiscMode.UpdateTestResult(valDiscMode.TestResult);
-                    valDiscMode.UpdateTestDesc(string.Format("[{0}] {1} failed to initiate {2} AMS for {3} at protocol index {4}", status, actor, AMSName.UFP_Alt_Mode, iSVIDVal, discSVIDRespPdMsg.ActualGlobalIndex), -1, false);
+                    valDiscMode.UpdateTestDesc(string.Format("[{0}] {1} failed to initiate {2} AMS for {3} at protocol index {4}", status, actor, AMSName.UFP_Alt_Mode.DeclaredName(), iSVIDVal, discSVIDRespPdMsg.ActualGlobalIndex), -1, false);
                 }
             }
             catch (Exception excep)

@@ -22,15 +22,15 @@ namespace USB_PDModule.USBPD_Rev2
                 // The checks run in order Min, Mid, Max, so a name with more than one of these
                 // takes the first match. A name with none of them falls back to 3.3 V, the same as
                 // Min.
-                if (items.ToString().Contains("Min"))
+                if (items.DeclaredName().Contains("Min"))
                 {
                     ModeDet.VconnLev = VconnVoltage.V_3_3V;
                 }
-                else if (items.ToString().Contains("Mid"))
+                else if (items.DeclaredName().Contains("Mid"))
                 {
                     ModeDet.VconnLev = VconnVoltage.V_4_3V;
                 }
-                else if (items.ToString().Contains("Max"))
+                else if (items.DeclaredName().Contains("Max"))
                 {
                     ModeDet.VconnLev = VconnVoltage.V_5_5V;
                 }
@@ -38,9 +38,9 @@ namespace USB_PDModule.USBPD_Rev2
                     ModeDet.VconnLev = VconnVoltage.V_3_3V;
                 // Only the revision falls back to PDRev_NA. When a name holds neither "Rev3" nor
                 // "Rev2", no PD revision applies.
-                if (items.ToString().Contains("Rev3"))
+                if (items.DeclaredName().Contains("Rev3"))
                     ModeDet.rev = PD_Spec_Revision.PD3;
-                else if (items.ToString().Contains("Rev2"))
+                else if (items.DeclaredName().Contains("Rev2"))
                     ModeDet.rev = PD_Spec_Revision.PD2;
                 else
                 {
@@ -50,9 +50,9 @@ namespace USB_PDModule.USBPD_Rev2
                 // gives a Sink tester and "Snk" gives a Source tester. The "Snk" test runs second,
                 // so if a name contains both, Source wins. If it contains neither, TstPwrRle keeps
                 // its previous value.
-                if (items.ToString().Contains("Src"))
+                if (items.DeclaredName().Contains("Src"))
                     ModeDet.TstPwrRle = TesterPowerRole.Sink;
-                if (items.ToString().Contains("Snk"))
+                if (items.DeclaredName().Contains("Snk"))
                     ModeDet.TstPwrRle = TesterPowerRole.Source;
             }
             catch (Exception exc) { LogExceptionIntoDebugLogger(exc); }
@@ -420,13 +420,13 @@ namespace USB_PDModule.USBPD_Rev2
                     if (frSwapSinkCapabilities.Value == FRSwap.Not_Supported)
                     {
                         valOneTestResult.UpdateTestResult(TestResult.Pass);
-                        valOneTestResult.UpdateTestDesc(string.Format("The VIF parameter FR_Swap_Type_C_Current_Capability_As_Initial_Sink is {0}", frSwapSinkCapabilities.Value));
+                        valOneTestResult.UpdateTestDesc(string.Format("The VIF parameter FR_Swap_Type_C_Current_Capability_As_Initial_Sink is {0}", frSwapSinkCapabilities.Value.DeclaredName()));
                     }
                     else
                     {
                         // When no Sink_Cap exchange is found and FRS is supported, only the
                         // description is updated; the result is left unchanged.
-                        valOneTestResult.UpdateTestDesc(string.Format("The VIF parameter FR_Swap_Type_C_Current_Capability_As_Initial_Sink is {0}", frSwapSinkCapabilities.Value));
+                        valOneTestResult.UpdateTestDesc(string.Format("The VIF parameter FR_Swap_Type_C_Current_Capability_As_Initial_Sink is {0}", frSwapSinkCapabilities.Value.DeclaredName()));
                     }
                 }
                 #endregion
@@ -446,13 +446,13 @@ namespace USB_PDModule.USBPD_Rev2
                     if (curAMS.ExpAMS.AmsElement.Count > 0)
                     {
                         valOneTestResult.UpdateTestResult(TestResult.Fail);
-                        valOneTestResult.UpdateTestDesc(string.Format("UUT sent FR_Swap message. The VIF parameter FR_Swap_Type_C_Current_Capability_As_Initial_Sink is {0}", frSwapSinkCapabilities));
+                        valOneTestResult.UpdateTestDesc(string.Format("UUT sent FR_Swap message. The VIF parameter FR_Swap_Type_C_Current_Capability_As_Initial_Sink is {0}", frSwapSinkCapabilities.DeclaredName()));
                     }
                 }
                 else
                 {
                     valOneTestResult.UpdateTestResult(TestResult.Pass);
-                    valOneTestResult.UpdateTestDesc(string.Format("UUT not sending FR_Swap message. The VIF parameter FR_Swap_Type_C_Current_Capability_As_Initial_Sink is {0}", frSwapSinkCapabilities));
+                    valOneTestResult.UpdateTestDesc(string.Format("UUT not sending FR_Swap message. The VIF parameter FR_Swap_Type_C_Current_Capability_As_Initial_Sink is {0}", frSwapSinkCapabilities.DeclaredName()));
                 }
             }
             catch (Exception exc) { FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, System.Reflection.MethodInfo.GetCurrentMethod().Name + exc, DebLogIdentifier.PDVerificationTests); }
@@ -515,7 +515,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (ModuleHelper.IsVIFLoaded)
                 {
                     testResult.UpdateTestResult(TestResult.NotApplicable);
-                    testResult.UpdateTestDesc(string.Format("PD_Port_Type is {0}", ModuleHelper.DUTType_P1));
+                    testResult.UpdateTestDesc(string.Format("PD_Port_Type is {0}", ModuleHelper.DUTType_P1.DeclaredName()));
                 }
                 else
                 {

@@ -400,7 +400,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (element == null)
                     {
                         testResultObj.UpdateTestResult(TestResult.FAIL);
-                        testResultObj.UpdateTestDesc($"{USB_PD_Module_C2_Enums.Port_Source_Power_Type} filed is missing in VIF File", -1);
+                        testResultObj.UpdateTestDesc($"{USB_PD_Module_C2_Enums.Port_Source_Power_Type.DeclaredName()} filed is missing in VIF File", -1);
                     }
                     else
                     {
@@ -504,12 +504,12 @@ namespace USB_PDModule.USBPD_Rev2
                     }
                     else if (portSrcPowerType == null)
                     {
-                        testResultObj.UpdateTestDesc($"{USB_PD_Module_C2_Enums.Port_Source_Power_Type.ToString()} field is missing in VIF", -1);
+                        testResultObj.UpdateTestDesc($"{USB_PD_Module_C2_Enums.Port_Source_Power_Type.DeclaredName()} field is missing in VIF", -1);
                         testResultObj.UpdateTestResult(TestResult.FAIL);
                     }
                     else
                     {
-                        testResultObj.UpdateTestDesc($"{USB_PD_Module_C2_Enums.Port_Source_Power_Type.ToString()} field is {portSrcPowerType.Value.ToString()}", -1);
+                        testResultObj.UpdateTestDesc($"{USB_PD_Module_C2_Enums.Port_Source_Power_Type.DeclaredName()} field is {portSrcPowerType.Value.DeclaredName()}", -1);
                         testResultObj.UpdateTestResult(TestResult.NOT_APPLICABLE);
                     }
                 }

@@ -337,11 +337,11 @@ namespace USB_PDModule.USBPD_Rev2
                 // reported as Failed.
                 if (isTesterMsg)
                 {
-                    pass = new CurrentOriginDetails(TestResult.NA, $"{OriginType.TESTER}");
+                    pass = new CurrentOriginDetails(TestResult.NA, $"{OriginType.TESTER.DeclaredName()}");
                 }
                 else
                 {
-                    pass = new CurrentOriginDetails(TestResult.Failed, $"{OriginType.UUT}");
+                    pass = new CurrentOriginDetails(TestResult.Failed, $"{OriginType.UUT.DeclaredName()}");
                 }
             }
             catch (Exception e)
@@ -462,15 +462,15 @@ namespace USB_PDModule.USBPD_Rev2
                         // rather than Failed.
                         valTestResult.UpdateTestResult(TestResult.NA);
                         valTestResult.UpdateTestDesc("Kindly check the SlewRate calculation");
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.MEDIUM, $"Obtained sample count: {lstVbusSamples.Count}, {MsgType.Accept} stop time: {acceptPdMsg.dStopTime}S, " +
-                            $"{ MsgType.PS_Rdy} start time: {psRdyPDMsg.dStartTime}S and sample interval time {timeInterval}sec at protocol index {requestPDMsg.ActualGlobalIndex}.");
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.MEDIUM, $"Obtained sample count: {lstVbusSamples.Count}, {MsgType.Accept.DeclaredName()} stop time: {acceptPdMsg.dStopTime}S, " +
+                            $"{ MsgType.PS_Rdy.DeclaredName()} start time: {psRdyPDMsg.dStartTime}S and sample interval time {timeInterval}sec at protocol index {requestPDMsg.ActualGlobalIndex}.");
                     }
                 }
                 else
                 {
                     // A missing Accept or PS_RDY fails the check without any sampling.
                     valTestResult.UpdateTestResult(TestResult.Failed);
-                    valTestResult.UpdateTestDesc($"Kindly check the {MsgType.PS_Ready} AMS and confirm the failure");
+                    valTestResult.UpdateTestDesc($"Kindly check the {MsgType.PS_Ready.DeclaredName()} AMS and confirm the failure");
                 }
                 // The requested position is carried forward for the next call on every path except
                 // an exception.

@@ -29,7 +29,7 @@ namespace USB_PDModule.USBPD_Rev2
                 // first field matches the marker, every entry is decoded with the standard
                 // indices. Otherwise every entry is decoded with the EPR indices. An entry with an
                 // empty VifFieldList throws here, so the method returns an empty list.
-                bool isFixedSupply = vifPowerProPDOs.Any<KeyValuePair<int, VIFComplexType>>(pdoEnum => pdoEnum.Value.VifFieldList[0].Enum.ToString() == targetSrcPDOType.ToString());
+                bool isFixedSupply = vifPowerProPDOs.Any<KeyValuePair<int, VIFComplexType>>(pdoEnum => pdoEnum.Value.VifFieldList[0].Enum.DeclaredName() == targetSrcPDOType.DeclaredName());
                 foreach (KeyValuePair<int, VIFComplexType> pdoEnum in vifPowerProPDOs)
                 {
                     // Reset on every pass so that an entry that fails its null checks is not added

@@ -46,7 +46,7 @@ namespace USB_PDModule.USBPD_Rev2
                 // dictionary. An exception also leaves the result false, but it goes to the
                 // exception log instead.
                 if (!bIsSPRAVSPDOAvailable)
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"{ProgrammablePowerSupplyType.SPR_AVS_APDO} is not supported by UUT", DebLogIdentifier.ConsoleAndFile);
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"{ProgrammablePowerSupplyType.SPR_AVS_APDO.DeclaredName()} is not supported by UUT", DebLogIdentifier.ConsoleAndFile);
             }
             catch (Exception e)
             {
@@ -70,7 +70,7 @@ namespace USB_PDModule.USBPD_Rev2
             double PDO = 0.0;
             try
             {
-                string initiator = (isTesterMsg) ? OriginType.TESTER.ToString() : OriginType.REFERENCE_UUT.ToString();
+                string initiator = (isTesterMsg) ? OriginType.TESTER.DeclaredName() : OriginType.REFERENCE_UUT.DeclaredName();
                 // A null AMS or any AMS other than explicit contract negotiation falls to the else
                 // branch. That branch writes a failure description but leaves the result state
                 // untouched, and the method returns 0.
@@ -102,7 +102,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     string brivatraUUT = string.Empty;
                     GetTester_UUTTestRes(maxPDOTestRes, isTesterMsg, ref brivatraUUT);
-                    maxPDOTestRes.UpdateTestDesc($"[{brivatraUUT}] {initiator} failed to initiate the {AMSName.EXPLICIT_CONTRACT_NEG} AMS");
+                    maxPDOTestRes.UpdateTestDesc($"[{brivatraUUT}] {initiator} failed to initiate the {AMSName.EXPLICIT_CONTRACT_NEG.DeclaredName()} AMS");
                 }
             }
             catch (Exception e)
@@ -126,7 +126,7 @@ namespace USB_PDModule.USBPD_Rev2
             double PDO = 0.0;
             try
             {
-                string initiator = (isTesterMsg) ? OriginType.TESTER.ToString() : OriginType.REFERENCE_UUT.ToString();
+                string initiator = (isTesterMsg) ? OriginType.TESTER.DeclaredName() : OriginType.REFERENCE_UUT.DeclaredName();
                 if (powerNegAMS != null && powerNegAMS.m_AMSName == AMSName.EXPLICIT_CONTRACT_NEG)
                 {
                     //Source_Capabailities
@@ -153,7 +153,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     string brivatraUUT = string.Empty;
                     GetTester_UUTTestRes(maxPDOTestRes, isTesterMsg, ref brivatraUUT);
-                    maxPDOTestRes.UpdateTestDesc($"[{brivatraUUT}] {initiator} failed to initiate the {AMSName.EXPLICIT_CONTRACT_NEG} AMS");
+                    maxPDOTestRes.UpdateTestDesc($"[{brivatraUUT}] {initiator} failed to initiate the {AMSName.EXPLICIT_CONTRACT_NEG.DeclaredName()} AMS");
                 }
             }
             catch (Exception e)
@@ -198,7 +198,7 @@ namespace USB_PDModule.USBPD_Rev2
                         if (acceptMsg != null)
                         {
                             revTestResult.UpdateTestResult(TestResult.Passed);
-                            revTestResult.UpdateTestDesc($"{OriginType.REFERENCE_UUT} responds with Reject or Not_Supported and the test ends here at protocol index #{acceptMsg.ActualGlobalIndex}");
+                            revTestResult.UpdateTestDesc($"{OriginType.REFERENCE_UUT.DeclaredName()} responds with Reject or Not_Supported and the test ends here at protocol index #{acceptMsg.ActualGlobalIndex}");
                             isReject = true;
                         }
                     }
@@ -252,13 +252,13 @@ namespace USB_PDModule.USBPD_Rev2
                     if (batterySlots.ParamValue > 0 || batteries.ParamValue != 0)
                     {
                         getBatStatusResult.UpdateTestResult(TestResult.Failed);
-                        getBatStatusResult.UpdateTestDesc($"[{TestResult.Failed}] {OriginType.REFERENCE_UUT} respond {respOfGetBatStatusPDMsg.msgType} to Get_Battery_Status message." +
+                        getBatStatusResult.UpdateTestDesc($"[{TestResult.Failed.DeclaredName()}] {OriginType.REFERENCE_UUT.DeclaredName()} respond {respOfGetBatStatusPDMsg.msgType.DeclaredName()} to Get_Battery_Status message." +
                             $"The number of\n Batteries/Battery Slots field in the message has non-zero value.{UsbPDHelper.PacketDesc} index {respOfGetBatStatusPDMsg.ActualGlobalIndex}.");
                     }
                     else
                     {
                         getBatStatusResult.UpdateTestResult(TestResult.Passed);
-                        getBatStatusResult.UpdateTestDesc($"[{TestResult.Passed}] {OriginType.REFERENCE_UUT} respond {respOfGetBatStatusPDMsg.msgType} to Get_Battery_Status message." +
+                        getBatStatusResult.UpdateTestDesc($"[{TestResult.Passed.DeclaredName()}] {OriginType.REFERENCE_UUT.DeclaredName()} respond {respOfGetBatStatusPDMsg.msgType.DeclaredName()} to Get_Battery_Status message." +
                             $"The number of\n Batteries/Battery Slots field in the message has zero value.{UsbPDHelper.PacketDesc} index {respOfGetBatStatusPDMsg.ActualGlobalIndex}.");
                     }
                 }
@@ -267,7 +267,7 @@ namespace USB_PDModule.USBPD_Rev2
                     // When no battery status object is present, the result is also a failure. The
                     // description then points to the protocol index so the capture can be checked.
                     getBatStatusResult.UpdateTestResult(TestResult.Failed);
-                    getBatStatusResult.UpdateTestDesc($"[{TestResult.Failed}] Check the protocol capture and confirm the failure at protocol index {respOfGetBatStatusPDMsg.ActualGlobalIndex}.");
+                    getBatStatusResult.UpdateTestDesc($"[{TestResult.Failed.DeclaredName()}] Check the protocol capture and confirm the failure at protocol index {respOfGetBatStatusPDMsg.ActualGlobalIndex}.");
                 }
             }
             catch (Exception e)
@@ -305,7 +305,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (respPdMsg == null)
                 {
                     objTestResult.UpdateTestResult(testRes);
-                    objTestResult.UpdateTestDesc($"[{testRes}] {brivatraUUT} didn't respond with {MsgType.Request} message.");
+                    objTestResult.UpdateTestDesc($"[{testRes.DeclaredName()}] {brivatraUUT.DeclaredName()} didn't respond with {MsgType.Request.DeclaredName()} message.");
                     return;
                 }
 
@@ -316,7 +316,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (respPdMsg.PdoList == null || respPdMsg.PdoList.Count == 0)
                     {
                         objTestResult.UpdateTestResult(testRes);
-                        objTestResult.UpdateTestDesc($"[{testRes}] {brivatraUUT} responded with {MsgType.Request} message, but no PDO data was present.");
+                        objTestResult.UpdateTestDesc($"[{testRes.DeclaredName()}] {brivatraUUT.DeclaredName()} responded with {MsgType.Request.DeclaredName()} message, but no PDO data was present.");
                         return;
                     }
                     // Every RDO field is read from the first data object only. Any later objects
@@ -344,34 +344,34 @@ namespace USB_PDModule.USBPD_Rev2
                     if (dataObjectPosition == null || dataObjectPosition.DecValue != object_Position)
                     {
                         isValidationCorrect = false;
-                        correctFlds.Add($"B30...B28 ({PDOEnum.Object_Position})" + $": Expected {object_Position}b, " + $"obtained " + ((dataObjectPosition == null) ? "Missed" : dataObjectPosition.DecValue + "b"));
+                        correctFlds.Add($"B30...B28 ({PDOEnum.Object_Position.DeclaredName()})" + $": Expected {object_Position}b, " + $"obtained " + ((dataObjectPosition == null) ? "Missed" : dataObjectPosition.DecValue + "b"));
                     }
                     //Give_Back Flag
                     if (giveBackFlag == null || giveBackFlag.DecValue != give_BackFlag)
                     {
                         isValidationCorrect = false;
-                        correctFlds.Add($"B27 ({PDOEnum.GiveBack_Flag})" + $": Expected {give_BackFlag}b, " + $"Obtained " + ((giveBackFlag == null) ? "Missed" : giveBackFlag.DecValue + "b"));
+                        correctFlds.Add($"B27 ({PDOEnum.GiveBack_Flag.DeclaredName()})" + $": Expected {give_BackFlag}b, " + $"Obtained " + ((giveBackFlag == null) ? "Missed" : giveBackFlag.DecValue + "b"));
                     }
 
                     //Capability Mismatch
                     if (capabilityMismatch == null || capabilityMismatch.DecValue != capability_Mismatch)
                     {
                         isValidationCorrect = false;
-                        correctFlds.Add($"B26 ({PDOEnum.Capability_Mismatch})" + $": Expected {capability_Mismatch}b, " + $"Obtained " + ((capabilityMismatch == null) ? "Missed" : capabilityMismatch.DecValue + "b"));
+                        correctFlds.Add($"B26 ({PDOEnum.Capability_Mismatch.DeclaredName()})" + $": Expected {capability_Mismatch}b, " + $"Obtained " + ((capabilityMismatch == null) ? "Missed" : capabilityMismatch.DecValue + "b"));
                     }
 
                     //B25 USB_Communications_Capable
                     if (communicationsCapable == null || communicationsCapable.DecValue != communications_Capable)
                     {
                         isValidationCorrect = false;
-                        correctFlds.Add($"B25 ({PDOEnum.USB_Communications_Capable})" + $": Expected {communications_Capable}b, " + $"Obtained " + ((communicationsCapable == null) ? "Missed" : communicationsCapable.DecValue + "b"));
+                        correctFlds.Add($"B25 ({PDOEnum.USB_Communications_Capable.DeclaredName()})" + $": Expected {communications_Capable}b, " + $"Obtained " + ((communicationsCapable == null) ? "Missed" : communicationsCapable.DecValue + "b"));
                     }
 
                     //B24 No_USB_Suspend  
                     if (noUsbSuspend == null || noUsbSuspend.DecValue != noUsb_Suspend)
                     {
                         isValidationCorrect = false;
-                        correctFlds.Add($"B24 ({PDOEnum.No_USB_Suspend})" + $": Expected {noUsb_Suspend}b, " + $"Obtained " + ((noUsbSuspend == null) ? "Missed" : noUsbSuspend.DecValue + "b"));
+                        correctFlds.Add($"B24 ({PDOEnum.No_USB_Suspend.DeclaredName()})" + $": Expected {noUsb_Suspend}b, " + $"Obtained " + ((noUsbSuspend == null) ? "Missed" : noUsbSuspend.DecValue + "b"));
                     }
 
                     //B23 Unchunked_Extended_Messages_Supported
@@ -380,7 +380,7 @@ namespace USB_PDModule.USBPD_Rev2
                         if (unchunkedExtendedMsgSupport == null)
                         {
                             isValidationCorrect = false;
-                            correctFlds.Add($"B23 ({PDOEnum.Unchunked_Extended_Messages_Supported})" + $": Expected {unchunkedExtendedMsg_Support}b, " + $"Obtained " + ((unchunkedExtendedMsgSupport == null) ? "Missed" : unchunkedExtendedMsgSupport.DecValue + "b"));
+                            correctFlds.Add($"B23 ({PDOEnum.Unchunked_Extended_Messages_Supported.DeclaredName()})" + $": Expected {unchunkedExtendedMsg_Support}b, " + $"Obtained " + ((unchunkedExtendedMsgSupport == null) ? "Missed" : unchunkedExtendedMsgSupport.DecValue + "b"));
                         }
                     }
 
@@ -388,7 +388,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (eprModeCap == null || eprModeCap.DecValue != epr_ModeCap)
                     {
                         isValidationCorrect = false;
-                        correctFlds.Add($"B22 ({PDOEnum.EPR_Mode_Capable})" + $": Expected {epr_ModeCap}b, " + $"Obtained " + ((eprModeCap == null) ? "Missed" : eprModeCap.DecValue + "b"));
+                        correctFlds.Add($"B22 ({PDOEnum.EPR_Mode_Capable.DeclaredName()})" + $": Expected {epr_ModeCap}b, " + $"Obtained " + ((eprModeCap == null) ? "Missed" : eprModeCap.DecValue + "b"));
                     }
 
                     //B19...B10 Operating_Current
@@ -398,7 +398,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // Currents are held in amps and shown in milliamps. For example, 0.100 A
                         // times PDSpecLimits.Thousand shows as 100mA, assuming that constant is
                         // 1000.
-                        correctFlds.Add($"B19...B10 ({PDOEnum.Operating_Current})" +
+                        correctFlds.Add($"B19...B10 ({PDOEnum.Operating_Current.DeclaredName()})" +
                             $": Expected ({operating_Current_A * PDSpecLimits.Thousand}mA), " + $"Obtained " +
                             ((operatingCurrent == null) ? "Missed" : (operatingCurrent.DecValue * PDSpecLimits.Thousand) + "mA"));
                     }
@@ -408,7 +408,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (maxOperatingCurrent == null || maxOperatingCurrent.DecValue != maxOperating_Current_A)
                     {
                         isValidationCorrect = false;
-                        correctFlds.Add($"B9...B0 ({PDOEnum.Maximum_Operating_Current})" +
+                        correctFlds.Add($"B9...B0 ({PDOEnum.Maximum_Operating_Current.DeclaredName()})" +
                             $": Expected ({maxOperating_Current_A * PDSpecLimits.Thousand}mA), " + $"Obtained " +
                             ((maxOperatingCurrent == null) ? "Missed" : (maxOperatingCurrent.DecValue * PDSpecLimits.Thousand) + "mA"));
                     }

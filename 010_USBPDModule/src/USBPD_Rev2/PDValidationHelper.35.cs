@@ -382,7 +382,7 @@ namespace USB_PDModule.USBPD_Rev2
                     vdmTestResult.UpdateTestResult(TestResult.Fail);
                     // vdmInitRespPdMsg must be non-null here or the exception is only logged and
                     // no failure is written.
-                    vdmTestResult.UpdateTestDesc($"{OriginType.Sender} responded with {vdmInitRespPdMsg.msgType} PD message more than {PDSpecLimits.nBusyCount} times at protocol index {vdmInitRespPdMsg.ActualGlobalIndex}.");
+                    vdmTestResult.UpdateTestDesc($"{OriginType.Sender.DeclaredName()} responded with {vdmInitRespPdMsg.msgType.DeclaredName()} PD message more than {PDSpecLimits.nBusyCount} times at protocol index {vdmInitRespPdMsg.ActualGlobalIndex}.");
                 }
             }
             catch (Exception ex)
@@ -498,7 +498,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (requestMsg.PdoList == null || requestMsg.PdoList.Count == 0)
                 {
                     validateTestResult.UpdateTestResult(TestResult.Fail);
-                    validateTestResult.UpdateTestDesc($"{requestMsg.msgType} message at Protocol Index {requestMsg.ActualGlobalIndex} has no PDOs.");
+                    validateTestResult.UpdateTestDesc($"{requestMsg.msgType.DeclaredName()} message at Protocol Index {requestMsg.ActualGlobalIndex} has no PDOs.");
 
                     return;
                 }
@@ -518,7 +518,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (reqVolt < PDSpecLimits.vSafe5V_Max && reqCurr < 1)
                 {
                     validateTestResult.UpdateTestResult(TestResult.Fail);
-                    validateTestResult.UpdateTestDesc($"{OriginType.Receiver} Responded with {requestMsg.msgType} at Protocol Index {requestMsg.ActualGlobalIndex} with requested voltage is {reqVolt}V and current is {reqCurr}A.");
+                    validateTestResult.UpdateTestDesc($"{OriginType.Receiver.DeclaredName()} Responded with {requestMsg.msgType.DeclaredName()} at Protocol Index {requestMsg.ActualGlobalIndex} with requested voltage is {reqVolt}V and current is {reqCurr}A.");
 
                 }
                 else
@@ -533,13 +533,13 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         validateTestResult.UpdateTestResult(TestResult.Fail);
                     }
-                    string message = previousRequestMsg != null ? $"previous {previousRequestMsg.msgType} at protocol index {previousRequestMsg.ActualGlobalIndex}" : "No previous message found";
+                    string message = previousRequestMsg != null ? $"previous {previousRequestMsg.msgType.DeclaredName()} at protocol index {previousRequestMsg.ActualGlobalIndex}" : "No previous message found";
 
-                    validateTestResult.UpdateTestDesc($"{OriginType.Receiver} Responded with {requestMsg.msgType} at Protocol Index {requestMsg.ActualGlobalIndex}." +
+                    validateTestResult.UpdateTestDesc($"{OriginType.Receiver.DeclaredName()} Responded with {requestMsg.msgType.DeclaredName()} at Protocol Index {requestMsg.ActualGlobalIndex}." +
                                        $"Requested voltage is {reqVolt}V and current is {reqCurr}A.");
 
                     validateTestResult.UpdateTestDesc("Time difference between " + message + " and " +
-                        $"present {requestMsg.msgType} at protocol index {requestMsg.ActualGlobalIndex} is {Math.Round(timeDiff, 5)}sec and expected time is {PDSpecLimits.tPPSRequest}sec."
+                        $"present {requestMsg.msgType.DeclaredName()} at protocol index {requestMsg.ActualGlobalIndex} is {Math.Round(timeDiff, 5)}sec and expected time is {PDSpecLimits.tPPSRequest}sec."
                         );
 
 
@@ -612,7 +612,7 @@ namespace USB_PDModule.USBPD_Rev2
                 //Boolean variable for checking whether the response is between the Sender response time Minimum & Maximum limits.
                 bool testResult = respTimeMs < PDSpecLimits.tSenderResponse_Min_Sec_PD3 * PDSpecLimits.Thousand;
 
-                string desc = $"{OriginType.Sender} responded with {respMsg.msgType} message at protocol index {respMsg.ActualGlobalIndex}." +
+                string desc = $"{OriginType.Sender.DeclaredName()} responded with {respMsg.msgType.DeclaredName()} message at protocol index {respMsg.ActualGlobalIndex}." +
                                 $"The obtained interval is {Math.Round(respTimeMs, 5)}ms and limit is {PDSpecLimits.tSenderResponse_Min_Sec_PD3 * PDSpecLimits.Thousand}ms.";
 
                 // alert response is required
@@ -634,7 +634,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         // A slow or absent response passes when none was required.
                         st1Alert.UpdateTestResult(TestResult.Pass);
-                        st1Alert.UpdateTestDesc($"{OriginType.Sender} not responded to {MsgType.Alert} message.");
+                        st1Alert.UpdateTestDesc($"{OriginType.Sender.DeclaredName()} not responded to {MsgType.Alert.DeclaredName()} message.");
 
                     }
                 }

@@ -34,7 +34,7 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 if (isSourcePPS)
                 {
-                    partnerName = $"{ControllerConfigEnum.Source_A_Emarker_C_Cable}";
+                    partnerName = $"{ControllerConfigEnum.Source_A_Emarker_C_Cable.DeclaredName()}";
                     vifSnkPDO = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetSourcePDO();
                     // Source PDOs are filtered on _3_Packet_Name and PPS_Power_Limited_Pos. Sink
                     // PDOs use _1_Packet_Name and Snk_PPS_Power_Limited_Pos instead, so the two
@@ -43,7 +43,7 @@ namespace USB_PDModule.USBPD_Rev2
                 }
                 else
                 {
-                    partnerName = $"{ControllerConfigEnum.Sink_A}";
+                    partnerName = $"{ControllerConfigEnum.Sink_A.DeclaredName()}";
                     vifSnkPDO = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetSinkPDO();
                     vifSrcPPS = vifSnkPDO.Values.ToList().FindAll(x => x.GetVifElement(USB_PD_Module_C2_Enums._1_Packet_Name) == PowerSupplyType.Programmable_Power_Supply && (x.GetVifElement(USB_PD_Module_C2_Enums.Snk_PPS_Power_Limited_Pos) == ProgrammablePowerSupplyType.Limited));
                 }
@@ -53,13 +53,13 @@ namespace USB_PDModule.USBPD_Rev2
                 if (vifSrcPPS != null && vifSrcPPS.Count > 0)
                 {
                     st1Alert.UpdateTestResult(TestResult.Fail);
-                    st1Alert.UpdateTestDesc($"{OriginType.Tester} responded with {respMsg.msgType} to {pd_Alert.msgType} message and has {partnerName} PPS APDO Data in VIF at protocol index {respMsg.ActualGlobalIndex}.");
+                    st1Alert.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} responded with {respMsg.msgType.DeclaredName()} to {pd_Alert.msgType.DeclaredName()} message and has {partnerName} PPS APDO Data in VIF at protocol index {respMsg.ActualGlobalIndex}.");
                 }
                 else
                 {
                     isFail = true;
                     st1Alert.UpdateTestResult(TestResult.Pass);
-                    st1Alert.UpdateTestDesc($"{OriginType.Tester} responded with {respMsg.msgType} to {pd_Alert.msgType} message and has no {partnerName} PPS APDO Data in VIF at protocol index {respMsg.ActualGlobalIndex}.");
+                    st1Alert.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} responded with {respMsg.msgType.DeclaredName()} to {pd_Alert.msgType.DeclaredName()} message and has no {partnerName} PPS APDO Data in VIF at protocol index {respMsg.ActualGlobalIndex}.");
                 }
             }
             catch (Exception ex)
@@ -121,7 +121,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (pdoSrcCapExtBatSubElement == null)
                 {
                     objTestResult.UpdateTestResult(TestResult.Fail);
-                    objTestResult.UpdateTestDesc($"[{TestResult.Fail}] Battery information not found in {extendedResponseMsg.msgType} message at protocol index {extendedResponseMsg.ActualGlobalIndex}.");
+                    objTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] Battery information not found in {extendedResponseMsg.msgType.DeclaredName()} message at protocol index {extendedResponseMsg.ActualGlobalIndex}.");
                     return;
                 }
 
@@ -147,10 +147,10 @@ namespace USB_PDModule.USBPD_Rev2
                 var respTestResult = UpdatedBatteryReferenceTestResult(pdoBatElement, batteryReference, batteryIndex, isFixedBattery);
                 objTestResult.UpdateTestResult(respTestResult);
 
-                objTestResult.UpdateTestDesc($"[{respTestResult}] In BSDO: Invalid Battery Reference bit [{batteryIndex}] = {batteryReference}, " +
-                    $"{extendedResponseMsg.msgType} ({PDOEnum.Fixed_Batteries}/{PDOEnum.Hot_Swappable_Batteries}) field = " +
-                    $"{fixedBatSub_Element.PdoType}={fixedBatSub_Element.ParamValue} and " +
-                    $"{hotBatSub_Element.PdoType}={hotBatSub_Element.ParamValue} " +
+                objTestResult.UpdateTestDesc($"[{respTestResult.DeclaredName()}] In BSDO: Invalid Battery Reference bit [{batteryIndex}] = {batteryReference}, " +
+                    $"{extendedResponseMsg.msgType.DeclaredName()} ({PDOEnum.Fixed_Batteries.DeclaredName()}/{PDOEnum.Hot_Swappable_Batteries.DeclaredName()}) field = " +
+                    $"{fixedBatSub_Element.PdoType.DeclaredName()}={fixedBatSub_Element.ParamValue} and " +
+                    $"{hotBatSub_Element.PdoType.DeclaredName()}={hotBatSub_Element.ParamValue} " +
                     $"at protocol index {respOfGetBatStatusPDMsg.ActualGlobalIndex}.");
             }
             catch (Exception ex)
@@ -381,14 +381,14 @@ namespace USB_PDModule.USBPD_Rev2
                             else
                             {
                                 retTestRes.UpdateTestResult(TestResult.Fail);
-                                retTestRes.UpdateTestDesc($"UUT failed to send {MsgType.PS_RDY} mesaage at packet index {first_UUT_Accept_PDMsg.ActualGlobalIndex}");
+                                retTestRes.UpdateTestDesc($"UUT failed to send {MsgType.PS_RDY.DeclaredName()} mesaage at packet index {first_UUT_Accept_PDMsg.ActualGlobalIndex}");
                                 retTestRes.MapPacketDetails(first_UUT_Accept_PDMsg);
                             }
                         }
                         else
                         {
                             retTestRes.UpdateTestResult(TestResult.Fail);
-                            retTestRes.UpdateTestDesc($"UUT failed to send {MsgType.Accept} mesaage at packet index {first_UUT_Request_PDMsg.ActualGlobalIndex}");
+                            retTestRes.UpdateTestDesc($"UUT failed to send {MsgType.Accept.DeclaredName()} mesaage at packet index {first_UUT_Request_PDMsg.ActualGlobalIndex}");
                             retTestRes.MapPacketDetails(first_UUT_Request_PDMsg);
                         }
                     }
@@ -397,14 +397,14 @@ namespace USB_PDModule.USBPD_Rev2
                         // A missing Request is the tester's message, not the UUT's, so it is
                         // recorded as a Warning rather than a Fail.
                         retTestRes.UpdateTestResult(TestResult.Warning);
-                        retTestRes.UpdateTestDesc($"Tester failed to send {MsgType.Request} mesaage at packet index {first_UUT_SrcCap_PDMsg.ActualGlobalIndex}");
+                        retTestRes.UpdateTestDesc($"Tester failed to send {MsgType.Request.DeclaredName()} mesaage at packet index {first_UUT_SrcCap_PDMsg.ActualGlobalIndex}");
                         retTestRes.MapPacketDetails(first_UUT_SrcCap_PDMsg);
                     }
                 }
                 else
                 {
                     retTestRes.UpdateTestResult(TestResult.Fail);
-                    retTestRes.UpdateTestDesc($"UUT failed to send {MsgType.Source_Capabilities} mesaage at packet index {currentAMS.GlobalStIndex}");
+                    retTestRes.UpdateTestDesc($"UUT failed to send {MsgType.Source_Capabilities.DeclaredName()} mesaage at packet index {currentAMS.GlobalStIndex}");
                     // With no Source_Capabilities, the AMS start index is mapped because there is
                     // no message object to refer to.
                     retTestRes.MapPacketDetails(currentAMS.GlobalStIndex);

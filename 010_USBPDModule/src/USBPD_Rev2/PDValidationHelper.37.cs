@@ -70,14 +70,14 @@ namespace USB_PDModule.USBPD_Rev2
                                 else
                                 {
                                     retTestRes.UpdateTestResult(TestResult.failed);
-                                    retTestRes.UpdateTestDesc(string.Format("UUT failed to send {0} mesaage at packet index{1}", MsgType.Accept, goodCrcMsg.ActualGlobalIndex), -1);
+                                    retTestRes.UpdateTestDesc(string.Format("UUT failed to send {0} mesaage at packet index{1}", MsgType.Accept.DeclaredName(), goodCrcMsg.ActualGlobalIndex), -1);
                                     retTestRes.MapPacketDetails(goodCrcMsg);
                                 }
                             }
                             else
                             {
                                 retTestRes.UpdateTestResult(TestResult.failed);
-                                retTestRes.UpdateTestDesc(string.Format("UUT failed to send {0} mesaage at packet index{1}", MsgType.GoodCRC, requestMsg.ActualGlobalIndex), -1);
+                                retTestRes.UpdateTestDesc(string.Format("UUT failed to send {0} mesaage at packet index{1}", MsgType.GoodCRC.DeclaredName(), requestMsg.ActualGlobalIndex), -1);
                                 retTestRes.MapPacketDetails(requestMsg);
                             }
                         }
@@ -86,14 +86,14 @@ namespace USB_PDModule.USBPD_Rev2
                             // A missing Request is the tester's side, so the result is incomplete
                             // rather than failed.
                             retTestRes.UpdateTestResult(TestResult.incomplete);
-                            retTestRes.UpdateTestDesc(string.Format("Tester failed to send {0} mesaage at packet index{1}", MsgType.Request, pdMsg.ActualGlobalIndex), -1);
+                            retTestRes.UpdateTestDesc(string.Format("Tester failed to send {0} mesaage at packet index{1}", MsgType.Request.DeclaredName(), pdMsg.ActualGlobalIndex), -1);
                             retTestRes.MapPacketDetails(pdMsg);
                         }
                     }
                     else
                     {
                         retTestRes.UpdateTestResult(TestResult.failed);
-                        retTestRes.UpdateTestDesc(string.Format("UUT failed to send {0} mesaage.", MsgType.Source_Capabilities), -1);
+                        retTestRes.UpdateTestDesc(string.Format("UUT failed to send {0} mesaage.", MsgType.Source_Capabilities.DeclaredName()), -1);
                     }
                 }
                 else
@@ -132,12 +132,12 @@ namespace USB_PDModule.USBPD_Rev2
                     // the same SOP type as the request.
                     if (msg_SentData != null && msg_SentData.vdmCmdType == VDM_CMD_Type.ACK && !msg_SentData.IsTesterMsg && msg_SentData.sopType == sopType)
                     {
-                        objTestCase.UpdateTestDesc(string.Format("{0} sent {1} {2} for Exit Mode at protocol index {3}.", OriginType.UUT, msg_SentData.vdmCmd, msg_SentData.vdmCmdType, msg_SentData.ActualGlobalIndex), -1);
+                        objTestCase.UpdateTestDesc(string.Format("{0} sent {1} {2} for Exit Mode at protocol index {3}.", OriginType.UUT.DeclaredName(), msg_SentData.vdmCmd.DeclaredName(), msg_SentData.vdmCmdType.DeclaredName(), msg_SentData.ActualGlobalIndex), -1);
                         flag = true;
                     }
                     else
                     {
-                        objTestCase.UpdateTestDesc(string.Format("{0} failed to sent {1} for Exit Mode at AMS index {2}.", OriginType.UUT, VDM_CMD_Type.ACK, amsExitMode.AmsIndex), -1);
+                        objTestCase.UpdateTestDesc(string.Format("{0} failed to sent {1} for Exit Mode at AMS index {2}.", OriginType.UUT.DeclaredName(), VDM_CMD_Type.ACK.DeclaredName(), amsExitMode.AmsIndex), -1);
                     }
                 }
                 else
@@ -210,7 +210,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (amsCurrent == null)
                 {
                     objTestCaseResult.UpdateTestResult(TestResult.incomplete);
-                    objTestCaseResult.UpdateTestDesc(string.Format("{0} failed to initiate Attention", OriginType.CTS), -1);
+                    objTestCaseResult.UpdateTestDesc(string.Format("{0} failed to initiate Attention", OriginType.CTS.DeclaredName()), -1);
                     return;
                 }
 
@@ -228,7 +228,7 @@ namespace USB_PDModule.USBPD_Rev2
                     else
                     {
                         objTestCaseResult.UpdateTestResult(TestResult.incomplete);
-                        objTestCaseResult.UpdateTestDesc(string.Format("{0} failed to initiate {1} message.", OriginType.CTS, VDM_CMD.Attention), -1);
+                        objTestCaseResult.UpdateTestDesc(string.Format("{0} failed to initiate {1} message.", OriginType.CTS.DeclaredName(), VDM_CMD.Attention.DeclaredName()), -1);
                     }
                 }
                 else
@@ -257,7 +257,7 @@ namespace USB_PDModule.USBPD_Rev2
                 PDMessage msg_SentData = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(index_PdMsg);
                 bool respondTo_Attention = msg_SentData != null && !msg_SentData.IsTesterMsg;
 
-                string sVDM_Val = string.Format("Supports Structured VDMs = [{0}]", supportsStructured_VDMs);
+                string sVDM_Val = string.Format("Supports Structured VDMs = [{0}]", supportsStructured_VDMs?.DeclaredName());
                 switch (supportsStructured_VDMs)
                 {
                     case Status.Supported:
@@ -273,7 +273,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 // Elapsed seconds from the end of that GoodCRC to the start of the
                                 // UUT reply.
                                 double lapsedTime_sec = msg_SentData.dStartTime - goodCRC_Res.dStopTime;
-                                objTestCaseResult.UpdateTestDesc(string.Format("Detected response message from {0} .tCtsSenderResponse max : [{1}ms] and obtained [{2}ms].", OriginType.UUT, PDSpecLimits.tCTSSenderResponse_Max_Sec * PDSpecLimits.Thousand, Math.Round(lapsedTime_sec, 5) * PDSpecLimits.Thousand) +
+                                objTestCaseResult.UpdateTestDesc(string.Format("Detected response message from {0} .tCtsSenderResponse max : [{1}ms] and obtained [{2}ms].", OriginType.UUT.DeclaredName(), PDSpecLimits.tCTSSenderResponse_Max_Sec * PDSpecLimits.Thousand, Math.Round(lapsedTime_sec, 5) * PDSpecLimits.Thousand) +
                                                                  string.Format("{0} at protocol index {1}.", sVDM_Val, msg_SentData.ActualGlobalIndex), -1);
                                 objTestCaseResult.UpdateTestResult(lapsedTime_sec <= PDSpecLimits.tCTSSenderResponse_Max_Sec ? TestResult.failed : TestResult.passed);
                             }
@@ -284,7 +284,7 @@ namespace USB_PDModule.USBPD_Rev2
                             // When structured VDMs are supported, no reply to Attention is also
                             // recorded as passed.
                             objTestCaseResult.UpdateTestResult(TestResult.passed);
-                            objTestCaseResult.UpdateTestDesc(string.Format("{0} did not respond to {1} message and {2} at protocol index {3}.", OriginType.UUT, VDM_CMD.Attention, sVDM_Val, initialMessage.ActualGlobalIndex), -1);
+                            objTestCaseResult.UpdateTestDesc(string.Format("{0} did not respond to {1} message and {2} at protocol index {3}.", OriginType.UUT.DeclaredName(), VDM_CMD.Attention.DeclaredName(), sVDM_Val, initialMessage.ActualGlobalIndex), -1);
                         }
                         break;
                     case Status.Unsupported:
@@ -293,8 +293,8 @@ namespace USB_PDModule.USBPD_Rev2
                         objTestCaseResult.MapPacketDetails(respondTo_Attention ? msg_SentData : initialMessage);
                         objTestCaseResult.UpdateTestResult(TestResult.passed);
                         objTestCaseResult.UpdateTestDesc(respondTo_Attention ?
-                            string.Format("{0} responded to the {1} message. ", OriginType.UUT, VDM_CMD.Attention) + string.Format("{0} at protocol index {1}.", sVDM_Val, msg_SentData.ActualGlobalIndex) :
-                            string.Format("{0} did not respond to the {1} message. ", OriginType.UUT, VDM_CMD.Attention) + string.Format("{0} at protocol index {1}.", sVDM_Val, initialMessage.ActualGlobalIndex), -1);
+                            string.Format("{0} responded to the {1} message. ", OriginType.UUT.DeclaredName(), VDM_CMD.Attention.DeclaredName()) + string.Format("{0} at protocol index {1}.", sVDM_Val, msg_SentData.ActualGlobalIndex) :
+                            string.Format("{0} did not respond to the {1} message. ", OriginType.UUT.DeclaredName(), VDM_CMD.Attention.DeclaredName()) + string.Format("{0} at protocol index {1}.", sVDM_Val, initialMessage.ActualGlobalIndex), -1);
                         break;
 
                     // Reached for Unknown or null support status.
@@ -335,12 +335,12 @@ namespace USB_PDModule.USBPD_Rev2
                 // maximum takes the failed branch.
                 if (diffSendRespTime > tSenderResponseTimer_Min_SPRev_Sec && diffSendRespTime < tSenderResponseTimer_Max_SPRev_Sec)
                 {
-                    valAssertionTestResult.UpdateTestDesc(string.Format("{0} responded with {1} within {2}~{3}ms.Obtained interval is {4}ms at protocol index #{5}.",OriginType.UUT, hardResetPdMsg.msgType, tSenderResponseTimer_Min_SPRev_Sec, tSenderResponseTimer_Max_SPRev_Sec, Math.Round(diffSendRespTime, 4), hardResetPdMsg.ActualGlobalIndex), -1);
+                    valAssertionTestResult.UpdateTestDesc(string.Format("{0} responded with {1} within {2}~{3}ms.Obtained interval is {4}ms at protocol index #{5}.",OriginType.UUT.DeclaredName(), hardResetPdMsg.msgType.DeclaredName(), tSenderResponseTimer_Min_SPRev_Sec, tSenderResponseTimer_Max_SPRev_Sec, Math.Round(diffSendRespTime, 4), hardResetPdMsg.ActualGlobalIndex), -1);
                     valAssertionTestResult.UpdateTestResult(TestResult.passed);
                 }
                 else
                 {
-                    valAssertionTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} within {2}~{3}ms.Obtained interval is {4}ms at protocol index #{5}",OriginType.UUT, hardResetPdMsg.msgType, tSenderResponseTimer_Min_SPRev_Sec, tSenderResponseTimer_Max_SPRev_Sec, Math.Round(diffSendRespTime, 4), hardResetPdMsg.ActualGlobalIndex), -1);
+                    valAssertionTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} within {2}~{3}ms.Obtained interval is {4}ms at protocol index #{5}",OriginType.UUT.DeclaredName(), hardResetPdMsg.msgType.DeclaredName(), tSenderResponseTimer_Min_SPRev_Sec, tSenderResponseTimer_Max_SPRev_Sec, Math.Round(diffSendRespTime, 4), hardResetPdMsg.ActualGlobalIndex), -1);
                     valAssertionTestResult.UpdateTestResult(TestResult.failed);
                 }
             }
@@ -382,7 +382,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (amsCurrent == null)
                 {
                     objTestResult.UpdateTestResult(TestResult.incomplete);
-                    objTestResult.UpdateTestDesc(string.Format("{0} failed to initiate {1}.", OriginType.CTS, AMSName.DiscoverIdentity), -1);
+                    objTestResult.UpdateTestDesc(string.Format("{0} failed to initiate {1}.", OriginType.CTS.DeclaredName(), AMSName.DiscoverIdentity.DeclaredName()), -1);
                 }
                 else
                 {
@@ -400,7 +400,7 @@ namespace USB_PDModule.USBPD_Rev2
                             if (respMsg == null)
                             {
                                 objTestResult.UpdateTestResult(TestResult.incomplete);
-                                objTestResult.UpdateTestDesc(string.Format("{0} failed to initiate {1} {2} {3} message.", OriginType.CTS, MsgType.VDM, VDM_CMD.Discover_Identity, VDM_CMD_Type.REQ), -1);
+                                objTestResult.UpdateTestDesc(string.Format("{0} failed to initiate {1} {2} {3} message.", OriginType.CTS.DeclaredName(), MsgType.VDM.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName(), VDM_CMD_Type.REQ.DeclaredName()), -1);
                             }
                             else
                             {
@@ -426,8 +426,8 @@ namespace USB_PDModule.USBPD_Rev2
                                     // the revision is 2.0. Every other combination fails.
                                     objTestResult.UpdateTestResult(supportsStructured_VDMs == Status.Unsupported && rev == PD_Spec_Revision._20 ? TestResult.passed : TestResult.failed);
                                     string txtData = supportsStructured_VDMs == Status.Unsupported && rev == PD_Spec_Revision._20 ?
-                                       string.Format("{0} ignored {1} {2} {3} {4} message in {5} Mode at protocol index {6} and Supports_Structured_VDMs is {7}.", OriginType.UUT, OriginType.CTS, MsgType.VDM, VDM_CMD.Discover_Identity, VDM_CMD_Type.REQ, rev, respMsg.ActualGlobalIndex, supportsStructured_VDMs) :
-                                       string.Format("{0} failed to respond to {1} {2} {3} message in {4} Mode at protocol index {5} and Supports_Structured_VDMs is {6}.", OriginType.UUT, MsgType.VDM, VDM_CMD.Discover_Identity, VDM_CMD_Type.REQ, rev, respMsg.ActualGlobalIndex, supportsStructured_VDMs);
+                                       string.Format("{0} ignored {1} {2} {3} {4} message in {5} Mode at protocol index {6} and Supports_Structured_VDMs is {7}.", OriginType.UUT.DeclaredName(), OriginType.CTS.DeclaredName(), MsgType.VDM.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName(), VDM_CMD_Type.REQ.DeclaredName(), rev.DeclaredName(), respMsg.ActualGlobalIndex, supportsStructured_VDMs?.DeclaredName()) :
+                                       string.Format("{0} failed to respond to {1} {2} {3} message in {4} Mode at protocol index {5} and Supports_Structured_VDMs is {6}.", OriginType.UUT.DeclaredName(), MsgType.VDM.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName(), VDM_CMD_Type.REQ.DeclaredName(), rev.DeclaredName(), respMsg.ActualGlobalIndex, supportsStructured_VDMs?.DeclaredName());
                                     objTestResult.UpdateTestDesc(txtData, -1);
                                 }
                             }
@@ -470,7 +470,7 @@ namespace USB_PDModule.USBPD_Rev2
                             // types fail.
                             flag = resMsg.vdmCmdType == VDM_CMD_Type.ACK || resMsg.vdmCmdType == VDM_CMD_Type.NAK || resMsg.vdmCmdType == VDM_CMD_Type.BUSY;
                             objTestResult.UpdateTestResult(flag ? TestResult.passed : TestResult.failed);
-                            objTestResult.UpdateTestDesc(string.Format("{0} responded with {1} {2} at protocol index {3}.", OriginType.UUT, resMsg.vdmCmd, resMsg.vdmCmdType, resMsg.ActualGlobalIndex), -1);
+                            objTestResult.UpdateTestDesc(string.Format("{0} responded with {1} {2} at protocol index {3}.", OriginType.UUT.DeclaredName(), resMsg.vdmCmd.DeclaredName(), resMsg.vdmCmdType.DeclaredName(), resMsg.ActualGlobalIndex), -1);
                             break;
                         }
                     case MsgType.Not_Suported:
@@ -480,13 +480,13 @@ namespace USB_PDModule.USBPD_Rev2
                                 // Not_Supported is accepted only under revision 3.0 when the VIF
                                 // says structured VDMs are Unsupported.
                                 objTestResult.UpdateTestResult(rev == PD_Spec_Revision._30 ? TestResult.passed : TestResult.failed);
-                                objTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message at protocol index {2} in {3} Mode.", OriginType.UUT, MsgType.Not_Suported, resMsg.ActualGlobalIndex, rev), -1);
+                                objTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message at protocol index {2} in {3} Mode.", OriginType.UUT.DeclaredName(), MsgType.Not_Suported.DeclaredName(), resMsg.ActualGlobalIndex, rev.DeclaredName()), -1);
                             }
                             else
                             {
                                 objTestResult.UpdateTestResult(TestResult.failed);
-                                objTestResult.UpdateTestDesc(string.Format("{0} responded with {1} at protocol index {2}, ", OriginType.UUT, resMsg.msgType, resMsg.ActualGlobalIndex) +
-                                                               string.Format("but {0} is {1}, {2} is {3} and {4} is {5}.", USB_PD_Module_C2_Enums.Discover_ufp,_isDiscoverUfpVal, USB_PD_Module_C2_Enums.Attempts_Discover,_isAttemptsDiscoverVal, USB_PD_Module_C2_Enums.Discover_dfp, _isDiscoverDfpVal), -1);
+                                objTestResult.UpdateTestDesc(string.Format("{0} responded with {1} at protocol index {2}, ", OriginType.UUT.DeclaredName(), resMsg.msgType.DeclaredName(), resMsg.ActualGlobalIndex) +
+                                                               string.Format("but {0} is {1}, {2} is {3} and {4} is {5}.", USB_PD_Module_C2_Enums.Discover_ufp.DeclaredName(),_isDiscoverUfpVal?.DeclaredName(), USB_PD_Module_C2_Enums.Attempts_Discover.DeclaredName(),_isAttemptsDiscoverVal?.DeclaredName(), USB_PD_Module_C2_Enums.Discover_dfp.DeclaredName(), _isDiscoverDfpVal?.DeclaredName()), -1);
                             }
                             break;
                         }
@@ -494,7 +494,7 @@ namespace USB_PDModule.USBPD_Rev2
                     default:
                         {
                             objTestResult.UpdateTestResult(TestResult.failed);
-                            objTestResult.UpdateTestDesc(string.Format("{0} responded with {1} at protocol index {2}.", OriginType.UUT, resMsg.msgType, resMsg.ActualGlobalIndex), -1);
+                            objTestResult.UpdateTestDesc(string.Format("{0} responded with {1} at protocol index {2}.", OriginType.UUT.DeclaredName(), resMsg.msgType.DeclaredName(), resMsg.ActualGlobalIndex), -1);
                             break;
                         }
                 }

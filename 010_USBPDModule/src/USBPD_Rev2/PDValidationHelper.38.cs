@@ -35,13 +35,13 @@ namespace USB_PDModule.USBPD_Rev2
                     objTestResult.UpdateTestResult(TestResult.TC_FAIL);
                     // The null-conditional operators are needed because this branch also runs when
                     // resMsg itself is null.
-                    objTestResult.UpdateTestDesc(string.Format("{0} {1} field not present in {2}-{3}.", OriginType.RSP, PDOEnum.VDMVer, resMsg?.vdmCmd, resMsg?.vdmCmdType));
+                    objTestResult.UpdateTestDesc(string.Format("{0} {1} field not present in {2}-{3}.", OriginType.RSP.DeclaredName(), PDOEnum.VDMVer.DeclaredName(), (resMsg?.vdmCmd)?.DeclaredName(), (resMsg?.vdmCmdType)?.DeclaredName()));
                     return;
                 }
                 if (initVendorMsg == null)
                 {
                     objTestResult.UpdateTestResult(TestResult.NC_FAIL);
-                    objTestResult.UpdateTestDesc(string.Format("{0} {1} field not present in {2}-{3}.", OriginType.INIT, PDOEnum.VDMVer, initMsg?.vdmCmd, initMsg?.vdmCmdType));
+                    objTestResult.UpdateTestDesc(string.Format("{0} {1} field not present in {2}-{3}.", OriginType.INIT.DeclaredName(), PDOEnum.VDMVer.DeclaredName(), (initMsg?.vdmCmd)?.DeclaredName(), (initMsg?.vdmCmdType)?.DeclaredName()));
                     return;
                 }
                 // A checkID of 1 expects 0 and any other value expects 1. For example, checkID 2
@@ -51,7 +51,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     bool isMatched = respVendorMsg.ParamValue == initVendorMsg.ParamValue;
                     objTestResult.UpdateTestResult(isMatched ? TestResult.TC_PASS : TestResult.TC_FAIL);
-                    string resDesc = (isMatched ? string.Format("{0} {1} [{2}] = {3} {4} [{5}].", OriginType.RSP, PDOEnum.VDMVer, respVendorMsg.ParamValue, OriginType.INIT, PDOEnum.VDMVer, initVendorMsg.ParamValue) : string.Format("{0} {1} [{2}] is not equal to {3} {4} [{5}].", OriginType.RSP, PDOEnum.VDMVer, respVendorMsg.ParamValue, OriginType.INIT, PDOEnum.VDMVer, initVendorMsg.ParamValue));
+                    string resDesc = (isMatched ? string.Format("{0} {1} [{2}] = {3} {4} [{5}].", OriginType.RSP.DeclaredName(), PDOEnum.VDMVer.DeclaredName(), respVendorMsg.ParamValue, OriginType.INIT.DeclaredName(), PDOEnum.VDMVer.DeclaredName(), initVendorMsg.ParamValue) : string.Format("{0} {1} [{2}] is not equal to {3} {4} [{5}].", OriginType.RSP.DeclaredName(), PDOEnum.VDMVer.DeclaredName(), respVendorMsg.ParamValue, OriginType.INIT.DeclaredName(), PDOEnum.VDMVer.DeclaredName(), initVendorMsg.ParamValue));
                     objTestResult.UpdateTestDesc(resDesc);
                 }
                 else
@@ -59,7 +59,7 @@ namespace USB_PDModule.USBPD_Rev2
                     // This text must stay in step with the value chosen for actualVersion above.
                     string expectedVersion = ((checkID == 1) ? "Major=00b, Minor=00b" : "Major=01b, Minor=00b");
                     objTestResult.UpdateTestResult(TestResult.NC_FAIL);
-                    objTestResult.UpdateTestDesc(string.Format("{0} {1} obtained value {2}, expected value {3}.", OriginType.INIT, PDOEnum.VDMVer, initVendorMsg.ParamValue, expectedVersion));
+                    objTestResult.UpdateTestDesc(string.Format("{0} {1} obtained value {2}, expected value {3}.", OriginType.INIT.DeclaredName(), PDOEnum.VDMVer.DeclaredName(), initVendorMsg.ParamValue, expectedVersion));
                 }
             }
             catch (Exception e)

@@ -319,14 +319,14 @@ namespace USB_PDModule.USBPD_Rev2
             //========= Filling the general details ============
             string amsOrInd = IsAMS == true ? "AMS" : "Pkt Index";
             retStr = string.Format("{0}: {1} skipped in {2}. HR/CR: {3}, SR: {4}, GC Not Exp: {5}, Not PDC AMS: {6},",
-               amsOrInd, Index, CommonCheck, IsHR_CRExp, IsSRExp, IsGoodCRCNotExp, IsNotPDCAMS) +
-               string.Format("PDC Reject:{0}, Skip AMS:{1}, Skip MsgTy:{2} PDO Ele:", IsPDCReject, SkipAMS, SkipMsgTy);
+               amsOrInd, Index, CommonCheck.DeclaredName(), IsHR_CRExp, IsSRExp, IsGoodCRCNotExp, IsNotPDCAMS) +
+               string.Format("PDC Reject:{0}, Skip AMS:{1}, Skip MsgTy:{2} PDO Ele:", IsPDCReject, SkipAMS.DeclaredName(), SkipMsgTy.DeclaredName());
 
             //================ Filling the PDO Elements for common validation =========
             IgnPDOLst = IgnPDOLst ?? new List<PDOEnum>();
             for (int i = 0; i < IgnPDOLst.Count; i++)
             {
-                retStr += string.Format("{0} ,", IgnPDOLst[i]);
+                retStr += string.Format("{0} ,", IgnPDOLst[i].DeclaredName());
             }
             return retStr;
         }

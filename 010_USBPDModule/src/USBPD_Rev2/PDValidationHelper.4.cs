@@ -31,7 +31,7 @@ namespace USB_PDModule.USBPD_Rev2
                     // a failure, and the response element is not examined.
                     if (msgInd < 0)
                     {
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{OriginType.SINK} failed to send {MsgType.GOODCRC}. {UsbPDHelper.PacketDesc}{delBaselineMsg.ActualGlobalIndex}", TestResult.Failed), -1);
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{OriginType.SINK.DeclaredName()} failed to send {MsgType.GOODCRC.DeclaredName()}. {UsbPDHelper.PacketDesc}{delBaselineMsg.ActualGlobalIndex}", TestResult.Failed.DeclaredName()), -1);
                         valTestResult.UpdateTestResult(TestResult.Failed);
                         isMsgAvailable = false;
                     }
@@ -48,7 +48,7 @@ namespace USB_PDModule.USBPD_Rev2
                             if (capOccurance < 0)
                             {
                                 valTestResult.UpdateTestResult(TestResult.Failed);
-                                valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{OriginType.SINK} failed to respond {MsgType.GET_SINK_CAP} PD Message." + $"{UsbPDHelper.PacketDesc}{delBaselineMsg.ActualGlobalIndex}", TestResult.Failed), -1);
+                                valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{OriginType.SINK.DeclaredName()} failed to respond {MsgType.GET_SINK_CAP.DeclaredName()} PD Message." + $"{UsbPDHelper.PacketDesc}{delBaselineMsg.ActualGlobalIndex}", TestResult.Failed.DeclaredName()), -1);
                             }
                             else
                             {
@@ -69,7 +69,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         // the tester side.
                                         if (msgInd < 0)
                                         {
-                                            valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{OriginType.SOURCE} failed to send {MsgType.GOODCRC}. {UsbPDHelper.PacketDesc}{delMsg.ActualGlobalIndex}", TestResult.Abort), -1);
+                                            valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{OriginType.SOURCE.DeclaredName()} failed to send {MsgType.GOODCRC.DeclaredName()}. {UsbPDHelper.PacketDesc}{delMsg.ActualGlobalIndex}", TestResult.Abort.DeclaredName()), -1);
                                             valTestResult.UpdateTestResult(TestResult.Abort);
                                         }
                                         else
@@ -86,18 +86,18 @@ namespace USB_PDModule.USBPD_Rev2
                                                 isPotentialVconnSrc = true;
                                             }
                                             valTestResult.UpdateTestResult(TestResult.Passed);
-                                            valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{OriginType.SINK} responded {delMsg.msgType} for {MsgType.GET_SINK_CAP} PD Message. {UsbPDHelper.PacketDesc}{delMsg.ActualGlobalIndex}", TestResult.Passed), -1);
+                                            valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{OriginType.SINK.DeclaredName()} responded {delMsg.msgType.DeclaredName()} for {MsgType.GET_SINK_CAP.DeclaredName()} PD Message. {UsbPDHelper.PacketDesc}{delMsg.ActualGlobalIndex}", TestResult.Passed.DeclaredName()), -1);
                                         }
                                     }
                                     else
                                     {
                                         valTestResult.UpdateTestResult(TestResult.Passed);
-                                        valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{OriginType.SINK} responded {delMsg.msgType} for {MsgType.GET_SINK_CAP} PD Message and {OriginType.SINK} is a Never Vconn Source. {UsbPDHelper.PacketDesc}{delBaselineMsg.ActualGlobalIndex}", TestResult.Passed), -1);
+                                        valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{OriginType.SINK.DeclaredName()} responded {delMsg.msgType.DeclaredName()} for {MsgType.GET_SINK_CAP.DeclaredName()} PD Message and {OriginType.SINK.DeclaredName()} is a Never Vconn Source. {UsbPDHelper.PacketDesc}{delBaselineMsg.ActualGlobalIndex}", TestResult.Passed.DeclaredName()), -1);
                                     }
                                 }
                                 else
                                 {
-                                    valTestResult.UpdateTestDesc(string.Format("{0} failed to respond for the {1}. {2}{3}", OriginType.SINK, MsgType.GET_SINK_CAP, UsbPDHelper.PacketDesc, delBaselineMsg.ActualGlobalIndex), -1);
+                                    valTestResult.UpdateTestDesc(string.Format("{0} failed to respond for the {1}. {2}{3}", OriginType.SINK.DeclaredName(), MsgType.GET_SINK_CAP.DeclaredName(), UsbPDHelper.PacketDesc, delBaselineMsg.ActualGlobalIndex), -1);
                                     valTestResult.UpdateTestResult(TestResult.Failed);
                                 }
                             }
@@ -105,7 +105,7 @@ namespace USB_PDModule.USBPD_Rev2
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.Failed);
-                            valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{OriginType.SINK} failed to respond {MsgType.GET_SINK_CAP} PD Message." + $"{UsbPDHelper.PacketDesc}{delBaselineMsg.ActualGlobalIndex}", TestResult.Failed), -1);
+                            valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{OriginType.SINK.DeclaredName()} failed to respond {MsgType.GET_SINK_CAP.DeclaredName()} PD Message." + $"{UsbPDHelper.PacketDesc}{delBaselineMsg.ActualGlobalIndex}", TestResult.Failed.DeclaredName()), -1);
                         }
                     }
                 }
@@ -261,36 +261,36 @@ namespace USB_PDModule.USBPD_Rev2
                                 if (pdMsgSrcCap.ActualGlobalIndex > discIDMsgReq.ActualGlobalIndex)
                                 {
                                     valTestResult.UpdateTestResult(TestResult.Passed);
-                                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} sent {2} message after {3} {4} message at protocol index {5}.", TestResult.Passed, OriginType.SINK, MsgType.PD_SRC_CAP, SOP_TYPE.SOP_PRIME, VDM_CMD.Discover_Identity_Command_Request_Rsvd_and_VDM_CMD_0x01_SVDM, pdMsgSrcCap.ActualGlobalIndex), -1);
+                                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} sent {2} message after {3} {4} message at protocol index {5}.", TestResult.Passed.DeclaredName(), OriginType.SINK.DeclaredName(), MsgType.PD_SRC_CAP.DeclaredName(), SOP_TYPE.SOP_PRIME.DeclaredName(), VDM_CMD.Discover_Identity_Command_Request_Rsvd_and_VDM_CMD_0x01_SVDM.DeclaredName(), pdMsgSrcCap.ActualGlobalIndex), -1);
                                 }
                                 else
                                 {
                                     valTestResult.UpdateTestResult(TestResult.Failed);
-                                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} message before {4} message", TestResult.Failed, OriginType.SINK, SOP_TYPE.SOP_PRIME, VDM_CMD.Discover_Identity_Command_Request_Rsvd_and_VDM_CMD_0x01_SVDM, MsgType.PD_SRC_CAP), -1);
+                                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} message before {4} message", TestResult.Failed.DeclaredName(), OriginType.SINK.DeclaredName(), SOP_TYPE.SOP_PRIME.DeclaredName(), VDM_CMD.Discover_Identity_Command_Request_Rsvd_and_VDM_CMD_0x01_SVDM.DeclaredName(), MsgType.PD_SRC_CAP.DeclaredName()), -1);
                                 }
                             }
                             else
                             {
                                 valTestResult.UpdateTestResult(TestResult.Failed);
-                                valTestResult.UpdateTestDesc(string.Format("[{0}] Initial PD contract is missing.Kindly check the trace and confirm failure", TestResult.Failed), -1);
+                                valTestResult.UpdateTestDesc(string.Format("[{0}] Initial PD contract is missing.Kindly check the trace and confirm failure", TestResult.Failed.DeclaredName()), -1);
                             }
                         }
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.Passed);
-                            valTestResult.UpdateTestDesc(string.Format("{0} sent {1} {2} message at protocol index {3}", OriginType.SINK, SOP_TYPE.SOP_PRIME, VDM_CMD.Discover_Identity_Command_Request_Rsvd_and_VDM_CMD_0x01_SVDM, discIDMsgReq.ActualGlobalIndex), -1);
+                            valTestResult.UpdateTestDesc(string.Format("{0} sent {1} {2} message at protocol index {3}", OriginType.SINK.DeclaredName(), SOP_TYPE.SOP_PRIME.DeclaredName(), VDM_CMD.Discover_Identity_Command_Request_Rsvd_and_VDM_CMD_0x01_SVDM.DeclaredName(), discIDMsgReq.ActualGlobalIndex), -1);
                         }
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Failed);
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} message", TestResult.Failed, OriginType.SINK, SOP_TYPE.SOP_PRIME, VDM_CMD.Discover_Identity_Command_Request_Rsvd_and_VDM_CMD_0x01_SVDM), -1);
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} message", TestResult.Failed.DeclaredName(), OriginType.SINK.DeclaredName(), SOP_TYPE.SOP_PRIME.DeclaredName(), VDM_CMD.Discover_Identity_Command_Request_Rsvd_and_VDM_CMD_0x01_SVDM.DeclaredName()), -1);
                     }
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Failed);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} message", TestResult.Failed, OriginType.SINK, SOP_TYPE.SOP_PRIME, VDM_CMD.Discover_Identity_Command_Request_Rsvd_and_VDM_CMD_0x01_SVDM), -1);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} message", TestResult.Failed.DeclaredName(), OriginType.SINK.DeclaredName(), SOP_TYPE.SOP_PRIME.DeclaredName(), VDM_CMD.Discover_Identity_Command_Request_Rsvd_and_VDM_CMD_0x01_SVDM.DeclaredName()), -1);
                 }
             }
             catch (Exception ex)
@@ -344,7 +344,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Abort);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] Tester failed to apply Rp", TestResult.Abort), -1);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] Tester failed to apply Rp", TestResult.Abort.DeclaredName()), -1);
                 }
             }
             catch (Exception ex)
@@ -421,7 +421,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Failed);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{Pin_Assignments} field is missing in VIF", TestResult.Failed), -1);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] " + $"{Pin_Assignments.DeclaredName()} field is missing in VIF", TestResult.Failed.DeclaredName()), -1);
                 }
             }
             catch (Exception ex)

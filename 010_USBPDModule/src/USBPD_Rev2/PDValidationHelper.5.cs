@@ -106,13 +106,13 @@ namespace USB_PDModule.USBPD_Rev2
                         svidSpecValue = PDSpecLimits.DP_TBTSVID;
                     if (tbtDpSvid != null && tbtDpSvid.PdoType == (PDOEnum)j && tbtDpSvid.DecValue == svidSpecValue)
                     {
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} value is {2}",TestResult.PASS, (PDOEnum)j, tbtDpSvid.DecValue), -1);
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} value is {2}",TestResult.PASS.DeclaredName(), ((PDOEnum)j).DeclaredName(), tbtDpSvid.DecValue), -1);
                     }
                     else
                     {
                         // A mismatch or missing field only adds a WARNING line to the description;
                         // the overall test result is left unchanged here.
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] check value's of SVID at protocol index {1} ",TestResult.WARNING, svidRespPdMsg.ActualGlobalIndex), -1);
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] check value's of SVID at protocol index {1} ",TestResult.WARNING.DeclaredName(), svidRespPdMsg.ActualGlobalIndex), -1);
                     }
                 }
             }
@@ -197,7 +197,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (structuredVDMversion == null)
                     {
                         valTestResult.UpdateTestResult(TestResult.WARNING);
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} field  is missing", TestResult.WARNING, PDOEnum.Structured_VDM_Version), -1);
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} field  is missing", TestResult.WARNING.DeclaredName(), PDOEnum.Structured_VDM_Version.DeclaredName()), -1);
                     }
                 }
             }
@@ -283,19 +283,19 @@ namespace USB_PDModule.USBPD_Rev2
                         else
                         {
                             valVIFTestRes.UpdateTestResult(TestResult.INFO);
-                            valVIFTestRes.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DP_Version, obtainedVIFFields.DP_Version), -1);
+                            valVIFTestRes.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DP_Version.DeclaredName(), obtainedVIFFields.DP_Version.DeclaredName()), -1);
                         }
                     }
                     else
                     {
                         valVIFTestRes.UpdateTestResult(TestResult.INFO);
-                        valVIFTestRes.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DP_Capability, obtainedVIFFields.DP_Capability), -1);
+                        valVIFTestRes.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DP_Capability.DeclaredName(), obtainedVIFFields.DP_Capability.DeclaredName()), -1);
                     }
                 }
                 else
                 {
                     valVIFTestRes.UpdateTestResult(TestResult.INFO);
-                    valVIFTestRes.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DeviceType, obtainedVIFFields.DeviceType), -1);
+                    valVIFTestRes.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.DeviceType.DeclaredName(), obtainedVIFFields.DeviceType.DeclaredName()), -1);
                 }
             }
             catch (Exception ex)
@@ -313,9 +313,9 @@ namespace USB_PDModule.USBPD_Rev2
                 // value, null included, marks PASS.
                 if (Sop_p_Cap == Status.RevToDoLater)
                 {
-                    var originType = isTesterMsg ? OriginType.Tester.ToString() : OriginType.UUT.ToString();
+                    var originType = isTesterMsg ? OriginType.Tester.DeclaredName() : OriginType.UUT.DeclaredName();
                     GetTester_UUTTestRes(valTestResult, isTesterMsg, ref messageStatus);
-                    valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} {2} message", originType, SOP_TYPE.SOP1, sop1VDMCMD));
+                    valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} {2} message", originType, SOP_TYPE.SOP1.DeclaredName(), sop1VDMCMD.DeclaredName()));
                 }
                 else
                 {
@@ -445,12 +445,12 @@ namespace USB_PDModule.USBPD_Rev2
                 if (result)
                 {
                     valTestResult.UpdateTestResult(TestResult.PASS);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} message SVID {2} at protocol index {3}.",TestResult.PASS, discMessageRespPdMsg, PDSpecLimits.DP_SID, discMessageRespPdMsg.ActualGlobalIndex), -1);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} message SVID {2} at protocol index {3}.",TestResult.PASS.DeclaredName(), discMessageRespPdMsg, PDSpecLimits.DP_SID, discMessageRespPdMsg.ActualGlobalIndex), -1);
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.FAIL);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] SVID {1} is not present at protocol index {2}.",TestResult.FAIL,PDSpecLimits.DP_SID, discMessageRespPdMsg.ActualGlobalIndex), -1);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] SVID {1} is not present at protocol index {2}.",TestResult.FAIL.DeclaredName(),PDSpecLimits.DP_SID, discMessageRespPdMsg.ActualGlobalIndex), -1);
                 }
             }
             catch (Exception ex)
@@ -510,7 +510,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     valDiscMode.UpdateTestResult(TestResult.FAIL);
-                    valDiscMode.UpdateTestDesc(string.Format("Check value of {0} at protocol index {1}", PDOEnum.DpamVersion, discModeRespPdMsgSOP1.ActualGlobalIndex), -1);
+                    valDiscMode.UpdateTestDesc(string.Format("Check value of {0} at protocol index {1}", PDOEnum.DpamVersion.DeclaredName(), discModeRespPdMsgSOP1.ActualGlobalIndex), -1);
                 }
             }
             catch (Exception ex)
@@ -529,13 +529,13 @@ namespace USB_PDModule.USBPD_Rev2
                 // without recording a failure.
                 if ((int)dataObj.DecValue == 1)
                 {
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} message {2} = {3} at protocol index {4}",TestResult.PASS, discMessageRespPdMsg, PDOEnum.DO_ACK, dataObj.DecValue, discMessageRespPdMsg.ActualGlobalIndex), -1);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} message {2} = {3} at protocol index {4}",TestResult.PASS.DeclaredName(), discMessageRespPdMsg, PDOEnum.DO_ACK.DeclaredName(), dataObj.DecValue, discMessageRespPdMsg.ActualGlobalIndex), -1);
                     result = true;
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.FAIL);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] check the value of {1} at protocol index {2} ",TestResult.FAIL, PDOEnum.DO_ACK, discMessageRespPdMsg.ActualGlobalIndex), -1);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] check the value of {1} at protocol index {2} ",TestResult.FAIL.DeclaredName(), PDOEnum.DO_ACK.DeclaredName(), discMessageRespPdMsg.ActualGlobalIndex), -1);
                 }
             }
             catch (Exception ex)
@@ -553,13 +553,13 @@ namespace USB_PDModule.USBPD_Rev2
                 // As above, a missing SVID field is only logged and returns false.
                 if ((int)dpsvid.DecValue == PDSpecLimits.DP_SID)
                 {
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} message SVID {2} at protocol index {3}",TestResult.PASS, discMessageRespPdMsg, PDSpecLimits.DP_SID, discMessageRespPdMsg.ActualGlobalIndex), -1);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] {1} message SVID {2} at protocol index {3}",TestResult.PASS.DeclaredName(), discMessageRespPdMsg, PDSpecLimits.DP_SID, discMessageRespPdMsg.ActualGlobalIndex), -1);
                     result = true;
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.FAIL);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] check value of SVID at protocol index {1} ",TestResult.FAIL, discMessageRespPdMsg.ActualGlobalIndex), -1);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] check value of SVID at protocol index {1} ",TestResult.FAIL.DeclaredName(), discMessageRespPdMsg.ActualGlobalIndex), -1);
                 }
             }
             catch (Exception ex)

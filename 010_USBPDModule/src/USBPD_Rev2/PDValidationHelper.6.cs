@@ -64,7 +64,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                                 T_VDMReceiverResponse_Validation(valTestResult, discIdPdMsg, dpAltRespPdMsg);
 
-                                valTestResult.UpdateTestDesc(string.Format("[{0}]{1} responded for {2} {3} message with {4}..{5}{6}", TestResult.Information, OriginType.UUT, SOP_TYPE.SOP1, VDM_CMD.Discover_Identity, dpAltRespPdMsg.vdmCmdType, UsbPDHelper.PacketDesc, dpAltRespPdMsg.ActualGlobalIndex));
+                                valTestResult.UpdateTestDesc(string.Format("[{0}]{1} responded for {2} {3} message with {4}..{5}{6}", TestResult.Information.DeclaredName(), OriginType.UUT.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName(), dpAltRespPdMsg.vdmCmdType.DeclaredName(), UsbPDHelper.PacketDesc, dpAltRespPdMsg.ActualGlobalIndex));
                                 // This moves the AMS search start past this exchange so later
                                 // checks on the same iteration begin after it. It is done only on
                                 // an ACK.
@@ -76,24 +76,24 @@ namespace USB_PDModule.USBPD_Rev2
                             else
                             {
                                 valTestResult.UpdateTestResult(TestResult.Fail);
-                                valTestResult.UpdateTestDesc(string.Format("[{0}]{1} failed to responded for {2} {3} message.", TestResult.Fail, OriginType.UUT, SOP_TYPE.SOP1, VDM_CMD.Discover_Identity));
+                                valTestResult.UpdateTestDesc(string.Format("[{0}]{1} failed to responded for {2} {3} message.", TestResult.Fail.DeclaredName(), OriginType.UUT.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
                             }
                         }
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.Fail);
-                            valTestResult.UpdateTestDesc(string.Format("[{0}]{1} failed to responded for {2} {3} message at protocol index {4}", TestResult.Fail, OriginType.UUT, SOP_TYPE.SOP1, VDM_CMD.Discover_Identity, discIdPdMsg.ActualGlobalIndex));
+                            valTestResult.UpdateTestDesc(string.Format("[{0}]{1} failed to responded for {2} {3} message at protocol index {4}", TestResult.Fail.DeclaredName(), OriginType.UUT.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName(), discIdPdMsg.ActualGlobalIndex));
                         }
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Fail_Protocol);
-                        valTestResult.UpdateTestDesc(string.Format("[{0}]{1} failed to initiate  {2} {3} message.", TestResult.Fail_Protocol, OriginType.Tester, SOP_TYPE.SOP1, VDM_CMD.Discover_Identity));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}]{1} failed to initiate  {2} {3} message.", TestResult.Fail_Protocol.DeclaredName(), OriginType.Tester.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
                     }
                 }
                 else
                 {
-                    valTestResult.UpdateTestDesc(string.Format("[{0}]{1} failed to initiate {2} {3} message.", TestResult.Fail_Protocol, OriginType.Tester, SOP_TYPE.SOP1, VDM_CMD.Discover_Identity));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}]{1} failed to initiate {2} {3} message.", TestResult.Fail_Protocol.DeclaredName(), OriginType.Tester.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
                     valTestResult.UpdateTestResult(TestResult.Fail_Protocol);
                 }
 
@@ -152,7 +152,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Fail);
-                    valTestResult.UpdateTestDesc(string.Format("{0} field is missing in VIF", Pin_Assignments));
+                    valTestResult.UpdateTestDesc(string.Format("{0} field is missing in VIF", Pin_Assignments.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -201,7 +201,7 @@ namespace USB_PDModule.USBPD_Rev2
                         SOP_DPAM_Version = SOPP_DPAM_Version.DPAM_2_1;
                         // The out flag stays false on both note paths, so callers can tell a read
                         // value from a guessed one.
-                        testResultDiscMsg.UpdateTestDesc(string.Format("Check value of {0} at protocol index {1}", PDOEnum.SOP_P_VID_DP_SUPP, discRespPdMsg.ActualGlobalIndex));
+                        testResultDiscMsg.UpdateTestDesc(string.Format("Check value of {0} at protocol index {1}", PDOEnum.SOP_P_VID_DP_SUPP.DeclaredName(), discRespPdMsg.ActualGlobalIndex));
                     }
                 }
                 else if (SOP_P_VID_DP_Support != null && SOP_P_VID_DP_Support.DecValue == 0)
@@ -212,7 +212,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     SOP_DPAM_Version = SOPP_DPAM_Version.DPAM_2_1;
-                    testResultDiscMsg.UpdateTestDesc(string.Format("Check value of {0} at protocol index {1}", PDOEnum.SOP_P_VID_DP_SUPP, discRespPdMsg.ActualGlobalIndex));
+                    testResultDiscMsg.UpdateTestDesc(string.Format("Check value of {0} at protocol index {1}", PDOEnum.SOP_P_VID_DP_SUPP.DeclaredName(), discRespPdMsg.ActualGlobalIndex));
                 }
             }
             catch (Exception ex)
@@ -249,13 +249,13 @@ namespace USB_PDModule.USBPD_Rev2
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Cannot_run);
-                        valTestResult.UpdateTestDesc(string.Format("This test case is not applicable when {0} set to {1}", USB_PD_Module_C2_Enums.SOPP_DP_UFP_U_Support, DP_UFP_U_Supp));
+                        valTestResult.UpdateTestDesc(string.Format("This test case is not applicable when {0} set to {1}", USB_PD_Module_C2_Enums.SOPP_DP_UFP_U_Support.DeclaredName(), DP_UFP_U_Supp.DeclaredName()));
                     }
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Cannot_run);
-                    valTestResult.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.SOPP_DP_DEVICE, alt_Mode_Dev_Type));
+                    valTestResult.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.SOPP_DP_DEVICE.DeclaredName(), alt_Mode_Dev_Type.DeclaredName()));
                 }
 
             }
@@ -311,13 +311,13 @@ namespace USB_PDModule.USBPD_Rev2
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.Cannot_run);
-                            valTestResult.UpdateTestDesc(string.Format("This test case is not applicable when {0} set to {1}", USB_PD_Module_C2_Enums.SOPP_DP_UFP_U_Support, SOPP_DP_UFP_U_Support));
+                            valTestResult.UpdateTestDesc(string.Format("This test case is not applicable when {0} set to {1}", USB_PD_Module_C2_Enums.SOPP_DP_UFP_U_Support.DeclaredName(), SOPP_DP_UFP_U_Support.DeclaredName()));
                         }
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Cannot_run);
-                        valTestResult.UpdateTestDesc(string.Format("This test case is not applicable when {0} set to {1}", USB_PD_Module_C2_Enums.SOPP_DP_Repeater_Support, SOPP_DP_Repeater_Support));
+                        valTestResult.UpdateTestDesc(string.Format("This test case is not applicable when {0} set to {1}", USB_PD_Module_C2_Enums.SOPP_DP_Repeater_Support.DeclaredName(), SOPP_DP_Repeater_Support.DeclaredName()));
                     }
 
 
@@ -325,7 +325,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Cannot_run);
-                    valTestResult.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1} and {2}: {3}", USB_PD_Module_C2_Enums.SOPP_DP_DEVICE, alt_Mode_Dev_Type, USB_PD_Module_C2_Enums.SOPP_DPAM_VERSION, DPAM_VER));
+                    valTestResult.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1} and {2}: {3}", USB_PD_Module_C2_Enums.SOPP_DP_DEVICE.DeclaredName(), alt_Mode_Dev_Type.DeclaredName(), USB_PD_Module_C2_Enums.SOPP_DPAM_VERSION.DeclaredName(), DPAM_VER.DeclaredName()));
                 }
 
             }
@@ -350,29 +350,29 @@ namespace USB_PDModule.USBPD_Rev2
 
                 var PDC_Check = new PDTestResult("Explicit PD Contract check", "");
 
-                var SOP0_Discover_ID = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP0, VDM_CMD.Discover_Identity), "");
+                var SOP0_Discover_ID = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP0.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()), "");
 
-                var SOP0_Discover_SVID = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP0, VDM_CMD.Discover_SVIDS), "");
+                var SOP0_Discover_SVID = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP0.DeclaredName(), VDM_CMD.Discover_SVIDS.DeclaredName()), "");
 
-                var SOP0_Discover_MODE = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP0, VDM_CMD.Discover_MODES), "");
+                var SOP0_Discover_MODE = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP0.DeclaredName(), VDM_CMD.Discover_MODES.DeclaredName()), "");
 
-                var SOP0_Discover_Enter_DPMode_VDM = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP0, VDM_CMD.Enter_Mode), "");
+                var SOP0_Discover_Enter_DPMode_VDM = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP0.DeclaredName(), VDM_CMD.Enter_Mode.DeclaredName()), "");
 
-                var SOP0_Discover_DP_Status_VDM = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP0, VDM_CMD.DP_Status), "");
+                var SOP0_Discover_DP_Status_VDM = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP0.DeclaredName(), VDM_CMD.DP_Status.DeclaredName()), "");
 
-                var SOP0_Discover_DP_CONF_VDM = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP0, VDM_CMD.DP_Config), "");
+                var SOP0_Discover_DP_CONF_VDM = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP0.DeclaredName(), VDM_CMD.DP_Config.DeclaredName()), "");
 
 
 
-                var DiscID_SOP_P = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.Discover_Identity), "");
+                var DiscID_SOP_P = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()), "");
 
-                var DiscSVID_SOP_P = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.Discover_SVIDS), "");
+                var DiscSVID_SOP_P = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_SVIDS.DeclaredName()), "");
 
-                var DISC_MODE_SOP_P = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.Discover_MODES), "");
+                var DISC_MODE_SOP_P = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_MODES.DeclaredName()), "");
 
-                var ENTER_MODE_SOP_P = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.Enter_Mode), "");
+                var ENTER_MODE_SOP_P = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Enter_Mode.DeclaredName()), "");
 
-                var DP_CONF_SOP_P = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.DP_Config), "");
+                var DP_CONF_SOP_P = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.DP_Config.DeclaredName()), "");
 
 
                 // Timing is checked first. If it fails, nothing else runs, but every sub-result is
@@ -452,7 +452,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 else
                                 {
                                     SOP0_Discover_MODE.UpdateTestResult(TestResult.Fail);
-                                    SOP0_Discover_MODE.UpdateTestDesc(string.Format("{0} not initiated SVID {1} at protocol index {2}", OriginType.UUT, PDSpecLimits.DP_SID, discSVIDResp.ActualGlobalIndex));
+                                    SOP0_Discover_MODE.UpdateTestDesc(string.Format("{0} not initiated SVID {1} at protocol index {2}", OriginType.UUT.DeclaredName(), PDSpecLimits.DP_SID, discSVIDResp.ActualGlobalIndex));
                                 }
                             }
                         }
@@ -492,16 +492,16 @@ namespace USB_PDModule.USBPD_Rev2
             try
             {
                 var bring_Up_Test_Result = new PDTestResult("Bring-up Procedure 10.1.2 for UFP UUT", "");
-                var dpStatusLowPower = new PDTestResult(string.Format("{0} {1} with low power", SOP_TYPE.SOP0, VDM_CMD.DP_Status), "");
-                var dpStatusNormalPower = new PDTestResult(string.Format("{0} {1} with normal power", SOP_TYPE.SOP0, VDM_CMD.DP_Status), "");
+                var dpStatusLowPower = new PDTestResult(string.Format("{0} {1} with low power", SOP_TYPE.SOP0.DeclaredName(), VDM_CMD.DP_Status.DeclaredName()), "");
+                var dpStatusNormalPower = new PDTestResult(string.Format("{0} {1} with normal power", SOP_TYPE.SOP0.DeclaredName(), VDM_CMD.DP_Status.DeclaredName()), "");
 
-                var dpConfigLowPower = new PDTestResult(string.Format("{0} {1} check with low power", SOP_TYPE.SOP0, VDM_CMD.DP_Config), "");
-                var dpConfigNormalPower = new PDTestResult(string.Format("{0} {1} check with normal power", SOP_TYPE.SOP0, VDM_CMD.DP_Config), "");
+                var dpConfigLowPower = new PDTestResult(string.Format("{0} {1} check with low power", SOP_TYPE.SOP0.DeclaredName(), VDM_CMD.DP_Config.DeclaredName()), "");
+                var dpConfigNormalPower = new PDTestResult(string.Format("{0} {1} check with normal power", SOP_TYPE.SOP0.DeclaredName(), VDM_CMD.DP_Config.DeclaredName()), "");
                 // An unnamed placeholder so the AddTestResult calls below always get an object. It
                 // stays empty when the power check is skipped.
                 var pwrResult = new PDTestResult("", "");
 
-                var ReNegResp = new PDTestResult(string.Format("{0} and {1} re-negotiate power contract check", OriginType.Tester, OriginType.UUT), "");
+                var ReNegResp = new PDTestResult(string.Format("{0} and {1} re-negotiate power contract check", OriginType.Tester.DeclaredName(), OriginType.UUT.DeclaredName()), "");
 
                 // This instance is replaced by the out value of the bring-up. It is there so the
                 // variable is assigned before the try body uses it.

@@ -36,18 +36,18 @@ namespace USB_PDModule.USBPD_Rev2
 
 
                 PDTestResult valBring_up_10_1_2 = new PDTestResult("Bring-up Procedure 10.1.2 for UFP UUT");
-                PDTestResult valTestPowerNegotiation = new PDTestResult(((SelvaDex.OriginType)SelvaDex.OriginType.Tester).ToString() + " and " +
-                    ((SelvaDex.OriginType)SelvaDex.OriginType.Uut).ToString() + " power contract check");
+                PDTestResult valTestPowerNegotiation = new PDTestResult(((SelvaDex.OriginType)SelvaDex.OriginType.Tester).DeclaredName() + " and " +
+                    ((SelvaDex.OriginType)SelvaDex.OriginType.Uut).DeclaredName() + " power contract check");
 
-                PDTestResult valPSSwithLowPwr = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).ToString() + " " +
-                    ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.DP_CMD_STATUS_UPDATE).ToString() + " with low power");
+                PDTestResult valPSSwithLowPwr = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).DeclaredName() + " " +
+                    ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.DP_CMD_STATUS_UPDATE).DeclaredName() + " with low power");
 
-                PDTestResult valPSSwithLowPwrAccept = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).ToString() + " " +
-                    ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.CMD_EXIT_MODE).ToString() + " check");
+                PDTestResult valPSSwithLowPwrAccept = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).DeclaredName() + " " +
+                    ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.CMD_EXIT_MODE).DeclaredName() + " check");
 
                 PDTestResult valPSSwithLowPwrPSRdy = new PDTestResult("");
-                PDTestResult valPSSwithLowPwrResponse = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).ToString() + " " +
-                    ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.DP_CMD_CONFIG).ToString() + " check");
+                PDTestResult valPSSwithLowPwrResponse = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).DeclaredName() + " " +
+                    ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.DP_CMD_CONFIG).DeclaredName() + " check");
 
                 NorveVo.AMS_validation.AtomicMessageSequence amsSPWithHighPwr = new NorveVo.AMS_validation.AtomicMessageSequence();
                 VDMFieldsDataModel vdmFieldsDataModel = new VDMFieldsDataModel() { isDiscID = true, isDiscSVID = true, isDiscMode = true, isDPEnterMode = true, isDPStatus = true, isDPConfig = true };
@@ -192,13 +192,13 @@ namespace USB_PDModule.USBPD_Rev2
                 int iEndingIndex = 0, iStartIndex = 0;
                 PDTestResult valCheckIDTestResult = new PDTestResult(TestValidationPriority.NotOverriden);
 
-                PDTestResult valDPStatusRequestAckParamTest = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).ToString() + " " +
-                        ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.DP_CMD_STATUS_UPDATE).ToString() +
-                        " " + ((SelvaDex.VDM_CMD_Type)SelvaDex.VDM_CMD_Type.SVDM_CMD_REQ).ToString() + " parameters check");
+                PDTestResult valDPStatusRequestAckParamTest = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).DeclaredName() + " " +
+                        ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.DP_CMD_STATUS_UPDATE).DeclaredName() +
+                        " " + ((SelvaDex.VDM_CMD_Type)SelvaDex.VDM_CMD_Type.SVDM_CMD_REQ).DeclaredName() + " parameters check");
 
-                PDTestResult valDPStatusResponderAckParamTest = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).ToString() + " " +
-                        ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.DP_CMD_STATUS_UPDATE).ToString() +
-                        " " + ((SelvaDex.VDM_CMD_Type)SelvaDex.VDM_CMD_Type.SVDM_CMD_ACK).ToString() + " parameters check");
+                PDTestResult valDPStatusResponderAckParamTest = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).DeclaredName() + " " +
+                        ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.DP_CMD_STATUS_UPDATE).DeclaredName() +
+                        " " + ((SelvaDex.VDM_CMD_Type)SelvaDex.VDM_CMD_Type.SVDM_CMD_ACK).DeclaredName() + " parameters check");
 
                 AtomicMessageSequence valDPStatusAMS = FindAMSForCheckID(valCheckIDTestResult, checkID, objCurentIterationDetail,
                         out iEndingIndex, out iStartIndex, AMSName.DISPLAY_PORT_UUT_STATUS_INITIATOR);
@@ -312,13 +312,13 @@ namespace USB_PDModule.USBPD_Rev2
                 int iEndingIndex = 0, iStartIndex = 0;
                 PDTestResult valCheckIDTestResult = new PDTestResult(TestValidationPriority.NotOverriden);
 
-                PDTestResult valDPStatusRequestAckParamTest = new PDTestResult(((SOP_TYPE)SOP_TYPE.SOP).ToString() + " " +
-                        ((VDM_CMD)VDM_CMD.DP_CMD_STATUS_UPDATE).ToString() +
-                        " " + ((VDM_CMD_Type)VDM_CMD_Type.SVDM_CMD_REQ).ToString() + " parameters check");
+                PDTestResult valDPStatusRequestAckParamTest = new PDTestResult(((SOP_TYPE)SOP_TYPE.SOP).DeclaredName() + " " +
+                        ((VDM_CMD)VDM_CMD.DP_CMD_STATUS_UPDATE).DeclaredName() +
+                        " " + ((VDM_CMD_Type)VDM_CMD_Type.SVDM_CMD_REQ).DeclaredName() + " parameters check");
 
-                PDTestResult valDPStatusResponderAckParamTest = new PDTestResult(((SOP_TYPE)SOP_TYPE.SOP).ToString() + " " +
-                        ((VDM_CMD)VDM_CMD.DP_CMD_STATUS_UPDATE).ToString() +
-                        " " + ((VDM_CMD_Type)VDM_CMD_Type.SVDM_CMD_ACK).ToString() + " parameters check");
+                PDTestResult valDPStatusResponderAckParamTest = new PDTestResult(((SOP_TYPE)SOP_TYPE.SOP).DeclaredName() + " " +
+                        ((VDM_CMD)VDM_CMD.DP_CMD_STATUS_UPDATE).DeclaredName() +
+                        " " + ((VDM_CMD_Type)VDM_CMD_Type.SVDM_CMD_ACK).DeclaredName() + " parameters check");
 
                 AtomicMessageSequence valDPStatusAMS = FindAMSForCheckID(valCheckIDTestResult, checkID, objCurentIterationDetail,
                         out iEndingIndex, out iStartIndex, AMSName.DISPLAY_PORT_UUT_STATUS_INITIATOR);
@@ -462,19 +462,19 @@ namespace USB_PDModule.USBPD_Rev2
                     isPassed = true;
 
                     valTestResult.UpdateTestResult(TestResult.Passed);
-                    s.Append($"[{TestResult.Passed}]");
+                    s.Append($"[{TestResult.Passed.DeclaredName()}]");
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Failed);
-                    s.Append($"[{TestResult.Failed}]");
+                    s.Append($"[{TestResult.Failed.DeclaredName()}]");
                 }
 
 
                 s.Append($" VBUS power Expected {PDSpecLimits.NonVGA_UFP_U_VbusPD_DP_Snk_VBUS_Max_Pwr} W and obtained {Math.Round(vbusAvgPower, 6)} W.");
                 s.Append($"\n VCONN power Expected {PDSpecLimits.NonVGA_UFP_U_VbusPD_DP_Snk_VCONN_Max_Pwr} W and obtained {Math.Round(vconnAvgPower, 6)} W.");
-                s.Append($"\n measured from message {stPDMessage.vdmCmd} at protocol index {stPDMessage.ActualGlobalIndex} to at " +
-                    $"protocol index {spPDMessage.vdmCmd} {spPDMessage.ActualGlobalIndex}");
+                s.Append($"\n measured from message {stPDMessage.vdmCmd.DeclaredName()} at protocol index {stPDMessage.ActualGlobalIndex} to at " +
+                    $"protocol index {spPDMessage.vdmCmd.DeclaredName()} {spPDMessage.ActualGlobalIndex}");
 
                 valTestResult.UpdateTestDesc(s.ToString());
             }
@@ -533,15 +533,15 @@ namespace USB_PDModule.USBPD_Rev2
                     isPassed = true;
 
                     valTestResult.UpdateTestResult(TestResult.Passed);
-                    s.Append($"[{TestResult.Passed}]");
+                    s.Append($"[{TestResult.Passed.DeclaredName()}]");
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Failed);
-                    s.Append($"[{TestResult.Failed}]");
+                    s.Append($"[{TestResult.Failed.DeclaredName()}]");
                 }
                 s.Append($" VCONN power Expected {PDSpecLimits.NonVGA_UFP_U_VPD_DP_Snk_VCONN_Max_Pwr} W and obtained {Math.Round(vconnAvgPower, 6)} W. ");
-                s.Append($"\n measured from message {stPDMessage.vdmCmd} at protocol index {stPDMessage.ActualGlobalIndex} to {spPDMessage.vdmCmd} at " +
+                s.Append($"\n measured from message {stPDMessage.vdmCmd.DeclaredName()} at protocol index {stPDMessage.ActualGlobalIndex} to {spPDMessage.vdmCmd.DeclaredName()} at " +
                     $"protocol index {spPDMessage.ActualGlobalIndex}");
 
                 valTestResult.UpdateTestDesc(s.ToString());
@@ -637,7 +637,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                                     }
 
-                                    s.Append($"{OriginType.Uut} re-negotiated the power contract at protocol index" +
+                                    s.Append($"{OriginType.Uut.DeclaredName()} re-negotiated the power contract at protocol index" +
                                         $" {ams_supplyPower.ActualGlobalIndex} is {UUTEstablishedPower} W");
                                     valTestResult.UpdateTestDesc(s.ToString());
                                 }
@@ -647,8 +647,8 @@ namespace USB_PDModule.USBPD_Rev2
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Failed);
-                        valTestResult.UpdateTestDesc($"{OriginType.Uut} failed to re-negotiates the power contract with the noted " +
-                            $"{OriginType.Tester} power");
+                        valTestResult.UpdateTestDesc($"{OriginType.Uut.DeclaredName()} failed to re-negotiates the power contract with the noted " +
+                            $"{OriginType.Tester.DeclaredName()} power");
                     }
 
 
@@ -656,7 +656,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.DidNotExecute);
-                    valTestResult.UpdateTestDesc($"{OriginType.Tester} failed to establish the {NorveVo.AMS_validation.AMSName.PWR_NEG_TESTER_INITIATOR} AMS");
+                    valTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to establish the {NorveVo.AMS_validation.AMSName.PWR_NEG_TESTER_INITIATOR.DeclaredName()} AMS");
                 }
             }
             catch (Exception ex)
@@ -766,7 +766,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // non-negative.
                         var OperatingCurrent = Math.Abs(TesterPower);
 
-                        s.Append($"Noted {OriginType.Tester} power at protocol index {obtainedSrc_cap.ActualGlobalIndex} is " +
+                        s.Append($"Noted {OriginType.Tester.DeclaredName()} power at protocol index {obtainedSrc_cap.ActualGlobalIndex} is " +
                         $"{Math.Round(OperatingCurrent, 6)} W");
                     }
                 }

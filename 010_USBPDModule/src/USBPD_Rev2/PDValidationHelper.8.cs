@@ -21,12 +21,12 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 PDTestResult valTVBUSOnTFirstSourceCap = new PDTestResult("tVBUSOn and tFirstSourceCap check", "");
                 PDTestResult valUUTPDC = new PDTestResult("Explicit PD Contract check", "");
-                PDTestResult valDiscIdSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check", "");
-                PDTestResult valDiscSVIDSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_SVIDs} check", "");
-                PDTestResult valDiscModeSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Modes_DP} check", "");
-                PDTestResult valEnterModeSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Enter_Mode} check", "");
-                PDTestResult valDPStatusSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DP_Status} check", "");
-                PDTestResult valDPConfigSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DP_Configuration} check", "");
+                PDTestResult valDiscIdSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
+                PDTestResult valDiscSVIDSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check", "");
+                PDTestResult valDiscModeSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Modes_DP.DeclaredName()} check", "");
+                PDTestResult valEnterModeSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Enter_Mode.DeclaredName()} check", "");
+                PDTestResult valDPStatusSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DP_Status.DeclaredName()} check", "");
+                PDTestResult valDPConfigSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DP_Configuration.DeclaredName()} check", "");
 
                 isResult = Validate_tVBUSON_tFirstSourceCap(valTVBUSOnTFirstSourceCap, objCurrentIterationDetail.msgList, objCurrentIterationDetail.iStMsgList, objCurrentIterationDetail.iSpMsgList);
                 if (isResult)
@@ -142,12 +142,12 @@ namespace USB_PDModule.USBPD_Rev2
             try
             {
                 PDTestResult valTVBUSOnTFirstSourceCap = new PDTestResult("tVBUSOn and tFirstSourceCap check", "");
-                PDTestResult valHardReset = new PDTestResult($"{MsgType.Hard_Reset} message is received from the {OriginType.DUT} before the {SOP_TYPE.SOP_1} {VDM_CMD.Discover_Identity} check", "");
+                PDTestResult valHardReset = new PDTestResult($"{MsgType.Hard_Reset.DeclaredName()} message is received from the {OriginType.DUT.DeclaredName()} before the {SOP_TYPE.SOP_1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
                 PDTestResult valUUTPDC = new PDTestResult("Explicit PD Contract check", "");
-                PDTestResult valDiscIdSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check", "");
-                PDTestResult valDiscSVIDSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_SVIDs} check", "");
-                PDTestResult valDiscModeSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Modes_DP} check", "");
-                PDTestResult valEnterModeSOP = new PDTestResult($"{VDM_CMD.Enter_Mode} check", "");
+                PDTestResult valDiscIdSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
+                PDTestResult valDiscSVIDSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check", "");
+                PDTestResult valDiscModeSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Modes_DP.DeclaredName()} check", "");
+                PDTestResult valEnterModeSOP = new PDTestResult($"{VDM_CMD.Enter_Mode.DeclaredName()} check", "");
 
                 isResult = Validate_tVBUSON_tFirstSourceCap(valTVBUSOnTFirstSourceCap, objCurentIterationDetail.msgList, objCurentIterationDetail.iStMsgList, objCurentIterationDetail.iSpMsgList);
                 if (isResult)
@@ -227,7 +227,7 @@ namespace USB_PDModule.USBPD_Rev2
                                             // as a failure here, while the bring-up flow just
                                             // skips the remaining steps.
                                             valDiscSVIDSOP.UpdateTestResult(TestResult.Fail);
-                                            valDiscSVIDSOP.UpdateTestDesc(string.Format("[{0}] {1} failed to set the DP_SID (0xFF01) in {2} ACK PD Message.{3}{4}", TestResult.Fail, OriginType.UUT, VDM_CMD.Discover_SVIDs, UsbPDHelper.PacketDesc, messageSOPDiscSVID?.ActualGlobalIndex));
+                                            valDiscSVIDSOP.UpdateTestDesc(string.Format("[{0}] {1} failed to set the DP_SID (0xFF01) in {2} ACK PD Message.{3}{4}", TestResult.Fail.DeclaredName(), OriginType.UUT.DeclaredName(), VDM_CMD.Discover_SVIDs.DeclaredName(), UsbPDHelper.PacketDesc, messageSOPDiscSVID?.ActualGlobalIndex));
                                         }
                                     }
                                 }
@@ -265,7 +265,7 @@ namespace USB_PDModule.USBPD_Rev2
                     obtainedDPSrcSnkValue = (int)dpSrcSnkConnect.DecValue;
                     isResult = true;
                     if (isUpdateRslt) valTestResult.UpdateTestResult(TestResult.Pass);
-                    if (isUpdateRslt) valTestResult.UpdateTestDesc(string.Format("[{0}] {1} received value is {2} at protocol index {3}", TestResult.Pass, pdoEnumVal, dpSrcSnkConnect.DecValue, discStatusMessage.ActualGlobalIndex));
+                    if (isUpdateRslt) valTestResult.UpdateTestDesc(string.Format("[{0}] {1} received value is {2} at protocol index {3}", TestResult.Pass.DeclaredName(), pdoEnumVal.DeclaredName(), dpSrcSnkConnect.DecValue, discStatusMessage.ActualGlobalIndex));
                 }
                 else if (isUpdateRslt)
                 {
@@ -275,7 +275,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (isTestResultNA)
                     {
                         valTestResult.UpdateTestResult(TestResult.NA);
-                        testerMessage = TestResult.NA.ToString();
+                        testerMessage = TestResult.NA.DeclaredName();
                     }
                     else
                     {
@@ -284,7 +284,7 @@ namespace USB_PDModule.USBPD_Rev2
                     // This re-applies the result set just above, either NA or the value from
                     // GetTester_UUTTestRes.
                     valTestResult.UpdateTestResult(valTestResult.TestResult);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] Check {1} received value at protocol index {2}", testerMessage, pdoEnumVal, discStatusMessage.ActualGlobalIndex));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] Check {1} received value at protocol index {2}", testerMessage, pdoEnumVal.DeclaredName(), discStatusMessage.ActualGlobalIndex));
                 }
             }
             catch (Exception ex)
@@ -517,14 +517,14 @@ namespace USB_PDModule.USBPD_Rev2
                     valTestResult.UpdateTestResult(TestResult.Pass);
                     // The reported voltage is rounded to 5 decimal places, while the range check
                     // above uses the unrounded value.
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] The measured voltage of {1} Expected is {2}V to {3}V. Obtained is {4} V at protocol index {5}", TestResult.Pass, measurementChannel, minValue, maxValue, Math.Round(voltageVal, 5), stPDMessage.ActualGlobalIndex));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] The measured voltage of {1} Expected is {2}V to {3}V. Obtained is {4} V at protocol index {5}", TestResult.Pass.DeclaredName(), measurementChannel.DeclaredName(), minValue, maxValue, Math.Round(voltageVal, 5), stPDMessage.ActualGlobalIndex));
                     isResult = true;
                 }
                 else
                 {
                     string testerMessage = string.Empty;
                     GetTester_UUTTestRes(valTestResult, isTesterMsg, ref testerMessage);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] The measured voltage of {1} Expected is {2}V to {3}V. Obtained is {4} V at protocol index {5}", testerMessage, measurementChannel, minValue, maxValue, Math.Round(voltageVal, 5), stPDMessage.ActualGlobalIndex));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] The measured voltage of {1} Expected is {2}V to {3}V. Obtained is {4} V at protocol index {5}", testerMessage, measurementChannel.DeclaredName(), minValue, maxValue, Math.Round(voltageVal, 5), stPDMessage.ActualGlobalIndex));
                 }
             }
             catch (Exception ex)

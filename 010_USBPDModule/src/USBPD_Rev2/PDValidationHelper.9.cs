@@ -196,13 +196,13 @@ namespace USB_PDModule.USBPD_Rev2
                     valTestResult.UpdateTestResult(TestResult.Pass);
                     // The -1 argument is passed through unchanged to UpdateTestDesc; its meaning
                     // is defined there.
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] All values in VIF {1} are zero.", TestResult.Pass, vifEnum), -1);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] All values in VIF {1} are zero.", TestResult.Pass.DeclaredName(), vifEnum.DeclaredName()), -1);
                 }
                 else
                 {
                     // If not all values are zero or the vifValues list is null, update the test result to fail and provide a test description
                     valTestResult.UpdateTestResult(TestResult.Fail);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] Not all values in VIF {1} are zero or the list is null.", TestResult.Fail, vifEnum), -1);
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] Not all values in VIF {1} are zero or the list is null.", TestResult.Fail.DeclaredName(), vifEnum.DeclaredName()), -1);
                 }
             }
             catch (Exception ex)

@@ -107,7 +107,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // A negative GoodCRCInd means no GoodCRC was matched to this element.
                         if (goodcrcind < 0)
                         {
-                            retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3}{4}", TestResult.WARN, OriginType.CONS, MsgType.SNK_CAP, UsbPDHelper.PacketDesc, uuutsrccpmsg.ActualGlobalIndex), -1, false);
+                            retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3}{4}", TestResult.WARN.DeclaredName(), OriginType.CONS.DeclaredName(), MsgType.SNK_CAP.DeclaredName(), UsbPDHelper.PacketDesc, uuutsrccpmsg.ActualGlobalIndex), -1, false);
                             retTestRes.UpdateTestResult(TestResult.WARN);
                             rslt = false;
                         }
@@ -123,7 +123,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 goodcrcind = pwrNegAms.ExpAMS.AmsElement[iSeqInd].GoodCRCInd;
                                 if (goodcrcind < 0)
                                 {
-                                    retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3}{4}", TestResult.FAIL, OriginType.PROV, MsgType.SNK_CAP, UsbPDHelper.PacketDesc, uutGoodCRC1.ActualGlobalIndex), -1, false);
+                                    retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3}{4}", TestResult.FAIL.DeclaredName(), OriginType.PROV.DeclaredName(), MsgType.SNK_CAP.DeclaredName(), UsbPDHelper.PacketDesc, uutGoodCRC1.ActualGlobalIndex), -1, false);
                                     retTestRes.UpdateTestResult(TestResult.FAIL);
                                     rslt = false;
                                 }
@@ -144,7 +144,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         goodcrcind = pwrNegAms.ExpAMS.AmsElement[iSeqInd].GoodCRCInd;
                                         if (goodcrcind < 0)
                                         {
-                                            retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3}{4}", TestResult.WARN, OriginType.CONS, MsgType.SNK_CAP, UsbPDHelper.PacketDesc, uutGoodCRC1.ActualGlobalIndex), -1, false);
+                                            retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3}{4}", TestResult.WARN.DeclaredName(), OriginType.CONS.DeclaredName(), MsgType.SNK_CAP.DeclaredName(), UsbPDHelper.PacketDesc, uutGoodCRC1.ActualGlobalIndex), -1, false);
                                             retTestRes.UpdateTestResult(TestResult.WARN);
                                             rslt = false;
                                         }
@@ -167,7 +167,7 @@ namespace USB_PDModule.USBPD_Rev2
                                                 goodcrcind = pwrNegAms.ExpAMS.AmsElement[iSeqInd].GoodCRCInd;
                                                 if (goodcrcind < 0)
                                                 {
-                                                    retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3}{4}", TestResult.WARN, OriginType.CONS, MsgType.SNK_CAP, UsbPDHelper.PacketDesc, uutGoodCRC1.ActualGlobalIndex), -1, false);
+                                                    retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3}{4}", TestResult.WARN.DeclaredName(), OriginType.CONS.DeclaredName(), MsgType.SNK_CAP.DeclaredName(), UsbPDHelper.PacketDesc, uutGoodCRC1.ActualGlobalIndex), -1, false);
                                                     retTestRes.UpdateTestResult(TestResult.WARN);
                                                     rslt = false;
                                                 }
@@ -194,7 +194,7 @@ namespace USB_PDModule.USBPD_Rev2
                 }
                 else
                 {
-                    retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed initiate {2} AMS", TestResult.FAIL, OriginType.PROV, AMSName.POWER_NEGOTIATION), -1, false);
+                    retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed initiate {2} AMS", TestResult.FAIL.DeclaredName(), OriginType.PROV.DeclaredName(), AMSName.POWER_NEGOTIATION.DeclaredName()), -1, false);
                     retTestRes.UpdateTestResult(TestResult.FAIL);
                 }
             }
@@ -244,7 +244,7 @@ namespace USB_PDModule.USBPD_Rev2
                         int goodcrcind = pwrNegAms.ExpAMS.AmsElement[iSeqInd].GoodCRCInd;
                         if (goodcrcind < 0)
                         {
-                            retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3} {4}", TestResult.FAIL, OriginType.PROV, MsgType.SNK_CAP, UsbPDHelper.PacketDesc, uuutsrccpmsg.ActualGlobalIndex), -1, false);
+                            retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3} {4}", TestResult.FAIL.DeclaredName(), OriginType.PROV.DeclaredName(), MsgType.SNK_CAP.DeclaredName(), UsbPDHelper.PacketDesc, uuutsrccpmsg.ActualGlobalIndex), -1, false);
                             retTestRes.UpdateTestResult(TestResult.FAIL);
                             rslt = false;
                         }
@@ -260,7 +260,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 goodcrcind = pwrNegAms.ExpAMS.AmsElement[iSeqInd].GoodCRCInd;
                                 if (goodcrcind < 0)
                                 {
-                                    retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3} {4}", TestResult.WARN, OriginType.CONS, MsgType.SNK_CAP, UsbPDHelper.PacketDesc, uutGoodCRC1.ActualGlobalIndex), -1, false);
+                                    retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3} {4}", TestResult.WARN.DeclaredName(), OriginType.CONS.DeclaredName(), MsgType.SNK_CAP.DeclaredName(), UsbPDHelper.PacketDesc, uutGoodCRC1.ActualGlobalIndex), -1, false);
                                     retTestRes.UpdateTestResult(TestResult.WARN);
                                     rslt = false;
                                 }
@@ -278,7 +278,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         goodcrcind = pwrNegAms.ExpAMS.AmsElement[iSeqInd].GoodCRCInd;
                                         if (goodcrcind < 0)
                                         {
-                                            retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3} {4}", TestResult.FAIL, OriginType.PROV, MsgType.SNK_CAP, UsbPDHelper.PacketDesc, uutGoodCRC1.ActualGlobalIndex), -1, false);
+                                            retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3} {4}", TestResult.FAIL.DeclaredName(), OriginType.PROV.DeclaredName(), MsgType.SNK_CAP.DeclaredName(), UsbPDHelper.PacketDesc, uutGoodCRC1.ActualGlobalIndex), -1, false);
                                             retTestRes.UpdateTestResult(TestResult.FAIL);
                                             rslt = false;
                                         }
@@ -294,7 +294,7 @@ namespace USB_PDModule.USBPD_Rev2
                                                 goodcrcind = pwrNegAms.ExpAMS.AmsElement[iSeqInd].GoodCRCInd;
                                                 if (goodcrcind < 0)
                                                 {
-                                                    retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3} {4}", TestResult.FAIL, OriginType.PROV, MsgType.SNK_CAP, UsbPDHelper.PacketDesc, uutGoodCRC1.ActualGlobalIndex), -1, false);
+                                                    retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2}. {3} {4}", TestResult.FAIL.DeclaredName(), OriginType.PROV.DeclaredName(), MsgType.SNK_CAP.DeclaredName(), UsbPDHelper.PacketDesc, uutGoodCRC1.ActualGlobalIndex), -1, false);
                                                     retTestRes.UpdateTestResult(TestResult.FAIL);
                                                     rslt = false;
                                                 }
@@ -314,7 +314,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     // When the tester did not initiate, the result is WARN rather than FAIL.
-                    retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed initiate {2} AMS", TestResult.WARN, OriginType.CONS, AMSName.POWER_NEGOTIATION), -1, false);
+                    retTestRes.UpdateTestDesc(string.Format("[{0}] {1} failed initiate {2} AMS", TestResult.WARN.DeclaredName(), OriginType.CONS.DeclaredName(), AMSName.POWER_NEGOTIATION.DeclaredName()), -1, false);
                     retTestRes.UpdateTestResult(TestResult.WARN);
                 }
             }
@@ -352,7 +352,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (pdModeCollec.Count != iExpNoOfPDMode)
                 {
                     retTestRes.UpdateTestResult(TestResult.FAIL);
-                    retTestRes.UpdateTestDesc(string.Format("[{0}] The test condition Expected:{1} Obtained:{2}.Check the trace file and confirm the failure.", TestResult.FAIL, iExpNoOfPDMode, pdModeCollec.Count));
+                    retTestRes.UpdateTestDesc(string.Format("[{0}] The test condition Expected:{1} Obtained:{2}.Check the trace file and confirm the failure.", TestResult.FAIL.DeclaredName(), iExpNoOfPDMode, pdModeCollec.Count));
                 }
             }
             catch (Exception ex)
@@ -383,11 +383,11 @@ namespace USB_PDModule.USBPD_Rev2
                     if (rslt)
                     {
                         // SVID2 is always reported as 0 here; it is not read from the message.
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} message SVID1 {2} and SVID2 {3} at protocol index {4}", TestResult.COMPLETE, objcntbsldprtvdm, PDSpecLimits.DP_SID, 0, objcntbsldprtvdm.ActualGlobalIndex));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} message SVID1 {2} and SVID2 {3} at protocol index {4}", TestResult.COMPLETE.DeclaredName(), objcntbsldprtvdm, PDSpecLimits.DP_SID, 0, objcntbsldprtvdm.ActualGlobalIndex));
                     }
                     else
                     {
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] check value's of SVID at protocol index {1} ", TestResult.WARN, objcntbsldprtvdm.ActualGlobalIndex));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] check value's of SVID at protocol index {1} ", TestResult.WARN.DeclaredName(), objcntbsldprtvdm.ActualGlobalIndex));
                     }
                     // iStAmsList is advanced only when a response message was found, even if the
                     // DP SID check fails.
@@ -420,11 +420,11 @@ namespace USB_PDModule.USBPD_Rev2
                     rslt = Is_DP_SVID_Available(objcntbsldprtvdm);
                     if (rslt)
                     {
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} message SVID1 {2} and SVID2 {3} at protocol index {4}", TestResult.COMPLETE, objcntbsldprtvdm, PDSpecLimits.DP_SID, 0, objcntbsldprtvdm.ActualGlobalIndex));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} message SVID1 {2} and SVID2 {3} at protocol index {4}", TestResult.COMPLETE.DeclaredName(), objcntbsldprtvdm, PDSpecLimits.DP_SID, 0, objcntbsldprtvdm.ActualGlobalIndex));
                     }
                     else
                     {
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] check value's of SVID at protocol index {1} ", TestResult.WARN, objcntbsldprtvdm.ActualGlobalIndex));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] check value's of SVID at protocol index {1} ", TestResult.WARN.DeclaredName(), objcntbsldprtvdm.ActualGlobalIndex));
                     }
                     objCurentIterationDetail.iStAmsList = discSVIDAmsSeqSOP.AmsIndex;
                 }
@@ -535,7 +535,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (dVbusUpTick < 0)
                     {
                         valTestResult.UpdateTestResult(TestResult.FAIL);
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] VBUS is not in vSafe5V range", TestResult.FAIL));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] VBUS is not in vSafe5V range", TestResult.FAIL.DeclaredName()));
                     }
                     else
                     {
@@ -543,7 +543,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                         double dDelTaTime = firstSourceCapPdMsg.dStartTime - dVbusUpTime;
 
-                        valTestResult.UpdateTestDesc(string.Format("VBUS up time: {0}s and {1} time: {2}s", dVbusUpTime.ToString("#0.###"), MsgType.SrcCapMsg, firstSourceCapPdMsg.dStartTime.ToString("#0.###")));
+                        valTestResult.UpdateTestDesc(string.Format("VBUS up time: {0}s and {1} time: {2}s", dVbusUpTime.ToString("#0.###"), MsgType.SrcCapMsg.DeclaredName(), firstSourceCapPdMsg.dStartTime.ToString("#0.###")));
 
                         rslt = ValidateTimeDiff(valTestResult, 0, PDSpecLimits.tFirstSourceCap_Max * 1000, dDelTaTime, true);
                     }
@@ -596,19 +596,19 @@ namespace USB_PDModule.USBPD_Rev2
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.FAIL);
-                            valTestResult.UpdateTestDesc(string.Format("[{0}] VBUS voltage is not in vSafe5V range", TestResult.FAIL));
+                            valTestResult.UpdateTestDesc(string.Format("[{0}] VBUS voltage is not in vSafe5V range", TestResult.FAIL.DeclaredName()));
                         }
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.FAIL);
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] CC line termination is not in expected range", TestResult.FAIL));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] CC line termination is not in expected range", TestResult.FAIL.DeclaredName()));
                     }
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.FAIL);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] VBUS voltage is not in expected range", TestResult.FAIL));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] VBUS voltage is not in expected range", TestResult.FAIL.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -651,19 +651,19 @@ namespace USB_PDModule.USBPD_Rev2
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.WARN);
-                            valTestResult.UpdateTestDesc(string.Format("[{0}] VBUS voltage is not in vSafe5V range", TestResult.WARN));
+                            valTestResult.UpdateTestDesc(string.Format("[{0}] VBUS voltage is not in vSafe5V range", TestResult.WARN.DeclaredName()));
                         }
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.WARN);
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] CC line termination is not in expected range", TestResult.WARN));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] CC line termination is not in expected range", TestResult.WARN.DeclaredName()));
                     }
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.WARN);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}] VBUS voltage is not in expected range", TestResult.WARN));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}] VBUS voltage is not in expected range", TestResult.WARN.DeclaredName()));
                 }
             }
             catch (Exception ex)

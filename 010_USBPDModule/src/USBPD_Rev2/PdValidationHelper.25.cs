@@ -28,7 +28,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // the voltage and current match, and the rule is still marked found.
                         if (progMinVlt != 5)
                         {
-                            strError += string.Format("Power Rules: {0} failed to set Min voltage to 5V for 15V Prog PDO.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set Min voltage to 5V for 15V Prog PDO.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
                         }
                         // Voltage must equal the expected maximum exactly, since doubles are
@@ -36,7 +36,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // passes when it lies inside the closed range, with both bounds included.
                         if (!(voltage == volt_15VProg && advCurr >= dRndDwnVal_50mA && advCurr <= dRndUpVal_50mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 15V Prog PDO.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set 15V Prog PDO.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
                         }
                         else
@@ -55,12 +55,12 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (progMinVlt != 5)
                         {
-                            strError += string.Format("Power Rules: {0} failed to set Min voltage to 5V for 15V Prog PDO.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set Min voltage to 5V for 15V Prog PDO.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
                         }
                         if (!(voltage == volt_15VProg && advCurr >= dRndDwnVal_50mA && advCurr <= dRndUpVal_50mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 15V Prog PDO.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set 15V Prog PDO.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
                         }
                         else
@@ -96,12 +96,12 @@ namespace USB_PDModule.USBPD_Rev2
                         // independently of the voltage and current check.
                         if (progMinVlt != 5)
                         {
-                            strError += string.Format("Power Rules: {0} failed to set Min voltage to 5V for 20V Prog PDO.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set Min voltage to 5V for 20V Prog PDO.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
                         }
                         if (!(voltage == volt_20VProg && advCurr >= dRndDwnVal_50mA && advCurr <= dRndUpVal_50mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 20V prog PDO.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set 20V prog PDO.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
                         }
                         else
@@ -117,12 +117,12 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (progMinVlt != 5)
                         {
-                            strError += string.Format("Power Rules: {0} failed to set Min voltage to 5V for 20V Prog PDO.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set Min voltage to 5V for 20V Prog PDO.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
                         }
                         if (!(voltage == volt_20VProg && advCurr >= dRndDwnVal_50mA && advCurr <= dRndUpVal_50mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 20V PDO.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set 20V PDO.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
                         }
                         else
@@ -138,12 +138,12 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (progMinVlt != 5)
                         {
-                            strError += string.Format("Power Rules: {0} failed to set Min voltage to 5V for 20V Prog PDO.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set Min voltage to 5V for 20V Prog PDO.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
                         }
                         if (!(voltage == volt_20VProg && advCurr >= dRndDwnVal_50mA && advCurr <= dRndUpVal_50mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 20V PDO.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set 20V PDO.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
                         }
                         else
@@ -176,7 +176,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // failure from any call sticks for the whole run.
                         if (!(voltage == volt_20V && advCurr >= dRndDwnVal_10mA && advCurr <= dRndUpVal_10mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 20V {1} PDO (PDP/20.0).\n", OriginType.Host, PowerSupplyType.Fixed);
+                            strError += string.Format("Power Rules: {0} failed to set 20V {1} PDO (PDP/20.0).\n", OriginType.Host.DeclaredName(), PowerSupplyType.Fixed.DeclaredName());
                             result = TestResult.Fail;
                         }
                         else
@@ -195,7 +195,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (!(voltage == volt_20V && advCurr >= dRndDwnVal_10mA && advCurr <= dRndUpVal_10mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 20V {1} PDO.\n", OriginType.Host, PowerSupplyType.Fixed);
+                            strError += string.Format("Power Rules: {0} failed to set 20V {1} PDO.\n", OriginType.Host.DeclaredName(), PowerSupplyType.Fixed.DeclaredName());
                             result = TestResult.Fail;
                         }
                         else
@@ -227,7 +227,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (!(voltage == volt_15V && advCurr >= dRndDwnVal_10mA && advCurr <= dRndUpVal_10mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 15V {1} PDO (PDP/15.0).\n", OriginType.Host, PowerSupplyType.Fixed);
+                            strError += string.Format("Power Rules: {0} failed to set 15V {1} PDO (PDP/15.0).\n", OriginType.Host.DeclaredName(), PowerSupplyType.Fixed.DeclaredName());
                             result = TestResult.Fail;
                         }
                         else
@@ -243,7 +243,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (!(voltage == volt_15V && advCurr >= dRndDwnVal_10mA && advCurr <= dRndUpVal_10mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 15V {1} PDO.\n", OriginType.Host, PowerSupplyType.Fixed);
+                            strError += string.Format("Power Rules: {0} failed to set 15V {1} PDO.\n", OriginType.Host.DeclaredName(), PowerSupplyType.Fixed.DeclaredName());
                             result = TestResult.Fail;
                         }
                         else
@@ -277,7 +277,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // adds the same single message as a wrong current.
                         if (!(minVltg == volt_15V && voltage == volt_28V && advCurr >= dRndDwnVal_50mA && advCurr <= dRndUpVal_50mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 15-28V AVS APDO.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set 15-28V AVS APDO.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
 
                         }
@@ -308,7 +308,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (!(minVltg == volt_15V && voltage == volt_36V && advCurr >= dRndDwnVal_50mA && advCurr <= dRndUpVal_50mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 15V-36V AVS APDO.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set 15V-36V AVS APDO.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
 
                         }
@@ -339,7 +339,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (!(minVltg == volt_15V && voltage == volt_48V && advCurr >= dRndDwnVal_50mA && advCurr <= dRndUpVal_50mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 15-48V AVS APDO.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set 15-48V AVS APDO.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
 
                         }
@@ -372,7 +372,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (!(voltage == volt_28V && advCurr >= dRndDwnVal_10mA && advCurr <= dRndUpVal_10mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 28V {1} PDO.\n", OriginType.Host, PowerSupplyType.Fixed);
+                            strError += string.Format("Power Rules: {0} failed to set 28V {1} PDO.\n", OriginType.Host.DeclaredName(), PowerSupplyType.Fixed.DeclaredName());
                             result = TestResult.Fail;
 
                         }
@@ -404,7 +404,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (!(voltage == volt_36V && advCurr >= dRndDwnVal_10mA && advCurr <= dRndUpVal_10mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 36V {1} PDO.\n", OriginType.Host, PowerSupplyType.Fixed);
+                            strError += string.Format("Power Rules: {0} failed to set 36V {1} PDO.\n", OriginType.Host.DeclaredName(), PowerSupplyType.Fixed.DeclaredName());
                             result = TestResult.Fail;
 
                         }
@@ -436,7 +436,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (!(voltage == volt_48V && advCurr >= dRndDwnVal_10mA && advCurr <= dRndUpVal_10mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 48V {1} PDO.\n", OriginType.Host, PowerSupplyType.Fixed);
+                            strError += string.Format("Power Rules: {0} failed to set 48V {1} PDO.\n", OriginType.Host.DeclaredName(), PowerSupplyType.Fixed.DeclaredName());
                             result = TestResult.Fail;
 
                         }
@@ -468,7 +468,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (!(voltage == volt_9V && advCurr >= dRndDwnVal_10mA && advCurr <= dRndUpVal_10mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 9V {1} PDO (PDP/9.0).\n", OriginType.Host, PowerSupplyType.Fixed);
+                            strError += string.Format("Power Rules: {0} failed to set 9V {1} PDO (PDP/9.0).\n", OriginType.Host.DeclaredName(), PowerSupplyType.Fixed.DeclaredName());
                             result = TestResult.Fail;
                         }
                         else
@@ -484,7 +484,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (!(voltage == volt_9V && advCurr >= dRndDwnVal_10mA && advCurr <= dRndUpVal_10mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 9V {1} PDO.\n", OriginType.Host, PowerSupplyType.Fixed);
+                            strError += string.Format("Power Rules: {0} failed to set 9V {1} PDO.\n", OriginType.Host.DeclaredName(), PowerSupplyType.Fixed.DeclaredName());
                             result = TestResult.Fail;
                         }
                         else
@@ -513,7 +513,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     if (!(voltage == volt_12V && advCurr >= dRndDwnVal_10mA && advCurr <= dRndUpVal_10mA))
                     {
-                        strError += string.Format("Power Rules: {0} failed to set 12V PDO.\n", OriginType.Host);
+                        strError += string.Format("Power Rules: {0} failed to set 12V PDO.\n", OriginType.Host.DeclaredName());
                         result = TestResult.Fail;
                     }
                     else
@@ -542,7 +542,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (!(voltage == volt_5V && advCurr >= dRndDwnVal_10mA && advCurr <= dRndUpVal_10mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 5V {1} PDO (PDP/5.0).\n", OriginType.Host, PowerSupplyType.Fixed);
+                            strError += string.Format("Power Rules: {0} failed to set 5V {1} PDO (PDP/5.0).\n", OriginType.Host.DeclaredName(), PowerSupplyType.Fixed.DeclaredName());
                             result = TestResult.Fail;
                         }
                         else
@@ -558,7 +558,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         if (!(voltage == volt_5V && advCurr >= dRndDwnVal_10mA && advCurr <= dRndUpVal_10mA))
                         {
-                            strError += string.Format("Power Rules: {0} failed to set 5V {1} PDO.\n", OriginType.Host, PowerSupplyType.Fixed);
+                            strError += string.Format("Power Rules: {0} failed to set 5V {1} PDO.\n", OriginType.Host.DeclaredName(), PowerSupplyType.Fixed.DeclaredName());
                             result = TestResult.Fail;
 
                         }
@@ -626,7 +626,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // Any maximum other than 28, 36 or 48 fails the test without checking the
                         // expected model. An unsupported range is always a failure.
                         default:
-                            strError += string.Format("Power Rules: {0} failed to set AVS APDO voltage based on PDP table in PD3 specification.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set AVS APDO voltage based on PDP table in PD3 specification.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
                             break;
                     }
@@ -652,7 +652,7 @@ namespace USB_PDModule.USBPD_Rev2
                             Validate48VFixedPDO(expPwrRule, obtPwrRule, ref strError, ref result, volt_48V, voltage, advCurr, dRndUpVal_10mA, dRndDwnVal_10mA);
                             break;
                         default:
-                            strError += string.Format("Power Rules: {0} failed to set EPR fixed PDO voltage based on PDP table in PD3 specification.\n", OriginType.Host);
+                            strError += string.Format("Power Rules: {0} failed to set EPR fixed PDO voltage based on PDP table in PD3 specification.\n", OriginType.Host.DeclaredName());
                             result = TestResult.Fail;
                             break;
                     }

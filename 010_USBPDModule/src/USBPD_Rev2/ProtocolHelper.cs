@@ -78,7 +78,7 @@ namespace USB_PDModule.USBPD_Rev2
                 // is looked at.
                 if (SourceCapHasInvariantPDO == null)
                 {
-                    objtestCase.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Source_Cap_Has_Invariant_PDO));
+                    objtestCase.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Source_Cap_Has_Invariant_PDO.DeclaredName()));
                     objtestCase.UpdateTestResult(TestResult.Fail);
                     return (bRetVal = false);
                 }
@@ -125,7 +125,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                     if (currentAMS == null)
                     {
-                        objtestCase.UpdateTestDesc(string.Format("{0} AMS is missing", AMSName.ExplicitContractNegotiationSrcCapMsg));
+                        objtestCase.UpdateTestDesc(string.Format("{0} AMS is missing", AMSName.ExplicitContractNegotiationSrcCapMsg.DeclaredName()));
                         objtestCase.UpdateTestResult(TestResult.Fail);
                         return (bRetVal = false);
                     }
@@ -150,7 +150,7 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         // A null entry at that index fails the test in the same way as a missing
                         // AMS.
-                        objtestCase.UpdateTestDesc(string.Format("check the Initial {0} PD Message is missing", MsgType.Source_Cap));
+                        objtestCase.UpdateTestDesc(string.Format("check the Initial {0} PD Message is missing", MsgType.Source_Cap.DeclaredName()));
                         objtestCase.UpdateTestResult(TestResult.Fail);
                         return (bRetVal = false);
                     }

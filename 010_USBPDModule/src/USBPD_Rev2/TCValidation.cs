@@ -32,7 +32,7 @@ namespace USB_PDModule.USBPD_Rev2
                     ValidationDetails valConditions;
                     if (TCDetails.TryGetValue(en, out valConditions))
                     {
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("###Test condition validation: Test Case {0}", en));
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("###Test condition validation: Test Case {0}", en.DeclaredName()));
                         // Each step's assertion count is the number of child results in that step.
                         for (int testStep = 0; testStep < testRes.TestList.Count; testStep++)
                         {

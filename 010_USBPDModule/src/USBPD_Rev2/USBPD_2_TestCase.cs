@@ -515,15 +515,15 @@ namespace USB_PDModule.USBPD_Rev2
         {
             try
             {
-                if (items.ToString().Contains("Min"))
+                if (items.DeclaredName().Contains("Min"))
                 {
                     ModeDet.VconnLev = VconnVoltage.Vconn_Min;
                 }
-                else if (items.ToString().Contains("Mid"))
+                else if (items.DeclaredName().Contains("Mid"))
                 {
                     ModeDet.VconnLev = VconnVoltage.Vconn_Mid;
                 }
-                else if (items.ToString().Contains("Max"))
+                else if (items.DeclaredName().Contains("Max"))
                 {
                     ModeDet.VconnLev = VconnVoltage.Vconn_Mid;
                 }
@@ -531,9 +531,9 @@ namespace USB_PDModule.USBPD_Rev2
 
                 // The revision is set only for names containing "Rev3" or "Rev2". Names such as
                 // Src_PD3 contain neither and get UnKnown.
-                if (items.ToString().Contains("Rev3"))
+                if (items.DeclaredName().Contains("Rev3"))
                     ModeDet.rev = PD_Spec_Revision.R3_0;
-                else if (items.ToString().Contains("Rev2"))
+                else if (items.DeclaredName().Contains("Rev2"))
                     ModeDet.rev = PD_Spec_Revision.R2_0;
                 else
                 {
@@ -541,9 +541,9 @@ namespace USB_PDModule.USBPD_Rev2
                 }
                 // If a name contains both "Src" and "Snk", Sink wins because it is checked second.
                 // A name with neither leaves TstPwrRle unchanged.
-                if (items.ToString().Contains("Src"))
+                if (items.DeclaredName().Contains("Src"))
                     ModeDet.TstPwrRle = TesterPowerRole.Source;
-                if (items.ToString().Contains("Snk"))
+                if (items.DeclaredName().Contains("Snk"))
                     ModeDet.TstPwrRle = TesterPowerRole.Sink;
             }
             catch (Exception ex)
@@ -894,7 +894,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (m_ObjConfHelp.ResetConsolidatedMsgLst)
                 {
                     m_ObjConfHelp.MessageGroup_Consolidated.msgList.Clear();
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebLog, $"Reset consolidated for {ObjTestCaseDetails.TestCaseEnum}");
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebLog, $"Reset consolidated for {ObjTestCaseDetails.TestCaseEnum.DeclaredName()}");
                 }
                 for (int iMsgInd = 0; iMsgInd < m_ObjConfHelp.MessageGroup_AfterPDC.msgList.Count; iMsgInd++)
                 {
@@ -1084,7 +1084,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (m_ObjConfHelp.ResetConsolidatedMsgLst)
                 {
                     m_ObjConfHelp.MessageGroup_Consolidated.msgList.Clear();
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebLog, $"Reset consolidated for {ObjTestCaseDetails.TestCaseEnum}");
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebLog, $"Reset consolidated for {ObjTestCaseDetails.TestCaseEnum.DeclaredName()}");
                 }
                 for (int iMsgInd = 0; iMsgInd < m_ObjConfHelp.MessageGroup_AfterPDC.msgList.Count; iMsgInd++)
                 {
@@ -1468,7 +1468,7 @@ namespace USB_PDModule.USBPD_Rev2
                         }
 
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLogMethod
-                            , $"{objTestCaseDetails.TestCaseEnum}Expected TestCondition:{otherTestConditionStr} and Configured TestCondition:{configuredTestConditionStr}");
+                            , $"{objTestCaseDetails.TestCaseEnum.DeclaredName()}Expected TestCondition:{otherTestConditionStr} and Configured TestCondition:{configuredTestConditionStr}");
 
                         // Only the first matching configured entry is linked to this captured
                         // condition. Later entries with the same name wait for a later captured

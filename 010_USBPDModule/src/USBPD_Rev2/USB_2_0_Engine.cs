@@ -138,7 +138,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         {
                                             // PD2 app mode is run with PD3 test cases. In EPR test cases need to be updated as not applicable
                                             testObj.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
-                                            testObj.TestResultObject.UpdateTestDesc(string.Format("Use the {0} to run this test case", TestCable.EPRcable), -1);
+                                            testObj.TestResultObject.UpdateTestDesc(string.Format("Use the {0} to run this test case", TestCable.EPRcable.DeclaredName()), -1);
                                             continue;       // No need to execution the test case in non EPR mode
                                         }
                                     }
@@ -331,7 +331,7 @@ namespace USB_PDModule.USBPD_Rev2
                     "Overall time {1} - {2} \n" +
                     "Config time {3} - {4} \n" +
                     "Validate time {5} - {6}\n" +
-                    "------------------------------------------------------------------------------------------------", testObj.TestCaseEnum, testId, endTime, preConfigureTime,
+                    "------------------------------------------------------------------------------------------------", testObj.TestCaseEnum.DeclaredName(), testId, endTime, preConfigureTime,
                         ConfigureTime, validateTime, afterValidateTime));
                  
             }
@@ -755,7 +755,7 @@ namespace USB_PDModule.USBPD_Rev2
                     tstRes = ModuleHelper.TestCaseList.Find(x => x.TestCaseEnum == tc);
                     // The lookup result on the line above is overwritten. With no test object
                     // given, a new EPR_Protocol_4_4_0 entry is always used.
-                    tstRes = new TestCaseDetails(tc, tc.ToString() ?? "", TestGroup.PowerTestCases, null, "10");
+                    tstRes = new TestCaseDetails(tc, tc.DeclaredName() ?? "", TestGroup.PowerTestCases, null, "10");
                     tstRes.IsSelected = true;
                 }
                 else
@@ -862,7 +862,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (tstRes == null)
                 {
                     tstRes = ModuleHelper.TestCaseList.Find(x => x.TestCaseEnum == tc);
-                    tstRes = new TestCaseDetails(tc, tc.ToString() ?? "", TestGroup.PowerTestCases, null, "10");
+                    tstRes = new TestCaseDetails(tc, tc.DeclaredName() ?? "", TestGroup.PowerTestCases, null, "10");
                     tstRes.IsSelected = true;
                 }
                 else
@@ -1084,7 +1084,7 @@ namespace USB_PDModule.USBPD_Rev2
             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Testing, "HSADC Thread State : (" + m_ObjCommhelper.StrmServ.HSADCState.ToString() + ")", DebLogIdentifier.DbgUI);
             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Testing, "QD Thread State : (" + m_ObjCommhelper.StrmServ.QDDataState.ToString() + ")", DebLogIdentifier.DbgUI);
             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Testing, "", DebLogIdentifier.DbgUI);
-            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Testing, DateTime.Now.ToLongTimeString().PadRight(12, ' ') + " | Test Name(Stop): " + testObj.TestCaseEnum.ToString(), DebLogIdentifier.DbgUI);
+            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Testing, DateTime.Now.ToLongTimeString().PadRight(12, ' ') + " | Test Name(Stop): " + testObj.TestCaseEnum.DeclaredName(), DebLogIdentifier.DbgUI);
             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Testing, "---------------------------------------------------------------------------------------------------------", DebLogIdentifier.DbgUI);
             ModuleHelper.HandleMemoryLeak();
         }
@@ -1845,7 +1845,7 @@ namespace USB_PDModule.USBPD_Rev2
                 if (ObjTestCaseDetails.TestResultObject.TestResult != TestResult.NotApplicable)
                 {
                     StringBuilder AnalyzerSignalProimity = new StringBuilder();
-                    AnalyzerSignalProimity.Append($"{FWAppObj.FWHost.AppdModePD.DeclaredName()} -> {ModuleHelper.PresentExecuTestEnum}");
+                    AnalyzerSignalProimity.Append($"{FWAppObj.FWHost.AppdModePD.DeclaredName()} -> {ModuleHelper.PresentExecuTestEnum.DeclaredName()}");
                     m_objValidationhelper.objHelper.CheckPacket_SignalDetails(ObjTestCaseDetails.TestResultObject, AnalyzerSignalProimity);
                     //   Update signals Proximity to current test result
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Testing, $"Packet and signal mapping list {AnalyzerSignalProimity}", DebLogIdentifier.DbgUI);
@@ -2016,7 +2016,7 @@ namespace USB_PDModule.USBPD_Rev2
                 // not changed.
                 if (mainTstObj.TestResultObject.TestResult != TestResult.NA)
                 {
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"{PDValidationHelper.m_IncompleteErrDesc} Test result is {mainTstObj.TestResultObject.TestResult} when entering post validate method", DebLogIdentifier.DbgUI);
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"{PDValidationHelper.m_IncompleteErrDesc} Test result is {mainTstObj.TestResultObject.TestResult.DeclaredName()} when entering post validate method", DebLogIdentifier.DbgUI);
                 }
 
                 // -1 means "no list". Demo boards never supply bring-up results, so only
@@ -2872,7 +2872,7 @@ namespace USB_PDModule.USBPD_Rev2
                     "Config time {3} - {4} \n" +
                     "Validate time {5} - {6} \n" +
                     "------------------------------------------------------------------------------------------------",
-                    testObj.TestCaseEnum, testId, endTime, preConfigureTime,
+                    testObj.TestCaseEnum.DeclaredName(), testId, endTime, preConfigureTime,
                         ConfigureTime, validateTime, afterValidateTime));
             }
             catch (Exception ex)

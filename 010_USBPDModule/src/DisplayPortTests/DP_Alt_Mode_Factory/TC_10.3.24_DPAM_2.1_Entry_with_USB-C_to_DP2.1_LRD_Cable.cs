@@ -26,15 +26,15 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 // and returns false, so configuration does not continue.
                 if (deviceType != DP_Alt_Mode_Device_Type.UFP_U && deviceType != DP_Alt_Mode_Device_Type.BOTH)
                 {
-                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Alt_Mode_Device_Type - {deviceType}");
+                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Alt_Mode_Device_Type - {deviceType.DeclaredName()}");
                 }
                 else if (dpCapability != SOP_DP_Capability.SOP && dpCapability != SOP_DP_Capability.SOP_SOP1)
                 {
-                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Capability - {dpCapability}");
+                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Capability - {dpCapability.DeclaredName()}");
                 }
                 else if (dpamVersion != DPAM_Version.VER2_1)
                 {
-                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Version - {dpamVersion}");
+                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Version - {dpamVersion.DeclaredName()}");
                 }
 
                 // Base pre-configuration runs only after all three applicability checks pass. An
@@ -92,19 +92,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     var msgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
 
                     PDTestResult valTestResult_TvbusCapOn = new PDTestResult("tVBUSOn and tFirstSourceCap check");
-                    PDTestResult valTestResult_DiscIDSOP1 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Identity} check", "");
+                    PDTestResult valTestResult_DiscIDSOP1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
                     PDTestResult valPDCSopCheck = new PDTestResult("Explicit PD Contract check");
-                    PDTestResult valActiveCable = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Identity} Header and Active Cable VDO check");
-                    PDTestResult valDiscIDSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check");
-                    PDTestResult valDiscSVIDSOP1 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.DiscoverSVIDs} check");
-                    PDTestResult valDiscModeSOP1 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Modes} check");
-                    PDTestResult valDiscSVIDSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DiscoverSVIDs} check");
-                    PDTestResult valDiscModeSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Modes} check");
-                    PDTestResult valEnterModeSOP1_Sop2 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Enter_Mode} check");
-                    PDTestResult valDPConfigure_SOP1_SOP2 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.DisplayPort_Configure} check");
-                    PDTestResult valEnterMode_SOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Enter_Mode} check");
-                    PDTestResult valDPStatusSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DisplayPort_Status} check");
-                    PDTestResult valDPConfigSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DisplayPort_Configure} check");
+                    PDTestResult valActiveCable = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} Header and Active Cable VDO check");
+                    PDTestResult valDiscIDSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check");
+                    PDTestResult valDiscSVIDSOP1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.DiscoverSVIDs.DeclaredName()} check");
+                    PDTestResult valDiscModeSOP1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Modes.DeclaredName()} check");
+                    PDTestResult valDiscSVIDSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DiscoverSVIDs.DeclaredName()} check");
+                    PDTestResult valDiscModeSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Modes.DeclaredName()} check");
+                    PDTestResult valEnterModeSOP1_Sop2 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Enter_Mode.DeclaredName()} check");
+                    PDTestResult valDPConfigure_SOP1_SOP2 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.DisplayPort_Configure.DeclaredName()} check");
+                    PDTestResult valEnterMode_SOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Enter_Mode.DeclaredName()} check");
+                    PDTestResult valDPStatusSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DisplayPort_Status.DeclaredName()} check");
+                    PDTestResult valDPConfigSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DisplayPort_Configure.DeclaredName()} check");
 
                     // iOccurrenceIndex stays 0 and is passed to every check. Only iOccurance
                     // changes between PD modes.
@@ -266,8 +266,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // Pass is recorded before the header and VDO field checks that follow. Those
                     // checks then add their own results to the same valTestResult.
                     valTestResult.UpdateTestResult(TestResult.Pass);
-                    valTestResult.UpdateTestDesc($"[{TestResult.Pass}]{OriginType.DUT} responded for {SOP_TYPE.SOP1}" +
-                        $"{VDM_CMD.Discover_Identity} message with {dPPDMsg.vdmCmdType}..{SelvaDex.UsbPDHelper.PacketDesc }{dPPDMsg.ActualGlobalIndex}", -1, false);
+                    valTestResult.UpdateTestDesc($"[{TestResult.Pass.DeclaredName()}]{OriginType.DUT.DeclaredName()} responded for {SOP_TYPE.SOP1.DeclaredName()}" +
+                        $"{VDM_CMD.Discover_Identity.DeclaredName()} message with {dPPDMsg.vdmCmdType.DeclaredName()}..{SelvaDex.UsbPDHelper.PacketDesc }{dPPDMsg.ActualGlobalIndex}", -1, false);
 
                     VDMFieldsDataModel objVDMFieldsDataModel = new VDMFieldsDataModel()
                     {
@@ -487,15 +487,15 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         if (element.DecValue == expValue)
                         {
                             valTestResult.UpdateTestResult(TestResult.Pass);
-                            desc = TestResult.Pass.ToString();
+                            desc = TestResult.Pass.DeclaredName();
                         }
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.Fail);
-                            desc = TestResult.Fail.ToString();
+                            desc = TestResult.Fail.DeclaredName();
                         }
 
-                        valTestResult.UpdateTestDesc($"[{desc}] {element.PdoType} value Exp:{expValue} and Obt:{element.ParamValue}. {SelvaDex.UsbPDHelper.PacketDesc} {discIdRespPdMsg.ActualGlobalIndex}");
+                        valTestResult.UpdateTestDesc($"[{desc}] {element.PdoType.DeclaredName()} value Exp:{expValue} and Obt:{element.ParamValue}. {SelvaDex.UsbPDHelper.PacketDesc} {discIdRespPdMsg.ActualGlobalIndex}");
                         break;
                     }
 
@@ -504,7 +504,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     if (element == null)
                     {
                         valTestResult.UpdateTestResult(TestResult.Fail);
-                        valTestResult.UpdateTestDesc($"[{desc}] {element.PdoType} is missing in DFP VDO within the {discIdRespPdMsg.vdmCmd} {discIdRespPdMsg.vdmCmdType} message. {SelvaDex.UsbPDHelper.PacketDesc} {discIdRespPdMsg.ActualGlobalIndex}");
+                        valTestResult.UpdateTestDesc($"[{desc}] {element.PdoType.DeclaredName()} is missing in DFP VDO within the {discIdRespPdMsg.vdmCmd.DeclaredName()} {discIdRespPdMsg.vdmCmdType.DeclaredName()} message. {SelvaDex.UsbPDHelper.PacketDesc} {discIdRespPdMsg.ActualGlobalIndex}");
                         continue;
                     }
                 }
@@ -595,13 +595,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     {
                         // On success only the description is updated. The pass or fail state is
                         // left as Validate_Alt_Mode_Sequence set it.
-                        valDiscSVIDSOP1.UpdateTestDesc($"[{TestResult.Pass}] {dpEnterExitPdMsg} message SVID1 {PDSpecLimits.DP_SID} and SVID2 {0} at protocol index {dpEnterExitPdMsg.ActualGlobalIndex}");
+                        valDiscSVIDSOP1.UpdateTestDesc($"[{TestResult.Pass.DeclaredName()}] {dpEnterExitPdMsg} message SVID1 {PDSpecLimits.DP_SID} and SVID2 {0} at protocol index {dpEnterExitPdMsg.ActualGlobalIndex}");
                     }
                     else
                     {
                         valDiscSVIDSOP1.UpdateTestResult(TestResult.Fail);
-                        valDiscSVIDSOP1.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.DUT} failed to set the DP_SVID (0xFF01) in " +
-                            $"{VDM_CMD.DiscoverSVIDs} ACK PD Message.{UsbPDHelper.PacketDesc}{dpEnterExitPdMsg?.ActualGlobalIndex}");
+                        valDiscSVIDSOP1.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.DUT.DeclaredName()} failed to set the DP_SVID (0xFF01) in " +
+                            $"{VDM_CMD.DiscoverSVIDs.DeclaredName()} ACK PD Message.{UsbPDHelper.PacketDesc}{dpEnterExitPdMsg?.ActualGlobalIndex}");
                     }
                 }
             }

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using USB_PDModule.USBPD_Rev2;
+using AppFrameWork;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 {
@@ -74,31 +75,31 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                 else
                                 {
                                     ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.Skip);
-                                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.UUT_DP_Device_Type, enuDeviceType), LogAlert: false);
+                                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.UUT_DP_Device_Type.DeclaredName(), enuDeviceType?.DeclaredName()), LogAlert: false);
                                 }
                             }
                             else
                             {
                                 ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.Skip);
-                                ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.UUT_Support_DR_Swap, enuDRSwapSupport), LogAlert: false);
+                                ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.UUT_Support_DR_Swap.DeclaredName(), enuDRSwapSupport.DeclaredName()), LogAlert: false);
                             }
                         }
                         else
                         {
                             ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.Skip);
-                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.UUT_DPAM_Version, enuDPAM_Ver), LogAlert: false);
+                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.UUT_DPAM_Version.DeclaredName(), enuDPAM_Ver.DeclaredName()), LogAlert: false);
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.Skip);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.UUT_SOP_Type_DP_Capability, enuSOP_DP_Cap), LogAlert: false);
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.UUT_SOP_Type_DP_Capability.DeclaredName(), enuSOP_DP_Cap.DeclaredName()), LogAlert: false);
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.Skip);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.UUT_DP_Capability, enuDPAMDevictType), LogAlert: false);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0}: {1}", USB_PD_Module_C2_Enums.UUT_DP_Capability.DeclaredName(), enuDPAMDevictType.DeclaredName()), LogAlert: false);
                 }
             }
             catch (Exception ex)
@@ -149,20 +150,20 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     string strCableNature = bIsActiveCable ? "Active" : "Passive";
                     TestCaseHelper.PDTestResult valModeSeq = new TestCaseHelper.PDTestResult("PD3 Mode", "");
                     TestCaseHelper.PDTestResult valInitialPDC = new TestCaseHelper.PDTestResult("tVBUSOn and tFirstSourceCap check", "");
-                    TestCaseHelper.PDTestResult valSOP1Disc = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1_Packet, VDM_CMD.Discover_Identity), "");
+                    TestCaseHelper.PDTestResult valSOP1Disc = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1_Packet.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()), "");
                     TestCaseHelper.PDTestResult valExpPDC = new TestCaseHelper.PDTestResult("Explicit PD Contract check", "");
-                    TestCaseHelper.PDTestResult valMuxConfig = new TestCaseHelper.PDTestResult(string.Format("{0} {1} USB-C to DP2.1 {2} Cable check", SOP_TYPE.SOP1_Packet, VDM_CMD.Discover_SVIDs, strCableNature), "");
-                    TestCaseHelper.PDTestResult valDPStatus = new TestCaseHelper.PDTestResult(string.Format("{0} {1} USB-C to DP2.1 {2} Cable check", SOP_TYPE.SOP1_Packet, VDM_CMD.Discover_Modes, strCableNature), "");
-                    TestCaseHelper.PDTestResult valDRSwap = new TestCaseHelper.PDTestResult(string.Format("{0} {1} message check.", OriginType.UUT, MsgType.DR_Swap), "");
-                    TestCaseHelper.PDTestResult valDiscRProp = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP_Packet, VDM_CMD.Discover_Identity), "");
-                    TestCaseHelper.PDTestResult valDiscSVID = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP_Packet, VDM_CMD.Discover_SVIDs), "");
-                    TestCaseHelper.PDTestResult valDisMode = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP_Packet, VDM_CMD.Discover_Modes), "");
-                    TestCaseHelper.PDTestResult valEnterMode = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1_Packet, VDM_CMD.Enter_Mode), "");
-                    TestCaseHelper.PDTestResult valDPStatusSOP = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1_Packet, VDM_CMD.Display_Port_Configure), "");
-                    TestCaseHelper.PDTestResult valMuxConfigSOP = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP_Packet, VDM_CMD.Enter_Mode), "");
-                    TestCaseHelper.PDTestResult valDPStatusUpdSOP = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP_Packet, VDM_CMD.Display_Port_Status_Update), "");
-                    TestCaseHelper.PDTestResult valDPConfigSOP = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP_Packet, VDM_CMD.Display_Port_Configure), "");
-                    TestCaseHelper.PDTestResult valAttention = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check.", SOP_TYPE.SOP_Packet, VDM_CMD.Attention), "");
+                    TestCaseHelper.PDTestResult valMuxConfig = new TestCaseHelper.PDTestResult(string.Format("{0} {1} USB-C to DP2.1 {2} Cable check", SOP_TYPE.SOP1_Packet.DeclaredName(), VDM_CMD.Discover_SVIDs.DeclaredName(), strCableNature), "");
+                    TestCaseHelper.PDTestResult valDPStatus = new TestCaseHelper.PDTestResult(string.Format("{0} {1} USB-C to DP2.1 {2} Cable check", SOP_TYPE.SOP1_Packet.DeclaredName(), VDM_CMD.Discover_Modes.DeclaredName(), strCableNature), "");
+                    TestCaseHelper.PDTestResult valDRSwap = new TestCaseHelper.PDTestResult(string.Format("{0} {1} message check.", OriginType.UUT.DeclaredName(), MsgType.DR_Swap.DeclaredName()), "");
+                    TestCaseHelper.PDTestResult valDiscRProp = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP_Packet.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()), "");
+                    TestCaseHelper.PDTestResult valDiscSVID = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP_Packet.DeclaredName(), VDM_CMD.Discover_SVIDs.DeclaredName()), "");
+                    TestCaseHelper.PDTestResult valDisMode = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP_Packet.DeclaredName(), VDM_CMD.Discover_Modes.DeclaredName()), "");
+                    TestCaseHelper.PDTestResult valEnterMode = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1_Packet.DeclaredName(), VDM_CMD.Enter_Mode.DeclaredName()), "");
+                    TestCaseHelper.PDTestResult valDPStatusSOP = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1_Packet.DeclaredName(), VDM_CMD.Display_Port_Configure.DeclaredName()), "");
+                    TestCaseHelper.PDTestResult valMuxConfigSOP = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP_Packet.DeclaredName(), VDM_CMD.Enter_Mode.DeclaredName()), "");
+                    TestCaseHelper.PDTestResult valDPStatusUpdSOP = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP_Packet.DeclaredName(), VDM_CMD.Display_Port_Status_Update.DeclaredName()), "");
+                    TestCaseHelper.PDTestResult valDPConfigSOP = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP_Packet.DeclaredName(), VDM_CMD.Display_Port_Configure.DeclaredName()), "");
+                    TestCaseHelper.PDTestResult valAttention = new TestCaseHelper.PDTestResult(string.Format("{0} {1} check.", SOP_TYPE.SOP_Packet.DeclaredName(), VDM_CMD.Attention.DeclaredName()), "");
                     List<AtomicMessageSequence> lstTSTRAMSList = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     List<PDMessage> arrMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     int iStartIndex = -1;
@@ -400,7 +401,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 else
                 {
                     valDr_Swap_Sequence.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
-                    valDr_Swap_Sequence.UpdateTestDesc(string.Format("{0} failed to send the {1} AMS.", OriginType.Tester, AMSName.DR_Swap), LogAlert: false);
+                    valDr_Swap_Sequence.UpdateTestDesc(string.Format("{0} failed to send the {1} AMS.", OriginType.Tester.DeclaredName(), AMSName.DR_Swap.DeclaredName()), LogAlert: false);
                 }
             }
             catch (Exception ex)
@@ -502,7 +503,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         {
                             valDiscModeSOP.UpdateTestResult(AppFrameWork.TestResult.Fail);
                             // The message reports the packet index of the Discover_SVIDs ACK.
-                            valDiscModeSOP.UpdateTestDesc(string.Format("{0} not initiated SVID {1} at protocol index {2}", OriginType.UUT, PDSpecLimits.DP_SID, resPDMsgDiscSVID.ActualGlobalIndex), LogAlert: false);
+                            valDiscModeSOP.UpdateTestDesc(string.Format("{0} not initiated SVID {1} at protocol index {2}", OriginType.UUT.DeclaredName(), PDSpecLimits.DP_SID, resPDMsgDiscSVID.ActualGlobalIndex), LogAlert: false);
                         }
                     }
                 }
@@ -562,7 +563,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                         if (index < 0)
                                         {
                                             bRetVal = false;
-                                            valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} for {2} {3}. {4} {5}", OriginType.UUT, MsgType.GoodCRC, curPDMsg.vdmCmd, curPDMsg.vdmCmdType, SelvaDex.UsbPDHelper.PacketDesc, curPDMsg.ActualGlobalIndex), LogAlert: false);
+                                            valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} for {2} {3}. {4} {5}", OriginType.UUT.DeclaredName(), MsgType.GoodCRC.DeclaredName(), curPDMsg.vdmCmd.DeclaredName(), curPDMsg.vdmCmdType.DeclaredName(), SelvaDex.UsbPDHelper.PacketDesc, curPDMsg.ActualGlobalIndex), LogAlert: false);
                                             valTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                         }
                                         else
@@ -570,33 +571,33 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                             bRetVal = true;
                                             ObjValHelp.T_VDMReceiverResponse_Validation(valTestResult, pdObj, curPDMsg);
                                             valTestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                                            valTestResult.UpdateTestDesc(string.Format("{0} respond {1} for {2} PD Message.{3} {4}", OriginType.Tester, curPDMsg.vdmCmdType, VDM_CMD.Discover_Identity, SelvaDex.UsbPDHelper.PacketDesc, curPDMsg.ActualGlobalIndex), LogAlert: false);
+                                            valTestResult.UpdateTestDesc(string.Format("{0} respond {1} for {2} PD Message.{3} {4}", OriginType.Tester.DeclaredName(), curPDMsg.vdmCmdType.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName(), SelvaDex.UsbPDHelper.PacketDesc, curPDMsg.ActualGlobalIndex), LogAlert: false);
                                         }
                                     }
                                     else
                                     {
                                         bRetVal = false;
                                         valTestResult.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
-                                        valTestResult.UpdateTestDesc(string.Format("Kindly check the response for {0} PD Message.{1} {2}", VDM_CMD.Discover_Identity, SelvaDex.UsbPDHelper.PacketDesc, pdObj.ActualGlobalIndex), LogAlert: false);
+                                        valTestResult.UpdateTestDesc(string.Format("Kindly check the response for {0} PD Message.{1} {2}", VDM_CMD.Discover_Identity.DeclaredName(), SelvaDex.UsbPDHelper.PacketDesc, pdObj.ActualGlobalIndex), LogAlert: false);
                                     }
                                 }
                                 else
                                 {
                                     bRetVal = false;
                                     valTestResult.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
-                                    valTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} PD Message.{2} {3}", OriginType.Tester, VDM_CMD.Discover_Identity, SelvaDex.UsbPDHelper.PacketDesc, pdObj.ActualGlobalIndex), LogAlert: false);
+                                    valTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} PD Message.{2} {3}", OriginType.Tester.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName(), SelvaDex.UsbPDHelper.PacketDesc, pdObj.ActualGlobalIndex), LogAlert: false);
                                 }
                             }
                             else
                             {
                                 bRetVal = false;
                                 valTestResult.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
-                                valTestResult.UpdateTestDesc(string.Format("{0} failed to respond for {1} PD Message.{2} {3}", OriginType.Tester, VDM_CMD.Discover_Identity, SelvaDex.UsbPDHelper.PacketDesc, pdObj.ActualGlobalIndex), LogAlert: false);
+                                valTestResult.UpdateTestDesc(string.Format("{0} failed to respond for {1} PD Message.{2} {3}", OriginType.Tester.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName(), SelvaDex.UsbPDHelper.PacketDesc, pdObj.ActualGlobalIndex), LogAlert: false);
                             }
                         }
                         else
                         {
-                            valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} for {2}. {3} {4}", OriginType.Tester, MsgType.GoodCRC, pdObj.vdmCmd, SelvaDex.UsbPDHelper.PacketDesc, pdObj.ActualGlobalIndex), LogAlert: false);
+                            valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} for {2}. {3} {4}", OriginType.Tester.DeclaredName(), MsgType.GoodCRC.DeclaredName(), pdObj.vdmCmd.DeclaredName(), SelvaDex.UsbPDHelper.PacketDesc, pdObj.ActualGlobalIndex), LogAlert: false);
                             valTestResult.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
                             bRetVal = false;
                         }

@@ -53,13 +53,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Skip);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {m_UUTSopDP_Capability} ");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {m_UUTSopDP_Capability.DeclaredName()} ");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Skip);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {m_UUTDPAlt_Mode_Device_Type} ");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {m_UUTDPAlt_Mode_Device_Type.DeclaredName()} ");
                 }
             }
             catch (Exception ex) { PDValidationHelper.LogExceptionIntoDebugLogger(ex); }
@@ -96,7 +96,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 for (int i = 0; i < dictPDModeIndex.Count; i++)
                 {
                     PDTestResult subTest = new PDTestResult("PD3 Mode", "");
-                    PDTestResult valTestResult = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Enter_Mode} check", "");
+                    PDTestResult valTestResult = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Enter_Mode.DeclaredName()} check", "");
                     var lstAMSSeq = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     var totalMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     int iStartInd = -1;
@@ -180,7 +180,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                         {
                                             if (rxMsg.vdmCmdType == VDM_CMD_Type.ACK)
                                             {
-                                                valTestResult.UpdateTestDesc($"[{TestResult.Pass}] {OriginType.UUT} responded with {rxMsg.vdmCmdType} for {VDM_CMD.Enter_Mode} PD Message.{UsbPDHelper.PacketDesc} {rxMsg.ActualGlobalIndex}");
+                                                valTestResult.UpdateTestDesc($"[{TestResult.Pass.DeclaredName()}] {OriginType.UUT.DeclaredName()} responded with {rxMsg.vdmCmdType.DeclaredName()} for {VDM_CMD.Enter_Mode.DeclaredName()} PD Message.{UsbPDHelper.PacketDesc} {rxMsg.ActualGlobalIndex}");
                                                 ObjValHelp.T_VDMEnterMode_Validation(valTestResult, GCRCRx, rxMsg);
                                                 ObjValHelp.Validate_UUT_DiscMode_EnterMode_DPSVID(valTestResult, rxMsg);
                                                 // The header is decoded again to read the object
@@ -192,12 +192,12 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                 {
                                                     if ((int)ele.DecValue == 1)
                                                     {
-                                                        valTestResult.UpdateTestDesc($"[{TestResult.Pass}] {rxMsg} message {PDOEnum.NumberofDataObjects} Exp: 1 Obt:{ele.DecValue} at protocol index {rxMsg.ActualGlobalIndex}");
+                                                        valTestResult.UpdateTestDesc($"[{TestResult.Pass.DeclaredName()}] {rxMsg} message {PDOEnum.NumberofDataObjects.DeclaredName()} Exp: 1 Obt:{ele.DecValue} at protocol index {rxMsg.ActualGlobalIndex}");
                                                     }
                                                     else
                                                     {
                                                         valTestResult.UpdateTestResult(TestResult.Fail);
-                                                        valTestResult.UpdateTestDesc($"[{TestResult.Fail}] check value of {ele.DecValue} at protocol index {rxMsg.ActualGlobalIndex} ");
+                                                        valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] check value of {ele.DecValue} at protocol index {rxMsg.ActualGlobalIndex} ");
                                                     }
                                                 }
                                                 else
@@ -205,54 +205,54 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                     // Reported as Exception because a missing field
                                                     // points to a decode problem, not to UUT behaviour.
                                                     valTestResult.UpdateTestResult(TestResult.Exception);
-                                                    valTestResult.UpdateTestDesc($"[{TestResult.Exception}] Number of Data Object field is missing");
+                                                    valTestResult.UpdateTestDesc($"[{TestResult.Exception.DeclaredName()}] Number of Data Object field is missing");
                                                 }
                                             }
                                             else if (rxMsg.vdmCmdType == VDM_CMD_Type.NAK || rxMsg.vdmCmdType == VDM_CMD_Type.Busy)
                                             {
                                                 valTestResult.UpdateTestResult(TestResult.Fail);
-                                                valTestResult.UpdateTestDesc($"{OriginType.UUT} responded with {rxMsg.vdmCmdType} for {VDM_CMD.Enter_Mode} PD Message.{UsbPDHelper.PacketDesc} {rxMsg.ActualGlobalIndex}");
+                                                valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} responded with {rxMsg.vdmCmdType.DeclaredName()} for {VDM_CMD.Enter_Mode.DeclaredName()} PD Message.{UsbPDHelper.PacketDesc} {rxMsg.ActualGlobalIndex}");
                                             }
                                             else
                                             {
                                                 valTestResult.UpdateTestResult(TestResult.Fail);
-                                                valTestResult.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.UUT} responded with {rxMsg.vdmCmdType} for {VDM_CMD.Enter_Mode} PD Message.{UsbPDHelper.PacketDesc} {txMsg.ActualGlobalIndex}");
+                                                valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.UUT.DeclaredName()} responded with {rxMsg.vdmCmdType.DeclaredName()} for {VDM_CMD.Enter_Mode.DeclaredName()} PD Message.{UsbPDHelper.PacketDesc} {txMsg.ActualGlobalIndex}");
                                             }
                                         }
                                         else
                                         {
                                             valTestResult.UpdateTestResult(TestResult.Fail);
-                                            valTestResult.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.UUT} failed to respond for {VDM_CMD.Enter_Mode} PD Message.{UsbPDHelper.PacketDesc} {txMsg.ActualGlobalIndex}");
+                                            valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to respond for {VDM_CMD.Enter_Mode.DeclaredName()} PD Message.{UsbPDHelper.PacketDesc} {txMsg.ActualGlobalIndex}");
                                         }
                                     }
                                     else
                                     {
                                         valTestResult.UpdateTestResult(TestResult.Fail);
-                                        valTestResult.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.UUT} failed to respond for {VDM_CMD.Enter_Mode} PD Message.{UsbPDHelper.PacketDesc}{txMsg.ActualGlobalIndex}");
+                                        valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to respond for {VDM_CMD.Enter_Mode.DeclaredName()} PD Message.{UsbPDHelper.PacketDesc}{txMsg.ActualGlobalIndex}");
                                     }
                                 }
                                 else
                                 {
                                     valTestResult.UpdateTestResult(TestResult.Fail);
-                                    valTestResult.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.UUT} failed to respond for {txMsg.vdmCmd} PD Message.{UsbPDHelper.PacketDesc} {txMsg.ActualGlobalIndex}");
+                                    valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to respond for {txMsg.vdmCmd.DeclaredName()} PD Message.{UsbPDHelper.PacketDesc} {txMsg.ActualGlobalIndex}");
                                 }
                             }
                             else
                             {
-                                valTestResult.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.UUT} failed to send {MsgType.GoodCRC}. {UsbPDHelper.PacketDesc}{txMsg.ActualGlobalIndex}");
+                                valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to send {MsgType.GoodCRC.DeclaredName()}. {UsbPDHelper.PacketDesc}{txMsg.ActualGlobalIndex}");
                                 valTestResult.UpdateTestResult(TestResult.Fail);
                             }
                         }
                         else
                         {
-                            valTestResult.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.UUT} failed to send {MsgType.GoodCRC}. {UsbPDHelper.PacketDesc}{txMsg.ActualGlobalIndex}");
+                            valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to send {MsgType.GoodCRC.DeclaredName()}. {UsbPDHelper.PacketDesc}{txMsg.ActualGlobalIndex}");
                             valTestResult.UpdateTestResult(TestResult.Fail);
                         }
                     }
                 }
                 else
                 {
-                    valTestResult.UpdateTestDesc($"[{TestResult.Exception}] {OriginType.Tester} failed to send the {AMSName.Enter_Mode} AMS");
+                    valTestResult.UpdateTestDesc($"[{TestResult.Exception.DeclaredName()}] {OriginType.Tester.DeclaredName()} failed to send the {AMSName.Enter_Mode.DeclaredName()} AMS");
                     valTestResult.UpdateTestResult(TestResult.Exception);
                 }
             }

@@ -47,13 +47,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Skip);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {m_UUTSopDP_Capability} ");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {m_UUTSopDP_Capability.DeclaredName()} ");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Skip);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {m_UUTDPAlt_Mode_Device_Type} ");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {m_UUTDPAlt_Mode_Device_Type.DeclaredName()} ");
                 }
             }
             catch (Exception ex) { PDValidationHelper.LogExceptionIntoDebugLogger(ex); }
@@ -86,7 +86,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 for (int i = 0; i < dictPDModeIndex.Count; i++)
                 {
                     PDTestResult subTest = new PDTestResult("PD3 Mode", "");
-                    PDTestResult valTestResult = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Status} {VDM_CMD_Type.ACK} Fields check", "");
+                    PDTestResult valTestResult = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Status.DeclaredName()} {VDM_CMD_Type.ACK.DeclaredName()} Fields check", "");
                     var lstAMSSeq = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     var totalMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     int iStartInd = -1;
@@ -171,7 +171,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Fail);
-                        valTestResult.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.UUT} failed to respond with {VDM_CMD_Type.ACK} for {VDM_CMD.Status} PD Message.{UsbPDHelper.PacketDesc} {rxMsg.ActualGlobalIndex}");
+                        valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to respond with {VDM_CMD_Type.ACK.DeclaredName()} for {VDM_CMD.Status.DeclaredName()} PD Message.{UsbPDHelper.PacketDesc} {rxMsg.ActualGlobalIndex}");
                     }
                 }
             }

@@ -51,19 +51,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.Skip);
-                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Dual_StaticPortRole}: {Static}");
+                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Dual_StaticPortRole.DeclaredName()}: {Static?.DeclaredName()}");
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Skip);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DPCapability}: {m_UUTSopDP_Capability}");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DPCapability.DeclaredName()}: {m_UUTSopDP_Capability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Skip);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DPVDM_PortCapability}: {m_UUTDPAlt_Mode_Device_Type}");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DPVDM_PortCapability.DeclaredName()}: {m_UUTDPAlt_Mode_Device_Type.DeclaredName()}");
                 }
             }
             catch (Exception ex) { PDValidationHelper.LogExceptionIntoDebugLogger(ex); }
@@ -94,7 +94,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 for (int i = 0; i < dictPDModeIndex.Count; i++)
                 {
                     PDTestResult subTest = new PDTestResult("PD3 Mode", "");
-                    PDTestResult valTestResult = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DP_Capability_Discovery} DP Sink device Pin Assignment Supported check", "");
+                    PDTestResult valTestResult = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DP_Capability_Discovery.DeclaredName()} DP Sink device Pin Assignment Supported check", "");
                     var lstAMSSeq = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     var totalMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     int iStartInd = -1;

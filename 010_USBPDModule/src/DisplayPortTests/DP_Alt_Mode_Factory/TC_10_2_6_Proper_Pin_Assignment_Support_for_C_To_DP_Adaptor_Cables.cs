@@ -45,19 +45,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Captive_Cable_0CTS}: {VconnOption}", -1);
+                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Captive_Cable_0CTS.DeclaredName()}: {VconnOption?.DeclaredName()}", -1);
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DP_Capability}: {SOP_DP_Capability}", -1);
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DP_Capability.DeclaredName()}: {SOP_DP_Capability.DeclaredName()}", -1);
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_Device_Type}: {deviceType}", -1);
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_Device_Type.DeclaredName()}: {deviceType.DeclaredName()}", -1);
                 }
 
 
@@ -104,7 +104,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 for (int i = 0; i < DictPDModeIndex.Count; i++)
                 {
                     var ObjPD3MODE = new PDTestResult("PD3 Mode", "");
-                    var DisModeFlds = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DiscoverModes} {VDM_CMD_Type.ResponseACK} fields check", "");
+                    var DisModeFlds = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} {VDM_CMD_Type.ResponseACK.DeclaredName()} fields check", "");
                     var AMSList = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     var TotalmsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
 

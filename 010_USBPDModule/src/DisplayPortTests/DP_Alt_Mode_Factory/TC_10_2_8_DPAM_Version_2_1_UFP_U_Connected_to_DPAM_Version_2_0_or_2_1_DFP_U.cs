@@ -54,19 +54,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DPAM_VERSION}: {eApplicableDPAMVer}");
+                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DPAM_VERSION.DeclaredName()}: {eApplicableDPAMVer.DeclaredName()}");
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DP_PORT_CAPABILITY}: {eApplicableCapability}");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DP_PORT_CAPABILITY.DeclaredName()}: {eApplicableCapability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NOT_APPLICABLE);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DP_DEVICE_TYPE}: {eApplicableDeviceType}");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.SOP_DP_DEVICE_TYPE.DeclaredName()}: {eApplicableDeviceType.DeclaredName()}");
                 }
 
             }
@@ -122,7 +122,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     //------------------------------
 
                     PDTestResult valTestResult_SVDM_Flow_Ack = new("PD3 Mode", "");
-                    PDTestResult valTestResult_Disc_Mode_Req = new($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Modes} {VDM_CMD_Type.ACK} check", "");
+                    PDTestResult valTestResult_Disc_Mode_Req = new($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Modes.DeclaredName()} {VDM_CMD_Type.ACK.DeclaredName()} check", "");
 
                     List<AtomicMessageSequence> portA_lstAMS = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     List<PDMessage> totalMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;

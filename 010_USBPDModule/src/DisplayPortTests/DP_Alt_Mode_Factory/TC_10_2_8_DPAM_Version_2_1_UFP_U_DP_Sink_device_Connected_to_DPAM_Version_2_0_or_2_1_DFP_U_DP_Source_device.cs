@@ -47,21 +47,21 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         {
                             ObjTestResults.UpdateTestResult(TestResult.Na);
                             ObjTestResults.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}"
-                                , USB_PD_Module_C2_Enums.VIF_DPAM_Version, dpam_Version), -1, false);
+                                , USB_PD_Module_C2_Enums.VIF_DPAM_Version.DeclaredName(), dpam_Version.DeclaredName()), -1, false);
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Na);
                         ObjTestResults.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}"
-                                , USB_PD_Module_C2_Enums.VIF_SOP_DP_Capability, sop_DP_Capability), -1, false);
+                                , USB_PD_Module_C2_Enums.VIF_SOP_DP_Capability.DeclaredName(), sop_DP_Capability.DeclaredName()), -1, false);
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Na);
                     ObjTestResults.UpdateTestDesc(String.Format("This test case is not applicable for {0}: {1}"
-                        , USB_PD_Module_C2_Enums.VIF_DP_Alt_Mode_Device_Type, dP_Alt_Mode_Device), -1, false);
+                        , USB_PD_Module_C2_Enums.VIF_DP_Alt_Mode_Device_Type.DeclaredName(), dP_Alt_Mode_Device.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -101,7 +101,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 {
                     PDTestResult obTestResult = new PDTestResult("PD3 Mode", "");
 
-                    PDTestResult valTestResult = new PDTestResult(String.Format("{0} {1} {2} check", SOP_TYPE.SOP, VDM_CMD.Discover_Modes, VDM_CMD_Type.REQ), "");
+                    PDTestResult valTestResult = new PDTestResult(String.Format("{0} {1} {2} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Discover_Modes.DeclaredName(), VDM_CMD_Type.REQ.DeclaredName()), "");
 
                     List<AtomicMessageSequence> listOfAMS = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     List<PDMessage> TotalmsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;

@@ -191,13 +191,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 // All step results are created up front so the report always lists the same set of
                 // checks, whether or not the chain got that far.
                 var valtVBUSOn_FirstSourceCap = new PDTestResult($"tVBUSOn and tFirstSourceCap check", "");
-                var valDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Identity} check", "");
+                var valDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
                 var valInitialTesterPDC = new PDTestResult($"Explicit PD Contract check", "");
-                var valUUTDiscoverIdentitySOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check", "");
-                var valUUTDiscoverSVIDSOP1 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_SVIDs} check", "");
-                var valUUTDiscoverModesSOP1 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_MODES} check", "");
-                var valUUTDiscoverSVIDSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_SVIDs} check", "");
-                var valUUTDiscoverModesSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_MODES} check", "");
+                var valUUTDiscoverIdentitySOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
+                var valUUTDiscoverSVIDSOP1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check", "");
+                var valUUTDiscoverModesSOP1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check", "");
+                var valUUTDiscoverSVIDSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check", "");
+                var valUUTDiscoverModesSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check", "");
 
 
                 //Step 1) tVBUSOn and tFirstSourceCap check
@@ -275,7 +275,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                             for (int i = 0; i < lstPassedSVID.Count; i++)
                                             {
                                                 //Here DiscoverSVIDResponse message with PASSED status has to be passed to each DiscoverMode request message 
-                                                PDTestResult valUUTDiscoverModes = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_MODES} check for SVID {lstPassedSVID[i]}", "");
+                                                PDTestResult valUUTDiscoverModes = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check for SVID {lstPassedSVID[i]}", "");
 
                                                 // Every iteration starts from the same SVIDs AMS.
                                                 // The matching relies on the occurrence count, not
@@ -329,7 +329,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                 // The SKIP is reported at the protocol index of the
                                                 // SOP1 SVID message.
                                                 valUUTDiscoverModesSOP1.UpdateTestResult(TestResult.SKIP);
-                                                valUUTDiscoverModesSOP1.UpdateTestDesc($"{OriginType.TESTER} failed to initiate SVID's at protocol index {outDiscoverSVIDsMsg.ActualGlobalIndex}");
+                                                valUUTDiscoverModesSOP1.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to initiate SVID's at protocol index {outDiscoverSVIDsMsg.ActualGlobalIndex}");
                                             }
                                         }
                                         else
@@ -383,8 +383,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 
                 if (retStatus)
                 {
-                    PDTestResult valEnterModeSOP1 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Enter_MODE} check", "");
-                    PDTestResult valEnterModeSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Enter_MODE} check", "");
+                    PDTestResult valEnterModeSOP1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Enter_MODE.DeclaredName()} check", "");
+                    PDTestResult valEnterModeSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Enter_MODE.DeclaredName()} check", "");
                    
                     // Operation on Enter_Mode SOP and SOP1 for DP mode
                     retStatus = ValidateEnterModeMessageSOP1SOP(valEnterModeSOP, valEnterModeSOP1, objCurrentIterationDetail, iOccurance);
@@ -413,15 +413,15 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             bool retStatus = false;
             try
             {
-                var valDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Identity} check", "");
+                var valDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
                 var valInitialTesterPDC = new PDTestResult($"Explicit PD Contract check", "");
-                var valUUTDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check", "");
-                var valUUTDiscoverSVID = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_SVIDs} check", "");
-                var valUUTDiscoverMode = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_MODES} check", "");
-                var valSOP1UUTDiscoverSVID = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_SVIDs} check", "");
-                var valSOP1UUTDiscoverMode = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_MODES} check", "");              
-                var valSOP1UUTEnterMode = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Enter_MODE} check", "");
-                var valUUTEnterMode = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Enter_MODE} check", "");
+                var valUUTDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
+                var valUUTDiscoverSVID = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check", "");
+                var valUUTDiscoverMode = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check", "");
+                var valSOP1UUTDiscoverSVID = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check", "");
+                var valSOP1UUTDiscoverMode = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check", "");              
+                var valSOP1UUTEnterMode = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Enter_MODE.DeclaredName()} check", "");
+                var valUUTEnterMode = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Enter_MODE.DeclaredName()} check", "");
                                 
                 //Step 1 ==> VALIDATE DISCOVER ID SOP1
                 PDMessage outDiscoverIdentityMsg = null;
@@ -496,7 +496,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                 for (int i = 0; i < lstPassedSVIDUUTSOP1.Count; i++)
                                                 {
                                                     //Here DiscoverSVIDResponse message with PASSED status has to be passed to each DiscoverMode request message 
-                                                    PDTestResult pdFixedRecivedForSW = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_MODES} check for SVID {lstPassedSVIDUUTSOP1[i]}", "");
+                                                    PDTestResult pdFixedRecivedForSW = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check for SVID {lstPassedSVIDUUTSOP1[i]}", "");
 
                                                     retStatus = ObjValHelp.Validate_Alt_Mode_Sequence(pdFixedRecivedForSW, objCurrentIterationDetail.msgList, i, influencedAMS_SOP1.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.UFP_DiscoverModes, VDM_CMD.Discover_MODES, VDM_CMD_Type.REQ, ref influencedSVIDMsg_SOP1, ref influencedSVIDAMS_SOP1, true, SOP_TYPE.SOP1);
 
@@ -519,7 +519,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                 else
                                                 {
                                                     valSOP1UUTDiscoverMode.UpdateTestResult(TestResult.SKIP);
-                                                    valSOP1UUTDiscoverMode.UpdateTestDesc($"{OriginType.TESTER} failed to initiate SVID's at protocol index {outUUTSOP1DiscoverSVIDMsg.ActualGlobalIndex}");
+                                                    valSOP1UUTDiscoverMode.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to initiate SVID's at protocol index {outUUTSOP1DiscoverSVIDMsg.ActualGlobalIndex}");
                                                 }
 
                                             }
@@ -531,7 +531,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                     // This reports the absence of the DP SVID at the protocol
                                     // index of the SOP SVID message.
                                     valUUTDiscoverMode.UpdateTestResult(TestResult.SKIP);
-                                    valUUTDiscoverMode.UpdateTestDesc($"{OriginType.TESTER} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {outUUTDiscoverSVIDMsg.ActualGlobalIndex}");
+                                    valUUTDiscoverMode.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {outUUTDiscoverSVIDMsg.ActualGlobalIndex}");
 
                                 }
                             }
@@ -569,15 +569,15 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             bool retStatus = false;
             try
             {
-                var valDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Identity} check", "");
+                var valDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
                 var valInitialTesterPDC = new PDTestResult($"Explicit PD Contract check", "");
-                var valUUTDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check", "");
-                var valUUTDiscoverSVID = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_SVIDs} check", "");
-                var valSOP1UUTDiscoverSVID = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_SVIDs} check", "");
-                var valUUTDiscoverMode = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_MODES} check", "");
-                var valSOP1UUTDiscoverMode = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_MODES} check", "");                
-                var valSOP1UUTEnterMode = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Enter_MODE} check", "");
-                var valUUTEnterMode = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Enter_MODE} check", "");
+                var valUUTDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
+                var valUUTDiscoverSVID = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check", "");
+                var valSOP1UUTDiscoverSVID = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check", "");
+                var valUUTDiscoverMode = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check", "");
+                var valSOP1UUTDiscoverMode = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check", "");                
+                var valSOP1UUTEnterMode = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Enter_MODE.DeclaredName()} check", "");
+                var valUUTEnterMode = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Enter_MODE.DeclaredName()} check", "");
                                 
                 //Step 1 ==> VALIDATE DISCOVER ID SOP1
                 PDMessage outDiscoverIdentityMsg = null;
@@ -644,7 +644,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                 for (int i = 0; i < lstPassedSVIDUUTSOP1.Count; i++)
                                                 {
                                                     //Here DiscoverSVIDResponse message with PASSED status has to be passed to each DiscoverMode request message 
-                                                    PDTestResult pdFixedRecivedForSW = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_MODES} check for SVID {lstPassedSVIDUUTSOP1[i]}", "");
+                                                    PDTestResult pdFixedRecivedForSW = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check for SVID {lstPassedSVIDUUTSOP1[i]}", "");
 
                                                     retStatus = ObjValHelp.Validate_Alt_Mode_Sequence(pdFixedRecivedForSW, objCurrentIterationDetail.msgList, i, influencedAMS_SOP1.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.UFP_DiscoverModes, VDM_CMD.Discover_MODES, VDM_CMD_Type.REQ, ref influencedSVIDMsg_SOP1, ref influencedSVIDAMS_SOP1, true, SOP_TYPE.SOP1);
 
@@ -667,7 +667,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                 else
                                                 {
                                                     valSOP1UUTDiscoverMode.UpdateTestResult(TestResult.SKIP);
-                                                    valSOP1UUTDiscoverMode.UpdateTestDesc($"{OriginType.TESTER} failed to initiate SVID's at protocol index {outUUTSOP1DiscoverSVIDMsg.ActualGlobalIndex}");
+                                                    valSOP1UUTDiscoverMode.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to initiate SVID's at protocol index {outUUTSOP1DiscoverSVIDMsg.ActualGlobalIndex}");
                                                 }
                                             }
                                         }
@@ -678,7 +678,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                     // Only SOP Discover Modes is marked SKIP. The SOP1 results
                                     // that were never reached keep their initial state.
                                     valUUTDiscoverMode.UpdateTestResult(TestResult.SKIP);
-                                    valUUTDiscoverMode.UpdateTestDesc($"{OriginType.TESTER} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {outUUTDiscoverSVIDMsg.ActualGlobalIndex}");
+                                    valUUTDiscoverMode.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {outUUTDiscoverSVIDMsg.ActualGlobalIndex}");
 
                                 }
                             }
@@ -714,15 +714,15 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             bool retStatus = false;
             try
             {
-                var valDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Identity} check", "");
+                var valDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
                 var valInitialTesterPDC = new PDTestResult($"Explicit PD Contract check", "");
-                var valUUTDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check", "");
-                var valSOP1UUTDiscoverSVID = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_SVIDs} check", "");
-                var valUUTDiscoverSVID = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_SVIDs} check", "");
-                var valSOP1UUTDiscoverMode = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_MODES} check", "");
-                var valUUTDiscoverMode = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_MODES} check", "");
-                var valSOP1UUTEnterMode = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Enter_MODE} check", "");
-                var valUUTEnterMode = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Enter_MODE} check", "");
+                var valUUTDiscoverIdentity = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
+                var valSOP1UUTDiscoverSVID = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check", "");
+                var valUUTDiscoverSVID = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check", "");
+                var valSOP1UUTDiscoverMode = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check", "");
+                var valUUTDiscoverMode = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check", "");
+                var valSOP1UUTEnterMode = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Enter_MODE.DeclaredName()} check", "");
+                var valUUTEnterMode = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Enter_MODE.DeclaredName()} check", "");
 
                 //Step 1 ==> VALIDATE DISCOVER ID SOP1
                 PDMessage outDiscoverIdentityMsg = null;
@@ -781,7 +781,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                             for (int i = 0; i < lstPassedSVIDUUTSOP1.Count; i++)
                                             {
                                                 //Here DiscoverSVIDResponse message with PASSED status has to be passed to each DiscoverMode request message 
-                                                PDTestResult valUUTDiscoverModeForSW = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_MODES} check for SVID {lstPassedSVIDUUTSOP1[i]}", "");
+                                                PDTestResult valUUTDiscoverModeForSW = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check for SVID {lstPassedSVIDUUTSOP1[i]}", "");
 
                                                 retStatus = ObjValHelp.Validate_Alt_Mode_Sequence(valUUTDiscoverModeForSW, objCurrentIterationDetail.msgList, i, outUUTDiscoverSVIDAms.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.UFP_DiscoverModes, VDM_CMD.Discover_MODES, VDM_CMD_Type.REQ, ref influencedSVIDMsg_SOP1, ref influencedSVIDAMS_SOP1, true, SOP_TYPE.SOP1);
 
@@ -817,7 +817,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                             else
                                             {
                                                 valSOP1UUTDiscoverMode.UpdateTestResult(TestResult.SKIP);
-                                                valSOP1UUTDiscoverMode.UpdateTestDesc($"{OriginType.TESTER} failed to initiate SVID's at protocol index {outUUTDiscoverSVIDMsg.ActualGlobalIndex}");
+                                                valSOP1UUTDiscoverMode.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to initiate SVID's at protocol index {outUUTDiscoverSVIDMsg.ActualGlobalIndex}");
                                             }
                                         }
                                     }
@@ -828,7 +828,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                         // failed SVID exchange is reported here as the DP SVID not
                                         // being initiated.
                                         valUUTDiscoverMode.UpdateTestResult(TestResult.SKIP);
-                                        valUUTDiscoverMode.UpdateTestDesc($"{OriginType.TESTER} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {outUUTDiscoverSVIDMsgSOPEntry.ActualGlobalIndex}");
+                                        valUUTDiscoverMode.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {outUUTDiscoverSVIDMsgSOPEntry.ActualGlobalIndex}");
 
                                     }
                                 }
@@ -959,37 +959,37 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                     else
                                     {
                                         ObjTestResults.UpdateTestResult(TestResult.NOT_PERFORMED);
-                                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.USAGT_Alternate_Mode_Permitted}: {VIF_USAGTAlternateModePermitted}");
+                                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.USAGT_Alternate_Mode_Permitted.DeclaredName()}: {VIF_USAGTAlternateModePermitted.DeclaredName()}");
                                     }
                                 }
                                 else
                                 {
                                     ObjTestResults.UpdateTestResult(TestResult.NOT_PERFORMED);
-                                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.USBC_Alternate_Mode_Operation_Not_Supported}: {VIF_USBC_AlternateModeOperationNotSupported}");
+                                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.USBC_Alternate_Mode_Operation_Not_Supported.DeclaredName()}: {VIF_USBC_AlternateModeOperationNotSupported.DeclaredName()}");
                                 }
                             }
                             else
                             {
                                 ObjTestResults.UpdateTestResult(TestResult.NOT_PERFORMED);
-                                ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Display_Port_Alt_Mode_Module_Max_DP_Sig_Rate_Support}: {maxDpSignalingRateSupport}");
+                                ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Display_Port_Alt_Mode_Module_Max_DP_Sig_Rate_Support.DeclaredName()}: {maxDpSignalingRateSupport}");
                             }
                         }
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.NOT_PERFORMED);
-                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Display_Port_Alt_Mode_Module_DPAM_Version}: {eDPAM_Version}");
+                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Display_Port_Alt_Mode_Module_DPAM_Version.DeclaredName()}: {eDPAM_Version.DeclaredName()}");
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.NOT_PERFORMED);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Display_Port_Alt_Mode_Module_SOP_DP_Capability}: {eSOP_DP_Capability}");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Display_Port_Alt_Mode_Module_SOP_DP_Capability.DeclaredName()}: {eSOP_DP_Capability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NOT_PERFORMED);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Display_Port_Alt_Mode_Device_type}: {eDPAM_Device_Type}");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Display_Port_Alt_Mode_Device_type.DeclaredName()}: {eDPAM_Device_Type.DeclaredName()}");
                 }
              }
             catch (Exception ex)

@@ -137,13 +137,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             try
             {
                 TestCaseHelper.PDTestResult valTstRsltVBUSOn_FirstSourceCap = new TestCaseHelper.PDTestResult("tVBUSOn and tFirstSourceCap check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DisocverIdentity} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DisocverIdentity.DeclaredName()} check", "");
                 TestCaseHelper.PDTestResult valTstRsltDiscModeVIF = new TestCaseHelper.PDTestResult("Explicit PD Contract check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.DisocverIdentity} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DisocverSVIDs} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DiscoverModes} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.DisocverSVIDs} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.DiscoverModes} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.DisocverIdentity.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DisocverSVIDs.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.DisocverSVIDs.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check", "");
 
                 // The timing check uses the message window, not the AMS window. If it fails, no
                 // discovery step runs.
@@ -210,7 +210,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                             // outcome of the last SVID only.
                                             for (int i = 0; i < lstSVIDs.Count; i++)
                                             {
-                                                TestCaseHelper.PDTestResult valTestResult_UFP_DiscMode = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DiscoverModes} check for SVID {lstSVIDs[i]}", "");
+                                                TestCaseHelper.PDTestResult valTestResult_UFP_DiscMode = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check for SVID {lstSVIDs[i]}", "");
                                                 blnResult = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult_UFP_DiscMode, objCurrentIterationDetail.msgList, i, objAtomicMessageSequence_UFP_DiscSVID.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.eDiscoverMode, VDM_CMD.DiscoverModes, VDM_CMD_Type.INIT, ref objPDMessage_UFP_DiscMode, ref objAtomicMessageSequence_UFP_DiscMode, true, SOP_TYPE.eSOPPrime);
                                                 // Only the DisplayPort SVID's mode response is
                                                 // compared against the VIF SOP' DP capabilities.
@@ -254,7 +254,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                 // Reached when the last per-SVID check failed, or
                                                 // when the cable reported no SVIDs.
                                                 valTstRsltUFPDiscModeCmd_SOP1.UpdateTestResult(TestResult.FAIL);
-                                                valTstRsltUFPDiscModeCmd_SOP1.UpdateTestDesc($"{OriginType.UUT} failed to initiate SVID's at protocol index {objPDMessage_UFP_DiscSVID.ActualGlobalIndex}", -1, false);
+                                                valTstRsltUFPDiscModeCmd_SOP1.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to initiate SVID's at protocol index {objPDMessage_UFP_DiscSVID.ActualGlobalIndex}", -1, false);
                                             }
                                         }
                                         else
@@ -301,8 +301,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 blnResult = BringUp_10_1_2_UFPSOPSOP1(valTestResult, objCurrentIterationDetail, iOccurance);
                 if (blnResult)
                 {
-                    TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.EnterMode} check", "");
-                    TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.EnterMode} check", "");
+                    TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.EnterMode.DeclaredName()} check", "");
+                    TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.EnterMode.DeclaredName()} check", "");
                     // Relies on the bring-up having moved iStAmsList past SOP Discover Modes.
                     blnResult = ValidateEnterModeMessageSOP1SOP(valTstRsltUFPDiscModeCmd_SOP, valTstRsltUFPDiscModeCmd_SOP1, objCurrentIterationDetail, iOccurance);
                     ObjValHelp.AddTestResult(valTestResult, valTstRsltUFPDiscModeCmd_SOP1);
@@ -325,15 +325,15 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             bool blnResult = false;
             try
             {
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DisocverIdentity} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DisocverIdentity.DeclaredName()} check", "");
                 TestCaseHelper.PDTestResult valTstRsltDiscModeVIF = new TestCaseHelper.PDTestResult("Explicit PD Contract check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.DisocverIdentity} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.DisocverSVIDs} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.DiscoverModes} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DisocverSVIDs} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DiscoverModes} check", "");
-                TestCaseHelper.PDTestResult valTestResult_UFP_EnterModeSOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.EnterMode} check", "");
-                TestCaseHelper.PDTestResult valTestResult_UFP_EnterModeSOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.EnterMode} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.DisocverIdentity.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.DisocverSVIDs.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DisocverSVIDs.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTestResult_UFP_EnterModeSOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.EnterMode.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTestResult_UFP_EnterModeSOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.EnterMode.DeclaredName()} check", "");
 
                 PDMessage objPDMessage = null;
                 AtomicMessageSequence objAtomicMessageSequence = null;
@@ -389,7 +389,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                 AtomicMessageSequence objAtomicMessageSequence_UFP_DiscMode_SOP1 = null;
                                                 for (int i = 0; i < lstSVIDs.Count; i++)
                                                 {
-                                                    TestCaseHelper.PDTestResult valTestResult_UFP_DiscMode1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DiscoverModes} check for SVID {lstSVIDs[i]}", "");
+                                                    TestCaseHelper.PDTestResult valTestResult_UFP_DiscMode1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check for SVID {lstSVIDs[i]}", "");
                                                     blnResult = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult_UFP_DiscMode1, objCurrentIterationDetail.msgList, i, objAtomicMessageSequence_UFP_DiscSVID_SOP1.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.eDiscoverMode, VDM_CMD.DiscoverModes, VDM_CMD_Type.INIT, ref objPDMessage_UFP_DiscMode_SOP1, ref objAtomicMessageSequence_UFP_DiscMode_SOP1, true, SOP_TYPE.eSOPPrime);
                                                     if (blnResult && lstSVIDs[i] == PDSpecLimits.DP_SID)
                                                     {
@@ -407,7 +407,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                 else
                                                 {
                                                     valTstRsltUFPDiscModeCmd_SOP1.UpdateTestResult(TestResult.FAIL);
-                                                    valTstRsltUFPDiscModeCmd_SOP1.UpdateTestDesc($"{OriginType.UUT} failed to initiate SVID's at protocol index {objPDMessage_UFP_DiscSVID_SOP1.ActualGlobalIndex}", -1, false);
+                                                    valTstRsltUFPDiscModeCmd_SOP1.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to initiate SVID's at protocol index {objPDMessage_UFP_DiscSVID_SOP1.ActualGlobalIndex}", -1, false);
                                                 }
                                             }
                                         }
@@ -419,7 +419,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                     // The device did not list the DisplayPort SVID. SOP Discover
                                     // Modes fails, and the SOP' and Enter Mode checks are not run.
                                     valTstRsltUFPDiscModeCmd_SOP.UpdateTestResult(TestResult.FAIL);
-                                    valTstRsltUFPDiscModeCmd_SOP.UpdateTestDesc($"{OriginType.UUT} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {objPDMessage_UFP_DiscSVID.ActualGlobalIndex}", -1, false);
+                                    valTstRsltUFPDiscModeCmd_SOP.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {objPDMessage_UFP_DiscSVID.ActualGlobalIndex}", -1, false);
                                 }
                             }
                         }
@@ -457,15 +457,15 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             bool blnResult = false;
             try
             {
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DisocverIdentity} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DisocverIdentity.DeclaredName()} check", "");
                 TestCaseHelper.PDTestResult valTstRsltDiscModeVIF = new TestCaseHelper.PDTestResult("Explicit PD Contract check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.DisocverIdentity} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.DisocverSVIDs} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DisocverSVIDs} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.DiscoverModes} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DiscoverModes} check", "");
-                TestCaseHelper.PDTestResult valTestResult_UFP_EnterModeSOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.EnterMode} check", "");
-                TestCaseHelper.PDTestResult valTestResult_UFP_EnterModeSOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.EnterMode} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.DisocverIdentity.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.DisocverSVIDs.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DisocverSVIDs.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTestResult_UFP_EnterModeSOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.EnterMode.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTestResult_UFP_EnterModeSOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.EnterMode.DeclaredName()} check", "");
 
                 PDMessage objPDMessage = null;
                 AtomicMessageSequence objAtomicMessageSequence = null;
@@ -514,7 +514,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                 AtomicMessageSequence objAtomicMessageSequence_UFP_DiscMode_SOP1 = null;
                                                 for (int i = 0; i < lstSVIDs.Count; i++)
                                                 {
-                                                    TestCaseHelper.PDTestResult valTestResult_UFP_DiscMode1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DiscoverModes} check for SVID {lstSVIDs[i]}", "");
+                                                    TestCaseHelper.PDTestResult valTestResult_UFP_DiscMode1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check for SVID {lstSVIDs[i]}", "");
                                                     blnResult = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult_UFP_DiscMode1, objCurrentIterationDetail.msgList, i, objAtomicMessageSequence_UFP_DiscSVID1.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.eDiscoverMode, VDM_CMD.DiscoverModes, VDM_CMD_Type.INIT, ref objPDMessage_UFP_DiscMode_SOP1, ref objAtomicMessageSequence_UFP_DiscMode_SOP1, true, SOP_TYPE.eSOPPrime);
                                                     if (blnResult && lstSVIDs[i] == PDSpecLimits.DP_SID)
                                                     {
@@ -532,7 +532,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                 else
                                                 {
                                                     valTstRsltUFPDiscModeCmd_SOP1.UpdateTestResult(TestResult.FAIL);
-                                                    valTstRsltUFPDiscModeCmd_SOP1.UpdateTestDesc($"{OriginType.UUT} failed to initiate SVID's at protocol index {objPDMessage_UFP_DiscSVID1.ActualGlobalIndex}", -1, false);
+                                                    valTstRsltUFPDiscModeCmd_SOP1.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to initiate SVID's at protocol index {objPDMessage_UFP_DiscSVID1.ActualGlobalIndex}", -1, false);
                                                 }
                                             }
                                         }
@@ -542,7 +542,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                 else
                                 {
                                     valTstRsltUFPDiscModeCmd_SOP.UpdateTestResult(TestResult.FAIL);
-                                    valTstRsltUFPDiscModeCmd_SOP.UpdateTestDesc($"{OriginType.UUT} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {objPDMessage_UFP_DiscSVID.ActualGlobalIndex}", -1, false);
+                                    valTstRsltUFPDiscModeCmd_SOP.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {objPDMessage_UFP_DiscSVID.ActualGlobalIndex}", -1, false);
                                 }
                             }
                         }
@@ -576,15 +576,15 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             bool blnResult = false;
             try
             {
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DisocverIdentity} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DisocverIdentity.DeclaredName()} check", "");
                 TestCaseHelper.PDTestResult valTstRsltDiscModeVIF = new TestCaseHelper.PDTestResult("Explicit PD Contract check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.DisocverIdentity} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.DisocverSVIDs} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DisocverSVIDs} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.DiscoverModes} check", "");
-                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DiscoverModes} check", "");
-                TestCaseHelper.PDTestResult valTestResult_UFP_EnterModeSOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.EnterMode} check", "");
-                TestCaseHelper.PDTestResult valTestResult_UFP_EnterModeSOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP} {VDM_CMD.EnterMode} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.DisocverIdentity.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.DisocverSVIDs.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscSVIDCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DisocverSVIDs.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTstRsltUFPDiscModeCmd_SOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTestResult_UFP_EnterModeSOP1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.EnterMode.DeclaredName()} check", "");
+                TestCaseHelper.PDTestResult valTestResult_UFP_EnterModeSOP = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOP.DeclaredName()} {VDM_CMD.EnterMode.DeclaredName()} check", "");
 
                 PDMessage objPDMessage = null;
                 AtomicMessageSequence objAtomicMessageSequence = null;
@@ -628,7 +628,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                             // Mode is not checked.
                                             for (int i = 0; i < lstSVIDs.Count; i++)
                                             {
-                                                TestCaseHelper.PDTestResult valTestResult_UFP_DiscMode1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime} {VDM_CMD.DiscoverModes} check for SVID {lstSVIDs[i]}", "");
+                                                TestCaseHelper.PDTestResult valTestResult_UFP_DiscMode1 = new TestCaseHelper.PDTestResult($"{SOP_TYPE.eSOPPrime.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check for SVID {lstSVIDs[i]}", "");
                                                 blnResult = ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult_UFP_DiscMode1, objCurrentIterationDetail.msgList, i, objAtomicMessageSequence_UFP_DiscSVID1.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.eDiscoverMode, VDM_CMD.DiscoverModes, VDM_CMD_Type.INIT, ref objPDMessage_UFP_DiscMode_SOP1, ref objAtomicMessageSequence_UFP_DiscMode_SOP1, true, SOP_TYPE.eSOPPrime);
                                                 if (blnResult && lstSVIDs[i] == PDSpecLimits.DP_SID)
                                                 {
@@ -658,13 +658,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                             else
                                             {
                                                 valTstRsltUFPDiscModeCmd_SOP1.UpdateTestResult(TestResult.FAIL);
-                                                valTstRsltUFPDiscModeCmd_SOP1.UpdateTestDesc($"{OriginType.UUT} failed to initiate SVID's at protocol index {objPDMessage_UFP_DiscSVID1.ActualGlobalIndex}", -1, false);
+                                                valTstRsltUFPDiscModeCmd_SOP1.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to initiate SVID's at protocol index {objPDMessage_UFP_DiscSVID1.ActualGlobalIndex}", -1, false);
                                             }
                                         }
                                         else
                                         {
                                             valTstRsltUFPDiscModeCmd_SOP.UpdateTestResult(TestResult.FAIL);
-                                            valTstRsltUFPDiscModeCmd_SOP.UpdateTestDesc($"{OriginType.UUT} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {objPDMessage_UFP_DiscSVID.ActualGlobalIndex}", -1, false);
+                                            valTstRsltUFPDiscModeCmd_SOP.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {objPDMessage_UFP_DiscSVID.ActualGlobalIndex}", -1, false);
                                         }
                                     }
                                 }
@@ -764,37 +764,37 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                     else
                                     {
                                         ObjTestResults.UpdateTestResult(TestResult.Skipped);
-                                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums._15V_3A_Support}: {_15V_3A_Support}");
+                                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums._15V_3A_Support.DeclaredName()}: {_15V_3A_Support.DeclaredName()}");
                                     }
                                 }
                                 else
                                 {
                                     ObjTestResults.UpdateTestResult(TestResult.Skipped);
-                                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums._5V_3A_Support}: {_5V_3A_Support}");
+                                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums._5V_3A_Support.DeclaredName()}: {_5V_3A_Support.DeclaredName()}");
                                 }
                             }
                             else
                             {
                                 ObjTestResults.UpdateTestResult(TestResult.Skipped);
-                                ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Signaling_Rate_Support}: {objDP_Signaling_Rate_Support}");
+                                ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Signaling_Rate_Support.DeclaredName()}: {objDP_Signaling_Rate_Support.DeclaredName()}");
                             }
                         }
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.Skipped);
-                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_Version_Type}: {objDPAM_Version}");
+                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_Version_Type.DeclaredName()}: {objDPAM_Version.DeclaredName()}");
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Skipped);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_SOP_Type}: {objSOP_DP_Capability}");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_SOP_Type.DeclaredName()}: {objSOP_DP_Capability.DeclaredName()}");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Skipped);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_Device_Type}: {objDP_Alt_Mode_Device_Type}");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_Device_Type.DeclaredName()}: {objDP_Alt_Mode_Device_Type.DeclaredName()}");
                 }
             }
             catch (Exception e)

@@ -51,19 +51,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.NA);
-                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Version - {m_DPAM_Version} ");
+                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Version - {m_DPAM_Version.DeclaredName()} ");
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.NA);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {m_SOP_DP_Capability} ");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {m_SOP_DP_Capability.DeclaredName()} ");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NA);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {m_DPAM_DeviceType} ");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {m_DPAM_DeviceType.DeclaredName()} ");
                 }
             }
             catch (Exception ex)
@@ -104,25 +104,25 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     //VBUSON and First PDO Check
                     PDTestResult valTestResult1 = new PDTestResult("tVBUSOn and tFirstSourceCap check", "");
                     //SOP1 Discover ID
-                    PDTestResult valTestResult2_1 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.DISCOVER_ID} check", "");
+                    PDTestResult valTestResult2_1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.DISCOVER_ID.DeclaredName()} check", "");
                     PDTestResult valTestResult3 = new PDTestResult("Explicit PD Contract check", "");
                     //SOP1 Discover ID Header and Passive/Active Cable VDO Check
-                    PDTestResult valTestResult4 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.DISCOVER_ID} Header and  Passive Cable VDO check", "");
+                    PDTestResult valTestResult4 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.DISCOVER_ID.DeclaredName()} Header and  Passive Cable VDO check", "");
                     //DISCOVER ID SOP
-                    PDTestResult valTestResult2 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DISCOVER_ID} check", "");
+                    PDTestResult valTestResult2 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DISCOVER_ID.DeclaredName()} check", "");
                     //SOP1 SVID
-                    PDTestResult valTestResult5_1 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.DISCOVER_SVID} check", "");
-                    PDTestResult valTestResult6 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.DISCOVER_MODE} check", "");
+                    PDTestResult valTestResult5_1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.DISCOVER_SVID.DeclaredName()} check", "");
+                    PDTestResult valTestResult6 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.DISCOVER_MODE.DeclaredName()} check", "");
                     //DISCOVER SVID SOP
-                    PDTestResult valTestResult5 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DISCOVER_SVID} check", "");
+                    PDTestResult valTestResult5 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DISCOVER_SVID.DeclaredName()} check", "");
                     //DISCOVER MODE
-                    PDTestResult valTestResult7 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DISCOVER_MODE} check", "");
+                    PDTestResult valTestResult7 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DISCOVER_MODE.DeclaredName()} check", "");
                     //ENTER MODE SOP
-                    PDTestResult valTestResult8 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.ENTER_MODE} check", "");
+                    PDTestResult valTestResult8 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.ENTER_MODE.DeclaredName()} check", "");
                     //DPStatus SOP
-                    PDTestResult valTestResult9 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DP_STATUS} check", "");
+                    PDTestResult valTestResult9 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DP_STATUS.DeclaredName()} check", "");
                     //DP Configure SOP
-                    PDTestResult valTestResult10 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DP_CONFIGURATION} check", "");
+                    PDTestResult valTestResult10 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DP_CONFIGURATION.DeclaredName()} check", "");
                     int stAmsList = -1;
                     int spAmsList = -1;
                     // Always 0 and passed as the occurrence to every step, so each lookup takes
@@ -387,20 +387,20 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         if (field.DecValue == expValue)
                         {
                             valTestResult.UpdateTestResult(TestResult.PASS);
-                            Status = TestResult.PASS.ToString();
+                            Status = TestResult.PASS.DeclaredName();
                         }
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.FAIL);
-                            Status = TestResult.FAIL.ToString();
+                            Status = TestResult.FAIL.DeclaredName();
                         }
-                        valTestResult.UpdateTestDesc($"[{Status}] {field.PdoType} value Exp:{expValue} and Obt:{field.ParamValue}. {UsbPDHelper.PacketDesc} {discIdRespPdMsg.ActualGlobalIndex}");
+                        valTestResult.UpdateTestDesc($"[{Status}] {field.PdoType.DeclaredName()} value Exp:{expValue} and Obt:{field.ParamValue}. {UsbPDHelper.PacketDesc} {discIdRespPdMsg.ActualGlobalIndex}");
                         break;
                     }
                     else if (field == null)
                     {
                         valTestResult.UpdateTestResult(TestResult.FAIL);
-                        valTestResult.UpdateTestDesc($"[{Status}] {field.PdoType} is missing in DFP VDO within the {discIdRespPdMsg.vdmCmd} {discIdRespPdMsg.vdmCmdType} message. {UsbPDHelper.PacketDesc} {discIdRespPdMsg.ActualGlobalIndex}");
+                        valTestResult.UpdateTestDesc($"[{Status}] {field.PdoType.DeclaredName()} is missing in DFP VDO within the {discIdRespPdMsg.vdmCmd.DeclaredName()} {discIdRespPdMsg.vdmCmdType.DeclaredName()} message. {UsbPDHelper.PacketDesc} {discIdRespPdMsg.ActualGlobalIndex}");
                     }
                 }
 
@@ -564,8 +564,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // PASS is written after the response-time check, so the description always
                     // records that a response was seen, whatever the timing result.
                     valTestResult.UpdateTestResult(TestResult.PASS);
-                    valTestResult.UpdateTestDesc($"[{TestResult.PASS}]{OriginType.UUT} responded for {SOP_TYPE.SOP1}" +
-                        $"{VDM_CMD.DISCOVER_ID} message with {discoverIDPdMsg.vdmCmdType}..{UsbPDHelper.PacketDesc}{discoverIDPdMsg.ActualGlobalIndex}");
+                    valTestResult.UpdateTestDesc($"[{TestResult.PASS.DeclaredName()}]{OriginType.UUT.DeclaredName()} responded for {SOP_TYPE.SOP1.DeclaredName()}" +
+                        $"{VDM_CMD.DISCOVER_ID.DeclaredName()} message with {discoverIDPdMsg.vdmCmdType.DeclaredName()}..{UsbPDHelper.PacketDesc}{discoverIDPdMsg.ActualGlobalIndex}");
 
                     // Validating Header for the UUT Discover ID Responder VDM Header
                     VDMFieldsDataModel vdmFieldDataModel_SOP1_DiscID = new VDMFieldsDataModel()
@@ -635,12 +635,12 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     {
                         // Only the description is updated here. The result's PASS/FAIL state is
                         // left as Validate_Alt_Mode_Sequence set it.
-                        valDiscSVIDSOP1.UpdateTestDesc($"[{TestResult.PASS}] {discoverSvidSOP1} message SVID1 {PDSpecLimits.DP_SID} and SVID2 {0x0000} at protocol index {discoverSvidSOP1.ActualGlobalIndex}");
+                        valDiscSVIDSOP1.UpdateTestDesc($"[{TestResult.PASS.DeclaredName()}] {discoverSvidSOP1} message SVID1 {PDSpecLimits.DP_SID} and SVID2 {0x0000} at protocol index {discoverSvidSOP1.ActualGlobalIndex}");
                     }
                     else
                     {
                         valDiscSVIDSOP1.UpdateTestResult(TestResult.FAIL);
-                        valDiscSVIDSOP1.UpdateTestDesc($"[{TestResult.FAIL}] {OriginType.UUT} failed to set the DP_SVID (0xFF01) in {VDM_CMD.DISCOVER_SVID} ACK PD Message." +
+                        valDiscSVIDSOP1.UpdateTestDesc($"[{TestResult.FAIL.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to set the DP_SVID (0xFF01) in {VDM_CMD.DISCOVER_SVID.DeclaredName()} ACK PD Message." +
                             $"{UsbPDHelper.PacketDesc}{discoverSvidSOP1?.ActualGlobalIndex}");
                     }
                 }

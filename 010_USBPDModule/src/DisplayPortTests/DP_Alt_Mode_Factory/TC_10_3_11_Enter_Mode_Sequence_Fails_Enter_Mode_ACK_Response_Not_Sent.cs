@@ -40,13 +40,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Neutral);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {eTIC_SOP_DP_Capability} ");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {eTIC_SOP_DP_Capability.DeclaredName()} ");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Neutral);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {eTIC_DP_Alt_Mode_Device_Type} ");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {eTIC_DP_Alt_Mode_Device_Type.DeclaredName()} ");
                 }
             }
             catch (Exception e) { PDValidationHelper.LogExceptionIntoDebugLogger(e); }
@@ -85,13 +85,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 {
                     PDTestResult r2 = new PDTestResult("PD3 Mode");
                     PDTestResult r3 = new PDTestResult("tVBUSOn and tFirstSourceCap check");
-                    PDTestResult r4 = new PDTestResult($"{MsgType.GoodCRC} message is received from the {OriginType.Tester} before the {SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check");
+                    PDTestResult r4 = new PDTestResult($"{MsgType.GoodCRC.DeclaredName()} message is received from the {OriginType.Tester.DeclaredName()} before the {SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check");
                     PDTestResult r5 = new PDTestResult($"Explicit PD Contract check");
-                    PDTestResult r6 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check");
-                    PDTestResult r7 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_SVIDs} check");
-                    PDTestResult r8 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Modes} check");
-                    PDTestResult r9 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Enter_Mode} check");
-                    PDTestResult r10 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DP_Status} check");
+                    PDTestResult r6 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check");
+                    PDTestResult r7 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check");
+                    PDTestResult r8 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Modes.DeclaredName()} check");
+                    PDTestResult r9 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Enter_Mode.DeclaredName()} check");
+                    PDTestResult r10 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DP_Status.DeclaredName()} check");
                     List<AtomicMessageSequence> lstOfAMS_PortA = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     List<PDMessage> totalMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     int staInd = -1;
@@ -164,7 +164,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                 // A failed Discover Modes response is recorded as a
                                                 // failure on r7, the SVIDs check, not on r8.
                                                 r7.UpdateTestResult(TestResult.Fail);
-                                                r7.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.UUT} failed to set the DP_SID (0xFF01) in {VDM_CMD.Discover_SVIDs} ACK PD Message.{UsbPDHelper.PacketDesc}{rfmsg1?.ActualGlobalIndex}");
+                                                r7.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to set the DP_SID (0xFF01) in {VDM_CMD.Discover_SVIDs.DeclaredName()} ACK PD Message.{UsbPDHelper.PacketDesc}{rfmsg1?.ActualGlobalIndex}");
                                             }
                                         }
                                     }
@@ -173,7 +173,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                 {
                                     r6.UpdateTestResult(TestResult.Pass);
                                     // The text is written to the parent mode result r2, not to r6.
-                                    r2.UpdateTestDesc($"[{TestResult.Pass}] {PDOEnum.ExplicitContract} is not as specifed in USB PD Specification.");
+                                    r2.UpdateTestDesc($"[{TestResult.Pass.DeclaredName()}] {PDOEnum.ExplicitContract.DeclaredName()} is not as specifed in USB PD Specification.");
                                 }
 
                             }
@@ -215,12 +215,12 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 
                 if (newAMS != null)
                 {
-                    valTestResult.UpdateTestDesc($"{OriginType.Tester}  sends a {newAMS.m_AMSName} message ");
+                    valTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()}  sends a {newAMS.m_AMSName.DeclaredName()} message ");
                     valTestResult.UpdateTestResult(TestResult.Pass);
                 }
                 else
                 {
-                    valTestResult.UpdateTestDesc($"{OriginType.Tester} not initiated a {AMSName.DP_Status_Initiator} message ");
+                    valTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} not initiated a {AMSName.DP_Status_Initiator.DeclaredName()} message ");
                     valTestResult.UpdateTestResult(TestResult.Neutral);
                 }
             }
@@ -255,7 +255,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         int nGoodCrcInd = newAMS.ExpAMS.AmsElement[nMsgIndex].GoodCRCInd;
                         if (nGoodCrcInd < 0)
                         {
-                            valTestResult.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.UUT} failed to respond {MsgType.GoodCRC} for {rfmsg.vdmCmd}. {UsbPDHelper.PacketDesc} {rfmsg.ActualGlobalIndex}");
+                            valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to respond {MsgType.GoodCRC.DeclaredName()} for {rfmsg.vdmCmd.DeclaredName()}. {UsbPDHelper.PacketDesc} {rfmsg.ActualGlobalIndex}");
                             valTestResult.UpdateTestResult(TestResult.Fail);
                         }
                         else
@@ -268,7 +268,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                 int nObtIndex = newAMS.ExpAMS.AmsElement[nMsgIndex].ObtainedPDMsgIndex;
                                 if (nObtIndex < 0)
                                 {
-                                    valTestResult.UpdateTestDesc($"{OriginType.UUT} not responded for  {rfmsg.vdmCmd} PD Message. {UsbPDHelper.PacketDesc} {rfmsg.ActualGlobalIndex}");
+                                    valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not responded for  {rfmsg.vdmCmd.DeclaredName()} PD Message. {UsbPDHelper.PacketDesc} {rfmsg.ActualGlobalIndex}");
                                     valTestResult.UpdateTestResult(TestResult.Neutral);
                                 }
                                 else
@@ -283,18 +283,18 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                             valTestResult.UpdateTestResult(TestResult.Fail);
                                         else
                                             valTestResult.UpdateTestResult(TestResult.Neutral);
-                                        valTestResult.UpdateTestDesc($"{OriginType.UUT} responded {EnterModeResp.vdmCmdType} for {rfmsg.vdmCmd} PD Message. {UsbPDHelper.PacketDesc} {EnterModeResp.ActualGlobalIndex}");
+                                        valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} responded {EnterModeResp.vdmCmdType.DeclaredName()} for {rfmsg.vdmCmd.DeclaredName()} PD Message. {UsbPDHelper.PacketDesc} {EnterModeResp.ActualGlobalIndex}");
                                     }
                                     else
                                     {
-                                        valTestResult.UpdateTestDesc($"{OriginType.UUT} not responded for  {rfmsg.vdmCmd} PD Message. {UsbPDHelper.PacketDesc} {rfmsg.ActualGlobalIndex}");
+                                        valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not responded for  {rfmsg.vdmCmd.DeclaredName()} PD Message. {UsbPDHelper.PacketDesc} {rfmsg.ActualGlobalIndex}");
                                         valTestResult.UpdateTestResult(TestResult.Neutral);
                                     }
                                 }
                             }
                             else
                             {
-                                valTestResult.UpdateTestDesc($"{OriginType.UUT} not responded for  {rfmsg.vdmCmd} PD Message. {UsbPDHelper.PacketDesc} {rfmsg.ActualGlobalIndex}");
+                                valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not responded for  {rfmsg.vdmCmd.DeclaredName()} PD Message. {UsbPDHelper.PacketDesc} {rfmsg.ActualGlobalIndex}");
                                 valTestResult.UpdateTestResult(TestResult.Neutral);
                             }
                             // Advanced only on this path. When no GoodCRC is found or no AMS

@@ -45,13 +45,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.DNE);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", applicable_SOP), -1);
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", applicable_SOP.DeclaredName()), -1);
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.DNE);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", valDP_Device_Type), -1);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", valDP_Device_Type.DeclaredName()), -1);
                 }
 
             }
@@ -97,13 +97,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     PDTestResult valTestResult = new PDTestResult("PD3 Mode", "");
 
                     PDTestResult valExpMsgforATimeout = new PDTestResult("tVBUSOn and tFirstSourceCap check", "");
-                    PDTestResult pdSrcCapValResultAtA9 = new PDTestResult(string.Format("{0} message is received from the {1} before the {2} {3} check", MsgType.Source_Capabilities, OriginType.UUT, SOP_TYPE.SOP_Prime, VDM_CMD.Discover_Identity), "");
+                    PDTestResult pdSrcCapValResultAtA9 = new PDTestResult(string.Format("{0} message is received from the {1} before the {2} {3} check", MsgType.Source_Capabilities.DeclaredName(), OriginType.UUT.DeclaredName(), SOP_TYPE.SOP_Prime.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()), "");
                     PDTestResult expPDCTestResult = new PDTestResult("Explicit PD Contract check", "");
-                    PDTestResult SoppDiscoveryIDTestResult = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Discover_Identity), "");
-                    PDTestResult SoppDPSID_TestResult = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Discover_SVIDs), "");
-                    PDTestResult SoppDiscoveryModeTestResult = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Discover_MODEs), "");
-                    PDTestResult validateSoppEnterMode = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Enter_Mode), "");
-                    PDTestResult SoppDPStatusTestResult = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DisplayPort_Status_Update), "");
+                    PDTestResult SoppDiscoveryIDTestResult = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()), "");
+                    PDTestResult SoppDPSID_TestResult = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Discover_SVIDs.DeclaredName()), "");
+                    PDTestResult SoppDiscoveryModeTestResult = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Discover_MODEs.DeclaredName()), "");
+                    PDTestResult validateSoppEnterMode = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Enter_Mode.DeclaredName()), "");
+                    PDTestResult SoppDPStatusTestResult = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DisplayPort_Status_Update.DeclaredName()), "");
 
                     List<AtomicMessageSequence> lst_Port_A = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     List<PDMessage> packetList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
@@ -209,7 +209,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                             bRes = false;
                                             SoppDPSID_TestResult.UpdateTestResult(TestResult.FailedAndStopTesting);
                                             SoppDPSID_TestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to set the DP_SID (0xFF01) in {2} ACK PD Message.{3}{4}", 
-                                                TestResult.FailedAndStopTesting, OriginType.Tester, VDM_CMD.Discover_SVIDs, UsbPDHelper.PacketDesc, SOPDPSVIDMessage?.ActualGlobalIndex));
+                                                TestResult.FailedAndStopTesting.DeclaredName(), OriginType.Tester.DeclaredName(), VDM_CMD.Discover_SVIDs.DeclaredName(), UsbPDHelper.PacketDesc, SOPDPSVIDMessage?.ActualGlobalIndex));
                                         }
                                     }
                                 }
@@ -218,7 +218,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             {
                                 // The description goes on the overall mode result, but the failed
                                 // status is set on the Discover Identity result.
-                                valTestResult.UpdateTestDesc(string.Format("[{0}] {1} is not as specifed in USB PD Specification.", TestResult.Failed, PDOEnum.VDO15), -1);
+                                valTestResult.UpdateTestDesc(string.Format("[{0}] {1} is not as specifed in USB PD Specification.", TestResult.Failed.DeclaredName(), PDOEnum.VDO15.DeclaredName()), -1);
                                 SoppDiscoveryIDTestResult.UpdateTestResult(TestResult.Failed);
                             }
                         }
@@ -262,13 +262,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 // none is reported as NA, not as a pass.
                 if (currentAMS_DPStatus_SOP != null)
                 {
-                    valTestResult.UpdateTestDesc(string.Format("{0} sends a {1} message ", OriginType.UUT, currentAMS_DPStatus_SOP.m_AMSName), -1);
+                    valTestResult.UpdateTestDesc(string.Format("{0} sends a {1} message ", OriginType.UUT.DeclaredName(), currentAMS_DPStatus_SOP.m_AMSName.DeclaredName()), -1);
                     valTestResult.UpdateTestResult(TestResult.Failed);
                 }
                 else
                 {
 
-                    valTestResult.UpdateTestDesc(string.Format("{0} not initiated a {1} message ", OriginType.UUT, AMSName.AMS43_Tester_Initiated_SOP_DisplayPort_Status_Update), -1);
+                    valTestResult.UpdateTestDesc(string.Format("{0} not initiated a {1} message ", OriginType.UUT.DeclaredName(), AMSName.AMS43_Tester_Initiated_SOP_DisplayPort_Status_Update.DeclaredName()), -1);
                     valTestResult.UpdateTestResult(TestResult.NA);
                 }
 

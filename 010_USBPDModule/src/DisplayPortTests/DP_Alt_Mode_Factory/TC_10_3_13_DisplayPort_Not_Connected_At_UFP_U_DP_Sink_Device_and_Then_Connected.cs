@@ -51,13 +51,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.DNE);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", applicable_SOP), -1);
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", applicable_SOP.DeclaredName()), -1);
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.DNE);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", valDP_Device_Type), -1);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", valDP_Device_Type.DeclaredName()), -1);
                 }
 
             }
@@ -94,10 +94,10 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     List<AtomicMessageSequence> lst_Port_A = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     List<PDMessage> packetList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
 
-                    PDTestResult validateSoppDPStatusMessage = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DisplayPort_Status_Update), "");
-                    PDTestResult validateSoppENConfigAMS = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DisplayPort_Configure), "");
-                    PDTestResult validateSoppDisMode = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Attention), "");
-                    PDTestResult validateUFP_DS = new PDTestResult(string.Format("{0} {1} to set UFP_U as DP Sink device", SOP_TYPE.SOP, VDM_CMD.DisplayPort_Configure), "");
+                    PDTestResult validateSoppDPStatusMessage = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DisplayPort_Status_Update.DeclaredName()), "");
+                    PDTestResult validateSoppENConfigAMS = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DisplayPort_Configure.DeclaredName()), "");
+                    PDTestResult validateSoppDisMode = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Attention.DeclaredName()), "");
+                    PDTestResult validateUFP_DS = new PDTestResult(string.Format("{0} {1} to set UFP_U as DP Sink device", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DisplayPort_Configure.DeclaredName()), "");
 
                     int startIndex = -1, spIndex = -1;
                     // Always 0, so each step takes the first occurrence in its window.
@@ -278,13 +278,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             {
                 valTestResult.UpdateTestResult(TestResult.Failed);
                 valTestResult.UpdateTestDesc(string.Format("[{0}] {1} failed to initiate {2} {3} AMS",
-                                                            TestResult.Failed, OriginType.UUT, SOP_TYPE.SOP, AMSName.AMS42_Tester_Initiated_SOP_DisplayPort_Configuration));
+                                                            TestResult.Failed.DeclaredName(), OriginType.UUT.DeclaredName(), SOP_TYPE.SOP.DeclaredName(), AMSName.AMS42_Tester_Initiated_SOP_DisplayPort_Configuration.DeclaredName()));
             }
             else
             {
                 valTestResult.UpdateTestResult(TestResult.NA);
                 valTestResult.UpdateTestDesc(string.Format("[{0}] {1} did not follow {2} {3}",
-                                                            TestResult.NA, OriginType.UUT, SOP_TYPE.SOP, AMSName.AMS42_Tester_Initiated_SOP_DisplayPort_Configuration));
+                                                            TestResult.NA.DeclaredName(), OriginType.UUT.DeclaredName(), SOP_TYPE.SOP.DeclaredName(), AMSName.AMS42_Tester_Initiated_SOP_DisplayPort_Configuration.DeclaredName()));
             }
 
         }
@@ -332,14 +332,14 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             // A GoodCRC that is present leaves the result as NA, not as passed.
                             valAttentionSOP.UpdateTestResult(TestResult.NA);
                             valAttentionSOP.UpdateTestDesc(string.Format("[{0}] {1} sent {2} for {3} at protocol index {4}",
-                                                                         TestResult.NA, OriginType.UUT, MsgType.GoodCRC, SoppAttentionReq.vdmCmd, messageGoodCRC.ActualGlobalIndex));
+                                                                         TestResult.NA.DeclaredName(), OriginType.UUT.DeclaredName(), MsgType.GoodCRC.DeclaredName(), SoppAttentionReq.vdmCmd.DeclaredName(), messageGoodCRC.ActualGlobalIndex));
                         }
                         else
                         {
                             bRetVal = false;
                             valAttentionSOP.UpdateTestResult(TestResult.Failed);
                             valAttentionSOP.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} for {3} at protocol index {4}",
-                                                                         TestResult.Failed, OriginType.UUT, MsgType.GoodCRC, SoppAttentionReq.msgType, SoppAttentionReq.ActualGlobalIndex));
+                                                                         TestResult.Failed.DeclaredName(), OriginType.UUT.DeclaredName(), MsgType.GoodCRC.DeclaredName(), SoppAttentionReq.msgType.DeclaredName(), SoppAttentionReq.ActualGlobalIndex));
                         }
                         prevAMSIndex = refAMS.AmsIndex;
                         // Attention is the last anchor before the final Configure. That search
@@ -351,7 +351,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 {
                     valAttentionSOP.UpdateTestResult(TestResult.FailedAndStopTesting);
                     valAttentionSOP.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} AMS",
-                                                                TestResult.FailedAndStopTesting, OriginType.Tester, SOP_TYPE.SOP, AMSName.AMS28_Tester_Initiated_SOP_Discover_MODEs_Successful));
+                                                                TestResult.FailedAndStopTesting.DeclaredName(), OriginType.Tester.DeclaredName(), SOP_TYPE.SOP.DeclaredName(), AMSName.AMS28_Tester_Initiated_SOP_Discover_MODEs_Successful.DeclaredName()));
                 }
             }
             catch (Exception valAttentionEx)

@@ -37,13 +37,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", sop_DP_Capability), -1, false);
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", sop_DP_Capability.DeclaredName()), -1, false);
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dp_Alt_Mode_Device_Type), -1, false);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dp_Alt_Mode_Device_Type.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -85,7 +85,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // next limit each pass to its own mode.
                     List<AtomicMessageSequence> curIterAMSList = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     List<PDMessage> curIterTotalMessages = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
-                    PDTestResult valDPStatusRcpt = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Status));
+                    PDTestResult valDPStatusRcpt = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Status.DeclaredName()));
                     int curIterAMSListStartIndx = -1;
                     int endindex = -1;
                     int iOccurance = 0;
@@ -116,7 +116,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             valDPStatusRcpt.UpdateTestResult(TestResult.Fail);
-                            valDPStatusRcpt.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} AMS", TestResult.Fail.DeclaredName(), OriginType.Tester, SOP_TYPE.SOP, AMSName.AMS113), -1, false);
+                            valDPStatusRcpt.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} AMS", TestResult.Fail.DeclaredName(), OriginType.Tester.DeclaredName(), SOP_TYPE.SOP.DeclaredName(), AMSName.AMS113.DeclaredName()), -1, false);
                         }
                     }
                     // The Status check is added even when the earlier validation failed, so each

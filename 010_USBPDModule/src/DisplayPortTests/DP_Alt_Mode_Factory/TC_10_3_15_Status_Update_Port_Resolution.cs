@@ -37,13 +37,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", sop_DP_Capability), -1, false);
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", sop_DP_Capability.DeclaredName()), -1, false);
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dp_Alt_Mode_Device_Type), -1, false);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dp_Alt_Mode_Device_Type.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -81,8 +81,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     List<AtomicMessageSequence> curIterAMSList = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     List<PDMessage> curIterTotalMessages = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
 
-                    PDTestResult valDPStatusNonRedirectedSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Status));
-                    PDTestResult valDPStatusNonRedirectedSubseqSOP = new PDTestResult(string.Format("Subsequent {0} {1} check", SOP_TYPE.SOP, VDM_CMD.Status));
+                    PDTestResult valDPStatusNonRedirectedSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Status.DeclaredName()));
+                    PDTestResult valDPStatusNonRedirectedSubseqSOP = new PDTestResult(string.Format("Subsequent {0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Status.DeclaredName()));
                     int curIterAMSListStartIndx = -1;
                     int endindex = -1;
                     int iOccurance = 0;
@@ -161,7 +161,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             {
                                 valDPStatusSOP.UpdateTestResult(TestResult.Pass);
                                 valDPStatusSOP.UpdateTestDesc(string.Format("[{0}] {1} respond {2} {3} {4} PD Message for {5} at protocol index {6}",
-                                    TestResult.Pass, OriginType.UUT, SOP_TYPE.SOP, ackMsg.vdmCmd, VDM_CMD_Type.ACK, statusMsg.vdmCmd, statusMsg.ActualGlobalIndex), -1, false);
+                                    TestResult.Pass.DeclaredName(), OriginType.UUT.DeclaredName(), SOP_TYPE.SOP.DeclaredName(), ackMsg.vdmCmd.DeclaredName(), VDM_CMD_Type.ACK.DeclaredName(), statusMsg.vdmCmd.DeclaredName(), statusMsg.ActualGlobalIndex), -1, false);
                                 // After a Pass is logged, this check of the ACK's value can still
                                 // turn bResult to false and add a failure line.
                                 bResult = ObjValHelp.ValidateVDMMessagePDElementValue(valDPStatusSOP, ackMsg, new List<int>() { 3 }, true, out int obtainedDPSrcSnkVal, PDOEnum.PDO2);
@@ -174,7 +174,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                 bResult = false;
                                 valDPStatusSOP.UpdateTestResult(TestResult.Warning);
                                 valDPStatusSOP.UpdateTestDesc(string.Format("[{0}] {1} failed to respond {2} {3} PD Message for {4} at protocol index {5}",
-                                    TestResult.Warning, OriginType.UUT, SOP_TYPE.SOP, VDM_CMD_Type.ACK, statusMsg.vdmCmd, statusMsg.ActualGlobalIndex), -1, false);
+                                    TestResult.Warning.DeclaredName(), OriginType.UUT.DeclaredName(), SOP_TYPE.SOP.DeclaredName(), VDM_CMD_Type.ACK.DeclaredName(), statusMsg.vdmCmd.DeclaredName(), statusMsg.ActualGlobalIndex), -1, false);
                             }
                         }
                     }
@@ -182,7 +182,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 else
                 {
                     valDPStatusSOP.UpdateTestResult(TestResult.Fail);
-                    valDPStatusSOP.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} AMS", TestResult.Fail.DeclaredName(), OriginType.Tester, SOP_TYPE.SOP, AMSName.AMS113), -1, false);
+                    valDPStatusSOP.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} {3} AMS", TestResult.Fail.DeclaredName(), OriginType.Tester.DeclaredName(), SOP_TYPE.SOP.DeclaredName(), AMSName.AMS113.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -208,13 +208,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     bResult = true;
                     valTestResult.UpdateTestResult(TestResult.Pass);
                     valTestResult.UpdateTestDesc(string.Format("[{0}] {1} received value is {2} at protocol index {3}",
-                        TestResult.Pass, pdoEnumVal, pdElement.DecValue, discStatusMessage.ActualGlobalIndex), -1, false);
+                        TestResult.Pass.DeclaredName(), pdoEnumVal.DeclaredName(), pdElement.DecValue, discStatusMessage.ActualGlobalIndex), -1, false);
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Not_Applicable);
                     valTestResult.UpdateTestDesc(string.Format("[{0}] Check {1} received value at protocol index {2}",
-                        TestResult.Not_Applicable, pdoEnumVal, discStatusMessage.ActualGlobalIndex), -1, false);
+                        TestResult.Not_Applicable.DeclaredName(), pdoEnumVal.DeclaredName(), discStatusMessage.ActualGlobalIndex), -1, false);
                 }
             }
             catch (Exception ex)

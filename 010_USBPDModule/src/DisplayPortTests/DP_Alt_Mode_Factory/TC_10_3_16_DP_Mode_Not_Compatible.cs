@@ -35,13 +35,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", sop_DP_Capability), -1, false);
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", sop_DP_Capability.DeclaredName()), -1, false);
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dp_Alt_Mode_Device_Type), -1, false);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dp_Alt_Mode_Device_Type.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -149,7 +149,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             obtainedDPSrcSnkVal = 0;
             try
             {
-                PDTestResult valStatus = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Status), "");
+                PDTestResult valStatus = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Status.DeclaredName()), "");
                 GetDesiredAMS_Param param = new GetDesiredAMS_Param(enterModeMessageSeq.AmsIndex, objCurentIterationDetail.iSPAmsList, AMSName.AMS113, SOP_TYPE.SOP, false, false, false);
                 AtomicMessageSequence logic_Status = ObjValHelp.GetDesiredAMS(param, false, iOccurance);
                 if (logic_Status != null && logic_Status.m_AMSName == AMSName.AMS113)
@@ -168,7 +168,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     valStatus.UpdateTestResult(TestResult.Fail);
                     valStatus.UpdateTestDesc(
                         string.Format
-                        ("[{0}] {1} failed to send {2} {3} AMS", ((TestResult)TestResult.Fail), OriginType.Tester, SOP_TYPE.SOP, AMSName.AMS113)
+                        ("[{0}] {1} failed to send {2} {3} AMS", (((TestResult)TestResult.Fail).DeclaredName()), OriginType.Tester.DeclaredName(), SOP_TYPE.SOP.DeclaredName(), AMSName.AMS113.DeclaredName())
                         , -1, false);
                 }
                 ObjValHelp.AddTestResult(valTestResult, valStatus);
@@ -191,8 +191,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             bool bResult = false;
             try
             {
-                PDTestResult valDiscMOde = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Discover_Modes), "");
-                PDTestResult valEnterMode = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Enter_Mode), "");
+                PDTestResult valDiscMOde = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Discover_Modes.DeclaredName()), "");
+                PDTestResult valEnterMode = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Enter_Mode.DeclaredName()), "");
                 VDMFieldsDataModel discModePinTesterDataModel = new VDMFieldsDataModel()
                 {
                     PortCapability = new List<int>() { obtainedDPSrcSnkVal },
@@ -217,7 +217,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     {
                         valEnterMode.UpdateTestResult(TestResult.Fail);
                         valEnterMode.UpdateTestDesc(
-                            string.Format("[{0}] {1} sent {2} {3} AMS", TestResult.Fail, OriginType.Tester, SOP_TYPE.SOP, AMSName.AMS24)
+                            string.Format("[{0}] {1} sent {2} {3} AMS", TestResult.Fail.DeclaredName(), OriginType.Tester.DeclaredName(), SOP_TYPE.SOP.DeclaredName(), AMSName.AMS24.DeclaredName())
                             , -1, false);
                     }
                     else
@@ -225,7 +225,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         valEnterMode.UpdateTestResult(TestResult.Pass);
                         valEnterMode.UpdateTestDesc(
                             string.Format("[{0}] {1} not send {2} {3} AMS after following {4}", 
-                            TestResult.Pass, OriginType.Tester, SOP_TYPE.SOP, AMSName.AMS24, logicAMS.m_AMSName)
+                            TestResult.Pass.DeclaredName(), OriginType.Tester.DeclaredName(), SOP_TYPE.SOP.DeclaredName(), AMSName.AMS24.DeclaredName(), logicAMS.m_AMSName.DeclaredName())
                             , -1, false);
                     }
                 }

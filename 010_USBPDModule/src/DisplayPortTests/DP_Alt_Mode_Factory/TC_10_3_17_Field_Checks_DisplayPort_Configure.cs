@@ -48,13 +48,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {DP_Capability} ");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {DP_Capability.DeclaredName()} ");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {DPAltModeDeviceType} ");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {DPAltModeDeviceType.DeclaredName()} ");
                 }
             }
             catch (Exception Exp)
@@ -180,7 +180,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             dpStatusAmsSeq = null;
             try
             {
-                PDTestResult valDisIDSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DisplayPortStatus} check");
+                PDTestResult valDisIDSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DisplayPortStatus.DeclaredName()} check");
                 PDMessage dpStatus_PdMsg = null;
                 ret = ObjValHelp.Validate_Alt_Mode_Sequence(valDisIDSOP,
                                                             objCurentIterationDetail.msgList,
@@ -254,7 +254,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     dpConfigure_PdMsg = elementIndex >= 0 ? objCurentIterationDetail.msgList[elementIndex] : null;
                 }
 
-                PDTestResult valDPConfiguration = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DisplayPortConfiguration} check");
+                PDTestResult valDPConfiguration = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DisplayPortConfiguration.DeclaredName()} check");
                 GetDesiredAMS_Param getDesiredAMSParam = new GetDesiredAMS_Param(dpStatusAmsSeq.AmsIndex, objCurentIterationDetail.iSPAmsList,
                                 AMSName.Get_DisplayPort_Configure_Sop, SOP_TYPE.SOP,
                                 false, false, false);
@@ -309,7 +309,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 else
                 {
                     valDPConfiguration.UpdateTestResult(TestResult.NotApplicable);
-                    valDPConfiguration.UpdateTestDesc($"[{TestResult.NotApplicable}] {OriginType.UUT} not send {SOP_TYPE.SOP} {AMSName.Get_DisplayPort_Configure_Sop} AMS");
+                    valDPConfiguration.UpdateTestDesc($"[{TestResult.NotApplicable.DeclaredName()}] {OriginType.UUT.DeclaredName()} not send {SOP_TYPE.SOP.DeclaredName()} {AMSName.Get_DisplayPort_Configure_Sop.DeclaredName()} AMS");
                 }
                 ObjValHelp.AddTestResult(valTestResult, valDPConfiguration);
             }
@@ -332,7 +332,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             try
             {
                 int iSt_AmsList, iSp_AmsList;
-                PDTestResult valDPAttention = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DisplayPortAttention} check");
+                PDTestResult valDPAttention = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DisplayPortAttention.DeclaredName()} check");
                 AtomicMessageSequence tryDPAttentionAMSSeq = ObjValHelp.FindAMSForCheckID(valDPAttention, checkID, objCurentIterationDetail,
                                                                                          out iSt_AmsList, out iSp_AmsList, AMSName.Alert);
 
@@ -375,7 +375,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             valDPAttention.UpdateTestResult(TestResult.Fail);
-                            valDPAttention.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.Tester} failed to send {SOP_TYPE.SOP} {AMSName.Get_DisplayPort_attention_Sop_prime} AMS");
+                            valDPAttention.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.Tester.DeclaredName()} failed to send {SOP_TYPE.SOP.DeclaredName()} {AMSName.Get_DisplayPort_attention_Sop_prime.DeclaredName()} AMS");
                         }
 
                         objCurentIterationDetail.iStAmsList = tryDPAttentionAMSSeq.AmsIndex;
@@ -384,7 +384,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 else
                 {
                     valDPAttention.UpdateTestResult(TestResult.Fail);
-                    valDPAttention.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.Tester} failed to send {SOP_TYPE.SOP} {AMSName.Get_DisplayPort_attention_Sop_prime} AMS");
+                    valDPAttention.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.Tester.DeclaredName()} failed to send {SOP_TYPE.SOP.DeclaredName()} {AMSName.Get_DisplayPort_attention_Sop_prime.DeclaredName()} AMS");
                 }
                 ObjValHelp.AddTestResult(valTestResult, valDPAttention);
             }
@@ -406,10 +406,10 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             bool ret = false;
             try
             {
-                PDTestResult valDPAttentionResponse = new PDTestResult($"Response of the {VDM_CMD.DisplayPortAttention} to {SOP_TYPE.SOP} {VDM_CMD.DisplayPortConfiguration} check");
+                PDTestResult valDPAttentionResponse = new PDTestResult($"Response of the {VDM_CMD.DisplayPortAttention.DeclaredName()} to {SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DisplayPortConfiguration.DeclaredName()} check");
                 if (isVaUFPUPins)
                 {
-                    valDPAttentionResponse = new PDTestResult($"Response of the {VDM_CMD.DisplayPortAttention} to {SOP_TYPE.SOP} {VDM_CMD.DisplayPortConfiguration} check with UFP_U Pin Assignment");
+                    valDPAttentionResponse = new PDTestResult($"Response of the {VDM_CMD.DisplayPortAttention.DeclaredName()} to {SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DisplayPortConfiguration.DeclaredName()} check with UFP_U Pin Assignment");
                 }
                 GetDesiredAMS_Param getDesiredAMSParam = new GetDesiredAMS_Param(objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList,
                                 AMSName.Get_DisplayPort_Configure_Sop, SOP_TYPE.SOP,
@@ -446,7 +446,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 else
                 {
                     valDPAttentionResponse.UpdateTestResult(TestResult.NA);
-                    valDPAttentionResponse.UpdateTestDesc($"[{TestResult.NA}] {OriginType.UUT} failed to send {SOP_TYPE.SOP} {AMSName.Get_DisplayPort_Configure_Sop} AMS");
+                    valDPAttentionResponse.UpdateTestDesc($"[{TestResult.NA.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to send {SOP_TYPE.SOP.DeclaredName()} {AMSName.Get_DisplayPort_Configure_Sop.DeclaredName()} AMS");
                 }
                 ObjValHelp.AddTestResult(valTestResult, valDPAttentionResponse);
             }

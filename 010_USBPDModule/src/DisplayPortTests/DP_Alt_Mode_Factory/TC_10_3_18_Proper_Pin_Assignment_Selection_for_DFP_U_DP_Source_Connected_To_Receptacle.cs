@@ -46,13 +46,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {DP_Capability} ");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {DP_Capability.DeclaredName()} ");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {DPAltModeDeviceType} ");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {DPAltModeDeviceType.DeclaredName()} ");
                 }
             }
             catch (Exception Exp)
@@ -94,18 +94,18 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // Every result object is created ahead of time and added after the chain.
                     // Steps that are never reached still show up, in a fixed order.
                     PDTestResult valTVBUSOn_tFirstSourceCap = new PDTestResult($"tVBUSOn and tFirstSourceCap check");
-                    PDTestResult sop1_DiscID_ValTestResult = new PDTestResult($"{MsgType.Source_Capabilities} message is received from the {OriginType.UUT} before the {SOP_TYPE.SOP_} {VDM_CMD.DisCoverID} check");
+                    PDTestResult sop1_DiscID_ValTestResult = new PDTestResult($"{MsgType.Source_Capabilities.DeclaredName()} message is received from the {OriginType.UUT.DeclaredName()} before the {SOP_TYPE.SOP_.DeclaredName()} {VDM_CMD.DisCoverID.DeclaredName()} check");
                     PDTestResult UUT_PDC_ValTestResult = new PDTestResult("Explicit PD Contract check");
 
-                    PDTestResult valTestResultSOP1_DiscCheck = new PDTestResult($"{SOP_TYPE.SOP_} {VDM_CMD.DisCoverID} Header and  Passive Cable VDO check");
-                    PDTestResult valDisIDSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DisCoverID} check");
-                    PDTestResult valDisSVIDSOP1 = new PDTestResult($"{SOP_TYPE.SOP_} {VDM_CMD.DisCoverSVID} check");
-                    PDTestResult valDisModeSOP1 = new PDTestResult($"{SOP_TYPE.SOP_} {VDM_CMD.DisCoverMode} check");
-                    PDTestResult valDisSVIDSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DisCoverSVID} check");
-                    PDTestResult valDisModeSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DisCoverMode} check");
-                    PDTestResult valEnterModeSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.EnterMode} check");
-                    PDTestResult valDPStatusSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DisplayPortStatus} check");
-                    PDTestResult valDPConfigurationSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DisplayPortConfiguration} check");
+                    PDTestResult valTestResultSOP1_DiscCheck = new PDTestResult($"{SOP_TYPE.SOP_.DeclaredName()} {VDM_CMD.DisCoverID.DeclaredName()} Header and  Passive Cable VDO check");
+                    PDTestResult valDisIDSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DisCoverID.DeclaredName()} check");
+                    PDTestResult valDisSVIDSOP1 = new PDTestResult($"{SOP_TYPE.SOP_.DeclaredName()} {VDM_CMD.DisCoverSVID.DeclaredName()} check");
+                    PDTestResult valDisModeSOP1 = new PDTestResult($"{SOP_TYPE.SOP_.DeclaredName()} {VDM_CMD.DisCoverMode.DeclaredName()} check");
+                    PDTestResult valDisSVIDSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DisCoverSVID.DeclaredName()} check");
+                    PDTestResult valDisModeSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DisCoverMode.DeclaredName()} check");
+                    PDTestResult valEnterModeSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.EnterMode.DeclaredName()} check");
+                    PDTestResult valDPStatusSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DisplayPortStatus.DeclaredName()} check");
+                    PDTestResult valDPConfigurationSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DisplayPortConfiguration.DeclaredName()} check");
 
                     int iSt_AmsList = -1;
                     int iSp_AmsList = -1;
@@ -202,7 +202,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                     else
                                                     {
                                                         valDPConfigurationSOP.UpdateTestResult(TestResult.NA);
-                                                        valDPConfigurationSOP.UpdateTestDesc($"Invalid DPAM Version - {sopp_DP_AM_Verion} ");
+                                                        valDPConfigurationSOP.UpdateTestDesc($"Invalid DPAM Version - {sopp_DP_AM_Verion.DeclaredName()} ");
                                                     }
                                                 }
                                             }

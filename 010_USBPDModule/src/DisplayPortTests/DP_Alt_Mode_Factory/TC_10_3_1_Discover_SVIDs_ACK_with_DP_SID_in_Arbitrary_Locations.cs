@@ -42,13 +42,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Neutral);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {eTIC_SOP_DP_Capability} ");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {eTIC_SOP_DP_Capability.DeclaredName()} ");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Neutral);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {eTIC_DP_Alt_Mode_Device_Type} ");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {eTIC_DP_Alt_Mode_Device_Type.DeclaredName()} ");
                 }
             }
             catch (Exception e) { PDValidationHelper.LogExceptionIntoDebugLogger(e); }
@@ -89,11 +89,11 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 {
                     PDTestResult r2 = new PDTestResult("PD3 Mode");
                     PDTestResult r3 = new PDTestResult("tVBUSOn and tFirstSourceCap check");
-                    PDTestResult r4 = new PDTestResult($"{MsgType.GoodCRC} message is received from the {OriginType.Tester} before the {SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check");
+                    PDTestResult r4 = new PDTestResult($"{MsgType.GoodCRC.DeclaredName()} message is received from the {OriginType.Tester.DeclaredName()} before the {SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check");
                     PDTestResult r5 = new PDTestResult($"Explicit PD Contract check");
-                    PDTestResult r6 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check");
-                    PDTestResult r7 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_SVIDs} check");
-                    PDTestResult r8 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Modes} check");
+                    PDTestResult r6 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check");
+                    PDTestResult r7 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check");
+                    PDTestResult r8 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Modes.DeclaredName()} check");
                     List<AtomicMessageSequence> lstOfAMS_PortA = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     List<PDMessage> totalMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     int staInd = -1;
@@ -142,7 +142,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                 int msgIndex = discSvidAmsSeq.ExpAMS.AmsElement[1].GoodCRCInd;
                                 if (msgIndex < 0)
                                 {
-                                    r7.UpdateTestDesc($"[{TestResult.Pass}] {OriginType.Tester} failed to send {MsgType.GoodCRC} for {VDM_CMD.Discover_SVIDs}{VDM_CMD_Type.INITIATOR}. {UsbPDHelper.PacketDesc} {discSvidAmsSeq.GlobalSpIndex}");
+                                    r7.UpdateTestDesc($"[{TestResult.Pass.DeclaredName()}] {OriginType.Tester.DeclaredName()} failed to send {MsgType.GoodCRC.DeclaredName()} for {VDM_CMD.Discover_SVIDs.DeclaredName()}{VDM_CMD_Type.INITIATOR.DeclaredName()}. {UsbPDHelper.PacketDesc} {discSvidAmsSeq.GlobalSpIndex}");
                                     r7.UpdateTestResult(TestResult.Pass);
                                 }
                                 else
@@ -176,7 +176,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                 else
                                 {
                                     r7.UpdateTestResult(TestResult.Fail);
-                                    r7.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.UUT} failed to set the DP_SID (0xFF01) in {VDM_CMD.Discover_SVIDs} ACK PD Message.{UsbPDHelper.PacketDesc}{rfmsg1?.ActualGlobalIndex}");
+                                    r7.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to set the DP_SID (0xFF01) in {VDM_CMD.Discover_SVIDs.DeclaredName()} ACK PD Message.{UsbPDHelper.PacketDesc}{rfmsg1?.ActualGlobalIndex}");
                                 }
                             }
 

@@ -68,14 +68,14 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.NA);
-                        ObjTestResults.UpdateTestDesc(testDesc: $"This test case is not applicable for DP_Capability - {enSOP_DP_Capability} ");
+                        ObjTestResults.UpdateTestDesc(testDesc: $"This test case is not applicable for DP_Capability - {enSOP_DP_Capability.DeclaredName()} ");
 
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NA);
-                    ObjTestResults.UpdateTestDesc(testDesc: $"This test case is not applicable for DP_Alt_Mode_Device_Type - {enDPAMDeviceType} ");
+                    ObjTestResults.UpdateTestDesc(testDesc: $"This test case is not applicable for DP_Alt_Mode_Device_Type - {enDPAMDeviceType.DeclaredName()} ");
                 }
             }
             catch (Exception Ex)
@@ -136,17 +136,17 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     PDTestResult VBUS_FSC_Result = new PDTestResult("tVBUSOn and tFirstSourceCap check");
                     // All result objects are made up front, so skipped steps still appear in the
                     // report.
-                    PDTestResult Disc_ID_Result = new PDTestResult($"{Source_Originated} message is received from the {UUT_Port} before the {SOP1} {VDM_CMD.Discover_Identity} check");
+                    PDTestResult Disc_ID_Result = new PDTestResult($"{Source_Originated.DeclaredName()} message is received from the {UUT_Port.DeclaredName()} before the {SOP1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check");
                     PDTestResult explicit_Result = new PDTestResult("Explicit PD Contract check");
-                    PDTestResult Disc_ID_SOP1_Result = new PDTestResult($"{SOP1} {VDM_CMD.Discover_Identity} Header and  Passive Cable VDO check");
-                    PDTestResult Disc_ID_SOP_Result = new PDTestResult($"{SOP} {VDM_CMD.Discover_Identity} check");
-                    PDTestResult Disc_SVID_SOP1_Result = new PDTestResult($"{SOP1} {VDM_CMD.Discover_SVIDs} check");
-                    PDTestResult Disc_Mode_SOP1_Result = new PDTestResult($"{SOP1} {VDM_CMD.Discover_Modes} check");
-                    PDTestResult Disc_SVID_SOP_Result = new PDTestResult($"{SOP} {VDM_CMD.Discover_SVIDs} check");
-                    PDTestResult Disc_Mode_SOP_Result = new PDTestResult($"{SOP} {VDM_CMD.Discover_Modes} check");
-                    PDTestResult Enter_Mode_SOP = new PDTestResult($"{SOP} {VDM_CMD.Enter_Mode} check");
-                    PDTestResult DP_StatusUpdate_Result = new PDTestResult($"{SOP} {DP_StatusUpdate} check");
-                    PDTestResult Conf_Result = new PDTestResult($"{SOP} {DP_Configure} check");
+                    PDTestResult Disc_ID_SOP1_Result = new PDTestResult($"{SOP1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} Header and  Passive Cable VDO check");
+                    PDTestResult Disc_ID_SOP_Result = new PDTestResult($"{SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check");
+                    PDTestResult Disc_SVID_SOP1_Result = new PDTestResult($"{SOP1.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check");
+                    PDTestResult Disc_Mode_SOP1_Result = new PDTestResult($"{SOP1.DeclaredName()} {VDM_CMD.Discover_Modes.DeclaredName()} check");
+                    PDTestResult Disc_SVID_SOP_Result = new PDTestResult($"{SOP.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check");
+                    PDTestResult Disc_Mode_SOP_Result = new PDTestResult($"{SOP.DeclaredName()} {VDM_CMD.Discover_Modes.DeclaredName()} check");
+                    PDTestResult Enter_Mode_SOP = new PDTestResult($"{SOP.DeclaredName()} {VDM_CMD.Enter_Mode.DeclaredName()} check");
+                    PDTestResult DP_StatusUpdate_Result = new PDTestResult($"{SOP.DeclaredName()} {DP_StatusUpdate.DeclaredName()} check");
+                    PDTestResult Conf_Result = new PDTestResult($"{SOP.DeclaredName()} {DP_Configure.DeclaredName()} check");
 
                     int iStAmsList = -1;
                     int iSPAmsList = -1;

@@ -50,13 +50,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Na);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {eSOPDPCapability} ");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {eSOPDPCapability.DeclaredName()} ");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Na);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {device_type} ");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {device_type.DeclaredName()} ");
                 }
             }
             catch (Exception ex)
@@ -105,26 +105,26 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     List<PDMessage> completeMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     PDTestResult valParems = new PDTestResult($"tVBUSOn and tFirstSourceCap check", "");
                     PDTestResult valDiscIDReSOP = new PDTestResult(
-                        $"{MsgType.Source_Capabilities} message is received from the {OriginType.UUT_initiated} before the {SOP_TYPE.SOP_PRIME} {VDM_CMD.CMD_DISCOVER_IDENTITY} check", "");
+                        $"{MsgType.Source_Capabilities.DeclaredName()} message is received from the {OriginType.UUT_initiated.DeclaredName()} before the {SOP_TYPE.SOP_PRIME.DeclaredName()} {VDM_CMD.CMD_DISCOVER_IDENTITY.DeclaredName()} check", "");
                     PDTestResult valUURESOP = new PDTestResult("Explicit PD Contract check", "");
                     PDTestResult valUURESOP1 = new PDTestResult(
-                        $"{SOP_TYPE.SOP_PRIME} {VDM_CMD.CMD_DISCOVER_IDENTITY} Header and  Passive Cable VDO check", "");
+                        $"{SOP_TYPE.SOP_PRIME.DeclaredName()} {VDM_CMD.CMD_DISCOVER_IDENTITY.DeclaredName()} Header and  Passive Cable VDO check", "");
                     PDTestResult valDiscIDRespSOP = new PDTestResult(
-                        $"{SOP_TYPE.SOP} {VDM_CMD.CMD_DISCOVER_IDENTITY} check", "");
+                        $"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.CMD_DISCOVER_IDENTITY.DeclaredName()} check", "");
                     PDTestResult valDiscIDRespSOP1 = new PDTestResult(
-                        $"{SOP_TYPE.SOP_PRIME} {VDM_CMD.CMD_DISCOVER_SVID} check", "");
+                        $"{SOP_TYPE.SOP_PRIME.DeclaredName()} {VDM_CMD.CMD_DISCOVER_SVID.DeclaredName()} check", "");
                     PDTestResult valDiscIDRespSOP2 = new PDTestResult(
-                        $"{SOP_TYPE.SOP_PRIME} {VDM_CMD.CMD_DISCOVER_MODES} check", "");
+                        $"{SOP_TYPE.SOP_PRIME.DeclaredName()} {VDM_CMD.CMD_DISCOVER_MODES.DeclaredName()} check", "");
                     PDTestResult valDiscSVIDRes = new PDTestResult(
-                        $"{SOP_TYPE.SOP} {VDM_CMD.CMD_DISCOVER_SVID} check", "");
+                        $"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.CMD_DISCOVER_SVID.DeclaredName()} check", "");
                     PDTestResult valDiscSVIDRESOP1 = new PDTestResult(
-                        $"{SOP_TYPE.SOP} {VDM_CMD.CMD_DISCOVER_MODES} check", "");
+                        $"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.CMD_DISCOVER_MODES.DeclaredName()} check", "");
                     PDTestResult valDiscSVIDRESOP2 = new PDTestResult(
-                        $"{SOP_TYPE.SOP} {VDM_CMD.CMD_ENTER_MODE} check", "");
+                        $"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.CMD_ENTER_MODE.DeclaredName()} check", "");
                     PDTestResult valDiscSVIDRESOP3 = new PDTestResult(
-                        $"{SOP_TYPE.SOP} {VDM_CMD.DP_CMD_STATUS_UPDATE} check", "");
+                        $"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DP_CMD_STATUS_UPDATE.DeclaredName()} check", "");
                     PDTestResult valDiscSVIDRESOP4 = new PDTestResult(
-                        $"{SOP_TYPE.SOP} {VDM_CMD.DP_CMD_CONFIGURE} check", "");
+                        $"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DP_CMD_CONFIGURE.DeclaredName()} check", "");
                     
                     // Both values start at -1 and are replaced by the start and stop indexes of
                     // this mode's AMS range. The CurrentIterationDetails built below carries them

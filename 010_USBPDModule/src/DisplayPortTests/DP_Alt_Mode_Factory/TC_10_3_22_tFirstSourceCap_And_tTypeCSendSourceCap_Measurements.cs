@@ -67,19 +67,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             ObjTestResults.UpdateTestResult(TestResult.Na);
                             // A missing declaration is shown as "Not declared" instead of an empty
                             // value.
-                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Type_C_Power_Source} - {(PowerSourceType != null ? PowerSourceType.ToString() : "Not declared")} ");
+                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.Type_C_Power_Source.DeclaredName()} - {(PowerSourceType != null ? (PowerSourceType?.DeclaredName() ?? "") : "Not declared")} ");
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Na);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {eSOPDPCapability} ");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {eSOPDPCapability.DeclaredName()} ");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Na);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {device_type} ");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {device_type.DeclaredName()} ");
                 }
             }
             catch (Exception ex)
@@ -157,8 +157,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             bool status = false;
             try
             {
-                PDTestResult valFirstSCap = new PDTestResult($"First {MsgType.Source_Capabilities} with tFirstSourceCap check.", "");
-                PDTestResult valSecondSCap = new PDTestResult($"Second {MsgType.Source_Capabilities} With tTypeCSendSourceCap_Max check", "");
+                PDTestResult valFirstSCap = new PDTestResult($"First {MsgType.Source_Capabilities.DeclaredName()} with tFirstSourceCap check.", "");
+                PDTestResult valSecondSCap = new PDTestResult($"Second {MsgType.Source_Capabilities.DeclaredName()} With tTypeCSendSourceCap_Max check", "");
 
                 GetDesiredAMS_Param _params = new GetDesiredAMS_Param(objCurrentIterationDetails.iStAmsList,
                        objCurrentIterationDetails.iSPAmsList, AMSName.UUT_initiated_Power_Negotiation);
@@ -224,7 +224,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 {
                     // The failure is recorded only on the first-message result. The second result
                     // is added with its initial state.
-                    valFirstSCap.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.UUT_initiated} failed initiate {AMSName.UUT_initiated_Power_Negotiation} AMS");
+                    valFirstSCap.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.UUT_initiated.DeclaredName()} failed initiate {AMSName.UUT_initiated_Power_Negotiation.DeclaredName()} AMS");
                     valFirstSCap.UpdateTestResult(TestResult.Fail);
                 }
                 ObjValHelp.AddTestResult(valTestResult, valFirstSCap);
@@ -311,8 +311,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 else
                 {
                     // The window is shown in milliseconds: 0.05 × 1000 = 50 ms.
-                    valTestResult.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.UUT_initiated} failed initiate next {MsgType.Source_Capabilities} message after " +
-                        $"{SourceCapRetryWindow_Sec * PDSpecLimits.Thousand} ms of the first {MsgType.Source_Capabilities} at protocol index {firstSourceCap.ActualGlobalIndex}");
+                    valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.UUT_initiated.DeclaredName()} failed initiate next {MsgType.Source_Capabilities.DeclaredName()} message after " +
+                        $"{SourceCapRetryWindow_Sec * PDSpecLimits.Thousand} ms of the first {MsgType.Source_Capabilities.DeclaredName()} at protocol index {firstSourceCap.ActualGlobalIndex}");
                     valTestResult.UpdateTestResult(TestResult.Fail);
                 }
             }
@@ -401,13 +401,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     double delta = Math.Abs(firstSourceCap.dStopTime - vBusStTime);
                     bool spec = delta <= PDSpecLimits.tFirstSourceCap_Max;
                     valInitPDC.UpdateTestResult(spec ? TestResult.Pass : TestResult.Fail);
-                    valInitPDC.UpdateTestDesc($"{OriginType.UUT_initiated} initiate first {firstSourceCap.msgType} message. " +
+                    valInitPDC.UpdateTestDesc($"{OriginType.UUT_initiated.DeclaredName()} initiate first {firstSourceCap.msgType.DeclaredName()} message. " +
                         $"Obtained time difference is {Math.Round(delta * PDSpecLimits.Thousand, 6)} ms and Expected time is {PDSpecLimits.tFirstSourceCap_Max * PDSpecLimits.Thousand} ms.");
                 }
                 else
                 {
                     valInitPDC.UpdateTestResult(TestResult.Fail);
-                    valInitPDC.UpdateTestDesc($"{OriginType.UUT_initiated} failed to initiate first {firstSourceCap.msgType} message before " +
+                    valInitPDC.UpdateTestDesc($"{OriginType.UUT_initiated.DeclaredName()} failed to initiate first {firstSourceCap.msgType.DeclaredName()} message before " +
                         $"vSafe5V reached {PDSpecLimits.vSafe5V_Min} ~ {PDSpecLimits.vSafe5V_Max}V and obtained vSafe5V is {Math.Round(vSafe5V, 6)}V.");
                 }
             }

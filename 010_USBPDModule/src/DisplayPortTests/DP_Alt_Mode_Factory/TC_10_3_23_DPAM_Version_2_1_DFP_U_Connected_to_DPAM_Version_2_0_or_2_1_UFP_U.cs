@@ -49,19 +49,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                            ObjTestResults.UpdateTestDesc(String.Format("This test case is not applicable for DP_Version - {0} ", m_UUT_DPAM_Version), -1, false);
+                            ObjTestResults.UpdateTestDesc(String.Format("This test case is not applicable for DP_Version - {0} ", m_UUT_DPAM_Version.DeclaredName()), -1, false);
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                        ObjTestResults.UpdateTestDesc(String.Format("This test case is not applicable for DP_Capability - {0} ", m_UUT_DP_Capability), -1, false);
+                        ObjTestResults.UpdateTestDesc(String.Format("This test case is not applicable for DP_Capability - {0} ", m_UUT_DP_Capability.DeclaredName()), -1, false);
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                    ObjTestResults.UpdateTestDesc(String.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", m_DPAM_Device_Type), -1, false);
+                    ObjTestResults.UpdateTestDesc(String.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", m_DPAM_Device_Type.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -105,8 +105,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     var total_Msg_List = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     PDTestResult valTest_tVBUSOn_tFirstSourceCap = new PDTestResult("tVBUSOn and tFirstSourceCap check", "");
                     PDTestResult valTest_UUT_DFP_UUT_BU_10_1_2 = new PDTestResult("10.1.2 Bring-up Procedure for DFP UUT", "");
-                    PDTestResult valTest_UUT_DPStatus = new PDTestResult(String.Format("{0} check", VDM_CMD.DP_Status), "");
-                    PDTestResult valTest_UUT_DPConfigure = new PDTestResult(String.Format("{0} check", VDM_CMD.DP_Configuration), "");
+                    PDTestResult valTest_UUT_DPStatus = new PDTestResult(String.Format("{0} check", VDM_CMD.DP_Status.DeclaredName()), "");
+                    PDTestResult valTest_UUT_DPConfigure = new PDTestResult(String.Format("{0} check", VDM_CMD.DP_Configuration.DeclaredName()), "");
 
                     int iStAmsList = -1;
                     int iSPAmsList = -1;

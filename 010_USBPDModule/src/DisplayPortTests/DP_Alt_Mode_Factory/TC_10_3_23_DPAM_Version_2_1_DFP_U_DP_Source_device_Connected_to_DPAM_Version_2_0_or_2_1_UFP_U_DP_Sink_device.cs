@@ -6,6 +6,7 @@ using USB_PDModule.USBPD_Rev2;
 using TestCaseHelper;
 using System.Linq;
 using System.Windows;
+using AppFrameWork;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 {
@@ -48,19 +49,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.NA);
-                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", objDPAM_Version), -1, false);
+                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", objDPAM_Version.DeclaredName()), -1, false);
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.NA);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", objSopType), -1, false);
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", objSopType.DeclaredName()), -1, false);
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.NA);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", objDP_Alt_Mode_Device_Type), -1, false);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", objDP_Alt_Mode_Device_Type.DeclaredName()), -1, false);
                 }
 
             }
@@ -109,8 +110,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     List<PDMessage> totalMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     PDTestResult tVBUSOn_tFirstSourceCap = new PDTestResult("tVBUSOn and tFirstSourceCap check", "");
                     PDTestResult iDFP_Bringup_Procedure = new PDTestResult("10.1.2 Bring-up Procedure for DFP UUT", "");
-                    PDTestResult DPStatusVdmCommand = new PDTestResult(string.Format("{0} check", VDM_CMD.DisplayPortStatus), "");
-                    PDTestResult DPConfVdmCommand = new PDTestResult(string.Format("{0} check", VDM_CMD.DisplayPortConfigure), "");
+                    PDTestResult DPStatusVdmCommand = new PDTestResult(string.Format("{0} check", VDM_CMD.DisplayPortStatus.DeclaredName()), "");
+                    PDTestResult DPConfVdmCommand = new PDTestResult(string.Format("{0} check", VDM_CMD.DisplayPortConfigure.DeclaredName()), "");
 
                     //Starting index for Start Process
                     int iStAms = -1;

@@ -72,19 +72,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.NA);
-                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", objUUT_DPAMVersion));
+                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", objUUT_DPAMVersion.DeclaredName()));
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.NA);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", objSOPDPCapability));
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", objSOPDPCapability.DeclaredName()));
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NA);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", objUUT_DP_Alt_Mode_Device_Type));
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", objUUT_DP_Alt_Mode_Device_Type.DeclaredName()));
                 }
 
             }
@@ -152,17 +152,17 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     List<PDMessage> totalMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
 
                     PDTestResult tVBUSOnVal = new PDTestResult("tVBUSOn and tFirstSourceCap check");
-                    PDTestResult discIdSop1Val = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.Discover_Identity));
+                    PDTestResult discIdSop1Val = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
                     PDTestResult initialPDCVal = new PDTestResult("Explicit PD Contract check");
-                    PDTestResult discIdSop1RespVal = new PDTestResult(string.Format("{0} {1} Header and Active Cable VDO1 and VDO2 check", SOP_TYPE.SOP1, VDM_CMD.Discover_Identity));
-                    PDTestResult discIdSopRespVal = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Discover_Identity));
-                    PDTestResult discSvidSop1RespVal = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.Discover_SVIDs));
-                    PDTestResult discModeSop1RespVal = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.Discover_Modes));
-                    PDTestResult discSvidSopRespVal = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Discover_SVIDs));
-                    PDTestResult discModeSopRespVal = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Discover_Modes));
-                    PDTestResult enterModeVal = new PDTestResult(string.Format("{0} check", VDM_CMD.Enter_Mode));
-                    PDTestResult dpStatTestResult = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DisplayPort_Status));
-                    PDTestResult dpConfTestResult = new PDTestResult(string.Format("{0} check", VDM_CMD.DisplayPort_Configuration));
+                    PDTestResult discIdSop1RespVal = new PDTestResult(string.Format("{0} {1} Header and Active Cable VDO1 and VDO2 check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
+                    PDTestResult discIdSopRespVal = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
+                    PDTestResult discSvidSop1RespVal = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_SVIDs.DeclaredName()));
+                    PDTestResult discModeSop1RespVal = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Modes.DeclaredName()));
+                    PDTestResult discSvidSopRespVal = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Discover_SVIDs.DeclaredName()));
+                    PDTestResult discModeSopRespVal = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Discover_Modes.DeclaredName()));
+                    PDTestResult enterModeVal = new PDTestResult(string.Format("{0} check", VDM_CMD.Enter_Mode.DeclaredName()));
+                    PDTestResult dpStatTestResult = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DisplayPort_Status.DeclaredName()));
+                    PDTestResult dpConfTestResult = new PDTestResult(string.Format("{0} check", VDM_CMD.DisplayPort_Configuration.DeclaredName()));
 
                     int iSPAmsList = -1;
                     int iStAmsList = -1;
@@ -450,8 +450,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         // found later are recorded by the helper calls that follow.
                         valTestResult.UpdateTestResult(TestResult.Pass);
                         valTestResult.UpdateTestDesc(
-                            string.Format("[{0}]{1} responded for {2}", TestResult.Pass, OriginType.AMS, SOP_TYPE.SOP1)
-                            + string.Format("{0} message with {1}..{2}{3}", VDM_CMD.Discover_Identity, pDMessage.vdmCmdType, SelvaDex.UsbPDHelper.PacketDesc, pDMessage.ActualGlobalIndex));
+                            string.Format("[{0}]{1} responded for {2}", TestResult.Pass.DeclaredName(), OriginType.AMS.DeclaredName(), SOP_TYPE.SOP1.DeclaredName())
+                            + string.Format("{0} message with {1}..{2}{3}", VDM_CMD.Discover_Identity.DeclaredName(), pDMessage.vdmCmdType.DeclaredName(), SelvaDex.UsbPDHelper.PacketDesc, pDMessage.ActualGlobalIndex));
 
 
                         // These are the expected ID Header values for an active cable plug.

@@ -30,15 +30,15 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 
                 if (dp_Alt_Mode_Device_Type != DP_Alt_Mode_Device_Type.Host_Device && dp_Alt_Mode_Device_Type != DP_Alt_Mode_Device_Type.Device_Host)
                 {
-                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Alt_Mode_Device_Type - {dp_Alt_Mode_Device_Type}");
+                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Alt_Mode_Device_Type - {dp_Alt_Mode_Device_Type.DeclaredName()}");
                 }
                 if (sOP_DP_Capability != SOP_DP_Capability.DFP_D_UFP_D && sOP_DP_Capability != SOP_DP_Capability.UFP_D_only)
                 {
-                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Capability - {sOP_DP_Capability}");
+                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Capability - {sOP_DP_Capability.DeclaredName()}");
                 }
                 if (dpam_Version != DPAM_Version.DPAM_2_0)
                 {
-                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Version - {dpam_Version}");
+                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Version - {dpam_Version.DeclaredName()}");
                 }
                 bStatus = base.PreConfigure();
             }
@@ -117,20 +117,20 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         continue;
                     }
                     PDTestResult tVBUSOnTestResult = new PDTestResult("tVBUSOn and tFirstSourceCap check");
-                    PDTestResult valDFPUUTSop1DiscoverID = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Identity} check");
+                    PDTestResult valDFPUUTSop1DiscoverID = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check");
                     PDTestResult valUUTPDContract = new PDTestResult("Explicit PD Contract check");
-                    PDTestResult valSOP1DiscoverID = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Identity} Header and Active Cable VDO check");
-                    PDTestResult discidSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check");
-                    PDTestResult discSVIDSOP1 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_SVIDs} check");
-                    PDTestResult discModeSOP1 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_MODES} check");
-                    PDTestResult valdiscModeSOP1 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_MODES} check");
-                    PDTestResult discModeSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_MODES} check");
-                    PDTestResult discSVIDSOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_SVIDs} check");
-                    PDTestResult enterModevalTestRes = new PDTestResult($"{VDM_CMD.Enter_Mode} check");
-                    PDTestResult dpStatus = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DisplayPort_Status_Update} check");
-                    PDTestResult dpConfiguration = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Enter_Mode} check");
-                    PDTestResult excCable = new PDTestResult($"{SOP_TYPE.SOP1}and {SOP_TYPE.SOP2} {VDM_CMD.DisplayPort_Configure} check");
-                    PDTestResult displayVTestResult = new PDTestResult($"{VDM_CMD.DisplayPort_Configure} check");
+                    PDTestResult valSOP1DiscoverID = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} Header and Active Cable VDO check");
+                    PDTestResult discidSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check");
+                    PDTestResult discSVIDSOP1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check");
+                    PDTestResult discModeSOP1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check");
+                    PDTestResult valdiscModeSOP1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check");
+                    PDTestResult discModeSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_MODES.DeclaredName()} check");
+                    PDTestResult discSVIDSOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check");
+                    PDTestResult enterModevalTestRes = new PDTestResult($"{VDM_CMD.Enter_Mode.DeclaredName()} check");
+                    PDTestResult dpStatus = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DisplayPort_Status_Update.DeclaredName()} check");
+                    PDTestResult dpConfiguration = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Enter_Mode.DeclaredName()} check");
+                    PDTestResult excCable = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()}and {SOP_TYPE.SOP2.DeclaredName()} {VDM_CMD.DisplayPort_Configure.DeclaredName()} check");
+                    PDTestResult displayVTestResult = new PDTestResult($"{VDM_CMD.DisplayPort_Configure.DeclaredName()} check");
                     int iStSpInd = -1;
                     int iSPStInd = -1;
                     int iOccurrence = 0;
@@ -254,8 +254,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         ObjValHelp.T_VDMReceiverResponse_Validation(valTestResult, receiverResponseMessage, valMsg);
                     }
                     valTestResult.UpdateTestResult(TestResult.Passed);
-                    valTestResult.UpdateTestDesc($"{AppFrameWork.TestResult.Passed}{OriginType.UUT} responded for {SOP_TYPE.SOP1}" +
-                                 $"{string.Format("{0} message with {1}..{2}{3}", VDM_CMD.Discover_Identity, valMsg.vdmCmdType, UsbPDHelper.PacketDesc, valMsg.ActualGlobalIndex)}");
+                    valTestResult.UpdateTestDesc($"{AppFrameWork.TestResult.Passed.DeclaredName()}{OriginType.UUT.DeclaredName()} responded for {SOP_TYPE.SOP1.DeclaredName()}" +
+                                 $"{string.Format("{0} message with {1}..{2}{3}", VDM_CMD.Discover_Identity.DeclaredName(), valMsg.vdmCmdType.DeclaredName(), UsbPDHelper.PacketDesc, valMsg.ActualGlobalIndex)}");
                     // Each mask lists the expected field values for one part of the response.
                     // usb_VID is compared against the tester's DisplayPort VID limit.
                     VDMFieldsDataModel mask = new VDMFieldsDataModel() { Data_cable_host = 0, Data_Cab_Usb_Dev = 0, productype_UFP = 4, ModalOpp = 1, SOP1Reserved = 0, connectorType = 0, Reserved = 0, usb_VID = PDSpecLimits.DP_GRLVID };
@@ -368,13 +368,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     bool IsDPSVIDAvailable = ObjValHelp.Is_DP_SVID_Available(valMsg);
                     if (IsDPSVIDAvailable)
                     {
-                        valDiscSVIDSOP1.UpdateTestDesc($"[{TestResult.Passed}] {OriginType.UUT} message SVID1 {PDSpecLimits.DP_SID} and SVID2 {0} at protocol index {valMsg.ActualGlobalIndex}");
+                        valDiscSVIDSOP1.UpdateTestDesc($"[{TestResult.Passed.DeclaredName()}] {OriginType.UUT.DeclaredName()} message SVID1 {PDSpecLimits.DP_SID} and SVID2 {0} at protocol index {valMsg.ActualGlobalIndex}");
                     }
                     else
                     {
                         valDiscSVIDSOP1.UpdateTestResult(TestResult.Failed);
-                        valDiscSVIDSOP1.UpdateTestDesc($"[{TestResult.Failed}] {OriginType.UUT} failed to set the DP_SVID (0xFF01) in " +
-                            $"{VDM_CMD.Discover_SVIDs} ACK PD Message.{UsbPDHelper.PacketDesc}{valMsg?.ActualGlobalIndex}");
+                        valDiscSVIDSOP1.UpdateTestDesc($"[{TestResult.Failed.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to set the DP_SVID (0xFF01) in " +
+                            $"{VDM_CMD.Discover_SVIDs.DeclaredName()} ACK PD Message.{UsbPDHelper.PacketDesc}{valMsg?.ActualGlobalIndex}");
                     }
                 }
             }

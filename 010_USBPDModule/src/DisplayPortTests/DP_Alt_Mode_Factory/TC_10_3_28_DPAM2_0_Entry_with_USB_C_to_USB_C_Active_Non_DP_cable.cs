@@ -30,17 +30,17 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 
                 if (m_DP_Alt_Mode_Device_Type != DP_Alt_Mode_Device_Type.USER_SINK_MODE && m_DP_Alt_Mode_Device_Type != DP_Alt_Mode_Device_Type.UFP_SINK_MODE)
                 {
-                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Alt_Mode_Device_Type - {m_DP_Alt_Mode_Device_Type}");
+                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Alt_Mode_Device_Type - {m_DP_Alt_Mode_Device_Type.DeclaredName()}");
                 }
 
                 if (m_DP_Capability != SOP_DP_Capability.SINK_ONLY && m_DP_Capability != SOP_DP_Capability.SINK_AND_DFP_BOTH)
                 {
-                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Capability - {m_DP_Capability}");
+                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Capability - {m_DP_Capability.DeclaredName()}");
                 }
 
                 if (m_DPAM_Version != DPAM_Version.VERSION1)
                 {
-                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Version - {m_DPAM_Version}");
+                    return MarkTestAsNotApplicable($"This test case is not applicable for DP_Version - {m_DPAM_Version.DeclaredName()}");
                 }
 
                 // This is reached only when every applicability check passes. An exception
@@ -101,19 +101,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 
 
                     PDTestResult tVBUSONandFirstSourceCap_Check = new PDTestResult("tVBUSOn and tFirstSourceCap check");
-                    PDTestResult eUUTUSB_DiscID_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1_TYPE} {VDM_CMD.DISCOVER_IDENTITY} check");
+                    PDTestResult eUUTUSB_DiscID_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1_TYPE.DeclaredName()} {VDM_CMD.DISCOVER_IDENTITY.DeclaredName()} check");
                     PDTestResult UUTDiscID_SOP_PDC_Check = new PDTestResult($"Explicit PD Contract check");
 
-                    PDTestResult eUUTUSB_DiscID_Resp_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1_TYPE} Retimer Cable {VDM_CMD.DISCOVER_IDENTITY} check");
+                    PDTestResult eUUTUSB_DiscID_Resp_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1_TYPE.DeclaredName()} Retimer Cable {VDM_CMD.DISCOVER_IDENTITY.DeclaredName()} check");
 
-                    PDTestResult eUUTUSB_DiscID_Resp_SOP = new PDTestResult($"{SOP_TYPE.SOP_TYPE} {VDM_CMD.DISCOVER_IDENTITY} check");
+                    PDTestResult eUUTUSB_DiscID_Resp_SOP = new PDTestResult($"{SOP_TYPE.SOP_TYPE.DeclaredName()} {VDM_CMD.DISCOVER_IDENTITY.DeclaredName()} check");
 
-                    PDTestResult eUUTDisc_TBT_Resp_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1_TYPE} TBT {VDM_CMD.DISCOVER_SVID} check");
-                    PDTestResult eUUTDisc_ModeResp_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1_TYPE} {VDM_CMD.DISCOVER_MODE} check");
+                    PDTestResult eUUTDisc_TBT_Resp_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1_TYPE.DeclaredName()} TBT {VDM_CMD.DISCOVER_SVID.DeclaredName()} check");
+                    PDTestResult eUUTDisc_ModeResp_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1_TYPE.DeclaredName()} {VDM_CMD.DISCOVER_MODE.DeclaredName()} check");
 
-                    PDTestResult eUUTDisc_SVID_Resp_SOP = new PDTestResult($"{SOP_TYPE.SOP_TYPE} {VDM_CMD.DISCOVER_SVID} check");
-                    PDTestResult eUUTDisc_ModeResp_SOP = new PDTestResult($"{SOP_TYPE.SOP_TYPE} {VDM_CMD.DISCOVER_MODE} check");
-                    PDTestResult eUUTEnter_Mode_Resp_SOP = new PDTestResult($"{VDM_CMD.ENTER_MODE} check");
+                    PDTestResult eUUTDisc_SVID_Resp_SOP = new PDTestResult($"{SOP_TYPE.SOP_TYPE.DeclaredName()} {VDM_CMD.DISCOVER_SVID.DeclaredName()} check");
+                    PDTestResult eUUTDisc_ModeResp_SOP = new PDTestResult($"{SOP_TYPE.SOP_TYPE.DeclaredName()} {VDM_CMD.DISCOVER_MODE.DeclaredName()} check");
+                    PDTestResult eUUTEnter_Mode_Resp_SOP = new PDTestResult($"{VDM_CMD.ENTER_MODE.DeclaredName()} check");
 
                     // iOccDisAccept is always 0, so every step looks at the first matching
                     // sequence inside the window.
@@ -375,12 +375,12 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 if (dmGetDesiredAMS == null)
                 {
                     valTestResult.UpdateTestResult(TestResult.Fail);
-                    valTestResult.UpdateTestDesc($"{OriginType.UUT} didn't initiate {SOP_TYPE.SOP_TYPE} {VDM_CMD.ENTER_MODE} AMS");
+                    valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} didn't initiate {SOP_TYPE.SOP_TYPE.DeclaredName()} {VDM_CMD.ENTER_MODE.DeclaredName()} AMS");
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Pass);
-                    valTestResult.UpdateTestDesc($"{OriginType.UUT} initiate {SOP_TYPE.SOP_TYPE} {VDM_CMD.ENTER_MODE} AMS at AMS {dmGetDesiredAMS.AmsIndex}.");
+                    valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} initiate {SOP_TYPE.SOP_TYPE.DeclaredName()} {VDM_CMD.ENTER_MODE.DeclaredName()} AMS at AMS {dmGetDesiredAMS.AmsIndex}.");
                 }
 
             }

@@ -28,17 +28,17 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 // discovery and mode entry itself.
                 if (devType != DP_Alt_Mode_Device_Type.DFP && devType != DP_Alt_Mode_Device_Type.DFP_UFP)
                 {
-                    return MarkTestAsNotApplicable(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0}", devType));
+                    return MarkTestAsNotApplicable(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0}", devType.DeclaredName()));
                 }
                 // The cable checks need SOP' communication, so a DP capability limited to SOP
                 // alone is excluded.
                 if (dpCapability != SOP_DP_Capability.SOP_and_SOP1 && dpCapability != SOP_DP_Capability.SOP_and_SOP1_and_SOP2)
                 {
-                    return MarkTestAsNotApplicable(string.Format("This test case is not applicable for DP_Capability - {0}", dpCapability));
+                    return MarkTestAsNotApplicable(string.Format("This test case is not applicable for DP_Capability - {0}", dpCapability.DeclaredName()));
                 }
                 if (dpVersion != DPAM_Version.DPAM_2_1)
                 {
-                    return MarkTestAsNotApplicable(string.Format("This test case is not applicable for DP_Version - {0}", dpVersion));
+                    return MarkTestAsNotApplicable(string.Format("This test case is not applicable for DP_Version - {0}", dpVersion.DeclaredName()));
                 }
 
                 // Base setup runs only once every applicability check has passed. An exception
@@ -94,18 +94,18 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     var totalMsgList = this.ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
 
                     PDTestResult val_tVBUSON_tFirstSourceCap = new PDTestResult("tVBUSOn and tFirstSourceCap check", "");
-                    PDTestResult valid_SOP1_Disc_ID_REQ = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.DscIdentity), "");
+                    PDTestResult valid_SOP1_Disc_ID_REQ = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.DscIdentity.DeclaredName()), "");
                     PDTestResult valid_PD_Sequence = new PDTestResult("Explicit PD Contract check", "");
-                    PDTestResult val_sop1_Disc_id_Resp = new PDTestResult(string.Format("{0} {1} Header and  Passive Cable VDO check", SOP_TYPE.SOP1, VDM_CMD.DscIdentity), "");
-                    PDTestResult valid_Disc_ID_REQ = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DscIdentity), "");
-                    PDTestResult valid_Disc_SVID_REQ = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.DscSVIDs), "");
-                    PDTestResult valid_SOP1_Disc_Mode_Req = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.Discover_Mode), "");
-                    PDTestResult valid_Disc_SVID_REQ_SOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DscSVIDs), "");
-                    PDTestResult valid_Disc_Mode_REQ_SOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Discover_Mode), "");
-                    PDTestResult valid_SOP_SOP1 = new PDTestResult(string.Format("{0} and SOP11 {1} check", SOP_TYPE.SOP1, VDM_CMD.EnterMode), "");
-                    PDTestResult valid_SOP_Mode_REQ_SOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.EnterMode), "");
-                    PDTestResult val_sop_status_Req = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DPStatus), "");
-                    PDTestResult val_SOP_SOP1_SOP2_configure = new PDTestResult(string.Format("{0} check", VDM_CMD.DPConfig), "");
+                    PDTestResult val_sop1_Disc_id_Resp = new PDTestResult(string.Format("{0} {1} Header and  Passive Cable VDO check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.DscIdentity.DeclaredName()), "");
+                    PDTestResult valid_Disc_ID_REQ = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DscIdentity.DeclaredName()), "");
+                    PDTestResult valid_Disc_SVID_REQ = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.DscSVIDs.DeclaredName()), "");
+                    PDTestResult valid_SOP1_Disc_Mode_Req = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Mode.DeclaredName()), "");
+                    PDTestResult valid_Disc_SVID_REQ_SOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DscSVIDs.DeclaredName()), "");
+                    PDTestResult valid_Disc_Mode_REQ_SOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Discover_Mode.DeclaredName()), "");
+                    PDTestResult valid_SOP_SOP1 = new PDTestResult(string.Format("{0} and SOP11 {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.EnterMode.DeclaredName()), "");
+                    PDTestResult valid_SOP_Mode_REQ_SOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.EnterMode.DeclaredName()), "");
+                    PDTestResult val_sop_status_Req = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DPStatus.DeclaredName()), "");
+                    PDTestResult val_SOP_SOP1_SOP2_configure = new PDTestResult(string.Format("{0} check", VDM_CMD.DPConfig.DeclaredName()), "");
 
                     int SpStAmsInd = -1;
                     int SpSpAmsInd = -1;
@@ -344,14 +344,14 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             if (element.DecValue == expValue)
                             {
                                 valTestResult.UpdateTestResult(TestResult.Pass);
-                                retVal = TestResult.Pass.ToString();
+                                retVal = TestResult.Pass.DeclaredName();
                             }
                             else
                             {
                                 valTestResult.UpdateTestResult(TestResult.Fail);
-                                retVal = TestResult.Fail.ToString();
+                                retVal = TestResult.Fail.DeclaredName();
                             }
-                            valTestResult.UpdateTestDesc(string.Format("[{0}] {1} value Exp:{2} and Obt:{3}. {4} {5}", retVal, element.PdoType, expValue, element.ParamValue, UsbPDHelper.PacketDesc, discIdRespPdMsg.ActualGlobalIndex));
+                            valTestResult.UpdateTestDesc(string.Format("[{0}] {1} value Exp:{2} and Obt:{3}. {4} {5}", retVal, element.PdoType.DeclaredName(), expValue, element.ParamValue, UsbPDHelper.PacketDesc, discIdRespPdMsg.ActualGlobalIndex));
                             break;
                         }
                     }
@@ -360,7 +360,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         valTestResult.UpdateTestResult(TestResult.Fail);
                         // retVal is still empty at this point unless an earlier element already
                         // matched, so the bracketed result tag in this text can come out blank.
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} is missing in DFP VDO within the {2} {3} message. {4} {5}", retVal, pdoEnum, discIdRespPdMsg.vdmCmd, discIdRespPdMsg.vdmCmdType, UsbPDHelper.PacketDesc, discIdRespPdMsg.ActualGlobalIndex));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} is missing in DFP VDO within the {2} {3} message. {4} {5}", retVal, pdoEnum.DeclaredName(), discIdRespPdMsg.vdmCmd.DeclaredName(), discIdRespPdMsg.vdmCmdType.DeclaredName(), UsbPDHelper.PacketDesc, discIdRespPdMsg.ActualGlobalIndex));
                     }
                 }
             }
@@ -435,7 +435,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // Pass is set here before the field checks run, so any Fail those checks
                     // record afterwards has to override it inside PDTestResult.
                     valTestResult.UpdateTestResult(TestResult.Pass);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}]", TestResult.Pass) + string.Format("{0} responded for {1}", OriginType.UUT, SOP_TYPE.SOP1) + string.Format("{0} message with {1}..{2}{3}", VDM_CMD.DscIdentity, sop1AckMsg.vdmCmdType, UsbPDHelper.PacketDesc, sop1AckMsg.ActualGlobalIndex));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}]", TestResult.Pass.DeclaredName()) + string.Format("{0} responded for {1}", OriginType.UUT.DeclaredName(), SOP_TYPE.SOP1.DeclaredName()) + string.Format("{0} message with {1}..{2}{3}", VDM_CMD.DscIdentity.DeclaredName(), sop1AckMsg.vdmCmdType.DeclaredName(), UsbPDHelper.PacketDesc, sop1AckMsg.ActualGlobalIndex));
                     VDMFieldsDataModel objVDMData = new VDMFieldsDataModel();
                     objVDMData.Data_cable_host = 0; // 1 bit
                     // Cable ID Header values differ from the port's: a USB device bit of 0 and a
@@ -523,12 +523,12 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     bool bDPSVIDPresent = ObjValHelp.Is_DP_SVID_Available(sop1AckMsg);
                     if (bDPSVIDPresent)
                     {
-                        valDiscSVIDSOP1.UpdateTestDesc(string.Format("[{0}] {1} message SVID1 {2} and SVID2 {3} at protocol index {4}", TestResult.Pass, sop1AckMsg, PDSpecLimits.DP_SID, 0, sop1AckMsg.ActualGlobalIndex));
+                        valDiscSVIDSOP1.UpdateTestDesc(string.Format("[{0}] {1} message SVID1 {2} and SVID2 {3} at protocol index {4}", TestResult.Pass.DeclaredName(), sop1AckMsg, PDSpecLimits.DP_SID, 0, sop1AckMsg.ActualGlobalIndex));
                     }
                     else
                     {
                         valDiscSVIDSOP1.UpdateTestResult(TestResult.Fail);
-                        valDiscSVIDSOP1.UpdateTestDesc(string.Format("[{0}] {1} failed to set the DP_SVID (0xFF01) in {2} ACK PD Message.{3}{4}", TestResult.Fail, OriginType.UUT, VDM_CMD.DscSVIDs, UsbPDHelper.PacketDesc, sop1AckMsg?.ActualGlobalIndex));
+                        valDiscSVIDSOP1.UpdateTestDesc(string.Format("[{0}] {1} failed to set the DP_SVID (0xFF01) in {2} ACK PD Message.{3}{4}", TestResult.Fail.DeclaredName(), OriginType.UUT.DeclaredName(), VDM_CMD.DscSVIDs.DeclaredName(), UsbPDHelper.PacketDesc, sop1AckMsg?.ActualGlobalIndex));
                     }
                 }
             }

@@ -47,19 +47,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.fnaTST);
-                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", ufpPinVersion));
+                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", ufpPinVersion.DeclaredName()));
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.fnaTST);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", ufpDPCableCapability));
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", ufpDPCableCapability.DeclaredName()));
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.fnaTST);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", ufpPinType));
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", ufpPinType.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -111,7 +111,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     PDTestResult valVBUSON_tFirstSourceCap = new PDTestResult("tVBUSOn and tFirstSourceCap check", "");
 
                     // Validate SOP1 Discover Id atomic message sequence
-                    PDTestResult valDiscIDSOP1 = new PDTestResult(string.Format("{0} message is received from the {1} before the {2} {3} check", MsgType.Soft_Reset, OriginType.UUT, SOP_TYPE.SOP_1, VDM_CMD.Discover_Identity_REQ), "");
+                    PDTestResult valDiscIDSOP1 = new PDTestResult(string.Format("{0} message is received from the {1} before the {2} {3} check", MsgType.Soft_Reset.DeclaredName(), OriginType.UUT.DeclaredName(), SOP_TYPE.SOP_1.DeclaredName(), VDM_CMD.Discover_Identity_REQ.DeclaredName()), "");
 
                     // Validate PD Contract check
                     PDTestResult valDiscExplCont = new PDTestResult("Explicit PD Contract check", "");
@@ -119,22 +119,22 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     #region Validate SOP Alt Mode
 
                     // Validate SOP Discover Id atomic message sequence
-                    PDTestResult valDiscIDSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Discover_Identity_REQ), "");
+                    PDTestResult valDiscIDSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Discover_Identity_REQ.DeclaredName()), "");
 
                     // Validate SOP Discover SVIDs atomic message sequence
-                    PDTestResult valDiscSVIDSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Discover_SVIDs_REQ), "");
+                    PDTestResult valDiscSVIDSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Discover_SVIDs_REQ.DeclaredName()), "");
 
                     // Validate SOP Discover Modes atomic message sequence
-                    PDTestResult valDiscModeSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Discover_Modes_REQ), "");
+                    PDTestResult valDiscModeSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Discover_Modes_REQ.DeclaredName()), "");
 
                     // Validate SOP Discover Enter Mode atomic message sequence
-                    PDTestResult valEnterModeSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Enter_Mode_REQ), "");
+                    PDTestResult valEnterModeSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Enter_Mode_REQ.DeclaredName()), "");
 
                     // Validate SOP Discover DP Status atomic message sequence
-                    PDTestResult valDPStatusSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DP_Status_REQ), "");
+                    PDTestResult valDPStatusSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DP_Status_REQ.DeclaredName()), "");
 
                     // Validate SOP Discover Configure atomic message sequence
-                    PDTestResult valDPConfigSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DP_Configure), "");
+                    PDTestResult valDPConfigSOP = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DP_Configure.DeclaredName()), "");
                     #endregion
 
                     List<AtomicMessageSequence> objAtomicSeqList = ObjTstrUtil.StrmServ.GetAMSList_PortA;
@@ -223,7 +223,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         // The request alone passes the check. The checks below can overwrite this
                         // when a response is found.
                         valTestResult.UpdateTestResult(TestResult.PASS);
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} sent {2} {3} message at protocol index {4}.",TestResult.PASS, OriginType.UUT, SOP_TYPE.SOP_1, VDM_CMD.Discover_Identity_REQ, objDiscIdVDO.ActualGlobalIndex));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} sent {2} {3} message at protocol index {4}.",TestResult.PASS.DeclaredName(), OriginType.UUT.DeclaredName(), SOP_TYPE.SOP_1.DeclaredName(), VDM_CMD.Discover_Identity_REQ.DeclaredName(), objDiscIdVDO.ActualGlobalIndex));
 
                         if (objAtomicSeq_Uut.ExpAMS.AmsElement.Count > 1)
                         {
@@ -237,7 +237,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             if (objDiscIdVDO_Rsp != null)
                             {
                                 valTestResult.UpdateTestResult(TestResult.fail);
-                                valTestResult.UpdateTestDesc(string.Format("[{0}]{1} responded to {2} {3} message with {4}", TestResult.fail, OriginType.LPM, SOP_TYPE.SOP_1, VDM_CMD.Discover_Identity_REQ, objDiscIdVDO_Rsp.vdmCmdType));
+                                valTestResult.UpdateTestDesc(string.Format("[{0}]{1} responded to {2} {3} message with {4}", TestResult.fail.DeclaredName(), OriginType.LPM.DeclaredName(), SOP_TYPE.SOP_1.DeclaredName(), VDM_CMD.Discover_Identity_REQ.DeclaredName(), objDiscIdVDO_Rsp.vdmCmdType.DeclaredName()));
                             }
                             else
                                 valTestResult.UpdateTestResult(TestResult.PASS);
@@ -249,12 +249,12 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     {
                         // The matched sequence did not start with a Discover Identity request.
                         valTestResult.UpdateTestResult(TestResult.FAIL);
-                        valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} {2} message", OriginType.UUT, SOP_TYPE.SOP_1, VDM_CMD.Discover_Identity_REQ));
+                        valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} {2} message", OriginType.UUT.DeclaredName(), SOP_TYPE.SOP_1.DeclaredName(), VDM_CMD.Discover_Identity_REQ.DeclaredName()));
                     }
                 }
                 else
                 {
-                    valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} {2} message", OriginType.UUT, SOP_TYPE.SOP_1, VDM_CMD.Discover_Identity_REQ));
+                    valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} {2} message", OriginType.UUT.DeclaredName(), SOP_TYPE.SOP_1.DeclaredName(), VDM_CMD.Discover_Identity_REQ.DeclaredName()));
                     valTestResult.UpdateTestResult(TestResult.FAIL);
                 }
             }

@@ -37,21 +37,21 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         {
                             //Update N/A when failed validation
                             ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.NA);
-                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Version - {objDPAMVersion} ");
+                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Version - {objDPAMVersion.DeclaredName()} ");
                         }
                     }
                     else
                     {
                         //Update N/A when failed validation
                         ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.NA);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {objSopDpCapability} ");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {objSopDpCapability.DeclaredName()} ");
                     }
                 }
                 else
                 {
                     //Update N/A when failed validation
                     ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.NA);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {objDpAltModeType} ");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {objDpAltModeType.DeclaredName()} ");
                 }
             }
             catch (Exception ex)
@@ -97,19 +97,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     //If validation fails, then it means further validation of other test validation points is not possible, so skipping further validation
                     PDTestResult valTestResult3 = new PDTestResult("tVBUSOn and tFirstSourceCap check", "");
                     //Validate DiscoverID Request and Response
-                    PDTestResult valDiscIDResult = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.DISCOVER_ID} check", "");
+                    PDTestResult valDiscIDResult = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.DISCOVER_ID.DeclaredName()} check", "");
                     //checkpoint 2
                     PDTestResult valExpPDC = new PDTestResult("Explicit PD Contract check", "");
                     //Checkpoint 3
-                    PDTestResult valSOP1DIResPack = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.DISCOVER_ID} Header and  Passive Cable VDO check", "");
+                    PDTestResult valSOP1DIResPack = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.DISCOVER_ID.DeclaredName()} Header and  Passive Cable VDO check", "");
                     //Checkpoint 4                    
-                    PDTestResult valDiscIDResult50 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DISCOVER_ID} check", "");
+                    PDTestResult valDiscIDResult50 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DISCOVER_ID.DeclaredName()} check", "");
                     //Checkpoint 6.2.3 Discover SVID
-                    PDTestResult valDiscSvidResult6 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DISCOVER_SVID} check", "");
+                    PDTestResult valDiscSvidResult6 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DISCOVER_SVID.DeclaredName()} check", "");
                     //Checkpoint 7
-                    PDTestResult valDiscMAcpk7 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DISCOVER_MODES} check", "");
+                    PDTestResult valDiscMAcpk7 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DISCOVER_MODES.DeclaredName()} check", "");
                     //Checkpoint 10
-                    PDTestResult valEntMOde8 = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.ENTER_MODE} check", "");
+                    PDTestResult valEntMOde8 = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.ENTER_MODE.DeclaredName()} check", "");
 
                     // Both AMS indexes start at -1 so that, if the lookup sets nothing, later
                     // searches get an out-of-range start rather than silently using the first AMS.
@@ -310,8 +310,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // PASS is set before the field checks; the field validators below are expected
                     // to overwrite it if a field does not match.
                     valTestResult.UpdateTestResult(AppFrameWork.TestResult.PASS);
-                    valTestResult.UpdateTestDesc($"[{AppFrameWork.TestResult.PASS}]{OriginType.UUT} responded for {SOP_TYPE.SOP1}" +
-                        $"{VDM_CMD.DISCOVER_ID} message with {objDiscIDMsg.vdmCmdType}.."+$"{UsbPDHelper.PacketDesc}{objDiscIDMsg.ActualGlobalIndex}");
+                    valTestResult.UpdateTestDesc($"[{AppFrameWork.TestResult.PASS.DeclaredName()}]{OriginType.UUT.DeclaredName()} responded for {SOP_TYPE.SOP1.DeclaredName()}" +
+                        $"{VDM_CMD.DISCOVER_ID.DeclaredName()} message with {objDiscIDMsg.vdmCmdType.DeclaredName()}.."+$"{UsbPDHelper.PacketDesc}{objDiscIDMsg.ActualGlobalIndex}");
                     // Expected ID Header for a passive cable: product type 3, not modal.
                     VDMFieldsDataModel objVDMFieldsDataModel = new VDMFieldsDataModel
                     {
@@ -378,13 +378,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     bool bRes = ObjValHelp.Is_DP_SVID_Available(objPDMsg, null);
                     if (bRes)
                     {
-                        valDiscSVIDSOP1.UpdateTestDesc($"[{AppFrameWork.TestResult.PASS}] {objPDMsg} message SVID1 {PDSpecLimits.DP_SID} and SVID2 {0} at protocol index {objPDMsg.ActualGlobalIndex}");
+                        valDiscSVIDSOP1.UpdateTestDesc($"[{AppFrameWork.TestResult.PASS.DeclaredName()}] {objPDMsg} message SVID1 {PDSpecLimits.DP_SID} and SVID2 {0} at protocol index {objPDMsg.ActualGlobalIndex}");
                     }
                     else
                     {
                         valDiscSVIDSOP1.UpdateTestResult(AppFrameWork.TestResult.FAIL);
-                        valDiscSVIDSOP1.UpdateTestDesc($"[{AppFrameWork.TestResult.FAIL}] {OriginType.UUT} failed to set the DP_SVID (0xFF01) " +
-                            $"in {VDM_CMD.DISCOVER_SVID} ACK PD Message.{UsbPDHelper.PacketDesc}{objPDMsg?.ActualGlobalIndex}");
+                        valDiscSVIDSOP1.UpdateTestDesc($"[{AppFrameWork.TestResult.FAIL.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to set the DP_SVID (0xFF01) " +
+                            $"in {VDM_CMD.DISCOVER_SVID.DeclaredName()} ACK PD Message.{UsbPDHelper.PacketDesc}{objPDMsg?.ActualGlobalIndex}");
                     }
                 }
             }

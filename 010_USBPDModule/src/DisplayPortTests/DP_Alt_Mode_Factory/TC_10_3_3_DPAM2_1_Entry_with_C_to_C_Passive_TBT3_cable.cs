@@ -45,20 +45,20 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.Info);
-                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", AppDPAMVersion), -1);
+                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", AppDPAMVersion.DeclaredName()), -1);
                         }
                        
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Info);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", SOPDPCapType), -1);
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", SOPDPCapType.DeclaredName()), -1);
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Info);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", AppDPAMDeviceType), -1);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", AppDPAMDeviceType.DeclaredName()), -1);
                 }
             }
             catch (Exception ex)
@@ -108,22 +108,22 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     List<PDMessage> msgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
 
                     PDTestResult vbus_result = new PDTestResult("tVBUSOn and tFirstSourceCap check", "");
-                    PDTestResult valResultDiscId_SOP1 = new PDTestResult(SOP_TYPE.SOP1 + " " + VDM_CMD.Discover_Id + " check", "");
+                    PDTestResult valResultDiscId_SOP1 = new PDTestResult(SOP_TYPE.SOP1.DeclaredName() + " " + VDM_CMD.Discover_Id.DeclaredName() + " check", "");
                     PDTestResult valResult_PDC = new PDTestResult("Explicit PD Contract check", "");
-                    PDTestResult valResultDiscId_SOP1_TBT_Cables = new PDTestResult(SOP_TYPE.SOP1 + " TBT Cable " + VDM_CMD.Discover_Id + " check", "");
-                    PDTestResult valResultDiscId_SOP = new PDTestResult(SOP_TYPE.SOP + " " + VDM_CMD.Discover_Id + " check", "");
-                    PDTestResult valResultDiscSvid_SOP1_TBT = new PDTestResult(SOP_TYPE.SOP1 + " TBT" + " " + VDM_CMD.Discover_SVIDs + " check", "");
+                    PDTestResult valResultDiscId_SOP1_TBT_Cables = new PDTestResult(SOP_TYPE.SOP1.DeclaredName() + " TBT Cable " + VDM_CMD.Discover_Id.DeclaredName() + " check", "");
+                    PDTestResult valResultDiscId_SOP = new PDTestResult(SOP_TYPE.SOP.DeclaredName() + " " + VDM_CMD.Discover_Id.DeclaredName() + " check", "");
+                    PDTestResult valResultDiscSvid_SOP1_TBT = new PDTestResult(SOP_TYPE.SOP1.DeclaredName() + " TBT" + " " + VDM_CMD.Discover_SVIDs.DeclaredName() + " check", "");
 
-                    PDTestResult valResultDiscmode_SOP1_Intel = new PDTestResult(SOP_TYPE.SOP1 + " Intel" + " " + VDM_CMD.Discover_Mode + " check", "");
-                    PDTestResult valResultDiscSvid_SOP = new PDTestResult(SOP_TYPE.SOP + " " + VDM_CMD.Discover_SVIDs + " check", "");
-                    PDTestResult valResultDiscMode_SOP = new PDTestResult(SOP_TYPE.SOP + " " + VDM_CMD.Discover_Mode + " check", "");
-                    PDTestResult valResult_Enter_Mode = new PDTestResult(SOP_TYPE.SOP + " " + VDM_CMD.Enter_Mode + " check", "");
+                    PDTestResult valResultDiscmode_SOP1_Intel = new PDTestResult(SOP_TYPE.SOP1.DeclaredName() + " Intel" + " " + VDM_CMD.Discover_Mode.DeclaredName() + " check", "");
+                    PDTestResult valResultDiscSvid_SOP = new PDTestResult(SOP_TYPE.SOP.DeclaredName() + " " + VDM_CMD.Discover_SVIDs.DeclaredName() + " check", "");
+                    PDTestResult valResultDiscMode_SOP = new PDTestResult(SOP_TYPE.SOP.DeclaredName() + " " + VDM_CMD.Discover_Mode.DeclaredName() + " check", "");
+                    PDTestResult valResult_Enter_Mode = new PDTestResult(SOP_TYPE.SOP.DeclaredName() + " " + VDM_CMD.Enter_Mode.DeclaredName() + " check", "");
 
                     //#6 VDM: Display Port Status Check
-                    PDTestResult valResult_DP_Status = new PDTestResult(SOP_TYPE.SOP + " " + VDM_CMD.Dp_Status + " check", "");
+                    PDTestResult valResult_DP_Status = new PDTestResult(SOP_TYPE.SOP.DeclaredName() + " " + VDM_CMD.Dp_Status.DeclaredName() + " check", "");
 
                     //#8 VDM: Display Port Configuration Check
-                    PDTestResult valResultDPconfig_Multifunc = new PDTestResult(SOP_TYPE.SOP + " " + VDM_CMD.Dp_Configure + " check", "");
+                    PDTestResult valResultDPconfig_Multifunc = new PDTestResult(SOP_TYPE.SOP.DeclaredName() + " " + VDM_CMD.Dp_Configure.DeclaredName() + " check", "");
 
                     // iOccurance stays 0, so every helper uses the first matching exchange within
                     // the window.
@@ -573,11 +573,11 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // bad response can add up to two Fail lines.
                     if (ele != null && (int)ele.PdoType == i && ele.DecValue == dpSvid)
                     {
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} value is {2}", TestResult.Pass, (PDOEnum)i, ele.DecValue), -1);
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] {1} value is {2}", TestResult.Pass.DeclaredName(), ((PDOEnum)i).DeclaredName(), ele.DecValue), -1);
                     }
                     else
                     {
-                        valTestResult.UpdateTestDesc(string.Format("[{0}] check value's of SVID at protocol index {1} ", TestResult.Fail, svidRespPdMsg.ActualGlobalIndex), -1);
+                        valTestResult.UpdateTestDesc(string.Format("[{0}] check value's of SVID at protocol index {1} ", TestResult.Fail.DeclaredName(), svidRespPdMsg.ActualGlobalIndex), -1);
                     }
 
                 }

@@ -43,19 +43,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", dpam));
+                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", dpam.DeclaredName()));
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", scap));
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", scap.DeclaredName()));
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ",dpa));
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ",dpa.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -97,24 +97,24 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 {
                     PDTestResult valMode = new PDTestResult("PD3 Mode", "");
                     PDTestResult valtVBUSONf = new PDTestResult("tVBUSOn and tFirstSourceCap check", "");
-                    PDTestResult valSOp1DiscIDAms = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.Disc_Identity), "");
+                    PDTestResult valSOp1DiscIDAms = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Disc_Identity.DeclaredName()), "");
 
                     // Loop index 0 becomes 1, 1 becomes 2 and so on; this value is the expected
                     // USB high-speed field in the cable's identity reply and later picks the
                     // cable-support value in the DP configuration check, so it depends on the
                     // order of the mode dictionary.
                     int iSOPCOmponentCount = ite + 1;
-                    PDTestResult valSOp1DiscFunctionality = new PDTestResult(string.Format("{0} {1} {2} check", SOP_TYPE.SOP1, VDM_CMD.Disc_Identity, VDM_CMD_Type.ACK), "");
+                    PDTestResult valSOp1DiscFunctionality = new PDTestResult(string.Format("{0} {1} {2} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Disc_Identity.DeclaredName(), VDM_CMD_Type.ACK.DeclaredName()), "");
 
                     PDTestResult valContract = new PDTestResult("Explicit PD Contract check", "");
 
                     //SOP messages - embded Alt mode messages. 
-                    PDTestResult valSOPDiscID = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Disc_Identity), "");
-                    PDTestResult valSOPDiscSVID = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Discover_SVIDS), "");
-                    PDTestResult valSOPDiscMode = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Disc_Mode), "");
-                    PDTestResult valSOPAltMode = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.Enter_Mode), "");
-                    PDTestResult valSOPDPStatus = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DP_Status), "");
-                    PDTestResult valSOPDPConfig = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DP_Config), "");
+                    PDTestResult valSOPDiscID = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Disc_Identity.DeclaredName()), "");
+                    PDTestResult valSOPDiscSVID = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Discover_SVIDS.DeclaredName()), "");
+                    PDTestResult valSOPDiscMode = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Disc_Mode.DeclaredName()), "");
+                    PDTestResult valSOPAltMode = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.Enter_Mode.DeclaredName()), "");
+                    PDTestResult valSOPDPStatus = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DP_Status.DeclaredName()), "");
+                    PDTestResult valSOPDPConfig = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DP_Config.DeclaredName()), "");
 
                     List<AtomicMessageSequence> itertmAMSList = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     List<PDMessage> totalMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
@@ -204,7 +204,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             if (Obj_valSOp1DiscIDAck != null)
                             {
                                 valSOp1DiscIDAck.UpdateTestResult(TestResult.Pass);
-                                valSOp1DiscIDAck.UpdateTestDesc(string.Format("{0} responded {1} for {2} {3} PD message.{4} {5}", OriginType.Remote, Obj_valSOp1DiscIDAck.vdmCmdType, SOP_TYPE.SOP1, Obj_Sop1_discId_Msg.vdmCmd, UsbPDHelper.PacketDesc, Obj_valSOp1DiscIDAck.ActualGlobalIndex));
+                                valSOp1DiscIDAck.UpdateTestDesc(string.Format("{0} responded {1} for {2} {3} PD message.{4} {5}", OriginType.Remote.DeclaredName(), Obj_valSOp1DiscIDAck.vdmCmdType.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), Obj_Sop1_discId_Msg.vdmCmd.DeclaredName(), UsbPDHelper.PacketDesc, Obj_valSOp1DiscIDAck.ActualGlobalIndex));
 
                                 // Expected identity header for the cable's reply. Product type 3
                                 // and the VID limit are fixed, so the same header is expected in
@@ -224,28 +224,28 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             else
                             {
                                 valSOp1DiscIDAck.UpdateTestResult(TestResult.Fail);
-                                valSOp1DiscIDAck.UpdateTestDesc(string.Format("[{0}]{1} failed to responded for {2} {3} message.{4} {5}", TestResult.Fail, OriginType.Remote, SOP_TYPE.SOP1, VDM_CMD.Disc_Identity, UsbPDHelper.PacketDesc, Obj_Sop1_discId_Msg.ActualGlobalIndex));
+                                valSOp1DiscIDAck.UpdateTestDesc(string.Format("[{0}]{1} failed to responded for {2} {3} message.{4} {5}", TestResult.Fail.DeclaredName(), OriginType.Remote.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Disc_Identity.DeclaredName(), UsbPDHelper.PacketDesc, Obj_Sop1_discId_Msg.ActualGlobalIndex));
                             }
 
                         }
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.Fail);
-                            valTestResult.UpdateTestDesc(string.Format("[{0}]{1} failed to responded for {2} {3} message.{4}{5}", TestResult.Fail, OriginType.Remote, SOP_TYPE.SOP1, VDM_CMD.Disc_Identity, UsbPDHelper.PacketDesc, Obj_Sop1_discId_Msg.ActualGlobalIndex));
+                            valTestResult.UpdateTestDesc(string.Format("[{0}]{1} failed to responded for {2} {3} message.{4}{5}", TestResult.Fail.DeclaredName(), OriginType.Remote.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Disc_Identity.DeclaredName(), UsbPDHelper.PacketDesc, Obj_Sop1_discId_Msg.ActualGlobalIndex));
                         }
 
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Incomplete);
-                        valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} {2} message", OriginType.Local, SOP_TYPE.SOP1, VDM_CMD.Disc_Identity));
+                        valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} {2} message", OriginType.Local.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Disc_Identity.DeclaredName()));
                     }
                 }
                 else
                 {
                     // No matching sequence means the tester never sent the request, so the result
                     // is Incomplete, not Fail.
-                    valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} {2} message", OriginType.Local, SOP_TYPE.SOP1, VDM_CMD.Disc_Identity));
+                    valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} {2} message", OriginType.Local.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Disc_Identity.DeclaredName()));
                     valTestResult.UpdateTestResult(TestResult.Incomplete);
                 }
             }

@@ -47,19 +47,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.notApplicable);
-                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", DP_Version));
+                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", DP_Version.DeclaredName()));
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.notApplicable);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", DP_Capability));
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", DP_Capability.DeclaredName()));
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.notApplicable);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", DP_AM_DevType));
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", DP_AM_DevType.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -115,17 +115,17 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 
                     #region Validation_Value_Decl
                     PDTestResult curRes_TVBUSOn_1stSrcCap = new PDTestResult("tVBUSOn and tFirstSourceCap check");
-                    PDTestResult curRes_SOP1_DiscID_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.DISC_IDENT));
+                    PDTestResult curRes_SOP1_DiscID_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.DISC_IDENT.DeclaredName()));
                     PDTestResult curRes_PDC_Resp = new PDTestResult("Explicit PD Contract check");
-                    PDTestResult curRes_SOP1_DiscID_ReqAck_CableVDO1 = new PDTestResult(string.Format("{0} LRD Cable {1} check", SOP_TYPE.SOP1, VDM_CMD.DISC_IDENT));
-                    PDTestResult curRes_SOP_DiscID_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DISC_IDENT));
-                    PDTestResult curRes_SOP1_DiscSVID_ReqAck = new PDTestResult(string.Format("{0} TBT {1} check", SOP_TYPE.SOP1, VDM_CMD.DISC_SVID));
-                    PDTestResult curRes_SOP1_DiscMode_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.DISC_MODE));
-                    PDTestResult curRes_SOP_DiscSVID_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DISC_SVID));
-                    PDTestResult curRes_SOP_DiscMode_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DISC_MODE));
-                    PDTestResult curRes_SOP_EntMode_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.ENTER_MODE));
-                    PDTestResult curRes_SOP_DPStatus_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DP_STATUS_UPDATE));
-                    PDTestResult curRes_SOP1_DPConfigure_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DP_CONFIG));
+                    PDTestResult curRes_SOP1_DiscID_ReqAck_CableVDO1 = new PDTestResult(string.Format("{0} LRD Cable {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.DISC_IDENT.DeclaredName()));
+                    PDTestResult curRes_SOP_DiscID_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DISC_IDENT.DeclaredName()));
+                    PDTestResult curRes_SOP1_DiscSVID_ReqAck = new PDTestResult(string.Format("{0} TBT {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.DISC_SVID.DeclaredName()));
+                    PDTestResult curRes_SOP1_DiscMode_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.DISC_MODE.DeclaredName()));
+                    PDTestResult curRes_SOP_DiscSVID_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DISC_SVID.DeclaredName()));
+                    PDTestResult curRes_SOP_DiscMode_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DISC_MODE.DeclaredName()));
+                    PDTestResult curRes_SOP_EntMode_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.ENTER_MODE.DeclaredName()));
+                    PDTestResult curRes_SOP_DPStatus_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DP_STATUS_UPDATE.DeclaredName()));
+                    PDTestResult curRes_SOP1_DPConfigure_ReqAck = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DP_CONFIG.DeclaredName()));
 
                     #endregion Validation_Value_Decl
                     // This is filled by the SOP' TBT Discover Mode check. It is later expected as
@@ -348,7 +348,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Fail);
-                        valTestResult.UpdateTestDesc(String.Format("[{0}] {1} failed to request the SOP’ Intel {2} message with {3} at packet index {4}.", TestResult.Fail, OriginType.UUT, VDM_CMD.DISC_MODE, PDSpecLimits.DP_TBTSVID, currAMSSOP1Msg.ActualGlobalIndex));
+                        valTestResult.UpdateTestDesc(String.Format("[{0}] {1} failed to request the SOP’ Intel {2} message with {3} at packet index {4}.", TestResult.Fail.DeclaredName(), OriginType.UUT.DeclaredName(), VDM_CMD.DISC_MODE.DeclaredName(), PDSpecLimits.DP_TBTSVID, currAMSSOP1Msg.ActualGlobalIndex));
                     }
                     // These are cleared so the second search cannot reuse the message or AMS found
                     // by the first.

@@ -43,19 +43,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Version - {dpVersion} ");
+                            ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Version - {dpVersion.DeclaredName()} ");
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {sopCap} ");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Capability - {sopCap.DeclaredName()} ");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {dpAltDeviceType} ");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for DP_Alt_Mode_Device_Type - {dpAltDeviceType.DeclaredName()} ");
                 }
             }
             catch (Exception ex)
@@ -101,17 +101,17 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     List<AtomicMessageSequence> msgSeqUUT_Initial = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     List<PDMessage> msgListUUT_Total = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     PDTestResult valtVBUSOn_tFirstSourceCap = new PDTestResult("tVBUSOn and tFirstSourceCap check");
-                    PDTestResult valDiscID_Resp_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Identity} check");
+                    PDTestResult valDiscID_Resp_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check");
                     PDTestResult valPD_Contract = new PDTestResult("Explicit PD Contract check");
-                    PDTestResult valRetimerCable_VDM_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1} Retimer Cable {VDM_CMD.Discover_Identity} check");
-                    PDTestResult valDiscID_Resp_SOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check");
-                    PDTestResult valDiscSVIDResp_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1} TBT {VDM_CMD.Discover_SVID} check");
-                    PDTestResult valDiscMode_Resp_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Modes} check");
-                    PDTestResult valDiscSVIDResp_SOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_SVID} check");
-                    PDTestResult valDiscMode_Resp_SOP = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Modes} check");
-                    PDTestResult valEnterMode_Resp_SOP_SOP1_SOP2 = new PDTestResult($"{VDM_CMD.Enter_Mode} check");
-                    PDTestResult valDPStatus = new PDTestResult($"{VDM_CMD.DP_Status} check");
-                    PDTestResult valDPCnfg_Resp_SOP_SOP1_SOP2 = new PDTestResult($"{VDM_CMD.DisplayPort_Configure} check");
+                    PDTestResult valRetimerCable_VDM_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} Retimer Cable {VDM_CMD.Discover_Identity.DeclaredName()} check");
+                    PDTestResult valDiscID_Resp_SOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check");
+                    PDTestResult valDiscSVIDResp_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} TBT {VDM_CMD.Discover_SVID.DeclaredName()} check");
+                    PDTestResult valDiscMode_Resp_SOP1 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Modes.DeclaredName()} check");
+                    PDTestResult valDiscSVIDResp_SOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_SVID.DeclaredName()} check");
+                    PDTestResult valDiscMode_Resp_SOP = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Modes.DeclaredName()} check");
+                    PDTestResult valEnterMode_Resp_SOP_SOP1_SOP2 = new PDTestResult($"{VDM_CMD.Enter_Mode.DeclaredName()} check");
+                    PDTestResult valDPStatus = new PDTestResult($"{VDM_CMD.DP_Status.DeclaredName()} check");
+                    PDTestResult valDPCnfg_Resp_SOP_SOP1_SOP2 = new PDTestResult($"{VDM_CMD.DisplayPort_Configure.DeclaredName()} check");
                     int StartSPStAMSIndx = -1;
                     int EndSPStAMSIndx = -1;
                     // Iteration stays 0 for every PD mode. The mode is selected only by the start
@@ -337,7 +337,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Fail);
-                        valTestResult.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.UUT} failed to request the SOP’ Intel {VDM_CMD.Discover_Modes} message with {PDSpecLimits.DP_TBTSVID} at packet index {discoverModeMsg.ActualGlobalIndex}.");
+                        valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.UUT.DeclaredName()} failed to request the SOP’ Intel {VDM_CMD.Discover_Modes.DeclaredName()} message with {PDSpecLimits.DP_TBTSVID} at packet index {discoverModeMsg.ActualGlobalIndex}.");
                     }
 
                     // Both refs are cleared before the second SOP' Discover Modes lookup so that a

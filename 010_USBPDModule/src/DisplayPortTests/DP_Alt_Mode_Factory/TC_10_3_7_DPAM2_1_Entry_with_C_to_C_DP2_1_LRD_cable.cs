@@ -46,19 +46,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.NA);
-                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", dPAM_Version_Host), -1);
+                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", dPAM_Version_Host.DeclaredName()), -1);
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.NA);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", sop_DP_Capability_UUT), -1);
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", sop_DP_Capability_UUT.DeclaredName()), -1);
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NA);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dP_Alt_Mode_Device_Type), -1);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dP_Alt_Mode_Device_Type.DeclaredName()), -1);
                 }
             }
             catch (Exception ex)
@@ -108,18 +108,18 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     List<AtomicMessageSequence> lstAMS = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     List<PDMessage> totalMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     PDTestResult sTvBusAndFcapValidation = new PDTestResult("tVBUSOn and tFirstSourceCap check");
-                    PDTestResult uutDiscover_ID_SOP1_AMSVal = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.DiscoverIdentity} check");
+                    PDTestResult uutDiscover_ID_SOP1_AMSVal = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.DiscoverIdentity.DeclaredName()} check");
                     PDTestResult sPDCContractValidation = new PDTestResult($"Explicit PD Contract check");
-                    PDTestResult uutDiscover_ID_SOP1_AMSValWithActiveVDO1_2 = new PDTestResult($"{SOP_TYPE.SOP1} LRD Cable {VDM_CMD.DiscoverIdentity} check");
-                    PDTestResult uutDiscover_ID_SOP_AMSVal = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DiscoverIdentity} check");
-                    PDTestResult uutDiscover_SVIDs_SOP1_AMSVal = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.DiscoverSVIDs} check");
-                    PDTestResult uutDiscover_Modes_SOP1_AMSVal = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.DiscoverModes} check");
-                    PDTestResult uutDiscover_SVIDs_SOP_AMSVal = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DiscoverSVIDs} check");
-                    PDTestResult uutDiscover_Modes_SOP_AMSVal = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DiscoverModes} check");
-                    PDTestResult hostDpModeEnter_SOP_SOP1_SOP2_AMSVal = new PDTestResult($"{VDM_CMD.DpModeEntry} check");
+                    PDTestResult uutDiscover_ID_SOP1_AMSValWithActiveVDO1_2 = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} LRD Cable {VDM_CMD.DiscoverIdentity.DeclaredName()} check");
+                    PDTestResult uutDiscover_ID_SOP_AMSVal = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DiscoverIdentity.DeclaredName()} check");
+                    PDTestResult uutDiscover_SVIDs_SOP1_AMSVal = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.DiscoverSVIDs.DeclaredName()} check");
+                    PDTestResult uutDiscover_Modes_SOP1_AMSVal = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check");
+                    PDTestResult uutDiscover_SVIDs_SOP_AMSVal = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DiscoverSVIDs.DeclaredName()} check");
+                    PDTestResult uutDiscover_Modes_SOP_AMSVal = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check");
+                    PDTestResult hostDpModeEnter_SOP_SOP1_SOP2_AMSVal = new PDTestResult($"{VDM_CMD.DpModeEntry.DeclaredName()} check");
 
-                    PDTestResult hostDPStatus_SOP_AMSVal = new PDTestResult($"{VDM_CMD.DpStatus} check");
-                    PDTestResult hostDPConfigure_ID_SOP_SOP1_SOP2_ISO_AMSVal = new PDTestResult($"{VDM_CMD.DpConfigure} check");
+                    PDTestResult hostDPStatus_SOP_AMSVal = new PDTestResult($"{VDM_CMD.DpStatus.DeclaredName()} check");
+                    PDTestResult hostDPConfigure_ID_SOP_SOP1_SOP2_ISO_AMSVal = new PDTestResult($"{VDM_CMD.DpConfigure.DeclaredName()} check");
                     int iStAMSCount = -1;
                     int iSTAmsIdx = -1;
                     int iSPAmsIdx = 0;
@@ -358,7 +358,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             valTestResult.UpdateTestResult(TestResult.Fail);
-                            valTestResult.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.Tester} failed to request the SOP’ Intel {VDM_CMD.DiscoverModes} message with {PDSpecLimits.DP_TBTSVID} at packet index {obtainMsg.ActualGlobalIndex}.");
+                            valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.Tester.DeclaredName()} failed to request the SOP’ Intel {VDM_CMD.DiscoverModes.DeclaredName()} message with {PDSpecLimits.DP_TBTSVID} at packet index {obtainMsg.ActualGlobalIndex}.");
                         }
 
                         //2nd
@@ -445,7 +445,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Fail);
-                    valTestResult.UpdateTestDesc($"[{TestResult.Fail}] {OriginType.Tester} does not sent SOP’ DisplayPort {VDM_CMD.DiscoverModes} message with expected PDO data.");
+                    valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] {OriginType.Tester.DeclaredName()} does not sent SOP’ DisplayPort {VDM_CMD.DiscoverModes.DeclaredName()} message with expected PDO data.");
                 }
             }
             catch (Exception ex)

@@ -35,19 +35,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", dP_Version));
+                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", dP_Version.DeclaredName()));
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", dP_Capability));
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", dP_Capability.DeclaredName()));
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dP_Alt_Mode_Device_Type));
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dP_Alt_Mode_Device_Type.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -95,15 +95,15 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     var gAMSList = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     var msgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     var valTestResult_tVBUSOn = new PDTestResult("tVBUSOn and tFirstSourceCap check", "");
-                    var valTestResult_Sop1DiscID = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Identity} check", "");
+                    var valTestResult_Sop1DiscID = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
                     var valTestResult_SOP_BeforeEnterMode_SOP1_DiscID = new PDTestResult("Explicit PD Contract check", "");
-                    var valTestResult_SOP_SOP1_DiscID_Resp = new PDTestResult($"{SOP_TYPE.SOP1} Re-timer Cable {VDM_CMD.Discover_Identity} check", "");
-                    var valTestResult_SOP_DiscID_Resp = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check", "");
-                    var valTestResult_SOP_DiscSVID_SOP1_Resp = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_SVIDs} check", "");
-                    var valtestResult_SOP_DiscModes_SOP1_Resp = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Modes} check", "");
-                    var valTestResult_SOP_DiscSVID_Resp = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_SVIDs} check", "");
-                    var valtestResult_SOP_DiscModes_Resp = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Modes} check", "");
-                    var valTestResult_EnterModeCheck = new PDTestResult($"{VDM_CMD.Enter_Mode} check", "");
+                    var valTestResult_SOP_SOP1_DiscID_Resp = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} Re-timer Cable {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
+                    var valTestResult_SOP_DiscID_Resp = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
+                    var valTestResult_SOP_DiscSVID_SOP1_Resp = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check", "");
+                    var valtestResult_SOP_DiscModes_SOP1_Resp = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Modes.DeclaredName()} check", "");
+                    var valTestResult_SOP_DiscSVID_Resp = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check", "");
+                    var valtestResult_SOP_DiscModes_Resp = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Modes.DeclaredName()} check", "");
+                    var valTestResult_EnterModeCheck = new PDTestResult($"{VDM_CMD.Enter_Mode.DeclaredName()} check", "");
 
                     // The -1 values are placeholders. GetAMSStSpInd overwrites both through its
                     // out parameters before they are used.
@@ -337,10 +337,10 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // requested, counts as a Fail just like a wrong value.
                     if (element != null && element.PdoType == (PDOEnum)pdoIndx && element.DecValue == value)
                     {
-                        valTestResult.UpdateTestDesc($"[{TestResult.Pass}] {(PDOEnum)pdoIndx} value is {element.DecValue}");
+                        valTestResult.UpdateTestDesc($"[{TestResult.Pass.DeclaredName()}] {((PDOEnum)pdoIndx).DeclaredName()} value is {element.DecValue}");
                     }
                     else
-                        valTestResult.UpdateTestDesc($"[{TestResult.Fail}] check value's of SVID at protocol index {svidRespPdMsg.ActualGlobalIndex} ");
+                        valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] check value's of SVID at protocol index {svidRespPdMsg.ActualGlobalIndex} ");
                 }
             }
             catch (Exception ex)
@@ -373,19 +373,19 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", dP_Version));
+                            ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", dP_Version.DeclaredName()));
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", dP_Capability));
+                        ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Capability - {0} ", dP_Capability.DeclaredName()));
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NotApplicable);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dP_Alt_Mode_Device_Type));
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dP_Alt_Mode_Device_Type.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -423,13 +423,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     var gAMSList = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     var msgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     var valTestResult_tVBUSOn = new PDTestResult("tVBUSOn and tFirstSourceCap check", "");
-                    var valTestResult_Sop1DiscID = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.Discover_Identity} check", "");
+                    var valTestResult_Sop1DiscID = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
                     var valTestResult_SOP_BeforeEnterMode_SOP1_DiscID = new PDTestResult("Explicit PD Contract check", "");
-                    var valTestResult_SOP_SOP1_DiscID_Resp = new PDTestResult($"{SOP_TYPE.SOP1} USB2.0 Cable {VDM_CMD.Discover_Identity} check", "");
-                    var valTestResult_SOP_DiscID_Resp = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Identity} check", "");
-                    var valTestResult_SOP_DiscSVID_Resp = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_SVIDs} check", "");
-                    var valtestResult_SOP_DiscModes_Resp = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Discover_Modes} check", "");
-                    var valTestResult_EnterModeCheck = new PDTestResult($"{VDM_CMD.Enter_Mode} check", "");
+                    var valTestResult_SOP_SOP1_DiscID_Resp = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} USB2.0 Cable {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
+                    var valTestResult_SOP_DiscID_Resp = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Identity.DeclaredName()} check", "");
+                    var valTestResult_SOP_DiscSVID_Resp = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_SVIDs.DeclaredName()} check", "");
+                    var valtestResult_SOP_DiscModes_Resp = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Discover_Modes.DeclaredName()} check", "");
+                    var valTestResult_EnterModeCheck = new PDTestResult($"{VDM_CMD.Enter_Mode.DeclaredName()} check", "");
 
                     int iStAms = -1, iSpAms = -1;
                     int iOccurance = 0;

@@ -52,13 +52,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         // An unsupported DUT type is recorded as Fail, and b_checkError stays
                         // false.
                         ObjTestResults.UpdateTestResult(TestResult.Fail);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable when PD Port Type set to {ModuleHelper.DUTType}");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable when PD Port Type set to {ModuleHelper.DUTType.DeclaredName()}");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Fail);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable when {USB_PD_Module_C2_Enums.SOP_P_Cable_VDO_Type} set to {ProdType}");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable when {USB_PD_Module_C2_Enums.SOP_P_Cable_VDO_Type.DeclaredName()} set to {ProdType.DeclaredName()}");
                 }
             }
             catch (Exception ex)
@@ -100,11 +100,11 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     List<AtomicMessageSequence> AMSList_portA = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     List<PDMessage> TotalAssertionPacket = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
 
-                    PDTestResult objDiscIDConditions_SOP1 = new PDTestResult($"{SOP_TYPE.SOP_P} {VDM_CMD.DiscoverIdentity} check");
-                    PDTestResult objEntryConditions_SOP1 = new PDTestResult($"{SOP_TYPE.SOP_P} {VDM_CMD.DiscoverSVIDs} check");
-                    PDTestResult objEntryConditions_SOP1_DiscMode = new PDTestResult($"{SOP_TYPE.SOP_P} {VDM_CMD.DiscoverModes} check");
-                    PDTestResult objEntryConditions_SOP1_Enter = new PDTestResult($"{SOP_TYPE.SOP_P} {VDM_CMD.EnterMode} check");
-                    PDTestResult objEntryConditions_SOPP_Enter = new PDTestResult($"{SOP_TYPE.SOP_PP} {VDM_CMD.EnterMode} check");
+                    PDTestResult objDiscIDConditions_SOP1 = new PDTestResult($"{SOP_TYPE.SOP_P.DeclaredName()} {VDM_CMD.DiscoverIdentity.DeclaredName()} check");
+                    PDTestResult objEntryConditions_SOP1 = new PDTestResult($"{SOP_TYPE.SOP_P.DeclaredName()} {VDM_CMD.DiscoverSVIDs.DeclaredName()} check");
+                    PDTestResult objEntryConditions_SOP1_DiscMode = new PDTestResult($"{SOP_TYPE.SOP_P.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check");
+                    PDTestResult objEntryConditions_SOP1_Enter = new PDTestResult($"{SOP_TYPE.SOP_P.DeclaredName()} {VDM_CMD.EnterMode.DeclaredName()} check");
+                    PDTestResult objEntryConditions_SOPP_Enter = new PDTestResult($"{SOP_TYPE.SOP_PP.DeclaredName()} {VDM_CMD.EnterMode.DeclaredName()} check");
 
                     // PDSopPacketCount stays 0 and is passed as the starting packet count to each
                     // sequence search except Discover Modes.
@@ -200,7 +200,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                     // combination above does not hold, so it is reported
                                                     // per mode even when no SOP'' check applied.
                                                     objEntryConditions_SOPP_Enter.UpdateTestResult(TestResult.Fail);
-                                                    objEntryConditions_SOPP_Enter.UpdateTestDesc($"The VIF fields for {USB_PD_Module_C2_Enums.SOP_P_Cable_VDO_Type} set to {ProdType} and {USB_PD_Module_C2_Enums.VDO_DFP_D_DFP_U_ActAs} set to {status_DFP}");
+                                                    objEntryConditions_SOPP_Enter.UpdateTestDesc($"The VIF fields for {USB_PD_Module_C2_Enums.SOP_P_Cable_VDO_Type.DeclaredName()} set to {ProdType.DeclaredName()} and {USB_PD_Module_C2_Enums.VDO_DFP_D_DFP_U_ActAs.DeclaredName()} set to {status_DFP.DeclaredName()}");
                                                 }
                                             }
                                         }
@@ -210,7 +210,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                         objEntryConditions_SOP1_DiscMode.UpdateTestResult(TestResult.Info);
                                         // msg_1 is non-null here because
                                         // Validate_Alt_Mode_Sequence returned true for it.
-                                        objEntryConditions_SOP1_DiscMode.UpdateTestDesc($"{OriginType.DUT} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {msg_1.ActualGlobalIndex}");
+                                        objEntryConditions_SOP1_DiscMode.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {msg_1.ActualGlobalIndex}");
                                     }
                                 }
                             }

@@ -69,14 +69,14 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Info);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable when PD Port Type set to {ModuleHelper.DUTType}", PDLogFilter.SOPP_DisplayPortCapability);
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable when PD Port Type set to {ModuleHelper.DUTType.DeclaredName()}", PDLogFilter.SOPP_DisplayPortCapability);
                     }
 
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Info);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable when {USB_PD_Module_C2_Enums.Product_Type_Cable_USB3_1_Supplement} set to {ProdType}", PDLogFilter.SOPP_DisplayPortCapability);
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable when {USB_PD_Module_C2_Enums.Product_Type_Cable_USB3_1_Supplement.DeclaredName()} set to {ProdType.DeclaredName()}", PDLogFilter.SOPP_DisplayPortCapability);
                 }
             }
             catch (Exception exp)
@@ -106,7 +106,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             else
             {
                 ObjTestResults.UpdateTestResult(TestResult.Info);
-                ObjTestResults.UpdateTestDesc($"This test case is not applicable when {USB_PD_Module_C2_Enums.SOPP_DP_Active_Component} set to {support}", PDLogFilter.SOPP_DisplayPortCapability);
+                ObjTestResults.UpdateTestDesc($"This test case is not applicable when {USB_PD_Module_C2_Enums.SOPP_DP_Active_Component.DeclaredName()} set to {support.DeclaredName()}", PDLogFilter.SOPP_DisplayPortCapability);
             }
             return bRetVal;
         }
@@ -149,27 +149,27 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     var objTestResSOP2MappingMode = new TestCaseHelper.PDTestResult("PD3 Mode");
                     var tAMSList = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                     var totalMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
-                    var objResSOP1DiscID = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime} {VDM_CMD.DiscoverIdentity} check");
-                    var ObjDiscSVIDResult = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime} {VDM_CMD.DiscoverSVIDs} check");
-                    var objDiscModeResult = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime} {VDM_CMD.DiscoverModes} check");
-                    var objEnterModeResult = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime} {VDM_CMD.EnterMode} check");
+                    var objResSOP1DiscID = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime.DeclaredName()} {VDM_CMD.DiscoverIdentity.DeclaredName()} check");
+                    var ObjDiscSVIDResult = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime.DeclaredName()} {VDM_CMD.DiscoverSVIDs.DeclaredName()} check");
+                    var objDiscModeResult = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check");
+                    var objEnterModeResult = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime.DeclaredName()} {VDM_CMD.EnterMode.DeclaredName()} check");
 
-                    var objSOP2EnterModeResult = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime_Prime} {VDM_CMD.EnterMode} check");
-                    var objResSOP1DPSetupResult = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime} {VDM_CMD.DP_Status_Update} check");
-                    var objResSOP2DPSetupResult = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime_Prime} {VDM_CMD.DP_Status_Update} check");
+                    var objSOP2EnterModeResult = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime_Prime.DeclaredName()} {VDM_CMD.EnterMode.DeclaredName()} check");
+                    var objResSOP1DPSetupResult = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime.DeclaredName()} {VDM_CMD.DP_Status_Update.DeclaredName()} check");
+                    var objResSOP2DPSetupResult = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime_Prime.DeclaredName()} {VDM_CMD.DP_Status_Update.DeclaredName()} check");
 
-                    var objValDPConfigInitRespSOP1UDF = new TestCaseHelper.PDTestResult($"{VDM_CMD.DP_Configure} Initiator check");
-                    var objValDPConfigResponseSOP1UDF = new TestCaseHelper.PDTestResult($"{VDM_CMD.DP_Configure} ACK check");
+                    var objValDPConfigInitRespSOP1UDF = new TestCaseHelper.PDTestResult($"{VDM_CMD.DP_Configure.DeclaredName()} Initiator check");
+                    var objValDPConfigResponseSOP1UDF = new TestCaseHelper.PDTestResult($"{VDM_CMD.DP_Configure.DeclaredName()} ACK check");
 
-                    var objValDPConfigInitRespSOP2UDF = new TestCaseHelper.PDTestResult($"{VDM_CMD.DP_Configure} Initiator check");
-                    var objValDPConfigResponseSOP2UDF = new TestCaseHelper.PDTestResult($"{VDM_CMD.DP_Configure} ACK check");
+                    var objValDPConfigInitRespSOP2UDF = new TestCaseHelper.PDTestResult($"{VDM_CMD.DP_Configure.DeclaredName()} Initiator check");
+                    var objValDPConfigResponseSOP2UDF = new TestCaseHelper.PDTestResult($"{VDM_CMD.DP_Configure.DeclaredName()} ACK check");
 
-                    var objValDPConfigInitRespSOP1DFP_D = new TestCaseHelper.PDTestResult($"{VDM_CMD.DP_Configure} Initiator check");
-                    var objValDPConfigResponseSOP1DFP_D = new TestCaseHelper.PDTestResult($"{VDM_CMD.DP_Configure} ACK check");
+                    var objValDPConfigInitRespSOP1DFP_D = new TestCaseHelper.PDTestResult($"{VDM_CMD.DP_Configure.DeclaredName()} Initiator check");
+                    var objValDPConfigResponseSOP1DFP_D = new TestCaseHelper.PDTestResult($"{VDM_CMD.DP_Configure.DeclaredName()} ACK check");
 
 
-                    var objResSOP1ExitMode = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime} {VDM_CMD.ExitMode} check");
-                    var objResSOP2ExitMode = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime_Prime} {VDM_CMD.ExitMode} check");
+                    var objResSOP1ExitMode = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime.DeclaredName()} {VDM_CMD.ExitMode.DeclaredName()} check");
+                    var objResSOP2ExitMode = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime_Prime.DeclaredName()} {VDM_CMD.ExitMode.DeclaredName()} check");
 
                     int iStAMSIndSOP1 = -1;
                     int iSPAMSIndSOP1 = -1;
@@ -317,7 +317,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                     else
                                     {
                                         objDiscModeResult.UpdateTestResult(TestResult.Fail);
-                                        objDiscModeResult.UpdateTestDesc($"{OriginType.Port_Partner} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {objDiscSvidRespPdMsgSOP1.ActualGlobalIndex}");
+                                        objDiscModeResult.UpdateTestDesc($"{OriginType.Port_Partner.DeclaredName()} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {objDiscSvidRespPdMsgSOP1.ActualGlobalIndex}");
                                     }
                                 }
                             }
@@ -371,7 +371,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 // both SOP' and SOP''.
                 if (isValDPConfigResponse)
                 {
-                    objValDPConfigSOPPin = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime} {VDM_CMD.DP_Configure} check for Pin-{pinAssgn}");
+                    objValDPConfigSOPPin = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime.DeclaredName()} {VDM_CMD.DP_Configure.DeclaredName()} check for Pin-{pinAssgn}");
                     bValid = Validate_DPConfigure_Init_Resp(checkID, objValDPConfigSOPPin, totalMsgList, amsList, iOccurance,
                                objCurentIterationDetail, configUFP_U_Pin, SOP_TYPE.SOP_Prime);
                     valDPConfigTestRes.AddTest(objValDPConfigSOPPin);
@@ -383,7 +383,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         // SOP' outcome is returned.
                         if (ValidateSOP2VIFField(valDPConfigTestRes))
                         {
-                            objValDPConfigSOPPin = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime_Prime} {VDM_CMD.DP_Configure} check for Pin-{pinAssgn}");
+                            objValDPConfigSOPPin = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime_Prime.DeclaredName()} {VDM_CMD.DP_Configure.DeclaredName()} check for Pin-{pinAssgn}");
                             bValid = Validate_DPConfigure_Init_Resp(checkID, objValDPConfigSOPPin, totalMsgList, amsList, iOccurance, objCurentIterationDetail, configUFP_U_Pin, SOP_TYPE.SOP_Prime_Prime);
                             valDPConfigTestRes.AddTest(objValDPConfigSOPPin);
 
@@ -392,7 +392,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 }
                 else
                 {
-                    objValDPConfigSOPPin = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime} {VDM_CMD.DP_Configure} check");
+                    objValDPConfigSOPPin = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime.DeclaredName()} {VDM_CMD.DP_Configure.DeclaredName()} check");
                     bValid = Validate_DPConfigure_Init(checkID, objValDPConfigSOPPin, amsList, totalMsgList, iOccurance, objCurentIterationDetail, SOP_TYPE.SOP_Prime);
                     valDPConfigTestRes.AddTest(objValDPConfigSOPPin);
 
@@ -400,7 +400,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     {
                         if (ValidateSOP2VIFField(valDPConfigTestRes))
                         {
-                            objValDPConfigSOPPin = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime_Prime} {VDM_CMD.DP_Configure} check");
+                            objValDPConfigSOPPin = new TestCaseHelper.PDTestResult($"{SOP_TYPE.SOP_Prime_Prime.DeclaredName()} {VDM_CMD.DP_Configure.DeclaredName()} check");
                             bValid = Validate_DPConfigure_Init(checkID, objValDPConfigSOPPin, amsList, totalMsgList, iOccurance, objCurentIterationDetail, SOP_TYPE.SOP_Prime_Prime);
                             valDPConfigTestRes.AddTest(objValDPConfigSOPPin);
 
@@ -567,13 +567,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 
                     if ((int)element_SVID.DecValue == PDSpecLimits.DP_SID)
                     {
-                        valTestResult.UpdateTestDesc($"[{TestResult.Pass}] {objExitModeRespPdMsgSOP1} message SVID {PDSpecLimits.DP_SID} at protocol index {objExitModeRespPdMsgSOP1.ActualGlobalIndex}");
+                        valTestResult.UpdateTestDesc($"[{TestResult.Pass.DeclaredName()}] {objExitModeRespPdMsgSOP1} message SVID {PDSpecLimits.DP_SID} at protocol index {objExitModeRespPdMsgSOP1.ActualGlobalIndex}");
                         bValid = true;
                     }
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Fail);
-                        valTestResult.UpdateTestDesc($"[{TestResult.Fail}] check value of SVID at protocol index {objExitModeRespPdMsgSOP1.ActualGlobalIndex} ");
+                        valTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()}] check value of SVID at protocol index {objExitModeRespPdMsgSOP1.ActualGlobalIndex} ");
                     }
                     // On success, the start index moves to this Exit Mode AMS, so the SOP'' exit
                     // search that follows begins there.
@@ -615,7 +615,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 if (Sop_pp_Cap != Status.Supported)
                 {
                     valTestResult.UpdateTestResult(TestResult.Info);
-                    valTestResult.UpdateTestDesc($"The VIF field for {USB_PD_Module_C2_Enums.SOP_Double_Prime_DisplayPort_Capability_Supported} set to {Sop_pp_Cap}");
+                    valTestResult.UpdateTestDesc($"The VIF field for {USB_PD_Module_C2_Enums.SOP_Double_Prime_DisplayPort_Capability_Supported.DeclaredName()} set to {Sop_pp_Cap.DeclaredName()}");
                 }
                 else
                 {

@@ -66,7 +66,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // Any other port type is marked Blocked and returns false, so the run stops
                     // before Configure.
                     ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.Blocked);
-                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable when PD Port Type set to {0}", ModuleHelper.DUTType), -1, false);
+                    ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable when PD Port Type set to {0}", ModuleHelper.DUTType.DeclaredName()), -1, false);
                 }
             }
             catch (Exception e)
@@ -109,7 +109,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 
                     //BringUp Testresult
                     PDTestResult bringUpTestResult = new PDTestResult("Bring-up procedure 10.1.2 For UFP_U check", "");
-                    PDTestResult discoverIdentityTestResult = new PDTestResult($"{SOP_TYPE.SOP1} {VDM_CMD.DiscoverModes} check", "");
+                    PDTestResult discoverIdentityTestResult = new PDTestResult($"{SOP_TYPE.SOP1.DeclaredName()} {VDM_CMD.DiscoverModes.DeclaredName()} check", "");
 
 
                     int currentPDModeStartInd = -1;
@@ -192,7 +192,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                     // This failure path reads discModeRespPdMsg, which is set
                                     // whenever the Discover SVID sequence check succeeded.
                                     discoverIdentityTestResult.UpdateTestDesc(
-                                        $"{OriginType.OriginTypeSOP1} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {discModeRespPdMsg.ActualGlobalIndex}", -1, false);
+                                        $"{OriginType.OriginTypeSOP1.DeclaredName()} not initiated SVID {PDSpecLimits.DP_SID} at protocol index {discModeRespPdMsg.ActualGlobalIndex}", -1, false);
                                 }
                             }
                         }

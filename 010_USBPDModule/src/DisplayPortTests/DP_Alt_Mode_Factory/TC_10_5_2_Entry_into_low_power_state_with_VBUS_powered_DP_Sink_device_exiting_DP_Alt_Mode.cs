@@ -50,7 +50,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     {
                         ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.Blocked);
                         ObjTestResults.UpdateTestDesc(
-                            $"This test case is not applicable for {USB_PD_Module_C2_Enums.VIF_SOP_DP_SUSPEND_CHARACTERISTICS}: {suspendSupport}",
+                            $"This test case is not applicable for {USB_PD_Module_C2_Enums.VIF_SOP_DP_SUSPEND_CHARACTERISTICS.DeclaredName()}: {suspendSupport.DeclaredName()}",
                             -1, false);
                         
                     }

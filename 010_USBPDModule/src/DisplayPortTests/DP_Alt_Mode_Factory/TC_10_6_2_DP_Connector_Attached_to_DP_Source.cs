@@ -75,13 +75,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult._0_SKIP);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.ApplicableSOP_Capability}: {objSOPDPCapability}", -1, false);
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.ApplicableSOP_Capability.DeclaredName()}: {objSOPDPCapability.DeclaredName()}", -1, false);
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult._0_SKIP);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_UFP_Device_type_Cap}: {objDPAMDeviceType}", -1, false);
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable for {USB_PD_Module_C2_Enums.DP_Alt_Mode_UFP_Device_type_Cap.DeclaredName()}: {objDPAMDeviceType.DeclaredName()}", -1, false);
                 }
 
             }
@@ -147,10 +147,10 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     for (int i = 0; i < dic.Count; i++)
                     {
                         PDTestResult testObj = new PDTestResult("PD3 Mode", "");
-                        PDTestResult valDPAttnWithHPDLow = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Attention} check with HPD Low", "");
-                        PDTestResult valDPConfigPinAO_CD = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DP_Configure} check for DFP_D and Pin Assignment E", "");
-                        PDTestResult valDPAttnWithNoneConnected = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.Attention} check with None Connected", "");
-                        PDTestResult valDPConfigForPinCDSupport = new PDTestResult($"{SOP_TYPE.SOP} {VDM_CMD.DP_Configure} check", "");
+                        PDTestResult valDPAttnWithHPDLow = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Attention.DeclaredName()} check with HPD Low", "");
+                        PDTestResult valDPConfigPinAO_CD = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DP_Configure.DeclaredName()} check for DFP_D and Pin Assignment E", "");
+                        PDTestResult valDPAttnWithNoneConnected = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.Attention.DeclaredName()} check with None Connected", "");
+                        PDTestResult valDPConfigForPinCDSupport = new PDTestResult($"{SOP_TYPE.SOP.DeclaredName()} {VDM_CMD.DP_Configure.DeclaredName()} check", "");
                         List<AtomicMessageSequence> amsList = ObjTstrUtil.StrmServ.GetAMSList_PortA;
                         List<PDMessage> pdMsgList = ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                         int amsStart = -1, amsStop = -1;

@@ -63,25 +63,25 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 			                    else
 			                    {
 			                        base.ObjTestResults.UpdateTestResult(TestResult.TestCaseNotApplicapable);
-			                        base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for when {0} set to {1}", USB_PD_Module_C2_Enums.TesterCombinedPowerRole, status2), -1, false);
+			                        base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for when {0} set to {1}", USB_PD_Module_C2_Enums.TesterCombinedPowerRole.DeclaredName(), status2?.DeclaredName()), -1, false);
 			                    }
 			                }
 			                else
 			                {
 			                    base.ObjTestResults.UpdateTestResult(TestResult.TestCaseNotApplicapable);
-			                    base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for when {0} set to {1}", USB_PD_Module_C2_Enums.TesterType, status), -1, false);
+			                    base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for when {0} set to {1}", USB_PD_Module_C2_Enums.TesterType.DeclaredName(), status.DeclaredName()), -1, false);
 			                }
 			            }
 			            else
 			            {
 			                base.ObjTestResults.UpdateTestResult(TestResult.TestCaseNotApplicapable);
-			                base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", dpam_Version), -1, false);
+			                base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", dpam_Version.DeclaredName()), -1, false);
 			            }
 
 			            break;
 			        default:
 			            base.ObjTestResults.UpdateTestResult(TestResult.TestCaseNotApplicapable);
-			            base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dpalt_Mode_Device_Type), -1, false);
+			            base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dpalt_Mode_Device_Type.DeclaredName()), -1, false);
 			            break;
 			    }
 			}
@@ -122,10 +122,10 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 					List<PDMessage> totalmsgList = this.ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
 					PDTestResult pdtestResult3 = new PDTestResult("tVBUSOn and tFirstSourceCap check");
 					PDTestResult pdtestResult4 = new PDTestResult("Explicit PD Contract check");
-					PDTestResult pdtestResult5 = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.DiscoverIdentity));
-					PDTestResult pdtestResult6 = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.DiscoverIdentity));
-					PDTestResult pdtestResult7 = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.DiscoverSVIDs));
-					PDTestResult pdtestResult8 = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1, VDM_CMD.DiscoverModes));
+					PDTestResult pdtestResult5 = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.DiscoverIdentity.DeclaredName()));
+					PDTestResult pdtestResult6 = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DiscoverIdentity.DeclaredName()));
+					PDTestResult pdtestResult7 = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.DiscoverSVIDs.DeclaredName()));
+					PDTestResult pdtestResult8 = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.DiscoverModes.DeclaredName()));
 					int iSOPStAms = -1;
 					int iSOPSpAms = -1;
 					int num = 0;
@@ -193,7 +193,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 														// checked as if the cable had not responded.
 														if (desiredAMS.ExpAMS.AmsElement.Count > 1)
 														{
-															PDTestResult valTestResult = new PDTestResult(string.Format("{0} {1} check for SVID {2}", SOP_TYPE.SOP1, VDM_CMD.DiscoverModes, sVIDList[j]));
+															PDTestResult valTestResult = new PDTestResult(string.Format("{0} {1} check for SVID {2}", SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.DiscoverModes.DeclaredName(), sVIDList[j]));
 															flag = this.ObjValHelp.Validate_Alt_Mode_Sequence(valTestResult, totalmsgList, j, atomicMessageSequence4.AmsIndex, currentIterationDetails.iSPAmsList, AMSName.Discover_Mode, VDM_CMD.DiscoverModes, VDM_CMD_Type.INIT, ref pdmessage4, ref desiredAMS, true, SOP_TYPE.SOP1);
 															// The DPAM 2.0/2.1 VDO and the VIF capability checks
 															// run only for the DisplayPort SID, and only when
@@ -213,7 +213,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 													}
 													else
 													{
-														pdtestResult8.UpdateTestDesc(string.Format("{0} failed to initiate {1} AMS", OriginType.UUT, AMSName.Discover_Mode), -1, false);
+														pdtestResult8.UpdateTestDesc(string.Format("{0} failed to initiate {1} AMS", OriginType.UUT.DeclaredName(), AMSName.Discover_Mode.DeclaredName()), -1, false);
 														// A missing Discover Modes AMS from the UUT is a
 														// Warning, not a Fail.
 														pdtestResult8.UpdateTestResult(TestResult.Warning);

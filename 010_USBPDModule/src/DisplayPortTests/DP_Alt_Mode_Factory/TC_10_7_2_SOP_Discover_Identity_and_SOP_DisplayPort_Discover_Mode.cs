@@ -51,18 +51,18 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 			                else
 			                {
 			                    base.ObjTestResults.UpdateTestResult(TestResult.TestCaseNotApplicapable);
-			                    base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", dpam_Version), -1, false);
+			                    base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Version - {0} ", dpam_Version.DeclaredName()), -1, false);
 			                }
 			            }
 			            else
 			            {
 			                base.ObjTestResults.UpdateTestResult(TestResult.TestCaseNotApplicapable);
-			                base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for SOP_DP_Capability - {0} ", sop_DP_Capability), -1, false);
+			                base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for SOP_DP_Capability - {0} ", sop_DP_Capability.DeclaredName()), -1, false);
 			            }
 			            break;
 			        default:
 			            base.ObjTestResults.UpdateTestResult(TestResult.TestCaseNotApplicapable);
-			            base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dpalt_Mode_Device_Type), -1, false);
+			            base.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for DP_Alt_Mode_Device_Type - {0} ", dpalt_Mode_Device_Type.DeclaredName()), -1, false);
 			            break;
 			    }
 			}
@@ -97,7 +97,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 				for (int i = 0; i < dictPDModeIndex.Count; i++)
 				{
 					PDTestResult pdtestResult2 = new PDTestResult("PD3 Mode");
-					PDTestResult pdtestResult3 = new PDTestResult(string.Format("{0} {1} to the DPAM VIF {2} DisplayPort Capabilities check", SOP_TYPE.SOP, VDM_CMD.DiscoverModes, SOP_TYPE.SOP));
+					PDTestResult pdtestResult3 = new PDTestResult(string.Format("{0} {1} to the DPAM VIF {2} DisplayPort Capabilities check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.DiscoverModes.DeclaredName(), SOP_TYPE.SOP.DeclaredName()));
 					List<AtomicMessageSequence> amslist_PortA = this.ObjTstrUtil.StrmServ.GetAMSList_PortA;
 					List<PDMessage> totalmsgList = this.ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
 					int iSOPStAms = -1;
@@ -132,7 +132,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 							AtomicMessageSequence desiredAMS = this.ObjValHelp.GetDesiredAMS(getDesiredAMS_Param, true, parameterPassedSVIDIndex, AMSStatus.Success, false, true, AMSStatus_Secondary.NotApplicable);
 							if (desiredAMS == null || desiredAMS.m_AMSName != AMSName.Discover_Mode)
 							{
-								pdtestResult3.UpdateTestDesc(string.Format("{0} failed to initiate {1} AMS", OriginType.Tester, AMSName.Discover_Mode), -1, false);
+								pdtestResult3.UpdateTestDesc(string.Format("{0} failed to initiate {1} AMS", OriginType.Tester.DeclaredName(), AMSName.Discover_Mode.DeclaredName()), -1, false);
 								pdtestResult3.UpdateTestResult(TestResult.Fail);
 							}
 							else if (desiredAMS.ExpAMS.AmsElement.Count < 1)
@@ -153,7 +153,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 						else
 						{
 							pdtestResult3.UpdateTestResult(TestResult.Fail);
-							pdtestResult3.UpdateTestDesc(string.Format("{0} not initiated SVID {1} at protocol index {2}", OriginType.Tester, PDSpecLimits.DP_SID, pdmessage.ActualGlobalIndex), -1, false);
+							pdtestResult3.UpdateTestDesc(string.Format("{0} not initiated SVID {1} at protocol index {2}", OriginType.Tester.DeclaredName(), PDSpecLimits.DP_SID, pdmessage.ActualGlobalIndex), -1, false);
 						}
 					}
 					this.ObjValHelp.AddTestResult(pdtestResult2, pdtestResult3);

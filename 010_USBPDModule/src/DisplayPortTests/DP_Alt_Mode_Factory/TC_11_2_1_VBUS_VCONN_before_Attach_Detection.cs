@@ -42,13 +42,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         this.ObjTestResults.UpdateTestResult(TestResult.Test_Not_Applicable);
-                        this.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for when {0} set to {1}", USB_PD_Module_C2_Enums.VCONN_PLUG_POWERED, ConfigPortA_VCONN));
+                        this.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for when {0} set to {1}", USB_PD_Module_C2_Enums.VCONN_PLUG_POWERED.DeclaredName(), ConfigPortA_VCONN.DeclaredName()));
                     }
                 }
                 else
                 {
                     this.ObjTestResults.UpdateTestResult(TestResult.Test_Not_Applicable);
-                    this.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0} type: {1}", OriginType.Plug, ModuleHelper.DUTType));
+                    this.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for {0} type: {1}", OriginType.Plug.DeclaredName(), ModuleHelper.DUTType.DeclaredName()));
                 }
             }
             catch (Exception ex)

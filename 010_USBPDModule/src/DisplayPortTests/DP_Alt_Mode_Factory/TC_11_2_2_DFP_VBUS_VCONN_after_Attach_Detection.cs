@@ -44,13 +44,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         this.ObjTestResults.UpdateTestResult(TestResult.Test_Not_Applicable);
-                        this.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for when {0} set to {1}", USB_PD_Module_C2_Enums.VCONN_PLUG_POWERED, ConfigPortA_VCONN));
+                        this.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable for when {0} set to {1}", USB_PD_Module_C2_Enums.VCONN_PLUG_POWERED.DeclaredName(), ConfigPortA_VCONN.DeclaredName()));
                     }
                 }
                 else
                 {
                     this.ObjTestResults.UpdateTestResult(TestResult.Test_Not_Applicable);
-                    this.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable when USB PD Device set to {0}", ModuleHelper.DUTType));
+                    this.ObjTestResults.UpdateTestDesc(string.Format("This test case is not applicable when USB PD Device set to {0}", ModuleHelper.DUTType.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -91,14 +91,14 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 {
                     PDTestResult objChkPD3Mode = new PDTestResult("PD3 Mode", String.Empty);
                     PDTestResult objChkInitialUUTPDC = new PDTestResult("Initial PD Contract check for Max PDO", string.Empty);
-                    PDTestResult objChkVCONN1WPwr_BeforeEnterMode = new PDTestResult(string.Format("1-W power check before {0}", VDM_CMD.ENTER_MODE), string.Empty);
-                    PDTestResult objChkDFPUFPVoltage_BeforeEnterMode = new PDTestResult(string.Format("DFP/UFP USB Type-C Specification limits check before {0} for 1-W power", VDM_CMD.ENTER_MODE), string.Empty);
-                    PDTestResult objChkSOPAlt_Mode_After = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP, VDM_CMD.ENTER_MODE), string.Empty);
-                    PDTestResult objChkVCONN1_5WPwr_AfterEnterMode = new PDTestResult(string.Format("1.5-W power check after {0}", VDM_CMD.ENTER_MODE), string.Empty);
-                    PDTestResult objChkDFPUFPVoltage_AfterEnterMode = new PDTestResult(string.Format("DFP/UFP USB Type-C Specification limits check after {0} for 1.5-W power", VDM_CMD.ENTER_MODE), string.Empty);
-                    PDTestResult objChkHardReset = new PDTestResult(string.Format("{0} message check", MsgType.Hard_Reset), string.Empty);
-                    PDTestResult objChkVCONN1W_AfterHR = new PDTestResult(string.Format("1-W power check after {0}", MsgType.Hard_Reset), string.Empty);
-                    PDTestResult objChkDFPUFPVoltage_AfterHR = new PDTestResult(string.Format("DFP/UFP USB Type-C Specification limits check after {0} for 1-W power", MsgType.Hard_Reset), string.Empty);
+                    PDTestResult objChkVCONN1WPwr_BeforeEnterMode = new PDTestResult(string.Format("1-W power check before {0}", VDM_CMD.ENTER_MODE.DeclaredName()), string.Empty);
+                    PDTestResult objChkDFPUFPVoltage_BeforeEnterMode = new PDTestResult(string.Format("DFP/UFP USB Type-C Specification limits check before {0} for 1-W power", VDM_CMD.ENTER_MODE.DeclaredName()), string.Empty);
+                    PDTestResult objChkSOPAlt_Mode_After = new PDTestResult(string.Format("{0} {1} check", SOP_TYPE.SOP.DeclaredName(), VDM_CMD.ENTER_MODE.DeclaredName()), string.Empty);
+                    PDTestResult objChkVCONN1_5WPwr_AfterEnterMode = new PDTestResult(string.Format("1.5-W power check after {0}", VDM_CMD.ENTER_MODE.DeclaredName()), string.Empty);
+                    PDTestResult objChkDFPUFPVoltage_AfterEnterMode = new PDTestResult(string.Format("DFP/UFP USB Type-C Specification limits check after {0} for 1.5-W power", VDM_CMD.ENTER_MODE.DeclaredName()), string.Empty);
+                    PDTestResult objChkHardReset = new PDTestResult(string.Format("{0} message check", MsgType.Hard_Reset.DeclaredName()), string.Empty);
+                    PDTestResult objChkVCONN1W_AfterHR = new PDTestResult(string.Format("1-W power check after {0}", MsgType.Hard_Reset.DeclaredName()), string.Empty);
+                    PDTestResult objChkDFPUFPVoltage_AfterHR = new PDTestResult(string.Format("DFP/UFP USB Type-C Specification limits check after {0} for 1-W power", MsgType.Hard_Reset.DeclaredName()), string.Empty);
      
 
                     var lstAMS = this.ObjTstrUtil.StrmServ.GetAMSList_PortA; var lstPacketList = this.ObjTstrUtil.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
@@ -284,23 +284,23 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                             {
                                                 isSeqPresent = false;
                                                 vconnLoadPwrTestResult.UpdateTestResult(TestResult.Fail);
-                                                vconnLoadPwrTestResult.UpdateTestDesc(string.Format("[{0}] check load applied on VCONN at protocol index {1}", TestResult.Fail, loadAssertionMsg.ActualGlobalIndex));
+                                                vconnLoadPwrTestResult.UpdateTestDesc(string.Format("[{0}] check load applied on VCONN at protocol index {1}", TestResult.Fail.DeclaredName(), loadAssertionMsg.ActualGlobalIndex));
                                             }
                                         }
                                         else
                                         {
                                             isSeqPresent = false;
                                             vconnLoadPwrTestResult.UpdateTestResult(TestResult.Fail);
-                                            vconnLoadPwrTestResult.UpdateTestDesc(string.Format("[{0}] check {1} message {2} value at protocol index {3}", TestResult.Fail,
-                                                MsgType.Request, PDOEnum.OBJECT_POSITION, reqPdMsg.ActualGlobalIndex));
+                                            vconnLoadPwrTestResult.UpdateTestDesc(string.Format("[{0}] check {1} message {2} value at protocol index {3}", TestResult.Fail.DeclaredName(),
+                                                MsgType.Request.DeclaredName(), PDOEnum.OBJECT_POSITION.DeclaredName(), reqPdMsg.ActualGlobalIndex));
                                         }
                                     }
                                     else
                                     {
                                         isSeqPresent = false;
                                         vconnLoadPwrTestResult.UpdateTestResult(TestResult.Fail);
-                                        vconnLoadPwrTestResult.UpdateTestDesc(string.Format("[{0}] check {1} at protocol index {2}", TestResult.Fail,
-                                            MsgType.Load_Assertion, reqPdMsg.ActualGlobalIndex));
+                                        vconnLoadPwrTestResult.UpdateTestDesc(string.Format("[{0}] check {1} at protocol index {2}", TestResult.Fail.DeclaredName(),
+                                            MsgType.Load_Assertion.DeclaredName(), reqPdMsg.ActualGlobalIndex));
                                     }
                                 }
                             }
@@ -310,14 +310,14 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             isSeqPresent = false;
                             vconnLoadPwrTestResult.MapPacketDetails(reqPdMsg, null, null, false, "");
                             vconnLoadPwrTestResult.UpdateTestResult(TestResult.Fail);
-                            vconnLoadPwrTestResult.UpdateTestDesc(string.Format("[{0}] check {1} message {2} value at protocol index {3}", TestResult.Fail,
-                                MsgType.Request, PDOEnum.INVITATION_V3P0, reqPdMsg.ActualGlobalIndex));
+                            vconnLoadPwrTestResult.UpdateTestDesc(string.Format("[{0}] check {1} message {2} value at protocol index {3}", TestResult.Fail.DeclaredName(),
+                                MsgType.Request.DeclaredName(), PDOEnum.INVITATION_V3P0.DeclaredName(), reqPdMsg.ActualGlobalIndex));
                         }
                     }
                 }
                 else
                 {
-                    vconnLoadPwrTestResult.UpdateTestDesc(string.Format("[{0} check {1} Atomic message sequence]", TestResult.Fail, AMSName.Attached_Load_9W));
+                    vconnLoadPwrTestResult.UpdateTestDesc(string.Format("[{0} check {1} Atomic message sequence]", TestResult.Fail.DeclaredName(), AMSName.Attached_Load_9W.DeclaredName()));
                     vconnLoadPwrTestResult.UpdateTestResult(TestResult.Fail);
                 }
             }
@@ -377,7 +377,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 }
                 else
                 {
-                    hardResetTestResult.UpdateTestDesc($"[{TestResult.Fail} check {AMSName.Hard_Reset_AMS} Atomic message sequence]");
+                    hardResetTestResult.UpdateTestDesc($"[{TestResult.Fail.DeclaredName()} check {AMSName.Hard_Reset_AMS.DeclaredName()} Atomic message sequence]");
                     hardResetTestResult.UpdateTestResult(TestResult.Fail);
                 }
             }

@@ -41,13 +41,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Untested);
-                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for when {USB_PD_Module_C2_Enums.ATTACH} set to {m_usbPD_C2}");
+                        ObjTestResults.UpdateTestDesc($"This test case is not applicable for when {USB_PD_Module_C2_Enums.ATTACH.DeclaredName()} set to {m_usbPD_C2.DeclaredName()}");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Untested);
-                    ObjTestResults.UpdateTestDesc($"This test case is not applicable when USB PD Device set to {ModuleHelper.DUTType}");
+                    ObjTestResults.UpdateTestDesc($"This test case is not applicable when USB PD Device set to {ModuleHelper.DUTType.DeclaredName()}");
                 }
             }
             catch (Exception Ex)
@@ -277,14 +277,14 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 if (power >= 0 && power <= maxPwr)
                 {
                     powerConsTestResult.UpdateTestResult(TestResult.Passed);
-                    powerConsTestResult.UpdateTestDesc($"[{TestResult.Passed}] Power Consumed by Adapter {txtCheckForPower} Expected is <= {maxPwr}W."
+                    powerConsTestResult.UpdateTestDesc($"[{TestResult.Passed.DeclaredName()}] Power Consumed by Adapter {txtCheckForPower} Expected is <= {maxPwr}W."
                         + $" Obtained is {Math.Round(power, 5)} W at protocol index {grpCmdCheckID.ActualGlobalIndex}");
                     result = true;
                 }
                 else
                 {
                     powerConsTestResult.UpdateTestResult(TestResult.Failed);
-                    powerConsTestResult.UpdateTestDesc($"[{TestResult.Failed}] Power Consumed by Adapter {txtCheckForPower} Expected is <= {maxPwr}W."
+                    powerConsTestResult.UpdateTestDesc($"[{TestResult.Failed.DeclaredName()}] Power Consumed by Adapter {txtCheckForPower} Expected is <= {maxPwr}W."
                         + $" Obtained is {Math.Round(power, 5)} W at protocol index {grpCmdCheckID.ActualGlobalIndex}");
                 }
             }
@@ -326,7 +326,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // A missing group command gives a Warning rather than a failure, and none of
                     // the voltage or power checks run for this checkID.
                     valAdapterVltg.UpdateTestResult(TestResult.Warning);
-                    valAdapterVltg.UpdateTestDesc($"{OriginType.DUT} failed to initiate {checkID}");
+                    valAdapterVltg.UpdateTestDesc($"{OriginType.DUT.DeclaredName()} failed to initiate {checkID}");
                 }
             }
             catch (Exception CatchEx)

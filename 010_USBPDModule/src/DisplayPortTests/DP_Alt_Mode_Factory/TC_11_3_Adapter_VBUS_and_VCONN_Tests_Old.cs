@@ -444,7 +444,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                      vcnnCrnt = LSADC_Channel.Chnl_I_Vconn_1;
                      activeCCLineIndex = LSADC_Channel.Chnl_V_VCONN_Calibrated;
                 }
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("vcnnCrnt : {0} and activeCCLineIndex {1}", vcnnCrnt, ObjCommonConfi.VconnChnl));
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("vcnnCrnt : {0} and activeCCLineIndex {1}", vcnnCrnt.DeclaredName(), ObjCommonConfi.VconnChnl.DeclaredName()));
 
                 double starttime = 0;
                 double endtime = 0;

@@ -55,7 +55,7 @@ namespace USB_PDModule.IEC_Tests.TestCases
                                     // Each group writes its results to a subfolder named after its
                                     // test id. The base folder is captured first so the finally
                                     // block can put it back.
-                                    ModuleHelper.Current_MOIFolder = Path.Combine(folder, testObjSample.TestCaseEnum.ToString());
+                                    ModuleHelper.Current_MOIFolder = Path.Combine(folder, testObjSample.TestCaseEnum.DeclaredName());
                                     // Result details and the overall verdict are updated only
                                     // after execution and the CC check have run.
                                     IEC_TestCaseExecution(testObjSample);

@@ -60,24 +60,24 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             {
                 ObjErrResults_EleLst = new TestCaseHelper.Common_Check_PD_Element_List(CommonValTypeEn.COMMON_PROC_PD3_2_UUT_Sent_EPR_Source_Cap_message);
                 //// Initializing TestResult
-                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_PD3_2_UUT_Sent_EPR_Source_Cap_message.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_PD3_2_UUT_Sent_EPR_Source_Cap_message.DeclaredName(), "");
                 //// Initializing Assertion 1
-                Assertion_1 = new PDTestResult("Validate " + MsgType.EPR_Source_Capabilities + " message initiated by " + OriginType.UUT, "");
+                Assertion_1 = new PDTestResult("Validate " + MsgType.EPR_Source_Capabilities.DeclaredName() + " message initiated by " + OriginType.UUT.DeclaredName(), "");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD3.2#1";
 
                 //// Initializing Assertion 2
-                Assertion_2 = new PDTestResult(OriginType.UUT + " should respond with " + MsgType.Accept, "");
+                Assertion_2 = new PDTestResult(OriginType.UUT.DeclaredName() + " should respond with " + MsgType.Accept.DeclaredName(), "");
                 Assertion_2.TestAssertionDesc = "COMMON.PROC.PD3.2#2";
                 //// Initializing Assertion 3
-                Assertion_3 = new PDTestResult(OriginType.UUT + " should send " + MsgType.PS_RDY, "");
+                Assertion_3 = new PDTestResult(OriginType.UUT.DeclaredName() + " should send " + MsgType.PS_RDY.DeclaredName(), "");
                 Assertion_3.TestAssertionDesc = "COMMON.PROC.PD3.2#3";
 
                 //// Initializing Error: Source
-                EPRSupAsSrc = new TestCaseHelper.PD_Error_Element(USB_PD_Module_C2_Enums.EPR_Capable_Elem + " VIF field check");
+                EPRSupAsSrc = new TestCaseHelper.PD_Error_Element(USB_PD_Module_C2_Enums.EPR_Capable_Elem.DeclaredName() + " VIF field check");
                 EPRSupAsSrc.UpdateDescriptionID(CommonProcedure_PD_Error.UUT_Sent_EPR_Source_Cap_message_EPRSupportAsSrc);
 
                 //// Initializing Error: Initiated As SPR
-                IsSPRMode = new TestCaseHelper.PD_Error_Element(OriginType.UUT + " is in SPR mode");
+                IsSPRMode = new TestCaseHelper.PD_Error_Element(OriginType.UUT.DeclaredName() + " is in SPR mode");
                 IsSPRMode.UpdateDescriptionID(CommonProcedure_PD_Error.UUT_Sent_EPR_Source_Cap_message_IsInSPrMode);
 
 
@@ -87,14 +87,14 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 InNonInterruptible.UpdateDescriptionID(CommonProcedure_PD_Error.UUT_Sent_EPR_Source_Cap_message_InNonInterruptible);
 
                 //// Initializing Error: Sink Init
-                SinkInit = new TestCaseHelper.PD_Error_Element("Initiated by Consumer only " + OriginType.UUT);
+                SinkInit = new TestCaseHelper.PD_Error_Element("Initiated by Consumer only " + OriginType.UUT.DeclaredName());
                 SinkInit.UpdateDescriptionID(CommonProcedure_PD_Error.UUT_Sent_EPR_Source_Cap_message_SinkInitiated);
 
                 //// Initializing the Error Elements: Request PDO cases
                 //// Initializing Error: Object Position 
-                ErrObjPosNoEprPdo = new TestCaseHelper.PD_Error_Element("Object Position for " + MsgType.EPR_Source_Capabilities + " message with no EPR PDOs");
+                ErrObjPosNoEprPdo = new TestCaseHelper.PD_Error_Element("Object Position for " + MsgType.EPR_Source_Capabilities.DeclaredName() + " message with no EPR PDOs");
                 ErrObjPosNoEprPdo.UpdateDescriptionID(CommonProcedure_PD_Error.UUT_Sent_EPR_Source_Cap_message_NoEPRPDO);
-                ErrObjPosEprPdo = new TestCaseHelper.PD_Error_Element("Object Position for " + MsgType.EPR_Source_Capabilities + " message with EPR PDOs");
+                ErrObjPosEprPdo = new TestCaseHelper.PD_Error_Element("Object Position for " + MsgType.EPR_Source_Capabilities.DeclaredName() + " message with EPR PDOs");
                 ErrObjPosEprPdo.UpdateDescriptionID(CommonProcedure_PD_Error.UUT_Sent_EPR_Source_Cap_message_NoEPRPDO);
 
 
@@ -129,12 +129,12 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 ReqPDOErr.Add(Err_MaxCurr);
 
 
-                Err_noAcc = new TestCaseHelper.PD_Error_Element(OriginType.UUT + " didn't initiate " + MsgType.Accept);
+                Err_noAcc = new TestCaseHelper.PD_Error_Element(OriginType.UUT.DeclaredName() + " didn't initiate " + MsgType.Accept.DeclaredName());
                 Err_noAcc.UpdateDescriptionID(CommonProcedure_PD_Error.UUT_Sent_EPR_Source_Cap_message_NoAccept);
-                Err_noPS_RDY = new TestCaseHelper.PD_Error_Element(OriginType.UUT + " didn't initiate " + MsgType.PS_RDY);
+                Err_noPS_RDY = new TestCaseHelper.PD_Error_Element(OriginType.UUT.DeclaredName() + " didn't initiate " + MsgType.PS_RDY.DeclaredName());
                 Err_noPS_RDY.UpdateDescriptionID(CommonProcedure_PD_Error.UUT_Sent_EPR_Source_Cap_message_NoPsRDY);
 
-                ErrNoEPRKeepAliveResp = new TestCaseHelper.PD_Error_Element(OriginType.UUT + " didn't respond with " + MsgTypeSec.EPRKeepAliveAck);
+                ErrNoEPRKeepAliveResp = new TestCaseHelper.PD_Error_Element(OriginType.UUT.DeclaredName() + " didn't respond with " + MsgTypeSec.EPRKeepAliveAck.DeclaredName());
                 ErrNoEPRKeepAliveResp.UpdateDescriptionID(CommonProcedure_PD_Error.UUT_Sent_EPR_Source_Cap_message_NoEPRKeepAliveResp);
 
 
@@ -271,12 +271,12 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                                         if (portvif == Status.NotSupported)
                                                         {
                                                             this.EPRSupAsSrc.AddMessageInd(indx);
-                                                            this.EPRSupAsSrc.AddErrorDescription(string.Format("{0} is set to {1}",USB_PD_Module_C2_Enums.EPR_Capable_Elem,portvif));
+                                                            this.EPRSupAsSrc.AddErrorDescription(string.Format("{0} is set to {1}",USB_PD_Module_C2_Enums.EPR_Capable_Elem.DeclaredName(),portvif?.DeclaredName()));
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        this.EPRSupAsSrc.AddErrorDescription(string.Format("{0} not found",USB_PD_Module_C2_Enums.EPR_Capable_Elem));
+                                                        this.EPRSupAsSrc.AddErrorDescription(string.Format("{0} not found",USB_PD_Module_C2_Enums.EPR_Capable_Elem.DeclaredName()));
                                                     }
                                                     // Only a soft reset, a hard reset or a hard reset
                                                     // FSM state strictly between the end of the entry
@@ -396,12 +396,12 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                                             if (portvif == Status.NotSupported)
                                                             {
                                                                 this.EPRSupAsSrc.AddMessageInd(indx);
-                                                                this.EPRSupAsSrc.AddErrorDescription(string.Format("{0} is set to {1}", USB_PD_Module_C2_Enums.EPR_Capable_Elem, portvif));
+                                                                this.EPRSupAsSrc.AddErrorDescription(string.Format("{0} is set to {1}", USB_PD_Module_C2_Enums.EPR_Capable_Elem.DeclaredName(), portvif?.DeclaredName()));
                                                             }
                                                         }
                                                         else
                                                         {
-                                                            this.EPRSupAsSrc.AddErrorDescription(string.Format("{0} not found", USB_PD_Module_C2_Enums.EPR_Capable_Elem));
+                                                            this.EPRSupAsSrc.AddErrorDescription(string.Format("{0} not found", USB_PD_Module_C2_Enums.EPR_Capable_Elem.DeclaredName()));
                                                         }
                                                         if (prevIndex < ams.AmsIndex)
                                                         {
@@ -510,7 +510,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                     if (portvif == Status.NotSupported)
                                     {
                                         this.EPRSupAsSrc.AddMessageInd(index);
-                                        this.EPRSupAsSrc.AddErrorDescription(string.Format("{0} is set to {1}", USB_PD_Module_C2_Enums.EPR_Capable_Elem, portvif));
+                                        this.EPRSupAsSrc.AddErrorDescription(string.Format("{0} is set to {1}", USB_PD_Module_C2_Enums.EPR_Capable_Elem.DeclaredName(), portvif?.DeclaredName()));
                                     }
                                     else
                                     {
@@ -548,7 +548,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 if (eprSrcCapAMS.AmsIndex < eprModeSuccessAMS.AmsIndex)
                 {
                     this.EPRSupAsSrc.AddMessageInd(eprSrcCapAMS.GlobalStIndex);
-                    this.EPRSupAsSrc.AddErrorDescription(string.Format("{0} sent the {1} message before {2}",OriginType.UUT,MsgType.EPR_Source_Capabilities, AMSName.EPR_Mode_Entry));
+                    this.EPRSupAsSrc.AddErrorDescription(string.Format("{0} sent the {1} message before {2}",OriginType.UUT.DeclaredName(),MsgType.EPR_Source_Capabilities.DeclaredName(), AMSName.EPR_Mode_Entry.DeclaredName()));
                 }
                 else
                 {
@@ -586,7 +586,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                             this.ValidatePs_RdyMsg(eprSrcCapAMS, msgList, objAccept);
                         else
                         {
-                            Err_noAcc.AddErrorDescription(string.Format("{0} failed to send the {1} message", OriginType.UUT, MsgType.Accept));
+                            Err_noAcc.AddErrorDescription(string.Format("{0} failed to send the {1} message", OriginType.UUT.DeclaredName(), MsgType.Accept.DeclaredName()));
                         }
                     }
                 }
@@ -594,7 +594,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             else
             {
                 ValidationResult.UpdateTestResult(TestResult.Fail);
-                this.ValidationResult.UpdateTestDesc(OriginType.UUT + "'s " + MsgType.EPR_Source_Capabilities + " packet is missing", -1, false);
+                this.ValidationResult.UpdateTestDesc(OriginType.UUT.DeclaredName() + "'s " + MsgType.EPR_Source_Capabilities.DeclaredName() + " packet is missing", -1, false);
             }
         }
 
@@ -609,7 +609,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             {
                 int index, match;
                 index = eprSrcCapAMS.ExpAMS.GetObtIndex(MsgType.Accept, out match, false);
-                string acceptErr = string.Format("{0} failed to send the {1} message", OriginType.UUT, MsgType.Accept);
+                string acceptErr = string.Format("{0} failed to send the {1} message", OriginType.UUT.DeclaredName(), MsgType.Accept.DeclaredName());
                 // Only a negative index counts as missing here. Any other index is looked up and
                 // must be a UUT-sent Accept.
                 if (index < 0)
@@ -647,7 +647,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             {
                 int index, match;
                 index = eprSrcCapAMS.ExpAMS.GetObtIndex(MsgType.PS_RDY, out match, false);
-                string psRdyErr = string.Format("{0} failed to send the {1} message", OriginType.UUT, MsgType.PS_RDY);
+                string psRdyErr = string.Format("{0} failed to send the {1} message", OriginType.UUT.DeclaredName(), MsgType.PS_RDY.DeclaredName());
                 if (index < 0)
                 {
                     this.Err_noPS_RDY.AddMessageInd(eprSrcCapAMS.GlobalStIndex);

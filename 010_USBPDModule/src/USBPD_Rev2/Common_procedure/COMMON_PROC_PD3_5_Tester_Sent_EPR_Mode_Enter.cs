@@ -200,12 +200,12 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.COMMON_PROC_TESTER_SENT_EPR_MODE_ENTER);
-                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_TESTER_SENT_EPR_MODE_ENTER.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_TESTER_SENT_EPR_MODE_ENTER.DeclaredName(), "");
                 // The TestAssertionDesc values number the assertions 1 to 13 in order. Reports
                 // identify each check by these numbers.
                 Assertion_1 = new PDTestResult("Validate EPR Enter Enter fail initiated by DUT", "");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD3.5#1";
-                Assertion_2 = new PDTestResult(string.Format("VIF Field {0} check", USB_PD_Module_C2_Enums.EPR_M_HAS_INVARIANT_VAL), "");
+                Assertion_2 = new PDTestResult(string.Format("VIF Field {0} check", USB_PD_Module_C2_Enums.EPR_M_HAS_INVARIANT_VAL.DeclaredName()), "");
                 Assertion_2.TestAssertionDesc = "COMMON.PROC.PD3.5#2";
                 Assertion_3 = new PDTestResult("UUT Request message check", "");
                 Assertion_3.TestAssertionDesc = "COMMON.PROC.PD3.5#3";
@@ -217,28 +217,28 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 Assertion_6.TestAssertionDesc = "COMMON.PROC.PD3.5#6";
                 Assertion_7 = new PDTestResult("Source Cap message", "");
                 Assertion_7.TestAssertionDesc = "COMMON.PROC.PD3.5#7";
-                Assertion_8 = new PDTestResult(string.Format("UUT {0} {1}", MsgType.CTRLMSG, MsgTypeSec.EPR_MODE_ENTER_FAILED), "");
+                Assertion_8 = new PDTestResult(string.Format("UUT {0} {1}", MsgType.CTRLMSG.DeclaredName(), MsgTypeSec.EPR_MODE_ENTER_FAILED.DeclaredName()), "");
                 Assertion_8.TestAssertionDesc = "COMMON.PROC.PD3.5#8";
-                Assertion_9 = new PDTestResult(string.Format("UUT {0} Message", MsgType.ENTER_FAIL), "");
+                Assertion_9 = new PDTestResult(string.Format("UUT {0} Message", MsgType.ENTER_FAIL.DeclaredName()), "");
                 Assertion_9.TestAssertionDesc = "COMMON.PROC.PD3.5#9";
-                Assertion_10 = new PDTestResult(string.Format("UUT {0} {1}", MsgType.CTRLMSG, MsgTypeSec.EPR_MODE_ENTER_ACK), "");
+                Assertion_10 = new PDTestResult(string.Format("UUT {0} {1}", MsgType.CTRLMSG.DeclaredName(), MsgTypeSec.EPR_MODE_ENTER_ACK.DeclaredName()), "");
                 Assertion_10.TestAssertionDesc = "COMMON.PROC.PD3.5#10";
-                Assertion_11 = new PDTestResult(string.Format("UUT {0} Message", MsgType.DATARST), "");
+                Assertion_11 = new PDTestResult(string.Format("UUT {0} Message", MsgType.DATARST.DeclaredName()), "");
                 Assertion_11.TestAssertionDesc = "COMMON.PROC.PD3.5#11";
-                Assertion_12 = new PDTestResult(string.Format("UUT {0} Message", MsgType.HARDRST), "");
+                Assertion_12 = new PDTestResult(string.Format("UUT {0} Message", MsgType.HARDRST.DeclaredName()), "");
                 Assertion_12.TestAssertionDesc = "COMMON.PROC.PD3.5#12";
                 Assertion_13 = new PDTestResult("UUT EPR Contract", "");
                 Assertion_13.TestAssertionDesc = "COMMON.PROC.PD3.5#13";
 
                 ErrCapbitNoSet = new PD_Error_Element("EPR Mode Capable bit not set in PDO");
-                ErrHasInvariant = new PD_Error_Element(string.Format("{0} check", USB_PD_Module_C2_Enums.EPR_M_HAS_INVARIANT_VAL));
+                ErrHasInvariant = new PD_Error_Element(string.Format("{0} check", USB_PD_Module_C2_Enums.EPR_M_HAS_INVARIANT_VAL.DeclaredName()));
                 ErrUUTResponse = new PD_Error_Element("UUT Response check");
-                ErrUUTwaitrsp = new PD_Error_Element(string.Format("UUT {0} Response check", MsgType.WAIT));
-                ErrPSRdy = new PD_Error_Element(string.Format("UUT {0} Response check", MsgType.PSRDY));
-                ErrSrcCapVif = new PD_Error_Element(string.Format("UUT {0} message", MsgType.SRC_CAP));
+                ErrUUTwaitrsp = new PD_Error_Element(string.Format("UUT {0} Response check", MsgType.WAIT.DeclaredName()));
+                ErrPSRdy = new PD_Error_Element(string.Format("UUT {0} Response check", MsgType.PSRDY.DeclaredName()));
+                ErrSrcCapVif = new PD_Error_Element(string.Format("UUT {0} message", MsgType.SRC_CAP.DeclaredName()));
                 ErrSpecPDOVif = new PD_Error_Element("Vif Specfied PDO");
                 ErrtEnterEPR = new PD_Error_Element("tEnterEPR fail");
-                ErrNsmsg = new PD_Error_Element(string.Format("UUT {0} ", MsgType.ENTER_FAIL));
+                ErrNsmsg = new PD_Error_Element(string.Format("UUT {0} ", MsgType.ENTER_FAIL.DeclaredName()));
                 ErrEprContract = new PD_Error_Element("UUT EPR Contract");
                 ErrEPRFail = new PD_Error_Element("UUT EPR Mode Fail ");
                 ErrNoEnterAck = new PD_Error_Element("UUT sent EPR Mode Enter Ack message.");
@@ -323,14 +323,14 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                             else
                             {
                                 ValidationResult.UpdateTestResult(TestResult.FAIL);
-                                ValidationResult.UpdateTestDesc(string.Format("{0} attribute is missing VIF", USB_PD_Module_C2_Enums.EPR_M_CAP_CHK_VCONN), -1, false);
+                                ValidationResult.UpdateTestDesc(string.Format("{0} attribute is missing VIF", USB_PD_Module_C2_Enums.EPR_M_CAP_CHK_VCONN.DeclaredName()), -1, false);
                             }
 
                         }
                         else if (status1 != null && status1 == Status.NO)
                         {
                             ValidationResult.UpdateTestResult(TestResult.PASS);
-                            ValidationResult.UpdateTestDesc(string.Format("{0} attribute value is {1}", USB_PD_Module_C2_Enums.EPR_M_CAP_CHK_VCONN, status1), -1, false);
+                            ValidationResult.UpdateTestDesc(string.Format("{0} attribute value is {1}", USB_PD_Module_C2_Enums.EPR_M_CAP_CHK_VCONN.DeclaredName(), status1?.DeclaredName()), -1, false);
                         }
                         else
                         {
@@ -384,7 +384,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                                 // The reported index is taken from element 0, the
                                                 // tester's request, because element 1 has no usable
                                                 // position.
-                                                ValidationResult.UpdateTestDesc(string.Format("Couldn't capture DUT's {0} message sequence at index {1}", AMSName.EPR_MODE_ENTER, eprModeEnterSuccAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex), -1, false);
+                                                ValidationResult.UpdateTestDesc(string.Format("Couldn't capture DUT's {0} message sequence at index {1}", AMSName.EPR_MODE_ENTER.DeclaredName(), eprModeEnterSuccAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex), -1, false);
                                             }
                                             else
                                             {
@@ -411,7 +411,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                         else
                                         {
                                             ValidationResult.UpdateTestResult(TestResult.FAIL);
-                                            ValidationResult.UpdateTestDesc(string.Format("Couldn't capture DUT's {0} message sequence at index {1}", AMSName.EPR_MODE_ENTER, eprModeEnterSuccAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex), -1, false);
+                                            ValidationResult.UpdateTestDesc(string.Format("Couldn't capture DUT's {0} message sequence at index {1}", AMSName.EPR_MODE_ENTER.DeclaredName(), eprModeEnterSuccAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex), -1, false);
 
                                         }
                                     }
@@ -492,7 +492,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 else
                 {
                     ErrUutEprSourceCapabilities.AddMessageInd(eprModeEnterAckAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
-                    ErrUutEprSourceCapabilities.AddErrorDescription(string.Format("Couldn't capture DUT's {0} message sequence", AMSName.SOURCE_CAP_MSG_EXTEND));
+                    ErrUutEprSourceCapabilities.AddErrorDescription(string.Format("Couldn't capture DUT's {0} message sequence", AMSName.SOURCE_CAP_MSG_EXTEND.DeclaredName()));
                 }
             }
 
@@ -533,7 +533,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 else
                 {
                     ErrUUTEnterSucceeded.AddMessageInd(eprModeEnterAckAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
-                    ErrUUTEnterSucceeded.AddErrorDescription(string.Format("Couldn't capture DUT's {0} message sequence", AMSName.GOODCRC_RES));
+                    ErrUUTEnterSucceeded.AddErrorDescription(string.Format("Couldn't capture DUT's {0} message sequence", AMSName.GOODCRC_RES.DeclaredName()));
                     resultVal = false;
                 }
 
@@ -559,7 +559,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 if (discIdPrime == null)
                 {
                     ErrCaptCabNotSetUutDiscIdMissing.AddMessageInd(0);
-                    ErrCaptCabNotSetUutDiscIdMissing.AddErrorDescription(string.Format("Couldn't capture DUT's {0} message sequence", AMSName.VDM_DISCOVER_IDENTITY));
+                    ErrCaptCabNotSetUutDiscIdMissing.AddErrorDescription(string.Format("Couldn't capture DUT's {0} message sequence", AMSName.VDM_DISCOVER_IDENTITY.DeclaredName()));
                 }
 
             }
@@ -568,7 +568,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 if (discIdPrime != null && discIdPrime.BIsTesterInit == false)
                 {
                     ErrCaptCabSetUutDiscIdPresent.AddMessageInd(discIdPrime.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
-                    ErrCaptCabSetUutDiscIdPresent.AddErrorDescription(string.Format("UUT sent {0} message", MsgType.VDM_DISC_ID));
+                    ErrCaptCabSetUutDiscIdPresent.AddErrorDescription(string.Format("UUT sent {0} message", MsgType.VDM_DISC_ID.DeclaredName()));
                 }
             }
         }
@@ -606,7 +606,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         if (epr_captive_cabdevice == Status.YES)
                         {
                             ErrCapbitNoSet.AddMessageInd(TstEPREnterAckResp.ActualGlobalIndex);
-                            ErrCapbitNoSet.AddErrorDescription(string.Format("EPR Mode Capable bit not set in PDO,VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.EPR_M_CAP_CHK_VCONN, epr_captive_cabdevice));
+                            ErrCapbitNoSet.AddErrorDescription(string.Format("EPR Mode Capable bit not set in PDO,VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.EPR_M_CAP_CHK_VCONN.DeclaredName(), epr_captive_cabdevice.DeclaredName()));
                         }
                     }
                     else if (PsDataPDO3_4.DecValue == (int)EPREnterDataObject.SINK_UNABLE_ENTER_EPR)
@@ -617,7 +617,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         if (epr_invariant_val == Status.YES)
                         {
                             ErrHasInvariant.AddMessageInd(TstEPREnterAckResp.ActualGlobalIndex);
-                            ErrHasInvariant.AddErrorDescription(string.Format("Source unable to Enter EPR Mode at this time,VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.EPR_M_HAS_INVARIANT_VAL, epr_invariant_val));
+                            ErrHasInvariant.AddErrorDescription(string.Format("Source unable to Enter EPR Mode at this time,VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.EPR_M_HAS_INVARIANT_VAL.DeclaredName(), epr_invariant_val.DeclaredName()));
                         }
                         else
                         {
@@ -712,7 +712,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                                                 if (diffInMs > PDSpecLimits.tSrcTransReqMax_SPR_ms / 1000d)
                                                                 {
                                                                     ErrPSRdy.AddMessageInd(expSrcCapsExt.ActualGlobalIndex);
-                                                                    ErrPSRdy.AddErrorDescription(string.Format("UUT fails to send {0} within tSrcTransReq ", MsgType.PSRDY));
+                                                                    ErrPSRdy.AddErrorDescription(string.Format("UUT fails to send {0} within tSrcTransReq ", MsgType.PSRDY.DeclaredName()));
                                                                 }
 
 
@@ -765,7 +765,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                                                     else
                                                                     {
                                                                         ErrSrcCapVif.AddMessageInd(sourceCapAMS.GlobalStIndex);
-                                                                        ErrSrcCapVif.AddErrorDescription(string.Format("Check {0} {1}", OriginType.NA, MsgType.SRC_CAP));
+                                                                        ErrSrcCapVif.AddErrorDescription(string.Format("Check {0} {1}", OriginType.NA.DeclaredName(), MsgType.SRC_CAP.DeclaredName()));
                                                                     }
 
                                                                 }
@@ -773,13 +773,13 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                                             else
                                                             {
                                                                 ErrPSRdy.AddMessageInd(waitORpsRdyAMS.GlobalStIndex);
-                                                                ErrPSRdy.AddErrorDescription(string.Format("UUT {0} response is missing", MsgType.PSRDY));
+                                                                ErrPSRdy.AddErrorDescription(string.Format("UUT {0} response is missing", MsgType.PSRDY.DeclaredName()));
                                                             }
                                                         }
                                                         else
                                                         {
                                                             ErrPSRdy.AddMessageInd(waitORpsRdyAMS.GlobalStIndex);
-                                                            ErrPSRdy.AddErrorDescription(string.Format("UUT {0} response is missing", MsgType.PSRDY));
+                                                            ErrPSRdy.AddErrorDescription(string.Format("UUT {0} response is missing", MsgType.PSRDY.DeclaredName()));
                                                         }
 
                                                     }
@@ -787,7 +787,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                                 else
                                                 {
                                                     ErrUUTResponse.AddMessageInd(pdMsgFromWaitORpsRdyAMS.ActualGlobalIndex);
-                                                    ErrUUTResponse.AddErrorDescription(string.Format("UUT responsed {0}", pdMsgFromWaitORpsRdyAMS.msgType));
+                                                    ErrUUTResponse.AddErrorDescription(string.Format("UUT responsed {0}", pdMsgFromWaitORpsRdyAMS.msgType.DeclaredName()));
                                                 }
                                             }
                                             else
@@ -813,7 +813,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                 // This branch is reached by a second "unable to enter" failure,
                                 // after the first one has already been walked through.
                                 Assertion_2.UpdateTestResult(TestResult.FAIL);
-                                Assertion_2.UpdateTestDesc(string.Format("{0} responded with {1},Data field is set to {2}", OriginType.NA, MsgTypeSec.EPR_MODE_ENTER_FAILED, PsDataPDO3_4.DecValue), -1, false);
+                                Assertion_2.UpdateTestDesc(string.Format("{0} responded with {1},Data field is set to {2}", OriginType.NA.DeclaredName(), MsgTypeSec.EPR_MODE_ENTER_FAILED.DeclaredName(), PsDataPDO3_4.DecValue), -1, false);
                                 return continueForFirstOcc;
                             }
                         }
@@ -824,7 +824,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         // Any other failure data value is reported straight to assertion 8 and is
                         // never added to an error element.
                         Assertion_8.UpdateTestResult(TestResult.FAIL);
-                        Assertion_8.UpdateTestDesc(string.Format("{0} responded with {1},Data field is set to {2}", OriginType.NA, MsgTypeSec.EPR_MODE_ENTER_FAILED, PsDataPDO3_4.DecValue), -1, false);
+                        Assertion_8.UpdateTestDesc(string.Format("{0} responded with {1},Data field is set to {2}", OriginType.NA.DeclaredName(), MsgTypeSec.EPR_MODE_ENTER_FAILED.DeclaredName(), PsDataPDO3_4.DecValue), -1, false);
                     }
 
                 }
@@ -852,7 +852,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     else
                     {
                         ErrtEnterEPR.AddMessageInd(TstEPREnterAckResp.ActualGlobalIndex);
-                        ErrtEnterEPR.AddErrorDescription(string.Format("{0} not received within tEnterEPR_Max", MsgTypeSec.EPR_MODE_ENTER_ACK));
+                        ErrtEnterEPR.AddErrorDescription(string.Format("{0} not received within tEnterEPR_Max", MsgTypeSec.EPR_MODE_ENTER_ACK.DeclaredName()));
                     }
                 }
                 else if (TstEPREnterAckResp.msgType == MsgType.ENTER_FAIL)
@@ -862,7 +862,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     if (epr_captive_cabdevice != Status.NO)
                     {
                         ErrNsmsg.AddMessageInd(TstEPREnterAckResp.ActualGlobalIndex);
-                        ErrNsmsg.AddErrorDescription(string.Format("UUT responded with {0},VIF field {1} is {2}", MsgType.ENTER_FAIL, USB_PD_Module_C2_Enums.EPR_M_CAP_CHK_VCONN, epr_captive_cabdevice));
+                        ErrNsmsg.AddErrorDescription(string.Format("UUT responded with {0},VIF field {1} is {2}", MsgType.ENTER_FAIL.DeclaredName(), USB_PD_Module_C2_Enums.EPR_M_CAP_CHK_VCONN.DeclaredName(), epr_captive_cabdevice.DeclaredName()));
                     }
 
                 }        
@@ -900,7 +900,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     if (captivecabdevice_val == Status.NO && !Uutrole.IsVconnSource)
                     {
                         ErrCaptCabNotSetUutVconnSwapMissing.AddMessageInd(ReqsendFrCapVale.GlobalStIndex);
-                        ErrCaptCabNotSetUutVconnSwapMissing.AddErrorDescription(string.Format("VIF field {0} is NO and UUT is not Vconn source", USB_PD_Module_C2_Enums.EPR_CAPTIVE_CABLE));
+                        ErrCaptCabNotSetUutVconnSwapMissing.AddErrorDescription(string.Format("VIF field {0} is NO and UUT is not Vconn source", USB_PD_Module_C2_Enums.EPR_CAPTIVE_CABLE.DeclaredName()));
                         return CheckVIFforVConn;
                     }
 
@@ -936,7 +936,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 if (ReqsendFrCapVale == null)
                 {
                     ErrCaptCabNotSetUutVconnSwapMissing.AddMessageInd(eprModeEnterAckAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
-                    ErrCaptCabNotSetUutVconnSwapMissing.AddErrorDescription(string.Format("Couldn't capture DUT's {0} message sequence", AMSName.DATA_RESET));
+                    ErrCaptCabNotSetUutVconnSwapMissing.AddErrorDescription(string.Format("Couldn't capture DUT's {0} message sequence", AMSName.DATA_RESET.DeclaredName()));
                 }
             }
             else
@@ -949,7 +949,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         if (tstfindPresenceUUTVconn.BIsTesterInit == false)
                         {
                             ErrCaptCabNotSetUutVconnSwapMissing.AddMessageInd(tstfindPresenceUUTVconn.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
-                            ErrCaptCabNotSetUutVconnSwapMissing.AddErrorDescription(string.Format("UUT sent {0} message", MsgType.DATARST));
+                            ErrCaptCabNotSetUutVconnSwapMissing.AddErrorDescription(string.Format("UUT sent {0} message", MsgType.DATARST.DeclaredName()));
                         }
                     }
 

@@ -57,7 +57,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 // The result list and the top-level result are both named from the CP3_6 enum
                 // value.
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List((CommonValTypeEn)CommonVal.CP3_6_UUT_Sent_EPR_Mode_Enter);
-                ValidationResult = new PDTestResult("" + (CommonValTypeEn)CommonVal.CP3_6_UUT_Sent_EPR_Mode_Enter + "");
+                ValidationResult = new PDTestResult("" + ((CommonValTypeEn)CommonVal.CP3_6_UUT_Sent_EPR_Mode_Enter).DeclaredName() + "");
 
 
                 Assertion_1 = new PDTestResult("Validate EPR_Mode_Enter initiated by DUT");
@@ -200,14 +200,14 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                             else
                                             {
                                                 ErrUutEnter.AddMessageInd(eprModeEnterAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
-                                                ErrUutEnter.AddErrorDescription(string.Format("Couldn't capture DUT's {0} message sequence", AMSName.Request_EPR_Mode_Entry));
+                                                ErrUutEnter.AddErrorDescription(string.Format("Couldn't capture DUT's {0} message sequence", AMSName.Request_EPR_Mode_Entry.DeclaredName()));
 
                                             }
                                         }
                                         else
                                         {
                                             ErrUutEnter.AddMessageInd(eprModeEnterAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
-                                            ErrUutEnter.AddErrorDescription(string.Format("Couldn't capture DUT's {0} message sequence", AMSName.Request_EPR_Mode_Entry));
+                                            ErrUutEnter.AddErrorDescription(string.Format("Couldn't capture DUT's {0} message sequence", AMSName.Request_EPR_Mode_Entry.DeclaredName()));
 
                                         }
                                     }
@@ -536,19 +536,19 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                             else
                             {
                                 ErrTstrEprSourceCapabilities.AddMessageInd(msgSnt_Grt_Than_Snk.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
-                                ErrTstrEprSourceCapabilities.AddErrorDescription(string.Format("Couldn't capture Tester's {0} message sequence", AMSName.NonInterrupted_AMS));
+                                ErrTstrEprSourceCapabilities.AddErrorDescription(string.Format("Couldn't capture Tester's {0} message sequence", AMSName.NonInterrupted_AMS.DeclaredName()));
                             }
                         }
                         else
                         {
                             ErrTstrEprSourceCapabilities.AddMessageInd(msgSnt_Grt_Than_Snk.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
-                            ErrTstrEprSourceCapabilities.AddErrorDescription(string.Format("Couldn't capture Tester's {0} message sequence", AMSName.NonInterrupted_AMS));
+                            ErrTstrEprSourceCapabilities.AddErrorDescription(string.Format("Couldn't capture Tester's {0} message sequence", AMSName.NonInterrupted_AMS.DeclaredName()));
                         }
                     }
                     else
                     {
                         ErrTstrEprSourceCapabilities.AddMessageInd(amsCurr.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
-                        ErrTstrEprSourceCapabilities.AddErrorDescription(string.Format("Couldn't capture Tester's {0} message sequence", AMSName.NonInterrupted_AMS));
+                        ErrTstrEprSourceCapabilities.AddErrorDescription(string.Format("Couldn't capture Tester's {0} message sequence", AMSName.NonInterrupted_AMS.DeclaredName()));
                     }
                 }
             }
@@ -596,13 +596,13 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     else
                     {
                         ErrTstrDiscId_EnterSucceeded.AddMessageInd(eprModeEnterAMS.ChildAMSLst[0].ExpAMS.AmsElement[1].ObtainedPDMsgIndex);
-                        ErrTstrDiscId_EnterSucceeded.AddErrorDescription(string.Format("Couldn't capture tester's {0} message sequence", AMSName.Check_For_EPR_Mode_Capability));
+                        ErrTstrDiscId_EnterSucceeded.AddErrorDescription(string.Format("Couldn't capture tester's {0} message sequence", AMSName.Check_For_EPR_Mode_Capability.DeclaredName()));
                     }
                 }
                 else
                 {
                     ErrTstrDiscId_EnterSucceeded.AddMessageInd(eprModeEnterAMS.GlobalSpIndex);
-                    ErrTstrDiscId_EnterSucceeded.AddErrorDescription(string.Format("Tester failed to send {0} message sequence after SOP\' Discover Identity Command", AMSName.Check_For_EPR_Mode_Capability));
+                    ErrTstrDiscId_EnterSucceeded.AddErrorDescription(string.Format("Tester failed to send {0} message sequence after SOP\' Discover Identity Command", AMSName.Check_For_EPR_Mode_Capability.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -623,7 +623,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 if (discIdReq == null)
                 {
                     ErrTstrDiscId_EnterSucceeded.AddMessageInd(0);
-                    ErrTstrDiscId_EnterSucceeded.AddErrorDescription(string.Format("Couldn't capture Tester's {0} message sequence", AMSName.Discover_Identity));
+                    ErrTstrDiscId_EnterSucceeded.AddErrorDescription(string.Format("Couldn't capture Tester's {0} message sequence", AMSName.Discover_Identity.DeclaredName()));
                 }
                 else
                 {
@@ -745,7 +745,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         if (eprModeEnterAMS == null)
                         {
                             ErrTstrDiscId_EnterSucceeded.AddMessageInd(eprModeEnterAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
-                            ErrTstrDiscId_EnterSucceeded.AddErrorDescription(string.Format("Couldn't capture Tester's {0} message sequence", AMSName.Request_Soft_Reset));
+                            ErrTstrDiscId_EnterSucceeded.AddErrorDescription(string.Format("Couldn't capture Tester's {0} message sequence", AMSName.Request_Soft_Reset.DeclaredName()));
                         }
                         else
                         {
@@ -777,7 +777,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                 // A missing swap sequence makes Assertion_4 NA rather than failed,
                                 // and retVal stays true.
                                 Assertion_4.UpdateTestResult(TestResult.NA);
-                                Assertion_4.UpdateTestDesc(string.Format("Tester's {0} message sequence not Found", AMSName.Request_Soft_Reset));
+                                Assertion_4.UpdateTestDesc(string.Format("Tester's {0} message sequence not Found", AMSName.Request_Soft_Reset.DeclaredName()));
                             }
                         }
                     }

@@ -49,7 +49,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 ObjErrResults_EleLst = new TestCaseHelper.Common_Check_PD_Element_List(CommonValTypeEn.NOT_INITIATED_BY_UUT);
 
                 //create various assertions that may pass or fail in this validation
-                ValidationResult = new TestCaseHelper.PDTestResult(CommonValTypeEn.NOT_INITIATED_BY_UUT.ToString(), "");
+                ValidationResult = new TestCaseHelper.PDTestResult(CommonValTypeEn.NOT_INITIATED_BY_UUT.DeclaredName(), "");
                 Assertion_1 = new TestCaseHelper.PDTestResult("Validate request message initiated by DUT", "");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD.10#1";
 
@@ -146,7 +146,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 if (atomicMsgSeq == null)
                 {
                     ValidationResult.UpdateTestResult(AppFrameWork.TestResult.FAIL);
-                    ValidationResult.UpdateTestDesc($"{TestCase}: Message sequence is missing", -1, true);
+                    ValidationResult.UpdateTestDesc($"{TestCase.DeclaredName()}: Message sequence is missing", -1, true);
                     AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Manual, $"TestId: {TestId} MsgInd:{atomicMsg.ActualGlobalIndex}");
                     return;
                 }

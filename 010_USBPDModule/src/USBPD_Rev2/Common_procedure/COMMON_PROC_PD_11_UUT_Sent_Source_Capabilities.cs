@@ -57,7 +57,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             {
 
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.Common_Proc_11);
-                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Proc_11.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Proc_11.DeclaredName(), "");
 
                 Assertion_1 = new PDTestResult("Validate Source capabilities message initiated by DUT", "");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD.11#1";
@@ -295,13 +295,13 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                         {
                                             ValidationResult.UpdateTestResult(TestResult.Warning);
                                             ValidationResult.UpdateTestDesc(
-                                            string.Format("{0}: Tester's request packet is missing. AMS index: {1} and Packet Index: {2}", this.TestCase,
+                                            string.Format("{0}: Tester's request packet is missing. AMS index: {1} and Packet Index: {2}", this.TestCase.DeclaredName(),
                                             powerNegotiation.AmsIndex, DUTRequestInd), -1);
                                         }
                                     }
                                     else
                                     {
-                                        FWAppObj.FWHost.WriteToDebugLogger(FWAppObj.fw_DebugMode, $"Skipped: AMS: {powerNegotiation.m_AMSName} and Index: {powerNegotiation.AmsIndex}");
+                                        FWAppObj.FWHost.WriteToDebugLogger(FWAppObj.fw_DebugMode, $"Skipped: AMS: {powerNegotiation.m_AMSName.DeclaredName()} and Index: {powerNegotiation.AmsIndex}");
                                     }
                             }
                         }
@@ -415,7 +415,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         else
                         {
                             Err_noAcc.AddMessageInd(powerNegotiation.ExpAMS.AmsElement[2].ObtainedPDMsgIndex);
-                            Err_noAcc.AddErrorDescription($"DUT responds with {res.msgType}");
+                            Err_noAcc.AddErrorDescription($"DUT responds with {res.msgType.DeclaredName()}");
                         }
                     }
                 }
@@ -515,7 +515,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
 
                                             ValidationResult.UpdateTestResult(TestResult.Failed);
                                             ValidationResult.UpdateTestDesc(
-                                                $"{this.TestCase}: Invalid Message ID.Packet Index: {Index}", -1);
+                                                $"{this.TestCase.DeclaredName()}: Invalid Message ID.Packet Index: {Index}", -1);
                                         }
                                     }
                                     else
@@ -530,7 +530,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                             isTransition = false;
                                             ValidationResult.UpdateTestResult(TestResult.Failed);
                                             ValidationResult.UpdateTestDesc(
-                                                $"{this.TestCase}: Invalid Message.Packet Index: {Index}", -1);
+                                                $"{this.TestCase.DeclaredName()}: Invalid Message.Packet Index: {Index}", -1);
                                         }
                                     }
                                 }
@@ -544,7 +544,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     {
                         ValidationResult.UpdateTestResult(TestResult.Warning);
                         ValidationResult.UpdateTestDesc(
-                            $"{this.TestCase}: Tester's request packet is missing.Packet Index: {Index}", -1);
+                            $"{this.TestCase.DeclaredName()}: Tester's request packet is missing.Packet Index: {Index}", -1);
                     }
                 }
             }

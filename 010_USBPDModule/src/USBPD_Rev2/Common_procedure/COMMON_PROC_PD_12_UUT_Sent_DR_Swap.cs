@@ -230,7 +230,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.COMMON_PROC_PD_12_UUT_Sent_DR_Swap);
-                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_PD_12_UUT_Sent_DR_Swap.ToString() ?? "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_PD_12_UUT_Sent_DR_Swap.DeclaredName() ?? "");
 
                 Assertion_1 = new PDTestResult("Validate DR_Swap message initiated by DUT");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD.12#1";
@@ -243,10 +243,10 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
 
                 // Naming is crossed on purpose: a DFP sending DR_Swap is requesting UFP, so this
                 // element reports the swap-to-UFP field.
-                drs_DFP_Check = new PD_Error_Element($"{OriginType.module} is a DFP and the VIF field {USB_PD_Module_C2_Enums.DRSToUFP} is No");
+                drs_DFP_Check = new PD_Error_Element($"{OriginType.module.DeclaredName()} is a DFP and the VIF field {USB_PD_Module_C2_Enums.DRSToUFP.DeclaredName()} is No");
                 drs_DFP_Check.UpdateDescriptionID(CommonProcedure_PD_Error.DRS_DFP);
 
-                drs_UFP_Check = new PD_Error_Element($"{OriginType.module} is a UFP and the VIF field {USB_PD_Module_C2_Enums.DRSToDFP} is No");
+                drs_UFP_Check = new PD_Error_Element($"{OriginType.module.DeclaredName()} is a UFP and the VIF field {USB_PD_Module_C2_Enums.DRSToDFP.DeclaredName()} is No");
                 drs_UFP_Check.UpdateDescriptionID(CommonProcedure_PD_Error.DRS_UFP);
             }
             catch (Exception ex)

@@ -38,7 +38,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.PD_COMMON_PROC_17_Tester_Sent_Vconn_Swap);
-                ValidationResult = new PDTestResult(CommonValTypeEn.PD_COMMON_PROC_17_Tester_Sent_Vconn_Swap.ToString());
+                ValidationResult = new PDTestResult(CommonValTypeEn.PD_COMMON_PROC_17_Tester_Sent_Vconn_Swap.DeclaredName());
                 Assertion_1 = new PDTestResult("VCONN present check");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD.17#1";
                 Assertion_2 = new PDTestResult("PS_RDY is missing");
@@ -125,7 +125,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             {
                 // This runs even after an exception, so the log shows how many swaps were counted
                 // before the failure.
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Normal, string.Format("Validated: {0} {1} packets", TotalPacketsValidated, MsgType.VCONN_Swap));
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Normal, string.Format("Validated: {0} {1} packets", TotalPacketsValidated, MsgType.VCONN_Swap.DeclaredName()));
             }
         }
         public void ValidateCommonProc17(List<PDMessage> totalMessageList, AtomicMessageSequence vconnSwapAMS, PD_Spec_Revision specRev = PD_Spec_Revision.Rev_3_0)
@@ -155,7 +155,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     if (vconnSwapAMS.ExpAMS.AmsElement.Count < 2)
                     {
                         TstrResentVconnSwap.AddMessageInd(vconnSwapAMS.AmsIndex);
-                        TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT, MsgType.VCONN_Swap));
+                        TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT.DeclaredName(), MsgType.VCONN_Swap.DeclaredName()));
                     }
                     else
                     {
@@ -165,7 +165,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         if (responseMsgInd < 0)
                         {
                             TstrResentVconnSwap.AddMessageInd(vconnSwapAMS.AmsIndex);
-                            TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT, MsgType.VCONN_Swap));
+                            TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT.DeclaredName(), MsgType.VCONN_Swap.DeclaredName()));
                         }
                         else
                         {
@@ -178,7 +178,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                             else
                             {
                                 TstrResentVconnSwap.AddMessageInd(vconnSwapAMS.AmsIndex);
-                                TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT, MsgType.VCONN_Swap));
+                                TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT.DeclaredName(), MsgType.VCONN_Swap.DeclaredName()));
                             }
                         }
                     }
@@ -193,7 +193,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     if (vconnSwapAMS.ExpAMS.AmsElement.Count < 2)
                     {
                         TstrResentVconnSwap.AddMessageInd(vconnSwapAMS.AmsIndex);
-                        TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT, MsgType.VCONN_Swap));
+                        TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT.DeclaredName(), MsgType.VCONN_Swap.DeclaredName()));
                     }
                     else
                     {
@@ -201,7 +201,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         if (responseMsgInd < 0)
                         {
                             TstrResentVconnSwap.AddMessageInd(vconnSwapAMS.AmsIndex);
-                            TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT, MsgType.VCONN_Swap));
+                            TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT.DeclaredName(), MsgType.VCONN_Swap.DeclaredName()));
                         }
                         else
                         {
@@ -214,7 +214,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                             else
                             {
                                 TstrResentVconnSwap.AddMessageInd(vconnSwapAMS.AmsIndex);
-                                TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT, MsgType.VCONN_Swap));
+                                TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT.DeclaredName(), MsgType.VCONN_Swap.DeclaredName()));
                             }
                         }
                     }
@@ -262,7 +262,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                 }
                                 else
                                 {
-                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Normal, string.Format("{0} , {1} not found", System.Reflection.MethodBase.GetCurrentMethod().Name, MsgType.PS_RDY));
+                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Normal, string.Format("{0} , {1} not found", System.Reflection.MethodBase.GetCurrentMethod().Name, MsgType.PS_RDY.DeclaredName()));
                                 }
                             }
                         }
@@ -461,7 +461,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         else
                         {
                             VconnSwapRejectResp.AddMessageInd(vconnSwapResponseMsg.ActualGlobalIndex);
-                            VconnSwapRejectResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and {2} type is {3} and PD spec Revision is {4} and {5} field is set to {6}", OriginType.DUT, vconnSwapResponseMsg.msgType, OriginType.DUT, ModuleHelper.DUTType, specRev, USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_ON_SUPPORTED, vConnSwapToOnSupported));
+                            VconnSwapRejectResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and {2} type is {3} and PD spec Revision is {4} and {5} field is set to {6}", OriginType.DUT.DeclaredName(), vconnSwapResponseMsg.msgType.DeclaredName(), OriginType.DUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName(), specRev.DeclaredName(), USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_ON_SUPPORTED.DeclaredName(), vConnSwapToOnSupported?.DeclaredName()));
                         }
                     }
                 }
@@ -473,8 +473,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     if (ModuleHelper.DUTType != USBPDDeviceType.PD_0_6_TypeC || vConnSwapToOnSupported == Status.Yes)
                     {
                         VconnSwapRejectResp.AddMessageInd(vconnSwapResponseMsg.ActualGlobalIndex);
-                        VconnSwapRejectResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and {2} type is {3} and ", OriginType.DUT, vconnSwapResponseMsg.msgType, OriginType.DUT, ModuleHelper.DUTType)
-                            + string.Format("{0} VIF field set to {1}", USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_ON_SUPPORTED, vConnSwapToOnSupported));
+                        VconnSwapRejectResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and {2} type is {3} and ", OriginType.DUT.DeclaredName(), vconnSwapResponseMsg.msgType.DeclaredName(), OriginType.DUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName())
+                            + string.Format("{0} VIF field set to {1}", USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_ON_SUPPORTED.DeclaredName(), vConnSwapToOnSupported?.DeclaredName()));
                     }
                 }
                 else if (vconnSwapResponseMsg.msgType == MsgType.Accept)
@@ -484,7 +484,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     if (vConnSwapToOnSupported == Status.No || type_C_Source_VCONN == Status.No)
                     {
                         VconnSwapAcceptResp.AddMessageInd(vconnSwapResponseMsg.ActualGlobalIndex);
-                        VconnSwapAcceptResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and {2} field is set to {3} and {4} field is set to {5}", OriginType.DUT, vconnSwapResponseMsg.msgType, USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_ON_SUPPORTED, vConnSwapToOnSupported, USB_PD_Module_C2_Enums.PD_0_6_USB_TYPE_C_SET_SOURCE_VCONN_CAPABILITY, type_C_Source_VCONN));
+                        VconnSwapAcceptResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and {2} field is set to {3} and {4} field is set to {5}", OriginType.DUT.DeclaredName(), vconnSwapResponseMsg.msgType.DeclaredName(), USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_ON_SUPPORTED.DeclaredName(), vConnSwapToOnSupported?.DeclaredName(), USB_PD_Module_C2_Enums.PD_0_6_USB_TYPE_C_SET_SOURCE_VCONN_CAPABILITY.DeclaredName(), type_C_Source_VCONN?.DeclaredName()));
                     }
                     else
                     {
@@ -494,7 +494,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 else
                 {
                     TstrResentVconnSwap.AddMessageInd(vconnSwapAMS.AmsIndex);
-                    TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT, MsgType.VCONN_Swap));
+                    TstrResentVconnSwap.AddErrorDescription(string.Format("{0} failed to respond to {1} message.", OriginType.DUT.DeclaredName(), MsgType.VCONN_Swap.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -529,8 +529,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     {
                         // Wrong wait message
                         TstrResentVconnSwap.AddMessageInd(vconnSwapResponseMsg.ActualGlobalIndex);
-                        TstrResentVconnSwap.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and ", OriginType.DUT, vconnSwapResponseMsg.msgType)
-                            + string.Format("{0} field is set to {1} and {2} field is set to {3} and {4} is {5}", USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_OFF_SUPPORTED, vConnSwapToOffSupported, USB_PD_Module_C2_Enums.PD_0_6_USB_TYPE_C_SET_SOURCE_VCONN_CAPABILITY, type_C_Source_VCONN, OriginType.DUT, ModuleHelper.DUTType));
+                        TstrResentVconnSwap.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and ", OriginType.DUT.DeclaredName(), vconnSwapResponseMsg.msgType.DeclaredName())
+                            + string.Format("{0} field is set to {1} and {2} field is set to {3} and {4} is {5}", USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_OFF_SUPPORTED.DeclaredName(), vConnSwapToOffSupported?.DeclaredName(), USB_PD_Module_C2_Enums.PD_0_6_USB_TYPE_C_SET_SOURCE_VCONN_CAPABILITY.DeclaredName(), type_C_Source_VCONN?.DeclaredName(), OriginType.DUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName()));
                     }
                     else
                     {
@@ -546,15 +546,15 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     if (specRev == PD_Spec_Revision.Rev_2_0)
                     {
                         VconnSwapRejectResp.AddMessageInd(vconnSwapResponseMsg.ActualGlobalIndex);
-                        VconnSwapRejectResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and PD spec Revision is {2}", OriginType.DUT, vconnSwapResponseMsg.msgType, specRev));
+                        VconnSwapRejectResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and PD spec Revision is {2}", OriginType.DUT.DeclaredName(), vconnSwapResponseMsg.msgType.DeclaredName(), specRev.DeclaredName()));
                     }
                     else if (specRev == PD_Spec_Revision.Rev_1_0)
                     {
                         if (vConnSwapToOnSupported == Status.Yes || type_C_Source_VCONN == Status.Yes || ModuleHelper.DUTType == USBPDDeviceType.PD_0_6_TypeC)
                         {
                             VconnSwapRejectResp.AddMessageInd(vconnSwapResponseMsg.ActualGlobalIndex);
-                            VconnSwapRejectResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and {2} type is {3} and PD spec Revision is {4} ", OriginType.DUT, vconnSwapResponseMsg.msgType, OriginType.DUT, ModuleHelper.DUTType, specRev)
-                                + string.Format("and {0} is {1} and {2} is {3}", USB_PD_Module_C2_Enums.PD_0_6_USB_TYPE_C_SET_SOURCE_VCONN_CAPABILITY, type_C_Source_VCONN, USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_ON_SUPPORTED, vConnSwapToOnSupported));
+                            VconnSwapRejectResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and {2} type is {3} and PD spec Revision is {4} ", OriginType.DUT.DeclaredName(), vconnSwapResponseMsg.msgType.DeclaredName(), OriginType.DUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName(), specRev.DeclaredName())
+                                + string.Format("and {0} is {1} and {2} is {3}", USB_PD_Module_C2_Enums.PD_0_6_USB_TYPE_C_SET_SOURCE_VCONN_CAPABILITY.DeclaredName(), type_C_Source_VCONN?.DeclaredName(), USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_ON_SUPPORTED.DeclaredName(), vConnSwapToOnSupported?.DeclaredName()));
                         }
                     }
                 }
@@ -566,15 +566,15 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     if (specRev == PD_Spec_Revision.Rev_1_0)
                     {
                         VconnSwapRejectResp.AddMessageInd(vconnSwapResponseMsg.ActualGlobalIndex);
-                        VconnSwapRejectResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and PD spec Revision is {2}", OriginType.DUT, vconnSwapResponseMsg.msgType, specRev));
+                        VconnSwapRejectResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and PD spec Revision is {2}", OriginType.DUT.DeclaredName(), vconnSwapResponseMsg.msgType.DeclaredName(), specRev.DeclaredName()));
                     }
                     else if (specRev == PD_Spec_Revision.Rev_2_0)
                     {
                         if (vConnSwapToOnSupported == Status.Yes || type_C_Source_VCONN == Status.Yes || ModuleHelper.DUTType == USBPDDeviceType.PD_0_6_TypeC)
                         {
                             VconnSwapRejectResp.AddMessageInd(vconnSwapResponseMsg.ActualGlobalIndex);
-                            VconnSwapRejectResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and {2} type is {3} and PD spec Revision is {4} ", OriginType.DUT, vconnSwapResponseMsg.msgType, OriginType.DUT, ModuleHelper.DUTType, specRev)
-                            + string.Format("and {0} is {1} and {2} is {3}", USB_PD_Module_C2_Enums.PD_0_6_USB_TYPE_C_SET_SOURCE_VCONN_CAPABILITY, type_C_Source_VCONN, USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_ON_SUPPORTED, vConnSwapToOnSupported));
+                            VconnSwapRejectResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and {2} type is {3} and PD spec Revision is {4} ", OriginType.DUT.DeclaredName(), vconnSwapResponseMsg.msgType.DeclaredName(), OriginType.DUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName(), specRev.DeclaredName())
+                            + string.Format("and {0} is {1} and {2} is {3}", USB_PD_Module_C2_Enums.PD_0_6_USB_TYPE_C_SET_SOURCE_VCONN_CAPABILITY.DeclaredName(), type_C_Source_VCONN?.DeclaredName(), USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_ON_SUPPORTED.DeclaredName(), vConnSwapToOnSupported?.DeclaredName()));
                         }
                     }
                 }
@@ -591,8 +591,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     if (condMet == false)
                     {
                         VconnSwapAcceptResp.AddMessageInd(vconnSwapResponseMsg.ActualGlobalIndex);
-                        VconnSwapAcceptResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and ", OriginType.DUT, vconnSwapResponseMsg.msgType) +
-                            string.Format("{0} field is set to {1} and {2} field is set to {3} and {4} type is {5}", USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_OFF_SUPPORTED, vConnSwapToOffSupported, USB_PD_Module_C2_Enums.PD_0_6_USB_TYPE_C_SET_SOURCE_VCONN_CAPABILITY, type_C_Source_VCONN, OriginType.DUT, ModuleHelper.DUTType));
+                        VconnSwapAcceptResp.AddErrorDescription(string.Format("{0} respond {1} to VCONN_Swap message and ", OriginType.DUT.DeclaredName(), vconnSwapResponseMsg.msgType.DeclaredName()) +
+                            string.Format("{0} field is set to {1} and {2} field is set to {3} and {4} type is {5}", USB_PD_Module_C2_Enums.PD_VCONN_SWAP_TO_OFF_SUPPORTED.DeclaredName(), vConnSwapToOffSupported?.DeclaredName(), USB_PD_Module_C2_Enums.PD_0_6_USB_TYPE_C_SET_SOURCE_VCONN_CAPABILITY.DeclaredName(), type_C_Source_VCONN?.DeclaredName(), OriginType.DUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName()));
                     }
                     else
                     {
@@ -602,7 +602,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 else
                 {
                     Err_noAcc.AddMessageInd(vconnSwapResponseMsg.ActualGlobalIndex);
-                    Err_noAcc.AddErrorDescription(string.Format("{0} responded {1} to VCONN_Swap message.", OriginType.DUT, vconnSwapResponseMsg.msgType));
+                    Err_noAcc.AddErrorDescription(string.Format("{0} responded {1} to VCONN_Swap message.", OriginType.DUT.DeclaredName(), vconnSwapResponseMsg.msgType.DeclaredName()));
                 }
             }
             catch (Exception ex)

@@ -45,7 +45,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 // InitTestRes must run before any Validate call, because every assertion field
                 // starts as null.
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.CommonProc_18);
-                ValidationResult = new PDTestResult(CommonValTypeEn.CommonProc_18.ToString());
+                ValidationResult = new PDTestResult(CommonValTypeEn.CommonProc_18.DeclaredName());
 
                 // Assertion PS_RDY #1.1
                 Assertion_1 = new PDTestResult("Check PS_RDY");
@@ -149,7 +149,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         if (objPDOEle.ParamValue != 1)
                         {
                             Assertion_1.UpdateTestResult(TestResult.Fail);
-                        Assertion_1.UpdateTestDesc($"Mismatch in {PDOEnum.PD_PDO_SRC_SNK_COMMON_Capability_Mismatch}" +
+                        Assertion_1.UpdateTestDesc($"Mismatch in {PDOEnum.PD_PDO_SRC_SNK_COMMON_Capability_Mismatch.DeclaredName()}" +
                                 $" Expected: 1 and obtained: {objPDOEle.ParamValue} at the protocol index {reqmsg.ActualGlobalIndex}");
 
                            Assertion_2.UpdateTestResult(Assertion_1.TestResult);
@@ -165,7 +165,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     }
                     else
                     {
-                        Assertion_1.UpdateTestDesc($"Check the {MsgType.Reject} message in the capture and confirm the failure");
+                        Assertion_1.UpdateTestDesc($"Check the {MsgType.Reject.DeclaredName()} message in the capture and confirm the failure");
                         Assertion_1.UpdateTestResult(TestResult.Fail); 
                         Assertion_2.UpdateTestResult(Assertion_1.TestResult);
                         Assertion_3.UpdateTestResult(Assertion_1.TestResult);
@@ -261,7 +261,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     if (amsNext.AmsIndex < objCurrentIterationDetails.iStAmsList || amsNext.AmsIndex > objCurrentIterationDetails.iSPAmsList)
                     {
                         Assertion_2.UpdateTestResult(TestResult.NA);
-                        Assertion_2.UpdateTestDesc($"DUT failed to send the {MsgType.Source_Capabilities} within {2}s");
+                        Assertion_2.UpdateTestDesc($"DUT failed to send the {MsgType.Source_Capabilities.DeclaredName()} within {2}s");
                         Assertion_3.UpdateTestResult(Assertion_2.TestResult);
                         Assertion_4.UpdateTestResult(Assertion_2.TestResult);
                         Assertion_5.UpdateTestResult(Assertion_2.TestResult);
@@ -343,7 +343,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 else
                 {
                     Assertion_2.UpdateTestResult(TestResult.NA);
-                    Assertion_2.UpdateTestDesc($"DUT failed to send the {MsgType.Source_Capabilities} within {2}s");
+                    Assertion_2.UpdateTestDesc($"DUT failed to send the {MsgType.Source_Capabilities.DeclaredName()} within {2}s");
                     Assertion_3.UpdateTestResult(Assertion_2.TestResult);
                     Assertion_4.UpdateTestResult(Assertion_2.TestResult);
                     Assertion_5.UpdateTestResult(Assertion_2.TestResult);
@@ -422,7 +422,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                             if (objPDOEle.ParamValue != 1)
                             {
                                 Assertion_2.UpdateTestResult(TestResult.Fail);
-                                Assertion_2.UpdateTestDesc($"Mismatch in {PDOEnum.PD_PDO_SRC_SNK_COMMON_Capability_Mismatch} Expected: 1 and obtained: {objPDOEle.ParamValue}");
+                                Assertion_2.UpdateTestDesc($"Mismatch in {PDOEnum.PD_PDO_SRC_SNK_COMMON_Capability_Mismatch.DeclaredName()} Expected: 1 and obtained: {objPDOEle.ParamValue}");
                                 Assertion_3.UpdateTestResult(TestResult.Fail);
                             }
                             else
@@ -440,7 +440,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         }
                         else
                         {
-                            Assertion_2.UpdateTestDesc($"Check the {MsgType.Reject} message in the capture and confirm the failure");
+                            Assertion_2.UpdateTestDesc($"Check the {MsgType.Reject.DeclaredName()} message in the capture and confirm the failure");
                             Assertion_2.UpdateTestResult(TestResult.Fail); 
                             Assertion_3.UpdateTestResult(TestResult.NA);
                         }
@@ -501,13 +501,13 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     else
                     {
                         Assertion_3.UpdateTestResult(TestResult.Fail); 
-                        Assertion_3.UpdateTestDesc($"Check the {MsgType.Reject} message in the capture and confirm the failure");
+                        Assertion_3.UpdateTestDesc($"Check the {MsgType.Reject.DeclaredName()} message in the capture and confirm the failure");
                     }
                 }
                 else
                 {
                     Assertion_3.UpdateTestResult(TestResult.NA); 
-                    Assertion_3.UpdateTestDesc($"Check the {AMSName.Source_Capabilities} message in the capture and confirm the failure");
+                    Assertion_3.UpdateTestDesc($"Check the {AMSName.Source_Capabilities.DeclaredName()} message in the capture and confirm the failure");
                 }
             }
             catch (Exception ex)

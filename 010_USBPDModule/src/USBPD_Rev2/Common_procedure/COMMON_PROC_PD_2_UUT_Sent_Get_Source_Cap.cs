@@ -308,7 +308,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 // This must run before Validate and AddTesttoMain, because both use these objects
                 // and the error elements without null checks.
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.UUT_Sent_Get_Source_Cap);
-                ValidationResult = new PDTestResult(CommonValTypeEn.UUT_Sent_Get_Source_Cap.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.UUT_Sent_Get_Source_Cap.DeclaredName(), "");
 
                 //Assert 1:COMMON.PROC.PD.2#1
                 Assertion_1 = new PDTestResult("Validate Get source capabilities message initiated by DUT", "");

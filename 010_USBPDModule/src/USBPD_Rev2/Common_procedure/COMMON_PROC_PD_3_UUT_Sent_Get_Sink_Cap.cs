@@ -5,6 +5,7 @@ using NorveVo;
 using TestCaseHelper;
 using SelvaDex;
 using USB_PDModule.USBPD_Rev2;
+using AppFrameWork;
 
 namespace USB_PDModule.USBPD_Rev2.Common_procedure
 {
@@ -46,7 +47,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             try
             {
                 this.ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.CP3_UUT_SENT_GET_SINK_CAP);
-                this.ValidationResult = new PDTestResult(CommonValTypeEn.CP3_UUT_SENT_GET_SINK_CAP.ToString(), "");
+                this.ValidationResult = new PDTestResult(CommonValTypeEn.CP3_UUT_SENT_GET_SINK_CAP.DeclaredName(), "");
                 Assertion_1 = new PDTestResult("Validate Get sink cap message initiated by DUT", "");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD.3#1";
                 BefBU = new PD_Error_Element("");
@@ -219,7 +220,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                             if (objMsg.msgType != MsgType.Sink_Capabilities && objMsg.msgType != MsgType.Not_Supported)
                             {
                                 this.TstrSnk.AddMessageInd(objMsg.ActualGlobalIndex);
-                                this.TstrSnk.AddErrorDescription(String.Format("Tester responded with {0} for {1} message when Tester power role is set to {2}", objMsg.msgType, MsgType.Get_Sink_Cap, tstrPwrRole));
+                                this.TstrSnk.AddErrorDescription(String.Format("Tester responded with {0} for {1} message when Tester power role is set to {2}", objMsg.msgType.DeclaredName(), MsgType.Get_Sink_Cap.DeclaredName(), tstrPwrRole.DeclaredName()));
                             }
                         }
                         else if (tstrPwrRole == TesterPowerRole.Source_with_DRPS)
@@ -227,7 +228,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                             if (objMsg.msgType != MsgType.Source_Capabilities)
                             {
                                 this.TstrSnk.AddMessageInd(objMsg.ActualGlobalIndex);
-                                this.TstrSnk.AddErrorDescription(String.Format("Tester responded with {0} for {1} message when Tester power role is set to {2}", objMsg.msgType, MsgType.Get_Sink_Cap, tstrPwrRole));
+                                this.TstrSnk.AddErrorDescription(String.Format("Tester responded with {0} for {1} message when Tester power role is set to {2}", objMsg.msgType.DeclaredName(), MsgType.Get_Sink_Cap.DeclaredName(), tstrPwrRole.DeclaredName()));
                             }
                             else
                             {
@@ -252,7 +253,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                             if (objMsg.msgType != MsgType.Source_Capabilities)
                             {
                                 this.TstrSnk.AddMessageInd(objMsg.ActualGlobalIndex);
-                                this.TstrSnk.AddErrorDescription(String.Format("Tester responded with {0} for {1} message when Tester power role is set to {2}", objMsg.msgType, MsgType.Get_Sink_Cap, tstrPwrRole));
+                                this.TstrSnk.AddErrorDescription(String.Format("Tester responded with {0} for {1} message when Tester power role is set to {2}", objMsg.msgType.DeclaredName(), MsgType.Get_Sink_Cap.DeclaredName(), tstrPwrRole.DeclaredName()));
                             }
                             else
                             {

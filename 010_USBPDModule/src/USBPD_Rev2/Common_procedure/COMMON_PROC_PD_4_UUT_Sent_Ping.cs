@@ -5,6 +5,7 @@ using NorveVo;
 using TestCaseHelper;
 using SelvaDex;
 using USB_PDModule.USBPD_Rev2;
+using AppFrameWork;
 
 namespace USB_PDModule.USBPD_Rev2.Common_procedure
 {
@@ -43,7 +44,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             try
             {
                 this.ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.CP4_UUT_SENT_PING);
-                this.ValidationResult = new PDTestResult(CommonValTypeEn.CP4_UUT_SENT_PING.ToString(), "");
+                this.ValidationResult = new PDTestResult(CommonValTypeEn.CP4_UUT_SENT_PING.DeclaredName(), "");
                 Assertion_1 = new PDTestResult("Ping message initiated by DUT", "");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD.4#1";
 

@@ -254,7 +254,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.PR_Swap_Check);
-                ValidationResult = new PDTestResult(CommonValTypeEn.PR_Swap_Check.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.PR_Swap_Check.DeclaredName(), "");
                 Assertion_1 = new PDTestResult("PR_Swap valid condition check", "");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD.5#1";
                 // Assertions 2 and 3 share one title and are told apart only by their assertion

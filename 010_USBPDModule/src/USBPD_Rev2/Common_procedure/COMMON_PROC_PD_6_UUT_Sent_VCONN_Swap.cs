@@ -306,7 +306,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 if (stat == Status.Host_Not_Supported && VconnSwap_AMS_DUT.ExpAMS.AmsElement[0].IsTesterMsg == false)
                 {
                     res.UpdateTestResult(TestResult.Fail);
-                    res.UpdateTestDesc($"The VIF field {vConnOn_Off} is set to {stat} and the UUT sends a {MsgType.VCONN_Swap} message", -1);
+                    res.UpdateTestDesc($"The VIF field {vConnOn_Off.DeclaredName()} is set to {stat?.DeclaredName()} and the UUT sends a {MsgType.VCONN_Swap.DeclaredName()} message", -1);
                 }
                 else if (stat == Status.UUT_Supported &&
                 VconnSwap_AMS_DUT.ExpAMS.AmsElement[1].ObtainedPDMsgIndex > 0 &&
@@ -330,7 +330,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 {
                     Step2_4ErrorElement.AddMessageInd(VconnSwap_AMS_DUT.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
                     res.UpdateTestResult(TestResult.Incomplete);
-                    res.UpdateTestDesc($"Tester Didn't respond with {MsgType.Accept} for Vconn Swap", -1);
+                    res.UpdateTestDesc($"Tester Didn't respond with {MsgType.Accept.DeclaredName()} for Vconn Swap", -1);
                 }
             }
             catch (Exception ex)
@@ -461,7 +461,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 // HardResetCheckDuringEntry, the same type used in the ignore-list lookup inside
                 // Validate.
                 this.ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.HardResetCheckDuringEntry);
-                this.ValidationResult = new PDTestResult(CommonValTypeEn.HardResetCheckDuringEntry.ToString(), "");
+                this.ValidationResult = new PDTestResult(CommonValTypeEn.HardResetCheckDuringEntry.DeclaredName(), "");
 
                 Assertion_1 = new PDTestResult("Vconn_Swap valid condition check - Tester Vconn Source", "");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD.6#1";

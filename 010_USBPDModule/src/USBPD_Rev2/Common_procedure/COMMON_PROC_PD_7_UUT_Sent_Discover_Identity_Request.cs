@@ -60,7 +60,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 #region intialize the test result
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.COMMON_PROC_PD_7);
                 #region overall Test result
-                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_PD_7.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_PD_7.DeclaredName(), "");
                 #endregion overall Test result
 
 
@@ -313,7 +313,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                                 // result Unknown instead of Fail, since the capture
                                                 // and not the DUT may be at fault.
                                                 ValidationResult.UpdateTestResult(TestResult.Unknown);
-                                                Err_3B_SOP_RespTstr.AddErrorDescription(string.Format("{0} failed to respond VDM Discover ID", OriginType.Tstr));
+                                                Err_3B_SOP_RespTstr.AddErrorDescription(string.Format("{0} failed to respond VDM Discover ID", OriginType.Tstr.DeclaredName()));
                                             }
                                         }
                                         else
@@ -325,7 +325,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                             {
                                                 Err_3B_SOP_RespTstr.AddMessageInd(startMsgIndexDUT);
                                                 ValidationResult.UpdateTestResult(TestResult.Unknown);
-                                                Err_3B_SOP_RespTstr.AddErrorDescription(string.Format("{0} failed to respond VDM Discover ID", OriginType.Tstr));
+                                                Err_3B_SOP_RespTstr.AddErrorDescription(string.Format("{0} failed to respond VDM Discover ID", OriginType.Tstr.DeclaredName()));
                                             }
                                         }
                                         #endregion Responder response
@@ -335,7 +335,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                         // The request message could not be read even though its
                                         // sequence was found, so the whole block fails.
                                         ValidationResult.UpdateTestResult(TestResult.Fail);
-                                        ValidationResult.UpdateTestDesc(string.Format("{0}'s VDM Discover ID initiator is missing", OriginType.DUT));
+                                        ValidationResult.UpdateTestDesc(string.Format("{0}'s VDM Discover ID initiator is missing", OriginType.DUT.DeclaredName()));
                                     }
                                 }
                             }
@@ -346,7 +346,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 }
                 else
                 {
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, string.Format("No Discover ID in {0} test case", TestCase));
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, string.Format("No Discover ID in {0} test case", TestCase.DeclaredName()));
                 }
 
 
@@ -448,7 +448,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                     if (Tstr_VDM_Resp.vdmCmdType != VDM_CMD_Type.Responder_NAK)//Allow NAK only for SOP
                     {
                         Err_3B_SOP_RespTstr.AddMessageInd(Tstr_VDM_Resp.ActualGlobalIndex);
-                        Err_3B_SOP_RespTstr.AddErrorDescription(string.Format("Expected VDM response Responder_NAK. Obtained {0}", Tstr_VDM_Resp.vdmCmdType));
+                        Err_3B_SOP_RespTstr.AddErrorDescription(string.Format("Expected VDM response Responder_NAK. Obtained {0}", Tstr_VDM_Resp.vdmCmdType.DeclaredName()));
                     }
                 }
                 else if (Tstr_VDM_Resp.sopType == SOP_TYPE.SOP_1)

@@ -6,6 +6,7 @@ using NorveVo.AMS_validation;
 using TestCaseHelper;
 using MTypes = SelvaDex.MsgType;
 using static USB_PDModule.USBPD_Rev2.Common_procedure.COMMON_PROC_PD_8_UUT_Sent_Discover_SVIDs_Request;
+using AppFrameWork;
 
 namespace USB_PDModule.USBPD_Rev2.Common_procedure
 {
@@ -144,7 +145,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                         if (CmdResponse.vdmCmdType != VDM_CMD_Type.RESPONDER_ACK)
                                         {
                                             ErrTstr.AddMessageInd(CmdResponse.ActualGlobalIndex);
-                                            ErrTstr.AddErrorDescription(string.Format("Tester responds with {0} for Discover SVID", CmdResponse.vdmCmdType));
+                                            ErrTstr.AddErrorDescription(string.Format("Tester responds with {0} for Discover SVID", CmdResponse.vdmCmdType.DeclaredName()));
                                         }
                                     }
                                     else
@@ -243,7 +244,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 if (DUT_VDM_Init.vdmCmd != VDM_CMD.SVDM)
                 {
                     Err_2B_VDM_Cmd.AddMessageInd(vdmDiscovSVId_DUT.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
-                    Err_2B_VDM_Cmd.AddErrorDescription(string.Format("VDM_CMD is set to {0}", DUT_VDM_Init.vdmCmd));
+                    Err_2B_VDM_Cmd.AddErrorDescription(string.Format("VDM_CMD is set to {0}", DUT_VDM_Init.vdmCmd.DeclaredName()));
                 }
 
             }
@@ -411,7 +412,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.COMMON_PROC_PD_8_UUT_Sent_Discover_SVIDs_Request);
-                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_PD_8_UUT_Sent_Discover_SVIDs_Request.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_PD_8_UUT_Sent_Discover_SVIDs_Request.DeclaredName(), "");
                 Assertion_1 = new PDTestResult("Validate Discover ID request message initiated by DUT", "");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD.8#1";
                 Assertion_2 = new PDTestResult("Structured VDM Message Header check", "");

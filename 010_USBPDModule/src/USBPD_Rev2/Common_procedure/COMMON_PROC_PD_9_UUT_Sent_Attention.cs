@@ -236,12 +236,12 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             if (DUT_VDM_Init.vdmCmdType != VDM_CMD_Type.Initiator)
             {
                 Err2A_CmdTy.AddMessageInd(DUT_VDM_Init.ActualGlobalIndex);
-                Err2A_CmdTy.AddErrorDescription(string.Format("Expected: {0} and Obtained: {1}", VDM_CMD_Type.Initiator, DUT_VDM_Init.vdmCmdType));
+                Err2A_CmdTy.AddErrorDescription(string.Format("Expected: {0} and Obtained: {1}", VDM_CMD_Type.Initiator.DeclaredName(), DUT_VDM_Init.vdmCmdType.DeclaredName()));
             }
             if (DUT_VDM_Init.vdmCmd != VDM_CMD.Attention)
             {
                 Err2B_Cmd.AddMessageInd(DUT_VDM_Init.ActualGlobalIndex);
-                Err2B_Cmd.AddErrorDescription(string.Format("Expected: {0} and Obtained: {1}", VDM_CMD.Attention, DUT_VDM_Init.vdmCmd));
+                Err2B_Cmd.AddErrorDescription(string.Format("Expected: {0} and Obtained: {1}", VDM_CMD.Attention.DeclaredName(), DUT_VDM_Init.vdmCmd.DeclaredName()));
             }
         }
         /// <summary>
@@ -338,7 +338,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.CommonCheck_PD_UUT_Sent_Attention);
-                ValidationResult = new PDTestResult(CommonValTypeEn.CommonCheck_PD_UUT_Sent_Attention + "", "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.CommonCheck_PD_UUT_Sent_Attention.DeclaredName() + "", "");
 
                 Assertion_1 = new PDTestResult("Validate attention request message initiated by DUT", "");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD.9#1";

@@ -45,7 +45,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
          try
          {
             ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.CommonProc_Proc_PD3_1_Sink_Start_an_AMS);
-            ValidationResult = new PDTestResult(CommonValTypeEn.CommonProc_Proc_PD3_1_Sink_Start_an_AMS.ToString(), "");
+            ValidationResult = new PDTestResult(CommonValTypeEn.CommonProc_Proc_PD3_1_Sink_Start_an_AMS.DeclaredName(), "");
             Assertion_1 = new PDTestResult("Sink Start AMS", "");
             Assertion_1.TestAssertionDesc = "COMMON.PROC.PD3.1#1";
 
@@ -199,7 +199,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                     // Pass.
                                     if (diff_in_millisec > PDSpecLimits.tSinkDelay_ms)
                                     {
-                                       AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Normal, string.Format("CP3.1 error: tSinkDelay : Packet index {0}, Message {1}", currMsg.ActualGlobalIndex, currMsg.msgType));
+                                       AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Normal, string.Format("CP3.1 error: tSinkDelay : Packet index {0}, Message {1}", currMsg.ActualGlobalIndex, currMsg.msgType.DeclaredName()));
                                     }
                                  }
                                  else
@@ -254,7 +254,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
          try
          {
             ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.CommonProc_PD3_7_Tester_Sends_EPR_KeepAlive_Message);
-            ValidationResult = new PDTestResult(CommonValTypeEn.CommonProc_PD3_7_Tester_Sends_EPR_KeepAlive_Message.ToString(), "");
+            ValidationResult = new PDTestResult(CommonValTypeEn.CommonProc_PD3_7_Tester_Sends_EPR_KeepAlive_Message.DeclaredName(), "");
             Assertion_1 = new PDTestResult("Validate EPR_KeepAlive response message initiated by DUT", "");
             Assertion_1.TestAssertionDesc = "COMMON.PROC.PD3.7#1";
             ErrNoEPRKeepAliveResp = new PD_Error_Element("UUT didn't responded with EPR_KeepAlive_Ack");

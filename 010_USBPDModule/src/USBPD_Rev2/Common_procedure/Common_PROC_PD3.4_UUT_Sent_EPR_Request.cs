@@ -33,7 +33,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 // The error elements are created here and filled during Validate, so this must run
                 // before Validate. An exception part-way leaves the later elements null.
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.COMMON_PROC_PD_EPR_Request_Validation);
-                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_PD_EPR_Request_Validation.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_PD_EPR_Request_Validation.DeclaredName(), "");
                 Assertion_1 = new PDTestResult("Validate EPR Request message initiated by DUT", "");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD.3.4#1";
                 BefSourceCap = new PD_Error_Element("Tester did not send Source Capabilities before sending Accept message to Source EPR Capabilities");
@@ -354,7 +354,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                             if (accMsg.msgType != MsgType.NOT_SUPPORTED)
                             {
                                 ValidationResult.UpdateTestResult(TestResult.Fail);
-                                ValidationResult.UpdateTestDesc(string.Format("Tester did not respond with {0} to {1} message and {2} in SPR mode", MsgType.NOT_SUPPORTED, MsgType.EPR_Request, OriginType.Tester), -1, false);
+                                ValidationResult.UpdateTestDesc(string.Format("Tester did not respond with {0} to {1} message and {2} in SPR mode", MsgType.NOT_SUPPORTED.DeclaredName(), MsgType.EPR_Request.DeclaredName(), OriginType.Tester.DeclaredName()), -1, false);
                             }
                         }
                         else
@@ -367,7 +367,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                 if (accMsg.msgType != MsgType.ACCEPT)
                                 {
                                     TstrAccMissing.AddMessageInd(indAcc);
-                                    TstrAccMissing.AddErrorDescription(string.Format("{0}'s {1} message is missing and {2} in EPR mode", OriginType.Tester, MsgType.ACCEPT, OriginType.Tester));
+                                    TstrAccMissing.AddErrorDescription(string.Format("{0}'s {1} message is missing and {2} in EPR mode", OriginType.Tester.DeclaredName(), MsgType.ACCEPT.DeclaredName(), OriginType.Tester.DeclaredName()));
                                 }
                                 else
                                 {

@@ -46,7 +46,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 // InitTestRes must run before Validate, because every error element and assertion
                 // used there is created here.
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.COMMON_PROC_PD3_3_UUT_Sent_EPR_Get_Source_Cap);
-                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_PD3_3_UUT_Sent_EPR_Get_Source_Cap.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.COMMON_PROC_PD3_3_UUT_Sent_EPR_Get_Source_Cap.DeclaredName(), "");
                 #region Assertion_1
                 Assertion_1 = new PDTestResult("Validate EPR Get Source Capabilities message initiated by DUT");
                 Assertion_1.TestAssertionDesc = "COMMON.PROC.PD3.3#1";
@@ -311,13 +311,13 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                             else
                                             {
                                                 Assertion_2.UpdateTestResult(TestResult.Invalid);
-                                                Assertion_2.UpdateTestDesc(string.Format("{0} failed to respond EPR_Get_Source_Cap", OriginType.Tester), -1);
+                                                Assertion_2.UpdateTestDesc(string.Format("{0} failed to respond EPR_Get_Source_Cap", OriginType.Tester.DeclaredName()), -1);
                                             }
                                         }
                                         else
                                         {
                                             Assertion_2.UpdateTestResult(TestResult.Invalid);
-                                            Assertion_2.UpdateTestDesc(string.Format("{0} failed to respond EPR_Get_Source_Cap", OriginType.Tester), -1);
+                                            Assertion_2.UpdateTestDesc(string.Format("{0} failed to respond EPR_Get_Source_Cap", OriginType.Tester.DeclaredName()), -1);
 
                                         }
                                         #endregion
@@ -397,7 +397,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 VIFElementClass currentPDP = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.Power_Setting_C1_C2) ?? new VIFElementClass(0, 0);
                 if (reqPDP > currentPDP.DecodedVal)
                 {
-                    Err_PDP.AddMessageInd(pktReq.ActualGlobalIndex); Err_PDP.AddErrorDescription($"Requseted PDP is higher than {USB_PD_Module_C2_Enums.Power_Setting_C1_C2}");
+                    Err_PDP.AddMessageInd(pktReq.ActualGlobalIndex); Err_PDP.AddErrorDescription($"Requseted PDP is higher than {USB_PD_Module_C2_Enums.Power_Setting_C1_C2.DeclaredName()}");
                 }
 
                 if (!voltageMatch)
@@ -411,8 +411,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             else
             {
                 DUTResp.AddMessageInd(currentAmsSeq.GlobalStIndex);
-                DUTResp.AddErrorDescription(string.Format("{0} failed to respond with {1}", OriginType.UUT,
-                    MsgType.Request));
+                DUTResp.AddErrorDescription(string.Format("{0} failed to respond with {1}", OriginType.UUT.DeclaredName(),
+                    MsgType.Request.DeclaredName()));
             }
         }
 
@@ -444,7 +444,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         else
                         {
                             Err_noAcc.AddMessageInd(powerNegotiation.GlobalStIndex);
-                            Err_noAcc.AddErrorDescription($"DUT responds with {DUT_Rsp_PktforAcc.msgType}");
+                            Err_noAcc.AddErrorDescription($"DUT responds with {DUT_Rsp_PktforAcc.msgType.DeclaredName()}");
                         }
                     }
                 }

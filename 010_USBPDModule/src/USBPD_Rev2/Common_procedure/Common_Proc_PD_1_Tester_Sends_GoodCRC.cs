@@ -49,7 +49,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.CommProc_1_Tester_Check_for_Good_CRCs);
-                ValidationResult = new PDTestResult(CommonValTypeEn.CommProc_1_Tester_Check_for_Good_CRCs.ToString());
+                ValidationResult = new PDTestResult(CommonValTypeEn.CommProc_1_Tester_Check_for_Good_CRCs.DeclaredName());
                 Assertion_1 = new PDTestResult("Tester goodCRC within interframe gap");
                 GCTimeTester = new PD_Error_Element("GoodCRC Delay");
                 GCTimeTester.UpdateDescriptionID(CommonProcedure_PD_Error.GoodCRC_not_within_Interframe_Gap);

@@ -60,7 +60,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                     retVal = true;
                     return retVal;
                 }
-                DialogResult res = FWAppObj.FWHost.ShowMessage(string.Format("{0} ", ObjTestCaseDetails.TestCaseEnum) + desc_MessageBox, FWAppObj.FWHost.AppDisplayName, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly, true);
+                DialogResult res = FWAppObj.FWHost.ShowMessage(string.Format("{0} ", ObjTestCaseDetails.TestCaseEnum.DeclaredName()) + desc_MessageBox, FWAppObj.FWHost.AppDisplayName, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly, true);
                 if (res == System.Windows.Forms.DialogResult.Yes)
                     retVal = true;
                 else
@@ -132,7 +132,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                         if (reqPdMsgInd < 0)
                         {
                             objTestCase_Check1.UpdateTestResult(TestResult.TC_SKIP);
-                            objTestCase_Check1.UpdateTestDesc(string.Format("Couldn't capture Tester's {0} sequence", AMSName.AMS_02));
+                            objTestCase_Check1.UpdateTestDesc(string.Format("Couldn't capture Tester's {0} sequence", AMSName.AMS_02.DeclaredName()));
                         }
                         else
                         {
@@ -181,20 +181,20 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                             {
                                                 retVal = false;
                                                 objTestCase_Check1.UpdateTestResult(TestResult.TC_ERROR);
-                                                objTestCase_Check1.UpdateTestDesc(string.Format("Check the {0} in VIF", USB_PD_Module_C2_Enums.uEPR_Mode_Capable_Request));
+                                                objTestCase_Check1.UpdateTestDesc(string.Format("Check the {0} in VIF", USB_PD_Module_C2_Enums.uEPR_Mode_Capable_Request.DeclaredName()));
 
                                             }
                                             else if (statusValue == SelvaDex.Status.COMPLIED)
                                             {
                                                 objTestCase_Check1.UpdateTestResult(TestResult.TC_FAILED);
                                                 objTestCase_Check1.UpdateTestDesc("Check failed since the EPR mode capable field is set to 0 in the Request message sent by UUT at the protocol index " +
-                                                    requestMsg.ActualGlobalIndex + string.Format(", VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.uEPR_Mode_Capable_Request, statusValue));
+                                                    requestMsg.ActualGlobalIndex + string.Format(", VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.uEPR_Mode_Capable_Request.DeclaredName(), statusValue?.DeclaredName()));
                                             }
                                             else
                                             {
                                                 objTestCase_Check1.UpdateTestResult(TestResult.TC_PASS);
                                                 objTestCase_Check1.UpdateTestDesc("EPR mode capable field is set to 0 in the Request message sent by UUT at the protocol index " + requestMsg.ActualGlobalIndex +
-                                                    string.Format(", VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.uEPR_Mode_Capable_Request, statusValue));
+                                                    string.Format(", VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.uEPR_Mode_Capable_Request.DeclaredName(), statusValue?.DeclaredName()));
                                             }
 
                                         }
@@ -214,7 +214,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                             {
                                                 retVal = false;
                                                 objTestCase_Check1.UpdateTestResult(TestResult.TC_ERROR);
-                                                objTestCase_Check1.UpdateTestDesc(string.Format("Check the {0} in VIF", USB_PD_Module_C2_Enums.uEPR_Mode_Capable_Request));
+                                                objTestCase_Check1.UpdateTestDesc(string.Format("Check the {0} in VIF", USB_PD_Module_C2_Enums.uEPR_Mode_Capable_Request.DeclaredName()));
                                             }
                                             else
                                             {
@@ -222,13 +222,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                                 {
                                                     objTestCase_Check1.UpdateTestResult(TestResult.TC_PASS);
                                                     objTestCase_Check1.UpdateTestDesc("EPR mode capable field is set to 1 in the Request message sent by UUT at the protocol index " +
-                                                        requestMsg.ActualGlobalIndex + string.Format(", VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.uEPR_Mode_Capable_Request, statusValue));
+                                                        requestMsg.ActualGlobalIndex + string.Format(", VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.uEPR_Mode_Capable_Request.DeclaredName(), statusValue?.DeclaredName()));
                                                 }
                                                 else
                                                 {
                                                     objTestCase_Check1.UpdateTestResult(TestResult.TC_FAILED);
                                                     objTestCase_Check1.UpdateTestDesc("Check failed since the EPR mode capable field is set to 1 in the Request message sent by UUT at the protocol index" +
-                                                        requestMsg.ActualGlobalIndex + string.Format(" VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.uEPR_Mode_Capable_Request, statusValue));
+                                                        requestMsg.ActualGlobalIndex + string.Format(" VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.uEPR_Mode_Capable_Request.DeclaredName(), statusValue?.DeclaredName()));
                                                 }
                                             }
                                         }
@@ -393,7 +393,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                     && itemStatus == SelvaDex.Status.NOTCOMPLIED)
                 {
                     objtestCase_Check3.UpdateTestResult(TestResult.TC_PASS);
-                    objtestCase_Check3.UpdateTestDesc(string.Format("This step is not applicable for the DUT which {0} value is set to {1}", USB_PD_Module_C2_Enums.Is_PDUT_SOP_Capable, itemStatus));
+                    objtestCase_Check3.UpdateTestDesc(string.Format("This step is not applicable for the DUT which {0} value is set to {1}", USB_PD_Module_C2_Enums.Is_PDUT_SOP_Capable.DeclaredName(), itemStatus?.DeclaredName()));
                     return;
                 }
 
@@ -523,7 +523,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                                 }
                                                 else
                                                 {
-                                                    objtestCase_Check2.UpdateTestDesc(string.Format("Tester sent {0} - {1} at protocol index {2}", tstrEPRModeEntrySuccessMsg.msgType, tstrEPRModeEntrySuccessMsg.msgTypeSec, tstrEPRModeEntrySuccessMsg.ActualGlobalIndex));
+                                                    objtestCase_Check2.UpdateTestDesc(string.Format("Tester sent {0} - {1} at protocol index {2}", tstrEPRModeEntrySuccessMsg.msgType.DeclaredName(), tstrEPRModeEntrySuccessMsg.msgTypeSec.DeclaredName(), tstrEPRModeEntrySuccessMsg.ActualGlobalIndex));
                                                     objtestCase_Check2.UpdateTestResult(TestResult.TC_SKIP);
                                                 }
                                             }
@@ -542,7 +542,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                     else
                                     {
                                         objtestCase_Check2.UpdateTestResult(TestResult.TC_SKIP);
-                                        objtestCase_Check2.UpdateTestDesc(string.Format("Tester initiated {0} - {1} at protocol index {2}", tstrEPRModeAckMsg.msgType, tstrEPRModeAckMsg.msgTypeSec, tstrEPRModeAckMsg.ActualGlobalIndex));
+                                        objtestCase_Check2.UpdateTestDesc(string.Format("Tester initiated {0} - {1} at protocol index {2}", tstrEPRModeAckMsg.msgType.DeclaredName(), tstrEPRModeAckMsg.msgTypeSec.DeclaredName(), tstrEPRModeAckMsg.ActualGlobalIndex));
                                     }
                                 }
                                 else
@@ -556,14 +556,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                 // An unexpected first message is still recorded as a pass. The
                                 // false return value is what signals it to the caller.
                                 objtestCase_Check2.UpdateTestResult(TestResult.TC_PASS);
-                                objtestCase_Check2.UpdateTestDesc(string.Format("DUT sent {0} at protocol index {1} but expected is EPR_Mode(Enter)", uutEPRModeEntryMsg.msgType, uutEPRModeEntryMsg.ActualGlobalIndex));
+                                objtestCase_Check2.UpdateTestDesc(string.Format("DUT sent {0} at protocol index {1} but expected is EPR_Mode(Enter)", uutEPRModeEntryMsg.msgType.DeclaredName(), uutEPRModeEntryMsg.ActualGlobalIndex));
                                 retVal = false;
                             }
                         }
                         else
                         {
                             objtestCase_Check2.UpdateTestResult(TestResult.TC_FAILED);
-                            objtestCase_Check2.UpdateTestDesc(string.Format("Couldn't capture Tester's {0} sequence", AMSName.AMS_30));
+                            objtestCase_Check2.UpdateTestDesc(string.Format("Couldn't capture Tester's {0} sequence", AMSName.AMS_30.DeclaredName()));
                         }
                     }
                     else
@@ -665,7 +665,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                         else
                                         {
                                             asrt4Res.UpdateTestResult(TestResult.TC_FAILED);
-                                            asrt4Res.UpdateTestDesc(string.Format("Check the GoodCRC message for the {0} at the protocol index {1}", srcCapMsg.msgType, srcCapMsg.ActualGlobalIndex));
+                                            asrt4Res.UpdateTestDesc(string.Format("Check the GoodCRC message for the {0} at the protocol index {1}", srcCapMsg.msgType.DeclaredName(), srcCapMsg.ActualGlobalIndex));
                                         }
                                     }
                                     else
@@ -1025,9 +1025,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                     ObjCheck.UpdateTestResult(TestResult.TC_FAILED);
                 }
 
-                ObjCheck.UpdateTestDesc(string.Format("{0} responded with {1}.{2} is {3} ,", OriginType.UUT, eprGetsnkcapResp.msgType, OriginType.UUT, ModuleHelper.DUTType) +
-                     string.Format(" VIF field {0} is {1} and VIF field {2} is {3} at protocol index {4}.", USB_PD_Module_C2_Enums.uSupportEPRSource, isEPRSupportedSrc,
-                     USB_PD_Module_C2_Enums.uSnkEprCapabilities, isEPRSupportedSnk, eprGetsnkcapResp.ActualGlobalIndex));
+                ObjCheck.UpdateTestDesc(string.Format("{0} responded with {1}.{2} is {3} ,", OriginType.UUT.DeclaredName(), eprGetsnkcapResp.msgType.DeclaredName(), OriginType.UUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName()) +
+                     string.Format(" VIF field {0} is {1} and VIF field {2} is {3} at protocol index {4}.", USB_PD_Module_C2_Enums.uSupportEPRSource.DeclaredName(), isEPRSupportedSrc?.DeclaredName(),
+                     USB_PD_Module_C2_Enums.uSnkEprCapabilities.DeclaredName(), isEPRSupportedSnk?.DeclaredName(), eprGetsnkcapResp.ActualGlobalIndex));
             }
             else
             {
@@ -1040,8 +1040,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                     ObjCheck.UpdateTestResult(TestResult.TC_FAILED);
                 }
 
-                ObjCheck.UpdateTestDesc(string.Format("{0} responded with {1}.{2} is {3}  and VIF field {4} is {5} at protocol index {6}.", OriginType.UUT, eprGetsnkcapResp.msgType, OriginType.UUT, ModuleHelper.DUTType,
-                     USB_PD_Module_C2_Enums.uSnkEprCapabilities, isEPRSupportedSnk, eprGetsnkcapResp.ActualGlobalIndex));
+                ObjCheck.UpdateTestDesc(string.Format("{0} responded with {1}.{2} is {3}  and VIF field {4} is {5} at protocol index {6}.", OriginType.UUT.DeclaredName(), eprGetsnkcapResp.msgType.DeclaredName(), OriginType.UUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName(),
+                     USB_PD_Module_C2_Enums.uSnkEprCapabilities.DeclaredName(), isEPRSupportedSnk?.DeclaredName(), eprGetsnkcapResp.ActualGlobalIndex));
             }
         }
 
@@ -1077,20 +1077,20 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                     if (eprNextRequestTime != null && obtainedDiff >= eprNextRequestTime.SpecVal)
                     {
                         isEPRModeCapable = (uint)((nextRequestMsg.PdoList[0].PdoRawData >> 22) & 0x1);
-                        objTestCase_Check.UpdateTestDesc(string.Format("{0} responded with {1} with EPR Mode Capable field set to {2} at protocol index {3}", OriginType.UUT, nextRequestMsg.msgType, isEPRModeCapable, nextRequestMsg.ActualGlobalIndex));
+                        objTestCase_Check.UpdateTestDesc(string.Format("{0} responded with {1} with EPR Mode Capable field set to {2} at protocol index {3}", OriginType.UUT.DeclaredName(), nextRequestMsg.msgType.DeclaredName(), isEPRModeCapable, nextRequestMsg.ActualGlobalIndex));
                         objTestCase_Check.UpdateTestResult(isEPRModeCapable == 1 ? TestResult.TC_PASS : TestResult.TC_FAILED);
                     }
                     else
                     {
                         objTestCase_Check.UpdateTestResult(TestResult.TC_SKIP);
                         objTestCase_Check.UpdateTestDesc(string.Format("{0} didn't waits for another {1} Message for {2} at protocol index {3}",
-                            OriginType.Tester, nextRequestMsg.msgType, USB_PD_Module_C2_Enums.uEPRNextRequestTime, nextRequestMsg.ActualGlobalIndex));
+                            OriginType.Tester.DeclaredName(), nextRequestMsg.msgType.DeclaredName(), USB_PD_Module_C2_Enums.uEPRNextRequestTime.DeclaredName(), nextRequestMsg.ActualGlobalIndex));
                     }
                 }
                 else
                 {
                     objTestCase_Check.UpdateTestResult(TestResult.TC_FAILED);
-                    objTestCase_Check.UpdateTestDesc(string.Format(" {0} didn't sent Next {1} message at protocol index {2}", OriginType.UUT, MsgType.Data_Request, requestMsg.ActualGlobalIndex));
+                    objTestCase_Check.UpdateTestDesc(string.Format(" {0} didn't sent Next {1} message at protocol index {2}", OriginType.UUT.DeclaredName(), MsgType.Data_Request.DeclaredName(), requestMsg.ActualGlobalIndex));
                 }
             }
             catch (Exception)

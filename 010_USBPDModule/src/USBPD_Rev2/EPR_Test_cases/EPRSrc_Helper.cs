@@ -174,12 +174,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                             {
                                 retVal = true;
                                 objTestCase1.UpdateTestResult(TestResult.Pass);
-                                objTestCase1.UpdateTestDesc($"EPR mode capable field is set to {bit23} and VIF parameter EPR_Supported_As_Src is set to {eprSupportedSrc.Value}");
+                                objTestCase1.UpdateTestDesc($"EPR mode capable field is set to {bit23} and VIF parameter EPR_Supported_As_Src is set to {eprSupportedSrc.Value.DeclaredName()}");
                             }
                             else
                             {
                                 objTestCase1.UpdateTestResult(TestResult.Fail);
-                                objTestCase1.UpdateTestDesc($"Mismatch between the EPR mode capable field is set to {bit23} and VIF parameter EPR_Supported_As_Src is set to {eprSupportedSrc.Value}");
+                                objTestCase1.UpdateTestDesc($"Mismatch between the EPR mode capable field is set to {bit23} and VIF parameter EPR_Supported_As_Src is set to {eprSupportedSrc.Value.DeclaredName()}");
                             }
                         }
                         else
@@ -195,7 +195,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                         // decide the final result.
                         retVal = true;
                         objTestCase1.UpdateTestResult(TestResult.Pass);
-                        objTestCase1.UpdateTestDesc($"EPR mode capable field is set to 1 in the {pdMsg.msgType} message sent by UUT");
+                        objTestCase1.UpdateTestDesc($"EPR mode capable field is set to 1 in the {pdMsg.msgType.DeclaredName()} message sent by UUT");
                         if (VIFCheck)
                         {
                             Status? eprSupportedSrc = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.USB_PD_Module_EPR_Supported_SRC);
@@ -208,12 +208,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                             {
                                 retVal = true;
                                 objTestCase1.UpdateTestResult(TestResult.Pass);
-                                objTestCase1.UpdateTestDesc($"EPR mode capable field is set to {bit23} and VIF parameter EPR_Supported_As_Src is set to {eprSupportedSrc.Value}");
+                                objTestCase1.UpdateTestDesc($"EPR mode capable field is set to {bit23} and VIF parameter EPR_Supported_As_Src is set to {eprSupportedSrc.Value.DeclaredName()}");
                             }
                             else
                             {
                                 objTestCase1.UpdateTestResult(TestResult.Fail);
-                                objTestCase1.UpdateTestDesc($"Mismatch between the EPR mode capable field is set to {bit23} and VIF parameter EPR_Supported_As_Src is set to {eprSupportedSrc.Value}");
+                                objTestCase1.UpdateTestDesc($"Mismatch between the EPR mode capable field is set to {bit23} and VIF parameter EPR_Supported_As_Src is set to {eprSupportedSrc.Value.DeclaredName()}");
                             }
                         }
                     }
@@ -339,8 +339,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                 }
                 // The description is written after the verdict in both outcomes so the log always
                 // shows the reply type and VIF values.
-                ObjCheck.UpdateTestDesc($"{OriginType.Source} responded with {eprGetsrccapResp.msgType}." +
-                    $"{OriginType.Source} is {ModuleHelper.DUTType}" + $" and VIF field {USB_PD_Module_C2_Enums.USB_PD_Module_EPR_Supported_SRC} is {isEPRSupportedSrc} at protocol index {eprGetsrccapResp.ActualGlobalIndex} ");
+                ObjCheck.UpdateTestDesc($"{OriginType.Source.DeclaredName()} responded with {eprGetsrccapResp.msgType.DeclaredName()}." +
+                    $"{OriginType.Source.DeclaredName()} is {ModuleHelper.DUTType.DeclaredName()}" + $" and VIF field {USB_PD_Module_C2_Enums.USB_PD_Module_EPR_Supported_SRC.DeclaredName()} is {isEPRSupportedSrc?.DeclaredName()} at protocol index {eprGetsrccapResp.ActualGlobalIndex} ");
             }
             else
             {
@@ -370,9 +370,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                 {
                     ObjCheck.UpdateTestResult(TestResult.Fail);
                 }
-                ObjCheck.UpdateTestDesc($"{OriginType.Source} responded with {eprGetsrccapResp.msgType}." +
-                    $"{OriginType.Source} is {ModuleHelper.DUTType} , " + $"VIF field {USB_PD_Module_C2_Enums.USB_PD_Module_EPR_Supported_SRC} is {isEPRSupportedSrc}" +
-                    $" and VIF field {USB_PD_Module_C2_Enums.USB_PD_Module_EPR_Supported_SNK} is {isEPRSupportedSnk} at protocol index {eprGetsrccapResp.ActualGlobalIndex}");
+                ObjCheck.UpdateTestDesc($"{OriginType.Source.DeclaredName()} responded with {eprGetsrccapResp.msgType.DeclaredName()}." +
+                    $"{OriginType.Source.DeclaredName()} is {ModuleHelper.DUTType.DeclaredName()} , " + $"VIF field {USB_PD_Module_C2_Enums.USB_PD_Module_EPR_Supported_SRC.DeclaredName()} is {isEPRSupportedSrc?.DeclaredName()}" +
+                    $" and VIF field {USB_PD_Module_C2_Enums.USB_PD_Module_EPR_Supported_SNK.DeclaredName()} is {isEPRSupportedSnk?.DeclaredName()} at protocol index {eprGetsrccapResp.ActualGlobalIndex}");
             }
         }
     }

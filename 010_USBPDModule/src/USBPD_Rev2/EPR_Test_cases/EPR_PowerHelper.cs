@@ -61,13 +61,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                             else
                             {
                                 objTestCase.UpdateTestResult(TestResult.Fail);
-                                objTestCase.UpdateTestDesc(string.Format("Check the packet index for {0} message in {1} sequence and confirm the failure", MsgType.Ext_Src_Cap, AMSName.Ext_Src_Cap_Check), -1);
+                                objTestCase.UpdateTestDesc(string.Format("Check the packet index for {0} message in {1} sequence and confirm the failure", MsgType.Ext_Src_Cap.DeclaredName(), AMSName.Ext_Src_Cap_Check.DeclaredName()), -1);
                             }
                         }
                         else
                         {
                             objTestCase.UpdateTestResult(TestResult.Fail);
-                            objTestCase.UpdateTestDesc(string.Format("Check the {0} sequence and confirm the failure", AMSName.Ext_Src_Cap_Check), -1);
+                            objTestCase.UpdateTestDesc(string.Format("Check the {0} sequence and confirm the failure", AMSName.Ext_Src_Cap_Check.DeclaredName()), -1);
                         }
                     }
                     else
@@ -78,7 +78,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                 else
                 {
                     objTestCase.UpdateTestResult(TestResult.Fail);
-                    objTestCase.UpdateTestDesc(string.Format("Check the {0} sequence and confirm the failure", AMSName.EPR_Mode_Enter), -1);
+                    objTestCase.UpdateTestDesc(string.Format("Check the {0} sequence and confirm the failure", AMSName.EPR_Mode_Enter.DeclaredName()), -1);
                 }
 
             }
@@ -137,7 +137,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                         if (iMsgInd < 0)
                         {
                             objTestCase_Check1.UpdateTestResult(TestResult.Fail);
-                            objTestCase_Check1.UpdateTestDesc(string.Format("Couldn't capture {0} {1} sequence", OriginType.TX, AMSName.Power_negotiation), -1);
+                            objTestCase_Check1.UpdateTestDesc(string.Format("Couldn't capture {0} {1} sequence", OriginType.TX.DeclaredName(), AMSName.Power_negotiation.DeclaredName()), -1);
                         }
                         else
                         {
@@ -146,7 +146,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                             if (amsEPRCapableCheck.SecAMSStat == AMSStatus_Secondary.Nak_Rcvd)
                             {
                                 objTestCase_Check1.UpdateTestResult(TestResult.Fail);
-                                objTestCase_Check1.UpdateTestDesc(string.Format("{0} respond with {1} message", OriginType.TX, MsgType.Not_Supported), -1);
+                                objTestCase_Check1.UpdateTestDesc(string.Format("{0} respond with {1} message", OriginType.TX.DeclaredName(), MsgType.Not_Supported.DeclaredName()), -1);
                             }
                             else
                             {
@@ -172,12 +172,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                         objTestCase_Check1.UpdateTestResult(TestResult.Pass);
                                         bEPRModeCapable = true;
                                     }
-                                    objTestCase_Check1.UpdateTestDesc(string.Format("EPR Mode capable set to {0} in {1} message sent by {2} at protocol index {3}", (uint)value, msg.msgType, OriginType.TX, msg.ActualGlobalIndex), -1);
+                                    objTestCase_Check1.UpdateTestDesc(string.Format("EPR Mode capable set to {0} in {1} message sent by {2} at protocol index {3}", (uint)value, msg.msgType.DeclaredName(), OriginType.TX.DeclaredName(), msg.ActualGlobalIndex), -1);
                                 }
                                 else
                                 {
                                     objTestCase_Check1.UpdateTestResult(TestResult.Fail);
-                                    objTestCase_Check1.UpdateTestDesc(string.Format("{0} failed to send the {1} message", OriginType.TX, MsgType.Src_Cap), -1);
+                                    objTestCase_Check1.UpdateTestDesc(string.Format("{0} failed to send the {1} message", OriginType.TX.DeclaredName(), MsgType.Src_Cap.DeclaredName()), -1);
                                 }
                             }
                         }
@@ -226,7 +226,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                         if (iMsgInd < 0)
                         {
                             objtestCase_Check1.UpdateTestResult(TestResult.Incomplete);
-                            objtestCase_Check1.UpdateTestDesc(string.Format("Couldn't capture Tester's {0} sequence", AMSName.Power_negotiation), -1);
+                            objtestCase_Check1.UpdateTestDesc(string.Format("Couldn't capture Tester's {0} sequence", AMSName.Power_negotiation.DeclaredName()), -1);
                         }
                         else
                         {
@@ -330,7 +330,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                 {
                                     // A missing VIF entry fails the check, but the comparison that
                                     // follows still uses the 140 W default.
-                                    objAssertion.UpdateTestDesc($"{USB_PD_Module_C2_Enums.mPPS1_TarPWR} not found in VIF file");
+                                    objAssertion.UpdateTestDesc($"{USB_PD_Module_C2_Enums.mPPS1_TarPWR.DeclaredName()} not found in VIF file");
                                     objAssertion.UpdateTestResult(TestResult.Fail);
                                 }
                             }
@@ -848,12 +848,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                     if (pdoIndexElement != null)
                     {
                         objCheck5.UpdateTestDesc(string.Format("[FAIL] PDO #{0}: Measured VBUS voltage at {1} message: {2}V at time {3}S. Expected range[{4}V ~ {5}V]",
-                        pdoIndexElement.DecValue, MsgType.Accept, dacceptVolt.ToString(), acceptGoodCRCPDMsg.dStopTime, dMinlimit, dMaxLimit), -1);
+                        pdoIndexElement.DecValue, MsgType.Accept.DeclaredName(), dacceptVolt.ToString(), acceptGoodCRCPDMsg.dStopTime, dMinlimit, dMaxLimit), -1);
                     }
                     else
                     {
                         objCheck5.UpdateTestDesc(string.Format("[FAIL] Measured VBUS voltage at {0} message: {1}V at time {2}S. Expected range[{3}V ~ {4}V]",
-                        MsgType.Accept, dacceptVolt.ToString(), acceptGoodCRCPDMsg.dStopTime, dMinlimit, dMaxLimit), -1);
+                        MsgType.Accept.DeclaredName(), dacceptVolt.ToString(), acceptGoodCRCPDMsg.dStopTime, dMinlimit, dMaxLimit), -1);
                     }
                 }
                 else
@@ -863,12 +863,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                     if (pdoIndexElement != null)
                     {
                         objCheck5.UpdateTestDesc(string.Format("PDO #{0}: Measured VBUS voltage at {1} message: {2}V at time {3}S. Expected range[{4}V ~ {5}V]",
-                        pdoIndexElement.DecValue, MsgType.Accept, dacceptVolt.ToString(), acceptGoodCRCPDMsg.dStopTime, dMinlimit, dMaxLimit), -1);
+                        pdoIndexElement.DecValue, MsgType.Accept.DeclaredName(), dacceptVolt.ToString(), acceptGoodCRCPDMsg.dStopTime, dMinlimit, dMaxLimit), -1);
                     }
                     else
                     {
                         objCheck5.UpdateTestDesc(string.Format("Measured VBUS voltage at {0} message: {1}V at time {2}S. Expected range[{3}V ~ {4}V]",
-                        MsgType.Accept, dacceptVolt.ToString(), acceptGoodCRCPDMsg.dStopTime, dMinlimit, dMaxLimit), -1);
+                        MsgType.Accept.DeclaredName(), dacceptVolt.ToString(), acceptGoodCRCPDMsg.dStopTime, dMinlimit, dMaxLimit), -1);
                     }
                 }
 
@@ -1025,7 +1025,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                         {
                             iChildAMSCnt++;
                             primary = new PDTestResult(string.Format("{0} sequence check at AMS index {1}",
-                                amsEPRChildCheck.m_AMSName, amsEPRChildCheck.AmsIndex), "");
+                                amsEPRChildCheck.m_AMSName.DeclaredName(), amsEPRChildCheck.AmsIndex), "");
                             // Moving the start forward keeps the same sequence from being counted
                             // twice.
                             iStartAMSIndex = amsEPRChildCheck.AmsIndex + 1;
@@ -1068,7 +1068,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                 UsbPDHelper.TryGetPayloadMsgElement(objReqMsg.PdoList, PDOEnum.MaxCurrent, out pdoCurrentElement);
                                 double Current = pdoCurrentElement.DecValue;
 
-                                primary = new PDTestResult(string.Format("{0} sequence - PDO#{1}[Voltage:{2} at Current:{3}] check at AMS index {4}", amsEPRChildCheck.m_AMSName,
+                                primary = new PDTestResult(string.Format("{0} sequence - PDO#{1}[Voltage:{2} at Current:{3}] check at AMS index {4}", amsEPRChildCheck.m_AMSName.DeclaredName(),
                                     pdoNo, vBUS, Current, amsEPRChildCheck.AmsIndex), "");
 
                                 goodCRC_Req_pdMsg = PDStateMachine.VerifyGoodCRCresponse(m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList,
@@ -1076,7 +1076,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                 if (goodCRC_Req_pdMsg == null)
                                 {
                                     primary.UpdateTestResult(TestResult.Fail);
-                                    primary.UpdateTestDesc(string.Format("Check the {0} for the {1} at the protocol index {2}", MsgType.GoodCRC, objReqMsg.msgType, objReqMsg.ActualGlobalIndex), -1);
+                                    primary.UpdateTestDesc(string.Format("Check the {0} for the {1} at the protocol index {2}", MsgType.GoodCRC.DeclaredName(), objReqMsg.msgType.DeclaredName(), objReqMsg.ActualGlobalIndex), -1);
                                 }
                                 else
                                 {
@@ -1100,7 +1100,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                             // rather than Fail.
                                             primary.UpdateTestResult(TestResult.Incomplete);
                                             primary.UpdateTestDesc(string.Format("Check the {0} for the {1} at the protocol index {2}",
-                                                MsgType.GoodCRC, prevMsg.msgType, prevMsg.ActualGlobalIndex), -1);
+                                                MsgType.GoodCRC.DeclaredName(), prevMsg.msgType.DeclaredName(), prevMsg.ActualGlobalIndex), -1);
                                         }
                                         else
                                         {
@@ -1120,7 +1120,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                             {
                                                 primary.UpdateTestResult(TestResult.Fail);
                                                 primary.UpdateTestDesc(string.Format("Check the {0} for the {1} at the protocol index {2}",
-                                                    MsgType.PS_RDY, prevMsg.msgType, prevMsg.ActualGlobalIndex), -1);
+                                                    MsgType.PS_RDY.DeclaredName(), prevMsg.msgType.DeclaredName(), prevMsg.ActualGlobalIndex), -1);
                                             }
                                         }
                                     }
@@ -1128,7 +1128,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                     {
                                         primary.UpdateTestResult(TestResult.Fail);
                                         primary.UpdateTestDesc(string.Format("Check the {0} for the {1} at the protocol index {2}",
-                                                                            MsgType.Accept, objReqMsg.msgType, objReqMsg.ActualGlobalIndex), -1);
+                                                                            MsgType.Accept.DeclaredName(), objReqMsg.msgType.DeclaredName(), objReqMsg.ActualGlobalIndex), -1);
                                     }
                                 }
                             }
@@ -1142,7 +1142,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                             {
                                 if (amsEPRChildCheck == null)
                                 {
-                                    primary.UpdateTestDesc(string.Format("Check the {0} sequence after the index {1} in AMS list and confirm the failure", AMSName.EPR_Request, iStartAMSIndex), -1);
+                                    primary.UpdateTestDesc(string.Format("Check the {0} sequence after the index {1} in AMS list and confirm the failure", AMSName.EPR_Request.DeclaredName(), iStartAMSIndex), -1);
                                     primary.UpdateTestResult(TestResult.Fail);
                                 }
                                 else
@@ -1159,7 +1159,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                 else
                 {
                     primarycheck.UpdateTestResult(TestResult.Incomplete);
-                    primarycheck.UpdateTestDesc(string.Format("Check the {0} in the AMS or Child AMS and confirm the failure", AMSName.Ext_Src_Cap_Check), -1);
+                    primarycheck.UpdateTestDesc(string.Format("Check the {0} in the AMS or Child AMS and confirm the failure", AMSName.Ext_Src_Cap_Check.DeclaredName()), -1);
                 }
 
                 // The load check runs even when the capability lookup failed. The returned result
@@ -1222,7 +1222,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                             if (tstRespMsg != null && tstRespMsg.msgType == MsgType.EPR_Get_Source_Cap)
                             {
                                 objSubLoadCheck.UpdateTestResult(TestResult.Fail);
-                                objSubLoadCheck.UpdateTestDesc($"DUT initiated {tstRespMsg.msgType} message at protocol index {tstRespMsg.ActualGlobalIndex}");
+                                objSubLoadCheck.UpdateTestDesc($"DUT initiated {tstRespMsg.msgType.DeclaredName()} message at protocol index {tstRespMsg.ActualGlobalIndex}");
                             }
                             else
                             {
@@ -1233,7 +1233,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                 if (tstAlertPDMsg != null)
                                 {
                                     objSubLoadCheck.UpdateTestResult(TestResult.Fail);
-                                    objSubLoadCheck.UpdateTestDesc($"DUT went to {MsgType.Hard_Reset} at protocol index {tstAlertPDMsg.ActualGlobalIndex}");
+                                    objSubLoadCheck.UpdateTestDesc($"DUT went to {MsgType.Hard_Reset.DeclaredName()} at protocol index {tstAlertPDMsg.ActualGlobalIndex}");
                                 }
                                 else
                                 {
@@ -1249,7 +1249,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                 else
                 {
                     objSubLoadCheck.UpdateTestResult(TestResult.Incomplete);
-                    objSubLoadCheck.UpdateTestDesc($"Check the Tester initiated {MsgTypeSec.eLoadCurrentRequest} and confirm the failure");
+                    objSubLoadCheck.UpdateTestDesc($"Check the Tester initiated {MsgTypeSec.eLoadCurrentRequest.DeclaredName()} and confirm the failure");
                 }
 
             }

@@ -278,7 +278,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                         // roles are reversed.
                                         if (frSwapSinkCapabilities.Value == FRSwap.NotSupported)
                                         {
-                                            valFourteenTestResult.UpdateTestDesc(string.Format("The VIF parameter FR_Swap_Type_C_Current_Capability_As_Initial_Sink is {0}", frSwapSinkCapabilities.Value), -1);
+                                            valFourteenTestResult.UpdateTestDesc(string.Format("The VIF parameter FR_Swap_Type_C_Current_Capability_As_Initial_Sink is {0}", frSwapSinkCapabilities.Value.DeclaredName()), -1);
                                             m_ObjPD2Helper.ValidateFRSwapVBUSElectricalStepsThree_One(valFourteenTestResult, _frsAssertedMsg);
                                             valEightTestResult.UpdateTestResult(TestResult.Passed);
                                         }
@@ -535,12 +535,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
             // reports it in seconds, not milliseconds.
             if (time_diff < 0.015)
             {
-                valSixTestResult.UpdateTestDesc(string.Format("{0} sent PS_RDY message within tFRSwapComplete (15ms). Measured time {1:#0.######}s", OriginType.UUT, time_diff));
+                valSixTestResult.UpdateTestDesc(string.Format("{0} sent PS_RDY message within tFRSwapComplete (15ms). Measured time {1:#0.######}s", OriginType.UUT.DeclaredName(), time_diff));
                 valSixTestResult.UpdateTestResult(TestResult.Passed);
             }
             else
             {
-                valSixTestResult.UpdateTestDesc(string.Format("{0} failed to send PS_RDY message within tFRSwapComplete (15ms). Measured time {1:#0.######}s", OriginType.UUT, time_diff));
+                valSixTestResult.UpdateTestDesc(string.Format("{0} failed to send PS_RDY message within tFRSwapComplete (15ms). Measured time {1:#0.######}s", OriginType.UUT.DeclaredName(), time_diff));
                 valSixTestResult.UpdateTestResult(TestResult.Failed);
             }
 
@@ -590,7 +590,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                             if (_amsForEprEnter == null)
                             {
                                 rev3ChkdSnkTestResult.UpdateTestResult(TestResult.Incomplete);
-                                rev3ChkdSnkTestResult.UpdateTestDesc(string.Format("{0}: EPR Mode Enter AMS not found and VIF field {1} is set as {2}.", OriginType.UUT, USB_PD_Module_C2_Enums.VIF_Port_EPR_Supported_as_Sink, eprSupportedAsSink), -1);
+                                rev3ChkdSnkTestResult.UpdateTestDesc(string.Format("{0}: EPR Mode Enter AMS not found and VIF field {1} is set as {2}.", OriginType.UUT.DeclaredName(), USB_PD_Module_C2_Enums.VIF_Port_EPR_Supported_as_Sink.DeclaredName(), eprSupportedAsSink?.DeclaredName()), -1);
                                 ret_val = false;
                             }
                         }
@@ -688,7 +688,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                             if (!requestObjectPosition.Contains(_hivPdoObjectPostion))
                             {
                                 rev3ChkdSnkTestResult.UpdateTestResult(TestResult.Incomplete);
-                                rev3ChkdSnkTestResult.UpdateTestDesc(string.Format("{0}: does not select the second PDO .", OriginType.UUT));
+                                rev3ChkdSnkTestResult.UpdateTestDesc(string.Format("{0}: does not select the second PDO .", OriginType.UUT.DeclaredName()));
                             }
                             else
                             {
@@ -699,12 +699,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         {
                             rev3ChkdSnkTestResult.UpdateTestResult(TestResult.Warning);
                             rev3ChkdSnkTestResult.UpdateTestDesc(string.Format("{0} {1} message does not contains at least the two PDO.",
-                           OriginType.TestSystem, MsgType.Source_Capabilities));
+                           OriginType.TestSystem.DeclaredName(), MsgType.Source_Capabilities.DeclaredName()));
                         }
                     }
                     else
                     {
-                        rev3ChkdSnkTestResult.UpdateTestDesc(string.Format("{0} VIF file does not have SPR range.", OriginType.UUT));
+                        rev3ChkdSnkTestResult.UpdateTestDesc(string.Format("{0} VIF file does not have SPR range.", OriginType.UUT.DeclaredName()));
                         rev3ChkdSnkTestResult.UpdateTestResult(TestResult.NA);
                     }
                 }

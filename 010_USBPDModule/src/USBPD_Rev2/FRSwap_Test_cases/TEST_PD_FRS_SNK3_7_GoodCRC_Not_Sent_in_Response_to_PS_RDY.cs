@@ -309,7 +309,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                                                             }
                                                                             else
                                                                             {
-                                                                                PRSwap_CheckErrorRecoveryResponse.UpdateTestDesc("DUT initiated " + string.Format("{0}", NextAMS.ExpAMS.AmsElement[0].ReqMsgType) + " message with Port Power Role set to " + string.Format("{0}", NextAMS.PwrRole) + " after incomplete " + string.Format("{0}", AMSName.PR_Swap) + " sequence");
+                                                                                PRSwap_CheckErrorRecoveryResponse.UpdateTestDesc("DUT initiated " + string.Format("{0}", NextAMS.ExpAMS.AmsElement[0].ReqMsgType.DeclaredName()) + " message with Port Power Role set to " + string.Format("{0}", NextAMS.PwrRole.DeclaredName()) + " after incomplete " + string.Format("{0}", AMSName.PR_Swap.DeclaredName()) + " sequence");
                                                                                 PRSwap_CheckErrorRecoveryResponse.UpdateTestResult(TestResult.Fail);
                                                                             }
                                                                         }
@@ -317,7 +317,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                                                     else
                                                                     {
                                                                         PRSwap_CheckErrorRecoveryResponse.UpdateTestResult(TestResult.Fail);
-                                                                        PRSwap_CheckErrorRecoveryResponse.UpdateTestDesc("DUT failed to initiate Error Recovery after incomplete " + string.Format("{0}", AMSName.PR_Swap) + " sequence");
+                                                                        PRSwap_CheckErrorRecoveryResponse.UpdateTestDesc("DUT failed to initiate Error Recovery after incomplete " + string.Format("{0}", AMSName.PR_Swap.DeclaredName()) + " sequence");
                                                                     }
                                                                 }
                                                             }
@@ -346,9 +346,9 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                                 }
                                                 else
                                                 {
-                                                    PsRdyRes.UpdateTestDesc("Tester sends PS_RDY message with Port Power Role :" + ele.msgPwrRole + ", expected value 0.");
+                                                    PsRdyRes.UpdateTestDesc("Tester sends PS_RDY message with Port Power Role :" + ele.msgPwrRole.DeclaredName() + ", expected value 0.");
                                                     PsRdyRes.UpdateTestResult(TestResult.Not_Applicable);
-                                                    PRSwap_CheckErrorRecoveryResponse.UpdateTestDesc("Tester sends PS_RDY message with Port Power Role :" + ele.msgPwrRole + ", expected value 0.");
+                                                    PRSwap_CheckErrorRecoveryResponse.UpdateTestDesc("Tester sends PS_RDY message with Port Power Role :" + ele.msgPwrRole.DeclaredName() + ", expected value 0.");
                                                     PRSwap_CheckErrorRecoveryResponse.UpdateTestResult(TestResult.Not_Applicable);
                                                 }
                                             }

@@ -80,13 +80,13 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         else
                         {
                             ObjTestResults.UpdateTestResult(TestResult.Skipped);
-                            ObjTestResults.UpdateTestDesc(String.Format("VIF fields {0} value is: {1}", USB_PD_Module_C2_Enums.PowerInterruptionAvail_Port1, powIntrAvail), -1, false);
+                            ObjTestResults.UpdateTestDesc(String.Format("VIF fields {0} value is: {1}", USB_PD_Module_C2_Enums.PowerInterruptionAvail_Port1.DeclaredName(), powIntrAvail?.DeclaredName()), -1, false);
                         }
                     }
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Skipped);
-                        ObjTestResults.UpdateTestDesc(String.Format("{0} field is not available in loaded VIF file.", USB_PD_Module_C2_Enums.PowerInterruptionAvail_Port1), -1, false);
+                        ObjTestResults.UpdateTestDesc(String.Format("{0} field is not available in loaded VIF file.", USB_PD_Module_C2_Enums.PowerInterruptionAvail_Port1.DeclaredName()), -1, false);
                     }
                 }
                 else
@@ -490,18 +490,18 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                     PDOElement highest_fixed_pdo_index_1 = bisMsg.PdoList[0].GetPDOElement(PDOEnum.BISTDataObj_Row1, "");
                                     if (highest_fixed_pdo_index_1.ParamValue == highest_fixed_pdo_index)
                                     {
-                                        assert_1.UpdateTestDesc(String.Format("{0} requests for the highest fixed PDO {1}{2}.", OriginType.Tester, UsbPDHelper.PacketDesc, bisMsg.ActualGlobalIndex));
+                                        assert_1.UpdateTestDesc(String.Format("{0} requests for the highest fixed PDO {1}{2}.", OriginType.Tester.DeclaredName(), UsbPDHelper.PacketDesc, bisMsg.ActualGlobalIndex));
                                         assert_1.UpdateTestResult(TestResult.Passed);
                                     }
                                     else
                                     {
-                                        assert_1.UpdateTestDesc(String.Format("{0} failed to request for the highest fixed PDO", OriginType.Tester));
+                                        assert_1.UpdateTestDesc(String.Format("{0} failed to request for the highest fixed PDO", OriginType.Tester.DeclaredName()));
                                         assert_1.UpdateTestResult(TestResult.Invalid);
                                     }
                                 }
                                 else
                                 {
-                                    assert_1.UpdateTestDesc(String.Format("{0} Message not present in Power Negotiation AMS", MsgType.Request));
+                                    assert_1.UpdateTestDesc(String.Format("{0} Message not present in Power Negotiation AMS", MsgType.Request.DeclaredName()));
                                     assert_1.UpdateTestResult(TestResult.Failed);
                                 }
                             }
@@ -539,12 +539,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                             objMsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(obtIndex1);
                             if (objMsg != null && objMsg.msgType == MsgType.SinkCaps && objMsg.IsTesterMsg != true)
                             {
-                                assert_2.UpdateTestDesc(String.Format("{0} message has been received from the {1}.", objMsg.msgType, OriginType.UUT));
+                                assert_2.UpdateTestDesc(String.Format("{0} message has been received from the {1}.", objMsg.msgType.DeclaredName(), OriginType.UUT.DeclaredName()));
                                 assert_2.UpdateTestResult(TestResult.Passed);
                             }
                             else
                             {
-                                assert_2.UpdateTestDesc(String.Format("{0} fails to send {1} Message.", OriginType.UUT, MsgType.SinkCaps));
+                                assert_2.UpdateTestDesc(String.Format("{0} fails to send {1} Message.", OriginType.UUT.DeclaredName(), MsgType.SinkCaps.DeclaredName()));
                                 assert_2.UpdateTestResult(TestResult.Failed);
                                 checkCondOne = false;
                             }
@@ -552,7 +552,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         }
                         else
                         {
-                            assert_2.UpdateTestDesc(String.Format("{0} AMS not found.", AMSName.GetSinkCaps));
+                            assert_2.UpdateTestDesc(String.Format("{0} AMS not found.", AMSName.GetSinkCaps.DeclaredName()));
                             assert_2.UpdateTestResult(TestResult.Failed);
                             checkCondOne = false;
                         }
@@ -595,12 +595,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 
                                     if (FRswap_receive_signalling != null)
                                     {
-                                        assert3.UpdateTestDesc(String.Format("{0} initiates appropriate power disconnection switch.", OriginType.Tester));
+                                        assert3.UpdateTestDesc(String.Format("{0} initiates appropriate power disconnection switch.", OriginType.Tester.DeclaredName()));
                                         assert3.UpdateTestResult(TestResult.Passed);
                                     }
                                     else
                                     {
-                                        assert3.UpdateTestDesc(String.Format("{0} does not initiate appropriate power disconnection switch.", OriginType.Tester));
+                                        assert3.UpdateTestDesc(String.Format("{0} does not initiate appropriate power disconnection switch.", OriginType.Tester.DeclaredName()));
                                         assert3.UpdateTestResult(TestResult.Failed);
                                     }
 
@@ -609,12 +609,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                     {
                                         if (frSwapReceivedSignal == null)
                                         {
-                                            assert3.UpdateTestDesc(String.Format("{0} USB Type-C Current field is {1}b and no Fast Role Swap signal is received.", PDOEnum.Reserved, fRSReqd2.ParamValue));
+                                            assert3.UpdateTestDesc(String.Format("{0} USB Type-C Current field is {1}b and no Fast Role Swap signal is received.", PDOEnum.Reserved.DeclaredName(), fRSReqd2.ParamValue));
                                             assert3.UpdateTestResult(TestResult.Passed);
                                         }
                                         else
                                         {
-                                            assert3.UpdateTestDesc(String.Format("{0} USB Type-C Current field is {1}b and Fast Role Swap signal is received.", PDOEnum.Reserved, fRSReqd2.ParamValue));
+                                            assert3.UpdateTestDesc(String.Format("{0} USB Type-C Current field is {1}b and Fast Role Swap signal is received.", PDOEnum.Reserved.DeclaredName(), fRSReqd2.ParamValue));
                                             assert3.UpdateTestResult(TestResult.Passed);
                                         }
                                     }
@@ -648,19 +648,19 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                         double frSwapSignalTime_diff = Math.Abs(frSwapReceivedSignal.dStartTime - source_capmsg.dStartTime);
                                         if (frSwapSignalTime_diff < 60)
                                         {
-                                            assert3.UpdateTestDesc(String.Format("{0} AMS not found", AMSName.FR_SwapSignalling));
+                                            assert3.UpdateTestDesc(String.Format("{0} AMS not found", AMSName.FR_SwapSignalling.DeclaredName()));
                                             assert3.UpdateTestResult(TestResult.Invalid);
                                         }
                                         else
                                         {
-                                            assert3.UpdateTestDesc(String.Format("{0} signal is not received within 60seconds.", MsgType.FR_Swap));
+                                            assert3.UpdateTestDesc(String.Format("{0} signal is not received within 60seconds.", MsgType.FR_Swap.DeclaredName()));
                                             assert3.UpdateTestResult(TestResult.Failed);
                                         }
                                     }
 
                                     else
                                     {
-                                        assert3.UpdateTestDesc(String.Format("{0} USB Type-C Current field is {1}b and no Fast Role Swap signal is received.", PDOEnum.Reserved, fRSReqd2.ParamValue));
+                                        assert3.UpdateTestDesc(String.Format("{0} USB Type-C Current field is {1}b and no Fast Role Swap signal is received.", PDOEnum.Reserved.DeclaredName(), fRSReqd2.ParamValue));
                                         if (fRSReqd2.ParamValue == 0)
                                         {
                                             assert3.UpdateTestResult(TestResult.Passed);
@@ -684,7 +684,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                     }
                                     else
                                     {
-                                        assert3.UpdateTestDesc(String.Format("{0} AMS not found.", AMSName.FR_SwapSignalling));
+                                        assert3.UpdateTestDesc(String.Format("{0} AMS not found.", AMSName.FR_SwapSignalling.DeclaredName()));
                                         assert3.UpdateTestResult(TestResult.Invalid);
                                     }
                                 }
@@ -756,7 +756,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                             int noOfReqMsgInMsgLst = objCurrentIterationDetail.msgList.Count(x => x.msgType == MsgType.Assertion && x.msgTypeSec == (MsgTypeSec)MsgTypeSec.PD3_DataMessage);
                             if (noOfReqMsgInMsgLst < minExpNumberOfPdoReq)
                             {
-                                mainTestResultPerCondition.UpdateTestDesc(String.Format("{0} is not executed. Kindly check trace and confirm the failure", ListPDModeIndex[i].Value.TestCondition));
+                                mainTestResultPerCondition.UpdateTestDesc(String.Format("{0} is not executed. Kindly check trace and confirm the failure", ListPDModeIndex[i].Value.TestCondition.DeclaredName()));
                                 mainTestResultPerCondition.UpdateTestResult(TestResult.Failed);
                             }
                             mainTestResult.AddTest(mainTestResultPerCondition);
@@ -791,26 +791,26 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                 SourceCapMessage = m_ObjPD2Helper.GetPDMsgResponseFromList(objCurrentIterationDetail.msgList, validateMsgSeq.iPktIndex, validateMsgSeq, out objMsgGlobalIndex, true, true, false);
                                 if (SourceCapMessage != null && SourceCapMessage.msgType == MsgType.SinkCaps)
                                 {
-                                    assert_2.UpdateTestDesc(String.Format("{0} respond {1} PD Message", OriginType.UUT, MsgType.SinkCaps));
+                                    assert_2.UpdateTestDesc(String.Format("{0} respond {1} PD Message", OriginType.UUT.DeclaredName(), MsgType.SinkCaps.DeclaredName()));
                                     assert_2.UpdateTestResult(TestResult.Passed);
                                     checkCondOne = true;
                                 }
                                 else
                                 {
-                                    assert_2.UpdateTestDesc(String.Format("{0} failed to send {1} PD Message", OriginType.UUT, MsgType.SinkCaps));
+                                    assert_2.UpdateTestDesc(String.Format("{0} failed to send {1} PD Message", OriginType.UUT.DeclaredName(), MsgType.SinkCaps.DeclaredName()));
                                     assert_2.UpdateTestResult(TestResult.Failed);
                                 }
                             }
                             else
                             {
-                                assert_2.UpdateTestDesc(String.Format("{0} failed to initiate {1} PD Message", OriginType.Tester, MsgType.GetSinkCap));
+                                assert_2.UpdateTestDesc(String.Format("{0} failed to initiate {1} PD Message", OriginType.Tester.DeclaredName(), MsgType.GetSinkCap.DeclaredName()));
                                 assert_2.UpdateTestResult(TestResult.Invalid);
                             }
                         }
                         else
                         {
                             mainTestResult.UpdateTestResult(TestResult.Invalid);
-                            mainTestResult.UpdateTestDesc(String.Format("Check the {0} {1} assertion in the protocol trace", (MsgTypeSec)PDType_DataMessageType.PD3_DataMsg_SinkCaps, checkID));
+                            mainTestResult.UpdateTestDesc(String.Format("Check the {0} {1} assertion in the protocol trace", ((MsgTypeSec)PDType_DataMessageType.PD3_DataMsg_SinkCaps).DeclaredName(), checkID));
                         }
 
                         //For the EPR test conditions, the DUT's EPR capability needs to be checked.
@@ -871,7 +871,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                     }
                                     else
                                     {
-                                        assert3.UpdateTestDesc(String.Format("{0} failed to initiate {1}", OriginType.Tester, MsgType.FR_Swap));
+                                        assert3.UpdateTestDesc(String.Format("{0} failed to initiate {1}", OriginType.Tester.DeclaredName(), MsgType.FR_Swap.DeclaredName()));
                                         assert3.UpdateTestResult(TestResult.Invalid);
                                     }
                                 }
@@ -879,7 +879,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                 {
                                     if (fRSReqd2.ParamValue != 0)
                                     {
-                                        assert3.UpdateTestDesc(String.Format("{0} failed to initiate FRSwap signal", OriginType.UUT));
+                                        assert3.UpdateTestDesc(String.Format("{0} failed to initiate FRSwap signal", OriginType.UUT.DeclaredName()));
                                         assert3.UpdateTestResult(TestResult.Failed);
                                     }
                                     else
@@ -901,7 +901,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                             }
                             else
                             {
-                                assert3.UpdateTestDesc(String.Format("{0} failed to disconnect the power.", OriginType.Tester));
+                                assert3.UpdateTestDesc(String.Format("{0} failed to disconnect the power.", OriginType.Tester.DeclaredName()));
                                 assert3.UpdateTestResult(TestResult.Invalid);
                             }
                         }
@@ -989,7 +989,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     // Times are in seconds, so 0.001 is the 1 ms window after the signal ends.
                     if (Math.Abs(SinkTx_OkMsg.dStartTime - frSwapReceivedSignal.dStopTime) <= 0.001)
                     {
-                        assert_6.UpdateTestDesc(String.Format("{0} presents SinkTxOK within 1ms.", OriginType.UUT));
+                        assert_6.UpdateTestDesc(String.Format("{0} presents SinkTxOK within 1ms.", OriginType.UUT.DeclaredName()));
                         assert_6.UpdateTestResult(TestResult.Passed);
                     }
                     else
@@ -998,12 +998,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         // UUT was presenting it when power dropped.
                         if (SinkTx_OkMsg.ActualGlobalIndex < frSwapReceivedSignal.ActualGlobalIndex)
                         {
-                            assert_6.UpdateTestDesc(String.Format("{0} Rp level in SinkTxOK(3A)", OriginType.UUT));
+                            assert_6.UpdateTestDesc(String.Format("{0} Rp level in SinkTxOK(3A)", OriginType.UUT.DeclaredName()));
                             assert_6.UpdateTestResult(TestResult.Passed);
                         }
                         else
                         {
-                            assert_6.UpdateTestDesc(String.Format("{0} does not presents SinkTxOK within 1ms.", OriginType.UUT));
+                            assert_6.UpdateTestDesc(String.Format("{0} does not presents SinkTxOK within 1ms.", OriginType.UUT.DeclaredName()));
                             assert_6.UpdateTestResult(TestResult.Failed);
                         }
                     }
@@ -1063,7 +1063,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                 // power role bit must be 1.
                                 if (dutRevision.DecValue == 1)
                                 {
-                                    assert_8.UpdateTestDesc(String.Format("{0} sends {1} message within 15ms and the Port power field in the Accept message is set to 1b(Source).", OriginType.UUT, MsgType.Accept));
+                                    assert_8.UpdateTestDesc(String.Format("{0} sends {1} message within 15ms and the Port power field in the Accept message is set to 1b(Source).", OriginType.UUT.DeclaredName(), MsgType.Accept.DeclaredName()));
                                     assert_8.UpdateTestResult(TestResult.Passed);
 
                                 }
@@ -1081,7 +1081,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         }
                         else
                         {
-                            assert_8.UpdateTestDesc(String.Format("{0} does not send accept message within the expected time 15ms, obtained time :{1:#0.######}ms .", OriginType.UUT, diffBwFrsAcceptAndFrSwpMsgStartTime * 1000));
+                            assert_8.UpdateTestDesc(String.Format("{0} does not send accept message within the expected time 15ms, obtained time :{1:#0.######}ms .", OriginType.UUT.DeclaredName(), diffBwFrsAcceptAndFrSwpMsgStartTime * 1000));
                             assert_8.UpdateTestResult(TestResult.Failed);
                         }
 
@@ -1105,12 +1105,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 
                                 if (objMsgStart != null)
                                 {
-                                    assert_9.UpdateTestDesc(String.Format("{0} presents Rd {1} {2}.", OriginType.UUT, UsbPDHelper.PacketDesc, objMsgStart.ActualGlobalIndex));
+                                    assert_9.UpdateTestDesc(String.Format("{0} presents Rd {1} {2}.", OriginType.UUT.DeclaredName(), UsbPDHelper.PacketDesc, objMsgStart.ActualGlobalIndex));
                                     assert_9.UpdateTestResult(TestResult.Passed);
                                 }
                                 else
                                 {
-                                    assert_9.UpdateTestDesc(String.Format("{0} does not present Rd..", OriginType.UUT));
+                                    assert_9.UpdateTestDesc(String.Format("{0} does not present Rd..", OriginType.UUT.DeclaredName()));
                                     assert_9.UpdateTestResult(TestResult.Failed);
                                 }
 
@@ -1146,13 +1146,13 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                             }
                                             else
                                             {
-                                                assert_10.UpdateTestDesc(String.Format("{0} message from the {1} does not contain Port power role info.", MsgType.PS_RDY, OriginType.UUT));
+                                                assert_10.UpdateTestDesc(String.Format("{0} message from the {1} does not contain Port power role info.", MsgType.PS_RDY.DeclaredName(), OriginType.UUT.DeclaredName()));
                                                 assert_10.UpdateTestResult(TestResult.Failed);
                                             }
                                         }
                                         else
                                         {
-                                            assert_10.UpdateTestDesc(String.Format("{0} does not send {1} message within the expected time: {2}s at protocol index {3}.", OriginType.UUT, MsgType.PS_RDY, 0.015, cmdMsg.ActualGlobalIndex));
+                                            assert_10.UpdateTestDesc(String.Format("{0} does not send {1} message within the expected time: {2}s at protocol index {3}.", OriginType.UUT.DeclaredName(), MsgType.PS_RDY.DeclaredName(), 0.015, cmdMsg.ActualGlobalIndex));
                                             assert_10.UpdateTestResult(TestResult.Failed);
                                         }
 
@@ -1191,12 +1191,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 
                                                             if (dHVoltage.DecodedVal == cmdRDOobj.DecValue && dHCur.DecodedVal == cmdRDOIvoltageobj.DecValue)
                                                             {
-                                                                assert_11.UpdateTestDesc(String.Format("{0} Source Capabilities matches the DUT's Sink Capabilities requirements.", OriginType.Tester));
+                                                                assert_11.UpdateTestDesc(String.Format("{0} Source Capabilities matches the DUT's Sink Capabilities requirements.", OriginType.Tester.DeclaredName()));
                                                                 assert_11.UpdateTestResult(TestResult.Passed);
                                                             }
                                                             else
                                                             {
-                                                                assert_11.UpdateTestDesc(String.Format("{0} Source Capabilities does not match the DUT's Sink Capabilities requirements at protocol index {1}.", OriginType.Tester, source_capmsg.ActualGlobalIndex));
+                                                                assert_11.UpdateTestDesc(String.Format("{0} Source Capabilities does not match the DUT's Sink Capabilities requirements at protocol index {1}.", OriginType.Tester.DeclaredName(), source_capmsg.ActualGlobalIndex));
                                                                 assert_11.UpdateTestResult(TestResult.Invalid);
                                                             }
                                                             break;
@@ -1218,25 +1218,25 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                     }
                                     else
                                     {
-                                        assert_11.UpdateTestDesc(String.Format("{0} failed to initiate {1} message", OriginType.UUT, MsgType.PS_RDY));
+                                        assert_11.UpdateTestDesc(String.Format("{0} failed to initiate {1} message", OriginType.UUT.DeclaredName(), MsgType.PS_RDY.DeclaredName()));
                                         assert_11.UpdateTestResult(TestResult.Failed);
                                     }
                                 }
                                 else
                                 {
-                                    assert_11.UpdateTestDesc(String.Format("{0} failed to initiate {1} message", OriginType.UUT, MsgType.PS_RDY));
+                                    assert_11.UpdateTestDesc(String.Format("{0} failed to initiate {1} message", OriginType.UUT.DeclaredName(), MsgType.PS_RDY.DeclaredName()));
                                     assert_11.UpdateTestResult(TestResult.Failed);
                                 }
                             }
                             else
                             {
-                                assert_10.UpdateTestDesc(String.Format("{0} failed to initiate {1} message", OriginType.Tester, MsgType.PS_RDY));
+                                assert_10.UpdateTestDesc(String.Format("{0} failed to initiate {1} message", OriginType.Tester.DeclaredName(), MsgType.PS_RDY.DeclaredName()));
                                 assert_10.UpdateTestResult(TestResult.Invalid);
                             }
                         }
                         else
                         {
-                            assert_10.UpdateTestDesc(String.Format("{0} failed to initiate {1} message", OriginType.Tester, MsgType.PS_RDY));
+                            assert_10.UpdateTestDesc(String.Format("{0} failed to initiate {1} message", OriginType.Tester.DeclaredName(), MsgType.PS_RDY.DeclaredName()));
                             assert_10.UpdateTestResult(TestResult.Invalid);
                         }
 
@@ -1246,7 +1246,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 {
                     // With fewer than 2 AMS elements there is no Accept, so #8 to #11 are all
                     // failed together.
-                    assert_8.UpdateTestDesc(String.Format("{0} failed to respond to Tester initiated {1}", OriginType.UUT, MsgType.FR_Swap));
+                    assert_8.UpdateTestDesc(String.Format("{0} failed to respond to Tester initiated {1}", OriginType.UUT.DeclaredName(), MsgType.FR_Swap.DeclaredName()));
                     assert_8.UpdateTestResult(TestResult.Failed);
                     assert_9.UpdateTestResult(TestResult.Failed);
                     assert_10.UpdateTestResult(TestResult.Failed);
@@ -1275,19 +1275,19 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 {
                     if (Math.Abs(SinkTx_OkMsg.dStartTime - frSwapReceivedSignal.dStopTime) <= 0.001)
                     {
-                        assert_6.UpdateTestDesc(String.Format("{0} presents SinkTxOK within 1ms.", OriginType.UUT));
+                        assert_6.UpdateTestDesc(String.Format("{0} presents SinkTxOK within 1ms.", OriginType.UUT.DeclaredName()));
                         assert_6.UpdateTestResult(TestResult.Passed);
                     }
                     else
                     {
                         if (SinkTx_OkMsg.ActualGlobalIndex < frSwapReceivedSignal.ActualGlobalIndex)
                         {
-                            assert_6.UpdateTestDesc(String.Format("{0} Rp level in SinkTxOK(3A)", OriginType.UUT));
+                            assert_6.UpdateTestDesc(String.Format("{0} Rp level in SinkTxOK(3A)", OriginType.UUT.DeclaredName()));
                             assert_6.UpdateTestResult(TestResult.Passed);
                         }
                         else
                         {
-                            assert_6.UpdateTestDesc(String.Format("{0} does not presents SinkTxOK within 1ms.", OriginType.UUT));
+                            assert_6.UpdateTestDesc(String.Format("{0} does not presents SinkTxOK within 1ms.", OriginType.UUT.DeclaredName()));
                             assert_6.UpdateTestResult(TestResult.Failed);
                         }
                     }
@@ -1337,7 +1337,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                             {
                                 if (dutRevision.DecValue == 1)
                                 {
-                                    assert_8.UpdateTestDesc(String.Format("{0} sends {1} message within 15ms and the Port power field in the Accept message is set to 1b(Source).", OriginType.UUT, MsgType.Accept));
+                                    assert_8.UpdateTestDesc(String.Format("{0} sends {1} message within 15ms and the Port power field in the Accept message is set to 1b(Source).", OriginType.UUT.DeclaredName(), MsgType.Accept.DeclaredName()));
                                     assert_8.UpdateTestResult(TestResult.Passed);
 
                                 }
@@ -1355,7 +1355,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         }
                         else
                         {
-                            assert_8.UpdateTestDesc(String.Format("{0} does not send accept message within the expected time 15ms, obtained time :{1:#0.######}ms .", OriginType.UUT, diffBwFrsAcceptAndFrSwpMsgStartTime * 1000));
+                            assert_8.UpdateTestDesc(String.Format("{0} does not send accept message within the expected time 15ms, obtained time :{1:#0.######}ms .", OriginType.UUT.DeclaredName(), diffBwFrsAcceptAndFrSwpMsgStartTime * 1000));
                             assert_8.UpdateTestResult(TestResult.Failed);
                         }
 
@@ -1386,13 +1386,13 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                 }
                                 else
                                 {
-                                    assert_10.UpdateTestDesc(String.Format("{0} message from the {1} does not contain Port power role info.", MsgType.PS_RDY, OriginType.UUT));
+                                    assert_10.UpdateTestDesc(String.Format("{0} message from the {1} does not contain Port power role info.", MsgType.PS_RDY.DeclaredName(), OriginType.UUT.DeclaredName()));
                                     assert_10.UpdateTestResult(TestResult.Failed);
                                 }
                             }
                             else
                             {
-                                assert_10.UpdateTestDesc(String.Format("{0} does not send {1} message within the expected time: {2}s at protocol index {3}.", OriginType.UUT, MsgType.PS_RDY, 0.015, psReadyMsg.ActualGlobalIndex));
+                                assert_10.UpdateTestDesc(String.Format("{0} does not send {1} message within the expected time: {2}s at protocol index {3}.", OriginType.UUT.DeclaredName(), MsgType.PS_RDY.DeclaredName(), 0.015, psReadyMsg.ActualGlobalIndex));
                                 assert_10.UpdateTestResult(TestResult.Failed);
                             }
 
@@ -1412,12 +1412,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 
                                 if (objMsgStart != null)
                                 {
-                                    assert_9.UpdateTestDesc(String.Format("{0} presents Rd {1} {2}.", OriginType.UUT, UsbPDHelper.PacketDesc, objMsgStart.ActualGlobalIndex));
+                                    assert_9.UpdateTestDesc(String.Format("{0} presents Rd {1} {2}.", OriginType.UUT.DeclaredName(), UsbPDHelper.PacketDesc, objMsgStart.ActualGlobalIndex));
                                     assert_9.UpdateTestResult(TestResult.Passed);
                                 }
                                 else
                                 {
-                                    assert_9.UpdateTestDesc(String.Format("{0} does not present Rd..", OriginType.UUT));
+                                    assert_9.UpdateTestDesc(String.Format("{0} does not present Rd..", OriginType.UUT.DeclaredName()));
                                     assert_9.UpdateTestResult(TestResult.Failed);
                                 }
 
@@ -1448,12 +1448,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 
                                                 if (dHVoltage.DecodedVal == cmdRDOobj.DecValue && dHCur.DecodedVal == cmdRDOIvoltageobj.DecValue)
                                                 {
-                                                    assert_11.UpdateTestDesc(String.Format("{0} Source Capabilities matches the DUT's Sink Capabilities requirements.", OriginType.Tester));
+                                                    assert_11.UpdateTestDesc(String.Format("{0} Source Capabilities matches the DUT's Sink Capabilities requirements.", OriginType.Tester.DeclaredName()));
                                                     assert_11.UpdateTestResult(TestResult.Passed);
                                                 }
                                                 else
                                                 {
-                                                    assert_11.UpdateTestDesc(String.Format("{0} Source Capabilities does not match the DUT's Sink Capabilities requirements at protocol index {1}.", OriginType.Tester, psReady.ActualGlobalIndex));
+                                                    assert_11.UpdateTestDesc(String.Format("{0} Source Capabilities does not match the DUT's Sink Capabilities requirements at protocol index {1}.", OriginType.Tester.DeclaredName(), psReady.ActualGlobalIndex));
                                                     assert_11.UpdateTestResult(TestResult.Invalid);
                                                 }
                                                 break;
@@ -1470,14 +1470,14 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         }
                         else
                         {
-                            assert_10.UpdateTestDesc(String.Format("{0} failed to initiate {1} message", OriginType.Tester, MsgType.PS_RDY));
+                            assert_10.UpdateTestDesc(String.Format("{0} failed to initiate {1} message", OriginType.Tester.DeclaredName(), MsgType.PS_RDY.DeclaredName()));
                             assert_10.UpdateTestResult(TestResult.Invalid);
                         }
                     }
                 }
                 else
                 {
-                    assert_8.UpdateTestDesc(String.Format("{0} failed to respond to Tester initiated {1}", OriginType.UUT, MsgType.FR_Swap));
+                    assert_8.UpdateTestDesc(String.Format("{0} failed to respond to Tester initiated {1}", OriginType.UUT.DeclaredName(), MsgType.FR_Swap.DeclaredName()));
                     assert_8.UpdateTestResult(TestResult.Failed);
                     assert_9.UpdateTestResult(TestResult.Failed);
                     assert_10.UpdateTestResult(TestResult.Failed);
@@ -1530,12 +1530,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     if (vbusPower > 2.5)
                     {
                         asrt4.UpdateTestResult(TestResult.Failed);
-                        asrt4.UpdateTestDesc(String.Format("{0} is drawing more power than psnkstdby (2.5w) measured from time {1}s to {2}s.", OriginType.UUT, frSwapReceivedSignal.dStopTime.ToString("0#.####"), (frSwapReceivedSignal.dStopTime + 0.0002).ToString("0#.####")));
+                        asrt4.UpdateTestDesc(String.Format("{0} is drawing more power than psnkstdby (2.5w) measured from time {1}s to {2}s.", OriginType.UUT.DeclaredName(), frSwapReceivedSignal.dStopTime.ToString("0#.####"), (frSwapReceivedSignal.dStopTime + 0.0002).ToString("0#.####")));
                     }
                     else
                     {
                         asrt4.UpdateTestResult(TestResult.Passed);
-                        asrt4.UpdateTestDesc(String.Format("{0} is drawing less power than psnkstdby (2.5w)) measured from time {1}s to {2}s.", OriginType.UUT, frSwapReceivedSignal.dStopTime.ToString("0#.####"), (frSwapReceivedSignal.dStopTime + 0.0002).ToString("0#.####")));
+                        asrt4.UpdateTestDesc(String.Format("{0} is drawing less power than psnkstdby (2.5w)) measured from time {1}s to {2}s.", OriginType.UUT.DeclaredName(), frSwapReceivedSignal.dStopTime.ToString("0#.####"), (frSwapReceivedSignal.dStopTime + 0.0002).ToString("0#.####")));
                     }
 
                     if (fRSReqdCurr.HasValue)
@@ -1547,24 +1547,24 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         if (vbusCurrent > m_ObjPD2Helper.GetCurrentFromFRSwap(fRSReqdCurr.Value))
                         {
                             asrt5.UpdateTestResult(TestResult.Failed);
-                            asrt5.UpdateTestDesc(String.Format("{0} is drawing current more than expected value at time :{1}s.", OriginType.UUT, frSwapReceivedSignal.dStopTime.ToString("0#.####")));
+                            asrt5.UpdateTestDesc(String.Format("{0} is drawing current more than expected value at time :{1}s.", OriginType.UUT.DeclaredName(), frSwapReceivedSignal.dStopTime.ToString("0#.####")));
                         }
                         else
                         {
                             asrt5.UpdateTestResult(TestResult.Passed);
-                            asrt5.UpdateTestDesc(String.Format("{0} is not drawing current more than expected value at time :{1}s.", OriginType.UUT, frSwapReceivedSignal.dStopTime.ToString("0#.####")));
+                            asrt5.UpdateTestDesc(String.Format("{0} is not drawing current more than expected value at time :{1}s.", OriginType.UUT.DeclaredName(), frSwapReceivedSignal.dStopTime.ToString("0#.####")));
                         }
                     }
                     else
                     {
                         asrt5.UpdateTestResult(TestResult.Failed);
-                        asrt5.UpdateTestDesc(String.Format("{0} field is not available in loaded VIF file.", USB_PD_Module_C2_Enums.FRSwapInitialSrcDefCurrent_Port1));
+                        asrt5.UpdateTestDesc(String.Format("{0} field is not available in loaded VIF file.", USB_PD_Module_C2_Enums.FRSwapInitialSrcDefCurrent_Port1.DeclaredName()));
                     }
                 }
                 else
                 {
                     asrt4.UpdateTestResult(TestResult.Failed);
-                    asrt4.UpdateTestDesc(String.Format("{0} failed to set VBUS voltage below vSafe5V min operating point.", OriginType.UUT));
+                    asrt4.UpdateTestDesc(String.Format("{0} failed to set VBUS voltage below vSafe5V min operating point.", OriginType.UUT.DeclaredName()));
                     asrt5.UpdateTestResult(TestResult.Failed);
                 }
             }
@@ -1600,7 +1600,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     {
                         status_epr_Modecapable = false;
                         rev3ChkdSnkTestResult.UpdateTestResult(TestResult.Failed);
-                        rev3ChkdSnkTestResult.UpdateTestDesc(string.Format("{0}: AMS not found.Please check the capture and confirm the failure.", OriginType.UUT));
+                        rev3ChkdSnkTestResult.UpdateTestDesc(string.Format("{0}: AMS not found.Please check the capture and confirm the failure.", OriginType.UUT.DeclaredName()));
                     }
 
                 }
@@ -1680,7 +1680,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                 else
                                 {
                                     rev3ChkdSnkTestResult.UpdateTestResult(TestResult.Invalid);
-                                    rev3ChkdSnkTestResult.UpdateTestDesc(String.Format("{0} failed to sent {1} message.", OriginType.Tester, MsgType.Request));
+                                    rev3ChkdSnkTestResult.UpdateTestDesc(String.Format("{0} failed to sent {1} message.", OriginType.Tester.DeclaredName(), MsgType.Request.DeclaredName()));
                                 }
                             }
                         }
@@ -1688,7 +1688,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     else
                     {
                         rev3ChkdSnkTestResult.UpdateTestResult(TestResult.Warning);
-                        rev3ChkdSnkTestResult.UpdateTestDesc(String.Format("{0} did not send {1} message.", OriginType.UUT, MsgType.SourceCaps));
+                        rev3ChkdSnkTestResult.UpdateTestDesc(String.Format("{0} did not send {1} message.", OriginType.UUT.DeclaredName(), MsgType.SourceCaps.DeclaredName()));
                     }
                 }
             }
@@ -1719,7 +1719,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 OriginType msgOrigin = OriginType.UUT;
                 if (objMsg.IsTesterMsg)
                     msgOrigin = OriginType.Tester;
-                rev3ChkdSnkTestResult.UpdateTestDesc(string.Format("{0} set to {1} in {2} message sent by {3} at protocol index {4}", PDOEnum.BIT23, iEPRCapable, objMsg.msgType, msgOrigin, objMsg.ActualGlobalIndex));
+                rev3ChkdSnkTestResult.UpdateTestDesc(string.Format("{0} set to {1} in {2} message sent by {3} at protocol index {4}", PDOEnum.BIT23.DeclaredName(), iEPRCapable, objMsg.msgType.DeclaredName(), msgOrigin.DeclaredName(), objMsg.ActualGlobalIndex));
             }
             catch (Exception ex)
             {
@@ -1738,7 +1738,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 if (EPR_Mode_Enter_AMS_Sequence == null)
                 {
                     rev3ChkdSnkTestResult.UpdateTestResult(TestResult.Invalid);
-                    rev3ChkdSnkTestResult.UpdateTestDesc(String.Format("{0}: EPR Mode Enter AMS not found and VIF field {1} is set as {2}.", OriginType.Tester, USB_PD_Module_C2_Enums.EPR_AsSrc_Port1, eprSupportedAsSrc));
+                    rev3ChkdSnkTestResult.UpdateTestDesc(String.Format("{0}: EPR Mode Enter AMS not found and VIF field {1} is set as {2}.", OriginType.Tester.DeclaredName(), USB_PD_Module_C2_Enums.EPR_AsSrc_Port1.DeclaredName(), eprSupportedAsSrc?.DeclaredName()));
                     return;
                 }
                 else
@@ -1766,18 +1766,18 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                 {
                                     rev3ChkdSnkTestResult.UpdateTestResult(TestResult.Invalid);
                                 }
-                                rev3ChkdSnkTestResult.UpdateTestDesc(String.Format("{0} has requested {1} with voltage {2}V and VIF maximum fixed voltage is {3}V at protocol index {4}.", OriginType.Tester, eprModePDMsg.msgType, objRDO.ParamValue, maxResponseTime, eprModePDMsg.ActualGlobalIndex));
+                                rev3ChkdSnkTestResult.UpdateTestDesc(String.Format("{0} has requested {1} with voltage {2}V and VIF maximum fixed voltage is {3}V at protocol index {4}.", OriginType.Tester.DeclaredName(), eprModePDMsg.msgType.DeclaredName(), objRDO.ParamValue, maxResponseTime, eprModePDMsg.ActualGlobalIndex));
                             }
                             else
                             {
                                 rev3ChkdSnkTestResult.UpdateTestResult(TestResult.Invalid);
-                                rev3ChkdSnkTestResult.UpdateTestDesc(String.Format("{0} failed to sent the {1} message.", OriginType.Tester, MsgType.INFO));
+                                rev3ChkdSnkTestResult.UpdateTestDesc(String.Format("{0} failed to sent the {1} message.", OriginType.Tester.DeclaredName(), MsgType.INFO.DeclaredName()));
                             }
                         }
                         else
                         {
                             rev3ChkdSnkTestResult.UpdateTestResult(TestResult.Invalid);
-                            rev3ChkdSnkTestResult.UpdateTestDesc(string.Format("{0} failed to respond with {1}", OriginType.UUT, MsgType.Acknowledge));
+                            rev3ChkdSnkTestResult.UpdateTestDesc(string.Format("{0} failed to respond with {1}", OriginType.UUT.DeclaredName(), MsgType.Acknowledge.DeclaredName()));
                         }
                     }
                 }

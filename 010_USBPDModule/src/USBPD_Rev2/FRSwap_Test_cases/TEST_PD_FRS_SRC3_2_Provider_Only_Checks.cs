@@ -79,13 +79,13 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     else
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Skip);
-                        ObjTestResults.UpdateTestDesc("VIF fields " + USB_PD_Module_C2_Enums.POWER_INTERRUPTION_REQUIRED + " is set to No_Interruption_Possible or not available.");
+                        ObjTestResults.UpdateTestDesc("VIF fields " + USB_PD_Module_C2_Enums.POWER_INTERRUPTION_REQUIRED.DeclaredName() + " is set to No_Interruption_Possible or not available.");
                     }
                 }
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.Skip);
-                    ObjTestResults.UpdateTestDesc("PD_Port_Type is not set to " + USBPDDeviceType.Provider);
+                    ObjTestResults.UpdateTestDesc("PD_Port_Type is not set to " + USBPDDeviceType.Provider.DeclaredName());
                 }
             }
             catch (Exception ex)
@@ -310,7 +310,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     // skipped rather than evaluated.
                     if (currentAms == null)
                     {
-                        SubCase1.UpdateTestDesc(AMSName.GetSourceCapabilities + " AMS is not found.");
+                        SubCase1.UpdateTestDesc(AMSName.GetSourceCapabilities.DeclaredName() + " AMS is not found.");
                         SubCase1.UpdateTestResult(TestResult.Incomplete);
                         SubCase2.UpdateTestResult(TestResult.Skip);
                     }
@@ -333,13 +333,13 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                             }
                             else
                             {
-                                SubCase1.UpdateTestDesc(OriginType.DUT + " failed to sent the " + MsgType.DATA_GET_SINK_CAP + " message.");
+                                SubCase1.UpdateTestDesc(OriginType.DUT.DeclaredName() + " failed to sent the " + MsgType.DATA_GET_SINK_CAP.DeclaredName() + " message.");
                                 SubCase1.UpdateTestResult(TestResult.Fail);
                             }
                         }
                         else
                         {
-                            SubCase1.UpdateTestDesc(MsgType.DATA_GET_SINK_CAP + " message is not received.");
+                            SubCase1.UpdateTestDesc(MsgType.DATA_GET_SINK_CAP.DeclaredName() + " message is not received.");
                             SubCase1.UpdateTestResult(TestResult.Fail);
                         }
 
@@ -355,12 +355,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                             PDMessage sourceFrswapDetection = msgList.Find(x => x.msgTypeSec == MsgTypeSec.OPERATING_POWER_DISCONNECTION_SWITCH && x.ActualGlobalIndex >= currentAms.GlobalSpIndex && x.ActualGlobalIndex <= FRSwapAms.GlobalStIndex && x.IsTesterMsg);
                             if (sourceFrswapDetection != null)
                             {
-                                SubCase2.UpdateTestDesc(OriginType.Tester + " operates appropriate power disconnection switch " + UsbPDHelper.PacketDesc + " " + sourceFrswapDetection.ActualGlobalIndex);
+                                SubCase2.UpdateTestDesc(OriginType.Tester.DeclaredName() + " operates appropriate power disconnection switch " + UsbPDHelper.PacketDesc + " " + sourceFrswapDetection.ActualGlobalIndex);
                                 SubCase2.UpdateTestResult(TestResult.Pass);
                             }
                             else
                             {
-                                SubCase2.UpdateTestDesc(OriginType.Tester + " does not operate appropriate power disconnection switch.");
+                                SubCase2.UpdateTestDesc(OriginType.Tester.DeclaredName() + " does not operate appropriate power disconnection switch.");
                                 SubCase2.UpdateTestResult(TestResult.Incomplete);
                             }
 
@@ -370,12 +370,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                             PDMessage sourceFrswapDetection1 = msgList.Find(x => x.msgTypeSec == MsgTypeSec.FR_Swap_detection && x.ActualGlobalIndex >= currentAms.GlobalSpIndex && x.ActualGlobalIndex <= FRSwapAms.GlobalStIndex && !x.IsTesterMsg);
                             if (sourceFrswapDetection1 == null)
                             {
-                                SubCase2.UpdateTestDesc("No " + AMSName.InitiateFastRoleSwap + " signal is received.");
+                                SubCase2.UpdateTestDesc("No " + AMSName.InitiateFastRoleSwap.DeclaredName() + " signal is received.");
                                 SubCase2.UpdateTestResult(TestResult.Pass);
                             }
                             else
                             {
-                                SubCase2.UpdateTestDesc(AMSName.InitiateFastRoleSwap + " signal is received.");
+                                SubCase2.UpdateTestDesc(AMSName.InitiateFastRoleSwap.DeclaredName() + " signal is received.");
                                 SubCase2.UpdateTestResult(TestResult.Fail);
                             }
                             
@@ -384,7 +384,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         {
                             // With no fast role swap AMS there is no window to search, so the
                             // absence of the swap itself is treated as a pass.
-                            SubCase2.UpdateTestDesc(AMSName.InitiateFastRoleSwap + " AMS not received.");
+                            SubCase2.UpdateTestDesc(AMSName.InitiateFastRoleSwap.DeclaredName() + " AMS not received.");
                             SubCase2.UpdateTestResult(TestResult.Pass);
                         }
                     }

@@ -52,13 +52,13 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     if (!fRSReqd.HasValue || PowIntrAvail == PowerInterruptionAvailable.Not_Available || PowIntrAvail == PowerInterruptionAvailable.NoInterruption_Possible)
                     {
                         this.ObjTestResults.UpdateTestResult(TestResult.INCONCLUSIVE);
-                        this.ObjTestResults.UpdateTestDesc($"VIF fields {USB_PD_Module_C2_Enums.FR_Swap_Caps_Static} or {USB_PD_Module_C2_Enums.Power_Interruption_Available} is not available", -1, false);
+                        this.ObjTestResults.UpdateTestDesc($"VIF fields {USB_PD_Module_C2_Enums.FR_Swap_Caps_Static.DeclaredName()} or {USB_PD_Module_C2_Enums.Power_Interruption_Available.DeclaredName()} is not available", -1, false);
                     }
                     else if (fRSReqd == FRSwap.NoSupport || PowIntrAvail == PowerInterruptionAvailable.NoInterruption_Possible)
                     {
                         this.ObjTestResults.UpdateTestResult(TestResult.INCONCLUSIVE);
-                        this.ObjTestResults.UpdateTestDesc($"VIF fields {USB_PD_Module_C2_Enums.FR_Swap_Caps_Static} is set to 00b or " +
-                       $"{USB_PD_Module_C2_Enums.Power_Interruption_Available} is set to No_Interruption_Possible", -1, false);
+                        this.ObjTestResults.UpdateTestDesc($"VIF fields {USB_PD_Module_C2_Enums.FR_Swap_Caps_Static.DeclaredName()} is set to 00b or " +
+                       $"{USB_PD_Module_C2_Enums.Power_Interruption_Available.DeclaredName()} is set to No_Interruption_Possible", -1, false);
                     }
                     else
                     {
@@ -528,55 +528,55 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                                 var treset = Math.Abs(1.1 + PDSpecLimits.tProtErrHardReset_ms);
                                                 if (diff < treset)
                                                 {
-                                                    asrt2.UpdateTestDesc($"{MsgType.Hard_Reset} is detected within the expected time:{Math.Round(treset, 3)}  , obtained time:{Math.Round(diff, 3)}S");
+                                                    asrt2.UpdateTestDesc($"{MsgType.Hard_Reset.DeclaredName()} is detected within the expected time:{Math.Round(treset, 3)}  , obtained time:{Math.Round(diff, 3)}S");
                                                     asrt2.UpdateTestResult(TestResult.PASS);
                                                 }
                                                 else
                                                 {
-                                                    asrt2.UpdateTestDesc($"{MsgType.Hard_Reset} is not detected within the expected time , obtained time:{Math.Round(diff, 3)}S");
+                                                    asrt2.UpdateTestDesc($"{MsgType.Hard_Reset.DeclaredName()} is not detected within the expected time , obtained time:{Math.Round(diff, 3)}S");
                                                     asrt2.UpdateTestResult(TestResult.FAIL);
                                                 }
                                             }
                                             else
                                             {
-                                                asrt2.UpdateTestDesc($"DUT failed to initiate {MsgType.Hard_Reset} message at protocol index {Mspdmsg.ActualGlobalIndex}");
+                                                asrt2.UpdateTestDesc($"DUT failed to initiate {MsgType.Hard_Reset.DeclaredName()} message at protocol index {Mspdmsg.ActualGlobalIndex}");
                                                 asrt2.UpdateTestResult(TestResult.FAIL);
                                             }
                                         }
                                         else
                                         {
-                                            asrt2.UpdateTestDesc($"DUT failed to initiate {MsgType.Hard_Reset} message at protocol index {Mspdmsg.ActualGlobalIndex}");
+                                            asrt2.UpdateTestDesc($"DUT failed to initiate {MsgType.Hard_Reset.DeclaredName()} message at protocol index {Mspdmsg.ActualGlobalIndex}");
                                             asrt2.UpdateTestResult(TestResult.FAIL);
                                         }
                                     }
                                     else
                                     {
-                                        asrt2.UpdateTestDesc($"DUT failed to initiate {MsgType.Hard_Reset} message at protocol index {Mspdmsg.ActualGlobalIndex}");
+                                        asrt2.UpdateTestDesc($"DUT failed to initiate {MsgType.Hard_Reset.DeclaredName()} message at protocol index {Mspdmsg.ActualGlobalIndex}");
                                         asrt2.UpdateTestResult(TestResult.FAIL);
                                     }
                                 }
                                 else
                                 {
-                                    asrt2.UpdateTestDesc($"Retry count of {MsgType.Accept} message is not equal to {PDSpecLimits.nRetryCount_3_0}.");
+                                    asrt2.UpdateTestDesc($"Retry count of {MsgType.Accept.DeclaredName()} message is not equal to {PDSpecLimits.nRetryCount_3_0}.");
                                     asrt2.UpdateTestResult(TestResult.FAIL);
                                 }
                             }
                             else
                             {
-                                asrt2.UpdateTestDesc($"Tester replies with a {MsgType.GoodCRC} message.");
+                                asrt2.UpdateTestDesc($"Tester replies with a {MsgType.GoodCRC.DeclaredName()} message.");
                                 asrt2.UpdateTestResult(TestResult.WARNING);
                             }
                         }
                         else
                         {
                             asrt2.UpdateTestResult(TestResult.FAIL);
-                            asrt2.UpdateTestDesc($"DUT didn't respond with {MsgType.Accept} message for {MsgType.FR_Swap}");
+                            asrt2.UpdateTestDesc($"DUT didn't respond with {MsgType.Accept.DeclaredName()} message for {MsgType.FR_Swap.DeclaredName()}");
                         }
                     }
                     else
                     {
                         asrt2.UpdateTestResult(TestResult.FAIL);
-                        asrt2.UpdateTestDesc($"DUT didn't respond with {MsgType.Accept} message for {MsgType.FR_Swap}");
+                        asrt2.UpdateTestDesc($"DUT didn't respond with {MsgType.Accept.DeclaredName()} message for {MsgType.FR_Swap.DeclaredName()}");
                     }
                 }
             }
@@ -653,44 +653,44 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                             var treset = Math.Abs(1.1 + PDSpecLimits.tProtErrHardReset_ms);
                                             if (diff < treset)
                                             {
-                                                asrt2.UpdateTestDesc($"{MsgType.Hard_Reset} is detected within the expected time:{Math.Round(treset, 3)}  , obtained time:{Math.Round(diff, 3)}S");
+                                                asrt2.UpdateTestDesc($"{MsgType.Hard_Reset.DeclaredName()} is detected within the expected time:{Math.Round(treset, 3)}  , obtained time:{Math.Round(diff, 3)}S");
                                                 asrt2.UpdateTestResult(TestResult.PASS);
                                             }
                                             else
                                             {
-                                                asrt2.UpdateTestDesc($"{MsgType.Hard_Reset} is not detected within the expected time , obtained time:{Math.Round(diff, 3)}S");
+                                                asrt2.UpdateTestDesc($"{MsgType.Hard_Reset.DeclaredName()} is not detected within the expected time , obtained time:{Math.Round(diff, 3)}S");
                                                 asrt2.UpdateTestResult(TestResult.FAIL);
                                             }
                                         }
                                         else
                                         {
-                                            asrt2.UpdateTestDesc($"DUT failed to initiate {MsgType.Hard_Reset} message at protocol index {Frspdmsg.ActualGlobalIndex}");
+                                            asrt2.UpdateTestDesc($"DUT failed to initiate {MsgType.Hard_Reset.DeclaredName()} message at protocol index {Frspdmsg.ActualGlobalIndex}");
                                             asrt2.UpdateTestResult(TestResult.FAIL);
                                         }
                                     }
                                     else
                                     {
-                                        asrt2.UpdateTestDesc($"Retry count of {MsgType.Accept} message is not equal to {PDSpecLimits.nRetryCount_3_0}.");
+                                        asrt2.UpdateTestDesc($"Retry count of {MsgType.Accept.DeclaredName()} message is not equal to {PDSpecLimits.nRetryCount_3_0}.");
                                         asrt2.UpdateTestResult(TestResult.FAIL);
                                     }
                                 }
                                 else
                                 {
-                                    asrt2.UpdateTestDesc($"Tester replies with a {MsgType.GoodCRC} message.");
+                                    asrt2.UpdateTestDesc($"Tester replies with a {MsgType.GoodCRC.DeclaredName()} message.");
                                     asrt2.UpdateTestResult(TestResult.WARNING);
                                 }
                             }
                             else
                             {
                                 asrt2.UpdateTestResult(TestResult.FAIL);
-                                asrt2.UpdateTestDesc($"DUT didn't respond with {MsgType.Accept} message for {MsgType.FR_Swap}");
+                                asrt2.UpdateTestDesc($"DUT didn't respond with {MsgType.Accept.DeclaredName()} message for {MsgType.FR_Swap.DeclaredName()}");
                             }
                         
                     }
                     else
                     {
                         asrt2.UpdateTestResult(TestResult.FAIL);
-                        asrt2.UpdateTestDesc($"DUT didn't respond with {MsgType.Accept} message for {MsgType.FR_Swap}");
+                        asrt2.UpdateTestDesc($"DUT didn't respond with {MsgType.Accept.DeclaredName()} message for {MsgType.FR_Swap.DeclaredName()}");
                     }
 
                 }

@@ -67,8 +67,8 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         //vif elements are not available
                         ObjTestResults.UpdateTestResult(TestResult.INCOMPLETE_TR);
                         ObjTestResults.UpdateTestDesc(String.Format("VIF fields {0} or {1} is not available",
-                                                  USB_PD_Module_C2_Enums.DefVal_F_50_CHKOVERLOADCURR_50_DECODEDVAL,
-                                                   USB_PD_Module_C2_Enums.DefVal_F_103_CHKOVERLOADCURR_103_DECODEDVAL));
+                                                  USB_PD_Module_C2_Enums.DefVal_F_50_CHKOVERLOADCURR_50_DECODEDVAL.DeclaredName(),
+                                                   USB_PD_Module_C2_Enums.DefVal_F_103_CHKOVERLOADCURR_103_DECODEDVAL.DeclaredName()));
                     }
                     else if (fRSReqdCurr == SelvaDex.FRSwap.NA_Not_supported
                         || PowIntrAvail == PowerInterruptionAvailable.No_Interruption_possible)
@@ -76,8 +76,8 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         //vif details are available, however not accepted by test team
                         ObjTestResults.UpdateTestResult(TestResult.INCOMPLETE_TR);
                         ObjTestResults.UpdateTestDesc(String.Format("VIF fields {0} is set to 00b or ",
-                                                 USB_PD_Module_C2_Enums.DefVal_F_50_CHKOVERLOADCURR_50_DECODEDVAL)
-                                                 + String.Format("{0} is set to No_Interruption_Possible", USB_PD_Module_C2_Enums.DefVal_F_103_CHKOVERLOADCURR_103_DECODEDVAL));
+                                                 USB_PD_Module_C2_Enums.DefVal_F_50_CHKOVERLOADCURR_50_DECODEDVAL.DeclaredName())
+                                                 + String.Format("{0} is set to No_Interruption_Possible", USB_PD_Module_C2_Enums.DefVal_F_103_CHKOVERLOADCURR_103_DECODEDVAL.DeclaredName()));
                     }
                     else
                     {
@@ -400,7 +400,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                         }
                                         else
                                         {
-                                            string AssertDesc = String.Format("Tester failed to initiate {0} PD message", MsgType.FR_Swap);
+                                            string AssertDesc = String.Format("Tester failed to initiate {0} PD message", MsgType.FR_Swap.DeclaredName());
                                             FRSwapCheck.UpdateTestDesc(AssertDesc);
                                             FRSwapCheck.UpdateTestResult(TestResult.WARNING_TR);
                                             PS_RDYcheck.UpdateTestDesc(AssertDesc);
@@ -630,9 +630,9 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 }
                 else
                 {
-                    asrt2.UpdateTestDesc(String.Format("{0} message not recieved from the UUT.", MsgType.Accept));
+                    asrt2.UpdateTestDesc(String.Format("{0} message not recieved from the UUT.", MsgType.Accept.DeclaredName()));
                     asrt2.UpdateTestResult(TestResult.FAIL_TR);
-                    asrt3.UpdateTestDesc(String.Format("{0} message not recieved from the UUT.", MsgType.Accept));
+                    asrt3.UpdateTestDesc(String.Format("{0} message not recieved from the UUT.", MsgType.Accept.DeclaredName()));
                     asrt3.UpdateTestResult(TestResult.FAIL_TR);
                 }
 

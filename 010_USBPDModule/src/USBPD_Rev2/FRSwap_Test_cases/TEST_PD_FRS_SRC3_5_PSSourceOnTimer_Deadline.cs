@@ -77,12 +77,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     if (frSwap == null || (PowIntrAvail ?? PowerInterruptionAvailable.NA) == PowerInterruptionAvailable.NA || PowIntrAvail == PowerInterruptionAvailable.No_Interruption_Possible)
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                        ObjTestResults.UpdateTestDesc(string.Format("VIF fields {0} or {1} is not available", USB_PD_Module_C2_Enums.VIF_FRSwap, USB_PD_Module_C2_Enums.VIF_Power_Interruption_BehaviorA));
+                        ObjTestResults.UpdateTestDesc(string.Format("VIF fields {0} or {1} is not available", USB_PD_Module_C2_Enums.VIF_FRSwap.DeclaredName(), USB_PD_Module_C2_Enums.VIF_Power_Interruption_BehaviorA.DeclaredName()));
                     }
                     else if ((frSwap == FRSwap.None_Supported) || (PowIntrAvail == PowerInterruptionAvailable.No_Interruption_Possible))
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Not_Applicable);
-                        ObjTestResults.UpdateTestDesc(string.Format("VIF fields {0} is set to 00b or ", USB_PD_Module_C2_Enums.VIF_FRSwap) + string.Format("{0} is set to No_Interruption_Possible", USB_PD_Module_C2_Enums.VIF_Power_Interruption_BehaviorA));
+                        ObjTestResults.UpdateTestDesc(string.Format("VIF fields {0} is set to 00b or ", USB_PD_Module_C2_Enums.VIF_FRSwap.DeclaredName()) + string.Format("{0} is set to No_Interruption_Possible", USB_PD_Module_C2_Enums.VIF_Power_Interruption_BehaviorA.DeclaredName()));
                     }
                     else
                     {
@@ -373,7 +373,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                         }
                                         else
                                         {
-                                            string failreason = string.Format("Tester failed to initiate {0} PD message", MsgType.FR_Swap);
+                                            string failreason = string.Format("Tester failed to initiate {0} PD message", MsgType.FR_Swap.DeclaredName());
                                             assertion1.UpdateTestDesc(failreason, -1, false);
                                             assertion1.UpdateTestResult(TestResult.Fail);
                                             assertion2.UpdateTestDesc(failreason, -1, false);

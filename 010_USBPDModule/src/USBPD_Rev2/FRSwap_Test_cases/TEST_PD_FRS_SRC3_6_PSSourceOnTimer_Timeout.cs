@@ -85,14 +85,14 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         || PowIntrAvail == PowerInterruptionAvailable.No_Interruption_Possible)
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Notify);
-                        ObjTestResults.UpdateTestDesc(string.Format("VIF fields {0} or {1} is not available", USB_PD_Module_C2_Enums.FR_Swap, USB_PD_Module_C2_Enums.Power_Interruption_Available), -1, false);
+                        ObjTestResults.UpdateTestDesc(string.Format("VIF fields {0} or {1} is not available", USB_PD_Module_C2_Enums.FR_Swap.DeclaredName(), USB_PD_Module_C2_Enums.Power_Interruption_Available.DeclaredName()), -1, false);
                     }
                     else if (fRSwapVif == FRSwap.Not_Supported
                         || PowIntrAvail == PowerInterruptionAvailable.No_Interruption_Possible)
                     {
                         ObjTestResults.UpdateTestResult(TestResult.Notify);
-                        ObjTestResults.UpdateTestDesc(string.Format("VIF fields {0} is set to 00b or ", USB_PD_Module_C2_Enums.FR_Swap)
-                            + string.Format("{0} is set to No_Interruption_Possible", USB_PD_Module_C2_Enums.Power_Interruption_Available), -1, false);
+                        ObjTestResults.UpdateTestDesc(string.Format("VIF fields {0} is set to 00b or ", USB_PD_Module_C2_Enums.FR_Swap.DeclaredName())
+                            + string.Format("{0} is set to No_Interruption_Possible", USB_PD_Module_C2_Enums.Power_Interruption_Available.DeclaredName()), -1, false);
                     }
                     else
                     {
@@ -402,7 +402,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 
                                         if (acceptMsg == null || acceptMsg.msgType != MsgType.Accept)
                                         {
-                                            string desc = string.Format("Tester failed to initiate {0} PD message", MsgType.Accept);
+                                            string desc = string.Format("Tester failed to initiate {0} PD message", MsgType.Accept.DeclaredName());
                                             Assert1.UpdateTestDesc(desc, -1, false);
                                             Assert1.UpdateTestResult(TestResult.Fail);
 

@@ -129,7 +129,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                         // begins at its own BIST start in the stream.
                         int iStartIndex = m_ObjPD2Helper.FindBISTStartIndex(lstAMS, TstCndNo);
 
-                        objTestRes.TestName = dict[TstCndNo].TestCondition.ToString();
+                        objTestRes.TestName = dict[TstCndNo].TestCondition.DeclaredName();
 
                         currentTestCondition = dict[TstCndNo].TestCondition;
 

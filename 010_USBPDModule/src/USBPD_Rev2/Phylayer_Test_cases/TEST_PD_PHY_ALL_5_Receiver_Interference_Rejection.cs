@@ -443,8 +443,8 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
             {
                 // These two containers collect per-condition results. SINK_1x and SINK_2x are the
                 // names used unless the DUT is SrcAccept_DP.
-                PDTestResult testCondition_SNK_2x = new PDTestResult(PDM_TestConditions.NoiseIN_And_SINK_2x.ToString(), "");
-                PDTestResult testCondition_SNK_1x = new PDTestResult(PDM_TestConditions.NoiseIN_And_SINK_1x.ToString(), "");
+                PDTestResult testCondition_SNK_2x = new PDTestResult(PDM_TestConditions.NoiseIN_And_SINK_2x.DeclaredName(), "");
+                PDTestResult testCondition_SNK_1x = new PDTestResult(PDM_TestConditions.NoiseIN_And_SINK_1x.DeclaredName(), "");
 
                 PDTestResult objTestData_Grup1_Sink1X = new PDTestResult("TX Group 1 Noise Snk", "TEST.PD.PHY.ALL.5#1");
                 PDTestResult objTestData_Grup1_Sink2X = new PDTestResult("TX Group 1 Noise Src", "TEST.PD.PHY.ALL.5#1");
@@ -602,10 +602,10 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                     {
                         ObjTestCase.UpdateTestResult(TestResult.Fail);
                         ObjTestCase.UpdateTestDesc(string.Format("{0} failed to sent the {1} message for {2} initiated {3} message."
-                                                                , OriginType.DUT, MsgType.GoodCRC,
-                                                                OriginType.TESTER, MsgType.BIST_Msg)
-                                                                + string.Format(" Counts: {0}={1}, {2}={3}.", MsgType.BIST_Msg, grup.BISTSentCount,
-                                                                MsgType.GoodCRC, grup.GoodCRCCount), -1, false);
+                                                                , OriginType.DUT.DeclaredName(), MsgType.GoodCRC.DeclaredName(),
+                                                                OriginType.TESTER.DeclaredName(), MsgType.BIST_Msg.DeclaredName())
+                                                                + string.Format(" Counts: {0}={1}, {2}={3}.", MsgType.BIST_Msg.DeclaredName(), grup.BISTSentCount,
+                                                                MsgType.GoodCRC.DeclaredName(), grup.GoodCRCCount), -1, false);
                     }
                     else
                     {
@@ -617,7 +617,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                             ObjTestCase.UpdateTestResult(TestResult.Cannot_Decide);
 
                             ObjTestCase.UpdateTestDesc(string.Format("{0} message count mismatch: Sent = {1}, Missing = {2}."
-                                                                , MsgType.BIST_Msg, grup.BISTSentCount,
+                                                                , MsgType.BIST_Msg.DeclaredName(), grup.BISTSentCount,
                                                                 ExpBISTCnt - grup.BISTSentCount), -1, false);
                         }
                         else
@@ -625,15 +625,15 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
 
                             ObjTestCase.UpdateTestResult(TestResult.Pass);
                             ObjTestCase.UpdateTestDesc(string.Format("{0} count {1} , {2} count {3}"
-                                                                , MsgType.BIST_Msg, grup.BISTSentCount,
-                                                                MsgType.GoodCRC, grup.GoodCRCCount), -1, false);
+                                                                , MsgType.BIST_Msg.DeclaredName(), grup.BISTSentCount,
+                                                                MsgType.GoodCRC.DeclaredName(), grup.GoodCRCCount), -1, false);
                         }
                     }
 
 
                     // The counts are logged for a matched group whatever the grade.
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.PD_Validation, string.Format("{0}-> {1}={2} {3}={4}.", MethodBase.GetCurrentMethod().Name, MsgType.BIST_Msg, grup.BISTSentCount,
-                                                                MsgType.GoodCRC, grup.GoodCRCCount), DebLogIdentifier.UI);
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.PD_Validation, string.Format("{0}-> {1}={2} {3}={4}.", MethodBase.GetCurrentMethod().Name, MsgType.BIST_Msg.DeclaredName(), grup.BISTSentCount,
+                                                                MsgType.GoodCRC.DeclaredName(), grup.GoodCRCCount), DebLogIdentifier.UI);
                 }
                 else
                 {

@@ -536,20 +536,20 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                             if (bStatus)
                             {
                                 testObj.UpdateTestResult(TestResult.Passed);
-                                testObj.UpdateTestDesc(string.Format("DUT responded with GoodCRC for {0} bit flip", sopType));
+                                testObj.UpdateTestDesc(string.Format("DUT responded with GoodCRC for {0} bit flip", sopType.DeclaredName()));
                             }
                         }
                         else
                         {
                             testObj.UpdateTestResult(TestResult.Failed);
-                            testObj.UpdateTestDesc(string.Format("Number of BIST packets with {0} flip is less than 60", sopType));
+                            testObj.UpdateTestDesc(string.Format("Number of BIST packets with {0} flip is less than 60", sopType.DeclaredName()));
 
                         }
                     }
                     else
                     {
                         testObj.UpdateTestResult(TestResult.Passed);
-                        testObj.UpdateTestDesc(string.Format("DUT failed to send GoodCRC for BIST with {0}", sopType));
+                        testObj.UpdateTestDesc(string.Format("DUT failed to send GoodCRC for BIST with {0}", sopType.DeclaredName()));
 
                     }
 
@@ -557,7 +557,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                 else
                 {
                     testObj.UpdateTestResult(TestResult.Failed);
-                    testObj.UpdateTestDesc(string.Format("Tester failed to send BIST with {0}", sopType));
+                    testObj.UpdateTestDesc(string.Format("Tester failed to send BIST with {0}", sopType.DeclaredName()));
                 }
 
             }
@@ -699,23 +699,23 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                             if (bStatus)
                             {
                                 testObj.UpdateTestResult(TestResult.Passed);
-                                testObj.UpdateTestDesc(string.Format("DUT responded with GoodCRC for {0} bit flip", sopType));
+                                testObj.UpdateTestDesc(string.Format("DUT responded with GoodCRC for {0} bit flip", sopType.DeclaredName()));
                             }
                         }
                         else
                         {
-                            testObj.UpdateTestDesc(string.Format("Number of BIST packets with {0} flip is less than 60", sopType));
+                            testObj.UpdateTestDesc(string.Format("Number of BIST packets with {0} flip is less than 60", sopType.DeclaredName()));
                             // Below the expected count, a soft reset takes priority over a DUT
                             // VDM. With neither, the condition fails.
                             if (bDutSoftRest)
                             {
                                 testObj.UpdateTestResult(TestResult.Failed);
-                                testObj.UpdateTestDesc(string.Format("Tester initiated a {0} message during test execution at protocol index {1}", MsgType.SoftReset, strDutSoftRest));
+                                testObj.UpdateTestDesc(string.Format("Tester initiated a {0} message during test execution at protocol index {1}", MsgType.SoftReset.DeclaredName(), strDutSoftRest));
                             }
                             else if (bDutVDM)
                             {
                                 testObj.UpdateTestResult(TestResult.Passed);
-                                testObj.UpdateTestDesc(string.Format("DUT initiated a {0} message during test execution at protocol index {1}", MsgType.SoftReset, strDutVDM));
+                                testObj.UpdateTestDesc(string.Format("DUT initiated a {0} message during test execution at protocol index {1}", MsgType.SoftReset.DeclaredName(), strDutVDM));
                             }
                             else
                             {
@@ -726,7 +726,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                     else
                     {
                         testObj.UpdateTestResult(TestResult.Passed);
-                        testObj.UpdateTestDesc(string.Format("DUT failed to send GoodCRC for BIST with {0}", sopType));
+                        testObj.UpdateTestDesc(string.Format("DUT failed to send GoodCRC for BIST with {0}", sopType.DeclaredName()));
 
                     }
 
@@ -734,7 +734,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                 else
                 {
                     testObj.UpdateTestResult(TestResult.Failed);
-                    testObj.UpdateTestDesc(string.Format("Tester failed to send BIST with {0}", sopType));
+                    testObj.UpdateTestDesc(string.Format("Tester failed to send BIST with {0}", sopType.DeclaredName()));
                 }
 
             }

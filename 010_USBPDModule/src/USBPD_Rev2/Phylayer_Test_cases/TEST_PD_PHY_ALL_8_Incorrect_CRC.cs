@@ -680,9 +680,9 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                                 else if (isSup == SelectStatus.NotSupported)
                                                 {
                                                     pDTest.UpdateTestResult(TestResult.Fail);
-                                                    pDTest.UpdateTestDesc(string.Format("DUT responded for {0} message.", msg.ToString()));
+                                                    pDTest.UpdateTestDesc(string.Format("DUT responded for {0} message.", msg.DeclaredName()));
                                                 }
-                                                else { pDTest.UpdateTestResult(TestResult.NA); pDTest.UpdateTestDesc("Tester Could not send " + msg.ToString() + " message."); }
+                                                else { pDTest.UpdateTestResult(TestResult.NA); pDTest.UpdateTestDesc("Tester Could not send " + msg.DeclaredName() + " message."); }
 
                                             }
                                             else if (TesterMsg[temp2].msgType == MsgType.Vdm_Disc_ID)
@@ -702,16 +702,16 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                                 else if (isSup == SelectStatus.NotSupported)
                                                 {
                                                     pDTest.UpdateTestResult(TestResult.Fail);
-                                                    pDTest.UpdateTestDesc(string.Format("DUT responded for {0} message.", msg.ToString()));
+                                                    pDTest.UpdateTestDesc(string.Format("DUT responded for {0} message.", msg.DeclaredName()));
                                                 }
-                                                else { pDTest.UpdateTestResult(TestResult.NA); pDTest.UpdateTestDesc("Tester Could not send " + msg.ToString() + " message."); }    
+                                                else { pDTest.UpdateTestResult(TestResult.NA); pDTest.UpdateTestDesc("Tester Could not send " + msg.DeclaredName() + " message."); }    
                                             }
                                             else if (TesterMsg[temp2].m_MsgCategory == MsgCatagory.Controller)
                                             {
                                                 if(isSup == SelectStatus.Supported)
                                                 {
                                                     pDTest.UpdateTestResult(TestResult.Fail);
-                                                    pDTest.UpdateTestDesc(string.Format("DUT responded unexpected message {0} at protocol index: {1}", TesterMsg[temp2].msgType, TesterMsg[temp2].ActualGlobalIndex));
+                                                    pDTest.UpdateTestDesc(string.Format("DUT responded unexpected message {0} at protocol index: {1}", TesterMsg[temp2].msgType.DeclaredName(), TesterMsg[temp2].ActualGlobalIndex));
                                                 }
                                                 else if(isSup == SelectStatus.NotSupported)
                                                 {
@@ -761,7 +761,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                             }
 
                             else
-                            { pDTest.UpdateTestResult(TestResult.Fail); pDTest.UpdateTestDesc("DUT could not initiate GoodCRC for " + msg.ToString() + " message."); }
+                            { pDTest.UpdateTestResult(TestResult.Fail); pDTest.UpdateTestDesc("DUT could not initiate GoodCRC for " + msg.DeclaredName() + " message."); }
 
                             break;
                         }
@@ -770,7 +770,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                 if(!flag)
                 {
                     pDTest.UpdateTestResult(TestResult.NA);
-                    pDTest.UpdateTestDesc("Tester could not send " + msg.ToString() + " Message.");
+                    pDTest.UpdateTestDesc("Tester could not send " + msg.DeclaredName() + " Message.");
                 }
             }
 
@@ -860,11 +860,11 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                 // With NotSupported, as used for corrupted frames, a GoodCRC is a
                                 // Fail and its absence is a Pass.
                                 if (isSup == Status.Supported) pdtest.UpdateTestResult(TestResult.Pass);
-                                else if (isSup == Status.NotSupported) { pdtest.UpdateTestResult(TestResult.Fail); pdtest.UpdateTestDesc("DUT responded with GoodCRC for " + msg.ToString() + " Message"); }
+                                else if (isSup == Status.NotSupported) { pdtest.UpdateTestResult(TestResult.Fail); pdtest.UpdateTestDesc("DUT responded with GoodCRC for " + msg.DeclaredName() + " Message"); }
                             }
                             if (isResponse)
                             {
-                                if (isSup == Status.Supported) { pdtest.UpdateTestResult(TestResult.Fail); pdtest.UpdateTestDesc("DUT failed to respond with GoodCRC for " + msg.ToString() + " Message"); }
+                                if (isSup == Status.Supported) { pdtest.UpdateTestResult(TestResult.Fail); pdtest.UpdateTestDesc("DUT failed to respond with GoodCRC for " + msg.DeclaredName() + " Message"); }
                                 else if (isSup == Status.NotSupported) { pdtest.UpdateTestResult(TestResult.Pass);}
                             }
                             break;
@@ -875,7 +875,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                 if (!flag)
                 {
                     pdtest.UpdateTestResult(TestResult.NA);
-                    pdtest.UpdateTestDesc("Tester could not send " + msg.ToString() + " Message.");
+                    pdtest.UpdateTestDesc("Tester could not send " + msg.DeclaredName() + " Message.");
                 }
             }
             catch (Exception ex)
@@ -952,11 +952,11 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                             if (isGoodCRC)
                             {
                                 if (isSup == Status.Supported) pdtest.UpdateTestResult(TestResult.Pass);
-                                else if (isSup == Status.NotSupported) { pdtest.UpdateTestResult(TestResult.Fail); pdtest.UpdateTestDesc("DUT responded with GoodCRC for " + msg.ToString() + " Message"); }
+                                else if (isSup == Status.NotSupported) { pdtest.UpdateTestResult(TestResult.Fail); pdtest.UpdateTestDesc("DUT responded with GoodCRC for " + msg.DeclaredName() + " Message"); }
                             }
                             if (isResponse)
                             {
-                                if (isSup == Status.Supported) { pdtest.UpdateTestResult(TestResult.Fail); pdtest.UpdateTestDesc("DUT failed to respond with GoodCRC for " + msg.ToString() + " Message"); }
+                                if (isSup == Status.Supported) { pdtest.UpdateTestResult(TestResult.Fail); pdtest.UpdateTestDesc("DUT failed to respond with GoodCRC for " + msg.DeclaredName() + " Message"); }
                                 else if (isSup == Status.NotSupported) { pdtest.UpdateTestResult(TestResult.Pass); }
                             }
                             break;
@@ -966,7 +966,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                 if (!flag)
                 {
                     pdtest.UpdateTestResult(TestResult.NA);
-                    pdtest.UpdateTestDesc("Tester could not send " + msg.ToString() + " Message.");
+                    pdtest.UpdateTestDesc("Tester could not send " + msg.DeclaredName() + " Message.");
                 }
             }
             catch (Exception ex)
@@ -996,7 +996,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                 if (objPdMsgCheckId == null)
                 {
                     objTestCase.UpdateTestResult(TestResult.NA);
-                    objTestCase.UpdateTestDesc(string.Format("Check the {0} {1} assertion in the protocol trace", MsgTypeSec.Check_ID, checkID));
+                    objTestCase.UpdateTestDesc(string.Format("Check the {0} {1} assertion in the protocol trace", MsgTypeSec.Check_ID.DeclaredName(), checkID));
                 }
                 else
                 {
@@ -1009,7 +1009,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                     if (m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Count <= grupCmdStepActualMsgInd + 1)
                     {
                         objTestCase.UpdateTestResult(TestResult.NA);
-                        objTestCase.UpdateTestDesc(string.Format("Check the packets after the {0} {1} assertion in the protocol trace", MsgTypeSec.Check_ID, checkID));
+                        objTestCase.UpdateTestDesc(string.Format("Check the packets after the {0} {1} assertion in the protocol trace", MsgTypeSec.Check_ID.DeclaredName(), checkID));
                     }
                     else
                     {

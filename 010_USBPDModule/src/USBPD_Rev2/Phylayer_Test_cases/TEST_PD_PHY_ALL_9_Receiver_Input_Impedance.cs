@@ -951,7 +951,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                     if (lspdmsgcm.msgTypeSec == MsgTypeSec.LSPDCM_Disable)
                         CCLineLeft = LSADC_Channel.CC_Line_Left;
                 }
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLog, "CCLine :" + CCLineLeft.ToString());
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLog, "CCLine :" + CCLineLeft.DeclaredName());
                 double strTime = pdbistsgoodrCRC.dStopTime;
                 // Without VCONN or VBUS, the sample is taken 0.1 s after the GoodCRC ends instead
                 // of at its end. This lets the line settle with the supply removed.
@@ -983,7 +983,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                         objtestCase.UpdateTestResult(TestResult.Fail);
                     }
                 }
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLog, string.Format("adchcnl {0} , checktime {1}", CCLineLeft, strTime.ToString("0.#####")));
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLog, string.Format("adchcnl {0} , checktime {1}", CCLineLeft.DeclaredName(), strTime.ToString("0.#####")));
             }
             catch (Exception ex)
             { FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "ValidateCCLineVoltageAfterBist()->" + ex); }
@@ -1004,7 +1004,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                     if (lspdmsgcm.msgTypeSec == MsgTypeSec.LSPDCM_Disable)
                         CCLineLeft = LSADC_Channel.CC_Line_Left;
                 }
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLog, "CCLine :" + CCLineLeft.ToString());
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLog, "CCLine :" + CCLineLeft.DeclaredName());
                 double strTime = pdbistsgoodrCRC.dStopTime;
                 if (WithoutVConn)
                 {
@@ -1033,7 +1033,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                 {
                     objtestCase.UpdateTestResult(objtestCase2.TestResult);
                 }
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLog, string.Format("adchcnl {0} , checktime {1}", CCLineLeft, strTime.ToString("0.#####")));
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLog, string.Format("adchcnl {0} , checktime {1}", CCLineLeft.DeclaredName(), strTime.ToString("0.#####")));
 
             }
             catch (Exception ex)

@@ -438,13 +438,13 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             // current element. Otherwise the result is Pass with no description.
                             if (curElement != null)
                             {
-                                objTestCase.UpdateTestDesc(string.Format("Load set to {0}A: [{1}] Vbus voltage before load {2}: {3}V , Limit:[{4}V - {5}V] at Protocol index : {6}. Measurement after timestamp : {7}]", curElement.DecValue, TestResult.Pass, resTxt, averageVBusMeasurement, dMinLimit, dMaxLimit, accMsg.ActualGlobalIndex, ModuleHelper.FormatTime(accMsg.dStartTime, Units.Seconds)));
+                                objTestCase.UpdateTestDesc(string.Format("Load set to {0}A: [{1}] Vbus voltage before load {2}: {3}V , Limit:[{4}V - {5}V] at Protocol index : {6}. Measurement after timestamp : {7}]", curElement.DecValue, TestResult.Pass.DeclaredName(), resTxt, averageVBusMeasurement, dMinLimit, dMaxLimit, accMsg.ActualGlobalIndex, ModuleHelper.FormatTime(accMsg.dStartTime, Units.Seconds)));
                             }
                         }
                     }
                     else
                     {
-                        objTestCase.UpdateTestDesc(string.Format("[FAIL] DUT failed to send GoodCRC to {0} message at protocol index {1}", readyMsg.msgType, readyMsg.ActualGlobalIndex));
+                        objTestCase.UpdateTestDesc(string.Format("[FAIL] DUT failed to send GoodCRC to {0} message at protocol index {1}", readyMsg.msgType.DeclaredName(), readyMsg.ActualGlobalIndex));
                         objTestCase.UpdateTestResult(TestResult.Fail);
 
                     }
@@ -679,7 +679,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 Status? hasInvariantPDO = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.Has_Invariant_PDOs);
                 if (hasInvariantPDO == null)
                 {
-                    ObjHasInvariantCheck.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Has_Invariant_PDOs));
+                    ObjHasInvariantCheck.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Has_Invariant_PDOs.DeclaredName()));
                     ObjHasInvariantCheck.UpdateTestResult(TestResult.Fail);
                     return false;
                 }
@@ -722,7 +722,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             {
                                 val = false;
                                 ObjHasInvariantCheck.UpdateTestResult(TestResult.DUT_Fail);
-                                ObjHasInvariantCheck.UpdateTestDesc(string.Format("Mismatch in {0}", PDOEnum.Request_InvariantPDO) + string.Format(" Expected: 1 and obtained: {0} at the protocol index {1}", invariantPdo.ParamValue, reqMsg.ActualGlobalIndex));
+                                ObjHasInvariantCheck.UpdateTestDesc(string.Format("Mismatch in {0}", PDOEnum.Request_InvariantPDO.DeclaredName()) + string.Format(" Expected: 1 and obtained: {0} at the protocol index {1}", invariantPdo.ParamValue, reqMsg.ActualGlobalIndex));
                             }
                             else
                             {
@@ -738,14 +738,14 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             // result is Fail while the return value is true.
                             val = true;
                             ObjHasInvariantCheck.UpdateTestResult(TestResult.Fail);
-                            ObjHasInvariantCheck.UpdateTestDesc(string.Format("VIF field Has_Invariant_PDOs {0} and {1} comparison with the VIF status {2} ", hasInvariantPDO, MsgType.SourceCaps, istrue));
+                            ObjHasInvariantCheck.UpdateTestDesc(string.Format("VIF field Has_Invariant_PDOs {0} and {1} comparison with the VIF status {2} ", hasInvariantPDO?.DeclaredName(), MsgType.SourceCaps.DeclaredName(), istrue));
 
                         }
                     }
                 }
                 else
                 {
-                    ObjHasInvariantCheck.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SourceCaps));
+                    ObjHasInvariantCheck.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SourceCaps.DeclaredName()));
                     ObjHasInvariantCheck.UpdateTestResult(TestResult.Fail);
                 }
             }
@@ -794,13 +794,13 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         }
                         else
                         {
-                            ObjHasInvariantCheck.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest));
+                            ObjHasInvariantCheck.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest.DeclaredName()));
                             ObjHasInvariantCheck.UpdateTestResult(TestResult.DUT_Fail);
                         }
                     }
                     else
                     {
-                        ObjHasInvariantCheck.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest));
+                        ObjHasInvariantCheck.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest.DeclaredName()));
                         ObjHasInvariantCheck.UpdateTestResult(TestResult.DUT_Fail);
                     }
                 }
@@ -836,7 +836,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                 acceptMsg = expResp;
                                 retTrue = true;
                                 objTestResult.UpdateTestResult(TestResult.Pass);
-                                objTestResult.UpdateTestDesc(string.Format("DUT responded with {0} at the protocol index {1}", MsgType.Accept, expResp.ActualGlobalIndex));
+                                objTestResult.UpdateTestDesc(string.Format("DUT responded with {0} at the protocol index {1}", MsgType.Accept.DeclaredName(), expResp.ActualGlobalIndex));
                             }
                             else
                             {
@@ -845,14 +845,14 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                 if (waitRetryMsg != null && isIgnoreAMSName == false && waitRetryMsg.msgType == MsgType.Accept)
                                 {
                                     objTestResult.UpdateTestResult(TestResult.Pass);
-                                    objTestResult.UpdateTestDesc(string.Format("DUT Responds with {0} within {1} Retry count", waitRetryMsg.msgType, PDSpecLimits.nCtsWaitCount));
+                                    objTestResult.UpdateTestDesc(string.Format("DUT Responds with {0} within {1} Retry count", waitRetryMsg.msgType.DeclaredName(), PDSpecLimits.nCtsWaitCount));
                                     acceptMsg = waitRetryMsg;
                                     retTrue = true;
                                 }
                                 else
                                 {
                                     objTestResult.UpdateTestResult(TestResult.Fail);
-                                    objTestResult.UpdateTestDesc(string.Format("DUT Responds with {0} after {1} Retry count", MsgType.Source_WAIT, PDSpecLimits.nCtsWaitCount));
+                                    objTestResult.UpdateTestDesc(string.Format("DUT Responds with {0} after {1} Retry count", MsgType.Source_WAIT.DeclaredName(), PDSpecLimits.nCtsWaitCount));
                                 }
 
                             }
@@ -860,21 +860,21 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         else
                         {
                             objTestResult.UpdateTestResult(TestResult.Fail);
-                            objTestResult.UpdateTestDesc(string.Format("DUT responded with {0} at the protocol index {1}", expResp.msgType, expResp.ActualGlobalIndex));
+                            objTestResult.UpdateTestDesc(string.Format("DUT responded with {0} at the protocol index {1}", expResp.msgType.DeclaredName(), expResp.ActualGlobalIndex));
                         }
 
                     }
                     else
                     {
                         objTestResult.UpdateTestResult(TestResult.Fail);
-                        objTestResult.UpdateTestDesc(string.Format("Check the response message for the {0} in the AMS sequence {1}", MsgType.SinkRequest, ReqAMS.AmsIndex));
+                        objTestResult.UpdateTestDesc(string.Format("Check the response message for the {0} in the AMS sequence {1}", MsgType.SinkRequest.DeclaredName(), ReqAMS.AmsIndex));
                     }
 
                 }
                 else
                 {
                     objTestResult.UpdateTestResult(TestResult.Fail);
-                    objTestResult.UpdateTestDesc(string.Format("Check the response message for the {0} in the AMS sequence {1}", MsgType.SinkRequest, ReqAMS.AmsIndex));
+                    objTestResult.UpdateTestDesc(string.Format("Check the response message for the {0} in the AMS sequence {1}", MsgType.SinkRequest.DeclaredName(), ReqAMS.AmsIndex));
                 }
             }
             catch (Exception ex)
@@ -903,16 +903,16 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 Status? hasInvariantPDO = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.Has_Invariant_PDOs);
                 if (hasInvariantPDO == null)
                 {
-                    objTestCaseAccept.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Has_Invariant_PDOs));
+                    objTestCaseAccept.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Has_Invariant_PDOs.DeclaredName()));
                     objTestCaseAccept.UpdateTestResult(TestResult.Fail);
 
-                    objTestCasePSRdy.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Has_Invariant_PDOs));
+                    objTestCasePSRdy.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Has_Invariant_PDOs.DeclaredName()));
                     objTestCasePSRdy.UpdateTestResult(TestResult.Fail);
 
-                    objTestCaseSourceCheck.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Has_Invariant_PDOs));
+                    objTestCaseSourceCheck.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Has_Invariant_PDOs.DeclaredName()));
                     objTestCaseSourceCheck.UpdateTestResult(TestResult.Fail);
 
-                    objTestCasetPSTransition.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Has_Invariant_PDOs));
+                    objTestCasetPSTransition.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Has_Invariant_PDOs.DeclaredName()));
                     objTestCasetPSTransition.UpdateTestResult(TestResult.Fail);
 
                     objNoSrcCheck.UpdateTestResult(TestResult.Fail);
@@ -970,7 +970,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                         if (invariantPdo.ParamValue != 1)
                                         {
                                             objTestCaseAccept.UpdateTestResult(TestResult.DUT_Fail);
-                                            objTestCaseAccept.UpdateTestDesc(string.Format("Mismatch in {0}", PDOEnum.Request_InvariantPDO) + string.Format(" Expected: 1 and obtained: {0} at the protocol index {1}", invariantPdo.ParamValue, reqMsg.ActualGlobalIndex));
+                                            objTestCaseAccept.UpdateTestDesc(string.Format("Mismatch in {0}", PDOEnum.Request_InvariantPDO.DeclaredName()) + string.Format(" Expected: 1 and obtained: {0} at the protocol index {1}", invariantPdo.ParamValue, reqMsg.ActualGlobalIndex));
 
                                             objTestCasePSRdy.UpdateTestDesc(objTestCaseAccept.TestDesc);
                                             objTestCasePSRdy.UpdateTestResult(objTestCaseAccept.TestResult);
@@ -1093,9 +1093,9 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                                         if (invariantPdoReq.ParamValue != 1)
                                                                         {
                                                                             objTestCaseSourceCheck.UpdateTestResult(TestResult.DUT_Fail);
-                                                                            objTestCaseSourceCheck.UpdateTestDesc(String.Format("Mismatch in {0} Expected: 1 and obtained: {1}", PDOEnum.Request_InvariantPDO, invariantPdoReq.ParamValue));
+                                                                            objTestCaseSourceCheck.UpdateTestDesc(String.Format("Mismatch in {0} Expected: 1 and obtained: {1}", PDOEnum.Request_InvariantPDO.DeclaredName(), invariantPdoReq.ParamValue));
                                                                             objTestCasetPSTransition.UpdateTestResult(TestResult.DUT_Fail);
-                                                                            objTestCasetPSTransition.UpdateTestDesc(String.Format("Mismatch in {0} Expected: 1 and obtained: {1}", PDOEnum.Request_InvariantPDO, invariantPdoReq.ParamValue));
+                                                                            objTestCasetPSTransition.UpdateTestDesc(String.Format("Mismatch in {0} Expected: 1 and obtained: {1}", PDOEnum.Request_InvariantPDO.DeclaredName(), invariantPdoReq.ParamValue));
                                                                         }
                                                                         else
                                                                         {
@@ -1124,7 +1124,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
                                                                                     val = ValidateCheck1_Check2(objNoSrcCheck, specRev, objCurentIterationDetail, sourceCapMsg, sinkCapExtMsg);
                                                                                     objTestCaseSourceCheck.UpdateTestResult(TestResult.Fail);
-                                                                                    objTestCaseSourceCheck.UpdateTestDesc(string.Format("DUT failed to send the matching {0} within 2s with the VIF", MsgType.SourceCaps));
+                                                                                    objTestCaseSourceCheck.UpdateTestDesc(string.Format("DUT failed to send the matching {0} within 2s with the VIF", MsgType.SourceCaps.DeclaredName()));
                                                                                     objTestCasetPSTransition.UpdateTestResult(TestResult.Fail);
 
                                                                                 }
@@ -1177,7 +1177,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                 else
                                                 {
                                                     objTestCaseSourceCheck.UpdateTestResult(TestResult.Fail);
-                                                    objTestCaseSourceCheck.UpdateTestDesc(string.Format("DUT failed to send the {0} within 2s", MsgType.SourceCaps));
+                                                    objTestCaseSourceCheck.UpdateTestDesc(string.Format("DUT failed to send the {0} within 2s", MsgType.SourceCaps.DeclaredName()));
                                                     objTestCasetPSTransition.UpdateTestResult(TestResult.Fail);
                                                     val = false;
                                                 }
@@ -1185,7 +1185,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                             else
                                             {
                                                 objTestCaseSourceCheck.UpdateTestResult(TestResult.Fail);
-                                                objTestCaseSourceCheck.UpdateTestDesc(string.Format("DUT failed to send the {0} within 2s", MsgType.SourceCaps));
+                                                objTestCaseSourceCheck.UpdateTestDesc(string.Format("DUT failed to send the {0} within 2s", MsgType.SourceCaps.DeclaredName()));
                                                 objTestCasetPSTransition.UpdateTestResult(TestResult.Fail);
                                                 val = false;
                                             }
@@ -1194,17 +1194,17 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                     }
                                     else
                                     {
-                                        objTestCaseAccept.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest));
+                                        objTestCaseAccept.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest.DeclaredName()));
                                         objTestCaseAccept.UpdateTestResult(TestResult.DUT_Fail);
-                                        objTestCasePSRdy.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest));
+                                        objTestCasePSRdy.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest.DeclaredName()));
                                         objTestCasePSRdy.UpdateTestResult(TestResult.DUT_Fail);
                                     }
                                 }
                                 else
                                 {
-                                    objTestCaseAccept.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest));
+                                    objTestCaseAccept.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest.DeclaredName()));
                                     objTestCaseAccept.UpdateTestResult(TestResult.DUT_Fail);
-                                    objTestCasePSRdy.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest));
+                                    objTestCasePSRdy.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest.DeclaredName()));
                                     objTestCasePSRdy.UpdateTestResult(TestResult.DUT_Fail);
 
                                 }
@@ -1222,7 +1222,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         {
                             val = true;
                             objTestCaseAccept.UpdateTestResult(TestResult.Fail);
-                            objTestCaseAccept.UpdateTestDesc(string.Format("VIF field Has_Invariant_PDOs {0} and {1} comparison with the VIF status {2} ", hasInvariantPDO, MsgType.SourceCaps, verifiedSrcCap));
+                            objTestCaseAccept.UpdateTestDesc(string.Format("VIF field Has_Invariant_PDOs {0} and {1} comparison with the VIF status {2} ", hasInvariantPDO?.DeclaredName(), MsgType.SourceCaps.DeclaredName(), verifiedSrcCap));
 
                             objTestCasePSRdy.UpdateTestResult(TestResult.Fail);
                             objTestCaseSourceCheck.UpdateTestResult(TestResult.Fail);
@@ -1233,19 +1233,19 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 }
                 else
                 {
-                    objTestCaseAccept.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SourceCaps));
+                    objTestCaseAccept.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SourceCaps.DeclaredName()));
                     objTestCaseAccept.UpdateTestResult(TestResult.Fail);
 
-                    objTestCasePSRdy.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SourceCaps));
+                    objTestCasePSRdy.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SourceCaps.DeclaredName()));
                     objTestCasePSRdy.UpdateTestResult(TestResult.Fail);
 
-                    objTestCaseSourceCheck.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SourceCaps));
+                    objTestCaseSourceCheck.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SourceCaps.DeclaredName()));
                     objTestCaseSourceCheck.UpdateTestResult(TestResult.Fail);
 
-                    objTestCasetPSTransition.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SourceCaps));
+                    objTestCasetPSTransition.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SourceCaps.DeclaredName()));
                     objTestCasetPSTransition.UpdateTestResult(TestResult.Fail);
 
-                    objNoSrcCheck.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SourceCaps));
+                    objNoSrcCheck.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SourceCaps.DeclaredName()));
                     objNoSrcCheck.UpdateTestResult(TestResult.Fail);
                 }
 
@@ -1288,7 +1288,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 }
                 else
                 {
-                    objTestCase1.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Has_Invariant_PDOs));
+                    objTestCase1.UpdateTestDesc(string.Format("{0} VIF Field is missing", USB_PD_Module_C2_Enums.Has_Invariant_PDOs.DeclaredName()));
                     objTestCase1.UpdateTestResult(TestResult.Fail);
                     objTestCase2.UpdateTestResult(TestResult.Fail);
                     objTestCase3.UpdateTestResult(TestResult.Fail);
@@ -1452,14 +1452,14 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         }
                         else
                         {
-                            objTestCase1.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.SinkRequest));
+                            objTestCase1.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.SinkRequest.DeclaredName()));
                             objTestCase1.UpdateTestResult(TestResult.DUT_Fail);
                         }
                     }
                 }
                 else
                 {
-                    objTestCase1.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.SinkRequest));
+                    objTestCase1.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.SinkRequest.DeclaredName()));
                     objTestCase1.UpdateTestResult(TestResult.DUT_Fail);
                 }
             }
@@ -1489,7 +1489,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         }
                         else
                         {
-                            objTestCase1.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.SinkRequest));
+                            objTestCase1.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.SinkRequest.DeclaredName()));
                             objTestCase1.UpdateTestResult(TestResult.DUT_Fail);
                             objTestCase2.UpdateTestResult(TestResult.DUT_Fail);
                         }
@@ -1499,7 +1499,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 }
                 else
                 {
-                    objTestCase1.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.SinkRequest));
+                    objTestCase1.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.SinkRequest.DeclaredName()));
                     objTestCase1.UpdateTestResult(TestResult.DUT_Fail);
                     objTestCase2.UpdateTestResult(TestResult.DUT_Fail);
                 }
@@ -1536,26 +1536,26 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                 else
                                 {
                                     pDTestResult.UpdateTestResult(TestResult.DUT_Fail);
-                                    pDTestResult.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest));
+                                    pDTestResult.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest.DeclaredName()));
                                 }
                             }
                             else
                             {
                                 pDTestResult.UpdateTestResult(TestResult.DUT_Fail);
-                                pDTestResult.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest));
+                                pDTestResult.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest.DeclaredName()));
                             }
 
                         }
                         else
                         {
                             pDTestResult.UpdateTestResult(TestResult.DUT_Fail);
-                            pDTestResult.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest));
+                            pDTestResult.UpdateTestDesc(String.Format("Check the {0} message in the capture and confirm the failure", MsgType.SinkRequest.DeclaredName()));
                         }
                     }
                     else
                     {
                         pDTestResult.UpdateTestResult(TestResult.DUT_Fail);
-                        pDTestResult.UpdateTestDesc(String.Format("Check the {0} AMS in the capture and confirm the failure", AMSName.Source_Capabilities));
+                        pDTestResult.UpdateTestDesc(String.Format("Check the {0} AMS in the capture and confirm the failure", AMSName.Source_Capabilities.DeclaredName()));
                     }
                 }
 
@@ -1605,7 +1605,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                 }
                                 else
                                 {
-                                    objTestCase2.UpdateTestDesc(string.Format("DUT did not respond with {0} for {1} message at protocol index {2}", MsgType.PS_RDY, waitRetryMsg.msgType, accRespMsg.ActualGlobalIndex));
+                                    objTestCase2.UpdateTestDesc(string.Format("DUT did not respond with {0} for {1} message at protocol index {2}", MsgType.PS_RDY.DeclaredName(), waitRetryMsg.msgType.DeclaredName(), accRespMsg.ActualGlobalIndex));
                                     objTestCase2.UpdateTestResult(TestResult.Fail);
 
                                 }
@@ -1614,7 +1614,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             else
                             {
                                 objTestCase1.UpdateTestResult(TestResult.Fail);
-                                objTestCase1.UpdateTestDesc(string.Format("Check the AMS for the {0} at the protocol index {1}", waitRetryMsg.msgType, waitRetryMsg.ActualGlobalIndex));
+                                objTestCase1.UpdateTestDesc(string.Format("Check the AMS for the {0} at the protocol index {1}", waitRetryMsg.msgType.DeclaredName(), waitRetryMsg.ActualGlobalIndex));
 
                                 objTestCase2.UpdateTestResult(TestResult.Fail);
 
@@ -1623,7 +1623,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         else
                         {
                             objTestCase1.UpdateTestResult(TestResult.Fail);
-                            objTestCase1.UpdateTestDesc(string.Format("DUT failed to responds with {0} within {1} Retries", MsgType.Accept, PDSpecLimits.nCtsWaitCount));
+                            objTestCase1.UpdateTestDesc(string.Format("DUT failed to responds with {0} within {1} Retries", MsgType.Accept.DeclaredName(), PDSpecLimits.nCtsWaitCount));
 
                             objTestCase2.UpdateTestResult(TestResult.Fail);
                         }
@@ -1742,7 +1742,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         }
                         else
                         {
-                            objTestCase1.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.SinkRequest));
+                            objTestCase1.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.SinkRequest.DeclaredName()));
                             objTestCase1.UpdateTestResult(TestResult.DUT_Fail);
                             objTestCase2.UpdateTestResult(TestResult.DUT_Fail);
                             objTestCase3.UpdateTestResult(TestResult.DUT_Fail);
@@ -1752,7 +1752,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 }
                 else
                 {
-                    objTestCase1.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.SinkRequest));
+                    objTestCase1.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.SinkRequest.DeclaredName()));
                     objTestCase1.UpdateTestResult(TestResult.DUT_Fail);
                     objTestCase2.UpdateTestResult(TestResult.DUT_Fail);
                     objTestCase3.UpdateTestResult(TestResult.DUT_Fail);
@@ -1782,7 +1782,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 if (dTimeDif < 2)
                 {
                     objTestCase.UpdateTestResult(TestResult.Pass);
-                    objTestCase.UpdateTestDesc(string.Format("DUT sent {0} within {1}s", srcCapMessage.msgType, 2));
+                    objTestCase.UpdateTestDesc(string.Format("DUT sent {0} within {1}s", srcCapMessage.msgType.DeclaredName(), 2));
                     result = true;
                 }
                 else
@@ -1790,7 +1790,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     if (updateFailTestResult)
                     {
                         objTestCase.UpdateTestResult(TestResult.Fail);
-                        objTestCase.UpdateTestDesc(string.Format("DUT failed to send {0} within {1}s", srcCapMessage.msgType, 2));
+                        objTestCase.UpdateTestDesc(string.Format("DUT failed to send {0} within {1}s", srcCapMessage.msgType.DeclaredName(), 2));
                     }
 
 
@@ -1903,7 +1903,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 else
                 {
                     objTestCase1.UpdateTestResult(TestResult.Fail);
-                    objTestCase1.UpdateTestDesc(string.Format("DUT did not respond with {0} for {1} message at protocol index {2}", MsgType.PS_RDY, RespMsg.msgType, RespMsg.ActualGlobalIndex));
+                    objTestCase1.UpdateTestDesc(string.Format("DUT did not respond with {0} for {1} message at protocol index {2}", MsgType.PS_RDY.DeclaredName(), RespMsg.msgType.DeclaredName(), RespMsg.ActualGlobalIndex));
                 }
             }
             catch (Exception ex)
@@ -2234,7 +2234,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
                 AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.PowerMeasurement, string.Format("UUT GoodCRC(Accept Respond) message stop time:{0},voltage:{1}V,After tolerance Current:{2}A and protocol index :{3}.", uutGoodCRCPdMsg.dStopTime, vBusMeasurement, iBusMeasurement, uutGoodCRCPdMsg.ActualGlobalIndex));
                 objTestResult.UpdateTestResult(pBusMeasurement > PDSpecLimits.pSnkSusp_mW ? TestResult.Fail : TestResult.Pass);
-                objTestResult.UpdateTestDesc(string.Format("{0} is drawing power {1} mW and limit is {2} mW.", OriginType.UUT, Math.Round(pBusMeasurement, 5), PDSpecLimits.pSnkSusp_mW));
+                objTestResult.UpdateTestDesc(string.Format("{0} is drawing power {1} mW and limit is {2} mW.", OriginType.UUT.DeclaredName(), Math.Round(pBusMeasurement, 5), PDSpecLimits.pSnkSusp_mW));
 
 
             }
@@ -2280,7 +2280,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                     }
                                     else
                                     {
-                                        Assertion.UpdateTestDesc(string.Format("{0} failed to respond with {1} message at protocol index {2}.", OriginType.UUT, MsgType.Source_Info, respSrcInfo));
+                                        Assertion.UpdateTestDesc(string.Format("{0} failed to respond with {1} message at protocol index {2}.", OriginType.UUT.DeclaredName(), MsgType.Source_Info.DeclaredName(), respSrcInfo));
                                         Assertion.UpdateTestResult(TestResult.Fail);
                                         // With a Source Capabilities present, the return value is
                                         // left as set by the caller flow, even though the result
@@ -2307,7 +2307,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     }
                     else
                     {
-                        Assertion.UpdateTestDesc(string.Format("Tester failed to send {0}", MsgType.Get_Source_Info));
+                        Assertion.UpdateTestDesc(string.Format("Tester failed to send {0}", MsgType.Get_Source_Info.DeclaredName()));
                         Assertion.UpdateTestResult(TestResult.DUT_Fail);
                     }
                 }
@@ -2343,7 +2343,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     if (call1.ParamValue != call2.ParamValue)
                     {
                         Assertion_4_5.UpdateTestResult(TestResult.Fail);
-                        Assertion_4_5.UpdateTestDesc(string.Format("In SIDO1, B15…8 {0} is not equal to B7…0 {1}.", call1.PdoType, call2.PdoType));
+                        Assertion_4_5.UpdateTestDesc(string.Format("In SIDO1, B15…8 {0} is not equal to B7…0 {1}.", call1.PdoType.DeclaredName(), call2.PdoType.DeclaredName()));
                     }
                     else
                     {
@@ -2374,15 +2374,15 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         if (maxPdp < ValPowLolim.DecValue)
                         {
                             Assertion_4_5.UpdateTestResult(TestResult.Fail);
-                            Assertion_4_5.UpdateTestDesc(string.Format("PDP of the Source Capabilities is less than SIDO2 B8…0 {0}", ValPowLolim.PdoType));
+                            Assertion_4_5.UpdateTestDesc(string.Format("PDP of the Source Capabilities is less than SIDO2 B8…0 {0}", ValPowLolim.PdoType.DeclaredName()));
                         }
                         else
                         {
                             Assertion_4_5.UpdateTestResult(TestResult.Pass);
-                            Assertion_4_5.UpdateTestDesc(string.Format("PDP of the Source Capabilities is greater or equal to SIDO2 B8…0 {0}", ValPowLolim.PdoType));
+                            Assertion_4_5.UpdateTestDesc(string.Format("PDP of the Source Capabilities is greater or equal to SIDO2 B8…0 {0}", ValPowLolim.PdoType.DeclaredName()));
                         }
                     }
-                    else { Assertion_4_5.UpdateTestResult(TestResult.Fail); Assertion_4_5.UpdateTestDesc(string.Format("Number of Data objects in {0} message is not set to 2", MsgType.Source_Info)); }
+                    else { Assertion_4_5.UpdateTestResult(TestResult.Fail); Assertion_4_5.UpdateTestDesc(string.Format("Number of Data objects in {0} message is not set to 2", MsgType.Source_Info.DeclaredName())); }
 
 
 

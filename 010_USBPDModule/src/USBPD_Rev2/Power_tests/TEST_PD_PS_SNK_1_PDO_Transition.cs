@@ -250,7 +250,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     // Incomplete and reports the PDO count.
                     blnFlag = false;
                     ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Incomplete);
-                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"This {ModuleHelper.DUTType} DUT type PDO count is {lstTesterPwrprofiles.Count}.");
+                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"This {ModuleHelper.DUTType.DeclaredName()} DUT type PDO count is {lstTesterPwrprofiles.Count}.");
                 }
             }
             catch (Exception ex)
@@ -316,7 +316,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 else
                 {
                     ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Skip);
-                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"This {ModuleHelper.DUTType} DUT type is not applicable for sink test case.");
+                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"This {ModuleHelper.DUTType.DeclaredName()} DUT type is not applicable for sink test case.");
                 }
             }
             catch (Exception ex)
@@ -414,7 +414,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     // none the sink did not answer, and the dependent checks are never run.
                     if (getSinkCapAMS.ExpAMS.AmsElement.Count <= 1)
                     {
-                        revTestResult.UpdateTestDesc($"{OriginType.UUT} failed to respond Get_Sink_Cap message");
+                        revTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond Get_Sink_Cap message");
                         revTestResult.UpdateTestResult(TestResult.Failed);
                     }
                     else
@@ -424,7 +424,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         if (sinkCapPdMsg != null && sinkCapPdMsg.msgType == MsgType.Sink_Cap && !sinkCapPdMsg.IsTesterMsg)
                         {
                             valOneTestResult.MapPacketDetails(sinkCapPdMsg);
-                            valOneTestResult.UpdateTestDesc($"{OriginType.UUT} successfully respond to {MsgType.Get_Sink_Cap} message at protocol index {sinkCapPdMsg.ActualGlobalIndex}.");
+                            valOneTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} successfully respond to {MsgType.Get_Sink_Cap.DeclaredName()} message at protocol index {sinkCapPdMsg.ActualGlobalIndex}.");
                             valOneTestResult.UpdateTestResult(TestResult.Passed);
 
                             // The order of these checks matters. Sink_Cap_Extended and EPR entry
@@ -437,7 +437,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         else
                         {
                             valOneTestResult.UpdateTestResult(TestResult.Failed);
-                            valOneTestResult.UpdateTestDesc($"{OriginType.UUT} failed to respond Get_Sink_Cap message.");
+                            valOneTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond Get_Sink_Cap message.");
                         }
                     }
                 }
@@ -477,7 +477,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
             AtomicMessageSequence curAMS = m_ObjPD2Helper.FindAMSForCheckID(valTwoTestResult, checkId, currentIterationDetails, out _, out _, AMSName.PowerNegotiationAMS);
             if (curAMS == null)
             {
-                valTwoTestResult.UpdateTestDesc($"{OriginType.Tester} failed to send SourceCap message");
+                valTwoTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send SourceCap message");
                 valTwoTestResult.UpdateTestResult(TestResult.Incomplete);
                 return;
             }
@@ -486,7 +486,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
             // element means the sink did not answer.
             if (curAMS.ExpAMS.AmsElement.Count <= 1)
             {
-                valTwoTestResult.UpdateTestDesc($"{OriginType.UUT} failed to respond Source_Cap message.");
+                valTwoTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond Source_Cap message.");
                 valTwoTestResult.UpdateTestResult(TestResult.Failed);
                 return;
             }
@@ -495,7 +495,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
             PDMessage srcCapPdMsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(srcCapIndex);
             if (srcCapPdMsg == null || srcCapPdMsg.msgType != MsgType.Source_Cap || !srcCapPdMsg.IsTesterMsg)
             {
-                valTwoTestResult.UpdateTestDesc($"{OriginType.Tester} failed to send {MsgType.Source_Cap} message");
+                valTwoTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send {MsgType.Source_Cap.DeclaredName()} message");
                 valTwoTestResult.UpdateTestResult(TestResult.Incomplete);
                 return;
             }
@@ -504,20 +504,20 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
             PDMessage reqPdMsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(reqIndex);
             if (reqPdMsg == null || reqPdMsg.msgType != MsgType.Request || reqPdMsg.IsTesterMsg)
             {
-                valTwoTestResult.UpdateTestDesc($"{OriginType.UUT} failed to respond {MsgType.Source_Cap} message at AMS index {curAMS.AmsIndex}.");
+                valTwoTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond {MsgType.Source_Cap.DeclaredName()} message at AMS index {curAMS.AmsIndex}.");
                 valTwoTestResult.UpdateTestResult(TestResult.Failed);
                 return;
             }
 
             valTwoTestResult.MapPacketDetails(reqPdMsg);
-            valTwoTestResult.UpdateTestDesc($"{OriginType.UUT} successfully respond to {MsgType.Source_Cap} message at protocol index {reqPdMsg.ActualGlobalIndex}.");
+            valTwoTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} successfully respond to {MsgType.Source_Cap.DeclaredName()} message at protocol index {reqPdMsg.ActualGlobalIndex}.");
             valTwoTestResult.UpdateTestResult(TestResult.Passed);
 
             // Fewer than three elements means no Accept followed the Request. The result stays
             // Incomplete, since the tester side is missing, after being marked Passed above.
             if (curAMS.ExpAMS.AmsElement.Count < 3)
             {
-                valTwoTestResult.UpdateTestDesc($"{OriginType.Tester} failed to send Accept message");
+                valTwoTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send Accept message");
                 valTwoTestResult.UpdateTestResult(TestResult.Incomplete);
                 return;
             }
@@ -553,7 +553,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
             PDMessage acceptPdMsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(acceptPktIndex);
             if (acceptPdMsg == null || acceptPdMsg.msgType != MsgType.Accept || !acceptPdMsg.IsTesterMsg)
             {
-                valTwoTestResult.UpdateTestDesc($"{OriginType.Tester} failed to send Accept message");
+                valTwoTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send Accept message");
                 valTwoTestResult.UpdateTestResult(TestResult.Incomplete);
                 return;
             }
@@ -587,7 +587,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
             PDMessage uutGoodCRCPdMsg = PDStateMachine.VerifyGoodCRCresponse(m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList, MsgType.Accept, acceptPdMsg.ActualGlobalIndex, true, out _, out _);
             if (uutGoodCRCPdMsg == null || uutGoodCRCPdMsg.msgType != MsgType.GoodCRC || uutGoodCRCPdMsg.IsTesterMsg)
             {
-                valTwoTestResult.UpdateTestDesc($"{OriginType.UUT} failed to send GoodCRC to Accept message");
+                valTwoTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to send GoodCRC to Accept message");
                 valTwoTestResult.UpdateTestResult(TestResult.Failed);
                 return;
             }
@@ -624,7 +624,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 {
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Compliance, $"PS.SNK.1 PSRDY message stop time:{psRdyPdMsg.dStopTime},voltage:{vBUSVoltage},Current:{dObtainCrnt}");
                     valTestResult.UpdateTestResult(TestResult.Failed);
-                    valTestResult.UpdateTestDesc($"{OriginType.UUT} is drawing current more than current PDO.The obtained current {dObtainCrnt.ToString("#0.######")}A.Protocol index #{psRdyPdMsg.ActualGlobalIndex}");
+                    valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is drawing current more than current PDO.The obtained current {dObtainCrnt.ToString("#0.######")}A.Protocol index #{psRdyPdMsg.ActualGlobalIndex}");
                 }
                 else
                 {
@@ -638,7 +638,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 {
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Compliance, $"PS.SNK.1 PSRDY message stop time:{psRdyPdMsg.dStopTime},voltage:{vBUSVoltage},Current:{dObtainCrnt}");
                     valTestResult.UpdateTestResult(TestResult.Failed);
-                    valTestResult.UpdateTestDesc($"{OriginType.UUT} is drawing current more than current PDO.The obtained current {dObtainCrnt.ToString("#0.######")}A.Protocol index #{psRdyPdMsg.ActualGlobalIndex}");
+                    valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is drawing current more than current PDO.The obtained current {dObtainCrnt.ToString("#0.######")}A.Protocol index #{psRdyPdMsg.ActualGlobalIndex}");
                 }
                 else
                 {
@@ -712,9 +712,9 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
         {
             try
             {
-                valOneTestResult = new TestCaseHelper.PDTestResult($"{MsgType.Get_Sink_Cap} response check", "TEST.PD.PS.SNK.1#1");
+                valOneTestResult = new TestCaseHelper.PDTestResult($"{MsgType.Get_Sink_Cap.DeclaredName()} response check", "TEST.PD.PS.SNK.1#1");
 
-                valTwoTestResult = new TestCaseHelper.PDTestResult($"{OriginType.UUT} {MsgType.Request} message check", "TEST.PD.PS.SNK.1#2");
+                valTwoTestResult = new TestCaseHelper.PDTestResult($"{OriginType.UUT.DeclaredName()} {MsgType.Request.DeclaredName()} message check", "TEST.PD.PS.SNK.1#2");
 
                 valThreeTestResult = new TestCaseHelper.PDTestResult("tSnkStdby check", "TEST.PD.PS.SNK.1#3");
 
@@ -724,23 +724,23 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
                 valSixTestResult = new TestCaseHelper.PDTestResult("Current level check(5Sec)", "TEST.PD.PS.SNK.1#6");
 
-                valTwelveTestResult = new TestCaseHelper.PDTestResult($"{OriginType.UUT} {MsgType.Request} PDO check", "TEST.PD.PS.SNK.1#12");
+                valTwelveTestResult = new TestCaseHelper.PDTestResult($"{OriginType.UUT.DeclaredName()} {MsgType.Request.DeclaredName()} PDO check", "TEST.PD.PS.SNK.1#12");
 
-                valFifteenTestResult = new TestCaseHelper.PDTestResult($"{OriginType.UUT} EPR Mode check", "TEST.PD.PS.SNK.1#15");
+                valFifteenTestResult = new TestCaseHelper.PDTestResult($"{OriginType.UUT.DeclaredName()} EPR Mode check", "TEST.PD.PS.SNK.1#15");
 
-                sixteenTestResult = new TestCaseHelper.PDTestResult($"{MsgType.Soft_Reset} check", "TEST.PD.PS.SNK.1#16");
+                sixteenTestResult = new TestCaseHelper.PDTestResult($"{MsgType.Soft_Reset.DeclaredName()} check", "TEST.PD.PS.SNK.1#16");
 
                 seventeenTestResult = new TestCaseHelper.PDTestResult("tSinkRequest timing Check", "TEST.PD.PS.SNK.1#17");
 
-                eighteenTestResult = new TestCaseHelper.PDTestResult($"Resent {MsgType.Request} message check", "TEST.PD.PS.SNK.1#18");
+                eighteenTestResult = new TestCaseHelper.PDTestResult($"Resent {MsgType.Request.DeclaredName()} message check", "TEST.PD.PS.SNK.1#18");
 
-                nineteenTestResult = new TestCaseHelper.PDTestResult($"{OriginType.UUT} {MsgType.Sink_Cap_Extended} message check", "TEST.PD.PS.SNK.1#19");
+                nineteenTestResult = new TestCaseHelper.PDTestResult($"{OriginType.UUT.DeclaredName()} {MsgType.Sink_Cap_Extended.DeclaredName()} message check", "TEST.PD.PS.SNK.1#19");
 
                 twentyTestResult = new TestCaseHelper.PDTestResult("tSnkNewPower check", "TEST.PD.PS.SNK.1#20");
 
-                twentyOneTestResult = new TestCaseHelper.PDTestResult($"AVS {OriginType.UUT} Current drawn check", "TEST.PD.PS.SNK.1#21");
+                twentyOneTestResult = new TestCaseHelper.PDTestResult($"AVS {OriginType.UUT.DeclaredName()} Current drawn check", "TEST.PD.PS.SNK.1#21");
 
-                twentyTwoTestResult = new TestCaseHelper.PDTestResult($"PPS {OriginType.UUT} Current drawn check ", "TEST.PD.PS.SNK.1#22");
+                twentyTwoTestResult = new TestCaseHelper.PDTestResult($"PPS {OriginType.UUT.DeclaredName()} Current drawn check ", "TEST.PD.PS.SNK.1#22");
 
                 twentyThreeTestResult = new TestCaseHelper.PDTestResult("tSnkNewPower check", "TEST.PD.PS.SNK.1#23");
             }
@@ -769,7 +769,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 VIFElementClass vifPdpElement = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.PD_Power_as_Sink);
                 if (vifPdpElement == null)
                 {
-                    valTweleTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.PD_Power_as_Sink} VIF field not found.");
+                    valTweleTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.PD_Power_as_Sink.DeclaredName()} VIF field not found.");
                     valTweleTestResult.UpdateTestResult(TestResult.Failed);
                     valTweleTestResult.MapPacketDetails(reqPdMsg);
                     return;
@@ -782,7 +782,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 int pdoIndex = (int)objPos.DecValue - 1;
                 if (pdoIndex >= srcCapPdMsg.PdoList.Count)
                 {
-                    valTweleTestResult.UpdateTestDesc($"{OriginType.UUT} Invalid Object Position.");
+                    valTweleTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} Invalid Object Position.");
                     valTweleTestResult.UpdateTestResult(TestResult.Failed);
                     valTweleTestResult.MapPacketDetails(reqPdMsg);
                     return;
@@ -841,7 +841,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
                 if (isOutOfRange)
                 {
-                    valTweleTestResult.UpdateTestDesc($"{OriginType.UUT} {reqPdMsg.msgType} Message PDO value is not within the range of VIF {MsgType.Sink_Cap_Extended} PDP. {UsbPDHelper.PacketDesc}{reqPdMsg.ActualGlobalIndex}");
+                    valTweleTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} {reqPdMsg.msgType.DeclaredName()} Message PDO value is not within the range of VIF {MsgType.Sink_Cap_Extended.DeclaredName()} PDP. {UsbPDHelper.PacketDesc}{reqPdMsg.ActualGlobalIndex}");
                     valTweleTestResult.UpdateTestResult(TestResult.Failed);
                 }
                 else
@@ -887,7 +887,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         GetDesiredAMS_Param getAmsParam = new GetDesiredAMS_Param(objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.EPRModeEnterAMS, SOP_TYPE.SOP, false, false, false);
                         AtomicMessageSequence objEPRMode = m_ObjPD2Helper.GetDesiredAMS(getAmsParam);
 
-                        string testResultMsg = $"{OriginType.UUT} didn't initiated the {AMSName.EPRModeEnterAMS} AMS and VIF field is {USB_PD_Module_C2_Enums.EPRSupportedAsSink} set to {eprSupAsSnkStatus}. ";
+                        string testResultMsg = $"{OriginType.UUT.DeclaredName()} didn't initiated the {AMSName.EPRModeEnterAMS.DeclaredName()} AMS and VIF field is {USB_PD_Module_C2_Enums.EPRSupportedAsSink.DeclaredName()} set to {eprSupAsSnkStatus?.DeclaredName()}. ";
                         // When EPR is supported, the sink must start EPR entry itself, shown by
                         // BIsTesterInit being false. Otherwise it must not start it, and assertion
                         // 15 copies the outcome of 16.
@@ -918,7 +918,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             else
                             {
                                 sixteenTestResult.UpdateTestResult(TestResult.Failed);
-                                sixteenTestResult.UpdateTestDesc($"{OriginType.UUT} initiated the {AMSName.EPRModeEnterAMS} AMS and VIF field is {USB_PD_Module_C2_Enums.EPRSupportedAsSink} set to {eprSupAsSnkStatus} at AMS index {objEPRMode.AmsIndex}. ");
+                                sixteenTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} initiated the {AMSName.EPRModeEnterAMS.DeclaredName()} AMS and VIF field is {USB_PD_Module_C2_Enums.EPRSupportedAsSink.DeclaredName()} set to {eprSupAsSnkStatus?.DeclaredName()} at AMS index {objEPRMode.AmsIndex}. ");
                             }
                             valFifteenTestResult.UpdateTestResult(sixteenTestResult.TestResult);
                         }
@@ -993,7 +993,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         // its data object must be 4 before a Soft_Reset is expected.
                         if (eprModeResponseMsg != null && eprModeResponseMsg.msgType == MsgType.EPR_Mode && (int)eprModeResponseMsg.msgTypeSec == 170 && eprModeResponseMsg.IsTesterMsg)
                         {
-                            string msgDataObjValErr = $"{OriginType.Tester} sent the {eprModeResponseMsg.msgTypeSec} with {PDOEnum.DataObject} element value {decData.ParamValue} at protocol index {eprModeResponseMsg.ActualGlobalIndex}.";
+                            string msgDataObjValErr = $"{OriginType.Tester.DeclaredName()} sent the {eprModeResponseMsg.msgTypeSec.DeclaredName()} with {PDOEnum.DataObject.DeclaredName()} element value {decData.ParamValue} at protocol index {eprModeResponseMsg.ActualGlobalIndex}.";
 
                             isContinueValidation = UsbPDHelper.TryGetPayloadMsgElement(eprModeResponseMsg.PdoList, PDOEnum.DataObject, out decData);
                             if (isContinueValidation && decData.ParamValue == 4)
@@ -1010,7 +1010,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         else
                         {
                             objAssertion16.UpdateTestResult(TestResult.Incomplete);
-                            objAssertion16.UpdateTestDesc($"{OriginType.Tester} failed to send the {MsgType.EPR_Mode} {MsgTypeSec.EPR_Enter} message.");
+                            objAssertion16.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send the {MsgType.EPR_Mode.DeclaredName()} {MsgTypeSec.EPR_Enter.DeclaredName()} message.");
                             break;
                         }
                     }
@@ -1023,7 +1023,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 //Soft_Reset message is not sent by the UUT
                 if (!isSuccesfulValidation & isFail)
                 {
-                    objAssertion16.UpdateTestDesc($"{OriginType.UUT} failed to send the {MsgType.Soft_Reset} message.");
+                    objAssertion16.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to send the {MsgType.Soft_Reset.DeclaredName()} message.");
                 }
 
             }
@@ -1113,7 +1113,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 //Wait indication sent by the tester
                 if (findWaitMsg != null && findWaitMsg.msgType == MsgType.Wait && findWaitMsg.IsTesterMsg)
                 {
-                    string waitRespMsg = $"{OriginType.UUT} did not responded with {MsgType.Request} message in response to the {findWaitMsg.msgType} message within {PDSpecLimits.tSinkRequest} ms at protocol index {findWaitMsg.ActualGlobalIndex}.";
+                    string waitRespMsg = $"{OriginType.UUT.DeclaredName()} did not responded with {MsgType.Request.DeclaredName()} message in response to the {findWaitMsg.msgType.DeclaredName()} message within {PDSpecLimits.tSinkRequest} ms at protocol index {findWaitMsg.ActualGlobalIndex}.";
 
                     AtomicMessageSequence amsAfterWaitMsg = null;
                     if (GetAMSAfterWaitMessage(objCurrentIterationDetail, findWaitMsg, ref amsAfterWaitMsg))
@@ -1153,7 +1153,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 }
                 else
                 {
-                    seventeenTestResult.UpdateTestDesc($"{OriginType.Tester} failed to sent {MsgType.Wait} message at protocol index {reqPdMsg.ActualGlobalIndex}.");
+                    seventeenTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to sent {MsgType.Wait.DeclaredName()} message at protocol index {reqPdMsg.ActualGlobalIndex}.");
                     seventeenTestResult.UpdateTestResult(TestResult.Incomplete);
                     eighteenTestResult.UpdateTestResult(TestResult.Skip);
 
@@ -1228,19 +1228,19 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             // checks follow that sequence.
                             acceptPktIndex = nextPowerNegotiation.ExpAMS.GetObtIndex(MsgType.Accept, out _);
                             eighteenTestResult.UpdateTestResult(TestResult.Passed);
-                            eighteenTestResult.UpdateTestDesc($"{OriginType.UUT} responded with {reqMsg.msgType} at protocol index {reqMsg.ActualGlobalIndex}.");
+                            eighteenTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} responded with {reqMsg.msgType.DeclaredName()} at protocol index {reqMsg.ActualGlobalIndex}.");
                             isUUTResponded = true;
                         }
                         else
                         {
                             eighteenTestResult.UpdateTestResult(TestResult.Failed);
-                            eighteenTestResult.UpdateTestDesc($"{OriginType.UUT} didn't sent the {MsgType.Request} message at protocol index {srcCap.ActualGlobalIndex}.");
+                            eighteenTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} didn't sent the {MsgType.Request.DeclaredName()} message at protocol index {srcCap.ActualGlobalIndex}.");
                         }
                     }
                     else
                     {
                         eighteenTestResult.UpdateTestResult(TestResult.Incomplete);
-                        eighteenTestResult.UpdateTestDesc($"{OriginType.Tester} didn't sent the {MsgType.Source_Cap} message.");
+                        eighteenTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} didn't sent the {MsgType.Source_Cap.DeclaredName()} message.");
                     }
 
                 }
@@ -1296,7 +1296,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     acceptPktIndex = amsAfterWaitMsg.ExpAMS.GetObtIndex(MsgType.Accept, out _);
                     // Assertion 18 follows assertion 17 when the Request was resent after Wait.
                     eighteenTestResult.UpdateTestResult(seventeenTestResult.TestResult);
-                    seventeenTestResult.UpdateTestDesc($"Time difference between the {pdWaitMsg.msgType} and {pdMsgAfterWait.msgType} messages is {Math.Round(respTimeDiff, 5)} ms and expected time is {tSinkRequest} ms at protocol index {pdWaitMsg.ActualGlobalIndex}.");
+                    seventeenTestResult.UpdateTestDesc($"Time difference between the {pdWaitMsg.msgType.DeclaredName()} and {pdMsgAfterWait.msgType.DeclaredName()} messages is {Math.Round(respTimeDiff, 5)} ms and expected time is {tSinkRequest} ms at protocol index {pdWaitMsg.ActualGlobalIndex}.");
                 }
                 else
                 {
@@ -1333,7 +1333,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     if (objAMS == null)
                     {
                         nineteenTestResult.UpdateTestResult(TestResult.Incomplete);
-                        nineteenTestResult.UpdateTestDesc($"{OriginType.Tester} failed to sent {AMSName.GetSinkCapExtAMS} AMS.");
+                        nineteenTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to sent {AMSName.GetSinkCapExtAMS.DeclaredName()} AMS.");
                         return;
                     }
 
@@ -1355,14 +1355,14 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                 else
                                 {
                                     nineteenTestResult.UpdateTestResult(TestResult.Failed);
-                                    nineteenTestResult.UpdateTestDesc($"{OriginType.UUT} failed to sent {MsgType.Sink_Cap_Extended} message at protocol index {smExtMsg.ActualGlobalIndex}.");
+                                    nineteenTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to sent {MsgType.Sink_Cap_Extended.DeclaredName()} message at protocol index {smExtMsg.ActualGlobalIndex}.");
                                 }
                             }
                         }
                         else
                         {
                             nineteenTestResult.UpdateTestResult(TestResult.Incomplete);
-                            nineteenTestResult.UpdateTestDesc($"{OriginType.Tester} failed to sent {MsgType.Get_Sink_Cap_Extended} message.");
+                            nineteenTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to sent {MsgType.Get_Sink_Cap_Extended.DeclaredName()} message.");
                         }
                     }
                 }
@@ -1520,15 +1520,15 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         // Without PS_RDY, assertion 6 inherits the result already held by
                         // assertion 3 or 5, and the description names whether the sink detached.
                         valSixTestResult.UpdateTestResult(valThreeTestResult.TestResult);
-                        valFourTestResult.UpdateTestDesc($"{OriginType.Tester} failed to send {MsgType.PSRDY} message.");
+                        valFourTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send {MsgType.PSRDY.DeclaredName()} message.");
                         isTransitionCurState = m_ObjPD2Helper.CheckCurrentStateTransition(objCurrentIterationDetails, curAMS, valFourTestResult);
-                        valFourTestResult.UpdateTestDesc(isTransitionCurState ? $"{OriginType.UUT} went to Detach state" : $"{OriginType.Tester} failed to send {MsgType.PSRDY} message.");
+                        valFourTestResult.UpdateTestDesc(isTransitionCurState ? $"{OriginType.UUT.DeclaredName()} went to Detach state" : $"{OriginType.Tester.DeclaredName()} failed to send {MsgType.PSRDY.DeclaredName()} message.");
                     }
                     else
                     {
                         valSixTestResult.UpdateTestResult(valFiveTestResult.TestResult);
                         isTransitionCurState = m_ObjPD2Helper.CheckCurrentStateTransition(objCurrentIterationDetails, curAMS, valFiveTestResult);
-                        valFiveTestResult.UpdateTestDesc(isTransitionCurState ? $"{OriginType.UUT} went to Detach state" : $"{OriginType.Tester} failed to send {MsgType.PSRDY} message.");
+                        valFiveTestResult.UpdateTestDesc(isTransitionCurState ? $"{OriginType.UUT.DeclaredName()} went to Detach state" : $"{OriginType.Tester.DeclaredName()} failed to send {MsgType.PSRDY.DeclaredName()} message.");
                     }
                 }
             }
@@ -1630,7 +1630,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 // constant is used for assertion 4.
                 valTestResult3.UpdateTestResult(Math.Abs(currentVal_5sec) > 0.5 ? TestResult.Failed : TestResult.Passed);
 
-                valTestResult3.UpdateTestDesc($"{OriginType.UUT} is drawing current is {Math.Round(currentVal_5sec, 5)}A and obtained current limit is {0.5}A.");
+                valTestResult3.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is drawing current is {Math.Round(currentVal_5sec, 5)}A and obtained current limit is {0.5}A.");
 
                 // Assertion 4 averages over the whole span from the GoodCRC to Accept up to PS_RDY
                 // start. For example, 2.000 s to 2.350 s is a 0.35 s window.
@@ -1640,7 +1640,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
                 AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Compliance, $"PS.SNK.1 UUT GoodCRC(Accept Respond) message stop time:{uutGoodCRCPdMsg.dStopTime} protocol index :{psRdyPdMsg.ActualGlobalIndex},Interval :{getCurAverageVal}sec,Current:{currentVal}A");
 
-                valTestResult4.UpdateTestDesc($"{OriginType.UUT} is drawing current {Math.Abs(currentVal)}A and limit is {0.5}A.");
+                valTestResult4.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is drawing current {Math.Abs(currentVal)}A and limit is {0.5}A.");
 
                 valTestResult4.UpdateTestResult(Math.Abs(currentVal) > 0.5 ? TestResult.Failed : TestResult.Passed);
 
@@ -1669,7 +1669,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 // Channel 3 is read as voltage and channel 0 as current throughout this file. Here
                 // voltage is averaged over tAvsSrcTransSmall from the GoodCRC to Accept.
                 double currentVal_5sec = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(3, uutGoodCRCPdMsg.dStopTime, PDSpecLimits.tAvsSrcTransSmall);
-                twentyTestResult.UpdateTestDesc($"{OriginType.UUT} is drawing voltage {Math.Round(currentVal_5sec, 5)}V and present requested voltage is {currentReqVoltage}V.");
+                twentyTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is drawing voltage {Math.Round(currentVal_5sec, 5)}V and present requested voltage is {currentReqVoltage}V.");
                 twentyTestResult.UpdateTestResult(currentVal_5sec >= currentReqVoltage ? TestResult.Passed : TestResult.Failed);
 
                 // For a lower current request, the draw after tSnkNewPower must not exceed the new
@@ -1678,7 +1678,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 if (presentRequestedCurrent < previousRequestCurrent)
                 {
                     double currentVal_5sec1 = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(0, uutGoodCRCPdMsg.dStopTime + PDSpecLimits.tSnkNewPower, PDSpecLimits.tSnkNewPower);
-                    twentyTestResult.UpdateTestDesc($"{OriginType.UUT} is drawing current {Math.Abs(currentVal_5sec1)}A and limit is {presentRequestedCurrent}A.");
+                    twentyTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is drawing current {Math.Abs(currentVal_5sec1)}A and limit is {presentRequestedCurrent}A.");
                     twentyTestResult.UpdateTestResult(Math.Abs(currentVal_5sec1) > presentRequestedCurrent ? TestResult.Failed : TestResult.Passed);
                 }
                 else if (presentRequestedCurrent > previousRequestCurrent || presentRequestedCurrent == previousRequestCurrent)
@@ -1688,7 +1688,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     double getCurAverageVal = Math.Abs(psRdyPdMsg.dStartTime - uutGoodCRCPdMsg.dStopTime);
 
                     double currentVal = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(0, uutGoodCRCPdMsg.dStopTime, getCurAverageVal);
-                    twentyOneTestResult.UpdateTestDesc($"{OriginType.UUT} is drawing current {Math.Abs(currentVal)}A and limit is {presentRequestedCurrent} A");
+                    twentyOneTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is drawing current {Math.Abs(currentVal)}A and limit is {presentRequestedCurrent} A");
                     twentyOneTestResult.UpdateTestResult(Math.Abs(currentVal) > previousRequestCurrent ? TestResult.Failed : TestResult.Passed);
                 }
             }
@@ -1727,7 +1727,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     // assertion 3. The final assertion 3 result reflects the voltage reaching the
                     // request.
                     double getVolAverageVal = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(3, uutGoodCRCPdMsg.dStopTime, PDSpecLimits.tAvsSrcTransLarge);
-                    valTestResult3.UpdateTestDesc($"{OriginType.UUT} is drawing voltage {Math.Round(getVolAverageVal, 5)}V and current requested voltage is {currentReqVoltage}V.");
+                    valTestResult3.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is drawing voltage {Math.Round(getVolAverageVal, 5)}V and current requested voltage is {currentReqVoltage}V.");
                     valTestResult3.UpdateTestResult(getVolAverageVal >= currentReqVoltage ? TestResult.Passed : TestResult.Failed);
                     AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Compliance, $"PS.SNK.1 Accept message stop time:{uutGoodCRCPdMsg.dStopTime}sec,voltage:{getVolAverageVal}V and interval:{PDSpecLimits.tAvsSrcTransLarge}Sec.");
                 }
@@ -1767,7 +1767,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
                     twentyTwoTestResult.UpdateTestResult(isWithinMax ? TestResult.Passed : TestResult.Incomplete);
 
-                    twentyTwoTestResult.UpdateTestDesc($"{OriginType.Tester} completed the voltage changes " +
+                    twentyTwoTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} completed the voltage changes " +
                         $"[{Math.Round(avgVal_025sec, 5)}V within {tPpsSrcTransSmall}Sec]," +
                         $"[{Math.Round(avgVal_0135sec, 5)}V within {tPpsSrcTransLarge}Sec ] and Expected is {vPpsSmallStep_Max}V.");
                     AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Compliance, $"PS.SNK.1 (Step-11c(i))Accept message stop time:{uutGoodCRCPdMsg.dStopTime},vPpsSmallStep_Max={Math.Round(avgVal_025sec, 5)}V at " +
@@ -1778,13 +1778,13 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     // stay strictly below the requested current to pass.
                     double currentVal = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(0, uutGoodCRCPdMsg.dStopTime, PDSpecLimits.tPpsSrcTransSmall, out double _, out double _);
                     twentyTwoTestResult.UpdateTestResult(currentVal < presentRequestedCurrent ? TestResult.Passed : TestResult.Failed);
-                    twentyTwoTestResult.UpdateTestDesc($"{OriginType.UUT} is drawing current {Math.Round(currentVal, 5)}A and Expected is {presentRequestedCurrent}A.");
+                    twentyTwoTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is drawing current {Math.Round(currentVal, 5)}A and Expected is {presentRequestedCurrent}A.");
 
                 }
                 else
                 {
                     twentyTwoTestResult.UpdateTestResult(TestResult.Passed);
-                    twentyTwoTestResult.UpdateTestDesc($"{OriginType.UUT} is not in CV mode.");
+                    twentyTwoTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is not in CV mode.");
                 }
 
 
@@ -1846,7 +1846,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Compliance,
                         $"PS.SNK.1 UUT GoodCRC(Accept Respond) message stop time:{uutGoodCRCPdMsg.dStopTime},voltage:{measuredVoltage},After tolerance Current:{measuredCurrent} , previous current {pdoPreviousContractedCur}A.");
                     valFiveTestResult.UpdateTestResult(measuredCurrent > pdoPreviousContractedCur ? TestResult.Failed : TestResult.Passed);
-                    valFiveTestResult.UpdateTestDesc($"{OriginType.UUT} is drawing current {measuredCurrent}A and previous contracted current was {pdoPreviousContractedCur}A.");
+                    valFiveTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is drawing current {measuredCurrent}A and previous contracted current was {pdoPreviousContractedCur}A.");
                 }
                 else if (presentOperatingCurrent.ParamValue < prevOperatingCurrent.ParamValue)
                 {
@@ -1862,7 +1862,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Compliance,
                         $"PS.SNK.1 UUT GoodCRC(Accept Respond) message stop time:{uutGoodCRCPdMsg.dStopTime},After tolerance Current:{measuredCurrent} , present current {pdoPresentContractedCur}A.");
                     twentyThreeTestResult.UpdateTestResult(measuredCurrent > pdoPresentContractedCur ? TestResult.Failed : TestResult.Passed);
-                    twentyThreeTestResult.UpdateTestDesc($"{OriginType.UUT} is drawing current {measuredCurrent}A and previous contracted current was {pdoPresentContractedCur}A.");
+                    twentyThreeTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is drawing current {measuredCurrent}A and previous contracted current was {pdoPresentContractedCur}A.");
                 }
             }
             catch (Exception ex)

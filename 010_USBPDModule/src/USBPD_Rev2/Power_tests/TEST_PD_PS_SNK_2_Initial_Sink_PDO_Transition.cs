@@ -175,7 +175,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     // Any DUT type other than DRP, UFP or Parade_PD_Sink is reported as
                     // NotApplicable, and nothing is configured.
                     this.ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
-                    this.ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("This {0} DUT type is not applicable for sink test case.", ModuleHelper.DUTType), -1, false);
+                    this.ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("This {0} DUT type is not applicable for sink test case.", ModuleHelper.DUTType.DeclaredName()), -1, false);
                 }
             }
             catch (Exception e)
@@ -550,8 +550,8 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
                                         if (DutType.HasValue)
                                         {
-                                            Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("UUT respond Accept to PR_Swap message.{0} field value is {1} at protocol index {2}.", USB_PD_Module_C2_Enums.PR_Swap_Resp,
-                                                                                                            DutType.Value, currentObtainedPDMsgPR_SWAPResp.ActualGlobalIndex), -1, false);
+                                            Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("UUT respond Accept to PR_Swap message.{0} field value is {1} at protocol index {2}.", USB_PD_Module_C2_Enums.PR_Swap_Resp.DeclaredName(),
+                                                                                                            DutType.Value.DeclaredName(), currentObtainedPDMsgPR_SWAPResp.ActualGlobalIndex), -1, false);
                                             // After an Accept, only a VIF PR_Swap_Resp of DRP
                                             // gives Warning. UFP or any other value gives Fail,
                                             // and so does a missing field.
@@ -570,7 +570,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                         }
                                         else
                                         {
-                                            Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.{1} field is missing in VIF {2}.", currentObtainedPDMsgPR_SWAPResp.msgType, USB_PD_Module_C2_Enums.PR_Swap_Resp,
+                                            Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.{1} field is missing in VIF {2}.", currentObtainedPDMsgPR_SWAPResp.msgType.DeclaredName(), USB_PD_Module_C2_Enums.PR_Swap_Resp.DeclaredName(),
                                                                                                             currentObtainedPDMsgPR_SWAPResp.ActualGlobalIndex), -1, false);
                                             Check_PR_Swap_Response_PDTestResult.UpdateTestResult(TestResult.Fail);
                                         }
@@ -784,12 +784,12 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                                 if ((pdoIndexElement != null))
                                                                 {
                                                                     Check_UUT_AcceptGoodCRC_PDTestResult.UpdateTestDesc(string.Format("PDO #{0}: UUT respond {1} to Request message at protocol index {2}.",
-                                                                        pdoIndexElement.DecValue, tstPdMsg.msgType, tstPdMsg.ActualGlobalIndex), -1, false);
+                                                                        pdoIndexElement.DecValue, tstPdMsg.msgType.DeclaredName(), tstPdMsg.ActualGlobalIndex), -1, false);
                                                                 }
                                                                 else
                                                                 {
                                                                     Check_UUT_AcceptGoodCRC_PDTestResult.UpdateTestDesc(string.Format("UUT respond {0} to Request message at protocol index {1}.",
-                                                                        tstPdMsg.msgType, tstPdMsg.ActualGlobalIndex), -1, false);
+                                                                        tstPdMsg.msgType.DeclaredName(), tstPdMsg.ActualGlobalIndex), -1, false);
                                                                 }
 
                                                                 //-----------------GoodCRC-----------------
@@ -946,7 +946,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                             else
                                                             {
                                                                 Check_UUT_AcceptGoodCRC_PDTestResult.UpdateTestResult(TestResult.Fail);
-                                                                Check_UUT_AcceptGoodCRC_PDTestResult.UpdateTestDesc(string.Format("UUT failed to respond {0} message.", MsgType.ACCEPT), -1, false);
+                                                                Check_UUT_AcceptGoodCRC_PDTestResult.UpdateTestDesc(string.Format("UUT failed to respond {0} message.", MsgType.ACCEPT.DeclaredName()), -1, false);
                                                             }
                                                         }
                                                     }
@@ -992,7 +992,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                     {
                                         isContinue = false;
 
-                                        Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message", currentObtainedPDMsgPR_SWAPResp.msgType), -1, false);
+                                        Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message", currentObtainedPDMsgPR_SWAPResp.msgType.DeclaredName()), -1, false);
 
                                         //Updating the test results
                                         USBPDDeviceType? DutType = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PD_Port_Type);
@@ -1000,7 +1000,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
                                         if (DutType.HasValue)
                                         {
-                                            Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("The VIF field PD_Port_Type is set to {0}", DutType), -1, false);
+                                            Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("The VIF field PD_Port_Type is set to {0}", DutType?.DeclaredName()), -1, false);
 
                                             // For a Wait response from a port that is not a DRP, a
                                             // PR_Swap_Resp of DRP gives Fail and any other value
@@ -1012,12 +1012,12 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                 if (PR_Swap_Resp.HasValue)
                                                 {
                                                     Check_PR_Swap_Response_PDTestResult.UpdateTestResult(PR_Swap_Resp.Value == Status.DRP ? TestResult.Fail : TestResult.Warning);
-                                                    Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("The VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.PR_Swap_Resp, PR_Swap_Resp.Value), -1, false);
+                                                    Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("The VIF field {0} is set to {1}", USB_PD_Module_C2_Enums.PR_Swap_Resp.DeclaredName(), PR_Swap_Resp.Value.DeclaredName()), -1, false);
                                                 }
                                                 else
                                                 {
                                                     Check_PR_Swap_Response_PDTestResult.UpdateTestResult(TestResult.Fail);
-                                                    Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.PR_Swap_Resp), -1, false);
+                                                    Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.PR_Swap_Resp.DeclaredName()), -1, false);
                                                 }
                                             }
                                             else
@@ -1028,7 +1028,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                         else
                                         {
                                             Check_PR_Swap_Response_PDTestResult.UpdateTestResult(TestResult.Fail);
-                                            Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.PD_Port_Type), -1, false);
+                                            Check_PR_Swap_Response_PDTestResult.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.PD_Port_Type.DeclaredName()), -1, false);
                                         }
 
 
@@ -1091,7 +1091,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         else
                         {
                             isContinue = false;
-                            revTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0} PD Message", MsgType.PR_SWAP), -1, false);
+                            revTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0} PD Message", MsgType.PR_SWAP.DeclaredName()), -1, false);
                             revTestResult.UpdateTestResult(TestResult.Blocked);
                         }
                     }
@@ -1233,7 +1233,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
                 string pdoIdxMsg = pdoIndexElement != null ? string.Format(" #{0}", pdoIndexElement.DecValue) : string.Empty;
                 valSixTestResult.UpdateTestDesc(string.Format("[{0}]{1} PDO{2}: Measured VBUS voltage at Accept message: {3}V. Expected range[{4}V ~ {5}V]",
-                                                    tstResult, currentPowerProfile.supplyType, pdoIdxMsg, Math.Round(voltageAtipAccept, 5), root5VoltMin, root5VoltMax), -1, false);
+                                                    tstResult.DeclaredName(), currentPowerProfile.supplyType.DeclaredName(), pdoIdxMsg, Math.Round(voltageAtipAccept, 5), root5VoltMin, root5VoltMax), -1, false);
 
             }
             catch (Exception e)
@@ -1348,8 +1348,8 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         if (prevPdoVoltage != null && currentPdoVoltage != null)
                         {
                             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug,
-                                   $"Previous Request: {prevPdMsg.msgType}-{prevPdMsg.ActualGlobalIndex} = Voltage: {prevPdoVoltage.DecValue}V" +
-                                   $"Current Request: {reqPdMsg.msgType}-{reqIndex} = Voltage: {currentPdoVoltage.DecValue}V."
+                                   $"Previous Request: {prevPdMsg.msgType.DeclaredName()}-{prevPdMsg.ActualGlobalIndex} = Voltage: {prevPdoVoltage.DecValue}V" +
+                                   $"Current Request: {reqPdMsg.msgType.DeclaredName()}-{reqIndex} = Voltage: {currentPdoVoltage.DecValue}V."
                                 , DebLogIdentifier.Atlas);
 
                             VStepVoltage = currentPdoVoltage.DecValue - prevPdoVoltage.DecValue;
@@ -1421,7 +1421,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
                 string pdoIdxMsg = pdoIndexElement != null ? string.Format(" PDO #{0}", pdoIndexElement.DecValue) : string.Empty;
                 valTenTestResult.UpdateTestDesc(string.Format("{0} {1}: Measured VBUS voltage at PS_RDY {2}V. Expected range[{3}V ~ {4}V]",
-                    currentPowerProfile.supplyType, pdoIdxMsg, Math.Round(VBUS_avg_val, 5), vNewMin, vNewMax), -1, false);
+                    currentPowerProfile.supplyType.DeclaredName(), pdoIdxMsg, Math.Round(VBUS_avg_val, 5), vNewMin, vNewMax), -1, false);
 
             }
             catch (Exception e)

@@ -160,7 +160,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 else
                 {
                     ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NA);
-                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("This {0} DUT type is not applicable for sink test case.", ModuleHelper.DUTType), -1);
+                    ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("This {0} DUT type is not applicable for sink test case.", ModuleHelper.DUTType.DeclaredName()), -1);
                 }
             }
             catch (Exception ee)
@@ -229,7 +229,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 else
                 {
                     revTestResult.UpdateTestResult(TestResult.NA);
-                    revTestResult.UpdateTestDesc(string.Format("This {0} type is not applicable for this test case.", OriginType.DUT), -1);
+                    revTestResult.UpdateTestDesc(string.Format("This {0} type is not applicable for this test case.", OriginType.DUT.DeclaredName()), -1);
                 }
             }
             catch (Exception ee)
@@ -471,7 +471,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             if (validateAMS.ExpAMS.AmsElement.Count <= 1)
                             {
                                 bValResult = false;
-                                valOneTestResult.UpdateTestDesc(string.Format("{0} not respond to PR_Swap message", OriginType.DUT), -1);
+                                valOneTestResult.UpdateTestDesc(string.Format("{0} not respond to PR_Swap message", OriginType.DUT.DeclaredName()), -1);
                                 valOneTestResult.UpdateTestResult(TestResult.Fail);
                             }
                             else
@@ -492,7 +492,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                         Status? acceptsPRSwapAsSnk = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Accepts_PR_Swap_As_Snk);
                                         if (acceptsPRSwapAsSnk.HasValue)
                                         {
-                                            valOneTestResult.UpdateTestDesc(string.Format("{0} respond Accept to PR_Swap message.{1} field value is {2}", OriginType.DUT, USB_PD_Module_C2_Enums.Accepts_PR_Swap_As_Snk, acceptsPRSwapAsSnk.Value), -1);
+                                            valOneTestResult.UpdateTestDesc(string.Format("{0} respond Accept to PR_Swap message.{1} field value is {2}", OriginType.DUT.DeclaredName(), USB_PD_Module_C2_Enums.Accepts_PR_Swap_As_Snk.DeclaredName(), acceptsPRSwapAsSnk.Value.DeclaredName()), -1);
                                             if (acceptsPRSwapAsSnk.Value == Status.YES)
                                             {
                                                 valOneTestResult.UpdateTestResult(TestResult.Pass);
@@ -504,7 +504,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                         }
                                         else
                                         {
-                                            valOneTestResult.UpdateTestDesc(string.Format("{0} respond Accept to PR_Swap message.{1} field is missing in VIF", OriginType.DUT, USB_PD_Module_C2_Enums.Accepts_PR_Swap_As_Snk), -1);
+                                            valOneTestResult.UpdateTestDesc(string.Format("{0} respond Accept to PR_Swap message.{1} field is missing in VIF", OriginType.DUT.DeclaredName(), USB_PD_Module_C2_Enums.Accepts_PR_Swap_As_Snk.DeclaredName()), -1);
                                             valOneTestResult.UpdateTestResult(TestResult.Fail);
                                         }
 
@@ -526,7 +526,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                 // either vSafe5V limit passes.
                                                 if (fstop >= PDSpecLimits.vSafe5V_Min && fstop <= PDSpecLimits.vSafe5V_Max)
                                                 {
-                                                    valTwoTestResult.UpdateTestDesc(string.Format("{0} applied vSafe5V before sending PS_RDY", OriginType.DUT), -1);
+                                                    valTwoTestResult.UpdateTestDesc(string.Format("{0} applied vSafe5V before sending PS_RDY", OriginType.DUT.DeclaredName()), -1);
                                                     valTwoTestResult.UpdateTestResult(TestResult.Pass);
                                                 }
                                                 else if (fstop <= PDSpecLimits.vSafe5V_Min || fstop >= PDSpecLimits.vSafe5V_Max)
@@ -537,20 +537,20 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                 else
                                                 {
                                                     {
-                                                        valTwoTestResult.UpdateTestDesc(string.Format("{0} not applied vSafe5V before sending PS_RDY", OriginType.DUT), -1);
+                                                        valTwoTestResult.UpdateTestDesc(string.Format("{0} not applied vSafe5V before sending PS_RDY", OriginType.DUT.DeclaredName()), -1);
                                                         valTwoTestResult.UpdateTestResult(TestResult.Fail);
                                                     }
                                                 }
                                             }
                                             else
                                             {
-                                                valTwoTestResult.UpdateTestDesc(string.Format("{0} not respond to PS_RDY message", OriginType.DUT), -1);
+                                                valTwoTestResult.UpdateTestDesc(string.Format("{0} not respond to PS_RDY message", OriginType.DUT.DeclaredName()), -1);
                                                 valTwoTestResult.UpdateTestResult(TestResult.Fail);
                                             }
                                         }
                                         else
                                         {
-                                            valTwoTestResult.UpdateTestDesc(string.Format("{0} not respond to PS_RDY message", OriginType.DUT), -1);
+                                            valTwoTestResult.UpdateTestDesc(string.Format("{0} not respond to PS_RDY message", OriginType.DUT.DeclaredName()), -1);
                                             valTwoTestResult.UpdateTestResult(TestResult.Fail);
                                         }
 
@@ -582,35 +582,35 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                         if (snkViaTime <= 0.275) // 0.275 is taken based on docs
                                                         {
                                                             valThreeTestResult.UpdateTestResult(TestResult.Pass);
-                                                            valThreeTestResult.UpdateTestDesc(string.Format("{0} sent PS_RDY within tNewSrc [275ms].Obtained interval {1}", OriginType.DUT, snkViaTime.ToString("#0.######")), -1);
+                                                            valThreeTestResult.UpdateTestDesc(string.Format("{0} sent PS_RDY within tNewSrc [275ms].Obtained interval {1}", OriginType.DUT.DeclaredName(), snkViaTime.ToString("#0.######")), -1);
                                                         }
                                                         else
                                                         {
                                                             valThreeTestResult.UpdateTestResult(TestResult.Fail);
-                                                            valThreeTestResult.UpdateTestDesc(string.Format("{0} not sent PS_RDY within tNewSrc [275ms].Obtained interval {1}", OriginType.DUT, snkViaTime.ToString("#0.######")), -1);
+                                                            valThreeTestResult.UpdateTestDesc(string.Format("{0} not sent PS_RDY within tNewSrc [275ms].Obtained interval {1}", OriginType.DUT.DeclaredName(), snkViaTime.ToString("#0.######")), -1);
                                                         }
                                                     }
                                                     else
                                                     {
                                                         valThreeTestResult.UpdateTestResult(TestResult.Fail);
-                                                        valThreeTestResult.UpdateTestDesc(string.Format("{0} failed to send GoodCRC for PS_RDY", OriginType.DUT), -1);
+                                                        valThreeTestResult.UpdateTestDesc(string.Format("{0} failed to send GoodCRC for PS_RDY", OriginType.DUT.DeclaredName()), -1);
                                                     }
                                                 }
                                                 else
                                                 {
                                                     valThreeTestResult.UpdateTestResult(TestResult.Incomplete);
-                                                    valThreeTestResult.UpdateTestDesc(string.Format("{0} message is missing", OriginType.Tester), -1);
+                                                    valThreeTestResult.UpdateTestDesc(string.Format("{0} message is missing", OriginType.Tester.DeclaredName()), -1);
                                                 }
                                             }
                                             else
                                             {
-                                                valThreeTestResult.UpdateTestDesc(string.Format("{0} not respond to PS_RDY message", OriginType.DUT), -1);
+                                                valThreeTestResult.UpdateTestDesc(string.Format("{0} not respond to PS_RDY message", OriginType.DUT.DeclaredName()), -1);
                                                 valThreeTestResult.UpdateTestResult(TestResult.Fail);
                                             }
                                         }
                                         else
                                         {
-                                            valThreeTestResult.UpdateTestDesc(string.Format("{0} not respond to PS_RDY message", OriginType.DUT), -1);
+                                            valThreeTestResult.UpdateTestDesc(string.Format("{0} not respond to PS_RDY message", OriginType.DUT.DeclaredName()), -1);
                                             valThreeTestResult.UpdateTestResult(TestResult.Fail);
                                         }
 
@@ -735,7 +735,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                         else
                                                         {
                                                             valTenTestResult.UpdateTestResult(TestResult.Incomplete);
-                                                            valTenTestResult.UpdateTestDesc(string.Format("{0} initiated more {1} messages than expected. ", OriginType.Tester, MsgType.Request) + string.Format("Received message count: {0}, Expected: {1}.", objTransMsgListForValidation.Count, PDOTransList.Count), -1);
+                                                            valTenTestResult.UpdateTestDesc(string.Format("{0} initiated more {1} messages than expected. ", OriginType.Tester.DeclaredName(), MsgType.Request.DeclaredName()) + string.Format("Received message count: {0}, Expected: {1}.", objTransMsgListForValidation.Count, PDOTransList.Count), -1);
                                                         }
                                                     }
                                                     else
@@ -777,11 +777,11 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                     else if ((msg.msgType == MsgType.Reject && !msg.IsTesterMsg) || (msg.msgType == MsgType.SoftReset && !msg.IsTesterMsg))
                                     {
                                         bValResult = false;
-                                        valOneTestResult.UpdateTestDesc(string.Format("{0} respond {1} to PR_Swap message", OriginType.DUT, msg.msgType), -1);
+                                        valOneTestResult.UpdateTestDesc(string.Format("{0} respond {1} to PR_Swap message", OriginType.DUT.DeclaredName(), msg.msgType.DeclaredName()), -1);
                                         USBPDDeviceType? portType = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PD_Port_Type);
                                         if (portType.HasValue)
                                         {
-                                            valOneTestResult.UpdateTestDesc(string.Format("The VIF field PD_Port_Type is set to {0}", portType), -1);
+                                            valOneTestResult.UpdateTestDesc(string.Format("The VIF field PD_Port_Type is set to {0}", portType?.DeclaredName()), -1);
                                             if (portType != USBPDDeviceType.Consumer_Only)
                                             {
                                                 Status? acceptsPRSwapAsSnk = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Accepts_PR_Swap_As_Snk);
@@ -795,12 +795,12 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                     {
                                                         valOneTestResult.UpdateTestResult(TestResult.Pass);
                                                     }
-                                                    valOneTestResult.UpdateTestDesc(string.Format("The VIF field Accepts_PR_Swap_As_Snk is set to {0}", acceptsPRSwapAsSnk.Value), -1);
+                                                    valOneTestResult.UpdateTestDesc(string.Format("The VIF field Accepts_PR_Swap_As_Snk is set to {0}", acceptsPRSwapAsSnk.Value.DeclaredName()), -1);
                                                 }
                                                 else
                                                 {
                                                     valOneTestResult.UpdateTestResult(TestResult.Fail);
-                                                    valOneTestResult.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.Accepts_PR_Swap_As_Snk), -1);
+                                                    valOneTestResult.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.Accepts_PR_Swap_As_Snk.DeclaredName()), -1);
                                                 }
                                             }
                                             else
@@ -811,7 +811,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                         else
                                         {
                                             valOneTestResult.UpdateTestResult(TestResult.Fail);
-                                            valOneTestResult.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.PD_Port_Type), -1);
+                                            valOneTestResult.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.PD_Port_Type.DeclaredName()), -1);
                                         }
                                     }
                                     else if (msg.msgType == MsgType.Wait && !msg.IsTesterMsg)
@@ -821,7 +821,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                         // seen than nCtsWaitCount, the check fails and the loop
                                         // stops.
                                         itCts_Cnt = itCts_Cnt + 1;// checkid 889
-                                        valOneTestResult.UpdateTestDesc(string.Format("{0} respond Wait to PR_Swap message", OriginType.DUT), -1);
+                                        valOneTestResult.UpdateTestDesc(string.Format("{0} respond Wait to PR_Swap message", OriginType.DUT.DeclaredName()), -1);
                                         if (itCts_Cnt > PDSpecLimits.nCtsWaitCount)
                                         {
                                             valOneTestResult.UpdateTestResult(TestResult.Fail);
@@ -836,21 +836,21 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                     {
                                         bValResult = false;
                                         valOneTestResult.UpdateTestResult(TestResult.Fail);
-                                        valOneTestResult.UpdateTestDesc(string.Format("{0} not respond to PR_Swap message.", OriginType.DUT), -1);
+                                        valOneTestResult.UpdateTestDesc(string.Format("{0} not respond to PR_Swap message.", OriginType.DUT.DeclaredName()), -1);
                                     }
                                 }
                                 else
                                 {
                                     bValResult = false;
                                     valOneTestResult.UpdateTestResult(TestResult.Fail);
-                                    valOneTestResult.UpdateTestDesc(string.Format("{0} not respond to PR_Swap message.", OriginType.DUT), -1);
+                                    valOneTestResult.UpdateTestDesc(string.Format("{0} not respond to PR_Swap message.", OriginType.DUT.DeclaredName()), -1);
                                 }
                             }
                         }
                         else
                         {
                             bValResult = false;
-                            revTestResult.UpdateTestDesc(string.Format("{0} failed to initiate {1} PD Message", OriginType.Tester, MsgType.PR_Swap), -1);
+                            revTestResult.UpdateTestDesc(string.Format("{0} failed to initiate {1} PD Message", OriginType.Tester.DeclaredName(), MsgType.PR_Swap.DeclaredName()), -1);
                             revTestResult.UpdateTestResult(TestResult.Incomplete);
                             break;
                         }
@@ -1044,11 +1044,11 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 valTwelveTestResult.UpdateTestResult(TestResult.Pass);
                 if (pdoIndexElement != null)
                 {
-                    valTwelveTestResult.UpdateTestDesc(string.Format("PDO #{0}[{1}A load]: UUT respond {2} to {3} message", pdoIndexElement.DecValue, presCurr, respToVal.msgType, reqPdMsg.msgType), -1);
+                    valTwelveTestResult.UpdateTestDesc(string.Format("PDO #{0}[{1}A load]: UUT respond {2} to {3} message", pdoIndexElement.DecValue, presCurr, respToVal.msgType.DeclaredName(), reqPdMsg.msgType.DeclaredName()), -1);
                 }
                 else
                 {
-                    valTwelveTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} message", respToVal.msgType, reqPdMsg.msgType), -1);
+                    valTwelveTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} message", respToVal.msgType.DeclaredName(), reqPdMsg.msgType.DeclaredName()), -1);
                 }
 
                 //Send GoodCRC for the Accept Message immediately.
@@ -1078,11 +1078,11 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         {
                             if (pdoIndexElement != null)
                             {
-                                valThirteenTestResult.UpdateTestDesc(string.Format("PDO #{0}[{1}A load]: UUT respond {2} message within {3}ms. The obtained interval {4}ms", pdoIndexElement.DecValue, presCurr, psReadySentByUut.msgType, PDSpecLimits.tPSTransition_min_ms, dDiffTime.ToString("#0.####")), -1);
+                                valThirteenTestResult.UpdateTestDesc(string.Format("PDO #{0}[{1}A load]: UUT respond {2} message within {3}ms. The obtained interval {4}ms", pdoIndexElement.DecValue, presCurr, psReadySentByUut.msgType.DeclaredName(), PDSpecLimits.tPSTransition_min_ms, dDiffTime.ToString("#0.####")), -1);
                             }
                             else
                             {
-                                valThirteenTestResult.UpdateTestDesc(string.Format("UUT respond {0} message within {1}ms. The obtained interval {2}ms", psReadySentByUut.msgType, PDSpecLimits.tPSTransition_min_ms, dDiffTime.ToString("#0.####")), -1);
+                                valThirteenTestResult.UpdateTestDesc(string.Format("UUT respond {0} message within {1}ms. The obtained interval {2}ms", psReadySentByUut.msgType.DeclaredName(), PDSpecLimits.tPSTransition_min_ms, dDiffTime.ToString("#0.####")), -1);
                             }
                             valThirteenTestResult.UpdateTestResult(TestResult.Pass);
                         }
@@ -1090,24 +1090,24 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         {
                             if (pdoIndexElement != null)
                             {
-                                valThirteenTestResult.UpdateTestDesc(string.Format("PDO #{0}[{1}A load]: UUT respond {2} message not within {3}ms. The obtained interval {4}ms", pdoIndexElement.DecValue, presCurr, psReadySentByUut.msgType, PDSpecLimits.tPSTransition_min_ms, dDiffTime.ToString("#0.####")), -1);
+                                valThirteenTestResult.UpdateTestDesc(string.Format("PDO #{0}[{1}A load]: UUT respond {2} message not within {3}ms. The obtained interval {4}ms", pdoIndexElement.DecValue, presCurr, psReadySentByUut.msgType.DeclaredName(), PDSpecLimits.tPSTransition_min_ms, dDiffTime.ToString("#0.####")), -1);
                             }
                             else
                             {
-                                valThirteenTestResult.UpdateTestDesc(string.Format("UUT respond {0} message not within {1}ms. The obtained interval {2}ms", psReadySentByUut.msgType, PDSpecLimits.tPSTransition_min_ms, dDiffTime.ToString("#0.####")), -1);
+                                valThirteenTestResult.UpdateTestDesc(string.Format("UUT respond {0} message not within {1}ms. The obtained interval {2}ms", psReadySentByUut.msgType.DeclaredName(), PDSpecLimits.tPSTransition_min_ms, dDiffTime.ToString("#0.####")), -1);
                             }
                             valThirteenTestResult.UpdateTestResult(TestResult.Fail);
                         }
                     }
                     else
                     {
-                        valThirteenTestResult.UpdateTestDesc(string.Format("UUT failed to send {0} message", MsgType.PSRdy), -1);
+                        valThirteenTestResult.UpdateTestDesc(string.Format("UUT failed to send {0} message", MsgType.PSRdy.DeclaredName()), -1);
                         valThirteenTestResult.UpdateTestResult(TestResult.Fail);
                     }
                 }
                 else
                 {
-                    valThirteenTestResult.UpdateTestDesc(string.Format("{0} failed to send GoodCRC to {1} message", OriginType.Tester, respToVal.msgType), -1);
+                    valThirteenTestResult.UpdateTestDesc(string.Format("{0} failed to send GoodCRC to {1} message", OriginType.Tester.DeclaredName(), respToVal.msgType.DeclaredName()), -1);
                     valThirteenTestResult.UpdateTestResult(TestResult.Incomplete);
                 }
             }
@@ -1304,7 +1304,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 }
                 else
                 {
-                    valSixTestResult.UpdateTestDesc(string.Format("{0} failed to send GoodCRC to {1} message", OriginType.Tester, respToVal.msgType), -1);
+                    valSixTestResult.UpdateTestDesc(string.Format("{0} failed to send GoodCRC to {1} message", OriginType.Tester.DeclaredName(), respToVal.msgType.DeclaredName()), -1);
                     valSixTestResult.UpdateTestResult(TestResult.Incomplete);
                 }
             }
@@ -1364,11 +1364,11 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         {
                             if (pdoIndexElement != null)
                             {
-                                valFiveTestResult.UpdateTestDesc(string.Format("[{0}]PDO #{1}[{2}A load]: Measured VBUS voltage after increase current to new value: {3}V at time {4}s. Expected range[{5}V ~ {6}V]", TestResult.Fail, pdoIndexElement.DecValue, presCurr, dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
+                                valFiveTestResult.UpdateTestDesc(string.Format("[{0}]PDO #{1}[{2}A load]: Measured VBUS voltage after increase current to new value: {3}V at time {4}s. Expected range[{5}V ~ {6}V]", TestResult.Fail.DeclaredName(), pdoIndexElement.DecValue, presCurr, dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
                             }
                             else
                             {
-                                valFiveTestResult.UpdateTestDesc(string.Format("[{0}]Measured VBUS voltage after increase current to new value: {1}V at time {2}s. Expected range[{3}V ~ {4}V]", TestResult.Fail, dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
+                                valFiveTestResult.UpdateTestDesc(string.Format("[{0}]Measured VBUS voltage after increase current to new value: {1}V at time {2}s. Expected range[{3}V ~ {4}V]", TestResult.Fail.DeclaredName(), dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
                             }
                         }
                     }
@@ -1378,24 +1378,24 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         {
                             if (pdoIndexElement != null)
                             {
-                                valFiveTestResult.UpdateTestDesc(string.Format("[{0}]PDO #{1}[{2}A load]: Measured VBUS voltage after increase current to new value: {3}V at time {4}s. Expected range[{5}V ~ {6}V]", TestResult.Pass, pdoIndexElement.DecValue, presCurr, dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
+                                valFiveTestResult.UpdateTestDesc(string.Format("[{0}]PDO #{1}[{2}A load]: Measured VBUS voltage after increase current to new value: {3}V at time {4}s. Expected range[{5}V ~ {6}V]", TestResult.Pass.DeclaredName(), pdoIndexElement.DecValue, presCurr, dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
                             }
                             else
                             {
-                                valFiveTestResult.UpdateTestDesc(string.Format("[{0}]Measured VBUS voltage after increase current to new value: {1}V at time {2}s. Expected range[{3}V ~ {4}V]", TestResult.Pass, dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
+                                valFiveTestResult.UpdateTestDesc(string.Format("[{0}]Measured VBUS voltage after increase current to new value: {1}V at time {2}s. Expected range[{3}V ~ {4}V]", TestResult.Pass.DeclaredName(), dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
                             }
                         }
                     }
                 }
                 else
                 {
-                    valFiveTestResult.UpdateTestDesc(string.Format("{0} failed to send GoodCRC to {1} message", OriginType.Tester, respToVal.msgType), -1);
+                    valFiveTestResult.UpdateTestDesc(string.Format("{0} failed to send GoodCRC to {1} message", OriginType.Tester.DeclaredName(), respToVal.msgType.DeclaredName()), -1);
                     valFiveTestResult.UpdateTestResult(TestResult.Incomplete);
                 }
             }
             else
             {
-                valFiveTestResult.UpdateTestDesc(string.Format("{0} failed to send PS_RDY message", OriginType.DUT), -1);
+                valFiveTestResult.UpdateTestDesc(string.Format("{0} failed to send PS_RDY message", OriginType.DUT.DeclaredName()), -1);
                 valFiveTestResult.UpdateTestResult(TestResult.Fail);
             }
         }
@@ -1440,7 +1440,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         // A crossing marks the check failed. The voltage is then still measured
                         // from the crossing time and the result is set again below.
                         valFourTestResult.UpdateTestResult(TestResult.Fail);
-                        valFourTestResult.UpdateTestDesc(string.Format("[{0}]DUT dropped its voltage while Tester was sinking current", TestResult.Fail), -1);
+                        valFourTestResult.UpdateTestDesc(string.Format("[{0}]DUT dropped its voltage while Tester was sinking current", TestResult.Fail.DeclaredName()), -1);
 
                     }
 
@@ -1454,11 +1454,11 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         {
                             if (pdoIndexElement != null)
                             {                                
-                                valFourTestResult.UpdateTestDesc(string.Format("[{0}]PDO #{1}[{2}A load]: Measured VBUS voltage after decrease current to new value: {3}V at time {4}s. Expected range[{5}V ~ {6}V]", TestResult.Fail, pdoIndexElement.DecValue, presCurr, dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
+                                valFourTestResult.UpdateTestDesc(string.Format("[{0}]PDO #{1}[{2}A load]: Measured VBUS voltage after decrease current to new value: {3}V at time {4}s. Expected range[{5}V ~ {6}V]", TestResult.Fail.DeclaredName(), pdoIndexElement.DecValue, presCurr, dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
                             }
                             else
                             {
-                                valFourTestResult.UpdateTestDesc(string.Format("[{0}]Measured VBUS voltage after decrease current to new value: {1}V at time {2}s. Expected range[{3}V ~ {4}V]", TestResult.Fail, dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
+                                valFourTestResult.UpdateTestDesc(string.Format("[{0}]Measured VBUS voltage after decrease current to new value: {1}V at time {2}s. Expected range[{3}V ~ {4}V]", TestResult.Fail.DeclaredName(), dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
                             }
                         }
                     }
@@ -1469,24 +1469,24 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         {
                             if (pdoIndexElement != null)
                             {                                
-                                valFourTestResult.UpdateTestDesc(string.Format("[{0}]PDO #{1}[{2}A load]: Measured VBUS voltage after decrease current to new value: {3}V at time {4}s. Expected range[{5}V ~ {6}V]", TestResult.Pass, pdoIndexElement.DecValue, presCurr, dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
+                                valFourTestResult.UpdateTestDesc(string.Format("[{0}]PDO #{1}[{2}A load]: Measured VBUS voltage after decrease current to new value: {3}V at time {4}s. Expected range[{5}V ~ {6}V]", TestResult.Pass.DeclaredName(), pdoIndexElement.DecValue, presCurr, dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
                             }
                             else
                             {
-                                valFourTestResult.UpdateTestDesc(string.Format("[{0}]Measured VBUS voltage after decrease current to new value: {1}V at time {2}s. Expected range[{3}V ~ {4}V]", TestResult.Pass, dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
+                                valFourTestResult.UpdateTestDesc(string.Format("[{0}]Measured VBUS voltage after decrease current to new value: {1}V at time {2}s. Expected range[{3}V ~ {4}V]", TestResult.Pass.DeclaredName(), dVafterGrcCRC.ToString(), gdCRCResponse.dStopTime, dMinLimit, dMaxLimit), -1);
                             }
                         }
                     }
                 }
                 else
                 {
-                    valFourTestResult.UpdateTestDesc(string.Format("{0} failed to send GoodCRC to {1} message", OriginType.Tester, respToVal.msgType), -1);
+                    valFourTestResult.UpdateTestDesc(string.Format("{0} failed to send GoodCRC to {1} message", OriginType.Tester.DeclaredName(), respToVal.msgType.DeclaredName()), -1);
                     valFourTestResult.UpdateTestResult(TestResult.Incomplete);
                 }
             }
             else
             {
-                valFourTestResult.UpdateTestDesc(string.Format("{0} failed to respond to Request message", OriginType.DUT), -1);
+                valFourTestResult.UpdateTestDesc(string.Format("{0} failed to respond to Request message", OriginType.DUT.DeclaredName()), -1);
                 valFourTestResult.UpdateTestResult(TestResult.Fail);
             }
         }

@@ -306,7 +306,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                     objTstRslt.UpdateTestResult(TestResult.Failed);
                                     m_ObjPD2Helper.updatePDTestResult_usingParams(objTstRslt.TestResult, subtest2, subtest3, subtest4, subtest5, subtest6, subtest7, subtest8);
                                 }
-                                objTstRslt.UpdateTestDesc(string.Format("{0} UUT sent Accept for PR_Swap message.", ModuleHelper.DUTType));
+                                objTstRslt.UpdateTestDesc(string.Format("{0} UUT sent Accept for PR_Swap message.", ModuleHelper.DUTType.DeclaredName()));
                             }
                             else if (objRetMsg.msgType == MsgType.REJECT || objRetMsg.msgType == MsgType.NOT_SUPPORTED)
                             {
@@ -337,19 +337,19 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                             objTstRslt.UpdateTestResult(TestResult.Failed);
                                         }
                                     }
-                                    objTstRslt.UpdateTestDesc(string.Format("{0} UUT sent {1} for PR_Swap message at packet index {2}", ModuleHelper.DUTType, objRetMsg.msgType, objRetMsg.ActualGlobalIndex));
+                                    objTstRslt.UpdateTestDesc(string.Format("{0} UUT sent {1} for PR_Swap message at packet index {2}", ModuleHelper.DUTType.DeclaredName(), objRetMsg.msgType.DeclaredName(), objRetMsg.ActualGlobalIndex));
                                 }
                                 else
                                 {
                                     objTstRslt.UpdateTestResult(TestResult.Failed);
-                                    objTstRslt.UpdateTestDesc(string.Format("{0} UUT sent {1} for PR_Swap message. VIF field for Accepts_PR_Swap_As_Src is set to {2}", ModuleHelper.DUTType, objRetMsg.msgType, acceptsPRSwapAsSrc));
+                                    objTstRslt.UpdateTestDesc(string.Format("{0} UUT sent {1} for PR_Swap message. VIF field for Accepts_PR_Swap_As_Src is set to {2}", ModuleHelper.DUTType.DeclaredName(), objRetMsg.msgType.DeclaredName(), acceptsPRSwapAsSrc?.DeclaredName()));
                                 }
                             }
                             else if (objRetMsg.msgType == MsgType.WAIT)
                             {
                                 waitRespCnt++;
 
-                                objTstRslt.UpdateTestDesc(string.Format("{0} respond Wait to PR_Swap message at the protocol index {1}", OriginType.DUT, objRetMsg.ActualGlobalIndex));
+                                objTstRslt.UpdateTestDesc(string.Format("{0} respond Wait to PR_Swap message at the protocol index {1}", OriginType.DUT.DeclaredName(), objRetMsg.ActualGlobalIndex));
                                 if (waitRespCnt > 10)
                                 {
                                     objTstRslt.UpdateTestResult(TestResult.Failed);
@@ -367,12 +367,12 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             {
                                 objTstRslt.UpdateTestResult(TestResult.Failed);
                                 objTstRslt.UpdateTestDesc(string.Format("{0} responded with the {1} at the protocol index {2} for the Tester initiated {3}"
-                                , OriginType.DUT, objRetMsg.msgType, objRetMsg.ActualGlobalIndex, MsgType.PR_Swap));
+                                , OriginType.DUT.DeclaredName(), objRetMsg.msgType.DeclaredName(), objRetMsg.ActualGlobalIndex, MsgType.PR_Swap.DeclaredName()));
                             }
                         }
                         else
                         {
-                            objTstRslt.UpdateTestDesc(string.Format("{0} ignored the Tester initiated PR_Swap", OriginType.DUT));
+                            objTstRslt.UpdateTestDesc(string.Format("{0} ignored the Tester initiated PR_Swap", OriginType.DUT.DeclaredName()));
                             objTstRslt.UpdateTestResult(TestResult.Failed);
                         }
                     }
@@ -380,7 +380,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 else
                 {
                     objTstRslt.UpdateTestResult(TestResult.Warning);
-                    objTstRslt.UpdateTestDesc(string.Format("{0} did not initiating {1} AMS.", OriginType.TESTER, AMSName.PR_SWAP));
+                    objTstRslt.UpdateTestDesc(string.Format("{0} did not initiating {1} AMS.", OriginType.TESTER.DeclaredName(), AMSName.PR_SWAP.DeclaredName()));
                     subtest2.UpdateTestResult(TestResult.Failed);
                     subtest3.UpdateTestResult(TestResult.Failed);
                     subtest4.UpdateTestResult(TestResult.Failed);
@@ -471,7 +471,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                 if (absCurrent > 0.5)
                                                 {
                                                     subtest19.UpdateTestResult(TestResult.Failed);
-                                                    subtest19.UpdateTestDesc(string.Format("{0} is drawing current more than iSnkStdby max {1} A", OriginType.DUT, 0.5));
+                                                    subtest19.UpdateTestDesc(string.Format("{0} is drawing current more than iSnkStdby max {1} A", OriginType.DUT.DeclaredName(), 0.5));
 
                                                 }
                                                 else
@@ -481,7 +481,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                             }
                                             else
                                             {
-                                                subtest19.UpdateTestDesc(string.Format("{0} failed to send GoodCRC to {1} message", OriginType.DUT, MsgType.PS_RDY));
+                                                subtest19.UpdateTestDesc(string.Format("{0} failed to send GoodCRC to {1} message", OriginType.DUT.DeclaredName(), MsgType.PS_RDY.DeclaredName()));
                                                 subtest19.UpdateTestResult(TestResult.Failed);
                                             }
 
@@ -522,42 +522,42 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                                             else
                                                                             {
                                                                                 subtest5.UpdateTestResult(TestResult.Warning);
-                                                                                subtest5.UpdateTestDesc(string.Format("{0} failed to initiate the {1} message at protocol index{2}", OriginType.TESTER, MsgType.ACCEPT, uutRequest.ActualGlobalIndex));
+                                                                                subtest5.UpdateTestDesc(string.Format("{0} failed to initiate the {1} message at protocol index{2}", OriginType.TESTER.DeclaredName(), MsgType.ACCEPT.DeclaredName(), uutRequest.ActualGlobalIndex));
                                                                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest6, subtest7, subtest8);
                                                                             }
                                                                         }
                                                                         else
                                                                         {
                                                                             subtest5.UpdateTestResult(TestResult.Warning);
-                                                                            subtest5.UpdateTestDesc(string.Format("{0} failed to initiate the {1} message at protocol index{2}", OriginType.TESTER, MsgType.ACCEPT, uutRequest.ActualGlobalIndex));
+                                                                            subtest5.UpdateTestDesc(string.Format("{0} failed to initiate the {1} message at protocol index{2}", OriginType.TESTER.DeclaredName(), MsgType.ACCEPT.DeclaredName(), uutRequest.ActualGlobalIndex));
                                                                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest6, subtest7, subtest8);
                                                                         }
                                                                     }
                                                                     else
                                                                     {
                                                                         subtest5.UpdateTestResult(TestResult.Failed);
-                                                                        subtest5.UpdateTestDesc(string.Format("{0} failed to send the Accept message, Check the PR_Swap AMS", OriginType.TESTER));
+                                                                        subtest5.UpdateTestDesc(string.Format("{0} failed to send the Accept message, Check the PR_Swap AMS", OriginType.TESTER.DeclaredName()));
                                                                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest6, subtest7, subtest8);
                                                                     }
                                                                 }
                                                                 else
                                                                 {
                                                                     subtest4.UpdateTestResult(TestResult.Failed);
-                                                                    subtest4.UpdateTestDesc(string.Format("{0} failed to initiated the {1} message at protocol index #{2}", OriginType.DUT, MsgType.REQUEST, testerSrcCap.ActualGlobalIndex));
+                                                                    subtest4.UpdateTestDesc(string.Format("{0} failed to initiated the {1} message at protocol index #{2}", OriginType.DUT.DeclaredName(), MsgType.REQUEST.DeclaredName(), testerSrcCap.ActualGlobalIndex));
                                                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest5, subtest6, subtest7, subtest8);
                                                                 }
                                                             }
                                                             else
                                                             {
                                                                 subtest4.UpdateTestResult(TestResult.Failed);
-                                                                subtest4.UpdateTestDesc(string.Format("{0} failed to initiated the {1} message at protocol index #{2}", OriginType.DUT, MsgType.REQUEST, testerSrcCap.ActualGlobalIndex));
+                                                                subtest4.UpdateTestDesc(string.Format("{0} failed to initiated the {1} message at protocol index #{2}", OriginType.DUT.DeclaredName(), MsgType.REQUEST.DeclaredName(), testerSrcCap.ActualGlobalIndex));
                                                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest5, subtest6, subtest7, subtest8);
                                                             }
                                                         }
                                                         else
                                                         {
                                                             subtest4.UpdateTestResult(TestResult.Failed);
-                                                            subtest4.UpdateTestDesc(string.Format("{0} ignored the Request message, Check the PR_Swap AMS", OriginType.DUT));
+                                                            subtest4.UpdateTestDesc(string.Format("{0} ignored the Request message, Check the PR_Swap AMS", OriginType.DUT.DeclaredName()));
                                                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest5, subtest6, subtest7, subtest8);
                                                         }
                                                     }
@@ -565,7 +565,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                     {
                                                         subtest4.UpdateTestResult(TestResult.Warning);
                                                         subtest4.UpdateTestDesc(string.Format("{0} didn't initiated the {1} message at AMS index #{2}"
-                                                       , OriginType.TESTER, MsgType.SOURCE_CAP, seqPRSwap.AmsIndex));
+                                                       , OriginType.TESTER.DeclaredName(), MsgType.SOURCE_CAP.DeclaredName(), seqPRSwap.AmsIndex));
                                                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest5, subtest6, subtest7, subtest8);
                                                     }
                                                 }
@@ -573,7 +573,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                 {
                                                     subtest4.UpdateTestResult(TestResult.Warning);
                                                     subtest4.UpdateTestDesc(string.Format("{0} didn't initiated the {1} message at AMS index #{2}"
-                                                   , OriginType.TESTER, MsgType.SOURCE_CAP, seqPRSwap.AmsIndex));
+                                                   , OriginType.TESTER.DeclaredName(), MsgType.SOURCE_CAP.DeclaredName(), seqPRSwap.AmsIndex));
                                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest5, subtest6, subtest7, subtest8);
                                                 }
                                             }
@@ -581,7 +581,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                             {
                                                 subtest4.UpdateTestResult(TestResult.Warning);
                                                 subtest4.UpdateTestDesc(string.Format("{0} failed to send the SourceCap message, Check the PR_Swap AMS",
-                                                 OriginType.TESTER));
+                                                 OriginType.TESTER.DeclaredName()));
                                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest5, subtest6, subtest7, subtest8);
                                             }
                                         }
@@ -589,7 +589,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                         {
                                             subtest4.UpdateTestResult(TestResult.Warning);
                                             subtest4.UpdateTestDesc(string.Format("{0} not initiated the {1} message found at AMS index #{2}",
-                                             OriginType.TESTER, MsgType.PS_RDY, seqPRSwap.AmsIndex));
+                                             OriginType.TESTER.DeclaredName(), MsgType.PS_RDY.DeclaredName(), seqPRSwap.AmsIndex));
                                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest4, subtest5, subtest6, subtest7, subtest8);
                                         }
                                     }
@@ -598,14 +598,14 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
                                         subtest4.UpdateTestResult(TestResult.Warning);
                                         subtest4.UpdateTestDesc(string.Format("{0} not initiated the {1} message found at AMS index #{2}",
-                                         OriginType.TESTER, MsgType.PS_RDY, seqPRSwap.AmsIndex));
+                                         OriginType.TESTER.DeclaredName(), MsgType.PS_RDY.DeclaredName(), seqPRSwap.AmsIndex));
                                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest4, subtest5, subtest6, subtest7, subtest8);
                                     }
                                 }
                                 else
                                 {
                                     subtest4.UpdateTestResult(TestResult.Warning);
-                                    subtest4.UpdateTestDesc(string.Format("{0} failed to send the PS_Rdy message, Check the PR_Swap AMS", OriginType.TESTER));
+                                    subtest4.UpdateTestDesc(string.Format("{0} failed to send the PS_Rdy message, Check the PR_Swap AMS", OriginType.TESTER.DeclaredName()));
                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest4, subtest5, subtest6, subtest7, subtest8);
                                 }
                             }
@@ -613,7 +613,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             {
                                 subtest2.UpdateTestResult(TestResult.Failed);
                                 subtest2.UpdateTestDesc(string.Format("{0} failed to initiate the {1} message at AMS index #{2}",
-                             OriginType.DUT, MsgType.PS_RDY, seqPRSwap.AmsIndex));
+                             OriginType.DUT.DeclaredName(), MsgType.PS_RDY.DeclaredName(), seqPRSwap.AmsIndex));
 
 
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest3, subtest4, subtest5, subtest6, subtest7, subtest8);
@@ -623,7 +623,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         {
                             subtest2.UpdateTestResult(TestResult.Failed);
                             subtest2.UpdateTestDesc(string.Format("{0} failed to initiate the {1} message at AMS index #{2}",
-                                             OriginType.DUT, MsgType.PS_RDY, seqPRSwap.AmsIndex));
+                                             OriginType.DUT.DeclaredName(), MsgType.PS_RDY.DeclaredName(), seqPRSwap.AmsIndex));
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest3, subtest4, subtest5, subtest6, subtest7, subtest8);
                         }
                     }
@@ -631,7 +631,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     {
                         subtest2.UpdateTestResult(TestResult.Failed);
                         subtest2.UpdateTestDesc(string.Format("{0} ignored the PS_Rdy message, Check the PR_Swap AMS",
-                                 OriginType.DUT));
+                                 OriginType.DUT.DeclaredName()));
                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, subtest3, subtest4, subtest5, subtest6, subtest7, subtest8);
                     }
                 }
@@ -691,7 +691,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Print, string.Format("PS.SRC.3 Accept message stop time:{0},voltage:{1},Current:{2}", psRdyPdMsg.dStopTime, UUT_PsRDY_interval_Volt, UUT_PsRDY_interval));
                         subtest5.UpdateTestResult(TestResult.Failed);
                         subtest5.UpdateTestDesc(string.Format("{0} is drawing current more than {1} A",
-                     OriginType.DUT, 0.5));
+                     OriginType.DUT.DeclaredName(), 0.5));
                     }
                     else subtest5.UpdateTestResult(TestResult.Passed);
 
@@ -704,7 +704,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Print, string.Format("PS.SRC.3 UUT GoodCRC(Accept Respond) message stop time:{0},voltage:{1},Current:{2}", acceptMsg.dStopTime, UUT_GoodCRC_interval_Volt, UUT_GoodCRC_interval));
                         subtest6.UpdateTestResult(TestResult.Failed);
                         subtest6.UpdateTestDesc(string.Format("{0} is drawing current more than {1}A",
-                     OriginType.DUT, 0.5));
+                     OriginType.DUT.DeclaredName(), 0.5));
                     }
                     else subtest6.UpdateTestResult(TestResult.Passed);
 
@@ -729,7 +729,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     {
                         subtest7.UpdateTestResult(TestResult.Failed);
                         subtest7.UpdateTestDesc(string.Format("{0} is drawing current more than previously contracted current ({1}A)" +
-                            "  measured from time {2}s to {3}s", OriginType.DUT, tempMaxCurrent1,
+                            "  measured from time {2}s to {3}s", OriginType.DUT.DeclaredName(), tempMaxCurrent1,
                                   interval + intervalTimeAfterAccept, interval + intervalTimeAfterAccept + 0.2));
                     }
                     else
@@ -749,7 +749,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
             else
             {
                 subtest5.UpdateTestDesc(string.Format("{0} failed to send GoodCRC to Accept message",
-                     OriginType.DUT));
+                     OriginType.DUT.DeclaredName()));
                 subtest5.UpdateTestResult(TestResult.Failed);
             }
         }
@@ -780,7 +780,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
                 if (supplyType == PowerSupplyType.FixedSupply || supplyType == PowerSupplyType.V_Variable_Supply || supplyType == PowerSupplyType.Battery)
                 {
-                    subtest8.UpdateTestDesc(string.Format("Supply Type is {0}", supplyType), -1, false);
+                    subtest8.UpdateTestDesc(string.Format("Supply Type is {0}", supplyType.DeclaredName()), -1, false);
                     subtest8.UpdateTestResult(TestResult.Passed);
                     double thresoldCurrent = 0;
                     double maxCurrent = 0;
@@ -807,7 +807,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     {
                         subtest8.UpdateTestResult(TestResult.Failed);
                         subtest8.UpdateTestDesc(string.Format("Current drawn by the {0} is more than current PDO at time {1}s ,Obt Current = {2} A."
-                        , OriginType.DUT, intervalTSpr, Math.Abs(Extension.RoundOff3digits(tSPR))));
+                        , OriginType.DUT.DeclaredName(), intervalTSpr, Math.Abs(Extension.RoundOff3digits(tSPR))));
                     }
                     else
                     {
@@ -896,14 +896,14 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                             else
                                             {
                                                 // not response of PS_Rdy
-                                                subtestCase4.UpdateTestDesc(string.Format("{0} failed to send PSRDY message", OriginType.TESTER));
+                                                subtestCase4.UpdateTestDesc(string.Format("{0} failed to send PSRDY message", OriginType.TESTER.DeclaredName()));
                                                 subtestCase4.UpdateTestResult(TestResult.Warning);
                                             }
                                         }
                                         else
                                         {
                                             // Not able to generate Accept 
-                                            subtestCase4.UpdateTestDesc(string.Format("{0} failed to send  the Accept message", OriginType.TESTER));
+                                            subtestCase4.UpdateTestDesc(string.Format("{0} failed to send  the Accept message", OriginType.TESTER.DeclaredName()));
                                             subtestCase4.UpdateTestResult(TestResult.Warning);
                                         }
                                     }
@@ -917,14 +917,14 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             else
                             {
                                 // Not responded to the Source Cap message
-                                subtestCase1.UpdateTestDesc(string.Format("{0} failed to send the Request message", OriginType.DUT));
+                                subtestCase1.UpdateTestDesc(string.Format("{0} failed to send the Request message", OriginType.DUT.DeclaredName()));
                                 subtestCase1.UpdateTestResult(TestResult.Failed);
                             }
                         }
                         else
                         {
                             // Not responded to the Source Cap message
-                            subtestCase1.UpdateTestDesc(string.Format("{0} failed to send the Request message", OriginType.DUT));
+                            subtestCase1.UpdateTestDesc(string.Format("{0} failed to send the Request message", OriginType.DUT.DeclaredName()));
                             subtestCase1.UpdateTestResult(TestResult.Failed);
 
                         }
@@ -939,7 +939,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 else
                 {
                     // fail to recieve msg
-                    subtestCase1.UpdateTestDesc(string.Format("{0} failed to initiate the Source Cap message", OriginType.TESTER));
+                    subtestCase1.UpdateTestDesc(string.Format("{0} failed to initiate the Source Cap message", OriginType.TESTER.DeclaredName()));
                     subtestCase1.UpdateTestResult(TestResult.Warning);
                 }
             }
@@ -1373,7 +1373,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 else
                 {
                     testObj.UpdateTestResult(TestResult.Warning);
-                    testObj.UpdateTestDesc(string.Format("{0} Could not initiate PR_Swap, verify setup and re-run.", OriginType.TESTER));
+                    testObj.UpdateTestDesc(string.Format("{0} Could not initiate PR_Swap, verify setup and re-run.", OriginType.TESTER.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -1403,7 +1403,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 {
                     objTestResult12.UpdateTestResult(TestResult.Failed);
                     objTestResult12.UpdateTestDesc(string.Format("{0} is drawing current more than previously contracted current ({1}A)" +
-                        "  measured from time {2}s to {3}s", OriginType.DUT, tempMaxCurrent,
+                        "  measured from time {2}s to {3}s", OriginType.DUT.DeclaredName(), tempMaxCurrent,
                               interval + intervalTimeAfterAccept, interval + intervalTimeAfterAccept + 0.2));
                 }
                 else

@@ -184,7 +184,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             {
                                 tstResCheck1.UpdateTestResult(TestResult.Fail);
                                 tstResCheck1.UpdateTestDesc(String.Format("{0} respond with {1} message",
-                                    OriginType.Initiator, MsgType.Reject), -1);
+                                    OriginType.Initiator.DeclaredName(), MsgType.Reject.DeclaredName()), -1);
                             }
                             else
                             {
@@ -258,7 +258,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                     {                                                        
                                                             tstResCheck1.UpdateTestResult(TestResult.Incomplete);
                                                             tstResCheck1.UpdateTestDesc(String.Format("{0} initiated HardReset message not found",
-                                                            OriginType.Consumer), -1);
+                                                            OriginType.Consumer.DeclaredName()), -1);
                                                         tstResCheck2.UpdateTestResult(TestResult.Fail);
                                                         tstResCheck3.UpdateTestResult(TestResult.Fail);
                                                         tstResCheck4.UpdateTestResult(TestResult.Fail);
@@ -280,7 +280,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                         {
                                                 tstResCheck1.UpdateTestResult(TestResult.Incomplete);
                                                 tstResCheck1.UpdateTestDesc(String.Format("{0} failed to sent the {1} message",
-                                                OriginType.Consumer, MsgType.Request), -1);                                                
+                                                OriginType.Consumer.DeclaredName(), MsgType.Request.DeclaredName()), -1);                                                
                                             tstResCheck2.UpdateTestResult(TestResult.Fail);
                                             tstResCheck3.UpdateTestResult(TestResult.Fail);
                                             tstResCheck4.UpdateTestResult(TestResult.Fail);
@@ -293,7 +293,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                 {
                                         tstResCheck1.UpdateTestResult(TestResult.Fail);
                                         tstResCheck1.UpdateTestDesc(String.Format("{0} failed to sent the {1} message",
-                                        OriginType.Initiator, MsgType.Source_Capabilities), -1);
+                                        OriginType.Initiator.DeclaredName(), MsgType.Source_Capabilities.DeclaredName()), -1);
                                     tstResCheck2.UpdateTestResult(TestResult.Fail);
                                     tstResCheck3.UpdateTestResult(TestResult.Fail);
                                     tstResCheck4.UpdateTestResult(TestResult.Fail);
@@ -339,7 +339,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                 if (msgReqstBase != null && msgReqstBase.msgType == MsgType.Request)
                                 {
                                     tstResCheck7.UpdateTestResult(TestResult.Pass);
-                                    tstResCheck7.UpdateTestDesc(string.Format("{0} made a request for highest Fixed PDO", OriginType.Consumer), -1);
+                                    tstResCheck7.UpdateTestDesc(string.Format("{0} made a request for highest Fixed PDO", OriginType.Consumer.DeclaredName()), -1);
                                     objHighestPDO = msgReqstBase.PdoList[0].GetPDOElement(PDOEnum.ObjPos, "");
                                     if (objHighestPDO != null && objHighestPDO.PdoType != PDOEnum.NA)
                                     {
@@ -415,7 +415,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                             {
                                                     tstResCheck8.UpdateTestResult(TestResult.Fail);
                                                     tstResCheck8.UpdateTestDesc(String.Format("{0} failed to sent the {1} message",
-                                                    OriginType.Initiator, MsgType.Source_Capabilities), -1);
+                                                    OriginType.Initiator.DeclaredName(), MsgType.Source_Capabilities.DeclaredName()), -1);
                                                 tstResCheck9.UpdateTestResult(TestResult.Fail);
                                                 tstResCheck10.UpdateTestResult(TestResult.Fail);
                                                 tstResCheck11.UpdateTestResult(TestResult.Fail);
@@ -741,7 +741,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 else
                 {
                     objCheck.UpdateTestResult(TestResult.Fail);
-                    objCheck.UpdateTestDesc(string.Format("{0} didn't sent the {1} message", OriginType.Initiator, MsgType.Source_Capabilities), -1);
+                    objCheck.UpdateTestDesc(string.Format("{0} didn't sent the {1} message", OriginType.Initiator.DeclaredName(), MsgType.Source_Capabilities.DeclaredName()), -1);
                 }
 
 

@@ -142,8 +142,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // result IDs.
                     if (GetSrcCapNo == 1)
                     {
-                        valOneTestResult = new PDTestResult($"First {MsgType.Source_Info} field check", "TEST.PD.PROT.SRC3.14#1");
-                        valTwoTestResult = new PDTestResult($"First {MsgType.Get_Source_Info} response check", "TEST.PD.PROT.SRC3.14#2");
+                        valOneTestResult = new PDTestResult($"First {MsgType.Source_Info.DeclaredName()} field check", "TEST.PD.PROT.SRC3.14#1");
+                        valTwoTestResult = new PDTestResult($"First {MsgType.Get_Source_Info.DeclaredName()} response check", "TEST.PD.PROT.SRC3.14#2");
 
 
                         int GetSrcCapNo1 = 1;
@@ -151,15 +151,15 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     }
                     else if (GetSrcCapNo == 2)
                     {
-                        valTwoTestResult = new PDTestResult($"Second {MsgType.Get_Source_Info} response check", "TEST.PD.PROT.SRC3.14#3");
-                        valOneTestResult = new PDTestResult($"Second {MsgType.Source_Info} field check", "TEST.PD.PROT.SRC3.14#4");
+                        valTwoTestResult = new PDTestResult($"Second {MsgType.Get_Source_Info.DeclaredName()} response check", "TEST.PD.PROT.SRC3.14#3");
+                        valOneTestResult = new PDTestResult($"Second {MsgType.Source_Info.DeclaredName()} field check", "TEST.PD.PROT.SRC3.14#4");
                         int GetSrcCapNo2 = 4;
                         curAMS = m_ObjPD2Helper.FindAMSForCheckID(baseTestResult, GetSrcCapNo2, curItr, out iStAmsList, out iSPAmsList, AMSName.TestHostAMS);
                     }
                     else
                     {
-                        valTwoTestResult = new PDTestResult($"Third {MsgType.Get_Source_Info} response check", "TEST.PD.PROT.SRC3.14#5");
-                        valOneTestResult = new PDTestResult($"Third {MsgType.Source_Info} field check", "TEST.PD.PROT.SRC3.14#6");
+                        valTwoTestResult = new PDTestResult($"Third {MsgType.Get_Source_Info.DeclaredName()} response check", "TEST.PD.PROT.SRC3.14#5");
+                        valOneTestResult = new PDTestResult($"Third {MsgType.Source_Info.DeclaredName()} field check", "TEST.PD.PROT.SRC3.14#6");
                         int GetSrcCapNo3 = 6;
                         curAMS = m_ObjPD2Helper.FindAMSForCheckID(baseTestResult, GetSrcCapNo3, curItr, out iStAmsList, out iSPAmsList, AMSName.TestHostAMS);
                         // Sets the counter to 0 so that the increment inside
@@ -208,22 +208,22 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if ((IntegrateSource == null && DualRole == null && staticVIFDataCount <= 0))
                     {
                         valTwoTestResult.UpdateTestResult(TestResult.Fail);
-                        valTwoTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_INTEGRATED_SOURCE_SINK} VIF field is missing");
-                        valTwoTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_DUAL_ROLE_PORT} VIF field is missing");
-                        valTwoTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_SRC_DRP_AT_POWERUP} VIF field is missing");
+                        valTwoTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_INTEGRATED_SOURCE_SINK.DeclaredName()} VIF field is missing");
+                        valTwoTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_DUAL_ROLE_PORT.DeclaredName()} VIF field is missing");
+                        valTwoTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_SRC_DRP_AT_POWERUP.DeclaredName()} VIF field is missing");
                     }
                     else if ((IntegrateSource == Status.Pass && DualRole == Status.Fail && staticVIFDataCount == 1))
                     {
                         valTwoTestResult.UpdateTestResult(TestResult.Pass);
-                        valTwoTestResult.UpdateTestDesc($"{OriginType.PortPartner} responded with {responseMsg.msgType} at protocol index #{responseMsg.ActualGlobalIndex}");
+                        valTwoTestResult.UpdateTestDesc($"{OriginType.PortPartner.DeclaredName()} responded with {responseMsg.msgType.DeclaredName()} at protocol index #{responseMsg.ActualGlobalIndex}");
 
                     }
                     else
                     {
                         valTwoTestResult.UpdateTestResult(TestResult.Fail);
-                        valTwoTestResult.UpdateTestDesc($"{OriginType.PortPartner} sent the {responseMsg.msgType} PD Message to {OriginType.Host} initiated {MsgType.Get_Source_Info} PD Message.");
-                        valTwoTestResult.UpdateTestDesc($"The VIF field {USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_INTEGRATED_SOURCE_SINK} value is {IntegrateSource}");
-                        valTwoTestResult.UpdateTestDesc($"The VIF field {USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_DUAL_ROLE_PORT} value is {DualRole}");
+                        valTwoTestResult.UpdateTestDesc($"{OriginType.PortPartner.DeclaredName()} sent the {responseMsg.msgType.DeclaredName()} PD Message to {OriginType.Host.DeclaredName()} initiated {MsgType.Get_Source_Info.DeclaredName()} PD Message.");
+                        valTwoTestResult.UpdateTestDesc($"The VIF field {USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_INTEGRATED_SOURCE_SINK.DeclaredName()} value is {IntegrateSource?.DeclaredName()}");
+                        valTwoTestResult.UpdateTestDesc($"The VIF field {USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_DUAL_ROLE_PORT.DeclaredName()} value is {DualRole?.DeclaredName()}");
                         valTwoTestResult.UpdateTestDesc($"The number of SRC+DRP port is {staticVIFDataCount}");
                     }
 
@@ -231,13 +231,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else if (responseMsg.msgType == MsgType.Source_Info)
                 {
                     valTwoTestResult.UpdateTestResult(TestResult.Pass);
-                    valTwoTestResult.UpdateTestDesc($"{OriginType.PortPartner} respond {responseMsg.msgType} message for {MsgType.Get_Source_Info} message at protocol index #{responseMsg.ActualGlobalIndex}");
+                    valTwoTestResult.UpdateTestDesc($"{OriginType.PortPartner.DeclaredName()} respond {responseMsg.msgType.DeclaredName()} message for {MsgType.Get_Source_Info.DeclaredName()} message at protocol index #{responseMsg.ActualGlobalIndex}");
                     state = true;
                 }
                 else
                 {
                     valTwoTestResult.UpdateTestResult(TestResult.Fail);
-                    valTwoTestResult.UpdateTestDesc($"{OriginType.PortPartner} respond {responseMsg.msgType} message for {MsgType.Get_Source_Info} message at protocol index #{responseMsg.ActualGlobalIndex}");
+                    valTwoTestResult.UpdateTestDesc($"{OriginType.PortPartner.DeclaredName()} respond {responseMsg.msgType.DeclaredName()} message for {MsgType.Get_Source_Info.DeclaredName()} message at protocol index #{responseMsg.ActualGlobalIndex}");
                 }
             }
             catch (Exception ex)
@@ -256,7 +256,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (sourceInfoMsg.PdoList.Count != 2)
                 {
                     valOneTestResult.UpdateTestResult(TestResult.Fail);
-                    valOneTestResult.UpdateTestDesc($"Number of Data objects in {MsgType.Source_Info} message is not set to 2");
+                    valOneTestResult.UpdateTestDesc($"Number of Data objects in {MsgType.Source_Info.DeclaredName()} message is not set to 2");
                     return;
                 }
                 PDOData objPDO = sourceInfoMsg.PdoList[0];
@@ -285,21 +285,21 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // request and for the single-PDO first request. For the third request it is
                 // reported only when the VIF current PDP is at most 60.
                 bool maxpdpchk = maxPdp < SIDO2_B8_0_PDP2.DecValue;
-                string maxpdpcheck = $"PDP of the Source Capabilities from the current Explicit Contract is less than SIDO B8…0 {SIDO2_B8_0_PDP2.PdoType}";
+                string maxpdpcheck = $"PDP of the Source Capabilities from the current Explicit Contract is less than SIDO B8…0 {SIDO2_B8_0_PDP2.PdoType.DeclaredName()}";
 
                 // A missing NUM_SRC_PDO VIF element fails this check outright. Because of the
                 // short-circuit, SpecVal is never read on a null element here.
                 if (staticVIFElementSrcCap == null || _SIDO1_PDOnumber.ParamValue != staticVIFElementSrcCap.SpecVal || _SIDO2_PDOnumber.ParamValue != staticVIFElementSrcCap.SpecVal)
                 {
                     valOneTestResult.UpdateTestResult(TestResult.Fail);
-                    valOneTestResult.UpdateTestDesc($"In SIDO1 and SIDO2, {PDOEnum.SIDO1_PDO_Instance} B31 does not match {USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_NUM_SRC_PDO} VIF field.");
+                    valOneTestResult.UpdateTestDesc($"In SIDO1 and SIDO2, {PDOEnum.SIDO1_PDO_Instance.DeclaredName()} B31 does not match {USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_NUM_SRC_PDO.DeclaredName()} VIF field.");
                 }
 
                 // Where SIDO2 bit 30 is 1, bit 31 must be 0.
                 if ((_SIDO2_DispPort.ParamValue == 1 && _SIDO2_PDOnumber.ParamValue != 0))
                 {
                     valOneTestResult.UpdateTestResult(TestResult.Fail);
-                    valOneTestResult.UpdateTestDesc($"In SIDO2,{PDOEnum.SIDO2_Display_Port} B30 is set to {_SIDO2_DispPort.ParamValue} and {PDOEnum.SIDO1_PDO_Instance} B31 is {_SIDO2_PDOnumber.ParamValue}.");
+                    valOneTestResult.UpdateTestDesc($"In SIDO2,{PDOEnum.SIDO2_Display_Port.DeclaredName()} B30 is set to {_SIDO2_DispPort.ParamValue} and {PDOEnum.SIDO1_PDO_Instance.DeclaredName()} B31 is {_SIDO2_PDOnumber.ParamValue}.");
                 }
 
                 // Bit 30 of SIDO2 must equal the VIF INDX_MAX_PWR status cast to int. The check
@@ -307,7 +307,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if ((SrcCapIndxMaxPwr.HasValue && _SIDO2_DispPort.ParamValue != (int)SrcCapIndxMaxPwr.Value))
                 {
                     valOneTestResult.UpdateTestResult(TestResult.Fail);
-                    valOneTestResult.UpdateTestDesc($"In SIDO2, {PDOEnum.SIDO2_Display_Port} B30 does not match to the {USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_INDX_MAX_PWR} VIF field.");
+                    valOneTestResult.UpdateTestDesc($"In SIDO2, {PDOEnum.SIDO2_Display_Port.DeclaredName()} B30 does not match to the {USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_INDX_MAX_PWR.DeclaredName()} VIF field.");
                 }
 
                 if ((_SIDO1_Reserved1.ParamValue != 0))
@@ -329,7 +329,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (SIDO1_B23_16_PDP1.ParamValue != StaticMaxPdp)
                     {
                         valOneTestResult.UpdateTestResult(TestResult.Fail);
-                        valOneTestResult.UpdateTestDesc($"In SIDO1, {SIDO1_B23_16_PDP1.PdoType} B23…16 is not equal to the {USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_TOTAL_PDP} VIF field.");
+                        valOneTestResult.UpdateTestDesc($"In SIDO1, {SIDO1_B23_16_PDP1.PdoType.DeclaredName()} B23…16 is not equal to the {USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_TOTAL_PDP.DeclaredName()} VIF field.");
                     }
 
                     // The second-request rules depend on the captive-cable setting. Without a
@@ -340,10 +340,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         // This message dereferences staticVIFElementSrcCap without a null check.
                         // It is only built once the total-PDP element is present.
-                        string AmsSpecVal = $"1.{USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_NUM_SRC_PDO}=[{staticVIFElementSrcCap.SpecVal}], " +
-                        $"{USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_DUAL_ROLE_PORT}=[{DualRole}], " +
-                        $"{USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_CAPTIVE_CABLE}=[{captiveCable}], " +
-                        $"[B23..16 {PDOEnum.SIDO1_PDP1B23_16}[{SIDO1_B23_16_PDP1.ParamValue}]]=[B15..8 {PDOEnum.SIDO1_PDP2B15_8}[{SIDO1_B15_8_PDP2.ParamValue}]].";
+                        string AmsSpecVal = $"1.{USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_NUM_SRC_PDO.DeclaredName()}=[{staticVIFElementSrcCap.SpecVal}], " +
+                        $"{USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_DUAL_ROLE_PORT.DeclaredName()}=[{DualRole?.DeclaredName()}], " +
+                        $"{USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_CAPTIVE_CABLE.DeclaredName()}=[{captiveCable?.DeclaredName()}], " +
+                        $"[B23..16 {PDOEnum.SIDO1_PDP1B23_16.DeclaredName()}[{SIDO1_B23_16_PDP1.ParamValue}]]=[B15..8 {PDOEnum.SIDO1_PDP2B15_8.DeclaredName()}[{SIDO1_B15_8_PDP2.ParamValue}]].";
                         bool singlePdoDualRole = staticVIFElementSrcCap != null && staticVIFElementSrcCap.SpecVal == 1 && DualRole == Status.Pass;
                         if (captiveCable == Status.Fail)
                         {
@@ -358,7 +358,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if (SIDO1_B15_8_PDP2.ParamValue > PDSpecLimits.Thousand / 10d)
                                 {
                                     valOneTestResult.UpdateTestResult(TestResult.Fail);
-                                    valOneTestResult.UpdateTestDesc($"{OriginType.PortPartner} {USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_TOTAL_PDP}=[{StaticMaxPdp}]W is >{PDSpecLimits.Thousand / 10d}W in VIF and {PDOEnum.SIDO1_PDP2B15_8}=[{SIDO1_B15_8_PDP2.ParamValue}W] is higher than {PDSpecLimits.Thousand / 10d}W in SIDO1.");
+                                    valOneTestResult.UpdateTestDesc($"{OriginType.PortPartner.DeclaredName()} {USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_TOTAL_PDP.DeclaredName()}=[{StaticMaxPdp}]W is >{PDSpecLimits.Thousand / 10d}W in VIF and {PDOEnum.SIDO1_PDP2B15_8.DeclaredName()}=[{SIDO1_B15_8_PDP2.ParamValue}W] is higher than {PDSpecLimits.Thousand / 10d}W in SIDO1.");
                                 }
                             }
                         }
@@ -380,7 +380,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     valOneTestResult.UpdateTestResult(TestResult.Fail);
-                    valOneTestResult.UpdateTestDesc($"Check the VIF field {USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_TOTAL_PDP} in the VIF file");
+                    valOneTestResult.UpdateTestDesc($"Check the VIF field {USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_TOTAL_PDP.DeclaredName()} in the VIF file");
                 }
 
                 // This applies to every request. PDP2 in SIDO1 must be nonzero and must not exceed
@@ -388,7 +388,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (SIDO1_B15_8_PDP2.ParamValue == 0 || SIDO1_B15_8_PDP2.ParamValue > SIDO1_B23_16_PDP1.ParamValue)
                 {
                     valOneTestResult.UpdateTestResult(TestResult.Fail);
-                    valOneTestResult.UpdateTestDesc($"In SIDO1, {SIDO1_B15_8_PDP2.PdoType} B15…8 is either zero or higher than Maximum PDP.");
+                    valOneTestResult.UpdateTestDesc($"In SIDO1, {SIDO1_B15_8_PDP2.PdoType.DeclaredName()} B15…8 is either zero or higher than Maximum PDP.");
                 }
 
                 // The higher-PDP byte must be at least the PDP of the highest-voltage Fixed PDO.
@@ -398,7 +398,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (!rangeHigherSIDO)
                 {
                     valOneTestResult.UpdateTestResult(TestResult.Fail);
-                    valOneTestResult.UpdateTestDesc($"In SIDO1, {SIDO1_B7_0_HigherPDP3.PdoType} B7…0 ({SIDO1_B7_0_HigherPDP3.DecValue}) is not within the expected range [{higherReportedPDP}].");
+                    valOneTestResult.UpdateTestDesc($"In SIDO1, {SIDO1_B7_0_HigherPDP3.PdoType.DeclaredName()} B7…0 ({SIDO1_B7_0_HigherPDP3.DecValue}) is not within the expected range [{higherReportedPDP}].");
                 }
                 if (staticVIFElementSrcCap_Current_pdp != null)
                 {
@@ -407,13 +407,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (SIDO2_B8_0_PDP2.DecValue != staticVIFElementSrcCap_Current_pdp.DecodedVal)
                     {
                         valOneTestResult.UpdateTestResult(TestResult.Fail);
-                        valOneTestResult.UpdateTestDesc($"In SIDO2, {SIDO2_B8_0_PDP2.PdoType} B8…0 does not match the {USB_PD_Module_C2_Enums.USB_PD_CTS_GET_PDP_CURRENT}");
+                        valOneTestResult.UpdateTestDesc($"In SIDO2, {SIDO2_B8_0_PDP2.PdoType.DeclaredName()} B8…0 does not match the {USB_PD_Module_C2_Enums.USB_PD_CTS_GET_PDP_CURRENT.DeclaredName()}");
                     }
                 }
                 else
                 {
                     valOneTestResult.UpdateTestResult(TestResult.Fail);
-                    valOneTestResult.UpdateTestDesc($"Check the VIF field {USB_PD_Module_C2_Enums.USB_PD_CTS_GET_PDP_CURRENT} in the VIF file");
+                    valOneTestResult.UpdateTestDesc($"Check the VIF field {USB_PD_Module_C2_Enums.USB_PD_CTS_GET_PDP_CURRENT.DeclaredName()} in the VIF file");
                 }
 
                 // These checks apply only with a single source PDO. On the first request, PDP1
@@ -426,13 +426,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (SIDO1_B23_16_PDP1.ParamValue != SIDO1_B15_8_PDP2.ParamValue)
                         {
                             valOneTestResult.UpdateTestResult(TestResult.Fail);
-                            valOneTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_NUM_SRC_PDO} is set to {staticVIFElementSrcCap.SpecVal}, and B23…16 {PDOEnum.SIDO1_PDP1B23_16} " +
-                                $"value is [{SIDO1_B23_16_PDP1.ParamValue}],B15…B8 {PDOEnum.SIDO1_PDP2B15_8} value is [{SIDO1_B15_8_PDP2.ParamValue}]");
+                            valOneTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_NUM_SRC_PDO.DeclaredName()} is set to {staticVIFElementSrcCap.SpecVal}, and B23…16 {PDOEnum.SIDO1_PDP1B23_16.DeclaredName()} " +
+                                $"value is [{SIDO1_B23_16_PDP1.ParamValue}],B15…B8 {PDOEnum.SIDO1_PDP2B15_8.DeclaredName()} value is [{SIDO1_B15_8_PDP2.ParamValue}]");
                         }
                         if (SIDO2_B17_9_PDP1.DecValue != SIDO2_B8_0_PDP2.DecValue)
                         {
                             valOneTestResult.UpdateTestResult(TestResult.Fail);
-                            valOneTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_NUM_SRC_PDO} is set to {staticVIFElementSrcCap.SpecVal}, and 17…9 {PDOEnum.SIDO1_PDP1B23_16} value is [{SIDO2_B17_9_PDP1.DecValue}],B8…0 {PDOEnum.SIDO2_PDP2B8_0} value is [{SIDO2_B8_0_PDP2.DecValue}]");
+                            valOneTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_NUM_SRC_PDO.DeclaredName()} is set to {staticVIFElementSrcCap.SpecVal}, and 17…9 {PDOEnum.SIDO1_PDP1B23_16.DeclaredName()} value is [{SIDO2_B17_9_PDP1.DecValue}],B8…0 {PDOEnum.SIDO2_PDP2B8_0.DeclaredName()} value is [{SIDO2_B8_0_PDP2.DecValue}]");
                         }
                         if (maxpdpchk)
                         {
@@ -448,8 +448,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 valOneTestResult.UpdateTestResult(TestResult.Fail);
 
-                                valOneTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_NUM_SRC_PDO} is set to [{staticVIFElementSrcCap.SpecVal}] and {USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_DUAL_ROLE_PORT} is [{DualRole}]" +
-                                    $" and B23…16 {PDOEnum.SIDO1_PDP1B23_16} value is [{SIDO1_B23_16_PDP1.ParamValue} ],B15…B8  {PDOEnum.SIDO1_PDP2B15_8}  value is [ {SIDO1_B15_8_PDP2.ParamValue}]");
+                                valOneTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.USB_PD_SRC_CAP_NUM_SRC_PDO.DeclaredName()} is set to [{staticVIFElementSrcCap.SpecVal}] and {USB_PD_Module_C2_Enums.USB_PD_CALIB_LNX_SET_DUAL_ROLE_PORT.DeclaredName()} is [{DualRole?.DeclaredName()}]" +
+                                    $" and B23…16 {PDOEnum.SIDO1_PDP1B23_16.DeclaredName()} value is [{SIDO1_B23_16_PDP1.ParamValue} ],B15…B8  {PDOEnum.SIDO1_PDP2B15_8.DeclaredName()}  value is [ {SIDO1_B15_8_PDP2.ParamValue}]");
 
                             }
                         }
@@ -463,7 +463,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (SIDO1_B15_8_PDP2.ParamValue == SIDO1_B23_16_PDP1.ParamValue)
                         {
                             valOneTestResult.UpdateTestResult(TestResult.Fail);
-                            valOneTestResult.UpdateTestDesc($"{PDOEnum.SIDO1_PDP1B23_16} power is >60W and {PDOEnum.SIDO1_PDP2B15_8} value is [{SIDO1_B15_8_PDP2.ParamValue}] and {PDOEnum.SIDO1_PDP1B23_16} value " +
+                            valOneTestResult.UpdateTestDesc($"{PDOEnum.SIDO1_PDP1B23_16.DeclaredName()} power is >60W and {PDOEnum.SIDO1_PDP2B15_8.DeclaredName()} value is [{SIDO1_B15_8_PDP2.ParamValue}] and {PDOEnum.SIDO1_PDP1B23_16.DeclaredName()} value " +
                                 $"is [{SIDO1_B23_16_PDP1.ParamValue}]");
                         }
                     }
@@ -550,14 +550,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         // recorded. ValidateSIDO then downgrades it to Fail on any
                                         // mismatch.
                                         valOneTestResult.UpdateTestResult(TestResult.Pass);
-                                        valOneTestResult.UpdateTestDesc($"{OriginType.PortPartner} responded with {ResponseMsg.msgType} message at protocol index {ResponseMsg.ActualGlobalIndex}.");
+                                        valOneTestResult.UpdateTestDesc($"{OriginType.PortPartner.DeclaredName()} responded with {ResponseMsg.msgType.DeclaredName()} message at protocol index {ResponseMsg.ActualGlobalIndex}.");
                                         ValidateSIDO(ResponseMsg, valOneTestResult, getSourceInfoNumber, maxPdp, reportMaxPdp);
                                     }
                                     else
                                     {
                                         valOneTestResult.UpdateTestResult(TestResult.Fail);
-                                        valOneTestResult.UpdateTestDesc($"{OriginType.PortPartner} respond {ResponseMsg.msgType} message for {MsgType.Get_Source_Info} message." +
-                                            $" The Number of Data Objects in the {MsgType.Source_Info} message is not 2");
+                                        valOneTestResult.UpdateTestDesc($"{OriginType.PortPartner.DeclaredName()} respond {ResponseMsg.msgType.DeclaredName()} message for {MsgType.Get_Source_Info.DeclaredName()} message." +
+                                            $" The Number of Data Objects in the {MsgType.Source_Info.DeclaredName()} message is not 2");
                                     }
                                    
                                 }
@@ -571,14 +571,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             }
                             else
                             {
-                                valTwoTestResult.UpdateTestDesc($"{OriginType.PortPartner} ignored the {OriginType.Host} initiated {MsgType.Get_Source_Info} message at the protocol index {GetSourceInfoMsg.ActualGlobalIndex}.");
+                                valTwoTestResult.UpdateTestDesc($"{OriginType.PortPartner.DeclaredName()} ignored the {OriginType.Host.DeclaredName()} initiated {MsgType.Get_Source_Info.DeclaredName()} message at the protocol index {GetSourceInfoMsg.ActualGlobalIndex}.");
                                 valTwoTestResult.UpdateTestResult(TestResult.Fail);
                                 valOneTestResult.UpdateTestResult(TestResult.Error);
                             }
                         }
                         else
                         {
-                            valTwoTestResult.UpdateTestDesc($"{OriginType.Host} failed to initiate the {MsgType.Get_Source_Info} message.");
+                            valTwoTestResult.UpdateTestDesc($"{OriginType.Host.DeclaredName()} failed to initiate the {MsgType.Get_Source_Info.DeclaredName()} message.");
                             valTwoTestResult.UpdateTestResult(TestResult.Incomplete);
                             valOneTestResult.UpdateTestResult(TestResult.Error);
                         }
@@ -594,7 +594,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     //AMS Missing
                     valOneTestResult.UpdateTestResult(TestResult.Error);
-                    valTwoTestResult.UpdateTestDesc($"{MsgType.Get_Source_Info} AMS not found");
+                    valTwoTestResult.UpdateTestDesc($"{MsgType.Get_Source_Info.DeclaredName()} AMS not found");
                     valTwoTestResult.UpdateTestResult(TestResult.Incomplete);
                 }
 

@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using BeltaRex;
 using System.Collections.Generic;
+using AppFrameWork;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
@@ -247,7 +248,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (pdmGetBatteryStatus != null && pdmGetBatteryStatus.msgType == MsgType.AlertMessage && pdmGetBatteryStatus.IsTesterMsg)
                         {
                             string errorMsg = string.Format("{0} is not respond to {1} message at protocol index {2}.",
-                                OriginType.UUT, MsgType.AlertMessage, pdmGetBatteryStatus.ActualGlobalIndex);
+                                OriginType.UUT.DeclaredName(), MsgType.AlertMessage.DeclaredName(), pdmGetBatteryStatus.ActualGlobalIndex);
 
                             testCaseResult.MapPacketDetails(pdmGetBatteryStatus, null);
 
@@ -288,13 +289,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             objTestResult1.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
-                            objTestResult1.UpdateTestDesc(string.Format("{0} failed to sent the {1} message.", OriginType.Tester, MsgType.AlertMessage));
+                            objTestResult1.UpdateTestDesc(string.Format("{0} failed to sent the {1} message.", OriginType.Tester.DeclaredName(), MsgType.AlertMessage.DeclaredName()));
                         }
                     }
                     else
                     {
                         objTestResult1.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
-                        objTestResult1.UpdateTestDesc(string.Format("{0} failed to sent the {1} message.", OriginType.Tester, MsgType.AlertMessage));
+                        objTestResult1.UpdateTestDesc(string.Format("{0} failed to sent the {1} message.", OriginType.Tester.DeclaredName(), MsgType.AlertMessage.DeclaredName()));
                     }
                 }
                 else
@@ -310,7 +311,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     }
                     else
                     {
-                        objTestResult1.UpdateTestDesc(string.Format("{0} initiated message is missing", OriginType.Tester));
+                        objTestResult1.UpdateTestDesc(string.Format("{0} initiated message is missing", OriginType.Tester.DeclaredName()));
                         objTestResult1.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
                     }
                 }
@@ -364,8 +365,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             bool expected = false;
             try
             {
-                string traceResponse = string.Format("{0} responded with {1} message at protocol index {2}.", OriginType.UUT,
-                     respOfAlertPdMsg.msgType, respOfAlertPdMsg.ActualGlobalIndex);
+                string traceResponse = string.Format("{0} responded with {1} message at protocol index {2}.", OriginType.UUT.DeclaredName(),
+                     respOfAlertPdMsg.msgType.DeclaredName(), respOfAlertPdMsg.ActualGlobalIndex);
 
                 switch (respOfAlertPdMsg.msgType)
                 {

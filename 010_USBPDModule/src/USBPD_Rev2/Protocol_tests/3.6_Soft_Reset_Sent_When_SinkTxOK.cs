@@ -4,6 +4,7 @@ using System.Linq;
 using SelvaDex;
 using NorveVo.AMS_validation;
 using System.Collections.Generic;
+using AppFrameWork;
 
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
@@ -315,7 +316,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             else
                                             {
                                                 objTestResult1.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                                objTestResult1.UpdateTestDesc(string.Format("UUT respond SoftReset,{0} message nRetryCount is {1} .", amsOne.ExpAMS.AmsElement[1].ReqMsgType.ToString(), amsOne.ExpAMS.AmsElement[1].RetryCount));
+                                                objTestResult1.UpdateTestDesc(string.Format("UUT respond SoftReset,{0} message nRetryCount is {1} .", amsOne.ExpAMS.AmsElement[1].ReqMsgType.DeclaredName(), amsOne.ExpAMS.AmsElement[1].RetryCount));
                                             }
                                         }
                                         else
@@ -426,7 +427,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             AppFrameWork.TestResult.Pass : AppFrameWork.TestResult.Fail);
 
                         testCaseResult.UpdateTestDesc(string.Format("UUT responded with {0} message.Expected response time is tReceiveMax" +
-                            " (1.1 ms) + tSoftResetMax (15 ms). ", pdmSoftReset.msgType) +
+                            " (1.1 ms) + tSoftResetMax (15 ms). ", pdmSoftReset.msgType.DeclaredName()) +
                             string.Format("Measured time interval: {0} ms at packet index {1}.",
                                 (measuredTime * 1000.0).ToString("#0.####"), pdmSoftReset.ActualGlobalIndex));
                     }

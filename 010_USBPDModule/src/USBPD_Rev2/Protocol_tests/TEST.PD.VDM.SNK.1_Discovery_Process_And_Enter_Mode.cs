@@ -78,7 +78,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // no reply and gives Fail.
                                 if (objRcv != null && !objRcv.IsTesterMsg)
                                 {
-                                    string strDesc = string.Format("{0} sent {1} {2} ", OriginType.UUT, objRcv.vdmCmd, objRcv.vdmCmdType) + string.Format("for {0} {1} at protocol index {2}.", objSent.vdmCmd, objSent.vdmCmdType, objRcv.ActualGlobalIndex);
+                                    string strDesc = string.Format("{0} sent {1} {2} ", OriginType.UUT.DeclaredName(), objRcv.vdmCmd.DeclaredName(), objRcv.vdmCmdType.DeclaredName()) + string.Format("for {0} {1} at protocol index {2}.", objSent.vdmCmd.DeclaredName(), objSent.vdmCmdType.DeclaredName(), objRcv.ActualGlobalIndex);
                                     switch (objRcv.vdmCmdType)
                                     {
                                         case VDM_CMD_Type.RESPONDER_ACK:
@@ -98,14 +98,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             break;
 
                                         default:
-                                            objTestCase.UpdateTestDesc(string.Format("{0} sent {1} {2} message to {3} {4},please check capture and confirm the  failure.",OriginType.UUT, objRcv.vdmCmd, objRcv.vdmCmdType, objSent.vdmCmd, objSent.vdmCmdType));
+                                            objTestCase.UpdateTestDesc(string.Format("{0} sent {1} {2} message to {3} {4},please check capture and confirm the  failure.",OriginType.UUT.DeclaredName(), objRcv.vdmCmd.DeclaredName(), objRcv.vdmCmdType.DeclaredName(), objSent.vdmCmd.DeclaredName(), objSent.vdmCmdType.DeclaredName()));
                                             break;
                                     }
                                     objTestCase.UpdateTestResult((isMatch ? TestResult.Pass : TestResult.Fail));
                                 }
                                 else
                                 {
-                                    objTestCase.UpdateTestDesc(string.Format("{0} did not respond to {1} {2} at AMS index {3}.", OriginType.UUT, objSent.vdmCmd, objSent.vdmCmdType, amsEntrModelst[iCnt].AmsIndex));
+                                    objTestCase.UpdateTestDesc(string.Format("{0} did not respond to {1} {2} at AMS index {3}.", OriginType.UUT.DeclaredName(), objSent.vdmCmd.DeclaredName(), objSent.vdmCmdType.DeclaredName(), amsEntrModelst[iCnt].AmsIndex));
                                     objTestCase.UpdateTestResult(TestResult.Fail);
                                 }
 
@@ -176,7 +176,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         }
                         else
                         {
-                            objtestCase.UpdateTestDesc("DUT ignored the response message for Discover Mode in "+ specRevision.ToString());
+                            objtestCase.UpdateTestDesc("DUT ignored the response message for Discover Mode in "+ specRevision.DeclaredName());
                             objtestCase.UpdateTestResult(TestResult.Fail);
                         }
                     }
@@ -190,7 +190,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             objtestCase.UpdateTestResult(TestResult.Fail);
-                            objtestCase.UpdateTestDesc(("UUT responded with " + resMsg.vdmCmdType.ToString() + " for the Discover Mode but in VIF Responds_To_Discov_SOP_UFP : "+ufp.ToString()+ "and Responds_To_Discov_SOP_DFP :"+dfp.ToString()));
+                            objtestCase.UpdateTestDesc(("UUT responded with " + resMsg.vdmCmdType.DeclaredName() + " for the Discover Mode but in VIF Responds_To_Discov_SOP_UFP : "+ufp?.DeclaredName()+ "and Responds_To_Discov_SOP_DFP :"+dfp?.DeclaredName()));
                         }
                     }
                 }
@@ -205,12 +205,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (modalOps == Status.NO)
                             {
                                 objtestCase.UpdateTestResult(TestResult.Pass);
-                                objtestCase.UpdateTestDesc((string.Format("UUT responded with {0} for the Discover Mode at protocol index {1} and Modal_Operation_Supported_SOP is set to NO", resMsg.vdmCmdType.ToString(), resMsg.ActualGlobalIndex)));
+                                objtestCase.UpdateTestDesc((string.Format("UUT responded with {0} for the Discover Mode at protocol index {1} and Modal_Operation_Supported_SOP is set to NO", resMsg.vdmCmdType.DeclaredName(), resMsg.ActualGlobalIndex)));
                             }
                             else
                             {
                                 objtestCase.UpdateTestResult(TestResult.Fail);
-                                objtestCase.UpdateTestDesc((string.Format("UUT responded with {0} for the Discover Mode at protocol index {1} and Modal_Operation_Supported_SOP is not set to NO", resMsg.vdmCmdType.ToString(), resMsg.ActualGlobalIndex)));
+                                objtestCase.UpdateTestDesc((string.Format("UUT responded with {0} for the Discover Mode at protocol index {1} and Modal_Operation_Supported_SOP is not set to NO", resMsg.vdmCmdType.DeclaredName(), resMsg.ActualGlobalIndex)));
                             }
                         }
                     }
@@ -221,12 +221,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (modalOps==Status.YES)
                             {
                                 objtestCase.UpdateTestResult(TestResult.Pass);
-                                objtestCase.UpdateTestDesc((string.Format("UUT responded with {0} for the Discover Mode at protocol index {1} and Modal_Operation_Supported_SOP is set to YES", resMsg.vdmCmdType.ToString(), resMsg.ActualGlobalIndex)));
+                                objtestCase.UpdateTestDesc((string.Format("UUT responded with {0} for the Discover Mode at protocol index {1} and Modal_Operation_Supported_SOP is set to YES", resMsg.vdmCmdType.DeclaredName(), resMsg.ActualGlobalIndex)));
                             }
                             else
                             {
                                 objtestCase.UpdateTestResult(TestResult.Fail);
-                                objtestCase.UpdateTestDesc((string.Format("UUT responded with {0} for the Discover Mode at protocol index {1} and Modal_Operation_Supported_SOP is not set to YES", resMsg.vdmCmdType.ToString(), resMsg.ActualGlobalIndex)));
+                                objtestCase.UpdateTestDesc((string.Format("UUT responded with {0} for the Discover Mode at protocol index {1} and Modal_Operation_Supported_SOP is not set to YES", resMsg.vdmCmdType.DeclaredName(), resMsg.ActualGlobalIndex)));
                             }
                         }
                     }
@@ -242,12 +242,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (modalOps==Status.YES)
                             {
                                 objtestCase.UpdateTestResult(TestResult.Pass);
-                                objtestCase.UpdateTestDesc((string.Format("UUT responded with {0} for the Discover Mode at protocol index {1} and Modal_Operation_Supported_SOP is set to YES", resMsg.vdmCmdType.ToString(), resMsg.ActualGlobalIndex)));
+                                objtestCase.UpdateTestDesc((string.Format("UUT responded with {0} for the Discover Mode at protocol index {1} and Modal_Operation_Supported_SOP is set to YES", resMsg.vdmCmdType.DeclaredName(), resMsg.ActualGlobalIndex)));
                             }
                             else
                             {
                                 objtestCase.UpdateTestResult(TestResult.Fail);
-                                objtestCase.UpdateTestDesc((string.Format("UUT responded with {0} for the Discover Mode at protocol index {1} and Modal_Operation_Supported_SOP is not set to YES", resMsg.vdmCmdType.ToString(), resMsg.ActualGlobalIndex)));
+                                objtestCase.UpdateTestDesc((string.Format("UUT responded with {0} for the Discover Mode at protocol index {1} and Modal_Operation_Supported_SOP is not set to YES", resMsg.vdmCmdType.DeclaredName(), resMsg.ActualGlobalIndex)));
                             }
                         }
 
@@ -255,7 +255,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         objtestCase.UpdateTestResult(TestResult.Fail);
-                        objtestCase.UpdateTestDesc("UUT responded with " + resMsg.vdmCmdType.ToString() +" for the Discover Mode");
+                        objtestCase.UpdateTestDesc("UUT responded with " + resMsg.vdmCmdType.DeclaredName() +" for the Discover Mode");
                     }
                 }
                

@@ -70,8 +70,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                 if (ModuleHelper.TryGetVIFElementStatus_New(supp_mode, objtestCase, USB_PD_Module_C2_Enums.Modal_Operation_Supported_SOP))
                 {
-                    objtestCase.UpdateTestDesc("Modal_Operation_Supported_SOP in VIF : '" + supp_mode.ToString().ToUpper()+
-                        "' and in UUT response : '" + respMsg.vdmCmdType.ToString()+"'",-1,false);
+                    objtestCase.UpdateTestDesc("Modal_Operation_Supported_SOP in VIF : '" + (supp_mode?.DeclaredName() ?? "").ToUpper()+
+                        "' and in UUT response : '" + respMsg.vdmCmdType.DeclaredName()+"'",-1,false);
                     // Passes only when the response matches the VIF: ACK when modal operation is
                     // declared PresentAndSupported, NAK when it is NotPresent. Any other pairing
                     // fails, including a null status.
@@ -288,10 +288,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     else
                                     {
                                         objtestCase.UpdateTestResult(AppFrameWork.TestResult.Failure);
-                                        objtestCase.UpdateTestDesc("DUT sent Not_Supported for "+VDM_Ams.ToString()+" but in VIF " +
-                                            "Responds_To_Discov_SOP_UFP : " + respDis_SOP.ToString() +
-                                            ",Attempts_Discov_SOP :" + disidAtt_SOP.ToString() +
-                                            " and Responds_To_Discov_SOP_DFP :" + disid_DFP.ToString()+"",-1,false);
+                                        objtestCase.UpdateTestDesc("DUT sent Not_Supported for "+VDM_Ams.DeclaredName()+" but in VIF " +
+                                            "Responds_To_Discov_SOP_UFP : " + respDis_SOP?.DeclaredName() +
+                                            ",Attempts_Discov_SOP :" + disidAtt_SOP?.DeclaredName() +
+                                            " and Responds_To_Discov_SOP_DFP :" + disid_DFP?.DeclaredName()+"",-1,false);
                                     }
                                     ret = false;
                                 }
@@ -315,10 +315,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                     objtestCase.UpdateTestResult(AppFrameWork.TestResult.Failure);
-                                    objtestCase.UpdateTestDesc("DUT ignored the response message for " + VDM_Ams.ToString() + "but in VIF " +
-                                        "Responds_To_Discov_SOP_UFP : " + respDis_SOP.ToString() +
-                                        ",Attempts_Discov_SOP :" + disidAtt_SOP.ToString() +
-                                        " and Responds_To_Discov_SOP_DFP :" + disid_DFP.ToString()+"",-1,false);
+                                    objtestCase.UpdateTestDesc("DUT ignored the response message for " + VDM_Ams.DeclaredName() + "but in VIF " +
+                                        "Responds_To_Discov_SOP_UFP : " + respDis_SOP?.DeclaredName() +
+                                        ",Attempts_Discov_SOP :" + disidAtt_SOP?.DeclaredName() +
+                                        " and Responds_To_Discov_SOP_DFP :" + disid_DFP?.DeclaredName()+"",-1,false);
                                 }
                             }
                             else
@@ -353,7 +353,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     ret = false;
-                    objtestCase.UpdateTestDesc("Tester failed to initiate :"+VDM_Ams.ToString(),-1,false);
+                    objtestCase.UpdateTestDesc("Tester failed to initiate :"+VDM_Ams.DeclaredName(),-1,false);
                     objtestCase.UpdateTestResult(AppFrameWork.TestResult.Boderline);
                 }
 
@@ -476,16 +476,16 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 else
                                                 {
                                                     objtestCase.UpdateTestResult(AppFrameWork.TestResult.Failure);
-                                                    objtestCase.UpdateTestDesc("DUT sent Not_Supported for " + VDM_Ams.ToString() + " but in VIF " +
-                                                        "Responds_To_Discov_SOP_UFP : " + respDis_SOP.ToString() +
-                                                        ",Attempts_Discov_SOP :" + disidAtt_SOP.ToString() +
-                                                        " and Responds_To_Discov_SOP_DFP :" + disid_DFP.ToString());
+                                                    objtestCase.UpdateTestDesc("DUT sent Not_Supported for " + VDM_Ams.DeclaredName() + " but in VIF " +
+                                                        "Responds_To_Discov_SOP_UFP : " + respDis_SOP?.DeclaredName() +
+                                                        ",Attempts_Discov_SOP :" + disidAtt_SOP?.DeclaredName() +
+                                                        " and Responds_To_Discov_SOP_DFP :" + disid_DFP?.DeclaredName());
                                                 }
                                             }
                                             else
                                             {
                                                 objtestCase.UpdateTestResult(AppFrameWork.TestResult.Failure);
-                                                objtestCase.UpdateTestDesc("DUT sent "+MsgType.Not_Supported+" the " + OriginType.Tester + " initiated Discover ID message in PD2 Mode");
+                                                objtestCase.UpdateTestDesc("DUT sent "+MsgType.Not_Supported.DeclaredName()+" the " + OriginType.Tester.DeclaredName() + " initiated Discover ID message in PD2 Mode");
                                             }
 
                                             ret = false;
@@ -509,7 +509,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (!bis_PRbusyHandled)
                                         {
                                             objtestCase.UpdateTestResult(AppFrameWork.TestResult.Failure);
-                                            objtestCase.UpdateTestDesc(OriginType.Port_Partner + " responded with " + respPDmsg.msgType.DeclaredName() + " PD Message more than "
+                                            objtestCase.UpdateTestDesc(OriginType.Port_Partner.DeclaredName() + " responded with " + respPDmsg.msgType.DeclaredName() + " PD Message more than "
                                             +PDSpecLimits.nBusyCount + " at protocol index "+respPDmsg.ActualGlobalIndex+".");
 
                                         }
@@ -554,7 +554,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     ret = false;
-                    objtestCase.UpdateTestDesc("Tester failed to initiate :" + VDM_Ams.ToString());
+                    objtestCase.UpdateTestDesc("Tester failed to initiate :" + VDM_Ams.DeclaredName());
                     objtestCase.UpdateTestResult(AppFrameWork.TestResult.Boderline);
                 }
 
@@ -850,22 +850,22 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (is_discov_ufp_val==Status.NotPresent && is_discov_dfp_val == Status.NotPresent && is_attempts_discov_val == Status.NotPresent)
                     {
                         objtestCase.UpdateTestResult(AppFrameWork.TestResult.Passed);
-                        objtestCase.UpdateTestDesc(OriginType.Port_Partner + " ignored the Tester initiated Discover ID message in "+rev.ToString()+" Mode");
+                        objtestCase.UpdateTestDesc(OriginType.Port_Partner.DeclaredName() + " ignored the Tester initiated Discover ID message in "+rev.DeclaredName()+" Mode");
                         
                     }
                     else
                     {
                         objtestCase.UpdateTestResult(AppFrameWork.TestResult.Failure);
-                        objtestCase.UpdateTestDesc(OriginType.Port_Partner + " ignored the response message for " + VDM_Ams.ToString() + "but in VIF " +
-                            "Responds_To_Discov_SOP_UFP : " + is_discov_ufp_val.ToString() +
-                            ",Attempts_Discov_SOP :" + is_attempts_discov_val.ToString() +
-                            " and Responds_To_Discov_SOP_DFP :" + is_discov_dfp_val.ToString());
+                        objtestCase.UpdateTestDesc(OriginType.Port_Partner.DeclaredName() + " ignored the response message for " + VDM_Ams.DeclaredName() + "but in VIF " +
+                            "Responds_To_Discov_SOP_UFP : " + is_discov_ufp_val?.DeclaredName() +
+                            ",Attempts_Discov_SOP :" + is_attempts_discov_val?.DeclaredName() +
+                            " and Responds_To_Discov_SOP_DFP :" + is_discov_dfp_val?.DeclaredName());
                     }
                 }
                 else
                 {
                     objtestCase.UpdateTestResult(AppFrameWork.TestResult.Failure);
-                    objtestCase.UpdateTestDesc(OriginType.Port_Partner + " ignored the "+OriginType.Tester+" initiated Discover ID message in PD3 Mode");
+                    objtestCase.UpdateTestDesc(OriginType.Port_Partner.DeclaredName() + " ignored the "+OriginType.Tester.DeclaredName()+" initiated Discover ID message in PD3 Mode");
                 }
                 ret = false;
             }

@@ -60,7 +60,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (!productType.HasValue)
                     {
                         ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Fail);
-                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("VIF field {0} is not updated", USB_PD_Module_C2_Enums.DEVICE_VDM_Version), statusLevel: -1, appendWithPrevious: false);
+                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("VIF field {0} is not updated", USB_PD_Module_C2_Enums.DEVICE_VDM_Version.DeclaredName()), statusLevel: -1, appendWithPrevious: false);
                     }
                     else if (productType == VIF_Product_Type.HOST)
                     {
@@ -292,12 +292,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (ObjSBDPowerStatus.ParamValue != 0)
                             {
                                 ObjAddCheck.UpdateTestResult(TestResult.Fail);
-                                ObjAddCheck.UpdateTestDesc(string.Format("[FAIL] DUTs current port power role is set to {0} and Bits 0-7 should be zeros", msgType_Status.msgPwrRole), statusLevel: -1, appendWithPrevious: false);
+                                ObjAddCheck.UpdateTestDesc(string.Format("[FAIL] DUTs current port power role is set to {0} and Bits 0-7 should be zeros", msgType_Status.msgPwrRole.DeclaredName()), statusLevel: -1, appendWithPrevious: false);
                             }
                             else
                             {
                                 ObjAddCheck.UpdateTestResult(TestResult.Pass);
-                                ObjAddCheck.UpdateTestDesc(string.Format("[PASS] DUTs current port power role is set to {0} and Bits 0-7 should be zeros", msgType_Status.msgPwrRole), statusLevel: -1, appendWithPrevious: false);
+                                ObjAddCheck.UpdateTestDesc(string.Format("[PASS] DUTs current port power role is set to {0} and Bits 0-7 should be zeros", msgType_Status.msgPwrRole.DeclaredName()), statusLevel: -1, appendWithPrevious: false);
                             }
                         }
                         else
@@ -669,7 +669,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         }
                         else
                         {
-                            objtestCase.UpdateTestDesc(string.Format("UUT respond with {0} message for the Tester initiated Discover ID", respMsg.vdmCmdType), statusLevel: -1, appendWithPrevious: false);
+                            objtestCase.UpdateTestDesc(string.Format("UUT respond with {0} message for the Tester initiated Discover ID", respMsg.vdmCmdType.DeclaredName()), statusLevel: -1, appendWithPrevious: false);
                             objtestCase.UpdateTestResult(TestResult.Fail);
                         }
                     }
@@ -759,7 +759,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             }
                             else
                             {
-                                objtestCase.UpdateTestDesc(string.Format("UUT respond with {0} message for the Tester initiated Discover ID", respMsg.vdmCmdType), statusLevel: -1, appendWithPrevious: false);
+                                objtestCase.UpdateTestDesc(string.Format("UUT respond with {0} message for the Tester initiated Discover ID", respMsg.vdmCmdType.DeclaredName()), statusLevel: -1, appendWithPrevious: false);
                                 objtestCase.UpdateTestResult(TestResult.Fail);
                             }
                         }
@@ -1187,7 +1187,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         testResult.UpdateTestResult(TestResult.Inconclusive);
-                        testResult.UpdateTestDesc(string.Format("Testcase executed in {0} mode", PD_Spec_Revision.PD2P0), statusLevel: -1, appendWithPrevious: false);
+                        testResult.UpdateTestDesc(string.Format("Testcase executed in {0} mode", PD_Spec_Revision.PD2P0.DeclaredName()), statusLevel: -1, appendWithPrevious: false);
                     }
                 }
             }

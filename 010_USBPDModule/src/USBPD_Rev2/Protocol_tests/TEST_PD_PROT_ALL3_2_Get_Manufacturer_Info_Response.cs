@@ -230,7 +230,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // overwrite this verdict.
                 if (chunkfieldValue == Status.NA)
                 {
-                    ObjResponse.UpdateTestDesc("Check the " + element.ToString() + " in VIF and re-run");
+                    ObjResponse.UpdateTestDesc("Check the " + element.DeclaredName() + " in VIF and re-run");
                     ObjResponse.UpdateTestResult(TestResult.Fail);
                     ObjAddCheck.UpdateTestResult(ObjResponse.TestResult);
                 }
@@ -293,7 +293,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     ObjAddCheck.UpdateTestResult(TestResult.Pass);
                                     if (FieldChunked)
                                     {
-                                        ObjResponse.UpdateTestDesc($"VIF value for {element} is {FieldChunked} but DUT ignore the Get_Manufacturer_Info");
+                                        ObjResponse.UpdateTestDesc($"VIF value for {element.DeclaredName()} is {FieldChunked} but DUT ignore the Get_Manufacturer_Info");
                                         ObjResponse.UpdateTestResult(TestResult.Fail);
                                     }
                                 }
@@ -305,7 +305,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     isResponseMsg = true;
                                     if (!FieldChunked)
                                     {
-                                        ObjResponse.UpdateTestDesc($"VIF value for {element} is {FieldChunked} but DUT sent {RxMsg.msgType} for the Get_Manufacturer_Info");
+                                        ObjResponse.UpdateTestDesc($"VIF value for {element.DeclaredName()} is {FieldChunked} but DUT sent {RxMsg.msgType.DeclaredName()} for the Get_Manufacturer_Info");
                                         ObjResponse.UpdateTestResult(TestResult.Fail);
                                     }
                                 }
@@ -337,7 +337,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             ObjAddCheck.UpdateTestResult(TestResult.Pass);
                                             if (!FieldChunked)
                                             {
-                                                ObjResponse.UpdateTestDesc($"VIF value for {element} is {FieldChunked} but DUT sent {RxMsg.msgType} to the Get_Manufacturer_Info");
+                                                ObjResponse.UpdateTestDesc($"VIF value for {element.DeclaredName()} is {FieldChunked} but DUT sent {RxMsg.msgType.DeclaredName()} to the Get_Manufacturer_Info");
                                                 ObjResponse.UpdateTestResult(TestResult.Fail);
                                             }
                                         }
@@ -351,7 +351,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                                             if (FieldChunked)
                                             {
-                                                ObjResponse.UpdateTestDesc($"VIF value for {element} is {FieldChunked} but DUT sent Not_Supported to the Get_Manufacturer_Info");
+                                                ObjResponse.UpdateTestDesc($"VIF value for {element.DeclaredName()} is {FieldChunked} but DUT sent Not_Supported to the Get_Manufacturer_Info");
                                                 ObjResponse.UpdateTestResult(TestResult.Fail);
                                             }
                                         }
@@ -451,7 +451,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 bool FieldChunked = false;
                 if (chunkfieldValue == Status.NA)
                 {
-                    ObjResponse.UpdateTestDesc("Check the " + element.ToString() + " in VIF and re-run");
+                    ObjResponse.UpdateTestDesc("Check the " + element.DeclaredName() + " in VIF and re-run");
                     ObjResponse.UpdateTestResult(TestResult.Fail);
                     ObjAddCheck.UpdateTestResult(ObjResponse.TestResult);
                 }
@@ -519,7 +519,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                                         if (FieldChunked)
                                         {
-                                            ObjResponse.UpdateTestDesc($"VIF value for {element} is {FieldChunked} but DUT ignore the Get_Manufacturer_Info");
+                                            ObjResponse.UpdateTestDesc($"VIF value for {element.DeclaredName()} is {FieldChunked} but DUT ignore the Get_Manufacturer_Info");
                                             ObjResponse.UpdateTestResult(TestResult.Fail);
                                         }
                                         else
@@ -534,7 +534,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         isResponseMsg = true;
                                         if (!FieldChunked)
                                         {
-                                            ObjResponse.UpdateTestDesc($"VIF value for {element} is {FieldChunked} but DUT sent {RxMsg.msgType} for the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
+                                            ObjResponse.UpdateTestDesc($"VIF value for {element.DeclaredName()} is {FieldChunked} but DUT sent {RxMsg.msgType.DeclaredName()} for the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
                                             ObjResponse.UpdateTestResult(TestResult.Fail);
                                         }
                                         else
@@ -565,7 +565,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 ObjAddCheck.UpdateTestResult(TestResult.Pass);
                                                 if (!FieldChunked)
                                                 {
-                                                    ObjResponse.UpdateTestDesc($"VIF value for {element} is {FieldChunked} but DUT sent {RxMsg.msgType} to the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
+                                                    ObjResponse.UpdateTestDesc($"VIF value for {element.DeclaredName()} is {FieldChunked} but DUT sent {RxMsg.msgType.DeclaredName()} to the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
                                                     ObjResponse.UpdateTestResult(TestResult.Fail);
                                                 }
                                                 else
@@ -585,7 +585,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                                                 if (FieldChunked)
                                                 {
-                                                    ObjResponse.UpdateTestDesc($"VIF value for {element} is {FieldChunked} but DUT sent Not_Supported to the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
+                                                    ObjResponse.UpdateTestDesc($"VIF value for {element.DeclaredName()} is {FieldChunked} but DUT sent Not_Supported to the Get_Manufacturer_Info at ptotocol index {RxMsg.ActualGlobalIndex}");
                                                     ObjResponse.UpdateTestResult(TestResult.Fail);
                                                 }
                                                 else
@@ -738,7 +738,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             // The host result is set to NA for an unsupported iteration even if
                             // other iterations were judged.
                             ObjHostResult.UpdateTestResult(TestResult.NA);
-                            ObjHostResult.UpdateTestDesc(string.Format("Testcase executed in {0} mode", PD_Spec_Revision.PD_Rev20));
+                            ObjHostResult.UpdateTestDesc(string.Format("Testcase executed in {0} mode", PD_Spec_Revision.PD_Rev20.DeclaredName()));
                         }
                     }
                 }

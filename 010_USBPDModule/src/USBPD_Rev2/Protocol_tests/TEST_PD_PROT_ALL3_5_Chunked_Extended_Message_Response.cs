@@ -310,7 +310,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                         if (IsLimitFailed)
                                                         {
                                                             testObj1.UpdateTestResult(TestResult.Fail);
-                                                            testObj1.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message at protocol index: {2}. Actual time interval is: {3}ms", ResPDMessage.msgType, request_chunk_message.msgType, ResPDMessage.ActualGlobalIndex, Math.Round(actualdifftimer, 3)), -1, false);
+                                                            testObj1.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message at protocol index: {2}. Actual time interval is: {3}ms", ResPDMessage.msgType.DeclaredName(), request_chunk_message.msgType.DeclaredName(), ResPDMessage.ActualGlobalIndex, Math.Round(actualdifftimer, 3)), -1, false);
                                                             if(minlimit >= 0 && maxlimit >= 0)
                                                                 testObj1.UpdateTestDesc("Failed: DUT response Time:(" + ModuleHelper.FormatTime(difftimer, Units.Second) + "),Spec Limit Time interval is:[ " + ModuleHelper.FormatTime((minlimit / 1000), Units.Second) + "-" + ModuleHelper.FormatTime((maxlimit / 1000), Units.Second) +"]" , -1, false);
                                                             else if(minlimit >= 0)
@@ -322,13 +322,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                         else
                                                         {
                                                             testObj1.UpdateTestResult(TestResult.Pass);
-                                                            testObj1.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message. Actual time interval is: {2}ms", ResPDMessage.msgType, request_chunk_message.msgType, Math.Round(actualdifftimer, 3)), -1, false);
+                                                            testObj1.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message. Actual time interval is: {2}ms", ResPDMessage.msgType.DeclaredName(), request_chunk_message.msgType.DeclaredName(), Math.Round(actualdifftimer, 3)), -1, false);
                                                         }
                                                     }
                                                     else
                                                     {
                                                         testObj1.UpdateTestResult(TestResult.Fail);
-                                                        testObj1.UpdateTestDesc(string.Format("DUT did not send {0} message after it has requested 10 chunk messages at protocol index: {1}",MsgType.NotSupp,ResPDMessage.ActualGlobalIndex), -1, false);
+                                                        testObj1.UpdateTestDesc(string.Format("DUT did not send {0} message after it has requested 10 chunk messages at protocol index: {1}",MsgType.NotSupp.DeclaredName(),ResPDMessage.ActualGlobalIndex), -1, false);
                                                     }
                                                 }
                                                 else
@@ -364,7 +364,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (!IsReqfound)
                         {
                             testObj1.UpdateTestResult(TestResult.Fail);
-                            testObj1.UpdateTestDesc(string.Format("DUT did not send {0} message after Tester has requested the 10 chunk messages", MsgType.NotSupp), -1, false);
+                            testObj1.UpdateTestDesc(string.Format("DUT did not send {0} message after Tester has requested the 10 chunk messages", MsgType.NotSupp.DeclaredName()), -1, false);
                         }
                     }
                     else
@@ -432,7 +432,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                         if (IsLimitFailed)
                                                         {
                                                             testObj1.UpdateTestResult(TestResult.Fail);
-                                                            testObj1.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message at protocol index: {2}. Actual time interval is: {3}ms", ResPDMessage.msgType, request_chunk_message.msgType, ResPDMessage.ActualGlobalIndex, Math.Round(actualdifftimer, 3)), -1, false);
+                                                            testObj1.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message at protocol index: {2}. Actual time interval is: {3}ms", ResPDMessage.msgType.DeclaredName(), request_chunk_message.msgType.DeclaredName(), ResPDMessage.ActualGlobalIndex, Math.Round(actualdifftimer, 3)), -1, false);
                                                             if (minlimit >= 0 && maxlimit >= 0)
                                                                 testObj1.UpdateTestDesc("Failed: DUT response Time:(" + ModuleHelper.FormatTime(difftimer, Units.Second) + "),Spec Limit Time interval is:[ " + ModuleHelper.FormatTime((minlimit / 1000), Units.Second) + "-" + ModuleHelper.FormatTime((maxlimit / 1000), Units.Second) + "]", -1, false);
                                                             else if (minlimit >= 0)
@@ -444,13 +444,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                         else
                                                         {
                                                             testObj1.UpdateTestResult(TestResult.Pass);
-                                                            testObj1.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message at protocol index: {2}. Actual time interval is: {3}ms", ResPDMessage.msgType, request_chunk_message.msgType, ResPDMessage.ActualGlobalIndex, Math.Round(actualdifftimer, 3)), -1, false);
+                                                            testObj1.UpdateTestDesc(string.Format("DUT responded with {0} message for {1} message at protocol index: {2}. Actual time interval is: {3}ms", ResPDMessage.msgType.DeclaredName(), request_chunk_message.msgType.DeclaredName(), ResPDMessage.ActualGlobalIndex, Math.Round(actualdifftimer, 3)), -1, false);
                                                         }
                                                     }
                                                     else
                                                     {
                                                         testObj1.UpdateTestResult(TestResult.Fail);
-                                                        testObj1.UpdateTestDesc(string.Format("DUT did not send {0} message after it has requested 10 chunk messages at protocol index: {1}", MsgType.NotSupp, ResPDMessage.ActualGlobalIndex), -1, false);
+                                                        testObj1.UpdateTestDesc(string.Format("DUT did not send {0} message after it has requested 10 chunk messages at protocol index: {1}", MsgType.NotSupp.DeclaredName(), ResPDMessage.ActualGlobalIndex), -1, false);
                                                     }
                                                 }
                                                 else
@@ -484,7 +484,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         }
                         if (!IsReqfound)
                         {
-                            testObj1.UpdateTestDesc(string.Format("DUT did not send {0} message after Tester has requested the 10 chunk messages", MsgType.NotSupp), -1, false);
+                            testObj1.UpdateTestDesc(string.Format("DUT did not send {0} message after Tester has requested the 10 chunk messages", MsgType.NotSupp.DeclaredName()), -1, false);
                             testObj1.UpdateTestResult(TestResult.Fail);
                         }
                     }
@@ -745,7 +745,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (ExtendObj.ParamValue != 0x01)
                     {
                         objtest.UpdateTestResult(TestResult.Fail);
-                        objtest.UpdateTestDesc(string.Format("DUT failed to set {0} message as Extended message at protocol index: {1}", pdmsg.msgType, pdmsg.ActualGlobalIndex), -1, false);
+                        objtest.UpdateTestDesc(string.Format("DUT failed to set {0} message as Extended message at protocol index: {1}", pdmsg.msgType.DeclaredName(), pdmsg.ActualGlobalIndex), -1, false);
                         Is_successful = false;
                     }
                     else
@@ -757,7 +757,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (ExtendObj.ParamValue != 0x00)
                     {
                         objtest.UpdateTestResult(TestResult.Fail);
-                        objtest.UpdateTestDesc(string.Format("DUT sent {0} message as Extended message at protocol index: {1}", pdmsg.msgType, pdmsg.ActualGlobalIndex), -1, false);
+                        objtest.UpdateTestDesc(string.Format("DUT sent {0} message as Extended message at protocol index: {1}", pdmsg.msgType.DeclaredName(), pdmsg.ActualGlobalIndex), -1, false);
                         Is_successful = false;
                     }
                     else
@@ -884,7 +884,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (Reqst.ParamValue != (double)reqchk)
                 {
                     objtest.UpdateTestResult(TestResult.Fail);
-                    objtest.UpdateTestDesc(string.Format("DUT sent {0} but expected {1} at protocol index: {2}", (Request_chk)Reqst.ParamValue, reqchk, pdmg.ActualGlobalIndex), -1, false);
+                    objtest.UpdateTestDesc(string.Format("DUT sent {0} but expected {1} at protocol index: {2}", ((Request_chk)Reqst.ParamValue).DeclaredName(), reqchk.DeclaredName(), pdmg.ActualGlobalIndex), -1, false);
                     Is_successful = false;
                 }
 
@@ -1142,7 +1142,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     status = false;
                                     s1_ChunkResponse.UpdateTestResult(TestResult.Fail);
-                                    s1_ChunkResponse.UpdateTestDesc(String.Format("UUT is a cable plug and respond with :{0} at protocol index: {1}", pdmsg_resp.msgType, pdmsg_resp.ActualGlobalIndex), -1, false);
+                                    s1_ChunkResponse.UpdateTestDesc(String.Format("UUT is a cable plug and respond with :{0} at protocol index: {1}", pdmsg_resp.msgType.DeclaredName(), pdmsg_resp.ActualGlobalIndex), -1, false);
                                 }
                             }
 
@@ -1186,19 +1186,19 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     if (IsChunkImple)
                                     {
                                         s1_ChunkResponse.UpdateTestResult(TestResult.Fail);
-                                        s1_ChunkResponse.UpdateTestDesc(String.Format("UUT respond with {0} but the VIF value for Chunking_Implemented is True", MsgType.NotSupp), -1, false);
+                                        s1_ChunkResponse.UpdateTestDesc(String.Format("UUT respond with {0} but the VIF value for Chunking_Implemented is True", MsgType.NotSupp.DeclaredName()), -1, false);
                                     }
 
                                     status = false;
                                     // A Not_Supported reply is timed against a 40 to 50 ms window,
                                     // and the follow-on chunk checks are skipped.
-                                    m_ObjPD2Helper.ValidateTimeDiff(s1_ChunkResponse, pdmsg_wait, pdmsg_resp, 40, 50, true, "[Fail] UUT sent Not_Supported mesage", String.Format("[PASS]UUT sent {0} mesage", MsgType.NotSupp), false);
+                                    m_ObjPD2Helper.ValidateTimeDiff(s1_ChunkResponse, pdmsg_wait, pdmsg_resp, 40, 50, true, "[Fail] UUT sent Not_Supported mesage", String.Format("[PASS]UUT sent {0} mesage", MsgType.NotSupp.DeclaredName()), false);
                                 }
                                 else
                                 {
                                     status = false;
                                     s1_ChunkResponse.UpdateTestResult(TestResult.Fail);
-                                    s1_ChunkResponse.UpdateTestDesc(String.Format("UUT respond with :{0} at protocol index: {1}", pdmsg_resp.msgType, pdmsg_resp.ActualGlobalIndex), -1, false);
+                                    s1_ChunkResponse.UpdateTestDesc(String.Format("UUT respond with :{0} at protocol index: {1}", pdmsg_resp.msgType.DeclaredName(), pdmsg_resp.ActualGlobalIndex), -1, false);
                                 }
                             }
 
@@ -1214,14 +1214,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         status = false;
                         s1_ChunkResponse.UpdateTestResult(TestResult.NotMeasured);
-                        s1_ChunkResponse.UpdateTestDesc(String.Format("{0} failed to initiate the {1}", OriginType.Tester, MsgType.GoodCRC), -1, false);
+                        s1_ChunkResponse.UpdateTestDesc(String.Format("{0} failed to initiate the {1}", OriginType.Tester.DeclaredName(), MsgType.GoodCRC.DeclaredName()), -1, false);
                     }
                 }
                 else
                 {
                     status = false;
                     s1_ChunkResponse.UpdateTestResult(TestResult.NotMeasured);
-                    s1_ChunkResponse.UpdateTestDesc(String.Format("{0} failed to initiate the Chunk", OriginType.Tester), -1, false);
+                    s1_ChunkResponse.UpdateTestDesc(String.Format("{0} failed to initiate the Chunk", OriginType.Tester.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)

@@ -191,14 +191,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             s1_ObjChunk.UpdateTestResult(TestResult.Pass);
-                            string erroMsg = string.Format("{0} response for the chunk: {1} at protocol index: {2}", OriginType.UUT, Reqmsg.msgType, Reqmsg.ActualGlobalIndex);
+                            string erroMsg = string.Format("{0} response for the chunk: {1} at protocol index: {2}", OriginType.UUT.DeclaredName(), Reqmsg.msgType.DeclaredName(), Reqmsg.ActualGlobalIndex);
                             s1_ObjChunk.UpdateTestDesc(erroMsg);
                         }
                     }
                     else
                     {
                         s1_ObjChunk.UpdateTestResult(TestResult.FailCompliance);
-                        string erroMsg = String.Format("{0} response for the chunk is ignored", OriginType.UUT);
+                        string erroMsg = String.Format("{0} response for the chunk is ignored", OriginType.UUT.DeclaredName());
                         s1_ObjChunk.UpdateTestDesc(erroMsg);
                     }
                 }
@@ -206,7 +206,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     // Failed to initiate Chunk
                     s1_ObjChunk.UpdateTestResult(TestResult.UnKnown);
-                    string erroMsg = String.Format("{0} failed to initiate chunk message", OriginType.Tester);
+                    string erroMsg = String.Format("{0} failed to initiate chunk message", OriginType.Tester.DeclaredName());
                     s1_ObjChunk.UpdateTestDesc(erroMsg);
                 }
             }
@@ -365,7 +365,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (pdmsg.iDataObjCnt != 0)
                         {
                             objtest.UpdateTestResult(TestResult.FailCompliance);
-                            string erroMsg = string.Format("{0} sent No.of Data objects filled as non-zero for Control message at protocol index: {1}", OriginType.UUT, pdmsg.ActualGlobalIndex);
+                            string erroMsg = string.Format("{0} sent No.of Data objects filled as non-zero for Control message at protocol index: {1}", OriginType.UUT.DeclaredName(), pdmsg.ActualGlobalIndex);
                             objtest.UpdateTestDesc(erroMsg);
                             bResult = false;
                         }
@@ -378,7 +378,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (pdmsg.iDataObjCnt == 0)
                         {
                             objtest.UpdateTestResult(TestResult.FailCompliance);
-                            string erroMsg = string.Format("{0} sent No.of Data objects filled as zero for Data message at protocol index: {1}", OriginType.UUT, pdmsg.ActualGlobalIndex);
+                            string erroMsg = string.Format("{0} sent No.of Data objects filled as zero for Data message at protocol index: {1}", OriginType.UUT.DeclaredName(), pdmsg.ActualGlobalIndex);
                             objtest.UpdateTestDesc(erroMsg);
                             bResult = false;
                         }
@@ -391,7 +391,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (MsgSpecRev.ParamValue != (Int32)Msg_Spec_Rev.Rev3)
                 {
                     objtest.UpdateTestResult(TestResult.FailCompliance);
-                    string erroMsg = string.Format("{0} is not Rev3 at protocol index: {1}", pdmsg.msgType, pdmsg.ActualGlobalIndex);
+                    string erroMsg = string.Format("{0} is not Rev3 at protocol index: {1}", pdmsg.msgType.DeclaredName(), pdmsg.ActualGlobalIndex);
                     objtest.UpdateTestDesc(erroMsg);
                     bResult = false;
                 }
@@ -403,7 +403,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (ExtendHdr.ParamValue != 1)
                     {
                         objtest.UpdateTestResult(TestResult.FailCompliance);
-                        string erroMsg = string.Format("{0} failed to set {1} message as Extended message at protocol index: {2}", OriginType.UUT, pdmsg.msgType, pdmsg.ActualGlobalIndex);
+                        string erroMsg = string.Format("{0} failed to set {1} message as Extended message at protocol index: {2}", OriginType.UUT.DeclaredName(), pdmsg.msgType.DeclaredName(), pdmsg.ActualGlobalIndex);
                         objtest.UpdateTestDesc(erroMsg);
                         bResult = false;
                     }
@@ -415,7 +415,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (ExtendHdr.ParamValue != 0)
                     {
                         objtest.UpdateTestResult(TestResult.FailCompliance);
-                        string erroMsg = string.Format("{0} sent {1} message as Extended message at protocol index: {2}", OriginType.UUT, pdmsg.msgType, pdmsg.ActualGlobalIndex);
+                        string erroMsg = string.Format("{0} sent {1} message as Extended message at protocol index: {2}", OriginType.UUT.DeclaredName(), pdmsg.msgType.DeclaredName(), pdmsg.ActualGlobalIndex);
                         objtest.UpdateTestDesc(erroMsg);
                         bResult = false;
                     }
@@ -466,7 +466,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (CunkEn.ParamValue != 0)
                     {
                         objtest.UpdateTestResult(TestResult.FailCompliance);
-                        string erroMsg = string.Format("{0} supported Unchunked extended messages, but Chunked bit is enabled at protocol index: {1}", OriginType.UUT, pdmg.ActualGlobalIndex);
+                        string erroMsg = string.Format("{0} supported Unchunked extended messages, but Chunked bit is enabled at protocol index: {1}", OriginType.UUT.DeclaredName(), pdmg.ActualGlobalIndex);
                         objtest.UpdateTestDesc(erroMsg);
                         bResult = false;
                     }
@@ -486,7 +486,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         objtest.UpdateTestResult(TestResult.FailCompliance);
                         string erroMsg = string.Format("{0}/{1} not supported Unchunked extended messages, but Chunked bit is disabled {2} at protocol index: {3}",
-                            OriginType.UUT, OriginType.Tester, CunkEn.ParamValue.ToString(), pdmg.ActualGlobalIndex);
+                            OriginType.UUT.DeclaredName(), OriginType.Tester.DeclaredName(), CunkEn.ParamValue.ToString(), pdmg.ActualGlobalIndex);
                         objtest.UpdateTestDesc(erroMsg);
                         bResult = false;
                     }
@@ -510,7 +510,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if ((pdmg.PdoByteList.Count % 4 != 0))
                         {
                             objtest.UpdateTestResult(TestResult.FailCompliance);
-                            string erroMsg = String.Format("{0} not Padded with extra zeros, incase of Chunking at protocol index: {1}", OriginType.UUT, pdmg.ActualGlobalIndex);
+                            string erroMsg = String.Format("{0} not Padded with extra zeros, incase of Chunking at protocol index: {1}", OriginType.UUT.DeclaredName(), pdmg.ActualGlobalIndex);
                             objtest.UpdateTestDesc(erroMsg);
                         }
                         else
@@ -526,7 +526,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     objtest.UpdateTestResult(TestResult.FailCompliance);
                                     string erroMsg = string.Format("{0} Padded with invalid data 0x {1} at protocol index: {2}, incase of Chunking",
-                                        OriginType.UUT, pdmg.PdoByteList[i].ToString("X"), pdmg.ActualGlobalIndex);
+                                        OriginType.UUT.DeclaredName(), pdmg.PdoByteList[i].ToString("X"), pdmg.ActualGlobalIndex);
                                     objtest.UpdateTestDesc(erroMsg);
                                 }
                             }
@@ -552,7 +552,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (RequestElement.ParamValue != (Int32)reqchk)  //Request Chunk
                 {
                     objtest.UpdateTestResult(TestResult.FailCompliance);
-                    string erroMsg = string.Format("{0} sent {1} but expected {2} at protocol index: {3}", OriginType.UUT, ((Request_chk)RequestElement.ParamValue).ToString(), reqchk.ToString(), pdmg.ActualGlobalIndex);
+                    string erroMsg = string.Format("{0} sent {1} but expected {2} at protocol index: {3}", OriginType.UUT.DeclaredName(), ((Request_chk)RequestElement.ParamValue).DeclaredName(), reqchk.DeclaredName(), pdmg.ActualGlobalIndex);
                     objtest.UpdateTestDesc(erroMsg);
                     bResult = false;
                 }
@@ -564,7 +564,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (CunkEn.ParamValue != 1)  //Chunked Extended Message
                     {
                         objtest.UpdateTestResult(TestResult.FailCompliance);
-                        string erroMsg = string.Format("{0} Failed to send Chunked Extended Message", OriginType.UUT);
+                        string erroMsg = string.Format("{0} Failed to send Chunked Extended Message", OriginType.UUT.DeclaredName());
                         objtest.UpdateTestDesc(erroMsg);
                     }
 
@@ -572,7 +572,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (ChunkNumber.ParamValue != chunkNO)
                 {
                     objtest.UpdateTestResult(TestResult.FailCompliance);
-                    string erroMsg = string.Format("{0} sent Chunk Number was: {1} but expected Chunk Number was {2} at protocol index: {3}", OriginType.UUT, ChunkNumber.ParamValue.ToString(), chunkNO.ToString(), pdmg.ActualGlobalIndex);
+                    string erroMsg = string.Format("{0} sent Chunk Number was: {1} but expected Chunk Number was {2} at protocol index: {3}", OriginType.UUT.DeclaredName(), ChunkNumber.ParamValue.ToString(), chunkNO.ToString(), pdmg.ActualGlobalIndex);
                     objtest.UpdateTestDesc(erroMsg);
                     bResult = false;
                 }
@@ -699,7 +699,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 Check.UpdateTestResult(TestResult.FailCompliance);
-                                string erroMsg3 = string.Format("{0} failed to Re-Request 5th chunk", OriginType.UUT);
+                                string erroMsg3 = string.Format("{0} failed to Re-Request 5th chunk", OriginType.UUT.DeclaredName());
                                 Check.UpdateTestDesc(erroMsg3);
                                 s6_Check.UpdateTestResult(TestResult.TestAborted);
                                 break;
@@ -714,7 +714,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (!found_chunk_req_msg)
                 {
                     Check.UpdateTestResult(TestResult.FailCompliance);
-                    string erroMsg3 = string.Format("{0} failed to request the Chunk", OriginType.UUT);
+                    string erroMsg3 = string.Format("{0} failed to request the Chunk", OriginType.UUT.DeclaredName());
                     Check.UpdateTestDesc(erroMsg3);
                     s6_Check.UpdateTestResult(TestResult.TestAborted);
                 }
@@ -848,7 +848,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (resMsg.msgType == MsgType.SENDER_RESPONSE)
                             {
                                 s1_ChunkResponse.UpdateTestResult(TestResult.Pass);
-                                string erroMsg = String.Format("{0} respond with Reserved",OriginType.UUT);
+                                string erroMsg = String.Format("{0} respond with Reserved",OriginType.UUT.DeclaredName());
                                 s1_ChunkResponse.UpdateTestDesc(erroMsg);
                                 m_ObjPD2Helper.ValidateTimeDiff(s1_ChunkResponse, rxmsg, resMsg, 0, 15, true, "[Fail] UUT sent request for Data block", "[PASS]  UUT sent request for Data block");
                             }
@@ -856,7 +856,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 bResult = false;
                                 s1_ChunkResponse.UpdateTestResult(TestResult.FailCompliance);
-                                string erroMsg = String.Format("{0} is a cable plug and respond with :{1} at protocol index: {2}", OriginType.UUT, resMsg.msgType, resMsg.ActualGlobalIndex);
+                                string erroMsg = String.Format("{0} is a cable plug and respond with :{1} at protocol index: {2}", OriginType.UUT.DeclaredName(), resMsg.msgType.DeclaredName(), resMsg.ActualGlobalIndex);
                                 s1_ChunkResponse.UpdateTestDesc(erroMsg);
                             }
                         }
@@ -864,7 +864,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                             bResult = false;
                             s1_ChunkResponse.UpdateTestResult(TestResult.Pass);
-                            string erroMsg = String.Format("{0} is a cable plug and responded with Ignore",OriginType.UUT);
+                            string erroMsg = String.Format("{0} is a cable plug and responded with Ignore",OriginType.UUT.DeclaredName());
                             s1_ChunkResponse.UpdateTestDesc(erroMsg);
                         }
                     }
@@ -880,14 +880,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (resMsg.msgType == MsgType.SENDER_RESPONSE)
                             {
                                 s1_ChunkResponse.UpdateTestResult(TestResult.Pass);
-                                string erroMsg = String.Format("{0} respond with {1} message for the Tester initiated Chunk extended message at protocol index: {2}", OriginType.UUT, resMsg.msgType, resMsg.ActualGlobalIndex);
+                                string erroMsg = String.Format("{0} respond with {1} message for the Tester initiated Chunk extended message at protocol index: {2}", OriginType.UUT.DeclaredName(), resMsg.msgType.DeclaredName(), resMsg.ActualGlobalIndex);
                                 s1_ChunkResponse.UpdateTestDesc(erroMsg);
                                 m_ObjPD2Helper.ValidateTimeDiff(s1_ChunkResponse, rxmsg, resMsg, 0, 15, true, "[Fail] UUT sent request for Data block", "[PASS]  UUT sent request for Data block");
                             }
                             else if (resMsg.msgType == MsgType.NOT_SUPPORTED)
                             {
                                 s1_ChunkResponse.UpdateTestResult(TestResult.Pass);
-                                string erroMsg = String.Format("{0} respond with {1} for the Tester initiated Chunk extended message at protocol index: {2}", OriginType.UUT, resMsg.msgType, resMsg.ActualGlobalIndex);
+                                string erroMsg = String.Format("{0} respond with {1} for the Tester initiated Chunk extended message at protocol index: {2}", OriginType.UUT.DeclaredName(), resMsg.msgType.DeclaredName(), resMsg.ActualGlobalIndex);
                                 s1_ChunkResponse.UpdateTestDesc(erroMsg);
                                 bResult = false;
                                 m_ObjPD2Helper.ValidateTimeDiff(s1_ChunkResponse, rxmsg, resMsg, 40, 50, true, "[Fail] UUT sent Not_Supported mesage", "[PASS]UUT sent Not_Supported mesage");
@@ -896,7 +896,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 bResult = false;
                                 s1_ChunkResponse.UpdateTestResult(TestResult.FailCompliance);
-                                string erroMsg = String.Format("{0} responded with :{1} message at protocol index: {2}", OriginType.UUT, resMsg.msgType, resMsg.ActualGlobalIndex);
+                                string erroMsg = String.Format("{0} responded with :{1} message at protocol index: {2}", OriginType.UUT.DeclaredName(), resMsg.msgType.DeclaredName(), resMsg.ActualGlobalIndex);
                                 s1_ChunkResponse.UpdateTestDesc(erroMsg);
                             }
                         }
@@ -904,7 +904,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                             bResult = false;
                             s1_ChunkResponse.UpdateTestResult(TestResult.FailCompliance);
-                            string erroMsg = String.Format("{0} ignored the chunked message sent by the tester", OriginType.UUT);
+                            string erroMsg = String.Format("{0} ignored the chunked message sent by the tester", OriginType.UUT.DeclaredName());
                             s1_ChunkResponse.UpdateTestDesc(erroMsg);
                         }
                     }
@@ -916,7 +916,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     bResult = false;
                     s1_ChunkResponse.UpdateTestResult(TestResult.UnKnown);
-                    string erroMsg = String.Format("{0} failed to initiate the Chunk",OriginType.Tester);
+                    string erroMsg = String.Format("{0} failed to initiate the Chunk",OriginType.Tester.DeclaredName());
                     s1_ChunkResponse.UpdateTestDesc(erroMsg);
                 }
             }

@@ -242,12 +242,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 ObjResponse.UpdateTestResult(TestResult.Pass);
                                             else
                                                 ObjResponse.UpdateTestResult(TestResult.Warning);
-                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is No. and {1} respond with {2} message at protocol index {3}", ObjVifMessageEn, OriginType.Port1, PacketQref.msgType, PacketQref.ActualGlobalIndex));
+                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is No. and {1} respond with {2} message at protocol index {3}", ObjVifMessageEn.DeclaredName(), OriginType.Port1.DeclaredName(), PacketQref.msgType.DeclaredName(), PacketQref.ActualGlobalIndex));
                                         }
                                         else
                                         {
                                             ObjResponse.UpdateTestResult(TestResult.Pass);
-                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is No. and {1} respond with {2} message at protocol index {3}", ObjVifMessageEn, OriginType.Port1, PacketQref.msgType, PacketQref.ActualGlobalIndex));
+                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is No. and {1} respond with {2} message at protocol index {3}", ObjVifMessageEn.DeclaredName(), OriginType.Port1.DeclaredName(), PacketQref.msgType.DeclaredName(), PacketQref.ActualGlobalIndex));
                                         }
                                     }
                                     else
@@ -257,19 +257,19 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (!m_ObjPD2Helper.ExecuteOnTestCondition(currentTestCondition))
                                         {
                                             ObjResponse.UpdateTestResult(TestResult.Warning);
-                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is set to No and {1} ignored the response for {2} initiated {3} message", ObjVifMessageEn, OriginType.Port1, OriginType.Port0, MsgType.Security_Request));
+                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is set to No and {1} ignored the response for {2} initiated {3} message", ObjVifMessageEn.DeclaredName(), OriginType.Port1.DeclaredName(), OriginType.Port0.DeclaredName(), MsgType.Security_Request.DeclaredName()));
                                         }
                                         else
                                         {
                                             ObjResponse.UpdateTestResult(TestResult.Pass);
-                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is set to No and {1} ignored the response for {2} initiated {3} message", ObjVifMessageEn, OriginType.Port1,OriginType.Port0, MsgType.Security_Request));
+                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is set to No and {1} ignored the response for {2} initiated {3} message", ObjVifMessageEn.DeclaredName(), OriginType.Port1.DeclaredName(),OriginType.Port0.DeclaredName(), MsgType.Security_Request.DeclaredName()));
                                         }
                                         
                                     }
                                 }
                                 else
                                 {
-                                    ObjResponse.UpdateTestDesc(string.Format("Check the {0} VIF field and confirm the failure", ObjVifMessageEn));
+                                    ObjResponse.UpdateTestDesc(string.Format("Check the {0} VIF field and confirm the failure", ObjVifMessageEn.DeclaredName()));
                                     ObjResponse.UpdateTestResult(TestResult.Fail);
                                 }
                             }
@@ -285,12 +285,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         ObjResponse.UpdateTestResult(TestResult.Pass);
                                     else
                                         ObjResponse.UpdateTestResult(TestResult.Warning);
-                                    ObjResponse.UpdateTestDesc(string.Format("{0} responded with {1} at the protocol index {2}", OriginType.Port1, PacketQref.msgType, PacketQref.ActualGlobalIndex));
+                                    ObjResponse.UpdateTestDesc(string.Format("{0} responded with {1} at the protocol index {2}", OriginType.Port1.DeclaredName(), PacketQref.msgType.DeclaredName(), PacketQref.ActualGlobalIndex));
                                     
                                 }
                                 else
                                 {
-                                    ObjResponse.UpdateTestDesc(string.Format("{0} ignored the {1} initiated by the {2}", OriginType.Port1, MsgType.Security_Request, OriginType.Port0));
+                                    ObjResponse.UpdateTestDesc(string.Format("{0} ignored the {1} initiated by the {2}", OriginType.Port1.DeclaredName(), MsgType.Security_Request.DeclaredName(), OriginType.Port0.DeclaredName()));
                                     ObjResponse.UpdateTestResult(TestResult.Pass);
                                 }
                             }
@@ -298,7 +298,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 // Any VIF status other than SUPPORTED or NOT_SUPPORTED, including
                                 // null, ends as Pass with a request to check the VIF value.
-                                ObjResponse.UpdateTestDesc(string.Format("Check the VIF value for the {0}", ObjVifMessageEn));
+                                ObjResponse.UpdateTestDesc(string.Format("Check the VIF value for the {0}", ObjVifMessageEn.DeclaredName()));
                                 ObjResponse.UpdateTestResult(TestResult.Pass);
                             }
                         }
@@ -310,7 +310,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 else
                 {
-                    ObjResponse.UpdateTestDesc(string.Format("{0} failed to initiate Security_Request", OriginType.Port0));
+                    ObjResponse.UpdateTestDesc(string.Format("{0} failed to initiate Security_Request", OriginType.Port0.DeclaredName()));
                     ObjResponse.UpdateTestResult(TestResult.Fail);
                 }
             }
@@ -391,17 +391,17 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 ObjResponse.UpdateTestResult(TestResult.Pass);
                                             else
                                                 ObjResponse.UpdateTestResult(TestResult.Warning);
-                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is No and DUT respond with Not_Supported to the Tester initiated Security Request", ObjVifMessageEn));
+                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is No and DUT respond with Not_Supported to the Tester initiated Security Request", ObjVifMessageEn.DeclaredName()));
                                         }
                                         else
                                         {
                                             ObjResponse.UpdateTestResult(TestResult.Pass);
-                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is Yes and DUT respond with Not_Supported to the Tester initiated Security Request", ObjVifMessageEn));
+                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is Yes and DUT respond with Not_Supported to the Tester initiated Security Request", ObjVifMessageEn.DeclaredName()));
                                         }
                                     }
                                     else
                                     {
-                                        ObjResponse.UpdateTestDesc(string.Format("Check the {0} VIF field and confirm the failure", ObjVifMessageEn));
+                                        ObjResponse.UpdateTestDesc(string.Format("Check the {0} VIF field and confirm the failure", ObjVifMessageEn.DeclaredName()));
                                         ObjResponse.UpdateTestResult(TestResult.Fail);
                                     }
                                 }
@@ -413,7 +413,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (status == Status.NOT_SUPPORTED)
                                         {
                                             ObjResponse.UpdateTestResult(TestResult.Pass);
-                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is No and DUT respond with {1} to the Tester initiated Security Request", ObjVifMessageEn, PacketQref.msgType));
+                                            ObjResponse.UpdateTestDesc(string.Format("VIF field {0} is No and DUT respond with {1} to the Tester initiated Security Request", ObjVifMessageEn.DeclaredName(), PacketQref.msgType.DeclaredName()));
                                         }
                                         else
                                         {
@@ -438,24 +438,24 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (ModuleHelper.DUTType == USBPDDeviceType.CABLE)
                                         {
                                             ObjResponse.UpdateTestResult(TestResult.Warning);
-                                            ObjResponse.UpdateTestDesc(string.Format("VIF field for {0} is set to No and DUT ignored the response to the Tester initiated Security Request", ObjVifMessageEn));
+                                            ObjResponse.UpdateTestDesc(string.Format("VIF field for {0} is set to No and DUT ignored the response to the Tester initiated Security Request", ObjVifMessageEn.DeclaredName()));
                                         }
                                         else
                                         {
                                             ObjResponse.UpdateTestResult(TestResult.Pass);
-                                            ObjResponse.UpdateTestDesc(string.Format("VIF field for {0} is set to No but DUT ignored the response to the Tester initiated Security Request message when VIF_Product_Type field is not set to Cable", ObjVifMessageEn));
+                                            ObjResponse.UpdateTestDesc(string.Format("VIF field for {0} is set to No but DUT ignored the response to the Tester initiated Security Request message when VIF_Product_Type field is not set to Cable", ObjVifMessageEn.DeclaredName()));
                                         }
                                         
                                     }
                                     else
                                     {
                                         ObjResponse.UpdateTestResult(TestResult.Pass);
-                                        ObjResponse.UpdateTestDesc(string.Format("VIF field for {0} is set to Yes but DUT ignored the response to the Tester initiated Security Request", ObjVifMessageEn));
+                                        ObjResponse.UpdateTestDesc(string.Format("VIF field for {0} is set to Yes but DUT ignored the response to the Tester initiated Security Request", ObjVifMessageEn.DeclaredName()));
                                     }
                                 }
                                 else
                                 {
-                                    ObjResponse.UpdateTestDesc(string.Format("Check the {0} VIF field and confirm the failure", ObjVifMessageEn));
+                                    ObjResponse.UpdateTestDesc(string.Format("Check the {0} VIF field and confirm the failure", ObjVifMessageEn.DeclaredName()));
                                     ObjResponse.UpdateTestResult(TestResult.Fail);
                                 }
                             }
@@ -574,7 +574,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         ObjPD3_Tst.UpdateTestResult(TestResult.Fail);
-                        ObjPD3_Tst.UpdateTestDesc(string.Format("Testcase executed in {0} mode", PD_Spec_Revision.PD_2_0_VER_1_3));
+                        ObjPD3_Tst.UpdateTestDesc(string.Format("Testcase executed in {0} mode", PD_Spec_Revision.PD_2_0_VER_1_3.DeclaredName()));
                     }
                    
                 }

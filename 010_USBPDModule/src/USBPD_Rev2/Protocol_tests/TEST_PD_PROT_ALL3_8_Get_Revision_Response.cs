@@ -196,7 +196,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (ActrevisionRespMsg == null)
                                 {
-                                    objGetRvnTestResult2_0.UpdateTestDesc(String.Format("UUT ignored {0} message", MsgType.GET_REVISION), -1, false);
+                                    objGetRvnTestResult2_0.UpdateTestDesc(String.Format("UUT ignored {0} message", MsgType.GET_REVISION.DeclaredName()), -1, false);
                                    
                                     objGetRvnTestResult2_0.UpdateTestResult(TestResult.Pass);
                                     objRvnMsgTestResult2_0.UpdateTestResult(TestResult.Pass);
@@ -207,13 +207,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else if (ActrevisionRespMsg.msgType == MsgType.REVISION && !ActrevisionRespMsg.IsTesterMsg)
                                 {
-                                    objGetRvnTestResult2_0.UpdateTestDesc(String.Format("UUT responded with {0} message for Tester's {1} message at protocol index {2}.", ActrevisionRespMsg.msgType, MsgType.GET_REVISION, ActrevisionRespMsg.ActualGlobalIndex), -1, false);
+                                    objGetRvnTestResult2_0.UpdateTestDesc(String.Format("UUT responded with {0} message for Tester's {1} message at protocol index {2}.", ActrevisionRespMsg.msgType.DeclaredName(), MsgType.GET_REVISION.DeclaredName(), ActrevisionRespMsg.ActualGlobalIndex), -1, false);
                                   
                                     objGetRvnTestResult2_0.UpdateTestResult(TestResult.Pass);
                                 }
                                 else
                                 {
-                                    objGetRvnTestResult2_0.UpdateTestDesc(String.Format("UUT responded with {0} message for Tester's {1} message at protocol index {2}.", ActrevisionRespMsg.msgType, MsgType.GET_REVISION, ActrevisionRespMsg.ActualGlobalIndex), -1, false);
+                                    objGetRvnTestResult2_0.UpdateTestDesc(String.Format("UUT responded with {0} message for Tester's {1} message at protocol index {2}.", ActrevisionRespMsg.msgType.DeclaredName(), MsgType.GET_REVISION.DeclaredName(), ActrevisionRespMsg.ActualGlobalIndex), -1, false);
                                     objGetRvnTestResult2_0.UpdateTestResult(TestResult.Fail);
                                     _addTestResult = false;
                                 }                               
@@ -235,13 +235,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     if (ActrevisionRespMsg.msgType == MsgType.REVISION && !ActrevisionRespMsg.IsTesterMsg)
                                     {
 
-                                        objGetRvnTestResult2_0.UpdateTestDesc(String.Format("UUT responded with {0} message for Tester's {1} message at protocol index {2}.", ActrevisionRespMsg.msgType, MsgType.GET_REVISION, ActrevisionRespMsg.ActualGlobalIndex), -1, false);
+                                        objGetRvnTestResult2_0.UpdateTestDesc(String.Format("UUT responded with {0} message for Tester's {1} message at protocol index {2}.", ActrevisionRespMsg.msgType.DeclaredName(), MsgType.GET_REVISION.DeclaredName(), ActrevisionRespMsg.ActualGlobalIndex), -1, false);
 
                                         objGetRvnTestResult2_0.UpdateTestResult(TestResult.Pass);
                                     }
                                     else
                                     {
-                                        objGetRvnTestResult2_0.UpdateTestDesc(String.Format("UUT responded with {0} message for Tester's {1} message at protocol index  {2} .", ActrevisionRespMsg.msgType, MsgType.GET_REVISION, ActrevisionRespMsg.ActualGlobalIndex), -1, false);
+                                        objGetRvnTestResult2_0.UpdateTestDesc(String.Format("UUT responded with {0} message for Tester's {1} message at protocol index  {2} .", ActrevisionRespMsg.msgType.DeclaredName(), MsgType.GET_REVISION.DeclaredName(), ActrevisionRespMsg.ActualGlobalIndex), -1, false);
                                        
                                         objGetRvnTestResult2_0.UpdateTestResult(TestResult.Fail);
                                         _addTestResult = false;
@@ -249,7 +249,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else
                                 {
-                                    objGetRvnTestResult2_0.UpdateTestDesc(String.Format("UUT failed to respond for Tester's {0} message", MsgType.GET_REVISION), -1, false);
+                                    objGetRvnTestResult2_0.UpdateTestDesc(String.Format("UUT failed to respond for Tester's {0} message", MsgType.GET_REVISION.DeclaredName()), -1, false);
                                     
                                     objGetRvnTestResult2_0.UpdateTestResult(TestResult.Fail);
                                     _addTestResult = false;
@@ -268,7 +268,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     // count other than 1 fails. For example, a header count of 2
                                     // gives Fail.
                                     objRvnMsgTestResult2_0.UpdateTestResult(objDataObjtsEl.ParamValue == 1 ? TestResult.Pass : TestResult.Fail);
-                                    objRvnMsgTestResult2_0.UpdateTestDesc(String.Format("UUT responded {0} message for Tester's {1} The Number of Data objects in Revision message header is {2}", MsgType.REVISION, MsgType.GET_REVISION, objDataObjtsEl.ParamValue), -1, false);
+                                    objRvnMsgTestResult2_0.UpdateTestDesc(String.Format("UUT responded {0} message for Tester's {1} The Number of Data objects in Revision message header is {2}", MsgType.REVISION.DeclaredName(), MsgType.GET_REVISION.DeclaredName(), objDataObjtsEl.ParamValue), -1, false);
                                     // Each field is compared with the VIF entry of the same name.
                                     // All four calls write to the same result, one after another.
                                     CheckRevisionMessageDetails(objRvnMsgTestResult2_0, ActrevisionRespMsg, PDOEnum.PD_Spec_Revision,USB_PD_Module_C2_Enums.PD_Spec_Revision);
@@ -278,7 +278,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else
                                 {
-                                    objRvnMsgTestResult2_0.UpdateTestDesc(String.Format("UUT failed to respond with {0} message for Tester's {1}", MsgType.REVISION, MsgType.GET_REVISION), -1, false);
+                                    objRvnMsgTestResult2_0.UpdateTestDesc(String.Format("UUT failed to respond with {0} message for Tester's {1}", MsgType.REVISION.DeclaredName(), MsgType.GET_REVISION.DeclaredName()), -1, false);
                                    
                                     objRvnMsgTestResult2_0.UpdateTestResult(TestResult.Fail);
                                 }
@@ -296,13 +296,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                             // Also reached when the sequence found is not a responder sequence;
                             // the parent result is marked Incomplete instead of Fail.
-                            rev3TestResult.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.GET_REVISION), -1, false);
+                            rev3TestResult.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.GET_REVISION.DeclaredName()), -1, false);
                             rev3TestResult.UpdateTestResult(TestResult.Incomplete);
                         }
                     }
                     else
                     {
-                        rev3TestResult.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.GET_REVISION), -1, false);
+                        rev3TestResult.UpdateTestDesc(String.Format("Tester failed to initiate {0} message", MsgType.GET_REVISION.DeclaredName()), -1, false);
                         rev3TestResult.UpdateTestResult(TestResult.Incomplete);
                     }
 
@@ -351,7 +351,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         }
                         // The description is written after either outcome, so the report shows
                         // both the sent value and the VIF value.
-                        valOneTestResult.UpdateTestDesc(String.Format("{0} field with respect to VIF file, DUT sent {1} to VIF field {2}", revisionVersionPdoEle, revisionVersionPDO.DecValue, vifSpecRev.SpecVal), -1, false);
+                        valOneTestResult.UpdateTestDesc(String.Format("{0} field with respect to VIF file, DUT sent {1} to VIF field {2}", revisionVersionPdoEle.DeclaredName(), revisionVersionPDO.DecValue, vifSpecRev.SpecVal), -1, false);
                     }
                     else
                     {
@@ -361,7 +361,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 else
                 {
-                    valOneTestResult.UpdateTestDesc(String.Format("{0} field didn't find with respect to VIF file", revisionVersionPdoEle), -1, false);
+                    valOneTestResult.UpdateTestDesc(String.Format("{0} field didn't find with respect to VIF file", revisionVersionPdoEle.DeclaredName()), -1, false);
                     valOneTestResult.UpdateTestResult(TestResult.Fail);
 
                 }

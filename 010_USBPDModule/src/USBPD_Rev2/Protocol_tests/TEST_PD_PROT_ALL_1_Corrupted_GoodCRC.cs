@@ -482,20 +482,20 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             // the tester, not as a UUT failure, so FailByError is
                                             // recorded on the main result.
                                             mainTestResult.UpdateTestResult(AppFrameWork.TestResult.FailByError);
-                                            mainTestResult.UpdateTestDesc($@"{OriginType.Tester} failed to initiate {MsgType.Get_Sink_Cap} message", -1, false);
+                                            mainTestResult.UpdateTestDesc($@"{OriginType.Tester.DeclaredName()} failed to initiate {MsgType.Get_Sink_Cap.DeclaredName()} message", -1, false);
                                         }
                                     }
                                 }
                                 else
                                 {
                                     mainTestResult.UpdateTestResult(AppFrameWork.TestResult.FailByError);
-                                    mainTestResult.UpdateTestDesc($@"{OriginType.Tester} failed to initiate {MsgType.Get_Sink_Cap} message", -1, false);
+                                    mainTestResult.UpdateTestDesc($@"{OriginType.Tester.DeclaredName()} failed to initiate {MsgType.Get_Sink_Cap.DeclaredName()} message", -1, false);
                                 }
                             }
                             else
                             {
                                 mainTestResult.UpdateTestResult(AppFrameWork.TestResult.FailByError);
-                                mainTestResult.UpdateTestDesc($@"{OriginType.Tester} failed to initiate {MsgType.Get_Sink_Cap} message", -1, false);
+                                mainTestResult.UpdateTestDesc($@"{OriginType.Tester.DeclaredName()} failed to initiate {MsgType.Get_Sink_Cap.DeclaredName()} message", -1, false);
                             }
                         }
                     }
@@ -549,13 +549,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 mainTestResult.UpdateTestResult(AppFrameWork.TestResult.FailByError);
-                                mainTestResult.UpdateTestDesc($@"{OriginType.Tester} failed to initiate Discover ID message", -1, false);
+                                mainTestResult.UpdateTestDesc($@"{OriginType.Tester.DeclaredName()} failed to initiate Discover ID message", -1, false);
                             }
                         }
                         else
                         {
                             mainTestResult.UpdateTestResult(AppFrameWork.TestResult.FailByError);
-                            mainTestResult.UpdateTestDesc($@"{OriginType.Tester} failed to initiate Discover ID message", -1, false);
+                            mainTestResult.UpdateTestDesc($@"{OriginType.Tester.DeclaredName()} failed to initiate Discover ID message", -1, false);
                         }
                     }
                 }
@@ -673,7 +673,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if (sinkResponsePDMsg_MsgAvailable.msgType != MsgType.Sink_Cap)
                                 {
                                     evalSinkCap_st2R.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                    evalSinkCap_st2R.UpdateTestDesc($"{OriginType.SinkUUT} failed to send Sink Capabilities " +
+                                    evalSinkCap_st2R.UpdateTestDesc($"{OriginType.SinkUUT.DeclaredName()} failed to send Sink Capabilities " +
                         "at protocol index#" + sinkResponsePDMsg_MsgAvailable.ActualGlobalIndex.ToString());
                                 }
                                 else
@@ -689,7 +689,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             sinkResponsePDMsg_MsgAvailable.msgType != MsgType.Not_Supported && sinkResponsePDMsg_MsgAvailable.msgType != MsgType.Reject)
                                 {
                                     origSinkCap_st2R.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                    origSinkCap_st2R.UpdateTestDesc($@"{OriginType.SinkUUT} initiated {sinkResponsePDMsg_MsgAvailable.msgType.DeclaredName()} " +
+                                    origSinkCap_st2R.UpdateTestDesc($@"{OriginType.SinkUUT.DeclaredName()} initiated {sinkResponsePDMsg_MsgAvailable.msgType.DeclaredName()} " +
                                         "for Get_Sink_Capability message at protocol index " + sinkResponsePDMsg_MsgAvailable.ActualGlobalIndex.ToString());
                                 }
                                 else if (ModuleHelper.DUTType == USBPDDeviceType.USB_PD_Sink || ModuleHelper.DUTType == USBPDDeviceType.USB_PD_Source_Sink
@@ -702,7 +702,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     else
                                     {
                                         origSinkCap_st2R.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                        origSinkCap_st2R.UpdateTestDesc($"[FAIL] {OriginType.SinkUUT} is a {ModuleHelper.DUTType} and it sent {sinkResponsePDMsg_MsgAvailable.msgType} " +
+                                        origSinkCap_st2R.UpdateTestDesc($"[FAIL] {OriginType.SinkUUT.DeclaredName()} is a {ModuleHelper.DUTType.DeclaredName()} and it sent {sinkResponsePDMsg_MsgAvailable.msgType.DeclaredName()} " +
                                             $"at the protocol index {sinkResponsePDMsg_MsgAvailable.ActualGlobalIndex}");
                                     }
                                 }
@@ -719,7 +719,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         else
                                         {
                                             origSinkCap_st2R.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                            origSinkCap_st2R.UpdateTestDesc($"[FAIL] {OriginType.SinkUUT} is a {ModuleHelper.DUTType} and it sent {sinkResponsePDMsg_MsgAvailable.msgType} " +
+                                            origSinkCap_st2R.UpdateTestDesc($"[FAIL] {OriginType.SinkUUT.DeclaredName()} is a {ModuleHelper.DUTType.DeclaredName()} and it sent {sinkResponsePDMsg_MsgAvailable.msgType.DeclaredName()} " +
                                                 $"at the protocol index {sinkResponsePDMsg_MsgAvailable.ActualGlobalIndex}");
                                         }
                                     }
@@ -732,7 +732,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         else
                                         {
                                             origSinkCap_st2R.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                            origSinkCap_st2R.UpdateTestDesc($"[FAIL] {OriginType.SinkUUT} is a {ModuleHelper.DUTType} and it sent {sinkResponsePDMsg_MsgAvailable.msgType} " +
+                                            origSinkCap_st2R.UpdateTestDesc($"[FAIL] {OriginType.SinkUUT.DeclaredName()} is a {ModuleHelper.DUTType.DeclaredName()} and it sent {sinkResponsePDMsg_MsgAvailable.msgType.DeclaredName()} " +
                                                 $"at the protocol index {sinkResponsePDMsg_MsgAvailable.ActualGlobalIndex}");
                                         }
                                     }
@@ -815,7 +815,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (nextPDMsg == null)
                             {
                                 corruptedGcrc_st5R.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                corruptedGcrc_st5R.UpdateTestDesc($@"{OriginType.SinkUUT} failed to do message retry after sending corrupted GoodCrc at protocol index {satisfiedApIndex}");
+                                corruptedGcrc_st5R.UpdateTestDesc($@"{OriginType.SinkUUT.DeclaredName()} failed to do message retry after sending corrupted GoodCrc at protocol index {satisfiedApIndex}");
                             }
                             else if (nextPDMsg.msgType == sinkResponsePDMsg_MsgAvailable.msgType)
                             {
@@ -828,14 +828,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                     corruptedGcrc_st5R.UpdateTestResult(pdRetryResult);
-                                    corruptedGcrc_st5R.UpdateTestDesc($@"{OriginType.SinkUUT} retransmitted Sink Capability message Id [{nextPDMsg.msgID}] is mismatches" +
+                                    corruptedGcrc_st5R.UpdateTestDesc($@"{OriginType.SinkUUT.DeclaredName()} retransmitted Sink Capability message Id [{nextPDMsg.msgID}] is mismatches" +
                                          $" with previous Get_Sink_Cap response message Id {sinkResponsePDMsg_MsgAvailable.msgID} at protocol index {sinkResponsePDMsg_MsgAvailable.ActualGlobalIndex}");
                                 }
                             }
                             else
                             {
                                 corruptedGcrc_st5R.UpdateTestResult(pdRetryResult);
-                                corruptedGcrc_st5R.UpdateTestDesc($@"{OriginType.SinkUUT} failed to retry {sinkResponsePDMsg_MsgAvailable.msgType} message at protocol index {nextPDMsg.ActualGlobalIndex}");
+                                corruptedGcrc_st5R.UpdateTestDesc($@"{OriginType.SinkUUT.DeclaredName()} failed to retry {sinkResponsePDMsg_MsgAvailable.msgType.DeclaredName()} message at protocol index {nextPDMsg.ActualGlobalIndex}");
                             }
                             result.AddTest(corruptedGcrc_st5R);
                             #endregion TestResult check_3
@@ -844,7 +844,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                             #region gerneral check_2
                             evalSinkCap_st2R.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                            evalSinkCap_st2R.UpdateTestDesc($@"{OriginType.SinkUUT} failed to respond for Get_Sink_Capability message" +
+                            evalSinkCap_st2R.UpdateTestDesc($@"{OriginType.SinkUUT.DeclaredName()} failed to respond for Get_Sink_Capability message" +
                                 $" at protocol index {UUT_GetSinkRes_A.ActualGlobalIndex}");
                             result.AddTest(evalSinkCap_st2R);
                             #endregion
@@ -857,7 +857,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             #region step 12
                             /******* STEP 12 *********/
                             evalSinkCap_st2R = new TestCaseHelper.PDTestResult("SinkCap retransmit messageID check", "TEST.PD.PROT.ALL.1#" + UUTGetSinkResCheckevalStep);
-                            corruptedGcrc_st5R = new TestCaseHelper.PDTestResult($"{OriginType.SinkUUT} SoftReset Check", "TEST.PD.PROT.ALL.1#" + UUTRetransmitGetSinkResCheckStep);
+                            corruptedGcrc_st5R = new TestCaseHelper.PDTestResult($"{OriginType.SinkUUT.DeclaredName()} SoftReset Check", "TEST.PD.PROT.ALL.1#" + UUTRetransmitGetSinkResCheckStep);
                             ValidateThirdGet_Sink_Cap(evalSinkCap_st2R, corruptedGcrc_st5R, amsSeg, objCurrentIterationData);
                             result.AddTest(evalSinkCap_st2R);
                             result.AddTest(corruptedGcrc_st5R);
@@ -868,7 +868,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     evalSinkCap_st2R.UpdateTestResult(AppFrameWork.TestResult.FailByError);
-                    evalSinkCap_st2R.UpdateTestDesc($@"{OriginType.Tester} failed to initiate Get_Sink_Capability message");
+                    evalSinkCap_st2R.UpdateTestDesc($@"{OriginType.Tester.DeclaredName()} failed to initiate Get_Sink_Capability message");
                     result.AddTest(evalSinkCap_st2R);
                 }
             }
@@ -921,7 +921,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             DiscIDResponse_Check.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                            DiscIDResponse_Check.UpdateTestDesc($"UUT responded with {respResp.vdmCmdType.ToString()} message at protocol index {DiscId_Response_A.ActualGlobalIndex}");
+                            DiscIDResponse_Check.UpdateTestDesc($"UUT responded with {respResp.vdmCmdType.DeclaredName()} message at protocol index {DiscId_Response_A.ActualGlobalIndex}");
                         }
                         /***Test Result check_Step4 or step 9 */
                         ValidateMsgSeq retryDiscIdCheck = new ValidateMsgSeq(VDM_CMD.CABLE_DISCOVER_IDENTITY,
@@ -937,7 +937,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (respRetryResp.vdmCmdType == VDM_CMD_Type.RESPONDER_ACK)
                             {
                                 UUTRetransmit_Check.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                UUTRetransmit_Check.UpdateTestDesc($"{OriginType.SinkUUT} retransmitted {respRetryResp.vdmCmdType} message at protocol index#{respRetryResp.ActualGlobalIndex}");
+                                UUTRetransmit_Check.UpdateTestDesc($"{OriginType.SinkUUT.DeclaredName()} retransmitted {respRetryResp.vdmCmdType.DeclaredName()} message at protocol index#{respRetryResp.ActualGlobalIndex}");
                             }
                             else
                             {
@@ -1032,7 +1032,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     st11_Gcrc = new ValidateMsgSeq(MsgType.Get_Source_Cap, true);
                                     iselementPresent = m_ObjPD2Helper.IsAMSElementPresentCheck(st12amsSegnew,
                                 index, st_11corruptedGcrc, st11_Gcrc, out request_GoodCrc);
-                                    string message = $"{OriginType.SinkUUT} failed to respond with {MsgType.Soft_Reset} message at AMS index {st12amsSegnew.AmsIndex}";
+                                    string message = $"{OriginType.SinkUUT.DeclaredName()} failed to respond with {MsgType.Soft_Reset.DeclaredName()} message at AMS index {st12amsSegnew.AmsIndex}";
                                     if (iselementPresent)
                                     {
                                         PDMessage nextMsg;
@@ -1075,7 +1075,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                             // steps.
                                                             st_11corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                                             st_12corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                                                            st_12corruptedGcrc.UpdateTestDesc($@"{OriginType.SinkUUT} sent {nextMsg.msgType} message at protocol index {nextMsg.ActualGlobalIndex}");
+                                                            st_12corruptedGcrc.UpdateTestDesc($@"{OriginType.SinkUUT.DeclaredName()} sent {nextMsg.msgType.DeclaredName()} message at protocol index {nextMsg.ActualGlobalIndex}");
                                                             break;
 
                                                         }
@@ -1091,7 +1091,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             else
                                             {
                                                 st_11corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                                                st_11corruptedGcrc.UpdateTestDesc($@"{OriginType.SinkUUT} did not retry the message with the same MessageID after receiving {MsgType.Get_Source_Cap} at protocol index {request_GoodCrc.ActualGlobalIndex}.");
+                                                st_11corruptedGcrc.UpdateTestDesc($@"{OriginType.SinkUUT.DeclaredName()} did not retry the message with the same MessageID after receiving {MsgType.Get_Source_Cap.DeclaredName()} at protocol index {request_GoodCrc.ActualGlobalIndex}.");
                                                 st_12corruptedGcrc.UpdateTestDesc(message);
                                                 st_12corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             }
@@ -1105,20 +1105,20 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     st_12corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.Info);
                                     st_11corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.FailByError);
-                                    st_11corruptedGcrc.UpdateTestDesc($@"{OriginType.Tester} failed to send the {AMSName.AS6} AMS at protocol index {getSRCMsg_SrcGoc.ActualGlobalIndex}.");
+                                    st_11corruptedGcrc.UpdateTestDesc($@"{OriginType.Tester.DeclaredName()} failed to send the {AMSName.AS6.DeclaredName()} AMS at protocol index {getSRCMsg_SrcGoc.ActualGlobalIndex}.");
                                 }
                             }
                             else
                             {
                                 st_12corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.Info);
                                 st_11corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.FailByError);
-                                st_11corruptedGcrc.UpdateTestDesc($@"{OriginType.Tester} failed to sent the {MsgType.GoodCRC} message at protocol index {resPDMsg.ActualGlobalIndex}");
+                                st_11corruptedGcrc.UpdateTestDesc($@"{OriginType.Tester.DeclaredName()} failed to sent the {MsgType.GoodCRC.DeclaredName()} message at protocol index {resPDMsg.ActualGlobalIndex}");
                             }
                         }
                         else
                         {
                             st_12corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.Info);
-                            st_11corruptedGcrc.UpdateTestDesc($@"{OriginType.SinkUUT} send unexpected msg response to {MsgType.Get_Sink_Cap} at protocol index {getSinkCrSeqSrc.ActualGlobalIndex}");
+                            st_11corruptedGcrc.UpdateTestDesc($@"{OriginType.SinkUUT.DeclaredName()} send unexpected msg response to {MsgType.Get_Sink_Cap.DeclaredName()} at protocol index {getSinkCrSeqSrc.ActualGlobalIndex}");
                             st_11corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.Fail);
                         }
                     }
@@ -1126,7 +1126,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         st_12corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.Info);
                         st_11corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.FailByError);
-                        st_11corruptedGcrc.UpdateTestDesc($@"{OriginType.Tester} failed to sent {MsgType.Get_Sink_Cap} message at AMS index {amsSeq.AmsIndex}.");
+                        st_11corruptedGcrc.UpdateTestDesc($@"{OriginType.Tester.DeclaredName()} failed to sent {MsgType.Get_Sink_Cap.DeclaredName()} message at AMS index {amsSeq.AmsIndex}.");
                     }
                 }
             }
@@ -1204,12 +1204,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             && nextMsg_AS12.msgType == MsgType.Soft_Reset)
             {
                 st_12corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                st_12corruptedGcrc.UpdateTestDesc($@"{OriginType.SinkUUT} sent the {MsgType.Soft_Reset} message at protocol index {nextMsg_AS12.ActualGlobalIndex}.");
+                st_12corruptedGcrc.UpdateTestDesc($@"{OriginType.SinkUUT.DeclaredName()} sent the {MsgType.Soft_Reset.DeclaredName()} message at protocol index {nextMsg_AS12.ActualGlobalIndex}.");
             }
             else
             {
                 st_12corruptedGcrc.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                st_12corruptedGcrc.UpdateTestDesc($@"{OriginType.SinkUUT} failed to sent the {MsgType.Soft_Reset} message at protocol index {getNextMsgType.ActualGlobalIndex}");
+                st_12corruptedGcrc.UpdateTestDesc($@"{OriginType.SinkUUT.DeclaredName()} failed to sent the {MsgType.Soft_Reset.DeclaredName()} message at protocol index {getNextMsgType.ActualGlobalIndex}");
             }
         }
             catch (Exception ex)

@@ -535,7 +535,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 ObjSinkTestResult.UpdateTestResult(TestResult.Pass);
-                                ObjSinkTestResult.UpdateTestDesc($"UUT sent {MsgType.SINK_CAP} " + $"at protocol index#{respsourcemsg.ActualGlobalIndex}");
+                                ObjSinkTestResult.UpdateTestDesc($"UUT sent {MsgType.SINK_CAP.DeclaredName()} " + $"at protocol index#{respsourcemsg.ActualGlobalIndex}");
 
                                 sinkResultPass = true;
                             }
@@ -558,14 +558,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     if (respsourcemsg.msgType == MsgType.SINK_CAP)
                                     {
                                         ObjSourceTestResult.UpdateTestResult(TestResult.Pass);
-                                        ObjSourceTestResult.UpdateTestDesc($"UUT is a {ModuleHelper.DUTType} and sent {respsourcemsg.msgType} " +
+                                        ObjSourceTestResult.UpdateTestDesc($"UUT is a {ModuleHelper.DUTType.DeclaredName()} and sent {respsourcemsg.msgType.DeclaredName()} " +
                                             $"at the protocol index {respsourcemsg.ActualGlobalIndex}");
                                         sinkResultPass = true;
                                     }
                                     else
                                     {
                                         ObjSourceTestResult.UpdateTestResult(TestResult.Fail);
-                                        ObjSourceTestResult.UpdateTestDesc($"[FAIL] UUT is a {ModuleHelper.DUTType} and it sent {respsourcemsg.msgType} " +
+                                        ObjSourceTestResult.UpdateTestDesc($"[FAIL] UUT is a {ModuleHelper.DUTType.DeclaredName()} and it sent {respsourcemsg.msgType.DeclaredName()} " +
                                             $"at the protocol index {respsourcemsg.ActualGlobalIndex}");
                                     }
 
@@ -577,14 +577,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (respsourcemsg.msgType == MsgType.REJECT)
                                         {
                                             ObjSourceTestResult.UpdateTestResult(TestResult.Pass);
-                                            ObjSourceTestResult.UpdateTestDesc($"UUT is a {ModuleHelper.DUTType} and it sent {respsourcemsg.msgType} " +
+                                            ObjSourceTestResult.UpdateTestDesc($"UUT is a {ModuleHelper.DUTType.DeclaredName()} and it sent {respsourcemsg.msgType.DeclaredName()} " +
                                                  $"at the protocol index {respsourcemsg.ActualGlobalIndex}");
                                             sinkResultPass = true;
                                         }
                                         else
                                         {
                                             ObjSourceTestResult.UpdateTestResult(TestResult.Fail);
-                                            ObjSourceTestResult.UpdateTestDesc($"[FAIL] UUT is a {ModuleHelper.DUTType} and it sent {respsourcemsg.msgType} " +
+                                            ObjSourceTestResult.UpdateTestDesc($"[FAIL] UUT is a {ModuleHelper.DUTType.DeclaredName()} and it sent {respsourcemsg.msgType.DeclaredName()} " +
                                                  $"at the protocol index {respsourcemsg.ActualGlobalIndex}");
                                         }
                                     }
@@ -593,14 +593,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (respsourcemsg.msgType == MsgType.NOT_SUPP)
                                         {
                                             ObjSourceTestResult.UpdateTestResult(TestResult.Pass);
-                                            ObjSourceTestResult.UpdateTestDesc($"UUT is a {ModuleHelper.DUTType} and it sent {respsourcemsg.msgType} " +
+                                            ObjSourceTestResult.UpdateTestDesc($"UUT is a {ModuleHelper.DUTType.DeclaredName()} and it sent {respsourcemsg.msgType.DeclaredName()} " +
                                                  $"at the protocol index {respsourcemsg.ActualGlobalIndex}");
                                             sinkResultPass = true;
                                         }
                                         else
                                         {
                                             ObjSourceTestResult.UpdateTestResult(TestResult.Fail);
-                                            ObjSourceTestResult.UpdateTestDesc($"[FAIL] UUT is a {ModuleHelper.DUTType} and it sent {respsourcemsg.msgType} " +
+                                            ObjSourceTestResult.UpdateTestDesc($"[FAIL] UUT is a {ModuleHelper.DUTType.DeclaredName()} and it sent {respsourcemsg.msgType.DeclaredName()} " +
                                                  $"at the protocol index {respsourcemsg.ActualGlobalIndex}");
                                         }
                                     }
@@ -718,7 +718,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (pdSoftReset.msgType != MsgType.SOFT_RESET)
                             {
                                 ObjSinkTestSoftReset.UpdateTestResult(TestResult.Fail);
-                                ObjSinkTestSoftReset.UpdateTestDesc($"{OriginType.Tester} failed to send {MsgType.SOFT_RESET} message");
+                                ObjSinkTestSoftReset.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send {MsgType.SOFT_RESET.DeclaredName()} message");
                             }
                             else
                             {
@@ -805,13 +805,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                     else
                                                     {
                                                         result.UpdateTestResult(TestResult.Incomplete);
-                                                        result.UpdateTestDesc($"{OriginType.UUT} failed to send {MsgType.ACCEPT} at protocol index : {pdSoftReset.ActualGlobalIndex}");
+                                                        result.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to send {MsgType.ACCEPT.DeclaredName()} at protocol index : {pdSoftReset.ActualGlobalIndex}");
                                                     }
                                                 }
                                                 else
                                                 {
                                                     ObjSinkTestSoftReset.UpdateTestResult(TestResult.Fail);
-                                                    ObjSinkTestSoftReset.UpdateTestDesc($"{OriginType.UUT} failed to respond with {MsgType.GOODCRC} for {pdSoftReset.msgType} at packet index : {pdSoftReset.ActualGlobalIndex}");
+                                                    ObjSinkTestSoftReset.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond with {MsgType.GOODCRC.DeclaredName()} for {pdSoftReset.msgType.DeclaredName()} at packet index : {pdSoftReset.ActualGlobalIndex}");
                                                 }
                                                 result.AddTest(ObjSinkTestResp);
                                             }
@@ -821,7 +821,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 if (pdsoftResetGoodcrcMsg.msgType == MsgType.GOODCRC && pdsoftResetGoodcrcMsg.IsTesterMsg)
                                                 {
                                                     result.UpdateTestResult(TestResult.Incomplete);
-                                                    result.UpdateTestDesc($"{OriginType.UUT} sent {pdsoftResetGoodcrcMsg.msgType} at protocol index: {pdsoftResetGoodcrcMsg.ActualGlobalIndex}");
+                                                    result.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent {pdsoftResetGoodcrcMsg.msgType.DeclaredName()} at protocol index: {pdsoftResetGoodcrcMsg.ActualGlobalIndex}");
                                                 }
                                             }
 
@@ -865,13 +865,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                     // plus 1.1.
                                                     double softresptInterval_ms = (receiveHardReset_III.dStartTime - softReset.dStopTime);
 
-                                                    m_ObjPD2Helper.ValidateTimeDiff(ObjSinkTestResp19, tMin_II, PDSpecLimits.tHardReset + 1.1, softresptInterval_ms, true, MsgType.HARD_RESET.ToString(), true);
+                                                    m_ObjPD2Helper.ValidateTimeDiff(ObjSinkTestResp19, tMin_II, PDSpecLimits.tHardReset + 1.1, softresptInterval_ms, true, MsgType.HARD_RESET.DeclaredName(), true);
                                                 }
                                             }
                                             else
                                             {
                                                 ObjSinkTestResp19.UpdateTestResult(TestResult.Fail);
-                                                ObjSinkTestResp19.UpdateTestDesc($"{OriginType.Tester} failed to send {MsgType.HARD_RESET} at protocol index: {pdSoftReset.ActualGlobalIndex}");
+                                                ObjSinkTestResp19.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send {MsgType.HARD_RESET.DeclaredName()} at protocol index: {pdSoftReset.ActualGlobalIndex}");
                                             }
 
                                             result.AddTest(ObjSinkTestResp19);
@@ -882,7 +882,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     else
                                     {
                                         ObjSinkTestSoftReset.UpdateTestResult(TestResult.Fail);
-                                        ObjSinkTestSoftReset.UpdateTestDesc($"{OriginType.Tester} failed to send {pdSoftReset.msgType} within the Time Interval" +
+                                        ObjSinkTestSoftReset.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send {pdSoftReset.msgType.DeclaredName()} within the Time Interval" +
                                             $" [tReceive min - (tReceive max + tSoftReset max)] Expected: [{0.9}ms - {1.1 + PDSpecLimits.tSoftReset_Max}ms], " +
                                             $"Obtained : {tSoftReset.ToString("0.####")}ms at protocol index {firstPktIndex}");
                                     }
@@ -893,13 +893,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             ObjSinkTestSoftReset.UpdateTestResult(TestResult.Fail);
-                            ObjSinkTestSoftReset.UpdateTestDesc($"{OriginType.Tester} failed to send {MsgType.SOFT_RESET} message");
+                            ObjSinkTestSoftReset.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send {MsgType.SOFT_RESET.DeclaredName()} message");
                         }
                     }
                     else
                     {
                         st2_12corruptedGcrc.UpdateTestResult(TestResult.Fail);
-                        st2_12corruptedGcrc.UpdateTestDesc($"{OriginType.Tester} failed to respond with expected message for {MsgType.GET_SINK_CAP} " +
+                        st2_12corruptedGcrc.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to respond with expected message for {MsgType.GET_SINK_CAP.DeclaredName()} " +
                             $"message at protocol index {pd_getSinkCap.ActualGlobalIndex}");
 
                     
@@ -909,7 +909,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     result.UpdateTestResult(TestResult.Incomplete);
-                    result.UpdateTestDesc($"{OriginType.UUT} sent {MsgType.GOODCRC} at protocol index : {seqGetSNKCap.ExpAMS.AmsElement[1].ObtainedPDMsgIndex}");
+                    result.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent {MsgType.GOODCRC.DeclaredName()} at protocol index : {seqGetSNKCap.ExpAMS.AmsElement[1].ObtainedPDMsgIndex}");
                 }
             }
             catch (Exception ex)
@@ -958,7 +958,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (retriedRespMsg.Count == retryCount)
                 {
                     asrt5_15_18.UpdateTestResult(TestResult.Pass);
-                    asrt5_15_18.UpdateTestDesc($"{OriginType.Tester} retransmitted the {responseMsg.msgType} message {retryCount} times at the protocol index {responseMsg.ActualGlobalIndex}.");
+                    asrt5_15_18.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} retransmitted the {responseMsg.msgType.DeclaredName()} message {retryCount} times at the protocol index {responseMsg.ActualGlobalIndex}.");
 
                     // Each retry is timed against the previous accepted packet, not the original,
                     // because respMsg advances on every good retry; the first bad gap or
@@ -978,7 +978,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 asrt5_15_18.UpdateTestResult(TestResult.Fail);
-                                asrt5_15_18.UpdateTestDesc($"{OriginType.Tester} failed to follow the CRCReceiveTimer at the protocol index {pkt.ActualGlobalIndex}." +
+                                asrt5_15_18.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to follow the CRCReceiveTimer at the protocol index {pkt.ActualGlobalIndex}." +
                                     $"Obtained:[{t_val.ToString()}ms]");
                                 break;
                             }
@@ -986,7 +986,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             asrt5_15_18.UpdateTestResult(TestResult.Fail);
-                            asrt5_15_18.UpdateTestDesc($"{OriginType.Tester} failed to retransmit the message with the same messageID at the protocol index {pkt.ActualGlobalIndex}");
+                            asrt5_15_18.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to retransmit the message with the same messageID at the protocol index {pkt.ActualGlobalIndex}");
                             break;
                         }
                     }
@@ -1000,13 +1000,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (!resVal)
                     {
                         asrt5_15_18.UpdateTestResult(TestResult.Fail);
-                        asrt5_15_18.UpdateTestDesc($"{OriginType.Tester} failed to retransmit {responseMsg.msgType} for {retryCount} times at protocol index {responseMsg.ActualGlobalIndex}.");
+                        asrt5_15_18.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to retransmit {responseMsg.msgType.DeclaredName()} for {retryCount} times at protocol index {responseMsg.ActualGlobalIndex}.");
 
                     }
                     else
                     {
                         asrt5_15_18.UpdateTestResult(TestResult.Incomplete);
-                        asrt5_15_18.UpdateTestDesc($"{OriginType.UUT} sent {MsgType.GOODCRC} for {responseMsg.msgType} at the protocol index {responseMsg.ActualGlobalIndex}");
+                        asrt5_15_18.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent {MsgType.GOODCRC.DeclaredName()} for {responseMsg.msgType.DeclaredName()} at the protocol index {responseMsg.ActualGlobalIndex}");
                     }
                 }
 
@@ -1059,12 +1059,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
 
                             ObjTestsourcesCapCheck.UpdateTestResult(TestResult.Pass);
-                            ObjTestsourcesCapCheck.UpdateTestDesc($"{OriginType.Tester} sent {pdNwPic1.msgType} message at protocol index : {pdNwPic1.ActualGlobalIndex}");
+                            ObjTestsourcesCapCheck.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} sent {pdNwPic1.msgType.DeclaredName()} message at protocol index : {pdNwPic1.ActualGlobalIndex}");
                         }
                         else
                         {
                             ObjTestsourcesCapCheck.UpdateTestResult(TestResult.Fail);
-                            ObjTestsourcesCapCheck.UpdateTestDesc($"{OriginType.Tester} failed to send the {pdNwPic1.msgType} PD Message");
+                            ObjTestsourcesCapCheck.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send the {pdNwPic1.msgType.DeclaredName()} PD Message");
                         }
 
 
@@ -1072,7 +1072,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         ObjTestsourcesCapCheck.UpdateTestResult(TestResult.Fail);
-                        ObjTestsourcesCapCheck.UpdateTestDesc($"{OriginType.Tester} failed to initiate {MsgType.SRC_CAP} message after {pdNwActMsgSrcCapReq.msgType} at protocol index : {pdNwActMsgSrcCapReq.ActualGlobalIndex}");
+                        ObjTestsourcesCapCheck.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to initiate {MsgType.SRC_CAP.DeclaredName()} message after {pdNwActMsgSrcCapReq.msgType.DeclaredName()} at protocol index : {pdNwActMsgSrcCapReq.ActualGlobalIndex}");
                     }
                 }
 
@@ -1140,7 +1140,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     if (respMessage1.vdmCmd == VDM_CMD.DISCOVER_ID && respMessage1.vdmCmdType == VDM_CMD_Type.RESPONDER_ACK)
                                     {
                                         ObjTestDiscIdResult2.UpdateTestResult(TestResult.Fail);
-                                        ObjTestDiscIdResult2.UpdateTestDesc($"DUT retransmitted {VDM_CMD.DISCOVER_ID} ACK message at protocol index : {respMessage1.ActualGlobalIndex}");
+                                        ObjTestDiscIdResult2.UpdateTestDesc($"DUT retransmitted {VDM_CMD.DISCOVER_ID.DeclaredName()} ACK message at protocol index : {respMessage1.ActualGlobalIndex}");
                                     }
                                     else
                                     {
@@ -1172,17 +1172,17 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                     if (tPe < atcVal)
                                                     {
                                                         ObjTestSoftResetResult3.UpdateTestResult(TestResult.Fail);
-                                                        ObjTestSoftResetResult3.UpdateTestDesc($"DUT sent {pdMsg_SoftReset.msgType} within {atcVal}ms");
+                                                        ObjTestSoftResetResult3.UpdateTestDesc($"DUT sent {pdMsg_SoftReset.msgType.DeclaredName()} within {atcVal}ms");
                                                     }
                                                     else
                                                     {
-                                                        ObjTestSoftResetResult3.UpdateTestDesc($"DUT sent {pdMsg_SoftReset.msgType} message after {atcVal}ms");
+                                                        ObjTestSoftResetResult3.UpdateTestDesc($"DUT sent {pdMsg_SoftReset.msgType.DeclaredName()} message after {atcVal}ms");
                                                     }
                                                 }
                                                 else
                                                 {
                                                     ObjTestSoftResetResult3.UpdateTestResult(TestResult.Fail);
-                                                    ObjTestSoftResetResult3.UpdateTestDesc($"DUT sent {pdMsg_SoftReset.msgType} at protocol index : {pdMsg_SoftReset.ActualGlobalIndex}");
+                                                    ObjTestSoftResetResult3.UpdateTestDesc($"DUT sent {pdMsg_SoftReset.msgType.DeclaredName()} at protocol index : {pdMsg_SoftReset.ActualGlobalIndex}");
                                                 }
                                             }
                                         }
@@ -1192,26 +1192,26 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 result.UpdateTestResult(TestResult.Incomplete);
-                                result.UpdateTestDesc($"Tester sent {MsgType.GOODCRC} at protocol index : {indexRc1}");
+                                result.UpdateTestDesc($"Tester sent {MsgType.GOODCRC.DeclaredName()} at protocol index : {indexRc1}");
                             }
                         }
                         else
                         {
                             ObjTestDiscIdResult1.UpdateTestResult(TestResult.Fail);
-                            ObjTestDiscIdResult1.UpdateTestDesc($"UUT responded with {respMessage.vdmCmdType.ToString()} message at protocol index {pdNwMsgVdmIdReq.ActualGlobalIndex}");
+                            ObjTestDiscIdResult1.UpdateTestDesc($"UUT responded with {respMessage.vdmCmdType.DeclaredName()} message at protocol index {pdNwMsgVdmIdReq.ActualGlobalIndex}");
                         }
                     }
                     else
                     {
                         ObjTestDiscIdResult1.UpdateTestResult(TestResult.Fail);
-                        ObjTestDiscIdResult1.UpdateTestDesc($"UUT failed to respond for {VDM_CMD.DISCOVER_ID} message");
+                        ObjTestDiscIdResult1.UpdateTestDesc($"UUT failed to respond for {VDM_CMD.DISCOVER_ID.DeclaredName()} message");
                     }
 
                 }
                 else
                 {
                     result.UpdateTestResult(TestResult.Incomplete);
-                    result.UpdateTestDesc($"Tester failed to initiate {VDM_CMD.DISCOVER_ID} message");
+                    result.UpdateTestDesc($"Tester failed to initiate {VDM_CMD.DISCOVER_ID.DeclaredName()} message");
                     result.UpdateTestResult(TestResult.Incomplete);
                 }
 

@@ -253,7 +253,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             {
                 int iStAms = objCurrentIterationData.iStAmsList, iSPAms = objCurrentIterationData.iSPAmsList, iStMsg = objCurrentIterationData.iStMsgList, iSpMsg = objCurrentIterationData.iSpMsgList;
                 List<PDMessage> msgList = objCurrentIterationData.msgList;
-                string seqNotFounderrMsg = string.Format("{0} {1} AMS not found ,check the capture and confirm.", OriginType.Tester, AMSName.Get_Sink_CAP);
+                string seqNotFounderrMsg = string.Format("{0} {1} AMS not found ,check the capture and confirm.", OriginType.Tester.DeclaredName(), AMSName.Get_Sink_CAP.DeclaredName());
                 if (m_ObjPD2Helper.ExecuteOnTestCondition(currentTestCondition))
                 {
                     // This holds the check id that selects an AMS through FindAMSForCheckID: 1 for
@@ -538,7 +538,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             // This returns the tester Get_Sink_Cap global index, or 0 when that message is
             // missing, so the next search starts at index 1.
             int lastInd = 0;
-            PDTestResult ul_GetSnkCapRes = new PDTestResult(string.Format("{0} response check ", MsgType.GET_SINK_CAP), "TEST.PD.PROT.ALL.4#11");
+            PDTestResult ul_GetSnkCapRes = new PDTestResult(string.Format("{0} response check ", MsgType.GET_SINK_CAP.DeclaredName()), "TEST.PD.PROT.ALL.4#11");
             try
             {
                 int tstrGetSnkCapInd, tstrGetSnkCapInd1;
@@ -582,12 +582,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 tstSnkCap.msgType == MsgType.SOFT_RESET);
 
                         ul_GetSnkCapRes.UpdateTestResult(bVar ? TestResult.Fail : TestResult.Pass);
-                        ul_GetSnkCapRes.UpdateTestDesc(string.Format("UUT initiated {0} for tester initiated Get_Sink_Capability at protocol index {1}.", tstSnkCap.msgType, tstSnkCap.ActualGlobalIndex));
+                        ul_GetSnkCapRes.UpdateTestDesc(string.Format("UUT initiated {0} for tester initiated Get_Sink_Capability at protocol index {1}.", tstSnkCap.msgType.DeclaredName(), tstSnkCap.ActualGlobalIndex));
                     }
                     else
                     {
                         ul_GetSnkCapRes.UpdateTestResult(TestResult.Pass);
-                        ul_GetSnkCapRes.UpdateTestDesc(string.Format("UUT ignored tester initiated {0} at protocol index {1}.", tstGetSnkCap.msgType, tstGetSnkCap.ActualGlobalIndex));
+                        ul_GetSnkCapRes.UpdateTestDesc(string.Format("UUT ignored tester initiated {0} at protocol index {1}.", tstGetSnkCap.msgType.DeclaredName(), tstGetSnkCap.ActualGlobalIndex));
                     }
                 }
                 result.AddTest(ul_GetSnkCapRes);
@@ -620,7 +620,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     ul_GetSnkCapRes.UpdateTestResult(TestResult.Warning);
 
-                    ul_GetSnkCapRes.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester, MsgType.GET_SINK_CAP));
+                    ul_GetSnkCapRes.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester.DeclaredName(), MsgType.GET_SINK_CAP.DeclaredName()));
                     result.AddTest(ul_GetSnkCapRes);
                 }
                 else
@@ -639,7 +639,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (m_ObjPD2Helper.ExecuteSnkCondition(currentTestCondition))
                             {
                                 ul_GetSnkCapRes.UpdateTestResult((tstSnkCap.msgType == MsgType.REJECT) ? TestResult.Pass : TestResult.Fail);
-                                ul_GetSnkCapRes.UpdateTestDesc(string.Format("UUT initiated {0} for tester initiated Get_Sink_Capability, ", tstSnkCap.msgType) +
+                                ul_GetSnkCapRes.UpdateTestDesc(string.Format("UUT initiated {0} for tester initiated Get_Sink_Capability, ", tstSnkCap.msgType.DeclaredName()) +
                                    string.Format(" at protocol index {0}", tstSnkCap.ActualGlobalIndex));
                                 result.AddTest(ul_GetSnkCapRes);
                             }
@@ -658,13 +658,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (tstSnkCap.msgType == MsgType.REJECT)
                                         {
                                             ul_RejctRes.UpdateTestResult(TestResult.Pass);
-                                            ul_RejctRes.UpdateTestDesc(string.Format("UUT is a {0} and sent " + tstSnkCap.msgType + " at the protocol index " + tstSnkCap.ActualGlobalIndex, ModuleHelper.DUTType));
+                                            ul_RejctRes.UpdateTestDesc(string.Format("UUT is a {0} and sent " + tstSnkCap.msgType.DeclaredName() + " at the protocol index " + tstSnkCap.ActualGlobalIndex, ModuleHelper.DUTType.DeclaredName()));
                                         }
                                         else
                                         {
                                             ul_RejctRes.UpdateTestResult(TestResult.Fail);
-                                            ul_RejctRes.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent " + tstSnkCap.msgType +
-                                                               " at the protocol index " + tstSnkCap.ActualGlobalIndex, ModuleHelper.DUTType));
+                                            ul_RejctRes.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent " + tstSnkCap.msgType.DeclaredName() +
+                                                               " at the protocol index " + tstSnkCap.ActualGlobalIndex, ModuleHelper.DUTType.DeclaredName()));
                                         }                                      
                                     }
                                     else
@@ -674,12 +674,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             if (tstSnkCap.msgType == MsgType.SOFT_RESET)
                                             {
                                                 ul_RejctRes.UpdateTestResult(TestResult.Pass);
-                                                ul_RejctRes.UpdateTestDesc(string.Format("UUT is a {0} and it sent " + tstSnkCap.msgType + " at the protocol index " + tstSnkCap.ActualGlobalIndex, ModuleHelper.DUTType));
+                                                ul_RejctRes.UpdateTestDesc(string.Format("UUT is a {0} and it sent " + tstSnkCap.msgType.DeclaredName() + " at the protocol index " + tstSnkCap.ActualGlobalIndex, ModuleHelper.DUTType.DeclaredName()));
                                             }
                                             else
                                             {
                                                 ul_RejctRes.UpdateTestResult(TestResult.Fail);
-                                                ul_RejctRes.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent " + tstSnkCap.msgType + " at the protocol index " + tstSnkCap.ActualGlobalIndex, ModuleHelper.DUTType));
+                                                ul_RejctRes.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent " + tstSnkCap.msgType.DeclaredName() + " at the protocol index " + tstSnkCap.ActualGlobalIndex, ModuleHelper.DUTType.DeclaredName()));
                                             }
                                         }
                                         else
@@ -687,12 +687,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             if (tstSnkCap.msgType == MsgType.WAIT)
                                             {
                                                 ul_RejctRes.UpdateTestResult(TestResult.Pass);
-                                                ul_RejctRes.UpdateTestDesc(string.Format("UUT is a {0} and it sent " + tstSnkCap.msgType + " at the protocol index " + tstSnkCap.ActualGlobalIndex, ModuleHelper.DUTType));
+                                                ul_RejctRes.UpdateTestDesc(string.Format("UUT is a {0} and it sent " + tstSnkCap.msgType.DeclaredName() + " at the protocol index " + tstSnkCap.ActualGlobalIndex, ModuleHelper.DUTType.DeclaredName()));
                                             }
                                             else
                                             {
                                                 ul_RejctRes.UpdateTestResult(TestResult.Fail);
-                                                ul_RejctRes.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent " + tstSnkCap.msgType + " at the protocol index " + tstSnkCap.ActualGlobalIndex, ModuleHelper.DUTType));
+                                                ul_RejctRes.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent " + tstSnkCap.msgType.DeclaredName() + " at the protocol index " + tstSnkCap.ActualGlobalIndex, ModuleHelper.DUTType.DeclaredName()));
                                             }
                                         }
                                     }
@@ -703,7 +703,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     // Any other reply type is marked as fail, but this result is
                                     // not added to the output, so it is not reported.
                                     ul_RejctRes.UpdateTestResult(TestResult.Fail);
-                                    ul_RejctRes.UpdateTestDesc(string.Format("UUT initiated {0} ", tstSnkCap.msgType) +
+                                    ul_RejctRes.UpdateTestDesc(string.Format("UUT initiated {0} ", tstSnkCap.msgType.DeclaredName()) +
                                     string.Format("for Get_Sink_Capability message at protocol index {0}", tstSnkCap.ActualGlobalIndex));
                                 }
                             }
@@ -854,7 +854,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             ulHrResult.UpdateTestResult(TestResult.Pass);
                                             ulSrCapHrResult.UpdateTestResult(TestResult.Fail);
                                             ulSrCapHrResult.UpdateTestDesc(string.Format("Unexpected {0} message found at protocol index {1}",
-                                            Sr_CapMsg.msgType, Sr_CapMsg.ActualGlobalIndex));
+                                            Sr_CapMsg.msgType.DeclaredName(), Sr_CapMsg.ActualGlobalIndex));
                                         }
                                     }
                                     else
@@ -879,7 +879,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             ulReqResult.UpdateTestResult(TestResult.Fail);
-                            ulReqResult.UpdateTestDesc(string.Format("UUT responded with {0} at protocol index {1}", Acc_PwrRdyMsg.msgType, Acc_PwrRdyMsg.ActualGlobalIndex));
+                            ulReqResult.UpdateTestDesc(string.Format("UUT responded with {0} at protocol index {1}", Acc_PwrRdyMsg.msgType.DeclaredName(), Acc_PwrRdyMsg.ActualGlobalIndex));
                             result.AddTest(ulReqResult);
                         }
                     }
@@ -897,7 +897,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         }
 
                         result.UpdateTestResult(res);
-                        result.UpdateTestDesc(string.Format("{0} failed to send {1} message after Hardreset", OrgType, MsgType.ACCEPT));
+                        result.UpdateTestDesc(string.Format("{0} failed to send {1} message after Hardreset", OrgType.DeclaredName(), MsgType.ACCEPT.DeclaredName()));
                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, ulReqResult, ulHrResult, ulSrCapHrResult);
                         if (isSinkTest)
                             result.AddTest(ulReqResult);
@@ -931,8 +931,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             bool bInit = true;
             try
             {
-                if (result.TestName == PDM_TestConditions.NO_SNK.ToString()
-                    || result.TestName == PDM_TestConditions.SRC_WITH_UNCONSTRAINED_PD_PWR.ToString())
+                if (result.TestName == PDM_TestConditions.NO_SNK.DeclaredName()
+                    || result.TestName == PDM_TestConditions.SRC_WITH_UNCONSTRAINED_PD_PWR.DeclaredName())
                 {
                     bInit = false;
                     isReqMSg = true;
@@ -989,24 +989,24 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (msg.msgType == msgState && msg.IsTesterMsg == true)
                         {
                             ulHrResult.UpdateTestResult(TestResult.Pass);
-                            ulHrResult.UpdateTestDesc(string.Format("{0} initiated {1} message at protocol index {2}.", OriginType.Tester, msg.msgType, msg.ActualGlobalIndex));
+                            ulHrResult.UpdateTestDesc(string.Format("{0} initiated {1} message at protocol index {2}.", OriginType.Tester.DeclaredName(), msg.msgType.DeclaredName(), msg.ActualGlobalIndex));
                         }
                         else
                         {
                             ulHrResult.UpdateTestResult(TestResult.Warning);
-                            ulHrResult.UpdateTestDesc(string.Format("{0} failed to initiate {1} message.", OriginType.Tester, type));
+                            ulHrResult.UpdateTestDesc(string.Format("{0} failed to initiate {1} message.", OriginType.Tester.DeclaredName(), type));
                         }
                     }
                     else
                     {
                         ulHrResult.UpdateTestResult(TestResult.Warning);
-                        ulHrResult.UpdateTestDesc(string.Format("{0} failed to initiate {1} message.", OriginType.Tester, type));
+                        ulHrResult.UpdateTestDesc(string.Format("{0} failed to initiate {1} message.", OriginType.Tester.DeclaredName(), type));
                     }
                 }
                 else
                 {
                     ulHrResult.UpdateTestResult(TestResult.Warning);
-                    ulHrResult.UpdateTestDesc(string.Format("{0} failed to initiate {1} message.", OriginType.Tester, type));
+                    ulHrResult.UpdateTestDesc(string.Format("{0} failed to initiate {1} message.", OriginType.Tester.DeclaredName(), type));
                 }
 
                 result.AddTest(ulHrResult);
@@ -1057,7 +1057,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             ul_GetSnkCapRes.UpdateTestResult(TestResult.Fail);
-                            ul_GetSnkCapRes.UpdateTestDesc(string.Format("Unexpected {0} message found at protocol index#{1}", UUT_res.msgType, UUT_res.ActualGlobalIndex));
+                            ul_GetSnkCapRes.UpdateTestDesc(string.Format("Unexpected {0} message found at protocol index#{1}", UUT_res.msgType.DeclaredName(), UUT_res.ActualGlobalIndex));
                         }
                     }
                     else
@@ -1101,7 +1101,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         ul_GetSnkCapRes.UpdateTestResult(TestResult.Fail);
                         ul_GetSnkCapRes.UpdateTestDesc(
-                             string.Format("UUT initiated {0} for tester initiated Discover ID at protocol index {1}", UUT_res.msgType, UUT_res.ActualGlobalIndex));
+                             string.Format("UUT initiated {0} for tester initiated Discover ID at protocol index {1}", UUT_res.msgType.DeclaredName(), UUT_res.ActualGlobalIndex));
                     }
                     else
                     {
@@ -1183,7 +1183,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     }
                     ObjTestResult.UpdateTestResult(blsreUu ? TestResult.Pass : TestResult.Fail);
                     ObjTestResult.UpdateTestDesc(string.Format("For {0} message Expected Message ID: 0 and obtained {1} at protocol index {2}.",
-                                                ptr.msgType, ptr.msgID, ptr.ActualGlobalIndex));
+                                                ptr.msgType.DeclaredName(), ptr.msgID, ptr.ActualGlobalIndex));
                 }
             }
             catch (Exception ex)
@@ -1222,7 +1222,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     ObjTestResult.UpdateTestResult(TestResult.Warning);
-                    ObjTestResult.UpdateTestDesc(string.Format("{0} Hard Reset Sequence not found", OriginType.Tester));
+                    ObjTestResult.UpdateTestDesc(string.Format("{0} Hard Reset Sequence not found", OriginType.Tester.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -1269,7 +1269,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (seqHardReset == null && seqCableReset == null)
                 {
                     ObjTestResult.UpdateTestResult(TestResult.Warning);
-                    ObjTestResult.UpdateTestDesc(string.Format("{0} Hard Reset or Cable Reset Sequence not found.", OriginType.Tester));
+                    ObjTestResult.UpdateTestDesc(string.Format("{0} Hard Reset or Cable Reset Sequence not found.", OriginType.Tester.DeclaredName()));
                 }
             }
             catch (Exception ex)

@@ -281,9 +281,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // In the text, the PD2.0 pass names Reject as the expected reply
                                 // and the PD3.0 pass names NotSupported.
                                 if (rev == PD_Spec_Revision.PD2_0) st2Src_R_Snk.UpdateTestDesc(String.Format("DUT failed to respond {0} for Reserved message at Packet index : {1}",
-                                        MsgType.Reject, objMsgtoCheck.ActualGlobalIndex));
+                                        MsgType.Reject.DeclaredName(), objMsgtoCheck.ActualGlobalIndex));
                                 else st2Src_R_Snk.UpdateTestDesc(String.Format("DUT failed to respond {0} for Reserved message at Packet index : {1}",
-                                        MsgType.NotSupported, objMsgtoCheck.ActualGlobalIndex));
+                                        MsgType.NotSupported.DeclaredName(), objMsgtoCheck.ActualGlobalIndex));
                             }
                         }
                         else
@@ -327,7 +327,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     st1cableResp.UpdateTestResult(TestResult.ResultFalse);
                                     st1cableResp.UpdateTestDesc(String.Format("DUT initiated {0} at protocol index{1} ",
-                                   pdrMsg.msgType, pdrMsg.ActualGlobalIndex));
+                                   pdrMsg.msgType.DeclaredName(), pdrMsg.ActualGlobalIndex));
                                 }
                             }
                             else

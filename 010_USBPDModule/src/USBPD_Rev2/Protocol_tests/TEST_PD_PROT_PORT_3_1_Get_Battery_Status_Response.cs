@@ -227,7 +227,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                 m_ObjPD2Helper.GetInitRespMsg_BatteryCases(tstrPwrRole, i, out reqType, out respMsgType);
 
-                TestCaseHelper.PDTestResult valOneTestResult = new TestCaseHelper.PDTestResult($"{reqType} response check", "TEST.PD.PROT.PORT3.1#1");
+                TestCaseHelper.PDTestResult valOneTestResult = new TestCaseHelper.PDTestResult($"{reqType.DeclaredName()} response check", "TEST.PD.PROT.PORT3.1#1");
 
 
                 PDMessage getBatteryMessage = null;
@@ -275,25 +275,25 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 valOneTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                valOneTestResult.UpdateTestDesc($"{OriginType.UUT} failed to respond {reqType} message.");
+                                valOneTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond {reqType.DeclaredName()} message.");
                             }
                         }
                         else
                         {
                             valOneTestResult.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
-                            valOneTestResult.UpdateTestDesc($"{OriginType.Tester} failed initiate the {reqType}.");
+                            valOneTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed initiate the {reqType.DeclaredName()}.");
                         }
                     }
                     else
                     {
-                        valOneTestResult.UpdateTestDesc($"{OriginType.UUT} not respond to {reqType} message");
+                        valOneTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not respond to {reqType.DeclaredName()} message");
                         valOneTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
                     }
                 }
                 else
                 {
                     valOneTestResult.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
-                    valOneTestResult.UpdateTestDesc($"{OriginType.Tester} message is missing");
+                    valOneTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} message is missing");
                 }
 
                 rev3TestResult.AddTest(valOneTestResult);
@@ -336,7 +336,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (batteryStatusResp == null)
                 {
 
-                    valTwoTestResult.UpdateTestDesc($"Check the {OriginType.Tester} initiated {MsgType.Get_Battery_Status} AMS and confirm the failure");
+                    valTwoTestResult.UpdateTestDesc($"Check the {OriginType.Tester.DeclaredName()} initiated {MsgType.Get_Battery_Status.DeclaredName()} AMS and confirm the failure");
                     valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
                 }
                 else
@@ -375,7 +375,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // obtained values left at 0.
                                 if (batteryStatus.msgType == MsgType.Not_Supported)
                                 {
-                                    valTwoTestResult.UpdateTestDesc($"{OriginType.UUT} respond {batteryStatus.msgType} PD Message." +
+                                    valTwoTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond {batteryStatus.msgType.DeclaredName()} PD Message." +
                                         $"{UsbPDHelper.PacketDesc} index {batteryStatus.ActualGlobalIndex}");
 
                                     valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Passed);
@@ -391,7 +391,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         }
                                         else
                                         {
-                                            valThreeTestResult.UpdateTestDesc($"{OriginType.UUT} respond {respPDMsg.msgType} PD Message." +
+                                            valThreeTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond {respPDMsg.msgType.DeclaredName()} PD Message." +
                                         $"{UsbPDHelper.PacketDesc} index {respPDMsg.ActualGlobalIndex}.");
 
                                             valThreeTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
@@ -408,7 +408,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     // BatteryStatus_Reserved3.
                                     PDOEnum batteryStatusTarget = (respPDMsg.msgType == MsgType.Battery_Status_Reserved3 ? PDOEnum.Battery_Status : PDOEnum.BatteryStatus_Reserved3);
 
-                                    valTwoTestResult.UpdateTestDesc($"{OriginType.UUT} respond {batteryStatus.msgType.DeclaredName()} PD Message." +
+                                    valTwoTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond {batteryStatus.msgType.DeclaredName()} PD Message." +
                                         $"{UsbPDHelper.PacketDesc} index {batteryStatus.ActualGlobalIndex}");
                                     valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Passed);
 
@@ -447,7 +447,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     if (respPDMsg != null)
                                     {
 
-                                        valFourTestResult.UpdateTestDesc($"{OriginType.UUT} responded with {respPDMsg.msgType} to {reqPDMsg.msgType} message.");
+                                        valFourTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} responded with {respPDMsg.msgType.DeclaredName()} to {reqPDMsg.msgType.DeclaredName()} message.");
                                         if (respPDMsg.msgType == MsgType.Battery_Status || respPDMsg.msgType == MsgType.Battery_Status_Reserved3)
                                         {
                                             PDOData batteryData = null;
@@ -476,7 +476,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     }
                                     else
                                     {
-                                        valFourTestResult.UpdateTestDesc($"{OriginType.UUT} not respond to Get_Source_Cap_Extended message");
+                                        valFourTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not respond to Get_Source_Cap_Extended message");
                                         valFourTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
                                     }
 
@@ -516,7 +516,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             testResult = AppFrameWork.TestResult.Failed;
                                         }
                                         valFourTestResult.UpdateTestResult(testResult);
-                                        valFourTestResult.UpdateTestDesc($"[{testResult}]In BSDO Invalid Battery Reference bit{invalidBatteryRef.BitIndexRange} is {invalidBatteryRef.ParamValue}." +
+                                        valFourTestResult.UpdateTestDesc($"[{testResult.DeclaredName()}]In BSDO Invalid Battery Reference bit{invalidBatteryRef.BitIndexRange} is {invalidBatteryRef.ParamValue}." +
                                             $"Battery present bit{batteryPresent.BitIndexRange} is {batteryPresent.ParamValue}." +
                                             $"In GBSDB Battery status ref field is {batterySlot.ParamValue}");
                                     }
@@ -531,7 +531,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             testResult = AppFrameWork.TestResult.Failed;
                                         }
                                         valFourTestResult.UpdateTestResult(testResult);
-                                        valFourTestResult.UpdateTestDesc($"[{testResult}]In BSDO Invalid Battery Reference bit{invalidBatteryRef.BitIndexRange} is {invalidBatteryRef.ParamValue}." +
+                                        valFourTestResult.UpdateTestDesc($"[{testResult.DeclaredName()}]In BSDO Invalid Battery Reference bit{invalidBatteryRef.BitIndexRange} is {invalidBatteryRef.ParamValue}." +
                                             $"Battery present bit{batteryPresent.BitIndexRange} is {batteryPresent.ParamValue}." +
                                             $"Battery charging status bit{batteryChargingStatus.BitIndexRange} is {batteryChargingStatus.ParamValue}");
                                     }
@@ -551,7 +551,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             testResult = AppFrameWork.TestResult.Failed;
                                         }
                                         valFourTestResult.UpdateTestResult(testResult);
-                                        valFourTestResult.UpdateTestDesc($"[{testResult}]In BSDO Battery present bit{batteryPresent.BitIndexRange} is {batteryPresent.ParamValue}." +
+                                        valFourTestResult.UpdateTestDesc($"[{testResult.DeclaredName()}]In BSDO Battery present bit{batteryPresent.BitIndexRange} is {batteryPresent.ParamValue}." +
                                             $"Battery charging status bit{batteryChargingStatus.BitIndexRange} is {batteryChargingStatus.ParamValue}");
                                     }
                                     else if (batteryPresent.ParamValue == 0)
@@ -565,27 +565,27 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             testResult = AppFrameWork.TestResult.Failed;
                                         }
                                         valFourTestResult.UpdateTestResult(testResult);
-                                        valFourTestResult.UpdateTestDesc($"[{testResult}]In BSDO Battery present bit{batteryPresent.BitIndexRange} is {batteryPresent.ParamValue}." +
+                                        valFourTestResult.UpdateTestDesc($"[{testResult.DeclaredName()}]In BSDO Battery present bit{batteryPresent.BitIndexRange} is {batteryPresent.ParamValue}." +
                                             $"Battery charging status bit{batteryChargingStatus.BitIndexRange} is {batteryChargingStatus.ParamValue}");
                                     }
                                 }
                                 else
                                 {
                                     valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                    valTwoTestResult.UpdateTestDesc($"{OriginType.UUT} responded with incorrect message to {MsgType.Get_Battery_Status} message");
+                                    valTwoTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} responded with incorrect message to {MsgType.Get_Battery_Status.DeclaredName()} message");
                                 }
 
                             }
                         }
                         else
                         {
-                            valTwoTestResult.UpdateTestDesc($"{OriginType.UUT} not respond to {MsgType.Get_Battery_Status} message.");
+                            valTwoTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not respond to {MsgType.Get_Battery_Status.DeclaredName()} message.");
                             valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
                         }
                     }
                     else
                     {
-                        valTwoTestResult.UpdateTestDesc($"{OriginType.UUT} failed to respond to {MsgType.Get_Battery_Status} message");
+                        valTwoTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond to {MsgType.Get_Battery_Status.DeclaredName()} message");
                         valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
                     }
                 }
@@ -621,7 +621,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     testResult = AppFrameWork.TestResult.Passed;
                 }
                 testCaseResult.UpdateTestResult(testResult);
-                testCaseResult.UpdateTestDesc($"[{testResult}]The values of VIF fields" +
+                testCaseResult.UpdateTestDesc($"[{testResult.DeclaredName()}]The values of VIF fields" +
                    $" Num_Fixed_Batteries(Expected) : {numObj.SpecVal}, Fixed_Batteries(Obtained) : {pdoFixedBatElement} \n" +
                      $" Num_Swappable_Battery_Slots(Expected) : {numSwapBatObj.SpecVal}, Hot_Swap_Batteries(Obtained) : {pdoSwapBatElement}");
             }

@@ -197,7 +197,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 m_ObjPD2Helper.GetInitRespMsg_BatteryCases(tstrPwrRole, i, out uutInitRespMsg, out tstrInitRespMsg);
 
                 CurrentIterationDetails current = new CurrentIterationDetails(allmsglist, AmsSt, AmsSp, amsList, startingIndex, endIndex);
-                PDTestResult Get_Battery_StatusResp = new PDTestResult($"{uutInitRespMsg} response check", "TEST.PD.PROT.PORT3.2#1");
+                PDTestResult Get_Battery_StatusResp = new PDTestResult($"{uutInitRespMsg.DeclaredName()} response check", "TEST.PD.PROT.PORT3.2#1");
                 PDTestResult Get_Battery_StatusCmd = new PDTestResult($"Get_Battery_Status response check", "TEST.PD.PROT.PORT3.2#2");
                 PDTestResult notsupportedMsg = new PDTestResult($"Not_Supported message check", "TEST.PD.PROT.PORT3.2#3");
                 PDTestResult batteryInfo = new PDTestResult($"Battery_Status message check", "TEST.PD.PROT.PORT3.2#4");
@@ -215,7 +215,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // reply was matched.
                     if (Get_Battery_StatusRespAMS.ExpAMS.AmsElement.Count <= 1)
                     {
-                        Get_Battery_StatusResp.UpdateTestDesc($"{OriginType.UUT} not responding to {uutInitRespMsg}");
+                        Get_Battery_StatusResp.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not responding to {uutInitRespMsg.DeclaredName()}");
                         Get_Battery_StatusResp.UpdateTestResult(TestResult.Failed);
                     }
                     else
@@ -233,14 +233,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             Get_Battery_StatusResp.UpdateTestResult(TestResult.Failed);
-                            Get_Battery_StatusResp.UpdateTestDesc($"{OriginType.UUT} not respond to {uutInitRespMsg} message.");
+                            Get_Battery_StatusResp.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not respond to {uutInitRespMsg.DeclaredName()} message.");
                         }
                     }
                 }
                 else
                 {
                     Get_Battery_StatusResp.UpdateTestResult(TestResult.Blocked);
-                    Get_Battery_StatusResp.UpdateTestDesc($"{OriginType.Tester} message is missing.");
+                    Get_Battery_StatusResp.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} message is missing.");
                 }
                 // Added whatever its outcome: Passed, Failed or Blocked.
                 rev3TestResult.AddTest(Get_Battery_StatusResp);
@@ -254,7 +254,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     if (Get_Battery_StatusCmdAMS.ExpAMS.AmsElement.Count <= 1)
                     {
-                        Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.UUT} not respond to {MsgType.Get_Battery_Status} message.");
+                        Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not respond to {MsgType.Get_Battery_Status.DeclaredName()} message.");
                         Get_Battery_StatusCmd.UpdateTestResult(TestResult.Failed);
                     }
                     else
@@ -266,7 +266,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                             if (respmulReqMsg.msgType == MsgType.Not_Supported)
                             {
-                                Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.UUT} respond {respmulReqMsg.msgType} to {MsgType.Get_Battery_Status} message.");
+                                Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond {respmulReqMsg.msgType.DeclaredName()} to {MsgType.Get_Battery_Status.DeclaredName()} message.");
                                 Get_Battery_StatusCmd.UpdateTestResult(TestResult.Passed);
                                 // A Not_Supported answer is checked against the declared battery
                                 // counts only if the first check captured a UUT reply.
@@ -283,7 +283,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else
                                 {
-                                    notsupportedMsg.UpdateTestDesc($"{OriginType.UUT} not responding to {uutInitRespMsg} message.");
+                                    notsupportedMsg.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not responding to {uutInitRespMsg.DeclaredName()} message.");
                                     notsupportedMsg.UpdateTestResult(TestResult.Failed);
                                 }
                                 rev3TestResult.AddTest(notsupportedMsg);
@@ -291,7 +291,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else if (respmulReqMsg.msgType == MsgType.Battery_Status)
                             {
                                 Get_Battery_StatusCmd.UpdateTestResult(TestResult.Passed);
-                                Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.UUT} respond {respmulReqMsg.msgType.DeclaredName()} to Get_Battery_Status message");
+                                Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond {respmulReqMsg.msgType.DeclaredName()} to Get_Battery_Status message");
                                 // Assumes at least one data object is present. If there is none,
                                 // the exception is caught below, and neither batteryInfo nor
                                 // Get_Battery_StatusCmd is added for this mode.
@@ -346,19 +346,19 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // Any reply other than Not_Supported or Battery_Status fails this
                                 // check. The protocol index is included in the message so the
                                 // packet can be found.
-                                Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.UUT} respond incorrect message to {MsgType.Get_Battery_Status} at protocol index {respmulReqMsg.ActualGlobalIndex}.");
+                                Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond incorrect message to {MsgType.Get_Battery_Status.DeclaredName()} at protocol index {respmulReqMsg.ActualGlobalIndex}.");
                             }
                         }
                         else
                         {
-                            Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.UUT} not respond to {MsgType.Get_Battery_Status} message.");
+                            Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not respond to {MsgType.Get_Battery_Status.DeclaredName()} message.");
                             Get_Battery_StatusCmd.UpdateTestResult(TestResult.Failed);
                         }
                     }
                 }
                 else
                 {
-                    Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.Tester} initiated message is missing.");
+                    Get_Battery_StatusCmd.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} initiated message is missing.");
                     Get_Battery_StatusCmd.UpdateTestResult(TestResult.Blocked);
                 }
                 // Added even when the command AMS was not found, so every mode reports check 2.
@@ -427,14 +427,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (fbvif.SpecVal != 0 && bsvif.SpecVal != 0)
                     {
                         testCaseResult.UpdateTestResult(TestResult.Failed);
-                        testCaseResult.UpdateTestDesc($"{OriginType.UUT} respond Not_Supported to Get_Battery_Status message." +
+                        testCaseResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond Not_Supported to Get_Battery_Status message." +
                             $"The values of VIF fields\n Num_Fixed_Batteries and " +
                             $"Num_Swappable_Battery_Slots are non-zero.");
                     }
                     else
                     {
                         testCaseResult.UpdateTestResult(TestResult.Passed);
-                        testCaseResult.UpdateTestDesc($"{OriginType.UUT} respond Not_Supported to Get_Battery_Status message." +
+                        testCaseResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond Not_Supported to Get_Battery_Status message." +
                             $"The values of VIF fields\n Num_Fixed_Batteries and " +
                             $"Num_Swappable_Battery_Slots are zero.");
                     }
@@ -444,7 +444,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // A missing Num_Swappable_Battery_Slots entry fails the check even when
                     // Num_Fixed_Batteries is present.
                     testCaseResult.UpdateTestResult(TestResult.Failed);
-                    testCaseResult.UpdateTestDesc($"{OriginType.UUT} respond Not_Supported to Get_Battery_Status message." +
+                    testCaseResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond Not_Supported to Get_Battery_Status message." +
                             $"The values of VIF fields\n Num_Swappable_Battery_Slots not updated in VIF file.");
                 }
             }
@@ -453,7 +453,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // A missing Num_Fixed_Batteries entry fails the check without looking at the
                 // swappable slots.
                 testCaseResult.UpdateTestResult(TestResult.Failed);
-                testCaseResult.UpdateTestDesc($"{OriginType.UUT} respond Not_Supported to Get_Battery_Status message." +
+                testCaseResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond Not_Supported to Get_Battery_Status message." +
                             $"The values of VIF fields\n Num_Fixed_Batteries not updated in VIF file.");
             }    
         }

@@ -284,7 +284,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 TestResult rslt;
 
                 //Add check result for the current check point.
-                PDTestResult checkResult = new PDTestResult(string.Format("{0} check", reqMsg_sentByTester), "TEST.PD.PROT.PORT3.3#1");
+                PDTestResult checkResult = new PDTestResult(string.Format("{0} check", reqMsg_sentByTester.DeclaredName()), "TEST.PD.PROT.PORT3.3#1");
                 PDMessage recGetBatCapRlySt = null;
 
                 if (expAMS != null)
@@ -309,13 +309,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                             rslt = TestResult.FAIL;
                             checkResult.UpdateTestResult(rslt);
-                            checkResult.UpdateTestDesc(testDesc: string.Format("UUT not respond to {0} message", reqMsg_sentByTester));
+                            checkResult.UpdateTestDesc(testDesc: string.Format("UUT not respond to {0} message", reqMsg_sentByTester.DeclaredName()));
                         }
                     }
                     else
                     {
                         rslt = TestResult.FAIL;
-                        checkResult.UpdateTestDesc(string.Format("UUT not respond to {0} message", reqMsg_sentByTester));
+                        checkResult.UpdateTestDesc(string.Format("UUT not respond to {0} message", reqMsg_sentByTester.DeclaredName()));
                         checkResult.UpdateTestResult(rslt);
                     }
                 }
@@ -433,7 +433,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (recGetBatCapRlySt == null)
                         {
                             checkResult.UpdateTestResult(TestResult.FAIL);
-                            checkResult.UpdateTestDesc(testDesc: string.Format("UUT did not respond to {0} message at protocol index {1}",MsgType.GET_BATTERY_CAP, reqGetBatCapIndx));
+                            checkResult.UpdateTestDesc(testDesc: string.Format("UUT did not respond to {0} message at protocol index {1}",MsgType.GET_BATTERY_CAP.DeclaredName(), reqGetBatCapIndx));
                             // With no reply, the cursor is pulled back to the request index so the
                             // next search does not skip past it.
                             currentIterationDetails.iStMsgList = reqGetBatCapIndx;
@@ -515,7 +515,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     }
                     else
                     {
-                        checkResult.UpdateTestDesc(string.Format("UUT did not respond to {0} message", MsgType.GET_BATTERY_CAP));
+                        checkResult.UpdateTestDesc(string.Format("UUT did not respond to {0} message", MsgType.GET_BATTERY_CAP.DeclaredName()));
                         checkResult.UpdateTestResult(TestResult.FAIL);
                     }
                 }
@@ -523,7 +523,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     // A missing AMS gives a warning that points to the tester-initiated
                     // Get_Battery_Cap sequence.
-                    checkResult.UpdateTestDesc(testDesc: string.Format("Check the {0} initiated {1} AMS and confirm the failure", OriginType.TESTER, MsgType.GET_BATTERY_CAP));
+                    checkResult.UpdateTestDesc(testDesc: string.Format("Check the {0} initiated {1} AMS and confirm the failure", OriginType.TESTER.DeclaredName(), MsgType.GET_BATTERY_CAP.DeclaredName()));
                     checkResult.UpdateTestResult(TestResult.WARNING);
                 }
                 valTwoTestResult.AddTest(checkResult);
@@ -697,7 +697,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 testCaseResult.UpdateTestResult(TestResult.FAIL);
-                                testCaseResult.UpdateTestDesc(string.Format("{0} {1} field Exp:0xFFFF but Obt:{2}", pidEle.BitIndexRange, pidEle.PdoType, pidEle.ParamValue.ToString("X")));
+                                testCaseResult.UpdateTestDesc(string.Format("{0} {1} field Exp:0xFFFF but Obt:{2}", pidEle.BitIndexRange, pidEle.PdoType.DeclaredName(), pidEle.ParamValue.ToString("X")));
                             }
                         }
                         //In Battery_Status used bit index is only lower 8 bits. So ParamValue and DecValue has same.
@@ -713,12 +713,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 testCaseResult.UpdateTestResult(TestResult.FAIL);
-                                testCaseResult.UpdateTestDesc(string.Format("{0} {1} field Exp:0x0000 but Obt:{2}", pidEle2.BitIndexRange, pidEle2.PdoType, pidEle2.ParamValue.ToString("X")));
+                                testCaseResult.UpdateTestDesc(string.Format("{0} {1} field Exp:0x0000 but Obt:{2}", pidEle2.BitIndexRange, pidEle2.PdoType.DeclaredName(), pidEle2.ParamValue.ToString("X")));
                             }
                         }
                         else
                         {
-                            testCaseResult.UpdateTestDesc(string.Format("Check the PID value in {0}", respOfGetBatCapPDMsg.msgType));
+                            testCaseResult.UpdateTestDesc(string.Format("Check the PID value in {0}", respOfGetBatCapPDMsg.msgType.DeclaredName()));
                             testCaseResult.UpdateTestResult(TestResult.FAIL);
                         }
 

@@ -262,7 +262,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // same way.
                 m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out stPktIndex, out spPktIndex, totalMessageList, false);
 
-                TestCaseHelper.PDTestResult testRes1 = new TestCaseHelper.PDTestResult(string.Format("{0} check", assertingPartner), "TEST.PD.PROT.PORT3.4#1");
+                TestCaseHelper.PDTestResult testRes1 = new TestCaseHelper.PDTestResult(string.Format("{0} check", assertingPartner.DeclaredName()), "TEST.PD.PROT.PORT3.4#1");
                 TestCaseHelper.PDTestResult testRes2 = new TestCaseHelper.PDTestResult("Get_Battery_Cap check", "TEST.PD.PROT.PORT3.4#2");
                 TestCaseHelper.PDTestResult testRes3 = new TestCaseHelper.PDTestResult("Battery_Capabilities check", "TEST.PD.PROT.PORT3.4#3");
 
@@ -283,7 +283,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // count of 1 or less means the device did not answer.
                     if (currentAms.ExpAMS.AmsElement.Count <= 1)
                     {
-                        testRes1.UpdateTestDesc(string.Format("UUT not respond to {0} message", assertingPartner));
+                        testRes1.UpdateTestDesc(string.Format("UUT not respond to {0} message", assertingPartner.DeclaredName()));
                         testRes1.UpdateTestResult(TestResult.Fail);
                     }
                     else
@@ -301,7 +301,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             testRes1.UpdateTestResult(TestResult.Fail);
-                            testRes1.UpdateTestDesc(string.Format("UUT not respond to {0} message", assertingPartner));
+                            testRes1.UpdateTestDesc(string.Format("UUT not respond to {0} message", assertingPartner.DeclaredName()));
                         }
 
                     }
@@ -373,7 +373,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     }
                                     else
                                     {
-                                        testRes3.UpdateTestDesc($"{vidElement.BitIndexRange} {vidElement.PdoType} field Exp:0xFFFF but Obt:{vidElement.ParamValue.ToString("X")}");
+                                        testRes3.UpdateTestDesc($"{vidElement.BitIndexRange} {vidElement.PdoType.DeclaredName()} field Exp:0xFFFF but Obt:{vidElement.ParamValue.ToString("X")}");
                                         testRes3.UpdateTestResult(TestResult.Fail);
                                     }
                                 }
@@ -389,12 +389,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     else
                                     {
                                         testRes3.UpdateTestResult(TestResult.Fail);
-                                        testRes3.UpdateTestDesc($"{pidElement.BitIndexRange} {pidElement.PdoType} field Exp:0x0000 but Obt:{pidElement.ParamValue.ToString("X")}");
+                                        testRes3.UpdateTestDesc($"{pidElement.BitIndexRange} {pidElement.PdoType.DeclaredName()} field Exp:0x0000 but Obt:{pidElement.ParamValue.ToString("X")}");
                                     }
                                 }
                                 else
                                 {
-                                    testRes3.UpdateTestDesc($"Check the PID value in {msg.msgType}");
+                                    testRes3.UpdateTestDesc($"Check the PID value in {msg.msgType.DeclaredName()}");
                                     testRes3.UpdateTestResult(TestResult.Fail);
                                 }
                                 

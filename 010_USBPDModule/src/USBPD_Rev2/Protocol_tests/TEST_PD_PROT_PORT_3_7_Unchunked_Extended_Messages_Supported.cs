@@ -7,6 +7,7 @@ using static USB_PDModule.USBPD_Rev2.PDValidationHelper;
 using SelvaDex;
 using static USB_PDModule.USBPD_Rev2.PDModeDetails;
 using System;
+using AppFrameWork;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
@@ -62,7 +63,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 result = base.PreConfigure();
                             else
                             {
-                                ObjTestResults.UpdateTestDesc($"This test case is not supported for {USBPDDeviceType.Cable}", -1);
+                                ObjTestResults.UpdateTestDesc($"This test case is not supported for {USBPDDeviceType.Cable.DeclaredName()}", -1);
                                 ObjTestResults.UpdateTestResult(AppFrameWork.TestResult.NA);
                             }
                         }

@@ -270,7 +270,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (msg.msgType == MsgType.Accept || msg.msgType == MsgType.NotSupported)
                         {
                             testResult.UpdateTestResult(AppFrameWork.TestResult.Passed);
-                            testResult.UpdateTestDesc($"{msg.msgType} {UsbPDHelper.PacketDesc}{msg.ActualGlobalIndex}", -1);
+                            testResult.UpdateTestDesc($"{msg.msgType.DeclaredName()} {UsbPDHelper.PacketDesc}{msg.ActualGlobalIndex}", -1);
                         }
                         else
                         {

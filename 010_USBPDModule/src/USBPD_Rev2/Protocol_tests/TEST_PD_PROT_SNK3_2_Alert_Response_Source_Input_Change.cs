@@ -269,19 +269,19 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             TestResult.UpdateTestResult(AppFrameWork.TestResult.NA);
-                            TestResult.UpdateTestDesc(string.Format("{0} not responded to {1} message", OriginType.Sink, PdAlertMsg.msgType), -1, false);
+                            TestResult.UpdateTestDesc(string.Format("{0} not responded to {1} message", OriginType.Sink.DeclaredName(), PdAlertMsg.msgType.DeclaredName()), -1, false);
                         }
                     }
                     else
                     {
                         TestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                        TestResult.UpdateTestDesc(string.Format("{0} failed to initiate Alert message", OriginType.Source), -1, false);
+                        TestResult.UpdateTestDesc(string.Format("{0} failed to initiate Alert message", OriginType.Source.DeclaredName()), -1, false);
                     }
                 }
                 else
                 {
                     TestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                    TestResult.UpdateTestDesc(string.Format("{0} failed to initiate Alert message", OriginType.Source), -1, false);
+                    TestResult.UpdateTestDesc(string.Format("{0} failed to initiate Alert message", OriginType.Source.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)

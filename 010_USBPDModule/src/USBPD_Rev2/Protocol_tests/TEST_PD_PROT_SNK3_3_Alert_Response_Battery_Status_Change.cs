@@ -261,7 +261,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                             // No device reply is recorded as not applicable, not as a fail.
                             TestResult.UpdateTestResult(AppFrameWork.TestResult.NA);
-                            TestResult.UpdateTestDesc(string.Format("UUT not responded to {0} message", PdAlertMsg.msgType), -1, false);
+                            TestResult.UpdateTestDesc(string.Format("UUT not responded to {0} message", PdAlertMsg.msgType.DeclaredName()), -1, false);
                         }
                     }
                     else

@@ -281,7 +281,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         //Which message is the first mesage where we have to look for goodcrc response
                         PDMessage testerPreviousGoodCRCmsg = ObjValHelp.GetPrevPDmsgFromList(objCurrentIterationDetail.msgList, validateSinkGoodCRCResponse);
 
-                        string strLog = $"{OriginType.Tester} failed to send the PPS {MsgType.Request} message.";
+                        string strLog = $"{OriginType.Tester.DeclaredName()} failed to send the PPS {MsgType.Request.DeclaredName()} message.";
                         // The earlier message must be a Request that the sink sent (IsTesterMsg
                         // false). Anything else fails the timing check with the "failed to send
                         // the PPS Request" text.
@@ -307,7 +307,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 requestTiming_Check.UpdateTestResult(TestResult.Incomplete);
-                                requestTiming_Check.UpdateTestDesc($"{OriginType.Controller} failed to send the {MsgType.GoodCRC} message at protocol index #{testerPreviousGoodCRCmsg.ActualGlobalIndex}");
+                                requestTiming_Check.UpdateTestDesc($"{OriginType.Controller.DeclaredName()} failed to send the {MsgType.GoodCRC.DeclaredName()} message at protocol index #{testerPreviousGoodCRCmsg.ActualGlobalIndex}");
                             }
                         }
                         else
@@ -387,7 +387,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 requestTiming_Check.UpdateTestResult(TestResult.Fail);
-                                requestTiming_Check.UpdateTestDesc(string.Format("{0} initiated {1} message instead of Request message.", OriginType.Tester, testerRequestmsg.msgType.DeclaredName()));
+                                requestTiming_Check.UpdateTestDesc(string.Format("{0} initiated {1} message instead of Request message.", OriginType.Tester.DeclaredName(), testerRequestmsg.msgType.DeclaredName()));
                             }
                         }
                         else
@@ -422,11 +422,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         {
             try
             {
-                objTestResult_As1 = new TestCaseHelper.PDTestResult(string.Format($"{MsgType.Request} message check"),
+                objTestResult_As1 = new TestCaseHelper.PDTestResult(string.Format($"{MsgType.Request.DeclaredName()} message check"),
                    "[TEST.PD.PROT.SNK3.5#1]");
-                objTestResult_As2 = new TestCaseHelper.PDTestResult(string.Format($"{MsgType.Request} data object check"),
+                objTestResult_As2 = new TestCaseHelper.PDTestResult(string.Format($"{MsgType.Request.DeclaredName()} data object check"),
                     "[TEST.PD.PROT.SNK3.5#2]");
-                objTestResult_As3 = new TestCaseHelper.PDTestResult(string.Format($"{MsgType.Request} response check"),
+                objTestResult_As3 = new TestCaseHelper.PDTestResult(string.Format($"{MsgType.Request.DeclaredName()} response check"),
                     "[TEST.PD.PROT.SNK3.5#3]");
                 objTestResult_As4 = new TestCaseHelper.PDTestResult("tPPSTimeout time check",
                     "[TEST.PD.PROT.SNK3.5#4]");
@@ -494,19 +494,19 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // tSinkRequest after the Wait fails, because the sink must hold off at
                         // least that long. A gap equal to or longer than tSinkRequest passes.
                         objTestResult_As3.UpdateTestResult(diff < PDSpecLimits.tSinkRequest ? TestResult.Fail : TestResult.Pass);
-                        objTestResult_As3.UpdateTestDesc(string.Format($"{OriginType.Tester} sent {testerRequestmsg.msgType} message at protocol index {testerRequestmsg.ActualGlobalIndex} ," +
+                        objTestResult_As3.UpdateTestDesc(string.Format($"{OriginType.Tester.DeclaredName()} sent {testerRequestmsg.msgType.DeclaredName()} message at protocol index {testerRequestmsg.ActualGlobalIndex} ," +
                             $"obtained time is {Math.Round(diff,5)}ms and expected time is {PDSpecLimits.tSinkRequest}ms."));
                     }
                     else
                     {
                         objTestResult_As3.UpdateTestResult(TestResult.Pass);
-                        objTestResult_As3.UpdateTestDesc(string.Format($"No {MsgType.Request} message found after Wait message from {OriginType.Tester} within {PDSpecLimits.tSinkRequest}ms."));
+                        objTestResult_As3.UpdateTestDesc(string.Format($"No {MsgType.Request.DeclaredName()} message found after Wait message from {OriginType.Tester.DeclaredName()} within {PDSpecLimits.tSinkRequest}ms."));
                     }
                 }
                 else
                 {
                     objTestResult_As3.UpdateTestResult(TestResult.Incomplete);
-                    objTestResult_As3.UpdateTestDesc(string.Format($"{OriginType.Controller} failed to send {MsgType.Wait} message."));
+                    objTestResult_As3.UpdateTestDesc(string.Format($"{OriginType.Controller.DeclaredName()} failed to send {MsgType.Wait.DeclaredName()} message."));
                 }
             }
             catch (Exception ex)
@@ -540,12 +540,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         waitMsg = lastTesterWaitMessage;
                         objTestResult_As4.UpdateTestResult(TestResult.Pass);
-                        objTestResult_As4.UpdateTestDesc(string.Format($"{OriginType.Controller} sent {lastTesterWaitMessage.msgType} to {testerRequestmsg.msgType} message at protocol index {lastTesterWaitMessage.ActualGlobalIndex}"));
+                        objTestResult_As4.UpdateTestDesc(string.Format($"{OriginType.Controller.DeclaredName()} sent {lastTesterWaitMessage.msgType.DeclaredName()} to {testerRequestmsg.msgType.DeclaredName()} message at protocol index {lastTesterWaitMessage.ActualGlobalIndex}"));
                     }
                     else
                     {
                         objTestResult_As4.UpdateTestResult(TestResult.Incomplete);
-                        objTestResult_As4.UpdateTestDesc(string.Format($"{OriginType.Controller} failed to send {MsgType.Wait} message to {testerRequestmsg.msgType} message."));
+                        objTestResult_As4.UpdateTestDesc(string.Format($"{OriginType.Controller.DeclaredName()} failed to send {MsgType.Wait.DeclaredName()} message to {testerRequestmsg.msgType.DeclaredName()} message."));
                     }
                 }
                 else
@@ -553,7 +553,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // When the sink sends no further Request after the Wait, the tPPSTimeout
                     // assertion passes.
                     objTestResult_As4.UpdateTestResult(TestResult.Pass);
-                    objTestResult_As4.UpdateTestDesc(string.Format($"No {MsgType.Request} message found after Wait message from {OriginType.Tester} within {PDSpecLimits.tPPSTimeoutMax}sec."));
+                    objTestResult_As4.UpdateTestDesc(string.Format($"No {MsgType.Request.DeclaredName()} message found after Wait message from {OriginType.Tester.DeclaredName()} within {PDSpecLimits.tPPSTimeoutMax}sec."));
                 }
             }
             catch (Exception ex)
@@ -597,7 +597,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             objTestResult_As5.UpdateTestResult(TestResult.Incomplete);
-                            objTestResult_As5.UpdateTestDesc(string.Format($"{OriginType.Controller} failed to send the {MsgType.GoodCRC} message at protocol index #{testerPreviousGoodCRCmsg.ActualGlobalIndex}"));
+                            objTestResult_As5.UpdateTestDesc(string.Format($"{OriginType.Controller.DeclaredName()} failed to send the {MsgType.GoodCRC.DeclaredName()} message at protocol index #{testerPreviousGoodCRCmsg.ActualGlobalIndex}"));
                         }
                     }
                     else
@@ -611,7 +611,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // without searching. This marks the tPPSRequest check as Fail even when no
                     // Wait was seen.
                     objTestResult_As5.UpdateTestResult(TestResult.Fail);
-                    objTestResult_As5.UpdateTestDesc($"{OriginType.Tester} failed to send the {MsgType.Request} message within {PDSpecLimits.tPPSRequest}s.");
+                    objTestResult_As5.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send the {MsgType.Request.DeclaredName()} message within {PDSpecLimits.tPPSRequest}s.");
                 }
             }
             catch (Exception ex)

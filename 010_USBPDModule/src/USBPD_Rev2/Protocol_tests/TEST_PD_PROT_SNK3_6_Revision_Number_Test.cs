@@ -292,7 +292,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     st1RevnumberTest.UpdateTestResult(TestResult.Fail);
-                    st1RevnumberTest.UpdateTestDesc(string.Format("UUT failed to initiate {0} message at protocol index: {1}", MsgType.Request, msgInd));
+                    st1RevnumberTest.UpdateTestDesc(string.Format("UUT failed to initiate {0} message at protocol index: {1}", MsgType.Request.DeclaredName(), msgInd));
                 }
             }
             catch (Exception exp) { PDValidationHelper.LogExceptionIntoDebugLogger(exp); }

@@ -310,7 +310,7 @@ This test has a Sink UUT only; it does not have a UUT Source.*/
                                 if (attemptedPDMsg.IsTesterMsg)
                                     sender = "Tester";
                                 st1gCRC.UpdateTestResult(TestResult.Fail);
-                                st1gCRC.UpdateTestDesc(string.Format("{0} sent {1} message", sender, attemptedPDMsg.msgType));
+                                st1gCRC.UpdateTestDesc(string.Format("{0} sent {1} message", sender, attemptedPDMsg.msgType.DeclaredName()));
                             }
 
                         }

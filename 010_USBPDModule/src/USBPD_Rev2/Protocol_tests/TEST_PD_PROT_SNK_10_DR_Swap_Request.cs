@@ -164,7 +164,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (drSwap_AMS == null)
                     {
                         testResult_currentmode.UpdateTestResult(TestResult.Failure);
-                        testResult_currentmode.UpdateTestDesc($"{OriginType.Tester} failed to initiate {MsgType.DR_SWAP} after {AMSName.Message_Timeout}", -1, false);
+                        testResult_currentmode.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to initiate {MsgType.DR_SWAP.DeclaredName()} after {AMSName.Message_Timeout.DeclaredName()}", -1, false);
                     }
                     else
                     {
@@ -174,7 +174,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // did not leave the device in a state to swap back.
                         if (!proceed)
                         {
-                            PDTestResult2.UpdateTestDesc($"First {AMSName.DR_Swap} sequence is not successful", -1, false);
+                            PDTestResult2.UpdateTestDesc($"First {AMSName.DR_Swap.DeclaredName()} sequence is not successful", -1, false);
                             PDTestResult2.UpdateTestResult(TestResult.NotComplete);
                         }
                         else
@@ -196,13 +196,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                     PDTestResult2.UpdateTestResult(TestResult.Failure);
-                                    PDTestResult2.UpdateTestDesc($"{OriginType.Tester} failed to initiate second {MsgType.DR_SWAP}.", -1, false);
+                                    PDTestResult2.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to initiate second {MsgType.DR_SWAP.DeclaredName()}.", -1, false);
                                 }
                             }
                             else
                             {
                                 PDTestResult2.UpdateTestResult(TestResult.NotComplete);
-                                PDTestResult2.UpdateTestDesc($"VIF field {USB_PD_Module_C2_Enums.Drsw_Capablity_dfp} set to {this.drSwapDFPSupp}", -1, false);
+                                PDTestResult2.UpdateTestDesc($"VIF field {USB_PD_Module_C2_Enums.Drsw_Capablity_dfp.DeclaredName()} set to {this.drSwapDFPSupp.DeclaredName()}", -1, false);
                             }
                         }
                         // Both sub-results are attached in every branch once the first AMS exists,
@@ -287,7 +287,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // handling has finished, is reported as NotTested rather than
                                 // Failure.
                                 default:
-                                    result.UpdateTestDesc($"{OriginType.UUT} responded with {respMsg.msgType} message for {MsgType.DR_SWAP}");
+                                    result.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} responded with {respMsg.msgType.DeclaredName()} message for {MsgType.DR_SWAP.DeclaredName()}");
                                     result.UpdateTestResult(TestResult.NotTested);
                                     break;
                             }
@@ -295,13 +295,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     }
                     else
                     {
-                        result.UpdateTestDesc($"{OriginType.UUT} ignored {MsgType.DR_SWAP} message at protocol index {respEle.ActualGlobalIndex}, In VIF {USB_PD_Module_C2_Enums.Drsw_Capablity_ufp} field updated as {drSwapUFPSupp} and {USB_PD_Module_C2_Enums.Drsw_Capablity_dfp} field updated as {drSwapDFPSupp}.");
+                        result.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} ignored {MsgType.DR_SWAP.DeclaredName()} message at protocol index {respEle.ActualGlobalIndex}, In VIF {USB_PD_Module_C2_Enums.Drsw_Capablity_ufp.DeclaredName()} field updated as {drSwapUFPSupp.DeclaredName()} and {USB_PD_Module_C2_Enums.Drsw_Capablity_dfp.DeclaredName()} field updated as {drSwapDFPSupp.DeclaredName()}.");
                         result.UpdateTestResult(TestResult.NotTested);
                     }
                 }
                 else if (!RX_SOP_Present && respEle == null)
                 {
-                    result.UpdateTestDesc($"{OriginType.Tester} failed to initiate {MsgType.DR_SWAP} message.");
+                    result.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to initiate {MsgType.DR_SWAP.DeclaredName()} message.");
                     result.UpdateTestResult(TestResult.Failure);
                 }
             }
@@ -329,12 +329,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else if (isRespLost)
                 {
                     result.UpdateTestResult(TestResult.NotTested);
-                    result.UpdateTestDesc($"{OriginType.Tester} resent {MsgType.DR_SWAP} more than {PDSpecLimits.nCtsWaitCount} times.");
+                    result.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} resent {MsgType.DR_SWAP.DeclaredName()} more than {PDSpecLimits.nCtsWaitCount} times.");
                 }
                 else
                 {
                     result.UpdateTestResult(TestResult.NotTested);
-                    result.UpdateTestDesc($"{OriginType.UUT} failed to respond to {MsgType.DR_SWAP} message.");
+                    result.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond to {MsgType.DR_SWAP.DeclaredName()} message.");
                 }
             }
             catch (Exception ex)
@@ -349,9 +349,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         {
             try
             {
-                string description = $"{OriginType.UUT} sent {respMsg.msgType} for {MsgType.DR_SWAP}" +
+                string description = $"{OriginType.UUT.DeclaredName()} sent {respMsg.msgType.DeclaredName()} for {MsgType.DR_SWAP.DeclaredName()}" +
                                      $" message at protocol index {respMsg.ActualGlobalIndex}." +
-                                     $"In VIF {((Dfp1_Ufp2 == 1) ? USB_PD_Module_C2_Enums.Drsw_Capablity_dfp : USB_PD_Module_C2_Enums.Drsw_Capablity_ufp)} = [{dr_DFP_Ufp}].";
+                                     $"In VIF {(((Dfp1_Ufp2 == 1) ? USB_PD_Module_C2_Enums.Drsw_Capablity_dfp : USB_PD_Module_C2_Enums.Drsw_Capablity_ufp).DeclaredName())} = [{dr_DFP_Ufp.DeclaredName()}].";
                 // Accept counts only when the matching VIF capability is Enable. Disable or NA
                 // gives NotTested and stops the second iteration.
                 proceed = (dr_DFP_Ufp == Status.Enable);
@@ -369,9 +369,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         {
             try
             {
-                string description = $"{OriginType.UUT} sent {respMsg.msgType} for {MsgType.DR_SWAP}" +
+                string description = $"{OriginType.UUT.DeclaredName()} sent {respMsg.msgType.DeclaredName()} for {MsgType.DR_SWAP.DeclaredName()}" +
                                                              $" message at protocol index {respMsg.ActualGlobalIndex}. " +
-                                                             $"In VIF {((Dfp1_Ufp2 == 1) ? USB_PD_Module_C2_Enums.Drsw_Capablity_dfp : USB_PD_Module_C2_Enums.Drsw_Capablity_ufp)} = [{dr_DFP_Ufp}].";
+                                                             $"In VIF {(((Dfp1_Ufp2 == 1) ? USB_PD_Module_C2_Enums.Drsw_Capablity_dfp : USB_PD_Module_C2_Enums.Drsw_Capablity_ufp).DeclaredName())} = [{dr_DFP_Ufp.DeclaredName()}].";
                 // Reject counts only when the matching capability is Disable. NA or Enable gives
                 // NotTested and blocks the second iteration, so an accepted Reject never leads on
                 // to a second swap.
@@ -397,8 +397,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // as NotTested.
                 if (rev == PD_Spec_Revision.REV3)
                 {
-                    string description = $"{OriginType.UUT} sent {respMsg.msgType} for {MsgType.DR_SWAP} message at protocol index {respMsg.ActualGlobalIndex}." +
-                                                                        $" In VIF {USB_PD_Module_C2_Enums.Drsw_Capablity_dfp} = [{drSwapDFPSupp}] and {USB_PD_Module_C2_Enums.Drsw_Capablity_ufp} = [{drSwapUFPSupp}]";
+                    string description = $"{OriginType.UUT.DeclaredName()} sent {respMsg.msgType.DeclaredName()} for {MsgType.DR_SWAP.DeclaredName()} message at protocol index {respMsg.ActualGlobalIndex}." +
+                                                                        $" In VIF {USB_PD_Module_C2_Enums.Drsw_Capablity_dfp.DeclaredName()} = [{drSwapDFPSupp.DeclaredName()}] and {USB_PD_Module_C2_Enums.Drsw_Capablity_ufp.DeclaredName()} = [{drSwapUFPSupp.DeclaredName()}]";
 
                     // Not_Supported is a pass only when neither DFP nor UFP swap is declared
                     // Enable. NA on both sides also passes.
@@ -409,7 +409,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 else
                 {
-                    result.UpdateTestDesc($"{OriginType.UUT} sent {respMsg.msgType} message for {MsgType.DR_SWAP} in {rev}");
+                    result.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent {respMsg.msgType.DeclaredName()} message for {MsgType.DR_SWAP.DeclaredName()} in {rev.DeclaredName()}");
                     result.UpdateTestResult(TestResult.NotTested);
                 }
             }

@@ -242,7 +242,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 AssertOneTestResult.MapPacketDetails(VconnSwaprrequest);
                                 Status? VConSwap_DR = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VCONN_SWAP_V2_PP_Accept_P_A);
                                 VConSwap_DR = GetNotNullRef(VConSwap_DR);
-                                gotoPSRDY = VCONN_SwapValidation(VConSwap_DR, VconnSwaprrequest, AssertOneTestResult, ref isWaitingResp, ref cfgCnt, ref vconnSwapCnt, true, specRev, USB_PD_Module_C2_Enums.VCONN_SWAP_V2_PP_Accept_P_A.ToString());
+                                gotoPSRDY = VCONN_SwapValidation(VConSwap_DR, VconnSwaprrequest, AssertOneTestResult, ref isWaitingResp, ref cfgCnt, ref vconnSwapCnt, true, specRev, USB_PD_Module_C2_Enums.VCONN_SWAP_V2_PP_Accept_P_A.DeclaredName());
                                 // Hard limit of 10 retries in this path. Past it the step fails
                                 // and the loop stops without grading PS_RDY.
                                 if (vconnSwapCnt > 10)
@@ -271,7 +271,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                                 Status? VConSwap_DR = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VCONN_SWAP_V2_PP_Accept_P_B);
                                 VConSwap_DR = GetNotNullRef(VConSwap_DR);
-                                gotoPSRDY = VCONN_SwapValidation(VConSwap_DR, VconnSwaprrequestb, valFiveTestResult, ref isWaitingResp, ref cfgCnt, ref vconnSwapCnt, false, specRev, USB_PD_Module_C2_Enums.VCONN_SWAP_V2_PP_Accept_P_B.ToString());
+                                gotoPSRDY = VCONN_SwapValidation(VConSwap_DR, VconnSwaprrequestb, valFiveTestResult, ref isWaitingResp, ref cfgCnt, ref vconnSwapCnt, false, specRev, USB_PD_Module_C2_Enums.VCONN_SWAP_V2_PP_Accept_P_B.DeclaredName());
                                 if (vconnSwapCnt > 10)
                                 {
                                     valFiveTestResult.UpdateTestDesc("Tester sent VCONN_Swap more than 10 times.", -1);
@@ -454,7 +454,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         PDMessage Resp = pdMsgCollec[indexOfFwdmsg1];
 
                                         revTestResult.UpdateTestDesc(string.Format("UUT responded {0} for Tester initiated VCONN_Swap message.At Packet index:{1}",
-                                        Resp.msgType, Resp.ActualGlobalIndex), -1);
+                                        Resp.msgType.DeclaredName(), Resp.ActualGlobalIndex), -1);
                                         revTestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                     }
                                     else
@@ -610,7 +610,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         PDMessage Resp = curItrDetails.msgList[indexOfFwdmsg1];
 
                                         revTestResult.UpdateTestDesc(string.Format("UUT responded {0} for Tester initiated VCONN_Swap message.At Packet index:{1}",
-                                        Resp.msgType, Resp.ActualGlobalIndex), -1);
+                                        Resp.msgType.DeclaredName(), Resp.ActualGlobalIndex), -1);
                                         revTestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
 
                                     }
@@ -687,7 +687,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         AssertOneTestResult.MapPacketDetails(VconnSwaprrequest);
                                         Status? VConSwap_DR = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VCONN_SWAP_V2_PP_Accept_P_A);
                                         VConSwap_DR = GetNotNullRef(VConSwap_DR);
-                                        gotoPSRDY = VCONN_SwapValidation(VConSwap_DR, VconnSwaprrequest, AssertOneTestResult, ref isWaitingResp, ref cfgCnt, ref vconnSwapCnt, true, specRev, USB_PD_Module_C2_Enums.VCONN_SWAP_V2_PP_Accept_P_A.ToString());
+                                        gotoPSRDY = VCONN_SwapValidation(VConSwap_DR, VconnSwaprrequest, AssertOneTestResult, ref isWaitingResp, ref cfgCnt, ref vconnSwapCnt, true, specRev, USB_PD_Module_C2_Enums.VCONN_SWAP_V2_PP_Accept_P_A.DeclaredName());
                                         if (vconnSwapCnt > PDSpecLimits.nCtsWaitCount)
                                         {
                                             AssertOneTestResult.UpdateTestDesc(string.Format("Tester sent VCONN_Swap more than {0} times.", PDSpecLimits.nCtsWaitCount), -1);
@@ -712,7 +712,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         valFiveTestResult.MapPacketDetails(VconnSwaprrequestb);
                                         Status? VConSwap_DR = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VCONN_SWAP_V2_PP_Accept_P_B);
                                         VConSwap_DR = GetNotNullRef(VConSwap_DR);
-                                        gotoPSRDY = VCONN_SwapValidation(VConSwap_DR, VconnSwaprrequestb, valFiveTestResult, ref isWaitingResp, ref cfgCnt, ref vconnSwapCnt, false, specRev, USB_PD_Module_C2_Enums.VCONN_SWAP_V2_PP_Accept_P_B.ToString());
+                                        gotoPSRDY = VCONN_SwapValidation(VConSwap_DR, VconnSwaprrequestb, valFiveTestResult, ref isWaitingResp, ref cfgCnt, ref vconnSwapCnt, false, specRev, USB_PD_Module_C2_Enums.VCONN_SWAP_V2_PP_Accept_P_B.DeclaredName());
                                         if (vconnSwapCnt > PDSpecLimits.nCtsWaitCount)
                                         {
                                             valFiveTestResult.UpdateTestDesc(string.Format("Tester sent VCONN_Swap more than {0} times.", PDSpecLimits.nCtsWaitCount), -1);
@@ -729,7 +729,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             }
                             else
                             {
-                                AssertOneTestResult.UpdateTestDesc(string.Format("{0} failed to respond for {1}.", OriginType.PD, MsgType.MSG_VCONN_SWAP), -1);
+                                AssertOneTestResult.UpdateTestDesc(string.Format("{0} failed to respond for {1}.", OriginType.PD.DeclaredName(), MsgType.MSG_VCONN_SWAP.DeclaredName()), -1);
                                 AssertOneTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                 break;
                             }
@@ -1043,7 +1043,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (UUTRsp.msgType == MsgType.MSG_PS_RDY && UUTRsp.IsTesterMsg == false)
                     {
                         valThreeTestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                        valThreeTestResult.UpdateTestDesc(string.Format("UUT sent {0}", UUTRsp.msgType), -1);
+                        valThreeTestResult.UpdateTestDesc(string.Format("UUT sent {0}", UUTRsp.msgType.DeclaredName()), -1);
                         int ccline = m_ObjConfHelp.m_objPDCtrl.GetCCLineActive();
                         double value = 0;
                         if (ccline == 1)
@@ -1121,13 +1121,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         isWaitResp = false;
                         if (dr_FP == Status.Present)
                         {
-                            testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2} at protocol index {3}", pdMsg.msgType, vifField, dr_FP,
+                            testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2} at protocol index {3}", pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName(),
                                 pdMsg.ActualGlobalIndex), -1);
                             testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                         }
                         else if (dr_FP == Status.NotPresent)
                         {
-                            testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2} at protocol index {3}", pdMsg.msgType, vifField, dr_FP,
+                            testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2} at protocol index {3}", pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName(),
                                 pdMsg.ActualGlobalIndex), -1);
                             testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                         }
@@ -1143,7 +1143,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         vconnSwapPkt = true;
                         cfgCnt++;
                         isWaitResp = false;
-                        testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2} at protocol index {3}", pdMsg.msgType, vifField, dr_FP,
+                        testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2} at protocol index {3}", pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName(),
                             pdMsg.ActualGlobalIndex), -1);
                         testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                         return vconnSwapPkt;
@@ -1175,11 +1175,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         vconnSwapPkt = true;
                         testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                        testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2}", pdMsg.msgType, vifField, dr_FP), -1);
+                        testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2}", pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName()), -1);
                     }
                     else if (dr_FP == Status.NotPresent)
                     {
-                        testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2}", pdMsg.msgType, vifField, dr_FP), -1);
+                        testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2}", pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName()), -1);
                         testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                     }
                 }
@@ -1192,13 +1192,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // neither branch runs, and the result keeps whatever it held before.
                     if (dr_FP == Status.Present)
                     {
-                        testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2} at protocol index {3}", pdMsg.msgType, vifField, dr_FP,
+                        testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2} at protocol index {3}", pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName(),
                                 pdMsg.ActualGlobalIndex), -1);
                         testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                     }
                     else if (dr_FP == Status.NotPresent)
                     {
-                        testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2} at protocol index {3}", pdMsg.msgType, vifField, dr_FP,
+                        testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2} at protocol index {3}", pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName(),
                                 pdMsg.ActualGlobalIndex), -1);
                         testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                     }
@@ -1215,12 +1215,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         isWaitResp = false;
                         if (dr_FP == Status.Present)
                         {
-                            testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2}", pdMsg.msgType, vifField, dr_FP), -1);
+                            testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2}", pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName()), -1);
                             testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                         }
                         else if (dr_FP == Status.NotPresent)
                         {
-                            testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message {1} field is {2}", pdMsg.msgType, vifField, dr_FP), -1);
+                            testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message {1} field is {2}", pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName()), -1);
                             testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                         }
                         return vconnSwapPkt;
@@ -1233,12 +1233,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         isWaitResp = false;
                         if (dr_FP == Status.Present)
                         {
-                            testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2}", pdMsg.msgType, vifField, dr_FP), -1);
+                            testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2}", pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName()), -1);
                             testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                         }
                         else if (dr_FP == Status.NotPresent)
                         {
-                            testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message {1} field is {2}", pdMsg.msgType, vifField, dr_FP), -1);
+                            testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message {1} field is {2}", pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName()), -1);
                             testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                         }
                         return vconnSwapPkt;
@@ -1252,7 +1252,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         cfgCnt++;
                         isWaitResp = false;
                         testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message and {1} field is {2}",
-                                    pdMsg.msgType, vifField, dr_FP), -1);
+                                    pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName()), -1);
                         testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
 
                         return vconnSwapPkt;
@@ -1264,7 +1264,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     vconnSwapPkt = false;
                     isWaitResp = true;
                     vconnSwapCnt++;
-                    testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message", pdMsg.msgType), -1);
+                    testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to VCONN_Swap message", pdMsg.msgType.DeclaredName()), -1);
                     if (vconnSwapCnt > PDSpecLimits.nCtsWaitCount)
                     {
                         testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
@@ -1281,13 +1281,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         vconnSwapPkt = true;
                         testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} message to VCONN_Swap and {1} field is {2}",
-                                            pdMsg.msgType, vifField, dr_FP), -1);
+                                            pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName()), -1);
                         testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                     }
                     else
                     {
                         testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} message to VCONN_Swap and {1} field is {2}",
-                                            pdMsg.msgType, vifField, dr_FP), -1);
+                                            pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName()), -1);
                         testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                     }
                 }
@@ -1301,13 +1301,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (dr_FP == Status.NotPresent)
                     {
                         testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} message to VCONN_Swap and {1} field is {2}",
-                                            pdMsg.msgType, vifField, dr_FP), -1);
+                                            pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName()), -1);
                         testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                     }
                     else
                     {
                         testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} message to VCONN_Swap and {1} field is {2}",
-                                            pdMsg.msgType, vifField, dr_FP), -1);
+                                            pdMsg.msgType.DeclaredName(), vifField, dr_FP?.DeclaredName()), -1);
                         testCaseResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                     }
                 }

@@ -284,14 +284,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 else revvTestResult.UpdateTestResult(TestResult.Fail);
                                                 revvTestResult.UpdateTestDesc($"UUT respond Accept to PR_Swap message." +
                                                     $"The VIF field Accept_PR_Swap_As_Snk is set to " +
-                                                    $"{BIsValid.ToString()}");
+                                                    $"{BIsValid.DeclaredName()}");
                                             }
                                             else
                                             {
                                                 revvTestResult.UpdateTestResult(TestResult.Fail);
                                                 revvTestResult.UpdateTestDesc($"UUT respond " +
-                                                    $"{PR_SWAP_PDMsg_Response.msgType} to {PR_SWAP_PDMsg.msgType} message." +
-                                                    $"{USB_PD_Module_C2_Enums.Accept_PR_Swap_As_Snk} " +
+                                                    $"{PR_SWAP_PDMsg_Response.msgType.DeclaredName()} to {PR_SWAP_PDMsg.msgType.DeclaredName()} message." +
+                                                    $"{USB_PD_Module_C2_Enums.Accept_PR_Swap_As_Snk.DeclaredName()} " +
                                                     $"field is missing in VIF");
                                             }
                                             // Alternate message validation to take of  PSS_Rdy•Hard_Reset•Hard_Reset	
@@ -314,7 +314,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                     if (nextMsg.msgType == MsgType.PS_RDY && nextMsg.IsTesterMsg)
                                                     {
                                                         typeCTestResult.UpdateTestDesc($"Tester initiated " +
-                                                        $"{nextMsg.msgType} message at protocol index {nextMsg.ActualGlobalIndex}.");
+                                                        $"{nextMsg.msgType.DeclaredName()} message at protocol index {nextMsg.ActualGlobalIndex}.");
                                                         typeCTestResult.UpdateTestResult(TestResult.Incomplete);
                                                     }
                                                     else if (nextMsg.msgType == MsgType.Type_C_Error_Recovery && !nextMsg.IsTesterMsg)
@@ -405,8 +405,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         {
                                             flag = false;
                                             revvTestResult.UpdateTestDesc($"UUT respond " +
-                                                $"{PR_SWAP_PDMsg_Response.msgType}" +
-                                                $" to {PR_SWAP_PDMsg.msgType} message at protocol index" +
+                                                $"{PR_SWAP_PDMsg_Response.msgType.DeclaredName()}" +
+                                                $" to {PR_SWAP_PDMsg.msgType.DeclaredName()} message at protocol index" +
                                                 PR_SWAP_PDMsg_Response.ActualGlobalIndex);
                                             // A Reject or Not_Supported response is always a pass
                                             // for a UFP port. For other port types, the response
@@ -414,13 +414,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             // when Accept_PR_Swap_As_Snk is not OK.
                                             if (ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.PDPort_Type) is USBPDDeviceType BIsValid)
                                             {
-                                                revvTestResult.UpdateTestDesc($"The VIF field PD_Port_Type is set to {BIsValid.ToString()}");
+                                                revvTestResult.UpdateTestDesc($"The VIF field PD_Port_Type is set to {BIsValid.DeclaredName()}");
                                                 switch (BIsValid)
                                                 {
                                                     case USBPDDeviceType.UFP:
                                                         revvTestResult.UpdateTestResult(TestResult.Pass);
                                                         revvTestResult.UpdateTestDesc($"UUT respond " +
-                                                            $"{PR_SWAP_PDMsg_Response.msgType}" +
+                                                            $"{PR_SWAP_PDMsg_Response.msgType.DeclaredName()}" +
                                                             $" to PR_Swap message.");
                                                         break;
                                                     default:
@@ -430,12 +430,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                                 revvTestResult.UpdateTestResult(TestResult.Fail);
                                                             else revvTestResult.UpdateTestResult(TestResult.Pass);
 
-                                                            revvTestResult.UpdateTestDesc($"The VIF field Accepts_PR_Swap_As_Snk is set to {IsValid.ToString()}");
+                                                            revvTestResult.UpdateTestDesc($"The VIF field Accepts_PR_Swap_As_Snk is set to {IsValid.DeclaredName()}");
                                                         }
                                                         else
                                                         {
                                                             revvTestResult.UpdateTestResult(TestResult.Fail);
-                                                            revvTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.Accept_PR_Swap_As_Snk} field is missing in VIF");
+                                                            revvTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.Accept_PR_Swap_As_Snk.DeclaredName()} field is missing in VIF");
                                                         }
                                                         break;
                                                 }
@@ -443,7 +443,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             else
                                             {
                                                 revvTestResult.UpdateTestResult(TestResult.Fail);
-                                                revvTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.PDPort_Type} field is missing in VIF");
+                                                revvTestResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.PDPort_Type.DeclaredName()} field is missing in VIF");
                                             }
                                         }
                                         else if (PR_SWAP_PDMsg_Response.msgType == MsgType.Wait &&
@@ -472,7 +472,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             flag = false;
                                             revvTestResult.UpdateTestResult(TestResult.Fail);
                                             revvTestResult.UpdateTestDesc($"UUT respond " +
-                                                $"{PR_SWAP_PDMsg_Response.msgType}" +
+                                                $"{PR_SWAP_PDMsg_Response.msgType.DeclaredName()}" +
                                                 $" to PR_Swap message.");
                                         }
                                     }
@@ -520,7 +520,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         }
                         else
                         {
-                            revTestResult.UpdateTestDesc($"Tester failed to initiate {MsgType.Pr_Swap} PD Message");
+                            revTestResult.UpdateTestDesc($"Tester failed to initiate {MsgType.Pr_Swap.DeclaredName()} PD Message");
                             revTestResult.UpdateTestResult(TestResult.Incomplete);
                         }
 

@@ -322,29 +322,29 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                                             resCheckOne.UpdateTestDesc(string.Format("UUT respond {0} to {1} message." +
                                                                                      "The VIF field {2} is {3}",
-                                                pdUUTSourceCapResMessage.msgType, pdTesterPrSwapMessage.msgType, USB_PD_Module_C2_Enums.USBPD_REV2_X_PD_PORT_TYPE, hostPortType));
-                                            resCheckOne.UpdateTestDesc(string.Format("The VIF field {0} is {1}", USB_PD_Module_C2_Enums.USBPD_REV2_X_ACCEPTS_PR_SWAP_AS_SNK, currentState));
+                                                pdUUTSourceCapResMessage.msgType.DeclaredName(), pdTesterPrSwapMessage.msgType.DeclaredName(), USB_PD_Module_C2_Enums.USBPD_REV2_X_PD_PORT_TYPE.DeclaredName(), hostPortType?.DeclaredName()));
+                                            resCheckOne.UpdateTestDesc(string.Format("The VIF field {0} is {1}", USB_PD_Module_C2_Enums.USBPD_REV2_X_ACCEPTS_PR_SWAP_AS_SNK.DeclaredName(), currentState?.DeclaredName()));
                                         }
                                         else
                                         {
                                             resCheckOne.UpdateTestResult(TestResult.Fail);
                                             resCheckOne.UpdateTestDesc(string.Format("UUT respond {0} to {1} message",
-                                                    pdUUTSourceCapResMessage.msgType, pdTesterPrSwapMessage.msgType));
+                                                    pdUUTSourceCapResMessage.msgType.DeclaredName(), pdTesterPrSwapMessage.msgType.DeclaredName()));
                                             if (hostPortType == null)
                                             {
-                                                resCheckOne.UpdateTestDesc(string.Format("{0} field is missing in VIF",USB_PD_Module_C2_Enums.USBPD_REV2_X_PD_PORT_TYPE));
+                                                resCheckOne.UpdateTestDesc(string.Format("{0} field is missing in VIF",USB_PD_Module_C2_Enums.USBPD_REV2_X_PD_PORT_TYPE.DeclaredName()));
                                             }
                                             else
                                             {
-                                                resCheckOne.UpdateTestDesc(string.Format("The VIF field {0} is {1}", USB_PD_Module_C2_Enums.USBPD_REV2_X_PD_PORT_TYPE, hostPortType));
+                                                resCheckOne.UpdateTestDesc(string.Format("The VIF field {0} is {1}", USB_PD_Module_C2_Enums.USBPD_REV2_X_PD_PORT_TYPE.DeclaredName(), hostPortType?.DeclaredName()));
                                             }
                                             if (currentState == null)
                                             {
-                                                resCheckOne.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.USBPD_REV2_X_ACCEPTS_PR_SWAP_AS_SNK));
+                                                resCheckOne.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.USBPD_REV2_X_ACCEPTS_PR_SWAP_AS_SNK.DeclaredName()));
                                             }
                                             else
                                             {
-                                                resCheckOne.UpdateTestDesc(string.Format("The VIF field {0} is {1}", USB_PD_Module_C2_Enums.USBPD_REV2_X_ACCEPTS_PR_SWAP_AS_SNK, currentState));
+                                                resCheckOne.UpdateTestDesc(string.Format("The VIF field {0} is {1}", USB_PD_Module_C2_Enums.USBPD_REV2_X_ACCEPTS_PR_SWAP_AS_SNK.DeclaredName(), currentState?.DeclaredName()));
                                             }
                                         }
                                         //2)tester PS_RDY for UUT Accept.
@@ -367,25 +367,25 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                     }
                                                     else
                                                     {
-                                                        valTwoTestResult.UpdateTestDesc(string.Format("UUT failed to send GoodCRC to {0} message", pdTesterSourceCapResMessage.msgType));
+                                                        valTwoTestResult.UpdateTestDesc(string.Format("UUT failed to send GoodCRC to {0} message", pdTesterSourceCapResMessage.msgType.DeclaredName()));
                                                         valTwoTestResult.UpdateTestResult(TestResult.Fail);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    valTwoTestResult.UpdateTestDesc(string.Format("UUT failed to send GoodCRC to {0} message", pdTesterSourceCapResMessage.msgType));
+                                                    valTwoTestResult.UpdateTestDesc(string.Format("UUT failed to send GoodCRC to {0} message", pdTesterSourceCapResMessage.msgType.DeclaredName()));
                                                     valTwoTestResult.UpdateTestResult(TestResult.Fail);
                                                 }
                                             }
                                             else
                                             {
-                                                valTwoTestResult.UpdateTestDesc(string.Format("Tester failed to respond {0} message", pdUUTSourceCapResMessage.msgType));
+                                                valTwoTestResult.UpdateTestDesc(string.Format("Tester failed to respond {0} message", pdUUTSourceCapResMessage.msgType.DeclaredName()));
                                                 valTwoTestResult.UpdateTestResult(TestResult.Warning);
                                             }
                                         }
                                         else
                                         {
-                                            valTwoTestResult.UpdateTestDesc(string.Format("Tester failed to respond {0} message", pdUUTSourceCapResMessage.msgType));
+                                            valTwoTestResult.UpdateTestDesc(string.Format("Tester failed to respond {0} message", pdUUTSourceCapResMessage.msgType.DeclaredName()));
                                             valTwoTestResult.UpdateTestResult(TestResult.Warning);
                                         }
                                         // isRepeat is already false, so the loop ends after this
@@ -408,7 +408,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                                         if (hostPortType != null)
                                         {
-                                            resCheckOne.UpdateTestDesc(string.Format("The VIF field PD_Port_Type is set to {0}", hostPortType));
+                                            resCheckOne.UpdateTestDesc(string.Format("The VIF field PD_Port_Type is set to {0}", hostPortType?.DeclaredName()));
                                             // A consumer-only port may always refuse. Any other
                                             // type passes only if the VIF does not declare that it
                                             // accepts the swap as sink.
@@ -425,26 +425,26 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                     {
                                                         resCheckOne.UpdateTestResult(TestResult.Pass);
                                                     }
-                                                    resCheckOne.UpdateTestDesc(string.Format("The VIF field Accepts_PR_Swap_As_Snk is set to {0}", currentState.Value));
+                                                    resCheckOne.UpdateTestDesc(string.Format("The VIF field Accepts_PR_Swap_As_Snk is set to {0}", currentState.Value.DeclaredName()));
                                                 }
                                                 else
                                                 {
                                                     resCheckOne.UpdateTestResult(TestResult.Fail);
                                                     resCheckOne.UpdateTestDesc(string.Format("{0} field is missing in VIF",
-                                                                              USB_PD_Module_C2_Enums.USBPD_REV2_X_ACCEPTS_PR_SWAP_AS_SNK));
+                                                                              USB_PD_Module_C2_Enums.USBPD_REV2_X_ACCEPTS_PR_SWAP_AS_SNK.DeclaredName()));
                                                 }
                                             }
                                             else
                                             {
                                                 resCheckOne.UpdateTestResult(TestResult.Pass);
-                                                resCheckOne.UpdateTestDesc("UUT respond " + pdUUTSourceCapResMessage.msgType + " to PR_Swap message.");
+                                                resCheckOne.UpdateTestDesc("UUT respond " + pdUUTSourceCapResMessage.msgType.DeclaredName() + " to PR_Swap message.");
                                             }
                                         }
                                         else
                                         {
                                             resCheckOne.UpdateTestResult(TestResult.Fail);
                                             resCheckOne.UpdateTestDesc(string.Format("{0} field is missing in VIF",
-                                                                      USB_PD_Module_C2_Enums.USBPD_REV2_X_PD_PORT_TYPE));
+                                                                      USB_PD_Module_C2_Enums.USBPD_REV2_X_PD_PORT_TYPE.DeclaredName()));
                                         }
                                         break;
                                     }
@@ -457,7 +457,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         // the tester. Up to nCtsWaitCount Wait replies still pass.
                                         // One more fails the check.
                                         waitRespCnt++;
-                                        resCheckOne.UpdateTestDesc(string.Format( "UUT respond {0} to PR_Swap message",pdUUTSourceCapResMessage.msgType));
+                                        resCheckOne.UpdateTestDesc(string.Format( "UUT respond {0} to PR_Swap message",pdUUTSourceCapResMessage.msgType.DeclaredName()));
                                         if (waitRespCnt > PDSpecLimits.nCtsWaitCount)
                                         {
                                             resCheckOne.UpdateTestResult(TestResult.Fail);
@@ -470,7 +470,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     else
                                     {
                                         isRepeat = false;
-                                        resCheckOne.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message", pdUUTSourceCapResMessage.msgType));
+                                        resCheckOne.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message", pdUUTSourceCapResMessage.msgType.DeclaredName()));
                                         resCheckOne.UpdateTestResult(TestResult.Fail);
                                     }
                                 }
@@ -484,7 +484,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 isRepeat = false;
-                                resCheckOne.UpdateTestDesc("Tester respond " + pdTesterPrSwapMessage.msgType + " message.Please check Tester");
+                                resCheckOne.UpdateTestDesc("Tester respond " + pdTesterPrSwapMessage.msgType.DeclaredName() + " message.Please check Tester");
                                 resCheckOne.UpdateTestResult(TestResult.Fail);
                             }
                         }
@@ -517,7 +517,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     }
                     else
                     {
-                        baseTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0} PD Message", MsgType.PR_SWAP));
+                        baseTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0} PD Message", MsgType.PR_SWAP.DeclaredName()));
                         baseTestResult.UpdateTestResult(TestResult.Warning);
                     }
                     break;
@@ -566,11 +566,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, string.Format(
                       "[PROT.SNK.13#2] UUT sent {0} message protocol index {1}.After round down value is (dRndDwnVal_10mA){2}V and before round down value is (present voltage) {3}V",
-                      expectedPDMsg.msgType, expectedPDMsg.ActualGlobalIndex, dRndDwnVal_10mA, fMeanVal10mA));
+                      expectedPDMsg.msgType.DeclaredName(), expectedPDMsg.ActualGlobalIndex, dRndDwnVal_10mA, fMeanVal10mA));
                     // The rounded mean must lie within vSafe5V_Min to vSafe5V_Max, both ends
                     // inclusive.
                     valTwoTestResult.UpdateTestResult(dRndDwnVal_10mA <= PDSpecLimits.vSafe5V_Max && dRndDwnVal_10mA >= PDSpecLimits.vSafe5V_Min ? TestResult.Pass : TestResult.Fail);
-                    valTwoTestResult.UpdateTestDesc(string.Format("UUT sent {0} message at protocol index {1}. ", expectedPDMsg.msgType, expectedPDMsg.ActualGlobalIndex) +
+                    valTwoTestResult.UpdateTestDesc(string.Format("UUT sent {0} message at protocol index {1}. ", expectedPDMsg.msgType.DeclaredName(), expectedPDMsg.ActualGlobalIndex) +
                                           string.Format("Measured voltage: {0:#0.######} V; Expected range: {1} V to {2} V.", dRndDwnVal_10mA, PDSpecLimits.vSafe5V_Min, PDSpecLimits.vSafe5V_Max));
                     #endregion
                     
@@ -646,12 +646,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // tester's GoodCRC to PS_RDY. A gap of exactly 0.02 s passes.
                     if (dDuration >= 0.02)
                     {
-                        valFourTestResult.UpdateTestDesc(string.Format("UUT sent {0} message after tSwapSourceStart(20ms).Obtained time interval {1}s", uutGetSrcCapMsg.msgType, dDuration.ToString("#0.######")));
+                        valFourTestResult.UpdateTestDesc(string.Format("UUT sent {0} message after tSwapSourceStart(20ms).Obtained time interval {1}s", uutGetSrcCapMsg.msgType.DeclaredName(), dDuration.ToString("#0.######")));
                         valFourTestResult.UpdateTestResult(TestResult.Pass);
                     }
                     else
                     {
-                        valFourTestResult.UpdateTestDesc(string.Format("UUT sent {0} message before tSwapSourceStart(20ms).Obtained time interval {1}s", uutGetSrcCapMsg.msgType, dDuration.ToString("#0.######")));
+                        valFourTestResult.UpdateTestDesc(string.Format("UUT sent {0} message before tSwapSourceStart(20ms).Obtained time interval {1}s", uutGetSrcCapMsg.msgType.DeclaredName(), dDuration.ToString("#0.######")));
                         valFourTestResult.UpdateTestResult(TestResult.Fail);
                     }
 
@@ -688,7 +688,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     {
                                         valFiveTestResult.UpdateTestResult(TestResult.Fail);
                                     }
-                                    valFiveTestResult.UpdateTestDesc(string.Format("UUT respond {0} message to {1} message", pdUUTSourceCapResMessage.msgType, pdTesterAcceptMessage.msgType));
+                                    valFiveTestResult.UpdateTestDesc(string.Format("UUT respond {0} message to {1} message", pdUUTSourceCapResMessage.msgType.DeclaredName(), pdTesterAcceptMessage.msgType.DeclaredName()));
 
                                     msgSeq = new ValidateMsgSeq(MsgType.SOURCE_CAP, false, 0, SOP_TYPE.SOP, msgid: 0, msgIndSec:MsgTypeSec.SourceToSink_Swap);
                                     
@@ -747,7 +747,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else
                                 {
-                                    valFiveTestResult.UpdateTestDesc(string.Format("UUT failed to respond {0} message", pdTesterAcceptMessage.msgType));
+                                    valFiveTestResult.UpdateTestDesc(string.Format("UUT failed to respond {0} message", pdTesterAcceptMessage.msgType.DeclaredName()));
                                     valFiveTestResult.UpdateTestResult(TestResult.Fail);
                                 }
                             }
@@ -772,7 +772,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 else
                 {
-                    valFourTestResult.UpdateTestDesc(string.Format("UUT initiated {0} message", uutGetSrcCapMsg.msgType));
+                    valFourTestResult.UpdateTestDesc(string.Format("UUT initiated {0} message", uutGetSrcCapMsg.msgType.DeclaredName()));
                     valFourTestResult.UpdateTestResult(TestResult.Fail);
                 }
             }

@@ -293,12 +293,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 
                                                 if (diffInMiliSec <= PDSpecLimits.tReceiverResponse_Max)
                                                 {
-                                                    testResult.UpdateTestDesc($"UUT respond with a {objAcceptmsg.msgType} message within tReceiverResponse_Max {PDSpecLimits.tReceiverResponse_Max}ms at protocol index #{objAcceptmsg.ActualGlobalIndex}", -1);
+                                                    testResult.UpdateTestDesc($"UUT respond with a {objAcceptmsg.msgType.DeclaredName()} message within tReceiverResponse_Max {PDSpecLimits.tReceiverResponse_Max}ms at protocol index #{objAcceptmsg.ActualGlobalIndex}", -1);
                                                     testResult.UpdateTestResult(TestResult.Pass);
                                                 }
                                                 else
                                                 {
-                                                    testResult.UpdateTestDesc($"UUT failed to respond with a {objAcceptmsg.msgType} message within tReceiverResponse_Max {PDSpecLimits.tReceiverResponse_Max}ms at protocol index #{objAcceptmsg.ActualGlobalIndex}", -1);
+                                                    testResult.UpdateTestDesc($"UUT failed to respond with a {objAcceptmsg.msgType.DeclaredName()} message within tReceiverResponse_Max {PDSpecLimits.tReceiverResponse_Max}ms at protocol index #{objAcceptmsg.ActualGlobalIndex}", -1);
                                                     testResult.UpdateTestResult(TestResult.Fail);
                                                 }
 
@@ -362,13 +362,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         }
                                         else
                                         {
-                                            testResult.UpdateTestDesc($"UUT responed with a {objAcceptmsg.msgType} message at protocol index {objAcceptmsg.ActualGlobalIndex}", -1);
+                                            testResult.UpdateTestDesc($"UUT responed with a {objAcceptmsg.msgType.DeclaredName()} message at protocol index {objAcceptmsg.ActualGlobalIndex}", -1);
                                             testResult.UpdateTestResult(TestResult.Fail);
                                         }
                                     }
                                     else
                                     {
-                                        testResult.UpdateTestDesc($"UUT failed to respond to the Tester initiated {objRecMessage.msgType}, Please check the protocol capture", -1);
+                                        testResult.UpdateTestDesc($"UUT failed to respond to the Tester initiated {objRecMessage.msgType.DeclaredName()}, Please check the protocol capture", -1);
                                         testResult.UpdateTestResult(TestResult.Fail);
                                     }
                                 }
@@ -379,7 +379,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // If the first element is not SourceCap, the tester did not drive
                                 // the test as configured. That is reported as Incomplete, not
                                 // Fail.
-                                testResult.UpdateTestDesc($"Tester intiated {objRecMessage.msgType} message at protocol index {objRecMessage.ActualGlobalIndex} Expected message: SourceCap", -1);
+                                testResult.UpdateTestDesc($"Tester intiated {objRecMessage.msgType.DeclaredName()} message at protocol index {objRecMessage.ActualGlobalIndex} Expected message: SourceCap", -1);
                                 testResult.UpdateTestResult(TestResult.Incomplete);
                             }
                         }

@@ -138,7 +138,7 @@ Mismatch scenarios. */
         {
             int iStAmsList = objCurentIterationDetailint.iStAmsList;
             int iSPAmsList = objCurentIterationDetailint.iSPAmsList;
-            TestCaseHelper.PDTestResult valOneTestResult = new TestCaseHelper.PDTestResult(string.Format("UUT {0} PD Message check", MsgType.Request), "TEST.PD.PROT.SNK3.8#1");
+            TestCaseHelper.PDTestResult valOneTestResult = new TestCaseHelper.PDTestResult(string.Format("UUT {0} PD Message check", MsgType.Request.DeclaredName()), "TEST.PD.PROT.SNK3.8#1");
             TestCaseHelper.PDTestResult valSecTestResult = new TestCaseHelper.PDTestResult("UUT current transition check", "TEST.PD.PROT.SNK3.8#2");
             int FindCheckid = 1;
             int rprotocol = 0;
@@ -197,7 +197,7 @@ Mismatch scenarios. */
                         else
                         {
                             valSecTestResult.UpdateTestResult(TestResult.Manual);
-                            valSecTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0} PD Message", MsgType.GotoMin));
+                            valSecTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0} PD Message", MsgType.GotoMin.DeclaredName()));
                         }
                         testCaseResult.AddTest(valSecTestResult);
                     }
@@ -234,11 +234,11 @@ Mismatch scenarios. */
                 {
                     if (giveBack == Status.NA)
                     {
-                        valOneTestResult.UpdateTestDesc(string.Format("VIF field {0} is missing", USB_PD_Module_C2_Enums.VIF_SNKReqCapMisAssert));
+                        valOneTestResult.UpdateTestDesc(string.Format("VIF field {0} is missing", USB_PD_Module_C2_Enums.VIF_SNKReqCapMisAssert.DeclaredName()));
                     }
                     else
                     {
-                        valOneTestResult.UpdateTestDesc(string.Format("VIF field {0} is {1}", USB_PD_Module_C2_Enums.VIF_SNKReqCapMisAssert, giveBack));
+                        valOneTestResult.UpdateTestDesc(string.Format("VIF field {0} is {1}", USB_PD_Module_C2_Enums.VIF_SNKReqCapMisAssert.DeclaredName(), giveBack.DeclaredName()));
                     }
                     if (OPER_CurrMsg != null)
                     {
@@ -259,13 +259,13 @@ Mismatch scenarios. */
                     else
                     {
                         retVal = false;
-                        valOneTestResult.UpdateTestDesc(string.Format("Check the {0} field in the {1} PD Message. Protocol index {2}", PDOEnum.OPER_CURR_B19_10, SelvaDex.MsgType.Request, requestMessage.ActualGlobalIndex));
+                        valOneTestResult.UpdateTestDesc(string.Format("Check the {0} field in the {1} PD Message. Protocol index {2}", PDOEnum.OPER_CURR_B19_10.DeclaredName(), SelvaDex.MsgType.Request.DeclaredName(), requestMessage.ActualGlobalIndex));
                     }
                 }
                 else
                 {
                     retVal = false;
-                    valOneTestResult.UpdateTestDesc(string.Format("GiveBack flag is {0} in {1} Data Object at protocol index {2}", GIVE_BACK_FLAG_B27?.ParamValue, requestMessage.msgType, requestMessage.ActualGlobalIndex));
+                    valOneTestResult.UpdateTestDesc(string.Format("GiveBack flag is {0} in {1} Data Object at protocol index {2}", GIVE_BACK_FLAG_B27?.ParamValue, requestMessage.msgType.DeclaredName(), requestMessage.ActualGlobalIndex));
                 }
 
             }

@@ -183,8 +183,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // it is not marked passed.
                                 if ((msgItem != null) && ((msgItem.msgType == MsgType.Soft_Reset) || (msgItem.msgType == MsgType.Not_Supported)) && !msgItem.IsTesterMsg)
                                 {
-                                    string message = $"{OriginType.UUT} responded with {msgItem.msgType} message " +
-                                        $"to {objmsg.msgType} at protocol index #{msgItem.ActualGlobalIndex}.";
+                                    string message = $"{OriginType.UUT.DeclaredName()} responded with {msgItem.msgType.DeclaredName()} message " +
+                                        $"to {objmsg.msgType.DeclaredName()} at protocol index #{msgItem.ActualGlobalIndex}.";
                                     testcaseResult1.UpdateTestResult(TestResult.ALGORITHMDEPENDENCYWITHPOSSIBLE_FALSENEGATIVE);
                                     testcaseResult1.UpdateTestDesc(message);
                                 }
@@ -196,14 +196,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 testcaseResult1.UpdateTestResult(TestResult.FAILED);
-                                testcaseResult1.UpdateTestDesc($"{OriginType.TESTER} failed to initiate the {MsgType.Alert} message.");
+                                testcaseResult1.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to initiate the {MsgType.Alert.DeclaredName()} message.");
                             }
                         }
                     }
                     else
                     {
                         testcaseResult1.UpdateTestResult(TestResult.FAILED);
-                        testcaseResult1.UpdateTestDesc($"{OriginType.TESTER} failed to initiate the {AMSName.AlertResponseSNK} AMS.");
+                        testcaseResult1.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to initiate the {AMSName.AlertResponseSNK.DeclaredName()} AMS.");
                     }
                 }
                 else
@@ -266,21 +266,21 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         // A missing Request is only a warning; the index given is
                                         // that of the Source_Capabilities.
                                         objOneTestResult.UpdateTestResult(TestResult.WARNING);
-                                        objOneTestResult.UpdateTestDesc($"{OriginType.UUT} didn't responded with {MsgType.Request} message at Protocol Index #{Msg.ActualGlobalIndex}.");
+                                        objOneTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} didn't responded with {MsgType.Request.DeclaredName()} message at Protocol Index #{Msg.ActualGlobalIndex}.");
                                     }
                                 }
                             }
                             else
                             {
                                 objOneTestResult.UpdateTestResult(TestResult.FAILED);
-                                objOneTestResult.UpdateTestDesc($"{OriginType.TESTER} failed to initiate the {MsgType.Source_Capabilities} message.");
+                                objOneTestResult.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to initiate the {MsgType.Source_Capabilities.DeclaredName()} message.");
                             }
                         }
                     }
                     else
                     {
                         objOneTestResult.UpdateTestResult(TestResult.FAILED);
-                        objOneTestResult.UpdateTestDesc($"{OriginType.TESTER} failed to initiate the {AMSName.Negotiation} AMS.");
+                        objOneTestResult.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to initiate the {AMSName.Negotiation.DeclaredName()} AMS.");
                     }
                 }
                 else

@@ -94,8 +94,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 for (int ii = 0; ii < modeDetailsDict.Count; ii++)
                 {
                     PDTestResult testResult = new PDTestResult("", "");
-                    PDTestResult HardResetCheck_As1 = new PDTestResult(testCaseName: $"{MsgType.Hard_Reset} check", testCaseId: "TEST.PD.PROT.SNK.3#1");
-                    PDTestResult ReqmsgCheck_As2 = new PDTestResult(testCaseName: $"{MsgType.Request} message check", testCaseId: "TEST.PD.PROT.SNK.3#2");
+                    PDTestResult HardResetCheck_As1 = new PDTestResult(testCaseName: $"{MsgType.Hard_Reset.DeclaredName()} check", testCaseId: "TEST.PD.PROT.SNK.3#1");
+                    PDTestResult ReqmsgCheck_As2 = new PDTestResult(testCaseName: $"{MsgType.Request.DeclaredName()} message check", testCaseId: "TEST.PD.PROT.SNK.3#2");
                     // Low priority is set only on the per-mode parent result; the two assertions
                     // keep their own priority.
                     testResult.SetTestResultUpdatePriority(TestValidationPriority.LOW_PRIORITY);
@@ -106,7 +106,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(ii, out spAMSIndex, out spMsgIndex, msgList);
                     CurrentIterationDetails currentIterationDetail = new CurrentIterationDetails(msgList, spAMSIndex, spMsgIndex, stAMSList, stAMSIndex, stMsgIndex);
 
-                    testResult.TestName = modeDetailsDict[ii].TestCondition.ToString();
+                    testResult.TestName = modeDetailsDict[ii].TestCondition.DeclaredName();
 
                     int iCheckId = 1, iSTAMSIndex = 0, iStMsgIndex = 0;
                     bool IsHardReset = false;
@@ -172,7 +172,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // 1.45 s, a 0.25 s wait, which passes.
                         if ((WaitCapTime > 0) && (WaitCapTime <= 0.31))
                         {
-                            hardRstCheck_As1.UpdateTestDesc($"{OriginType.TESTER} transmits {MsgType.Source_Capabilities} within tTypeCSinkWaitCap min ({0.31}) S");
+                            hardRstCheck_As1.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} transmits {MsgType.Source_Capabilities.DeclaredName()} within tTypeCSinkWaitCap min ({0.31}) S");
                             ValidateSourceCapMessage(msgSrcCap, hardRstCheck_As1);
                             // The Rp check runs only for Rev3 and may set a result that the
                             // response check below then overwrites.
@@ -189,12 +189,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if ((reqGoodCRCmsg.msgType == MsgType.Request))
                                 {
                                     hardRstCheck_As1.UpdateTestResult(TestResult.PASSED);
-                                    hardRstCheck_As1.UpdateTestDesc($"{OriginType.UUT} sent {reqGoodCRCmsg.msgType} message at protocol index {reqGoodCRCmsg.ActualGlobalIndex}");
+                                    hardRstCheck_As1.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent {reqGoodCRCmsg.msgType.DeclaredName()} message at protocol index {reqGoodCRCmsg.ActualGlobalIndex}");
                                 }
                                 else
                                 {
                                     hardRstCheck_As1.UpdateTestResult(TestResult.WARNING);
-                                    hardRstCheck_As1.UpdateTestDesc($"{OriginType.UUT} failed to send {MsgType.Request} message");
+                                    hardRstCheck_As1.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to send {MsgType.Request.DeclaredName()} message");
                                 }
                             }
                             else
@@ -205,9 +205,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             hardRstCheck_As1.UpdateTestResult(TestResult.FAILED);
-                            hardRstCheck_As1.UpdateTestDesc($"{OriginType.TESTER} intiates {MsgType.Hard_Reset} at {Msg_Hardreset.dStartTime.ToString("#0.#####")}s and " +
-                                $"{MsgType.Source_Capabilities} at {msgSrcCap.dStopTime.ToString("#0.#####")}s.Vbus reached vsafe5v {WaitCapTime.ToString("#0.#####")}s.");
-                            hardRstCheck_As1.UpdateTestDesc($"{OriginType.TESTER} transmits {MsgType.Source_Capabilities} within tTypeCSinkWaitCap min {WaitCapTime.ToString("#0.#####")}s");
+                            hardRstCheck_As1.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} intiates {MsgType.Hard_Reset.DeclaredName()} at {Msg_Hardreset.dStartTime.ToString("#0.#####")}s and " +
+                                $"{MsgType.Source_Capabilities.DeclaredName()} at {msgSrcCap.dStopTime.ToString("#0.#####")}s.Vbus reached vsafe5v {WaitCapTime.ToString("#0.#####")}s.");
+                            hardRstCheck_As1.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} transmits {MsgType.Source_Capabilities.DeclaredName()} within tTypeCSinkWaitCap min {WaitCapTime.ToString("#0.#####")}s");
                         }
                     }
                 }
@@ -263,12 +263,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if ((responseMsg != null) && (responseMsg.msgType == MsgType.Request))
                                 {
                                     st2Waitcaptimer.UpdateTestResult(TestResult.PASSED);
-                                    st2Waitcaptimer.UpdateTestDesc($"{st2Waitcaptimer.TestResult} : {OriginType.UUT} sent {responseMsg.msgType} message at protocol index {responseMsg.ActualGlobalIndex}");
+                                    st2Waitcaptimer.UpdateTestDesc($"{st2Waitcaptimer.TestResult.DeclaredName()} : {OriginType.UUT.DeclaredName()} sent {responseMsg.msgType.DeclaredName()} message at protocol index {responseMsg.ActualGlobalIndex}");
                                 }
                                 else
                                 {
                                     st2Waitcaptimer.UpdateTestResult(TestResult.WARNING);
-                                    st2Waitcaptimer.UpdateTestDesc($"{st2Waitcaptimer.TestResult} : {OriginType.UUT} failed to send {MsgType.Request} message");
+                                    st2Waitcaptimer.UpdateTestDesc($"{st2Waitcaptimer.TestResult.DeclaredName()} : {OriginType.UUT.DeclaredName()} failed to send {MsgType.Request.DeclaredName()} message");
                                 }
                                 break;
                             }
@@ -276,14 +276,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             st2Waitcaptimer.UpdateTestResult(TestResult.FAILED);
-                            st2Waitcaptimer.UpdateTestDesc($"{st2Waitcaptimer.TestResult} : {OriginType.TESTER} initiated {MsgType.Source_Capabilities} in {oTime} S");
+                            st2Waitcaptimer.UpdateTestDesc($"{st2Waitcaptimer.TestResult.DeclaredName()} : {OriginType.TESTER.DeclaredName()} initiated {MsgType.Source_Capabilities.DeclaredName()} in {oTime} S");
                             break;
                         }
                     }
                     else
                     {
                         st2Waitcaptimer.UpdateTestResult(TestResult.FAILED);
-                        st2Waitcaptimer.UpdateTestDesc($"{st2Waitcaptimer.TestResult} : {OriginType.TESTER} failed to initiate {MsgType.Source_Capabilities}");
+                        st2Waitcaptimer.UpdateTestDesc($"{st2Waitcaptimer.TestResult.DeclaredName()} : {OriginType.TESTER.DeclaredName()} failed to initiate {MsgType.Source_Capabilities.DeclaredName()}");
                         break;
                     }
                     // Example: retries ending 0.15 s, 0.30 s and 0.45 s after the first one keep
@@ -296,7 +296,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (!IsResponseFound && st2Waitcaptimer.TestResult != TestResult.FAILED)
                 {
                     st2Waitcaptimer.UpdateTestResult(TestResult.WARNING);
-                    st2Waitcaptimer.UpdateTestDesc($"{st2Waitcaptimer.TestResult} : {OriginType.UUT} failed to respond {MsgType.GoodCRC} for {msgSrcCap.msgType} message at protocol index {msgSrcCap.ActualGlobalIndex}");
+                    st2Waitcaptimer.UpdateTestDesc($"{st2Waitcaptimer.TestResult.DeclaredName()} : {OriginType.UUT.DeclaredName()} failed to respond {MsgType.GoodCRC.DeclaredName()} for {msgSrcCap.msgType.DeclaredName()} message at protocol index {msgSrcCap.ActualGlobalIndex}");
                 }
             }
             catch (Exception ex)
@@ -352,18 +352,18 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (Extended_msg.msgTypeSec == MsgTypeSec.Status || Extended_msg.msgTypeSec == MsgTypeSec.Alert)
                     {
                         testCaseResult.UpdateTestResult(TestResult.PASSED);
-                        testCaseResult.UpdateTestDesc($"{OriginType.TESTER} Rp set to SinkTxNG(1.5A)");
+                        testCaseResult.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} Rp set to SinkTxNG(1.5A)");
                     }
                     else
                     {
                         testCaseResult.UpdateTestResult(TestResult.FAILED);
-                        testCaseResult.UpdateTestDesc($"{OriginType.TESTER} is not maintained the Rp to SinkTxNG(1.5A)");
+                        testCaseResult.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} is not maintained the Rp to SinkTxNG(1.5A)");
                     }
                 }
                 else
                 {
                     testCaseResult.UpdateTestResult(TestResult.FAILED);
-                    testCaseResult.UpdateTestDesc($"{OriginType.TESTER} {MsgType.GetSinkCap} packet is missing");
+                    testCaseResult.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} {MsgType.GetSinkCap.DeclaredName()} packet is missing");
                 }
             }
             catch (Exception ex)
@@ -424,13 +424,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (elePDO.DecValue != paramValue)
                     {
                         asser1TestResult.UpdateTestResult(TestResult.FAILED);
-                        asser1TestResult.UpdateTestDesc($"{asser1TestResult.TestResult} : The {OriginType.TESTER} initiated {MsgType.Source_Capabilities} message {elePDO.PdoType} value is {elePDO.DecValue}");
+                        asser1TestResult.UpdateTestDesc($"{asser1TestResult.TestResult.DeclaredName()} : The {OriginType.TESTER.DeclaredName()} initiated {MsgType.Source_Capabilities.DeclaredName()} message {elePDO.PdoType.DeclaredName()} value is {elePDO.DecValue}");
                     }
                 }
                 else
                 {
                     asser1TestResult.UpdateTestResult(TestResult.FAILED);
-                    asser1TestResult.UpdateTestDesc($"{asser1TestResult.TestResult} : Check the {OriginType.TESTER} initiated {MsgType.Source_Capabilities} message PDO elements");
+                    asser1TestResult.UpdateTestDesc($"{asser1TestResult.TestResult.DeclaredName()} : Check the {OriginType.TESTER.DeclaredName()} initiated {MsgType.Source_Capabilities.DeclaredName()} message PDO elements");
                 }
             }
             catch (Exception ex)

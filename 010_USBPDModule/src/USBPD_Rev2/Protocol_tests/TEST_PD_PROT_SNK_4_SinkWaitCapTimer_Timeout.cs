@@ -305,7 +305,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                            valOneTestResult.UpdateTestResult(TestResult.Passed);
                            valOneTestResult.UpdateTestDesc(string.Format("{0} sent HardReset within {1}s",
-                              OriginType.SNK, deltatime));
+                              OriginType.SNK.DeclaredName(), deltatime));
                         }
                         else
                         {
@@ -320,19 +320,19 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                      else
                      {
                         valOneTestResult.UpdateTestDesc(string.Format("Unexpected {0} message found after {1} at protocol index#{2}"
-                           , objMsg.msgType, Hr_Msg.msgType, objMsg.ActualGlobalIndex));
+                           , objMsg.msgType.DeclaredName(), Hr_Msg.msgType.DeclaredName(), objMsg.ActualGlobalIndex));
                         valOneTestResult.UpdateTestResult(TestResult.Failed);
                      }
                   }
                   else
                   {
-                     valOneTestResult.UpdateTestDesc(String.Format("{0} failed to send HardReset message", OriginType.SNK));
+                     valOneTestResult.UpdateTestDesc(String.Format("{0} failed to send HardReset message", OriginType.SNK.DeclaredName()));
                      valOneTestResult.UpdateTestResult(TestResult.Failed);
                   }
                }
                else
                {
-                  valOneTestResult.UpdateTestDesc(String.Format("{0} failed to send HardReset message", OriginType.Cable));
+                  valOneTestResult.UpdateTestDesc(String.Format("{0} failed to send HardReset message", OriginType.Cable.DeclaredName()));
                   valOneTestResult.UpdateTestResult(TestResult.Incomplete);
                }
             }

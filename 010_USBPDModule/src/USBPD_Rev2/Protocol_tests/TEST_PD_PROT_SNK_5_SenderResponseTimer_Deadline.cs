@@ -2,6 +2,7 @@ using SelvaDex;
 using System;
 using System.Collections.Generic;
 using TestCaseHelper;
+using AppFrameWork;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
@@ -265,7 +266,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // goes on, so a later result update can replace it.
                         if (iGoodCRCPos < 0)
                         {
-                            result.UpdateTestDesc(string.Format("{0} failed to send an {1} msg for {2} msg at protocol index{3}", OriginType.DUT, MsgType.GoodCRC, objPDMsg.msgType, objPDMsg.ActualGlobalIndex), -1);
+                            result.UpdateTestDesc(string.Format("{0} failed to send an {1} msg for {2} msg at protocol index{3}", OriginType.DUT.DeclaredName(), MsgType.GoodCRC.DeclaredName(), objPDMsg.msgType.DeclaredName(), objPDMsg.ActualGlobalIndex), -1);
                             result.UpdateTestResult(AppFrameWork.TestResult.NotRun);
                         }
 
@@ -297,11 +298,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if (actualResponseTimer <= maxResponseTimeFromSourceCap)
                                 {
                                     result.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                                    result.UpdateTestDesc(string.Format("{0} send an Accept message at tCtsSrcAccept {1} ms and Max time {2} ms at protocol index #{3}", OriginType.Tester, Math.Round(actualResponseTimer, 5), maxResponseTimeFromSourceCap.ToString("0.###"), objPDMsg.ActualGlobalIndex), -1);
+                                    result.UpdateTestDesc(string.Format("{0} send an Accept message at tCtsSrcAccept {1} ms and Max time {2} ms at protocol index #{3}", OriginType.Tester.DeclaredName(), Math.Round(actualResponseTimer, 5), maxResponseTimeFromSourceCap.ToString("0.###"), objPDMsg.ActualGlobalIndex), -1);
                                 }
                                 else
                                 {
-                                    result.UpdateTestDesc(string.Format("{0} failed to send an Accept message at tCtsSrcAccept {1} ms Max time {2} ms at protocol index #{3}", OriginType.Tester, Math.Round(actualResponseTimer, 5), maxResponseTimeFromSourceCap.ToString("0.###"), objPDMsg.ActualGlobalIndex), -1);
+                                    result.UpdateTestDesc(string.Format("{0} failed to send an Accept message at tCtsSrcAccept {1} ms Max time {2} ms at protocol index #{3}", OriginType.Tester.DeclaredName(), Math.Round(actualResponseTimer, 5), maxResponseTimeFromSourceCap.ToString("0.###"), objPDMsg.ActualGlobalIndex), -1);
                                     result.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                 }
 
@@ -335,7 +336,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 else
                 {
-                    result.UpdateTestDesc(string.Format("{0} does not initiated an Accept message at protocol index #{1}", OriginType.Tester, curMsg.ActualGlobalIndex), -1);
+                    result.UpdateTestDesc(string.Format("{0} does not initiated an Accept message at protocol index #{1}", OriginType.Tester.DeclaredName(), curMsg.ActualGlobalIndex), -1);
                     result.UpdateTestResult(AppFrameWork.TestResult.NotRun);
                 }
             }
@@ -388,7 +389,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 double timeDifference = (msgSnkResp.dStopTime - msgGoodCrc.dStopTime) * PDSpecLimits.Thousand;
 
                                 result.UpdateTestDesc(string.Format("Detected {0} message within tCtsSenderResponse max {1} ms at protocol index #{2}. Obtained time difference is {3} ms",
-                                                                    msgSnkResp.msgType, PDSpecLimits.tCTSSenderResponse_Max_Sec * PDSpecLimits.Thousand,
+                                                                    msgSnkResp.msgType.DeclaredName(), PDSpecLimits.tCTSSenderResponse_Max_Sec * PDSpecLimits.Thousand,
                                                                     msgSnkResp.ActualGlobalIndex, Math.Round(timeDifference, 5)), -1);
                                 // A difference below the tCTSSenderResponse max gives NotRun. A
                                 // difference equal to or above it gives Pass.
@@ -404,18 +405,18 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 result.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                result.UpdateTestDesc(string.Format("{0} didn't sent the {1} message at protocol index#{2}", OriginType.Tester, MsgType.GoodCRC, objPDMsg.ActualGlobalIndex), -1);
+                                result.UpdateTestDesc(string.Format("{0} didn't sent the {1} message at protocol index#{2}", OriginType.Tester.DeclaredName(), MsgType.GoodCRC.DeclaredName(), objPDMsg.ActualGlobalIndex), -1);
                             }
                         }
                         else
                         {
-                            result.UpdateTestDesc(string.Format("{0} does not responded with {1} Message at protocol index#{2}", OriginType.DUT, MsgType.Attention, objPDMsg.ActualGlobalIndex), -1);
+                            result.UpdateTestDesc(string.Format("{0} does not responded with {1} Message at protocol index#{2}", OriginType.DUT.DeclaredName(), MsgType.Attention.DeclaredName(), objPDMsg.ActualGlobalIndex), -1);
                             result.UpdateTestResult(AppFrameWork.TestResult.Pass);
                         }
                     }
                     else
                     {
-                        result.UpdateTestDesc(string.Format("{0} does not responded with {1} Message at protocol index #{2}", OriginType.DUT, MsgType.Attention, objPDMsg.ActualGlobalIndex), -1);
+                        result.UpdateTestDesc(string.Format("{0} does not responded with {1} Message at protocol index #{2}", OriginType.DUT.DeclaredName(), MsgType.Attention.DeclaredName(), objPDMsg.ActualGlobalIndex), -1);
                         result.UpdateTestResult(AppFrameWork.TestResult.Pass);
                     }
                 }
@@ -423,7 +424,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     result.UpdateTestResult(AppFrameWork.TestResult.NotRun);
-                    result.UpdateTestDesc(string.Format("{0} didn't sent the {1} message to calculate the tCtsSenderResponse timer.", OriginType.DUT, MsgType.Request), -1);
+                    result.UpdateTestDesc(string.Format("{0} didn't sent the {1} message to calculate the tCtsSenderResponse timer.", OriginType.DUT.DeclaredName(), MsgType.Request.DeclaredName()), -1);
 
                 }
             }

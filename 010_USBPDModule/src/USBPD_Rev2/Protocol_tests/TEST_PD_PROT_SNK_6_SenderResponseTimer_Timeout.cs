@@ -314,7 +314,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         result.UpdateTestResult(TestResult.FAIL);
-                        result.UpdateTestDesc($"{MsgType.GoodCRC} response not found after {_GoodcrcMessage.msgType} at protocol index {_GoodcrcMessage.ActualGlobalIndex}");
+                        result.UpdateTestDesc($"{MsgType.GoodCRC.DeclaredName()} response not found after {_GoodcrcMessage.msgType.DeclaredName()} at protocol index {_GoodcrcMessage.ActualGlobalIndex}");
                     }
                 }
             }

@@ -244,7 +244,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // overall result for it.
                 if (amatchAMS != null)
                 {
-                    PDTestResult ProtocolError_MsgRes = new PDTestResult(string.Format("{0} message check", MsgType.Power_Request), "TEST.PD.PROT.SNK.7#1");
+                    PDTestResult ProtocolError_MsgRes = new PDTestResult(string.Format("{0} message check", MsgType.Power_Request.DeclaredName()), "TEST.PD.PROT.SNK.7#1");
 
                     PDTestResult ProtocolError_DelayRes = new PDTestResult("PSTransitionTimer timeout delay check", "TEST.PD.PROT.SNK.7#2");
 
@@ -354,12 +354,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if (SrcRespAccept.msgType == MsgType.Power_Request)
                                 {
                                     res1.UpdateTestResult(TestResult.Pass);
-                                    res1.UpdateTestDesc(String.Format("{0} sent {1} at protocol index {2}", OriginType.eDUT, SrcRespAccept.msgType, SrcRespAccept.ActualGlobalIndex));
+                                    res1.UpdateTestDesc(String.Format("{0} sent {1} at protocol index {2}", OriginType.eDUT.DeclaredName(), SrcRespAccept.msgType.DeclaredName(), SrcRespAccept.ActualGlobalIndex));
                                 }
                                 else
                                 {
                                     res1.UpdateTestResult(TestResult.Fail);
-                                    res1.UpdateTestDesc(String.Format("{0} sent {1} instead of {2} message", OriginType.eDUT, SrcRespAccept.msgType, MsgType.Power_Request));
+                                    res1.UpdateTestDesc(String.Format("{0} sent {1} instead of {2} message", OriginType.eDUT.DeclaredName(), SrcRespAccept.msgType.DeclaredName(), MsgType.Power_Request.DeclaredName()));
                                 }
                         
                                 if (objPDRequest != null)
@@ -383,11 +383,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         {
                                             res2.UpdateTestResult(TestResult.Fail);
                                             res2.UpdateTestDesc(String.Format("{0} is not detected between tPSTransition min and max[450ms ~ 550ms] at protocol index {1}",
-                                           MsgType.Hard_Reset, objPDRequest.MsgInd));
+                                           MsgType.Hard_Reset.DeclaredName(), objPDRequest.MsgInd));
                                         }
                                         else
                                         {
-                                            res2.UpdateTestDesc(String.Format("{0} is detected within {1}s at protocol index {2}", MsgType.Hard_Reset,
+                                            res2.UpdateTestDesc(String.Format("{0} is detected within {1}s at protocol index {2}", MsgType.Hard_Reset.DeclaredName(),
                                                                                Math.Round((objPDRequest.dStartTime - AfterHardResetMsg.dStopTime), 4).ToString(),
                                                                                objPDRequest.MsgInd));
                                             res2.UpdateTestResult(TestResult.Pass);
@@ -403,7 +403,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                     res2.UpdateTestResult(TestResult.Fail);
-                                    string strMsgComplete = string.Format("{0} failed to send {1} after {2} at protocol index {3}",OriginType.eDUT,MsgType.Hard_Reset,HM_ErrorRec.msgType,
+                                    string strMsgComplete = string.Format("{0} failed to send {1} after {2} at protocol index {3}",OriginType.eDUT.DeclaredName(),MsgType.Hard_Reset.DeclaredName(),HM_ErrorRec.msgType.DeclaredName(),
                                                                             HM_ErrorRec.ActualGlobalIndex);
                                     res2.UpdateTestDesc(strMsgComplete);
                                 }
@@ -411,7 +411,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 res1.UpdateTestResult(TestResult.Incomplete);
-                                res1.UpdateTestDesc(String.Format("{0} respond not found for {1} at protocol index {2}",MsgType.GoodCRC, HM_ErrorRec.msgType, HM_ErrorRec.ActualGlobalIndex));
+                                res1.UpdateTestDesc(String.Format("{0} respond not found for {1} at protocol index {2}",MsgType.GoodCRC.DeclaredName(), HM_ErrorRec.msgType.DeclaredName(), HM_ErrorRec.ActualGlobalIndex));
                             }
                         }
                         else
@@ -419,7 +419,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             res1.UpdateTestResult(TestResult.Incomplete);
                             // Reached when no tester Accept follows the DUT's request; the index
                             // shown is that of the request.
-                            res1.UpdateTestDesc(String.Format("{0} failed to send {1} message after DUT's request at protocol index {2}", OriginType.eTester, MsgType.Power_Accept, SrcRespAccept.ActualGlobalIndex));
+                            res1.UpdateTestDesc(String.Format("{0} failed to send {1} message after DUT's request at protocol index {2}", OriginType.eTester.DeclaredName(), MsgType.Power_Accept.DeclaredName(), SrcRespAccept.ActualGlobalIndex));
                         }
 
                     }
@@ -428,8 +428,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         res1.UpdateTestResult(TestResult.Fail);
                         // The DUT sent nothing after Source_Capabilities, so the request check
                         // fails outright.
-                        res1.UpdateTestDesc(String.Format("{0} failed to initiate {1} message after {2} at protocol index {3}", OriginType.eDUT,
-                            MsgType.Power_Request, Power_Mgs.msgType, Power_Mgs.ActualGlobalIndex));
+                        res1.UpdateTestDesc(String.Format("{0} failed to initiate {1} message after {2} at protocol index {3}", OriginType.eDUT.DeclaredName(),
+                            MsgType.Power_Request.DeclaredName(), Power_Mgs.msgType.DeclaredName(), Power_Mgs.ActualGlobalIndex));
                     }
                 }
 

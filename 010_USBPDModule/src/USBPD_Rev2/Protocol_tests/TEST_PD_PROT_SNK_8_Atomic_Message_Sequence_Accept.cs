@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
+using AppFrameWork;
 
 namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
@@ -192,11 +193,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             try
             {
                 // Steps 1 and 3 use the same name and differ only in their check ID.
-                var valOneTesResult = new PDTestResult($"{OriginType.Firmware} Request message check", "TEST.PD.PROT.SNK.8#1");
+                var valOneTesResult = new PDTestResult($"{OriginType.Firmware.DeclaredName()} Request message check", "TEST.PD.PROT.SNK.8#1");
 
                 var ValTwoTestResult = new PDTestResult($"SoftReset response check", "TEST.PD.PROT.SNK.8#2");
 
-                var ValThreeTestResult = new PDTestResult($"{OriginType.Firmware} Request message check", "TEST.PD.PROT.SNK.8#3");
+                var ValThreeTestResult = new PDTestResult($"{OriginType.Firmware.DeclaredName()} Request message check", "TEST.PD.PROT.SNK.8#3");
 
 
                 int coStSp = -1, coAMSInd = -1;
@@ -248,7 +249,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // A missing hard reset is counted against the tester, so it gives a
                         // warning, not a fail.
                         revTestResult.UpdateTestResult(AppFrameWork.TestResult.Warning);
-                        revTestResult.UpdateTestDesc($"{OriginType.Tester} failed to send {MsgType.HardReset} message", -1, false);
+                        revTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send {MsgType.HardReset.DeclaredName()} message", -1, false);
                     }
                 }
                 else
@@ -293,7 +294,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // message in that place is a fail.
                         if (pdDutMsg1.msgType == MsgType.Request && !pdDutMsg1.IsTesterMsg)
                         {
-                            valOneTestResult.UpdateTestDesc($"{OriginType.Firmware} respond {pdDutMsg1.msgType} to {pdTesterMsg1.msgType} message", -1, false);
+                            valOneTestResult.UpdateTestDesc($"{OriginType.Firmware.DeclaredName()} respond {pdDutMsg1.msgType.DeclaredName()} to {pdTesterMsg1.msgType.DeclaredName()} message", -1, false);
                             valOneTestResult.UpdateTestResult(AppFrameWork.TestResult.Passed);
 
 
@@ -348,7 +349,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 if (responseTime > 0 && responseTime <= 0.015)
                                                 {
                                                     valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Passed);
-                                                    valTwoTestResult.UpdateTestDesc($"{OriginType.Firmware} respond {MsgType.SoftReset} message within {Math.Round(responseTime, 4)} S", -1, false);
+                                                    valTwoTestResult.UpdateTestDesc($"{OriginType.Firmware.DeclaredName()} respond {MsgType.SoftReset.DeclaredName()} message within {Math.Round(responseTime, 4)} S", -1, false);
 
                                                     var valMsgSeq4 = new ValidateMsgSeq(MsgType.SoftReset, false, 0, SOP_TYPE.SOP, pdTesterMsg2.ActualGlobalIndex, MsgTypeSec.PD2);
                                                     var pdTesterMsg3 = m_ObjPD2Helper.GetPDMsgResponseFromList(msgList, pdDutMsg2.ActualGlobalIndex + 1, valMsgSeq4, out retMsgLstInd);
@@ -371,18 +372,18 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                                     if (pdDutMsg3.msgType == MsgType.Request && !pdDutMsg3.IsTesterMsg)
                                                                     {
                                                                         valThreeTestResult.UpdateTestResult(AppFrameWork.TestResult.Passed);
-                                                                        valThreeTestResult.UpdateTestDesc($"{OriginType.Firmware} respond {pdDutMsg3.msgType} to {pdTesterMsg4.msgType} message", -1, false);
+                                                                        valThreeTestResult.UpdateTestDesc($"{OriginType.Firmware.DeclaredName()} respond {pdDutMsg3.msgType.DeclaredName()} to {pdTesterMsg4.msgType.DeclaredName()} message", -1, false);
                                                                     }
                                                                     else
                                                                     {
                                                                         valThreeTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                                                        valThreeTestResult.UpdateTestDesc($"{OriginType.Firmware} respond {pdDutMsg3.msgType} to {pdTesterMsg4.msgType} message", -1, false);
+                                                                        valThreeTestResult.UpdateTestDesc($"{OriginType.Firmware.DeclaredName()} respond {pdDutMsg3.msgType.DeclaredName()} to {pdTesterMsg4.msgType.DeclaredName()} message", -1, false);
                                                                     }
                                                                 }
                                                                 else
                                                                 {
                                                                     valThreeTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                                                    valThreeTestResult.UpdateTestDesc($"{OriginType.Firmware} failed to respond {pdTesterMsg4.msgType} message", -1, false);
+                                                                    valThreeTestResult.UpdateTestDesc($"{OriginType.Firmware.DeclaredName()} failed to respond {pdTesterMsg4.msgType.DeclaredName()} message", -1, false);
                                                                 }
                                                             }
                                                             else
@@ -390,7 +391,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                                 // A missing SrcCap after the Accept is the tester's
                                                                 // fault, so step 3 gets a warning.
                                                                 valThreeTestResult.UpdateTestResult(AppFrameWork.TestResult.Warning);
-                                                                valThreeTestResult.UpdateTestDesc($"{OriginType.Tester} failed to send SourceCap message", -1, false);
+                                                                valThreeTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send SourceCap message", -1, false);
                                                             }
                                                         }
                                                         else
@@ -399,37 +400,37 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                             // other than Accept, step 2 fails even though the
                                                             // device's timing was within the limit.
                                                             valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                                            valTwoTestResult.UpdateTestDesc($"{OriginType.Tester} respond {pdTesterMsg3.msgType} to {pdDutMsg2.msgType} message", -1, false);
+                                                            valTwoTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} respond {pdTesterMsg3.msgType.DeclaredName()} to {pdDutMsg2.msgType.DeclaredName()} message", -1, false);
                                                         }
                                                     }
                                                     else
                                                     {
                                                         valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Warning);
-                                                        valTwoTestResult.UpdateTestDesc($"{OriginType.Tester} failed to respond {pdDutMsg2.msgType} message", -1, false);
+                                                        valTwoTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to respond {pdDutMsg2.msgType.DeclaredName()} message", -1, false);
                                                     }
                                                 }
                                                 else
                                                 {
                                                     valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                                    valTwoTestResult.UpdateTestDesc($"{OriginType.Firmware} failed to send {MsgType.SoftReset} message within tProtErrSoftReset max", -1, false);
+                                                    valTwoTestResult.UpdateTestDesc($"{OriginType.Firmware.DeclaredName()} failed to send {MsgType.SoftReset.DeclaredName()} message within tProtErrSoftReset max", -1, false);
                                                 }
                                             }
                                             else
                                             {
                                                 valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                                valTwoTestResult.UpdateTestDesc($"{OriginType.Firmware} failed to send SoftReset message", -1, false);
+                                                valTwoTestResult.UpdateTestDesc($"{OriginType.Firmware.DeclaredName()} failed to send SoftReset message", -1, false);
                                             }
                                         }
                                         else
                                         {
                                             valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                            valTwoTestResult.UpdateTestDesc($"{OriginType.Firmware} failed to send {MsgType.GoodCRC} message", -1, false);
+                                            valTwoTestResult.UpdateTestDesc($"{OriginType.Firmware.DeclaredName()} failed to send {MsgType.GoodCRC.DeclaredName()} message", -1, false);
                                         }
                                     }
                                     else
                                     {
                                         valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                        valTwoTestResult.UpdateTestDesc($"{OriginType.Firmware} failed to send SoftReset message", -1, false);
+                                        valTwoTestResult.UpdateTestDesc($"{OriginType.Firmware.DeclaredName()} failed to send SoftReset message", -1, false);
                                     }
                                 }
                                 else
@@ -438,31 +439,31 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     // the scripted break did not happen, so this is a warning and
                                     // not a device fault.
                                     valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Warning);
-                                    valTwoTestResult.UpdateTestDesc($"{OriginType.Tester} failed to send GetSinkCap message", -1, false);
+                                    valTwoTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send GetSinkCap message", -1, false);
                                 }
                             }
                             else
                             {
                                 valTwoTestResult.UpdateTestResult(AppFrameWork.TestResult.Warning);
-                                valTwoTestResult.UpdateTestDesc($"{OriginType.Tester} failed to send GetSinkCap message", -1, false);
+                                valTwoTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send GetSinkCap message", -1, false);
                             }
                         }
                         else
                         {
                             valOneTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                            valOneTestResult.UpdateTestDesc($"{OriginType.Firmware}  respond {pdDutMsg1.msgType} to {pdTesterMsg1.msgType} message", -1, false);
+                            valOneTestResult.UpdateTestDesc($"{OriginType.Firmware.DeclaredName()}  respond {pdDutMsg1.msgType.DeclaredName()} to {pdTesterMsg1.msgType.DeclaredName()} message", -1, false);
                         }
                     }
                     else
                     {
                         valOneTestResult.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                        valOneTestResult.UpdateTestDesc($"{OriginType.Firmware} failed to respond {pdTesterMsg1.msgType}.Protocol index #{pdTesterMsg1.ActualGlobalIndex}", -1, false);
+                        valOneTestResult.UpdateTestDesc($"{OriginType.Firmware.DeclaredName()} failed to respond {pdTesterMsg1.msgType.DeclaredName()}.Protocol index #{pdTesterMsg1.ActualGlobalIndex}", -1, false);
                     }
                 }
                 else
                 {
                     valOneTestResult.UpdateTestResult(AppFrameWork.TestResult.Warning);
-                    valOneTestResult.UpdateTestDesc($"{OriginType.Tester} failed to Initiate SourceCap after HardReset", -1, false);
+                    valOneTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to Initiate SourceCap after HardReset", -1, false);
                 }
             }
             catch (Exception ex)

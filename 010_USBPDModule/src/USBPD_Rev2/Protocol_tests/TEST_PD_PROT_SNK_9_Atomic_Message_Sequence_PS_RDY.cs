@@ -456,7 +456,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // not count toward Check1.
                         if (msgVdm.msgType == MsgType.Request && msgVdm.IsTesterMsg == false)
                         {
-                            valOneTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} message", msgVdm.msgType, msgReq.msgType));
+                            valOneTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} message", msgVdm.msgType.DeclaredName(), msgReq.msgType.DeclaredName()));
                             valOneTestResult.UpdateTestResult(TestResult.Passed);
                             ValidateMsgSeq valgoodCRCPS_RDY = new ValidateMsgSeq(MsgType.Request, false, 0, SOP_TYPE.SOP, msgReq.ActualGlobalIndex);
                             var FindAMSgood_CRCPS_RDY = m_ObjPD2Helper.GetPDMsgResponseFromList(msgList, msgVdm.ActualGlobalIndex + 1, valgoodCRCPS_RDY, out ProtInd, true, true, false);
@@ -541,13 +541,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                                 // The "#0.######" format prints up to six decimals
                                                                 // without trailing zeros, so 0.0120 appears as
                                                                 // "0.012".
-                                                                valTwoTestResult.UpdateTestDesc(string.Format("UUT respond {0} message.The obtained interval {1}s", FindAMSgood_CRCPS_GetSinkCap.msgType, (obtainedinterval).ToString("#0.######")));
+                                                                valTwoTestResult.UpdateTestDesc(string.Format("UUT respond {0} message.The obtained interval {1}s", FindAMSgood_CRCPS_GetSinkCap.msgType.DeclaredName(), (obtainedinterval).ToString("#0.######")));
 
                                                             }
                                                             else
                                                             {
                                                                 valTwoTestResult.UpdateTestResult(TestResult.Failed);
-                                                                valTwoTestResult.UpdateTestDesc(string.Format("UUT respond {0} message.The obtained interval {1}s", FindAMSgood_CRCPS_GetSinkCap.msgType, (obtainedinterval).ToString("#0.######")));
+                                                                valTwoTestResult.UpdateTestDesc(string.Format("UUT respond {0} message.The obtained interval {1}s", FindAMSgood_CRCPS_GetSinkCap.msgType.DeclaredName(), (obtainedinterval).ToString("#0.######")));
                                                             }
                                                         }
                                                         else
@@ -565,13 +565,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 else
                                                 {
                                                     valTwoTestResult.UpdateTestResult(TestResult.Failed);
-                                                    valTwoTestResult.UpdateTestDesc(string.Format("UUT failed to send GoodCRC to {0} message", get_sincap.msgType));
+                                                    valTwoTestResult.UpdateTestDesc(string.Format("UUT failed to send GoodCRC to {0} message", get_sincap.msgType.DeclaredName()));
                                                 }
                                             }
                                             else
                                             {
                                                 valTwoTestResult.UpdateTestResult(TestResult.Failed);
-                                                valTwoTestResult.UpdateTestDesc(string.Format("UUT failed to send GoodCRC to {0} message", get_sincap.msgType));
+                                                valTwoTestResult.UpdateTestDesc(string.Format("UUT failed to send GoodCRC to {0} message", get_sincap.msgType.DeclaredName()));
                                             }
                                         }
                                         else
@@ -606,13 +606,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             valOneTestResult.UpdateTestResult(TestResult.Failed);
-                            valOneTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} message", msgVdm.msgType, msgReq.msgType));
+                            valOneTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} message", msgVdm.msgType.DeclaredName(), msgReq.msgType.DeclaredName()));
                         }
                     }
                     else
                     {
                         valOneTestResult.UpdateTestResult(TestResult.Failed);
-                        valOneTestResult.UpdateTestDesc(string.Format("DUT failed to respond {0}.Protocol index #{1}", msgReq.msgType, msgReq.ActualGlobalIndex));
+                        valOneTestResult.UpdateTestDesc(string.Format("DUT failed to respond {0}.Protocol index #{1}", msgReq.msgType.DeclaredName(), msgReq.ActualGlobalIndex));
                     }
                 }
                 else

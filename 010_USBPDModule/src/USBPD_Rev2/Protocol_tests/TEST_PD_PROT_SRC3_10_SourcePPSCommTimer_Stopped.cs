@@ -87,12 +87,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if ((m_ObjPD2Helper.srcPowProf_DUT.Count > 0))
                     {
                         ObjTestCaseDetails.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.NotApplicable);
-                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} does not support PPS APDO in Source Caps", OriginType.UUT));
+                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} does not support PPS APDO in Source Caps", OriginType.UUT.DeclaredName()));
                     }
                     else
                     {
                         ObjTestCaseDetails.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Abort);
-                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} failed to capture {1} Source Caps, re-run the test", OriginType.AppframeWork, OriginType.UUT));
+                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} failed to capture {1} Source Caps, re-run the test", OriginType.AppframeWork.DeclaredName(), OriginType.UUT.DeclaredName()));
                     }
                 }
                 else 
@@ -139,7 +139,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (ReceivedMessageType.msgType == MsgType.Accept)
                             {
                                 s3_ResponseCheck.UpdateTestResult(TestResult.Pass);
-                                s3_ResponseCheck.UpdateTestDesc(string.Format("DUT Responds with {0} at Protocol Index {1}", ReceivedMessageType.msgType, ReceivedMessageType.ActualGlobalIndex));
+                                s3_ResponseCheck.UpdateTestDesc(string.Format("DUT Responds with {0} at Protocol Index {1}", ReceivedMessageType.msgType.DeclaredName(), ReceivedMessageType.ActualGlobalIndex));
                                 s5_ResponseCheck.UpdateTestResult(TestResult.Pass);
                                 s5_ResponseCheck.UpdateTestDesc(s3_ResponseCheck.TestDesc);
                                
@@ -155,7 +155,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // A Reject is reported as a warning instead of a fail. Steps 4 to
                                 // 6 then pass without checking a PS_RDY or a hard reset.
                                 s3_ResponseCheck.UpdateTestResult(TestResult.Warning);
-                                s3_ResponseCheck.UpdateTestDesc(string.Format("DUT Responds with {0} at Protocol Index {1}", ReceivedMessageType.msgType, ReceivedMessageType.ActualGlobalIndex));
+                                s3_ResponseCheck.UpdateTestDesc(string.Format("DUT Responds with {0} at Protocol Index {1}", ReceivedMessageType.msgType.DeclaredName(), ReceivedMessageType.ActualGlobalIndex));
                                 s4_HardResetCheck.UpdateTestResult(TestResult.Pass);
                                 s5_ResponseCheck.UpdateTestResult(TestResult.Pass);
                                  s6_PS_RdyCheck.UpdateTestResult(TestResult.Pass);
@@ -167,7 +167,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 s3_ResponseCheck.UpdateTestResult(TestResult.Pass);
 
-                                s3_ResponseCheck.UpdateTestDesc(string.Format("DUT Responds with {0} at Protocol Index {1}", ReceivedMessageType.msgType, ReceivedMessageType.ActualGlobalIndex));
+                                s3_ResponseCheck.UpdateTestDesc(string.Format("DUT Responds with {0} at Protocol Index {1}", ReceivedMessageType.msgType.DeclaredName(), ReceivedMessageType.ActualGlobalIndex));
                                 bool bCtsWaitCount = false;
                                 AMSName WaitSequence = AMSName.SOP_RequestMessageAndGoodCRCResponse_Fixed;
                                     
@@ -184,7 +184,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
 
                                     s5_ResponseCheck.UpdateTestResult(TestResult.Pass);
-                                    s5_ResponseCheck.UpdateTestDesc(string.Format("DUT responds with {0} within {1} Retry Count", MsgforTimeValidation.msgType,
+                                    s5_ResponseCheck.UpdateTestDesc(string.Format("DUT responds with {0} within {1} Retry Count", MsgforTimeValidation.msgType.DeclaredName(),
                                              PDSpecLimits.nCtsWaitCount));
 
 
@@ -198,7 +198,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     else
                                 {
                                     s5_ResponseCheck.UpdateTestResult(TestResult.Fail);
-                                    s5_ResponseCheck.UpdateTestDesc(string.Format("DUT failed to responds with {0} within {1} Retries", MsgType.Accept, PDSpecLimits.nCtsWaitCount));
+                                    s5_ResponseCheck.UpdateTestDesc(string.Format("DUT failed to responds with {0} within {1} Retries", MsgType.Accept.DeclaredName(), PDSpecLimits.nCtsWaitCount));
                                 }
                             }
                             
@@ -297,7 +297,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 s3_ResponseCheck.UpdateTestResult(TestResult.Pass);
                                 // This path reports the list index of the reply, while the
                                 // non-firmware path reports ActualGlobalIndex.
-                                s3_ResponseCheck.UpdateTestDesc(string.Format("DUT Responds with {0} at Protocol Index {1}", ReceivedMessageType.msgType, ReceivedMessageGlobalIndex));
+                                s3_ResponseCheck.UpdateTestDesc(string.Format("DUT Responds with {0} at Protocol Index {1}", ReceivedMessageType.msgType.DeclaredName(), ReceivedMessageGlobalIndex));
                                 s5_ResponseCheck.UpdateTestResult(TestResult.Pass);
                                 s5_ResponseCheck.UpdateTestDesc(s3_ResponseCheck.TestDesc);
                                 m_ObjPD2Helper.PS_RdyValidation(reqAMS, objCurentIterationDetail.msgList, ReceivedMessageType, s6_PS_RdyCheck);
@@ -309,7 +309,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else if (ReceivedMessageType.msgType == MsgType.Reject)
                             {
                                 s3_ResponseCheck.UpdateTestResult(TestResult.Warning);
-                                s3_ResponseCheck.UpdateTestDesc(string.Format("DUT Responds with {0} at Protocol Index {1}", ReceivedMessageType.msgType, ReceivedMessageGlobalIndex));
+                                s3_ResponseCheck.UpdateTestDesc(string.Format("DUT Responds with {0} at Protocol Index {1}", ReceivedMessageType.msgType.DeclaredName(), ReceivedMessageGlobalIndex));
                                 s4_HardResetCheck.UpdateTestResult(TestResult.Pass);
                                 s5_ResponseCheck.UpdateTestResult(TestResult.Pass);
                                 s6_PS_RdyCheck.UpdateTestResult(TestResult.Pass);
@@ -321,7 +321,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 s3_ResponseCheck.UpdateTestResult(TestResult.Pass);
 
-                                s3_ResponseCheck.UpdateTestDesc(string.Format("DUT Responds with {0} at Protocol Index {1}", ReceivedMessageType.msgType, ReceivedMessageGlobalIndex));
+                                s3_ResponseCheck.UpdateTestDesc(string.Format("DUT Responds with {0} at Protocol Index {1}", ReceivedMessageType.msgType.DeclaredName(), ReceivedMessageGlobalIndex));
                                 bool bCtsWaitCount = false;
                                 AMSName WaitSequence = AMSName.SOP_RequestMessageAndGoodCRCResponse_Fixed;
                                 PDMessage MsgforTimeValidation = m_ObjPD2Helper.ValidateWaitMessage(objCurentIterationDetail.msgList,objCurentIterationDetail.iStAmsList,objCurentIterationDetail.iSPAmsList, WaitSequence, ref bCtsWaitCount, true, 1);
@@ -329,7 +329,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
 
                                     s5_ResponseCheck.UpdateTestResult(TestResult.Pass);
-                                    s5_ResponseCheck.UpdateTestDesc(string.Format("DUT responds with {0} within {1} Retry Count", MsgforTimeValidation.msgType,
+                                    s5_ResponseCheck.UpdateTestDesc(string.Format("DUT responds with {0} within {1} Retry Count", MsgforTimeValidation.msgType.DeclaredName(),
                                             PDSpecLimits.nCtsWaitCount));
 
 
@@ -341,7 +341,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                         s5_ResponseCheck.UpdateTestResult(TestResult.Fail);
-                                        s5_ResponseCheck.UpdateTestDesc(string.Format("DUT failed to responds with {0} within {1} Retries", MsgType.Accept, PDSpecLimits.nCtsWaitCount));
+                                        s5_ResponseCheck.UpdateTestDesc(string.Format("DUT failed to responds with {0} within {1} Retries", MsgType.Accept.DeclaredName(), PDSpecLimits.nCtsWaitCount));
                                     
                                 }
                             }
@@ -736,7 +736,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     s1_ObjTestCase.UpdateTestResult(TestResult.Abort);
                     s1_ObjTestCase.UpdateTestDesc(string.Format("Check the packets after the {0} assertion in the protocol trace",
-                        MsgTypeSec.Test_Procedure_Start));
+                        MsgTypeSec.Test_Procedure_Start.DeclaredName()));
                 }
                 else
                 {
@@ -761,14 +761,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         s1_ObjTestCase.UpdateTestResult(TestResult.Abort);
                         s1_ObjTestCase.UpdateTestDesc(string.Format("Check the packets after the {0} assertion in the protocol trace",
-                            MsgTypeSec.Test_Procedure_Start));
+                            MsgTypeSec.Test_Procedure_Start.DeclaredName()));
                     }
                 }
             }
             else
             {
                 s1_ObjTestCase.UpdateTestResult(TestResult.Abort);
-                s1_ObjTestCase.UpdateTestDesc(string.Format("Check the {0} assertion and confirm the failure", MsgTypeSec.Test_Procedure_Start));
+                s1_ObjTestCase.UpdateTestDesc(string.Format("Check the {0} assertion and confirm the failure", MsgTypeSec.Test_Procedure_Start.DeclaredName()));
             }
             return immediateAMSSeq;
         }

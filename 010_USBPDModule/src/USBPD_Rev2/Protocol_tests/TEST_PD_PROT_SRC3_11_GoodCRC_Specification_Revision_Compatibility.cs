@@ -310,7 +310,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (currentMessage.IsTesterMsg)
                                 whoTestr = "Tester";
                             st1gCRC.UpdateTestResult(TestResult.Warning);
-                            st1gCRC.UpdateTestDesc(string.Format("{0} sent {1} message", whoTestr, currentMessage.msgType));
+                            st1gCRC.UpdateTestDesc(string.Format("{0} sent {1} message", whoTestr, currentMessage.msgType.DeclaredName()));
                         }
                     }
                 }
@@ -407,11 +407,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     if (ams != null && ams.m_AMSName == NorveVo.AMS_validation.AMSName.EvaluateMessage)
                     {
-                        var st1Rx = new PDTestResult(string.Format("{0}.{1} Check", i + 1, MsgType.Source_capabilities), "TEST.PD.PROT.SRC3.11#1");
+                        var st1Rx = new PDTestResult(string.Format("{0}.{1} Check", i + 1, MsgType.Source_capabilities.DeclaredName()), "TEST.PD.PROT.SRC3.11#1");
                         // The iteration index is shown as a two-digit binary revision, so i = 2
                         // shows as 10b; this matches the 0, 1, 2 order of the revision settings
                         // only while the iterations keep that order.
-                        var st1gCRC = new PDTestResult(string.Format("{0}.{1} Specification Revision with {2}b", i + 1, MsgType.Goodcrc, (Convert.ToString(i, 2).PadLeft(2, '0'))), "TEST.PD.PROT.SRC3.11#2");
+                        var st1gCRC = new PDTestResult(string.Format("{0}.{1} Specification Revision with {2}b", i + 1, MsgType.Goodcrc.DeclaredName(), (Convert.ToString(i, 2).PadLeft(2, '0'))), "TEST.PD.PROT.SRC3.11#2");
                         Validate_SourceCaps(st1Rx, ams);
                         ValidateGoodCRC(ams, st1gCRC, msglist);
                         rev3Src.AddTest(st1Rx); rev3Src.AddTest(st1gCRC);
@@ -419,7 +419,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         rev3Src.UpdateTestResult(TestResult.Warning);
-                        rev3Src.UpdateTestDesc(string.Format("DUT failed to initiate {0} message", MsgType.Source_capabilities));
+                        rev3Src.UpdateTestDesc(string.Format("DUT failed to initiate {0} message", MsgType.Source_capabilities.DeclaredName()));
                     }
                 }
                 else

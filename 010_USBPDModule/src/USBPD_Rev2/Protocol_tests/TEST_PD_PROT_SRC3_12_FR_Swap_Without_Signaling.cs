@@ -209,12 +209,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (revFrPrevMsg.msgType == MsgType.Not_Supported)
                             {
                                 PDTestResult1.UpdateTestResult(TestResult.Pass);
-                                PDTestResult1.UpdateTestDesc(string.Format("DUT respond {0} to {1} message", revFrPrevMsg.msgType, frSwapTxReqMsg.msgType));
+                                PDTestResult1.UpdateTestDesc(string.Format("DUT respond {0} to {1} message", revFrPrevMsg.msgType.DeclaredName(), frSwapTxReqMsg.msgType.DeclaredName()));
                             }
                             else
                             {
                                 PDTestResult1.UpdateTestResult(TestResult.Fail);
-                                PDTestResult1.UpdateTestDesc("DUT failed to send Not_Supported message, " + USB_PD_Module_C2_Enums.FR_SWAP_REQD_TYPE_C_CURRENT_AS_INITIAL_SOURCE.ToString() + " field is missing in VIF");
+                                PDTestResult1.UpdateTestDesc("DUT failed to send Not_Supported message, " + USB_PD_Module_C2_Enums.FR_SWAP_REQD_TYPE_C_CURRENT_AS_INITIAL_SOURCE.DeclaredName() + " field is missing in VIF");
                             }
                         }
                         else
@@ -224,7 +224,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if (revFrPrevMsg.msgType == MsgType.Not_Supported)
                                 {
                                     PDTestResult1.UpdateTestResult(TestResult.Pass);
-                                    PDTestResult1.UpdateTestDesc(string.Format("DUT respond {0} to {1} message", revFrPrevMsg.msgType, frSwapTxReqMsg.msgType));
+                                    PDTestResult1.UpdateTestDesc(string.Format("DUT respond {0} to {1} message", revFrPrevMsg.msgType.DeclaredName(), frSwapTxReqMsg.msgType.DeclaredName()));
                                 }
                                 else
                                 {
@@ -288,7 +288,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         PDTestResult1.UpdateTestResult(TestResult.Fail);
-                        PDTestResult1.UpdateTestDesc(string.Format("DUT failed to respond {0} message", frSwapTxReqMsg.msgType));
+                        PDTestResult1.UpdateTestDesc(string.Format("DUT failed to respond {0} message", frSwapTxReqMsg.msgType.DeclaredName()));
                     }
                 }
                 else
@@ -382,13 +382,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     PDTestResult1.UpdateTestResult(TestResult.Pass);
                                     PDTestResult1.UpdateTestDesc(string.Format("DUT respond {0} to {1} message",
-                                        revFrPreviousMsg.msgType, txFrSwapMsg.msgType));
+                                        revFrPreviousMsg.msgType.DeclaredName(), txFrSwapMsg.msgType.DeclaredName()));
                                 }
                                 else
                                 {
                                     PDTestResult1.UpdateTestResult(TestResult.Fail);
                                     PDTestResult1.UpdateTestDesc("DUT failed to send Not_Supported message, " +
-                                        USB_PD_Module_C2_Enums.FR_SWAP_REQD_TYPE_C_CURRENT_AS_INITIAL_SOURCE.ToString()
+                                        USB_PD_Module_C2_Enums.FR_SWAP_REQD_TYPE_C_CURRENT_AS_INITIAL_SOURCE.DeclaredName()
                                         + " field is missing in VIF");
                                 }
                             }
@@ -400,7 +400,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     {
                                         PDTestResult1.UpdateTestResult(TestResult.Pass);
                                         PDTestResult1.UpdateTestDesc(string.Format("DUT respond {0} to {1} message",
-                                            revFrPreviousMsg.msgType, txFrSwapMsg.msgType));
+                                            revFrPreviousMsg.msgType.DeclaredName(), txFrSwapMsg.msgType.DeclaredName()));
                                     }
                                     else
                                     {
@@ -469,7 +469,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                             PDTestResult1.UpdateTestResult(TestResult.Fail);
                             PDTestResult1.UpdateTestDesc(string.Format("DUT failed to respond to {0} message at " +
-                                "protocol index {1}", txFrSwapMsg.msgType, txFrSwapMsg.ActualGlobalIndex));
+                                "protocol index {1}", txFrSwapMsg.msgType.DeclaredName(), txFrSwapMsg.ActualGlobalIndex));
                         }
                     }
                     else

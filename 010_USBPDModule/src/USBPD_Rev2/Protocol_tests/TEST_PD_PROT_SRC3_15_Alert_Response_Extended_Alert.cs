@@ -182,7 +182,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 objRspMsg.IsTesterMsg != true)
                             {
                                 objOneTestResult.UpdateTestResult(TestResult.Passed);
-                                objOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message at protocol Index #{2}.", OriginType.Port_Partner, objRspMsg.msgType, objRspMsg.ActualGlobalIndex), -1, false);
+                                objOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message at protocol Index #{2}.", OriginType.Port_Partner.DeclaredName(), objRspMsg.msgType.DeclaredName(), objRspMsg.ActualGlobalIndex), -1, false);
                                 // The accepted response is ignored afterwards, so it is not
                                 // reported twice by common validation.
                                 m_ObjPD2Helper.AddIgnoreList(objRspMsg, objCurrentIterationDetail);
@@ -198,7 +198,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             objOneTestResult.UpdateTestResult(TestResult.Failed);
-                            objOneTestResult.UpdateTestDesc(string.Format("{0} failed to initiate the {1} message.", OriginType.Tester, MsgType.ALERT), -1, false);
+                            objOneTestResult.UpdateTestDesc(string.Format("{0} failed to initiate the {1} message.", OriginType.Tester.DeclaredName(), MsgType.ALERT.DeclaredName()), -1, false);
                         }
 
                     }
@@ -209,7 +209,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     objOneTestResult.UpdateTestResult(TestResult.Failed);
-                    objOneTestResult.UpdateTestDesc(string.Format("{0} failed to initiate the {1} AMS.", OriginType.Tester, AMSName.Port_Partner_Port_Partner_Requests_Alert), -1, false);
+                    objOneTestResult.UpdateTestDesc(string.Format("{0} failed to initiate the {1} AMS.", OriginType.Tester.DeclaredName(), AMSName.Port_Partner_Port_Partner_Requests_Alert.DeclaredName()), -1, false);
                 }
                 srcTestResult.AddTest(objOneTestResult);
 
@@ -248,18 +248,18 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (objRspMsgAccept != null && ((objRspMsgAccept.msgType == MsgType.ACCEPT || objRspMsgAccept.msgType == MsgType.ACKNOWLEDGE) && objRspMsgAccept.IsTesterMsg != true))
                             {
                                 objOneTestResult.UpdateTestResult(TestResult.Informational);
-                                objOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message at Protocol Index {2}", OriginType.Port_Partner, objRspMsgAccept.msgType, objRspMsgAccept.ActualGlobalIndex), -1, false);
+                                objOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message at Protocol Index {2}", OriginType.Port_Partner.DeclaredName(), objRspMsgAccept.msgType.DeclaredName(), objRspMsgAccept.ActualGlobalIndex), -1, false);
                             }
                             else
                             {
                                 objOneTestResult.UpdateTestResult(TestResult.Warning);
-                                objOneTestResult.UpdateTestDesc(string.Format("{0} failed to sent the response {1} message at protocol index {2}", OriginType.Port_Partner, devicePartnerResponse.msgType, devicePartnerResponse.ActualGlobalIndex), -1, false);
+                                objOneTestResult.UpdateTestDesc(string.Format("{0} failed to sent the response {1} message at protocol index {2}", OriginType.Port_Partner.DeclaredName(), devicePartnerResponse.msgType.DeclaredName(), devicePartnerResponse.ActualGlobalIndex), -1, false);
                             }
                         }
                         else
                         {
                             objOneTestResult.UpdateTestResult(TestResult.Failed);
-                            objOneTestResult.UpdateTestDesc(string.Format("{0} didn't responded with {1} message", OriginType.Tester, MsgType.GETSNKCAP), -1, false);
+                            objOneTestResult.UpdateTestDesc(string.Format("{0} didn't responded with {1} message", OriginType.Tester.DeclaredName(), MsgType.GETSNKCAP.DeclaredName()), -1, false);
                         }
                     }
                 }

@@ -196,7 +196,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (indexGoodCrc == -1)
                         {
                             objOneTestResult2.UpdateTestResult(TestResult.Warning);
-                            objOneTestResult2.UpdateTestDesc($"DUT failed to Respond for {finalPDReq.msgType} at Protocol Index {indexFinalPDReq}", -1, false);
+                            objOneTestResult2.UpdateTestDesc($"DUT failed to Respond for {finalPDReq.msgType.DeclaredName()} at Protocol Index {indexFinalPDReq}", -1, false);
                         }
                         else
                         {
@@ -205,12 +205,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (dutResponse.msgType == MsgType.ACCEPT)
                             {
                                 objOneTestResult2.UpdateTestResult(TestResult.Informational);
-                                objOneTestResult2.UpdateTestDesc($"DUT Responded With {dutResponse.msgType} at Protocol Index {indexGoodCrc}", -1, false);
+                                objOneTestResult2.UpdateTestDesc($"DUT Responded With {dutResponse.msgType.DeclaredName()} at Protocol Index {indexGoodCrc}", -1, false);
                             }
                             else
                             {
                                 objOneTestResult2.UpdateTestResult(TestResult.Warning);
-                                objOneTestResult2.UpdateTestDesc($"DUT Responded With {dutResponse.msgType} at Protocol Index {indexGoodCrc}", -1, false);
+                                objOneTestResult2.UpdateTestDesc($"DUT Responded With {dutResponse.msgType.DeclaredName()} at Protocol Index {indexGoodCrc}", -1, false);
                             }
                         }
                     }
@@ -291,14 +291,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                         if (timeDiff > PDSpecLimits.tPPSRequest)
                         {
-                            valOneTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0} message within tPPSRequest.Obtained interval {1}ms", MsgType.GETSNKCAP, Math.Round(timeDiff, 4)), -1, false);
+                            valOneTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0} message within tPPSRequest.Obtained interval {1}ms", MsgType.GETSNKCAP.DeclaredName(), Math.Round(timeDiff, 4)), -1, false);
                             valOneTestResult.UpdateTestResult(TestResult.Failed);
                         }
                         else
                         {
                             bRetVal = true;
                             valOneTestResult.UpdateTestResult(TestResult.Informational);
-                            valOneTestResult.UpdateTestDesc(string.Format("Tester initiated {0} message within tPPSRequest.Obtained interval {1}ms", MsgType.GETSNKCAP, Math.Round(timeDiff, 4)), -1, false);
+                            valOneTestResult.UpdateTestDesc(string.Format("Tester initiated {0} message within tPPSRequest.Obtained interval {1}ms", MsgType.GETSNKCAP.DeclaredName(), Math.Round(timeDiff, 4)), -1, false);
                         }
                     }
                     else
@@ -315,7 +315,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     valOneTestResult.UpdateTestResult(TestResult.Warning);
-                    valOneTestResult.UpdateTestDesc(string.Format("Check the {0} AMS and confirm the failure", AMSName.Unknown), -1, false);
+                    valOneTestResult.UpdateTestDesc(string.Format("Check the {0} AMS and confirm the failure", AMSName.Unknown.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)

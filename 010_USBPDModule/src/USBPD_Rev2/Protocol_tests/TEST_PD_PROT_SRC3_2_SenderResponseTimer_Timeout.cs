@@ -165,8 +165,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 PDTestResult rev3ChkdSrcTestResult2 = new PDTestResult("Hard_Reset check", "TEST.PD.PROT.SRC3.2#2");
                 ValidateMsgSeq validateSrcCap = new ValidateMsgSeq(MsgType.Source_Capabilities, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.Reserved);
                 PDMessage Source_Cap_Msg = m_ObjPD2Helper.objHelper.GetPDMsgFromList(iterationDetails.msgList, validateSrcCap, 0, true);
-                string failDesSrcCap = string.Format("{0} didn't sent {1} message.Please verify DUT", OriginType.DUT, MsgType.Source_Cap);
-                string failDesFrCap = string.Format("{0} didn't initiated {1} message.Please verify DUT", OriginType.DUT, MsgType.Hard_Reset);
+                string failDesSrcCap = string.Format("{0} didn't sent {1} message.Please verify DUT", OriginType.DUT.DeclaredName(), MsgType.Source_Cap.DeclaredName());
+                string failDesFrCap = string.Format("{0} didn't initiated {1} message.Please verify DUT", OriginType.DUT.DeclaredName(), MsgType.Hard_Reset.DeclaredName());
                 if (Source_Cap_Msg != null)
                 {
                     int firstSourceCap = Source_Cap_Msg.ActualGlobalIndex;

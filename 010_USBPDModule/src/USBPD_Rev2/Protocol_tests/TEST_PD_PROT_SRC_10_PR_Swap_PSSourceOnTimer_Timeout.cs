@@ -230,12 +230,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 portType == USBPDDeviceType.PROVIDER_CONSUMER ||
                                                 portType == USBPDDeviceType.DRP)
                                             {
-                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} message to PR_Swap message.The VIF field PD_Port_Type is set to {1} at protocol index {2}.", messageFromTotallist2.msgType, portType, messageFromTotallist2.ActualGlobalIndex), -1, false);
+                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} message to PR_Swap message.The VIF field PD_Port_Type is set to {1} at protocol index {2}.", messageFromTotallist2.msgType.DeclaredName(), portType?.DeclaredName(), messageFromTotallist2.ActualGlobalIndex), -1, false);
                                                 pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                             }
                                             else
                                             {
-                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} message to PR_Swap message.The VIF field PD_Port_Type is set to {1} at protocol index {2}.", messageFromTotallist2.msgType, portType, messageFromTotallist2.ActualGlobalIndex), -1, false);
+                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} message to PR_Swap message.The VIF field PD_Port_Type is set to {1} at protocol index {2}.", messageFromTotallist2.msgType.DeclaredName(), portType?.DeclaredName(), messageFromTotallist2.ActualGlobalIndex), -1, false);
                                                 pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                                 flag = false;
                                             }
@@ -244,9 +244,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         {
                                             pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} message to {1} message.{2} field is missing in VIF at protocol index{3}", new object[]
                                             {
-                                                messageFromTotallist2.msgType,
-                                                messageFromTotallist.msgType,
-                                                USB_PD_Module_C2_Enums.PDPORTTYPE,
+                                                messageFromTotallist2.msgType.DeclaredName(),
+                                                messageFromTotallist.msgType.DeclaredName(),
+                                                USB_PD_Module_C2_Enums.PDPORTTYPE.DeclaredName(),
                                                 messageFromTotallist2.ActualGlobalIndex
                                             }), -1, false);
                                             pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
@@ -281,18 +281,18 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                             // have dropped VBUS to vSafe0V before it signals
                                                             // PS_RDY.
                                                             double valueAtTime = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetValueAtTime(3, srcPSRdyStart);
-                                                            pdtestResult2.UpdateTestDesc(string.Format("{0} message recieved at {1} V", MsgType.Control_Msg_PS_RDY, valueAtTime.ToString("#0.####")), -1, false);
+                                                            pdtestResult2.UpdateTestDesc(string.Format("{0} message recieved at {1} V", MsgType.Control_Msg_PS_RDY.DeclaredName(), valueAtTime.ToString("#0.####")), -1, false);
                                                             // The voltage check and the timing check each write
                                                             // their own result to the same record, so the later
                                                             // timing verdict can overwrite a voltage Fail.
                                                             if (valueAtTime > PDSpecLimits.vSafe0V_Max)
                                                             {
-                                                                pdtestResult2.UpdateTestDesc(string.Format("{0} sent {1} message to PR_Swap response after VBUS voltage is not with in vSafe0V(0V-0.8V) at protocol index {2}.", OriginType.Device, MsgType.Control_Msg_PS_RDY, messageFromTotallist4.ActualGlobalIndex), -1, false);
+                                                                pdtestResult2.UpdateTestDesc(string.Format("{0} sent {1} message to PR_Swap response after VBUS voltage is not with in vSafe0V(0V-0.8V) at protocol index {2}.", OriginType.Device.DeclaredName(), MsgType.Control_Msg_PS_RDY.DeclaredName(), messageFromTotallist4.ActualGlobalIndex), -1, false);
                                                                 pdtestResult2.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                                             }
                                                             else
                                                             {
-                                                                pdtestResult2.UpdateTestDesc(string.Format("{0} sent {1} message to PR_Swap response after VBUS voltage is with in vSafe0V(0V-0.8V) at protocol index {2}.", OriginType.Device, MsgType.Control_Msg_PS_RDY, messageFromTotallist4.ActualGlobalIndex), -1, false);
+                                                                pdtestResult2.UpdateTestDesc(string.Format("{0} sent {1} message to PR_Swap response after VBUS voltage is with in vSafe0V(0V-0.8V) at protocol index {2}.", OriginType.Device.DeclaredName(), MsgType.Control_Msg_PS_RDY.DeclaredName(), messageFromTotallist4.ActualGlobalIndex), -1, false);
                                                                 pdtestResult2.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                                             }
                                                             // 0.685 s is tSrcTransition_Max (35 ms) plus
@@ -354,7 +354,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                                         // not judged.
                                                                         if (messageFromTotallist6.msgType == MsgType.Control_Msg_PS_RDY && messageFromTotallist6.IsTesterMsg)
                                                                         {
-                                                                            pdtestResult3.UpdateTestDesc(string.Format("Tester initiated {0} message at protocol index {1}.", messageFromTotallist6.msgType, messageFromTotallist6.ActualGlobalIndex), -1, false);
+                                                                            pdtestResult3.UpdateTestDesc(string.Format("Tester initiated {0} message at protocol index {1}.", messageFromTotallist6.msgType.DeclaredName(), messageFromTotallist6.ActualGlobalIndex), -1, false);
                                                                             pdtestResult3.UpdateTestResult(AppFrameWork.TestResult.Display);
                                                                         }
                                                                         else if (messageFromTotallist6.msgType == MsgType.Hard_Reset && !messageFromTotallist6.IsTesterMsg)
@@ -451,9 +451,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             {
                                                 pdtestResult.UpdateTestDesc(
                                                     string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} value is {2} at protocol index {3}.",
-                                                                    messageFromTotallist2.msgType,
-                                                                    USB_PD_Module_C2_Enums.CANPWRSNK_AN_PRSWP,
-                                                                    swapStatus.Value,
+                                                                    messageFromTotallist2.msgType.DeclaredName(),
+                                                                    USB_PD_Module_C2_Enums.CANPWRSNK_AN_PRSWP.DeclaredName(),
+                                                                    swapStatus.Value.DeclaredName(),
                                                                     messageFromTotallist2.ActualGlobalIndex
                                                                  ),
                                                                  -1
@@ -463,16 +463,16 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             else if (swapStatus == Status.NO)
                                             {
                                                 pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} value is {2} at protocol index {3}.",
-                                                                                            messageFromTotallist2.msgType,
-                                                                                            USB_PD_Module_C2_Enums.CANPWRSNK_AN_PRSWP,
-                                                                                            swapStatus.Value,
+                                                                                            messageFromTotallist2.msgType.DeclaredName(),
+                                                                                            USB_PD_Module_C2_Enums.CANPWRSNK_AN_PRSWP.DeclaredName(),
+                                                                                            swapStatus.Value.DeclaredName(),
                                                                                             messageFromTotallist2.ActualGlobalIndex)
                                                                     , -1, false);
                                                 pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             }
                                             else
                                             {
-                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} is missing at protocol index {2}.", messageFromTotallist2.msgType, USB_PD_Module_C2_Enums.PDPORTTYPE, messageFromTotallist2.ActualGlobalIndex), -1, false);
+                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} is missing at protocol index {2}.", messageFromTotallist2.msgType.DeclaredName(), USB_PD_Module_C2_Enums.PDPORTTYPE.DeclaredName(), messageFromTotallist2.ActualGlobalIndex), -1, false);
                                                 pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             }
                                         }
@@ -500,7 +500,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         USBPDDeviceType? portType = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PDPORTTYPE);
                                         if (portType == USBPDDeviceType.PROVIDER)
                                         {
-                                            pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} value is Provider Only at protocol index {2}.", messageFromTotallist2.msgType, USB_PD_Module_C2_Enums.PDPORTTYPE, messageFromTotallist2.ActualGlobalIndex), -1, false);
+                                            pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} value is Provider Only at protocol index {2}.", messageFromTotallist2.msgType.DeclaredName(), USB_PD_Module_C2_Enums.PDPORTTYPE.DeclaredName(), messageFromTotallist2.ActualGlobalIndex), -1, false);
                                             pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                             // Under spec revision 1.0 a Not_Supported reply always
                                             // fails, overriding the Pass just set. In PD 2.0 the
@@ -516,9 +516,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             if (swapStatus == Status.YES)
                                             {
                                                 pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} value is {2} at protocol index {3}.",
-                                                                                            messageFromTotallist2.msgType,
-                                                                                            USB_PD_Module_C2_Enums.CANPWRSNK_AN_PRSWP,
-                                                                                            swapStatus.Value,
+                                                                                            messageFromTotallist2.msgType.DeclaredName(),
+                                                                                            USB_PD_Module_C2_Enums.CANPWRSNK_AN_PRSWP.DeclaredName(),
+                                                                                            swapStatus.Value.DeclaredName(),
                                                                                             messageFromTotallist2.ActualGlobalIndex
                                                                                             ),
                                                              -1, false);
@@ -527,16 +527,16 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             else if (swapStatus == Status.NO)
                                             {
                                                 pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} value is {2} at protocol index {3}.",
-                                                                                            messageFromTotallist2.msgType,
-                                                                                            USB_PD_Module_C2_Enums.CANPWRSNK_AN_PRSWP,
-                                                                                            swapStatus.Value,
+                                                                                            messageFromTotallist2.msgType.DeclaredName(),
+                                                                                            USB_PD_Module_C2_Enums.CANPWRSNK_AN_PRSWP.DeclaredName(),
+                                                                                            swapStatus.Value.DeclaredName(),
                                                                                             messageFromTotallist2.ActualGlobalIndex)
                                                                 , -1, false);
                                                 pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             }
                                             else
                                             {
-                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} is missing at protocol index {2}.", messageFromTotallist2.msgType, USB_PD_Module_C2_Enums.PDPORTTYPE, messageFromTotallist2.ActualGlobalIndex), -1, false);
+                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} is missing at protocol index {2}.", messageFromTotallist2.msgType.DeclaredName(), USB_PD_Module_C2_Enums.PDPORTTYPE.DeclaredName(), messageFromTotallist2.ActualGlobalIndex), -1, false);
                                                 pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             }
                                             if (specRev == PD_Spec_Revision.Rev1_0)

@@ -234,7 +234,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             originType = OriginType.TESTER;
                         }
                         SoftResetResult.UpdateTestResult(testResult);
-                        SoftResetResult.UpdateTestDesc(string.Format("{0} responded with {1} message", originType, MsgType.Reject));
+                        SoftResetResult.UpdateTestDesc(string.Format("{0} responded with {1} message", originType.DeclaredName(), MsgType.Reject.DeclaredName()));
                     }
                     else
                     {
@@ -279,25 +279,25 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         {
                                             //soft test check a pass
                                             SoftResetResult.UpdateTestDesc(string.Format("{0} is sent {1} message within tProtErrSoftReset_Max(15ms).The obtained interval is {2}s."
-                                                + "Protocol index #{3}", OriginType.DUT, msgSoft_ResetByDut.msgType, interval.ToString("#0.####"), msgSoft_ResetByDut.ActualGlobalIndex));
+                                                + "Protocol index #{3}", OriginType.DUT.DeclaredName(), msgSoft_ResetByDut.msgType.DeclaredName(), interval.ToString("#0.####"), msgSoft_ResetByDut.ActualGlobalIndex));
                                             SoftResetResult.UpdateTestResult(TestResult.PASS);
                                         }
                                         else
                                         {
                                             SoftResetResult.UpdateTestDesc(string.Format("{0} is not sent {1} message within tProtErrSoftReset_Max(15ms).The obtained interval is {2}s."
-                                                + "Protocol index #{3}", OriginType.DUT, msgSoft_ResetByDut.msgType, interval.ToString("#0.######"), msgSoft_ResetByDut.ActualGlobalIndex));
+                                                + "Protocol index #{3}", OriginType.DUT.DeclaredName(), msgSoft_ResetByDut.msgType.DeclaredName(), interval.ToString("#0.######"), msgSoft_ResetByDut.ActualGlobalIndex));
                                             SoftResetResult.UpdateTestResult(TestResult.FAIL);
                                         }
                                     }
                                     else
                                     {
-                                        SoftResetResult.UpdateTestDesc(string.Format("{0} failed to send the {1} PD Message.Protocol index #{2}", OriginType.DUT, MsgType.SoftReset, revPDMsg.ActualGlobalIndex));
+                                        SoftResetResult.UpdateTestDesc(string.Format("{0} failed to send the {1} PD Message.Protocol index #{2}", OriginType.DUT.DeclaredName(), MsgType.SoftReset.DeclaredName(), revPDMsg.ActualGlobalIndex));
                                         SoftResetResult.UpdateTestResult(TestResult.FAIL);
                                     }
                                 }
                                 else
                                 {
-                                    SoftResetResult.UpdateTestDesc(string.Format("{0} didn't send {1} PD Message.", OriginType.DUT, MsgType.GoodCRC));
+                                    SoftResetResult.UpdateTestDesc(string.Format("{0} didn't send {1} PD Message.", OriginType.DUT.DeclaredName(), MsgType.GoodCRC.DeclaredName()));
                                     SoftResetResult.UpdateTestResult(TestResult.FAIL);
                                 }
 
@@ -305,7 +305,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 SoftResetResult.UpdateTestResult(TestResult.UNDEF);
-                                SoftResetResult.UpdateTestDesc(string.Format("{0} initiated message is missing", OriginType.TESTER));
+                                SoftResetResult.UpdateTestDesc(string.Format("{0} initiated message is missing", OriginType.TESTER.DeclaredName()));
                             }
 
                             // The sub-result is added here and again at 269, so a found AMS is
@@ -332,7 +332,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     }
                     else
                     {
-                        revTestResult.UpdateTestDesc(string.Format("{0} initiated message is missing", OriginType.TESTER));
+                        revTestResult.UpdateTestDesc(string.Format("{0} initiated message is missing", OriginType.TESTER.DeclaredName()));
                         revTestResult.UpdateTestResult(TestResult.UNDEF);
                     }
                 }

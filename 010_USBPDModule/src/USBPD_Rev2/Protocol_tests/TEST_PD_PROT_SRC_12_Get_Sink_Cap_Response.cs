@@ -212,7 +212,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 }
                                 else
                                 {
-                                    SinkCapResult.UpdateTestDesc(string.Format("UUT respond {0} to Get_Sink_Cap message at protocol index {1}", msg.msgType, msg.ActualGlobalIndex));
+                                    SinkCapResult.UpdateTestDesc(string.Format("UUT respond {0} to Get_Sink_Cap message at protocol index {1}", msg.msgType.DeclaredName(), msg.ActualGlobalIndex));
                                     SinkCapResult.UpdateTestResult(TestResult.FAIL);
                                 }
 

@@ -289,7 +289,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             {
                                                 valOneTestResult.UpdateTestDesc("UUT respond Accept to PR_Swap message." +
                                                     "The VIF field PD_Port_Type is set to" +
-                                                    " " + portType + " at protocol index " + uutResp.ActualGlobalIndex + ".");
+                                                    " " + portType?.DeclaredName() + " at protocol index " + uutResp.ActualGlobalIndex + ".");
 
                                                 valOneTestResult.UpdateTestResult(TestResult.Pass);
                                             }
@@ -297,15 +297,15 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             {
                                                 valOneTestResult.UpdateTestDesc("UUT respond Accept to PR_Swap message." +
                                                     "The VIF field PD_Port_Type is set to" +
-                                                    " " + portType + " at protocol index " + uutResp.ActualGlobalIndex + ".");
+                                                    " " + portType?.DeclaredName() + " at protocol index " + uutResp.ActualGlobalIndex + ".");
 
                                                 valOneTestResult.UpdateTestResult(TestResult.Fail);
                                             }
                                         }
                                         else
                                         {
-                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType + " to " + uutPrSwamp.msgType + " message." +
-                                                USB_PD_Module_C2_Enums.PDPort_type + " field is missing in VIF at protocol index " +
+                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType.DeclaredName() + " to " + uutPrSwamp.msgType.DeclaredName() + " message." +
+                                                USB_PD_Module_C2_Enums.PDPort_type.DeclaredName() + " field is missing in VIF at protocol index " +
                                                 uutResp.ActualGlobalIndex + ".");
                                             valOneTestResult.UpdateTestResult(TestResult.Fail);
                                         }
@@ -498,7 +498,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         // present.
                                         if (ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PDPort_type) == USBPDDeviceType.MethodB_SourceOnly)
                                         {
-                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType + " to PR_Swap message." +
+                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType.DeclaredName() + " to PR_Swap message." +
                                                 "The VIF field PD_Port_Type is set to" +
                                                 " Provider Only" + " at protocol index " + uutResp.ActualGlobalIndex + ".");
 
@@ -506,22 +506,22 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         }
                                         else if (ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PD3_Power_Dual_role) == Status.Yes)
                                         {
-                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType + " to PR_Swap message." +
+                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType.DeclaredName() + " to PR_Swap message." +
                                                "The VIF field PD3_Power_Dual_role value is " + ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PD3_Power_Dual_role)
                                                + " at protocol index " + uutResp.ActualGlobalIndex + ".");
                                             valOneTestResult.UpdateTestResult(TestResult.Fail);
                                         }
                                         else if (ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PD3_Power_Dual_role) == Status.No)
                                         {
-                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType + " to PR_Swap message." +
+                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType.DeclaredName() + " to PR_Swap message." +
                                                "The VIF field PD3_Power_Dual_role value is " + ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PD3_Power_Dual_role)
                                                + " at protocol index " + uutResp.ActualGlobalIndex + ".");
                                             valOneTestResult.UpdateTestResult(TestResult.Pass);
                                         }
                                         else
                                         {
-                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType + " to PR_Swap message." +
-                                                "The VIF field " + USB_PD_Module_C2_Enums.PDPort_type + " is missing at " +
+                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType.DeclaredName() + " to PR_Swap message." +
+                                                "The VIF field " + USB_PD_Module_C2_Enums.PDPort_type.DeclaredName() + " is missing at " +
                                                 "protocol index " + uutResp.ActualGlobalIndex + ".");
                                             valOneTestResult.UpdateTestResult(TestResult.Fail);
                                         }
@@ -558,8 +558,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         // Not_Supported follows the same VIF rules as Reject.
                                         if (ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PDPort_type) == USBPDDeviceType.MethodB_SourceOnly)
                                         {
-                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType + " to PR_Swap message." +
-                                                "The VIF field " + USB_PD_Module_C2_Enums.PDPort_type + " value is " + "Provider Only" 
+                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType.DeclaredName() + " to PR_Swap message." +
+                                                "The VIF field " + USB_PD_Module_C2_Enums.PDPort_type.DeclaredName() + " value is " + "Provider Only" 
                                                 + " at protocol index " + uutResp.ActualGlobalIndex + ".");
 
                                             valOneTestResult.UpdateTestResult(TestResult.Pass);
@@ -573,8 +573,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         else if (ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).
                                             GetStaticPortElement(USB_PD_Module_C2_Enums.PD3_Power_Dual_role) == Status.Yes)
                                         {
-                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType + " to PR_Swap message." +
-                                               "The VIF field " + USB_PD_Module_C2_Enums.PD3_Power_Dual_role + " value is " 
+                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType.DeclaredName() + " to PR_Swap message." +
+                                               "The VIF field " + USB_PD_Module_C2_Enums.PD3_Power_Dual_role.DeclaredName() + " value is " 
 
                                                + ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement
                                                (USB_PD_Module_C2_Enums.PD3_Power_Dual_role) + " at protocol index " 
@@ -585,8 +585,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         else if (ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).
                                             GetStaticPortElement(USB_PD_Module_C2_Enums.PD3_Power_Dual_role) == Status.No)
                                         {
-                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType + " to PR_Swap message." +
-                                               "The VIF field " + USB_PD_Module_C2_Enums.PD3_Power_Dual_role + " value is " + 
+                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType.DeclaredName() + " to PR_Swap message." +
+                                               "The VIF field " + USB_PD_Module_C2_Enums.PD3_Power_Dual_role.DeclaredName() + " value is " + 
 
                                                ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement
                                                (USB_PD_Module_C2_Enums.PD3_Power_Dual_role) + " at protocol index " 
@@ -599,8 +599,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         }
                                         else
                                         {
-                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType + " to PR_Swap message." +
-                                                "The VIF field " + USB_PD_Module_C2_Enums.PDPort_type + " is missing at " +
+                                            valOneTestResult.UpdateTestDesc("UUT respond " + uutResp.msgType.DeclaredName() + " to PR_Swap message." +
+                                                "The VIF field " + USB_PD_Module_C2_Enums.PDPort_type.DeclaredName() + " is missing at " +
                                                 "protocol index " + uutResp.ActualGlobalIndex + ".");
                                             valOneTestResult.UpdateTestResult(TestResult.Fail);
 
@@ -637,7 +637,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 // Without the tester PR_Swap in the capture, nothing can be
                                 // judged, so all three checks are given a warning.
-                                valOneTestResult.UpdateTestDesc(MsgType.MSG_PR_SWAP + " - Tester packet is missing");
+                                valOneTestResult.UpdateTestDesc(MsgType.MSG_PR_SWAP.DeclaredName() + " - Tester packet is missing");
                                 valOneTestResult.UpdateTestResult(TestResult.Warn);
                                 valTwoTestResult.UpdateTestResult(TestResult.Warn);
                                 valThreeTestResult.UpdateTestResult(TestResult.Warn);

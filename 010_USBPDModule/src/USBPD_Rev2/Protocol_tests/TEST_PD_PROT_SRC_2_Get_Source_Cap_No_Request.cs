@@ -217,7 +217,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             // because a tester-sent Source_Capabilities would otherwise pass.
                             if (objMessageRecvd.msgType == MsgType.Source_Capabilities && !objMessageRecvd.IsTesterMsg)
                             {
-                                valOneTestResult.UpdateTestDesc($"{OriginType.UUT} successfully respond to {MsgType.Get_Source_Cap} message.Protocol index #{objMessageRecvd.ActualGlobalIndex}");
+                                valOneTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} successfully respond to {MsgType.Get_Source_Cap.DeclaredName()} message.Protocol index #{objMessageRecvd.ActualGlobalIndex}");
                                 valOneTestResult.UpdateTestResult(Pass);
 
                                 ValidateHardReset(valTwoTestResult, objMessageRecvd, objCurrentIterationDetail);
@@ -225,13 +225,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 valOneTestResult.UpdateTestResult(Fail);
-                                valOneTestResult.UpdateTestDesc($"{OriginType.UUT} respond incorrect message to {MsgType.Get_Source_Cap} message.");
+                                valOneTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond incorrect message to {MsgType.Get_Source_Cap.DeclaredName()} message.");
                             }
                         }
                         else
                         {
                             valOneTestResult.UpdateTestResult(Fail);
-                            valOneTestResult.UpdateTestDesc($"{OriginType.UUT} not respond to {MsgType.Get_Source_Cap} message.");
+                            valOneTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not respond to {MsgType.Get_Source_Cap.DeclaredName()} message.");
                         }
                         testCaseResult.AddTest(valOneTestResult);
                         // If the first check failed, valTwoTestResult is added still unset, so the
@@ -251,7 +251,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         }
                         else
                         {
-                            testCaseResult.UpdateTestDesc($"{OriginType.Tester} initiated message is missing");
+                            testCaseResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} initiated message is missing");
                             testCaseResult.UpdateTestResult(Blocked);
                         }
                     }
@@ -309,12 +309,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // Fail is reported when the message is missing, is not a Hard_Reset, or
                         // was sent by the tester.
                         valTwoTestResult.UpdateTestResult(Fail);
-                        valTwoTestResult.UpdateTestDesc($"{OriginType.UUT} sent incorrect message instead of {AMSName.Error_Recovery}.");
+                        valTwoTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent incorrect message instead of {AMSName.Error_Recovery.DeclaredName()}.");
                     }
                 }
                 else
                 {
-                    valTwoTestResult.UpdateTestDesc($"{OriginType.UUT} not sent {AMSName.Error_Recovery} AMS.");
+                    valTwoTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not sent {AMSName.Error_Recovery.DeclaredName()} AMS.");
                     valTwoTestResult.UpdateTestResult(Fail);
                 }
             }

@@ -161,7 +161,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 else
                 {
-                    this.ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.CaptiveCable));
+                    this.ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.CaptiveCable.DeclaredName()));
                     ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Failed);
                 }
             }
@@ -248,7 +248,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     revTestResult.UpdateTestResult(TestResult.Failed);
-                    revTestResult.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.CaptiveCable));
+                    revTestResult.UpdateTestDesc(string.Format("{0} field is missing in VIF", USB_PD_Module_C2_Enums.CaptiveCable.DeclaredName()));
                 }
             }
             catch (Exception e)
@@ -407,7 +407,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 comValIgnmod = new ComValIgnMod(msgSorCap.ActualGlobalIndex, false, CommonValTypeEn.InValidUUTTimingValue, SkipCondition.None);
                                 m_ObjPD2Helper.IgnoreList.Add(comValIgnmod);
                             }
-                            srcCapTstResult.UpdateTestDesc(string.Format("{0} sent {1} message at Protocol index {2}.", OriginType.UUT, msgSorCap.msgType, msgSorCap.ActualGlobalIndex));
+                            srcCapTstResult.UpdateTestDesc(string.Format("{0} sent {1} message at Protocol index {2}.", OriginType.UUT.DeclaredName(), msgSorCap.msgType.DeclaredName(), msgSorCap.ActualGlobalIndex));
                             srcCapTstResult.UpdateTestResult(TestResult.Passed);
                             AtomicMessageSequence discoverIDAms = null;
                             bool SrcCapValidation = ValidateSourceCapabilities(srcCapTstResult, msgSorCap, objCurrentIterationDetail, ref discoverIDAms);
@@ -427,7 +427,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     // messages.
                                     if (isThirdAssertion)
                                     {
-                                        srcCapTstResult.UpdateTestDesc(string.Format("{0} {1} message offering current < 3A or voltage <20V.", OriginType.UUT, msgSorCap.msgType));
+                                        srcCapTstResult.UpdateTestDesc(string.Format("{0} {1} message offering current < 3A or voltage <20V.", OriginType.UUT.DeclaredName(), msgSorCap.msgType.DeclaredName()));
                                         srcCapTstResult.UpdateTestResult(TestResult.Passed);
                                         comValIgnmod = new ComValIgnMod(discoverIDAms.AmsIndex, true, CommonValTypeEn.UUTSentWrongMsg, false, null, false,
                                             AMSName.ExitMode, MsgType.VDM, VDM_CMD.ExitMode, VDM_CMD_Type.Initiator);
@@ -454,7 +454,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             // An index of 0 or less means no message was obtained
                                             // for this element, so no lookup is made.
                                             PDMessage pDMessage = index > 0 ? this.m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(index) : null;
-                                            string strCaption = pDMessage != null ? string.Format("{0} respond {1} to {2} message at protocol index {3}.", OriginType.Tester, pDMessage.vdmCmdType, pDMessage.vdmCmd, pDMessage.ActualGlobalIndex) : string.Format("{0} failed to respond {1} message.", OriginType.Tester, VDM_CMD.DiscoverIdentity);
+                                            string strCaption = pDMessage != null ? string.Format("{0} respond {1} to {2} message at protocol index {3}.", OriginType.Tester.DeclaredName(), pDMessage.vdmCmdType.DeclaredName(), pDMessage.vdmCmd.DeclaredName(), pDMessage.ActualGlobalIndex) : string.Format("{0} failed to respond {1} message.", OriginType.Tester.DeclaredName(), VDM_CMD.DiscoverIdentity.DeclaredName());
                                             if (pDMessage != null && pDMessage.vdmCmd == VDM_CMD.DiscoverIdentity
                                                    && pDMessage.vdmCmdType == VDM_CMD_Type.Ack)
                                             {

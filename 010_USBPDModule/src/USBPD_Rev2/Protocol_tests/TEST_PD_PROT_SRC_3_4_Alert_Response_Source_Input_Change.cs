@@ -168,7 +168,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // create current iteration object which is used to pass all the necessary parameters. 
                 CurrentIterationDetails objCurrentIterationDetail = new CurrentIterationDetails(msgList, finalPktStIndex, finalPktSpIndex, amsList, finalAMSStIndex, finalAMSSpIndex);
 
-                PDTestResult objTestResultAssertion_2 = new PDTestResult(string.Format("{0} response check", MsgType.ALERT.ToString()), "TEST.PD.PROT.SRC3.4#1");
+                PDTestResult objTestResultAssertion_2 = new PDTestResult(string.Format("{0} response check", MsgType.ALERT.DeclaredName()), "TEST.PD.PROT.SRC3.4#1");
                 // State 1 must match the Send_and_Validate_Alert layout index, or
                 // FindAMSForCheckID finds the wrong step.
                 int stateIndex = 1; // this index is based on the layout in PDControllerTypeC.xml (Send_and_Validate_Alert_Control <index=1>)
@@ -203,13 +203,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             // while the assertion object is still added below with no result of
                             // its own.
                             testCaseResult.UpdateTestResult(TestResult.Fail);
-                            testCaseResult.UpdateTestDesc(string.Format("{0} is not respond to with {1} to {2} message.", OriginType.UUT.ToString(), MsgType.GOODCRC.ToString(), MsgType.ALERT.ToString()));
+                            testCaseResult.UpdateTestDesc(string.Format("{0} is not respond to with {1} to {2} message.", OriginType.UUT.DeclaredName(), MsgType.GOODCRC.DeclaredName(), MsgType.ALERT.DeclaredName()));
                         }
                     }
                     else
                     {
                         testCaseResult.UpdateTestResult(TestResult.Incomplete);
-                        testCaseResult.UpdateTestDesc(string.Format("{0} failed to sent the {1} message.", OriginType.TESTER.ToString(), MsgType.ALERT.ToString()));
+                        testCaseResult.UpdateTestDesc(string.Format("{0} failed to sent the {1} message.", OriginType.TESTER.DeclaredName(), MsgType.ALERT.DeclaredName()));
                     }
                 }
                 else
@@ -225,7 +225,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     }
                     else
                     {
-                        testCaseResult.UpdateTestDesc(string.Format("{0} initiated message is missing", OriginType.TESTER.ToString()));
+                        testCaseResult.UpdateTestDesc(string.Format("{0} initiated message is missing", OriginType.TESTER.DeclaredName()));
                         testCaseResult.UpdateTestResult(TestResult.Incomplete);
                     }
                 }
@@ -295,7 +295,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (objUUTFirstThreeResponses == null)
                 {
                     objTestResultAssertion_1.UpdateTestResult(TestResult.Warning);
-                    objTestResultAssertion_1.UpdateTestDesc(string.Format("{0} did not respond to {1} message at protocol index {2}.", OriginType.UUT.ToString(), MsgType.ALERT.ToString(), alertPDMsg.ActualGlobalIndex));
+                    objTestResultAssertion_1.UpdateTestDesc(string.Format("{0} did not respond to {1} message at protocol index {2}.", OriginType.UUT.DeclaredName(), MsgType.ALERT.DeclaredName(), alertPDMsg.ActualGlobalIndex));
                     return;
                 }
                 else

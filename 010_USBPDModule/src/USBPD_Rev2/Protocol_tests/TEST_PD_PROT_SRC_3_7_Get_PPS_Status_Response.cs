@@ -41,12 +41,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (m_ObjPD2Helper.srcPowProf_DUT.Count > 0)
                     {
                         ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
-                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(String.Format("{0} does not support PPS APDO in Source Caps", OriginType.DUT), -1);
+                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(String.Format("{0} does not support PPS APDO in Source Caps", OriginType.DUT.DeclaredName()), -1);
                     }
                     else
                     {
                         ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Incomplete);
-                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(String.Format("{0} failed to capture {1} Source Caps, re-run the test", OriginType.Teller, OriginType.DUT), -1);
+                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(String.Format("{0} failed to capture {1} Source Caps, re-run the test", OriginType.Teller.DeclaredName(), OriginType.DUT.DeclaredName()), -1);
                     }
                 }
                 else

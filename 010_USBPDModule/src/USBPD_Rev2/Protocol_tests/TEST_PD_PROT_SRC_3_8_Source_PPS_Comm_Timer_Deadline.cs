@@ -74,12 +74,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (m_ObjPD2Helper.srcPowProf_DUT.Count > 0)
                     {
                         ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
-                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} does not support PPS APDO in Source Caps", OriginType.DUT));
+                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} does not support PPS APDO in Source Caps", OriginType.DUT.DeclaredName()));
                     }
                     else
                     {
                         ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NotAvailable);
-                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} failed to capture {1} Source Caps, re-run the test", OriginType.Tester, OriginType.DUT));
+                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} failed to capture {1} Source Caps, re-run the test", OriginType.Tester.DeclaredName(), OriginType.DUT.DeclaredName()));
                     }
                 }
                 else
@@ -451,7 +451,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                     if (reqResp1.msgType == MsgType.Reject)
                                                     {
                                                         objTestResult_PC_Res.UpdateTestResult(TestResult.Failed);
-                                                        objTestResult_PC_Res.UpdateTestDesc(string.Format("{0} Responded With {1} at Protocol Index {2}", OriginType.DUT, reqResp1.msgType, msgInd_PS_RDY));
+                                                        objTestResult_PC_Res.UpdateTestDesc(string.Format("{0} Responded With {1} at Protocol Index {2}", OriginType.DUT.DeclaredName(), reqResp1.msgType.DeclaredName(), msgInd_PS_RDY));
 
                                                         // The Wait step is not exercised on a Reject, so it
                                                         // copies the response step's outcome.
@@ -469,13 +469,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                     else if (reqResp1.msgType == MsgType.Accept)
                                                     {
                                                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, objTestResult_PSRDY, objTestResult_HardReset, objTestResult_Wait_Res);
-                                                        objTestResult_PC_Res.UpdateTestDesc(string.Format("{0} Responded With {1} at Protocol Index {2}", OriginType.DUT, reqResp1.msgType, msgInd_PS_RDY));
+                                                        objTestResult_PC_Res.UpdateTestDesc(string.Format("{0} Responded With {1} at Protocol Index {2}", OriginType.DUT.DeclaredName(), reqResp1.msgType.DeclaredName(), msgInd_PS_RDY));
                                                         objTestResult_PC_Res.UpdateTestResult(TestResult.Passed);
                                                     }
                                                     else if (reqResp1.msgType == MsgType.Wait)
                                                     {
                                                         objTestResult_PC_Res.UpdateTestResult(TestResult.Failed);
-                                                        objTestResult_PC_Res.UpdateTestDesc(string.Format("{0} Responded With {1} at Protocol Index {2}", OriginType.DUT, reqResp1.msgType, msgInd_PS_RDY));
+                                                        objTestResult_PC_Res.UpdateTestDesc(string.Format("{0} Responded With {1} at Protocol Index {2}", OriginType.DUT.DeclaredName(), reqResp1.msgType.DeclaredName(), msgInd_PS_RDY));
 
                                                         bool iscont = false;
                                                         AMSName expAMSname = AMSName.PPS_Request;
@@ -487,14 +487,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                         if (nextmsj != null && (!iscont) && nextmsj.msgType == MsgType.Reject)
                                                         {
                                                             objTestResult_Wait_Res.UpdateTestResult(TestResult.Failed);
-                                                            objTestResult_Wait_Res.UpdateTestDesc(string.Format("{0} Responds with {1} within 10 Retry count", OriginType.DUT, nextmsj.msgType));
+                                                            objTestResult_Wait_Res.UpdateTestDesc(string.Format("{0} Responds with {1} within 10 Retry count", OriginType.DUT.DeclaredName(), nextmsj.msgType.DeclaredName()));
                                                             m_ObjPD2Helper.PS_RdyValidation(failure_ams, objCurrentIterationDetail.msgList, reqResp1, objTestResult_PSRDY);
                                                             this.Hard_ResetValidation(objTestResult_PSRDY, objTestResult_HardReset, iSTAMSSeqSensure.AmsIndex, objCurrentIterationDetail.iSPAmsList, param, obt, testerMsg, HardResetAMS);
                                                         }
                                                         else
                                                         {
                                                             objTestResult_Wait_Res.UpdateTestResult(TestResult.NotTested);
-                                                            objTestResult_Wait_Res.UpdateTestDesc(string.Format("{0} Responds with {1} after 10 Retry count", OriginType.DUT, MsgType.Wait));
+                                                            objTestResult_Wait_Res.UpdateTestDesc(string.Format("{0} Responds with {1} after 10 Retry count", OriginType.DUT.DeclaredName(), MsgType.Wait.DeclaredName()));
                                                         }
                                                     }
                                                     else
@@ -508,7 +508,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             else
                                             {
                                                 objTestResult_Req.UpdateTestResult(TestResult.NotAvailable);
-                                                objTestResult_Req.UpdateTestDesc(string.Format("{0} failed to send the {1} message", OriginType.Tester, MsgType.Request));
+                                                objTestResult_Req.UpdateTestDesc(string.Format("{0} failed to send the {1} message", OriginType.Tester.DeclaredName(), MsgType.Request.DeclaredName()));
                                                 // Dependent steps inherit the first step's result
                                                 // when the second Request cannot be located. This
                                                 // keeps a failure in the first step visible in every
@@ -519,14 +519,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         else
                                         {
                                             objTestResult_Req.UpdateTestResult(TestResult.NotAvailable);
-                                            objTestResult_Req.UpdateTestDesc(string.Format("{0} {1} message not found", OriginType.Tester, MsgType.Request));
+                                            objTestResult_Req.UpdateTestDesc(string.Format("{0} {1} message not found", OriginType.Tester.DeclaredName(), MsgType.Request.DeclaredName()));
                                             m_ObjPD2Helper.updatePDTestResult_usingParams(objTestResult.TestResult, objTestResult_PSRDY, objTestResult_HardReset, objTestResult_PC_Res, objTestResult_Wait_Res);
                                         }
                                     }
                                     else
                                     {
                                         objTestResult_Req.UpdateTestResult(TestResult.NotAvailable);
-                                        objTestResult_Req.UpdateTestDesc(string.Format("Check the {0} and confirm the failure", AMSName.PPS_Request));
+                                        objTestResult_Req.UpdateTestDesc(string.Format("Check the {0} and confirm the failure", AMSName.PPS_Request.DeclaredName()));
                                         m_ObjPD2Helper.updatePDTestResult_usingParams(objTestResult.TestResult, objTestResult_PSRDY, objTestResult_HardReset, objTestResult_PC_Res, objTestResult_Wait_Res);
                                     }
                                 }
@@ -541,7 +541,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 objTestResult.UpdateTestResult(TestResult.NotAvailable);
-                                objTestResult.UpdateTestDesc(string.Format("{0} didn't send the {1} message", OriginType.Tester, MsgType.Request));
+                                objTestResult.UpdateTestDesc(string.Format("{0} didn't send the {1} message", OriginType.Tester.DeclaredName(), MsgType.Request.DeclaredName()));
                                 // When the first Request is missing, every later step is set to
                                 // the same NotAvailable result as the first step.
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(objTestResult.TestResult, objTestResult_Req, objTestResult_PSRDY, objTestResult_HardReset, objTestResult_PC_Res, objTestResult_Wait_Res);
@@ -551,7 +551,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             objTestResult.UpdateTestResult(TestResult.NotAvailable);
-                            objTestResult.UpdateTestDesc(string.Format("{0} {1} message not found", OriginType.Tester, MsgType.Request));
+                            objTestResult.UpdateTestDesc(string.Format("{0} {1} message not found", OriginType.Tester.DeclaredName(), MsgType.Request.DeclaredName()));
                             m_ObjPD2Helper.updatePDTestResult_usingParams(objTestResult.TestResult, objTestResult_Req, objTestResult_PSRDY, objTestResult_HardReset, objTestResult_PC_Res, objTestResult_Wait_Res);
 
                         }
@@ -601,7 +601,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Count <= (objPDComplt_Assertn.ActualGlobalIndex + 1))
                 {
                     s1_ObjTestCase.UpdateTestResult(TestResult.NotAvailable);
-                    s1_ObjTestCase.UpdateTestDesc(string.Format("Check the packets after the {0} assertion in the protocol trace", MsgTypeSec.Completing_PD_Connection));
+                    s1_ObjTestCase.UpdateTestDesc(string.Format("Check the packets after the {0} assertion in the protocol trace", MsgTypeSec.Completing_PD_Connection.DeclaredName()));
                 }
                 else
                 {
@@ -629,7 +629,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (immediateAMSSeq == null)
                         {
                             s1_ObjTestCase.UpdateTestResult(TestResult.NotAvailable);
-                            s1_ObjTestCase.UpdateTestDesc(string.Format("Check the packets after the {0} assertion in the protocol trace", MsgTypeSec.Completing_PD_Connection));
+                            s1_ObjTestCase.UpdateTestDesc(string.Format("Check the packets after the {0} assertion in the protocol trace", MsgTypeSec.Completing_PD_Connection.DeclaredName()));
                         }
                     }
                 }
@@ -637,7 +637,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             else
             {
                 s1_ObjTestCase.UpdateTestResult(TestResult.NotAvailable);
-                s1_ObjTestCase.UpdateTestDesc(string.Format("Check the {0} assertion and confirm the failure", MsgTypeSec.Completing_PD_Connection));
+                s1_ObjTestCase.UpdateTestDesc(string.Format("Check the {0} assertion and confirm the failure", MsgTypeSec.Completing_PD_Connection.DeclaredName()));
             }
             return immediateAMSSeq;
         }
@@ -664,25 +664,25 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // falls on the NotTested side.
                         if (timeDiff <= 10d) //Not More than 10ms
                         {
-                            objTestResult.UpdateTestDesc(string.Format("{0} message received within {1}ms", MsgType.HARD_RESET, timeDiff));
+                            objTestResult.UpdateTestDesc(string.Format("{0} message received within {1}ms", MsgType.HARD_RESET.DeclaredName(), timeDiff));
                             objTestResult.UpdateTestResult(TestResult.NotTested);
                         }
                         else
                         {
                             objTestResult.UpdateTestResult(TestResult.Failed);
-                            objTestResult.UpdateTestDesc(string.Format("{0} message didn't received within {1}ms", MsgType.HARD_RESET, timeDiff));
+                            objTestResult.UpdateTestDesc(string.Format("{0} message didn't received within {1}ms", MsgType.HARD_RESET.DeclaredName(), timeDiff));
                         }
                     }
                     else
                     {
                         objTestResult.UpdateTestResult(TestResult.NotTested);
-                        objTestResult.UpdateTestDesc(string.Format("Check the {0} message and confirm the failure", MsgType.HARD_RESET));
+                        objTestResult.UpdateTestDesc(string.Format("Check the {0} message and confirm the failure", MsgType.HARD_RESET.DeclaredName()));
                     }
                 }
                 else
                 {
                     objTestResult.UpdateTestResult(TestResult.NotAvailable);
-                    objTestResult.UpdateTestDesc(string.Format("Check the {0} message and confirm the failure", MsgType.Request));
+                    objTestResult.UpdateTestDesc(string.Format("Check the {0} message and confirm the failure", MsgType.Request.DeclaredName()));
                 }
             }
             catch (Exception ex)

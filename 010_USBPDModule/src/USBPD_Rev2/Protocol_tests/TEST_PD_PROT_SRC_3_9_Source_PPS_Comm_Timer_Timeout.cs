@@ -74,12 +74,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if ((m_ObjPD2Helper.srcPowProf_DUT.Count) <= 0)
                     {
                         ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Incomplete);
-                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} failed to capture {1} Source Caps, re-run the test", OriginType.Tester, OriginType.Device));
+                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} failed to capture {1} Source Caps, re-run the test", OriginType.Tester.DeclaredName(), OriginType.Device.DeclaredName()));
                     }
                     else
                     {
                         ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Skip);
-                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} does not support PPS APDO in Source Caps", OriginType.Device));
+                        ObjTestCaseDetails.TestResultObject.UpdateTestDesc(string.Format("{0} does not support PPS APDO in Source Caps", OriginType.Device.DeclaredName()));
                     }
                 }
                 else
@@ -468,14 +468,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             objTestCase1.UpdateTestResult(TestResult.Fail);
-                            objTestCase1.UpdateTestDesc(string.Format("{0} failed to sent the {1} message.", OriginType.Tester, MsgType.Request));
+                            objTestCase1.UpdateTestDesc(string.Format("{0} failed to sent the {1} message.", OriginType.Tester.DeclaredName(), MsgType.Request.DeclaredName()));
                         }
                     }
                 }
                 else
                 {
                     objTestCase1.UpdateTestResult(TestResult.Fail);
-                    objTestCase1.UpdateTestDesc(string.Format("{0} failed to sent the {1} message for 3 times.", OriginType.Tester, MsgType.Request));
+                    objTestCase1.UpdateTestDesc(string.Format("{0} failed to sent the {1} message for 3 times.", OriginType.Tester.DeclaredName(), MsgType.Request.DeclaredName()));
                 }
             }
             catch (Exception ex)

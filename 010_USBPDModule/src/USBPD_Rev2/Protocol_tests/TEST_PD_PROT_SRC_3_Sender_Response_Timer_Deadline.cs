@@ -302,24 +302,24 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 rtPDTestResult.UpdateTestResult(TestResult.Fail);
-                                rtPDTestResult.UpdateTestDesc($"{OriginType.Partner.ToString()} did not send Request message.");
+                                rtPDTestResult.UpdateTestDesc($"{OriginType.Partner.DeclaredName()} did not send Request message.");
                             }
                         }
                         else
                         {
-                            revTestCaseResult.UpdateTestDesc($"{OriginType.UUT.ToString()} sent incorrect message.");
+                            revTestCaseResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent incorrect message.");
                             revTestCaseResult.UpdateTestResult(TestResult.CriticalFail);
                         }
                     }
                     else
                     {
-                        revTestCaseResult.UpdateTestDesc($"{OriginType.UUT.ToString()} is not initiated Source_Cap message.Please check UUT");
+                        revTestCaseResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is not initiated Source_Cap message.Please check UUT");
                         revTestCaseResult.UpdateTestResult(TestResult.CriticalFail);
                     }
                 }
                 else //Non compliance
                 {
-                    revTestCaseResult.UpdateTestDesc($"{OriginType.UUT.ToString()} is not initiated PDC message.Please check UUT");
+                    revTestCaseResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is not initiated PDC message.Please check UUT");
                     revTestCaseResult.UpdateTestResult(TestResult.Fail);
                 }
                 AddTestResult(revTestCaseResult, rtPDTestResult1);
@@ -445,7 +445,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (value < time)
                                         {
                                             rtPDTestResult.UpdateTestResult(TestResult.CriticalFail);
-                                            rtPDTestResult.UpdateTestDesc($"{OriginType.UUT.ToString()} is not waiting for tCtsSnkRequest");
+                                            rtPDTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is not waiting for tCtsSnkRequest");
 
 
 
@@ -460,32 +460,32 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         else
                                         {
                                             rtPDTestResult.UpdateTestResult(TestResult.Fail);
-                                            rtPDTestResult.UpdateTestDesc($"{OriginType.Partner.ToString()} did not send Request message.");
+                                            rtPDTestResult.UpdateTestDesc($"{OriginType.Partner.DeclaredName()} did not send Request message.");
 
                                         }
                                     }
                                     else
                                     {
                                         rtPDTestResult.UpdateTestResult(TestResult.Fail);
-                                        rtPDTestResult.UpdateTestDesc($"{OriginType.Partner.ToString()} did not send Request message.");
+                                        rtPDTestResult.UpdateTestDesc($"{OriginType.Partner.DeclaredName()} did not send Request message.");
                                     }
                                 }
                             }
                             else
                             {
-                                revTestCaseResult.UpdateTestDesc($"{OriginType.UUT.ToString()} sent incorrect message.");
+                                revTestCaseResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent incorrect message.");
                                 revTestCaseResult.UpdateTestResult(TestResult.CriticalFail);
                             }
                         }
                         else
                         {
-                            revTestCaseResult.UpdateTestDesc($"{OriginType.UUT.ToString()} is not initiated Source_Cap message.Please check UUT");
+                            revTestCaseResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is not initiated Source_Cap message.Please check UUT");
                             revTestCaseResult.UpdateTestResult(TestResult.CriticalFail);
                         }
                     }
                     else //Non compliance
                     {
-                        revTestCaseResult.UpdateTestDesc($"{OriginType.UUT.ToString()} is not initiated PDC message.Please check UUT");
+                        revTestCaseResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is not initiated PDC message.Please check UUT");
                         revTestCaseResult.UpdateTestResult(TestResult.Fail);
                     }
                 }
@@ -520,11 +520,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     valTestResult.MapPacketDetails(reqResponse);
 
                     valTestResult.UpdateTestResult(TestResult.Pass);
-                    valTestResult.UpdateTestDesc($"{OriginType.UUT} respond {reqResponse.msgType} to Request message");
+                    valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond {reqResponse.msgType.DeclaredName()} to Request message");
                 }
                 else if (reqResponse.msgType == MsgType.PD_Message_HardReset && (!reqResponse.IsTesterMsg))
                 {
-                    valTestResult.UpdateTestDesc($"{OriginType.UUT} respond Hard_Reset to Request message.");
+                    valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond Hard_Reset to Request message.");
                     valTestResult.UpdateTestResult(TestResult.CriticalFail);
 
 
@@ -533,13 +533,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
 
                     valTestResult.UpdateTestResult(TestResult.CriticalFail);
-                    valTestResult.UpdateTestDesc($"{OriginType.UUT} not respond to Request message.");
+                    valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not respond to Request message.");
                 }
             }
             else
             {
                 valTestResult.UpdateTestResult(TestResult.CriticalFail);
-                valTestResult.UpdateTestDesc($"{OriginType.UUT} not respond to Request message.");
+                valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not respond to Request message.");
             }
         }
 
@@ -559,11 +559,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         valTestResult.MapPacketDetails(reqResponse);
 
                         valTestResult.UpdateTestResult(TestResult.Pass);
-                        valTestResult.UpdateTestDesc($"{OriginType.UUT} respond {reqResponse.msgType} to Request message");
+                        valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond {reqResponse.msgType.DeclaredName()} to Request message");
                     }
                     else if (reqResponse.msgType == MsgType.PD_Message_HardReset && (!reqResponse.IsTesterMsg))
                     {
-                        valTestResult.UpdateTestDesc($"{OriginType.UUT} respond Hard_Reset to Request message.");
+                        valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond Hard_Reset to Request message.");
                         valTestResult.UpdateTestResult(TestResult.CriticalFail);
 
 
@@ -571,13 +571,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.CriticalFail);
-                        valTestResult.UpdateTestDesc($"{OriginType.UUT} respond {reqResponse.msgType} to Request message.");
+                        valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond {reqResponse.msgType.DeclaredName()} to Request message.");
                     }
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.CriticalFail);
-                    valTestResult.UpdateTestDesc($"{OriginType.UUT} not respond to Request message.");
+                    valTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not respond to Request message.");
                 }
             }
             catch (Exception ex)
@@ -616,7 +616,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // condition name, and any other name falls back to the PD3 limit. Both limits are
                 // divided by 1000 to convert milliseconds to seconds; for example, a 30 ms limit
                 // gives 0.03.
-                if (rev == PDM_TestConditions.PD_REV2.ToString())//1.4 spec
+                if (rev == PDM_TestConditions.PD_REV2.DeclaredName())//1.4 spec
                 {
                     value = (PDSpecLimits.tCtsSnkRequest_Max_PD2 / 1000.0);
 

@@ -370,8 +370,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 List<AtomicMessageSequence> totalMsgAmsList = m_ObjConfHelp.StrmServ.GetAMSList_PortA;
                 Dictionary<int, PDModeDetails> dictPDModes = m_ObjPD2Helper.m_SupportedPDModes_Details.DictPDModeIndex;
 
-                PDTestResult valResultPD2 = new PDTestResult(string.Format("{0}", PDM_TestConditions.Rev2xSourceCap), "");
-                PDTestResult valResultPD3 = new PDTestResult(string.Format("{0}", PDM_TestConditions.Rev3xSourceCap), "");
+                PDTestResult valResultPD2 = new PDTestResult(string.Format("{0}", PDM_TestConditions.Rev2xSourceCap.DeclaredName()), "");
+                PDTestResult valResultPD3 = new PDTestResult(string.Format("{0}", PDM_TestConditions.Rev3xSourceCap.DeclaredName()), "");
 
                 int stPmsgIndx = 0, prPmsgIndx = 0, stAMSIndx = -1, prAMSIndx = -1;
                 bool isCaseHasInvariant = false;
@@ -569,7 +569,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // A missing Request is reported as a tester-side problem and given a
                         // Warning rather than a Fail.
                         valTwoTestResult.UpdateTestResult(TestResult.Warning);
-                        valTwoTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} message.", OriginType.Tester, MsgType.Request));
+                        valTwoTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} message.", OriginType.Tester.DeclaredName(), MsgType.Request.DeclaredName()));
                     }
                 }
             }
@@ -626,14 +626,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     }
                     else
                     {
-                        valOneTestResult.UpdateTestDesc(string.Format("{0} is not initiated Source_Cap message.", OriginType.UUT));
+                        valOneTestResult.UpdateTestDesc(string.Format("{0} is not initiated Source_Cap message.", OriginType.UUT.DeclaredName()));
                         valOneTestResult.UpdateTestResult(TestResult.Fail);
                     }
                 }
                 else
                 {
                     valOneTestResult.UpdateTestResult(TestResult.Fail);
-                    valOneTestResult.UpdateTestDesc(string.Format("{0} AMS is missing.Please check the trace file and confirm the failure", AMSName.CP3_SrcCap));
+                    valOneTestResult.UpdateTestDesc(string.Format("{0} AMS is missing.Please check the trace file and confirm the failure", AMSName.CP3_SrcCap.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -661,13 +661,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (rejMsg.msgType == MsgType.Reject && !rejMsg.IsTesterMsg)
                     {
                         testCaseResult.UpdateTestDesc(string.Format("{0} sent {1} message at Protocol index {2}",
-                             OriginType.UUT, rejMsg.msgType, rejMsg.ActualGlobalIndex));
+                             OriginType.UUT.DeclaredName(), rejMsg.msgType.DeclaredName(), rejMsg.ActualGlobalIndex));
                         testCaseResult.UpdateTestResult(TestResult.Pass);
                     }
                     else
                     {
                         testCaseResult.UpdateTestDesc(string.Format("{0} sent {1} message at Protocol index {2}",
-                             OriginType.UUT, rejMsg.msgType, rejMsg.ActualGlobalIndex));
+                             OriginType.UUT.DeclaredName(), rejMsg.msgType.DeclaredName(), rejMsg.ActualGlobalIndex));
                         testCaseResult.UpdateTestResult(TestResult.Fail);
                     }
                 }

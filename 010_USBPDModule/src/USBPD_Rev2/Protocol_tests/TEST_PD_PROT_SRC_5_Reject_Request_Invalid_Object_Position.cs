@@ -543,13 +543,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     if (objRejMsg.msgType == MsgType.Reject && !objRejMsg.IsTesterMsg)
                     {
-                        testCaseResult.UpdateTestDesc(string.Format("UUT sent {0} message at protocol index {1}", MsgType.Reject, objRejMsg.ActualGlobalIndex), -1, false);
+                        testCaseResult.UpdateTestDesc(string.Format("UUT sent {0} message at protocol index {1}", MsgType.Reject.DeclaredName(), objRejMsg.ActualGlobalIndex), -1, false);
                         testCaseResult.UpdateTestResult(TestResult.Pass);
                     }
                     else
                     {
-                        testCaseResult.UpdateTestDesc(string.Format("[{0}]UUT responded with {1} message at protocol index {2}.", TestResult.Fail,
-                            objRejMsg.msgType,objRejMsg.ActualGlobalIndex), -1, false);
+                        testCaseResult.UpdateTestDesc(string.Format("[{0}]UUT responded with {1} message at protocol index {2}.", TestResult.Fail.DeclaredName(),
+                            objRejMsg.msgType.DeclaredName(),objRejMsg.ActualGlobalIndex), -1, false);
                         testCaseResult.UpdateTestResult(TestResult.Fail);
                     }
                 }

@@ -379,12 +379,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                         if (time < refTime)
                                                         {
                                                             SoftResetTimerTest.UpdateTestResult(TestResult.Pass);
-                                                            SoftResetTimerTest.UpdateTestDesc($"{OriginType.UUT} sent {MsgType.Accept} message received within tSoftReset_Max {refTime.ToString("#0.####")}s.Protocol index #{Accept_tstr.ActualGlobalIndex}");
+                                                            SoftResetTimerTest.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent {MsgType.Accept.DeclaredName()} message received within tSoftReset_Max {refTime.ToString("#0.####")}s.Protocol index #{Accept_tstr.ActualGlobalIndex}");
                                                         }
                                                         else
                                                         {
                                                             SoftResetTimerTest.UpdateTestResult(TestResult.Fail);
-                                                            SoftResetTimerTest.UpdateTestDesc($"{OriginType.UUT} sent {MsgType.Accept} message received not within tSoftReset_Max {refTime.ToString("#0.####")}s.Protocol index #{Accept_tstr.ActualGlobalIndex}");
+                                                            SoftResetTimerTest.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent {MsgType.Accept.DeclaredName()} message received not within tSoftReset_Max {refTime.ToString("#0.####")}s.Protocol index #{Accept_tstr.ActualGlobalIndex}");
                                                         }
 
 
@@ -430,25 +430,25 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                                                 // which of the two failed.
                                                                                 if (time < refTime && Sorce_caps.msgID == 1)
                                                                                 {
-                                                                                    tTypeCSinkWaitCap_MaxTest.UpdateTestDesc($"{OriginType.UUT} sent Source_Cap message after Soft_Reset within tTypeCSinkWaitCap_Max {refTime.ToString("#0.####")}s.Protocol index #{Sorce_caps.ActualGlobalIndex}");
+                                                                                    tTypeCSinkWaitCap_MaxTest.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent Source_Cap message after Soft_Reset within tTypeCSinkWaitCap_Max {refTime.ToString("#0.####")}s.Protocol index #{Sorce_caps.ActualGlobalIndex}");
                                                                                     tTypeCSinkWaitCap_MaxTest.UpdateTestResult(TestResult.Pass);
                                                                                 }
                                                                                 else
                                                                                 {
-                                                                                    tTypeCSinkWaitCap_MaxTest.UpdateTestDesc($"{OriginType.UUT} sent Source_Cap message after reset.But not within tTypeCSinkWaitCap_Max {refTime.ToString("#0.####")}s.Protocol index #{Sorce_caps.ActualGlobalIndex}");
+                                                                                    tTypeCSinkWaitCap_MaxTest.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent Source_Cap message after reset.But not within tTypeCSinkWaitCap_Max {refTime.ToString("#0.####")}s.Protocol index #{Sorce_caps.ActualGlobalIndex}");
                                                                                     tTypeCSinkWaitCap_MaxTest.UpdateTestResult(TestResult.Fail);
                                                                                 }
 
                                                                             }
                                                                             else
                                                                             {
-                                                                                tTypeCSinkWaitCap_MaxTest.UpdateTestDesc($"{OriginType.UUT} sent incorrect message after reset.");
+                                                                                tTypeCSinkWaitCap_MaxTest.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent incorrect message after reset.");
                                                                                 tTypeCSinkWaitCap_MaxTest.UpdateTestResult(TestResult.Fail);
                                                                             }
                                                                         }
                                                                         else
                                                                         {
-                                                                            tTypeCSinkWaitCap_MaxTest.UpdateTestDesc($"{OriginType.UUT} not sent Source_Cap message after reset.");
+                                                                            tTypeCSinkWaitCap_MaxTest.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not sent Source_Cap message after reset.");
                                                                             tTypeCSinkWaitCap_MaxTest.UpdateTestResult(TestResult.Fail);
                                                                         }
                                                                     }
@@ -468,68 +468,68 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                                 // is seen. It adds another description and sets the
                                                                 // result to Pass, so it overwrites any Fail set in
                                                                 // the branches above.
-                                                                tTypeCSinkWaitCap_MaxTest.UpdateTestDesc($"{OriginType.Mentor} sent {ObjRec_Caps.msgType} message at protocol index {ObjRec_Caps.ActualGlobalIndex}.");
+                                                                tTypeCSinkWaitCap_MaxTest.UpdateTestDesc($"{OriginType.Mentor.DeclaredName()} sent {ObjRec_Caps.msgType.DeclaredName()} message at protocol index {ObjRec_Caps.ActualGlobalIndex}.");
                                                                 tTypeCSinkWaitCap_MaxTest.UpdateTestResult(TestResult.Pass);
                                                             }
                                                         }
                                                         else
                                                         {
-                                                            tTypeCSinkWaitCap_MaxTest.UpdateTestDesc($"{OriginType.Mentor} not sent Accept message");
+                                                            tTypeCSinkWaitCap_MaxTest.UpdateTestDesc($"{OriginType.Mentor.DeclaredName()} not sent Accept message");
                                                             tTypeCSinkWaitCap_MaxTest.UpdateTestResult(TestResult.Fail);
                                                         }
 
                                                     }
                                                     else
                                                     {
-                                                        SoftResetTimerTest.UpdateTestDesc($"{OriginType.UUT} sent incorrect message.");
+                                                        SoftResetTimerTest.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent incorrect message.");
                                                         SoftResetTimerTest.UpdateTestResult(TestResult.Fail);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    SoftResetTimerTest.UpdateTestDesc($"{OriginType.UUT} not sent {MsgType.Accept} message.");
+                                                    SoftResetTimerTest.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not sent {MsgType.Accept.DeclaredName()} message.");
                                                     SoftResetTimerTest.UpdateTestResult(TestResult.Fail);
                                                 }
                                             }
                                             else
                                             {
                                                 SoftResetTimerTest.UpdateTestResult(TestResult.Fail);
-                                                SoftResetTimerTest.UpdateTestDesc($"{OriginType.UUT} failed to sent {AMSName.RequestCaps} AMS.");
+                                                SoftResetTimerTest.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to sent {AMSName.RequestCaps.DeclaredName()} AMS.");
                                             }
                                         }
                                         else
                                         {
                                             SoftResetTimerTest.UpdateTestResult(TestResult.Fail);
-                                            SoftResetTimerTest.UpdateTestDesc($"{OriginType.UUT} sent incorrect message.");
+                                            SoftResetTimerTest.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent incorrect message.");
                                         }
                                     }
                                     else
                                     {
                                         SoftResetTimerTest.UpdateTestResult(TestResult.Fail);
-                                        SoftResetTimerTest.UpdateTestDesc($"{OriginType.Mentor} not sent {MsgType.Soft_Reset} message.Please check Tester");
+                                        SoftResetTimerTest.UpdateTestDesc($"{OriginType.Mentor.DeclaredName()} not sent {MsgType.Soft_Reset.DeclaredName()} message.Please check Tester");
                                     }
                                 }
                                 else
                                 {
-                                    firstSrcCapTimerTest.UpdateTestDesc($"{OriginType.Mentor} not respond GoodCRC message.Please check Tester");
+                                    firstSrcCapTimerTest.UpdateTestDesc($"{OriginType.Mentor.DeclaredName()} not respond GoodCRC message.Please check Tester");
                                     firstSrcCapTimerTest.UpdateTestResult(TestResult.Fail);
                                 }
                             }
                             else
                             {
-                                firstSrcCapTimerTest.UpdateTestDesc($"{OriginType.UUT} sent incorrect message.");
+                                firstSrcCapTimerTest.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent incorrect message.");
                                 firstSrcCapTimerTest.UpdateTestResult(TestResult.Fail);
                             }
                         }
                         else
                         {
-                            firstSrcCapTimerTest.UpdateTestDesc($"{OriginType.UUT} is not initiated Source_Cap message.Please check UUT");
+                            firstSrcCapTimerTest.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is not initiated Source_Cap message.Please check UUT");
                             firstSrcCapTimerTest.UpdateTestResult(TestResult.Fail);
                         }
                     }
                     else
                     {
-                        firstSrcCapTimerTest.UpdateTestDesc($"{OriginType.UUT} is not initiated PDC message.Please check UUT");
+                        firstSrcCapTimerTest.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} is not initiated PDC message.Please check UUT");
                         firstSrcCapTimerTest.UpdateTestResult(TestResult.Error);
                     }
 

@@ -518,12 +518,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (isFirstDRSwap)
                 {
                     isValidated_a_10 = (drSwapUFP == Status.No);
-                    testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_UFP_Supported field is {1} {2}.", pdMsg.msgType, drSwapUFP, indexMsg));
+                    testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_UFP_Supported field is {1} {2}.", pdMsg.msgType.DeclaredName(), drSwapUFP?.DeclaredName(), indexMsg));
                 }
                 else
                 {
                     isValidated_a_10 = (drSwapDFP == Status.No);
-                    testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_DFP_Supported field is {1} {2}.", pdMsg.msgType, drSwapDFP, indexMsg));
+                    testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_DFP_Supported field is {1} {2}.", pdMsg.msgType.DeclaredName(), drSwapDFP?.DeclaredName(), indexMsg));
                 }
             }
             else if (pdMsg.msgType == MsgType.GOODCRC)
@@ -574,13 +574,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     if (drSwapUFP == Status.Yes)
                     {
-                        testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_UFP_Supported field is Yes {1}.", pdMsg.msgType, indexMsg));
+                        testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_UFP_Supported field is Yes {1}.", pdMsg.msgType.DeclaredName(), indexMsg));
                         testCaseResult.UpdateTestResult(TestResult.PASS);
                     }
                     else
                     {
                         testCaseResult.UpdateTestDesc(
-                            string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_UFP_Supported field is No {1}.", pdMsg.msgType, indexMsg));
+                            string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_UFP_Supported field is No {1}.", pdMsg.msgType.DeclaredName(), indexMsg));
                         testCaseResult.UpdateTestResult(TestResult.FAIL);
                     }
                 }
@@ -589,13 +589,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (drSwapDFP == Status.Yes)
                     {
                         testCaseResult.UpdateTestDesc(
-                            string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_DFP_Supported field is Yes {1}.", pdMsg.msgType, indexMsg));
+                            string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_DFP_Supported field is Yes {1}.", pdMsg.msgType.DeclaredName(), indexMsg));
                         testCaseResult.UpdateTestResult(TestResult.PASS);
                     }
                     else
                     {
                         testCaseResult.UpdateTestDesc(
-                            string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_DFP_Supported field is No {1}.", pdMsg.msgType, indexMsg));
+                            string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_DFP_Supported field is No {1}.", pdMsg.msgType.DeclaredName(), indexMsg));
                         testCaseResult.UpdateTestResult(TestResult.FAIL);
                     }
                 }
@@ -610,12 +610,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // Yes nor No (both Null) no result is set here.
                 if (drSwapUFP == Status.Yes)
                 {
-                    testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_UFP_Supported field is Yes {1}.", pdMsg.msgType, indexMsg));
+                    testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_UFP_Supported field is Yes {1}.", pdMsg.msgType.DeclaredName(), indexMsg));
                     testCaseResult.UpdateTestResult(TestResult.PASS);
                 }
                 else if (drSwapDFP == Status.Yes)
                 {
-                    testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_DFP_Supported field is Yes {1}.", pdMsg.msgType, indexMsg));
+                    testCaseResult.UpdateTestDesc(string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_DFP_Supported field is Yes {1}.", pdMsg.msgType.DeclaredName(), indexMsg));
                     testCaseResult.UpdateTestResult(TestResult.PASS);
                 }
                 else
@@ -623,13 +623,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (drSwapUFP == Status.No)
                     {
                         testCaseResult.UpdateTestDesc(
-                            string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_UFP_Supported field is No {1}.", pdMsg.msgType, indexMsg));
+                            string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_UFP_Supported field is No {1}.", pdMsg.msgType.DeclaredName(), indexMsg));
                         testCaseResult.UpdateTestResult(TestResult.FAIL);
                     }
                     else if (drSwapDFP == Status.No)
                     {
                         testCaseResult.UpdateTestDesc(
-                            string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_DFP_Supported field is No {1}.", pdMsg.msgType, indexMsg));
+                            string.Format("UUT respond {0} to DR_Swap message and DR_Swap_To_DFP_Supported field is No {1}.", pdMsg.msgType.DeclaredName(), indexMsg));
                         testCaseResult.UpdateTestResult(TestResult.FAIL);
                     }
                 }

@@ -371,7 +371,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         if (!isAMSNotFound)
                         {
-                            revTestResult.UpdateTestDesc(string.Format("{0} initiated VCONN_Swap message not found.", OriginType.Tester),-1,false);
+                            revTestResult.UpdateTestDesc(string.Format("{0} initiated VCONN_Swap message not found.", OriginType.Tester.DeclaredName()),-1,false);
                             revTestResult.UpdateTestResult(TestResult.Warning);
                             isAMSNotFound = true;
                         }
@@ -408,21 +408,21 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         valThreeTestResult.MapPacketDetails(pdMsg, null, null);
                                         Status? dr_FP = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VCONN_Swap_Reject_Support);
                                         dr_FP = GetNotNullRef(dr_FP);
-                                        resp = VCONN_SwapValidation(dr_FP, pdMsg, valThreeTestResult, ref isFirst, ref cfgCnt, ref cnt, false, specRev, USB_PD_Module_C2_Enums.VCONN_Swap_Reject_Support.ToString(), ref acceptMessage, isthirdUPDATE);
+                                        resp = VCONN_SwapValidation(dr_FP, pdMsg, valThreeTestResult, ref isFirst, ref cfgCnt, ref cnt, false, specRev, USB_PD_Module_C2_Enums.VCONN_Swap_Reject_Support.DeclaredName(), ref acceptMessage, isthirdUPDATE);
 
                                         // cnt grows with each Wait response. Once it passes
                                         // nCtsWaitCount, the tester has repeated VCONN_Swap too
                                         // often, so the check fails and the loop ends.
                                         if (cnt > PDSpecLimits.nCtsWaitCount)
                                         {
-                                            valThreeTestResult.UpdateTestDesc(string.Format("{0} sent {1} more than {2} times.", OriginType.Tester, MsgType.VCONN_Swap, PDSpecLimits.nCtsWaitCount));
+                                            valThreeTestResult.UpdateTestDesc(string.Format("{0} sent {1} more than {2} times.", OriginType.Tester.DeclaredName(), MsgType.VCONN_Swap.DeclaredName(), PDSpecLimits.nCtsWaitCount));
                                             valThreeTestResult.UpdateTestResult(TestResult.Fail);
                                             break;
                                         }
                                     }
                                     else
                                     {
-                                        valThreeTestResult.UpdateTestDesc(string.Format("{0} failed to respond VCONN_Swap message", OriginType.PortPartner));
+                                        valThreeTestResult.UpdateTestDesc(string.Format("{0} failed to respond VCONN_Swap message", OriginType.PortPartner.DeclaredName()));
                                         valThreeTestResult.UpdateTestResult(TestResult.Fail);
                                     }
                                 }
@@ -467,37 +467,37 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     {
                                         if ((psrdy.msgType == MsgType.PS_RDY) && (!psrdy.IsTesterMsg))
                                         {
-                                            valFourTestResult.UpdateTestDesc(string.Format("{0} sent PS_RDY message after sent Accept.", OriginType.PortPartner), -1, false);
+                                            valFourTestResult.UpdateTestDesc(string.Format("{0} sent PS_RDY message after sent Accept.", OriginType.PortPartner.DeclaredName()), -1, false);
                                             valFourTestResult.UpdateTestResult(TestResult.Pass);
                                             isSecCfg = VCONNNon_CCLinePresentCheck(valFiveTestResult, psrdy);
                                         }
                                         else
                                         {
-                                            valFourTestResult.UpdateTestDesc(string.Format("{0} sent {1} message", OriginType.PortPartner, psrdy.msgType.DeclaredName()),-1,false);
+                                            valFourTestResult.UpdateTestDesc(string.Format("{0} sent {1} message", OriginType.PortPartner.DeclaredName(), psrdy.msgType.DeclaredName()),-1,false);
                                             valFourTestResult.UpdateTestResult(TestResult.Fail);
                                         }
                                     }
                                     else
                                     {
-                                        valFourTestResult.UpdateTestDesc(string.Format("{0} did not send {1} message", OriginType.PortPartner, MsgType.PS_RDY), -1, false);
+                                        valFourTestResult.UpdateTestDesc(string.Format("{0} did not send {1} message", OriginType.PortPartner.DeclaredName(), MsgType.PS_RDY.DeclaredName()), -1, false);
                                         valFourTestResult.UpdateTestResult(TestResult.Fail);
                                         Status? dr_FP = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Src_to_VCONN_Source_Support);
                                         dr_FP = GetNotNullRef(dr_FP);
                                         if (dr_FP == Status.YES)
                                         {
-                                            valFiveTestResult.UpdateTestDesc(string.Format("{0} field is {1} and {2} respond {3}/{4} to {5} message", USB_PD_Module_C2_Enums.Src_to_VCONN_Source_Support ,dr_FP,OriginType.PortPartner,MsgType.Reject, MsgType.Not_Supported, MsgType.VCONN_Swap) );
+                                            valFiveTestResult.UpdateTestDesc(string.Format("{0} field is {1} and {2} respond {3}/{4} to {5} message", USB_PD_Module_C2_Enums.Src_to_VCONN_Source_Support.DeclaredName() ,dr_FP?.DeclaredName(),OriginType.PortPartner.DeclaredName(),MsgType.Reject.DeclaredName(), MsgType.Not_Supported.DeclaredName(), MsgType.VCONN_Swap.DeclaredName()) );
                                             valFiveTestResult.UpdateTestResult(TestResult.Fail);
                                         }
                                         else
                                         {
                                             if (dr_FP == Status.NO)
                                             {
-                                                valFiveTestResult.UpdateTestDesc(string.Format("{0} field is {1}", USB_PD_Module_C2_Enums.Src_to_VCONN_Source_Support, dr_FP));
+                                                valFiveTestResult.UpdateTestDesc(string.Format("{0} field is {1}", USB_PD_Module_C2_Enums.Src_to_VCONN_Source_Support.DeclaredName(), dr_FP?.DeclaredName()));
                                                 valFiveTestResult.UpdateTestResult(TestResult.Pass);
                                             }
                                             else
                                             {
-                                                valFiveTestResult.UpdateTestDesc(string.Format("{0} field value not updated in VIF file", USB_PD_Module_C2_Enums.Src_to_VCONN_Source_Support));
+                                                valFiveTestResult.UpdateTestDesc(string.Format("{0} field value not updated in VIF file", USB_PD_Module_C2_Enums.Src_to_VCONN_Source_Support.DeclaredName()));
                                                 valFiveTestResult.UpdateTestResult(TestResult.Fail);
                                             }
                                         }
@@ -508,7 +508,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         }
                         else
                         {
-                            revTestResult.UpdateTestDesc(string.Format("{0} initiated response message not found.", OriginType.PortPartner), -1, false);
+                            revTestResult.UpdateTestDesc(string.Format("{0} initiated response message not found.", OriginType.PortPartner.DeclaredName()), -1, false);
                             revTestResult.UpdateTestResult(TestResult.Fail);
                         }
                     }
@@ -557,7 +557,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (isFirstCfg)
                     {
                         valTestResult.UpdateTestResult(TestResult.Warning);
-                        valTestResult.UpdateTestDesc(string.Format("{0} failed to sent the {1} message", OriginType.Tester, MsgType.PS_RDY),-1,false);
+                        valTestResult.UpdateTestDesc(string.Format("{0} failed to sent the {1} message", OriginType.Tester.DeclaredName(), MsgType.PS_RDY.DeclaredName()),-1,false);
                     }
                     else
                     {
@@ -632,13 +632,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         }
                         else
                         {
-                            valTestResult.UpdateTestDesc(string.Format("{0} sent incorrect message instead of {1} message.", OriginType.Tester, MsgType.PS_RDY));
+                            valTestResult.UpdateTestDesc(string.Format("{0} sent incorrect message instead of {1} message.", OriginType.Tester.DeclaredName(), MsgType.PS_RDY.DeclaredName()));
                             valTestResult.UpdateTestResult(TestResult.Fail);
                         }
                     }
                     else
                     {
-                        valTestResult.UpdateTestDesc(string.Format("{0} not sent {1} message.", OriginType.Tester, MsgType.PS_RDY));
+                        valTestResult.UpdateTestDesc(string.Format("{0} not sent {1} message.", OriginType.Tester.DeclaredName(), MsgType.PS_RDY.DeclaredName()));
                         valTestResult.UpdateTestResult(TestResult.Fail);
                     }
                 }
@@ -647,7 +647,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             {
                 // A two-element AMS means the partner answered Reject or Not_Supported, so the
                 // tVCONNSourceOff check does not apply and passes.
-                valTestResult.UpdateTestDesc(string.Format("{0}(25ms) timer is not valid when {1} respond {2} or {3} to {4} message", PDSpecLimits.tVCONNSourceOff, OriginType.PortPartner, MsgType.Not_Supported, MsgType.Reject, MsgType.VCONN_Swap));
+                valTestResult.UpdateTestDesc(string.Format("{0}(25ms) timer is not valid when {1} respond {2} or {3} to {4} message", PDSpecLimits.tVCONNSourceOff, OriginType.PortPartner.DeclaredName(), MsgType.Not_Supported.DeclaredName(), MsgType.Reject.DeclaredName(), MsgType.VCONN_Swap.DeclaredName()));
                 valTestResult.UpdateTestResult(TestResult.Pass);
             }
         }
@@ -662,7 +662,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         private bool VCONN_SwapValidation(Status? dr_FP, PDMessage pdMsg, PDTestResult testCaseResult, ref bool isWaitResp, ref int cfgCnt, ref int vconnSwapCnt, bool isFirst, PD_Spec_Revision specRev, string vifField,ref PDMessage acceptMsg,bool isThirdConfig)
         {
             bool isRejectResp = false;
-            string des = string.Format("{0} respond {1} to {2} message at protocol index {3} and {4} field is {5}", OriginType.PortPartner, pdMsg.msgType, MsgType.VCONN_Swap, pdMsg.ActualGlobalIndex, vifField, dr_FP);
+            string des = string.Format("{0} respond {1} to {2} message at protocol index {3} and {4} field is {5}", OriginType.PortPartner.DeclaredName(), pdMsg.msgType.DeclaredName(), MsgType.VCONN_Swap.DeclaredName(), pdMsg.ActualGlobalIndex, vifField, dr_FP?.DeclaredName());
 
             // The first and third stages compare the reply against the VIF field that was passed
             // in. The second stage treats Not_Supported as a failure, and in PD2.0 it inverts the
@@ -743,7 +743,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         isRejectResp = true;
                         cfgCnt++;
                         isWaitResp = false;
-                        testCaseResult.UpdateTestDesc(string.Format("{0} respond {1} to {2} message at protocol index {3}", OriginType.PortPartner, pdMsg.msgType, MsgType.VCONN_Swap, pdMsg.ActualGlobalIndex), -1, false);
+                        testCaseResult.UpdateTestDesc(string.Format("{0} respond {1} to {2} message at protocol index {3}", OriginType.PortPartner.DeclaredName(), pdMsg.msgType.DeclaredName(), MsgType.VCONN_Swap.DeclaredName(), pdMsg.ActualGlobalIndex), -1, false);
                         testCaseResult.UpdateTestResult(TestResult.Fail);
                         return isRejectResp;
                     }
@@ -904,19 +904,19 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // the window means VCONN is present, and only that passes.
                         if (Vol_Val <= PDSpecLimits.VConn_Min_V || Vol_Val >= PDSpecLimits.VConn_Max_V)
                         {
-                            valFiveTestResult.UpdateTestDesc(string.Format("{0} VCONN not present at non CC line.The measured VBUS voltage is {1}V.", OriginType.Tester, Vol_Val.ToString("#0.####")),-1,false);
+                            valFiveTestResult.UpdateTestDesc(string.Format("{0} VCONN not present at non CC line.The measured VBUS voltage is {1}V.", OriginType.Tester.DeclaredName(), Vol_Val.ToString("#0.####")),-1,false);
                             valFiveTestResult.UpdateTestResult(TestResult.Fail);
                         }
                         else
                         {
-                            valFiveTestResult.UpdateTestDesc(string.Format("{0} VCONN present at non CC line.The measured VBUS voltage is {1}V.", OriginType.Tester, Vol_Val.ToString("#0.####")), -1, false);
+                            valFiveTestResult.UpdateTestDesc(string.Format("{0} VCONN present at non CC line.The measured VBUS voltage is {1}V.", OriginType.Tester.DeclaredName(), Vol_Val.ToString("#0.####")), -1, false);
                             valFiveTestResult.UpdateTestResult(TestResult.Pass);
                             isSecCfg = true;
                         }
                     }
                     else
                     {
-                        valFiveTestResult.UpdateTestDesc(string.Format("{0} field value not updated in VIF file", USB_PD_Module_C2_Enums.Src_to_VCONN_Source_Support));
+                        valFiveTestResult.UpdateTestDesc(string.Format("{0} field value not updated in VIF file", USB_PD_Module_C2_Enums.Src_to_VCONN_Source_Support.DeclaredName()));
                         valFiveTestResult.UpdateTestResult(TestResult.Fail);
                     }
                 }
@@ -952,13 +952,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     valTestResult.MapPacketDetails(pdMsg, null, null);
                     Status? dr_FP = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VCONN_Swap_Accept_Support);
                     dr_FP = GetNotNullRef(dr_FP);
-                    isRejectResp = VCONN_SwapValidation(dr_FP, pdMsg, valTestResult, ref isWaitResp, ref cfgCnt, ref vconnSwapCnt, isFirst, specRev, USB_PD_Module_C2_Enums.VCONN_Swap_Accept_Support.ToString(), ref acceptMessage, isThirdConfig);
+                    isRejectResp = VCONN_SwapValidation(dr_FP, pdMsg, valTestResult, ref isWaitResp, ref cfgCnt, ref vconnSwapCnt, isFirst, specRev, USB_PD_Module_C2_Enums.VCONN_Swap_Accept_Support.DeclaredName(), ref acceptMessage, isThirdConfig);
 
                     // vconnSwapCnt counts Wait replies. More than nCtsWaitCount of them fails the
                     // check before the Wait verdict is reached.
                     if (vconnSwapCnt > PDSpecLimits.nCtsWaitCount)
                     {
-                        valTestResult.UpdateTestDesc(string.Format("{0} resent {1} more than {2} times.", OriginType.Tester, MsgType.VCONN_Swap, PDSpecLimits.nCtsWaitCount));
+                        valTestResult.UpdateTestDesc(string.Format("{0} resent {1} more than {2} times.", OriginType.Tester.DeclaredName(), MsgType.VCONN_Swap.DeclaredName(), PDSpecLimits.nCtsWaitCount));
                         valTestResult.UpdateTestResult(TestResult.Fail);
                         return;
                     }
@@ -966,14 +966,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // For PD2.0, a Wait reply to VCONN_Swap fails the check.
                     if (isWaitResp && specRev == PD_Spec_Revision.PD20)
                     {
-                        valTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message.", OriginType.PortPartner, MsgType.Wait));
+                        valTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message.", OriginType.PortPartner.DeclaredName(), MsgType.Wait.DeclaredName()));
                         valTestResult.UpdateTestResult(TestResult.Fail);
                         return;
                     }
                 }
                 else
                 {
-                    valTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} message", OriginType.PortPartner, MsgType.VCONN_Swap));
+                    valTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} message", OriginType.PortPartner.DeclaredName(), MsgType.VCONN_Swap.DeclaredName()));
                     valTestResult.UpdateTestResult(TestResult.Fail);
                 }
             }
@@ -1015,12 +1015,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if ((timeDiffHRSec >= PDSpecLimits.tVCONNSourceTimeout_Min) && (timeDiffHRSec <= PDSpecLimits.tVCONNSourceTimeout_Max))
                             {
                                 valTwoTestResult.UpdateTestResult(TestResult.Pass);
-                                valTwoTestResult.UpdateTestDesc(string.Format("{0} sent the {1} message within the min={2}ms and max={3}ms.Obtained time is {4} ms", OriginType.PortPartner, hardreset.msgType, PDSpecLimits.tVCONNSourceTimeout_Min, PDSpecLimits.tVCONNSourceTimeout_Max, timeDiffHRSec));
+                                valTwoTestResult.UpdateTestDesc(string.Format("{0} sent the {1} message within the min={2}ms and max={3}ms.Obtained time is {4} ms", OriginType.PortPartner.DeclaredName(), hardreset.msgType.DeclaredName(), PDSpecLimits.tVCONNSourceTimeout_Min, PDSpecLimits.tVCONNSourceTimeout_Max, timeDiffHRSec));
                             }
                             else
                             {
                                 valTwoTestResult.UpdateTestResult(TestResult.Fail);
-                                valTwoTestResult.UpdateTestDesc(string.Format("{0} failed to sent the {1} message within the min={2}ms and max={3}ms.Obtained time difference is {4} ms", OriginType.PortPartner, hardreset.msgType, PDSpecLimits.tVCONNSourceTimeout_Min, PDSpecLimits.tVCONNSourceTimeout_Max, timeDiffHRSec));
+                                valTwoTestResult.UpdateTestDesc(string.Format("{0} failed to sent the {1} message within the min={2}ms and max={3}ms.Obtained time difference is {4} ms", OriginType.PortPartner.DeclaredName(), hardreset.msgType.DeclaredName(), PDSpecLimits.tVCONNSourceTimeout_Min, PDSpecLimits.tVCONNSourceTimeout_Max, timeDiffHRSec));
                             }
                         }
                         else
@@ -1028,12 +1028,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (timeDiffHRSec > PDSpecLimits.tVCONNSourceOn)
                             {
                                 valTwoTestResult.UpdateTestResult(TestResult.Pass);
-                                valTwoTestResult.UpdateTestDesc(string.Format("{0}  sent the '{1}' message after the max={2} ms. The obtained time is {3} ms.", OriginType.PortPartner, hardreset.msgType, PDSpecLimits.tVCONNSourceOn, timeDiffHRSec));
+                                valTwoTestResult.UpdateTestDesc(string.Format("{0}  sent the '{1}' message after the max={2} ms. The obtained time is {3} ms.", OriginType.PortPartner.DeclaredName(), hardreset.msgType.DeclaredName(), PDSpecLimits.tVCONNSourceOn, timeDiffHRSec));
                             }
                             else
                             {
                                 valTwoTestResult.UpdateTestResult(TestResult.Fail);
-                                valTwoTestResult.UpdateTestDesc(string.Format("{0} failed to sent the {1} message after the max={2}ms.Obtained time is {3} ms", OriginType.PortPartner, hardreset.msgType, PDSpecLimits.tVCONNSourceOn, timeDiffHRSec));
+                                valTwoTestResult.UpdateTestDesc(string.Format("{0} failed to sent the {1} message after the max={2}ms.Obtained time is {3} ms", OriginType.PortPartner.DeclaredName(), hardreset.msgType.DeclaredName(), PDSpecLimits.tVCONNSourceOn, timeDiffHRSec));
 
                             }
                         }
@@ -1042,7 +1042,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 else
                 {
-                    valTwoTestResult.UpdateTestDesc(string.Format("{0} failed to sent {1} message", OriginType.PortPartner, MsgType.Hard_Reset));
+                    valTwoTestResult.UpdateTestDesc(string.Format("{0} failed to sent {1} message", OriginType.PortPartner.DeclaredName(), MsgType.Hard_Reset.DeclaredName()));
                     valTwoTestResult.UpdateTestResult(TestResult.Fail);
                 }
             }
@@ -1134,7 +1134,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     isRejectResp = true;
                     cfgCnt++;
                     isWaitResp = false;
-                    testCaseResult.UpdateTestDesc(string.Format("{0} respond {1} message to {2}", OriginType.PortPartner, pdMsg.msgType, MsgType.VCONN_Swap), -1, false);
+                    testCaseResult.UpdateTestDesc(string.Format("{0} respond {1} message to {2}", OriginType.PortPartner.DeclaredName(), pdMsg.msgType.DeclaredName(), MsgType.VCONN_Swap.DeclaredName()), -1, false);
                     testCaseResult.UpdateTestResult(TestResult.Fail);
                 }
             }

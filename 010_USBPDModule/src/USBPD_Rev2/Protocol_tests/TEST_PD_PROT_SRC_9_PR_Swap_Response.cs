@@ -327,7 +327,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         }
                                         else
                                         {
-                                            valFiveTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} message.{2} field is missing in VIF", messageReceived.msgType, messageRef.msgType, USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Snk));
+                                            valFiveTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} message.{2} field is missing in VIF", messageReceived.msgType.DeclaredName(), messageRef.msgType.DeclaredName(), USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Snk.DeclaredName()));
                                             valFiveTestResult.UpdateTestResult(TestResult.Failed);
                                         }
                                         int goodCRCIndex = desAMS1.ExpAMS.AmsElement[1].GoodCRCInd;
@@ -373,7 +373,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         }
                                         else
                                         {
-                                            valFiveTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} message.{2} field is missing in VIF", messageReceived.msgType, messageRef.msgType, USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Snk));
+                                            valFiveTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} message.{2} field is missing in VIF", messageReceived.msgType.DeclaredName(), messageRef.msgType.DeclaredName(), USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Snk.DeclaredName()));
                                             valFiveTestResult.UpdateTestResult(TestResult.Failed);
                                         }
                                         break;
@@ -506,7 +506,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (idlePdMsg != null && idlePdMsg.msgType == MsgType.LengthBase3)
                 {
                     valSixTestResult.UpdateTestResult(TestResult.Passed);
-                    valSixTestResult.UpdateTestDesc(string.Format("{0} asserts Rp at protocol index {1}.", OriginType.UUT, idlePdMsg.ActualGlobalIndex));
+                    valSixTestResult.UpdateTestDesc(string.Format("{0} asserts Rp at protocol index {1}.", OriginType.UUT.DeclaredName(), idlePdMsg.ActualGlobalIndex));
                 }
                 else if (idlePdMsg != null && idlePdMsg.fsmState_Previous == MsgTypeSec.ReceivedId && idlePdMsg.fsmState_Present == MsgTypeSec.ReceivedGoodcrc)
                 {
@@ -514,7 +514,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (idlePdMsg != null && idlePdMsg.msgType == MsgType.LengthBase3)
                     {
                         valSixTestResult.UpdateTestResult(TestResult.Passed);
-                        valSixTestResult.UpdateTestDesc(string.Format("{0} asserts Rp at protocol index {1}.", OriginType.UUT, idlePdMsg.ActualGlobalIndex));
+                        valSixTestResult.UpdateTestDesc(string.Format("{0} asserts Rp at protocol index {1}.", OriginType.UUT.DeclaredName(), idlePdMsg.ActualGlobalIndex));
                     }
                     else
                     {
@@ -640,7 +640,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             }
             else
             {
-                valNineTestResult.UpdateTestDesc(string.Format("Tester failed to respond GoodCRC message for UUT {0} message", dutPsRdyPdMsg.msgType));
+                valNineTestResult.UpdateTestDesc(string.Format("Tester failed to respond GoodCRC message for UUT {0} message", dutPsRdyPdMsg.msgType.DeclaredName()));
                 valNineTestResult.UpdateTestResult(TestResult.Invalid);
             }
         }
@@ -717,28 +717,28 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                     {
                                                         valOneTestResult.UpdateTestResult(TestResult.Failed);
                                                     }
-                                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to {2} message.The VIF field PD_Port_Type is {3}.The VIF field {4} is {5} at protocol index {6}.", OriginType.UUT, messageReceived.msgType,
-                                                        messageRef.msgType, portType,
-                                                        USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src, acceptPrSwapAsSrc, messageReceived.ActualGlobalIndex));
+                                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to {2} message.The VIF field PD_Port_Type is {3}.The VIF field {4} is {5} at protocol index {6}.", OriginType.UUT.DeclaredName(), messageReceived.msgType.DeclaredName(),
+                                                        messageRef.msgType.DeclaredName(), portType?.DeclaredName(),
+                                                        USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src.DeclaredName(), acceptPrSwapAsSrc?.DeclaredName(), messageReceived.ActualGlobalIndex));
                                                 }
                                                 else
                                                 {
-                                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to {2} message.{3} field is missing in VIF at protocol index {4}.", OriginType.UUT, messageReceived.msgType,
-                                                        messageRef.msgType, USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src, messageReceived.ActualGlobalIndex));
+                                                    valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to {2} message.{3} field is missing in VIF at protocol index {4}.", OriginType.UUT.DeclaredName(), messageReceived.msgType.DeclaredName(),
+                                                        messageRef.msgType.DeclaredName(), USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src.DeclaredName(), messageReceived.ActualGlobalIndex));
                                                     valOneTestResult.UpdateTestResult(TestResult.Failed);
                                                 }
                                             }
                                             else
                                             {
-                                                valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to {2} message at protocol index {3}.The VIF field PD_Port_Type is {4}", OriginType.UUT, messageReceived.msgType,
-                                                    messageRef.msgType, messageReceived.ActualGlobalIndex, portType));
+                                                valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to {2} message at protocol index {3}.The VIF field PD_Port_Type is {4}", OriginType.UUT.DeclaredName(), messageReceived.msgType.DeclaredName(),
+                                                    messageRef.msgType.DeclaredName(), messageReceived.ActualGlobalIndex, portType?.DeclaredName()));
                                                 valOneTestResult.UpdateTestResult(TestResult.Failed);
                                             }
                                         }
                                         else
                                         {
-                                            valOneTestResult.UpdateTestDesc(string.Format("UUT responded with {0} message to {1} message at protocol index {2}.{3} field is missing in VIF", messageReceived.msgType,
-                                                messageRef.msgType, messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Port_Type));
+                                            valOneTestResult.UpdateTestDesc(string.Format("UUT responded with {0} message to {1} message at protocol index {2}.{3} field is missing in VIF", messageReceived.msgType.DeclaredName(),
+                                                messageRef.msgType.DeclaredName(), messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Port_Type.DeclaredName()));
                                             valOneTestResult.UpdateTestResult(TestResult.Failed);
                                         }
                                         int goodCRCIndex = desAMS1.ExpAMS.AmsElement[1].GoodCRCInd;
@@ -768,8 +768,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         USBPDDeviceType? portType = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VIF_Port_Type);
                                         if (portType.HasValue && portType.Value == USBPDDeviceType.Provider_Only)
                                         {
-                                            valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.The VIF field PD_Port_Type is set to Provider Only.", OriginType.UUT, messageReceived.msgType,
-                                               MsgType.CTRL_MSG_3, messageReceived.ActualGlobalIndex));
+                                            valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.The VIF field PD_Port_Type is set to Provider Only.", OriginType.UUT.DeclaredName(), messageReceived.msgType.DeclaredName(),
+                                               MsgType.CTRL_MSG_3.DeclaredName(), messageReceived.ActualGlobalIndex));
                                             valOneTestResult.UpdateTestResult(TestResult.Passed);
                                         }
                                         else
@@ -777,20 +777,20 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             Status? acceptPrSwapAsSrc = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src);
                                             if (acceptPrSwapAsSrc.HasValue && acceptPrSwapAsSrc.Value == Status.NO)
                                             {
-                                                valOneTestResult.UpdateTestDesc(string.Format("UUT responded with {0} to {1} message at protocol index {2}.The VIF field {3} value is {4}", messageReceived.msgType,
-                                                   MsgType.CTRL_MSG_3, messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src, acceptPrSwapAsSrc.Value));
+                                                valOneTestResult.UpdateTestDesc(string.Format("UUT responded with {0} to {1} message at protocol index {2}.The VIF field {3} value is {4}", messageReceived.msgType.DeclaredName(),
+                                                   MsgType.CTRL_MSG_3.DeclaredName(), messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src.DeclaredName(), acceptPrSwapAsSrc.Value.DeclaredName()));
                                                 valOneTestResult.UpdateTestResult(TestResult.Passed);
                                             }
                                             else if (acceptPrSwapAsSrc.HasValue && acceptPrSwapAsSrc.Value == Status.YES)
                                             {
-                                                valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.The VIF field {4} value is {5}", OriginType.UUT, messageReceived.msgType,
-                                                    MsgType.CTRL_MSG_3, messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src, acceptPrSwapAsSrc.Value));
+                                                valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.The VIF field {4} value is {5}", OriginType.UUT.DeclaredName(), messageReceived.msgType.DeclaredName(),
+                                                    MsgType.CTRL_MSG_3.DeclaredName(), messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src.DeclaredName(), acceptPrSwapAsSrc.Value.DeclaredName()));
                                                 valOneTestResult.UpdateTestResult(TestResult.Failed);
                                             }
                                             else
                                             {
-                                                valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.The VIF field {4} is missing", OriginType.UUT, messageReceived.msgType,
-                                                  MsgType.CTRL_MSG_3, messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Port_Type));
+                                                valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.The VIF field {4} is missing", OriginType.UUT.DeclaredName(), messageReceived.msgType.DeclaredName(),
+                                                  MsgType.CTRL_MSG_3.DeclaredName(), messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Port_Type.DeclaredName()));
                                                 valOneTestResult.UpdateTestResult(TestResult.Failed);
                                             }
                                         }
@@ -803,8 +803,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         USBPDDeviceType? portType = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VIF_Port_Type);
                                         if (portType.HasValue && portType.Value == USBPDDeviceType.Provider_Only)
                                         {
-                                            valOneTestResult.UpdateTestDesc(string.Format("UUT responded with {0} to PR_Swap message at protocol index {1}.The VIF field {2} value is Provider Only", messageReceived.msgType, messageReceived.ActualGlobalIndex,
-                                               USB_PD_Module_C2_Enums.VIF_Port_Type));
+                                            valOneTestResult.UpdateTestDesc(string.Format("UUT responded with {0} to PR_Swap message at protocol index {1}.The VIF field {2} value is Provider Only", messageReceived.msgType.DeclaredName(), messageReceived.ActualGlobalIndex,
+                                               USB_PD_Module_C2_Enums.VIF_Port_Type.DeclaredName()));
                                             valOneTestResult.UpdateTestResult(TestResult.Passed);
                                             // This overwrites the Passed result just set above.
                                             if (specRev == PD_Spec_Revision.Version_2_0)
@@ -815,20 +815,20 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             Status? acceptPrSwapAsSrc = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src);
                                             if (acceptPrSwapAsSrc.HasValue && acceptPrSwapAsSrc.Value == Status.NO)
                                             {
-                                                valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.The VIF field {4} value is {5}", OriginType.UUT, messageReceived.msgType,
-                                                    MsgType.CTRL_MSG_3, messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src, acceptPrSwapAsSrc.Value));
+                                                valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.The VIF field {4} value is {5}", OriginType.UUT.DeclaredName(), messageReceived.msgType.DeclaredName(),
+                                                    MsgType.CTRL_MSG_3.DeclaredName(), messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src.DeclaredName(), acceptPrSwapAsSrc.Value.DeclaredName()));
                                                 valOneTestResult.UpdateTestResult(TestResult.Passed);
                                             }
                                             else if (acceptPrSwapAsSrc.HasValue && acceptPrSwapAsSrc.Value == Status.YES)
                                             {
-                                                valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.The VIF field {4} value is {5}", OriginType.UUT, messageReceived.msgType,
-                                                    MsgType.CTRL_MSG_3, messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src, acceptPrSwapAsSrc.Value));
+                                                valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.The VIF field {4} value is {5}", OriginType.UUT.DeclaredName(), messageReceived.msgType.DeclaredName(),
+                                                    MsgType.CTRL_MSG_3.DeclaredName(), messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Accept_PR_Swap_As_Src.DeclaredName(), acceptPrSwapAsSrc.Value.DeclaredName()));
                                                 valOneTestResult.UpdateTestResult(TestResult.Failed);
                                             }
                                             else
                                             {
-                                                valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.The VIF field {4} is missing", OriginType.UUT, messageReceived.msgType,
-                                                   MsgType.CTRL_MSG_3, messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Port_Type));
+                                                valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.The VIF field {4} is missing", OriginType.UUT.DeclaredName(), messageReceived.msgType.DeclaredName(),
+                                                   MsgType.CTRL_MSG_3.DeclaredName(), messageReceived.ActualGlobalIndex, USB_PD_Module_C2_Enums.VIF_Port_Type.DeclaredName()));
                                                 valOneTestResult.UpdateTestResult(TestResult.Failed);
                                             }
                                             if (specRev == PD_Spec_Revision.Version_2_0)
@@ -841,7 +841,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         BwaitPktrcvd = true;
                                         isGoodCrcMsg = false;
                                         iDelaycount = iDelaycount + 1;
-                                        valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.", OriginType.UUT, messageReceived.msgType, MsgType.CTRL_MSG_3, messageReceived.ActualGlobalIndex));
+                                        valOneTestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} message at protocol index {3}.", OriginType.UUT.DeclaredName(), messageReceived.msgType.DeclaredName(), MsgType.CTRL_MSG_3.DeclaredName(), messageReceived.ActualGlobalIndex));
                                         if (iDelaycount > PDSpecLimits.nCtsWaitCount)
                                         {
                                             valOneTestResult.UpdateTestResult(TestResult.Failed);
@@ -956,12 +956,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // below vSafe0V_Max is enough to pass check #2.
                     if (presVoltAvgMin < PDSpecLimits.vSafe0V_Max)
                     {
-                        valTwoTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to {2} after VBUS voltage to vSafe0V(0V - 0.8V).The present voltage is {3}V at protocol index {4}.", OriginType.UUT, psRdyPDMesg.msgType, MsgType.CTRL_MSG_3, presVoltAvgMin.ToString("#0.####"), psRdyPDMesg.ActualGlobalIndex));
+                        valTwoTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to {2} after VBUS voltage to vSafe0V(0V - 0.8V).The present voltage is {3}V at protocol index {4}.", OriginType.UUT.DeclaredName(), psRdyPDMesg.msgType.DeclaredName(), MsgType.CTRL_MSG_3.DeclaredName(), presVoltAvgMin.ToString("#0.####"), psRdyPDMesg.ActualGlobalIndex));
                         valTwoTestResult.UpdateTestResult(TestResult.Passed);
                     }
                     else
                     {
-                        valTwoTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to {2},but VBUS voltage not within vSafe0V(0V - 0.8V).The present voltage is {3}V at protocol index {4}.", OriginType.UUT, psRdyPDMesg.msgType, MsgType.CTRL_MSG_3, presVoltAvgMin.ToString("#0.####"), psRdyPDMesg.ActualGlobalIndex));
+                        valTwoTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to {2},but VBUS voltage not within vSafe0V(0V - 0.8V).The present voltage is {3}V at protocol index {4}.", OriginType.UUT.DeclaredName(), psRdyPDMesg.msgType.DeclaredName(), MsgType.CTRL_MSG_3.DeclaredName(), presVoltAvgMin.ToString("#0.####"), psRdyPDMesg.ActualGlobalIndex));
                         valTwoTestResult.UpdateTestResult(TestResult.Failed);
                     }
                     // The limit is 0.75 s, reported as 750 ms. The interval is measured from the
@@ -970,12 +970,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     double prSwapAcceptToPSOffTime = 0.75;
                     if (interval < prSwapAcceptToPSOffTime)
                     {
-                        valThreeTestResult.UpdateTestDesc(string.Format("{0} responded with {1} within tPSSourceOff_Min({2}ms) time.The present interval is {3}s at protocol index {4}.", OriginType.UUT, psRdyPDMesg.msgType, 750, interval.ToString("#0.####"), psRdyPDMesg.ActualGlobalIndex));
+                        valThreeTestResult.UpdateTestDesc(string.Format("{0} responded with {1} within tPSSourceOff_Min({2}ms) time.The present interval is {3}s at protocol index {4}.", OriginType.UUT.DeclaredName(), psRdyPDMesg.msgType.DeclaredName(), 750, interval.ToString("#0.####"), psRdyPDMesg.ActualGlobalIndex));
                         valThreeTestResult.UpdateTestResult(TestResult.Passed);
                     }
                     else
                     {
-                        valThreeTestResult.UpdateTestDesc(string.Format("{0} responded with {1} not within tPSSourceOff_Min({2}ms) time.The present interval is {3}s at protocol index {4}.", OriginType.UUT, psRdyPDMesg.msgType, 750, interval.ToString("#0.####"), psRdyPDMesg.ActualGlobalIndex));
+                        valThreeTestResult.UpdateTestDesc(string.Format("{0} responded with {1} not within tPSSourceOff_Min({2}ms) time.The present interval is {3}s at protocol index {4}.", OriginType.UUT.DeclaredName(), psRdyPDMesg.msgType.DeclaredName(), 750, interval.ToString("#0.####"), psRdyPDMesg.ActualGlobalIndex));
                         valThreeTestResult.UpdateTestResult(TestResult.Failed);
                     }
                     // The timing and voltage variables are passed by ref, so the tester-side check
@@ -985,7 +985,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 else
                 {
-                    valTwoTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} message after {2} message.", OriginType.UUT, MsgType.CTRL_MSG_5, MsgType.CTRL_MSG_1));
+                    valTwoTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} message after {2} message.", OriginType.UUT.DeclaredName(), MsgType.CTRL_MSG_5.DeclaredName(), MsgType.CTRL_MSG_1.DeclaredName()));
                     valTwoTestResult.UpdateTestResult(TestResult.Failed);
                 }
             }
@@ -1034,18 +1034,18 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             // timing.
                             if (interval < 0.275)
                             {
-                                valThreeTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to UUT message within tNewSrc_Max({2}ms).The interval is {3}s at protocol index {4}.", OriginType.Tester, pdMessage.msgType, 275, interval.ToString("#0.####"), pdMessage.ActualGlobalIndex));
+                                valThreeTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to UUT message within tNewSrc_Max({2}ms).The interval is {3}s at protocol index {4}.", OriginType.Tester.DeclaredName(), pdMessage.msgType.DeclaredName(), 275, interval.ToString("#0.####"), pdMessage.ActualGlobalIndex));
                                 valThreeTestResult.UpdateTestResult(TestResult.Passed);
                             }
                             else
                             {
-                                valThreeTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to UUT message at protocol index {2},but not within tNewSrc_Max({3}ms).The interval is {4}s", OriginType.Tester, pdMessage.msgType, pdMessage.ActualGlobalIndex, 275, interval.ToString("#0.####")));
+                                valThreeTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to UUT message at protocol index {2},but not within tNewSrc_Max({3}ms).The interval is {4}s", OriginType.Tester.DeclaredName(), pdMessage.msgType.DeclaredName(), pdMessage.ActualGlobalIndex, 275, interval.ToString("#0.####")));
                                 valThreeTestResult.UpdateTestResult(TestResult.Failed);
                             }
                         }
                         else
                         {
-                            valThreeTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to UUT message at protocol index {2},but VBUS voltage not within vSafe5V(4.75V - 5.5V).The present voltage is {3}V", OriginType.Tester, pdMessage.msgType, pdMessage.ActualGlobalIndex, presVoltAvgMax.ToString("#0.####")));
+                            valThreeTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to UUT message at protocol index {2},but VBUS voltage not within vSafe5V(4.75V - 5.5V).The present voltage is {3}V", OriginType.Tester.DeclaredName(), pdMessage.msgType.DeclaredName(), pdMessage.ActualGlobalIndex, presVoltAvgMax.ToString("#0.####")));
                             valThreeTestResult.UpdateTestResult(TestResult.Failed);
                         }
                     }
@@ -1061,7 +1061,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 else
                 {
-                    valThreeTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} {2} message", OriginType.Tester, OriginType.UUT, MsgType.CTRL_MSG_5));
+                    valThreeTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} {2} message", OriginType.Tester.DeclaredName(), OriginType.UUT.DeclaredName(), MsgType.CTRL_MSG_5.DeclaredName()));
                     valThreeTestResult.UpdateTestResult(TestResult.Invalid);
                 }
 
@@ -1093,7 +1093,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             // This is the only place that gives secPrSwapStIndex a value other
                             // than its initial -1.
                             secPrSwapStIndex = psCapPdMessage.ActualGlobalIndex;
-                            valFourTestResult.UpdateTestDesc(string.Format("UUT responded with {0} to {1} message at protocol index {2}.", psCapPdMessage.msgType, MsgType.DATA_MSG_1, psCapPdMessage.ActualGlobalIndex));
+                            valFourTestResult.UpdateTestDesc(string.Format("UUT responded with {0} to {1} message at protocol index {2}.", psCapPdMessage.msgType.DeclaredName(), MsgType.DATA_MSG_1.DeclaredName(), psCapPdMessage.ActualGlobalIndex));
                             valFourTestResult.UpdateTestResult(TestResult.Passed);
                         }
                         else
@@ -1157,7 +1157,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // sampled.
                 LSADC_Channel channelID = m_ObjConfHelp.m_objPDCtrl.GetCCLineActive() == 1 ? LSADC_Channel.Channel2 : LSADC_Channel.Channel1;
                 var average = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)channelID, startTime, 0.001, out min, out max, true);
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, string.Format("SRC.9 #6: Obtained voltage:{0},Limit:min {1}V and max{2}V and Active CC line:{3}", average, PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, channelID), DebLogIdentifier.Deflt);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, string.Format("SRC.9 #6: Obtained voltage:{0},Limit:min {1}V and max{2}V and Active CC line:{3}", average, PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, channelID.DeclaredName()), DebLogIdentifier.Deflt);
                 // Both bounds are inclusive. The range runs from the lowest default-level Rd
                 // voltage to the highest 3 A level, so any Rp current level passes.
                 if (average >= PDSpecLimits.vRd_Default_Min && average <= PDSpecLimits.vRd_3A5V_Max)
@@ -1168,7 +1168,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     valTestResult.UpdateTestResult(TestResult.Failed);
                 }
-                valTestResult.UpdateTestDesc(string.Format("{0} Rp asserted voltage is: {1}V , limit :min ={2}V and max ={3}V.", OriginType.UUT, average, PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max));
+                valTestResult.UpdateTestDesc(string.Format("{0} Rp asserted voltage is: {1}V , limit :min ={2}V and max ={3}V.", OriginType.UUT.DeclaredName(), average, PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max));
             }
             catch (Exception ex)
             {

@@ -130,8 +130,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     // Enum values of different types are compared by their ToString names, so the
                     // VIF and packet enums must share member names.
-                    string temp = "VIF: " + dataCap + " ,PD packet: " + ((UUT_IsSupported)Check_1.ParamValue).ToString(); //Debug Info
-                    if (((UUT_IsSupported)Check_1.ParamValue).ToString() != dataCap.ToString())
+                    string temp = "VIF: " + dataCap?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)Check_1.ParamValue).ToString(); //Debug Info
+                    if (((UUT_IsSupported)Check_1.ParamValue).ToString() != (dataCap?.DeclaredName() ?? ""))
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Failed);
                         Check_ID_header_VDO.UpdateTestDesc("B31 (Data_Capable_as_USB_Host) : DUT's Data capable as USB Host mismatch with respect to VI file "
@@ -153,9 +153,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 //Verify as per VI file
                 if (status2)
                 {
-                    string temp = "VIF: " + dataCap2 + " ,PD packet: " + ((UUT_IsSupported)Check_2.ParamValue).ToString();
+                    string temp = "VIF: " + dataCap2?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)Check_2.ParamValue).ToString();
                     //Verify as per VI file
-                    if (((UUT_IsSupported)Check_2.ParamValue).ToString() != dataCap2.ToString())
+                    if (((UUT_IsSupported)Check_2.ParamValue).ToString() != (dataCap2?.DeclaredName() ?? ""))
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Failed);
                         Check_ID_header_VDO.UpdateTestDesc("B30 (Data_Capable_as_USB_Device) : DUT's Data capable as USB Device mismatch with respect to VI file "
@@ -181,7 +181,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 //---Verify as per VI file
                 if (status3)
                 {
-                    string temp = "VIF: " + Prd_Type1 + " ,PD packet: " + ((VDM_PRODUCT_Type_Cable)Check_3.ParamValue).ToString();
+                    string temp = "VIF: " + Prd_Type1?.DeclaredName() + " ,PD packet: " + ((VDM_PRODUCT_Type_Cable)Check_3.ParamValue).DeclaredName();
                     if ((VDM_PRODUCT_Type_Cable)Check_3.ParamValue != Prd_Type1)
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Failed);
@@ -204,8 +204,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                
                 if (status5)
                 {
-                    string temp = "VIF: " + Modal_operation_supported + " ,PD packet: " + ((UUT_IsSupported)Check_5.ParamValue).ToString();
-                    if (((UUT_IsSupported)Check_5.ParamValue).ToString() != Modal_operation_supported.ToString())
+                    string temp = "VIF: " + Modal_operation_supported?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)Check_5.ParamValue).ToString();
+                    if (((UUT_IsSupported)Check_5.ParamValue).ToString() != (Modal_operation_supported?.DeclaredName() ?? ""))
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Failed);
                         Check_ID_header_VDO.UpdateTestDesc("B26 (Modal_Operation_Supported) : DUT's Modal Operation Supported mismatch with respect to VI file "
@@ -531,7 +531,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             }
 
                             // The raw bit is cast to Status only for the description text.
-                            Check_Cable_VDO.UpdateTestDesc($"B17 EPR Mode Capable VIF value:{EPRModeCapableCable} and PD message value: {(Status)X2_1_value}");
+                            Check_Cable_VDO.UpdateTestDesc($"B17 EPR Mode Capable VIF value:{EPRModeCapableCable?.DeclaredName()} and PD message value: {((Status)X2_1_value).DeclaredName()}");
                         }
                         else
                         {
@@ -571,7 +571,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                             if (Check_16element.ParamValue != Check_21.SpecVal)
                             {
-                                string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}, PD message = {2}", USB_PD_Module_C2_Enums.CABLE_TERMINATION, Check_21.SpecVal, Check_16element.ParamValue);
+                                string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}, PD message = {2}", USB_PD_Module_C2_Enums.CABLE_TERMINATION.DeclaredName(), Check_21.SpecVal, Check_16element.ParamValue);
                                 Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                 Check_Cable_VDO.UpdateTestDesc((Str));
                             }
@@ -622,7 +622,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (SBU_supported_val != CABLE_SBU_SUPPORT)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.CABLE_SBU_SUPPORT, (int)CABLE_SBU_SUPPORT.Value, SBUSupportedElement.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.CABLE_SBU_SUPPORT.DeclaredName(), (int)CABLE_SBU_SUPPORT.Value, SBUSupportedElement.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -637,7 +637,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (SBUTypeElement.ParamValue != (int)CABLE_SBU_TYPE.Value)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.CABLE_SBU_TYPE, (int)CABLE_SBU_TYPE.Value, SBUTypeElement.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.CABLE_SBU_TYPE.DeclaredName(), (int)CABLE_SBU_TYPE.Value, SBUTypeElement.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -725,7 +725,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             // response, which is reported separately from a value mismatch.
                             if (Cable_SOP_Controller_present.PdoType == PDOEnum.ParseError)
                             {
-                                string Str = string.Format("Value for {0} is missing in DUT's response", PDOEnum.SOP__Controller_Type__B__0);
+                                string Str = string.Format("Value for {0} is missing in DUT's response", PDOEnum.SOP__Controller_Type__B__0.DeclaredName());
                                 Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                 Check_Cable_VDO.UpdateTestDesc(Str);
                             }
@@ -800,7 +800,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (VDOElementMaxOpTemp.ParamValue != CABLE_MAX_TEMP.SpecVal)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.CABLE_MAX_TEMP, CABLE_MAX_TEMP.SpecVal, VDOElementMaxOpTemp.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.CABLE_MAX_TEMP.DeclaredName(), CABLE_MAX_TEMP.SpecVal, VDOElementMaxOpTemp.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -814,7 +814,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     // The description shows DecodedVal, while the comparison uses
                                     // SpecVal.
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.CABLE_SHUTDOWN_TEMP, CABLE_SHUTDOWN_TEMP.DecodedVal, VDOElementShutdownTemp.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.CABLE_SHUTDOWN_TEMP.DeclaredName(), CABLE_SHUTDOWN_TEMP.DecodedVal, VDOElementShutdownTemp.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -826,7 +826,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (VDOElementU3CLDPower.ParamValue != (int)CABLE_U3CLD_POWER.Value)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.ACTIVE_CABLE_U3CLD_POWER, (int)CABLE_U3CLD_POWER.Value, VDOElementU3CLDPower.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.ACTIVE_CABLE_U3CLD_POWER.DeclaredName(), (int)CABLE_U3CLD_POWER.Value, VDOElementU3CLDPower.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -838,7 +838,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (VDOElementU3U0TransMode.ParamValue != (int)CBLE_TRANSITION_MODE_U3U0.Value)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.CBLE_TRANS_MODE_U3U0, (int)CBLE_TRANSITION_MODE_U3U0.Value, VDOElementU3U0TransMode.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.CBLE_TRANS_MODE_U3U0.DeclaredName(), (int)CBLE_TRANSITION_MODE_U3U0.Value, VDOElementU3U0TransMode.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -850,7 +850,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (VDOElementPhysicalCon.ParamValue != (int)CBLE_PHYSICAL_CONN.Value)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.CABLE_PHY_CONNECTION_TYPE, (int)CBLE_PHYSICAL_CONN.Value, VDOElementPhysicalCon.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1} , PD message =  {2}", USB_PD_Module_C2_Enums.CABLE_PHY_CONNECTION_TYPE.DeclaredName(), (int)CBLE_PHYSICAL_CONN.Value, VDOElementPhysicalCon.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -862,7 +862,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (VDOElementActiveEle.ParamValue != (int)CBLE_ACTIVE_EMEMENT.Value)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_ACTIVE_ELEMENT, (int)CBLE_ACTIVE_EMEMENT.Value, VDOElementActiveEle.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_ACTIVE_ELEMENT.DeclaredName(), (int)CBLE_ACTIVE_EMEMENT.Value, VDOElementActiveEle.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -876,7 +876,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (compliance_supported_value != CABLE_USB_COMPLAINCE_CAPABILITY)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_USB_COMPLAINCE_CAPABILITY, (int)CABLE_USB_COMPLAINCE_CAPABILITY.Value, VDOElementUSB_Comp.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_USB_COMPLAINCE_CAPABILITY.DeclaredName(), (int)CABLE_USB_COMPLAINCE_CAPABILITY.Value, VDOElementUSB_Comp.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -888,7 +888,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (VDOElementUSB2HubHops.ParamValue != CABLE_USB2_HUB_HOPS.SpecVal)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_USB2_HUB_HOPS, CABLE_USB2_HUB_HOPS.SpecVal, VDOElementUSB2HubHops.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_USB2_HUB_HOPS.DeclaredName(), CABLE_USB2_HUB_HOPS.SpecVal, VDOElementUSB2HubHops.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -901,7 +901,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (CABLE_USB2_SUPPORTED_val != CABLE_USB2_SUPPORTED)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_USB2_SUPPORTED, (int)CABLE_USB2_SUPPORTED.Value, VDOElementUSB2Supported.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_USB2_SUPPORTED.DeclaredName(), (int)CABLE_USB2_SUPPORTED.Value, VDOElementUSB2Supported.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -913,7 +913,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (VDOElementLanesSupported.ParamValue != (int)CABLE_LANES_SUPPORTED.Value)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_LANES_SUPPORTED, (int)CABLE_LANES_SUPPORTED.Value, VDOElementLanesSupported.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_LANES_SUPPORTED.DeclaredName(), (int)CABLE_LANES_SUPPORTED.Value, VDOElementLanesSupported.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -925,7 +925,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (VDOElementOpticalIso.ParamValue != (int)OPTICAL_ISOLATION.Value)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_OPTICAL_ISOLATION, (int)OPTICAL_ISOLATION.Value, VDOElementOpticalIso.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_OPTICAL_ISOLATION.DeclaredName(), (int)OPTICAL_ISOLATION.Value, VDOElementOpticalIso.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -937,7 +937,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (VDOElementUSB4Asymmetric.ParamValue != (int)CABLE_USB4_ASYMMETRIC_MODE.Value)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_USB4_ASYMMETRIC_MODE, (int)CABLE_USB4_ASYMMETRIC_MODE.Value, VDOElementUSB4Asymmetric.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_USB4_ASYMMETRIC_MODE.DeclaredName(), (int)CABLE_USB4_ASYMMETRIC_MODE.Value, VDOElementUSB4Asymmetric.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -949,7 +949,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (VDOElementUSBGen.ParamValue != (int)CABLE_USB_GEN.Value)
                                 {
-                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_USB_GEN, (int)CABLE_USB_GEN.Value, VDOElementUSBGen.ParamValue);
+                                    string Str = string.Format("Mismatch in {0} parameter. VIF value = {1}  , PD message =   {2}", USB_PD_Module_C2_Enums.CABLE_USB_GEN.DeclaredName(), (int)CABLE_USB_GEN.Value, VDOElementUSBGen.ParamValue);
                                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                                     Check_Cable_VDO.UpdateTestDesc((Str));
                                 }
@@ -1082,7 +1082,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                             }
 
-                            Check_Cable_VDO.UpdateTestDesc($"B17 EPR Mode Capable VIF value:{EPRModeCapableCable} and PD message value: {(Status)X2_1_value}");
+                            Check_Cable_VDO.UpdateTestDesc($"B17 EPR Mode Capable VIF value:{EPRModeCapableCable?.DeclaredName()} and PD message value: {((Status)X2_1_value).DeclaredName()}");
                         }
                         else
                         {
@@ -1190,7 +1190,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
-                            Check_Cable_VDO.UpdateTestDesc(string.Format("Invalid {0} sent by DUT", PDOEnum.VBUS_cbl_curHandlingCap));
+                            Check_Cable_VDO.UpdateTestDesc(string.Format("Invalid {0} sent by DUT", PDOEnum.VBUS_cbl_curHandlingCap.DeclaredName()));
                         }
                         #endregion
 
@@ -1240,7 +1240,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     // Without a VIF product type the cable VDO cannot be interpreted, so the check
                     // fails instead of being skipped.
-                    Check_Cable_VDO.UpdateTestDesc(string.Format("VIF field {0} is not updated", USB_PD_Module_C2_Enums.PRODUCT_TYPE_UFP_CABLE));
+                    Check_Cable_VDO.UpdateTestDesc(string.Format("VIF field {0} is not updated", USB_PD_Module_C2_Enums.PRODUCT_TYPE_UFP_CABLE.DeclaredName()));
                     Check_Cable_VDO.UpdateTestResult(TestResult.Failed);
                 }
                 #endregion

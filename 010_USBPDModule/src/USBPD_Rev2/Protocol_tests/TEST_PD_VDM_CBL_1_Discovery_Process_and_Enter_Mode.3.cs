@@ -83,7 +83,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (respMsg.vdmCmdType == VDM_CMD_Type.VDM_CMD_BUSY)
                         {
                             bool result = false;
-                            objtestCase.UpdateTestDesc(string.Format("DUT sent {0} message for the Tester initiated Discover ID message at protocol index {1}", respMsg.vdmCmdType, respMsg.ActualGlobalIndex));
+                            objtestCase.UpdateTestDesc(string.Format("DUT sent {0} message for the Tester initiated Discover ID message at protocol index {1}", respMsg.vdmCmdType.DeclaredName(), respMsg.ActualGlobalIndex));
                             m_ObjPD2Helper.ValidateDiscoverID_nBusyCount(objCurrentIterationDetail.msgList, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, objSPAMS.m_AMSName, objSPAMS.SopType, true, false, ref result);
 
                             if (result)
@@ -101,13 +101,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         }
                         else if (respMsg.vdmCmdType == VDM_CMD_Type.VDM_CMD_NAK)
                         {
-                            objtestCase.UpdateTestDesc(string.Format("[FAIL] : {0} respond with 'Responder NAK' message for the Tester initiated Discover ID at protocol index {1}", OriginType.UUT, respMsg.ActualGlobalIndex));
+                            objtestCase.UpdateTestDesc(string.Format("[FAIL] : {0} respond with 'Responder NAK' message for the Tester initiated Discover ID at protocol index {1}", OriginType.UUT.DeclaredName(), respMsg.ActualGlobalIndex));
                             objtestCase.UpdateTestResult(TestResult.FAIL);
                             retVal = false;
                         }
                         else if (respMsg.vdmCmdType == VDM_CMD_Type.VDM_CMD_ACK)
                         {
-                            objtestCase.UpdateTestDesc(string.Format("[PASS] : {0} respond with 'Responder ACK' message for the Tester initiated Discover ID at protocol index {1}", OriginType.UUT, respMsg.ActualGlobalIndex));
+                            objtestCase.UpdateTestDesc(string.Format("[PASS] : {0} respond with 'Responder ACK' message for the Tester initiated Discover ID at protocol index {1}", OriginType.UUT.DeclaredName(), respMsg.ActualGlobalIndex));
                             objtestCase.UpdateTestResult(TestResult.PASS);
                             PDTestResult objResp = new PDTestResult("Check the 'Responder ACK' message", "");
                             // The ACK contents are checked against the spec revision in a separate
@@ -130,7 +130,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // A missing AMS counts as an automation error, not a DUT failure, because the
                     // tester never initiated the request.
                     objtestCase.UpdateTestResult(TestResult.AUTOERR);
-                    objtestCase.UpdateTestDesc(string.Format("{0} failed to initiate Discover ID", OriginType.AUTOMATION));
+                    objtestCase.UpdateTestDesc(string.Format("{0} failed to initiate Discover ID", OriginType.AUTOMATION.DeclaredName()));
                     retVal = false;
                 }
             }
@@ -202,7 +202,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (respMsg.vdmCmdType == VDM_CMD_Type.VDM_CMD_BUSY)
                         {
                             bool result = false;
-                            objtestCase.UpdateTestDesc(string.Format(" {0} respond with 'Responder Busy' message for the Tester initiated Discover SVID at protocol index {1}", OriginType.UUT, respMsg.ActualGlobalIndex));
+                            objtestCase.UpdateTestDesc(string.Format(" {0} respond with 'Responder Busy' message for the Tester initiated Discover SVID at protocol index {1}", OriginType.UUT.DeclaredName(), respMsg.ActualGlobalIndex));
                             m_ObjPD2Helper.ValidateDiscoverID_nBusyCount(objCurrentIterationDetail.msgList, objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, objSPAMS.m_AMSName, objSPAMS.SopType, true, false, ref result);
 
                             if (result)
@@ -221,9 +221,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         }
                         else if (respMsg.vdmCmdType == VDM_CMD_Type.VDM_CMD_NAK)
                         {
-                            objtestCase.UpdateTestDesc(string.Format("{0} respond with 'Responder NAK' message for the Tester initiated Discover SVID at protocol index {1}", OriginType.UUT, respMsg.ActualGlobalIndex));
+                            objtestCase.UpdateTestDesc(string.Format("{0} respond with 'Responder NAK' message for the Tester initiated Discover SVID at protocol index {1}", OriginType.UUT.DeclaredName(), respMsg.ActualGlobalIndex));
 
-                            objtestCase.UpdateTestDesc(string.Format("Modal_Operation_Supported is {0}", modalOperationSupported));
+                            objtestCase.UpdateTestDesc(string.Format("Modal_Operation_Supported is {0}", modalOperationSupported?.DeclaredName()));
                             // A NAK passes only if the VIF explicitly says Disable. A null
                             // (absent) field, or Enable, fails.
                             if (modalOperationSupported == Status.Disable)
@@ -239,9 +239,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         }
                         else if (respMsg.vdmCmdType == VDM_CMD_Type.VDM_CMD_ACK)
                         {
-                            objtestCase.UpdateTestDesc(string.Format("{0} respond with 'Responder ACK' message for the Tester initiated Discover SVID at protocol index {1}", OriginType.UUT, respMsg.ActualGlobalIndex));
+                            objtestCase.UpdateTestDesc(string.Format("{0} respond with 'Responder ACK' message for the Tester initiated Discover SVID at protocol index {1}", OriginType.UUT.DeclaredName(), respMsg.ActualGlobalIndex));
 
-                            objtestCase.UpdateTestDesc(string.Format("Modal_Operation_Supported is {0}", modalOperationSupported));
+                            objtestCase.UpdateTestDesc(string.Format("Modal_Operation_Supported is {0}", modalOperationSupported?.DeclaredName()));
                             // An ACK passes only if the VIF explicitly says Enable. A null field
                             // fails, but the reply is still returned for later use.
                             if (modalOperationSupported == Status.Enable)
@@ -267,7 +267,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     objtestCase.UpdateTestResult(TestResult.AUTOERR);
-                    objtestCase.UpdateTestDesc(string.Format("{0} failed to initiate Discover ID", OriginType.AUTOMATION));
+                    objtestCase.UpdateTestDesc(string.Format("{0} failed to initiate Discover ID", OriginType.AUTOMATION.DeclaredName()));
                     retVal = false;
                 }
             }
@@ -298,7 +298,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     //Busy Message
                     AtomicMessageSequence obtainedmessageSequence = NorveVo.LibExtension.GetAMSForMsg(m_ObjConfHelp.StrmServ.GetAMSList_PortA, respMsg.ActualGlobalIndex);
 
-                    objtestCase.UpdateTestDesc(string.Format("{0} responded with {1} for Tester initiated DiscoverMode at protocol index {2}", OriginType.UUT, respMsg.vdmCmdType, respMsg.ActualGlobalIndex));
+                    objtestCase.UpdateTestDesc(string.Format("{0} responded with {1} for Tester initiated DiscoverMode at protocol index {2}", OriginType.UUT.DeclaredName(), respMsg.vdmCmdType.DeclaredName(), respMsg.ActualGlobalIndex));
 
                     bool bResult = false;
 
@@ -323,12 +323,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (BSOP_Support)
                     {
                         objtestCase.UpdateTestResult(TestResult.PASS);
-                        objtestCase.UpdateTestDesc(string.Format("{0} responds with a Responder ACK message at protocol index {1} and the VIF field Modal_Operation_Supported = YES", OriginType.UUT, respMsg.ActualGlobalIndex));
+                        objtestCase.UpdateTestDesc(string.Format("{0} responds with a Responder ACK message at protocol index {1} and the VIF field Modal_Operation_Supported = YES", OriginType.UUT.DeclaredName(), respMsg.ActualGlobalIndex));
                     }
                     else
                     {
                         objtestCase.UpdateTestResult(TestResult.FAIL);
-                        objtestCase.UpdateTestDesc(string.Format("{0} responds with a Responder ACK message at protocol index {1} and the VIF field Modal_Operation_Supported = NO", OriginType.UUT, respMsg.ActualGlobalIndex));
+                        objtestCase.UpdateTestDesc(string.Format("{0} responds with a Responder ACK message at protocol index {1} and the VIF field Modal_Operation_Supported = NO", OriginType.UUT.DeclaredName(), respMsg.ActualGlobalIndex));
                     }
                 }
                 else if (respMsg.vdmCmdType == VDM_CMD_Type.VDM_CMD_NAK)
@@ -336,18 +336,18 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (!BSOP_Support)
                     {
                         objtestCase.UpdateTestResult(TestResult.PASS);
-                        objtestCase.UpdateTestDesc(string.Format("{0} responds with a Responder NAK message at protocol index {1} and the VIF field Modal_Operation_Supported_SOP = NO", OriginType.UUT, respMsg.ActualGlobalIndex));
+                        objtestCase.UpdateTestDesc(string.Format("{0} responds with a Responder NAK message at protocol index {1} and the VIF field Modal_Operation_Supported_SOP = NO", OriginType.UUT.DeclaredName(), respMsg.ActualGlobalIndex));
                     }
                     else
                     {
                         objtestCase.UpdateTestResult(TestResult.FAIL);
-                        objtestCase.UpdateTestDesc(string.Format("{0} responds with a Responder NAK message at protocol index {1} and the VIF field Modal_Operation_Supported_SOP = YES", OriginType.UUT, respMsg.ActualGlobalIndex));
+                        objtestCase.UpdateTestDesc(string.Format("{0} responds with a Responder NAK message at protocol index {1} and the VIF field Modal_Operation_Supported_SOP = YES", OriginType.UUT.DeclaredName(), respMsg.ActualGlobalIndex));
                     }
                 }
                 else
                 {
                     // Any reply type other than Busy, ACK or NAK is always graded FAIL.
-                    objtestCase.UpdateTestDesc(string.Format("{0} responded with {1} for Tester initiated DiscoverMode", OriginType.UUT, respMsg.vdmCmdType));
+                    objtestCase.UpdateTestDesc(string.Format("{0} responded with {1} for Tester initiated DiscoverMode", OriginType.UUT.DeclaredName(), respMsg.vdmCmdType.DeclaredName()));
                     objtestCase.UpdateTestResult(TestResult.FAIL);
                 }
             }
@@ -402,7 +402,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if (messages == null)
                                 {
                                     objTestCase.UpdateTestResult(TestResult.AUTOERR);
-                                    objTestCase.UpdateTestDesc(string.Format("{0} failed to send the Discover Mode, re-run the test case", OriginType.AUTOMATION));
+                                    objTestCase.UpdateTestDesc(string.Format("{0} failed to send the Discover Mode, re-run the test case", OriginType.AUTOMATION.DeclaredName()));
                                     // The AMS is skipped without affecting retVal or iModeCount.
                                     continue;
                                 }
@@ -451,12 +451,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     || lstResult_DiscoverModeExitModeAMS[index].AMSCompletionStatus == AMSStatus.AMS_PARTIAL_SEQUENCE)
                                 {
                                     objTestCase.UpdateTestResult(TestResult.FAIL);
-                                    objTestCase.UpdateTestDesc(string.Format("{0} packet sequence issue : Check the AMS index : " + lstResult_DiscoverModeExitModeAMS[index].AmsIndex.ToString(), OriginType.UUT));
+                                    objTestCase.UpdateTestDesc(string.Format("{0} packet sequence issue : Check the AMS index : " + lstResult_DiscoverModeExitModeAMS[index].AmsIndex.ToString(), OriginType.UUT.DeclaredName()));
                                 }
                                 else
                                 {
                                     objTestCase.UpdateTestResult(TestResult.AUTOERR);
-                                    objTestCase.UpdateTestDesc(string.Format("{0} packet sequence issue : Check the AMS index : " + lstResult_DiscoverModeExitModeAMS[index].AmsIndex.ToString(), OriginType.AUTOMATION));
+                                    objTestCase.UpdateTestDesc(string.Format("{0} packet sequence issue : Check the AMS index : " + lstResult_DiscoverModeExitModeAMS[index].AmsIndex.ToString(), OriginType.AUTOMATION.DeclaredName()));
                                 }
                             }
                         }
@@ -465,13 +465,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         objTestCase.UpdateTestResult(TestResult.AUTOERR);
                         objTestCase.UpdateTestDesc(string.Format("{0} did not initiate Discover Mode Initiator message for all the SVID's supported by UUT, re-run the test",
-                        OriginType.AUTOMATION));
+                        OriginType.AUTOMATION.DeclaredName()));
                     }
                 }
                 else
                 {
                     objTestCase.UpdateTestResult(TestResult.AUTOERR);
-                    objTestCase.UpdateTestDesc(string.Format("{0} failed to capture the Discover Mode", OriginType.AUTOMATION));
+                    objTestCase.UpdateTestDesc(string.Format("{0} failed to capture the Discover Mode", OriginType.AUTOMATION.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -523,7 +523,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if (messages == null)
                                 {
                                     objTestCase.UpdateTestResult(TestResult.AUTOERR);
-                                    objTestCase.UpdateTestDesc(string.Format("{0} failed to send the Discover Mode, re-run the test case", OriginType.AUTOMATION));
+                                    objTestCase.UpdateTestDesc(string.Format("{0} failed to send the Discover Mode, re-run the test case", OriginType.AUTOMATION.DeclaredName()));
                                     continue;
                                 }
 
@@ -538,7 +538,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     // as no reply.
                                     if (respMsg != null && !respMsg.IsTesterMsg)
                                     {
-                                        string strRespTestDesc = string.Format("{0} responded with {1} {2} for the ", OriginType.UUT, respMsg.vdmCmd, respMsg.vdmCmdType) + string.Format("{0} {1} at protocol index {2}.", messages.vdmCmd, messages.vdmCmdType, respMsg.ActualGlobalIndex);
+                                        string strRespTestDesc = string.Format("{0} responded with {1} {2} for the ", OriginType.UUT.DeclaredName(), respMsg.vdmCmd.DeclaredName(), respMsg.vdmCmdType.DeclaredName()) + string.Format("{0} {1} at protocol index {2}.", messages.vdmCmd.DeclaredName(), messages.vdmCmdType.DeclaredName(), respMsg.ActualGlobalIndex);
 
                                         switch (respMsg.vdmCmdType)
                                         {
@@ -570,13 +570,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     {
                                         objTestCase.UpdateTestResult(TestResult.FAIL);
                                         objTestCase.UpdateTestDesc(string.Format("{0} failed to respond to {1} at AMS index {2}.",
-                                        OriginType.UUT, VDM_CMD.Enter_Mode, lstResult_EnterModeExitModeAMS[index].AmsIndex));
+                                        OriginType.UUT.DeclaredName(), VDM_CMD.Enter_Mode.DeclaredName(), lstResult_EnterModeExitModeAMS[index].AmsIndex));
                                     }
                                 }
                                 else
                                 {
                                     objTestCase.UpdateTestResult(TestResult.FAIL);
-                                    objTestCase.UpdateTestDesc(string.Format("{0} ignored the Enter mode message initiated by the Tester at Protocol index {1}", OriginType.UUT, messages.ActualGlobalIndex));
+                                    objTestCase.UpdateTestDesc(string.Format("{0} ignored the Enter mode message initiated by the Tester at Protocol index {1}", OriginType.UUT.DeclaredName(), messages.ActualGlobalIndex));
                                 }
                             }
                             else
@@ -589,14 +589,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         objTestCase.UpdateTestResult(TestResult.AUTOERR);
                         objTestCase.UpdateTestDesc(string.Format("{0} did not initiate Enter Mode Initiator message for all the Discover Mode's supported by UUT, re-run the test",
-                        OriginType.AUTOMATION));
+                        OriginType.AUTOMATION.DeclaredName()));
                     }
                 }
                 else
                 {
                     objTestCase.UpdateTestResult(TestResult.AUTOERR);
                     objTestCase.UpdateTestDesc(string.Format("{0} failed to send Enter Mode for the UUT sent Discover Mode",
-                    OriginType.AUTOMATION));
+                    OriginType.AUTOMATION.DeclaredName()));
                 }
             }
             catch (Exception ex)

@@ -79,7 +79,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     objtestCase.UpdateTestResult(TestResult.NoResp);
-                    objtestCase.UpdateTestDesc(string.Format("{0} failed to initiate Attention", OriginType.Tester), addToReport: false);
+                    objtestCase.UpdateTestDesc(string.Format("{0} failed to initiate Attention", OriginType.Tester.DeclaredName()), addToReport: false);
                     bResult = false;
                 }
             }
@@ -198,7 +198,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                                             if (VDisModePDMsg != null)
                                             {
-                                                obj4TestCase.UpdateTestDesc(string.Format("{0} responded with {1} {2} {3} at protocol index {4}.", OriginType.DUT, VDisModePDMsg.msgType, VDisModePDMsg.vdmCmd, VDisModePDMsg.vdmCmdType, VDisModePDMsg.ActualGlobalIndex), addToReport: false);
+                                                obj4TestCase.UpdateTestDesc(string.Format("{0} responded with {1} {2} {3} at protocol index {4}.", OriginType.DUT.DeclaredName(), VDisModePDMsg.msgType.DeclaredName(), VDisModePDMsg.vdmCmd.DeclaredName(), VDisModePDMsg.vdmCmdType.DeclaredName(), VDisModePDMsg.ActualGlobalIndex), addToReport: false);
                                                 //Get VDO
                                                 int iLeength = 0;
                                                 // PdoList[0] holds the message header, so the VDO
@@ -215,13 +215,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 string desc;
                                                 if (bminmaxSVIDAvail)
                                                 {
-                                                    desc = $"[{testDiscMode}] Evaluate the number of Cable SVIDs in VIF fields " +
-                                                                $"{USB_PD_Module_C2_Enums.minNoOfCableSVIDs}: {vifminSVID.SpecVal} and " +
-                                                                $"{USB_PD_Module_C2_Enums.maxNoOfCableSVIDs}: {vifmaxSVID.SpecVal}.";
+                                                    desc = $"[{testDiscMode.DeclaredName()}] Evaluate the number of Cable SVIDs in VIF fields " +
+                                                                $"{USB_PD_Module_C2_Enums.minNoOfCableSVIDs.DeclaredName()}: {vifminSVID.SpecVal} and " +
+                                                                $"{USB_PD_Module_C2_Enums.maxNoOfCableSVIDs.DeclaredName()}: {vifmaxSVID.SpecVal}.";
                                                 }
                                                 else
                                                 {
-                                                    desc = $"[{testDiscMode}] Cable SVID not found in VIF file. Check and confirm the failure.";
+                                                    desc = $"[{testDiscMode.DeclaredName()}] Cable SVID not found in VIF file. Check and confirm the failure.";
                                                 }
                                                 obj4TestCase.UpdateTestResult(testDiscMode);
                                                 obj4TestCase.UpdateTestDesc(desc, addToReport: false);
@@ -256,14 +256,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                                         {
                                                                             testDiscMode = (modeInPacket == modeInVIF) ? TestResult.Pass : TestResult.Fail;
                                                                             obj4TestCase.UpdateTestResult(testDiscMode);
-                                                                            obj4TestCase.UpdateTestDesc(string.Format($"[{testDiscMode}] {USB_PD_Module_C2_Enums.Mode_value_VDO_VDO} value in VIF {modeInVIF} ") +
+                                                                            obj4TestCase.UpdateTestDesc(string.Format($"[{testDiscMode.DeclaredName()}] {USB_PD_Module_C2_Enums.Mode_value_VDO_VDO.DeclaredName()} value in VIF {modeInVIF} ") +
                                                                                                         string.Format("and VDO value {0}.", modeInPacket), addToReport: false);
                                                                         }
                                                                         else
                                                                         {
                                                                             obj4TestCase.UpdateTestResult(TestResult.Fail);
                                                                             obj4TestCase.UpdateTestDesc(string.Format("Check the " +
-                                                                                $"{USB_PD_Module_C2_Enums.Mode_value_VDO_VDO} value in VIF"), addToReport: false);
+                                                                                $"{USB_PD_Module_C2_Enums.Mode_value_VDO_VDO.DeclaredName()} value in VIF"), addToReport: false);
                                                                         }
                                                                     }
                                                                 }
@@ -312,7 +312,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                                                 else
                                                                                 {
                                                                                     obj4TestCase.UpdateTestDesc(string.Format("Bitwise AND of VDO {0} and {1} {2} Value is {3} is not matched",
-                                                                                            modeInPacket, USB_PD_Module_C2_Enums.Mode_Mask, svidInfo.ModeList[i2].uiModeMask, modeled), addToReport: false);
+                                                                                            modeInPacket, USB_PD_Module_C2_Enums.Mode_Mask.DeclaredName(), svidInfo.ModeList[i2].uiModeMask, modeled), addToReport: false);
                                                                                     obj4TestCase.UpdateTestResult(TestResult.Fail);
                                                                                 }
                                                                             }
@@ -320,7 +320,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                                             {
                                                                                 // A zero mask would match any VDO, so it is reported
                                                                                 // for a VIF check and adds no result.
-                                                                                obj4TestCase.UpdateTestDesc(string.Format("Check the {0} value in the VIF, expected 1h -FFFFFFFFh", USB_PD_Module_C2_Enums.Mode_Mask), addToReport: false);
+                                                                                obj4TestCase.UpdateTestDesc(string.Format("Check the {0} value in the VIF, expected 1h -FFFFFFFFh", USB_PD_Module_C2_Enums.Mode_Mask.DeclaredName()), addToReport: false);
                                                                             }
                                                                         }
                                                                     }
@@ -336,7 +336,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                     // this response.
                                                     default:
                                                         {
-                                                            obj4TestCase.UpdateTestDesc(string.Format($"Check the {USB_PD_Module_C2_Enums.Mode_Status_Resp} value in VIF"), addToReport: false);
+                                                            obj4TestCase.UpdateTestDesc(string.Format($"Check the {USB_PD_Module_C2_Enums.Mode_Status_Resp.DeclaredName()} value in VIF"), addToReport: false);
                                                             obj4TestCase.UpdateTestResult(TestResult.Fail);
                                                             break;
                                                         }
@@ -346,7 +346,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             else
                                             {
                                                 obj4TestCase.UpdateTestDesc(string.Format("{0} failed to respond for the Tester initiated " +
-                                                    "Discover Mode, AMS Index {1}", OriginType.DUT, tistAtMP.AmsIndex), addToReport: false);
+                                                    "Discover Mode, AMS Index {1}", OriginType.DUT.DeclaredName(), tistAtMP.AmsIndex), addToReport: false);
                                                 obj4TestCase.UpdateTestResult(TestResult.Fail);
                                             }
                                         }
@@ -359,7 +359,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                     obj4TestCase.UpdateTestDesc(string.Format("{0} failed to respond for the Tester initiated " +
-                                        "Discover SVID, AMS Index {1}", OriginType.DUT, tistAtMP.AmsIndex), addToReport: false);
+                                        "Discover SVID, AMS Index {1}", OriginType.DUT.DeclaredName(), tistAtMP.AmsIndex), addToReport: false);
                                     obj4TestCase.UpdateTestResult(TestResult.Fail);
                                 }
                             }
@@ -408,7 +408,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     subTestCase_5.UpdateTestResult(TestResult.Pass);
                                     subTestCase_5.UpdateTestDesc(string.Format("[{0}]B6..5:{1} is YES, {2} is {3} at protocol index {4}",
-                                                                                TestResult.Pass, PDOEnum.B6_5_VBUS_current_handling_capability, USB_PD_Module_C2_Enums.VbusThroughCable,
+                                                                                TestResult.Pass.DeclaredName(), PDOEnum.B6_5_VBUS_current_handling_capability.DeclaredName(), USB_PD_Module_C2_Enums.VbusThroughCable.DeclaredName(),
                                                                                 ele.Desc, resMsg.ActualGlobalIndex), addToReport: false);
                                 }
                             }
@@ -420,20 +420,20 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     subTestCase_5.UpdateTestResult(TestResult.Fail);
                                     subTestCase_5.UpdateTestDesc(string.Format("[{0}]B6..5:{1} is NO,but Reserved not set to 00b at protocol index {2}",
-                                                                        TestResult.Fail, PDOEnum.B6_5_VBUS_current_handling_capability, resMsg.ActualGlobalIndex), addToReport: false);
+                                                                        TestResult.Fail.DeclaredName(), PDOEnum.B6_5_VBUS_current_handling_capability.DeclaredName(), resMsg.ActualGlobalIndex), addToReport: false);
                                 }
                             }
                         }
                         else
                         {
                             subTestCase_5.UpdateTestResult(TestResult.Fail);
-                            subTestCase_5.UpdateTestDesc(string.Format("[{0}]B6..5:Invalid {1} sent by DUT", TestResult.Fail, PDOEnum.Cable_VBUS_Current), addToReport: false);
+                            subTestCase_5.UpdateTestDesc(string.Format("[{0}]B6..5:Invalid {1} sent by DUT", TestResult.Fail.DeclaredName(), PDOEnum.Cable_VBUS_Current.DeclaredName()), addToReport: false);
                         }
                     }
                     else
                     {
                         subTestCase_5.UpdateTestResult(TestResult.Fail);
-                        subTestCase_5.UpdateTestDesc(string.Format("[{0}]B6..5:Invalid value in {1}", TestResult.Fail, PDOEnum.B6_5_VBUS_current_handling_capability), addToReport: false);
+                        subTestCase_5.UpdateTestDesc(string.Format("[{0}]B6..5:Invalid value in {1}", TestResult.Fail.DeclaredName(), PDOEnum.B6_5_VBUS_current_handling_capability.DeclaredName()), addToReport: false);
                     }
                 }
 
@@ -450,7 +450,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         // The mismatch text is built once and shared by the EPR and SPR branches,
                         // which apply the same comparison.
-                        string desc = $"[{TestResult.Fail}]B6..5:Mismatch in Cable_VBUS_Current parameter. VIF value = {(int)cableVbusCurrent_VIF.Value}, " +
+                        string desc = $"[{TestResult.Fail.DeclaredName()}]B6..5:Mismatch in Cable_VBUS_Current parameter. VIF value = {(int)cableVbusCurrent_VIF.Value}, " +
                                         $"PD message value {ele.Desc} at protocol index {resMsg.ActualGlobalIndex}";
                         // eprModeOrRes 1 means EPR and 0 means SPR. Any other value fails as an
                         // invalid EPR Mode Capable value.
@@ -475,7 +475,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             subTestCase_5.UpdateTestResult(TestResult.Fail);
-                            subTestCase_5.UpdateTestDesc($"Invalid 'EPR Mode Capable' value sent by {OriginType.DUT}", addToReport: false);
+                            subTestCase_5.UpdateTestDesc($"Invalid 'EPR Mode Capable' value sent by {OriginType.DUT.DeclaredName()}", addToReport: false);
                         }
 
                         //End of if (bVIFAvail)
@@ -527,8 +527,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else if (vbusThroughCable_VIF == Status.No)
                             {
                                 subTestCase_5.UpdateTestResult(TestResult.Fail);
-                                subTestCase_5.UpdateTestDesc(string.Format($"[{TestResult.Fail}]B4:VIF field {USB_PD_Module_C2_Enums.VbusThroughCable} is {vbusThroughCable_VIF}," +
-                                                $"but {OriginType.DUT} {PDOEnum.VBUS_THROUGH_CABLE} sent Value {eleVbusThroughCable.ParamValue} at protocol index {resMsg.ActualGlobalIndex}"), addToReport: false);
+                                subTestCase_5.UpdateTestDesc(string.Format($"[{TestResult.Fail.DeclaredName()}]B4:VIF field {USB_PD_Module_C2_Enums.VbusThroughCable.DeclaredName()} is {vbusThroughCable_VIF?.DeclaredName()}," +
+                                                $"but {OriginType.DUT.DeclaredName()} {PDOEnum.VBUS_THROUGH_CABLE.DeclaredName()} sent Value {eleVbusThroughCable.ParamValue} at protocol index {resMsg.ActualGlobalIndex}"), addToReport: false);
                             }
 
 
@@ -547,13 +547,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             }
 
                             subTestCase_5.UpdateTestResult(testResult);
-                            subTestCase_5.UpdateTestDesc(string.Format($"[{testResult}]B4:VIF field {USB_PD_Module_C2_Enums.VbusThroughCable} is {vbusThroughCable_VIF}," +
-                                                $"{OriginType.DUT} {PDOEnum.VBUS_THROUGH_CABLE} sent Value {eleVbusThroughCable.ParamValue} at protocol index {resMsg.ActualGlobalIndex}"), addToReport: false);
+                            subTestCase_5.UpdateTestDesc(string.Format($"[{testResult.DeclaredName()}]B4:VIF field {USB_PD_Module_C2_Enums.VbusThroughCable.DeclaredName()} is {vbusThroughCable_VIF?.DeclaredName()}," +
+                                                $"{OriginType.DUT.DeclaredName()} {PDOEnum.VBUS_THROUGH_CABLE.DeclaredName()} sent Value {eleVbusThroughCable.ParamValue} at protocol index {resMsg.ActualGlobalIndex}"), addToReport: false);
                         }
                         else
                         {
                             subTestCase_5.UpdateTestResult(TestResult.Fail);
-                            subTestCase_5.UpdateTestDesc(string.Format($"[{TestResult.Fail}]B4:Invalid value in {PDOEnum.VBUS_THROUGH_CABLE}"), addToReport: false);
+                            subTestCase_5.UpdateTestDesc(string.Format($"[{TestResult.Fail.DeclaredName()}]B4:Invalid value in {PDOEnum.VBUS_THROUGH_CABLE.DeclaredName()}"), addToReport: false);
                             // Clearing proceed makes the VBUS current check fail its revision 1.0
                             // branch.
                             proceed = false;
@@ -567,7 +567,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (((CableVDO.PdoRawData >> 4) & 0x01) != 0x00)
                     {
                         subTestCase_5.UpdateTestResult(TestResult.Fail);
-                        subTestCase_5.UpdateTestDesc($"B4:(Passive Cable VDO): {OriginType.DUT} Sent Invalid message: Reserved bit :B4" +
+                        subTestCase_5.UpdateTestDesc($"B4:(Passive Cable VDO): {OriginType.DUT.DeclaredName()} Sent Invalid message: Reserved bit :B4" +
                                                         $" at protocol index {resMsg.ActualGlobalIndex}", addToReport: false);
                     }
 
@@ -609,8 +609,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // The summary reads the overall result after all sub-checks, so any earlier Fail
                 // produces the "invalid" text.
                 subTestCase_5.UpdateTestDesc(subTestCase_5.TestResult == TestResult.Pass 
-                                                ? $"{OriginType.DUT} sent valid VPD VDO." 
-                                                : $"{OriginType.DUT} sent invalid VPD VDO.", addToReport: false);
+                                                ? $"{OriginType.DUT.DeclaredName()} sent valid VPD VDO." 
+                                                : $"{OriginType.DUT.DeclaredName()} sent invalid VPD VDO.", addToReport: false);
             }
             catch (Exception ex)
             {
@@ -631,7 +631,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             if (pDOElement == null)
             {
                 subTestCase_5.UpdateTestResult(TestResult.Fail);
-                subTestCase_5.UpdateTestDesc($"{PDOEnum.Vendor_Defined_HW_version_of_the_VCONN_Powered_Device} is not present in PD message.", addToReport: false);
+                subTestCase_5.UpdateTestDesc($"{PDOEnum.Vendor_Defined_HW_version_of_the_VCONN_Powered_Device.DeclaredName()} is not present in PD message.", addToReport: false);
             }
             else
             {
@@ -657,7 +657,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             if (pDOElement == null)
             {
                 subTestCase_5.UpdateTestResult(TestResult.Fail);
-                subTestCase_5.UpdateTestDesc($"{PDOEnum.Vendor_Defined_FW_version_of_the_VCONN_Powered_Device} is not present in PD message.", addToReport: false);
+                subTestCase_5.UpdateTestDesc($"{PDOEnum.Vendor_Defined_FW_version_of_the_VCONN_Powered_Device.DeclaredName()} is not present in PD message.", addToReport: false);
             }
             else
             {

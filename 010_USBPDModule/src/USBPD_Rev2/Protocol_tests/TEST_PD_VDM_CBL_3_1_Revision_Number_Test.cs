@@ -145,7 +145,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 AtomicMessageSequence objAMSCheck = m_ObjPD2Helper.GetDesiredAMS(objGtDAMS);
                 if (objAMSCheck == null)
                 {
-                    objtestCase.UpdateTestDesc(String.Format("{0} failed to initiate {1} AMS", OriginType.Tester, VDM_CMD.Discover_ID));
+                    objtestCase.UpdateTestDesc(String.Format("{0} failed to initiate {1} AMS", OriginType.Tester.DeclaredName(), VDM_CMD.Discover_ID.DeclaredName()));
                     objtestCase.UpdateTestResult(TestResult.NotStarted);
                     // A missing AMS, initiator or request is reported as NotStarted, not FAIL,
                     // since the exchange under test never happened; retVal stays true on these
@@ -156,7 +156,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 indx = objAMSCheck.ExpAMS.GetObtIndex(VDM_CMD.Discover_ID, VDM_CMD_Type.Initator, true, out Times);
                 if (indx < 0)
                 {
-                    objtestCase.UpdateTestDesc(String.Format("Check the {0} AMS and confirm the failure", AMSName.Discover_Ident));
+                    objtestCase.UpdateTestDesc(String.Format("Check the {0} AMS and confirm the failure", AMSName.Discover_Ident.DeclaredName()));
                     objtestCase.UpdateTestResult(TestResult.NotStarted);
                     return retVal;
                 }
@@ -166,7 +166,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 PDMessage objPDM = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[indx];
                 if (objPDM == null || objPDM.vdmCmd != VDM_CMD.Discover_ID || objPDM.vdmCmdType != VDM_CMD_Type.Initator || !objPDM.IsTesterMsg)
                 {
-                    objtestCase.UpdateTestDesc(String.Format("{0} failed to initiate the {1} command", OriginType.Tester, VDM_CMD.Discover_ID));
+                    objtestCase.UpdateTestDesc(String.Format("{0} failed to initiate the {1} command", OriginType.Tester.DeclaredName(), VDM_CMD.Discover_ID.DeclaredName()));
                     objtestCase.UpdateTestResult(TestResult.NotStarted);
                     return retVal;
                 }
@@ -181,7 +181,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     // This text reports MsgType.Reserved although the missing message is the
                     // GoodCRC.
-                    objtestCase.UpdateTestDesc(String.Format("{0} {1} is missing at protocol index {2}", OriginType.DUT, MsgType.Reserved, objPDM.ActualGlobalIndex));
+                    objtestCase.UpdateTestDesc(String.Format("{0} {1} is missing at protocol index {2}", OriginType.DUT.DeclaredName(), MsgType.Reserved.DeclaredName(), objPDM.ActualGlobalIndex));
                     objtestCase.UpdateTestResult(TestResult.FAIL);
                     return retVal;
                 }
@@ -191,7 +191,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 m_ObjPD2Helper.IgnoreList.Add(objIgn);
                 if (objAMSCheck.ExpAMS.AmsElement.Count < 2)
                 {
-                    objtestCase.UpdateTestDesc(String.Format("{0} response not found at protocol index {1}", OriginType.DUT, objPDM.ActualGlobalIndex));
+                    objtestCase.UpdateTestDesc(String.Format("{0} response not found at protocol index {1}", OriginType.DUT.DeclaredName(), objPDM.ActualGlobalIndex));
                     objtestCase.UpdateTestResult(TestResult.FAIL);
                     return retVal;
                 }
@@ -247,12 +247,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         objtestCase.UpdateTestResult(TestResult.FAIL);
-                        objtestCase.UpdateTestDesc(String.Format("DUT respond with {0} for the Tester initiated Discover_Identity at protocol index {1}", objResp.vdmCmdType, objPDM.ActualGlobalIndex));
+                        objtestCase.UpdateTestDesc(String.Format("DUT respond with {0} for the Tester initiated Discover_Identity at protocol index {1}", objResp.vdmCmdType.DeclaredName(), objPDM.ActualGlobalIndex));
                     }
                 }
                 else
                 {
-                    objtestCase.UpdateTestDesc(String.Format("{0} failed to send response for Discover ID", OriginType.DUT));
+                    objtestCase.UpdateTestDesc(String.Format("{0} failed to send response for Discover ID", OriginType.DUT.DeclaredName()));
                     objtestCase.UpdateTestResult(TestResult.NotStarted);
                 }
 

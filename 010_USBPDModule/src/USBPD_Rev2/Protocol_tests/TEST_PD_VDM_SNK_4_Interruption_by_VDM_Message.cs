@@ -123,13 +123,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                     PD3_s2_SVIDCheck.UpdateTestResult(TestResult.Fail);
-                                    PD3_s2_SVIDCheck.UpdateTestDesc("DUT sent Not_Supported for " + objDiscoverSVIDAMs.m_AMSName.ToString()
+                                    PD3_s2_SVIDCheck.UpdateTestDesc("DUT sent Not_Supported for " + objDiscoverSVIDAMs.m_AMSName.DeclaredName()
                                         + " but in VIF Responds_To_Discov_SOP_UFP : "
-                                        + Responds_To_Discov_SOP_UFP.ToString()
+                                        + Responds_To_Discov_SOP_UFP?.DeclaredName()
                                         + ",Attempts_Discov_SOP :"
-                                        + Attempts_Discov_SOP.ToString()
+                                        + Attempts_Discov_SOP?.DeclaredName()
                                         + " and Responds_To_Discov_SOP_DFP :"
-                                        + Responds_To_Discov_SOP_DFP.ToString(),
+                                        + Responds_To_Discov_SOP_DFP?.DeclaredName(),
                                         -1,
                                         false);
                                 }
@@ -165,13 +165,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                     PD3_s2_SVIDCheck.UpdateTestResult(TestResult.Fail);
-                                    PD3_s2_SVIDCheck.UpdateTestDesc("DUT ignored the response message for " + objDiscoverSVIDAMs.m_AMSName.ToString()
+                                    PD3_s2_SVIDCheck.UpdateTestDesc("DUT ignored the response message for " + objDiscoverSVIDAMs.m_AMSName.DeclaredName()
                                         + " but in VIF Responds_To_Discov_SOP_UFP : "
-                                        + Responds_To_Discov_SOP_UFP.ToString()
+                                        + Responds_To_Discov_SOP_UFP?.DeclaredName()
                                         + ",Attempts_Discov_SOP :"
-                                        + Attempts_Discov_SOP.ToString()
+                                        + Attempts_Discov_SOP?.DeclaredName()
                                         + " and Responds_To_Discov_SOP_DFP :"
-                                        + Responds_To_Discov_SOP_DFP.ToString(),
+                                        + Responds_To_Discov_SOP_DFP?.DeclaredName(),
                                         -1,
                                         false);
                                 }
@@ -659,13 +659,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                     PD3_s2_SVIDCheck.UpdateTestResult(TestResult.Fail);
-                                    PD3_s2_SVIDCheck.UpdateTestDesc("DUT sent Not_Supported for " + objDiscoverSVIDAMs.m_AMSName.ToString()
+                                    PD3_s2_SVIDCheck.UpdateTestDesc("DUT sent Not_Supported for " + objDiscoverSVIDAMs.m_AMSName.DeclaredName()
                                         + " but in VIF Responds_To_Discov_SOP_UFP : "
-                                        + Responds_To_Discov_SOP_UFP.ToString()
+                                        + Responds_To_Discov_SOP_UFP?.DeclaredName()
                                         + ",Attempts_Discov_SOP :"
-                                        + Attempts_Discov_SOP.ToString()
+                                        + Attempts_Discov_SOP?.DeclaredName()
                                         + " and Responds_To_Discov_SOP_DFP :"
-                                        + Responds_To_Discov_SOP_DFP.ToString(),
+                                        + Responds_To_Discov_SOP_DFP?.DeclaredName(),
                                         -1,
                                         false);
                                 }
@@ -703,13 +703,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                     PD3_s2_SVIDCheck.UpdateTestResult(TestResult.Fail);
-                                    PD3_s2_SVIDCheck.UpdateTestDesc("DUT ignored the response message for " + objDiscoverSVIDAMs.m_AMSName.ToString()
+                                    PD3_s2_SVIDCheck.UpdateTestDesc("DUT ignored the response message for " + objDiscoverSVIDAMs.m_AMSName.DeclaredName()
                                         + " but in VIF Responds_To_Discov_SOP_UFP : "
-                                        + Responds_To_Discov_SOP_UFP.ToString()
+                                        + Responds_To_Discov_SOP_UFP?.DeclaredName()
                                         + ",Attempts_Discov_SOP :"
-                                        + Attempts_Discov_SOP.ToString()
+                                        + Attempts_Discov_SOP?.DeclaredName()
                                         + " and Responds_To_Discov_SOP_DFP :"
-                                        + Responds_To_Discov_SOP_DFP.ToString(),
+                                        + Responds_To_Discov_SOP_DFP?.DeclaredName(),
                                         -1,
                                         false);
                                 }

@@ -83,8 +83,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     // leaves both results unchanged for this sequence.
                                     if (respMsg_Enter_Mode != null && respMsg_Enter_Mode.IsTesterMsg == false)
                                     {
-                                        string message = string.Format("{0} sent {1} {2} for {3} {4} at protocol index {5}.", OriginType.UUT,
-                                            respMsg_Enter_Mode.vdmCmd, respMsg_Enter_Mode.vdmCmdType, objModeMessage.vdmCmd, objModeMessage.vdmCmdType, respMsg_Enter_Mode.ActualGlobalIndex);
+                                        string message = string.Format("{0} sent {1} {2} for {3} {4} at protocol index {5}.", OriginType.UUT.DeclaredName(),
+                                            respMsg_Enter_Mode.vdmCmd.DeclaredName(), respMsg_Enter_Mode.vdmCmdType.DeclaredName(), objModeMessage.vdmCmd.DeclaredName(), objModeMessage.vdmCmdType.DeclaredName(), respMsg_Enter_Mode.ActualGlobalIndex);
 
 
                                         switch (respMsg_Enter_Mode.vdmCmdType)
@@ -221,7 +221,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 double timeTakenMs = ObjMsg_hardReset.dStartTime - txGoodCRC.dStopTime;
                                 result = timeTakenMs > 0 && timeTakenMs <= PDSpecLimits.tDRSwapHardReset_InSec;
                                 obj4TestCase_AckEnterMode.UpdateTestResult(result ? TestResult.PASS : TestResult.FAIL);
-                                obj4TestCase_AckEnterMode.UpdateTestDesc(string.Format("{0} sent {1} message within {2}ms. Obtained time is {3} ms.", OriginType.UUT, MsgType.Hard_Reset,
+                                obj4TestCase_AckEnterMode.UpdateTestDesc(string.Format("{0} sent {1} message within {2}ms. Obtained time is {3} ms.", OriginType.UUT.DeclaredName(), MsgType.Hard_Reset.DeclaredName(),
                                     PDSpecLimits.tDRSwapHardReset_InSec * PDSpecLimits.Thousand, Math.Round(timeTakenMs * PDSpecLimits.Thousand, 4)));
 
                                 break;
@@ -272,7 +272,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else
                     {
                         objtestCase.UpdateTestResult(TestResult.PASS);
-                        objtestCase.UpdateTestDesc("UUT responded with " + resMsg.vdmCmdType.ToString() + " for the Discover Mode");
+                        objtestCase.UpdateTestDesc("UUT responded with " + resMsg.vdmCmdType.DeclaredName() + " for the Discover Mode");
                     }
 
                 }
@@ -288,7 +288,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         bresult = false;
                         objtestCase.UpdateTestResult(TestResult.FAIL);
-                        objtestCase.UpdateTestDesc("UUT responded with " + resMsg.vdmCmdType.ToString() + " for the Discover Mode");
+                        objtestCase.UpdateTestDesc("UUT responded with " + resMsg.vdmCmdType.DeclaredName() + " for the Discover Mode");
                     }
                 }
                 // A BUSY response is also checked against the busy-count limit, but the outcome of
@@ -438,7 +438,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 bool iStatus = ModuleHelper.TryGetVIFElementStatus_New(Modal_Operation_Supported_SOP, objtestCase, USB_PD_Module_C2_Enums.Modal_Operation_Supported_SOP, true);
                 if (iStatus)
                 {
-                    objtestCase.UpdateTestDesc("Modal_Operation_Supported_SOP in VIF : '" + Modal_Operation_Supported_SOP.ToString().ToUpper() + "' and in UUT response : '" + respMsg.vdmCmdType.ToString() + "'");
+                    objtestCase.UpdateTestDesc("Modal_Operation_Supported_SOP in VIF : '" + (Modal_Operation_Supported_SOP?.DeclaredName() ?? "").ToUpper() + "' and in UUT response : '" + respMsg.vdmCmdType.DeclaredName() + "'");
                     if (Modal_Operation_Supported_SOP == Status.Enable && respMsg.vdmCmdType == VDM_CMD_Type.RESP_ACK)
                     {
                         objtestCase.UpdateTestResult(TestResult.PASS);
@@ -714,7 +714,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if (!IsCountVailadtion)
                                 {
                                     objtestCase.UpdateTestResult(TestResult.FAIL);
-                                    objtestCase.UpdateTestDesc(string.Format("{0} responded with {1} PD Message more than {2} at protocol index {3}.", OriginType.UUT, respMsg.msgType, PDSpecLimits.nBusyCount, respMsg.ActualGlobalIndex));
+                                    objtestCase.UpdateTestDesc(string.Format("{0} responded with {1} PD Message more than {2} at protocol index {3}.", OriginType.UUT.DeclaredName(), respMsg.msgType.DeclaredName(), PDSpecLimits.nBusyCount, respMsg.ActualGlobalIndex));
                                 }
                             }
                         }

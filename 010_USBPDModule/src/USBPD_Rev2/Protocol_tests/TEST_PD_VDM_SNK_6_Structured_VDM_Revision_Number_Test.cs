@@ -173,26 +173,26 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (rev == PD_Spec_Revision.PD_3_0)
                                         {
                                             s1_DiscoverIDResponse.UpdateTestResult(TestResult.Pass);
-                                            s1_DiscoverIDResponse.UpdateTestDesc($"DUT responded with {MsgType.Vdm_StructDsc} at protcol index {pdmRx_1.ActualGlobalIndex} but in PD3.0 Mode", -1, false);
+                                            s1_DiscoverIDResponse.UpdateTestDesc($"DUT responded with {MsgType.Vdm_StructDsc.DeclaredName()} at protcol index {pdmRx_1.ActualGlobalIndex} but in PD3.0 Mode", -1, false);
                                         }
                                         else
                                         {
                                             s1_DiscoverIDResponse.UpdateTestResult(TestResult.Fail);
-                                            s1_DiscoverIDResponse.UpdateTestDesc($"DUT responded with {MsgType.Vdm_StructDsc} at protcol index {pdmRx_1.ActualGlobalIndex} but in PD2.0 Mode", -1, false);
+                                            s1_DiscoverIDResponse.UpdateTestDesc($"DUT responded with {MsgType.Vdm_StructDsc.DeclaredName()} at protcol index {pdmRx_1.ActualGlobalIndex} but in PD2.0 Mode", -1, false);
 
                                         }
                                     }
                                     else if (pdmRx_1.msgType == MsgType.Vdm_UnknownMsg)
                                     {
                                         s1_DiscoverIDResponse.UpdateTestResult(TestResult.Fail);
-                                        s1_DiscoverIDResponse.UpdateTestDesc($"DUT responded with {pdmRx_1.vdmCmdType} at protcol index {pdmRx_1.ActualGlobalIndex}" +
-                                            $"but Responds_To_Discov_SOP_UFP is {resp_capFlag},Attempts_Discov_SOP is{resp_udp} and Responds_To_Discov_SOP_DFP is {resp_capFlag}", -1, false);
+                                        s1_DiscoverIDResponse.UpdateTestDesc($"DUT responded with {pdmRx_1.vdmCmdType.DeclaredName()} at protcol index {pdmRx_1.ActualGlobalIndex}" +
+                                            $"but Responds_To_Discov_SOP_UFP is {resp_capFlag?.DeclaredName()},Attempts_Discov_SOP is{resp_udp?.DeclaredName()} and Responds_To_Discov_SOP_DFP is {resp_capFlag?.DeclaredName()}", -1, false);
                                     }
                                     else
                                     {
                                         s1_DiscoverIDResponse.UpdateTestResult(TestResult.Fail);
                                         s1_DiscoverIDResponse.UpdateTestDesc($"DUT responded with {pdmRx_1} at protcol index {pdmRx_1.ActualGlobalIndex}" +
-                                            $"but Responds_To_Discov_SOP_UFP is {resp_capFlag},Attempts_Discov_SOP is{resp_udp} and Responds_To_Discov_SOP_DFP is {resp_capFlag}", -1, false);
+                                            $"but Responds_To_Discov_SOP_UFP is {resp_capFlag?.DeclaredName()},Attempts_Discov_SOP is{resp_udp?.DeclaredName()} and Responds_To_Discov_SOP_DFP is {resp_capFlag?.DeclaredName()}", -1, false);
 
                                     }
                                     
@@ -208,20 +208,20 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         {
                                             s1_DiscoverIDResponse.UpdateTestResult(TestResult.Fail);
                                             s1_DiscoverIDResponse.UpdateTestDesc($"DUT responded with {pdmRx_1} at protcol index {pdmRx_1.ActualGlobalIndex}" +
-                                                $"but Responds_To_Discov_SOP_UFP is {resp_capFlag},Attempts_Discov_SOP is{resp_udp} and Responds_To_Discov_SOP_DFP is {resp_capFlag}", -1, false);
+                                                $"but Responds_To_Discov_SOP_UFP is {resp_capFlag?.DeclaredName()},Attempts_Discov_SOP is{resp_udp?.DeclaredName()} and Responds_To_Discov_SOP_DFP is {resp_capFlag?.DeclaredName()}", -1, false);
                                         }
                                         else
                                         {
                                             s1_DiscoverIDResponse.UpdateTestResult(TestResult.Fail);
                                             s1_DiscoverIDResponse.UpdateTestDesc($"DUT responded with {pdmRx_1} at protcol index {pdmRx_1.ActualGlobalIndex}" +
-                                               $"but Responds_To_Discov_SOP_UFP is {resp_capFlag},Attempts_Discov_SOP is{resp_udp} and Responds_To_Discov_SOP_DFP is {resp_capFlag}", -1, false);
+                                               $"but Responds_To_Discov_SOP_UFP is {resp_capFlag?.DeclaredName()},Attempts_Discov_SOP is{resp_udp?.DeclaredName()} and Responds_To_Discov_SOP_DFP is {resp_capFlag?.DeclaredName()}", -1, false);
 
                                         }
                                     }
                                     else if (pdmRx_1.msgType == MsgType.Vdm_UnknownMsg)
                                     {
                                         s1_DiscoverIDResponse.UpdateTestResult(TestResult.Pass);
-                                        s1_DiscoverIDResponse.UpdateTestDesc($"DUT responded with {pdmRx_1.vdmCmdType} at the protocol index {pdmRx_1.ActualGlobalIndex}", -1, false);
+                                        s1_DiscoverIDResponse.UpdateTestDesc($"DUT responded with {pdmRx_1.vdmCmdType.DeclaredName()} at the protocol index {pdmRx_1.ActualGlobalIndex}", -1, false);
                                     }
                                   }
 
@@ -244,7 +244,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         {
                                             s1_DiscoverIDResponse.UpdateTestResult(TestResult.Fail);
                                             s1_DiscoverIDResponse.UpdateTestDesc("DUT ignored the Tester Initiated Discover ID message " +
-                                                $"but Responds_To_Discov_SOP_UFP is {resp_capFlag},Attempts_Discov_SOP is{resp_udp} and Responds_To_Discov_SOP_DFP is {resp_capFlag}", -1, false);
+                                                $"but Responds_To_Discov_SOP_UFP is {resp_capFlag?.DeclaredName()},Attempts_Discov_SOP is{resp_udp?.DeclaredName()} and Responds_To_Discov_SOP_DFP is {resp_capFlag?.DeclaredName()}", -1, false);
                                         }
                                     }
                                     else

@@ -424,7 +424,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                     st1_Object.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                    st1_Object.UpdateTestDesc(string.Format("UUT respond with {0} for Tester initiated Unstructured VDM message at protcol index {1}", ResponseMessage.msgType, initMessage.ActualGlobalIndex));
+                                    st1_Object.UpdateTestDesc(string.Format("UUT respond with {0} for Tester initiated Unstructured VDM message at protcol index {1}", ResponseMessage.msgType.DeclaredName(), initMessage.ActualGlobalIndex));
                                 }
 
                             }
@@ -460,13 +460,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                     st1_Object.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                    st1_Object.UpdateTestDesc(string.Format("UUT respond with {0} for Tester initiated Unstructured VDM message at protcol index {1}", ResponseMessage.msgType, initMessage.ActualGlobalIndex));
+                                    st1_Object.UpdateTestDesc(string.Format("UUT respond with {0} for Tester initiated Unstructured VDM message at protcol index {1}", ResponseMessage.msgType.DeclaredName(), initMessage.ActualGlobalIndex));
                                 }
                             }
                             else if (ResponseMessage.msgType == USBPDMsgType.PD_CTRL_NOT_SUPPORTED)
                             {
                                 st1_Object.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                                st1_Object.UpdateTestDesc(string.Format("UUT respond with {0} for Tester initiated Unstructured VDM message at protcol index {1}", ResponseMessage.msgType, initMessage.ActualGlobalIndex));
+                                st1_Object.UpdateTestDesc(string.Format("UUT respond with {0} for Tester initiated Unstructured VDM message at protcol index {1}", ResponseMessage.msgType.DeclaredName(), initMessage.ActualGlobalIndex));
                             }
                             else
                             {
@@ -552,7 +552,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                     st1_Object.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                    st1_Object.UpdateTestDesc(string.Format("UUT respond with {0} for Tester initiated Unstructured VDM message at protcol index {1}", ResponseMessage.msgType, initMessage.ActualGlobalIndex));
+                                    st1_Object.UpdateTestDesc(string.Format("UUT respond with {0} for Tester initiated Unstructured VDM message at protcol index {1}", ResponseMessage.msgType.DeclaredName(), initMessage.ActualGlobalIndex));
                                 }
 
                             }
@@ -585,13 +585,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 else
                                 {
                                     st1_Object.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                    st1_Object.UpdateTestDesc(string.Format("UUT respond with {0} for Tester initiated Unstructured VDM message at protcol index {1}", ResponseMessage.msgType, initMessage.ActualGlobalIndex));
+                                    st1_Object.UpdateTestDesc(string.Format("UUT respond with {0} for Tester initiated Unstructured VDM message at protcol index {1}", ResponseMessage.msgType.DeclaredName(), initMessage.ActualGlobalIndex));
                                 }
                             }
                             else if (ResponseMessage.msgType == USBPDMsgType.PD_CTRL_NOT_SUPPORTED)
                             {
                                 st1_Object.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                                st1_Object.UpdateTestDesc(string.Format("UUT respond with {0} for Tester initiated Unstructured VDM message at protcol index {1}", ResponseMessage.msgType, initMessage.ActualGlobalIndex));
+                                st1_Object.UpdateTestDesc(string.Format("UUT respond with {0} for Tester initiated Unstructured VDM message at protcol index {1}", ResponseMessage.msgType.DeclaredName(), initMessage.ActualGlobalIndex));
                             }
                             else
                             {

@@ -79,7 +79,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (discoverID_AMS.ExpAMS.AmsElement.Count < 1)
                         {
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Goodcrc_Fail, new TestCaseHelper.PDTestResult[] { objTestAssertion_1, objTestAssertion_3 });
-                            objTestAssertion_1.UpdateTestDesc($"{OriginType.Tester} failed to sent the {VDM_CMD.DISCOVER_IDENTITY} message");
+                            objTestAssertion_1.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to sent the {VDM_CMD.DISCOVER_IDENTITY.DeclaredName()} message");
                             return retVal;
                         }
                         int idIndex = discoverID_AMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
@@ -100,7 +100,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // is No; Yes still fails here.
                                 var TestResut = supportsStructured_VDMs != Status.No ? TestResult.Fail : TestResult.Pass;
                                 objTestAssertion_1.UpdateTestResult(TestResut);
-                                objTestAssertion_1.UpdateTestDesc($"{OriginType.Dut} ignored the {OriginType.Tester} {idReqMsg.msgType} {idReqMsg.vdmCmdType} at protocol index {idReqMsg.ActualGlobalIndex} and Supports Structured VDM is {supportsStructured_VDMs} ");
+                                objTestAssertion_1.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} ignored the {OriginType.Tester.DeclaredName()} {idReqMsg.msgType.DeclaredName()} {idReqMsg.vdmCmdType.DeclaredName()} at protocol index {idReqMsg.ActualGlobalIndex} and Supports Structured VDM is {supportsStructured_VDMs?.DeclaredName()} ");
                             }
                             else
                             {
@@ -117,7 +117,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Goodcrc_Fail, new TestCaseHelper.PDTestResult[] { objTestAssertion_1, objTestAssertion_3 });
-                            objTestAssertion_1.UpdateTestDesc($"{OriginType.Tester} didn't initiating the {VDM_CMD.DISCOVER_IDENTITY} message");
+                            objTestAssertion_1.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} didn't initiating the {VDM_CMD.DISCOVER_IDENTITY.DeclaredName()} message");
                         }
                     }
                     else
@@ -129,7 +129,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     objTestAssertion_1.UpdateTestResult(TestResult.Goodcrc_Fail);
-                    objTestAssertion_1.UpdateTestDesc($"{OriginType.Tester} failed to initiate Discover ID");
+                    objTestAssertion_1.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to initiate Discover ID");
                     retVal = false;
                 }
             }
@@ -165,7 +165,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (supportsStructured_VDMs == Status.Unknown)
                 {
                     st2PD3_DiscovID.UpdateTestResult(TestResult.Fail);
-                    st2PD3_DiscovID.UpdateTestDesc($"Check the VIF field [{USB_PD_Module_C2_Enums.Responds_To_Discov_SOP_DFP} and {USB_PD_Module_C2_Enums.Responds_To_Discov_SOP_UFP} ] in VIF and re-run the test case, if required");
+                    st2PD3_DiscovID.UpdateTestDesc($"Check the VIF field [{USB_PD_Module_C2_Enums.Responds_To_Discov_SOP_DFP.DeclaredName()} and {USB_PD_Module_C2_Enums.Responds_To_Discov_SOP_UFP.DeclaredName()} ] in VIF and re-run the test case, if required");
                     st3PD3_DiscoverIDHdr.UpdateTestResult(TestResult.Fail);
                     return false;
                 }
@@ -188,10 +188,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             ValidateMsgSeq validateRspSeq = new ValidateMsgSeq(idReqMsg.msgType, idReqMsg.IsTesterMsg, 0, SOP_TYPE.SOP, idReqMsg.ActualGlobalIndex, MsgTypeSec.Include_Rsp_Vdm);
                             int Id_ReqRspIndex;
                             var DiscoverIDRespMsg = m_ObjPD2Helper.GetPDMsgResponseFromList(msgList, (validateRspSeq.iPktIndex + 1), validateRspSeq, out Id_ReqRspIndex, true, true, false);
-                            string desc = $"VIF field {USB_PD_Module_C2_Enums.Responds_To_Discov_SOP_DFP} = {is_Discover_Dfp_Val}, {USB_PD_Module_C2_Enums.Responds_To_Discov_SOP_UFP.ToString()} = {is_Discover_ufp_val} and {USB_PD_Module_C2_Enums.Attempts_Discover.ToString()} = {is_Attempts_Discover_Val}";
+                            string desc = $"VIF field {USB_PD_Module_C2_Enums.Responds_To_Discov_SOP_DFP.DeclaredName()} = {is_Discover_Dfp_Val?.DeclaredName()}, {USB_PD_Module_C2_Enums.Responds_To_Discov_SOP_UFP.DeclaredName()} = {is_Discover_ufp_val?.DeclaredName()} and {USB_PD_Module_C2_Enums.Attempts_Discover.DeclaredName()} = {is_Attempts_Discover_Val?.DeclaredName()}";
                             if (DiscoverIDRespMsg == null)
                             {
-                                st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut} ignored the Discover ID response at the protocol index {idReqMsg.ActualGlobalIndex}");
+                                st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} ignored the Discover ID response at the protocol index {idReqMsg.ActualGlobalIndex}");
                                 st2PD3_DiscovID.UpdateTestResult(TestResult.Fail);
                                 st3PD3_DiscoverIDHdr.UpdateTestResult(TestResult.Fail);
                                 retVal = false;
@@ -211,7 +211,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     else
                                     {
                                         st2PD3_DiscovID.UpdateTestResult(TestResult.Fail);
-                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut} responds with a “{MsgType.NOT_SUPPORTED}” message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} but {desc}");
+                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} responds with a “{MsgType.NOT_SUPPORTED.DeclaredName()}” message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} but {desc}");
                                         retVal = false;
 
                                     }
@@ -223,19 +223,19 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     if (Equals(is_Discover_Dfp_Val, Status.No))
                                     {
                                         st2PD3_DiscovID.UpdateTestResult(TestResult.Fail);
-                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut} responds with a “{DiscoverIDRespMsg.vdmCmdType}” message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and VIF field {USB_PD_Module_C2_Enums.Responds_To_Discov_SOP_DFP} is set to {is_Discover_Dfp_Val}.");
+                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} responds with a “{DiscoverIDRespMsg.vdmCmdType.DeclaredName()}” message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and VIF field {USB_PD_Module_C2_Enums.Responds_To_Discov_SOP_DFP.DeclaredName()} is set to {is_Discover_Dfp_Val?.DeclaredName()}.");
                                         retVal = false;
                                     }
                                     else if (!flag)
                                     {
                                         st2PD3_DiscovID.UpdateTestResult(TestResult.Fail);
-                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut} responds with a “{DiscoverIDRespMsg.vdmCmdType}” message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and {desc}.");
+                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} responds with a “{DiscoverIDRespMsg.vdmCmdType.DeclaredName()}” message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and {desc}.");
                                         retVal = false;
                                     }
                                     else
                                     {
                                         st2PD3_DiscovID.UpdateTestResult(TestResult.Pass);
-                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut} responds with a “{DiscoverIDRespMsg.vdmCmdType}” message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and {desc}.");
+                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} responds with a “{DiscoverIDRespMsg.vdmCmdType.DeclaredName()}” message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and {desc}.");
                                         retVal = true;
                                     }
                                     m_ObjPD2Helper.validate_Responder_Ack(st3PD3_DiscoverIDHdr, DiscoverIDRespMsg, specRev);
@@ -247,19 +247,19 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     if (Equals(is_Discover_Dfp_Val, Status.Yes))
                                     {
                                         st2PD3_DiscovID.UpdateTestResult(TestResult.Fail);
-                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut} sent Responder_NAK at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and {desc}.");
+                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} sent Responder_NAK at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and {desc}.");
                                         retVal = false;
                                     }
                                     else if (!flag)
                                     {
                                         st2PD3_DiscovID.UpdateTestResult(TestResult.Fail);
-                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut} sent Responder_NAK at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and Supports Structured VDMs is set to No");
+                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} sent Responder_NAK at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and Supports Structured VDMs is set to No");
                                         retVal = false;
                                     }
                                     else
                                     {
                                         st2PD3_DiscovID.UpdateTestResult(TestResult.Pass);
-                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut} responds with a “{DiscoverIDRespMsg.vdmCmdType}” message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and {desc}.");
+                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} responds with a “{DiscoverIDRespMsg.vdmCmdType.DeclaredName()}” message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and {desc}.");
                                     }
                                 }
                                 else if (DiscoverIDRespMsg.vdmCmdType == VDM_CMD_Type.VDM_BUSY)
@@ -274,17 +274,17 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (DiscoverIDRespMsg == null)
                                         {
                                             st2PD3_DiscovID.UpdateTestResult(TestResult.Pass);
-                                            st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut} responded to initiated Discover ID message at protocol index {idReqMsg.ActualGlobalIndex} and {desc}.");
+                                            st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} responded to initiated Discover ID message at protocol index {idReqMsg.ActualGlobalIndex} and {desc}.");
                                         }
                                         else if (DiscoverIDRespMsg.vdmCmdType == VDM_CMD_Type.VDM_BUSY && nBusyCount_Calc < PDSpecLimits.nBusyCount)
                                         {
                                             st2PD3_DiscovID.UpdateTestResult(TestResult.Pass);
-                                            st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut} responded to initiated Discover ID message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and obtained nBusyCount count is {nBusyCount_Calc} and {desc}.");
+                                            st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} responded to initiated Discover ID message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and obtained nBusyCount count is {nBusyCount_Calc} and {desc}.");
                                         }
                                         else
                                         {
                                             st2PD3_DiscovID.UpdateTestResult(TestResult.Fail);
-                                            st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut} responded with {DiscoverIDRespMsg.vdmCmdType} for the initiated Discover ID message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and {desc}.");
+                                            st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} responded with {DiscoverIDRespMsg.vdmCmdType.DeclaredName()} for the initiated Discover ID message at protocol index {DiscoverIDRespMsg.ActualGlobalIndex} and {desc}.");
                                             retVal = false;
                                         }
 
@@ -294,7 +294,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         // BUSY is accepted without further checks when Structured
                                         // VDMs is not Yes.
                                         st2PD3_DiscovID.UpdateTestResult(TestResult.Pass);
-                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut} responded to initiated Discover ID message at protocol index {idReqMsg.ActualGlobalIndex} and {desc}.");
+                                        st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} responded to initiated Discover ID message at protocol index {idReqMsg.ActualGlobalIndex} and {desc}.");
                                     }
                                 }
                                 else
@@ -309,7 +309,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             st2PD3_DiscovID.UpdateTestResult(TestResult.Fail);
-                            st2PD3_DiscovID.UpdateTestDesc($"PD3 Mode - {OriginType.Dut} Ignored the Tester initiated Discover ID message");
+                            st2PD3_DiscovID.UpdateTestDesc($"PD3 Mode - {OriginType.Dut.DeclaredName()} Ignored the Tester initiated Discover ID message");
                             // Assertion 3 mirrors assertion 2 whenever the sequence did not
                             // produce a gradable reply.
                             st3PD3_DiscoverIDHdr.UpdateTestResult(st2PD3_DiscovID.TestResult);
@@ -325,7 +325,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 else
                 {
-                    st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Tester} failed to initiate Discover ID");
+                    st2PD3_DiscovID.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to initiate Discover ID");
                     st2PD3_DiscovID.UpdateTestResult(TestResult.Goodcrc_Fail);
                     st3PD3_DiscoverIDHdr.UpdateTestResult(TestResult.Goodcrc_Fail);
                     retVal = false;
@@ -568,7 +568,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (DiscoverIDRspCount > Discover_ID_Count)
                 {
                     validateTesteResult.UpdateTestResult(TestResult.Fail);
-                    validateTesteResult.UpdateTestDesc($"{OriginType.Dut} retry the {VDM_CMD.DISCOVER_IDENTITY} command more than {Discover_ID_Count}");
+                    validateTesteResult.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} retry the {VDM_CMD.DISCOVER_IDENTITY.DeclaredName()} command more than {Discover_ID_Count}");
                 }
                 else validateTesteResult.UpdateTestResult(TestResult.Pass);
             }
@@ -614,9 +614,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 double PD3_Timing_Difference = Math.Abs(((initGoodCrc.dStopTime - respGoodCrc.dStopTime) * PDSpecLimits.Thousand));
 
                 // Assertion update
-                string desc = $"{OriginType.Dut} respond with {respMsg.vdmCmd} {respMsg.vdmCmdType} at protocol index {respMsg.ActualGlobalIndex} "
+                string desc = $"{OriginType.Dut.DeclaredName()} respond with {respMsg.vdmCmd.DeclaredName()} {respMsg.vdmCmdType.DeclaredName()} at protocol index {respMsg.ActualGlobalIndex} "
                             + $"Time limits are min {PDSpecLimits.tVDMSenderResponse_Min}ms and max {PDSpecLimits.tVDMSenderResponse_Max}ms. "
-                            + $"Obtained time difference is {Math.Round(PD3_Timing_Difference, 6)} ms and Supports Structured VDM is {supportsStructuredVDMs}.";
+                            + $"Obtained time difference is {Math.Round(PD3_Timing_Difference, 6)} ms and Supports Structured VDM is {supportsStructuredVDMs?.DeclaredName()}.";
                 // Only the upper limit decides the grade; the minimum appears only in the
                 // description text.
                 var flag = PD3_Timing_Difference <= PDSpecLimits.tVDMSenderResponse_Max;
@@ -638,7 +638,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     }
                     else
                     {
-                        objTestAssertion_1.UpdateTestDesc($"{OriginType.Dut} responded with {respMsg.msgType} {respMsg.vdmCmdType} at protocol index {respMsg.ActualGlobalIndex} for {initiateMsg.vdmCmd} at protocol index {initiateMsg.ActualGlobalIndex} and Supports Structured VDM is {supportsStructuredVDMs}");
+                        objTestAssertion_1.UpdateTestDesc($"{OriginType.Dut.DeclaredName()} responded with {respMsg.msgType.DeclaredName()} {respMsg.vdmCmdType.DeclaredName()} at protocol index {respMsg.ActualGlobalIndex} for {initiateMsg.vdmCmd.DeclaredName()} at protocol index {initiateMsg.ActualGlobalIndex} and Supports Structured VDM is {supportsStructuredVDMs?.DeclaredName()}");
                         objTestAssertion_1.UpdateTestResult(TestResult.Fail);
                     }
                 }

@@ -190,7 +190,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     m_ObjPD2Helper.IgnoreList.Add(objIgnoreTstPkt);
 
                     PDTestResult objTemp = new PDTestResult(" ", "");
-                    PDTestResult st1_Intruppt = new PDTestResult(string.Format("{0} Response Check", VDM_CMD.DISCOVER_IDENTITY), "TEST.PD.VDM.SRC.2#1");
+                    PDTestResult st1_Intruppt = new PDTestResult(string.Format("{0} Response Check", VDM_CMD.DISCOVER_IDENTITY.DeclaredName()), "TEST.PD.VDM.SRC.2#1");
                     objTemp.TestName = dicPDIndexVal[cnt].TestConditionName;
                     // Validate_VDM writes its result into st1_Intruppt, which is added to the
                     // mode's result only after it returns.
@@ -230,7 +230,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                      vifMbz1LuN5 == Status.Create_Issue)
                 {
                     st1_Intruppt.UpdateTestResult(TestResult.NA);
-                    st1_Intruppt.UpdateTestDesc(string.Format("Check the VIF field {0}. {1}. and {2} in VIF and re-run the test case, if required", USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN2, USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN1, USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_ReservedMBZ1_LuN5_4_Val), -1, false);
+                    st1_Intruppt.UpdateTestDesc(string.Format("Check the VIF field {0}. {1}. and {2} in VIF and re-run the test case, if required", USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN2.DeclaredName(), USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN1.DeclaredName(), USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_ReservedMBZ1_LuN5_4_Val.DeclaredName()), -1, false);
                     return;
                 }
                 #endregion
@@ -269,14 +269,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (rev == PD_Spec_Revision.PD_Rev_2_0)
                         {
                             st1_Intruppt.UpdateTestResult(bVIFFieldSetTo0 ? TestResult.Pass : TestResult.NA);
-                            st1_Intruppt.UpdateTestDesc(string.Format("{0} ignored response message for the {1} initiated {2} message ", OriginType.P_Module, OriginType.Tester, VDM_CMD.DISCOVER_IDENTITY) +
-                                string.Format("and the VIF values {0} : {1} . {2} : {3} and {4} :{5}", USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN2, vifRsv13LuN2, USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN1, vifRsv13LuN1,
-                                USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_ReservedMBZ1_LuN5_4_Val, vifMbz1LuN5), -1, false);
+                            st1_Intruppt.UpdateTestDesc(string.Format("{0} ignored response message for the {1} initiated {2} message ", OriginType.P_Module.DeclaredName(), OriginType.Tester.DeclaredName(), VDM_CMD.DISCOVER_IDENTITY.DeclaredName()) +
+                                string.Format("and the VIF values {0} : {1} . {2} : {3} and {4} :{5}", USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN2.DeclaredName(), vifRsv13LuN2?.DeclaredName(), USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN1.DeclaredName(), vifRsv13LuN1?.DeclaredName(),
+                                USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_ReservedMBZ1_LuN5_4_Val.DeclaredName(), vifMbz1LuN5?.DeclaredName()), -1, false);
                         }
                         else if (rev == PD_Spec_Revision.PD_Rev_3_0)
                         {
                             st1_Intruppt.UpdateTestResult(TestResult.NA);
-                            st1_Intruppt.UpdateTestDesc(string.Format("{0} ignored response message for the {1} initiated {2} in {3} Mode", OriginType.P_Module, OriginType.Tester, VDM_CMD.DISCOVER_IDENTITY, PD_Spec_Revision.PD_Rev_3_0), -1, false);
+                            st1_Intruppt.UpdateTestDesc(string.Format("{0} ignored response message for the {1} initiated {2} in {3} Mode", OriginType.P_Module.DeclaredName(), OriginType.Tester.DeclaredName(), VDM_CMD.DISCOVER_IDENTITY.DeclaredName(), PD_Spec_Revision.PD_Rev_3_0.DeclaredName()), -1, false);
                         }
                     }
                     else
@@ -293,9 +293,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (vdmResp.msgType == MsgType.SOFT_RESET && rev == PD_Spec_Revision.PD_Rev_3_0)
                             {
                                 st1_Intruppt.UpdateTestResult(bVIFFieldSetTo0 ? TestResult.Pass : TestResult.NA);
-                                st1_Intruppt.UpdateTestDesc(string.Format("{0} sent {1} message for the {2} initiated {3} message ", OriginType.P_Module, vdmResp.msgType, OriginType.Tester, VDM_CMD.DISCOVER_IDENTITY) +
-                                    string.Format("and the VIF values {0} : {1} . {2} : {3} and {4} :{5} . Protocol index {6}.", USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN2, vifRsv13LuN2, USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN1, vifRsv13LuN1,
-                                        USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_ReservedMBZ1_LuN5_4_Val, vifMbz1LuN5, vdmResp.ActualGlobalIndex), -1, false);
+                                st1_Intruppt.UpdateTestDesc(string.Format("{0} sent {1} message for the {2} initiated {3} message ", OriginType.P_Module.DeclaredName(), vdmResp.msgType.DeclaredName(), OriginType.Tester.DeclaredName(), VDM_CMD.DISCOVER_IDENTITY.DeclaredName()) +
+                                    string.Format("and the VIF values {0} : {1} . {2} : {3} and {4} :{5} . Protocol index {6}.", USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN2.DeclaredName(), vifRsv13LuN2?.DeclaredName(), USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN1.DeclaredName(), vifRsv13LuN1?.DeclaredName(),
+                                        USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_ReservedMBZ1_LuN5_4_Val.DeclaredName(), vifMbz1LuN5?.DeclaredName(), vdmResp.ActualGlobalIndex), -1, false);
                             }
                             else if (vdmResp.vdmCmdType == VDM_CMD_Type.NAK)
                             {
@@ -311,33 +311,33 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     // 0xFFFF gives 0xEEEE.
                                     uint tstSVID = respVal & 0xFFFF;
                                     st1_Intruppt.UpdateTestResult((tstSVID == 0xEEEE) ? TestResult.Pass : TestResult.NA);
-                                    st1_Intruppt.UpdateTestDesc(string.Format("{0} responded with {1} {2} and replied with SVID : {3}. Expected : 0xEEEE. Protocol index {4}.", OriginType.P_Module, vdmResp.vdmCmd, vdmResp.vdmCmdType, tstSVID.ToString(), vdmResp.ActualGlobalIndex), -1, false);
+                                    st1_Intruppt.UpdateTestDesc(string.Format("{0} responded with {1} {2} and replied with SVID : {3}. Expected : 0xEEEE. Protocol index {4}.", OriginType.P_Module.DeclaredName(), vdmResp.vdmCmd.DeclaredName(), vdmResp.vdmCmdType.DeclaredName(), tstSVID.ToString(), vdmResp.ActualGlobalIndex), -1, false);
                                 }
                                 else
                                 {
                                     st1_Intruppt.UpdateTestResult(TestResult.NA);
-                                    st1_Intruppt.UpdateTestDesc(string.Format("{0} respond with {1} at protocol index {2} but the VIF fields the VIF values {3} : {4} . {5} : {6} and {7} :{8} . Protocol index {9} .", OriginType.P_Module, vdmResp.vdmCmdType, vdmResp.ActualGlobalIndex,
-                                        USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN2, vifRsv13LuN2, USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN1, vifRsv13LuN1,
-                                        USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_ReservedMBZ1_LuN5_4_Val, vifMbz1LuN5, vdmResp.ActualGlobalIndex), -1, false);
+                                    st1_Intruppt.UpdateTestDesc(string.Format("{0} respond with {1} at protocol index {2} but the VIF fields the VIF values {3} : {4} . {5} : {6} and {7} :{8} . Protocol index {9} .", OriginType.P_Module.DeclaredName(), vdmResp.vdmCmdType.DeclaredName(), vdmResp.ActualGlobalIndex,
+                                        USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN2.DeclaredName(), vifRsv13LuN2?.DeclaredName(), USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_RSV13_LuN1.DeclaredName(), vifRsv13LuN1?.DeclaredName(),
+                                        USB_PD_Module_C2_Enums.VIF_PCVDM_SOP_HIF_ReservedMBZ1_LuN5_4_Val.DeclaredName(), vifMbz1LuN5?.DeclaredName(), vdmResp.ActualGlobalIndex), -1, false);
                                 }
                             }
                             else
                             {
                                 st1_Intruppt.UpdateTestResult(TestResult.NA);
-                                st1_Intruppt.UpdateTestDesc(string.Format("{0} responded with {1} message. Protocol index {2}.", OriginType.P_Module, vdmResp.msgType, vdmResp.ActualGlobalIndex), -1, false);
+                                st1_Intruppt.UpdateTestDesc(string.Format("{0} responded with {1} message. Protocol index {2}.", OriginType.P_Module.DeclaredName(), vdmResp.msgType.DeclaredName(), vdmResp.ActualGlobalIndex), -1, false);
                             }
                         }
                         else
                         {
                             st1_Intruppt.UpdateTestResult(TestResult.NA);
-                            st1_Intruppt.UpdateTestDesc(string.Format("{0} failed to respond to the {1} message at AMS index {2}.", OriginType.P_Module, OriginType.Tester, ams.AmsIndex), -1, false);
+                            st1_Intruppt.UpdateTestDesc(string.Format("{0} failed to respond to the {1} message at AMS index {2}.", OriginType.P_Module.DeclaredName(), OriginType.Tester.DeclaredName(), ams.AmsIndex), -1, false);
                         }
                     }
                 }
                 else
                 {
                     st1_Intruppt.UpdateTestResult(TestResult.Fail);
-                    st1_Intruppt.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester, VDM_CMD.DISCOVER_IDENTITY), -1, false);
+                    st1_Intruppt.UpdateTestDesc(string.Format("{0} failed to initiate {1} message", OriginType.Tester.DeclaredName(), VDM_CMD.DISCOVER_IDENTITY.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)

@@ -199,7 +199,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if ((objB25 == null) || (objB25.DecValue != 1))
                                 {
                                     objTst.UpdateTestResult(TestResult.Fail);
-                                    objTst.UpdateTestDesc(string.Format("B25 ({0}): Expected {1}b, ", PDOEnum.StdVDM_NoResponseTimer_ResponseType_B25, 1) + "Obtained " + ((objB25 == null) ? "Missed" : objB25.DecValue.ToString()) + "b", -1, false);
+                                    objTst.UpdateTestDesc(string.Format("B25 ({0}): Expected {1}b, ", PDOEnum.StdVDM_NoResponseTimer_ResponseType_B25.DeclaredName(), 1) + "Obtained " + ((objB25 == null) ? "Missed" : objB25.DecValue.ToString()) + "b", -1, false);
                                     
                                 }
                                 else
@@ -210,14 +210,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                             {
                                 objTst.UpdateTestResult(TestResult.Fail);
-                                objTst.UpdateTestDesc(string.Format(" {0} failed to send {1} message.", OriginType.Tester, MsgType.No_Response), -1, false);
+                                objTst.UpdateTestDesc(string.Format(" {0} failed to send {1} message.", OriginType.Tester.DeclaredName(), MsgType.No_Response.DeclaredName()), -1, false);
                             }
                         }
                     }
                     else
                     {
                         objTst.UpdateTestResult(TestResult.Fail);
-                        objTst.UpdateTestDesc(string.Format(" {0} failed to send {1} AMS.", OriginType.Tester, AMSName.StructuredVDM), -1, false);
+                        objTst.UpdateTestDesc(string.Format(" {0} failed to send {1} AMS.", OriginType.Tester.DeclaredName(), AMSName.StructuredVDM.DeclaredName()), -1, false);
                     }
                 }
             }

@@ -471,12 +471,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     if (Stobj_UutResponse.msgType == MsgType.SNK_CAP_8)
                                     {
                                         StDPIsource.UpdateTestResult(TestResult.Pass);
-                                        StDPIsource.UpdateTestDesc(string.Format("UUT is a {0} and it sent {1} message at the protocol index {2}", ModuleHelper.DUTType, Stobj_UutResponse.msgType, Stobj_UutResponse.ActualGlobalIndex));
+                                        StDPIsource.UpdateTestDesc(string.Format("UUT is a {0} and it sent {1} message at the protocol index {2}", ModuleHelper.DUTType.DeclaredName(), Stobj_UutResponse.msgType.DeclaredName(), Stobj_UutResponse.ActualGlobalIndex));
                                     }
                                     else
                                     {
                                         StDPIsource.UpdateTestResult(TestResult.Fail);
-                                        StDPIsource.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent {1} at the protocol index {2}", ModuleHelper.DUTType, Stobj_UutResponse.msgType, Stobj_UutResponse.ActualGlobalIndex));
+                                        StDPIsource.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent {1} at the protocol index {2}", ModuleHelper.DUTType.DeclaredName(), Stobj_UutResponse.msgType.DeclaredName(), Stobj_UutResponse.ActualGlobalIndex));
                                     }
                                 }
                                 else if (ModuleHelper.DUTType == USBPDDeviceType.PDDFP)
@@ -487,12 +487,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (Stobj_UutResponse.msgType == MsgType.REJECT_4)
                                         {
                                             StDPIsource.UpdateTestResult(TestResult.Pass);
-                                            StDPIsource.UpdateTestDesc(string.Format("UUT is a {0} and it sent {1} message at the protocol index {2}", ModuleHelper.DUTType, Stobj_UutResponse.msgType, Stobj_UutResponse.ActualGlobalIndex));
+                                            StDPIsource.UpdateTestDesc(string.Format("UUT is a {0} and it sent {1} message at the protocol index {2}", ModuleHelper.DUTType.DeclaredName(), Stobj_UutResponse.msgType.DeclaredName(), Stobj_UutResponse.ActualGlobalIndex));
                                         }
                                         else
                                         {
                                             StDPIsource.UpdateTestResult(TestResult.Fail);
-                                            StDPIsource.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent {1} at the protocol index {2}", ModuleHelper.DUTType, Stobj_UutResponse.msgType, Stobj_UutResponse.ActualGlobalIndex));
+                                            StDPIsource.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent {1} at the protocol index {2}", ModuleHelper.DUTType.DeclaredName(), Stobj_UutResponse.msgType.DeclaredName(), Stobj_UutResponse.ActualGlobalIndex));
                                         }
                                     }
                                     else
@@ -501,12 +501,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (Stobj_UutResponse.msgType == MsgType.WAIT_12)
                                         {
                                             StDPIsource.UpdateTestResult(TestResult.Pass);
-                                            StDPIsource.UpdateTestDesc(string.Format("UUT is a {0} and it sent {1} message at the protocol index {2}", ModuleHelper.DUTType, Stobj_UutResponse.msgType, Stobj_UutResponse.ActualGlobalIndex));
+                                            StDPIsource.UpdateTestDesc(string.Format("UUT is a {0} and it sent {1} message at the protocol index {2}", ModuleHelper.DUTType.DeclaredName(), Stobj_UutResponse.msgType.DeclaredName(), Stobj_UutResponse.ActualGlobalIndex));
                                         }
                                         else
                                         {
                                             StDPIsource.UpdateTestResult(TestResult.Fail);
-                                            StDPIsource.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent {1} at the protocol index {2}", ModuleHelper.DUTType, Stobj_UutResponse.msgType, Stobj_UutResponse.ActualGlobalIndex));
+                                            StDPIsource.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent {1} at the protocol index {2}", ModuleHelper.DUTType.DeclaredName(), Stobj_UutResponse.msgType.DeclaredName(), Stobj_UutResponse.ActualGlobalIndex));
                                         }
                                     }
 
@@ -517,12 +517,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if (Stobj_UutResponse.msgType == MsgType.SNK_CAP_8)
                                 {
                                     StDPIsink.UpdateTestResult(TestResult.Pass);
-                                    StDPIsink.UpdateTestDesc(string.Format("UUT is a {0} and it sent {1} message at the protocol index {2}", ModuleHelper.DUTType, Stobj_UutResponse.msgType, Stobj_UutResponse.ActualGlobalIndex));
+                                    StDPIsink.UpdateTestDesc(string.Format("UUT is a {0} and it sent {1} message at the protocol index {2}", ModuleHelper.DUTType.DeclaredName(), Stobj_UutResponse.msgType.DeclaredName(), Stobj_UutResponse.ActualGlobalIndex));
                                 }
                                 else
                                 {
                                     StDPIsink.UpdateTestResult(TestResult.Fail);
-                                    StDPIsink.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent {1} at the protocol index {2}", ModuleHelper.DUTType, Stobj_UutResponse.msgType, Stobj_UutResponse.ActualGlobalIndex));
+                                    StDPIsink.UpdateTestDesc(string.Format("[FAIL] UUT is a {0} and it sent {1} at the protocol index {2}", ModuleHelper.DUTType.DeclaredName(), Stobj_UutResponse.msgType.DeclaredName(), Stobj_UutResponse.ActualGlobalIndex));
                                 }
                             }
 
@@ -537,7 +537,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             StDPIsource.UpdateTestResult(TestResult.Fail);
-                            StDPIsource.UpdateTestDesc("UUT initiated " + Stobj_UutResponse.msgType + " for Get_Sink_Capability message at protocol index " + Stobj_UutResponse.ActualGlobalIndex);
+                            StDPIsource.UpdateTestDesc("UUT initiated " + Stobj_UutResponse.msgType.DeclaredName() + " for Get_Sink_Capability message at protocol index " + Stobj_UutResponse.ActualGlobalIndex);
                         }
 
                     }
@@ -546,7 +546,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         StDPIsource.UpdateTestResult(TestResult.Fail);
                         // Can only be reached when objGetSnkCap is non-null, so its index is
                         // available for the message.
-                        StDPIsource.UpdateTestDesc(string.Format("UUT failed to respond for {0} message at protocol index {1}", MsgType.GET_SNK_CAP_18, objGetSnkCap.ActualGlobalIndex));
+                        StDPIsource.UpdateTestDesc(string.Format("UUT failed to respond for {0} message at protocol index {1}", MsgType.GET_SNK_CAP_18.DeclaredName(), objGetSnkCap.ActualGlobalIndex));
                     }
 
                     result.AddTest(StDPIsource);
@@ -554,7 +554,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 else
                 {
                     result.UpdateTestResult(TestResult.Abort);
-                    result.UpdateTestDesc(string.Format("Tester failed to initiate {0} message", MsgType.GET_SNK_CAP_18));
+                    result.UpdateTestDesc(string.Format("Tester failed to initiate {0} message", MsgType.GET_SNK_CAP_18.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -635,14 +635,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         else
                                         {
                                             st4softReset.UpdateTestResult(TestResult.Fail);
-                                            st4softReset.UpdateTestDesc(string.Format("DUT failed to send {0} message with MessageID set to 000b", MsgType.ACCEPT_3));
+                                            st4softReset.UpdateTestDesc(string.Format("DUT failed to send {0} message with MessageID set to 000b", MsgType.ACCEPT_3.DeclaredName()));
                                         }
 
                                     }
                                     else
                                     {
                                         st4softReset.UpdateTestResult(TestResult.Fail);
-                                        st4softReset.UpdateTestDesc(string.Format("DUT failed to send {0} message with MessageID set to 000b", MsgType.ACCEPT_3));
+                                        st4softReset.UpdateTestDesc(string.Format("DUT failed to send {0} message with MessageID set to 000b", MsgType.ACCEPT_3.DeclaredName()));
                                     }
 
                                 }
@@ -650,14 +650,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     result.UpdateTestResult(TestResult.Abort);
                                     result.UpdateTestDesc(string.Format("Tester failed to send {0} within tInterframeGap limit.Expected : {1}ms Obtained : {2}ms at packet index: {3}"
-                                        , MsgType.SOP_RESET_11, PDSpecLimits.tInterFrameGapMax_us * PDSpecLimits.Thousand, dsoftRestGoodCrcTime, objsoftReqsucces.ActualGlobalIndex));
+                                        , MsgType.SOP_RESET_11.DeclaredName(), PDSpecLimits.tInterFrameGapMax_us * PDSpecLimits.Thousand, dsoftRestGoodCrcTime, objsoftReqsucces.ActualGlobalIndex));
                                 }
                             }
                             else
                             {
 
                                 result.UpdateTestResult(TestResult.Abort);
-                                result.UpdateTestDesc(string.Format("Tester failed to send {0} at packet index: {1}", MsgType.SOP_RESET_11, stIndsoftReset));
+                                result.UpdateTestDesc(string.Format("Tester failed to send {0} at packet index: {1}", MsgType.SOP_RESET_11.DeclaredName(), stIndsoftReset));
                             }
                         }
 
@@ -720,7 +720,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             st6sourceCap.UpdateTestResult(TestResult.Fail);
-                            st6sourceCap.UpdateTestDesc(string.Format("{0} failed to sent {1} message.", OriginType.DUT, MsgType.GOOD_CRC_1));
+                            st6sourceCap.UpdateTestDesc(string.Format("{0} failed to sent {1} message.", OriginType.DUT.DeclaredName(), MsgType.GOOD_CRC_1.DeclaredName()));
                         }
                     }
                     else
@@ -762,7 +762,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         {
                                             st9srcGetSinkCapResp.UpdateTestResult(TestResult.Fail);
                                         }
-                                        st9srcGetSinkCapResp.UpdateTestDesc(string.Format("DUT responded with {0} to {1} at protocol index : {2}", objrespgetSrcCap.msgType, sourceCap.msgType, objrespgetSrcCap.ActualGlobalIndex));
+                                        st9srcGetSinkCapResp.UpdateTestDesc(string.Format("DUT responded with {0} to {1} at protocol index : {2}", objrespgetSrcCap.msgType.DeclaredName(), sourceCap.msgType.DeclaredName(), objrespgetSrcCap.ActualGlobalIndex));
                                     }
                                     else
                                     {
@@ -774,7 +774,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         {
                                             st8snkGetSinkCapResp.UpdateTestResult(TestResult.Fail);
                                         }
-                                        st8snkGetSinkCapResp.UpdateTestDesc(string.Format("DUT responded with {0} to {1}  at protocol index : {2}", objrespgetSrcCap.msgType, sourceCap.msgType, objrespgetSrcCap.ActualGlobalIndex));
+                                        st8snkGetSinkCapResp.UpdateTestDesc(string.Format("DUT responded with {0} to {1}  at protocol index : {2}", objrespgetSrcCap.msgType.DeclaredName(), sourceCap.msgType.DeclaredName(), objrespgetSrcCap.ActualGlobalIndex));
                                     }
 
 
@@ -784,17 +784,17 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     // When no response is found, both #8 and #9 fail, whichever
                                     // role applies.
                                     st8snkGetSinkCapResp.UpdateTestResult(TestResult.Fail);
-                                    st8snkGetSinkCapResp.UpdateTestDesc(string.Format("DUT failed to respond to {0}", sourceCap.msgType));
+                                    st8snkGetSinkCapResp.UpdateTestDesc(string.Format("DUT failed to respond to {0}", sourceCap.msgType.DeclaredName()));
 
                                     st9srcGetSinkCapResp.UpdateTestResult(TestResult.Fail);
-                                    st9srcGetSinkCapResp.UpdateTestDesc(string.Format("DUT failed to respond to {0}", sourceCap.msgType));
+                                    st9srcGetSinkCapResp.UpdateTestDesc(string.Format("DUT failed to respond to {0}", sourceCap.msgType.DeclaredName()));
 
                                 }
                             }
                             else
                             {
                                 st6sourceCap.UpdateTestResult(TestResult.Abort);
-                                st6sourceCap.UpdateTestDesc(string.Format("Tester failed to send {0} message at protocol index : {1}", MsgType.GET_SNK_CAP_18, msgIndex));
+                                st6sourceCap.UpdateTestDesc(string.Format("Tester failed to send {0} message at protocol index : {1}", MsgType.GET_SNK_CAP_18.DeclaredName(), msgIndex));
                             }
                         }
                     }
@@ -834,18 +834,18 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (ObjSNKReq.msgType == MsgType.REQUEST_2 && ObjSNKReq.IsTesterMsg != sourceCapMsg.IsTesterMsg)
                     {
                         st8snkGetSinkCapResp.UpdateTestResult(TestResult.Pass);
-                        st8snkGetSinkCapResp.UpdateTestDesc(string.Format("{0} sent {1} message at protocol index: {2}", objInitiater, ObjSNKReq.msgType, ObjSNKReq.ActualGlobalIndex));
+                        st8snkGetSinkCapResp.UpdateTestDesc(string.Format("{0} sent {1} message at protocol index: {2}", objInitiater, ObjSNKReq.msgType.DeclaredName(), ObjSNKReq.ActualGlobalIndex));
                     }
                     else
                     {
                         st8snkGetSinkCapResp.UpdateTestResult(TestResult.Fail);
-                        st8snkGetSinkCapResp.UpdateTestDesc(string.Format("{0} failed to respond with {1} message at protocol index: {2}", objInitiater, MsgType.REQUEST_2, ObjSNKReq.ActualGlobalIndex));
+                        st8snkGetSinkCapResp.UpdateTestDesc(string.Format("{0} failed to respond with {1} message at protocol index: {2}", objInitiater, MsgType.REQUEST_2.DeclaredName(), ObjSNKReq.ActualGlobalIndex));
                     }
                 }
                 else
                 {
                     st8snkGetSinkCapResp.UpdateTestResult(TestResult.Abort);
-                    st8snkGetSinkCapResp.UpdateTestDesc(string.Format("Tester failed to send {0} at protocol index: {1}", sourceCapMsg.msgType, sourceCapMsg.ActualGlobalIndex));
+                    st8snkGetSinkCapResp.UpdateTestDesc(string.Format("Tester failed to send {0} at protocol index: {1}", sourceCapMsg.msgType.DeclaredName(), sourceCapMsg.ActualGlobalIndex));
 
                 }
             }
@@ -873,20 +873,20 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         st6sourceCap.UpdateTestResult(TestResult.Pass);
                         st6sourceCap.UpdateTestDesc(string.Format("{0} message at protocol index: {1} received within the {2}ms"
-                            , sourceCapMsg.msgType, sourceCapMsg.ActualGlobalIndex, PDSpecLimits.tFirstSourceCap_Max * PDSpecLimits.Thousand));
+                            , sourceCapMsg.msgType.DeclaredName(), sourceCapMsg.ActualGlobalIndex, PDSpecLimits.tFirstSourceCap_Max * PDSpecLimits.Thousand));
                     }
                     else
                     {
                         st6sourceCap.UpdateTestResult(TestResult.Fail);
                         st6sourceCap.UpdateTestDesc(string.Format("{0} message at protocol index: {1} didn't receive within the {2}ms.Obtained time is {3}ms"
-                            , sourceCapMsg.msgType, sourceCapMsg.ActualGlobalIndex, PDSpecLimits.tFirstSourceCap_Max * PDSpecLimits.Thousand, dTime));
+                            , sourceCapMsg.msgType.DeclaredName(), sourceCapMsg.ActualGlobalIndex, PDSpecLimits.tFirstSourceCap_Max * PDSpecLimits.Thousand, dTime));
                     }
 
                 }
                 else
                 {
                     st6sourceCap.UpdateTestResult(TestResult.Fail);
-                    st6sourceCap.UpdateTestDesc(string.Format("DUT failed to send {0} at protocol index: {1}", sourceCapMsg.msgType, sourceCapMsg.ActualGlobalIndex));
+                    st6sourceCap.UpdateTestDesc(string.Format("DUT failed to send {0} at protocol index: {1}", sourceCapMsg.msgType.DeclaredName(), sourceCapMsg.ActualGlobalIndex));
                 }
             }
             catch (Exception ex)
@@ -946,7 +946,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else if (objPDMsg.IsTesterMsg || objPDMsg.msgType == MsgType.SOP_RESET_11 || objPDMsg.msgType == MsgType.HARD_RESET)
                     {
                         result.UpdateTestResult(TestResult.Abort);
-                        result.UpdateTestDesc(string.Format("{0} failed to resend {1} until the MessageID is 0", OriginType.UUT, MsgType.GET_SNK_CAP_18));
+                        result.UpdateTestDesc(string.Format("{0} failed to resend {1} until the MessageID is 0", OriginType.UUT.DeclaredName(), MsgType.GET_SNK_CAP_18.DeclaredName()));
                         break;
                     }
                 }
@@ -983,7 +983,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (objPDPacket2.IsTesterMsg && (objPDPacket2.msgType == MsgType.GOOD_CRC_1))
                             {
                                 st5_uutRetransmit.UpdateTestResult(TestResult.Abort);
-                                st5_uutRetransmit.UpdateTestDesc(string.Format("Tester sent {0} at the protocol index {1}", objPDPacket2.msgType, objPDPacket2.ActualGlobalIndex));
+                                st5_uutRetransmit.UpdateTestDesc(string.Format("Tester sent {0} at the protocol index {1}", objPDPacket2.msgType.DeclaredName(), objPDPacket2.ActualGlobalIndex));
                             }
                             else if (!(objPDPacket2.IsTesterMsg) && (objPDPacket2.msgType != objPDPacket1.msgType))
                             {
@@ -1030,13 +1030,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                             st8_10_SourceCapCheck.UpdateTestResult(TestResult.Pass);
                             st8_10_SourceCapCheck.UpdateTestDesc(string.Format("DUT sent {0} message as response for {1} message"
-                                , ObjPDReqAccept.msgType, ObjPDGoodCrc1.msgType));
+                                , ObjPDReqAccept.msgType.DeclaredName(), ObjPDGoodCrc1.msgType.DeclaredName()));
                         }
                         else
                         {
                             st8_10_SourceCapCheck.UpdateTestResult(TestResult.Fail);
                             st8_10_SourceCapCheck.UpdateTestDesc(string.Format("DUT sent {0} message instead of {1} message"
-                                , ObjPDReqAccept.msgType, MsgType.REQUEST_2));
+                                , ObjPDReqAccept.msgType.DeclaredName(), MsgType.REQUEST_2.DeclaredName()));
                         }
 
 
@@ -1045,7 +1045,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         st8_10_SourceCapCheck.UpdateTestResult(TestResult.Fail);
                         st8_10_SourceCapCheck.UpdateTestDesc(string.Format("DUT failed to initiate {0} message after {1} at protocol index : {2}"
-                            , MsgType.REQUEST_2, ObjPDGoodCrc1.msgType, ObjPDGoodCrc1.ActualGlobalIndex));
+                            , MsgType.REQUEST_2.DeclaredName(), ObjPDGoodCrc1.msgType.DeclaredName(), ObjPDGoodCrc1.ActualGlobalIndex));
                     }
                 }
 
@@ -1093,7 +1093,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                             StDiscIdCkUutCblReplyESr15.UpdateTestResult(TestResult.Fail);
 
-                        StDiscIdCkUutCblReplyESr15.UpdateTestDesc(string.Format("UUT responded with {0} message at protocol index {1}", objCblUutResp.vdmCmdType, objDiscIdCblUutMsg.ActualGlobalIndex));
+                        StDiscIdCkUutCblReplyESr15.UpdateTestDesc(string.Format("UUT responded with {0} message at protocol index {1}", objCblUutResp.vdmCmdType.DeclaredName(), objDiscIdCblUutMsg.ActualGlobalIndex));
 
                         ValidateMsgSeq param1 = new ValidateMsgSeq(VDM_CMD.DISCOVER_ID_17, VDM_CMD_Type.VDM_ACK, false, 0, SOP_TYPE.SOP_PRIME, objCblUutResp.ActualGlobalIndex, MsgType.GOOD_CRC_SOP_PRIME);
 
@@ -1106,7 +1106,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             if (retransmitDiscIdAck.vdmCmd == VDM_CMD.DISCOVER_ID_17 && retransmitDiscIdAck.vdmCmdType == VDM_CMD_Type.VDM_ACK)
                             {
                                 stUUTReTransmit.UpdateTestResult(TestResult.Fail);
-                                stUUTReTransmit.UpdateTestDesc(string.Format("UUT responded with {0} message at protocol index {1}", retransmitDiscIdAck.vdmCmdType, retransmitDiscIdAck.ActualGlobalIndex));
+                                stUUTReTransmit.UpdateTestDesc(string.Format("UUT responded with {0} message at protocol index {1}", retransmitDiscIdAck.vdmCmdType.DeclaredName(), retransmitDiscIdAck.ActualGlobalIndex));
                             }
 
 
@@ -1180,7 +1180,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // Set to Pass as soon as any response exists. It is changed to Fail below
                         // if the response is not an ACK.
                         StDiscIdCkUutCblReplyESr15.UpdateTestResult(TestResult.Pass);
-                        StDiscIdCkUutCblReplyESr15.UpdateTestDesc(string.Format("UUT responded with {0} for {1} message at protocol index: {2}", ObjDiscIdResp.msgType, VDM_CMD.DISCOVER_ID_17, ObjDiscIdResp.ActualGlobalIndex));
+                        StDiscIdCkUutCblReplyESr15.UpdateTestDesc(string.Format("UUT responded with {0} for {1} message at protocol index: {2}", ObjDiscIdResp.msgType.DeclaredName(), VDM_CMD.DISCOVER_ID_17.DeclaredName(), ObjDiscIdResp.ActualGlobalIndex));
 
                         if (ObjDiscIdResp.vdmCmdType == VDM_CMD_Type.VDM_ACK)
                         {
@@ -1194,7 +1194,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             StDiscIdCkUutCblReplyESr15.UpdateTestResult(TestResult.Fail);
-                            StDiscIdCkUutCblReplyESr15.UpdateTestDesc(string.Format("UUT responded with {0} message at protocol index {1}", ObjDiscIdResp.vdmCmdType.ToString(), objDiscId.ActualGlobalIndex));
+                            StDiscIdCkUutCblReplyESr15.UpdateTestDesc(string.Format("UUT responded with {0} message at protocol index {1}", ObjDiscIdResp.vdmCmdType.DeclaredName(), objDiscId.ActualGlobalIndex));
                         }
 
                     }
@@ -1253,7 +1253,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             else
                                 stGetSnkCapSinkUUT.UpdateTestResult(TestResult.Fail);
 
-                            stGetSnkCapSinkUUT.UpdateTestDesc(string.Format("UUT initiated {0} for tester initited {1}", objUutResp.msgType, objGetSnkCapTSTR.msgType));
+                            stGetSnkCapSinkUUT.UpdateTestDesc(string.Format("UUT initiated {0} for tester initited {1}", objUutResp.msgType.DeclaredName(), objGetSnkCapTSTR.msgType.DeclaredName()));
                             result.AddTest(stGetSnkCapSinkUUT);
                         }
                         else if (ModuleHelper.DUTType == USBPDDeviceType.PDDFP || ModuleHelper.DUTType == USBPDDeviceType.PDSource)
@@ -1271,12 +1271,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     stGetSnkCapSourceUUT.UpdateTestResult(TestResult.Pass);
                                 }
-                                stGetSnkCapSourceUUT.UpdateTestDesc(string.Format("UUT initiated {0} for {1} message at protocol index:{2}", objUutResp.msgType, objGetSnkCapTSTR.msgType, objUutResp.ActualGlobalIndex));
+                                stGetSnkCapSourceUUT.UpdateTestDesc(string.Format("UUT initiated {0} for {1} message at protocol index:{2}", objUutResp.msgType.DeclaredName(), objGetSnkCapTSTR.msgType.DeclaredName(), objUutResp.ActualGlobalIndex));
                             }
                             else
                             {
                                 stGetSnkCapSourceUUT.UpdateTestResult(TestResult.Fail);
-                                stGetSnkCapSourceUUT.UpdateTestDesc("UUT initiated " + objUutResp.msgType + " for Get_Sink_Capability message at protocol index:" + objUutResp.ActualGlobalIndex);
+                                stGetSnkCapSourceUUT.UpdateTestDesc("UUT initiated " + objUutResp.msgType.DeclaredName() + " for Get_Sink_Capability message at protocol index:" + objUutResp.ActualGlobalIndex);
                             }
                             result.AddTest(stGetSnkCapSourceUUT);
                         }
@@ -1356,7 +1356,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             if (VerifyGoodCrcCheck.msgType == MsgType.REQUEST_2 && VerifyGoodCrcCheck.IsTesterMsg != IsTester)
                                             {
                                                 stDPSinkUUT.UpdateTestResult(TestResult.Pass);
-                                                stDPSinkUUT.UpdateTestDesc(string.Format("Dut sent {0} message at protocol index {1}", VerifyGoodCrcCheck.msgType, VerifyGoodCrcCheck.ActualGlobalIndex));
+                                                stDPSinkUUT.UpdateTestDesc(string.Format("Dut sent {0} message at protocol index {1}", VerifyGoodCrcCheck.msgType.DeclaredName(), VerifyGoodCrcCheck.ActualGlobalIndex));
                                             }
                                             else
                                             {
@@ -1398,13 +1398,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         if (Verify_Destination.msgType == MsgType.SRC_CAP_7 && Verify_Destination.IsTesterMsg == false)
                                         {
                                             stDPSourceUUT.UpdateTestResult(TestResult.Pass);
-                                            stDPSourceUUT.UpdateTestDesc(string.Format("DUT sent {0} message at protocol index {1}", Verify_Destination.msgType, Verify_Destination.ActualGlobalIndex));
+                                            stDPSourceUUT.UpdateTestDesc(string.Format("DUT sent {0} message at protocol index {1}", Verify_Destination.msgType.DeclaredName(), Verify_Destination.ActualGlobalIndex));
 
                                         }
                                         else
                                         {
                                             stDPSourceUUT.UpdateTestResult(TestResult.Fail);
-                                            stDPSourceUUT.UpdateTestDesc("Unexpected " + Verify_Destination.msgType + " message found at protocol index " + Verify_Destination.ActualGlobalIndex);
+                                            stDPSourceUUT.UpdateTestDesc("Unexpected " + Verify_Destination.msgType.DeclaredName() + " message found at protocol index " + Verify_Destination.ActualGlobalIndex);
                                         }
                                         result.AddTest(stDPSourceUUT);
                                     }
@@ -1428,14 +1428,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         else
                         {
                             stSoftReset.UpdateTestResult(TestResult.Fail);
-                            stSoftReset.UpdateTestDesc(string.Format("UUT responded with {0} at protocol index {1}", Stobj_GoodCrcUUT.msgType, Stobj_GoodCrcUUT.ActualGlobalIndex));
+                            stSoftReset.UpdateTestDesc(string.Format("UUT responded with {0} at protocol index {1}", Stobj_GoodCrcUUT.msgType.DeclaredName(), Stobj_GoodCrcUUT.ActualGlobalIndex));
                             result.AddTest(stSoftReset);
                         }
                     }
                     else
                     {
                         stSoftReset.UpdateTestResult(TestResult.Fail);
-                        stSoftReset.UpdateTestDesc("UUT failed to send respond message for tester initiated " + Stobj_SoftResetTSTR.msgType + " message at protocol index#" + Stobj_SoftResetTSTR.ActualGlobalIndex + " ");
+                        stSoftReset.UpdateTestDesc("UUT failed to send respond message for tester initiated " + Stobj_SoftResetTSTR.msgType.DeclaredName() + " message at protocol index#" + Stobj_SoftResetTSTR.ActualGlobalIndex + " ");
                         result.AddTest(stSoftReset);
                     }
                 }
@@ -1480,12 +1480,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (objCblUutResp.vdmCmdType == VDM_CMD_Type.VDM_ACK)
                         {
                             StDiscIdCkUutCblReplyESr15.UpdateTestResult(TestResult.Pass);
-                            StDiscIdCkUutCblReplyESr15.UpdateTestDesc(string.Format("DUT sent {0} message at protocol index: {1}", objCblUutResp.msgType, objCblUutResp.ActualGlobalIndex));
+                            StDiscIdCkUutCblReplyESr15.UpdateTestDesc(string.Format("DUT sent {0} message at protocol index: {1}", objCblUutResp.msgType.DeclaredName(), objCblUutResp.ActualGlobalIndex));
                         }
                         else
                         {
                             StDiscIdCkUutCblReplyESr15.UpdateTestResult(TestResult.Fail);
-                            StDiscIdCkUutCblReplyESr15.UpdateTestDesc("Unexpected " + objCblUutResp.msgType + " message found at protocol index#" + objCblUutResp.ActualGlobalIndex);
+                            StDiscIdCkUutCblReplyESr15.UpdateTestDesc("Unexpected " + objCblUutResp.msgType.DeclaredName() + " message found at protocol index#" + objCblUutResp.ActualGlobalIndex);
                         }
                     }
                     else

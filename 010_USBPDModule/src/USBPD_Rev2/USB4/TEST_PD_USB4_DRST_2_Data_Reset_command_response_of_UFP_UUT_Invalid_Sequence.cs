@@ -156,7 +156,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                  spAMS);
 
 
-                PDTestResult DataResetresponseTestResult = new PDTestResult(string.Format("{0} command response check", MsgType.Data_Reset), "TEST.PD.USB4.DRST.2#1");
+                PDTestResult DataResetresponseTestResult = new PDTestResult(string.Format("{0} command response check", MsgType.Data_Reset.DeclaredName()), "TEST.PD.USB4.DRST.2#1");
                 // Empty-named placeholders; only the one that matches the condition is replaced
                 // below and added.
                 PDTestResult ErrorRecoveryTestResult = new PDTestResult("", "");
@@ -171,7 +171,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                 {
                     // Conditions after 0 report against the #2 and #4 assertion IDs instead of #1
                     // and #3.
-                    DataResetresponseTestResult = new PDTestResult(string.Format("{0} command response check", MsgType.Data_Reset), "TEST.PD.USB4.DRST.2#2");
+                    DataResetresponseTestResult = new PDTestResult(string.Format("{0} command response check", MsgType.Data_Reset.DeclaredName()), "TEST.PD.USB4.DRST.2#2");
                     ErrorRecoveryCheckTestResult = new PDTestResult("Error recovery check", "TEST.PD.USB4.DRST.2#4");
                 }
 
@@ -219,7 +219,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     if (iterationAMS.ExpAMS.AmsElement.Count < 2)
                     {
                         //UUT may not have responded with Data_reset but should have responded with either Hard_Reset (if Error recovery state machine at UUT is ON) or Not_Supported or no response at all.                        
-                        DataResetresponseTestResult.UpdateTestDesc(string.Format("UUT failed to respond {0} command", MsgType.Data_Reset));
+                        DataResetresponseTestResult.UpdateTestDesc(string.Format("UUT failed to respond {0} command", MsgType.Data_Reset.DeclaredName()));
                         DataResetresponseTestResult.UpdateTestResult(TestResult.Fail);
 
                         ErrorRecoveryTestResult.UpdateTestResult(TestResult.Fail);
@@ -277,7 +277,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                             }
                                             else
                                             {
-                                                ErrorRecoveryCheckTestResult.UpdateTestDesc($"Check the {OriginType.Tester} initiated {MsgType.GoodCRC} command and confirm the failure", -1);
+                                                ErrorRecoveryCheckTestResult.UpdateTestDesc($"Check the {OriginType.Tester.DeclaredName()} initiated {MsgType.GoodCRC.DeclaredName()} command and confirm the failure", -1);
                                                 DataResetresponseTestResult.UpdateTestResult(TestResult.Incomplete);
                                                 ErrorRecoveryTestResult.UpdateTestResult(TestResult.NS);
                                                 ErrorRecoveryCheckTestResult.UpdateTestResult(TestResult.NS);
@@ -329,7 +329,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Incomplete);
-                    valTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0}", MsgType.Data_Reset));
+                    valTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0}", MsgType.Data_Reset.DeclaredName()));
                 }
 
                 m_ObjPD2Helper.AddTestResult(valTestResult, DataResetresponseTestResult);
@@ -363,7 +363,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     // A Get_Sink_Cap with no reply is a failed recovery, not an incomplete test.
                     if (desiredAMS.ExpAMS.AmsElement.Count < 2)
                     {
-                        errRecTestResult.UpdateTestDesc($"UUT failed to respond {MsgType.Get_Sink_Cap} command");
+                        errRecTestResult.UpdateTestDesc($"UUT failed to respond {MsgType.Get_Sink_Cap.DeclaredName()} command");
                         errRecTestResult.UpdateTestResult(TestResult.Fail);
                         return;
                     }
@@ -379,19 +379,19 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         }
                         else
                         {
-                            errRecTestResult.UpdateTestDesc($"Check the AMS {AMSName.Get_Sink_Cap} and confirm the failure");
+                            errRecTestResult.UpdateTestDesc($"Check the AMS {AMSName.Get_Sink_Cap.DeclaredName()} and confirm the failure");
                             errRecTestResult.UpdateTestResult(TestResult.Incomplete);
                         }
                     }
                     else
                     {
-                        errRecTestResult.UpdateTestDesc($"Check the AMS {AMSName.Get_Sink_Cap} and confirm the failure");
+                        errRecTestResult.UpdateTestDesc($"Check the AMS {AMSName.Get_Sink_Cap.DeclaredName()} and confirm the failure");
                         errRecTestResult.UpdateTestResult(TestResult.Incomplete);
                     }
                 }
                 else
                 {
-                    errRecTestResult.UpdateTestDesc($"Check the AMS {AMSName.Get_Sink_Cap} and confirm the failure");
+                    errRecTestResult.UpdateTestDesc($"Check the AMS {AMSName.Get_Sink_Cap.DeclaredName()} and confirm the failure");
                     errRecTestResult.UpdateTestResult(TestResult.Incomplete);
                 }
             }
@@ -439,11 +439,11 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     {
                         errRecTestResult.UpdateTestResult(TestResult.Fail);
                     }
-                    errRecTestResult.UpdateTestDesc($"{OriginType.UUT} did error recovery at {Math.Round(timeElapsed * 1000, 4)} mS after recieving the {stPDMessage.msgType}");
+                    errRecTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} did error recovery at {Math.Round(timeElapsed * 1000, 4)} mS after recieving the {stPDMessage.msgType.DeclaredName()}");
                 }
                 else
                 {
-                    errRecTestResult.UpdateTestDesc($"{OriginType.UUT} failed to do error recovery");
+                    errRecTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to do error recovery");
                     errRecTestResult.UpdateTestResult(TestResult.Fail);
                 }
 

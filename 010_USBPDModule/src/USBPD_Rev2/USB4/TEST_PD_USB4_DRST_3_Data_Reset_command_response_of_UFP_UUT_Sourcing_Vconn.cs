@@ -165,13 +165,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                 
                 // The seven results are created up front so that every exit path can set a verdict
                 // on each of them before they are all added at the end.
-                PDTestResult valTestResult1 = new PDTestResult(string.Format("{0} command response check", MsgType.VconnSwap), "TEST.PD.USB4.DRST.3#1");
-                PDTestResult valTestResult2 = new PDTestResult(string.Format("{0} command response check", MsgType.DataReset), "TEST.PD.USB4.DRST.3#2");
-                PDTestResult valTestResult3 = new PDTestResult(string.Format("{0} VCONN voltage check", MsgType.Accept), "TEST.PD.USB4.DRST.3#3");
-                PDTestResult valTestResult4 = new PDTestResult(string.Format("{0} recieve time check", MsgType.DFP_VDO_VCONN_Discharge), "TEST.PD.USB4.DRST.3#4");
+                PDTestResult valTestResult1 = new PDTestResult(string.Format("{0} command response check", MsgType.VconnSwap.DeclaredName()), "TEST.PD.USB4.DRST.3#1");
+                PDTestResult valTestResult2 = new PDTestResult(string.Format("{0} command response check", MsgType.DataReset.DeclaredName()), "TEST.PD.USB4.DRST.3#2");
+                PDTestResult valTestResult3 = new PDTestResult(string.Format("{0} VCONN voltage check", MsgType.Accept.DeclaredName()), "TEST.PD.USB4.DRST.3#3");
+                PDTestResult valTestResult4 = new PDTestResult(string.Format("{0} recieve time check", MsgType.DFP_VDO_VCONN_Discharge.DeclaredName()), "TEST.PD.USB4.DRST.3#4");
                 PDTestResult valTestResult5 = new PDTestResult("CC termination check", "TEST.PD.USB4.DRST.3#5");
                 PDTestResult valTestResult6 = new PDTestResult("UFP VCONN voltage check", "TEST.PD.USB4.DRST.3#6");
-                PDTestResult valTestResult7 = new PDTestResult(string.Format(" {0} VCONN voltage check", MsgType.DFP_VDO_VCONN_Discharge), "TEST.PD.USB4.DRST.3#7");
+                PDTestResult valTestResult7 = new PDTestResult(string.Format(" {0} VCONN voltage check", MsgType.DFP_VDO_VCONN_Discharge.DeclaredName()), "TEST.PD.USB4.DRST.3#7");
 
                 //Ignore check for the promgram used for discharging and enabling vconn by local power for 15ms
                 ComValIgnMod _ignoreCheckForDataResetVconnSwap = new ComValIgnMod(
@@ -221,7 +221,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         // the reply check and every check that depends on it fail.
                         if (DataResetAMS.ExpAMS.AmsElement.Count <= 1)
                         {
-                            valTestResult2.UpdateTestDesc(string.Format("UUT failed to respond {0} command", MsgType.DataReset));
+                            valTestResult2.UpdateTestDesc(string.Format("UUT failed to respond {0} command", MsgType.DataReset.DeclaredName()));
                             valTestResult2.UpdateTestResult(TestResult.Failed);
                             valTestResult3.UpdateTestResult(TestResult.Failed);
                             valTestResult4.UpdateTestResult(TestResult.Failed);
@@ -306,12 +306,12 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                                                     // bound.
                                                                     if (VDoRecieve_min >= PDSpecLimits.tVCONNSourceDischarge_Min_InSec)
                                                                     {
-                                                                        valTestResult4.UpdateTestDesc(string.Format("{0} message not received within {1} S", MsgType.DFP_VDO_VCONN_Discharge, PDSpecLimits.tVCONNSourceDischarge_Min_InSec));
+                                                                        valTestResult4.UpdateTestDesc(string.Format("{0} message not received within {1} S", MsgType.DFP_VDO_VCONN_Discharge.DeclaredName(), PDSpecLimits.tVCONNSourceDischarge_Min_InSec));
                                                                         valTestResult4.UpdateTestResult(TestResult.Failed);
                                                                     }
                                                                     else
                                                                     {
-                                                                        valTestResult4.UpdateTestDesc(string.Format("{0} message received within{1} S", MsgType.DFP_VDO_VCONN_Discharge, PDSpecLimits.tVCONNSourceDischarge_Min_InSec));
+                                                                        valTestResult4.UpdateTestDesc(string.Format("{0} message received within{1} S", MsgType.DFP_VDO_VCONN_Discharge.DeclaredName(), PDSpecLimits.tVCONNSourceDischarge_Min_InSec));
                                                                         valTestResult4.UpdateTestResult(TestResult.Passed);
                                                                     }
 
@@ -357,7 +357,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                                                             }
                                                                             else
                                                                             {
-                                                                                valTestResult5.UpdateTestDesc(string.Format("UUT failed to respond {0} command", msgFourth.msgType));
+                                                                                valTestResult5.UpdateTestDesc(string.Format("UUT failed to respond {0} command", msgFourth.msgType.DeclaredName()));
                                                                                 valTestResult5.UpdateTestResult(TestResult.Failed);
 
                                                                                 //For CVS
@@ -390,7 +390,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                                                     // Any other message in the third slot fails checks 4
                                                                     // to 7. Check 3 keeps the Passed verdict it already
                                                                     // has.
-                                                                    valTestResult4.UpdateTestDesc(string.Format("UUT responded {0} message", msgThird.msgType));
+                                                                    valTestResult4.UpdateTestDesc(string.Format("UUT responded {0} message", msgThird.msgType.DeclaredName()));
                                                                     valTestResult4.UpdateTestResult(TestResult.Failed);
                                                                     valTestResult5.UpdateTestResult(TestResult.Failed);
 
@@ -403,7 +403,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                                             }
                                                             else
                                                             {
-                                                                valTestResult4.UpdateTestDesc(string.Format("UUT failed to respond {0} message", MsgType.DFP_VDO_VCONN_Discharge));
+                                                                valTestResult4.UpdateTestDesc(string.Format("UUT failed to respond {0} message", MsgType.DFP_VDO_VCONN_Discharge.DeclaredName()));
                                                                 valTestResult4.UpdateTestResult(TestResult.Failed);
                                                                 valTestResult5.UpdateTestResult(TestResult.Failed);
 
@@ -416,7 +416,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                                         }
                                                         else
                                                         {
-                                                            valTestResult4.UpdateTestDesc(string.Format("UUT failed to respond {0} message", MsgType.DFP_VDO_VCONN_Discharge));
+                                                            valTestResult4.UpdateTestDesc(string.Format("UUT failed to respond {0} message", MsgType.DFP_VDO_VCONN_Discharge.DeclaredName()));
                                                             valTestResult4.UpdateTestResult(TestResult.Failed);
                                                             valTestResult5.UpdateTestResult(TestResult.Failed);
 
@@ -456,7 +456,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                         }
                                         else
                                         {
-                                            valTestResult2.UpdateTestDesc(string.Format("UUT failed to respond {0} command", msgFirst.msgType));
+                                            valTestResult2.UpdateTestDesc(string.Format("UUT failed to respond {0} command", msgFirst.msgType.DeclaredName()));
                                             valTestResult2.UpdateTestResult(TestResult.Failed);
                                             valTestResult3.UpdateTestResult(TestResult.Failed);
                                             valTestResult4.UpdateTestResult(TestResult.Failed);
@@ -518,7 +518,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     {
                         // A null Data_Reset sequence means the tester never sent Data_Reset, so
                         // the result is InvalidSeq and the UUT is not blamed.
-                        valTestResult2.UpdateTestDesc(string.Format("Tester failed to initiate {0}", MsgType.DataReset));
+                        valTestResult2.UpdateTestDesc(string.Format("Tester failed to initiate {0}", MsgType.DataReset.DeclaredName()));
                         valTestResult2.UpdateTestResult(TestResult.InvalidSeq);
                         valTestResult3.UpdateTestResult(TestResult.InvalidSeq);
                         valTestResult4.UpdateTestResult(TestResult.InvalidSeq);

@@ -147,8 +147,8 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                 int AMSIndex = 0;
                 int startid = 0, endid = 0;
 
-                PDTestResult valTestResult1 = new PDTestResult(string.Format("{0} command response check", MsgType.VconnSwap), "TEST.PD.USB4.DRST.4#1");
-                PDTestResult valTestResult2 = new PDTestResult(string.Format("{0} command response check", MsgType.DataReset), "TEST.PD.USB4.DRST.4#2");
+                PDTestResult valTestResult1 = new PDTestResult(string.Format("{0} command response check", MsgType.VconnSwap.DeclaredName()), "TEST.PD.USB4.DRST.4#1");
+                PDTestResult valTestResult2 = new PDTestResult(string.Format("{0} command response check", MsgType.DataReset.DeclaredName()), "TEST.PD.USB4.DRST.4#2");
                 PDTestResult valTestResult3 = new PDTestResult("Error recovery check", "TEST.PD.USB4.DRST.4#3");
 
                 //Ignore check for the promgram used for discharging and enabling vconn by local power for 15ms
@@ -210,7 +210,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         // after index 0 of the Data_Reset sequence.
                         if (DataResetAMS.ExpAMS.AmsElement.Count <= 1)
                         {
-                            valTestResult2.UpdateTestDesc(string.Format("UUT failed to respond {0} command", MsgType.DataReset));
+                            valTestResult2.UpdateTestDesc(string.Format("UUT failed to respond {0} command", MsgType.DataReset.DeclaredName()));
                             valTestResult2.UpdateTestResult(TestResult.Failed);
                             valTestResult3.UpdateTestResult(TestResult.Failed);
                         }
@@ -318,7 +318,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                         }
                                         else
                                         {
-                                            valTestResult2.UpdateTestDesc(string.Format("UUT failed to respond {0} command", msgFirst.msgType));
+                                            valTestResult2.UpdateTestDesc(string.Format("UUT failed to respond {0} command", msgFirst.msgType.DeclaredName()));
                                             valTestResult2.UpdateTestResult(TestResult.Failed);
                                             valTestResult3.UpdateTestResult(TestResult.Failed);
                                         }
@@ -347,7 +347,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     }
                     else
                     {
-                        valTestResult2.UpdateTestDesc(string.Format("Tester failed to initiate {0}", MsgType.DataReset));
+                        valTestResult2.UpdateTestDesc(string.Format("Tester failed to initiate {0}", MsgType.DataReset.DeclaredName()));
                         valTestResult2.UpdateTestResult(TestResult.InvalidSeq);
                         valTestResult3.UpdateTestResult(TestResult.InvalidSeq);
                     }

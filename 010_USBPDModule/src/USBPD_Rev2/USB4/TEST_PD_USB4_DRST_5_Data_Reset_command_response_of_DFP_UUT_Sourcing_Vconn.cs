@@ -148,12 +148,12 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                 // objAssertion8 #2, objAssertion3 #3, objAssertion4 #5, objAssertion6 #7,
                 // objAssertion7 #8 and objAssertion9 #10. The AddTestResult calls at the end fix
                 // the report order, whatever the local names suggest.
-                objAssertion10 = new PDTestResult(string.Format("{0} command response check", MsgType.Data_Reset), "TEST.PD.USB4.DRST.5#1");
-                objAssertion8 = new PDTestResult(string.Format("{0} VCONN voltage check", MsgType.Soft_Reset), "TEST.PD.USB4.DRST.5#2");
+                objAssertion10 = new PDTestResult(string.Format("{0} command response check", MsgType.Data_Reset.DeclaredName()), "TEST.PD.USB4.DRST.5#1");
+                objAssertion8 = new PDTestResult(string.Format("{0} VCONN voltage check", MsgType.Soft_Reset.DeclaredName()), "TEST.PD.USB4.DRST.5#2");
                 objAssertion3 = new PDTestResult("VCONN Reapplied check", "TEST.PD.USB4.DRST.5#3");
                 objAssertion4 = new PDTestResult("VCONN voltage rise time check", "TEST.PD.USB4.DRST.5#5");
-                objAssertion6 = new PDTestResult(string.Format("{0} VBUS voltage check", MsgType.Data_Reset_Complete), "TEST.PD.USB4.DRST.5#7");
-                objAssertion7 = new PDTestResult(string.Format("{0} command response time check", MsgType.Data_Reset_Complete), "TEST.PD.USB4.DRST.5#8");
+                objAssertion6 = new PDTestResult(string.Format("{0} VBUS voltage check", MsgType.Data_Reset_Complete.DeclaredName()), "TEST.PD.USB4.DRST.5#7");
+                objAssertion7 = new PDTestResult(string.Format("{0} command response time check", MsgType.Data_Reset_Complete.DeclaredName()), "TEST.PD.USB4.DRST.5#8");
                 objAssertion9 = new PDTestResult("Device discovery process check", "TEST.PD.USB4.DRST.5#10");
                 // Add command Ignore list 
                 ComValIgnMod IgnoreMsg = new ComValIgnMod(-1, true, CommonValTypeEn.AMSSection, false,
@@ -185,7 +185,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     // than warns.
                     if (objAMS_List.ExpAMS.AmsElement.Count <= 1)
                     {
-                        objAssertion10.UpdateTestDesc(string.Format("UUT failed to respond {0} command", MsgType.Data_Reset));
+                        objAssertion10.UpdateTestDesc(string.Format("UUT failed to respond {0} command", MsgType.Data_Reset.DeclaredName()));
                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, objAssertion10, objAssertion8, objAssertion3, objAssertion4, objAssertion6, objAssertion7, objAssertion9);
                     }
                     else
@@ -306,13 +306,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                                 }
                                                 else
                                                 {
-                                                    objAssertion8.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.zTester, MsgType.GoodCRC));
+                                                    objAssertion8.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.zTester.DeclaredName(), MsgType.GoodCRC.DeclaredName()));
                                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Warn, objAssertion8, objAssertion3, objAssertion4, objAssertion6, objAssertion7, objAssertion9);
                                                 }
                                             }
                                             else
                                             {
-                                                objAssertion8.UpdateTestDesc(string.Format("VIF field {0} is set to {1}.", USB_PD_Module_C2_Enums.VIF_4_2_UFP_eMarker_Paired_off_only_during_pSwap_Vsafe0, uSB4_Helper.CaptiveCable));
+                                                objAssertion8.UpdateTestDesc(string.Format("VIF field {0} is set to {1}.", USB_PD_Module_C2_Enums.VIF_4_2_UFP_eMarker_Paired_off_only_during_pSwap_Vsafe0.DeclaredName(), uSB4_Helper.CaptiveCable.DeclaredName()));
                                                 // Only the three VCONN checks become NA. #7, #8 and
                                                 // #10 are still evaluated below.
                                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.NA, objAssertion8, objAssertion3, objAssertion4);
@@ -329,7 +329,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                                 }
                                                 else
                                                 {
-                                                    objAssertion8.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.zUUT, MsgType.GoodCRC));
+                                                    objAssertion8.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.zUUT.DeclaredName(), MsgType.GoodCRC.DeclaredName()));
                                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Warn, objAssertion8, objAssertion3, objAssertion4, objAssertion6, objAssertion7, objAssertion9);
                                                 }
                                             }
@@ -343,13 +343,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                     }
                                     else
                                     {
-                                        objAssertion10.UpdateTestDesc(String.Format("Check the {0} response for {1} command at protocol index {2}", OriginType.zUUT, UUT_DRST_PDMSG.msgType, UUT_DRST_PDMSG.ActualGlobalIndex));
+                                        objAssertion10.UpdateTestDesc(String.Format("Check the {0} response for {1} command at protocol index {2}", OriginType.zUUT.DeclaredName(), UUT_DRST_PDMSG.msgType.DeclaredName(), UUT_DRST_PDMSG.ActualGlobalIndex));
                                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, objAssertion10, objAssertion8, objAssertion3, objAssertion4, objAssertion6, objAssertion7, objAssertion9);
                                     }
                                 }
                                 else
                                 {
-                                    objAssertion10.UpdateTestDesc(String.Format("Check the {0} initiated command and confirm the failure", OriginType.zTester));
+                                    objAssertion10.UpdateTestDesc(String.Format("Check the {0} initiated command and confirm the failure", OriginType.zTester.DeclaredName()));
                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, objAssertion10, objAssertion8, objAssertion3, objAssertion4, objAssertion6, objAssertion7, objAssertion9);
                                 }
                             }
@@ -396,7 +396,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
 
                 if (index_CRespMsg < 0)
                 {
-                    objAssertion8.UpdateTestDesc(String.Format("{0} failed to respond {1} command", OriginType.zUUT, MsgType.Data_Reset_Complete));
+                    objAssertion8.UpdateTestDesc(String.Format("{0} failed to respond {1} command", OriginType.zUUT.DeclaredName(), MsgType.Data_Reset_Complete.DeclaredName()));
                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, objAssertion8, objAssertion7, objAssertion10);
                 }
                 else
@@ -434,7 +434,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                 // for display.
                                 dVbusVoltageDuringDataResetExchange = (resVoltageDuringDataReset + resVoltageDuringDataResetResp + resVoltageDuringDataRstComp) / 3;
                                 objAssertion7.UpdateTestDesc(string.Format("VBUS is not changed and it is in valid range throughout the {0} process. Obtained voltage is {1}V",
-                                    MsgType.Data_Reset, Math.Round(dVbusVoltageDuringDataResetExchange, 6)));
+                                    MsgType.Data_Reset.DeclaredName(), Math.Round(dVbusVoltageDuringDataResetExchange, 6)));
                                 objAssertion7.UpdateTestResult(TestResult.Passed);
 
                                 bool checkGoodCRCTime = false;
@@ -494,7 +494,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         {
                             // The description reports the UUT's Data_Reset_Complete as the
                             // response even though this branch means its GoodCRC was not found.
-                            objAssertion8.UpdateTestDesc(string.Format("{0} respond {1} command", OriginType.zUUT, curPktForDRSTMsgRcvByDut.msgType));
+                            objAssertion8.UpdateTestDesc(string.Format("{0} respond {1} command", OriginType.zUUT.DeclaredName(), curPktForDRSTMsgRcvByDut.msgType.DeclaredName()));
 
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, objAssertion8, objAssertion7, objAssertion10);
                         }
@@ -502,7 +502,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     }
                     else
                     {
-                        objAssertion8.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.zUUT, MsgType.Data_Reset_Complete));
+                        objAssertion8.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.zUUT.DeclaredName(), MsgType.Data_Reset_Complete.DeclaredName()));
                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, objAssertion8, objAssertion7, objAssertion10);
                     }
                 }

@@ -132,13 +132,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                 CurrentIterationDetails tempIterationDetail
                     = new CurrentIterationDetails(msgList, assertionPktStInd, assertionPktSpInd, amsList, amsStartIndex, amsSpIndex);
 
-                TestCaseHelper.PDTestResult objAssertion1 = new PDTestResult(string.Format("{0} command response check", MsgType.Vconn_Swap), "TEST.PD.USB4.DRST.6#1");
-                TestCaseHelper.PDTestResult objAssertion2 = new PDTestResult(string.Format("{0} command response check", MsgType.Data_Reset), "TEST.PD.USB4.DRST.6#2");
+                TestCaseHelper.PDTestResult objAssertion1 = new PDTestResult(string.Format("{0} command response check", MsgType.Vconn_Swap.DeclaredName()), "TEST.PD.USB4.DRST.6#1");
+                TestCaseHelper.PDTestResult objAssertion2 = new PDTestResult(string.Format("{0} command response check", MsgType.Data_Reset.DeclaredName()), "TEST.PD.USB4.DRST.6#2");
                 TestCaseHelper.PDTestResult objAssertion3 = new PDTestResult("VCONN Reapplied check", "TEST.PD.USB4.DRST.6#3");
                 TestCaseHelper.PDTestResult objAssertion4 = new PDTestResult("VCONN voltage rise check", "TEST.PD.USB4.DRST.6#4");
                 TestCaseHelper.PDTestResult objAssertion5 = new PDTestResult("Vconn voltage rise time check", "TEST.PD.USB4.DRST.6#5");
-                TestCaseHelper.PDTestResult objAssertion7 = new PDTestResult(string.Format("{0} VBUS voltage check", MsgType.Data_Reset_Complete), "TEST.PD.USB4.DRST.6#7");
-                TestCaseHelper.PDTestResult objAssertion8 = new PDTestResult(string.Format("{0} command response time check", MsgType.Data_Reset_Complete), "TEST.PD.USB4.DRST.6#8");
+                TestCaseHelper.PDTestResult objAssertion7 = new PDTestResult(string.Format("{0} VBUS voltage check", MsgType.Data_Reset_Complete.DeclaredName()), "TEST.PD.USB4.DRST.6#7");
+                TestCaseHelper.PDTestResult objAssertion8 = new PDTestResult(string.Format("{0} command response time check", MsgType.Data_Reset_Complete.DeclaredName()), "TEST.PD.USB4.DRST.6#8");
                 TestCaseHelper.PDTestResult objAssertion9 = new PDTestResult("Device discovery process check", "TEST.PD.USB4.DRST.6#9");
 
                 //updated ContainIDs,since the for the below(MsgType.Vconn_Swap) expection sometimes DFP use Discover identity after sending vconn_swap_request
@@ -281,14 +281,14 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                                                     }
                                                                     else
                                                                     {
-                                                                        objAssertion4.UpdateTestDesc(string.Format("VIF field {0} is set to {1}.", USB_PD_Module_C2_Enums.CaptiveCableStatus, uSB4_Helper.CaptiveCable), -1, false);
+                                                                        objAssertion4.UpdateTestDesc(string.Format("VIF field {0} is set to {1}.", USB_PD_Module_C2_Enums.CaptiveCableStatus.DeclaredName(), uSB4_Helper.CaptiveCable.DeclaredName()), -1, false);
                                                                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.N_A, objAssertion4, objAssertion5);
                                                                         ValidateData_Reset_Complete(objAssertion7, objAssertion9, objAssertion8, tempIterationDetail, tempAMS_HardReset, tempCmdRspPktParams, cmdResponseMsg, goodCRCResponse_Req);
                                                                     }
                                                                 }
                                                                 else
                                                                 {
-                                                                    objAssertion3.UpdateTestDesc(string.Format("UUT failed to respond {0} command", MsgType.GoodCRC), -1, false);
+                                                                    objAssertion3.UpdateTestDesc(string.Format("UUT failed to respond {0} command", MsgType.GoodCRC.DeclaredName()), -1, false);
                                                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, objAssertion3, objAssertion5, objAssertion4, objAssertion7, objAssertion8, objAssertion9);
                                                                 }
                                                             }
@@ -302,22 +302,22 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                                         }
                                                         else
                                                         {
-                                                            objAssertion3.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.Tester, MsgType.PS_RDY), -1, false);
+                                                            objAssertion3.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.Tester.DeclaredName(), MsgType.PS_RDY.DeclaredName()), -1, false);
                                                             objAssertion3.UpdateTestResult(TestResult.Failed);
                                                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Incomplete, objAssertion4, objAssertion5, objAssertion7, objAssertion8, objAssertion9);
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        objAssertion3.UpdateTestDesc(string.Format("Check the {0} initiated command and confirm the failure", OriginType.Tester), -1, false);
+                                                        objAssertion3.UpdateTestDesc(string.Format("Check the {0} initiated command and confirm the failure", OriginType.Tester.DeclaredName()), -1, false);
                                                         objAssertion3.UpdateTestResult(TestResult.Failed);
                                                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Incomplete, objAssertion4, objAssertion5, objAssertion7, objAssertion8, objAssertion9);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    objAssertion3.UpdateTestDesc(string.Format("{0} failed to respond {1} command for {2} message at protocol index {3}", OriginType.Tester, MsgType.GoodCRC,
-                                                MsgType.Accept, cmdResponseMsg.ActualGlobalIndex), -1, false);
+                                                    objAssertion3.UpdateTestDesc(string.Format("{0} failed to respond {1} command for {2} message at protocol index {3}", OriginType.Tester.DeclaredName(), MsgType.GoodCRC.DeclaredName(),
+                                                MsgType.Accept.DeclaredName(), cmdResponseMsg.ActualGlobalIndex), -1, false);
                                                     objAssertion3.UpdateTestResult(TestResult.Failed);
                                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Incomplete, objAssertion4, objAssertion5, objAssertion7, objAssertion8, objAssertion9);
                                                 }
@@ -329,13 +329,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                         }
                                         else
                                         {
-                                            objAssertion2.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.Port_Partner, tempCmdRspPktParams.msgType), -1, false);
+                                            objAssertion2.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.Port_Partner.DeclaredName(), tempCmdRspPktParams.msgType.DeclaredName()), -1, false);
                                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, objAssertion2, objAssertion3, objAssertion4, objAssertion5, objAssertion7, objAssertion8, objAssertion9);
                                         }
                                     }
                                     else
                                     {
-                                        objAssertion2.UpdateTestDesc(string.Format("Check the {0} initiated command and confirm the failure", OriginType.Tester), -1, false);
+                                        objAssertion2.UpdateTestDesc(string.Format("Check the {0} initiated command and confirm the failure", OriginType.Tester.DeclaredName()), -1, false);
                                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Incomplete, objAssertion2, objAssertion3, objAssertion4, objAssertion5, objAssertion7, objAssertion8, objAssertion9);
                                     }
                                 }
@@ -353,7 +353,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         }
                         else
                         {
-                            objAssertion2.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.Port_Partner, MsgType.Data_Reset), -1, false);
+                            objAssertion2.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.Port_Partner.DeclaredName(), MsgType.Data_Reset.DeclaredName()), -1, false);
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, objAssertion2, objAssertion3, objAssertion4, objAssertion5, objAssertion7, objAssertion8, objAssertion9);
                         }
                     }
@@ -418,15 +418,15 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                 if (timeDif > PDSpecLimits.tVconnzero_Max_InSec)
                 {
                     psrdyVconnReappliedTestResult.UpdateTestResult(TestResult.Passed);
-                    psrdyVconnReappliedTestResult.UpdateTestDesc(string.Format("{0} message initiated after {1}s from {2} {3} recieved at protocol index {4}", psrdyPDMsg.msgType,
-                        timeDif, MsgType.Accept, MsgType.GoodCRC, psrdyPDMsg.ActualGlobalIndex), -1, false);
+                    psrdyVconnReappliedTestResult.UpdateTestDesc(string.Format("{0} message initiated after {1}s from {2} {3} recieved at protocol index {4}", psrdyPDMsg.msgType.DeclaredName(),
+                        timeDif, MsgType.Accept.DeclaredName(), MsgType.GoodCRC.DeclaredName(), psrdyPDMsg.ActualGlobalIndex), -1, false);
                     tempValidation = true;
                 }
                 else
                 {
                     psrdyVconnReappliedTestResult.UpdateTestResult(TestResult.Incomplete);
-                    psrdyVconnReappliedTestResult.UpdateTestDesc(string.Format("{0} message initiated after {1}s from {2} {3} recieved at protocol index {4}", psrdyPDMsg.msgType,
-                       timeDif, MsgType.Accept, MsgType.GoodCRC, psrdyPDMsg.ActualGlobalIndex), -1, false);
+                    psrdyVconnReappliedTestResult.UpdateTestDesc(string.Format("{0} message initiated after {1}s from {2} {3} recieved at protocol index {4}", psrdyPDMsg.msgType.DeclaredName(),
+                       timeDif, MsgType.Accept.DeclaredName(), MsgType.GoodCRC.DeclaredName(), psrdyPDMsg.ActualGlobalIndex), -1, false);
                 }
             }
             catch (Exception ex)
@@ -492,7 +492,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                 // still rests on each reading separately, not on this average.
                                 double vBusAvg = (vBusVal + vBusVal_1 + vBusVal_2) / 3;
                                 //validation of complete check
-                                objAssertion7.UpdateTestDesc(string.Format("VBUS is not changed and it is in valid range throughout the {0} process. Obtained voltage is {1}V", MsgType.Data_Reset, vBusAvg.ToString("F4")), -1, false);
+                                objAssertion7.UpdateTestDesc(string.Format("VBUS is not changed and it is in valid range throughout the {0} process. Obtained voltage is {1}V", MsgType.Data_Reset.DeclaredName(), vBusAvg.ToString("F4")), -1, false);
                                 objAssertion7.UpdateTestResult(TestResult.Passed);
                                 bool completeStatus = false;
                                 //time validation
@@ -522,20 +522,20 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                     // When the completion time check fails, assertion 9 is failed
                                     // here too, because discovery is not evaluated.
                                     objAssertion9.UpdateTestResult(TestResult.Failed);
-                                    objAssertion9.UpdateTestDesc(string.Format("{0} didn't complete {1} within the {2}max sec", OriginType.Port_Partner, MsgType.Data_Reset_Complete, PDSpecLimits.tDataResetFail_Max_InSec), -1, false);
+                                    objAssertion9.UpdateTestDesc(string.Format("{0} didn't complete {1} within the {2}max sec", OriginType.Port_Partner.DeclaredName(), MsgType.Data_Reset_Complete.DeclaredName(), PDSpecLimits.tDataResetFail_Max_InSec), -1, false);
                                 }
                             }
                             else
                             {
                                 objAssertion7.UpdateTestDesc(string.Format("VBUS changed and it is not in valid range throughout the data_reset process"), -1, false);
                                 objAssertion7.UpdateTestResult(TestResult.Failed);
-                                objAssertion9.UpdateTestDesc(string.Format("VBUS changed the throughout {0} process", MsgType.Data_Reset_Complete), -1, false);
+                                objAssertion9.UpdateTestDesc(string.Format("VBUS changed the throughout {0} process", MsgType.Data_Reset_Complete.DeclaredName()), -1, false);
                                 objAssertion9.UpdateTestResult(TestResult.Failed);
                             }
                         }
                         else
                         {
-                            objAssertion7.UpdateTestDesc(string.Format("{0} failed to  respond {1} command", OriginType.Tester, MsgType.GoodCRC), -1, false);
+                            objAssertion7.UpdateTestDesc(string.Format("{0} failed to  respond {1} command", OriginType.Tester.DeclaredName(), MsgType.GoodCRC.DeclaredName()), -1, false);
                             // A missing GoodCRC from the tester leaves assertions 7 to 9
                             // Incomplete rather than Failed, because the fault is on the tester
                             // side.
@@ -546,7 +546,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     {
                         // This branch also runs when dataRestCompltMsg is null. Building the
                         // description then throws, and the exception is only logged.
-                        objAssertion7.UpdateTestDesc(string.Format("{0} respond {1} command", OriginType.Port_Partner, dataRestCompltMsg.msgType), -1, false);
+                        objAssertion7.UpdateTestDesc(string.Format("{0} respond {1} command", OriginType.Port_Partner.DeclaredName(), dataRestCompltMsg.msgType.DeclaredName()), -1, false);
                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, objAssertion7, objAssertion8, objAssertion9);
                     }
                 }
@@ -554,7 +554,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                 {
                     // No matched Data_Reset_Complete fails assertions 7 to 9 against the port
                     // partner.
-                    objAssertion7.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.Port_Partner, MsgType.Data_Reset_Complete), -1, false);
+                    objAssertion7.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.Port_Partner.DeclaredName(), MsgType.Data_Reset_Complete.DeclaredName()), -1, false);
                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, objAssertion7, objAssertion8, objAssertion9);
                 }
             }

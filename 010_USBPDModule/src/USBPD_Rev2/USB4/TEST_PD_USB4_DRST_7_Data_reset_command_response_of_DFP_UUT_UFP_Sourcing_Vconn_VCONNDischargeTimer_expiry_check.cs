@@ -103,8 +103,8 @@ namespace USB_PDModule.USBPD_Rev2.USB4 {
 
                 CurrentIterationDetails CurrentIterMessages = new CurrentIterationDetails(AllMsgList, stMsg, spMsg, lstObservedAMS, stAMS, spAMS);
 
-                PDTestResult TstCondDRSTVconnSwpCommandToUut = new PDTestResult($"{MsgType.Vconn_Swap_Command} command response check", "TEST.PD.USB4.DRST.7#1");
-                PDTestResult TstCondDRSTDataResetCommandResponseToUut = new PDTestResult($"{MsgType.Data_Reset} command response check", "TEST.PD.USB4.DRST.7#2");
+                PDTestResult TstCondDRSTVconnSwpCommandToUut = new PDTestResult($"{MsgType.Vconn_Swap_Command.DeclaredName()} command response check", "TEST.PD.USB4.DRST.7#1");
+                PDTestResult TstCondDRSTDataResetCommandResponseToUut = new PDTestResult($"{MsgType.Data_Reset.DeclaredName()} command response check", "TEST.PD.USB4.DRST.7#2");
                 PDTestResult TstCondDRSTVconnDischargeErrorRecovery = new PDTestResult($"Error recovery check", "TEST.PD.USB4.DRST.7#3");
 
                 // This ignore entry is added to the helper's shared list before any lookups run,
@@ -179,7 +179,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4 {
                                                         m_ObjPD2Helper.ValidateType_C_Error_Recovery(DataRst_CR, vSrcDisableWithFlag, PDSpecLimits.tVCONNSourceDischarge_Max_InSec, PDSpecLimits.tVCONNSourceDischarge_Min_InSec, PDSpecLimits.tVCONNSourceDischarge_Max_InSec
                                                             , TstCondDRSTVconnDischargeErrorRecovery);
                                                     } else {
-                                                        TstCondDRSTVconnDischargeErrorRecovery.UpdateTestDesc($"UUT failed to respond {DataRst_CR.msgType} command", -1);
+                                                        TstCondDRSTVconnDischargeErrorRecovery.UpdateTestDesc($"UUT failed to respond {DataRst_CR.msgType.DeclaredName()} command", -1);
                                                         TstCondDRSTVconnDischargeErrorRecovery.UpdateTestResult(TestResult.Fail);
                                                     }
                                                 } else {
@@ -195,7 +195,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4 {
                                         } else {
                                             // No reply after the tester's Data_Reset fails both
                                             // the Data_Reset step and the discharge step.
-                                            TstCondDRSTDataResetCommandResponseToUut.UpdateTestDesc($"UUT failed to respond {getmsg.msgType} command");
+                                            TstCondDRSTDataResetCommandResponseToUut.UpdateTestDesc($"UUT failed to respond {getmsg.msgType.DeclaredName()} command");
                                             TstCondDRSTDataResetCommandResponseToUut.UpdateTestResult(TestResult.Fail);
                                             TstCondDRSTVconnDischargeErrorRecovery.UpdateTestResult(TestResult.Fail);
                                         }
@@ -217,14 +217,14 @@ namespace USB_PDModule.USBPD_Rev2.USB4 {
                         } else {
                             // If the sequence exists but has no matched Data_Reset reply, the UUT
                             // is graded as not responding.
-                            TstCondDRSTDataResetCommandResponseToUut.UpdateTestDesc($"UUT failed to respond {MsgType.Data_Reset} command");
+                            TstCondDRSTDataResetCommandResponseToUut.UpdateTestDesc($"UUT failed to respond {MsgType.Data_Reset.DeclaredName()} command");
                             TstCondDRSTDataResetCommandResponseToUut.UpdateTestResult(TestResult.Fail);
                             TstCondDRSTVconnDischargeErrorRecovery.UpdateTestResult(TestResult.Fail);
                         }
                     } else {
                         // No Data_Reset sequence found at all is treated as a tester-side issue,
                         // so both steps are Undefined.
-                        TstCondDRSTDataResetCommandResponseToUut.UpdateTestDesc($"Tester failed to initiate {MsgType.Data_Reset}");
+                        TstCondDRSTDataResetCommandResponseToUut.UpdateTestDesc($"Tester failed to initiate {MsgType.Data_Reset.DeclaredName()}");
                         TstCondDRSTDataResetCommandResponseToUut.UpdateTestResult(TestResult.Undefined);
                         TstCondDRSTVconnDischargeErrorRecovery.UpdateTestResult(TestResult.Undefined);
                     }

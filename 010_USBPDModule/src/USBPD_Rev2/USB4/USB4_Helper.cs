@@ -117,7 +117,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         }
                         else
                         {
-                            valTestResult.UpdateTestDesc(string.Format("In VIF {0} field is {1} and {2} field is {3}", USB_PD_Module_C2_Enums.USB4_or_USB3_2_Support_for_Full_Feature, USB4_VIF_Status,USB_PD_Module_C2_Enums.Product_Notice_VCONN_On, VCONN_On_Status));
+                            valTestResult.UpdateTestDesc(string.Format("In VIF {0} field is {1} and {2} field is {3}", USB_PD_Module_C2_Enums.USB4_or_USB3_2_Support_for_Full_Feature.DeclaredName(), USB4_VIF_Status.DeclaredName(),USB_PD_Module_C2_Enums.Product_Notice_VCONN_On.DeclaredName(), VCONN_On_Status.DeclaredName()));
                             valTestResult.UpdateTestResult(TestResult.NotUpdated);
                         }
                     }
@@ -129,7 +129,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         }
                         else
                         {
-                            valTestResult.UpdateTestDesc(string.Format("In VIF {0} field is {1}", USB_PD_Module_C2_Enums.USB4_or_USB3_2_Support_for_Full_Feature, USB4_VIF_Status));
+                            valTestResult.UpdateTestDesc(string.Format("In VIF {0} field is {1}", USB_PD_Module_C2_Enums.USB4_or_USB3_2_Support_for_Full_Feature.DeclaredName(), USB4_VIF_Status.DeclaredName()));
                             valTestResult.UpdateTestResult(TestResult.NotUpdated);
                         }
                     }
@@ -166,12 +166,12 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     }
                     else if (USB4_VIF_Supported_Status == Status.DeviceNotSupported)
                     {
-                        valTestResult.UpdateTestDesc(string.Format("In VIF {0} field is {1}", uSB_PD_Module_C2_Enums, USB4_VIF_Supported_Status));
+                        valTestResult.UpdateTestDesc(string.Format("In VIF {0} field is {1}", uSB_PD_Module_C2_Enums.DeclaredName(), USB4_VIF_Supported_Status.DeclaredName()));
                         valTestResult.UpdateTestResult(TestResult.NotUpdated);
                     }
                     else
                     {
-                        valTestResult.UpdateTestDesc(string.Format("In VIF {0} field is {1}", uSB_PD_Module_C2_Enums, USB4_VIF_Supported_Status));
+                        valTestResult.UpdateTestDesc(string.Format("In VIF {0} field is {1}", uSB_PD_Module_C2_Enums.DeclaredName(), USB4_VIF_Supported_Status.DeclaredName()));
                         valTestResult.UpdateTestResult(TestResult.NotUpdated);
                     }
                 }
@@ -202,18 +202,18 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                 {
                     if (dataResetRespPdMsg.msgType == MsgType.Accept)
                     {
-                        valTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} command at protocol index {2}", dataResetRespPdMsg.msgType, MsgType.DataResetRequest, dataResetRespPdMsg.MsgInd));
+                        valTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} command at protocol index {2}", dataResetRespPdMsg.msgType.DeclaredName(), MsgType.DataResetRequest.DeclaredName(), dataResetRespPdMsg.MsgInd));
                         valTestResult.UpdateTestResult(TestResult.Pass);
                         retVal = true;
                     }
                     else if (dataResetRespPdMsg.msgType == MsgType.Reject)
                     {
-                        valTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} command at protocol index {2}", dataResetRespPdMsg.msgType, MsgType.DataResetRequest, dataResetRespPdMsg.MsgInd));
+                        valTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} command at protocol index {2}", dataResetRespPdMsg.msgType.DeclaredName(), MsgType.DataResetRequest.DeclaredName(), dataResetRespPdMsg.MsgInd));
                         valTestResult.UpdateTestResult(TestResult.Fail);
                     }
                     else
                     {
-                        valTestResult.UpdateTestDesc(string.Format("Check the {0} command response and confirm the failure", MsgType.DataResetRequest));
+                        valTestResult.UpdateTestDesc(string.Format("Check the {0} command response and confirm the failure", MsgType.DataResetRequest.DeclaredName()));
                         valTestResult.UpdateTestResult(TestResult.Fail);
                     }
                 }
@@ -223,24 +223,24 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     // support passes only by rejecting.
                     if (dataResetRespPdMsg.msgType == MsgType.Accept)
                     {
-                        valTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} command at protocol index  {2}", dataResetRespPdMsg.msgType, MsgType.DataResetRequest, dataResetRespPdMsg.MsgInd));
+                        valTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} command at protocol index  {2}", dataResetRespPdMsg.msgType.DeclaredName(), MsgType.DataResetRequest.DeclaredName(), dataResetRespPdMsg.MsgInd));
                         valTestResult.UpdateTestResult(TestResult.Fail);
                     }
                     else if (dataResetRespPdMsg.msgType == MsgType.Reject)
                     {
-                        valTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} command at protocol index  {2}", dataResetRespPdMsg.msgType, MsgType.DataResetRequest, dataResetRespPdMsg.MsgInd));
+                        valTestResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} command at protocol index  {2}", dataResetRespPdMsg.msgType.DeclaredName(), MsgType.DataResetRequest.DeclaredName(), dataResetRespPdMsg.MsgInd));
                         valTestResult.UpdateTestResult(TestResult.Pass);
                         retVal = true;
                     }
                     else
                     {
-                        valTestResult.UpdateTestDesc(string.Format("Check the {0} command response and confirm the failure", MsgType.DataResetRequest));
+                        valTestResult.UpdateTestDesc(string.Format("Check the {0} command response and confirm the failure", MsgType.DataResetRequest.DeclaredName()));
                         valTestResult.UpdateTestResult(TestResult.Fail);
                     }
                 }
                 else
                 {
-                    valTestResult.UpdateTestDesc(string.Format("Check the {0} VIF field and {1} command response",USB_PD_Module_C2_Enums.USB4_or_USB3_2_Support_for_Full_Feature,MsgType.DataResetRequest));
+                    valTestResult.UpdateTestDesc(string.Format("Check the {0} VIF field and {1} command response",USB_PD_Module_C2_Enums.USB4_or_USB3_2_Support_for_Full_Feature.DeclaredName(),MsgType.DataResetRequest.DeclaredName()));
                     valTestResult.UpdateTestResult(TestResult.Fail);
                 }
             }
@@ -273,7 +273,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     //check whether goodCRC response captured or not
                     if (goodCRCPdMsg != null && goodCRCPdMsg.msgType == MsgType.GoodCRC)
                     {
-                        valTestResult.UpdateTestDesc(string.Format("{0} sent {1} for {2} command at protocol index {3}", OriginType.Tester, MsgType.GoodCRC, pdMsg.msgType, goodCRCPdMsg.MsgInd));
+                        valTestResult.UpdateTestDesc(string.Format("{0} sent {1} for {2} command at protocol index {3}", OriginType.Tester.DeclaredName(), MsgType.GoodCRC.DeclaredName(), pdMsg.msgType.DeclaredName(), goodCRCPdMsg.MsgInd));
                         valTestResult.UpdateTestResult(TestResult.Pass);
                         isCommandPassed = true;
                     }
@@ -281,7 +281,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     {
                         // The protocol index may be null here, because the lookup can return no
                         // message at all.
-                        valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} for {2} command at protocol index {3}", OriginType.Tester, MsgType.GoodCRC, pdMsg.msgType, goodCRCPdMsg?.MsgInd));
+                        valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} for {2} command at protocol index {3}", OriginType.Tester.DeclaredName(), MsgType.GoodCRC.DeclaredName(), pdMsg.msgType.DeclaredName(), goodCRCPdMsg?.MsgInd));
                         valTestResult.UpdateTestResult(TestResult.Fail);
                     }
                 }
@@ -397,12 +397,12 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     if (enabledLine == 1)
                     {
                         valTestResult.UpdateTestDesc(string.Format("VCONN voltage at {0} is {1}v at {2} Sec",
-                                                                     LSADC_Channel.PD_VCONN_CC1, voltageValue.ToString("F4"), tVconnDroptime.ToString("F4")));
+                                                                     LSADC_Channel.PD_VCONN_CC1.DeclaredName(), voltageValue.ToString("F4"), tVconnDroptime.ToString("F4")));
                     }
                     else
                     {
                         valTestResult.UpdateTestDesc(string.Format("VCONN voltage at {0} is {1}v at {2} Sec",
-                                                                 LSADC_Channel.PD_VCONN_CC2, voltageValue.ToString("F4"), tVconnDroptime.ToString("F4")));
+                                                                 LSADC_Channel.PD_VCONN_CC2.DeclaredName(), voltageValue.ToString("F4"), tVconnDroptime.ToString("F4")));
                     }
                 }
                 else
@@ -428,7 +428,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
             {
                 long clockTick = 0;
                 int enabledLine = m_ObjConfHelp.m_objPDCtrl.GetCCLineActive();
-                string lineNumber = string.Format("{0}", LSADC_Channel.PD_VCONN_CC1);
+                string lineNumber = string.Format("{0}", LSADC_Channel.PD_VCONN_CC1.DeclaredName());
                 // The window is the maximum re-apply time plus error_switching_on_off_vconn (5
                 // ms), so a rise that lands right at the maximum is still found. The range check
                 // further down then decides whether it passes.
@@ -440,13 +440,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                 else if (enabledLine == 2)
                 {
                     clockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.PD_VCONN_CC2, startTime, measurementDuration, thresholdValue, true);
-                    lineNumber = string.Format("{0}", LSADC_Channel.PD_VCONN_CC2);
+                    lineNumber = string.Format("{0}", LSADC_Channel.PD_VCONN_CC2.DeclaredName());
                 }
                 if (clockTick == -1)
                 {
                     valTestResult.UpdateTestResult(TestResult.Fail);
                     valTestResult.UpdateTestDesc(string.Format("{0} maintained vRaReconnect for more than expected range.Expected Range [{1} - {2}]ms",
-                                                            OriginType.Tester, PDSpecLimits.tVconnReapplied_Min_ms, PDSpecLimits.tVconnReapplied_Max_ms));
+                                                            OriginType.Tester.DeclaredName(), PDSpecLimits.tVconnReapplied_Min_ms, PDSpecLimits.tVconnReapplied_Max_ms));
                 }
                 else
                 {
@@ -474,7 +474,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     }
 
                     valTestResult.UpdateTestDesc(string.Format("{0} maintained vRaReconnect for {1:F4}s.Expected Range [{2} - {3}]ms",
-                                                                OriginType.Tester, vConnResTime, PDSpecLimits.tVconnReapplied_Min_ms, PDSpecLimits.tVconnReapplied_Max_ms));
+                                                                OriginType.Tester.DeclaredName(), vConnResTime, PDSpecLimits.tVconnReapplied_Min_ms, PDSpecLimits.tVconnReapplied_Max_ms));
                 }
             }
             catch (Exception ex)
@@ -522,25 +522,25 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                 PDMessage goodCRCPdMsg = NorveVo.AMS_validation.PDStateMachine.VerifyGoodCRCresponse(pdMsgCollec, pdMsg.msgType, pdMsg.ActualGlobalIndex, true, out AMSMsgSetIndex, out isGoodCRCFound);
                 if (goodCRCPdMsg != null && goodCRCPdMsg.msgType == MsgType.GoodCRC)
                 {
-                    valTestResult.UpdateTestDesc(string.Format("{0} sent {1} for {2}", OriginType.Tester, MsgType.GoodCRC, pdMsg.msgType));
+                    valTestResult.UpdateTestDesc(string.Format("{0} sent {1} for {2}", OriginType.Tester.DeclaredName(), MsgType.GoodCRC.DeclaredName(), pdMsg.msgType.DeclaredName()));
                     // This maps the result to the GoodCRC's start time so the report points at the
                     // packet that carries the role.
                     valTestResult.MapPacketDetails(goodCRCPdMsg.dStartTime);
                     if (goodCRCPdMsg.msgDataRole == expectedRole)
                     {
-                        valTestResult.UpdateTestDesc(string.Format("Data role is same. Obtained data role {0} at protocol index {1}", goodCRCPdMsg.msgDataRole, goodCRCPdMsg.MsgInd));
+                        valTestResult.UpdateTestDesc(string.Format("Data role is same. Obtained data role {0} at protocol index {1}", goodCRCPdMsg.msgDataRole.DeclaredName(), goodCRCPdMsg.MsgInd));
                         valTestResult.UpdateTestResult(TestResult.Pass);
                         isExpectedRole = true;
                     }
                     else
                     {
-                        valTestResult.UpdateTestDesc(string.Format("Data role is not same. Obtained data role {0} at protocol index {1}", goodCRCPdMsg.msgDataRole, goodCRCPdMsg.MsgInd));
+                        valTestResult.UpdateTestDesc(string.Format("Data role is not same. Obtained data role {0} at protocol index {1}", goodCRCPdMsg.msgDataRole.DeclaredName(), goodCRCPdMsg.MsgInd));
                         valTestResult.UpdateTestResult(TestResult.Fail);
                     }
                 }
                 else
                 {
-                    valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} for {2}", OriginType.Tester, MsgType.GoodCRC, pdMsg.msgType));
+                    valTestResult.UpdateTestDesc(string.Format("{0} failed to send {1} for {2}", OriginType.Tester.DeclaredName(), MsgType.GoodCRC.DeclaredName(), pdMsg.msgType.DeclaredName()));
                     valTestResult.UpdateTestResult(TestResult.Fail);
                 }
             }
@@ -574,7 +574,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
 
                     long clockTick = 0;
                     int enabledLine = m_ObjConfHelp.m_objPDCtrl.GetCCLineActive();
-                    string lineNumber = string.Format("{0}", LSADC_Channel.PD_VCONN_CC1);
+                    string lineNumber = string.Format("{0}", LSADC_Channel.PD_VCONN_CC1.DeclaredName());
                     // The search window is the maximum tVconnReapplied plus a 5 ms switching
                     // allowance. For example, a 0.02 s maximum gives a 0.025 s window. An edge
                     // that arrives after the window returns -1 and is reported as too slow.
@@ -586,14 +586,14 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     else if (enabledLine == 2)
                     {
                         clockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.PD_VCONN_CC2, tVconnres, measurementDuration, thresholdValue, true);
-                        lineNumber = string.Format("{0}", LSADC_Channel.PD_VCONN_CC2);
+                        lineNumber = string.Format("{0}", LSADC_Channel.PD_VCONN_CC2.DeclaredName());
                     }
 
                     if (clockTick == -1)
                     {
                         assertionTestResult2.UpdateTestResult(TestResult.Fail);
                         assertionTestResult2.UpdateTestDesc(string.Format("{0} maintained vRaReconnect for more than expected range.Expected Range [{1} - {2}]ms",
-                                                                OriginType.Tester, PDSpecLimits.tVconnReapplied_Min_ms, PDSpecLimits.tVconnReapplied_Max_ms));
+                                                                OriginType.Tester.DeclaredName(), PDSpecLimits.tVconnReapplied_Min_ms, PDSpecLimits.tVconnReapplied_Max_ms));
                         // No rising edge was found in the window, so this counts as a failure.
                         // Setting comparisonPassed to true signals failure to the caller here.
                         comparisonPassed = true;
@@ -619,7 +619,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         }
 
                         assertionTestResult2.UpdateTestDesc(string.Format("{0} maintained vRaReconnect for {1}s.Expected Range [{2} - {3}]ms",
-                                                                    OriginType.Tester, vConnResTime, PDSpecLimits.tVconnReapplied_Min_ms, PDSpecLimits.tVconnReapplied_Max_ms));
+                                                                    OriginType.Tester.DeclaredName(), vConnResTime, PDSpecLimits.tVconnReapplied_Min_ms, PDSpecLimits.tVconnReapplied_Max_ms));
                     }
                 }
                 else
@@ -653,7 +653,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                 // not having responded.
                 if (curAMS.ExpAMS.AmsElement.Count <= 1)
                 {
-                    vconnSwapTestResult.UpdateTestDesc(string.Format("UUT failed to respond {0} command", MsgType.VCONN_Swap));
+                    vconnSwapTestResult.UpdateTestDesc(string.Format("UUT failed to respond {0} command", MsgType.VCONN_Swap.DeclaredName()));
                     vconnSwapTestResult.UpdateTestResult(TestResult.Fail);
                 }
                 else
@@ -693,14 +693,14 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                             // original Wait reply and takes the else branch.
                                             proceed = false;
                                             vconnSwapTestResult.UpdateTestResult(TestResult.Fail);
-                                            vconnSwapTestResult.UpdateTestDesc(string.Format("Tester resent {0} more than {1} times", MsgType.VCONN_Swap, PDSpecLimits.nCtsWaitCount));
+                                            vconnSwapTestResult.UpdateTestDesc(string.Format("Tester resent {0} more than {1} times", MsgType.VCONN_Swap.DeclaredName(), PDSpecLimits.nCtsWaitCount));
                                         }
                                     }
                                     if (portUUTResponsePDMsg.msgType == MsgType.Accept)
                                     {
                                         proceed = true;
                                         vconnSwapTestResult.UpdateTestResult(TestResult.Pass);
-                                        vconnSwapTestResult.UpdateTestDesc(string.Format("DUT sent {0} message for {1} message at protocol index {2}", MsgType.Accept, MsgType.VCONN_Swap, portUUTResponsePDMsg.ActualGlobalIndex));
+                                        vconnSwapTestResult.UpdateTestDesc(string.Format("DUT sent {0} message for {1} message at protocol index {2}", MsgType.Accept.DeclaredName(), MsgType.VCONN_Swap.DeclaredName(), portUUTResponsePDMsg.ActualGlobalIndex));
                                         if (isPSRDYResp)
                                         {
                                             // Index 2 assumes the AMS is VCONN_Swap, Accept,
@@ -716,7 +716,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                                     if (vconnONCmdPDMsg.msgType == MsgType.PSRDY)
                                                     {
                                                         vconnSwapTestResult.UpdateTestResult(TestResult.Pass);
-                                                        vconnSwapTestResult.UpdateTestDesc(string.Format("Tester sent {0} message upon {1} message at protocol index {2}", MsgType.PSRDY, MsgType.Accept, vconnONCmdPDMsg.ActualGlobalIndex));
+                                                        vconnSwapTestResult.UpdateTestDesc(string.Format("Tester sent {0} message upon {1} message at protocol index {2}", MsgType.PSRDY.DeclaredName(), MsgType.Accept.DeclaredName(), vconnONCmdPDMsg.ActualGlobalIndex));
                                                     }
                                                     else
                                                     {
@@ -725,14 +725,14 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                                         // stops.
                                                         proceed = false;
                                                         vconnSwapTestResult.UpdateTestResult(TestResult.Error);
-                                                        vconnSwapTestResult.UpdateTestDesc(string.Format("Tester sent {0} message upon {1} message at protocol index {2}", vconnONCmdPDMsg.msgType, MsgType.Accept, vconnONCmdPDMsg.ActualGlobalIndex));
+                                                        vconnSwapTestResult.UpdateTestDesc(string.Format("Tester sent {0} message upon {1} message at protocol index {2}", vconnONCmdPDMsg.msgType.DeclaredName(), MsgType.Accept.DeclaredName(), vconnONCmdPDMsg.ActualGlobalIndex));
                                                     }
                                                 }
                                                 else
                                                 {
                                                     proceed = false;
                                                     vconnSwapTestResult.UpdateTestResult(TestResult.Error);
-                                                    vconnSwapTestResult.UpdateTestDesc(string.Format("Tester failed to respond {0} message for {1} message", MsgType.PSRDY, MsgType.Accept));
+                                                    vconnSwapTestResult.UpdateTestDesc(string.Format("Tester failed to respond {0} message for {1} message", MsgType.PSRDY.DeclaredName(), MsgType.Accept.DeclaredName()));
                                                 }
                                             }
                                             else
@@ -746,13 +746,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                     else
                                     {
                                         proceed = false;
-                                        vconnSwapTestResult.UpdateTestDesc(string.Format("DUT sent {0} message for {1} message at protocol index {2}", portUUTResponsePDMsg.msgType, MsgType.VCONN_Swap, portUUTResponsePDMsg.ActualGlobalIndex));
+                                        vconnSwapTestResult.UpdateTestDesc(string.Format("DUT sent {0} message for {1} message at protocol index {2}", portUUTResponsePDMsg.msgType.DeclaredName(), MsgType.VCONN_Swap.DeclaredName(), portUUTResponsePDMsg.ActualGlobalIndex));
                                         vconnSwapTestResult.UpdateTestResult(TestResult.Fail);
                                     }
                                 }
                                 else
                                 {
-                                    vconnSwapTestResult.UpdateTestDesc(string.Format("UUT failed to respond {0} command", vconnSwapCmdPDMsg.msgType));
+                                    vconnSwapTestResult.UpdateTestDesc(string.Format("UUT failed to respond {0} command", vconnSwapCmdPDMsg.msgType.DeclaredName()));
                                     vconnSwapTestResult.UpdateTestResult(TestResult.Fail);
                                 }
                             }
@@ -778,7 +778,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
             else
             {
                 vconnSwapTestResult.UpdateTestResult(TestResult.Error);
-                vconnSwapTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0}", MsgType.VCONN_Swap));
+                vconnSwapTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0}", MsgType.VCONN_Swap.DeclaredName()));
             }
         }
 
@@ -922,12 +922,12 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     if (enabledLine == 1)
                     {
                         valTestResult.UpdateTestDesc(string.Format("VCONN voltage at {0} is {1}v ",
-                                                                        LSADC_Channel.PD_VCONN_CC1, vconnValue));
+                                                                        LSADC_Channel.PD_VCONN_CC1.DeclaredName(), vconnValue));
                     }
                     else
                     {
                         valTestResult.UpdateTestDesc(string.Format("VCONN voltage at {0} is {1}v ",
-                                                                 LSADC_Channel.PD_VCONN_CC2, vconnValue));
+                                                                 LSADC_Channel.PD_VCONN_CC2.DeclaredName(), vconnValue));
                     }
                 }
                 else
@@ -959,12 +959,12 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                 if (timeTaken > tLimit)
                 {
                     dataRstCmpltRespTimeCheckTestResult.UpdateTestResult(TestResult.Fail);
-                    dataRstCmpltRespTimeCheckTestResult.UpdateTestDesc(string.Format("{0} message received after {1}s from {2} {3} received at protocol index {4}", dataRstCmpltMsg.msgType, Math.Round(timeTaken, 6), MsgType.Accept, MsgType.GoodCRC, dataRstCmpltMsg.ActualGlobalIndex));
+                    dataRstCmpltRespTimeCheckTestResult.UpdateTestDesc(string.Format("{0} message received after {1}s from {2} {3} received at protocol index {4}", dataRstCmpltMsg.msgType.DeclaredName(), Math.Round(timeTaken, 6), MsgType.Accept.DeclaredName(), MsgType.GoodCRC.DeclaredName(), dataRstCmpltMsg.ActualGlobalIndex));
                 }
                 else
                 {
                     dataRstCmpltRespTimeCheckTestResult.UpdateTestResult(TestResult.Pass);
-                    dataRstCmpltRespTimeCheckTestResult.UpdateTestDesc(string.Format("{0} message received in {1} s at protocol index {2}",dataRstCmpltMsg.msgType, Math.Round(timeTaken, 6), dataRstCmpltMsg.ActualGlobalIndex));
+                    dataRstCmpltRespTimeCheckTestResult.UpdateTestDesc(string.Format("{0} message received in {1} s at protocol index {2}",dataRstCmpltMsg.msgType.DeclaredName(), Math.Round(timeTaken, 6), dataRstCmpltMsg.ActualGlobalIndex));
                     isTimePassed = true;
                 }
             }
@@ -999,7 +999,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         if (discoverIDMsg != null && discoverIDMsg.msgType == MsgType.VDM && !discoverIDMsg.IsTesterMsg && discoverIDMsg.vdmCmd == VDM_CMD.Discover_Identity)
                         {
                             vdmTestResult.UpdateTestResult(TestResult.Pass);
-                            vdmTestResult.UpdateTestDesc(string.Format("{0} initiated {1} command at protocol index {2}", OriginType.Tester, discoverIDMsg.msgType, discoverIDMsg.ActualGlobalIndex));
+                            vdmTestResult.UpdateTestDesc(string.Format("{0} initiated {1} command at protocol index {2}", OriginType.Tester.DeclaredName(), discoverIDMsg.msgType.DeclaredName(), discoverIDMsg.ActualGlobalIndex));
                             // isVDM is passed as false here, so the GoodCRC search treats the
                             // message as an ordinary one.
                             PDMessage discoverIDAckMsg = PDStateMachine.VerifyGoodCRCresponse(objCurentIterationDetail.msgList, MsgType.VDM, discoverIDMsg.ActualGlobalIndex, false, out AMSMsgSetIndex, out isGoodCRCFound);
@@ -1009,19 +1009,19 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         else
                         {
                             vdmTestResult.UpdateTestResult(TestResult.Fail);
-                            vdmTestResult.UpdateTestDesc(string.Format("{0} initiated {1} command at protocol index {2}", OriginType.Tester, discoverIDMsg.msgType, discoverIDMsg.ActualGlobalIndex));
+                            vdmTestResult.UpdateTestDesc(string.Format("{0} initiated {1} command at protocol index {2}", OriginType.Tester.DeclaredName(), discoverIDMsg.msgType.DeclaredName(), discoverIDMsg.ActualGlobalIndex));
                         }
                     }
                     else
                     {
                         vdmTestResult.UpdateTestResult(TestResult.Fail);
-                        vdmTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.Tester, MsgType.VDM));
+                        vdmTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.Tester.DeclaredName(), MsgType.VDM.DeclaredName()));
                     }
                 }
                 else
                 {
                     vdmTestResult.UpdateTestResult(TestResult.Fail);
-                    vdmTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.Tester, MsgType.VDM));
+                    vdmTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} command", OriginType.Tester.DeclaredName(), MsgType.VDM.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -1074,7 +1074,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                         // The description is written after the result so that the
                                         // [result] prefix shows the outcome just set.
                                         valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT respond {1} to {2} PD Message. {3} VIF field is {4}", 
-                                                                                    valTestResult.TestResult, portUUTResponsePDMsg.msgType, tstrInitPdMsg.msgType,USB_PD_Module_C2_Enums.Support_for_USB4_Devices,Enter_USB_Supported ));
+                                                                                    valTestResult.TestResult.DeclaredName(), portUUTResponsePDMsg.msgType.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName(),USB_PD_Module_C2_Enums.Support_for_USB4_Devices.DeclaredName(),Enter_USB_Supported.DeclaredName() ));
                                     }
                                     else if (portUUTResponsePDMsg.msgType == MsgType.Not_Supported)
                                     {
@@ -1090,8 +1090,8 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                             valTestResult.UpdateTestResult(TestResult.Fail);
                                         }
                                         valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT respond {1} to {2} PD Message. VIF field {3} is {4} and {5} is {6}",
-                                                                                    valTestResult.TestResult, portUUTResponsePDMsg.msgType, tstrInitPdMsg.msgType,USB_PD_Module_C2_Enums.Support_for_USB4_Devices,
-                                                                                    Enter_USB_Supported, USB_PD_Module_C2_Enums.Supports_USB4, USB4_Supported));
+                                                                                    valTestResult.TestResult.DeclaredName(), portUUTResponsePDMsg.msgType.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName(),USB_PD_Module_C2_Enums.Support_for_USB4_Devices.DeclaredName(),
+                                                                                    Enter_USB_Supported.DeclaredName(), USB_PD_Module_C2_Enums.Supports_USB4.DeclaredName(), USB4_Supported.DeclaredName()));
                                     }
                                     else if (portUUTResponsePDMsg.msgType == MsgType.Accept)
                                     {
@@ -1107,14 +1107,14 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                             valTestResult.UpdateTestResult(TestResult.Fail);
                                         }
                                         valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT respond {1} to {2} PD Message. VIF field {3} is {4} and {5} is {6}",
-                                                                                    valTestResult.TestResult, portUUTResponsePDMsg.msgType, tstrInitPdMsg.msgType, USB_PD_Module_C2_Enums.Support_for_USB4_Devices,
-                                                                                    Enter_USB_Supported, USB_PD_Module_C2_Enums.Supports_USB4, USB4_Supported));
+                                                                                    valTestResult.TestResult.DeclaredName(), portUUTResponsePDMsg.msgType.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Support_for_USB4_Devices.DeclaredName(),
+                                                                                    Enter_USB_Supported.DeclaredName(), USB_PD_Module_C2_Enums.Supports_USB4.DeclaredName(), USB4_Supported.DeclaredName()));
                                     }
                                     else
                                     {
                                         valTestResult.UpdateTestResult(TestResult.Fail);
                                         valTestResult.UpdateTestDesc(string.Format("[{0}]:  UUT respond {1} to {2} PD Message.",
-                                                                                    valTestResult.TestResult, portUUTResponsePDMsg.msgType, tstrInitPdMsg.msgType));
+                                                                                    valTestResult.TestResult.DeclaredName(), portUUTResponsePDMsg.msgType.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName()));
                                     }
                                 }
                                 else
@@ -1123,27 +1123,27 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                     {
                                         valTestResult.UpdateTestResult(TestResult.Pass);
                                         valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT respond {1} to {2} PD Message.",
-                                                                                  valTestResult.TestResult, portUUTResponsePDMsg.msgType, tstrInitPdMsg.msgType));
+                                                                                  valTestResult.TestResult.DeclaredName(), portUUTResponsePDMsg.msgType.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName()));
                                         isCommandPassed = true;
                                     }
                                     else if (portUUTResponsePDMsg.msgType == MsgType.Not_Supported)
                                     {
                                         valTestResult.UpdateTestResult(TestResult.Warning);
                                         valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT respond {1} to {2} PD Message.",
-                                                                                  valTestResult.TestResult, portUUTResponsePDMsg.msgType, tstrInitPdMsg.msgType));
+                                                                                  valTestResult.TestResult.DeclaredName(), portUUTResponsePDMsg.msgType.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName()));
                                     }
                                     else if (portUUTResponsePDMsg.msgType == MsgType.Accept)
                                     {
                                         valTestResult.UpdateTestResult(TestResult.Pass);
                                         valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT respond {1} to {2} PD Message.",
-                                                                                  valTestResult.TestResult, portUUTResponsePDMsg.msgType, tstrInitPdMsg.msgType));
+                                                                                  valTestResult.TestResult.DeclaredName(), portUUTResponsePDMsg.msgType.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName()));
                                         isCommandPassed = true;
                                     }
                                     else
                                     {
                                         valTestResult.UpdateTestResult(TestResult.Fail);
                                         valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT respond {1} to {2} PD Message.",
-                                                                                  valTestResult.TestResult, portUUTResponsePDMsg.msgType, tstrInitPdMsg.msgType));
+                                                                                  valTestResult.TestResult.DeclaredName(), portUUTResponsePDMsg.msgType.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName()));
                                     }
                                 }
                             }
@@ -1153,7 +1153,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                 {
                                     valTestResult.UpdateTestResult(TestResult.Fail);
                                     valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT not respond for {1} PD Message. {2} VIF field is missing",
-                                                                                  valTestResult.TestResult, tstrInitPdMsg.msgType, USB_PD_Module_C2_Enums.Support_for_USB4_Devices));
+                                                                                  valTestResult.TestResult.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Support_for_USB4_Devices.DeclaredName()));
                                 }
                                 else
                                 {
@@ -1168,14 +1168,14 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                         isCommandPassed = true;
                                     }
                                     valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT not respond for {1} PD Message. {2} VIF field is {3}",
-                                                                                    valTestResult.TestResult, tstrInitPdMsg.msgType, USB_PD_Module_C2_Enums.Support_for_USB4_Devices, Enter_USB_Supported));
+                                                                                    valTestResult.TestResult.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Support_for_USB4_Devices.DeclaredName(), Enter_USB_Supported.DeclaredName()));
                                 }
                             }
                             else
                             {
                                 valTestResult.UpdateTestResult(TestResult.Fail);
                                 valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT not respond for {1} PD Message.",
-                                                                                  valTestResult.TestResult, tstrInitPdMsg.msgType));
+                                                                                  valTestResult.TestResult.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName()));
                             }
                         }
                         else
@@ -1187,13 +1187,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Error);
-                        valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the AMS index and check ID {1}", valTestResult.TestResult, checkID));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the AMS index and check ID {1}", valTestResult.TestResult.DeclaredName(), checkID));
                     }
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Error);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the AMS index and check ID {1}", valTestResult.TestResult, checkID));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the AMS index and check ID {1}", valTestResult.TestResult.DeclaredName(), checkID));
                 }
             }
             catch (Exception ex)
@@ -1247,7 +1247,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                     }
                                 }
                                 valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT respond {1} to {2} PD Message. {3} VIF field is {4}",
-                                                                                valTestResult.TestResult, portUUTResponsePDMsg.msgType, tstrInitPdMsg.msgType, USB_PD_Module_C2_Enums.Support_for_USB4_Devices, Enter_USB_Supported));
+                                                                                valTestResult.TestResult.DeclaredName(), portUUTResponsePDMsg.msgType.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Support_for_USB4_Devices.DeclaredName(), Enter_USB_Supported.DeclaredName()));
                             }
                             else
                             {
@@ -1255,14 +1255,14 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                 {
                                     valTestResult.UpdateTestResult(TestResult.Pass);
                                     valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT ignored to respond {1} PD Message. {2} VIF feild is{3}", 
-                                                                                    valTestResult.TestResult, tstrInitPdMsg.msgType, USB_PD_Module_C2_Enums.Support_for_USB4_Devices, Enter_USB_Supported));
+                                                                                    valTestResult.TestResult.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Support_for_USB4_Devices.DeclaredName(), Enter_USB_Supported.DeclaredName()));
                                     isCommandPassed = true;
                                 }
                                 else
                                 {
                                     valTestResult.UpdateTestResult(TestResult.Fail);
                                     valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT ignored to respond {1} PD Message. {2} VIF feild is{3}", 
-                                                                                    valTestResult.TestResult, tstrInitPdMsg.msgType, USB_PD_Module_C2_Enums.Support_for_USB4_Devices, Enter_USB_Supported));
+                                                                                    valTestResult.TestResult.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Support_for_USB4_Devices.DeclaredName(), Enter_USB_Supported.DeclaredName()));
                                 }
                             }
                         }
@@ -1275,13 +1275,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Error);
-                        valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the AMS index and check ID {1}", valTestResult.TestResult, checkID));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the AMS index and check ID {1}", valTestResult.TestResult.DeclaredName(), checkID));
                     }
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Error);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the AMS index and check ID {1}", valTestResult.TestResult, checkID));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the AMS index and check ID {1}", valTestResult.TestResult.DeclaredName(), checkID));
                 }
             }
             catch (Exception ex)
@@ -1344,13 +1344,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                     valTestResult.UpdateTestResult(TestResult.Fail);
                                 }
                                 valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT respond {1} to {2} PD Message.",
-                                                                                valTestResult.TestResult, portUUTResponsePDMsg.msgType, tstrInitPdMsg.msgType));
+                                                                                valTestResult.TestResult.DeclaredName(), portUUTResponsePDMsg.msgType.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName()));
                             }
                             else
                             {
                                 valTestResult.UpdateTestResult(TestResult.Fail);
                                 valTestResult.UpdateTestDesc(string.Format("[{0}]: UUT ignored to respond {1} PD Message",
-                                    valTestResult.TestResult, tstrInitPdMsg.msgType));
+                                    valTestResult.TestResult.DeclaredName(), tstrInitPdMsg.msgType.DeclaredName()));
                             }
                         }
                         else
@@ -1362,13 +1362,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                     else
                     {
                         valTestResult.UpdateTestResult(TestResult.Error);
-                        valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the AMS index and check ID {1}", valTestResult.TestResult, checkID));
+                        valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the AMS index and check ID {1}", valTestResult.TestResult.DeclaredName(), checkID));
                     }
                 }
                 else
                 {
                     valTestResult.UpdateTestResult(TestResult.Error);
-                    valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the AMS index and check ID {1}", valTestResult.TestResult, checkID));
+                    valTestResult.UpdateTestDesc(string.Format("[{0}]:Check the AMS index and check ID {1}", valTestResult.TestResult.DeclaredName(), checkID));
                 }
             }
             catch (Exception ex)
@@ -1405,19 +1405,19 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         // limit fails.
                         if (timeTaken > tCtsDataResetDiscovEntryLimit)
                         {
-                            vdmTestResult.UpdateTestDesc(string.Format("{0} {1} {2} didn't seen within {3}sec", OriginType.Tester, uutMsgId.vdmCmd, SOP, tCtsDataResetDiscovEntryLimit));
+                            vdmTestResult.UpdateTestDesc(string.Format("{0} {1} {2} didn't seen within {3}sec", OriginType.Tester.DeclaredName(), uutMsgId.vdmCmd.DeclaredName(), SOP.DeclaredName(), tCtsDataResetDiscovEntryLimit));
                             vdmTestResult.UpdateTestResult(TestResult.Fail);
                         }
                         else
                         {
-                            vdmTestResult.UpdateTestDesc(string.Format("{0} {1} {2} seen within {3}sec", OriginType.Tester, uutMsgId.vdmCmd,SOP,tCtsDataResetDiscovEntryLimit));
+                            vdmTestResult.UpdateTestDesc(string.Format("{0} {1} {2} seen within {3}sec", OriginType.Tester.DeclaredName(), uutMsgId.vdmCmd.DeclaredName(),SOP.DeclaredName(),tCtsDataResetDiscovEntryLimit));
                             vdmTestResult.UpdateTestResult(TestResult.Pass);
                         }
                     }
                     else
                     {
                         vdmTestResult.UpdateTestResult(TestResult.Fail);
-                        vdmTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} ACK command", OriginType.Tester, MsgType.VDM));
+                        vdmTestResult.UpdateTestDesc(string.Format("{0} failed to respond {1} ACK command", OriginType.Tester.DeclaredName(), MsgType.VDM.DeclaredName()));
                     }
                 }
             }

@@ -101,7 +101,7 @@ namespace USB_PDModule.USBPD_Rev2.UnitTest
                                 // A capture that decodes to zero messages adds no test case.
                                 if (iTotalPdMessages > 0)
                                 {
-                                    CurrentTestCaseDetail = new TestCaseModel(EnCurrTstCse.ToString(), readFile.DecodeEngine.m_TotalMessageList);
+                                    CurrentTestCaseDetail = new TestCaseModel(EnCurrTstCse.DeclaredName(), readFile.DecodeEngine.m_TotalMessageList);
                                     UnitTestModel.AddTestCaseToUnitTesting(CurrentTestCaseDetail);
                                 }
                             }
@@ -349,7 +349,7 @@ namespace USB_PDModule.USBPD_Rev2.UnitTest
                 {
                     // The port type is written as "dataRole/powerRole". The PDO string field is
                     // never set here.
-                    objPDMessages = new PacketDetailTOExport(item.ActualGlobalIndex, item.dStartTime, item.dStopTime, item.IsTesterMsg, item.msgType, item.msgTypeSec, item.sopType, item.msgDataRole.ToString() + "/" + item.msgPwrRole.ToString(), item.msgID, item.PdoByteList);
+                    objPDMessages = new PacketDetailTOExport(item.ActualGlobalIndex, item.dStartTime, item.dStopTime, item.IsTesterMsg, item.msgType, item.msgTypeSec, item.sopType, item.msgDataRole.DeclaredName() + "/" + item.msgPwrRole.DeclaredName(), item.msgID, item.PdoByteList);
                     packets.Add(objPDMessages);
                 }
             }

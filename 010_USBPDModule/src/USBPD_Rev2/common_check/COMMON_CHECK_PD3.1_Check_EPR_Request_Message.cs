@@ -147,7 +147,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                         if (EPRSourceCap == null)
                                         {
                                             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Detailed, string.Format("No EPR Source cap in {0}",
-                                               AMS_EPRRequest.m_AMSName));
+                                               AMS_EPRRequest.m_AMSName.DeclaredName()));
                                         }
                                         else
                                             m_ObjValHelper.ConvertPDOEletoPowerProf(testerPowProf, EPRSourceCap);
@@ -272,7 +272,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     // No device request exists anywhere in the capture, so only a
                                     // note is added and no error is recorded.
                                     ValidationResult.UpdateTestDesc(string.Format("{0}: No request messages",
-                                        this.TestCase), -1, false);
+                                        this.TestCase.DeclaredName()), -1, false);
                                 }
                             }
                         }
@@ -367,7 +367,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.SUPPLY_TYPE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.SUPPLY_TYPE.DeclaredName()));
                 }
                 #endregion
 
@@ -378,7 +378,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.DUAL_ROLE_POWER));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.DUAL_ROLE_POWER.DeclaredName()));
                 }
                 #endregion
 
@@ -389,7 +389,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.USB_SUSPEND_SUPPORTED));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.USB_SUSPEND_SUPPORTED.DeclaredName()));
                 }
                 #endregion
 
@@ -400,7 +400,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.UNCONSTRAINED_POWER));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.UNCONSTRAINED_POWER.DeclaredName()));
                 }
                 #endregion
 
@@ -411,7 +411,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.USB_COMM_CAPABLE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.USB_COMM_CAPABLE.DeclaredName()));
                 }
                 #endregion
 
@@ -424,7 +424,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     // Unlike the other descriptions, this one names the field in fixed text rather
                     // than formatting the enum value.
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message Dual Role Data",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName()));
                 }
                 #endregion
 
@@ -435,7 +435,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.UNCHUNKED_SUPPORTED));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.UNCHUNKED_SUPPORTED.DeclaredName()));
                 }
                 #endregion
 
@@ -446,7 +446,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.EPR_MODE_CAPABLE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.EPR_MODE_CAPABLE.DeclaredName()));
                 }
                 #endregion
 
@@ -460,7 +460,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.RESERVED));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.RESERVED.DeclaredName()));
                 }
                 #endregion
 
@@ -471,7 +471,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.PEAK_CURRENT));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.PEAK_CURRENT.DeclaredName()));
                 }
                 #endregion
 
@@ -482,7 +482,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.OPERATING_VOLTAGE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.OPERATING_VOLTAGE.DeclaredName()));
                 }
                 #endregion
 
@@ -493,7 +493,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.MAX_CURRENT));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.MAX_CURRENT.DeclaredName()));
                 }
                 #endregion
             }
@@ -521,7 +521,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.SUPPLY_TYPE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.SUPPLY_TYPE.DeclaredName()));
                 }
                 #endregion
 
@@ -532,7 +532,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.MAX_VOLTAGE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.MAX_VOLTAGE.DeclaredName()));
                 }
                 #endregion
 
@@ -543,7 +543,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.MIN_VOLTAGE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.MIN_VOLTAGE.DeclaredName()));
                 }
                 #endregion
 
@@ -554,7 +554,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.MAX_CURRENT));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.MAX_CURRENT.DeclaredName()));
                 }
                 #endregion
             }
@@ -582,7 +582,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.SUPPLY_TYPE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.SUPPLY_TYPE.DeclaredName()));
                 }
                 #endregion
 
@@ -593,7 +593,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.MAX_VOLTAGE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.MAX_VOLTAGE.DeclaredName()));
                 }
                 #endregion
 
@@ -604,7 +604,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.MIN_VOLTAGE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.MIN_VOLTAGE.DeclaredName()));
                 }
                 #endregion
 
@@ -615,7 +615,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.MAX_POWER));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.MAX_POWER.DeclaredName()));
                 }
                 #endregion
             }
@@ -643,7 +643,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.SUPPLY_TYPE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.SUPPLY_TYPE.DeclaredName()));
                 }
                 #endregion
 
@@ -654,7 +654,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.APDO_TYPE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.APDO_TYPE.DeclaredName()));
                 }
                 #endregion
                 
@@ -665,7 +665,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.PPS_POWER_LIMITED));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.PPS_POWER_LIMITED.DeclaredName()));
                 }
                 #endregion
                 
@@ -678,7 +678,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.RESERVED));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.RESERVED.DeclaredName()));
                 }
                 #endregion
 
@@ -689,7 +689,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.MAX_VOLTAGE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.MAX_VOLTAGE.DeclaredName()));
                 }
                 #endregion
 
@@ -700,7 +700,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.RESERVED));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.RESERVED.DeclaredName()));
                 }
                 #endregion
 
@@ -711,7 +711,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.MIN_VOLTAGE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.MIN_VOLTAGE.DeclaredName()));
                 }
                 #endregion
 
@@ -722,7 +722,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.RESERVED));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.RESERVED.DeclaredName()));
                 }
                 #endregion
 
@@ -733,7 +733,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.MAX_CURRENT));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.MAX_CURRENT.DeclaredName()));
                 }
                 #endregion
 
@@ -762,7 +762,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.SUPPLY_TYPE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.SUPPLY_TYPE.DeclaredName()));
                 }
                 #endregion
                 
@@ -773,7 +773,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.APDO_TYPE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.APDO_TYPE.DeclaredName()));
                 }
                 #endregion
                 
@@ -784,7 +784,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.PEAK_CURRENT));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.PEAK_CURRENT.DeclaredName()));
                 }
                 #endregion
                 
@@ -795,7 +795,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.MAX_VOLTAGE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.MAX_VOLTAGE.DeclaredName()));
                 }
                 #endregion
 
@@ -806,7 +806,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.RESERVED));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.RESERVED.DeclaredName()));
                 }
                 #endregion
 
@@ -817,7 +817,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.MIN_VOLTAGE));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.MIN_VOLTAGE.DeclaredName()));
                 }
                 #endregion
 
@@ -831,7 +831,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_6.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
                     Err_6.AddErrorDescription(string.Format("Mismatch in {0} and {1} Message {2}",
-                        MsgType.CTS_EPR_REQUEST, MsgType.EPR_SOURCE_CAPABILITIES, PDOEnum.EPR_AVS_APDO_MAX_ALLOWABLE_POWER));
+                        MsgType.CTS_EPR_REQUEST.DeclaredName(), MsgType.EPR_SOURCE_CAPABILITIES.DeclaredName(), PDOEnum.EPR_AVS_APDO_MAX_ALLOWABLE_POWER.DeclaredName()));
                 }
                 #endregion
 
@@ -1218,7 +1218,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 // in the constructor and is only appended to here, so calling this twice would
                 // list each assertion twice.
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.COMTEST_CHECK_PD3_1_EPR_REQUEST_FIELDS);
-                ValidationResult = new PDTestResult(CommonValTypeEn.COMTEST_CHECK_PD3_1_EPR_REQUEST_FIELDS.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.COMTEST_CHECK_PD3_1_EPR_REQUEST_FIELDS.DeclaredName(), "");
                 Assertion1 = new PDTestResult("EPR_Request messages fields check", "");
                 Assertion1.TestAssertionDesc = "COMMON.CHECK.PD3.1#1";
                 Err_1A = new PD_Error_Element("Object Position");

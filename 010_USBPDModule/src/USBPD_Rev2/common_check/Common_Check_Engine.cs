@@ -78,7 +78,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             {
                 Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
                 Type classType;
-                var listCount = Enum.GetNames(typeof(CommonValTypeEn)).Length;
+                var listCount = (int)CommonValTypeEn.NONE + 1;
                 // The loop stops at Count - 1, so the last enum value is never created. Casting i
                 // assumes the enum values run 0..n-1 with no gaps.
                 for (var i = 0; i < listCount - 1; i += 1)
@@ -132,7 +132,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             {
                 // First throws when no type matches; the exception is logged and null is returned,
                 // so that value is skipped.
-                foundType = assembly.GetTypes().First(t => t.Name.ToString().ToUpper() == ((CommonValTypeEn)i).ToString().ToUpper());
+                foundType = assembly.GetTypes().First(t => t.Name.ToString().ToUpper() == ((CommonValTypeEn)i).DeclaredName().ToUpper());
             }
             catch (Exception e)
             {

@@ -95,12 +95,12 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             // message, since there is nothing to compare with.
                             if (bit7_0_data == null)
                             {
-                                Err_1B.AddErrorDescription($"{USB_PD_Module_C2_Enums.USBPD_VIF_EPR_Mode_EXIT_Data_Response_Value} VIF field missing.");
+                                Err_1B.AddErrorDescription($"{USB_PD_Module_C2_Enums.USBPD_VIF_EPR_Mode_EXIT_Data_Response_Value.DeclaredName()} VIF field missing.");
                                 Err_1B.AddMessageInd(cur_msg.ActualGlobalIndex);
                             }
                             else if (dataFieldValue != bit7_0_data.DecodedVal)
                             {
-                                Err_1B.AddErrorDescription($"[B23-16] Data bit value {dataFieldValue} does not match {USB_PD_Module_C2_Enums.USBPD_VIF_EPR_Mode_EXIT_Data_Response_Value}.Obtained:{dataFieldValue} Expected:{bit7_0_data.SpecVal}");
+                                Err_1B.AddErrorDescription($"[B23-16] Data bit value {dataFieldValue} does not match {USB_PD_Module_C2_Enums.USBPD_VIF_EPR_Mode_EXIT_Data_Response_Value.DeclaredName()}.Obtained:{dataFieldValue} Expected:{bit7_0_data.SpecVal}");
                                 Err_1B.AddMessageInd(cur_msg.ActualGlobalIndex);
                             }
                             break;
@@ -131,7 +131,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.USBPDR2_CommonCheck_PD3_2_Check_EPR_Mode_Message);
-                ValidationResult = new PDTestResult(CommonValTypeEn.USBPDR2_CommonCheck_PD3_2_Check_EPR_Mode_Message.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.USBPDR2_CommonCheck_PD3_2_Check_EPR_Mode_Message.DeclaredName(), "");
 
                 Assertion1 = new PDTestResult("EPR_Mode messages fields check", "");
                 Assertion1.TestAssertionDesc = "COMMON.CHECK.PD3.2#1";

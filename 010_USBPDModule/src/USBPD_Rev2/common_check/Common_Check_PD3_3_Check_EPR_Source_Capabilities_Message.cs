@@ -150,13 +150,13 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                             else
                                             {
                                                 ValidationResult.UpdateTestResult(TestResult.Incomplete);
-                                                ValidationResult.UpdateTestDesc($"{TestCase}: EPR source cap element is missing for #{msgDUTSrcCap.ActualGlobalIndex}");
+                                                ValidationResult.UpdateTestDesc($"{TestCase.DeclaredName()}: EPR source cap element is missing for #{msgDUTSrcCap.ActualGlobalIndex}");
                                             }
                                         }
                                         else
                                         {
                                             ValidationResult.UpdateTestResult(TestResult.Incomplete);
-                                            ValidationResult.UpdateTestDesc($"{TestCase}: AMS is missing for #{msgDUTSrcCap.ActualGlobalIndex}");
+                                            ValidationResult.UpdateTestDesc($"{TestCase.DeclaredName()}: AMS is missing for #{msgDUTSrcCap.ActualGlobalIndex}");
                                         }
                                     }
                                 }
@@ -617,7 +617,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             if (VIFSrcPDOSupplyType != PktPowTypeR)
                             {
                                 Err_7.AddErrorDescription($"Mismatch in Supply Type. " +
-                                                          $"PD Message: {PktPowTypeR} and VIF: {VIFSrcPDOSupplyType}");
+                                                          $"PD Message: {PktPowTypeR?.DeclaredName()} and VIF: {VIFSrcPDOSupplyType?.DeclaredName()}");
                                 Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
                             }
                             else
@@ -635,7 +635,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     if (vifmaxvoltframesink.DecodedVal != fixssrcvol.DecValue)
                                     {
                                         Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                        Err_7.AddErrorDescription($"Bit{fixssrcvol.BitIndexRange}{fixssrcvol.PdoType}: Expected val: {vifmaxvoltframesink.DecodedVal} , Obtained val:{fixssrcvol.DecValue}");
+                                        Err_7.AddErrorDescription($"Bit{fixssrcvol.BitIndexRange}{fixssrcvol.PdoType.DeclaredName()}: Expected val: {vifmaxvoltframesink.DecodedVal} , Obtained val:{fixssrcvol.DecValue}");
                                     }
 
                                     PeakCurrentCapability? VIFCurrentCapabilityVal = VifFixedSrcPdo.GetVifElement(USB_PD_Module_C2_Enums.PeakCurrent);
@@ -645,7 +645,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     if (peakcurr.DecValue != (int)VIFCurrentCapabilityVal.Value)
                                     {
                                         Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                        Err_7.AddErrorDescription($"Bit{peakcurr.BitIndexRange}{peakcurr.PdoType}: Expected val: {(int)VIFCurrentCapabilityVal.Value} , Obtained val:{peakcurr.DecValue}");
+                                        Err_7.AddErrorDescription($"Bit{peakcurr.BitIndexRange}{peakcurr.PdoType.DeclaredName()}: Expected val: {(int)VIFCurrentCapabilityVal.Value} , Obtained val:{peakcurr.DecValue}");
                                     }
                                 }
                                 #endregion
@@ -660,14 +660,14 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     if (PktMinVolt.DecValue != VIFMinVoltage.DecodedVal)
                                     {
                                         Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                        Err_7.AddErrorDescription($"Bit{PktMinVolt.BitIndexRange}{PktMinVolt.PdoType}: Expected val: {VIFMinVoltage.DecodedVal} , Obtained val:{PktMinVolt.DecValue}");
+                                        Err_7.AddErrorDescription($"Bit{PktMinVolt.BitIndexRange}{PktMinVolt.PdoType.DeclaredName()}: Expected val: {VIFMinVoltage.DecodedVal} , Obtained val:{PktMinVolt.DecValue}");
                                     }
 
                                     VIFElementClass VIFMaxVoltage = objSinkPDO.GetVifElement(USB_PD_Module_C2_Enums.MaximumVoltage);
                                     if (PktMaxVolt.DecValue != VIFMaxVoltage.DecodedVal)
                                     {
                                         Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                        Err_7.AddErrorDescription($"Bit{PktMaxVolt.BitIndexRange}{PktMaxVolt.PdoType}: Expected val: {VIFMaxVoltage.DecodedVal} , Obtained val:{PktMaxVolt.DecValue}");
+                                        Err_7.AddErrorDescription($"Bit{PktMaxVolt.BitIndexRange}{PktMaxVolt.PdoType.DeclaredName()}: Expected val: {VIFMaxVoltage.DecodedVal} , Obtained val:{PktMaxVolt.DecValue}");
                                     }
                                 }
                                 #endregion
@@ -692,19 +692,19 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                         if ((int)PktApdoType.DecValue != (int)VIFSrcPPSType.Value)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription($"Bit{PktApdoType.BitIndexRange}{PktApdoType.PdoType}: Expected val: {(int)VIFSrcPPSType.Value} , Obtained val:{PktApdoType.DecValue}");
+                                            Err_7.AddErrorDescription($"Bit{PktApdoType.BitIndexRange}{PktApdoType.PdoType.DeclaredName()}: Expected val: {(int)VIFSrcPPSType.Value} , Obtained val:{PktApdoType.DecValue}");
                                         }
 
                                         if (PktPPSMinVolt.DecValue != VIFMinVoltage.DecodedVal)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription($"Bit{PktPPSMinVolt.BitIndexRange}{PktPPSMinVolt.PdoType}: Expected val: {VIFMinVoltage.DecodedVal} , Obtained val:{PktPPSMinVolt.DecValue}");
+                                            Err_7.AddErrorDescription($"Bit{PktPPSMinVolt.BitIndexRange}{PktPPSMinVolt.PdoType.DeclaredName()}: Expected val: {VIFMinVoltage.DecodedVal} , Obtained val:{PktPPSMinVolt.DecValue}");
                                         }
 
                                         if (PktPPSMaxVolt.DecValue != VIFMaxVoltage.DecodedVal)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription($"Bit{PktPPSMaxVolt.BitIndexRange}{PktPPSMaxVolt.PdoType}: Expected val: {VIFMaxVoltage.DecodedVal} , Obtained val:{PktPPSMaxVolt.DecValue}");
+                                            Err_7.AddErrorDescription($"Bit{PktPPSMaxVolt.BitIndexRange}{PktPPSMaxVolt.PdoType.DeclaredName()}: Expected val: {VIFMaxVoltage.DecodedVal} , Obtained val:{PktPPSMaxVolt.DecValue}");
                                         }
 
                                         if (VIFSrcPPSType == ProgrammablePowerSupplyType.SPR_PPSSupported)
@@ -723,7 +723,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                             if (PktAVSPdp.DecValue != pdp_PortSRCAVS.DecodedVal)
                                             {
                                                 Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                                Err_7.AddErrorDescription($"Bit{PktAVSPdp.BitIndexRange}{PktAVSPdp.PdoType}: Expected val: {pdp_PortSRCAVS.DecodedVal} , Obtained val:{PktAVSPdp.DecValue}");
+                                                Err_7.AddErrorDescription($"Bit{PktAVSPdp.BitIndexRange}{PktAVSPdp.PdoType.DeclaredName()}: Expected val: {pdp_PortSRCAVS.DecodedVal} , Obtained val:{PktAVSPdp.DecValue}");
                                             }
                                         }
                                     }
@@ -809,7 +809,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (MaxCurr.DecodedVal != pktMaxCurr.DecValue)
                         {
                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                            Err_7.AddErrorDescription($"Bit{pktMaxCurr.BitIndexRange}{pktMaxCurr.PdoType}: Expected Val: {MaxCurr.DecodedVal} , Obtained Val:{pktMaxCurr.DecValue}");
+                            Err_7.AddErrorDescription($"Bit{pktMaxCurr.BitIndexRange}{pktMaxCurr.PdoType.DeclaredName()}: Expected Val: {MaxCurr.DecodedVal} , Obtained Val:{pktMaxCurr.DecValue}");
                         }
                     }
                     else
@@ -819,7 +819,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (pktMaxCurr.DecValue != 3)
                         {
                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                            Err_7.AddErrorDescription($"Bit{pktMaxCurr.BitIndexRange}{pktMaxCurr.PdoType}: Expected val:3 , Obtained val:{pktMaxCurr.DecValue}");
+                            Err_7.AddErrorDescription($"Bit{pktMaxCurr.BitIndexRange}{pktMaxCurr.PdoType.DeclaredName()}: Expected val:3 , Obtained val:{pktMaxCurr.DecValue}");
                         }
                     }
                 }
@@ -1197,7 +1197,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 // InitTestRes must run before Validate, because the error elements and results are
                 // created here and are null until then.
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.Check_Source_Capabilities_Message);
-                ValidationResult = new PDTestResult(CommonValTypeEn.Check_EPR_Source_Capabilities_Message.ToString());
+                ValidationResult = new PDTestResult(CommonValTypeEn.Check_EPR_Source_Capabilities_Message.DeclaredName());
                 Assertion1 = new PDTestResult("EPR_Source Capabilities messages fields check");
                 Assertion1.TestAssertionDesc = "COMMON.CHECK.PD3.3#1";
 

@@ -154,13 +154,13 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                             else
                                             {
                                                 ValidationResult.UpdateTestResult(TestResult.Incomplete);
-                                                ValidationResult.UpdateTestDesc(string.Format("{0}: EPR source cap element is missing for #{1}", TestCase, MsgUI.ActualGlobalIndex));
+                                                ValidationResult.UpdateTestDesc(string.Format("{0}: EPR source cap element is missing for #{1}", TestCase.DeclaredName(), MsgUI.ActualGlobalIndex));
                                             }
                                         }
                                         else
                                         {
                                             ValidationResult.UpdateTestResult(TestResult.Incomplete);
-                                            ValidationResult.UpdateTestDesc(string.Format("{0}: AMS is missing for #{1}", TestCase, MsgUI.ActualGlobalIndex));
+                                            ValidationResult.UpdateTestDesc(string.Format("{0}: AMS is missing for #{1}", TestCase.DeclaredName(), MsgUI.ActualGlobalIndex));
                                         }
                                     }
                                 }
@@ -643,7 +643,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             PowerSupplyType? PwSupTy = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_152);
                             if (PwSupTy != MsgPwSupTy)
                             {
-                                Err_7.AddErrorDescription(string.Format("Mismatch in Supply Type. PD Message: {0} and VIF: {1}", MsgPwSupTy, PwSupTy));
+                                Err_7.AddErrorDescription(string.Format("Mismatch in Supply Type. PD Message: {0} and VIF: {1}", MsgPwSupTy?.DeclaredName(), PwSupTy?.DeclaredName()));
                                 Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
                             }
                             else
@@ -656,7 +656,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     if (maxv.DecValue != sourcepdo152.DecodedVal)
                                     {
                                         Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", maxv.BitIndexRange, maxv.PdoType, sourcepdo152.DecodedVal, maxv.DecValue));
+                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", maxv.BitIndexRange, maxv.PdoType.DeclaredName(), sourcepdo152.DecodedVal, maxv.DecValue));
                                     }
 
                                     PeakCurrentCapability? peakcurrcap = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_151);
@@ -665,7 +665,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     if (peakcurr.DecValue != (double)peakcurrcap)
                                     {
                                         Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", maxv.BitIndexRange, peakcurr.PdoType, (double)peakcurrcap, peakcurr.DecValue));
+                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", maxv.BitIndexRange, peakcurr.PdoType.DeclaredName(), (double)peakcurrcap, peakcurr.DecValue));
                                     }
                                 }
                                 else if (MsgPwSupTy == PowerSupplyType.VariableSupply || MsgPwSupTy == PowerSupplyType.BatterySupply)
@@ -677,7 +677,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     if (MinV.DecValue != sourcepdo153.DecodedVal)
                                     {
                                         Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MinV.BitIndexRange, MinV.PdoType, sourcepdo153.DecodedVal, MinV.DecValue));
+                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MinV.BitIndexRange, MinV.PdoType.DeclaredName(), sourcepdo153.DecodedVal, MinV.DecValue));
                                     }
 
                                     //MaxV
@@ -685,7 +685,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     if (MaxV.DecValue != sourcepdo150.DecodedVal)
                                     {
                                         Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MaxV.BitIndexRange, MaxV.PdoType, sourcepdo150.DecodedVal, MaxV.DecValue));
+                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MaxV.BitIndexRange, MaxV.PdoType.DeclaredName(), sourcepdo150.DecodedVal, MaxV.DecValue));
                                     }
                                 }
                                 else if (MsgPwSupTy == PowerSupplyType.Programmable)
@@ -707,19 +707,19 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                         if (Capability.DecValue != (uint)PpSupply)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", Capability.BitIndexRange, Capability.PdoType, (uint)PpSupply, Capability.DecValue));
+                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", Capability.BitIndexRange, Capability.PdoType.DeclaredName(), (uint)PpSupply, Capability.DecValue));
                                         }
 
                                         if (minV.DecValue != EPRPdp136.DecodedVal)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", minV.BitIndexRange, minV.PdoType, EPRPdp136.DecodedVal, minV.DecValue));
+                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", minV.BitIndexRange, minV.PdoType.DeclaredName(), EPRPdp136.DecodedVal, minV.DecValue));
                                         }
 
                                         if (MaxV.DecValue != sourcepdo149.DecodedVal)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MaxV.BitIndexRange, MaxV.PdoType, sourcepdo149.DecodedVal, MaxV.DecValue));
+                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MaxV.BitIndexRange, MaxV.PdoType.DeclaredName(), sourcepdo149.DecodedVal, MaxV.DecValue));
                                         }
 
                                         CheckMaxCurrent(maxI, EPRSourceCap, msgVDM_SOP1_DUT, i, Is3ACapOnly, sourcepdo147);
@@ -730,19 +730,19 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                         if (Capability.DecValue != (uint)PpSupply)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", Capability.BitIndexRange, Capability.PdoType, (uint)PpSupply, Capability.DecValue));
+                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", Capability.BitIndexRange, Capability.PdoType.DeclaredName(), (uint)PpSupply, Capability.DecValue));
                                         }
 
                                         if (minV.DecValue != EPRPdp136.DecodedVal)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", minV.BitIndexRange, minV.PdoType, EPRPdp136.DecodedVal, minV.DecValue));
+                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", minV.BitIndexRange, minV.PdoType.DeclaredName(), EPRPdp136.DecodedVal, minV.DecValue));
                                         }
 
                                         if (MaxV.DecValue != sourcepdo149.DecodedVal)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MaxV.BitIndexRange, MaxV.PdoType, sourcepdo149.DecodedVal, MaxV.DecValue));
+                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MaxV.BitIndexRange, MaxV.PdoType.DeclaredName(), sourcepdo149.DecodedVal, MaxV.DecValue));
                                         }
 
                                         VIFElementClass sourceavspdo = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.VIFORSPEC_90);
@@ -752,7 +752,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                         if (pwrdatobj.DecValue != (double)sourceavspdo.DecodedVal)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", pwrdatobj.BitIndexRange, pwrdatobj.PdoType, (double)sourceavspdo.DecodedVal, pwrdatobj.DecValue));
+                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", pwrdatobj.BitIndexRange, pwrdatobj.PdoType.DeclaredName(), (double)sourceavspdo.DecodedVal, pwrdatobj.DecValue));
                                         }
                                     }
                                     else
@@ -821,7 +821,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (MaxCurr.DecodedVal != pktMaxCurr.DecValue)
                         {
                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected Val: {2} , Obtained Val:{3}", pktMaxCurr.BitIndexRange, pktMaxCurr.PdoType, MaxCurr.DecodedVal, pktMaxCurr.DecValue));
+                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected Val: {2} , Obtained Val:{3}", pktMaxCurr.BitIndexRange, pktMaxCurr.PdoType.DeclaredName(), MaxCurr.DecodedVal, pktMaxCurr.DecValue));
                         }
                     }
                     else
@@ -829,7 +829,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (pktMaxCurr.DecValue != 3)
                         {
                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val:3 , Obtained val:{2}", pktMaxCurr.BitIndexRange, pktMaxCurr.PdoType, pktMaxCurr.DecValue));
+                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val:3 , Obtained val:{2}", pktMaxCurr.BitIndexRange, pktMaxCurr.PdoType.DeclaredName(), pktMaxCurr.DecValue));
                         }
                     }
                 }
@@ -1172,7 +1172,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.ChecckEpr_Source_Capabilities_Message);
-                ValidationResult = new PDTestResult(CommonValTypeEn.ChecckEpr_Source_Capabilities_Message_Old.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.ChecckEpr_Source_Capabilities_Message_Old.DeclaredName(), "");
 
                 Assertion1 = new PDTestResult("EPR_Source Capabilities messages fields check", "");
                 Assertion1.TestAssertionDesc = "COMMON.CHECK.PD3.3#1";

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using TestCaseHelper;
 using USB_PDModule;
+using AppFrameWork;
 
 namespace USB_PDModule.USBPD_Rev2.common_check
 {
@@ -224,13 +225,13 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         var pdo = curPdMsg.PdoList[objOfst].GetPDOElement(PDOEnum.PowerSrcType);
                         if (pdo.PdoType == PDOEnum.PowerSrcType)
                         {
-                            if (pdo.Desc != PowerSupplyType.Fixed.ToString() && pdo.Desc != PowerSupplyType.Augmented.ToString())
+                            if (pdo.Desc != PowerSupplyType.Fixed.DeclaredName() && pdo.Desc != PowerSupplyType.Augmented.DeclaredName())
                             {
-                                Err6.AddErrorDescription(string.Format("UUT supporting other {0}", PDOEnum.PowerSrcType));
+                                Err6.AddErrorDescription(string.Format("UUT supporting other {0}", PDOEnum.PowerSrcType.DeclaredName()));
                                 Err6.AddMessageInd(curPdMsg.ActualGlobalIndex);
                             }
 
-                            if (pdo.Desc == PowerSupplyType.Augmented.ToString())
+                            if (pdo.Desc == PowerSupplyType.Augmented.DeclaredName())
                                 AVSCount++;
                         }
                     }
@@ -313,23 +314,23 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         {
                             StringBuilder sb = new StringBuilder();
                             if (eprSuppAsSnk == null)
-                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.EPRModeCapableAsSnk));
+                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.EPRModeCapableAsSnk.DeclaredName()));
                             if (numSrcPDOs == null)
-                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.NumberOfSrcPDO));
+                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.NumberOfSrcPDO.DeclaredName()));
                             if (highCapSet == null)
-                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.HighCap_Set));
+                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.HighCap_Set.DeclaredName()));
                             if (unconsPow == null)
-                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Unconstrained_Pwr));
+                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Unconstrained_Pwr.DeclaredName()));
                             if (usbCommCap == null)
-                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.USB_Comm_Capable));
+                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.USB_Comm_Capable.DeclaredName()));
                             if (swapToDFP == null)
-                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Dr_Swap_To_DFP));
+                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Dr_Swap_To_DFP.DeclaredName()));
                             if (swapToUFP == null)
-                                sb.Append(string.Format("{0},", USB_PD_Module_C2_Enums.Dr_Swap_To_UFP));
+                                sb.Append(string.Format("{0},", USB_PD_Module_C2_Enums.Dr_Swap_To_UFP.DeclaredName()));
                             if (fRSReqAsInitSrc == null)
-                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.FR_Swap));
+                                sb.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.FR_Swap.DeclaredName()));
 
-                            ValidationResult.UpdateTestDesc(string.Format("{0}:VIF value for few fields is missing,", TestCase));
+                            ValidationResult.UpdateTestDesc(string.Format("{0}:VIF value for few fields is missing,", TestCase.DeclaredName()));
                             ValidationResult.UpdateTestDesc(sb.ToString());
                             ValidationResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                             status = false;
@@ -423,7 +424,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 // The error list is constructed with the PD3_3 source-capabilities enum, while
                 // ValidationResult uses PD3_4.
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.Common_Check_PD3_3_Check_EPR_Source_Capabilities_Message);
-                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD3_4_Check_EPR_Sink_Capabilities_Message.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD3_4_Check_EPR_Sink_Capabilities_Message.DeclaredName(), "");
 
                 Assertion1 = new PDTestResult("Get_EPR_Sink_Capabilities message check", "");
                 Assertion1.TestAssertionDesc = "COMMON.CHECK.PD3.4#1";
@@ -568,7 +569,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             PowerSupplyType? VIFPDOType = (PowerSupplyType?)VIFPDO.GetVifElement(USB_PD_Module_C2_Enums.Expt_PDO_Type);
                             if (VIFPDOType != (PowerSupplyType)PDOType)
                             {
-                                Err5.AddErrorDescription(string.Format("Mismatch in Supply Type. PD Message: {0} and VIF: {1}", (PowerSupplyType)PDOType, VIFPDOType));
+                                Err5.AddErrorDescription(string.Format("Mismatch in Supply Type. PD Message: {0} and VIF: {1}", ((PowerSupplyType)PDOType).DeclaredName(), VIFPDOType?.DeclaredName()));
                                 Err5.AddMessageInd(SinkCap.ActualGlobalIndex);
                             }
                             else if (PDOType == (int)PowerSupplyType.Fixed)
@@ -631,7 +632,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             else
                             {
                                 Err5.AddMessageInd(SinkCap.ActualGlobalIndex);
-                                Err5.AddErrorDescription(string.Format("Incorrect Supply Type: {0}", (PowerSupplyType)PDOType));
+                                Err5.AddErrorDescription(string.Format("Incorrect Supply Type: {0}", ((PowerSupplyType)PDOType).DeclaredName()));
                             }
                         }
                         else

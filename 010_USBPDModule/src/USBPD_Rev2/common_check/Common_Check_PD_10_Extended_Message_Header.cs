@@ -186,7 +186,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                 // A missing PDO list is reported as a warning, not as one of the
                                 // listed errors.
                                 ValidationResult.UpdateTestResult(TestResult.Warning);
-                                ValidationResult.UpdateTestDesc(string.Format("Extended header for {0} #{1} is not updated properly", Msg.msgType, Msg.ActualGlobalIndex));
+                                ValidationResult.UpdateTestDesc(string.Format("Extended header for {0} #{1} is not updated properly", Msg.msgType.DeclaredName(), Msg.ActualGlobalIndex));
                             }
                         }
                     }
@@ -352,7 +352,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if (eleDataSize.ParamValue != expectedDataSize && !isInvalidMsg)
                 {
                     Err_3C.AddMessageInd(msgCurrent.ActualGlobalIndex);
-                    Err_3C.AddErrorDescription(string.Format("{0} message: Expected value:{1},", msgCurrent.msgType, expectedDataSize)
+                    Err_3C.AddErrorDescription(string.Format("{0} message: Expected value:{1},", msgCurrent.msgType.DeclaredName(), expectedDataSize)
                         + string.Format(" Header value:{0}", eleDataSize.ParamValue));
                 }
             }
@@ -371,7 +371,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.Common_Check_PD_10_Extended_Message_Header);
-                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD_10_Extended_Message_Header.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD_10_Extended_Message_Header.DeclaredName(), "");
 
                 Assertion1 = new PDTestResult("Check Extended Message Header", "");
                 Assertion1.TestAssertionDesc = "COMMON.CHECK.PD.10#1";

@@ -240,7 +240,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                                     {
                                                         // Reached when the EPR status is neither Pass nor
                                                         // NA, or when the SPR PDP container is absent.
-                                                        Err_1I_1.AddErrorDescription($"SPR_Source_PDP bit is missing in {MsgType.SourceCapabilitiesExtended} message packet");
+                                                        Err_1I_1.AddErrorDescription($"SPR_Source_PDP bit is missing in {MsgType.SourceCapabilitiesExtended.DeclaredName()} message packet");
                                                         Err_1I_1.AddMessageInd(ActualRxPDMsg_PortA.ActualGlobalIndex);
                                                     }
                                                     //Reserved
@@ -342,7 +342,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 // Builds fresh results and error elements. ErrLst is never cleared, though, so
                 // calling this again on the same instance adds a second set of elements.
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.Common_Check_PD_11_Source_Capability_Extended_Message);
-                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD_11_Source_Capability_Extended_Message.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD_11_Source_Capability_Extended_Message.DeclaredName(), "");
                 assertion1 = new PDTestResult("Source capabilities extended message fields check", "");
                 // The assertion ID reported for this check.
                 assertion1.TestAssertionDesc = "COMMON.CHECK.PD.11#1";

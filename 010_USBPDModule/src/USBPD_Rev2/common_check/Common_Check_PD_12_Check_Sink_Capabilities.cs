@@ -178,7 +178,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         // are skipped, since the VIF fields belong to another type.
                         if (vifSupplyType != SupplyType)
                         {
-                            Err1C.AddErrorDescription(string.Format(@"Mismatch in Supply Type. PD Message: {0} and VIF: {1}", SupplyType, vifSupplyType));
+                            Err1C.AddErrorDescription(string.Format(@"Mismatch in Supply Type. PD Message: {0} and VIF: {1}", SupplyType.DeclaredName(), vifSupplyType?.DeclaredName()));
                             Err1C.AddMessageInd(SinkCap.ActualGlobalIndex);
                             continue;
                         }
@@ -203,7 +203,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
 
                             default:
                                 Err1C.AddMessageInd(SinkCap.ActualGlobalIndex);
-                                Err1C.AddErrorDescription(string.Format(@"Incorrect Supply Type: {0}", SupplyType));
+                                Err1C.AddErrorDescription(string.Format(@"Incorrect Supply Type: {0}", SupplyType.DeclaredName()));
                                 break;
                         }
                     }
@@ -497,7 +497,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.Sink_Capablities);
 
-                ValidationResult = new PDTestResult(CommonValTypeEn.Sink_Capablities.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.Sink_Capablities.DeclaredName(), "");
 
                 Assertion1 = new PDTestResult("Sink capabilities fields check", "");
                 Assertion1.TestAssertionDesc = "COMMON.CHECK.PD.12#1";
@@ -696,7 +696,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
 
                         default:
                             Err1A.AddMessageInd(msgDUTSnkCap.ActualGlobalIndex);
-                            Err1A.AddErrorDescription(string.Format(@"Incorrect Supply Type: {0}.", SupplyType));
+                            Err1A.AddErrorDescription(string.Format(@"Incorrect Supply Type: {0}.", SupplyType.DeclaredName()));
                             break;
                     }
 

@@ -86,7 +86,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         flag3 = true;
                       if (flag3)
                       {
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Skipped: {0} Index: {1}", (object) atomicMessageSequence.m_AMSName, (object) atomicMessageSequence.AmsIndex));
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Skipped: {0} Index: {1}", (object) atomicMessageSequence.m_AMSName.DeclaredName(), (object) atomicMessageSequence.AmsIndex));
                       }
                       else
                       {
@@ -114,11 +114,11 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         // later AMS in the same contract is skipped.
                         if (flag2)
                         {
-                          FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Skipped: {0} Index: {1}", (object) atomicMessageSequence.m_AMSName, (object) atomicMessageSequence.AmsIndex));
+                          FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Skipped: {0} Index: {1}", (object) atomicMessageSequence.m_AMSName.DeclaredName(), (object) atomicMessageSequence.AmsIndex));
                         }
                         else
                         {
-                          FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Validating: {0} Index: {1}", (object) atomicMessageSequence.m_AMSName, (object) atomicMessageSequence.AmsIndex));
+                          FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Validating: {0} Index: {1}", (object) atomicMessageSequence.m_AMSName.DeclaredName(), (object) atomicMessageSequence.AmsIndex));
                           this.Step1Validation(atomicMessageSequence);
                           this.Step2Validation(nextAms, atomicMessageSequence);
                           this.Step3Validation(atomicMessageSequence, index2, allPdMsgSeq);
@@ -263,9 +263,9 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             if (totalmsg3.msgPwrRole == Port_Power_Role.Source)
             {
               this.Err2.AddMessageInd(totalmsg3.ActualGlobalIndex);
-              this.Err2.AddErrorDescription(string.Format("tSrcHoldsBus timer validation fails for {0} AMS. Exp: {1}ms and obt: {2}ms", (object) NextAMS.m_AMSName, (object) PDSpecLimits.tSrcHoldsBus_ms, (object) num1.ToString("#0.#####")));
+              this.Err2.AddErrorDescription(string.Format("tSrcHoldsBus timer validation fails for {0} AMS. Exp: {1}ms and obt: {2}ms", (object) NextAMS.m_AMSName.DeclaredName(), (object) PDSpecLimits.tSrcHoldsBus_ms, (object) num1.ToString("#0.#####")));
             }
-            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("DUT initiated next AMS within 50ms. Initiated msg: Glb Index:{0}", (object) num) + string.Format(" and msg type: {0}", (object) totalmsg3.msgType));
+            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("DUT initiated next AMS within 50ms. Initiated msg: Glb Index:{0}", (object) num) + string.Format(" and msg type: {0}", (object) totalmsg3.msgType.DeclaredName()));
           }
           else
           {
@@ -403,7 +403,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
       try
       {
         this.ObjErrResults_EleLst = new TestCaseHelper.Common_Check_PD_Element_List(CommonValTypeEn.ContractNeg);
-        this.ValidationResult = new TestCaseHelper.PDTestResult(CommonValTypeEn.ContractNeg.ToString() ?? "", "");
+        this.ValidationResult = new TestCaseHelper.PDTestResult(CommonValTypeEn.ContractNeg.DeclaredName() ?? "", "");
         this.assertion1 = new TestCaseHelper.PDTestResult("Rp Level Validation", "");
         this.assertion1.TestAssertionDesc = "COMMON.CHECK.PD.13#1";
         this.Err1 = new TestCaseHelper.PD_Error_Element("Source UUT starts AMS");

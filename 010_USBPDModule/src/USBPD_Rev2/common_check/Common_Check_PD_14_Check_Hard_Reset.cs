@@ -130,10 +130,10 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.Common_Check_PD_14);
-                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD_14.ToString(), "");
-                Assertion_1 = new PDTestResult(string.Format("Check {0} basic timing", MsgType.Control_HardReset), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD_14.DeclaredName(), "");
+                Assertion_1 = new PDTestResult(string.Format("Check {0} basic timing", MsgType.Control_HardReset.DeclaredName()), "");
                 Assertion_1.TestAssertionDesc = "COMMON.CHECK.PD.14#1";
-                ErrorEle_1 = new PD_Error_Element(string.Format("basic timing for a {0} didn't follow correctly", MsgType.Control_HardReset));
+                ErrorEle_1 = new PD_Error_Element(string.Format("basic timing for a {0} didn't follow correctly", MsgType.Control_HardReset.DeclaredName()));
                 ErrorEle_1.UpdateDescriptionID(CommonCheck_PD_Error.CommonCheckValidationPD_14);
             }
             catch (Exception ex)

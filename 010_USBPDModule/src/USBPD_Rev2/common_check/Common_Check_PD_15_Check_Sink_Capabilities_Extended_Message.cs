@@ -210,7 +210,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 // element that the validators write to; without it those calls hit null references
                 // and are only logged.
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.pdCheckSinkCapExt);
-                ValidationResult = new PDTestResult(CommonValTypeEn.pdCheckSinkCapExt.ToString(),"");
+                ValidationResult = new PDTestResult(CommonValTypeEn.pdCheckSinkCapExt.DeclaredName(),"");
 
                 //sub ASSERTION1 for Check_Sink_Capabilities_Extended_Message
                 assertion1 = new PDTestResult("Sink capabilities extended message fields check", "");
@@ -346,7 +346,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if (eleSKEDBVersion == null || eleSKEDBVersion.DecValue < 0)
                 {
                     Err_1.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                    Err_1.AddErrorDescription($"Missing {PDOEnum.SKEDB_Version} field.");
+                    Err_1.AddErrorDescription($"Missing {PDOEnum.SKEDB_Version.DeclaredName()} field.");
                 }
                 else
                 {
@@ -355,7 +355,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if ((eleSKEDBVersion.ParamValue != 1u) || (eleSKEDBVersion.PdoType != PDOEnum.SKEDB_Version))
                     {
                         Err_1.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_1.AddErrorDescription($"Invalid {PDOEnum.SKEDB_Version}: {eleSKEDBVersion.ParamValue}. " +
+                        Err_1.AddErrorDescription($"Invalid {PDOEnum.SKEDB_Version.DeclaredName()}: {eleSKEDBVersion.ParamValue}. " +
                             $"Obtained:[{eleSKEDBVersion.ParamValue}] Expected [1].");
                     }
                 }
@@ -377,7 +377,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if (eleLoadStepField == null || eleLoadStepField.DecValue < 0)
                 {
                     Err_2.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                    Err_2.AddErrorDescription($"Missing {PDOEnum.Load_Step} field.");
+                    Err_2.AddErrorDescription($"Missing {PDOEnum.Load_Step.DeclaredName()} field.");
                 }
                 else
                 {
@@ -385,12 +385,12 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if (eleLoadStep == null || eleLoadStep.DecValue < 0)
                     {
                         Err_2.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_2.AddErrorDescription($"Missing {PDOEnum.Load_Step} sub-field.");
+                        Err_2.AddErrorDescription($"Missing {PDOEnum.Load_Step.DeclaredName()} sub-field.");
                     }
                     else if ((eleLoadStep.DecValue > 1) || (eleLoadStep.PdoType != PDOEnum.Load_Step))
                     {
                         Err_2.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_2.AddErrorDescription($"Invalid {PDOEnum.Load_Step}: {eleLoadStep.ParamValue}. Expected: [0-1].");
+                        Err_2.AddErrorDescription($"Invalid {PDOEnum.Load_Step.DeclaredName()}: {eleLoadStep.ParamValue}. Expected: [0-1].");
                     }
                     // The reserved bits are checked even when the load-step sub-field is missing
                     // or invalid, so one message can produce several descriptions.
@@ -398,12 +398,12 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if (eleReserveSKEDBCompliances == null || eleReserveSKEDBCompliances.DecValue < 0)
                     {
                         Err_2.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_2.AddErrorDescription($"Missing {PDOEnum.Reserved1} field.");
+                        Err_2.AddErrorDescription($"Missing {PDOEnum.Reserved1.DeclaredName()} field.");
                     }
                     else if ((eleReserveSKEDBCompliances.ParamValue != 0u) || (eleReserveSKEDBCompliances.ParamValue == uint.MaxValue))
                     {
                         Err_2.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_2.AddErrorDescription($"Invalid {PDOEnum.Reserved1} value: {eleReserveSKEDBCompliances.ParamValue}. Expected: 0.");
+                        Err_2.AddErrorDescription($"Invalid {PDOEnum.Reserved1.DeclaredName()} value: {eleReserveSKEDBCompliances.ParamValue}. Expected: 0.");
                     }
                 }
             }
@@ -424,7 +424,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if (eleSKEDBCompliances == null || eleSKEDBCompliances.DecValue < 0)
                 {
                     Err_3.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                    Err_3.AddErrorDescription($"Missing {PDOEnum.SKEDB_Compliances} field.");
+                    Err_3.AddErrorDescription($"Missing {PDOEnum.SKEDB_Compliances.DeclaredName()} field.");
                 }
 
                 else
@@ -433,12 +433,12 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if (eleReserveSKEDBCompliances == null || eleReserveSKEDBCompliances.DecValue < 0)
                     {
                         Err_3.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_3.AddErrorDescription($"Missing {PDOEnum.Reserved1} field.");
+                        Err_3.AddErrorDescription($"Missing {PDOEnum.Reserved1.DeclaredName()} field.");
                     }
                     else if ((eleReserveSKEDBCompliances.ParamValue != 0u) || (eleReserveSKEDBCompliances.ParamValue == uint.MaxValue))
                     {
                         Err_3.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_3.AddErrorDescription($"Invalid {PDOEnum.Reserved1} value: {eleReserveSKEDBCompliances.ParamValue}. Expected: 0.");
+                        Err_3.AddErrorDescription($"Invalid {PDOEnum.Reserved1.DeclaredName()} value: {eleReserveSKEDBCompliances.ParamValue}. Expected: 0.");
                     }
                 }
             }
@@ -455,7 +455,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if (eleTouchTemp == null || eleTouchTemp.DecValue < 0.0)
                 {
                     Err_4.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                    Err_4.AddErrorDescription($"Missing {PDOEnum.Touch_Temp} field.");
+                    Err_4.AddErrorDescription($"Missing {PDOEnum.Touch_Temp.DeclaredName()} field.");
                 }
                 else
                 {
@@ -463,7 +463,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if ((eleTouchTemp.ParamValue > 3u) || (eleTouchTemp.PdoType != PDOEnum.Touch_Temp))
                     {
                         Err_4.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_4.AddErrorDescription($"Invalid {PDOEnum.Touch_Temp} Obtained value: {eleTouchTemp.ParamValue} and Expected value: [0-3].");
+                        Err_4.AddErrorDescription($"Invalid {PDOEnum.Touch_Temp.DeclaredName()} Obtained value: {eleTouchTemp.ParamValue} and Expected value: [0-3].");
                     }
                 }
             }
@@ -485,8 +485,8 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     Err_5_1.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
                     Err_5_2.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                    Err_5_1.AddErrorDescription($"Missing {PDOEnum.Battery_Info} field.");
-                    Err_5_2.AddErrorDescription($"Missing {PDOEnum.Battery_Info} field.");
+                    Err_5_1.AddErrorDescription($"Missing {PDOEnum.Battery_Info.DeclaredName()} field.");
+                    Err_5_2.AddErrorDescription($"Missing {PDOEnum.Battery_Info.DeclaredName()} field.");
                 }
                 else
                 {
@@ -494,7 +494,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if (eleNumSwappableBatteries == null || eleNumSwappableBatteries.DecValue < 0)
                     {
                         Err_5_1.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_5_1.AddErrorDescription($"Missing {PDOEnum.Num_Swappable_Batteries} field.");
+                        Err_5_1.AddErrorDescription($"Missing {PDOEnum.Num_Swappable_Batteries.DeclaredName()} field.");
                     }
                     else
                     {
@@ -507,7 +507,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             (eleNumSwappableBatteries.PdoType != PDOEnum.Num_Swappable_Batteries))
                         {
                             Err_5_1.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_5_1.AddErrorDescription($"Invalid {PDOEnum.Num_Swappable_Batteries} value: {eleNumSwappableBatteries.ParamValue}. Expected: {numSwapSlots.SpecVal}.");
+                            Err_5_1.AddErrorDescription($"Invalid {PDOEnum.Num_Swappable_Batteries.DeclaredName()} value: {eleNumSwappableBatteries.ParamValue}. Expected: {numSwapSlots.SpecVal}.");
                         }
                     }
 
@@ -517,7 +517,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if (eleNumFixedBatteries == null || eleNumFixedBatteries.DecValue < 0)
                     {
                         Err_5_2.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_5_2.AddErrorDescription($"Missing {PDOEnum.Num_Fixed_Batteries} field.");
+                        Err_5_2.AddErrorDescription($"Missing {PDOEnum.Num_Fixed_Batteries.DeclaredName()} field.");
                     }
                     else
                     {
@@ -528,7 +528,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             (eleNumFixedBatteries.PdoType != PDOEnum.Num_Fixed_Batteries))
                         {
                             Err_5_2.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_5_2.AddErrorDescription($"Invalid {PDOEnum.Num_Fixed_Batteries} value: {eleNumFixedBatteries.ParamValue}. Expected: {numFixedBattery.SpecVal}.");
+                            Err_5_2.AddErrorDescription($"Invalid {PDOEnum.Num_Fixed_Batteries.DeclaredName()} value: {eleNumFixedBatteries.ParamValue}. Expected: {numFixedBattery.SpecVal}.");
                         }
                     }
                 }
@@ -552,7 +552,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             if (vifSupported == null || vifSupported == Status.Error)
             {
                 errElem.AddMessageInd(msgIndex);
-                errElem.AddErrorDescription($"Missing {vifEnum} VIF element.");
+                errElem.AddErrorDescription($"Missing {vifEnum.DeclaredName()} VIF element.");
                 return sinkModeActualVal;
             }
 
@@ -560,7 +560,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             if (eleBit == null || eleBit.DecValue < 0)
             {
                 errElem.AddMessageInd(msgIndex);
-                errElem.AddErrorDescription($"Missing {subFieldEnum} field.");
+                errElem.AddErrorDescription($"Missing {subFieldEnum.DeclaredName()} field.");
             }
             else
             {
@@ -570,7 +570,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if ((eleBit.ParamValue != (uint)vifSupported.Value) || (eleBit.PdoType != subFieldEnum))
                 {
                     errElem.AddMessageInd(msgIndex);
-                    errElem.AddErrorDescription($"Invalid {subFieldEnum} value: {eleBit.ParamValue}. Expected: {(uint)vifSupported.Value}.");
+                    errElem.AddErrorDescription($"Invalid {subFieldEnum.DeclaredName()} value: {eleBit.ParamValue}. Expected: {(uint)vifSupported.Value}.");
                 }
             }
             return sinkModeActualVal;
@@ -587,7 +587,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if (eleSinkMode == null || eleSinkMode.DecValue < 0)
                 {
                     Err_6_1.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                    Err_6_1.AddErrorDescription($"Missing {PDOEnum.Sink_Modes} field.");
+                    Err_6_1.AddErrorDescription($"Missing {PDOEnum.Sink_Modes.DeclaredName()} field.");
                 }
                 else
                 {
@@ -609,12 +609,12 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if (vifBattUnlimited == null || vifBattUnlimited == Status.Error)
                     {
                         Err_6_5.AddMessageInd(msgIndex);
-                        Err_6_5.AddErrorDescription($"Missing {USB_PD_Module_C2_Enums.pdc2_snkmodebtul} VIF element.");
+                        Err_6_5.AddErrorDescription($"Missing {USB_PD_Module_C2_Enums.pdc2_snkmodebtul.DeclaredName()} VIF element.");
                     }
                     else if (eleBattUnlimited == null || eleBattUnlimited.DecValue < 0)
                     {
                         Err_6_5.AddMessageInd(msgIndex);
-                        Err_6_5.AddErrorDescription($"Missing {PDOEnum.Snk_Battery_Essentially_Unlimited} field.");
+                        Err_6_5.AddErrorDescription($"Missing {PDOEnum.Snk_Battery_Essentially_Unlimited.DeclaredName()} field.");
                     }
                     else
                     {
@@ -626,13 +626,13 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             if (eleBattUnlimited.ParamValue != 0)
                             {
                                 Err_6_5.AddMessageInd(msgIndex);
-                                Err_6_5.AddErrorDescription($"Invalid {PDOEnum.Snk_Battery_Essentially_Unlimited} value: {eleBattUnlimited.ParamValue}. Expected 0 because Battery Powered is 0.");
+                                Err_6_5.AddErrorDescription($"Invalid {PDOEnum.Snk_Battery_Essentially_Unlimited.DeclaredName()} value: {eleBattUnlimited.ParamValue}. Expected 0 because Battery Powered is 0.");
                             }
                         }
                         else if ((eleBattUnlimited.ParamValue != (uint)vifBattUnlimited.Value) || (eleBattUnlimited.PdoType != PDOEnum.Snk_Battery_Essentially_Unlimited))
                         {
                             Err_6_5.AddMessageInd(msgIndex);
-                            Err_6_5.AddErrorDescription($"Invalid {PDOEnum.Snk_Battery_Essentially_Unlimited} value: {eleBattUnlimited.ParamValue}. Expected: {(uint)vifBattUnlimited.Value}.");
+                            Err_6_5.AddErrorDescription($"Invalid {PDOEnum.Snk_Battery_Essentially_Unlimited.DeclaredName()} value: {eleBattUnlimited.ParamValue}. Expected: {(uint)vifBattUnlimited.Value}.");
                         }
                     }
                     // The AVS bit is checked after the battery bits. Its result is independent of
@@ -641,14 +641,14 @@ namespace USB_PDModule.USBPD_Rev2.common_check
 
                     var eleReserve = eleSinkMode.GetPDOSub_Element(PDOEnum.Reserved1);
                     if (eleReserve == null || eleReserve.DecValue < 0) { Err_6_7.AddMessageInd(msgIndex); 
-                        Err_6_7.AddErrorDescription($"Missing {PDOEnum.Reserved1} field."); }
+                        Err_6_7.AddErrorDescription($"Missing {PDOEnum.Reserved1.DeclaredName()} field."); }
                     else
                     {
                         // The reserved sink-mode bits must be zero.
                         if ((eleReserve.ParamValue != 0u) || (eleReserve.ParamValue == uint.MaxValue))
                         {
                             Err_6_7.AddMessageInd(msgIndex);
-                            Err_6_7.AddErrorDescription($"Invalid {PDOEnum.Reserved1} value: {eleReserve.ParamValue}. Expected: 0.");
+                            Err_6_7.AddErrorDescription($"Invalid {PDOEnum.Reserved1.DeclaredName()} value: {eleReserve.ParamValue}. Expected: 0.");
                         }
                     }
                 }
@@ -672,7 +672,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if (eleSPR_Min_Pdp == null || eleSPR_Min_Pdp.DecValue < 0)
                 {
                     Err_7.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                    Err_7.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Min_Pdp} element.");
+                    Err_7.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Min_Pdp.DeclaredName()} element.");
                 }
                 else
                 {
@@ -680,20 +680,20 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if (eleSinkMinPdp == null || eleSinkMinPdp.DecValue < 0)
                     {
                         Err_7.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_7.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Min_Pdp} sub-element.");
+                        Err_7.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Min_Pdp.DeclaredName()} sub-element.");
                         return;
                     }
                     if ((eleSinkMinPdp.ParamValue > 100u) || (eleSinkMinPdp.PdoType != PDOEnum.SPR_Sink_Min_Pdp))
                     {
                         Err_7.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_7.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Min_Pdp} value: {eleSinkMinPdp.ParamValue}. Must be <= 100W.");
+                        Err_7.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Min_Pdp.DeclaredName()} value: {eleSinkMinPdp.ParamValue}. Must be <= 100W.");
                     }
 
                     var eleSinkOprPdp = data.GetPDOElement(PDOEnum.SPR_Sink_Opr_Pdp);
                     if (eleSinkOprPdp == null || eleSinkOprPdp.DecValue < 0)
                     {
                         Err_7.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_7.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Opr_Pdp} element for comparison.");
+                        Err_7.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Opr_Pdp.DeclaredName()} element for comparison.");
                     }
                     else
                     {
@@ -708,7 +708,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if ((eleSinkMinPdp.ParamValue > sinkOPDPVal) || (eleSinkOprPdp.PdoType != PDOEnum.SPR_Sink_Opr_Pdp))
                         {
                             Err_7.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_7.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Min_Pdp} value: {eleSinkMinPdp.ParamValue} is greater than {PDOEnum.SPR_Sink_Opr_Pdp}: {sinkOPDPVal}.");
+                            Err_7.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Min_Pdp.DeclaredName()} value: {eleSinkMinPdp.ParamValue} is greater than {PDOEnum.SPR_Sink_Opr_Pdp.DeclaredName()}: {sinkOPDPVal}.");
                         }
                     }
 
@@ -717,26 +717,26 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if (vifSupported == null || vifSupported.SpecVal < 0)
                     {
                         Err_7.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_7.AddErrorDescription($"Missing {USB_PD_Module_C2_Enums.pdc2_build_diff_spr_snk_pMaxandpMin} VIF field.");
+                        Err_7.AddErrorDescription($"Missing {USB_PD_Module_C2_Enums.pdc2_build_diff_spr_snk_pMaxandpMin.DeclaredName()} VIF field.");
                     }
                     else if ((eleSinkMinPdp.DecValue != vifSupported.SpecVal) || (eleSPR_Min_Pdp.PdoType != PDOEnum.SPR_Sink_Min_Pdp))
                     {
                         Err_7.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_7.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Min_Pdp} value: {eleSinkMinPdp.ParamValue}. Expected: {vifSupported.SpecVal}.");
+                        Err_7.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Min_Pdp.DeclaredName()} value: {eleSinkMinPdp.ParamValue}. Expected: {vifSupported.SpecVal}.");
                     }
 
                     var eleReserve = eleSPR_Min_Pdp.GetPDOSub_Element(PDOEnum.Reserved1);
                     if (eleReserve == null || eleReserve.ParamValue < 0)
                     {
                         Err_7.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_7.AddErrorDescription($"Missing {PDOEnum.Reserved1} element.");
+                        Err_7.AddErrorDescription($"Missing {PDOEnum.Reserved1.DeclaredName()} element.");
                     }
                     else
                     {
                         if ((eleReserve.ParamValue != 0u) || (eleReserve.ParamValue == uint.MaxValue))
                         {
                             Err_7.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_7.AddErrorDescription($"Invalid {PDOEnum.Reserved1} value: {eleReserve.ParamValue}. Expected: 0.");
+                            Err_7.AddErrorDescription($"Invalid {PDOEnum.Reserved1.DeclaredName()} value: {eleReserve.ParamValue}. Expected: 0.");
                         }
                     }
                 }
@@ -759,7 +759,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if (eleSPR_Snk_Opr_Pdp == null || eleSPR_Snk_Opr_Pdp.DecValue < 0)
                 {
                     Err_8.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                    Err_8.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Opr_Pdp} element.");
+                    Err_8.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Opr_Pdp.DeclaredName()} element.");
                 }
                 else
                 {
@@ -767,21 +767,21 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if (eleSPR_Snk_OprPdp == null || eleSPR_Snk_OprPdp.DecValue < 0)
                     {
                         Err_8.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_8.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Opr_Pdp} field.");
+                        Err_8.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Opr_Pdp.DeclaredName()} field.");
                         return;
                     }
                     if ((eleSPR_Snk_OprPdp.ParamValue > 100u) ||
                         (eleSPR_Snk_OprPdp.PdoType != PDOEnum.SPR_Sink_Opr_Pdp))
                     {
                         Err_8.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_8.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Opr_Pdp} value: {eleSPR_Snk_OprPdp.ParamValue}. Must be <= 100W.");
+                        Err_8.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Opr_Pdp.DeclaredName()} value: {eleSPR_Snk_OprPdp.ParamValue}. Must be <= 100W.");
                     }
 
                     VIFElementClass vifSupported = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.pdc2_build_diff_spr_snk_pMaxandpOpr);
                     if (vifSupported == null)
                     {
                         Err_8.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_8.AddErrorDescription($"Missing {USB_PD_Module_C2_Enums.pdc2_build_diff_spr_snk_pMaxandpOpr} element.");
+                        Err_8.AddErrorDescription($"Missing {USB_PD_Module_C2_Enums.pdc2_build_diff_spr_snk_pMaxandpOpr.DeclaredName()} element.");
                         return;
                     }
 
@@ -790,21 +790,21 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if ((eleSPR_Snk_OprPdp.DecValue != vifSupported.SpecVal) || (eleSPR_Snk_OprPdp.PdoType != PDOEnum.SPR_Sink_Opr_Pdp))
                     {
                         Err_8.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_8.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Opr_Pdp} value: {eleSPR_Snk_OprPdp.ParamValue}. Expected: {vifSupported.SpecVal}.");
+                        Err_8.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Opr_Pdp.DeclaredName()} value: {eleSPR_Snk_OprPdp.ParamValue}. Expected: {vifSupported.SpecVal}.");
                     }
 
                     var eleReserved = eleSPR_Snk_Opr_Pdp.GetPDOSub_Element(PDOEnum.Reserved1);
                     if (eleReserved == null || eleReserved.DecValue < 0)
                     {
                         Err_8.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_8.AddErrorDescription($"Missing {PDOEnum.Reserved1} element.");
+                        Err_8.AddErrorDescription($"Missing {PDOEnum.Reserved1.DeclaredName()} element.");
                     }
                     else
                     {
                         if ((eleReserved.ParamValue != 0u) || (eleReserved.ParamValue == uint.MaxValue))
                         {
                             Err_8.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_8.AddErrorDescription($"Invalid {PDOEnum.Reserved1} value: {eleReserved.ParamValue}. Expected: 0.");
+                            Err_8.AddErrorDescription($"Invalid {PDOEnum.Reserved1.DeclaredName()} value: {eleReserved.ParamValue}. Expected: 0.");
                         }
                     }
                 }
@@ -827,7 +827,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if (eleSPR_Snk_Max_Pdp == null || eleSPR_Snk_Max_Pdp.DecValue < 0)
                 {
                     Err_9.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                    Err_9.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Max_PDP} element.");
+                    Err_9.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Max_PDP.DeclaredName()} element.");
                 }
                 else
                 {
@@ -835,7 +835,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if (eleSPR_Snk_MaxPdp == null || eleSPR_Snk_MaxPdp.DecValue < 0)
                     {
                         Err_9.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_9.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Max_PDP} sub-element.");
+                        Err_9.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Max_PDP.DeclaredName()} sub-element.");
                         return;
                     }
 
@@ -843,14 +843,14 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         || (eleSPR_Snk_MaxPdp.PdoType != PDOEnum.SPR_Sink_Max_PDP))
                     {
                         Err_9.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_9.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Max_PDP} value: {eleSPR_Snk_MaxPdp.ParamValue}. Must be <= 100W.");
+                        Err_9.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Max_PDP.DeclaredName()} value: {eleSPR_Snk_MaxPdp.ParamValue}. Must be <= 100W.");
                     }
 
                     var eleSinkOprPdp = data.GetPDOElement(PDOEnum.SPR_Sink_Opr_Pdp);
                     if (eleSinkOprPdp == null || eleSinkOprPdp.DecValue < 0)
                     {
                         Err_9.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_9.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Opr_Pdp} element for comparison.");
+                        Err_9.AddErrorDescription($"Missing {PDOEnum.SPR_Sink_Opr_Pdp.DeclaredName()} element for comparison.");
                     }
                     else
                     {
@@ -864,7 +864,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if ((eleSPR_Snk_MaxPdp.ParamValue < sinkOPDPVal) || (eleSPR_Snk_MaxPdp.PdoType != PDOEnum.SPR_Sink_Max_PDP))
                         {
                             Err_9.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_9.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Max_PDP} value: {eleSPR_Snk_MaxPdp.ParamValue} is less than {PDOEnum.SPR_Sink_Opr_Pdp}: {sinkOPDPVal}.");
+                            Err_9.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Max_PDP.DeclaredName()} value: {eleSPR_Snk_MaxPdp.ParamValue} is less than {PDOEnum.SPR_Sink_Opr_Pdp.DeclaredName()}: {sinkOPDPVal}.");
                         }
                     }
 
@@ -872,7 +872,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if (vifSupported == null)
                     {
                         Err_9.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_9.AddErrorDescription($"Missing {USB_PD_Module_C2_Enums.pdc2_build_diff_spr_snk_Min3000_Max100} VIF field.");
+                        Err_9.AddErrorDescription($"Missing {USB_PD_Module_C2_Enums.pdc2_build_diff_spr_snk_Min3000_Max100.DeclaredName()} VIF field.");
                         // A missing VIF entry skips both the VIF comparison and the reserved-bit
                         // check below.
                         return;
@@ -881,21 +881,21 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if ((eleSPR_Snk_MaxPdp.DecValue != vifSupported.SpecVal) || (eleSPR_Snk_MaxPdp.PdoType != PDOEnum.SPR_Sink_Max_PDP))
                     {
                         Err_9.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_9.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Max_PDP} value: {eleSPR_Snk_MaxPdp.ParamValue}. Expected: {vifSupported.SpecVal}.");
+                        Err_9.AddErrorDescription($"Invalid {PDOEnum.SPR_Sink_Max_PDP.DeclaredName()} value: {eleSPR_Snk_MaxPdp.ParamValue}. Expected: {vifSupported.SpecVal}.");
                     }
 
                     var eleReserved = eleSPR_Snk_Max_Pdp.GetPDOSub_Element(PDOEnum.Reserved1);
                     if (eleReserved == null || eleReserved.DecValue < 0)
                     {
                         Err_9.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                        Err_9.AddErrorDescription($"Missing {PDOEnum.Reserved1} element.");
+                        Err_9.AddErrorDescription($"Missing {PDOEnum.Reserved1.DeclaredName()} element.");
                     }
                     else
                     {
                         if ((eleReserved.ParamValue != 0u) || (eleReserved.ParamValue == uint.MaxValue))
                         {
                             Err_9.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_9.AddErrorDescription($"Invalid {PDOEnum.Reserved1} value: {eleReserved.ParamValue}. Expected: 0.");
+                            Err_9.AddErrorDescription($"Invalid {PDOEnum.Reserved1.DeclaredName()} value: {eleReserved.ParamValue}. Expected: 0.");
                         }
                     }
                 }
@@ -922,7 +922,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if (eleEPRSinkMinPDP == null || eleEPRSinkMinPDP.DecValue < 0)
                 {
                     Err_10.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                    Err_10.AddErrorDescription($"Missing {PDOEnum.EPR_Sink_Min_PDP} element.");
+                    Err_10.AddErrorDescription($"Missing {PDOEnum.EPR_Sink_Min_PDP.DeclaredName()} element.");
                 }
                 else
                 {
@@ -932,7 +932,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if ((eleEPRSinkMinPDP.ParamValue != 0) || (eleEPRSinkMinPDP.PdoType != PDOEnum.EPR_Sink_Min_PDP))
                         {
                             Err_10.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_10.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Min_PDP} value: {eleEPRSinkMinPDP.ParamValue}. Expected 0 when EPR is not supported.");
+                            Err_10.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Min_PDP.DeclaredName()} value: {eleEPRSinkMinPDP.ParamValue}. Expected 0 when EPR is not supported.");
                         }
                     }
                     else if (epr_supp_as_snk == Status.Supported)
@@ -943,32 +943,32 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (eleEPRSinkMaxPDP == null || eleEPRSinkMaxPDP.DecValue < 0)
                         {
                             Err_10.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_10.AddErrorDescription($"Missing {PDOEnum.EPR_Sink_Opr_PDP} element for comparison.");
+                            Err_10.AddErrorDescription($"Missing {PDOEnum.EPR_Sink_Opr_PDP.DeclaredName()} element for comparison.");
                         }
                         else if (eleEPRSinkMinPDP.ParamValue > eleEPRSinkMaxPDP.ParamValue)
                         {
                             Err_10.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_10.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Min_PDP} value: {eleEPRSinkMinPDP.ParamValue} is greater than " +
-                                $"{PDOEnum.EPR_Sink_Opr_PDP}: {eleEPRSinkMaxPDP.ParamValue}.");
+                            Err_10.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Min_PDP.DeclaredName()} value: {eleEPRSinkMinPDP.ParamValue} is greater than " +
+                                $"{PDOEnum.EPR_Sink_Opr_PDP.DeclaredName()}: {eleEPRSinkMaxPDP.ParamValue}.");
                         }
                         // 240 W is the EPR ceiling. This check runs even when the comparison above
                         // failed.
                         if (eleEPRSinkMinPDP.ParamValue > 240u)
                         {
                             Err_10.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_10.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Min_PDP} value: {eleEPRSinkMinPDP.ParamValue}. Must be <= 240W.");
+                            Err_10.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Min_PDP.DeclaredName()} value: {eleEPRSinkMinPDP.ParamValue}. Must be <= 240W.");
                         }
 
                         VIFElementClass vifEPRSnkMinPDP = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.pdc2_eprsink_minpdp);
                         if (vifEPRSnkMinPDP == null)
                         {
                             Err_10.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_10.AddErrorDescription($"Missing VIF element for {USB_PD_Module_C2_Enums.pdc2_eprsink_minpdp}.");
+                            Err_10.AddErrorDescription($"Missing VIF element for {USB_PD_Module_C2_Enums.pdc2_eprsink_minpdp.DeclaredName()}.");
                         }
                         else if (vifEPRSnkMinPDP.SpecVal > eleEPRSinkMinPDP.DecValue)
                         {
                             Err_10.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_10.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Min_PDP} value: {eleEPRSinkMinPDP.ParamValue} and VIF value: {vifEPRSnkMinPDP.SpecVal}.");
+                            Err_10.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Min_PDP.DeclaredName()} value: {eleEPRSinkMinPDP.ParamValue} and VIF value: {vifEPRSnkMinPDP.SpecVal}.");
                         }
                     }
                 }
@@ -992,7 +992,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if (eleEPRSinkOprPDP == null || eleEPRSinkOprPDP.DecValue < 0)
                 {
                     Err_11.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                    Err_11.AddErrorDescription($"Missing {PDOEnum.EPR_Sink_Opr_PDP} element.");
+                    Err_11.AddErrorDescription($"Missing {PDOEnum.EPR_Sink_Opr_PDP.DeclaredName()} element.");
                 }
                 else
                 {
@@ -1003,7 +1003,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if ((eleEPRSinkOprPDP.ParamValue != 0) || (eleEPRSinkOprPDP.PdoType != PDOEnum.EPR_Sink_Opr_PDP))
                         {
                             Err_11.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_11.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Opr_PDP} value: {eleEPRSinkOprPDP.ParamValue}. Expected 0 when EPR is not supported.");
+                            Err_11.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Opr_PDP.DeclaredName()} value: {eleEPRSinkOprPDP.ParamValue}. Expected 0 when EPR is not supported.");
                         }
                     }
                     else if (eprSuppAsSnk == Status.Supported)
@@ -1012,12 +1012,12 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (vifEPRMinMaxPDP == null)
                         {
                             Err_11.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_11.AddErrorDescription($"Missing VIF element for {USB_PD_Module_C2_Enums.pdc2_eprsink_optn_max_vif}.");
+                            Err_11.AddErrorDescription($"Missing VIF element for {USB_PD_Module_C2_Enums.pdc2_eprsink_optn_max_vif.DeclaredName()}.");
                         }
                         else if ((eleEPRSinkOprPDP.DecValue != vifEPRMinMaxPDP.SpecVal) || (eleEPRSinkOprPDP.PdoType != PDOEnum.EPR_Sink_Opr_PDP))
                         {
                             Err_11.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_11.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Opr_PDP} value: {eleEPRSinkOprPDP.ParamValue} and VIF value: " +
+                            Err_11.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Opr_PDP.DeclaredName()} value: {eleEPRSinkOprPDP.ParamValue} and VIF value: " +
                                 $"{vifEPRMinMaxPDP.SpecVal}.");
                         }
                     }
@@ -1044,7 +1044,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if (eleEPRSinkMaxPDP == null || eleEPRSinkMaxPDP.DecValue < 0)
                 {
                     Err_12.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                    Err_12.AddErrorDescription($"Missing {PDOEnum.EPR_Sink_Max_PDP} element.");
+                    Err_12.AddErrorDescription($"Missing {PDOEnum.EPR_Sink_Max_PDP.DeclaredName()} element.");
                 }
                 else
                 {
@@ -1053,7 +1053,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if ((eleEPRSinkMaxPDP.ParamValue != 0) || (eleEPRSinkMaxPDP.PdoType != PDOEnum.EPR_Sink_Max_PDP))
                         {
                             Err_12.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_12.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Max_PDP} value: {eleEPRSinkMaxPDP.ParamValue}. Expected 0 when EPR is not supported.");
+                            Err_12.AddErrorDescription($"Invalid {PDOEnum.EPR_Sink_Max_PDP.DeclaredName()} value: {eleEPRSinkMaxPDP.ParamValue}. Expected 0 when EPR is not supported.");
                         }
                     }
                     else if (eprSuppAsSnk == Status.Supported)
@@ -1061,7 +1061,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (eleEPRMinPDP == null || eleEPRMinPDP.DecValue < 0)
                         {
                             Err_12.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_12.AddErrorDescription($"Missing {PDOEnum.EPR_Sink_Opr_PDP} element.");
+                            Err_12.AddErrorDescription($"Missing {PDOEnum.EPR_Sink_Opr_PDP.DeclaredName()} element.");
                             // When the operational PDP is missing, the range and VIF checks are
                             // skipped as well.
                             return;
@@ -1070,7 +1070,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (eleEPRSinkMaxPDP.PdoType != PDOEnum.EPR_Sink_Max_PDP)
                         {
                             Err_12.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_12.AddErrorDescription($"Invalid PDO type. Expected {PDOEnum.EPR_Sink_Max_PDP}.");
+                            Err_12.AddErrorDescription($"Invalid PDO type. Expected {PDOEnum.EPR_Sink_Max_PDP.DeclaredName()}.");
                             // A wrong element type stops the checks here, so its values are not
                             // compared.
                             return;
@@ -1080,21 +1080,21 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (eleEPRSinkMaxPDP.ParamValue < eleEPRMinPDP.ParamValue)
                         {
                             Err_12.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_12.AddErrorDescription($"{PDOEnum.EPR_Sink_Max_PDP} [{eleEPRSinkMaxPDP.ParamValue}] shall be greater than or equal to " +
-                                $"{PDOEnum.EPR_Sink_Opr_PDP} [{eleEPRMinPDP.ParamValue}].");
+                            Err_12.AddErrorDescription($"{PDOEnum.EPR_Sink_Max_PDP.DeclaredName()} [{eleEPRSinkMaxPDP.ParamValue}] shall be greater than or equal to " +
+                                $"{PDOEnum.EPR_Sink_Opr_PDP.DeclaredName()} [{eleEPRMinPDP.ParamValue}].");
                         }
 
                         if (eleEPRSinkMaxPDP.ParamValue > 240u)
                         {
                             Err_12.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_12.AddErrorDescription($"{PDOEnum.EPR_Sink_Max_PDP} [{eleEPRSinkMaxPDP.ParamValue}] shall be less than or equal to 240.");
+                            Err_12.AddErrorDescription($"{PDOEnum.EPR_Sink_Max_PDP.DeclaredName()} [{eleEPRSinkMaxPDP.ParamValue}] shall be less than or equal to 240.");
                         }
 
                         VIFElementClass vifEPRMaxPDP = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.pdc2_eprsink_optn_max_min_pdp);
                         if (vifEPRMaxPDP == null)
                         {
                             Err_12.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_12.AddErrorDescription($"Missing VIF element for {USB_PD_Module_C2_Enums.pdc2_eprsink_optn_max_min_pdp}.");
+                            Err_12.AddErrorDescription($"Missing VIF element for {USB_PD_Module_C2_Enums.pdc2_eprsink_optn_max_min_pdp.DeclaredName()}.");
                             return;
                         }
 
@@ -1103,7 +1103,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (eleEPRSinkMaxPDP.DecValue != vifEPRMaxPDP.SpecVal)
                         {
                             Err_12.AddMessageInd(msgSinkCapExt.ActualGlobalIndex);
-                            Err_12.AddErrorDescription($"{PDOEnum.EPR_Sink_Max_PDP} [{eleEPRSinkMaxPDP.ParamValue}] does not match the VIF value [{vifEPRMaxPDP.SpecVal}].");
+                            Err_12.AddErrorDescription($"{PDOEnum.EPR_Sink_Max_PDP.DeclaredName()} [{eleEPRSinkMaxPDP.ParamValue}] does not match the VIF value [{vifEPRMaxPDP.SpecVal}].");
                         }
                     }
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using SelvaDex;
 using TestCaseHelper;
+using AppFrameWork;
 
 namespace USB_PDModule.USBPD_Rev2.common_check
 {
@@ -123,7 +124,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 // new run starts with zero counts and no indexes.
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.COMM_PD_CHK_1);
 
-                ValidationResult = new PDTestResult(CommonValTypeEn.COMM_PD_CHK_1.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.COMM_PD_CHK_1.DeclaredName(), "");
 
                 Assertion_1 = new PDTestResult("Check Preamble sequence and count", "");
                 Assertion_1.TestAssertionDesc = "COMMON.CHECK.PD.1#1";

@@ -88,7 +88,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         msgIdCounter.Add(SOP_TYPE.SOP, 0);
                         msgIdCounter.Add(SOP_TYPE.SOP1, 0);
                         msgIdCounter.Add(SOP_TYPE.SOP2, 0);
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, MethodBase.GetCurrentMethod().Name + string.Format(" CC.2 {0} start-----", this.TestCase));
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, MethodBase.GetCurrentMethod().Name + string.Format(" CC.2 {0} start-----", this.TestCase.DeclaredName()));
                         for (int Pd_Mode_ind = 0; Pd_Mode_ind < PDModesLst.Count; Pd_Mode_ind++)
                         {
                             // Message IDs are tracked from 0 again for every PD mode range.
@@ -104,7 +104,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             //Here for validation, for SOP'/SOP'', we have to parse message from the begining.
                             ValidatePacket(AssertStInd, AssertSpInd, PDModesLst[Pd_Mode_ind].Value, msgIdCounter);
                         }
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, MethodBase.GetCurrentMethod().Name + string.Format(" CC.2 {0} stop-----", this.TestCase));
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, MethodBase.GetCurrentMethod().Name + string.Format(" CC.2 {0} stop-----", this.TestCase.DeclaredName()));
                     }
                 }
             }
@@ -120,7 +120,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 // InitTestRes must run before Validate, because the result objects and error
                 // elements are created only here.
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.COMM_CC_PD_MSG_HEADER);
-                ValidationResult = new PDTestResult(CommonValTypeEn.COMM_CC_PD_MSG_HEADER.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.COMM_CC_PD_MSG_HEADER.DeclaredName(), "");
                 assertion1 = new PDTestResult("Check message header fields", "");
                 assertion1.TestAssertionDesc = "COMMON.CHECK.PD.2#1";
 
@@ -409,7 +409,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             string.Format("SOP1={0} ", msgIdCounter[SOP_TYPE.SOP1]) +
                             string.Format("SOP2={0} ", msgIdCounter[SOP_TYPE.SOP2]) +
                              string.Format("current message type ={0} ActualGlobalIndex={1}",
-                             msgCur.msgType, msgCur.ActualGlobalIndex));
+                             msgCur.msgType.DeclaredName(), msgCur.ActualGlobalIndex));
             // The index was found by Step7D_E: it is the first DUT SOP control message after a
             // PR_Swap sequence.
             if (PRSwapInd.Contains(msgCur.ActualGlobalIndex))
@@ -427,7 +427,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             string.Format("SOP1={0} ", msgIdCounter[SOP_TYPE.SOP1]) +
                             string.Format("SOP2={0} ", msgIdCounter[SOP_TYPE.SOP2]) +
                              string.Format("current message type ={0} ActualGlobalIndex={1}",
-                             msgCur.msgType, msgCur.ActualGlobalIndex));
+                             msgCur.msgType.DeclaredName(), msgCur.ActualGlobalIndex));
             // The index was found by Step4E: it is the first DUT SOP control message after a
             // completed FR_Swap sequence.
             if (FRSwapInd.Contains(msgCur.ActualGlobalIndex))
@@ -502,7 +502,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                 string.Format("SOP1={0} ", msgIdCounter[SOP_TYPE.SOP1]) +
                                 string.Format("SOP2={0} ", msgIdCounter[SOP_TYPE.SOP2]) +
                                  string.Format("current message type ={0} ActualGlobalIndex={1}",
-                                 msgCur.msgType, msgCur.ActualGlobalIndex));
+                                 msgCur.msgType.DeclaredName(), msgCur.ActualGlobalIndex));
                 // A GoodCRC for this message means it was delivered, so the counter for its SOP
                 // advances and the retry count starts again from 0.
                 if (iGCFound)
@@ -601,7 +601,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                 && MessageID_curr.DecValue.RoundOff3digits() != ExpVal2.RoundOff3digits())
                             {
                                 Err2.AddErrorDescription(string.Format("{0}: Expected val: {1} , Obtained val:{2}, at Protocol Index {3}",
-                                                                EnumType, ExpVal, MessageID_curr.DecValue, msgCur.ActualGlobalIndex));
+                                                                EnumType.DeclaredName(), ExpVal, MessageID_curr.DecValue, msgCur.ActualGlobalIndex));
                                 Err2.AddMessageInd(msgCur.ActualGlobalIndex);
                             }                                
                             //Check whether retry is configured
@@ -624,7 +624,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                                 if (amsEle.RetryCount == 0)
                                                 {
                                                     Err2.AddErrorDescription(string.Format("{0}: Expected val: {1} , Obtained val:{2}, at Protocol Index {3}",
-                                                                EnumType, ExpVal, MessageID_curr.DecValue, msgCur.ActualGlobalIndex));
+                                                                EnumType.DeclaredName(), ExpVal, MessageID_curr.DecValue, msgCur.ActualGlobalIndex));
                                                     Err2.AddMessageInd(msgCur.ActualGlobalIndex);
                                                     break;
                                                 }
@@ -641,14 +641,14 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             if (MessageID_curr.DecValue.RoundOff3digits() != ExpVal.RoundOff3digits())
                             {
                                 Err2.AddErrorDescription(string.Format("{0}: Expected val: {1} , Obtained val:{2}, at Protocol Index {3}",
-                                                                EnumType, ExpVal, MessageID_curr.DecValue, msgCur.ActualGlobalIndex)); 
+                                                                EnumType.DeclaredName(), ExpVal, MessageID_curr.DecValue, msgCur.ActualGlobalIndex)); 
                                 Err2.AddMessageInd(msgCur.ActualGlobalIndex);
                             }
                         }
                     }
                     else
                     {
-                        Err2.AddErrorDescription(string.Format("{0} is missing",EnumType));
+                        Err2.AddErrorDescription(string.Format("{0} is missing",EnumType.DeclaredName()));
                         Err2.AddMessageInd(msgCur.ActualGlobalIndex);
                     }
                 }
@@ -777,7 +777,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                 string.Format("SOP1={0} ", msgIdCounter[SOP_TYPE.SOP1]) +
                                 string.Format("SOP2={0} ", msgIdCounter[SOP_TYPE.SOP2]) +
                                  string.Format("current message type ={0} ActualGlobalIndex={1}",
-                                 msgCur.msgType, msgCur.ActualGlobalIndex));
+                                 msgCur.msgType.DeclaredName(), msgCur.ActualGlobalIndex));
                 // Accept, Soft_Reset and Hard_Reset restart IDs for all three SOP types. This runs
                 // before the ID check, so the reset message itself must carry ID 0.
                 if (msgCur.msgType == MsgType.Accept || msgCur.msgType == MsgType.Soft_Reset ||

@@ -45,7 +45,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.GoodCRC_Check);
-                ValidationResult = new PDTestResult(CommonValTypeEn.GoodCRC_Check.ToString()??"", "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.GoodCRC_Check.DeclaredName()??"", "");
                 assertion1 = new PDTestResult("Check goodCRC response time", "");
                 assertion1.TestAssertionDesc = "COMMON.CHECK.PD.3#1";
                 assertion2 = new PDTestResult("Check goodCRC message header fields", "");
@@ -337,7 +337,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         {
                             ValidationResult.UpdateTestResult(TestResult.FA);
                             ValidationResult.UpdateTestDesc(string.Format("{0}: Couldn't get chunk details for {1}{2} sequence",
-                                this.TestCase, UsbPDHelper.PacketDesc, msgTesterPkt.ActualGlobalIndex));
+                                this.TestCase.DeclaredName(), UsbPDHelper.PacketDesc, msgTesterPkt.ActualGlobalIndex));
                         }
                     }
                 }
@@ -411,7 +411,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 }
                 else
                 {
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.PD_Debug, string.Format("Skipped : Index{0} and MsgTy:{1}", DUTResp.ActualGlobalIndex, DUTResp.msgType));
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.PD_Debug, string.Format("Skipped : Index{0} and MsgTy:{1}", DUTResp.ActualGlobalIndex, DUTResp.msgType.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -599,7 +599,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         }
                         ValidationResult.UpdateTestResult(TestResult.FA);
                         ValidationResult.UpdateTestDesc(string.Format("Specification Revision field of Tester Packet is set to Reserved at {0}{1} {2}.",
-                            UsbPDHelper.PacketDesc, TstrInit.ActualGlobalIndex, this.TestCase));
+                            UsbPDHelper.PacketDesc, TstrInit.ActualGlobalIndex, this.TestCase.DeclaredName()));
                     }
                     else
                     {
@@ -616,7 +616,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     ValidationResult.UpdateTestResult(TestResult.FA);
                     ValidationResult.UpdateTestDesc(string.Format("Specification Revision field is missing in Header. {0}{1} ",
                         UsbPDHelper.PacketDesc, TstrInit.ActualGlobalIndex) +
-                        this.TestCase + " " + TstrInit.ToString());
+                        this.TestCase.DeclaredName() + " " + TstrInit.ToString());
                 }
             }
             catch (Exception ex)
@@ -642,7 +642,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     {
                         Err_2G_H.AddMessageInd(msgGoodCRC.ActualGlobalIndex);
                         var expDatRole = msgTesterPkt.msgDataRole == PD_PORT_Type.Source ? "DFP" : "UFP";
-                        var desErrMsg = string.Format("Data Role [Bit[5]] Obt Data Role:{0} and Exp Data Role:{1}", msgGoodCRC.msgDataRole, expDatRole);
+                        var desErrMsg = string.Format("Data Role [Bit[5]] Obt Data Role:{0} and Exp Data Role:{1}", msgGoodCRC.msgDataRole.DeclaredName(), expDatRole);
 
                         Err_2G_H.AddErrorDescription(desErrMsg);
                     }
@@ -657,7 +657,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 {
                     // Only a description is added here, with no message index, so this does not
                     // make assertion 2 a warning.
-                    Err_2G_H.AddErrorDescription(string.Format("Validation for SOP type {0} is not defined", msgGoodCRC.sopType));
+                    Err_2G_H.AddErrorDescription(string.Format("Validation for SOP type {0} is not defined", msgGoodCRC.sopType.DeclaredName()));
                 }
             }
             catch (Exception ex)

@@ -115,7 +115,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     // their status.
                                     if (obtAMSEle.m_AMSName == AMSName.FIRST_Hard_Reset || obtAMSEle.m_AMSName == AMSName.No_Responce)
                                     {
-                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("{0} - {1} - {2}", obtAMSEle.AmsIndex, obtAMSEle.m_AMSName, obtAMSEle.AMSCompletionStatus));
+                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("{0} - {1} - {2}", obtAMSEle.AmsIndex, obtAMSEle.m_AMSName.DeclaredName(), obtAMSEle.AMSCompletionStatus.DeclaredName()));
                                     }
                                     else if (!isSkip)
                                     {
@@ -153,7 +153,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                                     }
                                                     else
                                                     {
-                                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("{0}", obtAMSEle.m_AMSName));
+                                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("{0}", obtAMSEle.m_AMSName.DeclaredName()));
                                                     }
                                                 }
                                             }
@@ -194,9 +194,9 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                                         }
                                                     }
                                                 }
-                                                else FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("{0}", obtAMSEle.m_AMSName));
+                                                else FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("{0}", obtAMSEle.m_AMSName.DeclaredName()));
                                             }
-                                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("{0} - {1} - {2}", obtAMSEle.AmsIndex, obtAMSEle.m_AMSName, obtAMSEle.AMSCompletionStatus));
+                                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("{0} - {1} - {2}", obtAMSEle.AmsIndex, obtAMSEle.m_AMSName.DeclaredName(), obtAMSEle.AMSCompletionStatus.DeclaredName()));
                                         }
                                     }
                                     else
@@ -206,7 +206,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                         // statuses are only logged.
                                         if (obtAMSEle.AMSCompletionStatus == AMSStatus.Partial_Pass || obtAMSEle.AMSCompletionStatus == AMSStatus.Not_Started || obtAMSEle.AMSCompletionStatus == AMSStatus.No_StateTransition || obtAMSEle.AMSCompletionStatus == AMSStatus.Unknown)
                                         {
-                                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("Error in FW ,Skipped {0} - {1} - {2}", obtAMSEle.AmsIndex, obtAMSEle.m_AMSName, obtAMSEle.AMSCompletionStatus));
+                                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("Error in FW ,Skipped {0} - {1} - {2}", obtAMSEle.AmsIndex, obtAMSEle.m_AMSName.DeclaredName(), obtAMSEle.AMSCompletionStatus.DeclaredName()));
                                         }
                                         else
                                         {
@@ -222,7 +222,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                 }
                                 else
                                 {
-                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("Skipped {0} - {1} - {2}", obtAMSEle.AmsIndex, obtAMSEle.m_AMSName, obtAMSEle.AMSCompletionStatus));
+                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("Skipped {0} - {1} - {2}", obtAMSEle.AmsIndex, obtAMSEle.m_AMSName.DeclaredName(), obtAMSEle.AMSCompletionStatus.DeclaredName()));
                                 }
                             }
 
@@ -299,7 +299,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             // tReceiverResponse_Max.
                             if (dTimeDiff > 0 && dTimeDiff <= PDSpecLimits.tReceiverResponse_Max)
                             {
-                                AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, String.Format("Time Difference of GoodCRC of {0} and {1} is {2}ms at AMS Index : {3}", objGdCResDUT.msgType, objPDmSgDUT.msgType, dTimeDiff, amsSeq.AmsIndex));
+                                AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, String.Format("Time Difference of GoodCRC of {0} and {1} is {2}ms at AMS Index : {3}", objGdCResDUT.msgType.DeclaredName(), objPDmSgDUT.msgType.DeclaredName(), dTimeDiff, amsSeq.AmsIndex));
                             }
                             else
                             {
@@ -310,7 +310,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                 // vendor defined message is logged as skipped instead of failing.
                                 if (isChunked && amsSeq.ExpAMS.GetObtIndex(MsgType.vendor_defined_message, out matchedInd) > 0)
                                 {
-                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("Skipped AMS {0} {1}", amsSeq.AmsIndex, amsSeq.m_AMSName));
+                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, string.Format("Skipped AMS {0} {1}", amsSeq.AmsIndex, amsSeq.m_AMSName.DeclaredName()));
                                 }
                                 else
                                 {
@@ -376,7 +376,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         double dExpTime = PDSpecLimits.tReceiverResponse_Max;
                         if (dTimeDiff > 0 && dTimeDiff <= dExpTime)
                         {
-                            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, String.Format("Time Difference of GoodCRC of {0} and {1} is {2}ms at AMS Index : {3}", objGdCResDUT.msgType, objGdCResTst.msgType, Math.Round(dTimeDiff, 5), amsSeq.AmsIndex));
+                            AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.warn, String.Format("Time Difference of GoodCRC of {0} and {1} is {2}ms at AMS Index : {3}", objGdCResDUT.msgType.DeclaredName(), objGdCResTst.msgType.DeclaredName(), Math.Round(dTimeDiff, 5), amsSeq.AmsIndex));
                         }
                         else
                         {
@@ -487,7 +487,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     {
                                         isDataLock = false;
                                         ValidationResult.UpdateTestResult(TestResult.Fail);
-                                        ValidationResult.UpdateTestDesc(String.Format("{0}: Check the PD message and confirm the failure.Packet index: {1}", TestCase, requestInd));
+                                        ValidationResult.UpdateTestDesc(String.Format("{0}: Check the PD message and confirm the failure.Packet index: {1}", TestCase.DeclaredName(), requestInd));
                                     }
                                 }
                             }
@@ -521,7 +521,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(ComValType);
-                ValidationResult = new PDTestResult(ComValType.ToString() ?? "", "");
+                ValidationResult = new PDTestResult(ComValType.DeclaredName() ?? "", "");
                 assertion1 = new PDTestResult("Check Atomic message sequence", "");
                 assertion1.TestAssertionDesc = "COMMON.CHECK.PD.4#1";
                 ErrEle_1 = new PD_Error_Element("DUT response is missing");

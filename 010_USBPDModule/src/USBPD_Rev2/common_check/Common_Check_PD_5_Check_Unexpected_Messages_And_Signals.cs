@@ -172,7 +172,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.Common_Check_PD_5_Check_Unexpected_Messages_and_Signals);
-                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD_5_Check_Unexpected_Messages_and_Signals.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD_5_Check_Unexpected_Messages_and_Signals.DeclaredName(), "");
                 Assertion1 = new PDTestResult("Unexpected Soft reset", "");
                 Assertion1.TestAssertionDesc = "COMMON.CHECK.PD.5#1";
                 Assertion2 = new PDTestResult("Unexpected Hard Reset or a cable reset", "");
@@ -354,7 +354,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     if (amsElement == null)
                                     {
                                         Err4.AddMessageInd(Msg.ActualGlobalIndex);
-                                        Err4.AddErrorDescription(String.Format("Unexpected {0} message", Msg.msgType));
+                                        Err4.AddErrorDescription(String.Format("Unexpected {0} message", Msg.msgType.DeclaredName()));
                                     }
                                     else
                                     {
@@ -387,7 +387,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                             if (ResetFlag && !IsSwapInTestCase)
                                             {
                                                 Err4.AddMessageInd(Msg.ActualGlobalIndex);
-                                                Err4.AddErrorDescription(String.Format("Unexpected {0} message", Msg.msgType));
+                                                Err4.AddErrorDescription(String.Format("Unexpected {0} message", Msg.msgType.DeclaredName()));
                                             }
                                         }
                                         else if (amsElement.m_AMSName == AMSName.EPR_Power_Negotiation)
@@ -416,7 +416,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                             && Msg.msgType != MsgType.GoodCRC && Msg.msgType != MsgType.FR_Swap)
                                         {
                                             Err4.AddMessageInd(Msg.ActualGlobalIndex);
-                                            Err4.AddErrorDescription(String.Format("Unexpected {0} message", Msg.msgType));
+                                            Err4.AddErrorDescription(String.Format("Unexpected {0} message", Msg.msgType.DeclaredName()));
                                         }
                                     }
                                 }

@@ -65,7 +65,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.Common_Check_PD_7_Source_Capability_Message);
-                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD_7_Source_Capability_Message.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD_7_Source_Capability_Message.DeclaredName(), "");
 
                 Assertion_1 = new PDTestResult("Check Source Capability message", "");
                 Assertion_1.TestAssertionDesc = "COMMON.CHECK.PD.7#1";
@@ -419,7 +419,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 else
                 {
                     ValidationResult.UpdateTestResult(TestResult.Incomplete);
-                    ValidationResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.CTS2_has_invariant_source_capabilities} VIF field value is missing");
+                    ValidationResult.UpdateTestDesc($"{USB_PD_Module_C2_Enums.CTS2_has_invariant_source_capabilities.DeclaredName()} VIF field value is missing");
                 }
             }
             catch (Exception ex)
@@ -550,7 +550,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             if (lsitRange.Last() > currentV)
                             {
                                 Err_9.AddMessageInd(msgDUTSrcCap.ActualGlobalIndex);
-                                Err_9.AddErrorDescription($"{PowerSupplyType.FixedSupply} Supply voltage is not in Increasing order");
+                                Err_9.AddErrorDescription($"{PowerSupplyType.FixedSupply.DeclaredName()} Supply voltage is not in Increasing order");
                             }
                         }
                         // A repeated fixed voltage is reported and not stored again, so the
@@ -558,7 +558,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (lsitRange.Contains(currentV))
                         {
                             Err_10.AddMessageInd(msgDUTSrcCap.ActualGlobalIndex);
-                            Err_10.AddErrorDescription($"Two {PowerSupplyType.FixedSupply} PDO's has same voltage");
+                            Err_10.AddErrorDescription($"Two {PowerSupplyType.FixedSupply.DeclaredName()} PDO's has same voltage");
                         }
                         else
                             lsitRange.Add(currentV);
@@ -601,7 +601,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (ListVariableRange.Contains(OneRange))
                         {
                             Err_11.AddMessageInd(msgDUTSrcCap.ActualGlobalIndex);
-                            Err_11.AddErrorDescription($"Two {PowerSupplyType.VariableSupply} PDO's has same voltage");
+                            Err_11.AddErrorDescription($"Two {PowerSupplyType.VariableSupply.DeclaredName()} PDO's has same voltage");
                         }
                         else
                             ListVariableRange.Add(OneRange);
@@ -620,7 +620,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (ListBatteryRange.Contains(OneRange))
                         {
                             Err_12.AddMessageInd(msgDUTSrcCap.ActualGlobalIndex);
-                            Err_12.AddErrorDescription($"Two {PowerSupplyType.BatterySupply} PDO's has same voltage");
+                            Err_12.AddErrorDescription($"Two {PowerSupplyType.BatterySupply.DeclaredName()} PDO's has same voltage");
                         }
                         else
                             ListBatteryRange.Add(OneRange);
@@ -1373,7 +1373,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         }
                         if (SourcePdoSupply != eleSuppType)
                         {
-                            Err_8.AddErrorDescription($"Mismatch in Supply Type. PD Message: {eleSuppType} and VIF: {SourcePdoSupply}");
+                            Err_8.AddErrorDescription($"Mismatch in Supply Type. PD Message: {eleSuppType.DeclaredName()} and VIF: {SourcePdoSupply?.DeclaredName()}");
                             Err_8.AddMessageInd(SourceCap.ActualGlobalIndex);
                         }
                         else if (eleSuppType == PowerSupplyType.FixedSupply)
@@ -1467,7 +1467,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         else
                         {
                             Err_8.AddMessageInd(SourceCap.ActualGlobalIndex);
-                            Err_8.AddErrorDescription($"Incorrect Supply Type: {eleSuppType}");
+                            Err_8.AddErrorDescription($"Incorrect Supply Type: {eleSuppType.DeclaredName()}");
                         }
                     }
                 }

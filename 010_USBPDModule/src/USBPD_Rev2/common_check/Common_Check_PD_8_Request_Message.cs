@@ -190,7 +190,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                         else
                                         {
                                             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.All,
-                                                string.Format("No source cap in {0}", MsgSeq.m_AMSName), AppFrameWork.DebLogIdentifier.subInstr);
+                                                string.Format("No source cap in {0}", MsgSeq.m_AMSName.DeclaredName()), AppFrameWork.DebLogIdentifier.subInstr);
                                         }
 
                                         // An empty profile list means Object Position cannot be
@@ -289,7 +289,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     // capture holds no request from the device at all.
                                     PDMessage reqMsg = TotalmsgList.Find(x => x.IsTesterMsg == false && x.msgType == MsgType.Request);
                                     if (reqMsg == null)
-                                            ValidationResult.UpdateTestDesc(string.Format("{0}: No request messages", TestCase));
+                                            ValidationResult.UpdateTestDesc(string.Format("{0}: No request messages", TestCase.DeclaredName()));
                                 }
                             }
                         }
@@ -375,7 +375,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             if (eleRradioFreqIndRdrop.DecValue != 0)
             {
                 Err_2C1.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
-                Err_2C1.AddErrorDescription(string.Format("BDO- {0} flag value is not proper {1}", PDOEnum.PDO230, eleRradioFreqIndRdrop.DecValue));
+                Err_2C1.AddErrorDescription(string.Format("BDO- {0} flag value is not proper {1}", PDOEnum.PDO230.DeclaredName(), eleRradioFreqIndRdrop.DecValue));
             }
         }
 
@@ -449,7 +449,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 if (eleChunkedExtMsgSupported.DecValue != 0)
                 {
                     Err_2C1.AddMessageInd(msgDUTrequest.ActualGlobalIndex);
-                    Err_2C1.AddErrorDescription(string.Format("Fixed and variable - {0} flag value is not proper {1}", PDOEnum.PDO230, eleChunkedExtMsgSupported.DecValue));
+                    Err_2C1.AddErrorDescription(string.Format("Fixed and variable - {0} flag value is not proper {1}", PDOEnum.PDO230.DeclaredName(), eleChunkedExtMsgSupported.DecValue));
                 }
             }
             catch (Exception ex)
@@ -825,7 +825,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
 
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.Request_Message);
 
-                ValidationResult = new PDTestResult(CommonValTypeEn.Request_Message.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.Request_Message.DeclaredName(), "");
                 assertion1 = new PDTestResult("Request messages fields check", "");
                 assertion1.TestAssertionDesc = "COMMON.CHECK.PD.8#1";
 

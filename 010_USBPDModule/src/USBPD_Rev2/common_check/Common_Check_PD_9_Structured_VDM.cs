@@ -162,12 +162,12 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (amsCurrent.BIsTesterInit == false)
                         {
                             Assertion_1.UpdateTestResult(TestResult.Fail);
-                            Assertion_1.UpdateTestDesc(String.Format("AMS {0} is incomplete #{1}", amsCurrent.m_AMSName, amsCurrent.AmsIndex), -1, false);
+                            Assertion_1.UpdateTestDesc(String.Format("AMS {0} is incomplete #{1}", amsCurrent.m_AMSName.DeclaredName(), amsCurrent.AmsIndex), -1, false);
                         }
                         else
                         {
                             Assertion_1.UpdateTestResult(TestResult.Incomplete);
-                            Assertion_1.UpdateTestDesc(String.Format("AMS {0} is incomplete #{1}", amsCurrent.m_AMSName, amsCurrent.AmsIndex), -1, false);
+                            Assertion_1.UpdateTestDesc(String.Format("AMS {0} is incomplete #{1}", amsCurrent.m_AMSName.DeclaredName(), amsCurrent.AmsIndex), -1, false);
                         }
 
                     }
@@ -203,7 +203,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             if (iVDMResp <= 0)
                             {
                                 Assertion_1.UpdateTestResult(TestResult.Fail);
-                                Assertion_1.UpdateTestDesc(String.Format("AMS {0} is incomplete #{1}", amsCurrent.m_AMSName, amsCurrent.AmsIndex), -1, false);
+                                Assertion_1.UpdateTestDesc(String.Format("AMS {0} is incomplete #{1}", amsCurrent.m_AMSName.DeclaredName(), amsCurrent.AmsIndex), -1, false);
                             }
                             else
                             {
@@ -267,7 +267,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             Assertion_1.UpdateTestResult(TestResult.Incomplete);
                         else
                             Assertion_1.UpdateTestResult(TestResult.Fail);
-                        Assertion_1.UpdateTestDesc(String.Format("PDO's is not decoded properly {0} #{1}", vdmMessage_Init_or_Resp.msgType, vdmMessage_Init_or_Resp.ActualGlobalIndex), -1, false);
+                        Assertion_1.UpdateTestDesc(String.Format("PDO's is not decoded properly {0} #{1}", vdmMessage_Init_or_Resp.msgType.DeclaredName(), vdmMessage_Init_or_Resp.ActualGlobalIndex), -1, false);
                     }
                 }
                 else
@@ -311,7 +311,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.Common_Check_PD_9_Structured_VDM);
-                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD_9_Structured_VDM.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD_9_Structured_VDM.DeclaredName(), "");
                 Assertion_1 = new PDTestResult("Structured VDM header field check", "");
                 Assertion_1.TestAssertionDesc = "COMMON.CHECK.PD.9#1";
 
@@ -511,7 +511,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                         if (rev == PD_Spec_Revision.Rev_3_0)
                                         {
                                             Err_2_3.AddMessageInd(vdmMsg_Init_or_Resp.ActualGlobalIndex);
-                                            Err_2_3.AddErrorDescription(String.Format("Specification Revision Obt:{0} and Exp:{1}", rev, PD_Spec_Revision.Rev_2_0));
+                                            Err_2_3.AddErrorDescription(String.Format("Specification Revision Obt:{0} and Exp:{1}", rev.DeclaredName(), PD_Spec_Revision.Rev_2_0.DeclaredName()));
                                         }
                                         else                                        
                                         {
@@ -564,7 +564,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         if (ele_b12_11.ParamValue != 1)
                         {
                             Err_4A.AddMessageInd(vdmMessage_Init_or_Resp.ActualGlobalIndex);
-                            Err_4A.AddErrorDescription(string.Format("{0} [b{1}] Obt:{2} and Exp: {3}", ele_b12_11.PdoType, ele_b12_11.BitIndexRange, ele_b12_11.ParamValue, 1));
+                            Err_4A.AddErrorDescription(string.Format("{0} [b{1}] Obt:{2} and Exp: {3}", ele_b12_11.PdoType.DeclaredName(), ele_b12_11.BitIndexRange, ele_b12_11.ParamValue, 1));
                         }
                     }
                 }
@@ -574,7 +574,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     if (ele_b12_11.ParamValue != 0)
                     {
                         Err_4A.AddMessageInd(vdmMessage_Init_or_Resp.ActualGlobalIndex);
-                        Err_4A.AddErrorDescription(string.Format("{0} [b{1}] Obt:{2} and Exp: {3}", ele_b12_11.PdoType, ele_b12_11.BitIndexRange, ele_b12_11.ParamValue, 0));
+                        Err_4A.AddErrorDescription(string.Format("{0} [b{1}] Obt:{2} and Exp: {3}", ele_b12_11.PdoType.DeclaredName(), ele_b12_11.BitIndexRange, ele_b12_11.ParamValue, 0));
                     }
                 }
             }
@@ -675,7 +675,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             {
                 if (itemVif.Value == null)
                 {
-                    nullVifElements += String.Format("{0}\n", itemVif.Key.ToString());
+                    nullVifElements += String.Format("{0}\n", itemVif.Key.DeclaredName());
                 }
             }
             return nullVifElements;

@@ -137,7 +137,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         if (iRevEnd < 0 || iRevEnd >= totalMsgListCount)
                         {
                             objtestCase_Check2.UpdateTestResult(TestResult.Fail);
-                            objtestCase_Check2.UpdateTestDesc($"Couldn't capture Tester's {AMSName.EPR_Mode_Enter1} sequence");
+                            objtestCase_Check2.UpdateTestDesc($"Couldn't capture Tester's {AMSName.EPR_Mode_Enter1.DeclaredName()} sequence");
                         }
                         else
                         {
@@ -158,7 +158,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             else
                             {
                                 objtestCase_Check2.UpdateTestResult(TestResult.Fail);
-                                objtestCase_Check2.UpdateTestDesc($"DUT sent {_objPD.msgType} at protocol index {_objPD.ActualGlobalIndex} but expected is EPR_Mode(Enter)");
+                                objtestCase_Check2.UpdateTestDesc($"DUT sent {_objPD.msgType.DeclaredName()} at protocol index {_objPD.ActualGlobalIndex} but expected is EPR_Mode(Enter)");
                                 _status = false;
                             }
                         }
@@ -430,7 +430,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     if (iRevEnd < 0 || iRevEnd >= _messageCount)
                                     {
                                         objtestCase_Check5.UpdateTestResult(TestResult.Fail);
-                                        objtestCase_Check5.UpdateTestDesc($"Couldn't capture Tester's {AMSName.Get_Source_Cap} sequence");
+                                        objtestCase_Check5.UpdateTestDesc($"Couldn't capture Tester's {AMSName.Get_Source_Cap.DeclaredName()} sequence");
                                     }
                                     else
                                     {
@@ -449,7 +449,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                             if (_objPD.msgType == MsgType.EPR_SOURCE_CAP && (_objPD.IsTesterMsg))
                                             {
                                                 objtestCase_Check5.UpdateTestResult(TestResult.Pass);
-                                                objtestCase_Check5.UpdateTestDesc($"Tester sent {_objPD.msgType} message with no EPR PDO's at protocol index {_objPD.ActualGlobalIndex}");
+                                                objtestCase_Check5.UpdateTestDesc($"Tester sent {_objPD.msgType.DeclaredName()} message with no EPR PDO's at protocol index {_objPD.ActualGlobalIndex}");
                                                 objtestCase_Check5.MapPacketDetails(_objPD, objtestCase_Check5);
                                                 // Element 1 of the sequence holds the UUT's reply to
                                                 // the capabilities without EPR PDOs, and a Reject is
@@ -459,7 +459,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                 if (_objPDReject.msgType == MsgType.REJECT && !_objPDReject.IsTesterMsg)
                                                 {
                                                     objtestCase_Check5.UpdateTestResult(TestResult.Pass);
-                                                    objtestCase_Check5.UpdateTestDesc($"UUT responded with {_objPDReject.msgType} message at protocol index {_objPDReject.ActualGlobalIndex}");
+                                                    objtestCase_Check5.UpdateTestDesc($"UUT responded with {_objPDReject.msgType.DeclaredName()} message at protocol index {_objPDReject.ActualGlobalIndex}");
 
                                                     // A third element, when present and a data message,
                                                     // is marked as an optional capability mismatch in
@@ -504,7 +504,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                 // A wrong or missing tester message is a tester-side
                                                 // problem, so it is recorded as Na rather than Fail.
                                                 objtestCase_Check5.UpdateTestResult(TestResult.Na);
-                                                objtestCase_Check5.UpdateTestDesc($"Tester failed to sent {MsgType.EPR_SOURCE_CAP} message with no EPR PDO's at protocol index {_objPD.ActualGlobalIndex}");
+                                                objtestCase_Check5.UpdateTestDesc($"Tester failed to sent {MsgType.EPR_SOURCE_CAP.DeclaredName()} message with no EPR PDO's at protocol index {_objPD.ActualGlobalIndex}");
                                             }
                                         }
                                     }

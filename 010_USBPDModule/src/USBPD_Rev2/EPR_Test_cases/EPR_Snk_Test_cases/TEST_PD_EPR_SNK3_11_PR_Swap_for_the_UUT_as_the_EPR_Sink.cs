@@ -136,11 +136,11 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 List<NorveVo.AMS_validation.AtomicMessageSequence> amsList = m_ObjConfHelp.StrmServ.GetAMSList_PortA;
                 var dictMode = m_ObjPD2Helper.m_SupportedPDModes_Details.DictPDModeIndex;
                 var objList = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
-                PDTestResult objAssertion2 = new PDTestResult($"{MsgTypeSec.EPRGET_SINK_CAP} message response check", "TEST.PD.EPR.SNK3.11#2");
-                PDTestResult objAssertion4 = new PDTestResult($"{VDM_CMD.DISCOVER_IDENTITY} VBUS capability check", "TEST.PD.EPR.SNK3.11#4");
-                PDTestResult objAssertion5 = new PDTestResult($"{MsgType.EPR_SOURCE_CAP} message response check ", "TEST.PD.EPR.SNK3.11#5");
-                PDTestResult objAssertion6 = new PDTestResult($"{OriginType.UUT} {MsgType.GOODCRC} message check", "TEST.PD.EPR.SNK3.11#6");
-                PDTestResult objAssertion7 = new PDTestResult($"{MsgType.PR_SWAP} message response check ", "TEST.PD.EPR.SNK3.11#7");
+                PDTestResult objAssertion2 = new PDTestResult($"{MsgTypeSec.EPRGET_SINK_CAP.DeclaredName()} message response check", "TEST.PD.EPR.SNK3.11#2");
+                PDTestResult objAssertion4 = new PDTestResult($"{VDM_CMD.DISCOVER_IDENTITY.DeclaredName()} VBUS capability check", "TEST.PD.EPR.SNK3.11#4");
+                PDTestResult objAssertion5 = new PDTestResult($"{MsgType.EPR_SOURCE_CAP.DeclaredName()} message response check ", "TEST.PD.EPR.SNK3.11#5");
+                PDTestResult objAssertion6 = new PDTestResult($"{OriginType.UUT.DeclaredName()} {MsgType.GOODCRC.DeclaredName()} message check", "TEST.PD.EPR.SNK3.11#6");
+                PDTestResult objAssertion7 = new PDTestResult($"{MsgType.PR_SWAP.DeclaredName()} message response check ", "TEST.PD.EPR.SNK3.11#7");
                 PD_Spec_Revision? spec_Revision = PD_Spec_Revision.Reserved_4;
                 int statamsId = -1, specamsId = 0, stPktId = -1, spPktId = -1;
                 // This is passed by ref and is declared outside the loop. If a mode finds no
@@ -248,21 +248,21 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 else
                                 {
                                     objAssertion2.UpdateTestResult(TestResult.Fail);
-                                    objAssertion2.UpdateTestDesc($"{OriginType.UUT} failed to responded to {MsgTypeSec.EPRGET_SINK_CAP}.", -1);
+                                    objAssertion2.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to responded to {MsgTypeSec.EPRGET_SINK_CAP.DeclaredName()}.", -1);
                                 }
                             }
                         }
                         else
                         {
                             objAssertion2.UpdateTestResult(TestResult.ErrorInTest);
-                            objAssertion2.UpdateTestDesc($"{OriginType.TESTER} failed to initiate the {MsgTypeSec.EPRGET_SINK_CAP} message .", -1);
+                            objAssertion2.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to initiate the {MsgTypeSec.EPRGET_SINK_CAP.DeclaredName()} message .", -1);
                         }
                     }
                 }
                 else
                 {
                     objAssertion2.UpdateTestResult(TestResult.ErrorInTest);
-                    objAssertion2.UpdateTestDesc($"{OriginType.TESTER} failed to initiate the {AMSName.EPR_Get_Sink_Cap} AMS.", -1);
+                    objAssertion2.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to initiate the {AMSName.EPR_Get_Sink_Cap.DeclaredName()} AMS.", -1);
                 }
             }
             catch (Exception ex)
@@ -297,13 +297,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     else
                     {
                         objAssertion2.UpdateTestResult(TestResult.Fail);
-                        objAssertion2.UpdateTestDesc($"{OriginType.UUT} responded with {eprGetSinkCapResponseMessage.msgType} at protocol index #{eprGetSinkCapResponseMessage.ActualGlobalIndex}.", -1);
+                        objAssertion2.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} responded with {eprGetSinkCapResponseMessage.msgType.DeclaredName()} at protocol index #{eprGetSinkCapResponseMessage.ActualGlobalIndex}.", -1);
                     }
                 }
                 else
                 {
                     objAssertion2.UpdateTestResult(TestResult.Fail);
-                    objAssertion2.UpdateTestDesc($"{OriginType.UUT} failed to responded to {MsgTypeSec.EPRGET_SINK_CAP}.", -1);
+                    objAssertion2.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to responded to {MsgTypeSec.EPRGET_SINK_CAP.DeclaredName()}.", -1);
                 }
             }
             catch (Exception ex)
@@ -326,23 +326,23 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 if ((eprSuppAsSnk == Status.DISABLE) && ModuleHelper.DUTType == USBPDDeviceType.UFP)
                 {
                     objAssertion2.UpdateTestResult(TestResult.Pass);
-                    objAssertion2.UpdateTestDesc($"{OriginType.UUT} responded with {eprGetSinkCapResponseMessage.msgType} and {OriginType.UUT} type is {ModuleHelper.DUTType} and {USB_PD_Module_C2_Enums.eprSuppAsSnk} is set to {eprSuppAsSnk} at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.", -1);
+                    objAssertion2.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} responded with {eprGetSinkCapResponseMessage.msgType.DeclaredName()} and {OriginType.UUT.DeclaredName()} type is {ModuleHelper.DUTType.DeclaredName()} and {USB_PD_Module_C2_Enums.eprSuppAsSnk.DeclaredName()} is set to {eprSuppAsSnk?.DeclaredName()} at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.", -1);
                 }
                 else if ((eprSuppAsSnk == Status.DISABLE && eprSuppAsSrc == Status.DISABLE) &&
                     (ModuleHelper.DUTType == USBPDDeviceType.DRP || ModuleHelper.DUTType == USBPDDeviceType.Charging_Adapter || ModuleHelper.DUTType == USBPDDeviceType.Charging_Cable))
                 {
                     objAssertion2.UpdateTestResult(TestResult.Pass);
-                    objAssertion2.UpdateTestDesc($"{OriginType.UUT} responded with {eprGetSinkCapResponseMessage.msgType} and {OriginType.UUT} type is {ModuleHelper.DUTType} and {USB_PD_Module_C2_Enums.eprSuppAsSnk} is set to {eprSuppAsSnk} and {USB_PD_Module_C2_Enums.eprSuppAsSrc} is set to {eprSuppAsSrc} at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.", -1);
+                    objAssertion2.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} responded with {eprGetSinkCapResponseMessage.msgType.DeclaredName()} and {OriginType.UUT.DeclaredName()} type is {ModuleHelper.DUTType.DeclaredName()} and {USB_PD_Module_C2_Enums.eprSuppAsSnk.DeclaredName()} is set to {eprSuppAsSnk?.DeclaredName()} and {USB_PD_Module_C2_Enums.eprSuppAsSrc.DeclaredName()} is set to {eprSuppAsSrc?.DeclaredName()} at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.", -1);
                 }
                 else if (eprSuppAsSnk == Status.DISABLE && eprSuppAsSrc == Status.ENABLE && ModuleHelper.DUTType != USBPDDeviceType.UFP)
                 {
                     objAssertion2.UpdateTestResult(TestResult.Pass);
-                    objAssertion2.UpdateTestDesc($"{OriginType.UUT} responded with {eprGetSinkCapResponseMessage.msgType} and {OriginType.UUT} type is {ModuleHelper.DUTType} and {USB_PD_Module_C2_Enums.eprSuppAsSnk} is set to {eprSuppAsSnk} and {USB_PD_Module_C2_Enums.eprSuppAsSrc} is set to {eprSuppAsSrc} at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.", -1);
+                    objAssertion2.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} responded with {eprGetSinkCapResponseMessage.msgType.DeclaredName()} and {OriginType.UUT.DeclaredName()} type is {ModuleHelper.DUTType.DeclaredName()} and {USB_PD_Module_C2_Enums.eprSuppAsSnk.DeclaredName()} is set to {eprSuppAsSnk?.DeclaredName()} and {USB_PD_Module_C2_Enums.eprSuppAsSrc.DeclaredName()} is set to {eprSuppAsSrc?.DeclaredName()} at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.", -1);
                 }
                 else
                 {
                     objAssertion2.UpdateTestResult(TestResult.Fail);
-                    objAssertion2.UpdateTestDesc($"{OriginType.UUT} responded with {eprGetSinkCapResponseMessage.msgType} and {OriginType.UUT} type is {ModuleHelper.DUTType} at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.", -1);
+                    objAssertion2.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} responded with {eprGetSinkCapResponseMessage.msgType.DeclaredName()} and {OriginType.UUT.DeclaredName()} type is {ModuleHelper.DUTType.DeclaredName()} at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.", -1);
                 }
             }
             catch (Exception ex)
@@ -360,8 +360,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
         {
             try
             {
-                string testDesc = $"{OriginType.UUT} responded with {eprGetSinkCapResponseMessage.msgType} and " +
-                    $"{OriginType.UUT} type is {ModuleHelper.DUTType} and {USB_PD_Module_C2_Enums.eprSuppAsSnk} is set to {eprSuppAsSnk} and {USB_PD_Module_C2_Enums.eprSuppAsSrc} is set to {eprSuppAsSrc} at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.";
+                string testDesc = $"{OriginType.UUT.DeclaredName()} responded with {eprGetSinkCapResponseMessage.msgType.DeclaredName()} and " +
+                    $"{OriginType.UUT.DeclaredName()} type is {ModuleHelper.DUTType.DeclaredName()} and {USB_PD_Module_C2_Enums.eprSuppAsSnk.DeclaredName()} is set to {eprSuppAsSnk?.DeclaredName()} and {USB_PD_Module_C2_Enums.eprSuppAsSrc.DeclaredName()} is set to {eprSuppAsSrc?.DeclaredName()} at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.";
                 if (ModuleHelper.DUTType != USBPDDeviceType.UFP && eprSuppAsSnk == Status.DISABLE && eprSuppAsSrc == Status.ENABLE)
                 {
                     objAssertion2.UpdateTestResult(TestResult.Pass);
@@ -394,10 +394,10 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 // voltage above 21. For example, a PDO of 28 qualifies and one of 20 does not.
                 // With no sink PDOs, Any returns false.
                 bool epr_capable = capabilityDic.Values.Any(Val => Val.GetVifElement(USB_PD_Module_C2_Enums.maxVoltage).DecodedVal > 21);
-                string testDesc = $"{OriginType.UUT} responded with {eprGetSinkCapResponseMessage.msgType}. " +
-                    $"{OriginType.UUT} type: {ModuleHelper.DUTType}, " +
-                    $"VIF field {USB_PD_Module_C2_Enums.eprSuppAsSnk} set to " +
-                    $"{eprSuppAsSnk} at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.";
+                string testDesc = $"{OriginType.UUT.DeclaredName()} responded with {eprGetSinkCapResponseMessage.msgType.DeclaredName()}. " +
+                    $"{OriginType.UUT.DeclaredName()} type: {ModuleHelper.DUTType.DeclaredName()}, " +
+                    $"VIF field {USB_PD_Module_C2_Enums.eprSuppAsSnk.DeclaredName()} set to " +
+                    $"{eprSuppAsSnk?.DeclaredName()} at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.";
                 bool isChunk = IsChunkedRequest(objCurrentIterationData, eprGetSinkCapResponseMessage);
 
                 if (epr_capable && isChunk)
@@ -427,12 +427,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     else if (ChunkReqCount == 1)
                     {
                         objAssertion2.UpdateTestResult(TestResult.Fail);
-                        objAssertion2.UpdateTestDesc($"{OriginType.UUT} failed to respond with {MsgType.EPR_SINK_CAP} for {OriginType.TESTER} chunk request at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.", -1);
+                        objAssertion2.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond with {MsgType.EPR_SINK_CAP.DeclaredName()} for {OriginType.TESTER.DeclaredName()} chunk request at protocol index {eprGetSinkCapResponseMessage.ActualGlobalIndex}.", -1);
                     }
                     else
                     {
                         objAssertion2.UpdateTestResult(TestResult.ErrorInTest);
-                        objAssertion2.UpdateTestDesc($"{OriginType.TESTER} {MsgType.EPR_SINK_CAP} Chunk request is missing.", -1);
+                        objAssertion2.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} {MsgType.EPR_SINK_CAP.DeclaredName()} Chunk request is missing.", -1);
                     }
                 }
                 else
@@ -518,7 +518,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 AtomicMessageSequence eprModeEnterAMS = m_ObjPD2Helper.GetDesiredAMS(param, false, amsOccurrence);
                 // The word "second " is added to the description only when isRepeat is non-zero.
                 string repeatType = isRepeat == 0 ? "" : "second ";
-                string assrTestDesc = $"{OriginType.UUT} did not sent the {repeatType} {AMSName.EPR_Mode_Enter} message and {USB_PD_Module_C2_Enums.eprSuppAsSnk} set to {eprSuppAsSnk}.";
+                string assrTestDesc = $"{OriginType.UUT.DeclaredName()} did not sent the {repeatType} {AMSName.EPR_Mode_Enter.DeclaredName()} message and {USB_PD_Module_C2_Enums.eprSuppAsSnk.DeclaredName()} set to {eprSuppAsSnk?.DeclaredName()}.";
 
                 // Check if AMS is found
                 if (eprModeEnterAMS != null && eprModeEnterAMS.m_AMSName == AMSName.EPR_Mode_Enter && eprModeEnterAMS.BIsTesterInit == false)
@@ -549,7 +549,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     {
                                         sentEprMessageCorrectly = true;
                                         objAssertion3.UpdateTestResult(TestResult.Pass);
-                                        objAssertion3.UpdateTestDesc($"{OriginType.UUT} sent the {eprModeMessage.msgType} {eprModeMessage.msgTypeSec} message and {USB_PD_Module_C2_Enums.eprSuppAsSnk} set to {eprSuppAsSnk} and {PDOEnum.Action} field set to 0x01 at protocol index #{eprModeMessage.ActualGlobalIndex}.", -1);
+                                        objAssertion3.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent the {eprModeMessage.msgType.DeclaredName()} {eprModeMessage.msgTypeSec.DeclaredName()} message and {USB_PD_Module_C2_Enums.eprSuppAsSnk.DeclaredName()} set to {eprSuppAsSnk?.DeclaredName()} and {PDOEnum.Action.DeclaredName()} field set to 0x01 at protocol index #{eprModeMessage.ActualGlobalIndex}.", -1);
                                         // Element 1 of the same AMS must be the tester's reply,
                                         // checked as a tester EPR_Mode message with the VDM_C24
                                         // secondary type.
@@ -566,7 +566,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                             else
                                             {
                                                 objAssertion3.UpdateTestResult(TestResult.ErrorInTest);
-                                                objAssertion3.UpdateTestDesc($"{OriginType.UUT} failed to sent the {MsgTypeSec.VDM_C24} message.", -1);
+                                                objAssertion3.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to sent the {MsgTypeSec.VDM_C24.DeclaredName()} message.", -1);
                                                 objAssertion4.UpdateTestResult(TestResult.Skip);
                                             }
                                         }
@@ -579,7 +579,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     {
                                         objAssertion3.UpdateTestResult(TestResult.Error);
                                         objAssertion4.UpdateTestResult(TestResult.Fail);
-                                        objAssertion3.UpdateTestDesc($"{OriginType.UUT} failed to sent the {AMSName.EPR_Mode_Enter} message with {PDOEnum.Action} field set to 0x01 and {USB_PD_Module_C2_Enums.eprSuppAsSnk} set to {eprSuppAsSnk}.", -1);
+                                        objAssertion3.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to sent the {AMSName.EPR_Mode_Enter.DeclaredName()} message with {PDOEnum.Action.DeclaredName()} field set to 0x01 and {USB_PD_Module_C2_Enums.eprSuppAsSnk.DeclaredName()} set to {eprSuppAsSnk?.DeclaredName()}.", -1);
                                     }
                                 }
                                 else
@@ -588,7 +588,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     // sink fails both assertions even though it sent a timely
                                     // Enter.
                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, objAssertion3, objAssertion4);
-                                    objAssertion3.UpdateTestDesc($"VIF field {USB_PD_Module_C2_Enums.eprSuppAsSnk} set to {eprSuppAsSnk}.", -1);
+                                    objAssertion3.UpdateTestDesc($"VIF field {USB_PD_Module_C2_Enums.eprSuppAsSnk.DeclaredName()} set to {eprSuppAsSnk?.DeclaredName()}.", -1);
                                 }
                             }
                             else
@@ -651,7 +651,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 PDMessage idHeaderMessage = m_ObjPD2Helper.GetPDMsgResponseFromList(objCurrentIterationDetails.msgList, discoverIDmessage.ActualGlobalIndex + 1, validateMsgSeqVDM, out int idresponseCount);
                                 if (idHeaderMessage != null && idHeaderMessage.vdmCmd == VDM_CMD.DISCOVER_IDENTITY && !idHeaderMessage.IsTesterMsg)
                                 {
-                                    objAssertion4.UpdateTestDesc($"{OriginType.UUT} responded with the {idHeaderMessage.vdmCmd} {idHeaderMessage.vdmCmdType} at protocol index #{idHeaderMessage.ActualGlobalIndex}.", -1);
+                                    objAssertion4.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} responded with the {idHeaderMessage.vdmCmd.DeclaredName()} {idHeaderMessage.vdmCmdType.DeclaredName()} at protocol index #{idHeaderMessage.ActualGlobalIndex}.", -1);
 
                                     // The values 2, 3 and 1 are the expected field values, each
                                     // read from data object 4 of the response.
@@ -661,14 +661,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 }
                                 else
                                 {
-                                    objAssertion4.UpdateTestDesc($"{OriginType.UUT} failed to sent the response message to {VDM_CMD.DISCOVER_IDENTITY} command.", -1);
+                                    objAssertion4.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to sent the response message to {VDM_CMD.DISCOVER_IDENTITY.DeclaredName()} command.", -1);
                                     objAssertion4.UpdateTestResult(TestResult.Fail);
                                 }
                             }
                             else
                             {
                                 objAssertion4.UpdateTestResult(TestResult.ErrorInTest);
-                                objAssertion4.UpdateTestDesc($"{OriginType.TESTER} failed to initiate the {AMSName.VDMC_Enter_Mode} message at AMS index #{eprModeEnterAMS.AmsIndex}.", -1);
+                                objAssertion4.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to initiate the {AMSName.VDMC_Enter_Mode.DeclaredName()} message at AMS index #{eprModeEnterAMS.AmsIndex}.", -1);
                             }
                         }
                         else
@@ -679,13 +679,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     else
                     {
                         objAssertion4.UpdateTestResult(TestResult.ErrorInTest);
-                        objAssertion4.UpdateTestDesc($"{OriginType.TESTER} failed to initiate the {AMSName.VDMC_Enter_Mode} AMS at AMS index #{eprModeEnterAMS.AmsIndex}.", -1);
+                        objAssertion4.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to initiate the {AMSName.VDMC_Enter_Mode.DeclaredName()} AMS at AMS index #{eprModeEnterAMS.AmsIndex}.", -1);
                     }
                 }
                 else
                 {
                     objAssertion4.UpdateTestResult(TestResult.Pass);
-                    objAssertion4.UpdateTestDesc($"{USB_PD_Module_C2_Enums.isCaptive} is set {isCaptive}.", -1);
+                    objAssertion4.UpdateTestDesc($"{USB_PD_Module_C2_Enums.isCaptive.DeclaredName()} is set {isCaptive?.DeclaredName()}.", -1);
                 }
             }
             catch (Exception ex)
@@ -706,7 +706,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 int amsElmentCountId = 0;
 
                 AtomicMessageSequence eprModeSuccessAMS = eprModeEnterAMS.GetDesiredChildList(AMSName.EPR_Mode_Success, SOP_TYPE.SOP);
-                string assrTestDesc = $"{OriginType.TESTER} failed to sent the {MsgTypeSec.EPR_MODE_SUCCESS} message at AMS index #{eprModeEnterAMS.AmsIndex}.";
+                string assrTestDesc = $"{OriginType.TESTER.DeclaredName()} failed to sent the {MsgTypeSec.EPR_MODE_SUCCESS.DeclaredName()} message at AMS index #{eprModeEnterAMS.AmsIndex}.";
                 // Check if AMS is found
                 if (eprModeSuccessAMS != null && eprModeSuccessAMS.m_AMSName == AMSName.EPR_Mode_Success)
                 {
@@ -735,19 +735,19 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 if (stoppedAt_VBUSON > 0 && stoppedAt_VBUSON < PDSpecLimits.tEnterEPR_Max * PDSpecLimits.Thousand)
                                 {
                                     objAssertion4.UpdateTestResult(TestResult.Pass);
-                                    objAssertion4.UpdateTestDesc($"{OriginType.TESTER} sent the {successMessage.msgType} {successMessage.msgTypeSec} message within the {PDSpecLimits.tEnterEPR_Max * PDSpecLimits.Thousand} ms. obtained time is {Math.Round(stoppedAt_VBUSON, 3)} ms.", -1);
+                                    objAssertion4.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} sent the {successMessage.msgType.DeclaredName()} {successMessage.msgTypeSec.DeclaredName()} message within the {PDSpecLimits.tEnterEPR_Max * PDSpecLimits.Thousand} ms. obtained time is {Math.Round(stoppedAt_VBUSON, 3)} ms.", -1);
                                 }
                                 else
                                 {
                                     objAssertion4.UpdateTestResult(TestResult.Fail);
-                                    objAssertion4.UpdateTestDesc($"{OriginType.TESTER} sent the {successMessage.msgType} {successMessage.msgTypeSec} message not within the {PDSpecLimits.tEnterEPR_Max * PDSpecLimits.Thousand} ms. obtained time is {Math.Round(stoppedAt_VBUSON, 3)} ms.", -1);
+                                    objAssertion4.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} sent the {successMessage.msgType.DeclaredName()} {successMessage.msgTypeSec.DeclaredName()} message not within the {PDSpecLimits.tEnterEPR_Max * PDSpecLimits.Thousand} ms. obtained time is {Math.Round(stoppedAt_VBUSON, 3)} ms.", -1);
                                 }
                             }
                         }
                         else
                         {
                             objAssertion4.UpdateTestResult(TestResult.ErrorInTest);
-                            objAssertion4.UpdateTestDesc($"{OriginType.TESTER} failed to sent the {AMSName.EPR_Mode_Success} message.", -1);
+                            objAssertion4.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to sent the {AMSName.EPR_Mode_Success.DeclaredName()} message.", -1);
                         }
                     }
                     else
@@ -758,7 +758,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 else
                 {
                     objAssertion4.UpdateTestResult(TestResult.ErrorInTest);
-                    objAssertion4.UpdateTestDesc($"{OriginType.TESTER} failed to sent the {AMSName.EPR_Mode_Success} AMS .", -1);
+                    objAssertion4.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to sent the {AMSName.EPR_Mode_Success.DeclaredName()} AMS .", -1);
                 }
 
             }
@@ -828,18 +828,18 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                     // PS_RDY.
                                                     if (PDStateMachine.VerifyGoodCRCresponse(objCurrentIterationDetails.msgList, MsgType.PS_RDY, goodCrc.ActualGlobalIndex, true, out int goodCrc_idx, out bool isLatestGoodCRC) is PDMessage PS_RDY && PS_RDY.msgType == MsgType.GOODCRC)
                                                     {
-                                                        objTestResult6.UpdateTestDesc($"{OriginType.UUT} sent the {PS_RDY.msgType} message at protocol index #{PS_RDY.ActualGlobalIndex}.", -1);
+                                                        objTestResult6.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} sent the {PS_RDY.msgType.DeclaredName()} message at protocol index #{PS_RDY.ActualGlobalIndex}.", -1);
                                                         objTestResult6.UpdateTestResult(TestResult.Pass);
                                                     }
                                                     else
                                                     {
-                                                        objTestResult6.UpdateTestDesc($"{OriginType.UUT} failed to sent the {MsgType.GOODCRC} message at protocol index #{goodCrc.ActualGlobalIndex}.", -1);
+                                                        objTestResult6.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to sent the {MsgType.GOODCRC.DeclaredName()} message at protocol index #{goodCrc.ActualGlobalIndex}.", -1);
                                                         objTestResult6.UpdateTestResult(TestResult.Fail);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    objTestResult6.UpdateTestDesc($"{OriginType.TESTER} failed to sent the {MsgType.PS_RDY} message at protocol index #{statusLeg.ActualGlobalIndex}.", -1);
+                                                    objTestResult6.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to sent the {MsgType.PS_RDY.DeclaredName()} message at protocol index #{statusLeg.ActualGlobalIndex}.", -1);
                                                     objTestResult6.UpdateTestResult(TestResult.ErrorInTest);
                                                 }
                                             }
@@ -850,7 +850,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                         }
                                         else
                                         {
-                                            objTestResult6.UpdateTestDesc($"{OriginType.TESTER} failed to sent the {MsgType.ACCEPT} message at protocol index #{statusLeg.ActualGlobalIndex}.", -1);
+                                            objTestResult6.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to sent the {MsgType.ACCEPT.DeclaredName()} message at protocol index #{statusLeg.ActualGlobalIndex}.", -1);
                                             objTestResult6.UpdateTestResult(TestResult.ErrorInTest);
                                         }
                                     }
@@ -862,7 +862,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 else
                                 {
                                     objTestResult5.UpdateTestResult(TestResult.Fail);
-                                    objTestResult5.UpdateTestDesc($"{OriginType.UUT} failed to sent the {MsgType.EPR_REQUEST} message at AMS index #{eprtRqsAMS.AmsIndex}.", -1);
+                                    objTestResult5.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to sent the {MsgType.EPR_REQUEST.DeclaredName()} message at AMS index #{eprtRqsAMS.AmsIndex}.", -1);
                                 }
                             }
                             else
@@ -873,7 +873,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         else
                         {
                             objTestResult5.UpdateTestResult(TestResult.ErrorInTest);
-                            objTestResult5.UpdateTestDesc($"{OriginType.TESTER} failed to sent the {MsgType.EPR_SOURCE_CAP} message.", -1);
+                            objTestResult5.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to sent the {MsgType.EPR_SOURCE_CAP.DeclaredName()} message.", -1);
                         }
                     }
                     else
@@ -884,7 +884,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 else
                 {
                     objTestResult5.UpdateTestResult(TestResult.ErrorInTest);
-                    objTestResult5.UpdateTestDesc($"{OriginType.TESTER} failed to initiate the {AMSName.EPR_Request} AMS.", -1);
+                    objTestResult5.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to initiate the {AMSName.EPR_Request.DeclaredName()} AMS.", -1);
                 }
             }
             catch (Exception ex)
@@ -911,7 +911,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
             PDMessage objIncomingRspn = null;
             try
             {
-                string assrTestDesc = $"{OriginType.TESTER} failed to initiate the {AMSName.SWAP_PWR_ROLE} AMS. Please check the capture and confirm the failure.";
+                string assrTestDesc = $"{OriginType.TESTER.DeclaredName()} failed to initiate the {AMSName.SWAP_PWR_ROLE.DeclaredName()} AMS. Please check the capture and confirm the failure.";
                 AtomicMessageSequence objTesterMsgs = m_ObjPD2Helper.FindAMSForCheckID(objAssertion7, ams, objCurrentIterationDetail, out statIndex, out SpIndex, AMSName.SWAP_PWR_ROLE);
                 if (objTesterMsgs != null && objTesterMsgs.m_AMSName == AMSName.SWAP_PWR_ROLE && objTesterMsgs.BIsTesterInit == true)
                 {
@@ -926,8 +926,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             PDMessage responseMessage = m_ObjPD2Helper.GetPDMsgResponseFromList(objCurrentIterationDetail.msgList, objIncomingRspn.ActualGlobalIndex + 1, validateMsgSeqPSWAP, out int responseCount);
                             if (responseMessage != null)
                             {
-                                string testDesc = $"{OriginType.UUT} responded with {responseMessage.msgType} message and " +
-                                    $"{OriginType.UUT} type is {ModuleHelper.DUTType} at protocol index #{responseMessage.ActualGlobalIndex}.";
+                                string testDesc = $"{OriginType.UUT.DeclaredName()} responded with {responseMessage.msgType.DeclaredName()} message and " +
+                                    $"{OriginType.UUT.DeclaredName()} type is {ModuleHelper.DUTType.DeclaredName()} at protocol index #{responseMessage.ActualGlobalIndex}.";
                                 if (responseMessage.msgType == MsgType.NOT_SUPPORTED)
                                 {
                                     if (ModuleHelper.DUTType == USBPDDeviceType.UFP)
@@ -953,14 +953,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             }
                             else
                             {
-                                objAssertion7.UpdateTestDesc($"{OriginType.UUT} failed to respond for {MsgType.PR_SWAP} message at protocol index #{objIncomingRspn.ActualGlobalIndex}.", -1);
+                                objAssertion7.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond for {MsgType.PR_SWAP.DeclaredName()} message at protocol index #{objIncomingRspn.ActualGlobalIndex}.", -1);
                                 objAssertion7.UpdateTestResult(TestResult.Fail);
                             }
                         }
                         else
                         {
                             objAssertion7.UpdateTestResult(TestResult.ErrorInTest);
-                            objAssertion7.UpdateTestDesc($"{OriginType.TESTER} failed to sent the {MsgType.PR_SWAP} message.", -1);
+                            objAssertion7.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} failed to sent the {MsgType.PR_SWAP.DeclaredName()} message.", -1);
                         }
                     }
                     else

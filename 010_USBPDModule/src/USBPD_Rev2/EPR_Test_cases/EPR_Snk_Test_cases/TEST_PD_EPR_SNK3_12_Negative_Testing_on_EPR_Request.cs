@@ -188,17 +188,17 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
             try
             {
                 /// *** Step 1-4
-                assertionTestCase2 = new PDTestResult($"{MsgTypeSec.EPR_Get_Sink_Cap_message_As2} message response check", "TEST.PD.EPR.SNK3.12#2");
+                assertionTestCase2 = new PDTestResult($"{MsgTypeSec.EPR_Get_Sink_Cap_message_As2.DeclaredName()} message response check", "TEST.PD.EPR.SNK3.12#2");
 
-                assertionTestCase3 = new PDTestResult($"{MsgType.EPR_Request} message check", "TEST.PD.EPR.SNK3.12#3");
+                assertionTestCase3 = new PDTestResult($"{MsgType.EPR_Request.DeclaredName()} message check", "TEST.PD.EPR.SNK3.12#3");
 
-                assertionTestCase4 = new PDTestResult($"{VDM_CMD.EPR_Source_Capabilities} VBUS capability check", "TEST.PD.EPR.SNK3.12#4");
+                assertionTestCase4 = new PDTestResult($"{VDM_CMD.EPR_Source_Capabilities.DeclaredName()} VBUS capability check", "TEST.PD.EPR.SNK3.12#4");
 
-                assertionTestCase5 = new PDTestResult($"{MsgType.EPR_Mode} message check ", "TEST.PD.EPR.SNK3.12#5");
+                assertionTestCase5 = new PDTestResult($"{MsgType.EPR_Mode.DeclaredName()} message check ", "TEST.PD.EPR.SNK3.12#5");
 
-                assertionTestCase6 = new PDTestResult($"{OriginType.Port} {MsgType.Hard_Reset} message timing check", "TEST.PD.EPR.SNK3.12#6");
+                assertionTestCase6 = new PDTestResult($"{OriginType.Port.DeclaredName()} {MsgType.Hard_Reset.DeclaredName()} message timing check", "TEST.PD.EPR.SNK3.12#6");
 
-                assertionTestCase7 = new PDTestResult($"{MsgType.EPR_Source_Capabilities} response message check ", "TEST.PD.EPR.SNK3.12#7");
+                assertionTestCase7 = new PDTestResult($"{MsgType.EPR_Source_Capabilities.DeclaredName()} response message check ", "TEST.PD.EPR.SNK3.12#7");
             }
             catch (Exception e)
             {
@@ -233,7 +233,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 if (eprRequestAMS?.m_AMSName != AMSName.EPR_Request)
                 {
                     this.assertionTestCase5.UpdateTestResult(TestResult.Incomplete);
-                    this.assertionTestCase5.UpdateTestDesc($"{OriginType.Tester} failed to send the {MsgType.EPR_Source_Capabilities} message at AMS index {eprModeEntryAMS.AmsIndex}.");
+                    this.assertionTestCase5.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send the {MsgType.EPR_Source_Capabilities.DeclaredName()} message at AMS index {eprModeEntryAMS.AmsIndex}.");
                     return isValid;
                 }
 
@@ -269,7 +269,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 else
                 {
                     this.assertionTestCase5.UpdateTestResult(TestResult.Fail);
-                    this.assertionTestCase5.UpdateTestDesc($"{OriginType.Port} failed to send the {MsgType.EPR_Mode} message at AMS index {eprModeEntryAMS.AmsIndex}.");
+                    this.assertionTestCase5.UpdateTestDesc($"{OriginType.Port.DeclaredName()} failed to send the {MsgType.EPR_Mode.DeclaredName()} message at AMS index {eprModeEntryAMS.AmsIndex}.");
                 }
             }
             catch (Exception err)
@@ -331,12 +331,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 {
                                     objTestResult.UpdateTestResult(TestResult.Fail);
                                 }
-                                objTestResult.UpdateTestDesc($"{OriginType.Port} sent the {MsgType.Hard_Reset} message at protocol index #{hardResetMessage.ActualGlobalIndex} expected time : {PDSpecLimits.tProtErrHardReset_ms}ms and obtained time : {Math.Round(timeDiff, 5)}ms.");
+                                objTestResult.UpdateTestDesc($"{OriginType.Port.DeclaredName()} sent the {MsgType.Hard_Reset.DeclaredName()} message at protocol index #{hardResetMessage.ActualGlobalIndex} expected time : {PDSpecLimits.tProtErrHardReset_ms}ms and obtained time : {Math.Round(timeDiff, 5)}ms.");
                             }
                             else
                             {
                                 objTestResult.UpdateTestResult(TestResult.Fail);
-                                objTestResult.UpdateTestDesc($"{OriginType.Port} failed to sent the {MsgType.Hard_Reset} message at protocol index {eprRequestMessage.ActualGlobalIndex}.");
+                                objTestResult.UpdateTestDesc($"{OriginType.Port.DeclaredName()} failed to sent the {MsgType.Hard_Reset.DeclaredName()} message at protocol index {eprRequestMessage.ActualGlobalIndex}.");
                             }
                         }
                         else
@@ -346,13 +346,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     else
                     {
                         objTestResult.UpdateTestResult(TestResult.Fail);
-                        objTestResult.UpdateTestDesc($"{OriginType.Port} failed to sent the {AMSName.Hard_Reset} AMS at AMS index {eprSourceCapAMS.AmsIndex}.");
+                        objTestResult.UpdateTestDesc($"{OriginType.Port.DeclaredName()} failed to sent the {AMSName.Hard_Reset.DeclaredName()} AMS at AMS index {eprSourceCapAMS.AmsIndex}.");
                     }
                 }
                 else
                 {
                     objTestResult.UpdateTestResult(TestResult.Incomplete);
-                    objTestResult.UpdateTestDesc($"{OriginType.Tester} failed to sent the {MsgType.GoodCRC} message at protocol index {eprRequestMessage.ActualGlobalIndex}.");
+                    objTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to sent the {MsgType.GoodCRC.DeclaredName()} message at protocol index {eprRequestMessage.ActualGlobalIndex}.");
                 }
             }
             catch (Exception err)
@@ -396,11 +396,11 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 if (timeDiff >= 0 && timeDiff <= PDSpecLimits.tProtErrHardReset_ms)
                                 {
                                     objTestResult.UpdateTestResult(TestResult.Fail);
-                                    objTestResult.UpdateTestDesc($"{OriginType.Port} sent the {MsgType.Hard_Reset} message within tProtErrHardReset at protocol index {hardResetMessage.ActualGlobalIndex}. Expected time : {PDSpecLimits.tProtErrHardReset_ms}ms and obtained time : {Math.Round(timeDiff, 5)}ms.");
+                                    objTestResult.UpdateTestDesc($"{OriginType.Port.DeclaredName()} sent the {MsgType.Hard_Reset.DeclaredName()} message within tProtErrHardReset at protocol index {hardResetMessage.ActualGlobalIndex}. Expected time : {PDSpecLimits.tProtErrHardReset_ms}ms and obtained time : {Math.Round(timeDiff, 5)}ms.");
                                 }
                                 else
                                 {
-                                    objTestResult.UpdateTestDesc($"{OriginType.Port} does not sent the {MsgType.Hard_Reset} message for at least tProtErrHardReset at protocol index {hardResetMessage.ActualGlobalIndex}. Expected time : {PDSpecLimits.tProtErrHardReset_ms}ms and obtained time : {Math.Round(timeDiff, 5)}ms.");
+                                    objTestResult.UpdateTestDesc($"{OriginType.Port.DeclaredName()} does not sent the {MsgType.Hard_Reset.DeclaredName()} message for at least tProtErrHardReset at protocol index {hardResetMessage.ActualGlobalIndex}. Expected time : {PDSpecLimits.tProtErrHardReset_ms}ms and obtained time : {Math.Round(timeDiff, 5)}ms.");
                                     objTestResult.UpdateTestResult(TestResult.Pass);
                                 }
                             }
@@ -410,7 +410,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 // element the tester sent, counts as "no reset from the port" and
                                 // passes.
                                 objTestResult.UpdateTestResult(TestResult.Pass);
-                                objTestResult.UpdateTestDesc($"{OriginType.Port} does not sent the {MsgType.Hard_Reset} message at protocol index {eprRequestResponseMsg.ActualGlobalIndex}.");
+                                objTestResult.UpdateTestDesc($"{OriginType.Port.DeclaredName()} does not sent the {MsgType.Hard_Reset.DeclaredName()} message at protocol index {eprRequestResponseMsg.ActualGlobalIndex}.");
                             }
                         }
                         else
@@ -423,13 +423,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         // outcome in this path and passes, which is the opposite of the bool
                         // overload.
                         objTestResult.UpdateTestResult(TestResult.Pass);
-                        objTestResult.UpdateTestDesc($"{OriginType.Port} does not sent the {AMSName.Hard_Reset} message at protocol index {eprRequestResponseMsg.ActualGlobalIndex}");
+                        objTestResult.UpdateTestDesc($"{OriginType.Port.DeclaredName()} does not sent the {AMSName.Hard_Reset.DeclaredName()} message at protocol index {eprRequestResponseMsg.ActualGlobalIndex}");
                     }
                 }
                 else
                 {
                     objTestResult.UpdateTestResult(TestResult.Incomplete);
-                    objTestResult.UpdateTestDesc($"{OriginType.Tester} failed to sent the {MsgType.GoodCRC} message at protocol index {eprRequestMessage.ActualGlobalIndex}.");
+                    objTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to sent the {MsgType.GoodCRC.DeclaredName()} message at protocol index {eprRequestMessage.ActualGlobalIndex}.");
                 }
             }
             catch (Exception err)
@@ -467,7 +467,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 if (eprModeMessage?.msgType == MsgType.EPR_Mode && eprModeMessage.IsTesterMsg == false)
                                 {
                                     objPDTest.UpdateTestResult(TestResult.Pass);
-                                    objPDTest.UpdateTestDesc($"{OriginType.Port} sent {eprModeMessage.msgType} message at protocol index {eprModeMessage.ActualGlobalIndex}.");
+                                    objPDTest.UpdateTestDesc($"{OriginType.Port.DeclaredName()} sent {eprModeMessage.msgType.DeclaredName()} message at protocol index {eprModeMessage.ActualGlobalIndex}.");
 
                                     elementIndex = 2;
                                     validMessage = new ValidateMsgSeq(MsgType.Reject, true);
@@ -488,7 +488,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                         else
                                         {
                                             objPDTest.UpdateTestResult(TestResult.Incomplete);
-                                            objPDTest.UpdateTestDesc($"{OriginType.Tester} failed to send the {MsgType.Reject} message at protocol index {eprModeMessage.ActualGlobalIndex}.");
+                                            objPDTest.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send the {MsgType.Reject.DeclaredName()} message at protocol index {eprModeMessage.ActualGlobalIndex}.");
                                         }
                                     }
                                     else
@@ -498,7 +498,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 else
                                 {
                                     objPDTest.UpdateTestResult(TestResult.Fail);
-                                    objPDTest.UpdateTestDesc($"{OriginType.Port} failed to send {MsgType.EPR_Mode} message at protocol index {eprSourceCapMessage.ActualGlobalIndex}.");
+                                    objPDTest.UpdateTestDesc($"{OriginType.Port.DeclaredName()} failed to send {MsgType.EPR_Mode.DeclaredName()} message at protocol index {eprSourceCapMessage.ActualGlobalIndex}.");
                                 }
                             }
                             else
@@ -508,7 +508,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         else
                         {
                             objPDTest.UpdateTestResult(TestResult.Incomplete);
-                            objPDTest.UpdateTestDesc($"{OriginType.Tester} failed to send {MsgType.EPR_Source_Capabilities} message.");
+                            objPDTest.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send {MsgType.EPR_Source_Capabilities.DeclaredName()} message.");
                         }
                     }
                     else
@@ -518,7 +518,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 else
                 {
                     objPDTest.UpdateTestResult(TestResult.Incomplete);
-                    objPDTest.UpdateTestDesc($"{OriginType.Tester} failed to send {AMSName.EPR_Request} AMS.");
+                    objPDTest.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send {AMSName.EPR_Request.DeclaredName()} AMS.");
                 }
             }
             catch (Exception err)
@@ -548,7 +548,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     else
                     {
                         this.assertionTestCase6.UpdateTestResult(TestResult.Incomplete);
-                        this.assertionTestCase6.UpdateTestDesc($"{OriginType.Tester} failed to send the {MsgType.Reject} message at protocol index {eprRequestMessage.ActualGlobalIndex}.");
+                        this.assertionTestCase6.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to send the {MsgType.Reject.DeclaredName()} message at protocol index {eprRequestMessage.ActualGlobalIndex}.");
                     }
                 }
             }

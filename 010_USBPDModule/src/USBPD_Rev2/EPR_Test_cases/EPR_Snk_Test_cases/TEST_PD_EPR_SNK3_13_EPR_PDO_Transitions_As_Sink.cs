@@ -212,22 +212,22 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
         {
             try
             {
-                objAssertion_1 = new PDTestResult(string.Format("{0} {1} message check", OriginType.TesterTx, MsgType.SINK_CAP_EXT),"TEST.PD.EPR.SNK3.13#1");
-                objAssertion_2 = new PDTestResult(string.Format("{0} {1} {2} message check", OriginType.TesterTx, MsgType.EPR_Mode, MsgTypeSec.EPR_Mode_Enter_Success), "TEST.PD.EPR.SNK3.13#2");
-                objAssertion_3 = new PDTestResult(string.Format("{0} SOP' cable capability check", VDM_CMD.Discover_Identity), "TEST.PD.EPR.SNK3.13#3");
-                objAssertion_4 = new PDTestResult(string.Format("{0} contract establishment check", MsgType.EPR_Source_Capabilities), "TEST.PD.EPR.SNK3.13#4");
-                objAssertion_5 = new PDTestResult(string.Format("{0} {1} PDO/APDO within PDP check", OriginType.TesterTx, MsgType.EPR_Request), "TEST.PD.EPR.SNK3.13#5");
-                objAssertion_6 = new PDTestResult(string.Format("tSinkRequest min timing check after {0}", MsgType.Wait), "TEST.PD.EPR.SNK3.13#6");
-                objAssertion_7 = new PDTestResult(string.Format("Resent {0} response {1} check", MsgType.EPR_Source_Capabilities, MsgType.EPR_Request), "TEST.PD.EPR.SNK3.13#7");
+                objAssertion_1 = new PDTestResult(string.Format("{0} {1} message check", OriginType.TesterTx.DeclaredName(), MsgType.SINK_CAP_EXT.DeclaredName()),"TEST.PD.EPR.SNK3.13#1");
+                objAssertion_2 = new PDTestResult(string.Format("{0} {1} {2} message check", OriginType.TesterTx.DeclaredName(), MsgType.EPR_Mode.DeclaredName(), MsgTypeSec.EPR_Mode_Enter_Success.DeclaredName()), "TEST.PD.EPR.SNK3.13#2");
+                objAssertion_3 = new PDTestResult(string.Format("{0} SOP' cable capability check", VDM_CMD.Discover_Identity.DeclaredName()), "TEST.PD.EPR.SNK3.13#3");
+                objAssertion_4 = new PDTestResult(string.Format("{0} contract establishment check", MsgType.EPR_Source_Capabilities.DeclaredName()), "TEST.PD.EPR.SNK3.13#4");
+                objAssertion_5 = new PDTestResult(string.Format("{0} {1} PDO/APDO within PDP check", OriginType.TesterTx.DeclaredName(), MsgType.EPR_Request.DeclaredName()), "TEST.PD.EPR.SNK3.13#5");
+                objAssertion_6 = new PDTestResult(string.Format("tSinkRequest min timing check after {0}", MsgType.Wait.DeclaredName()), "TEST.PD.EPR.SNK3.13#6");
+                objAssertion_7 = new PDTestResult(string.Format("Resent {0} response {1} check", MsgType.EPR_Source_Capabilities.DeclaredName(), MsgType.EPR_Request.DeclaredName()), "TEST.PD.EPR.SNK3.13#7");
                 objAssertion_8 = new PDTestResult("Increasing voltage transition tSnkStdby iSnkStdby_Max check", "TEST.PD.EPR.SNK3.13#8");
-                objAssertion_9 = new PDTestResult(string.Format("After VBUS transition iSnkStdby_Max check until {0}", MsgType.EPR_SS_RDY),"TEST.PD.EPR.SNK3.13#9");
+                objAssertion_9 = new PDTestResult(string.Format("After VBUS transition iSnkStdby_Max check until {0}", MsgType.EPR_SS_RDY.DeclaredName()),"TEST.PD.EPR.SNK3.13#9");
                 objAssertion_10 = new PDTestResult("AVS small step decreased current check after tSnkNewPower", "TEST.PD.EPR.SNK3.13#10");
-                objAssertion_11 = new PDTestResult(string.Format("AVS small step unchanged or increased current check until {0}", MsgType.EPR_SS_RDY), "TEST.PD.EPR.SNK3.13#11");
+                objAssertion_11 = new PDTestResult(string.Format("AVS small step unchanged or increased current check until {0}", MsgType.EPR_SS_RDY.DeclaredName()), "TEST.PD.EPR.SNK3.13#11");
                 objAssertion_12 = new PDTestResult("Unchanged/decreasing voltage unchanged or increased current check", "TEST.PD.EPR.SNK3.13#12");
                 objAssertion_13 = new PDTestResult("Unchanged/decreasing voltage decreased current check after tSnkNewPower", "TEST.PD.EPR.SNK3.13#13");
                 objAssertion_14 = new PDTestResult("Contracted PDO current level check", "TEST.PD.EPR.SNK3.13#14");
-                objAssertion_15 = new PDTestResult(string.Format("SPR-only PDO {0} check after reduced {1}",MsgType.EPR_Request, MsgType.EPR_Source_Capabilities), "TEST.PD.EPR.SNK3.13#15");
-                objAssertion_16 = new PDTestResult(string.Format("Re-offered 48V {0} {1} check", MsgType.EPR_Source_Capabilities, MsgType.EPR_Request), "TEST.PD.EPR.SNK3.13#16");
+                objAssertion_15 = new PDTestResult(string.Format("SPR-only PDO {0} check after reduced {1}",MsgType.EPR_Request.DeclaredName(), MsgType.EPR_Source_Capabilities.DeclaredName()), "TEST.PD.EPR.SNK3.13#15");
+                objAssertion_16 = new PDTestResult(string.Format("Re-offered 48V {0} {1} check", MsgType.EPR_Source_Capabilities.DeclaredName(), MsgType.EPR_Request.DeclaredName()), "TEST.PD.EPR.SNK3.13#16");
             }
             catch (Exception ex)
             {
@@ -262,13 +262,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         else
                         {
                             objAssertion_1.UpdateTestResult(TestResult.Fail);
-                            objAssertion_1.UpdateTestDesc(string.Format("{0} failed to send {1} message.", OriginType.TesterTx, MsgType.SINK_CAP_EXT), -1, false);
+                            objAssertion_1.UpdateTestDesc(string.Format("{0} failed to send {1} message.", OriginType.TesterTx.DeclaredName(), MsgType.SINK_CAP_EXT.DeclaredName()), -1, false);
                         }
                     }
                     else
                     {
                         objAssertion_1.UpdateTestResult(TestResult.Incomplete);
-                        objAssertion_1.UpdateTestDesc(string.Format("{0} failed to send {1} message.", OriginType.TesterRx, MsgType.GET_SINK_CAP_EXT), -1, false);
+                        objAssertion_1.UpdateTestDesc(string.Format("{0} failed to send {1} message.", OriginType.TesterRx.DeclaredName(), MsgType.GET_SINK_CAP_EXT.DeclaredName()), -1, false);
                     }
                 }
                 else
@@ -317,12 +317,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             if (eprSuppAsSnk == Status.Is_Set)
                             {
                                 objAssertion_2.UpdateTestResult(TestResult.NA);
-                                objAssertion_2.UpdateTestDesc(string.Format("{0} didn't sent the {1} {2} message and VIF field {3} is {4}.", OriginType.TesterTx, MsgType.EPR_Mode, MsgTypeSec.EPR_Mode_Enter_Success, USB_PD_Module_C2_Enums.EPR_Capability_Supported_as_EPR_Sink, eprSuppAsSnk));
+                                objAssertion_2.UpdateTestDesc(string.Format("{0} didn't sent the {1} {2} message and VIF field {3} is {4}.", OriginType.TesterTx.DeclaredName(), MsgType.EPR_Mode.DeclaredName(), MsgTypeSec.EPR_Mode_Enter_Success.DeclaredName(), USB_PD_Module_C2_Enums.EPR_Capability_Supported_as_EPR_Sink.DeclaredName(), eprSuppAsSnk?.DeclaredName()));
                             }
                             else
                             {
                                 objAssertion_2.UpdateTestResult(TestResult.Pass);
-                                objAssertion_2.UpdateTestDesc(string.Format("{0} didn't send {1} {2} message optional and VIF field {3} is {4}.", OriginType.TesterTx, MsgType.EPR_Mode, MsgTypeSec.EPR_Mode_Enter_Success, USB_PD_Module_C2_Enums.EPR_Capability_Supported_as_EPR_Sink, eprSuppAsSnk));
+                                objAssertion_2.UpdateTestDesc(string.Format("{0} didn't send {1} {2} message optional and VIF field {3} is {4}.", OriginType.TesterTx.DeclaredName(), MsgType.EPR_Mode.DeclaredName(), MsgTypeSec.EPR_Mode_Enter_Success.DeclaredName(), USB_PD_Module_C2_Enums.EPR_Capability_Supported_as_EPR_Sink.DeclaredName(), eprSuppAsSnk?.DeclaredName()));
                             }
                         }
                     }       
@@ -330,7 +330,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 else
                 {
                     objAssertion_2.UpdateTestResult(TestResult.Incomplete);
-                    objAssertion_2.UpdateTestDesc(string.Format("{0} failed to sent the {1} AMS.", OriginType.TesterTx, AMSName.EPR_Mode_Entry_Top_Level));
+                    objAssertion_2.UpdateTestDesc(string.Format("{0} failed to sent the {1} AMS.", OriginType.TesterTx.DeclaredName(), AMSName.EPR_Mode_Entry_Top_Level.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -373,7 +373,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 {
                                     //Check for each SVIDs
                                     objAssertion_3.UpdateTestDesc(string.Format("{0} responded with the {1} {2} at protocol index #{3}.",
-                                        OriginType.TesterTx, pdPartnerVDM.vdmCmd, pdPartnerVDM.vdmCmdType, pdPartnerVDM.ActualGlobalIndex), -1, false);
+                                        OriginType.TesterTx.DeclaredName(), pdPartnerVDM.vdmCmd.DeclaredName(), pdPartnerVDM.vdmCmdType.DeclaredName(), pdPartnerVDM.ActualGlobalIndex), -1, false);
                                     // Each SVID element is compared with its expected value from
                                     // the sink's response.
                                     m_ObjPD2Helper.CheckPDOElement(objAssertion_3, PDOEnum.VDM_SVID_0, 2, pdPartnerVDM, 4);
@@ -383,7 +383,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 else
                                 {
                                     objAssertion_3.UpdateTestDesc(string.Format("{0} failed to sent the response message to {1} command.",
-                                        OriginType.TesterTx, VDM_CMD.Discover_Identity), -1, false);
+                                        OriginType.TesterTx.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()), -1, false);
                                     objAssertion_3.UpdateTestResult(TestResult.Fail);
                                 }
                             }
@@ -391,7 +391,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             {
                                 objAssertion_3.UpdateTestResult(TestResult.Incomplete);
                                 objAssertion_3.UpdateTestDesc(string.Format("{0} failed to initiate the {1} message at AMS index #{2}.",
-                                    OriginType.TesterRx, AMSName.DE_DPM_Structured_VDM_Discover_SVIDs_as_SOP_P, eprModeEnterAMS.AmsIndex), -1, false);
+                                    OriginType.TesterRx.DeclaredName(), AMSName.DE_DPM_Structured_VDM_Discover_SVIDs_as_SOP_P.DeclaredName(), eprModeEnterAMS.AmsIndex), -1, false);
                             }
                         }
                     }
@@ -399,13 +399,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     {
                         objAssertion_3.UpdateTestResult(TestResult.Incomplete);
                         objAssertion_3.UpdateTestDesc(string.Format("{0} failed to initiate the {1} AMS at AMS index #{2}.",
-                            OriginType.TesterRx, AMSName.DE_DPM_Structured_VDM_Discover_SVIDs_as_SOP_P, eprModeEnterAMS.AmsIndex), -1, false);
+                            OriginType.TesterRx.DeclaredName(), AMSName.DE_DPM_Structured_VDM_Discover_SVIDs_as_SOP_P.DeclaredName(), eprModeEnterAMS.AmsIndex), -1, false);
                     }
                 }
                 else
                 {
                     objAssertion_3.UpdateTestResult(TestResult.Pass);
-                    objAssertion_3.UpdateTestDesc(string.Format("{0} is set {1}.", USB_PD_Module_C2_Enums.Captive, isCaptive), -1, false);
+                    objAssertion_3.UpdateTestDesc(string.Format("{0} is set {1}.", USB_PD_Module_C2_Enums.Captive.DeclaredName(), isCaptive?.DeclaredName()), -1, false);
                 }
 
             }
@@ -426,7 +426,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
             {
                 int iRespIndex = 0;
                 AtomicMessageSequence eprSuccesExt = eprModeEnterAMS.GetDesiredChildList(AMSName.EPR_Mode_Success_Explicit, SOP_TYPE.SOP);
-                string strAMSDetails = string.Format("{0} failed to sent the {1} message at AMS index #{2}.", OriginType.TesterRx, MsgTypeSec.EPR_Mode_Enter_Succeeded, eprModeEnterAMS.AmsIndex);
+                string strAMSDetails = string.Format("{0} failed to sent the {1} message at AMS index #{2}.", OriginType.TesterRx.DeclaredName(), MsgTypeSec.EPR_Mode_Enter_Succeeded.DeclaredName(), eprModeEnterAMS.AmsIndex);
                 if (eprSuccesExt != null && eprSuccesExt.m_AMSName == AMSName.EPR_Mode_Success_Explicit)
                 {
                     ValidateMsgSeq objGoodCRC = new ValidateMsgSeq(MsgType.EPR_Mode,true, 0, SOP_TYPE.SOP, 0, MsgTypeSec.EPR_Mode_Enter_Succeeded);
@@ -455,20 +455,20 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                                 objAssertion_3.UpdateTestResult(status ? TestResult.Pass : TestResult.Fail);
                                 objAssertion_3.UpdateTestDesc(string.Format("{0} sent the {1} {2} message .Expected time {3} ms. obtained time is {4} ms.",
-                                    OriginType.TesterRx, eprMsg.msgType, eprMsg.msgTypeSec, PDSpecLimits.tEnterEPR_Max*PDSpecLimits.Thousand, Math.Round(tRisingMax, 3)), -1, false);
+                                    OriginType.TesterRx.DeclaredName(), eprMsg.msgType.DeclaredName(), eprMsg.msgTypeSec.DeclaredName(), PDSpecLimits.tEnterEPR_Max*PDSpecLimits.Thousand, Math.Round(tRisingMax, 3)), -1, false);
                             }
                         }
                         else
                         {
                             objAssertion_3.UpdateTestResult(TestResult.Incomplete);
-                            objAssertion_3.UpdateTestDesc(string.Format("{0} failed to sent the {1} message.", OriginType.TesterRx, AMSName.EPR_Mode_Success_Explicit), -1, false);
+                            objAssertion_3.UpdateTestDesc(string.Format("{0} failed to sent the {1} message.", OriginType.TesterRx.DeclaredName(), AMSName.EPR_Mode_Success_Explicit.DeclaredName()), -1, false);
                         }
                     }
                 }
                 else
                 {
                     objAssertion_3.UpdateTestResult(TestResult.Incomplete);
-                    objAssertion_3.UpdateTestDesc(string.Format("{0} failed to sent the {1} AMS .", OriginType.TesterRx, AMSName.EPR_Mode_Success_Explicit), -1, false);
+                    objAssertion_3.UpdateTestDesc(string.Format("{0} failed to sent the {1} AMS .", OriginType.TesterRx.DeclaredName(), AMSName.EPR_Mode_Success_Explicit.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -486,7 +486,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 if (eprSourceCapAMS == null)
                 {
                     objAssertion_4.UpdateTestResult(TestResult.Incomplete);
-                    objAssertion_4.UpdateTestDesc(string.Format("{0} failed to sent the {1} AMS.", OriginType.TesterRx, AMSName.EPR_SRC_CAP_Explicit), -1, false);
+                    objAssertion_4.UpdateTestDesc(string.Format("{0} failed to sent the {1} AMS.", OriginType.TesterRx.DeclaredName(), AMSName.EPR_SRC_CAP_Explicit.DeclaredName()), -1, false);
                 }
                 else
                 {
@@ -503,7 +503,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         else
                         {
                             objAssertion_4.UpdateTestResult(TestResult.Incomplete);
-                            objAssertion_4.UpdateTestDesc(string.Format("{0} failed to send {1} message.", OriginType.TesterRx, MsgType.EPR_Source_Capabilities), -1, false);
+                            objAssertion_4.UpdateTestDesc(string.Format("{0} failed to send {1} message.", OriginType.TesterRx.DeclaredName(), MsgType.EPR_Source_Capabilities.DeclaredName()), -1, false);
                         }
                     }
                 }
@@ -560,7 +560,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             double minReqPowerForFixedSup = reqCurVal * maxOffervolVal;//total power as per engineer request
 
                             objAssertion_5.UpdateTestResult(minReqPowerForFixedSup <= mPeripheralPlugPower ? TestResult.Pass : TestResult.Fail);
-                            objAssertion_5.UpdateTestDesc(string.Format("EPR Fixed requested power [{0}W] and {1} [{2}W].", Math.Round(minReqPowerForFixedSup, 2), USB_PD_Module_C2_Enums.EPR_Sink_Hub_UFP_PDP, mPeripheralPlugPower), -1, false);
+                            objAssertion_5.UpdateTestDesc(string.Format("EPR Fixed requested power [{0}W] and {1} [{2}W].", Math.Round(minReqPowerForFixedSup, 2), USB_PD_Module_C2_Enums.EPR_Sink_Hub_UFP_PDP.DeclaredName(), mPeripheralPlugPower), -1, false);
                         }
                         else
                         {
@@ -570,7 +570,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 //As AVS is not supported then return AVS should not seen
                                 objAssertion_5.UpdateTestResult(TestResult.Fail);
                                 objAssertion_5.UpdateTestDesc(string.Format("{0} sent EPR_AVS {1} and VIF {2} is {3}.",
-                                    OriginType.TesterTx, eprReqMsg.msgType, USB_PD_Module_C2_Enums.Sink_PPS_APDOs_PDO_BF_Implemented_P2, snkAvsSupported), -1, false);
+                                    OriginType.TesterTx.DeclaredName(), eprReqMsg.msgType.DeclaredName(), USB_PD_Module_C2_Enums.Sink_PPS_APDOs_PDO_BF_Implemented_P2.DeclaredName(), snkAvsSupported?.DeclaredName()), -1, false);
                                 return;
                             }
                             else
@@ -591,7 +591,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 {
                                     objAssertion_5.UpdateTestResult(TestResult.Fail);
                                     objAssertion_5.UpdateTestDesc(string.Format("EPR AVS requested power [{0}W] exceeds VIF {1} [{2}W].",
-                                        Math.Round(minReqPowerForAVSSup, 3), USB_PD_Module_C2_Enums.EPR_Sink_Hub_UFP_PDP, mPeripheralPlugPower), -1, false);
+                                        Math.Round(minReqPowerForAVSSup, 3), USB_PD_Module_C2_Enums.EPR_Sink_Hub_UFP_PDP.DeclaredName(), mPeripheralPlugPower), -1, false);
                                 }
                                 else
                                 {
@@ -607,7 +607,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     else
                     {
                         objAssertion_5.UpdateTestResult(TestResult.Fail);
-                        objAssertion_5.UpdateTestDesc(string.Format("{0} failed to sent the {1} message.", OriginType.TesterTx, MsgType.EPR_Request), -1, false);
+                        objAssertion_5.UpdateTestDesc(string.Format("{0} failed to sent the {1} message.", OriginType.TesterTx.DeclaredName(), MsgType.EPR_Request.DeclaredName()), -1, false);
                     }
                 }
             }
@@ -654,7 +654,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     // tSinkRequest is a minimum: a request sent sooner than it
                                     // fails.
                                     objAssertion_6.UpdateTestResult(reqTime < PDSpecLimits.tSinkRequest ? TestResult.Fail : TestResult.Pass);
-                                    objAssertion_6.UpdateTestDesc(string.Format("{0} sent EPR_Request message after {1} ms and expected {2}ms.", OriginType.TesterTx, reqTime, PDSpecLimits.tSinkRequest), -1, false);
+                                    objAssertion_6.UpdateTestDesc(string.Format("{0} sent EPR_Request message after {1} ms and expected {2}ms.", OriginType.TesterTx.DeclaredName(), reqTime, PDSpecLimits.tSinkRequest), -1, false);
 
                                     EvaluateAcceptMessage(objAssertion_6, objCurrentDetails, nextEprReqMsg);
                                     objAssertion_6.MapPacketDetails(nextEprReqMsg);
@@ -669,7 +669,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     else
                     {
                         objAssertion_6.UpdateTestResult(TestResult.Incomplete);
-                        objAssertion_6.UpdateTestDesc(string.Format("{0} failed to send {1} message.", OriginType.TesterRx, MsgType.Wait), -1, false);
+                        objAssertion_6.UpdateTestDesc(string.Format("{0} failed to send {1} message.", OriginType.TesterRx.DeclaredName(), MsgType.Wait.DeclaredName()), -1, false);
                     }
                 }
             }
@@ -706,7 +706,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 {
                                     objAssertion_7.UpdateTestResult(TestResult.Fail);
                                     objAssertion_7.UpdateTestDesc(string.Format("{0} failed to respond with {1} to resent {2}.",
-                                        OriginType.TesterTx, MsgType.EPR_Request, MsgType.EPR_Source_Capabilities), -1, false);
+                                        OriginType.TesterTx.DeclaredName(), MsgType.EPR_Request.DeclaredName(), MsgType.EPR_Source_Capabilities.DeclaredName()), -1, false);
                                 }
                             }
                         }
@@ -714,7 +714,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         {
                             objAssertion_7.UpdateTestResult(TestResult.Incomplete);
                             objAssertion_7.UpdateTestDesc(string.Format("{0} failed to send {1} message.",
-                                OriginType.TesterRx, MsgType.EPR_Source_Capabilities), -1, false);
+                                OriginType.TesterRx.DeclaredName(), MsgType.EPR_Source_Capabilities.DeclaredName()), -1, false);
                         }
                     }
                 }
@@ -722,7 +722,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 {
                     objAssertion_7.UpdateTestResult(TestResult.Incomplete);
                     objAssertion_7.UpdateTestDesc(string.Format("{0} failed to send {1} AMS.",
-                        OriginType.TesterRx, AMSName.EPR_SRC_CAP_Explicit), -1, false);
+                        OriginType.TesterRx.DeclaredName(), AMSName.EPR_SRC_CAP_Explicit.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -747,13 +747,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 {
                     objTestResult.UpdateTestResult(TestResult.Pass);
                     objTestResult.UpdateTestDesc(string.Format("{0} sent the {1} message at protocol index {2}.",
-                        OriginType.TesterRx, MsgType.Accept, acceptResponseMsg.ActualGlobalIndex), -1, false);
+                        OriginType.TesterRx.DeclaredName(), MsgType.Accept.DeclaredName(), acceptResponseMsg.ActualGlobalIndex), -1, false);
                 }
                 else
                 {
                     objTestResult.UpdateTestResult(TestResult.Incomplete);
                     objTestResult.UpdateTestDesc(string.Format("{0} didn't send the {1} message.",
-                        OriginType.TesterRx, MsgType.Accept), -1, false);
+                        OriginType.TesterRx.DeclaredName(), MsgType.Accept.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -823,7 +823,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                             objAssertion_8.UpdateTestResult(status ? TestResult.Pass : TestResult.Fail);
                             objAssertion_8.UpdateTestDesc(string.Format("{0} drawn current is {1}A (limit: {2}A) within {3}ms after {4} GoodCRC.",
-                                OriginType.TesterTx, Math.Round(value, 4), 0.5, 15.0, MsgType.Accept), -1, false);
+                                OriginType.TesterTx.DeclaredName(), Math.Round(value, 4), 0.5, 15.0, MsgType.Accept.DeclaredName()), -1, false);
 
                             Validate_Assertion_9(uutGoodCRC, psRdyMsg);
                         }
@@ -831,7 +831,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         {
                             objAssertion_8.UpdateTestResult(TestResult.Fail);
                             objAssertion_8.UpdateTestDesc(string.Format("{0} didn't sent the {1}message for {2} message at protocol index {3}.",
-                                OriginType.TesterTx, MsgType.None, MsgType.Accept, acceptResponseMsg.ActualGlobalIndex), -1, false);
+                                OriginType.TesterTx.DeclaredName(), MsgType.None.DeclaredName(), MsgType.Accept.DeclaredName(), acceptResponseMsg.ActualGlobalIndex), -1, false);
                         }
                     }
                     else
@@ -894,13 +894,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                     objAssertion_9.UpdateTestResult(status ? TestResult.Pass : TestResult.Fail);
                     objAssertion_9.UpdateTestDesc(string.Format("{0} drawn current is {1}A (limit: {2}A) until {3} message.",
-                        OriginType.TesterTx, Math.Round(value, 4), 0.5, MsgType.EPR_SS_RDY), -1, false);
+                        OriginType.TesterTx.DeclaredName(), Math.Round(value, 4), 0.5, MsgType.EPR_SS_RDY.DeclaredName()), -1, false);
                 }
                 else
                 {
                     objAssertion_9.UpdateTestResult(TestResult.Incomplete);
                     objAssertion_9.UpdateTestDesc(string.Format("{0} didn't sent the {1} message.",
-                        OriginType.TesterRx, MsgType.EPR_SS_RDY), -1, false);
+                        OriginType.TesterRx.DeclaredName(), MsgType.EPR_SS_RDY.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -925,12 +925,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                     objAssertion_10.UpdateTestResult(status ? TestResult.Pass : TestResult.Fail);
                     objAssertion_10.UpdateTestDesc(string.Format("{0} drawn current after {1}ms is {2}A, within newly negotiated current limit.",
-                        OriginType.TesterTx, PDSpecLimits.tSnkNewPower * 1000, Math.Round(Math.Abs(value), 4)), -1, false);
+                        OriginType.TesterTx.DeclaredName(), PDSpecLimits.tSnkNewPower * 1000, Math.Round(Math.Abs(value), 4)), -1, false);
                 }
                 else
                 {
                     objAssertion_10.UpdateTestResult(TestResult.Incomplete);
-                    objAssertion_10.UpdateTestDesc(string.Format("Could not find {0} GoodCRC message.", MsgType.Accept), -1, false);
+                    objAssertion_10.UpdateTestDesc(string.Format("Could not find {0} GoodCRC message.", MsgType.Accept.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -957,12 +957,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                     objAssertion_11.UpdateTestResult(status ? TestResult.Pass : TestResult.Fail);
                     objAssertion_11.UpdateTestDesc(string.Format("{0} drawn current during transition is {1}A, not exceeding previously contracted current.",
-                        OriginType.TesterTx, Math.Round(Math.Abs(value), 4)), -1, false);
+                        OriginType.TesterTx.DeclaredName(), Math.Round(Math.Abs(value), 4)), -1, false);
                 }
                 else
                 {
                     objAssertion_11.UpdateTestResult(TestResult.Incomplete);
-                    objAssertion_11.UpdateTestDesc(string.Format("Could not find {0} GoodCRC or {1} message.", MsgType.Accept, MsgType.EPR_SS_RDY), -1, false);
+                    objAssertion_11.UpdateTestDesc(string.Format("Could not find {0} GoodCRC or {1} message.", MsgType.Accept.DeclaredName(), MsgType.EPR_SS_RDY.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -990,12 +990,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                     objAssertion_12.UpdateTestResult(status ? TestResult.Pass : TestResult.Fail);
                     objAssertion_12.UpdateTestDesc(string.Format("{0} drawn current is {1}A, not exceeding previously contracted current.",
-                        OriginType.TesterTx, Math.Round(Math.Abs(value), 4)), -1, false);
+                        OriginType.TesterTx.DeclaredName(), Math.Round(Math.Abs(value), 4)), -1, false);
                 }
                 else
                 {
                     objAssertion_12.UpdateTestResult(TestResult.Fail);
-                    objAssertion_12.UpdateTestDesc(string.Format("Could not find {0} GoodCRC message.", MsgType.Accept), -1, false);
+                    objAssertion_12.UpdateTestDesc(string.Format("Could not find {0} GoodCRC message.", MsgType.Accept.DeclaredName()), -1, false);
                 }
 
             }
@@ -1016,12 +1016,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                     objAssertion_13.UpdateTestResult(status ? TestResult.Pass : TestResult.Fail);
                     objAssertion_13.UpdateTestDesc(string.Format("{0} drawn current after {1}ms is {2}A, within newly contracted current (INEW).",
-                        OriginType.TesterTx, PDSpecLimits.tSnkNewPower * 1000, Math.Round(Math.Abs(value), 4)), -1, false);
+                        OriginType.TesterTx.DeclaredName(), PDSpecLimits.tSnkNewPower * 1000, Math.Round(Math.Abs(value), 4)), -1, false);
                 }
                 else
                 {
                     objAssertion_13.UpdateTestResult(TestResult.Fail);
-                    objAssertion_13.UpdateTestDesc(string.Format("Could not find {0} GoodCRC message.", MsgType.Accept), -1, false);
+                    objAssertion_13.UpdateTestDesc(string.Format("Could not find {0} GoodCRC message.", MsgType.Accept.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -1043,13 +1043,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                     objAssertion_14.UpdateTestResult(status ? TestResult.Pass : TestResult.Fail);
                     objAssertion_14.UpdateTestDesc(string.Format("{0} steady state drawn current after {1} is {2}A, within contracted PDO specification.",
-                        OriginType.TesterTx, psRdyMsg.msgType, Math.Round(Math.Abs(value), 4)), -1, false);
+                        OriginType.TesterTx.DeclaredName(), psRdyMsg.msgType.DeclaredName(), Math.Round(Math.Abs(value), 4)), -1, false);
                 }
                 else
                 {
                     objAssertion_14.UpdateTestResult(TestResult.Incomplete);
                     objAssertion_14.UpdateTestDesc(string.Format("{0} failed to send {1} message at protocol index {2}.",
-                        OriginType.TesterRx, MsgType.EPR_SS_RDY, acceptResponseMsg.ActualGlobalIndex), -1, false);
+                        OriginType.TesterRx.DeclaredName(), MsgType.EPR_SS_RDY.DeclaredName(), acceptResponseMsg.ActualGlobalIndex), -1, false);
                 }
             }
             catch (Exception ex)
@@ -1119,7 +1119,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     {
                                         objAssertion_15.UpdateTestResult(TestResult.Fail);
                                         objAssertion_15.UpdateTestDesc(string.Format("{0} requested PDO object position {1} which is not an SPR-only PDO.",
-                                           OriginType.TesterTx, obtEprReqMsgPos), -1, false);
+                                           OriginType.TesterTx.DeclaredName(), obtEprReqMsgPos), -1, false);
                                     }
                                 }
                             }
@@ -1127,14 +1127,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         else
                         {
                             objAssertion_15.UpdateTestResult(TestResult.Incomplete);
-                            objAssertion_15.UpdateTestDesc(string.Format("{0} failed to send reduced {1} message.", OriginType.TesterRx, MsgType.EPR_Source_Capabilities), -1, false);
+                            objAssertion_15.UpdateTestDesc(string.Format("{0} failed to send reduced {1} message.", OriginType.TesterRx.DeclaredName(), MsgType.EPR_Source_Capabilities.DeclaredName()), -1, false);
                         }
                     }
                 }
                 else
                 {
                     objAssertion_15.UpdateTestResult(TestResult.Incomplete);
-                    objAssertion_15.UpdateTestDesc(string.Format("{0} failed to send reduced {1} message.", OriginType.TesterRx, MsgType.EPR_Source_Capabilities), -1, false);
+                    objAssertion_15.UpdateTestDesc(string.Format("{0} failed to send reduced {1} message.", OriginType.TesterRx.DeclaredName(), MsgType.EPR_Source_Capabilities.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -1158,7 +1158,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 if (eprSourceCapAMS == null)
                 {
                     objAssertion_16.UpdateTestResult(TestResult.Incomplete);
-                    objAssertion_16.UpdateTestDesc(string.Format("{0} failed to send reduced {1} message.", OriginType.TesterRx, MsgType.EPR_Source_Capabilities), -1, false);
+                    objAssertion_16.UpdateTestDesc(string.Format("{0} failed to send reduced {1} message.", OriginType.TesterRx.DeclaredName(), MsgType.EPR_Source_Capabilities.DeclaredName()), -1, false);
                 }
                 else
                 {
@@ -1176,7 +1176,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 {
                                     objAssertion_16.UpdateTestResult(TestResult.Pass);
                                     objAssertion_16.UpdateTestDesc(string.Format("{0} responded with {1} at protocol index {2}.",
-                                        OriginType.TesterTx, uutEprReqMsg.msgType, uutEprReqMsg.ActualGlobalIndex), -1, false);
+                                        OriginType.TesterTx.DeclaredName(), uutEprReqMsg.msgType.DeclaredName(), uutEprReqMsg.ActualGlobalIndex), -1, false);
                                     objAssertion_16.MapPacketDetails(uutEprReqMsg);
 
                                     PDOElement req2 = nextEprReqMsg.PdoList[1].GetPDOElement(PDOEnum.FixedVoltage);
@@ -1199,14 +1199,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 else
                                 {
                                     objAssertion_16.UpdateTestResult(TestResult.Fail);
-                                    objAssertion_16.UpdateTestDesc(string.Format("{0} failed to respond with {1} message.", OriginType.TesterTx, MsgType.EPR_Request), -1, false);
+                                    objAssertion_16.UpdateTestDesc(string.Format("{0} failed to respond with {1} message.", OriginType.TesterTx.DeclaredName(), MsgType.EPR_Request.DeclaredName()), -1, false);
                                 }
                             }
                         }
                         else
                         {
                             objAssertion_16.UpdateTestResult(TestResult.Incomplete);
-                            objAssertion_16.UpdateTestDesc(string.Format("{0} failed to send {1} message.", OriginType.TesterRx, MsgType.EPR_Source_Capabilities), -1, false);
+                            objAssertion_16.UpdateTestDesc(string.Format("{0} failed to send {1} message.", OriginType.TesterRx.DeclaredName(), MsgType.EPR_Source_Capabilities.DeclaredName()), -1, false);
                         }
                     }
                 }

@@ -258,7 +258,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         {
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.pdIgnore, objTestCase_Check2, objTestCase_Check3, objTestCase_Check4, objTestCase_Check5,
                                 objTestCase_Check6, objTestCase_Check7, objTestCase_Check8, objTestCase_Check9, objTestCase_Check10);
-                            objTestCase_Check2.UpdateTestDesc(string.Format("Couldn't capture Tester's {0} sequence", AMSName.EPREPRModeEnter));
+                            objTestCase_Check2.UpdateTestDesc(string.Format("Couldn't capture Tester's {0} sequence", AMSName.EPREPRModeEnter.DeclaredName()));
                         }
                         else
                         {
@@ -272,7 +272,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 //Check 2: [TEST.PD.EPR.SNK3.1#2] EPR Mode Enter Check
                                 objTestCase_Check2.UpdateTestResult(TestResult.pdPass);
                                 objTestCase_Check2.UpdateTestDesc(string.Format("{0} sent the EPR_Mode(Enter) at protocol index {1}",
-                                    OriginType.DUT, msg0_TstsEPREnter.ActualGlobalIndex));
+                                    OriginType.DUT.DeclaredName(), msg0_TstsEPREnter.ActualGlobalIndex));
                                 objTestCase_Check2.MapPacketDetails(msg0_TstsEPREnter, objTestCase_Check2);
                                 // The tester's acknowledgement is element 1. With only one element
                                 // there is no Ack to check, so check 2 fails.
@@ -285,7 +285,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                         // Check 2: [TEST.PD.EPR.SNK3.1#2] EPR Mode Enter Check
                                         objTestCase_Check2.UpdateTestResult(TestResult.pdPass);
                                         objTestCase_Check2.UpdateTestDesc(string.Format("{0}  initiated EPR_Mode(Ack) at protocol index {1}",
-                                            OriginType.Tester, msg1_TstsEPREnter.ActualGlobalIndex));
+                                            OriginType.Tester.DeclaredName(), msg1_TstsEPREnter.ActualGlobalIndex));
 
                                         // Check 3: [TEST.PD.EPR.SNK3.1#3] Discover ID SOP1 Check
                                         m_ObjPD2Helper.CheckPDOElement(objTestCase_Check2, PDOEnum.ENUMPD_EPRModeData, 0, msg1_TstsEPREnter,
@@ -301,7 +301,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     {
                                         objTestCase_Check2.UpdateTestResult(TestResult.pdFail);
                                         objTestCase_Check2.UpdateTestDesc(string.Format("{0}  initiated {1} - {2} at protocol index {3}",
-                                            OriginType.Tester, msg1_TstsEPREnter.msgType, msg1_TstsEPREnter.msgTypeSec,
+                                            OriginType.Tester.DeclaredName(), msg1_TstsEPREnter.msgType.DeclaredName(), msg1_TstsEPREnter.msgTypeSec.DeclaredName(),
                                             msg1_TstsEPREnter.ActualGlobalIndex));
                                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.cantDo, objTestCase_Check3, objTestCase_Check4, objTestCase_Check5,
                                             objTestCase_Check6, objTestCase_Check7, objTestCase_Check8, objTestCase_Check9, objTestCase_Check10);
@@ -311,7 +311,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 {
                                     objTestCase_Check2.UpdateTestResult(TestResult.pdFail);
                                     objTestCase_Check2.UpdateTestDesc(string.Format("{0}  failed to initiate the EPR_Mode(Ack) for the UUT's EPR_Mode(Enter) at protocol index {1}",
-                                       OriginType.Tester, msg0_TstsEPREnter.ActualGlobalIndex));
+                                       OriginType.Tester.DeclaredName(), msg0_TstsEPREnter.ActualGlobalIndex));
                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.cantDo, objTestCase_Check3, objTestCase_Check4, objTestCase_Check5,
                                         objTestCase_Check6, objTestCase_Check7, objTestCase_Check8, objTestCase_Check9, objTestCase_Check10);
                                 }
@@ -320,7 +320,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             {
                                 objTestCase_Check2.UpdateTestResult(TestResult.pdForceFail);
                                 objTestCase_Check2.UpdateTestDesc(string.Format("{0} sent {1} at protocol index {2} but expected is EPR_Mode(Enter)",
-                                    OriginType.DUT, msg0_TstsEPREnter.msgType, msg0_TstsEPREnter.ActualGlobalIndex));
+                                    OriginType.DUT.DeclaredName(), msg0_TstsEPREnter.msgType.DeclaredName(), msg0_TstsEPREnter.ActualGlobalIndex));
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.pdPass, objTestCase_Check3, objTestCase_Check4, objTestCase_Check5,
                                         objTestCase_Check6, objTestCase_Check7, objTestCase_Check8, objTestCase_Check9, objTestCase_Check10);
                             }
@@ -343,7 +343,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     else if (isEPRSupportedSnk == Status.Supported)
                         objTestCase_Check2.UpdateTestResult(TestResult.pdForceFail);
                     objTestCase_Check2.UpdateTestDesc(string.Format("{0} not sent the {1} {2} message and {3} set as {4}.",
-                        OriginType.DUT, MsgType.ExtMsg, MsgTypeSec.EPR_Mode_Enter, USB_PD_Module_C2_Enums.ENUMPD_PDO_ParamName_EPRModeCap, isEPRSupportedSnk));
+                        OriginType.DUT.DeclaredName(), MsgType.ExtMsg.DeclaredName(), MsgTypeSec.EPR_Mode_Enter.DeclaredName(), USB_PD_Module_C2_Enums.ENUMPD_PDO_ParamName_EPRModeCap.DeclaredName(), isEPRSupportedSnk?.DeclaredName()));
                     // Only this branch also marks check 12, because with no entry there is no
                     // keep-alive period to time.
                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.cantDo, objTestCase_Check3, objTestCase_Check4, objTestCase_Check5,
@@ -382,7 +382,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         {
                             // Check 3: [TEST.PD.EPR.SNK3.1#3] Discover ID SOP1 Check
                             objTestCase_Check3.UpdateTestDesc(string.Format("{0}  sent Enter_Mode(Enter Succeeded) message at protocol index {1}",
-                                OriginType.Tester, msgAfterEPRModeSuccess.ActualGlobalIndex));
+                                OriginType.Tester.DeclaredName(), msgAfterEPRModeSuccess.ActualGlobalIndex));
                             objTestCase_Check3.UpdateTestResult(TestResult.pdPass);
                             m_ObjPD2Helper.CheckPDOElement(objTestCase_Check3, PDOEnum.ENUMPD_EPRModeData, 0, msgAfterEPRModeSuccess,
                                 0, true, string.Format("Data field set to 0 at protocol index {0}", msgAfterEPRModeSuccess.ActualGlobalIndex));
@@ -402,8 +402,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         }
                         else
                         {
-                            objTestCase_Check3.UpdateTestDesc(string.Format("{0}  sent {1} - {2} ",OriginType.Tester, msgAfterEPRModeSuccess.msgType, msgAfterEPRModeSuccess.msgTypeSec)
-                                + string.Format("at protocol index {0} but expected is {1} - {2}", msgAfterEPRModeSuccess.ActualGlobalIndex, MsgType.ExtMsg, MsgTypeSec.EPR_Mode_Enter_Succeeded));
+                            objTestCase_Check3.UpdateTestDesc(string.Format("{0}  sent {1} - {2} ",OriginType.Tester.DeclaredName(), msgAfterEPRModeSuccess.msgType.DeclaredName(), msgAfterEPRModeSuccess.msgTypeSec.DeclaredName())
+                                + string.Format("at protocol index {0} but expected is {1} - {2}", msgAfterEPRModeSuccess.ActualGlobalIndex, MsgType.ExtMsg.DeclaredName(), MsgTypeSec.EPR_Mode_Enter_Succeeded.DeclaredName()));
                             objTestCase_Check3.UpdateTestResult(TestResult.pdFail);
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.cantDo, objTestCase_Check4, objTestCase_Check5, objTestCase_Check6,
                                        objTestCase_Check7, objTestCase_Check8, objTestCase_Check9, objTestCase_Check10);
@@ -419,7 +419,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 else
                 {
                     objTestCase_Check3.UpdateTestDesc(string.Format("{0}  failed to send the Enter_Mode(Enter Succeeded) message for the DUT initiated EPR_Mode(Ack) at protocol index {1}",
-                        OriginType.Tester, TstsEPREnter.ActualGlobalIndex));
+                        OriginType.Tester.DeclaredName(), TstsEPREnter.ActualGlobalIndex));
                     objTestCase_Check3.UpdateTestResult(TestResult.pdFail);
                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.cantDo, objTestCase_Check4, objTestCase_Check5, objTestCase_Check6,
                                        objTestCase_Check7, objTestCase_Check8, objTestCase_Check9, objTestCase_Check10);
@@ -471,7 +471,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             objEPRSnkHelper.CP3_3(iSpAMS, objTestCase_Check10, EPRModeSuccessCheck);
                             objTestCase_Check10.UpdateTestResult(TestResult.pdPass);
                             objTestCase_Check10.UpdateTestDesc(string.Format("{0}  sent EPR_Source_Capabilities message at protocol index {1}",
-                                OriginType.Tester, EPRSrcCap.ActualGlobalIndex));
+                                OriginType.Tester.DeclaredName(), EPRSrcCap.ActualGlobalIndex));
 
                             // Check 4: [TEST.PD.EPR.SNK3.1#4] tSinkEPRKeepAlive.max Check
                             GetDesiredAMS_Param localObj_04 = new GetDesiredAMS_Param(iStAMS, iSpAMS); //Class to hold the input parameters
@@ -485,7 +485,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 if (msg0 < 0)
                                 {
                                     objTestCase_Check3.UpdateTestDesc(string.Format(
-                                        "Couldn't capture DUT's {0} - Keep Alive sequence", AMSName.EPRSnkEPRKeepAliveSeq));
+                                        "Couldn't capture DUT's {0} - Keep Alive sequence", AMSName.EPRSnkEPRKeepAliveSeq.DeclaredName()));
                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.pdIgnore, objTestCase_Check3, objTestCase_Check4, objTestCase_Check5,
                                         objTestCase_Check6, objTestCase_Check7, objTestCase_Check8, objTestCase_Check9, objTestCase_Check10);
                                 }
@@ -498,7 +498,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                         // Check 5: [TEST.PD.EPR.SNK3.1#5] EPR Keep_Alive message check
                                         objTestCase_Check5.UpdateTestResult(TestResult.pdPass);
                                         objTestCase_Check5.UpdateTestDesc(string.Format("{0}  initiated {1} - {2} message at protocol index {3}",
-                                            OriginType.DUT, EPRModeKeepAliveMsg.msgType, EPRModeKeepAliveMsg.msgTypeSec, EPRModeKeepAliveMsg.ActualGlobalIndex));
+                                            OriginType.DUT.DeclaredName(), EPRModeKeepAliveMsg.msgType.DeclaredName(), EPRModeKeepAliveMsg.msgTypeSec.DeclaredName(), EPRModeKeepAliveMsg.ActualGlobalIndex));
                                         // The wait-sequence checks for assertions 10 to 12 run on
                                         // both branches, whether or not the keep-alive was
                                         // recognized.
@@ -519,7 +519,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                                                 objTestCase_Check6.UpdateTestResult(TestResult.pdPass);
                                                 objTestCase_Check6.UpdateTestDesc(string.Format("{0} sent {1} with SPR RDO #index {2} at protocal index# {3}",
-                                                   OriginType.DUT, eprReq.msgType, eprReqRDOObjPos.ParamValue, eprReq.ActualGlobalIndex));
+                                                   OriginType.DUT.DeclaredName(), eprReq.msgType.DeclaredName(), eprReqRDOObjPos.ParamValue, eprReq.ActualGlobalIndex));
 
                                                 // Check 7: [TEST.PD.EPR.SNK3.1#7] SourceCap message check
                                                 AtomicMessageSequence EPR_Exit = ValidateEPRModeExitMessage(EPRModeExit04.AmsIndex, iSpAMS);
@@ -542,7 +542,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                         objTestCase_Check4.UpdateTestResult(TestResult.pdIgnore);
                                         objTestCase_Check5.UpdateTestResult(TestResult.pdForceFail);
                                         objTestCase_Check5.UpdateTestDesc(string.Format("{0}  initiated {1} - {2} at protocol index {3}",
-                                            OriginType.DUT, EPRModeKeepAliveMsg.msgType, EPRModeKeepAliveMsg.msgTypeSec, EPRModeKeepAliveMsg.ActualGlobalIndex));
+                                            OriginType.DUT.DeclaredName(), EPRModeKeepAliveMsg.msgType.DeclaredName(), EPRModeKeepAliveMsg.msgTypeSec.DeclaredName(), EPRModeKeepAliveMsg.ActualGlobalIndex));
                                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.cantDo, objTestCase_Check6, objTestCase_Check7, objTestCase_Check8,
                                         objTestCase_Check9, objTestCase_Check10);
                                     }
@@ -552,7 +552,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             {
                                 objTestCase_Check3.UpdateTestResult(TestResult.pdIgnore);
                                 objTestCase_Check3.UpdateTestDesc(string.Format(
-                                    "Couldn't capture DUT's {0} - Keep Alive sequence", AMSName.EPRSnkEPRKeepAliveSeq));
+                                    "Couldn't capture DUT's {0} - Keep Alive sequence", AMSName.EPRSnkEPRKeepAliveSeq.DeclaredName()));
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.cantDo, objTestCase_Check4, objTestCase_Check5, objTestCase_Check6,
                                     objTestCase_Check7, objTestCase_Check8, objTestCase_Check9, objTestCase_Check10);
                             }
@@ -560,7 +560,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         else
                         {
                             objTestCase_Check3.UpdateTestDesc(string.Format("{0}  sent {1} - {2} at protocol index {3} but expected {4}",
-                                OriginType.Tester, EPRSrcCap.msgType, EPRSrcCap.msgTypeSec, EPRSrcCap.ActualGlobalIndex, MsgType.EPR_Source_Capabilities));
+                                OriginType.Tester.DeclaredName(), EPRSrcCap.msgType.DeclaredName(), EPRSrcCap.msgTypeSec.DeclaredName(), EPRSrcCap.ActualGlobalIndex, MsgType.EPR_Source_Capabilities.DeclaredName()));
                             objTestCase_Check3.UpdateTestResult(TestResult.pdFail);
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.cantDo, objTestCase_Check4, objTestCase_Check5, objTestCase_Check6,
                                       objTestCase_Check7, objTestCase_Check8, objTestCase_Check9, objTestCase_Check10);
@@ -576,7 +576,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 else
                 {
                     objTestCase_Check3.UpdateTestDesc(string.Format("{0}  failed to initiate the EPR_SourceCap message refer the protocol index {1}",
-                        OriginType.Tester, EPRModeSuccess.ActualGlobalIndex));
+                        OriginType.Tester.DeclaredName(), EPRModeSuccess.ActualGlobalIndex));
                     objTestCase_Check3.UpdateTestResult(TestResult.pdFail);
                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.cantDo, objTestCase_Check4, objTestCase_Check5, objTestCase_Check6,
                         objTestCase_Check7, objTestCase_Check8, objTestCase_Check9, objTestCase_Check10);
@@ -629,7 +629,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         if (eprPdoCount == 0)
                         {
                             objTestCase_Check6.UpdateTestResult(TestResult.pdPass);
-                            objTestCase_Check6.UpdateTestDesc(string.Format("{0} responded with SPR RDO at AMS index {1}.", OriginType.DUT, amsSeqEPRModeSuccess.AmsIndex));
+                            objTestCase_Check6.UpdateTestDesc(string.Format("{0} responded with SPR RDO at AMS index {1}.", OriginType.DUT.DeclaredName(), amsSeqEPRModeSuccess.AmsIndex));
                             PDMessage eprReq = null;
                             ValidateMsgSeq eprMsgSeq = new ValidateMsgSeq(MsgType.EPR_Request, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.NA);
                             ele = 1;
@@ -654,7 +654,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         else
                         {
                             objTestCase_Check6.UpdateTestResult(TestResult.pdFail);
-                            objTestCase_Check6.UpdateTestDesc(string.Format("{0} failed to respond with SPR RDO at AMS index {1}.", OriginType.Tester, amsSeqEPRModeSuccess.AmsIndex));
+                            objTestCase_Check6.UpdateTestDesc(string.Format("{0} failed to respond with SPR RDO at AMS index {1}.", OriginType.Tester.DeclaredName(), amsSeqEPRModeSuccess.AmsIndex));
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.cantDo, objTestCase_Check6, objTestCase_Check7, objTestCase_Check8, objTestCase_Check9);
                         }
                     }
@@ -714,7 +714,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         // Check 8 fails only when neither lookup finds an exit sequence.
                         objTestCase_Check8.UpdateTestResult(TestResult.pdFail);
                         objTestCase_Check8.UpdateTestDesc(string.Format("{0} did not initiated {1}({2}) message",
-                            OriginType.Tester, MsgType.ExtMsg, MsgTypeSec.EPR_Mode_Exit));
+                            OriginType.Tester.DeclaredName(), MsgType.ExtMsg.DeclaredName(), MsgTypeSec.EPR_Mode_Exit.DeclaredName()));
                     }
                 }
             }
@@ -754,14 +754,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     {
                         objTestCase_Check7.UpdateTestResult(TestResult.pdIgnore);
                         objTestCase_Check7.UpdateTestDesc(string.Format("{0} failed to sends {1} message at AMS index {2}",
-                            OriginType.DUT, MsgType.Request, SnkSPRCap.AmsIndex));
+                            OriginType.DUT.DeclaredName(), MsgType.Request.DeclaredName(), SnkSPRCap.AmsIndex));
                         objTestCase_Check9.UpdateTestResult(TestResult.pdIgnore);
                     }
                     else
                     {
                         PDMessage sourceCapSpr = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[msgInd];
                         objTestCase_Check7.UpdateTestResult(TestResult.pdPass);
-                        objTestCase_Check7.UpdateTestDesc(string.Format("{0} sends {1} message at protocol index {2}", OriginType.DUT, sourceCapSpr.msgType, sourceCapSpr.ActualGlobalIndex));
+                        objTestCase_Check7.UpdateTestDesc(string.Format("{0} sends {1} message at protocol index {2}", OriginType.DUT.DeclaredName(), sourceCapSpr.msgType.DeclaredName(), sourceCapSpr.ActualGlobalIndex));
                         objTestCase_Check7.MapPacketDetails(sourceCapSpr, objTestCase_Check7);
 
                         // Check 9 covers the SPR contract within the same AMS and stop bound.
@@ -871,12 +871,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                 if (lstAMSEleInd == 1)
                                                 {
                                                     objTestCase_Check11.UpdateTestResult(TestResult.pdIgnore);
-                                                    objTestCase_Check11.UpdateTestDesc(string.Format("{0} failed to respond with {1}", OriginType.DUT, MsgType.EPR_Sink_Capabilities));
+                                                    objTestCase_Check11.UpdateTestDesc(string.Format("{0} failed to respond with {1}", OriginType.DUT.DeclaredName(), MsgType.EPR_Sink_Capabilities.DeclaredName()));
                                                 }
                                                 else
                                                 {
                                                     objTestCase_Check11.UpdateTestResult(TestResult.pdFail);
-                                                    objTestCase_Check11.UpdateTestDesc(string.Format("{0} {1} Chunk request is missing", OriginType.Tester, MsgType.EPR_Sink_Capabilities));
+                                                    objTestCase_Check11.UpdateTestDesc(string.Format("{0} {1} Chunk request is missing", OriginType.Tester.DeclaredName(), MsgType.EPR_Sink_Capabilities.DeclaredName()));
                                                 }
                                                 eprGetsnkcapResp = null;
 
@@ -890,7 +890,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                 // Check 11: Get_EPR_SinkCap message check
                                                 objTestCase_Check11.UpdateTestResult(TestResult.pdPass);
                                                 objTestCase_Check11.UpdateTestDesc(string.Format("{0} responded with {1}.{2} is {3} and VIF field {4} is {5}",
-                                                OriginType.DUT, eprGetsnkcapResp.msgType, OriginType.DUT, ModuleHelper.DUTType, USB_PD_Module_C2_Enums.ENUMPD_PDO_ParamName_EPRModeCap, isEPRSupportedSnk));
+                                                OriginType.DUT.DeclaredName(), eprGetsnkcapResp.msgType.DeclaredName(), OriginType.DUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName(), USB_PD_Module_C2_Enums.ENUMPD_PDO_ParamName_EPRModeCap.DeclaredName(), isEPRSupportedSnk?.DeclaredName()));
                                             }
                                         }
                                     }
@@ -899,7 +899,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                         // Check 11: Get_EPR_SinkCap message check
                                         objTestCase_Check11.UpdateTestResult(TestResult.pdPass);
                                         objTestCase_Check11.UpdateTestDesc(string.Format("{0} responded with {1}.{2} is {3} and VIF field {4} is {5}",
-                                        OriginType.DUT, eprGetsnkcapResp.msgType, OriginType.DUT, ModuleHelper.DUTType, USB_PD_Module_C2_Enums.ENUMPD_PDO_ParamName_EPRModeCap, isEPRSupportedSnk));
+                                        OriginType.DUT.DeclaredName(), eprGetsnkcapResp.msgType.DeclaredName(), OriginType.DUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName(), USB_PD_Module_C2_Enums.ENUMPD_PDO_ParamName_EPRModeCap.DeclaredName(), isEPRSupportedSnk?.DeclaredName()));
                                     }
                                 }
                                 else
@@ -912,13 +912,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             else
                             {
                                 objTestCase_Check11.UpdateTestResult(TestResult.pdIgnore);
-                                objTestCase_Check11.UpdateTestDesc(string.Format("Check the {0} response missing", AMSName.EPRSnkEPRGetSrcCap));
+                                objTestCase_Check11.UpdateTestDesc(string.Format("Check the {0} response missing", AMSName.EPRSnkEPRGetSrcCap.DeclaredName()));
                             }
                         }
                         else
                         {
                             objTestCase_Check11.UpdateTestResult(TestResult.pdIgnore);
-                            objTestCase_Check11.UpdateTestDesc(string.Format("Check the {0} response missing", AMSName.EPRSnkEPRGetSrcCap));
+                            objTestCase_Check11.UpdateTestDesc(string.Format("Check the {0} response missing", AMSName.EPRSnkEPRGetSrcCap.DeclaredName()));
                         }
 
                     }
@@ -927,7 +927,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 {
                     // Check 11: Get_EPR_SinkCap message check
                     objTestCase_Check11.UpdateTestResult(TestResult.pdFail);
-                    objTestCase_Check11.UpdateTestDesc(string.Format("Check the {0} AMS and confirm the failure", AMSName.EPRSnkEPRGetSrcCap));
+                    objTestCase_Check11.UpdateTestDesc(string.Format("Check the {0} AMS and confirm the failure", AMSName.EPRSnkEPRGetSrcCap.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -1126,7 +1126,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 else
                 {
                     objTestCase_Check11.UpdateTestResult(TestResult.pdPass);
-                    objTestCase_Check11.UpdateTestDesc(string.Format("No additional EPR_Request is present from {0} end", OriginType.DUT));
+                    objTestCase_Check11.UpdateTestDesc(string.Format("No additional EPR_Request is present from {0} end", OriginType.DUT.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -1171,7 +1171,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 {
                     objTestCase_Check12.UpdateTestResult(TestResult.pdIgnore);
                     objTestCase_Check12.UpdateTestDesc(string.Format(
-                        "no message is present from {0} end within {1}sec.", OriginType.DUT, PDSpecLimits.tSinkEPRKeepAlive_max));
+                        "no message is present from {0} end within {1}sec.", OriginType.DUT.DeclaredName(), PDSpecLimits.tSinkEPRKeepAlive_max));
                 }
             }
             catch (Exception ex)

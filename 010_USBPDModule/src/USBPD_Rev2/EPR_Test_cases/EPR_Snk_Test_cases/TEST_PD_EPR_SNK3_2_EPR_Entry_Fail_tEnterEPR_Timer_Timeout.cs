@@ -356,7 +356,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                     else
                                                     {
                                                         objtestCase_Check4.UpdateTestResult(TestResult.Fail);
-                                                        objtestCase_Check4.UpdateTestDesc($"Check the GoodCRC for the {EPR_enter_msg.msgType} at protocol index {EPR_enter_msg.ActualGlobalIndex}");
+                                                        objtestCase_Check4.UpdateTestDesc($"Check the GoodCRC for the {EPR_enter_msg.msgType.DeclaredName()} at protocol index {EPR_enter_msg.ActualGlobalIndex}");
                                                     }
                                                 }
                                                 else  //No soft reset detected
@@ -390,7 +390,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     else
                                     {
                                         objtestCase_Check2.UpdateTestResult(TestResult.Inconclusive);
-                                        objtestCase_Check2.UpdateTestDesc($"Tester initiated {EPR_Mode_Ack_msg.msgType} - {EPR_Mode_Ack_msg.msgTypeSec} at protocol index {EPR_Mode_Ack_msg.ActualGlobalIndex}");
+                                        objtestCase_Check2.UpdateTestDesc($"Tester initiated {EPR_Mode_Ack_msg.msgType.DeclaredName()} - {EPR_Mode_Ack_msg.msgTypeSec.DeclaredName()} at protocol index {EPR_Mode_Ack_msg.ActualGlobalIndex}");
                                         objtestCase_Check3.UpdateTestResult(TestResult.Blocked);
                                         objtestCase_Check4.UpdateTestResult(TestResult.Blocked);
                                     }
@@ -408,7 +408,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             else
                             {
                                 objtestCase_Check2.UpdateTestResult(TestResult.Fail);
-                                objtestCase_Check2.UpdateTestDesc($"DUT sent {EPR_enter_msg.msgType} at protocol index {EPR_enter_msg.ActualGlobalIndex} but expected is {"EPR_Mode(Enter)"}");
+                                objtestCase_Check2.UpdateTestDesc($"DUT sent {EPR_enter_msg.msgType.DeclaredName()} at protocol index {EPR_enter_msg.ActualGlobalIndex} but expected is {"EPR_Mode(Enter)"}");
                                 objtestCase_Check3.UpdateTestResult(TestResult.Blocked);
                                 objtestCase_Check4.UpdateTestResult(TestResult.Blocked);
                             }
@@ -419,7 +419,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             // completed but its first message index could not be resolved in the
                             // capture.
                             objtestCase_Check2.UpdateTestResult(TestResult.Fail);
-                            objtestCase_Check2.UpdateTestDesc($"Couldn't capture Tester's {AMSName.EPR_Mode__Capable} sequence");
+                            objtestCase_Check2.UpdateTestDesc($"Couldn't capture Tester's {AMSName.EPR_Mode__Capable.DeclaredName()} sequence");
                             objtestCase_Check3.UpdateTestResult(TestResult.Fail);
                             objtestCase_Check4.UpdateTestResult(TestResult.Fail);
                         }

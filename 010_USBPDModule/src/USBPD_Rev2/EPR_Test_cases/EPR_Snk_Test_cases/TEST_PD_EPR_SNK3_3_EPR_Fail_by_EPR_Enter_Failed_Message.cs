@@ -236,7 +236,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     else
                                     {
                                         objTestCase_Check2.UpdateTestResult(AppFrameWork.TestResult.WARN);
-                                        objTestCase_Check2.UpdateTestDesc("Tester failed to send  the Enter_Fail for the DUT initiated " + dutEPREnter.msgType +
+                                        objTestCase_Check2.UpdateTestDesc("Tester failed to send  the Enter_Fail for the DUT initiated " + dutEPREnter.msgType.DeclaredName() +
                                             " at protocol index " + dutEPREnter.ActualGlobalIndex);
                                         objTestCase_Check3.UpdateTestResult(AppFrameWork.TestResult.Skip);
                                     }
@@ -244,7 +244,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 else
                                 {
                                     objTestCase_Check2.UpdateTestResult(AppFrameWork.TestResult.WARN);
-                                    objTestCase_Check2.UpdateTestDesc("Tester failed to send  the Enter_Fail for the DUT initiated " + dutEPREnter.msgType +
+                                    objTestCase_Check2.UpdateTestDesc("Tester failed to send  the Enter_Fail for the DUT initiated " + dutEPREnter.msgType.DeclaredName() +
                                         " at protocol index " + dutEPREnter.ActualGlobalIndex);
                                     objTestCase_Check3.UpdateTestResult(AppFrameWork.TestResult.Skip);
                                 }
@@ -255,7 +255,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 // reported as Pass, with the actual message type recorded in the
                                 // description.
                                 objTestCase_Check2.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                                objTestCase_Check2.UpdateTestDesc("DUT sent " + dutEPREnter.msgType + " at protocol index "
+                                objTestCase_Check2.UpdateTestDesc("DUT sent " + dutEPREnter.msgType.DeclaredName() + " at protocol index "
                                     + dutEPREnter.ActualGlobalIndex + " but expected is EPR_Mode(Enter)");
                                 objTestCase_Check3.UpdateTestResult(AppFrameWork.TestResult.Pass);
                             }
@@ -263,7 +263,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         else
                         {
                             objTestCase_Check2.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                            objTestCase_Check2.UpdateTestDesc("Couldn't capture Tester's " + AMSName.EPR_Mode_Entry_Request + " sequence");
+                            objTestCase_Check2.UpdateTestDesc("Couldn't capture Tester's " + AMSName.EPR_Mode_Entry_Request.DeclaredName() + " sequence");
                             objTestCase_Check3.UpdateTestResult(AppFrameWork.TestResult.Fail);
                         }
                     }

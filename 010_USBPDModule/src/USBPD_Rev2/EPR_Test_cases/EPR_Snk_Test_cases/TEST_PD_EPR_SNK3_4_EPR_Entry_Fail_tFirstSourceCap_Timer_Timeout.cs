@@ -292,7 +292,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         if ((enterEprModeMsgIndex < 0) || !(enterEprModeMsgIndex < totalMsgListCount))
                         {
                             objTestCase_Check2.UpdateTestResult(TestResult.Fail);
-                            objTestCase_Check2.UpdateTestDesc(string.Format("Couldn't capture {0}'s {1} sequence", OriginType.Tester, AMSName.ENTER_EPR_MODE_REQ_DATA_FIELD_EPR_MODE_REQ), -1);
+                            objTestCase_Check2.UpdateTestDesc(string.Format("Couldn't capture {0}'s {1} sequence", OriginType.Tester.DeclaredName(), AMSName.ENTER_EPR_MODE_REQ_DATA_FIELD_EPR_MODE_REQ.DeclaredName()), -1);
 
                             // Marking all the sub test results of Timer 2 to FAIL
                             objTestCase_Check3.UpdateTestResult(TestResult.Fail);
@@ -309,7 +309,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
     (!checkEnterEPRModeMsg.IsTesterMsg))
                             {
                                 objTestCase_Check2.UpdateTestResult(TestResult.Pass);
-                                objTestCase_Check2.UpdateTestDesc(string.Format("{0} sent the {1}({2}) at protocol index {3}.", OriginType.UUT, checkEnterEPRModeMsg.msgType, checkEnterEPRModeMsg.msgTypeSec, checkEnterEPRModeMsg.ActualGlobalIndex));
+                                objTestCase_Check2.UpdateTestDesc(string.Format("{0} sent the {1}({2}) at protocol index {3}.", OriginType.UUT.DeclaredName(), checkEnterEPRModeMsg.msgType.DeclaredName(), checkEnterEPRModeMsg.msgTypeSec.DeclaredName(), checkEnterEPRModeMsg.ActualGlobalIndex));
                                 objTestCase_Check2.MapPacketDetails(checkEnterEPRModeMsg, objTestCase_Check2);
 
                                 // EPR_mode (enter) message was from the UUT
@@ -330,7 +330,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                             (checkEnterAckEPRModeMsg.IsTesterMsg))
                                         {
                                             objTestCase_Check2.UpdateTestResult(TestResult.Pass);
-                                            objTestCase_Check2.UpdateTestDesc(string.Format("{0} initiated {1}({2}) at protocol index {3}.", OriginType.Tester, checkEnterAckEPRModeMsg.msgType, checkEnterAckEPRModeMsg.msgTypeSec, checkEnterAckEPRModeMsg.ActualGlobalIndex));
+                                            objTestCase_Check2.UpdateTestDesc(string.Format("{0} initiated {1}({2}) at protocol index {3}.", OriginType.Tester.DeclaredName(), checkEnterAckEPRModeMsg.msgType.DeclaredName(), checkEnterAckEPRModeMsg.msgTypeSec.DeclaredName(), checkEnterAckEPRModeMsg.ActualGlobalIndex));
 
                                             // The EPR_Mode Ack from the tester must carry a data
                                             // field of 0; CheckPDOElement writes that result into
@@ -361,7 +361,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                             (checkEprSrcCaps.msgTypeSec == MsgTypeSec.EPR_Source_Capabilities)
                                                             && (checkEprSrcCaps.IsTesterMsg))
                                                         {
-                                                            objTestCase_Check2.UpdateTestDesc(string.Format("{0} sent {1}({2}) message at protocol index {3}.", OriginType.Tester, checkEprSrcCaps.msgType, checkEprSrcCaps.msgTypeSec, checkEprSrcCaps.ActualGlobalIndex));
+                                                            objTestCase_Check2.UpdateTestDesc(string.Format("{0} sent {1}({2}) message at protocol index {3}.", OriginType.Tester.DeclaredName(), checkEprSrcCaps.msgType.DeclaredName(), checkEprSrcCaps.msgTypeSec.DeclaredName(), checkEprSrcCaps.ActualGlobalIndex));
                                                             objTestCase_Check2.UpdateTestResult(TestResult.Pass);
                                                             // Check the Source cap timer
                                                             AtomicMessageSequence objNestedEprSourceCapsAMS =
@@ -373,7 +373,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                             if (objNestedEprSourceCapsAMS == null)
                                                             {
                                                                 //Level -2 test item  - Verifying HardReset
-                                                                objTestCase_Check2.UpdateTestDesc(string.Format("{0} doesn't send an {1} message.", OriginType.Tester, MsgType.HardReset));
+                                                                objTestCase_Check2.UpdateTestDesc(string.Format("{0} doesn't send an {1} message.", OriginType.Tester.DeclaredName(), MsgType.HardReset.DeclaredName()));
                                                                     objTestCase_Check2.UpdateTestResult(TestResult.Pass);
                                                                     GetDesiredAMS_Param paramHardReset =
                                                                         new GetDesiredAMS_Param(iStAMS, iSpAMS,
@@ -388,7 +388,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                                         m_ObjPD2Helper.GetDesiredAMS(paramHardReset);
                                                                     string sMsg = string.Format(
                                                                         "{0} failed to send the {1} message.",
-                                                                        OriginType.UUT, MsgType.ControlHardReset);
+                                                                        OriginType.UUT.DeclaredName(), MsgType.ControlHardReset.DeclaredName());
                                                                     if ((objNestedEnterAMS != null) &&
                                                                         (objNestedEnterAMS.m_AMSName ==
                                                                          AMSName.PED_HR_PORTA_HR_HR_REC_PORTB_IDLE))
@@ -449,7 +449,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                                                             objTestCase_Check3.UpdateTestResult(TestResult.Fail);
                                                                                         }
 
-                                                                                        objTestCase_Check3.UpdateTestDesc(string.Format("{0} sent {1} message at protocol index {2}.", OriginType.UUT, hrMsg.msgType, hrMsg.ActualGlobalIndex));
+                                                                                        objTestCase_Check3.UpdateTestDesc(string.Format("{0} sent {1} message at protocol index {2}.", OriginType.UUT.DeclaredName(), hrMsg.msgType.DeclaredName(), hrMsg.ActualGlobalIndex));
 
                                                                                         objTestCase_Check3.UpdateTestDesc(String.Format("Measured time difference is {0}s, Expected is tTypeCSinkWaitCap min {1}s to tTypeCSinkWaitCap max {2}s.", Math.Round(TimeDiff, 3), 0.31, 0.62));
 
@@ -463,7 +463,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                                                     else
                                                                                     {
                                                                                         objTestCase_Check3.UpdateTestResult(TestResult.Fail);
-                                                                                        objTestCase_Check3.UpdateTestDesc(string.Format("Check the GoodCRC for the {0} at protocol index {1}", checkEprSrcCaps.msgType, checkEprSrcCaps.ActualGlobalIndex));
+                                                                                        objTestCase_Check3.UpdateTestDesc(string.Format("Check the GoodCRC for the {0} at protocol index {1}", checkEprSrcCaps.msgType.DeclaredName(), checkEprSrcCaps.ActualGlobalIndex));
                                                                                     }
                                                                                 }
                                                                                 else
@@ -494,7 +494,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                             {
                                                                 //UUT either initiates or not, but the tester is vaguely initiating
                                                                 string sMsg =
-                                                                    string.Format("{0} sent an {1} message.", OriginType.Tester, MsgType.HardReset);
+                                                                    string.Format("{0} sent an {1} message.", OriginType.Tester.DeclaredName(), MsgType.HardReset.DeclaredName());
 
                                                                 int hardResetMsgIndex =
                                                                     objNestedEprSourceCapsAMS.ExpAMS.AmsElement[0]
@@ -511,7 +511,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                                 else
                                                                 {
                                                                     PDMessage hardMsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[hardResetMsgIndex];
-                                                                    objTestCase_Check2.UpdateTestDesc(string.Format("{0} initiate the {1} message at the protocol index {2}", OriginType.Tester, MsgType.HardReset,
+                                                                    objTestCase_Check2.UpdateTestDesc(string.Format("{0} initiate the {1} message at the protocol index {2}", OriginType.Tester.DeclaredName(), MsgType.HardReset.DeclaredName(),
                                                                         hardMsg.ActualGlobalIndex));
                                                                     // A HardReset from the tester ends the flow before
                                                                     // the UUT can show its own reset, so Check 2 is
@@ -524,7 +524,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                         // EPR_Source_Capabilities from Tester missing
                                                         else
                                                         {
-                                                            objTestCase_Check2.UpdateTestDesc(string.Format("{0} failed to sent {1} - {2} at AMS index {3}.", OriginType.Tester, MsgType.ExtendedChunked, MsgTypeSec.EPR_Source_Capabilities, objNestedEnterAMS.AmsIndex));
+                                                            objTestCase_Check2.UpdateTestDesc(string.Format("{0} failed to sent {1} - {2} at AMS index {3}.", OriginType.Tester.DeclaredName(), MsgType.ExtendedChunked.DeclaredName(), MsgTypeSec.EPR_Source_Capabilities.DeclaredName(), objNestedEnterAMS.AmsIndex));
                                                             objTestCase_Check2.UpdateTestResult(TestResult.Incomplete);
                                                             objTestCase_Check3.UpdateTestResult(TestResult.WARN);
                                                         }
@@ -532,7 +532,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                     // EPR_Source_Capabilities from Tester missing
                                                     else
                                                     {
-                                                        objTestCase_Check2.UpdateTestDesc(string.Format("{0} failed to sent {1} - {2} at AMS index {3}.", OriginType.Tester, MsgType.ExtendedChunked, MsgTypeSec.EPR_Source_Capabilities, objNestedEnterAMS.AmsIndex));
+                                                        objTestCase_Check2.UpdateTestDesc(string.Format("{0} failed to sent {1} - {2} at AMS index {3}.", OriginType.Tester.DeclaredName(), MsgType.ExtendedChunked.DeclaredName(), MsgTypeSec.EPR_Source_Capabilities.DeclaredName(), objNestedEnterAMS.AmsIndex));
                                                         objTestCase_Check2.UpdateTestResult(TestResult.Incomplete);
                                                         objTestCase_Check3.UpdateTestResult(TestResult.WARN);
                                                     }
@@ -547,7 +547,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                             // EPR_Source_Capabilities
                                             else
                                             {
-                                                objTestCase_Check2.UpdateTestDesc(string.Format("{0} failed to send the {1}({2}) message for the {3} initiated {4} ({5}) at protocol index {6}", OriginType.Tester, MsgType.ExtendedChunked, MsgTypeSec.EPR_Source_Capabilities, OriginType.UUT, MsgType.ExtendedChunked, MsgTypeSec.EPR_Mode_Ack, checkEnterAckEPRModeMsg.ActualGlobalIndex));
+                                                objTestCase_Check2.UpdateTestDesc(string.Format("{0} failed to send the {1}({2}) message for the {3} initiated {4} ({5}) at protocol index {6}", OriginType.Tester.DeclaredName(), MsgType.ExtendedChunked.DeclaredName(), MsgTypeSec.EPR_Source_Capabilities.DeclaredName(), OriginType.UUT.DeclaredName(), MsgType.ExtendedChunked.DeclaredName(), MsgTypeSec.EPR_Mode_Ack.DeclaredName(), checkEnterAckEPRModeMsg.ActualGlobalIndex));
                                                 objTestCase_Check2.UpdateTestResult(TestResult.Incomplete);
                                                 objTestCase_Check3.UpdateTestResult(TestResult.WARN);
                                             }
@@ -556,7 +556,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                         else
                                         {
                                             objTestCase_Check2.UpdateTestResult(TestResult.Incomplete);
-                                            objTestCase_Check2.UpdateTestDesc(string.Format("Tester failed to initiated {0} - {1} at AMS Index {2}.", MsgType.ExtendedChunked, MsgTypeSec.EPR_Mode_Ack, objNestedEnterAMS.AmsIndex));
+                                            objTestCase_Check2.UpdateTestDesc(string.Format("Tester failed to initiated {0} - {1} at AMS Index {2}.", MsgType.ExtendedChunked.DeclaredName(), MsgTypeSec.EPR_Mode_Ack.DeclaredName(), objNestedEnterAMS.AmsIndex));
                                             objTestCase_Check3.UpdateTestResult(TestResult.WARN);
                                         }
                                     }
@@ -564,7 +564,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     else
                                     {
                                         objTestCase_Check2.UpdateTestResult(TestResult.Incomplete);
-                                        objTestCase_Check2.UpdateTestDesc(string.Format("Tester failed to initiated {0} - {1} at AMS Index {2}.", MsgType.ExtendedChunked, MsgTypeSec.EPR_Mode_Ack, objNestedEnterAMS.AmsIndex));
+                                        objTestCase_Check2.UpdateTestDesc(string.Format("Tester failed to initiated {0} - {1} at AMS Index {2}.", MsgType.ExtendedChunked.DeclaredName(), MsgTypeSec.EPR_Mode_Ack.DeclaredName(), objNestedEnterAMS.AmsIndex));
                                         objTestCase_Check3.UpdateTestResult(TestResult.WARN);
                                     }
                                 }
@@ -579,7 +579,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             else
                             {
                                 objTestCase_Check2.UpdateTestResult(TestResult.Fail);
-                                objTestCase_Check2.UpdateTestDesc(string.Format("DUT sent {0} at protocol index {1} but expected is EPR_Mode(Enter)", checkEnterEPRModeMsg.msgType, checkEnterEPRModeMsg.ActualGlobalIndex));
+                                objTestCase_Check2.UpdateTestDesc(string.Format("DUT sent {0} at protocol index {1} but expected is EPR_Mode(Enter)", checkEnterEPRModeMsg.msgType.DeclaredName(), checkEnterEPRModeMsg.ActualGlobalIndex));
                                 objTestCase_Check3.UpdateTestResult(TestResult.WARN);
                             }
                         }

@@ -242,7 +242,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         if (expAMS_EPR_Mode < 0 || expAMS_EPR_Mode >= totalMsgListCount)
                         {
                             objtestCase_Check2.UpdateTestResult(TestResult.Failed);
-                            objtestCase_Check2.UpdateTestDesc(string.Format("Couldn't capture Tester's {0} sequence", AMSName.Devonly_EPR_Mode));
+                            objtestCase_Check2.UpdateTestDesc(string.Format("Couldn't capture Tester's {0} sequence", AMSName.Devonly_EPR_Mode.DeclaredName()));
                             objtestCase_Check3.UpdateTestResult(TestResult.Failed);
                         }
                         else
@@ -352,7 +352,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                                 // is no reference time, so the check fails and the
                                                                 // report points the user to the GoodCRC.
                                                                 objtestCase_Check3.UpdateTestResult(TestResult.Failed);
-                                                                objtestCase_Check3.UpdateTestDesc(string.Format("Check the GoodCRC for the {0} at protocol index {1}", pdMessage_EPR_Cap.msgType, pdMessage_EPR_Cap.ActualGlobalIndex));
+                                                                objtestCase_Check3.UpdateTestDesc(string.Format("Check the GoodCRC for the {0} at protocol index {1}", pdMessage_EPR_Cap.msgType.DeclaredName(), pdMessage_EPR_Cap.ActualGlobalIndex));
                                                             }
                                                         }
                                                         else
@@ -371,7 +371,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                 else
                                                 {
                                                     objtestCase_Check2.UpdateTestDesc(string.Format("Tester sent {0} - {1} at protocol index {2}",
-                                                        pdMessage_EPR_Mode_Success.msgType, pdMessage_EPR_Mode_Success.msgTypeSec, pdMessage_EPR_Mode_Success.ActualGlobalIndex));
+                                                        pdMessage_EPR_Mode_Success.msgType.DeclaredName(), pdMessage_EPR_Mode_Success.msgTypeSec.DeclaredName(), pdMessage_EPR_Mode_Success.ActualGlobalIndex));
                                                     objtestCase_Check2.UpdateTestResult(TestResult.Incomplete);
                                                     objtestCase_Check3.UpdateTestResult(TestResult.Cancelled);
                                                 }
@@ -394,7 +394,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     {
                                         objtestCase_Check2.UpdateTestResult(TestResult.Incomplete);
                                         objtestCase_Check2.UpdateTestDesc(string.Format("Tester initiated {0} - {1} at protocol index {2}",
-                                        pdMessage_EPR_Mode_Ack.msgType, pdMessage_EPR_Mode_Ack.msgTypeSec, pdMessage_EPR_Mode_Ack.ActualGlobalIndex));
+                                        pdMessage_EPR_Mode_Ack.msgType.DeclaredName(), pdMessage_EPR_Mode_Ack.msgTypeSec.DeclaredName(), pdMessage_EPR_Mode_Ack.ActualGlobalIndex));
                                         objtestCase_Check3.UpdateTestResult(TestResult.Cancelled);
                                     }
                                 }
@@ -411,7 +411,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 // A non-Enter message here still marks the entry check Passed,
                                 // while the hard-reset check is cancelled.
                                 objtestCase_Check2.UpdateTestResult(TestResult.Passed);
-                                objtestCase_Check2.UpdateTestDesc(string.Format("DUT sent {0} at protocol index {1} but expected is EPR_Mode(Enter)", pdMessage_EPR_Mode_Enter.msgType, pdMessage_EPR_Mode_Enter.ActualGlobalIndex));
+                                objtestCase_Check2.UpdateTestDesc(string.Format("DUT sent {0} at protocol index {1} but expected is EPR_Mode(Enter)", pdMessage_EPR_Mode_Enter.msgType.DeclaredName(), pdMessage_EPR_Mode_Enter.ActualGlobalIndex));
                                 objtestCase_Check3.UpdateTestResult(TestResult.Cancelled);
                             }
                         }

@@ -147,7 +147,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     objTestCase_Check3 = new PDTestResult("EPR_Mode Enter", "TEST.PD.EPR.SNK3.6#2");
                     objTestCase_Check4 = new PDTestResult("EPR Keep_Alive", "TEST.PD.EPR.SNK3.6#3");
                     objTestCase_Check5 = new PDTestResult("UUT sends Hardreset", "TEST.PD.EPR.SNK3.6#4");
-                    objTestCase_Check6 = new PDTestResult($"{MsgType.EPR_Source_Capabilities} EPR contract check", "TEST.PD.EPR.SNK3.6#5");
+                    objTestCase_Check6 = new PDTestResult($"{MsgType.EPR_Source_Capabilities.DeclaredName()} EPR contract check", "TEST.PD.EPR.SNK3.6#5");
 
                     iStAMS = -1; PD_Spec_Revision from_rev = listPDModes[iPDModeCnt].Value.rev; int iSpStartAtIndex = -1;
                     m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(iPDModeCnt, out iStAMS, out iSpStartAtIndex, usbPd_AtomicMsgSeq_LstPortA);
@@ -247,7 +247,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     // checks become Warning.
                     if (eprSourceCap == null)
                     {
-                        objTestCase_Check3.UpdateTestDesc($"{OriginType.SOURCE_UUT} failed to initiate the {MsgType.EPR_Source_Capabilities} message.");
+                        objTestCase_Check3.UpdateTestDesc($"{OriginType.SOURCE_UUT.DeclaredName()} failed to initiate the {MsgType.EPR_Source_Capabilities.DeclaredName()} message.");
                         objTestCase_Check3.UpdateTestResult(TestResult.Fail);
                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Warning, objTestCase_Check4, objTestCase_Check5);
                         return;
@@ -273,7 +273,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         if (objPDMessage2.msgType == MsgType.EPR_Source_Capabilities)
                         {
                             objTestCase_Check5.UpdateTestResult(TestResult.Pass);
-                            objTestCase_Check5.UpdateTestDesc($"{OriginType.SINK_TESTER} sent {MsgType.EPR_Source_Capabilities} message at protocol index {objPDMessage2.ActualGlobalIndex}");
+                            objTestCase_Check5.UpdateTestDesc($"{OriginType.SINK_TESTER.DeclaredName()} sent {MsgType.EPR_Source_Capabilities.DeclaredName()} message at protocol index {objPDMessage2.ActualGlobalIndex}");
                             //Check step 1: The re-entered {KeepAlive} Extended messages shift phase by tSrcKeepAlive.
                             ValidateKeepAlive_As3(objTestCase_Check3, iStAMS, iSpAMS, eprSourceCap, amsList);
 
@@ -283,7 +283,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         else
                         {
                             objTestCase_Check3.UpdateTestResult(TestResult.Fail);
-                            objTestCase_Check3.UpdateTestDesc($"Tester sent {objPDMessage2.msgType} - {objPDMessage2.msgTypeSec} at protocol index {objPDMessage2.ActualGlobalIndex} but expected {MsgType.EPR_Source_Capabilities}");
+                            objTestCase_Check3.UpdateTestDesc($"Tester sent {objPDMessage2.msgType.DeclaredName()} - {objPDMessage2.msgTypeSec.DeclaredName()} at protocol index {objPDMessage2.ActualGlobalIndex} but expected {MsgType.EPR_Source_Capabilities.DeclaredName()}");
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Warning, objTestCase_Check4, objTestCase_Check5);
                         }
                     }
@@ -330,7 +330,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     {
 
                         objTestCase_Check5.UpdateTestResult(TestResult.Fail);
-                        objTestCase_Check5.UpdateTestDesc($"{OriginType.SINK_TESTER} failed to initiate the {MsgType.Control} {MsgTypeSec.EPR_KeepAlive_Ack} message.");
+                        objTestCase_Check5.UpdateTestDesc($"{OriginType.SINK_TESTER.DeclaredName()} failed to initiate the {MsgType.Control.DeclaredName()} {MsgTypeSec.EPR_KeepAlive_Ack.DeclaredName()} message.");
                         return;
 
                     }
@@ -338,19 +338,19 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     if (objPDMessage3.msgType == MsgType.Control && objPDMessage3.msgTypeSec == MsgTypeSec.EPR_KeepAlive_Ack && objPDMessage3.IsTesterMsg == true)
                     {
                         objTestCase_Check5.UpdateTestResult(TestResult.Pass);
-                        objTestCase_Check5.UpdateTestDesc($"{OriginType.SINK_TESTER} successfully initiated the {objPDMessage3.msgType} {objPDMessage3.msgTypeSec} message at protocol index {objPDMessage3.ActualGlobalIndex}.");
+                        objTestCase_Check5.UpdateTestDesc($"{OriginType.SINK_TESTER.DeclaredName()} successfully initiated the {objPDMessage3.msgType.DeclaredName()} {objPDMessage3.msgTypeSec.DeclaredName()} message at protocol index {objPDMessage3.ActualGlobalIndex}.");
                     }
                     else
                     {
                         objTestCase_Check5.UpdateTestResult(TestResult.Fail);
-                        objTestCase_Check5.UpdateTestDesc($"{OriginType.SINK_TESTER} sent {objPDMessage3.msgType} - {objPDMessage3.msgTypeSec} at protocol index {objPDMessage3.ActualGlobalIndex} but expected {MsgType.Control} {MsgTypeSec.EPR_KeepAlive_Ack}");
+                        objTestCase_Check5.UpdateTestDesc($"{OriginType.SINK_TESTER.DeclaredName()} sent {objPDMessage3.msgType.DeclaredName()} - {objPDMessage3.msgTypeSec.DeclaredName()} at protocol index {objPDMessage3.ActualGlobalIndex} but expected {MsgType.Control.DeclaredName()} {MsgTypeSec.EPR_KeepAlive_Ack.DeclaredName()}");
                     }
 
                 }
                 else
                 {
                     objTestCase_Check5.UpdateTestResult(TestResult.Fail);
-                    objTestCase_Check5.UpdateTestDesc($"{OriginType.SINK_TESTER} failed to initiate the {MsgType.Control} {MsgTypeSec.EPR_KeepAlive_Ack} AMS.");
+                    objTestCase_Check5.UpdateTestDesc($"{OriginType.SINK_TESTER.DeclaredName()} failed to initiate the {MsgType.Control.DeclaredName()} {MsgTypeSec.EPR_KeepAlive_Ack.DeclaredName()} AMS.");
                 }
             }
             catch (Exception ex)
@@ -372,7 +372,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 if (Keepalive_AMS == null)
                 {
                     objTestCase_Check3.UpdateTestResult(TestResult.Error);
-                    objTestCase_Check3.UpdateTestDesc($"UUT not initiated {MsgType.Extended} sequence.");
+                    objTestCase_Check3.UpdateTestDesc($"UUT not initiated {MsgType.Extended.DeclaredName()} sequence.");
                     return;
                 }
                 else
@@ -387,7 +387,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     {
                         //Check the time after the Source_EPR_Capabilities message is sent by the source.
 
-                        objTestCase_Check3.UpdateTestDesc($"{OriginType.SOURCE_UUT} initiated {Epr_Keep_Alive_Ext.msgTypeSec} message at protocol index {Epr_Keep_Alive_Ext.ActualGlobalIndex}");
+                        objTestCase_Check3.UpdateTestDesc($"{OriginType.SOURCE_UUT.DeclaredName()} initiated {Epr_Keep_Alive_Ext.msgTypeSec.DeclaredName()} message at protocol index {Epr_Keep_Alive_Ext.ActualGlobalIndex}");
 
                         // The sequence just before the keep-alive is kept only when it starts
                         // after the capabilities sequence; otherwise the capabilities sequence is
@@ -409,7 +409,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     else
                     {
                         objTestCase_Check3.UpdateTestResult(TestResult.Incomplete);
-                        objTestCase_Check3.UpdateTestDesc($"{OriginType.SOURCE_UUT} not initiated Keep Alive sequence.");
+                        objTestCase_Check3.UpdateTestDesc($"{OriginType.SOURCE_UUT.DeclaredName()} not initiated Keep Alive sequence.");
                     }
                 }
             }

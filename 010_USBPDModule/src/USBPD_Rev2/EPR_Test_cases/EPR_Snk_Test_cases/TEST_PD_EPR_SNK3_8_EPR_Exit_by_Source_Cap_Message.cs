@@ -218,7 +218,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 if (expAMS_KeepAlive < 0)
                                 {
                                     objtestCase_Check4.UpdateTestResult(TestResult.Failed);
-                                    objtestCase_Check4.UpdateTestDesc(string.Format("Couldn't capture DUT's {0} - Keep Alive sequence", AMSName.MultiAMS_KeepAlive));
+                                    objtestCase_Check4.UpdateTestDesc(string.Format("Couldn't capture DUT's {0} - Keep Alive sequence", AMSName.MultiAMS_KeepAlive.DeclaredName()));
                                 }
                                 else
                                 {

@@ -114,7 +114,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     if (!blIsEprReqSeqTransmitted)
                                     {
                                         objSubTestResult.UpdateTestResult(TestResult.Incomplete);
-                                        objSubTestResult.UpdateTestDesc(string.Format("Check the transferred {0} count, Expected count is {1} and obtained count is {2}", MsgType.EPR_Request, expEPRReqTransCount, obtainedEPRReqTransCount));
+                                        objSubTestResult.UpdateTestDesc(string.Format("Check the transferred {0} count, Expected count is {1} and obtained count is {2}", MsgType.EPR_Request.DeclaredName(), expEPRReqTransCount, obtainedEPRReqTransCount));
                                     }
                                 }
                                 #endregion Counts check
@@ -131,7 +131,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     if (trasnferredMsg.Count < expEPRReqTransCount)
                                     {
                                         objSubTestResult.UpdateTestResult(TestResult.Incomplete);
-                                        objSubTestResult.UpdateTestDesc(string.Format("Check the transferred Testers {0} packets and confirm the failure, Expected count is {1} but obtained count is {2}", MsgTypeSec.Exit, expEPRReqTransCount, trasnferredMsg.Count));
+                                        objSubTestResult.UpdateTestDesc(string.Format("Check the transferred Testers {0} packets and confirm the failure, Expected count is {1} but obtained count is {2}", MsgTypeSec.Exit.DeclaredName(), expEPRReqTransCount, trasnferredMsg.Count));
                                     }
                                 }
 
@@ -313,7 +313,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                 double nextMaxPower = requestMaxPowerelement.DecValue;
                                                 if (requestMaxPowerelement.PdoType == PDOEnum.MaxPower_EPR)
                                                 {
-                                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.CLI, $"{requestMaxPowerelement.PdoType} " + $"for {payloadElement0x05} at the packet index {obtainedRequestPDMsg.ActualGlobalIndex}");
+                                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.CLI, $"{requestMaxPowerelement.PdoType.DeclaredName()} " + $"for {payloadElement0x05.DeclaredName()} at the packet index {obtainedRequestPDMsg.ActualGlobalIndex}");
                                                 }
                                                 double nextPdoMaxPower = requestMaxPowerelement.DecValue;
                                                 List<PDOData> validPDO = lstSrcCap.PdoList.FindAll(x => x.GetPDOElement(PDOEnum.MaxVoltage, "").DecValue != 0 && x.GetPDOElement(PDOEnum.MaxCurrent, "").DecValue != 0);
@@ -524,7 +524,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 {
                     objCheck11.UpdateTestResult(TestResult.Fail);
                     objCheck11.UpdateTestDesc(string.Format("[FAIL] DUT failed to respond with {0} for the {1} at the protocol index {2}",
-                        MsgType.Good_CRC, MsgType.Request, requestPDMsg.ActualGlobalIndex));
+                        MsgType.Good_CRC.DeclaredName(), MsgType.Request.DeclaredName(), requestPDMsg.ActualGlobalIndex));
                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, objCheck3, objCheck4, objCheck5, objCheck6, objCheck7,
                         objCheck8, objCheck9, objCheck10, objCheck12);
                 }
@@ -555,7 +555,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         {
                             objCheck11.UpdateTestResult(TestResult.Incomplete);
                             objCheck11.UpdateTestDesc(string.Format("[INCOMPLETE] Tester failed to respond with {0} for the {1} at the protocol index {2}",
-                                MsgType.Good_CRC, MsgType.Accept, ResponseMsg.ActualGlobalIndex));
+                                MsgType.Good_CRC.DeclaredName(), MsgType.Accept.DeclaredName(), ResponseMsg.ActualGlobalIndex));
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, objCheck3, objCheck4, objCheck5, objCheck6,
                                 objCheck7, objCheck8, objCheck9, objCheck10, objCheck12);
                         }
@@ -569,10 +569,10 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 reqSrcCap.iPktIndex + 1, reqSrcCap, out _, false);
 
                             objCheck11.UpdateTestResult(TestResult.Pass);
-                            objCheck11.UpdateTestDesc(string.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType, ResponseMsg.ActualGlobalIndex));
+                            objCheck11.UpdateTestDesc(string.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType.DeclaredName(), ResponseMsg.ActualGlobalIndex));
 
                             objCheck13.UpdateTestResult(TestResult.Pass);
-                            objCheck13.UpdateTestDesc(string.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType, ResponseMsg.ActualGlobalIndex));
+                            objCheck13.UpdateTestDesc(string.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType.DeclaredName(), ResponseMsg.ActualGlobalIndex));
                             //Check PS_RDY GoodCRC Response from Tester
                             if (psRdyPDMsg != null)
                             {
@@ -583,7 +583,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 {
                                     objCheck12.UpdateTestResult(TestResult.Incomplete);
                                     objCheck12.UpdateTestDesc(string.Format("[INCOMPLETE] Tester failed to respond with {0} for the {1} at the protocol index {2}",
-                                        MsgType.Good_CRC, MsgType.Accept, ResponseMsg.ActualGlobalIndex));
+                                        MsgType.Good_CRC.DeclaredName(), MsgType.Accept.DeclaredName(), ResponseMsg.ActualGlobalIndex));
                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, objCheck3, objCheck4, objCheck5, objCheck6,
                                                    objCheck7, objCheck8, objCheck9, objCheck10, objCheck11);
                                 }
@@ -599,7 +599,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             {
                                 objCheck12.UpdateTestResult(TestResult.Fail);
                                 objCheck12.UpdateTestDesc(string.Format("[FAIL] DUT failed to respond with {0} for the Tester initiated {1} at the protocol index {2}",
-                                MsgType.PD_PS_RDY, MsgType.EPR_Request, requestPDMsg.ActualGlobalIndex));
+                                MsgType.PD_PS_RDY.DeclaredName(), MsgType.EPR_Request.DeclaredName(), requestPDMsg.ActualGlobalIndex));
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, objCheck3, objCheck4, objCheck5, objCheck6,
                                                    objCheck7, objCheck8, objCheck9, objCheck10, objCheck11);
                             }
@@ -608,7 +608,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     else if (ResponseMsg.msgType == MsgType.Reject)
                     {
                         #region [EPR_Reject]
-                        objCheck11.UpdateTestDesc(string.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType, ResponseMsg.ActualGlobalIndex));
+                        objCheck11.UpdateTestDesc(string.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType.DeclaredName(), ResponseMsg.ActualGlobalIndex));
 
                         // A Reject leaves the handshake check not applicable and fails PS_RDY and
                         // the Wait check, because the contract was never reached.
@@ -625,7 +625,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     {
                         #region [EPR_Wait]
                         objCheck11.UpdateTestResult(TestResult.Pass);
-                        objCheck11.UpdateTestDesc(string.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType, ResponseMsg.ActualGlobalIndex));
+                        objCheck11.UpdateTestDesc(string.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType.DeclaredName(), ResponseMsg.ActualGlobalIndex));
 
                         bool isIgnoringTimedOutPackets = false;
                         AMSName retryAMSName = AMSName.EPR_Request;
@@ -650,7 +650,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             {
                                 objCheck11.UpdateTestResult(TestResult.Incomplete);
                                 objCheck11.UpdateTestDesc(string.Format("[INCOMPLETE] Tester failed to respond with {0} for the {1} at the protocol index {2}",
-                                    MsgType.Good_CRC, MsgType.Accept, ResponseMsg.ActualGlobalIndex));
+                                    MsgType.Good_CRC.DeclaredName(), MsgType.Accept.DeclaredName(), ResponseMsg.ActualGlobalIndex));
 
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, objCheck3, objCheck4, objCheck5, objCheck6,
                                     objCheck7, objCheck8, objCheck9, objCheck10, objCheck12);
@@ -658,7 +658,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             else
                             {
                                 objCheck13.UpdateTestResult(TestResult.Pass);
-                                objCheck13.UpdateTestDesc(string.Format("DUT Responds with {0} within {1} Retry count", retryResponseMsg.msgType, PDSpecLimits.nCtsWaitCount));
+                                objCheck13.UpdateTestDesc(string.Format("DUT Responds with {0} within {1} Retry count", retryResponseMsg.msgType.DeclaredName(), PDSpecLimits.nCtsWaitCount));
 
                                 iValMsgRespInd = 0;
                                 // The PS_RDY search starts after the first response (the Wait),
@@ -678,7 +678,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     {
                                         objCheck12.UpdateTestResult(TestResult.Incomplete);
                                         objCheck12.UpdateTestDesc(string.Format("[INCOMPLETE] Tester failed to respond with {0} for the {1} at the protocol index {2}",
-                                            MsgType.Good_CRC, MsgType.Accept, ResponseMsg.ActualGlobalIndex));
+                                            MsgType.Good_CRC.DeclaredName(), MsgType.Accept.DeclaredName(), ResponseMsg.ActualGlobalIndex));
 
                                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, objCheck3, objCheck4, objCheck5, objCheck6,
                                             objCheck7, objCheck8, objCheck9, objCheck10, objCheck11);
@@ -695,7 +695,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 {
                                     objCheck12.UpdateTestResult(TestResult.Fail);
                                     objCheck12.UpdateTestDesc(string.Format("[FAIL] DUT failed to respond with {0} for the Tester initiated {1} at the protocol index {2}",
-                                        MsgType.PD_PS_RDY, MsgType.EPR_Request, requestPDMsg.ActualGlobalIndex));
+                                        MsgType.PD_PS_RDY.DeclaredName(), MsgType.EPR_Request.DeclaredName(), requestPDMsg.ActualGlobalIndex));
 
                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, objCheck3, objCheck4, objCheck5, objCheck6,
                                         objCheck7, objCheck8, objCheck9, objCheck10, objCheck11);
@@ -705,7 +705,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         else
                         {
                             objCheck13.UpdateTestResult(TestResult.Fail);
-                            objCheck13.UpdateTestDesc(string.Format("DUT Responds with {0} after {1} Retry count", MsgType.Wait, PDSpecLimits.nCtsWaitCount));
+                            objCheck13.UpdateTestDesc(string.Format("DUT Responds with {0} after {1} Retry count", MsgType.Wait.DeclaredName(), PDSpecLimits.nCtsWaitCount));
 
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, objCheck3, objCheck4, objCheck5, objCheck6,
                                 objCheck7, objCheck8, objCheck9, objCheck10, objCheck12);
@@ -717,7 +717,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         #region [TimedOut Response]
                         objCheck11.UpdateTestResult(TestResult.Fail);
                         objCheck11.UpdateTestDesc(string.Format("[FAIL] DUT failed to respond for the Tester initiated {0} at the protocol index {1}",
-                        MsgType.EPR_Request, requestPDMsg.ActualGlobalIndex));
+                        MsgType.EPR_Request.DeclaredName(), requestPDMsg.ActualGlobalIndex));
 
                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, objCheck3, objCheck4, objCheck5, objCheck6,
                             objCheck7, objCheck8, objCheck9, objCheck10, objCheck12, objCheck13);

@@ -453,7 +453,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 {
                     objCheck3.UpdateTestResult(TestResult.Fail);
                     objCheck3.UpdateTestDesc(String.Format("DUT failed to respond with {0} for the {1} at the protocol index {2}",
-                         MsgType.PROT_CTRL_GOODCRC, MsgType.PROT_DATA_SRC_CAP, requestPDMsg.ActualGlobalIndex));
+                         MsgType.PROT_CTRL_GOODCRC.DeclaredName(), MsgType.PROT_DATA_SRC_CAP.DeclaredName(), requestPDMsg.ActualGlobalIndex));
                     objCheck4.UpdateTestResult(TestResult.Fail);
                     objCheck5.UpdateTestResult(TestResult.Fail);
                     objCheck6.UpdateTestResult(TestResult.Fail);
@@ -477,7 +477,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         {
                             objCheck3.UpdateTestResult(TestResult.Incomplete);
                             objCheck3.UpdateTestDesc(String.Format("Tester failed to respond with {0} for the {1} at the protocol index {2}",
-                                 MsgType.PROT_CTRL_GOODCRC, MsgType.PROT_CTRL_ACCEPT, ResponseMsg.ActualGlobalIndex));
+                                 MsgType.PROT_CTRL_GOODCRC.DeclaredName(), MsgType.PROT_CTRL_ACCEPT.DeclaredName(), ResponseMsg.ActualGlobalIndex));
                             objCheck4.UpdateTestResult(TestResult.Fail);
                             objCheck5.UpdateTestResult(TestResult.Fail);
                             objCheck6.UpdateTestResult(TestResult.Fail);
@@ -496,11 +496,11 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             psRdyPDMsg = m_ObjPD2Helper.objHelper.GetPDMsgResponseFromList(m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList,
                                valMsgSeq1.iPktIndex + 1, valMsgSeq1, out iResponseTime, false, true);
                             objCheck3.UpdateTestResult(TestResult.Complete);
-                            objCheck3.UpdateTestDesc(String.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType, ResponseMsg.ActualGlobalIndex));
+                            objCheck3.UpdateTestDesc(String.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType.DeclaredName(), ResponseMsg.ActualGlobalIndex));
                             // The Wait check is marked Complete on a direct Accept, because no
                             // Wait was needed.
                             objCheck10.UpdateTestResult(TestResult.Complete);
-                            objCheck10.UpdateTestDesc(String.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType, ResponseMsg.ActualGlobalIndex));
+                            objCheck10.UpdateTestDesc(String.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType.DeclaredName(), ResponseMsg.ActualGlobalIndex));
 
 
                             if (psRdyPDMsg != null && psRdyPDMsg.msgType == MsgType.PROT_CTRL_PS_RDY)
@@ -511,7 +511,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 {
                                     objCheck4.UpdateTestResult(TestResult.Incomplete);
                                     objCheck4.UpdateTestDesc(String.Format("Tester failed to respond with {0} for the {1} at the protocol index {2}",
-                                         MsgType.PROT_CTRL_GOODCRC, MsgType.PROT_CTRL_ACCEPT, ResponseMsg.ActualGlobalIndex));
+                                         MsgType.PROT_CTRL_GOODCRC.DeclaredName(), MsgType.PROT_CTRL_ACCEPT.DeclaredName(), ResponseMsg.ActualGlobalIndex));
                                     objCheck5.UpdateTestResult(TestResult.Fail);
                                     objCheck6.UpdateTestResult(TestResult.Fail);
                                     objCheck7.UpdateTestResult(TestResult.Fail);
@@ -529,7 +529,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             {
                                 objCheck4.UpdateTestResult(TestResult.Fail);
                                 objCheck4.UpdateTestDesc(String.Format("DUT failed to respond with {0} for the Tester initiated {1} at the protocol index {2}",
-                             MsgType.PROT_CTRL_PS_RDY, MsgType.PROT_CTRL_EPR_Request_OneOne, requestPDMsg.ActualGlobalIndex));
+                             MsgType.PROT_CTRL_PS_RDY.DeclaredName(), MsgType.PROT_CTRL_EPR_Request_OneOne.DeclaredName(), requestPDMsg.ActualGlobalIndex));
                                 objCheck5.UpdateTestResult(TestResult.Fail);
                                 objCheck6.UpdateTestResult(TestResult.Fail);
                                 objCheck7.UpdateTestResult(TestResult.Fail);
@@ -545,7 +545,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         // A Reject is recorded only as a Warning for the response check, but every
                         // dependent check fails and the method returns false.
                         objCheck3.UpdateTestResult(TestResult.Warning);
-                        objCheck3.UpdateTestDesc(String.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType, ResponseMsg.ActualGlobalIndex));
+                        objCheck3.UpdateTestDesc(String.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType.DeclaredName(), ResponseMsg.ActualGlobalIndex));
                         objCheck4.UpdateTestResult(TestResult.Fail);
                         objCheck5.UpdateTestResult(TestResult.Fail);
                         objCheck6.UpdateTestResult(TestResult.Fail);
@@ -557,7 +557,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     else if (ResponseMsg != null && ResponseMsg.msgType == MsgType.PROT_CTRL_WAIT)
                     {
                         objCheck3.UpdateTestResult(TestResult.Complete);
-                        objCheck3.UpdateTestDesc(String.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType, ResponseMsg.ActualGlobalIndex));
+                        objCheck3.UpdateTestDesc(String.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType.DeclaredName(), ResponseMsg.ActualGlobalIndex));
 
                         bool wait_Timeout = false;
                         AMSName amsName = AMSName.AT_EPR_KeepAliveRequest;
@@ -577,7 +577,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             {
                                 objCheck3.UpdateTestResult(TestResult.Incomplete);
                                 objCheck3.UpdateTestDesc(String.Format("Tester failed to respond with {0} for the {1} at the protocol index {2}",
-                                     MsgType.PROT_CTRL_GOODCRC, MsgType.PROT_CTRL_ACCEPT, ResponseMsg.ActualGlobalIndex));
+                                     MsgType.PROT_CTRL_GOODCRC.DeclaredName(), MsgType.PROT_CTRL_ACCEPT.DeclaredName(), ResponseMsg.ActualGlobalIndex));
                                 objCheck4.UpdateTestResult(TestResult.Fail);
                                 objCheck5.UpdateTestResult(TestResult.Fail);
                                 objCheck6.UpdateTestResult(TestResult.Fail);
@@ -591,7 +591,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 iResponseTime = 0;
                                 ValidateMsgSeq valMsgSeq1 = new ValidateMsgSeq(MsgType.PROT_CTRL_ACCEPT, false, 0, SOP_TYPE.SOP, ResponseMsg.ActualGlobalIndex, MsgTypeSec.PROT_EPR_KEEP_ALIVE_ACK);
                                 objCheck10.UpdateTestResult(TestResult.Complete);
-                                objCheck10.UpdateTestDesc(String.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType, ResponseMsg.ActualGlobalIndex));
+                                objCheck10.UpdateTestDesc(String.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType.DeclaredName(), ResponseMsg.ActualGlobalIndex));
 
                                 psRdyPDMsg = m_ObjPD2Helper.objHelper.GetPDMsgResponseFromList(m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList,
                                    valMsgSeq1.iPktIndex + 1, valMsgSeq1, out iResponseTime, false, true);
@@ -602,7 +602,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     {
                                         objCheck4.UpdateTestResult(TestResult.Incomplete);
                                         objCheck4.UpdateTestDesc(String.Format("Tester failed to respond with {0} for the {1} at the protocol index {2}",
-                                             MsgType.PROT_CTRL_GOODCRC, MsgType.PROT_CTRL_ACCEPT, ResponseMsg.ActualGlobalIndex));
+                                             MsgType.PROT_CTRL_GOODCRC.DeclaredName(), MsgType.PROT_CTRL_ACCEPT.DeclaredName(), ResponseMsg.ActualGlobalIndex));
                                         objCheck5.UpdateTestResult(TestResult.Fail);
                                         objCheck6.UpdateTestResult(TestResult.Fail);
                                         objCheck7.UpdateTestResult(TestResult.Fail);
@@ -620,7 +620,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 {
                                     objCheck4.UpdateTestResult(TestResult.Fail);
                                     objCheck4.UpdateTestDesc(String.Format("DUT failed to respond with {0} for the Tester initiated {1} at the protocol index {2}",
-                                   MsgType.PROT_CTRL_PS_RDY, MsgType.PROT_CTRL_EPR_Request_OneOne, requestPDMsg.ActualGlobalIndex));
+                                   MsgType.PROT_CTRL_PS_RDY.DeclaredName(), MsgType.PROT_CTRL_EPR_Request_OneOne.DeclaredName(), requestPDMsg.ActualGlobalIndex));
                                     objCheck5.UpdateTestResult(TestResult.Fail);
                                     objCheck6.UpdateTestResult(TestResult.Fail);
                                     objCheck7.UpdateTestResult(TestResult.Fail);
@@ -634,7 +634,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         {
                             objCheck3.UpdateTestResult(TestResult.Fail);
                             objCheck3.UpdateTestDesc(String.Format("DUT failed to respond with {0} for the Tester initiated {1} at the protocol index {2}",
-                                     MsgType.PROT_CTRL_ACCEPT, MsgType.PROT_CTRL_EPR_Request_OneOne, requestPDMsg.ActualGlobalIndex));
+                                     MsgType.PROT_CTRL_ACCEPT.DeclaredName(), MsgType.PROT_CTRL_EPR_Request_OneOne.DeclaredName(), requestPDMsg.ActualGlobalIndex));
                             objCheck4.UpdateTestResult(TestResult.Fail);
                             objCheck5.UpdateTestResult(TestResult.Fail);
                             objCheck6.UpdateTestResult(TestResult.Fail);
@@ -648,7 +648,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     {
                         objCheck3.UpdateTestResult(TestResult.Fail);
                         objCheck3.UpdateTestDesc(String.Format("DUT failed to respond with {0} for the Tester initiated {1} at the protocol index {2}",
-                       MsgType.PROT_CTRL_ACCEPT, MsgType.PROT_CTRL_EPR_Request_OneOne, requestPDMsg.ActualGlobalIndex));
+                       MsgType.PROT_CTRL_ACCEPT.DeclaredName(), MsgType.PROT_CTRL_EPR_Request_OneOne.DeclaredName(), requestPDMsg.ActualGlobalIndex));
                         objCheck4.UpdateTestResult(TestResult.Fail);
                         objCheck5.UpdateTestResult(TestResult.Fail);
                         objCheck6.UpdateTestResult(TestResult.Fail);

@@ -149,7 +149,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     int spIndAms = -1;
                     m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(i, out stIndAms, out spIndAms, amsList); 
                     //This information for the summary list
-                    objTestCondCheck.TestName = dictPDModeIndex[i].TestCondition.ToString();
+                    objTestCondCheck.TestName = dictPDModeIndex[i].TestCondition.DeclaredName();
                     m_ObjPD2Helper.TestConditionMapping(objTestCondCheck, packetList, stIndMsgs, spIndMsgs, i);
                     CurrentIterationDetails objCurrentIterationDetail = new CurrentIterationDetails(packetList, stIndMsgs, spIndMsgs, amsList, stIndAms, spIndAms);
                     // The assertion objects are created fresh on each pass, so results from one
@@ -166,8 +166,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     objAssertion11 = new PDTestResult("PS_RDY message", "TEST.PD.EPR.SRC3.2#11");
                     objAssertion12 = new PDTestResult("Source Capabilities message", "TEST.PD.EPR.SRC3.2#12");
                     objAssertion13 = new PDTestResult("UUT completes the contract negotiation", "TEST.PD.EPR.SRC3.2#13");
-                    objAssertion_Check14 = new PDTestResult($"{OriginType.FromDFP} {MsgType.Wait} nCtsWaitCount check", "TEST.PD.EPR.SRC3.2#14");
-                    objAssertion_Check15 = new PDTestResult($"{OriginType.FromDFP} {MsgType.Wait} nCtsWaitCount check", "TEST.PD.EPR.SRC3.2#15");
+                    objAssertion_Check14 = new PDTestResult($"{OriginType.FromDFP.DeclaredName()} {MsgType.Wait.DeclaredName()} nCtsWaitCount check", "TEST.PD.EPR.SRC3.2#14");
+                    objAssertion_Check15 = new PDTestResult($"{OriginType.FromDFP.DeclaredName()} {MsgType.Wait.DeclaredName()} nCtsWaitCount check", "TEST.PD.EPR.SRC3.2#15");
                     // If an EPR source capabilities AMS exists in this slice, its extended payload
                     // is added to the ignore list. The common validation then skips the data and
                     // size checks for that AMS, and assertions 8 and 9 judge its contents instead.
@@ -291,7 +291,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         if (waitMsg != null && isvconnMsg == false && waitMsg.msgType == MsgType.Accept)
                         { 
                             objAssertion15.UpdateTestResult(TestResult.Pass);
-                            objAssertion15.UpdateTestDesc($"{OriginType.FromDFP} responds with {waitMsg.msgType} within {PDSpecLimits.nCtsWaitCount} Retry count");
+                            objAssertion15.UpdateTestDesc($"{OriginType.FromDFP.DeclaredName()} responds with {waitMsg.msgType.DeclaredName()} within {PDSpecLimits.nCtsWaitCount} Retry count");
                             // This check always holds, because the enclosing condition already
                             // requires isvconnMsg to be false.
                             if (!isvconnMsg)
@@ -312,7 +312,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         else
                         {
                             objAssertion15.UpdateTestResult(TestResult.Fail);
-                            objAssertion15.UpdateTestDesc($"DUT responds with {MsgType.Wait} messages after {PDSpecLimits.nCtsWaitCount} Retry count");
+                            objAssertion15.UpdateTestDesc($"DUT responds with {MsgType.Wait.DeclaredName()} messages after {PDSpecLimits.nCtsWaitCount} Retry count");
                         }
                     }
                     else
@@ -357,7 +357,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     if (ccVoltage > cc_open)
                     {
                         objtestCase3.UpdateTestResult(AppFrameWork.TestResult.Fail); //validate failure condition
-                        objtestCase3.UpdateTestDesc($"Check the Vconn in {actualChannel} and confirm the failure at time {(obtainedGoodCrc.dStopTime + waitTime)}s");
+                        objtestCase3.UpdateTestDesc($"Check the Vconn in {actualChannel.DeclaredName()} and confirm the failure at time {(obtainedGoodCrc.dStopTime + waitTime)}s");
                     }
                     else
                     {
@@ -366,7 +366,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 }
                 else
                 {
-                    objtestCase3.UpdateTestDesc($"{OriginType.FromDFP} did not send {MsgType.GoodCRC} of the {MsgType.PS_RDY} message at protocol index {psrdyMsg.ActualGlobalIndex}");
+                    objtestCase3.UpdateTestDesc($"{OriginType.FromDFP.DeclaredName()} did not send {MsgType.GoodCRC.DeclaredName()} of the {MsgType.PS_RDY.DeclaredName()} message at protocol index {psrdyMsg.ActualGlobalIndex}");
                     objtestCase3.UpdateTestResult(AppFrameWork.TestResult.Fail);
                 }
             }
@@ -406,7 +406,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 }
                 else
                 {
-                    asrt4Res.UpdateTestDesc($"{AMSName.EPRModes} AMS not found");
+                    asrt4Res.UpdateTestDesc($"{AMSName.EPRModes.DeclaredName()} AMS not found");
                     asrt4Res.UpdateTestResult(TestResult.Warning);
                     // A missing AMS is reported as a warning, but later checks are still stopped,
                     // because there is nothing left to anchor them to.
@@ -514,7 +514,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             }
                             else
                             {
-                                asrt5Res.UpdateTestDesc($"{OriginType.FromUUT} did not send {MsgType.GoodCRC} of the {MsgType.EPR_Mode}({MsgTypeSec.EPR_EnterSucceeded}) message at protocol index {enterReq.ActualGlobalIndex}");
+                                asrt5Res.UpdateTestDesc($"{OriginType.FromUUT.DeclaredName()} did not send {MsgType.GoodCRC.DeclaredName()} of the {MsgType.EPR_Mode.DeclaredName()}({MsgTypeSec.EPR_EnterSucceeded.DeclaredName()}) message at protocol index {enterReq.ActualGlobalIndex}");
                                 // A missing GoodCRC is only a warning, because the timing cannot
                                 // be measured.
                                 asrt5Res.UpdateTestResult(TestResult.Warning);
@@ -532,14 +532,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         if (vDRMsg != null)
                         {
                             asrt5Res.UpdateTestResult(TestResult.Pass);
-                            asrt5Res.UpdateTestDesc($"{OriginType.FromDFP} sent {VDM_CMD.Discover_Identity} message");
+                            asrt5Res.UpdateTestDesc($"{OriginType.FromDFP.DeclaredName()} sent {VDM_CMD.Discover_Identity.DeclaredName()} message");
                             asrt6Res.UpdateTestResult(asrt5Res.TestResult);
                             isContinued = false;
                         }
                         else
                         {
                             asrt5Res.UpdateTestResult(TestResult.Fail);
-                            asrt5Res.UpdateTestDesc($"{OriginType.FromDFP} did not initiated {VDM_CMD.Discover_Identity} message");
+                            asrt5Res.UpdateTestDesc($"{OriginType.FromDFP.DeclaredName()} did not initiated {VDM_CMD.Discover_Identity.DeclaredName()} message");
                             testStatus = false;
                         }
                     }
@@ -579,7 +579,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         PDMessage discoverIDRespMsg = objDiscIdAms.ExpAMS.AmsElement.Count > 1 ? objCurentIterationDetail.msgList[objDiscIdAms.ExpAMS.AmsElement[1].ObtainedPDMsgIndex] : null;
                         if (discoverIDRespMsg != null && discoverIDRespMsg.vdmCmdType == VDM_CMD_Type.Resp)
                         {
-                            asrt6Res.UpdateTestDesc($"{OriginType.FromUUT} sent {VDM_CMD_Type.Resp} message at protocol index {discoverIDRespMsg.ActualGlobalIndex}");
+                            asrt6Res.UpdateTestDesc($"{OriginType.FromUUT.DeclaredName()} sent {VDM_CMD_Type.Resp.DeclaredName()} message at protocol index {discoverIDRespMsg.ActualGlobalIndex}");
                             // Checks fields in the response's data objects at the indices given.
                             // The expected values come from the emulated cable identity.
                             m_ObjPD2Helper.CheckPDOElement(asrt6Res, VDMstruct.VendorID, 2, discoverIDRespMsg, pdoIndex: 4);
@@ -591,14 +591,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             asrt6Res.UpdateTestResult(TestResult.Warning);
                             // A missing or non-Resp reply is a warning, because the cable side of
                             // the exchange is what failed.
-                            asrt6Res.UpdateTestDesc($"{OriginType.FromUUT} failed to respond {VDM_CMD_Type.Resp} for {AMSName.DiscoverID} message at protocol index {discoverIDReqMsg.ActualGlobalIndex}");
+                            asrt6Res.UpdateTestDesc($"{OriginType.FromUUT.DeclaredName()} failed to respond {VDM_CMD_Type.Resp.DeclaredName()} for {AMSName.DiscoverID.DeclaredName()} message at protocol index {discoverIDReqMsg.ActualGlobalIndex}");
                         }
                     }
                 }
                 else
                 {
                     asrt6Res.UpdateTestResult(TestResult.Fail);
-                    asrt6Res.UpdateTestDesc($"{OriginType.FromDFP} did not initiate the {AMSName.DiscoverID}AMS");
+                    asrt6Res.UpdateTestDesc($"{OriginType.FromDFP.DeclaredName()} did not initiate the {AMSName.DiscoverID.DeclaredName()}AMS");
                 }
             }
             catch (Exception ex)
@@ -639,7 +639,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 }
                 if (objAMSTypeCExtVconnStatus != null && isEMarkerDetected)
                 {
-                    asrt10Res.UpdateTestDesc($"DUT initiated {MsgType.EPR_Source_Capabilities} with no EPR PDO's");
+                    asrt10Res.UpdateTestDesc($"DUT initiated {MsgType.EPR_Source_Capabilities.DeclaredName()} with no EPR PDO's");
                     // In that branch assertion 11 copies assertion 10, and the result is true only
                     // when assertion 10 passed.
                     objEprSrcHelper.CP3_2(spIndAms, asrt10Res, objAMSTypeCExtVconnStatus);
@@ -673,7 +673,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             if (!isvconnMsg)
                             {
                                 objTestCase_Check14.UpdateTestResult(TestResult.Pass);
-                                objTestCase_Check14.UpdateTestDesc($"{OriginType.FromDFP} responded with {MsgType.Wait} within {PDSpecLimits.nCtsWaitCount} retry count.");
+                                objTestCase_Check14.UpdateTestDesc($"{OriginType.FromDFP.DeclaredName()} responded with {MsgType.Wait.DeclaredName()} within {PDSpecLimits.nCtsWaitCount} retry count.");
                                 // Only a UUT Accept is a valid final reply. The AMS is then
                                 // re-resolved around that Accept so that PS_RDY is looked up at
                                 // element 2 of the same exchange.
@@ -682,7 +682,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                     objAMSTypeC_EPR_SRCCAP = LibExtension.GetAMSForMsg(objCurrentIterationDetail.amsList, waitMsg.ActualGlobalIndex);
                                 
                                 asrt10Res.UpdateTestResult(TestResult.Pass);
-                                    asrt10Res.UpdateTestDesc($"{OriginType.FromDFP} responds with {MsgType.Accept} at protocol index {waitMsg.ActualGlobalIndex}.");
+                                    asrt10Res.UpdateTestDesc($"{OriginType.FromDFP.DeclaredName()} responds with {MsgType.Accept.DeclaredName()} at protocol index {waitMsg.ActualGlobalIndex}.");
                                     result = true;
                                     objValidateMsgSeq = new ValidateMsgSeq(MsgType.PS_RDY, isTesterMsg: false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.VDO);
                                     checkIndex = 2;
@@ -697,7 +697,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 }
                                 else
                                 {
-                                    asrt10Res.UpdateTestDesc($"{OriginType.FromDFP} responded with unexpected message.Please check the packet sequence and confirm the failure.");
+                                    asrt10Res.UpdateTestDesc($"{OriginType.FromDFP.DeclaredName()} responded with unexpected message.Please check the packet sequence and confirm the failure.");
                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, asrt10Res, asrt11Res);
                                 }
                             }
@@ -706,7 +706,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 // Wait replies went past the retry limit, so assertion 14 fails
                                 // together with 10 and 11.
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, asrt10Res, asrt11Res, objTestCase_Check14);
-                                objTestCase_Check14.UpdateTestDesc($"{OriginType.FromDFP} responded with {MsgType.Wait} message after {PDSpecLimits.nCtsWaitCount} retry count.");
+                                objTestCase_Check14.UpdateTestDesc($"{OriginType.FromDFP.DeclaredName()} responded with {MsgType.Wait.DeclaredName()} message after {PDSpecLimits.nCtsWaitCount} retry count.");
                             }
                          }
                         else
@@ -766,7 +766,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         // A missing exit is reported as a warning and stops the standard
                         // capabilities check.
                         asrt12Res.UpdateTestResult(TestResult.Warning);
-                        asrt12Res.UpdateTestDesc($"{OriginType.FromUUT} did not initiated {MsgType.EPR_Mode}({MsgTypeSec.EPR_Exit}) message");
+                        asrt12Res.UpdateTestDesc($"{OriginType.FromUUT.DeclaredName()} did not initiated {MsgType.EPR_Mode.DeclaredName()}({MsgTypeSec.EPR_Exit.DeclaredName()}) message");
                         testStatus = false;
                     }
                 }
@@ -833,7 +833,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             {
                                 // The message names whichever side sent the exit, because the exit
                                 // may have come from the tester or from the UUT.
-                                asrt12Res.UpdateTestDesc($"{(eprRecMsg.IsTesterMsg? OriginType.FromDFP: OriginType.FromUUT)} did not send {MsgType.GoodCRC} of the {MsgType.EPR_Mode}({MsgTypeSec.EPR_Exit}) message at protocol index {eprRecMsg.ActualGlobalIndex}");
+                                asrt12Res.UpdateTestDesc($"{((eprRecMsg.IsTesterMsg? OriginType.FromDFP: OriginType.FromUUT).DeclaredName())} did not send {MsgType.GoodCRC.DeclaredName()} of the {MsgType.EPR_Mode.DeclaredName()}({MsgTypeSec.EPR_Exit.DeclaredName()}) message at protocol index {eprRecMsg.ActualGlobalIndex}");
                                 asrt12Res.UpdateTestResult(TestResult.Fail);
                                 asrt13Res.UpdateTestResult(asrt12Res.TestResult);
                             }
@@ -843,7 +843,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     else
                     {
                         asrt12Res.UpdateTestResult(TestResult.Fail);
-                        asrt12Res.UpdateTestDesc($"DUT did not initiated {MsgType.Source_Capabilities} message");
+                        asrt12Res.UpdateTestDesc($"DUT did not initiated {MsgType.Source_Capabilities.DeclaredName()} message");
                         asrt13Res.UpdateTestResult(asrt12Res.TestResult);
                     }
                 }

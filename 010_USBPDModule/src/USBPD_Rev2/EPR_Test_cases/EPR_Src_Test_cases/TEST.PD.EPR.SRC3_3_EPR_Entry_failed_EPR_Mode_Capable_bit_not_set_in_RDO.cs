@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TestCaseHelper;
+using AppFrameWork;
 
 namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 {
@@ -396,7 +397,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                                         if (firstMessageinAMS.msgType == MsgType.SoftReset)
                                                         {
                                                             objtestCase3.UpdateTestResult(AppFrameWork.TestResult.TestPassed);
-                                                            objtestCase3.UpdateTestDesc("Tester initiated the " + firstMessageinAMS.msgType + " at protocol index " + firstMessageinAMS.ActualGlobalIndex);
+                                                            objtestCase3.UpdateTestDesc("Tester initiated the " + firstMessageinAMS.msgType.DeclaredName() + " at protocol index " + firstMessageinAMS.ActualGlobalIndex);
                                                             objtestCase3.MapPacketDetails(firstMessageinAMS.ActualGlobalIndex, null);
 
                                                             // Fewer than two elements means only the tester's
@@ -405,7 +406,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                                             // results are both failed.
                                                             if (AMSInd < 2)
                                                             {
-                                                                objtestCase3.UpdateTestDesc("UUT failed to respond with Accept message for the Tester initiated " + firstMessageinAMS.msgType);
+                                                                objtestCase3.UpdateTestDesc("UUT failed to respond with Accept message for the Tester initiated " + firstMessageinAMS.msgType.DeclaredName());
                                                                 objtestCase3.UpdateTestResult(AppFrameWork.TestResult.TestFailed);
                                                                 objtestCase4.UpdateTestResult(AppFrameWork.TestResult.TestFailed);
                                                             }
@@ -419,7 +420,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                                                 // check needs a completed soft reset.
                                                                 if (Src_msg2.msgType == MsgType.Accept)
                                                                 {
-                                                                    objtestCase3.UpdateTestDesc("UUT sent " + Src_msg2.msgType + " message for the Tester initiated " + firstMessageinAMS.msgType + " at protocol index " + Src_msg2.ActualGlobalIndex);
+                                                                    objtestCase3.UpdateTestDesc("UUT sent " + Src_msg2.msgType.DeclaredName() + " message for the Tester initiated " + firstMessageinAMS.msgType.DeclaredName() + " at protocol index " + Src_msg2.ActualGlobalIndex);
                                                                     objtestCase3.UpdateTestResult(AppFrameWork.TestResult.TestPassed);
                                                                     // CP11 runs only after the Accept is confirmed, and
                                                                     // it is given the soft-reset sequence just found,
@@ -455,7 +456,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                                                 }
                                                                 else
                                                                 {
-                                                                    objtestCase3.UpdateTestDesc("UUT sent " + Src_msg2.msgType + " message for the Tester initiated " + firstMessageinAMS.msgType);
+                                                                    objtestCase3.UpdateTestDesc("UUT sent " + Src_msg2.msgType.DeclaredName() + " message for the Tester initiated " + firstMessageinAMS.msgType.DeclaredName());
                                                                     objtestCase3.UpdateTestResult(AppFrameWork.TestResult.TestFailed);
                                                                     objtestCase4.UpdateTestResult(AppFrameWork.TestResult.TestFailed);
 
@@ -468,7 +469,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                                             // A first message other than SoftReset means the
                                                             // tester sent something else, so results 3 and 4 are
                                                             // not applicable rather than failed.
-                                                            objtestCase3.UpdateTestDesc("Tester initiated " + firstMessageinAMS.msgType + " but expected is SoftReset message");
+                                                            objtestCase3.UpdateTestDesc("Tester initiated " + firstMessageinAMS.msgType.DeclaredName() + " but expected is SoftReset message");
                                                             objtestCase3.UpdateTestResult(AppFrameWork.TestResult.NotApplicable);
                                                             objtestCase4.UpdateTestResult(AppFrameWork.TestResult.NotApplicable);
 

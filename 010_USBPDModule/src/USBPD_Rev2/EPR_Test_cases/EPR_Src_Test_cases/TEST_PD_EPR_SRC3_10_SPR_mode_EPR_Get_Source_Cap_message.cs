@@ -179,7 +179,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     {
                         objTestCase1.UpdateTestResult(TestResult.Info);
                         objTestCase1.UpdateTestDesc(string.Format("Couldn't capture Tester's {0} sequence",
-                            AMSName.EPR_Get_Src_Cap), -1);
+                            AMSName.EPR_Get_Src_Cap.DeclaredName()), -1);
                         objTestCase2.UpdateTestResult(TestResult.Info);
                     }
                     else
@@ -264,7 +264,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     else
                     {
                         objTestCase2.UpdateTestResult(TestResult.Fail);
-                        objTestCase2.UpdateTestDesc(string.Format("DUT failed to respond with HardReset message for the tester sent {0} at protocol index {1}", eprenterACkmessageInfo.msgType, eprenterACkmessageInfo.ActualGlobalIndex), -1);
+                        objTestCase2.UpdateTestDesc(string.Format("DUT failed to respond with HardReset message for the tester sent {0} at protocol index {1}", eprenterACkmessageInfo.msgType.DeclaredName(), eprenterACkmessageInfo.ActualGlobalIndex), -1);
                     }
 
                 }
@@ -387,14 +387,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                                 if (Couint == 1)
                                                 {
                                                     ObjCheck_1.UpdateTestResult(TestResult.Fail);
-                                                    ObjCheck_1.UpdateTestDesc(String.Format("{0} failed to respond with {1} at protocol index {2}", OriginType.PortA_DUT,
-                                                    MsgType.Source_Capabilities_Extended, eprGetSrcCapReq.ActualGlobalIndex));
+                                                    ObjCheck_1.UpdateTestDesc(String.Format("{0} failed to respond with {1} at protocol index {2}", OriginType.PortA_DUT.DeclaredName(),
+                                                    MsgType.Source_Capabilities_Extended.DeclaredName(), eprGetSrcCapReq.ActualGlobalIndex));
                                                 }
                                                 else
                                                 {
                                                     ObjCheck_1.UpdateTestResult(TestResult.Info);
-                                                    ObjCheck_1.UpdateTestDesc(String.Format("{0} {1} Chunk request is missing", OriginType.tester,
-                                                    MsgType.Source_Capabilities_Extended));
+                                                    ObjCheck_1.UpdateTestDesc(String.Format("{0} {1} Chunk request is missing", OriginType.tester.DeclaredName(),
+                                                    MsgType.Source_Capabilities_Extended.DeclaredName()));
                                                 }
                                                 // Clearing the response skips the pass branch, so
                                                 // eprPktIndex stays -1 and the reset step is marked
@@ -410,8 +410,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                                 // DUT Responds with correct message for EPR Get source cap.
                                                 eprPktIndex = eprGetSrcCapResp;
                                                 ObjCheck_1.UpdateTestResult(TestResult.Pass);
-                                                ObjCheck_1.UpdateTestDesc(String.Format("{0} responded with {1}.", OriginType.PortA_DUT, eprGetsrccapResp.msgType) +
-                                                    String.Format("{0} is {1} and VIF field {2} is {3}.", OriginType.PortA_DUT, ModuleHelper.DUTType, USB_PD_Module_C2_Enums.EPR_Src_Snk_Cap_Src_isSupported, isEPRSupportedSrc));
+                                                ObjCheck_1.UpdateTestDesc(String.Format("{0} responded with {1}.", OriginType.PortA_DUT.DeclaredName(), eprGetsrccapResp.msgType.DeclaredName()) +
+                                                    String.Format("{0} is {1} and VIF field {2} is {3}.", OriginType.PortA_DUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName(), USB_PD_Module_C2_Enums.EPR_Src_Snk_Cap_Src_isSupported.DeclaredName(), isEPRSupportedSrc?.DeclaredName()));
                                             }
                                         }
 
@@ -421,9 +421,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                         // DUT responds with incorrect message for EPR Get source cap. Issue a fail
                                         eprPktIndex = eprGetSrcCapResp;
                                         ObjCheck_1.UpdateTestResult(TestResult.Fail);
-                                        ObjCheck_1.UpdateTestDesc(String.Format("{0} responded with {1}.", OriginType.PortA_DUT, eprGetsrccapResp.msgType) +
-                                            String.Format("{0} is {1} and ", OriginType.PortA_DUT, ModuleHelper.DUTType) +
-                                            String.Format("VIF field {0} is {1} at protocol index {2}", USB_PD_Module_C2_Enums.EPR_Src_Snk_Cap_Src_isSupported, isEPRSupportedSrc, eprGetSrcCapReq.ActualGlobalIndex));
+                                        ObjCheck_1.UpdateTestDesc(String.Format("{0} responded with {1}.", OriginType.PortA_DUT.DeclaredName(), eprGetsrccapResp.msgType.DeclaredName()) +
+                                            String.Format("{0} is {1} and ", OriginType.PortA_DUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName()) +
+                                            String.Format("VIF field {0} is {1} at protocol index {2}", USB_PD_Module_C2_Enums.EPR_Src_Snk_Cap_Src_isSupported.DeclaredName(), isEPRSupportedSrc?.DeclaredName(), eprGetSrcCapReq.ActualGlobalIndex));
                                     }
                                     #endregion
                                 }
@@ -449,7 +449,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         // The result comes from the origin detail computed earlier rather than a
                         // fixed value.
                         ObjCheck_1.UpdateTestResult(originDetails.TstResult);
-                        ObjCheck_1.UpdateTestDesc(String.Format("Check the {0} AMS and confirm the failure", AMSName.EPR_Get_Src_Cap));
+                        ObjCheck_1.UpdateTestDesc(String.Format("Check the {0} AMS and confirm the failure", AMSName.EPR_Get_Src_Cap.DeclaredName()));
                     }
                     #endregion
             }
@@ -477,9 +477,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         ExpectedMessage = MsgType.Not_Supported;
                     desc = String.Format("{0} didn't respond with {1} message at protocol index {2} and {3} type is {4}," +
                         String.Format("VIF fields are {0} is set to {1} and {2} is set to {3}.",
-                        USB_PD_Module_C2_Enums.EPR_Src_Snk_Cap_Src_isSupported, isEPRSupportedSrc,
-                        USB_PD_Module_C2_Enums.EPR_Src_Snk_Cap_Snk_isSupported, isEPRSupportedSnk)
-                        , OriginType.PortA_DUT, ExpectedMessage, eprGetsrccapMessage.ActualGlobalIndex, OriginType.PortA_DUT, ModuleHelper.DUTType);
+                        USB_PD_Module_C2_Enums.EPR_Src_Snk_Cap_Src_isSupported.DeclaredName(), isEPRSupportedSrc?.DeclaredName(),
+                        USB_PD_Module_C2_Enums.EPR_Src_Snk_Cap_Snk_isSupported.DeclaredName(), isEPRSupportedSnk?.DeclaredName())
+                        , OriginType.PortA_DUT.DeclaredName(), ExpectedMessage.DeclaredName(), eprGetsrccapMessage.ActualGlobalIndex, OriginType.PortA_DUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName());
                 }
                 else
                 {
@@ -488,8 +488,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     ExpectedMessage = (isEPRSupportedSrc == Status.RCV_SET) ? MsgType.Source_Capabilities_Extended : MsgType.Not_Supported;
                     desc = String.Format("{0} didn't respond with {1} message at protocol index {2} and {3} type is {4}," +
                         String.Format("VIF field is {0} is set to {1}",
-                       USB_PD_Module_C2_Enums.EPR_Src_Snk_Cap_Src_isSupported, isEPRSupportedSrc, isEPRSupportedSnk)
-                        , OriginType.PortA_DUT, ExpectedMessage, eprGetsrccapMessage.ActualGlobalIndex, OriginType.PortA_DUT, ModuleHelper.DUTType);
+                       USB_PD_Module_C2_Enums.EPR_Src_Snk_Cap_Src_isSupported.DeclaredName(), isEPRSupportedSrc?.DeclaredName(), isEPRSupportedSnk?.DeclaredName())
+                        , OriginType.PortA_DUT.DeclaredName(), ExpectedMessage.DeclaredName(), eprGetsrccapMessage.ActualGlobalIndex, OriginType.PortA_DUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName());
                 }
                 ObjCheck_1.UpdateTestDesc(desc);
                 ObjCheck_1.UpdateTestResult(TestResult.Fail);

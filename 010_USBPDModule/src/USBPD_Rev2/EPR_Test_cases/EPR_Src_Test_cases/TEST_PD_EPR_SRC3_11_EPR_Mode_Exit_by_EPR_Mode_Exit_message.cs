@@ -232,7 +232,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     // VCONN swap check and the SOP' Discover Identity check.
                     if (m_ObjPD2Helper.IscaptiveCable.Value == Status.Yes)
                     {
-                        asrt3Res.UpdateTestDesc($"Captive_Cable value is {m_ObjPD2Helper.IscaptiveCable.Value}");
+                        asrt3Res.UpdateTestDesc($"Captive_Cable value is {m_ObjPD2Helper.IscaptiveCable.Value.DeclaredName()}");
                         asrt3Res.UpdateTestResult(TestResult.NotImplemented);
                         objtestCase4.UpdateTestResult(TestResult.NotImplemented);
                     }
@@ -245,12 +245,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         if (m_ObjPD2Helper.IscaptiveCable.Value == Status.No)
                         {
                             asrt3Res.UpdateTestResult(TestResult.NotImplemented);
-                            asrt3Res.UpdateTestDesc($"Captive_Cable value is {m_ObjPD2Helper.IscaptiveCable.Value}");
+                            asrt3Res.UpdateTestDesc($"Captive_Cable value is {m_ObjPD2Helper.IscaptiveCable.Value.DeclaredName()}");
                             m_ObjPD2Helper.DUTVDMValidation(objtestCase4, EPRMode, stAMS, iSpAMS);
                         }
                         else if (m_ObjPD2Helper.IscaptiveCable.Value == Status.NotResponded)
                         {
-                            asrt3Res.UpdateTestDesc($"Captive_Cable value is {m_ObjPD2Helper.IscaptiveCable.Value}");
+                            asrt3Res.UpdateTestDesc($"Captive_Cable value is {m_ObjPD2Helper.IscaptiveCable.Value.DeclaredName()}");
                             // A missing Captive_Cable answer in the VIF downgrades the whole test
                             // condition to a warning instead of failing it.
                             testCondRes.UpdateTestResult(TestResult.Warning);

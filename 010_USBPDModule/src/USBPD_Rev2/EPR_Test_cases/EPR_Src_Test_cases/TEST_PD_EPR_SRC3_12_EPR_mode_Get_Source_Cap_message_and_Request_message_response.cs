@@ -339,19 +339,19 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             // s gives 0.016 and fails.
                             if (timeDiff > 0.015)
                             {
-                                objTestCase.UpdateTestDesc(string.Format("{0} does not send {1} message within",OriginType.DUT,MsgType.HardReset)+ string.Format( " tProtErrhardReset {0} message, obtained is {1} ms at protocol index {2}",0.015,timeDiff,initMsg.ActualGlobalIndex), -1, false);
+                                objTestCase.UpdateTestDesc(string.Format("{0} does not send {1} message within",OriginType.DUT.DeclaredName(),MsgType.HardReset.DeclaredName())+ string.Format( " tProtErrhardReset {0} message, obtained is {1} ms at protocol index {2}",0.015,timeDiff,initMsg.ActualGlobalIndex), -1, false);
                                 objTestCase.UpdateTestResult(TestResult.Fail);
                             }
                             else
                             {
                                 objTestCase.UpdateTestResult(TestResult.Pass);
-                                objTestCase.UpdateTestDesc(string.Format("{0} sent {1} message within {2}s", OriginType.DUT, MsgType.HardReset, Math.Round(timeDiff,5)));
+                                objTestCase.UpdateTestDesc(string.Format("{0} sent {1} message within {2}s", OriginType.DUT.DeclaredName(), MsgType.HardReset.DeclaredName(), Math.Round(timeDiff,5)));
                             }
                             objTestCase.UpdateTestDesc(string.Format("Measured from {0}s to {1}s", stopTime, HardresetTime), -1, false);
                         }
                         else
                         {
-                            objTestCase.UpdateTestDesc(string.Format("Check the {0} message for the {1} at protocol index {2}", MsgType.Unspecified, initMsg.msgType, initMsg.ActualGlobalIndex));
+                            objTestCase.UpdateTestDesc(string.Format("Check the {0} message for the {1} at protocol index {2}", MsgType.Unspecified.DeclaredName(), initMsg.msgType.DeclaredName(), initMsg.ActualGlobalIndex));
                             objTestCase.UpdateTestResult(TestResult.Fail);
                         }
                         #endregion
@@ -360,7 +360,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     else
                     {
                         objTestCase.UpdateTestResult(TestResult.Fail);
-                        objTestCase.UpdateTestDesc(string.Format("{0} failed to send {1} message", OriginType.DUT, MsgType.HardReset));
+                        objTestCase.UpdateTestDesc(string.Format("{0} failed to send {1} message", OriginType.DUT.DeclaredName(), MsgType.HardReset.DeclaredName()));
                     }
                 }
 
@@ -378,7 +378,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 else
                 {
                     objTestCase.UpdateTestResult(TestResult.Fail);
-                    objTestCase.UpdateTestDesc(string.Format("{0} failed to initiate the {1} message", OriginType.DUT, MsgType.HardReset));
+                    objTestCase.UpdateTestDesc(string.Format("{0} failed to initiate the {1} message", OriginType.DUT.DeclaredName(), MsgType.HardReset.DeclaredName()));
                 }
             }
             return initMsgIndex;
@@ -467,7 +467,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                     // reply, so checks 7 and 8 both fail.
                                     if(tmpAMS.ExpAMS.AmsElement.Count <= 1)
                                     {
-                                        asrt7Res.UpdateTestDesc(string.Format("Check the DUT response for the {0} at the protocol index {1}", tMsg.msgType, tMsg.ActualGlobalIndex));
+                                        asrt7Res.UpdateTestDesc(string.Format("Check the DUT response for the {0} at the protocol index {1}", tMsg.msgType.DeclaredName(), tMsg.ActualGlobalIndex));
                                         asrt7Res.UpdateTestResult(TestResult.Fail);
                                         asrt8Res.UpdateTestResult(TestResult.Fail);
                                     }
@@ -483,7 +483,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                         }
                                         if(tMsg_2 == null)
                                         {
-                                            asrt7Res.UpdateTestDesc(string.Format("Check the DUT response for the {0} at the protocol index {1}", tMsg.msgType, tMsg.ActualGlobalIndex));
+                                            asrt7Res.UpdateTestDesc(string.Format("Check the DUT response for the {0} at the protocol index {1}", tMsg.msgType.DeclaredName(), tMsg.ActualGlobalIndex));
                                             asrt7Res.UpdateTestResult(TestResult.Fail);
                                             asrt8Res.UpdateTestResult(TestResult.Fail);
                                         }
@@ -501,7 +501,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                             else
                                             {
                                                 asrt7Res.UpdateTestResult(TestResult.Fail);
-                                                asrt7Res.UpdateTestDesc(string.Format("DUT responded with {0} at protocol index {1} but expected is SourceCap", tMsg_2.msgType, tMsg_2.ActualGlobalIndex));
+                                                asrt7Res.UpdateTestDesc(string.Format("DUT responded with {0} at protocol index {1} but expected is SourceCap", tMsg_2.msgType.DeclaredName(), tMsg_2.ActualGlobalIndex));
                                                 asrt8Res.UpdateTestResult(TestResult.Fail);
                                             }
                                         }

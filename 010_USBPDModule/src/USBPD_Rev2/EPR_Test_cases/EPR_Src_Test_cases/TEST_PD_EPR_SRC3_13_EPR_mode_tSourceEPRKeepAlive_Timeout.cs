@@ -286,7 +286,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     else
                     {
                         asrt7Res.UpdateTestResult(TestResult.testResultFailed);
-                        asrt7Res.UpdateTestDesc($"Check the {AMSName.EPRNegotiation} and confirm the failure");
+                        asrt7Res.UpdateTestDesc($"Check the {AMSName.EPRNegotiation.DeclaredName()} and confirm the failure");
                     }
 
                     objEprSrcHelper.CP13(iSpAMS, asrt7Res, eprNeg);
@@ -495,7 +495,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 else
                                 {
                                     testRes.UpdateTestResult(TestResult.testResultFailed);
-                                    testRes.UpdateTestDesc($"GoodCRC for the last message in the last AMS before {MsgType.HardReset} message was not found");
+                                    testRes.UpdateTestDesc($"GoodCRC for the last message in the last AMS before {MsgType.HardReset.DeclaredName()} message was not found");
                                 }
                             }
                             else

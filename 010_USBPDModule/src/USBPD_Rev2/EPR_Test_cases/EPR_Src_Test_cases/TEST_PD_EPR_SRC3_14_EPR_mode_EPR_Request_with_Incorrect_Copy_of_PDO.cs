@@ -259,8 +259,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 // Pass is set before the timing check; ValidateTimeDiff or the
                                 // missing-GoodCRC branch can still change the result afterwards.
                                 objTestCase.UpdateTestResult(TestResult.Pass);
-                                objTestCase.UpdateTestDesc($"UUT responded with {rejMsgDesiredMsg.msgType} for " +
-                                    $"{MsgType.EPR_Request} message", -1);
+                                objTestCase.UpdateTestDesc($"UUT responded with {rejMsgDesiredMsg.msgType.DeclaredName()} for " +
+                                    $"{MsgType.EPR_Request.DeclaredName()} message", -1);
 
                                 int MsgIndex = 0;
                                 bool isFiveRetryAvailable = false;
@@ -279,8 +279,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 else
                                 {
                                     objTestCase.UpdateTestDesc($"Check the " +
-                                        $"{MsgType.GoodCRC} message for the " +
-                                        $"{eprReq.msgType} and confirm the failure", -1);
+                                        $"{MsgType.GoodCRC.DeclaredName()} message for the " +
+                                        $"{eprReq.msgType.DeclaredName()} and confirm the failure", -1);
                                         objTestCase.UpdateTestResult(TestResult.Fail);
                                 }
 
@@ -291,13 +291,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             else
                             {
                                 objTestCase.UpdateTestResult(TestResult.Fail);
-                                objTestCase.UpdateTestDesc($"UUT failed to respond with {MsgType.Hard_Reset} Message", -1);
+                                objTestCase.UpdateTestDesc($"UUT failed to respond with {MsgType.Hard_Reset.DeclaredName()} Message", -1);
                             }
                         }
                         else
                         {
                             objTestCase.UpdateTestResult(TestResult.Fail);
-                            objTestCase.UpdateTestDesc($"UUT failed to respond with {MsgType.Hard_Reset} Message", -1);
+                            objTestCase.UpdateTestDesc($"UUT failed to respond with {MsgType.Hard_Reset.DeclaredName()} Message", -1);
                         }
                     }
                 }

@@ -53,7 +53,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 else
                 {
                     ObjTestResults.UpdateTestResult(TestResult.NotSupported);
-                    ObjTestResults.UpdateTestDesc(string.Format("{0} type is {1}", OriginType.DUT, ModuleHelper.DUTType));
+                    ObjTestResults.UpdateTestDesc(string.Format("{0} type is {1}", OriginType.DUT.DeclaredName(), ModuleHelper.DUTType.DeclaredName()));
                 }
             }
             catch (Exception e)
@@ -195,7 +195,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             AtomicMessageSequence sopStdSeq = m_ObjPD2Helper.GetDesiredAMS(getDesiredAMS_Param, pdMsgPDModeValue.IsTesterMsg);
                             if (sopStdSeq == null)
                             {
-                                validateTestAssertion1.UpdateTestDesc(string.Format("{0} is not succeed", AMSName.EPR_DiscoverID));
+                                validateTestAssertion1.UpdateTestDesc(string.Format("{0} is not succeed", AMSName.EPR_DiscoverID.DeclaredName()));
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, validateTestAssertion1, validateTestAssertion2,
                                     validateTestAssertion3, validateTestAssertion4, validateTestAssertion5);
                             }
@@ -231,7 +231,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             if (sop1PrmSeq == null)
                             {
                                 rev3UntcheckSpecLimit.UpdateTestResult(TestResult.Fail);
-                                rev3UntcheckSpecLimit.UpdateTestDesc(string.Format("{0} failed to initiate the {1} command AMS", OriginType.DUT, VDM_CMD.Discover_Identity));
+                                rev3UntcheckSpecLimit.UpdateTestDesc(string.Format("{0} failed to initiate the {1} command AMS", OriginType.DUT.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, validateTestAssertion1, validateTestAssertion2,
                                     validateTestAssertion3, validateTestAssertion4, validateTestAssertion5);
                             }
@@ -301,7 +301,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 int protocolIndex = amsSequa.ExpAMS.GetObtIndex(MsgType.EPR_Mode, out modeIndex, false);
                 PDMessage objSrcPerOrtMsg = null;
 
-                string error = string.Format("{0} didn't send the {1} message", OriginType.DUT, MsgType.EPR_Mode);
+                string error = string.Format("{0} didn't send the {1} message", OriginType.DUT.DeclaredName(), MsgType.EPR_Mode.DeclaredName());
                 // Only a strictly positive index is used, so an index of 0 is treated as not
                 // found.
                 if (protocolIndex > 0)
@@ -323,7 +323,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         {
                             int tempMIndex = 0;
                             int sPerProtocol_Index = amsSequa.ExpAMS.GetObtIndex(MsgType.Request, out tempMIndex, false, false);
-                            error = string.Format("{0} didn't send the {1} message", OriginType.Sink, MsgType.Request);
+                            error = string.Format("{0} didn't send the {1} message", OriginType.Sink.DeclaredName(), MsgType.Request.DeclaredName());
 
                             if (sPerProtocol_Index > 0)
                             {
@@ -346,7 +346,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                         if (commandIndex < 0)
                                         {
                                             validateTestAssertion2.UpdateTestDesc(string.Format("{0} didn't send the {1} message",
-                                                OriginType.DUT, MsgType.Sink_EPR_KeepAlive));
+                                                OriginType.DUT.DeclaredName(), MsgType.Sink_EPR_KeepAlive.DeclaredName()));
                                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, validateTestAssertion2, validateTestAssertion3,
                                                 validateTestAssertion4, validateTestAssertion5);
                                         }
@@ -407,7 +407,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                             {
                                                 validateTestAssertion2.UpdateTestResult(TestResult.Warning);
                                                 validateTestAssertion2.UpdateTestDesc(string.Format("{0} didn't send the {1} message",
-                                                OriginType.Sink, MsgType.GoodCRC));
+                                                OriginType.Sink.DeclaredName(), MsgType.GoodCRC.DeclaredName()));
                                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.NotSupported, validateTestAssertion3, validateTestAssertion4, validateTestAssertion5);
                                             }
                                         }
@@ -489,8 +489,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 if (objMsg.IsTesterMsg)
                     origin = OriginType.Sink;                
 
-                validationTestResult.UpdateTestDesc(string.Format("{0} set to {1} in {2} message sent by {3} at protocol index {4}", PDOEnum.EPRModeData_Action,
-                     eprModeBit, objMsg.msgType, origin, objMsg.ActualGlobalIndex));
+                validationTestResult.UpdateTestDesc(string.Format("{0} set to {1} in {2} message sent by {3} at protocol index {4}", PDOEnum.EPRModeData_Action.DeclaredName(),
+                     eprModeBit, objMsg.msgType.DeclaredName(), origin.DeclaredName(), objMsg.ActualGlobalIndex));
 
             }
             catch (Exception e)
@@ -515,7 +515,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     {
                         validationTestResult.UpdateTestResult(TestResult.NotSupported);
                         validationTestResult.UpdateTestDesc(string.Format("{0} didn't send the {1} command",
-                            OriginType.DUT, VDM_CMD.Discover_Identity));
+                            OriginType.DUT.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
                     }
                     else
                     {
@@ -543,20 +543,20 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 IsFail = true;
                                 validationTestResult.UpdateTestResult(TestResult.Pass);
                                 validationTestResult.UpdateTestDesc(string.Format("{0} sent {1} message within the {2} s. Obtained time difference is {3} s",
-                                    OriginType.DUT, VDM_CMD.Discover_Identity, 2u, Math.Round(tDiff, 3)));
+                                    OriginType.DUT.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName(), 2u, Math.Round(tDiff, 3)));
                             }
                             else
                             {
                                 validationTestResult.UpdateTestResult(TestResult.Fail);
                                 validationTestResult.UpdateTestDesc(string.Format("{0} didn't sent the {1} {2} message within the {3} s. Obtained time difference is {4} s",
-                                    OriginType.DUT, SOP_TYPE.SOP1, VDM_CMD.Discover_Identity, 2u, Math.Round(tDiff, 3)));
+                                    OriginType.DUT.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName(), 2u, Math.Round(tDiff, 3)));
                             }
                         }
                         else
                         {
                             validationTestResult.UpdateTestResult(TestResult.NotSupported);
                             validationTestResult.UpdateTestDesc(string.Format("{0} didn't send the {1} command",
-                            OriginType.DUT, VDM_CMD.Discover_Identity));
+                            OriginType.DUT.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
                         }
                     }
                 }
@@ -564,7 +564,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 {
                     validationTestResult.UpdateTestResult(TestResult.NotSupported);
                     validationTestResult.UpdateTestDesc(string.Format("{0} didn't send the {1} command",
-                            OriginType.DUT, VDM_CMD.Discover_Identity));
+                            OriginType.DUT.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
                 }
             }
             catch (Exception e)
@@ -598,7 +598,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 {
                     validateTesteResult.UpdateTestResult(TestResult.Fail);
                     validateTesteResult.UpdateTestDesc(string.Format("{0} retry the {1} command more than {2}. Obtained count {3}",
-                        OriginType.DUT, VDM_CMD.Discover_Identity, count, listDIdm.Count));
+                        OriginType.DUT.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName(), count, listDIdm.Count));
                 }
                 else
                 {
@@ -607,7 +607,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     {
                         validateTesteResult.UpdateTestResult(TestResult.Pass);
                         validateTesteResult.UpdateTestDesc(string.Format("{0} retry the {1} command count is {2}",
-                            OriginType.DUT, VDM_CMD.Discover_Identity, listDIdm.Count));
+                            OriginType.DUT.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName(), listDIdm.Count));
                         // A true return is the only path that lets the caller run the timer
                         // checks.
                         IsWarn = true;
@@ -616,7 +616,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     {
                         validateTesteResult.UpdateTestResult(TestResult.Warning);
                         validateTesteResult.UpdateTestDesc(string.Format("{0} responded to {1} {2} {3} command",
-                            OriginType.Sink, OriginType.DUT, SOP_TYPE.SOP1, VDM_CMD.Discover_Identity));
+                            OriginType.Sink.DeclaredName(), OriginType.DUT.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
                     }
                 }
                 // The list is handed back even when the count fails, so the caller's ref argument
@@ -641,7 +641,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 if (tempIndex < 0)
                 {
                     validateTestResult1.UpdateTestDesc(string.Format("{0} didn't send the {1} {2} command",
-                        OriginType.DUT, SOP_TYPE.SOP1, VDM_CMD.Discover_Identity));
+                        OriginType.DUT.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, validateTestResult1, validateTestResult2);
                 }
                 else
@@ -696,7 +696,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                     }
 
                                     validateTestResult1.UpdateTestResult(overAllResult);
-                                    validateTestResult1.UpdateTestDesc(string.Format("[{0}]{1} sent current {2} {3}. Expected time difference between protocol indices ", overAllResult, OriginType.DUT, SOP_TYPE.SOP1, VDM_CMD.Discover_Identity) +
+                                    validateTestResult1.UpdateTestDesc(string.Format("[{0}]{1} sent current {2} {3}. Expected time difference between protocol indices ", overAllResult.DeclaredName(), OriginType.DUT.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()) +
                                         string.Format("{0} and {1} is between {2} ms and {3} ms. Obtained time difference is {4} ms",
                                        prevDiscoverIDMsg.ActualGlobalIndex, pressDiscoverIDMsg.ActualGlobalIndex,
                                        0.9, 1.1, Math.Round(tDiff, 3)));
@@ -715,7 +715,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                     }
 
                                     validateTestResult2.UpdateTestResult(overAllResult);
-                                    validateTestResult2.UpdateTestDesc(string.Format("[{0}]{1} sent current {2} {3}. Expected time difference between protocol indices ", overAllResult, OriginType.DUT, SOP_TYPE.SOP1, VDM_CMD.Discover_Identity) +
+                                    validateTestResult2.UpdateTestDesc(string.Format("[{0}]{1} sent current {2} {3}. Expected time difference between protocol indices ", overAllResult.DeclaredName(), OriginType.DUT.DeclaredName(), SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()) +
                                         string.Format("{0} and {1} is between min={2} ms and max={3} ms. Obtained time difference {4}ms",
                                        prevDiscoverIDMsg.ActualGlobalIndex, pressDiscoverIDMsg.ActualGlobalIndex,
                                        40.0, 50.0, Math.Round(tDiff, 3)));
@@ -745,20 +745,20 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 {
                     IsPass = true;
                     validateMainTestResult.UpdateTestResult(TestResult.Pass);
-                    validateMainTestResult.UpdateTestDesc(string.Format("{0} sent {1} {2} Command before establishing Explicit contract ", OriginType.DUT,
-                        SOP_TYPE.SOP1, VDM_CMD.Discover_Identity));
+                    validateMainTestResult.UpdateTestDesc(string.Format("{0} sent {1} {2} Command before establishing Explicit contract ", OriginType.DUT.DeclaredName(),
+                        SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
                 }
                 else
                 {
                     validateMainTestResult.UpdateTestResult(TestResult.Fail);
-                    validateMainTestResult.UpdateTestDesc(string.Format("{0} didn't sent {1} {2} Command before establishing Explicit contract ", OriginType.DUT,
-                        SOP_TYPE.SOP1, VDM_CMD.Discover_Identity));
+                    validateMainTestResult.UpdateTestDesc(string.Format("{0} didn't sent {1} {2} Command before establishing Explicit contract ", OriginType.DUT.DeclaredName(),
+                        SOP_TYPE.SOP1.DeclaredName(), VDM_CMD.Discover_Identity.DeclaredName()));
                 }
             }
             else
             {
                 validateMainTestResult.UpdateTestResult(TestResult.Fail);
-                validateMainTestResult.UpdateTestDesc(string.Format("{0} AMS is not found", AMSName.DiscoverID_SOP1_RDY));
+                validateMainTestResult.UpdateTestDesc(string.Format("{0} AMS is not found", AMSName.DiscoverID_SOP1_RDY.DeclaredName()));
             }
             // Returning true is the only way the caller goes on to the timing, count and spacing
             // checks.

@@ -101,11 +101,11 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(ind, out StPkIndx, out SpPkIndx, totalMsgList);
 
 
-                    TestCaseHelper.PDTestResult objAssertion1 = new TestCaseHelper.PDTestResult(PDOEnum.EPRCapable.ToString() + " field check", "TEST.PD.EPR.SRC3.16#1");
-                    TestCaseHelper.PDTestResult objAssertion2 = new TestCaseHelper.PDTestResult(MsgType.EPR_Mode.ToString() + " " + MsgTypeSec.Enter.ToString() + " message check", "TEST.PD.EPR.SRC3.16#2");
+                    TestCaseHelper.PDTestResult objAssertion1 = new TestCaseHelper.PDTestResult(PDOEnum.EPRCapable.DeclaredName() + " field check", "TEST.PD.EPR.SRC3.16#1");
+                    TestCaseHelper.PDTestResult objAssertion2 = new TestCaseHelper.PDTestResult(MsgType.EPR_Mode.DeclaredName() + " " + MsgTypeSec.Enter.DeclaredName() + " message check", "TEST.PD.EPR.SRC3.16#2");
                     TestCaseHelper.PDTestResult objAssertion3 = new TestCaseHelper.PDTestResult("tFirstSourceCap timing check", "TEST.PD.EPR.SRC3.16#3");
-                    TestCaseHelper.PDTestResult objAssertion4 = new TestCaseHelper.PDTestResult(OriginType.UUT.ToString() + " EPR contract ", "TEST.PD.EPR.SRC3.16#4");
-                    TestCaseHelper.PDTestResult objAssertion5 = new TestCaseHelper.PDTestResult(MsgType.PR_Swap.ToString() + " check", "TEST.PD.EPR.SRC3.16#5");
+                    TestCaseHelper.PDTestResult objAssertion4 = new TestCaseHelper.PDTestResult(OriginType.UUT.DeclaredName() + " EPR contract ", "TEST.PD.EPR.SRC3.16#4");
+                    TestCaseHelper.PDTestResult objAssertion5 = new TestCaseHelper.PDTestResult(MsgType.PR_Swap.DeclaredName() + " check", "TEST.PD.EPR.SRC3.16#5");
                     // Built after the index lookups so that it carries this pass's bounds and not
                     // the -1 defaults.
                     CurrentIterationDetails objCurrentIterationDetail = new CurrentIterationDetails(totalMsgList, StPkIndx, SpPkIndx, _lstActualAMSlist, StAmsIndex, SpAmsIndex);
@@ -136,7 +136,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 // Marked Incomplete and not Fail, because the missing
                                 // acknowledgement is the tester's message rather than the unit's.
                                 objAssertion3.UpdateTestResult(TestResult.Incomplete);
-                                objAssertion3.UpdateTestDesc($"{OriginType.Tester} failed to sent the {MsgType.GoodCRC} message for {MsgTypeSec.Enter_Succeeded}.", -1);
+                                objAssertion3.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to sent the {MsgType.GoodCRC.DeclaredName()} message for {MsgTypeSec.Enter_Succeeded.DeclaredName()}.", -1);
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, objAssertion4, objAssertion5);
 
                             }
@@ -222,7 +222,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 else
                 {
                     objAssertion2.UpdateTestResult(TestResult.Incomplete);
-                    objAssertion2.UpdateTestDesc($"{OriginType.Tester} failed to sent the {MsgType.EPR_Mode} {MsgTypeSec.Enter} AMS. ", -1);
+                    objAssertion2.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to sent the {MsgType.EPR_Mode.DeclaredName()} {MsgTypeSec.Enter.DeclaredName()} AMS. ", -1);
                 }
             }
             catch (Exception ex)
@@ -258,7 +258,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 {
                     // This reads AmsIndex from eprModeEnterAMS, so the argument must be non-null;
                     // the caller only gets here after the entry check has set it.
-                    objAssertion3.UpdateTestDesc($"{OriginType.UUT} failed to sent the {MsgTypeSec.Enter_Succeeded} message at AMS index " + eprModeEnterAMS.AmsIndex + ".", -1);
+                    objAssertion3.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to sent the {MsgTypeSec.Enter_Succeeded.DeclaredName()} message at AMS index " + eprModeEnterAMS.AmsIndex + ".", -1);
                     objAssertion3.UpdateTestResult(TestResult.Fail);
                 }
 
@@ -294,7 +294,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             // start of 1.2150 s and a GoodCRC stop of 1.2000 s give 15 ms.
                             double EPRSrcCapTimeDiff = Math.Abs(EPRSrcCapMsg.dStartTime - goodCRCmsg.dStopTime) * PDSpecLimits.Thousand;
 
-                            string msg = $"{OriginType.UUT} sent the {EPRSrcCapMsg.msgType} within the " +
+                            string msg = $"{OriginType.UUT.DeclaredName()} sent the {EPRSrcCapMsg.msgType.DeclaredName()} within the " +
                                 $"{PDSpecLimits.tFirstSourceCap_Max * PDSpecLimits.Thousand}ms. Obtained time difference is {Math.Round(EPRSrcCapTimeDiff, 3)}ms.";
 
                             // Because of Math.Abs the lower bound always holds, so a message that
@@ -318,14 +318,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         else
                         {
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, objAssertion3, objAssertion4);
-                            objAssertion3.UpdateTestDesc($"{OriginType.UUT} failed to sent the {MsgType.Extended_Source_Capabilities} message.", -1);
+                            objAssertion3.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to sent the {MsgType.Extended_Source_Capabilities.DeclaredName()} message.", -1);
                         }
                     }
                 }
                 else
                 {
                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, objAssertion3, objAssertion4);
-                    objAssertion3.UpdateTestDesc($"{OriginType.UUT} failed to sent the {AMSName.EPR_Source_Cap_UUT} AMS.", -1);
+                    objAssertion3.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to sent the {AMSName.EPR_Source_Cap_UUT.DeclaredName()} AMS.", -1);
                 }
 
             }
@@ -348,7 +348,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
             int SearchStartIndex = 0;
 
             string msg = string.Format("{0} failed to initiate the {1} AMS. " +
-                "Please check the capture and confirm the failure.", OriginType.Tester, AMSName.PR_Swap_From_Sink_To_Source_UUT);
+                "Please check the capture and confirm the failure.", OriginType.Tester.DeclaredName(), AMSName.PR_Swap_From_Sink_To_Source_UUT.DeclaredName());
 
             PDMessage PRSwapMsg = null;
 
@@ -377,7 +377,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 
                                 if (desiredResponse != null)
                                 {
-                                    string errorMsg = OriginType.UUT + " responded with " + desiredResponse.msgType + " message and " + OriginType.UUT + " type is " + ModuleHelper.DUTType
+                                    string errorMsg = OriginType.UUT.DeclaredName() + " responded with " + desiredResponse.msgType.DeclaredName() + " message and " + OriginType.UUT.DeclaredName() + " type is " + ModuleHelper.DUTType.DeclaredName()
                                                 + " at protocol index #" + desiredResponse.ActualGlobalIndex + ".";
 
                                     if (desiredResponse.msgType == MsgType.Accept)
@@ -404,7 +404,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 }
                                 else
                                 {
-                                    objAssertion5.UpdateTestDesc($"{OriginType.UUT} failed to respond for {MsgType.PR_Swap} message at protocol index #" + PRSwapMsg.ActualGlobalIndex + ".", -1);
+                                    objAssertion5.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond for {MsgType.PR_Swap.DeclaredName()} message at protocol index #" + PRSwapMsg.ActualGlobalIndex + ".", -1);
                                     objAssertion5.UpdateTestResult(TestResult.Fail);
                                 }
                             }
@@ -413,7 +413,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             // A missing request is counted as the tester's problem, so the result
                             // is Incomplete rather than Fail.
                             objAssertion5.UpdateTestResult(TestResult.Incomplete);
-                            objAssertion5.UpdateTestDesc($"{OriginType.Tester} failed to sent the {MsgType.PR_Swap} message.", -1);
+                            objAssertion5.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to sent the {MsgType.PR_Swap.DeclaredName()} message.", -1);
                         }
                     }
                 }

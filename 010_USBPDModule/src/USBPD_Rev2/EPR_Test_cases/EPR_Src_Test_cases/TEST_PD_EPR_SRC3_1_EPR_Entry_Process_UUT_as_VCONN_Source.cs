@@ -314,7 +314,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         else
                         {
                             objTestCase.UpdateTestResult(OriginDetails.TstResult);
-                            objTestCase.UpdateTestDesc("Unexpected message found " + objPD_ModeMessage.msgType + " at the protocol index " + objPD_ModeMessage.ActualGlobalIndex);
+                            objTestCase.UpdateTestDesc("Unexpected message found " + objPD_ModeMessage.msgType.DeclaredName() + " at the protocol index " + objPD_ModeMessage.ActualGlobalIndex);
                             valStatus = false;
                         }
                     }
@@ -322,7 +322,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 else
                 {
                     objTestCase.UpdateTestResult(OriginDetails.TstResult);
-                    objTestCase.UpdateTestDesc("Check the " + AMSName.EPR_Mode_EnterRequest_AMS + " AMS and confirm the failure");
+                    objTestCase.UpdateTestDesc("Check the " + AMSName.EPR_Mode_EnterRequest_AMS.DeclaredName() + " AMS and confirm the failure");
                     valStatus = false;
                 }
                 #endregion
@@ -358,7 +358,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 if (isEPRSupportedSrc == Status.NA)
                 {
                     objTestCase.UpdateTestResult(TestResult.Result_Fail);
-                    objTestCase.UpdateTestDesc("VIF field " + USB_PD_Module_C2_Enums.EPR_Capable_Src + " is missing");
+                    objTestCase.UpdateTestDesc("VIF field " + USB_PD_Module_C2_Enums.EPR_Capable_Src.DeclaredName() + " is missing");
                     responseMessageCheckStatus = false;
                 }
                 else
@@ -371,7 +371,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             m_ObjPD2Helper.CheckPDOElement(objTestCase, PDOEnum.Action, 2, eprEnterResponseMsg, 0, false, string.Format("Action field set to 2 at protocol index {0}", eprEnterResponseMsg.ActualGlobalIndex));
                             //Data field set to 0
                             m_ObjPD2Helper.CheckPDOElement(objTestCase, PDOEnum.Data, 0, eprEnterResponseMsg, 0, false, string.Format("Data field set to 0 at protocol index {0}", eprEnterResponseMsg.ActualGlobalIndex));
-                            objTestCase.UpdateTestDesc( string.Format("{0} responded with {1} {2} message.",objOrigin.MessageOrigin, eprEnterResponseMsg.msgType, eprEnterResponseMsg.msgTypeSec));
+                            objTestCase.UpdateTestDesc( string.Format("{0} responded with {1} {2} message.",objOrigin.MessageOrigin, eprEnterResponseMsg.msgType.DeclaredName(), eprEnterResponseMsg.msgTypeSec.DeclaredName()));
                             // Pass or fail for Config status and VIF Field
                             if ((int)isEPRSupportedSrc == (int)Status.YES)
                             {
@@ -381,7 +381,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             {
                                 objTestCase.UpdateTestResult(objOrigin.TstResult);
                             }
-                            objTestCase.UpdateTestDesc(string.Format("{0} did respond with {1} at the protocol index",objOrigin.MessageOrigin,eprEnterResponseMsg.msgType) + string.Format(" {0} and VIF field {1} is {2} ",eprEnterResponseMsg.ActualGlobalIndex,USB_PD_Module_C2_Enums.EPR_Capable_Src, isEPRSupportedSrc));
+                            objTestCase.UpdateTestDesc(string.Format("{0} did respond with {1} at the protocol index",objOrigin.MessageOrigin,eprEnterResponseMsg.msgType.DeclaredName()) + string.Format(" {0} and VIF field {1} is {2} ",eprEnterResponseMsg.ActualGlobalIndex,USB_PD_Module_C2_Enums.EPR_Capable_Src.DeclaredName(), isEPRSupportedSrc?.DeclaredName()));
                         }
                         else if (eprEnterResponseMsg.msgType == MsgType.SOFT_RESET)
                         {
@@ -396,13 +396,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             {
                                 objTestCase.UpdateTestResult(objOrigin.TstResult);
                             }
-                            objTestCase.UpdateTestDesc(string.Format("{0} did respond with {1} at the protocol index", objOrigin.MessageOrigin, eprEnterResponseMsg.msgType) + string.Format(" {0} and VIF field {1} is {2} ", eprEnterResponseMsg.ActualGlobalIndex, USB_PD_Module_C2_Enums.EPR_Capable_Src, isEPRSupportedSrc));
+                            objTestCase.UpdateTestDesc(string.Format("{0} did respond with {1} at the protocol index", objOrigin.MessageOrigin, eprEnterResponseMsg.msgType.DeclaredName()) + string.Format(" {0} and VIF field {1} is {2} ", eprEnterResponseMsg.ActualGlobalIndex, USB_PD_Module_C2_Enums.EPR_Capable_Src.DeclaredName(), isEPRSupportedSrc?.DeclaredName()));
                             responseMessageCheckStatus = false;
                         }
                         else
                         {
                             objTestCase.UpdateTestResult(objOrigin.TstResult);
-                            objTestCase.UpdateTestDesc(string.Format("{0} did respond with {1} - {2} at the protocol index {3}", objOrigin.MessageOrigin, eprEnterResponseMsg.msgType, eprEnterResponseMsg.msgTypeSec, eprEnterResponseMsg.ActualGlobalIndex));
+                            objTestCase.UpdateTestDesc(string.Format("{0} did respond with {1} - {2} at the protocol index {3}", objOrigin.MessageOrigin, eprEnterResponseMsg.msgType.DeclaredName(), eprEnterResponseMsg.msgTypeSec.DeclaredName(), eprEnterResponseMsg.ActualGlobalIndex));
                             responseMessageCheckStatus = false;
                         }
                         // Packet details are mapped for every non-null response, whatever branch
@@ -414,11 +414,11 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     {
                         if (isEPRSupportedSrc == Status.YES)
                         {
-                            objTestCase.UpdateTestDesc(string.Format("{0} failed to sent {1} message and VIF field {2} set to {3}.", objOrigin.MessageOrigin, MsgTypeSec.EPR_EnterAck, USB_PD_Module_C2_Enums.EPR_Capable_Src, isEPRSupportedSrc));
+                            objTestCase.UpdateTestDesc(string.Format("{0} failed to sent {1} message and VIF field {2} set to {3}.", objOrigin.MessageOrigin, MsgTypeSec.EPR_EnterAck.DeclaredName(), USB_PD_Module_C2_Enums.EPR_Capable_Src.DeclaredName(), isEPRSupportedSrc?.DeclaredName()));
                         }
                         else
                         {
-                            objTestCase.UpdateTestDesc(string.Format("{0} failed to sent {1} message and VIF field {2} set to {3}.", objOrigin.MessageOrigin, MsgType.SOFT_RESET, USB_PD_Module_C2_Enums.EPR_Capable_Src, isEPRSupportedSrc));
+                            objTestCase.UpdateTestDesc(string.Format("{0} failed to sent {1} message and VIF field {2} set to {3}.", objOrigin.MessageOrigin, MsgType.SOFT_RESET.DeclaredName(), USB_PD_Module_C2_Enums.EPR_Capable_Src.DeclaredName(), isEPRSupportedSrc?.DeclaredName()));
                         }
                         objTestCase.UpdateTestResult(objOrigin.TstResult);
                         responseMessageCheckStatus = false;
@@ -488,7 +488,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         if (objDesiredchildAMS != null)
                         {
                             objTestCase.UpdateTestResult(TestResult.Result_Pass);
-                            objTestCase.UpdateTestDesc(OriginType.UUT + " sent " + VDM_CMD.Discover_Identity_Request + " message");
+                            objTestCase.UpdateTestDesc(OriginType.UUT.DeclaredName() + " sent " + VDM_CMD.Discover_Identity_Request.DeclaredName() + " message");
                         }
                         else
                         {
@@ -526,7 +526,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         if (eeSucceP < 0)
                         {
                             objTestStep.UpdateTestResult(TestResult.Result_NA);
-                            objTestStep.UpdateTestDesc("Check the AMS sequence " + AMSName.EPR_Mode_Succeeded_AMS + " and confirm the failure");
+                            objTestStep.UpdateTestDesc("Check the AMS sequence " + AMSName.EPR_Mode_Succeeded_AMS.DeclaredName() + " and confirm the failure");
                         }
                         else
                         {
@@ -563,7 +563,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     else
                     {
                         objTestStep.UpdateTestResult(TestResult.Result_Fail);
-                        objTestStep.UpdateTestDesc("Check the " + AMSName.EPR_Mode_Succeeded_AMS + " and confirm the failure");
+                        objTestStep.UpdateTestDesc("Check the " + AMSName.EPR_Mode_Succeeded_AMS.DeclaredName() + " and confirm the failure");
                     }
                 }
             }
@@ -737,12 +737,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                                         if (eprWaitMessage != null && !retStatus && eprWaitMessage.msgType == MsgType.ACCEPT)
                                                         {
                                                             ObjWaitRespCheck_12.UpdateTestResult(TestResult.Result_Pass);
-                                                            ObjWaitRespCheck_12.UpdateTestDesc("DUT Responds with " + eprWaitMessage.msgType + " within " + PDSpecLimits.nCtsWaitCount + " Retry count");
+                                                            ObjWaitRespCheck_12.UpdateTestDesc("DUT Responds with " + eprWaitMessage.msgType.DeclaredName() + " within " + PDSpecLimits.nCtsWaitCount + " Retry count");
                                                         }
                                                         else
                                                         {
                                                             ObjWaitRespCheck_12.UpdateTestResult(TestResult.Result_Fail);
-                                                            ObjWaitRespCheck_12.UpdateTestDesc("DUT Responds with " + MsgType.WAIT + " after " + PDSpecLimits.nCtsWaitCount + " Retry count");
+                                                            ObjWaitRespCheck_12.UpdateTestDesc("DUT Responds with " + MsgType.WAIT.DeclaredName() + " after " + PDSpecLimits.nCtsWaitCount + " Retry count");
                                                             testStatus = false;
                                                         }
                                                     }
@@ -790,7 +790,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                     else
                                     {
                                         ObjAcceptCheck_7.UpdateTestResult(TestResult.Result_NA);
-                                        ObjAcceptCheck_7.UpdateTestDesc("Check the " + AMSName.EPR_Mode_EnterAcknowledged + " AMS and confirm the failure");
+                                        ObjAcceptCheck_7.UpdateTestDesc("Check the " + AMSName.EPR_Mode_EnterAcknowledged.DeclaredName() + " AMS and confirm the failure");
                                         ObjPSRdyCheck_8.UpdateTestResult(TestResult.Result_Fail);
                                         ObjWaitRespCheck_12.UpdateTestResult(TestResult.Result_Fail);
                                     }
@@ -913,7 +913,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     else
                     {
                         objExitCheck.UpdateTestResult(TestResult.Result_Fail);
-                        objExitCheck.UpdateTestDesc("Check the " + AMSName.EPR_Mode_EnterExit_AMS + " and confirm the failure");
+                        objExitCheck.UpdateTestDesc("Check the " + AMSName.EPR_Mode_EnterExit_AMS.DeclaredName() + " and confirm the failure");
                         testStatus = false;
                     }
                 }
@@ -1073,12 +1073,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                                 if (chunkCount == 1)
                                                 {
                                                     ObjCheck_13.UpdateTestResult(TestResult.Result_Fail);
-                                                    ObjCheck_13.UpdateTestDesc(OriginType.UUT + " failed to respond with " + MsgType.EPR_Source_Capabilities);
+                                                    ObjCheck_13.UpdateTestDesc(OriginType.UUT.DeclaredName() + " failed to respond with " + MsgType.EPR_Source_Capabilities.DeclaredName());
                                                 }
                                                 else
                                                 {
                                                     ObjCheck_13.UpdateTestResult(TestResult.Result_NA);
-                                                    ObjCheck_13.UpdateTestDesc(OriginType.Tester + " "+ MsgType.EPR_Source_Capabilities + " Chunk request is missing");
+                                                    ObjCheck_13.UpdateTestDesc(OriginType.Tester.DeclaredName() + " "+ MsgType.EPR_Source_Capabilities.DeclaredName() + " Chunk request is missing");
                                                 }
                                                 eprGetsrccapResp = null;
                                             }
@@ -1087,14 +1087,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                         if (eprGetsrccapResp != null && eprGetsrccapResp.msgType == MsgType.EPR_Source_Capabilities)
                                         {
                                             ObjCheck_13.UpdateTestResult(TestResult.Result_Pass);
-                                            ObjCheck_13.UpdateTestDesc(string.Format(OriginType.UUT + " responded with {0}." + OriginType.UUT + " is {1} and VIF field {2} is {3}", eprGetsrccapResp.msgType, ModuleHelper.DUTType, USB_PD_Module_C2_Enums.EPR_Capable_Src, isEPRSupportedSrc));
+                                            ObjCheck_13.UpdateTestDesc(string.Format(OriginType.UUT.DeclaredName() + " responded with {0}." + OriginType.UUT.DeclaredName() + " is {1} and VIF field {2} is {3}", eprGetsrccapResp.msgType.DeclaredName(), ModuleHelper.DUTType.DeclaredName(), USB_PD_Module_C2_Enums.EPR_Capable_Src.DeclaredName(), isEPRSupportedSrc?.DeclaredName()));
 
                                         }
                                     }
                                     else
                                     {
                                         ObjCheck_13.UpdateTestResult(TestResult.Result_Fail);
-                                        ObjCheck_13.UpdateTestDesc(string.Format(OriginType.UUT + " responded with {0}." + OriginType.UUT + " is {1} and VIF field {2} is {3}", eprGetsrccapResp.msgType, ModuleHelper.DUTType, USB_PD_Module_C2_Enums.EPR_Capable_Src, isEPRSupportedSrc));
+                                        ObjCheck_13.UpdateTestDesc(string.Format(OriginType.UUT.DeclaredName() + " responded with {0}." + OriginType.UUT.DeclaredName() + " is {1} and VIF field {2} is {3}", eprGetsrccapResp.msgType.DeclaredName(), ModuleHelper.DUTType.DeclaredName(), USB_PD_Module_C2_Enums.EPR_Capable_Src.DeclaredName(), isEPRSupportedSrc?.DeclaredName()));
                                     }
 
                                 }
@@ -1109,11 +1109,11 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 ObjCheck_13.UpdateTestResult(TestResult.Result_Fail);
                                 if (isEPRSupportedSrc == Status.YES)
                                 {
-                                    ObjCheck_13.UpdateTestDesc(OriginType.UUT + " didn't send " + MsgTypeSec.EPR_Source_Capabilities + " message.");
+                                    ObjCheck_13.UpdateTestDesc(OriginType.UUT.DeclaredName() + " didn't send " + MsgTypeSec.EPR_Source_Capabilities.DeclaredName() + " message.");
                                 }
                                 else
                                 {
-                                    ObjCheck_13.UpdateTestDesc(OriginType.UUT + " didn't send " + MsgType.SOFT_RESET + " message.");
+                                    ObjCheck_13.UpdateTestDesc(OriginType.UUT.DeclaredName() + " didn't send " + MsgType.SOFT_RESET.DeclaredName() + " message.");
                                 }
 
                             }
@@ -1121,7 +1121,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         else
                         {
                             ObjCheck_13.UpdateTestResult(TestResult.Result_Fail);
-                            ObjCheck_13.UpdateTestDesc("Check the " + AMSName.EPR_Get_Source_Cap_AMS + " response missing");
+                            ObjCheck_13.UpdateTestDesc("Check the " + AMSName.EPR_Get_Source_Cap_AMS.DeclaredName() + " response missing");
 
                         }
                     }
@@ -1129,7 +1129,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 else
                 {
                     ObjCheck_13.UpdateTestResult(OriginDetails.TstResult);
-                    ObjCheck_13.UpdateTestDesc("Check the " + AMSName.EPR_Get_Source_Cap_AMS + " AMS and confirm the failure");
+                    ObjCheck_13.UpdateTestDesc("Check the " + AMSName.EPR_Get_Source_Cap_AMS.DeclaredName() + " AMS and confirm the failure");
                 }
             }
             catch (Exception e) { PDValidationHelper.LogExceptionIntoDebugLogger(e); }
@@ -1161,7 +1161,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     if (src_Caps == null)
                     {
                         objPdTestResult.UpdateTestResult(TestResult.Result_NA);
-                        objPdTestResult.UpdateTestDesc(string.Format("{0} filed to initiate {1} AMS .", OriginType.Tester, AMSName.Source_PDCommunication_AMS));
+                        objPdTestResult.UpdateTestDesc(string.Format("{0} filed to initiate {1} AMS .", OriginType.Tester.DeclaredName(), AMSName.Source_PDCommunication_AMS.DeclaredName()));
                         // Without a source capabilities exchange, none of the Accept or PS_RDY
                         // checks can run.
                         return;
@@ -1202,26 +1202,26 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                         {
                                             // Update the testcase
                                             objPdTestResult.UpdateTestResult(TestResult.Result_Pass);
-                                            objPdTestResult.UpdateTestDesc(string.Format("{0} initiate {1} message at protocol index {2}.", OriginType.UUT, PsRdyMsg.msgType, PsRdyMsg.ActualGlobalIndex));
+                                            objPdTestResult.UpdateTestDesc(string.Format("{0} initiate {1} message at protocol index {2}.", OriginType.UUT.DeclaredName(), PsRdyMsg.msgType.DeclaredName(), PsRdyMsg.ActualGlobalIndex));
                                         }
                                         else
                                         {
                                             objPdTestResult.UpdateTestResult(TestResult.Result_Fail);
-                                            objPdTestResult.UpdateTestDesc(string.Format("{0} filed to initiate {1} message at protocol index {2}.", OriginType.UUT, MsgType.PS_RDY, AcceptMsg.ActualGlobalIndex));
+                                            objPdTestResult.UpdateTestDesc(string.Format("{0} filed to initiate {1} message at protocol index {2}.", OriginType.UUT.DeclaredName(), MsgType.PS_RDY.DeclaredName(), AcceptMsg.ActualGlobalIndex));
                                         }
                                     }
                                 }
                                 else
                                 {
                                     objPdTestResult.UpdateTestResult(TestResult.Result_Fail);
-                                    objPdTestResult.UpdateTestDesc(string.Format("{0} filed to initiate {1} message at protocol index {2} .", OriginType.UUT, MsgType.ACCEPT, SourceMsg.ActualGlobalIndex));
+                                    objPdTestResult.UpdateTestDesc(string.Format("{0} filed to initiate {1} message at protocol index {2} .", OriginType.UUT.DeclaredName(), MsgType.ACCEPT.DeclaredName(), SourceMsg.ActualGlobalIndex));
                                 }
                             }
                         }
                         else
                         {
                             objPdTestResult.UpdateTestResult(TestResult.Result_NA);
-                            objPdTestResult.UpdateTestDesc(string.Format("{0} filed to initiate {1} message.", OriginType.Tester, MsgType.Source_Capabilities));
+                            objPdTestResult.UpdateTestDesc(string.Format("{0} filed to initiate {1} message.", OriginType.Tester.DeclaredName(), MsgType.Source_Capabilities.DeclaredName()));
                         }
 
                     }

@@ -144,7 +144,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     objTestCase6 = new PDTestResult("EPR_Mode message check", "TEST.PD.EPR.SRC3.4#6");
                     objTestCase7 = new PDTestResult("EPR entry process check", "TEST.PD.EPR.SRC3.4#7");
                     objTestCase9 = new PDTestResult(string.Format("UUT Discover ID Check"), "TEST.PD.EPR.SRC3.4#9");
-                    objTestCase10 = new PDTestResult(string.Format("{0} {1} nCtsWaitCount check", OriginType.UUT, MsgType.Wait), "TEST.PD.EPR.SRC3.4#10");
+                    objTestCase10 = new PDTestResult(string.Format("{0} {1} nCtsWaitCount check", OriginType.UUT.DeclaredName(), MsgType.Wait.DeclaredName()), "TEST.PD.EPR.SRC3.4#10");
                     //Order of AMS for each PDMode TestCondition is fixed
                     iStAmsList = -1;
                     iSPAmsList = -1;
@@ -153,7 +153,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     int iStMsgList = 0;
                     int iSPMsgList = 0;
                     m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(PDModeIndex, out iStMsgList, out iSPMsgList, msgList);
-                    objstatement2.TestName = DictPDModes[PDModeIndex].TestCondition.ToString();
+                    objstatement2.TestName = DictPDModes[PDModeIndex].TestCondition.DeclaredName();
                     m_ObjPD2Helper.TestConditionMapping(objstatement2, msgList, iStMsgList, iSPMsgList, PDModeIndex);
                     var objCurrentIterationDetail = new CurrentIterationDetails(msgList, iStMsgList, iSPMsgList, amsListport_1, iStAmsList, iSPAmsList);
                     bool flagIfTestCasePassTillThisPoint = true;
@@ -243,7 +243,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     if (observedVoltageMinus25msFromGRC > voltageAbove)
                     {
                         objtestCase3.UpdateTestResult(TestResult.FAIL);
-                        objtestCase3.UpdateTestDesc(string.Format("Check the Vconn in {0} and confirm the failure at time {1}s", objLSADC_Channel, gcrcrspMsg.dStopTime + validtionTime));
+                        objtestCase3.UpdateTestDesc(string.Format("Check the Vconn in {0} and confirm the failure at time {1}s", objLSADC_Channel.DeclaredName(), gcrcrspMsg.dStopTime + validtionTime));
                     }
                     else
                     {
@@ -254,7 +254,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 {
                     // Without a GoodCRC there is no reference time to measure from, so the
                     // assertion fails outright.
-                    objtestCase3.UpdateTestDesc(string.Format("{0} did not send {1} of the {2} message at protocol index {3}", OriginType.UUT, MsgType.GOODCRC, MsgType.PS_RDY, psrdyMsg.ActualGlobalIndex));
+                    objtestCase3.UpdateTestDesc(string.Format("{0} did not send {1} of the {2} message at protocol index {3}", OriginType.UUT.DeclaredName(), MsgType.GOODCRC.DeclaredName(), MsgType.PS_RDY.DeclaredName(), psrdyMsg.ActualGlobalIndex));
                     objtestCase3.UpdateTestResult(TestResult.FAIL);
                 }
             }
@@ -321,7 +321,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             {
                                 // Assertion 10 - retry count check
                                 objTestResult_10.UpdateTestResult(TestResult.FAIL);
-                                objTestResult_10.UpdateTestDesc(string.Format("{0} responds with {1} message after {2} Retry count", OriginType.UUT, MsgType.Wait, PDSpecLimits.nCtsWaitCount));
+                                objTestResult_10.UpdateTestDesc(string.Format("{0} responds with {1} message after {2} Retry count", OriginType.UUT.DeclaredName(), MsgType.Wait.DeclaredName(), PDSpecLimits.nCtsWaitCount));
                             }
                         }
                         else
@@ -377,7 +377,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     }
                     else
                     {
-                        asrt4Res.UpdateTestDesc(string.Format("{0} AMS not found", AMSName.EPRMode_Enter));
+                        asrt4Res.UpdateTestDesc(string.Format("{0} AMS not found", AMSName.EPRMode_Enter.DeclaredName()));
                         // A missing AMS is reported as a warning, not a failure, but later
                         // assertions are still stopped.
                         asrt4Res.UpdateTestResult(TestResult.WARNING);
@@ -496,7 +496,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         }
                         else
                         {
-                            asrt5Res.UpdateTestDesc(string.Format("{0} did not send {1} of the {2}({3}) message at protocol index {4}", OriginType.Tester, MsgType.GOODCRC, MsgType.EPR_Mode, MsgTypeSec.EPR_Mode_Enter_Succeeded, vconnswapMsg.ActualGlobalIndex));
+                            asrt5Res.UpdateTestDesc(string.Format("{0} did not send {1} of the {2}({3}) message at protocol index {4}", OriginType.Tester.DeclaredName(), MsgType.GOODCRC.DeclaredName(), MsgType.EPR_Mode.DeclaredName(), MsgTypeSec.EPR_Mode_Enter_Succeeded.DeclaredName(), vconnswapMsg.ActualGlobalIndex));
                             // A missing GoodCRC only raises a warning here, and testStatus stays
                             // set.
                             asrt5Res.UpdateTestResult(TestResult.WARNING);
@@ -515,7 +515,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     if (eprMsg != null)
                     {
                         asrt9Res.UpdateTestResult(TestResult.PASS);
-                        asrt9Res.UpdateTestDesc(string.Format("{0} sent {1} message", OriginType.UUT, VDM_CMD.DISCOVER_ID));
+                        asrt9Res.UpdateTestDesc(string.Format("{0} sent {1} message", OriginType.UUT.DeclaredName(), VDM_CMD.DISCOVER_ID.DeclaredName()));
 
                         asrt5Res.UpdateTestResult(TestResult.NA);
                         asrt5Res.UpdateTestDesc(string.Format("This test step is not applicable"));
@@ -525,7 +525,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     {
                         asrt5Res.UpdateTestResult(TestResult.FAIL);
                         asrt9Res.UpdateTestResult(TestResult.FAIL);
-                        asrt9Res.UpdateTestDesc(string.Format("{0} did not initiated {1} message", OriginType.UUT, VDM_CMD.DISCOVER_ID));
+                        asrt9Res.UpdateTestDesc(string.Format("{0} did not initiated {1} message", OriginType.UUT.DeclaredName(), VDM_CMD.DISCOVER_ID.DeclaredName()));
                         testStatus = false;
                     }
                 }
@@ -595,7 +595,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     }
                     else
                     {
-                        asrt7Res.UpdateTestDesc(string.Format("{0} did not send {1} of the {2}({3}) message at protocol index {4}", OriginType.UUT, MsgType.GOODCRC, MsgType.EPR_Mode, MsgTypeSec.EPR_Mode_Request, psrdyMsgrcv.ActualGlobalIndex));
+                        asrt7Res.UpdateTestDesc(string.Format("{0} did not send {1} of the {2}({3}) message at protocol index {4}", OriginType.UUT.DeclaredName(), MsgType.GOODCRC.DeclaredName(), MsgType.EPR_Mode.DeclaredName(), MsgTypeSec.EPR_Mode_Request.DeclaredName(), psrdyMsgrcv.ActualGlobalIndex));
                         asrt7Res.UpdateTestResult(TestResult.WARNING);
                     }
                 }
@@ -604,7 +604,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     // With no failed-enter AMS, assertion 6 fails. Assertion 7 has no response to
                     // time, so it is marked NA.
                     asrt6Res.UpdateTestResult(TestResult.FAIL);
-                    asrt6Res.UpdateTestDesc(string.Format("{0} failed to send {1} {2}", OriginType.UUT, MsgType.EPR_Mode, MsgTypeSec.EPR_Mode_Enter_Failed));
+                    asrt6Res.UpdateTestDesc(string.Format("{0} failed to send {1} {2}", OriginType.UUT.DeclaredName(), MsgType.EPR_Mode.DeclaredName(), MsgTypeSec.EPR_Mode_Enter_Failed.DeclaredName()));
                     asrt7Res.UpdateTestResult(TestResult.NA);
                     asrt7Res.UpdateTestDesc(string.Format("This test step is Not applicable"));
                 }

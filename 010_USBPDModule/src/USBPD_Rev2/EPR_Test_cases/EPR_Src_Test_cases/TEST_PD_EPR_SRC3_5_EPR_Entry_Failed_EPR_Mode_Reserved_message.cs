@@ -89,7 +89,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                      
                     m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(testConditionIndex, out int stInddx, out int spIndx, AMSList);
 
-                    testCondRes.TestName = testConditionList[testConditionIndex].TestCondition.ToString();
+                    testCondRes.TestName = testConditionList[testConditionIndex].TestCondition.DeclaredName();
                     // Packet indices must be resolved before this mapping, because it uses them to
                     // attach the condition's packet range.
                     m_ObjPD2Helper.TestConditionMapping(testCondRes, protocolMsgList, PacketStartInd, PacketStopInd, testConditionIndex);
@@ -98,7 +98,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                           new CurrentIterationDetails(protocolMsgList, PacketStartInd, PacketStopInd, AMSList, stInddx, spIndx);
 
                     bool testStatus = true;
-                    asrt2Res = new TestCaseHelper.PDTestResult($"{AMSName.UUT_Soft_Reset} check", "TEST.PD.EPR.SRC3.5#2");
+                    asrt2Res = new TestCaseHelper.PDTestResult($"{AMSName.UUT_Soft_Reset.DeclaredName()} check", "TEST.PD.EPR.SRC3.5#2");
 
                     // When the UUT is not EPR capable, assertion 2 is marked Not_Done, not Failed.
                     bool isEprCapable = objEprSrcHelper.EPR_ModeCapable(testCondRes, protocolMsgList, testConditionIndex, false);
@@ -172,7 +172,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 }
                 else
                 {
-                    asrt2Res.UpdateTestDesc($"{AMSName.EPR_Mode} AMS not found");
+                    asrt2Res.UpdateTestDesc($"{AMSName.EPR_Mode.DeclaredName()} AMS not found");
                     asrt2Res.UpdateTestResult(TestResult.Failed);
                     // Setting testStatus false stops the caller from dereferencing the null AMS in
                     // the soft reset check.
@@ -266,8 +266,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         }
                         else
                         {
-                            asrt2Res.UpdateTestDesc($"{OriginType.UUT} did not send " +
-                                $"{MsgType.GoodCRC} of the {MsgType.EPR_Mode}({MsgTypeSec.Enter}) message at protocol index " +
+                            asrt2Res.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} did not send " +
+                                $"{MsgType.GoodCRC.DeclaredName()} of the {MsgType.EPR_Mode.DeclaredName()}({MsgTypeSec.Enter.DeclaredName()}) message at protocol index " +
                                 $"{softResetMsgFromTester.ActualGlobalIndex}");
                             asrt2Res.UpdateTestResult(TestResult.Failed);
                         }
@@ -276,7 +276,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 else
                 {
                     asrt2Res.UpdateTestResult(TestResult.Failed);
-                    asrt2Res.UpdateTestDesc($"{OriginType.UUT} failed to send {AMSName.UUT_Soft_Reset}");
+                    asrt2Res.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to send {AMSName.UUT_Soft_Reset.DeclaredName()}");
                 }
             }
             catch (Exception ex)

@@ -170,7 +170,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         if (eprEnterIndex < 0)
                         {
                             asrt2Res.UpdateTestResult(TestResult.incomplete);
-                            asrt2Res.UpdateTestDesc($"Couldn't capture Tester's {AMSName.EPR_MODE_ENTRY_FAIL_CABLE_NOT_EPR} sequence");
+                            asrt2Res.UpdateTestDesc($"Couldn't capture Tester's {AMSName.EPR_MODE_ENTRY_FAIL_CABLE_NOT_EPR.DeclaredName()} sequence");
                             asrt3Res.UpdateTestResult(TestResult.error);
                             asrt4Res.UpdateTestResult(TestResult.error);
                             asrt5Res.UpdateTestResult(TestResult.error);
@@ -201,7 +201,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                     if (eprFailIndex < 0)
                                     {
                                         asrt2Res.UpdateTestResult(TestResult.incomplete);
-                                        asrt2Res.UpdateTestDesc($"Couldn't capture Tester's {AMSName.EPR_MODE_ENTRY_FAIL_CABLE_NOT_EPR} sequence");
+                                        asrt2Res.UpdateTestDesc($"Couldn't capture Tester's {AMSName.EPR_MODE_ENTRY_FAIL_CABLE_NOT_EPR.DeclaredName()} sequence");
                                         asrt3Res.UpdateTestResult(TestResult.error);
                                         asrt4Res.UpdateTestResult(TestResult.error);
                                         asrt5Res.UpdateTestResult(TestResult.error);
@@ -249,7 +249,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                                     if (eprModeExitIndex < 0)
                                                     {
                                                         asrt2Res.UpdateTestResult(TestResult.incomplete);
-                                                        asrt2Res.UpdateTestDesc($"Couldn't capture Tester's {AMSName.EPR_MODE_ENTRY_FAIL_CABLE_NOT_EPR} sequence");
+                                                        asrt2Res.UpdateTestDesc($"Couldn't capture Tester's {AMSName.EPR_MODE_ENTRY_FAIL_CABLE_NOT_EPR.DeclaredName()} sequence");
                                                         asrt3Res.UpdateTestResult(TestResult.error);
                                                         asrt4Res.UpdateTestResult(TestResult.error);
                                                         asrt5Res.UpdateTestResult(TestResult.error);
@@ -352,7 +352,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     else
                     {
                         asrt2Res.UpdateTestResult(TestResult.error);
-                        asrt2Res.UpdateTestDesc($"Check the {paramAMS.reqAMS} and confirm the failure");
+                        asrt2Res.UpdateTestDesc($"Check the {paramAMS.reqAMS.DeclaredName()} and confirm the failure");
                         asrt3Res.UpdateTestResult(TestResult.error);
                         asrt4Res.UpdateTestResult(TestResult.error);
                         asrt5Res.UpdateTestResult(TestResult.error);
@@ -384,7 +384,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 if (desiredAMS != null)
                 {
                     asrt3Res.UpdateTestResult(TestResult.warning);
-                    asrt3Res.UpdateTestDesc($"{OriginType.Cable} sent {VDM_CMD.Discover_Identity} message");
+                    asrt3Res.UpdateTestDesc($"{OriginType.Cable.DeclaredName()} sent {VDM_CMD.Discover_Identity.DeclaredName()} message");
                 }
                 else
                 {
@@ -393,12 +393,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     if (pdMessage != null)
                     {
                         asrt3Res.UpdateTestResult(TestResult.warning);
-                        asrt3Res.UpdateTestDesc($"{OriginType.Cable} sent {VDM_CMD.Discover_Identity} message");
+                        asrt3Res.UpdateTestDesc($"{OriginType.Cable.DeclaredName()} sent {VDM_CMD.Discover_Identity.DeclaredName()} message");
                     }
                     else
                     {
                         asrt3Res.UpdateTestResult(TestResult.error);
-                        asrt3Res.UpdateTestDesc($"{OriginType.Cable} did not initiated {VDM_CMD.Discover_Identity} message");
+                        asrt3Res.UpdateTestDesc($"{OriginType.Cable.DeclaredName()} did not initiated {VDM_CMD.Discover_Identity.DeclaredName()} message");
                         // Only a missing SOP' message returns false. If an exception is thrown,
                         // the method keeps true, so assertion 4 still runs.
                         retVal = false;

@@ -291,7 +291,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 if (SourceCapmsg.msgType != MsgType.Soft_Reset)
                                 {
                                     asrt3Res.UpdateTestResult(TestResult.Fail);
-                                    asrt3Res.UpdateTestDesc(string.Format("UUT responded with {0} message at protocol index {1}", SourceCapmsg.msgType, SourceCapmsg.ActualGlobalIndex));
+                                    asrt3Res.UpdateTestDesc(string.Format("UUT responded with {0} message at protocol index {1}", SourceCapmsg.msgType.DeclaredName(), SourceCapmsg.ActualGlobalIndex));
                                 }
                             }
                             else
@@ -352,7 +352,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         // gap fails.
                         if (timeG > tpt)
                         {
-                            asrt3Res.UpdateTestDesc(string.Format("UUT does not send {0} message within ", MsgType.Soft_Reset)
+                            asrt3Res.UpdateTestDesc(string.Format("UUT does not send {0} message within ", MsgType.Soft_Reset.DeclaredName())
                                                      + string.Format("tProtErrSoftReset {0} message, obtained is {1} ms at protocol index {2}", tpt, timeG, msgInit.ActualGlobalIndex));
                             asrt3Res.UpdateTestResult(TestResult.Fail);
                         }
@@ -363,7 +363,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     }
                     else
                     {
-                        asrt3Res.UpdateTestDesc(string.Format("Check the {0} message for the {1} at protocol index {2}", msg.msgType, msgInit.msgType, msgInit.ActualGlobalIndex));
+                        asrt3Res.UpdateTestDesc(string.Format("Check the {0} message for the {1} at protocol index {2}", msg.msgType.DeclaredName(), msgInit.msgType.DeclaredName(), msgInit.ActualGlobalIndex));
                         asrt3Res.UpdateTestResult(TestResult.Fail);
                     }
                 }
@@ -381,7 +381,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 else
                 {
                     asrt3Res.UpdateTestResult(TestResult.Fail);
-                    asrt3Res.UpdateTestDesc(string.Format("DUT failed to initiate the {0} message", MsgType.Soft_Reset));
+                    asrt3Res.UpdateTestDesc(string.Format("DUT failed to initiate the {0} message", MsgType.Soft_Reset.DeclaredName()));
                 }
             }
 

@@ -394,7 +394,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 objTestCase.UpdateTestResult(TestResult.Warning);
                             }
                         }
-                        objTestCase.MapPacketDetails(eprReqMsg, null, null, true, string.Format("{0} message response from Tester:", eprReqMsg.msgType));
+                        objTestCase.MapPacketDetails(eprReqMsg, null, null, true, string.Format("{0} message response from Tester:", eprReqMsg.msgType.DeclaredName()));
 
                         ValidateHardResetMessage(iStAMS, iSpAMS, objTestCase, out param, out amsCurrent, reqMsgIndex, eprReqMsg);
                     }
@@ -472,13 +472,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         else
                         {
                             objTestCase.UpdateTestResult(TestResult.Pass);
-                            objTestCase.UpdateTestDesc(string.Format("UUT sent {0} message within {1}s", hardResetMsg.msgType, Math.Round(measured_tProtErrResponse, 5)));
+                            objTestCase.UpdateTestDesc(string.Format("UUT sent {0} message within {1}s", hardResetMsg.msgType.DeclaredName(), Math.Round(measured_tProtErrResponse, 5)));
                         }
                         objTestCase.UpdateTestDesc(string.Format("Measured from {0}s to {1}s", measured_tProtErrhardRst, measured_tProtErrhardResponse));
                     }
                     else
                     {
-                        objTestCase.UpdateTestDesc(string.Format("Check the {0} message for the {1} at protocol index {2}", MsgType.Soft_Reset, initMsg.msgType, initMsg.ActualGlobalIndex));
+                        objTestCase.UpdateTestDesc(string.Format("Check the {0} message for the {1} at protocol index {2}", MsgType.Soft_Reset.DeclaredName(), initMsg.msgType.DeclaredName(), initMsg.ActualGlobalIndex));
                         objTestCase.UpdateTestResult(TestResult.Fail);
                     }
                     objTestCase.MapPacketDetails(hardResetMsg);
@@ -497,7 +497,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                 else
                 {
                     objTestCase.UpdateTestResult(TestResult.Fail);
-                    objTestCase.UpdateTestDesc(string.Format("DUT failed to initiate the {0} message", MsgType.Hard_Reset));
+                    objTestCase.UpdateTestDesc(string.Format("DUT failed to initiate the {0} message", MsgType.Hard_Reset.DeclaredName()));
                 }
             }
             return initMsgIndex;
@@ -590,7 +590,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     if (vconSwapAMS != null)
                     {
                         asrt3Res.UpdateTestResult(TestResult.Fail);
-                        asrt3Res.UpdateTestDesc(string.Format("{0} initiates {1} message. {2}{3}", OriginType.Unknown, MsgType.Vconn_Swap, UsbPDHelper.PacketDesc, vconSwapAMS.GlobalStIndex));
+                        asrt3Res.UpdateTestDesc(string.Format("{0} initiates {1} message. {2}{3}", OriginType.Unknown.DeclaredName(), MsgType.Vconn_Swap.DeclaredName(), UsbPDHelper.PacketDesc, vconSwapAMS.GlobalStIndex));
                     }
                     else
                     {

@@ -369,12 +369,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                     if (countChunkDetails == 1)
                                     {
                                         objTestCase4.UpdateTestResult(TestResult.Fail);
-                                        objTestCase4.UpdateTestDesc($"{OriginType.UUT} failed to respond with {MsgType.EPR_Source_Capabilities}");
+                                        objTestCase4.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond with {MsgType.EPR_Source_Capabilities.DeclaredName()}");
                                     }
                                     else
                                     {
                                         objTestCase4.UpdateTestResult(TestResult.Warning);
-                                        objTestCase4.UpdateTestDesc($"{OriginType.Tester} {MsgType.EPR_Source_Capabilities} Chunk request is missing");
+                                        objTestCase4.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} {MsgType.EPR_Source_Capabilities.DeclaredName()} Chunk request is missing");
                                     }
                                     // Clearing the message here keeps the Pass branch below from
                                     // running after a Fail or Warning has already been recorded
@@ -407,7 +407,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     // A null sequence is reported as a warning on the tester side, and the accept
                     // and ready results are left untouched.
                     objTestCase4.UpdateTestResult(TestResult.Warning);
-                    objTestCase4.UpdateTestDesc($"{OriginType.Tester} not intiating the AMS .Please check AMS capture and conform");
+                    objTestCase4.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} not intiating the AMS .Please check AMS capture and conform");
                 }
             }
 

@@ -147,9 +147,9 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                                                                         iStAmsList);
 
                 //PD version specific handling
-                PDTestResult sopCommResult = new PDTestResult($"{SOP_TYPE.SOP_P} : {MsgType.Enter_USB} PD Message response check", "TEST.PD. USB4.CBL.1#1");
+                PDTestResult sopCommResult = new PDTestResult($"{SOP_TYPE.SOP_P.DeclaredName()} : {MsgType.Enter_USB.DeclaredName()} PD Message response check", "TEST.PD. USB4.CBL.1#1");
                 // The check ID strings contain a space after "TEST.PD." and are kept as they are.
-                PDTestResult sopCommPrmResult = new PDTestResult($"{SOP_TYPE.SOP_PP} : {MsgType.Enter_USB} PD Message response check", "TEST.PD. USB4.CBL.1#4");
+                PDTestResult sopCommPrmResult = new PDTestResult($"{SOP_TYPE.SOP_PP.DeclaredName()} : {MsgType.Enter_USB.DeclaredName()} PD Message response check", "TEST.PD. USB4.CBL.1#4");
 
                 // When the VIF does not declare Enter_USB support, a NAK to Enter_USB on the cable
                 // AMS is ignored. Like the other ignore entry, it is added once per condition.
@@ -225,14 +225,14 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                                                     else
                                                     {
                                                         sopCommPrmResult.UpdateTestResult(TestResult.Pass);
-                                                        sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult}]: {PDOEnum.LogicConn_AttribNo_USBPD} value is {ObjNOFUSBPDPElement.ParamValue}");
+                                                        sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult.DeclaredName()}]: {PDOEnum.LogicConn_AttribNo_USBPD.DeclaredName()} value is {ObjNOFUSBPDPElement.ParamValue}");
                                                     }
 
                                                 }
                                                 else
                                                 {
                                                     sopCommPrmResult.UpdateTestResult(TestResult.Fail);
-                                                    sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult}]: No {uSB4_Helper.ProdType} VDO found. Check the capture and confirm the failure");
+                                                    sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult.DeclaredName()}]: No {uSB4_Helper.ProdType?.DeclaredName()} VDO found. Check the capture and confirm the failure");
                                                 }
                                             }
                                             else
@@ -240,18 +240,18 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                                                 // Active cables pass #4 here without the VDO being
                                                 // read.
                                                 sopCommPrmResult.UpdateTestResult(TestResult.Pass);
-                                                sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult}]: UUT is {uSB4_Helper.ProdType}");
+                                                sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult.DeclaredName()}]: UUT is {uSB4_Helper.ProdType?.DeclaredName()}");
                                             }
                                         }
                                         else
                                         {
                                             sopCommPrmResult.UpdateTestResult(TestResult.Fail);
-                                            sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult}]: UUT respond {MsgType.VDM_Response}-{ObjCableVDOMsg.vdmCmdType} to {MsgType.VDM_Response}-{ObjActPDMsg.vdmCmdType} PD Message");
+                                            sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult.DeclaredName()}]: UUT respond {MsgType.VDM_Response.DeclaredName()}-{ObjCableVDOMsg.vdmCmdType.DeclaredName()} to {MsgType.VDM_Response.DeclaredName()}-{ObjActPDMsg.vdmCmdType.DeclaredName()} PD Message");
                                         }
                                     }
                                     else
                                     {
-                                        sopCommPrmResult.UpdateTestDesc($"UUT failed to respond {MsgType.VDM_Response}-{ObjActPDMsg.vdmCmdType} PD Message");
+                                        sopCommPrmResult.UpdateTestDesc($"UUT failed to respond {MsgType.VDM_Response.DeclaredName()}-{ObjActPDMsg.vdmCmdType.DeclaredName()} PD Message");
                                     }
 
                                     // Runs for every Discover_ID path, including the null reply,
@@ -280,7 +280,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                     }
                     else
                     {
-                        sopCommPrmResult.UpdateTestDesc($"UUT failed to respond {MsgType.VDM_Response}-{VDM_CMD_Type.INITIATOR} PD Message");
+                        sopCommPrmResult.UpdateTestDesc($"UUT failed to respond {MsgType.VDM_Response.DeclaredName()}-{VDM_CMD_Type.INITIATOR.DeclaredName()} PD Message");
                         sopCommPrmResult.UpdateTestResult(TestResult.Fail);
                     }
                 }
@@ -311,24 +311,24 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                             // No reply is a failure only when the cable reported the attribute
                             // value of 1. Otherwise an ignored Enter_USB passes.
                             sopCommResult.UpdateTestResult(TestResult.Fail);
-                            sopCommResult.UpdateTestDesc($"[{sopCommResult.TestResult}]:UUT failed to respond {MsgType.Enter_USB} PD Message");
+                            sopCommResult.UpdateTestDesc($"[{sopCommResult.TestResult.DeclaredName()}]:UUT failed to respond {MsgType.Enter_USB.DeclaredName()} PD Message");
                         }
                         else
                         {
                             sopCommResult.UpdateTestResult(TestResult.Pass);
-                            sopCommResult.UpdateTestDesc($"[{sopCommResult.TestResult}]:UUT ignored to respond {MsgType.Enter_USB} PD Message");
+                            sopCommResult.UpdateTestDesc($"[{sopCommResult.TestResult.DeclaredName()}]:UUT ignored to respond {MsgType.Enter_USB.DeclaredName()} PD Message");
                         }
                     }
                     else
                     {
                         sopCommResult.UpdateTestResult(TestResult.Incomplete);
-                        sopCommResult.UpdateTestDesc($"[{sopCommResult.TestResult}]:Tester failed to initiate {MsgType.Enter_USB} PD Message");
+                        sopCommResult.UpdateTestDesc($"[{sopCommResult.TestResult.DeclaredName()}]:Tester failed to initiate {MsgType.Enter_USB.DeclaredName()} PD Message");
                     }
                 }
                 else
                 {
                     sopCommResult.UpdateTestResult(TestResult.Incomplete);
-                    sopCommResult.UpdateTestDesc($"[{sopCommResult.TestResult}]:Tester failed to initiate {MsgType.Enter_USB} PD Message");
+                    sopCommResult.UpdateTestDesc($"[{sopCommResult.TestResult.DeclaredName()}]:Tester failed to initiate {MsgType.Enter_USB.DeclaredName()} PD Message");
                 }
 
                 #region S4.Verify_SOP_P_P_Discover_Id_Enter_USB_Command
@@ -352,20 +352,20 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                             else
                             {
                                 sopCommPrmResult.UpdateTestResult(TestResult.Fail);
-                                sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult}]:UUT failed to respond {MsgType.Enter_USB} PD Message");
+                                sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult.DeclaredName()}]:UUT failed to respond {MsgType.Enter_USB.DeclaredName()} PD Message");
                             }
                         }
                         else
                         {
                             sopCommPrmResult.UpdateTestResult(TestResult.Incomplete);
-                            sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult}]:Tester failed to initiate {MsgType.Enter_USB} PD Message");
+                            sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult.DeclaredName()}]:Tester failed to initiate {MsgType.Enter_USB.DeclaredName()} PD Message");
                         }
 
                     }
                     else
                     {
                         sopCommPrmResult.UpdateTestResult(TestResult.Incomplete);
-                        sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult}]:Tester failed to initiate {MsgType.Enter_USB} PD Message");
+                        sopCommPrmResult.UpdateTestDesc($"[{sopCommPrmResult.TestResult.DeclaredName()}]:Tester failed to initiate {MsgType.Enter_USB.DeclaredName()} PD Message");
                     }
                 }
                 #endregion

@@ -113,8 +113,8 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                 m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(testCondition, out assertStIndex, out assertSpIndex, totalMsgList, false);
                 CurrentIterationDetails iterationDetails = new CurrentIterationDetails(totalMsgList, assertStIndex, assertSpIndex, amsList, index, index1);
 
-                PDTestResult currentIterationResult = new PDTestResult($"{SOP_TYPE.SOP_P} : {MsgType.Enter_USB} PD Message response check", "TEST.PD. USB4.CBL.2#1");
-                PDTestResult sopDoublePrimeResult = new PDTestResult($"{SOP_TYPE.SOP_PP} : {MsgType.Enter_USB} PD Message response check", "TEST.PD. USB4.CBL.2#3");
+                PDTestResult currentIterationResult = new PDTestResult($"{SOP_TYPE.SOP_P.DeclaredName()} : {MsgType.Enter_USB.DeclaredName()} PD Message response check", "TEST.PD. USB4.CBL.2#1");
+                PDTestResult sopDoublePrimeResult = new PDTestResult($"{SOP_TYPE.SOP_PP.DeclaredName()} : {MsgType.Enter_USB.DeclaredName()} PD Message response check", "TEST.PD. USB4.CBL.2#3");
                 bool isSopDoublePrimeSupported = false;
 
                 // Discover Identity response decides whether SOP'' is checked
@@ -155,25 +155,25 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                                             else
                                             {
                                                 sopDoublePrimeResult.UpdateTestResult(TestResult.NotApplicable);
-                                                sopDoublePrimeResult.UpdateTestDesc($"[{sopDoublePrimeResult.TestResult}]: {PDOEnum.SOP_DP_Controller_Present} value is {sopDPElement.ParamValue}", -1);
+                                                sopDoublePrimeResult.UpdateTestDesc($"[{sopDoublePrimeResult.TestResult.DeclaredName()}]: {PDOEnum.SOP_DP_Controller_Present.DeclaredName()} value is {sopDPElement.ParamValue}", -1);
                                             }
                                         }
                                         else
                                         {
                                             sopDoublePrimeResult.UpdateTestResult(TestResult.Fail);
-                                            sopDoublePrimeResult.UpdateTestDesc($"[{sopDoublePrimeResult.TestResult}]: No {uSB4_Helper.ProdType} VDO found. Check the capture and confirm the failure", -1);
+                                            sopDoublePrimeResult.UpdateTestDesc($"[{sopDoublePrimeResult.TestResult.DeclaredName()}]: No {uSB4_Helper.ProdType?.DeclaredName()} VDO found. Check the capture and confirm the failure", -1);
                                         }
                                     }
                                     else
                                     {
                                         sopDoublePrimeResult.UpdateTestResult(TestResult.NotApplicable);
-                                        sopDoublePrimeResult.UpdateTestDesc($"[{sopDoublePrimeResult.TestResult}]: UUT is {uSB4_Helper.ProdType}", -1);
+                                        sopDoublePrimeResult.UpdateTestDesc($"[{sopDoublePrimeResult.TestResult.DeclaredName()}]: UUT is {uSB4_Helper.ProdType?.DeclaredName()}", -1);
                                     }
                                 }
                                 else
                                 {
                                     sopDoublePrimeResult.UpdateTestResult(TestResult.Fail);
-                                    sopDoublePrimeResult.UpdateTestDesc($"[{sopDoublePrimeResult.TestResult}]: UUT respond {MsgType.Discover_Identity}-{respMsg.vdmCmdType} to {MsgType.Discover_Identity}-{reqMsg.vdmCmdType} PD Message", -1);
+                                    sopDoublePrimeResult.UpdateTestDesc($"[{sopDoublePrimeResult.TestResult.DeclaredName()}]: UUT respond {MsgType.Discover_Identity.DeclaredName()}-{respMsg.vdmCmdType.DeclaredName()} to {MsgType.Discover_Identity.DeclaredName()}-{reqMsg.vdmCmdType.DeclaredName()} PD Message", -1);
                                 }
                                 // Runs for every reply received, ACK or not, so a busy-count
                                 // failure is recorded on the SOP'' result as well.
@@ -183,7 +183,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                             {
                                 // Only the description is updated here, so the result status stays
                                 // whatever it was before.
-                                sopDoublePrimeResult.UpdateTestDesc($"UUT failed to respond {MsgType.Discover_Identity}-{reqMsg.vdmCmdType} PD Message", -1);
+                                sopDoublePrimeResult.UpdateTestDesc($"UUT failed to respond {MsgType.Discover_Identity.DeclaredName()}-{reqMsg.vdmCmdType.DeclaredName()} PD Message", -1);
                             }
                         }
                         else
@@ -194,14 +194,14 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                     }
                     else
                     {
-                        sopDoublePrimeResult.UpdateTestDesc($"UUT failed to respond {MsgType.Discover_Identity}-{VDM_CMD_Type.REQ} PD Message", -1);
+                        sopDoublePrimeResult.UpdateTestDesc($"UUT failed to respond {MsgType.Discover_Identity.DeclaredName()}-{VDM_CMD_Type.REQ.DeclaredName()} PD Message", -1);
                         sopDoublePrimeResult.UpdateTestResult(TestResult.Fail);
                     }
                 }
                 else
                 {
                     sopDoublePrimeResult.UpdateTestResult(TestResult.Incomplete);
-                    sopDoublePrimeResult.UpdateTestDesc($"Tester failed to initiate {MsgType.Discover_Identity}-{VDM_CMD_Type.REQ} PD Message", -1);
+                    sopDoublePrimeResult.UpdateTestDesc($"Tester failed to initiate {MsgType.Discover_Identity.DeclaredName()}-{VDM_CMD_Type.REQ.DeclaredName()} PD Message", -1);
                 }
 
                 // For SOP'
@@ -220,13 +220,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                     else
                     {
                         currentIterationResult.UpdateTestResult(TestResult.Fail);
-                        currentIterationResult.UpdateTestDesc($"[{currentIterationResult.TestResult}]:UUT failed to respond {MsgType.Enter_USB} PD Message", -1);
+                        currentIterationResult.UpdateTestDesc($"[{currentIterationResult.TestResult.DeclaredName()}]:UUT failed to respond {MsgType.Enter_USB.DeclaredName()} PD Message", -1);
                     }
                 }
                 else
                 {
                     currentIterationResult.UpdateTestResult(TestResult.Incomplete);
-                    currentIterationResult.UpdateTestDesc($"[{currentIterationResult.TestResult}]:Tester failed to initiate {MsgType.Enter_USB} PD Message", -1);
+                    currentIterationResult.UpdateTestDesc($"[{currentIterationResult.TestResult.DeclaredName()}]:Tester failed to initiate {MsgType.Enter_USB.DeclaredName()} PD Message", -1);
                 }
 
                 // For SOP''
@@ -245,13 +245,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
                         else
                         {
                             sopDoublePrimeResult.UpdateTestResult(TestResult.Fail);
-                            sopDoublePrimeResult.UpdateTestDesc($"[{sopDoublePrimeResult.TestResult}]:UUT failed to respond {MsgType.Enter_USB} PD Message", -1);
+                            sopDoublePrimeResult.UpdateTestDesc($"[{sopDoublePrimeResult.TestResult.DeclaredName()}]:UUT failed to respond {MsgType.Enter_USB.DeclaredName()} PD Message", -1);
                         }
                     }
                     else
                     {
                         sopDoublePrimeResult.UpdateTestResult(TestResult.Incomplete);
-                        sopDoublePrimeResult.UpdateTestDesc($"[{sopDoublePrimeResult.TestResult}]:Tester failed to initiate {MsgType.Enter_USB} PD Message", -1);
+                        sopDoublePrimeResult.UpdateTestDesc($"[{sopDoublePrimeResult.TestResult.DeclaredName()}]:Tester failed to initiate {MsgType.Enter_USB.DeclaredName()} PD Message", -1);
                     }
                 }
 

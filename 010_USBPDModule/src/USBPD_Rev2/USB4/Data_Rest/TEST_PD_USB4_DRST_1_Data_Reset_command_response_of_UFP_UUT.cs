@@ -102,7 +102,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Data_Rest
         public override PDTestResult Validate()
         {
             // Parent result; each test condition adds one child node below it.
-            PDTestResult functionReturnStatus = new PDTestResult($"Verify UFP {OriginType.UUT} response for {MsgType.Data_reset} command", "");
+            PDTestResult functionReturnStatus = new PDTestResult($"Verify UFP {OriginType.UUT.DeclaredName()} response for {MsgType.Data_reset.DeclaredName()} command", "");
             try
             {
 
@@ -122,7 +122,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Data_Rest
                 {
                     // The label "PD3 Mode" is replaced by the condition name on the next line.
                     PDTestResult iterationResult = new PDTestResult("PD3 Mode", "");
-                    iterationResult.TestName = DictPDModeIndex[strmItemIndex].TestCondition.ToString();
+                    iterationResult.TestName = DictPDModeIndex[strmItemIndex].TestCondition.DeclaredName();
                     iterationResult.SetTestResultUpdatePriority(TestValidationPriority.High);
 
                     //Stream Position
@@ -140,8 +140,8 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Data_Rest
                     CurrentIterationDetails objCurrentIterationDetail = new CurrentIterationDetails(capture_msg_Ale, stPdStmIndx, spPdStmIndx, ObjLstStreamerAMS, iSPAmsList, iStAmsList);
 
                     //PD version specific handling
-                    dataResetCommandTestResult = new PDTestResult($"{MsgType.Data_reset} command response check", "TEST.PD.USB4.DRST.1#1");
-                    dataRstCmpltRespTestResult = new PDTestResult($"{MsgType.Data_Reset_Complete} response check", "TEST.PD.USB4.DRST.1#4");
+                    dataResetCommandTestResult = new PDTestResult($"{MsgType.Data_reset.DeclaredName()} command response check", "TEST.PD.USB4.DRST.1#1");
+                    dataRstCmpltRespTestResult = new PDTestResult($"{MsgType.Data_Reset_Complete.DeclaredName()} response check", "TEST.PD.USB4.DRST.1#4");
                     dataRoleTestResult = new PDTestResult("Data role check", "TEST.PD.USB4.DRST.1#5");
                     // Adds an ignore entry for the data-role common check in the Data_Reset AMS.
                     // It is added again on each loop pass, so the list grows by one entry for each
@@ -255,9 +255,9 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Data_Rest
                                 {
 
                                     dataResetCommandTestResult.UpdateTestDesc(string.Format("{0} failed to initiate {1} for {2} at protocol index {3}",
-                                                                                                                                    OriginType.Tester,
-                                                                                                                                    MsgType.GoodCRC,
-                                                                                                                                    ObjPdMsgAccpt.msgType,
+                                                                                                                                    OriginType.Tester.DeclaredName(),
+                                                                                                                                    MsgType.GoodCRC.DeclaredName(),
+                                                                                                                                    ObjPdMsgAccpt.msgType.DeclaredName(),
                                                                                                                                     ObjPdMsgAccpt.ActualGlobalIndex)
                                                                                                                                     );
                                     dataRstCmpltRespTestResult.UpdateTestResult(TestResult.Incomplete);
@@ -285,7 +285,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Data_Rest
                         else
                         {
                             dataResetCommandTestResult.UpdateTestResult(TestResult.Fail);
-                            dataResetCommandTestResult.UpdateTestDesc($"VIF field {USB_PD_Module_C2_Enums.USB4_VIF_U4} is set to {uSB4_Helper.USB4_VIF_Status}");
+                            dataResetCommandTestResult.UpdateTestDesc($"VIF field {USB_PD_Module_C2_Enums.USB4_VIF_U4.DeclaredName()} is set to {uSB4_Helper.USB4_VIF_Status.DeclaredName()}");
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Skip, dataRstCmpltRespTestResult);
                         }
 
@@ -297,7 +297,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Data_Rest
                 }
                 else
                 {
-                    dataResetCommandTestResult.UpdateTestDesc($"Check the {AMSName.PD_Validation} AMS and check ID {checkID}");
+                    dataResetCommandTestResult.UpdateTestDesc($"Check the {AMSName.PD_Validation.DeclaredName()} AMS and check ID {checkID}");
                     dataResetCommandTestResult.UpdateTestResult(TestResult.Incomplete);
                 }
 
@@ -326,7 +326,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Data_Rest
                     voltageValue = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vconn1, goodCRC.dStartTime, PDSpecLimits.tVconnReapplied_Max_Sec, true);
 
                     asser4TestResult.UpdateTestDesc(string.Format("Vconn voltage at {0} is {1}v. PD message index {2} ",
-                                                                                    LSADC_Channel.Vconn1, voltageValue,
+                                                                                    LSADC_Channel.Vconn1.DeclaredName(), voltageValue,
                                                                                     goodCRC.ActualGlobalIndex));
                 }
                 else if (ActiveCC == 2)
@@ -334,7 +334,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Data_Rest
                     voltageValue = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vconn2, goodCRC.dStartTime, PDSpecLimits.tVconnReapplied_Max_Sec, true);
 
                     asser4TestResult.UpdateTestDesc(string.Format("Vconn voltage at {0} is {1}v. PD message index {2} ",
-                                                                                    LSADC_Channel.Vconn2, voltageValue,
+                                                                                    LSADC_Channel.Vconn2.DeclaredName(), voltageValue,
                                                                                     goodCRC.ActualGlobalIndex));
 
                 }
@@ -392,7 +392,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Data_Rest
                 }
                 else
                 {
-                    dataRoleTestResult.UpdateTestDesc($"Check the {AMSName.Get_Sink_Cap} AMS and check ID {checkID}");
+                    dataRoleTestResult.UpdateTestDesc($"Check the {AMSName.Get_Sink_Cap.DeclaredName()} AMS and check ID {checkID}");
                     dataRoleTestResult.UpdateTestResult(TestResult.Incomplete);
                 }
             }

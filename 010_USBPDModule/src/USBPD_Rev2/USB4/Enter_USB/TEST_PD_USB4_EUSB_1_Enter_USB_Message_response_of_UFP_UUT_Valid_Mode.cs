@@ -148,10 +148,10 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
 
                 // Each check has its own result object and report ID, from TEST.PD.USB4.EUSB.1#1
                 // to #5. Check ID 2 has no result of its own here.
-                TestCaseHelper.PDTestResult valRespResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.Discover_Identity), "TEST.PD.USB4.EUSB.1#1");
-                TestCaseHelper.PDTestResult valDiscIdUUFResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.Vendor_Defined), "TEST.PD.USB4.EUSB.1#3");
-                TestCaseHelper.PDTestResult valEntrUsbUUFResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.EnterUSB), "TEST.PD.USB4.EUSB.1#4");
-                TestCaseHelper.PDTestResult valExitUsbUUTResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.EnterUSB), "TEST.PD.USB4.EUSB.1#5");
+                TestCaseHelper.PDTestResult valRespResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.Discover_Identity.DeclaredName()), "TEST.PD.USB4.EUSB.1#1");
+                TestCaseHelper.PDTestResult valDiscIdUUFResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.Vendor_Defined.DeclaredName()), "TEST.PD.USB4.EUSB.1#3");
+                TestCaseHelper.PDTestResult valEntrUsbUUFResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.EnterUSB.DeclaredName()), "TEST.PD.USB4.EUSB.1#4");
+                TestCaseHelper.PDTestResult valExitUsbUUTResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.EnterUSB.DeclaredName()), "TEST.PD.USB4.EUSB.1#5");
 
                 // The Attention VDM added to the ignore list is matched only within the
                 // UFP_MULTI_NODE_VDM_ENTER_USB sequence. An Attention message that arrives during
@@ -204,7 +204,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
 
                                         if (retmsg != null)
                                         {
-                                            valRespResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} PD Message", retmsg.msgType, MsgType.Discover_Identity));
+                                            valRespResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} PD Message", retmsg.msgType.DeclaredName(), MsgType.Discover_Identity.DeclaredName()));
 
                                             // Only Accept counts as a valid answer at this step.
                                             // Any other message type fails all four checks, and
@@ -228,7 +228,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         }
                                         else
                                         {
-                                            valRespResult.UpdateTestDesc(string.Format("UUT failed to respond {0} PD Message", MsgType.Discover_Identity));
+                                            valRespResult.UpdateTestDesc(string.Format("UUT failed to respond {0} PD Message", MsgType.Discover_Identity.DeclaredName()));
                                             valRespResult.UpdateTestResult(TestResult.Fail);
                                             valDiscIdUUFResult.UpdateTestResult(TestResult.Fail);
                                             valEntrUsbUUFResult.UpdateTestResult(TestResult.Fail);
@@ -264,7 +264,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                         }
                         else
                         {
-                            valRespResult.UpdateTestDesc(string.Format("UUT failed to respond {0}-{1} PD Message", MsgType.Vendor_Defined, VDM_CMD_Type.INITIATOR ));
+                            valRespResult.UpdateTestDesc(string.Format("UUT failed to respond {0}-{1} PD Message", MsgType.Vendor_Defined.DeclaredName(), VDM_CMD_Type.INITIATOR.DeclaredName() ));
                             valRespResult.UpdateTestResult(TestResult.Fail);
                             valDiscIdUUFResult.UpdateTestResult(TestResult.Fail);
                             valEntrUsbUUFResult.UpdateTestResult(TestResult.Fail);
@@ -277,7 +277,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                         // Incomplete. The four sub-results keep their initial state, and the later
                         // checks are skipped.
                         valTestResult.UpdateTestResult(TestResult.Incomplete);
-                        valTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0} PD Message", MsgType.Discover_Identity));
+                        valTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0} PD Message", MsgType.Discover_Identity.DeclaredName()));
                     }
                 }
                 else
@@ -329,7 +329,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                                                                                         isTesterInitAMS: true, isAmsStatus: false, ref busyCntFail);
                                                 if (retmsg != null)
                                                 {
-                                                    valDiscIdUUFResult.UpdateTestDesc(string.Format("UUT respond {0} to {1}-{2} PD Message", retmsg.msgType, MsgType.Vendor_Defined, msgObj.vdmCmdType));
+                                                    valDiscIdUUFResult.UpdateTestDesc(string.Format("UUT respond {0} to {1}-{2} PD Message", retmsg.msgType.DeclaredName(), MsgType.Vendor_Defined.DeclaredName(), msgObj.vdmCmdType.DeclaredName()));
                                                     // A Pass requires a Vendor_Defined response with
                                                     // command type RSP_ACK. A NAK, a BUSY or a non-VDM
                                                     // reply all fail.
@@ -348,7 +348,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                                 else
                                                 {
                                                     valDiscIdUUFResult.UpdateTestResult(TestResult.Fail);
-                                                    valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]: UUT failed to respond {1}-{2} PD Message", valDiscIdUUFResult.TestResult, MsgType.Vendor_Defined, msgObj.vdmCmdType));
+                                                    valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]: UUT failed to respond {1}-{2} PD Message", valDiscIdUUFResult.TestResult.DeclaredName(), MsgType.Vendor_Defined.DeclaredName(), msgObj.vdmCmdType.DeclaredName()));
                                                 }
                                             }
                                             else
@@ -385,7 +385,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                             else
                             {
                                 valDiscIdUUFResult.UpdateTestResult(TestResult.Fail);
-                                valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]:UUT failed to respond {1} PD Message", valDiscIdUUFResult.TestResult, MsgType.Vendor_Defined));
+                                valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]:UUT failed to respond {1} PD Message", valDiscIdUUFResult.TestResult.DeclaredName(), MsgType.Vendor_Defined.DeclaredName()));
                                 valEntrUsbUUFResult.UpdateTestResult(TestResult.Fail);
                                 valEntrUsbUUFResult.UpdateTestResult(TestResult.Fail);
                             }
@@ -393,7 +393,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                         else
                         {
                             valDiscIdUUFResult.UpdateTestResult(TestResult.Incomplete);
-                            valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valDiscIdUUFResult.TestResult, MsgType.Vendor_Defined));
+                            valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valDiscIdUUFResult.TestResult.DeclaredName(), MsgType.Vendor_Defined.DeclaredName()));
                             valEntrUsbUUFResult.UpdateTestResult(TestResult.Fail);
                             valExitUsbUUTResult.UpdateTestResult(TestResult.Fail);
                         }
@@ -401,7 +401,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                     else
                     {
                         valDiscIdUUFResult.UpdateTestResult(TestResult.Incomplete);
-                        valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valDiscIdUUFResult.TestResult, MsgType.Vendor_Defined));
+                        valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valDiscIdUUFResult.TestResult.DeclaredName(), MsgType.Vendor_Defined.DeclaredName()));
                         valEntrUsbUUFResult.UpdateTestResult(TestResult.Incomplete);
                         valExitUsbUUTResult.UpdateTestResult(TestResult.Incomplete);
                     }
@@ -428,19 +428,19 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                             else
                             {
                                 valEntrUsbUUFResult.UpdateTestResult(TestResult.Fail);
-                                valEntrUsbUUFResult.UpdateTestDesc(string.Format("[{0}]:UUT failed to respond {1} PD Message", valEntrUsbUUFResult.TestResult, MsgType.EnterUSB));
+                                valEntrUsbUUFResult.UpdateTestDesc(string.Format("[{0}]:UUT failed to respond {1} PD Message", valEntrUsbUUFResult.TestResult.DeclaredName(), MsgType.EnterUSB.DeclaredName()));
                             }
                         }
                         else
                         {
                             valEntrUsbUUFResult.UpdateTestResult(TestResult.Incomplete);
-                            valEntrUsbUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valEntrUsbUUFResult.TestResult, MsgType.EnterUSB));
+                            valEntrUsbUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valEntrUsbUUFResult.TestResult.DeclaredName(), MsgType.EnterUSB.DeclaredName()));
                         }
                     }
                     else
                     {
                         valEntrUsbUUFResult.UpdateTestResult(TestResult.Incomplete);
-                        valEntrUsbUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valEntrUsbUUFResult.TestResult, MsgType.EnterUSB));
+                        valEntrUsbUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valEntrUsbUUFResult.TestResult.DeclaredName(), MsgType.EnterUSB.DeclaredName()));
                     }
 
                     // Check ID 5 runs only when check ID 4 succeeded. The same sequence name is
@@ -465,19 +465,19 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                 else
                                 {
                                     valExitUsbUUTResult.UpdateTestResult(TestResult.Fail);
-                                    valExitUsbUUTResult.UpdateTestDesc(string.Format("[{0}]:UUT failed to respond {1} PD Message", valExitUsbUUTResult.TestResult, MsgType.EnterUSB));
+                                    valExitUsbUUTResult.UpdateTestDesc(string.Format("[{0}]:UUT failed to respond {1} PD Message", valExitUsbUUTResult.TestResult.DeclaredName(), MsgType.EnterUSB.DeclaredName()));
                                 }
                             }
                             else
                             {
                                 valExitUsbUUTResult.UpdateTestResult(TestResult.Incomplete);
-                                valExitUsbUUTResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valExitUsbUUTResult.TestResult, MsgType.EnterUSB));
+                                valExitUsbUUTResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valExitUsbUUTResult.TestResult.DeclaredName(), MsgType.EnterUSB.DeclaredName()));
                             }
                         }
                         else
                         {
                             valExitUsbUUTResult.UpdateTestResult(TestResult.Incomplete);
-                            valExitUsbUUTResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valExitUsbUUTResult.TestResult, MsgType.EnterUSB));
+                            valExitUsbUUTResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valExitUsbUUTResult.TestResult.DeclaredName(), MsgType.EnterUSB.DeclaredName()));
                         }
                     }
 

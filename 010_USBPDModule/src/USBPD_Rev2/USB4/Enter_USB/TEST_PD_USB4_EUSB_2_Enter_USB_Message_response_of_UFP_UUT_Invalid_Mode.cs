@@ -139,9 +139,9 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                                        out m_iStPDMsg, out m_iSpPDMsg, msgList);
                 CurrentIterationDetails tmpIterDetails = new CurrentIterationDetails(msgList, m_iStPDMsg, m_iSpPDMsg, ObjAMSList, m_iStAms, m_iSpAms);
 
-                TestCaseHelper.PDTestResult valRespResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.Discover_Identity), "TEST.PD.USB4.EUSB.2#1");
-                TestCaseHelper.PDTestResult valDiscIdUUFResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.Vendor_Defined), "TEST.PD.USB4.EUSB.2#3");
-                TestCaseHelper.PDTestResult valEntrUsbUUFResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.EnterUSB), "TEST.PD.USB4.EUSB.2#4");
+                TestCaseHelper.PDTestResult valRespResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.Discover_Identity.DeclaredName()), "TEST.PD.USB4.EUSB.2#1");
+                TestCaseHelper.PDTestResult valDiscIdUUFResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.Vendor_Defined.DeclaredName()), "TEST.PD.USB4.EUSB.2#3");
+                TestCaseHelper.PDTestResult valEntrUsbUUFResult = new TestCaseHelper.PDTestResult(String.Format("{0} PD Message response check", MsgType.EnterUSB.DeclaredName()), "TEST.PD.USB4.EUSB.2#4");
 
                 // Attention VDMs inside the Enter USB sequence are excluded from common
                 // validation. An entry is appended on every call.
@@ -180,7 +180,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
 
                                         if (retmsg != null)
                                         {
-                                            valRespResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} PD Message", retmsg.msgType, MsgType.Discover_Identity));
+                                            valRespResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} PD Message", retmsg.msgType.DeclaredName(), MsgType.Discover_Identity.DeclaredName()));
 
                                             // Only Accept lets the later checks run. Any other
                                             // reply fails check IDs 1, 3 and 4 together.
@@ -198,7 +198,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         }
                                         else
                                         {
-                                            valRespResult.UpdateTestDesc(string.Format("UUT failed to respond {0} PD Message", MsgType.Discover_Identity));
+                                            valRespResult.UpdateTestDesc(string.Format("UUT failed to respond {0} PD Message", MsgType.Discover_Identity.DeclaredName()));
                                             valRespResult.UpdateTestResult(TestResult.Fail);
                                             valDiscIdUUFResult.UpdateTestResult(TestResult.Fail);
                                             valEntrUsbUUFResult.UpdateTestResult(TestResult.Fail);
@@ -230,7 +230,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                         }
                         else
                         {
-                            valRespResult.UpdateTestDesc(string.Format("UUT failed to respond {0}-{1} PD Message", MsgType.Vendor_Defined, VDM_CMD_Type.INITIATOR));
+                            valRespResult.UpdateTestDesc(string.Format("UUT failed to respond {0}-{1} PD Message", MsgType.Vendor_Defined.DeclaredName(), VDM_CMD_Type.INITIATOR.DeclaredName()));
                             valRespResult.UpdateTestResult(TestResult.Fail);
                             valDiscIdUUFResult.UpdateTestResult(TestResult.Fail);
                             valEntrUsbUUFResult.UpdateTestResult(TestResult.Fail);
@@ -242,7 +242,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                         // No sequence was found for check ID 1. The per-mode result becomes
                         // Incomplete, and the later checks are skipped.
                         valTestResult.UpdateTestResult(TestResult.Incomplete);
-                        valTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0} PD Message", MsgType.Discover_Identity));
+                        valTestResult.UpdateTestDesc(string.Format("Tester failed to initiate {0} PD Message", MsgType.Discover_Identity.DeclaredName()));
                     }
                 }
                 else
@@ -293,7 +293,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                                     // The protocol index of the response is recorded in
                                                     // the description so the packet can be found in the
                                                     // capture.
-                                                    valDiscIdUUFResult.UpdateTestDesc(string.Format("UUT respond {0} to {1}-{2} PD Message at protocol index {3}", retmsg.msgType, MsgType.Vendor_Defined, msgObj.vdmCmdType,retmsg.ActualGlobalIndex));
+                                                    valDiscIdUUFResult.UpdateTestDesc(string.Format("UUT respond {0} to {1}-{2} PD Message at protocol index {3}", retmsg.msgType.DeclaredName(), MsgType.Vendor_Defined.DeclaredName(), msgObj.vdmCmdType.DeclaredName(),retmsg.ActualGlobalIndex));
                                                     // Only a Vendor_Defined RSP_ACK passes. The
                                                     // busy-count handling below can still change that
                                                     // grade.
@@ -310,7 +310,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                                 else
                                                 {
                                                     valDiscIdUUFResult.UpdateTestResult(TestResult.Fail);
-                                                    valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]: UUT failed to respond {1}-{2} PD Message", valDiscIdUUFResult.TestResult, MsgType.Vendor_Defined, msgObj.vdmCmdType));
+                                                    valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]: UUT failed to respond {1}-{2} PD Message", valDiscIdUUFResult.TestResult.DeclaredName(), MsgType.Vendor_Defined.DeclaredName(), msgObj.vdmCmdType.DeclaredName()));
                                                 }
                                             }
                                             else
@@ -343,7 +343,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                             else
                             {
                                 valDiscIdUUFResult.UpdateTestResult(TestResult.Fail);
-                                valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]:UUT failed to respond {1} PD Message", valDiscIdUUFResult.TestResult, MsgType.Vendor_Defined));
+                                valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]:UUT failed to respond {1} PD Message", valDiscIdUUFResult.TestResult.DeclaredName(), MsgType.Vendor_Defined.DeclaredName()));
                                 valEntrUsbUUFResult.UpdateTestResult(TestResult.Fail);
                                 valEntrUsbUUFResult.UpdateTestResult(TestResult.Fail);
                             }
@@ -351,14 +351,14 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                         else
                         {
                             valDiscIdUUFResult.UpdateTestResult(TestResult.Incomplete);
-                            valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valDiscIdUUFResult.TestResult, MsgType.Vendor_Defined));
+                            valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valDiscIdUUFResult.TestResult.DeclaredName(), MsgType.Vendor_Defined.DeclaredName()));
                             valEntrUsbUUFResult.UpdateTestResult(TestResult.Fail);
                         }
                     }
                     else
                     {
                         valDiscIdUUFResult.UpdateTestResult(TestResult.Incomplete);
-                        valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valDiscIdUUFResult.TestResult, MsgType.Vendor_Defined));
+                        valDiscIdUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valDiscIdUUFResult.TestResult.DeclaredName(), MsgType.Vendor_Defined.DeclaredName()));
                         valEntrUsbUUFResult.UpdateTestResult(TestResult.Incomplete);
                     }
 
@@ -384,19 +384,19 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                             else
                             {
                                 valEntrUsbUUFResult.UpdateTestResult(TestResult.Fail);
-                                valEntrUsbUUFResult.UpdateTestDesc(string.Format("[{0}]:UUT failed to respond {1} PD Message", valEntrUsbUUFResult.TestResult, MsgType.EnterUSB));
+                                valEntrUsbUUFResult.UpdateTestDesc(string.Format("[{0}]:UUT failed to respond {1} PD Message", valEntrUsbUUFResult.TestResult.DeclaredName(), MsgType.EnterUSB.DeclaredName()));
                             }
                         }
                         else
                         {
                             valEntrUsbUUFResult.UpdateTestResult(TestResult.Incomplete);
-                            valEntrUsbUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valEntrUsbUUFResult.TestResult, MsgType.EnterUSB));
+                            valEntrUsbUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valEntrUsbUUFResult.TestResult.DeclaredName(), MsgType.EnterUSB.DeclaredName()));
                         }
                     }
                     else
                     {
                         valEntrUsbUUFResult.UpdateTestResult(TestResult.Incomplete);
-                        valEntrUsbUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valEntrUsbUUFResult.TestResult, MsgType.EnterUSB));
+                        valEntrUsbUUFResult.UpdateTestDesc(string.Format("[{0}]:Tester failed to initiate {1} PD Message", valEntrUsbUUFResult.TestResult.DeclaredName(), MsgType.EnterUSB.DeclaredName()));
                     }
 
 

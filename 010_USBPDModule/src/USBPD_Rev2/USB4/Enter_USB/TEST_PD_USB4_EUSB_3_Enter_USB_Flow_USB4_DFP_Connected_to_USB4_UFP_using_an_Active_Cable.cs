@@ -123,15 +123,15 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
         {
             // Each result carries the assertion ID from #1 to #9. The order of the AddTestResult
             // calls in finally sets the order in the report.
-            PDTestResult testMsgReceivedMsg = new PDTestResult(string.Format("{0} PD Message response check", MsgType.Enter_USB_Request), "TEST.PD.USB4.EUSB.3#1");
-            PDTestResult sop1MessageReceivedMsg = new PDTestResult(string.Format("SOP1 {0} PD Message USB mode response check", MsgType.Enter_USB), "TEST.PD.USB4.EUSB.3#2");
-            PDTestResult sop1MessageReservedMsg = new PDTestResult(string.Format("SOP1 {0} PD Message reserved fields check", MsgType.Enter_USB), "TEST.PD.USB4.EUSB.3#3");
-            PDTestResult sop2MessageReceivedMsg = new PDTestResult(string.Format("SOP2 {0} PD Message USB mode response check", MsgType.Enter_USB), "TEST.PD.USB4.EUSB.3#4");
-            PDTestResult sop2MessageReservedMsg = new PDTestResult(string.Format("SOP2 {0} PD Message reserved fields check", MsgType.Enter_USB), "TEST.PD.USB4.EUSB.3#5");
-            PDTestResult tUSB4TimeOutMsg = new PDTestResult(string.Format("SOP {0} PD Message response time check", MsgType.Enter_USB), "TEST.PD.USB4.EUSB.3#6");
-            PDTestResult eudoNonReservedMsg = new PDTestResult(string.Format("SOP {0} PD Message parameters of EUDO check", MsgType.Enter_USB), "TEST.PD.USB4.EUSB.3#7");
-            PDTestResult tUsbEnterResponseMsg = new PDTestResult(string.Format("SOP {0} PD Message response expiry time check", MsgType.Enter_USB), "TEST.PD.USB4.EUSB.3#8");
-            PDTestResult eudoConsistencyMsg = new PDTestResult(string.Format("SOP {0} PD Message consistency of EUDO fields check", MsgType.Enter_USB), "TEST.PD.USB4.EUSB.3#9");
+            PDTestResult testMsgReceivedMsg = new PDTestResult(string.Format("{0} PD Message response check", MsgType.Enter_USB_Request.DeclaredName()), "TEST.PD.USB4.EUSB.3#1");
+            PDTestResult sop1MessageReceivedMsg = new PDTestResult(string.Format("SOP1 {0} PD Message USB mode response check", MsgType.Enter_USB.DeclaredName()), "TEST.PD.USB4.EUSB.3#2");
+            PDTestResult sop1MessageReservedMsg = new PDTestResult(string.Format("SOP1 {0} PD Message reserved fields check", MsgType.Enter_USB.DeclaredName()), "TEST.PD.USB4.EUSB.3#3");
+            PDTestResult sop2MessageReceivedMsg = new PDTestResult(string.Format("SOP2 {0} PD Message USB mode response check", MsgType.Enter_USB.DeclaredName()), "TEST.PD.USB4.EUSB.3#4");
+            PDTestResult sop2MessageReservedMsg = new PDTestResult(string.Format("SOP2 {0} PD Message reserved fields check", MsgType.Enter_USB.DeclaredName()), "TEST.PD.USB4.EUSB.3#5");
+            PDTestResult tUSB4TimeOutMsg = new PDTestResult(string.Format("SOP {0} PD Message response time check", MsgType.Enter_USB.DeclaredName()), "TEST.PD.USB4.EUSB.3#6");
+            PDTestResult eudoNonReservedMsg = new PDTestResult(string.Format("SOP {0} PD Message parameters of EUDO check", MsgType.Enter_USB.DeclaredName()), "TEST.PD.USB4.EUSB.3#7");
+            PDTestResult tUsbEnterResponseMsg = new PDTestResult(string.Format("SOP {0} PD Message response expiry time check", MsgType.Enter_USB.DeclaredName()), "TEST.PD.USB4.EUSB.3#8");
+            PDTestResult eudoConsistencyMsg = new PDTestResult(string.Format("SOP {0} PD Message consistency of EUDO fields check", MsgType.Enter_USB.DeclaredName()), "TEST.PD.USB4.EUSB.3#9");
             try
             {
                 List<AtomicMessageSequence> amsList = m_ObjConfHelp.StrmServ.GetAMSList_PortA;
@@ -169,7 +169,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                         // them has anything to read.
                         if (objEnterUSBValidation.ExpAMS.AmsElement.Count <= 1)
                         {
-                            testMsgReceivedMsg.UpdateTestDesc(string.Format("UUT failed to respond {0} PD Message", MsgType.Enter_USB_Request), -1, false);
+                            testMsgReceivedMsg.UpdateTestDesc(string.Format("UUT failed to respond {0} PD Message", MsgType.Enter_USB_Request.DeclaredName()), -1, false);
                             testMsgReceivedMsg.UpdateTestResult(TestResult.Failed);
                             sop1MessageReceivedMsg.UpdateTestResult(TestResult.Failed);
                             sop1MessageReservedMsg.UpdateTestResult(TestResult.Failed);
@@ -204,7 +204,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
 
                                         if (objEnterUSBFromUUT != null)
                                         {
-                                            testMsgReceivedMsg.UpdateTestDesc(string.Format("UUT respond {0} to {1} PD Message", objEnterUSBFromUUT.msgType, MsgType.Enter_USB_Request), -1, false);
+                                            testMsgReceivedMsg.UpdateTestDesc(string.Format("UUT respond {0} to {1} PD Message", objEnterUSBFromUUT.msgType.DeclaredName(), MsgType.Enter_USB_Request.DeclaredName()), -1, false);
                                             // Only a GoodCRC reply to the request counts as a
                                             // response. Any other message type fails all nine
                                             // checks below.
@@ -237,7 +237,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                                    sop1MessageReceivedMsg, sop1MessageReservedMsg, sop2MessageReceivedMsg, sop2MessageReservedMsg,
                                                    tUSB4TimeOutMsg, eudoNonReservedMsg, tUsbEnterResponseMsg, eudoConsistencyMsg);
 
-                                            testMsgReceivedMsg.UpdateTestDesc(string.Format("UUT failed to respond {0} PD Message", MsgType.Enter_USB_Request), -1, false);
+                                            testMsgReceivedMsg.UpdateTestDesc(string.Format("UUT failed to respond {0} PD Message", MsgType.Enter_USB_Request.DeclaredName()), -1, false);
                                         }
                                     }
                                     else
@@ -266,7 +266,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                     }
                     else
                     {
-                        testMsgReceivedMsg.UpdateTestDesc(string.Format("Tester failed to initiate {0} PD Message", MsgType.Enter_USB_Request), -1, false);
+                        testMsgReceivedMsg.UpdateTestDesc(string.Format("Tester failed to initiate {0} PD Message", MsgType.Enter_USB_Request.DeclaredName()), -1, false);
                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Warning, testMsgReceivedMsg, sop1MessageReceivedMsg, sop1MessageReservedMsg, sop2MessageReceivedMsg, sop2MessageReservedMsg,
                                             tUSB4TimeOutMsg, eudoNonReservedMsg, tUsbEnterResponseMsg, eudoConsistencyMsg);
                     }
@@ -290,7 +290,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                         // reply, so this is reported against the tester as a Warning.
                         if (objTesterAMStoPerformEnumerate.ExpAMS.AmsElement.Count <= 1)
                         {
-                            tUSB4TimeOutMsg.UpdateTestDesc(string.Format("Tester failed to respond for {0} PD Message", MsgType.Vendor_Defined), -1, false);
+                            tUSB4TimeOutMsg.UpdateTestDesc(string.Format("Tester failed to respond for {0} PD Message", MsgType.Vendor_Defined.DeclaredName()), -1, false);
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Warning, sop1MessageReceivedMsg, sop1MessageReservedMsg, sop2MessageReceivedMsg, sop2MessageReservedMsg,
                                             tUSB4TimeOutMsg, eudoNonReservedMsg, tUsbEnterResponseMsg, eudoConsistencyMsg);
                         }
@@ -321,21 +321,21 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                     }
                                     else
                                     {
-                                        tUSB4TimeOutMsg.UpdateTestDesc(string.Format("Check the {0} AMS", AMSName.Discovery_Identity));
+                                        tUSB4TimeOutMsg.UpdateTestDesc(string.Format("Check the {0} AMS", AMSName.Discovery_Identity.DeclaredName()));
                                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, sop1MessageReceivedMsg, sop1MessageReservedMsg, sop2MessageReceivedMsg, sop2MessageReservedMsg,
                                             tUSB4TimeOutMsg, eudoNonReservedMsg, tUsbEnterResponseMsg, eudoConsistencyMsg);
                                     }
                                 }
                                 else
                                 {
-                                    tUSB4TimeOutMsg.UpdateTestDesc(string.Format("Check the {0} AMS", AMSName.Discovery_Identity));
+                                    tUSB4TimeOutMsg.UpdateTestDesc(string.Format("Check the {0} AMS", AMSName.Discovery_Identity.DeclaredName()));
                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, sop1MessageReceivedMsg, sop1MessageReservedMsg, sop2MessageReceivedMsg, sop2MessageReservedMsg,
                                             tUSB4TimeOutMsg, eudoNonReservedMsg, tUsbEnterResponseMsg, eudoConsistencyMsg);
                                 }
                             }
                             else
                             {
-                                tUSB4TimeOutMsg.UpdateTestDesc(string.Format("Check the {0} AMS", AMSName.Discovery_Identity));
+                                tUSB4TimeOutMsg.UpdateTestDesc(string.Format("Check the {0} AMS", AMSName.Discovery_Identity.DeclaredName()));
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, sop1MessageReceivedMsg, sop1MessageReservedMsg, sop2MessageReceivedMsg, sop2MessageReservedMsg,
                                             tUSB4TimeOutMsg, eudoNonReservedMsg, tUsbEnterResponseMsg, eudoConsistencyMsg);
                             }
@@ -344,7 +344,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                     }
                     else
                     {
-                        tUSB4TimeOutMsg.UpdateTestDesc(string.Format("Check the {0} AMS", AMSName.Discovery_Identity));
+                        tUSB4TimeOutMsg.UpdateTestDesc(string.Format("Check the {0} AMS", AMSName.Discovery_Identity.DeclaredName()));
                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, sop1MessageReceivedMsg, sop1MessageReservedMsg, sop2MessageReceivedMsg, sop2MessageReservedMsg,
                                             tUSB4TimeOutMsg, eudoNonReservedMsg, tUsbEnterResponseMsg, eudoConsistencyMsg);
                     }
@@ -403,7 +403,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                     // DUT, and the reserved-field result is left untouched.
                     if (ObjDiscoverModeSOP1.ExpAMS.AmsElement.Count <= 1)
                     {
-                        asser2Result.UpdateTestDesc(string.Format("{0} failed to respond for {1} PD Message", OriginType.DUT, MsgType.Enter_USB), -1, false);
+                        asser2Result.UpdateTestDesc(string.Format("{0} failed to respond for {1} PD Message", OriginType.DUT.DeclaredName(), MsgType.Enter_USB.DeclaredName()), -1, false);
                         asser2Result.UpdateTestResult(TestResult.Warning);
                     }
                     else
@@ -424,12 +424,12 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                     // same way as a wrong value.
                                     if (VdoMsgElementSOP5 != null && VdoMsgElementSOP5.ParamValue == 2)
                                     {
-                                        asser2Result.UpdateTestDesc(string.Format("{0} Message is received with {1} value is {2}", PdPacketSOP5, PDOEnum.USB4_Capable, VdoMsgElementSOP5.ParamValue), -1, false);
+                                        asser2Result.UpdateTestDesc(string.Format("{0} Message is received with {1} value is {2}", PdPacketSOP5, PDOEnum.USB4_Capable.DeclaredName(), VdoMsgElementSOP5.ParamValue), -1, false);
                                         asser2Result.UpdateTestResult(TestResult.Passed);
                                     }
                                     else
                                     {
-                                        asser2Result.UpdateTestDesc(string.Format("Check {0} Message received {1} value", PdPacketSOP5, PDOEnum.USB4_Capable), -1, false);
+                                        asser2Result.UpdateTestDesc(string.Format("Check {0} Message received {1} value", PdPacketSOP5, PDOEnum.USB4_Capable.DeclaredName()), -1, false);
                                         asser2Result.UpdateTestResult(TestResult.Failed);
                                     }
                                     // Bits 31, 27, 24 and 12:0 are reserved and must read 0. Each
@@ -455,7 +455,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         PDMessage PdPacketSOP5_Result = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(iSOP5_Result);
                                         if (PdPacketSOP5_Result != null)
                                         {
-                                            asser3TestResult.UpdateTestDesc(string.Format("Tester respond {0} for {1} PD Message", PdPacketSOP5_Result.msgType, MsgType.Enter_USB), -1, false);
+                                            asser3TestResult.UpdateTestDesc(string.Format("Tester respond {0} for {1} PD Message", PdPacketSOP5_Result.msgType.DeclaredName(), MsgType.Enter_USB.DeclaredName()), -1, false);
                                             if (PdPacketSOP5_Result.msgType == MsgType.GoodCRC)
                                             {
                                                 asser3TestResult.UpdateTestResult(TestResult.Passed);
@@ -468,7 +468,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         }
                                         else
                                         {
-                                            asser3TestResult.UpdateTestDesc(string.Format("Tester failed to respond {0} PD Message", MsgType.Enter_USB));
+                                            asser3TestResult.UpdateTestDesc(string.Format("Tester failed to respond {0} PD Message", MsgType.Enter_USB.DeclaredName()));
                                             asser3TestResult.UpdateTestResult(TestResult.Warning);
                                         }
                                     }
@@ -482,21 +482,21 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                 {
                                     asser2Result.UpdateTestResult(TestResult.NotSupported);
                                     asser3TestResult.UpdateTestResult(TestResult.NotSupported);
-                                    asser2Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT, MsgType.Enter_USB), -1, false);
+                                    asser2Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT.DeclaredName(), MsgType.Enter_USB.DeclaredName()), -1, false);
                                 }
                             }
                             else
                             {
                                 asser2Result.UpdateTestResult(TestResult.NotSupported);
                                 asser3TestResult.UpdateTestResult(TestResult.NotSupported);
-                                asser2Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT, MsgType.Enter_USB), -1, false);
+                                asser2Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT.DeclaredName(), MsgType.Enter_USB.DeclaredName()), -1, false);
                             }
                         }
                         else
                         {
                             asser2Result.UpdateTestResult(TestResult.NotSupported);
                             asser3TestResult.UpdateTestResult(TestResult.NotSupported);
-                            asser2Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT, MsgType.Enter_USB), -1, false);
+                            asser2Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT.DeclaredName(), MsgType.Enter_USB.DeclaredName()), -1, false);
                         }
                     }
                 }
@@ -504,7 +504,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 {
                     asser2Result.UpdateTestResult(TestResult.NotSupported);
                     asser3TestResult.UpdateTestResult(TestResult.NotSupported);
-                    asser2Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT, MsgType.Enter_USB), -1, false);
+                    asser2Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT.DeclaredName(), MsgType.Enter_USB.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -529,7 +529,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 {
                     if (ObjDiscoverModeSOP2.ExpAMS.AmsElement.Count <= 1)
                     {
-                        asser4Result.UpdateTestDesc(string.Format("{0} failed to respond for {1} PD Message", OriginType.DUT, MsgType.Enter_USB), -1, false);
+                        asser4Result.UpdateTestDesc(string.Format("{0} failed to respond for {1} PD Message", OriginType.DUT.DeclaredName(), MsgType.Enter_USB.DeclaredName()), -1, false);
                         asser4Result.UpdateTestResult(TestResult.Warning);
                     }
                     else
@@ -547,12 +547,12 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                     // Like SOP', the USB4 mode field must read 2.
                                     if (VdoMsgElementSOP5 != null && VdoMsgElementSOP5.ParamValue == 2)
                                     {
-                                        asser4Result.UpdateTestDesc(string.Format("{0} Message is received with {1} value is {2}", PdPacketSOP5, PDOEnum.USB4_Capable, VdoMsgElementSOP5.ParamValue), -1, false);
+                                        asser4Result.UpdateTestDesc(string.Format("{0} Message is received with {1} value is {2}", PdPacketSOP5, PDOEnum.USB4_Capable.DeclaredName(), VdoMsgElementSOP5.ParamValue), -1, false);
                                         asser4Result.UpdateTestResult(TestResult.Passed);
                                     }
                                     else
                                     {
-                                        asser4Result.UpdateTestDesc(string.Format("Check {0} Message received {1} value", PdPacketSOP5, PDOEnum.USB4_Capable), -1, false);
+                                        asser4Result.UpdateTestDesc(string.Format("Check {0} Message received {1} value", PdPacketSOP5, PDOEnum.USB4_Capable.DeclaredName()), -1, false);
                                         asser4Result.UpdateTestResult(TestResult.Failed);
                                     }
                                     // These are the same reserved bits as for SOP': 31, 27, 24 and
@@ -577,7 +577,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         PDMessage PdPacketSOP5_Result = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(iSOP5_Result);
                                         if (PdPacketSOP5_Result != null)
                                         {
-                                            asser5TestResult.UpdateTestDesc(string.Format("Tester respond {0} for {1} PD Message", PdPacketSOP5_Result.msgType, MsgType.Enter_USB), -1, false);
+                                            asser5TestResult.UpdateTestDesc(string.Format("Tester respond {0} for {1} PD Message", PdPacketSOP5_Result.msgType.DeclaredName(), MsgType.Enter_USB.DeclaredName()), -1, false);
                                             if (PdPacketSOP5_Result.msgType == MsgType.GoodCRC)
                                             {
                                                 asser5TestResult.UpdateTestResult(TestResult.Passed);
@@ -590,7 +590,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         }
                                         else
                                         {
-                                            asser5TestResult.UpdateTestDesc(string.Format("Tester failed to respond {0} PD Message", MsgType.Enter_USB));
+                                            asser5TestResult.UpdateTestDesc(string.Format("Tester failed to respond {0} PD Message", MsgType.Enter_USB.DeclaredName()));
                                             asser5TestResult.UpdateTestResult(TestResult.Warning);
                                         }
                                     }
@@ -604,21 +604,21 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                 {
                                     asser4Result.UpdateTestResult(TestResult.NotSupported);
                                     asser5TestResult.UpdateTestResult(TestResult.NotSupported);
-                                    asser4Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT, MsgType.Enter_USB), -1, false);
+                                    asser4Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT.DeclaredName(), MsgType.Enter_USB.DeclaredName()), -1, false);
                                 }
                             }
                             else
                             {
                                 asser4Result.UpdateTestResult(TestResult.NotSupported);
                                 asser5TestResult.UpdateTestResult(TestResult.NotSupported);
-                                asser4Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT, MsgType.Enter_USB), -1, false);
+                                asser4Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT.DeclaredName(), MsgType.Enter_USB.DeclaredName()), -1, false);
                             }
                         }
                         else
                         {
                             asser4Result.UpdateTestResult(TestResult.NotSupported);
                             asser5TestResult.UpdateTestResult(TestResult.NotSupported);
-                            asser4Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT, MsgType.Enter_USB), -1, false);
+                            asser4Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT.DeclaredName(), MsgType.Enter_USB.DeclaredName()), -1, false);
                         }
                     }
                 }
@@ -626,7 +626,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 {
                     asser4Result.UpdateTestResult(TestResult.NotSupported);
                     asser5TestResult.UpdateTestResult(TestResult.NotSupported);
-                    asser4Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT, MsgType.Enter_USB), -1, false);
+                    asser4Result.UpdateTestDesc(string.Format("{0} not initiated {1} PD Message", OriginType.UUT.DeclaredName(), MsgType.Enter_USB.DeclaredName()), -1, false);
                 }
             }
             catch (Exception ex)
@@ -644,7 +644,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
         {
             bool bResponseReceived = false;
             // The same description is used for both "no sequence" and "no UUT message" outcomes.
-            string strNoMessageFromUUTDesc = string.Format("{0} did not initiate {1} PD Message.", OriginType.UUT, MsgType.Enter_USB);
+            string strNoMessageFromUUTDesc = string.Format("{0} did not initiate {1} PD Message.", OriginType.UUT.DeclaredName(), MsgType.Enter_USB.DeclaredName());
             try
             {
                 // No SOP type is given here, so this finds the Enter_USB sequence on SOP.
@@ -656,7 +656,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 {
                     if (objDesiredAMS.ExpAMS.AmsElement.Count <= 1)
                     {
-                        asser6TestResult.UpdateTestDesc(string.Format("Tester failed to respond for {0} PD Message", MsgType.Enter_USB), -1, false);
+                        asser6TestResult.UpdateTestDesc(string.Format("Tester failed to respond for {0} PD Message", MsgType.Enter_USB.DeclaredName()), -1, false);
                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Warning, asser6TestResult, asser7TestResult, asser8TestResult, asser9TestResult);
                     }
                     else
@@ -682,7 +682,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                             if (td < PDSpecLimits.tEnterUSB / PDSpecLimits.Thousand)
                             {
                                 asser6TestResult.UpdateTestResult(TestResult.Passed);
-                                asser6TestResult.UpdateTestDesc(string.Format("UUT initiated {0} PD Message within {1} mS at protocol index {2}", MsgType.Enter_USB, td * PDSpecLimits.Thousand , PdPacketSOP5.ActualGlobalIndex), -1, false);
+                                asser6TestResult.UpdateTestDesc(string.Format("UUT initiated {0} PD Message within {1} mS at protocol index {2}", MsgType.Enter_USB.DeclaredName(), td * PDSpecLimits.Thousand , PdPacketSOP5.ActualGlobalIndex), -1, false);
                                 // The result of the option check decides which reply counts as a
                                 // pass below. If the options are valid, a GoodCRC passes. If they
                                 // are not, the DUT is expected to answer with Accept.
@@ -694,7 +694,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                 PDMessage PdPacketSOP6 = iSOP6 >= 0 ? m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(iSOP6) : null;
                                 if (PdPacketSOP6 != null)
                                 {
-                                    asser7TestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} PD Message at protocol index {3}.", OriginType.DUT, PdPacketSOP6.msgType, MsgType.Enter_USB,PdPacketSOP6.ActualGlobalIndex), -1, false);
+                                    asser7TestResult.UpdateTestDesc(string.Format("{0} responded with {1} to {2} PD Message at protocol index {3}.", OriginType.DUT.DeclaredName(), PdPacketSOP6.msgType.DeclaredName(), MsgType.Enter_USB.DeclaredName(),PdPacketSOP6.ActualGlobalIndex), -1, false);
                                     if (bAssertion7)
                                     {
 
@@ -725,7 +725,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                 }
                                 else
                                 {
-                                    asser7TestResult.UpdateTestDesc(string.Format("{0} failed to respond to {1} PD Message at AMS index {2}.", OriginType.DUT, MsgType.Enter_USB, objDesiredAMS.AmsIndex), -1, false);
+                                    asser7TestResult.UpdateTestDesc(string.Format("{0} failed to respond to {1} PD Message at AMS index {2}.", OriginType.DUT.DeclaredName(), MsgType.Enter_USB.DeclaredName(), objDesiredAMS.AmsIndex), -1, false);
                                     asser7TestResult.UpdateTestResult(TestResult.Warning);
                                 }
                                 // Check #9 is graded only when the timing in #6 passed. On a
@@ -735,7 +735,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                             }
                             else
                             {
-                                asser6TestResult.UpdateTestDesc(string.Format("{0} did not initiated {1} PD Message within {2} mS at protocol index {3}", OriginType.UUT, MsgType.Enter_USB, PDSpecLimits.tEnterUSB,PdPacketSOP5.ActualGlobalIndex), -1, false);
+                                asser6TestResult.UpdateTestDesc(string.Format("{0} did not initiated {1} PD Message within {2} mS at protocol index {3}", OriginType.UUT.DeclaredName(), MsgType.Enter_USB.DeclaredName(), PDSpecLimits.tEnterUSB,PdPacketSOP5.ActualGlobalIndex), -1, false);
                                 // Check #8 is left out here because Validate_tUSB4Timeout_As8
                                 // grades it right after, using the same td.
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Failed, asser6TestResult, asser7TestResult, asser9TestResult);
@@ -790,27 +790,27 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 // USB4 mode must read 2.
                 if (DataRoleElement != null && DataRoleElement.ParamValue == 2)
                 {
-                    valAsser7TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB, PDOEnum.USB4_Capable, DataRoleElement.ParamValue));
+                    valAsser7TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4_Capable.DeclaredName(), DataRoleElement.ParamValue));
                     #region Condition 2
                     UsbPDHelper.TryGetPayloadMsgElement(enterUSBPdMsg.PdoList, PDOEnum.UUT_Capable_Data_Role_Swap, out UUTCapableDataRoleSwapElement);
                     // Both 3 and 4 are accepted for this field. Any other value, or a missing
                     // field, fails.
                     if (UUTCapableDataRoleSwapElement != null && (UUTCapableDataRoleSwapElement.ParamValue == 3 || UUTCapableDataRoleSwapElement.ParamValue == 4))
                     {
-                        valAsser7TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB, PDOEnum.UUT_Capable_Data_Role_Swap, UUTCapableDataRoleSwapElement.ParamValue));
+                        valAsser7TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB.DeclaredName(), PDOEnum.UUT_Capable_Data_Role_Swap.DeclaredName(), UUTCapableDataRoleSwapElement.ParamValue));
                         #region Condition 3
                         UsbPDHelper.TryGetPayloadMsgElement(enterUSBPdMsg.PdoList, PDOEnum.USB_V4_host_support, out USBV4HostElement);
                         // Host support must read 2.
                         if (USBV4HostElement != null && USBV4HostElement.ParamValue == 2)
                         {
-                            valAsser7TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB, PDOEnum.USB_V4_host_support, USBV4HostElement.ParamValue));
+                            valAsser7TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB.DeclaredName(), PDOEnum.USB_V4_host_support.DeclaredName(), USBV4HostElement.ParamValue));
                             #region Condition 4
                             UsbPDHelper.TryGetPayloadMsgElement(enterUSBPdMsg.PdoList, PDOEnum.USB_V4_device_support, out USBV4DeviceElement);
                             // Device support must read 2. Only after this do the reserved bits get
                             // checked.
                             if (USBV4DeviceElement != null && USBV4DeviceElement.ParamValue == 2)
                             {
-                                valAsser7TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB, PDOEnum.USB_V4_device_support, USBV4DeviceElement.ParamValue));
+                                valAsser7TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB.DeclaredName(), PDOEnum.USB_V4_device_support.DeclaredName(), USBV4DeviceElement.ParamValue));
                                 #region Reserved check
                                 // The reserved bits are the same as in the SOP' and SOP'' checks:
                                 // 31, 27, 24 and 12:0 must read 0.
@@ -830,28 +830,28 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                             }
                             else
                             {
-                                valAsser7TestResult.UpdateTestDesc(string.Format("Check {0} Message {1} received value", MsgType.Enter_USB, PDOEnum.USB_V4_device_support), -1, false);
+                                valAsser7TestResult.UpdateTestDesc(string.Format("Check {0} Message {1} received value", MsgType.Enter_USB.DeclaredName(), PDOEnum.USB_V4_device_support.DeclaredName()), -1, false);
                                 bEnterUSBOptionsValidated = false;
                             }
                             #endregion
                         }
                         else
                         {
-                            valAsser7TestResult.UpdateTestDesc(string.Format("Check {0} Message {1} received value", MsgType.Enter_USB, PDOEnum.USB_V4_host_support), -1, false);
+                            valAsser7TestResult.UpdateTestDesc(string.Format("Check {0} Message {1} received value", MsgType.Enter_USB.DeclaredName(), PDOEnum.USB_V4_host_support.DeclaredName()), -1, false);
                             bEnterUSBOptionsValidated = false;
                         }
                         #endregion
                     }
                     else
                     {
-                        valAsser7TestResult.UpdateTestDesc(string.Format("Check {0} Message {1} received value", MsgType.Enter_USB, PDOEnum.UUT_Capable_Data_Role_Swap), -1, false);
+                        valAsser7TestResult.UpdateTestDesc(string.Format("Check {0} Message {1} received value", MsgType.Enter_USB.DeclaredName(), PDOEnum.UUT_Capable_Data_Role_Swap.DeclaredName()), -1, false);
                         bEnterUSBOptionsValidated = false;
                     }
                     #endregion
                 }
                 else
                 {
-                    valAsser7TestResult.UpdateTestDesc(string.Format("Check {0} Message {1} received value", MsgType.Enter_USB, PDOEnum.USB4_Capable), -1, false);
+                    valAsser7TestResult.UpdateTestDesc(string.Format("Check {0} Message {1} received value", MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4_Capable.DeclaredName()), -1, false);
                     bEnterUSBOptionsValidated = false;
                 }
                 #endregion
@@ -882,23 +882,23 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 if (USBcgsaieElement != null)
                 {
                     valAsser9TestResult.UpdateTestDesc("Step i");
-                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} status set  to {1}", USB_PD_Module_C2_Enums.Status_USB4v2_inverter_support, uSB4_Helper.USB4_UFP_Supported_Status));
+                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} status set  to {1}", USB_PD_Module_C2_Enums.Status_USB4v2_inverter_support.DeclaredName(), uSB4_Helper.USB4_UFP_Supported_Status.DeclaredName()));
 
                     // Enabled must map to 1 and Disabled to 0. Any other status value never
                     // satisfies this step.
                     if ((uSB4_Helper.USB4_UFP_Supported_Status == Status.Enabled && USBcgsaieElement.ParamValue == 1) || (uSB4_Helper.USB4_UFP_Supported_Status == Status.Disabled && USBcgsaieElement.ParamValue == 0))
                     {
-                        valAsser9TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB, PDOEnum.USB4v2_inverter_support, USBcgsaieElement.ParamValue));
+                        valAsser9TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4v2_inverter_support.DeclaredName(), USBcgsaieElement.ParamValue));
                         IsTotalSatisfied = true;
                     }
                     else
                     {
-                        valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] {1} Message is received with {2} value {3}", TestResult.Failed, MsgType.Enter_USB, PDOEnum.USB4v2_inverter_support, USBcgsaieElement.ParamValue));
+                        valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] {1} Message is received with {2} value {3}", TestResult.Failed.DeclaredName(), MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4v2_inverter_support.DeclaredName(), USBcgsaieElement.ParamValue));
                     }
                 }
                 else
                 {
-                    valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] Check {1} Message {2} received value", TestResult.Failed, MsgType.Enter_USB, PDOEnum.USB4v2_inverter_support));
+                    valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] Check {1} Message {2} received value", TestResult.Failed.DeclaredName(), MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4v2_inverter_support.DeclaredName()));
                 }
 
                 // step ii
@@ -909,8 +909,8 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 if (USBsiaDaeElement != null)
                 {
                     valAsser9TestResult.UpdateTestDesc("\nStep ii");
-                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} status set  to {1}", USB_PD_Module_C2_Enums.Status_Type_C_can_act_as_device, uSB4_Helper.Type_C_Can_Act_As_Device));
-                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} set  to {1}", USB_PD_Module_C2_Enums.Device_speed, uSB4_Helper.Device_Speed));
+                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} status set  to {1}", USB_PD_Module_C2_Enums.Status_Type_C_can_act_as_device.DeclaredName(), uSB4_Helper.Type_C_Can_Act_As_Device.DeclaredName()));
+                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} set  to {1}", USB_PD_Module_C2_Enums.Device_speed.DeclaredName(), uSB4_Helper.Device_Speed));
 
                     // The expected field value depends on both VIF settings. Enabled together with
                     // a speed of USB4_Gen3 or higher requires 1. Enabled with a lower speed, or
@@ -943,16 +943,16 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                     }
                     if (IsUSBsiaDaeSatisfied)
                     {
-                        valAsser9TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB, PDOEnum.Type_C_can_act_as_device, USBsiaDaeElement.ParamValue));
+                        valAsser9TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB.DeclaredName(), PDOEnum.Type_C_can_act_as_device.DeclaredName(), USBsiaDaeElement.ParamValue));
                     }
                     else
                     {
-                        valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] {1} Message is received with {2} value {3}", TestResult.Failed, MsgType.Enter_USB, PDOEnum.Type_C_can_act_as_device, USBsiaDaeElement.ParamValue));
+                        valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] {1} Message is received with {2} value {3}", TestResult.Failed.DeclaredName(), MsgType.Enter_USB.DeclaredName(), PDOEnum.Type_C_can_act_as_device.DeclaredName(), USBsiaDaeElement.ParamValue));
                     }
                 }
                 else
                 {
-                    valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] Check {1} Message {2} received value", TestResult.Failed, MsgType.Enter_USB, PDOEnum.Type_C_can_act_as_device));
+                    valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] Check {1} Message {2} received value", TestResult.Failed.DeclaredName(), MsgType.Enter_USB.DeclaredName(), PDOEnum.Type_C_can_act_as_device.DeclaredName()));
                 }
 
                 // step iii
@@ -963,22 +963,22 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 if (USBhpt4cElement != null)
                 {
                     valAsser9TestResult.UpdateTestDesc("\nStep iii");
-                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} status set  to {1}", USB_PD_Module_C2_Enums.Status_USB_PCIe_Tunneling_Supported, uSB4_Helper.USB4_PCIe_Tunneling_Supported));
+                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} status set  to {1}", USB_PD_Module_C2_Enums.Status_USB_PCIe_Tunneling_Supported.DeclaredName(), uSB4_Helper.USB4_PCIe_Tunneling_Supported.DeclaredName()));
 
                     // PCIe tunneling uses the same rule: Enabled maps to 1 and Disabled to 0.
                     if ((uSB4_Helper.USB4_PCIe_Tunneling_Supported == Status.Enabled && USBhpt4cElement.ParamValue == 1) || (uSB4_Helper.USB4_PCIe_Tunneling_Supported == Status.Disabled && USBhpt4cElement.ParamValue == 0))
                     {
-                        valAsser9TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB, PDOEnum.USB4_PCIe_Tunneling_Supported, USBhpt4cElement.ParamValue));
+                        valAsser9TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4_PCIe_Tunneling_Supported.DeclaredName(), USBhpt4cElement.ParamValue));
                         IsUSBhpt4cSatisfied = true;
                     }
                     else
                     {
-                        valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] {1} Message is received with {2} value {3}", TestResult.Failed, MsgType.Enter_USB, PDOEnum.USB4_PCIe_Tunneling_Supported, USBhpt4cElement.ParamValue));
+                        valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] {1} Message is received with {2} value {3}", TestResult.Failed.DeclaredName(), MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4_PCIe_Tunneling_Supported.DeclaredName(), USBhpt4cElement.ParamValue));
                     }
                 }
                 else
                 {
-                    valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] Check {1} Message {2} received value", TestResult.Failed, MsgType.Enter_USB, PDOEnum.USB4_PCIe_Tunneling_Supported));
+                    valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] Check {1} Message {2} received value", TestResult.Failed.DeclaredName(), MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4_PCIe_Tunneling_Supported.DeclaredName()));
                 }
 
                 //step iv
@@ -988,21 +988,21 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 if (USBDPTSElement != null)
                 {
                     valAsser9TestResult.UpdateTestDesc("\nStep iv");
-                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} status set  to {1}", USB_PD_Module_C2_Enums.Status_USB_DP_Tunneling_Supported, uSB4_Helper.USB4_DP_Tunneling_Supported));
+                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} status set  to {1}", USB_PD_Module_C2_Enums.Status_USB_DP_Tunneling_Supported.DeclaredName(), uSB4_Helper.USB4_DP_Tunneling_Supported.DeclaredName()));
                     // DP tunneling uses the same rule: Enabled maps to 1 and Disabled to 0.
                     if ((uSB4_Helper.USB4_DP_Tunneling_Supported == Status.Enabled && USBDPTSElement.ParamValue == 1) || (uSB4_Helper.USB4_DP_Tunneling_Supported == Status.Disabled && USBDPTSElement.ParamValue == 0))
                     {
-                        valAsser9TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB, PDOEnum.USB4_DP_Tunneling_Supported, USBDPTSElement.ParamValue));
+                        valAsser9TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4_DP_Tunneling_Supported.DeclaredName(), USBDPTSElement.ParamValue));
                         IsUSBDPTSsatisfied = true;
                     }
                     else
                     {
-                        valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] {1} Message is received with {2} value {3}", TestResult.Failed, MsgType.Enter_USB, PDOEnum.USB4_DP_Tunneling_Supported, USBDPTSElement.ParamValue));
+                        valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] {1} Message is received with {2} value {3}", TestResult.Failed.DeclaredName(), MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4_DP_Tunneling_Supported.DeclaredName(), USBDPTSElement.ParamValue));
                     }
                 }
                 else
                 {
-                    valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] Check {1} Message {2} received value", TestResult.Failed, MsgType.Enter_USB, PDOEnum.USB4_DP_Tunneling_Supported));
+                    valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] Check {1} Message {2} received value", TestResult.Failed.DeclaredName(), MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4_DP_Tunneling_Supported.DeclaredName()));
                 }
 
                 //step v
@@ -1012,21 +1012,21 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 if (TBT3CSElement != null)
                 {
                     valAsser9TestResult.UpdateTestDesc("\nStep v");
-                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} status set  to {1}", USB_PD_Module_C2_Enums.Status_USB_TBT3_compatibility_supported, uSB4_Helper.USB4_TBT3_Compatibility_Supported));
+                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} status set  to {1}", USB_PD_Module_C2_Enums.Status_USB_TBT3_compatibility_supported.DeclaredName(), uSB4_Helper.USB4_TBT3_Compatibility_Supported.DeclaredName()));
                     // TBT3 compatibility uses the same rule: Enabled maps to 1 and Disabled to 0.
                     if ((uSB4_Helper.USB4_TBT3_Compatibility_Supported == Status.Enabled && TBT3CSElement.ParamValue == 1) || (uSB4_Helper.USB4_TBT3_Compatibility_Supported == Status.Disabled && TBT3CSElement.ParamValue == 0))
                     {
-                        valAsser9TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB, PDOEnum.USB4_TBT3_Compatibility_Supported, TBT3CSElement.ParamValue));
+                        valAsser9TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4_TBT3_Compatibility_Supported.DeclaredName(), TBT3CSElement.ParamValue));
                         IsTBT3CSsatisfied = true;
                     }
                     else
                     {
-                        valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] {1} Message is received with {2} value {3}", TestResult.Failed, MsgType.Enter_USB, PDOEnum.USB4_TBT3_Compatibility_Supported, TBT3CSElement.ParamValue));
+                        valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] {1} Message is received with {2} value {3}", TestResult.Failed.DeclaredName(), MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4_TBT3_Compatibility_Supported.DeclaredName(), TBT3CSElement.ParamValue));
                     }
                 }
                 else
                 {
-                    valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] Check {1} Message {2} received value", TestResult.Failed, MsgType.Enter_USB, PDOEnum.USB4_TBT3_Compatibility_Supported));
+                    valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] Check {1} Message {2} received value", TestResult.Failed.DeclaredName(), MsgType.Enter_USB.DeclaredName(), PDOEnum.USB4_TBT3_Compatibility_Supported.DeclaredName()));
                 }
 
                 //step vi
@@ -1036,22 +1036,22 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 if (PTDFSELement != null)
                 {
                     valAsser9TestResult.UpdateTestDesc("\nStep vi");
-                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} status set  to {1}", USB_PD_Module_C2_Enums.Status_Product_Type_DFP_SOP_, uSB4_Helper.Product_Type_DFP_SOP));
+                    valAsser9TestResult.UpdateTestDesc(string.Format("{0} status set  to {1}", USB_PD_Module_C2_Enums.Status_Product_Type_DFP_SOP_.DeclaredName(), uSB4_Helper.Product_Type_DFP_SOP.DeclaredName()));
                     // Not_a_DFP_Product requires 1 and PDUSB_Hub requires 0. Any other DFP product
                     // type fails this step.
                     if ((uSB4_Helper.Product_Type_DFP_SOP == VDM_PRODUCT_Type_DFP.Not_a_DFP_Product && PTDFSELement.ParamValue == 1) || (uSB4_Helper.Product_Type_DFP_SOP == VDM_PRODUCT_Type_DFP.PDUSB_Hub && PTDFSELement.ParamValue == 0))
                     {
-                        valAsser9TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB, PDOEnum.Product_Type_DFP_SOP, PTDFSELement.ParamValue));
+                        valAsser9TestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} value {2}", MsgType.Enter_USB.DeclaredName(), PDOEnum.Product_Type_DFP_SOP.DeclaredName(), PTDFSELement.ParamValue));
                         IsPTDFSsatisfied = true;
                     }
                     else
                     {
-                        valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] {1} Message is received with {2} value {3}", TestResult.Failed, MsgType.Enter_USB, PDOEnum.Product_Type_DFP_SOP, PTDFSELement.ParamValue));
+                        valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] {1} Message is received with {2} value {3}", TestResult.Failed.DeclaredName(), MsgType.Enter_USB.DeclaredName(), PDOEnum.Product_Type_DFP_SOP.DeclaredName(), PTDFSELement.ParamValue));
                     }
                 }
                 else
                 {
-                    valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] Check {1} Message {2} received value", TestResult.Failed, MsgType.Enter_USB, PDOEnum.Product_Type_DFP_SOP));
+                    valAsser9TestResult.UpdateTestDesc(string.Format("[{0}] Check {1} Message {2} received value", TestResult.Failed.DeclaredName(), MsgType.Enter_USB.DeclaredName(), PDOEnum.Product_Type_DFP_SOP.DeclaredName()));
                 }
                 // All six steps must pass. The order of the terms does not matter, because every
                 // flag was already computed.
@@ -1086,12 +1086,12 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 // A field that cannot be found fails the same way as a nonzero value.
                 if (ReservedFeldElement != null && ReservedFeldElement.ParamValue == 0)
                 {
-                    pdoTestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} at {2} value is {3}", enterUSBPdMsg, PDOEnum.Reserved, bitIndex, ReservedFeldElement.ParamValue));
+                    pdoTestResult.UpdateTestDesc(string.Format("{0} Message is received with {1} at {2} value is {3}", enterUSBPdMsg, PDOEnum.Reserved.DeclaredName(), bitIndex, ReservedFeldElement.ParamValue));
                     bResTestResult = true;
                 }
                 else
                 {
-                    pdoTestResult.UpdateTestDesc(string.Format("Check {0} Message received {1} value at {2}", enterUSBPdMsg, PDOEnum.Reserved, bitIndex));
+                    pdoTestResult.UpdateTestDesc(string.Format("Check {0} Message received {1} value at {2}", enterUSBPdMsg, PDOEnum.Reserved.DeclaredName(), bitIndex));
                 }
                 #endregion
             }
@@ -1111,7 +1111,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
             {
                 // Both times are multiplied by Thousand for display. The expected value shown is
                 // that product, even though the text labels it "sec".
-                obj8TestResult.UpdateTestDesc(string.Format("UUT initiated {0} PD Message at protocol index {1},obtained time is {2}mS and Expected time is {3} sec.", MsgType.Enter_USB, enterUSBPdMsg.ActualGlobalIndex, diffTime * PDSpecLimits.Thousand, PDSpecLimits.tUSB4Timeout_InSec * PDSpecLimits.Thousand),-1,false);
+                obj8TestResult.UpdateTestDesc(string.Format("UUT initiated {0} PD Message at protocol index {1},obtained time is {2}mS and Expected time is {3} sec.", MsgType.Enter_USB.DeclaredName(), enterUSBPdMsg.ActualGlobalIndex, diffTime * PDSpecLimits.Thousand, PDSpecLimits.tUSB4Timeout_InSec * PDSpecLimits.Thousand),-1,false);
                 // diffTime and tUSB4Timeout_InSec are both in seconds and compared directly. The
                 // Thousand factor in the description above only affects how the values are shown.
                 // A gap exactly equal to the timeout fails.

@@ -1,3 +1,4 @@
+using AppFrameWork;
 namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
 {
     using SelvaDex;
@@ -151,10 +152,10 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(testCondition, out int stAssertionIndex, out int spAssertionIndex, msgList, false);
 
 				CurrentIterationDetails objCurrentIterationDetail = new CurrentIterationDetails(msgList, stAssertionIndex, spAssertionIndex, lstAMS, StAmsIndex, SPAmsIndex);
-                PDTestResult valDRSwapResult = new PDTestResult($"{MsgType.DR_Swap} PD Message response check", "TEST.PD.USB4.EUSB.4#1");
-                PDTestResult valEnterUSBResult = new PDTestResult($"Tester {MsgType.Enter_USB} PD Message response check", "TEST.PD.USB4.EUSB.4#3");
-                PDTestResult valDRSwapInUSB4Result = new PDTestResult($"{MsgType.DR_Swap} PD Message response check", "TEST.PD.USB4.EUSB.4#4");
-                PDTestResult valDataResetResult = new PDTestResult($"Tester {MsgType.Data_Reset} PD Message response check", "TEST.PD.USB4.EUSB.4#11");
+                PDTestResult valDRSwapResult = new PDTestResult($"{MsgType.DR_Swap.DeclaredName()} PD Message response check", "TEST.PD.USB4.EUSB.4#1");
+                PDTestResult valEnterUSBResult = new PDTestResult($"Tester {MsgType.Enter_USB.DeclaredName()} PD Message response check", "TEST.PD.USB4.EUSB.4#3");
+                PDTestResult valDRSwapInUSB4Result = new PDTestResult($"{MsgType.DR_Swap.DeclaredName()} PD Message response check", "TEST.PD.USB4.EUSB.4#4");
+                PDTestResult valDataResetResult = new PDTestResult($"Tester {MsgType.Data_Reset.DeclaredName()} PD Message response check", "TEST.PD.USB4.EUSB.4#11");
                 // Adds an ignore entry with index -1 and IgnoreCommonVal for all AMS and message
                 // types, so common-field checks are suppressed for the whole iteration. It must be
                 // added before any check below runs.
@@ -264,12 +265,12 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 AtomicMessageSequence drSwapAms = m_ObjPD2Helper.FindAMSForCheckID(drSwapTestResult, checkID, objCurrentIterationDetail, out int stServIndex, out int spServIndex, AMSName.AllAMS);
                 if (drSwapAms == null)
                 {
-                    drSwapTestResult.UpdateTestDesc($"{OriginType.Tester} failed to initiate {MsgType.DR_Swap} PD Message", -1, false);
+                    drSwapTestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to initiate {MsgType.DR_Swap.DeclaredName()} PD Message", -1, false);
                     drSwapTestResult.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
                 }
                 else if (drSwapAms.ExpAMS.AmsElement.Count <= 1)
                 {
-                    drSwapTestResult.UpdateTestDesc($"{OriginType.UUT} failed to respond {MsgType.DR_Swap} PD Message", -1, false);
+                    drSwapTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond {MsgType.DR_Swap.DeclaredName()} PD Message", -1, false);
                     drSwapTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                 }
                 else
@@ -328,11 +329,11 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 if (enterUSBAms == null)
                 {
                     valEnterUSBResult.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
-                    valEnterUSBResult.UpdateTestDesc($"{OriginType.Tester} failed to initiate {MsgType.Enter_USB} PD Message", -1, false);
+                    valEnterUSBResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to initiate {MsgType.Enter_USB.DeclaredName()} PD Message", -1, false);
                 }
                 else if (enterUSBAms.ExpAMS.AmsElement.Count <= 1)
                 {
-                    valEnterUSBResult.UpdateTestDesc($"{OriginType.UUT} failed to respond for {MsgType.Enter_USB} PD Message", -1, false);
+                    valEnterUSBResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond for {MsgType.Enter_USB.DeclaredName()} PD Message", -1, false);
                     valEnterUSBResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                 }
                 else
@@ -352,7 +353,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                         int responseMsgIndex = enterUSBAms.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
                         if (responseMsgIndex < 0)
                         {
-                            valEnterUSBResult.UpdateTestDesc($"{OriginType.UUT} failed to respond the {MsgType.Enter_USB} PD Message", -1, false);
+                            valEnterUSBResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond the {MsgType.Enter_USB.DeclaredName()} PD Message", -1, false);
                             valEnterUSBResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                         }
                         else
@@ -360,14 +361,14 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                             PDMessage responsePdMsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(responseMsgIndex);
                             if (responsePdMsg == null)
                             {
-                                valEnterUSBResult.UpdateTestDesc($"{OriginType.UUT} failed to respond {MsgType.Enter_USB} PD Message", -1, false);
+                                valEnterUSBResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond {MsgType.Enter_USB.DeclaredName()} PD Message", -1, false);
                                 valEnterUSBResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                             }
                             else
                             {
                                 // The description names the actual response type before the result
                                 // is chosen, so a Fail still shows what was received.
-                                valEnterUSBResult.UpdateTestDesc($"{OriginType.UUT} respond {responsePdMsg.msgType} for {MsgType.Enter_USB} PD Message", -1, false);
+                                valEnterUSBResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond {responsePdMsg.msgType.DeclaredName()} for {MsgType.Enter_USB.DeclaredName()} PD Message", -1, false);
                                 if (responsePdMsg.msgType == MsgType.Accept)
                                 {
                                     valEnterUSBResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
@@ -446,8 +447,8 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 // do not count.
                 PDMessage hardResetPdMsg = objCurrentIterationDetail.msgList.Find(x => x.msgType == MsgType.HardReset && !x.IsTesterMsg && x.ActualGlobalIndex > drSwapPdMsg.ActualGlobalIndex && x.sopType == SOP_TYPE.HARD_RESET);
                 string testDesc = hardResetPdMsg != null
-                    ? $"{OriginType.UUT} responded with the {hardResetPdMsg.msgType} PD Message for {drSwapPdMsg.msgType} at protocol index {hardResetPdMsg.ActualGlobalIndex}."
-                    : $"{OriginType.UUT} did not respond with {MsgType.HardReset} PD Message for {drSwapPdMsg.msgType} at protocol index {drSwapPdMsg.ActualGlobalIndex}.";
+                    ? $"{OriginType.UUT.DeclaredName()} responded with the {hardResetPdMsg.msgType.DeclaredName()} PD Message for {drSwapPdMsg.msgType.DeclaredName()} at protocol index {hardResetPdMsg.ActualGlobalIndex}."
+                    : $"{OriginType.UUT.DeclaredName()} did not respond with {MsgType.HardReset.DeclaredName()} PD Message for {drSwapPdMsg.msgType.DeclaredName()} at protocol index {drSwapPdMsg.ActualGlobalIndex}.";
                 // The check is inverted. A Hard Reset in reply to DR_Swap during USB4 mode fails,
                 // and its absence passes, whatever other response came back.
                 drSwapTestResult.UpdateTestResult(hardResetPdMsg != null ? AppFrameWork.TestResult.Fail : AppFrameWork.TestResult.Pass);
@@ -482,17 +483,17 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 PDMessage responsePdMsg = m_ObjPD2Helper.ValidateWaitMessage(objCurrentIterationDetail.msgList, drSwapAms.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.Dr_Swap, ref isWaitResp, true, 1);
                 if (responsePdMsg == null)
                 {
-                    drSwapTestResult.UpdateTestDesc($"{OriginType.UUT} failed to respond {MsgType.DR_Swap} PD Message", -1, false);
+                    drSwapTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond {MsgType.DR_Swap.DeclaredName()} PD Message", -1, false);
                     drSwapTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                 }
                 else if (responsePdMsg.msgType == MsgType.Wait)
                 {
-                    drSwapTestResult.UpdateTestDesc($"{OriginType.UUT} respond with {MsgType.Wait} to {MsgType.DR_Swap} PD Message", -1, false);
+                    drSwapTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond with {MsgType.Wait.DeclaredName()} to {MsgType.DR_Swap.DeclaredName()} PD Message", -1, false);
                     drSwapTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                 }
                 else
                 {
-                    drSwapTestResult.UpdateTestDesc($"{OriginType.UUT} respond {responsePdMsg.msgType} to {MsgType.DR_Swap} PD Message", -1, false);
+                    drSwapTestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond {responsePdMsg.msgType.DeclaredName()} to {MsgType.DR_Swap.DeclaredName()} PD Message", -1, false);
                     if (responsePdMsg.msgType == MsgType.Accept)
                     {
                         drSwapTestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);

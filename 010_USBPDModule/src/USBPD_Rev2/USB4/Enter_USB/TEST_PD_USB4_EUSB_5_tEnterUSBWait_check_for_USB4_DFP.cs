@@ -99,11 +99,11 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
         /// </summary>
         public void ValidateFWConfig(PDTestResult valTestResult, int testCondition)
         {
-            PDTestResult pdAssert_1TestResult = new PDTestResult(String.Format("{0} PD Message response check", MsgType.Precharge_Request), "TEST.PD.USB4.EUSB.5#1");
-            PDTestResult pdAssert_2TestResult = new PDTestResult(String.Format("SOP1 {0} PD Message USB mode response check", MsgType.Enter_USB), "TEST.PD.USB4.EUSB.5#2");
-            PDTestResult pdAssert_3TestResult = new PDTestResult(String.Format("SOP1 {0} PD Message reserved fields check", MsgType.Enter_USB), "TEST.PD.USB4.EUSB.5#3");
-            PDTestResult pdAssert_4TestResult = new PDTestResult(String.Format("SOP {0} PD Message response expiry time check", MsgType.Enter_USB), "TEST.PD.USB4.EUSB.5#4");
-            PDTestResult pdAssert_5TestResult = new PDTestResult(String.Format("SOP {0} PD Message wait time check", MsgType.Enter_USB), "TEST.PD.USB4.EUSB.5#5");
+            PDTestResult pdAssert_1TestResult = new PDTestResult(String.Format("{0} PD Message response check", MsgType.Precharge_Request.DeclaredName()), "TEST.PD.USB4.EUSB.5#1");
+            PDTestResult pdAssert_2TestResult = new PDTestResult(String.Format("SOP1 {0} PD Message USB mode response check", MsgType.Enter_USB.DeclaredName()), "TEST.PD.USB4.EUSB.5#2");
+            PDTestResult pdAssert_3TestResult = new PDTestResult(String.Format("SOP1 {0} PD Message reserved fields check", MsgType.Enter_USB.DeclaredName()), "TEST.PD.USB4.EUSB.5#3");
+            PDTestResult pdAssert_4TestResult = new PDTestResult(String.Format("SOP {0} PD Message response expiry time check", MsgType.Enter_USB.DeclaredName()), "TEST.PD.USB4.EUSB.5#4");
+            PDTestResult pdAssert_5TestResult = new PDTestResult(String.Format("SOP {0} PD Message wait time check", MsgType.Enter_USB.DeclaredName()), "TEST.PD.USB4.EUSB.5#5");
 
             try
             {
@@ -144,7 +144,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                         // reply. Element 1 is read later, so this guard keeps that index in range.
                         if (iStAmsObj.ExpAMS.AmsElement.Count <= 1)
                         {
-                            pdAssert_1TestResult.UpdateTestDesc($"{OriginType.UUT} failed to respond {MsgType.Precharge_Request} PD Message");
+                            pdAssert_1TestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond {MsgType.Precharge_Request.DeclaredName()} PD Message");
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, pdAssert_1TestResult, pdAssert_2TestResult, pdAssert_3TestResult, pdAssert_4TestResult, pdAssert_5TestResult);
                         }
                         else
@@ -169,7 +169,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
 
                                         if (usb4ResResponseMsg != null)
                                         {
-                                            pdAssert_1TestResult.UpdateTestDesc($"{OriginType.UUT} respond {usb4ResResponseMsg.msgType} to {MsgType.Precharge_Request} PD Message");
+                                            pdAssert_1TestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond {usb4ResResponseMsg.msgType.DeclaredName()} to {MsgType.Precharge_Request.DeclaredName()} PD Message");
                                             if (usb4ResResponseMsg.msgType == MsgType.GoodCRC)
                                             {
                                                 pdAssert_1TestResult.UpdateTestResult(TestResult.Pass);
@@ -197,7 +197,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         }
                                         else
                                         {
-                                            pdAssert_1TestResult.UpdateTestDesc($"{OriginType.UUT} failed to respond {MsgType.Precharge_Request} PD Message");
+                                            pdAssert_1TestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to respond {MsgType.Precharge_Request.DeclaredName()} PD Message");
                                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, pdAssert_1TestResult, pdAssert_2TestResult, pdAssert_3TestResult, pdAssert_4TestResult, pdAssert_5TestResult);
                                         }
                                     }
@@ -225,7 +225,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                     }
                     else
                     {
-                        pdAssert_1TestResult.UpdateTestDesc($"{OriginType.Tester} failed to initiate {MsgType.Precharge_Request} PD Message");
+                        pdAssert_1TestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to initiate {MsgType.Precharge_Request.DeclaredName()} PD Message");
                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Undefined, pdAssert_1TestResult, pdAssert_2TestResult, pdAssert_3TestResult, pdAssert_4TestResult, pdAssert_5TestResult);
                         // Returns early, but the finally block still adds all five results to the
                         // condition result.
@@ -247,7 +247,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                         // there is no reference time and the SOP checks are Undefined.
                         if (objAMS.ExpAMS.AmsElement.Count <= 1)
                         {
-                            pdAssert_4TestResult.UpdateTestDesc($"Tester failed to respond for {MsgType.Source_Capabilities} PD Message");
+                            pdAssert_4TestResult.UpdateTestDesc($"Tester failed to respond for {MsgType.Source_Capabilities.DeclaredName()} PD Message");
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Undefined, pdAssert_2TestResult, pdAssert_3TestResult, pdAssert_4TestResult, pdAssert_5TestResult);
                         }
                         else
@@ -275,7 +275,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                     }
                                     else
                                     {
-                                        pdAssert_4TestResult.UpdateTestDesc($"Check the {AMSName.PortConnectEvent} AMS");
+                                        pdAssert_4TestResult.UpdateTestDesc($"Check the {AMSName.PortConnectEvent.DeclaredName()} AMS");
                                         pdAssert_4TestResult.UpdateTestResult(TestResult.Fail);
                                         // Assertion 4 is set to Fail directly above, so it is left
                                         // out of the NotTested update to keep that Fail.
@@ -284,20 +284,20 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                 }
                                 else
                                 {
-                                    pdAssert_4TestResult.UpdateTestDesc($"Check the {AMSName.PortConnectEvent} AMS");
+                                    pdAssert_4TestResult.UpdateTestDesc($"Check the {AMSName.PortConnectEvent.DeclaredName()} AMS");
                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.NotTested, pdAssert_2TestResult, pdAssert_3TestResult, pdAssert_4TestResult, pdAssert_5TestResult);
                                 }
                             }
                             else
                             {
-                                pdAssert_4TestResult.UpdateTestDesc($"Check the {AMSName.PortConnectEvent} AMS");
+                                pdAssert_4TestResult.UpdateTestDesc($"Check the {AMSName.PortConnectEvent.DeclaredName()} AMS");
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.NotTested, pdAssert_2TestResult, pdAssert_3TestResult, pdAssert_4TestResult, pdAssert_5TestResult);
                             }
                         }
                     }
                     else
                     {
-                        pdAssert_4TestResult.UpdateTestDesc($"Check the {AMSName.PortConnectEvent} AMS");
+                        pdAssert_4TestResult.UpdateTestDesc($"Check the {AMSName.PortConnectEvent.DeclaredName()} AMS");
                         pdAssert_4TestResult.UpdateTestResult(TestResult.Fail);
                         // Assertion 4 is set to Fail directly above, so it is left out of the
                         // NotTested update to keep that Fail.
@@ -348,7 +348,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                     // than two elements is treated as a missing response.
                     if (objAMS.ExpAMS.AmsElement.Count <= 1)
                     {
-                        asser2Result.UpdateTestDesc($"Tester failed to respond for {MsgType.Enter_USB} PD Message");
+                        asser2Result.UpdateTestDesc($"Tester failed to respond for {MsgType.Enter_USB.DeclaredName()} PD Message");
                         asser2Result.UpdateTestResult(TestResult.Undefined);
                     }
                     else
@@ -367,12 +367,12 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                     // other value fails assertion 2.
                                     if (payLoad != null && payLoad.ParamValue == 2)
                                     {
-                                        asser2Result.UpdateTestDesc($"{pdMessage} Message is received with {PDOEnum.USB4_Mode} value is {payLoad.ParamValue}");
+                                        asser2Result.UpdateTestDesc($"{pdMessage} Message is received with {PDOEnum.USB4_Mode.DeclaredName()} value is {payLoad.ParamValue}");
                                         asser2Result.UpdateTestResult(TestResult.Pass);
                                     }
                                     else
                                     {
-                                        asser2Result.UpdateTestDesc($"Check {pdMessage} Message received {PDOEnum.USB4_Mode} value");
+                                        asser2Result.UpdateTestDesc($"Check {pdMessage} Message received {PDOEnum.USB4_Mode.DeclaredName()} value");
                                         asser2Result.UpdateTestResult(TestResult.Fail);
                                     }
 
@@ -398,7 +398,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         PDMessage goodCRCMsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(GoodCrcIndex);
                                         if (goodCRCMsg != null)
                                         {
-                                            asser3TestResult.UpdateTestDesc($"{OriginType.Tester} respond {goodCRCMsg.msgType} for {MsgType.Enter_USB} PD Message");
+                                            asser3TestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} respond {goodCRCMsg.msgType.DeclaredName()} for {MsgType.Enter_USB.DeclaredName()} PD Message");
                                             if (goodCRCMsg.msgType == MsgType.GoodCRC)
                                             {
                                                 asser3TestResult.UpdateTestResult(TestResult.Pass);
@@ -413,7 +413,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         }
                                         else
                                         {
-                                            asser3TestResult.UpdateTestDesc($"{OriginType.Tester} failed to respond {MsgType.Enter_USB} PD Message");
+                                            asser3TestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to respond {MsgType.Enter_USB.DeclaredName()} PD Message");
                                             asser3TestResult.UpdateTestResult(TestResult.Undefined);
                                         }
 
@@ -429,26 +429,26 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                     // Both results are set to NotTested first and the description
                                     // is written after, so it replaces any earlier text.
                                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.NotTested, asser2Result, asser3TestResult);
-                                    asser2Result.UpdateTestDesc($"{OriginType.UUT} not initiated {MsgType.Enter_USB} PD Message");
+                                    asser2Result.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not initiated {MsgType.Enter_USB.DeclaredName()} PD Message");
                                 }
                             }
                             else
                             {
                                 m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.NotTested, asser2Result, asser3TestResult);
-                                asser2Result.UpdateTestDesc($"{OriginType.UUT} not initiated {MsgType.Enter_USB} PD Message");
+                                asser2Result.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not initiated {MsgType.Enter_USB.DeclaredName()} PD Message");
                             }
                         }
                         else
                         {
                             m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.NotTested, asser2Result, asser3TestResult);
-                            asser2Result.UpdateTestDesc($"{OriginType.UUT} not initiated {MsgType.Enter_USB} PD Message");
+                            asser2Result.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not initiated {MsgType.Enter_USB.DeclaredName()} PD Message");
                         }
                     }
                 }
                 else
                 {
                     m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.NotTested, asser2Result, asser3TestResult);
-                    asser2Result.UpdateTestDesc($"{OriginType.UUT} not initiated {MsgType.Enter_USB} PD Message");
+                    asser2Result.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} not initiated {MsgType.Enter_USB.DeclaredName()} PD Message");
                     return false;
                 }
 
@@ -485,7 +485,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                     // neither the timing nor the wait check can run.
                     if (objAMS.ExpAMS.AmsElement.Count <= 1)
                     {
-                        asser4TestResult.UpdateTestDesc($"Tester failed to respond for {MsgType.Enter_USB} PD Message");
+                        asser4TestResult.UpdateTestDesc($"Tester failed to respond for {MsgType.Enter_USB.DeclaredName()} PD Message");
                         m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Undefined, asser4TestResult, asser5TestResult);
                     }
                     else
@@ -507,7 +507,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                 if (dDiff >= 0.0 && dDiff < PDSpecLimits.tUSB4Timeout_InSec)
                                 {
                                     asser4TestResult.UpdateTestResult(TestResult.Pass);
-                                    asser4TestResult.UpdateTestDesc($"{OriginType.UUT} initiated {MsgType.Enter_USB} PD Message with in {dDiff * 1000} mS at protocol index {pdMessage.ActualGlobalIndex}");
+                                    asser4TestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} initiated {MsgType.Enter_USB.DeclaredName()} PD Message with in {dDiff * 1000} mS at protocol index {pdMessage.ActualGlobalIndex}");
                                     // Validate wait.
                                     int waitIndex = objAMS.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
                                     if (waitIndex >= 0)
@@ -518,7 +518,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         // Undefined, not Fail.
                                         if (waitMsg != null && (waitMsg.msgType == MsgType.WaitReq && waitMsg.IsTesterMsg))
                                         {
-                                            asser5TestResult.UpdateTestDesc($"{OriginType.Tester} response for {MsgType.Enter_USB} PD Message is {waitMsg.msgType} PD Message at protocol index {waitMsg.ActualGlobalIndex}");
+                                            asser5TestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} response for {MsgType.Enter_USB.DeclaredName()} PD Message is {waitMsg.msgType.DeclaredName()} PD Message at protocol index {waitMsg.ActualGlobalIndex}");
                                             // The retry search starts one AMS past the Enter_USB
                                             // that drew the Wait. Starting at the same index would
                                             // find the first request again and time it against its
@@ -527,13 +527,13 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         }
                                         else
                                         {
-                                            asser5TestResult.UpdateTestDesc($"{OriginType.Tester} failed to initiate {MsgType.WaitReq} PD Message");
+                                            asser5TestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to initiate {MsgType.WaitReq.DeclaredName()} PD Message");
                                             asser5TestResult.UpdateTestResult(TestResult.Undefined);
                                         }
                                     }
                                     else
                                     {
-                                        asser5TestResult.UpdateTestDesc($"{OriginType.Tester} failed to initiate {MsgType.WaitReq} PD Message");
+                                        asser5TestResult.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to initiate {MsgType.WaitReq.DeclaredName()} PD Message");
                                         asser5TestResult.UpdateTestResult(TestResult.Undefined);
                                     }
                                 }
@@ -542,21 +542,21 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                     // Out-of-window timing, which includes a negative gap, fails
                                     // assertion 4. Assertion 5 depends on this request, so it is
                                     // not tested.
-                                    asser4TestResult.UpdateTestDesc($"{OriginType.UUT} initiated {MsgType.Enter_USB} PD Message with in {dDiff * 1000} mS at protocol index {pdMessage.ActualGlobalIndex}");
+                                    asser4TestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} initiated {MsgType.Enter_USB.DeclaredName()} PD Message with in {dDiff * 1000} mS at protocol index {pdMessage.ActualGlobalIndex}");
                                     asser4TestResult.UpdateTestResult(TestResult.Fail);
                                     asser5TestResult.UpdateTestResult(TestResult.NotTested);
                                 }
                             }
                             else
                             {
-                                asser4TestResult.UpdateTestDesc($"{OriginType.UUT} failed to initiate {MsgType.Enter_USB} PD Message");
+                                asser4TestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to initiate {MsgType.Enter_USB.DeclaredName()} PD Message");
                                 asser4TestResult.UpdateTestResult(TestResult.Fail);
                                 asser5TestResult.UpdateTestResult(TestResult.NotTested);
                             }
                         }
                         else
                         {
-                            asser4TestResult.UpdateTestDesc($"{OriginType.UUT} failed to initiate {MsgType.Enter_USB} PD Message");
+                            asser4TestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to initiate {MsgType.Enter_USB.DeclaredName()} PD Message");
                             asser4TestResult.UpdateTestResult(TestResult.Fail);
                             asser5TestResult.UpdateTestResult(TestResult.NotTested);
                         }
@@ -564,7 +564,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 }
                 else
                 {
-                    asser4TestResult.UpdateTestDesc($"{OriginType.UUT} failed to initiate {AMSName.Enter_USB} AMS");
+                    asser4TestResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed to initiate {AMSName.Enter_USB.DeclaredName()} AMS");
                     asser4TestResult.UpdateTestResult(TestResult.Fail);
                     asser5TestResult.UpdateTestResult(TestResult.NotTested);
                     // Without an SOP Enter_USB the wait assertion cannot run and is marked
@@ -615,30 +615,30 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                             // compared directly with the limit in seconds.
                             if (dDiff > PDSpecLimits.tEnterUSBWait_InSec)
                             {
-                                valAsser5.UpdateTestDesc($"{OriginType.UUT} initiated {pdMessage.msgType} PD Message at protocol index {pdMessage.ActualGlobalIndex}. Expected time: > {PDSpecLimits.tEnterUSBWait_InSec} S. Obtained time {dDiff} S");
+                                valAsser5.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} initiated {pdMessage.msgType.DeclaredName()} PD Message at protocol index {pdMessage.ActualGlobalIndex}. Expected time: > {PDSpecLimits.tEnterUSBWait_InSec} S. Obtained time {dDiff} S");
                                 valAsser5.UpdateTestResult(TestResult.Pass);
                             }
                             else
                             {
-                                valAsser5.UpdateTestDesc($"{OriginType.UUT} initiated {pdMessage.msgType} PD Message within {dDiff} S at protocol index {pdMessage.ActualGlobalIndex}. Expected time: > {PDSpecLimits.tEnterUSBWait_InSec} S");
+                                valAsser5.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} initiated {pdMessage.msgType.DeclaredName()} PD Message within {dDiff} S at protocol index {pdMessage.ActualGlobalIndex}. Expected time: > {PDSpecLimits.tEnterUSBWait_InSec} S");
                                 valAsser5.UpdateTestResult(TestResult.Fail);
                             }
                         }
                         else
                         {
-                            valAsser5.UpdateTestDesc($"{OriginType.UUT} failed sent the {MsgType.Enter_USB} message.");
+                            valAsser5.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed sent the {MsgType.Enter_USB.DeclaredName()} message.");
                             valAsser5.UpdateTestResult(TestResult.Fail);
                         }
                     }
                     else
                     {
-                        valAsser5.UpdateTestDesc($"{OriginType.UUT} failed sent the {MsgType.Enter_USB} message.");
+                        valAsser5.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} failed sent the {MsgType.Enter_USB.DeclaredName()} message.");
                         valAsser5.UpdateTestResult(TestResult.Fail);
                     }
                 }
                 else
                 {
-                    valAsser5.UpdateTestDesc($"{OriginType.UUT} didn't initiate {AMSName.Enter_USB} AMS");
+                    valAsser5.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} didn't initiate {AMSName.Enter_USB.DeclaredName()} AMS");
                     valAsser5.UpdateTestResult(TestResult.Fail);
                     return false;
                 }
@@ -665,11 +665,11 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 // as a nonzero value.
                 if(pdoElement != null && pdoElement.ParamValue == 0)
                 {
-                    pdoTestResult.UpdateTestDesc($"{enterUSBPdMsg} Message is received with {PDOEnum.Readable_Reserved} at {bitIndex} value is {pdoElement.ParamValue}");
+                    pdoTestResult.UpdateTestDesc($"{enterUSBPdMsg} Message is received with {PDOEnum.Readable_Reserved.DeclaredName()} at {bitIndex} value is {pdoElement.ParamValue}");
                     bretVal = true;
                 }
                 else
-                    pdoTestResult.UpdateTestDesc($"Check {enterUSBPdMsg} Message received {PDOEnum.Readable_Reserved} value at {bitIndex}");
+                    pdoTestResult.UpdateTestDesc($"Check {enterUSBPdMsg} Message received {PDOEnum.Readable_Reserved.DeclaredName()} value at {bitIndex}");
             }
             catch (Exception ex)
             {

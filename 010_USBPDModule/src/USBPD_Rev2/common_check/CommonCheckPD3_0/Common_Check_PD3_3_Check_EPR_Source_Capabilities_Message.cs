@@ -58,12 +58,12 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
             try
             {
                 ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.EPR_Mode);
-                ValidationResult = new PDTestResult(CommonValTypeEn.EPR_Source_Capabilities.ToString(), "");
+                ValidationResult = new PDTestResult(CommonValTypeEn.EPR_Source_Capabilities.DeclaredName(), "");
 
                 // Each assertion result pairs by number with the Err element below; no Err_7
                 // element is created.
                 assert_1_TestResult = new PDTestResult(string.Format("VIF field {0} check",
-                    USB_PD_Module_C2_Enums.EPR_Supported_as_Src), "");
+                    USB_PD_Module_C2_Enums.EPR_Supported_as_Src.DeclaredName()), "");
                 assert_1_TestResult.TestAssertionDesc = "COMMON.CHECK.PD3.3#1";
 
                 assert_2_TestResult = new PDTestResult("First Fixed PDO consistency check", "");
@@ -262,7 +262,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                                                     else
                                                     {
                                                         Err_2.AddMessageInd(curPdMsg.ActualGlobalIndex);
-                                                        Err_2.AddErrorDescription(string.Format("Mismatch in {0} PDO list {1}", MsgType.EPR_Source_Cap_Msg, curPdMsg.PdoList.Count));
+                                                        Err_2.AddErrorDescription(string.Format("Mismatch in {0} PDO list {1}", MsgType.EPR_Source_Cap_Msg.DeclaredName(), curPdMsg.PdoList.Count));
                                                     }
                                                 }
                                             }
@@ -270,7 +270,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                                             {
                                                 ValidationResult.UpdateTestResult(TestResult.MessageWarning);
                                                 ValidationResult.UpdateTestDesc(
-                                                   String.Format("{0}: EPR source cap element is missing for #{1}", this.TestCase, curPdMsg.ActualGlobalIndex),
+                                                   String.Format("{0}: EPR source cap element is missing for #{1}", this.TestCase.DeclaredName(), curPdMsg.ActualGlobalIndex),
                                                    -1, false);
                                             }
                                         }
@@ -278,7 +278,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                                         {
                                             ValidationResult.UpdateTestResult(TestResult.MessageWarning);
                                             ValidationResult.UpdateTestDesc(
-                                               String.Format("{0}: AMS is missing for #{1}", this.TestCase, curPdMsg.ActualGlobalIndex),
+                                               String.Format("{0}: AMS is missing for #{1}", this.TestCase.DeclaredName(), curPdMsg.ActualGlobalIndex),
                                                -1, false);
                                         }
                                     }
@@ -345,7 +345,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                 if ((pdoTypeSrcFP.PdoType != PDOEnum.TypeSupplyPDO) || (pdoTypeSrcFP.ParamValue != 0))
                 {
                     Err_2.AddMessageInd(curPdMsg.ActualGlobalIndex);
-                    Err_2.AddErrorDescription(string.Format("{0} field is not proper", PDOEnum.TypeSupplyPDO));
+                    Err_2.AddErrorDescription(string.Format("{0} field is not proper", PDOEnum.TypeSupplyPDO.DeclaredName()));
                 }
 
                 // The Fixed_Supply field is compared only for the three port types listed. It must
@@ -374,7 +374,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                             {
                                 Err_2.AddMessageInd(curPdMsg.ActualGlobalIndex);
                                 Err_2.AddErrorDescription(string.Format("Mismatch in {0} Exp:{1} and obtained:{2}",
-                                    PDOEnum.Fixed_Supply, expFixedSupply, fixSupply.ParamValue));
+                                    PDOEnum.Fixed_Supply.DeclaredName(), expFixedSupply, fixSupply.ParamValue));
                             }
                         }
                         break;
@@ -386,7 +386,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                     if ((usbSusCleared == Status.Unsupported) || (usbSuspendSupported.PdoType != PDOEnum.USB_Suspend_Supported))
                     {
                         Err_3.AddMessageInd(curPdMsg.ActualGlobalIndex);
-                        Err_3.AddErrorDescription(string.Format("{0} shall be set to 1b if VIF field USB_Suspend_May_Be_Cleared = NO ", PDOEnum.USB_Suspend_Supported));
+                        Err_3.AddErrorDescription(string.Format("{0} shall be set to 1b if VIF field USB_Suspend_May_Be_Cleared = NO ", PDOEnum.USB_Suspend_Supported.DeclaredName()));
                     }
                 }
 
@@ -515,7 +515,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                     else
                     {
                         Err_2.AddMessageInd(curPdMsg.ActualGlobalIndex);
-                        Err_2.AddErrorDescription(string.Format("VIF value for Source PDO 1 {0} is missing", PDOEnum.Maximum_Current));
+                        Err_2.AddErrorDescription(string.Format("VIF value for Source PDO 1 {0} is missing", PDOEnum.Maximum_Current.DeclaredName()));
                     }
                 }
                 else
@@ -535,7 +535,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
             else
             {
                 Err_2.AddMessageInd(curPdMsg.ActualGlobalIndex);
-                Err_2.AddErrorDescription(string.Format("{0} PDO list count: {1}", MsgType.EPR_Source_Cap_Msg, curPdMsg.PdoList.Count));
+                Err_2.AddErrorDescription(string.Format("{0} PDO list count: {1}", MsgType.EPR_Source_Cap_Msg.DeclaredName(), curPdMsg.PdoList.Count));
             }
         }
 
@@ -562,7 +562,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                 {
                     // The PDO type is matched by its description string, so an unrecognized Desc
                     // falls through with no check.
-                    if (pdoTypeSrcFP.Desc == PowerSupplyType.Fixed_Supply_PDO.ToString())
+                    if (pdoTypeSrcFP.Desc == PowerSupplyType.Fixed_Supply_PDO.DeclaredName())
                     {
                         fixSupply = curPdMsg.PdoList[j].GetPDOElement(PDOEnum.Fixed_Supply);
                         usbSuspendSupported = curPdMsg.PdoList[j].GetPDOElement(PDOEnum.USB_Suspend_Supported);
@@ -578,60 +578,60 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                         if (peakCur2.ParamValue != 0)
                         {
                             Err_3.AddErrorDescription(string.Format("{0} value is {1}", 
-                                PDOEnum.Reserved_EPR_Mode_Capable, peakCur2.ParamValue));
+                                PDOEnum.Reserved_EPR_Mode_Capable.DeclaredName(), peakCur2.ParamValue));
                             Err_3.AddMessageInd(curPdMsg.ActualGlobalIndex);
                         }
 
                         if (eprCapable.ParamValue != 0)
                         {
                             Err_3.AddErrorDescription(string.Format("{0} value is {1}",
-                                PDOEnum.EPR_Mode_Capable, eprCapable.ParamValue));
+                                PDOEnum.EPR_Mode_Capable.DeclaredName(), eprCapable.ParamValue));
                             Err_3.AddMessageInd(curPdMsg.ActualGlobalIndex);
                         }
 
                         if (unchExtMsg.ParamValue != 0)
                         {
                             Err_3.AddErrorDescription(string.Format("{0} value is {1}",
-                                PDOEnum.UnChunked_Extended_Messages_Supported, unchExtMsg.ParamValue));
+                                PDOEnum.UnChunked_Extended_Messages_Supported.DeclaredName(), unchExtMsg.ParamValue));
                             Err_3.AddMessageInd(curPdMsg.ActualGlobalIndex);
                         }
 
                         if (drSwp.ParamValue != 0)
                         {
                             Err_3.AddErrorDescription(string.Format("{0} value is {1}",
-                                PDOEnum.Dual_Role_data, drSwp.ParamValue));
+                                PDOEnum.Dual_Role_data.DeclaredName(), drSwp.ParamValue));
                             Err_3.AddMessageInd(curPdMsg.ActualGlobalIndex);
                         }
 
                         if (usbCommCap1.ParamValue != 0)
                         {
                             Err_3.AddErrorDescription(string.Format("{0} value is {1}",
-                                PDOEnum.USB_Communications_capable, usbCommCap1.ParamValue));
+                                PDOEnum.USB_Communications_capable.DeclaredName(), usbCommCap1.ParamValue));
                             Err_3.AddMessageInd(curPdMsg.ActualGlobalIndex);
                         }
 
                         if (unconsPwr.ParamValue != 0)
                         {
                             Err_3.AddErrorDescription(string.Format("{0} value is {1}",
-                                PDOEnum.UnConstrained_Power, unconsPwr.ParamValue));
+                                PDOEnum.UnConstrained_Power.DeclaredName(), unconsPwr.ParamValue));
                             Err_3.AddMessageInd(curPdMsg.ActualGlobalIndex);
                         }
 
                         if (usbSuspendSupported.ParamValue != 0)
                         {
                             Err_3.AddErrorDescription(string.Format("{0} value is {1}",
-                                PDOEnum.USB_Suspend_Supported, usbSuspendSupported.ParamValue));
+                                PDOEnum.USB_Suspend_Supported.DeclaredName(), usbSuspendSupported.ParamValue));
                             Err_3.AddMessageInd(curPdMsg.ActualGlobalIndex);
                         }
 
                         if (fixSupply.ParamValue != 0)
                         {
                             Err_3.AddErrorDescription(string.Format("{0} value is {1}",
-                                PDOEnum.Fixed_Supply, fixSupply.ParamValue));
+                                PDOEnum.Fixed_Supply.DeclaredName(), fixSupply.ParamValue));
                             Err_3.AddMessageInd(curPdMsg.ActualGlobalIndex);
                         }
                     }
-                    else if (pdoTypeSrcFP.Desc == PowerSupplyType.Programmable_Power_Supply_APDO.ToString())
+                    else if (pdoTypeSrcFP.Desc == PowerSupplyType.Programmable_Power_Supply_APDO.DeclaredName())
                     {
                         ProgrammablePowerSupplyType ppsSupplyType =
                             (ProgrammablePowerSupplyType)((int)curPdMsg.PdoList[j].GetPDOElement(PDOEnum.Supply).DecValue);
@@ -647,21 +647,21 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                             if (genericData1.ParamValue != 0)
                             {
                                 Err_4.AddErrorDescription(string.Format("{0} value is {1}", 
-                                    PDOEnum.Reserved_EPR_Mode_Capable, genericData1.ParamValue));
+                                    PDOEnum.Reserved_EPR_Mode_Capable.DeclaredName(), genericData1.ParamValue));
                                 Err_4.AddMessageInd(curPdMsg.ActualGlobalIndex);
                             }
 
                             if (genericData2.ParamValue != 0)
                             {
                                 Err_4.AddErrorDescription(string.Format("{0} value is {1}", 
-                                    PDOEnum.Reserved_EPR_Mode_Capable, genericData2.ParamValue));
+                                    PDOEnum.Reserved_EPR_Mode_Capable.DeclaredName(), genericData2.ParamValue));
                                 Err_4.AddMessageInd(curPdMsg.ActualGlobalIndex);
                             }
 
                             if (genericData3.ParamValue != 0)
                             {
                                 Err_4.AddErrorDescription(string.Format("{0} value is {1}", 
-                                    PDOEnum.Reserved_EPR_Mode_Capable, genericData3.ParamValue));
+                                    PDOEnum.Reserved_EPR_Mode_Capable.DeclaredName(), genericData3.ParamValue));
                                 Err_4.AddMessageInd(curPdMsg.ActualGlobalIndex);
                             }
                         }
@@ -687,7 +687,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                 else
                 {
                     Err_1.AddErrorDescription(string.Format("{0} VIF field is {1}",
-                        USB_PD_Module_C2_Enums.EPR_Supported_as_Src, eprModeStatus.Value));
+                        USB_PD_Module_C2_Enums.EPR_Supported_as_Src.DeclaredName(), eprModeStatus.Value.DeclaredName()));
                 }
             }
             catch (Exception ex)
@@ -764,16 +764,16 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                 //Check 2nd Expectation
                 if (pdoSupply.PdoType == PDOEnum.TypeSupplyPDO)
                 {
-                    if (pdoSupply.Desc != PowerSupplyType.Fixed_Supply_PDO.ToString() &&
-                              pdoSupply.Desc != PowerSupplyType.Programmable_Power_Supply_APDO.ToString())
+                    if (pdoSupply.Desc != PowerSupplyType.Fixed_Supply_PDO.DeclaredName() &&
+                              pdoSupply.Desc != PowerSupplyType.Programmable_Power_Supply_APDO.DeclaredName())
                     {
                         Err_5.AddErrorDescription(
-                            string.Format("UUT supporting other {0}", PDOEnum.TypeSupplyPDO));
+                            string.Format("UUT supporting other {0}", PDOEnum.TypeSupplyPDO.DeclaredName()));
                         Err_5.AddMessageInd(curPdMsg.ActualGlobalIndex);
                     }
 
                     //Check 3rd Expectation
-                    if (pdoSupply.Desc == PowerSupplyType.Programmable_Power_Supply_APDO.ToString())
+                    if (pdoSupply.Desc == PowerSupplyType.Programmable_Power_Supply_APDO.DeclaredName())
                     {
                         AVSCount++;
                     }
@@ -851,7 +851,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                             if (supplyTypeInfo != supplyType)
                             {
                                 Err_6.AddErrorDescription(string.Format("Mismatch in Supply Type. PD Message: {0} and VIF: {1}",
-                                    supplyType, supplyTypeInfo));
+                                    supplyType.DeclaredName(), supplyTypeInfo?.DeclaredName()));
                                 Err_6.AddMessageInd(pdMsg.ActualGlobalIndex);
                             }
                             else if (supplyType == PowerSupplyType.Fixed_Supply_PDO)
@@ -883,7 +883,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                             else
                             {
                                 Err_6.AddMessageInd(pdMsg.ActualGlobalIndex);
-                                Err_6.AddErrorDescription(string.Format("Incorrect Supply Type: {0}", supplyType));
+                                Err_6.AddErrorDescription(string.Format("Incorrect Supply Type: {0}", supplyType.DeclaredName()));
                             }
                         }
                     }
@@ -956,7 +956,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                         {
                             Err_10.AddMessageInd(curPdMsg.ActualGlobalIndex);
                             Err_10.AddErrorDescription(string.Format("SPR 20V {0}: Expected Max Current:{1}A ,Obtained Max Current:{2}A "
-                                , ProgrammablePowerSupplyType.Programmable_Power_Supply, SPR20VCurrent, spr20AVS.Current));
+                                , ProgrammablePowerSupplyType.Programmable_Power_Supply.DeclaredName(), SPR20VCurrent, spr20AVS.Current));
                         }
                     }
                     // Max_Current_20V of 0 is taken to mean the AVS has no 20 V range, and that
@@ -968,7 +968,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                         {
                             Err_10.AddMessageInd(curPdMsg.ActualGlobalIndex);
                             Err_10.AddErrorDescription(string.Format("SPR 20V {0}: Expected Max Current:{1}A ,Obtained Max Current:{2}A "
-                                , ProgrammablePowerSupplyType.SPR_Adjustable_Voltage_Supply, SPR20VCurrent, Prog20v.Max_Current_20V));
+                                , ProgrammablePowerSupplyType.SPR_Adjustable_Voltage_Supply.DeclaredName(), SPR20VCurrent, Prog20v.Max_Current_20V));
                         }
                     }
                     PsTestSelection variableSupply = SPRPPSPowerList.Find(x => x.supplytype == PowerSupplyType.Variable_Supply_PDO);
@@ -978,7 +978,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                         {
                             Err_10.AddMessageInd(curPdMsg.ActualGlobalIndex);
                             Err_10.AddErrorDescription(string.Format("SPR {0} PDO: Expected Max Current:{1}A ,Obtained Max Current:{2}A "
-                                , PowerSupplyType.Variable_Supply_PDO, SPR20VCurrent, variableSupply.Current));
+                                , PowerSupplyType.Variable_Supply_PDO.DeclaredName(), SPR20VCurrent, variableSupply.Current));
                         }
                     }
                     PsTestSelection sprPPS = SPRPPSPowerList.Find(x => x.supplytype == PowerSupplyType.Battery_Supply_PDO);
@@ -988,7 +988,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                         {
                             Err_10.AddMessageInd(curPdMsg.ActualGlobalIndex);
                             Err_10.AddErrorDescription(string.Format("SPR {0} PDO: Expected Power:{1}W ,Obtained Power:{2}W "
-                                , PowerSupplyType.Battery_Supply_PDO, SPRPPSPower, sprPPS.MaxPower_watt));
+                                , PowerSupplyType.Battery_Supply_PDO.DeclaredName(), SPRPPSPower, sprPPS.MaxPower_watt));
                         }
                     }
                 }
@@ -1027,7 +1027,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                         {
                             errElement.AddMessageInd(eprPdMsg.ActualGlobalIndex);
                             errElement.AddErrorDescription(string.Format("Bit{0}{1}: Expected Val: {2} , Obtained Val:{3}",
-                                pktMaxCurr.BitIndexRange, pktMaxCurr.PdoType, vifMaxCurr.DecodedVal, pktMaxCurr.DecValue));
+                                pktMaxCurr.BitIndexRange, pktMaxCurr.PdoType.DeclaredName(), vifMaxCurr.DecodedVal, pktMaxCurr.DecValue));
                         }
                     }
                     else if (isHasInvariant)
@@ -1036,7 +1036,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                         {
                             errElement.AddMessageInd(eprPdMsg.ActualGlobalIndex);
                             errElement.AddErrorDescription(string.Format("Bit{0}{1}: Expected Val: {2} , Obtained Val:{3}",
-                                pktMaxCurr.BitIndexRange, pktMaxCurr.PdoType, vifMaxCurr.DecodedVal, pktMaxCurr.DecValue));
+                                pktMaxCurr.BitIndexRange, pktMaxCurr.PdoType.DeclaredName(), vifMaxCurr.DecodedVal, pktMaxCurr.DecValue));
                         }
                     }
                 }
@@ -1082,7 +1082,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                         {
                             errElement.AddMessageInd(eprPdMsg.ActualGlobalIndex);
                             errElement.AddErrorDescription(string.Format("{0}: Expected Val: {1} , Obtained Val:{2}",
-                                supplyType, vifMaxCurr.DecodedVal, pktMaxCurr));
+                                supplyType.DeclaredName(), vifMaxCurr.DecodedVal, pktMaxCurr));
                         }
                     }
                     else
@@ -1091,7 +1091,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                         {
                             errElement.AddMessageInd(eprPdMsg.ActualGlobalIndex);
                             errElement.AddErrorDescription(string.Format("{0}: Expected val: {1} , Obtained val:{2}",
-                                supplyType, maxCurrExpVal, pktMaxCurr));
+                                supplyType.DeclaredName(), maxCurrExpVal, pktMaxCurr));
                         }
                     }
                 }
@@ -1166,31 +1166,31 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
                             StringBuilder missingVals = new StringBuilder();
 
                             if (numSrcPDOs == null)
-                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Size_of_Src_Cap_Msg));
+                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Size_of_Src_Cap_Msg.DeclaredName()));
 
                             if (usbSusCleared == null)
-                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.USB_Suspend_May_Be_Cleared));
+                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.USB_Suspend_May_Be_Cleared.DeclaredName()));
 
                             if (unconsPow == null)
-                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Unconstrained_Power));
+                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Unconstrained_Power.DeclaredName()));
 
                             if (usbCommCap == null)
-                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.USB_Communication_Capable));
+                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.USB_Communication_Capable.DeclaredName()));
 
                             if (unchunkedExtSup == null)
-                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Unchunked_Ext_Msg_Supported));
+                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Unchunked_Ext_Msg_Supported.DeclaredName()));
 
                             if (pdp_Source == null)
-                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Source_PD_Power_Supply));
+                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Source_PD_Power_Supply.DeclaredName()));
 
                             if (eprModeStatus == null)
-                                missingVals.Append(string.Format("{0},", USB_PD_Module_C2_Enums.EPR_Supported_as_Src));
+                                missingVals.Append(string.Format("{0},", USB_PD_Module_C2_Enums.EPR_Supported_as_Src.DeclaredName()));
 
                             if (captiveCab == null)
-                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Captive));
+                                missingVals.Append(string.Format("{0}, ", USB_PD_Module_C2_Enums.Captive.DeclaredName()));
 
                             ValidationResult.UpdateTestDesc(
-                                string.Format("{0}:VIF value for few fields is missing,", this.TestCase), -1, false);
+                                string.Format("{0}:VIF value for few fields is missing,", this.TestCase.DeclaredName()), -1, false);
                             ValidationResult.UpdateTestDesc(missingVals.ToString(), -1, false);
 
                             ValidationResult.UpdateTestResult(TestResult.Fail);
