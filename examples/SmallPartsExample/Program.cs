@@ -15,7 +15,7 @@ class Program
         run.AddFile(new CaptureFileStatus("second.gcap"));
         run.UpdateFileList(0, TestResult.Failed, "no packets");
         run.UpdateFileList(1, TestResult.Passed, "");
-        Console.WriteLine("Capture files: " + run.CaptFileGenStatus + ", errors " + run.ErrCnt);
+        Console.WriteLine("Capture files: " + run.CaptFileGenStatus.DeclaredName() + ", errors " + run.ErrCnt);
 
         FWAppObj.FWHost = new Host();
         var image = new FramHelper().ConvertFRAMCSVToBytes(args[0]);

@@ -49,8 +49,8 @@ namespace C2BrowserApp.Tests
                 JArray messages = null;
                 for (int i = 0; i < 60 && (messages == null || messages.Count < 8); i++, await Task.Delay(50))
                     messages = JArray.Parse(await program.Client.GetStringAsync("api/C2Api/GetPDMessages"));
-                Assert.Equal(new[] { "PDMSG_SRC_CAP", "DataMessage_Request", "PD_Message_Accept", "PSRdy" },
-                    messages.Select(m => (string)m["msgType"]).Where(t => t != "_CTRLDA_GoodCRC"));
+                Assert.Equal(new[] { "SourceCap", "Request", "Accept", "PS_RDY" },
+                    messages.Select(m => (string)m["msgType"]).Where(t => t != "GoodCRC"));
                 Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/Detach"));
                 Assert.True(StandIn.Until(state, () => !state.Attached));
                 Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/StopCapture"));

@@ -60,7 +60,7 @@ namespace C2BrowserApp.Tests
                     + "/" + p["vifFieldList"].First(f => (string)f["enum"] == "pFixed_Supply_MaxCurrentinmA")["decodedValue"]);
                 Assert.Equal(new[] { "5000/3000", "9000/2000", "15000/3000" }, pdos);
                 JToken read = JObject.Parse(await program.Client.GetStringAsync("api/Results/GetCapsResults"))["testResults"][0]["children"][0];
-                Assert.Equal("Notapplicable", (string)read["result"]);
+                Assert.Equal("NA", (string)read["result"]);
             }
             finally
             {

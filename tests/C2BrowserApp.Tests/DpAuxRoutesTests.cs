@@ -43,7 +43,7 @@ namespace C2BrowserApp.Tests
                 Assert.True(state.Streaming);
                 // The stand-in's DPCD read of its receiver capability (00000h, 3 bytes) and the sink's reply, decoded.
                 string packets = await C2BrowserApp.Tests.StandIn.Polled(client, "api/Plot/GetCCLinePackets?stopTime=1&lastPacketIndex=0", "AUX_ACK");
-                Assert.Contains("NATIVE: Command: READAddr: 0x00000 Len: 2", packets);
+                Assert.Contains("NATIVE: Write: READAddr: 0x00000 Len: 2", packets);
                 Assert.Contains("AUX_ACK", packets);
             }
             finally

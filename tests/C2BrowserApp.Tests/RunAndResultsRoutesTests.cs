@@ -104,7 +104,7 @@ namespace C2BrowserApp.Tests
                 var run = poll["testResults"].Single();
                 Assert.Equal("TBT_POWER_TESTING", (string)run["id"]);
                 Assert.Equal(new[] { "TBT.2.10", "TBT.2.15" }, run["children"].Select(c => (string)c["id"]));
-                Assert.DoesNotContain(TestResult.NotDecided.ToString(), run["children"].Select(c => (string)c["result"]));
+                Assert.DoesNotContain(TestResult.NotDecided.DeclaredName(), run["children"].Select(c => (string)c["result"]));
             }
             finally
             {

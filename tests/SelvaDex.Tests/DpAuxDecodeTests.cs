@@ -7,6 +7,7 @@ using DPAuxDecoder.Decoder;
 using DPAuxDecoder.Models;
 using SelvaDex.DPEnum;
 using Xunit;
+using AppFrameWork;
 
 public class DpAuxDecodeTests
 {
@@ -41,7 +42,7 @@ public class DpAuxDecodeTests
         string[] lines = File.ReadAllLines(csv);
         Assert.StartsWith("Gl Ind,TS,Msg", lines[0]);
         Assert.Equal(2, lines.Length);
-        Assert.Contains($"{req.TransactType}->{req.CmdType}->{rep.CmdType},0x90000000", lines[1]);
+        Assert.Contains($"{req.TransactType.DeclaredName()}->{req.CmdType.DeclaredName()}->{rep.CmdType.DeclaredName()},0x90000000", lines[1]);
     }
 
     [Fact]

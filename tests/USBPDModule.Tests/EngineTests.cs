@@ -101,7 +101,7 @@ namespace USBPDModule.Tests
             report.GenerateHTML_File_MOI_TestSummary(folder, mode);
 
             string csv = File.ReadAllText(Path.Combine(folder, mode.DeclaredName() + ".csv"));
-            Assert.Contains("1,Passing test,Passing test," + TestResult.PASS, csv);
+            Assert.Contains("1,Passing test,Passing test," + TestResult.PASS.DeclaredName(), csv);
             Assert.DoesNotContain("Not selected", csv);
             string html = File.ReadAllText(Path.Combine(folder, mode.DeclaredName() + ".html"));
             Assert.Contains("Passing test", html);

@@ -37,7 +37,7 @@ namespace USBPDModule.Tests
         TestCase Script(ComplianceTestEnum id, string helper, out TestCaseDetails details)
         {
             details = ModuleHelper.PDMerged_TestCaseDetails(id);
-            return (TestCase)New(id.ToString(), details, m_Comm, New(helper, m_Comm));
+            return (TestCase)New(id.DeclaredName(), details, m_Comm, New(helper, m_Comm));
         }
 
         /// <summary>A message as the CC-line decoder leaves it: header and payload decoded.</summary>

@@ -40,7 +40,7 @@ namespace USBPDModule.Tests
 
         static TestCaseDetails Select(ComplianceTestEnum test)
         {
-            var details = new TestCaseDetails(test, test.ToString(), TestGroup.NONE, new SupportedDevice(), "1");
+            var details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.NONE, new SupportedDevice(), "1");
             details.IsSelected = true;
             ModuleHelper.TestCaseList = new List<TestCaseDetails> { details };
             return details;
@@ -164,7 +164,7 @@ namespace USBPDModule.Tests
             var tc = new USB_PDModule.Robustness.TC_2_Verification_of_control_message_response(test, cfg, new USB_PDModule.USBPD_Rev2.PDValidationHelper(cfg));
             Assert.False(tc.PreConfigure());
             Assert.Equal(TestResult.NA, test.TestResultObject.TestResult);
-            Assert.Contains("not applicable for DUTType - " + SelvaDex.USBPDDeviceType.Provider_Only, test.TestResultObject.TestDesc);
+            Assert.Contains("not applicable for DUTType - " + SelvaDex.USBPDDeviceType.Provider_Only.DeclaredName(), test.TestResultObject.TestDesc);
         }
 
         // BC 1.2 SDP detection made as its engine makes it, validating a capture with no BC assertions.

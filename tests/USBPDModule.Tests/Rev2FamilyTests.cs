@@ -82,7 +82,7 @@ namespace USBPDModule.Tests
 
                 var cfg = new ConfiguredPacketDetails();
                 cfg.AddElementToDictionary(new PDModeDetails { rev = PD_Spec_Revision.R3_0, GlobalStInd_CfgAsserMsg = 0, FirstAMSInd_CurrentMode = 0 });
-                TestCaseDetails details = new TestCaseDetails(test, test.ToString(), TestGroup.O_GeneralChecksGroup, null, test.ToString(), false);
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
                 // as the offline validation: a test the firmware implements runs by its bring-up and test-condition data
                 // (the data files beside the program), any other by the capture's mode details alone
                 bool fw = (bool)engineType.GetMethod("FWImplementedTestCases").Invoke(engine, new object[] { test });
