@@ -291,7 +291,7 @@ namespace USB_PDModule
 
             // This logs once per call, even after an exception, so the trace always shows the
             // final flag value.
-            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug_Mode, $"Present Test case {currentTestCaseEnum} EPR Flag Status {retVal} and enableForNonTestCases {enableForNonTestCases}");
+            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug_Mode, $"Present Test case {currentTestCaseEnum.DeclaredName()} EPR Flag Status {retVal} and enableForNonTestCases {enableForNonTestCases}");
 
             return retVal;
         }
