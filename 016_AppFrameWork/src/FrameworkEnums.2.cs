@@ -111,7 +111,7 @@ namespace AppFrameWork
         NONE = -1,
         Boot = 0xee,
         Program = 0xdd,
-        BOOT_OR_LEGACY_MODE = 239,
+        BOOT_OR_LEGACY_MODE = Boot,
         PROGRAM_MODE = Program,
     }
 

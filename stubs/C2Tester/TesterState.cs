@@ -46,8 +46,8 @@ namespace C2Tester
         public double CableOhms = 0.1;
         /// <summary>pcX update state: 0 until an update is asked for; the stand-in holds no pcX firmware folder (169).</summary>
         public byte PcxState = 0;
-        // Boot loader mode by side (Check_Program_Mode value): 240 program, 239 boot.
-        public readonly Dictionary<byte, byte> ProgramMode = new Dictionary<byte, byte> { { 208, 240 }, { 209, 240 }, { 0xCE, 240 }, { 0xCF, 240 } };
+        // Boot loader mode by side (Check_Program_Mode value): DD program, EE boot (Get_Program_Mode).
+        public readonly Dictionary<byte, byte> ProgramMode = new Dictionary<byte, byte> { { 208, 0xDD }, { 209, 0xDD }, { 0xCE, 0xDD }, { 0xCF, 0xDD } };
         // Firmware images written through the boot loader and their write status (SSBLWriteStatus: 0 none, 2 written, 3 failed), by Firmware_Selection value.
         public readonly Dictionary<byte, List<byte>> FirmwareImages = new Dictionary<byte, List<byte>>();
         public readonly Dictionary<byte, byte> WriteStatus = new Dictionary<byte, byte>();
@@ -56,7 +56,7 @@ namespace C2Tester
 
         /// <summary>
         /// FRAM image of layout revision 9: 0A 0A header, total length 1422 (LE) at 2, revision at
-        /// 7, the serial number block at 1381 (BLOCK_START 0A0A, BLOCK_ID 19, serial LE at 1384,
+        /// 7, the serial number block at 1381 (BLOCK_START 0A0A, BLOCK_ID 19, SerialNumber LE at 1384 as read,
         /// delimiter ';' at 1418) and the end marker (';' up to the last byte, four in a row).
         /// Licence bytes stay zero: no licence, no demo period.
         /// </summary>
@@ -83,7 +83,6 @@ namespace C2Tester
             }
             f[1238] = 0x0A; f[1239] = 0x0A; f[1240] = 18;          // customized cable IR drop records (block 18) at 1241, 35 bytes each
             f[1381] = 0x0A; f[1382] = 0x0A; f[1383] = 19;
-            f[1384] = 1234 & 0xFF; f[1385] = 1234 >> 8;
             for (int i = 1418; i < length; i++)
                 f[i] = 0x3B;
             return f;
@@ -122,6 +121,11 @@ namespace C2Tester
                     if (p.Length >= 7)
                     {
                         int addr = (p[5] << 8) | p[6];
+                        int serial;
+                        if (int.TryParse(SerialNumber, out serial))   // the serial number block holds the tester's serial number
+                        {
+                            Fram[1384] = (byte)serial; Fram[1385] = (byte)(serial >> 8);
+                        }
                         int n = Math.Min(p[3], Fram.Length - addr);
                         m_Pending = new byte[Math.Max(n, 0)];
                         Array.Copy(Fram, addr, m_Pending, 0, m_Pending.Length);
@@ -231,16 +235,16 @@ namespace C2Tester
                 case 0xA701: FunctionalStatus = 1; break;   // no test to run: reported finished
                 case 0xA703: FunctionalStatus = 0; break;
                 case 0xA801: // boot (1, 3) or program (2, 4) mode
-                    if (d.Length >= 4) ProgramMode[Side(fw)] = (byte)(d[3] == 1 || d[3] == 3 ? 239 : 240);
+                    if (d.Length >= 4) ProgramMode[Side(fw)] = (byte)(d[3] == 1 || d[3] == 3 ? 0xEE : 0xDD);
                     break;
                 case 0xA803: // flash erase, boot mode only
-                    if (ProgramMode[Side(fw)] == 239) { FirmwareImages[fw] = new List<byte>(); WriteStatus[fw] = 0; }
+                    if (ProgramMode[Side(fw)] == 0xEE) { FirmwareImages[fw] = new List<byte>(); WriteStatus[fw] = 0; }
                     break;
                 case 0xA805: PcxState = 169; break;   // pcX update: no firmware folder here
                 case 0xA301: if (d.Length >= 4) VconnVolts = (d[2] | (d[3] << 8)) / 1000.0; break;   // tester VCONN mV
                 case 0xA804: // data chunk: written only in boot mode after an erase
                     int n = d.Length >= 5 ? d[3] | (d[4] << 8) : 0;
-                    bool ok = ProgramMode[Side(fw)] == 239 && FirmwareImages.ContainsKey(fw) && d.Length >= 5 + n;
+                    bool ok = ProgramMode[Side(fw)] == 0xEE && FirmwareImages.ContainsKey(fw) && d.Length >= 5 + n;
                     if (ok) { for (int i = 0; i < n; i++) FirmwareImages[fw].Add(d[5 + i]); }
                     WriteStatus[fw] = (byte)(ok ? 2 : 3);
                     break;
@@ -278,7 +282,7 @@ namespace C2Tester
                 case 0x23: m_Pending = new byte[] { (byte)FoldbackCurrent_mA, (byte)(FoldbackCurrent_mA >> 8), (byte)FoldbackVoltage_mV, (byte)(FoldbackVoltage_mV >> 8), 0, 0 }; break;
                 case 0x24: // boot loader mode of a side
                     byte mode;
-                    m_Pending = new[] { d.Length > 1 && ProgramMode.TryGetValue(d[1], out mode) ? mode : (byte)240 };
+                    m_Pending = new[] { d.Length > 1 && ProgramMode.TryGetValue(d[1], out mode) ? mode : (byte)0xDD };
                     break;
                 case 0x25: // write status of a firmware
                     byte status;
