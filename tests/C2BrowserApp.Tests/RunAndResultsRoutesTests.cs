@@ -85,6 +85,9 @@ namespace C2BrowserApp.Tests
                 // two of its cases run on a connected tester
                 BeltaRex.BrivatraEthernetLink_C2.m_TesterPort = tester.Port;
                 await program.Client.PutAsync("api/App/PutC2Connection", new StringContent("{\"IPAddress\":\"127.0.0.1\",\"IsActive\":true}", Encoding.UTF8, "application/json"));
+                // behind the Thunderbolt self-calibration check: a calibrated tester's VCONN offsets, in memory
+                foreach (var eload in ModuleHelper.TesterEloadInfo.Values)
+                    eload.PortAVconn = eload.PortAVconnCC1 = eload.PortBVconn = eload.PortBVconnCC1 = 0.1;
                 var post = program.Client.PostAsync("api/TestConfiguration/PostTestListToExecute/0",
                     new StringContent("[\"" + cases[0] + "\",\"" + cases[1] + "\"]", Encoding.UTF8, "application/json"));
                 JObject poll = null;
