@@ -436,7 +436,7 @@ namespace USB_PDModule
                         {
                             if (UpdateMOI_BasedOn_License(C2_hardwareLicense.IES))
                             {
-                                for (int a = 736; a < 745; a++)
+                                for (int a = (int)ComplianceTestEnum.START_IEC + 1; a < (int)ComplianceTestEnum.STOP_IEC; a++)
                                 {
                                     TestCaseDetails TestCase = GetTestCaseDetails_IES((ComplianceTestEnum)a);
                                     if (TestCase != null)

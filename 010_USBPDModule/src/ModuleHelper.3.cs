@@ -26,14 +26,14 @@ namespace USB_PDModule
                 C2TestCaseList.Clear();
                 const int LowestMoi = 1;
                 const int HighestMoi = 19;
-                const int LOWEST_KEEP_UNSUPPORTED_ENUM = 476;
-                const int HIGHEST_KEEP_UNSUPPORTED_ENUM = 686;
-                const int LOWEST_C2_HW_ENUM_1 = 689;
-                const int HIGHEST_C2_HW_ENUM_1 = 703;
-                const int LOWEST_C2_HW_ENUM_2 = 712;
-                const int HIGHEST_C2_HW_ENUM_2 = 718;
-                const int LOWEST_C2_HW_ENUM_3 = 705;
-                const int HIGHEST_C2_HW_ENUM_3 = 711;
+                const int LOWEST_KEEP_UNSUPPORTED_ENUM = (int)ComplianceTestEnum.START_PD_MERGED;
+                const int HIGHEST_KEEP_UNSUPPORTED_ENUM = (int)ComplianceTestEnum.STOP_PD_MERGED;
+                const int LOWEST_C2_HW_ENUM_1 = (int)ComplianceTestEnum.START_CB;
+                const int HIGHEST_C2_HW_ENUM_1 = (int)ComplianceTestEnum.STOP_CB;
+                const int LOWEST_C2_HW_ENUM_2 = (int)ComplianceTestEnum.START_MFi;
+                const int HIGHEST_C2_HW_ENUM_2 = (int)ComplianceTestEnum.STOP_MFi;
+                const int LOWEST_C2_HW_ENUM_3 = (int)ComplianceTestEnum.START_BC_1_2;
+                const int HIGHEST_C2_HW_ENUM_3 = (int)ComplianceTestEnum.STOP_BC_1_2;
                 List<PDAppMode> mois = new List<PDAppMode>();
 
                 ValidateLicense();
@@ -70,12 +70,12 @@ namespace USB_PDModule
                     for (int tStep = 0; tStep < testCaseDetails.Count; tStep++)
                     {
                         int testCaseEnumInt = (int)testCaseDetails[tStep].TestCaseEnum;
-                        // Unsupported cases are dropped unless their enum value lies strictly
-                        // between 476 and 686, that is 477 through 685. Those are kept in the list
+                        // Unsupported cases are dropped unless they are merged PD cases (strictly
+                        // between START_PD_MERGED and STOP_PD_MERGED). Those are kept in the list
                         // even though IsSupported is false.
                         if (testCaseDetails[tStep].IsSupported == false)
                         {
-                            // Both bounds are exclusive, so 476 and 686 themselves are removed
+                            // Both bounds are exclusive, so the markers themselves are removed
                             // when unsupported.
                             if ((testCaseEnumInt > LOWEST_KEEP_UNSUPPORTED_ENUM &&
                                  testCaseEnumInt < HIGHEST_KEEP_UNSUPPORTED_ENUM) == false)
@@ -91,8 +91,8 @@ namespace USB_PDModule
                         {
                             // Supported cases in the three hardware-dependent ranges are removed
                             // only while the C2 hardware reports Connected. With any other status
-                            // they stay. The ranges are exclusive at both ends: 690 to 702, 713 to
-                            // 717 and 706 to 710. The value returned by the property bag is cast
+                            // they stay. The ranges are exclusive at both ends: the CB, Custom OEM
+                            // and BC 1.2 cases. The value returned by the property bag is cast
                             // directly, so a missing or differently typed value would throw here,
                             // and nothing in this method catches it.
                             if (((C2HWConnStatus)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.C2HWConnStatus) == C2HWConnStatus.Connected))

@@ -119,10 +119,10 @@ namespace BeltaRex
         FPGA,
         C2,
         Pd3Rev,
-        UPD1,
-        UPD2,
         Armada,
-        GRLUSBPD_C_EvalBoard
+        GRLUSBPD_C_EvalBoard,
+        UPD1 = C2,
+        UPD2 = C2
     }
 
     /// <summary>Port a command is routed through.</summary>

@@ -66,29 +66,35 @@ namespace C2BrowserApp.Tests
         }
 
         [Fact]
-        public async Task LicensedThunderboltListRunsTwoCasesThroughItsFamily()
+        public async Task LicensedListsHoldEachFamilyAndARunReachesTheFamiliesOfItsCases()
         {
-            // behind the licence check: the licence state the engine reads, granted in memory, for a dual-role DUT
+            // behind the licence check: the licence state the engine reads, granted in memory, for a
+            // dual-role DUT configured as the browser configures it (a captive cable: the stand-in's
+            // FRAM holds no test cable IR-drop calibration)
             foreach (C2_hardwareLicense licence in System.Enum.GetValues(typeof(C2_hardwareLicense)))
                 SelvaDex.UsbPDHelper.LicenseInfo.UpdateLicenseMod(licence, LicenseType.Enchelon);
-            SelvaDex.USBPDDeviceType dut = ModuleHelper.DUTType;
-            ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.USB_Embedded_DRP;
+            await program.Client.PutAsync("api/ProductCapability/PutPortConfigurations", new StringContent(
+                "{\"Ports\":{\"PortA\":{\"DutType\":\"Dual Role Power[DRP]\",\"CableType\":\"Captive Cable\"},\"PortB\":{}}}", Encoding.UTF8, "application/json"));
             var tester = new C2Tester.TesterServer(new C2Tester.TesterState(), 0);
             tester.Start();
             try
             {
-                // on the C2 the Thunderbolt branch is the one that builds a list (the others need UPD testers)
-                var family = JArray.Parse(await program.Client.GetStringAsync("api/TestConfiguration/GetTestCaseList"))[0]["children"].Single();
-                Assert.Equal("Thunderbolt Power Tests", (string)family["title"]);
-                string[] cases = family["children"].Select(c => (string)c["key"]).Where(c => c.StartsWith("TBT.2.10 ") || c.StartsWith("TBT.2.15 ")).ToArray();
+                // the C2 builds each family whose cases the DUT's type supports
+                var families = JArray.Parse(await program.Client.GetStringAsync("api/TestConfiguration/GetTestCaseList"))[0]["children"];
+                Assert.Equal(new[] { "Power Delivery 3.2 Tests", "PD2 Deterministic Tests", "USB-C Functional Tests", "Source Power Tests", "Power Delivery 3.0 Tests",
+                    "Quick Charge 4 Tests", "Thunderbolt Power Tests", "DisplayPort Alternate Mode Tests", "BC1.2 DCP Sink Tests", "IEC Functional Safety Tests", "USB_PD_functionality" },
+                    families.Select(f => (string)f["title"]));
+                string[] Pick(string family, params string[] ids) => ids.Select(id => families.Single(f => (string)f["title"] == family)["children"]
+                    .Select(c => (string)c["key"]).First(c => c.StartsWith(id + " "))).ToArray();
+                string[] cases = Pick("Thunderbolt Power Tests", "TBT.2.10", "TBT.2.15").Concat(Pick("Power Delivery 3.2 Tests", "TEST.PD.PROT.SNK.14", "TEST.PD.PROT.SRC3.12")).ToArray();
 
-                // two of its cases run on a connected tester
+                // the cases of two families run on a connected tester
                 BeltaRex.BrivatraEthernetLink_C2.m_TesterPort = tester.Port;
                 await program.Client.PutAsync("api/App/PutC2Connection", new StringContent("{\"IPAddress\":\"127.0.0.1\",\"IsActive\":true}", Encoding.UTF8, "application/json"));
                 var post = program.Client.PostAsync("api/TestConfiguration/PostTestListToExecute/0",
-                    new StringContent("[\"" + cases[0] + "\",\"" + cases[1] + "\"]", Encoding.UTF8, "application/json"));
+                    new StringContent(new JArray(cases).ToString(), Encoding.UTF8, "application/json"));
                 JObject poll = null;
-                for (int i = 0; i < 1800 && (string)poll?["appStatus"]["appState"] != "CONFIGURATION"; i++)
+                for (int i = 0; i < 3000 && (string)poll?["appStatus"]["appState"] != "CONFIGURATION"; i++)
                 {
                     await Task.Delay(100);
                     var box = JObject.Parse(await program.Client.GetStringAsync("api/App/GetMessageBox"));
@@ -100,17 +106,17 @@ namespace C2BrowserApp.Tests
                     poll = JObject.Parse(await program.Client.GetStringAsync("api/Results/GetTestResults"));
                 }
                 Assert.True((await post).IsSuccessStatusCode);
-                // the Thunderbolt factory ran both cases against the stand-in: each has a result
-                var run = poll["testResults"].Single();
-                Assert.Equal("TBT_POWER_TESTING", (string)run["id"]);
-                Assert.Equal(new[] { "TBT.2.10", "TBT.2.15" }, run["children"].Select(c => (string)c["id"]));
-                Assert.DoesNotContain(TestResult.NotDecided.DeclaredName(), run["children"].Select(c => (string)c["result"]));
+                // each family's factory ran its two cases against the stand-in: each has a result
+                var run = poll["testResults"].ToDictionary(f => (string)f["id"]);
+                var ran = run["TBT_POWER_TESTING"]["children"].Concat(run["PD_Merged"]["children"].Where(c => ((string)c["id"]).StartsWith("TEST."))).ToArray();
+                Assert.Equal(new[] { "TBT.2.10", "TBT.2.15", "TEST.PD.PROT.SRC3.12", "TEST.PD.PROT.SNK.14" }, ran.Select(c => (string)c["id"]));
+                Assert.DoesNotContain(TestResult.NotDecided.DeclaredName(), ran.Select(c => (string)c["result"]));
             }
             finally
             {
                 tester.Stop();
                 FWAppObj.FWHost.HostState = HostState.READY;
-                ModuleHelper.DUTType = dut;
+                await program.Client.PutAsync("api/ProductCapability/PutPortConfigurations", new StringContent("{}", Encoding.UTF8, "application/json"));
                 SelvaDex.UsbPDHelper.LicenseInfo.ResetLicense();
                 await program.Client.PutAsync("api/Results/PutClearTestResults", null);
             }

@@ -38,23 +38,22 @@ namespace USBPDModule.Tests
             Assert.Equal(Enumerable.Range(1, 18).Select(i => (PDAppMode)i), all.Keys.OrderBy(k => (int)k));
             Assert.All(all.Values, Assert.Empty);
 
-            // behind the licence check (its state granted in memory), for a dual-role DUT: each mode's
-            // branch builds its family; the C2 builds Thunderbolt, the UPD testers' branch the others
+            // behind the licence check (its state granted in memory), for a dual-role DUT on a C2 that is
+            // not connected (the connection state as the program registers it): each mode's branch builds
+            // the family whose cases the DUT's type supports
             foreach (C2_hardwareLicense licence in System.Enum.GetValues(typeof(C2_hardwareLicense)))
                 SelvaDex.UsbPDHelper.LicenseInfo.UpdateLicenseMod(licence, LicenseType.Enchelon);
+            FWAppObj.FWHost.PropertyBag.UpdateProperty(PropertyItem.C2HWConnStatus, C2HWConnStatus.Disconnected);
             SelvaDex.USBPDDeviceType dut = ModuleHelper.DUTType;
-            ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.USB_Embedded_DRP;
+            ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.DRP;
             try
             {
-                Assert.Equal(new[] { PDAppMode.TBT_POWER_TESTING }, ModuleHelper.Get_All_C2Tests(true).Where(kv => kv.Value.Count > 0).Select(kv => kv.Key).ToArray());
-                BeltaRex.PD_Controller.HWVer = BeltaRex.HardwareSelect.UPD1;
                 Assert.Equal(new[] { PDAppMode.PD_Merged, PDAppMode.DETERMINISTIC_TESTS, PDAppMode.USB_C_SOURCE_POWER_TEST, PDAppMode.COMPLIANCE_TEST_PD3,
-                    PDAppMode.QC4_TEST, PDAppMode.TBT_POWER_TESTING, PDAppMode.CHROME_BOOK_TEST, PDAppMode.BC_1_2_TESTS },
+                    PDAppMode.QC4_TEST, PDAppMode.TBT_POWER_TESTING, PDAppMode.DP_ALT_MODE_TESTS, PDAppMode.BC_1_2_TESTS, PDAppMode.IEC_TESTS, PDAppMode.USB_PD_functionality },
                     ModuleHelper.Get_All_C2Tests(true).Where(kv => kv.Value.Count > 0).Select(kv => kv.Key).OrderBy(k => (int)k).ToArray());
             }
             finally
             {
-                BeltaRex.PD_Controller.HWVer = BeltaRex.HardwareSelect.C2;
                 ModuleHelper.DUTType = dut;
                 SelvaDex.UsbPDHelper.LicenseInfo.ResetLicense();
             }
