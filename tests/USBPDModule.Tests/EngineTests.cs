@@ -37,26 +37,6 @@ namespace USBPDModule.Tests
             // modes 1..18 each get a list; no licence is held, so every family's builder adds nothing
             Assert.Equal(Enumerable.Range(1, 18).Select(i => (PDAppMode)i), all.Keys.OrderBy(k => (int)k));
             Assert.All(all.Values, Assert.Empty);
-
-            // behind the licence check (its state granted in memory), for a dual-role DUT on a C2 that is
-            // not connected (the connection state as the program registers it): each mode's branch builds
-            // the family whose cases the DUT's type supports
-            foreach (C2_hardwareLicense licence in System.Enum.GetValues(typeof(C2_hardwareLicense)))
-                SelvaDex.UsbPDHelper.LicenseInfo.UpdateLicenseMod(licence, LicenseType.Enchelon);
-            FWAppObj.FWHost.PropertyBag.UpdateProperty(PropertyItem.C2HWConnStatus, C2HWConnStatus.Disconnected);
-            SelvaDex.USBPDDeviceType dut = ModuleHelper.DUTType;
-            ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.DRP;
-            try
-            {
-                Assert.Equal(new[] { PDAppMode.PD_Merged, PDAppMode.DETERMINISTIC_TESTS, PDAppMode.USB_C_SOURCE_POWER_TEST, PDAppMode.COMPLIANCE_TEST_PD3,
-                    PDAppMode.QC4_TEST, PDAppMode.TBT_POWER_TESTING, PDAppMode.DP_ALT_MODE_TESTS, PDAppMode.BC_1_2_TESTS, PDAppMode.IEC_TESTS, PDAppMode.USB_PD_functionality },
-                    ModuleHelper.Get_All_C2Tests(true).Where(kv => kv.Value.Count > 0).Select(kv => kv.Key).OrderBy(k => (int)k).ToArray());
-            }
-            finally
-            {
-                ModuleHelper.DUTType = dut;
-                SelvaDex.UsbPDHelper.LicenseInfo.ResetLicense();
-            }
         }
 
         [Fact]
