@@ -275,7 +275,7 @@ namespace C2Tester
                     for (int i = 0; i < 4; i++)
                     {
                         m_Pending[1 + 7 * i] = (byte)i;
-                        m_Pending[2 + 7 * i] = (byte)AdcSample; m_Pending[3 + 7 * i] = (byte)(AdcSample >> 8);
+                        int raw = AdcCount(i); m_Pending[2 + 7 * i] = (byte)raw; m_Pending[3 + 7 * i] = (byte)(raw >> 8);
                         BitConverter.GetBytes((uint)TimeStamp).CopyTo(m_Pending, 4 + 7 * i);
                     }
                     break;
@@ -373,7 +373,7 @@ namespace C2Tester
         /// <summary>
         /// LSADC streamer buffer, while capturing: count (2 bytes LE), DMA index, overflow, 8 bytes, then
         /// words (channel in the top 4 bits, 12-bit value): the timestamp as four channel-15 words, 12 bits
-        /// each, low first, and one sample of each channel the LSADC set-ups (A6 09, 0A, 0B) name, else channel 0.
+        /// each, low first, and a reading (AdcCount) of each channel the LSADC set-ups (A6 09, 0A, 0B) name, else channel 0.
         /// </summary>
         byte[] NextLsadcBuffer()
         {
@@ -389,7 +389,10 @@ namespace C2Tester
                 for (int i = 0; i < 4; i++)
                     words.AddRange(new[] { (byte)(TimeStamp >> (12 * i)), (byte)(0xF0 | ((TimeStamp >> (12 * i + 8)) & 0x0F)) });
                 foreach (byte channel in channels)
-                    words.AddRange(new[] { (byte)AdcSample, (byte)((channel << 4) | ((AdcSample >> 8) & 0x0F)) });
+                {
+                    int raw = AdcCount(channel);
+                    words.AddRange(new[] { (byte)raw, (byte)((channel << 4) | ((raw >> 8) & 0x0F)) });
+                }
                 TimeStamp += 100;
             }
             byte[] b = new byte[12 + words.Count];
