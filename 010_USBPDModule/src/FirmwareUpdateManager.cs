@@ -586,8 +586,8 @@ namespace USB_PDModule
         {
             switch (firmware_Selection)
             {
-                case Firmware_Selection.Eload: case Firmware_Selection.C2Eload: case Firmware_Selection.Eloadfw: return Check_Program_Mode.ELoad;
-                case Firmware_Selection.PPS: case Firmware_Selection.C2PPS: case Firmware_Selection.PPSfw: return Check_Program_Mode.PPS;
+                case Firmware_Selection.Eload: return Check_Program_Mode.ELoad;
+                case Firmware_Selection.PPS: return Check_Program_Mode.PPS;
                 default: return null;
             }
         }
@@ -633,7 +633,7 @@ namespace USB_PDModule
                         // division is not an integer division.
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, string.Format("data  {0} % - retVal {1}",(int)((DataSentBytes / TotalBytes) * 100), retVal));
                         FWAppObj.FWHost.ShowMessage("", "", "", MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, false, ResponseButton.LEFT, 400, 9, 
-                            string.Format("{0} ", firmware_Selection) +
+                            string.Format("{0} ", firmware_Selection.DeclaredName()) +
                             string.Format("update is in progress. Please wait for few minutes - {0}%", (int)((DataSentBytes / TotalBytes) * 100)));
                         if ((int)((DataSentBytes / TotalBytes) * 100) > 100)
                         {
@@ -681,7 +681,7 @@ namespace USB_PDModule
             try
             {
                 List<byte> data = GetDataFromFile(filePath);
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, string.Format("firmware_Selection {0} file path {1} and data count {2}", firmware_Selection, filePath, data.Count));
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, string.Format("firmware_Selection {0} file path {1} and data count {2}", firmware_Selection.DeclaredName(), filePath, data.Count));
                 if (data.Count < 1)
                 {
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, "Data read from file " + filePath + " is incorrect");

@@ -69,11 +69,11 @@ namespace AppFrameWork
     {
         Eload = 1,
         PPS,
-        C2Eload = 3,
-        C2PPS = 4,
+        C2Eload = Eload,
+        C2PPS = PPS,
         DPAUX_SIDE_FIRMWARE = 5,
-        Eloadfw = 6,
-        PPSfw = 7,
+        Eloadfw = Eload,
+        PPSfw = PPS,
         USB_SIDE_FIRMWARE = 8,
     }
 

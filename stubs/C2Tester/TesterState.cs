@@ -207,14 +207,14 @@ namespace C2Tester
             }
         }
 
-        /// <summary>Boot loader side of a Firmware_Selection value (DPAUX 5, USB 8, e-load 1/3/6, PPS 2/4/7).</summary>
+        /// <summary>Boot loader side of a Firmware_Selection value (DPAUX 5, USB 8, e-load 1, PPS 2).</summary>
         static byte Side(byte firmware)
         {
             switch (firmware)
             {
                 case 5: return 208;
                 case 8: return 209;
-                case 1: case 3: case 6: return 0xCE;
+                case 1: return 0xCE;
                 default: return 0xCF;
             }
         }
