@@ -25,7 +25,7 @@ namespace C2BrowserApp.Tests
             HttpClient client = program.Client;
             string lab = "Lab-" + Guid.NewGuid().ToString("N");
             (await client.PostAsync("api/ReportsGeneration/PostUpdateReportInputs", MessageBoxes.Json(new JObject { ["TestLab"] = lab,
-                ["TestEngineer"] = "Eve Engineer", ["Remarks"] = "first remark", ["ReportFolderPath"] = "" }.ToString()))).EnsureSuccessStatusCode();
+                ["TestEngineer"] = "Eve Engineer", ["Remarks"] = "first remark", ["SerialNumber"] = "SN-4711", ["ReportFolderPath"] = "" }.ToString()))).EnsureSuccessStatusCode();
             Assert.Equal(lab, (string)MessageBoxes.Field(JObject.Parse(await client.GetStringAsync("api/ReportsGeneration/GetReportInputs")), "TestLab"));
 
             string run = Path.Combine(FWAppObj.FWHost.AppDataFolder + FWAppObj.FWHost.TempReportPath, "Run_" + Guid.NewGuid().ToString("N"));
@@ -42,7 +42,7 @@ namespace C2BrowserApp.Tests
             using (var document = UglyToad.PdfPig.PdfDocument.Open(pdf))
             {
                 string text = string.Join(" ", document.GetPage(1).GetWords().Select(w => w.Text));
-                foreach (string given in new[] { lab, "Eve Engineer", "first remark" })
+                foreach (string given in new[] { lab, "Eve Engineer", "first remark", "SN-4711" })
                     Assert.Contains(given, text);
             }
 
