@@ -97,7 +97,7 @@ namespace USB_PDModule
                 objPdfWriter.Add_SubTitle("DUT Information");
                 objPdfWriter.Add_ParameterValuePair("Manufacturer", reportInput(PropertyItem.ReportInputManufacturer, ModuleHelper.Manufacturer));
                 objPdfWriter.Add_ParameterValuePair("Model", reportInput(PropertyItem.ReportInputModelNumber, ModuleHelper.ModelNumber));
-                objPdfWriter.Add_ParameterValuePair("Serial No.", reportInput(PropertyItem.ReportInputSerialNumber, objPropertyBag.GetValue(PropertyItem.SerialNumber.DeclaredName())));
+                objPdfWriter.Add_ParameterValuePair("Serial No.", objPropertyBag.GetValue(PropertyItem.SerialNumber.DeclaredName()));
                 objPdfWriter.AddEmptyLine();
 
                 objPdfWriter.Add_SubTitle("Test Information");

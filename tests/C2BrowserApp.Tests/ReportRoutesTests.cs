@@ -36,7 +36,8 @@ namespace C2BrowserApp.Tests
             engine.GenerateCSV_Summary_Exeuted_TestCases(run);
             new XML_Format().GenerateXMLReport(run, "run");
             string html = Directory.GetFiles(run, "*.html").Single();
-            Assert.Contains(lab, File.ReadAllText(html));
+            foreach (string given in new[] { lab, "SN-4711" })
+                Assert.Contains(given, File.ReadAllText(html));
             engine.GeneratePDF_Summary_Selected_TestCases(run);
             string pdf = Directory.GetFiles(run, "BRIVATRA_USB_PD_Report_Run_*.pdf").Single();
             using (var document = UglyToad.PdfPig.PdfDocument.Open(pdf))
