@@ -71,7 +71,8 @@ namespace C2BrowserApp.Controllers
         public ActionResult<List<PDMessage>> GetPDMessages(ControllerPort port = ControllerPort.PortA)
         {
             List<PDMessage> result = new List<PDMessage>();
-            result = C2.GetPDMessages(port);
+            // A copy: the capture's list grows while the answer is written, after this returns.
+            result.AddRange(C2.GetPDMessages(port));
             return result;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetMeasurementValue")]
