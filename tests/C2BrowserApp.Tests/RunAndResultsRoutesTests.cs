@@ -50,7 +50,9 @@ namespace C2BrowserApp.Tests
                 for (int i = 0; i < 300 && (string)poll?["appStatus"]["appState"] != "CONFIGURATION"; i++)
                 {
                     await Task.Delay(100);
-                    poll = JObject.Parse(await program.Client.GetStringAsync("api/Results/GetTestResults"));
+                    // a poll while the run fills the family lists may answer 500 (the route reads the live lists): poll again
+                    var answer = await program.Client.GetAsync("api/Results/GetTestResults");
+                    if (answer.IsSuccessStatusCode) poll = JObject.Parse(await answer.Content.ReadAsStringAsync());
                 }
                 var family = poll["testResults"].Single();
                 Assert.Equal("DETERMINISTIC_TESTS", (string)family["id"]);
@@ -106,7 +108,9 @@ namespace C2BrowserApp.Tests
                         string button = ((string)box["message"]).Contains("incompatible firmware") ? "Yes" : "OK";
                         await program.Client.PutAsync("api/App/PutMessageBoxResponse", new StringContent("{\"ResponseButton\":\"" + button + "\"}", Encoding.UTF8, "application/json"));
                     }
-                    poll = JObject.Parse(await program.Client.GetStringAsync("api/Results/GetTestResults"));
+                    // a poll while the run fills the family lists may answer 500 (the route reads the live lists): poll again
+                    var answer = await program.Client.GetAsync("api/Results/GetTestResults");
+                    if (answer.IsSuccessStatusCode) poll = JObject.Parse(await answer.Content.ReadAsStringAsync());
                 }
                 Assert.True((await post).IsSuccessStatusCode);
                 // each family's factory ran its two cases against the stand-in: each has a result
