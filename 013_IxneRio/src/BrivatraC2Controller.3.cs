@@ -956,5 +956,15 @@ namespace IxneRio
             }
             return retVal;
         }
+
+        /// <summary>
+        /// Switching ON/OFF the Vbus SSrelay
+        /// </summary>
+        /// <param name="state"></param>
+        public int SetVbusSwitch(SwitchState state)
+        {
+            int Res = 0;
+            return Res;
+        }
     }
 }

@@ -690,60 +690,6 @@ namespace TelveRo
         }
 
         /// <summary>
-        /// Configure the Source_Capabilities_Extended message the tester would send
-        /// </summary>
-        /// <param name="sourceCapabilitiesExtendedMessages"></param>
-        /// <param name="port"></param>
-        public int SetSourceCapabilityExtended(SourceCapabilitiesExtendedMessages sourceCapabilitiesExtendedMessages, ControllerPort port = ControllerPort.Port1)
-        {
-            int Res = 0;
-            SetCommPort(port);
-            List<byte> data = sourceCapabilitiesExtendedMessages.GetByteData();
-            byte[] payload = new byte[24];
-            // ExtendedHeader is split low byte first into bytes 0 and 1. It holds whatever
-            // ExtendedHeaderConfiguration last stored, and 0 if that was never called.
-            payload[0] = (byte)ExtendedHeader;
-            payload[1] = (byte)(ExtendedHeader >> 8);
-            // The payload is fixed at 24 bytes, so at most 22 data bytes fit after the header.
-            // Anything beyond that is dropped, and unused bytes stay zero.
-            for (int i = 0; i < data.Count && i + 2 < payload.Length; i++)
-            {
-                payload[i + 2] = data[i];
-            }
-            bool status = m_C2Controller.ConfigExdMsgSettings(MsgType.Source_Capabilities_Extended, payload);
-            // This returns 1 on successful configuration and 0 otherwise, the opposite sense from
-            // the connection-status results used elsewhere.
-            if (status)
-                Res = 1;
-            return Res;
-        }
-
-        /// <summary>
-        /// Configure the Sink_Capabilities_Extended message the tester would send
-        /// </summary>
-        /// <param name="sinkCapabilitiesExtendedMessages"></param>
-        /// <param name="port"></param>
-        public int SetSinkCapabilityExtended(SinkCapabilitiesExtendedMessages sinkCapabilitiesExtendedMessages, ControllerPort port = ControllerPort.Port1)
-        {
-            int Res = 0;
-            SetCommPort(port);
-            List<byte> data = sinkCapabilitiesExtendedMessages.GetByteData();
-            byte[] payload = new byte[24];
-            payload[0] = (byte)ExtendedHeader;
-            payload[1] = (byte)(ExtendedHeader >> 8);
-            // Same fixed 24-byte layout as the source extended message: a 2-byte header, then up
-            // to 22 data bytes.
-            for (int i = 0; i < data.Count && i + 2 < payload.Length; i++)
-            {
-                payload[i + 2] = data[i];
-            }
-            bool status = m_C2Controller.ConfigExdMsgSettings(MsgType.Sink_Capabilities_Extended, payload);
-            if (status)
-                Res = 1;
-            return Res;
-        }
-
-        /// <summary>
         /// Get the PD messages captured on the given port
         /// </summary>
         /// <param name="port"></param>
@@ -867,16 +813,6 @@ namespace TelveRo
         {
             SetCommPort(port);
             return SetEloadCurrent(0, 0, SwitchState.OFF, channel,port );
-        }
-
-        /// <summary>
-        /// Switching ON/OFF the Vbus SSrelay
-        /// </summary>
-        /// <param name="state"></param>
-        public int SetVbusSwitch(SwitchState state)
-        {
-            int Res = 0;
-            return Res;
         }
 
         /// <summary>

@@ -304,6 +304,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetSourceCapabilityExtended(C2ApiLib.objsourcecapextdmsg, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetSinkCapabilityExtended")]
@@ -311,6 +312,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetSinkCapabilityExtended(C2ApiLib.objsinkcapextdmsg, port);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SendControlMessage")]
@@ -392,6 +394,7 @@ namespace C2BrowserApp.Controllers
         {
             int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
+            res = C2.SetVbusSwitch(state);
             return res;
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetNotToSendRequestMessageResponse")]
