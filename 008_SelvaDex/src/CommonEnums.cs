@@ -2492,7 +2492,7 @@ namespace SelvaDex
         USB_PD_PORT1 = ONE,
         USB_PORT_1 = ONE,
         USB_PORT_2 = TWO,
-        UUT1 = 12,
+        UUT1 = ONE,
         eUSBPortA = ONE,
         eUSBPortB = TWO,
         local = 13,

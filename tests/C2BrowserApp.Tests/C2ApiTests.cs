@@ -23,12 +23,6 @@ namespace C2BrowserApp.Tests
         }
 
         [Fact]
-        public async Task MessageIndexOutsideTheCaptureIsAnsweredAsAnError()
-        {
-            Assert.Equal("Error: Invalid message index", await program.Client.GetStringAsync("api/C2ApiLib/REQMSG/PDMessageHeaderNameValuePair?iMsgInd=0"));
-        }
-
-        [Fact]
         public async Task ConnectCaptureAndReadTheMessagesOfAnAttach()
         {
             TesterState state = new TesterState { SerialNumber = "4321" };
@@ -51,6 +45,11 @@ namespace C2BrowserApp.Tests
                     messages = JArray.Parse(await program.Client.GetStringAsync("api/C2Api/GetPDMessages"));
                 Assert.Equal(new[] { "SourceCap", "Request", "Accept", "PS_RDY" },
                     messages.Select(m => (string)m["msgType"]).Where(t => t != "GoodCRC"));
+                await program.Client.GetStringAsync("api/C2ApiLib/RequestMessage");
+                Assert.Contains("Message Type : SourceCap", await program.Client.GetStringAsync("api/C2ApiLib/REQMSG/PDMessageHeaderNameValuePair?iMsgInd=0"));
+                Assert.Contains("\"Max_Current\":\"3A\",\"Voltage\":\"5V\"", await program.Client.GetStringAsync("api/C2ApiLib/REQMSG/PDMessagePDONameValuePair?iMsgInd=0"));
+                Assert.Contains("Message Type : Request", await program.Client.GetStringAsync("api/C2ApiLib/REQMSG/PDMessageHeaderNameValuePair?iMsgInd=2"));
+                Assert.Equal("Error: Invalid message index", await program.Client.GetStringAsync("api/C2ApiLib/REQMSG/PDMessagePDONameValuePair?iMsgInd=" + messages.Count));
                 Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/Detach"));
                 Assert.True(StandIn.Until(state, () => !state.Attached));
                 Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/StopCapture"));

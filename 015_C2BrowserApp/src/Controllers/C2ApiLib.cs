@@ -485,7 +485,7 @@ namespace C2BrowserApp.Controllers
         {
             try
             {
-                var rowList = new List<PDMessage>();
+                var rowList = Helpers.ControllerHelper.C2PythonController.GetPDMessages(port);
 
                 // The index is checked against the list before use, so a negative or too-large
                 // iMsgInd returns the error string rather than throwing.
@@ -516,7 +516,7 @@ namespace C2BrowserApp.Controllers
         {
             try
             {
-                var rowList = new List<PDMessage>();
+                var rowList = Helpers.ControllerHelper.C2PythonController.GetPDMessages(port);
 
                 if (rowList.Count > iMsgInd)
                 {
