@@ -873,11 +873,11 @@ namespace IxneRio
 
     /// <summary>
     /// First byte of a configuration register write (RegCodeCfg).
-    /// CFG_MSG_TX: 95 [count] [header LE16] [PDO LE32 ...], the message the tester sends as its capabilities.
+    /// CFG_MSG_TX: 8E [count] [PDO LE32 ...], the tester's Source_Capabilities (as 011's PD_Controller.SetSourceCapabilities writes it).
     /// </summary>
     internal enum TesterConfigType : byte
     {
-        CFG_MSG_TX = 0x95,
+        CFG_MSG_TX = 0x8E,
     }
 
     internal static class Constants

@@ -654,9 +654,9 @@ namespace IxneRio
             {
                 SetCommPort(port);
                 List<uint> payLoad = objSourceCapability.GetByteData();
-                // Same layout as the sink capability message: config type, count, a fixed type
-                // byte, 0, then the objects low byte first. Written to the configuration register.
-                List<byte> data = new List<byte>{ (byte)TesterConfigType.CFG_MSG_TX, (byte)payLoad.Count, 0x41, 0 };
+                // The driver's source capabilities command: config type, count, then the objects
+                // low byte first. Written to the configuration register.
+                List<byte> data = new List<byte>{ (byte)TesterConfigType.CFG_MSG_TX, (byte)payLoad.Count };
                 for (int i = 0; i < payLoad.Count; i++)
                 { 
                     data.Add((byte)(payLoad[i] & 0xFF));

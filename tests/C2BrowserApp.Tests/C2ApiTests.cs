@@ -80,6 +80,22 @@ namespace C2BrowserApp.Tests
         }
 
         [Fact]
+        public async Task SourceCapabilitiesSetOverTheScriptingApiAreTheTestersOwn()
+        {
+            TesterState state = new TesterState();
+            TesterServer server = StandIn.Start(state);
+            try
+            {
+                Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/GetC2Connection?ipAdds=127.0.0.1:" + server.Port));
+                await program.Client.GetStringAsync("api/C2ApiLib/SourceCapability");
+                await program.Client.GetStringAsync("api/C2ApiLib/SOURCECAP/AddFixedSupply?Volt_50mV_Unit=180&MaxCurrent_10mA_Unit=200");
+                Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/SetSourceCapability"));
+                Assert.True(StandIn.Until(state, () => state.SourceCapabilities.SequenceEqual(new[] { 180u << 10 | 200 })));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public async Task ConnectionWithoutAddressAnswersOne()
         {
             Assert.Equal("1", await program.Client.GetStringAsync("api/C2Api/GetC2Connection"));
