@@ -303,6 +303,18 @@ namespace PowerApp
             MainTabControl.Items.Add(BuildResultsTab());
             MainTabControl.SelectionChanged += MainTabControl_SelectionChanged;
 
+            // Starting state: the texts and tags the handlers compare (a port at rest, before its first run),
+            // and the Pro-only controls as the licence check in InitializeMainWindowCode switches them from.
+            btnAttach1.Content = "Run Port 1";
+            btnAttach2.Content = "Run Port 2";
+            btnManual1.Content = btnManual2.Content = "Attach";
+            btnSub1.Tag = btnSub2.Tag = "";
+            btnSub1.Visibility = btnSub2.Visibility = Visibility.Collapsed;
+            tabSettings.Visibility = tabEmulator.Visibility = Visibility.Collapsed;
+            tabSettings.IsEnabled = tabEmulator.IsEnabled = tabSequencer.IsEnabled = false;
+            btnTestPowerEfficiency.IsEnabled = cmbTestPowerEfficiency1.IsEnabled = cmbTestPowerEfficiency2.IsEnabled = false;
+            btnSnifferMode.IsEnabled = cmbTestSnifferMode1.IsEnabled = false;
+
             Content = AddTo(new Grid(),
                 lblTitle = new Label(),
                 BuildMainMenu(),
