@@ -304,9 +304,9 @@ namespace PowerApp
                 if (item < 6 || item == 9)
                 {
                     if (cboPort2 != null)
-                    if(cboPort2.Visibility == Visibility.Hidden)
+                    if(cboPort2.Visibility == Visibility.Collapsed)
                     {
-                        //If disabled by default then select Port2 dropdown to Port2 not Port1 and enable it.
+                        //If disabled by a dual-port mode (DisablePort2_forDualPortRun) then select Port2 dropdown to Port2 not Port1 and enable it.
                         cboPort2.SelectedIndex = 1;
                         cboPort2_SelectionChanged(null, null);
                         // enable
