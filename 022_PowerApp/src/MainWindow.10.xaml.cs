@@ -17,6 +17,7 @@ using DataGridCell = System.Windows.Controls.DataGridCell;
 using Button = System.Windows.Controls.Button;
 using Label = System.Windows.Controls.Label;
 using ComboBox = System.Windows.Controls.ComboBox;
+using CheckBox = System.Windows.Controls.CheckBox;
 using RadioButton = System.Windows.Controls.RadioButton;
 using TabControl = System.Windows.Controls.TabControl;
 using DataGrid = System.Windows.Controls.DataGrid;
@@ -709,10 +710,13 @@ namespace PowerApp
             AddOverlay(report2Area, Port2GeneratingReportOverlay = new Grid());
 
             // The report combo boxes have no selection when their handlers are attached, so the handlers
-            // must accept a selection with no item.
-            cboPort1r = new ComboBox { ItemsSource = Port1Modes };
+            // must accept a selection with no item. Each mode is a check box (the report writer saves the
+            // ticked ones) tagged with its result id, the index port 1 gives the mode (port 2's flip cycle is 10).
+            cboPort1r = new ComboBox();
+            foreach (string mode in Port1Modes) cboPort1r.Items.Add(new CheckBox { Content = mode, Tag = Array.IndexOf(Port1Modes, mode) });
             cboPort1r.SelectionChanged += CboPort1r_SelectionChanged;
-            cboPort2r = new ComboBox { ItemsSource = Port2Modes };
+            cboPort2r = new ComboBox();
+            foreach (string mode in Port2Modes) cboPort2r.Items.Add(new CheckBox { Content = mode, Tag = Array.IndexOf(Port1Modes, mode) });
             cboPort2r.SelectionChanged += CboPort2r_SelectionChanged;
 
             return tabResults = new TabItem

@@ -360,66 +360,15 @@ namespace PowerApp
                         }
                     }
 
-                    if (OptionalID == "")
-                    {
-                        // Report creation runs on a separate thread so the UI is not held up. The
-                        // thread reads cboPort1.SelectedIndex when it runs, not when it is
-                        // created.
-                        Port1GenerateReportThread = new Thread(() => {
-                            if (cboPort1.SelectedIndex == 7)
-                            {
-                                // Mode 7 produces engineering report 11, and mode 10 produces
-                                // report index plus 2, which is 12.
-                                Report1.CreateEngineeringTestReport(11, PlotData);
-                            }
-                            else if (cboPort1.SelectedIndex == 8)
-                            {
-                                if (cboPort1.SelectedIndex > 5 && cboPort1.SelectedIndex < 9)
-                                {
-                                    // In mode 8 the data is saved and the report is built under
-                                    // the caller's ActualTestID, which is -1 by default.
-                                    Report1.SaveData(ActualTestID, PlotData);
-                                    Report1.CreateBatteryChargingTestReport(ActualTestID);
-                                }
-                                else
-                                {
-                                    Report1.CreateBatteryChargingTestReport(cboPort1.SelectedIndex + 1, PlotData);
-                                }
-                            }
-                            else if(cboPort1.SelectedIndex == 10)
-                            {
-                                Report1.CreateEngineeringTestReport(cboPort1.SelectedIndex + 2, PlotData);
-                            }
-                        });
-
-
-                        Port1GenerateReportThread.Start();
-                    }
-                    else
-                    {
-                        Port1GenerateReportThread = new Thread(() => {
-                            if (cboPort1.SelectedIndex == 7)
-                            {
-                                Report1.CreateEngineeringTestReport(11, PlotData, OptionalID);
-                            }
-                            else if (cboPort1.SelectedIndex == 8)
-                            {
-                                if (cboPort1.SelectedIndex > 5 && cboPort1.SelectedIndex < 9)
-                                {
-                                    Report1.CreateBatteryChargingTestReport(ActualTestID, PlotData, OptionalID);
-                                }
-                                else
-                                {
-                                    Report1.CreateBatteryChargingTestReport(cboPort1.SelectedIndex + 1, PlotData, OptionalID);
-                                }
-                            }
-                            else if(cboPort1.SelectedIndex == 10)
-                            {
-                                Report1.CreateEngineeringTestReport(cboPort1.SelectedIndex + 2, PlotData, OptionalID);
-                            }
-                        });
-                        Port1GenerateReportThread.Start();
-                    }
+                    // Report creation runs on a separate thread so the UI is not held up. The result id is
+                    // the mode's (the sequencer passes its step's mode as ActualTestID): SaveData writes that
+                    // mode's table under it, and the result pickers read it.
+                    int ReportID = (ActualTestID != -1) ? ActualTestID : cboPort1.SelectedIndex;
+                    Port1GenerateReportThread = new Thread(() => {
+                        if (OptionalID == "") Report1.SaveData(ReportID, PlotData);
+                        else Report1.SaveData(ReportID, PlotData, OptionalID);
+                    });
+                    Port1GenerateReportThread.Start();
                 }
             }
             catch (Exception ex)
@@ -481,14 +430,14 @@ namespace PowerApp
                     if (OptionalID == "")
                     {
                         Port2GenerateReportThread = new Thread(() => {
-                            Report1.CreateBatteryChargingTestReport(SelectedIndex);
+                            Report2.SaveData(SelectedIndex, "");
                         });
                         Port2GenerateReportThread.Start();
                     }
                     else
                     {
                         Port2GenerateReportThread = new Thread(() => {
-                            Report1.CreateBatteryChargingTestReport(SelectedIndex, "", OptionalID);
+                            Report2.SaveData(SelectedIndex, "", OptionalID);
                         });
                         Port2GenerateReportThread.Start();
                     }

@@ -429,7 +429,8 @@ namespace PowerApp
 
         private void CboPort2r_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            Report2.WebBrowser.Address = (System.Windows.Forms.Application.StartupPath + "\\temp\\Report2\\Result.html?id=Result" + cboPort2r.SelectedIndex.ToString());
+            // Port 2's modes are tagged with their result id (its flip cycle, index 6, writes Result10).
+            Report2.WebBrowser.Address = (System.Windows.Forms.Application.StartupPath + "\\temp\\Report2\\Result.html?id=Result" + ((cboPort2r.SelectedItem as FrameworkElement)?.Tag ?? -1));
         }
 
 

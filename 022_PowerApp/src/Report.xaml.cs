@@ -321,21 +321,6 @@ namespace PowerApp
             isAbortCalled = false;
         }
 
-        /// <summary>
-        /// Engineering (11, 12) and battery charging reports: the test's result page is written as
-        /// SaveData writes it, under the sequencer id when one is given.
-        /// </summary>
-        public void CreateEngineeringTestReport(int id, string PlotDataPath, string SequencerID = "")
-        {
-            if (SequencerID == "") SaveData(id, PlotDataPath);
-            else SaveData(id, PlotDataPath, SequencerID);
-        }
-
-        public void CreateBatteryChargingTestReport(int id, string PlotDataPath = "", string SequencerID = "")
-        {
-            CreateEngineeringTestReport(id, PlotDataPath, SequencerID);
-        }
-
         public void SaveData(int id, string PlotDataPath, string SequencerID)
         {
             string ID = id.ToString();
@@ -696,9 +681,8 @@ namespace PowerApp
                 // The selection is taken from the combo box at save time, so it reflects the
                 // current ticks, not those at test time.
                 CheckSelectItem();
-                // Each selected combo index is used directly as the result id and maps to
-                // ResultN.js. The combo items must therefore stay in test-id order. Ids whose
-                // files do not exist are skipped.
+                // Each selected result id maps to ResultN.js. Ids whose files do not exist are
+                // skipped.
                 foreach (int c in SelectItem)
                 {
                     if (isAbortCalled == false)
@@ -857,17 +841,17 @@ namespace PowerApp
             System.Windows.Controls.ComboBox cbo = (this.Name=="Report1")? mParent.cboPort1r : mParent.cboPort2r;
             for (int i = 0; i < cbo.Items.Count; ++i)
             {
-                // Every combo item must be a CheckBox, or this cast throws.
+                // Every combo item is a CheckBox tagged with the result id of its mode.
                 System.Windows.Controls.CheckBox check = ((System.Windows.Controls.CheckBox)(cbo.Items.GetItemAt(i)));
                 if (check.IsChecked == true)
                 {
-                    SelectItem.Add(i);
+                    SelectItem.Add((int)check.Tag);
                     Cnt++;
                 }
             }
-            // With nothing ticked, the selected index is used instead. If nothing is selected
-            // either, that index is -1, Result-1.js does not exist, and no test section is added.
-            if (Cnt == 0) SelectItem.Add(cbo.SelectedIndex);
+            // With nothing ticked, the selected item is used instead. If nothing is selected
+            // either, the id is -1, Result-1.js does not exist, and no test section is added.
+            if (Cnt == 0) SelectItem.Add(cbo.SelectedItem is System.Windows.Controls.CheckBox selected ? (int)selected.Tag : -1);
         }
 
         //Check whether web browser first loaded
