@@ -25,6 +25,8 @@ namespace C2BrowserApp.Tests
             Assert.Equal("\"Cablesetup\"", await client.GetStringAsync("api/App/GetAppStatusMode"));
             Assert.Equal("\"UnInitialized\"", await client.GetStringAsync("api/App/GetPdModeStatus"));
             Assert.Contains("\"isHSValidationEnabled\":false", await client.GetStringAsync("api/TestConfiguration/GetFunctionalConfiguration"));
+            Assert.Contains("\"svid\":\"FF001\"", await client.GetStringAsync("api/ConfigControl/GetConfigSendMessage"));
+            Assert.Contains("\"fixtureSelection\":", await client.GetStringAsync("api/ConfigControl/GetC2Configuration"));
             // SWVersion of the shipped appconfiguration.bin
             Assert.Equal("1.0.0", await client.GetStringAsync("api/App/GetSoftwareVersion"));
             string swagger = await client.GetStringAsync("swagger/v0.1/swagger.json");
