@@ -119,7 +119,7 @@ namespace AppFrameWork
         CA = 28,
         CableAgingApp = 29,
         Collector = 30,
-        Compliance = 31,
+        Compliance = C2,
         ComplinaceC2 = C2,
         ConnectivityApp = 33,
         Console = 34,

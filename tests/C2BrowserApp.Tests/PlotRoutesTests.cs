@@ -40,10 +40,20 @@ namespace C2BrowserApp.Tests
                 string captured = types(await client.GetStringAsync("api/Plot/GetCCLinePackets?stopTime=1&lastPacketIndex=0"));
                 Assert.Equal("SourceCap,GoodCRC,Request,GoodCRC,Accept,GoodCRC,PS_RDY,GoodCRC", captured);
                 (await client.PutAsync("api/Plot/PutLoadWaveformFile", StandIn.Json(new JObject { ["FilePath"] = trace }.ToString()))).EnsureSuccessStatusCode();
+                // Message counts keyed by declared name, of the loaded trace (and below of a live capture).
+                Assert.Contains("\"SourceCap\":1,\"GoodCRC\":4", await client.GetStringAsync("api/Plot/GetPDMessageCount"));
                 Assert.Equal(captured, types(await client.GetStringAsync("api/Plot/GetCCLinePackets?stopTime=1&lastPacketIndex=0")));
                 Assert.Equal("[3]", await client.GetStringAsync("api/Plot/GetChannelList"));
                 string plot = await client.GetStringAsync("api/Plot/GetPlotData?startTime=0&stopTime=1&numberOfSamples=10&channelNumber=3");
                 Assert.DoesNotContain("\"displayDataChunk\":[]", plot);
+                // The C2's trace loads back as the C2's type, whose LSADC stream a new capture plots.
+                (await client.PutAsync("api/ConfigControl/PutConfigControllerStartCapture", StandIn.Json("{\"ISCheckedVbus\": true}"))).EnsureSuccessStatusCode();
+                Assert.DoesNotContain("\"displayDataChunk\":[]", await StandIn.Polled(client, "api/Plot/GetPlotData?startTime=0&stopTime=1&numberOfSamples=10&channelNumber=3", "\"displayDataChunk\":[0"));
+                // Its messages are counted live again, by declared name.
+                (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/false", null)).EnsureSuccessStatusCode();
+                (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/true", null)).EnsureSuccessStatusCode();
+                Assert.Contains("\"SourceCap\":", await StandIn.Polled(client, "api/Plot/GetPDMessageCount", "SourceCap"));
+                await client.GetStringAsync("api/ConfigControl/GetConfigControllerStopCapture");
             }
             finally
             {

@@ -72,6 +72,7 @@ namespace C2BrowserApp.Controllers
                 }
 
                 ModuleHelper.DeleteAppSignalFile(true);
+                ControllerHelper.isTraceLoad = false;   // the loaded trace's signal files are gone: the plot and counts are live again
                 ModuleHelper.BackUpFolder(true);
                 ControllerHelper.C2Engine.objtesterComm.objTester.GetApplicationStatus();
 
