@@ -42,7 +42,8 @@ namespace C2Tester
             if (!Streaming || !DpAuxMode || port != 1)
                 return;
             uint request = 0x90000000u | ((uint)Dpcd.Length - 1);   // native read (1001), address 00000h, length - 1
-            List<byte> reply = new List<byte> { 0x00 };             // AUX_ACK, then the data bytes
+            // AUX_ACK (0000), then, as the sniffer records a native reply, the request's address and length, then the data bytes
+            List<byte> reply = new List<byte> { (byte)((request >> 24) & 0x0F), (byte)(request >> 16), (byte)(request >> 8), (byte)request };
             reply.AddRange(Dpcd);
             AddAuxRecord(0x0A, new[] { (byte)(request >> 24), (byte)(request >> 16), (byte)(request >> 8), (byte)request });
             AddAuxRecord(0x1A, reply);

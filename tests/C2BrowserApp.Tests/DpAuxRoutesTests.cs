@@ -45,6 +45,10 @@ namespace C2BrowserApp.Tests
                 string packets = await C2BrowserApp.Tests.StandIn.Polled(client, "api/Plot/GetCCLinePackets?stopTime=1&lastPacketIndex=0", "AUX_ACK");
                 Assert.Contains("NATIVE: Write: READAddr: 0x00000 Len: 2", packets);
                 Assert.Contains("AUX_ACK", packets);
+                // The reply's bytes in their fields, by the shipped DPCD metadata: DPCD 1.4, 8.1 Gbps, four lanes, enhanced framing.
+                Assert.Contains("[7:4]b;Max Revision;0x1;", packets);
+                Assert.Contains("[7:0]b;Bandwidth;0x1E;8.1 Gbps per lane", packets);
+                Assert.Contains("[4:0]b;MAX_LANE_COUNT;0x4;Four lanes$[5:5]b;POST_LT_ADJ_REQ_SUPPORTED;0x0;$[6:6]b;TPS3_SUPPORTED;0x0;$[7:7]b;ENHANCED_FRAME_CAP;0x1;", packets);
             }
             finally
             {

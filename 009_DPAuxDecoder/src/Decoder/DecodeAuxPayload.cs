@@ -197,10 +197,8 @@ namespace DPAuxDecoder.Decoder
                         int.TryParse(selectedRow.SubFields[iter].BitDescription.Split('-')[0].Trim('B'), out int FieldLength);
                         // Only one trailing digit is read, so shifts are limited to 0 through 9.
                         int.TryParse(selectedRow.SubFields[iter].BitDescription.Last().ToString(), out int shifter);
-                        // Start and end positions accumulate across subfields rather than being
-                        // reset per row, so they depend on the order of rows in the metadata.
-                        StartBitPos += shifter;
-                        EndBitPos += shifter + FieldLength - 1;
+                        StartBitPos = shifter;
+                        EndBitPos = shifter + FieldLength - 1;
                         // Mask of FieldLength low bits. Example: length 3, shift 4 on byte 0xB5
                         // gives (0xB5 >> 4) & 0x7 = 3.
                         int bitMask = HelperObj.GetNumberofBits(FieldLength);
