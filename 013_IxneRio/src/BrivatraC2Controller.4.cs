@@ -176,10 +176,10 @@ namespace IxneRio
                         {
                             ModuleHelper.SerialNoCtrl_1 = m_C2SerialNumber;
                         }
-                        ModuleHelper.UpdateFRAMDataIntoModel();
                         // The board data (ADC calibration) the measurement reads decode with, as the program's connect reads it.
                         if (FWAppObj.FWHost.ApplicationType == AppType.C2 || FWAppObj.FWHost.ApplicationType == AppType.C2Gen2)
                             m_C2Controller.LoadBoardDataFromFRAM((CalibLibrary.AppType)(int)FWAppObj.FWHost.ApplicationType);
+                        ModuleHelper.UpdateFRAMDataIntoModel();
                     }
                 }
 

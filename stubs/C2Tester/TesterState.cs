@@ -81,6 +81,12 @@ namespace C2Tester
                 }
                 f[a++] = 0x3B;
             }
+            // Noise calibration (block 9) at 871: bytes up to ';', 16 noise board counts (0) then the TBT
+            // VCONN offsets the connect reads (port A CC1, port B CC1, port A, port B; in 1/20 W): 1.5 W each.
+            f[871] = 0x0A; f[872] = 0x0A; f[873] = 9;
+            for (int i = 890; i < 894; i++)
+                f[i] = 30;
+            f[894] = 0x3B;
             f[1238] = 0x0A; f[1239] = 0x0A; f[1240] = 18;          // customized cable IR drop records (block 18) at 1241, 35 bytes each
             f[1381] = 0x0A; f[1382] = 0x0A; f[1383] = 19;
             for (int i = 1418; i < length; i++)

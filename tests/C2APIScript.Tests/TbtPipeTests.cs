@@ -124,6 +124,27 @@ public class TbtPipeTests
         }
     }
 
+    /// <summary>Each tester's connect reads its Thunderbolt VCONN calibration (its FRAM's noise calibration block, 1.5 W) into its VCONN offsets.</summary>
+    [Fact]
+    public void TwoTesters_ConnectReadsEachTestersVconnCalibration()
+    {
+        var selfCalibration = ModuleHelper.TesterEloadInfo;
+        ModuleHelper.TesterEloadInfo = null;
+        try
+        {
+            WithTwoTesters(new TesterState(), new TesterState(), api =>
+            {
+                Assert.Equal(2, ModuleHelper.TesterEloadInfo.Count);
+                foreach (var e in ModuleHelper.TesterEloadInfo.Values)
+                    Assert.Equal(new[] { 1.5, 1.5, 1.5, 1.5 }, new[] { e.PortAVconn, e.PortAVconnCC1, e.PortBVconn, e.PortBVconnCC1 });
+            });
+        }
+        finally
+        {
+            ModuleHelper.TesterEloadInfo = selfCalibration;
+        }
+    }
+
     /// <summary>With controller 0 selected again after both Initialize calls, the API's Attach reaches tester 0 only.</summary>
     [Fact]
     public void TwoTesters_AttachReachesTheSelectedControllersTester()
