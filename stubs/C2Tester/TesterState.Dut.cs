@@ -1,7 +1,7 @@
 // Stands in for the C2 USB-PD tester hardware: a device under test on the stand-in's CC line, its
 // power role and fixed PDOs given by the --dut option, and the contract it makes with the tester in
 // the power role the host set (D5 00 13 [role], PD_Controller.Modes.cs) when the host puts the tester
-// in loopback mode (D5 00 18 05) while capture is on.
+// in loopback mode (D5 00 18 05) while capture is on, or starts the capture with that role set.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

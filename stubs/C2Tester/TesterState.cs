@@ -205,8 +205,11 @@ namespace C2Tester
                     StreamBufferSize = new[] { 1024, 8192, 8192, 16384, 32768, 63488 }[Math.Min((int)d[4], 5)];
                 else if (d[3] == 0x06)
                 {
+                    bool started = !Streaming && d[4] == 0x01;
                     Streaming = d[4] == 0x01;
                     StreamDpAux(d.Length > 5 ? d[5] : (byte)1);
+                    if (started)
+                        DutContract();                          // a capture started with the tester's role set
                 }
                 else if (d[3] == 0x08)
                     TimeStamp = 0;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using System.Linq;
 using System.IO;
 using System.IO.Pipes;
@@ -37,18 +35,24 @@ public class TbtPipeTests
     /// <summary>
     /// The Thunderbolt family's dispatcher (TBTClassFactory.ExecuteTBTtests, where the engine goes once the
     /// family's licence check has passed) runs the case selected from the family's list on a four-port
-    /// host, both testers' Thunderbolt self-calibration and the controller's Thunderbolt calibration entry
-    /// set in memory and the setup prompt answered
+    /// host connected to the first tester (the controller's Thunderbolt calibration entry read from its
+    /// FRAM), both testers' Thunderbolt self-calibration set in memory and the setup prompt answered
     /// OK: it starts C2APIScript.exe and sends the run over "FourPortPipe" with the testers at these
-    /// addresses; the script's TBTTestData (result and description) comes back into the case.
+    /// addresses; the script's TBTTestData (result and description) comes back into the case, and its
+    /// report files into the MOI folder's TBT.2.1 (Report under the data folder), where the case's
+    /// report is written (which leaves the description's last line in the case).
     /// </summary>
     static TestCaseDetails RunFourPort(ComplianceTestEnum testCase, string tester1, string tester2)
     {
         Dictionary<int, string> addresses = ModuleHelper.IpAddsStore;
         var selfCalibration = ModuleHelper.TesterEloadInfo;
-        List<byte> calibration = BeltaRex.PD_Helper.BoardCaliData.NoiseCalData.NoiseCalData;
+        int port = BeltaRex.BrivatraEthernetLink_C2.m_TesterPort;
+        string moiFolder = ModuleHelper.Current_MOIFolder;
         try
         {
+            BeltaRex.BrivatraEthernetLink_C2.m_TesterPort = int.Parse(tester1.Split(':')[1]);
+            Engine.InitializeC2HWComm("127.0.0.1");
+            ModuleHelper.Current_MOIFolder = FWAppObj.FWHost.AppDataFolder + "Report";
             List<TestCaseDetails> family = new List<TestCaseDetails>();
             ModuleHelper.UpdateTBTMoi_TestList(family);
             TestCaseDetails test = family.Single(t => t.TestCaseEnum == testCase);
@@ -59,7 +63,6 @@ public class TbtPipeTests
             ModuleHelper.TbtPortNo = PortCount.Four_Port;
             var calibrated = new BeltaRex.SysData.C2SysData.E_Load.TesterEload { PortAVconn = 0.1, PortAVconnCC1 = 0.1, PortBVconn = 0.1, PortBVconnCC1 = 0.1 };
             ModuleHelper.TesterEloadInfo = new Dictionary<int, BeltaRex.SysData.C2SysData.E_Load.TesterEload> { { 0, calibrated }, { 1, calibrated } };
-            BeltaRex.PD_Helper.BoardCaliData.NoiseCalData.NoiseCalData = Enumerable.Repeat((byte)40, 19).ToList();
             TBTClassFactory factory = new TBTClassFactory(SelvaDex.USBPDDeviceType.Provider_Only, Engine.objtesterComm);
             Task run = Task.Run(() => factory.ExecuteTBTtests());
             for (int i = 0; i < 100 && !(FWAppObj.FWHost.UIMessage.IsValid && FWAppObj.FWHost.UIMessage.Message.StartsWith("Please connect")); i++)
@@ -77,21 +80,28 @@ public class TbtPipeTests
             ModuleHelper.TesterEloadInfo = selfCalibration;
             ModuleHelper.TbtDevicetyp = TBTDeviceType.Unknown;
             ModuleHelper.TbtPortNo = PortCount.Unknown;
-            BeltaRex.PD_Helper.BoardCaliData.NoiseCalData.NoiseCalData = calibration;
+            ModuleHelper.Current_MOIFolder = moiFolder;
+            BeltaRex.PD_Controller.EthernetCommunication.Dispose();
+            BeltaRex.BrivatraEthernetLink_C2.m_TesterPort = port;
         }
     }
 
-    /// <summary>With the second tester switched off (a loopback port where nothing answers) the script runs no step.</summary>
+    /// <summary>
+    /// Two testers, each with a provider DUT: the script's EPR steps are refused (the testers hold no EPR
+    /// licence), it waits till each tester's capture is decoded (the second's holds its DUT's
+    /// Source_Capabilities, the tester set as sink), saves the captures and sends the verdict back.
+    /// </summary>
     [Fact]
-    public void FourPortRun_SecondTesterSilent_ScriptResultComesBackOverThePipe()
+    public void FourPortRun_TwoTestersWithDuts_ScriptResultComesBackOverThePipe()
     {
-        TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
-        closed.Start();
-        int closedPort = ((IPEndPoint)closed.LocalEndpoint).Port;
-        closed.Stop();
-        TestCaseDetails test = RunFourPort(ComplianceTestEnum.TBT_4Port_HostPowerCapacity, StartTester(new TesterState()), "127.0.0.1:" + closedPort);
+        Dut dut = Dut.Parse("provider:5/3,9/3,15/3,20/5");
+        string report = Path.Combine(FWAppObj.FWHost.AppDataFolder, "Report", "TBT.2.1");
+        if (Directory.Exists(report))
+            Directory.Delete(report, true);
+        TestCaseDetails test = RunFourPort(ComplianceTestEnum.TBT_4Port_HostPowerCapacity, StartTester(new TesterState { Dut = dut }), StartTester(new TesterState { Dut = dut }));
         Assert.Equal(TestResult.NotDecided, test.TestResultObject.TestResult);
-        Assert.Equal("[NotDecided] -", test.TestResultObject.TestDesc.Trim());
+        string capture = Directory.GetFiles(report, "*Ctrl2_Port1_Capture.csv").Single();
+        Assert.Contains("SourceCap", File.ReadAllText(capture));
     }
 
     /// <summary>
