@@ -1478,17 +1478,17 @@ namespace AppFrameWork
         CBLPC = 12,
         DIRECTIVE_IEC = 13,
         None = 14,
-        PD_2_0_BC_Certification = 15,
-        PD_2_0_Certification = 16,
-        PD_3_0_Certification = 17,
-        PD_3_0_Certification_WoCommon = 18,
-        PD_3_1_Certification = 19,
-        PD_3_2_Certification = 20,
         Reg = 21,
         TBT0_MSO0_DP0_SPT0_PD0_BC1P2_0_MFI0 = 22,
         [Description("USB PD2 and USB3.1 Certification")]
         USB_PD2_and_USB3_1 = 23,
         IEC_Certification = IEC_62680_Conformity,
+        PD_2_0_BC_Certification = USB_PD2_and_USB3_1,
+        PD_2_0_Certification = USB_PD2_and_USB3_1,
+        PD_3_0_Certification = PD3,
+        PD_3_0_Certification_WoCommon = PD3,
+        PD_3_1_Certification = PD3,
+        PD_3_2_Certification = PD3,
     };
 
     /// <summary>

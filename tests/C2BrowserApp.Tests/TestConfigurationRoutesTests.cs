@@ -32,19 +32,21 @@ namespace C2BrowserApp.Tests
         public async Task CertificationFilterKeepsOnlyItsTestFamilies()
         {
             // behind the licence check: the list a licensed tester leaves after a run
-            var tc = new TestCaseDetails(ComplianceTestEnum.OTHERS, "Case One", TestGroup.NONE, new SupportedDevice(), "1");
-            var tc2 = new TestCaseDetails(ComplianceTestEnum.OTHERS, "Case Two", TestGroup.NONE, new SupportedDevice(), "2");
             ModuleHelper.C2TestCaseList.Clear();
-            ModuleHelper.C2TestCaseList.Add(PDAppMode.B2S, new List<TestCaseDetails> { tc });
-            ModuleHelper.C2TestCaseList.Add(PDAppMode.TBT, new List<TestCaseDetails> { tc2 });
+            foreach (PDAppMode family in new[] { PDAppMode.PD3, PDAppMode.QC4, PDAppMode.USB_PD_functionality })
+                ModuleHelper.C2TestCaseList.Add(family, new List<TestCaseDetails> { new TestCaseDetails(ComplianceTestEnum.OTHERS, "Case", TestGroup.NONE, new SupportedDevice(), "1") });
             FWAppObj.FWHost.HostState = HostState.IdleAfterTestExecution;
+            async Task<List<PDAppMode>> Listed(string certification)
+            {
+                await Put("api/TestConfiguration/PutCertificationFilter/" + certification);
+                await program.Client.GetStringAsync("api/TestConfiguration/GetTestCaseList");
+                return ModuleHelper.ApplicableMOI_CurrentCerification;
+            }
             try
             {
-                await Put("api/TestConfiguration/PutCertificationFilter/PD_2_0_Certification");
-                string list = await program.Client.GetStringAsync("api/TestConfiguration/GetTestCaseList");
-                Assert.Contains("Case One", list);
-                Assert.DoesNotContain("Case Two", list);
-                Assert.Equal(new List<PDAppMode> { PDAppMode.B2S }, ModuleHelper.ApplicableMOI_CurrentCerification);
+                Assert.Equal(new List<PDAppMode> { PDAppMode.QC4 }, await Listed("Quick Charge 4 Certification"));
+                Assert.Equal(new List<PDAppMode> { PDAppMode.PD3, PDAppMode.QC4 }, await Listed("USB Power Delivery Certification"));
+                Assert.Equal(new List<PDAppMode> { PDAppMode.PD3, PDAppMode.QC4, PDAppMode.USB_PD_functionality }, await Listed("All Supported Certifications"));
             }
             finally
             {

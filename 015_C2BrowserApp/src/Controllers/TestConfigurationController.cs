@@ -663,46 +663,41 @@ namespace C2BrowserApp.Controllers
                 // its case, gives false.
                 case MoiCertification.AllMoi:
                     return true;
-                case MoiCertification.PD_3_1_Certification:
-                    if(moiName == PDAppMode.QC4)
-                    {
-                        return true;
-                    }
-                    break;
-                case MoiCertification.PD_3_2_Certification:
-                    if (moiName == PDAppMode.FW || moiName == PDAppMode.QC4)
-                    {
-                        return true;
-                    }
-                    break;
+                // PD_3_0_Certification, PD_3_0_Certification_WoCommon, PD_3_1_Certification and
+                // PD_3_2_Certification are one value (PD3): its case keeps the families of all four.
                 case MoiCertification.PD_3_0_Certification:
                     if (moiName == PDAppMode.FW || moiName == PDAppMode.QC4 ||
                         moiName == PDAppMode.PD3 || moiName == PDAppMode.DPAltMode ||
                         moiName == PDAppMode.Compliance || moiName == PDAppMode.TBT ||
-                        moiName == PDAppMode.BatteryCharging || moiName == PDAppMode.QC3)
+                        moiName == PDAppMode.BatteryCharging || moiName == PDAppMode.QC3 ||
+                        moiName == PDAppMode.B2S || moiName == PDAppMode.FunctionalTests)
                     {
                         return true;
                     }
                     break;
+                // PD_2_0_Certification and PD_2_0_BC_Certification are one value (USB_PD2_and_USB3_1).
                 case MoiCertification.PD_2_0_Certification:
-                    if(moiName == PDAppMode.B2S)
+                    if (moiName == PDAppMode.B2S || moiName == PDAppMode.FW || moiName == PDAppMode.QC4 || moiName == PDAppMode.BatteryCharging)
                     {
                         return true;
                     }
                     break;
-                case MoiCertification.PD_2_0_BC_Certification:
-                    if (moiName == PDAppMode.FW || moiName == PDAppMode.QC4 || moiName == PDAppMode.BatteryCharging)
-                    {
-                        return true;
-                    }
-                    break;
-                case MoiCertification.PD_3_0_Certification_WoCommon:
-                    if (moiName == PDAppMode.FW || moiName == PDAppMode.QC4 ||
-                        moiName == PDAppMode.Compliance || moiName == PDAppMode.B2S || moiName == PDAppMode.FunctionalTests)
-                    {
-                        return true;
-                    }
-                    break;
+                // The other described certifications keep the families their names name.
+                case MoiCertification.Non_PD_Type_C:
+                    return moiName == PDAppMode.FunctionalTests;
+                case MoiCertification.QC4:
+                    return moiName == PDAppMode.QC4;
+                case MoiCertification.QC_LEGACY:
+                    return moiName == PDAppMode.QC3;
+                case MoiCertification.TBT3:
+                    return moiName == PDAppMode.TBT;
+                case MoiCertification.DP:
+                    return moiName == PDAppMode.DPAltMode;
+                case MoiCertification.IEC_62680_Conformity:
+                case MoiCertification.IEC_Safety_Testing:
+                    return moiName == PDAppMode.IECConformance;
+                case MoiCertification.Robustness_Testing:
+                    return moiName == PDAppMode.USB_PD_functionality;
                 default:
                     break;
             }
