@@ -772,11 +772,11 @@ namespace USB_PDModule
             try
             {
                 //Generate the Summary Executed Report in a different thread
-                Task.Run(() => objtesterComm.objReport.GenerateHTML_Summary_Exeuted_TestCases(RunDirectory));
-                Task.Run(() => objtesterComm.objReport.GenerateCSV_Summary_Exeuted_TestCases(RunDirectory));
-                // These tasks are not awaited either, so the executed summaries may still be in
-                // progress when the capture file is generated.
-                Task.Run(() => objtesterComm.objReport.GeneratePDF_Summary_Exeuted_TestCases(RunDirectory));
+                // The three are waited for, so the executed summaries are complete before the
+                // capture file is generated and the run folder is copied to the user's report folder.
+                Task.WaitAll(Task.Run(() => objtesterComm.objReport.GenerateHTML_Summary_Exeuted_TestCases(RunDirectory)),
+                    Task.Run(() => objtesterComm.objReport.GenerateCSV_Summary_Exeuted_TestCases(RunDirectory)),
+                    Task.Run(() => objtesterComm.objReport.GeneratePDF_Summary_Exeuted_TestCases(RunDirectory)));
 
             }
             catch (Exception ex)

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -64,6 +66,47 @@ namespace C2BrowserApp.Tests
                 FWAppObj.FWHost.HostState = HostState.READY;
                 ModuleHelper.C2TestCaseList = lists;
                 await program.Client.PutAsync("api/Results/PutClearTestResults", null);
+            }
+        }
+
+        [Fact]
+        public async Task RunWithAReportFolderCopiesItsCompleteSummariesThere()
+        {
+            // behind the licence check, as above, a list the size of a licensed tester's; a rerun (two repetitions)
+            // with a report folder set and a captive cable (the stand-in's FRAM holds no test cable IR-drop calibration)
+            await program.Client.PutAsync("api/ProductCapability/PutPortConfigurations", MessageBoxes.Json("{\"Ports\":{\"PortA\":{\"CableType\":\"Captive Cable\"},\"PortB\":{}}}"));
+            var lists = ModuleHelper.C2TestCaseList;
+            ModuleHelper.C2TestCaseList = new Dictionary<PDAppMode, List<TestCaseDetails>> { { PDAppMode.DeterministicTest,
+                Enumerable.Range(1, 400).Select(n => new TestCaseDetails(ComplianceTestEnum.OTHERS, "Case " + n, TestGroup.NONE, new SupportedDevice(), n.ToString())).ToList() } };
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            await program.Client.PostAsync("api/ReportsGeneration/PostUpdateReportInputs", MessageBoxes.Json(new JObject { ["ReportFolderPath"] = folder }.ToString()));
+            FWAppObj.FWHost.HostState = HostState.WaitingforCommand;
+            try
+            {
+                var post = program.Client.PostAsync("api/TestConfiguration/PostTestListToExecute/1", new StringContent("[\"Case 1\"]", Encoding.UTF8, "application/json"));
+                Assert.Contains("incompatible firmware", await Answer("Yes"));
+                Assert.True((await post).IsSuccessStatusCode);
+                // the copy follows the run: the summaries (HTML, PDF) of both kinds verify clean
+                JObject verified = null;
+                for (int i = 0; i < 300 && (int?)verified?["geniuneReportCount"] != 4; i++)
+                {
+                    await Task.Delay(100);
+                    string run = Directory.Exists(folder) ? Directory.GetDirectories(folder).SelectMany(Directory.GetDirectories).SingleOrDefault() : null;
+                    if (run != null)
+                        verified = JObject.Parse(await (await program.Client.PutAsync("api/DebugMode/PutSignVertifyFolderLocation",
+                            MessageBoxes.Json(new JObject { ["signVerifyReportpath"] = run }.ToString()))).Content.ReadAsStringAsync());
+                }
+                Assert.Equal(4, (int?)verified?["geniuneReportCount"]);
+                Assert.False((bool)verified["isTampered"]);
+            }
+            finally
+            {
+                FWAppObj.FWHost.HostState = HostState.READY;
+                ModuleHelper.C2TestCaseList = lists;
+                await program.Client.PostAsync("api/ReportsGeneration/PostUpdateReportInputs", MessageBoxes.Json("{\"ReportFolderPath\":\"\"}"));
+                await program.Client.PutAsync("api/ProductCapability/PutPortConfigurations", MessageBoxes.Json("{}"));
+                await program.Client.PutAsync("api/Results/PutClearTestResults", null);
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
             }
         }
 
