@@ -117,13 +117,13 @@ namespace SelvaDex
         Loc_3,
         Loc_4,
         // Names the callers use: aliases of the members above, and new members.
-        CCCableSinkPort = 5,
+        CCCableSinkPort = Loc_2,
         CableEndNearToPortA = 6,
         DUT_CABLE = 7,
         LeftConnector = 8,
-        PPSCableSinkPort = 9,
-        PPSCableSourcePort = 10,
-        UserPort = 11,
+        PPSCableSinkPort = Loc_4,
+        PPSCableSourcePort = Loc_3,
+        UserPort = Loc_1,
     };
     public enum IrDropCableTypes
     {

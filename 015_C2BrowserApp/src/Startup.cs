@@ -173,6 +173,7 @@ namespace C2BrowserApp
                     // Swagger description consistent with this. A value with several names is
                     // written under its declared name.
                     options.SerializerSettings.Converters.Add(new DeclaredNameEnumConverter());
+                    options.SerializerSettings.ContractResolver = new DeclaredNameContractResolver();
                 });
 
             #region Swagger
@@ -252,6 +253,24 @@ namespace C2BrowserApp
                 writer.WriteValue(field.Name);
             else
                 base.WriteJson(writer, value, serializer);
+        }
+    }
+
+    /// <summary>
+    /// The camel-case member names MVC writes by default; an enum dictionary key is written under
+    /// its declared name too (converters do not see keys).
+    /// </summary>
+    public class DeclaredNameContractResolver : Newtonsoft.Json.Serialization.DefaultContractResolver
+    {
+        public DeclaredNameContractResolver() { NamingStrategy = new Newtonsoft.Json.Serialization.CamelCaseNamingStrategy(); }
+
+        protected override Newtonsoft.Json.Serialization.JsonDictionaryContract CreateDictionaryContract(Type objectType)
+        {
+            Newtonsoft.Json.Serialization.JsonDictionaryContract contract = base.CreateDictionaryContract(objectType);
+            Type key = contract.DictionaryKeyType;
+            if (key != null && key.IsEnum)
+                contract.DictionaryKeyResolver = name => ((Enum)Enum.Parse(key, name)).DeclaredName();
+            return contract;
         }
     }
 }
