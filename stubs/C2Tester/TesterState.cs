@@ -406,7 +406,7 @@ namespace C2Tester
 
         /// <summary>
         /// Count of a calibrated channel (the FRAM's ADC bank 1) for what it measures: port A at the supplies,
-        /// port B past the cable's drop, the e-load currents on both ends (port B adds the VCONN load power);
+        /// port B past the cable's drop, the e-load currents on both ends (each adds the VCONN load power);
         /// other channels read AdcSample.
         /// </summary>
         int AdcCount(int ch)
@@ -418,8 +418,7 @@ namespace C2Tester
                 case 0: case 9: value = VbusLoadAmps; break;
                 case 3: value = VbusVolts; break;
                 case 12: value = Math.Max(0, VbusVolts - VbusLoadAmps * CableOhms); break;
-                case 1: case 2: value = VconnLoadAmps; break;
-                case 10: case 11: value = vconnAmps; break;
+                case 1: case 2: case 10: case 11: value = vconnAmps; break;
                 case 4: case 5: value = VconnVolts; break;
                 case 13: case 14: value = Math.Max(0, VconnVolts - VconnLoadAmps * CableOhms); break;
                 default: return AdcSample;

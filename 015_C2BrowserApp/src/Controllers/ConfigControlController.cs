@@ -325,11 +325,11 @@ namespace C2BrowserApp.Controllers
                 if (IsUpdated)
                 {
                     List<LSADC_Channel> CapTlv_Channels = new List<LSADC_Channel>()
-                        {LSADC_Channel.CC2_Voltage, LSADC_Channel.CC2};
+                        {LSADC_Channel.CC2_Voltage, LSADC_Channel.CC2_Current_PortA};
                     if (IsATThistleTBT)
                     {
                         CapTlv_Channels = new List<LSADC_Channel>()
-                            {LSADC_Channel.CC1_Voltage, LSADC_Channel.CC1};
+                            {LSADC_Channel.CC1_Voltage, LSADC_Channel.CC1_Current_PortA};
                     }
 
                     ReadADCData(CapTlv_Channels, true, false, false);
@@ -344,10 +344,10 @@ namespace C2BrowserApp.Controllers
                         LSADC_DataRead portbCurrnt;
                         if (IsATThistleTBT) {
                             portbVolt = GetDataFromLst(values, LSADC_Channel.CC1_Voltage);
-                            portbCurrnt = GetDataFromLst(values, LSADC_Channel.CC1);
+                            portbCurrnt = GetDataFromLst(values, LSADC_Channel.CC1_Current_PortA);
                         } else {
                             portbVolt = GetDataFromLst(values, LSADC_Channel.CC2_Voltage);
-                            portbCurrnt = GetDataFromLst(values, LSADC_Channel.CC2);
+                            portbCurrnt = GetDataFromLst(values, LSADC_Channel.CC2_Current_PortA);
                         }
                         vconMeasuredPower = (portbVolt.dValue + ModuleHelper.TesterEloadInfo[FWAppObj.FWHost.Controller_Index].CC2Volt_PortA) * (portbCurrnt.dValue + ModuleHelper.TesterEloadInfo[FWAppObj.FWHost.Controller_Index].CC2Crnt_PortA);
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"Measured VCONN Power: {vconMeasuredPower}");
