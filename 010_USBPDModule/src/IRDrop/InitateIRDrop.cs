@@ -1553,7 +1553,7 @@ namespace USB_PDModule.IRDrop
                     mFinalValue[6] = portBCurrent;
                     mFinalValue[7] = portAVoltage;
                     mFinalValue[8] = portBVoltage;
-                    mFinalValue[9] = pa_pb_Voltage;
+                    mFinalValue[9] = pa_pb_Voltage_ADC;
                     mFinalValue[10] = imp_ADC_Diff;
                     mFinalValuesObjList.Add(new VoltageAndCurrentValuesDB(mFinalValue));
                     if (eloadChannel == EloadChannel.StartEloadChannel)
