@@ -64,12 +64,26 @@ namespace C2BrowserApp.Tests
                 await Connect(server);
                 var prompts = await Prompts.AnswerWhile(client, client.PutAsync("api/IRDropCalibration/PutIRDropCalibration", StandIn.Json("{\"cableType\": 0, \"cableName\": \"cab0\"}")), p => "OK");
                 Assert.Equal("Success", await client.GetStringAsync("api/IRDropCalibration/GetIrDropCalibrationStatus"));
-                // The stand-in's 0.1 ohm cable: 8 voltage counts less at port B per 333 load-current counts,
-                // stored as that ratio * 2^16 in the record of location 1 (FRAM 1241).
+                // then a USB-C STD test cable 1: its own record (location 3, FRAM 1311) beside the first
+                prompts = await Prompts.AnswerWhile(client, client.PutAsync("api/IRDropCalibration/PutIRDropCalibration", StandIn.Json("{\"cableType\": 2, \"cableName\": \"usbc0\"}")), p => "OK");
+                Assert.DoesNotContain(prompts, p => p.Contains("Unexpected Cable Type"));
+                // The stand-in's 0.1 ohm cable: 8 voltage counts less at port B per 333 load-current counts
+                // (the log's PortA - PortB column: 80 at 5 A), stored as that ratio * 2^16.
+                string[] row = (await client.GetStringAsync("api/IRDropCalibration/GetDownloadIrDropFile")).Split('\n').First(l => l.StartsWith("5,5,")).Split(',');
+                Assert.Equal("80", row[6]);
                 await Connect(server);
-                JToken loc1 = JObject.Parse(await client.GetStringAsync("api/IRDropCalibration/GetIRDropCalibrationTableValues"))["Loc_1"];
-                Assert.Equal("cab0", (string)loc1["cableName"]);
+                // A tester's ADC bank holds five points per channel, which the table's slopes read (the stand-in's two give none).
+                foreach (var cal in new[] { CalibLibrary.LSADC_Channel.PORTA_VBUS_VOLTAGE, CalibLibrary.LSADC_Channel.PORTA_VBUS_CURRENT }
+                                    .Select(ch => PD_Helper.BoardCaliData.BANK1_CalData[ch].CalData))
+                    for (int k = 1; k <= 3; k++)
+                        cal.Insert(k, new CalibLibrary.DecoderBaseClass.Model.CalDataModel(k, new CalibLibrary.DecoderBaseClass.Model.ChannelElement(
+                            cal[0].Value.ADCCount + k * (cal.Last().Value.ADCCount - cal[0].Value.ADCCount) / 4)));
+                JObject table = JObject.Parse(await client.GetStringAsync("api/IRDropCalibration/GetIRDropCalibrationTableValues"));
+                JToken loc1 = table["Loc_1"], loc3 = table["Loc_3"];
+                Assert.Equal(new[] { "cab0", "usbc0" }, new[] { (string)loc1["cableName"], (string)loc3["cableName"] });
+                Assert.Equal(new[] { "BRIVATRA_SPL_Cable1", "USB_Type_C_Cable1" }, new[] { (string)loc1["type"], (string)loc3["type"] });
                 Assert.InRange((int)loc1["vbuSresistancePA"], 1500, 1650);
+                Assert.InRange((int)loc3["vbusImpedance"], 100, 200);
 
                 // Port A's test cable is BRIVATRA-SPL cable 1, the one calibrated: the batch starts its run.
                 await client.PutAsync("api/ProductCapability/PutPortConfigurations", StandIn.Json("{\"Ports\":{\"PortA\":{},\"PortB\":{}}}"));
@@ -90,8 +104,10 @@ namespace C2BrowserApp.Tests
             }
         }
 
-        [Fact]
-        public async Task TbtSelfCalibrationOfPortBStoresTheVconnPowerThatLoads1_5W()
+        [Theory]
+        [InlineData(false, 2, 0x37B, 30)]
+        [InlineData(true, 1, 0x37A, 29)]
+        public async Task TbtSelfCalibrationStoresTheVconnPowerThatLoads1_5W(bool portA, int port, int address, int stored)
         {
             TesterState state = new TesterState();
             TesterServer server = StandIn.Start(state);
@@ -102,15 +118,15 @@ namespace C2BrowserApp.Tests
             {
                 await Connect(server);
                 state.Commands.Clear();
-                prompts = await Prompts.AnswerWhile(client, client.PutAsync("api/ConfigControl/putTbtSelfCalibrationData", StandIn.Json("{\"IsPortA\": false, \"IsCC1\": true}")), p => "OK");
+                prompts = await Prompts.AnswerWhile(client, client.PutAsync("api/ConfigControl/putTbtSelfCalibrationData", StandIn.Json("{\"IsPortA\": " + (portA ? "true" : "false") + ", \"IsCC1\": true}")), p => "OK");
             }
             finally { FWAppObj.FWHost.ApplicationType = type; }
-            // 90 [port 2] [on] ... [TBT]: port B VCONN load stepped on the CC1 (TBT) line from 1.4 W up to the
-            // 1.5 W the stand-in's readings give back, stored as 1.5 * 20 at the port B CC1 address (0x37B).
-            // The route ends with the fifth CC2-open configuration (D5 00 00).
+            // 90 [port] [on] ... [TBT]: the port's VCONN load stepped on the CC1 (TBT) line from 1.4 W until the
+            // stand-in's readings give back a power in range (port B 1.48-1.52 W: 1.5 W, port A 1.47-1.52 W: 1.48 W),
+            // stored as 20 times the step at the port's CC1 address. The route ends with the fifth CC2-open configuration (D5 00 00).
             Assert.True(StandIn.Until(state, () => state.Commands.Count(c => c.Length == 3 && c[2] == 0) == 5));
-            Assert.Contains(state.Commands, c => c.Length > 11 && c[2] == 0x90 && c[3] == 2 && c[4] == 1 && c[11] == 1);
-            Assert.Equal(30, state.Fram[0x37B]);
+            Assert.Contains(state.Commands, c => c.Length > 11 && c[2] == 0x90 && c[3] == port && c[4] == 1 && c[11] == 1);
+            Assert.Equal(stored, state.Fram[address]);
             Assert.Contains(prompts, p => p.EndsWith("TBT self-calibration done succesfully"));
             server.Stop();
         }
