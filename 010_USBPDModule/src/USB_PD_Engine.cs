@@ -143,7 +143,7 @@ namespace USB_PDModule
 
         /// <summary>
         /// Adds to UpdatedTestCaseList only the tests whose last result is in objtestresult. A
-        /// group with no matching tests is left out entirely, so it will not be repeated.
+        /// group with no matching tests gets an empty list, so it will not be repeated.
         /// </summary>
         private void IterateAllTestCases_updateIntoLst(List<TestResult> objtestresult, List<TestCaseDetails> objtestCaseList, PDAppMode moiname)
         {
@@ -160,8 +160,7 @@ namespace USB_PDModule
                     }
                 }
 
-                if (_testcaseObj.Count > 0)
-                    UpdatedTestCaseList.Add(moiname, _testcaseObj);
+                UpdatedTestCaseList.Add(moiname, _testcaseObj);
             }
             catch (Exception ex)
             {

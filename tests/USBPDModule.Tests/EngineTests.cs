@@ -85,5 +85,30 @@ namespace USBPDModule.Tests
             string html = File.ReadAllText(Path.Combine(folder, mode.DeclaredName() + ".html"));
             Assert.Contains("Passing test", html);
         }
+
+        [Fact]
+        public void RepeatListOfAFivePortPassHoldsEveryFamilyOfTheFirstPassOrder()
+        {
+            // The repeat runs the failed cases under the first pass's family order (USB_PD_Engine.TestExecutionEngine).
+            PDAppMode failed = PDAppMode.PDCompliance, passed = PDAppMode.DP_Compliance;
+            TestCaseDetails fail = MakeTest("Failing test", TestResult.FAIL), pass = MakeTest("Passing test", TestResult.PASS);
+            ModuleHelper.AllMoiTestList = new Dictionary<PDAppMode, List<TestCaseDetails>>
+            {
+                { failed, new List<TestCaseDetails> { fail } },
+                { passed, new List<TestCaseDetails> { pass } },
+            };
+            var order = new Dictionary<int, PDAppMode> { { 1, failed }, { 2, passed } };
+            typeof(USB_PD_Engine).GetMethod("storeTestCaseListBasedonResults", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(m_Fixture.Engine, new object[] { new List<string> { "Fail Tests" } });
+            ModuleHelper.AllMoiTestList = (Dictionary<PDAppMode, List<TestCaseDetails>>)typeof(USB_PD_Engine)
+                .GetField("UpdatedTestCaseList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_Fixture.Engine);
+
+            // the repeat's EPR check looks up each family of the order (it ends false on a missing one)
+            bool canRun = (bool)typeof(USB_PD_Engine).GetMethod("CheckOtherMOICanBeExecute", BindingFlags.Static | BindingFlags.NonPublic)
+                .Invoke(null, new object[] { order });
+            Assert.True(canRun);
+            Assert.Equal(new[] { fail }, ModuleHelper.AllMoiTestList[failed]);
+            Assert.Empty(ModuleHelper.AllMoiTestList[passed]);
+        }
     }
 }
