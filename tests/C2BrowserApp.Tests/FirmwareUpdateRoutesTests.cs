@@ -73,20 +73,20 @@ namespace C2BrowserApp.Tests
             FtpServer ftp = new FtpServer(0);
             ftp.Start();
             BrivatraC2Controller.FtpPort = ftp.Port;
-            string fields = Path.Combine(Directory.GetCurrentDirectory(), "Resource", "VDPWR Resource", "FWUpdateFields.json");
-            string image = Path.Combine(ModuleHelper.FW_Location(), "BOOT.BIN");
-            Directory.CreateDirectory(Path.GetDirectoryName(fields));
-            Directory.CreateDirectory(Path.GetDirectoryName(image));
-            File.WriteAllText(fields, "{\"username\": \"root\", \"password\": \"pw\", \"destPath\": \"\\\\mnt\\\\fw\", \"fileNames\": [\"BOOT.BIN\"]}");
-            File.WriteAllBytes(image, new byte[] { 1, 2, 3, 250 });
+            // the files Resource\VDPWR Resource\FWUpdateFields.json (shipped beside the program) lists
+            string boot = Path.Combine(ModuleHelper.FW_Location(), "BOOT.BIN"), image = Path.Combine(ModuleHelper.FW_Location(), "image.ub");
+            Directory.CreateDirectory(Path.GetDirectoryName(boot));
+            File.WriteAllBytes(boot, new byte[] { 1, 2, 3, 250 });
+            File.WriteAllBytes(image, new byte[] { 9, 8 });
             try
             {
                 await UpdateVdpwrSystem();
-                Assert.Equal(new byte[] { 1, 2, 3, 250 }, ftp.Files["/mnt/fw/BOOT.BIN"]);
+                Assert.Equal(new byte[] { 1, 2, 3, 250 }, ftp.Files["/BOOT.BIN"]);
+                Assert.Equal(new byte[] { 9, 8 }, ftp.Files["/image.ub"]);
             }
             finally
             {
-                File.Delete(fields);
+                File.Delete(boot);
                 File.Delete(image);
                 ftp.Stop();
             }
@@ -127,7 +127,7 @@ namespace C2BrowserApp.Tests
         }
 
         [Fact]
-        public async Task VdpwrSystemUpdateWithoutItsFieldFileReportsAFailedUpdate()
+        public async Task VdpwrSystemUpdateWithoutTheListedFirmwareReportsAFailedUpdate()
         {
             List<string> prompts = await UpdateVdpwrSystem();
             Assert.Contains(prompts, p => p.Contains("Firmware update failed. Please verify the setup and try again."));
