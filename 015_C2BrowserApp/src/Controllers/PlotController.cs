@@ -296,7 +296,7 @@ namespace C2BrowserApp.Controllers
             return BadRequest("Unable to process signal file"); ;
         }
         [HttpGet("GetPDMessageCount")]
-        public Dictionary<string, int> GetPDMessageCount(Dictionary<MsgType, int> msgType)
+        public Dictionary<MsgType, int> GetPDMessageCount(Dictionary<MsgType, int> msgType)
         {
             try
             {
@@ -314,8 +314,7 @@ namespace C2BrowserApp.Controllers
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.General, MethodBase.GetCurrentMethod().Name + ex);
             }
-            // Keyed by each message type's declared name, as the API writes enum values.
-            return msgType.ToDictionary(m => m.Key.DeclaredName(), m => m.Value);
+            return msgType;
         }
         [HttpGet("GetAssertionMessage")]
         public List<CClinePacket> GetAssertionMessage(List<CClinePacket> CClinePackets)
