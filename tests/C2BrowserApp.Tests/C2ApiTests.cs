@@ -58,29 +58,7 @@ namespace C2BrowserApp.Tests
         }
 
         [Fact]
-        public async Task ExtendedCapabilitiesSetOverTheScriptingApiReachTheTester()
-        {
-            TesterState state = new TesterState();
-            TesterServer server = StandIn.Start(state);
-            try
-            {
-                Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/GetC2Connection?ipAdds=127.0.0.1:" + server.Port));
-                await program.Client.GetStringAsync("api/C2ApiLib/SourceCapabilitiesExtendedMessages");
-                await program.Client.GetStringAsync("api/C2ApiLib/SOURCECAPEXTDMSG/AddSrcCap?VID=1&PID=2&XID=3&FW_Version=4&HW_Version=5&Holdup_Time=6&Touch_Temperature=0&NumberofBatteries=0&SourcePDP=27&EPRSourcePDP=0");
-                Assert.Equal("1", await program.Client.GetStringAsync("api/C2Api/SetSourceCapabilityExtended"));
-                byte[] setting = null;   // B0 11 [header LE32] [length] [extended header LE16, data ...] [on]
-                Assert.True(StandIn.Until(state, () => state.ConfigRegisters.TryGetValue(0xB0, out setting) && setting[1] == 0x11));
-                Assert.Equal(new byte[] { 1, 0, 2, 0, 3 }, setting.Skip(9).Take(5));
-                await program.Client.GetStringAsync("api/C2ApiLib/SinkCapabilitiesExtendedMessages");
-                await program.Client.GetStringAsync("api/C2ApiLib/SINKCAPEXTDMSG/AddSinkCaps?VID=7&PID=2&XID=3&FWVersion=4&HWVersion=5&SKEDBVersion=1&TouchTemp=0&BatteryInformation=0&SinkMinimumPDP=5&SinkOperationalPDP=15&SinkMaximumPDP=27");
-                Assert.Equal("1", await program.Client.GetStringAsync("api/C2Api/SetSinkCapabilityExtended"));
-                Assert.True(StandIn.Until(state, () => state.ConfigRegisters[0xB0][9] == 7));
-            }
-            finally { server.Stop(); }
-        }
-
-        [Fact]
-        public async Task SourceCapabilitiesSetOverTheScriptingApiAreTheTestersOwn()
+        public async Task CapabilitiesSetOverTheScriptingApiReachTheTester()
         {
             TesterState state = new TesterState();
             TesterServer server = StandIn.Start(state);
@@ -91,6 +69,16 @@ namespace C2BrowserApp.Tests
                 await program.Client.GetStringAsync("api/C2ApiLib/SOURCECAP/AddFixedSupply?Volt_50mV_Unit=180&MaxCurrent_10mA_Unit=200");
                 Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/SetSourceCapability"));
                 Assert.True(StandIn.Until(state, () => state.SourceCapabilities.SequenceEqual(new[] { 180u << 10 | 200 })));
+                await program.Client.GetStringAsync("api/C2ApiLib/SourceCapabilitiesExtendedMessages");
+                await program.Client.GetStringAsync("api/C2ApiLib/SOURCECAPEXTDMSG/AddSrcCap?VID=1&PID=2&XID=3&FW_Version=4&HW_Version=5&Holdup_Time=6&Touch_Temperature=0&NumberofBatteries=0&SourcePDP=27&EPRSourcePDP=0");
+                Assert.Equal("1", await program.Client.GetStringAsync("api/C2Api/SetSourceCapabilityExtended"));
+                byte[] setting = null;   // B0 11 [header LE32] [length] [extended header LE16, data ...] [on]
+                Assert.True(StandIn.Until(state, () => state.ConfigRegisters.TryGetValue(0xB0, out setting) && setting[1] == 0x11));
+                Assert.Equal(new byte[] { 1, 0, 2, 0, 3 }, setting.Skip(9).Take(5));
+                await program.Client.GetStringAsync("api/C2ApiLib/SinkCapabilitiesExtendedMessages");
+                await program.Client.GetStringAsync("api/C2ApiLib/SINKCAPEXTDMSG/AddSinkCaps?VID=7&PID=2&XID=3&FWVersion=4&HWVersion=5&SKEDBVersion=1&TouchTemp=0&BatteryInformation=0&SinkMinimumPDP=5&SinkOperationalPDP=15&SinkMaximumPDP=27");
+                Assert.Equal("1", await program.Client.GetStringAsync("api/C2Api/SetSinkCapabilityExtended"));
+                Assert.True(StandIn.Until(state, () => state.ConfigRegisters[0xB0][9] == 7));
             }
             finally { server.Stop(); }
         }
