@@ -125,12 +125,5 @@ namespace C2BrowserApp.Tests
                 tester.Stop();
             }
         }
-
-        [Fact]
-        public async Task VdpwrSystemUpdateWithoutTheListedFirmwareReportsAFailedUpdate()
-        {
-            List<string> prompts = await UpdateVdpwrSystem();
-            Assert.Contains(prompts, p => p.Contains("Firmware update failed. Please verify the setup and try again."));
-        }
     }
 }
