@@ -96,6 +96,22 @@ namespace C2BrowserApp.Tests
         }
 
         [Fact]
+        public async Task ControllerModeSetOverTheScriptingApiSetsTheTestersRole()
+        {
+            TesterState state = new TesterState();
+            TesterServer server = StandIn.Start(state);
+            try
+            {
+                Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/GetC2Connection?ipAdds=127.0.0.1:" + server.Port));
+                Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/SetControllerMode?mode=SRC"));
+                Assert.True(StandIn.Until(state, () => state.TesterRole == 1));
+                Assert.Equal("0", await program.Client.GetStringAsync("api/C2Api/SetControllerMode"));   // the route's default, SINK_MODE
+                Assert.True(StandIn.Until(state, () => state.TesterRole == 0));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
         public async Task ConnectionWithoutAddressAnswersOne()
         {
             Assert.Equal("1", await program.Client.GetStringAsync("api/C2Api/GetC2Connection"));
