@@ -67,17 +67,20 @@ namespace C2Tester
             f[0] = 0x0A; f[1] = 0x0A;
             f[2] = (byte)length; f[3] = (byte)(length >> 8);
             f[4] = 0x0A; f[5] = 0x0A; f[7] = 9;                  // SYSTEM_DETAILS block (id 0), layout revision 9
-            // ADC bank 1 (block 3): per channel [bank 1] [channel] ['A'|'V'] then (value, count) pairs up to ';':
-            // currents in 10 mA (0 A at count 100, 6 A at 4095), voltages in 100 mV (0 V at 0, 25.5 V at 4095).
+            // ADC bank 1 (block 3, 80-370): per channel [bank 1] [channel] ['A'|'V'] then five (value, count) pairs up to ';',
+            // the counts the stand-in's LSADC reads give (Count): currents in 10 mA (0, 1.5, 3, 4.5, 6 A),
+            // voltages in 100 mV (0, 5, 10, 15, 20 V).
             int a = 80;
             f[a++] = 0x0A; f[a++] = 0x0A; f[a++] = 3;
             foreach (byte ch in new byte[] { 0, 1, 2, 3, 4, 5, 9, 10, 11, 12, 13, 14 })
             {
                 bool volts = IsVoltageChannel(ch);
                 f[a++] = 1; f[a++] = ch; f[a++] = (byte)(volts ? 'V' : 'A');
-                foreach (int v in new[] { 0, volts ? 0 : 100, volts ? 255 : 600, 4095 })
+                for (int k = 0; k < 5; k++)
                 {
+                    int v = volts ? 50 * k : 150 * k, count = Count(ch, volts ? v / 10.0 : v / 100.0);
                     f[a++] = (byte)v; f[a++] = (byte)(v >> 8);
+                    f[a++] = (byte)count; f[a++] = (byte)(count >> 8);
                 }
                 f[a++] = 0x3B;
             }
@@ -432,6 +435,12 @@ namespace C2Tester
                 case 13: case 14: value = Math.Max(0, VconnVolts - VconnLoadAmps * CableOhms); break;
                 default: return AdcSample;
             }
+            return Count(ch, value);
+        }
+
+        /// <summary>Count a calibrated channel reads for a value: voltages 0-25.5 V at 0-4095, currents 0-6 A at 100-4095.</summary>
+        static int Count(int ch, double value)
+        {
             return IsVoltageChannel(ch) ? (int)Math.Round(value / 25.5 * 4095) : (int)Math.Round(100 + value / 6.0 * 3995);
         }
 

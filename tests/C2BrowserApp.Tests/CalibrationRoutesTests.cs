@@ -72,18 +72,13 @@ namespace C2BrowserApp.Tests
                 string[] row = (await client.GetStringAsync("api/IRDropCalibration/GetDownloadIrDropFile")).Split('\n').First(l => l.StartsWith("5,5,")).Split(',');
                 Assert.Equal("80", row[6]);
                 await Connect(server);
-                // A tester's ADC bank holds five points per channel, which the table's slopes read (the stand-in's two give none).
-                foreach (var cal in new[] { CalibLibrary.LSADC_Channel.PORTA_VBUS_VOLTAGE, CalibLibrary.LSADC_Channel.PORTA_VBUS_CURRENT }
-                                    .Select(ch => PD_Helper.BoardCaliData.BANK1_CalData[ch].CalData))
-                    for (int k = 1; k <= 3; k++)
-                        cal.Insert(k, new CalibLibrary.DecoderBaseClass.Model.CalDataModel(k, new CalibLibrary.DecoderBaseClass.Model.ChannelElement(
-                            cal[0].Value.ADCCount + k * (cal.Last().Value.ADCCount - cal[0].Value.ADCCount) / 4)));
+                // The table's impedance takes the slopes of the five port A VBUS calibration points the connect reads.
                 JObject table = JObject.Parse(await client.GetStringAsync("api/IRDropCalibration/GetIRDropCalibrationTableValues"));
                 JToken loc1 = table["Loc_1"], loc3 = table["Loc_3"];
                 Assert.Equal(new[] { "cab0", "usbc0" }, new[] { (string)loc1["cableName"], (string)loc3["cableName"] });
                 Assert.Equal(new[] { "BRIVATRA_SPL_Cable1", "USB_Type_C_Cable1" }, new[] { (string)loc1["type"], (string)loc3["type"] });
                 Assert.InRange((int)loc1["vbuSresistancePA"], 1500, 1650);
-                Assert.InRange((int)loc3["vbusImpedance"], 100, 200);
+                Assert.All(new[] { loc1, loc3 }, loc => Assert.InRange((int)loc["vbusImpedance"], 100, 200));
 
                 // Port A's test cable is BRIVATRA-SPL cable 1, the one calibrated: the batch starts its run.
                 await client.PutAsync("api/ProductCapability/PutPortConfigurations", StandIn.Json("{\"Ports\":{\"PortA\":{},\"PortB\":{}}}"));
