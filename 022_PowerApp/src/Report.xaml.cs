@@ -43,6 +43,11 @@ namespace PowerApp
 
         public bool isAbortCalled = false;     
 
+        // SaveData runs on the report thread a stop starts, and a WPF control answers only on its own thread:
+        // the name (the temp folder) is read once through the dispatcher, as SaveAsHTML calls CheckSelectItem.
+        private string reportName;
+        private string ReportName => reportName ?? (reportName = Dispatcher.Invoke(() => Name));
+
         //-------------function-------------//
         public ReportForm(MainWindow parent)
         {
@@ -141,7 +146,7 @@ namespace PowerApp
             // The path is built from this control's Name, so the control must be named "Report1"
             // or "Report2" to match the folders CreateTempFolder makes. The id picks the file
             // name, so one ResultN.js per test type is kept and rewritten on each run.
-            StreamWriter txt = new StreamWriter(System.Windows.Forms.Application.StartupPath + "\\temp\\" + this.Name +"\\Result" + ID + ".js");
+            StreamWriter txt = new StreamWriter(System.Windows.Forms.Application.StartupPath + "\\temp\\" + ReportName +"\\Result" + ID + ".js");
             isWritingToFile = true;
             switch (id)
             {
@@ -316,7 +321,7 @@ namespace PowerApp
             {
                 // It writes into the temp folder under the name "Result", so Result.html, the page
                 // the browser loads, is overwritten with the fully inlined report.
-                SaveAsHTML(System.Windows.Forms.Application.StartupPath + "\\temp\\" + this.Name +"\\", "Result");
+                SaveAsHTML(System.Windows.Forms.Application.StartupPath + "\\temp\\" + ReportName +"\\", "Result");
             }
             isAbortCalled = false;
         }
@@ -326,7 +331,7 @@ namespace PowerApp
             string ID = id.ToString();
             // Each sequencer run gets its own file, named ResultN_SequencerID.js. Because of this,
             // repeated runs add up instead of overwriting each other.
-            StreamWriter txt = new StreamWriter(System.Windows.Forms.Application.StartupPath + "\\temp\\" + this.Name + "\\Sequencer\\Result" + ID + "_" + SequencerID + ".js");
+            StreamWriter txt = new StreamWriter(System.Windows.Forms.Application.StartupPath + "\\temp\\" + ReportName + "\\Sequencer\\Result" + ID + "_" + SequencerID + ".js");
             isWritingToFile = true;
 
             // The sequencer container is added before the data tables are written into it. The
@@ -463,7 +468,7 @@ namespace PowerApp
             isWritingToFile = false;
             if (isAbortCalled == false)
             {
-                SaveAsHTML(System.Windows.Forms.Application.StartupPath + "\\temp\\" + this.Name + "\\", "Result");
+                SaveAsHTML(System.Windows.Forms.Application.StartupPath + "\\temp\\" + ReportName + "\\", "Result");
             }
             isAbortCalled = false;
         }
@@ -679,15 +684,16 @@ namespace PowerApp
                 txt.Write("<html><head>" + plotly + html);
                 txt.Write("<script>var ReportInfo=" + JsonConvert.SerializeObject(ReportInfo) + ";JsonToTable('ReportInfo',ReportInfo);ShowDiv('Title');");
                 // The selection is taken from the combo box at save time, so it reflects the
-                // current ticks, not those at test time.
-                CheckSelectItem();
+                // current ticks, not those at test time. Its check boxes answer only on the UI thread,
+                // and a stop's report thread comes here too.
+                Dispatcher.Invoke(() => CheckSelectItem());
                 // Each selected result id maps to ResultN.js. Ids whose files do not exist are
                 // skipped.
                 foreach (int c in SelectItem)
                 {
                     if (isAbortCalled == false)
                     {
-                        string FilePath = System.Windows.Forms.Application.StartupPath + "\\temp\\" + this.Name + "\\Result" + c.ToString() + ".js";
+                        string FilePath = System.Windows.Forms.Application.StartupPath + "\\temp\\" + ReportName + "\\Result" + c.ToString() + ".js";
 
                         if (File.Exists(FilePath))
                         {
@@ -733,7 +739,7 @@ namespace PowerApp
 
                 // Every sequencer file is included whatever the selection, in the order
                 // Directory.GetFiles returns them.
-                string[] files = Directory.GetFiles(System.Windows.Forms.Application.StartupPath + "\\temp\\" + this.Name + "\\Sequencer\\");        //Read all files from folder
+                string[] files = Directory.GetFiles(System.Windows.Forms.Application.StartupPath + "\\temp\\" + ReportName + "\\Sequencer\\");        //Read all files from folder
                 foreach (string TempPath in files)
                 {
                     string FilePath = TempPath;
