@@ -39,6 +39,11 @@ namespace C2BrowserApp.Tests
                 string types(string packets) => string.Join(",", JArray.Parse(packets).Select(p => (string)p["pktType"]));
                 string captured = types(await client.GetStringAsync("api/Plot/GetCCLinePackets?stopTime=1&lastPacketIndex=0"));
                 Assert.Equal("SourceCap,GoodCRC,Request,GoodCRC,Accept,GoodCRC,PS_RDY,GoodCRC", captured);
+                // The trace uploaded counts its messages, as loaded by its path below.
+                MultipartFormDataContent form = new MultipartFormDataContent();
+                form.Add(new ByteArrayContent(File.ReadAllBytes(trace)), "WaveformFile", "capture.grltrace");
+                (await client.PutAsync("api/Plot/PutWaveformFile", form)).EnsureSuccessStatusCode();
+                Assert.Contains("\"SourceCap\":1,\"GoodCRC\":4", await client.GetStringAsync("api/Plot/GetPDMessageCount"));
                 (await client.PutAsync("api/Plot/PutLoadWaveformFile", StandIn.Json(new JObject { ["FilePath"] = trace }.ToString()))).EnsureSuccessStatusCode();
                 // Message counts keyed by declared name, of the loaded trace (and below of a live capture).
                 Assert.Contains("\"SourceCap\":1,\"GoodCRC\":4", await client.GetStringAsync("api/Plot/GetPDMessageCount"));

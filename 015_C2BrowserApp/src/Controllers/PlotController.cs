@@ -285,6 +285,7 @@ namespace C2BrowserApp.Controllers
                     else
                         ModuleHelper.appMode = ComplianceTestEnum.USBPD_PD2_0;
                     ControllerHelper.C2Engine.LoadSignalCaptureFile(singlaFileName);
+                    ControllerHelper.isTraceLoad = true;
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.General, MethodBase.GetCurrentMethod().Name + " - Stop", DebLogIdentifier.BrowserApp);
 
                     return Ok();
