@@ -84,6 +84,14 @@ namespace C2Tester
                 }
                 f[a++] = 0x3B;
             }
+            // Calibration details (block 2) after it: calibration date and due date (day, month, year LE), a 20-byte
+            // name and ';' (the decoder reads the name from the year's last byte): calibrated today, due in a year.
+            f[a++] = 0x0A; f[a++] = 0x0A; f[a++] = 2;
+            foreach (DateTime d in new[] { DateTime.Today, DateTime.Today.AddYears(1) })
+            {
+                f[a++] = (byte)d.Day; f[a++] = (byte)d.Month; f[a++] = (byte)d.Year; f[a++] = (byte)(d.Year >> 8);
+            }
+            f[a + 20] = 0x3B;
             // Noise calibration (block 9) at 871: bytes up to ';', 16 noise board counts (0) then the TBT
             // VCONN offsets the connect reads (port A CC1, port B CC1, port A, port B; in 1/20 W): 1.5 W each.
             f[871] = 0x0A; f[872] = 0x0A; f[873] = 9;

@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -35,6 +36,8 @@ namespace C2BrowserApp.Tests
                 Assert.Equal("Connected", (string)info["testerStatus"]);
                 Assert.Equal("4711", (string)info["serialNumber"]);
                 Assert.Equal("FW-9.9 / " + state.EloadVersion, (string)info["firmwareVersion"]);
+                Assert.Equal("Calibration Success", (string)info["boardCalibration"]);   // the FRAM's calibration dates
+                Assert.Equal(((DateTime)info["calibration_St_Date"]).AddYears(1), (DateTime)info["calibration_Sp_Date"]);
                 string appState = await program.Client.GetStringAsync("api/App/GetAppState");
                 Assert.Contains("\"CONNECTED\"", appState);
                 Assert.Contains("\"WaitingforCommand\"", appState);   // a run can start

@@ -1023,8 +1023,9 @@ namespace C2BrowserApp.Controllers
         }
 
         /// <summary>
-        /// Connects the engine to the tester at the given address and answers the connection status
-        /// and the identity the engine stored for this controller (firmware / e-load version, serial).
+        /// Connects the engine to the tester at the given address and answers the connection status,
+        /// the identity the engine stored for this controller (firmware / e-load version, serial) and
+        /// the board's calibration status and dates the connect decoded from its FRAM.
         /// </summary>
         [HttpPut("PutC2Connection")]
         public Models.ConnectionSetupInfo PutC2Connection([FromBody] Models.C2AddressModel address)
@@ -1038,6 +1039,9 @@ namespace C2BrowserApp.Controllers
             {
                 info.FirmwareVersion = tester.FirmwareVersion;
                 info.SerialNumber = tester.SerialNumber;
+                info.Calibration_St_Date = PD_Helper.BoardCaliData.Systemdata.Calibration_Date;
+                info.Calibration_Sp_Date = PD_Helper.BoardCaliData.Systemdata.Calibration_Due;
+                info.BoardCalibration = EnumHelper.GetEnumDescription(PD_Helper.BoardCaliData.Systemdata.calibStatus);
             }
             return info;
         }
