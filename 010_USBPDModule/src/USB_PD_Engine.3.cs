@@ -615,6 +615,7 @@ namespace USB_PDModule
 
         public bool SaveCaptureFile(string strDir, string strflename)
         {
+            objtesterComm.m_StrmSrv.Update_CCRawData();   // writes the messages not yet in the packet files the trace takes, as a stop does
             ModuleHelper.GRLplot.SaveTrace(strDir, strflename);
             return true;
         }

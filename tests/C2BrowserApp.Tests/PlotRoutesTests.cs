@@ -33,6 +33,7 @@ namespace C2BrowserApp.Tests
             var hostState = FWAppObj.FWHost.HostState;
             var appMode = USB_PDModule.ModuleHelper.appMode;
             var appType = FWAppObj.FWHost.ApplicationType;
+            string savedTraces = USB_PDModule.ModuleHelper.SavedTracePath;
             try
             {
                 string trace = await StandIn.CapturedAttach(client, state);
@@ -58,6 +59,13 @@ namespace C2BrowserApp.Tests
                 (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/false", null)).EnsureSuccessStatusCode();
                 (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/true", null)).EnsureSuccessStatusCode();
                 Assert.Contains("\"SourceCap\":", await StandIn.Polled(client, "api/Plot/GetPDMessageCount", "SourceCap"));
+                // The plot's trace of the running capture holds its messages: uploaded, it counts them.
+                string live = await StandIn.Polled(client, "api/Plot/GetPDMessageCount", "\"GoodCRC\":4");
+                USB_PDModule.ModuleHelper.SavedTracePath = Path.GetFullPath(savedTraces);   // the route hands the trace on by its full path
+                form = new MultipartFormDataContent();
+                form.Add(new ByteArrayContent(await client.GetByteArrayAsync("api/Plot/GetSaveTraceFile")), "WaveformFile", "capture.grltrace");
+                (await client.PutAsync("api/Plot/PutWaveformFile", form)).EnsureSuccessStatusCode();
+                Assert.Equal(live, await client.GetStringAsync("api/Plot/GetPDMessageCount"));
                 await client.GetStringAsync("api/ConfigControl/GetConfigControllerStopCapture");
             }
             finally
@@ -65,6 +73,7 @@ namespace C2BrowserApp.Tests
                 FWAppObj.FWHost.HostState = hostState;
                 USB_PDModule.ModuleHelper.appMode = appMode;
                 FWAppObj.FWHost.ApplicationType = appType;
+                USB_PDModule.ModuleHelper.SavedTracePath = savedTraces;
                 server.Stop();
             }
         }
