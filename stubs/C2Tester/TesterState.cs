@@ -90,7 +90,14 @@ namespace C2Tester
             for (int i = 890; i < 894; i++)
                 f[i] = 30;
             f[894] = 0x3B;
-            f[1238] = 0x0A; f[1239] = 0x0A; f[1240] = 18;          // customized cable IR drop records (block 18) at 1241, 35 bytes each
+            // Customized cable IR drop records (block 18) at 1241, 35 bytes each, one per cable location 1-4: the 34
+            // bytes a calibration writes (location byte, name, flag, resistances; here the location byte alone) and ';'.
+            f[1238] = 0x0A; f[1239] = 0x0A; f[1240] = 18;
+            for (int loc = 1; loc <= 4; loc++)
+            {
+                f[1241 + 35 * (loc - 1)] = (byte)loc;
+                f[1241 + 35 * loc - 1] = 0x3B;
+            }
             f[1381] = 0x0A; f[1382] = 0x0A; f[1383] = 19;
             for (int i = 1418; i < length; i++)
                 f[i] = 0x3B;

@@ -78,10 +78,15 @@ namespace C2BrowserApp.Tests
                 Assert.Equal(new[] { "cab0", "usbc0" }, new[] { (string)loc1["cableName"], (string)loc3["cableName"] });
                 Assert.Equal(new[] { "BRIVATRA_SPL_Cable1", "USB_Type_C_Cable1" }, new[] { (string)loc1["type"], (string)loc3["type"] });
                 Assert.InRange((int)loc1["vbuSresistancePA"], 1500, 1650);
-                Assert.All(new[] { loc1, loc3 }, loc => Assert.InRange((int)loc["vbusImpedance"], 100, 200));
+                Assert.All(new[] { loc1, loc3 }, loc => Assert.InRange((int)loc["vbusImpedance"], 1300, 1450));
+                // one row per cable location: the two not calibrated are there, unwritten
+                Assert.Equal(new[] { "Loc_1", "Loc_2", "Loc_3", "Loc_4" }, table.Properties().Select(p => p.Name));
 
                 // Port A's test cable is BRIVATRA-SPL cable 1, the one calibrated: the batch starts its run.
                 await client.PutAsync("api/ProductCapability/PutPortConfigurations", StandIn.Json("{\"Ports\":{\"PortA\":{},\"PortB\":{}}}"));
+                // The tester information a run's report writes (the batch's too) gives that cable the table's impedance.
+                var report = C2BrowserApp.Helpers.ControllerHelper.C2Engine._GetTesterInformation(0);
+                Assert.Equal((string)loc1["vbusImpedance"], report.Single(i => i.param == "Impedance (milli ohm)").value);
                 prompts = await Prompts.AnswerWhile(client, client.PutAsync("api/TestConfiguration/PutFivePortTestingConfig", StandIn.Json("[{\"PortNumber\": \"Port 1\"}]")),
                                                     p => p.StartsWith("Firmware Alert") ? "Yes" : "OK");
                 Assert.DoesNotContain(prompts, p => p.Contains("Cable IR drop calibration is not done"));
@@ -95,6 +100,34 @@ namespace C2BrowserApp.Tests
                 USB_PDModule.ModuleHelper.TestCable_P1 = cable;
                 FWAppObj.FWHost.ApplicationType = type;
                 C2BrowserApp.Helpers.ControllerHelper.C2Engine.objInitIRDrop.LogFileName = "";   // no calibration trace for the other tests
+                server.Stop();
+            }
+        }
+
+        [Fact]
+        public async Task IrDropTableHoldsOneRowPerCableLocationWhateverSlotsAreWritten()
+        {
+            TesterServer server = StandIn.Start(new TesterState());
+            AppType type = FWAppObj.FWHost.ApplicationType;
+            FWAppObj.FWHost.ApplicationType = AppType.C2;
+            var locations = new[] { "Loc_1", "Loc_2", "Loc_3", "Loc_4" };
+            try
+            {
+                await Connect(server);
+                JObject table = JObject.Parse(await client.GetStringAsync("api/IRDropCalibration/GetIRDropCalibrationTableValues"));
+                Assert.Equal(locations, table.Properties().Select(p => p.Name));
+                // slots 1-3 written as a calibration writes them; the fourth stays as the stand-in's FRAM has it
+                var update = C2BrowserApp.Helpers.ControllerHelper.C2Engine.objInitIRDrop.IRDropUpdate;
+                for (int loc = 1; loc <= 3; loc++)
+                    Assert.True(update.UpdateIrDropValues(SelvaDex.CableType.Type_C_USB_Ra_EMCA, (SelvaDex.IrDropCableLocation)loc, "cab" + loc, 1574, 0, 0));
+                await Connect(server);
+                table = JObject.Parse(await client.GetStringAsync("api/IRDropCalibration/GetIRDropCalibrationTableValues"));
+                Assert.Equal(locations, table.Properties().Select(p => p.Name));
+                Assert.Equal(new[] { "cab1", "cab2", "cab3", "" }, table.Properties().Select(p => (string)p.Value["cableName"]));
+            }
+            finally
+            {
+                FWAppObj.FWHost.ApplicationType = type;
                 server.Stop();
             }
         }

@@ -39,8 +39,10 @@ namespace C2BrowserApp.Controllers
 				double VSlope = 0;
 				double ISlope = 0;
 				// VSlope and ISlope start at zero and are filled in by this call. If ISlope stays
-				// zero, the division below gives infinity or NaN before the int cast.
-				ControllerHelper.C2Engine.objInitIRDrop.Calculate_VSlope_ISlope(EloadChannel.IrDropCalibration, ref ISlope, ref VSlope, LSADC_Channel.VBUS_DIV_100, LSADC_Channel.VBUS_Live);
+				// zero, the division below gives infinity or NaN before the int cast. They are passed
+				// in the order the engine's report passes them (CalculateImpedenceValue_Cable), so the
+				// table and the report give one cable one impedance.
+				ControllerHelper.C2Engine.objInitIRDrop.Calculate_VSlope_ISlope(EloadChannel.IrDropCalibration, ref VSlope, ref ISlope, LSADC_Channel.VBUS_DIV_100, LSADC_Channel.VBUS_Live);
 
 				// Rewrites VbusImpedance on the shared calibration entries in place, so the
 				// dictionary returned below carries the recomputed values.
