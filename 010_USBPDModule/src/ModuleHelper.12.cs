@@ -459,6 +459,13 @@ namespace USB_PDModule
                  IPConfigType.Dynamic,
                  IPConfigType.Dynamic));
 
+                // Compliance mode, on by default as the port configuration has it: the reports' application mode.
+                FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
+                 PropertyItem.PC_IsCompliaceMode,
+                 typeof(bool),
+                 true,
+                 true));
+
                 // Report layout of the detailed results: the test tree unless a compliance report is asked for.
                 FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
                  PropertyItem.IsComplainceTestReport,

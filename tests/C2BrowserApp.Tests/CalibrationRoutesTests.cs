@@ -87,6 +87,7 @@ namespace C2BrowserApp.Tests
                 // The tester information a run's report writes (the batch's too) gives that cable the table's impedance.
                 var report = C2BrowserApp.Helpers.ControllerHelper.C2Engine._GetTesterInformation(0);
                 Assert.Equal((string)loc1["vbusImpedance"], report.Single(i => i.param == "Impedance (milli ohm)").value);
+                Assert.Equal("Compliance", report.Single(i => i.param == "Application mode").value);   // rows after it are written too
                 prompts = await Prompts.AnswerWhile(client, client.PutAsync("api/TestConfiguration/PutFivePortTestingConfig", StandIn.Json("[{\"PortNumber\": \"Port 1\"}]")),
                                                     p => p.StartsWith("Firmware Alert") ? "Yes" : "OK");
                 Assert.DoesNotContain(prompts, p => p.Contains("Cable IR drop calibration is not done"));
