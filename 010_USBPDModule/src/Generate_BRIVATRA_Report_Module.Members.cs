@@ -120,6 +120,7 @@ namespace USB_PDModule
                 InformationTables(DateFolder, MOI, objHtmlWriter, out HtmlTable objHtmlTable, out List<HtmlColumn> listHtmlColumn, out HtmlColumn objHtmlColumn,
                     true, true, true, false, false);
                 SignReportHTML(objHtmlWriter);
+                File.WriteAllText(fileNameHtml, "");   // CreateHtmlDoc writes only to a file that exists
                 objHtmlWriter.CreateHtmlDoc(fileNameHtml);
             }
             catch (Exception e)

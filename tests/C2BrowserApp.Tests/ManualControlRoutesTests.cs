@@ -92,7 +92,10 @@ namespace C2BrowserApp.Tests
                 Assert.Equal("[3]", await StandIn.Polled(client, "api/Plot/GetChannelList", "3"));
                 (await client.PutAsync("api/ConfigControl/PutSimulateAttachDetach/false", null)).EnsureSuccessStatusCode();
                 Assert.True(StandIn.Until(state, () => !state.Attached));
-                Assert.EndsWith("CTS_Mode.grltrace", await client.GetStringAsync("api/ConfigControl/GetConfigControllerStopCapture"));
+                string trace = await client.GetStringAsync("api/ConfigControl/GetConfigControllerStopCapture");
+                Assert.EndsWith("CTS_Mode.grltrace", trace);
+                // the stop's report folder holds the capture's HTML report beside the trace
+                Assert.Single(System.IO.Directory.GetFiles(trace.Substring(0, trace.LastIndexOf('\\')), "*.html"));
                 Assert.True(StandIn.Until(state, () => !state.Streaming));
                 (await client.GetAsync("api/ConfigControl/GetCaptureFile")).EnsureSuccessStatusCode();
             }

@@ -37,7 +37,7 @@ namespace C2BrowserApp.Tests
             Assert.Equal("ImgControllerSelfTestWithFixture.jpg", (string)MessageBoxes.Field(seen[0], "ImageName"));
             string runs = Path.Combine(FWAppObj.FWHost.DirTempreport, "ControllerSelfTest");
             string run = Directory.GetDirectories(runs).OrderBy(d => Directory.GetCreationTime(d)).Last();
-            string html = Directory.GetFiles(run, "*.html", SearchOption.AllDirectories).Single();
+            string html = Directory.GetFiles(run, "BRIVATRA_USB_PD_Report_Run_*.html", SearchOption.AllDirectories).Single();
             Assert.Contains("Vconn Current Check - Maximum Level", File.ReadAllText(html));
             Assert.False(new HMACVerifier(new HMACSignatureStrategy()).VerifySignatureReports(Path.GetDirectoryName(html)).IsTampered);
         }
