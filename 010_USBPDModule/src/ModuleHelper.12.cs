@@ -459,6 +459,10 @@ namespace USB_PDModule
                  IPConfigType.Dynamic,
                  IPConfigType.Dynamic));
 
+                // The TBT resistances are the built-in ones unless TBTData.json is to be read; the Gen2 default gradient offset is off.
+                foreach (PropertyItem item in new[] { PropertyItem.IS_TAKE_TBT_RESISTANCE_DATA_FROM_JSON, PropertyItem.IS_GEN2_DEF_GRAD_OFF_VAL })
+                    FWAppObj.FWHost.PropertyBag.AddProperty(new Property(item, typeof(bool), false, false));
+
                 // Compliance mode, on by default as the port configuration has it: the reports' application mode.
                 FWAppObj.FWHost.PropertyBag.AddProperty(new Property(
                  PropertyItem.PC_IsCompliaceMode,

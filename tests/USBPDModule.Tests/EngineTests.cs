@@ -40,6 +40,15 @@ namespace USBPDModule.Tests
         }
 
         [Fact]
+        public void TbtResistanceDataIsWrittenAndTakenFromTheBuiltInDefaults()
+        {
+            File.Delete(FWAppObj.FWHost.AppDataFolder + "TBTData.json");
+            m_Fixture.Engine.GenerateAndReadTBTResistanceData();
+            Assert.True(File.Exists(FWAppObj.FWHost.AppDataFolder + "TBTData.json"));
+            Assert.Equal(2, ModuleHelper.TBTResistanceData[FWAppObj.FWHost.Controller_Index].Count);   // cables ONE and TWO
+        }
+
+        [Fact]
         public void SelectionIsAppliedAndModesAreOrderedAsSelected()
         {
             // the run group of a test comes from its name's ComplianceTestEnum range
