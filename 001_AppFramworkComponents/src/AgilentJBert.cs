@@ -410,8 +410,8 @@ namespace AppFramworkComponents
 
         public void SetPPM(double dPPM)
         {
-            double dTemp = this.GetDataRate();
-            // The offset is taken from the rate cached by SetDataRate, added to the current rate;
+            double dTemp = dCurrentDataRate != 0 ? dCurrentDataRate : this.GetDataRate();
+            // The offset is taken from the rate cached by SetDataRate and added to that cached rate;
             // with 8e9 cached and 100 ppm, 800000 is added. If SetDataRate was never called, the
             // cache is 0 and the rate is unchanged.
             double dValue = dTemp + dPPM / 1000000.0 * (dCurrentDataRate);
