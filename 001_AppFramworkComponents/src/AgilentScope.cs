@@ -135,8 +135,8 @@ namespace AppFramworkComponents
                         exptionMessage = ex.Message;
                         Response = "";
                     }
-                    // Partial reads are added to resp, but the method returns only the last
-                    // Response, so a reply split over several reads comes back truncated.
+                    // Partial reads are added to resp, which is what the method returns, so a
+                    // reply split over several reads comes back whole.
                     resp += Response;
                     // A complete SCPI reply ends with a newline. Anything without one is treated
                     // as partial, and the query is sent again.
@@ -161,6 +161,7 @@ namespace AppFramworkComponents
                         m_VisaObject.WriteString(query);
                         System.Threading.Thread.Sleep(50);
                         Response = m_VisaObject.ReadString();
+                        resp = Response;
                     }
                     catch (Exception)
                     {
@@ -171,8 +172,8 @@ namespace AppFramworkComponents
                 }
                 AppFrameWorkHelper.SetCheckCancelPoint();
 
-                DebugConsole.FWDebug.Print("Response: " + Response.Trim('\n') + "\n");
-                return Response;
+                DebugConsole.FWDebug.Print("Response: " + resp.Trim('\n') + "\n");
+                return resp;
             }
             catch (Exception)
             {
@@ -384,8 +385,7 @@ namespace AppFramworkComponents
                     int iWait = 0;
                     string sResponse = "";
                     // This polls *OPC? about every 0.6 s, giving up after TIME_OUT (10) non-"1"
-                    // replies, roughly 6 s. A timeout still returns true, so callers cannot tell
-                    // whether the acquisition finished.
+                    // replies, roughly 6 s. A timeout returns false.
                     while (!m_bComplete)
                     {
                         System.Threading.Thread.Sleep(500);
@@ -401,6 +401,7 @@ namespace AppFramworkComponents
                             iWait++;
                             if (iWait >= TIME_OUT)
                             {
+                                m_bReturn = false;
                                 break;
                             }
                         }
@@ -907,14 +908,14 @@ namespace AppFramworkComponents
             try
             {
                 // Only analog channels 1 to 4 are checked. Hidden channels and math functions are
-                // skipped. Every visible channel is given the same absLocation, so each save
-                // overwrites the previous file.
+                // skipped. Each visible channel is saved under absLocation with its channel
+                // number appended.
                 for (int i = 1; i <= 4; i++)
                 {
                     if (GetChannelDisplay(i.ToString()))
                     {
                         string tempPath = "";
-                        SaveChannel(i.ToString(), absLocation, out tempPath);
+                        SaveChannel(i.ToString(), absLocation + "_CH" + i.ToString(), out tempPath);
                     }
                 }
             }
@@ -1480,10 +1481,9 @@ namespace AppFramworkComponents
                     case "RJ":
                         return System.Convert.ToDouble(rj);
                         break;
-                    // RJRMS returns the rj value (field 4), not rjrms (field 7). PJ returns the
-                    // same field as BUJ.
+                    // RJRMS returns rjrms (field 7). PJ returns the same field as BUJ.
                     case "RJRMS":
-                        return System.Convert.ToDouble(rj);
+                        return System.Convert.ToDouble(rjrms);
                         break;
 
                     case "PJ":
@@ -1493,6 +1493,9 @@ namespace AppFramworkComponents
                         return System.Convert.ToDouble(rjrms1);
                         break;
 
+                    case "DJ":
+                        return System.Convert.ToDouble(duty);
+                        break;
                     case "TJ":
                         return System.Convert.ToDouble(tj);
                         break;
@@ -1520,8 +1523,7 @@ namespace AppFramworkComponents
             {
                 DebugConsole.FWDebug.Print("MeasType=" + strMeasType + "\n");
                 // The mapped name is used only as a flag that the type is a jitter type.
-                // GetJitterResult receives the original strMeasType, so "DJ" reaches its switch
-                // without a match and returns 9e36.
+                // GetJitterResult receives the original strMeasType.
                 switch (strMeasType.ToUpper())
                 {
                     case "ISI":
@@ -1595,9 +1597,8 @@ namespace AppFramworkComponents
             }
             if(breadFound==false)
             {
-                // If the name is not found, index 0 is used, so the first measurement's statistics
-                // are returned, not an error.
-                index = 0;
+                // If the name is not found, 9e37 is returned, the marker for an invalid reading.
+                return 9e37;
             }
             int statsIndex = 1;
 
@@ -1708,10 +1709,9 @@ namespace AppFramworkComponents
                 {
                     channel = "FUNC" + channel.Substring(channel.Length - 1);
                 }
-                // The function offset is also multiplied by 4, unlike the channel offset.
-                // GetOffset(String) does not divide the function offset by 4, so a set followed by
-                // a get returns 4 times the value.
-                WriteCmd(":FUNC" + channel.Substring(channel.Length - 1) + ":VERTICAL:OFFSET " + (dOffset * 4).ToString());
+                // The function offset is passed as given, like the channel offset, so a set
+                // followed by a get returns the same value.
+                WriteCmd(":FUNC" + channel.Substring(channel.Length - 1) + ":VERTICAL:OFFSET " + dOffset.ToString());
             }
             else if (channel.ToUpper().Contains("CHAN") || channel.ToUpper().Contains("CH"))
             {
