@@ -363,7 +363,7 @@ namespace AppFramworkComponents.ComplianceLimitsPanelObj
             // 
             // DlgComplianceLimit
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.ClientSize = new System.Drawing.Size(310, 295);
             this.Controls.Add(this.btnCancel);

@@ -225,7 +225,7 @@ namespace AppFramworkComponents.CustomPanelObj
             // 
             // AddCustomControlDlg
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.ClientSize = new System.Drawing.Size(636, 312);
             this.Controls.Add(this.checkBoxAutoSize);

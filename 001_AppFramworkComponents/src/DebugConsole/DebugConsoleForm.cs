@@ -324,7 +324,7 @@ namespace AppFramworkComponents.DebugConsole
             // 
             // DebugConsoleForm
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.ClientSize = new System.Drawing.Size(672, 350);
             this.Controls.Add(this.richTextDebug);

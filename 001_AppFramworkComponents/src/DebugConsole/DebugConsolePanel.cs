@@ -166,7 +166,7 @@ namespace AppFramworkComponents.DebugConsole
             // 
             // DebugConsolePanel
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.Controls.Add(this.richTextDebug);
             this.Name = "DebugConsolePanel";

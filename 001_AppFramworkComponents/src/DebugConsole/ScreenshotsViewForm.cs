@@ -151,7 +151,7 @@ namespace AppFramworkComponents.DebugConsole
             // 
             // ScreenshotsViewForm
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.ClientSize = new System.Drawing.Size(469, 350);
             this.Controls.Add(this.PictureBoxScreen);

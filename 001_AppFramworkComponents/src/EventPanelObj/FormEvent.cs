@@ -205,7 +205,7 @@ namespace AppFramworkComponents.EventPanelObj
       // 
       // FormEvent
       // 
-      this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+      this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
       this.ClientSize = new System.Drawing.Size(453, 190);
       this.Controls.Add(this.rbVisual);
