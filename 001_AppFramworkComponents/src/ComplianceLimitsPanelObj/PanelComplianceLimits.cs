@@ -67,7 +67,8 @@ namespace AppFramworkComponents.ComplianceLimitsPanelObj
                     comboBoxAllTests.Items.Add(testNode);
                 }
             }
-            comboBoxAllTests.SelectedIndex = 0;
+            if (comboBoxAllTests.Items.Count > 0)
+                comboBoxAllTests.SelectedIndex = 0;
         }
 
         #region IAppPanel Interface Members
