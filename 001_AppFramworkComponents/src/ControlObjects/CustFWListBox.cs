@@ -82,7 +82,17 @@ namespace AppFramworkComponents.ControlObjects
                 {
                     // Setting the index raises OnSelectedIndexChanged, which already updates the
                     // bag and notifies handlers before the explicit update below.
-                    this.SelectedIndex = 0;
+                    if (this.InvokeRequired)
+                    {
+                        this.Invoke((MethodInvoker)delegate
+                        {
+                            this.SelectedIndex = 0;
+                        });
+                    }
+                    else
+                    {
+                        this.SelectedIndex = 0;
+                    }
                     AppFrameWork.PropertyItem enumName = AppFrameWork.FWAppObj.FWHost.StringToEnum(this.Name);
                     AppFrameWork.FWAppObj.FWHost.PropertyBag.UpdateProperty(enumName, new AppProperty(this.Name, this.Text, PropertyType.TextProperty, false, this));
                 }
@@ -184,11 +194,11 @@ namespace AppFramworkComponents.ControlObjects
             // The bag is written before handlers are told, so they read the new value.
             if (AppFrameWork.FWAppObj.FWHost != null)
             {
-                if (AppFrameWork.FWAppObj.FWHost.PropertyBag.IsExists(this.Name))
+                if (this.SelectedIndex >= 0 && AppFrameWork.FWAppObj.FWHost.PropertyBag.IsExists(this.Name))
                 {
                     AppFrameWork.PropertyItem enumName = AppFrameWork.FWAppObj.FWHost.StringToEnum(this.Name);
-                    // Reads Items[SelectedIndex]; this is reached whenever the selection changes,
-                    // including to -1.
+                    // Reads Items[SelectedIndex]; this is reached whenever the selection changes
+                    // to a valid index.
                     AppFrameWork.FWAppObj.FWHost.PropertyBag.UpdateProperty(enumName, new AppProperty(this.Name, this.Items[this.SelectedIndex].ToString(), PropertyType.TextProperty, false, this));
                 }
             }
