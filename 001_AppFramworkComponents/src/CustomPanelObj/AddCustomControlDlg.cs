@@ -53,6 +53,7 @@ namespace AppFramworkComponents.CustomPanelObj
             // Keeps the original name so that, when bEdit is set, validateText accepts the
             // unchanged name despite it existing in the property bag.
             ControlName = oUI.ControlName;
+            ControlType = oUI.ControlType;
             txtControlName.Text = oUI.ControlName;
             // Only TextBox keeps its default text in DefaultText. Other types show ControlText
             // here.
@@ -88,7 +89,8 @@ namespace AppFramworkComponents.CustomPanelObj
         /// </summary>
         private void btnAddControl_Click(object sender, EventArgs e)
         {
-            ControlType = comboBoxControType.Items[comboBoxControType.SelectedIndex].ToString();
+            if (comboBoxControType.SelectedIndex >= 0)
+                ControlType = comboBoxControType.Items[comboBoxControType.SelectedIndex].ToString();
             ControlName = txtControlName.Text;
             ControlDefaultText = txtDefaultText.Text;
             ControlDescription = txtControlDescription.Text;
