@@ -494,7 +494,8 @@ namespace AppFramworkComponents.CustomPanelObj
         /// <summary>
         /// The first drag-over with the preview hidden sets up the drag. It greys the page, finds
         /// the dragged control by name and makes the preview nPlusSize larger, so 100x23 gives
-        /// 102x25. The dragged name must match a control on the current page.
+        /// 102x25. A dragged name that matches no control on the current page leaves the page as
+        /// it was.
         /// </summary>
         protected override void OnDragOver(DragEventArgs drgevent)
         {
@@ -523,6 +524,12 @@ namespace AppFramworkComponents.CustomPanelObj
                         oSellectedControl = oControl;
                         oCurrentlyEditingControl = oControl.GetControl();
                     }
+                }
+                if (oSellectedControl == null)
+                {
+                    this.EnableAllCurrentPageControls(true);
+                    mPanelDragDropEffect.Visible = false;
+                    return;
                 }
                 mPanelDragDropEffect.Size = new System.Drawing.Size(oSellectedControl.GetControl().Size.Width + nPlusSize, oSellectedControl.GetControl().Height + nPlusSize);
                 mPanelDragDropEffect.Paint += new PaintEventHandler(mPanelDragDropEffect_Paint);
@@ -807,6 +814,10 @@ namespace AppFramworkComponents.CustomPanelObj
             if (this.lastFocusedControl != null)
             {
                 CustomGUI oPage = GetCustomPage(tabControlCustomUI.TabPages[tabControlCustomUI.SelectedIndex].Text);
+                if (oPage.listControls == null)
+                {
+                    return;
+                }
                 foreach (SharedControlComponent oControl in oPage.listControls)
                 {
                     if (oControl.ControlName == this.lastFocusedControl.Name)
@@ -882,7 +893,8 @@ namespace AppFramworkComponents.CustomPanelObj
             }
         }
         /// <summary>
-        /// A blank name is ignored. The page is added to the model and a matching tab is appended,
+        /// A blank name or one already in use is ignored. The page is added to the model and a
+        /// matching tab is appended,
         /// and Add Control is enabled since a page now exists.
         /// </summary>
         private void btnAddPage_Click(object sender, EventArgs e)
@@ -890,7 +902,7 @@ namespace AppFramworkComponents.CustomPanelObj
             DlgCustomPage oDlg = new DlgCustomPage();
             if (oDlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                if (oDlg.PageName != "")
+                if (oDlg.PageName != "" && GetCustomPage(oDlg.PageName) == null)
                 {
                     CustomGUI oPage = new CustomGUI();
                     if (this.CustomPageContainer.listCustomGUI == null)
@@ -1067,7 +1079,7 @@ namespace AppFramworkComponents.CustomPanelObj
         }
 
         /// <summary>
-        /// Renames the model page and the tab's Text, and the tab's Name is left as it was.
+        /// Renames the model page and the tab's Text and Name.
         /// </summary>
         private void btnRename_Click(object sender, EventArgs e)
         {
@@ -1099,6 +1111,7 @@ namespace AppFramworkComponents.CustomPanelObj
                     }
                 }
                 this.tabControlCustomUI.TabPages[this.tabControlCustomUI.SelectedIndex].Text = oDlg.PageName;
+                this.tabControlCustomUI.TabPages[this.tabControlCustomUI.SelectedIndex].Name = oDlg.PageName;
             }
         }
 
@@ -1118,6 +1131,10 @@ namespace AppFramworkComponents.CustomPanelObj
             {
 
                 CustomGUI oPage = GetCustomPage(tabControlCustomUI.TabPages[tabControlCustomUI.SelectedIndex].Text);
+                if (oPage.listControls == null)
+                {
+                    return;
+                }
                 foreach (SharedControlComponent oControl in oPage.listControls)
                 {
                     if (oControl.ControlName == this.lastFocusedControl.Name)
