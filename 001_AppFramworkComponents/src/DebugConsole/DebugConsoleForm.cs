@@ -81,13 +81,13 @@ namespace AppFramworkComponents.DebugConsole
             bRepaint = true;
             int py = this.Location.Y;
             int px = this.Location.X;
-            // The movable area's Width and Height act as the right and bottom limits, so with the
-            // area above a 300-high form at Y 400 moves to Y 270. The top and left clamps run
+            // The movable area's Width and Bottom act as the right and bottom limits, so with the
+            // area above a 300-high form at Y 400 moves to Y 370. The top and left clamps run
             // last, so they win when the form is larger than the area.
-            if (this.Location.Y + this.Size.Height > this.GetMovableBound().Height)
+            if (this.Location.Y + this.Size.Height > this.GetMovableBound().Bottom)
             {
                 bRepaint = false;
-                py = this.GetMovableBound().Height - this.Height;
+                py = this.GetMovableBound().Bottom - this.Height;
             }
             if (this.Location.X + this.Size.Width > this.GetMovableBound().Width)
             {
@@ -171,7 +171,7 @@ namespace AppFramworkComponents.DebugConsole
                 // HostApplication is assigned, hence the null check.
                 if (HostApplication != null)
                 {
-                    if (Location.Y + Size.Height > this.GetMovableBound().Height)
+                    if (Location.Y + Size.Height > this.GetMovableBound().Bottom)
                     {
                         this.Height = this.GetMovableBound().Height - 60;
                     }
