@@ -75,6 +75,11 @@ namespace AppFramworkComponents.DebugConsole
                     this.Invoke(new System.Windows.Forms.MethodInvoker(
                         () =>
                         {
+                            if (!this.Controls.Contains(pictureBoxLiveUpdate))
+                            {
+                                this.Controls.Clear();
+                                this.Controls.Add(pictureBoxLiveUpdate);
+                            }
                             m_oControl = pictureBoxLiveUpdate;
                             m_oControl.Size = this.Size;
                             pictureBoxLiveUpdate.Image = oBuffer;
