@@ -67,8 +67,8 @@ namespace AppFramworkComponents
         /// Applies stored minimum sizes, then docks every listed panel in BarIndex order. Each
         /// reference panel docks into the fill site next to the previous reference panel, and the
         /// other panels dock around the latest reference panel. Panels flagged not visible are
-        /// hidden after they are placed. Any exception is swallowed, and then SuspendLayout stays
-        /// true.
+        /// hidden after they are placed. Any exception is logged, and then SuspendLayout is set
+        /// back to false.
         /// </summary>
         public void SetLayoutForBars()
         {
@@ -175,8 +175,10 @@ namespace AppFramworkComponents
                 }
                 BarManager.SuspendLayout = false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                BarManager.SuspendLayout = false;
+                AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.ERROR, "SetLayoutForBars " + ex.ToString(), DebLogIdentifier.APP);
             }
         }
         /// <summary>
@@ -209,8 +211,9 @@ namespace AppFramworkComponents
                 if (m_dnBarManager.Bars[FormName] != null)
                 {
                     // Any existing bar of the same name is removed, so names stay unique in the
-                    // manager. Its BarList entry and menu item are not removed here, and the menu
+                    // manager. Its BarList entry is removed too. Its menu item is not removed, and the menu
                     // item is reused because AddItemsToUnhideMenu skips duplicate names.
+                    BarList.RemoveAll(b => b.WindowHandel == m_dnBarManager.Bars[FormName]);
                     m_dnBarManager.RemoveBar(m_dnBarManager.Bars[FormName]);
                 }
                 windowHandle.TabStripStyleChanged += windowHandle_TabStripStyleChanged;
@@ -538,9 +541,10 @@ namespace AppFramworkComponents
             for (int count = 0; count < BarsToDelete.Count; count++)
             {
                 BarManager.RemoveBar(BarsToDelete[count]);
-                // Menu items are removed by bar name. BarList is not cleared here.
+                // Menu items are removed by bar name. BarList is cleared after the loop.
                 m_unhidemenu.DropDownItems.RemoveByKey(BarsToDelete[count].Name);
             }
+            BarList.Clear();
             BarsToDelete = null;
 
         }
