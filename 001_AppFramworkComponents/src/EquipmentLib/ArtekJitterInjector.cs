@@ -86,9 +86,9 @@ namespace AppFramworkComponents.EquipmentLib
         {
             if (Connect())
             {
-                // This sends "SA3" even though SetSj1 already covers "SA2".
+                // This sends "SA2", the same channel as SetSj1.
                 int power = (int)dSj;
-                WriteCmd("SA3 " + power.ToString());
+                WriteCmd("SA2 " + power.ToString());
             }
         }
 
@@ -470,7 +470,7 @@ namespace AppFramworkComponents.EquipmentLib
 
         public void SetSj2InUI(double dSj)
         {
-            // This goes through SetSj2, which sends "SA3", while GetCurrentSj2InUI reads "SA2".
+            // This goes through SetSj2, which sends "SA2", the channel GetCurrentSj2InUI reads.
             SetSj2(dSj * 100.0);
         }
 
