@@ -48,15 +48,12 @@ namespace AppFramworkComponents.EquipmentLib
         {
             try
             {
-                // A port that is already open is dropped and built again, so settings changed
-                // since the last call take effect.
+                // An existing port object, open or closed, is dropped and built again, so settings
+                // changed since the last call take effect.
                 if (mSerialPort != null)
                 {                    
-                    if (mSerialPort.IsOpen)
-                    {
-                        Disconnect();
-                        mSerialPort = null;
-                    }
+                    Disconnect();
+                    mSerialPort = null;
                 }
 
                 if (mSerialPort == null)
@@ -119,6 +116,10 @@ namespace AppFramworkComponents.EquipmentLib
                     Thread.Sleep(500);
                     mSerialPort.Close();
                     Thread.Sleep(300);
+                }
+                else
+                {
+                    return false;
                 }
             }
             catch (Exception)
