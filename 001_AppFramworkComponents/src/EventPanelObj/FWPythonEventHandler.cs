@@ -121,8 +121,10 @@ namespace AppFramworkComponents.EventPanelObj
                 {
                     if(!PythonProcess.HasExited)
                     {
-                        PythonProcess.Close();
+                        PythonProcess.Kill();
                     }
+                    PythonProcess.Close();
+                    PythonProcess = null;
                 }
 
             }
@@ -238,10 +240,10 @@ namespace AppFramworkComponents.EventPanelObj
 
                                     bool bUseExe = true;
                                     // Only in UI mode with both files present is the user asked.
-                                    // Choosing OK selects the script (bUseExe false).
+                                    // Choosing OK selects the script (bUseExe true).
                                     if ((AppFrameWork.FWAppObj.AppMode == FWAppObj.APPMODE_UI) && (bScriptFile && bExeFile))
                                     {
-                                        bUseExe = true;
+                                        bUseExe = false;
                                         //if both there, ask the user which one to run
                                         WebUIMessageReply oRes = AppFrameWork.FWAppObj.FWHost.ShowMessage("Both exe and Python script file with same name exist. Would you like to run tests with python script file?",
                                             "File Conflict", "YesNo", System.Windows.Forms.MessageBoxButtons.OKCancel,
@@ -249,7 +251,7 @@ namespace AppFramworkComponents.EventPanelObj
                                             false, ResponseButton.Close, 400, 0, "", false, null, false, null);
                                         if (oRes.ResponseButton == ResponseButton.OK)
                                         {
-                                            bUseExe = false;
+                                            bUseExe = true;
                                         }
                                     }
                                     else if ( (AppFrameWork.FWAppObj.AppMode == FWAppObj.APPMODE_UI) && (bScriptFile && !bExeFile))
@@ -263,7 +265,7 @@ namespace AppFramworkComponents.EventPanelObj
                                     }
                                     // Note the inverted flag: the exe branch runs when bUseExe is
                                     // false and the mode is UI or UserRunMode is "TRUE". In UI
-                                    // mode that means the user picked the script, or the earlier
+                                    // mode that means the user picked the exe, or the earlier
                                     // else-branch fired.
                                     if (!bUseExe &&((AppFrameWork.FWAppObj.AppMode == FWAppObj.APPMODE_UI) || (AppFrameWorkHelper.GetProperty("UserRunMode").ToUpper() == "TRUE"))) //User only turns the flag on in RunTest panel
                                     {
@@ -306,6 +308,10 @@ namespace AppFramworkComponents.EventPanelObj
                                     pi.Arguments = pi.Arguments.Replace('\\', Path.DirectorySeparatorChar);
 
                                     System.Diagnostics.Process activeProcess = System.Diagnostics.Process.Start(pi);
+                                    activeProcess.OutputDataReceived += PythonProcess_OutputDataReceived;
+                                    activeProcess.ErrorDataReceived += PythonProcess_ErrorDataReceived;
+                                    activeProcess.BeginErrorReadLine();
+                                    activeProcess.BeginOutputReadLine();
                                     // This polls every 500 ms with no timeout, so a script that
                                     // never exits blocks this thread, and the UI thread too when
                                     // called through Invoke.
