@@ -26,7 +26,7 @@ namespace AppFramworkComponents.RemoteClients.Setup
         private void btnAdd_Click(object sender, System.EventArgs e)
         {
             RemoteClientConfig config = new RemoteClientConfig();
-            // The suggested ID is "RC" plus the current count plus one; after a removal this can
+            // The suggested ID is "RC" plus the current count plus one, raised until it does not
             // repeat an ID that is already used.
             int num = 1;
             if (AppFrameWorkHelper.RemoteClients == null)
@@ -40,6 +40,10 @@ namespace AppFramworkComponents.RemoteClients.Setup
             else
             {
                 num = AppFrameWorkHelper.RemoteClients.Clients.Count + 1;
+                while (IsClientNameUsed("RC" + num.ToString()))
+                {
+                    num++;
+                }
             }
             config.txtID.Text = "RC" + num.ToString();
             if (config.ShowDialog() == DialogResult.OK)
@@ -61,6 +65,18 @@ namespace AppFramworkComponents.RemoteClients.Setup
                 AppFrameWorkHelper.RemoteClients.Clients.Add(item);
             }
             this.UpdateListBox();
+        }
+
+        private static bool IsClientNameUsed(string name)
+        {
+            foreach (Client client in AppFrameWorkHelper.RemoteClients.Clients)
+            {
+                if (client.Name == name)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private void btnEdit_Click(object sender, System.EventArgs e)
