@@ -419,7 +419,7 @@ namespace AppFramworkComponents.ReportModuleObj
 
                             // Column titles share a width of 100; example: 4 titles get 25 each.
                             // The blank row-title column is added on top of this.
-                            double dWidth = 100.0 / ((double)oTempTable.lColumnTitle.Count);
+                            double dWidth = (oTempTable.lColumnTitle != null) ? 100.0 / ((double)oTempTable.lColumnTitle.Count) : 0;
                             if (oTempTable.lColumnTitle != null)
                             {
                                 for (int i2 = 0; i2 < oTempTable.lColumnTitle.Count; i2++)
@@ -436,7 +436,7 @@ namespace AppFramworkComponents.ReportModuleObj
 
                                     // When row titles exist, each row is expected to have one at
                                     // the same index as its value row.
-                                    if (oTempTable.lRowTitle.Count != 0)
+                                    if (oTempTable.lRowTitle != null && oTempTable.lRowTitle.Count != 0)
                                     {
                                         lTemp.Add(oTempTable.lRowTitle[i2]);
                                     }
@@ -510,9 +510,9 @@ namespace AppFramworkComponents.ReportModuleObj
 
                 string TestTitle = oResult.TestName;
 
-                if (oResult.IsConditional)
+                if (oResult.IsConditional && oResult.Condition != null)
                 {
-                    // Unlike ReportEachItem, the condition is used without a null check.
+                    // The condition text is added only when a condition is set.
                     TestTitle = oResult.TestName + " [" + oResult.Condition.ToString().Replace("Any,", "").Replace(",Any", "").Replace("Any", "") + "]";
                 }
 
@@ -630,7 +630,7 @@ namespace AppFramworkComponents.ReportModuleObj
                                 }
                             }
 
-                            double dWidth = 100.0 / ((double)oTempTable.lColumnTitle.Count);
+                            double dWidth = (oTempTable.lColumnTitle != null) ? 100.0 / ((double)oTempTable.lColumnTitle.Count) : 0;
                             if (oTempTable.lColumnTitle != null)
                             {
                                 for (int i2 = 0; i2 < oTempTable.lColumnTitle.Count; i2++)
@@ -645,7 +645,7 @@ namespace AppFramworkComponents.ReportModuleObj
                                 {
                                     List<string> lTemp = new List<string>();
 
-                                    if (oTempTable.lRowTitle.Count != 0)
+                                    if (oTempTable.lRowTitle != null && oTempTable.lRowTitle.Count != 0)
                                     {
                                         lTemp.Add(oTempTable.lRowTitle[i2]);
                                     }
