@@ -32,8 +32,8 @@ namespace AppFramworkComponents.ReportModuleObj
 
         /// <summary>
         /// When strSetting is already a row title, its values are replaced at the same index;
-        /// otherwise the values are appended. This never adds to lRowTitle itself, so lValues[i]
-        /// pairs with lRowTitle[i] only while both lists are filled in step.
+        /// otherwise the values are appended and the title (empty when none is given) is added to
+        /// lRowTitle, so lValues[i] pairs with lRowTitle[i].
         /// </summary>
         public void AddData(string strSetting, List<string> lValuesToInsert)
         {
@@ -46,6 +46,7 @@ namespace AppFramworkComponents.ReportModuleObj
             {
                 if (!lRowTitle.Contains(strSetting))
                 {
+                    lRowTitle.Add(strSetting);
                     lValues.Add(lValuesToInsert);
                 }
                 else
@@ -56,6 +57,7 @@ namespace AppFramworkComponents.ReportModuleObj
             }
             else
             {
+                lRowTitle.Add("");
                 lValues.Add(lValuesToInsert);
             }
         }
