@@ -91,8 +91,9 @@ namespace AppFramworkComponents
         }
 
         /// <summary>
-        /// Sets the same portrait defaults as the other constructor but leaves m_Host null. Any
-        /// error reported through the catch blocks then throws from inside the catch.
+        /// Sets the same portrait defaults as the other constructor but leaves m_Host null. An
+        /// error reported through the catch blocks other than SaveReportToFile's then throws from
+        /// inside the catch.
         /// </summary>
         public ReportModule_PDF()
         {
@@ -602,7 +603,7 @@ namespace AppFramworkComponents
             }
             catch (Exception Ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.Error, "ReportModulePDF : SaveReportToFile(string fileName)", Ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.Error, "ReportModulePDF : SaveReportToFile(string fileName)", Ex);
                 return false;
             }
         }

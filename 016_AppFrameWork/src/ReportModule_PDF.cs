@@ -686,7 +686,7 @@ namespace AppFrameWork
             }
             catch(Exception ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.STATUS, "ReportModulePDF : SaveReportToFile(string fileName)", ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.STATUS, "ReportModulePDF : SaveReportToFile(string fileName)", ex);
                 return false;
             }
         }
