@@ -627,8 +627,8 @@ namespace RunScript
 
                     // Keeps the step from landing above or left of the scrolled origin; with
                     // horizontal scroll 0 and X of -15, X becomes 0.
-                    if (this.Location.X + intScrollH < 0) this.Location = new Point(intScrollH, this.Location.Y);
-                    if (this.Location.Y + intScrollV < 0) this.Location = new Point(this.Location.X, intScrollV);
+                    if (this.Location.X + intScrollH < 0) this.Location = new Point(-intScrollH, this.Location.Y);
+                    if (this.Location.Y + intScrollV < 0) this.Location = new Point(this.Location.X, -intScrollV);
                     //setting the line
 
                     this.InvalidateLinkage();
