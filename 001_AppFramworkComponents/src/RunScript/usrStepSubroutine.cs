@@ -377,14 +377,13 @@ namespace RunScript
         {
             try
             {
-                // Every exception from running the sub-script is caught and ignored here, so a
-                // failing sub-script does not stop the caller, and it leaves no sign of the
-                // failure.
+                // Every exception from running the sub-script is caught here, so a failing
+                // sub-script does not stop the caller, and the failure is reported to the user.
                 this.Execute(myParent.StateOperation.SingleStep);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                FWAppObj.FWHost.ShowMessage("Subroutine '" + Command + "' failed.\n" + ex.Message, null, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
