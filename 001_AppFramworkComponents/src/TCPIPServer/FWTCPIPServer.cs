@@ -181,7 +181,7 @@ namespace AppFramworkComponents.TCPIPServer
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
         public void Stop()
@@ -464,9 +464,16 @@ namespace AppFramworkComponents.TCPIPServer
                 }
                 encoder = new UTF8Encoding();
                 byte[] sendBytes = encoder.GetBytes(strData);
-                s.Send(sendBytes, sendBytes.Length, 0);
-                s.Disconnect(true);
-                s.Close();
+                try
+                {
+                    s.Send(sendBytes, sendBytes.Length, 0);
+                    s.Disconnect(true);
+                    s.Close();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // Socket was already answered and closed by a nested receive
+                }
                 if (lSocket.Contains(s))
                 {
                     lSocket.Remove(s);
@@ -553,7 +560,6 @@ namespace AppFramworkComponents.TCPIPServer
         private static extern int AllocConsole();
         public void RunServerThread()
         {
-            ThreadMux.WaitOne();
             if (RunThread != null)
             {
                 RunThread.Abort();
@@ -572,6 +578,13 @@ namespace AppFramworkComponents.TCPIPServer
 
         public void StartServer()
         {
+            try
+            {
+                ThreadMux.WaitOne();
+            }
+            catch (AbandonedMutexException)
+            {
+            }
             try
             {
                 bool isCancelled = false;
@@ -643,6 +656,10 @@ namespace AppFramworkComponents.TCPIPServer
                                     break;
                                 }
                                 Thread.Sleep(10);
+                                if (s.Available == 0)
+                                {
+                                    break;
+                                }
                             }
 
                         }

@@ -175,6 +175,7 @@ namespace AppFrameWork.TCPIPServer
             }
             catch(Exception)
             {
+                throw;
             }
         }
 
