@@ -64,7 +64,7 @@ namespace AppFramworkComponents {
       try {
         // Any failure to open, such as a missing or locked file, is reported as false instead of
         // an exception.
-        m_RawFileStream = new FileStream(m_FileName, FileMode.Open);
+        m_RawFileStream = new FileStream(m_FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
         m_FileReader = new BinaryReader(m_RawFileStream);
       }
       catch (Exception) {
@@ -277,10 +277,10 @@ namespace AppFramworkComponents {
 
         if (m_FileDescriptor.NumberOfBytesPerSample == 2) {
           for (long i = 0; i < length; i++) {
-            // Samples are assembled low byte first regardless of the detected byte order; values
+            // Samples are assembled in the detected byte order; values
             // of 32768 and above wrap to negative, e.g. 0xFFFE gives 65534 - 65536 = -2, then
             // scaled by YMult and shifted by YOffset.
-            lNewVal = rawData[bufferIdx] + (rawData[bufferIdx + 1] << 8);
+            lNewVal = m_LittleEndian ? rawData[bufferIdx] + (rawData[bufferIdx + 1] << 8) : (rawData[bufferIdx] << 8) + rawData[bufferIdx + 1];
             if (lNewVal >= 32768) lNewVal = lNewVal - 65536;
             dataArray[i] = ((lNewVal) * yMult) + yOffset;
             bufferIdx += 2;
@@ -288,7 +288,7 @@ namespace AppFramworkComponents {
         }
         else if (m_FileDescriptor.NumberOfBytesPerSample == 4) {
           for (int i = 0; i < length; i++) {
-            lNewVal = rawData[bufferIdx] + (rawData[bufferIdx + 1] << 8) + (rawData[bufferIdx + 2] << 16) + (rawData[bufferIdx + 3] << 24);
+            lNewVal = m_LittleEndian ? rawData[bufferIdx] + (rawData[bufferIdx + 1] << 8) + (rawData[bufferIdx + 2] << 16) + (rawData[bufferIdx + 3] << 24) : (rawData[bufferIdx] << 24) + (rawData[bufferIdx + 1] << 16) + (rawData[bufferIdx + 2] << 8) + rawData[bufferIdx + 3];
             if (lNewVal >= 2147483648) lNewVal = lNewVal - 4294967295;
             dataArray[i] = (lNewVal * yMult) + yOffset;
             bufferIdx += 4;
