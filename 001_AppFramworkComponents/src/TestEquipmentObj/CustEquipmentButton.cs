@@ -95,7 +95,10 @@ namespace AppFramworkComponents.TestEquipmentObj
                             EachForm.Activate();
                             bFormIFound = true;
                         }
-                        FormIOCommand.lCommandForm.Remove(EachForm);
+                        else
+                        {
+                            FormIOCommand.lCommandForm.Remove(EachForm);
+                        }
                         break;
                     }
                 }
