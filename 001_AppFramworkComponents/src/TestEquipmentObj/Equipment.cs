@@ -325,7 +325,7 @@ namespace AppFramworkComponents.TestEquipmentObj
                 }
                 WebUIMessageReply res=FWAppObj.FWHost.ShowMessage("Error: VISA communication is lost. Please Ok to retry, Cancel to exit", "VISA Error", "OKCancel", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Asterisk, System.Windows.Forms.MessageBoxDefaultButton.Button1, false, ResponseButton.CANCEL, 400, 0, "", false, null, false, null);
 
-                if (res.ResponseButton == ResponseButton.RETRY)
+                if (res.ResponseButton == ResponseButton.OK)
                 {
                     WriteCmd(command);
                 }
@@ -654,7 +654,7 @@ namespace AppFramworkComponents.TestEquipmentObj
 
                 WebUIMessageReply res =FWAppObj.FWHost.ShowMessage("Error: VISA communication is lost. Please Ok to retry, Cancel to exit", "VISA Error", "OKCancel", System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Asterisk, System.Windows.Forms.MessageBoxDefaultButton.Button1, false, ResponseButton.CANCEL, 400, 0, "", false, null, false, null);
 
-                if (res.ResponseButton == ResponseButton.RETRY)
+                if (res.ResponseButton == ResponseButton.OK)
                 {
                     return Query(query);
                 }       
@@ -692,12 +692,12 @@ namespace AppFramworkComponents.TestEquipmentObj
 
                 foreach (System.Reflection.MethodInfo info in objMethods)
                 {
-                    if (info.Name.Contains(functionName))
+                    if (info.Name == functionName)
                     {
                         //Match overload by paramater
                         if (info.GetParameters().Length == arguments.Length)
                         {
-                            return info.Invoke(this, arguments).ToString();
+                            return Convert.ToString(info.Invoke(this, arguments));
                         }
 
                     }
