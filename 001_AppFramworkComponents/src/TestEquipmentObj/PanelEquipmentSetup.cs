@@ -397,6 +397,7 @@ namespace AppFramworkComponents.TestEquipmentObj
             string vendorName = currBox.Items[currBox.SelectedIndex].ToString();
 
             currBox.oLinkListBox.Items.Clear();
+            currBox.oLinkListBox.Visible = true;
 
             bool bSupportedLibNull = false;
             if (oEquipment.SupportedLib == null)
