@@ -418,7 +418,10 @@ namespace AppFramworkComponents.TestListObj
             // Parsing ignores case, so each lock combo item must match a LockState name in
             // letters. Lock state is read by position, so a SelectedIndex of -1 has no item to
             // parse.
-            oNode.LockState = (LockState)Enum.Parse(typeof(LockState), comboLockState.Items[comboLockState.SelectedIndex].ToString(), true);
+            if (comboLockState.SelectedIndex != -1)
+            {
+                oNode.LockState = (LockState)Enum.Parse(typeof(LockState), comboLockState.Items[comboLockState.SelectedIndex].ToString(), true);
+            }
             oNode.IsInformative = chkboxInformative.Checked;
            
         }
