@@ -125,7 +125,8 @@ namespace AppFramworkComponents.TestListObj
                 }
 
                 // Parsing ignores case, but the item text must still name a LockState value.
-                oNode.LockState = (LockState)Enum.Parse(typeof(LockState), comboLockState.Items[comboLockState.SelectedIndex].ToString(), true);
+                if (comboLockState.SelectedIndex >= 0)
+                    oNode.LockState = (LockState)Enum.Parse(typeof(LockState), comboLockState.Items[comboLockState.SelectedIndex].ToString(), true);
 
             }
 
