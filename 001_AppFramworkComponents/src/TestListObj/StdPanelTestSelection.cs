@@ -866,7 +866,7 @@ namespace AppFramworkComponents.TestListObj
         {
             if (e.Button == MouseButtons.Right)
             {
-                TreeNode oNode = TestListTreeView.SelectedNode;
+                TreeNode oNode = e.Node;
 
                 TestNode oTestNode = this.AllTestTree.GetNode(this.AllTestTree.Node, (TestNode)oNode.Tag);
 
@@ -1096,7 +1096,7 @@ namespace AppFramworkComponents.TestListObj
                                     {
                                         if (TestListTreeView.SelectedNode.Tag != null)
                                         {
-                                            if (oTempNodeGroup != oList[i])
+                                            if (oTempNodeGroup != oList[i] && oTempNode != oList[i])
                                             {
                                                 {
                                                     MenuItem oTempItem = new MenuItem(oList[i].TestNodeName + "(" + oList[i].Tag + ")");
@@ -1169,6 +1169,11 @@ namespace AppFramworkComponents.TestListObj
                 if (TestListTreeView.SelectedNode.Tag != null)
                 {
                     TestNode oTestNode = TestListTreeView.SelectedNode.Tag as TestNode;
+                    if (IsNodePrecedanceHigher(oTestNode) == false)
+                    {
+                        AppFrameWork.FWAppObj.FWHost.ShowMessage("You are not allow to modify this test. Permission required: " + oTestNode.LockState.ToString(), "Permission Denied", "OK");
+                        return;
+                    }
                     // Uses the same detach, retarget and re-add sequence that Edit uses when
                     // GroupTag changes.
                     AllTestTree.DeleteNode(AllTestTree.Node, oTestNode);
