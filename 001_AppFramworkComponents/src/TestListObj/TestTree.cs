@@ -124,6 +124,11 @@ namespace AppFramworkComponents.TestListObj
             else
             {
                 var jnode = SearchGroupNode(Node, oNode.GroupTag);
+                if ((jnode) == (null))
+                {
+                    AppFrameWork.FWAppObj.FWHost.ShowMessage("Error: The test group for this node was not found.");
+                    return;
+                }
                 if (((jnode.ListTreeNode) == (null)))
                 {
                     jnode.ListTreeNode = new List<TestNode>();
