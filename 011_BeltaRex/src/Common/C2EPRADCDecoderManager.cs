@@ -21,6 +21,7 @@ namespace CalibLibrary.Common
 
         private readonly object _lockObject = new object();
         private C2EPRADCDecoder _decoder;
+        private C2SysData.C2EPR.Baseboard.C2SystemData _systemData;
 
         private C2EPRADCDecoderManager() { }
 
@@ -39,8 +40,8 @@ namespace CalibLibrary.Common
                     {
                         // Created once with fresh system data; every later LoadData call feeds
                         // this same decoder instance.
-                        var systemData = new C2SysData.C2EPR.Baseboard.C2SystemData();
-                        _decoder = new C2EPRADCDecoder(systemData);
+                        _systemData = new C2SysData.C2EPR.Baseboard.C2SystemData();
+                        _decoder = new C2EPRADCDecoder(_systemData);
                     }
                 }
             }
@@ -86,12 +87,12 @@ namespace CalibLibrary.Common
         }
 
         /// <summary>
-        /// Becomes true as soon as any call has created the decoder, whether or not calibration
-        /// data has been loaded.
+        /// Becomes true once the decoder exists and a FRAM image has been loaded into its system
+        /// data (the image passed the header and length checks).
         /// </summary>
         public bool IsReady()
         {
-            return _decoder != null;
+            return _decoder != null && _systemData.IsDataLoaded;
         }
 
         public bool IsChannelCalibrated(Enum channel)
