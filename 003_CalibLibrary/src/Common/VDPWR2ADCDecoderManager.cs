@@ -20,6 +20,7 @@ namespace CalibLibrary.Common
 
         private readonly object _lockObject = new object();
         private CalibLibrary.SysData.VDPWR2_0.VdpwrADCDecoder _decoder;
+        private volatile bool _dataLoaded;
 
         private VDPWR2ADCDecoderManager() { }
 
@@ -80,13 +81,15 @@ namespace CalibLibrary.Common
         {
             var decoder = GetDecoder();
             // Exceptions from the decoder reach the caller, since this method has no try/catch.
-            return decoder.LoadData(framData);
+            bool loaded = decoder.LoadData(framData);
+            _dataLoaded = loaded;
+            return loaded;
         }
 
         public bool IsReady()
         {
-            // True once the decoder exists, even if no calibration data has been loaded into it.
-            return _decoder != null;
+            // True once the decoder exists and the last LoadData call succeeded.
+            return _decoder != null && _dataLoaded;
         }
 
         public bool IsChannelCalibrated(Enum channel)
