@@ -70,15 +70,15 @@ namespace CalibLibrary
                             File.Delete(filePath + DEBUGLOG_FILE_NAME_COPY);
                         File.Copy(filePath + fileName, filePath + DEBUGLOG_FILE_NAME_COPY);
                     }
-                    File.Delete(filePath + DEBUGLOG_FILE_NAME);
+                    File.Delete(filePath + fileName);
                 }
             }
             else
             {
                 string driveLetter = Environment.GetEnvironmentVariable(HOMEDRIVE);
-                // HOMEDRIVE normally holds a drive letter and colon, such as "C:". Any value of a
-                // different length falls back to "C:".
-                if (driveLetter.Length != 2)
+                // HOMEDRIVE normally holds a drive letter and colon, such as "C:". A missing value or
+                // any value of a different length falls back to "C:".
+                if (driveLetter == null || driveLetter.Length != 2)
                 {
                     driveLetter = "C:";
                 }
