@@ -124,7 +124,7 @@ namespace CalibLibrary
             return RetVal;
         }
         /// <summary>
-        /// Copies starting at RawData[ReadOffset] itself. NUL, 0x01 and 0x07 characters are removed
+        /// Copies starting at RawData[ReadOffset+1]. NUL, 0x01 and 0x07 characters are removed
         /// and the result is trimmed. If fewer bytes remain, the unfilled zeros are stripped, but
         /// BlockCheck still grows by the full length.
         /// </summary>
@@ -135,7 +135,7 @@ namespace CalibLibrary
             int noOfbyte = 0;
             try
             {
-                for (int i = ReadOffset; i < RawData.Count && noOfbyte < length; i++, noOfbyte++)
+                for (int i = ReadOffset + 1; i < RawData.Count && noOfbyte < length; i++, noOfbyte++)
                 {
                     ReadOffset++;
                     byteArr[noOfbyte] = RawData[i];

@@ -85,7 +85,7 @@ namespace C2Tester
                 f[a++] = 0x3B;
             }
             // Calibration details (block 2) after it: calibration date and due date (day, month, year LE), a 20-byte
-            // name and ';' (the decoder reads the name from the year's last byte): calibrated today, due in a year.
+            // name and ';' (the decoder reads the name from the byte after the year): calibrated today, due in a year.
             f[a++] = 0x0A; f[a++] = 0x0A; f[a++] = 2;
             foreach (DateTime d in new[] { DateTime.Today, DateTime.Today.AddYears(1) })
             {

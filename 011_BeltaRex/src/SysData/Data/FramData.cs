@@ -701,7 +701,7 @@ namespace BeltaRex.SysData.Data
 
             try
             {
-                for (int i = ReadOffset; i < RawData.Count && j < length; i++, j++)
+                for (int i = ReadOffset + 1; i < RawData.Count && j < length; i++, j++)
                 {
                     ReadOffset++;
                     abyte[j] = RawData[i];
