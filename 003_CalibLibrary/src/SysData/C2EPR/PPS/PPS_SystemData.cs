@@ -53,14 +53,16 @@ namespace CalibLibrary.SysData.C2EPR.PPS
             IsFramDataRead = true;
             var blockEnd = 0;
             var ret = false;
+            var lastOffset = 0;
             do
             {
+                lastOffset = mFramData.ReadOffset;
                 if (HelperModule.ApplicationType == AppType.C2Gen2)
                 {
                     ret = DecodeBlock(mFramData.ReadOffset, ref blockEnd);
                 }
 
-            } while (ret || mFramData.ReadOffset < mFramData.RawData.Count - 1);
+            } while (mFramData.ReadOffset != lastOffset && mFramData.ReadOffset < mFramData.RawData.Count - 1);
 
             return ret;
         }
@@ -291,6 +293,7 @@ namespace CalibLibrary.SysData.C2EPR.PPS
             catch (Exception ex)
             {
                 HelperModule.AddStatusUpdate("C2SystemData : DecodeBlock()" + ex.ToString());
+                ret = false;
             }
             return ret;
         }
