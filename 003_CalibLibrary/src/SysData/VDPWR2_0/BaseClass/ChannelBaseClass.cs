@@ -91,7 +91,12 @@ namespace CalibLibrary.SysData.VDPWR2_0.BaseClass
             {
                 // Keys are matched with exact double equality, so the key passed in must be the
                 // same value that was stored.
-                CalData.Find(p => p.Key == key).Value = value;
+                CalDataModel item = CalData.Find(p => p.Key == key);
+                if (item == null)
+                {
+                    return false;
+                }
+                item.Value = value;
                 return true;
             }
             return false;
