@@ -147,8 +147,11 @@ namespace CalibLibrary.SysData.VDPWR2_0.Baseboard
         {
             // Clear previous data
             mFramData.RawData.Clear();
-            // The buffer is replaced, but the channel, OVT and Ethernet dictionaries are not
-            // cleared. Entries kept from an earlier load win over new ones with the same key.
+            LSADC_Channels.Clear();
+            HSADC_Channels.Clear();
+            EquipmentSaftyTemperature.Clear();
+            ETH_Setting_CalData.Clear();
+            // The buffer and the channel, OVT and Ethernet dictionaries start empty on each load.
             mFramData.RawData.AddRange(data);
             // The reader keeps ReadOffset on the last byte consumed, so -1 makes the first read
             // take byte 0, and every "ReadOffset + 1" check below looks at the next unread byte.
@@ -176,14 +179,13 @@ namespace CalibLibrary.SysData.VDPWR2_0.Baseboard
             int blockEnd = 0;
             bool result = false;
 
-            // Blocks are decoded one after another from the current offset. The loop keeps going
-            // while a block succeeds or unread bytes remain, so it ends only when a decode fails
-            // with the offset at or past the last byte.
+            // Blocks are decoded one after another from the current offset. The loop keeps going,
+            // past failed blocks too, until the offset reaches the last byte.
             do
             {
                 result = DecodeEachBlock(mFramData.ReadOffset, ref blockEnd);
             }
-            while (result || mFramData.ReadOffset < mFramData.RawData.Count - 1);
+            while (mFramData.ReadOffset < mFramData.RawData.Count - 1);
 
             // This is the result of the last block attempt, not an overall success flag.
             return result;
@@ -473,7 +475,7 @@ namespace CalibLibrary.SysData.VDPWR2_0.Baseboard
                     // This scans forward for the next two-byte 0x0A 0x0A block header. ReadOffset
                     // is left one byte before it, so the Get2ByteInt below reads the header
                     // itself.
-                    if ((mFramData.RawData[start + 1] == 0x0A) && (mFramData.RawData[start + 2] == 0x0A))
+                    if ((start + 2 < mFramData.RawData.Count) && (mFramData.RawData[start + 1] == 0x0A) && (mFramData.RawData[start + 2] == 0x0A))
                     {
                         found = true;
                         mFramData.ReadOffset = start;
