@@ -60,9 +60,9 @@ namespace EDIDEmulator
                 // Mask 0x0E spans bits 3 to 1, three bits with three check box entries.
                 ByteData.Add(new ByteData(StartIndex, 0x0E, BLOCK_TYPE.MainBlock));
                 Dictionary<string, byte> mData_3 = new Dictionary<string, byte>();
-                mData_3.Add("Separate Sync H & V Signals are supported", 3 );
-                mData_3.Add("Composite Sync Signal on Horizontal is supported", 2 );
-                mData_3.Add("Composite Sync Signal on Green Video is supported", 1 );
+                mData_3.Add("Separate Sync H & V Signals are supported", 0x08 );
+                mData_3.Add("Composite Sync Signal on Horizontal is supported", 0x04 );
+                mData_3.Add("Composite Sync Signal on Green Video is supported", 0x02 );
                 edidSubElement = new EDIDSubElement("Synchronization Types", ByteData, ValueEditOption.CHECK_BOX, mData_3);
                 m_SubElements.Add(edidSubElement);
 
@@ -159,7 +159,7 @@ namespace EDIDEmulator
 
 		    // Display Gamma
             ByteData = new List<ByteData>();
-            ByteData.Add(new ByteData(StartIndex + 3, 0x0F, BLOCK_TYPE.MainBlock));
+            ByteData.Add(new ByteData(StartIndex + 3, 0xFF, BLOCK_TYPE.MainBlock));
             edidSubElement = new EDIDSubElement("Display Transfer Characteristic", ByteData, ValueEditOption.VARIABLE, null);
             m_SubElements.Add(edidSubElement);
 
