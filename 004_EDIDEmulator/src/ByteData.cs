@@ -55,7 +55,7 @@ namespace EDIDEmulator
             }
             Address = add;
             BlockType = blkType;
-            if (Edid.MainBlockBytes.Length >= Address)
+            if (Edid.MainBlockBytes.Length > Address)
             {
                 Data = (byte)(Edid.MainBlockBytes[Address] & Mask);
             }        
@@ -123,14 +123,14 @@ namespace EDIDEmulator
         {
             if (BlockType == BLOCK_TYPE.MainBlock)
             {
-                if (Edid.MainBlockBytes.Length >= Address)
+                if (Edid.MainBlockBytes.Length > Address)
                 {
                     Data = (byte)(Edid.MainBlockBytes[Address] & Mask);
                 }
             }
             else
             {
-                if (Edid.MainBlockBytes.Length >= Address)
+                if (Edid.MainBlockBytes.Length > Address)
                 {
                     Data = (byte)(Edid.MainBlockBytes[Address] & Mask);
                 }
@@ -151,14 +151,14 @@ namespace EDIDEmulator
             {
                 if (BlockType == BLOCK_TYPE.MainBlock)
                 {
-                    if (Edid.MainBlockBytes.Length >= Address)
+                    if (Edid.MainBlockBytes.Length > Address)
                     {
                         Edid.MainBlockBytes[Address] = (byte)((Edid.MainBlockBytes[Address] & ~Mask) | ((newData) & Mask));
                     }
                 }
                 else
                 {
-                    if (Edid.MainBlockBytes.Length >= Address)
+                    if (Edid.MainBlockBytes.Length > Address)
                     {
                         Edid.MainBlockBytes[Address] = (byte)((Edid.MainBlockBytes[Address] & ~Mask) | ((newData) & Mask));
                     }
@@ -166,27 +166,28 @@ namespace EDIDEmulator
             }
             else
             {
-                newData = (byte)(newData << (NumberOfShifts));
+                int shifted = newData << (NumberOfShifts);
                 // The limit comes from the position of the highest set mask bit and is compared
                 // after shifting. For mask 0x30 the limit is 63, so 3 (stored as 48) is accepted
                 // and 4 (stored as 64) is rejected.
                 double length = Convert.ToString(Mask, 2).TrimStart('0').Length;
                 double MaxValue = Math.Pow(2, length) - 1;
-                if ((int)MaxValue < newData)
+                if ((int)MaxValue < shifted)
                 {
                     MessageBox.Show("Invalid Input Maximun Value = " + MaxValue);
                     return false;
                 }
+                newData = (byte)shifted;
                 if (BlockType == BLOCK_TYPE.MainBlock)
                 {
-                    if (Edid.MainBlockBytes.Length >= Address)
+                    if (Edid.MainBlockBytes.Length > Address)
                     {
                         Edid.MainBlockBytes[Address] = (byte)((Edid.MainBlockBytes[Address] & ~Mask) | ((newData) & Mask));
                     }
                 }
                 else
                 {
-                    if (Edid.MainBlockBytes.Length >= Address)
+                    if (Edid.MainBlockBytes.Length > Address)
                     {
                         Edid.MainBlockBytes[Address] = (byte)((Edid.MainBlockBytes[Address] & ~Mask) | ((newData) & Mask));
                     }
