@@ -1089,6 +1089,8 @@ namespace EDIDEmulator
                     {
                         StartIndex = (int)m_SubBlockIndices[CEABlockSubFields.Padding].First();
                         m_BlockByteValues = ModuleHelper.AddBytesIntoArray(18, StartIndex, (m_BlockStartIndex / 128), m_BlockByteValues);
+                        m_BlockByteValues[StartIndex] = (byte)0x8C;
+                        m_BlockByteValues[StartIndex + 1] = (byte)0x0A;
                     }
                 }
                 else
@@ -1279,9 +1281,9 @@ namespace EDIDEmulator
 
                     //To add the 3D mask offset
                     if (m_CEADataBlock.m_CEA_3D_MultiPresent == 0x40)
-                        IndexOffset.Add(0x04);  //for 4 byte 3D mask: Entire List
+                        IndexOffset[0] += 0x04;  //for 4 byte 3D mask: Entire List
                     else if (m_CEADataBlock.m_CEA_3D_MultiPresent == 0x20)
-                        IndexOffset.Add(0x02);  //for 2 byte 3D mask: 00..07
+                        IndexOffset[0] += 0x02;  //for 2 byte 3D mask: 00..07
                 }
                 else if (FieldName == CEABlockFieldsWithDependents.Vendor_Specific_Data_Block ||
                     FieldName == CEABlockFieldsWithDependents.Video_Capability_Data_Block ||
@@ -1410,9 +1412,24 @@ namespace EDIDEmulator
                             CEA_Block_Get_HDMI_VIC_3D_length_Form ObjForm = new CEA_Block_Get_HDMI_VIC_3D_length_Form();
 
                             ObjForm.ShowDialog();
-                            HDMI3D_len_int = Convert.ToInt32(ObjForm.HDMI_3D_length, 16);
+                            try
+                            {
+                                HDMI3D_len_int = Convert.ToInt32(ObjForm.HDMI_3D_length, 16);
+                            }
+                            catch (Exception)
+                            {
+                                HDMI3D_len_int = 0;
+                            }
                             
-                            HDMI_VIC_len_int = Convert.ToInt32(ObjForm.HDMI_VIC_length, 16);
+                            try
+                            {
+                                HDMI_VIC_len_int = Convert.ToInt32(ObjForm.HDMI_VIC_length, 16);
+                            }
+                            catch (Exception)
+                            {
+                                HDMI_VIC_len_int = 0;
+                                HDMI3D_len_int = 0;
+                            }
 
                             //for Optional mandatory 3D combinations present and 3D structure present
                             if (HDMI3D_len_int > 4)
@@ -1504,6 +1521,18 @@ namespace EDIDEmulator
                             Length -= 4;
                         }
                     }
+                    else if (OldValue == 32)
+                    {
+                        if (NewValue == 64)
+                        {
+                            IndexOffset += 2;
+                            Length += 2;
+                        }
+                        else if (NewValue == 0)
+                        {
+                            Length -= 2;
+                        }
+                    }
                 }
                 else if (FieldName == CEABlockFieldsWithDependents.CEABlock_HDMI_3D_Structure_Present)
                 {
@@ -1568,7 +1597,7 @@ namespace EDIDEmulator
                 }
                 else
                 {
-                    Edid.MainBlockBytes[StartIndex + 3] = (byte)(Edid.MainBlockBytes[StartIndex + 2] | NumberOfDTDs);
+                    Edid.MainBlockBytes[StartIndex + 3] = (byte)(Edid.MainBlockBytes[StartIndex + 3] | NumberOfDTDs);
 
                     byte ShortVideDescriptorsLength, AudioDescripotorsLength, SpeakerAllocationBlockLength, VendorSpecificLength;
 
