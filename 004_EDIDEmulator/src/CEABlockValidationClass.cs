@@ -37,9 +37,10 @@ namespace EDIDEmulator
             checkSum = Edid.MainBlockBytes[BlockStartIndex];
             //Point to Tag and Length
             BlockStartIndex += 2;
+            int dataBlocksEnd = BlockStartIndex + checkSum - 4;
 
             //Process Data Blocks
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < 4 && BlockStartIndex < dataBlocksEnd; i++)
             {
                 // The tag sits in bits 7-5 and the length (0-31) in bits 4-0. Only CEABLOCKTAGS
                 // values with the low five bits clear can match.
