@@ -170,10 +170,12 @@ namespace EDIDEmulator
                                     CreateYCbCr420CapabilityBitMap(ref StartIndex);
                                     break;
                                 default:
-                                    // Only this one byte is consumed, so the next pass reads the
-                                    // following byte as a block header.
+                                    // The header and the whole payload are kept as one RESERVED
+                                    // field, so the next pass reads the following block header.
                                     SubFieldData = new List<ByteData>();
-                                    SubFieldData.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+                                    int ReservedEnd = StartIndex + (Edid.MainBlockBytes[StartIndex] & LenMask);
+                                    while (StartIndex <= ReservedEnd)
+                                        SubFieldData.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
                                     EDIDSubElement RESERVED = new EDIDSubElement("RESERVED", SubFieldData);
                                     m_SubElements.Add(RESERVED);
                                     break;
@@ -582,8 +584,8 @@ namespace EDIDEmulator
 
 
 
-            // When the payload is shorter than 5 bytes, no fields beyond the header are added, and
-            // StartIndex is left just past the header byte.
+            // When the payload is shorter than 5 bytes, it is kept as one RESERVED field after the
+            // header.
             if (m_VendorSpecificByteLen >= 0x05)
             {
 
@@ -606,9 +608,8 @@ namespace EDIDEmulator
                 m_SubElements.Add(TAG_VENDOR_SPECIFIC_DATA_BLOCK);
 
                 // The 24-bit identifier is stored least significant byte first, and these two
-                // triples select the HDMI 1.4 and HDMI 2.0 layouts. Any other identifier leaves
-                // StartIndex just past the three identifier bytes, with the rest of the payload
-                // unparsed here.
+                // triples select the HDMI 1.4 and HDMI 2.0 layouts. With any other identifier the
+                // rest of the payload is kept as one RESERVED field below.
                 if (YCC == 0x03 && Cm == 0x0C && Cl == 0x00)
                 {
                     GenerateHDMI_1_4_VSDB(ref StartIndex, VSDBEndIndex);
@@ -617,6 +618,14 @@ namespace EDIDEmulator
                 {
                     GenerateHDMI_2_0_VSDB(ref StartIndex, VSDBEndIndex);
                 }
+            }
+            if (StartIndex <= VSDBEndIndex)
+            {
+                SubFieldData = new List<ByteData>();
+                while (StartIndex <= VSDBEndIndex)
+                    SubFieldData.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+                TAG_VENDOR_SPECIFIC_DATA_BLOCK = new EDIDSubElement("RESERVED", SubFieldData);
+                m_SubElements.Add(TAG_VENDOR_SPECIFIC_DATA_BLOCK);
             }
         }
 
