@@ -26,6 +26,8 @@ namespace EDIDEmulator
             // 0x20 and 0x01.
             bytes.Add(new ByteData(StartIndex, 0xf0, BLOCK_TYPE.ExtensionBlock));
             EDIDSubElement temp = new EDIDSubElement("Major Version Level", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(temp);
+            bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex, 0x0f, BLOCK_TYPE.ExtensionBlock));
             temp = new EDIDSubElement("Minor Version Level", bytes, ValueEditOption.VARIABLE, null);
             m_SubElements.Add(temp);
