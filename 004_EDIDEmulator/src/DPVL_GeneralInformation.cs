@@ -33,6 +33,8 @@ namespace EDIDEmulator
             // 0x02.
             bytes.Add(new ByteData(StartIndex+1, 0xf0, BLOCK_TYPE.ExtensionBlock));
             temp = new EDIDSubElement("DPVL-EXT  Major Version Level", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(temp);
+            bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex+1, 0x0f, BLOCK_TYPE.ExtensionBlock));
             temp = new EDIDSubElement("DPVL-EXT Minor Version Level", bytes, ValueEditOption.VARIABLE, null);
             m_SubElements.Add(temp);
