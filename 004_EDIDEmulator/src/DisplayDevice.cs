@@ -102,8 +102,8 @@ namespace EDIDEmulator
             Dictionary<string, byte> viewDirectionList = new Dictionary<string, byte>();
             viewDirectionList.Add("View Direction is not specified", 0);
             viewDirectionList.Add("Direct View", 1);
-            viewDirectionList.Add("Reflected View", 0x10);
-            viewDirectionList.Add("Direct & Reflected View", 0x11);
+            viewDirectionList.Add("Reflected View", 2);
+            viewDirectionList.Add("Direct & Reflected View", 3);
 
 
 
@@ -130,8 +130,8 @@ namespace EDIDEmulator
             Dictionary<string, byte> physicalImplementationList = new Dictionary<string, byte>();
             physicalImplementationList.Add("Physical Implementation is not specified", 0);
             physicalImplementationList.Add("Large Image device for group viewing", 1);
-            physicalImplementationList.Add("Desktop or personal display", 0x10);
-            physicalImplementationList.Add("Eyepiece type personal display", 0x11);
+            physicalImplementationList.Add("Desktop or personal display", 2);
+            physicalImplementationList.Add("Eyepiece type personal display", 3);
 
 
 
