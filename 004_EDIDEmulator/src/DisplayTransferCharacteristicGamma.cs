@@ -65,7 +65,7 @@ namespace EDIDEmulator
                 for (int i = 0; i < lastSixBitValue; i++)
                 {
                     bytes = new List<ByteData>();
-                    bytes.Add(new ByteData(StartIndex++, 0x3F, BLOCK_TYPE.ExtensionBlock));
+                    bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
                     temp = new EDIDSubElement("Luminance Value for White " + (i + 1), bytes, ValueEditOption.VARIABLE, null);
                     m_SubElements.Add(temp);
                 }
@@ -92,7 +92,7 @@ namespace EDIDEmulator
                 for (int i = 0; i < lastSixBitValue; i++)
                 {
                     bytes = new List<ByteData>();
-                    bytes.Add(new ByteData(StartIndex++, 0x3F, BLOCK_TYPE.ExtensionBlock));
+                    bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
                     temp = new EDIDSubElement("Luminance Value for Blue in Sub-Channel 0 :" + (i + 1), bytes, ValueEditOption.VARIABLE, null);
                     m_SubElements.Add(temp);
                 }
@@ -101,7 +101,7 @@ namespace EDIDEmulator
                 for (int i = 0; i < lastSixBitValue; i++)
                 {
                     bytes = new List<ByteData>();
-                    bytes.Add(new ByteData(StartIndex++, 0x3F, BLOCK_TYPE.ExtensionBlock));
+                    bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
                     temp = new EDIDSubElement("Luminance Value for Green in Sub-Channel 1 :" + (i + 1), bytes, ValueEditOption.VARIABLE, null);
                     m_SubElements.Add(temp);
                 }
@@ -110,7 +110,7 @@ namespace EDIDEmulator
                 for (int i = 0; i < lastSixBitValue; i++)
                 {
                     bytes = new List<ByteData>();
-                    bytes.Add(new ByteData(StartIndex++, 0x3F, BLOCK_TYPE.ExtensionBlock));
+                    bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
                     temp = new EDIDSubElement("Luminance Value for Red in Sub-Channel 1 : " + (i + 1), bytes, ValueEditOption.VARIABLE, null);
                     m_SubElements.Add(temp);
                 }
