@@ -230,14 +230,16 @@ namespace EDIDEmulator
             m_SubElements.Add(SubElement);
 
             // The loop treats the length as the three identifier bytes plus payload, and emits the
-            // payload as two-byte fields. For example, length 7 leaves 4 payload bytes: i = 0 and
+            // payload as two-byte fields, the last one a single byte when the payload length is
+            // odd. For example, length 7 leaves 4 payload bytes: i = 0 and
             // 2 give "Payload1" and "Payload3", because names use i + 1. A length of 3 or less
             // adds no payload fields.
             for (int i = 0; i < m_VendorSpecificByteLen - 3; i = i + 2)
             {
                 veriableListData = new List<ByteData>();
                 veriableListData.Add(new ByteData(StartIndex++, 255, BLOCK_TYPE.ExtensionBlock));//51
-                veriableListData.Add(new ByteData(StartIndex++, 255, BLOCK_TYPE.ExtensionBlock));//102
+                if (i + 1 < m_VendorSpecificByteLen - 3)
+                    veriableListData.Add(new ByteData(StartIndex++, 255, BLOCK_TYPE.ExtensionBlock));//102
                 SubElement = new EDIDSubElement("Vendor Specific Data Block Payload" + (i + 1), veriableListData, ValueEditOption.VARIABLE);
                 m_SubElements.Add(SubElement);
             }
@@ -333,16 +335,16 @@ namespace EDIDEmulator
             {
                 FieldsWithDependency.Union(infoToBeMerged.FieldsWithDependency);
 
-                // Appending to a value list leaves the dictionary's key set unchanged, so
-                // enumerating Keys while adding stays valid. Appended entries are the same objects
+                // Keys are enumerated from infoToBeMerged while this map gains keys and entries.
+                // Appended entries are the same objects
                 // held by infoToBeMerged, shared by reference.
-                foreach (var Key in FieldsWithDependency.Keys)
+                foreach (var Key in infoToBeMerged.FieldsWithDependency.Keys)
                 {
                     if (infoToBeMerged.FieldsWithDependency.ContainsKey(Key))
                     {
                         foreach (var Value in infoToBeMerged.FieldsWithDependency[Key])
                         {
-                            FieldsWithDependency[Key].Add(Value);
+                            AddFieldDependency(Key, Value);
                         }
                     }
                 }
