@@ -152,9 +152,11 @@ namespace EDIDEmulator
                         }
                         // Recomputes the checksum of this 128-byte block; it runs for every
                         // extension visited, edited or not.
+                        offset = pOffset;
                         objEDIDControl.CalculateCheckSum(pOffset);
                     }
                 }
+                return true;
             }
             catch (Exception ex)
             {
@@ -407,6 +409,7 @@ namespace EDIDEmulator
                                         {
                                             Edid.MainBlockBytes[++offset] = blockData[j];
                                         }
+                                        objEDIDControl.CalculateCheckSum(pOffset);
                                         return;
                                     }
                                     else
@@ -418,6 +421,7 @@ namespace EDIDEmulator
                                 #endregion
                             }
                         }
+                        offset = pOffset;
                         objEDIDControl.CalculateCheckSum(pOffset);
                     }
                 }
@@ -436,10 +440,9 @@ namespace EDIDEmulator
         /// </summary>
         public void SetColorEncoding(byte ColorEncodingValue)
         {
-            // Byte 24 is the base block's feature support byte. The AND keeps only bits set in
-            // both the byte and ColorEncodingValue << 3; a value of 0x03 gives mask 0x18, bits 3
-            // and 4.
-            Edid.MainBlockBytes[24] = (byte)(Edid.MainBlockBytes[24] & (ColorEncodingValue << 3));
+            // Byte 24 is the base block's feature support byte. Bits 3 and 4 are replaced by
+            // bits 0 and 1 of ColorEncodingValue; the other feature bits are kept.
+            Edid.MainBlockBytes[24] = (byte)((Edid.MainBlockBytes[24] & 0xE7) | ((ColorEncodingValue << 3) & 0x18));
             for (int offset = 128, i = 0, DisplayDeviceCount = Edid.MainBlockBytes[0x7E]; i < DisplayDeviceCount; i++, offset += 128)
             {
                 int offval = offset;
@@ -464,9 +467,9 @@ namespace EDIDEmulator
                         {
                             Edid.MainBlockBytes[offset] = (byte)(Edid.MainBlockBytes[offset] & 0xDF);
                         }
-                        // Bit 4 of ColorEncodingValue drives bit 4 (0x10); 0xEF clears only that
+                        // Bit 1 of ColorEncodingValue drives bit 4 (0x10); 0xEF clears only that
                         // bit.
-                        if ((ColorEncodingValue & 0x10) > 0)
+                        if ((ColorEncodingValue & 0x02) > 0)
                         {
                             Edid.MainBlockBytes[offset] = (byte)(Edid.MainBlockBytes[offset] | 0x10);
                         }
@@ -476,6 +479,7 @@ namespace EDIDEmulator
                         }
                     }
                 }
+                offset = offval;
                 objEDIDControl.CalculateCheckSum(offval);
             }
         }
@@ -533,6 +537,7 @@ namespace EDIDEmulator
                                 #endregion
                             }
                         }
+                        offset = pOffset;
                         objEDIDControl.CalculateCheckSum(pOffset);
                     }
                 }
@@ -584,9 +589,10 @@ namespace EDIDEmulator
                                             // size and the 1-based extension index.
                                             objEDIDControl.EditBlockBytes(offset - 1, blockData.Count, i + 1);
                                             // Tag bits are kept and the low five bits become
-                                            // blockData.Count; a count of 32 or more would OR into
-                                            // the tag bits, so it has to stay at 31 or below.
-                                            Edid.MainBlockBytes[offset] = (byte)((Edid.MainBlockBytes[offset] & 0b11100000) | blockData.Count);
+                                            // blockData.Count plus the extended tag byte; a count
+                                            // of 31 or more would OR into the tag bits, so it has
+                                            // to stay at 30 or below.
+                                            Edid.MainBlockBytes[offset] = (byte)((Edid.MainBlockBytes[offset] & 0b11100000) | (blockData.Count + 1));
                                             // Skips the header and the extended tag byte; the
                                             // payload goes after them.
                                             offset += 2;
@@ -610,6 +616,7 @@ namespace EDIDEmulator
                                 }
                             }
                         }
+                        offset = pOffset;
                         objEDIDControl.CalculateCheckSum(pOffset);
                     }
                 }
@@ -660,7 +667,7 @@ namespace EDIDEmulator
                                         {
                                             BlockFound = true;
                                             objEDIDControl.EditBlockBytes(offset - 1, blockData.Count, i + 1);
-                                            Edid.MainBlockBytes[offset] = (byte)((Edid.MainBlockBytes[offset] & 0b11100000) | blockData.Count);
+                                            Edid.MainBlockBytes[offset] = (byte)((Edid.MainBlockBytes[offset] & 0b11100000) | (blockData.Count + 1));
                                             offset += 2;
                                             for (int j = 0; j < blockData.Count; j++)
                                             {
@@ -682,6 +689,7 @@ namespace EDIDEmulator
                                 }
                             }
                         }
+                        offset = pOffset;
                         objEDIDControl.CalculateCheckSum(pOffset);
                     }
                 }
@@ -728,7 +736,7 @@ namespace EDIDEmulator
                                         {
                                             BlockFound = true;
                                             objEDIDControl.EditBlockBytes(offset - 1, blockData.Count, i + 1);
-                                            Edid.MainBlockBytes[offset] = (byte)((Edid.MainBlockBytes[offset] & 0b11100000) | blockData.Count);
+                                            Edid.MainBlockBytes[offset] = (byte)((Edid.MainBlockBytes[offset] & 0b11100000) | (blockData.Count + 1));
                                             offset += 2;
                                             for (int j = 0; j < blockData.Count; j++)
                                             {
@@ -750,6 +758,7 @@ namespace EDIDEmulator
                                 }
                             }
                         }
+                        offset = pOffset;
                         objEDIDControl.CalculateCheckSum(pOffset);
                     }
                 }
@@ -818,6 +827,7 @@ namespace EDIDEmulator
                                 }
                             }
                         }
+                        offset = pOffset;
                         objEDIDControl.CalculateCheckSum(pOffset);
                     }
                 }
