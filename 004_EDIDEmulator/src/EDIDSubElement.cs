@@ -46,9 +46,10 @@ namespace EDIDEmulator
             m_Value = subElement.Value;
             m_ElementName = subElement.Name;
             m_ValueEditorType = subElement.Type;
+            m_Data = subElement.Data;
             // The options dictionary is copied, so later changes to the source's options do not
             // reach this instance.
-            m_Options = new Dictionary<string, byte>(subElement.Options);
+            m_Options = subElement.Options == null ? null : new Dictionary<string, byte>(subElement.Options);
         }
 
         public EDIDSubElement()
@@ -159,7 +160,7 @@ namespace EDIDEmulator
             return true;
         }
         
-        public bool UpdateFromSnapMemory()
+        public virtual bool UpdateFromSnapMemory()
         {
             bool ret = true;
             if (m_ValueEditorType == ValueEditOption.FIXED_LIST)
@@ -201,11 +202,10 @@ namespace EDIDEmulator
         }
 
         /// <summary>
-        /// This hides the base method rather than overriding it. The base constructor and the base
-        /// Value getter still call the EDIDSubElement version; this one runs only through calls
-        /// that bind to MfrSubElement.
+        /// This overrides the base method, so the base constructor and the base Value getter
+        /// call this version for MfrSubElement instances.
         /// </summary>
-        public new bool UpdateFromSnapMemory()
+        public override bool UpdateFromSnapMemory()
         {
             bool ret = true;
             if(m_ValueEditorType == ValueEditOption.FIXED_LIST)
@@ -230,14 +230,14 @@ namespace EDIDEmulator
                 }
                 
                 //Update the Manufacturer name
-                m_Value += Convert.ToString(m_Data[0].Data & 0x7C);
+                m_Value += Convert.ToString((char)('A' - 1 + ((m_Data[0].Data >> 2) & 0x1F)));
 
-                byte dataToAdd = (byte)(m_Data[0].Data >> 2);
-                dataToAdd = (byte)(((byte)(dataToAdd << 3)) & m_Data[1].Data);
-                m_Value += Convert.ToString(dataToAdd);
+                byte dataToAdd = (byte)((m_Data[0].Data & 0x03) << 3);
+                dataToAdd = (byte)(dataToAdd | (m_Data[1].Data >> 5));
+                m_Value += Convert.ToString((char)('A' - 1 + dataToAdd));
 
                 // last five bits of second byte
-                m_Value += Convert.ToString(m_Data[1].Data & 0x1F);
+                m_Value += Convert.ToString((char)('A' - 1 + (m_Data[1].Data & 0x1F)));
             }
             return ret;
         }
