@@ -159,6 +159,7 @@ namespace EDIDEmulator
             {
                 m_ExtBlockTags.Add(MainBlockBytes[i]);
             }
+            ListOfEdidElements = new List<IEdidElement>();
             ListOfEdidElements.Add(new BlockMap(StartIndex));
             EDID_ElementStructure.Add(new List<IEdidElement>(ListOfEdidElements));
         }
