@@ -161,9 +161,9 @@ namespace EDIDEmulator
                 m_SubElements.Add(t_SubElement);
 
                 t_DataCollection = new List<ByteData>();
-                // 0x7F spans bits 6 to 0, so the fourth value 6 names the highest bit of that
+                // 0x7F spans bits 6 to 0, so the fourth value 0 names the lowest bit of that
                 // span.
-                t_DataCollection.Add(new ByteData(0x25, 0x7F, BLOCK_TYPE.MainBlock, 6, 0));
+                t_DataCollection.Add(new ByteData(0x25, 0x7F, BLOCK_TYPE.MainBlock, 0, 0));
                 t_SubElement = new EDIDSubElement("Reserved for Manufacturer Specified Timings", t_DataCollection, ValueEditOption.VARIABLE);
                 m_SubElements.Add(t_SubElement);
             }
