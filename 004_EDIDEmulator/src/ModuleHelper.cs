@@ -277,7 +277,7 @@ namespace EDIDEmulator
                     // This drops the byte just before the checksum on each pass, so the last
                     // NumberOfBytesToAdd data bytes of the block are lost. For example, block 0
                     // with two bytes loses 126 and then 125.
-                    tempremove.RemoveAt(EndWhereToAdd - 1);
+                    tempremove.RemoveAt(EndWhereToAdd - 1 - i);
                     tempAdd.Add(new Byte());
                     System.Diagnostics.Debug.WriteLine("Added dummy byte = " + tempAdd[i]);
                 }
