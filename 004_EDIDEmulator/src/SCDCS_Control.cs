@@ -801,10 +801,13 @@ namespace EDIDEmulator
 
                     this.Cursor = Cursors.Default;
 
+                    if (!SuccessStatus)
+                        MessageBox.Show("Write SCDCS failed");
+
                 }
                 this.Cursor = Cursors.Default;
 
-                ModuleHelper.DebugLoggerWrite("Write completed");
+                ModuleHelper.DebugLoggerWrite(SuccessStatus ? "Write completed" : "Write failed");
 
             }
             catch (Exception Ex)
@@ -1340,6 +1343,7 @@ namespace EDIDEmulator
             catch (Exception Ex)
             {
                 ModuleHelper.DebugLoggerWrite("Exception in btnApply_Click :" + Ex.ToString());
+                MessageBox.Show("Invalid value entered. Nothing was applied.");
             }
         }
 
