@@ -31,6 +31,7 @@ namespace EDIDEmulator
                 tlist.Add(new ByteData(StartIndex++, (byte)0xFF, BLOCK_TYPE.ExtensionBlock));
                 tlist.Add(new ByteData(StartIndex++, (byte)0xFF, BLOCK_TYPE.ExtensionBlock));
                 EDIDSubElement element = new EDIDSubElement("Pixel Clock", tlist, ValueEditOption.VARIABLE);
+                this.m_SubElements.Add(element);
 
                 tlist = new List<ByteData>();
                 tlist.Add(new ByteData(StartIndex++, (byte)0xFF, BLOCK_TYPE.ExtensionBlock));
@@ -133,6 +134,7 @@ namespace EDIDEmulator
                 tlist.Add(new ByteData(72, (byte)0xFF, BLOCK_TYPE.ExtensionBlock));
                 tlist.Add(new ByteData(73, (byte)0xFF, BLOCK_TYPE.ExtensionBlock));
                 EDIDSubElement element = new EDIDSubElement("Pixel Clock", tlist, ValueEditOption.VARIABLE);
+                this.m_SubElements.Add(element);
 
                 tlist = new List<ByteData>();
 
