@@ -24,12 +24,13 @@ namespace Brivatra.Core.FilesManager.Write
         {
             try
             {
-                // Replaces any existing file at filePath; a failure is swallowed, so the caller
-                // gets no signal that nothing was saved.
+                // Replaces any existing file at filePath; a failure is passed on to the caller,
+                // so it knows that nothing was saved.
                 System.IO.File.WriteAllText(filePath, FileContents.ToString());
             }
             catch(Exception)
             {
+                throw;
             }
         }
 
