@@ -348,12 +348,12 @@ namespace TestCaseHelper
 
         /// <summary>
         /// The order of the two lines matters. Fail always sticks. Once the secondary result is
-        /// Pass, the latest result replaces it. From NotChecked, only Fail changes it.
+        /// Pass, the latest result replaces it. From NotChecked, the first result replaces it.
         /// </summary>
         private void UpdateSecTestResult(TestResult res)
         {
             if (res == TestResult.Fail) SecTestResult = res;
-            if (SecTestResult == TestResult.Pass) SecTestResult = res;
+            if (SecTestResult == TestResult.Pass || SecTestResult == TestResult.NotChecked) SecTestResult = res;
         }
 
         /// <summary>
