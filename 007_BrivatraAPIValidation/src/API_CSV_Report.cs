@@ -92,9 +92,9 @@ namespace Brivatra.APIValidation
         }               
 
         /// <summary>
-        /// Flattens one result into CSV lines in depth-first order: the result's own row, then for
-        /// each child the child's subtree followed by the child's secondary tests, then this
-        /// result's own secondary tests.
+        /// Flattens one result into CSV lines in depth-first order: the result's own row, then each
+        /// child's subtree (which ends with that child's secondary tests), then this result's own
+        /// secondary tests.
         /// </summary>
         private List<string> GetPrimaryTestResults(PDTestResult testResult)
         {
@@ -105,10 +105,6 @@ namespace Brivatra.APIValidation
             for (int i = 0; i < testResult.TestList.Count; i++)
             {
                 headerData.AddRange(GetPrimaryTestResults(testResult.TestList[i]));
-                for (int j = 0; j < testResult.TestList[i].SecTestList.Count; j++)
-                {
-                    headerData.AddRange(GetSecondaryTestResults(testResult.TestList[i].SecTestList[j]));
-                }
             }
             for (int j = 0; j < testResult.SecTestList.Count; j++)
             {
