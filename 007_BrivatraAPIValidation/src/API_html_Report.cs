@@ -102,7 +102,7 @@ namespace Brivatra.APIValidation
 
                 objHtmlColumn = new HtmlColumn(completeTest20, 100, 0, false, HorizontalAlign.Left, new Color());
                 listHtmlColumn1.Add(objHtmlColumn);
-                objHtmlColumn = new HtmlColumn("", 100, 0, false, HorizontalAlign.Left, new Color());
+                objHtmlColumn = new HtmlColumn(addSpace, 100, 0, false, HorizontalAlign.Left, new Color());
                 listHtmlColumn1.Add(objHtmlColumn);
                 objHTMLTable.AddTableRow(listHtmlColumn1, false, -1, "null", -1, "null", 10, true);
                 #region dumping Each Packet
