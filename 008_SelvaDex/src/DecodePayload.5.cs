@@ -195,7 +195,7 @@ namespace SelvaDex
                         l_DisplayPort_Signaling = "Supports all defined DP bit rates up to HBR3.XX1Xb = Supports DP bit rate UHBR10.";
                     if ((DisplayPort_Signaling & 4) != 0)
                         l_DisplayPort_Signaling += "Supports DP bit rate of UHBR20";
-                    if ((DisplayPort_Signaling & 7) != 0)
+                    if ((DisplayPort_Signaling & 7) == 7)
                         l_DisplayPort_Signaling = "Supports all DP bit rates, including UHBR10 and UHBR20";
 
                     //****
@@ -205,8 +205,10 @@ namespace SelvaDex
                     else
                     {
                         string pinAssignments = "";
-                        if ((Config_UFPU_with_DFPD_Pin_Assignments & 12) != 0)
-                            pinAssignments += "C and D";
+                        if ((Config_UFPU_with_DFPD_Pin_Assignments & 4) != 0)
+                            pinAssignments += "C ";
+                        if ((Config_UFPU_with_DFPD_Pin_Assignments & 8) != 0)
+                            pinAssignments += "D ";
                         if ((Config_UFPU_with_DFPD_Pin_Assignments & 16) != 0)
                             pinAssignments += "USB-C and E ";
                         if (pinAssignments != "")
@@ -220,8 +222,10 @@ namespace SelvaDex
                     else
                     {
                         string pinAssignments = "";
-                        if ((Config_UFPU_with_UFPD_Pin_Assignments & 12) != 0)
-                            pinAssignments += "C and D";
+                        if ((Config_UFPU_with_UFPD_Pin_Assignments & 4) != 0)
+                            pinAssignments += "C ";
+                        if ((Config_UFPU_with_UFPD_Pin_Assignments & 8) != 0)
+                            pinAssignments += "D ";
                         if ((Config_UFPU_with_UFPD_Pin_Assignments & 16) != 0)
                             pinAssignments += "USB-C and E ";
                         if (pinAssignments != "")
