@@ -105,7 +105,7 @@ namespace SelvaDex
                     uint Present_Input = (tempData >> 1) & (0x7F);
                     string t1 = "";
                     string t2 = "";
-                    if (SwapbattsReq == 0)
+                    if (SwapbattsReq == 1)
                         t1 = "Thermal Shutdown";
                     else
                     {
@@ -305,25 +305,26 @@ namespace SelvaDex
                     uint Power_Type_4 = (tempData_4 >> 6) & 3;
 
                     string t5 = "Reserved";
-                    if (tempData_4 == 1)
-                        t5 = "Source power limited due to cable supported current";
-                    if (tempData_4 == 2)
-                        t5 = "Source power limited due to insufficient power available while sourcing other ports";
-                    if (tempData_4 == 3)
-                        t5 = "Source power limited due to insufficient external power";
-                    if (tempData_4 == 4)
-                        t5 = "Source power limited due to Event Flags in place (Event Flags must also be set)";
-                    if (tempData_4 == 5)
-                        t5 = "Source power limited due to temperature";
+                    string t5_1 = "", t5_2 = "", t5_3 = "", t5_4 = "", t5_5 = "";
+                    if (alwaysRefresh_4 == 1)
+                        t5_1 = "Source power limited due to cable supported current";
+                    if (saveInternalValues_4 == 1)
+                        t5_2 = "Source power limited due to insufficient power available while sourcing other ports";
+                    if (writesupported_4 == 1)
+                        t5_3 = "Source power limited due to insufficient external power";
+                    if (topupReqd_4 == 1)
+                        t5_4 = "Source power limited due to Event Flags in place (Event Flags must also be set)";
+                    if (faults_4 == 1)
+                        t5_5 = "Source power limited due to temperature";
                     
 
                     PDOElement typeofPower = new PDOElement(PDOEnum.Power_Status, tempData_4, tempData_4, "", tempByte_4, 8);
                     typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Reserved, MS_Valid_4, MS_Valid_4, t5, "0", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, alwaysRefresh_4, alwaysRefresh_4, t5, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, saveInternalValues_4, saveInternalValues_4, t5, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, writesupported_4, writesupported_4, t5, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, topupReqd_4, topupReqd_4, t5, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, faults_4, faults_4, t5, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, alwaysRefresh_4, alwaysRefresh_4, t5_1, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, saveInternalValues_4, saveInternalValues_4, t5_2, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, writesupported_4, writesupported_4, t5_3, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, topupReqd_4, topupReqd_4, t5_4, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, faults_4, faults_4, t5_5, "", 0));
                     typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Power_Type_4, Power_Type_4, t5, "6", 0));
 
                     PdData.ElementList.Add(typeofPower);
