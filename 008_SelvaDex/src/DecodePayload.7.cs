@@ -21,10 +21,10 @@ namespace SelvaDex
                 string strOverloadPeriod = "";
                 string strdutyCyclePerc = "";
                 string strVbusDrop = "";
-                // Bits 0-4 give the overload figure at 0.1 per step, so raw 10 shows 1%. Raw
+                // Bits 0-4 give the overload figure at 10% per step, so raw 10 shows 100%. Raw
                 // values 26 to 31 do not scale and are all shown as 250.
                 uint tempOpC = (uipeak & 0x1F);
-                double opC = tempOpC * 0.1;
+                double opC = tempOpC * 10;
                 if (tempOpC > 25)
                     opC = 250;
                 strOverloadPerc = "OL_percent("+ opC.ToString("#0.##") + "%);";
@@ -35,9 +35,9 @@ namespace SelvaDex
                 double tempOp170ms = templowOpPeriod * 0.02;
                 strOverloadPeriod = "OL_period("+ tempOp170ms.ToString("#0.###") + "s);";
 
-                // Bits 11-14 give the duty cycle at 0.05 per step, so raw 4 shows 0.2.
+                // Bits 11-14 give the duty cycle at 5% per step, so raw 4 shows 20%.
                 uint tempdutyCyclePerc = (uipeak >> 11) & 0x0f;
-                double dutyCyclePerc = tempdutyCyclePerc * 0.05;
+                double dutyCyclePerc = tempdutyCyclePerc * 5;
                 strdutyCyclePerc = "DutyCycle%:(" + dutyCyclePerc.ToString("#0.##") + "%);";
 
                 // Bit 15 is a single flag and is shown as 0 or 1 without scaling.

@@ -270,9 +270,9 @@ namespace SelvaDex
                 string P3desc = "";
                 string P4desc = "";
                 uint Sink_Load_Characteristics_OL_percent = Sink_Load_Characteristics_Sink_Load_Characteristics & 0x1f;
-                // Scaled by 0.1. For example, raw 20 gives 2.0. Raw values above 25 are reported
+                // Scaled by 10. For example, raw 20 gives 200. Raw values above 25 are reported
                 // as 250 instead of being scaled.
-                double OL_percent = (Sink_Load_Characteristics_OL_percent * 0.1);
+                double OL_percent = (Sink_Load_Characteristics_OL_percent * 10);
                 if (Sink_Load_Characteristics_OL_percent > 0x19)
                     OL_percent = 250;
                 P1desc = "OL_percent(" + OL_percent.ToString("#0.##") + "%);";
@@ -281,8 +281,8 @@ namespace SelvaDex
                 double OL_period = Sink_Load_Characteristics_OL_Period * 0.02;
                 P2desc = "OL_period(" + OL_period.ToString("#0.###") + "s);";
                 uint Sink_Load_Characteristics_Duty_Cycle = (Sink_Load_Characteristics_Sink_Load_Characteristics >> 11) & 0b1111;
-                // Scaled by 0.05. For example, raw 10 gives 0.5.
-                double DutyCycle = (Sink_Load_Characteristics_Duty_Cycle * 0.05);
+                // Scaled by 5. For example, raw 10 gives 50.
+                double DutyCycle = (Sink_Load_Characteristics_Duty_Cycle * 5);
                 P3desc = "DutyCycle%:(" + DutyCycle.ToString("#0.##") + "%);";
                 uint Sink_Load_Characteristics_VbusDrop = (Sink_Load_Characteristics_Sink_Load_Characteristics >> 15) & 0b1;
                 P4desc = "VbusDrop:(" + Sink_Load_Characteristics_VbusDrop.ToString() + ");";
