@@ -353,8 +353,8 @@ namespace SelvaDex
         /// <returns></returns>
         private List<PDOData> Vendor_Defined_Extended_Message(List<byte> pdoList, PDMessage msg)
         {
-            // Each list element here is a single byte, but it is decoded with 32-bit shifts and
-            // masks; an empty list gives an empty result.
+            // Each list element here is a single byte; the header is built from the first four
+            // bytes, little-endian, before its fields are decoded. An empty list gives an empty result.
             List<PDOData> pdoDataList = new List<PDOData>();
             try
             {
@@ -362,21 +362,24 @@ namespace SelvaDex
                 {
                     // Bit 15 clear marks an unstructured VDM; a header with the bit set produces
                     // no output.
-                    uint vdm_Type = (uint)((pdoList[0] >> 15) & 0x1);
+                    uint vdmHdr = 0;
+                    for (int b = 0; b < 4 && b < pdoList.Count; b++)
+                        vdmHdr |= (uint)pdoList[b] << (8 * b);
+                    uint vdm_Type = (uint)((vdmHdr >> 15) & 0x1);
 
                     //this message valid unStructured VDM
                     if (vdm_Type == 0)
                     {
-                        uint vendor_ID = (uint)((pdoList[0] >> 16) & 0xFFFF);
-                        uint vendor_Use = (uint)(pdoList[0] >> 0) & 0x7FFF;
+                        uint vendor_ID = (uint)((vdmHdr >> 16) & 0xFFFF);
+                        uint vendor_Use = (uint)(vdmHdr >> 0) & 0x7FFF;
                         //--------------------------------- VDM Header Decode
                         string Vendor_ID_BitPos = "[31:16]";
                         string VDM_Type_BitPos = "[15]";
                         string Vendor_Use_BitPos = "[14:0]";
 
-                        string hdrDesc = "UnStructured VDM: " + UsbPDHelper.GetHexString(pdoList[0], 32);
+                        string hdrDesc = "UnStructured VDM: " + UsbPDHelper.GetHexString(vdmHdr, 32);
                         PDOData pdoData = new PDOData(hdrDesc);
-                        pdoData.PdoRawData = pdoList[0];
+                        pdoData.PdoRawData = vdmHdr;
 
                         pdoData.ElementList.Add(new PDOElement(PDOEnum.Vendor_ID, vendor_ID, vendor_ID, DecValuetoString(vendor_ID, ""), Vendor_ID_BitPos));
                         pdoData.ElementList.Add(new PDOElement(PDOEnum.VDM_Type, vdm_Type, vdm_Type, "UnStructured VDM", VDM_Type_BitPos));
