@@ -400,6 +400,7 @@ namespace SelvaDex
     /// <summary>
     /// One decoded header or payload field, with its value and its start and stop positions.
     /// </summary>
+    [Serializable]
     public class PdMsgField
     {
         public String m_fieldname = String.Empty;
