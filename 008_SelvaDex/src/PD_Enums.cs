@@ -986,9 +986,9 @@ namespace SelvaDex
         FixedandVariableRequestDataObject,
         [Description("2:BatteryRequestDataObject")]
         BatteryRequestDataObject,
-        [Description("3:BatteryRequestDataObjectwithGiveBackSupport")]
+        [Description("3:ProgrammableRequestDataObject")]
         ProgrammableRequestDataObject,
-        [Description("4:ProgrammableRequestDataObject")]
+        [Description("4:AVSRequestDataObject")]
         AVSRequestDataObject,
         // Names the callers use: aliases of the members above, and new members.
         APDO = ProgrammableRequestDataObject,
