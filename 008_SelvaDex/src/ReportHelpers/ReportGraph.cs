@@ -125,8 +125,8 @@ namespace SelvaDex.ReportHelpers
 
                         dXAxisMin = reportHelper.FindAxisMin(xAxisPoints);
                         dXAxisMax = reportHelper.FindAxisMax(xAxisPoints);
-                        dYAxisMin = reportHelper.FindAxisMin(yAxisPoints) - 1;
-                        dYAxisMax = reportHelper.FindAxisMax(yAxisPoints) + 1;
+                        dYAxisMin = reportHelper.FindAxisMin(y2AxisPoints) - 1;
+                        dYAxisMax = reportHelper.FindAxisMax(y2AxisPoints) + 1;
 
                         dY2AxisMin = reportHelper.FindAxisMin(y2AxisPoints) - 1;
                         dY2AxisMax = reportHelper.FindAxisMax(y2AxisPoints) + 1;
@@ -178,15 +178,15 @@ namespace SelvaDex.ReportHelpers
         }
         private void SetChartAxisStyle()
         {
-            // A trailing comma in a .NET format divides by 1000, so 1500 is labelled "1.500s".
-            // Volts and amps are scaled the same way.
-            reportHelper.SetAxisStyle(chartArea.AxisX, "Time(s)", "{0:0.000,}s", dXAxisMin, dXAxisMax, Color.Blue, timeSUnit
+            // Values are already in seconds, volts and amps, so 1.5 is labelled "1.500s".
+            // Volts and amps are shown unscaled the same way.
+            reportHelper.SetAxisStyle(chartArea.AxisX, "Time(s)", "{0:0.000}s", dXAxisMin, dXAxisMax, Color.Blue, timeSUnit
                 , axisPtFntSize, axisTitleFntSize, axisPtFontStyle, axisTitleFontStyle);
 
-            reportHelper.SetAxisStyle(chartArea.AxisY, "Voltage(V)", "{0:0.00,}V", dYAxisMin, dYAxisMax, Color.Green, voltSUnit
+            reportHelper.SetAxisStyle(chartArea.AxisY, "Voltage(V)", "{0:0.00}V", dYAxisMin, dYAxisMax, Color.Green, voltSUnit
                 , axisPtFntSize, axisTitleFntSize, axisPtFontStyle, axisTitleFontStyle);
 
-            reportHelper.SetAxisStyle(chartArea.AxisY2, "Current (A)", "{0:0.0000,}A", dY2AxisMin, dY2AxisMax, Color.Red, curSUnit
+            reportHelper.SetAxisStyle(chartArea.AxisY2, "Current (A)", "{0:0.0000}A", dY2AxisMin, dY2AxisMax, Color.Red, curSUnit
                 , axisPtFntSize, axisTitleFntSize, axisPtFontStyle, axisTitleFontStyle);
         }
         private void AddChartAreaToChart()
