@@ -382,11 +382,15 @@ namespace SelvaDex
         /// </summary>
         public void ResetVIFInfoModelNew()
         {
-            // Only the non-component elements, the components and the compliance index are reset.
-            // Product fields, USB4 routers and SecondaryPortIndex keep their values across parses.
+            // The non-component elements, the components, the product fields, the USB4 routers and
+            // the compliance index are reset. SecondaryPortIndex keeps its value across parses.
             m_NonComponentVIFElements.Clear();
 
             m_VifComponents.Clear();
+
+            m_VIFProductFields.Clear();
+
+            m_USB4Routers.Clear();
 
             CompliancePortIndex = 0;
         }
