@@ -24,8 +24,8 @@ namespace DPAuxDecoder.Models
         }
 
         /// <summary>
-        /// The list is built locally and dropped, so the general-field list checked in the phase
-        /// search stays empty.
+        /// The list is built locally and copied into the general-field list checked in the phase
+        /// search.
         /// </summary>
         private void AddDPCPEle()
         {
@@ -47,6 +47,7 @@ namespace DPAuxDecoder.Models
             dpcPld.Add(Enums.DPCDFieldName.ADJUST_REQUEST_LANE0Ind1_0);
             dpcPld.Add(Enums.DPCDFieldName.TRAINING_PATTERN_SET);
             dpcPld.Add(Enums.DPCDFieldName.MAX_LANE_COUNT);
+            GenFields.AddRange(dpcPld);
 
         }
         #endregion
