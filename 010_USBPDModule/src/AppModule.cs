@@ -333,9 +333,8 @@ namespace USB_PDModule
         #endregion Workers
         public bool Forcestop()
         {
-            // Starts false and is never set true, so this returns false whether or not the stop
-            // succeeded.
-            bool retCode = false;
+            // Starts true and is set false only if the stop throws.
+            bool retCode = true;
             try
             {
                 #region "Gracefull Exit handler"
