@@ -84,10 +84,11 @@ namespace USB_PDModule.BC_1_2_Tests
 
                     if (m_ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList.Count > iCurrentSearchIndex)
                     {
-                        retVal = Get_DataValidationStart_AssertionMsg(iCurrentSearchIndex, m_ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList.Count, iReqTestId, ref bPacketFound, msgTySec, msgty);
+                        int iScanEndIndex = m_ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList.Count;
+                        retVal = Get_DataValidationStart_AssertionMsg(iCurrentSearchIndex, iScanEndIndex, iReqTestId, ref bPacketFound, msgTySec, msgty);
                         // Later polls scan only messages that arrived since the last scan, and
                         // finding new messages resets the idle count.
-                        iCurrentSearchIndex = m_ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList.Count;
+                        iCurrentSearchIndex = iScanEndIndex;
                         m_iPreviousCount = 0;
 
                     }
