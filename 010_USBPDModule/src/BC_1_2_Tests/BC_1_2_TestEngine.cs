@@ -125,13 +125,16 @@ namespace USB_PDModule.BC_1_2_Tests
 
                 #region Disable BC 12 Filter
                 // Passing null clears the filters on both ports once the loop ends; an early
-                // return on abort or an exception skips this.
+                // return on abort skips this, and an exception clears them in the catch.
                 m_objCommConfig.m_StrmSrv.ConfigureMessageFilter(null, CommunicationPORT.PortA);
                 m_objCommConfig.m_StrmSrv.ConfigureMessageFilter(null, CommunicationPORT.PortB);
                 #endregion
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LogExceptionIntoDebugLogger(ex);
+                m_objCommConfig.m_StrmSrv.ConfigureMessageFilter(null, CommunicationPORT.PortA);
+                m_objCommConfig.m_StrmSrv.ConfigureMessageFilter(null, CommunicationPORT.PortB);
             }
         }
         #endregion Public members
