@@ -244,11 +244,13 @@ namespace USB_PDModule.BC_1_2_Tests
                         PDTestResult testResultCC3 = new PDTestResult(TestValidationPriority.Mandatory);
                         
                         // Starts the search at the index saved in step 1. When step 1 found
-                        // nothing that index is 0, and a missing message here makes the next line
-                        // throw, so the catch logs it and step 3 is not recorded.
+                        // nothing that index is 0, and a missing message here records step 3 as
+                        // failed.
                         TestMsg = objBC_1_2_helper.Get_BC_1_2_Msg(ObjCommonConfi.m_StrmSrv.GetAssertionMsgs, MsgTypeSec.USB_20_BC_1_2_BC_SNK_1_Verify_D_plus_less_0_5v, primaryDetecIndex);
 
 
+                        if (TestMsg != null)
+                        {
                         // Finds the clock tick from the assertion time where D+ reaches the 0.30
                         // level; the tick becomes a time for the average below.
                         long tickForDetection = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.CHANNEL_DP, TestMsg.dStartTime,5, 0.30,false);
@@ -269,6 +271,12 @@ namespace USB_PDModule.BC_1_2_Tests
                             sDetails = "DUT failed to drop D+ voltage below 0.5V after removing 5V on VBUS. Measured D+ voltage is " + ModuleHelper.FormatVolt(dSampleMeasuredVoltage, Units.Volt) + ". Measured time : " + ModuleHelper.FormatTime(dTimeForValue, Units.MilliSec);
                             
 
+                        }
+                        }
+                        else
+                        {
+                            testResultCC3.UpdateTestResult(TestResult.Failed);
+                            sDetails = "DUT failed to drop D+ voltage below 0.5V after removing 5V on VBUS.";
                         }
 
                         testResultCC3.TestName = "Step 3: Verify D+ drops below 0.5V";
