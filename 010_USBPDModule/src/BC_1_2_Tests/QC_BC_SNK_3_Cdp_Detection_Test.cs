@@ -315,10 +315,10 @@ namespace USB_PDModule.BC_1_2_Tests
                 #region Step 11 : Verify D+ is in VDP_SRC range[0.5V ~ 0.7V]
 
                 PDTestResult result7 = new PDTestResult(TestValidationPriority.None);
-                // This dereferences ReplaceDplus without a null check. If step 9 found nothing,
-                // the exception handler ends the test here. The window starts at +8 ms (0.018 -
+                // If step 9 found nothing, no reading is taken and step 11 fails.
+                // The window starts at +8 ms (0.018 -
                 // 0.01), while the report shows +20 ms.
-                _VDP_PercentMax = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)ePinNumber.eDp, ReplaceDplus.dStartTime + 0.018 - 0.01, 0.01, out _PercentMax, out _PercentMin);
+                _VDP_PercentMax = ReplaceDplus != null ? AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)ePinNumber.eDp, ReplaceDplus.dStartTime + 0.018 - 0.01, 0.01, out _PercentMax, out _PercentMin) : double.NaN;
                 if (_VDP_PercentMax >= 0.5 && _VDP_PercentMax <= 0.7)
                 {
                     result7.UpdateTestResult(TestResult.Pass);
@@ -337,7 +337,7 @@ namespace USB_PDModule.BC_1_2_Tests
                 #region Step 12 : Tester verifies D+ falls below 0.5V or rises above 0.8V
                 PDTestResult result8 = new PDTestResult(TestValidationPriority.None);
                 // If EntryMessage is null, _VDP_PercentMax still holds the step 11 reading, and
-                // the message built below throws when it reads EntryMessage.dStartTime.
+                // the message built below leaves out the measurement time.
                 if(EntryMessage !=null)
                     _VDP_PercentMax = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)ePinNumber.eDp, EntryMessage.dStartTime + 1, 0.01, out _PercentMax, out _PercentMin);
                
@@ -346,7 +346,7 @@ namespace USB_PDModule.BC_1_2_Tests
                 if (_VDP_PercentMax <= 0.5)
                 {
                     result8.UpdateTestResult(TestResult.Pass);
-                    strErrMessage = "step 12 : Measured D+ voltage is less than 0.5V. " + ModuleHelper.FormatVolt(_VDP_PercentMax) + " at " + ModuleHelper.FormatTime(EntryMessage.dStartTime + 1);
+                    strErrMessage = "step 12 : Measured D+ voltage is less than 0.5V. " + ModuleHelper.FormatVolt(_VDP_PercentMax) + (EntryMessage != null ? " at " + ModuleHelper.FormatTime(EntryMessage.dStartTime + 1) : "");
 
                     // Additionaly New Step 16
                     PDTestResult result13 = new PDTestResult(TestValidationPriority.None);
@@ -356,10 +356,9 @@ namespace USB_PDModule.BC_1_2_Tests
 
                     PDMessage PdM13 = null;
                     string strErrMessage13 = "";
-                    // This VD_m lookup starts at index 0, so it can match the step 2 or step 8
-                    // message instead of one after VM_doM. Taking its index can then move the
-                    // search position backward.
-                    PdM13 = objBC_1_2_helper.Get_BC_1_2_Msg(ObjCommonConfi.m_StrmSrv.GetAssertionMsgs, MsgTypeSec.VD_m, 0);
+                    // This VD_m lookup starts at the current search position, like the VM_doM
+                    // lookup, so it cannot match the step 3 or step 8 message.
+                    PdM13 = objBC_1_2_helper.Get_BC_1_2_Msg(ObjCommonConfi.m_StrmSrv.GetAssertionMsgs, MsgTypeSec.VD_m, iMsgcntCounter);
                     // If VM_doM is missing, no step 16 result is added.
                     if (objMsg13 != null)
                     {
