@@ -96,16 +96,16 @@ namespace USB_PDModule.BC_1_2_Tests {
                 ObjTestCaseDetails.TestResultObject.AddTest(ObjTestResult_Step2);
 
 
-                // This lookup starts from the step 2 event index. Its result does not change
-                // localIndex or any step result below.
+                // This lookup starts from the step 2 event index. Its result decides step 3 and,
+                // when found, moves localIndex to this event.
                 PDMessage ObjCADP_VBUSMsg = objBC_1_2_helper.Get_BC_1_2_Msg(ObjCommonConfi.m_StrmSrv.GetAssertionMsgs, MsgTypeSec.STI_CONN_COMPLETE, localIndex);  //Tester applied CADP_VBUS max (6.5µF) and a pull-down resistor of ROTG_VBUS min (10k) to VBUS
 
 
                 TestCaseHelper.PDTestResult ObjTestResult_Step3 = new TestCaseHelper.PDTestResult();
-                if (ObjApplyVoltage0Msg != null) {
+                if (ObjCADP_VBUSMsg != null) {
                     ObjTestResult_Step3.UpdateTestResult(AppFrameWork.TestResult.FWPass);
                     generalDesc = "Step 3 : Tester applied CADP_ VBUS max (6.5µF) and a pull-down resistor of ROTG_VBUS min (10k) to VBUS";
-                    localIndex = ObjApplyVoltage0Msg.ActualGlobalIndex;
+                    localIndex = ObjCADP_VBUSMsg.ActualGlobalIndex;
                 } else {
                     ObjTestResult_Step3.UpdateTestResult(AppFrameWork.TestResult.FWIncomplete);
                     ObjTestResult_Step3.UpdateTestDesc("Step 3 : Tester failed to apply CADP_VBUS max and pull down resistor of ROTG_VBUS min(10k) to VBUS", -1);
@@ -115,8 +115,7 @@ namespace USB_PDModule.BC_1_2_Tests {
                 //Add Step Test Result to whole Test Result
                 ObjTestCaseDetails.TestResultObject.AddTest(ObjTestResult_Step3);
 
-                // This lookup starts from the step 2 event index, because step 3 does not move
-                // localIndex past that event.
+                // This lookup starts from the index of the last event found in steps 1 to 3.
                 PDMessage ObjSourceDplusStartMsg = objBC_1_2_helper.Get_BC_1_2_Msg(ObjCommonConfi.m_StrmSrv.GetAssertionMsgs, MsgTypeSec.STI_SSEND_BIT_ERR, localIndex);//DUT starts to source D+
                 TestCaseHelper.PDTestResult ObjTestResult_Step6 = new TestCaseHelper.PDTestResult();
                 if (ObjSourceDplusStartMsg != null) {
@@ -172,11 +171,11 @@ namespace USB_PDModule.BC_1_2_Tests {
 
                 TestCaseHelper.PDTestResult ObjTestResult_Step7 = new TestCaseHelper.PDTestResult();
                 //check voltage level of D+ one second after 200R connected
-                double dDplusAvgVal = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(6, ObjConnect200RMsg.dStartTime + 1, 0.01, out minimum, out avg, true);
+                double dDplusAvgVal = ObjConnect200RMsg != null ? AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(6, ObjConnect200RMsg.dStartTime + 1, 0.01, out minimum, out avg, true) : double.NaN;
 
-                // A step 7 result is added only for values below 0.5 or above 0.8. A value from
-                // 0.5 to 0.8 adds no step 7 entry at all.
-                if (ObjSourceDplusStartMsg != null) {
+                // A value below 0.5 or above 0.8 passes step 7, and a value from 0.5 to 0.8
+                // fails it.
+                if (ObjSourceDplusStartMsg != null && ObjConnect200RMsg != null) {
                     if (dDplusAvgVal < 0.5) {
                         ObjTestResult_Step7.UpdateTestResult(AppFrameWork.TestResult.FWPass);
                         generalDesc = "DUT applied D+ voltage below 0.5V. Measured D+ voltage is " + ModuleHelper.FormatVolt(dDplusAvgVal) + ". Measured time " + ModuleHelper.FormatTime(ObjConnect200RMsg.dStartTime + 1.0);
@@ -192,6 +191,13 @@ namespace USB_PDModule.BC_1_2_Tests {
                         //Add Step Test Result to whole Test Result
                         ObjTestCaseDetails.TestResultObject.AddTest(ObjTestResult_Step7);
 
+                    } else {
+                        ObjTestResult_Step7.UpdateTestResult(AppFrameWork.TestResult.FWFail);
+                        generalDesc = "Measured D+ voltage is between 0.5V and 0.8V. " + ModuleHelper.FormatVolt(dDplusAvgVal);
+                        //Update Step Test Result description
+                        ObjTestResult_Step7.TestName = generalDesc;
+                        //Add Step Test Result to whole Test Result
+                        ObjTestCaseDetails.TestResultObject.AddTest(ObjTestResult_Step7);
                     }
                 } else {
                     ObjTestResult_Step7.UpdateTestResult(AppFrameWork.TestResult.FWFail);
@@ -206,7 +212,7 @@ namespace USB_PDModule.BC_1_2_Tests {
 
                 //Test D+ SENDING 0.5
                 TestCaseHelper.PDTestResult ObjTestResult_Step8 = new TestCaseHelper.PDTestResult();
-                if (ObjSourceDplusStartMsg != null) {
+                if (ObjSourceDplusStartMsg != null && ObjConnect200RMsg != null) {
                     // This takes the same reading as in step 7, so step 8 is entered only when
                     // that reading was at least 0.8 and secondary detection is configured as
                     // Implemented. Otherwise no step 8 entry is added.
@@ -311,8 +317,8 @@ namespace USB_PDModule.BC_1_2_Tests {
 
                 //Step 11
                 TestCaseHelper.PDTestResult ObjTestResult_Step12 = new TestCaseHelper.PDTestResult();
-                // The search starts from localIndex, which at this point is still the step 2 event
-                // index.
+                // The search starts from localIndex, which at this point is still the index of the
+                // last event found in steps 1 to 3.
                 PDMessage objD_SourceD_minus = objBC_1_2_helper.Get_BC_1_2_Msg(ObjCommonConfi.m_StrmSrv.GetAssertionMsgs, MsgTypeSec.STI_VDM_SRC_START_BC12, localIndex);
                 if (ModuleHelper.P_BC_1_2_secondaryDetection == AppFrameWork.BC_1_2_SecondaryDetectionEnum.Implemented) {
                     if (objD_SourceD_minus != null) {
@@ -358,7 +364,7 @@ namespace USB_PDModule.BC_1_2_Tests {
                 // The average covers 30.0 from the 200R event on a different channel from the
                 // voltage steps. The value is formatted in amps, and a reading of exactly 1.5
                 // passes.
-                double dTestPortAvgVal = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(0, ObjConnect200RMsg.dStartTime, 30.0, out minimum, out avg, true);
+                double dTestPortAvgVal = ObjConnect200RMsg != null ? AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(0, ObjConnect200RMsg.dStartTime, 30.0, out minimum, out avg, true) : double.NaN;
                 if (dTestPortAvgVal <= 1.5) {
                     ObjTestResult_Step14.UpdateTestResult(AppFrameWork.TestResult.FWPass);
                     generalDesc = "VBUS current is more than 1.5A. Measured value : " + ModuleHelper.FormatVolt(dTestPortAvgVal, AppFrameWork.Units.Amps);
@@ -377,7 +383,7 @@ namespace USB_PDModule.BC_1_2_Tests {
                 // This averages over 30.0 starting one time unit after the 200R event, on the same
                 // channel used in steps 10 and 11. Only the average is compared, so short dips
                 // below 0.5 can still pass.
-                double ObjTestResult_Step15_Avg = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(7, ObjConnect200RMsg.dStartTime + 1, 30.0, out minimum, out avg, true);
+                double ObjTestResult_Step15_Avg = ObjConnect200RMsg != null ? AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(7, ObjConnect200RMsg.dStartTime + 1, 30.0, out minimum, out avg, true) : double.NaN;
                 if (ObjTestResult_Step15_Avg >= 0.5) {
                     ObjTestResult_Step15.UpdateTestResult(AppFrameWork.TestResult.FWPass);
                     generalDesc = "D+ voltage is more than 0.5V for 30s. Measured D+ voltage " + ModuleHelper.FormatVolt(ObjTestResult_Step15_Avg);
@@ -391,8 +397,8 @@ namespace USB_PDModule.BC_1_2_Tests {
                 ObjTestCaseDetails.TestResultObject.AddTest(ObjTestResult_Step15);
 
             } catch (Exception ex) {
-                // Any exception, including the null event dereference at the step 7 reading, is
-                // logged and stops further steps. The steps already added stay in the result.
+                // Any exception is logged and stops further steps. The steps already added stay
+                // in the result.
                 BC_1_2_Helper.LogExceptionIntoDebugLogger(ex);
             }
             // The accumulated result object is returned whether or not an exception occurred. A
