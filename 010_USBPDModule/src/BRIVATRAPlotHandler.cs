@@ -92,6 +92,8 @@ namespace USB_PDModule
             try {
                 // Only in Recent read mode are the raw calibration bytes written to Framdata.bin,
                 // replacing any earlier copy. This happens before the sniffer saves the trace.
+                try
+                {
                 if (FWAppObj.FWHost.AppReadmode == AppRegReadMode.Recent)
                 {
                     string filePath = Path.Combine(FWAppObj.FWHost.AppDataFolder, "SignalFiles", "Framdata.bin");
@@ -105,6 +107,11 @@ namespace USB_PDModule
                         // An empty raw list produces an empty Framdata.bin.
                         fs.Write(_data.ToArray(), 0, _data.Count);
                     }
+                }
+                }
+                catch (Exception ex)
+                {
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, MethodBase.GetCurrentMethod().Name + ex.ToString());
                 }
                 if (ObjSniffer != null)
                 {
