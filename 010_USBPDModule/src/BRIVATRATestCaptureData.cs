@@ -49,16 +49,16 @@ namespace USB_PDModule
             try
             {
                 
-                // The name uses only the short time, with no seconds or date. Two saves in the
-                // same minute map to the same file, and with Append the second XML document is
-                // written after the first, which a single ReadObject does not read as one object.
-                saveLocation = Path.Combine(saveLocation, "MasterTestCap_" + DateTime.Now.ToShortTimeString().Replace(':', '_').Replace('-', '_') + ".tcap");
+                // The name carries the date and the time to the millisecond, so each save maps to
+                // its own file. An existing file is never written after, since a single ReadObject
+                // does not read two XML documents as one object.
+                saveLocation = Path.Combine(saveLocation, "MasterTestCap_" + DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss_fff") + ".tcap");
 
                 DataContractSerializer dcs = new DataContractSerializer(typeof(List<TestCaseDetails>));
 
                 FileMode fileMode = FileMode.Create;
                 if (File.Exists(saveLocation))
-                    fileMode = FileMode.Append;
+                    fileMode = FileMode.CreateNew;
 
                 using (FileStream fs = File.Open(saveLocation, fileMode))
                 {
@@ -110,13 +110,13 @@ namespace USB_PDModule
             try
             {
                 
-                saveLocation = Path.Combine(saveLocation, "MasterTestCap_" + DateTime.Now.ToShortTimeString().Replace(':', '_').Replace('-', '_') + ".tcap");
+                saveLocation = Path.Combine(saveLocation, "MasterTestCap_" + DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss_fff") + ".tcap");
 
                 DataContractSerializer dcs = new DataContractSerializer(typeof(Dictionary<LSADC_Channel, CalibrationData>));
 
                 FileMode fileMode = FileMode.Create;
                 if (File.Exists(saveLocation))
-                    fileMode = FileMode.Append;
+                    fileMode = FileMode.CreateNew;
 
                 using (FileStream fs = File.Open(saveLocation, fileMode))
                 {
