@@ -158,6 +158,7 @@ namespace USB_PDModule
                         USBPDDeviceType deviceType = ModuleHelper.DUTType;
 
                         List<TestCaseDetails> testCaseReportLst = new List<TestCaseDetails>();
+                        bool appendSummary = false;
 
                         // Each app mode in AllMoiTestList gets its own set of summary, detailed
                         // and consolidated sections, written one after another in key order.
@@ -307,14 +308,15 @@ namespace USB_PDModule
                             // Test Result Summary
                             WrireTestResultSummary(streamWriter, customeTestCaseList);
 
-                            // The summary file name has no mode or timestamp in it and is opened
-                            // without append. Each pass of the mode loop rewrites the same file,
-                            // so it ends up holding only the last mode's list.
+                            // The summary file name has no mode or timestamp in it. The first pass
+                            // of the mode loop rewrites the file and later passes append to it,
+                            // so it holds every mode's list.
                             string testResultSummaryFileName = folderLocation + "\\" + StrManufactureTxt + "_" + StrModalNoTxt + "_" + StrSerialNoTxt + "_TestResultsSummary" + ".csv";
-                            using (StreamWriter sw1 = new StreamWriter(testResultSummaryFileName, false, Encoding.GetEncoding("windows-1250")))
+                            using (StreamWriter sw1 = new StreamWriter(testResultSummaryFileName, appendSummary, Encoding.GetEncoding("windows-1250")))
                             {
                                 WrireTestResultSummary(sw1, customeTestCaseList);
                             }
+                            appendSummary = true;
                             mFileNameCSVSummary = testResultSummaryFileName;
 
                             streamWriter.WriteLine("");
@@ -462,7 +464,7 @@ namespace USB_PDModule
                                 // checked from the widest to the narrowest. Rows with 3 or fewer
                                 // columns produce no line at all.
                                 if (row.Count > 21)
-                                    streamWriter.WriteLine((packets + 1).ToString() + "," + row[1].ToString() + "," + row[2].ToString() + "," + row[3].ToString() + "," + row[4].ToString() + "," + row[5].ToString() + "," + row[6].ToString() + "," + row[7].ToString() + "," + row[8].ToString() + "," + row[10].ToString() + "," + row[11].ToString() + "," + row[12].ToString() + "," + row[13].ToString() + "," + row[14].ToString() + "," + "," + row[17].ToString() + "," + row[20].ToString() + "," + row[20].ToString() + "," + row[21].ToString());
+                                    streamWriter.WriteLine((packets + 1).ToString() + "," + row[1].ToString() + "," + row[2].ToString() + "," + row[3].ToString() + "," + row[4].ToString() + "," + row[5].ToString() + "," + row[6].ToString() + "," + row[7].ToString() + "," + row[8].ToString() + "," + row[10].ToString() + "," + row[11].ToString() + "," + row[12].ToString() + "," + row[13].ToString() + "," + row[14].ToString() + "," + "," + row[17].ToString() + "," + row[19].ToString() + "," + row[20].ToString() + "," + row[21].ToString());
                                 else if (row.Count > 17)
                                     streamWriter.WriteLine((packets + 1).ToString() + "," + row[1].ToString() + "," + row[2].ToString() + "," + row[3].ToString() + "," + row[4].ToString() + "," + row[5].ToString() + "," + row[6].ToString() + "," + row[7].ToString() + "," + row[8].ToString() + "," + row[10].ToString() + "," + row[11].ToString() + "," + row[12].ToString() + "," + row[13].ToString() + "," + row[14].ToString()+ "," + "," + row[17].ToString());
                                 else if (row.Count > 15)
