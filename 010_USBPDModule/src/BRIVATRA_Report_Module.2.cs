@@ -409,8 +409,8 @@ namespace USB_PDModule
                                     // Second pass: runs only for groups found in the first pass.
                                     // The inner break stops at the first matching executed test,
                                     // but the outer loop carries on over the group's tests. So the
-                                    // last group test whose result is Pass, Warning or Debug sets
-                                    // the status. Any other result leaves the value that was
+                                    // last group test whose result is Pass, Warning, Debug or Fail
+                                    // sets the status. Any other result leaves the value that was
                                     // already there.
                                     for (int testlistcnt = 0; testlistcnt < ModuleHelper.ComplTestGrpList[k].TestList.Count; testlistcnt++)
                                     {
@@ -425,7 +425,8 @@ namespace USB_PDModule
                                                 {
                                                     if ((objTestCase[TestCaselistcnt_FAIL].TestResultObject.TestResult == TestResult.Pass ||
                                                         objTestCase[TestCaselistcnt_FAIL].TestResultObject.TestResult == TestResult.Warning) ||
-                                                        objTestCase[TestCaselistcnt_FAIL].TestResultObject.TestResult == TestResult.Debug)
+                                                        objTestCase[TestCaselistcnt_FAIL].TestResultObject.TestResult == TestResult.Debug ||
+                                                        objTestCase[TestCaselistcnt_FAIL].TestResultObject.TestResult == TestResult.Fail)
                                                     {
                                                         Js4 = objTestCase[TestCaselistcnt_FAIL].TestResultObject.TestResult.DeclaredName();
                                                         break;
@@ -728,7 +729,9 @@ namespace USB_PDModule
                             if (ModuleHelper.IsDmmEnable)
                             {
                                 TempList.Add(ModuleHelper.objportAdatalst[kl].DMM_VBUS_Voltage.ToString());
+                                TempList.Add("");
                                 TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportAdatalst[kl].Diff_VBUS_Voltage, iDigitCount));
+                                TempList.Add("");
                             }
                             if (ModuleHelper.TbtPortNo >= USBCTBTPortNumber.PORT_2 && ModuleHelper.objportBdatalst != null)
                             {
@@ -757,7 +760,9 @@ namespace USB_PDModule
                             TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportAdatalst[kl].dSpecLimitVCONNmax, iDigitCount));
                             if (ModuleHelper.IsDmmEnable)
                             {
+                                TempList.Add("");
                                 TempList.Add(ModuleHelper.objportAdatalst[kl].DMM_VCONN_Voltage.ToString());
+                                TempList.Add("");
                                 TempList.Add(Extension.GetDecimalWithoutRounding(ModuleHelper.objportAdatalst[kl].Diff_VCONN_Voltage, iDigitCount));
                             }
                             if (ModuleHelper.TbtPortNo >= USBCTBTPortNumber.PORT_2 && ModuleHelper.objportBdatalst != null)

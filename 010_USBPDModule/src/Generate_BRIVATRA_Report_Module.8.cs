@@ -709,7 +709,9 @@ namespace USB_PDModule
                                     // The DMM voltage uses plain ToString, while the difference
                                     // column is truncated to six decimals.
                                     RowData.Add(ModuleHelper.objportAdatalst[i].DMM_VBUS_Voltage.ToString());
+                                    RowData.Add("");
                                     RowData.Add(ModuleHelper.objportAdatalst[i].Diff_VBUS_Voltage.GetDecimalWithoutRounding(iDeci));
+                                    RowData.Add("");
                                 }
 
                                 if (ModuleHelper.TbtPortNo >= TypeCSourceType.TWOporttest && ModuleHelper.objportBdatalst != null)
@@ -743,7 +745,9 @@ namespace USB_PDModule
                                 //DMM DVR.
                                 if (ModuleHelper.IsDmmEnable)
                                 {
+                                    RowData.Add("");
                                     RowData.Add(ModuleHelper.objportAdatalst[i].DMM_VCONN_Voltage.ToString());
+                                    RowData.Add("");
                                     RowData.Add(ModuleHelper.objportAdatalst[i].Diff_VCONN_Voltage.GetDecimalWithoutRounding(iDeci));
                                 }
 
