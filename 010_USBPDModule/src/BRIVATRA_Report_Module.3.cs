@@ -360,7 +360,7 @@ namespace USB_PDModule
 
         /// <summary>
         /// Lists the VIF's non-component elements with an empty device column. A null DecodedValue
-        /// raises an exception here; the catch keeps only the rows made before it.
+        /// gives a blank VIF value for that element.
         /// </summary>
         private List<PD_ReportDataRowInfo> UpdateDeviceinfo_NewFromList()
         {
@@ -370,7 +370,7 @@ namespace USB_PDModule
                 for (int i = 0; i < ModuleHelper.GetVIFNewModel_P1.NonComponentVIFElements.Count; i++)
                 {
                     string strParamName = ModuleHelper.GetVIFNewModel_P1.NonComponentVIFElements[i].Enum.DeclaredName();
-                    string strVIFValue = ModuleHelper.GetVIFNewModel_P1.NonComponentVIFElements[i].DecodedValue.ToString();
+                    string strVIFValue = ModuleHelper.GetVIFNewModel_P1.NonComponentVIFElements[i].DecodedValue != null ? ModuleHelper.GetVIFNewModel_P1.NonComponentVIFElements[i].DecodedValue.ToString() : "";
                     lStrModule.Add(new PD_ReportDataRowInfo(strParamName, strVIFValue, ""));
                 }
 
