@@ -393,6 +393,7 @@ namespace USB_PDModule
                                 j = j + 1;
                             }
                         }
+                        writer.WriteEndElement();
                     }
                     // Detailed per-test section. Sl_No here is the position in executedTestGrpList
                     // plus one, so it matches the ALLIN_ONE summary numbering but not the
