@@ -88,6 +88,7 @@ namespace USB_PDModule
                 SPT_HTMLTable.AddTableRow(htmlColumnList, true);
                 FUN_HTMLTable.AddTableRow(htmlColumnList, true);
                 DP_HTMLTable.AddTableRow(htmlColumnList, true);
+                TBT_HTMLTable.AddTableRow(htmlColumnList, true);
                 PD_Merged_HTML_Table.AddTableRow(htmlColumnList, true);
                 BC_1_2_HTML_Table.AddTableRow(htmlColumnList, true);
                 MFI_HTML_Table.AddTableRow(htmlColumnList, true);
@@ -107,7 +108,7 @@ namespace USB_PDModule
                         ComplianceTestEnum comMessagestatus = ComplianceTestEnum.UnknownEnum;
                         String VerifyMessagingstatus = "";
 
-                        if (tempList.Count >= 4 && tempList.Count <= 7)
+                        if (tempList.Count >= 6 && tempList.Count <= 7)
                             VerifyMessagingstatus = tempList[5].ToString();
 
                         // A description that matches no enum value throws inside the helper. That
