@@ -139,8 +139,7 @@ namespace USB_PDModule
         }
        public bool Geneate_Report()
         {
-            // Starts false and is never set to true here, so callers always get false whether or
-            // not the copy steps succeed.
+            // Starts false and is set to true only when both copy steps complete.
             bool retValue = false;
             try
             {
@@ -148,6 +147,7 @@ namespace USB_PDModule
                 // these two steps.
                 copyDeviceinfo();
                 copyPowerinfo();
+                retValue = true;
 
             }
 
