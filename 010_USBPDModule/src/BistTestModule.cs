@@ -23,8 +23,8 @@ namespace USB_PDModule
         private AppFrameWork.EyeDiagramMaker m_EyeDiagEngine = null;
         private PDProtocolDecode m_ProtDec = null;
         /// <summary>
-        /// Set by GetBISTMessages and never cleared there, so once a continuous pattern has been
-        /// found it stays true for later calls on the same instance.
+        /// Set by GetBISTMessages, which clears it first, so it reflects only the most recent call
+        /// on the same instance.
         /// </summary>
         bool bBistFound = false;
         private ElectricalTest m_TimingTest = null;
@@ -119,7 +119,12 @@ namespace USB_PDModule
                     testRes_BIST1.TestResult = TestResult.Pass;
                     // A full timing check runs only when no GoodCRC was found in the decoded list;
                     // when one was found the step passes with no timing check.
-                    if (pktBIST_GCRC == null)
+                    if (pktBIST_GCRC == null && pktBIST_Req == null)
+                    {
+                        testRes_BIST1.UpdateTestResult(TestResult.InProgress);
+                        testRes_BIST1.UpdateTestDesc($"Tester failed to initiate {MsgType.BIST}");
+                    }
+                    else if (pktBIST_GCRC == null)
                         ValidateGoodCRCTimer(msgList, testRes_BIST1, bistStartIndex, pktBIST_Req.msgType, pktBIST_Req.msgTypeSec); // PSPEC V3 : 1.2 PUT : Addition of GCRC checks
                     else
                         testRes_BIST1.UpdateTestDesc("Valid Protocol response for BIST Request");
@@ -188,6 +193,7 @@ namespace USB_PDModule
         /// <param name="pktBIST_Pattern">BIST pattern</param>
         private void GetBISTMessages(ref PDMessage pktBIST_Req, ref PDMessage pktBIST_GCRC, ref PDMessage pktBIST_Pattern)
         {
+            bBistFound = false;
 
             for (int indx = 0; indx < m_ProtDec.MsgList.Count; indx++)
             {
@@ -396,7 +402,12 @@ namespace USB_PDModule
                     //..........................BIST Message Checks.........//
                     PDTestResult testRes_BIST1 = new PDTestResult(strTestName + "-1", 0);
                     testRes_BIST1.TestResult = TestResult.Pass;
-                    if (pktBIST_GCRC == null)
+                    if (pktBIST_GCRC == null && pktBIST_Req == null)
+                    {
+                        testRes_BIST1.UpdateTestResult(TestResult.InProgress);
+                        testRes_BIST1.UpdateTestDesc($"Tester failed to initiate {MsgType.BIST}");
+                    }
+                    else if (pktBIST_GCRC == null)
                         ValidateGoodCRCTimer(msglist, testRes_BIST1, bistStartIndex, pktBIST_Req.msgType, pktBIST_Req.msgTypeSec); // PSPEC V3 : 1.2 PUT : Addition of GCRC checks
                     else
                         testRes_BIST1.UpdateTestDesc("Valid Protocol response for BIST Request");
