@@ -139,7 +139,7 @@ namespace USB_PDModule.CBChargerTest
                     {
                         double AssertPktTimeOfDpDnOnlyFloatPresentmode = GetDpDnAssertionPacketTime(Datachannelmsg.Wire_Status_Msg_Dp, ChanelOpermsg.ChgInstVolt, 0);
                         double AssertPktTimeOfDpDnOnlyFloat = GetDpDnAssertionPacketTime(Datachannelmsg.Wire_Status_Msg_Dp, ChanelOpermsg.FloatOn_Dp_Only, 0);
-                        double AssertPktTimeOfDpLow = GetDpDnAssertionPacketTime(Datachannelmsg.Wire_Status_Msg_Dp, ChanelOpermsg.D_plus_Dynamic_Voltage, 0);
+                        double AssertPktTimeOfDpLow = GetDpDnAssertionPacketTime(Datachannelmsg.Wire_Status_Msg_Dp, ChanelOpermsg.D_plus_Dynamic_Voltage, 1);
                         double AssertPktTimeOfDpDnOnlyFloatDn = GetDpDnAssertionPacketTime(Datachannelmsg.Wire_Status_Msg_Dn, ChanelOpermsg.FloatOn_Dn_Only, 1);
                         // The dynamic-voltage point on Dn is taken 12 s after the second
                         // FloatOn_Dn_Only packet. For example, a packet at 30.0 s gives a VBUS
