@@ -166,9 +166,9 @@ namespace USB_PDModule.CBChargerTest
                             blnIsDutInitaited = true;
                             testVDMInitiatorMessage.MapPacketDetails(ObjCommonConfi.m_StrmSrv.GetCCLineMsg[i], testVDMInitiatorMessage);
 
-                            // Every message after the DR_Swap that is not a tester Accept
-                            // overwrites the result with WARN. Once an Accept has been found, a
-                            // later non-Accept message still replaces the PASS or FAIL with WARN.
+                            // Every message after the DR_Swap and before a tester Accept
+                            // overwrites the result with WARN. The search stops at the first
+                            // Accept, so its PASS or FAIL verdict is kept.
                             for (int k = (i + 1); k < ObjCommonConfi.m_StrmSrv.GetCCLineMsg.Count; k++)
                             {
                                 if (ObjCommonConfi.m_StrmSrv.GetCCLineMsg[k].msgType == MsgType.Accept && ObjCommonConfi.m_StrmSrv.GetCCLineMsg[k].IsTesterMsg)
@@ -191,6 +191,7 @@ namespace USB_PDModule.CBChargerTest
                                         testVDMInitiatorMessage.UpdateTestDesc("DUT initiates VDM Initiator message");
                                         testVDMInitiatorMessage.UpdateTestResult(TestResult.FAIL);
                                     }
+                                    break;
                                 }
                                 else
                                 {
