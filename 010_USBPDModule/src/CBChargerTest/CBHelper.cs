@@ -207,8 +207,8 @@ namespace USB_PDModule.CBChargerTest
                     PDMessage DisecIdenACK = m_ObjCommonConfi.objHelper.Get_VDM_Message(m_ObjCommonConfi.m_StrmSrv.GetCCLineMsg, seq1, SOP_TYPE.SOP_TYPE_SOP, seq);
                     if (DisecIdenACK != null)
                     {
-                        // The ACK sets Passed first. Each later field check then overwrites the
-                        // result, so the final state is the last field that was checked.
+                        // The ACK sets Passed first. A later passing field check keeps an earlier
+                        // Failed result, so any failed field leaves the final state Failed.
                         testobj.UpdateTestResult(TestResult.Passed);
 
                         PDOElement pDOElement3 = new PDOElement();
@@ -850,9 +850,8 @@ namespace USB_PDModule.CBChargerTest
 
                                 // The reply is expected exactly two messages after DR_Swap,
                                 // leaving one slot for the GoodCRC. A DR_Swap among the last two
-                                // messages reads past the end. The exception then returns false,
-                                // with no result updated.
-                                if (PdMessage[i + 2].msgType == MsgType.Accept)
+                                // messages has no reply slot and counts as unanswered.
+                                if (i + 2 < Totalmsgs && PdMessage[i + 2].msgType == MsgType.Accept)
                                 {
                                     if (!PdMessage[i + 2].IsTesterMsg)
                                     {
@@ -888,7 +887,7 @@ namespace USB_PDModule.CBChargerTest
                             {
                                 isSendinseq = true;
 
-                                if (PdMessage[i + 2].msgType == MsgType.Accept)
+                                if (i + 2 < Totalmsgs && PdMessage[i + 2].msgType == MsgType.Accept)
                                 {
                                     if (PdMessage[i + 2].IsTesterMsg)
                                     {
@@ -952,7 +951,7 @@ namespace USB_PDModule.CBChargerTest
                         ObjTestResult.dStopCapTime = PdMessage[i].dStopTime;
                         ObjTestResult.ProtCaptureIndex = PdMessage[i].ActualGlobalIndex;
                         // There is no sender check on the Accept two messages later.
-                        if (PdMessage[i + 2].msgType == MsgType.Accept)
+                        if (i + 2 < Totalmsgs && PdMessage[i + 2].msgType == MsgType.Accept)
                         {
                             isRecivedResp = true;
                             ObjTestResult.UpdateTestDesc("DUT sent Accept message for the DR_Swap initiated by the tester");
@@ -1050,10 +1049,9 @@ namespace USB_PDModule.CBChargerTest
                 {
                     for (int i = 0; i < PDOList.Count; i++)
                     {
-                        // The voltage and current are checked independently, across possibly
-                        // different PDOs. For example, a 20 V/2 A PDO plus a 5 V/3 A PDO satisfies
-                        // 3 A at 20 V.
-                        if (PDOList[i].Voltage >= Voltage_to_Validate)
+                        // The voltage and current must both be met by the same PDO. For example,
+                        // a 20 V/2 A PDO plus a 5 V/3 A PDO does not satisfy 3 A at 20 V.
+                        if (PDOList[i].Voltage >= Voltage_to_Validate && PDOList[i].Current >= Current_to_Validate)
                             VoltageStatus = true;
                     }
 
@@ -1107,8 +1105,8 @@ namespace USB_PDModule.CBChargerTest
 
                 if (pdoList.Count > 0)
                 {
-                    // This uses the same independent check as Examine_Caps_in_PDOList. It returns
-                    // false for an empty list or after an exception.
+                    // Voltage and current are checked independently, across possibly different
+                    // PDOs. It returns false for an empty list or after an exception.
                     for (int i = 0; i < pdoList.Count; i++)
                     {
                         if (pdoList[i].Voltage >= expVolt)
@@ -1137,13 +1135,12 @@ namespace USB_PDModule.CBChargerTest
             int index = 0;
             try
             {
-                // Each PDO is compared only with its neighbour, not with the running maximum. The
-                // index of the last PDO that is higher than the one before it is returned. For
-                // example, voltages 5, 20, 9, 15 return 3, not 1. An empty or single-entry list
-                // returns 0.
+                // Each PDO is compared with the running maximum, so the index of the first PDO
+                // with the highest voltage is returned. For example, voltages 5, 20, 9, 15
+                // return 1. An empty or single-entry list returns 0.
                 for (int i = 1; i < PdoList.Count; i++)
                 {
-                    if (PdoList[i].Voltage > PdoList[i - 1].Voltage)
+                    if (PdoList[i].Voltage > PdoList[index].Voltage)
                         index = i;
                 }
             }
@@ -1591,10 +1588,8 @@ namespace USB_PDModule.CBChargerTest
                         }
 
 
-                        // Each later check overwrites the result with Passed or Failed. The final
-                        // result reflects the last checks, which are the first PDO's type and its
-                        // 5 V voltage, while the failure descriptions already added stay in the
-                        // description.
+                        // A later passing check keeps an earlier Failed result, and the failure
+                        // descriptions already added stay in the description.
                         if (PdoList[0].supplytype != PowerSupplyType.SPR_FixedPowerSupply)
                         {
                             testObj.UpdateTestResult(TestResult.Failed);
