@@ -166,8 +166,8 @@ namespace USB_PDModule.CBChargerTest
                         tstReq3.UpdateTestDesc("Measured ambient temperature is :" + Math.Round(dAvgTemp, 3));
                     }
                     ObjTestCaseDetails.TestResultObject.AddTest(tstReq3);
-                    // The load is set back to 0 only on this path; an exception thrown after the
-                    // load is applied skips it.
+                    // The load is set back to 0 on this path; if an exception is thrown, the
+                    // catch below sets it back to 0.
                     ObjCommonConfi.objTester.ConfigEload(1, 0, true, 0, false, 95);
                 }
                 else
@@ -182,6 +182,17 @@ namespace USB_PDModule.CBChargerTest
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.FmwInfo,
                    "CB_TID_11_Over_Temperature_Protection -->> Validate -->>" + ex.ToString());
+                ObjTestCaseDetails.TestResultObject.UpdateTestDesc("Exception occurred during validation");
+                ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Failed);
+                try
+                {
+                    ObjCommonConfi.objTester.ConfigEload(1, 0, true, 0, false, 95);
+                }
+                catch (Exception exLoad)
+                {
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.FmwInfo,
+                       "CB_TID_11_Over_Temperature_Protection -->> Validate -->> Load reset -->>" + exLoad.ToString());
+                }
             }
             return ObjTestCaseDetails.TestResultObject;
         }
