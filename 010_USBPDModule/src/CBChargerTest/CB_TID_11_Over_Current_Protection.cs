@@ -333,11 +333,19 @@ namespace USB_PDModule.CBChargerTest
                             ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Failed);
                         }
                     }
+                    else
+                    {
+                        ObjtestCase_SrcPDO.UpdateTestDesc(RequestPkt.GetError());
+                        ObjtestCase_SrcPDO.UpdateTestResult(TestResult.Failed);
+                        ObjTestCaseDetails.TestResultObject.AddTest(ObjtestCase_SrcPDO);
+                    }
                 }
             }
             catch (Exception ex)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"CB_TID_12_Over_Current_Protection  -->> Exception :: Validate:: {ex}");
+                ObjTestCaseDetails.TestResultObject.UpdateTestDesc($"Exception during validation: {ex.Message}");
+                ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Failed);
             }
 
             return ObjTestCaseDetails.TestResultObject;
