@@ -140,14 +140,14 @@ namespace USB_PDModule.CBChargerTest
                 else if (ModuleHelper.TestCable_P1 == TestCable.ACTIVE_CABLE)
                 {
                     Boolean BothCC = false;
-                    // The CC2 branch is reached only when CC1 is between highlimit and 2.45 V. In
-                    // that case the CC1 < 0.2 test can hold only if highlimit is below 0.2 V.
+                    // Each line is checked as the pulled-up line in turn, with the other line
+                    // expected below 0.2 V.
                     if (CC1_Rp_1 >= 2.45 || CC1_Rp_1 <= highlimit)
                     {
                         if (CC2_Rp_1 < 0.2)
                             BothCC = true;
                     }
-                    else if (CC2_Rp_1 >= 2.45 || CC2_Rp_1 <= highlimit)
+                    if (CC2_Rp_1 >= 2.45 || CC2_Rp_1 <= highlimit)
                     {
                         if (CC1_Rp_1 < 0.2)
                             BothCC = true;
@@ -287,7 +287,7 @@ namespace USB_PDModule.CBChargerTest
 
                     #region Step 7 Get the Request and PS_RDY messages
                     // GetParticularPDMessage may find nothing. A null Request or PS_RDY then
-                    // throws into the empty catch, and steps 7 and 8 are left out.
+                    // throws into the catch, which records a failed step in place of steps 7 and 8.
                     List<PDMessage> PDCMsgs = ObjCBHelper.GetRangeCCLinePacketsBetweenRange(iCountPdc_Port1, ObjCommonConfi.m_StrmSrv.GetCCLineMsg);
                     PDR_Port1 = ObjCBHelper.GetParticularPDMessage(PDCMsgs, MsgType.Request, true);
                     PDMessage PS_Ready = ObjCBHelper.GetParticularPDMessage(PDCMsgs, MsgType.PS_RDY, true);
@@ -380,6 +380,7 @@ namespace USB_PDModule.CBChargerTest
                 {
                     TestPD30Status_Port1.UpdateTestDesc(rStatus1.GetError(), -1);
                     TestPD30Status_Port1.UpdateTestResult(rStatus1.PDCtestRes);
+                    ObjTestResults.AddTest(TestPD30Status_Port1);
                 }
                 #endregion
 
@@ -387,9 +388,14 @@ namespace USB_PDModule.CBChargerTest
             }
             catch (Exception e)
             {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ERROR, "CB_TID_4_Pullup_Resistance -->> Validate() -->>" + e, DebLogIdentifier.DEB_LOG_FOR_DEV);
+                PDTestResult ErrorStep = new PDTestResult("Step [7-8] : Validate CC Line voltage", "");
+                ErrorStep.UpdateTestDesc("Validation could not be completed : " + e.Message, -1);
+                ErrorStep.UpdateTestResult(TestResult.Fail);
+                ObjTestResults.AddTest(ErrorStep);
             }
 
-            // The empty catch means a failure part way still returns whatever results were added
+            // A failure part way adds a failed step and returns it with the results added
             // before it.
             return ObjTestCaseDetails.TestResultObject;
         }
