@@ -131,10 +131,13 @@ namespace USB_PDModule.CBChargerTest
                 PDTestResult PDCTestResultObject_5 = new PDTestResult("Step [5]: Tester removes input power supply to DUT", "");
                 // Polls about once per second for up to 60 tries, each time measuring at the stop
                 // time of the latest captured CC message.
+                double dBaseTime = ObjCommonConfi.m_StrmSrv.GetCCLineMsg[ObjCommonConfi.m_StrmSrv.GetCCLineMsg.Count - 1].dStopTime;
+                System.Diagnostics.Stopwatch pollTimer = System.Diagnostics.Stopwatch.StartNew();
                 for (int i = 0; i < 60; i++)
                 {
                     PDMessage errorMsg = ObjCommonConfi.m_StrmSrv.GetCCLineMsg[ObjCommonConfi.m_StrmSrv.GetCCLineMsg.Count - 1];
-                    dVoltageValue = FWAppObj.FWHost.RTDataManager.GetAverageValue(AppChannel.CH1_VBus, errorMsg.dStopTime, 0.1);
+                    double dMeasureTime = Math.Max(errorMsg.dStopTime, dBaseTime + pollTimer.Elapsed.TotalSeconds);
+                    dVoltageValue = FWAppObj.FWHost.RTDataManager.GetAverageValue(AppChannel.CH1_VBus, dMeasureTime, 0.1);
                     if (dVoltageValue >= dMinVoltageValue && dVoltageValue <= dMaxVoltageValue)
                     {
                         break;
@@ -163,6 +166,8 @@ namespace USB_PDModule.CBChargerTest
             catch (Exception ex)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.FmwInfo, "CB_TID_10_Off_Mode -- >> Validate -->> " + ex.ToString());
+                ObjTestCaseDetails.TestResultObject.UpdateTestDesc(ex.Message);
+                ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Failed);
             }
             finally
             {
