@@ -48,7 +48,13 @@ namespace USB_PDModule
                         //Check message header
                         objHelper.Validate_MsgHeader(testObj, objPdMsg, Port_Power_Role.SRC, PD_PORT_Type.PD_Responder, true, false, true);
                         //Check extended message header
-                        objHelper.Validate_ExtendedHeader(testObj, objPdMsg, (int)((objPdo.ParamValue + 5) / 4), Request_chk.NOT_CHECK, 0, (int)objPdo.ParamValue, true, false, -1);
+                        if (objPdo != null)
+                            objHelper.Validate_ExtendedHeader(testObj, objPdMsg, (int)((objPdo.ParamValue + 5) / 4), Request_chk.NOT_CHECK, 0, (int)objPdo.ParamValue, true, false, -1);
+                        else
+                        {
+                            testObj.UpdateTestResult(TestResult.FAIL);
+                            testObj.UpdateTestDesc("DUT sent Manufacturer Info message without payload length");
+                        }
                     }
                     else
                     {

@@ -781,10 +781,14 @@ namespace USB_PDModule
                         // Expected data-object count is (size + 5) / 4 in integer division, the 5
                         // bytes presumably being header bytes ahead of the data. For example, a
                         // Manuf_Data_Size of 7 gives (7 + 5) / 4 = 3, and 18 gives 23 / 4 = 5,
-                        // which matches the fixed 5 and 18 used in E17 and E18. This line reads
-                        // pdo3.ParamValue unconditionally, so it depends on
-                        // TryGetPayloadMsgElement having found the element.
-                        Boolean ischunkcond = objHelper.Validate_ExtendedHeader(testobj, MfrInfoRcvd, (int)(pdo3.ParamValue + 5) / 4, Request_chk.None, 0, (int)pdo3.ParamValue, true, IsUnchunkedSupp);
+                        // which matches the fixed 5 and 18 used in E17 and E18.
+                        if (pdo3 != null)
+                            objHelper.Validate_ExtendedHeader(testobj, MfrInfoRcvd, (int)(pdo3.ParamValue + 5) / 4, Request_chk.None, 0, (int)pdo3.ParamValue, true, IsUnchunkedSupp);
+                        else
+                        {
+                            testobj.UpdateTestResult(TestResult.Fail);
+                            testobj.UpdateTestDesc("DUT sent Manufacturer Info message without payload length", -1, false);
+                        }
                     }
                     else
                     {
