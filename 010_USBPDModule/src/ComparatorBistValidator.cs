@@ -990,10 +990,12 @@ namespace USB_PDModule
                         }
                     }
 
-                    // Chunks without a timestamp keep the last good one, so the next chunk is
-                    // compared across them.
+                    // Chunks without a timestamp advance the last good one by one cadence, so the
+                    // next chunk is compared across them.
                     if (chunk.TimeStamp > 0)
                         lastCapturedTimestamp = chunk.TimeStamp;
+                    else if (lastCapturedTimestamp > 0)
+                        lastCapturedTimestamp += TicksPerChunk;
 
                     // MSB first.
                     for (int w = 0; w < chunk.Words.Count; w++)
