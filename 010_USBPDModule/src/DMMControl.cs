@@ -127,9 +127,8 @@ namespace USB_PDModule
             try
             {
                 string strCurrent = "";
-                // MEASure is used here rather than CONFigure, so a reading is already taken before
-                // the trigger source and READ? are sent.
-                m_VisaObj.WriteString("MEASure:CURRent:DC \n");
+                // CONFigure selects DC current before the trigger source and READ? are sent.
+                m_VisaObj.WriteString("CONFigure:CURRent:DC \n");
                 System.Threading.Thread.Sleep(m_iConfigTimeout);
                 m_VisaObj.WriteString("TRIG:SOUR:EXT \n");
                 System.Threading.Thread.Sleep(m_iConfigTimeout);
@@ -137,13 +136,13 @@ namespace USB_PDModule
                 System.Threading.Thread.Sleep(m_iConfigTimeout);
                 strCurrent = m_VisaObj.ReadString();
                 System.Threading.Thread.Sleep(m_iConfigTimeout);
-                // A failed parse or a swallowed exception both return 0.0, so a real zero cannot
+                // A failed parse or a caught exception both return 0.0, so a real zero cannot
                 // be told apart from an error.
                 double.TryParse(strCurrent, out dbCurrent);
             }
             catch (Exception ex)
             {
-
+                AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.LIVE_MODE, "DMM Control -> GetCurrent()->" + ex);
             }
             return dbCurrent;
         }
