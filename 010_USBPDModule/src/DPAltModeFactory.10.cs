@@ -333,6 +333,11 @@ namespace USB_PDModule
                                     testObj.TestResultObject.UpdateTestResult(TestResult.NotTested);
                                     //DP_BU_13
                                 }
+                                else if (RespMsg.vdmCmdType == VDM_CMD_Type.RESPONDER_BUSY)
+                                {
+                                    testObj.TestResultObject.UpdateTestDesc("DUT responded with Responder_Busy for the DP_Configuration message initiated by the tester at packet index " + RespMsg.ActualGlobalIndex);
+                                    testObj.TestResultObject.UpdateTestResult(TestResult.NotTested);
+                                }
                                 else
                                 {                                   
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
@@ -479,7 +484,7 @@ namespace USB_PDModule
                                 testObj.TestResultObject.UpdateTestDesc("PD_Contract Fail, check the protocol capture and re-run");
                                 testObj.TestResultObject.UpdateTestResult(TestResult.NotTested);
                             }
-                            double iDelVal = tLowestTime + DelayValue[cnt];
+                            double iDelVal = Math.Max(0, tLowestTime + DelayValue[cnt]);
                             //update delay in ms
                             objTester.ConfigSrcCapDelayAfterVBusON((UInt32)iDelVal, true, true);
                             // Tester communication is turned off while the message group is built.
@@ -575,7 +580,7 @@ namespace USB_PDModule
                             {
                                 // Only a SrcCap immediately followed by PS_RDY counts. That means
                                 // a completed contract, not a retry or a rejected request.
-                                PDMessage msgRespmessage = objTestComm.m_StrmSrv.GetCCLineMsg[MsgIndxStart + 1];
+                                PDMessage msgRespmessage = (MsgIndxStart + 1 < objTestComm.m_StrmSrv.GetCCLineMsg.Count) ? objTestComm.m_StrmSrv.GetCCLineMsg[MsgIndxStart + 1] : null;
                                 if (msgRespmessage != null && msgRespmessage.msgType == MsgType.PSRDY)
                                 {
 
