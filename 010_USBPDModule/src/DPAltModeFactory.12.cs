@@ -12,7 +12,7 @@ namespace USB_PDModule
     {
         /// <summary>
         /// Gathers the DisplayPort alternate-mode settings for port 1 and sends them to the tester
-        /// in one call. Any exception, including a missing pin-assignment element, is only written
+        /// in one call. Any exception is only written
         /// to the debug log, so nothing is sent and the caller is not told.
         /// </summary>
         public void Send_DP_Alt_VIF_Data()
@@ -209,13 +209,12 @@ namespace USB_PDModule
 
                 // The order of these arguments is the order the tester call expects, and every
                 // value is cast down to a byte. The seventeenth argument is always sent as the
-                // fixed value 1. The four pin-assignment elements are dereferenced directly, so if
-                // one of them is null the call throws and lands in the catch below.
+                // fixed value 1. A pin-assignment element that is null is sent as 0.
                 objTestComm.objTester.Set_DP_Alt_Mode_VIF_Data((byte)iDPAM_Version, (byte)iCableType, (byte)iDongleType, (byte)iUFPorDFP_State, (byte)pdRev,
                 (byte)iMatchVDO.Value, (byte)iSWBUCable.Value, (byte)iSBU_CHRGSwap.Value, (byte)iBillboardDevCat,
                 (byte)iTBT_VDO_Support.Value, (byte)iTBT_RetimerSupport.Value, (byte)iTBT_OPtical_Support.Value, (byte)iDeviceType, (byte)iPortReceptacleType,
-                (byte)iUFPorDFPState.Value, (byte)iVDO_DP_Cap, 1, (byte)iVDO_Receptacle, (byte)iVDO_USB2, (byte)iVDO_C_pinAssignment.SpecVal,(byte)iVDO_D_pinAssignment.SpecVal, (byte)iVDO_DPAM_version, (byte)iSOPP_DP_Signaling,
-                (byte)iSOPP_C_PinAssignment.SpecVal, (byte)iSOPP_D_PinAssignment.SpecVal, (byte)iSOPP_DP_UHBR13p5, (byte)iSOPP_DP_AC, (byte)iSOPP_DPAM_version,
+                (byte)iUFPorDFPState.Value, (byte)iVDO_DP_Cap, 1, (byte)iVDO_Receptacle, (byte)iVDO_USB2, (byte)(iVDO_C_pinAssignment?.SpecVal ?? 0),(byte)(iVDO_D_pinAssignment?.SpecVal ?? 0), (byte)iVDO_DPAM_version, (byte)iSOPP_DP_Signaling,
+                (byte)(iSOPP_C_PinAssignment?.SpecVal ?? 0), (byte)(iSOPP_D_PinAssignment?.SpecVal ?? 0), (byte)iSOPP_DP_UHBR13p5, (byte)iSOPP_DP_AC, (byte)iSOPP_DPAM_version,
                 (byte)iStatus_DeviceConnection, (byte)iStatus_MultiFunctionPrf, (byte)iStatus_SuspendSupport);
             }
             catch (Exception ex)
