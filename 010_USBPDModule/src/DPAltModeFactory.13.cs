@@ -472,12 +472,11 @@ namespace USB_PDModule
                 }
                 else
                 {
-                    // Each new CC line message restores the idle countdown and the overall
-                    // counter, so continuous traffic keeps waiting without limit.
+                    // Each new CC line message restores the idle countdown; the overall counter
+                    // keeps running, so continuous traffic still ends at the maximum timeout.
                     if (m_StrmServ.GetCCLineMsg.Count > _CCLine)
                     {
                         _CCLine = m_StrmServ.GetCCLineMsg.Count;
-                        itr_Cnt = 0;
                         iTimeout = tmpTimeout;
                     }
                     else
@@ -489,7 +488,7 @@ namespace USB_PDModule
                 itr_Cnt++;
 
                 // itr_Cnt counts 500 ms polls, so with the default of 120 this limit is about 60
-                // seconds of polling without new traffic.
+                // seconds of polling.
                 if (itr_Cnt > iMaxTimeout_sec)
                 {
                     return;
@@ -674,8 +673,8 @@ namespace USB_PDModule
                 if (testObjDetails.TestCaseEnum >= ComplianceTestEnum.CF_USBPDRev3_VDMFlow_UFP_Cable_Disc_Id_001
                     && testObjDetails.TestCaseEnum <= ComplianceTestEnum.CF_USBPDRev3_VDMFlow_UFP_Minimum_Power_Standby_001)
                 {
-                    // The flag is set for the whole run and cleared afterwards; an exception skips
-                    // the clear and leaves it set.
+                    // The flag is set for the whole run and cleared afterwards; an exception before
+                    // the streamer starts skips the clear and leaves it set.
                     FWAppObj.FWHost.PDMCurrentTestFWImpl = true;
 
                     /*[1] Initialize Module varaibles & other properties*/
@@ -692,50 +691,56 @@ namespace USB_PDModule
                                                                             testObjDetails, objConfigHelp, pdVldHlpr, objTestComm));
 
 
-                        // A failed PreConfigure skips streaming entirely, while a failed Configure
-                        // leaves the streamer that was started running, with no end-of-test
-                        // handling.
+                        // A failed PreConfigure skips streaming entirely; once the streamer is
+                        // started, end-of-test handling always runs.
                         if (testObj.PreConfigure())
                         {
 
                             StartOfTestCaseExecution(testObjDetails, objConfigHelp, objTestComm.GetProtCaptureIndex());
 
-                            /*[3] Configure tests*/
-                            if (testObj.Configure())
+                            try
                             {
-
-                                /*[4] Execute Tests*/
-                                Execute(objConfigHelp);
-
-                                // Minimum power standby tests skip the packet wait and keep tester
-                                // communication on during validation; other tests wait for the
-                                // assertion or a quiet CC line, up to 120 polls.
-                                if (testObjDetails.TestCaseEnum == ComplianceTestEnum.CF_USBPDRev3_VDMFlow_Minimum_Power_Standby_001
-                                    || testObjDetails.TestCaseEnum == ComplianceTestEnum.CF_USBPDRev3_VDMFlow_UFP_Minimum_Power_Standby_001)
+                                /*[3] Configure tests*/
+                                if (testObj.Configure())
                                 {
-                                    objConfigHelp.m_objPDCtrl.IsTesterCommEn = true;
-                                }
-                                else
-                                {
-                                    Read_All_Packets_Dynamic_Delay(objConfigHelp.StrmServ, 120, 30);
-                                }
 
-                                /*[5] Validate Result */
-                                PDTestResult testResult = testObj.Validate();
-                                objConfigHelp.m_objPDCtrl.IsTesterCommEn = false;
+                                    /*[4] Execute Tests*/
+                                    Execute(objConfigHelp);
 
-                                if (testResult != null)
-                                {
-                                    testObjDetails.TestResultObject.AddTest(testResult);
+                                    // Minimum power standby tests skip the packet wait and keep tester
+                                    // communication on during validation; other tests wait for the
+                                    // assertion or a quiet CC line, up to 120 polls.
+                                    if (testObjDetails.TestCaseEnum == ComplianceTestEnum.CF_USBPDRev3_VDMFlow_Minimum_Power_Standby_001
+                                        || testObjDetails.TestCaseEnum == ComplianceTestEnum.CF_USBPDRev3_VDMFlow_UFP_Minimum_Power_Standby_001)
+                                    {
+                                        objConfigHelp.m_objPDCtrl.IsTesterCommEn = true;
+                                    }
+                                    else
+                                    {
+                                        Read_All_Packets_Dynamic_Delay(objConfigHelp.StrmServ, 120, 30);
+                                    }
+
+                                    /*[5] Validate Result */
+                                    PDTestResult testResult = testObj.Validate();
+                                    objConfigHelp.m_objPDCtrl.IsTesterCommEn = false;
+
+                                    if (testResult != null)
+                                    {
+                                        testObjDetails.TestResultObject.AddTest(testResult);
+                                    }
+                                    else
+                                    {
+                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.HighLevel, MethodBase.GetCurrentMethod().Name + " testResult object is null");
+                                    }
+                                    // Reads ADC data up to the assertion or the last packet before the
+                                    // streamer is stopped and the trace is saved.
+                                    WaitForPacketEnd(objConfigHelp);
                                 }
-                                else
-                                {
-                                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.HighLevel, MethodBase.GetCurrentMethod().Name + " testResult object is null");
-                                }
-                                // Reads ADC data up to the assertion or the last packet before the
-                                // streamer is stopped and the trace is saved.
-                                WaitForPacketEnd(objConfigHelp);
+                            }
+                            finally
+                            {
                                 EndOfTestcaseExecution(testObjDetails, objConfigHelp, new Generate_BRIVATRA_Report_Module());
+                                FWAppObj.FWHost.PDMCurrentTestFWImpl = false;
                             }
                         }
                     }

@@ -657,12 +657,11 @@ namespace USB_PDModule
                     break;
                 }
 
-                // Each new message resets both the quiet counter and the timeout counter, so
-                // steady traffic keeps the wait going for as long as messages arrive.
+                // Each new message resets the quiet counter; the timeout counter keeps running,
+                // so steady traffic still ends at the timeout.
                 if (GetCCLineMsg.Count > iPreMsgCount) //message are coming
                 {
                     iPreMsgCount = GetCCLineMsg.Count;
-                    iTimeout_cnt = 0;
 
                     iNoDataCnt = iPdCount;
                 }
@@ -673,7 +672,7 @@ namespace USB_PDModule
                 WaitFor(500);
 
                 // The counter grows by one for each 500 ms wait, so iMaxTimeout_sec counts polls,
-                // not seconds. The default of 120 therefore gives about 60 s of quiet waiting.
+                // not seconds. The default of 120 therefore gives about 60 s of waiting.
                 iTimeout_cnt++;
                 if (iTimeout_cnt > iMaxTimeout_sec)
                     return;

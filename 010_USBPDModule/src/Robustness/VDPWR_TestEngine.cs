@@ -337,9 +337,8 @@ namespace USB_PDModule.Robustness
                     if (m_StrmServ.GetCCLineMsg.Count > iMsgCount)
                     {
                         iMsgCount = m_StrmServ.GetCCLineMsg.Count;
-                        // New traffic resets both the idle countdown and iCounter, so a test that
-                        // keeps sending messages is never cut off by either limit.
-                        iCounter = 0;
+                        // New traffic resets the idle countdown; iCounter keeps running, so a
+                        // test that keeps sending messages still ends at the maximum timeout.
                         iIteratorCountUpdated = iIterationCount;
                     }
                     else
@@ -353,8 +352,7 @@ namespace USB_PDModule.Robustness
                 iCounter++;
 
                 // iCounter counts 500 ms polls, not seconds. With the default of 120 this limit is
-                // about 60 s of polls with no new message, and it is only reached when
-                // iItrCnt_500ms is larger than the limit.
+                // about 60 s of polls.
                 if (iCounter > iMaxTimeout_sec)
                 {
                     return;

@@ -546,7 +546,6 @@ namespace USB_PDModule.USBPD_Rev2
                 else if (m_StrmServ.GetCCLineMsg.Count > iCurProtCntIndex)
                 {
                     iCurProtCntIndex = m_StrmServ.GetCCLineMsg.Count;
-                    iSeconds = 0;
                     iCurrItrVal = itrCnt;
                 }
                 else
