@@ -139,8 +139,8 @@ namespace USB_PDModule
                         #endregion
                         #region case 2
                         // From here to the end of the loop, the DP mode entry and the 1.5 W and
-                        // post-exit stages run on each pass. A failed mode entry returns at once,
-                        // so a second PDO pass is skipped.
+                        // post-exit stages run on each pass. A failed mode entry leaves the loop at
+                        // once, so a second PDO pass is skipped.
                         PDTestResult testRes1 = new PDTestResult(testObj.TestCaseEnum, testObj.DisplayName + "_2");
                         bool IsPerform3Vfeaturetest = false;
                         if (dP_Alt_Mode_Device_Type == DP_Alt_Mode_Device_Type.UFPGender && DFP_Dynamic_Available_PinOptions == SOP_DP_Capability.UFPDDFP_PinConfig)
@@ -198,7 +198,7 @@ namespace USB_PDModule
                         else
                         {
                             testObj.TestResultObject.AddTest(testRes1);
-                            return false;
+                            break;
                         }
                         #endregion
                     }
@@ -270,10 +270,9 @@ namespace USB_PDModule
                         if (objTestComm.PDOList.Count > 0)
                         {
                             dVolt_Max = objTestComm.PDOList[0].Voltage;
-                            // The current is forced to 0 once a PDO exists, so the request asks
-                            // for 0 A, the 1 A and 1.4 stages then load VBUS with nothing, and
-                            // only the 3 A default is used when no PDO was reported.
-                            dCurrent = 0;
+                            // The current is taken from the first PDO; the 3 A default is used
+                            // only when no PDO was reported.
+                            dCurrent = objTestComm.PDOList[0].Current;
                             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.manual, "DP::dVolt : " + dVolt_Max.ToString() + ", DCrnt : " + dCurrent.ToString());
                         }
                          iPrevMsgInd = objTestComm.GetMsgCount(1);
@@ -349,6 +348,9 @@ namespace USB_PDModule
                         else
                         {
                             testObj.TestResultObject.AddTest(testRes1);
+                            objTester.ConfigEload(m_iVconnEloadIndex, 0, false,0,false,100);
+                            objTester.ConfigEload(1, 0, false, 0, false, 100);
+                            objTestComm.Stop_Service(testObj.DisplayName, true, testObj);
                             return false;
                         }
                         #endregion
