@@ -104,7 +104,8 @@ namespace USB_PDModule
                 // outside its window gives EMPTY, because the load was not applied as intended.
                 if (dVbusCurr >= dVbusCurrLimitMin && dVbusCurr <= dVbusCurrLimitMax)
                 {
-                    if (dVCONNpwr <= dVconnPowerLimit && dVCONNpwr >= dVconnPowerLimitMin)
+                    double dMeasVconnPwr = Math.Abs(dVconnVolt * dVconnCurr);
+                    if (dVCONNpwr == 0 || (dMeasVconnPwr <= dVconnPowerLimit && dMeasVconnPwr >= dVconnPowerLimitMin))
                     {
                         // The VBUS band is widened by 0.5% on both ends. With the defaults it runs
                         // from 4.72625 V to 5.5275 V.
@@ -219,7 +220,8 @@ namespace USB_PDModule
 
                 if (dVbusCurr >= dVbusCurrLimitMin && dVbusCurr <= dVbusCurrLimitMax)
                 {
-                    if (dVCONNpwr <= dVconnPowerLimit && dVCONNpwr >= dVconnPowerLimitMin)
+                    double dMeasVconnPwr = Math.Abs(dVconnVolt * dVconnCurr);
+                    if (dVCONNpwr == 0 || (dMeasVconnPwr <= dVconnPowerLimit && dMeasVconnPwr >= dVconnPowerLimitMin))
                     {
                         // The same 0.5% widening applies: 4.72625 V to 5.5275 V.
                         if (dVbusvolt < (minLimitforVbus - (minLimitforVbus * VbusLimitPercent)) || dVbusvolt > (maxLimitforVbus + (maxLimitforVbus * VbusLimitPercent)))
@@ -355,7 +357,7 @@ namespace USB_PDModule
         }
 
         /// <summary>
-        /// Judges VCONN power drawn by the DUT at a given VBUS level. The limit is 1.5 W, or 0.7 W
+        /// Judges VCONN power drawn by the DUT at a given VBUS level. The limit is 1.5 W, or 0.07 W
         /// when vconnpwr is exactly 0.25. That is an exact double comparison, so the caller must
         /// pass 0.25 literally.
         /// </summary>
@@ -369,7 +371,7 @@ namespace USB_PDModule
                 if (vconnpwr == 0.25)
                 {
                     lmtMsg = "< 70mW";
-                    dVconnPowerLimit = 0.7; // should not consume vconn power more than 0.7W 
+                    dVconnPowerLimit = 0.07; // should not consume vconn power more than 70mW 
                 }
 
                 if (pdmsg == null)
@@ -413,7 +415,7 @@ namespace USB_PDModule
                     double dTempVconnPwr = (Vconn * vconnCurrent);
                     double actualVal = System.Math.Abs(dTempVconnPwr);
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Console, string.Format("actualVal {0}, dvconnpwr {1} , VconnChnlVolt {2},VconnChnlCrnt {3}  ", actualVal, dTempVconnPwr, Vconn, vconnCurrent), DebLogIdentifier.Default);
-                    // The comparison is strict, so exactly 1.5 W (or 0.7 W) passes.
+                    // The comparison is strict, so exactly 1.5 W (or 0.07 W) passes.
                     if (actualVal > dVconnPowerLimit)
                     {
                         testobj.UpdateTestResult(TestResult.FAIL);
@@ -465,7 +467,7 @@ namespace USB_PDModule
                     double Vconn = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)objTestComm.VconnChnl, pdmsg.dStopTime + 0.5, 0.008, out dCenterFreq, out dMinValue, true);
 
 
-                    if (Vconn > (Vconn - (Vconn * errTolPercent)) && Vconn < (Vconn + (Vconn * errTolPercent)))
+                    if (Vconn > (VCONNvolt - (VCONNvolt * errTolPercent)) && Vconn < (VCONNvolt + (VCONNvolt * errTolPercent)))
                     {
                         double vconnpwr = (Vconn * vconnCurrent);
 
@@ -493,7 +495,7 @@ namespace USB_PDModule
                     Vconn = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)objTestComm.VconnChnl, pdmsg.dStopTime + 0.5, 0.008, out dCenterFreq, out dMinValue, true);
 
 
-                    if (Vconn > (Vconn - (Vconn * errTolPercent)) && Vconn < (Vconn + (Vconn * errTolPercent)))
+                    if (Vconn > (VCONNvolt - (VCONNvolt * errTolPercent)) && Vconn < (VCONNvolt + (VCONNvolt * errTolPercent)))
                     {
                         double vconnpwr = (Vconn * vconnCurrent);
 
@@ -519,7 +521,7 @@ namespace USB_PDModule
                     Vconn = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)objTestComm.VconnChnl, pdmsg.dStopTime + 0.5, 0.008, out dCenterFreq, out dMinValue, true);
 
 
-                    if (Vconn > (Vconn - (Vconn * errTolPercent)) && Vconn < (Vconn + (Vconn * errTolPercent)))
+                    if (Vconn > (VCONNvolt - (VCONNvolt * errTolPercent)) && Vconn < (VCONNvolt + (VCONNvolt * errTolPercent)))
                     {
                         double vconnpwr = (Vconn * vconnCurrent);
 
