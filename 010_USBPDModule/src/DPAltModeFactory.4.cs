@@ -609,7 +609,7 @@ namespace USB_PDModule
                 {
                     PortCapability = new List<int>() { 1 },
                     DpSignal = new List<int>() { 1 },
-                    RecepIndication = new List<int>() { 0 },
+                    RecepIndication = new List<int>() { (int)receptacle_Indication },
 
                     USB2_Signaling = new List<int>() { 1 },
                     DfpdPinAssignment = new List<int>() { (int)dfp_d_Pin_Assignments },

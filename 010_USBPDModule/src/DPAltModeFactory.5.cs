@@ -71,7 +71,7 @@ namespace USB_PDModule
                 {
                     PortCapability = new List<int> { 1 },
                     DpSignal = new List<int> { 1 },
-                    RecepIndication = new List<int> { 1 },
+                    RecepIndication = new List<int> { (int)receptacle_Indication },
                     USB2_Signaling = new List<int> { 1 },
                     DfpdPinAssignment = new List<int> { 0 },
                     UfpdPinAssignment = new List<int> { (int)ufp_d_Pin_Assignments },
@@ -132,7 +132,7 @@ namespace USB_PDModule
                 {
                     PortCapability = new List<int> { 2 },
                     DpSignal = new List<int> { 1 },
-                    RecepIndication = new List<int> { 1 },
+                    RecepIndication = new List<int> { (int)receptacle_Indication },
                     USB2_Signaling = new List<int> { 1 },
                     DfpdPinAssignment = new List<int> { (int)dfp_d_Pin_Assignments },
                     UfpdPinAssignment = new List<int> { 0 },
@@ -149,7 +149,7 @@ namespace USB_PDModule
         }
         /// <summary>
         /// Same flow as the _20 variant, but it always leaves HPD and IRQ_HPD at their default
-        /// state and expects receptacle indication 0, whatever receptacle_Indication is configured.
+        /// state.
         /// </summary>
         public bool Execute_DFP_Bringup_With_Pin_Assignments_21(uint dfp_d_Pin_Assignments, uint multi_functional_bit, uint receptacle_Indication,
             string test_Case_Interation, TestCaseDetails testObj, uint dpamVersion, bool fail_If_DiscoveryMode_Missing = false, string discoverModeFailDescription = "")
@@ -179,12 +179,11 @@ namespace USB_PDModule
             }
             else
             {
-                // RecepIndication is expected to be 0 here, unlike the two variants above.
                 var objRequestedVIF = new VDMFieldsDataModel()
                 {
                     PortCapability = new List<int> { 2 },
                     DpSignal = new List<int> { 1 },
-                    RecepIndication = new List<int> { 0 },
+                    RecepIndication = new List<int> { (int)receptacle_Indication },
                     USB2_Signaling = new List<int> { 1 },
                     DfpdPinAssignment = new List<int> { (int)dfp_d_Pin_Assignments },
                     UfpdPinAssignment = new List<int> { 0 },
