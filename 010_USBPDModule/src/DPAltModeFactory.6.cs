@@ -47,8 +47,8 @@ namespace USB_PDModule
                     {
                         SubTestObj.TestResultObject.MapPacketDetails(ufpDiscoverIDMsg, SubTestObj.TestResultObject);
                         // PdoList[1] is read as the first data object after the header. If
-                        // TryGetHeaderMsgElement finds no UFP_D_Pin_Assignment field, no result is
-                        // recorded here.
+                        // TryGetHeaderMsgElement finds no UFP_D_Pin_Assignment field, the result is
+                        // recorded as Fail.
                         if (UsbPDHelper.TryGetHeaderMsgElement(ufpDiscoverIDMsg.PdoList[1], UFP_D_Pin_Assignment, out PDOElement UFP_D_Pin_Assignmentpdoel))
                         {
                             // A zero value means no pin assignment is advertised, so this fails.
@@ -66,9 +66,15 @@ namespace USB_PDModule
                                 returnVal = false;
                             }
                         }
-                        // UFP_D_Pin_Assignmentpdoel is still read here when TryGetHeaderMsgElement
+                        else
+                        {
+                            SubTestObj.TestResultObject.UpdateTestResult(TestResult.Fail);
+                            SubTestObj.TestResultObject.UpdateTestDesc("UFP_D_PinAssignment : not found in the Discover Identity response");
+                            returnVal = false;
+                        }
+                        // UFP_D_Pin_Assignmentpdoel is null here when TryGetHeaderMsgElement
                         // returned false.
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, " UFP_D_PinAssignment: " + UFP_D_Pin_Assignmentpdoel.ParamValue.ToString());
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, " UFP_D_PinAssignment: " + UFP_D_Pin_Assignmentpdoel?.ParamValue.ToString());
                     }
                     else
                     {
