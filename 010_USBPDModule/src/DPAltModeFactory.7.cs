@@ -261,10 +261,11 @@ namespace USB_PDModule
                             PDTestResult obj = new PDTestResult("Vconn Swap Response after DP Alt Mode Entry", "");
 
                             // When the UUT is a potential Vconn Source from the state machine, the
-                            // swap is sent without first entering DP Alt Mode on this path.
+                            // swap is sent after first entering DP Alt Mode on this path.
                             bool IsPotentialVconnSource = Read_Type_C_State_Machine();
                             if (IsPotentialVconnSource)
                             {
+                                Initiate_Alt_Mode_Entry();
                                 int MsgIndex = objTestComm.m_StrmSrv.GetCCLineMsg.Count;
                                 Configure_Vconn_Swap(obj);
                                 if (IsPotentialVconnSource)
