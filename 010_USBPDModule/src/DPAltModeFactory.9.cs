@@ -173,7 +173,7 @@ namespace USB_PDModule
                             bool b = Simulate_PDC_Attach(testObj.TestResultObject, ControllerConfigEnum.dfp);
                             if (!b)
                             {
-                                testObj.TestResultObject.UpdateTestResult(TestResult.PASS);
+                                testObj.TestResultObject.UpdateTestResult(TestResult.RE_RUN);
                                 testObj.TestResultObject.UpdateTestDesc("PD-Contract Failed, verify capture and re-run if required.");
                             }
                             string sMsg;
@@ -542,7 +542,7 @@ namespace USB_PDModule
                         if (ObjPd_spec_rev == PD_Spec_Revision.Version3_0)
                         {
                             PDTestResult testObjDescription = new PDTestResult("PD revision capable", "");
-                            testObjDescription.UpdateTestResult(TestResult.FAIL);
+                            testObjDescription.UpdateTestResult(TestResult.INFORMATION);
                             testObjDescription.UpdateTestDesc("UUT is PD2 & PD3 capable");
                             testObj.TestResultObject.AddTest(testObjDescription);
                             PDTestResult TestPD30 = new PDTestResult("Validate in PD3.0 Mode ", "");
@@ -569,7 +569,7 @@ namespace USB_PDModule
                         else
                         {
                             PDTestResult testObjDescription = new PDTestResult("PD revision capable", "");
-                            testObjDescription.UpdateTestResult(TestResult.FAIL);
+                            testObjDescription.UpdateTestResult(TestResult.INFORMATION);
                             testObjDescription.UpdateTestDesc("UUT is a PD2 capable");
                             // A 2.0-only UUT gets the tester set to 2.0 before its single
                             // Vconn_Swap check.
@@ -587,7 +587,7 @@ namespace USB_PDModule
                 {
                     // If the contract is not made, no Vconn_Swap is sent and the description asks
                     // for a re-run.
-                    testObj.TestResultObject.UpdateTestResult(TestResult.PASS);
+                    testObj.TestResultObject.UpdateTestResult(TestResult.RE_RUN);
                     testObj.TestResultObject.UpdateTestDesc("PD Contract Fail, Check the protocol capture and re-run!");
                 }
             }
