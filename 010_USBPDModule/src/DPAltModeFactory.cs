@@ -527,7 +527,7 @@ namespace USB_PDModule
                         ValidateMsgSeq InitateEntReq = new ValidateMsgSeq(VDM_CMD.Discover_Modes, VDM_CMD_Type.INIT, InitiatedByTester);
                         ValidateMsgSeq RespTOEntRequ = new ValidateMsgSeq(VDM_CMD.Discover_Modes, VDM_CMD_Type.ACK, ResponseByDUT);
                         InitateREQ_msg = objTestComm.objHelper.Get_VDM_Message(msglist, InitateEntReq, SOP_TYPE.SOP, null);
-                        RespTOInitRequ_msg = objTestComm.objHelper.Get_VDM_Message(msglist, RespTOEntRequ, SOP_TYPE.SOP, RespTOEntRequ);
+                        RespTOInitRequ_msg = objTestComm.objHelper.Get_VDM_Message(msglist, RespTOEntRequ, SOP_TYPE.SOP, InitateEntReq);
 
                         if (InitateREQ_msg != null)
                         {
