@@ -124,8 +124,7 @@ namespace USB_PDModule.DP_AUX_Decode
                 s3 = DPEnum.Enums.DPCDSubFields.Link_status_Lane_3_Symbol;
             }
 
-            // The three descriptions come from s1, s2 and s3, but all three values are read from
-            // s1, so every element in the lane detail carries the adjust-request value.
+            // The three descriptions and values come from s1, s2 and s3 respectively.
             var msg = GetShortDesc(s1, PayLd);
             // A lane index outside Lane0 to Lane3 leaves s1 as None; the lookup may then return
             // null and e.Value would throw here, since this method has no catch.
@@ -133,11 +132,11 @@ namespace USB_PDModule.DP_AUX_Decode
             AUXStElement aux_Lane = new AUXStElement(e.Value, msg);
 
             var msg1 = GetShortDesc(s2, PayLd);
-            var e1 = PayLd.GetSubEle(s1, DPEnum.Enums.DPCDFieldName.Request_Type);
+            var e1 = PayLd.GetSubEle(s2, DPEnum.Enums.DPCDFieldName.Request_Type);
             AUXStElement aux_Lane_01 = new AUXStElement(e1.Value, msg1);
 
             var msg2 = GetShortDesc(s3, PayLd);
-            var e2 = PayLd.GetSubEle(s1, DPEnum.Enums.DPCDFieldName.Request_Type);
+            var e2 = PayLd.GetSubEle(s3, DPEnum.Enums.DPCDFieldName.Request_Type);
             AUXStElement aux_Lane_02 = new AUXStElement(e2.Value, msg2);
             // An existing entry for the lane is replaced, and a new one is added otherwise, so
             // each lane keeps only its latest status.
