@@ -1104,13 +1104,13 @@ namespace USB_PDModule
         /// <summary>
         /// Sends Get_Source_Cap on SOP, SOP', SOP'', and both debug SOP types in one group, all
         /// with the same header and payload. It waits the group's total Tx/Rx time plus 5 s, then
-        /// returns the port A messages captured since m_PrevMsgind.
+        /// returns the selected port's messages captured since m_PrevMsgind.
         /// </summary>
         List<PDMessage> InitSOP_GetCaps()
         {
             try
             {
-                objComm.GetMsgCount(1);
+                objComm.GetMsgCount(PortIndex);
                 FwMsgGrp msgGrp = new FwMsgGrp();
                 FwMsgCfg msg = new FwMsgCfg(true, false);
                 msg.UpdateHeader(MsgType.Get_Source_Cap, 1, 1, false);
@@ -1151,8 +1151,11 @@ namespace USB_PDModule
                     "USB-PD : pnlProductCap : ValidateSOP_GetCaps() -> ",
                     ex);
             }
-            return objComm.m_StrmSrv.GetCCLineMsg.GetRange(objComm.m_PrevMsgind,
-                objComm.m_StrmSrv.GetCCLineMsg.Count - objComm.m_PrevMsgind);
+            List<PDMessage> ccMsgs = objComm.m_StrmSrv.GetCCLineMsg;
+            if (PortIndex == 2)
+                ccMsgs = objComm.m_StrmSrv.GetCCLineMsg_PortB;
+            return ccMsgs.GetRange(objComm.m_PrevMsgind,
+                ccMsgs.Count - objComm.m_PrevMsgind);
         }
         /// <summary>
         /// Capture vdm packets 
@@ -1543,8 +1546,10 @@ namespace USB_PDModule
                 bool SOPppflag = false;
                 bool SOPP_flag_indui = false;
                 bool SOPPP_flag_indui = false;
-                // Always reads the port A list, whatever PortIndex is.
+                // Reads the port B list when PortIndex is 2, and the port A list otherwise.
                 List<PDMessage> msgs = objComm.m_StrmSrv.GetCCLineMsg;
+                if (PortIndex == 2)
+                    msgs = objComm.m_StrmSrv.GetCCLineMsg_PortB;
                 if (m_DevType != USBPDDeviceType.CBL_SILKWORM)
                 {
                     VIFElement element = new VIFElement(PDVendorInfoFields.SOP_CAPABLE);
