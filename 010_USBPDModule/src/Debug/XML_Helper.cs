@@ -98,10 +98,10 @@ namespace USB_PDModule.Debug
 
                 using (var archive = System.IO.Compression.ZipFile.Open(traceDatas[capCnt].CaptureLocation, ZipArchiveMode.Read))
                 {
-                    // Directory.Delete without recursion throws on a non-empty folder, and the
-                    // method has no catch, so such an exception reaches the caller.
+                    // Directory.Delete removes the folder with all its contents, and the
+                    // method has no catch, so any exception reaches the caller.
                     if (Directory.Exists(capFullPath))
-                        Directory.Delete(capFullPath);
+                        Directory.Delete(capFullPath, true);
 
                     archive.ExtractToDirectory(capFullPath);
                 }
