@@ -93,10 +93,11 @@ namespace USB_PDModule
                     int lvloopcounter = 0;
                     for (int i = 0; i < 20; i++)
                     {
-                        // lvloopcounter is never incremented, so every one of the 20 passes flips
-                        // the same bit, bit 0. The value shifted by 1 is an int, which limits the
+                        // lvloopcounter is incremented on each pass, so each of the 20 passes flips
+                        // a different bit. The value shifted by 1 is an int, which limits the
                         // shift to below 31.
                         long lvtempLong = lvTestBitFlip ^ (1 << lvloopcounter);
+                        lvloopcounter++;
 
                         // Each corrupted pass sends three raw frames: the bad SOP code, a hard
                         // reset framed with that code, and then a restore of the normal SOP code.
@@ -656,10 +657,10 @@ namespace USB_PDModule
                     lvReturnStatus.Status = true;
                     lvSopType = SOP_TYPE.SOP_PRIME;
                     // A cable is tested with all six corrupted codes. Every pass validates from
-                    // index 0, into the same result object, so each pass can match the BIST
-                    // messages from the first pass.
+                    // the message count taken before that pass, into the same result object.
                     for (int i = 0; i < 6; i++)
                     {
+                        reportIndex = objTstrComm.m_StrmSrv.GetCCLineMsg.Count;
                         ControllerConfigEnum lvTstrModeVerification = ControllerConfigEnum.DFP_CABLE;
                         Config_PHY_TestE17(i, lvTstrModeVerification);
                         Validate_TD_PD_PHY_E17_Invalid_Hard_Reset_Framing(testObj.TestResultObject, reportIndex, lvSopType, lvTstrMode);
