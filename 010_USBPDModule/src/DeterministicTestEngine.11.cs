@@ -261,14 +261,15 @@ namespace USB_PDModule
                         testObj.TestResultObject.AddTest(testObjUfp);
 
                         // Only chrgrDFP runs a second contract and pass, recorded as the _DFP
-                        // result. iPrevInd is not refreshed before that pass, so its search starts
-                        // from the earlier origin.
+                        // result. iPrevInd is refreshed after that contract, so its search starts
+                        // after the second contract's messages.
                         if (UUTtype == SelvaDex.USBPDDeviceType.chrgrDFP)
                         {
                             rs = objTstrComm.SimulatePDContract(testermode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.SourceCapabilities), testObj.DisplayName,
                                                                      false, null, false, iDelay, 10, false, false, true, false, false, true);
                             if (rs.Status)
                             {
+                                iPrevInd = objTstrComm.m_StrmSrv.GetCCLineMsg.Count;
                                 Config_PHY_TestE18(testermode);
                                 Validate_TD_PD_PHY_E18_Valid_Cable_Reset_Framing(testObjDfp, iPrevInd, soptype, testermode);
                             }
@@ -840,9 +841,9 @@ namespace USB_PDModule
                     {
                         pdMsgErrRes = msgError.GetPDMsgError(tempmsg.msgErrorLst, SelvaDex.PDErrorType.e_ProtFramingErr);
 
-                        // Frames without a framing error add to the same counter as rejected ones,
-                        // so they count toward the limit of 5.
-                        if (pdMsgErrRes == null) iGoodCrcResponseCnt++;
+                        // Frames without a framing error are not counted, so only rejected
+                        // flipped frames count toward the limit of 5.
+                        if (pdMsgErrRes == null) iPrevInd = lpvar;
                         else
                         {
                             iIndCurrMsg = lpvar + 1;
