@@ -317,6 +317,7 @@ namespace USB_PDModule
                 pdFwMsgCfg.MsgHdrPld.AddRange(objTester.m_databuffer_PDC);
                 //Setting retransmit timeout manually 'coz non-PD comm may randomly initiate a VDM.
                 pdFwMsgCfg.TxTimer = 300;
+                msgGroup.msgList.Add(pdFwMsgCfg);
 
                 //********** Measurement done after test procedure
                 msgGroup.msgList.Add(Get_Non_Pd_MsgCfg_Buffer(ControllerConfigEnum.Undefined2, 500));
