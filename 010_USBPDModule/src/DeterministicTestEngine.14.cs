@@ -67,6 +67,7 @@ namespace USB_PDModule
                 TSCfgFwBuffer.TxTimer = 10;
                 objTester.SetControllerConfiguration(SelvaDex.ControllerConfigEnum.PDCMSG_CTRLOUT_GoodCRC_TimerExpOut_GROUPGRTOM);
                 TSCfgFwBuffer.MsgHdrPld.AddRange(objTester.m_databuffer_PDC);
+                FwBuffGrp.msgList.Add(TSCfgFwBuffer);
 
                 TSCfgFwBuffer = new BeltaRex.FwMsgCfg(false, true, SelvaDex.SOP_TYPE.SOP, true);
                 TSCfgFwBuffer.RxExpTimer = 1;
@@ -640,6 +641,7 @@ namespace USB_PDModule
 
                         RetStatus = objTstrComm.SimulatePDContract(m_iPDCMode, m_RpValue, null, new Configure_PDC(SelvaDex.MsgType.GET_Sink_Cap), testObj.DisplayName, false, CCLineList, false, iTP, 10);
 
+                        iPrevInd = objTstrComm.m_StrmSrv.GetCCLineMsg.Count;
                         if (RetStatus.Status)
                             Validate_LL_5_Soft_Reset(Res_2_testObj, iPrevInd, iGoodCRCInd);
                         else
