@@ -95,6 +95,7 @@ namespace USB_PDModule
                             testObj.TestResultObject.MapPacketDetails(goodCRCPDMsg, testObj.TestResultObject);
 
                             GoodCRCReceived++;
+                            pLooseMsgDetected = goodCRCPDMsg.MsgInd + 1;
                             txMsg = objHelperclass.VerifyGoodCRCresponse(objTstrComm.m_StrmSrv.GetCCLineMsg, goodCRCPDMsg.msgType, goodCRCPDMsg.MsgInd,
                                 goodCRCPDMsg.IsTesterMsg, out delTaktTime, out isSetValid, true);
 
