@@ -92,12 +92,12 @@ namespace USB_PDModule
                                     double dTime_Accept = 0;
                                     double dVar = 0.015;
 
-                                    // Both timestamps are scaled by 0.001 after subtraction, so a
-                                    // 12000 gap between Request stop and Accept start becomes
-                                    // 12.0; the tolerance dVar of 0.015 is passed alongside for
+                                    // Timestamps are already in seconds, so the gap between
+                                    // Request stop and Accept start is used as is; the tolerance
+                                    // dVar of 0.015 is passed alongside for
                                     // Validate_Time_Diff to judge it.
                                     dTime_Accept = (objPrevPDMsg.dStartTime -
-                                                    objtempPDMsg.dStopTime) * 0.001;
+                                                    objtempPDMsg.dStopTime);
 
                                     objTstrComm.Validate_Time_Diff(testObj.TestResultObject, dTime_Accept, dVar);
                                 }
