@@ -125,7 +125,7 @@ namespace USB_PDModule
                         // Only a Request carrying the doubled value is expected to be rejected.
                         // Any other Request marks the test inconclusive and the loop keeps
                         // searching.
-                        if (pdo.CurrentAmp * 2 == reqObjPos.DecValue)
+                        if (pdo.CurrentAmp * 2 == reqCurAmp.DecValue)
                         {
                             repMsg = this.objHelperclass.GetPDMsgResponseFromList(lstTesterMsgs, reqMsg.MsgInd + 1, valSeq, out resCountLookup);
                             if (repMsg != null)
@@ -576,13 +576,13 @@ namespace USB_PDModule
                                     if (tDelta <= PDSpecLimits.tSoftReset_Max)
                                     {
                                         // The second pass reuses the same variables. From here,
-                                        // getSnkCap holds the first response found from iPrevInd
+                                        // getSnkCap holds the first response found after the Soft_Reset
                                         // and softReset holds the message found with the final
                                         // flag false. The branches below expect these to be
                                         // DR_Swap and Source_Capabilities.
                                         srcCap = softReset;
-                                        getSnkCap = this.objHelperclass.GetPDMsgResponseFromList(lstTesterMsgs, iPrevInd, valSeq, out resCountLookup);
-                                        softReset = this.objHelperclass.GetPDMsgResponseFromList(lstTesterMsgs, iPrevInd, valSeq, out resCountLookup, false);
+                                        getSnkCap = this.objHelperclass.GetPDMsgResponseFromList(lstTesterMsgs, srcCap.MsgInd + 1, valSeq, out resCountLookup);
+                                        softReset = this.objHelperclass.GetPDMsgResponseFromList(lstTesterMsgs, srcCap.MsgInd + 1, valSeq, out resCountLookup, false);
                                         if (getSnkCap != null)
                                         {
                                             if (getSnkCap.msgType == MsgType.DR_Swap)
