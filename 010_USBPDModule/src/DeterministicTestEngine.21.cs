@@ -328,7 +328,7 @@ namespace USB_PDModule
         }
 
         /// <summary>
-        /// Builds and transmits a TX-only group that suppresses the vendor-response/ATALIENTA
+        /// Builds and transmits a TX-only group that suppresses the tester's Accept
         /// packet, then a count-of-3 form of the same suppression, followed by a disable/enable of
         /// device communication of 500 each.
         /// </summary>
@@ -343,7 +343,7 @@ namespace USB_PDModule
             {
                 //config [Do not send msg]
                 FwMsgCfg objKeyvalCfg = new FwMsgCfg();
-                objTester.ConfigNotToSendPkt(true, MsgType.VENDOR_RESPONSE, VDM_CMD.ATALIENTA);
+                objTester.ConfigNotToSendPkt(true, MsgType.ACCEPT, VDM_CMD.ATALIENTA);
 
                 // m_databuffer_PDC is overwritten by each configuration call, so each copy must be
                 // taken right after its call, before the next one.
@@ -351,7 +351,7 @@ namespace USB_PDModule
                 fwmsggrp.msgList.Add(objKeyvalCfg);
 
                 FwMsgCfg objKeyvalCfg_Msg = new FwMsgCfg();
-                objTester.CfgCnt_Not_To_Send_Packet(3, MsgType.VENDOR_RESPONSE, VDM_CMD.ATALIENTA);
+                objTester.CfgCnt_Not_To_Send_Packet(3, MsgType.ACCEPT, VDM_CMD.ATALIENTA);
                 objKeyvalCfg_Msg.MsgHdrPld.AddRange(objTester.m_databuffer_PDC);
                 fwmsggrp.msgList.Add(objKeyvalCfg_Msg);
 
