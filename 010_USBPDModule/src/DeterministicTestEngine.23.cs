@@ -30,8 +30,8 @@ namespace USB_PDModule
                 #region DUT Negotiation Response
                 if (objRetSts.Status)
                 {
-                    // This is the message count captured before any further traffic. The searches
-                    // in this method run over the whole objmsgLst and do not start at this index.
+                    // This is the message count captured before any further traffic. It is taken
+                    // again before each capabilities change so each Request lookup starts there.
                     int iClMsgInd = objTstrComm.m_StrmSrv.GetCCLineMsg.Count;
                     // objmsgLst refers to the stream's live message list. The checks further down
                     // reuse this same reference after the source capabilities change.
@@ -54,6 +54,7 @@ namespace USB_PDModule
                                 // LPS_5V. Switching to Contract_5V afterwards makes the tester
                                 // renegotiate with them, so keep SetSourceCapabilities between the
                                 // two configuration calls.
+                                iClMsgInd = objmsgLst.Count;
                                 objTester.SetControllerConfiguration(ControllerConfigEnum.LPS_5V);
                                 List<PowerProfile> SrcPDOs = new List<PowerProfile>();
                                 // Offer 5V@0A at position 1 and 5V@5A at position 2. A UUT that
@@ -75,7 +76,7 @@ namespace USB_PDModule
 
                                 if (objHelperclass.ValidatePDmsg_VDMmsgSeq(testObj.TestResultObject, objmsgLst, objLookForMsg_1, objLookForMsg_2, false, false, false, false))
                                 {
-                                    objTstrPdMsg = objHelperclass.Get_PDMessage(objmsgLst, objLookForMsg_2, SOP_TYPE.SOP_PACKET, null, 0);
+                                    objTstrPdMsg = objHelperclass.GetPDMsgFromList(objmsgLst, objLookForMsg_2, iClMsgInd, false);
                                     if (objTstrPdMsg != null)
                                     {
                                         testObj.TestResultObject.MapPacketDetails(objTstrPdMsg, testObj.TestResultObject, null, false);
@@ -85,6 +86,7 @@ namespace USB_PDModule
                                         // position fails the test here.
                                         if (objpdElem.ParamValue == 2)
                                         {
+                                            iClMsgInd = objmsgLst.Count;
                                             objTester.SetControllerConfiguration(ControllerConfigEnum.LPS_5V);
                                             SrcPDOs = new List<PowerProfile>();
                                             // Now only 5V@0A is offered at position 1. The UUT
@@ -105,7 +107,7 @@ namespace USB_PDModule
 
                                             if (objHelperclass.ValidatePDmsg_VDMmsgSeq(testObj.TestResultObject, objmsgLst, objLookForMsg_1, objLookForMsg_2, false, false, false, false))
                                             {
-                                                objTstrPdMsg = objHelperclass.Get_PDMessage(objmsgLst, objLookForMsg_2, SOP_TYPE.SOP_PACKET, null, 0);
+                                                objTstrPdMsg = objHelperclass.GetPDMsgFromList(objmsgLst, objLookForMsg_2, iClMsgInd, false);
                                                 if (objTstrPdMsg != null)
                                                 {
                                                     testObj.TestResultObject.MapPacketDetails(objTstrPdMsg, testObj.TestResultObject, null, false);
