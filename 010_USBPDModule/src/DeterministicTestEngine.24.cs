@@ -165,7 +165,8 @@ namespace USB_PDModule
                                                 "Avg value = " + dvbus2.ToString("#0.###") + "V";
                                                 testObj.TestResultObject.UpdateTestDesc(strCap + strLog);
                                             }
-                                            testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
+                                            if (testObj.TestResultObject.TestResult != TestResult.Fail && testObj.TestResultObject.TestResult != TestResult.Warning)
+                                                testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
                                         }
                                         else
                                         {
