@@ -516,9 +516,10 @@ namespace USB_PDModule
                                                     objTester.SetControllerConfiguration(ControllerConfigEnum.NORMAL_PPS);// TPC o/p as PPS
                                                     objTester.SetSourceCapabilities(sinkProfilesFinal, 5, 0.1, 5, 2, 5, 3);// for UI
                                                     objTester.SetControllerConfiguration(ControllerConfigEnum.MODIFY_SOURCE_CAP); //modify DPM in TPC.
-                                                    // The index was not advanced after the first
-                                                    // Request, so this search starts from the same point
-                                                    // with the same Request validator.
+                                                    // The index is advanced past the first Request, so
+                                                    // this search with the same Request validator finds
+                                                    // the Request that follows it.
+                                                    m_iCurrentMsgListIndex = objRespPdMsg.MsgInd + 1;
                                                     objRespPdMsg = objHelperclass.GetPDMsgFromList(lstPDMsgs, objValidateMsg, m_iCurrentMsgListIndex);
                                                     if (objRespPdMsg != null)
                                                     {
