@@ -257,6 +257,7 @@ namespace USB_PDModule
                 {
                     testObj.TestResultObject.UpdateTestResult(rsCaptureRe.PDCtestRes);
                     testObj.TestResultObject.UpdateTestDesc(rsCaptureRe.GetError());
+                    objTester.Configure_PS_Ready_Delay(PS_RDY_Type.PS_RDY_Sent_1_HRST_Rcv, 50, false);
                     objTstrComm.Stop_Service(testObj.DisplayName, true, testObj);
                     return false;
                 }
@@ -458,6 +459,9 @@ namespace USB_PDModule
                 {
                     testObj.TestResultObject.UpdateTestResult(rs.PDCtestRes);
                     testObj.TestResultObject.UpdateTestDesc(rs.GetError());
+                    objTester.Config_PS_RDY(PS_RDY_Type.PS_RDY_Sent_1_Accept_PR_Swap_No_HRST, true, false, 0);
+                    objTstrComm.WaitFor(500);
+                    objTester.Config_PS_RDY(PS_RDY_Type.PS_RDY_Sent_1_HRST_Rcv, true, false, 0);
                     objTstrComm.Stop_Service(testObj.DisplayName, true, testObj);
                     return false;
                 }

@@ -223,11 +223,12 @@ namespace USB_PDModule
                 ReturnStatus status = this.objTstrComm.SimulatePDContract(ControllerConfigEnum.UUT_IsConsumer_SCC, this.m_RpValue, null, new Configure_PDC(MsgType.Nothing), testObj.DisplayName, false, lsadc_not_to_be_monitored_list, true, pDCInterMessageDelay, 10, false, false, true, false, false, true, true);
                 // If the contract cannot be set up, its status becomes the result and the service
                 // is stopped here. The shared cleanup after the try is skipped, so PS_RDY tracking
-                // is not reset on this path.
+                // is reset on this path itself.
                 if (!status.Status)
                 {
                     testObj.TestResultObject.UpdateTestResult(status.PDCtestRes);
                     testObj.TestResultObject.UpdateTestDesc(status.GetError(), -1);
+                    this.objTester.Config_PS_RDY(PS_RDY_Type.PS_RDY_Tracking_LSlines, true, false, 0, true, true);
                     this.objTstrComm.Stop_Service(testObj.DisplayName, true, testObj, false, null);
                     return false;
                 }
@@ -362,12 +363,15 @@ namespace USB_PDModule
                 int pDCInterMessageDelay = this.iPDCDelay;
                 List<LSADC_Channel> lsadc_not_to_be_monitored_list = new List<LSADC_Channel>();
                 ReturnStatus status = this.objTstrComm.SimulatePDContract(ControllerConfigEnum.UUT_IsConsumer_SCC, this.m_RpValue, null, new Configure_PDC(MsgType.Nothing), testObj.DisplayName, false, lsadc_not_to_be_monitored_list, true, pDCInterMessageDelay, 10, false, false, true, false, false, true, true);
-                // This early return also skips the suppression reset below, so the 5-packet
-                // suppression stays configured.
+                // This early return clears the 5-packet suppression itself before stopping the
+                // service, since it skips the shared cleanup below.
                 if (!status.Status)
                 {
                     testObj.TestResultObject.UpdateTestResult(status.PDCtestRes);
                     testObj.TestResultObject.UpdateTestDesc(status.GetError(), -1);
+                    this.objTester.IsTesterCommEn = true;
+                    this.objTester.ConfigNotToSendPkt(true, MsgType.Nothing, VDM_CMD.NotSupported, true);
+                    this.objTester.CfgCnt_Not_To_Send_Packet(0, MsgType.Nothing, VDM_CMD.NotSupported, true);
                     this.objTstrComm.Stop_Service(testObj.DisplayName, true, testObj, false, null);
                     return false;
                 }
