@@ -48,4 +48,15 @@ public class PythonEventTests
         System.Threading.Thread.Sleep(200);
         Assert.Equal("COM3 5V", File.ReadAllText(folder + "args.txt"));
     }
+
+    [Fact]
+    public void ScriptWritingMuchOutputRunsToTheEnd()
+    {
+        string folder = Script("loud", "import os, sys\nsys.stdout.write('x' * 200000 + '\\n')\nsys.stdout.flush()\nopen(os.path.join(os.path.dirname(os.path.abspath(__file__)), 'ran.txt'), 'w').write('done')\n");
+        Map("OnRunStarted", "loud");
+        var run = new System.Threading.Thread(() => new FWPythonEventHandler().OnRunStarted()) { IsBackground = true };
+        run.Start();
+        Assert.True(run.Join(30000));
+        Assert.Equal("done", File.ReadAllText(folder + "ran.txt"));
+    }
 }
