@@ -43,5 +43,13 @@ namespace IxneRio.Tests
             Assert.Equal(TestResult.TR_FAIL, Judge(helper, 0.040));
             Assert.Equal(2, ModuleHelper.ComplTestList.Count);
         }
+
+        [Fact]
+        public void PassingSecondaryCheckMakesSecondaryResultPass()
+        {
+            TestCaseHelper.PDTestResult result = new TestCaseHelper.PDTestResult("Vbus recovery");
+            result.AddSecTest(new TestCaseHelper.PDSecTest("Vbus Range check", "", TestResult.Pass), true);
+            Assert.Equal(TestResult.Pass, result.SecTestResult);
+        }
     }
 }
