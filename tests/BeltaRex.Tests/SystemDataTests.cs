@@ -30,5 +30,18 @@ namespace BeltaRex.Tests
             Assert.Equal(10, sysData.Systemdata.NoiceBoard_Number);
             Assert.Equal(0, sysData.Systemdata.License);
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task VdpwrFramImageEndingWithItsLastBlockLoads()
+        {
+            // Header, total length 14, one MANUFACTURING_DETAILS block (marker, id 1, block length 10,
+            // month 6, year 2024, location 1, ';') whose ';' is the image's last byte.
+            byte[] image = { 0x0A, 0x0A, 14, 0, 0x0A, 0x0A, 1, 10, 0, 6, 0xE8, 0x07, 1, 0x3B };
+            var sysData = new CalibLibrary.SysData.VDPWR2_0.Baseboard.VdpwrSystemData();
+            var load = System.Threading.Tasks.Task.Run(() => sysData.LoadSysDataFromFRAM(image));
+            Assert.Same(load, await System.Threading.Tasks.Task.WhenAny(load, System.Threading.Tasks.Task.Delay(10000)));
+            Assert.True(await load);
+            Assert.Equal(new System.DateTime(2024, 6, 1), sysData.Systemdata.Manufacturing_Date);
+        }
     }
 }
