@@ -119,5 +119,21 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { fail }, ModuleHelper.AllMoiTestList[failed]);
             Assert.Empty(ModuleHelper.AllMoiTestList[passed]);
         }
+
+        [Fact]
+        public void CaptureDetailsAreReadAgainOverAnEarlierExtractionWithASubfolder()
+        {
+            // a trace (zip) holding a folder, read twice: the second read replaces the first one's extraction
+            string root = Path.Combine(Path.GetTempPath(), "USBPDModuleTests_" + Path.GetRandomFileName());
+            string capture = Path.Combine(root, "Capture_" + Path.GetRandomFileName()), content = Path.Combine(root, "content");
+            Directory.CreateDirectory(Path.Combine(content, "Waveforms"));
+            File.WriteAllText(Path.Combine(content, "Waveforms", "VBUS.csv"), "0,5");
+            Directory.CreateDirectory(capture);
+            string trace = Path.Combine(capture, "run.grltrace");
+            System.IO.Compression.ZipFile.CreateFromDirectory(content, trace);
+
+            var traces = new List<USB_PDModule.Debug.XMLTraceData> { new USB_PDModule.Debug.XMLTraceData(trace), new USB_PDModule.Debug.XMLTraceData(trace) };
+            Assert.Empty(new USB_PDModule.Debug.XMLHelper().GetCaptureTestCaseDetailsFromCapture(traces));
+        }
     }
 }
