@@ -84,6 +84,18 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.Incomplete, details.TestResultObject.TestList[0].TestResult);
         }
 
+        /// <summary>BC 1.2 DCP detection without the tester's 200R event: the later steps are still reported, as failed.</summary>
+        [Fact]
+        public void Bc12DcpDetectionWithout200REventReportsTheLastStepFailed()
+        {
+            m_Comm.m_StrmSrv.GetAssertionMsgs.Clear();
+            TestCaseDetails details;
+            Script(ComplianceTestEnum.QC_BC_Snk_2_Dcp_Detection_Test, "BC_1_2_Helper", out details).Validate();
+            PDTestResult step15 = details.TestResultObject.TestList.FirstOrDefault(t => t.TestName.StartsWith("Step 15"));
+            Assert.NotNull(step15);
+            Assert.Equal(TestResult.Failed, step15.TestResult);
+        }
+
         /// <summary>IEC group result: the sub-test results folded into the group, a failing sub-test fails it.</summary>
         [Fact]
         public void IecGroupResultFollowsItsSubTests()
