@@ -74,6 +74,15 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { TestResult.Passed, TestResult.Failed }, verdicts.ToArray());
         }
 
+        /// <summary>CB_TID_10 loads the highest-voltage PDO: fixed 20 V, not a later PPS APDO of 16 V.</summary>
+        [Fact]
+        public void CbMaxVoltagePdoIsTheHighestNotTheLastRise()
+        {
+            object helper = New("CBHelper", m_Comm);
+            var pdos = new[] { 5.0, 9, 15, 20, 11, 16 }.Select((v, i) => new PsTestSelection(i + 1) { Voltage = v, Current = 3 }).ToList();
+            Assert.Equal(3, Call<int>(helper, "ReturnMaxVolt_PDO", pdos));
+        }
+
         /// <summary>BC 1.2 initial power-up, validated as BC_1_2_TestEngine does: no VBUS assertion from the tester leaves step 1 incomplete, not failed.</summary>
         [Fact]
         public void Bc12PowerUpWithoutTesterAssertionIsIncomplete()
