@@ -21,10 +21,10 @@ namespace SelvaDex
                 string strOverloadPeriod = "";
                 string strdutyCyclePerc = "";
                 string strVbusDrop = "";
-                // Bits 0-4 give the overload figure at 0.1 per step, so raw 10 shows 1%. Raw
+                // Bits 0-4 give the overload figure at 10% per step, so raw 10 shows 100%. Raw
                 // values 26 to 31 do not scale and are all shown as 250.
                 uint tempOpC = (uipeak & 0x1F);
-                double opC = tempOpC * 0.1;
+                double opC = tempOpC * 10;
                 if (tempOpC > 25)
                     opC = 250;
                 strOverloadPerc = "OL_percent("+ opC.ToString("#0.##") + "%);";
@@ -35,9 +35,9 @@ namespace SelvaDex
                 double tempOp170ms = templowOpPeriod * 0.02;
                 strOverloadPeriod = "OL_period("+ tempOp170ms.ToString("#0.###") + "s);";
 
-                // Bits 11-14 give the duty cycle at 0.05 per step, so raw 4 shows 0.2.
+                // Bits 11-14 give the duty cycle at 5% per step, so raw 4 shows 20%.
                 uint tempdutyCyclePerc = (uipeak >> 11) & 0x0f;
-                double dutyCyclePerc = tempdutyCyclePerc * 0.05;
+                double dutyCyclePerc = tempdutyCyclePerc * 5;
                 strdutyCyclePerc = "DutyCycle%:(" + dutyCyclePerc.ToString("#0.##") + "%);";
 
                 // Bit 15 is a single flag and is shown as 0 or 1 without scaling.
@@ -105,7 +105,7 @@ namespace SelvaDex
                     uint Present_Input = (tempData >> 1) & (0x7F);
                     string t1 = "";
                     string t2 = "";
-                    if (SwapbattsReq == 0)
+                    if (SwapbattsReq == 1)
                         t1 = "Thermal Shutdown";
                     else
                     {
@@ -305,25 +305,26 @@ namespace SelvaDex
                     uint Power_Type_4 = (tempData_4 >> 6) & 3;
 
                     string t5 = "Reserved";
-                    if (tempData_4 == 1)
-                        t5 = "Source power limited due to cable supported current";
-                    if (tempData_4 == 2)
-                        t5 = "Source power limited due to insufficient power available while sourcing other ports";
-                    if (tempData_4 == 3)
-                        t5 = "Source power limited due to insufficient external power";
-                    if (tempData_4 == 4)
-                        t5 = "Source power limited due to Event Flags in place (Event Flags must also be set)";
-                    if (tempData_4 == 5)
-                        t5 = "Source power limited due to temperature";
+                    string t5_1 = "", t5_2 = "", t5_3 = "", t5_4 = "", t5_5 = "";
+                    if (alwaysRefresh_4 == 1)
+                        t5_1 = "Source power limited due to cable supported current";
+                    if (saveInternalValues_4 == 1)
+                        t5_2 = "Source power limited due to insufficient power available while sourcing other ports";
+                    if (writesupported_4 == 1)
+                        t5_3 = "Source power limited due to insufficient external power";
+                    if (topupReqd_4 == 1)
+                        t5_4 = "Source power limited due to Event Flags in place (Event Flags must also be set)";
+                    if (faults_4 == 1)
+                        t5_5 = "Source power limited due to temperature";
                     
 
                     PDOElement typeofPower = new PDOElement(PDOEnum.Power_Status, tempData_4, tempData_4, "", tempByte_4, 8);
                     typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Reserved, MS_Valid_4, MS_Valid_4, t5, "0", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, alwaysRefresh_4, alwaysRefresh_4, t5, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, saveInternalValues_4, saveInternalValues_4, t5, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, writesupported_4, writesupported_4, t5, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, topupReqd_4, topupReqd_4, t5, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, faults_4, faults_4, t5, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, alwaysRefresh_4, alwaysRefresh_4, t5_1, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, saveInternalValues_4, saveInternalValues_4, t5_2, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, writesupported_4, writesupported_4, t5_3, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, topupReqd_4, topupReqd_4, t5_4, "", 0));
+                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, faults_4, faults_4, t5_5, "", 0));
                     typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Power_Type_4, Power_Type_4, t5, "6", 0));
 
                     PdData.ElementList.Add(typeofPower);

@@ -74,6 +74,15 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { TestResult.Passed, TestResult.Failed }, verdicts.ToArray());
         }
 
+        /// <summary>CB_TID_10 loads the highest-voltage PDO: fixed 20 V, not a later PPS APDO of 16 V.</summary>
+        [Fact]
+        public void CbMaxVoltagePdoIsTheHighestNotTheLastRise()
+        {
+            object helper = New("CBHelper", m_Comm);
+            var pdos = new[] { 5.0, 9, 15, 20, 11, 16 }.Select((v, i) => new PsTestSelection(i + 1) { Voltage = v, Current = 3 }).ToList();
+            Assert.Equal(3, Call<int>(helper, "ReturnMaxVolt_PDO", pdos));
+        }
+
         /// <summary>BC 1.2 initial power-up, validated as BC_1_2_TestEngine does: no VBUS assertion from the tester leaves step 1 incomplete, not failed.</summary>
         [Fact]
         public void Bc12PowerUpWithoutTesterAssertionIsIncomplete()
@@ -82,6 +91,18 @@ namespace USBPDModule.Tests
             TestCaseDetails details;
             Script(ComplianceTestEnum.QC_BC_SNK_1_Initial_Power_up_Test, "BC_1_2_Helper", out details).Validate();
             Assert.Equal(TestResult.Incomplete, details.TestResultObject.TestList[0].TestResult);
+        }
+
+        /// <summary>BC 1.2 DCP detection without the tester's 200R event: the later steps are still reported, as failed.</summary>
+        [Fact]
+        public void Bc12DcpDetectionWithout200REventReportsTheLastStepFailed()
+        {
+            m_Comm.m_StrmSrv.GetAssertionMsgs.Clear();
+            TestCaseDetails details;
+            Script(ComplianceTestEnum.QC_BC_Snk_2_Dcp_Detection_Test, "BC_1_2_Helper", out details).Validate();
+            PDTestResult step15 = details.TestResultObject.TestList.FirstOrDefault(t => t.TestName.StartsWith("Step 15"));
+            Assert.NotNull(step15);
+            Assert.Equal(TestResult.Failed, step15.TestResult);
         }
 
         /// <summary>IEC group result: the sub-test results folded into the group, a failing sub-test fails it.</summary>

@@ -75,6 +75,11 @@ namespace AppFramworkComponents.DebugConsole
                     this.Invoke(new System.Windows.Forms.MethodInvoker(
                         () =>
                         {
+                            if (!this.Controls.Contains(pictureBoxLiveUpdate))
+                            {
+                                this.Controls.Clear();
+                                this.Controls.Add(pictureBoxLiveUpdate);
+                            }
                             m_oControl = pictureBoxLiveUpdate;
                             m_oControl.Size = this.Size;
                             pictureBoxLiveUpdate.Image = oBuffer;
@@ -123,7 +128,7 @@ namespace AppFramworkComponents.DebugConsole
             // 
             // LiveUpdateView
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.BackColor = System.Drawing.Color.White;
             this.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
