@@ -747,12 +747,14 @@ namespace USB_PDModule
             try
             {
                 //Generate the Summary Selected Report in a different thread
-                Task.Run(() => objtesterComm.objReport.GenerateHTML_Summary_Selected_TestCases(RunDirectory));
-                Task.Run(() => objtesterComm.objReport.GenerateCSV_Summary_Selected_TestCases(RunDirectory));
-                Task.Run(() => objtesterComm.objReport.GeneratePDF_Summary_Selected_TestCases(RunDirectory));
+                Task[] summaries = { Task.Run(() => objtesterComm.objReport.GenerateHTML_Summary_Selected_TestCases(RunDirectory)),
+                    Task.Run(() => objtesterComm.objReport.GenerateCSV_Summary_Selected_TestCases(RunDirectory)),
+                    Task.Run(() => objtesterComm.objReport.GeneratePDF_Summary_Selected_TestCases(RunDirectory)) };
                 // The main-folder data runs synchronously on the calling thread while the three
-                // tasks above may still be writing.
+                // tasks above may still be writing; they are waited for before the executed
+                // summaries start and the run folder is copied to the user's report folder.
                 objtesterComm.objReport.DataInMainFolder(RunDirectory);
+                Task.WaitAll(summaries);
             }
             catch (Exception ex)
             {

@@ -88,7 +88,7 @@ namespace C2BrowserApp.Tests
                 Assert.True((await post).IsSuccessStatusCode);
                 // the copy follows the run: the summaries (HTML, PDF) of both kinds verify clean
                 JObject verified = null;
-                for (int i = 0; i < 300 && (int?)verified?["geniuneReportCount"] != 4; i++)
+                for (int i = 0; i < 600 && (int?)verified?["geniuneReportCount"] != 4; i++)
                 {
                     await Task.Delay(100);
                     string run = Directory.Exists(folder) ? Directory.GetDirectories(folder).SelectMany(Directory.GetDirectories).SingleOrDefault() : null;
