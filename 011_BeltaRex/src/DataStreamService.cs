@@ -268,27 +268,37 @@ namespace BeltaRex
             m_CClinethread.Start();
         }
 
+        /// <summary>
+        /// Held while the reader takes a buffer from the selected controller's tester and decodes it into
+        /// that controller's stores, and while the selection changes (PD_Controller.Set_ControllerIndex):
+        /// both go by the selected index, so a buffer lands in the stores of the tester it came from.
+        /// </summary>
+        public static readonly object SelectionLock = new object();
+
         void ReadLoop()
         {
             while (m_Run)
             {
-                if (EnableLSADC && FWAppObj.FWHost.RTDataManager != null && FWAppObj.FWHost.RTDataManager.IsEnabled_ADC_Read)
+                lock (SelectionLock)
                 {
-                    byte[] adc = m_Controller.ReadStreamerBuffer(true);
-                    if (adc != null && (adc[0] | (adc[1] << 8)) > 0)
-                        FWAppObj.FWHost.RTDataManager.AddRawADCData(12 + (adc[0] | (adc[1] << 8)), adc);
+                    if (EnableLSADC && FWAppObj.FWHost.RTDataManager != null && FWAppObj.FWHost.RTDataManager.IsEnabled_ADC_Read)
+                    {
+                        byte[] adc = m_Controller.ReadStreamerBuffer(true);
+                        if (adc != null && (adc[0] | (adc[1] << 8)) > 0)
+                            FWAppObj.FWHost.RTDataManager.AddRawADCData(12 + (adc[0] | (adc[1] << 8)), adc);
+                    }
+                    byte[] buffer = m_Controller.ReadStreamerBuffer();
+                    bool gotData = buffer != null && (buffer[0] | (buffer[1] << 8)) > 0;
+                    if (gotData && m_SaveRawCCLineToFile)
+                        SaveRaw(buffer);
+                    if (gotData && enSniffer && EnableCCStreaming)
+                    {
+                        ObjCClinestreamer_PortA.AddCClineRawData(buffer);
+                        ObjCClinestreamer_PortA.DecodeCClineData();
+                    }
+                    else if (isDetachreq || buffer == null)
+                        break;
                 }
-                byte[] buffer = m_Controller.ReadStreamerBuffer();
-                bool gotData = buffer != null && (buffer[0] | (buffer[1] << 8)) > 0;
-                if (gotData && m_SaveRawCCLineToFile)
-                    SaveRaw(buffer);
-                if (gotData && enSniffer && EnableCCStreaming)
-                {
-                    ObjCClinestreamer_PortA.AddCClineRawData(buffer);
-                    ObjCClinestreamer_PortA.DecodeCClineData();
-                }
-                else if (isDetachreq || buffer == null)
-                    break;
                 Thread.Sleep(m_iDMAReadFreq);
             }
         }

@@ -291,10 +291,13 @@ namespace BeltaRex
             {
                 // Stored directly on the shared host object, so it affects all users of that host.
                 // Negative indices are clamped to 0 after they are stored.
-                FWAppObj.FWHost.Controller_Index = ControllerNo;
+                lock (DataStreamService.SelectionLock)
+                {
+                    FWAppObj.FWHost.Controller_Index = ControllerNo;
 
-                if (FWAppObj.FWHost.Controller_Index < 0)
-                    FWAppObj.FWHost.Controller_Index = 0;
+                    if (FWAppObj.FWHost.Controller_Index < 0)
+                        FWAppObj.FWHost.Controller_Index = 0;
+                }
             }
             catch (Exception ex)
             {
