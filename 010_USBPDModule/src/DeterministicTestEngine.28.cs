@@ -89,6 +89,7 @@ namespace USB_PDModule
                         // selection of its own.
                         if (tcfgSlct != null)
                             bSlctlst.Add(tcfgSlct);
+                        tcfgSlct = null;
                     }
                 }
             }
