@@ -370,6 +370,7 @@ namespace USB_PDModule
                     if (iniMsg != null)
                     {
                         testObj.MapPacketDetails(iniMsg, testObj);
+                        iPrevInd = iniMsg.MsgInd + 1;
                         // The reply is searched from the message after the request, so it is
                         // paired with that request.
                         respMsg = objHelperclass.GetPDMsgResponseFromList(objTstrComm.m_StrmSrv.GetCCLineMsg, iniMsg.MsgInd + 1, valSeq, out respInd);
@@ -460,7 +461,6 @@ namespace USB_PDModule
                     bool isCondMet = false;
                     // msgCount is passed by ref so the check searches only messages after setup.
                     isCondMet = Check_Applicability_TD_PD_VDMU_E6_tVDMReceiverResponse_Discover_Identity(testObj.TestResultObject, ref msgCount, sopType);
-                    isCondMet = true;
                     if (isCondMet)
                     {
                         // The count is taken again, so validation skips the single Discover
@@ -641,6 +641,7 @@ namespace USB_PDModule
                     if (iniMsg != null)
                     {
                         testObj.MapPacketDetails(iniMsg, testObj);
+                        iPrevInd = iniMsg.MsgInd + 1;
                         respMsg = objHelperclass.GetPDMsgResponseFromList(objTstrComm.m_StrmSrv.GetCCLineMsg, iniMsg.MsgInd + 1, valSeq, out respInd);
                         if (respMsg != null)
                         {
