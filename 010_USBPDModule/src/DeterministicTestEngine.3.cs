@@ -169,7 +169,7 @@ namespace USB_PDModule
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "DeterministicTestEngine -> Get_BIST_Test_Data() " + e, DebLogIdentifier.NA);
             }
-            return msg;
+            return null;
         }
         public PDMessage Get_GoodCRC_Response_BIST(ref int iBISTIndex)
         {
@@ -200,7 +200,7 @@ namespace USB_PDModule
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "DeterministicTestEngine -> Get_GoodCRC_Response_BIST() " + e, DebLogIdentifier.NA);
             }
-            return msg;
+            return (msg != null && msg.m_MsgCategory == MsgCatagory.Control) ? msg : null;
         }
         public void Validate_BIST_Test_Data(int iStartIndex, int iCount, PDTestResult testObj, SOP_TYPE sopType)
         {
