@@ -179,7 +179,7 @@ namespace USB_PDModule
 
                             //Retrive the GoodCRC packet from Dut
                             objMsgDisValiResp = objHelperclass.GetPDMsgResponseFromList(lstCCMsgs, iPrevInd + 1, objSeq, out iResult);
-                            // When no response follows a Discover Mode initiator, no result is
+                            // When no response follows a Discover Mode initiator, a failure is
                             // recorded for that SVID.
                             if (objMsgDisValiResp != null)
                             {
@@ -205,6 +205,11 @@ namespace USB_PDModule
                                 }
                                 else
                                     testObj.UpdateTestResult(TestResult.SUCCESS);
+                            }
+                            else
+                            {
+                                testObj.UpdateTestResult(TestResult.FAIL);
+                                testObj.UpdateTestDesc("DUT failed to respond for Discover mode");
                             }
                         }
                         else
