@@ -651,10 +651,9 @@ namespace USB_PDModule
                                 testObj.UpdateTestResult(TestResult.FAIL);
                                 testObj.UpdateTestDesc("DUT replied with SVID : " + svids.ToString() + ". Expected : 0xFF00");
                             }
-                            // The object position check runs after the SVID check and overwrites
-                            // its result. A correct object position therefore records PASS even
-                            // when the SVID was wrong, though the SVID mismatch text stays in the
-                            // description.
+                            // The object position check runs after the SVID check. Its PASS
+                            // does not replace a FAIL from the SVID check, because
+                            // UpdateTestResult keeps a FAIL.
                             if (objPDOSOPos.ParamValue == 0x01)
                                 testObj.UpdateTestResult(TestResult.PASS);
                             else
@@ -666,7 +665,17 @@ namespace USB_PDModule
                         }
                     }
                     else
-                        testObj.UpdateTestResult(TestResult.PASS);
+                    {
+                        if (errorRes == -1)
+                        {
+                            testObj.UpdateTestResult(TestResult.FAIL);
+                            testObj.UpdateTestDesc("DUT didnot respond with goodCRC for VDM");
+                        }
+                        else
+                        {
+                            testObj.UpdateTestResult(TestResult.PASS);
+                        }
+                    }
                 }
                 else
                 {
