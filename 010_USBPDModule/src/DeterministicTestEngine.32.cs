@@ -111,9 +111,9 @@ namespace USB_PDModule
                 ValidateMsgSeq valMsgSeq1 = new ValidateMsgSeq(vdmCmd, VDM_CMD_Type.InitiatorREQ, true, 0, sopType, 0, MsgType.PROT_GOODCRC);
 
                 List<PDMessage> lstPDMessages = objTstrComm.m_StrmSrv.GetCCLineMsg;
-                // Searches from index 0, so any matching message already in the captured list can
-                // be picked up, not only this test's traffic.
-                PDMessage pdMsgVdm = null, pdMsgVdmRes1 = objHelperclass.Get_VDM_Message(lstPDMessages, valMsgSeq1, sopType, null, 0);
+                // Searches from iPrevInd, so only messages captured after the pattern started are
+                // considered.
+                PDMessage pdMsgVdm = null, pdMsgVdmRes1 = objHelperclass.Get_VDM_Message(lstPDMessages, valMsgSeq1, sopType, null, iPrevInd);
                 int iNewInd = 0;
                 if (pdMsgVdmRes1 != null)
                 {
