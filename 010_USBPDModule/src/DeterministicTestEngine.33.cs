@@ -132,10 +132,9 @@ namespace USB_PDModule
                                         valMsgSeq = new ValidateMsgSeq(vdmCmd, VDM_CMD_Type.Responder_NAK, false, 0, sopType);
 
                                         msgGetMsg = objHelperclass.GetPDMsgFromList(objPDMsg, valMsgSeq, iPrevInd, false);
-                                        // The check still runs against vdmCmdType (ACK here), not
-                                        // NAK, so the second lookup goes through the same response
-                                        // filter as the first.
-                                        msgGetMsg = objHelperclass.VDM_ResponseCheck(msgGetMsg, vdmCmdType);
+                                        // The check runs against NAK here, so the second lookup
+                                        // accepts the NAK it searched for.
+                                        msgGetMsg = objHelperclass.VDM_ResponseCheck(msgGetMsg, VDM_CMD_Type.Responder_NAK);
                                     }
                                     if (msgGetMsg != null)
                                     {
@@ -396,6 +395,7 @@ namespace USB_PDModule
                     testObj.TestResultObject.AddTest(Res_DiscovMode);
                     testObj.TestResultObject.AddTest(Res_EnterMode);
                     testObj.TestResultObject.AddTest(Res_ExitMode);
+                    IsTestExecuted = true;
 
                 }
 
