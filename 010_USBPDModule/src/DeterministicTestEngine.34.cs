@@ -585,19 +585,19 @@ namespace USB_PDModule
                         iPrevInd = pdMsgResp.MsgInd;
                         if (pdMsgResp.msgType == MsgType.Good_CRC)
                         {
-                            // After GoodCRC, any later VDM is looked for from index 0 of the whole
-                            // capture, not from iPrevInd; finding none passes the test.
+                            // After GoodCRC, any later VDM is looked for from iPrevInd, the
+                            // GoodCRC index; finding none passes the test.
                             pdMsgFlg_VDM = new ValidateMsgSeq(VDM_CMD.Not_Defined, false, 0, SOP_TYPE.SOP);
-                            pdResp = objHelperclass.Get_VDM_Message(objTstrComm.m_StrmSrv.GetCCLineMsg, pdMsgFlg_VDM, SOP_TYPE.SOP, null, 0);
+                            pdResp = objHelperclass.Get_VDM_Message(objTstrComm.m_StrmSrv.GetCCLineMsg, pdMsgFlg_VDM, SOP_TYPE.SOP, null, iPrevInd);
                             if (pdResp != null)
                             {
 
                                 testObj.MapPacketDetails(pdResp, testObj);
                                 iPrevInd = pdResp.MsgInd;
                                 double dTimediff = 0;
-                                // Multiplying by 0.001 scales the start-minus-stop difference
-                                // before Validate_Time_Diff checks it against 100.
-                                dTimediff = ((pdResp.dStartTime - pdMsgResp.dStopTime) * 0.001);
+                                // Multiplying by 1000 converts the start-minus-stop difference
+                                // from seconds to ms before Validate_Time_Diff checks it against 100.
+                                dTimediff = ((pdResp.dStartTime - pdMsgResp.dStopTime) * 1000);
 
                                 objTstrComm.Validate_Time_Diff(testObj, dTimediff, 100);
                             }
