@@ -74,7 +74,8 @@ namespace USB_PDModule
                 {
                     // The base count is reset just before Discover Identity is sent, so
                     // Get_VDM_Message only looks at traffic from this request onward.
-                    sopBaseCnt = objTstrComm.m_StrmSrv.GetCCLineMsg.Count;
+                    if (UUTtype != USBPDDeviceType.EPR_CABLE)
+                        sopBaseCnt = objTstrComm.m_StrmSrv.GetCCLineMsg.Count;
 
                     // Every check below reads the vendor information file, so without it the test
                     // cannot decide anything and is reported as Incomplete rather than Fail.
