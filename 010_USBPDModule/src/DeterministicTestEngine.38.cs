@@ -126,6 +126,11 @@ namespace USB_PDModule
                             testObj.UpdateTestDesc("Unexpected response for DiscoverSVID");
                         }
                     }
+                    else
+                    {
+                        testObj.UpdateTestResult(TestResult.Fail);
+                        testObj.UpdateTestDesc("DUT failed to respond for Discover SVID");
+                    }
 
                 }
                 else
@@ -321,10 +326,9 @@ namespace USB_PDModule
                                         {
                                             VIFElementClass objSVIDRes = kvp1.Value.GetVifElement(USB_PD_Module_C2_Enums.DP_ALT_SVID_RES);
                                             bool bSVIDRes = ModuleHelper.TryGetVIFElementStatus_New(objSVIDRes, testObj.TestResultObject, USB_PD_Module_C2_Enums.DP_ALT_SVID_RES);
-                                            // The guard tests the minimum SVID flag, not bSVIDRes.
-                                            // If the minimum check failed, the loop stops at its
-                                            // first entry.
-                                            if (bSVIDMinChk)
+                                            // An entry without the SVID response element is
+                                            // skipped, and the loop goes on to the next entry.
+                                            if (bSVIDRes)
                                             {
                                                 if (!SVIDList.Contains((uint)objSVIDRes.DecodedVal))
                                                 {
@@ -335,7 +339,7 @@ namespace USB_PDModule
                                                 }
                                             }
                                             else
-                                                break;
+                                                continue;
                                         }
 
                                     }
