@@ -117,8 +117,14 @@ namespace USB_PDModule
                                         List<PD_VI_SVIDInfo> lstSVIDVIF = ModuleHelper.GetSvidList_VIFNew_P1;
                                         // The VIF SVID list is indexed by i. This relies on its
                                         // entries being in the same order as the SVIDs in the
-                                        // DUT's response, and on it having at least as many
-                                        // entries.
+                                        // DUT's response. An SVID with no VIF entry is marked as
+                                        // a failure and its modes are not checked.
+                                        if (i >= lstSVIDVIF.Count)
+                                        {
+                                            testObj.UpdateTestResult(AppFrameWork.TestResult.TC_FAIL);
+                                            testObj.UpdateTestDesc("No VIF entry for SVID: " + lstOfSVIDs[i].ToString());
+                                            continue;
+                                        }
                                         int maxModes = lstSVIDVIF[i].iModeMax;
                                         int minModes = lstSVIDVIF[i].iModeMin;
 
