@@ -102,10 +102,9 @@ namespace USB_PDModule
                 LSADC_Channel mCC = LSADC_Channel.CC2;
                 if (iCCLineActive == 1) mCC = LSADC_Channel.CC1;
 
-                // Events are only counted here, so past this check the code reads entries [1],
-                // [2], [3], [5] and [9] directly, and a shorter list is caught only by the outer
-                // catch.
-                if (_lstSys_logevents[0] == null && _lstSys_logevents.Count < 9)
+                // Power-level events are counted here, so past this check the entries [1], [2],
+                // [3], [5] and [9] read after the filter below are present.
+                if (_lstSys_logevents.Count(e => e != null && e.msgType == MsgType.TypeC_PowerLevelChanges) < 10)
                 {
                     objTstrComm.Stop_Service(testObj.DisplayName, true, testObj, false, null);
                     return true;
