@@ -108,7 +108,7 @@ namespace USB_PDModule
                         if (UnchunkState && UsbCommState && UsbSuspendState)
                         {
 
-                            if (eUnchunk != (Status)pdoUsbCommIndication.ParamValue)
+                            if (eUsbComm != (Status)pdoUsbCommIndication.ParamValue)
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Failed);
                                 testObj.TestResultObject.UpdateTestDesc("Mismatch in USB-Communications Capable", -1, false);
