@@ -276,10 +276,11 @@ namespace USB_PDModule
 
                     soptype = SOP_TYPE.SOP_PP;
                     Initiaite_BIST_Test_Phy_Test_Prerequisite(soptype, objTester.IsTesterCommEn);
-                    // Unlike the other cable loops, msgCount is not refreshed here and stays 0, so
-                    // validation starts at index 0 on both options.
+                    // As in the other cable loops, msgCount is refreshed before each option so
+                    // validation starts after the packets already captured.
                     for (int iOption = 0; iOption < 2; iOption++)
                     {
+                        msgCount = objTstrComm.m_StrmSrv.GetCCLineMsg.Count;
                         Config_TD_PD_PHY_E6_Receiver_Swing_Tolerance(soptype, iOption, testObj.TestResultObject);
                         Validate_TD_PD_PHY_E6(testObj.TestResultObject, msgCount, soptype);
 
@@ -650,9 +651,11 @@ namespace USB_PDModule
 
             objTester.IsTesterCommEn = true;
 
-            // Last() throws on an empty list, and this runs outside the try block, so an empty
-            // capture on port A ends the test with an exception before Stop_Service runs.
-            PDMessage pdMessage = objTstrComm.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList.Last();
+            // LastOrDefault returns null on an empty list, so an empty capture on port A skips the
+            // ADC check and Stop_Service still runs.
+            PDMessage pdMessage = objTstrComm.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList.LastOrDefault();
+            if (pdMessage != null)
+            {
             // The last captured message may have no stop time recorded; a value of zero or less
             // falls back to its start time, so the ADC check below always gets a real timestamp.
             double stopTime = pdMessage.dStopTime > 0 ? pdMessage.dStopTime : pdMessage.dStartTime;
@@ -660,6 +663,7 @@ namespace USB_PDModule
             // stream service is stopped below; reversing these two steps would stop the capture
             // before that data is checked.
             FWAppObj.FWHost.RTDataManager.CheckIfADCDataRead(stopTime);
+            }
 
             objTstrComm.Stop_Service(testObj.DisplayName, true, testObj);
             objTstrComm.objTester.ConfigureBISTDelayDet(0, false);
