@@ -193,6 +193,11 @@ namespace USB_PDModule
                         testObj.UpdateTestDesc("DUT failed to send GoodCRC for BIST with SOP'");
                     }
                 }
+                else
+                {
+                    testObj.UpdateTestResult(TestResult.Incomplete);
+                    testObj.UpdateTestDesc("Tester failed to send BIST with SOP'");
+                }
             }
             catch (Exception ex)
             {
