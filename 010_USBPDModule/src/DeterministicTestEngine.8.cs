@@ -61,13 +61,15 @@ namespace USB_PDModule
                             // GoodCRC. A port advances one past the frame itself.
                             if (UUTtype == USBPDDeviceType.CableDevice)
                             {
-                                goodcrc = objHelperclass.VerifyGoodCRCresponse(testObj, lsMessage, MsgType.BIST, soptype, 0, true, true, iPrevInd);
+                                goodcrc = objHelperclass.VerifyGoodCRCresponse(testObj, lsMessage, MsgType.BIST, soptype, 0, true, true, ReqObj2.MsgInd);
                                 if (goodcrc != null)
                                 {
                                     testObj.MapPacketDetails(goodcrc, testObj);
                                     numBISTpkts++;                                  
                                     iPrevInd = goodcrc.MsgInd;
                                 }
+                                else
+                                    iPrevInd = ReqObj2.MsgInd + 1;
                             }
                             else
                             {
