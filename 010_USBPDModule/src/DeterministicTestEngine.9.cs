@@ -208,7 +208,8 @@ public partial class DeterministicTestEngine {
                         // Scans to the end of the capture, so any BIST traffic captured after the
                         // group also raises the count.
                         for (var i = iPrevInd; i < capMsgList.Count; i++) {
-                            if (capMsgList[i].msgType == MsgType.BIST) {
+                            if (capMsgList[i].msgType == MsgType.BIST ||
+                                capMsgList[i].msgType == MsgType.DataSoftReset) {
                                 testObj.MapPacketDetails(capMsgList[i], testObj);
                                 iCount++;
                             }
