@@ -233,11 +233,11 @@ namespace USB_PDModule
 
                         LSADC_Channel lsCh = LSADC_Channel.VBUS;
 
-                        // The opposite CC channel is picked from the active line: CC1 unless the
-                        // tester reports line 2 as active, in which case CC2 is sampled.
+                        // The opposite CC channel is picked from the active line: CC2 unless the
+                        // tester reports line 2 as active, in which case CC1 is sampled.
                         int iPosCCLine = objTester.GetCCLineActive();
-                        LSADC_Channel lsChOp = LSADC_Channel.CC1;
-                        if (iPosCCLine == 2) lsChOp = LSADC_Channel.CC2;
+                        LSADC_Channel lsChOp = LSADC_Channel.CC2;
+                        if (iPosCCLine == 2) lsChOp = LSADC_Channel.CC1;
 
                         lStart = Get_Group_Cmd_Pkt(4).StartTickIndex;
                         lEnd = Get_Group_Cmd_Pkt(5).StartTickIndex;
