@@ -784,11 +784,11 @@ namespace USB_PDModule
         {
             try
             {
-                // Tester communication is enabled only while the interruption command is
-                // configured, and is left disabled afterwards.
+                // Tester communication is enabled while the interruption command is
+                // configured, and is left enabled afterwards.
                 objTester.IsTesterCommEn = true;
                 objTester.Config_InterFrameGap_PktInterruption_PD();
-                objTester.IsTesterCommEn = false;
+                objTester.IsTesterCommEn = true;
             }
             catch(Exception ex)
             {
