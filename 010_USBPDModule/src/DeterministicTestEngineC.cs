@@ -554,8 +554,8 @@ namespace USB_PDModule
                 }
 
                 // A PR_Swap that was not accepted fails only when the VIF claims acceptance as
-                // source. For DR_Swap, only the UFP acceptance flag is checked.
-                if (bGotATestRes == false && V_Accepts_PR_Swap_As_Src == Status.Y)
+                // sink. For DR_Swap, only the UFP acceptance flag is checked.
+                if (bGotATestRes == false && V_Accepts_PR_Swap_As_Snk == Status.Y)
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
                     testObj.TestResultObject.UpdateTestDesc("PR_Swap response mismatch with VIF representation");
