@@ -57,11 +57,12 @@ namespace USB_PDModule
                     resp = Val_Disc_SVID(ref testObj, ref bIsDiscIDSup, MsgList, ref iPrevInd, sopType);
 
                     List<uint> SVIDList = new List<uint>();
-                    // Without a Discover SVIDs reply, the list holds the single value 0xFF00.
-                    // SVIDList[0] is therefore always present for the calls below.
+                    // Without a Discover SVIDs reply, or with one that lists no SVIDs, the list
+                    // holds the single value 0xFF00. SVIDList[0] is therefore always present for
+                    // the calls below.
                     if (resp != null)
                         SVIDList = GetSVIDList(resp);
-                    else
+                    if (SVIDList.Count == 0)
                         SVIDList.Add(0xFF00);
 
                     // Builds an enter/exit group for the first SVID, mode 1. The leading message

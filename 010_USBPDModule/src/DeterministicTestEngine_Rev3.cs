@@ -432,12 +432,12 @@ namespace USB_PDModule
                 if (support_disc_id_status)
                 {
                     // The Discover SVIDs reply decides which SVID Enter Mode targets. If there is
-                    // no reply, the request falls back to 0xFF00, so SVID[0] always exists.
+                    // no reply or it lists no SVIDs, the request falls back to 0xFF00, so SVID[0] always exists.
                     rxPDpacket = Val_Disc_SVID(ref testObj, ref support_disc_id_status, msgList,ref iPrevInd, sopType);
                     List<UInt32> SVID = new List<uint>();
                     if (rxPDpacket != null)
                         SVID = GetSVIDList(rxPDpacket);
-                    else
+                    if (SVID.Count == 0)
                         SVID.Add(0xFF00);//Adding UVDM SVID to test DISCOVER_MODE 
 
                     // This targets mode index 1 of the first SVID only.
