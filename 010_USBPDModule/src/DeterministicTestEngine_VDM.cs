@@ -431,9 +431,9 @@ namespace USB_PDModule
                      if (GetSinkResp != null)
                      {
                          testObj.MapPacketDetails(GetSinkResp, testObj);
-                         // The reply to Get_Sink_Cap is expected as Source Capabilities. Its first
+                         // The reply to Get_Sink_Cap is expected as Sink Capabilities. Its first
                          // PDO's VDM support bit is read here, and a zero ends the test as Void.
-                         if (GetSinkResp.msgType == MsgType.SourceCap)
+                         if (GetSinkResp.msgType == MsgType.SinkCap)
                          {
                              iPrevInd = GetSinkResp.MsgInd;
                              
