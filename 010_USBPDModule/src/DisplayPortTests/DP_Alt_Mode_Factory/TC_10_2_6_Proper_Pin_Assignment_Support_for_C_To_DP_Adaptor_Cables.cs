@@ -136,7 +136,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         var DisModeFlds_subCommand = new List<int>(new[] { 3 });
                         ObjValHelp.ValidateVDMMessagePDElementValue(DisModeFlds, msg, DisModeFlds_subCommand, false, out _, PDOEnum.SubCommand);
 
-                        var DisModeFlds_VDMHeader_CommandType = new List<int>(new[] { 0 });
+                        var DisModeFlds_VDMHeader_CommandType = new List<int>(new[] { 2 });
                         ObjValHelp.ValidateVDMMessagePDElementValue(DisModeFlds, msg, DisModeFlds_VDMHeader_CommandType, false, out _,
                             PDOEnum.NumDataObjects);
 
