@@ -206,8 +206,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 
                 // The expected-field model takes its values from the last entry of
                 // SOP_DP_Capabilities, since the loop above overwrites each variable on every
-                // pass. Note that DpamVersion is set to the mode index i, not to
-                // temp_eSOP_DP_Alt_Mode_Version.
+                // pass. Note that DpamVersion is set to temp_eSOP_DP_Alt_Mode_Version, not to
+                // the mode index i.
                 VDMFieldsDataModel vifModel = new()
                 {
                     PortCapability = new() { (int)eSOP_DP_Capability },
@@ -216,7 +216,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     USB2_Signaling = new() { (int)temp_eSOP_USB2_Not_Used },
                     DfpdPinAssignment = new() { tempRegResult },
                     UfpdPinAssignment = new() { tempRegResult1 },
-                    DpamVersion = new() { i },
+                    DpamVersion = new() { (int)temp_eSOP_DP_Alt_Mode_Version },
                     isDiscMode = true
                 };
 
