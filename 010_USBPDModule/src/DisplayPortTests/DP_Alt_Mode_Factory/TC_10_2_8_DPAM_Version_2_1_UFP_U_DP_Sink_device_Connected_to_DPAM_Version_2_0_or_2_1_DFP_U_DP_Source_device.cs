@@ -193,7 +193,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     USB2_Signaling = new List<int> { (int)sopUsb2NotUsed },
                     DfpdPinAssignment = new List<int> { (int)dfpPinAssignment.SpecVal },
                     UfpdPinAssignment = new List<int> { (int)ufpPinAssignment.SpecVal },
-                    DpamVersion = new List<int> { i }
+                    DpamVersion = new List<int> { (int)sopDpAltModeVersion }
                 };
 
                 objPdVif.isDiscMode = true;
