@@ -341,7 +341,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             valAttentionSOP.UpdateTestDesc(string.Format("[{0}] {1} failed to send {2} for {3} at protocol index {4}",
                                                                          TestResult.Failed.DeclaredName(), OriginType.UUT.DeclaredName(), MsgType.GoodCRC.DeclaredName(), SoppAttentionReq.msgType.DeclaredName(), SoppAttentionReq.ActualGlobalIndex));
                         }
-                        prevAMSIndex = refAMS.AmsIndex;
+                        AtomicMessageSequence afterAttentionAMS = objCurentIterationDetail.amsList.GetNextAMS(SoppAttentionReq.ActualGlobalIndex, 0);
+                        prevAMSIndex = (afterAttentionAMS != null && afterAttentionAMS.AmsIndex >= 0) ? afterAttentionAMS.AmsIndex : objCurentIterationDetail.iSPAmsList;
                         // Attention is the last anchor before the final Configure. That search
                         // runs from here to the end of the mode's AMS list.
                         nextAMSindex = objCurentIterationDetail.iSPAmsList;
