@@ -287,18 +287,27 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             // Allowed value sets for the Configure fields. DpSignal has to match
                             // the Sink_DP_Signalling PDO found above, so it fails if that PDO
                             // could not be retrieved.
-                            VDMFieldsDataModel vdmFieldsDataModel = new VDMFieldsDataModel()
+                            if (dpSignalPDO == null)
                             {
-                                SelectConfigure = new List<int> { 0, 1, 2 },
-                                DpSignal = new List<int> { (int)dpSignalPDO.ParamValue },
-                                UfpdPinAssignment = new List<int> { 0, 4, 8, 16 },
-                                CableSupport = new List<int> { 0, 1 },
-                                ActiveComponent = new List<int> { 0, 1, 2, 3 },
-                                DpamVersion = new List<int> { 0, 1 },
-                                isDPConfig = true,
-                            };
+                                ret = false;
+                                valDPConfiguration.UpdateTestResult(TestResult.Fail);
+                                valDPConfiguration.UpdateTestDesc($"[{TestResult.Fail}] {PDOEnum.Sink_DP_Signalling} not found in {SOP_TYPE.SOP} {VDM_CMD.DisplayPortConfiguration}");
+                            }
+                            else
+                            {
+                                VDMFieldsDataModel vdmFieldsDataModel = new VDMFieldsDataModel()
+                                {
+                                    SelectConfigure = new List<int> { 0, 1, 2 },
+                                    DpSignal = new List<int> { (int)dpSignalPDO.ParamValue },
+                                    UfpdPinAssignment = new List<int> { 0, 4, 8, 16 },
+                                    CableSupport = new List<int> { 0, 1 },
+                                    ActiveComponent = new List<int> { 0, 1, 2, 3 },
+                                    DpamVersion = new List<int> { 0, 1 },
+                                    isDPConfig = true,
+                                };
 
-                            ObjValHelp.Validate_DP_Configuration(valDPConfiguration, dpConfigurePD, vdmFieldsDataModel);
+                                ObjValHelp.Validate_DP_Configuration(valDPConfiguration, dpConfigurePD, vdmFieldsDataModel);
+                            }
                         }
 
                         // The cursor moves here so that the Attention search starts after this
