@@ -334,7 +334,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                     // an active retimer cable: active (1), retimer (1), cable
                                     // speed 3 and TBT alternate mode 1. The validator compares
                                     // each list against the decoded VDO.
-                                    ObjValHelp.ValidateSOP1TBTDiscoverModeResponse(valTestResult, discmodeSop1PDmsg, objVDMFieldsData, true, SOP_TYPE.SOP_TYPE);
+                                    ObjValHelp.ValidateSOP1TBTDiscoverModeResponse(valTestResult, discmodeSop1PDmsg, objVDMFieldsData, true, SOP_TYPE.SOP1_TYPE);
                                 }
                                 // PdoList[1] is the first VDO after the VDM header. Count > 1
                                 // makes sure it exists before the cable speed field is read from

@@ -500,9 +500,9 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     };
                     objData.isDiscMode = true;
 
-                    // This is the cable Discover Mode on SOP1, yet SOP_TYPE.SOP is passed here,
-                    // while the sequence lookup above uses SOP1.
-                    ObjValHelp.ValidateSOP1TBTDiscoverModeResponse(valTestResult, discModeMsg, objData, true, SOP_TYPE.SOP);
+                    // This is the cable Discover Mode on SOP1, so SOP_TYPE.SOP1 is passed here,
+                    // as in the sequence lookup above.
+                    ObjValHelp.ValidateSOP1TBTDiscoverModeResponse(valTestResult, discModeMsg, objData, true, SOP_TYPE.SOP1);
 
                 }
 

@@ -328,7 +328,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         // the caller's Iteration stays 0.
                         iOccurrence++;
                         objVDMFields.isDiscMode = true;
-                        ObjValHelp.ValidateSOP1TBTDiscoverModeResponse(valTestResult, rxMsgPD3_Discover_MODE, objVDMFields, true, SOP_TYPE.SOP);
+                        ObjValHelp.ValidateSOP1TBTDiscoverModeResponse(valTestResult, rxMsgPD3_Discover_MODE, objVDMFields, true, SOP_TYPE.SOP1);
                         // The TBT Active Components value is taken from the second PDO of the
                         // response. It is handed back to Validate() and later becomes one of the
                         // accepted ActiveComponent values in the SOP DisplayPort Configure check.
