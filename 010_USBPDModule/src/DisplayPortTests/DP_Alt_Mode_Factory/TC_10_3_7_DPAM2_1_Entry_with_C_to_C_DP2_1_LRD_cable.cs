@@ -433,10 +433,10 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     objVDMHeader = new VDMFieldsDataModel
                     {
                         SelectConfigure = new List<int> { (int)SPECIFIC_ACTION.CONFIGURE_DP },
-                        UfpdPinAssignment = new List<int> { (int)Pin_Assignment.C },
+                        UfpdPinAssignment = new List<int> { (int)pinAssignment.DecValue },
                         CableSupport = new List<int> { (int)UFP_D_CABLE_SUPPORT.YES },
                         DpamVersion = new List<int> { (int)DPAM_VERSION.VERSION11_0 },
-                        ActiveComponent = new List<int> { (int)pinAssignment.DecValue },
+                        ActiveComponent = new List<int> { (int)ACTIVE_COMPONENT.REDRIVER },
                         DpSignal = new List<int> { (int)dpCap.DecValue }
                     };
                     objVDMHeader.isDPConfig = true;
