@@ -137,7 +137,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             bValResult = ObjValHelp.Validate_UUT_DiscID_Resp_SOP(valTestResult_SOP_DiscID_Resp, iOccurance, objCurentIterationDetail);
                             if (bValResult)
                             {
-                                bValResult = ObjValHelp.Validate_UUT_DiscSVID_Resp_SOP1(valTestResult_SOP_DiscSVID_SOP1_Resp, iOccurance, objCurentIterationDetail);
+                                bValResult = Validate_UUT_DiscSVID_Resp_SOP1(valTestResult_SOP_DiscSVID_SOP1_Resp, iOccurance, objCurentIterationDetail);
                                 if (bValResult)
                                 {
                                     bValResult = Validate_UUT_DiscMode_Resp_SOP1(valtestResult_SOP_DiscModes_SOP1_Resp, iOccurance, objCurentIterationDetail);
