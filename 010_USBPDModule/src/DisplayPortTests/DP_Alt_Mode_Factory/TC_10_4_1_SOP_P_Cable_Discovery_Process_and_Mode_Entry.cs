@@ -196,10 +196,10 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                                 }
                                                 else
                                                 {
-                                                    // The SOP'' result is marked Fail whenever the VIF
+                                                    // The SOP'' result is marked Info whenever the VIF
                                                     // combination above does not hold, so it is reported
                                                     // per mode even when no SOP'' check applied.
-                                                    objEntryConditions_SOPP_Enter.UpdateTestResult(TestResult.Fail);
+                                                    objEntryConditions_SOPP_Enter.UpdateTestResult(TestResult.Info);
                                                     objEntryConditions_SOPP_Enter.UpdateTestDesc($"The VIF fields for {USB_PD_Module_C2_Enums.SOP_P_Cable_VDO_Type.DeclaredName()} set to {ProdType.DeclaredName()} and {USB_PD_Module_C2_Enums.VDO_DFP_D_DFP_U_ActAs.DeclaredName()} set to {status_DFP.DeclaredName()}");
                                                 }
                                             }
