@@ -123,8 +123,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     isPowerNegDone = ObjValHelp.Initial_UUT_PDC_Check(objChkInitialUUTPDC, pVarValidSeqSpInIndex,
                         objCurrentIterDetails.iStAmsList, objCurrentIterDetails.iSPAmsList, out initialPowerNegPdcAMS);
 
-                    // Without a valid initial contract no result is added for this iteration, not
-                    // even the failed contract check.
+                    // Without a valid initial contract only the failed contract check is added
+                    // for this iteration.
                     if (isPowerNegDone)
                     {
                         if (iPDIndex == 0)
@@ -181,6 +181,11 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             ObjValHelp.AddTestResult(objChkPD3Mode, objChkDFPUFPVoltage_AfterHR);
                         }
                         //Finally add the test result of PD mode into the test case result
+                        objTstResult.AddTest(objChkPD3Mode);
+                    }
+                    else
+                    {
+                        ObjValHelp.AddTestResult(objChkPD3Mode, objChkInitialUUTPDC);
                         objTstResult.AddTest(objChkPD3Mode);
                     }
                 }
@@ -250,7 +255,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                     // index spaces line up.
                                     var actualIndex = readyPdMsg.ActualGlobalIndex + 1;
 
-                                    var loadAssertionMsg = objCurrentIterDetails.msgList[actualIndex];
+                                    var loadAssertionMsg = actualIndex < objCurrentIterDetails.msgList.Count ? objCurrentIterDetails.msgList[actualIndex] : null;
                                     //Load Assertion msg is required
                                     if (loadAssertionMsg != null && loadAssertionMsg.msgType == MsgType.Load_Assertion)
                                     {
