@@ -132,7 +132,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 
                         checkID = 3;
                         // This check uses a 0.07 W power limit, against 1.5 W for checks 1 and 2.
-                        ProcessCheckIDValidation(objCurrentIterationDetail, valAdapterTestResultPower, checkID, new double[] { 5.0, 2.5 }, 0.07);
+                        ProcessCheckIDValidation(objCurrentIterationDetail, valAdapterTestResultPower, checkID, new double[] { 5.0, 2.0 }, 0.07);
                     }
 
                     // All four results are added on every pass, so each mode reports the same set
