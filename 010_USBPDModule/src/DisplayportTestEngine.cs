@@ -238,10 +238,9 @@ namespace USB_PDModule
                 }
                 else
                 {
-                    // This is the Enter Mode request start minus the ACK stop, which is negative
-                    // whenever the ACK follows the request. The 25 ms limit therefore only trips
-                    // when the ACK found ends more than 0.025 s before the request starts.
-                    if (0.025 < (DFP_EnterModeMsg.dStartTime - EnterModeAckMsg.dStopTime))
+                    // This is the ACK start minus the Enter Mode request stop. The 25 ms limit
+                    // trips when the ACK starts more than 0.025 s after the request ends.
+                    if (0.025 < (EnterModeAckMsg.dStartTime - DFP_EnterModeMsg.dStopTime))
                     {
                         testObj.MapPacketDetails(EnterModeAckMsg, testObj);
                         testObj.UpdateTestResult(TestResult.Fail);
@@ -1737,12 +1736,12 @@ namespace USB_PDModule
                 UsbPDHelper.TryGetHeaderMsgElement(dpConfigTesterPkt.PdoList[1], PDOEnum.DP_UFPD_PinAssignment, out tstObj5);
                 uint ufpPinAssignment = tstObj5.ParamValue;
                 // 0xC0 keeps reserved bits 7:6. 0xFFFF0000 keeps bits 31:16 for the pre-2.1 check.
-                // 0x03FF0000 keeps bits 25:16. The >>26 &1 term reads bit 26, although the message
-                // below names bit 27.
+                // 0x03FF0000 keeps bits 25:16. The >>27 &1 term reads bit 27, as the message
+                // below names.
                 uint temp3 = (dpConfigTesterPkt.PdoList[1].PdoRawData & 0xC0);
                 uint temp4 = (dpConfigTesterPkt.PdoList[1].PdoRawData & 0xFFFF0000);
                 uint temp5 = (dpConfigTesterPkt.PdoList[1].PdoRawData & 0x03FF0000);
-                uint temp6 = ((dpConfigTesterPkt.PdoList[1].PdoRawData >> 26) & 1);
+                uint temp6 = ((dpConfigTesterPkt.PdoList[1].PdoRawData >> 27) & 1);
                 
                 if (temp == 3)
                 {
@@ -1898,8 +1897,7 @@ namespace USB_PDModule
         /// <param name="uutPkt">The reply sent by the UUT for the respective Messege from tester</param>
         public bool CheckMessegeSequence_UFP(PDTestResult testObj, List<PDMessage> MsgList, VDM_CMD testerPkt, VDM_CMD_Type testPktType, VDM_CMD uutPkt, VDM_CMD_Type uutPktType, bool checkCRC)
         {
-            // Returns true also when an exception is caught and logged, so callers cannot tell a
-            // crash from a passing sequence.
+            // Returns false when an exception is caught and logged, after recording Error.
             try
             {
                 ValidateMsgSeq Frame1 = new ValidateMsgSeq(testerPkt, testPktType, bTester: !m_IsTesterMsg, lCBLS: (int)SOP_TYPE.SOP, otherMsgType: MsgType.VDM);
@@ -1929,7 +1927,7 @@ namespace USB_PDModule
                 //Check if GoodCRC was sent with in 195us,i.e (tReceiverResponse - tTransitionTime) and GoodCRC is also a UUT messege
                 ValidateMsgSeq GoodCRC1 = new ValidateMsgSeq(MsgType.GoodCRc, bTester: m_IsTesterMsg, lCBLS: (int)SOP_TYPE.SOP, headerExt: MsgTypeSec.DisplayPort);
                 // GoodCRC must lie between the tester request and the UUT reply. The timing check
-                // below, however, measures it from the UUT reply's stop time.
+                // below measures it from the tester request's stop time.
                 PDMessage GoodCRC = objHelper.DP_ALT_Get_PDMessage(MsgList, GoodCRC1, SOP_TYPE.SOP, null, TstrSrcStsRMsg.dStopTime, UFPSrcStsMsg.dStartTime);
                 if (GoodCRC == null)
                 {
@@ -1937,16 +1935,18 @@ namespace USB_PDModule
                     testObj.UpdateTestDesc("UUT did not send a GoodCRc messege in response to the " + testerPkt.DeclaredName() + " messege");
                     return false;
                 }
-                if (0.000195 < (GoodCRC.dStartTime - UFPSrcStsMsg.dStopTime))
+                if (0.000195 < (GoodCRC.dStartTime - TstrSrcStsRMsg.dStopTime))
                 {
                     testObj.UpdateTestResult(TestResult.Fail);
-                    testObj.UpdateTestDesc("GoodCRc messege not sent with in 195usec, Measured GoodCRC is :" + ModuleHelper.FormatTime(GoodCRC.dStartTime - UFPSrcStsMsg.dStopTime, Units.msec));
+                    testObj.UpdateTestDesc("GoodCRc messege not sent with in 195usec, Measured GoodCRC is :" + ModuleHelper.FormatTime(GoodCRC.dStartTime - TstrSrcStsRMsg.dStopTime, Units.msec));
                     return false;
                 }
             }
             catch (Exception e)
             {
+                testObj.UpdateTestResult(TestResult.Error);
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "DisplayportTestEngine -> CheckMessegeSequence() " + e, DebLogIdentifier.C);
+                return false;
             }
             return true;
         }
