@@ -326,8 +326,9 @@ namespace USB_PDModule
             }
             catch(System.Exception ex)
             {
-                // The exception is only logged here, and processStatus keeps whatever value it
-                // held when the exception was thrown.
+                // The exception is logged here, and the call reports failure with measValue at 0.
+                processStatus = false;
+                measValue = 0;
                 HostRef.WriteToDebugLogger(DebugModeType.STATUSLOGERR_1, "ElectricalTest : MeasureRiseAndFallTime() -> ", ex);
             }
             return processStatus;
