@@ -214,7 +214,7 @@ namespace USB_PDModule
                     strResult += proc.StandardOutput.ReadToEnd();
                     proc.WaitForExit();
                     ModuleHelper.WaitFor(5000);
-                    bool retVal = true;
+                    bool retVal = proc.ExitCode == 0;
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Console output_Port1: -> " + strResult);
                     //updating the second port 
                     //Achive the port 2
@@ -224,7 +224,7 @@ namespace USB_PDModule
                     ModuleHelper.WaitFor(5000);
                     //validate whether port 2 got initialize
                     GetComportPort2();
-                    if (_strEloadcomport != "")
+                    if (retVal && _strEloadcomport != "")
                     {
                         //Erase the SAM
                         EraseSAM();
@@ -255,8 +255,13 @@ namespace USB_PDModule
                         strResult += proc.StandardOutput.ReadToEnd();
                         proc.WaitForExit();
                         ModuleHelper.WaitFor(5000);
-                        retVal = true;
+                        retVal = proc.ExitCode == 0;
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Console output _Port2: -> " + strResult);
+                        if (!retVal)
+                        {
+                            FWAppObj.FWHost.ShowMessage("Eload firmware update failed, Please verify the USB connection and setup and try again.", "Eload Firmware Update Failed", buttons: MessageBoxButtons.OK, icon: MessageBoxIcon.Error);
+                            return;
+                        }
                         _isEloadFWupdating = true;
                         // Controller index 1 gets the larger font (13) for the final message;
                         // every other index gets 9.
@@ -318,6 +323,7 @@ namespace USB_PDModule
                 //one atempts is completed
                 attempts--;
             }
+            _strEloadcomport = "";
         }
         //To fill the values to the combobox
         private List<string> GetComports()
@@ -468,6 +474,7 @@ namespace USB_PDModule
             catch (Exception ex)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Information, "GetDataFromFile() -->>" + ex);
+                data.Clear();
             }
             return data;
         }
@@ -720,6 +727,8 @@ namespace USB_PDModule
                         ModuleHelper.WaitFor(1000);
                         _pdController.Firmware_Program_Selection(firmware_Selection, Program_Mode_Selection.PROGRAM_MODE);
                     }
+                    else
+                        retVal = false;
                 }
                 else
                 {
