@@ -187,7 +187,7 @@ namespace USB_PDModule.FunctionalTestCases
             TestCaseHelper.PDSecTest snkDRPevents = new TestCaseHelper.PDSecTest("PUT transition to Unattached.SNK within tDetach ", "", TestResult.REQUIRED);
             // The ms spec limits are divided by 1000 for the voltage windows. VBUS must average
             // within vSafe0V, and the CC/VCONN line must stay below vRd_Default_Min.
-            stepTime = PDSpecLimits.tVBUSOFF_Min / 1000.0;
+            stepTime = PDSpecLimits.tVBUSOFF_Max / 1000.0;
             snkDRpVolatParam = new VoltageParameters(LSADC_Channel.PDU_CLoad_Output, snkDRPevents, 0, stepTime, PDSpecLimits.vSafe0V_Min, PDSpecLimits.vSafe0V_Max, false, Functional_Volt_Validation.AVG);
             vltParam.Add(snkDRpVolatParam);
             LSADC_Channel putMuxVal = ObjFuncHelper.GetVconn_or_ActiveCC_Line(true, false);
