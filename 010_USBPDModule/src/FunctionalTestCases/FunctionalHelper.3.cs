@@ -215,11 +215,11 @@ namespace USB_PDModule.FunctionalTestCases
                                                             isFailed = false;
                                                             m_ObjCommonConfi.objHelper.Validate_MsgHeader_Rev2(testObj, msgCurr, msgCurr.PdoList.Count, msgCurr.msgID, Port_Power_Role.SRC, PD_PORT_Type.UFP, true);
 
-                                                            // The PS_RDY acknowledgement is looked up with
-                                                            // MsgType.Accept from msgInd, the Src_Cap index. The
-                                                            // GoodCRC index after the Accept is therefore what
-                                                            // becomes the return value.
-                                                            PDMessage msgPdRdy = VerifyGoodCRCresponse(Msglist, MsgType.Accept, msgInd, (isTesterSource), out GoodCrcmsgInd, out isFailed);
+                                                            // The PS_RDY acknowledgement is looked up from
+                                                            // msgInd, the Src_Cap index. The GoodCRC index
+                                                            // after the PS_RDY is therefore what becomes the
+                                                            // return value.
+                                                            PDMessage msgPdRdy = VerifyGoodCRCresponse(Msglist, MsgType.PS_RDY, msgInd, (isTesterSource), out GoodCrcmsgInd, out isFailed);
 
 
                                                             msgInd = GoodCrcmsgInd;
