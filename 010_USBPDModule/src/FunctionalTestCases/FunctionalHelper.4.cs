@@ -113,8 +113,8 @@ namespace USB_PDModule.FunctionalTestCases
                                             msgResponse_1 = m_ObjCommonConfi.objHelper.GetPDMsgResponseFromList(lclControlMsg, j + 1, objMsg_11, out iInd);
                                         }
 
-                                        // With iRetVal at 3 or less, a null msgResponse_1 is not
-                                        // caught here and reaches the msgType check below.
+                                        // With iRetVal at 3 or less, a null msgResponse_1 stays in
+                                        // ST_1 and the next pass searches again.
                                         if ((msgResponse_1 == null) && (iRetVal > 3))
                                         {
                                             testObj.UpdateTestResult(TestResult.FAIL);
@@ -122,6 +122,8 @@ namespace USB_PDModule.FunctionalTestCases
                                             nextState = PR_SWAP_VALIDATION.ST_Exit;
                                             break;
                                         }
+                                        if (msgResponse_1 == null)
+                                            break;
                                         testObj.MapPacketDetails(lclControlMsg[j], testObj);
                                         if (msgResponse_1.msgType == MsgType.PrSwap)
                                         {
