@@ -195,9 +195,9 @@ namespace USB_PDModule.FunctionalTestCases
                 else
                 {
                     dDuration_Sec = dStopTime - dStartTime;
-                    // When no Discover SVIDs message or corruption is captured, CC1 is scanned for
-                    // the first tick above the Vconn minimum.
-                    long iticks = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.CC1, dStartTime, dDuration_Sec, PDSpecLimits.VConn_Min_V, true);
+                    // When no Discover SVIDs message or corruption is captured, the Vconn line is
+                    // scanned for the first tick above the Vconn minimum.
+                    long iticks = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)VConnChannel, dStartTime, dDuration_Sec, PDSpecLimits.VConn_Min_V, true);
                     double iStartTime = 0;
                     if (iticks > 0)
                     {
@@ -213,7 +213,7 @@ namespace USB_PDModule.FunctionalTestCases
                         dDuration_Sec = dStopTime - dStartTime;
                     }
                     returnval.dStartCapTime = iStartTime; returnval.dStopCapTime = iStartTime + dDuration_Sec;
-                    dVconnLevel_V = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.CC1, iStartTime, dDuration_Sec);
+                    dVconnLevel_V = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)VConnChannel, iStartTime, dDuration_Sec);
                 }
 
                 // When the PUT must not provide Vconn, the expected range is 0 V up to the Vconn
@@ -452,7 +452,7 @@ namespace USB_PDModule.FunctionalTestCases
                         }
                         else return LocValidMsgResp;
                     }
-                    else return LocValidMsgResp;
+                    else return FinalWaitMsg;
                 }
             }
             catch (Exception ex)
