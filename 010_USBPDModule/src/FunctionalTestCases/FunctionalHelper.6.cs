@@ -185,7 +185,7 @@ namespace USB_PDModule.FunctionalTestCases
             dStartTime = 0;
             dStopTime = 0;
             bool bIsStartTimeFound = false;
-            double dAverage_CurrentReading_Value = 0;
+            double dAverage_CurrentReading_Value = double.NaN;
 
             try
             {
@@ -213,7 +213,7 @@ namespace USB_PDModule.FunctionalTestCases
                     }
                 }
                 // Average throws on an empty list, so when no sample was found the exception is
-                // logged and 0 is returned.
+                // logged and NaN is returned, which fails every range check.
                 dAverage_CurrentReading_Value = ListofLSADCReadings.Average();
             }
             catch (Exception ex)
