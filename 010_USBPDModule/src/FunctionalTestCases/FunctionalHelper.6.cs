@@ -524,23 +524,22 @@ namespace USB_PDModule.FunctionalTestCases
                         int iRetryCntr = 0;
                         int iTimeOutCondtn = (int)(dTimeOutSec * 2);//2 - 500ms delay is 1 sec consider as 2
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Verbose, $"#Auto data enum val {DateTime.Now.ToString()} Reading enueration data. Task status {taskHttp.Status}", DebLogIdentifier.Neutral);
-                        // Reading Result blocks until the request finishes, so in practice this
-                        // loop waits on the first condition check rather than in 500 ms steps.
-                        while (taskHttp.Status != TaskStatus.RanToCompletion && iRetryCntr <= iTimeOutCondtn && taskHttp.Result.Contains("EXCEPTION") == false)
+                        // Result is read only once the request has completed, so this loop waits
+                        // in 500 ms steps up to the timeout.
+                        while (taskHttp.Status != TaskStatus.RanToCompletion && iRetryCntr <= iTimeOutCondtn)
                         {
                             m_ObjCommonConfi.WaitFor(500); // Wait for 500 ms
                             ++iRetryCntr;
                         }
 
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Verbose, $"#Auto data enum val {DateTime.Now.ToString()} Enumeration data read completed. Task status {taskHttp.Status}", DebLogIdentifier.Neutral);
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Verbose, $"#Auto data enum val {DateTime.Now.ToString()} Enumeration data {taskHttp.Result}", DebLogIdentifier.Neutral);
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Verbose, $"#Auto data enum val {DateTime.Now.ToString()} Enumeration data {(taskHttp.Status == TaskStatus.RanToCompletion ? taskHttp.Result : taskHttp.Status.ToString())}", DebLogIdentifier.Neutral);
 
                         iLoopCntCounter += 1;
 
-                        // Retries only while the task has not completed and did not report
-                        // EXCEPTION; a completed request ends the loop even if it returned an
-                        // empty body.
-                        bcond = ((iLoopCntCounter < iLoopCnt) && (taskHttp.Result.Contains("EXCEPTION") == false) && (taskHttp.Status != TaskStatus.RanToCompletion));
+                        // Retries only while the task has not completed; a completed request ends
+                        // the loop even if it reported EXCEPTION or returned an empty body.
+                        bcond = ((iLoopCntCounter < iLoopCnt) && (taskHttp.Status != TaskStatus.RanToCompletion));
 
                     } while (bcond);
                     // An empty body or failed request leads to Fail; an "EXCEPTION" body also

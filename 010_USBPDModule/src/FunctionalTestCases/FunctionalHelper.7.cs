@@ -60,7 +60,7 @@ namespace USB_PDModule.FunctionalTestCases
                             DebLogIdentifier.DefaultMsg);
                         FWHost.WriteToDebugLogger(DebugModeType.Info,
                             "#Auto data enum val " + DateTime.Now.ToString() + " Set configuration data " +
-                            task.Result,
+                            (task.Status == TaskStatus.RanToCompletion ? task.Result : task.Status.ToString()),
                             DebLogIdentifier.DefaultMsg);
                         counter++;
                         msgReply = FWHost.ShowMessage(
