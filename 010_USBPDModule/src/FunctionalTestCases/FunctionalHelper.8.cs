@@ -409,7 +409,7 @@ namespace USB_PDModule.FunctionalTestCases
                                 if (iRespIndex > 0 && iRespIndex < msgList.Count)
                                     vdmCmdMsg = msgList[iRespIndex];
 
-                                if (vdmCmdMsg.vdmCmd != VDM_CMD.DiscoverIdentity || vdmCmdMsg.vdmCmdType != VDM_CMD_Type.ACK)
+                                if (vdmCmdMsg == null || vdmCmdMsg.vdmCmd != VDM_CMD.DiscoverIdentity || vdmCmdMsg.vdmCmdType != VDM_CMD_Type.ACK)
                                 {
                                     resultVDMValidation.UpdateTestResult(TestResult.Fail);
                                     resultVDMValidation.UpdateTestDesc(string.Format("DUT responded with {0} for VDM Discover Id initiator",
@@ -539,12 +539,12 @@ namespace USB_PDModule.FunctionalTestCases
             PDMessage rpAssertionPkt = null;
             try
             {
-                // The index range applies only to Source_Capabilities; any Rp assertion message
-                // matches regardless of index, and the last match in the whole list wins.
-                rpAssertionPkt = m_ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList.FindLast(x => (
+                // The index range applies to both Source_Capabilities and Rp assertion messages,
+                // and the last match within the range wins.
+                rpAssertionPkt = m_ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList.FindLast(x =>
                 x.ActualGlobalIndex > searchStartIndex && x.ActualGlobalIndex < searchStopIndex &&
-                    x.msgType == MsgType.PD_DATA_MSG_SOURCECAP) ||
-                   (x.msgTypeSec == MsgTypeSec.PD_SPMSG_RPASSERTION_900mV
+                    (x.msgType == MsgType.PD_DATA_MSG_SOURCECAP ||
+                   x.msgTypeSec == MsgTypeSec.PD_SPMSG_RPASSERTION_900mV
                    || x.msgTypeSec == MsgTypeSec.PD_SPMSG_RPASSERTION_1500mV || x.msgTypeSec == MsgTypeSec.PD_SPMSG_RPASSERTION_3000mV));
 
             }
