@@ -57,10 +57,10 @@ namespace USB_PDModule.FunctionalTestCases
 					if (VSafeTestStepMsg != null)
                     {
                         lastPDSteptStopTime = VSafeTestStepMsg.dStopTime;
-                        // HRDAssertMsg can still be null here when neither the HardReset nor the
-                        // SoftReset assertion was found, and this line then throws into the catch
-                        // below, leaving the result unset.
-                        var timeDiffFromVSafeTest = lastPDSteptStopTime - HRDAssertMsg.dStopTime;
+                        // The difference is taken from the measurement start time, which stays at the
+                        // end of the last step when neither the HardReset nor the SoftReset
+                        // assertion was found.
+                        var timeDiffFromVSafeTest = lastPDSteptStopTime - vbusMeasStartTime;
 
                         if (HRDAssertMsg1 != null)
                         {
