@@ -78,12 +78,11 @@ namespace USB_PDModule.FunctionalTestCases
                     }
 
                     // The stop flag is checked before each test, so a stop request takes effect
-                    // between tests, not in the middle of one. An early return skips the filter
-                    // reset at the end of the try block, but the cleanup after the try/catch still
-                    // runs.
+                    // between tests, not in the middle of one. Leaving the loop still runs the filter
+                    // reset at the end of the try block and the cleanup after the try/catch.
                     if (FWAppObj.FWHost.StopRunSequence)
                     {
-                        return;
+                        break;
                     }
 
                     if (testObj.IsSelected)
