@@ -214,8 +214,8 @@ namespace USB_PDModule.FunctionalTestCases
 
                 // This is the index of the Step 4 result (cable reset to source on). The swap
                 // checks below search from it. If Step 4 found no message, validatedMsg is null
-                // and the exception is caught below, so results for the remaining conditions are
-                // never added.
+                // and the exception is caught below, so the remaining conditions are not
+                // validated.
                 iCableCondition = lstValParam[iStepAttIndex].validatedMsg.ActualGlobalIndex;
 
                 TestCaseHelper.PDTestResult objTestResult6 = new TestCaseHelper.PDTestResult(TestCaseHelper.TestValidationPriority.MEDIUM);
@@ -319,6 +319,9 @@ namespace USB_PDModule.FunctionalTestCases
             catch (Exception ex)
             {
                 FunctionalTestFactory.LogExceptionIntoDebugLogger(ex);
+                ObjTestCaseDetails.TestResultObject.AddTest(tstResItr1);
+                ObjTestCaseDetails.TestResultObject.AddTest(tstResItr2);
+                ObjTestCaseDetails.TestResultObject.AddTest(tstResItr3);
             }
             return ObjTestCaseDetails.TestResultObject;
         }
