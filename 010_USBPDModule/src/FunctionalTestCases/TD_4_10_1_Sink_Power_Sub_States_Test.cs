@@ -134,7 +134,7 @@ namespace USB_PDModule.FunctionalTestCases
                                     if (currTst.TestResult == TestResult.Completed)
                                     {
                                         string fileName = "USBCFunctional_4_10_1.PNG";
-                                        USB_SPEED devSpeed = (USB_SPEED)ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.USB_Device_Speed);
+                                        USB_SPEED? devSpeed = (USB_SPEED?)ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.USB_Device_Speed);
                                         if (ModuleHelper.TryGetVIFElementStatus_New(devSpeed, null, USB_PD_Module_C2_Enums.USB_Device_Speed) && (devSpeed != USB_SPEED.LowSpeed))
                                         {
                                             fileName = "USBCFunctional_4_10_1_SS.PNG";
@@ -214,6 +214,8 @@ CV tool instruction : " + strDescStepIndex, MessageBoxButtons.YesNoCancel, Messa
                             // After the first pass, results go into the second sub-test object.
                             currTst = tstObjSubTest2;
                         }
+                        ObjTestCaseDetails.TestResultObject.AddTest(tstObjSubTest1);
+                        ObjTestCaseDetails.TestResultObject.AddTest(tstObjSubTest2);
                     }
                     // Data-line validation is cleared after the prompts so later stages do not
                     // repeat it.
@@ -637,8 +639,8 @@ CV tool instruction : " + strDescStepIndex, MessageBoxButtons.YesNoCancel, Messa
                 if (ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList.Count > iIndexLevel3)
                     pdMsgGoToMaxvv = ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList[iIndexLevel3];
                 bool allowToBeChecked1 = false;
-                // This reuses the first level-3 result rather than tstResLvl3Third.
-                if ((selPD20_Compliant == Status.False) || (tstResLvl3.TestResult == TestResult.Completed))
+                // This uses the third level-3 result.
+                if ((selPD20_Compliant == Status.False) || (tstResLvl3Third.TestResult == TestResult.Completed))
                     allowToBeChecked1 = true;
                 if (selPD20_Compliant == Status.False)
                     pdMsgGoToMaxvv = lstValParam[iStep22Index].validatedMsg;
