@@ -699,7 +699,7 @@ namespace USB_PDModule.FunctionalTestCases
                                                 {
                                                     if (deviceSel.Interfaces[j].Endpoints.Count > 0)
                                                     {
-                                                        Endpointinfo endpointInfo = deviceSel.Interfaces[j].Endpoints.Find(x => x.Attributes.CompareTo(dMaxPcakcetInputBufferSizeUSB2.ToString()) >= 0);
+                                                        Endpointinfo endpointInfo = deviceSel.Interfaces[j].Endpoints.Find(x => { double dAttr; return double.TryParse(x.Attributes, out dAttr) && dAttr >= dMaxPcakcetInputBufferSizeUSB2; });
 
                                                         string attributes = "";
                                                         for (int k = 0; k < deviceSel.Interfaces[j].Endpoints.Count; k++)
