@@ -420,8 +420,8 @@ namespace USB_PDModule.FunctionalTestCases
                         double dActEndTime = 2;
 
                         // Zero is the lower bound and dMaxCurrent the upper bound for the averaged
-                        // VBUS reading, with 0.01 passed as the tolerance argument.
-                        VoltageParameters objVoltParam_1 = new VoltageParameters(LSADC_Channel.VBUS, secTstObj, 0, dMaxCurrent, Functional_Volt_Validation.AVG, 0.01);
+                        // sink current reading, with 0.01 passed as the tolerance argument.
+                        VoltageParameters objVoltParam_1 = new VoltageParameters(LSADC_Channel.FWB_SNK_ACTPWR_I, secTstObj, 0, dMaxCurrent, Functional_Volt_Validation.AVG, 0.01);
                         ObjFuncHelper.ValidateAverageValue(objVoltParam_1, dActStartTime, dActEndTime);
 
                         // The secondary test is attached only after validation has filled in its
