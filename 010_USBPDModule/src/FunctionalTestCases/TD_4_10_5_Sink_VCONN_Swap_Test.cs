@@ -210,7 +210,7 @@ namespace USB_PDModule.FunctionalTestCases
                             #region step 9a & 9b
                             m_PDCSt_Index = ObjFuncHelper.Validate_VConn_Swap_Seq(ref objVconnOff, m_PDCSt_Index, true, true, true);
 
-                            DetachBetweenConsecutiveVconnSwap(m_PDCSt_Index, objVconn, iVconnEn_Index, objVconnOff);
+                            DetachBetweenConsecutiveVconnSwap(m_PDCSt_Index, objVconnOff, iVconnEn_Index, objVconn);
 
                             vListParameters.Add(new ValidationParameters(objVconnOff, "Step-9a and b", 7, ""));
                             #endregion
@@ -424,7 +424,7 @@ namespace USB_PDModule.FunctionalTestCases
                             // A detach found in that window is written into the result passed as
                             // the fourth argument, overwriting both its verdict and its
                             // description.
-                            objVConnON.TestResult = TestResult.PASS;
+                            objVConnON.TestResult = TestResult.FAIL;
                             objVConnON.TestDesc = "Unexpected detach between first and second Vconn swap";
                         }
                     }
