@@ -259,10 +259,10 @@ namespace USB_PDModule.FunctionalTestCases
                     else
                     {
 
-                        // The search starts at iLastValidGlobalIndex offset by the assertion's own
-                        // index, so the GoodCRC transition is looked for after both the VDM
+                        // The search starts at the later of iLastValidGlobalIndex and the assertion's
+                        // own index, so the GoodCRC transition is looked for after both the VDM
                         // sequence and the assertion marker.
-                        PDMessage assertionmsg2 = ObjFuncHelper.Get_Assertion_Message(iLastValidGlobalIndex + assertionmsg.ActualGlobalIndex, MsgType.Good_CRC, MsgTypeSec.DfltValue, MsgTypeSec.PE_UFP_VDM_Get_Mode_Capabilities, MsgTypeSec.PE_UFP_VDM_Get_Identity);
+                        PDMessage assertionmsg2 = ObjFuncHelper.Get_Assertion_Message(Math.Max(iLastValidGlobalIndex, assertionmsg.ActualGlobalIndex), MsgType.Good_CRC, MsgTypeSec.DfltValue, MsgTypeSec.PE_UFP_VDM_Get_Mode_Capabilities, MsgTypeSec.PE_UFP_VDM_Get_Identity);
 
                         if (assertionmsg2 != null)
                         {
