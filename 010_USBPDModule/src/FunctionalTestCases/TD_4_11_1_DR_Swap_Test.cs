@@ -313,14 +313,14 @@ namespace USB_PDModule.FunctionalTestCases
                                         hsDataStoppedResult.UpdateTestDesc("Step-15E(i): Tester message is missing for data communication cease status");
                                     }
                                 }
-                                // These two reads pass 0 as the start index instead of
-                                // startPktIndex, and they do not advance it.
+                                // These two reads also start from startPktIndex, and they do
+                                // not advance it.
                                 if (drSwapDFP == Status.Expected)
                                 {
                                     if (canBeHost == Status.Expected)
                                     {
                                         ObjCommonConfi.objTestStatusCtrl.UpdateStatusLabel("Read halt indication assertion packet");
-                                        SelvaDex.PDMessage msgReceived_Halt = Read_Test_State_AssertionPkt(index, 0, false,
+                                        SelvaDex.PDMessage msgReceived_Halt = Read_Test_State_AssertionPkt(index, startPktIndex, false,
                                             MsgTypeSec.EN_SOP, MsgType.EN_B8_B8_SOP, 120);
                                         if (msgReceived_Halt != null)
                                         {
@@ -336,7 +336,7 @@ namespace USB_PDModule.FunctionalTestCases
                                     else
                                     {
                                         ObjCommonConfi.objTestStatusCtrl.UpdateStatusLabel("Read cease indication assertion packet");
-                                        SelvaDex.PDMessage msgReceived_Cease = Read_Test_State_AssertionPkt(index, 0,
+                                        SelvaDex.PDMessage msgReceived_Cease = Read_Test_State_AssertionPkt(index, startPktIndex,
                                             true, MsgTypeSec.EN_SOP, MsgType.EN_B8_B8_SOP,
                                             120);
                                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, "#Functional debug - Stop of check for assertion message (data lines validation - To cease state): "
