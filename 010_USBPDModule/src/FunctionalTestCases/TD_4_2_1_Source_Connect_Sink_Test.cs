@@ -446,6 +446,9 @@ namespace USB_PDModule.FunctionalTestCases
                         tstRp.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
                         tstRp.UpdateTestDesc("Incomplete capture, please re-run the test case.");
                     }
+                    // Step 3C is reported only when the hard-reset marker of Step 5A is in the list.
+                    if (objRd != null)
+                        validationList.Add(new ValidationParameters(tstRp, string.Empty, 1));
                     PDSecTest secIdentifyVbusRange = new PDSecTest("PUT's Vbus range during attached.SRC", "",
                                                     AppFrameWork.TestResult.NotApplicable);
 
@@ -529,10 +532,18 @@ namespace USB_PDModule.FunctionalTestCases
                                 // The window runs from the SNK_READY-after-SELECT_CAP message to
                                 // the end marker; the MAX check against VConn_Min_V fails if Vconn
                                 // is seen while the PUT does not claim to source it.
-                                ObjFuncHelper.ValidateAverageValue(paramVconn, objRemovalPkt.dStartTime,
-                                    pdmValidate.dStartTime - objRemovalPkt.dStopTime, false);
+                                if (objRemovalPkt != null)
+                                {
+                                    ObjFuncHelper.ValidateAverageValue(paramVconn, objRemovalPkt.dStartTime,
+                                        pdmValidate.dStartTime - objRemovalPkt.dStopTime, false);
 
-                                tstRes13A.AddSecTest(secIdentifyVconn);
+                                    tstRes13A.AddSecTest(secIdentifyVconn);
+                                }
+                                else
+                                {
+                                    tstRes13A.UpdateTestResult(TestResult.Incomplete);
+                                    tstRes13A.UpdateTestDesc(ObjFuncHelper.m_IncompleteErrDesc);
+                                }
                             }
                             else
                             {
