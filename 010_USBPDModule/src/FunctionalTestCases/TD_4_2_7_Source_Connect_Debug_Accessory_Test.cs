@@ -39,7 +39,7 @@ namespace USB_PDModule.FunctionalTestCases
                 // every other case Configure returns false and records why.
                 if (DUTTypeCState == Type_C_State_Machine.Source && IsPut_C == Status.No)
                 {
-                    base.Configure();
+                    result = base.Configure();
                 }
                 else
                 {
