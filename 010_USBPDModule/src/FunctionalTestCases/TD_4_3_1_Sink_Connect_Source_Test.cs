@@ -79,7 +79,7 @@ namespace USB_PDModule.FunctionalTestCases
                     {
                         this.ObjFuncHelper.PrintCalibrationData();
                         // Calibration data is printed before the base configuration runs.
-                        base.Configure();
+                        res = base.Configure();
                     }
                     else
                         res = false;
@@ -413,6 +413,7 @@ namespace USB_PDModule.FunctionalTestCases
                     objTempRes.UpdateTestResult(TestResult.Fail);
                     objTempRes.UpdateTestDesc(this.ObjFuncHelper.m_IncompleteErrDesc ?? "");
                 }
+                this.listValidationParameter.Add(new ValidationParameters(objTempRes, "Step - 18", 18));
             }
         }
     }
