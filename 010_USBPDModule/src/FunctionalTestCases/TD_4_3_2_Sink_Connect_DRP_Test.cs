@@ -52,7 +52,7 @@ namespace USB_PDModule.FunctionalTestCases
                     {
                         if (cc1 == Status.no && cc2 == Status.no)
                         {
-                            base.Configure();
+                            bRetStatus = base.Configure();
                         }
                         else
                         {
