@@ -213,7 +213,7 @@ namespace USB_PDModule.FunctionalTestCases
                 PDTestResult tstVDM = new PDTestResult("VDM validation", "");               
 
                 // Only messages that start after that packet are searched for the VDM sequence.
-                List<PDMessage> objCCLinesUsedForVDM =  ObjCommonConfi.m_StrmSrv.GetCCLineMsg.FindAll(x => x.dStartTime > msgLastPDCPkt.dStopTime);
+                List<PDMessage> objCCLinesUsedForVDM =  ObjCommonConfi.m_StrmSrv.GetCCLineMsg.FindAll(x => msgLastPDCPkt == null || x.dStartTime > msgLastPDCPkt.dStopTime);
 
                 int iVDMIndex = 0;
                 // Each discovery stage runs only if the previous one got a matching response.
@@ -352,7 +352,7 @@ namespace USB_PDModule.FunctionalTestCases
                             msgList, objDiscoverIDRequest.MsgInd + 1, expDiscoverIDMsg, out iTempString, true);
                     if (objDiscoverIDResp != null)
                     {
-                        if (objDiscoverIDResp.vdmCmd == expVdmCmd && objDiscoverIDResp.vdmCmdType == expVDMCmdType)
+                        if (objDiscoverIDResp.vdmCmd == expVdmCmd && objDiscoverIDResp.vdmCmdType == VDM_CMD_Type.ACK)
                         {
                             // Update the index to VDM Ack ind - to seek next response after discover ID response
                             iIndex = objDiscoverIDResp.MsgInd;
