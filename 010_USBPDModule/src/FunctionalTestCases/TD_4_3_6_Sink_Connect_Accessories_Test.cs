@@ -47,9 +47,9 @@ namespace USB_PDModule.FunctionalTestCases
                     // If either field cannot be read, configuration fails without this method
                     // writing its own description.
                     Boolean bRetStatus = ModuleHelper.TryGetVIFElementStatus_New(DUT_AUD_ACCESSORY_FIELD_ENABLED, ObjTestCaseDetails.TestResultObject, USB_PD_Module_C2_Enums.TYPE_C_SUPPORTS_AUDIO_ACCESSORY, true);
-                    Status? DUT_TYPE_C_IS_VCONN_POWERED_ACCESSORY_FIELD_ENABLED = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.TYPE_C_IS_VCONN_POWERED_ACCESSORY);
+                    Status? DUT_TYPE_C_IS_VCONN_POWERED_ACCESSORY_FIELD_ENABLED = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.TYPE_C_SUPPORTS_VCONN_POWERED_ACCESSORY);
                     bRetStatus &= ModuleHelper.TryGetVIFElementStatus_New(DUT_TYPE_C_IS_VCONN_POWERED_ACCESSORY_FIELD_ENABLED, 
-                        ObjTestCaseDetails.TestResultObject, USB_PD_Module_C2_Enums.TYPE_C_IS_VCONN_POWERED_ACCESSORY, true);
+                        ObjTestCaseDetails.TestResultObject, USB_PD_Module_C2_Enums.TYPE_C_SUPPORTS_VCONN_POWERED_ACCESSORY, true);
 
                     if (bRetStatus)
                     {
