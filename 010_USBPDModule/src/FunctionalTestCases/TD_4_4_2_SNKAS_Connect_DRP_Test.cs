@@ -54,8 +54,7 @@ namespace USB_PDModule.FunctionalTestCases
                     && ModuleHelper.DUT_Type_C_State_Machine == Type_C_State_Machine.SINK)
                 {
                     // Offset of this test case from the base enum value. It is passed as the
-                    // search start index for the complete and cease packets, while the first
-                    // assertion search of each condition uses iProtocolStartIndex instead.
+                    // function offset for every assertion packet search of each condition.
                     int iStartFunIndex = ((int)ObjTestCaseDetails.TestCaseEnum) - (int)TD_API_Enums.TD_4_4_2_SNKAS_Connect_DRP_Test;
 
                     // The base configuration runs before any assertion packet is read, so the
@@ -79,7 +78,7 @@ namespace USB_PDModule.FunctionalTestCases
                             // The first search starts at 0. Later searches start at the index of
                             // the previous condition's complete packet, so an earlier condition's
                             // packet is not matched again.
-                            PDMessage dataLinesAssertionPkt = Read_Test_State_AssertionPkt(iProtocolStartIndex, 0, false, TestIteration,
+                            PDMessage dataLinesAssertionPkt = Read_Test_State_AssertionPkt(iStartFunIndex, iProtocolStartIndex, false, TestIteration,
                                                                                           MsgType.FunctionalTestVerification, TestExecutionTimeOut);
 
                             // Two result rows are created for every condition, even when its
