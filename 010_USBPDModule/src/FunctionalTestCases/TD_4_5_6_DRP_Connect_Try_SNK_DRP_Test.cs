@@ -193,9 +193,9 @@ namespace USB_PDModule.FunctionalTestCases
                                 // comparison below.
                                 double dTimediff = objPDMessage_Step5_1.dStartTime - objPDMessage_Step5_2.dStartTime;
                                 dTimediff *= 1000;
-                                // The limit is tTryCCDebounce_Min plus tDRPTry_Max, divided by
-                                // 1000.
-                                if (dTimediff > (PDSpecLimits.tTryCCDebounce_Min + PDSpecLimits.tDRPTry_Max) / 1000d)
+                                // The limit is tTryCCDebounce_Min plus tDRPTry_Max, in
+                                // milliseconds.
+                                if (dTimediff > (PDSpecLimits.tTryCCDebounce_Min + PDSpecLimits.tDRPTry_Max))
                                 {
                                     lstValidationParams[iElectricalParamsIndex].objTestResult.TestResult = TestResult.Fail;
                                     lstValidationParams[iElectricalParamsIndex].objTestResult.TestDesc = "";
