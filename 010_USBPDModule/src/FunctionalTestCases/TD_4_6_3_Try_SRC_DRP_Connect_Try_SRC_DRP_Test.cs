@@ -418,7 +418,7 @@ namespace USB_PDModule.FunctionalTestCases
                     }
                 }
 
-                if (tstResStp11.TestResult != TestResult.PASS)
+                if (objPDMsg == null || objPDMsg8 == null)
                 {
                     tstResStp11.UpdateTestResult(TestResult.NORESULT);
                     tstResStp11.UpdateTestDesc(ObjFuncHelper.m_IncompleteErrDesc, -1, false);
