@@ -42,7 +42,7 @@ namespace USB_PDModule.FunctionalTestCases
                     {
                         if (eImplementsTrySrc == Status.YES)
                         {
-                            base.Configure();
+                            bRetValue = base.Configure();
                         }
                         else
                         {
