@@ -456,7 +456,10 @@ namespace USB_PDModule.FunctionalTestCases
                                 (ProtocolObject_Vbus5V.validatedMsg.dStartTime, validationPwrReady.validatedMsg.dStopTime);
                             tstVconnPutV.UpdateTestResult(tstVConnVal.TestResult);
                             tstVconnPutV.UpdateTestDesc(tstVConnVal.TestDesc);
-                            tstMismatchRes.AddTest(tstVconnPutV);
+                            if (isSucceed && VIF_RequestInvalidPDOIndex == Status.YES)
+                                tstMismatchRes.AddTest(tstVconnPutV);
+                            else
+                                arrayOfValidations.Add(new ValidationParameters(tstVconnPutV, "Step - 9", 7));
                         }
                     }
                 }
