@@ -59,8 +59,8 @@ namespace USB_PDModule.FunctionalTestCases
                         if (iSts == Status.Enable)
                         {
                             // The base Configure runs only when Try.SRC is enabled, and its return
-                            // value is not used, so bRetVal stays true.
-                            base.Configure();
+                            // value becomes the result of this Configure.
+                            bRetVal = base.Configure();
                         }
                         else
                         {
