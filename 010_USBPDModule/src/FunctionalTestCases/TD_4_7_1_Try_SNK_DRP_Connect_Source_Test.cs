@@ -92,7 +92,7 @@ namespace USB_PDModule.FunctionalTestCases
             // is enabled.
             if (IsPut_C == Status.NO && ModuleHelper.Enable_Ra)
             {
-                ProtocolParameters objProtocol_Q2 = new ProtocolParameters(MsgType.PD_MSG_EXTENDED, MsgTypeSec.PD_DATA_MSG_SOURCE_CAPABILITIES, MsgTypeSec.PD_DATA_MSG_SOURCE_CAPABILITIES, 4, 8);
+                ProtocolParameters objProtocol_Q2 = new ProtocolParameters(MsgType.PD_MSG_DATA, MsgTypeSec.PD_DATA_MSG_SOURCE_CAPABILITIES, MsgTypeSec.PD_DATA_MSG_SOURCE_CAPABILITIES, 4, 8);
                 lstValidationParams.Add(new ValidationParameters(objProtocol_Q2, new List<VoltageParameters>(), true, "Step-3", 2));
             }
             #endregion
