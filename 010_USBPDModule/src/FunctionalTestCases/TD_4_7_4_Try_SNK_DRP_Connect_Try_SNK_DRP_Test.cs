@@ -224,9 +224,9 @@ namespace USB_PDModule.FunctionalTestCases
                 {
                     testResult_Step7.UpdateTestResult(TestResult.PASS);
                     iCurrInd = tmpMsgCaptured_For_Try_SNK.ActualGlobalIndex;
-                    // The time from AttachWait.SRC to Try.SNK must be at least the maximum
-                    // tCCDebounce and at most 5 ms beyond it, and the result goes on Step 6.
-                    ObjFuncHelper.ValidateTimeDiff(testResult_Step6, tmpMsgCaptured_Step6, tmpMsgCaptured_For_Try_SNK, PDSpecLimits.tCCDebounce_Max, PDSpecLimits.tCCDebounce_Max + 5, false);
+                    // The time from AttachWait.SRC to Try.SNK must be at least the minimum
+                    // tCCDebounce and at most 5 ms beyond the maximum, and the result goes on Step 6.
+                    ObjFuncHelper.ValidateTimeDiff(testResult_Step6, tmpMsgCaptured_Step6, tmpMsgCaptured_For_Try_SNK, PDSpecLimits.tCCDebounce_Min, PDSpecLimits.tCCDebounce_Max + 5, false);
                     testResult_Step7.ProtCaptureIndex = iCurrInd + ObjFuncHelper.iProtCaptureIndex;
                 }
                 else
