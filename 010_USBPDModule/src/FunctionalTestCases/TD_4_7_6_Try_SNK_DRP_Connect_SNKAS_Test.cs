@@ -321,8 +321,8 @@ namespace USB_PDModule.FunctionalTestCases
 
                 #region Step-14
                 // Everything below, including the final result update, runs only when IsPut_C is
-                // No. Otherwise the test result object is returned without the step list being
-                // applied.
+                // No. Otherwise only the steps collected so far are applied to the test result
+                // object.
                 if (IsPut_C == Status.No)
                 {
                     // The Ra check runs only when Ra is enabled, so the step list has no Step-14
@@ -540,6 +540,10 @@ namespace USB_PDModule.FunctionalTestCases
                     #endregion Step-19A 
                     #endregion Step-19 => Step 11 in this case
 
+                    ObjFuncHelper.UpdateTestResult(ObjTestCaseDetails.TestResultObject, listValidationParameters, true);
+                }
+                else
+                {
                     ObjFuncHelper.UpdateTestResult(ObjTestCaseDetails.TestResultObject, listValidationParameters, true);
                 }
             }
