@@ -145,7 +145,7 @@ namespace USB_PDModule.FunctionalTestCases
         public override PDTestResult Validate()
         {
             // This local list shadows the field filled in Configure. The enumeration result added
-            // there as "Step - 8b" is not part of this validation.
+            // there as "Step - 8b" is appended after the Sink Capabilities step.
             List<ValidationParameters> lstValParam = new List<ValidationParameters>();
             // These are positions in the local lstValParam, not step numbers. nPR_Src_index points
             // at the Accept/PR_Swap entry: 1 normally, or 2 when the optional "Step - 2" entry is
@@ -177,8 +177,9 @@ namespace USB_PDModule.FunctionalTestCases
             // Spec- 6.3.8, USB PD spec, Rev 3.0
             lstValParam.Add(new ValidationParameters(new ProtocolParameters(MsgType.CTRL_MSG, MsgTypeSec.SNK_CAP, MsgTypeSec.GET_SNK_CAP, -1, -1, false, MsgTypeSec.Last), new List<VoltageParameters>(), true, "Step - 8", -1, ""));
             // This overrides the Sink index set above. It points at the "Step - 8" entry, which is
-            // always the last item added before VerifyTestCase runs.
+            // always the last protocol item added before VerifyTestCase runs.
             nPR_Snk_index = lstValParam.Count - 1;
+            lstValParam.AddRange(this.lstValParam);
 
             ObjFuncHelper.VerifyTestCase(ObjTestCaseDetails.TestResultObject, lstValParam);
 
@@ -308,6 +309,7 @@ namespace USB_PDModule.FunctionalTestCases
                         result.UpdateTestResult(TestResult.Incomplete);
                         result.UpdateTestDesc(ObjFuncHelper.m_IncompleteErrDesc);
                     }
+                    ObjTestCaseDetails.TestResultObject.AddTest(result);
                 }
             }
 
