@@ -137,11 +137,16 @@ namespace USB_PDModule
             if (m_ThreadPlot != null)
             {
                 // This is a one-shot timer because AutoReset is false. After 2000 ms it aborts the
-                // plot thread and clears m_ThreadPlot, and that cleared field is what the wait
-                // loop in InitializePlotThread checks.
+                // plot thread it was scheduled for and clears m_ThreadPlot if the field still holds
+                // that thread, and that cleared field is what the wait loop in InitializePlotThread checks.
+                Thread threadToAbort = m_ThreadPlot;
                 System.Timers.Timer t = new System.Timers.Timer();
                 t.Interval = 2000;
-                t.Elapsed += new ElapsedEventHandler(AbortSnifferThread);
+                t.Elapsed += (s, ev) =>
+                {
+                    threadToAbort.Abort();
+                    Interlocked.CompareExchange(ref m_ThreadPlot, null, threadToAbort);
+                };
                 t.Enabled = true;
                 t.AutoReset = false;
             }
@@ -351,7 +356,7 @@ namespace USB_PDModule
                     Timeout = Timeout + 1;
                     checkLatestCount = 0;
                 }
-                else if (lastValue == checkLatest)
+                else
                 {
                     checkLatestCount = checkLatestCount + 1;
                 }
