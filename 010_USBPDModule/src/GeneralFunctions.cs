@@ -91,7 +91,7 @@ namespace USB_PDModule
             double pps_voltage = 0;
             double ppsCurrent = 0;
             double Pa_sensor_VBUS = 0, Py_sensor_VBUS = 0, voltage = 0, imp = 0;
-            double[] Dummy_measurement = new double[10]; //to calclate avg of measured current
+            List<double> Dummy_measurement = new List<double>(); //to calclate avg of measured current
             
             //To get the value as double in PPS voltage variable
             Double.TryParse(ppsVoltage, out pps_voltage);
@@ -123,8 +123,7 @@ namespace USB_PDModule
                 }
 
                 // The bound is inclusive, so there are repeatmeasure + 1 passes. With 5 A that is
-                // 11 passes, one more than Dummy_measurement holds, which is why the index is
-                // checked below.
+                // 11 passes.
                 for (int i = 0; i <= repeatmeasure; i++)
                 {
                     if (m_port == Port.portA)
@@ -161,10 +160,10 @@ namespace USB_PDModule
                         if (m_port == Port.portB)
                             imp = Math.Abs(voltage / lstVbattery[0].dValue);
 
-                        // Slots that are never filled stay 0 and still count in the average, so
-                        // skipped passes pull the average impedance down.
-                        if (i < Dummy_measurement.Length)
-                            Dummy_measurement[i] = imp;
+                        // Only loaded passes count in the average; the 0 A set point has no
+                        // meaningful impedance.
+                        if (ppsCurrent > 0)
+                            Dummy_measurement.Add(imp);
 
                         // Slots 0 to 2 are never written here and keep whatever was last stored in
                         // them. The IR drop CSV reads only slots 3 to 10.
@@ -184,9 +183,8 @@ namespace USB_PDModule
                     }
                 }
 
-                // The mean is always taken over all 10 slots, whatever the number of passes that
-                // filled them.
-                m_AverageImp = Dummy_measurement.Average();
+                // The mean is taken over the loaded passes that succeeded.
+                m_AverageImp = Dummy_measurement.Count > 0 ? Dummy_measurement.Average() : 0;
 
                 // Drop the load to 0 A and return VBUS to 5 V before writing the results, so the
                 // port is not left loaded at the PPS voltage.
@@ -228,7 +226,7 @@ namespace USB_PDModule
             int repeatmeasure = 0;
             double pps_voltage = 0, ppsCurrent = 0, voltage = 0;
             double imp = 0;
-            double[] Dummy_measurement = new double[10];
+            List<double> Dummy_measurement = new List<double>();
 
             Double.TryParse(ppsVoltage, out pps_voltage);
             m_port = (Port)Selport;
@@ -238,7 +236,7 @@ namespace USB_PDModule
             if (_p5a_1a)
             {
                 // Steps of 0.25 A: 0.5 A gives passes at 0, 0.25 and 0.5 A, and 1 A gives 5
-                // passes. This keeps the index inside the 10 slots.
+                // passes.
                 m_MaxCurrent = 0.5;
                 repeatmeasure = 2;
             }
@@ -336,9 +334,10 @@ namespace USB_PDModule
                         if (m_port == Port.portB)
                             imp = Math.Abs(voltage / lstVVCONN1B[0].dValue);
 
-                        // This index is not range checked. It is safe only while repeatmeasure + 1
-                        // is 10 or less.
-                        Dummy_measurement[i] = imp;
+                        // The 0 A set point is left out of the average, as its current reading is
+                        // near zero.
+                        if (ppsCurrent > 0)
+                            Dummy_measurement.Add(imp);
 
                         FinalValue[3] = pps_voltage;
                         FinalValue[4] = ppsCurrent;
@@ -354,9 +353,8 @@ namespace USB_PDModule
                     }
                 }
 
-                // Unfilled slots count as 0 here too, so the average is diluted whenever fewer
-                // than 10 passes succeed.
-                m_AverageImp = Dummy_measurement.Average();
+                // The mean is taken over the loaded passes that succeeded.
+                m_AverageImp = Dummy_measurement.Count > 0 ? Dummy_measurement.Average() : 0;
 
                 // Remove the load and set VCONN to 0 V before writing the CSV.
                 if (m_port == Port.portA)
