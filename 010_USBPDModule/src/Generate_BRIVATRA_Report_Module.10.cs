@@ -73,17 +73,17 @@ namespace USB_PDModule
                         // mappingpath\T1\T1.html.
                         string htmlPath = ExcutedDataPath + "\\" + testCaselst[i].TestId + ".html"; 
 
-                        // Once one of these two test cases is met, the flag stays false for every
-                        // later test case in the list too, because the parameter itself is
-                        // overwritten.
+                        // These two test cases are written without the hyperlink; the flag is
+                        // decided per test case, so later test cases keep the passed value.
+                        bool showLink = isHyperLinkNeed;
                         if (testCaselst[i].TestCaseEnum == PDTC.PTN_SPR_NE_SINK_I_10_RDO_ACCEPT_OVERCURRENT_FAIL_UNAPROPRIATE_INDETERMINATE_CONFIG
                              || testCaselst[i].TestCaseEnum == PDTC.PTN_SPR_NE_SINK_I_09_RDO_ACCEPT_OVER_CURRENT)
                         {
-                            isHyperLinkNeed = false;
+                            showLink = false;
                         }
                         // GenerateTestObj leaves its own li and ul open; the two closing tags
                         // written next close them.
-                        GenerateTestObj(testCaselst[i].TestResultObject, strDesc, testCaselst[i].TestId, isHyperLinkNeed, htmlPath);
+                        GenerateTestObj(testCaselst[i].TestResultObject, strDesc, testCaselst[i].TestId, showLink, htmlPath);
                         sw.WriteLine(strDesc);
                         sw.WriteLine("</ul>");
                         sw.WriteLine("</li>");
