@@ -163,9 +163,9 @@ namespace USB_PDModule
 
                         objHtmlWriter.AddTable(objHtmlTableTestMoiResult);
 
-                        // The heading comes from the current application mode, not from
-                        // mydict.Key, so every group gets the heading of the active mode.
-                        string ResultsSectionHeading = ModuleHelper.MOI_SubString(FWAppObj.FWHost.AppdModePD);
+                        // The trace links of each group point into that group's own folder,
+                        // named from mydict.Key, as the run writes it.
+                        string ResultsSectionHeading = ModuleHelper.MOI_SubString(mydict.Key);
 
                         DetailedTestResult(mydict.Key, reportfilepath, objHtmlWriter, Selectedlist_TestCase, true, ResultsSectionHeading);
                     }
