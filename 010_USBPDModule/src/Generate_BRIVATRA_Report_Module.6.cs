@@ -314,7 +314,7 @@ namespace USB_PDModule
                         }
 
                         //source cap value
-                        strPGetCaps = CompareElemets_VIF_GetCaps(ModuleHelper.GetVIFNewModel_P1.VifComponents[0].StaticPortElements[i]);
+                        strPGetCaps = CompareElemets_VIF_GetCaps(ModuleHelper.GetVIFNewModel_P1.VifComponents[iPortIndex].StaticPortElements[i]);
                         _deviceupdatelist.Add(new PD_ReportDataRowInfo(sEnumVal, sDecVal, strPGetCaps));
 
                     }
