@@ -207,13 +207,13 @@ namespace USB_PDModule
                                     }
                                     // Second pass, only for groups that had a match. A matching
                                     // executed test whose result is PASS, FAIL or INC replaces
-                                    // SKIPPED. The break only leaves the inner loop, so the last
+                                    // SKIPPED. A FAIL ends the search; otherwise the last
                                     // such test in the group's TestList order decides the shown
                                     // result. If all matching tests have other results, the group
                                     // stays SKIPPED.
                                     if (result != "")
                                     {
-                                        for (int i = 0; i < ModuleHelper.ComplTestGrpList[k].TestList.Count; i++)
+                                        for (int i = 0; i < ModuleHelper.ComplTestGrpList[k].TestList.Count && result != TestResult.FAIL.DeclaredName(); i++)
                                         {
                                             for (int j1 = 0; j1 < tcList.Count; j1++)
                                             {
