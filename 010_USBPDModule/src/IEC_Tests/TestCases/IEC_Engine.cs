@@ -27,8 +27,8 @@ namespace USB_PDModule.IEC_Tests.TestCases
             try
             {
                 // The walk below runs only if this finds at least one selected test whose id lies
-                // strictly between the two bounds.
-                TestCaseHelper.TestCaseDetails testObjSample = ModuleHelper.TestCaseList.Find(x => ((x.IsSelected == true) && ((int)x.TestCaseEnum > (int)TestCaseIdEnum.IEC_TSI_EUT_035) && ((int)x.TestCaseEnum < (int)TestCaseIdEnum.IEC_TSI_EUT_045)));
+                // within the two bounds, inclusive.
+                TestCaseHelper.TestCaseDetails testObjSample = ModuleHelper.TestCaseList.Find(x => ((x.IsSelected == true) && ((int)x.TestCaseEnum >= (int)TestCaseIdEnum.IEC_TSI_EUT_035) && ((int)x.TestCaseEnum <= (int)TestCaseIdEnum.IEC_TSI_EUT_045)));
                 if (testObjSample != null)
                 {
                     // Each selected test in the inclusive id range is run as its own group, in
