@@ -764,7 +764,7 @@ namespace USB_PDModule.MFiTestCases
                     retStatus = GetRequestPacketSequence(PDOIndex, pdoMaxCurr, pdo_MaxVolt, out reqMsg, out AcceptMsg, out PSRdyMsg, 0, prevBufferCount, Port);
 
                     //Tx request message transmission not  happenened, so again trigger transmission and execute verification again 
-                    if (prevBufferCount == m_ObjCommonConfi.m_StrmSrv.GetCCLineMsg.Count)
+                    if (prevBufferCount == ((Port == 1) ? m_ObjCommonConfi.m_StrmSrv.GetCCLineMsg.Count : m_ObjCommonConfi.m_StrmSrv.GetCCLineMsg_PortB.Count))
                     {
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DeveloperDebug,
                             "Critical error: Request messagea was not initiated, re-initiating again", DebLogIdentifier.Critical);
@@ -986,7 +986,7 @@ namespace USB_PDModule.MFiTestCases
                     // PS_RDY length, so it may look past PS_RDY; a result outside the window
                     // counts as a measurement error.
                     double dVbusHighPoint = FWAppObj.FWHost.RTDataManager.GetClockTimeForVOltageValue(ScopeChannel.SCALED_VBUS, dVbusLowPoint,
-                        tPsRdyTime - tAccpetTime, vbusMaxVlt, false);
+                        tPsRdyTime - tAccpetTime, vbusMaxVlt, true);
                     if (dVbusHighPoint > tAccpetTime && dVbusHighPoint < tPsRdyTime)
                     {
                         double vbusTime = dVbusHighPoint - dVbusLowPoint;
@@ -1067,7 +1067,7 @@ namespace USB_PDModule.MFiTestCases
         {
             int iTimerPrecision = 100;
             // The number of poll iterations is the timeout divided by the 100 ms step; e.g. 5 s
-            // gives 50 polls. Only the port A buffer is counted, even on port B runs.
+            // gives 50 polls. The buffer of the active communication port is counted.
             int iExpDiffTimeCounter = (int)(iExpTimeoutInSeconds * (1000 / iTimerPrecision));
             int iDiffTimeCounter = 0;
 
@@ -1075,7 +1075,7 @@ namespace USB_PDModule.MFiTestCases
 
             while (true)
             {
-                int iTotalCurrMsgCount = m_ObjCommonConfi.m_StrmSrv.GetCCLineMsg.Count;
+                int iTotalCurrMsgCount = (PD_Controller.CommPORT == CommunicationPORT.PORT_B) ? m_ObjCommonConfi.m_StrmSrv.GetCCLineMsg_PortB.Count : m_ObjCommonConfi.m_StrmSrv.GetCCLineMsg.Count;
 
                 // Succeeds once at least expMsgCnt new messages have arrived since the baseline
                 // count, e.g. 6 for a request, Accept and PS_RDY each followed by its GoodCRC.
