@@ -259,18 +259,18 @@ namespace USB_PDModule.MFiTestCases
                                 else
                                 {
                                     // With no current, rDat_value stays 0. The check below then
-                                    // still sets PASS, which replaces this INVALID.
+                                    // leaves this INVALID in place.
                                     rDpDnCheck.UpdateTestResult(TestResult.RESULT_INVALID);
                                 }
 
                                 rDpDnCheck.UpdateTestDesc("Measured D+/D- Short resistance value: " + rDat_value.ToString("#0.###") + "ohm; Expected resistance: <200ohm");
                                 // Values from 195 to 205 pass as well as anything under 200, so
                                 // the effective upper limit is 205 ohms.
-                                if ((rDat_value >= 195 && rDat_value <= 205) || rDat_value < targetResistance)
+                                if (I_Avg > 0 && ((rDat_value >= 195 && rDat_value <= 205) || rDat_value < targetResistance))
                                 {
                                     rDpDnCheck.UpdateTestResult(TestResult.RESULT_PASS);
                                 }
-                                else
+                                else if (I_Avg > 0)
                                 {
                                     rDpDnCheck.UpdateTestResult(TestResult.RESULT_FAIL);
                                 }
@@ -363,6 +363,12 @@ namespace USB_PDModule.MFiTestCases
                 {
                     st1VbusCheck.UpdateTestResult(TestResult.RESULT_FAIL);
                 }
+            }
+            else
+            {
+                st1VbusCheck.UpdateTestResult(TestResult.RESULT_INVALID);
+                ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.RESULT_INVALID);
+                ObjTestCaseDetails.TestResultObject.UpdateTestDesc("Could not able to capture messages, verify capture and re-run if required.");
             }
             return isValidVol;
         }
