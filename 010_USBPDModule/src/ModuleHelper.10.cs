@@ -160,6 +160,7 @@ namespace USB_PDModule
                     List<AUXPhase> lstPhase = new List<AUXPhase>();
 
                     PhaseInd = PhaseIndex.Invalid;
+                    SeqIndex = 0;
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.LogFileOnly, string.Format("St of DP Aux validation"));
                     int SeqCnt = 1;
                     PDTestResult SeqRes = new PDTestResult(string.Format("Sequence#{0}:", SeqCnt), "");
@@ -295,8 +296,8 @@ namespace USB_PDModule
                         }
                     }
                     // Closes the last open sequence with IsUpdateOnly set, so its results are
-                    // added without creating a fresh sequence. PrevPhInd is shared state and is
-                    // not reset here, so a value left from an earlier flip also passes this check.
+                    // added without creating a fresh sequence. PrevPhInd reads PhaseInd, which is
+                    // reset at the start of each flip.
                     if (PrevPhInd != default(PhaseIndex))
                         UpdandStNewSeq(true, AuxResOrientation, State, ref SeqCnt, ref SeqRes, ref ResReadCaps, ref ResCR,
                                                ref ResEQSL, ref ResPostLT, ref NAKResp, pkts.Count - 1, msgSequences, pkts);
@@ -414,6 +415,8 @@ namespace USB_PDModule
                     SeqRes.AddTest(ResPostLT);
 
                 }
+                if (NAKResp.TestResult != TestResult.NotDecided)
+                    SeqRes.AddTest(NAKResp);
                 SeqRes.ProtCaptureIndex = SeqIndex;
                 SeqRes.UpdateTestDesc(string.Format("Protocol: #{0} - {1}", SeqIndex, CurrIndex));
 
