@@ -342,7 +342,7 @@ namespace USB_PDModule
             int index = voltageLevel.IndexOf("CrossPt_Mid");
             // Only the text from "CrossPt_Mid" onward is searched. The checks run in order and the
             // first match wins, and CrossPt_Mid is returned when none match.
-            voltageLevel = voltageLevel.Substring(index);
+            voltageLevel = index >= 0 ? voltageLevel.Substring(index) : "";
             VconnVoltage voltageLevelStatus = VconnVoltage.CrossPt_Mid;
             try
             {
