@@ -208,10 +208,9 @@ namespace USB_PDModule
                         }
                     }
                 }
-                // Divides by the number of chunks, not by the count of differences summed (Count -
-                // 1), so with 3 chunks and two per-step rates of 2 and 4 the sum 6 gives 6 / 3 =
-                // 2, then x1000.
-                avgSlewRate = (totalSlewRate / rtDataChunks.Count) * PDSpecLimits.Thousand;
+                // Divides by the count of differences summed (Count - 1), so with 3 chunks and two
+                // per-step rates of 2 and 4 the sum 6 gives 6 / 2 = 3, then x1000.
+                avgSlewRate = (totalSlewRate / (rtDataChunks.Count - 1)) * PDSpecLimits.Thousand;
             }
             catch (Exception slewRateEx)
             {
@@ -316,9 +315,8 @@ namespace USB_PDModule
         {
             try
             {
-                // The minimum is read from channel 0 at the start time whatever channel is passed,
-                // so voltage and current calls both get that same value.
-                vbusVoltageCurrentMin = FWAppObj.FWHost.RTDataManager.GetValueAtTime(0, startTime);
+                // The minimum is read from the requested channel at the start time.
+                vbusVoltageCurrentMin = FWAppObj.FWHost.RTDataManager.GetValueAtTime((int)channel, startTime);
                 List<int> values = adcDataStore.Where(x => x != null && x.ChannelInfo != null)
                     .SelectMany(x => x.ChannelInfo)
                     .Where(kvp => kvp.Key == (int)channel)
