@@ -38,6 +38,8 @@ namespace USB_PDModule
 
                 ValidateLicense();
 
+                PDAppMode callerModePD = FWAppObj.FWHost.AppdModePD;
+
                 // The upper bound is exclusive, so modes 1 through 18 are visited; mode 19 is
                 // never built. Raising HighestMoi is needed to include another mode.
                 for (int moi = LowestMoi; moi < HighestMoi; moi++)
@@ -113,6 +115,8 @@ namespace USB_PDModule
                     // that was also handed to TestCaseList.
                     C2TestCaseList.Add(FWAppObj.FWHost.AppdModePD, new List<TestCaseDetails>(testCaseDetails));
                 }
+
+                FWAppObj.FWHost.AppdModePD = callerModePD;
 
                 // The dictionary is returned while still inside the lock; callers that enumerate
                 // it afterwards do so without holding the lock.
@@ -821,11 +825,13 @@ namespace USB_PDModule
 
                 ValidateLicense();
 
+                PDAppMode callerModePD = FWAppObj.FWHost.AppdModePD;
+
                 // The upper bound is exclusive, so mode 19 is never visited.
                 for (int moi = LowestMoi; moi < HighestMoi; moi++)
                 {
-                    // The mode is set before the filter check, so the host is left on the last
-                    // mode visited, 18, even when that mode is filtered out.
+                    // The mode is set before the filter check; the caller's mode is put back
+                    // after the loop.
                     FWAppObj.FWHost.AppdModePD = (PDAppMode)moi;
 
                     if (bFilterMoi && !filterMOI_s.Contains(FWAppObj.FWHost.AppdModePD))
@@ -856,6 +862,8 @@ namespace USB_PDModule
                     // A copy is stored, so the dictionary entry does not share the built list.
                     C2TestCaseList.Add(FWAppObj.FWHost.AppdModePD, new List<TestCaseDetails>(testCaseDetails));
                 }
+
+                FWAppObj.FWHost.AppdModePD = callerModePD;
 
                 return C2TestCaseList;
             }
