@@ -894,7 +894,7 @@ namespace USB_PDModule
                 {
                     // The main peak is paired with the nearer secondary peak. If the upper one is
                     // closer, the main peak is the low level. Otherwise it is the high level.
-                    if ((maxIndex - maxEnd1Index) < (max1Index - maxIndex))
+                    if ((max1Index - maxIndex) < (maxIndex - maxEnd1Index))
                     {
                         dHighLevel = max1Index * stWidth + minVolt;
                         dLowLevel = maxIndex * stWidth + minVolt;
