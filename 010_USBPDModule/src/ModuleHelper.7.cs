@@ -741,7 +741,7 @@ namespace USB_PDModule
 
         /// <summary>
         /// This returns "/" plus a revision tag (R1, R2, R3, or R- for other values) taken from the
-        /// header's power-role field. Vendor Defined messages also get a VDM version tag. On an
+        /// header's spec revision field. Vendor Defined messages also get a VDM version tag. On an
         /// exception it returns "/" alone.
         /// </summary>
         public static string GetHeaderDetails(PDMessage pkt)
@@ -757,7 +757,7 @@ namespace USB_PDModule
 
                 PDOData DStructHeader = UsbPDHelper.GetHeaderDetails(pkt.Header,
                     pkt.sopType, pkt.msgType);
-                PDOElement PowerRole = DStructHeader.GetPDOElement(PDOEnum.PortPowerRole, "");
+                PDOElement PowerRole = DStructHeader.GetPDOElement(PDOEnum.SpecRevision, "");
                 PDOElement revtype = DStructHeader.GetPDOElement(PDOEnum.SpecRevision, "");
                 // When PDOs are present, the first one's revision field replaces the header's one
                 // for the VDM tag.
