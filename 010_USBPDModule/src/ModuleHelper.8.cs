@@ -344,17 +344,19 @@ namespace USB_PDModule
 
             try
             {
-                // Second pass over the signal files. It runs even when the first block failed or
-                // IstempFilesDelete is false, so top-level signal files are always attempted.
+                // Second pass over the signal files. It runs even when the first block failed, so
+                // top-level signal files other than the property file are attempted when
+                // IstempFilesDelete is true.
                 dirTempSignalFolder = m_Host.ModuleManager.ActiveModule.AppDataFolder + "SignalFiles\\";
 
                 //Delete the signal files
                 filePath = Directory.GetFiles(dirTempSignalFolder);
-                for (int i = 0; i < filePath.Length; i++)
+                for (int i = 0; IstempFilesDelete && i < filePath.Length; i++)
                 {
                     try
                     {
-                        File.Delete(filePath[i]);
+                        if (!(filePath[i].ToUpper().Contains(AppPropertyName.ToUpper())))
+                            File.Delete(filePath[i]);
                     }
                     catch (Exception ex)
                     {
