@@ -119,6 +119,7 @@ namespace USB_PDModule
                 else if (m_SupportedDevices.IsType_C_DRP && DUT_Type_C_State_Machine == Type_C_State_Machine.DRP)
                     IsSupportedDevice = true;
             }
+            testCaseObj.IsSupported = IsSupportedDevice;
             return IsSupportedDevice;
         }
 
