@@ -505,7 +505,7 @@ namespace USB_PDModule
         public static List<PD_VI_SVIDInfo> GetSvidList_VIFNew_P1 { get => svidList_VIFNew_P1; set => svidList_VIFNew_P1 = value; }
         public static List<PD_VI_SVIDInfo> GetSvidList_VIFNew_P2 { get => svidList_VIFNew_P2; set => svidList_VIFNew_P2 = value; }
         public static List<PD_VI_SVIDInfo> GetCableSvidList_VIFNew_P1 { get => cable_svidList_VIFNew_P1; set => cable_svidList_VIFNew_P1 = value; }
-        public static List<PD_VI_SVIDInfo> GetCableSvidList_VIFNew_P2 { get => svidList_VIFNew_P2; set => svidList_VIFNew_P2 = value; }
+        public static List<PD_VI_SVIDInfo> GetCableSvidList_VIFNew_P2 { get => cable_svidList_VIFNew_P2; set => cable_svidList_VIFNew_P2 = value; }
         #endregion
 
         public static BRIVATRAPlotHandler GRLplot
