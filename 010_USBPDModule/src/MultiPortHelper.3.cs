@@ -604,6 +604,7 @@ namespace USB_PDModule
                         objtester.ConfigEload(true, lstEconfig);
                     }
                 }
+                retVal = true;
             }
             catch (Exception ex)
             {
