@@ -188,6 +188,7 @@ namespace USB_PDModule
                         PD_Controller.CommPORT = CommunicationPORT.PORT1;
                     }
                 }
+                ret = true;
             }
             catch (Exception ex)
             {
