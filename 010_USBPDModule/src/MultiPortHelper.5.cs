@@ -312,9 +312,8 @@ namespace USB_PDModule
                                                                                 retResult = false;
                                                                                
                                                                                 // The PS_RDY acknowledgement is looked up with the
-                                                                                // Accept message type and the start index i, the
-                                                                                // same arguments used for the Accept.
-                                                                                PDMessage Goodcrcmsg4 = objHelper.VerifyGoodCRCresponse(Msglist, MsgType.Accept, i, modeProvider, out endidx, out retResult, true);
+                                                                                // PS_RDY message type and the start index i.
+                                                                                PDMessage Goodcrcmsg4 = objHelper.VerifyGoodCRCresponse(Msglist, MsgType.PS_RDY, i, modeProvider, out endidx, out retResult, true);
 
                                                                                 if (Goodcrcmsg4 != null) { testObj.UpdateTestResult(TestResult.Pass); }
                                                                                 
