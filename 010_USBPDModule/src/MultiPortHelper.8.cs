@@ -55,13 +55,12 @@ namespace USB_PDModule
                             }
                             else
                             {
-                                // Port A also accepts an extended source capabilities message,
-                                // whichever comes last; port B accepts only plain source
-                                // capabilities.
+                                // An extended source capabilities message carries no PDOs, so it
+                                // is skipped and the scan goes on for plain source capabilities,
+                                // as on port B.
                                 if (tempSrcRdo.msgType == MsgType.Source_Capabilities_Extended && tempSrcRdo.IsTesterMsg == false)
                                 {
-                                    pdMsg = tempSrcRdo;
-                                    break;
+                                    continue;
                                 }
                                 else if (tempSrcRdo.msgType == MsgType.Source_Capabilities && tempSrcRdo.IsTesterMsg == false)
                                 {
