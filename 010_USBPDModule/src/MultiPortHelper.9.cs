@@ -227,12 +227,12 @@ namespace USB_PDModule
                         else if (PDOList[i].supplyType == PowerSupplyType.Augmented)
                         {
                             // For Augmented entries the operating value is Current*20 and the
-                            // voltage is Voltage*50. Both are truncated to uint before scaling.
+                            // voltage is Voltage*50. Both are scaled before conversion to uint.
                             // The request does not follow vin except at zero load.
                             if (vin == 0)
-                                PDOrequest.AddProgramRequestDataObj(0, (uint)PDOList[i].Voltage * 50, (uint)PDOList[i].Index);
+                                PDOrequest.AddProgramRequestDataObj(0, (uint)(PDOList[i].Voltage * 50), (uint)PDOList[i].Index);
                             else
-                                PDOrequest.AddProgramRequestDataObj((uint)PDOList[i].Current * 20, (uint)PDOList[i].Voltage * 50, (uint)PDOList[i].Index);
+                                PDOrequest.AddProgramRequestDataObj((uint)(PDOList[i].Current * 20), (uint)(PDOList[i].Voltage * 50), (uint)PDOList[i].Index);
 
                             objtester.RequestPacketSetting_PPS(USbRegCode.MSG_REQ_NEX, Request_Cfg_Type.b1_Cfg_Tx_Continuous, PDOrequest, 3, true);
                         }
@@ -245,7 +245,7 @@ namespace USB_PDModule
                         FwMsgCfg PSrdyMsgCfg = new FwMsgCfg(false, true, SOP_TYPE.SOP, false);
                         PSrdyMsgCfg.UpdateHeader(MsgType.PS_RDY, 1, 1, false);
                         PSrdyMsgCfg.TxTimer = 1000;
-                        if (PDOList[i].supplyType == PowerSupplyType.FIXED)
+                        if (PDOList[i].supplyType == PowerSupplyType.FIXED || PDOList[i].supplyType == PowerSupplyType.PPS)
                         {
                             objtester.RequestPacketSetting(USbRegCode.MSG_REQ_PS_RDY, Request_Cfg_Type.b1_Cfg_Tx_Continuous, PDOrequest, 3, true);
 
@@ -256,9 +256,7 @@ namespace USB_PDModule
                         }
 
                         // The PS_RDY payload comes from the buffer just refreshed by the
-                        // RequestPacketSetting call above, so it must be read after that call. For
-                        // a PPS entry neither PS_RDY branch runs, and the buffer still holds the
-                        // request written earlier.
+                        // RequestPacketSetting call above, so it must be read after that call.
                         byte[] array = objtester.m_databuffer_PDC;
                         // Packs the last four bytes of the tester's PDC buffer little-endian into
                         // one word, the last byte as the top byte. For example, a buffer ending
