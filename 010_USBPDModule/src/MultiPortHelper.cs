@@ -347,6 +347,7 @@ namespace USB_PDModule
 
                 if (portNo == 1)
                 {
+                    PD_Controller.CommPORT = tvalCnt;
                     // TYPEC Vconn loader is on channel 2
                     //CCOutput = 1: Output at CC1. 
                     //CCOutput = 2: Output at CC2.
@@ -364,6 +365,7 @@ namespace USB_PDModule
                 {
                     vconn_CrntAdc = LSADC_Channel.PortB_VCON_C;
                     tvalCnt = CommunicationPORT.Port1;
+                    PD_Controller.CommPORT = tvalCnt;
                     gn2eLodInd = C2EloadInd.VCONNB;
 
                     if (FWAppObj.FWHost.ApplicationType == AppType.Gen2)
@@ -454,7 +456,7 @@ namespace USB_PDModule
                         // the magnitude is compared.
                         crnt_Meas = Math.Abs(crnt_Meas);
 
-                        if (crnt_Meas > 0.9)
+                        if (crnt_Meas > 0.9 || (crnt_Meas >= 0.1 && crnt_Meas < vcMinLimit))
                         {
                             valTestResult.UpdateTestResult(TestResult.FAIL);
                             valTestResult.UpdateTestDesc(OriginType.DUT.DeclaredName() + " ceased the VCONN current at :" + crnt_Meas.ToString("#0.#####") + "A Spec Limit [" + vcMinLimit.ToString()
