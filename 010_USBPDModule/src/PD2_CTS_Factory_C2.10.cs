@@ -271,6 +271,9 @@ namespace USB_PDModule
 					{
 						testInfo.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
 						testInfo.TestResultObject.UpdateTestDesc("Vendor Info is not imported");
+						// Only USB_NonBRIVATRA has a session running here, from the source steps.
+						if (DUTType == USBPDDeviceType.USB_NonBRIVATRA)
+							objHelper.Stop_Service(testInfo.DisplayName, true, testInfo, false);
 						return false;
 					}
 
@@ -328,10 +331,9 @@ namespace USB_PDModule
 						GetUpdatedMsgs();
 
 						PDTestResult VCONNSnk3 = new PDTestResult("PT_" + testInfo.TestCaseEnum.DeclaredName() + "_DUT_Snk_12_13", 0);
-						// CCLineVconnReqMsg is dereferenced here without a null check, so if the
-						// first swap returned null the exception is caught below and the result
-						// becomes false.
-						bool stsfaultDetected = VerifyDetachBetweenVconnSwap(CCLineVconnReqMsg.ActualGlobalIndex, objHelper.m_StrmSrv.GetCCLineMsg);
+						// If the first swap returned no message, the detach check is skipped and
+						// the second swap is validated directly.
+						bool stsfaultDetected = CCLineVconnReqMsg != null && VerifyDetachBetweenVconnSwap(CCLineVconnReqMsg.ActualGlobalIndex, objHelper.m_StrmSrv.GetCCLineMsg);
 
 						if (stsfaultDetected)
 						{
