@@ -373,7 +373,7 @@ namespace USB_PDModule
                 objHelper.Src_PDOs.Clear();
                 DevPdCtrl.SetTesterMsgRevNum(2, true);
                 // The GoodCRC spec revision is set to 0 for this test and set back to 1 in the
-                // common exit. The failure return below does not restore it.
+                // common exit. The failure return below restores it as well.
                 DevPdCtrl.Configure_GoodCRC_SpecRev(0);
                 // This flag is set only for the duration of this test and is cleared in the common
                 // exit.
@@ -412,6 +412,8 @@ namespace USB_PDModule
                     DevPdCtrl.SetControllerConfiguration((ControllerConfigEnum.DISABLE_BIST_TR_MODE));
                     objHelper.Stop_Service(testInfo.DisplayName, true, testInfo);
                     DevPdCtrl.SetTesterMsgRevNum(1, true);
+                    DevPdCtrl.Configure_GoodCRC_SpecRev(1);
+                    objHelper.Is_BMC_PROT_IGN_PPS_selected = false;
                     return status_pd.Status;
                 }
                 testInfo.TestResultObject.UpdateTestResult(TestResult.Passed);
@@ -433,8 +435,8 @@ namespace USB_PDModule
                         // rev2.0 request received
                         PDOElement outElement_2 = null;
                         UsbPDHelper.TryGetPayloadMsgElement(pdMsg.PdoList, PDOEnum.Request_SPR_PDO_Obj_Pos, out outElement_2);
-                        // Object position 3 is APDO_5V, the first PPS entry in Src_PDOs.
-                        if (outElement_2.ParamValue != 3) // Programmable power supply
+                        // Object positions 3 and 4 are APDO_5V and APDO_9V, the PPS entries in Src_PDOs.
+                        if (outElement_2.ParamValue != 3 && outElement_2.ParamValue != 4) // Programmable power supply
                         {
                             teststep_2.UpdateTestResult(TestResult.Passed);
                         }
@@ -480,7 +482,7 @@ namespace USB_PDModule
                             // rev2.0 request received
                             PDOElement outElement_2 = null;
                             UsbPDHelper.TryGetPayloadMsgElement(pdMsg.PdoList,PDOEnum.Request_SPR_PDO_Obj_Pos, out outElement_2);
-                            if (outElement_2.ParamValue != 3) // Programmable power supply
+                            if (outElement_2.ParamValue != 3 && outElement_2.ParamValue != 4) // Programmable power supply
                             {
                                 teststep_3.UpdateTestResult(TestResult.Passed);
                             }
