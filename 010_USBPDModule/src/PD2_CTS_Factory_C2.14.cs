@@ -198,7 +198,7 @@ namespace USB_PDModule
                     // then a request at the same current, so the group holds twice as many
                     // messages as the list has entries.
                     Msg = new FwMsgCfg(true, true, SOP_TYPE.SOP, false);
-                    Msg.UpdateHeader(MsgType.GotoMin, 1, 1, false);
+                    Msg.UpdateHeader(MsgType.Request, 1, 1, false);
                     Msg.TxTimer = 500;
                     Msg.RxExpTimer = 500;
                     // The object position counts from 1, so it is PsIndex plus one. The operating
