@@ -274,9 +274,9 @@ namespace USB_PDModule
 
                             PDMessage Reqpackmsg = null; PDMessage prevmsgpack = null; PDMessage nextmsg = null;
                             ReturnStatus retobj = objHelper.objHelper.GetRequestPacket(llst[indr].Reqmsgs, (llst[indr].PDOInd), llst[indr].dCurrent, 0, out Reqpackmsg, out prevmsgpack, out nextmsg, 0, prevmsgind);
-                            // Reqpackmsg is dereferenced here without a null check, even though
-                            // the branch at 256 allows for it to be null.
-                            dDelta = Reqpackmsg.dStartTime;
+                            // Reqpackmsg can be null when the lookup fails. dDelta then stays at
+                            // -1 and the timing check below is skipped.
+                            dDelta = Reqpackmsg != null ? Reqpackmsg.dStartTime : -1;
                             prevmsgind = retobj.iPrevmsgInd;
 
                             FWAppObj.FWHost.UpdateStatusDelegate(new AppFrameWork.StatusObject("Validating PDO#" + llst[indr].PDOInd + " ...", 0));
@@ -428,7 +428,7 @@ namespace USB_PDModule
                             // Reqpackmsg now holds the last load-step match, not the PDO request.
                             // So the next PDO's timing check is measured from the end of this
                             // PDO's load sequence.
-                            last_msgTime = Reqpackmsg.dStopTime;
+                            last_msgTime = Reqpackmsg != null ? Reqpackmsg.dStopTime : -1;
                         }
                         // Hard-reset recovery is validated against the last PDO's voltage, the
                         // state the DUT was in before the reset. A variable last PDO passes its
