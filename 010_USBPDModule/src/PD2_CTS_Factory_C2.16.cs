@@ -532,9 +532,9 @@ namespace USB_PDModule
                     ReturnStatus retStatus = objHelper.objHelper.GetRequestPacket(listLoadParams[p].Reqmsgs, listLoadParams[p].PDOInd, listLoadParams[p].dCurrent,
                       0, out contract, out PSRDY, out ReqMsgstoSkip);
 
-                    // contract is dereferenced without a status check, so the stored request
-                    // lookup must have found a message.
-                    presentContractTime = contract.dStartTime;
+                    // contract is null when the stored request lookup found no message, and the
+                    // present contract time is then left unset.
+                    presentContractTime = contract != null ? contract.dStartTime : -1;
 
                     FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Validating PDO#" + listLoadParams[p].PDOInd.ToString() + " ...", 0));
                     PDTestResult evalVbusTrans = new PDTestResult(listLoadParams[p].PDOTestresult.TestName.ToString() + "(3)", 1);
@@ -613,7 +613,7 @@ namespace USB_PDModule
                     testObj.TestResultObject.AddTest(listLoadParams[p].PDOTestresult);
                     // The stop time of the last step's message becomes the previous contract time
                     // for the next PDO's transition check.
-                    prevContractTime = contract.dStopTime;
+                    prevContractTime = contract != null ? contract.dStopTime : -1;
                 }
 
                 if (lstControllerPDO.Count > 0)
