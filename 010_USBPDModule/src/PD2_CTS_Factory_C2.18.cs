@@ -202,13 +202,14 @@ namespace USB_PDModule
                             {
                                 //checking re-quested PDO with expected PDO
                                 PDOElement objPDO = new PDOElement();
-                                UsbPDHelper.TryGetPayloadMsgElement(
-                                    objPdMsg_Request.PdoList, PDOEnum.RequestObjectPosition, out objPDO);
+                                if (objPdMsg_Request != null)
+                                    UsbPDHelper.TryGetPayloadMsgElement(
+                                        objPdMsg_Request.PdoList, PDOEnum.RequestObjectPosition, out objPDO);
                                 // The parameter is unboxed as ulong and then widened to long, so
                                 // it can be compared with the int position. A mismatch is reported
                                 // as a different PDO being requested. A match keeps the failure
                                 // that GetDUTRequestPacket reported.
-                                if ((long)(ulong)objPDO.ParamValue != m_ProfileIndexMeasured)
+                                if (objPdMsg_Request != null && (long)(ulong)objPDO.ParamValue != m_ProfileIndexMeasured)
                                 {
                                     objPDT_2.UpdateTestResult(TestResult.Failed);
                                     objPDT_2.UpdateTestDesc("DUT requested different PDO, please verify capture.", -1);
@@ -282,15 +283,15 @@ namespace USB_PDModule
                                     }
                                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DEVICE, "POWER_SOURCE_POW_SNK_TRANS_C_CP- > VbuspsRDY (MAvgF) :  " + m_curr.ToString("#0.########"), DebLogIdentifier.Product);
 
-                                    // Subtracting the reading after PS_RDY from the baseline taken
-                                    // before the contract gives the drop on this channel, less a
-                                    // fixed 0.010 offset. A negative result is clamped to zero.
-                                    // For example, a baseline of 0.050 and a reading of 0.020 give
-                                    // 0.050 - 0.020 - 0.010 = 0.020. A reading at or above the
-                                    // baseline gives 0.
-                                    if (m_CompValue > m_curr)
+                                    // Subtracting the baseline taken before the contract from the
+                                    // reading after PS_RDY gives the compensated value on this
+                                    // channel, less a fixed 0.010 offset. A negative result is
+                                    // clamped to zero. For example, a reading of 0.050 and a
+                                    // baseline of 0.020 give 0.050 - 0.020 - 0.010 = 0.020. A
+                                    // reading at or below the baseline gives 0.
+                                    if (m_curr > m_CompValue)
                                     {
-                                        double m_diff = m_CompValue - m_curr - 0.010;
+                                        double m_diff = m_curr - m_CompValue - 0.010;
                                         if (m_diff > 0)
                                         {
                                             m_curr = m_diff;
