@@ -129,7 +129,7 @@ namespace USB_PDModule
                     {
                         // lstPsTestSelect stays null if no Sink_Capabilities reply was captured
                         // here. The later block is reached only when a second reply is captured,
-                        // and it indexes this list.
+                        // and it then fills this list from that reply.
                         lstPsTestSelect = ModuleHelper.GetOnlyPDOs(rxmessage, false, true);
                         List<PowerProfile> pwrprofile = new List<PowerProfile>();
                         for (int i = 0; i < lstPsTestSelect.Count; i++)
@@ -249,6 +249,8 @@ namespace USB_PDModule
 
                         if (rxmessage != null)
                         {
+                            if (lstPsTestSelect == null)
+                                lstPsTestSelect = ModuleHelper.GetOnlyPDOs(rxmessage, false, true);
                             objHelper.GetMsgCount();
                             grp = new FwMsgGrp();
                             grp.cfgType = FwMsgCfgType.E_GROUP_MODE_REPEAT_CYCLIC;
