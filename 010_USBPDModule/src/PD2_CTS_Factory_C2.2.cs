@@ -56,8 +56,8 @@ namespace USB_PDModule
                 PDMessage objPDMsg_redi = null;
                 PDMessage iGoodCRCInd = null;
 
-                // Looks for the first Get_Cable_Capabilities directly followed by a GoodCRC; h is
-                // advanced past the checked message, so two back-to-back requests skip the second.
+                // Looks for the first Get_Cable_Capabilities directly followed by a GoodCRC; a
+                // back-to-back request is rechecked on the next pass.
                 for (int h = 0; h < msgList.Count; h++)
                 {
                     if (msgList[h].msgType == MsgType.GET_CABLE_CAPABILITIES)
@@ -76,6 +76,7 @@ namespace USB_PDModule
                             }
                             if (msgList[h].msgType == MsgType.GET_CABLE_CAPABILITIES)
                             {
+                                h--;
                                 continue;
                             }
                         }
@@ -670,12 +671,11 @@ namespace USB_PDModule
                                 maxcurrent = source_power / test.Voltage;
                                 if (maxcurrent != test.Current)
                                 {
-                                    // A value always lies between its own round-up and round-down,
-                                    // so this branch sets currentVal to true whenever maxcurrent
-                                    // differs from the PDO current.
+                                    // The PDO current is accepted when it lies between the
+                                    // round-up and round-down of maxcurrent to two decimals.
                                     double cureroundout = maxcurrent.RoundUp(2);
                                     double curreroundin = maxcurrent.RoundDown(2);
-                                    if (maxcurrent <= cureroundout && maxcurrent >= curreroundin)
+                                    if (test.Current <= cureroundout && test.Current >= curreroundin)
                                     {
                                         currentVal = true;
                                     }

@@ -380,7 +380,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                 break;
                             }
                             else if (msgList[i].msgType == MsgType.BIST)
-                            { continue; }
+                            { i--; continue; }
                         }
 
 
@@ -493,7 +493,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                 break;
                             }
                             else if (msgList[i].msgType == MsgType.BIST)
-                            { continue; }
+                            { i--; continue; }
                         }
 
 
