@@ -356,6 +356,11 @@ namespace USB_PDModule
                             vSrcMax_tSrcVoltSettled.UpdateTestDesc("Measured Vbus voltage during tSrcSettle[275ms] is " + ModuleHelper.FormatVolt(dAvgVal, Units.mV));
                         }
 
+                        // A settle check that no branch decided stays NotDecided and is added
+                        // without updating testObj, so it cannot replace a Fail found earlier.
+                        testObj.AddSecTest(vSrcMax_tSrcVoltSettled, vSrcMax_tSrcVoltSettled.GetTestResult() != TestResult.NotDecided);
+                        testObj.AddSecTest(vSrcMin_tSrcVoltSettled, vSrcMin_tSrcVoltSettled.GetTestResult() != TestResult.NotDecided);
+
                         // PS_RDY voltage is averaged over 1.5 ms starting 50 ms after the PS_RDY
                         // message ends, to sample after the transition has had time to finish.
                         double dPsrdy_max_6ms = FWAppObj.FWHost.RTDataManager.GetAverageValue(LSADC_Channel.AVG_VBUS_LS, _psRdyMsg.dStopTime + .050, 1500 * 0.000001, out dReq_max_A, out dReq_min_A); //50ms dealy 1.5ms read
