@@ -102,9 +102,9 @@ namespace USB_PDModule
                     long lCTk = 0;
                     double dTMS = 0;
                     string Value_Desc = "";
-                    // Rounds to a whole volt before the compare, using Math.Round's default
-                    // round-half-to-even, so 4.4 V becomes 4 V and fails a 4.5 V limit, while 4.6
-                    // V becomes 5 V and passes.
+                    double dVal1Raw = dVal1;
+                    // Rounds to a whole volt for the reported value, using Math.Round's default
+                    // round-half-to-even; the compares below use the unrounded dVal1Raw.
                     dVal1 = System.Math.Round(dVal1);
                     if(bIsVariablesupply)
                     {
@@ -112,7 +112,7 @@ namespace USB_PDModule
                         // gives 8.1 V.
                         double minlimit = dVSminVolt - (dVSminVolt * 0.1);
                         string PerResDesc = "";
-                        if (dVal1 < minlimit)
+                        if (dVal1Raw < minlimit)
                         {
                             Res_tPSHardReset.UpdateTestResult(TestResult.Failed);
                             PerResDesc = "tPSHardReset timing check: Time from last bit of HardReset message till the condition when VBUS voltage level falls below vSafeNew range\n";
@@ -126,7 +126,7 @@ namespace USB_PDModule
 
                     string PerResDesc = "";
                     // Fixed supply: the limit is nominal less 10%, e.g. 5 V gives 4.5 V.
-                    if (dVal1 < (dVoltage - (dVoltage * 0.1)))
+                    if (dVal1Raw < (dVoltage - (dVoltage * 0.1)))
                     {
                         Res_tPSHardReset.UpdateTestResult(TestResult.Failed);
                         PerResDesc = "tPSHardReset timing check: Time from last bit of HardReset message till the condition when VBUS voltage level falls below vSafeNew range\n";
@@ -141,6 +141,9 @@ namespace USB_PDModule
                     Res_tPSHardReset.ProtCaptureIndex = objHelper.ProtCapStartInd + List_HardReset.ActualGlobalIndex;
                     Res_tPSHardReset.StartTime = List_HardReset.dStartTime;
                     Res_tPSHardReset.StopTime = List_HardReset.dStopTime;
+                    // Only a Failed check is set here; an undecided one is added without updating
+                    // testobj, so it cannot replace a Fail found earlier.
+                    testobj.AddSecTest(Res_tPSHardReset, Res_tPSHardReset.GetTestResult() != TestResult.NotDecided);
                     #endregion
 
                     #region VBUS to0 V Test
@@ -160,7 +163,7 @@ namespace USB_PDModule
                         dvalue = dtime - List_HardReset.dStartTime;
 
                         Value_Desc = "";
-                        if ((dvalue > 0.8))
+                        if ((dvalue > 0.65))
                         {
                             Res_vOLT_VSafe0V.UpdateTestResult(TestResult.Failed);
                             Value_Desc = "Vbus reached to Vsafe0V at : " + ModuleHelper.FormatTime(dvalue, Units.MilliSec);
