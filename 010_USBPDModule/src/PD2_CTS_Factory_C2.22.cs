@@ -258,10 +258,13 @@ namespace USB_PDModule
                 {
                     if (TestCaseList[indexTest].IsSelected)
                     {
-                        // Only the plain carrier-mode enum is counted; once it is found, any later
+                        // Both carrier-mode enums are counted; once one is found, any later
                         // selected case adds it again, which affects only the count.
                         if (TestCaseList[indexTest].TestCaseEnum == ComplianceTestEnum.CBL_BIST_CARRIER_MODE)
                             objTestSelect = new ConfigTestSelection(ComplianceTestEnum.CBL_BIST_CARRIER_MODE, true);
+
+                        if (TestCaseList[indexTest].TestCaseEnum == ComplianceTestEnum.CBL_BIST_CARRIER_MODE_EYE_OPENING)
+                            objTestSelect = new ConfigTestSelection(ComplianceTestEnum.CBL_BIST_CARRIER_MODE_EYE_OPENING, true);
                         
                         if (objTestSelect != null)
                             bSlctlst.Add(objTestSelect);
@@ -283,9 +286,7 @@ namespace USB_PDModule
                 List<ConfigTestSelection> bSlctlst = null;
                 Get_CABLE_BISTtestCasesCount(out bSlctlst);
 
-                // The carrier-mode block runs only when the plain carrier-mode case is selected;
-                // selecting only the eye-opening case does not start it, because the count here
-                // checks just one case.
+                // The carrier-mode block runs when either carrier-mode case is selected.
                 if (bSlctlst .Count > 0)
                 {
                     TestCaseDetails BIST_CM_TX_UI = null;
