@@ -175,6 +175,7 @@ namespace USB_PDModule {
         if (objHelper.IsuserStopped()) {
           testInfo.TestResultObject.UpdateTestResult(TestResult.NOT_EXECUTED);
           testInfo.TestResultObject.UpdateTestDesc("Test skipped by user", -1);
+          objHelper.Stop_Service(testInfo.TestResultObject.TestName, true, testInfo);
           return false;
         }
 
@@ -190,6 +191,7 @@ namespace USB_PDModule {
         if (objHelper.IsuserStopped()) {
           testInfo.TestResultObject.UpdateTestResult(TestResult.NOT_EXECUTED);
           testInfo.TestResultObject.UpdateTestDesc("Test skipped by user", -1);
+          objHelper.Stop_Service(testInfo.TestResultObject.TestName, true, testInfo);
           return false;
         }
 
@@ -205,6 +207,7 @@ namespace USB_PDModule {
         if (objHelper.IsuserStopped()) {
           testInfo.TestResultObject.UpdateTestResult(TestResult.NOT_EXECUTED);
           testInfo.TestResultObject.UpdateTestDesc("Test skipped by user", -1);
+          objHelper.Stop_Service(testInfo.TestResultObject.TestName, true, testInfo);
           return false;
         }
 
@@ -220,6 +223,7 @@ namespace USB_PDModule {
         if (objHelper.IsuserStopped()) {
           testInfo.TestResultObject.UpdateTestResult(TestResult.NOT_EXECUTED);
           testInfo.TestResultObject.UpdateTestDesc("Test skipped by user", -1);
+          objHelper.Stop_Service(testInfo.TestResultObject.TestName, true, testInfo);
           return false;
         }
         //15. Removing Cable
