@@ -180,15 +180,17 @@ namespace USB_PDModule
                             {
                                 // A header VDO value of 0 is read as modal operation not
                                 // supported. An SVID ACK in that state is a contradiction, so
-                                // TC3Res is recorded and the method returns at once. Because of
-                                // that return, TC2Res is never added, and the detach and
-                                // Stop_Service after the catch never run.
+                                // TC2Res and TC3Res are recorded, the tester is detached, the
+                                // service is stopped and the method returns at once.
                                 if (vdmHeaderVDO.ParamValue == 0)
                                 {
                                     TC3Res.UpdateTestResult(TestResult.Fail);
                                     TC3Res.UpdateTestDesc("DUT responded with Discover SVID ACk, but in Discover-ID ACK DUT responded with modal opertaion" +
                                                 " not supported", -1, false);
+                                    testInfo.TestResultObject.AddTest(TC2Res);
                                     testInfo.TestResultObject.AddTest(TC3Res);
+                                    CableTesterModeSimulate_Detach();
+                                    objHelper.Stop_Service(testInfo.TestResultObject.TestName, true, testInfo, false, null);
                                     return false;
                                 }
                                 objHelper.objHelper.ValidateResponseTime_VDMmsg(TC3Res, objHelper.m_StrmSrv.GetCCLineMsg, 
@@ -407,8 +409,7 @@ namespace USB_PDModule
                     return;
                 }
                 // The tester is switched to revision value 2 and GoodCRC revision value 0 before
-                // testObj.Reset(). The three early returns below skip the restore at the end of
-                // the method, so these settings stay changed.
+                // testObj.Reset(). The two early returns below restore them before leaving.
                 DevPdCtrl.SetTesterMsgRevNum(2, true);
                 DevPdCtrl.Configure_GoodCRC_SpecRev(0);
                 testObj.Reset();
@@ -417,12 +418,16 @@ namespace USB_PDModule
                     testObj.TestResultObject.UpdateTestResult(TestResult.Not_Implemented);
                     testObj.TestResultObject.UpdateTestDesc("Could not find Chunking Field in Vendor Info file, please upload" +
                         " Latest VI file and try", -1, false);
+                    DevPdCtrl.SetTesterMsgRevNum(1, true);
+                    DevPdCtrl.Configure_GoodCRC_SpecRev(1);
                     return;
                 }
                 if (SpecRevNum != 2)
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.Not_Implemented);
                     testObj.TestResultObject.UpdateTestDesc("This test is not applicable for Rev2.0 DUT's", -1, false);
+                    DevPdCtrl.SetTesterMsgRevNum(1, true);
+                    DevPdCtrl.Configure_GoodCRC_SpecRev(1);
                     return;
                 }
                 objHelper.Start_Service(testObj.DisplayName, null, false, false, false);
@@ -581,7 +586,7 @@ namespace USB_PDModule
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Normal, "PD2_CTS_Factory_C2 : CABR3_CAB_PROT_CHUNK() -> " + ex);
             }
-            // The tester and GoodCRC revisions are restored only on paths that got past the early
+            // The tester and GoodCRC revisions are restored here on paths that got past the early
             // returns. The exception path also reaches this restore.
             DevPdCtrl.SetTesterMsgRevNum(1, true);
             DevPdCtrl.Configure_GoodCRC_SpecRev(1);
