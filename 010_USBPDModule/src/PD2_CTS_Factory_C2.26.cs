@@ -16,6 +16,7 @@ namespace USB_PDModule
         /// </summary>
         private void CABR3_CAB_PROT_DISCOV_R3(TestCaseDetails testObj)
         {
+            bool bServiceStarted = false;
             try
             {
                 // Stays 0 when the vendor file has no protocol revision for the cable. Then
@@ -68,6 +69,7 @@ namespace USB_PDModule
                         else
                         {
                             objHelper.Start_Service(testObj.DisplayName);
+                            bServiceStarted = true;
                             // Attaching the cable simulation must come before building the message
                             // group. The 100 ms pause lets the attach settle before any traffic is
                             // queued.
@@ -142,7 +144,6 @@ namespace USB_PDModule
                                             {
                                                 testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Result_Fail);
                                                 testObj.TestResultObject.UpdateTestDesc("DUT responded with Discover SVID ACk, but in Discover-ID ACK DUT responded with modal opertaion not supported");
-                                                objHelper.Stop_Service(testObj.TestResultObject.TestName, true, testObj);
                                                 return;
                                             }
                                             else
@@ -158,7 +159,6 @@ namespace USB_PDModule
                                                 {
                                                     testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Result_Fail);
                                                     testObj.TestResultObject.UpdateTestDesc("DUT responded with Discover SVID ACk");
-                                                    objHelper.Stop_Service(testObj.TestResultObject.TestName, true, testObj);
                                                     return;
                                                 }
                                                 List<PD_VI_SVIDInfo> SVIDModeSupInfo = null;
@@ -246,7 +246,6 @@ namespace USB_PDModule
                                             {
                                                 testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Result_Fail);
                                                 testObj.TestResultObject.UpdateTestDesc("DUT responded with Discover SVID NACk, but in Discover-ID ACK DUT responded with modal opertaion supported");
-                                                objHelper.Stop_Service(testObj.TestResultObject.TestName, true, testObj);
                                                 return;
                                             }
                                             else
@@ -257,7 +256,6 @@ namespace USB_PDModule
                                                 // manufacturer info check is skipped.
                                                 testObj.Reset();
                                                 testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Result_Pass);
-                                                objHelper.Stop_Service(testObj.TestResultObject.TestName, true, testObj);
                                                 return;
                                             }
                                         }
@@ -282,9 +280,9 @@ namespace USB_PDModule
                             if (objHelper.objHelper.ValidatePDmsg_VDMmsgSeq(testObj.TestResultObject, objHelper.m_StrmSrv.GetCCLineMsg, getPDArgs, resPDArgs, false, true, true, true))
                             {
                                 objHelper.objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, objHelper.m_StrmSrv.GetCCLineMsg, getPDArgs, resPDArgs, 15, -1);
-                                // The reply is looked up with TYPE_SOP here, while the sequence
-                                // above was matched with CABLE_SOP.
-                                PDMessage prMessage = objHelper.objHelper.Get_PDMessage(objHelper.m_StrmSrv.GetCCLineMsg, resPDArgs, SelvaDex.SOP_TYPE.TYPE_SOP);
+                                // The reply is looked up with CABLE_SOP, the same as the sequence
+                                // above was matched with.
+                                PDMessage prMessage = objHelper.objHelper.Get_PDMessage(objHelper.m_StrmSrv.GetCCLineMsg, resPDArgs, SelvaDex.SOP_TYPE.CABLE_SOP);
                                 if (prMessage != null)
                                 {
                                     // The count must be greater than 4, yet byte index 5 is read
@@ -347,13 +345,19 @@ namespace USB_PDModule
             {
                 AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Error, "ComplianceFactoryRev3 : CABR3_CAB_PROT_DISCOV_R3() -> " + objEx);
             }
-            // Runs after both normal completion and a caught exception. It restores revision 1 and
-            // GoodCRC spec revision 1 and detaches the cable. Stop_Service can therefore be called
-            // a second time on paths that already stopped.
-            DevPdCtrl.SetTesterMsgRevNum(1, saverefernce: true);
-            DevPdCtrl.Configure_GoodCRC_SpecRev(1);
-            CableTesterModeSimulate_Detach();
-            objHelper.Stop_Service(testObj.TestResultObject.TestName, true, testObj);
+            finally
+            {
+                // Runs after normal completion, early returns and a caught exception. It restores
+                // revision 1 and GoodCRC spec revision 1. The cable is detached and the service
+                // stopped once, and only on paths that started the service.
+                DevPdCtrl.SetTesterMsgRevNum(1, saverefernce: true);
+                DevPdCtrl.Configure_GoodCRC_SpecRev(1);
+                if (bServiceStarted)
+                {
+                    CableTesterModeSimulate_Detach();
+                    objHelper.Stop_Service(testObj.TestResultObject.TestName, true, testObj);
+                }
+            }
         }
 
         /// <summary>
