@@ -268,7 +268,7 @@ namespace USB_PDModule
                                 // skipped. The response is judged only after the last one.
                                 if (MsgList[j].msgType == MsgType.Get_Source_Cap && MsgList[j].IsTesterMsg)
                                 {
-                                    i = j;
+                                    i = j - 1;
                                     continue;
                                 }
                                 else if (MsgList[j].msgType == MsgType.GoodCRC && MsgList[j].IsTesterMsg == false)
