@@ -569,15 +569,15 @@ namespace USB_PDModule
                         {
                             bIsBIST = true;
                             // The index is advanced by hand to look at the message right after
-                            // each BIST. When that message is another BIST, continue skips it, so
-                            // the loop's own i++ moves past it without treating it as a new BIST
-                            // start. Only the message immediately following a BIST is classified.
+                            // each BIST. When that message is another BIST, the index is stepped
+                            // back so the loop's own i++ examines it in turn as a BIST start.
+                            // Only the message immediately following a BIST is classified.
                             // A GoodCRC anywhere else in the list does not set bIsGoodCRC.
                             i = i + 1;
                             if(i < pdmsgslst.Count)
                             {
                                 if (pdmsgslst[i].msgType == MsgType.kGoodCRC) bIsGoodCRC = true;
-                                else if (pdmsgslst[i].msgType == MsgType.kBIST) continue;
+                                else if (pdmsgslst[i].msgType == MsgType.kBIST) i--;
                                 else bIsAnyOtherTraffic = true;
                             }
                         }

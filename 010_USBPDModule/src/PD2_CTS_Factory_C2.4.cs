@@ -591,15 +591,15 @@ namespace USB_PDModule
                     if (protDec.MsgList[iLoopCount].msgType == MsgType.BIST)
                     {
                         foundbist = true;
-                        // The message after a BIST is consumed here. A second BIST is skipped, so
-                        // only a non-BIST reply is judged.
+                        // The message after a BIST is consumed here. A second BIST is examined in
+                        // turn as a BIST, so only a non-BIST reply is judged.
                         iLoopCount++;
                         if (iLoopCount < protDec.MsgList.Count)
                         {
                             if (protDec.MsgList[iLoopCount].msgType == MsgType.GoodCrc)
                                 success = true;
                             else if (protDec.MsgList[iLoopCount].msgType == MsgType.BIST)
-                                continue;
+                                iLoopCount--;
                             else
                                 wrongstatus = true;
                         }
