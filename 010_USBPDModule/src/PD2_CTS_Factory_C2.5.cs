@@ -371,6 +371,7 @@ namespace USB_PDModule
                  * if the GoToMinPDO message is acknowledged with GoodCRC follow the below procedure
                  * else ignore the following messages
                  ********/
+                GetUpdatedMsgs();
                 PDMessage goodCRCMsg = objHelper.objHelper.Get_PDMessage(m_msgList, brVal, SOP_TYPE.SOP,eVal,0);
 
                 // A GoodCRC on GotoMin selects the second round of SOP' and SOP'' BIST below, and
