@@ -180,6 +180,7 @@ namespace USB_PDModule
                     if (m_msgList[i].msgType == SelvaDex.MsgType.Soft_Reset)
                     {
                         isFound = true;
+                        isCapValid = false;
 
                         int startIdx = i + 1;
                         for (int j = i; j < m_msgList.Count; j++)
