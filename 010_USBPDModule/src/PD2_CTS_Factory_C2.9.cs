@@ -242,9 +242,9 @@ namespace USB_PDModule
                         {
                             if (objHelper.m_StrmSrv.GetCCLineMsg[i].msgType == MsgType.VDM)
                             {
-                                // Any VDM that is either Discover Identity or addressed to SOP'
-                                // passes the check. Both conditions are not required.
-                                if ((objHelper.m_StrmSrv.GetCCLineMsg[i].vdmCmd == VDM_CMD.DISCOVER_IDENTITY) || (objHelper.m_StrmSrv.GetCCLineMsg[i].sopType == SOP_TYPE.SOP1))
+                                // A VDM passes the check only when it is Discover Identity
+                                // addressed to SOP'. Both conditions are required.
+                                if ((objHelper.m_StrmSrv.GetCCLineMsg[i].vdmCmd == VDM_CMD.DISCOVER_IDENTITY) && (objHelper.m_StrmSrv.GetCCLineMsg[i].sopType == SOP_TYPE.SOP1))
                                 {
                                     flag = true;
                                     subTest2.UpdateTestResult(TestResult.Passed);
@@ -543,6 +543,10 @@ namespace USB_PDModule
                     {
                         testInfo.TestResultObject.UpdateTestResult(TestResult.Skipped);
                         testInfo.TestResultObject.UpdateTestDesc("Vendor Info is not imported", -1);
+                        DevPdCtrl.ConfigureTimeDelay_RetryCntAndInitiateDRswap(100, 3, true);
+                        // Only MonitorC has a session running here, from the source section.
+                        if (DUTType == USBPDDeviceType.MonitorC)
+                            objHelper.Stop_Service(testInfo.DisplayName, true, testInfo);
                         return false;
                     }
                     bool bSwitchToAcksForIgnoredMsgs = true;
@@ -571,6 +575,7 @@ namespace USB_PDModule
                     {
                         testInfo.TestResultObject.UpdateTestResult(TestResult.Failed);
                         testInfo.TestResultObject.UpdateTestDesc("PD Contract is not negotiated", -1);
+                        DevPdCtrl.ConfigureTimeDelay_RetryCntAndInitiateDRswap(100, 3, true);
                         objHelper.Stop_Service(testInfo.DisplayName, true, testInfo);
                         return returnStatus.Status;
                     }
