@@ -243,6 +243,7 @@ namespace USB_PDModule
                         ExeProtocolProcedureTests();
                     }
                 }
+                bRes = true;
             }
             catch (System.Exception ex)
             {
