@@ -541,7 +541,7 @@ namespace USB_PDModule
                                 // Gap is measured from the previous message's stop time to this
                                 // Request's start time; any value under 15.0 counts as on time, so
                                 // a 12.5 gap passes.
-                                if ((ObjCommunication.m_StrmSrv.GetCCLineMsg[i - 1].dStopTime - ObjCommunication.m_StrmSrv.GetCCLineMsg[i].dStartTime) < 15.0)
+                                if ((ObjCommunication.m_StrmSrv.GetCCLineMsg[i].dStartTime - ObjCommunication.m_StrmSrv.GetCCLineMsg[i - 1].dStopTime) < 15.0)
                                 {
                                     // indx only grows on a timely Request that is not the first,
                                     // yet the first timely one always breaks out, so the first
