@@ -97,6 +97,8 @@ namespace USB_PDModule
                 {
                     testObj.TestResultObject.UpdateTestResult(status.PDCtestRes);
                     testObj.TestResultObject.UpdateTestDesc(status.GetError());
+                    ConfigSRCPDO(true);
+                    objTester.SetTesterUnChkExdMsgSupport(0, true, false);
                     ObjCommunication.Stop_Service(testObj.DisplayName, true, testObj);
                     return false;
                 }
@@ -106,7 +108,7 @@ namespace USB_PDModule
                 // old settings. Both settings are undone in the tail with the same arguments and
                 // the flag flipped.
                 objTester.ChunkingDelayConfiguration(35, 5, true);
-                FwMsgGrp Localfg = Config_SRC3_E32_Tests();
+                FwMsgGrp Localfg = Config_SNK3_E19_Tests();
                 objTester.ChunkNoReplace(5, 1, false);
                 // This message count is taken before the messages go out, so the check after the
                 // capture delay compares against the state before sending.
