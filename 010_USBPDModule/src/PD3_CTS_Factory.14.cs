@@ -358,6 +358,7 @@ namespace USB_PDModule
                                     {
                                         testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                         testObj.TestResultObject.UpdateTestDesc("Protocol error: DUT failed to set Active cable VDO-2 (VDO#6)");
+                                        CableTesterModeSimulate_Detach();
                                         ObjCommunication.Stop_Service(testObj.DisplayName); //stoping for real time monitoring
                                         return;
                                     }
@@ -371,11 +372,11 @@ namespace USB_PDModule
                                         testObj.TestResultObject.UpdateTestDesc("(Active Cable VDO#2): Dut sent Invalid message: Reserved bit : 14:12");
                                     }
 
-                                    PDOElement USB2_Hub_Hups_Cnsd = PassiveCable.GetPDOElement(PDOEnum.USB2_0_Hub_Hops_Consumed);
+                                    PDOElement USB2_Hub_Hups_Cnsd = PassiveCable2.GetPDOElement(PDOEnum.USB2_0_Hub_Hops_Consumed);
 
                                     if (USB2_Hub_Hups_Cnsd.DecValue == 0)
                                     {
-                                        PDOElement USB2_0_Not_Sprt = PassiveCable.GetPDOElement(PDOEnum.USB2_0_Not_Sprt);
+                                        PDOElement USB2_0_Not_Sprt = PassiveCable2.GetPDOElement(PDOEnum.USB2_0_Not_Sprt);
                                         if (USB2_0_Not_Sprt.DecValue != 0)
                                         {
                                             testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
@@ -383,12 +384,12 @@ namespace USB_PDModule
                                         }
                                     }
 
-                                    if (((PassiveCable.PdoRawData >> 15) & 0x01) != 0)
+                                    if (((PassiveCable2.PdoRawData >> 15) & 0x01) != 0)
                                     {
                                         testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                         testObj.TestResultObject.UpdateTestDesc("(Active Cable VDO#2): Dut sent Invalid message : Reserved bit : 15");
                                     }
-                                    if (((PassiveCable.PdoRawData >> 1) & 0x01) != 0)
+                                    if (((PassiveCable2.PdoRawData >> 1) & 0x01) != 0)
                                     {
                                         testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                         testObj.TestResultObject.UpdateTestDesc("(Active Cable VDO#2): Dut sent Invalid message : Reserved bit : 1");
