@@ -30,10 +30,9 @@ namespace USB_PDModule
                 PDOElement VDO2_UFPProdType = VDO_2.GetPDOElement(PDOEnum.UFP_PRODUCT_TYPE_VDO_2, "");
 
                 // Index 4 is the first product-type VDO after the VDM header, ID header, cert stat
-                // and product VDO; when it is null, only four data objects are expected. Indexing
-                // at 4 assumes the list has at least five entries; a shorter list throws, and the
-                // exception is only logged, so no result is recorded.
-                if (VDO_data.PdoList[4] != null)
+                // and product VDO; when it is null, only four data objects are expected. A list
+                // with fewer than five entries is treated the same as a null entry at index 4.
+                if (VDO_data.PdoList.Count > 4 && VDO_data.PdoList[4] != null)
                 {
                     // A DFP product type of 1 or 2 means a UFP VDO is present at index 4, and its
                     // version must be 3.
@@ -270,7 +269,7 @@ namespace USB_PDModule
                 for (int i = 0; i < ObjCommunication.m_StrmSrv.GetCCLineMsg.Count;i++)
                 {
                     PDMessage temp_msg = ObjCommunication.m_StrmSrv.GetCCLineMsg[i];
-                    if (temp_msg.msgType==MsgType.VENDOR_DEFINED_MESSAGE && temp_msg.sopType == SOP_TYPE.SOP_TYPE_SOP && temp_msg.IsTesterMsg)
+                    if (temp_msg.msgType==MsgType.VENDOR_DEFINED_MESSAGE && temp_msg.sopType == (DUTType == USBPDDeviceType.CABLE ? SOP_TYPE.SOP_TYPE_SOP_P : SOP_TYPE.SOP_TYPE_SOP) && temp_msg.IsTesterMsg)
                     {
                         TestMsg_Found = true;
                         refmessage_SOP_P = ObjCommunication.m_StrmSrv.GetCCLineMsg[i];
