@@ -242,6 +242,8 @@ namespace USB_PDModule
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.DEFAULT);
                     testObj.TestResultObject.UpdateTestDesc("Could not find Vendor-info File, please load Vendor info file and try again");
+                    if (DUTType == USBPDDeviceType.CABLE)
+                        CableTesterModeSimulate_Detach();
                     ObjCommunication.Stop_Service(testObj.DisplayName, true, testObj);
                     return;
                 }
