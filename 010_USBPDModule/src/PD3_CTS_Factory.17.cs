@@ -126,7 +126,7 @@ namespace USB_PDModule
                     // and timing checks are skipped.
                     if (bVIFStatus)
                     {
-                        objHelper.VerifyGoodCRCresponse(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, MsgType.VDM, SOP_TYPE.SOP,
+                        objHelper.VerifyGoodCRCresponse(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, MsgType.VDM, DUTType == USBPDDeviceType.CableTester ? SOP_TYPE.SOPP : SOP_TYPE.SOP,
                                                     0, true, true);
 
                         ValidateMsgSeq val3 = new ValidateMsgSeq(MsgType.VDM, true, 0);
@@ -242,7 +242,7 @@ namespace USB_PDModule
             try
             {
                 // Only a missing VIF ends the test here. A VIF value of Fail still lets the
-                // traffic run, and it is graded later against the chunked-support field.
+                // traffic run, and it is graded later against the security-support field.
                 USB_PD_Module_C2_Enums port_offset = USB_PD_Module_C2_Enums.VIF_SECURITY_SUPPORTED;
                 Status? vStatus = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement((USB_PD_Module_C2_Enums)port_offset);
                 if (ModuleHelper.TryGetVIFElementStatus_New(vStatus, testObj.TestResultObject, port_offset) && vStatus == Status.Unavailable)
@@ -306,13 +306,13 @@ namespace USB_PDModule
                     ObjCommunication.VerifyChangeInMsgCount(1, 4, 2);
                 }
 
-                // The grading branch depends on the chunked-support VIF field, with the cable
-                // variant for cable DUTs, not on the security-support field.
+                // The chunked-support VIF field, with the cable variant for cable DUTs, is read
+                // here; the grading branch depends on the security-support field.
                 vif_offset = USB_PD_Module_C2_Enums.VIF_CHUNKED_SUPPORT;
                 if (DUTType == USBPDDeviceType.CableTester) vif_offset = USB_PD_Module_C2_Enums.CBL_VIF_CHUNKED_SUPPORT;
 
                 Status? status = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement((USB_PD_Module_C2_Enums)vif_offset);
-                if (ModuleHelper.TryGetVIFElementStatus_New(status, testObj.TestResultObject, vif_offset) && status == Status.Fail)
+                if (ModuleHelper.TryGetVIFElementStatus_New(vStatus, testObj.TestResultObject, port_offset) && vStatus == Status.Fail)
                 {
                     ValidateMsgSeq val1 = new ValidateMsgSeq(MsgType.SECURITY_REQUEST, true, 0, try_sop);
                     ValidateMsgSeq val2 = new ValidateMsgSeq(MsgType.NOT_SUPPORTED, Iststermsg: false);
