@@ -182,9 +182,8 @@ namespace USB_PDModule
                         }
 
                         #region SUPPLY AND CURRENT
-                        // Holds the power of the most recently checked PDO that set it. Each
-                        // supply branch overwrites it, so the PD power check below sees only the
-                        // last one.
+                        // Holds the largest power among the checked PDOs that set it, which the
+                        // PD power check below compares against the vendor info value.
                         double dmaxpower = 0.0;
                         compVIFModel = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS();
                         bool isSupplyType = false;
@@ -230,7 +229,7 @@ namespace USB_PDModule
                                             VIFElementClass fixedmaxcurrent_V = iObj.Value.GetVifElement(USB_PD_Module_C2_Enums.SinkFixedMaxCurrent_Array);
                                             if (fixedsupplyvoltage_V != null && fixedmaxcurrent_V != null)
                                             {
-                                                dmaxpower = powerobtained;
+                                                dmaxpower = Math.Max(dmaxpower, powerobtained);
                                                 double fixedsinkPDP = fixedsupplyvoltage_V.DecodedVal * fixedmaxcurrent_V.DecodedVal;
                                                 // Fixed and battery values are compared exactly,
                                                 // with no rounding.
@@ -261,7 +260,7 @@ namespace USB_PDModule
                                             // A battery PDO carries its power directly, so no
                                             // multiplication is needed. It is taken even when the
                                             // vendor info voltages are missing.
-                                            dmaxpower = batterystupplymaxpower.DecValue;
+                                            dmaxpower = Math.Max(dmaxpower, batterystupplymaxpower.DecValue);
 
                                             VIFElementClass batterystupplyminvoltage_V = iObj.Value.GetVifElement(USB_PD_Module_C2_Enums.Sink_Min_Voltage);
                                             VIFElementClass batterystupplymaxvoltage_V = iObj.Value.GetVifElement(USB_PD_Module_C2_Enums.Sink_Max_Voltage);
@@ -295,7 +294,7 @@ namespace USB_PDModule
                                             // Max voltage times max current. For example, 20 V ×
                                             // 1.5 A gives 30 W.
                                             double powerobtained = variablesupplymaxvoltage.DecValue * variablesupplymaxcurrent.DecValue;
-                                            dmaxpower = powerobtained;
+                                            dmaxpower = Math.Max(dmaxpower, powerobtained);
                                             VIFElementClass batterystupplyminvoltage_V = iObj.Value.GetVifElement(USB_PD_Module_C2_Enums.Sink_Min_Voltage);
                                             VIFElementClass batterystupplymaxvoltage_V = iObj.Value.GetVifElement(USB_PD_Module_C2_Enums.Sink_Max_Voltage);
                                             VIFElementClass variblesupplymaxcurent_V = iObj.Value.GetVifElement(USB_PD_Module_C2_Enums.Sink_Max_Current);
@@ -348,7 +347,7 @@ namespace USB_PDModule
                                                 // example, 11 V × 3 A gives 33 W. It is only taken
                                                 // when all three vendor info fields exist.
                                                 double calcPower = PPSmaxvoltage.DecValue * PPSOPcurrent.DecValue;
-                                                dmaxpower = calcPower;
+                                                dmaxpower = Math.Max(dmaxpower, calcPower);
                                                 if (!(ModuleHelper.RoundOff3digits(PPSminvoltage.DecValue) == vifppsminvoltage.DecodedVal))
                                                 {
                                                     testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
