@@ -98,12 +98,12 @@ namespace USB_PDModule
 
                         PDOElement MainPDO = null;
                         // The return value is ignored and MainPDO keeps null when MAX_POWER is
-                        // absent. The PdoType check on the next line then runs on that out value.
+                        // absent. The check on the next line then sends that case to the missing-value branch.
                         USBPDHelper.TryGetPayloadMsgElement(PdMsg.PdoList, PDOEnum.MAX_POWER, out MainPDO);
 
                         // Only a PDOElement whose type differs from PDP_POWER goes on to the VIF
                         // comparison. Anything else is reported as a missing value.
-                        if (MainPDO.PdoType != PDOEnum.PDP_POWER)
+                        if (MainPDO != null && MainPDO.PdoType != PDOEnum.PDP_POWER)
                         {
                             VIFElementClass PDPOut = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.PD_POWER_AS_SOURCE);
                             bool IsSEltAdded = ModuleHelper.TryGetVIFElementStatus_New(PDPOut, testObj.TestResultObject, USB_PD_Module_C2_Enums.PD_POWER_AS_SOURCE);
@@ -124,8 +124,8 @@ namespace USB_PDModule
                                     testObj.TestResultObject.UpdateTestResult(TestResult.PASS);
 
                                 PDOElement PDO2 = null;
-                                // The return value is ignored here too, so PDO2 is dereferenced on
-                                // line 141 even when NUM_OF_BATTERIES is absent.
+                                // The return value is ignored here too, so PDO2 stays null when
+                                // NUM_OF_BATTERIES is absent, which counts as a mismatch below.
                                 USBPDHelper.TryGetPayloadMsgElement(PdMsg.PdoList, PDOEnum.NUM_OF_BATTERIES, out PDO2);
 
                                 VIFElementClass FixedBatteriesOut = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.NUM_FIXED_BATTERIES);
@@ -143,7 +143,7 @@ namespace USB_PDModule
                                         // The reported count must be the sum of the two VIF
                                         // fields. For example, 1 fixed and 2 swappable batteries
                                         // require the message to report 3.
-                                        if (PDO2.ParamValue != (FixedBatteriesOut.SpecVal + SwappableBatteriesOut.SpecVal))
+                                        if (PDO2 == null || PDO2.ParamValue != (FixedBatteriesOut.SpecVal + SwappableBatteriesOut.SpecVal))
                                         {
                                             testObj.TestResultObject.UpdateTestResult(TestResult.NO);
                                             testObj.TestResultObject.UpdateTestDesc("Number of Batteries/Battery Slots not matched with VIF Number of Fixed and swappable battery fields");
