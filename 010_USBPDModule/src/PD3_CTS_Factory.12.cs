@@ -294,7 +294,7 @@ namespace USB_PDModule
         /// Runs every selected cable test in list order. A test that fails the VIF check is
         /// skipped, and the others still run. Each test is wrapped in start and end debug-log
         /// entries. The cable is detached once at the end even if the loop throws. The return value
-        /// stays false.
+        /// is true when the loop completes and false when it throws.
         /// </summary>
         public bool CableTestCases()
         {
@@ -362,6 +362,7 @@ namespace USB_PDModule
                         }
                     }
                 }
+                retVal_Locbl = true;
             }
             catch (Exception ex)
             {

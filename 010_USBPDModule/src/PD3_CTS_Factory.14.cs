@@ -53,6 +53,7 @@ namespace USB_PDModule
                         }
                     }
                 }
+                retVal = true;
             }
             catch (Exception ex)
             {

@@ -333,7 +333,7 @@ namespace USB_PDModule
         /// <summary>
         /// Runs every selected vendor-information consistency test in list order. A test is skipped
         /// when no VIF is found for it, and the whole run stops at once if the user stops it. The
-        /// method always returns false, even on success.
+        /// method returns true when the loop completes, and false on a stop or an exception.
         /// </summary>
         public bool ConsistancyTestCases()
         {
@@ -433,6 +433,7 @@ namespace USB_PDModule
                         }
                     }
                 }
+                ConsistancyFactory_CreateTest = true;
             }
             catch (Exception ex)
             {

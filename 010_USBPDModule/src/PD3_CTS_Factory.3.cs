@@ -492,6 +492,7 @@ namespace USB_PDModule
                     #endregion E36_Country_Info_Fields_Checks
 
                 }
+                retStatus = true;
             }
             catch (Exception ex)
             {

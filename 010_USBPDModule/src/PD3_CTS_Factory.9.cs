@@ -194,6 +194,7 @@ namespace USB_PDModule
                       }
                     }
                 }
+                retValue = true;
             }
             catch (Exception excp)
             {

@@ -898,6 +898,7 @@ namespace USB_PDModule
                        
                     }
                 }
+                result = true;
             }
             catch (Exception ex)
             {
