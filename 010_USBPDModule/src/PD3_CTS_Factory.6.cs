@@ -352,6 +352,7 @@ namespace USB_PDModule
                 {
                     testObj.TestResultObject.UpdateTestResult(retStatus.PDCtestRes);
                     testObj.TestResultObject.UpdateTestDesc(retStatus.GetError());
+                    ObjCommunication.configvdm = null;
                     ObjCommunication.Stop_Service(testObj.DisplayName, true, testObj);
                     return false;
                 }
@@ -396,13 +397,14 @@ namespace USB_PDModule
                         testRes_Cur.UpdateTestDesc("DUT failed to initiate Discover-ID");
                     }
                     else
-                        testRes_Cur.UpdateTestResult(TestResult.NA);
+                        testRes_Cur.UpdateTestResult(TestResult.Pass);
                 }
                 else
                 {
                     testRes_Cur.UpdateTestResult(TestResult.NA);
                     testRes_Cur.UpdateTestDesc("DUT incapable to offer current >3A or voltage >20V");
                     testObj.TestResultObject.AddTest(testRes_Cur);
+                    ObjCommunication.configvdm = null;
                     ObjCommunication.Stop_Service(testObj.DisplayName, true, testObj);
                     return true;
                 }
@@ -427,6 +429,15 @@ namespace USB_PDModule
                 // pass are not counted again.
                 ObjCommunication.GetMsgCount(1);
                 retStatus = ObjCommunication.SimulatePDContract(ControllerConfigEnum.TestConfg_Sink, RpValue.Default, null, new Configure_PDC(MsgType.Source_Capability), testObj.DisplayName, true, null, false);
+                if (!retStatus.Status)
+                {
+                    testRes_Vol.UpdateTestResult(retStatus.PDCtestRes);
+                    testRes_Vol.UpdateTestDesc(retStatus.GetError());
+                    testObj.TestResultObject.AddTest(testRes_Vol);
+                    ObjCommunication.configvdm = null;
+                    ObjCommunication.Stop_Service(testObj.DisplayName, true, testObj);
+                    return false;
+                }
                 List<PDMessage> matchPkt = ObjCommunication.m_StrmSrv.GetCCLineMsg.GetRange(ObjCommunication.m_PrevMsgind, ObjCommunication.m_StrmSrv.GetCCLineMsg.Count - ObjCommunication.m_PrevMsgind);
                 objCapList = objHelper.GetPDOList_SrcPkt(matchPkt);
 
@@ -458,7 +469,7 @@ namespace USB_PDModule
                     testRes_Vol.UpdateTestDesc("DUT Source capabilities exceeded Cable Current and VBUS handling");
                 }
                 else
-                    testRes_Vol.UpdateTestResult(TestResult.NA);
+                    testRes_Vol.UpdateTestResult(TestResult.Pass);
                 testObj.TestResultObject.AddTest(testRes_Vol);
             }
             catch (Exception ex)
