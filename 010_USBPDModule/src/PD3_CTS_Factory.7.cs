@@ -56,6 +56,7 @@ namespace USB_PDModule
                 {
                     testObj.TestResultObject.UpdateTestResult(rsSimulatePDContract.PDCtestRes);
                     testObj.TestResultObject.UpdateTestDesc($"{rsSimulatePDContract.GetError()}");
+                    this.objTester.PPS_Auto_Request(false, 0, false);
                     ObjCommunication.Stop_Service(testObj.DisplayName, true, testObj);
                     return false;
                 }
@@ -300,7 +301,9 @@ namespace USB_PDModule
                 {
                     testObj.TestResultObject.UpdateTestResult(rsSimulatePDContract.PDCtestRes);
                     testObj.TestResultObject.UpdateTestDesc($"{rsSimulatePDContract.GetError()}");
+                    objTester.ConfigExtnMsgResponse(MsgType.Request, C2_CustomCfg.native);
                     ObjCommunication.Stop_Service(testObj.DisplayName, true, testObj);
+                    objTester.CfgCnt_Not_To_Send_Packet_Extended(0, MsgType.VDM, VDM_CMD.Attention);
                     return false;
                 }
 
@@ -350,10 +353,10 @@ namespace USB_PDModule
                         var HardResetMessage = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg,
                                                 objMsgSeqHardReset, SOP_TYPE.SOP_HRESET);
                         if (HardResetMessage != null){
-                            // This difference is taken without the ×1000 scaling used by the E29
-                            // and E31 checks.
-                            var diff = HardResetMessage.dStartTime - objMatch.dStopTime;
-                            if (diff < 12 ||  diff > 15){
+                            // This difference uses the same ×1000 scaling as the E29 and E31
+                            // checks.
+                            var diff = (HardResetMessage.dStartTime - objMatch.dStopTime) * 1000;
+                            if (diff >= 12000 && diff <= 15000){
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
                                 testObj.TestResultObject.UpdateTestDesc(
                                     $"DUT initiated HardReset message at[{FormatTime(diff, Units.MilliSec)}] Limit:[<15 Sec]");
