@@ -119,6 +119,7 @@ namespace USB_PDModule
         public bool ExecuteComplianceTest()
         {
             bool result = false;
+            bool restoreTester = true;
 
             try
             {
@@ -126,7 +127,10 @@ namespace USB_PDModule
                 var isValid = ModuleHelper.PreValidation(PDAppMode.COMPLIANCE_TEST);
 
                 if (!isValid)
+                {
+                    restoreTester = false;
                     return result;
+                }
 
                 objTester.SetTesterMsgRevNum(2, false);
                 objTester.ResetAllGcrcDelay_DisbleFeature();
@@ -221,12 +225,18 @@ namespace USB_PDModule
                     DebLogIdentifier.DEB_LOG_DEFAULT);
             }
             
-            // These resets run after normal completion, after a user stop and after an exception,
-            // leaving the tester in debug mode with unchunked support reset.
-            FWAppObj.FWHost.RTDataManager.m_retryCount = 30;
-            objTester.SetControllerConfiguration(ControllerConfigEnum.Test_Debug);
-            objTester.SetTesterUnChkExdMsgSupport(0, true, false);
-            ObjCommunication.IsPD3CTSrunning = false;
+            finally
+            {
+                // These resets run after normal completion, after a user stop and after an exception,
+                // leaving the tester in debug mode with unchunked support reset.
+                if (restoreTester)
+                {
+                    FWAppObj.FWHost.RTDataManager.m_retryCount = 30;
+                    objTester.SetControllerConfiguration(ControllerConfigEnum.Test_Debug);
+                    objTester.SetTesterUnChkExdMsgSupport(0, true, false);
+                    ObjCommunication.IsPD3CTSrunning = false;
+                }
+            }
             return result;
         }
 
