@@ -267,16 +267,16 @@ namespace USB_PDModule.PD3_Compliance_Tests
                 double frs_time = 5.5;
                 if (testObj.TestResultObject.TestResult == TestResult.NONE)
                 {
-                    // Visits keys 1 and 3. Each odd key holds the protocol capture, and the even
-                    // key after it holds the capture searched for FR_Swap timing.
+                    // Visits keys 1 and 3. Each odd key holds the post-swap capture, with the
+                    // assertion messages appended, and is searched for both the FR_Swap protocol
+                    // and the FR_Swap timing. The even keys hold only the contract captures.
                     for (int i = 1; i < 4; i = i + 2)
                     {
                         if (captureMsglist.Keys.Contains(i))
                         {
                             m_ObjComm.ValidateFR_Swap_protocol(testObj.TestResultObject, false, captureMsglist[i], out PDMessage frswap, out PDMessage Aswap, out PDMessage accpt);
-                            if (captureMsglist.Keys.Contains(i + 1))
                             {
-                                PDMessage frswaptiming = m_ObjComm.objHelper.GetFRswap_timingMessage(captureMsglist[i + 1], false, true);
+                                PDMessage frswaptiming = m_ObjComm.objHelper.GetFRswap_timingMessage(captureMsglist[i], false, true);
                                 if (frswaptiming != null)
                                 {
                                     double AvgVoltage = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, frswaptiming.dStartTime + 0.005, 0.01, true);
