@@ -171,9 +171,9 @@ namespace USB_PDModule.PD3_Compliance_Tests
                             //Validate soft reset only
                             //DUT should not send hard reset
                             validatemsg = new ValidateMsgSeq(MsgType.FR_Swap, false, 0, SOP_TYPE.SOP, tindex - 1);
-                            // The Soft_Rst search starts at tindex + 3, which is the entry
-                            // following nmsg.
-                            ValidateMsgSeq validatemsgres = new ValidateMsgSeq(MsgType.Soft_Rst, false, 0, SOP_TYPE.SOP, tindex + 3);
+                            // The Soft_Rst search starts at tindex + 1, which is the entry
+                            // holding nmsg.
+                            ValidateMsgSeq validatemsgres = new ValidateMsgSeq(MsgType.Soft_Rst, false, 0, SOP_TYPE.SOP, tindex + 1);
                             m_ObjComm.objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, m_ObjComm.m_StrmSrv.GetCCLineMsg, validatemsg, validatemsgres, 45.00, -1.0, false, tindex - 1);
                         }
                         else if (m_ObjComm.m_StrmSrv.GetCCLineMsg[tindex + 1].msgType == MsgType.Error_Recovery)
