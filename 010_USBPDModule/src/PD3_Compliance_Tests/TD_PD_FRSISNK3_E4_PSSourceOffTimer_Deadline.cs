@@ -152,6 +152,11 @@ namespace USB_PDModule.PD3_Compliance_Tests
                             testObj.TestResultObject.UpdateTestDesc("DUT failed to respond Accept message", -1, false);
                         }
                     }
+                    else
+                    {
+                        testObj.TestResultObject.UpdateTestResult(TestResult.Failed);
+                        testObj.TestResultObject.UpdateTestDesc("Accept message not found after DUT FR_Swap message", -1, false);
+                    }
                 }
                 else
                 {
