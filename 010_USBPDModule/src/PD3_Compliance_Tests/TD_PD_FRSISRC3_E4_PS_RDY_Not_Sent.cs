@@ -153,7 +153,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                     {
                         // If the Get_Sink_Cap request itself is in the capture, the DUT never
                         // answered it. If it is not there, the tester never sent it, and that path
-                        // records Pass.
+                        // records Error.
                         CollectNext_msg = m_ObjComm.objHelper.Get_PDMessage(m_ObjComm.m_StrmSrv.GetCCLineMsg, reqMsgSeq);
                         if (CollectNext_msg != null)
                         {
@@ -162,7 +162,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                         }
                         else
                         {
-                            testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
+                            testObj.TestResultObject.UpdateTestResult(TestResult.ERROR);
                             testObj.TestResultObject.UpdateTestDesc("Tester message is missing", -1, false);
                         }
                     }
@@ -180,11 +180,11 @@ namespace USB_PDModule.PD3_Compliance_Tests
             finally
             {
                 // Cleanup runs even when setup threw an exception. objTester is only set after the
-                // first delay, so an exception before that point leaves it null here.
-                objTester.SetControllerConfiguration(ControllerConfigEnum.Port1_DefaultConfig_FR_SWAP); //Reset VBUS to Default-config  
-                objTester.Configure_FRS_AMS_GoodCRC(false, false, false); // Calculate the time to PS_RDY & AMS time
-                objTester.ControlExternalPowerConnector(false); //turn off Ext-power
-                objTester.FR_swap_Enable(true);
+                // first delay, so the tester is read from m_ObjComm here instead.
+                m_ObjComm.objTester.SetControllerConfiguration(ControllerConfigEnum.Port1_DefaultConfig_FR_SWAP); //Reset VBUS to Default-config  
+                m_ObjComm.objTester.Configure_FRS_AMS_GoodCRC(false, false, false); // Calculate the time to PS_RDY & AMS time
+                m_ObjComm.objTester.ControlExternalPowerConnector(false); //turn off Ext-power
+                m_ObjComm.objTester.FR_swap_Enable(true);
                 m_ObjComm.Stop_Service(testObj.DisplayName);
             }
             return bRetVal;
