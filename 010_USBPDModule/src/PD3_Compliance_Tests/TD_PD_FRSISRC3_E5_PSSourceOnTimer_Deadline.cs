@@ -149,7 +149,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                     else
                     {
                         // If the request itself was captured, the DUT did not reply. If it is
-                        // absent, the tester never sent it, and that path records Pass.
+                        // absent, the tester never sent it, and that path records Error.
                         CollectNext_msg = m_ObjComm.objHelper.Get_PDMessage(m_ObjComm.m_StrmSrv.GetCCLineMsg, reqMsgSeq);
                         if (CollectNext_msg != null)
                         {
@@ -158,7 +158,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                         }
                         else
                         {
-                            testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
+                            testObj.TestResultObject.UpdateTestResult(TestResult.ERROR);
                             testObj.TestResultObject.UpdateTestDesc("Tester message is missing", -1, false);
                         }
                     }
@@ -178,9 +178,12 @@ namespace USB_PDModule.PD3_Compliance_Tests
                 // Runs on every exit to put PS_RDY timing, external power and FRS detection back
                 // for the next test. objTester is null if an exception happened before it was
                 // assigned.
-                objTester.Config_PS_RDY(PS_RDY_Type.FRS, true, true, 5);//Config back to default value
-                objTester.ControlExternalPowerConnector(false);//turn off Ext-power
-                objTester.FR_swap_Enable(true);
+                if (objTester != null)
+                {
+                    objTester.Config_PS_RDY(PS_RDY_Type.FRS, true, true, 5);//Config back to default value
+                    objTester.ControlExternalPowerConnector(false);//turn off Ext-power
+                    objTester.FR_swap_Enable(true);
+                }
                 m_ObjComm.Stop_Service(testObj.DisplayName);
             }
             return bRetVal;
