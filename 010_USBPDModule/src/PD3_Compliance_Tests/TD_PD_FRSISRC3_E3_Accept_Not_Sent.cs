@@ -145,10 +145,10 @@ namespace USB_PDModule.PD3_Compliance_Tests
             finally
             {
                 // Cleanup always restores GoodCRC handling, external power and FR swap. objTester
-                // is set only after the sink caps are sent, so an exception before that point
-                // leaves it null here.
-                objTester.Configure_FRS_AMS_GoodCRC(false, false, false);
-                objTester.ControlExternalPowerConnector(false);
+                // is set only after the sink caps are sent, so the tester is read from m_ObjComm
+                // here, which also works after an exception before that point.
+                m_ObjComm.objTester.Configure_FRS_AMS_GoodCRC(false, false, false);
+                m_ObjComm.objTester.ControlExternalPowerConnector(false);
                 m_ObjComm.objTester.FR_swap_Enable(true);
                 m_ObjComm.Stop_Service(testObj.DisplayName, true, testObj);
             }

@@ -105,8 +105,8 @@ namespace USB_PDModule.PD3_Compliance_Tests
 
                m_ObjComm.WaitFor(1000);
        
-        // objTester is assigned only here, yet the finally block uses it. An exception thrown
-        // before this line would make the finally block throw as well.
+        // objTester is assigned only here; the finally block reads the tester from m_ObjComm
+        // so that it works even when an exception is thrown before this line.
         objTester = m_ObjComm.objTester;
                 objTester.SetControllerConfiguration(SelvaDex.ControllerConfigEnum.TesterAsSink);
                 // Control Ext power connector OFF so that DUT comes as sink and initiates PR_swap.
@@ -204,10 +204,10 @@ namespace USB_PDModule.PD3_Compliance_Tests
             finally
             {
                 // Re set Tester configuration so that it works in normal for all other test cases.
-                objTester.Config_PS_RDY(PS_RDY_Type.PDTxSucsess_ONLY, true, true, 5);
+                m_ObjComm.objTester.Config_PS_RDY(PS_RDY_Type.PDTxSucsess_ONLY, true, true, 5);
                 // The finally block runs on every path, including an exception, and undoes each
                 // tester change made above so that later test cases start from defaults.
-                objTester.ConfigureTesterDisableMessages(new List<TesterDisableMessages>(), true);
+                m_ObjComm.objTester.ConfigureTesterDisableMessages(new List<TesterDisableMessages>(), true);
                 m_ObjComm.objTester.ControlExternalPowerConnector(false);
                 m_ObjComm.objTester.FR_swap_Enable(true);
                 m_ObjComm.Stop_Service(testObj.DisplayName, true, testObj, false, null);
@@ -277,7 +277,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                                     if (m_ObjComm.objHelper.ValidateNextMessage(msglist, MsgType.Soft_Reset, false, res, out res))
                                     {
                                         FRSWAP = new ValidateMsgSeq(MsgType.PS_RDY, false, 0, SOP_TYPE.SOP);
-                                        FRSWAPResponse = new ValidateMsgSeq(MsgType.Soft_Reset, false, 0, SOP_TYPE.SOP_P);
+                                        FRSWAPResponse = new ValidateMsgSeq(MsgType.Soft_Reset, false, 0, SOP_TYPE.SOP);
                                         // this is valid case since DUT is not reporting this msg as error, it may have logic to soft reset
                                         // send hard reset responde
                                         m_ObjComm.objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, msglist, FRSWAP, FRSWAPResponse, 480, 390, true, FRSWAPAcceptPDmsg.MsgInd);
