@@ -136,9 +136,9 @@ namespace USB_PDModule.PD3_Compliance_Tests
             ReturnStatus pdContract = m_ObjComm.SimulatePDContract(ControllerConfigEnum.CC_Connect_Normal,
                 RpValue.Do3A, objPDC, testObj.DisplayName, true, ModuleHelper.GetPort1ChannelConfiguration(),
                 isStrmrStart, null, 8, Request_Cfg_Type.Normal_Request, false, false, true, 10);
-            // Contract capture for this pass, stored under the next key. ValidateTestCase reads
+            // Contract capture for this pass, stored under the even key of the pass. ValidateTestCase reads
             // only the odd keys.
-            captureMsglist.Add(keycount++, GetUpdatedMsgList());
+            captureMsglist[iterate * 2] = GetUpdatedMsgList();
             if (pdContract.Status)
             {
                 // The CC threshold for FR_Swap detection is set before FR_Swap_Enable(false). The
@@ -211,7 +211,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                             m_ObjComm.objTester.ConfigEload(false, null);
                             PD_Controller.CommPORT = CommunicationPORT.TDCP_RECEPTACLE;
                         }
-                        captureMsglist.Add(keycount++, GetUpdatedMsgList());
+                        captureMsglist[iterate * 2 + 1] = GetUpdatedMsgList();
                     }
                     else
                     {
@@ -333,8 +333,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
 
             // Only keys 1 and 3 are read: each pass of ValidateFRSwapMessage adds its contract
             // capture first (keys 0, 2) and its post-swap capture second (keys 1, 3). A pass that
-            // returns early or fails adds no second entry, so the later keys shift and a contract
-            // capture can land on an odd key.
+            // returns early or fails adds no second entry, so its odd key is absent and skipped.
             for (int j = 1; j < 4; j = j + 2)
             {
                 if (!captureMsglist.ContainsKey(j))
@@ -344,9 +343,14 @@ namespace USB_PDModule.PD3_Compliance_Tests
 
                 m_ObjComm.ValidateFR_Swap_protocol(testObj.TestResultObject, true, captureMsglist[j], out frSwapMsg,
                     out rxedSrcMsg, out vbusTransMsg);
-                // frSwapMsg comes from the out parameter of ValidateFR_Swap_protocol and is read
-                // with no null check. If no FR_Swap was found there, this throws, and ValidateTest
-                // has no catch around it.
+                // frSwapMsg comes from the out parameter of ValidateFR_Swap_protocol. If no FR_Swap
+                // was found there, this capture is marked FAIL and skipped.
+                if (frSwapMsg == null)
+                {
+                    testObj.TestResultObject.UpdateTestResult(TestResult.FAIL);
+                    testObj.TestResultObject.UpdateTestDesc("DUT did not send FR_Swap message.");
+                    continue;
+                }
                 double voltage = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)RTDSType.Vbus, frSwapMsg.dStopTime, 0.01, true);
                 if (voltage <= vSafe5VMax)
                 {
