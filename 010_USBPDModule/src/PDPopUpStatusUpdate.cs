@@ -403,6 +403,7 @@ namespace USB_PDModule
                 IsTimerPaused = false;
                 IsCancelCliked = false;
                 IsYesClick = false;
+                IsCloseClick = false;
                 pnlUpdateTimerImage.Invoke(new Action(() => pnlUpdateTimerImage.Visible = false));
 
                 btnPauseTimer.Invoke(new Action(() => btnPauseTimer.Visible = true));
