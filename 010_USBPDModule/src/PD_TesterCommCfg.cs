@@ -967,7 +967,10 @@ public class PD_TesterCommCfg
                 retStatus.PDCtestRes = testObj.TestResult;
                 retStatus.UpdateError(testObj.TestDesc);
                 if (IsPD3CTSrunning)
+                {
+                    Rprecurssivebreak = 0;
                     ValidateRpVal(testObj);
+                }
 
                 // In ProvidePowerMode the DUT's Source_Capabilities and the tester's Request are
                 // compared. In the other mode the roles swap.
@@ -2393,8 +2396,8 @@ public class PD_TesterCommCfg
         {
             if (testObj.TestResult == TestResult.Pass)
             {
-                // Recursion stops after more than 5 re-checks. The counter is not reset in this
-                // class.
+                // Recursion stops after more than 5 re-checks. The counter is reset before each
+                // contract's check.
                 if (Rprecurssivebreak > 5)
                     return;
                 WaitFor(2000);
