@@ -1364,7 +1364,7 @@ namespace USB_PDModule
                 CableNode.AppendChild(GetXMLElement(xmlDoc, XCable_SSRX1_Dir_Support, V_Cable_SSRX1_Dir_Support, GetYesNoValue(V_Cable_SSRX1_Dir_Support)));
                 CableNode.AppendChild(GetXMLElement(xmlDoc, XCable_SSRX2_Dir_Support, V_Cable_SSRX2_Dir_Support, GetYesNoValue(V_Cable_SSRX2_Dir_Support)));
                 CableNode.AppendChild(GetXMLElement(xmlDoc, XCable_VBUS_Through_Cable, V_Cable_VBUS_Through_Cable, GetYesNoValue(V_Cable_VBUS_Through_Cable)));
-                CableNode.AppendChild(GetXMLElement(xmlDoc, XCable_SOP_PP_Controller, V_Cable_SOP_PP_Controller, GetYesNoValue(V_Cable_SOP_PP_Controller)));
+                CableNode.AppendChild(GetXMLElement(xmlDoc, XmlConvert.EncodeName(XCable_SOP_PP_Controller), V_Cable_SOP_PP_Controller, GetYesNoValue(V_Cable_SOP_PP_Controller)));
                 PDNode.AppendChild(CableNode);
                 #endregion
 
@@ -1605,7 +1605,7 @@ namespace USB_PDModule
             try
             {
                 XmlAttributeCollection attr = node.Attributes;
-                string strNodeName = node.Name;
+                string strNodeName = XmlConvert.DecodeName(node.Name);
                 string strVal = node.InnerText;
                 string strAttrVal = "";
                 if (attr != null) {
@@ -2053,7 +2053,7 @@ namespace USB_PDModule
                                         int.TryParse(strVal, out SVIDList[mtsint].iModeMin);
                                     else if (strNode.Contains(sstrval2))
                                         int.TryParse(strVal, out SVIDList[mtsint].iModeMax);
-                                    else if (strNode.Contains(sstrval3))
+                                    else
                                     {
                                         for (int ik = 1; ik <= 6; ik++)
                                         {
