@@ -169,7 +169,7 @@ namespace USB_PDModule
                         // Looks ahead at the packet after i. The last packet has no successor and
                         // cannot start a response sequence.
                         int j = i + 1;
-                        if (j < msglist.Count)
+                        if (j < msglist.Count && msglist[i].msgType == msgtype)
                         {
                             if (msglist[j].msgType == msgtype)
                             {
@@ -694,6 +694,7 @@ namespace USB_PDModule
                     if (testerMode == MsgType.SEND_CAP)
                     {
                         testresult = new PDSecTest(StrPktTypeCheck + "_11", "", TestResult.UNKNOWN);
+                        testresult.UpdateTestResult(TestResult.FAIL);
                         testresult.UpdateTestDesc("First PDO in a Source Capabilities message, the voltage  bits B19:B10 is Not 5V");
                         objtest.AddTest(testresult);
                     }
@@ -701,6 +702,7 @@ namespace USB_PDModule
                     else if (testerMode == MsgType.SINKCAP)
                     {
                         testresult = new PDSecTest(StrPktTypeCheck + "_10", "", TestResult.UNKNOWN);
+                        testresult.UpdateTestResult(TestResult.FAIL);
                         testresult.UpdateTestDesc("First PDO in a Sink Capabilities message, the voltage  bits B19:B10 is Not 5V");
                         objtest.AddTest(testresult);
                     }
@@ -741,6 +743,7 @@ namespace USB_PDModule
                         if (ControllerMode == MsgType.SEND_CAP)
                         {
                             testresult = new PDSecTest(StrPktTypeCheck + "_13", "", TestResult.UNKNOWN);
+                            testresult.UpdateTestResult(TestResult.FAIL);
                             testresult.UpdateTestDesc("Capabilities message has a value in B31:B30 has 0x3");
                             objtest.AddTest(testresult);
                         }
@@ -748,6 +751,7 @@ namespace USB_PDModule
                         else if (ControllerMode == MsgType.SINKCAP)
                         {
                             testresult = new PDSecTest(StrPktTypeCheck + "_12", "", TestResult.UNKNOWN);
+                            testresult.UpdateTestResult(TestResult.FAIL);
                             testresult.UpdateTestDesc("Capabilities message has a value in B31:B30 has 0x3");
                             objtest.AddTest(testresult);
                         }
@@ -812,6 +816,7 @@ namespace USB_PDModule
                                 if (ControllerMode == MsgType.SEND_CAP)
                                 {
                                     testresult = new PDSecTest(StrPktTypeCheck + "_14", "", TestResult.UNKNOWN);
+                                    testresult.UpdateTestResult(TestResult.FAIL);
                                     testresult.UpdateTestDesc("Fixed PDOs is Not in increasing voltage sequence");
                                     objtest.AddTest(testresult);
                                 }
@@ -819,6 +824,7 @@ namespace USB_PDModule
                                 if (ControllerMode == MsgType.SINKCAP)
                                 {
                                     testresult = new PDSecTest(StrPktTypeCheck + "_13", "", TestResult.UNKNOWN);
+                                    testresult.UpdateTestResult(TestResult.FAIL);
                                     testresult.UpdateTestDesc("Fixed PDOs is Not in increasing voltage sequence");
                                     objtest.AddTest(testresult);
                                 }
@@ -927,6 +933,7 @@ namespace USB_PDModule
                                 if (ControllerMode == MsgType.SEND_CAP)
                                 {
                                     testresult = new PDSecTest(StrPktTypeCheck + "_14", "", TestResult.UNKNOWN);
+                                    testresult.UpdateTestResult(TestResult.FAIL);
                                     testresult.UpdateTestDesc("Battery PDOs is Not in increasing voltage sequence");
                                     objtest.AddTest(testresult);
                                 }
@@ -934,6 +941,7 @@ namespace USB_PDModule
                                 if (ControllerMode == MsgType.SINKCAP)
                                 {
                                     testresult = new PDSecTest(StrPktTypeCheck + "_13", "", TestResult.UNKNOWN);
+                                    testresult.UpdateTestResult(TestResult.FAIL);
                                     testresult.UpdateTestDesc("Battery PDOs is Not in increasing voltage sequence");
                                     objtest.AddTest(testresult);
                                 }
@@ -1015,12 +1023,14 @@ namespace USB_PDModule
                                 if (ControllerMode == MsgType.SEND_CAP)
                                 {
                                     testresult = new PDSecTest(StrPktTypeCheck + "_14", "", TestResult.UNKNOWN);
+                                    testresult.UpdateTestResult(TestResult.FAIL);
                                     testresult.UpdateTestDesc("Variable PDOs is Not in increasing voltage sequence");
                                     objtest.AddTest(testresult);
                                 }
                                 if (ControllerMode == MsgType.SINKCAP)
                                 {
                                     testresult = new PDSecTest(StrPktTypeCheck + "_13", "", TestResult.UNKNOWN);
+                                    testresult.UpdateTestResult(TestResult.FAIL);
                                     testresult.UpdateTestDesc("Variable PDOs is Not in increasing voltage sequence");
                                     objtest.AddTest(testresult);
                                 }
@@ -1117,11 +1127,13 @@ namespace USB_PDModule
                             if (ControllerMode == MsgType.SEND_CAP)
                             {
                                 testresult = new PDSecTest(StrPktTypeCheck + "_25", "", TestResult.UNKNOWN);
+                                testresult.UpdateTestResult(TestResult.FAIL);
                                 testresult.UpdateTestDesc("Fixed PDO's have Same voltage ");
                             }
                             if (ControllerMode == MsgType.SINKCAP)
                             {
                                 testresult = new PDSecTest(StrPktTypeCheck + "_23", "", TestResult.UNKNOWN);
+                                testresult.UpdateTestResult(TestResult.FAIL);
                                 testresult.UpdateTestDesc("Fixed PDO's have Same voltage ");
                             }
 
@@ -1148,12 +1160,14 @@ namespace USB_PDModule
                             if (ControllerMode == MsgType.SEND_CAP)
                             {
                                 testresult = new PDSecTest(StrPktTypeCheck + "_26", "", TestResult.UNKNOWN);
+                                testresult.UpdateTestResult(TestResult.FAIL);
                                 testresult.UpdateTestDesc("Variable PDO's have Same voltage ");
                             }
 
                             if (ControllerMode == MsgType.SINKCAP)
                             {
                                 testresult = new PDSecTest(StrPktTypeCheck + "_24", "", TestResult.UNKNOWN);
+                                testresult.UpdateTestResult(TestResult.FAIL);
                                 testresult.UpdateTestDesc("Variable PDO's have Same voltage ");
                             }
 
@@ -1179,12 +1193,14 @@ namespace USB_PDModule
                             if (ControllerMode == MsgType.SEND_CAP)
                             {
                                 testresult = new PDSecTest(StrPktTypeCheck + "_27", "", TestResult.UNKNOWN);
+                                testresult.UpdateTestResult(TestResult.FAIL);
                                 testresult.UpdateTestDesc("Battery PDO's have Same voltage ");
                             }
 
                             if (ControllerMode == MsgType.SINKCAP)
                             {
                                 testresult = new PDSecTest(StrPktTypeCheck + "_25", "", TestResult.UNKNOWN);
+                                testresult.UpdateTestResult(TestResult.FAIL);
                                 testresult.UpdateTestDesc("Battery PDO's have Same voltage ");
                             }
 
@@ -1620,7 +1636,7 @@ namespace USB_PDModule
                 }
                 if (CmdType.ParamValue == 2)
                 {
-                    if (CmdType.ParamValue != 128)
+                    if ((msg.PDOList[i].PdoRawData & 192) != 128)
                     {
                         PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_ID_" + response + "_8", "", TestResult.UNKNOWN);
                         testresult.UpdateTestResult(TestResult.FAIL);
@@ -1630,7 +1646,7 @@ namespace USB_PDModule
                 }
                 if (CmdType.ParamValue == 3)
                 {
-                    if (CmdType.ParamValue != 192)
+                    if ((msg.PDOList[i].PdoRawData & 192) != 192)
                     {
                         PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_ID_" + response + "_8", "", TestResult.UNKNOWN);
                         testresult.UpdateTestResult(TestResult.FAIL);
@@ -2024,7 +2040,7 @@ namespace USB_PDModule
                 }
                 if (CmdType.ParamValue == 2)
                 {
-                    if (CmdType.ParamValue != 128)
+                    if ((msg.PDOList[i].PdoRawData & 192) != 128)
                     {
                         PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_SVID_" + response + "_8", "", TestResult.UNKNOWN);
                         testresult.UpdateTestResult(TestResult.FAIL);
@@ -2034,7 +2050,7 @@ namespace USB_PDModule
                 }
                 if (CmdType.ParamValue == 3)
                 {
-                    if (CmdType.ParamValue != 192)
+                    if ((msg.PDOList[i].PdoRawData & 192) != 192)
                     {
                         PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_SVID_" + response + "_8", "", TestResult.UNKNOWN);
                         testresult.UpdateTestResult(TestResult.FAIL);
@@ -2193,7 +2209,7 @@ namespace USB_PDModule
                 }
                 if (CmdType.ParamValue == 2)
                 {
-                    if (CmdType.ParamValue != 128)
+                    if ((msg.PDOList[i].PdoRawData & 192) != 128)
                     {
                         PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_SVID_" + response + "_8", "", TestResult.UNKNOWN);
                         testresult.UpdateTestResult(TestResult.FAIL);
@@ -2203,7 +2219,7 @@ namespace USB_PDModule
                 }
                 if (CmdType.ParamValue == 3)
                 {
-                    if (CmdType.ParamValue != 192)
+                    if ((msg.PDOList[i].PdoRawData & 192) != 192)
                     {
                         PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_SVID_" + response + "_8", "", TestResult.UNKNOWN);
                         testresult.UpdateTestResult(TestResult.FAIL);
@@ -2323,7 +2339,7 @@ namespace USB_PDModule
 
                 if (CmdType.ParamValue == 2)
                 {
-                    if (CmdType.ParamValue != 128)
+                    if ((msg.PDOList[i].PdoRawData & 192) != 128)
                     {
                         PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_ENTER_MODE_8", "", TestResult.UNKNOWN);
                         testresult.UpdateTestResult(TestResult.FAIL);
@@ -2333,7 +2349,7 @@ namespace USB_PDModule
                 }
                 if (CmdType.ParamValue == 1)
                 {
-                    if (CmdType.ParamValue != 96)
+                    if ((msg.PDOList[i].PdoRawData & 192) != 64)
                     {
                         PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_ENTER_MODE_8", "", TestResult.UNKNOWN);
                         testresult.UpdateTestResult(TestResult.FAIL);
