@@ -137,8 +137,8 @@ namespace USB_PDModule.QC3Plus
             }
             catch (Exception ex)
             {
-                // Any exception stops the remaining cases, but blnResult stays true, so the method
-                // always returns true.
+                // Any exception stops the remaining cases and the method returns false.
+                blnResult = false;
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ConsoleOnly, "ExecuteTestCases -->>" + ex.ToString(), DebLogIdentifier.Debug);
             }
             m_TstrComm.objTester.ConfigurePDInterrupts(true);
