@@ -570,7 +570,7 @@ namespace USB_PDModule.QC3Plus
                     double current = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.IOUT, loadPacket.dStopTime, 0.001);
                     double vbusAa_Load = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.CC2_Ref, loadPacket.dStopTime, 0.001);
                     double power_LoadPointAa1 = current * vbusAa_Load;
-                    if (power_LoadPointAa1 > 0 || power_LoadPointAa1 < 45)
+                    if (power_LoadPointAa1 > 0 && power_LoadPointAa1 < 45)
                     {
                         objtestResult.UpdateTestResult(TestResult.Pass);
                     }
