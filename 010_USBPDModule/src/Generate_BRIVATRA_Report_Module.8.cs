@@ -147,6 +147,7 @@ namespace USB_PDModule
                 objReporttable = new ReportTable();
                 foreach (var item in ModuleHelper.MOIsInfoStore)
                 {
+                    objReporttable = new ReportTable();
                     // The table title comes from the enum Description of the MOI key.
                     objReporttable.TableHeader = EnumHelper.GetEnumDescription(item.Key) + " Information";//Tab-2
                     objReporttable.TableHeadingRequired = true;
