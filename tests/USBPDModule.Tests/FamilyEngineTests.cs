@@ -184,5 +184,22 @@ namespace USBPDModule.Tests
             Call<object>(script, "ValidateSoc", new CurrentIterationDetails(msgs, 0, 1, null, 0, 0), status, soc, done, null, true);
             Assert.Equal(TestResult.Error, soc.TestResult);
         }
+
+        /// <summary>Deterministic PHY BIST test data: two of three requested packets sent, both acknowledged, is incomplete, not a DUT failure.</summary>
+        [Fact]
+        public void DeterministicBistDataShortOfPacketsIsIncomplete()
+        {
+            var engine = new DeterministicTestEngine(USBPDDeviceType.DRP, m_Comm);
+            List<PDMessage> line = m_Comm.m_StrmSrv.GetCCLineMsg;
+            line.Clear();
+            for (int i = 0; i < 2; i++)
+            {
+                line.Add(new PDMessage { msgType = MsgType.BIST, sopType = SOP_TYPE.SOP, IsTesterMsg = true });
+                line.Add(new PDMessage { msgType = MsgType.GoodCRC, sopType = SOP_TYPE.SOP, IsTesterMsg = false, m_MsgCategory = MsgCatagory.Control });
+            }
+            var result = new PDTestResult("BIST test data", 1);
+            engine.Validate_BIST_Test_Data(0, 3, result, SOP_TYPE.SOP);
+            Assert.Equal(TestResult.TestIncomplete, result.TestResult);
+        }
     }
 }
