@@ -201,5 +201,21 @@ namespace USBPDModule.Tests
             engine.Validate_BIST_Test_Data(0, 3, result, SOP_TYPE.SOP);
             Assert.Equal(TestResult.TestIncomplete, result.TestResult);
         }
+
+        /// <summary>Deterministic PHY E14: the sixty SOP'' messages sent after the acknowledged lead-in are counted, so all sixty pass.</summary>
+        [Fact]
+        public void DeterministicInvalidSopPPFramingCountsTheSentMessages()
+        {
+            var engine = new DeterministicTestEngine(USBPDDeviceType.DRP, m_Comm);
+            List<PDMessage> line = m_Comm.m_StrmSrv.GetCCLineMsg;
+            line.Clear();
+            line.Add(new PDMessage { msgType = MsgType.DataSoftReset, sopType = SOP_TYPE.SOP, IsTesterMsg = true });
+            line.Add(new PDMessage { msgType = MsgType.GoodCRC, sopType = SOP_TYPE.SOP, IsTesterMsg = false });
+            for (int i = 0; i < 60; i++)
+                line.Add(new PDMessage { msgType = MsgType.DataSoftReset, sopType = SOP_TYPE.SOP_PP, IsTesterMsg = true });
+            var result = new PDTestResult("Invalid SOP'' framing", 1);
+            engine.Validate_TD_PD_PHY_E14_Invalid_SOP_PP_Framing(result, 0, SOP_TYPE.SOP);
+            Assert.Equal(TestResult.Pass, result.TestResult);
+        }
     }
 }
