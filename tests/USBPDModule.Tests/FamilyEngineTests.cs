@@ -171,6 +171,35 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { TestResult.Pass, TestResult.incomplete }, verdicts.ToArray());
         }
 
+        /// <summary>DP 10.2.1 on DisplayportTestEngine, as DPAltModeFactory runs it: an Enter Mode ACK starting over 25 ms after the request fails.</summary>
+        [Fact]
+        public void DpEnterModeAckLaterThan25MsFails()
+        {
+            object engine = New("DisplayportTestEngine");
+            PDMessage Vdm(bool tester, VDM_CMD_Type type, uint vdmHeader, double start)
+            {
+                PDMessage msg = Msg(MsgType.VDM, tester, Header(15, 2, tester, 1), vdmHeader);
+                msg.vdmCmd = VDM_CMD.Enter_Mode;
+                msg.vdmCmdType = type;
+                msg.dStartTime = start;
+                msg.dStopTime = start + 0.001;
+                return msg;
+            }
+            PDMessage GoodCrc(bool tester, double start) =>
+                new PDMessage { msgType = MsgType.GoodCRC, sopType = SOP_TYPE.SOP, IsTesterMsg = tester, dStartTime = start, dStopTime = start + 0.0001 };
+            var verdicts = new List<TestResult>();
+            foreach (double ackStart in new[] { 0.011, 0.040 })
+            {
+                // DP SVID, object position 1, Enter Mode: request then ACK
+                var msgs = new List<PDMessage> { Vdm(true, VDM_CMD_Type.REQ, 0xFF018104, 0.0), GoodCrc(false, 0.0011),
+                    Vdm(false, VDM_CMD_Type.ACK, 0xFF018144, ackStart), GoodCrc(true, ackStart + 0.0011) };
+                var result = new PDTestResult("Enter Mode ACK", 1);
+                Call<object>(engine, "TC_10_2_1_Enter_Modes_ACK_Response", result, msgs);
+                verdicts.Add(result.TestResult);
+            }
+            Assert.Equal(new[] { TestResult.Pass, TestResult.Fail }, verdicts.ToArray());
+        }
+
         /// <summary>Robustness TC 10 SoC rule, on the script created as VDPWR_TestEngine does: no SoC limit is an error.</summary>
         [Fact]
         public void RobustnessSocWithoutLimitIsAnError()
