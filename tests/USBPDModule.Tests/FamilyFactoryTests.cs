@@ -56,6 +56,24 @@ namespace USBPDModule.Tests
             Assert.Contains("is not set to Cable", test.TestResultObject.TestDesc);
         }
 
+        // A stop request before the selected case ends the functional run, and the tester is still
+        // told that functional execution has ended (D5 00 A7 03).
+        [Fact]
+        public void StoppedFunctionalRunStillEndsTheTesterExecution()
+        {
+            Select(ComplianceTestEnum.TD_4_13_5_Cable_EnterUSB_and_Data_Reset_Test);
+            FWAppObj.FWHost.StopRunSequence = true;
+            try
+            {
+                new USB_PDModule.FunctionalTestCases.FunctionalTestFactory(m_Comm).ExecuteTestCase();
+            }
+            finally
+            {
+                FWAppObj.FWHost.StopRunSequence = false;
+            }
+            Assert.Contains(m_State.Commands, c => c.Length >= 4 && c[0] == 0xD5 && c[2] == 0xA7 && c[3] == 0x03);
+        }
+
         // The charger VIF check passes for a charger whose VIF is loaded (the factory's own case range
         // lies outside the MFi cases, so the case is made as the factory makes it).
         [Fact]
