@@ -105,6 +105,21 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.Failed, step15.TestResult);
         }
 
+        /// <summary>Functional TD 4.7.6 on an empty capture for a PUT_C (no VIF, the EMCA plug cable on port 1): the steps are still reported.</summary>
+        [Fact]
+        public void FunctionalTrySnkToSnkasReportsItsStepsForAPutC()
+        {
+            TestCable cable = ModuleHelper.TestCable_P1;
+            ModuleHelper.TestCable_P1 = TestCable.UpTo5A_Cable_With_BRIVATRA_EMCAPlug1;
+            try
+            {
+                TestCaseDetails details;
+                Script(ComplianceTestEnum.TD_4_7_6_Try_SNK_DRP_Connect_SNKAS_Test, "FunctionalHelper", out details).Validate();
+                Assert.Contains(details.TestResultObject.TestList, t => t.TestName.Contains("FSM transition from disabled"));
+            }
+            finally { ModuleHelper.TestCable_P1 = cable; }
+        }
+
         /// <summary>IEC group result: the sub-test results folded into the group, a failing sub-test fails it.</summary>
         [Fact]
         public void IecGroupResultFollowsItsSubTests()
