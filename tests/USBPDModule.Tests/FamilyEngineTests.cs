@@ -120,6 +120,20 @@ namespace USBPDModule.Tests
             finally { ModuleHelper.TestCable_P1 = cable; }
         }
 
+        /// <summary>Functional TD 4.3.5 on a capture holding a Source_Capabilities but no PD contract: the VDM step is still reported.</summary>
+        [Fact]
+        public void FunctionalSinkToSnkasReportsTheVdmStepWithoutAContract()
+        {
+            m_Comm.m_StrmSrv.GetCCLineMsg.Add(Msg(MsgType.SourceCap, false, Header(1, 2, true, 1), (1u << 26) | (100u << 10) | 300u));
+            try
+            {
+                TestCaseDetails details;
+                Script(ComplianceTestEnum.TD_4_3_5_Sink_Connect_SNKAS_Test, "FunctionalHelper", out details).Validate();
+                Assert.Contains(details.TestResultObject.TestList, t => t.TestName.Contains("VDM validation"));
+            }
+            finally { m_Comm.m_StrmSrv.GetCCLineMsg.Clear(); }
+        }
+
         /// <summary>IEC group result: the sub-test results folded into the group, a failing sub-test fails it.</summary>
         [Fact]
         public void IecGroupResultFollowsItsSubTests()
