@@ -3,6 +3,7 @@ using System.IO;
 using AppFrameWork;
 using Brivatra.Report.SignLib.Concrete;
 using Brivatra.Report.SignLib.Context;
+using SelvaDex;
 using TestCaseHelper;
 using USB_PDModule;
 using Xunit;
@@ -56,6 +57,22 @@ namespace USBPDModule.Tests
             string[] pdfs = Directory.GetFiles(m_Folder, "BRIVATRA_USB_PD_Report_Run_*.pdf");
             Assert.Single(pdfs);
             Assert.StartsWith("%PDF", File.ReadAllText(pdfs[0]));
+        }
+
+        // The tree view leaves out the trace link of the over-current sink case only; the test cases after it keep theirs.
+        [Fact]
+        public void TreeViewKeepsTraceLinksAfterAnUnlinkedTestCase()
+        {
+            FWAppObj.FWHost.AppdModePD = (PDAppMode)1;
+            var unlinked = new TestCaseDetails(ComplianceTestEnum.PTN_SPR_NE_SINK_I_09_RDO_ACCEPT_OVER_CURRENT, "Over current", TestGroup.NONE, new SupportedDevice(), "T1");
+            var next = new TestCaseDetails(ComplianceTestEnum.OTHERS, "Source caps check", TestGroup.NONE, new SupportedDevice(), "T2");
+            var sw = new StringWriter();
+
+            new Generate_BRIVATRA_Report_Module().TestResultsTreeView(new List<TestCaseDetails> { unlinked, next }, sw, true, "Run");
+
+            string html = sw.ToString();
+            Assert.DoesNotContain("id =\"PKTT1\"", html);
+            Assert.Contains("id =\"PKTT2\"", html);
         }
     }
 }
