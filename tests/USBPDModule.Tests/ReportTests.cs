@@ -74,5 +74,14 @@ namespace USBPDModule.Tests
             Assert.DoesNotContain("id =\"PKTT1\"", html);
             Assert.Contains("id =\"PKTT2\"", html);
         }
+
+        // The revision tag of a message line comes from the header's spec revision: a PD 3.0 Accept from a source is R3.
+        [Fact]
+        public void HeaderDetailsTagTheSpecRevision()
+        {
+            var accept = new PDMessage { msgType = MsgType.Accept, sopType = SOP_TYPE.SOP, Header = 3u | (2u << 6) | (1u << 8) };
+
+            Assert.Equal("/R3", ModuleHelper.GetHeaderDetails(accept));
+        }
     }
 }
