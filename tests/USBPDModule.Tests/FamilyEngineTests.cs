@@ -229,6 +229,27 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { TestResult.Pass, TestResult.Fail }, verdicts.ToArray());
         }
 
+        /// <summary>PD2 Get_Source_Cap reaction: after a retried Get_Source_Cap the DUT's Hard Reset 30 ms after its GoodCRC is still judged.</summary>
+        [Fact]
+        public void Pd2GetSourceCapRetryIsStillJudged()
+        {
+            var factory = new PD2_CTS_Factory_C2(m_Comm);
+            var msgs = new List<PDMessage>
+            {
+                Msg(MsgType.Get_Source_Cap, true, Header(7, 1, false, 0)),
+                Msg(MsgType.Get_Source_Cap, true, Header(7, 1, false, 0)),
+                Msg(MsgType.GoodCRC, false, Header(1, 1, true, 0)),
+                Msg(MsgType.Source_Cap, false, Header(1, 1, true, 1), (1u << 26) | (100u << 10) | 300u),
+                Msg(MsgType.GoodCRC, true, Header(1, 1, false, 0)),
+                new PDMessage { msgType = MsgType.Hard_Reset, sopType = SOP_TYPE.SOP, IsTesterMsg = false }
+            };
+            msgs[2].dStopTime = 0.010;
+            msgs[5].dStartTime = 0.040;
+            var result = new PDTestResult("Get_Source_Cap reaction", 1);
+            factory.ValidateGetSrcCaps_ProtGscRec(result, msgs);
+            Assert.Equal(TestResult.Pass, result.TestResult);
+        }
+
         /// <summary>Robustness TC 10 SoC rule, on the script created as VDPWR_TestEngine does: no SoC limit is an error.</summary>
         [Fact]
         public void RobustnessSocWithoutLimitIsAnError()
