@@ -172,6 +172,19 @@ namespace USBPDModule.Tests
             Assert.True(Directory.Exists(ModuleHelper.Current_MOIFolder));
         }
 
+        // PD2 cable BIST carrier-mode block, counted as the PD2 factory counts it: selecting only the
+        // eye-opening case starts the block.
+        [Fact]
+        public void Pd2CarrierModeBlockRunsForTheEyeOpeningCaseAlone()
+        {
+            Select(ComplianceTestEnum.CBL_BIST_CARRIER_MODE_EYE_OPENING);
+            var factory = new PD2_CTS_Factory_C2(m_Comm);
+            object[] args = { null };
+            typeof(PD2_CTS_Factory_C2).GetMethod("Get_CABLE_BISTtestCasesCount", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(factory, args);
+            Assert.Single((List<ConfigTestSelection>)args[0]);
+        }
+
         // Robustness (VDPWR) case made as its engine makes it: it tests sink DUTs only.
         [Fact]
         public void RobustnessControlMessageCaseIsNotApplicableToASource()
