@@ -113,6 +113,17 @@ namespace USBPDModule.Tests
             Assert.Contains("Load the VIF", test.TestResultObject.TestDesc);
         }
 
+        // A PD3 run the user stops: the tester still leaves the compliance-run state.
+        [Fact]
+        public void Pd3RunStoppedByTheUserLeavesTheComplianceRunState()
+        {
+            Select(ComplianceTestEnum.TD_PD_FRSISNK3_E1_Normal_Conditions);
+            FWAppObj.FWHost.StopRunSequence = true;
+            try { new PD3_CTS_Factory(m_Comm).ExecuteComplianceTest(); }
+            finally { FWAppObj.FWHost.StopRunSequence = false; }
+            Assert.False(m_Comm.IsPD3CTSrunning);
+        }
+
         // The stand-in partner never answers as a charger: no PD contract, the case fails.
         [Fact]
         public void CbSourcePowerConsistencyFailsWithoutAContract()
