@@ -57,11 +57,12 @@ namespace USB_PDModule
                     resp = Val_Disc_SVID(ref testObj, ref bIsDiscIDSup, MsgList, ref iPrevInd, sopType);
 
                     List<uint> SVIDList = new List<uint>();
-                    // Without a Discover SVIDs reply, the list holds the single value 0xFF00.
-                    // SVIDList[0] is therefore always present for the calls below.
+                    // Without a Discover SVIDs reply, or with one that lists no SVIDs, the list
+                    // holds the single value 0xFF00. SVIDList[0] is therefore always present for
+                    // the calls below.
                     if (resp != null)
                         SVIDList = GetSVIDList(resp);
-                    else
+                    if (SVIDList.Count == 0)
                         SVIDList.Add(0xFF00);
 
                     // Builds an enter/exit group for the first SVID, mode 1. The leading message
@@ -370,6 +371,7 @@ namespace USB_PDModule
                     if (iniMsg != null)
                     {
                         testObj.MapPacketDetails(iniMsg, testObj);
+                        iPrevInd = iniMsg.MsgInd + 1;
                         // The reply is searched from the message after the request, so it is
                         // paired with that request.
                         respMsg = objHelperclass.GetPDMsgResponseFromList(objTstrComm.m_StrmSrv.GetCCLineMsg, iniMsg.MsgInd + 1, valSeq, out respInd);
@@ -460,7 +462,6 @@ namespace USB_PDModule
                     bool isCondMet = false;
                     // msgCount is passed by ref so the check searches only messages after setup.
                     isCondMet = Check_Applicability_TD_PD_VDMU_E6_tVDMReceiverResponse_Discover_Identity(testObj.TestResultObject, ref msgCount, sopType);
-                    isCondMet = true;
                     if (isCondMet)
                     {
                         // The count is taken again, so validation skips the single Discover
@@ -641,6 +642,7 @@ namespace USB_PDModule
                     if (iniMsg != null)
                     {
                         testObj.MapPacketDetails(iniMsg, testObj);
+                        iPrevInd = iniMsg.MsgInd + 1;
                         respMsg = objHelperclass.GetPDMsgResponseFromList(objTstrComm.m_StrmSrv.GetCCLineMsg, iniMsg.MsgInd + 1, valSeq, out respInd);
                         if (respMsg != null)
                         {

@@ -105,6 +105,35 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.Failed, step15.TestResult);
         }
 
+        /// <summary>Functional TD 4.7.6 on an empty capture for a PUT_C (no VIF, the EMCA plug cable on port 1): the steps are still reported.</summary>
+        [Fact]
+        public void FunctionalTrySnkToSnkasReportsItsStepsForAPutC()
+        {
+            TestCable cable = ModuleHelper.TestCable_P1;
+            ModuleHelper.TestCable_P1 = TestCable.UpTo5A_Cable_With_BRIVATRA_EMCAPlug1;
+            try
+            {
+                TestCaseDetails details;
+                Script(ComplianceTestEnum.TD_4_7_6_Try_SNK_DRP_Connect_SNKAS_Test, "FunctionalHelper", out details).Validate();
+                Assert.Contains(details.TestResultObject.TestList, t => t.TestName.Contains("FSM transition from disabled"));
+            }
+            finally { ModuleHelper.TestCable_P1 = cable; }
+        }
+
+        /// <summary>Functional TD 4.3.5 on a capture holding a Source_Capabilities but no PD contract: the VDM step is still reported.</summary>
+        [Fact]
+        public void FunctionalSinkToSnkasReportsTheVdmStepWithoutAContract()
+        {
+            m_Comm.m_StrmSrv.GetCCLineMsg.Add(Msg(MsgType.SourceCap, false, Header(1, 2, true, 1), (1u << 26) | (100u << 10) | 300u));
+            try
+            {
+                TestCaseDetails details;
+                Script(ComplianceTestEnum.TD_4_3_5_Sink_Connect_SNKAS_Test, "FunctionalHelper", out details).Validate();
+                Assert.Contains(details.TestResultObject.TestList, t => t.TestName.Contains("VDM validation"));
+            }
+            finally { m_Comm.m_StrmSrv.GetCCLineMsg.Clear(); }
+        }
+
         /// <summary>IEC group result: the sub-test results folded into the group, a failing sub-test fails it.</summary>
         [Fact]
         public void IecGroupResultFollowsItsSubTests()
@@ -171,6 +200,56 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { TestResult.Pass, TestResult.incomplete }, verdicts.ToArray());
         }
 
+        /// <summary>DP 10.2.1 on DisplayportTestEngine, as DPAltModeFactory runs it: an Enter Mode ACK starting over 25 ms after the request fails.</summary>
+        [Fact]
+        public void DpEnterModeAckLaterThan25MsFails()
+        {
+            object engine = New("DisplayportTestEngine");
+            PDMessage Vdm(bool tester, VDM_CMD_Type type, uint vdmHeader, double start)
+            {
+                PDMessage msg = Msg(MsgType.VDM, tester, Header(15, 2, tester, 1), vdmHeader);
+                msg.vdmCmd = VDM_CMD.Enter_Mode;
+                msg.vdmCmdType = type;
+                msg.dStartTime = start;
+                msg.dStopTime = start + 0.001;
+                return msg;
+            }
+            PDMessage GoodCrc(bool tester, double start) =>
+                new PDMessage { msgType = MsgType.GoodCRC, sopType = SOP_TYPE.SOP, IsTesterMsg = tester, dStartTime = start, dStopTime = start + 0.0001 };
+            var verdicts = new List<TestResult>();
+            foreach (double ackStart in new[] { 0.011, 0.040 })
+            {
+                // DP SVID, object position 1, Enter Mode: request then ACK
+                var msgs = new List<PDMessage> { Vdm(true, VDM_CMD_Type.REQ, 0xFF018104, 0.0), GoodCrc(false, 0.0011),
+                    Vdm(false, VDM_CMD_Type.ACK, 0xFF018144, ackStart), GoodCrc(true, ackStart + 0.0011) };
+                var result = new PDTestResult("Enter Mode ACK", 1);
+                Call<object>(engine, "TC_10_2_1_Enter_Modes_ACK_Response", result, msgs);
+                verdicts.Add(result.TestResult);
+            }
+            Assert.Equal(new[] { TestResult.Pass, TestResult.Fail }, verdicts.ToArray());
+        }
+
+        /// <summary>PD2 Get_Source_Cap reaction: after a retried Get_Source_Cap the DUT's Hard Reset 30 ms after its GoodCRC is still judged.</summary>
+        [Fact]
+        public void Pd2GetSourceCapRetryIsStillJudged()
+        {
+            var factory = new PD2_CTS_Factory_C2(m_Comm);
+            var msgs = new List<PDMessage>
+            {
+                Msg(MsgType.Get_Source_Cap, true, Header(7, 1, false, 0)),
+                Msg(MsgType.Get_Source_Cap, true, Header(7, 1, false, 0)),
+                Msg(MsgType.GoodCRC, false, Header(1, 1, true, 0)),
+                Msg(MsgType.Source_Cap, false, Header(1, 1, true, 1), (1u << 26) | (100u << 10) | 300u),
+                Msg(MsgType.GoodCRC, true, Header(1, 1, false, 0)),
+                new PDMessage { msgType = MsgType.Hard_Reset, sopType = SOP_TYPE.SOP, IsTesterMsg = false }
+            };
+            msgs[2].dStopTime = 0.010;
+            msgs[5].dStartTime = 0.040;
+            var result = new PDTestResult("Get_Source_Cap reaction", 1);
+            factory.ValidateGetSrcCaps_ProtGscRec(result, msgs);
+            Assert.Equal(TestResult.Pass, result.TestResult);
+        }
+
         /// <summary>Robustness TC 10 SoC rule, on the script created as VDPWR_TestEngine does: no SoC limit is an error.</summary>
         [Fact]
         public void RobustnessSocWithoutLimitIsAnError()
@@ -183,6 +262,39 @@ namespace USBPDModule.Tests
             PDTestResult status = new PDTestResult("status", 1), soc = new PDTestResult("soc", 2), done = new PDTestResult("done", 3);
             Call<object>(script, "ValidateSoc", new CurrentIterationDetails(msgs, 0, 1, null, 0, 0), status, soc, done, null, true);
             Assert.Equal(TestResult.Error, soc.TestResult);
+        }
+
+        /// <summary>Deterministic PHY BIST test data: two of three requested packets sent, both acknowledged, is incomplete, not a DUT failure.</summary>
+        [Fact]
+        public void DeterministicBistDataShortOfPacketsIsIncomplete()
+        {
+            var engine = new DeterministicTestEngine(USBPDDeviceType.DRP, m_Comm);
+            List<PDMessage> line = m_Comm.m_StrmSrv.GetCCLineMsg;
+            line.Clear();
+            for (int i = 0; i < 2; i++)
+            {
+                line.Add(new PDMessage { msgType = MsgType.BIST, sopType = SOP_TYPE.SOP, IsTesterMsg = true });
+                line.Add(new PDMessage { msgType = MsgType.GoodCRC, sopType = SOP_TYPE.SOP, IsTesterMsg = false, m_MsgCategory = MsgCatagory.Control });
+            }
+            var result = new PDTestResult("BIST test data", 1);
+            engine.Validate_BIST_Test_Data(0, 3, result, SOP_TYPE.SOP);
+            Assert.Equal(TestResult.TestIncomplete, result.TestResult);
+        }
+
+        /// <summary>Deterministic PHY E14: the sixty SOP'' messages sent after the acknowledged lead-in are counted, so all sixty pass.</summary>
+        [Fact]
+        public void DeterministicInvalidSopPPFramingCountsTheSentMessages()
+        {
+            var engine = new DeterministicTestEngine(USBPDDeviceType.DRP, m_Comm);
+            List<PDMessage> line = m_Comm.m_StrmSrv.GetCCLineMsg;
+            line.Clear();
+            line.Add(new PDMessage { msgType = MsgType.DataSoftReset, sopType = SOP_TYPE.SOP, IsTesterMsg = true });
+            line.Add(new PDMessage { msgType = MsgType.GoodCRC, sopType = SOP_TYPE.SOP, IsTesterMsg = false });
+            for (int i = 0; i < 60; i++)
+                line.Add(new PDMessage { msgType = MsgType.DataSoftReset, sopType = SOP_TYPE.SOP_PP, IsTesterMsg = true });
+            var result = new PDTestResult("Invalid SOP'' framing", 1);
+            engine.Validate_TD_PD_PHY_E14_Invalid_SOP_PP_Framing(result, 0, SOP_TYPE.SOP);
+            Assert.Equal(TestResult.Pass, result.TestResult);
         }
     }
 }

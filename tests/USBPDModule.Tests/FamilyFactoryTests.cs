@@ -56,6 +56,24 @@ namespace USBPDModule.Tests
             Assert.Contains("is not set to Cable", test.TestResultObject.TestDesc);
         }
 
+        // A stop request before the selected case ends the functional run, and the tester is still
+        // told that functional execution has ended (D5 00 A7 03).
+        [Fact]
+        public void StoppedFunctionalRunStillEndsTheTesterExecution()
+        {
+            Select(ComplianceTestEnum.TD_4_13_5_Cable_EnterUSB_and_Data_Reset_Test);
+            FWAppObj.FWHost.StopRunSequence = true;
+            try
+            {
+                new USB_PDModule.FunctionalTestCases.FunctionalTestFactory(m_Comm).ExecuteTestCase();
+            }
+            finally
+            {
+                FWAppObj.FWHost.StopRunSequence = false;
+            }
+            Assert.Contains(m_State.Commands, c => c.Length >= 4 && c[0] == 0xD5 && c[2] == 0xA7 && c[3] == 0x03);
+        }
+
         // The charger VIF check passes for a charger whose VIF is loaded (the factory's own case range
         // lies outside the MFi cases, so the case is made as the factory makes it).
         [Fact]
@@ -93,6 +111,17 @@ namespace USBPDModule.Tests
             new PD3_CTS_Factory(m_Comm).ExecuteComplianceTest();
             Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
             Assert.Contains("Load the VIF", test.TestResultObject.TestDesc);
+        }
+
+        // A PD3 run the user stops: the tester still leaves the compliance-run state.
+        [Fact]
+        public void Pd3RunStoppedByTheUserLeavesTheComplianceRunState()
+        {
+            Select(ComplianceTestEnum.TD_PD_FRSISNK3_E1_Normal_Conditions);
+            FWAppObj.FWHost.StopRunSequence = true;
+            try { new PD3_CTS_Factory(m_Comm).ExecuteComplianceTest(); }
+            finally { FWAppObj.FWHost.StopRunSequence = false; }
+            Assert.False(m_Comm.IsPD3CTSrunning);
         }
 
         // The stand-in partner never answers as a charger: no PD contract, the case fails.
@@ -152,6 +181,19 @@ namespace USBPDModule.Tests
             Assert.False(ModuleHelper.UpdateMOI_BasedOn_License(C2_hardwareLicense.FunctionalTestCases));
             Assert.Equal(TestResult.NotDecided, test.TestResultObject.TestResult);
             Assert.True(Directory.Exists(ModuleHelper.Current_MOIFolder));
+        }
+
+        // PD2 cable BIST carrier-mode block, counted as the PD2 factory counts it: selecting only the
+        // eye-opening case starts the block.
+        [Fact]
+        public void Pd2CarrierModeBlockRunsForTheEyeOpeningCaseAlone()
+        {
+            Select(ComplianceTestEnum.CBL_BIST_CARRIER_MODE_EYE_OPENING);
+            var factory = new PD2_CTS_Factory_C2(m_Comm);
+            object[] args = { null };
+            typeof(PD2_CTS_Factory_C2).GetMethod("Get_CABLE_BISTtestCasesCount", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(factory, args);
+            Assert.Single((List<ConfigTestSelection>)args[0]);
         }
 
         // Robustness (VDPWR) case made as its engine makes it: it tests sink DUTs only.

@@ -3,6 +3,7 @@ using System.IO;
 using AppFrameWork;
 using Brivatra.Report.SignLib.Concrete;
 using Brivatra.Report.SignLib.Context;
+using SelvaDex;
 using TestCaseHelper;
 using USB_PDModule;
 using Xunit;
@@ -56,6 +57,31 @@ namespace USBPDModule.Tests
             string[] pdfs = Directory.GetFiles(m_Folder, "BRIVATRA_USB_PD_Report_Run_*.pdf");
             Assert.Single(pdfs);
             Assert.StartsWith("%PDF", File.ReadAllText(pdfs[0]));
+        }
+
+        // The tree view leaves out the trace link of the over-current sink case only; the test cases after it keep theirs.
+        [Fact]
+        public void TreeViewKeepsTraceLinksAfterAnUnlinkedTestCase()
+        {
+            FWAppObj.FWHost.AppdModePD = (PDAppMode)1;
+            var unlinked = new TestCaseDetails(ComplianceTestEnum.PTN_SPR_NE_SINK_I_09_RDO_ACCEPT_OVER_CURRENT, "Over current", TestGroup.NONE, new SupportedDevice(), "T1");
+            var next = new TestCaseDetails(ComplianceTestEnum.OTHERS, "Source caps check", TestGroup.NONE, new SupportedDevice(), "T2");
+            var sw = new StringWriter();
+
+            new Generate_BRIVATRA_Report_Module().TestResultsTreeView(new List<TestCaseDetails> { unlinked, next }, sw, true, "Run");
+
+            string html = sw.ToString();
+            Assert.DoesNotContain("id =\"PKTT1\"", html);
+            Assert.Contains("id =\"PKTT2\"", html);
+        }
+
+        // The revision tag of a message line comes from the header's spec revision: a PD 3.0 Accept from a source is R3.
+        [Fact]
+        public void HeaderDetailsTagTheSpecRevision()
+        {
+            var accept = new PDMessage { msgType = MsgType.Accept, sopType = SOP_TYPE.SOP, Header = 3u | (2u << 6) | (1u << 8) };
+
+            Assert.Equal("/R3", ModuleHelper.GetHeaderDetails(accept));
         }
     }
 }
