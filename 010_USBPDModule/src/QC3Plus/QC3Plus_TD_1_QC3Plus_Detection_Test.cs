@@ -312,6 +312,13 @@ namespace USB_PDModule.QC3Plus
                                             ObjTestCaseDetails.TestResultObject.AddTest(TestResult11);
                                             PDMessage FirstPulse_8Times = ObjQcLegacy.getQCLegacyMsg(ObjCommonConfi.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.DPLUSVOLT, ChanelOpermsg.FIRST_8PULSES_PULSESTART_LE30us, 0, 0);
                                             PDMessage LastPulse_2 = ObjQcLegacy.getQCLegacyMsg(ObjCommonConfi.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.DMINUSVOLT, ChanelOpermsg.LAST_2PULSES_PULSEEND_LE30us, 0, 0);
+                                            if (FirstPulse_8Times == null || LastPulse_2 == null)
+                                            {
+                                                TestResult12.UpdateTestDesc("Tester failed to perform the pulse sequence, Check the D+ and D- pulses");
+                                                TestResult12.UpdateTestResult(TestResult.Incomplete);
+                                                ObjTestCaseDetails.TestResultObject.AddTest(TestResult12);
+                                                return ObjTestCaseDetails.TestResultObject;
+                                            }
                                             // The window starts 100 ms before the first of the
                                             // eight D+ pulses and ends at the end of the two D-
                                             // pulses. The helper fills both TestResult12 and
@@ -388,6 +395,13 @@ namespace USB_PDModule.QC3Plus
                                                         TestResult15.UpdateTestDesc(string.Format("Tester failed to waits for 200ms, Obtained is {0}ms ",TimeDifference));
                                                     }
                                                     ObjTestCaseDetails.TestResultObject.AddTest(TestResult15);
+                                                    if (EndAt200ms == null)
+                                                    {
+                                                        TestResult16.UpdateTestDesc("Tester failed to perform the pulse sequence, Check the D- pulse stop");
+                                                        TestResult16.UpdateTestResult(TestResult.Incomplete);
+                                                        ObjTestCaseDetails.TestResultObject.AddTest(TestResult16);
+                                                        return ObjTestCaseDetails.TestResultObject;
+                                                    }
 
                                                     // The second-round window starts 100 ms before the
                                                     // first pulse of the second train. The helper writes
