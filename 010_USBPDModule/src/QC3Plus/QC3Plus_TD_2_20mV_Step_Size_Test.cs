@@ -185,7 +185,8 @@ namespace USB_PDModule.QC3Plus
                                     }
                                     else
                                     {
-
+                                        objStep23.UpdateTestResult(TestResult.Incomplete);
+                                        ObjTestCaseDetails.TestResultObject.AddTest(objStep23);
                                     }
                                 }
                                 else
@@ -205,7 +206,8 @@ namespace USB_PDModule.QC3Plus
                         }
                         else
                         {
-
+                            objStep21.UpdateTestResult(TestResult.Incomplete);
+                            ObjTestCaseDetails.TestResultObject.AddTest(objStep21);
                         }
 
                     }
