@@ -253,7 +253,13 @@ namespace USB_PDModule.QC3Plus
                                             // steps are added to the result on both outcomes:
                                             // here, inside the timing check when it passes, and in
                                             // the else branch when it fails.
-                                            if (objQC3Plus.objQC3Helper.Validate_30msPulseRange(objStep15, objStep16, dmUseMsgqh.dStartTime - .1, dmNouseMsgqh.dStopTime, true))
+                                            if (dmUseMsgqh == null || dmNouseMsgqh == null)
+                                            {
+                                                objStep14.UpdateTestResult(TestResult.Incomplete);
+                                                objStep14.UpdateTestDesc("Tester failed to perform the QC3 pulse train on D+ and D-");
+                                                ObjTestCaseDetails.TestResultObject.AddTest(objStep14);
+                                            }
+                                            else if (objQC3Plus.objQC3Helper.Validate_30msPulseRange(objStep15, objStep16, dmUseMsgqh.dStartTime - .1, dmNouseMsgqh.dStopTime, true))
                                             {
                                                 double diffInTime = dmUseMsgqh.dStartTime - dminusnouseMsg.dStopTime;
                                                 // The gap is measured from the D- NoUse stop, but
