@@ -315,8 +315,16 @@ namespace USB_PDModule.QC3Plus
                                             // itself, starting its window 0.1 s before STATE33 so
                                             // that the first edge is captured. The last argument
                                             // differs from the 20 ms check below.
-                                            bool ISValidatepulseRange = objQC3Plus.objQC3Helper.Validate_30msPulseRange(objPDTestResultStep15, objPDTestResultStep16, 
-                                                objPDMessage6.dStartTime-0.1, objPDMessage7.dStopTime, true);
+                                            bool ISValidatepulseRange = false;
+                                            if (objPDMessage6 != null && objPDMessage7 != null)
+                                                ISValidatepulseRange = objQC3Plus.objQC3Helper.Validate_30msPulseRange(objPDTestResultStep15, objPDTestResultStep16, 
+                                                    objPDMessage6.dStartTime-0.1, objPDMessage7.dStopTime, true);
+                                            else
+                                            {
+                                                objPDTestResultStep15.UpdateTestDesc("Tester failed to apply the pulses on D+ and D-", -1, false);
+                                                objPDTestResultStep15.UpdateTestResult(TestResult.INCOMPLETE);
+                                                objPDTestResultStep16.UpdateTestResult(TestResult.INCOMPLETE);
+                                            }
 
                                             if (ISValidatepulseRange)
                                             {
@@ -403,8 +411,16 @@ namespace USB_PDModule.QC3Plus
                                                 // Steps 20 and 21 are added whatever the helper
                                                 // returns. Step 22 is evaluated only when the 20 ms
                                                 // pulse range validates.
-                                                bool ISValidatepulseRange_2 = objQC3Plus.objQC3Helper.Validate_20msPulseRange(objPDTestResultStep20, objPDTestResultStep21,
-                                                    objPDMessage8.dStartTime - 0.1, objPDMessage9.dStopTime, false);
+                                                bool ISValidatepulseRange_2 = false;
+                                                if (objPDMessage8 != null && objPDMessage9 != null)
+                                                    ISValidatepulseRange_2 = objQC3Plus.objQC3Helper.Validate_20msPulseRange(objPDTestResultStep20, objPDTestResultStep21,
+                                                        objPDMessage8.dStartTime - 0.1, objPDMessage9.dStopTime, false);
+                                                else
+                                                {
+                                                    objPDTestResultStep20.UpdateTestDesc("Tester failed to apply the pulses on D+ and D-", -1, false);
+                                                    objPDTestResultStep20.UpdateTestResult(TestResult.INCOMPLETE);
+                                                    objPDTestResultStep21.UpdateTestResult(TestResult.INCOMPLETE);
+                                                }
 
 
                                                 ObjTestCaseDetails.TestResultObject.AddTest(objPDTestResultStep20);
@@ -470,9 +486,8 @@ namespace USB_PDModule.QC3Plus
                                             }
                                             else
                                             {
-                                                objPDTestResultStep9.UpdateTestDesc("Tester failed to perform the QC3 Authentication, Check the D+ transtion", -1, false);
-                                                objPDTestResultStep9.UpdateTestResult(TestResult.INCOMPLETE);
-                                                ObjTestCaseDetails.TestResultObject.AddTest(objPDTestResultStep9);
+                                                ObjTestCaseDetails.TestResultObject.AddTest(objPDTestResultStep15);
+                                                ObjTestCaseDetails.TestResultObject.AddTest(objPDTestResultStep16);
                                             }
 
 
@@ -488,9 +503,9 @@ namespace USB_PDModule.QC3Plus
                                     }
                                     else
                                     {
-                                        objPDTestResultStep6.UpdateTestResult(TestResult.INCOMPLETE);
-                                        objPDTestResultStep6.UpdateTestDesc("Tester failed to perform the QC3 Authentication, Check the D+ transtion", -1, false);
-                                        ObjTestCaseDetails.TestResultObject.AddTest(objPDTestResultStep6);
+                                        objPDTestResultStep9.UpdateTestResult(TestResult.INCOMPLETE);
+                                        objPDTestResultStep9.UpdateTestDesc("Tester failed to perform the QC3 Authentication, Check the D- transtion", -1, false);
+                                        ObjTestCaseDetails.TestResultObject.AddTest(objPDTestResultStep9);
                                     }
                                 }
                                 else
