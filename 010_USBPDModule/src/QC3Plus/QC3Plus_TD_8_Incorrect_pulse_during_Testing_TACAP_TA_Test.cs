@@ -381,8 +381,9 @@ namespace USB_PDModule.QC3Plus
                                                         }
                                                         else
                                                         {
-                                                            measure_VsafeSRC.UpdateTestResult(TestResult.PASS);
+                                                            measure_VsafeSRC.UpdateTestResult(TestResult.FAIL);
                                                             measure_VsafeSRC.UpdateTestDesc($"DUTs Vbus voltage is not within the vsafe5V range within Ttransition (30ms), Measured from {stSafeVolt_5V.dStopTime} to " + $"{stSafeVolt_5V.dStopTime + 0.035}");
+                                                            this.ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.FAIL);
                                                         }
 
                                                         #endregion Step-21
@@ -489,6 +490,7 @@ namespace USB_PDModule.QC3Plus
                                                                             {
                                                                                 verify_wait_30ms_pulse.UpdateTestResult(TestResult.INCOMPLETE);
                                                                                 verify_wait_30ms_pulse.UpdateTestDesc($"Check the Pulse_Stop for D_Minus and confirm the failure");
+                                                                                this.ObjTestCaseDetails.TestResultObject.AddTest(verify_wait_30ms_pulse);
                                                                             }
                                                                         }
                                                                         #endregion Step-25
