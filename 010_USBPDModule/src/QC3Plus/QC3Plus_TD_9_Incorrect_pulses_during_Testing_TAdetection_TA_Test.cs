@@ -474,10 +474,10 @@ namespace USB_PDModule.QC3Plus
                                                     }
                                                     else
                                                     {
-                                                        // This branch does not add the result, so the NA is
-                                                        // set but never reported.
-                                                        objTestResult14.UpdateTestResult(TestResult.NA);
-                                                        objTestResult14.UpdateTestDesc("Tester failed to apply pulse on D+ for 2 times", -1, false);
+                                                        // The Step 17 result is reported as NA.
+                                                        objTestResult16.UpdateTestResult(TestResult.NA);
+                                                        objTestResult16.UpdateTestDesc("Tester failed to apply pulse on D+ for 2 times", -1, false);
+                                                        ObjTestCaseDetails.TestResultObject.AddTest(objTestResult16);
                                                     }
                                                 }
                                                 else
