@@ -188,6 +188,7 @@ namespace USB_PDModule.QC3Plus
                 }
 
                 int iPulseCnt = 0;
+                bool timingOk = true;
                 for (int iEdge = 0; iEdge < ObjRT_dataMeasInfo.EdgeList.Count; iEdge++)
                 {
                     presEdge = ObjRT_dataMeasInfo.EdgeList[iEdge];
@@ -228,8 +229,9 @@ namespace USB_PDModule.QC3Plus
                                 ValidateValues(objTestCase, edgeDurationFrom,
                                                 edgeDurationTo, tDiff, "ms", true);
 
-                                if (objTestCase.TestResult == TestResult.incomplete)
+                                if (tDiff < edgeDurationFrom || tDiff > edgeDurationTo)
                                 {
+                                    timingOk = false;
                                     string msg = "Measured Points presEdgeTime:" + presEdgeTime +
                                                     " to prevEdgeTime:" + prevEdgeTime +
                                                     " -> tDiff:" + tDiff;
@@ -257,8 +259,9 @@ namespace USB_PDModule.QC3Plus
                                 ValidateValues(objTestCase, edgeIntervalFrom,
                                                 edgeIntervalTo, tDiff, "ms", true);
 
-                                if (objTestCase.TestResult == TestResult.incomplete)
+                                if (tDiff < edgeIntervalFrom || tDiff > edgeIntervalTo)
                                 {
+                                    timingOk = false;
                                     string msg = "Measured Points presEdgeTime:" + presEdgeTime +
                                                     " to prevEdgeTime:" + prevEdgeTime +
                                                     " -> tDiff:" + tDiff;
@@ -288,7 +291,10 @@ namespace USB_PDModule.QC3Plus
                 if (iPulseCnt == pulseCntLim)
                 {
                     canBeProceed = true;
-                    objTestCase.UpdateTestResult(TestResult.Pass);
+                    if (timingOk)
+                        objTestCase.UpdateTestResult(TestResult.Pass);
+                    else
+                        objTestCase.TestResult = TestResult.incomplete;
                 }
                 else
                 {
@@ -315,10 +321,11 @@ namespace USB_PDModule.QC3Plus
                 double pulseDPulse = -1;//the first edge - use this value to check the difference between
                 double pulseDMin = -1;  //  both pulse
 
-                // Both calls write the same out variable, so the return value reflects the D-
-                // result only.
+                // The return value reflects both the D+ and the D- results.
+                bool getListEdgeDMin = false;
                 List<EdgeData> data = GetEdgeList(train_DPulse, LSADC_Channel.DPlus, startime, stopTime, edgeRef, 0.0025, 0.0075, 3, out getListEdge, out pulseDPulse);
-                data = GetEdgeList(trainDMinus, LSADC_Channel.DMinus, startime, stopTime, edgeRef, 0.0025, 0.0075, 3, out getListEdge, out pulseDMin);
+                data = GetEdgeList(trainDMinus, LSADC_Channel.DMinus, startime, stopTime, edgeRef, 0.0025, 0.0075, 3, out getListEdgeDMin, out pulseDMin);
+                getListEdge = getListEdge && getListEdgeDMin;
 
                 // Three pulses on each line, each 2.5 ms wide with 7.5 ms gaps. The first D+ and
                 // D- edges must be 5 ms apart.
@@ -383,8 +390,10 @@ namespace USB_PDModule.QC3Plus
 
                 // Two pulses on each line, each 2.5 ms wide with 2.5 ms gaps. The first D+ and D-
                 // edges must be 10 ms apart.
+                bool getListEdgeDMin = false;
                 List<EdgeData> data = GetEdgeList(train_DPulse, LSADC_Channel.DPlus, startime, stopTime, edgeRef, 0.0025, 0.0025, 2, out getListEdge, out pulseDposStr);
-                data = GetEdgeList(trainDMinus, LSADC_Channel.DMinus, startime, stopTime, edgeRef, 0.0025, 0.0025, 2, out getListEdge, out pulseDposStp);
+                data = GetEdgeList(trainDMinus, LSADC_Channel.DMinus, startime, stopTime, edgeRef, 0.0025, 0.0025, 2, out getListEdgeDMin, out pulseDposStp);
+                getListEdge = getListEdge && getListEdgeDMin;
 
                 if (isValidateTimeDiff)
                     ValidateTimeDiffBetween_Pulses(train_DPulse, trainDMinus, pulseDposStr, pulseDposStp, 0.01);
