@@ -1088,8 +1088,8 @@ namespace USB_PDModule.QCTestCases
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "accmsg :" + accmsg.dStopTime + ", psrdymsg :" + psrdymsg.dStartTime + ", transitionTime :" + Transitiontime, DebLogIdentifier.General);
                 secTest.StartTime = accmsg.dStopTime;
                 secTest.StopTime = psrdymsg.dStartTime;
-                // A result below the lower bound overwrites a failure set here: the if/else below
-                // always sets a result after this line.
+                // A transition slower than the upper limit fails; a Pass or Warning set below does
+                // not replace that failure.
                 if (tPpsSrcTransUpperLimit < Transitiontime)
                     secTest.UpdateTestResult(TestResult.Failure);
                 if (tPpsSrcTransLowerLimit > Transitiontime)
@@ -2625,11 +2625,10 @@ namespace USB_PDModule.QCTestCases
                                                     // Check the voltage after removing current load.
                                                     double msrVolt = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)(LSADC_Channel.Vbus_V),
                                                         startPacket.dStartTime + 1, 0.25, true);
-                                                    // The ±10 % window is built around the value it
-                                                    // tests, so this check always passes whatever VBUS
-                                                    // is after the load is removed.
-                                                    double lowerLimit = msrVolt * (1 - (10.0 / 100));
-                                                    double upperLimit = msrVolt * (1 + (10.0 / 100));
+                                                    // The ±10 % window is built around the reference
+                                                    // voltage for this PDO.
+                                                    double lowerLimit = indexVolt * (1 - (10.0 / 100));
+                                                    double upperLimit = indexVolt * (1 + (10.0 / 100));
                                                     if (msrVolt < lowerLimit || msrVolt > upperLimit)
                                                         secVbusRecovery.UpdateTestResult(TestResult.Failure);
                                                     else
