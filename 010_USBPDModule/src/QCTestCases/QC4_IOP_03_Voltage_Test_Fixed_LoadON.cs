@@ -125,8 +125,8 @@ namespace USB_PDModule.QCTestCases
 
                                 TestCaseHelper.ReturnStatus retStatus_ReqMsg = PpsHelper.GetRequestPacketSequence(objPDO_List[i].PsIndex + 1, objLoad, 0, out objReqSent, out objAccepted, out objStableMsg, 0, lastgoodCcmsg);
 
-                                // When the request sequence is not found, this case adds the
-                                // result without setting it Incomplete or giving a description.
+                                // When the request sequence is not found, the result is set
+                                // Incomplete with a description.
                                 if (retStatus_ReqMsg.Status)
                                 {                                    
                                     double voltMeasured = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)DataNameEnum.VBus, (objStableMsg.dStartTime + 0.150), 0.300);
@@ -147,6 +147,11 @@ namespace USB_PDModule.QCTestCases
                                     objPDResult.MapPacketDetails(objReqSent, objPDResult, null);
 
 
+                                }
+                                else
+                                {
+                                    objPDResult.UpdateTestResult(TestResult.Incomplete);
+                                    objPDResult.UpdateTestDesc("Request, Accept and PS_RDY message sequence was not found for PDO#" + (i + 1), -1, false);
                                 }
 
                                 #endregion
