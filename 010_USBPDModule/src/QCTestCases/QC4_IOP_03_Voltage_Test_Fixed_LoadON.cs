@@ -183,6 +183,10 @@ namespace USB_PDModule.QCTestCases
             catch (Exception ex)
             {
                 ObjQC4.ExceptionHandle(ex.Message, ObjTestCaseDetails, MethodCategory.Validate);
+                ObjCommonConfi.objTester.ConfigEload(1, 0.0, false, 0, false, 100, VCONNLoading.VCONN_Current_A_0_No_Change);
+                ObjCommonConfi.WaitFor(1000);
+                ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.REQUESTPORT_1, 1, 3.0, 3.0);
+                ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.REQUESTPORT_2, 1, 3.0, 3.0);
             }
             
             ObjCommonConfi.WaitFor(1000);

@@ -241,6 +241,17 @@ namespace USB_PDModule.QCTestCases
                 // Exceptions are recorded on the result instead of propagating. The final 1000 ms
                 // wait still runs afterward.
                 ObjQC4.ExceptionHandle(ex.Message, ObjTestCaseDetails);
+                try
+                {
+                    ObjCommonConfi.objTester.ConfigEload(1, 0, false);
+                    ObjCommonConfi.WaitFor(1000);
+                    ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.Request_Data_Object_Position, 1, 3, 3);
+                    ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.Request_Data_Object_New_Position, 1, 3, 3);
+                }
+                catch (Exception exCleanup)
+                {
+                    ObjQC4.ExceptionHandle(exCleanup.Message, ObjTestCaseDetails);
+                }
             }
             ObjCommonConfi.WaitFor(1000);
             return ObjTestCaseDetails.TestResultObject;

@@ -203,6 +203,10 @@ namespace USB_PDModule.QCTestCases
             {
                 // Exceptions are recorded on the result, and the final wait still runs.
                 ObjQC4.ExceptionHandle(ex.Message, ObjTestCaseDetails);
+                ObjCommonConfi.objTester.ConfigEload(1, 0, false);
+                ObjCommonConfi.WaitFor(1000);
+                ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.Request_Data_Object_Position, 1, 3, 3);
+                ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.Request_Data_Object_New_Position, 1, 3, 3);
             }
             ObjCommonConfi.WaitFor(1000);
             return ObjTestCaseDetails.TestResultObject;

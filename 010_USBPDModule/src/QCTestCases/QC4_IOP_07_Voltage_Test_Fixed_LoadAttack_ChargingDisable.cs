@@ -190,6 +190,10 @@ namespace USB_PDModule.QCTestCases
             catch (Exception ex)
             {
                 ObjQC4.ExceptionHandle(ex.Message, ObjTestCaseDetails, MethodCategory.Validate);
+                ObjCommonConfi.objTester.ConfigEload(1, 0, false, 0, false, 100, VCONNLoading.NO_LOAD, true);
+                ObjCommonConfi.WaitFor(1000);
+                ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.SRC_PORT, 1, 3, 3, false, false, false, false, Request_Cfg_Type.Critical, true, false, false, false);
+                ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.SNK_PORT, 1, 3, 3, false, false, false, false, Request_Cfg_Type.Critical, true, false, false, false);
             }
 
             ObjCommonConfi.WaitFor(1000);
