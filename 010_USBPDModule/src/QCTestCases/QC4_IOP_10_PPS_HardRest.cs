@@ -108,7 +108,7 @@ namespace USB_PDModule.QCTestCases
 
                             // The acceptance window is asymmetric, -5% and +10% of the requested
                             // voltage. For 5.0 V that gives 4.75 V to 5.5 V. These limits are
-                            // computed here but not used later in this method.
+                            // used below to match the voltage reported in PPS_Status.
                             dTempMinPPSvoltageLimit = PSTestSelectionList[i].Voltage - (PSTestSelectionList[i].Voltage * 0.05);
                             dTempMaxPPSVoltageLimit = PSTestSelectionList[i].Voltage + (PSTestSelectionList[i].Voltage * 0.10);
 
@@ -122,11 +122,10 @@ namespace USB_PDModule.QCTestCases
                                 {
                                     PDOElement thisPDOELement = new PDOElement();
 
-                                    UsbPDHelper.TryGetPayloadMsgElement(ObjCommonConfi.m_StrmSrv.GetCCLineMsg[j].PdoList, PDOEnum.DataObj_Voltage, out thisPDOELement);
-                                    // The PPS_Status voltage is compared with exact double
-                                    // equality against the requested voltage. Any scaling
-                                    // difference between the two values makes the match fail.
-                                    if (thisPDOELement.DecValue == PSTestSelectionList[i].Voltage)
+                                    UsbPDHelper.TryGetPayloadMsgElement(ObjCommonConfi.m_StrmSrv.GetCCLineMsg[j].PdoList, PDOEnum.Output_Voltage, out thisPDOELement);
+                                    // The PPS_Status voltage is accepted when it lies within the
+                                    // window around the requested voltage computed above.
+                                    if (thisPDOELement.DecValue >= dTempMinPPSvoltageLimit && thisPDOELement.DecValue <= dTempMaxPPSVoltageLimit)
                                     {
                                         bIsReqPPSIssued = true;
                                         // nMsgIndex and PreviousePacketStartTime anchor both the
