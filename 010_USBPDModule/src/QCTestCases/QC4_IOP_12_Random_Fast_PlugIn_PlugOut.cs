@@ -33,14 +33,15 @@ namespace USB_PDModule.QCTestCases
         }
 
         /// <summary>
-        /// This method repeats the loop in Validate. The AddPluginPlugoutSec argument is
-        /// overwritten right away, so results never reach the caller. The intMsgCnt argument is
-        /// also overwritten on each iteration.
+        /// This method repeats the loop in Validate. The AddPluginPlugoutSec argument collects
+        /// the cycle results; a new object is created only when it is null. The intMsgCnt argument
+        /// is overwritten on each iteration.
         /// </summary>
         public void Random_PlugIn_PlugOut_Process(int intMsgCnt, PDTestResult AddPluginPlugoutSec, int IterationCount = 11)
         {
             int endCnt = 0;
-            AddPluginPlugoutSec = new PDTestResult("Validate PlugIn PluOut");
+            if (AddPluginPlugoutSec == null)
+                AddPluginPlugoutSec = new PDTestResult("Validate PlugIn PluOut");
             PDTestResult addpluginoutsec = null;
 
             // The loop starts at 1 and stops before IterationCount, so the default of 11 gives 10
