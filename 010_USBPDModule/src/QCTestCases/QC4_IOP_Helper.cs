@@ -688,7 +688,7 @@ namespace USB_PDModule.QCTestCases
         }
 
         /// <summary>
-        /// Fails when min - max exceeds 3, or when the average is more than 5 above the chamber
+        /// Fails when max - min exceeds 3, or when the average is more than 5 above the chamber
         /// temperature read from the property bag. An unparsable property value is treated as 0.
         /// The same PDTestResult is returned.
         /// </summary>
@@ -698,7 +698,7 @@ namespace USB_PDModule.QCTestCases
             chargerEnv_contxt = FWAppObj.FWHost.PropertyBag.GetValue(AppFrameWork.PropertyItem.PID_QC3_0_Chmb_Temp.DeclaredName());
             double result = 0;
             double.TryParse(chargerEnv_contxt, out result);
-            double Validation_1 = min - max;
+            double Validation_1 = max - min;
             double Validation_2 = avg - result;
             string Condition = null;
 
