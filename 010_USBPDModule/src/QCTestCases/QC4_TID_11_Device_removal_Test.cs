@@ -144,9 +144,9 @@ namespace USB_PDModule.QCTestCases
 
                         //Measure Vsafe5V Time
                         ObjTestCaseDetails.TestResultObject.MapPacketDetails(GoodCRCpkt.dStartTime - 0.2, GoodCRCpkt.dStartTime - 0.2, ObjTestCaseDetails.TestResultObject);
-                        // The same 650 ms tick limit is applied to the time between the 4.75 V and
+                        // A 275 ms tick limit is applied to the time between the 4.75 V and
                         // 4.2 V crossings. This result is recorded after the first one.
-                        if (Math.Abs((uiTicksVal5V2 - uiTicksVal5V1)) > FWAppObj.FWHost.RTDataManager.GetTicksForTime(0.65))
+                        if (Math.Abs((uiTicksVal5V2 - uiTicksVal5V1)) > FWAppObj.FWHost.RTDataManager.GetTicksForTime(0.275))
                         {
                             ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Fail);
                         }
