@@ -211,9 +211,9 @@ namespace USB_PDModule.QCTestCases
                                         ms1 = new ValidateMsgSeq(SelvaDex.MsgType.SRC_CAP, false, 0, SelvaDex.SOP_TYPE.SOP_PKT, 0, SelvaDex.MsgTypeSec.PORTCOM_PCI_MSG);
 
                                         // Looks for the Source_Capabilities that follow the hard
-                                        // reset, searching from the start of the log. A missing
+                                        // reset, searching from the request's message index. A missing
                                         // one fails the PDO.
-                                        var srcCapsPkt = objHelper.Get_PDMessage(ObjCommonConfi.m_StrmSrv.GetCCLineMsg, ms1, SelvaDex.SOP_TYPE.SOP_PKT, ms2, 0);
+                                        var srcCapsPkt = objHelper.Get_PDMessage(ObjCommonConfi.m_StrmSrv.GetCCLineMsg, ms1, SelvaDex.SOP_TYPE.SOP_PKT, ms2, actMessage.MsgInd);
                                         if (srcCapsPkt != null)
                                             timeIndex = srcCapsPkt.dStartTime - hardRestClk5VPos;
                                         else
