@@ -102,6 +102,8 @@ namespace USB_PDModule.QCTestCases
                                     ObjTestCaseDetails.TestResultObject.UpdateTestDesc("DUT does not advertise any PPS APDO's in its source capability.");
                                     ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.NA);
                                     ObjTestCaseDetails.TestResultObject.MapPacketDetails(RetErrMsg);
+                                    objTester.SptVbusDropInterupt(false);
+                                    objTester.SetEloadIndexToFwHandel(false);
                                     return ret;
                                 }
                                 if (PDOList.Count > 0)
@@ -345,8 +347,8 @@ namespace USB_PDModule.QCTestCases
                                                         double VbusCurrMinLimitIec = SetpointCurrent * 0.8;
                                                         double Iplim = SetpointCurrent - SetpointCurrent * 0.05;
 
-                                                        // The over-current result is overwritten on every
-                                                        // step, so only the last step checked decides it.
+                                                        // Once any step fails the over-current check, later
+                                                        // steps do not reset it to Pass.
                                                         if (VbusCurrentReading > EloadCurrentMax)
                                                         {
                                                             OverCurrentSubtest.UpdateTestResult(TestResult.Fail);
