@@ -70,6 +70,7 @@ namespace USB_PDModule.QCTestCases
                     ObjCommonConfi.objTester.SetControllerConfiguration(ControllerConfigEnum.iQCModeTansition);
 
                     ClassA_AdaptorTst(ObjTestCaseDetails, ObjCommonConfi.m_StrmSrv.GetCCLineMsg, true);
+                    bStatus = true;
                 }
                 else
                 {

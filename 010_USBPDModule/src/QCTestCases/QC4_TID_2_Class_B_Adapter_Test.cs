@@ -54,6 +54,7 @@ namespace USB_PDModule.QCTestCases
                     // the captured messages.
                     ObjCommonConfi.objTester.SetControllerConfiguration(ControllerConfigEnum.ClearFRSwap);
                     ClassB_AdaptorTst(ObjTestCaseDetails, ObjCommonConfi.m_StrmSrv.GetCCLineMsg,false);
+                    Result = true;
                 }
                 else
                 {

@@ -78,6 +78,7 @@ namespace USB_PDModule.QCTestCases
                     // entry before the tester goes back to sink only.
                     ObjCommonConfi.WaitFor(5000);
                     ObjCommonConfi.objTester.SetControllerConfiguration(SelvaDex.ControllerConfigEnum.SetSnkOnlyMode);
+                    retval = true;
                 }
                 else
                 {
