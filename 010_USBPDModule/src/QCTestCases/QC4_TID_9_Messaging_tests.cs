@@ -86,17 +86,17 @@ namespace USB_PDModule.QCTestCases
                     // The current asked for is 0.5 above what the source offers, so a Reject is
                     // expected and is checked as the Reject sub-result. Object positions start at
                     // 1, hence PsIndex + 1.
-                    ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.RDO, (uint)ConfigList[0].PsIndex + 1, ConfigList[0].Current+0.5, ConfigList[0].Current + 0.5);
                     // Tester communication is turned off while the request is built, so the setup
                     // only fills m_databuffer_PDC and nothing is sent. It is turned back on before
                     // the buffer is copied.
                     ObjCommonConfi.objTester.IsTesterCommEn = false;
+                    ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.RDO, (uint)ConfigList[0].PsIndex + 1, ConfigList[0].Current+0.5, ConfigList[0].Current + 0.5);
                     if (ConfigList[0].supplytype == PowerSupplyType.FixedSupply)
                     {
                         // For a fixed supply the request is written a second time under the
-                        // PPS_RDO code; whichever call runs last fills the buffer that is copied
+                        // RDO code; whichever call runs last fills the buffer that is copied
                         // below.
-                        ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.PPS_RDO, (uint)ConfigList[0].PsIndex + 1, ConfigList[0].Current + 0.5, ConfigList[0].Current + 0.5);
+                        ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.RDO, (uint)ConfigList[0].PsIndex + 1, ConfigList[0].Current + 0.5, ConfigList[0].Current + 0.5);
                         ObjCommonConfi.WaitFor(1000);
                     }
                     if (ConfigList[0].supplytype == PowerSupplyType.PPS)
