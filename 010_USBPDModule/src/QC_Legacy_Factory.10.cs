@@ -271,12 +271,13 @@ namespace USB_PDModule
               return false;
             if (testCase.IsSelected)
             {
-              // This range test depends on the enum order between TC_LG_32 and TC_LG_33. Only the
-              // result is set here; execution continues to the checks below.
+              // This range test depends on the enum order between TC_LG_32 and TC_LG_33. The
+              // result is set here and the case is skipped.
               if (ModuleHelper.QCDutType == QCLegacy_DUT_Type.QC2 && testCase.TestCaseEnum >= ComplianceTestEnum.TC_LG_32_Verify_CC1_and_CC2_During_Inc_Requests && testCase.TestCaseEnum <= ComplianceTestEnum.TC_LG_33_Verify_CC1_and_CC2_During_Dec_Requests)
               {
                 testCase.TestResultObject.UpdateTestResult(TestResult.eNotApplicable);
                 testCase.TestResultObject.UpdateTestDesc("Test case is not applicable for QC 2.0 Devices", -1, false);
+                continue;
               }
               if (testCase.TestCaseEnum == ComplianceTestEnum.TC_LG_32_Verify_CC1_and_CC2_During_Inc_Requests)
               {
