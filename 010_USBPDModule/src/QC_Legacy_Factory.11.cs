@@ -65,10 +65,9 @@ namespace USB_PDModule
                                 Tick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.DP, dTmatDPRised, 2, 2.75, true);
                                 double dTmatDPfell = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(Tick);
 
-                                // Re-reads the first voltage message of any direction, replacing
-                                // the decrease message found above. The VBUS and CC samples below
-                                // are taken relative to this message, not the decrease one.
-                                objeNewVoltMsg = getQCLegacyMsg(objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.Voltage, ChanelOpermsg.Any, 0, 0);
+                                // Re-reads the decrease voltage message found above. The VBUS and
+                                // CC samples below are taken relative to this decrease message.
+                                objeNewVoltMsg = getQCLegacyMsg(objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.Voltage, ChanelOpermsg.Decrease, 0, 0);
 
 
                                 if (objeNewVoltMsg != null)
@@ -465,7 +464,7 @@ namespace USB_PDModule
 
         /// <summary>
         /// Checks a 12 V to 9 V step: the glitch at 11.4 V and the new-request time at 9.9 V. Its
-        /// fail conditions use "and", so they are looser than in the other tests. It always returns
+        /// glitch fail condition uses "and", so it is looser than in the other tests. It always returns
         /// false.
         /// </summary>
         public bool QC_LG_TC_36_Transition_from_12V_to_9V(TestCaseHelper.TestCaseDetails testObj)
@@ -492,10 +491,8 @@ namespace USB_PDModule
                         if (objMsg != null)
                         {
                             dStartCaptime_Sec = objMsg.dStartTime - 0.1;
-                            // Adds 1 s to the previous stop time instead of deriving it from the
-                            // new start. The window therefore depends on the value left by an
-                            // earlier test.
-                            dStopCaptime_Sec += 1;
+                            // Capture spans 1 s from 100 ms before the request.
+                            dStopCaptime_Sec = dStartCaptime_Sec + 1;
                             if (ValidateDatalines(testObj.TestResultObject, objMsg, ChanelOpermsg.decrease, Datachannelmsg.DataLines))
                             {
                                 double d1 = 0;
@@ -541,12 +538,11 @@ namespace USB_PDModule
 
                                 double tTv_new_request = dTime1 - objMsg.dStartTime;
 
-                                // 9.5 V to 10.2 V at 250 ms passes outright. Outside it, a fail
-                                // needs both a time over 220 ms and VBUS under 9.2 V; for example
-                                // 9.3 V at 300 ms passes.
+                                // 9.5 V to 10.2 V at 250 ms passes outright. Outside it, a
+                                // reading under 9.2 V or a time over 220 ms fails.
                                 if (dVbus < 9.5 || dVbus > 10.2)
                                 {
-                                    if (tTv_new_request > 0.22 && dVbus < 9.2)
+                                    if (tTv_new_request > 0.22 || dVbus < 9.2)
                                     {
                                         testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
                                         testObj.TestResultObject.UpdateTestDesc($"Vbus transition was not through 9.9v within Tv_new_request Max[<=200ms].");
