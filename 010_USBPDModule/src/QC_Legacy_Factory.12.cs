@@ -518,9 +518,9 @@ namespace USB_PDModule
                                                                             "mv/μs expected to be < 30 mv/μs");
                                 }
 
-                                // A change under 100 mV between the two averages counts as no
-                                // decrease, whatever the slew rate.
-                                if (Math.Abs(dVbusScrnAv2 - dVbusScrnAv1) < 0.1)
+                                // A drop under 100 mV between the two averages, or any rise,
+                                // counts as no decrease, whatever the slew rate.
+                                if ((dVbusScrnAv1 - dVbusScrnAv2) < 0.1)
                                 {
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
                                     testObj.TestResultObject.UpdateTestDesc("Vbus was not decreased to 5V.");
