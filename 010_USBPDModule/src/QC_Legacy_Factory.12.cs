@@ -59,11 +59,11 @@ namespace USB_PDModule
 
                                 if (ValidateDatalines(testObj.TestResultObject, objMsg, ChanelOpermsg.ApplyVbus, Datachannelmsg.D_plus))
                                 {
-                                    // Once the data lines are valid, the capture is narrowed to
-                                    // the 50 ms just before the VBUS request. For a message at
-                                    // 2.000 s the window is 1.950 to 2.000 s.
+                                    // Once the data lines are valid, the capture runs from 50 ms
+                                    // before the VBUS request to 450 ms after it. For a message at
+                                    // 2.000 s the window is 1.950 to 2.450 s.
                                     dStartCaptime_Sec = objMsg.dStartTime - 0.05;
-                                    dStopCaptime_Sec = dStartCaptime_Sec + 0.050;
+                                    dStopCaptime_Sec = dStartCaptime_Sec + 0.5;
 
                                     if (ValidateDatalines(testObj.TestResultObject, objMsg, ChanelOpermsg.ApplyVbus, Datachannelmsg.D_plus))
                                     {

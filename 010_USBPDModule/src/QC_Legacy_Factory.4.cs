@@ -589,7 +589,7 @@ namespace USB_PDModule
                             #region Capture time variables
 
                             dStartCaptime_Sec = objQCmsg.dStartTime - 0.05;   // Duration to capture the 3.3V signal on VBUS line.
-                            dStopCaptime_Sec = dStartCaptime_Sec + 0.05;
+                            dStopCaptime_Sec = dStartCaptime_Sec + 0.5;
 
                             #endregion
 
