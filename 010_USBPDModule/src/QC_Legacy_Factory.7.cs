@@ -107,11 +107,11 @@ namespace USB_PDModule
                                                             dStd = 0;
                                                             if (FWAppObj.FWHost.RTDataManager.CheckIfADCDataRead(NxtObjMsg.dStartTime + 2)) // check if data is available, sometimes delay perform slow.
                                                             {
-                                                                // Edge threshold for the search: 18 V when aiming
-                                                                // for 20 V, otherwise 8.1 V, the lower 9 V limit
-                                                                // used below.
-                                                                var tmrVal = (ModuleHelper.IsUUTsupports20V == true) ? 18 : 8.1;
-                                                                clkTk_pk = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((uint)LSADC_Channel.VBUS, NxtObjMsg.dStartTime, 2, tmrVal, true);
+                                                                // Edge threshold for the search: a rise through 18 V
+                                                                // when aiming for 20 V, otherwise a fall through
+                                                                // 9.9 V, the upper 9 V limit used below.
+                                                                var tmrVal = (ModuleHelper.IsUUTsupports20V == true) ? 18 : 9.9;
+                                                                clkTk_pk = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((uint)LSADC_Channel.VBUS, NxtObjMsg.dStartTime, 2, tmrVal, ModuleHelper.IsUUTsupports20V == true);
                                                                 double t_Vbus13V = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clkTk_pk);
                                                                 double dVbus13Vavg = FWAppObj.FWHost.RTDataManager.GetAverageValue((uint)LSADC_Channel.VBUS, t_Vbus13V, 0.001, out dAvg, out dStd, true);    //1ms
                                                                 // Kept as the level before the D+ pulse. The step
