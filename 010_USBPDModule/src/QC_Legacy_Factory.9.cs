@@ -129,14 +129,14 @@ namespace USB_PDModule
                                                         long tick2 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.LSADC_CH_11, pdMsgEnd.dStartTime, 5, 5.2, true);
                                                         double dTsTime = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(tick2);
                                                         //Check measured voltage
-                                                        if (dVbus < 5.0 || dVbus > 5.4)
+                                                        if (dVbus >= 5.0 && dVbus <= 5.4)
                                                         {
                                                             // This step check runs only when the absolute level
-                                                            // is outside 5.0 V to 5.4 V. An in-range level is
-                                                            // accepted without looking at the step or the
-                                                            // timing. Example: start 5.00 V, measured 5.45 V
-                                                            // gives a step of 0.45 V, which is above 0.3 V and
-                                                            // fails. Start 5.20 V, measured 5.45 V gives 0.25 V,
+                                                            // is inside 5.0 V to 5.4 V. An out-of-range level
+                                                            // fails without looking at the step or the
+                                                            // timing. Example: start 5.00 V, measured 5.35 V
+                                                            // gives a step of 0.35 V, which is above 0.3 V and
+                                                            // fails. Start 5.10 V, measured 5.35 V gives 0.25 V,
                                                             // which falls through to the timing check.
                                                             if (Math.Abs(dVbus - dStartVol) < 0.1 || Math.Abs(dVbus - dStartVol) > 0.3)
                                                             {
@@ -157,7 +157,8 @@ namespace USB_PDModule
                                                         }
                                                         else
                                                         {
-                                                            ts.UpdateTestResult(TestResult.TS_ACCEPTED);
+                                                            ts.UpdateTestResult(TestResult.TS_FAILED);
+                                                            ts.UpdateTestDesc("Vbus was not increased to 5.2V.", (int)testParamDisplayType.none, false);
                                                             ts.UpdateTestDesc("Measured VBUS step Increment: " + ModuleHelper.FormatVolt(Math.Abs(dVbus - dStartVol), Units.SEC) + " Limit:[0.150 ~ 0.250V]", (int)testParamDisplayType.none, false);
                                                             ts.UpdateTestDesc("D+ Pulse width from 0.6V to 3.3V is :" + ModuleHelper.FormatTime(Math.Abs(dPlusRFTime - dPlusRSTime), Units.SEC) + ".", (int)testParamDisplayType.none, false);
                                                         }
