@@ -15,8 +15,8 @@ namespace USB_PDModule
         /// <summary>
         /// Finds the start and stop messages for a response-time check and records PASS, FAIL or
         /// INCOMPLETE on testObj. Limits are in milliseconds and a negative limit disables that
-        /// bound. The stop search ignores the stop occurrence index and takes the first match from
-        /// stIndex, even one before the start message. Returns true only on PASS.
+        /// bound. The stop search ignores the stop occurrence index and takes the first match after
+        /// the start message. Returns true only on PASS.
         /// </summary>
         public bool ValidateResponseTime_Msgpck_PD3_Debug(PDTestResult testObj, List<PDMessage> msglst, ValidateMsgSeq stmsgIndex, ValidateMsgSeq spmsgIndex, double maxTime_ms, double minTime_ms, bool isStartmsgGoodCRC = false, int stIndex = 0)
         {
@@ -27,6 +27,7 @@ namespace USB_PDModule
                 PDMessage stopMsg = null;
                 bool startFound = false;
                 int startOccurrence = 0;
+                int stopSearchIndex = stIndex;
                 if (stmsgIndex != null && spmsgIndex != null)
                 {
                     // A start candidate must match both the message type and whether the tester
@@ -50,13 +51,13 @@ namespace USB_PDModule
                         // start message, when one is there, rather than at the message itself.
                         if (isStartmsgGoodCRC && index + 1 < msglst.Count && msglst[index + 1].msgType == MsgType.GoodCRC)
                             startMsg = msglst[index + 1];
+                        stopSearchIndex = index + 1;
                         startFound = true;
                         break;
                     }
-                    // This loop also starts at stIndex, not at the start message's position. A
-                    // stop message captured earlier than the start still matches and gives a
-                    // negative interval.
-                    for (int index = stIndex; index < msglst.Count; index++)
+                    // This loop starts just after the start message, so a stop message captured
+                    // earlier than the start is not matched.
+                    for (int index = stopSearchIndex; index < msglst.Count; index++)
                     {
                         if (startFound && msglst[index].msgType == spmsgIndex.MsgTyp && msglst[index].IsTesterMsg == spmsgIndex.IstesterMsg)
                         {
@@ -143,6 +144,7 @@ namespace USB_PDModule
                 bool startFound = false;
                 int startOccurrence = 0;
                 int stopOccurrence = 0;
+                int stopSearchIndex = stIndex;
                 if (stmsgIndex != null && spmsgIndex != null)
                 {
                     for (int index = stIndex; index < msglst.Count; index++)
@@ -159,12 +161,12 @@ namespace USB_PDModule
                         startMsg = msglst[index];
                         if (isStartmsgGoodCRC && index + 1 < msglst.Count && msglst[index + 1].msgType == MsgType.GoodCRC)
                             startMsg = msglst[index + 1];
+                        stopSearchIndex = index + 1;
                         startFound = true;
                         break;
                     }
-                    // As before, the stop search begins at stIndex rather than after the start
-                    // message. The occurrence count therefore includes matches that come before
-                    // the start.
+                    // The stop occurrence is counted from stIndex, like the start occurrence, but
+                    // a stop message captured before the start message is never taken.
                     for (int index = stIndex; index < msglst.Count; index++)
                     {
                         if (!startFound || msglst[index].msgType != spmsgIndex.MsgTyp || msglst[index].IsTesterMsg != spmsgIndex.IstesterMsg)
@@ -178,6 +180,8 @@ namespace USB_PDModule
                             stopOccurrence++;
                             continue;
                         }
+                        if (index < stopSearchIndex)
+                            continue;
                         stopMsg = msglst[index];
                         break;
                     }
@@ -250,6 +254,7 @@ namespace USB_PDModule
                 bool startFound = false;
                 int startOccurrence = 0;
                 int stopOccurrence = 0;
+                int stopSearchIndex = stIndex;
                 if (stmsgIndex != null && spmsgIndex != null)
                 {
                     // spIndex is never checked against msglst.Count. A bound larger than the list
@@ -272,6 +277,7 @@ namespace USB_PDModule
                         startMsg = msglst[index];
                         if (isStartmsgGoodCRC && index + 1 < spIndex && msglst[index + 1].msgType == MsgType.GoodCRC)
                             startMsg = msglst[index + 1];
+                        stopSearchIndex = index + 1;
                         startFound = true;
                         break;
                     }
@@ -286,6 +292,8 @@ namespace USB_PDModule
                             stopOccurrence++;
                             continue;
                         }
+                        if (index < stopSearchIndex)
+                            continue;
                         stopMsg = msglst[index];
                         break;
                     }
