@@ -1211,6 +1211,7 @@ namespace USB_PDModule
                             MinValue = Math.Min(value, MinValue);
                             MaxValue = Math.Max(value, MaxValue);
                         }
+                        ret = !IsFirstTime;
                     }
                 }
 
