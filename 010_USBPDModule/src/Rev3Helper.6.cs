@@ -486,7 +486,7 @@ namespace USB_PDModule
                                 {
                                     // The GoodCRC could not be found because the capture ended, so
                                     // the tester is graded as not responding.
-                                    if (srcCapMsg.MsgInd + 1 > Msglist.Count)
+                                    if (srcCapMsg.MsgInd + 1 >= Msglist.Count)
                                     {
                                         testObj.UpdateTestResult(TestResult.HOST_ERROR);
                                         testObj.UpdateTestDesc("Incomplete capture, Tester failed to respond for source cap");
@@ -528,7 +528,7 @@ namespace USB_PDModule
                                     }
                                     else
                                     {
-                                        if (ReqMsg.MsgInd + 1 > Msglist.Count)
+                                        if (ReqMsg.MsgInd + 1 >= Msglist.Count)
                                         {
                                             testObj.UpdateTestResult(TestResult.NOT_COMPLIANCE);
                                             testObj.UpdateTestDesc("Incomplete capture, DUT failed to respond for request");
@@ -572,7 +572,7 @@ namespace USB_PDModule
                                     }
                                     else
                                     {
-                                        if (Accept.MsgInd + 1 > Msglist.Count)
+                                        if (Accept.MsgInd + 1 >= Msglist.Count)
                                         {
                                             testObj.UpdateTestResult(TestResult.HOST_ERROR);
                                             testObj.UpdateTestDesc("Incomplete capture, Tester failed to respond for accept");
@@ -617,7 +617,7 @@ namespace USB_PDModule
                                     }
                                     else
                                     {
-                                        if (PS_rdy.MsgInd + 1 > Msglist.Count)
+                                        if (PS_rdy.MsgInd + 1 >= Msglist.Count)
                                         {
                                             testObj.UpdateTestResult(TestResult.HOST_ERROR);
                                             testObj.UpdateTestDesc("Incomplete capture, Tester failed to respond for PS_Rdy");
@@ -685,7 +685,7 @@ namespace USB_PDModule
                                 }
                                 else
                                 {
-                                    if (srcCapMsg.MsgInd + 1 > Msglist.Count)
+                                    if (srcCapMsg.MsgInd + 1 >= Msglist.Count)
                                     {
                                         testObj.UpdateTestResult(TestResult.NOT_COMPLIANCE);
                                         testObj.UpdateTestDesc("Incomplete capture, DUT failed to respond for source cap");
@@ -726,7 +726,7 @@ namespace USB_PDModule
                                     }
                                     else
                                     {
-                                        if (ReqMsg.MsgInd + 1 > Msglist.Count)
+                                        if (ReqMsg.MsgInd + 1 >= Msglist.Count)
                                         {
                                             testObj.UpdateTestResult(TestResult.HOST_ERROR);
                                             testObj.UpdateTestDesc("Incomplete capture, tester failed to respond for request");
@@ -780,7 +780,7 @@ namespace USB_PDModule
                                     }
                                     else
                                     {
-                                        if (Accept.MsgInd + 1 > Msglist.Count)
+                                        if (Accept.MsgInd + 1 >= Msglist.Count)
                                         {
                                             testObj.UpdateTestResult(TestResult.NOT_COMPLIANCE);
                                             testObj.UpdateTestDesc("Incomplete capture, DUT failed to respond for Accept");
@@ -828,7 +828,7 @@ namespace USB_PDModule
                                     }
                                     else
                                     {
-                                        if (PS_rdy.MsgInd + 1 > Msglist.Count)
+                                        if (PS_rdy.MsgInd + 1 >= Msglist.Count)
                                         {
                                             testObj.UpdateTestResult(TestResult.HOST_ERROR);
                                             testObj.UpdateTestDesc("Incomplete capture");
