@@ -137,10 +137,10 @@ namespace USB_PDModule.Robustness
                         firstContractAMS = objCurrentIterationDetail.amsList.GetAMSForMsg(hardResetmsg.ActualGlobalIndex);
                     // Without a Hard Reset message, recovery is looked for from the first
                     // completed CC_PowerOff sequence after the 90% request.
-                    if (firstContractAMS == null)
+                    if (firstContractAMS == null && reqAMS != null)
                     {
-                        // reqAMS is null when no source capabilities were found, so this line
-                        // throws and the rest of the iteration is skipped by the outer catch.
+                        // reqAMS is null when no source capabilities were found; recovery is then
+                        // reported as not initiated.
                         GetDesiredAMS_Param getFirstaMSParam = new GetDesiredAMS_Param(reqAMS.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.CC_PowerOff);
 
                         firstContractAMS = ObjValHelp.GetDesiredAMS(getFirstaMSParam, false, 0, AMSStatus.Pass, false, true, AMSStatus_Secondary.AMS_complete);
@@ -579,9 +579,9 @@ namespace USB_PDModule.Robustness
                         // step; e.g. 9 V allows 8.55 V to 9.9 V.
                         double max = reqVol * 1.1; // 10% vSafe Range
                         double min = reqVol * 0.95; // 95% vSafe Range
-                        // The voltage check result overwrites the current check, so a current
-                        // Warning with VBUS in range becomes Pass.
-                        if (voltage >= min && voltage <= max) { assertion4.UpdateTestResult(TestResult.Pass); }
+                        // A current Warning is kept when VBUS is in range; a VBUS failure
+                        // overwrites it with Fail.
+                        if (voltage >= min && voltage <= max) { if (assertion4.TestResult != TestResult.Warning) assertion4.UpdateTestResult(TestResult.Pass); }
                         else
                         {
                             assertion4.UpdateTestResult(TestResult.Fail);
