@@ -453,7 +453,7 @@ namespace USB_PDModule.Robustness
                 int lookupAMScount = 1;
                 int matchedAMSIndex;
                 int firstpdMessageindexInPackets;
-                AtomicMessageSequence srchAms = m_ObjPD2Helper.FindAMSForCheckID(valTestResult, lookupAMScount, objCurrentIterationDetail, out matchedAMSIndex, out firstpdMessageindexInPackets, AMSName.PORTB_TX_SRCCAP);
+                AtomicMessageSequence srchAms = m_ObjPD2Helper.FindAMSForCheckID(valTestResult, lookupAMScount, objCurrentIterationDetail, out matchedAMSIndex, out firstpdMessageindexInPackets, AMSName.PORTA_TX_GET_SRCCAP);
                 // Only a get-source-capabilities sequence sent by the tester is evaluated.
                 // Anything else counts as the tester not starting the test, which gives
                 // incomplete.
