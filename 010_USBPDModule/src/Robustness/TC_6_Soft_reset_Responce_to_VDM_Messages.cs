@@ -153,6 +153,7 @@ namespace USB_PDModule.Robustness
                             if (sendsSoftReset)
                             {
                                 //Validate Discover Identity
+                                objCurrentIterationDetail.iStAmsList = currAms.AmsIndex;
                                 Validate_VDM_Sequence(Assertion4, objCurrentIterationDetail, AMSName.DicoverIdentity, SelvaDex.VDM_CMD.Discover_Identity, ref currAms, out PDMsg);
 
                                 //Validate Discover SVIDS
@@ -167,6 +168,7 @@ namespace USB_PDModule.Robustness
                                 if (sendsSoftReset)
                                 {
                                     //Validate Discover Identity
+                                    objCurrentIterationDetail.iStAmsList = currAms.AmsIndex;
                                     Validate_VDM_Sequence(Assertion5, objCurrentIterationDetail, AMSName.DicoverIdentity, SelvaDex.VDM_CMD.Discover_Identity, ref currAms, out PDMsg);
 
                                     //Validate Discover SVIDS
@@ -186,6 +188,7 @@ namespace USB_PDModule.Robustness
                                     if (sendsSoftReset)
                                     {
                                         //Validate Discover Identity
+                                        objCurrentIterationDetail.iStAmsList = currAms.AmsIndex;
                                         Validate_VDM_Sequence(Assertion6, objCurrentIterationDetail, AMSName.DicoverIdentity, SelvaDex.VDM_CMD.Discover_Identity, ref currAms, out PDMsg);
 
                                         //Validate Discover SVIDS
