@@ -451,7 +451,8 @@ namespace USB_PDModule.Robustness
                                 // equals the source's advertised maximum, even if the operating
                                 // current is not exactly 90%; e.g. source 3 A, request max 3 A,
                                 // operating 2.5 A still passes.
-                                if (opCurrentpdoElement.DecValue == opCurrentExp || pdpType == PowerSupplyType.Fixed && maxCurr == maxCurrentSrc)
+                                bool reqCurrentMatched = opCurrentpdoElement.DecValue == opCurrentExp || pdpType == PowerSupplyType.Fixed && maxCurr == maxCurrentSrc;
+                                if (reqCurrentMatched)
                                     valtReqMsg.UpdateTestResult(TestResult.Pass);
                                 else
                                     valtReqMsg.UpdateTestResult(TestResult.Warning);
@@ -461,20 +462,20 @@ namespace USB_PDModule.Robustness
                                 valtReqMsg.MapPacketDetails(msg);
 
                                 // The Accept and PS_RDY checks run after the operating-current
-                                // check and overwrite its result, so a Warning from the current
-                                // comparison becomes Pass once Accept and PS_RDY are both found.
+                                // check; they can turn a Warning from the current comparison into
+                                // Fail but not into Pass.
                                 int pdCountIndex2 = reqAMS.ExpAMS.AmsElement[1].FirstObtainedPDMsgIndex;
                                 PDMessage msg2 = objCurrentIterationDetail.msgList[pdCountIndex2];
                                 if (msg2 != null && msg2.msgType == MsgType.Accept)
                                 {
-                                    valtReqMsg.UpdateTestResult(TestResult.Pass);
+                                    valtReqMsg.UpdateTestResult(reqCurrentMatched ? TestResult.Pass : TestResult.Warning);
                                     // AmsElement[2] is read without a count check; an
                                     // Explicit_Contract sequence shorter than three elements
                                     // throws here, and the outer catch only logs it.
                                     pdCountIndex2 = reqAMS.ExpAMS.AmsElement[2].FirstObtainedPDMsgIndex;
                                     PDMessage msg3 = objCurrentIterationDetail.msgList[pdCountIndex2];
                                     if (msg3 != null && msg3.msgType == MsgType.PS_RDY)
-                                        valtReqMsg.UpdateTestResult(TestResult.Pass);
+                                        valtReqMsg.UpdateTestResult(reqCurrentMatched ? TestResult.Pass : TestResult.Warning);
                                     else
                                     {
                                         valtReqMsg.UpdateTestResult(TestResult.Fail);

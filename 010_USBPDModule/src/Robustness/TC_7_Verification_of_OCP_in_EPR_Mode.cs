@@ -70,6 +70,7 @@ namespace USB_PDModule.Robustness
                 // and so on. The assertion titles are built from the same value before it is
                 // incremented at the end of the loop.
                 int pdoIndex = 8;
+                bool validateSrcCap = false; //we require SPR Src_CAP
                 for (int i = 0; i < dictPDMode.Count; i++)
                 {
                     var assertion1 = new TestCaseHelper.PDTestResult("EPR Mode Capability Verification", "TC_7#1");
@@ -90,10 +91,8 @@ namespace USB_PDModule.Robustness
                     ObjValHelp.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out int stPacketIndex, out int spPacketIndex, totalMessageList);
 
                     CurrentIterationDetails objCurrentIterationDetail = new CurrentIterationDetails(totalMessageList, stPacketIndex, spPacketIndex, amsList, amsListindex, subamsListindex);
-                    // The rest of the sequence runs only when this flag is true. It is set only on
-                    // the first iteration, so later iterations mark assertion 1 as NA and report
-                    // assertions 2 to 9 as they were constructed.
-                    bool validateSrcCap = false; //we require SPR Src_CAP
+                    // The rest of the sequence runs only when this flag is true. It is set on the
+                    // first iteration and kept for later iterations, which mark assertion 1 as NA.
                     if (i == 0)
                     {
                         validateSrcCap = ValidateSPRPDC(assertion1, objCurrentIterationDetail);
@@ -178,9 +177,9 @@ namespace USB_PDModule.Robustness
                                 else
                                 {
                                     // When no SPR contract is found, the failure is written to
-                                    // assertion 7 and assertion 9 keeps its initial state.
-                                    assertion7.UpdateTestResult(TestResult.Fail);
-                                    assertion7.UpdateTestDesc("PD contract is not intiated by UUT");
+                                    // assertion 9.
+                                    assertion9.UpdateTestResult(TestResult.Fail);
+                                    assertion9.UpdateTestDesc("PD contract is not intiated by UUT");
                                 }
                             }
                         }
@@ -688,15 +687,16 @@ namespace USB_PDModule.Robustness
                                 }
                             }
 
-                            if (reqCurrent.DecValue == expReqCurr || (ampereType == PowerSupplyType.FixedSupply && maxCurr == pdomaxCurr))
+                            bool reqCurrentMatched = reqCurrent.DecValue == expReqCurr || (ampereType == PowerSupplyType.FixedSupply && maxCurr == pdomaxCurr);
+                            if (reqCurrentMatched)
                             {
                                 valtReqMsg.UpdateTestResult(TestResult.Pass);
                             }
                             else
                             {
                                 // A mismatched request is Incomplete rather than Fail, because the
-                                // tester produced it. The accept and PS_RDY checks below then
-                                // overwrite this result.
+                                // tester produced it. The accept and PS_RDY checks below can
+                                // turn it into Fail but not into Pass.
                                 valtReqMsg.UpdateTestResult(TestResult.Incomplete);
                             }
                             valtReqMsg.UpdateTestDesc($"Tester sent PDO#{srccIndex}Request message with operating current, expected:{expReqCurr} obtained:{reqCurrent.DecValue}A ");
@@ -708,13 +708,13 @@ namespace USB_PDModule.Robustness
                             var uutMsgAccept = objCurrentIterationDetail.msgList[msgIndex2];
                             if (uutMsgAccept != null && uutMsgAccept.msgType == MsgType.Accept_Msg)
                             {
-                                valtReqMsg.UpdateTestResult(TestResult.Pass);
+                                valtReqMsg.UpdateTestResult(reqCurrentMatched ? TestResult.Pass : TestResult.Incomplete);
 
                                 msgIndex2 = reqMsg.ExpAMS.AmsElement[2].FirstObtainedPDMsgIndex;
                                 var uutMsgPSRDY = objCurrentIterationDetail.msgList[msgIndex2];
                                 if (uutMsgPSRDY != null && uutMsgPSRDY.msgType == MsgType.PS_RDY)
                                 {
-                                    valtReqMsg.UpdateTestResult(TestResult.Pass);
+                                    valtReqMsg.UpdateTestResult(reqCurrentMatched ? TestResult.Pass : TestResult.Incomplete);
                                     valtReqMsg.UpdateTestDesc($"{OriginType.Src.DeclaredName()} sent {uutMsgPSRDY.msgType.DeclaredName()} message at packet index{uutMsgPSRDY.ActualGlobalIndex}");
                                     valtReqMsg.MapPacketDetails(uutMsgPSRDY);
 
