@@ -89,12 +89,12 @@ namespace USB_PDModule
                             UsbPDHelper.TryGetPayloadMsgElement(requestMssg.PdoList,
                                    PDOEnum.Fixed_Operating_Curr, out minOperCurr);
 
-                            // With no capability mismatch, the operating current must not be below
+                            // With no capability mismatch, the operating current must not exceed
                             // the maximum operating current. With a mismatch set, the minimum
                             // operating current must not exceed the requested maximum.
                             if (capMisMatch.ParamValue == 0)
                             {
-                                if (minOperCurr.ParamValue < maxOperatingCurrInReq.ParamValue)
+                                if (minOperCurr.ParamValue > maxOperatingCurrInReq.ParamValue)
                                 {
                                     testObj.AddTest(testObj.MapPacketDetail_PD3(
                                         requestMssg, "Protocol Error: Dut Requested higher Current than Max operating current",TestResult.Fail));
