@@ -50,6 +50,10 @@ namespace USB_PDModule.SourcePowerTests
 
             m_PdoConfigControls.Clear();
             tabLayout.Controls.Clear();
+            tabLayout.RowStyles.Clear();
+            tabLayout.RowStyles.Add(new RowStyle());
+            m_TotalHeight = 0;
+            m_TotalWidth = 0;
             if (Port1_SourcePdo != null && Port1_SourcePdo.Count > 0)
             {
                 Label descLabel = new Label();
