@@ -154,6 +154,7 @@ namespace USB_PDModule.SourcePowerTests
                 {
                     testOnPort.UpdateTestResult(ResultCode.eFail);
                     testOnPort.UpdateTestDesc("DUT failed to send a wait message on port number " + devicePort);
+                    return;
                 }
                 else
                     testOnPort.UpdateTestResult(ResultCode.ePass);
@@ -194,6 +195,7 @@ namespace USB_PDModule.SourcePowerTests
                 {
                     testOnPort.UpdateTestResult(ResultCode.eFail);
                     testOnPort.UpdateTestDesc("DUT failed to send a PS Ready message on port number " + testerPort);
+                    return;
                 }
                 else
                     testOnPort.UpdateTestResult(ResultCode.ePass);
@@ -208,12 +210,13 @@ namespace USB_PDModule.SourcePowerTests
                 {
                     testOnPort.UpdateTestResult(ResultCode.eFail);
                     testOnPort.UpdateTestDesc("DUT failed to send a Source Capabilty message on port number " + devicePort);
+                    return;
                 }
                 else
                     testOnPort.UpdateTestResult(ResultCode.ePass);
 
-                // Each UpdateTestResult above may overwrite the previous one. The result that
-                // stands is whichever was set last.
+                // Each failed check above returns early, so reaching this point means all of
+                // them passed.
                 ObjCommonConfi.WaitFor(250);
                 m_requestedVoltages.Clear();
                 List<double> lstLoadStep = new List<double>() { 0, 25, 50, 75, 100 };
@@ -390,7 +393,7 @@ namespace USB_PDModule.SourcePowerTests
                             double avgCurrent, avgVoltage;
                             // Averages a 0.1 s window that starts 0.25 s after the control packet
                             // ends.
-                            FWAppObj.FWHost.RTDataManager.GetAverageValue((int)lSADC_Channel_Vol, ctPktMsg1.dStopTime + 0.25, 0.1, out avgCurrent, out avgVoltage);
+                            FWAppObj.FWHost.RTDataManager.GetAverageValue((int)lSADC_Channel_Cur, ctPktMsg1.dStopTime + 0.25, 0.1, out avgCurrent, out avgVoltage);
                             if (avgVoltage < PDOlstPort[PdoIndex].Current)
                             {
                                 // If the tester cannot draw the PDO current, the result is Retry
