@@ -125,6 +125,9 @@ namespace USB_PDModule.SourcePowerTests
                                 {
                                     ObjTestCaseDetails.TestResultObject.UpdateTestDesc("Source PDO count mismatch between VIF and DUT", -1);
                                     ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.INCOMPLETE);
+                                    ObjCommonConfi.objTester.SptVbusDropInterupt(false);
+                                    ObjCommonConfi.objTester.SetEloadIndexToFwHandel(false);
+                                    ObjCommonConfi.objTester.ConfigEload(1, 0, false, 0, false, 0, VCONNLoading.None, true);
                                     return false;
                                 }
 
