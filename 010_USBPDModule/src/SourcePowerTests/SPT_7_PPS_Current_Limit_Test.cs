@@ -734,9 +734,9 @@ namespace USB_PDModule.SourcePowerTests
 
 
                 //check whether the DUT voltage is in the required limit
-                if (measuredMin < operatingCurMin || measuredMax > operatingCurMax)
+                if (ibusAfterTPpsTran > operatingCurMax || ibusAfterTPpsTran < operatingCurMin)
                 {
-                    if (measuredMin < operatingCurMinWarning || measuredMax > operatingCurMaxWarning)
+                    if (ibusAfterTPpsTran > operatingCurMaxWarning || ibusAfterTPpsTran < operatingCurMinWarning)
                         objSecTest.UpdateTestResult(TestResult.Fail);
                     else
                         objSecTest.UpdateTestResult(TestResult.Warning);
