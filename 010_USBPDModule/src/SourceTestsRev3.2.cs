@@ -622,15 +622,14 @@ namespace USB_PDModule
                         objHelper.Validate_ExtendedHeader(testobj, mninr, 5, 
                             Request_chk.NONE, 0, 18, true, IsUnchunkedSupp,-1);
 
-                        // The string check runs only when the byte list is longer than 18.
+                        // The string check runs only when the byte list is longer than 19.
                         // Otherwise the payload is reported as an invalid byte list.
-                        if (mninr.PdoByteList.Count > 18)
+                        if (mninr.PdoByteList.Count > 19)
                         {
                             // Bytes 6 to 19 are read as 14 characters, the same length as expMsg
                             // ("Not Supported" plus its terminating NUL). A shorter or longer
-                            // string therefore never matches. The Count > 18 guard above does not
-                            // cover index 19, so a list of exactly 19 bytes throws inside the loop
-                            // and ends in the catch.
+                            // string therefore never matches. The Count > 19 guard above covers
+                            // index 19.
                             for (int i = 6; i < 20; i++)
                             {
                                 // Each byte becomes one char, so the string is read as single-byte
