@@ -41,7 +41,7 @@ namespace USB_PDModule
                         objHelper.Validate_ExtendedHeader(testobj, ReqMsg, 5, Request_chk.NA, 0, 18, true,IsUnchunkedSupp,-1);
                         ///Validate between 7th Octet to 20th Octet  Manufacture contain the content "Not_supported".
                         //at the time of testing we pick fixed string "Not_Supported" as sent by DUT
-                        if (ReqMsg.PdoByteList.Count > 18)
+                        if (ReqMsg.PdoByteList.Count > 19)
                         {
                             // The 14 bytes at offsets 6 to 19 are compared with a 14-character
                             // string that includes its trailing NUL. A reply padded or terminated
