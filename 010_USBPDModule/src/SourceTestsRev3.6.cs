@@ -88,10 +88,9 @@ namespace USB_PDModule
                         {
                             var roundingValue = Extension.RoundUp(CCCurrentInPDO, 2);
                             var roundDown = Extension.RoundDown(CCCurrentInPDO, 2);
-                            // Any value lies between its own two-decimal round-up and round-down,
-                            // so whenever the currents differ this branch always sets the check
-                            // true.
-                            if ((CCCurrentInPDO <= roundingValue) && (CCCurrentInPDO >= roundDown))
+                            // The selected current passes only when it lies between the two-decimal
+                            // round-up and round-down of the current implied by the declared power.
+                            if ((dCurrInPDO <= roundingValue) && (dCurrInPDO >= roundDown))
                                 ccSinkCheck = true;
                             else
                                 ccSinkCheck = false;
