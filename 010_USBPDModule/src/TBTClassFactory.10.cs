@@ -73,7 +73,7 @@ namespace USB_PDModule
                 }
                 else
                 {
-                    d_measuredVbus_cur = m_multiPortHelper.AddHWDrop(d_measuredVbus_cur, hwDrop, hwDropAdcThreshold, LSADC_Channel.AC11_SINK_EXTERNAL_VCONN_OUT_I, LSADC_Channel.AC8_SINK_VCONN_V, isCCLineFlip, true);
+                    d_measuredVbus_cur = m_multiPortHelper.AddHWDrop(d_measuredVbus_cur, hwDrop, hwDropAdcThreshold, LSADC_Channel.AC8_SINK_VCONN_V, LSADC_Channel.AC11_SINK_EXTERNAL_VCONN_OUT_I, isCCLineFlip, true);
                 }
                 // PreValidate builds the result record that ManualDMMRead fills with
                 // multimeter-derived values.
@@ -542,9 +542,9 @@ namespace USB_PDModule
             if (i > 0)
             {
                 reqMsg.m_ReqMsgPowerDataObject.Add(EPRSrcCap.PdoList[i].PdoRawData);
-                // The header declares an EPR_Request from a Sink/UFP at revision 3.0 with 2 data
-                // objects, matching the request object plus the appended PDO copy.
-                List<byte> uPktHeaderRequestMessage = UsbPDHelper.GetPktHeader(MsgType.EPR_Request, Port_Power_Role.Sink, PD_PORT_Type.UFP, false, (byte)2, SpecRevision.Revision_3P0);
+                // The header declares an EPR_Request from a Sink/UFP at revision 3.0 with one data
+                // object per entry, normally the request object plus the appended PDO copy.
+                List<byte> uPktHeaderRequestMessage = UsbPDHelper.GetPktHeader(MsgType.EPR_Request, Port_Power_Role.Sink, PD_PORT_Type.UFP, false, (byte)reqMsg.m_ReqMsgPowerDataObject.Count, SpecRevision.Revision_3P0);
                 // The 32-bit request words are converted to bytes for the tester configuration
                 // call.
                 List<byte> uBytePDODataRequest = UsbPDHelper.ConvertUNITtoBYTE(reqMsg.GetByteData());
