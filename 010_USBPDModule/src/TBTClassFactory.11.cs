@@ -305,7 +305,11 @@ namespace USB_PDModule
                                 }
                             }
                             else
+                            {
                                 iVCONN_Indx++;
+                                testdPDOResult?.UpdateTestResult(TestResult.Failed);
+                                testdPDOResult?.UpdateTestDesc("Port A: PD request/accept/PS_RDY sequence failed", -1);
+                            }
                             // In the VM application the load is kept enabled at 0 A; elsewhere it
                             // is turned off before the next PDO.
                             if (FWAppObj.FWHost.ApplicationType == AppType.VMApp)
@@ -341,6 +345,8 @@ namespace USB_PDModule
                 PD_Controller.CommPORT = CommunicationPORT.USB_PORT;
 
                 result = false;
+                cc1MainDeviceTestResult.UpdateTestResult(TestResult.Failed);
+                cc1MainDeviceTestResult.UpdateTestDesc("Test aborted due to an exception", -1);
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "TBTPwrtesting-> TBT_5_2_Power_Capacity_for_Host()" + ex, DebLogIdentifier.None);
             }
             finally
@@ -388,6 +394,7 @@ namespace USB_PDModule
             try
             {
                 List<PDMessage> allMsgs = null;
+                bool isPortBAttached = false;
                 // For each Port A PDO the load is held on Port A while Port B is swept, checking
                 // power sharing between the two ports.
                 for (int i = 0; i < ModuleHelper.SourcePDOs_PortA.Count; i++)
@@ -435,13 +442,14 @@ namespace USB_PDModule
                         ApplyLoadOnDevicePortA(load1);
 
                         // Port B is attached and its capabilities read only once, on the first
-                        // Port A PDO; later PDOs reuse the Port B PDO list already in
-                        // ModuleHelper.
-                        if (i == 0)
+                        // Port A PDO whose request succeeds; later PDOs reuse the Port B PDO list
+                        // already in ModuleHelper.
+                        if (!isPortBAttached)
                         {
                             #region Port B execution
 
                             AttachPortB(displayName, IsAttachToSinkingDevice: false);
+                            isPortBAttached = true;
                             var cc1MainPortBTestResult = new PDTestResult("Main PortA and Side PortB", "");
                             if (m_multiPortHelper.Validate_DUT_Attach(cc1MainPortBTestResult, TbtPortType.PortB))
                             {
@@ -519,6 +527,8 @@ namespace USB_PDModule
                 // On an exception, Ra on CC1 is turned off; the error is logged and not rethrown,
                 // so the caller carries on.
                 objComm.EnableRa_CC1 = false;
+                cc1MainPortATestResult.UpdateTestResult(TestResult.Failed);
+                cc1MainPortATestResult.UpdateTestDesc("Port A/Port B sweep aborted due to an exception", -1);
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "TBTPwrtesting-> SourcePDOValidation()" + ex, DebLogIdentifier.None);
             }
         }

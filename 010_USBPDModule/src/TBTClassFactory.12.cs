@@ -211,7 +211,8 @@ namespace USB_PDModule
                         List<PDMessage> objPDMessageList = m_multiPortHelper.GetUpdatedMsgList(1);
                       
                         // The request is matched against the PDO position and its current. A
-                        // failure skips all measurements and only advances the grid row.
+                        // failure skips all measurements, advances the grid row and marks the
+                        // PDO result.
                         ReturnStatus ObjDevMsgPortAStatus = objComm.objHelper.GetRequestPacket(objPDMessageList,
                             ModuleHelper.SourcePDOs_PortA[varAPDOC].PsIndex + 1, ModuleHelper.SourcePDOs_PortA[varAPDOC].Current,
                             0.0, out requestAMS, out RequestVDMPortA, out sinkCapPortA);
@@ -332,7 +333,12 @@ namespace USB_PDModule
                             }
                         
                         }
-                        else gridRowIndex++;
+                        else
+                        {
+                            gridRowIndex++;
+                            dFrmTestResult.UpdateTestResult(TestResult.Warn);
+                            dFrmTestResult.UpdateTestDesc($"{ModuleHelper.strPortA}: PD request/accept/PS_RDY sequence failed", -1, false);
+                        }
 
                         // Under IHost the Port A load stays enabled at 0 A. Other application
                         // types switch the load off.
@@ -357,6 +363,8 @@ namespace USB_PDModule
                 // The Ra on CC1 is turned off on any error. The finally block turns it off again
                 // on non-IHost hosts.
                 objComm.EnableRa_CC1 = false;
+                cc2MainDeviceTestResult.UpdateTestResult(TestResult.Failed);
+                cc2MainDeviceTestResult.UpdateTestDesc("Test aborted due to an exception", -1, false);
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.CaughtException, "TBTPwrtesting-> TBT_5_2_Power_Capacity_for_Device_CC1Vconn()" + ex);
             }
             finally

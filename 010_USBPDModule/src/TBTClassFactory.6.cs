@@ -46,6 +46,7 @@ namespace USB_PDModule
                     // This is the running row counter for port B readings, returned and updated by
                     // ReadLoadOnHostPortB.
                     int iPortB_Cnt = 0;
+                    bool isPortBAttached = false, isPortAAttached = false;
 
                     // Both measurement lists are cleared so results from an earlier run cannot mix
                     // with this run's indexes.
@@ -150,12 +151,14 @@ namespace USB_PDModule
                                             ModuleHelper.objportAdatalst.Add(new TbtMeasurementsUpdate(ModuleHelper.SourcePDOs_PortA[idxPorA].PsIndex, ModuleHelper.SourcePDOs_PortA[idxPorA].Voltage, ModuleHelper.SourcePDOs_PortA[idxPorA].Current, iEloadForPortA_index, dDutyCycle));
                                             iEloadForPortA_index++;
 
-                                            // Only the first port A offer attaches port B. Later
-                                            // offers assume port B is still attached and
-                                            // re-request its first offer on each iteration.
-                                            if (idxPorA == 0)//main pdo is on PortA
+                                            // Only the first port A offer whose request succeeds
+                                            // attaches port B. Later offers assume port B is still
+                                            // attached and re-request its first offer on each
+                                            // iteration.
+                                            if (!isPortBAttached)//main pdo is on PortA
                                             {
                                                 AttachPortB(displayName, false);
+                                                isPortBAttached = true;
                                                 PDTestResult m_TestResult1 = new PDTestResult("Main PortA and Side PortB", "");
                                                 if (m_multiPortHelper.Validate_DUT_Attach(m_TestResult1, 2))
                                                 {
@@ -367,11 +370,12 @@ namespace USB_PDModule
                                         ModuleHelper.objportBdatalst.Add(new TbtMeasurementsUpdate(ModuleHelper.SourcePDOs_PortB[idxPorB].PsIndex, ModuleHelper.SourcePDOs_PortB[idxPorB].Voltage, ModuleHelper.SourcePDOs_PortB[idxPorB].Current, iEloadportB_index, dDutyCycle));
                                         iEloadportB_index++;
 
-                                        // Only the first port B offer attaches port A as the side
-                                        // port.
-                                        if (idxPorB == 0)//port-B
+                                        // Only the first port B offer whose request succeeds
+                                        // attaches port A as the side port.
+                                        if (!isPortAAttached)//port-B
                                         {
                                             AttachPortA(displayName, false, false, true);
+                                            isPortAAttached = true;
                                             PDTestResult m_TestResult1 = new PDTestResult("Main PortB and Side PortA", "");
                                             if (m_multiPortHelper.Validate_DUT_Attach(m_TestResult1, 1))
                                             {

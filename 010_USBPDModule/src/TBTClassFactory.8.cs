@@ -115,6 +115,7 @@ namespace USB_PDModule
                             // fits, res keeps the attach result and testResult keeps its value
                             // from the previous PDO.
                             Status? eprSupported = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.EPR_Supported_As_Src);
+                            bool isPortBAttached = false;
 
                             for (int portAPdoIndex = 0; portAPdoIndex < ModuleHelper.SourcePDOs_PortA.Count; portAPdoIndex++)
                             {
@@ -169,11 +170,12 @@ namespace USB_PDModule
                                     ApplyLoadOnHostPortA(eloadValue);
 
                                     // Port B is attached and negotiated only once, during the
-                                    // first Port A PDO. Later PDOs reuse that contract and only
-                                    // run the side-port load steps.
-                                    if (portAPdoIndex == 0)
+                                    // first Port A PDO whose request succeeds. Later PDOs reuse
+                                    // that contract and only run the side-port load steps.
+                                    if (!isPortBAttached)
                                     {
                                         AttachPortB(displayName, false);
+                                        isPortBAttached = true;
                                         PDTestResult att = new PDTestResult("Main PortA and Side PortB", "");
                                         if (m_multiPortHelper.Validate_DUT_Attach(att, 2))
                                         {
