@@ -225,7 +225,8 @@ namespace USB_PDModule
                     {
                         if (ModuleHelper.objportAdatalst.Count > 1)
                         {
-                            lstSwapportAdatalst.Add(ModuleHelper.objportAdatalst[i + 1]);
+                            if (i + 1 < ModuleHelper.objportAdatalst.Count)
+                                lstSwapportAdatalst.Add(ModuleHelper.objportAdatalst[i + 1]);
                             lstSwapportAdatalst.Add(ModuleHelper.objportAdatalst[i]);
                         }
                         else
@@ -240,7 +241,8 @@ namespace USB_PDModule
                     {
                         if (ModuleHelper.objportBdatalst.Count > 1)
                         {
-                            lstSwapportBdatalst.Add(ModuleHelper.objportBdatalst[i + 1]);
+                            if (i + 1 < ModuleHelper.objportBdatalst.Count)
+                                lstSwapportBdatalst.Add(ModuleHelper.objportBdatalst[i + 1]);
                             lstSwapportBdatalst.Add(ModuleHelper.objportBdatalst[i]);
                         }
                         else
@@ -266,7 +268,8 @@ namespace USB_PDModule
                     {
                         if (ModuleHelper.objportAdatalst_CClineFlip.Count > 1)
                         {
-                            lstSwapportAdatalst.Add(ModuleHelper.objportAdatalst_CClineFlip[i + 1]);
+                            if (i + 1 < ModuleHelper.objportAdatalst_CClineFlip.Count)
+                                lstSwapportAdatalst.Add(ModuleHelper.objportAdatalst_CClineFlip[i + 1]);
                             lstSwapportAdatalst.Add(ModuleHelper.objportAdatalst_CClineFlip[i]);
                         }
                         else
@@ -280,7 +283,8 @@ namespace USB_PDModule
                     {
                         if (ModuleHelper.objportBdatalst_CClineFlip.Count > 1)
                         {
-                            lstSwapportBdatalst.Add(ModuleHelper.objportBdatalst_CClineFlip[i + 1]);
+                            if (i + 1 < ModuleHelper.objportBdatalst_CClineFlip.Count)
+                                lstSwapportBdatalst.Add(ModuleHelper.objportBdatalst_CClineFlip[i + 1]);
                             lstSwapportBdatalst.Add(ModuleHelper.objportBdatalst_CClineFlip[i]);
                         }
                         else
