@@ -242,12 +242,12 @@ namespace USB_PDModule
                                         else
                                         {
                                             //RD-Only
-                                            objtester.RequestPacketSetting(USbRegCode.SREQ_2, (uint)(SelectedPDO.PsIndex + 1), SelectedPDO.Current, SelectedPDO.Current, ModuleHelper.TBT_EnableGivebackflagPortA, ModuleHelper.TBT_EnableCapMismatchPortA, false, true, objReqcfg);
-                                            objtester.RequestPacketSetting(USbRegCode.SREQ_3, (uint)(SelectedPDO.PsIndex + 1), SelectedPDO.Current, SelectedPDO.Current, ModuleHelper.TBT_EnableGivebackflagPortA, ModuleHelper.TBT_EnableCapMismatchPortA, false, false, Request_Cfg_Type.CapMismatch_Unchecked);
+                                            objtester.RequestPacketSetting(USbRegCode.SREQ_2, (uint)(PDOList[i].PsIndex + 1), PDOList[i].Current, PDOList[i].Current, ModuleHelper.TBT_EnableGivebackflagPortA, ModuleHelper.TBT_EnableCapMismatchPortA, false, true, objReqcfg);
+                                            objtester.RequestPacketSetting(USbRegCode.SREQ_3, (uint)(PDOList[i].PsIndex + 1), PDOList[i].Current, PDOList[i].Current, ModuleHelper.TBT_EnableGivebackflagPortA, ModuleHelper.TBT_EnableCapMismatchPortA, false, false, Request_Cfg_Type.CapMismatch_Unchecked);
                                             objComm.VerifyChgInMsgCnt(1, 6, 8, objComm.m_PrevMsgind, CommunicationPORT.DFP);
                                             objComm.WaitFor(5000);
                                             lstCMMsg = m_multiPortHelper.GetUpdatedMsgList(1);
-                                            st = m_multiPortHelper.GetRequestPacket_PortAWithoutCurrentValidation(lstCMMsg, SelectedPDO.PsIndex + 1, out objReq, out objCap, out objCfg);
+                                            st = m_multiPortHelper.GetRequestPacket_PortAWithoutCurrentValidation(lstCMMsg, PDOList[i].PsIndex + 1, out objReq, out objCap, out objCfg);
                                         }
 
                                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.IOTerm, DateTime.Now.ToLongTimeString() + ": Tester drawing Current on port:(A).", DebLogIdentifier.None);
