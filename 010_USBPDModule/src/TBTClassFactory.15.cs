@@ -155,9 +155,9 @@ namespace USB_PDModule
 
                             //Verify if there are any RE_ATTACH
                             objComm.WaitFor(50000);
-                            // This compares the port A message list even when iPort is 2, while
-                            // the GetRange inside reads the port B list with the same index.
-                            if (objComm.m_StrmSrv.GetCCLineMsg.Count > objComm.m_PrevMsgind)
+                            // This compares the message list of the selected port, which the
+                            // GetRange inside reads with the same index.
+                            if ((iPort == 2 ? objComm.m_StrmSrv.GetCCLineMsg_PortB.Count : objComm.m_StrmSrv.GetCCLineMsg.Count) > objComm.m_PrevMsgind)
                             {
                                 if (iPort == 1)
                                     recdreqMsg = objComm.m_StrmSrv.GetCCLineMsg.GetRange(objComm.m_PrevMsgind, objComm.m_StrmSrv.GetCCLineMsg.Count - objComm.m_PrevMsgind);
@@ -455,8 +455,8 @@ namespace USB_PDModule
                         m_multiPortHelper.UpdatePDOFromLatestCapabilities(2);
                         // The loop continues while port B has PDOs and port A still has PDOs left
                         // to test, or while port A reports none. _PortA_Cnt advances only after a
-                        // successful port A attach, so on other paths the loop relies on the PDO
-                        // lists changing to end.
+                        // successful port A attach, so on other paths the loop is left with a
+                        // break.
                         while ((ModuleHelper.SourcePDOs_PortB.Count > 0 && ModuleHelper.SourcePDOs_PortA.Count > _PortA_Cnt) ||
                             (ModuleHelper.SourcePDOs_PortB.Count > 0 && ModuleHelper.SourcePDOs_PortA.Count == 0))
                         {
@@ -582,11 +582,13 @@ namespace USB_PDModule
                                 #endregion
                                 AddTestResult(mainscheduler_cc1HostResult, resize1_cc1HostResult);
                                 AddTestResult(mainscheduler_cc1HostResult, sourceCapHostResult);
+                                if (_PortA_Cnt == 0) break;
                             }
                             else
                             {
                                 mainscheduler_cc1HostResult.UpdateTestDesc("Port B PDO list not updated. Please check capture");
                                 mainscheduler_cc1HostResult.UpdateTestResult(TestResult.Warning);
+                                break;
                             }
                         }
                         #endregion

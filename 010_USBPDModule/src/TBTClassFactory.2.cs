@@ -320,7 +320,7 @@ namespace USB_PDModule
                             // short was applied. Only messages after that index are taken. If
                             // nothing new arrived, lstcapturedMsg stays empty and the reset lookup
                             // finds nothing.
-                            if (objComm.m_StrmSrv.GetCCLineMsg.Count > objComm.m_PrevMsgind)
+                            if ((iPort == 2 ? objComm.m_StrmSrv.GetCCLineMsg_PortB.Count : objComm.m_StrmSrv.GetCCLineMsg.Count) > objComm.m_PrevMsgind)
                             {
                                 if (iPort == 1)
                                     lstcapturedMsg = objComm.m_StrmSrv.GetCCLineMsg.GetRange(objComm.m_PrevMsgind, objComm.m_StrmSrv.GetCCLineMsg.Count - objComm.m_PrevMsgind);
