@@ -126,8 +126,8 @@ namespace USB_PDModule
                                         m_multiPortHelper.UpdatePDOFromLatestCapabilities(1, true);
 
                                         // If port A reports no PDOs, only an error is recorded and
-                                        // sourcePDOIndex_A stays 0. Together with the loop
-                                        // condition, this case repeats the first-pass branch.
+                                        // sourcePDOIndex_A stays 0, which ends the loop once the
+                                        // results of this pass are added.
                                         if (ModuleHelper.SourcePDOs_PortA.Count > 0)
                                         {
 
@@ -236,6 +236,10 @@ namespace USB_PDModule
                                 // them.
                                 AddTestResult(cc1Result, testResults_ForPortA);
                                 AddTestResult(cc1Result, testResults_ForPortB);
+
+                                // A first pass that did not complete leaves sourcePDOIndex_A at 0.
+                                if (sourcePDOIndex_A == 0)
+                                    break;
                             }
                             else
                             {
@@ -243,6 +247,7 @@ namespace USB_PDModule
                                 // without advancing either index.
                                 cc1Result.UpdateTestDesc("Port B PDO list not updated. Please check capture");
                                 cc1Result.UpdateTestResult(TestResult.ERROR);
+                                break;
                             }
                         }
 
