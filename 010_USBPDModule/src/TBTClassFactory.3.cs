@@ -440,9 +440,9 @@ namespace USB_PDModule
                 // Lets the contract and the sink's Request settle before the capture is read.
                 objComm.WaitFor(7000);
 
-                // Looks for the most recent REQUEST message, searching back from the end of the
+                // Looks for the most recent SOURCE_CAP message, searching back from the end of the
                 // capture.
-                ValidateMsgSeq cableRsltRx_msgSeq = new ValidateMsgSeq(MsgType.REQUEST, false);
+                ValidateMsgSeq cableRsltRx_msgSeq = new ValidateMsgSeq(MsgType.SOURCE_CAP, false);
                 PDMessage mes = objComm.objHelper.GetPDMessage_From_Lastindex(objComm.m_StrmSrv.GetCCLineMsg, cableRsltRx_msgSeq);
                 // With no message found, the test is ERROR and the service is left running,
                 // because this return skips the Stop_Service at the end.
@@ -452,7 +452,7 @@ namespace USB_PDModule
                     testObj.TestResultObject.UpdateTestDesc("Could not find source cap messages, verify setup and re-run.");
                     return blnRetVal;
                 }
-                if (mes.msgType == MsgType.REQUEST)
+                if (mes.msgType == MsgType.SOURCE_CAP)
                 {
                     // The profiles are taken from the captured message, and one Request per
                     // profile is built from them.
@@ -502,7 +502,7 @@ namespace USB_PDModule
                 else
                 {
                     // The found message is reported by its type so the log shows what was captured
-                    // instead of a Request.
+                    // instead of a Source_Capabilities.
                     testObj.TestResultObject.UpdateTestResult(TestResult.ERROR);
                     testObj.TestResultObject.UpdateTestDesc($"Unable to find SourceCap message: {mes.msgType.DeclaredName()}");
                 }
