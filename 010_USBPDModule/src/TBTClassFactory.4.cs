@@ -291,9 +291,8 @@ namespace USB_PDModule
                         PD_Controller.CommPORT = CommunicationPORT.CommPORTB;
                         objComm.GetMsgCount(2);
                         m_multiPortHelper.Simulate_PDC_Port(testObj.TestName, null, objpstest, ControllerConfigEnum.Default, false, 2);
-                        // The count is taken from the port B message list, but the range is cut
-                        // from GetCCLineMsg.
-                        totalmsgsList = objComm.m_StrmSrv.GetCCLineMsg.GetRange(objComm.m_PrevMsgind, objComm.m_StrmSrv.GetCCLineMsg_PortB.Count - objComm.m_PrevMsgind);
+                        // Both the count and the range are taken from the port B message list.
+                        totalmsgsList = objComm.m_StrmSrv.GetCCLineMsg_PortB.GetRange(objComm.m_PrevMsgind, objComm.m_StrmSrv.GetCCLineMsg_PortB.Count - objComm.m_PrevMsgind);
                         if (m_multiPortHelper.Validate_DUT_Attach(testObj, 2, false, totalmsgsList))
                         {
                             PD_Controller.CommPORT = CommunicationPORT.CommPORTB;
