@@ -23,6 +23,7 @@ namespace USB_PDModule
             // This starts false and is only ever set to false again, so the return value carries
             // no pass or fail information.
             bool bResult = false;
+            PDTestResult TestResult_portA = null, TestResult_portB = null;
             try
             {
                 // Only an exact Dual_Port count takes the two-port path. The cleanup in the
@@ -33,8 +34,8 @@ namespace USB_PDModule
                     PDMessage spr_rdo = null, epr_rdo = null, rd_typeC = null;
                     PDTestResult div_result_portA = null;
                     PDTestResult div_result_portB = null;
-                    PDTestResult TestResult_portA = new PDTestResult(displayName + "_CCLine_MainPortA_SidePortB", "");
-                    PDTestResult TestResult_portB = new PDTestResult(displayName + "_CCLine_MainPortB_SidePortA", "");
+                    TestResult_portA = new PDTestResult(displayName + "_CCLine_MainPortA_SidePortB", "");
+                    TestResult_portB = new PDTestResult(displayName + "_CCLine_MainPortB_SidePortA", "");
                     // This is the grid row counter passed to ReadLoadOnHostPortA and written back
                     // from it. It also advances for every skipped zero-voltage offer, so rows stay
                     // aligned with the offer list.
@@ -417,11 +418,8 @@ namespace USB_PDModule
                                                         iPortB_Cnt = ReadLoadOnHostPortB(div_result_portB, iPortB_Cnt, idxPorB, dAssert, false);
 
                                                         DisableLoadInPortB_PortA(false, true);
-                                                        // This break ends the port B loop after its first
-                                                        // offer whenever the side attach succeeds, so later
-                                                        // port B offers are measured only when that attach
-                                                        // fails.
-                                                        break;
+                                                        // The port B loop then continues to its next offer,
+                                                        // with port A held at its last offer.
                                                     }
                                                     else
                                                     {
@@ -663,6 +661,9 @@ namespace USB_PDModule
                 BeltaRex.PD_Controller.CommPORT = BeltaRex.CommunicationPORT.CC1;
                 bResult = false;
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.slot1, "TBT_4_3_Power_Check_UUT_Sleep_Mode_Multi_Port_Execution()" + ex);
+                PwrTestResult.UpdateTestResult(TestResult.FAIL);
+                if (TestResult_portA != null) AddTestResult(PwrTestResult, TestResult_portA);
+                if (TestResult_portB != null) AddTestResult(PwrTestResult, TestResult_portB);
             }
             finally
             {
