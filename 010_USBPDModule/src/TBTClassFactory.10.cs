@@ -144,6 +144,7 @@ namespace USB_PDModule
         /// </summary>
         private void TBT_5_2_Power_Capacity_Host_CC2_Execution(TestCaseHelper.PDTestResult cc2MainHostTestResult, string testCaseEnum, string displayName)
         {
+            TestCaseHelper.PDTestResult pdTestResult = null;
             try
             {
                 if (ModuleHelper.TbtPortNo >= PortCount.Four_Port)
@@ -153,7 +154,7 @@ namespace USB_PDModule
                     PDMessage getDataMsgGoodCrc = null;
                     TestCaseHelper.PDTestResult pdVoltageValidationResult = null;
                     TestCaseHelper.PDTestResult pdoPortBCombinationTestResult = null;
-                    TestCaseHelper.PDTestResult pdTestResult = new TestCaseHelper.PDTestResult(displayName + "_CCLineFlip_MainPortA_SidePortB", "");
+                    pdTestResult = new TestCaseHelper.PDTestResult(displayName + "_CCLineFlip_MainPortA_SidePortB", "");
                     TestCaseHelper.PDTestResult pdTestResultPortB = new TestCaseHelper.PDTestResult(displayName + "_CCLineFlip_MainPortB_SidePortA", "");
                     int pdoIndex_PortA = 0;
 
@@ -409,6 +410,8 @@ namespace USB_PDModule
                             // A failed request still uses up a row, so later rows keep their
                             // positions in the grid.
                             portBGridRowIndex++;
+                            pdoPortACombinationTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
+                            pdoPortACombinationTestResult.UpdateTestDesc("Port A: PD-Contract not negotiated", -1);
                         }
                         // On the TBT3 application the Port A load stays enabled at 0 A. On other
                         // applications it is switched off.
@@ -427,6 +430,10 @@ namespace USB_PDModule
             catch(Exception ex)
             {
                 objComm.EnableRa_CC1 = false;
+                if (pdTestResult != null)
+                    AddTestResult(cc2MainHostTestResult, pdTestResult);
+                cc2MainHostTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
+                cc2MainHostTestResult.UpdateTestDesc("Test aborted due to an unexpected error", -1);
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SelTestMain, "TBTPwrtesting-> TBT_5_2_Power_Capacity_for_Device_CC1Vconn()" + ex.ToString());
             }
             finally

@@ -36,6 +36,7 @@ namespace USB_PDModule
         public bool TBT_5_2_Power_Capacity_Host_CC1_Execution(PDTestResult cc1MainHostTestResult, string displayName, string testCaseEnum)
         {
             bool retVal = false;
+            PDTestResult ccLineResult = null;
 
             try
             {
@@ -47,7 +48,7 @@ namespace USB_PDModule
                 {
                     #region Transmitter
                     PDMessage PDReqmsg, CapMsg, hrstMsg;
-                    PDTestResult testResult, ccLineResult;
+                    PDTestResult testResult;
                     PDTestResult sinkResult;
                     int rowindex = 0;
                     int rowindex1 = 0;
@@ -265,6 +266,7 @@ namespace USB_PDModule
                     }
                     else
                     {
+                        AddTestResult(cc1MainHostTestResult, ccLineResult);
                         return retVal;
                     }
 
@@ -514,7 +516,11 @@ namespace USB_PDModule
                                 #endregion
                             }
                             else
+                            {
+                                Result_PortA.UpdateTestResult(TestResult.Failed);
+                                Result_PortA.UpdateTestDesc("Port A: PD-Contract not negotiated");
                                 red++;
+                            }
 
                             // Between PDOs the load is set to 0 A. On SPARROW it stays enabled,
                             // and on other hardware it is disabled.
@@ -550,6 +556,10 @@ namespace USB_PDModule
                 // method still returns false. Cleanup then runs in finally.
                 PD_Controller.CommPORT = CommunicationPORT.NotConnected;
                 retVal = false;
+                if (ccLineResult != null)
+                    AddTestResult(cc1MainHostTestResult, ccLineResult);
+                cc1MainHostTestResult.UpdateTestResult(TestResult.Failed);
+                cc1MainHostTestResult.UpdateTestDesc("Test aborted due to an unexpected error");
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "TBTPwrtesting-> TBT_5_2_Power_Capacity_for_Host()" + Convert.ToString(e),
                 DebLogIdentifier.AllTestModules);
                 
