@@ -224,8 +224,9 @@ namespace USB_PDModule
             }
             catch (Exception ex)
             {
-                // Exceptions are logged and swallowed, so the caller carries on with whatever
-                // isDMMWrite and the outputs held at that point.
+                // Exceptions are logged and swallowed. isDMMWrite is cleared so the caller
+                // carries on with the ADC values.
+                isDMMWrite = false;
                 AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Product, System.Reflection.MethodBase.GetCurrentMethod().Name + ex);
             }
         }
