@@ -4130,7 +4130,7 @@ namespace SelvaDex
         OperatingCurrentInPDOIn10mA = 807,
         OperatingPower = OPERATING_POWER,
         OperatingVID_Embedded_ResSVID_SpecificCmd = 808,
-        OperatingVoltageFld = 809,
+        OperatingVoltageFld = Voltage,
         Operating_Current = OPERATING_CURRENT,
         Operating_Current_NPS_with_resolution = 810,
         Operating_Current_Sink_1 = 811,

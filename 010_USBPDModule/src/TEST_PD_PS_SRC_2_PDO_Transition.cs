@@ -565,8 +565,7 @@ namespace USB_PDModule
              
                 /// <summary>
                 /// All seven checks start as Pass and can only be set to Fail later, so a check
-                /// passes only if no transition failed it; Check 7 is the exception and is
-                /// overwritten with Pass or Fail on every transition.
+                /// passes only if no transition failed it.
                 /// </summary>
                 private void Multiple_PDO_Transition(PDTestResult objTestcase, List<PowerProfile> PDOTransList, ref int startIndex, ref bool reqSeqError)
                 {
@@ -1167,13 +1166,12 @@ namespace USB_PDModule
                         Calculate_vStep_And_TransSrcTime(reqPdMsg, psRdyMsg, acceptGoodCRCPdMsg, vNewPrevReqOutputVoltage, ref vStep, ref tTransDifference);
 
                         vBusAtPsRdy = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)ModuleData.chVS, psRdyMsg.dStopTime, tTransDifference, out double endTime, out double startTime);
-                        // vNewMin and vNewMax come from the measured PS_RDY voltage passed through
+                        // vNewMin and vNewMax come from the RDO operating voltage passed through
                         // vPpsNew, for AVS as well as PPS, and are passed back by ref for the
                         // PS_RDY check.
-                        PDSpecLimits.vPpsNew(vBusAtPsRdy, out vNewMin, out vNewMax, out _, out _, 0);
-                        // Only the RDO operating voltage is compared against the upper limit; a
-                        // zero value, when the field is missing, always passes this test.
-                        bool isVoltageWithinRange = (RDOOperatingVoltage <= vNewMax);
+                        PDSpecLimits.vPpsNew(RDOOperatingVoltage, out vNewMin, out vNewMax, out _, out _, 0);
+                        // The measured PS_RDY voltage is compared against both limits.
+                        bool isVoltageWithinRange = (vBusAtPsRdy >= vNewMin) && (vBusAtPsRdy <= vNewMax);
 
                         // Equal to the small-step limit still counts as a small step.
                         if (vStep <= smallStepLimit)
@@ -1342,9 +1340,20 @@ namespace USB_PDModule
                         // measured transition time, so a longer transition widens the sample
                         // window.
                         vBusAtPsRdy = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)ModuleData.chVS, psRdyMsg.dStopTime, tTransSmall, out double endTime, out double startTime);
+                        double vRequested = 0;
+                        for (int reqInd = psRdyMsg.ActualGlobalIndex - 1; reqInd >= 0; reqInd--)
+                        {
+                            if (objCurrentIterationDetail.msgList[reqInd].msgType == MsgType.Request)
+                            {
+                                PDOElement objReqVoltage = null;
+                                UsbPDHelper.TryGetPayloadMsgElement(objCurrentIterationDetail.msgList[reqInd].PdoList, PDOEnum.OperatingVoltageFld, out objReqVoltage);
+                                vRequested = (objReqVoltage != null) ? objReqVoltage.DecValue : 0;
+                                break;
+                            }
+                        }
                         if (isPPS)
                         {
-                            PDSpecLimits.vPpsValid(vBusAtPsRdy, out vNewMin, out vNewMax, out _, out _, 0);
+                            PDSpecLimits.vPpsValid(vRequested, out vNewMin, out vNewMax, out _, out _, 0);
                             msgCheck = "vPpsNew";  msg = "vPpsValid";
                         }
                         else
@@ -1352,7 +1361,7 @@ namespace USB_PDModule
                             // 7.Check vAvsValid Limits of 8.3.3.3.4 Table 8.46,
                             // 7.1 vAvsValidMin = {9V,15V,20V}, As vAvsValidMin changes its value between 9V and 20V. We check for all values as 9V, 15V and 20V
                             // 7.2 vAvsValidMax = {9V,15V,20V}, As vAvsValidMax changes its value between 9V and 20V. We check for all values as 9V, 15V and 20V
-                            PDSpecLimits.vAvsValid(vBusAtPsRdy, out vNewMin, out vNewMax, out _, out _, 0);
+                            PDSpecLimits.vAvsValid(vRequested, out vNewMin, out vNewMax, out _, out _, 0);
                             msgCheck = "vAvsNew";
                             msg = "vAvsValid";
                         }
