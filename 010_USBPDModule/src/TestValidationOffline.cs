@@ -334,7 +334,7 @@ namespace USB_PDModule
                             int currentId = (int)(tc1.TestCaseEnum);
                             if (currentId >= startId && currentId <= endId) 
                             {
-                                mDPAltModeFactory.ExecuteTestCasesOffline(null, tc1, isOldRep, current_TestCase);
+                                TestLst[i].TestRes = mDPAltModeFactory.ExecuteTestCasesOffline(null, tc1, isOldRep, current_TestCase);
                             }
 
                             tc1.MoiEnumValue = FWAppObj.FWHost.AppdModePD;
