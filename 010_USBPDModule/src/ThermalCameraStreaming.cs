@@ -78,15 +78,11 @@ namespace USB_PDModule
                
                 // On the first call this starts discovery and busy-waits. AddDevice, running on a
                 // worker task, sets IsCamaraConnected once a matching device is found. If no such
-                // camera appears, this loop never exits.
+                // camera appears, this wait never ends.
                 if (IsCamaraConnected == false)
                 {
                     DiscoveryStart();
-                    while (true)
-                    {
-                        if (IsCamaraConnected)
-                            break;
-                    }
+                    System.Threading.SpinWait.SpinUntil(() => IsCamaraConnected);
 
                     // AddDevice has already stored SelectedCameraDevice before it set the flag, so
                     // the device is available here.
@@ -410,11 +406,8 @@ namespace USB_PDModule
             mTimerRefreshUi.Start();
 
             // Spins until the SDK reports a connection, with no timeout.
-            do
-            {
-                isConnected = mCamera.IsConnected;
-            }
-            while (!isConnected);
+            System.Threading.SpinWait.SpinUntil(() => mCamera.IsConnected);
+            isConnected = mCamera.IsConnected;
 
             IsCamaraConnected = isConnected;
 
