@@ -126,7 +126,7 @@ namespace USB_PDModule.USBPD_Rev2
 
         /// <summary>
         /// Sets the step only while it is still NotTested, so an earlier Pass, Fail or Incomplete
-        /// is never overwritten. The value written is Fail and a null description becomes empty.
+        /// is never overwritten. The value written is Incomplete and a null description becomes empty.
         /// </summary>
         public void UpdateTestResultToIncomplete(PDTestResult testRes,string strDesc)
         {
@@ -134,7 +134,7 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 if(testRes.TestResult == TestResult.NotTested)
                 {
-                    testRes.UpdateTestResult(TestResult.Fail);
+                    testRes.UpdateTestResult(TestResult.Incomplete);
                     testRes.UpdateTestDesc(strDesc ?? "");
                 }
             }
@@ -291,9 +291,8 @@ namespace USB_PDModule.USBPD_Rev2
 
                         if (acceptMsg != null && acceptMsg.msgType == MsgType.ACCEPT)
                         {
-                            // A captured Accept sets res to Pass even if the Request check above
-                            // set it to Fail, so the final state of res reflects the last check
-                            // that wrote to it.
+                            // A captured Accept sets res to Pass; UpdateTestResult keeps a Fail set
+                            // by the Request check above, so a missing Request stays reported.
                             res.UpdateTestResult(TestResult.Pass);
                             res.MapPacketDetails(acceptMsg);
                             res.UpdateTestDesc(string.Format("{0} {1}{2}", acceptMsg.msgType.DeclaredName(), UsbPDHelper.PacketDesc, acceptMsg.ActualGlobalIndex));
@@ -977,8 +976,8 @@ namespace USB_PDModule.USBPD_Rev2
                         mainTstRes.UpdateTestDesc("PR_Swap capture is missing");
                     }
 
-                    // SecPSR is read even when the earlier stages did not set it.
-                    bIsTesterMsg = SecPSR.IsTesterMsg;
+                    // When the earlier stages did not set SecPSR, the capture is treated as incomplete.
+                    bIsTesterMsg = SecPSR == null || SecPSR.IsTesterMsg;
                     int PDCEleInd;
                     int PDCObtInd = prSwapSeq.ExpAMS.GetObtIndex(MsgType.SOURCE_CAPABILITIES, out PDCEleInd);
 
@@ -998,7 +997,8 @@ namespace USB_PDModule.USBPD_Rev2
                         // The Accept and PS_RDY are taken two and three elements after
                         // Source_Capabilities, which skips the Request between them.
                         PDMessage accMsg = PDC_AccValidation(accRes, MsgList, prSwapSeq, PDCEleInd + 2, srcCapMsg.IsTesterMsg);
-                        PDC_PSRVal(psRdyRes, MsgList, false, accMsg, PDCEleInd + 3, srcCapMsg.IsTesterMsg);
+                        int psRdyObtInd = PDCEleInd + 3 < prSwapSeq.ExpAMS.AmsElement.Count ? prSwapSeq.ExpAMS.AmsElement[PDCEleInd + 3].ObtainedPDMsgIndex : -1;
+                        PDC_PSRVal(psRdyRes, MsgList, false, accMsg, psRdyObtInd, srcCapMsg.IsTesterMsg);
                     }
                     else
                     {
@@ -1028,17 +1028,17 @@ namespace USB_PDModule.USBPD_Rev2
             secPSR = null;
             gcSecPSR = null;
             bool bIsDUT = !FirstPSR.IsTesterMsg;
-            // This needs at least three elements after PR_Swap, but the second PS_RDY is read at
-            // the fixed element 3.
+            // This needs at least three elements after PR_Swap, and the second PS_RDY is read at
+            // the third element after it.
             if (PRSwapEleInd + 3 < prSwapSeq.ExpAMS.AmsElement.Count)
             {
-                int indSecPSRInTotalList = prSwapSeq.ExpAMS.AmsElement[3].ObtainedPDMsgIndex;
-                secPSR = MsgList[indSecPSRInTotalList];
+                int indSecPSRInTotalList = prSwapSeq.ExpAMS.AmsElement[PRSwapEleInd + 3].ObtainedPDMsgIndex;
                 if (indSecPSRInTotalList > 0)
                 {
+                    secPSR = MsgList[indSecPSRInTotalList];
                     if (secPSR.msgType == MsgType.PS_RDY)
                     {
-                        int SecPSRGCInd = prSwapSeq.ExpAMS.AmsElement[3].GoodCRCInd;
+                        int SecPSRGCInd = prSwapSeq.ExpAMS.AmsElement[PRSwapEleInd + 3].GoodCRCInd;
                         if (SecPSRGCInd > 0)
                         {
                             gcSecPSR = MsgList[SecPSRGCInd];
