@@ -706,8 +706,8 @@ namespace USB_PDModule.USBPD_Rev2
                         }
                     }
 
-                    // The six step results are forced to PASS before they are added, whatever the
-                    // validation recorded.
+                    // Step results that no check has touched are set to INCOMPLETE before they
+                    // are added.
                     AddTstResToMainRes_BU11(testObj, testResStep1, testResStep2, testResStep3, testResStep4, testResStep5, testResStep6, newtestRes);
 
 
@@ -736,6 +736,7 @@ namespace USB_PDModule.USBPD_Rev2
             //Checking whether is valid bring Up procedure or not
             if (amsCurrent != null)
             {
+                int iBuAmsIndex = amsCurrent.AmsIndex;
                 // Index 0 of the capture list is never used as a message, because the checks
                 // require the index to be greater than 0.
                 int index = amsCurrent.ExpAMS.AmsElement[0].FirstObtainedPDMsgIndex;
@@ -787,6 +788,8 @@ namespace USB_PDModule.USBPD_Rev2
                 // New Param to get AMS for Next Chunk
                 if (amsCurrent != null)
                     iStAMS = amsCurrent.AmsIndex + 1;
+                else
+                    iStAMS = iBuAmsIndex + 1;
                 param = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.NONE, SOP_TYPE.SOP);
                 amsCurrent = ValHelper.GetDesiredAMS(param, false);
             }
@@ -998,9 +1001,10 @@ namespace USB_PDModule.USBPD_Rev2
                     testResStep5.MapPacketDetails(msgAcceptDUT);
                     testResStep5.UpdateTestDesc(string.Format("DUT responded with {0}", msgAcceptDUT.msgType.DeclaredName()));
                 }
-                // In the Wait failure path msgAcceptDUT is null at this point, so this line
-                // throws. The outer catch then logs the exception.
-                testResStep5.UpdateTestDesc(string.Format("{0}{1}", UsbPDHelper.PacketDesc, msgAcceptDUT.ActualGlobalIndex));
+                // In the Wait failure path msgAcceptDUT is null at this point, so the packet
+                // index is not added.
+                if (msgAcceptDUT != null)
+                    testResStep5.UpdateTestDesc(string.Format("{0}{1}", UsbPDHelper.PacketDesc, msgAcceptDUT.ActualGlobalIndex));
             }
             else
             {
@@ -1047,12 +1051,12 @@ namespace USB_PDModule.USBPD_Rev2
 
         private void AddTstResToMainRes_BU11(PDTestResult testObj, PDTestResult testResStep1, PDTestResult testResStep2, PDTestResult testResStep3, PDTestResult testResStep4, PDTestResult testResStep5, PDTestResult testResStep6, PDTestResult res)
         {
-            testResStep1.UpdateTestResult(TestResult.PASS);
-            testResStep2.UpdateTestResult(TestResult.PASS);
-            testResStep3.UpdateTestResult(TestResult.PASS);
-            testResStep4.UpdateTestResult(TestResult.PASS);
-            testResStep5.UpdateTestResult(TestResult.PASS);
-            testResStep6.UpdateTestResult(TestResult.PASS);
+            BUHelper.UpdateTestResultToIncomplete(testResStep1, "BU AMS is missing. Please check the capture and confirm the failure");
+            BUHelper.UpdateTestResultToIncomplete(testResStep2, "BU AMS is missing. Please check the capture and confirm the failure");
+            BUHelper.UpdateTestResultToIncomplete(testResStep3, "BU AMS is missing. Please check the capture and confirm the failure");
+            BUHelper.UpdateTestResultToIncomplete(testResStep4, "BU AMS is missing. Please check the capture and confirm the failure");
+            BUHelper.UpdateTestResultToIncomplete(testResStep5, "BU AMS is missing. Please check the capture and confirm the failure");
+            BUHelper.UpdateTestResultToIncomplete(testResStep6, "BU AMS is missing. Please check the capture and confirm the failure");
             //Add test Cases to Results
             res.AddTest(testResStep1);
             res.AddTest(testResStep2);
@@ -1313,6 +1317,8 @@ namespace USB_PDModule.USBPD_Rev2
                     testRes1.UpdateTestResult(TestResult.FAIL);
                     testRes2.UpdateTestResult(TestResult.FAIL);
                     testRes3.UpdateTestResult(TestResult.FAIL);
+                    iStAMS = amsCurrent.AmsIndex + 1;
+                    param = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.NONE, SOP_TYPE.SOP);
                 }
             }
             else
@@ -1537,9 +1543,11 @@ namespace USB_PDModule.USBPD_Rev2
                         AtomicMessageSequence amsCurrentTemp = ValHelper.GetDesiredAMS(param, false);
                         while (amsCurrentTemp != null && !bValComplete)
                         {
-                            // Validate_BU_8_TestSteps does not advance amsCurrent, so this loop
-                            // repeats until bValComplete becomes true.
+                            // Validate_BU_8_TestSteps does not advance amsCurrent, so the next AMS
+                            // is fetched here after each pass.
                             Validate_BU_8_TestSteps(testObj, out testResStep1, out testResStep2, out testResStep3, out testResStep4, out testResStep5, out testResStep6, out testResStep7, out testResStep8, ref stAMSInd, spAMSInd, pdRev, msgList, newtestRes, ref param, ref amsCurrentTemp, ref bValComplete, modeList[i].Value.valFields);
+                            param = new GetDesiredAMS_Param(amsCurrentTemp.AmsIndex + 1, spAMSInd, AMSName.NONE, SOP_TYPE.SOP);
+                            amsCurrentTemp = ValHelper.GetDesiredAMS(param, false);
                         }
                     }
                     BUHelper.UpdateTestResultToIncomplete(testResStep1, "BU AMS is missing. Please check the capture and confirm the failure");
@@ -2078,9 +2086,9 @@ namespace USB_PDModule.USBPD_Rev2
                                 // Finds the first point on channel 3, within 0.5 after the
                                 // GoodCRC, where VBUS drops below vSafe0V_Max. The average is then
                                 // taken over a 0.005 window from that point. If no point is found,
-                                // valTime stays 0.
+                                // the window starts at the GoodCRC stop time.
                                 long tickIndex = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(3, dStop, 0.5, PDSpecLimits.vSafe0V_Max, false);
-                                double valTime = 0;
+                                double valTime = dStop;
                                 if (tickIndex != -1)
                                     valTime = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(tickIndex);
 
@@ -2491,6 +2499,8 @@ namespace USB_PDModule.USBPD_Rev2
                         while (amsCurrentTemp != null && !bValComplete)
                         {
                             Validate_BU_12_TestSteps(testObj, out testResStep1, out testResStep2, out testResStep3, out testResStep4, out testResStep5, out testResStep6, out testResStep7, out testResStep8, ref stAMSInd, spAMSInd, pdRev, msgList, newtestRes, ref param, ref amsCurrentTemp, ref bValComplete, modeList[i].Value.valFields);
+                            param = new GetDesiredAMS_Param(amsCurrentTemp.AmsIndex + 1, spAMSInd, AMSName.NONE, SOP_TYPE.SOP);
+                            amsCurrentTemp = ValHelper.GetDesiredAMS(param, false);
                         }
                     }
                     BUHelper.UpdateTestResultToIncomplete(testResStep1, "BU AMS is missing. Please check the capture and confirm the failure");
