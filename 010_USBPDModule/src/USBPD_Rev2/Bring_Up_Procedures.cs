@@ -607,14 +607,14 @@ namespace USB_PDModule.USBPD_Rev2
                         }
                         else if (prodType_VIF == VIF_Product_Type.Stand_Alone || prodType_VIF == VIF_Product_Type.Registered_Captive_cable)
                         {
-                            // DRP is excluded by the first condition, so the Sink branch below can
-                            // only match when the port type is exactly Sink.
+                            // Source and DRP fail the first condition; a Source port takes the
+                            // branch below.
                             if ((pdPortType_VIF != USBPDDeviceType.Source && pdPortType_VIF != USBPDDeviceType.DRP) || pdPortType_VIF == USBPDDeviceType.Cable_Chunk)
                             {
                                 SetBringUp_ForConfiguration = BringUpProcedure.BU2;
                                 downRole_DUT_Dependent = TesterPowerRole.Sink;
                             }
-                            else if (pdPortType_VIF == USBPDDeviceType.Sink)
+                            else if (pdPortType_VIF == USBPDDeviceType.Source)
                             {
                                 SetBringUp_ForConfiguration = BringUpProcedure.BU1;
                                 downRole_DUT_Dependent = TesterPowerRole.Source;
@@ -730,7 +730,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 SetBringUp_ForConfiguration = BringUpProcedure.BU2;
                                 downRole_DUT_Dependent = TesterPowerRole.Sink;
                             }
-                            else if (pdPortType_VIF == USBPDDeviceType.Sink)
+                            else if (pdPortType_VIF == USBPDDeviceType.Source)
                             {
                                 SetBringUp_ForConfiguration = BringUpProcedure.BU1;
                                 downRole_DUT_Dependent = TesterPowerRole.Source;
@@ -749,7 +749,7 @@ namespace USB_PDModule.USBPD_Rev2
                             {
                                 SetBringUp_ForConfiguration = BringUpProcedure.BU2;
                             }
-                            else if (pdPortType_VIF == USBPDDeviceType.Sink)
+                            else if (pdPortType_VIF == USBPDDeviceType.Source)
                             {
                                 SetBringUp_ForConfiguration = BringUpProcedure.BU1;
                             }
@@ -799,9 +799,9 @@ namespace USB_PDModule.USBPD_Rev2
                     else if (testObj.TestCaseEnum > ComplianceTestEnum.Test_657 && testObj.TestCaseEnum < ComplianceTestEnum.Test_665) //J.9.2.13, J.9.2.18,J.9.2.22
                     {
 
-                        // The Sink case reaches the first branch because Sink is neither Source
-                        // nor DRP, so the BU7 branch is never taken.
-                        if ((pdPortType_VIF != USBPDDeviceType.Source && pdPortType_VIF != USBPDDeviceType.DRP) || pdPortType_VIF == USBPDDeviceType.Cable_Chunk)
+                        // Every port type except Sink takes the first branch; Sink takes the
+                        // BU7 branch.
+                        if (pdPortType_VIF != USBPDDeviceType.Sink)
                         {
                             SetBringUp_ForConfiguration = BringUpProcedure.BU1;
                             downRole_DUT_Dependent = TesterPowerRole.Sink;
@@ -1056,10 +1056,14 @@ namespace USB_PDModule.USBPD_Rev2
                 objGrp.msgList.Add(fw);
 
                 //Enable C cable by default
+                fw = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);//SendMessageOnce
                 if (ModuleHelper.Enable_Ra)
                     objPDCfgHelper.m_objPDCtrl.SetControllerConfiguration(ControllerConfigEnum.Tester_Behaviour_ExtendedAs_A_Cable_C_Disabled_Chunked);
                 else
                     objPDCfgHelper.m_objPDCtrl.SetControllerConfiguration(ControllerConfigEnum.Extended_Message_Support_Emulated_Cable_USB_PD);
+                fw.MsgHdrPld.AddRange(objPDCfgHelper.m_objPDCtrl.m_databuffer_PDC);
+                fw.TxTimer = 5;
+                objGrp.msgList.Add(fw);
                 objPDCfgHelper.m_objPDCtrl.IsTesterCommEn = false;
 
                 //Request Command
@@ -1293,8 +1297,13 @@ namespace USB_PDModule.USBPD_Rev2
                 objPDCfgHelper.Src_PDO[0].USBSuspendedbitSet = false;
                 objPDCfgHelper.Src_PDO[0].Current = 3;
                 objPDCfgHelper.Src_PDO[0].Isunchunked = false;
-                // This appends a PPS profile to the shared Src_PDO list on every call, so repeated
-                // BU5 builds keep adding entries; index 1 assumes it lands second.
+                // PPS profiles left in the shared Src_PDO list by an earlier build are removed
+                // before one is appended; index 1 assumes it lands second.
+                for (int pdoIdx = objPDCfgHelper.Src_PDO.Count - 1; pdoIdx > 0; pdoIdx--)
+                {
+                    if (objPDCfgHelper.Src_PDO[pdoIdx].supplyType == PowerSupplyType.Programmable_Power_Supply)
+                        objPDCfgHelper.Src_PDO.RemoveAt(pdoIdx);
+                }
                 objPDCfgHelper.Src_PDO.Add(new PowerProfile(5.9, 3, true, PowerSupplyType.Programmable_Power_Supply, 0, ProgrammablePowerSupplyType.PPS, 0));
                 objPDCfgHelper.Src_PDO[1].MinVoltage = 3.3;
 
@@ -1376,12 +1385,19 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         amsCurrent = objValHelper.GetDesiredAMS(param, false, 0, AMSStatus.PASS, false, true, AMSStatus_Secondary.NA);
                         // The fallback loop runs until a step marks validation complete or no
-                        // further candidate AMS is returned. Each call to the steps method
-                        // advances amsCurrent only on a first-cap failure, so other outcomes rely
-                        // on bNextAMS being set.
+                        // further candidate AMS is returned. The steps method advances amsCurrent
+                        // only on a first-cap failure; otherwise the loop moves to the next
+                        // candidate itself while validation is not complete.
                         while (amsCurrent != null && !bNextAMS)
                         {
+                            AtomicMessageSequence amsPrev = amsCurrent;
                             Validate_BU_1_TestSteps(out testResStep3, out testResStep5, out testResStep6, ref iStAMS, iSpAMS, rev, msgList, tempRes, ref param, ref amsCurrent, ref bNextAMS, ConfigurationTestList[propIdx].Value.valFields);
+                            if (!bNextAMS && amsCurrent == amsPrev)
+                            {
+                                iStAMS = amsPrev.AmsIndex + 1;
+                                param = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.State_Transition_Source_to_Vbus_wo_GC);
+                                amsCurrent = objValHelper.GetDesiredAMS(param, false, 0, AMSStatus.PASS, false, true, AMSStatus_Secondary.NA);
+                            }
                         }
                     }
                     // Steps that were never set during the loop are marked Incomplete with a
@@ -1896,7 +1912,8 @@ namespace USB_PDModule.USBPD_Rev2
                         while (amsTestStep != null && !bIsValComplete)
                         {
                             Validate_BU_4_TestSteps(out testResStep3, out testResStep5, out testResStep6, ref iStAMS, iSpAMS, rev, msgList, tempRes, ref paramtest, ref amsTestStep, ref bIsValComplete, ConfigurationTestList[propIdx].Value.valFields);
-                            iStAMS = amsTestStep.AmsIndex;
+                            if (amsTestStep != null)
+                                iStAMS = amsTestStep.AmsIndex;
                             paramtest = new GetDesiredAMS_Param(Convert.ToInt32(iStAMS), iSpAMS);
                             amsTestStep = objValHelper.GetDesiredAMS(paramtest, false, 0, AMSStatus.PASS, false, true, AMSStatus_Secondary.NA);
                         }
@@ -2862,10 +2879,10 @@ namespace USB_PDModule.USBPD_Rev2
                     BUHelper.ValidateFields(res, pdoDataPPS, 3, PDOEnum.PDO_Type);
                     BUHelper.ValidateFields(res, pdoDataPPS, 0, PDOEnum.PPS_Supply);
                     BUHelper.ValidateFields(res, pdoDataPPS, 0, PDOEnum.PPS_Power_Limit);
-                    // Fields are in 100 mV and 50 mA units: 210 is 21 V max, 50 is 5 V min, and 60
+                    // Fields are in 100 mV and 50 mA units: 59 is 5.9 V max, 33 is 3.3 V min, and 60
                     // is 3 A. These are compared with the PPS PDO the BU.5 bring-up adds.
-                    BUHelper.ValidateFields(res, pdoDataPPS, 210, PDOEnum.Maximum_Voltage);
-                    BUHelper.ValidateFields(res, pdoDataPPS, 50, PDOEnum.Minimum_Voltage);
+                    BUHelper.ValidateFields(res, pdoDataPPS, 59, PDOEnum.Maximum_Voltage);
+                    BUHelper.ValidateFields(res, pdoDataPPS, 33, PDOEnum.Minimum_Voltage);
                     BUHelper.ValidateFields(res, pdoDataPPS, 60, PDOEnum.Maximum_Current);
                 }
             }
