@@ -723,7 +723,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                                                 AtomicMessageSequence sourceCapAMS = m_ObjValHelper.GetDesiredAMS(waitOrRespAMS, false);
                                                                 if (sourceCapAMS != null)
                                                                 {
-                                                                    int pdMsgIndSrc = waitORpsRdyAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
+                                                                    int pdMsgIndSrc = pdMsgIndForExpMsg;
                                                                     PDMessage SrcMsg = currentIterationdata.msgList[pdMsgIndSrc];
                                                                     // The count of advertised PDOs leaves out dummy
                                                                     // entries and is compared with the number of Source
@@ -836,9 +836,9 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         TstEPREnterAckResp, 0, false, string.Format("Action field set to 2 at protocol index {0}", TstEPREnterAckResp.ActualGlobalIndex));
                     m_ObjValHelper.CheckPDOElement(Assertion_1, PDOEnum.EPR_MODE_MSG_DATA, (int)EPREnterDataObject.ENTER_SUCCEEDED,
                         TstEPREnterAckResp, 0, false, string.Format("Data field set to 0 at protocol index {0}", TstEPREnterAckResp.ActualGlobalIndex));
-                    // The GoodCRC from element 1 of the Enter sequence marks the start of the
+                    // The GoodCRC from element 0 of the Enter sequence marks the start of the
                     // tEnterEPR window.
-                    int pdMsgIndForGoodCrc = eprModeEnterAckAMS.ExpAMS.AmsElement[1].GoodCRCInd; 
+                    int pdMsgIndForGoodCrc = eprModeEnterAckAMS.ExpAMS.AmsElement[0].GoodCRCInd; 
                     PDMessage getGoodCrcRes = m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[pdMsgIndForGoodCrc];
                     double diff = TstEPREnterAckResp.dStartTime - getGoodCrcRes.dStopTime;
                     // The raw gap between the GoodCRC stop and the Ack start is compared with
@@ -1038,8 +1038,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 MapPDPacketandErrorDescToTestResult(Assertion_11, ErrCaptCabNotSetUutVconnSwapMissing);
 
                 // A second error element is mapped onto assertion 11 as well. Its result call
-                // comes after the Vconn one, so the Enter Succeeded outcome is the one applied
-                // last.
+                // comes after the Vconn one; a FAIL from the Vconn one stays, as UpdateTestResult
+                // never lets PASS replace FAIL.
                 if (ErrUUTEnterSucceeded.MsgInd.Count == 0)
                     Assertion_11.UpdateTestResult(TestResult.PASS);
                 else
