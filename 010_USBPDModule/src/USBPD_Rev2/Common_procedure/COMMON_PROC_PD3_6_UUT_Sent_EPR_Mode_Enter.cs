@@ -176,6 +176,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                             // to the next PD mode.
                                             break;
                                         }
+                                        Indx = eprModeEnterAMS.AmsIndex;
                                         if (eprModeEnterAMS.ExpAMS.AmsElement[0] != null)
                                         {
 
@@ -206,7 +207,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                         }
                                         else
                                         {
-                                            ErrUutEnter.AddMessageInd(eprModeEnterAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
+                                            ErrUutEnter.AddMessageInd(eprModeEnterAMS.GlobalSpIndex);
                                             ErrUutEnter.AddErrorDescription(string.Format("Couldn't capture DUT's {0} message sequence", AMSName.Request_EPR_Mode_Entry.DeclaredName()));
 
                                         }
@@ -643,11 +644,10 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         m_ObjValHelper.CheckPDOElement(Assertion_5, PDOEnum.PDO4_ELEMENT2, expectedVal1, discIdResp, 4, isIncomplete: false);
                         bIncorrectData = ValidateEPRmodeCapableBit(Assertion_5, bIncorrectData, discIdResp, 17, 4, expectedVal2);
                     }
-                    else
                     if (discIdResp == null || !bIncorrectData)
                     {
                         int index1 = 1;
-                        ValidateEPREnterFailed(discIdReq, index1, Assertion_5);
+                        ValidateEPREnterFailed(eprModeEnterAMS, index1, Assertion_5);
                         retVal = false;
                     }
                 }
@@ -780,6 +780,10 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                 Assertion_4.UpdateTestDesc(string.Format("Tester's {0} message sequence not Found", AMSName.Request_Soft_Reset.DeclaredName()));
                             }
                         }
+                    }
+                    if (retVal)
+                    {
+                        Step5Validation(eprModeEnterAMS, retVal, DetectedVConnSourceVal);
                     }
                 }
                 else
