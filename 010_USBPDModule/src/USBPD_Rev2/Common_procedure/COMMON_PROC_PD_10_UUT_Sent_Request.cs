@@ -307,8 +307,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                         }
                                         else
                                         {
-                                            TstrAccMissing.AddMessageInd(ReqMsgSeq.GlobalStIndex);
-                                            TstrAccMissing.AddErrorDescription("Tester's accept message is missing");
+                                            TstrPSRdyMissing.AddMessageInd(ReqMsgSeq.GlobalStIndex);
+                                            TstrPSRdyMissing.AddErrorDescription("Tester's PS_RDY message is missing");
                                         }
                                     }
                                     else
@@ -339,8 +339,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                             //PD3.0-TD-6.42.1
                             if (onMsg.msgType != MsgType.CONTROL_PS_READY)
                             {
-                                TstrAccMissing.AddMessageInd(ReqMsgSeq.GlobalStIndex);
-                                TstrAccMissing.AddErrorDescription("Tester's PS_RDY message is missing");
+                                TstrPSRdyMissing.AddMessageInd(ReqMsgSeq.GlobalStIndex);
+                                TstrPSRdyMissing.AddErrorDescription("Tester's PS_RDY message is missing");
                             }
                             else
                             {
@@ -472,10 +472,10 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
         {
             try
             {
-                // The assertion passes only when all five of these lists are empty.
+                // The assertion passes only when all six of these lists are empty.
                 if (BefSourceCap.MsgInd.Count == 0 && InNonInterruptible.MsgInd.Count == 0 &&
                     Request_WO_SrcCap.MsgInd.Count == 0 && PowerRole_Mismatch.MsgInd.Count == 0 &&
-                    TstrPSRdyMissing.MsgInd.Count == 0)
+                    TstrPSRdyMissing.MsgInd.Count == 0 && TstrAccMissing.MsgInd.Count == 0)
                 {
                     Assertion_1.UpdateTestResult(AppFrameWork.TestResult.PASS);
                 }
@@ -500,6 +500,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 MapPDPacketandErrorDescToTestResult(Assertion_1, Request_WO_SrcCap);
                 MapPDPacketandErrorDescToTestResult(Assertion_1, PowerRole_Mismatch);
                 MapPDPacketandErrorDescToTestResult(Assertion_1, TstrPSRdyMissing);
+                MapPDPacketandErrorDescToTestResult(Assertion_1, TstrAccMissing);
             }
             catch (Exception Ex)
             {
