@@ -402,11 +402,12 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         if (res.msgType == SelvaDex.MsgType.Reject && IsRejExp) { }
                         else if (res.msgType == SelvaDex.MsgType.Wait)
                         {
-                            // For Wait, the follow-up search uses DataReset as the destination
-                            // AMS. Resending the Request until the wait limit is exceeded is
-                            // recorded against Assertion_4 at the packet that was returned.
-                            DestAms = AMSName.DataReset;
-                            res = m_ObjValHelper.ValidateWaitMessage(msgList, stAMSIndex, spAMSIndex, DestAms, ref IsWaitTmrExceeded);
+                            // For Wait, the follow-up search walks the PowerNegotiation AMSs from this
+                            // one and reads the reply at element 2. Resending the Request until the
+                            // wait limit is exceeded is recorded against Assertion_4 at the packet
+                            // that was returned.
+                            DestAms = AMSName.PowerNegotiation;
+                            res = m_ObjValHelper.ValidateWaitMessage(msgList, powerNegotiation.AmsIndex, spAMSIndex, DestAms, ref IsWaitTmrExceeded, true, 2);
                             if (IsWaitTmrExceeded && res != null)
                             {
                                 TstrResentReq.AddMessageInd(res.ActualGlobalIndex);
