@@ -194,8 +194,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
 
             try
             {
-                // Pass requires every error element to be empty; any recorded message index leaves
-                // the assertion at NA, and the mapping calls below attach the per-message details.
+                // Pass requires every error element to be empty; any recorded message index fails
+                // the assertion, and the mapping calls below attach the per-message details.
                 if (BefBU.MsgInd.Count == 0 &&
                     InNonInterruptible.MsgInd.Count == 0 &&
                     drs_DFP_Check.MsgInd.Count == 0 &&
@@ -206,7 +206,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 }
                 else
                 {
-                    Assertion_1.UpdateTestResult(TestResult.NA);
+                    Assertion_1.UpdateTestResult(TestResult.Fail);
                 }
 
                 MapPDPacketandErrorDescToTestResult(Assertion_1, BefBU);
