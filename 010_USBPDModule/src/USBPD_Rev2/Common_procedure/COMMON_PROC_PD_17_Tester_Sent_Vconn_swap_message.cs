@@ -146,9 +146,9 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 // Whether the DUT sources VCONN at that moment decides between the step 1A and
                 // step 1B rules.
                 m_ObjValHelper._AMSGenerator.objStateMachine.DUTState.GetDUTRoleForCurrentIndex(vconnSwapAMS.ExpAMS.AmsElement[0].FirstObtainedPDMsgIndex, out stateMachinePowerDataRole);
-                // The DUT is currently the VCONN source, so the swap asks it to turn VCONN off.
-                // Responses are judged against the swap-to-off rules of step 1A.
-                if (stateMachinePowerDataRole.IsVconnSource)
+                // The DUT is not currently the VCONN source, so the swap asks it to turn VCONN on.
+                // Responses are judged against the swap-to-on rules of step 1A.
+                if (!stateMachinePowerDataRole.IsVconnSource)
                 {
                     // An expected sequence with fewer than two elements has no response slot,
                     // which counts as the DUT not responding.
@@ -419,7 +419,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
         }
 
         /// <summary>
-        /// Step 1A: the DUT is VCONN source. Wait is allowed only when the VIF declares swap-to-on
+        /// Step 1A: the DUT is not VCONN source. Wait is allowed only when the VIF declares swap-to-on
         /// or Type-C VCONN sourcing. Accept fails when either of those fields is No. Any response
         /// other than Wait, Reject, Not_Supported or Accept counts as no response.
         /// </summary>
@@ -504,7 +504,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             return vconnSwapAMS;
         }
         /// <summary>
-        /// Step 1B: the DUT is not VCONN source. Wait and Accept are valid only when swap-to-off is
+        /// Step 1B: the DUT is VCONN source. Wait and Accept are valid only when swap-to-off is
         /// Yes, together with either Type-C VCONN sourcing set to Yes, or set to No on a Type-A
         /// DUT. Any other response type is recorded as a missing Accept.
         /// </summary>
