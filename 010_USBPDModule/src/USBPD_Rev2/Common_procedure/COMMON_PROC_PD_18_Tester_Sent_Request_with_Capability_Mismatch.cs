@@ -275,9 +275,9 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         // check for soft reset
                         if (amsNext.m_AMSName == AMSName.Soft_Reset)
                         {
-                            // This guard counts the elements of the request AMS, yet element 1 is
-                            // then read from amsNext.
-                            if (requestAms.ExpAMS.AmsElement.Count > 1)
+                            // This guard counts the elements of amsNext, from which element 1 is
+                            // then read.
+                            if (amsNext.ExpAMS.AmsElement.Count > 1)
                             {
                                 int AmsForMsgIndex = amsNext.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
                                 PDMessage objSoftReset = m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(AmsForMsgIndex);
@@ -296,7 +296,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         // check for hard reset
                         else if (amsNext.m_AMSName == AMSName.Hard_Reset)
                         {
-                            if (requestAms.ExpAMS.AmsElement.Count > 1)
+                            if (amsNext.ExpAMS.AmsElement.Count > 1)
                             {
                                 int ExtAmsForMsgIndex = amsNext.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
                                 objhardReset = m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(ExtAmsForMsgIndex);
@@ -415,11 +415,11 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         PDMessage rejectMsg = objCurrentIterationDetails.msgList.Find(x => x.msgType == MsgType.Reject && x.ActualGlobalIndex > lastSrcCap.ActualGlobalIndex && x.ActualGlobalIndex <= objCurrentIterationDetails.iSpMsgList);
                         if (rejectMsg != null)
                         {
-                            PDOElement objPDOEle = rejectMsg.PdoList[0].GetPDOElement(PDOEnum.PD_PDO_SRC_SNK_COMMON_Capability_Mismatch);
+                            PDOElement objPDOEle = rejectMsg.PdoList.Any() ? rejectMsg.PdoList[0].GetPDOElement(PDOEnum.PD_PDO_SRC_SNK_COMMON_Capability_Mismatch) : null;
 
-                            // As with the request, the Reject's first PDO must carry the
+                            // When the Reject carries a data object, its first PDO must carry the
                             // Capability Mismatch flag set to exactly 1.
-                            if (objPDOEle.ParamValue != 1)
+                            if (objPDOEle != null && objPDOEle.ParamValue != 1)
                             {
                                 Assertion_2.UpdateTestResult(TestResult.Fail);
                                 Assertion_2.UpdateTestDesc($"Mismatch in {PDOEnum.PD_PDO_SRC_SNK_COMMON_Capability_Mismatch.DeclaredName()} Expected: 1 and obtained: {objPDOEle.ParamValue}");
@@ -485,14 +485,14 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
         {
             try
             {
-                // Element 1 of a Source_Capabilities AMS is expected to be the reply to the
-                // request. Only a Reject there is validated further.
+                // Element 1 of a Source_Capabilities AMS is expected to be the tester's
+                // request. Only a Request there is validated further.
                 if (amsCurrent != null && amsCurrent.m_AMSName == AMSName.Source_Capabilities)
                 {
                     int AmsForMsgIndex = amsCurrent.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
                     PDMessage reqmsg = m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[AmsForMsgIndex];
 
-                    if (reqmsg != null && reqmsg.msgType == MsgType.Reject)
+                    if (reqmsg != null && reqmsg.msgType == MsgType.Request)
                     {
                         objPowerHelper.ValidateReqResponse(Assertion_3, Assertion_3, amsCurrent, reqmsg,
                                 objCurrentIterationDetails,
