@@ -210,12 +210,11 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 }
                 else
                 {
-                    // Assertion 1 passes when either timing element holds a message. This follows
-                    // the shown mapping, where any recorded index marks the assertion as Pass
-                    // rather than Fail.
+                    // Assertion 1 fails when either timing element holds a message, because any
+                    // recorded index there is a timing violation.
                     if (BefBU.MsgInd.Count > 0 || InNonInterruptible.MsgInd.Count > 0)
                     {
-                        Assertion_1.UpdateTestResult(TestResult.Pass);
+                        Assertion_1.UpdateTestResult(TestResult.Fail);
                     }
                     else
                         Assertion_1.UpdateTestResult(TestResult.NA);
