@@ -250,7 +250,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
         /// </summary>
         private void Step3Validation(AtomicMessageSequence VDMAttention)
         {
-            if (VDMAttention.ExpAMS.AmsElement[1] != null)
+            if (VDMAttention.ExpAMS.AmsElement.Count > 1 && VDMAttention.ExpAMS.AmsElement[1] != null)
             {
                 Err3_Cmd.AddMessageInd(VDMAttention.ExpAMS.AmsElement[1].ObtainedPDMsgIndex);
                 Err3_Cmd.AddErrorDescription(string.Format("Expected: No Response from Tester and Obtained: {0}", VDMAttention.ExpAMS.AmsElement[1]));
