@@ -105,10 +105,9 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
 
                             if (msg.msgType == MsgType.EPR_Request && !(msg.IsTesterMsg))
                             {
-                                // A matching ignore-list entry skips every DUT EPR_Request,
-                                // because the lookup depends only on the check type and not on the
-                                // message.
-                                ComValIgnMod val = m_ObjValHelper.IgnoreList.Find(x => x.CommonCheck == CommonValTypeEn.COMMON_PROC_PD_EPR_Request_Validation);
+                                // Ignore-list entries are matched against this request's own global
+                                // index, so only the listed message is skipped.
+                                ComValIgnMod val = ModuleExtension.GetMatchingElementNew(m_ObjValHelper.IgnoreList, msg.ActualGlobalIndex, false, CommonValTypeEn.COMMON_PROC_PD_EPR_Request_Validation, SkipCondition.None);
                                 if (val != null)
                                 {
                                     continue;
