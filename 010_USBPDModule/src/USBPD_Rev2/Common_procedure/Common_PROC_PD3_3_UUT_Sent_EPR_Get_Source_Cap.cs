@@ -282,7 +282,6 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                                             if (dutRole.EPRContractStatus == EPR_Contract_Status.Not_Active)
                                                             {
                                                                 Step2bValidation(eprGetSrcCapAms, true);
-                                                                DUTResp.AddMessageInd(PktTstSrcSnk_Chnk1.ActualGlobalIndex);
                                                                 break;
                                                             }
                                                             else
@@ -406,7 +405,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 // Accept is checked first because its packet is the start point of the
                 // tSrcTransReq timing check in PS_RdyValidation.
                 PDMessage DUT_Accept = AcceptValidation(currentAmsSeq, IsRejExp);
-                PS_RdyValidation(currentAmsSeq, IsRejExp, DUT_Accept);
+                if (!(IsRejExp && DUT_Accept != null && DUT_Accept.msgType == MsgType.Reject))
+                    PS_RdyValidation(currentAmsSeq, IsRejExp, DUT_Accept);
             }
             else
             {
