@@ -134,7 +134,7 @@ namespace USB_PDModule.USBPD_Rev2
                 List<KeyValuePair<int, PDModeDetails>> dp = this.DictPDModeIndex.ToList();
                 iStInd = dp[iCurrentModeInd].Value.GlobalStInd_CfgAsserMsg;
                 if (bIsAfterPDC)
-                    iStInd = dp[iCurrentModeInd + 1].Value.After_PDC_GlobalStInd_CfgAsserMsg - 1;
+                    iStInd = dp[iCurrentModeInd].Value.After_PDC_GlobalStInd_CfgAsserMsg;
                 iSpInd = msgLst.Count - 1;
                 if (!(iCurrentModeInd == dp.Count - 1))
                 {
