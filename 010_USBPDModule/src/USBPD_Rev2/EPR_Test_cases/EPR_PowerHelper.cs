@@ -298,10 +298,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                 {
                     AMSIndex = amsEPRMode1.AmsIndex;
                     int indexEPRMode = amsEPRMode1.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
-                    // This test is true only when the index is negative and also not less than the
-                    // count, which cannot both hold. As a result every index, including -1,
-                    // reaches the list lookup in the else branch.
-                    if (indexEPRMode < 0 && !(indexEPRMode < msgList.Count))
+                    // A negative index, or one not less than the count, means the first element
+                    // was not captured, and the sequence is reported as Incomplete.
+                    if (indexEPRMode < 0 || !(indexEPRMode < msgList.Count))
                     {
                         isPass = false;
                         objAssertion.UpdateTestResult(TestResult.Incomplete);
@@ -772,10 +771,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
 
                     //Selection of valid last source PDO and extracting voltage value
                     PDOEnum pdoEnum = PDOEnum.FixedV_Min;
+                    if (pdoIndexElement != null && (int)pdoIndexElement.DecValue != 0)
+                        pdoEnum = PDOEnum.FixedVAVS_Max;
                     PDOElement pdoVoltageElement = new PDOElement();
                     UsbPDHelper.TryGetPayloadMsgElement(prevRequestMsg.PdoList, pdoEnum, out pdoVoltageElement);
-                    // This version always reads FixedV_Min and ignores the SrcCap_PDO_Index that
-                    // was just read. A missing element throws, and then all three outputs stay 0.
+                    // A nonzero SrcCap_PDO_Index selects the AVS maximum voltage in place of
+                    // FixedV_Min. A missing element throws, and then all three outputs stay 0.
                     dPrevVolt = pdoVoltageElement.DecValue;
 
                 }
@@ -1036,9 +1037,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                             PDMessage goodCRC_Accept_pdMsg = null;
                             int index = amsEPRChildCheck.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
 
-                            // This condition is never true, for the same reason as in
-                            // EPR_EnterMessageCheck.
-                            if (index < 0 && !(index < msgList.Count))
+                            // A negative or out-of-range index means the first element was not
+                            // captured, as in EPR_EnterMessageCheck.
+                            if (index < 0 || !(index < msgList.Count))
                             {
                                 primary.UpdateTestResult(TestResult.Incomplete);
                                 primary.UpdateTestDesc(string.Format("Check the EPR_Request AMS at the AMS index {0} sequence and confirm the failure", amsEPRChildCheck.AmsIndex), -1);
