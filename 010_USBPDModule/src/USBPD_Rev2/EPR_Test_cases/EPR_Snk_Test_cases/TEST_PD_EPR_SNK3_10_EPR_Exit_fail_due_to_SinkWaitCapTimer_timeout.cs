@@ -43,7 +43,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
         public override bool Configure()
         {
-            bool _status = true;
+            bool _status = false;
             try
             {
                 // The two true arguments select which voltage transitions are listed in the prompt
@@ -73,6 +73,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
             }
             catch (Exception ex)
             {
+                _status = false;
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
             finally
