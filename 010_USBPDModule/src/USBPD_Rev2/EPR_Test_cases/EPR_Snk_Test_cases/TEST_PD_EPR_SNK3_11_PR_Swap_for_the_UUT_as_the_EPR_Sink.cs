@@ -127,20 +127,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
         /// </summary>
         void ValidateFWImplementation( TestCaseHelper.PDTestResult baseTestResult)
         {
-            // One result container and one object per assertion are created before the loop. Every
-            // iteration therefore writes into the same objects, and the container is added to
-            // baseTestResult once per mode.
-            PDTestResult objTestResult = new TestCaseHelper.PDTestResult("Rev3ChkdSnk", "");
+            // One result container and one object per assertion are created for each mode, so no
+            // verdict carries over and each container is added to baseTestResult once.
             try
             {
                 List<NorveVo.AMS_validation.AtomicMessageSequence> amsList = m_ObjConfHelp.StrmServ.GetAMSList_PortA;
                 var dictMode = m_ObjPD2Helper.m_SupportedPDModes_Details.DictPDModeIndex;
                 var objList = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
-                PDTestResult objAssertion2 = new PDTestResult($"{MsgTypeSec.EPRGET_SINK_CAP.DeclaredName()} message response check", "TEST.PD.EPR.SNK3.11#2");
-                PDTestResult objAssertion4 = new PDTestResult($"{VDM_CMD.DISCOVER_IDENTITY.DeclaredName()} VBUS capability check", "TEST.PD.EPR.SNK3.11#4");
-                PDTestResult objAssertion5 = new PDTestResult($"{MsgType.EPR_SOURCE_CAP.DeclaredName()} message response check ", "TEST.PD.EPR.SNK3.11#5");
-                PDTestResult objAssertion6 = new PDTestResult($"{OriginType.UUT.DeclaredName()} {MsgType.GOODCRC.DeclaredName()} message check", "TEST.PD.EPR.SNK3.11#6");
-                PDTestResult objAssertion7 = new PDTestResult($"{MsgType.PR_SWAP.DeclaredName()} message response check ", "TEST.PD.EPR.SNK3.11#7");
                 PD_Spec_Revision? spec_Revision = PD_Spec_Revision.Reserved_4;
                 int statamsId = -1, specamsId = 0, stPktId = -1, spPktId = -1;
                 // This is passed by ref and is declared outside the loop. If a mode finds no
@@ -150,6 +143,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 //Iterate all supported PDModes
                 for (int i = 0; i < dictMode.Count; i++)
                 {
+                    PDTestResult objTestResult = new TestCaseHelper.PDTestResult("Rev3ChkdSnk", "");
+                    PDTestResult objAssertion2 = new PDTestResult($"{MsgTypeSec.EPRGET_SINK_CAP.DeclaredName()} message response check", "TEST.PD.EPR.SNK3.11#2");
+                    PDTestResult objAssertion4 = new PDTestResult($"{VDM_CMD.DISCOVER_IDENTITY.DeclaredName()} VBUS capability check", "TEST.PD.EPR.SNK3.11#4");
+                    PDTestResult objAssertion5 = new PDTestResult($"{MsgType.EPR_SOURCE_CAP.DeclaredName()} message response check ", "TEST.PD.EPR.SNK3.11#5");
+                    PDTestResult objAssertion6 = new PDTestResult($"{OriginType.UUT.DeclaredName()} {MsgType.GOODCRC.DeclaredName()} message check", "TEST.PD.EPR.SNK3.11#6");
+                    PDTestResult objAssertion7 = new PDTestResult($"{MsgType.PR_SWAP.DeclaredName()} message response check ", "TEST.PD.EPR.SNK3.11#7");
                     // This is stored in a field because IsChunkedRequest reads it to decide
                     // whether the mode forces chunked transfer.
                     currentTestCondition = dictMode[i].TestCondition;

@@ -128,6 +128,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 {
                     this.m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(i, out stStopIndex, out spStopIndex, stmMsgSeqs, false);
                     this.m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(i, out assrtStartindex, out assrtEndindex, assetionMsglistPA, false);
+                    this.UpdatedAssertionDescription();
+                    assertionTestCaseImpl = new PDTestResult("Rev3ChkdSnk", "");
 
                     CurrentIterationDetails objCurrentIterationDetails = new CurrentIterationDetails(assetionMsglistPA, assrtStartindex, assrtEndindex, stmMsgSeqs, stStopIndex, spStopIndex);
                     // Ignore entries must be registered before validation for the iteration
@@ -166,8 +168,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         }
                     }
                     // All six assertions go into assertionTestCaseImpl on every iteration.
-                    // UpdatedAssertionDescription runs once, before the loop, so later iterations
-                    // reuse the same result objects.
+                    // UpdatedAssertionDescription runs at the start of each iteration, so every
+                    // iteration has its own result objects.
                     this.m_ObjPD2Helper.AddTestResult(assertionTestCaseImpl, this.assertionTestCase2);
                     this.m_ObjPD2Helper.AddTestResult(assertionTestCaseImpl, this.assertionTestCase3);
                     this.m_ObjPD2Helper.AddTestResult(assertionTestCaseImpl, this.assertionTestCase4);
@@ -209,7 +211,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
         /// <summary>
         /// Checks the EPR_Mode_Entry AMS for one pass through the sequence. A false return makes
         /// the caller mark assertion 7 NotTested and end the sequence loop, and the accept path
-        /// always returns false.
+        /// returns true.
         /// </summary>
         public bool ValidateEPREnterSequence(CurrentIterationDetails objCurrentIterationDetails, int sequenceIndex)
         {
@@ -246,9 +248,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     return isValid;
                 }
 
-                // Assertion 5 passes as soon as the port's EPR_Mode is found. Only the reject path
-                // can set isValid, so a pass that takes the accept path always returns false to
-                // the caller.
+                // Assertion 5 passes as soon as the port's EPR_Mode is found. The reject path sets
+                // isValid from its Hard_Reset check, and the accept path returns true so that its
+                // assertion 7 verdict stands.
                 if (eprModeMessage?.msgType == MsgType.EPR_Mode && eprModeMessage.IsTesterMsg == false)
                 {
                     this.assertionTestCase5.UpdateTestResult(TestResult.Pass);
@@ -264,6 +266,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     else
                     {
                         this.EvaluateAcceptMessage(eprRequestAMS, elementIndex, objCurrentIterationDetails, sequenceIndex);
+                        isValid = true;
                     }
                 }
                 else
