@@ -161,6 +161,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     // Every test condition gets a fresh set of results, so each condition is
                     // reported on its own.
                     InitializeTestAssertions();
+                    acceptResponseMsg = null;
+                    nextEprReqMsg = null;
 
                     Validate_Assertion_1(objCurrentDetails);
 
@@ -364,7 +366,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             objAssertion_3, Objvdm, out PDMessage pdTesterVDM, false);
                         if (BlStatus)
                         {
-                            if (pdTesterVDM != null && pdTesterVDM.vdmCmd == VDM_CMD.Discover_Identity &&
+                            if (pdTesterVDM != null && pdTesterVDM.vdmCmd == VDM_CMD.Discover_SVIDs &&
                                             pdTesterVDM.vdmCmdType == VDM_CMD_Type.ACK && pdTesterVDM.IsTesterMsg)
                             {
                                 PDMessage pdPartnerVDM = m_ObjPD2Helper.GetPDMsgResponseFromList(objCurrentIterationDetails.msgList,
@@ -624,7 +626,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 int iRespIndex = 2;
                 PDMessage waitMsg;
                 ValidateMsgSeq objeprSourceCapChunkRequest = new ValidateMsgSeq(MsgType.Wait, false, 0, SOP_TYPE.SOP, 0);
-                bool blresult = m_ObjPD2Helper.IsAMSElementPresentCheck(eprSourceCapAMS, iRespIndex, objAssertion_5, objeprSourceCapChunkRequest, out waitMsg, false);
+                bool blresult = m_ObjPD2Helper.IsAMSElementPresentCheck(eprSourceCapAMS, iRespIndex, objAssertion_6, objeprSourceCapChunkRequest, out waitMsg, false);
                 if (blresult)
                 {
                     if (waitMsg != null && waitMsg.msgType == MsgType.Wait && waitMsg.IsTesterMsg)
@@ -642,7 +644,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                         if (NextAMS != null && NextAMS.m_AMSName == AMSName.PE_Snk_Send_EPR_Request && NextAMS.BIsTesterInit == false)
                         {
                             ValidateMsgSeq tstObj = new ValidateMsgSeq(MsgType.EPR_Request, false);
-                            blresult = m_ObjPD2Helper.IsAMSElementPresentCheck(NextAMS, 0, objAssertion_5, tstObj, out nextEprReqMsg, false);
+                            blresult = m_ObjPD2Helper.IsAMSElementPresentCheck(NextAMS, 0, objAssertion_6, tstObj, out nextEprReqMsg, false);
                             if (blresult)
                             {
                                 if (nextEprReqMsg != null && nextEprReqMsg.msgType == MsgType.EPR_Request && !nextEprReqMsg.IsTesterMsg)
@@ -699,6 +701,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 if (resentEprReqMsg != null && resentEprReqMsg.msgType == MsgType.EPR_Request && !resentEprReqMsg.IsTesterMsg)
                                 {
                                     objAssertion_7.UpdateTestResult(TestResult.Pass);
+                                    nextEprReqMsg = resentEprReqMsg;
                                     EvaluateAcceptMessage(objAssertion_7, objCurrentDetails, resentEprReqMsg);
                                     objAssertion_7.MapPacketDetails(resentEprReqMsg);
                                 }
@@ -953,7 +956,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 {
                     double duration = Math.Max(0.01, psRdyMsg.dStartTime - uutGoodCRC.dStopTime);
                     double value = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)ChannelFlags.CCChannel, uutGoodCRC.dStopTime, duration);
-                    bool status = dPreviousCurrentValue <= 0.5;
+                    bool status = Math.Abs(value) <= dPreviousCurrentValue;
 
                     objAssertion_11.UpdateTestResult(status ? TestResult.Pass : TestResult.Fail);
                     objAssertion_11.UpdateTestDesc(string.Format("{0} drawn current during transition is {1}A, not exceeding previously contracted current.",
@@ -1459,7 +1462,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     //current does not exceed the previously negotiated amount.
                     else if (dNewlyContractedCurrentValue == dPreviousCurrentValue || dNewlyContractedCurrentValue > dPreviousCurrentValue)
                     {
-                        blIsCurrentTransitionCheckCriteriaMet = true;
+                        blIsCurrentTransitionCheckCriteriaMet = false;
                     }
                 }
             }
