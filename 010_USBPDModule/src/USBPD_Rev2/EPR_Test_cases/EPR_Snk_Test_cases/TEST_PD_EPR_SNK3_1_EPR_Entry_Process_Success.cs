@@ -321,7 +321,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 objTestCase_Check2.UpdateTestResult(TestResult.pdForceFail);
                                 objTestCase_Check2.UpdateTestDesc(string.Format("{0} sent {1} at protocol index {2} but expected is EPR_Mode(Enter)",
                                     OriginType.DUT.DeclaredName(), msg0_TstsEPREnter.msgType.DeclaredName(), msg0_TstsEPREnter.ActualGlobalIndex));
-                                m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.pdPass, objTestCase_Check3, objTestCase_Check4, objTestCase_Check5,
+                                m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.cantDo, objTestCase_Check3, objTestCase_Check4, objTestCase_Check5,
                                         objTestCase_Check6, objTestCase_Check7, objTestCase_Check8, objTestCase_Check9, objTestCase_Check10);
                             }
                         }
@@ -642,9 +642,11 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 // Check 8: [TEST.PD.EPR.SNK3.1#8] EPR Mode Exit check
                                 m_ObjPD2Helper.CheckVoltageValueForAMS(amsSeqEPRModeSuccess, objTestCase_Check6);
                                 AtomicMessageSequence EPR_Exit = ValidateEPRModeExitMessage(amsSeqEPRModeSuccess.AmsIndex, iSpAMS);
-                                // EPR_Exit is passed on here even if null, and ValidateSourceCap
-                                // reads its AmsIndex.
-                                ValidateSourceCap(iSpAMS, EPR_Exit);
+                                // Without an exit sequence, checks 7 and 9 cannot be done.
+                                if (EPR_Exit != null)
+                                    ValidateSourceCap(iSpAMS, EPR_Exit);
+                                else
+                                    m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.cantDo, objTestCase_Check7, objTestCase_Check9);
                             }
                             else
                             {
@@ -845,9 +847,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                             // before the response, and it bounds the Request
                                             // search from below.
                                             var MsgDetIteration = objCurrentIterationData.msgList.FindLast(x => (x.msgTypeSec == MsgTypeSec.Vendor_Defined && (x.ActualGlobalIndex < eprGetsnkcapResp.ActualGlobalIndex)));
-                                            var Svdmrequest = objCurrentIterationData.msgList.Find(x => (!x.IsTesterMsg && x.msgType == MsgType.Request && x.ActualGlobalIndex < eprGetsnkcapResp.ActualGlobalIndex && x.ActualGlobalIndex > MsgDetIteration.ActualGlobalIndex));
-                                            PDOElement VDMCmdElement = Svdmrequest.PdoList[0].GetPDOElement(PDOEnum.ENUMVDM_CMD);
-                                            if (VDMCmdElement.ParamValue == 0)
+                                            var Svdmrequest = (MsgDetIteration == null) ? null : objCurrentIterationData.msgList.Find(x => (!x.IsTesterMsg && x.msgType == MsgType.Request && x.ActualGlobalIndex < eprGetsnkcapResp.ActualGlobalIndex && x.ActualGlobalIndex > MsgDetIteration.ActualGlobalIndex));
+                                            PDOElement VDMCmdElement = Svdmrequest?.PdoList[0].GetPDOElement(PDOEnum.ENUMVDM_CMD);
+                                            if (VDMCmdElement != null && VDMCmdElement.ParamValue == 0)
                                             {
                                                 iteratets05 = true;
                                             }
