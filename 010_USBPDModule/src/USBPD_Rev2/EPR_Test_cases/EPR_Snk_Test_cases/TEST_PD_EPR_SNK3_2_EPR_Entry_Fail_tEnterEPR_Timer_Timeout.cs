@@ -296,7 +296,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                             // The Soft_Reset is taken from the element at index 0
                                             // of the AMS fetched under this name, within the same
                                             // start/stop AMS range as this PD mode iteration.
-                                            GetDesiredAMS_Param GetDesObjAMS_param1 = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.Native_HardReset, SOP_TYPE.SOP);
+                                            GetDesiredAMS_Param GetDesObjAMS_param1 = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.Multi_Soft_Reset__VDM, SOP_TYPE.SOP);
                                             objAMS = m_ObjPD2Helper.GetDesiredAMS(GetDesObjAMS_param1);
                                             if (objAMS != null)
                                             {
