@@ -170,11 +170,11 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 }
                 else
                 {
-                    // When no KeepAlive is found, checks 2 and 3 are both set to Pass instead of
-                    // being skipped.
-                    objTestCase_Check2.UpdateTestResult(AppFrameWork.TestResult.Pass);
+                    // When no KeepAlive is found, check 2 is set to Fail and check 3 is
+                    // skipped.
+                    objTestCase_Check2.UpdateTestResult(AppFrameWork.TestResult.Fail);
                     objTestCase_Check2.UpdateTestDesc("UUT failed to initiate EPR mode Enter message");
-                    objTestCase_Check3.UpdateTestResult(AppFrameWork.TestResult.Pass);
+                    objTestCase_Check3.UpdateTestResult(AppFrameWork.TestResult.Skip);
                 }
             }
             catch (Exception ex) { PDValidationHelper.LogExceptionIntoDebugLogger(ex); }
@@ -252,12 +252,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             else
                             {
                                 // A sink message other than EPR_Mode(Enter) at this position is
-                                // reported as Pass, with the actual message type recorded in the
+                                // reported as Fail, with the actual message type recorded in the
                                 // description.
-                                objTestCase_Check2.UpdateTestResult(AppFrameWork.TestResult.Pass);
+                                objTestCase_Check2.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                 objTestCase_Check2.UpdateTestDesc("DUT sent " + dutEPREnter.msgType.DeclaredName() + " at protocol index "
                                     + dutEPREnter.ActualGlobalIndex + " but expected is EPR_Mode(Enter)");
-                                objTestCase_Check3.UpdateTestResult(AppFrameWork.TestResult.Pass);
+                                objTestCase_Check3.UpdateTestResult(AppFrameWork.TestResult.Skip);
                             }
                         }
                         else
