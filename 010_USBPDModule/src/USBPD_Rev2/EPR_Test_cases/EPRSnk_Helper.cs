@@ -553,9 +553,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                             }
                             else
                             {
-                                // An unexpected first message is still recorded as a pass. The
-                                // false return value is what signals it to the caller.
-                                objtestCase_Check2.UpdateTestResult(TestResult.TC_PASS);
+                                // An unexpected first message is recorded as a failure, and the
+                                // false return value signals it to the caller.
+                                objtestCase_Check2.UpdateTestResult(TestResult.TC_FAILED);
                                 objtestCase_Check2.UpdateTestDesc(string.Format("DUT sent {0} at protocol index {1} but expected is EPR_Mode(Enter)", uutEPRModeEntryMsg.msgType.DeclaredName(), uutEPRModeEntryMsg.ActualGlobalIndex));
                                 retVal = false;
                             }

@@ -408,9 +408,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             }
                             else
                             {
-                                // A non-Enter message here still marks the entry check Passed,
+                                // A non-Enter message here marks the entry check Failed,
                                 // while the hard-reset check is cancelled.
-                                objtestCase_Check2.UpdateTestResult(TestResult.Passed);
+                                objtestCase_Check2.UpdateTestResult(TestResult.Failed);
                                 objtestCase_Check2.UpdateTestDesc(string.Format("DUT sent {0} at protocol index {1} but expected is EPR_Mode(Enter)", pdMessage_EPR_Mode_Enter.msgType.DeclaredName(), pdMessage_EPR_Mode_Enter.ActualGlobalIndex));
                                 objtestCase_Check3.UpdateTestResult(TestResult.Cancelled);
                             }
