@@ -265,7 +265,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                     PDMessage HardreseetGoodrCrc = MsgLst[Indx1];
                                     // The search runs from the EPR entry AMS up to the given
                                     // bound.
-                                    GetDesiredAMS_Param getDesiredAMS_ParamHardReset = new GetDesiredAMS_Param(EPREnter.AmsIndex, iSpAMS, AMSName.Intra_Port_HardReset_SNK, SOP_TYPE.SOP_DPrime);
+                                    GetDesiredAMS_Param getDesiredAMS_ParamHardReset = new GetDesiredAMS_Param(EPREnter.AmsIndex, iSpAMS, AMSName.Intra_Port_HardReset_SNK, SOP_TYPE.SOP);
                                     AtomicMessageSequence objHardResetAMS = m_ObjPD2Helper.GetDesiredAMS(getDesiredAMS_ParamHardReset, false, 0, AMSStatus.Incomplete, false, true, AMSStatus_Secondary.Unexpected_Msg);
                                     if (objHardResetAMS != null)
                                     {
