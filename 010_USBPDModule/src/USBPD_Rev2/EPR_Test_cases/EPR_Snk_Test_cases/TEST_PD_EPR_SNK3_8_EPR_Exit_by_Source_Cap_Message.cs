@@ -67,15 +67,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 string strMsg = objEPRSnkHelper.PossibleVoltageTransitions();
                 if (objEPRSnkHelper.ShowMessgeBox(ObjTestCaseDetails, strMsg))
                 {
-                    bRet = true;
                     this.objBringUp.SetBringUp_ForConfiguration = BringUpProcedure.EPR;
                     // The consolidated-list flag is cleared in finally on every path.
                     m_ObjConfHelp.ResetConsolidatedMsgLst = true;
                     m_ObjPD2Helper.TestConditionCount = 1;
                     // The after-PDC group must be built before base.Configure sends the
                     // configuration.
-                    ConstructAfterPDCMessageGroup();
-                    base.Configure();
+                    bool bGroupBuilt = ConstructAfterPDCMessageGroup();
+                    bRet = base.Configure() && bGroupBuilt;
                 }
                 else
                 {
@@ -119,12 +118,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 // Test ID 30 selects the firmware scenario for this case.
                 int testId = m_ObjPD2Helper.SetTestId(30, ObjTestCaseDetails.TestCaseEnum);
                 m_ObjConfHelp.AddTestInitToGrpCmdPhyTest(testId, m_ObjPD2Helper.IscaptiveCable.Value, true);
+                bRet = true;
             }
             catch (Exception ex)
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
-            // Always returns false; Configure ignores the result.
+            // Returns true only when the group was built; Configure uses the result.
             return bRet;
         }
 
