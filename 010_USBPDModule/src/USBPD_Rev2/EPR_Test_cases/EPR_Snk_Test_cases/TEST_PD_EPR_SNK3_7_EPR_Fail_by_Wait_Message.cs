@@ -159,13 +159,15 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 int iSpAMS = 0, iStAMS = 0;
                 PD_Spec_Revision _ClosePDSpec = PD_Spec_Revision.Rev30;
 
-                // One pass per supported PD mode; only the first pass has a parent result, so
-                // PDTestCase stays null on later passes.
+                // One pass per supported PD mode. The first pass reuses the prepared parent result;
+                // later passes each get a new parent result.
                 for (int i = 0; i < lPDModes.Count; i++)
                 {
                     PDTestResult PDTestCase = null;
                     if (i == 0)
                         PDTestCase = PDTestCase_TEST_PD_EPR_SNK_Successful_EPR_Negotiation_with_SOP_DPRM;
+                    else
+                        PDTestCase = new PDTestResult(objEPRSnkHelper.GetTestCond_Name(PDM_TestConditions.Sprw_Srcchk), "");
 
                     // Sub-results are created again on each pass so no verdict carries over from
                     // an earlier mode.

@@ -152,14 +152,15 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 int iSpAMS = 0, iStAMS = 0;
                 PD_Spec_Revision _ClosePDSpec = PD_Spec_Revision.Rev30;
 
-                // One pass per supported PD mode. Only the first pass gets a parent result, so
-                // PDTestCase is null on later passes and the AddTest calls below would throw; the
-                // catch then ends the loop.
+                // One pass per supported PD mode. The first pass reuses the prepared parent result;
+                // later passes each get a new parent result.
                 for (int i = 0; i < lPDModes.Count; i++)
                 {
                     PDTestResult PDTestCase = null;
                     if (i == 0)
                         PDTestCase = PDTestCase_TEST_PD_EPR_SNK_TS5_successful_EPR_Entry_with_without_DPRM;
+                    else
+                        PDTestCase = new PDTestResult(objEPRSnkHelper.GetTestCond_Name(PDM_TestConditions.Sprw_Srcchk), "");
 
                     EPR_Mode_enter_TestCase = new PDTestResult("EPR mode capable", "TEST.PD.EPR.SNK3.9#1");
                     UUT_Sends_EPR_Log = new PDTestResult("UUT initiates EPR_Mode enter", "TEST.PD.EPR.SNK3.9#2");
