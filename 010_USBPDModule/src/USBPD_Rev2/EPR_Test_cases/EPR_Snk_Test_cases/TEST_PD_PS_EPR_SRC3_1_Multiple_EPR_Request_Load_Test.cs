@@ -13,6 +13,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
     class TEST_PD_PS_EPR_SRC3_1_Multiple_EPR_Request_Load_Test : USBPD_2_TestCase
     {
         public override SupportedPDMode m_SupportedPDVersion { get; set; } = SupportedPDMode.USB_PD_REV3;
+        private int m_CurrentPDModeIndex = 0;
         public TEST_PD_PS_EPR_SRC3_1_Multiple_EPR_Request_Load_Test(TestCaseDetails objtstCaseDetails, USBPDConfigHelper tstrUtil, PDValidationHelper valHelper)
                 : base(objtstCaseDetails, tstrUtil, valHelper)
         {
@@ -78,8 +79,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 List<PDOData> actualEPRPDO = new List<PDOData>();
 
                 // Only entries from position 8 onward are collected, so a source capabilities list
-                // with 8 or fewer PDOs leaves this list empty and the method records Pass.
-                for (int k = 8; k < EPRSrcCapMsg.PdoList.Count; k++)
+                // with 7 or fewer PDOs leaves this list empty and the method records Pass.
+                for (int k = 7; k < EPRSrcCapMsg.PdoList.Count; k++)
                 {
                     actualEPRPDO.Add(EPRSrcCapMsg.PdoList[k]);
                 }
@@ -207,6 +208,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     stAMSIndex = -1;
                     spAMSIndex = -1;
                     tstiterRev = m_PDModes_Details[pdmodeindex].Value.rev;
+                    m_CurrentPDModeIndex = pdmodeindex;
                     m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(pdmodeindex, out stAMSIndex, out spAMSIndex, amsList); //Gets the positon of AMS for particular rev_contracta mode in the entire AMS_Seq.
                     List<PDMessage> totalMsgList = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                     int stAssertionIndex = 0;
@@ -251,7 +253,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             else
                             {
                                 Possible_EPR_Request_Transitions(lstSrcCap, objPrimaryCheck, obtainedEPRReqTransCount, objCurrentIterationDetail);
-                                int ReqEPR_Iterator = 0;
+                                int ReqEPR_Iterator = stAMSIndex;
                                 GetDesiredAMS_Param obtainedGetDesiredAMS_Param = null;
                                 AtomicMessageSequence obtainedAMS = null;
                                 PDMessage obtainedRequestPDMsg = null;
@@ -497,7 +499,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
             #endregion
 
             #region [Variabes Fron Test Setup]
-            int spdModeIterContract = 0;
+            int spdModeIterContract = m_CurrentPDModeIndex;
 
             int stAMSIndex = -1, spAMSIndex = -1;
             #endregion
@@ -507,8 +509,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                 List<AtomicMessageSequence> amsList = m_ObjConfHelp.StrmServ.GetAMSList_PortA;
                 List<PDMessage> totalMsgList = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
 
-                // The AMS window is looked up for mode index 0 and not for the contract currently
-                // being validated; it gives the stop index used to bound the Wait retry search.
+                // The AMS window is looked up for the contract currently being validated; it
+                // gives the stop index used to bound the Wait retry search.
                 m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(spdModeIterContract, out stAMSIndex, out spAMSIndex, amsList);
 
                 #region [Request: EPR_Request]
@@ -542,7 +544,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     #region [Wait Response]
                     // Accept, Reject and Wait are handled on their own. Any other response, or no
                     // response, is treated as a timeout.
-                    if (ResponseMsg.msgType == MsgType.Accept)
+                    if (ResponseMsg?.msgType == MsgType.Accept)
                     {
                         //Check Response GoodCRC from Tester
 
@@ -605,7 +607,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             }
                         }
                     }
-                    else if (ResponseMsg.msgType == MsgType.Reject)
+                    else if (ResponseMsg?.msgType == MsgType.Reject)
                     {
                         #region [EPR_Reject]
                         objCheck11.UpdateTestDesc(string.Format("DUT Responded With {0} at Protocol Index {1}", ResponseMsg.msgType.DeclaredName(), ResponseMsg.ActualGlobalIndex));
@@ -621,7 +623,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                             objCheck7, objCheck8, objCheck9, objCheck10);
                         #endregion
                     }
-                    else if (ResponseMsg.msgType == MsgType.Wait)
+                    else if (ResponseMsg?.msgType == MsgType.Wait)
                     {
                         #region [EPR_Wait]
                         objCheck11.UpdateTestResult(TestResult.Pass);

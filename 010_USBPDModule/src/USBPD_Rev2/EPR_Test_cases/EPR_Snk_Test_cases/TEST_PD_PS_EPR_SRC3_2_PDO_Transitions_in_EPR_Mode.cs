@@ -19,6 +19,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
     class TEST_PD_PS_EPR_SRC3_2_PDO_Transitions_in_EPR_Mode : USBPD_2_TestCase
     {
         public override SupportedPDMode m_SupportedPDVersion { get; set; }
+        private int m_CurrentPDModeIndex = 0;
 
         #region Constructors
         /// <summary>
@@ -152,6 +153,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     objChk.TestName = lstKeys[iModeCount].Value.TestConditionName;
                     // A start and stop of -1 stay in place if the helper finds no range.
                     AMS_Start_Index = -1; AMS_Stop_Index = -1; Rev = lstKeys[iModeCount].Value.rev;
+                    m_CurrentPDModeIndex = iModeCount;
                     m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(iModeCount, out AMS_Start_Index, out AMS_Stop_Index, pktList);
 
 
@@ -436,13 +438,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
             acceptGoodCRcPdMsg = null;
             psRdyGoodCRcPDMsg = null;
 
-            int PktIndex = 0, PD_Stop_Pkt = -1, PD_Start_Pkt = -1;
+            int PktIndex = m_CurrentPDModeIndex, PD_Stop_Pkt = -1, PD_Start_Pkt = -1;
             try
             {
                 List<NorveVo.AMS_validation.AtomicMessageSequence> pktList = m_ObjConfHelp.StrmServ.GetAMSList_PortA;
                 List<PDMessage> msgList = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
-                // Only the range for mode 0 is read here, whatever mode is being validated.
-                // PD_Stop_Pkt is used only as the search limit in the Wait branch.
+                // The range is read for the mode being validated. PD_Stop_Pkt is used only as
+                // the search limit in the Wait branch.
                 m_ObjPD2Helper.m_SupportedPDModes_Details.GetAMSStSpInd(PktIndex, out PD_Start_Pkt, out PD_Stop_Pkt, pktList);
                 // iMsgInd is the caller's range-checked protocol index, so this lookup stays in
                 // bounds.
