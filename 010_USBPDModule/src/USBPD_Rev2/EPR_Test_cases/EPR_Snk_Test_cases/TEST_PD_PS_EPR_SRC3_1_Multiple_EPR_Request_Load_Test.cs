@@ -640,6 +640,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                         if (retryResponseMsg != null && !isIgnoringTimedOutPackets && retryResponseMsg.msgType == MsgType.Accept)
                         {
+                            // The PS_RDY search and the returned response use the retried Accept.
+                            ResponseMsg = retryResponseMsg;
                             acceptGoodCRcPdMsg = PDStateMachine.VerifyGoodCRCresponse(m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList,
                                 retryResponseMsg.msgType, retryResponseMsg.ActualGlobalIndex, retryResponseMsg.IsTesterMsg, out _, out _);
 
@@ -663,8 +665,6 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                 objCheck13.UpdateTestDesc(string.Format("DUT Responds with {0} within {1} Retry count", retryResponseMsg.msgType.DeclaredName(), PDSpecLimits.nCtsWaitCount));
 
                                 iValMsgRespInd = 0;
-                                // The PS_RDY search starts after the first response (the Wait),
-                                // not after the retried Accept.
                                 ValidateMsgSeq retryPsRdySeq = new ValidateMsgSeq(MsgType.Accept, false, 0,
                                     SOP_TYPE.SOP, ResponseMsg.ActualGlobalIndex);
 

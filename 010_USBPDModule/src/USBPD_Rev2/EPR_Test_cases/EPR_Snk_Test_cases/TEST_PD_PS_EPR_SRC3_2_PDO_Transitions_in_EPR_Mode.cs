@@ -204,7 +204,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                             if (EPRSrcCapMsg != null)
                             {
-                                int iPktTransInd = 0;
+                                int iPktTransInd = AMS_Start_Index;
 
                                 GetDesiredAMS_Param obj = null;
                                 AtomicMessageSequence objSelAMSConfig = null;
@@ -571,9 +571,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
 
                         if (sourceCap != null && (!wait_Timeout && sourceCap.msgType == MsgType.PROT_CTRL_ACCEPT))
                         {
-                            // The GoodCRC and PS_RDY lookups in this branch are keyed to the
-                            // original Wait message, while the transition timer uses the Accept
-                            // returned by the helper.
+                            // The GoodCRC and PS_RDY lookups in this branch and the transition
+                            // timer all use the Accept returned by the helper.
+                            ResponseMsg = sourceCap;
                             acceptGoodCRcPdMsg = PDStateMachine.VerifyGoodCRCresponse(m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList, ResponseMsg.msgType, ResponseMsg.ActualGlobalIndex, ResponseMsg.IsTesterMsg, out _, out _, false);
                             if (acceptGoodCRcPdMsg == null)
                             {
