@@ -285,13 +285,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                     booleanRes = false;
                                 }
 
-                                // Both the Action and Data checks always run, so a bad Action
-                                // followed by a good Data still overwrites result 1 with
-                                // TestPassed. booleanRes stays false, though, and that flag
+                                // Both the Action and Data checks always run, but a good Data
+                                // sets result 1 to TestPassed only when the Action check passed.
+                                // booleanRes stays false after a bad Action, and that flag
                                 // decides whether the later steps run.
                                 if (Data.DecValue == 140)
                                 {
-                                    objTestCase1.UpdateTestResult(AppFrameWork.TestResult.TestPassed);
+                                    objTestCase1.UpdateTestResult(booleanRes ? AppFrameWork.TestResult.TestPassed : objTestCase1.TestResult);
                                 }
                                 else
                                 {
