@@ -310,7 +310,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     int iAmsInd = 1;
                     // iAmsInd 1 selects the AMS by check number. The expected and obtained
                     // locations it returns are not used further.
-                    AtomicMessageSequence EprModeobjAMS = m_ObjPD2Helper.FindAMSForCheckID(ObjCheck_1, iAmsInd, objCurrentIterationData, out iExpAMSlocation, out iObtAMSLocation, AMSName.EPR_Enter_Mode);
+                    AtomicMessageSequence EprModeobjAMS = m_ObjPD2Helper.FindAMSForCheckID(ObjCheck_1, iAmsInd, objCurrentIterationData, out iExpAMSlocation, out iObtAMSLocation, AMSName.EPR_Get_Src_Cap);
                     if (EprModeobjAMS != null)
                     {
                         int expMsgLocation = 0;
@@ -353,13 +353,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                             .FindLast(x => x.msgTypeSec == MsgTypeSec.SPR_Iter_Start
                                             && x.ActualGlobalIndex < eprGetsrccapResp.ActualGlobalIndex);
                                             PDMessage eprReqMessageInfo = objCurrentIterationData.msgList.Find(x => x.IsTesterMsg == false && x.msgType == MsgType.EPR_Mode &&
-                                                x.ActualGlobalIndex < eprGetsrccapResp.ActualGlobalIndex && x.ActualGlobalIndex > MsgDetIteration.ActualGlobalIndex);
+                                                x.ActualGlobalIndex < eprGetsrccapResp.ActualGlobalIndex && MsgDetIteration != null && x.ActualGlobalIndex > MsgDetIteration.ActualGlobalIndex);
 
-                                            PDOElement checkbitDefinition = eprReqMessageInfo.PdoList[0].GetPDOElement(PDOEnum.EPRModeData, "");
+                                            PDOElement checkbitDefinition = eprReqMessageInfo?.PdoList[0].GetPDOElement(PDOEnum.EPRModeData, "");
 
                                             // EPR mode data of zero sends the response through the
                                             // chunked extended-capabilities handling.
-                                            if (checkbitDefinition.ParamValue == 0)
+                                            if (checkbitDefinition != null && checkbitDefinition.ParamValue == 0)
                                             {
                                                 IsDUT31EPRMessageRetrunedIncorrectly = true;
                                             }

@@ -1034,20 +1034,19 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                             // Finds the last message with this secondary type
                                             // before the response. The Request searched next must
                                             // come after it, so a Request from an earlier exchange
-                                            // is never picked up. If no such message exists, the
-                                            // lookup below throws and the catch at the end of the
-                                            // method swallows it.
+                                            // is never picked up. If no such message or Request
+                                            // exists, the chunk path below is not taken.
                                             var MsgDetIteration = objCurrentIterationData.msgList.FindLast(x => (int)x.msgTypeSec == 142 && x.ActualGlobalIndex < eprGetsrccapResp.ActualGlobalIndex);
-                                            var SrcGoodMsg = objCurrentIterationData.msgList.Find(x => x.IsTesterMsg == false && x.msgType == MsgType.Request && x.ActualGlobalIndex < eprGetsrccapResp.ActualGlobalIndex && x.ActualGlobalIndex > MsgDetIteration.ActualGlobalIndex);
+                                            var SrcGoodMsg = objCurrentIterationData.msgList.Find(x => x.IsTesterMsg == false && x.msgType == MsgType.Request && x.ActualGlobalIndex < eprGetsrccapResp.ActualGlobalIndex && MsgDetIteration != null && x.ActualGlobalIndex > MsgDetIteration.ActualGlobalIndex);
 
-                                            var requestCapability = SrcGoodMsg.PdoList[0].GetPDOElement(PDOEnum.EPR_Capable);
+                                            var requestCapability = SrcGoodMsg?.PdoList[0].GetPDOElement(PDOEnum.EPR_Capable);
                                             
                                             // A zero EPR_Capable bit in the UUT's Request marks
                                             // the exchange as one where a chunked
                                             // EPR_Source_Capabilities reply is expected. The test
                                             // condition above forces the same path without reading
                                             // the Request.
-                                            isSrcNotCapableEPRResp = requestCapability.ParamValue == 0u;
+                                            isSrcNotCapableEPRResp = requestCapability != null && requestCapability.ParamValue == 0u;
                                         }
 
                                         // The chunk handling runs only when a VIF source PDO
