@@ -228,6 +228,17 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     }
 
                     AtomicMessageSequence EPRMode = m_ObjPD2Helper.CheckEPREnterSequence(iStAMS, iSpAMS, asrt2Res, testCondRes, true, true);
+                    if (EPRMode == null)
+                    {
+                        asrt3Res.UpdateTestResult(TestResult.NotTested);
+                        objtestCase4.UpdateTestResult(TestResult.NotTested);
+                        asrt5Res.UpdateTestResult(TestResult.NotTested);
+                        asrt6Res.UpdateTestResult(TestResult.NotTested);
+                        asrt7Res.UpdateTestResult(TestResult.NotTested);
+                        testCondRes.UpdateTestResult(TestResult.Warning);
+                        testCondRes.UpdateTestDesc("Incomplete capture, EPR enter sequence is missing. Please check the setup and re-run the test case");
+                        return;
+                    }
                     // A captive cable marks the cable assertions as not implemented and skips the
                     // VCONN swap check and the SOP' Discover Identity check.
                     if (m_ObjPD2Helper.IscaptiveCable.Value == Status.Yes)
@@ -238,9 +249,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     }
                     else
                     {
-                        // EPRMode.AmsIndex is read here without a null check, so an enter sequence
-                        // that was not found makes this throw, and the outer catch ends the
-                        // method.
+                        // EPRMode is not null here, since a missing enter sequence returns
+                        // earlier with a warning.
                         objEprSrcHelper.ValidateUUTsuspendsVconnSwapMessage(iStAMS, iSpAMS, ref asrt3Res, ref bEPRModeCapable, EPRMode.AmsIndex);
                         if (m_ObjPD2Helper.IscaptiveCable.Value == Status.No)
                         {

@@ -437,7 +437,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 m_ObjPD2Helper.DUTVDMValidation(asrt4Res, atmAmPort, iStAMS1, iSpAMS);
                                 // Passed by reference, so this helper may overwrite both the check
                                 // 3 result and retVal.
-                                objEprSrcHelper.ValidateUUTsuspendsVconnSwapMessage(iStAMS, iSpAMS, ref asrt3Res, ref retVal, atmAmPort.AmsIndex);
+                                objEprSrcHelper.ValidateUUTsuspendsVconnSwapMessage(iStAMS, iSpAMS, ref asrt3Res, ref retVal, atmAmPort?.AmsIndex ?? -1);
                             }
                             else if (m_ObjPD2Helper.IscaptiveCable.Value == Status.Missing)
                             {

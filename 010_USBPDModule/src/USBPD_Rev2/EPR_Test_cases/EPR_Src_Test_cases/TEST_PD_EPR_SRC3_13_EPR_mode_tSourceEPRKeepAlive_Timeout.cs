@@ -242,6 +242,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     iStAMS = parentAMS1.AmsIndex;
 
                     var EntrySeqObject = m_ObjPD2Helper.CheckEPREnterSequence(iStAMS, iSpAMS, asrt2Res, testCondRes);
+                    if (EntrySeqObject == null)
+                    {
+                        m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.NotTested, asrt3Res, asrt4Res, asrt5Res, asrt6Res, asrt7Res);
+                        testCondRes.UpdateTestResult(TestResult.testResultMissingCase);
+                        testCondRes.UpdateTestDesc("Incomplete capture, EPR enter sequence is missing. Please check the setup and re-run the test case");
+                        return;
+                    }
                     // With a captive cable, the tester does not run the Vconn swap or SOP'
                     // discovery steps, so checks 3 and 4 pass directly.
                     if (m_ObjPD2Helper.IscaptiveCable.Value == Status.Supported)
