@@ -292,9 +292,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
         /// </summary>
         private int ValidateHardResetMessage(int iStAMS, int iSpAMS, PDTestResult objTestCase, int initMsgIndex, PDMessage initMsg)
         {
-            // The hard reset sequence is searched on SOP1, while the request response is searched
-            // on SOP.
-            GetDesiredAMS_Param getdesiredAMS_param = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.HardReset, SOP_TYPE.SOP1, false);
+            // The hard reset sequence is searched on SOP, the same channel as the request
+            // response.
+            GetDesiredAMS_Param getdesiredAMS_param = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.HardReset, SOP_TYPE.SOP, false);
             AtomicMessageSequence tmpAMS = m_ObjPD2Helper.GetDesiredAMS(getdesiredAMS_param, false);
             if (tmpAMS != null)
             {
