@@ -263,7 +263,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 sopStdSeq = m_ObjPD2Helper.GetDesiredAMS(getDesiredAMS_Param, pdMsgPDModeValue.IsTesterMsg, 0, AMSStatus.Success, true, true, AMSStatus_Secondary.NotAttempted);
                             }
 
-                            ValidateDiscoverIDSOP1(listMsg, validateTestAssertion1, validateTestAssertion2, validateTestAssertion3, validateTestAssertion4, validateTestAssertion5,
+                            if (sopStdSeq == null)
+                            {
+                                validateTestAssertion1.UpdateTestDesc(string.Format("{0} is not succeed", AMSName.EPR_SP_5_1_STD));
+                                m_ObjPD2Helper.updatePDTestResult_usingParams(TestResult.Fail, validateTestAssertion1, validateTestAssertion2,
+                                    validateTestAssertion3, validateTestAssertion4, validateTestAssertion5);
+                            }
+                            else
+                                ValidateDiscoverIDSOP1(listMsg, validateTestAssertion1, validateTestAssertion2, validateTestAssertion3, validateTestAssertion4, validateTestAssertion5,
                                     sopStdSeq, stIndex, spIndex);
                         }
                     }
