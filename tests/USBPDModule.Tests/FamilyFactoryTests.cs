@@ -157,6 +157,52 @@ namespace USBPDModule.Tests
             Assert.Contains("Verify the signal capture", test.TestResultObject.TestDesc);
         }
 
+        /// <summary>A D+/D- data-line event as the tester's assertion decoder leaves it.</summary>
+        static SelvaDex.PDMessage QcMsg(SelvaDex.Datachannelmsg line, SelvaDex.ChanelOpermsg oper, double start)
+        {
+            var msg = new SelvaDex.PDMessage { msgType = SelvaDex.MsgType.QC_Msg, msgTypeSec = SelvaDex.MsgTypeSec.DP_DN_2_0, dStartTime = start, dStopTime = start + 0.01 };
+            msg.QCField.D_plusor_minus = line;
+            msg.QCField.Channel_oper = oper;
+            return msg;
+        }
+
+        /// <summary>Validates a QC3+ case as QC3Plus_Factory does, on a capture without ADC samples (offline validation).</summary>
+        TestCaseDetails ValidateQc3Plus(ComplianceTestEnum id, params SelvaDex.PDMessage[] capture)
+        {
+            TestCaseDetails test = Select(id);
+            m_Comm.m_StrmSrv.GetAssertionMsgs.AddRange(capture);
+            FWAppObj.FWHost.RTDataManager.IsOfflineVal = true;
+            try
+            {
+                var script = (TestCase)System.Activator.CreateInstance(typeof(USB_PDModule.QC3Plus.QC3Plus_Factory).Assembly.GetTypes().First(t => t.Name == id.DeclaredName()), test, m_Comm);
+                script.Validate();
+            }
+            finally
+            {
+                FWAppObj.FWHost.RTDataManager.IsOfflineVal = false;
+                m_Comm.m_StrmSrv.GetAssertionMsgs.Clear();
+            }
+            return test;
+        }
+
+        // Detection: a capture holding the authentication but not the 30 ms pulse sequence reports Step13 incomplete.
+        [Fact]
+        public void Qc3PlusDetectionReportsAMissingPulseSequence()
+        {
+            TestCaseDetails test = ValidateQc3Plus(ComplianceTestEnum.QC3Plus_TD_1_QC3Plus_Detection_Test,
+                QcMsg(SelvaDex.Datachannelmsg.DPLUSVOLT, SelvaDex.ChanelOpermsg.FLOAT, 0.1),
+                QcMsg(SelvaDex.Datachannelmsg.DMINUSVOLT, SelvaDex.ChanelOpermsg.FLOAT, 0.1),
+                QcMsg(SelvaDex.Datachannelmsg.DPLUSVOLT, SelvaDex.ChanelOpermsg.LOW, 0.2),
+                QcMsg(SelvaDex.Datachannelmsg.DMINUSVOLT, SelvaDex.ChanelOpermsg.HIGH, 1.5),
+                QcMsg(SelvaDex.Datachannelmsg.DPLUSVOLT, SelvaDex.ChanelOpermsg.INCREMENT, 1.6),
+                QcMsg(SelvaDex.Datachannelmsg.DPLUSVOLT, SelvaDex.ChanelOpermsg.PULSEEND, 1.67),
+                QcMsg(SelvaDex.Datachannelmsg.DMINUSVOLT, SelvaDex.ChanelOpermsg.INCREMENT, 1.77),
+                QcMsg(SelvaDex.Datachannelmsg.DMINUSVOLT, SelvaDex.ChanelOpermsg.PULSEEND, 1.84));
+            PDTestResult step13 = test.TestResultObject.TestList.FirstOrDefault(t => t.TestName.StartsWith("Step13"));
+            Assert.NotNull(step13);
+            Assert.Equal(TestResult.Incomplete, step13.TestResult);
+        }
+
         // The QC3+ list and factory take the members between START_QC3Plus and STOP_QC3Plus.
         [Fact]
         public void Qc3PlusDetailsCoverTheQc3PlusMembers()
