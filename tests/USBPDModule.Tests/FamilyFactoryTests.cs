@@ -185,6 +185,19 @@ namespace USBPDModule.Tests
             return test;
         }
 
+        // 20 mV step size: the D+ pulse train whose edges cannot be counted is still reported (incomplete),
+        // so the case does not end with the baseline step alone.
+        [Fact]
+        public void Qc3PlusStepSizeReportsADPlusTrainItCannotCount()
+        {
+            TestCaseDetails test = ValidateQc3Plus(ComplianceTestEnum.QC3Plus_TD_2_20mV_Step_Size_Test,
+                QcMsg(SelvaDex.Datachannelmsg.Chd_p, SelvaDex.ChanelOpermsg.d_pulse_start, 1.0),
+                QcMsg(SelvaDex.Datachannelmsg.Chd_p, SelvaDex.ChanelOpermsg.d_pulse_stop, 5.0));
+            PDTestResult step21 = test.TestResultObject.TestList.FirstOrDefault(t => t.TestName.StartsWith("Step21"));
+            Assert.NotNull(step21);
+            Assert.Equal(TestResult.Incomplete, step21.TestResult);
+        }
+
         // Detection: a capture holding the authentication but not the 30 ms pulse sequence reports Step13 incomplete.
         [Fact]
         public void Qc3PlusDetectionReportsAMissingPulseSequence()
