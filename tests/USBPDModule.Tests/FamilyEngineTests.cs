@@ -185,6 +185,28 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { TestResult.Pass, TestResult.Fail }, verdicts.ToArray());
         }
 
+        /// <summary>QC 4.0 IOP VDM temperature without load, chamber at 25: a spread of 10 between the lowest and highest reading fails.</summary>
+        [Fact]
+        public void Qc4TemperatureSpreadWithoutLoadFailsPastThreeDegrees()
+        {
+            object helper = New("QC4_IOP_Helper", m_Comm);
+            PropertyBag bag = FWAppObj.FWHost.PropertyBag;
+            object chamber = bag.GetPropertyValue(PropertyItem.PID_QC3_0_Chmb_Temp);
+            bag.UpdateProperty(PropertyItem.PID_QC3_0_Chmb_Temp, "25");
+            try
+            {
+                var verdicts = new List<TestResult>();
+                foreach (double max in new[] { 26.0, 35.0 })
+                {
+                    var result = new PDTestResult("Without load", 1);
+                    Call<PDTestResult>(helper, "ValidateVDM_TempWithOutLoad", 25.0, max, 26.0, result, true);
+                    verdicts.Add(result.TestResult);
+                }
+                Assert.Equal(new[] { TestResult.Pass, TestResult.Fail }, verdicts.ToArray());
+            }
+            finally { bag.UpdateProperty(PropertyItem.PID_QC3_0_Chmb_Temp, chamber); }
+        }
+
         /// <summary>QC3+ measured value check: in range passes, out of range is incomplete when asked so.</summary>
         [Fact]
         public void Qc3PlusValueOutOfRangeIsNotPassed()
