@@ -272,6 +272,26 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.Pass, result.TestResult);
         }
 
+        /// <summary>PD response time on the comm config's Rev3Helper: a DUT Accept captured before the tester's Request is not its reply, so the Accept 30 ms after the Request fails the 15 ms limit.</summary>
+        [Fact]
+        public void ResponseTimeIsNotTakenFromAReplyCapturedBeforeTheRequest()
+        {
+            PDMessage At(MsgType type, bool tester, double startUs, double stopUs) => new PDMessage
+            {
+                msgType = type, sopType = SOP_TYPE.SOP, IsTesterMsg = tester, dSampleInt = 1e-6,
+                dStartIndex = startUs, dStopIndex = stopUs, dStartTime = startUs * 1e-6, dStopTime = stopUs * 1e-6
+            };
+            var msgs = new List<PDMessage>
+            {
+                At(MsgType.Accept, false, 0, 500), At(MsgType.GoodCRC, true, 600, 700),
+                At(MsgType.Request, true, 10000, 11000), At(MsgType.GoodCRC, false, 11100, 11200),
+                At(MsgType.Accept, false, 41000, 41500), At(MsgType.GoodCRC, true, 41600, 41700)
+            };
+            var result = new PDTestResult("Request to Accept", 1);
+            m_Comm.objHelper.ValidateResponseTime_Msgpck(result, msgs, new ValidateMsgSeq(MsgType.Request, true), new ValidateMsgSeq(MsgType.Accept, false), 15, -1);
+            Assert.Equal(TestResult.Fail, result.TestResult);
+        }
+
         /// <summary>Robustness TC 10 SoC rule, on the script created as VDPWR_TestEngine does: no SoC limit is an error.</summary>
         [Fact]
         public void RobustnessSocWithoutLimitIsAnError()
