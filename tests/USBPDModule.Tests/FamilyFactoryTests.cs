@@ -147,6 +147,19 @@ namespace USBPDModule.Tests
             Assert.Contains("not applicable when Product_Type_Cable_USB3_1_Supplement set to Reserved", test.TestResultObject.TestDesc);
         }
 
+        // A QC 2.0 DUT in the legacy request/transition group: the CC-line case is not applicable
+        // and is not run, so its result stays not applicable.
+        [Fact]
+        public void QcLegacyCcLineCaseIsNotRunForAQc2Device()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.TC_LG_32_Verify_CC1_and_CC2_During_Inc_Requests);
+            QCLegacy_DUT_Type dut = ModuleHelper.QCDutType;
+            ModuleHelper.QCDutType = QCLegacy_DUT_Type.QC2;
+            try { new QC_Legacy_Factory(SelvaDex.USBPDDeviceType.DUT, m_Comm).ExecuteQCLegacy_PD_Req_Trans(); }
+            finally { ModuleHelper.QCDutType = dut; }
+            Assert.Equal(TestResult.NA, test.TestResultObject.TestResult);
+        }
+
         // QC3+ validation of a capture holding no assertions, the case made as the factory makes it.
         [Fact]
         public void Qc3PlusPowerCapabilityIsIncompleteOnAnEmptyCapture()
