@@ -306,6 +306,53 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.Error, soc.TestResult);
         }
 
+        /// <summary>Robustness TC 4 on a normal run: the tester's Get_Source_Cap sequence answered by the UUT, then the UUT's Hard Reset, is found and passes.</summary>
+        [Fact]
+        public void RobustnessNoRequestFindsTheTestersGetSourceCapSequence()
+        {
+            const string name = "TC_4_Verifying_response_of_No_request_and_Stability_check";
+            var details = new TestCaseDetails(ComplianceTestEnum.OTHERS, name, TestGroup.NONE, new SupportedDevice(), name);
+            USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+            object script = New(name, details, config, new PDValidationHelper(config));
+            NorveVo.PDmessageDecodeEngine decode = config.StrmServ.ObjCClinestreamer_PortA.objpdDecode;
+            try
+            {
+                var line = new NorveVo.PDmessageDecodeEngine(1);
+                config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = line;
+                // check assertion 1, Get_Source_Cap / GoodCRC / Source_Capabilities / GoodCRC, then Hard Reset and the new capabilities
+                var msgs = line.m_TotalMessageList;
+                msgs.Add(new PDMessage { msgType = MsgType.MsgType_GroupCmd, msgTypeSec = MsgTypeSec.CHECK_ASSERTION, msgID = 1 });
+                msgs.Add(Msg(MsgType.Get_Source_Cap, true, Header(7, 2, false, 0)));
+                msgs.Add(Msg(MsgType.GoodCRC, false, Header(1, 2, true, 0)));
+                msgs.Add(Msg(MsgType.SourceCap, false, Header(1, 2, true, 1), (1u << 26) | (100u << 10) | 300u));
+                msgs.Add(Msg(MsgType.GoodCRC, true, Header(1, 2, false, 0)));
+                msgs.Add(new PDMessage { msgType = MsgType.Hard_Reset, sopType = SOP_TYPE.SOP, IsTesterMsg = false });
+                msgs.Add(Msg(MsgType.SourceCap, false, Header(1, 2, true, 1), (1u << 26) | (100u << 10) | 300u));
+                msgs.Add(Msg(MsgType.GoodCRC, true, Header(1, 2, false, 0)));
+                for (int i = 0; i < msgs.Count; i++)
+                {
+                    msgs[i].ActualGlobalIndex = i;
+                    if (i > 0) msgs[i].m_MsgCategory = MsgCatagory.CONTROLLER;
+                }
+                var getSrcCap = new NorveVo.AMS_validation.AtomicMessageSequence(1, 4) { m_AMSName = NorveVo.AMS_validation.AMSName.PORTA_TX_GET_SRCCAP };
+                foreach (int i in new[] { 1, 3 })
+                {
+                    var element = new NorveVo.AMS_validation.AMSElement(msgs[i].msgType, msgs[i].IsTesterMsg);
+                    element.UpdatePDMessageIndex(i);
+                    getSrcCap.ExpAMS.AddElement(element);
+                }
+                var hardReset = new NorveVo.AMS_validation.AtomicMessageSequence(5, 7) { m_AMSName = NorveVo.AMS_validation.AMSName.Native_HardReset };
+                line.m_AMSSeqLst.AddRange(new[] { getSrcCap, hardReset });
+
+                PDTestResult iteration = new PDTestResult("iteration", 1), assertion1 = new PDTestResult("Get_Source_Cap", 2);
+                var reply = Call<PDMessage>(script, "ValidateGetSrcCapMessage", iteration, assertion1,
+                    new CurrentIterationDetails(msgs, 0, msgs.Count - 1, line.m_AMSSeqLst, 0, 1));
+                Assert.Same(msgs[3], reply);
+                Assert.Equal(TestResult.Pass, assertion1.TestResult);
+            }
+            finally { config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode; }
+        }
+
         /// <summary>Deterministic PHY BIST test data: two of three requested packets sent, both acknowledged, is incomplete, not a DUT failure.</summary>
         [Fact]
         public void DeterministicBistDataShortOfPacketsIsIncomplete()
