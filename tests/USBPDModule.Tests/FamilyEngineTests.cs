@@ -292,6 +292,38 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.Fail, result.TestResult);
         }
 
+        /// <summary>PD3 SNK3 E1 request fields: a request for 1.5 A of its 3 A maximum operating current is no protocol error, a request above it is.</summary>
+        [Fact]
+        public void Pd3SinkRequestBelowItsMaxOperatingCurrentIsNoError()
+        {
+            PDMessage WithFields(PDMessage msg, params PDOElement[] fields)
+            {
+                var pdo = new PDOData();
+                pdo.ElementList.AddRange(fields);
+                msg.PdoList = new List<PDOData> { pdo };
+                return msg;
+            }
+            var errors = new List<bool>();
+            foreach (uint operating in new uint[] { 150, 350 })
+            {
+                var msgs = new List<PDMessage>
+                {
+                    WithFields(Msg(MsgType.SourceCap, true, Header(1, 2, true, 1), (1u << 26) | (100u << 10) | 300u),
+                        new PDOElement(PDOEnum.Fixed_Operating_Curr, 300)),
+                    Msg(MsgType.GoodCRC, false, Header(1, 2, false, 0)),
+                    WithFields(Msg(MsgType.Request, false, Header(2, 2, false, 1), (1u << 28) | (operating << 10) | 300u),
+                        new PDOElement(PDOEnum.Obj_Pos, 1), new PDOElement(PDOEnum.Fixed_Max_Operating_Curr, 300),
+                        new PDOElement(PDOEnum.Fixed_Operating_Curr, operating), new PDOElement(PDOEnum.Fixed_Cap_MisMatch, 0),
+                        new PDOElement(PDOEnum.Fixed_USB_Comm_Cap, 1)),
+                    Msg(MsgType.GoodCRC, true, Header(1, 2, true, 0)),
+                };
+                var result = new PDTestResult("Request fields", 1);
+                new SinkTestsRev3().SNK3_E1_Request_Fields_Checks(result, msgs);
+                errors.Add(result.TestList.Any(t => t.TestName.Contains("higher Current than Max operating current")));
+            }
+            Assert.Equal(new[] { false, true }, errors.ToArray());
+        }
+
         /// <summary>Robustness TC 10 SoC rule, on the script created as VDPWR_TestEngine does: no SoC limit is an error.</summary>
         [Fact]
         public void RobustnessSocWithoutLimitIsAnError()
