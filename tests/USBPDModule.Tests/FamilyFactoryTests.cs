@@ -291,5 +291,30 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
             Assert.Equal("Step 1 : Tester failed to apply 0V to D+ via 15K resistor", test.TestResultObject.TestList[0].TestName);
         }
+
+        // TBT four-port run whose port A table ends on an unpaired row (a PDO with one reading):
+        // the table is still reordered pair by pair as the TBT factory reorders it after the run.
+        [Fact]
+        public void TbtTableWithAnOddRowCountIsStillReorderedPairwise()
+        {
+            var factory = new TBTClassFactory(SelvaDex.USBPDDeviceType.Unknown, m_Comm);
+            var rows = Enumerable.Range(0, 3).Select(i => new USB_PDModule.TBT.TbtMeasurementsUpdate(i / 2, 5.0, 3.0, i)).ToList();
+            PortCount ports = ModuleHelper.TbtPortNo;
+            ModuleHelper.TbtPortNo = PortCount.Four_Port;
+            ModuleHelper.objportAdatalst.Clear();
+            ModuleHelper.objportAdatalst.AddRange(rows);
+            ModuleHelper.objportBdatalst.Clear();
+            try
+            {
+                typeof(TBTClassFactory).GetMethod("SwapTBTMeasurementInTable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(factory, new object[] { true });
+                Assert.Equal(new[] { rows[1], rows[0], rows[2] }, ModuleHelper.objportAdatalst);
+            }
+            finally
+            {
+                ModuleHelper.TbtPortNo = ports;
+                ModuleHelper.objportAdatalst.Clear();
+            }
+        }
     }
 }
