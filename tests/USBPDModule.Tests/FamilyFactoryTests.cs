@@ -316,5 +316,26 @@ namespace USBPDModule.Tests
                 ModuleHelper.objportAdatalst.Clear();
             }
         }
+
+        // TBT EPR request for an EPR AVS APDO, for which no fixed-supply request object is built:
+        // the header the TBT factory configures on the tester counts the one data object it sends.
+        [Fact]
+        public void TbtEprRequestHeaderCountsTheDataObjectsSent()
+        {
+            var factory = new TBTClassFactory(SelvaDex.USBPDDeviceType.Unknown, m_Comm);
+            var fixed5V3A = new SelvaDex.PDOData { PdoRawData = (100u << 10) | 300u };
+            fixed5V3A.ElementList.Add(new SelvaDex.PDOElement(SelvaDex.PDOEnum.PowerSupplyType, 0));
+            var avs15To48V = new SelvaDex.PDOData { PdoRawData = 0xD0000000u | (480u << 17) | (150u << 8) | 140u };
+            avs15To48V.ElementList.Add(new SelvaDex.PDOElement(SelvaDex.PDOEnum.PowerSupplyType, 3));
+            var caps = new SelvaDex.PDMessage { msgType = SelvaDex.MsgType.EPR_Source_Capabilities };
+            caps.PdoList = new List<SelvaDex.PDOData> { fixed5V3A, avs15To48V };
+
+            factory.EPRRequestConfig(caps, 1);
+
+            // D5 00 B0 27 [1] [0] [1] [header length] [header] [payload length] [payload]
+            byte[] config = m_State.Commands.Last(c => c.Length > 10 && c[0] == 0xD5 && c[2] == 0xB0 && c[3] == 0x27);
+            Assert.Equal(4, config[10]);
+            Assert.Equal(1, (config[9] >> 4) & 0x7);
+        }
     }
 }
