@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AppFrameWork;
 using NorveVo;
+using AMS_validation = NorveVo.AMS_validation;
 using SelvaDex;
 using TestCaseHelper;
 using USB_PDModule;
@@ -155,6 +156,46 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.Fail, softReset.TestResult);
             Assert.Contains("Refer packet index : 8", softReset.TestDesc);
             Assert.Equal(TestResult.Pass, Find(CommonChecks(), "COMMON.CHECK.PD.6#1").TestResult);
+        }
+
+        /// <summary>
+        /// The BU.6 bring-up validation, run through ValidateBUProcHelper as the program runs it, over a capture with no Rd
+        /// detection and no complete AMS: the tester's AMS and then the device's are tried, each fails step 1,
+        /// and the search moves past them, so the validation ends.
+        /// </summary>
+        [Fact]
+        public void Bu6BringUpWithoutRdTriesEachAmsOnceAndEnds()
+        {
+            lock (s_Lock)
+            {
+                USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+                config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = new PDmessageDecodeEngine(1);
+                var amsList = new List<AMS_validation.AtomicMessageSequence>();
+                foreach (bool tester in new[] { true, false })
+                {
+                    var ams = new AMS_validation.AtomicMessageSequence(amsList.Count, amsList.Count);
+                    ams.UpdateAMSIndex(amsList.Count);
+                    ams.UpdateAMSInitiator(tester);
+                    ams.UpdateSOPType(SOP_TYPE.SOP);
+                    ams.UpdateAMSStatus(AMS_validation.AMSStatus.SUCCESS1);
+                    ams.ExpAMS.AddElement(new AMS_validation.AMSElement(MsgType.Source_Capabilities, tester));
+                    amsList.Add(ams);
+                }
+                config.StrmServ.GetAMSList_PortA = amsList;
+                var helper = new PDValidationHelper(config);
+                helper.m_SupportedPDModes_Details.AddElementToDictionary(new PDModeDetails { rev = PD_Spec_Revision.R3_0,
+                    BuProc = AMS_validation.BringUpProcedure.COMMON_PROC_BU_6_Bring_up_Sink_UUT_for_Captive_Cable_Test,
+                    GlobalStInd_CfgAsserMsg = 0, FirstAMSInd_CurrentMode = 0, GlobalAMSSpInd_CurrentMode = 1 });
+                var bringUp = new Bring_Up_Procedures(helper) { BringUp_ForValidation = AMS_validation.BringUpProcedure.BU6 };
+                var result = new PDTestResult("Bring up", "");
+
+                var run = new System.Threading.Thread(() => bringUp.ValidateBUProcHelper(result, ComplianceTestEnum.Test_681)) { IsBackground = true };
+                run.Start();
+                Assert.True(run.Join(TimeSpan.FromSeconds(30)), "the BU.6 validation does not end");
+                PDTestResult step1 = result.TestList.Single().TestList.First();
+                Assert.EndsWith("COMMON.PROC.BU.6#1", step1.TestName);
+                Assert.Equal(TestResult.FAIL, step1.TestResult);
+            }
         }
     }
 }
