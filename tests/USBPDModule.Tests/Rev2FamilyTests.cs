@@ -197,5 +197,36 @@ namespace USBPDModule.Tests
                 Assert.Equal(TestResult.FAIL, step1.TestResult);
             }
         }
+
+        /// <summary>
+        /// EPR SNK3.3, the script created as the engine creates it, over a contract capture in which the device
+        /// never sends an EPR_KeepAlive: its EPR_Mode(Enter) check fails and the Soft Reset check is skipped.
+        /// </summary>
+        [Fact]
+        public void EprSnkEnterCheckWithoutKeepAliveFails()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in Contract())
+                    decode.DecodeCClineInfo(r, out bool _);
+                USBPDConfigHelper.GetPDConfigHelper.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_EPR_SNK3_3_EPR_Fail_by_EPR_Enter_Failed_Message;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                object testCase = Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine),
+                    engineType.GetField("m_objValidationhelper").GetValue(engine));
+                var enter = new PDTestResult("EPR Mode Enter from UUT", "TEST.PD.EPR.SNK3.3#2");
+                var softReset = new PDTestResult("SoftReset Check", "TEST.PD.EPR.SNK3.3#3");
+                int count = decode.m_TotalMessageList.Count;
+                script.GetMethod("EPR_Mode_Check").Invoke(testCase, new object[] { enter, softReset, 0, 0, count, 0, count });
+
+                Assert.Equal(TestResult.Fail, enter.TestResult);
+                Assert.Equal(TestResult.Skip, softReset.TestResult);
+            }
+        }
     }
 }
