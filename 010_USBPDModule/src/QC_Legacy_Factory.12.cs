@@ -59,11 +59,11 @@ namespace USB_PDModule
 
                                 if (ValidateDatalines(testObj.TestResultObject, objMsg, ChanelOpermsg.ApplyVbus, Datachannelmsg.D_plus))
                                 {
-                                    // Once the data lines are valid, the capture is narrowed to
-                                    // the 50 ms just before the VBUS request. For a message at
-                                    // 2.000 s the window is 1.950 to 2.000 s.
+                                    // Once the data lines are valid, the capture runs from 50 ms
+                                    // before the VBUS request to 450 ms after it. For a message at
+                                    // 2.000 s the window is 1.950 to 2.450 s.
                                     dStartCaptime_Sec = objMsg.dStartTime - 0.05;
-                                    dStopCaptime_Sec = dStartCaptime_Sec + 0.050;
+                                    dStopCaptime_Sec = dStartCaptime_Sec + 0.5;
 
                                     if (ValidateDatalines(testObj.TestResultObject, objMsg, ChanelOpermsg.ApplyVbus, Datachannelmsg.D_plus))
                                     {
@@ -518,9 +518,9 @@ namespace USB_PDModule
                                                                             "mv/μs expected to be < 30 mv/μs");
                                 }
 
-                                // A change under 100 mV between the two averages counts as no
-                                // decrease, whatever the slew rate.
-                                if (Math.Abs(dVbusScrnAv2 - dVbusScrnAv1) < 0.1)
+                                // A drop under 100 mV between the two averages, or any rise,
+                                // counts as no decrease, whatever the slew rate.
+                                if ((dVbusScrnAv1 - dVbusScrnAv2) < 0.1)
                                 {
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
                                     testObj.TestResultObject.UpdateTestDesc("Vbus was not decreased to 5V.");

@@ -73,7 +73,7 @@ namespace USB_PDModule
                 }
                 else
                 {
-                    d_measuredVbus_cur = m_multiPortHelper.AddHWDrop(d_measuredVbus_cur, hwDrop, hwDropAdcThreshold, LSADC_Channel.AC11_SINK_EXTERNAL_VCONN_OUT_I, LSADC_Channel.AC8_SINK_VCONN_V, isCCLineFlip, true);
+                    d_measuredVbus_cur = m_multiPortHelper.AddHWDrop(d_measuredVbus_cur, hwDrop, hwDropAdcThreshold, LSADC_Channel.AC8_SINK_VCONN_V, LSADC_Channel.AC11_SINK_EXTERNAL_VCONN_OUT_I, isCCLineFlip, true);
                 }
                 // PreValidate builds the result record that ManualDMMRead fills with
                 // multimeter-derived values.
@@ -144,6 +144,7 @@ namespace USB_PDModule
         /// </summary>
         private void TBT_5_2_Power_Capacity_Host_CC2_Execution(TestCaseHelper.PDTestResult cc2MainHostTestResult, string testCaseEnum, string displayName)
         {
+            TestCaseHelper.PDTestResult pdTestResult = null;
             try
             {
                 if (ModuleHelper.TbtPortNo >= PortCount.Four_Port)
@@ -153,7 +154,7 @@ namespace USB_PDModule
                     PDMessage getDataMsgGoodCrc = null;
                     TestCaseHelper.PDTestResult pdVoltageValidationResult = null;
                     TestCaseHelper.PDTestResult pdoPortBCombinationTestResult = null;
-                    TestCaseHelper.PDTestResult pdTestResult = new TestCaseHelper.PDTestResult(displayName + "_CCLineFlip_MainPortA_SidePortB", "");
+                    pdTestResult = new TestCaseHelper.PDTestResult(displayName + "_CCLineFlip_MainPortA_SidePortB", "");
                     TestCaseHelper.PDTestResult pdTestResultPortB = new TestCaseHelper.PDTestResult(displayName + "_CCLineFlip_MainPortB_SidePortA", "");
                     int pdoIndex_PortA = 0;
 
@@ -409,6 +410,8 @@ namespace USB_PDModule
                             // A failed request still uses up a row, so later rows keep their
                             // positions in the grid.
                             portBGridRowIndex++;
+                            pdoPortACombinationTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
+                            pdoPortACombinationTestResult.UpdateTestDesc("Port A: PD-Contract not negotiated", -1);
                         }
                         // On the TBT3 application the Port A load stays enabled at 0 A. On other
                         // applications it is switched off.
@@ -427,6 +430,10 @@ namespace USB_PDModule
             catch(Exception ex)
             {
                 objComm.EnableRa_CC1 = false;
+                if (pdTestResult != null)
+                    AddTestResult(cc2MainHostTestResult, pdTestResult);
+                cc2MainHostTestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
+                cc2MainHostTestResult.UpdateTestDesc("Test aborted due to an unexpected error", -1);
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SelTestMain, "TBTPwrtesting-> TBT_5_2_Power_Capacity_for_Device_CC1Vconn()" + ex.ToString());
             }
             finally
@@ -542,9 +549,9 @@ namespace USB_PDModule
             if (i > 0)
             {
                 reqMsg.m_ReqMsgPowerDataObject.Add(EPRSrcCap.PdoList[i].PdoRawData);
-                // The header declares an EPR_Request from a Sink/UFP at revision 3.0 with 2 data
-                // objects, matching the request object plus the appended PDO copy.
-                List<byte> uPktHeaderRequestMessage = UsbPDHelper.GetPktHeader(MsgType.EPR_Request, Port_Power_Role.Sink, PD_PORT_Type.UFP, false, (byte)2, SpecRevision.Revision_3P0);
+                // The header declares an EPR_Request from a Sink/UFP at revision 3.0 with one data
+                // object per entry, normally the request object plus the appended PDO copy.
+                List<byte> uPktHeaderRequestMessage = UsbPDHelper.GetPktHeader(MsgType.EPR_Request, Port_Power_Role.Sink, PD_PORT_Type.UFP, false, (byte)reqMsg.m_ReqMsgPowerDataObject.Count, SpecRevision.Revision_3P0);
                 // The 32-bit request words are converted to bytes for the tester configuration
                 // call.
                 List<byte> uBytePDODataRequest = UsbPDHelper.ConvertUNITtoBYTE(reqMsg.GetByteData());

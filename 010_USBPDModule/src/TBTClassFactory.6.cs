@@ -23,6 +23,7 @@ namespace USB_PDModule
             // This starts false and is only ever set to false again, so the return value carries
             // no pass or fail information.
             bool bResult = false;
+            PDTestResult TestResult_portA = null, TestResult_portB = null;
             try
             {
                 // Only an exact Dual_Port count takes the two-port path. The cleanup in the
@@ -33,8 +34,8 @@ namespace USB_PDModule
                     PDMessage spr_rdo = null, epr_rdo = null, rd_typeC = null;
                     PDTestResult div_result_portA = null;
                     PDTestResult div_result_portB = null;
-                    PDTestResult TestResult_portA = new PDTestResult(displayName + "_CCLine_MainPortA_SidePortB", "");
-                    PDTestResult TestResult_portB = new PDTestResult(displayName + "_CCLine_MainPortB_SidePortA", "");
+                    TestResult_portA = new PDTestResult(displayName + "_CCLine_MainPortA_SidePortB", "");
+                    TestResult_portB = new PDTestResult(displayName + "_CCLine_MainPortB_SidePortA", "");
                     // This is the grid row counter passed to ReadLoadOnHostPortA and written back
                     // from it. It also advances for every skipped zero-voltage offer, so rows stay
                     // aligned with the offer list.
@@ -46,6 +47,7 @@ namespace USB_PDModule
                     // This is the running row counter for port B readings, returned and updated by
                     // ReadLoadOnHostPortB.
                     int iPortB_Cnt = 0;
+                    bool isPortBAttached = false, isPortAAttached = false;
 
                     // Both measurement lists are cleared so results from an earlier run cannot mix
                     // with this run's indexes.
@@ -150,12 +152,14 @@ namespace USB_PDModule
                                             ModuleHelper.objportAdatalst.Add(new TbtMeasurementsUpdate(ModuleHelper.SourcePDOs_PortA[idxPorA].PsIndex, ModuleHelper.SourcePDOs_PortA[idxPorA].Voltage, ModuleHelper.SourcePDOs_PortA[idxPorA].Current, iEloadForPortA_index, dDutyCycle));
                                             iEloadForPortA_index++;
 
-                                            // Only the first port A offer attaches port B. Later
-                                            // offers assume port B is still attached and
-                                            // re-request its first offer on each iteration.
-                                            if (idxPorA == 0)//main pdo is on PortA
+                                            // Only the first port A offer whose request succeeds
+                                            // attaches port B. Later offers assume port B is still
+                                            // attached and re-request its first offer on each
+                                            // iteration.
+                                            if (!isPortBAttached)//main pdo is on PortA
                                             {
                                                 AttachPortB(displayName, false);
+                                                isPortBAttached = true;
                                                 PDTestResult m_TestResult1 = new PDTestResult("Main PortA and Side PortB", "");
                                                 if (m_multiPortHelper.Validate_DUT_Attach(m_TestResult1, 2))
                                                 {
@@ -367,11 +371,12 @@ namespace USB_PDModule
                                         ModuleHelper.objportBdatalst.Add(new TbtMeasurementsUpdate(ModuleHelper.SourcePDOs_PortB[idxPorB].PsIndex, ModuleHelper.SourcePDOs_PortB[idxPorB].Voltage, ModuleHelper.SourcePDOs_PortB[idxPorB].Current, iEloadportB_index, dDutyCycle));
                                         iEloadportB_index++;
 
-                                        // Only the first port B offer attaches port A as the side
-                                        // port.
-                                        if (idxPorB == 0)//port-B
+                                        // Only the first port B offer whose request succeeds
+                                        // attaches port A as the side port.
+                                        if (!isPortAAttached)//port-B
                                         {
                                             AttachPortA(displayName, false, false, true);
+                                            isPortAAttached = true;
                                             PDTestResult m_TestResult1 = new PDTestResult("Main PortB and Side PortA", "");
                                             if (m_multiPortHelper.Validate_DUT_Attach(m_TestResult1, 1))
                                             {
@@ -413,11 +418,8 @@ namespace USB_PDModule
                                                         iPortB_Cnt = ReadLoadOnHostPortB(div_result_portB, iPortB_Cnt, idxPorB, dAssert, false);
 
                                                         DisableLoadInPortB_PortA(false, true);
-                                                        // This break ends the port B loop after its first
-                                                        // offer whenever the side attach succeeds, so later
-                                                        // port B offers are measured only when that attach
-                                                        // fails.
-                                                        break;
+                                                        // The port B loop then continues to its next offer,
+                                                        // with port A held at its last offer.
                                                     }
                                                     else
                                                     {
@@ -659,6 +661,9 @@ namespace USB_PDModule
                 BeltaRex.PD_Controller.CommPORT = BeltaRex.CommunicationPORT.CC1;
                 bResult = false;
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.slot1, "TBT_4_3_Power_Check_UUT_Sleep_Mode_Multi_Port_Execution()" + ex);
+                PwrTestResult.UpdateTestResult(TestResult.FAIL);
+                if (TestResult_portA != null) AddTestResult(PwrTestResult, TestResult_portA);
+                if (TestResult_portB != null) AddTestResult(PwrTestResult, TestResult_portB);
             }
             finally
             {

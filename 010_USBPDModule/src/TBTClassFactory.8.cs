@@ -36,6 +36,7 @@ namespace USB_PDModule
         public bool TBT_5_2_Power_Capacity_Host_CC1_Execution(PDTestResult cc1MainHostTestResult, string displayName, string testCaseEnum)
         {
             bool retVal = false;
+            PDTestResult ccLineResult = null;
 
             try
             {
@@ -47,7 +48,7 @@ namespace USB_PDModule
                 {
                     #region Transmitter
                     PDMessage PDReqmsg, CapMsg, hrstMsg;
-                    PDTestResult testResult, ccLineResult;
+                    PDTestResult testResult;
                     PDTestResult sinkResult;
                     int rowindex = 0;
                     int rowindex1 = 0;
@@ -115,6 +116,7 @@ namespace USB_PDModule
                             // fits, res keeps the attach result and testResult keeps its value
                             // from the previous PDO.
                             Status? eprSupported = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.EPR_Supported_As_Src);
+                            bool isPortBAttached = false;
 
                             for (int portAPdoIndex = 0; portAPdoIndex < ModuleHelper.SourcePDOs_PortA.Count; portAPdoIndex++)
                             {
@@ -169,11 +171,12 @@ namespace USB_PDModule
                                     ApplyLoadOnHostPortA(eloadValue);
 
                                     // Port B is attached and negotiated only once, during the
-                                    // first Port A PDO. Later PDOs reuse that contract and only
-                                    // run the side-port load steps.
-                                    if (portAPdoIndex == 0)
+                                    // first Port A PDO whose request succeeds. Later PDOs reuse
+                                    // that contract and only run the side-port load steps.
+                                    if (!isPortBAttached)
                                     {
                                         AttachPortB(displayName, false);
+                                        isPortBAttached = true;
                                         PDTestResult att = new PDTestResult("Main PortA and Side PortB", "");
                                         if (m_multiPortHelper.Validate_DUT_Attach(att, 2))
                                         {
@@ -263,6 +266,7 @@ namespace USB_PDModule
                     }
                     else
                     {
+                        AddTestResult(cc1MainHostTestResult, ccLineResult);
                         return retVal;
                     }
 
@@ -512,7 +516,11 @@ namespace USB_PDModule
                                 #endregion
                             }
                             else
+                            {
+                                Result_PortA.UpdateTestResult(TestResult.Failed);
+                                Result_PortA.UpdateTestDesc("Port A: PD-Contract not negotiated");
                                 red++;
+                            }
 
                             // Between PDOs the load is set to 0 A. On SPARROW it stays enabled,
                             // and on other hardware it is disabled.
@@ -548,6 +556,10 @@ namespace USB_PDModule
                 // method still returns false. Cleanup then runs in finally.
                 PD_Controller.CommPORT = CommunicationPORT.NotConnected;
                 retVal = false;
+                if (ccLineResult != null)
+                    AddTestResult(cc1MainHostTestResult, ccLineResult);
+                cc1MainHostTestResult.UpdateTestResult(TestResult.Failed);
+                cc1MainHostTestResult.UpdateTestDesc("Test aborted due to an unexpected error");
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "TBTPwrtesting-> TBT_5_2_Power_Capacity_for_Host()" + Convert.ToString(e),
                 DebLogIdentifier.AllTestModules);
                 

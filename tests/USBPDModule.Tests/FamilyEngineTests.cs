@@ -185,6 +185,28 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { TestResult.Pass, TestResult.Fail }, verdicts.ToArray());
         }
 
+        /// <summary>QC 4.0 IOP VDM temperature without load, chamber at 25: a spread of 10 between the lowest and highest reading fails.</summary>
+        [Fact]
+        public void Qc4TemperatureSpreadWithoutLoadFailsPastThreeDegrees()
+        {
+            object helper = New("QC4_IOP_Helper", m_Comm);
+            PropertyBag bag = FWAppObj.FWHost.PropertyBag;
+            object chamber = bag.GetPropertyValue(PropertyItem.PID_QC3_0_Chmb_Temp);
+            bag.UpdateProperty(PropertyItem.PID_QC3_0_Chmb_Temp, "25");
+            try
+            {
+                var verdicts = new List<TestResult>();
+                foreach (double max in new[] { 26.0, 35.0 })
+                {
+                    var result = new PDTestResult("Without load", 1);
+                    Call<PDTestResult>(helper, "ValidateVDM_TempWithOutLoad", 25.0, max, 26.0, result, true);
+                    verdicts.Add(result.TestResult);
+                }
+                Assert.Equal(new[] { TestResult.Pass, TestResult.Fail }, verdicts.ToArray());
+            }
+            finally { bag.UpdateProperty(PropertyItem.PID_QC3_0_Chmb_Temp, chamber); }
+        }
+
         /// <summary>QC3+ measured value check: in range passes, out of range is incomplete when asked so.</summary>
         [Fact]
         public void Qc3PlusValueOutOfRangeIsNotPassed()
@@ -250,6 +272,58 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.Pass, result.TestResult);
         }
 
+        /// <summary>PD response time on the comm config's Rev3Helper: a DUT Accept captured before the tester's Request is not its reply, so the Accept 30 ms after the Request fails the 15 ms limit.</summary>
+        [Fact]
+        public void ResponseTimeIsNotTakenFromAReplyCapturedBeforeTheRequest()
+        {
+            PDMessage At(MsgType type, bool tester, double startUs, double stopUs) => new PDMessage
+            {
+                msgType = type, sopType = SOP_TYPE.SOP, IsTesterMsg = tester, dSampleInt = 1e-6,
+                dStartIndex = startUs, dStopIndex = stopUs, dStartTime = startUs * 1e-6, dStopTime = stopUs * 1e-6
+            };
+            var msgs = new List<PDMessage>
+            {
+                At(MsgType.Accept, false, 0, 500), At(MsgType.GoodCRC, true, 600, 700),
+                At(MsgType.Request, true, 10000, 11000), At(MsgType.GoodCRC, false, 11100, 11200),
+                At(MsgType.Accept, false, 41000, 41500), At(MsgType.GoodCRC, true, 41600, 41700)
+            };
+            var result = new PDTestResult("Request to Accept", 1);
+            m_Comm.objHelper.ValidateResponseTime_Msgpck(result, msgs, new ValidateMsgSeq(MsgType.Request, true), new ValidateMsgSeq(MsgType.Accept, false), 15, -1);
+            Assert.Equal(TestResult.Fail, result.TestResult);
+        }
+
+        /// <summary>PD3 SNK3 E1 request fields: a request for 1.5 A of its 3 A maximum operating current is no protocol error, a request above it is.</summary>
+        [Fact]
+        public void Pd3SinkRequestBelowItsMaxOperatingCurrentIsNoError()
+        {
+            PDMessage WithFields(PDMessage msg, params PDOElement[] fields)
+            {
+                var pdo = new PDOData();
+                pdo.ElementList.AddRange(fields);
+                msg.PdoList = new List<PDOData> { pdo };
+                return msg;
+            }
+            var errors = new List<bool>();
+            foreach (uint operating in new uint[] { 150, 350 })
+            {
+                var msgs = new List<PDMessage>
+                {
+                    WithFields(Msg(MsgType.SourceCap, true, Header(1, 2, true, 1), (1u << 26) | (100u << 10) | 300u),
+                        new PDOElement(PDOEnum.Fixed_Operating_Curr, 300)),
+                    Msg(MsgType.GoodCRC, false, Header(1, 2, false, 0)),
+                    WithFields(Msg(MsgType.Request, false, Header(2, 2, false, 1), (1u << 28) | (operating << 10) | 300u),
+                        new PDOElement(PDOEnum.Obj_Pos, 1), new PDOElement(PDOEnum.Fixed_Max_Operating_Curr, 300),
+                        new PDOElement(PDOEnum.Fixed_Operating_Curr, operating), new PDOElement(PDOEnum.Fixed_Cap_MisMatch, 0),
+                        new PDOElement(PDOEnum.Fixed_USB_Comm_Cap, 1)),
+                    Msg(MsgType.GoodCRC, true, Header(1, 2, true, 0)),
+                };
+                var result = new PDTestResult("Request fields", 1);
+                new SinkTestsRev3().SNK3_E1_Request_Fields_Checks(result, msgs);
+                errors.Add(result.TestList.Any(t => t.TestName.Contains("higher Current than Max operating current")));
+            }
+            Assert.Equal(new[] { false, true }, errors.ToArray());
+        }
+
         /// <summary>Robustness TC 10 SoC rule, on the script created as VDPWR_TestEngine does: no SoC limit is an error.</summary>
         [Fact]
         public void RobustnessSocWithoutLimitIsAnError()
@@ -262,6 +336,53 @@ namespace USBPDModule.Tests
             PDTestResult status = new PDTestResult("status", 1), soc = new PDTestResult("soc", 2), done = new PDTestResult("done", 3);
             Call<object>(script, "ValidateSoc", new CurrentIterationDetails(msgs, 0, 1, null, 0, 0), status, soc, done, null, true);
             Assert.Equal(TestResult.Error, soc.TestResult);
+        }
+
+        /// <summary>Robustness TC 4 on a normal run: the tester's Get_Source_Cap sequence answered by the UUT, then the UUT's Hard Reset, is found and passes.</summary>
+        [Fact]
+        public void RobustnessNoRequestFindsTheTestersGetSourceCapSequence()
+        {
+            const string name = "TC_4_Verifying_response_of_No_request_and_Stability_check";
+            var details = new TestCaseDetails(ComplianceTestEnum.OTHERS, name, TestGroup.NONE, new SupportedDevice(), name);
+            USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+            object script = New(name, details, config, new PDValidationHelper(config));
+            NorveVo.PDmessageDecodeEngine decode = config.StrmServ.ObjCClinestreamer_PortA.objpdDecode;
+            try
+            {
+                var line = new NorveVo.PDmessageDecodeEngine(1);
+                config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = line;
+                // check assertion 1, Get_Source_Cap / GoodCRC / Source_Capabilities / GoodCRC, then Hard Reset and the new capabilities
+                var msgs = line.m_TotalMessageList;
+                msgs.Add(new PDMessage { msgType = MsgType.MsgType_GroupCmd, msgTypeSec = MsgTypeSec.CHECK_ASSERTION, msgID = 1 });
+                msgs.Add(Msg(MsgType.Get_Source_Cap, true, Header(7, 2, false, 0)));
+                msgs.Add(Msg(MsgType.GoodCRC, false, Header(1, 2, true, 0)));
+                msgs.Add(Msg(MsgType.SourceCap, false, Header(1, 2, true, 1), (1u << 26) | (100u << 10) | 300u));
+                msgs.Add(Msg(MsgType.GoodCRC, true, Header(1, 2, false, 0)));
+                msgs.Add(new PDMessage { msgType = MsgType.Hard_Reset, sopType = SOP_TYPE.SOP, IsTesterMsg = false });
+                msgs.Add(Msg(MsgType.SourceCap, false, Header(1, 2, true, 1), (1u << 26) | (100u << 10) | 300u));
+                msgs.Add(Msg(MsgType.GoodCRC, true, Header(1, 2, false, 0)));
+                for (int i = 0; i < msgs.Count; i++)
+                {
+                    msgs[i].ActualGlobalIndex = i;
+                    if (i > 0) msgs[i].m_MsgCategory = MsgCatagory.CONTROLLER;
+                }
+                var getSrcCap = new NorveVo.AMS_validation.AtomicMessageSequence(1, 4) { m_AMSName = NorveVo.AMS_validation.AMSName.PORTA_TX_GET_SRCCAP };
+                foreach (int i in new[] { 1, 3 })
+                {
+                    var element = new NorveVo.AMS_validation.AMSElement(msgs[i].msgType, msgs[i].IsTesterMsg);
+                    element.UpdatePDMessageIndex(i);
+                    getSrcCap.ExpAMS.AddElement(element);
+                }
+                var hardReset = new NorveVo.AMS_validation.AtomicMessageSequence(5, 7) { m_AMSName = NorveVo.AMS_validation.AMSName.Native_HardReset };
+                line.m_AMSSeqLst.AddRange(new[] { getSrcCap, hardReset });
+
+                PDTestResult iteration = new PDTestResult("iteration", 1), assertion1 = new PDTestResult("Get_Source_Cap", 2);
+                var reply = Call<PDMessage>(script, "ValidateGetSrcCapMessage", iteration, assertion1,
+                    new CurrentIterationDetails(msgs, 0, msgs.Count - 1, line.m_AMSSeqLst, 0, 1));
+                Assert.Same(msgs[3], reply);
+                Assert.Equal(TestResult.Pass, assertion1.TestResult);
+            }
+            finally { config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode; }
         }
 
         /// <summary>Deterministic PHY BIST test data: two of three requested packets sent, both acknowledged, is incomplete, not a DUT failure.</summary>

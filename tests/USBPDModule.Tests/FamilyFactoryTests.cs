@@ -147,6 +147,19 @@ namespace USBPDModule.Tests
             Assert.Contains("not applicable when Product_Type_Cable_USB3_1_Supplement set to Reserved", test.TestResultObject.TestDesc);
         }
 
+        // A QC 2.0 DUT in the legacy request/transition group: the CC-line case is not applicable
+        // and is not run, so its result stays not applicable.
+        [Fact]
+        public void QcLegacyCcLineCaseIsNotRunForAQc2Device()
+        {
+            TestCaseDetails test = Select(ComplianceTestEnum.TC_LG_32_Verify_CC1_and_CC2_During_Inc_Requests);
+            QCLegacy_DUT_Type dut = ModuleHelper.QCDutType;
+            ModuleHelper.QCDutType = QCLegacy_DUT_Type.QC2;
+            try { new QC_Legacy_Factory(SelvaDex.USBPDDeviceType.DUT, m_Comm).ExecuteQCLegacy_PD_Req_Trans(); }
+            finally { ModuleHelper.QCDutType = dut; }
+            Assert.Equal(TestResult.NA, test.TestResultObject.TestResult);
+        }
+
         // QC3+ validation of a capture holding no assertions, the case made as the factory makes it.
         [Fact]
         public void Qc3PlusPowerCapabilityIsIncompleteOnAnEmptyCapture()
@@ -155,6 +168,65 @@ namespace USBPDModule.Tests
             new USB_PDModule.QC3Plus.QC3Plus_TD_10_Power_Capability_Test(test, m_Comm).Validate();
             Assert.Equal(TestResult.TR_INCOMPLETE, test.TestResultObject.TestResult);
             Assert.Contains("Verify the signal capture", test.TestResultObject.TestDesc);
+        }
+
+        /// <summary>A D+/D- data-line event as the tester's assertion decoder leaves it.</summary>
+        static SelvaDex.PDMessage QcMsg(SelvaDex.Datachannelmsg line, SelvaDex.ChanelOpermsg oper, double start)
+        {
+            var msg = new SelvaDex.PDMessage { msgType = SelvaDex.MsgType.QC_Msg, msgTypeSec = SelvaDex.MsgTypeSec.DP_DN_2_0, dStartTime = start, dStopTime = start + 0.01 };
+            msg.QCField.D_plusor_minus = line;
+            msg.QCField.Channel_oper = oper;
+            return msg;
+        }
+
+        /// <summary>Validates a QC3+ case as QC3Plus_Factory does, on a capture without ADC samples (offline validation).</summary>
+        TestCaseDetails ValidateQc3Plus(ComplianceTestEnum id, params SelvaDex.PDMessage[] capture)
+        {
+            TestCaseDetails test = Select(id);
+            m_Comm.m_StrmSrv.GetAssertionMsgs.AddRange(capture);
+            FWAppObj.FWHost.RTDataManager.IsOfflineVal = true;
+            try
+            {
+                var script = (TestCase)System.Activator.CreateInstance(typeof(USB_PDModule.QC3Plus.QC3Plus_Factory).Assembly.GetTypes().First(t => t.Name == id.DeclaredName()), test, m_Comm);
+                script.Validate();
+            }
+            finally
+            {
+                FWAppObj.FWHost.RTDataManager.IsOfflineVal = false;
+                m_Comm.m_StrmSrv.GetAssertionMsgs.Clear();
+            }
+            return test;
+        }
+
+        // 20 mV step size: the D+ pulse train whose edges cannot be counted is still reported (incomplete),
+        // so the case does not end with the baseline step alone.
+        [Fact]
+        public void Qc3PlusStepSizeReportsADPlusTrainItCannotCount()
+        {
+            TestCaseDetails test = ValidateQc3Plus(ComplianceTestEnum.QC3Plus_TD_2_20mV_Step_Size_Test,
+                QcMsg(SelvaDex.Datachannelmsg.Chd_p, SelvaDex.ChanelOpermsg.d_pulse_start, 1.0),
+                QcMsg(SelvaDex.Datachannelmsg.Chd_p, SelvaDex.ChanelOpermsg.d_pulse_stop, 5.0));
+            PDTestResult step21 = test.TestResultObject.TestList.FirstOrDefault(t => t.TestName.StartsWith("Step21"));
+            Assert.NotNull(step21);
+            Assert.Equal(TestResult.Incomplete, step21.TestResult);
+        }
+
+        // Detection: a capture holding the authentication but not the 30 ms pulse sequence reports Step13 incomplete.
+        [Fact]
+        public void Qc3PlusDetectionReportsAMissingPulseSequence()
+        {
+            TestCaseDetails test = ValidateQc3Plus(ComplianceTestEnum.QC3Plus_TD_1_QC3Plus_Detection_Test,
+                QcMsg(SelvaDex.Datachannelmsg.DPLUSVOLT, SelvaDex.ChanelOpermsg.FLOAT, 0.1),
+                QcMsg(SelvaDex.Datachannelmsg.DMINUSVOLT, SelvaDex.ChanelOpermsg.FLOAT, 0.1),
+                QcMsg(SelvaDex.Datachannelmsg.DPLUSVOLT, SelvaDex.ChanelOpermsg.LOW, 0.2),
+                QcMsg(SelvaDex.Datachannelmsg.DMINUSVOLT, SelvaDex.ChanelOpermsg.HIGH, 1.5),
+                QcMsg(SelvaDex.Datachannelmsg.DPLUSVOLT, SelvaDex.ChanelOpermsg.INCREMENT, 1.6),
+                QcMsg(SelvaDex.Datachannelmsg.DPLUSVOLT, SelvaDex.ChanelOpermsg.PULSEEND, 1.67),
+                QcMsg(SelvaDex.Datachannelmsg.DMINUSVOLT, SelvaDex.ChanelOpermsg.INCREMENT, 1.77),
+                QcMsg(SelvaDex.Datachannelmsg.DMINUSVOLT, SelvaDex.ChanelOpermsg.PULSEEND, 1.84));
+            PDTestResult step13 = test.TestResultObject.TestList.FirstOrDefault(t => t.TestName.StartsWith("Step13"));
+            Assert.NotNull(step13);
+            Assert.Equal(TestResult.Incomplete, step13.TestResult);
         }
 
         // The QC3+ list and factory take the members between START_QC3Plus and STOP_QC3Plus.
@@ -218,6 +290,52 @@ namespace USBPDModule.Tests
             new USB_PDModule.BC_1_2_Tests.QC_BC_Snk_4_Sdp_Detection_Test(test, m_Comm, helper).Validate();
             Assert.Equal(TestResult.FAIL, test.TestResultObject.TestResult);
             Assert.Equal("Step 1 : Tester failed to apply 0V to D+ via 15K resistor", test.TestResultObject.TestList[0].TestName);
+        }
+
+        // TBT four-port run whose port A table ends on an unpaired row (a PDO with one reading):
+        // the table is still reordered pair by pair as the TBT factory reorders it after the run.
+        [Fact]
+        public void TbtTableWithAnOddRowCountIsStillReorderedPairwise()
+        {
+            var factory = new TBTClassFactory(SelvaDex.USBPDDeviceType.Unknown, m_Comm);
+            var rows = Enumerable.Range(0, 3).Select(i => new USB_PDModule.TBT.TbtMeasurementsUpdate(i / 2, 5.0, 3.0, i)).ToList();
+            PortCount ports = ModuleHelper.TbtPortNo;
+            ModuleHelper.TbtPortNo = PortCount.Four_Port;
+            ModuleHelper.objportAdatalst.Clear();
+            ModuleHelper.objportAdatalst.AddRange(rows);
+            ModuleHelper.objportBdatalst.Clear();
+            try
+            {
+                typeof(TBTClassFactory).GetMethod("SwapTBTMeasurementInTable", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(factory, new object[] { true });
+                Assert.Equal(new[] { rows[1], rows[0], rows[2] }, ModuleHelper.objportAdatalst);
+            }
+            finally
+            {
+                ModuleHelper.TbtPortNo = ports;
+                ModuleHelper.objportAdatalst.Clear();
+            }
+        }
+
+        // TBT EPR request for an EPR AVS APDO, for which no fixed-supply request object is built:
+        // the header the TBT factory configures on the tester counts the one data object it sends.
+        [Fact]
+        public void TbtEprRequestHeaderCountsTheDataObjectsSent()
+        {
+            var factory = new TBTClassFactory(SelvaDex.USBPDDeviceType.Unknown, m_Comm);
+            var fixed5V3A = new SelvaDex.PDOData { PdoRawData = (100u << 10) | 300u };
+            fixed5V3A.ElementList.Add(new SelvaDex.PDOElement(SelvaDex.PDOEnum.PowerSupplyType, 0));
+            var avs15To48V = new SelvaDex.PDOData { PdoRawData = 0xD0000000u | (480u << 17) | (150u << 8) | 140u };
+            avs15To48V.ElementList.Add(new SelvaDex.PDOElement(SelvaDex.PDOEnum.PowerSupplyType, 3));
+            var caps = new SelvaDex.PDMessage { msgType = SelvaDex.MsgType.EPR_Source_Capabilities };
+            caps.PdoList = new List<SelvaDex.PDOData> { fixed5V3A, avs15To48V };
+
+            factory.EPRRequestConfig(caps, 1);
+
+            // D5 00 B0 27 [1] [0] [1] [header length] [header] [payload length] [payload]
+            byte[] config = m_State.Commands.Last(c => c.Length > 10 && c[0] == 0xD5 && c[2] == 0xB0 && c[3] == 0x27);
+            Assert.Equal(4, config[10]);
+            Assert.Equal(1, (config[9] >> 4) & 0x7);
         }
     }
 }

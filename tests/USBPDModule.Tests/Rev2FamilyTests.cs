@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AppFrameWork;
 using NorveVo;
+using AMS_validation = NorveVo.AMS_validation;
 using SelvaDex;
 using TestCaseHelper;
 using USB_PDModule;
@@ -155,6 +156,77 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.Fail, softReset.TestResult);
             Assert.Contains("Refer packet index : 8", softReset.TestDesc);
             Assert.Equal(TestResult.Pass, Find(CommonChecks(), "COMMON.CHECK.PD.6#1").TestResult);
+        }
+
+        /// <summary>
+        /// The BU.6 bring-up validation, run through ValidateBUProcHelper as the program runs it, over a capture with no Rd
+        /// detection and no complete AMS: the tester's AMS and then the device's are tried, each fails step 1,
+        /// and the search moves past them, so the validation ends.
+        /// </summary>
+        [Fact]
+        public void Bu6BringUpWithoutRdTriesEachAmsOnceAndEnds()
+        {
+            lock (s_Lock)
+            {
+                USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+                config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = new PDmessageDecodeEngine(1);
+                var amsList = new List<AMS_validation.AtomicMessageSequence>();
+                foreach (bool tester in new[] { true, false })
+                {
+                    var ams = new AMS_validation.AtomicMessageSequence(amsList.Count, amsList.Count);
+                    ams.UpdateAMSIndex(amsList.Count);
+                    ams.UpdateAMSInitiator(tester);
+                    ams.UpdateSOPType(SOP_TYPE.SOP);
+                    ams.UpdateAMSStatus(AMS_validation.AMSStatus.SUCCESS1);
+                    ams.ExpAMS.AddElement(new AMS_validation.AMSElement(MsgType.Source_Capabilities, tester));
+                    amsList.Add(ams);
+                }
+                config.StrmServ.GetAMSList_PortA = amsList;
+                var helper = new PDValidationHelper(config);
+                helper.m_SupportedPDModes_Details.AddElementToDictionary(new PDModeDetails { rev = PD_Spec_Revision.R3_0,
+                    BuProc = AMS_validation.BringUpProcedure.COMMON_PROC_BU_6_Bring_up_Sink_UUT_for_Captive_Cable_Test,
+                    GlobalStInd_CfgAsserMsg = 0, FirstAMSInd_CurrentMode = 0, GlobalAMSSpInd_CurrentMode = 1 });
+                var bringUp = new Bring_Up_Procedures(helper) { BringUp_ForValidation = AMS_validation.BringUpProcedure.BU6 };
+                var result = new PDTestResult("Bring up", "");
+
+                var run = new System.Threading.Thread(() => bringUp.ValidateBUProcHelper(result, ComplianceTestEnum.Test_681)) { IsBackground = true };
+                run.Start();
+                Assert.True(run.Join(TimeSpan.FromSeconds(30)), "the BU.6 validation does not end");
+                PDTestResult step1 = result.TestList.Single().TestList.First();
+                Assert.EndsWith("COMMON.PROC.BU.6#1", step1.TestName);
+                Assert.Equal(TestResult.FAIL, step1.TestResult);
+            }
+        }
+
+        /// <summary>
+        /// EPR SNK3.3, the script created as the engine creates it, over a contract capture in which the device
+        /// never sends an EPR_KeepAlive: its EPR_Mode(Enter) check fails and the Soft Reset check is skipped.
+        /// </summary>
+        [Fact]
+        public void EprSnkEnterCheckWithoutKeepAliveFails()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in Contract())
+                    decode.DecodeCClineInfo(r, out bool _);
+                USBPDConfigHelper.GetPDConfigHelper.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_EPR_SNK3_3_EPR_Fail_by_EPR_Enter_Failed_Message;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                object testCase = Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine),
+                    engineType.GetField("m_objValidationhelper").GetValue(engine));
+                var enter = new PDTestResult("EPR Mode Enter from UUT", "TEST.PD.EPR.SNK3.3#2");
+                var softReset = new PDTestResult("SoftReset Check", "TEST.PD.EPR.SNK3.3#3");
+                int count = decode.m_TotalMessageList.Count;
+                script.GetMethod("EPR_Mode_Check").Invoke(testCase, new object[] { enter, softReset, 0, 0, count, 0, count });
+
+                Assert.Equal(TestResult.Fail, enter.TestResult);
+                Assert.Equal(TestResult.Skip, softReset.TestResult);
+            }
         }
     }
 }

@@ -125,8 +125,8 @@ namespace USB_PDModule.QCTestCases
 
                                 TestCaseHelper.ReturnStatus retStatus_ReqMsg = PpsHelper.GetRequestPacketSequence(objPDO_List[i].PsIndex + 1, objLoad, 0, out objReqSent, out objAccepted, out objStableMsg, 0, lastgoodCcmsg);
 
-                                // When the request sequence is not found, this case adds the
-                                // result without setting it Incomplete or giving a description.
+                                // When the request sequence is not found, the result is set
+                                // Incomplete with a description.
                                 if (retStatus_ReqMsg.Status)
                                 {                                    
                                     double voltMeasured = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)DataNameEnum.VBus, (objStableMsg.dStartTime + 0.150), 0.300);
@@ -147,6 +147,11 @@ namespace USB_PDModule.QCTestCases
                                     objPDResult.MapPacketDetails(objReqSent, objPDResult, null);
 
 
+                                }
+                                else
+                                {
+                                    objPDResult.UpdateTestResult(TestResult.Incomplete);
+                                    objPDResult.UpdateTestDesc("Request, Accept and PS_RDY message sequence was not found for PDO#" + (i + 1), -1, false);
                                 }
 
                                 #endregion
@@ -178,6 +183,10 @@ namespace USB_PDModule.QCTestCases
             catch (Exception ex)
             {
                 ObjQC4.ExceptionHandle(ex.Message, ObjTestCaseDetails, MethodCategory.Validate);
+                ObjCommonConfi.objTester.ConfigEload(1, 0.0, false, 0, false, 100, VCONNLoading.VCONN_Current_A_0_No_Change);
+                ObjCommonConfi.WaitFor(1000);
+                ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.REQUESTPORT_1, 1, 3.0, 3.0);
+                ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.REQUESTPORT_2, 1, 3.0, 3.0);
             }
             
             ObjCommonConfi.WaitFor(1000);

@@ -137,10 +137,10 @@ namespace USB_PDModule.Robustness
                         firstContractAMS = objCurrentIterationDetail.amsList.GetAMSForMsg(hardResetmsg.ActualGlobalIndex);
                     // Without a Hard Reset message, recovery is looked for from the first
                     // completed CC_PowerOff sequence after the 90% request.
-                    if (firstContractAMS == null)
+                    if (firstContractAMS == null && reqAMS != null)
                     {
-                        // reqAMS is null when no source capabilities were found, so this line
-                        // throws and the rest of the iteration is skipped by the outer catch.
+                        // reqAMS is null when no source capabilities were found; recovery is then
+                        // reported as not initiated.
                         GetDesiredAMS_Param getFirstaMSParam = new GetDesiredAMS_Param(reqAMS.AmsIndex, objCurrentIterationDetail.iSPAmsList, AMSName.CC_PowerOff);
 
                         firstContractAMS = ObjValHelp.GetDesiredAMS(getFirstaMSParam, false, 0, AMSStatus.Pass, false, true, AMSStatus_Secondary.AMS_complete);
@@ -451,7 +451,8 @@ namespace USB_PDModule.Robustness
                                 // equals the source's advertised maximum, even if the operating
                                 // current is not exactly 90%; e.g. source 3 A, request max 3 A,
                                 // operating 2.5 A still passes.
-                                if (opCurrentpdoElement.DecValue == opCurrentExp || pdpType == PowerSupplyType.Fixed && maxCurr == maxCurrentSrc)
+                                bool reqCurrentMatched = opCurrentpdoElement.DecValue == opCurrentExp || pdpType == PowerSupplyType.Fixed && maxCurr == maxCurrentSrc;
+                                if (reqCurrentMatched)
                                     valtReqMsg.UpdateTestResult(TestResult.Pass);
                                 else
                                     valtReqMsg.UpdateTestResult(TestResult.Warning);
@@ -461,20 +462,20 @@ namespace USB_PDModule.Robustness
                                 valtReqMsg.MapPacketDetails(msg);
 
                                 // The Accept and PS_RDY checks run after the operating-current
-                                // check and overwrite its result, so a Warning from the current
-                                // comparison becomes Pass once Accept and PS_RDY are both found.
+                                // check; they can turn a Warning from the current comparison into
+                                // Fail but not into Pass.
                                 int pdCountIndex2 = reqAMS.ExpAMS.AmsElement[1].FirstObtainedPDMsgIndex;
                                 PDMessage msg2 = objCurrentIterationDetail.msgList[pdCountIndex2];
                                 if (msg2 != null && msg2.msgType == MsgType.Accept)
                                 {
-                                    valtReqMsg.UpdateTestResult(TestResult.Pass);
+                                    valtReqMsg.UpdateTestResult(reqCurrentMatched ? TestResult.Pass : TestResult.Warning);
                                     // AmsElement[2] is read without a count check; an
                                     // Explicit_Contract sequence shorter than three elements
                                     // throws here, and the outer catch only logs it.
                                     pdCountIndex2 = reqAMS.ExpAMS.AmsElement[2].FirstObtainedPDMsgIndex;
                                     PDMessage msg3 = objCurrentIterationDetail.msgList[pdCountIndex2];
                                     if (msg3 != null && msg3.msgType == MsgType.PS_RDY)
-                                        valtReqMsg.UpdateTestResult(TestResult.Pass);
+                                        valtReqMsg.UpdateTestResult(reqCurrentMatched ? TestResult.Pass : TestResult.Warning);
                                     else
                                     {
                                         valtReqMsg.UpdateTestResult(TestResult.Fail);
@@ -579,9 +580,9 @@ namespace USB_PDModule.Robustness
                         // step; e.g. 9 V allows 8.55 V to 9.9 V.
                         double max = reqVol * 1.1; // 10% vSafe Range
                         double min = reqVol * 0.95; // 95% vSafe Range
-                        // The voltage check result overwrites the current check, so a current
-                        // Warning with VBUS in range becomes Pass.
-                        if (voltage >= min && voltage <= max) { assertion4.UpdateTestResult(TestResult.Pass); }
+                        // A current Warning is kept when VBUS is in range; a VBUS failure
+                        // overwrites it with Fail.
+                        if (voltage >= min && voltage <= max) { if (assertion4.TestResult != TestResult.Warning) assertion4.UpdateTestResult(TestResult.Pass); }
                         else
                         {
                             assertion4.UpdateTestResult(TestResult.Fail);
