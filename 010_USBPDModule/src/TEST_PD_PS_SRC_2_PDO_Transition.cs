@@ -1078,7 +1078,7 @@ namespace USB_PDModule
                             // AVS step voltage of less than or equal to vAvsSmallStep. Delay of tAvsSrcTransSmall
                             // AVS step voltage of greater than vPpsSmallStep.Delay of tAvsSrcTransLarge.
                             Validate_SmallAndLargeVoltageStep(objCheck14, objCheck15, reqPdMsg, psRdyMsg, acceptGoodCRCPdMsg, vNewPrevReqOutputVoltage, ref vNewMin, ref vNewMax, ref tTransDifference, PDSpecLimits.vAvsSmallStep_Max, PDSpecLimits.tAvsSrcTransLarge);
-                            ValidateVoltageValidRange(objCheck16, psRdyMsg, tTransDifference, ref vBusAtPsRdy);
+                            ValidateVoltageValidRange(objCheck16, reqPdMsg, psRdyMsg, tTransDifference, ref vBusAtPsRdy);
                             ValidatePs_RdyCheck(objCheck17, psRdyMsg, vNewMin, vNewMax, vBusAtPsRdy);
                             // A step routes to either the small or the large check, never both;
                             // whichever one stayed NotApplicable is reported as NotTested.
@@ -1110,7 +1110,7 @@ namespace USB_PDModule
                             // PPS step magnitude of less than or equal to vPpsSmallStep. Delay of tPpsSrcTransSmall
                             // PPS step magnitude of greater than vPpsSmallStep. Delay of tPpsSrcTransLarge or sink in CL mode.
                             Validate_SmallAndLargeVoltageStep(objCheck9_Pps, objCheck10_Pps, reqPdMsg, psRdyMsg, acceptGoodCRCPdMsg, vNewPrevReqOutputVoltage, ref vNewMin, ref vNewMax, ref tTransDifference, PDSpecLimits.vPpsSmallStep_Max, PDSpecLimits.tPpsSrcTransLarge, true, true);
-                            ValidateVoltageValidRange(objCheck11, psRdyMsg, tTransDifference, ref vBusAtPsRdy, true);
+                            ValidateVoltageValidRange(objCheck11, reqPdMsg, psRdyMsg, tTransDifference, ref vBusAtPsRdy, true);
                             ValidatePs_RdyCheck(objCheck12, psRdyMsg, vNewMin, vNewMax, vBusAtPsRdy, true);
                             // Same mapping as for AVS: the step-size check that did not apply to
                             // this transition is reported as NotTested.
@@ -1325,7 +1325,7 @@ namespace USB_PDModule
                     }
                 }
                 // PD 3.0 PPS APDO and AVS APDO validation of API PD3.0Spec 8.3.3.3.4.PDO Valid Voltage Range Validation
-                private void ValidateVoltageValidRange(PDTestResult objCheckVoltageValidRange, PDMessage psRdyMsg, double tTransSmall, ref double vBusAtPsRdy, bool isPPS = false)
+                private void ValidateVoltageValidRange(PDTestResult objCheckVoltageValidRange, PDMessage reqPdMsg, PDMessage psRdyMsg, double tTransSmall, ref double vBusAtPsRdy, bool isPPS = false)
                 {
                     double vNewMin = 0; // Max - 10% or Min + 10%
                     double vNewMax = 0; // Max + 10% or Min - 10%
@@ -1340,17 +1340,9 @@ namespace USB_PDModule
                         // measured transition time, so a longer transition widens the sample
                         // window.
                         vBusAtPsRdy = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)ModuleData.chVS, psRdyMsg.dStopTime, tTransSmall, out double endTime, out double startTime);
-                        double vRequested = 0;
-                        for (int reqInd = psRdyMsg.ActualGlobalIndex - 1; reqInd >= 0; reqInd--)
-                        {
-                            if (objCurrentIterationDetail.msgList[reqInd].msgType == MsgType.Request)
-                            {
-                                PDOElement objReqVoltage = null;
-                                UsbPDHelper.TryGetPayloadMsgElement(objCurrentIterationDetail.msgList[reqInd].PdoList, PDOEnum.OperatingVoltageFld, out objReqVoltage);
-                                vRequested = (objReqVoltage != null) ? objReqVoltage.DecValue : 0;
-                                break;
-                            }
-                        }
+                        PDOElement objReqVoltage;
+                        UsbPDHelper.TryGetPayloadMsgElement(reqPdMsg.PdoList, PDOEnum.OperatingVoltageFld, out objReqVoltage);
+                        double vRequested = (objReqVoltage != null) ? objReqVoltage.DecValue : 0;
                         if (isPPS)
                         {
                             PDSpecLimits.vPpsValid(vRequested, out vNewMin, out vNewMax, out _, out _, 0);
