@@ -1042,10 +1042,17 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 
                     if (AMSEPRModeEnterInSPR != null)
                     {
-                        // The index comes straight from the child sequence. It has no range check
-                        // before the list lookup, unlike the other assertions.
+                        // The index comes straight from the child sequence and is range-checked
+                        // before the list lookup.
                         int EPR_Mode_Enter_Succeeded_Index = (int)AMSEPRModeEnterInSPR.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
                         PDMessage eRPModeEnterAckInSPR = null;
+
+                        if ((EPR_Mode_Enter_Succeeded_Index < 0) || !(EPR_Mode_Enter_Succeeded_Index < m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Count))
+                        {
+                            asrt3Res.UpdateTestResult(IdentifyOriginDetail(isTester).TstResult);
+                            asrt3Res.UpdateTestDesc(string.Format("Check the {0} and confirm the failure", AMSName.EPR_Mode_Succeed_Sequence), -1);
+                            return;
+                        }
 
                         eRPModeEnterAckInSPR = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[EPR_Mode_Enter_Succeeded_Index];
 
