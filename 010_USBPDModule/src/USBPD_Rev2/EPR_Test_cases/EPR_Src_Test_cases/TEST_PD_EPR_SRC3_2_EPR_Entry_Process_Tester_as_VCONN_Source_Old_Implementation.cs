@@ -586,11 +586,11 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         // is not bounds-checked against the count.
                         PDMessage ptrmsg_PortA = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[iUUTRespMsgIndx + 2];
                         double portaGdCRCtime = 0;
-                        if (respmsg.msgType == MsgType.Source_Capabilities)
+                        if (ptrmsg_PortA.msgType == MsgType.Source_Capabilities)
                             portaGdCRCtime = ptrmsg_PortA.dStartTime;
                         double cablegdCRCtime = ptrmsg_Cable.dStopTime;
                         double temp_time = portaGdCRCtime - cablegdCRCtime;
-                        if (temp_time > 0)
+                        if (temp_time > PDSpecLimits.tFirstSourceCap_Max)
                         {
                             asrt12Res.UpdateTestDesc($"Tester did not send GoodCRC of the EPR_Mode Exit message within 250ms at protocol index {respmsg.ActualGlobalIndex}");
                             asrt12Res.UpdateTestResult(TestResult.Fail);
@@ -1016,8 +1016,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 else
                                 {
                                     // The EPR request is expected in the entry directly after the
-                                    // DIS_MODE VDM. If that entry is anything else, both checks 7
-                                    // and 8 are marked Pass without field checks.
+                                    // DIS_MODE VDM. If that entry is anything else, check 7 is
+                                    // marked not tested and check 8 not covered.
                                     if (m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[reqmsg.ActualGlobalIndex + 1].msgType == MsgType.EPR_REQUEST)
                                     {
                                         PDMessage reqmsgFinal = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[reqmsg.ActualGlobalIndex + 1];
@@ -1033,7 +1033,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                             //Accept from UUT
                                             ValidateMsgSeq validMsgAccept = new ValidateMsgSeq(MsgType.Accept, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.EPRMODE);
                                             PDMessage reqrespMsg = m_ObjPD2Helper.objHelper.Get_PDMessage(totalMsgList, validMsgAccept, SOP_TYPE.SOP, null, reqmsgFinal.ActualGlobalIndex);
-                                            if (reqrespMsg.msgType == MsgType.Accept)
+                                            if (reqrespMsg != null && reqrespMsg.msgType == MsgType.Accept)
                                             {
                                                 asrt7Res.UpdateTestResult(TestResult.Pass);
                                                 asrt7Res.UpdateTestDesc("UUT responded with Accept message.");
@@ -1047,7 +1047,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 
                                             ValidateMsgSeq validMsgPSRdy = new ValidateMsgSeq(MsgType.PS_RDY, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.EPRMODE);
                                             PDMessage pdrdyMsg = m_ObjPD2Helper.objHelper.Get_PDMessage(totalMsgList, validMsgPSRdy, SOP_TYPE.SOP, null, reqmsgFinal.ActualGlobalIndex);
-                                            if (pdrdyMsg.msgType == MsgType.PS_RDY)
+                                            if (pdrdyMsg != null && reqrespMsg != null && pdrdyMsg.msgType == MsgType.PS_RDY)
                                             {
                                                 double temp_time = reqrespMsg.dStopTime;
                                                 double temp_time2 = pdrdyMsg.dStartTime;
@@ -1080,9 +1080,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                     }
                                     else
                                     {
-                                        asrt7Res.UpdateTestResult(TestResult.Pass);
+                                        asrt7Res.UpdateTestResult(TestResult.NT);
 
-                                        asrt8Res.UpdateTestResult(TestResult.Pass);
+                                        asrt8Res.UpdateTestResult(TestResult.NC);
 
                                     }
                                 }
