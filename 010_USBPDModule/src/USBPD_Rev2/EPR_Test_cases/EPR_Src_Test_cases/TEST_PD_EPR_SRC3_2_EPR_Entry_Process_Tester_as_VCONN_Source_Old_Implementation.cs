@@ -900,9 +900,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 
                 LSADC_Channel vbusCCLine = LSADC_Channel.VCONN_CC1;
 
-                // Only a reported active line of 2 selects the CC2 channel. Any other value,
-                // including 1 or an unexpected code, reads the CC1 VCONN channel.
-                if (iCCLineActive == 2) vbusCCLine = LSADC_Channel.VCONN_CC2;
+                // Only a reported active line of 1 selects the CC2 channel, the inactive one. Any
+                // other value, including 2 or an unexpected code, reads the CC1 VCONN channel.
+                if (iCCLineActive == 1) vbusCCLine = LSADC_Channel.VCONN_CC2;
                 // The CC-line voltage is averaged over a window that opens 0.025 after the PS_RDY
                 // start time and lasts 0.05, in the same time base as dStartTime. The failure text
                 // prints that base in seconds. For example, a PS_RDY starting at 1.200 s is

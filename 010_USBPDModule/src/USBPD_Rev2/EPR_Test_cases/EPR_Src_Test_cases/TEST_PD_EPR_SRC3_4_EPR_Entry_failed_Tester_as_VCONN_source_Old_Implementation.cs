@@ -341,14 +341,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         {
                             m_ObjPD2Helper.UpdateInComplete_Seq(objtestCase2, amsCurrent);
                             objtestCase3.UpdateTestResult(objtestCase2.TestResult);
-                            UpdateCommonTestResult(objtestCase3, objtestCase4, objtestCase5, objtestCase6, objtestCase2.TestResult);
+                            UpdateCommonTestResult(objtestCase4, objtestCase5, objtestCase6, objtestCase7, objtestCase2.TestResult);
                         }
                         else
                         {
                             objtestCase2.UpdateTestResult(TestResult.Fail);
                             objtestCase2.UpdateTestDesc("Tester failed to initiate the Vconn_Swap message");
                             objtestCase3.UpdateTestResult(objtestCase2.TestResult);
-                            UpdateCommonTestResult(objtestCase3, objtestCase4, objtestCase5, objtestCase6, objtestCase2.TestResult);                           
+                            UpdateCommonTestResult(objtestCase4, objtestCase5, objtestCase6, objtestCase7, objtestCase2.TestResult);
                         }
                     }
                 }
@@ -365,8 +365,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
         }
 
         /// <summary>
-        /// This applies one result to four sub-results at once. Callers pass #4 to #7 or #3 to #6,
-        /// depending on the branch.
+        /// This applies one result to four sub-results at once. Callers pass #4 to #7.
         /// </summary>
         private static void UpdateCommonTestResult(PDTestResult objtestCase4, PDTestResult objtestCase5, PDTestResult objtestCase6, PDTestResult objtestCase7, TestResult testResult)
         {
@@ -385,9 +384,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
             {
                 int iCCLineActive=m_ObjConfHelp.m_objPDCtrl.GetCCLineActive();
                 LSADC_Channel eLsAdc_Channel = LSADC_Channel.CC1_Done;
-                // Only an active line reported as 2 selects the CC2 channel. Any other value,
-                // including 1, falls back to the CC1 channel.
-                if (iCCLineActive == 2)
+                // Only an active line reported as 1 selects the CC2 channel, the inactive one. Any
+                // other value, including 2, falls back to the CC1 channel.
+                if (iCCLineActive == 1)
                     eLsAdc_Channel = LSADC_Channel.CC2_Done;
 
                 // The inactive CC line is sampled starting 25 ms after the PS_RDY start time,
@@ -534,7 +533,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 // When no successful EPR_Mode AMS is found, the search is run
                                 // again with the success filter off, so an incomplete sequence can
                                 // be reported instead of a plain Warning.
-                                amsCurrent = m_ObjPD2Helper.GetDesiredAMS(param, true, 0, AMSStatus.Success, false, true, AMSStatus_Secondary.IncompressibleAMS_Failed);
+                                amsCurrent = m_ObjPD2Helper.GetDesiredAMS(param, false, 0, AMSStatus.Success, false, true, AMSStatus_Secondary.IncompressibleAMS_Failed);
                                 if (amsCurrent != null)
                                 {
                                     m_ObjPD2Helper.UpdateInComplete_Seq(objtestCase6, amsCurrent);
