@@ -259,7 +259,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             // The GoodCRC search starts at the tester EPR_Mode index, so the first
                             // UUT GoodCRC after it is taken as the acknowledgement.
                             ValidateMsgSeq validateGoodCrc = new ValidateMsgSeq(MsgType.GoodCRC, false, 0,
-                                MsgTypeSec: MsgTypeSec.SoftReset);
+                                MsgTypeSec: MsgTypeSec.EPR_Mode);
 
                             var eraGoodCrc = m_ObjPD2Helper.objHelper.Get_PDMessage(
                                 m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList, validateGoodCrc, sop_type: SOP_TYPE.SOP,
