@@ -339,10 +339,10 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     PDMessage msgEd = m_ObjPD2Helper.objHelper.Get_PDMessage(m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList, msgseq, SOP_TYPE.SOP, null, msgInit.ActualGlobalIndex);
                     if (msgEd != null)
                     {
-                        double Et = msgEd.dStopTime;
-                        double Et_minus1 = msg.dStopTime;
-                        // The gap is measured from the soft reset's stop time to the
-                        // EPR_Enter_Failed message's stop time. For example, 12.0 ms minus 10.5 ms
+                        double Et = msg.dStopTime;
+                        double Et_minus1 = msgInit.dStopTime;
+                        // The gap is measured from the tester's request stop time to the
+                        // soft reset's stop time. For example, 12.0 ms minus 10.5 ms
                         // gives 1.5 ms, which is then compared with the limit.
                         double timeG = Et - Et_minus1;
                         // The limit constant is divided by 1000.0 so that it is in the same unit
