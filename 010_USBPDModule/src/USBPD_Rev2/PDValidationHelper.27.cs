@@ -333,9 +333,9 @@ namespace USB_PDModule.USBPD_Rev2
                     else 
                     {
                         testCondRes.UpdateTestDesc("Check the Tester initiated EPR_Mode (Enter) message and confirm the failure");
-                        // Copies whatever result asrt2Res already holds, because no new verdict is
-                        // produced on this path.
-                        testCondRes.UpdateTestResult(asrt2Res.TestResult);
+                        // No entry sequence at all: the condition takes the failure result chosen
+                        // above.
+                        testCondRes.UpdateTestResult(tResult);
                     }
                 }
             }

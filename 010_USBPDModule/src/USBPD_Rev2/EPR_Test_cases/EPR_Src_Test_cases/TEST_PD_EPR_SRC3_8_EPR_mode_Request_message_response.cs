@@ -244,10 +244,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 
                     GetDesiredAMS_Param param = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.EPR_Mode_Entry);
                     GetDesiredAMS_Param param1 = new GetDesiredAMS_Param(AMSName.EPR_Vconn_Swap_Sequence);
-                    // amsCurrent can be null here if no entry sequence was found, and this call
-                    // has no null check. The resulting exception is caught below and stops the
-                    // remaining checks for this mode.
-                    AtomicMessageSequence objAMS = amsCurrent.GetDesiredChildList(param1);
+                    // amsCurrent can be null here if no entry sequence was found, in which case
+                    // no child sequence is looked up and the remaining checks still run.
+                    AtomicMessageSequence objAMS = amsCurrent != null ? amsCurrent.GetDesiredChildList(param1) : null;
 
                     if (objAMS != null)
                     {
@@ -459,14 +458,15 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         double measured_tProtErrhardRst = softReset.dStopTime;
                         double measured_tProtErrhardResponse = hardResetMsg.dStopTime;
                         // The response time is the hard reset's stop time minus the stop time of
-                        // the soft reset found after the request. For example, 12.0 minus 10.5
-                        // gives 1.5, which then passes or fails against tProtErrHardReset_ms.
+                        // the soft reset found after the request, in seconds. For example, 12.000
+                        // minus 11.990 gives 0.010, which is taken as 10 ms against
+                        // tProtErrHardReset_ms.
                         double measured_tProtErrResponse = measured_tProtErrhardResponse - measured_tProtErrhardRst;
                         double specified_tProtErrResponse = PDSpecLimits.tProtErrHardReset_ms;
 
-                        if (measured_tProtErrResponse > (specified_tProtErrResponse))
+                        if (measured_tProtErrResponse * 1000 > (specified_tProtErrResponse))
                         {
-                            objTestCase.UpdateTestDesc(@"UUT does not send hard Reset message within " + string.Format("tProtErrhardReset {1} message, obtained is {2} ms at protocol index {0}", initMsg.ActualGlobalIndex, specified_tProtErrResponse, measured_tProtErrResponse));
+                            objTestCase.UpdateTestDesc(@"UUT does not send hard Reset message within " + string.Format("tProtErrhardReset {1} message, obtained is {2} ms at protocol index {0}", initMsg.ActualGlobalIndex, specified_tProtErrResponse, measured_tProtErrResponse * 1000));
                             objTestCase.UpdateTestResult(TestResult.Fail);
                         }
                         else
@@ -562,9 +562,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     else
                     {
                         testCondRes.UpdateTestDesc("Check the Tester initiated EPR_Mode (Enter) message and confirm the failure");
-                        // When no entry sequence exists, the condition takes whatever result check
-                        // two already holds.
-                        testCondRes.UpdateTestResult(asrt2Res.TestResult);
+                        // When no entry sequence exists, the condition takes the failure result
+                        // chosen above.
+                        testCondRes.UpdateTestResult(fail);
                     }
                 }
             }

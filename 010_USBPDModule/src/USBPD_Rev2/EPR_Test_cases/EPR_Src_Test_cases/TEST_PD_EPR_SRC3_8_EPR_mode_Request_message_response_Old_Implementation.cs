@@ -536,16 +536,16 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         // response message to the end of the hard reset.
                         var initCTime = respMsg.dStopTime;
                         var actualMsgCTime = msg2.dStopTime;
-                        // The gap is compared with tProtErrHardReset_ms as it stands; the success
-                        // text calls the value seconds and rounds it to 5 places.
+                        // The gap is in seconds and is compared in ms with tProtErrHardReset_ms; the
+                        // success text gives it in seconds, rounded to 5 places.
                         var cTime = (actualMsgCTime - initCTime);
 
                         var maxLimit = PDSpecLimits.tProtErrHardReset_ms;
 
-                        if (cTime > maxLimit)
+                        if (cTime * 1000 > maxLimit)
                         {
                             objTestCase.UpdateTestDesc("UUT does not send hard Reset message within " + string.Format("tProtErrhardReset {0} message, obtained is {1} ms at protocol index {2}",
-                                                    maxLimit, cTime, initMsg.ActualGlobalIndex));
+                                                    maxLimit, cTime * 1000, initMsg.ActualGlobalIndex));
 
                             // Going over the limit gives NOT_RUN, not FAIL.
                             objTestCase.UpdateTestResult(TestResult.NOT_RUN);
