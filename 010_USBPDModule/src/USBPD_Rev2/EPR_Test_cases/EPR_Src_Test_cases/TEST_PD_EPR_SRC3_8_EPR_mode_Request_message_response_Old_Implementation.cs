@@ -268,7 +268,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 
                     // A Discover ID request inside the EPR entry is not part of the expected
                     // sequence, so its tester-initiated-no-response check is ignored.
-                    AtomicMessageSequence eprDiscIDAMS = eprEnter.GetDesiredChildList(eprdiscoveridInit);
+                    AtomicMessageSequence eprDiscIDAMS = eprEnter?.GetDesiredChildList(eprdiscoveridInit);
 
 
                     if (eprDiscIDAMS != null)
@@ -298,25 +298,24 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                         // when the captive-cable field is SetA.
                         if (m_ObjPD2Helper.IscaptiveCable.Value == Status.SetA)
                         {
-                            // PASS is set right after ValidateVconnSwap, so any NOT_RUN it
-                            // recorded for a source-initiated swap is replaced by PASS.
+                            // ValidateVconnSwap sets PASS itself; PASS is set here only with no
+                            // entry sequence, so a NOT_RUN it records for a swap is kept.
                             ValidateVconnSwap(objTestCase3, eprEnter);
-                            objTestCase3.UpdateTestResult(TestResult.PASS);
+                            if (eprEnter == null) objTestCase3.UpdateTestResult(TestResult.PASS);
 
 
 
 
-                           AtomicMessageSequence vdmFragAMS = eprEnter.GetDesiredChildList(AMSName.Response_to_VDM_Discovery, SOP_TYPE.SOP_Prime);
+                           AtomicMessageSequence vdmFragAMS = eprEnter?.GetDesiredChildList(AMSName.Response_to_VDM_Discovery, SOP_TYPE.SOP_Prime);
 
                             if (vdmFragAMS != null)
                             {
                                 // The first element's obtained index points into the port A
-                                // message list; a negative value means nothing was obtained. It is
-                                // used as an index before the sign check on the next lines, so a
-                                // negative value throws and is caught below.
+                                // message list; a negative value means nothing was obtained. The
+                                // message is read only when the index is positive.
                                 int indx = vdmFragAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
 
-                                var msgL = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[indx];
+                                var msgL = indx > 0 ? m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[indx] : null;
 
                                 if (vdmFragAMS.ExpAMS.AmsElement[0].ObtainedPDMsgIndex > 0)
                                 {
@@ -547,8 +546,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             objTestCase.UpdateTestDesc("UUT does not send hard Reset message within " + string.Format("tProtErrhardReset {0} message, obtained is {1} ms at protocol index {2}",
                                                     maxLimit, cTime * 1000, initMsg.ActualGlobalIndex));
 
-                            // Going over the limit gives NOT_RUN, not FAIL.
-                            objTestCase.UpdateTestResult(TestResult.NOT_RUN);
+                            // Going over the limit gives FAIL.
+                            objTestCase.UpdateTestResult(TestResult.FAIL);
                         }
                         else
                         {
@@ -657,9 +656,9 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                     else
                     {
                         testCondRes.UpdateTestDesc("Check the Tester initiated EPR_Mode (Enter) message and confirm the failure");
-                        // When no entry is found at all, the condition takes asrt2Res's current
-                        // result, which is still the value it was created with.
-                        testCondRes.UpdateTestResult(asrt2Res.TestResult);
+                        // When no entry is found at all, the condition takes the failure
+                        // outcome chosen above.
+                        testCondRes.UpdateTestResult(testRes);
                     }
                 }
             }
