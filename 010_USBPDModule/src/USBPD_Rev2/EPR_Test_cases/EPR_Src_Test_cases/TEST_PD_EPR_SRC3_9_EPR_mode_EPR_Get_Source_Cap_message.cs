@@ -339,11 +339,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 // the EPR reply. The Find after it then picks the source's first
                                 // Source_Capabilities between that request and the reply.
                                 PDMessage MessageDetails = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.FindLast(x => x.msgTypeSec == MsgTypeSec.Get_Source_Cap_Extended && x.ActualGlobalIndex < uutEPRsrcCapMsg.ActualGlobalIndex);
-                                PDMessage SourceCapabilities = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Find(x => !x.IsTesterMsg && x.msgType == MsgType.Source_Capabilities && x.ActualGlobalIndex < uutEPRsrcCapMsg.ActualGlobalIndex && x.ActualGlobalIndex > MessageDetails.ActualGlobalIndex);
-                                PDOElement LastPDO = SourceCapabilities.PdoList[0].GetPDOElement(PDOEnum.EPRCapable_SRC, "");
-                                if (LastPDO.ParamValue == 0)
+                                PDMessage SourceCapabilities = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Find(x => MessageDetails != null && !x.IsTesterMsg && x.msgType == MsgType.Source_Capabilities && x.ActualGlobalIndex < uutEPRsrcCapMsg.ActualGlobalIndex && x.ActualGlobalIndex > MessageDetails.ActualGlobalIndex);
+                                if (SourceCapabilities != null)
                                 {
-                                    checkMultipleEPRSrcCap = true;
+                                    PDOElement LastPDO = SourceCapabilities.PdoList[0].GetPDOElement(PDOEnum.EPRCapable_SRC, "");
+                                    if (LastPDO.ParamValue == 0)
+                                    {
+                                        checkMultipleEPRSrcCap = true;
+                                    }
                                 }
                             }
                             // Chunk handling applies only when both checks hold. Otherwise the
@@ -604,7 +607,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
 
                             ValidateMsgSeq objValMsgSeq1 = new ValidateMsgSeq(MsgType.Accept, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.NA);
                             PDMessage Ocurrence1 = m_ObjPD2Helper.objHelper.Get_PDMessage(pdMsgList, objValMsgSeq1, SOP_TYPE.SOP, null, msgRequest.ActualGlobalIndex);
-                            if (Ocurrence1.msgType == MsgType.Accept)
+                            if (Ocurrence1 != null && Ocurrence1.msgType == MsgType.Accept)
                             {
                                 objtestCase1.UpdateTestResult(TestResult.Pass);
                                 objtestCase1.UpdateTestDesc("UUT responded with Accept message.");
