@@ -268,7 +268,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                         // supplies VBUS itself and the UUT declares an FR_Swap
                                         // current capability; external or portable-connector power
                                         // roles skip it.
-                                        if ((pdModeDetails[iPDModeIndex].TstPwrRle != TesterPowerRole.External && pdModeDetails[iPDModeIndex].TstPwrRle != TesterPowerRole.ConnectorPortable) && frSwapSinkCapabilities.Value != FRSwap.NotSupported)
+                                        if ((pdModeDetails[iPDModeIndex].TstPwrRle != TesterPowerRole.External && pdModeDetails[iPDModeIndex].TstPwrRle != TesterPowerRole.ConnectorPortable) && frSwapSinkCapabilities != null && frSwapSinkCapabilities.Value != FRSwap.NotSupported)
                                         {
                                             m_ObjPD2Helper.ValidateFRSwapVBUSElectricalStepsOne(valSevenTestResult, _frsAssertedMsg);
                                         }
@@ -276,7 +276,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                         // With FR_Swap not supported, check #8 carries the VBUS
                                         // result and check #2 is forced to Passed; otherwise the
                                         // roles are reversed.
-                                        if (frSwapSinkCapabilities.Value == FRSwap.NotSupported)
+                                        if (frSwapSinkCapabilities == FRSwap.NotSupported)
                                         {
                                             valFourteenTestResult.UpdateTestDesc(string.Format("The VIF parameter FR_Swap_Type_C_Current_Capability_As_Initial_Sink is {0}", frSwapSinkCapabilities.Value.DeclaredName()), -1);
                                             m_ObjPD2Helper.ValidateFRSwapVBUSElectricalStepsThree_One(valFourteenTestResult, _frsAssertedMsg);
@@ -295,7 +295,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                         // With FR_Swap not supported only check #3 is evaluated;
                                         // otherwise check #3 passes and the swap message sequence
                                         // is validated under check #4.
-                                        if (frSwapSinkCapabilities.Value == FRSwap.NotSupported)
+                                        if (frSwapSinkCapabilities == FRSwap.NotSupported)
                                         {
                                             m_ObjPD2Helper.ValidateFRSwapPDMessageStepOne(_amsFirstPowerProfile, valNineTestResult, frSwapSinkCapabilities.Value);
                                         }
