@@ -129,6 +129,14 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 // and AMS windows for that mode.
                 for (var i = 0; i < dict.Count; i++)
                 {
+                    if (i > 0)
+                    {
+                        MainTestResPart1.AddTest(Assert1);
+                        MainTestResPart1.AddTest(Assert2);
+                        MainTestResPart1.AddTest(Assert3);
+                        MainTestRes.AddTest(MainTestResPart1);
+                        MainTestResPart1 = new TestCaseHelper.PDTestResult("", "");
+                    }
                     MainTestResPart1.TestName = dict[i].TestConditionName;
                     iStAMS = -1;
                     rev = dict[i].rev;
@@ -191,8 +199,8 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
             finally
             {
                 // Runs even after an exception, so the three assertions are always reported; any
-                // still null were never created because the loop ended early. Only the last mode
-                // iteration's assertions are added, since each pass overwrites them.
+                // still null were never created because the loop ended early. Earlier mode
+                // iterations are added at the start of the next pass; this adds the last one.
                 MainTestResPart1.AddTest(Assert1);
                 MainTestResPart1.AddTest(Assert2);
                 MainTestResPart1.AddTest(Assert3);
@@ -223,11 +231,11 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 int ind = AMSDetails.ExpAMS.GetObtIndex(SelvaDex.MsgType.Control, out _);
                 var TxMsg = MsgLst.ElementAtOrDefault(ind);
                 // An FR_Swap AMS whose control message index has no entry in the list is still
-                // treated as a pass, since no transmitted message can be reported.
+                // treated as a failure, though no transmitted message index can be reported.
                 if (TxMsg == null)
                 {
-                    Assert3.UpdateTestResult(AppFrameWork.TestResult.Pass);
-                    Assert3.UpdateTestDesc($"UUT does not send FR_Swap message.");
+                    Assert3.UpdateTestResult(AppFrameWork.TestResult.Fail);
+                    Assert3.UpdateTestDesc($"UUT sends FR_Swap message.");
                 }
                 else
                 {
