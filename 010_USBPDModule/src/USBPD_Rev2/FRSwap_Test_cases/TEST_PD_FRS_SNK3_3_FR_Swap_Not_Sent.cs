@@ -81,11 +81,11 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     FRSwap? FR_Swap_Details = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Tag_FR_Swap);
 
                     // A null or NotSupported FR swap capability means the DUT cannot
-                    // fast-role-swap as initial sink. The result is recorded as Pass with an
+                    // fast-role-swap as initial sink. The result is recorded as not applicable with an
                     // explanatory text, while m_result stays false so the run does not continue.
                     if (FR_Swap_Details == null || FR_Swap_Details == FRSwap.NotSupported)
                     {
-                        ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.Pass);
+                        m_ObjPD2Helper.UpdateUUTNonApplicababilityTestResult(ObjTestCaseDetails.TestResultObject);
                         ObjTestCaseDetails.TestResultObject.UpdateTestDesc("VIF field FR_Swap_Type_C_Current_Capability_As_Initial_Sink set to 00b");
                     }
                     else
