@@ -155,11 +155,17 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     int cnt;
                     PD_Spec_Revision revision;
                     int iSpInd = 0;
-                    // Each supported PD mode is validated on its own slice of the capture, but
-                    // both result objects are rebuilt every pass, so only the last mode's results
-                    // reach the finally block.
+                    // Each supported PD mode is validated on its own slice of the capture. Each
+                    // pass adds the previous mode's results; the last mode's reach the finally block.
                     for (cnt = 0; cnt < dictSupportedPDMode_Details.Count; cnt++)
                     {
+                        if (FRSwapMsgSent != null)
+                        {
+                            indPDResult.AddTest(FRSwapMsgSent);
+                            indPDResult.AddTest(PSRdyRecieved);
+                            MainTestRes.AddTest(indPDResult);
+                            indPDResult = new PDTestResult("", "");
+                        }
                         indPDResult.TestName = dictSupportedPDMode_Details[cnt].TestConditionName;
                         iStAMS_indx = -1;
                         revision = dictSupportedPDMode_Details[cnt].rev;

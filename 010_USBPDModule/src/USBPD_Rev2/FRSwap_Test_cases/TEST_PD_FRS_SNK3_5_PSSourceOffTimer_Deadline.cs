@@ -159,6 +159,13 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 // catch, which stops all later modes.
                 for (int mod = 0; mod < dict.Count; mod++)
                 {
+                    if (report1 != null)
+                    {
+                        dynRes.AddTest(report1);
+                        dynRes.AddTest(report2);
+                        retRes.AddTest(dynRes);
+                        dynRes = new PDTestResult("", "");
+                    }
                     //Get Test Condition name in to PDTestResult Object
                     dynRes.TestName = dict[mod].TestConditionName;
 
@@ -188,7 +195,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     if (amsElement_FrSwap != null)
                     {
 
-                        GetDesiredAMS_Param curIterParams = new GetDesiredAMS_Param(iStAmsList, iSPAmsList, AMSName.AMS_Source_Requests_PPS_Voltage_PD_Messages);
+                        GetDesiredAMS_Param curIterParams = new GetDesiredAMS_Param(iStAmsList, iSPAmsList, AMSName.AMS_PD_Initiated_FR_Swap_PD_Messages);
                         AtomicMessageSequence amsElement_PdPrs = m_ObjPD2Helper.GetDesiredAMS(curIterParams, false, 0, AMSStatus.AMS_AssertedState);
                         if (amsElement_PdPrs != null)
                         {
@@ -241,6 +248,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                                 if (testerPsRdyMsg != null)
                                                 {
                                                     PDMessage uutGoodCRC = pktList.ElementAtOrDefault(amsAccept.GoodCRCInd);
+                                                    if (uutGoodCRC == null)
+                                                    {
+                                                        report2.UpdateTestDesc($"UUT does not reply with a GoodCRC message to the Accept message.");
+                                                        report2.UpdateTestResult(TestResult.Fail);
+                                                        continue;
+                                                    }
 
                                                     //Calculate deltaTime between uutGoodCRC and TesterPSRDY
                                                     double deltaTime = Math.Abs(testerPsRdyMsg.dStopTime - uutGoodCRC.dStopTime);
@@ -334,8 +347,8 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
             }
             finally
             {
-                // Runs even after an exception, so report1 and report2 may be null or hold only
-                // the last mode's results. dynRes is shared across modes and added once.
+                // Runs even after an exception, so report1 and report2 may be null. Earlier modes'
+                // results are added in the loop; this adds the last mode's.
                 dynRes.AddTest(report1);
                 dynRes.AddTest(report2);
                 retRes.AddTest(dynRes);

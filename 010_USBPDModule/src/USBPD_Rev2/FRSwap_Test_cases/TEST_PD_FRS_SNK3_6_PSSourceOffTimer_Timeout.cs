@@ -157,11 +157,17 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 
                 PD_Spec_Revision SpecRev = PD_Spec_Revision.Rev2_0;
 
-                // Runs once for each supported PD mode. The two check results are created again on
-                // each pass, so only the last mode's checks are added in finally, and objSPRMain
-                // ends up with the last mode's name.
+                // Runs once for each supported PD mode. Each pass adds the previous mode's checks;
+                // the last mode's checks are added in finally.
                 for (int iFtr = 0; iFtr < dictFeature.Count; iFtr++)
                 {
+                    if (objValidationOne != null)
+                    {
+                        objSPRMain.AddTest(objValidationOne);
+                        objSPRMain.AddTest(objValidationTwo);
+                        MainTestRes.AddTest(objSPRMain);
+                        objSPRMain = new PDTestResult("", "");
+                    }
                     objSPRMain.TestName = dictFeature[iFtr].TestConditionName;
 
                     istAmsList = -1;
