@@ -251,15 +251,18 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                                     // earlier or later window cannot satisfy this check.
                                                     // Find returns the first match in list order.
                                                     PDMessage errRecOrHardReset = lstMessage.Find(x => (x.msgType == MsgType.Error_Recovery || x.msgType == MsgType.Hard_Reset) && x.ActualGlobalIndex >= acceptMsg.ActualGlobalIndex && x.ActualGlobalIndex <= iSpInd && !x.IsTesterMsg);
-                                                    if (errRecOrHardReset != null)
+                                                    if (errRecOrHardReset != null && psRdyTester == null)
+                                                    {
+                                                        objValidationTwo.UpdateTestDesc("GoodCRC message for the Accept message is not detected.", -1);
+                                                        objValidationTwo.UpdateTestResult(TestResult.NoResponse);
+                                                    }
+                                                    else if (errRecOrHardReset != null)
                                                     {
                                                         // Gap runs from the end of the last message before
                                                         // the device's answer to the start of the device's
                                                         // Error_Recovery or Hard_Reset. psRdyTester is read
-                                                        // from the Accept element's GoodCRC index, so a
-                                                        // missing GoodCRC there makes this line throw, and
-                                                        // the catch below logs it while this iteration's
-                                                        // results stay at whatever was set before.
+                                                        // from the Accept element's GoodCRC index, which
+                                                        // is present on this branch.
                                                         var timeDiff = Math.Abs(errRecOrHardReset.dStartTime - psRdyTester.dStopTime);
                                                         // Both bounds are exclusive and in seconds. For
                                                         // example, a gap of 0.8312 s is reported as 831.2ms
