@@ -131,6 +131,14 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 // first, so a failed lookup cannot reuse values from the previous mode.
                 for (int currIteration = 0; currIteration < dict_PDModeDet.Count; currIteration++)
                 {
+                    if (TestRes_GBSendToPrPsRdy != null)
+                    {
+                        SubRes.AddTest(TestRes_GBSendToPrPsRdy);
+                        SubRes.AddTest(PsRdyRes);
+                        SubRes.AddTest(PRSwap_CheckErrorRecoveryResponse);
+                        MainTestRes.AddTest(SubRes);
+                        SubRes = new PDTestResult("", "");
+                    }
                     SubRes.TestName = dict_PDModeDet[currIteration].TestConditionName;
                     stAms = -1;
                     spAms = -1;
