@@ -482,7 +482,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 // Element 0 of the FR swap AMS is the FR_Swap message and element 1 the device's
                 // Accept.
                 var obtPdmsgIndex = FrsAms.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
-                var Frspdmsg = currentIterationDetails.msgList[obtPdmsgIndex];
+                var Frspdmsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(obtPdmsgIndex);
                 if (Frspdmsg == null)
                 {
                     asrt1.UpdateTestDesc("Tester does not send a FR_Swap message.");
