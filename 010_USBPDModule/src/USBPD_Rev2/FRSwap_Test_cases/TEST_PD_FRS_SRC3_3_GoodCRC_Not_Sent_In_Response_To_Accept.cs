@@ -301,6 +301,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 		
         private PDTestResult ValidationChanges_FirmwareConfig(ref PDTestResult SelectedTestCond)
         {
+            PDTestResult allModes = SelectedTestCond;
             try
             {
                 // Raises the packet wait timeout to 500 before the AMS and packet lists are
@@ -315,8 +316,8 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 int iStPkt = 0;
                 int iSpPkt = 0;
                 PD_Spec_Revision revision = PD_Spec_Revision.PD_3_0;
-                // One test condition result is built per supported PD mode; SelectedTestCond is
-                // replaced each pass, so only the last mode's result reaches the caller.
+                // One test condition result is built per supported PD mode and, with its checks,
+                // added to the node the caller passed in.
                 for (int i = 0; i < pdModes.Count; i++)
                 {
 
@@ -469,9 +470,11 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     }
                     SelectedTestCond.AddTest(Assert1);
                     SelectedTestCond.AddTest(Assert2);
+                    allModes.AddTest(SelectedTestCond);
                 }
             }
             catch (Exception e) { PDValidationHelper.LogExceptionIntoDebugLogger(e); }
+            SelectedTestCond = allModes;
             return SelectedTestCond;
         }
 

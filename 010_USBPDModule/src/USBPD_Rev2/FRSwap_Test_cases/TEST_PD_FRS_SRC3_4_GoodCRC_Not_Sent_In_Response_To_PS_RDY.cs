@@ -118,10 +118,8 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         // If it fails, the result is Inconclusive and retVal stays false.
                         if (m_ObjPD2Helper.ExecuteFRSwap_AC_TestCondition(PowIntrAvail))
                         {
-                            retVal = true;
-
                             //this takes to fw configure
-                            base.Configure();
+                            retVal = base.Configure();
 
 
                         }
@@ -249,10 +247,11 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 
         /// <summary>
         /// Runs the three checks (swap signal, PS_RDY timing, error recovery) for each supported PD
-        /// mode. Only the node for the last mode is kept in the ref argument.
+        /// mode. The node for each mode is added to the node passed in the ref argument.
         /// </summary>
         private TestCaseHelper.PDTestResult ValidationChanges_FirmwareConfig(ref TestCaseHelper.PDTestResult SelectedTestCond)
         {
+            TestCaseHelper.PDTestResult allModes = SelectedTestCond;
             try
             {
                 //Get the list of AMS
@@ -284,8 +283,8 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 
                     List<PDMessage> msgList = objCurentIterationDetail.msgList;
 
-                    // A new node is created for each mode, which replaces the caller's testStepVal
-                    // reference.
+                    // A new node is created for each mode and, with its checks, added to the
+                    // caller's testStepVal node.
                     SelectedTestCond = new TestCaseHelper.PDTestResult(amsSp[mode].Value.TestConditionName, "");
                     TestCaseHelper.PDTestResult FRSwapCheck = new TestCaseHelper.PDTestResult("Check for FR Swap message sent by the tester and VBUS electrical steps", "TEST.PD.FRS.SRC3.4#1");
                     TestCaseHelper.PDTestResult PS_RDYcheck = new TestCaseHelper.PDTestResult("Check to verify the time delay in which PD_RDY is recieved", "TEST.PD.FRS.SRC3.4#2");
@@ -461,6 +460,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     SelectedTestCond.AddTest(FRSwapCheck);
                     SelectedTestCond.AddTest(PS_RDYcheck);
                     SelectedTestCond.AddTest(Error_Recovery_check);
+                    allModes.AddTest(SelectedTestCond);
 
                 }
 
@@ -470,6 +470,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
 
+            SelectedTestCond = allModes;
             return SelectedTestCond;
         }
         /// <summary>
