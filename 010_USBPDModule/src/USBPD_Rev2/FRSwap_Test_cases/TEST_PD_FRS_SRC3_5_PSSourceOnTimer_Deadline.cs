@@ -272,9 +272,9 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     CurrentIterationDetails currentIterationDetails = new CurrentIterationDetails(totalmsgList, timestampmsgIndex, AssertionTimestampmsgIndex, PortAamslst, spMsgIndex, expstMsgIndex);
                     List<PDMessage> MsgLst = currentIterationDetails.msgList;
 
-                    // SelectedTestCond is replaced on every pass of the loop, so only the last
-                    // mode's result is returned to Validate and added there.
-                    SelectedTestCond = new PDTestResult(list[j].Value.TestConditionName, "");
+                    // Each mode's result is added to SelectedTestCond, which is returned to
+                    // Validate and added there.
+                    PDTestResult modeTestCond = new PDTestResult(list[j].Value.TestConditionName, "");
 
                     PDTestResult assertion1 = new PDTestResult("Check for FR Swap message sent by the tester and VBUS electrical steps", "TEST.PD.FRS.SRC3.5#1");
                     
@@ -283,7 +283,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     PDTestResult assertion3 = new PDTestResult("Check to verify if USB Type-C Error Recovery is detected ", "TEST.PD.FRS.SRC3.5#3");
 
                     int msgTypeInstance = 1, expStIndex = 0, spStIndex = 0;
-                    AtomicMessageSequence FrsAms = m_ObjPD2Helper.FindAMSForCheckID(SelectedTestCond, 1, currentIterationDetails, out expStIndex, out spStIndex, AMSName.FRSwap);
+                    AtomicMessageSequence FrsAms = m_ObjPD2Helper.FindAMSForCheckID(modeTestCond, 1, currentIterationDetails, out expStIndex, out spStIndex, AMSName.FRSwap);
 
                     if (FrsAms != null)
                     {
@@ -424,9 +424,10 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         }
                     }
 
-                    SelectedTestCond.AddTest(assertion1);
-                    SelectedTestCond.AddTest(assertion2);
-                    SelectedTestCond.AddTest(assertion3);
+                    modeTestCond.AddTest(assertion1);
+                    modeTestCond.AddTest(assertion2);
+                    modeTestCond.AddTest(assertion3);
+                    SelectedTestCond.AddTest(modeTestCond);
                 }
             }
             catch (Exception ex)
