@@ -802,9 +802,9 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.AlwaysLog, $"Voltage drop time:{t_vol}", 0);
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.AlwaysLog, $"Voltage:{Vol}", 0);
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.AlwaysLog, $"Cur:{cur}", 0);
-            // Power under 2500 counts as the tester no longer sinking current; both results only
+            // Power under 2500 mW counts as the tester no longer sinking current; both results only
             // add a description and do not change the pass result.
-            if (pow < 2500)
+            if (pow * 1000 < 2500)
             {
                 Assert1.UpdateTestDesc($"Tester stops sinking current after detecting FRSwap signal. Detected current {cur*1000}mA");
             }

@@ -791,14 +791,14 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 
             double dVBUS = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(chartname.VBUS, dTime, 0.01, true);
             double dSrcCur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(chartname.CurrMon, dTime, 0.01, true);
-            // The pass/fail wording depends on the VBUS × current product compared with 2500. The
+            // The pass/fail wording depends on the VBUS × current product compared in mW with 2500. The
             // current is printed × 1000 as mA.
             double dBddvUsbPower = dVBUS * dSrcCur;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.BrivatraDebug, String.Format("Voltage drop time:{0}", dTime));
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.BrivatraDebug, String.Format("Voltage:{0}", dVBUS));
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.BrivatraDebug, String.Format("Cur:{0}", dSrcCur));
 
-            if ((dBddvUsbPower) < 2500)
+            if ((dBddvUsbPower) * 1000 < 2500)
                 Assert1.UpdateTestDesc(String.Format("Tester stops sinking current after detecting FRSwap signal. Detected current {0}mA", dSrcCur * 1000));
             else
                 Assert1.UpdateTestDesc(String.Format("Tester does not stop sinking current after detecting FRSwap signal. Detected current {0}mA", dSrcCur * 1000));

@@ -779,8 +779,8 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
             double tVBusminpwrdrop = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetTimeForTicks(xDisconnectPowerStart);
             double vBusminpwrdrop = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(3, tVBusminpwrdrop, 0.01, true);
             double tVBuscur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(0, tVBusminpwrdrop, 0.01, true);
-            // The product of volts and amps gives power and is compared against 2500. For example,
-            // 4.5 V × 0.4 A = 1.8 is below the limit. The message prints the current scaled by
+            // The product of volts and amps gives power and is compared in mW against 2500. For example,
+            // 4.5 V × 0.4 A = 1800 mW is below the limit. The message prints the current scaled by
             // 1000 as mA.
             double vBuscur = vBusminpwrdrop * tVBuscur;
 
@@ -790,7 +790,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Analysis, string.Format("Cur:{0}", tVBuscur), DebLogIdentifier.Validation);
 
 
-            if (vBuscur < 2500)
+            if (vBuscur * 1000 < 2500)
                 Assert1.UpdateTestDesc(string.Format("Tester stops sinking current after detecting FRSwap signal. Detected current {0}mA", tVBuscur * 1000));
             else
                 Assert1.UpdateTestDesc(string.Format("Tester does not stop sinking current after detecting FRSwap signal. Detected current {0}mA", tVBuscur * 1000));

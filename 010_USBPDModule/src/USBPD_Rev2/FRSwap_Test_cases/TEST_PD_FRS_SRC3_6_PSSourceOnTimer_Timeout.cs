@@ -282,9 +282,9 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 
                     List<PDMessage> MsgDecoded = currentIterationDetails.msgList;
 
-                    // SelectedTestCond is replaced on each pass, so after the loop the caller's
-                    // reference holds only the last mode's result.
-                    SelectedTestCond = new TestCaseHelper.PDTestResult(lstPDModesDetails[iKvp].Value.TestConditionName, "");
+                    // Each pass builds its own mode result, which is added to SelectedTestCond at
+                    // the end of the pass.
+                    TestCaseHelper.PDTestResult ModeTestCond = new TestCaseHelper.PDTestResult(lstPDModesDetails[iKvp].Value.TestConditionName, "");
                     TestCaseHelper.PDTestResult Assert1 = new TestCaseHelper.PDTestResult("Check for FR Swap message sent by the tester and VBUS electrical steps .","TEST.PD.FRS.SRC3.6#1");
                     TestCaseHelper.PDTestResult Assert2 = new TestCaseHelper.PDTestResult("Check to verify if Error Recovery message is detected", "TEST.PD.FRS.SRC3.6#2");
 
@@ -294,7 +294,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     // If the expected FR_Swap AMS was matched, timing comes from the decoded slice
                     // around the AMS start. If not, the branch below searches the raw message list
                     // for an FR_Swap message instead.
-                    AtomicMessageSequence FRSwapAms = m_ObjPD2Helper.FindAMSForCheckID(SelectedTestCond, checkID, currentIterationDetails, out iSt, out iSp, AMSName.FR_Swap);
+                    AtomicMessageSequence FRSwapAms = m_ObjPD2Helper.FindAMSForCheckID(ModeTestCond, checkID, currentIterationDetails, out iSt, out iSp, AMSName.FR_Swap);
 
                     if (FRSwapAms != null)
                     {
@@ -336,10 +336,10 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                     // descriptions to Assert1, so the report shows them in this
                                     // order.
                                     ValidatePdSubStepsNew(Assert1, Assert2, FRSwapAms, currentIterationDetails);
-                                    // The disconnection message is passed as the second argument.
+                                    // The signal is passed as the second argument.
                                     // Inside ValidateVbusSubSteps the second parameter is the one
                                     // named FRSWapSignal.
-                                    ValidateVbusSubSteps(Assert1, FRSwapDisconnectionMsg, FRSwapSignal);
+                                    ValidateVbusSubSteps(Assert1, FRSwapSignal, FRSwapDisconnectionMsg);
                                 }
                                 else
                                 {
@@ -370,10 +370,10 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     }
                     else
                     {
-                        // Fallback when no FR_Swap AMS matched: the message type, its secondary
-                        // type, and a message ID equal to checkID must all match.
+                        // Fallback when no FR_Swap AMS matched: the message type and its secondary
+                        // type must both match.
                         PDMessage FRSwapMessage = currentIterationDetails.msgList.Find(x => x.msgType == MsgType.FR_Swap
-                        && (int)x.msgTypeSec == (int)ControlMessageTypeSec.FR_Swap && x.msgID == checkID);
+                        && (int)x.msgTypeSec == (int)ControlMessageTypeSec.FR_Swap);
 
                         if (FRSwapMessage != null)
                         {
@@ -451,8 +451,9 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         }
                     }
 
-                    SelectedTestCond.AddTest(Assert1);
-                    SelectedTestCond.AddTest(Assert2);
+                    ModeTestCond.AddTest(Assert1);
+                    ModeTestCond.AddTest(Assert2);
+                    SelectedTestCond.AddTest(ModeTestCond);
                 }
             }
             catch (Exception ex)
@@ -491,7 +492,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.WriteLine, string.Format("Cur:{0}", _I_val));
             // This only adds a description. Assert1's result is not changed by either branch, and
             // the same holds for the voltage check below.
-            if (pwr < 2500) Assert1.UpdateTestDesc(string.Format("Tester stops sinking current after detecting FRSwap signal. Detected current {0}mA", _I_val * 1000), -1, false);
+            if (pwr * 1000 < 2500) Assert1.UpdateTestDesc(string.Format("Tester stops sinking current after detecting FRSwap signal. Detected current {0}mA", _I_val * 1000), -1, false);
             else Assert1.UpdateTestDesc(string.Format("Tester does not stop sinking current after detecting FRSwap signal. Detected current {0}mA", _I_val * 1000), -1, false);
 
             // The boundary is inclusive: a reading exactly at vSafe5V_Min counts as dropped.
