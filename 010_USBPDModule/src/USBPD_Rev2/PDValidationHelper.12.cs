@@ -442,16 +442,16 @@ namespace USB_PDModule.USBPD_Rev2
                 // Both sequences must have completed successfully; otherwise 0.0 is returned.
                 if (ams_1.AMSCompletionStatus == AMSStatus.SUCCESS1 && ams_2.AMSCompletionStatus == AMSStatus.SUCCESS1)
                 {
-                    // The difference uses the stop time of the last message of the first sequence
-                    // minus the start time of the first message of the second sequence. A positive
-                    // result means the first sequence ended after the second one began.
+                    // The difference uses the start time of the first message of the second sequence
+                    // minus the stop time of the last message of the first sequence. A positive
+                    // result means the second sequence began after the first one ended.
                     int ind1 = ams_1.ExpAMS.AmsElement[ams_1.ExpAMS.AmsElement.Count - 1].ObtainedPDMsgIndex;
                     PDMessage msg1 = m_StrmServ.ObjCClinestreamer_PortA.TotalmsgList[ind1];
 
                     int ind2 = ams_2.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
                     PDMessage msg2 = m_StrmServ.ObjCClinestreamer_PortA.TotalmsgList[ind2];
 
-                    timeDiff = msg1.dStopTime - msg2.dStartTime;
+                    timeDiff = msg2.dStartTime - msg1.dStopTime;
                 }
                 else
                 {
