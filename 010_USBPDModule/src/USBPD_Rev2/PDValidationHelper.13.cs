@@ -391,6 +391,7 @@ namespace USB_PDModule.USBPD_Rev2
             }
             catch (Exception Ex)
             {
+                res = false;
                 LogExceptionIntoDebugLogger(Ex);
             }
             return res;
@@ -451,8 +452,8 @@ namespace USB_PDModule.USBPD_Rev2
             }
             catch (Exception Ex)
             {
-                // An exception leaves res as true, so callers cannot tell a failure inside this
-                // method from a pass.
+                // An exception sets res to false, so callers see it as a failed check.
+                res = false;
                 LogExceptionIntoDebugLogger(Ex);
             }
             return res;
