@@ -358,9 +358,10 @@ namespace USB_PDModule.USBPD_Rev2
             catch (Exception ex)
             {
                 // Any exception, such as a missing PDO entry, VIF element or conversion failure,
-                // is only logged. The method returns normally with whatever sub-results were
-                // already added.
+                // is logged and the parent result is set to Fail. The method returns normally with
+                // whatever sub-results were already added.
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.CurrentLog, "validate_Responder_Ack -->>" + ex);
+                objtestresult.UpdateTestResult(TestResult.Fail);
             }
         }
 
