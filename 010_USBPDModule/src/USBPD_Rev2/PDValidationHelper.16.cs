@@ -50,7 +50,7 @@ namespace USB_PDModule.USBPD_Rev2
                 PDTestResult objUSBVendorIDTest = new PDTestResult("USB_Vendor_ID", "");
 
                 // The AMA sub-results below are created but never used or added. Only
-                // objAMATestResult is written, and it too is never added to objtestresult.
+                // objAMATestResult is written, and it is added to objtestresult once the AMA checks run.
                 PDTestResult objAMATestResult = new PDTestResult("AMA Check", "");
                 PDTestResult objAMA_HW_VersTest = new PDTestResult("AMA_HW_Vers", "");
                 PDTestResult objAMA_FW_VersTest = new PDTestResult("AMA_FW_Vers", "");
@@ -128,7 +128,7 @@ namespace USB_PDModule.USBPD_Rev2
                 }
                 // In PD2 mode the UFP product type gets special mapping. A PSD in the VIF must
                 // appear as 0 (Undefined) on the wire. Wire value 5 (AMA) is accepted only when
-                // the VIF says PERIPHERAL. Every other value must match the VIF directly.
+                // the VIF says PERIPHERAL or AMA. Every other value must match the VIF directly.
                 if (pdSpecRev == PD_Spec_Revision.PDRev20)
                 {
                     if (vifUFPSop == VDM_PRODUCT_Type_UFP.PSD)
@@ -145,7 +145,7 @@ namespace USB_PDModule.USBPD_Rev2
                     }
                     else if (idHeaderUFPType.ParamValue == 5) //AMA
                     {
-                        if (vifUFPSop == VDM_PRODUCT_Type_UFP.PERIPHERAL)
+                        if (vifUFPSop == VDM_PRODUCT_Type_UFP.PERIPHERAL || vifUFPSop == VDM_PRODUCT_Type_UFP.AMA)
                         {
                             objProdTypeUFPSOP_PDTest.UpdateTestResult(TestResult.PASS);
                         }
@@ -426,8 +426,8 @@ namespace USB_PDModule.USBPD_Rev2
                     objtestresult.AddTest(objConnectorTypeTest);
                 }
 
-                // The Vendor ID result is never added to objtestresult, so its outcome does not
-                // reach the report.
+                // The Vendor ID result is added before the reserved-bits check.
+                objtestresult.AddTest(objUSBVendorIDTest);
                 objtestresult.AddTest(objvidValuecheckTest);
                 objtestresult.AddTest(objCertStatVDOCheckTest);
                 objtestresult.AddTest(objProductVDOCheckTest);
@@ -618,6 +618,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                                 }
                             }
+                            objtestresult.AddTest(objAMATestResult);
 
                         }
                     }
