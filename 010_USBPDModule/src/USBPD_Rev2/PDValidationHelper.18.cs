@@ -418,9 +418,9 @@ namespace USB_PDModule.USBPD_Rev2
                                             validateSrcCaps.UpdateTestDesc(string.Format("[FAIL] DUT sent {0} message for the Get_Sink_Cap",amsCurrent.ChildAMSLst[i].ExpAMS.AmsElement[1].ReqMsgType.DeclaredName()));
                                         }
 
-                                        // The Get_Sink_Cap sub-result is attached only when the
-                                        // child AMS completed with a device reply; in the other
-                                        // branches it is built but not added.
+                                        // For a found GetSnkCap_Seq child, the sub-result is
+                                        // attached only when the child AMS completed with a device
+                                        // reply; in the other branches it is built but not added.
                                         objTestCase.AddTest(validateSrcCaps);
                                     }
 
@@ -438,6 +438,7 @@ namespace USB_PDModule.USBPD_Rev2
                         {
                             validateSrcCaps.UpdateTestResult(TestResult.Error);
                             validateSrcCaps.UpdateTestDesc("Tester failed to send the Get_Sink_Cap message");
+                            objTestCase.AddTest(validateSrcCaps);
                         }
 
                     }
@@ -446,6 +447,7 @@ namespace USB_PDModule.USBPD_Rev2
                         //Set the validtaion result as a tester failed as the Get_Snk_Cap should be sent before the only VDM_Req message
                         validateSrcCaps.UpdateTestResult(TestResult.Error);
                         validateSrcCaps.UpdateTestDesc("Tester failed to send the Get_Sink_Cap message");
+                        objTestCase.AddTest(validateSrcCaps);
                     }
                 }
                 else
