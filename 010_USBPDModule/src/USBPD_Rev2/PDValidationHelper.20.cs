@@ -425,9 +425,8 @@ namespace USB_PDModule.USBPD_Rev2
                     }
                     #endregion
 
-                    #region Skip GoodCRC or Spurious
-                    if (pktMsg.msgType == MsgType.MSG_GoodCRC_0 || pktMsg.msgType == MsgType.MSG_GoodCRC_1 ||
-                        pktMsg.m_MsgCategory != MsgCatagory.CAT_SPURIOUS_Message)
+                    #region Skip Spurious
+                    if (pktMsg.m_MsgCategory == MsgCatagory.CAT_SPURIOUS_Message)
                     {
                         continue;
                     }
@@ -490,6 +489,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 {
                                     int iRetryCount = 0;
                                     msgPkt = GetLastResponseMsg(msgList, msgPkt, i, pktMsg, out re_triedCount);
+                                    break;
                                 }
                                 else
                                 {
@@ -532,8 +532,8 @@ namespace USB_PDModule.USBPD_Rev2
                 if (loop + 1 < msgList.Count)
                 {
                     nextmsg = msgList[loop + 1];
-                    if (msg.msgType == MsgType.MSG_GoodCRC_0 || msg.msgType == MsgType.MSG_GoodCRC_1 ||
-                        msg.m_MsgCategory != MsgCatagory.CAT_SPURIOUS_Message)
+                    if (nextmsg.msgType == MsgType.MSG_GoodCRC_0 || nextmsg.msgType == MsgType.MSG_GoodCRC_1 ||
+                        nextmsg.m_MsgCategory == MsgCatagory.CAT_SPURIOUS_Message)
                     {
                         loop++;
                         continue;
