@@ -380,7 +380,8 @@ namespace USB_PDModule.USBPD_Rev2
             try
             {
                 int ind = amsCurrent.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
-                rcvdEnterMsg = DataStrmService.ObjCClinestreamer_PortA.TotalmsgList[ind];                
+                if (ind >= 0)
+                    rcvdEnterMsg = DataStrmService.ObjCClinestreamer_PortA.TotalmsgList[ind];
                 TestResult tResult = TestResult.Fail;
                 string lblInitBy = "PUT";
                 if (isTester)
