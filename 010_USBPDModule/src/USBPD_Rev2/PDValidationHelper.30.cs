@@ -316,8 +316,8 @@ namespace USB_PDModule.USBPD_Rev2
                 }
 
                 // The second search starts at the first crossing and looks only 150 us ahead, for
-                // the opposite crossing of vSafe5V min. If none is found, time is reused, which
-                // gives abstime 0 and a Pass.
+                // the opposite crossing of vSafe5V min. If none is found, the time is set beyond
+                // any window, which gives a Fail.
                 long clkTickUpperVSafe5V = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(3, time, 0.00015, PDSpecLimits.vSafe5V_Min, true);
                 double timeupperVSafe5V = 0;
       
@@ -327,7 +327,7 @@ namespace USB_PDModule.USBPD_Rev2
                 }
                 else
                 {
-                    timeupperVSafe5V = time;
+                    timeupperVSafe5V = double.MaxValue;
                 }
                 double abstime = Math.Abs(timeupperVSafe5V - time);
                 // The limit applied is 150 us, even though the message text says 200 us.
