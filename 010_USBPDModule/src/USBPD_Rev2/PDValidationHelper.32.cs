@@ -275,7 +275,7 @@ namespace USB_PDModule.USBPD_Rev2
                     pdMsg = epr_SrcChunk;
                 }
             }
-            else
+            else if (amsEleIndex < amsSeq.ExpAMS.AmsElement.Count)
             {
                 AMSElement ele = amsSeq.ExpAMS.AmsElement[amsEleIndex];
                 pdMsg = pdMsgCollec[ele.ObtainedPDMsgIndex];
