@@ -82,7 +82,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 // The max-current form is preferred. The dPower form below is used
                                 // only when max current is absent, and it sets dpower and
                                 // PeakCurrent instead of MaxCurrent.
-                                if (MaxCurrentPDO != null && MinVoltagePDO != null && MaxVoltagePDO != null)
+                                if (programmablePowerSupplyType != null && MaxCurrentPDO != null && MinVoltagePDO != null && MaxVoltagePDO != null)
                                 {
                                     powerProfile = new PowerProfile(5, 0.1, true, PowerSupplyType.Fixed, 0, ProgrammablePowerSupplyType.NA)
                                     {
@@ -94,7 +94,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         Voltage = MaxVoltagePDO.DecodedVal
                                     };
                                 }
-                                else if (dPowerPDO != null && MinVoltagePDO != null && MaxVoltagePDO != null)
+                                else if (programmablePowerSupplyType != null && dPowerPDO != null && MinVoltagePDO != null && MaxVoltagePDO != null)
                                 {
                                     powerProfile = new PowerProfile(5, 0.1, true, PowerSupplyType.Fixed, 0, ProgrammablePowerSupplyType.NA)
                                     {
@@ -175,9 +175,9 @@ namespace USB_PDModule.USBPD_Rev2
                                 VIFElementClass MinVoltagePDO5 = pdoEnum.Value.GetVifElement(USB_PD_Module_C2_Enums.IDX_MIN_V_EPR);
                                 VIFElementClass MaxVoltagePDO5 = pdoEnum.Value.GetVifElement(USB_PD_Module_C2_Enums.IDX_MAX_V_LSB_EPR);
 
-                                // Only the voltage bounds are required here. Current is not read
+                                // Only the APDO type and the voltage bounds are required here. Current is not read
                                 // for EPR programmable supplies.
-                                if (MinVoltagePDO5 != null && MaxVoltagePDO5 != null)
+                                if (programmablePowerSupplyType != null && MinVoltagePDO5 != null && MaxVoltagePDO5 != null)
                                 {
                                     powerProfile = new PowerProfile(5, 0.1, true, PowerSupplyType.Fixed, 0, ProgrammablePowerSupplyType.NA)
                                     {
