@@ -85,16 +85,16 @@ namespace USB_PDModule.USBPD_Rev2
                     bool isMsgValidationSuccess = IsAMSElementPresentCheck(powerNegAMS, iOffset, maxPDOTestRes, SourceCapAMSItem, out refPDMessage);
                     if (isMsgValidationSuccess && refPDMessage.PdoList != null && refPDMessage.PdoList.Count > 0)
                     {
-                        // Each pass overwrites PDO, so the value returned is the maximum voltage
-                        // of the last PDO in the list, not a comparison across PDOs. A PDO without
-                        // a max-voltage element resets the result to 0.
+                        // Each pass keeps the larger value, so the value returned is the highest
+                        // maximum voltage across the PDOs. A PDO without a max-voltage element is
+                        // skipped.
                         foreach (PDOData pdo in refPDMessage.PdoList)
                         {
                             UsbPDHelper.TryGetHeaderMsgElement(pdo, PDOEnum.CMD_MAX_VOLTAGE, out PDOElement? pdoEle);
                             if (pdoEle != null)
-                                PDO = pdoEle.DecValue;
+                                PDO = Math.Max(PDO, pdoEle.DecValue);
                             else
-                                PDO = 0.0;
+                                continue;
                         }
                     }
                 }
@@ -191,10 +191,10 @@ namespace USB_PDModule.USBPD_Rev2
                       x.ActualGlobalIndex >= objCurrentIterationDetail.iStMsgList && x.ActualGlobalIndex <= objCurrentIterationDetail.iSpMsgList);
                     if (testStartMsg != null)
                     {
-                        // The Accept must have a global index at or before the Vconn_Swap found
+                        // The Accept must have a global index after the Vconn_Swap found
                         // above. The first such Accept in the list is used.
                         PDMessage? acceptMsg = objCurrentIterationDetail.msgList.Find(x => x.msgType == MsgType.Control_Msg_Reserved &&
-                           x.msgTypeSec == MsgTypeSec.Accept && x.ActualGlobalIndex <= testStartMsg.ActualGlobalIndex);
+                           x.msgTypeSec == MsgTypeSec.Accept && x.ActualGlobalIndex > testStartMsg.ActualGlobalIndex);
                         if (acceptMsg != null)
                         {
                             revTestResult.UpdateTestResult(TestResult.Passed);
@@ -377,7 +377,7 @@ namespace USB_PDModule.USBPD_Rev2
                     //B23 Unchunked_Extended_Messages_Supported
                     if (rev == PD_Spec_Revision.Rev_3_0)
                     {
-                        if (unchunkedExtendedMsgSupport == null)
+                        if (unchunkedExtendedMsgSupport == null || unchunkedExtendedMsgSupport.DecValue != unchunkedExtendedMsg_Support)
                         {
                             isValidationCorrect = false;
                             correctFlds.Add($"B23 ({PDOEnum.Unchunked_Extended_Messages_Supported.DeclaredName()})" + $": Expected {unchunkedExtendedMsg_Support}b, " + $"Obtained " + ((unchunkedExtendedMsgSupport == null) ? "Missed" : unchunkedExtendedMsgSupport.DecValue + "b"));
