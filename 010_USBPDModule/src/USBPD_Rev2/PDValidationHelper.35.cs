@@ -332,12 +332,12 @@ namespace USB_PDModule.USBPD_Rev2
                     }
                 }
 
-                // i counts completed retries; reaching nBusyCount means BUSY was answered too
+                // i counts completed retries; exceeding nBusyCount means BUSY was answered too
                 // often, so the flag reports a failure. For example, with nBusyCount 5, breaking
-                // at i = 4 still passes.
-                if (i > PDSpecLimits.nBusyCount - 1)
+                // at i = 5 still passes.
+                if (i > PDSpecLimits.nBusyCount)
                 {
-                    // false means the busy limit was reached; HandleBusyCountFailure fails the
+                    // false means the busy limit was exceeded; HandleBusyCountFailure fails the
                     // test on false.
                     isVDMBusyResp = false;
                 }
