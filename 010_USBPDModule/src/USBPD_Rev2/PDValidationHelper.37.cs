@@ -170,8 +170,9 @@ namespace USB_PDModule.USBPD_Rev2
                     status = Status.Unknown;
                 }
                 // If any one field is Supported, this branch wins and overrides the Unknown set
-                // just above. Every other case, including null fields, ends as Unsupported. So
-                // Unknown is returned only when reading the VIF throws.
+                // just above. Otherwise an Unknown field keeps the result Unknown, and every other
+                // case, including null fields, ends as Unsupported. So Unknown is returned when no
+                // field is Supported and one is Unknown, or when reading the VIF throws.
                 if ((is_Attempts_Discover_Val == Status.Supported || is_Discover_Dfp_Val == Status.Supported) || is_Discover_ufp_val == Status.Supported)
                 {
                     status = Status.Supported;
@@ -182,7 +183,7 @@ namespace USB_PDModule.USBPD_Rev2
                 }
                 else
                 {
-                    status = Status.Unsupported;
+                    status = (is_Discover_ufp_val == Status.Unknown || is_Discover_Dfp_Val == Status.Unknown || is_Attempts_Discover_Val == Status.Unknown) ? Status.Unknown : Status.Unsupported;
                 }
             }
             catch (Exception ex)
@@ -275,7 +276,7 @@ namespace USB_PDModule.USBPD_Rev2
                                 double lapsedTime_sec = msg_SentData.dStartTime - goodCRC_Res.dStopTime;
                                 objTestCaseResult.UpdateTestDesc(string.Format("Detected response message from {0} .tCtsSenderResponse max : [{1}ms] and obtained [{2}ms].", OriginType.UUT.DeclaredName(), PDSpecLimits.tCTSSenderResponse_Max_Sec * PDSpecLimits.Thousand, Math.Round(lapsedTime_sec, 5) * PDSpecLimits.Thousand) +
                                                                  string.Format("{0} at protocol index {1}.", sVDM_Val, msg_SentData.ActualGlobalIndex), -1);
-                                objTestCaseResult.UpdateTestResult(lapsedTime_sec <= PDSpecLimits.tCTSSenderResponse_Max_Sec ? TestResult.failed : TestResult.passed);
+                                objTestCaseResult.UpdateTestResult(lapsedTime_sec <= PDSpecLimits.tCTSSenderResponse_Max_Sec ? TestResult.passed : TestResult.failed);
                             }
                         }
                         else
@@ -366,8 +367,8 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 Status? supportsStructured_VDMs = UpdateVifData(ref _isDiscoverUfpVal, ref _isDiscoverDfpVal, ref _isAttemptsDiscoverVal);
 
-                // Given how UpdateVifData folds its result, Unknown arrives here only when the VIF
-                // read threw.
+                // Given how UpdateVifData folds its result, Unknown arrives here when no field is
+                // Supported and one is Unknown, or when the VIF read threw.
                 if (supportsStructured_VDMs == Status.Unknown)
                 {
                     objTestResult.UpdateTestResult(TestResult.failed);
