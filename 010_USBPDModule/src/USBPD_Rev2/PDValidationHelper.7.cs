@@ -108,8 +108,8 @@ namespace USB_PDModule.USBPD_Rev2
                             AMSName.DISPLAY_PORT_UUT_STATUS_INITIATOR);
 
                         // If no status AMS is found for this check, the exit-mode and power steps
-                        // are skipped. isValpassed still holds the true from the DP Status step,
-                        // so the method can return true without checking Exit Mode.
+                        // are skipped and the method returns false.
+                        isValpassed = checkIDforEntryIntoASStatewithExitingDPAMSecComm != null;
                         if (checkIDforEntryIntoASStatewithExitingDPAMSecComm != null)
                         {
                             int lastIndex = 0;
@@ -145,12 +145,12 @@ namespace USB_PDModule.USBPD_Rev2
                                 if (isVPD)
                                 {
                                     valPSSwithLowPwrPSRdy = new PDTestResult("Check VCONN_power_device VCONN power");
-                                    ValidateDPVCONNPower(valPSSwithLowPwrPSRdy, dpSnkStatusMsg, rcvdPSSwithLowPwrMsg);
+                                    isValpassed = ValidateDPVCONNPower(valPSSwithLowPwrPSRdy, dpSnkStatusMsg, rcvdPSSwithLowPwrMsg);
                                 }
                                 else
                                 {
                                     valPSSwithLowPwrPSRdy = new PDTestResult("Check VBUS_power_device VBUS and VCONN power");
-                                    ValidateDPVBUSVCONNPower(valPSSwithLowPwrPSRdy, dpSnkStatusMsg, rcvdPSSwithLowPwrMsg);
+                                    isValpassed = ValidateDPVBUSVCONNPower(valPSSwithLowPwrPSRdy, dpSnkStatusMsg, rcvdPSSwithLowPwrMsg);
                                 }
                             }
                         }
