@@ -433,7 +433,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                     PDMessage GoodCRC_Inr2_Resp = m_ObjPD2Helper.objHelper.VerifyGoodCRCresponse(Testcase1,
                                                    msgList,
                                                    MsgType.PD_DATA_BIST,
-                                                   sopType,
+                                                   sopType_P1,
                                                    0,
                                                    true, true, startIndex
                                                    );
@@ -476,7 +476,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                     }
                     else
                     {
-                        Testcase1.UpdateTestResult(TestResult.Result_Pass);
+                        Testcase1.UpdateTestResult(TestResult.Result_Fail);
                         Testcase1.UpdateTestDesc("DUT failed to send GoodCRC for BIST with SOP'");
                     }
                 }
