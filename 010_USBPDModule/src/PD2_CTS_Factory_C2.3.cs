@@ -210,7 +210,8 @@ namespace USB_PDModule
                     #region Revert back the calib constants to existing value
                     // The HSADC offset is restored from the backup before any adjustment, so
                     // repeated runs do not stack the offset count onto an already-shifted value.
-                    FWAppObj.FWHost.RTDataManager.ChannelCalibrationInfo[LSADC_Channel.etADCHDRST].ConstantOffset = PD_Helper.m_HSADCoffsetbackup;
+                    if (FWAppObj.FWHost.RTDataManager.ChannelCalibrationInfo.ContainsKey(LSADC_Channel.etADCHDRST))
+                        FWAppObj.FWHost.RTDataManager.ChannelCalibrationInfo[LSADC_Channel.etADCHDRST].ConstantOffset = PD_Helper.m_HSADCoffsetbackup;
                     if(captureConfig == ControllerConfigEnum.SINK)
                     {
                         if (FWAppObj.FWHost.RTDataManager.ChannelCalibrationInfo.ContainsKey(LSADC_Channel.etADCHDRST))
@@ -221,9 +222,7 @@ namespace USB_PDModule
                                 // The offset count is added in raw units and then converted back
                                 // through the gradient. For example, a backup of 0.01 with
                                 // gradient 2 and a count of 4 gives (0.02 + 4) / 2 = 2.01. A zero
-                                // gradient divides by zero. The ContainsKey guard comes after the
-                                // unguarded write above, so a missing channel throws before it is
-                                // reached.
+                                // gradient divides by zero.
                                 FWAppObj.FWHost.RTDataManager.ChannelCalibrationInfo[LSADC_Channel.etADCHDRST]
                                 .ConstantOffset = ((PD_Helper.m_HSADCoffsetbackup * dgradient) + PD_Helper.m_Gen2HSADCOffsetCount) / dgradient;
                             }
@@ -240,7 +239,8 @@ namespace USB_PDModule
                     {
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.kDebug, $"PD_Helper.m_HSADCoffsetCount value :{PD_Helper.m_HSADCoffsetCount}", DebLogIdentifier.kNoLog);
                     }
-                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.kDebug, "HSADC Offset value: " + FWAppObj.FWHost.RTDataManager.ChannelCalibrationInfo[LSADC_Channel.etADCHDRST].ConstantOffset.ToString("#0.######"), DebLogIdentifier.kNoLog);
+                    if (FWAppObj.FWHost.RTDataManager.ChannelCalibrationInfo.ContainsKey(LSADC_Channel.etADCHDRST))
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.kDebug, "HSADC Offset value: " + FWAppObj.FWHost.RTDataManager.ChannelCalibrationInfo[LSADC_Channel.etADCHDRST].ConstantOffset.ToString("#0.######"), DebLogIdentifier.kNoLog);
                     #endregion
 
                     DevPdCtrl.SetControllerConfiguration(ControllerConfigEnum.SET_VALID_HSADC_CHANNEL);

@@ -181,7 +181,8 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                 {
                     // The offset is reset to the backup first, so a cable DUT, which skips the
                     // adjustment below, is left with the plain backup value.
-                    FWAppObj.FWHost.RTDataManager.ChannelCalibrationInfo[LSADC_Channel.LSADC_CH_40].ConstantOffset = PD_Helper.m_HSADCoffsetbackup;
+                    if (FWAppObj.FWHost.RTDataManager.ChannelCalibrationInfo.ContainsKey(LSADC_Channel.LSADC_CH_40))
+                        FWAppObj.FWHost.RTDataManager.ChannelCalibrationInfo[LSADC_Channel.LSADC_CH_40].ConstantOffset = PD_Helper.m_HSADCoffsetbackup;
 
                     ControllerConfigEnum HubFuncCfg = ControllerConfigEnum.UpStr_Dwn_ufp;
                     if (ModuleHelper.DUTType == USBPDDeviceType.CableUSBPRV || ModuleHelper.DUTType == USBPDDeviceType.CableTBT3)
