@@ -123,10 +123,10 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                 for (int icnt = 0; icnt < ModeDetails.Count; icnt++)
                 {
                     currentTestCondition = ModeDetails[icnt].Value.TestCondition;
+                    sop = SOP_TYPE.STT_SOP;
                     if (!(m_ObjPD2Helper.ExecuteOnTestCondition(currentTestCondition)))
                     {
-                        // sop is not reset inside the loop. Once a mode switches it to STT_SOP1,
-                        // later modes keep it.
+                        // sop is reset for each mode, so STT_SOP1 applies only to this mode.
                         sop = SOP_TYPE.STT_SOP1;
                     }
                     // This sets the port, DUT type and voltage level used by the capture lookups
@@ -142,6 +142,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                     if (globalStInd > 0 && glbSpInd > 0)
                     {
                         #region Tester's BIST message
+                        StartIndex = globalStInd;
                         // The three BIST messages are found in order. Each search starts where the
                         // previous one stopped, so the same message is never matched twice. This
                         // call expects the DUT to acknowledge with GoodCRC.
@@ -229,6 +230,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                     }
                                     else
                                     {
+                                        Consecutive_Length = Consecutive_Length + 1;
                                         if (Consecutive_Length > 3)
                                         {
                                             BadGoodCRCCap.UpdateTestResult(AppFrameWork.TestResult.fail);
