@@ -84,7 +84,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                     m_ObjConfHelp.ResetConsolidatedMsgLst = true;
                     // The group is built before base.Configure so the base step has the queued
                     // messages to send.
-                    ConstructAfterPDCMessageGroup();
+                    if (!ConstructAfterPDCMessageGroup()) return false;
                     TesterFields_Validation objValData = new TesterFields_Validation(0, 0, 0);
                     m_ObjPD2Helper.UpdateTesterField_BU_Validation(objValData);
                     base.Configure();
@@ -99,7 +99,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                         //First VconnV0 loop on vconn V5
                         //Second VconnV5 loop on vconn V0
                         m_ObjConfHelp.dVconn_Volt = VconnVoltage.V5;
-                        ConstructAfterPDCMessageGroup();
+                        if (!ConstructAfterPDCMessageGroup()) return false;
                         TesterFields_Validation objValData = new TesterFields_Validation(0, 0, 0);
                         m_ObjPD2Helper.UpdateTesterField_BU_Validation(objValData);
                         base.Configure();
@@ -111,7 +111,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                     }
                     else
                     {
-                        ConstructAfterPDCMessageGroup();
+                        if (!ConstructAfterPDCMessageGroup()) return false;
                         TesterFields_Validation objValData = new TesterFields_Validation(0, 0, 0);
                         m_ObjPD2Helper.UpdateTesterField_BU_Validation(objValData);
                         base.Configure();
@@ -370,6 +370,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                     // previous Configure pass.
                     m_ObjConfHelp.MessageGroup_AfterPDC = objFullCallibFWPkts;
                 }
+                retVal = true;
             }
             catch (Exception ex)
             {
