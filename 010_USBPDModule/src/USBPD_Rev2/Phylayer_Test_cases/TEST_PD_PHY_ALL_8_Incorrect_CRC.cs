@@ -356,7 +356,8 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                 int iStIndex = objCurrentIterationData.iStMsgList;//message start Index
                 int iSpIndex = objCurrentIterationData.iSpMsgList;
 
-                List<PDMessage> msgList = objCurrentIterationData.msgList;
+                List<PDMessage> msgList = objCurrentIterationData.msgList.FindAll(x => x.ActualGlobalIndex >= iStIndex
+                && x.ActualGlobalIndex <= iSpIndex);
 
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Normal, string.Format("iStIndex {0} / iSpIndex {1} / msglist {2} ", iStIndex, iSpIndex, msgList.Count));
                 if (ModuleHelper.DUTType == USBPDDeviceType.CAB_USBPD)
@@ -691,9 +692,9 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                                 {
                                                     pDTest.UpdateTestResult(TestResult.Pass);
                                                     // A Discover Identity reply counts only when its
-                                                    // command type is REQUEST_CMD. Any other command
+                                                    // command type is ACK_CMD. Any other command
                                                     // type is recorded as Fail after Pass.
-                                                    if(TesterMsg[temp2].vdmCmdType != VDM_CMD_Type.REQUEST_CMD)
+                                                    if(TesterMsg[temp2].vdmCmdType != VDM_CMD_Type.ACK_CMD)
                                                     {
                                                         pDTest.UpdateTestResult(TestResult.Fail);
                                                         pDTest.UpdateTestDesc(string.Format("DUT responded {0} message to Cable DUT", TesterMsg[temp2].msgType.DeclaredName()));
@@ -786,9 +787,9 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                 {
                     if (msgList[i].IsTesterMsg)
                     {
-                        // Vendor_Defined and Get_Manufacturer_Info tester messages match whatever
-                        // the requested sop and msg. They are counted toward iOccurInd as well.
-                        if ((msgList[i].sopType == sop && msgList[i].msgType == msg) || msgList[i].msgType == MsgType.Vendor_Defined || msgList[i].msgType == MsgType.Get_Manufacturer_Info)
+                        // When Discover Identity is requested, Vendor_Defined and Get_Manufacturer_Info
+                        // tester messages also match whatever the requested sop. They are counted toward iOccurInd as well.
+                        if ((msgList[i].sopType == sop && msgList[i].msgType == msg) || (msg == MsgType.Vdm_Disc_ID && (msgList[i].msgType == MsgType.Vendor_Defined || msgList[i].msgType == MsgType.Get_Manufacturer_Info)))
                         {
                             //Making sure that this message has been considered after ignore list has been updated to include Discoverpacket processed by Firmware
                             ComValIgnMod objIgnorelist = new ComValIgnMod(msgList[i].ActualGlobalIndex, false
