@@ -201,7 +201,6 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             p_lst_SrcPdo.Add(energyProfile);
                         }
                     }
-                    p_lst_SrcPdo.AddRange(p_SrcPdo);
                 }
                 else
                 {
@@ -1106,7 +1105,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                                                 verifiedSrcCap = m_ObjPD2Helper.CheckSourceCapwithVIF(sourceCapMsg);
                                                                                 if (verifiedSrcCap)
                                                                                 {
-                                                                                    val = ValidateRequestFollowingSourceCap(objTestCasetPSTransition, objCurentIterationDetail, srcCapMessage);
+                                                                                    val = ValidateRequestFollowingSourceCap(objTestCasetPSTransition, objCurentIterationDetail, sourceCapMsg);
 
 
                                                                                     objNoSrcCheck.UpdateTestResult(TestResult.NoCheck);
@@ -1766,7 +1765,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
 
         /// <summary>
-        /// This method will check that the given message ends within 2s of the start of the Source Capabilities message
+        /// This method will check that the Source Capabilities message starts within 2s of the end of the given message
         /// </summary>
         /// <param name="objTestCase"></param>
         /// <param name="srcCapMessage"></param>
@@ -1778,7 +1777,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
             bool result = false;
             try
             {
-                double dTimeDif = pdMessage.dStopTime - srcCapMessage.dStartTime;
+                double dTimeDif = srcCapMessage.dStartTime - pdMessage.dStopTime;
                 if (dTimeDif < 2)
                 {
                     objTestCase.UpdateTestResult(TestResult.Pass);
