@@ -1120,6 +1120,14 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
             catch (Exception e)
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(e);
+                revTestResult.UpdateTestDesc("Validation stopped due to an exception. Check the protocol capture and confirm the failure.", -1, false);
+                revTestResult.UpdateTestResult(TestResult.Blocked);
+                foreach (PDTestResult checkResult in new PDTestResult[] { Check_PR_Swap_Response_PDTestResult, Check_UUT_vSafe5VBeforeAcceptGoodCRC_PDTestResult, Check_UUT_tNewSrc_PDTestResult,
+                    Check_UUT_AcceptGoodCRC_PDTestResult, Check_UUT_tPSTransition_PDTestResult, Check_UUT_tSrcReady_Clock_PDTestResult, Check_UUT_vSrcSlewPosVal_PDTestResult,
+                    Check_UUT_vSrcSlewNegVal_PDTestResult, Check_UUT_vSrcNew_PDTestResult, Check_UUT_PS_RDY_PDTestResult, Check_Accept_PDTestResult, Check_PS_RDY_PDTestResult, Check_PS_RDY_SOP_PDTestResult, Source_Cap_mismatches_VIF_FWImple_PDTestResult })
+                {
+                    AddTestResult(revTestResult, checkResult);
+                }
             }
 
         }
