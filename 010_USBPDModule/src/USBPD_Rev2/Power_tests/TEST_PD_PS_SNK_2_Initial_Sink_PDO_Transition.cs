@@ -1116,6 +1116,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 AddTestResult(revTestResult, Check_Accept_PDTestResult);
                 AddTestResult(revTestResult, Check_PS_RDY_PDTestResult);
                 AddTestResult(revTestResult, Check_PS_RDY_SOP_PDTestResult);
+                AddTestResult(revTestResult, Source_Cap_mismatches_VIF_FWImple_PDTestResult);
             }
             catch (Exception e)
             {

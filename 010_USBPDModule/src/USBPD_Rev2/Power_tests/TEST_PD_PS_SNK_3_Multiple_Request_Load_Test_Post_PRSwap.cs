@@ -878,6 +878,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 AddTestResult(revTestResult, valTwelveTestResult);
                 AddTestResult(revTestResult, valThirteenTestResult);
                 AddTestResult(revTestResult, valFourteenTestResult);
+                AddTestResult(revTestResult, valFifteenTestResult);
             }
             catch (Exception ee)
             {
