@@ -342,11 +342,21 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                 {
                                     PDMessage objGoodCRC = PDStateMachine.VerifyGoodCRCresponse(
                                         m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList, MsgType.GoodCRC, PSReqMsg.ActualGlobalIndex, false, out var index, out var checkSeqSucess, false);
-                                    // objGoodCRC is used without a null check, so a missing
-                                    // GoodCRC throws. The outer catch then ends the loop for all
-                                    // remaining profiles.
-                                    objPowerHelper.ValidateVBUSWithIn_tSrcSettle(objCheck5, checkVoltage, voltagePDO, objGoodCRC.dStartTime, 0.275, false, PDOTransList[rpdoInd]);
-                                    objPowerHelper.ValidateVBUSAfter_tSrcSettle(objCheck6, checkVoltage, voltagePDO, objGoodCRC.dStartTime, 0.375, false, PDOTransList[rpdoInd], false);
+                                    // Without a GoodCRC there is no start time for the settle
+                                    // window, so checks 5 and 6 are marked incomplete for this
+                                    // profile.
+                                    if (objGoodCRC != null)
+                                    {
+                                        objPowerHelper.ValidateVBUSWithIn_tSrcSettle(objCheck5, checkVoltage, voltagePDO, objGoodCRC.dStartTime, 0.275, false, PDOTransList[rpdoInd]);
+                                        objPowerHelper.ValidateVBUSAfter_tSrcSettle(objCheck6, checkVoltage, voltagePDO, objGoodCRC.dStartTime, 0.375, false, PDOTransList[rpdoInd], false);
+                                    }
+                                    else
+                                    {
+                                        objCheck5.UpdateTestResult(TestResult.INCOMPLETE);
+                                        objCheck5.UpdateTestDesc(string.Format("PDO #{0} : {1} is not found after the Accept message at protocol index {2}", tempPDOInd, MsgType.GoodCRC, PSReqMsg.ActualGlobalIndex));
+                                        objCheck6.UpdateTestResult(TestResult.INCOMPLETE);
+                                        objCheck6.UpdateTestDesc(string.Format("PDO #{0} : {1} is not found after the Accept message at protocol index {2}", tempPDOInd, MsgType.GoodCRC, PSReqMsg.ActualGlobalIndex));
+                                    }
                                 }
                                 double sourceSettlePSRDY = objPSRDYMSg.dStopTime + 0.050;
 
@@ -1064,7 +1074,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     }
 
 
-                    for (int reqSeqInd = 0; reqSeqInd < reqMsgArrived.Count; reqSeqInd++)
+                    for (int reqSeqInd = 0; reqSeqInd < PDOTransList.Count; reqSeqInd++)
                     {
                         PDTestResult objCheck1 = new PDTestResult(TestValidationPriority.Primary);
                         PDOElement objpdopayloads = null;
@@ -1100,15 +1110,14 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             List<PowerProfile> PDOList = new List<PowerProfile>();
                             m_ObjConfHelp.GetPDOFromVIF(ref PDOList, true);
                             // The object position is 1-based in the VIF list. A position of zero
-                            // or one past the list end throws into the catch. bRetVal is still
-                            // true at that point unless an earlier request already failed.
+                            // or one past the list end throws into the catch, which returns
+                            // false.
                             PowerSupplyType powersupply = PDOList[(int)operatingCapabilityinmA - 1].supplyType;
                             if (powersupply == PowerSupplyType.FixedSupply)
                             {
                                 // Each captured request must select the same object position as
                                 // the planned transition at the same index. Extra captured
-                                // requests beyond the plan would throw on PDOTransList, which the
-                                // catch logs.
+                                // requests beyond the plan are not compared.
                                 if (PDOTransList[reqSeqInd].Index == operatingCapabilityinmA)
                                 {
                                     objCheck1.UpdateTestDesc(string.Format("PDO : {0} transition with operating current {1}", operatingCapabilityinmA, operatingCurrent));
@@ -1146,6 +1155,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
             catch (Exception e)
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(e);
+                bRetVal = false;
             }
             return bRetVal;
         }
