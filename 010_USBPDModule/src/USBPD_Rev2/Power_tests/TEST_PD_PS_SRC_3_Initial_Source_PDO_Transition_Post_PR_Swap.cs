@@ -512,7 +512,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                                             PDMessage testerAccept = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(iIndex2);
                                                                             if (testerAccept != null && testerAccept.msgType == MsgType.ACCEPT && testerAccept.IsTesterMsg == true)
                                                                             {
-                                                                                int iIndex3 = seqPRSwap.ExpAMS.AmsElement[7].ObtainedPDMsgIndex;
+                                                                                int iIndex3 = seqPRSwap.ExpAMS.AmsElement.Count > 7 ? seqPRSwap.ExpAMS.AmsElement[7].ObtainedPDMsgIndex : -1;
 
 
                                                                                 PDMessage atesterPS_RdyMsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(iIndex3);
@@ -820,9 +820,6 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     subtest8.UpdateTestDesc(string.Format("Supply Type is PPS"), -1, false);
                     subtest8.UpdateTestResult(TestResult.NotExecuted);
                 }
-
-
-                subtest8.UpdateTestResult(TestResult.Passed);
             }
             catch (Exception ex)
             {
@@ -1286,7 +1283,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                
                 if (requestMsg != null)
                 {
-                    requestMsg = CheckPRSwap_WaitResponse(MsgList, requestMsg, rev, startIndex);
+                    requestMsg = CheckPRSwap_WaitResponse(MsgList, requestMsg, rev, startIndex) ?? requestMsg;
 
                     if (m_ObjPD2Helper.objHelper.ValidatePDmsg_VDMmsgSeq(testObj, MsgList, objpktdetail1, objpktdetail2, false, false, false, false))
                     {
