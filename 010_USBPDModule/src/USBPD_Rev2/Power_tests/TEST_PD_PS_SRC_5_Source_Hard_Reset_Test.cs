@@ -715,7 +715,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                 if (msgSrcCap != null && msgSrcCap.msgType == MsgType.Source_Capabilities && msgSrcCap.IsTesterMsg == false)
                 {
                     long objCount = m_ObjPD2Helper.GetClockTickForValue_InReverse(3,
-                            msgSrcCap.dStartTime, 1.0, PDSpecLimits.tSafe0V_Max, false);                    
+                            msgSrcCap.dStartTime, 1.0, PDSpecLimits.vSafe5V_Min, false);                    
                     if (objCount != -1)
                     {
                         double time = m_ObjPD2Helper.GetTimeForTicks(objCount);
