@@ -66,8 +66,8 @@ namespace USB_PDModule.USBPD_Rev2
         /// <returns></returns>
         public bool ValidateUUTSourceCap_HasInvariantPDO(PDTestResult objtestCase, ref bool isSrccap_Invariant_matching, PDModeDetails pDModeDetails = null, PDMessage sourceCapMsg = null, bool bIsTesterInit = false)
         {
-            // Starts true, so an exception caught below still returns true; only the explicit
-            // failure paths return false.
+            // Starts true; an exception caught below and the explicit failure paths all
+            // return false.
             bool bRetVal = true;
             try
             {
@@ -103,7 +103,7 @@ namespace USB_PDModule.USBPD_Rev2
                 else
                 {
                     // With no message passed in, pDModeDetails must be non-null; otherwise the
-                    // exception is only logged and true is returned.
+                    // exception is logged, the test fails and false is returned.
                     int srtInd = pDModeDetails.FirstAMSInd_CurrentMode;
                     // The search window ends one message before the first AMS after the power data
                     // change, for example 12 and 20 give the range 12 to 19.
@@ -159,6 +159,8 @@ namespace USB_PDModule.USBPD_Rev2
             catch (Exception ex)
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
+                objtestCase.UpdateTestResult(TestResult.Fail);
+                bRetVal = false;
             }
             return bRetVal;
         }
