@@ -376,7 +376,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     case MsgType.GetBatteryStatus:
                         // Both times are in seconds. maxTime turns the millisecond limit into
                         // seconds: for example, a 30 ms limit becomes 0.03.
-                        double differenceTime = alertPDMsg.dStopTime - respOfAlertPdMsg.dStartTime;
+                        double differenceTime = respOfAlertPdMsg.dStartTime - alertPDMsg.dStopTime;
                         double maxTime = (PDSpecLimits.tCtsAfterLastPoint / PDSpecLimits.Thousand);
                         expected = differenceTime > maxTime;
                         valOneTestResult.UpdateTestDesc(string.Format("{0} Expected time interval [{1}ms] and ", traceResponse, PDSpecLimits.tCtsAfterLastPoint) +
