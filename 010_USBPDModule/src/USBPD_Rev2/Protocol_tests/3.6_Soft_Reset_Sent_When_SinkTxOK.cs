@@ -252,9 +252,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             int iDesireRetryAms = 1;
             int iAmsIndex = 0;
             int firstPacketIndex = 0;
-            // This searches for the tester-initiated Alert sequence name within this iteration's
+            // This searches for the tester-initiated Get_Source_Cap sequence name within this iteration's
             // AMS window.
-            AtomicMessageSequence amsOne = m_ObjPD2Helper.FindAMSForCheckID(testCaseResult, iDesireRetryAms,currentIteration, out iAmsIndex, out firstPacketIndex, AMSName.AlertTesterInitiated);
+            AtomicMessageSequence amsOne = m_ObjPD2Helper.FindAMSForCheckID(testCaseResult, iDesireRetryAms,currentIteration, out iAmsIndex, out firstPacketIndex, AMSName.Get_Source_Capabilities);
             if (amsOne != null)
             {
                 // The whole found sequence is excluded from the generic checks.
