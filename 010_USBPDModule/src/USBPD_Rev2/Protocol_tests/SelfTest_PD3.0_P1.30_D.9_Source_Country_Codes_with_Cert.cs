@@ -225,11 +225,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 int AMS_StpInd = 1;
                 int AMSIndex = 0;
                 int SubAMS_StpInd = 0;
-                AtomicMessageSequence AMS_Resp = m_ObjPD2Helper.FindAMSForCheckID(testCaseResult, AMS_StpInd, currIterInfo, out AMSIndex, out SubAMS_StpInd, AMSName.Get_Country_Info);
+                AtomicMessageSequence AMS_Resp = m_ObjPD2Helper.FindAMSForCheckID(testCaseResult, AMS_StpInd, currIterInfo, out AMSIndex, out SubAMS_StpInd, AMSName.Country_Codes);
 
                 int ineachIter = 0;
                 int response_attempts = 0;
-                GetDesiredAMS_Param AMS_params = new GetDesiredAMS_Param(currIterInfo.iStAmsList, currIterInfo.iSPAmsList, AMSName.Get_Country_Codes,
+                GetDesiredAMS_Param AMS_params = new GetDesiredAMS_Param(currIterInfo.iStAmsList, currIterInfo.iSPAmsList, AMSName.Country_Codes,
                   SOP_TYPE.SOP, false, false);
 
                 // The loop stops on a terminal outcome (Not_Supported, a missing message, or no
@@ -245,7 +245,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         AMS_Resp = m_ObjPD2Helper.GetDesiredAMS(AMS_params, true, ineachIter);
                     }
                     if (AMS_Resp != null
-                        && AMS_Resp.m_AMSName == AMSName.Get_Country_Codes && AMS_Resp.BIsTesterInit == true)
+                        && AMS_Resp.m_AMSName == AMSName.Country_Codes && AMS_Resp.BIsTesterInit == true)
                     {
                         // Element 0 is the tester's request. A second element is needed to hold
                         // the UUT reply, so one element or fewer means no response was captured.
