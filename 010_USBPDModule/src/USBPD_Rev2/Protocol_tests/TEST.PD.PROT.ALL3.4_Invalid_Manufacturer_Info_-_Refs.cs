@@ -43,7 +43,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (IsFWImple)
                 {
                     blnResult = true;
-                    base.Configure();
+                    blnResult = base.Configure();
                 }
                 else
                 {
