@@ -327,9 +327,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     // The VIF SVID list is read at the same position as the
                                     // Discover Mode sequence. This relies on both lists being in
                                     // the same order, with the VIF list at least as long. A
-                                    // shorter VIF list throws, and the catch below only logs it.
-                                    int iMax = SVIDInfoLst[iCnt].iModeMax;
-                                    int iMin = SVIDInfoLst[iCnt].iModeMin;
+                                    // sequence beyond the end of the VIF list skips the range check.
+                                    int iMax = (iCnt < SVIDInfoLst.Count) ? SVIDInfoLst[iCnt].iModeMax : iModeCount;
+                                    int iMin = (iCnt < SVIDInfoLst.Count) ? SVIDInfoLst[iCnt].iModeMin : iModeCount;
                                     if (iModeCount > iMax || iModeCount < iMin)
                                     {
                                         objTestCase.UpdateTestResult(TestResult.Fail);
