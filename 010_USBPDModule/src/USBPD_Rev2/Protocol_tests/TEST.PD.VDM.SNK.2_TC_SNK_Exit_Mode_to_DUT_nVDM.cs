@@ -137,11 +137,17 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // the port A message list.
                         int build_test_msg_ind = AMS_validation_ams.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
 
-                        objSOPMSG = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[build_test_msg_ind];
+                        objSOPMSG = (build_test_msg_ind >= 0) ? m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[build_test_msg_ind] : null;
 
-                        // A second element means the sink replied. With only one element, the sink
+                        // A second captured element means the sink replied. Otherwise the sink
                         // ignored the request, and that is a failure.
-                        if (AMS_validation_ams.ExpAMS.AmsElement.Count > 1)
+                        if (objSOPMSG == null)
+                        {
+                            ret = false;
+                            objtestCase.UpdateTestDesc("Tester packet missing, verify the AMS/Protocol capture and confirm the failure ",-1,false);
+                            objtestCase.UpdateTestResult(AppFrameWork.TestResult.Boderline);
+                        }
+                        else if (AMS_validation_ams.ExpAMS.AmsElement.Count > 1 && AMS_validation_ams.ExpAMS.AmsElement[1].ObtainedPDMsgIndex >= 0)
                         {
                             int build_test_msg_ind2 = AMS_validation_ams.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
                             PDMessage respPDmsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[build_test_msg_ind2];
@@ -393,7 +399,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                 // Starts the search from the first AMS of this iteration. The two out values are
                 // not used afterwards.
-                AtomicMessageSequence AMS_validation_ams = m_ObjPD2Helper.FindAMSForCheckID(objtestCase, iSamsIndex, objCurentIterationDetail, out amsListIndStrt, out AmsSpIndCurIter, AMSName.TC_SRC_Exit_Mode_Neg_Ack);
+                AtomicMessageSequence AMS_validation_ams = m_ObjPD2Helper.FindAMSForCheckID(objtestCase, iSamsIndex, objCurentIterationDetail, out amsListIndStrt, out AmsSpIndCurIter, VDM_Ams);
 
                 int amsIndex = -1;
                 PDMessage objSOPMSG = null;
@@ -672,7 +678,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         objFirmwarePdModeResults.TestName = m_SupportedPDModes_Details_DictPDModeIndex[i].Value.TestConditionName;
 
-                        bIsValidated = SVID_ValidationFwCfg(objCurentIterationDetail, objtestCaseSVIDResCheck, AMSName.DiscoverSVID, spec_rev);
+                        bIsValidated = SVID_ValidationFwCfg(objCurentIterationDetail, objtestCaseSVIDResCheck, AMSName.Discover_SVIDs, spec_rev);
                         objFirmwarePdModeResults.AddTest(objtestCaseSVIDResCheck);
 
 
@@ -699,7 +705,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         objFirmwarePd2ModeResults.TestName = m_SupportedPDModes_Details_DictPDModeIndex[i].Value.TestConditionName;
 
                         // Passes HardReset explicitly. This equals spec_rev on this branch.
-                        bIsValidated = SVID_ValidationFwCfg(objCurentIterationDetail, objtestCaseSVIDResCheck, AMSName.DiscoverSVID, PD_Spec_Revision.HardReset);
+                        bIsValidated = SVID_ValidationFwCfg(objCurentIterationDetail, objtestCaseSVIDResCheck, AMSName.Discover_SVIDs, PD_Spec_Revision.HardReset);
                         objFirmwarePd2ModeResults.AddTest(objtestCaseSVIDResCheck);
 
                         if (bIsValidated)
@@ -799,7 +805,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // Header and payload values are fixed. This message does not use ExitModePayload.
                 objExitModemsgToUUT.UpdateHeader(0x104F, 1, 1, false);
 
-                objExitModemsgToUUT.UpdatePayload(new List<uint>() { 0xFF008002u });
+                objExitModemsgToUUT.UpdatePayload(new List<uint>() { 0xFF008005u });
 
                 MessageGroup_AfterPDC.msgList.Add(objExitModemsgToUUT);
 
