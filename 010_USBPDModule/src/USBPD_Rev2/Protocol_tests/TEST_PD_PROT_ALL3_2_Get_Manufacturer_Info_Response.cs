@@ -44,7 +44,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (IsFWImple)
                     {
                         status = true;
-                        base.Configure();
+                        status = base.Configure();
                     }
                     else
                     {
@@ -323,9 +323,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     ObjResponse.MapPacketDetails(RxMsg);
                                     // Any reply other than Not_Supported or Manufacturer_Info
-                                    // matches no branch here. It leaves both results untouched
-                                    // apart from the mapped packet details, because the inner else
-                                    // can never be reached.
+                                    // is marked as failed by the else that follows this block.
                                     if ((RxMsg.msgType == MsgType.Not_Supported || RxMsg.msgType == MsgType.Manufacturer_Info))
                                     {
 
@@ -361,6 +359,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             ObjResponse.UpdateTestResult(TestResult.Fail);
                                             ObjAddCheck.UpdateTestResult(TestResult.Fail);
                                         }
+                                    }
+                                    else
+                                    {
+                                        ObjResponse.UpdateTestDesc("DUT sent " + RxMsg.msgType.DeclaredName() + " message for the Get_Manufacturer_Info");
+                                        ObjResponse.UpdateTestResult(TestResult.Fail);
+                                        ObjAddCheck.UpdateTestResult(TestResult.Fail);
                                     }
                                 }
                                 else
