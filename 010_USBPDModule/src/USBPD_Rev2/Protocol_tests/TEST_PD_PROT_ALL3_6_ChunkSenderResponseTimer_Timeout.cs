@@ -683,7 +683,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             UsbPDHelper.TryGetHeaderMsgElement(ExtenHeader, PDOEnum.ChunkNO, out ChunkNumber);
                             if (rxmsg != null && ChunkNumber.ParamValue == 1)
                             {
-                                objVSendMatchCriteria = new ValidateMsgSeq(MsgType.SENDER_RESPONSE, false, 6, 0, 0, MsgTypeSec.SOP_DEBUG);
+                                objVSendMatchCriteria = new ValidateMsgSeq(MsgType.SENDER_RESPONSE, false, j - 1, 0, 0, MsgTypeSec.SOP_DEBUG);
                                 // When this timing check fails, the loop continues. j then keeps
                                 // rising past 5, so no later message is examined, but
                                 // found_chunk_req_msg is already true.
