@@ -281,7 +281,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     iReqTesterPckInd = WriteSecurity__AMS.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
                                     PacketQref = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[iReqTesterPckInd];
 
-                                    if (PacketQref.msgType != MsgType.Security_Response)
+                                    if (PacketQref.msgType == MsgType.Security_Response)
                                         ObjResponse.UpdateTestResult(TestResult.Pass);
                                     else
                                         ObjResponse.UpdateTestResult(TestResult.Warning);
