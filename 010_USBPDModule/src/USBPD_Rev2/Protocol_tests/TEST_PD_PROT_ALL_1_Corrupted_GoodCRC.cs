@@ -472,9 +472,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 );
                                         if (obtAMSeg != null)
                                         {
-                                            // Step 3 reuses the step 2 message index and uses
-                                            // obtAMSeg only to test whether it exists.
-                                            ValidateNonCableUUTResponse(ObjTestResult, st2icSPsMsgIndex, objCurrentIterationData, 3, rev, amsSegnew, iSPAMS_Ind);
+                                            // Step 3 uses the message index and segment of the
+                                            // AS7 found after the check 11 marker.
+                                            ValidateNonCableUUTResponse(ObjTestResult, obtAMSeg.ExpAMS.AmsElement[0].ObtainedPDMsgIndex, objCurrentIterationData, 3, rev, obtAMSeg, iSPAMS_Ind);
                                         }
                                         else
                                         {
@@ -821,13 +821,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             {
                                 if (nextPDMsg.msgID == sinkResponsePDMsg_MsgAvailable.msgID)
                                 {
-                                    // The same message ID is required. A mismatched ID still takes
-                                    // pdRetryResult and only adds a description.
+                                    // The same message ID is required. A mismatched ID fails the
+                                    // check and adds a description.
                                     corruptedGcrc_st5R.UpdateTestResult(pdRetryResult);
                                 }
                                 else
                                 {
-                                    corruptedGcrc_st5R.UpdateTestResult(pdRetryResult);
+                                    corruptedGcrc_st5R.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                     corruptedGcrc_st5R.UpdateTestDesc($@"{OriginType.SinkUUT.DeclaredName()} retransmitted Sink Capability message Id [{nextPDMsg.msgID}] is mismatches" +
                                          $" with previous Get_Sink_Cap response message Id {sinkResponsePDMsg_MsgAvailable.msgID} at protocol index {sinkResponsePDMsg_MsgAvailable.ActualGlobalIndex}");
                                 }
@@ -1193,11 +1193,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         {
             try { 
             // The search for the Soft_Reset stops at the first Hard_Reset after the reply. Without
-            // one, the last captured message is checked instead.
+            // one, it runs to the end of this mode's capture window.
             PDMessage getArndMsg_AS18 = objCurrentIterationData.msgList.Find(x => x.msgType == MsgType.Hard_Reset && x.ActualGlobalIndex >= getNextMsgType.ActualGlobalIndex);
             // GetNextPDMessage is given the span between the reply and the Hard_Reset, so only a
             // Soft_Reset before the reset counts.
-            PDMessage nextMsg_AS12 = (getArndMsg_AS18 == null) ? m_ObjConfHelp.StrmServ.TotalPDMessages_PortA[objCurrentIterationData.msgList.Count() - 1]
+            PDMessage nextMsg_AS12 = (getArndMsg_AS18 == null) ? LibExtension.GetNextPDMessage(objCurrentIterationData.msgList, getNextMsgType.ActualGlobalIndex, objCurrentIterationData.iSpMsgList)
                 : LibExtension.GetNextPDMessage(objCurrentIterationData.msgList, getNextMsgType.ActualGlobalIndex, getArndMsg_AS18.ActualGlobalIndex);
 
             if (nextMsg_AS12 != null
