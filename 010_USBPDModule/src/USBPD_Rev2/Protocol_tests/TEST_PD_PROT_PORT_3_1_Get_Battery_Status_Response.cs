@@ -269,7 +269,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 this.m_ObjPD2Helper.ValidateUUTRespMsg(reqType, respMsgType, valOneTestResult, getBatteryMessage);
                                 // isValidRespFlag is set only when both sides of the exchange were
                                 // found. Without it, the per-slot check records no Not_Supported
-                                // or Soft_Reset results.
+                                // or Battery_Status results.
                                 isValidRespFlag = true;
                             }
                             else
@@ -400,7 +400,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     ValidateBatteryStatus(valThreeTestResult);
                                 }
 
-                                else if (batteryStatus.msgType == MsgType.Soft_Reset)
+                                else if (batteryStatus.msgType == MsgType.Battery_Status)
                                 {
                                     // The target is deliberately the other variant: a
                                     // Battery_Status_Reserved3 reply looks for the Battery_Status
@@ -597,8 +597,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         }
 
         /// <summary>
-        /// Both obtained counts default to 0. The result is Failed only when both the fixed count
-        /// and the hot-swap count differ from the VIF values; a single mismatch still passes.
+        /// Both obtained counts default to 0. The result is Failed when either the fixed count
+        /// or the hot-swap count differs from the VIF values.
         /// </summary>
         private static void ValidateBatteryStatus(TestCaseHelper.PDTestResult testCaseResult, uint pdoFixedBatElement = 0, uint pdoSwapBatElement = 0)
         {
@@ -612,7 +612,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             {
                 // The null checks here guard only the comparison. The description below still
                 // reads SpecVal from both objects.
-                if (numObj != null && numSwapBatObj != null && numObj.SpecVal != pdoFixedBatElement && numSwapBatObj.SpecVal != pdoSwapBatElement)
+                if (numObj != null && numSwapBatObj != null && (numObj.SpecVal != pdoFixedBatElement || numSwapBatObj.SpecVal != pdoSwapBatElement))
                 {
                     testResult = AppFrameWork.TestResult.Failed;
                 }
