@@ -423,8 +423,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             {
                 if (isBSPresent)
                 {
-                    // Fails only when both counts are non-zero. A zero in either field passes.
-                    if (fbvif.SpecVal != 0 && bsvif.SpecVal != 0)
+                    // Fails when either count is non-zero. Only a zero in both fields passes.
+                    if (fbvif.SpecVal != 0 || bsvif.SpecVal != 0)
                     {
                         testCaseResult.UpdateTestResult(TestResult.Failed);
                         testCaseResult.UpdateTestDesc($"{OriginType.UUT.DeclaredName()} respond Not_Supported to Get_Battery_Status message." +
