@@ -398,6 +398,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     testRes3.UpdateTestResult(TestResult.Fail);
                                 }
                                 
+                                if (batTypeElement != null)
+                                {
                                var InvalidBatteryRef = batTypeElement.GetPDOSub_Element(PDOEnum.BATTERY_NUMBER);
                                 // The invalid-reference flag in the battery info must be 1.
                                 if(InvalidBatteryRef.ParamValue == 1)
@@ -422,6 +424,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     testRes3.UpdateTestDesc($"[Bit 1..7]:Battery type bit is {BatteryType.ParamValue}");
                                     testRes3.UpdateTestResult(TestResult.Fail);
+                                }
                                 }
                             }
                         }
