@@ -80,7 +80,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             msg.UpdateHeader(MsgType.Ext_Alert, 2, 1, false);
             // One Alert data object; only the bit that this value sets is raised, and it differs
             // from the one in the battery status test.
-            msg.UpdatePayload(new List<uint>() { 0x08000000 });
+            msg.UpdatePayload(new List<uint>() { 0x20000000 });
             mgrp.msgList.Add(msg);
 
             m_ObjConfHelp.MessageGroup_AfterPDC = mgrp;
