@@ -232,11 +232,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     if (goodCRCRes != null && goodCRCRes.msgType == MsgType.GoodCrc)
                     {
                         int respIndex;
-                        // Unlike the source input change test, the search here starts from MsgInd
-                        // + 1, not ActualGlobalIndex + 1, so the two indices must refer to the
-                        // same list for the reply to be found.
+                        // As in the source input change test, the search here starts from
+                        // ActualGlobalIndex + 1, the same index used for the GoodCRC check.
                         PDMessage GetSrcCapMsg = m_ObjPD2Helper.objHelper.GetPDMsgResponseFromList(
-                                                                objCurrentIterationDetail.msgList, PdAlertMsg.MsgInd + 1, validateSEq, out respIndex, true, true);
+                                                                objCurrentIterationDetail.msgList, PdAlertMsg.ActualGlobalIndex + 1, validateSEq, out respIndex, true, true);
 
                         if (GetSrcCapMsg != null && !GetSrcCapMsg.IsTesterMsg)
                         {
