@@ -248,28 +248,28 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             // The limit is 0.161 in the units of dStartTime and dStopTime,
                             // measured from the end of the Soft_Reset to the start of the
                             // response. Only gaps above it go into the first branch; a gap of
-                            // 0.161 or less is marked not applicable with no description.
+                            // 0.161 or less is marked as passed with no description.
                             if (SourceCap.dStartTime - objSoftResetCheck.dStopTime > 0.161)
                             {
-                                res.UpdateTestResult(TestResult.Pass);
+                                res.UpdateTestResult(TestResult.Fail);
                                 res.UpdateTestDesc(string.Format("Measured (tReceive max + tSoftReset) value between SinkCap and Softreset message is not in limit")
                                     , -1, false);
                             }
                             else
                             {
-                                res.UpdateTestResult(AppFrameWork.TestResult.NA);
+                                res.UpdateTestResult(AppFrameWork.TestResult.Pass);
                             }
                         }
                         else
                         {
-                            res.UpdateTestResult(TestResult.Pass);
+                            res.UpdateTestResult(TestResult.Fail);
                             res.UpdateTestDesc(string.Format("DUT failed to send Softreset at protocol index {0}"
                                 , SourceCap.ActualGlobalIndex), -1, false);
                         }
                     }
                     else
                     {
-                        res.UpdateTestResult(TestResult.Pass);
+                        res.UpdateTestResult(TestResult.Fail);
                         res.UpdateTestDesc(string.Format("DUT failed to send SinkCapabilities at protocol index {0}"
                             , PdTestMsg.ActualGlobalIndex), -1, false);
                     }
