@@ -152,8 +152,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
         /// <summary>
         /// Looks at the message two places after PR_Swap, for example stInd 10 gives index 12,
-        /// which skips the GoodCRC for PR_Swap. PS_RDY, Reject, NotSupported and GoodCRC all pass.
-        /// Any other type leaves check 1 at its initial result.
+        /// which skips the GoodCRC for PR_Swap. Accept, Reject and NotSupported pass.
+        /// Any other type fails check 1.
         /// </summary>
         private void ValidatePRSwapResp(List<PDMessage> msglist, int stInd, out PDTestResult prSwapRespCheck1, out PDTestResult prSwapRespCheck2)
         {
@@ -172,7 +172,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     if (objPDM != null)
                     {
-                        if (objPDM.msgType == MsgType.PS_RDY)
+                        if (objPDM.msgType == MsgType.Accept)
                         {
                             prSwapRespCheck1.UpdateTestResult(TestResult.Pass);
                         }
@@ -180,9 +180,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                             prSwapRespCheck1.UpdateTestResult(TestResult.Pass);
                         }
-                        else if (objPDM.msgType == MsgType.GoodCRC)
+                        else
                         {
-                            prSwapRespCheck1.UpdateTestResult(TestResult.Pass);
+                            prSwapRespCheck1.UpdateTestDesc("Unexpected DUT response to PR_Swap");
+                            prSwapRespCheck1.UpdateTestResult(TestResult.Fail);
                         }
                     }
                     else
