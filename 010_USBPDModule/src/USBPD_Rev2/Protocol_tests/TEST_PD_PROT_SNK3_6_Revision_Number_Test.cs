@@ -276,7 +276,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
         /// <summary>
         /// Passes when the message at msgInd is a Request. A non-null message of any other type
-        /// leaves the result unchanged.
+        /// fails the result.
         /// </summary>
         private void ValidateRequestMessage(int msgInd, out PDTestResult st1RevnumberTest)
         {
@@ -288,6 +288,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     if (amspdm.msgType == MsgType.Request)
                         st1RevnumberTest.UpdateTestResult(TestResult.Pass);
+                    else
+                    {
+                        st1RevnumberTest.UpdateTestResult(TestResult.Fail);
+                        st1RevnumberTest.UpdateTestDesc(string.Format("UUT failed to initiate {0} message at protocol index: {1}", MsgType.Request.DeclaredName(), msgInd));
+                    }
                 }
                 else
                 {
