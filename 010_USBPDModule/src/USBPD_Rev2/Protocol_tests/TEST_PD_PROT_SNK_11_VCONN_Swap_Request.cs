@@ -670,6 +670,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 {
                                     // In step 5 the reply is read from the second-swap AMS, while
                                     // the boundary below still comes from getams_Vconn.
+                                    if (ams == null)
+                                    {
+                                        valFiveTestResult.UpdateTestDesc("Tester initiated VCONN_Swap message not found", -1);
+                                        valFiveTestResult.UpdateTestResult(AppFrameWork.TestResult.Incomplete);
+                                        break;
+                                    }
                                     UUTpktInd = ams.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
                                 }
                                 // The boundary is this AMS's own end index, so it is recomputed on
