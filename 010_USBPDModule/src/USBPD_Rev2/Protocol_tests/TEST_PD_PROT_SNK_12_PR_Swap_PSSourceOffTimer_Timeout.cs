@@ -573,7 +573,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 testResult.UpdateTestDesc($"UUT sent Type-C Error Recovery after " +
                     $"tPSSourceOff_Max(920ms)." +
                     $"The time interval is {interval.ToString("#0.####")}s");
-                testResult.UpdateTestResult(TestResult.Pass);
+                testResult.UpdateTestResult(TestResult.Fail);
             }
         }
 
