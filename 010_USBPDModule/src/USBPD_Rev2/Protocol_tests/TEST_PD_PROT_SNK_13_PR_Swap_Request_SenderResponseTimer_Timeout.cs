@@ -260,10 +260,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             #region Find initial AMS
             int loopStart = 0;
             int loopEnd = 0;
-            GetDesiredAMS_Param getAMSParam = new GetDesiredAMS_Param(objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.PR_Swap);
+            GetDesiredAMS_Param getAMSParam = new GetDesiredAMS_Param(objCurrentIterationDetail.iStAmsList, objCurrentIterationDetail.iSPAmsList, AMSName.Power_Role_Swap);
 
             var amsFound = m_ObjPD2Helper.FindAMSForCheckID(baseTestResult, msgId, objCurrentIterationDetail, out loopStart,
-                                 out loopEnd, AMSName.Get_Source_Cap);
+                                 out loopEnd, AMSName.Power_Role_Swap);
             #endregion
             // The loop ends on whichever comes first: a final answer (isRepeat false), more Wait
             // replies than nCtsWaitCount, or nCtsWaitCount + 5 passes. The last bound stops the
@@ -278,7 +278,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 if (amsFound != null)
                 {
-                    if (amsFound.m_AMSName == AMSName.PR_Swap && amsFound.BIsTesterInit == true)
+                    if (amsFound.m_AMSName == AMSName.Power_Role_Swap && amsFound.BIsTesterInit == true)
                     {
                         #region 1)tester PR_Swap message check
                         int index = amsFound.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
