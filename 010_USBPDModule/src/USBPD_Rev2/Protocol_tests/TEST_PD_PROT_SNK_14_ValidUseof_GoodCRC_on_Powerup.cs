@@ -277,9 +277,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 #region tReceiverResponse
                                                 // This index is the GoodCRC attached to the
                                                 // SourceCap element, not a message index from the
-                                                // sequence. objSendmsg is used without a null check,
-                                                // so a missing GoodCRC throws here and the outer
-                                                // catch leaves testResult at its last state.
+                                                // sequence. A missing GoodCRC is reported as a
+                                                // failure instead of a timing result.
                                                 int SendGoodCRC = curAMS.ExpAMS.AmsElement[0].GoodCRCInd;
                                                 PDMessage objSendmsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(SendGoodCRC);
 
@@ -289,9 +288,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 // in seconds, so the difference is scaled by 1000 to
                                                 // compare against the millisecond limit. For
                                                 // example, 0.0120 s minus 0.0095 s gives 2.5 ms.
-                                                double  diffInMiliSec = (objAcceptmsg.dStartTime - objSendmsg.dStopTime) * 1000;
+                                                double  diffInMiliSec = objSendmsg != null ? (objAcceptmsg.dStartTime - objSendmsg.dStopTime) * 1000 : double.MaxValue;
                                                 
-                                                if (diffInMiliSec <= PDSpecLimits.tReceiverResponse_Max)
+                                                if (objSendmsg == null)
+                                                {
+                                                    testResult.UpdateTestDesc($"UUT failed to send GoodCRC for SourceCap at protocol index #{objRecMessage.ActualGlobalIndex}", -1);
+                                                    testResult.UpdateTestResult(TestResult.Fail);
+                                                }
+                                                else if (diffInMiliSec <= PDSpecLimits.tReceiverResponse_Max)
                                                 {
                                                     testResult.UpdateTestDesc($"UUT respond with a {objAcceptmsg.msgType.DeclaredName()} message within tReceiverResponse_Max {PDSpecLimits.tReceiverResponse_Max}ms at protocol index #{objAcceptmsg.ActualGlobalIndex}", -1);
                                                     testResult.UpdateTestResult(TestResult.Pass);
@@ -313,11 +317,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 int respond_tSrcReady = curAMS.ExpAMS.AmsElement[2].ObtainedPDMsgIndex;
                                                 PDMessage objPSReady = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(respond_tSrcReady);
 
-                                                // Unlike Accept, this message is dereferenced
-                                                // without a null check. A missing entry throws, and
-                                                // the result recorded so far is still added after
-                                                // the catch.
-                                                if (objPSReady.msgType == MsgType._CTRLDA_Ready)
+                                                // A missing entry is an incomplete negotiation, as
+                                                // when the sequence is too short to hold it.
+                                                if (objPSReady == null)
+                                                {
+                                                    testResult.UpdateTestDesc($"InComplete power negotiation at protocol index #{objAcceptmsg.ActualGlobalIndex}", -1);
+                                                    testResult.UpdateTestResult(TestResult.Fail);
+                                                }
+                                                else if (objPSReady.msgType == MsgType._CTRLDA_Ready)
                                                 {
                                                     if (curAMS.ExpAMS.AmsElement.Count < 4)
                                                     {
