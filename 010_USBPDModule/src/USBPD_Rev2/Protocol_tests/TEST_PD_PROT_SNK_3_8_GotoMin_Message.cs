@@ -209,8 +209,8 @@ Mismatch scenarios. */
         /// </summary>
         Status giveBack;
         /// <summary>
-        /// This is the minimum-current field value from the last valid Request. It is compared
-        /// directly against measured amps.
+        /// This is the minimum-current field value from the last valid Request, converted from
+        /// 10 mA units to amps. It is compared directly against measured amps.
         /// </summary>
         double minCur;
         /// <summary>
@@ -246,7 +246,7 @@ Mismatch scenarios. */
                         // could be seen and the check fails.
                         if (MIN_Curr != null && OPER_CurrMsg.ParamValue > MIN_Curr.ParamValue)
                         {
-                            minCur = MIN_Curr.ParamValue;
+                            minCur = MIN_Curr.ParamValue * 0.01;
                             retVal = true;
                             valOneTestResult.UpdateTestDesc("The Operating Current (B19..10) is " + OPER_CurrMsg.ToString() + " higher than Minimum Operating Current (B9..0)" + MIN_Curr.ToString());
                         }
