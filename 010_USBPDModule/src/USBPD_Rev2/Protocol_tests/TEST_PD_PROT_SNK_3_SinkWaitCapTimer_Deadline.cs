@@ -397,10 +397,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 ValidatePDOelement(pdoExternallyPowered, 0, asser1TestResult);
                 ValidatePDOelement(pdoMaxCurrent, 0, asser1TestResult);
                 ValidatePDOelement(pdoExtendedPDO, 0, asser1TestResult);
-                // The 5 V maximum current field must equal 5 and the PDO count field must equal
-                // 0.5; all other fields listed must be 0.
-                ValidatePDOelement(pdoMaxcurrent5V, 5, asser1TestResult);
-                ValidatePDOelement(pdoNoOfpdo5V, 0.5, asser1TestResult);
+                // The 5 V maximum current field must equal 0.5 and the PDO count field must equal
+                // 5; all other fields listed must be 0.
+                ValidatePDOelement(pdoMaxcurrent5V, 0.5, asser1TestResult);
+                ValidatePDOelement(pdoNoOfpdo5V, 5, asser1TestResult);
 
             }
             catch (Exception ex)
