@@ -289,9 +289,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     _tempMessage_idx = PDStateMachine.VerifyGoodCRCresponse(objCurrentIterationDetails.msgList, _GoodcrcMessage.msgType, _GoodcrcMessage.ActualGlobalIndex, false, out _idx, out _SearchClosed);
                     if (_tempMessage_idx != null)
                     {
-                        // The search looks at SOP' sequences after amsSeq, and the Hard_Reset must
+                        // The search looks at SOP sequences after amsSeq, and the Hard_Reset must
                         // be element 0 of the sequence found.
-                        GetDesiredAMS_Param _tempParam = new GetDesiredAMS_Param(amsSeq.AmsIndex, objCurrentIterationDetails.iSPAmsList, AMSName.SPR_SINK_TO_SINK_REQUEST, SOP_TYPE.SOP_PRIME);
+                        GetDesiredAMS_Param _tempParam = new GetDesiredAMS_Param(amsSeq.AmsIndex, objCurrentIterationDetails.iSPAmsList, AMSName.SPR_SINK_TO_SINK_REQUEST, SOP_TYPE.SOP);
                         AtomicMessageSequence desiredAms = m_ObjPD2Helper.GetDesiredAMS(_tempParam);
                         _validateMsgSeq = new ValidateMsgSeq(MsgType.Hard_Reset);
                         PDMessage _responseVendorDefine;
