@@ -653,9 +653,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 PD_Spec_Revision Port_revision = PD_Spec_Revision.release_2_0_V1p1_2023_01;
                 Port_revision = dictDutAbleModes[i].rev;
 
-                // The checks run only when the mode reports revision none. Any other revision
-                // aborts the mode as invalid.
-                if (Port_revision == PD_Spec_Revision.none)
+                // The checks run only when the mode reports a revision other than none. Revision
+                // none aborts the mode as invalid.
+                if (Port_revision != PD_Spec_Revision.none)
                 {
                     bool res = Validate_HardResetFwCfg(s1_ObjtestCase, objCurentIterationDetail);
                     // A false result covers both a hard reset found and an abort. Steps 2 to 4
