@@ -115,6 +115,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     ValidationChanges_FirmwareConfig(revTestResult);
                 }
+                else
+                {
+                    ValidateFRSwap(revTestResult);
+                }
 
             }
             catch (Exception ex)
@@ -194,7 +198,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // up when the FR_Swap itself was captured, so the null checks below separate a
                 // tester fault (Error) from no DUT reply (Fail).
                 PDMessage revFrPrevMsg = frSwapTxReqMsg != null ? m_ObjPD2Helper.GetPDMsgResponseFromList(
-                    m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList, (frSwapTxReqMsg.MsgInd + 1),
+                    m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList, (frSwapTxReqMsg.ActualGlobalIndex + 1),
                     frSwapMsgResp, out revFrPrevMsgIndex, true) : null;
                 if (frSwapTxReqMsg != null)
                 {
@@ -254,8 +258,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             // time to the Hard_Reset's start time is under 0.015;
                                             // the failure text calls this limit tProtErrHardReset.
                                             // For example, a GoodCRC ending at 1.200 and a
-                                            // Hard_Reset starting at 1.190 give 0.010 and pass.
-                                            if ((GoodCRCMsg.dStopTime - revFrPrevMsg.dStartTime) < 0.015)
+                                            // Hard_Reset starting at 1.210 give 0.010 and pass.
+                                            if ((revFrPrevMsg.dStartTime - GoodCRCMsg.dStopTime) < 0.015)
                                             {
                                                 PDTestResult1.UpdateTestResult(TestResult.Pass);
                                             }
@@ -433,7 +437,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 // path: under 0.015 between the GoodCRC's stop time
                                                 // and the Hard_Reset's start time passes, and
                                                 // anything else fails.
-                                                if ((GoodCRCMsg.dStopTime - revFrPreviousMsg.dStartTime) < 0.015)
+                                                if ((revFrPreviousMsg.dStartTime - GoodCRCMsg.dStopTime) < 0.015)
                                                 {
                                                     PDTestResult1.UpdateTestResult(TestResult.Pass);
                                                 }
