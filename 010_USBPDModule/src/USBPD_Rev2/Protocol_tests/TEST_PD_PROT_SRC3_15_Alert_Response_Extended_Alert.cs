@@ -164,7 +164,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (desiredAMSForCheckID != null)
                 {
                     bool bIsPresent = m_ObjPD2Helper.IsAMSElementPresentCheck(desiredAMSForCheckID, iPSeqIndexPresentCheck,
-                                                                              srcTestResult, valSequence, out PDMessage devicePartnerResponse);
+                                                                              objOneTestResult, valSequence, out PDMessage devicePartnerResponse);
                     if (bIsPresent == true)
                     {
 
