@@ -178,7 +178,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 PDTestResult tFirstSrcTestResult = new PDTestResult("tFirstSourceCap timer check", "TEST.PD.PROT.SRC3.1#1");
                 PDTestResult tTypeCSrcTestResult = new PDTestResult("tTypeCSendSourceCap timer check", "TEST.PD.PROT.SRC3.1#2");
                 ValidateMsgSeq validateSrcCap = new ValidateMsgSeq(MsgType.Source_Capabilities, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.Reserved);
-                PDMessage Source_Cap_Msg = m_ObjPD2Helper.objHelper.GetPDMsgFromList(msgList, validateSrcCap, 0, true);
+                PDMessage Source_Cap_Msg = m_ObjPD2Helper.objHelper.GetPDMsgFromList(msgList, validateSrcCap, packetStartIndex, true);
                 if (Source_Cap_Msg != null)
                 {
                     int firstSourceCap = Source_Cap_Msg.ActualGlobalIndex;
@@ -200,10 +200,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         tFirstSrcTestResult.MapPacketDetails(Source_Cap_Msg);
                         m_ObjPD2Helper.ValidatetFirstSourceCapTimer(Source_Cap_Msg, tFirstSrcTestResult);
                         prevSourceCap = null;
-                        // The scan covers the whole captured list rather than the per-iteration
-                        // packet range computed above, so every iteration grades the same first
-                        // device announcements.
-                        for (int i = 0; i < msgList.Count; i++)
+                        // The scan covers the per-iteration packet range computed above, so each
+                        // iteration grades its own device announcements.
+                        for (int i = packetStartIndex; i <= packetStopIndex && i < msgList.Count; i++)
                         {
                             PDMessage objPDM = msgList[i];
                             if (!firstSrcCapFound)

@@ -164,7 +164,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 PDTestResult rev3ChkdSrcTestResult1 = new PDTestResult("Source_Cap check", "TEST.PD.PROT.SRC3.2#1");
                 PDTestResult rev3ChkdSrcTestResult2 = new PDTestResult("Hard_Reset check", "TEST.PD.PROT.SRC3.2#2");
                 ValidateMsgSeq validateSrcCap = new ValidateMsgSeq(MsgType.Source_Capabilities, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.Reserved);
-                PDMessage Source_Cap_Msg = m_ObjPD2Helper.objHelper.GetPDMsgFromList(iterationDetails.msgList, validateSrcCap, 0, true);
+                PDMessage Source_Cap_Msg = m_ObjPD2Helper.objHelper.GetPDMsgFromList(iterationDetails.msgList, validateSrcCap, packetStartIndex, true);
                 string failDesSrcCap = string.Format("{0} didn't sent {1} message.Please verify DUT", OriginType.DUT.DeclaredName(), MsgType.Source_Cap.DeclaredName());
                 string failDesFrCap = string.Format("{0} didn't initiated {1} message.Please verify DUT", OriginType.DUT.DeclaredName(), MsgType.Hard_Reset.DeclaredName());
                 if (Source_Cap_Msg != null)
@@ -175,7 +175,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         bool srcCheck = false;
                         bool hardResetCheck = false;
                         PDMessage PrevSourceCap = null;
-                        for (int i = 0; i < iterationDetails.msgList.Count; i++)
+                        for (int i = packetStartIndex; i <= packetStopIndex && i < iterationDetails.msgList.Count; i++)
                         {
                             // The variable ends holding the last message visited, so after the
                             // loop it is the device Source_Capabilities only when the break was
