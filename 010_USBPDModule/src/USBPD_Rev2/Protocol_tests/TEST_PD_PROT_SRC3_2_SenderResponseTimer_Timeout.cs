@@ -353,9 +353,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                 //DUT chunked(Irrespective of chunked or not with Counter = 1 for RQ msg)
                 FwMsgCfg CfgMsg0_DUT = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
-                // The counter of 1 keeps the tester from sending one Get_Source_Cap, so the
+                // The counter of 1 keeps the tester from sending one Request, so the
                 // device's announcement stays unanswered and it must time out to a Hard_Reset.
-                m_ObjConfHelp.m_objPDCtrl.CfgCnt_Not_To_Send_Packet(1, MsgType.Get_Source_Cap, VDM_CMD.Reserved, true);
+                m_ObjConfHelp.m_objPDCtrl.CfgCnt_Not_To_Send_Packet(1, MsgType.Request, VDM_CMD.Reserved, true);
                 CfgMsg0_DUT.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 msgGrpBeforePDC.msgList.Add(CfgMsg0_DUT);
 
