@@ -190,9 +190,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     var num4 = 0;
                     var id2 = new GetDesiredAMS_Param(stAms, spAms, AMSName.PR_Swap, SOP_TYPE.SOP, false, false, false);
                     // The first pass locates the PR_Swap AMS through the check-ID lookup. After a
-                    // Wait (num > 0), the next PR_Swap occurrence is fetched by count instead.
+                    // Wait (num > 0) or an AMS that was not a tester PR_Swap (num2 > 0), the next
+                    // PR_Swap occurrence is fetched by count instead.
                     var atomicMessageSequence = m_ObjPD2Helper.FindAMSForCheckID(revTestResult, indx, currItrDetails, out num3, out num4, AMSName.Get_PS_RDY_PR_Swap);
-                    if (flag && num != 0)
+                    if (flag && (num != 0 || num2 != 0))
                     {
                         atomicMessageSequence = m_ObjPD2Helper.GetDesiredAMS(id2, true, num, AMSStatus.Invalid, false, true, AMSStatus_Secondary.NotSpecified);
                     }
