@@ -239,6 +239,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             currentAms = m_ObjPD2Helper.GetDesiredAMS(param, true, count);
                         }
 
+                        if (currentAms == null)
+                        {
+                            break;
+                        }
+
                         // Only a PR_Swap initiated by the tester is judged here. Any other
                         // sequence makes the else branch advance to the next candidate.
                         if (currentAms.m_AMSName == AMSName.UUT_PR_SWAP && currentAms.BIsTesterInit == true)
@@ -373,10 +378,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                         // first sample at or below vSafe0V_Max, within a 0.5
                                                         // s window. A result of -1 means no such sample was
                                                         // found. In that case the average below is taken
-                                                        // from time 0, not from the drop point.
+                                                        // from the GoodCRC stop time, not from the drop point.
                                                         long ticks =FWAppObj.FWHost.RTDataManager.GetClockTickForValue(
                                                             3, startTime, 0.5, PDSpecLimits.vSafe0V_Max);
-                                                        double desiredStartTime = 0;
+                                                        double desiredStartTime = startTime;
 
                                                         if (ticks != -1)
                                                         {
