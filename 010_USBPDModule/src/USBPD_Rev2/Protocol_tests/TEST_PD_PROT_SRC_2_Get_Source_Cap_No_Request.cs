@@ -202,7 +202,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // This registers an ignore entry for this sequence so that the common
                         // validation does not flag the tester's withheld message.
                         ComValIgnMod objCVC = new ComValIgnMod(objDesiredAMS2forcheck.AmsIndex, true, CommonValTypeEn.NotToCheckIfTesterMsgTransmit, false, null,
-                                                                false, AMSName.Source_Cap, MsgType.Vendor_Defined_Message, VDM_CMD.ENTER_MODE, VDM_CMD_Type.REQ);
+                                                                false, AMSName.Source_Cap, MsgType.Request, VDM_CMD.ENTER_MODE, VDM_CMD_Type.REQ);
                         this.m_ObjPD2Helper.IgnoreList.Add(objCVC);
 
                         // Element 1 of the Get_Source_Cap sequence is taken as the device's
