@@ -251,9 +251,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             testCaseResult.MapPacketDetails(objNewMsgResponse);
                             if (objNewMsgResponse != null)
                             {
-                                // A Soft_Reset from the UUT, or a Not_Supported from either side,
-                                // counts as a warning. Any other response type fails.
-                                if ((objNewMsgResponse.msgType == MsgType.SOFT_RESET && objNewMsgResponse.IsTesterMsg == false) || (objNewMsgResponse.msgType == MsgType.NOT_SUPPORTED))
+                                // A Source_Capabilities_Extended from the UUT passes. A Soft_Reset from the UUT,
+                                // or a Not_Supported from either side, counts as a warning. Any other response type fails.
+                                if (objNewMsgResponse.msgType == MsgType.SOURCE_CAPABILITIES_EXTENDED && objNewMsgResponse.IsTesterMsg == false)
+                                {
+                                    objTestResultAssertion_2.UpdateTestResult(TestResult.Pass);
+                                    objTestResultAssertion_2.UpdateTestDesc("UUT respond " + objNewMsgResponse.msgType.ToString() + " to Get_Source_Cap_Extended message.");
+                                }
+                                else if ((objNewMsgResponse.msgType == MsgType.SOFT_RESET && objNewMsgResponse.IsTesterMsg == false) || (objNewMsgResponse.msgType == MsgType.NOT_SUPPORTED))
                                 {
                                     objTestResultAssertion_2.UpdateTestResult(TestResult.Warning);
                                     objTestResultAssertion_2.UpdateTestDesc("UUT respond " + objNewMsgResponse.msgType.DeclaredName() + " to Get_Source_Cap_Extended message.");
