@@ -137,10 +137,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     status = true;
                     // In firmware mode a single bring-up configures both revisions, and validation
-                    // later splits the capture by mode. status is set to true before the call, so
-                    // the result of base.Configure is not used.
+                    // later splits the capture by mode. status then takes the result of
+                    // base.Configure.
                     objBringUp.SetBringUp_ForConfiguration = NorveVo.AMS_validation.BringUpProcedure.Reg__two_pps__One_0p84V;
-                    base.Configure();
+                    status = base.Configure();
                 }
                 else
                 {
@@ -421,8 +421,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     AtomicMessageSequence newams = m_ObjConfHelp.StrmServ.GetAMSList_PortA.GetNextAMS(amsWithSeqSucess.GlobalStIndex, 00);
 
 
-                                    int SrcCapMsgIndex = newams.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;// always SRC_CAP will be first message
-                                    PDMessage srcCapMsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(SrcCapMsgIndex);
+                                    int SrcCapMsgIndex = newams?.ExpAMS.AmsElement[0].ObtainedPDMsgIndex ?? -1;// always SRC_CAP will be first message
+                                    PDMessage srcCapMsg = newams != null ? m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(SrcCapMsgIndex) : null;
 
                                     int index = amsWithSeqSucess.ExpAMS.AmsElement[0].GoodCRCInd;
                                     // forStVal is dereferenced without a null check, unlike
