@@ -233,7 +233,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
  
                     CurrentIterationDetails objCurentIterationDetail = new CurrentIterationDetails(protocolMessages, ctsStart, spStart, amSList, stIndex, spIndex);
                     revTest.TestName = supportedPDModes[iMode].TestConditionName;
-                    ValidateDR_SwapNew(accPR_SRC, accPR_UFP, objCurentIterationDetail, revTest);
+                    ValidateDR_SwapNew(accPR_UFP, accPR_SRC, objCurentIterationDetail, revTest);
                     
                     // Results marked NOTREQUIRED are dropped by AddTestResult.
                     AddTestResult(testResult, revTest);
@@ -246,9 +246,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         }
 
         /// <summary>
-        /// Parameter names are swapped relative to their sources: the caller passes the source-role
-        /// VIF field as drSwap_UFP and the UFP-role field as drSwap_DFP, and DR_SwapValidation
-        /// compares them under those names.
+        /// The caller passes the UFP-role VIF field as drSwap_UFP and the source-role field as
+        /// drSwap_DFP, and DR_SwapValidation compares them under those names.
         /// </summary>
         private void ValidateDR_SwapNew(Status? drSwap_UFP, Status? drSwap_DFP, CurrentIterationDetails objCurentIterationDetail, PDTestResult revTestResult)
         {
@@ -287,7 +286,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 while (isWaitResp_Slot1 && (drCfgCnt <= PDSpecLimits.nCtsWaitCount))
                 {
                     //Get current AMS.
-                    var crntAmsVal = m_ObjPD2Helper.GetDesiredAMS(objGetAMS, true, dr);
+                    var crntAmsVal = m_ObjPD2Helper.GetDesiredAMS(objGetAMS, true, drCfgCnt);
                     // The first missing AMS records a tester-message check and sets isMsgMissing;
                     // a second consecutive miss ends the loop, so at most one such result is
                     // written per iteration.
@@ -396,8 +395,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         {
                             //Get current AMS.
                             objGetAMS = new GetDesiredAMS_Param(objSyncDR2ams.AmsIndex, spStartIndex, AMSName.DR_Swap__A10, SOP_TYPE.SOP);
-                            // Unlike Slot1, the occurrence index here is drCfgCnt rather than dr,
-                            // and the search starts from the AMS located for sync check 2.
+                            // As in Slot1, the occurrence index here is drCfgCnt, and the
+                            // search starts from the AMS located for sync check 2.
                             var crntAmsVal = m_ObjPD2Helper.GetDesiredAMS(objGetAMS, true, drCfgCnt);
                             if (crntAmsVal == null)
                             {
