@@ -380,7 +380,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             break;
                         }
                     }
-                    else if ((curAMS.m_AMSName == AMSName.VCONN_Swap && curAMS.BIsTesterInit == true) || (curAMS.BIsTesterInit == false && (isTesterInit = true)))
+                    else if ((curAMS.m_AMSName == AMSName.VCONN_Swap && curAMS.BIsTesterInit == true) || (curAMS.BIsTesterInit == false && (isTesterInit == true)))
                     {
                         if (curAMS.ExpAMS.AmsElement.Count > 1)
                         {
@@ -700,12 +700,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         if (dr_FP == Status.NO)
                         {
                             testCaseResult.UpdateTestDesc(des, -1, false);
-                            testCaseResult.UpdateTestResult(TestResult.Fail);
+                            testCaseResult.UpdateTestResult(TestResult.Pass);
                         }
                         else if (dr_FP == Status.YES)
                         {
                             testCaseResult.UpdateTestDesc(des, -1, false);
-                            testCaseResult.UpdateTestResult(TestResult.Pass);
+                            testCaseResult.UpdateTestResult(TestResult.Fail);
                         }
                         return isRejectResp;
                     }
