@@ -390,6 +390,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             break;
                                         }
                                         valFiveTestResult.UpdateTestResult(TestResult.Passed);
+                                        desAMS1 = m_ObjPD2Helper.GetDesiredAMS(tstrAMSQuery, true,
+                                        iTotalAMSFound + iDelaycount - 1, AMSStatus.OPERATIONAL);
                                     }
                                     else
                                     {
@@ -546,11 +548,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // rises above vSafe5V_Min, searching at most 0.5 s ahead. It returns -1 if
                         // no such tick exists.
                         long iTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.VBUS, stValTime, 0.5, PDSpecLimits.vSafe5V_Min, true);
-                        double stOff = 0;
+                        double stOff = stValTime;
                         if (iTick != -1)
                         {
-                            // If no tick was found, stOff stays 0 and the 5 ms average below is
-                            // taken from time zero rather than from the swap.
+                            // If no tick was found, stOff stays at the GoodCRC start and the 5 ms
+                            // average below is taken from there.
                             stOff = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(iTick);
                         }
                         // VBUS is averaged over a 5 ms window (0.005 s) starting where it crossed
@@ -946,7 +948,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // for VBUS falling below vSafe0V_Max within 0.5 s after the tester GoodCRC
                     // ends.
                     long iTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.VBUS, stValTime, 0.5, PDSpecLimits.vSafe0V_Max, false);
-                    double stOff = 0;
+                    double stOff = stValTime;
                     if (iTick != -1)
                     {
                         stOff = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(iTick);
