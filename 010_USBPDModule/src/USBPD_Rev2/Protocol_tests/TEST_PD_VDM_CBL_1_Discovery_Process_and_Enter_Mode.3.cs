@@ -150,9 +150,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         /// </summary>
         private bool Validate_DiscoverSVIDCheck(PDTestResult objtestCase, int iStAMS, int iSpAMS, ref PDMessage DiscoverSVIDResp)
         {
-            // An exception is logged but does not clear this flag. A failure after the point where
-            // it is set to false therefore still returns whatever value it held, which may be
-            // true.
+            // An exception is logged and clears this flag, so the method then returns false.
             bool retVal = true;
             try
             {
@@ -274,6 +272,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             catch (Exception ex)
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
+                retVal = false;
             }
 
             return retVal;
@@ -477,6 +476,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             catch (Exception ex)
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
+                retVal = false;
             }
 
             return retVal;
