@@ -138,6 +138,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 nextAtmAMS = m_ObjConfHelp.StrmServ.GetAMSList_PortA[i];
                                 if (nextAtmAMS.m_AMSName == AMSName.Discover_SVIDS)
                                 {
+                                    index = i - 1;
                                     break;
                                 }
                                 else if (nextAtmAMS.m_AMSName == AMSName.Discover_Modes)
@@ -173,10 +174,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     for (int i = 0; i < listAtmpSeqDisMode.Count; i++)
                     {
                         // testcount is 1-based and counts the Discover SVIDs groups seen so far.
-                        // It selects the VIF SVID entry through listSVIDInfo[testcount - 1].
+                        // actoBjCount restarts with each group and counts its Discover Modes
+                        // replies, so the n-th reply is checked against listSVIDInfo[n - 1].
                         if (listAtmpSeqDisMode[i].m_AMSName == AMSName.Discover_SVIDS)
                         {
                             testcount++;
+                            actoBjCount = 0;
                             AtomicMessageSequence tistAtMP = listAtmpSeqDisMode[i];
                             if (tistAtMP != null && tistAtMP.AMSCompletionStatus == AMSStatus.Success)
                             {
@@ -184,10 +187,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // from the DUT, so it is reported as a failure to respond.
                                 if (tistAtMP.ExpAMS.AmsElement.Count > 1)
                                 {
-                                    // Every successful Discover Modes AMS after this one in the
-                                    // list is evaluated. Sequences that did not complete go to
-                                    // UpdateInComplete_Seq and are not scored here.
-                                    for (int modeIdx = i + 1; modeIdx < listAtmpSeqDisMode.Count; modeIdx++)
+                                    // Every successful Discover Modes AMS of this group, up to the
+                                    // next Discover SVIDs, is evaluated. Sequences that did not
+                                    // complete go to UpdateInComplete_Seq and are not scored here.
+                                    for (int modeIdx = i + 1; modeIdx < listAtmpSeqDisMode.Count && listAtmpSeqDisMode[modeIdx].m_AMSName != AMSName.Discover_SVIDS; modeIdx++)
                                     {
                                         AtomicMessageSequence modeAMS = listAtmpSeqDisMode[modeIdx];
                                         if (modeAMS.AMSCompletionStatus == AMSStatus.Success)
@@ -228,7 +231,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                                                 //Mode
                                                 actoBjCount++;
-                                                switch (listSVIDInfo[testcount - 1].IsModeFixed)
+                                                switch (listSVIDInfo[actoBjCount - 1].IsModeFixed)
                                                 {
                                                     // For fixed modes, the number of mode VDOs must
                                                     // match the VIF mode list. After that, each VDO is
@@ -242,7 +245,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                                 if ((VDisModePDMsg.PdoList.Count - 1) != listSVIDInfo[actoBjCount - 1].ModeList.Count)
                                                                 {
                                                                     obj4TestCase.UpdateTestResult(TestResult.Fail);
-                                                                    obj4TestCase.UpdateTestDesc(string.Format("Mode list in VIF {0} and", listSVIDInfo[testcount - 1].ModeList.Count) +
+                                                                    obj4TestCase.UpdateTestDesc(string.Format("Mode list in VIF {0} and", listSVIDInfo[actoBjCount - 1].ModeList.Count) +
                                                                                                 string.Format(" Mode list in Packet {0}", VDisModePDMsg.PdoList.Count - 1), addToReport: false);
                                                                 }
                                                                 else
