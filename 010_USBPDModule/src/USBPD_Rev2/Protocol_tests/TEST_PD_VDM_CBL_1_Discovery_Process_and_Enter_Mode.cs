@@ -59,7 +59,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     /*******RESET_TO_LOW_TO_NORMAL八萐tup sequence******/
                     m_ObjConfHelp.dVconn_Volt = VconnVoltage.normal;
 
-                    bRetVal = base.Configure();
+                    bRetVal &= base.Configure();
 
                     /******End of RESET_TO_LOW_TO_NORMAL八萐tup sequence**/
                 }
