@@ -286,6 +286,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // collecting in another mode's entry.
                     PD2Result = new PDTestResult(PD2TestCondtionName, "");
                     PD3Result = new PDTestResult(PD3TestCondtionName, "");
+                    PD3_s1_DiscoverIDCheck = new PDTestResult("Discover ID Check", "");
+                    PD3_s2_SVIDCheck = new PDTestResult("Discover SVID ACK", "TEST.PD.VDM.SNK.4#1");
+                    PD2_s1_DiscoverIDCheck = new PDTestResult("Discover ID Check", "");
+                    PD2_s2_SVIDCheck = new PDTestResult("Discover SVID ACK", "TEST.PD.VDM.SNK.4#1");
 
                     iStAMS = -1;
                     iSpAMS = -1;
@@ -300,8 +304,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     this.m_ObjPD2Helper.m_SupportedPDModes_Details.GetAssertionPacketStSpInd(iCntr, out iPkStartPosn, out iPkEndPosn, totalMsgList, false);
                     CurrentIterationDetails objCurrentIterationDetails = new CurrentIterationDetails(totalMsgList, iPkStartPosn, iPkEndPosn, objExpAMS_List, iStAMS, iSpAMS);
                     PDMessage FW_Reported_AMS = null;
-                    // Only the firmware-driven path adds results. When IsFWImple is false, the
-                    // loop still computes the ranges but adds no test to retVal.
+                    // The firmware-driven path or, when IsFWImple is false, the software path
+                    // adds this mode's results to retVal.
                     if (this.IsFWImple)
                     {
 
@@ -319,6 +323,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             PD3Result = this.Validation_FW_Implemented_Config(objCurrentIterationDetails, PD3Result, PD3_s1_DiscoverIDCheck, PD3_s2_SVIDCheck, stoutPDRev);
                             retVal.AddTest(PD3Result);
                         }
+                    }
+                    else
+                    {
+                        this.Validation_SW_Implemented_Config(retVal, PD3Result, PD3_s1_DiscoverIDCheck, PD3_s2_SVIDCheck, PD2Result, PD2_s1_DiscoverIDCheck, PD2_s2_SVIDCheck, iStAMS, iSpAMS, stoutPDRev);
                     }
                 }
             }
