@@ -113,7 +113,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         // bresult is reassigned for each sequence, the returned
                                         // value reflects only the last sequence that had a UUT
                                         // response.
-                                        m_ObjPD2Helper.updatePDTestResult_usingParams(bresult ? TestResult.PASS : TestResult.FAIL, new PDTestResult[] { obj3TestCase_EnterMode, obj4TestCase_AckEnterMode });
+                                        m_ObjPD2Helper.updatePDTestResult_usingParams(bresult ? TestResult.PASS : (obj4TestCase_AckEnterMode.TestResult == TestResult.SKIP ? TestResult.SKIP : TestResult.FAIL), new PDTestResult[] { obj3TestCase_EnterMode, obj4TestCase_AckEnterMode });
                                     }
 
 
@@ -158,7 +158,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 int inAsGup = 0, istesterHardResetInd = 0;
                 PDMessage respMsg = null;
                 PDMessage ObjMsg_hardReset = null;
-                PDMessage hardResetMsgReqByTester = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Find(x => x.msgType == MsgType.HardReset && x.ActualGlobalIndex >= respMsg_Enter_Mode.ActualGlobalIndex);
+                PDMessage hardResetMsgReqByTester = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Find(x => x.msgType == MsgType.HardReset && x.IsTesterMsg == true && x.ActualGlobalIndex >= respMsg_Enter_Mode.ActualGlobalIndex);
                 // The scan for the swap and the reset stops at the first tester hard reset after
                 // the Enter Mode response, or at the last captured message when the tester sent
                 // none, so packets from a later reset cycle are never counted.
@@ -457,6 +457,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         result = false;
                         objtestCase.UpdateTestResult(TestResult.PASS);
 
+                    }
+                    else if (Modal_Operation_Supported_SOP == Status.Enable && respMsg.vdmCmdType == VDM_CMD_Type.RESP_NAK)
+                    {
+                        objtestCase.UpdateTestResult(TestResult.FAIL);
+                        result = false;
                     }
                     else
                     {
