@@ -446,8 +446,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 msgcfg2.MsgHdrPld.AddRange(this.m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 msgGrp_BU.msgList.Add(msgcfg2);
 
-                // This request is sent on SOP_P, while the frame after it is sent on SOP.
-                FwMsgCfg TesterStrucDsc = new FwMsgCfg(false, false, SOP_TYPE.SOP_P, true);
+                // This request is sent on SOP, as is the frame after it.
+                FwMsgCfg TesterStrucDsc = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                 // SetVDMRevNum(3, ...) refills the shared buffer with the tester's structured
                 // request. This is the value 3 that the validation later expects in the captured
                 // request's VDM_STRU_VER field.
