@@ -48,8 +48,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // sequence itself.
                 if (IsFWImple)
                 {
-                    retVal = true;
-                    base.Configure();
+                    retVal = base.Configure();
 
                 }
                 else
@@ -173,6 +172,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     retVal.TestName = PDModeDetails[iPDMIndex].Value.TestConditionName;
                     PD2_Tst = new TestCaseHelper.PDTestResult(PD2Mode, "");  //create object of sink results
                     PD3_Tst = new TestCaseHelper.PDTestResult(PD3Mode, "");  //create object of sink results
+                    st1_PD2_Response = new PDTestResult("PD2 - Unstructured VDM Header Response Check", "TEST.PD.VDM.SNK.7#1");
+                    st1_PD3_Response = new PDTestResult("PD3 - Unstructured VDM Header Response Check", "TEST.PD.VDM.SNK.7#1");
                     // Both indices are reset to -1 before each lookup, so a stale value from an
                     // earlier mode cannot be used.
                     iStartIndex = -1; iStopIndex = -1;
