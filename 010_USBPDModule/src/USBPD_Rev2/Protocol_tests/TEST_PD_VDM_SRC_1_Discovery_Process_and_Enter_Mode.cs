@@ -485,6 +485,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     subTest_As_1.TestName = SupportedPD_modes[i].TestConditionName;
                     // PD 3.0 and EPR modes both take this path; only PD 2.0 uses the older
                     // grading.
+                    st2PD3_DiscovID_RspCheck = new TestCaseHelper.PDTestResult("Discover ID Response Check", "TEST.PD.VDM.SRC.1#2");
+                    st3PD3_DiscovID_AckCheck = new TestCaseHelper.PDTestResult("Discover ID ACK Check", "TEST.PD.VDM.SRC.1#3");
+                    st4PD3_Attention = new TestCaseHelper.PDTestResult("Attention Request message", "TEST.PD.VDM.SRC.1#4");
                     Validate_DiscovID_PD3(objCurrentIterationData, subTest_As_1, st2PD3_DiscovID_RspCheck, st3PD3_DiscovID_AckCheck, specRev);
                     subTest_As_1.AddTest(st2PD3_DiscovID_RspCheck);
                     subTest_As_1.AddTest(st3PD3_DiscovID_AckCheck);
