@@ -243,9 +243,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 AtomicMessageSequence ams = m_ObjPD2Helper.FindAMSForCheckID(st1_Intruppt, m_iCheck, objCurrentIterationData, out iStEx, out iSpEx, AMSName.VDMDiscoverId_SinkInit);
                 #endregion
 
-                // Only a match named VDMSinkInitAttnRsp is treated as the expected sequence; a
+                // Only a match named VDMDiscoverId_SinkInit is treated as the expected sequence; a
                 // null or any other AMS falls through to Fail.
-                if (ams != null && ams.m_AMSName == AMSName.VDMSinkInitAttnRsp)
+                if (ams != null && ams.m_AMSName == AMSName.VDMDiscoverId_SinkInit)
                 {
                     #region Dependent check on the VIF reserved field values
                     // True only when all three reserved-field VIF values are ActiveLow; a null
@@ -306,10 +306,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     PDOElement vif = vdmHeader.GetPDOElement(PDOEnum.VIF_PCVDM_StVDMHeaderParam_VIF, "");
 
                                     uint respVal = vif.ParamValue;
-                                    // The low 16 bits of the VDM header VIF parameter are compared
-                                    // with the tester's SVID; for example, 0xEEEE8001 masked with
-                                    // 0xFFFF gives 0xEEEE.
-                                    uint tstSVID = respVal & 0xFFFF;
+                                    // The upper 16 bits of the VDM header VIF parameter are compared
+                                    // with the tester's SVID; for example, 0xEEEE8001 shifted right
+                                    // by 16 gives 0xEEEE.
+                                    uint tstSVID = (respVal >> 16) & 0xFFFF;
                                     st1_Intruppt.UpdateTestResult((tstSVID == 0xEEEE) ? TestResult.Pass : TestResult.NA);
                                     st1_Intruppt.UpdateTestDesc(string.Format("{0} responded with {1} {2} and replied with SVID : {3}. Expected : 0xEEEE. Protocol index {4}.", OriginType.P_Module.DeclaredName(), vdmResp.vdmCmd.DeclaredName(), vdmResp.vdmCmdType.DeclaredName(), tstSVID.ToString(), vdmResp.ActualGlobalIndex), -1, false);
                                 }
