@@ -206,11 +206,11 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         {
                                             valRespResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} PD Message", retmsg.msgType.DeclaredName(), MsgType.Discover_Identity.DeclaredName()));
 
-                                            // Only Accept counts as a valid answer at this step.
+                                            // Only a Vendor_Defined ACK counts as a valid answer at this step.
                                             // Any other message type fails all four checks, and
                                             // the later checks then never run because
                                             // enterUSBIterateCondition stays false.
-                                            if (retmsg.msgType == MsgType.Accept)
+                                            if (retmsg.msgType == MsgType.Vendor_Defined && retmsg.vdmCmdType == VDM_CMD_Type.RSP_ACK)
                                             {
                                                 valRespResult.UpdateTestResult(TestResult.Pass);
                                                 enterUSBIterateCondition = true;

@@ -182,9 +182,9 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                         {
                                             valRespResult.UpdateTestDesc(string.Format("UUT respond {0} to {1} PD Message", retmsg.msgType.DeclaredName(), MsgType.Discover_Identity.DeclaredName()));
 
-                                            // Only Accept lets the later checks run. Any other
+                                            // Only a Vendor_Defined ACK lets the later checks run. Any other
                                             // reply fails check IDs 1, 3 and 4 together.
-                                            if (retmsg.msgType == MsgType.Accept)
+                                            if (retmsg.msgType == MsgType.Vendor_Defined && retmsg.vdmCmdType == VDM_CMD_Type.RSP_ACK)
                                             {
                                                 valRespResult.UpdateTestResult(TestResult.Pass);
                                                 enterUSBIterateCondition = true;
