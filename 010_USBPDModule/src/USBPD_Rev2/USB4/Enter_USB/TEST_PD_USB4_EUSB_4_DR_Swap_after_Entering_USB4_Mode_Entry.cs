@@ -377,21 +377,23 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                                 else if (responsePdMsg.msgType == MsgType.Wait)
                                 {
                                     // With asser10 false, a Wait leads to a follow-up search for
-                                    // the final response. The result is not updated in that
-                                    // branch, so check #3 keeps whatever state it had before.
+                                    // the final response. A final Accept passes check #3 and a
+                                    // missing final response fails it.
                                     if (!asser10)
                                     {
                                         PDMessage waitResponse = m_ObjPD2Helper.ValidateWaitMessage(objCurentIterationDetail.msgList, objCurentIterationDetail.iStAmsList, objCurentIterationDetail.iSPAmsList, AMSName.Enter_USB, ref isWaitResp, true, 1);
-                                        // ValidateWaitMessage can return null. Dereferencing it
-                                        // would throw into the catch, and isEnterUSBAccepted would
-                                        // stay false.
-                                        if (waitResponse.msgType == MsgType.Accept)
+                                        // ValidateWaitMessage can return null, which is treated as
+                                        // no final response.
+                                        if (waitResponse != null && waitResponse.msgType == MsgType.Accept)
                                         {
+                                            valEnterUSBResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                             isWaitResp = false;
                                             isEnterUSBAccepted = true;
                                         }
                                         else
                                         {
+                                            if (waitResponse == null)
+                                                valEnterUSBResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             isWaitResp = true;
                                         }
                                     }
@@ -449,9 +451,9 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Enter_USB
                 string testDesc = hardResetPdMsg != null
                     ? $"{OriginType.UUT.DeclaredName()} responded with the {hardResetPdMsg.msgType.DeclaredName()} PD Message for {drSwapPdMsg.msgType.DeclaredName()} at protocol index {hardResetPdMsg.ActualGlobalIndex}."
                     : $"{OriginType.UUT.DeclaredName()} did not respond with {MsgType.HardReset.DeclaredName()} PD Message for {drSwapPdMsg.msgType.DeclaredName()} at protocol index {drSwapPdMsg.ActualGlobalIndex}.";
-                // The check is inverted. A Hard Reset in reply to DR_Swap during USB4 mode fails,
-                // and its absence passes, whatever other response came back.
-                drSwapTestResult.UpdateTestResult(hardResetPdMsg != null ? AppFrameWork.TestResult.Fail : AppFrameWork.TestResult.Pass);
+                // A Hard Reset in reply to DR_Swap during USB4 mode passes, and its absence
+                // fails, whatever other response came back.
+                drSwapTestResult.UpdateTestResult(hardResetPdMsg != null ? AppFrameWork.TestResult.Pass : AppFrameWork.TestResult.Fail);
                 drSwapTestResult.UpdateTestDesc(testDesc, -1, false);
             }
             catch (Exception ex)
