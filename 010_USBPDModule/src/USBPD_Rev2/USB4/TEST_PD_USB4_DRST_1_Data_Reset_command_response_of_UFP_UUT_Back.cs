@@ -322,7 +322,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         else if (uSB4_Helper.USB4_VIF_Status == Status.No)
                         {
                             //Data_Reset is not supported as per the VIF, the UUT response is checked but not required
-                            validatemsgSeq = new ValidateMsgSeq(MsgType.Alert, false);
+                            validatemsgSeq = new ValidateMsgSeq(MsgType.Not_Supported, false);
                             PDMessage Alert;
                             // Only records whether the UUT answered at all; both later checks pass
                             // whatever that result is.
