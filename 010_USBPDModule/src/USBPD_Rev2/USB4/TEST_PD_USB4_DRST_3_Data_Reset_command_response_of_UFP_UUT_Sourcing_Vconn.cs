@@ -440,6 +440,17 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                                                         
                                                     }
                                                 }
+                                                else
+                                                {
+                                                    valTestResult3.UpdateTestDesc(string.Format("UUT failed to respond {0} message", MsgType.Accept.DeclaredName()));
+                                                    valTestResult3.UpdateTestResult(TestResult.Failed);
+                                                    valTestResult4.UpdateTestResult(TestResult.Failed);
+                                                    valTestResult5.UpdateTestResult(TestResult.Failed);
+
+                                                    //For CVS
+                                                    valTestResult6.UpdateTestResult(TestResult.Failed);
+                                                    valTestResult7.UpdateTestResult(TestResult.Failed);
+                                                }
                                             }
                                             else
                                             {
