@@ -563,12 +563,12 @@ namespace USB_PDModule.USBPD_Rev2.USB4
             {
                 // This records where VCONN crossed the threshold in tVconnres, which is the
                 // starting point for the re-apply search below.
-                vconnVltg = GetVconnChannelValue(msgStTime, assertionTestResult1,measurementDuration,thresholdValue, isRisingEdge, ref tVconnres);
+                bool isVconnMissing = ValidateVCONNVoltage(msgStTime, assertionTestResult1, measurementDuration, thresholdValue, isRisingEdge, ref tVconnres, ref vconnVltg);
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, MethodInfo.GetCurrentMethod().Name + string.Format("Stop time of vRaReconnect {0} sec", tVconnres), DebLogIdentifier.Tester);
                 // The measured VCONN must be no higher than vRaReconnect plus a 25 percent margin.
                 // For example, a 1.0 V limit accepts readings up to 1.25 V. Only after this first
                 // assertion passes is the re-apply time measured.
-                if (vconnVltg <= (PDSpecLimits.vRaReconnect_V + GetOffsetValue(PDSpecLimits.vRaReconnect_V, 25)))
+                if (!isVconnMissing && vconnVltg <= (PDSpecLimits.vRaReconnect_V + GetOffsetValue(PDSpecLimits.vRaReconnect_V, 25)))
                 {
                     assertionTestResult1.UpdateTestResult(TestResult.Pass);
 
@@ -603,7 +603,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4
                         double obtClkTime = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTick);
                         // The interval is measured from the time the vRaReconnect level was found,
                         // not from the message time. tVconnres must therefore already hold the
-                        // result of GetVconnChannelValue.
+                        // result of ValidateVCONNVoltage.
                         double vConnResTime = obtClkTime - tVconnres;
                         if (vConnResTime >= (PDSpecLimits.tVconnReapplied_Min_ms / 1000) && vConnResTime <= PDSpecLimits.tVconnReapplied_Max_Sec)
                         {
