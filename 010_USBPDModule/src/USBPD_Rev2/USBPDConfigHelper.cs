@@ -516,12 +516,12 @@ namespace USB_PDModule.USBPD_Rev2
                                     if (supply != null)
                                     {
                                         PowerSupplyType pwrsupply = (PowerSupplyType)supply;
-                                        snk_Prof = new PowerProfile(temp.DecodedVal, temp2.DecodedVal, true, pwrsupply, sinkPdo.Key);
+                                        snk_Prof = new PowerProfile(temp2.DecodedVal, temp.DecodedVal, true, pwrsupply, sinkPdo.Key);
                                         dutPowProf.Add(snk_Prof);
                                     }
                                     else
                                     {
-                                        snk_Prof = new PowerProfile(temp.DecodedVal, temp2.DecodedVal, true, 0, sinkPdo.Key);
+                                        snk_Prof = new PowerProfile(temp2.DecodedVal, temp.DecodedVal, true, 0, sinkPdo.Key);
                                         dutPowProf.Add(snk_Prof);
                                     }
                                 }
