@@ -67,6 +67,8 @@ namespace USB_PDModule.USBPD_Rev2.UnitTest
 
                     for (int iCnt = 0; iCnt < lstrFiles.Count; iCnt++)
                     {
+                        try
+                        {
                         #region VerifyFile
                         //Verifiy file Extenstion                   
                         String EnStrFull = lstrFiles[iCnt];
@@ -108,6 +110,11 @@ namespace USB_PDModule.USBPD_Rev2.UnitTest
                         }
 
                         #endregion VerifyFile
+                        }
+                        catch (Exception ex)
+                        {
+                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Shipping, string.Format("{0}- {1} - {2}", MethodBase.GetCurrentMethod().Name, lstrFiles[iCnt], ex), DebLogIdentifier.None);
+                        }
 
 
                     }
