@@ -282,9 +282,10 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             }
             catch (Exception ex)
             {
-                // Any exception ends validation for all remaining modes and requests. It is only
-                // logged, so error elements keep whatever was recorded before it.
+                // Any exception ends validation for all remaining modes and requests. It is logged
+                // and the result is marked Incomplete. Error elements keep whatever was recorded before it.
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
+                this.ValidationResult.UpdateTestResult(TestResult.Incomplete);
             }
         }
 
@@ -304,11 +305,10 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             else
             {
 
-                int objPos = (int)eleObjPos.ParamValue;
+                int objPos = (int)eleObjPos.ParamValue - 1;
 
-                // The source-capabilities PDO list is indexed with the object position as it
-                // stands, with no minus one. This differs from the one-based lookup into
-                // testerPowProf in Validate.
+                // The source-capabilities PDO list is indexed with the object position minus one,
+                // matching the one-based lookup into testerPowProf in Validate.
                 var tempPDO2 = EPRSourceCap.PdoList[objPos];
                 var PDO2_SupplyType = tempPDO2.GetPDOElement(PDOEnum.SUPPLY_TYPE);
                 // The supply-type value picks the field set. 0 runs the fixed checks, 2 the
