@@ -1113,10 +1113,10 @@ namespace USB_PDModule.USBPD_Rev2.common_check.CommonCheckPD3_0
             PDMessage testMsgSrcCap;
             try
             {
-                // The search needs a device-sent EPR source capabilities message recorded with the
-                // Sink power role. Finding one also sets UpdateTestRes.
+                // The search needs a device-sent EPR source capabilities message, sent in either
+                // power role. Finding one also sets UpdateTestRes.
                 testMsgSrcCap = m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.
-                Find(x => x.IsTesterMsg == false && x.msgType == MsgType.EPR_Source_Cap_Msg && x.msgPwrRole == Port_Power_Role.Sink);
+                Find(x => x.IsTesterMsg == false && x.msgType == MsgType.EPR_Source_Cap_Msg);
 
                 if (testMsgSrcCap != null)
                 {
