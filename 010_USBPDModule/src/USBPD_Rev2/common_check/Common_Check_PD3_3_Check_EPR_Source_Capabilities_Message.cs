@@ -89,7 +89,8 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     // it. It stays null until one appears, and while it is null
                                     // the max current checks only log.
                                     if (msgDUTSrcCap.msgType == MsgType.Vendor_Defined_Message && msgDUTSrcCap.vdmCmd == VDM_CMD.Discover_Identity 
-                                                                                               && msgDUTSrcCap.vdmCmdType == VDM_CMD_Type.Responder_ACK)
+                                                                                               && msgDUTSrcCap.vdmCmdType == VDM_CMD_Type.Responder_ACK
+                                                                                               && msgDUTSrcCap.sopType != SOP_TYPE.SOP)
                                     {
                                         msgVDM_SOP1_DUT = msgDUTSrcCap;
                                     }
