@@ -421,9 +421,9 @@ namespace USB_PDModule.USBPD_Rev2.common_check
         {
             try
             {
-                // The error list is constructed with the PD3_3 source-capabilities enum, while
-                // ValidationResult uses PD3_4.
-                ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.Common_Check_PD3_3_Check_EPR_Source_Capabilities_Message);
+                // The error list and ValidationResult are both constructed with the PD3_4
+                // sink-capabilities enum.
+                ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonValTypeEn.Common_Check_PD3_4_Check_EPR_Sink_Capabilities_Message);
                 ValidationResult = new PDTestResult(CommonValTypeEn.Common_Check_PD3_4_Check_EPR_Sink_Capabilities_Message.DeclaredName(), "");
 
                 Assertion1 = new PDTestResult("Get_EPR_Sink_Capabilities message check", "");
