@@ -97,7 +97,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                             if (ActualRxPDMsg_PortA.msgType == MsgType.SourceCapabilitiesExtended)
                                             {
                                                 PDOData pdoObj = null;
-                                                if (!(ActualRxPDMsg_PortA.PdoList.Count < 1))
+                                                if (!(ActualRxPDMsg_PortA.PdoList.Count < 2))
                                                 {
                                                     pdoObj = ActualRxPDMsg_PortA.PdoList[1];
                                                 }
