@@ -395,9 +395,9 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     // A null dictionary yields null here, and TryGetVIFElementStatus_New then
                     // decides whether the check runs. A dictionary without key 1 throws, and that
                     // is recorded as "Step-1B: Incomplete".
-                    var VIFSnk_Vif_Maximum_Voltage = VIFSnkPdo?[1].GetVifElement(USB_PD_Module_C2_Enums.Snk_Vif_Maximum_x_Voltage);
+                    var VIFSnk_Vif_Maximum_Voltage = VIFSnkPdo?[1].GetVifElement(USB_PD_Module_C2_Enums.Snk_Vif_Maximum_x_Current);
 
-                    bool ReadVif = ModuleHelper.TryGetVIFElementStatus_New(VIFSnk_Vif_Maximum_Voltage, ValidationResult, USB_PD_Module_C2_Enums.Snk_Vif_Maximum_x_Voltage);
+                    bool ReadVif = ModuleHelper.TryGetVIFElementStatus_New(VIFSnk_Vif_Maximum_Voltage, ValidationResult, USB_PD_Module_C2_Enums.Snk_Vif_Maximum_x_Current);
 
                     if (ReadVif)
                     {
