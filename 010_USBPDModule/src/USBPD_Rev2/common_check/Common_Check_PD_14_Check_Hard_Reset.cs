@@ -401,7 +401,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         else
                         {
                             //every other msg type we need to check whether step has been executed yet.
-                            if (msg.msgType == MsgType.Data_GetPPSStatus || msg.msgType == MsgType.Data_GetStatus)
+                            if (msg.msgType == MsgType.Data_GetPPSStatus || msg.msgType == MsgType.Data_GetStatus || msg.msgType == MsgType.Control_HardReset)
                             {
                                 isEPRModeMsgFound = false;
                                 break;
