@@ -88,8 +88,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         ObjErrResults_EleLst.TotalMsgsValidated += 1;
 
                         //Check if there are any error descriptor with this index currently.
-                        PDMessageErrorDetails PDMsgErrorDet = msgCurrent.msgErrorLst.Find(x => x.PDErrType == PDErrorType.AQM_PD_SYNC_ERROR
-                        && msgCurrent.IsTesterMsg == false);
+                        PDMessageErrorDetails PDMsgErrorDet = msgCurrent.msgErrorLst.Find(x => x.PDErrType == PDErrorType.AQM_PD_SYNC_ERROR);
 
 
                         // Only a message carrying a sync error descriptor adds its global index to
