@@ -2065,7 +2065,7 @@ namespace SelvaDex
         NEITHER = 16,
         NotDef = 17,
         PD_DRP = 18,
-        PD_PORT_TYPE_UFP = 19,
+        PD_PORT_TYPE_UFP = UFP,
         PD_Responder = 20,
         PORT_1 = 21,
         PORT_A = 22,

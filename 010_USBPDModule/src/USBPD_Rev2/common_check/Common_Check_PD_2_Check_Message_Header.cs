@@ -329,8 +329,8 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                  MsgCur, 0);
                             }else if (MsgCur.msgType == MsgType.Revision)
                             {
-                                // A Revision message must report two data objects.
-                                m_ObjValHelper.CheckPDOElement(Err3, PDOEnum.DATA_SIZE, 2,
+                                // A Revision message must report one data object.
+                                m_ObjValHelper.CheckPDOElement(Err3, PDOEnum.DATA_OBJ_COUNT, 1,
                                  MsgCur, 0);
                             }
 
@@ -678,11 +678,11 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     else
                     {
                         int PowerRole_DUT = 0;
-                        // A UFP data role sets an expected value of 1; any other role sets 0.
-                        if (DUTRole.DataRole_DUT == PD_PORT_Type.UFP)
+                        // A UFP data role sets an expected value of 0; any other role sets 1.
+                        if (DUTRole.DataRole_DUT != PD_PORT_Type.UFP)
                             PowerRole_DUT = 1;
 
-                        m_ObjValHelper.CheckPDOElement(Err7, PDOEnum.POWER_ROLE, PowerRole_DUT,
+                        m_ObjValHelper.CheckPDOElement(Err7, PDOEnum.Port_Data_Role, PowerRole_DUT,
                         msgCur, 0);
                     }
                 }
