@@ -361,6 +361,8 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 // The limits are kept in microseconds and are divided by 1000 to pass
                 // milliseconds. For example, 1000 µs becomes 1.0 ms.
                 var tmValid = m_ObjValHelper.ValidateTimeDiff(null, TstrInit, DUTResp, PDSpecLimits.tInterFrameGapMax_us / 1000d, PDSpecLimits.tTransmit_Max_us / 1000d, false);
+                if (!tmValid)
+                    Err_1.AddMessageInd(DUTResp.ActualGlobalIndex);
                 PDOElement pdoMessageType = null;
                 PDOElement PDO = null;
                 PDOData header = UsbPDHelper.GetHeaderDetails(DUTResp.Header, DUTResp.sopType, DUTResp.msgType);
