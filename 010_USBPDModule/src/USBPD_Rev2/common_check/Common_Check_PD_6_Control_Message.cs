@@ -81,11 +81,11 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             try
             {
                 // An Ex5 error on the message marks extra payload bytes. The reported index is the
-                // bit-list start, not the global index.
+                // message's global index.
                 var getErrLstEle = msgExp.msgErrorLst.Find(x => x.PDErrType == PDErrorType.Ex5);
                 if (getErrLstEle != null)
                 {
-                    ErrEle_2.AddMessageInd((int)getErrLstEle.BitLstStIndex);
+                    ErrEle_2.AddMessageInd(msgExp.ActualGlobalIndex);
                 }
             }
             catch (Exception ex)
