@@ -776,6 +776,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     PeakCurrentCapability? SourcePdoPeakCurr = ele.GetVifElement(USB_PD_Module_C2_Enums.CTS_peak_current_PDO1) as PeakCurrentCapability?;
                     VIFElementClass numSrcPDO = ele.GetVifElement(USB_PD_Module_C2_Enums.CTS_number_of_Source_PPO) as VIFElementClass;
                     if (SourcePdoPeakCurr.HasValue
+                        && numSrcPDO != null
                         && numSrcPDO != numSrcPDOs
                         && fir_PDO_Value.PdoType == PDOEnum.MAX_CURR
                         && type.PdoType == PDOEnum.VOLT)
@@ -1410,10 +1411,10 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                             // again here from the static port component.
                             if (captiveCab_Check == Status.NO)
                             {
-                                // When the VIF current divided by the VIF maximum voltage is at
-                                // most 3, or the limit is 3 A only, the VIF current is expected.
+                                // When the VIF current is at most 3, or the cable was accepted,
+                                // the VIF current is expected.
                                 // Otherwise 3 is expected.
-                                if (VarSrcCurr.DecodedVal / var_SourcePdoVolt.DecodedVal <= 3 || is3ACapOnly)
+                                if (VarSrcCurr.DecodedVal <= 3 || is3ACapOnly == false)
                                 {
                                     m_ObjValHelper.CheckPDOElement(Err_8, PDOEnum.MAX_CURR, VarSrcCurr.DecodedVal, SourceCap, i + 1);
                                 }
