@@ -98,8 +98,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     GetVDM_AMS(msgList, rev, amsCurrent, stAssertionPktInd, spAssertionPktInd, stAMSInd, spAMSInd);
                                     for (int ams = 0; ams < amsCurrent.ChildAMSLst.Count; ams++)
                                     {
-                                        amsCurrent = seqList[ams];
-                                        GetVDM_AMS(msgList, rev, amsCurrent, stAssertionPktInd, spAssertionPktInd, stAMSInd, spAMSInd);
+                                        GetVDM_AMS(msgList, rev, amsCurrent.ChildAMSLst[ams], stAssertionPktInd, spAssertionPktInd, stAMSInd, spAMSInd);
                                     }
                                 }
                                 else
