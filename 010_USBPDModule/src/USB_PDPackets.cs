@@ -224,6 +224,7 @@ namespace USB_PDModule
             m_DataBitCount = ClonePacket.m_DataBitCount;
             m_PacketAddress = ClonePacket.m_PacketAddress;
             m_PacketHeaderByte = ClonePacket.m_PacketHeaderByte;
+            m_PacketCRCByte = new List<byte>(ClonePacket.m_PacketCRCByte);
             m_PreviousPacket = ClonePacket.m_PreviousPacket;
             m_HeaderBitDesc = new ArrayList(ClonePacket.m_HeaderBitDesc);
 
@@ -236,6 +237,7 @@ namespace USB_PDModule
             m_PDOBitDesc_VARSource = new ArrayList(ClonePacket.m_PDOBitDesc_VARSource);
             m_PDOFieldDesc_VARSource = new ArrayList(ClonePacket.m_PDOFieldDesc_VARSource);
             m_PDOFieldDesc_Sink = new ArrayList(ClonePacket.m_PDOFieldDesc_Sink);
+            m_PDOFieldDesc_Source = new ArrayList(ClonePacket.m_PDOFieldDesc_Source);
             m_PDOByteList = new ArrayList(ClonePacket.m_PDOByteList);
 
             m_PktVoltMax = ClonePacket.m_PktVoltMax;
