@@ -444,7 +444,7 @@ namespace USB_PDModule
                  1));
 
                 // Tester details the engine copies to ModuleHelper (UpdateStaticVariable_Port_Details):
-                // an empty value, or DHCP, leaves the copied field as it is.
+                // an empty value leaves the copied field as it is.
                 foreach (PropertyItem item in new[] { PropertyItem.OBTIPAddress, PropertyItem.FWVersion, PropertyItem.EloadVersion,
                     PropertyItem.OBTCOMPort, PropertyItem.TesterStatus, PropertyItem.BoardInformation })
                     FWAppObj.FWHost.PropertyBag.AddProperty(new Property(item, typeof(string), "", ""));

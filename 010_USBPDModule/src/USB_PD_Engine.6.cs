@@ -63,9 +63,9 @@ namespace USB_PDModule
                 }
                 dynamic IPConfigType = FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.IpConfigType);
 
-                // Only a non-DHCP config type is copied, so when the host reports DHCP,
-                // ModuleHelper.IpConfigType keeps whatever value it held before.
-                if (IPConfigType != AppFrameWork.IPConfigType.DHCP)
+                // The config type is copied whenever the host reports one, DHCP included,
+                // so ModuleHelper.IpConfigType follows the host's current addressing mode.
+                if (IPConfigType != null)
                 {
                     ModuleHelper.IpConfigType = IPConfigType;
                 }
