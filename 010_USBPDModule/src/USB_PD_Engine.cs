@@ -307,12 +307,18 @@ namespace USB_PDModule
                                 else
                                 {
                                     // This replaces the port's full test list with the filtered
-                                    // one for the repeats. The next port calls
-                                    // UpdateTestSelectionAndReorder, which rebuilds from this
-                                    // reduced list.
+                                    // one for the repeats. The full list is put back afterwards,
+                                    // so the next port rebuilds from all groups.
+                                    var fullTestList = ModuleHelper.AllMoiTestList;
                                     ModuleHelper.AllMoiTestList = UpdatedTestCaseList;
-
-                                    RunSelectedTestCases(moiorder, (fivePortObj.TestConfig.RepeatCount - 1), strRepeatCondition);
+                                    try
+                                    {
+                                        RunSelectedTestCases(moiorder, (fivePortObj.TestConfig.RepeatCount - 1), strRepeatCondition);
+                                    }
+                                    finally
+                                    {
+                                        ModuleHelper.AllMoiTestList = fullTestList;
+                                    }
                                 }
                             }
                             
