@@ -287,10 +287,9 @@ namespace USB_PDModule
                                     {
                                     // The reply is assumed to sit two entries after the request,
                                     // with the entry between taken as its GoodCRC. If the request
-                                    // is among the last two messages, the index runs past the end
-                                    // and the catch at the bottom ends all processing, so the
-                                    // post-loop updates never run.
-                                    MsgType gspReply = MsgList[k + 2].msgType;
+                                    // is among the last two messages, no Status reply is taken to
+                                    // be present.
+                                    MsgType gspReply = MsgList.Count > k + 2 ? MsgList[k + 2].msgType : msTypeSec;
 
                                     PDOElement invalidMsg = new PDOElement();
                                     invalidMsg.Desc = "NO";
@@ -1210,6 +1209,7 @@ namespace USB_PDModule
                 // The index i counts all filtered PDOs, but iCounter counts only those stored. The
                 // keys passed to AddSinkPdo can therefore have gaps.
                 int iCounter = 0;
+                bool first_pdo = true;
                 list = m_objValidationhelper.RemoveDummyPDOFromPDmessage(list);
 
                 for (int i = 0; i < list.Count; i++)
@@ -1244,13 +1244,17 @@ namespace USB_PDModule
                             DemandPower_Val = ModuleHelper.RoundUp_Custom(DemandPower_Val, 3);
                             DemandPower = Math.Max(DemandPower_Val, DemandPower);
 
-                            PDOElement eGiveback = new PDOElement();
-                            UsbPDHelper.TryGetPayloadMsgElement(lst, PDOEnum.Capability_Mismatch, out eGiveback);
-                            AddVIFElementTypeToCompModel_Status(eGiveback, USB_PD_Module_C2_Enums.SinkCapPDO_1_Giveback);
+                            if (first_pdo)
+                                {
+                                first_pdo = false;
+                                PDOElement eGiveback = new PDOElement();
+                                UsbPDHelper.TryGetPayloadMsgElement(lst, PDOEnum.Capability_Mismatch, out eGiveback);
+                                AddVIFElementTypeToCompModel_Status(eGiveback, USB_PD_Module_C2_Enums.SinkCapPDO_1_Giveback);
 
-                            PDOElement ehigherCap = new PDOElement();
-                            UsbPDHelper.TryGetPayloadMsgElement(lst, PDOEnum.Drp, out ehigherCap);
-                            AddVIFElementTypeToCompModel_Enum(ehigherCap, USB_PD_Module_C2_Enums.SinkCapPDO_1_HigherCapability);
+                                PDOElement ehigherCap = new PDOElement();
+                                UsbPDHelper.TryGetPayloadMsgElement(lst, PDOEnum.Drp, out ehigherCap);
+                                AddVIFElementTypeToCompModel_Enum(ehigherCap, USB_PD_Module_C2_Enums.SinkCapPDO_1_HigherCapability);
+                                }
                             }
                         else if (snkPowerSupply == PowerSupplyType.Battery)
                             {
