@@ -87,7 +87,7 @@ namespace USB_PDModule
             try
             {
                 tstobj.UpdateTestResult(TestResult.Fail);
-                tstobj.UpdateTestDesc("Enumeration failed");
+                tstobj.UpdateTestDesc(bIsCeaseChk ? "Enumeration not ceased" : "Enumeration failed");
                 m_updateTestTimeOut.Stop();
                 m_updateTestTimeOut.Dispose();
                 Close();

@@ -617,7 +617,7 @@ namespace USB_PDModule.FunctionalTestCases
                 else if (messageValue.ResponseButton == ResponseButton.Button2)
                 {
                     tstObj.UpdateTestResult(TestResult.Fail);
-                    tstObj.UpdateTestDesc("Enumeration failed");
+                    tstObj.UpdateTestDesc(bIsEnumCeased ? "Enumeration not ceased" : "Enumeration failed");
                 }
                 else { }
 
