@@ -1792,7 +1792,7 @@ namespace USB_PDModule
                 if (str.Contains("("))
                 {
                     vv = str.Trim().Split(' ');
-                    vv[0] = vv[0].Remove(40).Trim();
+                    tempstr = vv[0].Split('(')[0].Trim();
                     int.TryParse(tempstr, out strvalue);
                 }
                 else
