@@ -846,7 +846,7 @@ namespace USB_PDModule
                 this.Objtestresult.UpdateTestResult(TestRes);
             }
 
-            return TestRes;
+            return ObjTestCaseDetails.Exists(t => t.TestResultObject.TestResult == TestResult.Fail) ? TestResult.Fail : TestRes;
         }
 
         /// <summary>
