@@ -228,5 +228,53 @@ namespace USBPDModule.Tests
                 Assert.Equal(TestResult.Skip, softReset.TestResult);
             }
         }
+
+        /// <summary>
+        /// EPR SRC3.8, the script created as the engine creates it: the device's Hard_Reset is timed from the end of its
+        /// Soft_Reset (stop times in seconds) against tProtErrHardReset (15 ms), so one 5 ms later passes and one 90 ms
+        /// later fails.
+        /// </summary>
+        [Fact]
+        public void EprSrc38HardResetLaterThanTProtErrHardResetFails()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_EPR_SRC3_8_EPR_mode_Request_message_response;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                object testCase = Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine),
+                    engineType.GetField("m_objValidationhelper").GetValue(engine));
+                PDMessage Msg(MsgType type, bool tester, SOP_TYPE sop, double stop) =>
+                    new PDMessage { msgType = type, sopType = sop, IsTesterMsg = tester, dStartTime = stop - 0.001, dStopTime = stop };
+                var verdicts = new List<TestResult>();
+                foreach (double hardResetStop in new[] { 0.015, 0.100 })
+                {
+                    // the tester's EPR_Request, then the device's Soft_Reset ending at 10 ms and its Hard_Reset
+                    PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                    decode.m_TotalMessageList.AddRange(new[] { Msg(MsgType.EPR_Request, true, SOP_TYPE.SOP, 0.001), Msg(MsgType.GoodCRC, false, SOP_TYPE.SOP, 0.002),
+                        Msg(MsgType.Soft_Reset, false, SOP_TYPE.SOP, 0.010), Msg(MsgType.GoodCRC, true, SOP_TYPE.SOP, 0.011),
+                        Msg(MsgType.Hard_Reset, false, SOP_TYPE.Hard_Reset, hardResetStop) });
+                    for (int i = 0; i < decode.m_TotalMessageList.Count; i++) decode.m_TotalMessageList[i].ActualGlobalIndex = i;
+                    config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+                    var ams = new AMS_validation.AtomicMessageSequence(4, 4) { m_AMSName = AMS_validation.AMSName.RequestHardReset };
+                    ams.UpdateAMSInitiator(false);
+                    ams.UpdateSOPType(SOP_TYPE.Hard_Reset);
+                    ams.UpdateAMSStatus(AMS_validation.AMSStatus.Success);
+                    var hardReset = new AMS_validation.AMSElement(MsgType.Hard_Reset, false);
+                    hardReset.UpdatePDMessageIndex(4);
+                    hardReset.UpdateFirstPDMessageIndex(4);
+                    ams.ExpAMS.AddElement(hardReset);
+                    config.StrmServ.GetAMSList_PortA = new List<AMS_validation.AtomicMessageSequence> { ams };
+                    var result = new PDTestResult("EPR_Request message response", "TEST.PD.EPR.SRC3.8#7");
+                    object[] args = { 0, 0, result, null, null, 0, decode.m_TotalMessageList[0] };
+                    script.GetMethod("ValidateHardResetMessage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(testCase, args);
+                    verdicts.Add(result.TestResult);
+                }
+                Assert.Equal(new[] { TestResult.Pass, TestResult.Fail }, verdicts.ToArray());
+            }
+        }
     }
 }
