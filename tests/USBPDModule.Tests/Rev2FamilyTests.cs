@@ -276,5 +276,40 @@ namespace USBPDModule.Tests
                 Assert.Equal(new[] { TestResult.Pass, TestResult.Fail }, verdicts.ToArray());
             }
         }
+
+        /// <summary>
+        /// SRC3.12 without firmware steps: the tester sends FR_Swap, the device acknowledges it with GoodCRC and answers
+        /// Not_Supported, which the response search finds, so the FR_Swap response check passes.
+        /// </summary>
+        [Fact]
+        public void FrSwapAnsweredWithNotSupportedIsFoundAndPasses()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                List<PDMessageStSpCwInd> capture = Contract();
+                capture.Add(Record(true, 9, 0x13, 3));
+                capture.Add(Record(false, 10, 1, 3));
+                capture.Add(Record(false, 11, 0x10, 3));
+                capture.Add(Record(true, 12, 1, 3));
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in capture)
+                    decode.DecodeCClineInfo(r, out bool _);
+                USBPDConfigHelper.GetPDConfigHelper.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_PROT_SRC3_12_FR_Swap_Without_Signaling;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                object testCase = Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine),
+                    engineType.GetField("m_objValidationhelper").GetValue(engine));
+                var result = new PDTestResult("Validate FR Swap without signaling", "");
+                script.GetMethod("ValidateFRSwap", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(testCase, new object[] { result });
+
+                PDTestResult response = result.TestList.Single();
+                Assert.Equal(TestResult.Pass, response.TestResult);
+                Assert.Contains("DUT respond", response.TestDesc);
+            }
+        }
     }
 }
