@@ -311,5 +311,45 @@ namespace USBPDModule.Tests
                 Assert.Contains("DUT respond", response.TestDesc);
             }
         }
+
+        /// <summary>
+        /// The device answers the tester's Attention 10 ms after its GoodCRC, inside tCTSSenderResponse max, while the VIF
+        /// says structured VDMs are supported: the Attention response check passes.
+        /// </summary>
+        [Fact]
+        public void AttentionAnsweredWithinSenderResponseMaxPasses()
+        {
+            lock (s_Lock)
+            {
+                USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+                List<PDMessageStSpCwInd> capture = Contract();
+                capture.Add(Record(true, 9, 0x0F, 3, 0xFF018106));
+                capture.Add(Record(false, 10, 1, 3));
+                capture.Add(Record(false, 11, 0x10, 3));
+                capture.Add(Record(true, 12, 1, 3));
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in capture)
+                    decode.DecodeCClineInfo(r, out bool _);
+                config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+                List<PDMessage> msgs = config.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
+                msgs[9].dStopTime = 1.0;
+                msgs[10].dStartTime = 1.010;
+
+                var ams = new AMS_validation.AtomicMessageSequence(0, 0);
+                var attention = new AMS_validation.AMSElement(MsgType.VDM, true);
+                attention.UpdatePDMessageIndex(8);
+                var reply = new AMS_validation.AMSElement(MsgType.Not_Supported, false);
+                reply.UpdatePDMessageIndex(10);
+                ams.ExpAMS.AddElement(attention);
+                ams.ExpAMS.AddElement(reply);
+                var helper = new PDValidationHelper(config);
+                var result = new PDTestResult("Attention response", "");
+                typeof(PDValidationHelper).GetMethod("ValidateAttentionResponsesMessage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(helper, new object[] { result, msgs, msgs[8], ams, (Status?)Status.Supported });
+
+                Assert.Equal(TestResult.passed, result.TestResult);
+                Assert.Contains("Detected response message", result.TestDesc);
+            }
+        }
     }
 }
