@@ -530,6 +530,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
             catch (Exception ex)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLog, "ComplianceTest : CheckBistTestData_WithOutNoise() -> ", ex);
+                recVer = false;
             }
             return recVer;
         }
@@ -851,6 +852,10 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                 objSubTestCase.AddTest(objtestCase4);
                             }
                         }
+                        else
+                        {
+                            objSubTestCase.AddTest(objtestCase4);
+                        }
                     }
 
                     // Assertion 5 is always added on the odd path, even when no AMS was found or
@@ -1108,6 +1113,10 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                 ValidateCCLineVoltageAfterBist(objtestCase5, pdbistsgoodrCRC, objtestCase4, true);
                                 objSubTestCase.AddTest(objtestCase5);
                             }
+                        }
+                        else
+                        {
+                            objSubTestCase.AddTest(objtestCase4);
                         }
 
                     }
