@@ -36,11 +36,15 @@ namespace USBPDModule.Tests
         static byte Rev(byte b) { byte r = 0; for (int i = 0; i < 8; i++) r |= (byte)(((b >> i) & 1) << (7 - i)); return r; }
 
         /// <summary>Tester is the source (spec revision 3.0); type, message ID and data objects as given.</summary>
-        static PDMessageStSpCwInd Record(bool tester, byte time, uint type, uint id, params uint[] data)
+        static PDMessageStSpCwInd Record(bool tester, byte time, uint type, uint id, params uint[] data) =>
+            Record(new uint[] { 0x18, 0x18, 0x18, 0x11 }, tester, time, type, id, data);
+
+        /// <summary>As above, on the ordered set given (K-codes; SOP' is 0x18, 0x18, 0x06, 0x06).</summary>
+        static PDMessageStSpCwInd Record(uint[] orderedSet, bool tester, byte time, uint type, uint id, params uint[] data)
         {
             uint header = type | (tester ? 0x120u : 0) | (2u << 6) | (id << 9) | ((uint)data.Length << 12);
             List<int> bits = Enumerable.Range(0, 64).Select(i => i % 2).ToList();
-            foreach (uint k in new uint[] { 0x18, 0x18, 0x18, 0x11 }) Add(bits, k);
+            foreach (uint k in orderedSet) Add(bits, k);
             List<byte> bytes = new List<byte> { (byte)header, (byte)(header >> 8) };
             foreach (uint d in data) bytes.AddRange(BitConverter.GetBytes(d));
             uint crc = 0xFFFFFFFF;
@@ -349,6 +353,47 @@ namespace USBPDModule.Tests
 
                 Assert.Equal(TestResult.passed, result.TestResult);
                 Assert.Contains("Detected response message", result.TestDesc);
+            }
+        }
+
+        /// <summary>
+        /// TEST.PD.PHY.PORT.1 step 1 for a flipped cable, the script created as the engine creates it: the tester's
+        /// BIST Carrier Mode goes out on SOP' and the cable acknowledges it on SOP', so the step finds that GoodCRC
+        /// and does not report it missing.
+        /// </summary>
+        [Fact]
+        public void InvalidResetSignalsFindsTheCablesGoodCrcForBistOnSopPrime()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                uint[] sopPrime = { 0x18, 0x18, 0x06, 0x06 };
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                decode.DecodeCClineInfo(Record(sopPrime, true, 1, 3, 0, 0x50000000), out bool _);
+                decode.DecodeCClineInfo(Record(sopPrime, false, 2, 1, 0), out bool _);
+                USBPDConfigHelper.GetPDConfigHelper.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_PHY_PORT_1_Invalid_Reset_Signals;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                object testCase = Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine),
+                    engineType.GetField("m_objValidationhelper").GetValue(engine));
+                var result = new PDTestResult("Rev3ChkdSrc", "");
+                SelvaDex.USBPDDeviceType dutType = ModuleHelper.DUTType;
+                ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.CableFlip;
+                try
+                {
+                    script.GetMethod("Validate_Invalid_Reset_Signal").Invoke(testCase, new object[] { result, 0, 0, 0, 1 });
+                }
+                finally
+                {
+                    ModuleHelper.DUTType = dutType;
+                }
+
+                PDTestResult step1 = result.TestList.First();
+                Assert.EndsWith("TEST.PD.PHY.PORT.1#1", step1.TestName);
+                Assert.DoesNotContain("GoodCRC", step1.TestDesc);
             }
         }
     }
