@@ -396,5 +396,29 @@ namespace USBPDModule.Tests
                 Assert.DoesNotContain("GoodCRC", step1.TestDesc);
             }
         }
+
+        /// <summary>
+        /// FR_Swap without the Fast Role Swap signal under the legacy mode setting, where the analyser validates the capture:
+        /// the device rejects the tester's FR_Swap instead of answering Not_Supported, and the FR_Swap response check fails.
+        /// </summary>
+        [Fact]
+        public void FrSwapRejectedInLegacyModeFailsTheResponseCheck()
+        {
+            List<PDMessageStSpCwInd> capture = Contract();
+            capture.Add(Record(true, 9, 0x13, 3));
+            capture.Add(Record(false, 10, 1, 3));
+            capture.Add(Record(false, 11, 0x04, 1));
+            capture.Add(Record(true, 12, 1, 1));
+            bool fwConfig = ModuleHelper.PDMFWImpleConfig;
+            ModuleHelper.PDMFWImpleConfig = false;
+            TestCaseDetails test;
+            try { test = RunOffline(ComplianceTestEnum.TEST_PD_PROT_SRC3_12_FR_Swap_Without_Signaling, capture.ToArray()); }
+            finally { ModuleHelper.PDMFWImpleConfig = fwConfig; }
+
+            PDTestResult response = test.TestResultObject.TestList.SingleOrDefault(r => r.TestAssertionDesc.EndsWith("TEST.PD.PROT.SRC3.12#1"));
+            Assert.NotNull(response);
+            Assert.Equal(TestResult.Fail, response.TestResult);
+            Assert.Contains("DUT failed to send Not_Supported message", response.TestDesc);
+        }
     }
 }
