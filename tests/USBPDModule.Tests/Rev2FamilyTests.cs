@@ -420,5 +420,37 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.Fail, response.TestResult);
             Assert.Contains("DUT failed to send Not_Supported message", response.TestDesc);
         }
+
+        /// <summary>
+        /// SNK3.4's Soft_Reset check, run as the script's firmware validation runs it, over a contract capture in which the
+        /// device acknowledges the tester's Get_Sink_Cap but never answers it: the check fails.
+        /// </summary>
+        [Fact]
+        public void SoftResetCheckFailsWhenTheDeviceNeverAnswersGetSinkCap()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                List<PDMessageStSpCwInd> capture = Contract();
+                capture.Add(Record(true, 9, 0x08, 3));
+                capture.Add(Record(false, 10, 1, 3));
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in capture)
+                    decode.DecodeCClineInfo(r, out bool _);
+                USBPDConfigHelper.GetPDConfigHelper.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_PROT_SNK3_4_Soft_Reset_Sent_Regardless_of_Rp_Value;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                object testCase = Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine),
+                    engineType.GetField("m_objValidationhelper").GetValue(engine));
+                var softReset = new PDTestResult("Soft_Reset timing check", "[TEST.PD.PROT.SNK3.4#1]");
+                script.GetMethod("ValidateGetSinkCapResponse").Invoke(testCase, new object[] { decode.m_TotalMessageList, 0, softReset });
+
+                Assert.Equal(TestResult.Fail, softReset.TestResult);
+                Assert.Contains("DUT failed to send SinkCapabilities", softReset.TestDesc);
+            }
+        }
     }
 }
