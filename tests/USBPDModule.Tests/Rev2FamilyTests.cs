@@ -452,5 +452,40 @@ namespace USBPDModule.Tests
                 Assert.Contains("DUT failed to send SinkCapabilities", softReset.TestDesc);
             }
         }
+
+        /// <summary>
+        /// VDM SNK.4 validated as a software run (the firmware does not implement it) over a contract capture in
+        /// one PD3 mode: the capture holds no Discover Identity, and the mode's checks reach the result.
+        /// </summary>
+        [Fact]
+        public void VdmSnk4SoftwareRunReportsItsChecks()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in Contract())
+                    decode.DecodeCClineInfo(r, out bool _);
+                USBPDConfigHelper.GetPDConfigHelper.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_VDM_SNK_4_Interruption_by_VDM_Message;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                PDValidationHelper val = (PDValidationHelper)engineType.GetField("m_objValidationhelper").GetValue(engine);
+                val.m_SupportedPDModes_Details = new ConfiguredPacketDetails();
+                val.m_SupportedPDModes_Details.AddElementToDictionary(new PDModeDetails { rev = PD_Spec_Revision.R3_0, GlobalStInd_CfgAsserMsg = 0, FirstAMSInd_CurrentMode = 0 });
+                bool fwImpl = FWAppObj.FWHost.PDMCurrentTestFWImpl;
+                FWAppObj.FWHost.PDMCurrentTestFWImpl = false;
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                TestCase testCase = (TestCase)Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine), val);
+                FWAppObj.FWHost.PDMCurrentTestFWImpl = fwImpl;
+                PDTestResult result = testCase.Validate();
+
+                PDTestResult mode = Assert.Single(result.TestList);
+                Assert.Equal(TestResult.NotRun, mode.TestList[0].TestResult);
+                Assert.Contains("Discover_Identity AMS", mode.TestList[0].TestDesc);
+                Assert.StartsWith("Discover SVID ACK", mode.TestList[1].TestName);
+            }
+        }
     }
 }
