@@ -487,5 +487,19 @@ namespace USBPDModule.Tests
                 Assert.StartsWith("Discover SVID ACK", mode.TestList[1].TestName);
             }
         }
+
+        /// <summary>
+        /// The device acknowledges the tester's Accept and PS_RDY with GoodCRCs that start about 0.65 ms after them,
+        /// later than tTransmit (195 us): the GoodCRC check's response time assertion names both.
+        /// </summary>
+        [Fact]
+        public void GoodCrcCheckFlagsAGoodCrcSentLaterThanTTransmit()
+        {
+            RunOffline(ComplianceTestEnum.TEST_PD_PROT_SNK_14_ValidUseof_GoodCRC_on_Powerup, Contract().ToArray());
+
+            PDTestResult responseTime = Find(CommonChecks(), "COMMON.CHECK.PD.3#1");
+            Assert.Equal(TestResult.WA, responseTime.TestResult);
+            Assert.Contains("Timer Validation.  Refer packet index : 5, 7", responseTime.TestDesc);
+        }
     }
 }
