@@ -501,5 +501,18 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.WA, responseTime.TestResult);
             Assert.Contains("Timer Validation.  Refer packet index : 5, 7", responseTime.TestDesc);
         }
+
+        /// <summary>
+        /// The device is the sink and UFP of the contract: its Request carries Port Data Role 0 (UFP), which the message
+        /// header check accepts.
+        /// </summary>
+        [Fact]
+        public void MessageHeaderCheckAcceptsTheDataRoleOfAUfpDevice()
+        {
+            RunOffline(ComplianceTestEnum.TEST_PD_PROT_SNK_14_ValidUseof_GoodCRC_on_Powerup, Contract().ToArray());
+
+            PDTestResult header = Find(CommonChecks(), "COMMON.CHECK.PD.2#1");
+            Assert.DoesNotContain("Refer packet index", header.TestDesc);
+        }
     }
 }
