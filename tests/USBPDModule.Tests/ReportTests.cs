@@ -83,5 +83,22 @@ namespace USBPDModule.Tests
 
             Assert.Equal("/R3", ModuleHelper.GetHeaderDetails(accept));
         }
+
+        // The run's score is fail when an earlier selected test failed, though the last one passed.
+        [Fact]
+        public void XmlReportRunScoreFailsWhenAnEarlierTestFailed()
+        {
+            ModuleHelper.TestCaseList = new List<TestCaseDetails>
+            {
+                Executed(PDAppMode.Compliance, "TD.PD.1 Source caps check", TestResult.FAIL),
+                Executed(PDAppMode.Compliance, "TD.PD.2 Sink caps check", TestResult.PASS),
+            };
+
+            new XML_Format().GenerateXMLReport(m_Folder, "t1");
+
+            var xml = new System.Xml.XmlDocument();
+            xml.Load(Path.Combine(m_Folder, "BRIVATRAReport.xml"));
+            Assert.Equal("fail", xml.SelectSingleNode("//testRun/score/@value").Value);
+        }
     }
 }
