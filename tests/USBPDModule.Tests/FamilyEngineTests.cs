@@ -417,5 +417,17 @@ namespace USBPDModule.Tests
             engine.Validate_TD_PD_PHY_E14_Invalid_SOP_PP_Framing(result, 0, SOP_TYPE.SOP);
             Assert.Equal(TestResult.Pass, result.TestResult);
         }
+
+        /// <summary>A capture ending on a tester Get_Status still gets the updates after the message scan.</summary>
+        [Fact]
+        public void DeviceCapsAreCompletedWhenTheCaptureEndsOnATesterGetStatus()
+        {
+            ModuleHelper.DUTType = USBPDDeviceType.Unknown;
+            var caps = new UpdateDeviceCapabilities(1);
+
+            caps.UpdateFWMsgIntoGetproductCapsObject(m_Comm, new List<PDMessage> { Msg(MsgType.Get_Status, true, Header(0x12, 2, false, 0)) }, SOP_TYPE.SOP);
+
+            Assert.Contains(caps.VifModelNew.VifComponents[0].StaticPortElements, e => e.Enum == USB_PD_Module_C2_Enums.Attempts_Discov_SOP);
+        }
     }
 }
