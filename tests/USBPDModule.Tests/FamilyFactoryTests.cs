@@ -333,7 +333,10 @@ namespace USBPDModule.Tests
             factory.EPRRequestConfig(caps, 1);
 
             // D5 00 B0 27 [1] [0] [1] [header length] [header] [payload length] [payload]
-            byte[] config = m_State.Commands.Last(c => c.Length > 10 && c[0] == 0xD5 && c[2] == 0xB0 && c[3] == 0x27);
+            // a configuration write has no answer: the stand-in may take it after the call returns
+            byte[] config = null;
+            System.Threading.SpinWait.SpinUntil(() => (config = m_State.Commands.ToArray().LastOrDefault(c => c.Length > 10 && c[0] == 0xD5 && c[2] == 0xB0 && c[3] == 0x27)) != null, 5000);
+            Assert.NotNull(config);
             Assert.Equal(4, config[10]);
             Assert.Equal(1, (config[9] >> 4) & 0x7);
         }
