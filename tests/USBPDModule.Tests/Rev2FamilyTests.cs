@@ -36,11 +36,15 @@ namespace USBPDModule.Tests
         static byte Rev(byte b) { byte r = 0; for (int i = 0; i < 8; i++) r |= (byte)(((b >> i) & 1) << (7 - i)); return r; }
 
         /// <summary>Tester is the source (spec revision 3.0); type, message ID and data objects as given.</summary>
-        static PDMessageStSpCwInd Record(bool tester, byte time, uint type, uint id, params uint[] data)
+        static PDMessageStSpCwInd Record(bool tester, byte time, uint type, uint id, params uint[] data) =>
+            Record(new uint[] { 0x18, 0x18, 0x18, 0x11 }, tester, time, type, id, data);
+
+        /// <summary>As above, on the ordered set given (K-codes; SOP' is 0x18, 0x18, 0x06, 0x06).</summary>
+        static PDMessageStSpCwInd Record(uint[] orderedSet, bool tester, byte time, uint type, uint id, params uint[] data)
         {
             uint header = type | (tester ? 0x120u : 0) | (2u << 6) | (id << 9) | ((uint)data.Length << 12);
             List<int> bits = Enumerable.Range(0, 64).Select(i => i % 2).ToList();
-            foreach (uint k in new uint[] { 0x18, 0x18, 0x18, 0x11 }) Add(bits, k);
+            foreach (uint k in orderedSet) Add(bits, k);
             List<byte> bytes = new List<byte> { (byte)header, (byte)(header >> 8) };
             foreach (uint d in data) bytes.AddRange(BitConverter.GetBytes(d));
             uint crc = 0xFFFFFFFF;
@@ -227,6 +231,288 @@ namespace USBPDModule.Tests
                 Assert.Equal(TestResult.Fail, enter.TestResult);
                 Assert.Equal(TestResult.Skip, softReset.TestResult);
             }
+        }
+
+        /// <summary>
+        /// EPR SRC3.8, the script created as the engine creates it: the device's Hard_Reset is timed from the end of its
+        /// Soft_Reset (stop times in seconds) against tProtErrHardReset (15 ms), so one 5 ms later passes and one 90 ms
+        /// later fails.
+        /// </summary>
+        [Fact]
+        public void EprSrc38HardResetLaterThanTProtErrHardResetFails()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_EPR_SRC3_8_EPR_mode_Request_message_response;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                object testCase = Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine),
+                    engineType.GetField("m_objValidationhelper").GetValue(engine));
+                PDMessage Msg(MsgType type, bool tester, SOP_TYPE sop, double stop) =>
+                    new PDMessage { msgType = type, sopType = sop, IsTesterMsg = tester, dStartTime = stop - 0.001, dStopTime = stop };
+                var verdicts = new List<TestResult>();
+                foreach (double hardResetStop in new[] { 0.015, 0.100 })
+                {
+                    // the tester's EPR_Request, then the device's Soft_Reset ending at 10 ms and its Hard_Reset
+                    PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                    decode.m_TotalMessageList.AddRange(new[] { Msg(MsgType.EPR_Request, true, SOP_TYPE.SOP, 0.001), Msg(MsgType.GoodCRC, false, SOP_TYPE.SOP, 0.002),
+                        Msg(MsgType.Soft_Reset, false, SOP_TYPE.SOP, 0.010), Msg(MsgType.GoodCRC, true, SOP_TYPE.SOP, 0.011),
+                        Msg(MsgType.Hard_Reset, false, SOP_TYPE.Hard_Reset, hardResetStop) });
+                    for (int i = 0; i < decode.m_TotalMessageList.Count; i++) decode.m_TotalMessageList[i].ActualGlobalIndex = i;
+                    config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+                    var ams = new AMS_validation.AtomicMessageSequence(4, 4) { m_AMSName = AMS_validation.AMSName.RequestHardReset };
+                    ams.UpdateAMSInitiator(false);
+                    ams.UpdateSOPType(SOP_TYPE.Hard_Reset);
+                    ams.UpdateAMSStatus(AMS_validation.AMSStatus.Success);
+                    var hardReset = new AMS_validation.AMSElement(MsgType.Hard_Reset, false);
+                    hardReset.UpdatePDMessageIndex(4);
+                    hardReset.UpdateFirstPDMessageIndex(4);
+                    ams.ExpAMS.AddElement(hardReset);
+                    config.StrmServ.GetAMSList_PortA = new List<AMS_validation.AtomicMessageSequence> { ams };
+                    var result = new PDTestResult("EPR_Request message response", "TEST.PD.EPR.SRC3.8#7");
+                    object[] args = { 0, 0, result, null, null, 0, decode.m_TotalMessageList[0] };
+                    script.GetMethod("ValidateHardResetMessage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(testCase, args);
+                    verdicts.Add(result.TestResult);
+                }
+                Assert.Equal(new[] { TestResult.Pass, TestResult.Fail }, verdicts.ToArray());
+            }
+        }
+
+        /// <summary>
+        /// SRC3.12 without firmware steps: the tester sends FR_Swap, the device acknowledges it with GoodCRC and answers
+        /// Not_Supported, which the response search finds, so the FR_Swap response check passes.
+        /// </summary>
+        [Fact]
+        public void FrSwapAnsweredWithNotSupportedIsFoundAndPasses()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                List<PDMessageStSpCwInd> capture = Contract();
+                capture.Add(Record(true, 9, 0x13, 3));
+                capture.Add(Record(false, 10, 1, 3));
+                capture.Add(Record(false, 11, 0x10, 3));
+                capture.Add(Record(true, 12, 1, 3));
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in capture)
+                    decode.DecodeCClineInfo(r, out bool _);
+                USBPDConfigHelper.GetPDConfigHelper.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_PROT_SRC3_12_FR_Swap_Without_Signaling;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                object testCase = Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine),
+                    engineType.GetField("m_objValidationhelper").GetValue(engine));
+                var result = new PDTestResult("Validate FR Swap without signaling", "");
+                script.GetMethod("ValidateFRSwap", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(testCase, new object[] { result });
+
+                PDTestResult response = result.TestList.Single();
+                Assert.Equal(TestResult.Pass, response.TestResult);
+                Assert.Contains("DUT respond", response.TestDesc);
+            }
+        }
+
+        /// <summary>
+        /// The device answers the tester's Attention 10 ms after its GoodCRC, inside tCTSSenderResponse max, while the VIF
+        /// says structured VDMs are supported: the Attention response check passes.
+        /// </summary>
+        [Fact]
+        public void AttentionAnsweredWithinSenderResponseMaxPasses()
+        {
+            lock (s_Lock)
+            {
+                USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+                List<PDMessageStSpCwInd> capture = Contract();
+                capture.Add(Record(true, 9, 0x0F, 3, 0xFF018106));
+                capture.Add(Record(false, 10, 1, 3));
+                capture.Add(Record(false, 11, 0x10, 3));
+                capture.Add(Record(true, 12, 1, 3));
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in capture)
+                    decode.DecodeCClineInfo(r, out bool _);
+                config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+                List<PDMessage> msgs = config.StrmServ.ObjCClinestreamer_PortA.TotalmsgList;
+                msgs[9].dStopTime = 1.0;
+                msgs[10].dStartTime = 1.010;
+
+                var ams = new AMS_validation.AtomicMessageSequence(0, 0);
+                var attention = new AMS_validation.AMSElement(MsgType.VDM, true);
+                attention.UpdatePDMessageIndex(8);
+                var reply = new AMS_validation.AMSElement(MsgType.Not_Supported, false);
+                reply.UpdatePDMessageIndex(10);
+                ams.ExpAMS.AddElement(attention);
+                ams.ExpAMS.AddElement(reply);
+                var helper = new PDValidationHelper(config);
+                var result = new PDTestResult("Attention response", "");
+                typeof(PDValidationHelper).GetMethod("ValidateAttentionResponsesMessage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(helper, new object[] { result, msgs, msgs[8], ams, (Status?)Status.Supported });
+
+                Assert.Equal(TestResult.passed, result.TestResult);
+                Assert.Contains("Detected response message", result.TestDesc);
+            }
+        }
+
+        /// <summary>
+        /// TEST.PD.PHY.PORT.1 step 1 for a flipped cable, the script created as the engine creates it: the tester's
+        /// BIST Carrier Mode goes out on SOP' and the cable acknowledges it on SOP', so the step finds that GoodCRC
+        /// and does not report it missing.
+        /// </summary>
+        [Fact]
+        public void InvalidResetSignalsFindsTheCablesGoodCrcForBistOnSopPrime()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                uint[] sopPrime = { 0x18, 0x18, 0x06, 0x06 };
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                decode.DecodeCClineInfo(Record(sopPrime, true, 1, 3, 0, 0x50000000), out bool _);
+                decode.DecodeCClineInfo(Record(sopPrime, false, 2, 1, 0), out bool _);
+                USBPDConfigHelper.GetPDConfigHelper.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_PHY_PORT_1_Invalid_Reset_Signals;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                object testCase = Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine),
+                    engineType.GetField("m_objValidationhelper").GetValue(engine));
+                var result = new PDTestResult("Rev3ChkdSrc", "");
+                SelvaDex.USBPDDeviceType dutType = ModuleHelper.DUTType;
+                ModuleHelper.DUTType = SelvaDex.USBPDDeviceType.CableFlip;
+                try
+                {
+                    script.GetMethod("Validate_Invalid_Reset_Signal").Invoke(testCase, new object[] { result, 0, 0, 0, 1 });
+                }
+                finally
+                {
+                    ModuleHelper.DUTType = dutType;
+                }
+
+                PDTestResult step1 = result.TestList.First();
+                Assert.EndsWith("TEST.PD.PHY.PORT.1#1", step1.TestName);
+                Assert.DoesNotContain("GoodCRC", step1.TestDesc);
+            }
+        }
+
+        /// <summary>
+        /// FR_Swap without the Fast Role Swap signal under the legacy mode setting, where the analyser validates the capture:
+        /// the device rejects the tester's FR_Swap instead of answering Not_Supported, and the FR_Swap response check fails.
+        /// </summary>
+        [Fact]
+        public void FrSwapRejectedInLegacyModeFailsTheResponseCheck()
+        {
+            List<PDMessageStSpCwInd> capture = Contract();
+            capture.Add(Record(true, 9, 0x13, 3));
+            capture.Add(Record(false, 10, 1, 3));
+            capture.Add(Record(false, 11, 0x04, 1));
+            capture.Add(Record(true, 12, 1, 1));
+            bool fwConfig = ModuleHelper.PDMFWImpleConfig;
+            ModuleHelper.PDMFWImpleConfig = false;
+            TestCaseDetails test;
+            try { test = RunOffline(ComplianceTestEnum.TEST_PD_PROT_SRC3_12_FR_Swap_Without_Signaling, capture.ToArray()); }
+            finally { ModuleHelper.PDMFWImpleConfig = fwConfig; }
+
+            PDTestResult response = test.TestResultObject.TestList.SingleOrDefault(r => r.TestAssertionDesc.EndsWith("TEST.PD.PROT.SRC3.12#1"));
+            Assert.NotNull(response);
+            Assert.Equal(TestResult.Fail, response.TestResult);
+            Assert.Contains("DUT failed to send Not_Supported message", response.TestDesc);
+        }
+
+        /// <summary>
+        /// SNK3.4's Soft_Reset check, run as the script's firmware validation runs it, over a contract capture in which the
+        /// device acknowledges the tester's Get_Sink_Cap but never answers it: the check fails.
+        /// </summary>
+        [Fact]
+        public void SoftResetCheckFailsWhenTheDeviceNeverAnswersGetSinkCap()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                List<PDMessageStSpCwInd> capture = Contract();
+                capture.Add(Record(true, 9, 0x08, 3));
+                capture.Add(Record(false, 10, 1, 3));
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in capture)
+                    decode.DecodeCClineInfo(r, out bool _);
+                USBPDConfigHelper.GetPDConfigHelper.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_PROT_SNK3_4_Soft_Reset_Sent_Regardless_of_Rp_Value;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                object testCase = Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine),
+                    engineType.GetField("m_objValidationhelper").GetValue(engine));
+                var softReset = new PDTestResult("Soft_Reset timing check", "[TEST.PD.PROT.SNK3.4#1]");
+                script.GetMethod("ValidateGetSinkCapResponse").Invoke(testCase, new object[] { decode.m_TotalMessageList, 0, softReset });
+
+                Assert.Equal(TestResult.Fail, softReset.TestResult);
+                Assert.Contains("DUT failed to send SinkCapabilities", softReset.TestDesc);
+            }
+        }
+
+        /// <summary>
+        /// VDM SNK.4 validated as a software run (the firmware does not implement it) over a contract capture in
+        /// one PD3 mode: the capture holds no Discover Identity, and the mode's checks reach the result.
+        /// </summary>
+        [Fact]
+        public void VdmSnk4SoftwareRunReportsItsChecks()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in Contract())
+                    decode.DecodeCClineInfo(r, out bool _);
+                USBPDConfigHelper.GetPDConfigHelper.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_VDM_SNK_4_Interruption_by_VDM_Message;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                PDValidationHelper val = (PDValidationHelper)engineType.GetField("m_objValidationhelper").GetValue(engine);
+                val.m_SupportedPDModes_Details = new ConfiguredPacketDetails();
+                val.m_SupportedPDModes_Details.AddElementToDictionary(new PDModeDetails { rev = PD_Spec_Revision.R3_0, GlobalStInd_CfgAsserMsg = 0, FirstAMSInd_CurrentMode = 0 });
+                bool fwImpl = FWAppObj.FWHost.PDMCurrentTestFWImpl;
+                FWAppObj.FWHost.PDMCurrentTestFWImpl = false;
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                TestCase testCase = (TestCase)Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine), val);
+                FWAppObj.FWHost.PDMCurrentTestFWImpl = fwImpl;
+                PDTestResult result = testCase.Validate();
+
+                PDTestResult mode = Assert.Single(result.TestList);
+                Assert.Equal(TestResult.NotRun, mode.TestList[0].TestResult);
+                Assert.Contains("Discover_Identity AMS", mode.TestList[0].TestDesc);
+                Assert.StartsWith("Discover SVID ACK", mode.TestList[1].TestName);
+            }
+        }
+
+        /// <summary>
+        /// The device acknowledges the tester's Accept and PS_RDY with GoodCRCs that start about 0.65 ms after them,
+        /// later than tTransmit (195 us): the GoodCRC check's response time assertion names both.
+        /// </summary>
+        [Fact]
+        public void GoodCrcCheckFlagsAGoodCrcSentLaterThanTTransmit()
+        {
+            RunOffline(ComplianceTestEnum.TEST_PD_PROT_SNK_14_ValidUseof_GoodCRC_on_Powerup, Contract().ToArray());
+
+            PDTestResult responseTime = Find(CommonChecks(), "COMMON.CHECK.PD.3#1");
+            Assert.Equal(TestResult.WA, responseTime.TestResult);
+            Assert.Contains("Timer Validation.  Refer packet index : 5, 7", responseTime.TestDesc);
+        }
+
+        /// <summary>
+        /// The device is the sink and UFP of the contract: its Request carries Port Data Role 0 (UFP), which the message
+        /// header check accepts.
+        /// </summary>
+        [Fact]
+        public void MessageHeaderCheckAcceptsTheDataRoleOfAUfpDevice()
+        {
+            RunOffline(ComplianceTestEnum.TEST_PD_PROT_SNK_14_ValidUseof_GoodCRC_on_Powerup, Contract().ToArray());
+
+            PDTestResult header = Find(CommonChecks(), "COMMON.CHECK.PD.2#1");
+            Assert.DoesNotContain("Refer packet index", header.TestDesc);
         }
     }
 }

@@ -301,6 +301,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 		
         private PDTestResult ValidationChanges_FirmwareConfig(ref PDTestResult SelectedTestCond)
         {
+            PDTestResult allModes = SelectedTestCond;
             try
             {
                 // Raises the packet wait timeout to 500 before the AMS and packet lists are
@@ -315,8 +316,8 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 int iStPkt = 0;
                 int iSpPkt = 0;
                 PD_Spec_Revision revision = PD_Spec_Revision.PD_3_0;
-                // One test condition result is built per supported PD mode; SelectedTestCond is
-                // replaced each pass, so only the last mode's result reaches the caller.
+                // One test condition result is built per supported PD mode and, with its checks,
+                // added to the node the caller passed in.
                 for (int i = 0; i < pdModes.Count; i++)
                 {
 
@@ -469,9 +470,11 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     }
                     SelectedTestCond.AddTest(Assert1);
                     SelectedTestCond.AddTest(Assert2);
+                    allModes.AddTest(SelectedTestCond);
                 }
             }
             catch (Exception e) { PDValidationHelper.LogExceptionIntoDebugLogger(e); }
+            SelectedTestCond = allModes;
             return SelectedTestCond;
         }
 
@@ -482,7 +485,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 // Element 0 of the FR swap AMS is the FR_Swap message and element 1 the device's
                 // Accept.
                 var obtPdmsgIndex = FrsAms.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
-                var Frspdmsg = currentIterationDetails.msgList[obtPdmsgIndex];
+                var Frspdmsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(obtPdmsgIndex);
                 if (Frspdmsg == null)
                 {
                     asrt1.UpdateTestDesc("Tester does not send a FR_Swap message.");
@@ -799,9 +802,9 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.AlwaysLog, $"Voltage drop time:{t_vol}", 0);
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.AlwaysLog, $"Voltage:{Vol}", 0);
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.AlwaysLog, $"Cur:{cur}", 0);
-            // Power under 2500 counts as the tester no longer sinking current; both results only
+            // Power under 2500 mW counts as the tester no longer sinking current; both results only
             // add a description and do not change the pass result.
-            if (pow < 2500)
+            if (pow * 1000 < 2500)
             {
                 Assert1.UpdateTestDesc($"Tester stops sinking current after detecting FRSwap signal. Detected current {cur*1000}mA");
             }

@@ -164,7 +164,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 PDTestResult rev3ChkdSrcTestResult1 = new PDTestResult("Source_Cap check", "TEST.PD.PROT.SRC3.2#1");
                 PDTestResult rev3ChkdSrcTestResult2 = new PDTestResult("Hard_Reset check", "TEST.PD.PROT.SRC3.2#2");
                 ValidateMsgSeq validateSrcCap = new ValidateMsgSeq(MsgType.Source_Capabilities, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.Reserved);
-                PDMessage Source_Cap_Msg = m_ObjPD2Helper.objHelper.GetPDMsgFromList(iterationDetails.msgList, validateSrcCap, 0, true);
+                PDMessage Source_Cap_Msg = m_ObjPD2Helper.objHelper.GetPDMsgFromList(iterationDetails.msgList, validateSrcCap, packetStartIndex, true);
                 string failDesSrcCap = string.Format("{0} didn't sent {1} message.Please verify DUT", OriginType.DUT.DeclaredName(), MsgType.Source_Cap.DeclaredName());
                 string failDesFrCap = string.Format("{0} didn't initiated {1} message.Please verify DUT", OriginType.DUT.DeclaredName(), MsgType.Hard_Reset.DeclaredName());
                 if (Source_Cap_Msg != null)
@@ -175,7 +175,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         bool srcCheck = false;
                         bool hardResetCheck = false;
                         PDMessage PrevSourceCap = null;
-                        for (int i = 0; i < iterationDetails.msgList.Count; i++)
+                        for (int i = packetStartIndex; i <= packetStopIndex && i < iterationDetails.msgList.Count; i++)
                         {
                             // The variable ends holding the last message visited, so after the
                             // loop it is the device Source_Capabilities only when the break was
@@ -353,9 +353,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                 //DUT chunked(Irrespective of chunked or not with Counter = 1 for RQ msg)
                 FwMsgCfg CfgMsg0_DUT = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
-                // The counter of 1 keeps the tester from sending one Get_Source_Cap, so the
+                // The counter of 1 keeps the tester from sending one Request, so the
                 // device's announcement stays unanswered and it must time out to a Hard_Reset.
-                m_ObjConfHelp.m_objPDCtrl.CfgCnt_Not_To_Send_Packet(1, MsgType.Get_Source_Cap, VDM_CMD.Reserved, true);
+                m_ObjConfHelp.m_objPDCtrl.CfgCnt_Not_To_Send_Packet(1, MsgType.Request, VDM_CMD.Reserved, true);
                 CfgMsg0_DUT.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 msgGrpBeforePDC.msgList.Add(CfgMsg0_DUT);
 
