@@ -783,6 +783,8 @@ namespace BeltaRex
                 {
                     strSnifferD = snifferdata[iDataInd].Trim();
                     strTesterD = testerdata[iDataInd].Trim();
+                    uiSniffer = Convert.ToUInt32(strSnifferD, 16);
+                    uiTester = Convert.ToUInt32(strTesterD, 16);
 
                     //strip off '0'
                     for (int i = 0; i < strTesterD.Length; i++)
@@ -805,7 +807,7 @@ namespace BeltaRex
                     else
                     {
                         bRet = true;
-                        return bRet;
+                        iDataInd++;
                     }
                 }
             }
@@ -1192,11 +1194,10 @@ namespace BeltaRex
 
             PDMessage pkt = null;
 
-            // A start index at or beyond the list count throws here, because this loop does not
-            // check the upper bound.
-            for (int index = m_CurrentPktIndex; index >= 0; index--)
+            // A start index at or beyond the list count begins the search at the last packet.
+            for (int index = Math.Min(m_CurrentPktIndex, objpdDecode.m_TotalMessageList.Count - 1); index >= 0; index--)
             {
-                if (m_FilterData.Contains(objpdDecode.m_TotalMessageList[index].m_MsgCategory))
+                if (m_FilterData != null && m_FilterData.Contains(objpdDecode.m_TotalMessageList[index].m_MsgCategory))
                 {
                     // The stored index can become -1 after the first packet is returned. The next
                     // backward call then finds nothing and returns null.
