@@ -91,9 +91,10 @@ namespace BeltaRex.SysData
 
                 else if (framRev == 8)
                 {
+                    mFramData.DecodeFRAMDataandWriteToFile(mFramSheet.GetUpdateC2Rev9(), 1421, FramInput.String);
                 }
                 // The end-of-FRAM block at 1419 is written for every old revision, including 8 and
-                // values outside 1 to 8, which skip the block chain.
+                // values outside 1 to 8; the values outside 1 to 8 skip the block chain.
                 mFramData.DecodeFRAMDataandWriteToFile(mFramSheet.GetENDOfFram(), 1419, FramInput.String);
                 //For SOM Board < 86 except SOM Boards 21, 69 and 70
                 if (framRev == 2 || framRev == 3 || framRev == 4)
