@@ -76,20 +76,17 @@ namespace BeltaRex
             {
                 currChCalData = PD_Helper.BoardCaliData.BANK2_CalData[(CalibLibrary.LSADC_Channel)chnl];
                 currChCalData.GetMaxValuePair(out v, out Roffset);
-                // Both operands are int, so the quotient is truncated before widening to double,
-                // e.g. v = 1000 and Roffset = 3.7 give 1000 / 3 = 333. A Roffset below 1 casts to
-                // 0 and throws DivideByZeroException.
-                double d = v / (int)Roffset;
+                // The quotient is computed in double, so the fractional part of Roffset is kept.
+                double d = v / Roffset;
                 uiRawVal = (uint)(d + (v * dval));
             }
             else
             {
                 currChCalData = PD_Helper.BoardCaliData.BANK3_CalData[(CalibLibrary.LSADC_Channel)chnl];
                 currChCalData.GetMaxValuePair(out v, out Roffset);
-                // v is overwritten with the truncated quotient, so dval scales the divided value,
-                // not the raw calibration point.
-                v = v / (int)Roffset;
-                uiRawVal = (uint)(v * dval);
+                // dval scales the divided value, not the raw calibration point.
+                double q = v / Roffset;
+                uiRawVal = (uint)(q * dval);
             }
         }
     }
