@@ -103,11 +103,11 @@ namespace NorveVo
                 if (Chunked == true)
                 {
                     ExtHeader |= 0;
-                    // Sets bits 10 and 11, then bit 15 below, only when Chunked is true.
-                    ExtHeader |= 0x400; //chunked
+                    // Sets only bit 15, and only when Chunked is true.
+                    ExtHeader |= 0; //request chunk (bit 10) left clear
 
-                    ExtHeader |= 0x800; //request chunk
-                    ExtHeader |= 0x8000;
+                    ExtHeader |= 0; //chunk number (bits 11-14) left 0
+                    ExtHeader |= 0x8000; //chunked
 
                 }
                 
@@ -115,13 +115,14 @@ namespace NorveVo
                 // is little-endian.
                 List<byte> byte_arr = BitConverter.GetBytes(ExtHeader).ToList();
                 m_BatCapDataObject.AddRange(byte_arr);
+                retVal = true;
             }
             catch (Exception ex)
             {
                 AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Message, System.Reflection.MethodBase.GetCurrentMethod().Name + ex, AppFrameWork.DebLogIdentifier.Verbose);
             }
 
-            // retVal is never set to true, so this returns false even when it succeeds.
+            // retVal is true only when the header bytes were appended.
             return retVal;
         }
 

@@ -73,11 +73,8 @@ namespace NorveVo
                 if (Chunked == true)
                 {
                     ExtHeader |= 0;
-                    // Chunked sets bits 10, 11 and 15, and otherwise only the size bits are set.
-                    ExtHeader |= 0x400; //chunked
-
-                    ExtHeader |= 0x800; //request chunk
-                    ExtHeader |= 0x8000;
+                    // Chunked sets bit 15, and otherwise only the size bits are set.
+                    ExtHeader |= 0x8000; //chunked
 
                 }
 
@@ -85,6 +82,7 @@ namespace NorveVo
                 // Framework hosts.
                 List<byte> byte_arr = BitConverter.GetBytes(ExtHeader).ToList();
                 m_CountryCodeDataObject.AddRange(byte_arr);
+                retVal = true;
             }
             catch (Exception ex)
             {

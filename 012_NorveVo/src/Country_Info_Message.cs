@@ -77,22 +77,19 @@ namespace NorveVo
                 if (Chunked == true)
                 {
                     ExtHeader |= 0;
-                    ExtHeader |= 0x400; //chunked
-
-                    ExtHeader |= 0x800; //request chunk
-                    ExtHeader |= 0x8000;
+                    ExtHeader |= 0x8000; //chunked
 
                 }
 
                 List<byte> byte_arr = BitConverter.GetBytes(ExtHeader).ToList();
                 m_CountryInfoDataObject.AddRange(byte_arr);
+                retVal = true;
             }
             catch (Exception ex)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Message, MethodInfo.GetCurrentMethod().Name + ex, DebLogIdentifier.Verbose);
             }
 
-            // Returns false even when it succeeds.
             return retVal;
         }
 

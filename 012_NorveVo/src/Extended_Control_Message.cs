@@ -60,16 +60,14 @@ namespace NorveVo
                 if (Chunked)
                 {
                     dataObject |= 0x0;
-                    // With chunking, bit 10, chunk number 1 at bit 11 and bit 15 are all set. For
-                    // example, size 2 gives 0x8C02.
-                    dataObject |= ((ushort)((1 << 10) & 0x7FF));
-                    dataObject |= ((ushort)(1 << 11));// Add Chunk Number(Always One)
+                    // With chunking, only bit 15 is set. For example, size 2 gives 0x8002.
                     dataObject |= ((ushort)(1 << 15)); //Enable Chunk
                 }
                 // BitConverter uses machine byte order, little-endian on Windows, so the low byte
                 // is appended first.
                 List<byte> DataObjectBytes = (BitConverter.GetBytes(dataObject)).ToList<byte>();
                 m_ExtendedCtrlDataObject.AddRange(DataObjectBytes);
+                isSuccess = true;
             }
             catch (Exception ex)
             {

@@ -115,10 +115,6 @@ namespace NorveVo
                 if (Chunked)
                 {
                     dataObject |= 0x0;
-                    // Chunked mode always sets request chunk and chunk number 1. The battery
-                    // builders take both of these as arguments instead.
-                    dataObject |= ((ushort)((1 << 10) & 0x7FF));
-                    dataObject |= ((ushort)(1 << 11));// Add Chunk Number(Always One)
                     dataObject |= ((ushort)(1 << 15)); //Enable Chunk
                 }
                 List<byte> DataObjectBytes = (BitConverter.GetBytes(dataObject)).ToList<byte>();

@@ -77,15 +77,12 @@ namespace NorveVo
             try
             {
                 ushort dataObject = 0;
-                // Size is masked to 9 bits. Chunked mode fixes request chunk and chunk number at
-                // 1.
+                // Size is masked to 9 bits. Chunked mode sets only the chunked bit.
                 dataObject |= (ushort)(datasize & 0x1FF);
 
                 if (Chunked)
                 {
                     dataObject |= 0x0;
-                    dataObject |= ((ushort)((1 << 10) & 0x7FF));
-                    dataObject |= ((ushort)(1 << 11));// Add Chunk Number(Always One)
                     dataObject |= ((ushort)(1 << 15)); //Enable Chunk
                 }
                 List<byte> DataObjectBytes = (BitConverter.GetBytes(dataObject)).ToList<byte>();

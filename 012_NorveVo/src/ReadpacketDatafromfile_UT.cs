@@ -648,21 +648,19 @@ namespace NorveVo
                 if (Chunked)
                 {
                     tmp |= ((0) << (9));//Bits 9 Request Chunk
-                    tmp |= ((1) << (10));//Bits 10 Chunks Number
-                    tmp |= ((1) << (11));//Bits 11 Chunks Number
-                    tmp |= ((1) << (15));//Bits 15 Data Size
+                    tmp |= ((1) << (15));//Bits 15 Chunked
                 }
 
                 // BitConverter uses machine byte order, which on Windows x86/x64 is little-endian:
                 // low byte first.
                 List<byte> mgsByte = (BitConverter.GetBytes(tmp)).ToList();
                 m_PPSDataObject.AddRange(mgsByte);
+                sucess = true;
             }
             catch (Exception ex)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, MethodBase.GetCurrentMethod().Name + ex);
             }
-            // This always returns false, even when the header bytes were added.
             return sucess;
 
         }

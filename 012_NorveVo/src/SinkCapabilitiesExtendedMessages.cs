@@ -188,7 +188,7 @@ namespace NorveVo
 
         /// <summary>
         /// Appends a 2-byte little-endian header with the data size in the low 9 bits. Chunked sets
-        /// bits 10, 11 and 15. The method always returns false.
+        /// bit 15.
         /// </summary>
         public bool ExtendedHeaderConfiguration(ushort datasize, bool Chunked = false)
         {
@@ -203,12 +203,11 @@ namespace NorveVo
                 if (Chunked)
                 {
                     uiShortData |= (0 << 10);							// Request Chunk
-                    uiShortData |= (1 << 10);
-                    uiShortData |= (1 << 11);
                     uiShortData |= (1 << 15);
                 }
                 List<byte> ByteArray = BitConverter.GetBytes(uiShortData).ToList();
                 m_SnkCapExtPowerDataObject.AddRange(ByteArray);
+                ret = true;
             }
             catch (Exception ex)
             {

@@ -201,8 +201,8 @@ namespace NorveVo
         }
 
         /// <summary>
-        /// Same header layout as on the sink side: 9-bit size, and chunk flags in bits 10, 11 and
-        /// 15 when Chunked is set. The return value is always false.
+        /// Same header layout as on the sink side: 9-bit size, and the chunked bit 15 when
+        /// Chunked is set.
         /// </summary>
         public bool ExtendedHeaderConfiguration(ushort datasize, bool Chunked = false)
         {
@@ -216,12 +216,11 @@ namespace NorveVo
                 if (Chunked)
                 {
                     uiShortData |= (0 << 10);							// Request Chunk
-                    uiShortData |= (1 << 10);
-                    uiShortData |= (1 << 11);
                     uiShortData |= (1 << 15);
                 }
                 List<byte> ByteArray = BitConverter.GetBytes(uiShortData).ToList();
                 m_SrcCapExtPowerDataObject.AddRange(ByteArray);
+                ret = true;
             }
             catch (Exception ex)
             {

@@ -216,15 +216,14 @@ namespace NorveVo
                 if (Chunked)
                 {
                     ExtHeader |= (0 << 8);
-                    // Chunked sets bits 10, 11 and 15. For example, size 7 gives 0x8C07.
-                    ExtHeader |= (1 << 10);
-                    ExtHeader |= (1 << 11);
+                    // Chunked sets bit 15. For example, size 7 gives 0x8007.
                     ExtHeader |= (1 << 15);
                 }
                 // Bytes come out in machine byte order, which puts the low byte first on
                 // little-endian hosts.
                 List<byte> data = System.BitConverter.GetBytes(ExtHeader).ToList();
                 m_StatusExtDataObject.AddRange(data);
+                result = true;
             }
             catch (Exception ex)
             {
