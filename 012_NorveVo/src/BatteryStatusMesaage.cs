@@ -5,8 +5,8 @@ using System.Collections.Generic;
 namespace NorveVo
 {
     /// <summary>
-    /// Builds 32-bit battery status objects with at most 7 of them. Battery_Info carries over
-    /// between calls.
+    /// Builds 32-bit battery status objects with at most 7 of them. Battery_Info holds the field
+    /// the last BatteryInfoField call built.
     /// </summary>
     public class BatteryStatusMesaage
     {
@@ -60,8 +60,9 @@ namespace NorveVo
         /// <returns></returns>
         public uint BatteryInfoField(BatteryStatus batteryStatus , bool InvalidBatteryReference = false, bool BatteryisPresent = false)
         {
-            // The bits only ever get ORed in and never cleared, so flags from earlier calls stay
+            // The field is rebuilt from zero on each call, so flags from earlier calls do not stay
             // in the value.
+            Battery_Info = 0;
             if (InvalidBatteryReference)
                 Battery_Info |= 1 << 0;
             if (BatteryisPresent)
