@@ -90,11 +90,11 @@ namespace DPAUXModule
                             // it. Example: with 64 bits and i = 1, 64 exceeds 56, 48, 40 and 32,
                             // so all four bytes are added. With 40 bits only the last test passes,
                             // so just the low byte is added.
-                            if (m_DataBitCount > (i * 56))
+                            if (m_DataBitCount > (i * 32 + 24))
                                 m_PacketDataList.Add((byte)(((uint)m_CompletePacketBits[i] & 0xFF000000) >> 24));
-                            if (m_DataBitCount > (i * 48))
+                            if (m_DataBitCount > (i * 32 + 16))
                                 m_PacketDataList.Add((byte)(((uint)m_CompletePacketBits[i] & 0x00FF0000) >> 16));
-                            if (m_DataBitCount > (i * 40))
+                            if (m_DataBitCount > (i * 32 + 8))
                                 m_PacketDataList.Add((byte)(((uint)m_CompletePacketBits[i] & 0x0000FF00) >> 8));
                             if (m_DataBitCount > (i * 32))
                                 m_PacketDataList.Add((byte)((uint)m_CompletePacketBits[i] & 0x000000FF));
@@ -124,10 +124,10 @@ namespace DPAUXModule
                                     }
                                 case 24:    // Reply Command with 4 Header bits anbd 16 data bits
                                     {
-                                        m_PacketDataList.Add((byte)(m_CompletePacketBits[0] & 0xFF));
-                                        // The low byte is added before the second byte, so the
-                                        // payload list holds these bytes lowest first.
                                         m_PacketDataList.Add((byte)((uint)(m_CompletePacketBits[0] & 0xFF00) >> 8));
+                                        // The high byte is added before the low byte, so the
+                                        // payload list holds these bytes in wire order.
+                                        m_PacketDataList.Add((byte)(m_CompletePacketBits[0] & 0xFF));
                                         break;
                                     }
                             }
