@@ -119,6 +119,7 @@ namespace NorveVo
                 }
                 List<byte> DataObjectBytes = (BitConverter.GetBytes(dataObject)).ToList<byte>();
                 this.m_GetManInfoDataObject.AddRange(DataObjectBytes);
+                isSuccess = true;
             }
             catch (Exception ex)
             {
