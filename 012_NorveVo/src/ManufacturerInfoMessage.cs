@@ -87,6 +87,7 @@ namespace NorveVo
                 }
                 List<byte> DataObjectBytes = (BitConverter.GetBytes(dataObject)).ToList<byte>();
                 m_ManufacturerInfoMsgDataObject.AddRange(DataObjectBytes);
+                isSuccess = true;
             }
             catch (Exception ex)
             {
