@@ -84,6 +84,13 @@ namespace NorveVo
                                 str += ",";
                             str += readFile.decodedpktData[i].Rawdatalst[j].ToString()+" ";
                         }
+                        int rawCount = readFile.decodedpktData[i].Rawdatalst.Count;
+                        if (rawCount <= start1)
+                            str += ",";
+                        if (rawCount <= end1)
+                            str += ",";
+                        if (rawCount <= end2)
+                            str += ",";
                         if (readFile.decodedpktData[i].Rawdatalst.Count > readFile.decodedpktData[i].iCodeWordIndex)
                         {
                             // The last column holds bit 6 of the byte at the code word index. It
@@ -98,6 +105,7 @@ namespace NorveVo
                         }
                     }
                 }
+                retStatus.Status = true;
             }
             catch (Exception e)
             {
@@ -153,10 +161,10 @@ namespace NorveVo
                                 dataObj = new PDMessageStSpCwInd(codeIndex);
                                 dataObj.iPortInd = (byte)iTemp;
                                 List<string> rawData = new List<string>();
-                                // Every field from column 3 on, the last included, is parsed as
+                                // Every field from column 3 on, the last excluded, is parsed as
                                 // space-separated decimal bytes. Tokens that do not parse as 0 to
                                 // 255 are dropped.
-                                for (int i = 3; i < firstLvlSplit.Length; i++)
+                                for (int i = 3; i < firstLvlSplit.Length - 1; i++)
                                 {
                                     rawData.Add(firstLvlSplit[i]);
                                 }
