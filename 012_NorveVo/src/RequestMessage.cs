@@ -90,8 +90,8 @@ namespace NorveVo
         }
 
         /// <summary>
-        /// Same layout as the fixed request, except the operating current sits in the low field and
-        /// the minimum current from bit 10. The EPR flag is never set here.
+        /// Same layout as the fixed request, with the minimum current in the low field in place of
+        /// the maximum current. The EPR flag is never set here.
         /// </summary>
         public Boolean AddFixedVariableRequestDataObjwithGivebackSup(UInt32 MinOperatingCurrent_10mA_Unit,
            UInt32 OperatingCurrent_10mA_Unit,
@@ -102,8 +102,8 @@ namespace NorveVo
         {
             m_ReqMsgPowerDataObject.Clear();
             UInt32 iData = 0;
-            iData = (UInt32)(OperatingCurrent_10mA_Unit);
-            iData |= (UInt32)(MinOperatingCurrent_10mA_Unit << 10);
+            iData = (UInt32)(MinOperatingCurrent_10mA_Unit);
+            iData |= (UInt32)(OperatingCurrent_10mA_Unit << 10);
 
             if (UnchkExtendedMsgSupport == true)
                 iData |= (1 << 23);
@@ -166,8 +166,8 @@ namespace NorveVo
         {
             m_ReqMsgPowerDataObject.Clear();
             UInt32 iData = 0;
-            iData = (UInt32)(OperatingPower_250mW_Unit);
-            iData |= (UInt32)(MinOperatingPower_250mW_Unit << 10);
+            iData = (UInt32)(MinOperatingPower_250mW_Unit);
+            iData |= (UInt32)(OperatingPower_250mW_Unit << 10);
 
             if (UnchkExtendedMsgSupport == true)
                 iData |= (1 << 23);
