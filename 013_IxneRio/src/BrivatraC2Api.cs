@@ -177,7 +177,7 @@ namespace IxneRio
                 }
 
                 // The register write runs whether or not the value passed the range check.
-                m_C2Controller.WriteReg(regAdd, 0, writebuff, writebuff.Length, MethodBase.GetCurrentMethod().Name);
+                res = m_C2Controller.WriteReg(regAdd, 0, writebuff, writebuff.Length, MethodBase.GetCurrentMethod().Name);
 
             }
             catch (Exception ex)
@@ -292,7 +292,7 @@ namespace IxneRio
                 // tester cable emulation on the DP pin.
                 if (cableType > 0)
                 {
-                    UseTypeCCable(ControllerPort.PortA);
+                    UseTypeCCable(port);
                     isSucessful = true;
                 }
 
