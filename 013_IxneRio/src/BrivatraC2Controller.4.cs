@@ -314,14 +314,10 @@ namespace IxneRio
                 List<byte> fourBytelst = new List<byte>();
                 foreach (byte pay in payloadLst)
                 {
-                    // A group is emitted only when the next byte arrives after it is full, so the
-                    // byte that triggers the emit is dropped and never starts the next group. With
-                    // eight bytes only the first group is yielded inside the loop.
-                    if (fourBytelst.Count < 4)
-                    {
-                        fourBytelst.Add(pay);
-                    }
-                    else if (fourBytelst.Count == 4)
+                    // Each byte is added to the current group, and a group is emitted as soon as
+                    // it holds four bytes.
+                    fourBytelst.Add(pay);
+                    if (fourBytelst.Count == 4)
                     {
                         payload = BitConverter.ToUInt32(fourBytelst.ToArray(), 0);
                         fourBytelst.Clear();
@@ -332,10 +328,8 @@ namespace IxneRio
             else
             {
                 payload = BitConverter.ToUInt32(payloadLst.ToArray(), 0);
+                yield return payload;
             }
-            // After the loop this yields the last emitted value a second time, or zero if no group
-            // completed; callers see one extra trailing value.
-            yield return payload;
         }
         /// <summary>
         /// Starts sample capture to capture HSADC or LSADC or CC line messages.
@@ -353,7 +347,7 @@ namespace IxneRio
         /// 
         public int StartCapture(List<MeasurementChannel> listOfMeasurementChannel = null, int subSamplingRatio = 1000, bool enCableDrop = false, bool bEnableLSADC = true, bool bEnableCCLine = true, int socBufferSize = 1, ControllerPort port = ControllerPort.PORT2, bool bEnableHSADC = false)
         {
-            int status = 0;
+            int status = 1;
             try
             {
                 SetCommPort(port);
@@ -624,13 +618,13 @@ namespace IxneRio
             try
             {
                 tStartTime = System.DateTime.Now.TimeOfDay;
-                // TimeOfDay wraps at midnight; a delay that crosses it makes the comparison time
-                // exceed any later TimeOfDay and the loop never ends.
-                TimeSpan ComparisionTime = tStartTime.Add(new TimeSpan(0, 0, 0, 0, Delay_MilliSeconds));
+                // The comparison uses the full date and time, so a delay that crosses midnight
+                // still ends.
+                DateTime ComparisionTime = System.DateTime.Now.AddMilliseconds(Delay_MilliSeconds);
 
                 while (true)
                 {
-                    if (System.DateTime.Now.TimeOfDay > ComparisionTime)
+                    if (System.DateTime.Now > ComparisionTime)
                         break;
                 }
             }
