@@ -116,9 +116,9 @@ namespace IxneRio
                         {
                             for (int i = 0; i < msgList.Count; i++)
                             {
-                                // Only a tester-sent DATA_RESET sets status to 0; if none is found
+                                // Only a tester-sent REQUEST sets status to 0; if none is found
                                 // the method returns -1 even when the PDO index is valid.
-                                if (msgList[i].msgType == SelvaDex.MsgType.USBPD_MSG_DATA_RESET && msgList[i].IsTesterMsg)
+                                if (msgList[i].msgType == SelvaDex.MsgType.Request && msgList[i].IsTesterMsg)
                                 {
                                     status = 0;
                                     testerMsg = msgList[i];
@@ -562,9 +562,8 @@ namespace IxneRio
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, MethodBase.GetCurrentMethod().Name + ex, DebLogIdentifier.not_Specified);
             }
             // Returns the voltage of the last message processed; if the list is empty or the port
-            // is neither Port1 nor Port2, pdMessageReq is null and this line throws outside the
-            // try.
-            return pdMessageReq.dMsgVoltMax;
+            // is neither Port1 nor Port2, pdMessageReq is null and 0 is returned.
+            return pdMessageReq != null ? pdMessageReq.dMsgVoltMax : 0;
         }
         public bool Interruption_by_PD_Message()
         {
