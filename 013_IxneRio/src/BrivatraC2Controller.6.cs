@@ -261,8 +261,8 @@ namespace IxneRio
             bool retVal = false;
             try
             {
-                // An empty target is logged and nothing is copied. The method returns false on
-                // every path, so its result carries no information.
+                // An empty target is logged and nothing is copied. The method returns true only
+                // when every file was copied to a non-empty target.
                 if (!string.IsNullOrWhiteSpace(newLocation))
                 {
                     if (!Directory.Exists(newLocation))
@@ -283,6 +283,7 @@ namespace IxneRio
                             System.IO.File.Copy(sourceFile, destFile);
                         }
                     }
+                    retVal = true;
                 }
                 else
                 {
