@@ -119,6 +119,7 @@ namespace IxneRio
                     // the value is not used.
                     VendorDefinedMessage vdm = (VendorDefinedMessage)cmdInfo; ///Un-used parameter. Only for reference.
                     UseTypeCCable(port);
+                    IsMultipleHW_CommCalled = false;
                 }
                 else if (cmdType == GroupCommandAPIEnum.PD_Connect)
                 {
@@ -350,6 +351,7 @@ namespace IxneRio
                 // whatever is in PDpackets.
                 while (PDpackets.Count <= 5)
                 {
+                    PDpackets = GetMessages(port, true);
                     TimerDelay(1000);
                     iCount++;
                     if (iCount == 20)
@@ -439,6 +441,7 @@ namespace IxneRio
                 int iCount = 0;
                 while(PDpackets.Count <= 5)
                 {
+                    PDpackets = GetMessages(port, true);
                     TimerDelay(1000);
                     iCount++;
                     if(iCount == 20)
