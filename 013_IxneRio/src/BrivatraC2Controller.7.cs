@@ -738,6 +738,7 @@ namespace IxneRio
             }
             catch (Exception ex)
             {
+                m_C2Controller.IsTesterCommEn = true;
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.NonDetailedView, MethodBase.GetCurrentMethod().Name + ex, DebLogIdentifier.Framework);
             }
         }

@@ -114,6 +114,7 @@ namespace IxneRio
             }
             catch (Exception ex)
             {
+                m_C2Controller.IsTesterCommEn = true;
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, MethodBase.GetCurrentMethod().Name + ex, DebLogIdentifier.PDString);
             }
         }
@@ -310,9 +311,8 @@ namespace IxneRio
             try
             {
                 int PDOn = (int)(iSourcePDOIndex - 1);
-                // Source capabilities are always read from port 1, whatever port is passed. Only
-                // the send uses the port argument.
-                GetSourceCapPDO(ControllerPort.DUT_USBC_PORT_1);
+                // Source capabilities are read from the same port that the request is sent on.
+                GetSourceCapPDO(port);
 
                 // If no capabilities were read, nothing is sent and -1 is returned.
                 if (m_MsgSourceCaps != null)
