@@ -367,10 +367,9 @@ namespace IxneRio
             try
             {
                 SetCommPort(port);
-                // The battery info field is always written as invalid battery reference with the
-                // fixed flags false, true. The batteryStatus, InvalidBatteryReference and
-                // BatteryisPresent arguments are not used here.
-                batteryStatusMesaage.BatteryInfoField(BatteryStatus.BatteryStatus_BatteryInfoInvalidBatteryReference, false, true);
+                // The battery info field is written from the batteryStatus, InvalidBatteryReference
+                // and BatteryisPresent arguments.
+                batteryStatusMesaage.BatteryInfoField(batteryStatus, InvalidBatteryReference, BatteryisPresent);
                 // The capacity is multiplied by 10 and truncated to an unsigned int, so 12.34 is
                 // stored as 123.
                 batteryStatusMesaage.AddBatteryStatusPDO((uint)(BatteryPresentCapacity * 10));
