@@ -61,13 +61,12 @@ namespace C2APIScript
                     var msgsfromtester = objController.GetMessages(port, true);
 
                     RequestMessage objreqmsg = new RequestMessage(false);
-                    // The request goes out on PORT_A whatever port was attached, so it only
-                    // reaches the attached partner when port is PORT_A.
+                    // The request goes out on the attached port, so it reaches the attached partner.
                     objreqmsg.AddProgramRequestDataObj(300, 250, 3);
-                    objController.SendPdoRequestMessage(objreqmsg, ControllerPort.PORT_A);
+                    objController.SendPdoRequestMessage(objreqmsg, port);
                     // The load is switched on only after the request is sent, drawing 1.0 A on
-                    // channel 1 of PORT_A.
-                    objController.SetEloadCurrent(5.0, 1.0, SwitchState.EL_STATE_ON, EloadChannel.ELOAD_CH1, ControllerPort.PORT_A);
+                    // channel 1 of the attached port.
+                    objController.SetEloadCurrent(5.0, 1.0, SwitchState.EL_STATE_ON, EloadChannel.ELOAD_CH1, port);
 
                     System.Console.ReadKey();
                     return;
