@@ -10,8 +10,8 @@ using NorveVo;
 namespace C2APIScript
 {
     /// <summary>
-    /// Brings PORT_A up as a source, attaches, captures traffic, and saves it as CSV, HTML and a
-    /// trace.
+    /// Brings the given port (PORT_A by default) up as a source, attaches, captures traffic, and
+    /// saves it as CSV, HTML and a trace.
     /// </summary>
     class AttachThePorts
     {
@@ -29,7 +29,7 @@ namespace C2APIScript
                 listC2Ch.Add(MeasurementChannel.CC1);
 
                 // Passing null for channels means the listC2Ch list built above is never used.
-                objController.StartCapture(null, 1000, false, true, true, 1, ControllerPort.PORT_A);
+                objController.StartCapture(null, 1000, false, true, true, 1, port);
 
                 objController.WaitFor(2000);
 
@@ -39,15 +39,15 @@ namespace C2APIScript
 
                 objController.WaitFor(3000);
 
-                objController.Detach(ControllerPort.PORT_A);
+                objController.Detach(port);
 
                 objController.WaitFor(2000);
 
-                objController.UseTesterCable(null, ControllerPort.PORT_A, EmulateCableOn.TestBoard_SICA);
+                objController.UseTesterCable(null, port, EmulateCableOn.TestBoard_SICA);
 
                 objController.CreateReportFolder();
 
-                objController.SetControllerMode(ControllerMode.Source);
+                objController.SetControllerMode(ControllerMode.Source, port);
 
                 objController.WaitFor(1000);
 
@@ -59,9 +59,9 @@ namespace C2APIScript
                 // is handled with the earlier setting.
                 objController.ConfigureControlMessageResponse(MsgType.PR_Swap_Msg, ResponderMessageType.FIXED_AUTO, port);
 
-                List<PDMessage> msgs = objController.GetMessages(ControllerPort.PORT_A, true);
+                List<PDMessage> msgs = objController.GetMessages(port, true);
                 objController.WaitFor(2000);
-                objController.Detach(ControllerPort.PORT_A);
+                objController.Detach(port);
                 //capture logs
                 string sReportfolderpath = objController.GetReportFolderPath();
                 // Only the messages taken before the detach are saved; traffic from the detach
