@@ -120,12 +120,12 @@ namespace C2APIScript
         public void ScheduleStartCaptureTimer(BrivatraC2Controller objController, List<MeasurementChannel> chList)
         {
             DateTime now = DateTime.Now;
-            // Minute 35 of the current hour; once past, it moves a full day ahead. Example: at
-            // 14:40 the next run is 14:35 the next day.
+            // Minute 35 of the current hour; once past, it moves to the next hour. Example: at
+            // 14:40 the next run is 15:35.
             DateTime scheduledTime = new DateTime(now.Year, now.Month, now.Day, now.Hour, 35, 0, 0);
             if (now > scheduledTime)
             {
-                scheduledTime = scheduledTime.AddDays(1);
+                scheduledTime = scheduledTime.AddHours(1);
             }
 
 
