@@ -69,13 +69,12 @@ namespace C2APIScript
         {
             DateTime now = DateTime.Now;
             // The target is minute 47 of the current hour, so a run at 10:20 fires at 10:47 and a
-            // run at 10:50 gets a target of 10:47 on the next day.
+            // run at 10:50 gets a target of 11:47.
             DateTime scheduledTime = new DateTime(now.Year, now.Month, now.Day, now.Hour, 47, 0, 0);
             if (now > scheduledTime)
             {
-                // Only a target already passed this hour is moved, and it moves by a whole day
-                // rather than to the next hour.
-                scheduledTime = scheduledTime.AddDays(1);
+                // Only a target already passed this hour is moved, and it moves to the next hour.
+                scheduledTime = scheduledTime.AddHours(1);
             }
 
             // The interval is measured from a second DateTime.Now read, so it is a few ticks
@@ -96,7 +95,7 @@ namespace C2APIScript
             DateTime scheduledTime = new DateTime(now.Year, now.Month, now.Day, now.Hour, 47, 0, 0);
             if (now > scheduledTime)
             {
-                scheduledTime = scheduledTime.AddDays(1);
+                scheduledTime = scheduledTime.AddHours(1);
             }
 
             double tickTime = (double)(scheduledTime - DateTime.Now).TotalMilliseconds;
@@ -114,7 +113,7 @@ namespace C2APIScript
             // Capture always runs on USBPort1, whichever port was passed to RunScript.
             objController.StartCapture(chList, 1000, false, true, true, 1, ControllerPort.USBPort1, false);
             // Each tick re-arms itself. Because the current time is then past minute 47, the next
-            // start falls on the following day.
+            // start falls in the following hour.
             ScheduleStartCaptureTimer(objController, chList);
         }
 
