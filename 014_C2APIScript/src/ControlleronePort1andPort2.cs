@@ -144,17 +144,17 @@ namespace C2APIScript
         public void ScheduleStartCaptureTimer(BrivatraC2Controller objController, List<MeasurementChannel> chList)
         {
             DateTime now = DateTime.Now;
-            // Targets minute 24 of the current hour; once that has passed it moves a full day
-            // ahead, not an hour. Example: at 10:30 the next run is 10:24 the following day.
+            // Targets minute 24 of the current hour; once that has passed it moves an hour
+            // ahead. Example: at 10:30 the next run is 11:24.
             DateTime scheduledTime = new DateTime(now.Year, now.Month, now.Day, now.Hour, 24, 0, 0);
             if (now > scheduledTime)
             {
-                scheduledTime = scheduledTime.AddDays(1);
+                scheduledTime = scheduledTime.AddHours(1);
             }
 
 
             // Now is read again, so the interval is a few ticks shorter than from the value above;
-            // it stays positive because the date moved forward.
+            // it stays positive because the time moved forward.
             double tickTime = (double)(scheduledTime - DateTime.Now).TotalMilliseconds;
             startCaptureTimer = new Timer(tickTime);
             startCaptureTimer.Elapsed += (sender, e) => Capture_ReadTimerElapsed(sender, e, objController, chList);
@@ -164,7 +164,7 @@ namespace C2APIScript
         public void Capture_ReadTimerElapsed(object sender, ElapsedEventArgs e, BrivatraC2Controller objController,List<MeasurementChannel> chList)
         {
             // Stops the old timer before a new one is made, so each event fires only once.
-            startCaptureTimer.Stop();
+            ((Timer)sender).Stop();
             objController.StartCapture(chList, 1000);
             // Reschedules with a new timer each time; old Elapsed handlers are not removed.
             ScheduleStartCaptureTimer(objController, chList);
@@ -176,7 +176,7 @@ namespace C2APIScript
             DateTime scheduledTime = new DateTime(now.Year, now.Month, now.Day, now.Hour, 24, 0, 0);
             if (now > scheduledTime)
             {
-                scheduledTime = scheduledTime.AddDays(1);
+                scheduledTime = scheduledTime.AddHours(1);
             }
 
 
@@ -188,9 +188,8 @@ namespace C2APIScript
 
         public void Attach(object sender, ElapsedEventArgs e, BrivatraC2Controller objController, int controllerIndex)
         {
-            // Stops whatever timer the shared field holds at this moment, which may be the capture
-            // timer.
-            startCaptureTimer.Stop();
+            // Stops the timer that raised this event.
+            ((Timer)sender).Stop();
             objController.AttachController(controllerIndex, CommunicationPORT.PORT_0);
             objController.AttachController(controllerIndex, CommunicationPORT.PORT_1);
             ScheduleAttachTimer(objController, controllerIndex);
