@@ -23,11 +23,12 @@ namespace C2APIScript
         /// </summary>
         public void RunScript(bool enStreamer = true, ControllerPort port = ControllerPort.local)
         {
+            BrivatraC2Controller controller = null;
             try 
             {
                 string ip = "192.168.255.1";
 
-                BrivatraC2Controller controller = new BrivatraC2Controller(true);
+                controller = new BrivatraC2Controller(true);
 
                 Console.WriteLine("Initialize IP address");
                 //Initialize
@@ -99,7 +100,7 @@ namespace C2APIScript
                         case 4: Console.WriteLine("Do you want change unchunked bit in EPR_Request message ? Y/N:");
                                 string val1 = Console.ReadLine();
                                 // ReadLine returns null at end of input, so ToUpper would throw
-                                // here and the empty catch would end the script silently.
+                                // here and the catch would end the script with an error.
                                 val1 = val1.ToUpper();
                                 // Anything other than Y or y, including an empty line, clears the
                                 // unchunked setting.
@@ -153,7 +154,18 @@ namespace C2APIScript
             }
             catch (Exception e) 
             {
-
+                Console.WriteLine("Error: " + e.Message);
+                if (controller != null)
+                {
+                    try
+                    {
+                        controller.Detach(port);
+                        controller.StopCapture();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
             }
         }
     }
