@@ -19,11 +19,12 @@ namespace C2APIScript
     {
         public void RunScript(bool enStreamer = true, ControllerPort port = ControllerPort.local)
         {
+            BrivatraC2Controller controller = null;
             try
             {
                 string ip = "192.168.255.1";
 
-                BrivatraC2Controller controller = new BrivatraC2Controller(true);
+                controller = new BrivatraC2Controller(true);
 
                 Console.WriteLine("Initialize IP address");
                 //Initialize
@@ -79,7 +80,7 @@ namespace C2APIScript
 
                     Console.WriteLine("Do you want continue? Y/N:");
                     string res = Console.ReadLine();
-                    // A null from ReadLine throws here and is swallowed by the empty catch.
+                    // A null from ReadLine throws here and is reported by the catch below.
                     res = res.ToUpper();
                     if (res != "Y")
                         test_continue = false;
@@ -95,7 +96,18 @@ namespace C2APIScript
             }
             catch (Exception e)
             {
-
+                Console.WriteLine("Script failed: " + e);
+                if (controller != null)
+                {
+                    try
+                    {
+                        controller.StopCapture();
+                    }
+                    catch (Exception stopEx)
+                    {
+                        Console.WriteLine("Stop capture failed: " + stopEx.Message);
+                    }
+                }
             }
         }
     }
