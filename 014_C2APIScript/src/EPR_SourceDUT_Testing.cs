@@ -91,8 +91,8 @@ namespace C2APIScript
                     PDOElement maxfixedvoltage = source_packet.PdoList[i].GetPDOElement(PDOEnum.FixedVoltage);
                     PDOElement Pwrtype = source_packet.PdoList[i].GetPDOElement(PDOEnum.PPSType);
 
-                    // The zero-based list index is used as the object position in the request.
-                    uint positionnum1 = (uint)i;
+                    // The one-based object position is the list index plus one.
+                    uint positionnum1 = (uint)(i + 1);
 
                     PowerSupplyType majortyp = UsbPDHelper.GetSupplyType(MajorType1.ParamValue);
 
@@ -103,7 +103,7 @@ namespace C2APIScript
                     {
 
                         //choose pdo only above  5V  for EPR request message 
-                        if (maxvoltage.DecValue >= 1)
+                        if (fixedvoltage.DecValue > 5)
                         {
 
                             Request_Message.AddFixedVariableRequestDataObj(maxfixedvoltage.ParamValue, fixedvoltage.ParamValue, positionnum1, false);
@@ -137,9 +137,9 @@ namespace C2APIScript
                     {
                         PDOElement pdomaxcurrentpps = source_packet.PdoList[i].GetPDOElement(PDOEnum.MaxCurrentPPS);
 
-                        // The PPS current is converted to milliamps and divided into 20 mA units.
-                        // For example, 3.0 A becomes 3000 / 20 = 150.
-                        Request_Message.AddProgramRequestDataObj(fixedvoltage.ParamValue, ((uint)(pdomaxcurrentpps.DecValue * 1000)) / 20, positionnum1, false);
+                        // Current goes first in 50 mA units, then voltage in 20 mV units. For
+                        // example, 3.0 A becomes 3000 / 50 = 60 and 11 V becomes 11000 / 20 = 550.
+                        Request_Message.AddProgramRequestDataObj(((uint)(pdomaxcurrentpps.DecValue * 1000)) / 50, ((uint)(source_packet.PdoList[i].GetPDOElement(PDOEnum.MaxVoltagePPS).DecValue * 1000)) / 20, positionnum1, false);
 
                     }
                     //AVS Supply
@@ -153,9 +153,9 @@ namespace C2APIScript
                         // truncated to whole volts on the next line.
                         double max_volt = pdomaxcurrent.DecValue / pdomaxcurrentpps.DecValue;
                         uint nmaxvoltage = (uint)(max_volt);
-                        // Voltage goes in 50 mV units and current in 25 mA units. For example, 20
-                        // V gives 20000 / 50 = 400, and 5 A gives 5000 / 25 = 200.
-                        Request_Message.AddAVSRequestDataObj((nmaxvoltage * 1000) / 50, ((uint)(pdomaxcurrentpps.DecValue * 1000)) / 25, positionnum1, false);
+                        // Current goes first in 50 mA units, then voltage in 25 mV units. For
+                        // example, 5 A gives 5000 / 50 = 100, and 20 V gives 20000 / 25 = 800.
+                        Request_Message.AddAVSRequestDataObj(((uint)(pdomaxcurrentpps.DecValue * 1000)) / 50, (nmaxvoltage * 1000) / 25, positionnum1, false);
 
 
                     }
