@@ -34,7 +34,7 @@ namespace C2APIScript
                 lLoc.Add(MeasurementChannel.CC2);
 
                 //Start Capture
-                controller.StartCapture(lLoc, 1000, false, true, true, 1, ControllerPort.local);
+                controller.StartCapture(lLoc, 1000, false, true, true, 1, port);
 
                 MsgType msgCommand = MsgType.Accept;
 
@@ -42,7 +42,7 @@ namespace C2APIScript
                 // GroupCommand_Add.
                 controller.GroupCommand_Add(GroupCommandAPIEnum.SendHardreset, msgCommand, 500);
 
-                controller.GroupCommand_Add(GroupCommandAPIEnum.SendMessageFromEnumList, null, 3000, ControllerPort.local);
+                controller.GroupCommand_Add(GroupCommandAPIEnum.SendMessageFromEnumList, null, 3000, port);
 
 
                 // Nothing is sent until Run, so every Add call must come before it.
@@ -52,6 +52,7 @@ namespace C2APIScript
             }
             catch (Exception e)
             {
+                throw;
 
             }
         }
