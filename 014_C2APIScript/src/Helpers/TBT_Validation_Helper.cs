@@ -230,11 +230,13 @@ namespace C2APIScript.Helpers
                         // must be kept in step with these.
                         double vconnMinLimit = 4.25;
                         double vconnMaxLimit = 5.5;
-                        // The VBUS and VCONN checks both write to the same result. The VCONN check
-                        // runs last, so its outcome overwrites the result and description set by
-                        // the VBUS check.
+                        // The VBUS and VCONN checks both write to the same result; a VCONN pass
+                        // does not replace a VBUS failure.
                         Validate_VBUS_Volt(portExeDatum.Measured_VBUS_Volt, vbusMinLimit, vbusMaxLimit, portExeDatum.Measured_VBUS_Cur, portExeDatum.Applied_VBUS_Cur, portExeDatum.TesterIndex, portExeDatum.Port, singleTestResult);
+                        TestResult vbusResult = singleTestResult.TestResult;
                         Validate_VCONN_Volt(portExeDatum.Measured_VCONN_Volt, vconnMinLimit, vconnMaxLimit, portExeDatum.Measured_VCONN_Cur, portExeDatum.Applied_VCONN_Pwr, portExeDatum.TesterIndex, portExeDatum.Port, singleTestResult, vconnpwrval);
+                        if (singleTestResult.TestResult == TestResult.Pass)
+                            singleTestResult.TestResult = vbusResult;
                         Update_TheReportTable(portExeDatum, vconnpwrval);
                         valTestResult.AddTest(singleTestResult);
                     }
@@ -281,10 +283,10 @@ namespace C2APIScript.Helpers
             {
                 double maxLoadPerPort = 0.6;
                 double maxCurrentLimit = maxLoadPerPort * appliedLoad; // In terms of percentage applied to Tester Current. If tester max load is 100%(3A) CC1 limit = +/-3A*60%, if load is 10%(0.3A) CC1 Limit = +/-0.3A*60%. Fixed the VBUSCC1minLoading = CC1*.6
-                // The voltage is judged only when the measured VBUS current is above a fixed 0.6
-                // A. At or below that, the result is Fail_Tester_Load_Not_Applied, whatever the
-                // voltage.
-                if (vbusCur > maxLoadPerPort)
+                // The voltage is judged only when the measured VBUS current is above 60% of the
+                // applied load. At or below that, the result is Fail_Tester_Load_Not_Applied,
+                // whatever the voltage.
+                if (vbusCur > maxCurrentLimit)
                 {
                     if (vbusVolt >= vbusMinLimit && vbusVolt <= vbusMaxLimit)
                     {
