@@ -52,14 +52,14 @@ namespace C2APIScript
                 PDTestResult testresult = new PDTestResult("TG8_TS1_Result");
                 // The list is taken before any resets or requests are sent. Later validations find
                 // them only if this list keeps growing after the call.
-                List<PDMessage> msgList = objController.GetMessages(ControllerPort.USBPort1);
+                List<PDMessage> msgList = objController.GetMessages(port);
 
                 //For testcase1 initiating 10 softreset messages before validation
                 for (int i = 0; i < 10; i++)
                 {
                     // All 10 soft resets are sent first and checked afterwards, each 1000 ms
                     // apart.
-                    objController.SendSoftReset();
+                    objController.SendSoftReset(port);
                     objController.WaitFor(1000);
                 }
 
@@ -111,7 +111,7 @@ namespace C2APIScript
                 int startIndex = msgList.Count;
                 for (int i = 0; i < 10; i++)
                 {
-                    objController.SendHardReset(true);
+                    objController.SendHardReset(true, port);
                     objController.WaitFor(1000);
                 }
 
