@@ -15,9 +15,10 @@ namespace C2APIScript
     {
         public void RunScript()
         {
+            BrivatraC2Controller objBrivatraC2Controller = null;
             try
             {
-                BrivatraC2Controller objBrivatraC2Controller = new BrivatraC2Controller(enableFastCapture: true);
+                objBrivatraC2Controller = new BrivatraC2Controller(enableFastCapture: true);
                 objBrivatraC2Controller.Initialize("192.168.255.1");
                 List<MeasurementChannel> plotDisplayChannels = new List<MeasurementChannel>();
                 plotDisplayChannels.Add(MeasurementChannel.VBUS);
@@ -86,8 +87,20 @@ namespace C2APIScript
                 Console.ReadKey();
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Console.WriteLine("Script failed: " + ex.Message);
+                if (objBrivatraC2Controller != null)
+                {
+                    try
+                    {
+                        objBrivatraC2Controller.StopCapture(5000);
+                    }
+                    catch (Exception stopEx)
+                    {
+                        Console.WriteLine("StopCapture failed: " + stopEx.Message);
+                    }
+                }
             }
         }
     }
