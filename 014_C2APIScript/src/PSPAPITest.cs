@@ -86,8 +86,8 @@ namespace C2APIScript
                     }
                     Console.WriteLine("Do you want continue? Y/N:");
                     string ritValue = Console.ReadLine();
-                    // ReadLine returns null at end of input, and ToUpper on null would throw.
-                    ritValue = ritValue.ToUpper();
+                    // ReadLine returns null at end of input, which ends the loop like any answer but Y.
+                    ritValue = (ritValue ?? string.Empty).ToUpper();
                     if (ritValue != "Y")
                     {
                         runisContinue = false;
@@ -106,8 +106,9 @@ namespace C2APIScript
 
             }
 
-            catch (Exception)
+            catch (Exception ex)
             {
+                Console.WriteLine("Error: " + ex.Message);
 
 
             }
