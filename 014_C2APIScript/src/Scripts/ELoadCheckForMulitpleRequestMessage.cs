@@ -73,8 +73,8 @@ namespace C2APIScript.Scripts
 
             List<PDMessage> lstMessageRecv1 = ObjController.GetMessages(ControllerPort.PORT1, true);
             List<PDMessage> lstMessageRecv2 = ObjController.GetMessages(ControllerPort.PORT2, true);
-            // These stay null if no matching message is found, and the PDO loops below then throw
-            // on PdoList.
+            // These stay null if no matching message is found, and the PDO loops below are then
+            // skipped.
             PDMessage objPDMessageport1=null;
             PDMessage objPDMessageport2 = null;
             // Messages received on port 1 are stored as port 2's capabilities because they were
@@ -100,7 +100,7 @@ namespace C2APIScript.Scripts
             }
 
             // Each PDO from port 2's capabilities is requested from port 1, one at a time.
-            for (int i = 0; i < objPDMessageport2.PdoList.Count; i++)
+            for (int i = 0; objPDMessageport2 != null && i < objPDMessageport2.PdoList.Count; i++)
             {
                 PDOElement objParam_PowerSupplyType = objPDMessageport2.PdoList[i].GetPDOElement(PDOEnum.PDO_PowerSupplyType, "");
                 PDOElement objPDOElementVoltage = objPDMessageport2.PdoList[i].GetPDOElement(PDOEnum.PDO_VOLTAGE, "");
@@ -169,12 +169,9 @@ namespace C2APIScript.Scripts
                 ObjController.WaitFor(2000);
 
             }
-            // Port 1 is detached before port 2's capabilities are requested through port 2.
-            ObjController.Detach(ControllerPort.PORT1);
-
             // This is the same sequence in the other direction: port 1's capabilities are
             // requested from port 2.
-            for (int i = 0; i < objPDMessageport1.PdoList.Count; i++)
+            for (int i = 0; objPDMessageport1 != null && i < objPDMessageport1.PdoList.Count; i++)
             {
                 PDOElement objParam_PowerSupplyType = objPDMessageport1.PdoList[i].GetPDOElement(PDOEnum.PDO_PowerSupplyType, "");
                 PDOElement objPDOElementVoltage = objPDMessageport1.PdoList[i].GetPDOElement(PDOEnum.PDO_VOLTAGE, "");
@@ -231,6 +228,7 @@ namespace C2APIScript.Scripts
             ObjController.SaveTestPDPacketInCSV(lstMessageRecv1, "TG4_TS1_Wrong_Behaviour_Request", false);
             ObjController.SaveHTMLForPDPackets(ReportFolderPath, "", "", false);
 
+            ObjController.Detach(ControllerPort.PORT1);
             ObjController.Detach(ControllerPort.PORT2);
             // Capture stops only after both ports are detached, so the trace includes the last
             // disconnect.
