@@ -263,8 +263,8 @@ namespace C2APIScript.Scripts
 
             ObjController.WaitFor(2000);
             plist = null;
-            // This reads Port2, while every earlier step used Port1.
-            plist = ObjController.GetMessages(ControllerPort.Port2, true);
+            // This reads Port1, the same port every earlier step used.
+            plist = ObjController.GetMessages(ControllerPort.Port1, true);
             ObjController.SaveTestPDPacketInCSV(plist, "TG1_TS1_StructuredVDMMessage");
             ObjController.SaveHTMLForPDPackets(ReportPath, TestName, TestID);
 
