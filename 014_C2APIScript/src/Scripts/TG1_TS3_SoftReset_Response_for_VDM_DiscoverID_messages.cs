@@ -69,7 +69,7 @@ namespace C2APIScript.Scripts
             this.ObjController.GroupMessageClear();
             // This must come between GroupMessageClear and GroupMessageConfigure, or the clear
             // would discard it.
-            this.ObjController.ConfigureSoftResetResponseForVDMMsg(1, SOP_TYPE.SOP_P, 5);
+            this.ObjController.ConfigureSoftResetResponseForVDMMsg(1, SOP_TYPE.SOP, 5);
             this.ObjController.GroupMessageConfigure(FwMsgCfgType.FwMsgCfg_2);
 
             this.ObjController.Attach(ControllerPort.Port_2);
@@ -84,8 +84,8 @@ namespace C2APIScript.Scripts
             //Getting the Initiation Message CMD
             int iDataGroupId = 0;
             int actualMsgHeadGlobIndex = 0;
-            // The message is looked up on SOP while the soft reset response was configured with
-            // SOP_P, so the two need not match.
+            // The message is looked up on SOP, the same type the soft reset response was
+            // configured with.
             PDMessage objInitiateMsg = this.ObjController.ApiHelper.GetInitiatePDMessage(ObjMessages, MsgType.DataVenderDefined, false, 0, SOP_TYPE.SOP, 0);
             if (objInitiateMsg != null && objInitiateMsg.msgType == MsgType.DataVenderDefined)
             {
