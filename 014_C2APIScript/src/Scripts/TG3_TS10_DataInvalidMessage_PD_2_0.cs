@@ -98,8 +98,8 @@ namespace C2APIScript.Scripts
             //Validate
             List<PDMessage> pdMessages = this.ObjController.GetMessages(ControllerPort.PORT1);
             // Both calls expect Reject. passFail holds only the second call's return value.
-            string passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.SINK_CAPS, MsgType.REJECT_MSG, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS10_DataInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_3_0);
-            passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.SOURCE_CAPS, MsgType.REJECT_MSG, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS10_DataInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_3_0);
+            string passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.SINK_CAPS, MsgType.REJECT_MSG, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS10_DataInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_2_0);
+            passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.SOURCE_CAPS, MsgType.REJECT_MSG, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS10_DataInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_2_0);
 
             //Update the VBUS voltage to PD Message list
             this.ObjController.UpdateVoltageToPDMessage(ControllerPort.PORT1);
