@@ -96,11 +96,11 @@ namespace C2APIScript.Scripts
             List<PDMessage> pdMessages = this.ObjController.GetMessages(ControllerPort.PORT1);
             // Get_Sink_Cap, PS_RDY and Wait expect Reject, while Accept and GotoMin expect
             // Soft_Reset. Each call overwrites passFail.
-            string passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.GET_SINK_CAP, MsgType.REJECT_MSG, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS8_ControlInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_3_0);
-            passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.ACCEPT_MSG, MsgType.SOFT_RESET, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS8_ControlInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_3_0);
-            passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.PS_RDY_MSG, MsgType.REJECT_MSG, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS8_ControlInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_3_0);
-            passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.GOTOMIN_MSG, MsgType.SOFT_RESET, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS8_ControlInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_3_0);
-            passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.WAIT_MSG, MsgType.REJECT_MSG, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS8_ControlInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_3_0);
+            string passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.GET_SINK_CAP, MsgType.REJECT_MSG, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS8_ControlInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_2_0);
+            passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.ACCEPT_MSG, MsgType.SOFT_RESET, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS8_ControlInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_2_0);
+            passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.PS_RDY_MSG, MsgType.REJECT_MSG, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS8_ControlInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_2_0);
+            passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.GOTOMIN_MSG, MsgType.SOFT_RESET, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS8_ControlInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_2_0);
+            passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.WAIT_MSG, MsgType.REJECT_MSG, true, ControllerPort.PORT1, 0, SOP_TYPE.SOP, 0, "TG3_TS8_ControlInvalidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_2_0);
 
             //Update the VBUS voltage to PD Message list
             this.ObjController.UpdateVoltageToPDMessage(ControllerPort.PORT1);
