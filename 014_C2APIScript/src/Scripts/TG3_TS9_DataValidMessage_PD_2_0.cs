@@ -98,7 +98,7 @@ namespace C2APIScript.Scripts
 
             // The Request is expected to bring Accept. Here the argument after the port is 1,
             // while the other scripts pass 0.
-            string passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.REQUEST, MsgType.ACCEPT_MSG, true, ControllerPort.PORT1, 1, SOP_TYPE.SOP, 0, "TG3_TS9_DataValidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_3_0);
+            string passFail = this.ObjController.ApiHelper.ValidatePDMessageResponse(pdMessages, MsgType.REQUEST, MsgType.ACCEPT_MSG, true, ControllerPort.PORT1, 1, SOP_TYPE.SOP, 0, "TG3_TS9_DataValidMessage_PD_2_0", SpecRevision.PD_SPEC_VER_2_0);
 
             //Update the VBUS voltage to PD Message list
             this.ObjController.UpdateVoltageToPDMessage(ControllerPort.PORT1);
