@@ -237,8 +237,8 @@ namespace C2APIScript.Scripts
                 }
             }
 
-            // ndos is the PDO count taken from the capture; with 7 or more, both the valid and
-            // invalid checks are skipped entirely.
+            // ndos is the PDO count taken from the capture; with more than 7 the valid checks are
+            // skipped, and with 7 or more the invalid checks are skipped entirely.
             int ndos = 0;
             ndos = ObjController.GetListOfPDOFromPDMessage(m_messages);
             int invalidIndex = ndos + 1;
@@ -247,7 +247,7 @@ namespace C2APIScript.Scripts
             pdoAskedIndex = 0;
 
             //Message to the last source capabilities PDO, Until a maximum of 7 
-            if (ndos < 7)
+            if (ndos <= 7)
             {
                 for (int i = 0; i < ndos; i++) // Test all existing PDOs from SourceCap 
                 {
@@ -288,6 +288,7 @@ namespace C2APIScript.Scripts
                         {
                             m_ValidReqResult.UpdateTestResult(TestResult.Fail);
                             m_ValidReqResult.UpdateTestDesc("DUT did not respond for Tester message");
+                            pdoAskedIndex += 1;
                         }
                     }
                     else
@@ -318,7 +319,8 @@ namespace C2APIScript.Scripts
                     {
                         PDMessage deviceResponseMessage = ObjController.ApiHelper.GetResponsePDMessage(m_messages, testerPdoRequestMessage, MsgType.Request, MsgType.Accept, true,
                             pdoAskedIndex, SOP_TYPE.SOP, lastMessageIndx, "");
-                        if (deviceResponseMessage != null && deviceResponseMessage.msgType == MsgType.Accept)
+                        if (deviceResponseMessage != null && ((deviceResponseMessage.msgType == MsgType.Reject) || (deviceResponseMessage.msgType == MsgType.Wait)
+                            || (deviceResponseMessage.msgType == MsgType.Hard_Reset)))
                         {
                             m_InvalidReqResult.UpdateTestResult(TestResult.Pass);
                             m_InvalidReqResult.UpdateTestDesc(String.Format(("UUT responded with {0} #{1}"), deviceResponseMessage.GetMessageName(), deviceResponseMessage.ActualGlobalIndex));
