@@ -160,9 +160,9 @@ namespace C2APIScript.Scripts
                             }
                             else
                             {
-                                objTest.UpdateTestResult(TestResult.NotSupported);
-                                objTest.UpdateTestDesc(string.Format("UUT responded for {0} #{1}: is Not_Supported; Expected: Hard_Reset ",
-                                    GoodCrcPDMessage.GetMessageName(), GoodCrcPDMessage.ActualGlobalIndex));
+                                objTest.UpdateTestResult(TestResult.Fail);
+                                objTest.UpdateTestDesc(string.Format("UUT responded for {0} #{1}: is {2}; Expected: Hard_Reset ",
+                                    GoodCrcPDMessage.GetMessageName(), GoodCrcPDMessage.ActualGlobalIndex, msg2 != null ? msg2.GetMessageName() : "no message"));
                             }
 
                         }
