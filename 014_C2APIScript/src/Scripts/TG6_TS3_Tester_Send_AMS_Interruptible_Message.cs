@@ -63,8 +63,8 @@ namespace C2APIScript.Scripts
 
             #region Tester Queries Vendor Define Message
             ObjController.GroupMessageClear();
-            // true and Port1 here differ from TG6_TS4's false and Port2; they select the
-            // tester-side AMS being interrupted.
+            // true here differs from TG6_TS4's false; it selects the tester-side AMS being
+            // interrupted.
             ObjController.Configure_Message_To_AMS_Interupt(false, MsgType.VendorDefined, MsgType.HardReset,
                                Type_of_Msg.DUT_Msg, Type_of_Msg.AMS_Tx_Msg, SOP_TYPE.SOP0, true,
                                 ControllerPort.Port1);

@@ -63,11 +63,11 @@ namespace C2APIScript.Scripts
 
             #region Tester Queries Vendor Define Message
             ObjController.GroupMessageClear();
-            // DUT_Msg and Port2 are passed here, whereas TG6_TS3 passes true and Port1; these
+            // DUT_Msg and false are passed here, whereas TG6_TS3 passes true; these
             // arguments are the only setup difference between the two scripts.
             ObjController.Configure_Message_To_AMS_Interupt(false, MsgType.VendorDefined, MsgType.HardReset,
                                Type_of_Msg.DUT_Msg, Type_of_Msg.AMS_Tx_Msg, SOP_TYPE.SOP0, false,
-                                ControllerPort.Port2);
+                                ControllerPort.Port1);
             // Set VDM Data
             NorveVo.VendorDefinedMessage vendorDefinedMessage = new NorveVo.VendorDefinedMessage();
             // A structured VDM header is built for the tester's own VendorDefined message that is
