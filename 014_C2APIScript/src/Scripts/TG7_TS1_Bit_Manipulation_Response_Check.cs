@@ -82,15 +82,16 @@ namespace C2APIScript.Scripts
 
             if (InitiatePDMsg != null && InitiatePDMsg.msgType == MsgType.GoodCRC)
             {
-                // The SoftReset and Accept searches reuse prevMessageActualIndex, which stays 0,
-                // so they are anchored at the start of the capture rather than at the GoodCRC.
+                // The SoftReset search reuses prevMessageActualIndex, which stays 0,
+                // so it is anchored at the start of the capture rather than at the GoodCRC.
                 var Soft_ResetMsg = ObjController.ApiHelper.GetInitiatePDMessage(
                     PDMsgList, MsgType.SoftReset, true, 0, SOP_TYPE.None, prevMessageActualIndex);
 
                 if (Soft_ResetMsg != null && Soft_ResetMsg.msgType == MsgType.SoftReset)
                 {
+                    // The first Accept after the SoftReset is its reply.
                     var responseMsg = ObjController.ApiHelper.GetInitiatePDMessage(PDMsgList, MsgType.Accept, false,
-                        msgIndex, SOP_TYPE.SOP0, prevMessageActualIndex);
+                        0, SOP_TYPE.SOP0, Soft_ResetMsg.ActualGlobalIndex);
 
                     // An Accept is a Fail; any other reply or none is a Pass.
                     if (responseMsg != null && responseMsg.msgType == MsgType.Accept)
