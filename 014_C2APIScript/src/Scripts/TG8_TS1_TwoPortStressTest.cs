@@ -72,8 +72,9 @@ namespace C2APIScript.Scripts
 
             ObjController.Attach(ControllerPort.Port2);
 
-            // Port1 messages are read right after attach with no wait, so this list may hold only
-            // the first part of the negotiation.
+            // Port1 messages are read after a wait, so the negotiation has time to complete.
+            ObjController.WaitFor(2000);
+
             List<PDMessage> MessagesPort1 = ObjController.GetMessages(ControllerPort.Port1);
 
             ObjController.WaitFor(2000);
