@@ -93,10 +93,10 @@ namespace C2APIScript.Scripts
 
                 Console.WriteLine("TG8_TS2_FourPortStressTest_Execution_Started");
                 PDTestResult PDTest = new PDTestResult(TestName, "");
-                string StrFileName = TestName + "Ctrl1_Port1_Capture";
-                string StrFileName2 = TestName + "Ctrl1_Port2_Capture";
-                string StrFileName3 = TestName + "Ctrl2_Port1_Capture";
-                string StrFileName4 = TestName + "Ctrl2_Port2_Capture";
+                string StrFileName = TestName + "Ctrl2_Port1_Capture";
+                string StrFileName2 = TestName + "Ctrl2_Port2_Capture";
+                string StrFileName3 = TestName + "Ctrl1_Port1_Capture";
+                string StrFileName4 = TestName + "Ctrl1_Port2_Capture";
 
                 int ControllerOneIndex = 0;
                 int ControllerTwoIndex = 1;
@@ -313,7 +313,7 @@ namespace C2APIScript.Scripts
                 ObjController.WaitFor(2000);
 
                 // With controller one selected again, these lists are expected to hold controller
-                // one's ports and are saved as the Ctrl2 files.
+                // one's ports and are saved as the Ctrl1 files.
                 ObjController.SetControllerIndex(ControllerOneIndex);
 
                 ObjController.WaitFor(2000);
