@@ -13,7 +13,7 @@ namespace C2APIScript.Scripts
 {
     /// <summary>
     /// Checks identity discovery and contract negotiation on CC2 and then on CC1; objResult is
-    /// shared by both passes, so the CC1 outcome overwrites the CC2 one.
+    /// shared by both passes, and a CC1 pass does not replace a CC2 failure.
     /// </summary>
     class TG9_TS1_CCline_Flip_Test : TestScript
     {
@@ -75,6 +75,7 @@ namespace C2APIScript.Scripts
             List<PDMessage> uutPacket = ObjController.GetMessages(ObjApiHelper.Controller_Port);
             // Both stay 0 and are passed unchanged to every message lookup in both passes.
             int dataRole = 0; int portPartnerRole = 0;
+            bool cc2Passed = false;
             // Verifying whether the packet is captured in CC2
             PDMessage Discover_ID = (PDMessage)ObjController.GetAssertionPDMsg(ControllerPort.Port0, MsgTypeSec.ControllerCC2ActiveSuccess);
             // The packet checks run only if the tester reports CC2 as active; otherwise the result
@@ -96,6 +97,7 @@ namespace C2APIScript.Scripts
                             objResult.UpdateTestResult(TestResult.Passed);
                             objResult.UpdateTestDesc(string.Format("Tester initiated {0} message in CC2 and PD_Contract negotiated. Packet {1}", Discover_ID.GetMessageName(),
                                 Discover_ID.ActualGlobalIndex));
+                            cc2Passed = true;
                         }
                         else
                         {
@@ -142,8 +144,8 @@ namespace C2APIScript.Scripts
             ObjController.WaitFor(2000);
             // Replaces the CC2 packets, so the CSV saved below holds only the CC1 pass.
             uutPacket = ObjController.GetMessages(ObjApiHelper.Controller_Port);
-            // Repeats the CC2 checks for CC1, and whatever is written here replaces the CC2 result
-            // and description.
+            // Repeats the CC2 checks for CC1; a CC1 failure replaces the CC2 result and description,
+            // and a CC1 pass is recorded only if CC2 passed.
             Discover_ID = (PDMessage)ObjController.GetAssertionPDMsg(ControllerPort.Port0, MsgTypeSec.ControllerCC1ActiveSuccess);
             if (Discover_ID != null && Discover_ID.MsgDesc == MsgTypeSec.ControllerCC1ActiveSuccess.DeclaredName())
             {
@@ -157,9 +159,12 @@ namespace C2APIScript.Scripts
                         PDMessage Request = ObjController.ApiHelper.GetInitiatePDMessage(uutPacket, MsgType.REQUEST, false, dataRole, SOP_TYPE.SOP, portPartnerRole);
                         if (Src_Cap != null && Src_Cap.msgType == MsgType.SOURCE_CAPABILITIES && Request != null && Request.msgType == MsgType.REQUEST)
                         {
-                            objResult.UpdateTestResult(TestResult.Passed);
-                            objResult.UpdateTestDesc(string.Format("Tester initiated {0} message in CC1 and PD_Contract negotiated. Packet {1}", Discover_ID.GetMessageName(),
-                                Discover_ID.ActualGlobalIndex));
+                            if (cc2Passed)
+                            {
+                                objResult.UpdateTestResult(TestResult.Passed);
+                                objResult.UpdateTestDesc(string.Format("Tester initiated {0} message in CC1 and PD_Contract negotiated. Packet {1}", Discover_ID.GetMessageName(),
+                                    Discover_ID.ActualGlobalIndex));
+                            }
                         }
                         else
                         {
@@ -192,7 +197,7 @@ namespace C2APIScript.Scripts
                 objResult.UpdateTestResult(TestResult.Error);
                 objResult.UpdateTestDesc("Tester packet is missing");
             }
-            // Only the final state of objResult is added, so the reported outcome is the CC1 one.
+            // Only the final state of objResult is added, so a pass is reported only when both passes succeed.
             testResult.AddTest(objResult);
 
             ///Voltage Readings Snippet
