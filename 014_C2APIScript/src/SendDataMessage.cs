@@ -95,8 +95,10 @@ namespace C2APIScript
                
 
             }
-            catch (Exception )
+            catch (Exception ex)
             {
+                Console.WriteLine("Script failed: " + ex.Message);
+                throw;
                  
             } 
         }
