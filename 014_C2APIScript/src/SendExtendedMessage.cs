@@ -16,9 +16,10 @@ namespace C2APIScript
     {
         public void RunScript(bool enStreamer = true, ControllerPort port = ControllerPort.TEST_PORT)
         {
+            BrivatraC2Controller ctrlobj = null;
             try
             {
-                BrivatraC2Controller ctrlobj = new BrivatraC2Controller(true);
+                ctrlobj = new BrivatraC2Controller(true);
                 int ret = ctrlobj.Initialize("192.168.255.1", 0, true);
 
                 #region : Start Capture Settings
@@ -57,8 +58,21 @@ namespace C2APIScript
                 ctrlobj.StopCapture(5000);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Console.WriteLine(ex);
+                if (ctrlobj != null)
+                {
+                    try
+                    {
+                        ctrlobj.StopCapture(5000);
+                    }
+                    catch (Exception stopEx)
+                    {
+                        Console.WriteLine(stopEx);
+                    }
+                }
+                throw;
             }
         }
     }
