@@ -126,7 +126,7 @@ namespace C2APIScript
                 C2TestHandler.ApiHelper.ValidatePDMessageResponse(lstPdMessages, MsgType.PD_DATA_SECURITY_REQUEST, MsgType.PD_DATA_SECURITY_RESPONSE, true, port, 0, SOP_TYPE.SOP, 0, "Validate Extended Messages", SpecRevision.eRev_3_0);
 
                 //Validate Get_Status response
-                C2TestHandler.ApiHelper.ValidatePDMessageResponse(lstPdMessages, MsgType.PD_DATA_GET_STATUS, MsgType.PD_DATA_SECURITY_REQUEST, true, port, 0, SOP_TYPE.SOP, 0, "Validate Extended Messages", SpecRevision.eRev_3_0);
+                C2TestHandler.ApiHelper.ValidatePDMessageResponse(lstPdMessages, MsgType.PD_DATA_GET_STATUS, MsgType.PD_DATA_STATUS, true, port, 0, SOP_TYPE.SOP, 0, "Validate Extended Messages", SpecRevision.eRev_3_0);
 
                 //Validate Status message
                 C2TestHandler.ApiHelper.ValidatePDMessageResponse(lstPdMessages, MsgType.PD_DATA_STATUS, MsgType.PD_CTRL_GET_STATUS, true, port, 0, SOP_TYPE.SOP, 0, "Validate Extended Messages", SpecRevision.eRev_3_0);
