@@ -14,9 +14,10 @@ namespace C2APIScript
     {
         public void RunScript( bool enStreamer = true, ControllerPort port = ControllerPort.PORT_A)
         {
+            BrivatraC2Controller C2TestHandler = null;
             try
             {
-                BrivatraC2Controller C2TestHandler = new BrivatraC2Controller(true);
+                C2TestHandler = new BrivatraC2Controller(true);
                 // The connection result in i is not checked before capture starts.
                 int i = C2TestHandler.Initialize("192.168.4.56", 0, true);
 
@@ -53,6 +54,18 @@ namespace C2APIScript
             }
             catch (Exception e)
             {
+                Console.WriteLine("Script failed: " + e);
+                if (C2TestHandler != null)
+                {
+                    try
+                    {
+                        C2TestHandler.StopCapture();
+                    }
+                    catch (Exception stopError)
+                    {
+                        Console.WriteLine("StopCapture failed: " + stopError.Message);
+                    }
+                }
             }
         }
       }
