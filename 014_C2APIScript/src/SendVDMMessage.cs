@@ -79,8 +79,8 @@ namespace C2APIScript
                 C2TestHandler.SetMessagePayload(vdmRawData_bytes2);
                 C2TestHandler.GroupMessageAdd(MsgType.PD_DATA_VENDOR_DEFINED, SpecRevision.eRev_3_0, SOP_TYPE.SOP, false, 500);
 
-                // This sends vdmObj1, the second header, not vdmObj2 built just above.
-                C2TestHandler.SendVendorDefinedMessage(vdmObj1, SOP_TYPE.SOP, ControllerPort.PORT_A);
+                // This sends vdmObj2, the header built just above.
+                C2TestHandler.SendVendorDefinedMessage(vdmObj2, SOP_TYPE.SOP, ControllerPort.PORT_A);
 
                 //Discover Mode_Entry_Data_Response with each one VDM msgObj
                 VendorDefinedMessage vdmObj3 = new VendorDefinedMessage();
@@ -89,9 +89,8 @@ namespace C2APIScript
                 C2TestHandler.SetMessagePayload(vdmRawData_bytes3);
                 C2TestHandler.GroupMessageAdd(MsgType.PD_DATA_VENDOR_DEFINED, SpecRevision.eRev_3_0, SOP_TYPE.SOP, false, 500);
                 C2TestHandler.GroupMessageConfigure(FwMsgCfgType.ContinuousMessagAndControlMessage);
-                // This send also uses vdmObj1, so vdmObj3 reaches the device only through the
-                // message group.
-                C2TestHandler.SendVendorDefinedMessage(vdmObj1, SOP_TYPE.SOP, ControllerPort.PORT_A);
+                // This send uses vdmObj3, the header built just above.
+                C2TestHandler.SendVendorDefinedMessage(vdmObj3, SOP_TYPE.SOP, ControllerPort.PORT_A);
                 C2TestHandler.Detach(ControllerPort.PORT_A);
 
                 C2TestHandler.WaitFor(5000);
