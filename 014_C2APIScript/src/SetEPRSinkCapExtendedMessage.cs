@@ -113,14 +113,14 @@ namespace C2APIScript
                     140
                     );
 
-                // result1 holds the encoded extended payload but is never passed on; the message
-                // below is queued with an empty payload and null data.
+                // result1 holds the encoded extended payload; it is set as the message payload
+                // below.
                 byte[] result1 = sinkCapsEPR.GetArrayByteData();
 
 
 
                 //Message simulation (Expected)
-                objBrivatraC2Controller.SetMessagePayload(new byte[] { });
+                objBrivatraC2Controller.SetMessagePayload(result1);
                 // Queued before attach, so the message goes out in the contract set up by the
                 // attach; the 500 ms delay spaces it after the previous traffic.
                 objBrivatraC2Controller.GroupMessageAdd(
