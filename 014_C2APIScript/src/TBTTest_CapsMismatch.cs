@@ -109,8 +109,8 @@ namespace C2APIScript
 
                         if (iSupplyElement != null)
                         {
-                            // A current element of 3 gives 3000 and is then divided by 20, giving
-                            // 150, for a programmable request.
+                            // A current element of 3 gives 3000 and is then divided by 50, giving
+                            // 60, for a programmable request.
                             caseTypeLimi_Mv = (uint)(iSupplyElement.DecValue * 1000);
                         }
                         if(vSupplyElement!=null)
@@ -119,18 +119,18 @@ namespace C2APIScript
                             // sent.
                             if (vSupplyElement.DecValue >= 0 && vSupplyElement.DecValue <= 6)
                             {
-                                // For example 5 becomes 5000, sent as 500 for a fixed request or
-                                // 100 for a programmable one.
+                                // For example 5 becomes 5000, sent as 250 for a programmable
+                                // request.
                                 uint u = (uint)(vSupplyElement.DecValue * 1000);
                                 RequestMessage Req = new RequestMessage(false);
                                 if(powerSupplyType==PowerSupplyType.FIXED_SUPPLY)
                                 {
-                                    Req.AddFixedVariableRequestDataObj(u / 10, u / 10, (uint)iPDOCount, false, false, false, false, false, false);
+                                    Req.AddFixedVariableRequestDataObj(caseTypeLimi_Mv / 10, caseTypeLimi_Mv / 10, (uint)iPDOCount, false, false, false, false, false, false);
                                     C2TestHandler.SendPdoRequestMessage(Req, ControllerPort.PORT_A);
                                 }
                                 else if(powerSupplyType ==  PowerSupplyType.AUGMENTED_PDO)
                                 {
-                                    Req.AddProgramRequestDataObj(u / 50, caseTypeLimi_Mv / 20, (uint)iPDOCount, false, false, false, false, false );
+                                    Req.AddProgramRequestDataObj(caseTypeLimi_Mv / 50, u / 20, (uint)iPDOCount, false, false, false, false, false );
                                     C2TestHandler.SendPdoRequestMessage(Req, ControllerPort.PORT_A);
                                 }                               
                             }
