@@ -208,8 +208,8 @@ namespace C2APIScript.TBT_Scripts.Script
 
                     // After switching back to controller one, pdMessages2 is the list used for
                     // timestamp assertion.
-                    List<PDMessage> pdMessages2 = objController.GetMessages(ControllerPort.PORT1, isCleanup: true);
-                    List<PDMessage> pdMessages3 = objController.GetMessages(ControllerPort.PORT1, isCleanup: true);
+                    List<PDMessage> pdMessages2 = objController.GetMessages(ControllerPort.PORT1, isCleanup: false);
+                    List<PDMessage> pdMessages3 = objController.GetMessages(ControllerPort.PORT1, isCleanup: false);
 
                     // Validation must follow this order. Timestamps are attached first, then
                     // measurements are filled in, then hardware drop is added, and only then are
@@ -382,7 +382,10 @@ namespace C2APIScript.TBT_Scripts.Script
                         pdMessage_Second = pdMessage;
                     }
 
-                    Console.WriteLine(String.Format("EPRSrc/SrcCap pdoData{0} is {1}", pdoData, pdoCollecC1P1_Second[pdoData].Voltage));
+                    if (pdoData < pdoCollecC1P1_Second.Count)
+                    {
+                        Console.WriteLine(String.Format("EPRSrc/SrcCap pdoData{0} is {1}", pdoData, pdoCollecC1P1_Second[pdoData].Voltage));
+                    }
                     // Only fixed-supply PDOs are tested. The first PDO that is not fixed ends the
                     // loop, so PDOs placed after any APDO are never reached.
                     if (pdoData < pdoCollecC1P1_Second.Count && pdoCollecC1P1_Second[pdoData].supplytype == PowerSupplyType.FixedSupply)
