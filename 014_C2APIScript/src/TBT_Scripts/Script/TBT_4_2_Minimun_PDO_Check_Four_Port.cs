@@ -171,10 +171,10 @@ namespace C2APIScript.TBT_Scripts.Script
                     List<PDMessage> port2PDPackets = objController.GetMessages(ControllerPort.Port2, clearReadMsgCache: true);
 
                     objController.SetControllerIndex(ControllerOneIndex);
-                    // These two reads on controller one also clear the cache. Their results are
+                    // These two reads on controller one leave the cache in place. Their results are
                     // never saved, and the Ctrl1 reads below use the positional true.
-                    List<PDMessage> port1PDPackets_Ctrl1 = objController.GetMessages(ControllerPort.Port1, clearReadMsgCache: true);
-                    List<PDMessage> port1PDPackets_Ctrl2 = objController.GetMessages(ControllerPort.Port1, clearReadMsgCache: true);
+                    List<PDMessage> port1PDPackets_Ctrl1 = objController.GetMessages(ControllerPort.Port1, clearReadMsgCache: false);
+                    List<PDMessage> port1PDPackets_Ctrl2 = objController.GetMessages(ControllerPort.Port1, clearReadMsgCache: false);
                     //Msg streaming operation are done, Now we can reset the cache
                     objController.SaveTestPDPacketInCSV(port1PDPackets, Ctrl2_P1_HtmlFile, true);
                     objController.SaveHTMLForPDPacketsForFourPort(port1PDPackets, reportPath, Ctrl2_P1_HtmlFile, testCaseEasyId,false);
@@ -253,9 +253,13 @@ namespace C2APIScript.TBT_Scripts.Script
                     Console.WriteLine("Controller connection failed");
                 }
             }
-            catch 
+            catch (Exception errObj)
             {
-
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "RunTest" + errObj);
+                if (FourPort_Validation_Data == null)
+                {
+                    return new PDTestResult(ComplianceTestEnum.TBT_4_2_Minimum_PDO_Check_Four_Port.ToString());
+                }
             }
             // This returns the details' result object, which MinPDOCheckALLPort fills through its
             // finally block.
@@ -424,11 +428,10 @@ namespace C2APIScript.TBT_Scripts.Script
         }
         private void ConfigandExecuteRequest(TBT_Config_Helper tbtConfigHelper, TBT_Validation_Helper tbtValidationHelper,PDTestResult baseTestResult,byte ControllerIndex,double maxOPCurr, uint objPosition) {
             try {
-                // The cast binds before the multiply: (uint)maxOPCurr * 100 truncates first, so
-                // 1.5 gives 1 * 100 = 100 and 3.0 gives 300. The same value is passed for both
-                // current arguments. The position sent is objPosition + 1, so the default of 0
-                // asks for position 1.
-                tbtConfigHelper.ConfigureAndSendFixedRequestMsg(tbtConfigHelper.ActivePort, ((uint)maxOPCurr * 100), ((uint)maxOPCurr * 100), objPosition + 1, false, false, false, false, false, false);
+                // The multiply is done before the cast, so 1.5 gives 150 and 3.0 gives 300. The
+                // same value is passed for both current arguments. The position sent is
+                // objPosition + 1, so the default of 0 asks for position 1.
+                tbtConfigHelper.ConfigureAndSendFixedRequestMsg(tbtConfigHelper.ActivePort, ((uint)(maxOPCurr * 100)), ((uint)(maxOPCurr * 100)), objPosition + 1, false, false, false, false, false, false);
                 //SUCCESS TEST STEP ADDED TO REPORT
                 PDTestResult testResult4 = new PDTestResult(string.Format("{0} PORT:{1}", tbtValidationHelper.GetTesterDesc(ControllerIndex), tbtConfigHelper.ActivePort.DeclaredName()));
                 testResult4.UpdateTestResult(TestResult.Pass);
