@@ -376,19 +376,19 @@ namespace C2APIScript.TBT_Scripts.Script
                     // requests and 5 V resets below can change what the port offers.
                     pdoCollecC1P1_Second = tbtValidationHelper.GetPDOCollec(tbtConfigHelper.ActivePort, IsTesterCapability, out pdMessage_Second);
                     // Eloadtest for C1.P1 EPR mode source cap based on EPR request messgae.
-                    if (pdMessage.msgType != pdMessage_Second.msgType && pdMessage.msgType == MsgType.EPR_SrcCaps)
+                    if (pdMessage.msgType == MsgType.EPR_SrcCaps && pdMessage_Second?.msgType != pdMessage.msgType)
                     {
                         pdoCollecC1P1_Second = pdoCollecC1P1;
                         pdMessage_Second = pdMessage;
                     }
 
-                    if (pdoData < pdoCollecC1P1_Second.Count)
+                    if (pdoData < pdoCollecC1P1_Second?.Count)
                     {
                         Console.WriteLine(String.Format("EPRSrc/SrcCap pdoData{0} is {1}", pdoData, pdoCollecC1P1_Second[pdoData].Voltage));
                     }
                     // Only fixed-supply PDOs are tested. The first PDO that is not fixed ends the
                     // loop, so PDOs placed after any APDO are never reached.
-                    if (pdoData < pdoCollecC1P1_Second.Count && pdoCollecC1P1_Second[pdoData].supplytype == PowerSupplyType.FixedSupply)
+                    if (pdoData < pdoCollecC1P1_Second?.Count && pdoCollecC1P1_Second[pdoData].supplytype == PowerSupplyType.FixedSupply)
                     {
                         // A fixed PDO with zero or negative voltage is skipped. Nothing is
                         // recorded for it.
@@ -564,7 +564,7 @@ namespace C2APIScript.TBT_Scripts.Script
                     tbtConfigHelper.SendEPRExit();
                 }
                 // All four ports are detached on every path, so the next pass starts from detached
-                // ports. This block is skipped only if an exception occurs.
+                // ports. An exception detaches them in the catch below.
                 objController.SetControllerIndex(ControllerOneIndex);
                 objController.Detach(ControllerPort.PORT1);
                 objController.Detach(ControllerPort.PORT2);
@@ -578,6 +578,12 @@ namespace C2APIScript.TBT_Scripts.Script
                 // therefore continues to the next pass and to validation with whatever iterations
                 // were recorded.
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.MessageBox, MethodBase.GetCurrentMethod().Name + ex);
+                objController.SetControllerIndex(ControllerOneIndex);
+                objController.Detach(ControllerPort.PORT1);
+                objController.Detach(ControllerPort.PORT2);
+                objController.SetControllerIndex(ControllerTwoIndex);
+                objController.Detach(ControllerPort.PORT3);
+                objController.Detach(ControllerPort.PORT4);
             }
         }
 

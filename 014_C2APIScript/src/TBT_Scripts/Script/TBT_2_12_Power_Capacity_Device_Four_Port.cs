@@ -788,7 +788,7 @@ namespace C2APIScript.TBT_Scripts.Script
                     var p1tsStStc = tbtValidationHelper.GetPDOCollec(tbtConfigHelper.ActivePort, IsTesterCapability, out var tsStStc);
                     // If the first read came from a DMEri3 message and the new read did not, the
                     // first list and its message are reused so the request still goes out as EPR.
-                    if (tcsdmEri3.msgType != tsStStc.msgType && tcsdmEri3.msgType == MsgType.DMEri3)
+                    if (tcsdmEri3.msgType == MsgType.DMEri3 && tsStStc?.msgType != tcsdmEri3.msgType)
                     {
                         p1tsStStc = p1tsPRStc;
                         tsStStc = tcsdmEri3;
@@ -796,7 +796,7 @@ namespace C2APIScript.TBT_Scripts.Script
 
                     // The loop stops at the first level that is not a fixed supply or is past the
                     // end of the list, so any levels after it are not tested.
-                    if (pdoSetIndex < p1tsStStc.Count && p1tsStStc[pdoSetIndex].supplytype == PowerSupplyType.FIX)
+                    if (pdoSetIndex < p1tsStStc?.Count && p1tsStStc[pdoSetIndex].supplytype == PowerSupplyType.FIX)
                     {
                         System.Console.WriteLine($"EPRSrc/SrcCap pdoData{pdoSetIndex} is {p1tsStStc[pdoSetIndex].Voltage}");
                         // A zero or negative voltage skips that level without recording an
@@ -929,6 +929,12 @@ namespace C2APIScript.TBT_Scripts.Script
             catch (Exception ex)
             {
                 FWHost.WriteToDebugLogger(DebugModeType.Error, MethodBase.GetCurrentMethod().Name + ex);
+                objController.SetControllerIndex(ControllerOneIndex);
+                objController.Detach(ControllerPort.One);
+                objController.Detach(ControllerPort.Two);
+                objController.SetControllerIndex(ControllerTwoIndex);
+                objController.Detach(ControllerPort.Three);
+                objController.Detach(ControllerPort.Four);
             }
         }
 

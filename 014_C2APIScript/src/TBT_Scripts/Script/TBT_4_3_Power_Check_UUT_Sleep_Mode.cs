@@ -310,19 +310,18 @@ namespace C2APIScript.TBT_Scripts.Script
                         // If the re-read reply type differs from the first read and the first read
                         // was EPR_Src_Cap, the first EPR list and message are reused, so the index
                         // i keeps pointing into the EPR capability list it was counted against.
-                        // Both messages are dereferenced here; an exception ends the whole
-                        // sequence in the catch below.
-                        if (eprSrcMsg.msgType != eprSrcMsg2.msgType && eprSrcMsg.msgType == MsgType.EPR_Src_Cap)
+                        // A read that returns no capabilities leaves its message and list null.
+                        if (eprSrcMsg?.msgType == MsgType.EPR_Src_Cap && eprSrcMsg2?.msgType != eprSrcMsg.msgType)
                         {
                             pdoCollec = testSelectCollec;
                             eprSrcMsg2 = eprSrcMsg;
                         }
 
                         // Only EPR variable-supply entries get tested, and the bounds check is
-                        // needed because pdoCollec can be shorter than testSelectCollec, which
-                        // sets the loop count. Other supply types are skipped and add no iteration
+                        // needed because pdoCollec can be null or shorter than testSelectCollec,
+                        // which sets the loop count. Other supply types are skipped and add no iteration
                         // data.
-                        if (i < pdoCollec.Count && pdoCollec[i].supplytype == PowerSupplyType.EPR_Variable_Supply)
+                        if (i < pdoCollec?.Count && pdoCollec[i].supplytype == PowerSupplyType.EPR_Variable_Supply)
                         {
                             Console.WriteLine($"EPRSrc/SrcCap pdoData{i} is {pdoCollec[i].Voltage}");
                             // A non-positive voltage skips the index entirely, so
@@ -455,7 +454,7 @@ namespace C2APIScript.TBT_Scripts.Script
                     }
                 }
                 // All four ports are detached on every path that reaches here, including when the
-                // minimum-power check fails. An exception skips this block.
+                // minimum-power check fails. An exception detaches them in the catch below.
                 objController.SetControllerIndex(ControllerOneIndex);
                 objController.Detach(ControllerPort.PORTA);
                 objController.Detach(ControllerPort.PORTB);
@@ -466,6 +465,13 @@ namespace C2APIScript.TBT_Scripts.Script
             catch (Exception ex)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, MethodBase.GetCurrentMethod().Name + ex?.ToString());
+                FourPort_Validation_Data.TestDetails.TestResultObject.UpdateTestResult(TestResult.FAIL);
+                objController.SetControllerIndex(ControllerOneIndex);
+                objController.Detach(ControllerPort.PORTA);
+                objController.Detach(ControllerPort.PORTB);
+                objController.SetControllerIndex(ControllerTwoIndex);
+                objController.Detach(ControllerPort.PORTC);
+                objController.Detach(ControllerPort.PORTD);
             }
             // Returns only whether the minimum-power check passed. It does not report whether any
             // chain of requests succeeded.
