@@ -519,10 +519,17 @@ namespace USB_PDModule
 
                                     if (server.IsConnected)
                                     {
-                                        // ReadLine blocks until the helper writes. A null or empty
-                                        // line is skipped, and the loop ends once the pipe reports
-                                        // disconnected.
+                                        // ReadLine blocks until the helper writes. An empty line
+                                        // is skipped; null, the end of the pipe (a closed pipe can
+                                        // still report connected), ends the loop as "exit" does.
                                         string jsonString = reader.ReadLine();
+
+                                        if (jsonString == null)
+                                        {
+                                            writer.Close();
+                                            reader.Close();
+                                            break; // Exit the loop
+                                        }
 
                                         if (string.IsNullOrEmpty(jsonString))
                                         {

@@ -38,6 +38,9 @@ namespace C2APIScript.TBT_Scripts
                             {
                                 string message = reader.ReadLine();
 
+                                if (message == null)
+                                    break;
+
                                 if (string.IsNullOrEmpty(message))
                                     continue;
 
@@ -129,6 +132,9 @@ namespace C2APIScript.TBT_Scripts
                                     while (true)
                                     {
                                         message = reader.ReadLine();
+
+                                        if (message == null)
+                                            break;
 
                                         if (string.IsNullOrEmpty(message))
                                             continue;
