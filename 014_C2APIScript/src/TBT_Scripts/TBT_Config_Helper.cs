@@ -261,6 +261,7 @@ namespace C2APIScript.TBT_Scripts
                 List<PsTestSelection> ORI_SRCCAP_Msgs = GetSourcePowerProfiles(ActivePort, false);
                 // Walks every PDO the ORI advertised on the active port. Only PDOs of 3 A or more
                 // start the sequence, so an empty or low-current capability list does nothing.
+                bool isFirstPass = true;
                 for (int j = 0; j < ORI_SRCCAP_Msgs.Count; j++)
                 {
                     PsTestSelection pdo = GetSourcePowerProfile(ORI_SRCCAP_Msgs, j);
@@ -274,9 +275,9 @@ namespace C2APIScript.TBT_Scripts
                         // Voltage and current are cast to uint and truncated before the e-load is
                         // set, so 5.0 V at 3.0 A becomes 5 V at 3 A.
                         ControlEload(EloadChannel.Channel1, ActivePort, (uint)pdo.Voltage, (uint)pdo.Current, SwitchState.ON);
-                        // Attach and the settle wait happen only on the first pass. Later PDOs
-                        // reuse the existing attachment.
-                        if (j == 0)
+                        // Attach and the settle wait happen only on the first qualifying pass.
+                        // Later PDOs reuse the existing attachment.
+                        if (isFirstPass)
                         {
                             m_C2Controller.Attach(ActivePort);
                             m_C2Controller.WaitFor(5000);
@@ -304,7 +305,7 @@ namespace C2APIScript.TBT_Scripts
                             m_C2Controller.SetControllerIndex(m_DutIndex);
                             SetActivePort(ControllerPort.PortA);
 
-                            if (j == 0)
+                            if (isFirstPass)
                             {
                                 m_C2Controller.Attach(ActivePort);
                                 m_C2Controller.WaitFor(2000);
@@ -321,7 +322,7 @@ namespace C2APIScript.TBT_Scripts
                                 // The switch to port B must happen before the attach and read
                                 // below, so they target the DUT's second port.
                                 SetActivePort(ControllerPort.PortB);
-                                if (j == 0)
+                                if (isFirstPass)
                                 {
                                     m_C2Controller.Attach(ActivePort);
                                     m_C2Controller.WaitFor(2000);
@@ -357,6 +358,7 @@ namespace C2APIScript.TBT_Scripts
                         m_C2Controller.SetControllerIndex(m_OriIndex);
                         SetActivePort(ControllerPort.PortB);
                         ControlEload(EloadChannel.Channel1, ActivePort, 0, 0, SwitchState.OFF);
+                        isFirstPass = false;
                     }
                     // The last step always returns to controller 0, port A, so ActivePort is PortA
                     // after each PDO.
