@@ -16,9 +16,10 @@ namespace C2APIScript
     {
         public void RunScript(ControllerPort port = ControllerPort.PORT1)
         {
+            BrivatraC2Controller m_brivatraController = null;
             try
             {
-                BrivatraC2Controller m_brivatraController = new IxneRio.BrivatraC2Controller(true);
+                m_brivatraController = new IxneRio.BrivatraC2Controller(true);
                 int ret = m_brivatraController.Initialize("192.168.255.1", 0, true);
                 Console.WriteLine("C2 Connection Status :" + ret);
                 List<MeasurementChannel> lstMC = new List<MeasurementChannel>();
@@ -51,12 +52,17 @@ namespace C2APIScript
                 Console.WriteLine("Stop capture");
                 Console.ReadLine();
                 m_brivatraController.StopCapture(5000);
-                // Keeps the console open until a key press; any exception is swallowed silently.
+                // Keeps the console open until a key press; any exception is reported on the console.
                 Console.ReadKey();
             }//End of Try
             catch (Exception ex)
             {
-
+                Console.WriteLine("C2 script failed: " + ex.Message);
+                if (m_brivatraController != null)
+                {
+                    try { m_brivatraController.StopCapture(5000); }
+                    catch (Exception stopEx) { Console.WriteLine("Stop capture failed: " + stopEx.Message); }
+                }
             }//End of catch
         }//End of Run_Script
     }//End of Class
