@@ -17,9 +17,10 @@ namespace C2APIScript
     {
         public void RunScript(ControllerPort port = ControllerPort.PORT1 )
         {
+            BrivatraC2Controller m_brivatraController = null;
             try
             {
-                BrivatraC2Controller m_brivatraController = new IxneRio.BrivatraC2Controller(true);
+                m_brivatraController = new IxneRio.BrivatraC2Controller(true);
                 int ret = m_brivatraController.Initialize("192.168.255.1", 0, true);
                 Console.WriteLine("C2 Connection Status :" + ret);
                 List<MeasurementChannel> lstMC = new List<MeasurementChannel>();
@@ -65,6 +66,18 @@ namespace C2APIScript
             }//End of Try
             catch (Exception ex)
             {
+                Console.WriteLine("Script error: " + ex.Message);
+                if (m_brivatraController != null)
+                {
+                    try
+                    {
+                        m_brivatraController.StopCapture(5000);
+                    }
+                    catch (Exception stopEx)
+                    {
+                        Console.WriteLine("StopCapture error: " + stopEx.Message);
+                    }
+                }
                 
             }
         }//End of Run_Script
