@@ -16,9 +16,10 @@ namespace C2APIScript
     {
         public void RunScript(bool enStreamer = true, ControllerPort port = ControllerPort.PORT1)
         {
+            BrivatraC2Controller brivatraController = null;
             try
             {
-                BrivatraC2Controller brivatraController = new IxneRio.BrivatraC2Controller(true);
+                brivatraController = new IxneRio.BrivatraC2Controller(true);
                 int ret = brivatraController.Initialize("192.168.255.1", 0, true);
                 List<MeasurementChannel> lstMC = new List<MeasurementChannel>();
                 lstMC.Add(MeasurementChannel.VBUS);
@@ -61,7 +62,12 @@ namespace C2APIScript
              }//End of try
              catch(Exception ex)
              {
-
+                Console.WriteLine(ex.ToString());
+                if (brivatraController != null)
+                {
+                    try { brivatraController.StopCapture(5000); }
+                    catch (Exception stopEx) { Console.WriteLine("Stop capture failed: " + stopEx.Message); }
+                }
              }//End of catch
         }//End of Run
     }//End of Class
