@@ -36,7 +36,7 @@ namespace C2APIScript.Testing_Scripts
 
                 List<PDMessage> messages = c2Lib.GetMessages(ControllerPort.PORT_ONE, true);
                 SourceCapability srcCap = null;
-                for (int i = messages.Count - 1; i > 0; i--)
+                for (int i = messages.Count - 1; i >= 0; i--)
                 {
                     if (messages[i].msgType == MsgType.SOURCE_CAPABILITIES)
                     {
