@@ -40,13 +40,13 @@ namespace C2APIScript.VDPWR_Scripts.Apple_Measurment
                 if (fixedSourcecap != null)
                 {
                     Console.WriteLine("Sourcecap Found");
-                    for (int i = 1; i <= fixedSourcecap.PdoList.Count + 1; i++)
+                    for (int i = 1; i <= fixedSourcecap.PdoList.Count; i++)
                     {
 
                         c2.SendRequestmessage_By_Index(i, ControllerPort.PORT_ONE);
                         c2.WaitFor(1000);
 
-                        double voltage = c2.GetPresentMeasurementValue(MeasurementChannel.ESTIMATED_DELIVERED_POWER);
+                        double voltage = c2.GetPresentMeasurementValue(MeasurementChannel.VBUS_AVG_VOLTAGE);
                         double current = c2.GetPresentMeasurementValue(MeasurementChannel.VBUS_AVG_CURRENT);
                         double power = voltage * current;
                         Console.WriteLine(String.Format("power:{0}", power));
