@@ -39,7 +39,7 @@ namespace C2APIScript.VDPWR_Scripts.Apple_Measurment
                 PDMessage fixedSourcecap = x.Find(X => X.msgType == MsgType.REQUEST);
                 if (fixedSourcecap != null)
                 {
-                    double voltage = c2.GetPresentMeasurementValue(MeasurementChannel.ESTIMATED_DELIVERED_POWER);
+                    double voltage = c2.GetPresentMeasurementValue(MeasurementChannel.VBUS_AVG_VOLTAGE);
                     double current = c2.GetPresentMeasurementValue(MeasurementChannel.VBUS_AVG_CURRENT);
                     double power = voltage * current;
                     Console.WriteLine(String.Format("power:{0}", power));
