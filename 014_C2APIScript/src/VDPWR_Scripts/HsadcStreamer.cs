@@ -22,6 +22,11 @@ namespace C2APIScript.VDPWR_Scripts
         {
             BrivatraC2Controller objController = new BrivatraC2Controller(true);
             int ret = objController.Initialize("192.168.5.38", 0, true);
+            if (ret != 0)
+            {
+                Console.WriteLine("Controller initialization failed");
+                return;
+            }
 
             //Create per test case specific report folder as sub folder within report folder
             objController.CreateReportFolder();
@@ -72,9 +77,9 @@ namespace C2APIScript.VDPWR_Scripts
 
 
                 List<ushort> adcValues = new List<ushort>();
-                // The loop runs to Count + 1, so the last index is one past the listed PDOs.
-                // Example: 4 PDOs give requests 1 to 5.
-                for (int i = 1; i <= sourceCapMsg.PdoList.Count+1; i++)
+                // The loop runs to Count, so the last index is the last listed PDO.
+                // Example: 4 PDOs give requests 1 to 4.
+                for (int i = 1; i <= sourceCapMsg.PdoList.Count; i++)
                 {
                     // The list is replaced on every pass, so only readings from the last request
                     // survive the loop.
