@@ -62,7 +62,7 @@ namespace C2APIScript
                 objController.SendVendorDefinedMessage(VDO_Header4, SOP_TYPE.SOP_, ControllerPort.USB_PD_PORT1);
 
                 var VDO_Header5 = new VendorDefinedMessage();
-                VDO_Header5.AddStructuredVDMHeader(16, 0, 1, 0, 0x0995, 1);
+                VDO_Header5.AddStructuredVDMHeader(16, 0, 1, 0, 0x0955, 1);
                 VDO_Header5.AddPdoRawData(0x01);
                 objController.SendVendorDefinedMessage(VDO_Header5, SOP_TYPE.SOP_, ControllerPort.USB_PD_PORT1);
 
