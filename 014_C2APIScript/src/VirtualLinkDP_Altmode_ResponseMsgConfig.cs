@@ -48,6 +48,7 @@ namespace C2APIScript
             }
             catch (Exception ex)
             {
+                MessageBox.Show(ex.ToString());
                 
             }
         }
