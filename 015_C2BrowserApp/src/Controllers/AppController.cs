@@ -328,7 +328,7 @@ namespace C2BrowserApp.Controllers
                     bool isYesBtnResponseEload = UpdatePopDesc(ControllerFW.Eload, false);
                     if (isYesBtnResponseEload)
                     {
-                        c2G2PPSUpdateStatus = sysUpdateHelper.UpdateEloadFW();
+                        c2G2EloadUpdateStatus = sysUpdateHelper.UpdateEloadFW();
                     }
                     else { }
                 }
@@ -404,7 +404,7 @@ namespace C2BrowserApp.Controllers
                 bool isYesBtnResponseEload = UpdatePopDesc(ControllerFW.Eload, false);
                 if (isYesBtnResponseEload)
                 {
-                    c2G2PPSUpdateStatus = sysUpdateHelper.UpdateEloadFW();
+                    c2G2EloadUpdateStatus = sysUpdateHelper.UpdateEloadFW();
                 }
                 else { }
             }
