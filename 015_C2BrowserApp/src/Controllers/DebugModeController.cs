@@ -383,6 +383,8 @@ namespace C2BrowserApp.Controllers
             catch (Exception exception)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, $"{MethodBase.GetCurrentMethod().Name} - {exception}");
+                FWAppObj.FWHost.ShowMessage("", "", "", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, false, responseButton: ResponseButton.OK, progressBarType: ProgressBarType.MARQUEE, KeyWordMessage: "");
+                FWAppObj.FWHost.ShowMessage("System firmware update failed. Please check the debug log for details.");
             }
         }
 
