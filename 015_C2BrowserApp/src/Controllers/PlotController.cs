@@ -333,7 +333,7 @@ namespace C2BrowserApp.Controllers
                 }
                 List<string> Revisition = new List<string>();
                 FWAppObj.FWHost.RTDataManager.ResetDataManager();
-                for (int i = 1; i < lstassertionMessgae.Count; i++)
+                for (int i = 0; i < lstassertionMessgae.Count; i++)
                 {
                     FWAppObj.FWHost.RTDataManager.AddCCLinePkt(
                        new CClinePktData(lstassertionMessgae[i].PlotIndex,
