@@ -111,7 +111,7 @@ namespace C2BrowserApp.Controllers
                                 if (trModelChild.Result == TestResult.Pass_Warning || trModelChild.Result == TestResult.Pass_Critical) importantCount++;
                                 else if (trModelChild.Result == TestResult.Pass) passCount++;
                                 else if (trModelChild.Result == TestResult.Fail) failCount++;
-                                else if (trModelChild.Result != TestResult.ONLINE_DOCUMENTATION && trModelChild.Result != TestResult.Aborted) informationalCount++;
+                                else if (trModelChild.Result == TestResult.ONLINE_DOCUMENTATION || trModelChild.Result == TestResult.Aborted) informationalCount++;
                             }
 
                             if (moiDisplayRoot.Result > trModelChild.Result) moiDisplayRoot.Result = trModelChild.Result;
