@@ -113,8 +113,8 @@ namespace C2BrowserApp.Helpers
                 // as an AggregateException caught below.
                 Task.Run(() => C2Engine.Get_DUT_Capabilities((int)PortNumber)).Wait();
 
-                // The hex rewrite is applied to the port 1 model whichever port was read.
-                UpdateHexValues(ModuleHelper.GetDeviceCaps_P1);
+                // The hex rewrite is applied to the model of the port that was read.
+                UpdateHexValues((PortNumber == PortNumber.PortA) ? ModuleHelper.GetDeviceCaps_P1 : ModuleHelper.GetDeviceCaps_P2);
 
                 getCapsData = (PortNumber == PortNumber.PortA) ? ModuleHelper.GetDeviceCaps_P1 : ModuleHelper.GetDeviceCaps_P2;
 
@@ -418,8 +418,8 @@ namespace C2BrowserApp.Helpers
                     PDMessageFieldModel givebackFlagMisMatchValue = configElement.GetConfigElement(PDOEnumNew.r_Give_Back_Flag);
 
                     operatingPowerValue.Value = operatingPowerValue.Value / 250;
-                    // Divides by 2500, so only whole multiples of 2500 survive; 7400 becomes 2.
-                    minOpaPowerValue.Value = minOpaPowerValue.Value / (250 * 10);
+                    // Divides by 250, the same step as the operating power.
+                    minOpaPowerValue.Value = minOpaPowerValue.Value / 250;
 
                     requestMessage.AddBatteryRequestDataObj(operatingPowerValue.Value, minOpaPowerValue.Value, objPosValue.Value, unchunkedSupportValue.Value != 0, noUsbSuspendSupportValue.Value != 0, usbCommunicationValue.Value != 0, capMisMatchValue.Value != 0, givebackFlagMisMatchValue.Value != 0);
                 }
