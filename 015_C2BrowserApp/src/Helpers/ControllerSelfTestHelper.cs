@@ -389,8 +389,8 @@ namespace C2BrowserApp.Helpers
                         LSADCChannel = LSADC_Channel.LSADC_VCONN1_Voltage;
                     }
 
-                    // In this method the message list stays on port A for both ports; only the
-                    // channel changes.
+                    // When the actual port is not PORT_A, the message list switches to port B
+                    // along with the channel.
                     if (ModuleHelper.ActualCommunicationPORT != CommunicationPORT.PORT_A)
                     {
                         LSADCChannel = LSADC_Channel.ALT_LSADC_VCONN2_Voltage;
@@ -398,6 +398,7 @@ namespace C2BrowserApp.Helpers
                         {
                             LSADCChannel = LSADC_Channel.ALT_LSADC_VCONN1_Voltage;
                         }
+                        msgListValidate = msgList_PortB;
                     }
                 }
                 else
@@ -415,6 +416,7 @@ namespace C2BrowserApp.Helpers
                         {
                             LSADCChannel = LSADC_Channel.ALT_LSADC_VCONN1_Current;
                         }
+                        msgListValidate = msgList_PortB;
                     }
                 }
             }
@@ -442,7 +444,7 @@ namespace C2BrowserApp.Helpers
                 var msgList_PortA = ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList;
                 var msgList_PortB = ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortB.TotalmsgList;
 
-                // Same channel choice as ChannelData_VconnVoltage. Here, though, a port other than
+                // Same channel choice as ChannelData_VconnVoltage. Here too, a port other than
                 // PORT_A also switches the message list to port B.
                 if (!isVconnCurrent)
                 {
