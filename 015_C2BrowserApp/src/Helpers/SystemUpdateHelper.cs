@@ -603,9 +603,10 @@ namespace C2BrowserApp.Helpers
                                     }
                             }
 
-                            // Only Success, Fail and FolderNotExist end polling. Every other state
-                            // waits one second and polls again, until the timeout.
-                            if (updatestate == PCxUpdateState.Success || updatestate == PCxUpdateState.Fail || updatestate == PCxUpdateState.FolderNotExist)
+                            // Success, Fail, FolderNotExist, NoPcXController and Skipped end polling.
+                            // Every other state waits one second and polls again, until the timeout.
+                            if (updatestate == PCxUpdateState.Success || updatestate == PCxUpdateState.Fail || updatestate == PCxUpdateState.FolderNotExist
+                                || updatestate == PCxUpdateState.NoPcXController || updatestate == PCxUpdateState.Skipped)
                             {
                                 break;
                             }
