@@ -103,9 +103,11 @@ namespace AppFrameWork
         public void ClearTable()
         {
             InitializeTable(false, 0);
-            // This delegate is called without a null check; with no handler attached, ClearTable
-            // throws after the table is already reset.
-            objDeleUpdateFlashResultsTable(false, -1);
+            // The display is notified only when a handler is attached.
+            if (objDeleUpdateFlashResultsTable != null)
+            {
+                objDeleUpdateFlashResultsTable(false, -1);
+            }
         }
 
         public bool AddColumnMetaData(ResultsColumnMetaData metaData)
@@ -124,9 +126,9 @@ namespace AppFrameWork
                 rowData.Insert(0, m_TotalRows);
                 m_RowData.Add(rowData);
                 // Rows are kept in memory only until a chunk is full; the chunk is cleared only if
-                // writing it to file succeeds, otherwise the rows stay and Count passes
-                // m_ChunkLength, so this equality never matches again for that chunk.
-                if (m_RowData.Count == m_ChunkLength)
+                // writing it to file succeeds, otherwise the rows stay and the write is tried
+                // again with the next row.
+                if (m_RowData.Count >= m_ChunkLength)
                 {
                     if (WriteResultIntoFile() == true)
                     {
@@ -170,12 +172,13 @@ namespace AppFrameWork
                 // The index is written into column 0 the same way AddRowData writes the row
                 // number.
                 rowData.Insert(0, index);
-                // The index is taken as a position in the current in-memory chunk; rows already
-                // written to file cannot be edited here.
-                if (index < m_RowData.Count)
+                // The overall index is mapped to a position in the current in-memory chunk; rows
+                // already written to file cannot be edited here.
+                int position = (int)(index - ((long)m_TotalRows - m_RowData.Count));
+                if (position >= 0 && position < m_RowData.Count)
                 {
-                    m_RowData.RemoveAt(index);
-                    m_RowData.Insert(index, rowData);
+                    m_RowData.RemoveAt(position);
+                    m_RowData.Insert(position, rowData);
                 }
                 else
                 {
