@@ -53,8 +53,8 @@ namespace AppFrameWork
             {
                 retVal = -1;
                 ResourceName = rscName;
-                Sesssion = 20;
-                VI = 20;
+                Sesssion = 0;
+                VI = 0;
                 // The resource manager must be opened first, because viOpen takes its handle as
                 // the first argument.
                 retVal = (int)VISALib.viOpenDefaultRM(out Sesssion);
@@ -350,7 +350,7 @@ namespace AppFrameWork
                 int viStat = 0;
                 // This call throws when no VISA library is installed, which is caught below to
                 // mean VISA is not available.
-                viStat = visa32.viFindRsrc(viDefaultRm, "?*INSTR", out findList, out foundCount, stb);
+                viStat = (int)VISALib.viFindRsrc(viDefaultRm, "?*INSTR", out findList, out foundCount, stb);
             }
             catch (Exception)
             {
@@ -372,7 +372,7 @@ namespace AppFrameWork
                     // found later through a connection test.
                     TestEquipmentInfo info = new TestEquipmentInfo("Click \"Test Connection\" to get the instrument name", stb.ToString());
                     listOfInstruments.Add(info);
-                    int viStat = visa32.viFindNext(findList, stb);
+                    int viStat = (int)VISALib.viFindNext(findList, stb);
                     numTimes++;
                 }
                 while (numTimes < foundCount);
