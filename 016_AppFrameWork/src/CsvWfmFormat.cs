@@ -361,18 +361,22 @@ namespace AppFrameWork
                                 }
                             }
                         }
-                        // The counter i counts from 0 within this chunk but is compared with the
-                        // absolute ChunkEndIndex, so the read stops at chunk end only when the
-                        // chunk starts at 0.
-                        if (i > ChunkEndIndex)
+                        // The counter i counts from 0 within this chunk and is compared with the
+                        // chunk's own length, so the read stops at chunk end.
+                        if (i > ChunkEndIndex - ChunkStartIndex)
                         {
                             break;
                         }
                     }
 
-                    // RecordLength is overwritten with the number of samples read, so later start
-                    // indexes are checked against this count.
-                    RecordLength = i;
+                    // When the end of the file is reached, or more samples were read than the
+                    // header declares (a file without a record length line keeps the default),
+                    // RecordLength is set from the samples counted, so later start indexes are
+                    // checked against this count.
+                    if (m_FileReader.EndOfStream || RecordLength < ChunkStartIndex + i)
+                    {
+                        RecordLength = ChunkStartIndex + i;
+                    }
                     ChunkLength = i;
                     length1 = i - 1;
 
