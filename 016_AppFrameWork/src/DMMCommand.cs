@@ -79,6 +79,8 @@ namespace AppFrameWork
             {
 
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.STATUS, ex.ToString(), DebLogIdentifier.NONE);
+                IsOpen = false;
+                m_Session = -1;
             }
             return m_Session;
         }
