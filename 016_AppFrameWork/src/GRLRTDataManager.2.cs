@@ -285,7 +285,7 @@ namespace AppFrameWork
                         // When the header claims more bytes than were received, the length is
                         // clamped and the buffer is still decoded. The i + 8 bound at the
                         // timestamp check keeps timestamp reads inside the array.
-                        length = chDataArr.ByteCount;
+                        length = chDataArr.ByteCount - LSADC_BUF_LEN_HDR;
                     }
 
                     int endIndx = LSADC_BUF_LEN_HDR + length;
@@ -408,13 +408,13 @@ namespace AppFrameWork
 
                 if (length > 0)
                 {
-                    // This check compares against the full byte count including the header, unlike
-                    // DecodeLSADCRawData, which subtracts LSADC_BUF_LEN_HDR.
-                    if (length > chDataArr.ByteCount)
+                    // As in DecodeLSADCRawData, the length is checked against and clamped to the
+                    // bytes received after the header.
+                    if (length > (chDataArr.ByteCount - LSADC_BUF_LEN_HDR))
                     {
                         string tempStr = "Invalid Valid Bytes Count : " + length.ToString() + " Bytes";
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DEBUG, "Error in DecodeQDdata -> " + tempStr, DebLogIdentifier.NONE);
-                        length = chDataArr.ByteCount;
+                        length = chDataArr.ByteCount - LSADC_BUF_LEN_HDR;
                     }
 
                     // Bytes of a 12-byte record that did not fit in the previous buffer are added
@@ -422,7 +422,7 @@ namespace AppFrameWork
                     int endIndx = LSADC_BUF_LEN_HDR + length + m_QdTimestampFragmentByteCount;
                     // QD records are 12 bytes: an 8-byte little-endian timestamp, then one sample
                     // word for each of two ports, packed like the LSADC words.
-                    for (int i = LSADC_BUF_LEN_HDR; i < endIndx - 12; i += 12)
+                    for (int i = LSADC_BUF_LEN_HDR; i <= endIndx - 12; i += 12)
                     {
                         if (i + 12 <= readData.Length)
                         {
