@@ -43,7 +43,7 @@ namespace AppFrameWork
                 }
                 else
                 {
-                    //Get All samples in voltage within  V1-0.4 and V2+0.4
+                    //Get All samples in voltage within  lower bound +0.4 and upper bound -0.4
                     for (int k = 0; k < Qdtempstore_withInRange.Count - 1; k++)
                     {
                         var QdPrevData = Qdtempstore_withInRange[k];
@@ -52,7 +52,7 @@ namespace AppFrameWork
 
                         var qdTime = GetTimeForTicks(QdPrevData.TimeStamp);
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.STATUS, "Sample Count _ By Voltage  :" + Qdtempstore_withInRange.Count.ToString() + ",Value : " + measVal.ToString() + ",Time : " + qdTime.ToString(), DebLogIdentifier.NONE);
-                        if (measVal < V1_Voltage - 0.4 && measVal > V2_Voltage + 0.4)
+                        if (measVal > Math.Min(V1_Voltage, V2_Voltage) + 0.4 && measVal < Math.Max(V1_Voltage, V2_Voltage) - 0.4)
                         {
                             Qdsamples.Add(Qdtempstore_withInRange[k]);
                         }
@@ -160,10 +160,9 @@ namespace AppFrameWork
                         double SlewRate = Math.Abs(nextSampleValue - previousSampleValue) / ((NextSampleTime - CurrentSampleTime) * 1000);
                         SR += SlewRate;
 
-                        // Both out values receive the endpoint rate computed above, not the
-                        // per-pair rate.
-                        minSlewRate = slewRate;
-                        maxSlewRate = slewRate;
+                        // The out values track the smallest and largest per-pair rate.
+                        minSlewRate = Math.Min(minSlewRate, SlewRate);
+                        maxSlewRate = Math.Max(maxSlewRate, SlewRate);
 
                         count++;
 
