@@ -26,10 +26,14 @@ namespace AppFrameWork
             try
             {
                 Int32 lowIndex = 0;
-                // highIndex starts at Count, one past the last valid index; the probe can read
-                // AdcDataStore[Count] when the search runs right to the end. That read throws, the
-                // catch below logs it, and the method returns -1.
-                Int32 highIndex = AdcDataStore.Count;
+                // highIndex starts at the last valid index. A tick at or after the last chunk's
+                // start lies in the last chunk and is returned directly.
+                Int32 highIndex = AdcDataStore.Count - 1;
+                if (!(chunkTickIndex < AdcDataStore[highIndex].TimeStamp))
+                {
+                    m_LastAccessedChunk = highIndex;
+                    return highIndex;
+                }
                 // improve performance as we will always have a trend on searching a data grow left or right from LastAccessIndex
                 if (chunkTickIndex < AdcDataStore[m_LastAccessedChunk].TimeStamp)
                 {
@@ -80,8 +84,7 @@ namespace AppFrameWork
                         return medianIndex;
                     }
                 }
-                // This is reached when the range empties without a hit, for example a tick at or
-                // past the last chunk's start when the probe never reaches Count.
+                // This is reached when the range empties without a hit.
                 return -1;
             }
             catch (Exception ex)
