@@ -69,9 +69,9 @@ namespace AppFrameWork
                         if (!areSamplesEncountered)
                         {
                             // The first matching chunk is the one whose gap contains the start
-                            // tick. The chunk before it is also decoded, so the result begins at
-                            // or before the requested start time. That earlier chunk is assumed to
-                            // hold this channel; if it does not, the indexer throws.
+                            // tick. The chunk before it is also decoded when it holds this
+                            // channel, so the result begins at or before the requested start time.
+                            // Otherwise the result begins at the matching chunk.
                             if (
                                 (clockTick >= dataStoreChunkStartTime) &&
                                 !(clockTick > dataStoreChunkEndTime)
@@ -79,18 +79,23 @@ namespace AppFrameWork
                             {
                                 areSamplesEncountered = true;
                                 RTDataChunk dataChunk = AdcDataStore[i - 1];
-                                dActualStartTimeInSec = GetTimeForTicks(dataChunk.TimeStamp);
-                                samples.AddRange(Decode12BitADCValue(channelNumber, dataChunk.ChannelInfo[channelNumber].Data));
+                                if (dataChunk.ChannelInfo.ContainsKey(channelNumber))
+                                {
+                                    dActualStartTimeInSec = GetTimeForTicks(dataChunk.TimeStamp);
+                                    samples.AddRange(Decode12BitADCValue(channelNumber, dataChunk.ChannelInfo[channelNumber].Data));
+                                }
+                                else
+                                {
+                                    dActualStartTimeInSec = GetTimeForTicks(currChunk.TimeStamp);
+                                }
                                 samples.AddRange(Decode12BitADCValue(channelNumber, currChunk.ChannelInfo[channelNumber].Data));
                                 currentListIndex = i;
                             }
                         }
                         else
                         {
-                            // The index is updated before the end check, so the chunk that stops
-                            // the loop still marks where the stop time is measured, even though
-                            // its samples are not added.
-                            currentListIndex = i;
+                            // The index is updated only for chunks whose samples are added, so
+                            // the stop time is measured from the last chunk returned.
                             if (requiredEndTick < dataStoreChunkEndTime)
                             {
                                 break;
@@ -98,6 +103,7 @@ namespace AppFrameWork
                             else
                             {
                                 samples.AddRange(Decode12BitADCValue(channelNumber, currChunk.ChannelInfo[channelNumber].Data));
+                                currentListIndex = i;
                             }
                         }
                     }
@@ -171,7 +177,10 @@ namespace AppFrameWork
         public void ResetHSADCData()
         {
             ConcurrentQueue<AdcRawData> rd = GetActiveController_AdcRawData(RTDataModel.RTSignalType.HSADC);
-            rd = new ConcurrentQueue<AdcRawData>();
+            AdcRawData discarded;
+            while (rd != null && rd.TryDequeue(out discarded))
+            {
+            }
             // HsadcData is replaced by an empty chunk, and the chunk store is replaced by a new
             // empty list.
             HsadcData = new RTDataChunk(0, 4000, 0);
