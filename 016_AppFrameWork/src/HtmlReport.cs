@@ -93,9 +93,10 @@ namespace AppFrameWork
                 // its own "<br />". "a<br />b" gives "a<br />" and "b". Text that already holds
                 // "^" is split there too.
                 string[] lines = columndata.Replace("<br />", "<br />^").Split('^');
-                // The loop stops one short of the last piece, so only pieces that end in a break
-                // are appended, each preceded by autospace "&nbsp".
-                for (int colnum = 0; colnum < lines.Length - 1; colnum++)
+                // Every piece, including any text after the last break, is appended, each
+                // preceded by autospace "&nbsp"; the empty piece after a closing break adds nothing.
+                int pieceCount = lines[lines.Length - 1].Length == 0 ? lines.Length - 1 : lines.Length;
+                for (int colnum = 0; colnum < pieceCount; colnum++)
                 {
                     for (int i = 0; i < autospace; i += 1)
                     {
