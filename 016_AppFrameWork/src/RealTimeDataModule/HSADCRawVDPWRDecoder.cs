@@ -109,8 +109,9 @@ namespace AppFrameWork.RealTimeDataModule
                             {
                                 List<RTDataChunk> q = FWAppObj.FWHost.RTDataManager.HsadcDataStore;
                                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.STATUS, $"DMA read {hsadcReadCnt}: Pattern not found", DebLogIdentifier.NONE);
-                                // On a lost marker the rest of the buffer is discarded and nothing
-                                // is carried over to the next read.
+                                // On a lost marker the rest of the buffer is discarded, and the
+                                // next read searches for the marker again, as a first read does.
+                                isFirstRead = true;
                                 return;
                             }
 
@@ -168,7 +169,7 @@ namespace AppFrameWork.RealTimeDataModule
                             int adcSamples = payloadSize / 2;
 
                             // Check if we have enough data to process the full packet
-                            if (payloadStartIndex + packetSize > combinedBytes.Count)
+                            if (packetStartIndex + packetSize > combinedBytes.Count)
                             {
                                 // Store the partial data in the buffer and wait for the next DMA call
                                 hsadcPartialChunkBuffer.AddRange(combinedBytes.Skip(packetStartIndex));
