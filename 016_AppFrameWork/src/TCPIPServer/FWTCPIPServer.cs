@@ -477,8 +477,15 @@ namespace AppFrameWork.TCPIPServer
                 }
                 u = new UTF8Encoding();
                 byte[] temparr = u.GetBytes(strResponse);
-                tcpClient.Send(temparr, temparr.Length, SocketFlags.None);
-                tcpClient.Disconnect(true);
+                try
+                {
+                    tcpClient.Send(temparr, temparr.Length, SocketFlags.None);
+                    tcpClient.Disconnect(true);
+                }
+                catch (Exception x)
+                {
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.STATUS, "TCP/IP Server AcceptTcpClientCallback", x);
+                }
                 tcpClient.Close();
                 if (lSocket.Contains(tcpClient) == true)
                     lSocket.Remove(tcpClient);
