@@ -338,7 +338,7 @@ namespace AppFrameWork
             {
                 // Opened with FileMode.Open, so a file that disappeared after construction makes
                 // this return false. ReadWaveform then returns false rather than throwing.
-                m_RawFileStream = new FileStream(m_FileName, FileMode.Open);
+                m_RawFileStream = new FileStream(m_FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 m_FileReader = new BinaryReader(this.m_RawFileStream);
             }
             catch (Exception)
@@ -456,7 +456,10 @@ namespace AppFrameWork
                 {
                     for (long i = 0; i < cnt; i++)
                     {
-                        y1 = (byteArray[yIndex]) + (byteArray[yIndex + 1] << 8);
+                        if (m_LittleEndian)
+                            y1 = (short)((byteArray[yIndex] << 8) | byteArray[yIndex + 1]);
+                        else
+                            y1 = (short)((byteArray[yIndex + 1] << 8) | byteArray[yIndex]);
                         WorkBuffer[i] = y1 * ymult + yOFFset;
                         yIndex += 2;
                     }
