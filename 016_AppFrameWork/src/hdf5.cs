@@ -173,9 +173,9 @@ namespace AppFrameWork
                 // The size counts the trailing terminator byte. Subtracting one leaves it out, so
                 // a 6-byte type gives a 5-character string.
                 int size = H5T.getSize(attributeType) - 1;
-                byte[] attrDataByte = new byte[size];
+                byte[] attrDataByte = new byte[size + 1];
                 H5A.read<byte>(attributeId, attributeType, new H5Array<byte>(attrDataByte));
-                var attrString = System.Text.Encoding.ASCII.GetString(attrDataByte);
+                var attrString = System.Text.Encoding.ASCII.GetString(attrDataByte, 0, size);
                 value = attrString.ToString();
 
             }
@@ -183,7 +183,7 @@ namespace AppFrameWork
             {
                 // Any other class is handled as an enum, and its name is looked up from the first
                 // byte read.
-                int size = H5T.getSize(attributeType) - 1;
+                int size = H5T.getSize(attributeType);
                 byte[] attrDataByte = new byte[size];
                 H5A.read<byte>(attributeId, attributeType, new H5Array<byte>(attrDataByte));
                 string attrName = H5T.enumNameOf<byte>(attributeType, ref attrDataByte[0]);
