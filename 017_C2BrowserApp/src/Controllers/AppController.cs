@@ -228,7 +228,6 @@ namespace C2BrowserApp.Controllers
         [HttpGet("GetUpdateSystemFirmware")]
         public void GetUpdateSystemFirmware()
         {
-            bool Status = true;
             try
             {
                 FWAppObj.FWHost.ShowMessage("", "", "", MessageBoxButtons.OK, MessageBoxIcon.Asterisk,
@@ -240,6 +239,7 @@ namespace C2BrowserApp.Controllers
                 bool C2G2PPSUpdate = true;
                 bool C2G2EloadUpdate = true;
                 bool C2G2PPSUpdateStatus = true;
+                bool C2G2EloadUpdateStatus = true;
                 SystemUpdateHelper SystemUpdateHelperObj = new SystemUpdateHelper();
 
                 // The order is PPS, then Eload, then base board. The base board update receives
@@ -258,10 +258,7 @@ namespace C2BrowserApp.Controllers
                     bool UpdatePopupStatus = UpdatePopDesc(ControllerFW.Eload);
                     if (UpdatePopupStatus)
                     {
-                        // The Eload result overwrites the PPS result in the same variable, so a
-                        // PPS failure is lost when the Eload update succeeds. If the user declines
-                        // Eload, the PPS result is kept.
-                        C2G2PPSUpdateStatus = SystemUpdateHelperObj.UpdateEloadFW(true);
+                        C2G2EloadUpdateStatus = SystemUpdateHelperObj.UpdateEloadFW(true);
                     }
                 }
                 if (C2G2BaseboardUpdate)
@@ -269,9 +266,7 @@ namespace C2BrowserApp.Controllers
                     bool UpdatePopupStatus = UpdatePopDesc(ControllerFW.C2Controller);
                     if (UpdatePopupStatus)
                     {
-                        // Status is always true here, so the first argument never reflects a
-                        // failure.
-                        SystemUpdateHelperObj.UpdateBaseBoardFW(Status, C2G2PPSUpdateStatus);
+                        SystemUpdateHelperObj.UpdateBaseBoardFW(C2G2EloadUpdateStatus, C2G2PPSUpdateStatus);
                     }
                 }
                 // Clears the progress text that was set at the start with the same 400, 9
