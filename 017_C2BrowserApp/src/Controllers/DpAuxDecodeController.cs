@@ -25,7 +25,7 @@ namespace C2BrowserApp.Controllers
         public void PutStartDpAuxSniffer()
         {
             FWHost.WriteToDebugLogger(DebugModeType.INFORMATION, MethodBase.GetCurrentMethod().Name + " - Start", DebLogIdentifier.IDENTIFIER7);
-            strTimeStamp = DateTime.Now.ToString().Replace('-', '_').Replace(':', '_').Replace(' ', '_');
+            strTimeStamp = DateTime.Now.ToString().Replace('-', '_').Replace(':', '_').Replace(' ', '_').Replace('/', '_');
             C2Engine.objtesterComm.Start_Service("DP_Aux_capture_" + strTimeStamp, new List<LSADC_Channel> {
                   LSADC_Channel.AUX_P, LSADC_Channel.AUX_N,LSADC_Channel.HPD}, false, false, false);
             bIsStop = false;
