@@ -245,7 +245,7 @@ namespace C2BrowserApp.Controllers
                 List<string> strmDecode = new List<string>();
                 FWAppObj.FWHost.RTDataManager.ResetDataManager();
 
-                for (int i = 1; i < msgType.Count; i++)
+                for (int i = 0; i < msgType.Count; i++)
                 {
                     FWAppObj.FWHost.RTDataManager.AddCCLinePkt(new CClinePktData(msgType[i].PlotIndex, msgType[i].StartTickIndex, msgType[i].StopTickIndex, ModuleHelper.GRLplot.m_objSniffer.CClinepacketread.DecodeEngine.m_iPortIndex, msgType[i].IsTesterMsg, msgType[i].msgType.ToString(), msgType[i].MsgDesc, msgType[i].sopType.ToString(), strmDecode, msgType[i].msgDataRole.ToString(), msgType[i].msgPwrRole.ToString()));
                 }
