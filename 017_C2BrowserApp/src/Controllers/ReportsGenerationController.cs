@@ -264,8 +264,8 @@ namespace C2BrowserApp.Controllers
         private string GetZipFile(string reportPath)
         {
             string zipFilePath = reportPath + ".zip";
-            if (File.Exists(zipFilePath))
-                File.Delete(zipFilePath);
+            if (System.IO.File.Exists(zipFilePath))
+                System.IO.File.Delete(zipFilePath);
 
             Stopwatch watch = new Stopwatch();
             watch.Start();
@@ -274,7 +274,7 @@ namespace C2BrowserApp.Controllers
 
             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Log, $"Report{new FileInfo(zipFilePath).Length} Zipping Time={watch.Elapsed}", DebLogIdentifier.Data);
 
-            if (zipFilePath == null || !File.Exists(zipFilePath))
+            if (zipFilePath == null || !System.IO.File.Exists(zipFilePath))
                 return null;
             return zipFilePath;
         }
