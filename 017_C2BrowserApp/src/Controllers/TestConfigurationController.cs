@@ -644,8 +644,10 @@ namespace C2BrowserApp.Controllers
                 }
             }
            
-            catch (Exception)
+            catch (Exception ex)
             {
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "TestConfigurationController -> StopTestExecution " + ex.ToString(), DebLogIdentifier.BothViewer);
+                Response.StatusCode = StatusCodes.Status500InternalServerError;
             }
 
             finally
