@@ -1022,6 +1022,7 @@ namespace PelvoTec
             }
             m_MinTimeScale = 0;
             m_MaxTimeScale = 0;
+            MinTimeSacleUpdated = false;
             if (_chData != null) _chData.Clear();
 
         }

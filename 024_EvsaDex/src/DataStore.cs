@@ -425,7 +425,7 @@ namespace EvsaDex
             }   
             m_MinTimeScale = 0;
             m_MaxTimeScale = 0;
-            
+            MinTimeSacleUpdated = false;
             if(_chData!=null) _chData.Clear();
         }
 
