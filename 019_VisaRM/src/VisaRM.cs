@@ -166,7 +166,7 @@ namespace VisaRM
             {
                 // The count is read before anything is removed. A value of 1 therefore means this
                 // removal leaves the list empty.
-                int tmp_cnt = m_aEventSinkHelpers.Count;
+                int tmp_cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 int tmp_Index = 0;
                 if (0 < tmp_cnt)
                 {
@@ -232,7 +232,7 @@ namespace VisaRM
         {
             lock (this)
             {
-                int tmp_cnt = m_aEventSinkHelpers.Count;
+                int tmp_cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 int tmp_Index = 0;
                 if (0 < tmp_cnt)
                 {
@@ -285,7 +285,7 @@ namespace VisaRM
         {
             lock (this)
             {
-                int tmp_cnt = m_aEventSinkHelpers.Count;
+                int tmp_cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 int tmp_Index = 0;
                 if (0 < tmp_cnt)
                 {
@@ -338,7 +338,7 @@ namespace VisaRM
         {
             lock (this)
             {
-                int tmp_cnt = m_aEventSinkHelpers.Count;
+                int tmp_cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 int tmp_Index = 0;
                 if (0 < tmp_cnt)
                 {
@@ -391,7 +391,7 @@ namespace VisaRM
         {
             lock (this)
             {
-                int tmp_cnt = m_aEventSinkHelpers.Count;
+                int tmp_cnt = m_aEventSinkHelpers == null ? 0 : m_aEventSinkHelpers.Count;
                 int tmp_Index = 0;
                 if (0 < tmp_cnt)
                 {
