@@ -149,8 +149,8 @@ namespace FRAMHelper
                             framDataList[i].FramBlockNumber = framBlock;
                             tempList.Add(framDataList[i]);
 
-                            // check the next item even if it exceeds List<RowData>.Count
-                            if ((framDataList[i + 1].FramID == "END_FRAM") || (framDataList[i + 1].FramID == "BLOCK_START"))
+                            // stop at the last item, or when the next item ends the block
+                            if ((i + 1 >= framDataList.Count) || (framDataList[i + 1].FramID == "END_FRAM") || (framDataList[i + 1].FramID == "BLOCK_START"))
                             {
                                 break;
                             }
@@ -171,8 +171,8 @@ namespace FRAMHelper
                             framDataList[i].FramBlockNumber = -1;
                             tempList.Add(framDataList[i]);
 
-                            // check the next item even if it exceeds List<RowData>.Count
-                            if ((framDataList[i + 1].FramID == "END_FRAM") || (framDataList[i + 1].FramID == "BLOCK_START"))
+                            // stop at the last item, or when the next item ends the group
+                            if ((i + 1 >= framDataList.Count) || (framDataList[i + 1].FramID == "END_FRAM") || (framDataList[i + 1].FramID == "BLOCK_START"))
                                 break;
                             i++;
                         }
