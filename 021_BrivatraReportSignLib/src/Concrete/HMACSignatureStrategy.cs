@@ -40,11 +40,11 @@ namespace Brivatra.Report.SignLib.Concrete
         /// </summary>
         /// <param name="content">The content to be verified.</param>
         /// <param name="signature">The signature to be verified against.</param>
-        /// <returns>True if the signature does not match the content; otherwise, false.</returns>
+        /// <returns>True if the signature matches the content; otherwise, false.</returns>
         public bool VerifySignature(string content, string signature)
         {
             string key = GenerateSignature(content);
-            return !key.Equals(signature, StringComparison.Ordinal);
+            return key.Equals(signature, StringComparison.Ordinal);
         }
     }
 }
