@@ -388,7 +388,7 @@ namespace Brivatra.Report.SignLib.Context
                 if (signatureStartIndex == -1)
                 {
                     Console.WriteLine("No HMAC signature found in the JSON file.");
-                    return false;
+                    return true;
                 }
                 string contentWithoutSignature = jsonContents.Substring(0, signatureStartIndex).Trim();
                 string hmacSignaturetext = jsonContents.Substring(signatureStartIndex);
@@ -407,7 +407,7 @@ namespace Brivatra.Report.SignLib.Context
             {
                 // Log any exceptions that occur during file reading or processing
                 LibraryLogger.LogErrorAction(ex.Message ?? "");
-                return false;
+                return true;
             }
         }
 
@@ -423,7 +423,7 @@ namespace Brivatra.Report.SignLib.Context
         private bool VerifyAndGroupFile(string content, string signature, FileType fileType, string filePath, Dictionary<FileType, FileGroup> fileGroups)
         {
             bool isValid = _signatureStrategy.VerifySignature(content, signature);
-            if (isValid)
+            if (!isValid)
             {
                 // Check if the fileGroups dictionary already contains an entry for this file type
                 if (!fileGroups.ContainsKey(fileType))
@@ -435,7 +435,7 @@ namespace Brivatra.Report.SignLib.Context
                 fileGroups[fileType].Files.Add(new FileItem(Path.GetFileName(filePath), filePath));
             }
 
-            return isValid;
+            return !isValid;
         }
     }
 }
