@@ -150,7 +150,7 @@ namespace PowerApp.Benchmark
                         lineIndexMin = i;
                     }
                 }
-                else if (allLines[i].Contains("</script>"))
+                if (allLines[i].Contains("</script>"))
                 {
                     Tagcount_end++;
                     if (Tagcount_end == 3)
