@@ -157,9 +157,8 @@ namespace PowerApp
 
                     }
 
-                    // This loop runs up to the end of valX, not to XStart + Length, so the clamped
-                    // Length does not limit it.
-                    for (int m = XStart; m < chrtData.valX.Count; m = m + Factor)
+                    // This loop runs up to XStart + Length, so the clamped Length limits it.
+                    for (int m = XStart; m < XStart + Length; m = m + Factor)
                     {
                         this.chrtData.Buffer_valX.Add(chrtData.valX[m]);
                         this.chrtData.Buffer_valY.Add(chrtData.valY[m]);
