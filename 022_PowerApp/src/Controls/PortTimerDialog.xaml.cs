@@ -66,8 +66,8 @@ namespace PowerApp.Controls
             else
             {
                 // A run must last at least one second, so an all-zero entry keeps the dialog open.
-                if (txtboxHours.Text.Trim().Replace(" ", "").Equals("0") && txtboxMinutes.Text.Trim().Replace(" ", "").Equals("0") &&
-                     txtboxSeconds.Text.Trim().Replace(" ", "").Equals("0"))
+                if (int.Parse(txtboxHours.Text.Trim().Replace(" ", "")) == 0 && int.Parse(txtboxMinutes.Text.Trim().Replace(" ", "")) == 0 &&
+                     int.Parse(txtboxSeconds.Text.Trim().Replace(" ", "")) == 0)
                 {
                     MessageBox.Show("The time duration setting must be more than 0 seconds", "Invalid Values Entered",
                           MessageBoxButton.OK, MessageBoxImage.Hand);
