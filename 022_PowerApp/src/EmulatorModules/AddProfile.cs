@@ -62,6 +62,7 @@ public class AddProfile
             mAddProfile = new AddProfile();
             mPktConfig = new PacketConfiguration();
             tempEloaPattrens = new List<byte[]>();
+            sampleCount = 0;
             int itr = 0;
             try
             {
