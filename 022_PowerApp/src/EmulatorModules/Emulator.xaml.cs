@@ -25,6 +25,8 @@ namespace PowerApp.EmulatorModules
 
         EmulatorMode Mode = EmulatorMode.Sink;
 
+        volatile System.Threading.Thread mActiveFetchThread = null;
+
         #endregion
 
         #region Constructor
@@ -493,13 +495,16 @@ namespace PowerApp.EmulatorModules
         private void ThrGetDUTSource()
         {
             PDMessage dutSrcCaps = this.main.DutCaps_SourcePort1();
-            // Polls the controller once a second and has no timeout. The worker thread ends only
-            // after a source-capabilities message arrives.
-            while (dutSrcCaps == null)
+            // Polls the controller once a second and has no timeout. The worker thread ends after
+            // a source-capabilities message arrives or when a newer fetch replaces it.
+            while (dutSrcCaps == null && System.Threading.Thread.CurrentThread == mActiveFetchThread)
             {
                 dutSrcCaps = this.main.DutCaps_SourcePort1();
                 System.Threading.Thread.Sleep(1000);
             }
+
+            if (dutSrcCaps == null)
+                return;
 
             // The parsed list and the list boxes are touched only through the dispatcher, because
             // this method runs on a worker thread.
@@ -565,7 +570,21 @@ namespace PowerApp.EmulatorModules
                 {
                     if (Mode == EmulatorMode.Sink)
                     {
-                        StartRunSink();
+                        try
+                        {
+                            StartRunSink();
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.WriteLog("Emulator", "ThrGetDUTSource()", ex.Message);
+                            UsbPDHelper.WriteDebugLog("Mainwindow : ThrGetDUTSource() -> ", ex);
+                            main.IsAttach(false);
+                            buttonExecuteEmulator.Content = "Run";
+                            main.Detach1(false, "", -1);
+                            listBoxDeviceList.IsEnabled = true;
+                            radioButtonSourceEmulator.IsEnabled = true;
+                            radioButtonSinkEmulator.IsEnabled = true;
+                        }
                     }
                 }
 
@@ -587,6 +606,8 @@ namespace PowerApp.EmulatorModules
             // polling.
             System.Threading.Thread thrGetDUTSource = new System.Threading.Thread(new System.Threading.ThreadStart(ThrGetDUTSource));
 
+            thrGetDUTSource.IsBackground = true;
+            mActiveFetchThread = thrGetDUTSource;
             thrGetDUTSource.Start();
         }
 
