@@ -43,10 +43,8 @@ namespace PowerApp.EmulatorModules
 
                         i++;
 
-                        // Stops one short of the end, so the last entry of the sequence is never
-                        // packed, and a single-entry sequence reads past the list and lands in the
-                        // catch.
-                        if (i == (sequence.Count - 1))
+                        // Stops once the last entry of the sequence has been packed.
+                        if (i == sequence.Count)
                         {
                             break;
                         }
@@ -75,7 +73,7 @@ namespace PowerApp.EmulatorModules
                     mSubPatterns = new List<byte>();
                     mEloadPatternsBytesList.Add(_EloadPattern);
 
-                    if (i == (sequence.Count - 1))
+                    if (i == sequence.Count)
                     {
                         break;
                     }
