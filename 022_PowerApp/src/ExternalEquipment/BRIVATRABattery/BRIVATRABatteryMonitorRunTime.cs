@@ -81,6 +81,8 @@ namespace PowerApp.ExternalEquipment.BRIVATRABattery
             }
         }
         int intCount = 0;
+        [NonSerialized]
+        private volatile Thread pollThread;
 
         [System.Xml.Serialization.XmlIgnore]
         public BRIVATRABatteryMonitorSettings usrBatteryMonitorSetting;
@@ -884,7 +886,7 @@ namespace PowerApp.ExternalEquipment.BRIVATRABattery
         /// </summary>
         private void ThrGetData()
         {
-            while (this.isStart)
+            while (this.isStart && ReferenceEquals(this.pollThread, Thread.CurrentThread))
             {
                 try
                 {
@@ -908,9 +910,10 @@ namespace PowerApp.ExternalEquipment.BRIVATRABattery
         public void GetData()
         {
             isStart = true;
-            // Each call starts a new thread; calling this while one already runs leaves two
-            // pollers sharing the same isStart flag.
+            // Each call starts a new thread and makes it the current poller; an older thread
+            // ends at its next loop check.
             Thread t = new Thread(ThrGetData);
+            pollThread = t;
             t.Start();
         }
         /// <summary>
@@ -1002,6 +1005,8 @@ namespace PowerApp.ExternalEquipment.BRIVATRABattery
             usrBatteryMonitorSetting.Save.Click += EnableBRIVATRABatteryMonitor;
             usrBatteryMonitorSetting.txtIP.TextChanged += TxtIP_TextChanged;
             usrBatteryMonitorSetting.txtIP.Text = IP;
+            usrBatteryMonitorSetting.txtPort.Text = Port;
+            usrBatteryMonitorSetting.chkEnableLogging.IsChecked = this.IsLog;
             usrBatteryMonitorSetting.cmbGraphDisplay.SelectedIndex = FormDisplay;
             usrBatteryMonitorSetting.txtSleep.Text = Sleep.ToString();
             usrBatteryMonitorSetting.chkLevel.IsChecked = this.isChkLevel;
