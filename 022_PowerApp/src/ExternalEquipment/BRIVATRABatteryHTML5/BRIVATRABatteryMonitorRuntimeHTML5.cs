@@ -611,8 +611,10 @@ namespace PowerApp.ExternalEquipment.BRIVATRABatteryHTML5
 
             // Setting the ID fires TextChanged, which refreshes the URL text that was written just
             // above.
-            usrBatteryMonitorSettingHTML5.txtID.Text = ID.ToString();
+            usrBatteryMonitorSettingHTML5.txtID.Text = this.ConnectionID;
             usrBatteryMonitorSettingHTML5.txtInterval.Text = this.callbackInterval.ToString();
+            usrBatteryMonitorSettingHTML5.chkEnableLogging.IsChecked = this.IsLog;
+            usrBatteryMonitorSettingHTML5.txtPort.Text = this.Port;
             usrBatteryMonitorSettingHTML5.chkLevel.IsChecked = this.isChkLevel;
             usrBatteryMonitorSettingHTML5.chkSource.IsChecked = this.isChkSource;
             usrBatteryMonitorSettingHTML5.cmbGraphDisplay.SelectedIndex = this.FormDisplay;
@@ -622,14 +624,14 @@ namespace PowerApp.ExternalEquipment.BRIVATRABatteryHTML5
         #region ElleZa Context Menu Functions
 
         /// <summary>
-        /// The menu Tag plus the instance ID gives the legend description, which is also the
+        /// The menu Tag plus ConnectionID gives the legend description, which is also the
         /// dictLineGraph key.
         /// </summary>
         private void ctxMenu_ToggleElleZaVisibility(object sender, System.Windows.RoutedEventArgs e)
         {
             //Checks if the MenuItem belongs to one of the Graph Lines
             System.Windows.Controls.MenuItem menuItem = sender as System.Windows.Controls.MenuItem;
-            String sTag = menuItem.Tag.ToString() + this.ID.ToString();
+            String sTag = menuItem.Tag.ToString() + this.ConnectionID;
 
             Graph chrtWorker = FindGraph(this.FormDisplay);
 
@@ -660,7 +662,7 @@ namespace PowerApp.ExternalEquipment.BRIVATRABatteryHTML5
         {
             //Checks if the MenuItem belongs to one of the Graph Lines
             System.Windows.Controls.MenuItem menuItem = sender as System.Windows.Controls.MenuItem;
-            String sTag = menuItem.Tag.ToString() + this.ID.ToString();
+            String sTag = menuItem.Tag.ToString() + this.ConnectionID;
 
             // Selecting the legend item first tells the graph which line its colour dialog should
             // edit.
@@ -687,7 +689,7 @@ namespace PowerApp.ExternalEquipment.BRIVATRABatteryHTML5
 
             //Checks if the MenuItem belongs to one of the Graph Lines
             System.Windows.Controls.MenuItem menuItem = sender as System.Windows.Controls.MenuItem;
-            String sTag = menuItem.Tag.ToString() + this.ID.ToString();
+            String sTag = menuItem.Tag.ToString() + this.ConnectionID;
 
             bool foundGraph = false;
 
