@@ -118,7 +118,7 @@ namespace PowerApp.ExternalEquipment.FLIR
             ((System.Collections.Specialized.INotifyCollectionChanged)usrSetting.listViewDevices.Items).CollectionChanged += FLIRRuntime_CollectionChanged;
             usrSetting.btnSelect.Click += BtnSelectCamDevice_Click;
 
-            // The interval is read from Sleep once, when the object is built.
+            // The interval is read from Sleep here and again when the graph is set up.
             mTimerRefreshUi.Interval = Sleep;
             mTimerRefreshUi.Elapsed += MTimerRefreshUi_EventHandler;
 
@@ -370,10 +370,13 @@ namespace PowerApp.ExternalEquipment.FLIR
             bool success = false;
             try
             {
-                // Turns image saving on and takes the interval from the text box. A non-numeric
+                // Sets image saving to match the checkbox and takes the interval from the text box. A non-numeric
                 // interval throws, is reported in the catch block, and the method returns false.
-                mThermalCamera.ClearImages();
-                mThermalCamera.IsImageSaveEnbled = true;
+                if (usrSetting.chkSaveImage.IsChecked == true)
+                {
+                    mThermalCamera.ClearImages();
+                }
+                mThermalCamera.IsImageSaveEnbled = usrSetting.chkSaveImage.IsChecked == true;
                 mThermalCamera.ImageSaveInterval = int.Parse(usrSetting.textBoxSaveInterval.Text);
 
 
@@ -457,6 +460,10 @@ namespace PowerApp.ExternalEquipment.FLIR
                             return;
                         }
                     }
+                }
+                else
+                {
+                    this.mThermalCamera.IsImageSaveEnbled = false;
                 }
 
                 this.mThermalCamera.ImageStreamingWindowTitle = "Camera for FLIR Thermal " + this.ID.ToString();
@@ -621,10 +628,12 @@ namespace PowerApp.ExternalEquipment.FLIR
                 {
                     // A Sleep value that is not a number falls back to 1000.
                     Sleep = int.Parse(usrSetting.txtSleep.Text);
+                    mTimerRefreshUi.Interval = Sleep;
                 }
                 catch (Exception)
                 {
                     Sleep = 1000;
+                    mTimerRefreshUi.Interval = Sleep;
                 }
             });
 
