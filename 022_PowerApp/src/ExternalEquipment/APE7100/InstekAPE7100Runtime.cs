@@ -357,9 +357,9 @@ namespace PowerApp.ExternalEquipment.APE7100
         {
             try
             {
-                // Parsing uses the current culture, so a reply with '.' as decimal separator can
-                // fail on a machine using ',' and return 0.
-                return double.Parse(Instek.Query(":FREQuency?"));
+                // The instrument replies with '.' as decimal separator, whatever the machine's
+                // culture.
+                return double.Parse(Instek.Query(":FREQuency?"), System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception exc)
             {
@@ -377,7 +377,7 @@ namespace PowerApp.ExternalEquipment.APE7100
         {
             try
             {
-                return double.Parse(Instek.Query(":MEASure:Voltage?"));
+                return double.Parse(Instek.Query(":MEASure:Voltage?"), System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception exc)
             {
@@ -393,7 +393,7 @@ namespace PowerApp.ExternalEquipment.APE7100
         {
             try
             {
-                return double.Parse(Instek.Query(":MEASure:Current?"));
+                return double.Parse(Instek.Query(":MEASure:Current?"), System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception exc)
             {
@@ -413,7 +413,7 @@ namespace PowerApp.ExternalEquipment.APE7100
             {
                 // Power is rounded to 2 decimals here and again before plotting, e.g. 12.3456 W
                 // becomes 12.35.
-                return Math.Round(double.Parse(Instek.Query(":MEASure:Power?")),2);
+                return Math.Round(double.Parse(Instek.Query(":MEASure:Power?"), System.Globalization.CultureInfo.InvariantCulture),2);
             }
             catch (Exception exc)
             {

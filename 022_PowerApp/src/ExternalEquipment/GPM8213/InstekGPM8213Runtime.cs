@@ -499,7 +499,7 @@ namespace PowerApp.ExternalEquipment.GPM8213
             // fields or fewer, 0.0 is plotted rather than an exception being thrown.
             string[] tokens = PowerString.Split(',');
             if (tokens.Length > 2)
-                return Double.Parse(tokens[2]);
+                return Double.Parse(tokens[2], CultureInfo.InvariantCulture);
             else
                 return 0.0;
 
