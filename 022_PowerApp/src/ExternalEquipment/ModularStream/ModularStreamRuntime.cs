@@ -476,7 +476,14 @@ namespace PowerApp.ExternalEquipment.ModularStream
             {
                 if (modularStreamingWindow.lvFocusSections.SelectedIndex != -1)
                 {                    
-                    (modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).XPercentage += dblMovementPercentageValue;                    
+                    if (((modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).XPercentage + (modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).WidthPercentage + dblMovementPercentageValue) <= 100)
+                    {
+                        (modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).XPercentage += dblMovementPercentageValue;
+                    }
+                    else
+                    {
+                        (modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).XPercentage = 100 - (modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).WidthPercentage;
+                    }
                 }
             }
         }
@@ -504,7 +511,14 @@ namespace PowerApp.ExternalEquipment.ModularStream
             {
                 if (modularStreamingWindow.lvFocusSections.SelectedIndex != -1)
                 {                
-                    (modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).HeightPercentage -= dblSizingPercentageValue;                    
+                    if (((modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).HeightPercentage - dblSizingPercentageValue) >= 0)
+                    {
+                        (modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).HeightPercentage -= dblSizingPercentageValue;
+                    }
+                    else
+                    {
+                        (modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).HeightPercentage = 0;
+                    }
                 }
             }
         }
@@ -532,7 +546,14 @@ namespace PowerApp.ExternalEquipment.ModularStream
             {
                 if (modularStreamingWindow.lvFocusSections.SelectedIndex != -1)
                 {                    
-                    (modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).WidthPercentage -= dblSizingPercentageValue;                    
+                    if (((modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).WidthPercentage - dblSizingPercentageValue) >= 0)
+                    {
+                        (modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).WidthPercentage -= dblSizingPercentageValue;
+                    }
+                    else
+                    {
+                        (modularStreamingWindow.lvFocusSections.SelectedItem as StreamFocusSection).WidthPercentage = 0;
+                    }
                 }
             }
         }
@@ -785,13 +806,13 @@ namespace PowerApp.ExternalEquipment.ModularStream
 
                 // The standalone graph, index 2, keeps its own timebase, so it is reset before
                 // logging starts.
-                if (usrSetting.cmbGraphDisplay.SelectedIndex == 2)
+                if (FormDisplay == 2)
                 {
                     mParent.ExternalControl.BRIVATRATabControl_ResetTimebase();
                 }
 
                 //To clear all previous graph values for a fresh logging
-                foreach (CLineGraph lineGraph in FindGraph(usrSetting.cmbGraphDisplay.SelectedIndex).dictLineGraph.Values)
+                foreach (CLineGraph lineGraph in FindGraph(FormDisplay).dictLineGraph.Values)
                 {
                     lineGraph.ClearGraph();
                 }
@@ -837,7 +858,7 @@ namespace PowerApp.ExternalEquipment.ModularStream
                     RuntimeStreamControl.Dispatcher.Invoke(() =>
                     {
                         BitmapToPixConverter pixConverter = new BitmapToPixConverter();
-                        Pix pixImage = pixConverter.Convert(StreamImage);
+                        using (Pix pixImage = pixConverter.Convert(StreamImage))
                         foreach (StreamFocusSection section in FocusSections)
                         {
                             // Sections store their position and size as percentages of the frame,
@@ -853,9 +874,10 @@ namespace PowerApp.ExternalEquipment.ModularStream
                             // rounding on .5, so edges can shift by a pixel.
                             var regionOfInterest = new Tesseract.Rect(Convert.ToInt32(posX), Convert.ToInt32(posY), Convert.ToInt32(Area_Width), Convert.ToInt32(Area_Height));
 
-                            // The grayscale Pix is created inside the call and is never disposed
-                            // here. Each section in each pass makes its own copy.
-                            using (Tesseract.Page page = tesseractEngine.Process(pixImage.ConvertRGBToGray(), regionOfInterest))  //To reduce processing time, convert the image to grayscale
+                            // The grayscale Pix is disposed after its page. Each section in each
+                            // pass makes its own copy.
+                            using (Pix grayImage = pixImage.ConvertRGBToGray())  //To reduce processing time, convert the image to grayscale
+                            using (Tesseract.Page page = tesseractEngine.Process(grayImage, regionOfInterest))
                             {
                                 double number = 0;
                                 string strResult = page.GetText();
