@@ -96,6 +96,10 @@ namespace PowerApp
             //Clear Existing Checkboxes
             lstSourceVAC.Children.Clear();
 
+            // The first saved entries are the four XAML presets, so the named boxes are reused for them
+            CheckBox[] presets = { chkVACSetting1, chkVACSetting2, chkVACSetting3, chkVACSetting4 };
+            int presetIndex = 0;
+
             //Add checkboxes according to the information in the object list
             foreach (var Item in ACSettings)
             {
@@ -103,9 +107,11 @@ namespace PowerApp
                 // it back.
                 string currentElementName = Item.VAC.Voltage + "V " + Item.VAC.Frequency + "Hz";
                 //Set the checkbox name & text from the text fields
-                CheckBox test = new CheckBox();
+                CheckBox test = presetIndex < presets.Length ? presets[presetIndex] : new CheckBox();
+                presetIndex++;
                 test.Content = currentElementName;
                 test.IsChecked = Item.bChecked;
+                test.Click -= SetCurrentVACCheckboxAsActive;
                 test.Click += SetCurrentVACCheckboxAsActive;
 
                 //Add the checkbox to the list
