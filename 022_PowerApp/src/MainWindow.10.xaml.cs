@@ -511,7 +511,7 @@ namespace PowerApp
             tabPort1.Items.Add(tabSimulateAttachDetachFlip1 = new TabItem
             {
                 Content = grdSimulateAttachDetachFlip1 = AddTo(new Grid(),
-                    btnAttach1 = new Button(),
+                    btnAttach1 = ClickButton(btnAttach1_Click),
                     btnManual1 = ClickButton(btnManual1_Click),
                     btnRequestNewAPDO1 = ClickButton(btnRequestNewAPDO1_Click))
             });

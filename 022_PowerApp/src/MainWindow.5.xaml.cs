@@ -729,6 +729,12 @@ namespace PowerApp
             }
         }
 
+        private void btnAttach1_Click(object sender, RoutedEventArgs e)
+        {
+            PowerApp.MainSettings.MainSettings.DisablePortOneConfig();
+            RunPort1();
+        }
+
         private void btnAttach2_Click(object sender, RoutedEventArgs e)
         {
             // Config is locked before the toggle. If this call stops the port, StopTestPort2 is
