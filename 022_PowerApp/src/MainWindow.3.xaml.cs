@@ -667,8 +667,8 @@ namespace PowerApp
             List<PDMessage> lstMsg = new List<PDMessage>();
             UInt32 FRAMResetCounter = 0;
             UInt32 FRAMResetCounter2 = 0;
-            // Keeps running while the window is open, even after an exception clears
-            // IsVBusStarted. It stops only once the window is closing and IsVBusStarted is false,
+            // Keeps running while the window is open, even after an exception in a pass. It stops
+            // only once the window is closing and an exception has cleared IsVBusStarted,
             // or on the FRAM break below.
             while ((!IsWindowClose) || (IsVBusStarted))
             {
@@ -829,7 +829,7 @@ namespace PowerApp
                                         }
                                         else
                                         {
-                                            if (pnlDMinusPort1.Visibility == Visibility.Visible)
+                                            if (pnlDMinusPort1.Dispatcher.Invoke(() => pnlDMinusPort1.Visibility) == Visibility.Visible)
                                             {
                                                 chrt1.UpdateGraph("D+", DData);
                                                 chrt1.UpdateGraph("D-", DDataInv);
@@ -954,9 +954,10 @@ namespace PowerApp
                 }
                 catch (Exception ex)
                 {
-                    // Logged and swallowed, so one failed read does not end capture. The loop exit
-                    // condition now depends only on the window closing.
-                    IsVBusStarted = false;
+                    // Logged and swallowed, so one failed read does not end capture. IsVBusStarted
+                    // is cleared only when the window is closing, as the loop then ends; while it
+                    // runs the flag stays set, so StartCapture starts no second thread.
+                    if (IsWindowClose) IsVBusStarted = false;
                     Logger.WriteLog("MainWindow", "ShowVbusValue()", ex.Message);
                 }
                 Thread.Sleep((int)PlotRecordSpeed);
