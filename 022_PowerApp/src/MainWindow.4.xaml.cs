@@ -625,9 +625,8 @@ namespace PowerApp
                 #region 5 Port switch setup
 
                 // Collects the switch ports chosen on a five-port switch whose tab in
-                // Port1TabControl matches a connected switch by name plus ID. ps5port keeps the
-                // last switch runtime found even when no tab matched, so has5PortSwitch, not a
-                // non-null ps5port, tells whether a switch applies.
+                // Port1TabControl matches a connected switch by name plus ID. ps5port is that
+                // matching switch runtime.
                 List<int> TotalSwitch = new List<int>();
                 bool has5PortSwitch = false;
                 FivePortSwitchRuntime ps5port = null;
@@ -641,10 +640,10 @@ namespace PowerApp
                             if (PE.GetType() == typeof(FivePortSwitchRuntime))
                             {
                                 FivePortSwitchRuntime ps = (FivePortSwitchRuntime)PE;
-                                ps5port = ps;
                                 header = ps.EquipmentName + ps.ID.ToString();
                                 if (header == (o as TabItem).Header.ToString())
                                 {
+                                    ps5port = ps;
                                     TotalSwitch = ps.lstSelectedSwitchPort;
                                     has5PortSwitch = true;
                                 }
@@ -734,11 +733,11 @@ namespace PowerApp
                             }
                         }
 
-                        // With no selection, SelectedIndex is -1, so ListIndex1 becomes 0. The
-                        // status line below then reads SelectedItem, which is null when nothing is
-                        // selected or the list is empty. The exception goes to the catch after the
-                        // sink has already been started.
-                        ListIndex1 = Sink1.lstRequestPDO.SelectedIndex + 1;
+                        // With no selection, the first PDO (index 1) is requested, as parsed
+                        // above; PortAsSink then selects it for the status line below. With an
+                        // empty list, ListIndex1 becomes 0 and SelectedItem stays null, so the
+                        // exception goes to the catch after the sink has already been started.
+                        ListIndex1 = (Sink1.lstRequestPDO.SelectedIndex == -1 && Sink1.lstRequestPDO.Items.Count != 0) ? 1 : Sink1.lstRequestPDO.SelectedIndex + 1;
                         tabPort1.IsEnabled = true;
                         Sink1.PortAsSink(fixedStr, MaxSourceCurrent1, ListIndex1, false);
                         // A VBus current slider left at zero means the pull current follows the

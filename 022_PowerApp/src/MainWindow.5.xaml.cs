@@ -451,10 +451,10 @@ namespace PowerApp
                             if (equipment.GetType() == typeof(ExternalEquipment.FivePortSwitch.FivePortSwitchRuntime))
                             {
                                 ExternalEquipment.FivePortSwitch.FivePortSwitchRuntime runtime = (object)equipment as ExternalEquipment.FivePortSwitch.FivePortSwitchRuntime;
-                                FPSRuntime = runtime;
                                 strTabHeader = runtime.EquipmentName + runtime.ID.ToString();
                                 if (strTabHeader == (doc as TabItem).Header.ToString())
                                 {
+                                    FPSRuntime = runtime;
                                     TotalSwitch = runtime.lstSelectedSwitchPort;
                                     has5PortSwitch = true;
                                 }
@@ -482,12 +482,14 @@ namespace PowerApp
                         break;
                     case 1: // Sink
                         string voltageSetting = "";
+                        // With nothing selected, the first PDO is requested, as on port 1.
+                        listBoxItem requestedItem = (Sink2.lstRequestPDO.SelectedItem ?? (Sink2.lstRequestPDO.Items.Count > 0 ? Sink2.lstRequestPDO.Items[0] : null)) as listBoxItem;
                         if (Sink2.lstRequestPDO.Items.Count > 0)
                         {
-                            // The selected description is split on spaces. arr[1] is the PDO type,
+                            // The requested description is split on spaces. arr[1] is the PDO type,
                             // arr[2] the voltage or range, and arr[3] the current or power. For
                             // example, "3A" gives 3 and "45W" gives 45.
-                            string[] arr = (Sink2.lstRequestPDO.SelectedItem as listBoxItem).Description.ToString().Split(' ');
+                            string[] arr = requestedItem.Description.ToString().Split(' ');
                             MaxSourceCurrent2 = Convert.ToDouble((arr[3]).Replace("A", "").Replace("W", ""));
                             voltageSetting = "";
                             if (arr[1] == "PPS:")
@@ -533,9 +535,9 @@ namespace PowerApp
                                 btnSub2.Visibility = Visibility.Visible;
                             }
                         }
-                        // Converts to a 1-based list index. With nothing selected, SelectedIndex
-                        // is -1, which gives 0.
-                        ListIndex2 = Sink2.lstRequestPDO.SelectedIndex + 1;
+                        // Converts to a 1-based list index. With an empty list, IndexOf gives -1,
+                        // which gives 0.
+                        ListIndex2 = Sink2.lstRequestPDO.Items.IndexOf(requestedItem) + 1;
 
                         Sink2.PortAsSink(voltageSetting, MaxSourceCurrent2, ListIndex2);
                         tabPort2.IsEnabled = true;
