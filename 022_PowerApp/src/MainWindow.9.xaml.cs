@@ -274,8 +274,9 @@ namespace PowerApp
         private void MenuItem_Click_OpenReportFolder(object sender, RoutedEventArgs e)
         {
             string strFolder = System.Windows.Forms.Application.StartupPath + "\\Report\\";
-            // Unlike btnOpenReport_Click, this does not create the folder, so Process.Start fails
-            // when Report is missing.
+            // As in btnOpenReport_Click, the folder is created first because Process.Start on a
+            // missing path throws.
+            if (!Directory.Exists(strFolder)) Directory.CreateDirectory(strFolder);
             Process.Start(strFolder);
         }
 
