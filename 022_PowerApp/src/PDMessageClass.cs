@@ -47,6 +47,7 @@ namespace PowerApp
         private int maxListLength = 60000;
         private string CSVPath = Application.StartupPath + "//temp//Report1//" + "PDMessage.csv"; // For CSV file saving
         public bool bWritingToFile = false;
+        private readonly object fileLock = new object();
         public PDMessageList(int Port, int _maxPDListLength)
         {
             _pdMessageList = new List<PDMessageClass>();
@@ -62,7 +63,7 @@ namespace PowerApp
         {
             // Copies the list first, so the writer thread never sees the clear that follows it.
             var lambdaList = new List<PDMessageClass>(_pdMessageList);
-            var t = new Thread(new ThreadStart(() => SaveToFile(lambdaList)));
+            var t = new Thread(new ThreadStart(() => { lock (fileLock) { SaveToFile(lambdaList); } }));
             t.Start();
         }
 
@@ -93,8 +94,8 @@ namespace PowerApp
             _pdMessageList.Add(new PDMessageClass(msg, timestamp));
         }
         /// <summary>
-        /// Appends to the CSV, creating it if absent. Runs on a background thread, and two
-        /// overlapping flushes can contend for the same file.
+        /// Appends to the CSV, creating it if absent. Runs on a background thread, and
+        /// overlapping flushes take turns on the same file.
         /// </summary>
         public void SaveToFile(List<PDMessageClass> pdList)
         {
@@ -127,8 +128,8 @@ namespace PowerApp
             bWritingToFile = false;
         }
         /// <summary>
-        /// Copies the saved CSV first, but the StreamWriter below without append then overwrites
-        /// it. The result holds only the unflushed messages in memory.
+        /// Copies the saved CSV first, then appends the unflushed messages in memory to the
+        /// copy.
         /// </summary>
         public void ExportToCSVCustomLocation(string CustomFilePath)
         {
@@ -136,12 +137,14 @@ namespace PowerApp
             // With no unflushed messages, nothing is exported at all, even if the CSV holds data.
             if (lambdaList.Count != 0)
             {
+                bool copied = false;
                 if (File.Exists(CSVPath))
                 {
                     File.Copy(CSVPath, CustomFilePath, true);
+                    copied = true;
                 }
 
-                using (StreamWriter sw = new StreamWriter(CustomFilePath))
+                using (StreamWriter sw = new StreamWriter(CustomFilePath, copied))
                 {
                     for (int i = 0; i < lambdaList.Count; i++)
                     {
