@@ -49,7 +49,11 @@ namespace PowerApp
         }
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            // Tag is set on every generated button, so ToString has a value here.
+            // A button for equipment of an unlisted type has a null Tag and does nothing.
+            if (((Button)sender).Tag == null)
+            {
+                return;
+            }
             ButtonTag = ((Button)sender).Tag.ToString();
             // Setting DialogResult closes the dialog when it was opened with ShowDialog.
             this.DialogResult = true;
@@ -257,7 +261,7 @@ namespace PowerApp
                 }
 
                 // Equipment of a type not listed still gets a button, with no content and a null
-                // Tag. Clicking it throws in Button_Click.
+                // Tag. Clicking it does nothing in Button_Click.
                 btn5.Click += Button_Click;
                 pnlListOfOptions.Children.Add(btn5);
             }
