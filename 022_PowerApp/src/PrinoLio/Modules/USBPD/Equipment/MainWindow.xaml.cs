@@ -163,7 +163,7 @@ namespace PowerApp
             iPktIndex = pktIndex;
         }
         /// <summary>
-        /// This overload leaves MsgTyp as DONTCARE and iPktIndex as 0.
+        /// This overload sets MsgTyp to vdm and leaves iPktIndex as 0.
         /// </summary>
         public ValidateMsgSeq(SelvaDex.VDM_CMD vdmint, bool Iststrmsg, int occurInd = 0,
           SelvaDex.SOP_TYPE soptyp = SelvaDex.SOP_TYPE.sop)
@@ -171,6 +171,7 @@ namespace PowerApp
             Init(Iststrmsg, soptyp, occurInd);
             IsVDMmsg_Validating = true;
             VdmInt = vdmint;
+            MsgTyp = SelvaDex.MsgType.vdm;
         }
 
         public ValidateMsgSeq(SelvaDex.VDM_CMD vdmint, SelvaDex.VDM_CMD_Type vdmrsp, bool Iststrmsg, int occurInd = 0,
