@@ -446,11 +446,11 @@ namespace PowerApp
                 string strVolts = "";
                 foreach (var iPos in positions)
                 {
-                    strposition += Math.Round(iPos, 2).ToString() + ",";
+                    strposition += Math.Round(iPos, 2).ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
                 }
                 foreach (var iVolts in volts)
                 {
-                    strVolts += Math.Round(iVolts, 2).ToString() + ",";
+                    strVolts += Math.Round(iVolts, 2).ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
                 }
                 if (positions.Count > 0)
                 {

@@ -90,17 +90,17 @@ namespace PowerApp
                     if ((i + MinPlotCount) < CountSize)
                     {
                         if (Axis == "X")
-                            sw.Write(AddComma + string.Join(",", dictLineGraph[GraphName].chrtData.valX.GetRange(i, MinPlotCount)));
+                            sw.Write(AddComma + string.Join(",", dictLineGraph[GraphName].chrtData.valX.GetRange(i, MinPlotCount).Select(v => v.ToString(System.Globalization.CultureInfo.InvariantCulture))));
                         else
-                            sw.Write(AddComma + string.Join(",", dictLineGraph[GraphName].chrtData.valY.GetRange(i, MinPlotCount)));
+                            sw.Write(AddComma + string.Join(",", dictLineGraph[GraphName].chrtData.valY.GetRange(i, MinPlotCount).Select(v => v.ToString(System.Globalization.CultureInfo.InvariantCulture))));
                     }
                     else
                     {
                         int LeftOverCount = CountSize - i;
                         if (Axis == "X")
-                            sw.Write(AddComma + string.Join(",", dictLineGraph[GraphName].chrtData.valX.GetRange(i, LeftOverCount)));
+                            sw.Write(AddComma + string.Join(",", dictLineGraph[GraphName].chrtData.valX.GetRange(i, LeftOverCount).Select(v => v.ToString(System.Globalization.CultureInfo.InvariantCulture))));
                         else
-                            sw.Write(AddComma + string.Join(",", dictLineGraph[GraphName].chrtData.valY.GetRange(i, LeftOverCount)));
+                            sw.Write(AddComma + string.Join(",", dictLineGraph[GraphName].chrtData.valY.GetRange(i, LeftOverCount).Select(v => v.ToString(System.Globalization.CultureInfo.InvariantCulture))));
                     }
                 }
             }

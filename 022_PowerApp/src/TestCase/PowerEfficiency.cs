@@ -32,7 +32,7 @@ namespace PowerApp.TestCase
                         if (double.IsNaN(ListOfPlots[i].Values[j]))
                             stringYToGraph += "NaN,";
                         else
-                            stringYToGraph += ListOfPlots[i].Values[j] + ",";
+                            stringYToGraph += ListOfPlots[i].Values[j].ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
                     }
                     // Removes the trailing comma. An empty Values array makes Remove(-1) throw,
                     // and the catch below ignores it.
@@ -119,7 +119,7 @@ namespace PowerApp.TestCase
                         if (double.IsNaN(GraphIndividualList[i].Values[j]))
                             stringYToGraph += "NaN,";
                         else
-                            stringYToGraph += GraphIndividualList[i].Values[j] + ",";
+                            stringYToGraph += GraphIndividualList[i].Values[j].ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
                     }
                     stringYToGraph = stringYToGraph.Remove(stringYToGraph.Length - 1);
                     output += "var trace" + i + " = {x: [0, 25, 50, 75, 100],y: [" + stringYToGraph + "], type: 'lines', name: '" + GraphIndividualList[i].Title + "'};";
