@@ -274,14 +274,14 @@ namespace PowerApp
                 // final block. For example, a file of 250000 chars gives two full blocks and a
                 // final block of 50000. Because the test uses strict <, a file of exactly 100000
                 // chars is sent as a single final block.
-                while (indexnum + buffersize < FullSize)
+                while (indexnum + buffersize < FullSize && isAbortCalled == false)
                 {
                     if (isAbortCalled == false)
                     {
                         buffer = new char[buffersize];
-                        rw.ReadBlock(buffer, 0, buffersize);
+                        int readCount = rw.ReadBlock(buffer, 0, buffersize);
 
-                        txt.Write(buffer);
+                        txt.Write(buffer, 0, readCount);
                         indexnum = indexnum + buffersize;
                     }
                 }
@@ -291,8 +291,8 @@ namespace PowerApp
                     lastchunk = (int)FullSize;
                 }
                 buffer = new char[lastchunk];
-                rw.ReadBlock(buffer, 0, lastchunk);
-                txt.Write(buffer);
+                int lastReadCount = rw.ReadBlock(buffer, 0, lastchunk);
+                txt.Write(buffer, 0, lastReadCount);
 
                 // A plot file shorter than two chars makes these reads throw after its content has
                 // been written. The catch below logs it, and the rest of the script is still
@@ -428,14 +428,12 @@ namespace PowerApp
                 StreamReader rw = new StreamReader(PlotDataPath);
                 long FullSize = rw.BaseStream.Length;
 
-                while (indexnum + buffersize < FullSize)
+                while (indexnum + buffersize < FullSize && isAbortCalled == false)
                 {
                     if (isAbortCalled == false)
                     {
                         buffer = new char[buffersize];
-                        rw.ReadBlock(buffer, 0, buffersize);
-
-                        txt.Write(buffer);
+                        txt.Write(buffer, 0, rw.ReadBlock(buffer, 0, buffersize));
                         indexnum = indexnum + buffersize;
                     }
                 }
@@ -445,8 +443,7 @@ namespace PowerApp
                     lastchunk = (int)FullSize;
                 }
                 buffer = new char[lastchunk];
-                rw.ReadBlock(buffer, 0, lastchunk);
-                txt.Write(buffer);
+                txt.Write(buffer, 0, rw.ReadBlock(buffer, 0, lastchunk));
 
                 char last2nd = buffer[lastchunk - 2];
                 char last1st = buffer[lastchunk - 1];
@@ -605,9 +602,7 @@ namespace PowerApp
                 while (indexnum + buffersize < FullSize)
                 {
                     buffer = new char[buffersize];
-                    rw.ReadBlock(buffer, 0, buffersize);
-
-                    txt.Write(buffer);
+                    txt.Write(buffer, 0, rw.ReadBlock(buffer, 0, buffersize));
                     indexnum = indexnum + buffersize;
                 }
                 int lastchunk = (int)(FullSize - indexnum);
@@ -616,8 +611,7 @@ namespace PowerApp
                     lastchunk = (int)FullSize;
                 }
                 buffer = new char[lastchunk];
-                rw.ReadBlock(buffer, 0, lastchunk);
-                txt.Write(buffer);
+                txt.Write(buffer, 0, rw.ReadBlock(buffer, 0, lastchunk));
 
                 char last2nd = buffer[lastchunk - 2];
                 char last1st = buffer[lastchunk - 1];
@@ -706,14 +700,12 @@ namespace PowerApp
                                 StreamReader rw = new StreamReader(FilePath);
 
                                 long FullSize = rw.BaseStream.Length;
-                                while (indexnum + buffersize < FullSize)
+                                while (indexnum + buffersize < FullSize && isAbortCalled == false)
                                 {
                                     if (isAbortCalled == false)
                                     {
                                         buffer = new char[buffersize];
-                                        rw.ReadBlock(buffer, 0, buffersize);
-
-                                        txt.Write(buffer);
+                                        txt.Write(buffer, 0, rw.ReadBlock(buffer, 0, buffersize));
                                         indexnum = indexnum + buffersize;
                                     }
                                 }
@@ -724,8 +716,7 @@ namespace PowerApp
                                 }
 
                                 buffer = new char[lastchunk];
-                                rw.ReadBlock(buffer, 0, lastchunk);
-                                txt.Write(buffer);
+                                txt.Write(buffer, 0, rw.ReadBlock(buffer, 0, lastchunk));
 
                                 rw.Close();
                             }
@@ -756,14 +747,12 @@ namespace PowerApp
                                 StreamReader rw = new StreamReader(FilePath);
 
                                 long FullSize = rw.BaseStream.Length;
-                                while (indexnum + buffersize < FullSize)
+                                while (indexnum + buffersize < FullSize && isAbortCalled == false)
                                 {
                                     if (isAbortCalled == false)
                                     {
                                         buffer = new char[buffersize];
-                                        rw.ReadBlock(buffer, 0, buffersize);
-
-                                        txt.Write(buffer);
+                                        txt.Write(buffer, 0, rw.ReadBlock(buffer, 0, buffersize));
                                         indexnum = indexnum + buffersize;
                                     }
                                 }
@@ -774,8 +763,7 @@ namespace PowerApp
                                 }
 
                                 buffer = new char[lastchunk];
-                                rw.ReadBlock(buffer, 0, lastchunk);
-                                txt.Write(buffer);
+                                txt.Write(buffer, 0, rw.ReadBlock(buffer, 0, lastchunk));
 
                                 rw.Close();
                             }
@@ -806,6 +794,7 @@ namespace PowerApp
                                 LineCount++;
                             }
                         }
+                        file.Close();
 
                         // ShowDiv is written only when the file had at least one line, so an empty
                         // file adds no empty section.
