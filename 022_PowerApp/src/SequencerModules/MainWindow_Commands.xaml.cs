@@ -234,9 +234,8 @@ namespace PowerApp.SequencerModules
 
         public bool CanSwitchPDO()
         {
-            // PDOChoice equal to Count is also rejected here, even though SwitchToEligiblePDO
-            // accepts it as the last PDO.
-            if (PDOChoice >= EligiblePDOs.Count || EligiblePDOs.Count == 0)
+            // PDOChoice is one-based, so a choice equal to Count selects the last PDO.
+            if (PDOChoice > EligiblePDOs.Count || PDOChoice <= 0 || EligiblePDOs.Count == 0)
             {
                 return false;
             }
