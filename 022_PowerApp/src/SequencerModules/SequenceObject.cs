@@ -514,7 +514,7 @@ namespace PowerApp.SequencerModules
             {
                 main.Dispatcher.Invoke(new Action(() => {
                     // PDOChoice is 1-based. When the list holds fewer PDOs than requested, the
-                    // first PDO is chosen instead, yet the original PDOChoice is still passed on
+                    // first PDO is chosen instead, and the number of the selected PDO is passed on
                     // to PortAsSink below.
                     if (main.Sink1.lstRequestPDO.Items.Count < PDOChoice)
                     {
@@ -535,7 +535,7 @@ namespace PowerApp.SequencerModules
                     // parsing throws inside the dispatcher call.
                     double currentValue = Convert.ToDouble(param[3].Replace("A", ""));
 
-                    main.Sink1.PortAsSink(this.PPS, currentValue, PDOChoice, true, PowerApp.TestCase.ManualSink.SinkRunType.Standard);
+                    main.Sink1.PortAsSink(this.PPS, currentValue, _SinkPDOListIndexSelected + 1, true, PowerApp.TestCase.ManualSink.SinkRunType.Standard);
                     main.sldSetVbusCurrent1.Value = PreferredVBUSCurrent;
                 }));
             }
@@ -556,7 +556,7 @@ namespace PowerApp.SequencerModules
                     string[] param = litem.Description.Split(' ');
                     double currentValue = Convert.ToDouble(param[3].Replace("A", ""));
 
-                    main.Sink2.PortAsSink(this.PPS, currentValue, PDOChoice, true, PowerApp.TestCase.ManualSink.SinkRunType.Standard);
+                    main.Sink2.PortAsSink(this.PPS, currentValue, _SinkPDOListIndexSelected + 1, true, PowerApp.TestCase.ManualSink.SinkRunType.Standard);
                     main.sldSetVbusCurrent2.Value = PreferredVBUSCurrent;
                 }));
             }
