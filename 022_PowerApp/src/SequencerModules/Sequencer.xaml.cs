@@ -1532,6 +1532,12 @@ namespace PowerApp.SequencerModules
         #region Recipe Loading and Saving
         private void btnLoadSequenceRecipes_Click(object sender, RoutedEventArgs e)
         {
+            if (bPort1Running || bPort2Running)
+            {
+                MessageBox.Show("You cannot load a recipe while a port is running", "Cannot Load Recipe", MessageBoxButton.OK, MessageBoxImage.Information);
+                return;
+            }
+
             //create an open file dialog for .seqrec files
             System.Windows.Forms.OpenFileDialog openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
             openFileDialog1.Title = "Load Sequencer Recipe File";
@@ -1551,7 +1557,13 @@ namespace PowerApp.SequencerModules
                         XmlSerializer xmlser = new XmlSerializer(typeof(SaveSequencerClass));
 
                         //assign the details loaded from the file, as deserialised, and fit it into saved sequencer
-                        Load = xmlser.Deserialize(reader) as SaveSequencerClass;
+                        try {
+                            Load = xmlser.Deserialize(reader) as SaveSequencerClass;
+                        }
+                        catch (Exception) {
+                            MessageBox.Show("The selected recipe file could not be read", "Cannot Load Recipe", MessageBoxButton.OK, MessageBoxImage.Error);
+                            return;
+                        }
                     }
                 }
 
