@@ -219,9 +219,10 @@ namespace PowerApp.SequencerModules
 
                 case "PORT_AS_SOURCE_EMULATOR":
                     var inputPortAsSourceEmulatorTestDuration = 0;
-                    // Only the duration is checked here. The device, PDOs, sink caps and VDM come
-                    // from the last emulator folder load.
-                    if (!int.TryParse(PortAsSourceEmulatorTestDuration.Text, out inputPortAsSourceEmulatorTestDuration))
+                    // Only the duration and a device selection are checked here. The PDOs, sink caps
+                    // and VDM come from the last emulator folder load.
+                    if (!int.TryParse(PortAsSourceEmulatorTestDuration.Text, out inputPortAsSourceEmulatorTestDuration) ||
+                        cmbSourceDevicesFromEmulator.SelectedItem == null)
                     {
                         bErrInWindow = true;
                         break;
@@ -273,7 +274,8 @@ namespace PowerApp.SequencerModules
                     var inputPortAsSinkEmulatorTestDuration2 = 0;
 
                     if (!int.TryParse(PortAsSinkEmulatorPDOPosition.Text, out inputPortAsSinkEmulatorPDOPosition2) ||
-                        !int.TryParse(PortAsSinkEmulatorTestDuration.Text, out inputPortAsSinkEmulatorTestDuration2))
+                        !int.TryParse(PortAsSinkEmulatorTestDuration.Text, out inputPortAsSinkEmulatorTestDuration2) ||
+                        cmbSinkDevicesFromEmulator.SelectedItem == null)
                     {
                         bErrInWindow = true;
                         break;
