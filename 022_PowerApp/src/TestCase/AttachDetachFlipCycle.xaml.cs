@@ -348,9 +348,25 @@ namespace PowerApp.TestCase
 
 
             }
-            catch
+            catch (ThreadAbortException)
             {
-
+                // Stop Port aborts this thread, and the stop resets the port itself.
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Error Running Attach/Detach/Flip Test", System.Windows.MessageBoxButton.OK, MessageBoxImage.Hand);
+                if (mPort == ControllerPort.USB_PORT_1)
+                {
+                    mParent.Report1.ADFData.Add(new rptAttachDetachFlipData { Result = ex.Message });
+                    mParent.Dispatcher.BeginInvoke(new System.Threading.ThreadStart(() => mParent.StopTestPort1()));
+                    mParent.Dispatcher.BeginInvoke(new System.Threading.ThreadStart(() => mParent.SetCablePort1()));
+                }
+                else
+                {
+                    mParent.Report2.ADFData.Add(new rptAttachDetachFlipData { Result = ex.Message });
+                    mParent.Dispatcher.BeginInvoke(new System.Threading.ThreadStart(() => mParent.StopTestPort2()));
+                    mParent.Dispatcher.BeginInvoke(new System.Threading.ThreadStart(() => mParent.SetCablePort2()));
+                }
             }
         }
 
