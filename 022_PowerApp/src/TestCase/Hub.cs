@@ -101,9 +101,16 @@ namespace PowerApp.TestCase
                 }
                 mParent.Dispatcher.BeginInvoke((ThreadStart)delegate { mParent.Detach1(true, "", -1); });
             }
-            catch (Exception)
+            catch (ThreadAbortException)
             {
+                // Stop Port 1 aborts this thread.
                 mParent.Dispatcher.BeginInvoke((ThreadStart)delegate { mParent.Detach1(true, "", -1); });
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Hub Test", MessageBoxButton.OK, MessageBoxImage.Error);
+                mParent.Dispatcher.BeginInvoke((ThreadStart)delegate { mParent.Detach1(true, "", -1); });
+                mParent.Dispatcher.BeginInvoke((ThreadStart)delegate { mParent.Detach2(true, "", -1); });
             }
         }
     }
