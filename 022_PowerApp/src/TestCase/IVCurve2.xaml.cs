@@ -196,7 +196,7 @@ namespace PowerApp.TestCase
                                     FivePortSwitchInstance.ChangePath(tmp);                                    
                                 }
                             }
-                            RealIVCurveFunction(port, VACReport, IvCurve, FastStep, SlowStep, OCPDelay);
+                            RealIVCurveFunction(port, VACReport, IvCurve, FastStep, SlowStep, OCPDelay, ocPTrigger);
                         }
                     }
                 }
