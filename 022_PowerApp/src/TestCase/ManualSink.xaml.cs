@@ -66,6 +66,14 @@ namespace PowerApp.TestCase
         {
             if (RetainedPPSVoltageForAutoRequest != "" && RetainedRequestCurrentForAutoRequest != 0 && RetainedObjPosition != 0 && bShouldAutoRequestPPSTimer)
             {
+                if (mParent.bC2EPRMode)
+                {
+                    RequestMessage eprRequest = new RequestMessage(true);
+                    eprRequest.AddAVSRequestDataObj((uint)(RetainedRequestCurrentForAutoRequest * 1000.0 / 50.0), (uint)(Convert.ToDouble(RetainedPPSVoltageForAutoRequest) * 1000.0 / 25.0), (uint)(RetainedObjPosition + 7), false, true, false, true, true);
+                    eprRequest.UpdateHeader(2, 2, false);
+                    mParent.C2.Set_EPR_Request_Configuration(eprRequest, 0, mPort);
+                    return;
+                }
                 RequestMessage request = new RequestMessage(false);
                 // PPS units: current in 50 mA steps and voltage in 20 mV steps. For example, 3 A
                 // gives 60 and 9 V gives 450.
@@ -376,6 +384,7 @@ namespace PowerApp.TestCase
                         {
                             Capability = tempCapability;
                             first5vIndex = i + 1;
+                            break;
                         }
                     }
 
