@@ -242,6 +242,8 @@ namespace PowerApp.TestCase
             }
             catch (Exception ex)
             {
+                Logger.WriteLog("PowerEfficiency.cs", "TestPowerEfficiency(ControllerPort port, InstekAPE7100Runtime InstekPSU)", ex.Message);
+                MessageBox.Show(ex.Message, "Unexpected Error When Running Power Efficiency", MessageBoxButton.OK, MessageBoxImage.Hand);
                 if (port == ControllerPort.PORT1)
                     mParent.Dispatcher.BeginInvoke(new ThreadStart(() => mParent.Detach1(true, "", -1)));
                 else
@@ -326,7 +328,7 @@ namespace PowerApp.TestCase
             }
             catch (Exception ex)
             {
-                // Unlike the APE7100 overload, a failure here is logged and shown, and the port is
+                // A failure here is logged and shown. Unlike the APE7100 overload, the port is
                 // not detached.
                 Logger.WriteLog("PowerEfficiency.cs", "TestPowerEfficiency(ControllerPort port, InstekGPM8213Runtime InstekPSU)", ex.Message);
                 MessageBox.Show(ex.Message, "Unexpected Error When Running Power Efficiency", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -945,7 +947,7 @@ namespace PowerApp.TestCase
             double temp_PowerOut = PowerLoading25 / 4;
             // Input25 adds up the input power of the four loaded points only, because the 0%
             // reading is not added to it.
-            double temp_Input = Input25 / 5;
+            double temp_Input = Input25 / 4;
             double temp_Efficiency = Efficiency25 / 4;
             double temp_DoEPercent = DoEPercentage25 / 4;
             double temp_DoEPercentMargin = DoEPercentageMargin25 / 4;
