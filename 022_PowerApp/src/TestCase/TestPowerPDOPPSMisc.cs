@@ -105,10 +105,10 @@ namespace PowerApp.TestCase
                     string yvals = "";
                     foreach (PowerEfficiencyMiscStruct percConsump in PlotPowerConsumption[i])
                     {
-                        // Uses the current culture's number format, so a culture with a comma
-                        // decimal separator puts extra commas into the JavaScript array.
-                        xvals += (percConsump.PercentagePower.ToString() + ",");
-                        yvals += (percConsump.KilowattPerHour.ToString() + ",");
+                        // Uses the invariant number format, so the decimal separator is always a
+                        // dot inside the JavaScript array.
+                        xvals += (percConsump.PercentagePower.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",");
+                        yvals += (percConsump.KilowattPerHour.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",");
                     }
                     if (xvals.Length > 0) { xvals = xvals.Remove(xvals.Length - 1); }
                     if (yvals.Length > 0) { yvals = yvals.Remove(yvals.Length - 1); }
