@@ -479,6 +479,7 @@ namespace PowerApp
                 int ResizedWidth = (int)(mThermalImage.Width * ratio);
                 int ResizedHeight = (int)(mThermalImage.Height * ratio);
                 int spotDetectWidth = 20;
+                Font font = new Font(FontFamily.GenericMonospace, 14);
 
 
                 canvas.FillRectangle(backgroundBrush, new RectangleF(0, 0, width, height));
@@ -488,13 +489,13 @@ namespace PowerApp
                 {
                     canvas.DrawEllipse(mypen2, parentRuntime.FocusPoints[0].CurrentFocusPoint.X * ratio - spotDetectWidth / 2,
                             parentRuntime.FocusPoints[0].CurrentFocusPoint.Y * ratio - spotDetectWidth / 2, spotDetectWidth, spotDetectWidth);
-                    canvas.DrawString("Hottest:" + "\n" + Math.Round(GetMaxTemprature, 2).ToString() + "°C", new Font(FontFamily.GenericMonospace, 14), mysolidbrush3, new Point(Convert.ToInt32(parentRuntime.FocusPoints[0].CurrentFocusPoint.X * ratio), Convert.ToInt32(parentRuntime.FocusPoints[0].CurrentFocusPoint.Y * ratio) + spotDetectWidth / 2));
+                    canvas.DrawString("Hottest:" + "\n" + Math.Round(GetMaxTemprature, 2).ToString() + "°C", font, mysolidbrush3, new Point(Convert.ToInt32(parentRuntime.FocusPoints[0].CurrentFocusPoint.X * ratio), Convert.ToInt32(parentRuntime.FocusPoints[0].CurrentFocusPoint.Y * ratio) + spotDetectWidth / 2));
                 }
                 if (parentRuntime.FocusPoints[1].bShow)
                 {
                     canvas.DrawEllipse(mypen, parentRuntime.FocusPoints[1].CurrentFocusPoint.X * ratio - spotDetectWidth / 2,
                             parentRuntime.FocusPoints[1].CurrentFocusPoint.Y * ratio - spotDetectWidth / 2, spotDetectWidth, spotDetectWidth);
-                    canvas.DrawString("Coldest:" + "\n" + Math.Round(GetMinTemprature, 2).ToString() + "°C", new Font(FontFamily.GenericMonospace, 14), mysolidbrush, new Point(Convert.ToInt32(parentRuntime.FocusPoints[1].CurrentFocusPoint.X * ratio), Convert.ToInt32(parentRuntime.FocusPoints[1].CurrentFocusPoint.Y * ratio) + spotDetectWidth / 2));
+                    canvas.DrawString("Coldest:" + "\n" + Math.Round(GetMinTemprature, 2).ToString() + "°C", font, mysolidbrush, new Point(Convert.ToInt32(parentRuntime.FocusPoints[1].CurrentFocusPoint.X * ratio), Convert.ToInt32(parentRuntime.FocusPoints[1].CurrentFocusPoint.Y * ratio) + spotDetectWidth / 2));
                 }
 
                 double doutTemperature = GetMaxTemprature - GetMinTemprature;
@@ -513,10 +514,9 @@ namespace PowerApp
                     }
                     else
                     {
-                        // Stored points for user spots are in screen coordinates and are divided
-                        // by the ratio to get frame pixels, while a freshly recentred point is
-                        // already in frame pixels and is used unscaled for this frame only.
-                        pt = new System.Drawing.Point((int)(parentRuntime.FocusPoints[mCount].CurrentFocusPoint.X / ratio), (int)(parentRuntime.FocusPoints[mCount].CurrentFocusPoint.Y / ratio));
+                        // Stored points for user spots are kept in frame pixels, whether set by a
+                        // click or by a recentre, and are used unscaled.
+                        pt = parentRuntime.FocusPoints[mCount].CurrentFocusPoint;
                     }
                     // Spots are added after the single rectangle, so MeasurementSpots index mCount
                     // - 2 lines up with focus point mCount; the first two focus points never get a
@@ -533,7 +533,7 @@ namespace PowerApp
                             canvas.DrawEllipse(mypen2, parentRuntime.FocusPoints[mCount].CurrentFocusPoint.X * ratio - spotDetectWidth / 2,
                             parentRuntime.FocusPoints[mCount].CurrentFocusPoint.Y * ratio - spotDetectWidth / 2, spotDetectWidth, spotDetectWidth);
 
-                            canvas.DrawString(parentRuntime.FocusPoints[mCount].Title + ":" + "\n" + Math.Round(parentRuntime.FocusPoints[mCount].Temperature, 2).ToString() + "°C", new Font(FontFamily.GenericMonospace, 14), mysolidbrush3,
+                            canvas.DrawString(parentRuntime.FocusPoints[mCount].Title + ":" + "\n" + Math.Round(parentRuntime.FocusPoints[mCount].Temperature, 2).ToString() + "°C", font, mysolidbrush3,
                             new Point(Convert.ToInt32(parentRuntime.FocusPoints[mCount].CurrentFocusPoint.X * ratio), Convert.ToInt32(parentRuntime.FocusPoints[mCount].CurrentFocusPoint.Y * ratio) + spotDetectWidth / 2));
                         }
                         else
@@ -541,7 +541,7 @@ namespace PowerApp
                             canvas.DrawEllipse(mypen, parentRuntime.FocusPoints[mCount].CurrentFocusPoint.X * ratio - spotDetectWidth / 2,
                             parentRuntime.FocusPoints[mCount].CurrentFocusPoint.Y * ratio - spotDetectWidth / 2, spotDetectWidth, spotDetectWidth);
 
-                            canvas.DrawString(parentRuntime.FocusPoints[mCount].Title + ":" + "\n" + Math.Round(parentRuntime.FocusPoints[mCount].Temperature, 2).ToString() + "°C", new Font(FontFamily.GenericMonospace, 14), mysolidbrush,
+                            canvas.DrawString(parentRuntime.FocusPoints[mCount].Title + ":" + "\n" + Math.Round(parentRuntime.FocusPoints[mCount].Temperature, 2).ToString() + "°C", font, mysolidbrush,
                             new Point(Convert.ToInt32(parentRuntime.FocusPoints[mCount].CurrentFocusPoint.X * ratio), Convert.ToInt32(parentRuntime.FocusPoints[mCount].CurrentFocusPoint.Y * ratio) + spotDetectWidth / 2));
 
                         }
@@ -549,13 +549,23 @@ namespace PowerApp
                     
                 }
 
+                font.Dispose();
+                mypen.Dispose();
+                mypen2.Dispose();
+                mysolidbrush.Dispose();
+                mysolidbrush3.Dispose();
+                backgroundBrush.Dispose();
+                canvas.Dispose();
+                displayimage.Dispose();
             }
 
             catch (Exception exp)
             {
                 Logger.WriteLog("ThermalCameraStreaming", "ImageProcessingNew(int width = 0, int height = 0)", exp.Message);
             }
-            return BitmapToImageSource(bitma);
+            BitmapImage result = BitmapToImageSource(bitma);
+            if (bitma != null) bitma.Dispose();
+            return result;
         }
 
         private void DiscoveryStart()
