@@ -98,11 +98,12 @@ namespace PowerApp.UserAccount
 				// body, including an error JSON, is parsed below.
 				if(postResponseString != "false")
 				{
-					postbackMessage = JsonConvert.DeserializeObject<PostbackMessage>(postResponseString.ToString());
+					postbackMessage = null;
+					try { postbackMessage = JsonConvert.DeserializeObject<PostbackMessage>(postResponseString.ToString()); } catch (JsonException) { }
 
 					// The token is kept and written to disk before the status check. A response
 					// that carries a token alongside an error is still remembered.
-					if (!string.IsNullOrEmpty(postbackMessage.accesstoken))
+					if (postbackMessage != null && !string.IsNullOrEmpty(postbackMessage.accesstoken))
 					{
 						mParent.accesstoken = postbackMessage.accesstoken;
 						rememberUser(postbackMessage.accesstoken);
@@ -110,7 +111,7 @@ namespace PowerApp.UserAccount
 
 					// All four conditions are required. Status alone is not trusted without a user
 					// id and a token.
-					if (postbackMessage.status == true && String.IsNullOrEmpty(postbackMessage.error) && !String.IsNullOrEmpty(postbackMessage.userid) && !String.IsNullOrEmpty(postbackMessage.accesstoken))
+					if (postbackMessage != null && postbackMessage.status == true && String.IsNullOrEmpty(postbackMessage.error) && !String.IsNullOrEmpty(postbackMessage.userid) && !String.IsNullOrEmpty(postbackMessage.accesstoken))
 					{
 						mParent.displayName = postbackMessage.displayname;
 						mParent.userID = postbackMessage.userid;
@@ -125,9 +126,10 @@ namespace PowerApp.UserAccount
 						// as a connection problem.
 						if(putResponseString != "false" )
 						{
-							PutbackMessage putbackMessage = JsonConvert.DeserializeObject<PutbackMessage>(putResponseString);
+							PutbackMessage putbackMessage = null;
+							try { putbackMessage = JsonConvert.DeserializeObject<PutbackMessage>(putResponseString); } catch (JsonException) { }
 
-							if(putbackMessage.status == true && string.IsNullOrEmpty(putbackMessage.error))
+							if(putbackMessage != null && putbackMessage.status == true && string.IsNullOrEmpty(putbackMessage.error))
 							{
 								mParent.licensekey = putbackMessage.licensekey;
 								mParent.activationRequest = putbackMessage.activationrequest;
