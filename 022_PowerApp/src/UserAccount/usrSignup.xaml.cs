@@ -73,9 +73,10 @@ namespace PowerApp.UserAccount
 			}
 			else
 			{
+				SplashScreen splash = null;
 				try
 				{
-					SplashScreen splash = new SplashScreen();
+					splash = new SplashScreen();
 					splash.splashScreenLabel.Content = "Creating account...Please wait...";
 					splash.Show();
 
@@ -110,6 +111,10 @@ namespace PowerApp.UserAccount
 				}
 				catch (Exception)
 				{
+					if (splash != null)
+					{
+						splash.Close();
+					}
 					System.Windows.MessageBox.Show("Failed to sign up. Please check your internet connection and try it again.", "System Message");
 				}
 			}
