@@ -121,6 +121,8 @@ namespace PowerApp.Views
         protected override void OnClosed(EventArgs e)
         {
             IsDisposed = true;
+            mTimerSaveImage.Stop();
+            mTimerSaveImage.Dispose();
             base.OnClosed(e);
         }
 
@@ -207,6 +209,8 @@ namespace PowerApp.Views
             // buttonSaveFlirImage exists, so the early return prevents a null reference.
             if (buttonSaveFlirImage == null)
                 return;
+            mTimerSaveImage.Stop();
+            mImageCount = 0;
             buttonSaveFlirImage.Content = "Save";
             textBoxTimeInterval.IsEnabled = false;
             textBoxTimeInterval.Visibility = Visibility.Hidden;
