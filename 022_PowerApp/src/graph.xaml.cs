@@ -186,7 +186,7 @@ namespace PowerApp
                 {
                     string TotalKeyName = kvp.Key;
                     TotalKeyName = TotalKeyName.Trim();
-                    string strKeyName = TotalKeyName.Replace(" ", "");
+                    string strKeyName = TotalKeyName.Replace(" ", "").Replace("-", "minus").Replace("+", "plus");
 
                     if (strKeyName.IndexOf('(') >= 0)
                     {
