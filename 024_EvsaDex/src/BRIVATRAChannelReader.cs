@@ -48,7 +48,7 @@ namespace EvsaDex
             _fileReader.BaseStream.Seek(HeaderSize, SeekOrigin.Begin);
             _fileReader.BaseStream.Seek(startPosition, SeekOrigin.Begin);
 
-            while (_fileReader.BaseStream.Position < endPosition - SizeOfRecord && _fileReader.BaseStream.Position < _fileReader.BaseStream.Length - SizeOfRecord)
+            while (_fileReader.BaseStream.Position < endPosition && _fileReader.BaseStream.Position <= _fileReader.BaseStream.Length - SizeOfRecord)
             {
                 var point = new BasePoint();
                 point.Time = GetTimeStamp(_fileReader.BaseStream.Position);
