@@ -244,7 +244,7 @@ namespace EvsaDex
                         {
                              using (Stream stream = new FileStream(binFName, FileMode.Open, FileAccess.Read))
                              {
-                                 using (DataStream mBuffer = (DataStream)formatter.Deserialize(stream))
+                                 DataStream mBuffer = (DataStream)formatter.Deserialize(stream);
                                  {
                                      string rawFname = GetRawDataFile(rawFiles, (fnsplit[0] + "_DF_"));
                                      value = mBuffer.LoadTrace(rawFname);
@@ -254,6 +254,7 @@ namespace EvsaDex
                                      }
                                      else
                                      {
+                                         mBuffer.Dispose();
                                          rvalue = false;
                                          errorMsg += "\n Channel " + channelIndex.ToString() + " unable to load the file";
                                      }
