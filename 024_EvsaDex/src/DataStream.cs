@@ -175,8 +175,8 @@ namespace EvsaDex
             if (inStartTime > inEndTime )
                 return returningList;
 
-            double startTime = m_Buffer0.StartTime;
-            double endTime = m_Buffer0.EndTime;
+            double startTime = m_Buffer0.StartTime * CLOCK_TICK_TIME;
+            double endTime = m_Buffer0.EndTime * CLOCK_TICK_TIME;
             int requestedPointsFromFileBuffer = numberOfPoints;
 
             int startIndex = 0;
@@ -195,8 +195,8 @@ namespace EvsaDex
 
                 // Both padded bounds are clamped to m_Buffer0's range. startIndex and endIndex are
                 // computed from them but not used further in this method.
-                startTime = (inStartTime - padTime > m_Buffer0.StartTime) ? (inStartTime - padTime) : m_Buffer0.StartTime;
-                endTime = (inEndTime + padTime < m_Buffer0.EndTime) ? inEndTime + padTime : m_Buffer0.EndTime;
+                startTime = (inStartTime - padTime > m_Buffer0.StartTime * CLOCK_TICK_TIME) ? (inStartTime - padTime) : m_Buffer0.StartTime * CLOCK_TICK_TIME;
+                endTime = (inEndTime + padTime < m_Buffer0.EndTime * CLOCK_TICK_TIME) ? inEndTime + padTime : m_Buffer0.EndTime * CLOCK_TICK_TIME;
                 requestedPointsFromFileBuffer = (int)((endTime -startTime) * rate);
                 startIndex = (int)((inStartTime - startTime) * rate);
                 endIndex = (int)((endTime - startTime) * rate); 
@@ -292,7 +292,7 @@ namespace EvsaDex
                 }
                 else
                 {
-                    m_PreviousDisplayPoints.Clear();
+                    m_PreviousDisplayPoints = new List<BasePoint>();
                 }
             }
             // The window is stored before fetching, so the next identical call takes the cache
@@ -300,10 +300,10 @@ namespace EvsaDex
             m_PreviousStartTime = inStartTime;
             m_PreviousEndTime = inEndTime;
             ShortDisplayChunk disp = new ShortDisplayChunk();
-            // The comparison is against EndTime, which is in ticks, while endTime is in the
-            // caller's time units.
-            if (endTime > EndTime)
-                endTime = EndTime;
+            // EndTime is in ticks, so it is scaled to the caller's time units for the
+            // comparison.
+            if (endTime > EndTime * CLOCK_TICK_TIME)
+                endTime = EndTime * CLOCK_TICK_TIME;
 
             long startLongTime = (long)(startTime / CLOCK_TICK_TIME);
             long endLongTime = (long)(endTime / CLOCK_TICK_TIME);
@@ -380,14 +380,14 @@ namespace EvsaDex
                 }
                 else
                 {
-                    m_PreviousDisplayPoints.Clear();
+                    m_PreviousDisplayPoints = new List<BasePoint>();
                 }
             }
             m_PreviousStartTime = inStartTime;
             m_PreviousEndTime = inEndTime;
             ShortDisplayChunk disp = new ShortDisplayChunk();
-            if (endTime > EndTime)
-                endTime = EndTime;
+            if (endTime > EndTime * CLOCK_TICK_TIME)
+                endTime = EndTime * CLOCK_TICK_TIME;
 
             long startLongTime = (long)(startTime / CLOCK_TICK_TIME);
             long endLongTime = (long)(endTime / CLOCK_TICK_TIME);
