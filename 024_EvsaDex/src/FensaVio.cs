@@ -375,6 +375,12 @@ namespace EvsaDex
             SAVECHROMATHREAD.Start();
             SAVECHROMATHREAD.Join();
 
+            if (selectedPath == "")
+            {
+                // A cancelled dialog saves nothing; live update resumes as after a save.
+                PlotHelper.IsLiveUpdate = true;
+                return;
+            }
             // The data store takes the directory and a bare file name with this one extension.
             selectedPath += ".grltrace";
             if (strdir == "")
@@ -1611,11 +1617,9 @@ namespace EvsaDex
                 float yOffset = 0;
                 float yoOffset = 0;
 
-                if (_xMarker != null && _markerStatus)
+                if (_xMarker != null && _markerStatus &&
+                    !(_xMarker.X < AxisXMinimum || _xMarker.X > AxisXMaximum))
                 {
-                    // Returning here also skips the O marker and the X-to-O labels.
-                    if (_xMarker.X < AxisXMinimum || _xMarker.X > AxisXMaximum)
-                        return;
 
                     var xpos = _layoutChartArea.AxisX.ValueToPixelPosition(_xMarker.X);
                     var ypos = (float)(_layoutChartArea.AxisY.ValueToPixelPosition(_layoutChartArea.AxisY.Minimum));
@@ -1971,7 +1975,7 @@ namespace EvsaDex
 
         private void BaseChart_AnnotationPositionChanging(object sender, AnnotationPositionChangingEventArgs e)
         {
-            var rect = sender as RectangleAnnotation;
+            var rect = e.Annotation as RectangleAnnotation;
 
             #region RectangleAnnotation
 
@@ -2002,7 +2006,7 @@ namespace EvsaDex
 
             #region VerticalLine Move
 
-            var vRect = sender as VerticalLineAnnotation;
+            var vRect = e.Annotation as VerticalLineAnnotation;
 
             if (vRect != null)
             {
@@ -2060,11 +2064,15 @@ namespace EvsaDex
                 var menuitem = e.ClickedItem as ToolStripMenuItem;
                 menuitem.Checked = !menuitem.Checked;
                 // An unplotted channel only toggles its check mark. It is added to
-                // measurementchannels when checked and not already present.
-                if (!measurementchannels.ContainsKey(GetMeasurementChannelEnum(e.ClickedItem.Name)))
+                // measurementchannels when checked and removed when unchecked; items that are
+                // not channels are not added.
+                if (GetMeasurementChannelEnum(e.ClickedItem.Name) != -1)
                 {
                     if (menuitem.Checked)
-                        measurementchannels.Add(GetMeasurementChannelEnum(e.ClickedItem.Name), GetMeasurementChannelEnum(e.ClickedItem.Name));
+                    {
+                        if (!measurementchannels.ContainsKey(GetMeasurementChannelEnum(e.ClickedItem.Name)))
+                            measurementchannels.Add(GetMeasurementChannelEnum(e.ClickedItem.Name), GetMeasurementChannelEnum(e.ClickedItem.Name));
+                    }
                     else
                         measurementchannels.Remove(GetMeasurementChannelEnum(e.ClickedItem.Name));
                 }
@@ -3162,6 +3170,7 @@ namespace EvsaDex
                 scrollBar.Maximum = msgfinalIndex - TotalRows;
                 this.Cursor = Cursors.Default;
             }
+            this.Cursor = Cursors.Default;
         }
         private void AxisScrollBar_ToolTipNeeded(object sender, TooltipNeededEventArgs e)
         {
