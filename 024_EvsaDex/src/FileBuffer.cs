@@ -251,16 +251,19 @@ namespace EvsaDex
         }
 
         /// <summary>
-        /// This is a plain flag checked and set without atomic operations. Waiters poll every 30 ms
+        /// This flag is checked and set under a monitor. Waiters poll every 30 ms
         /// and give up once the total exceeds the timeout.
         /// </summary>
         private bool GetFileLock(int timeOutMilliSecond)
         {
             bool ret = true;
-            if (! m_IsFileLocked )
+            lock (this)
             {
-                m_IsFileLocked = true;
-                return true;
+                if (! m_IsFileLocked )
+                {
+                    m_IsFileLocked = true;
+                    return true;
+                }
             }
 
             int sleepTime = 30;
@@ -273,14 +276,23 @@ namespace EvsaDex
                 {
                     return false;
                 }
+                lock (this)
+                {
+                    if (!m_IsFileLocked)
+                    {
+                        m_IsFileLocked = true;
+                        return ret;
+                    }
+                }
                     
-            } while (m_IsFileLocked);
-            m_IsFileLocked = true;
-            return ret;
+            } while (true);
         }
         private bool ReleaseFileLock()
         {
-            m_IsFileLocked = false;
+            lock (this)
+            {
+                m_IsFileLocked = false;
+            }
             return true;
         }
         /// <summary>
@@ -403,9 +415,8 @@ namespace EvsaDex
                             MaxIndex = i;
                         }
                         dataCount ++ ;
-                        // This is an exact comparison with a double, so a fractional bucket size
-                        // never matches and emits nothing.
-                        if( dataCount == div )
+                        // A fractional bucket size closes once the count reaches or passes it.
+                        if( dataCount >= div )
                         {
                             // Whichever of min and max came first in time is emitted first,
                             // keeping the envelope's shape.
@@ -550,7 +561,7 @@ namespace EvsaDex
             // covers only the unflushed tail.
             CopyWriteBufferToReadBuffer(0,m_WriteBufferLength);
          // If the first fase works, no need to got to the file system
-              if ( m_ReadBufferStartIndex >= startIndex && ! (m_ReadBufferStartIndex + m_ReadBufferLength > endIndex))
+              if ( startIndex >= m_ReadBufferStartIndex && ! (m_ReadBufferStartIndex + m_ReadBufferLength > endIndex))
               {
                   retun = GetSubSampleArray(startIndex - m_ReadBufferStartIndex,
                        endIndex - m_ReadBufferStartIndex, numberOfPoints);
@@ -569,7 +580,7 @@ namespace EvsaDex
                   if (endIndex > m_FileDataLength + m_WriteBufferLength )  endIndex = m_WriteBufferLength + m_FileDataLength;
 
                   //Test Case 1:  1 file read
-                  if (startIndex > 0 && endIndex < m_FileDataLength)
+                  if (startIndex >= 0 && endIndex < m_FileDataLength)
                   {
                       fileStart = startIndex;
                       fileEnd = endIndex;
@@ -577,7 +588,7 @@ namespace EvsaDex
                       bufferEnd = 0;
                   }
                   //2:  1 File 1Buffer
-                  else if (startIndex > 0 && endIndex > m_FileDataLength)
+                  else if (startIndex >= 0 && endIndex > m_FileDataLength)
                   {
                       fileStart = startIndex;
                       fileEnd = m_FileDataLength;
