@@ -255,7 +255,7 @@ namespace EvsaDex
 
             if(subSampleDurationPerPoint!=0)
             {
-                mod = (int)((subSampleDurationPerPoint*2) / ((m_SampleMultiplier) * SampleIntervel));
+                mod = Math.Max(1, (int)((subSampleDurationPerPoint*2) / ((m_SampleMultiplier) * SampleIntervel)));
             }
 
             short actMin = 0;
