@@ -26,9 +26,9 @@ namespace EvsaDex.Plot
             double timeForBaseTime = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(baseTime);
             double timeForInterval = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(sampleInterval);
             // Moves the start time back over the samples left from the previous call, so they keep
-            // their own times. Example: 5 stored samples at an interval time of 2 give baseTime -
-            // 10.
-            long beginningTime = (long)(baseTime - storeCount * timeForInterval);
+            // their own times. Example: 5 stored samples at a sample interval of 2 ticks give
+            // baseTime - 10.
+            long beginningTime = (long)(baseTime - storeCount * sampleInterval);
             // The two points of a block are offset by 0.25 and 0.75 of one sample interval from
             // the block start.
             double minUpdateInterval = timeForInterval * 0.25;
@@ -69,7 +69,7 @@ namespace EvsaDex.Plot
                             filteredList.Add(new BasePoint(xValue + minUpdateInterval, maxVal));
                             filteredList.Add(new BasePoint(xValue + maxUpdateInterval, minVal));
                         }
-                        beginningTime = (long)(beginningTime + timeForInterval * SubSampleRatio);
+                        beginningTime = (long)(beginningTime + sampleInterval * SubSampleRatio);
                         // Only the first SubSampleRatio samples are dropped. The rest stay stored
                         // and are used in the next block or the next call.
                         m_TempDataStore.RemoveRange(0, SubSampleRatio);
