@@ -223,6 +223,25 @@ public class TbtPipeTests
         Assert.Equal("Tester 2 Port 1: Target failed to support minimum PDO 5V@3A", result.TestDesc.Trim());
     }
 
+    /// <summary>
+    /// The four-port run's per-port verdict: a port whose e-load drew too little (0.5 A of 3 A) stays
+    /// Fail_Tester_Load_Not_Applied though its VCONN passes, and a port at 10% load (0.25 A of 0.3 A) passes.
+    /// </summary>
+    [Fact]
+    public void ValidateTheMeasurement_KeepsVbusLoadFailureAndJudgesLoadAgainstAppliedCurrent()
+    {
+        var iteration = new C2APIScript.ViewModel.Iteration_Data();
+        iteration.PortExecutionDatas.Add(new C2APIScript.Model.Port_Execution_Model(0, SelvaDex.ControllerPort.Port1, 1, 5.0, 3.0, 1.5, true)
+            { Measured_VBUS_Volt = 5.0, Measured_VBUS_Cur = 0.5, Measured_VCONN_Volt = 5.0, Measured_VCONN_Cur = 0.3 });
+        iteration.PortExecutionDatas.Add(new C2APIScript.Model.Port_Execution_Model(0, SelvaDex.ControllerPort.Port2, 1, 5.0, 0.3, 1.5)
+            { Measured_VBUS_Volt = 5.0, Measured_VBUS_Cur = 0.25, Measured_VCONN_Volt = 5.0, Measured_VCONN_Cur = 0.3 });
+        var validation = new C2APIScript.ViewModel.Port_Validation_Data();
+        new C2APIScript.Helpers.TBT_Validation_Helper(null).ValidateTheMeasurement(new List<C2APIScript.ViewModel.Iteration_Data> { iteration }, validation);
+        List<PDTestResult> ports = validation.TestDetails.TestResultObject.TestList.Single().TestList;
+        Assert.Equal(TestResult.Fail_Tester_Load_Not_Applied, ports[0].TestResult);
+        Assert.Equal(TestResult.Pass, ports[1].TestResult);
+    }
+
     /// <summary>The host's side of the pipe in-process: a device type with no four-port script gets no TBTTestData, and the engine still closes with "exit".</summary>
     [Fact]
     public void DeviceTypeWithoutScript_NoResultThenExit()
