@@ -104,6 +104,19 @@ public class TbtPipeTests
         Assert.Contains("SourceCap", File.ReadAllText(capture));
     }
 
+    /// <summary>The same run: the first tester's port 1 capture is saved with its messages, not after they were taken out.</summary>
+    [Fact]
+    public void FourPortRun_FirstTestersPort1CaptureHoldsItsMessages()
+    {
+        Dut dut = Dut.Parse("provider:5/3,9/3,15/3,20/5");
+        string report = Path.Combine(FWAppObj.FWHost.AppDataFolder, "Report", "TBT.2.1");
+        if (Directory.Exists(report))
+            Directory.Delete(report, true);
+        RunFourPort(ComplianceTestEnum.TBT_4Port_HostPowerCapacity, StartTester(new TesterState { Dut = dut }), StartTester(new TesterState { Dut = dut }));
+        string capture = Directory.GetFiles(report, "*Ctrl1_Port1_Capture.csv").Single();
+        Assert.Contains("SourceCap", File.ReadAllText(capture));
+    }
+
     /// <summary>
     /// The four-port scripts' set-up: one API object, two testers selected by controller index
     /// (the driver's shared link keeps a connection per index); run is called with the API object.
