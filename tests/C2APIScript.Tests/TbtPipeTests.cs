@@ -272,4 +272,17 @@ public class TbtPipeTests
             Assert.True(engine.Wait(10000));
         }
     }
+
+    /// <summary>The host closes the pipe before it sends a request: the engine sees the pipe's end and returns.</summary>
+    [Fact]
+    public void HostClosesPipe_EngineReturns()
+    {
+        Task engine;
+        using (var server = new NamedPipeServerStream("FourPortPipe"))
+        {
+            engine = Task.Run(() => new TBTExecutionEngine().Execute());
+            server.WaitForConnection();
+        }
+        Assert.True(engine.Wait(10000));
+    }
 }
