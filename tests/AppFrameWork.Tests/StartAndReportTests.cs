@@ -85,6 +85,16 @@ public class StartAndReportTests
     }
 
     [Fact]
+    public void ObjectSavedAgainReadsBackAsTheNewObject()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "serializer_test.deb");
+        File.Delete(path);
+        Assert.True(JSONSerializer.SerializeData(new List<int> { 1, 2, 3 }, path));
+        Assert.True(JSONSerializer.SerializeData(new List<int> { 4 }, path));
+        Assert.Equal(new List<int> { 4 }, (List<int>)JSONSerializer.DeserializeData(path, typeof(List<int>)));
+    }
+
+    [Fact]
     public void FramImageWithBadHeaderOrLengthIsRejected()
     {
         VdpwrSystemData sysData = new VdpwrSystemData();
