@@ -95,6 +95,12 @@ public class StartAndReportTests
     }
 
     [Fact]
+    public void ReportColumnKeepsTextAfterItsLastLineBreak()
+    {
+        Assert.Equal("Step 1<br />Step 2", new HtmlColumn("Step 1<br />Step 2").ColumnData);
+    }
+
+    [Fact]
     public void FramImageWithBadHeaderOrLengthIsRejected()
     {
         VdpwrSystemData sysData = new VdpwrSystemData();
