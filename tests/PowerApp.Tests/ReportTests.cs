@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -39,5 +40,24 @@ public class ReportTests
         string saved = Path.Combine(dir, "Saved.csv");
         list.ExportToCSVCustomLocation(saved);
         Assert.Equal(types, File.ReadAllLines(saved).Select(line => line.Split(',')[2].Trim('"')));
+    }
+
+    // The IV curve's points go into the page's script as JavaScript numbers, whatever the machine's number format.
+    [Fact]
+    public void IvCurvePlotKeepsDecimalPointsUnderACommaCulture()
+    {
+        CultureInfo saved = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var iv = new PowerApp.IVCurvePoints();
+            iv.SetNewPDO(1);
+            iv.TraceService_TraceUpdated(4.95, 1.5);
+            Assert.Contains("{x: [1.5],y: [4.95]", iv.GetFinalGraphResultPlot("IvCurve"));
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = saved;
+        }
     }
 }
