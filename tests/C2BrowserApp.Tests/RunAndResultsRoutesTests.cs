@@ -225,5 +225,29 @@ namespace C2BrowserApp.Tests
                 await program.Client.PutAsync("api/Results/PutClearTestResults", null);
             }
         }
+
+        [Fact]
+        public async Task SummaryCountsAbortedAndDocumentationCasesAsInformational()
+        {
+            TestCaseDetails Case(string id, TestResult result)
+            {
+                var tc = new TestCaseDetails(ComplianceTestEnum.OTHERS, "Case " + id, TestGroup.NONE, new SupportedDevice(), id) { IsSelected = true };
+                tc.TestResultObject.TestResult = result;
+                return tc;
+            }
+            var all = ModuleHelper.AllMoiTestList;
+            ModuleHelper.AllMoiTestList = new Dictionary<PDAppMode, List<TestCaseDetails>> { { PDAppMode.B2S, new List<TestCaseDetails> {
+                Case("1", TestResult.Aborted), Case("2", TestResult.ONLINE_DOCUMENTATION), Case("3", TestResult.Not_Run) } } };
+            try
+            {
+                var summary = JObject.Parse(await program.Client.GetStringAsync("api/Results/GetTestResults"))["summary"];
+                Assert.Equal(2, (int)summary["otherCount"]);
+            }
+            finally
+            {
+                ModuleHelper.AllMoiTestList = all;
+                await program.Client.PutAsync("api/Results/PutClearTestResults", null);
+            }
+        }
     }
 }
