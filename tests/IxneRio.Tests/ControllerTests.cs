@@ -40,5 +40,17 @@ namespace IxneRio.Tests
             BrivatraLicenseException ex = Assert.Throws<BrivatraLicenseException>(() => c2.SetEPRMode(true));
             Assert.Equal(LicenseRefusalReason.Unlicensed, ex.Reason);
         }
+
+        [Fact]
+        public void AnExtendedMessageThatFailsToBuildLeavesTesterCommunicationOn()
+        {
+            int status;
+            BrivatraC2Controller c2 = InitializedController(new TesterState(), out status);
+
+            // A chunk with a custom payload but none given: building it throws.
+            c2.SendExtendedMessage(SelvaDex.MsgType.CHUNK, false);
+
+            Assert.True(c2.C2_API_Controller.IsTesterCommEn);
+        }
     }
 }
