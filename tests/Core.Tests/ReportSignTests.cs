@@ -57,4 +57,13 @@ public class ReportSignTests
         var result = new HMACVerifier(new HMACSignatureStrategy()).VerifySignatureReports(folder);
         Assert.Equal(1, result.TamperedReportCount);
     }
+
+    [Fact]
+    public void AnUnsignedJsonCountsAsTampered()
+    {
+        string folder = NewFolder();
+        File.WriteAllText(Path.Combine(folder, "report.json"), "{ \"Result\": \"PASS\" }");
+        var result = new HMACVerifier(new HMACSignatureStrategy()).VerifySignatureReports(folder);
+        Assert.Equal(1, result.TamperedReportCount);
+    }
 }
