@@ -87,8 +87,8 @@ namespace FRAMHelper
                     {
                         uint intValue = Convert.ToUInt32(stringvalue, 16);
 
-                        // Little-endian, at most two bytes written: "0A0A" gives 0x0A, 0x0A;
-                        // decimal 300 gives 0x2C, 0x01. Higher bytes stay zero.
+                        // Little-endian: "0A0A" gives 0x0A, 0x0A; a decimal value fills up to
+                        // four bytes, 300 gives 0x2C, 0x01.
                         if (noOfBytes > 0)
                             array[0] = (byte)(intValue & 0xFF);
                         if (noOfBytes > 1)
@@ -102,6 +102,12 @@ namespace FRAMHelper
                         intValue >>= 8;
                         if (noOfBytes > 1)
                             array[1] = (byte)(intValue & 0xFF);
+                        intValue >>= 8;
+                        if (noOfBytes > 2)
+                            array[2] = (byte)(intValue & 0xFF);
+                        intValue >>= 8;
+                        if (noOfBytes > 3)
+                            array[3] = (byte)(intValue & 0xFF);
                     }
                 }
 

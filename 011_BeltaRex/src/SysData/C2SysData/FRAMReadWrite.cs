@@ -38,6 +38,8 @@ namespace BeltaRex.SysData.C2SysData
             int k = 0;
             List<byte> sendingBytelist = new List<byte>();
             List<RowData> tempRowDatalist = mFramData.Decodethesheet(fileName, framInput);
+            if (tempRowDatalist.Count == 0)
+                return false;
 
             for (int j = 0; j < tempRowDatalist.Count; j++)
             {

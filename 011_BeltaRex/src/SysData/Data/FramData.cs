@@ -195,6 +195,11 @@ namespace BeltaRex.SysData.Data
                 buff[1] = 0x0;
                 buff[2] = 0xE8;
                 bStatus = PD_Controller.EthernetCommunication.Read(ref buff, "");
+                if (!bStatus)
+                {
+                    FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugModeError, "ReadValuesFromFRAM() : read failed", DebLogIdentifier.Debug_log_All);
+                    return Data_absent;
+                }
                 Wait(100);
 
                 // Bytes are appended until the four-0x3B marker. The rest of the chunk is then
@@ -306,12 +311,12 @@ namespace BeltaRex.SysData.Data
                             uioffset = uioffset + (UInt32)singlewrite_bytesalone;
 
 
-                        } while (remainingbytes > singlewrite_bytesalone);
+                        } while (status && remainingbytes > singlewrite_bytesalone);
 
                         // The final frame reuses the 100-byte buffer, so anything after the
                         // remaining bytes is stale data from the previous frame. The length byte
                         // limits what the device takes.
-                        if (remainingbytes > 0) // in case if bytes still remain; then it's send as one complete packet
+                        if (status && remainingbytes > 0) // in case if bytes still remain; then it's send as one complete packet
                         {
 
                             hostSendPacket[0] = 0x6B;
@@ -420,9 +425,9 @@ namespace BeltaRex.SysData.Data
                             uioffset = uioffset + (UInt32)singlewrite_bytesalone;
 
 
-                        } while (remainingbytes > singlewrite_bytesalone);
+                        } while (status && remainingbytes > singlewrite_bytesalone);
 
-                        if (remainingbytes > 0) // in case if bytes still remain; then it's send as one complete packet
+                        if (status && remainingbytes > 0) // in case if bytes still remain; then it's send as one complete packet
                         {
 
                             hostSendPacket[0] = 0x6B;
@@ -741,7 +746,7 @@ namespace BeltaRex.SysData.Data
         /// <summary>
         /// Each line has the form "ID,startHex,byteCount,value,description,isAscii". Lines with
         /// fewer than six fields, and the "ID" header line, are skipped. Any parse error stops the
-        /// loop, and only the rows read so far are returned.
+        /// loop, and an empty list is returned.
         /// </summary>
         public List<RowData> Decodethesheet(string strFileName, FramInput fRAMInput = FramInput.File)
         {
@@ -823,12 +828,16 @@ namespace BeltaRex.SysData.Data
                         }
                         else
                         {
-                            // Only the low two bytes of a decimal value are stored, little-endian.
+                            // Up to four bytes of a decimal value are stored, little-endian.
                             // For example, 300 with byteCount 4 gives 0x2C,0x01,0,0.
                             UInt32 val = Convert.ToUInt32(strValue, 10);// get  Decimal ToInt32
                             if (_noOfbytes > 0) current_cell_bytes[0] = (byte)(val & 0xff);
                             val = val >> 8;
                             if (_noOfbytes > 1) current_cell_bytes[1] = (byte)(val & 0xff);
+                            val = val >> 8;
+                            if (_noOfbytes > 2) current_cell_bytes[2] = (byte)(val & 0xff);
+                            val = val >> 8;
+                            if (_noOfbytes > 3) current_cell_bytes[3] = (byte)(val & 0xff);
 
                         }
                     }
@@ -845,6 +854,7 @@ namespace BeltaRex.SysData.Data
             catch (Exception ex)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugModeInfo, $"{ex}", DebLogIdentifier.PD_Controller_Debug_log);
+                RowDataList.Clear();
             }
 
             return RowDataList;
@@ -858,6 +868,8 @@ namespace BeltaRex.SysData.Data
             int noOfbytes = 0;
             List<byte> strByteRow = new List<byte>();
             List<RowData> decodedRows = Decodethesheet(fileName, framInput);
+            if (decodedRows.Count == 0)
+                return false;
 
             for (int j = 0; j < decodedRows.Count; j++)
             {
