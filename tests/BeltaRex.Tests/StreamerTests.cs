@@ -24,5 +24,16 @@ namespace BeltaRex.Tests
             streamer.DecodeCClineData();
             Assert.Equal(count, streamer.m_iChunkStInd);
         }
+
+        [Fact]
+        public void PreviousPacketAfterTheLastNextPacketIsTheLastMessage()
+        {
+            CClineStreamerData streamer = new CClineStreamerData();
+            streamer.TotalmsgList.Add(new SelvaDex.PDMessage { m_MsgCategory = SelvaDex.MsgCatagory.PDMessage });
+            streamer.TotalmsgList.Add(new SelvaDex.PDMessage { m_MsgCategory = SelvaDex.MsgCatagory.PDMessage });
+            streamer.ConfigureMessageFilter(new List<SelvaDex.MsgCatagory> { SelvaDex.MsgCatagory.PDMessage });
+            Assert.Same(streamer.TotalmsgList[1], streamer.GetNextPacket(1));
+            Assert.Same(streamer.TotalmsgList[1], streamer.GetPreviousPacket());
+        }
     }
 }
