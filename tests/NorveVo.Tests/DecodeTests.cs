@@ -48,6 +48,17 @@ namespace NorveVo.Tests
             Assert.Equal(new List<uint> { FixedPdo5V3A, FixedPdo5V3A | (1u << 20) }, caps.GetByteData());
         }
 
+        /// <summary>A give-back request holds the minimum in bits 9:0 and the operating value in bits 19:10.</summary>
+        [Fact]
+        public void GiveBackRequestsHoldTheMinimumInTheLowField()
+        {
+            RequestMessage request = new RequestMessage();
+            request.AddBatteryRequestDataObjwithGivebackSup(40, 60, 1, GiveBack_Flag: true);
+            Assert.Equal(new List<uint> { 40u | (60u << 10) | (1u << 27) | (1u << 28) }, request.GetByteData());
+            request.AddFixedVariableRequestDataObjwithGivebackSup(100, 300, 1, GiveBack_Flag: true);
+            Assert.Equal(new List<uint> { 100u | (300u << 10) | (1u << 27) | (1u << 28) }, request.GetByteData());
+        }
+
         [Fact]
         public void CorruptedCrcIsFlagged()
         {
