@@ -104,6 +104,19 @@ public class TbtPipeTests
         Assert.Contains("SourceCap", File.ReadAllText(capture));
     }
 
+    /// <summary>The same run: the first tester's port 1 capture is saved with its messages, not after they were taken out.</summary>
+    [Fact]
+    public void FourPortRun_FirstTestersPort1CaptureHoldsItsMessages()
+    {
+        Dut dut = Dut.Parse("provider:5/3,9/3,15/3,20/5");
+        string report = Path.Combine(FWAppObj.FWHost.AppDataFolder, "Report", "TBT.2.1");
+        if (Directory.Exists(report))
+            Directory.Delete(report, true);
+        RunFourPort(ComplianceTestEnum.TBT_4Port_HostPowerCapacity, StartTester(new TesterState { Dut = dut }), StartTester(new TesterState { Dut = dut }));
+        string capture = Directory.GetFiles(report, "*Ctrl1_Port1_Capture.csv").Single();
+        Assert.Contains("SourceCap", File.ReadAllText(capture));
+    }
+
     /// <summary>
     /// The four-port scripts' set-up: one API object, two testers selected by controller index
     /// (the driver's shared link keeps a connection per index); run is called with the API object.
@@ -223,6 +236,25 @@ public class TbtPipeTests
         Assert.Equal("Tester 2 Port 1: Target failed to support minimum PDO 5V@3A", result.TestDesc.Trim());
     }
 
+    /// <summary>
+    /// The four-port run's per-port verdict: a port whose e-load drew too little (0.5 A of 3 A) stays
+    /// Fail_Tester_Load_Not_Applied though its VCONN passes, and a port at 10% load (0.25 A of 0.3 A) passes.
+    /// </summary>
+    [Fact]
+    public void ValidateTheMeasurement_KeepsVbusLoadFailureAndJudgesLoadAgainstAppliedCurrent()
+    {
+        var iteration = new C2APIScript.ViewModel.Iteration_Data();
+        iteration.PortExecutionDatas.Add(new C2APIScript.Model.Port_Execution_Model(0, SelvaDex.ControllerPort.Port1, 1, 5.0, 3.0, 1.5, true)
+            { Measured_VBUS_Volt = 5.0, Measured_VBUS_Cur = 0.5, Measured_VCONN_Volt = 5.0, Measured_VCONN_Cur = 0.3 });
+        iteration.PortExecutionDatas.Add(new C2APIScript.Model.Port_Execution_Model(0, SelvaDex.ControllerPort.Port2, 1, 5.0, 0.3, 1.5)
+            { Measured_VBUS_Volt = 5.0, Measured_VBUS_Cur = 0.25, Measured_VCONN_Volt = 5.0, Measured_VCONN_Cur = 0.3 });
+        var validation = new C2APIScript.ViewModel.Port_Validation_Data();
+        new C2APIScript.Helpers.TBT_Validation_Helper(null).ValidateTheMeasurement(new List<C2APIScript.ViewModel.Iteration_Data> { iteration }, validation);
+        List<PDTestResult> ports = validation.TestDetails.TestResultObject.TestList.Single().TestList;
+        Assert.Equal(TestResult.Fail_Tester_Load_Not_Applied, ports[0].TestResult);
+        Assert.Equal(TestResult.Pass, ports[1].TestResult);
+    }
+
     /// <summary>The host's side of the pipe in-process: a device type with no four-port script gets no TBTTestData, and the engine still closes with "exit".</summary>
     [Fact]
     public void DeviceTypeWithoutScript_NoResultThenExit()
@@ -239,5 +271,18 @@ public class TbtPipeTests
             Assert.Equal("exit", reader.ReadLine());
             Assert.True(engine.Wait(10000));
         }
+    }
+
+    /// <summary>The host closes the pipe before it sends a request: the engine sees the pipe's end and returns.</summary>
+    [Fact]
+    public void HostClosesPipe_EngineReturns()
+    {
+        Task engine;
+        using (var server = new NamedPipeServerStream("FourPortPipe"))
+        {
+            engine = Task.Run(() => new TBTExecutionEngine().Execute());
+            server.WaitForConnection();
+        }
+        Assert.True(engine.Wait(10000));
     }
 }
