@@ -524,19 +524,12 @@ namespace USB_PDModule
                                         // still report connected), ends the loop as "exit" does.
                                         string jsonString = reader.ReadLine();
 
-                                        if (jsonString == null)
-                                        {
-                                            writer.Close();
-                                            reader.Close();
-                                            break; // Exit the loop
-                                        }
-
-                                        if (string.IsNullOrEmpty(jsonString))
+                                        if (jsonString == string.Empty)
                                         {
                                             continue;
                                         }
 
-                                        if (jsonString == "exit")
+                                        if (jsonString == null || jsonString == "exit")
                                         {
                                             writer.Close();
                                             reader.Close();

@@ -104,9 +104,6 @@ namespace NorveVo
                 {
                     ExtHeader |= 0;
                     // Sets only bit 15, and only when Chunked is true.
-                    ExtHeader |= 0; //request chunk (bit 10) left clear
-
-                    ExtHeader |= 0; //chunk number (bits 11-14) left 0
                     ExtHeader |= 0x8000; //chunked
 
                 }

@@ -351,8 +351,8 @@ namespace IxneRio
                 // whatever is in PDpackets.
                 while (PDpackets.Count <= 5)
                 {
-                    PDpackets = GetMessages(port, true);
                     TimerDelay(1000);
+                    PDpackets = GetMessages(port, true);
                     iCount++;
                     if (iCount == 20)
                     {
@@ -441,8 +441,8 @@ namespace IxneRio
                 int iCount = 0;
                 while(PDpackets.Count <= 5)
                 {
-                    PDpackets = GetMessages(port, true);
                     TimerDelay(1000);
+                    PDpackets = GetMessages(port, true);
                     iCount++;
                     if(iCount == 20)
                     {

@@ -87,7 +87,6 @@ namespace C2APIScript
                 {
                     PDOElement MajorType1 = source_packet.PdoList[i].GetPDOElement(PDOEnum.SupplyType);
                     PDOElement fixedvoltage = source_packet.PdoList[i].GetPDOElement(PDOEnum.FixedVoltage);
-                    PDOElement maxvoltage = source_packet.PdoList[i].GetPDOElement(PDOEnum.MaxVoltage);
                     PDOElement maxfixedvoltage = source_packet.PdoList[i].GetPDOElement(PDOEnum.FixedVoltage);
                     PDOElement Pwrtype = source_packet.PdoList[i].GetPDOElement(PDOEnum.PPSType);
 

@@ -174,7 +174,7 @@ namespace AppFrameWork
                 rowData.Insert(0, index);
                 // The overall index is mapped to a position in the current in-memory chunk; rows
                 // already written to file cannot be edited here.
-                int position = (int)(index - ((long)m_TotalRows - m_RowData.Count));
+                int position = (int)(index - m_RowsInFile);
                 if (position >= 0 && position < m_RowData.Count)
                 {
                     m_RowData.RemoveAt(position);

@@ -363,7 +363,7 @@ namespace AppFrameWork
                         }
                         // The counter i counts from 0 within this chunk and is compared with the
                         // chunk's own length, so the read stops at chunk end.
-                        if (i > ChunkEndIndex - ChunkStartIndex)
+                        if (i > ChunkLength)
                         {
                             break;
                         }

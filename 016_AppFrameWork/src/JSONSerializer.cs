@@ -18,11 +18,9 @@ namespace AppFrameWork
                     // null, and that lands in the catch, which returns false.
                     saveLocation = System.IO.Path.Combine(saveLocation);
                     DataContractSerializer jsonFormatter = new DataContractSerializer(serObj.GetType());
-                    // For an existing file the old content is cleared and the new XML
-                    // replaces it. A later DeserializeData reads the file from its start.
+                    // For an existing file the old content is cleared (FileMode.Create) and the new
+                    // XML replaces it. A later DeserializeData reads the file from its start.
                     FileMode fMode = FileMode.Create;
-                    if (File.Exists(saveLocation))
-                        fMode = FileMode.Truncate;
                     using (FileStream file = File.Open(saveLocation, fMode))
                     {
                         jsonFormatter.WriteObject(file, serObj);

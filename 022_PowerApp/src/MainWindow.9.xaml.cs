@@ -273,11 +273,7 @@ namespace PowerApp
 
         private void MenuItem_Click_OpenReportFolder(object sender, RoutedEventArgs e)
         {
-            string strFolder = System.Windows.Forms.Application.StartupPath + "\\Report\\";
-            // As in btnOpenReport_Click, the folder is created first because Process.Start on a
-            // missing path throws.
-            if (!Directory.Exists(strFolder)) Directory.CreateDirectory(strFolder);
-            Process.Start(strFolder);
+            btnOpenReport_Click(sender, e);
         }
 
         private void MenuItem_Click_SavePort1Report(object sender, RoutedEventArgs e)

@@ -505,19 +505,14 @@ namespace PowerApp
 
                 for (int mCount = 2; mCount < parentRuntime.FocusPoints.Count; mCount++)
                 {
-                    System.Drawing.Point pt;
                     if(parentRuntime.FocusPoints[mCount].bPrepareToRecentre)
                     {
                         parentRuntime.FocusPoints[mCount].CurrentFocusPoint = new System.Drawing.Point(mThermalImage.Width / 2, mThermalImage.Height / 2);
                         parentRuntime.FocusPoints[mCount].bPrepareToRecentre = false;
-                        pt = parentRuntime.FocusPoints[mCount].CurrentFocusPoint;
                     }
-                    else
-                    {
-                        // Stored points for user spots are kept in frame pixels, whether set by a
-                        // click or by a recentre, and are used unscaled.
-                        pt = parentRuntime.FocusPoints[mCount].CurrentFocusPoint;
-                    }
+                    // Stored points for user spots are kept in frame pixels, whether set by a
+                    // click or by a recentre, and are used unscaled.
+                    System.Drawing.Point pt = parentRuntime.FocusPoints[mCount].CurrentFocusPoint;
                     // Spots are added after the single rectangle, so MeasurementSpots index mCount
                     // - 2 lines up with focus point mCount; the first two focus points never get a
                     // spot of their own.

@@ -392,7 +392,7 @@ namespace EvsaDex
             {
                 var strFileName = selectedPath;
                 _dataStore.SaveTrace(strdir, selectedPath);
-                // Live update is turned back on only after a save was attempted.
+                // Live update is turned back on after the save, as after a cancelled dialog.
                 PlotHelper.IsLiveUpdate = true;
             }
 

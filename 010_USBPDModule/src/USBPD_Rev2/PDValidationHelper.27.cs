@@ -380,8 +380,7 @@ namespace USB_PDModule.USBPD_Rev2
             try
             {
                 int ind = amsCurrent.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
-                if (ind >= 0)
-                    rcvdEnterMsg = DataStrmService.ObjCClinestreamer_PortA.TotalmsgList[ind];
+                rcvdEnterMsg = DataStrmService.ObjCClinestreamer_PortA.GetMessageFromTotallist(ind);
                 TestResult tResult = TestResult.Fail;
                 string lblInitBy = "PUT";
                 if (isTester)

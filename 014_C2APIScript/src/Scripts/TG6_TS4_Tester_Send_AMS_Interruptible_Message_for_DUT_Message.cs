@@ -63,8 +63,8 @@ namespace C2APIScript.Scripts
 
             #region Tester Queries Vendor Define Message
             ObjController.GroupMessageClear();
-            // DUT_Msg and false are passed here, whereas TG6_TS3 passes true; these
-            // arguments are the only setup difference between the two scripts.
+            // false is passed here, whereas TG6_TS3 passes true; this argument is the
+            // only setup difference between the two scripts.
             ObjController.Configure_Message_To_AMS_Interupt(false, MsgType.VendorDefined, MsgType.HardReset,
                                Type_of_Msg.DUT_Msg, Type_of_Msg.AMS_Tx_Msg, SOP_TYPE.SOP0, false,
                                 ControllerPort.Port1);

@@ -144,7 +144,7 @@ namespace C2APIScript.Scripts
             ObjController.WaitFor(2000);
             // Replaces the CC2 packets, so the CSV saved below holds only the CC1 pass.
             uutPacket = ObjController.GetMessages(ObjApiHelper.Controller_Port);
-            // Repeats the CC2 checks for CC1; a CC1 failure replaces the CC2 result and description,
+            // Repeats the CC2 checks for CC1; a CC1 failure overrides the CC2 result and adds to its description,
             // and a CC1 pass is recorded only if CC2 passed.
             Discover_ID = (PDMessage)ObjController.GetAssertionPDMsg(ControllerPort.Port0, MsgTypeSec.ControllerCC1ActiveSuccess);
             if (Discover_ID != null && Discover_ID.MsgDesc == MsgTypeSec.ControllerCC1ActiveSuccess.DeclaredName())

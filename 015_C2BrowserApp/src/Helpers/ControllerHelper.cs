@@ -113,10 +113,10 @@ namespace C2BrowserApp.Helpers
                 // as an AggregateException caught below.
                 Task.Run(() => C2Engine.Get_DUT_Capabilities((int)PortNumber)).Wait();
 
-                // The hex rewrite is applied to the model of the port that was read.
-                UpdateHexValues((PortNumber == PortNumber.PortA) ? ModuleHelper.GetDeviceCaps_P1 : ModuleHelper.GetDeviceCaps_P2);
-
                 getCapsData = (PortNumber == PortNumber.PortA) ? ModuleHelper.GetDeviceCaps_P1 : ModuleHelper.GetDeviceCaps_P2;
+
+                // The hex rewrite is applied to the model of the port that was read.
+                UpdateHexValues(getCapsData);
 
                 FWAppObj.FWHost.HostState = _hostState;
             }

@@ -54,7 +54,7 @@ namespace AppFrameWork.RealTimeDataModule
 
 
                         int searchStartIndex = 0;
-                        // Only the first read searches for the first 0xFF 0xFF 0xFF 0xFF marker;
+                        // Only the first read, or the first read after a lost marker, searches for the 0xFF 0xFF 0xFF 0xFF marker;
                         // later reads expect a packet at offset 0 because leftovers are kept from
                         // a packet boundary.
                         if (isFirstRead)

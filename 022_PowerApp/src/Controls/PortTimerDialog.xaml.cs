@@ -65,20 +65,19 @@ namespace PowerApp.Controls
             }
             else
             {
+                // Fields above 59 are not capped, e.g. 1 h 30 m 15 s = 3600 + 1800 + 15 = 5415
+                // s, and 90 min alone gives 5400 s.
+                double hours = int.Parse(txtboxHours.Text.Trim().Replace(" ", ""));
+                double minutes = int.Parse(txtboxMinutes.Text.Trim().Replace(" ", ""));
+                double seconds = int.Parse(txtboxSeconds.Text.Trim().Replace(" ", ""));
                 // A run must last at least one second, so an all-zero entry keeps the dialog open.
-                if (int.Parse(txtboxHours.Text.Trim().Replace(" ", "")) == 0 && int.Parse(txtboxMinutes.Text.Trim().Replace(" ", "")) == 0 &&
-                     int.Parse(txtboxSeconds.Text.Trim().Replace(" ", "")) == 0)
+                if (hours == 0 && minutes == 0 && seconds == 0)
                 {
                     MessageBox.Show("The time duration setting must be more than 0 seconds", "Invalid Values Entered",
                           MessageBoxButton.OK, MessageBoxImage.Hand);
                 }
                 else
                 {
-                    // Fields above 59 are not capped, e.g. 1 h 30 m 15 s = 3600 + 1800 + 15 = 5415
-                    // s, and 90 min alone gives 5400 s.
-                    double hours = int.Parse(txtboxHours.Text.Trim().Replace(" ", ""));
-                    double minutes = int.Parse(txtboxMinutes.Text.Trim().Replace(" ", ""));
-                    double seconds = int.Parse(txtboxSeconds.Text.Trim().Replace(" ", ""));
                     double total = 0;
                     total += hours * 60 * 60;
                     total += minutes * 60;

@@ -137,7 +137,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // the port A message list.
                         int build_test_msg_ind = AMS_validation_ams.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
 
-                        objSOPMSG = (build_test_msg_ind >= 0) ? m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[build_test_msg_ind] : null;
+                        objSOPMSG = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(build_test_msg_ind);
 
                         // A second captured element means the sink replied. Otherwise the sink
                         // ignored the request, and that is a failure.
@@ -414,7 +414,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         int build_test_msg_ind = AMS_validation_ams.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
 
                         // A negative index yields null rather than indexing the list with it.
-                        objSOPMSG = (build_test_msg_ind >= 0) ? m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[build_test_msg_ind] : null;
+                        objSOPMSG = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(build_test_msg_ind);
 
                         // Without the tester's own request the result is Borderline, as for other
                         // tester-side misses.

@@ -256,7 +256,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 if (objNewMsgResponse.msgType == MsgType.SOURCE_CAPABILITIES_EXTENDED && objNewMsgResponse.IsTesterMsg == false)
                                 {
                                     objTestResultAssertion_2.UpdateTestResult(TestResult.Pass);
-                                    objTestResultAssertion_2.UpdateTestDesc("UUT respond " + objNewMsgResponse.msgType.ToString() + " to Get_Source_Cap_Extended message.");
+                                    objTestResultAssertion_2.UpdateTestDesc("UUT respond " + objNewMsgResponse.msgType.DeclaredName() + " to Get_Source_Cap_Extended message.");
                                 }
                                 else if ((objNewMsgResponse.msgType == MsgType.SOFT_RESET && objNewMsgResponse.IsTesterMsg == false) || (objNewMsgResponse.msgType == MsgType.NOT_SUPPORTED))
                                 {

@@ -907,8 +907,8 @@ namespace USB_PDModule.USBPD_Rev2.USB4
 
                 if (clockTick > -1)
                 {
-                    // startTime is set before the voltage read so that ValidateVCONNPowerCycle can
-                    // use it as the start of the re-apply interval.
+                    // startTime is set before the voltage read so that the caller can use it as the
+                    // start of the re-apply interval.
                     startTime = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTick);
                     if (enabledLine == 1)
                     {

@@ -628,13 +628,12 @@ namespace PowerApp.ExternalEquipment.FLIR
                 {
                     // A Sleep value that is not a number falls back to 1000.
                     Sleep = int.Parse(usrSetting.txtSleep.Text);
-                    mTimerRefreshUi.Interval = Sleep;
                 }
                 catch (Exception)
                 {
                     Sleep = 1000;
-                    mTimerRefreshUi.Interval = Sleep;
                 }
+                mTimerRefreshUi.Interval = Sleep;
             });
 
             // Runs before any focus points are created, so it removes lines and controls for the
