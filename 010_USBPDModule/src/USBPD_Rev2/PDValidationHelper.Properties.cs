@@ -51,7 +51,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// Reset to 30 in ResetTestSpecificChanges, so a per-test change lasts only until that
         /// reset.
         /// </summary>
-        public int iMaxTimer = 30; //GR2-LTP-Env-PD270-241 - To wait till 30 sec
+        public int iMaxTimer = 30; // To wait till 30 sec
 
         #region Properties
 
@@ -288,7 +288,7 @@ namespace USB_PDModule.USBPD_Rev2
 
         #region Common Group Cmd Helper methods
         /// <summary>
-        /// Function responsible to Get Group Cmd Packet For DP8.7 - GR2-LTP-Env-PD270-263
+        /// Function responsible to Get Group Cmd Packet For DP8.7
         /// </summary>
         /// <param name="objCurrentIterationDetails"></param>
         /// <param name="checkID"></param>
@@ -328,7 +328,7 @@ namespace USB_PDModule.USBPD_Rev2
             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Critical, $"Last {MsgTypeSec.BiStatus.DeclaredName()} message present at protocol index {lastIndex}");
             // The firmware execute streamer is disabled once the result is recorded, here and on
             // operator decline.
-            m_ObjConfHelp.m_objPDCtrlGen2.DisableFWExecuteStreamer(); //GR1-DPM-TC5-13
+            m_ObjConfHelp.m_objPDCtrlGen2.DisableFWExecuteStreamer();
         }
 
         /// <summary>
@@ -339,7 +339,7 @@ namespace USB_PDModule.USBPD_Rev2
         {
             retTestRes.UpdateTestResult(TestResult.FAILED);
             retTestRes.UpdateTestDesc($"Test operator declined to make external connections on the DP end of the Adapter", -1, false);
-            m_ObjConfHelp.m_objPDCtrlGen2.DisableFWExecuteStreamer();//GR1-DPM-TC5-13
+            m_ObjConfHelp.m_objPDCtrlGen2.DisableFWExecuteStreamer();
 
         }
 
@@ -457,7 +457,7 @@ namespace USB_PDModule.USBPD_Rev2
                     // The reference model is built before isDPConfig is set. isDPConfig must be
                     // set before ValidateDpConfiguration reads it.
                     ValidateDPConfigureAMS(objCurrentIterationDetail, ref DPConfigAMSRefDS, dpamVersion, null, isSVDM2_1);
-                    DPConfigAMSRefDS.isDPConfig = true; //GR1-DPM-TC5-2.3, GR1-DPM-TC5-2.5
+                    DPConfigAMSRefDS.isDPConfig = true;
                     ValidateDpConfiguration(valTestResult, iOccurrence, objCurrentIterationDetail, DPConfigAMSRefDS, dpStatusAmsSeq);
                 }
                 else if (dpamVersion == DPAM_V2_1)
@@ -469,7 +469,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (GetDiscover_Mode_Response(valTestResult, iOccurrence, objCurrentIterationDetail, ref discModeRespPdMsgSOP1))
                     {
                         ValidateDPConfigureAMS(objCurrentIterationDetail, ref DPConfigAMSRefDS, dpamVersion, discModeRespPdMsgSOP1, isSVDM2_1);
-                        DPConfigAMSRefDS.isDPConfig = true; //GR1-DPM-TC5-2.3, GR1-DPM-TC5-2.5
+                        DPConfigAMSRefDS.isDPConfig = true;
                         ValidateDpConfiguration(valTestResult, iOccurrence, objCurrentIterationDetail, DPConfigAMSRefDS, dpStatusAmsSeq);
                     }                    
                 }
@@ -499,9 +499,8 @@ namespace USB_PDModule.USBPD_Rev2
                 // If the SOP Discover Mode response has no SVID payload element, the sequence is
                 // looked up again with CRC validation turned on and SOP given explicitly. That
                 // second result replaces the first.
-                if (retIsPktPresent && !TryGetPayloadMsgElement(discModeRespPdMsgSOP1.PdoList, PDOEnum.Payload_VDMStructured_Svid_UnstructVDMID_Svid, out objElement)) //GR1-DPM-TC5-1.2 - UPD-ALT-6.10
+                if (retIsPktPresent && !TryGetPayloadMsgElement(discModeRespPdMsgSOP1.PdoList, PDOEnum.Payload_VDMStructured_Svid_UnstructVDMID_Svid, out objElement)) //UPD-ALT-6.10
                 {
-                    //GR1-DPM-TC5-6.4
                     retIsPktPresent = Validate_Alt_Mode_Sequence(objDiscIDSOP1, objCurrentIterationDetail.msgList, iOccurrence, objCurrentIterationDetail.iStAmsList,
                                                                      objCurrentIterationDetail.iSPAmsList, AMSName.DISCOVER_MODE, VDM_CMD.DISCOVER_MODE, VDM_CMD_Type.Response, ref discModeRespPdMsgSOP1, ref validAMSObj, isNotToValidCRC: false, sopType: SOP_TYPE.SOP);
                 }
