@@ -463,10 +463,10 @@ namespace USB_PDModule
                 fwmsg1.MsgHdrPld.AddRange(DevPdCtrl.m_databuffer_PDC);
                 AllMsgsGroup1.msgList.Add(fwmsg1);
                 FwMsgCfg fwmsg2 = new FwMsgCfg(true, true, SOP_TYPE.SOP_1, false);
-                uint tmp2 = 10;
+                uint extMsgHeader = 10;
                 // The request is set up as 10 chunks over the full 264-byte buffer. Only the first
                 // 30 bytes are copied into the SOP' message that follows.
-                DevPdCtrl.ConfigExdMsgSettings(tmp2, buffer);
+                DevPdCtrl.ConfigExdMsgSettings(extMsgHeader, buffer);
                 byte[] SNADSCAP_req = new byte[30];
                 for (int cnt = 0; cnt < 30; cnt++)
                 {

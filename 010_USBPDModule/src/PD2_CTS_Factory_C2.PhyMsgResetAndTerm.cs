@@ -297,18 +297,18 @@ namespace USB_PDModule
                     msggrp1 = new BeltaRex.FwMsgGrp();
                     msggrp1.cfgType = BeltaRex.FwMsgCfgType.TX_MSG_ONLY;
 
-                    BeltaRex.FwMsgCfg obj1 = new BeltaRex.FwMsgCfg(false, true, SelvaDex.SOP_TYPE.SOP_MSG, true);
+                    BeltaRex.FwMsgCfg sinkTxOkOffMsg = new BeltaRex.FwMsgCfg(false, true, SelvaDex.SOP_TYPE.SOP_MSG, true);
                     objHelper.objTester.Enable_Disable_SinkTxOK(false);
-                    obj1.MsgHdrPld.AddRange(objHelper.objTester.m_databuffer_PDC);                    
-                    msggrp1.msgList.Add(obj1);
+                    sinkTxOkOffMsg.MsgHdrPld.AddRange(objHelper.objTester.m_databuffer_PDC);                    
+                    msggrp1.msgList.Add(sinkTxOkOffMsg);
 
                     int rev = 2;
-                    BeltaRex.FwMsgCfg obj2 = new BeltaRex.FwMsgCfg(false, false, SelvaDex.SOP_TYPE.SOP_MSG, true);
+                    BeltaRex.FwMsgCfg revision2Msg = new BeltaRex.FwMsgCfg(false, false, SelvaDex.SOP_TYPE.SOP_MSG, true);
                     objHelper.objTester.SetTesterMsgRevNum(rev, true);
-                    obj2.MsgHdrPld.AddRange(objHelper.objTester.m_databuffer_PDC);
-                    msggrp1.msgList.Add(obj2);
+                    revision2Msg.MsgHdrPld.AddRange(objHelper.objTester.m_databuffer_PDC);
+                    msggrp1.msgList.Add(revision2Msg);
 
-                    BeltaRex.FwMsgCfg obj3 = new BeltaRex.FwMsgCfg(true, true, SelvaDex.SOP_TYPE.SOP_MSG, false);
+                    BeltaRex.FwMsgCfg requestThirdMsg = new BeltaRex.FwMsgCfg(true, true, SelvaDex.SOP_TYPE.SOP_MSG, false);
                     // The payload value is chosen by IsDUTUnChunked: 0x00000002 when the DUT is
                     // unchunked, 0x00008002 otherwise.
                     uint msgval = 0x00000002;
@@ -319,26 +319,26 @@ namespace USB_PDModule
                         }
                    
                     
-                   obj3.UpdateHeader(SelvaDex.MsgType.RequestThird, 2, 1, true);
-                    obj3.UpdatePayload(new List<uint>() { msgval });
-                    msggrp1.msgList.Add(obj3);
+                   requestThirdMsg.UpdateHeader(SelvaDex.MsgType.RequestThird, 2, 1, true);
+                    requestThirdMsg.UpdatePayload(new List<uint>() { msgval });
+                    msggrp1.msgList.Add(requestThirdMsg);
 
                     // The tester revision is set back to 1 inside the same group, so later traffic
                     // is not sent with revision 2.
                     rev = 1;
-                    BeltaRex.FwMsgCfg obj4 = new BeltaRex.FwMsgCfg(false, false, SelvaDex.SOP_TYPE.SOP_MSG, true);
+                    BeltaRex.FwMsgCfg revision1Msg = new BeltaRex.FwMsgCfg(false, false, SelvaDex.SOP_TYPE.SOP_MSG, true);
                     objHelper.objTester.SetTesterMsgRevNum(rev, true);
-                    obj4.MsgHdrPld.AddRange(objHelper.objTester.m_databuffer_PDC);
-                    msggrp1.msgList.Add(obj4); 
+                    revision1Msg.MsgHdrPld.AddRange(objHelper.objTester.m_databuffer_PDC);
+                    msggrp1.msgList.Add(revision1Msg); 
                     
                     
-                    BeltaRex.FwMsgCfg obj5 = new BeltaRex.FwMsgCfg(false, true, SelvaDex.SOP_TYPE.SOP_MSG, true);
+                    BeltaRex.FwMsgCfg sinkTxOkOnMsg = new BeltaRex.FwMsgCfg(false, true, SelvaDex.SOP_TYPE.SOP_MSG, true);
                     // SinkTxOK is enabled again at the end of the group because it was disabled at
                     // the start.
                     objHelper.objTester.Enable_Disable_SinkTxOK(true);
                     
-                    obj5.MsgHdrPld.AddRange(objHelper.objTester.m_databuffer_PDC);
-                    msggrp1.msgList.Add(obj5);
+                    sinkTxOkOnMsg.MsgHdrPld.AddRange(objHelper.objTester.m_databuffer_PDC);
+                    msggrp1.msgList.Add(sinkTxOkOnMsg);
                     
                     
                     objHelper.objTester.IsTesterCommEn = true;

@@ -120,15 +120,15 @@ namespace USB_PDModule.FunctionalTestCases
             dResistance = 0;
             try
             {
-                double v1 = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetValueAtTime(8, dStartTime);
-                // Treats v1 as the divider voltage against a 3.3 V supply through a 1 megohm
-                // reference; e.g. v1 = 1.65 gives 1,000,000 ohm, shown below as 1000 K ohm. v1
+                double sbuVoltage = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetValueAtTime(8, dStartTime);
+                // Treats sbuVoltage as the divider voltage against a 3.3 V supply through a 1 megohm
+                // reference; e.g. sbuVoltage = 1.65 gives 1,000,000 ohm, shown below as 1000 K ohm. sbuVoltage
                 // equal to 3.3 divides by zero and yields infinity rather than throwing.
-                dResistance = ((v1 * 1000000) / (3.3 - v1));
+                dResistance = ((sbuVoltage * 1000000) / (3.3 - sbuVoltage));
                 dResistance /= 1000;
                 string strDesc = "Resistance value: " + dResistance.ToString("#0.###") + "K ohm" +
                                                    ",start time: " + dStartTime.ToString("#0.####") + "S" +
-                                                   ", voltage: " + v1.ToString("#0.###") + "V";
+                                                   ", voltage: " + sbuVoltage.ToString("#0.###") + "V";
                 AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, $"Functional - 4.1.1 - SBU impedence {strDesc}", DebLogIdentifier.Neutral);
                 // 630 K ohm or more passes; below that the result is a warning and the measured
                 // values are appended to the description.

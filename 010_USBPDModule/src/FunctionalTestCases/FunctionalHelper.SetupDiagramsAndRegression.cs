@@ -522,11 +522,11 @@ namespace USB_PDModule.FunctionalTestCases
                     if (msgTstPt1 != null)
                     {
                         //validate vbus control
-                        double val01 = msgTstPt1.dStartTime + 0.05;
+                        double measureStartTime = msgTstPt1.dStartTime + 0.05;
                         double averageVolt = FWHost.RTDataManager.GetAverageValue(
-                            (int)LSADC_Channel.CH3_HV_PMON, val01,
+                            (int)LSADC_Channel.CH3_HV_PMON, measureStartTime,
                             0.01, true);
-                        ValidateSignalLevel(3.5, 3.8, averageVolt, resRegStart, val01, 0.01,
+                        ValidateSignalLevel(3.5, 3.8, averageVolt, resRegStart, measureStartTime, 0.01,
                             isTester);
                     }
                     else

@@ -92,8 +92,7 @@ namespace USB_PDModule.USBPD_Rev2
                     double alertResp_GoodCRC_StartTime = respAlertGoodCRC_PDMsg.dStopTime;
                     // Math.Abs makes the result independent of which GoodCRC ended first. The
                     // difference in dStopTime units is scaled by PDSpecLimits.Thousand.
-                    double alertRespGContactTime = Math.Abs(alertResp_GoodCRC_StartTime - alertGoodCRC_StartTime) * PDSpecLimits.Thousand;
-                    return alertRespGContactTime;
+                    return Math.Abs(alertResp_GoodCRC_StartTime - alertGoodCRC_StartTime) * PDSpecLimits.Thousand;
                 }
             }
             catch (Exception ex)

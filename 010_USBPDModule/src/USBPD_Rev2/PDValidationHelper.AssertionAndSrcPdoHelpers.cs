@@ -732,13 +732,13 @@ namespace USB_PDModule.USBPD_Rev2
 
             }
 
-            string abc = "";
+            string pdoBytesText = "";
             for (int i = 0; i < SrcCapsCapsPDO.Length; i++)
             {
-                abc += "0x" + SrcCapsCapsPDO[i].ToString("X") + ", ";
+                pdoBytesText += "0x" + SrcCapsCapsPDO[i].ToString("X") + ", ";
 
             }
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, System.Reflection.MethodBase.GetCurrentMethod().Name + abc);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, System.Reflection.MethodBase.GetCurrentMethod().Name + pdoBytesText);
 
         }
             catch (Exception ex)

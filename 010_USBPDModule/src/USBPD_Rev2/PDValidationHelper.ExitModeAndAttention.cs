@@ -116,7 +116,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// </summary>
         public bool ValidateVDMExitMode(PDTestResult objTestCase, PDMessage respMsg_Enter_Mode, SOP_TYPE sopType = SOP_TYPE.SOP)
         {
-            bool flag = false;
+            bool isExitModeAcked = false;
             try
             {
                 // The search starts at the Enter Mode response index, so an Exit Mode AMS before
@@ -133,7 +133,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (msg_SentData != null && msg_SentData.vdmCmdType == VDM_CMD_Type.ACK && !msg_SentData.IsTesterMsg && msg_SentData.sopType == sopType)
                     {
                         objTestCase.UpdateTestDesc(string.Format("{0} sent {1} {2} for Exit Mode at protocol index {3}.", OriginType.UUT.DeclaredName(), msg_SentData.vdmCmd.DeclaredName(), msg_SentData.vdmCmdType.DeclaredName(), msg_SentData.ActualGlobalIndex), -1);
-                        flag = true;
+                        isExitModeAcked = true;
                     }
                     else
                     {
@@ -150,7 +150,7 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 LogExceptionIntoDebugLogger(ex);
             }
-            return flag;
+            return isExitModeAcked;
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Min, "CCLine Read Started :" + DateTime.Now.ToString());
                 int iInitialMsgCnt = iInitialGoodcrcCnt;
-                int x = 0;
+                int pollCount = 0;
                 int mili = 1000;
                 WaitFor(iInitTimeoutSecs * mili);    //Wait for Current initiator response
                 WaitFor(iEstTimeSecs * mili);        //Wait for PPS and Tester response
@@ -42,8 +42,8 @@ namespace USB_PDModule.USBPD_Rev2
                     //Adding additional delay for PPS test 
                     WaitFor(1000);
 
-                    x++;
-                    if (x > iEstTimeSecs)
+                    pollCount++;
+                    if (pollCount > iEstTimeSecs)
                         break;
                 }
                 iInitialGoodcrcCnt = m_StrmServ.GetCCLineMsg.Count;

@@ -130,17 +130,17 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 {
                     // Enum values of different types are compared by their ToString names, so the
                     // VIF and packet enums must share member names.
-                    string temp = "VIF: " + dataCap?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)Check_1.ParamValue).ToString(); //Debug Info
+                    string vifAndPacketValues = "VIF: " + dataCap?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)Check_1.ParamValue).ToString(); //Debug Info
                     if (((UUT_IsSupported)Check_1.ParamValue).ToString() != (dataCap?.DeclaredName() ?? ""))
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Failed);
                         Check_ID_header_VDO.UpdateTestDesc("B31 (Data_Capable_as_USB_Host) : DUT's Data capable as USB Host mismatch with respect to VI file "
-                            + temp);
+                            + vifAndPacketValues);
                     }
                     else
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Passed);
-                        Check_ID_header_VDO.UpdateTestDesc("B31 (Data_Capable_as_USB_Host) : " + temp);
+                        Check_ID_header_VDO.UpdateTestDesc("B31 (Data_Capable_as_USB_Host) : " + vifAndPacketValues);
                     }
 
                 }
@@ -153,18 +153,18 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 //Verify as per VI file
                 if (status2)
                 {
-                    string temp = "VIF: " + dataCap2?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)Check_2.ParamValue).ToString();
+                    string vifAndPacketValues = "VIF: " + dataCap2?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)Check_2.ParamValue).ToString();
                     //Verify as per VI file
                     if (((UUT_IsSupported)Check_2.ParamValue).ToString() != (dataCap2?.DeclaredName() ?? ""))
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Failed);
                         Check_ID_header_VDO.UpdateTestDesc("B30 (Data_Capable_as_USB_Device) : DUT's Data capable as USB Device mismatch with respect to VI file "
-                            + temp);
+                            + vifAndPacketValues);
                     }
                     else
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Passed);
-                        Check_ID_header_VDO.UpdateTestDesc("B30 (Data_Capable_as_USB_Device) : " + temp);
+                        Check_ID_header_VDO.UpdateTestDesc("B30 (Data_Capable_as_USB_Device) : " + vifAndPacketValues);
                     }
 
                 }
@@ -181,17 +181,17 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 //---Verify as per VI file
                 if (status3)
                 {
-                    string temp = "VIF: " + Prd_Type1?.DeclaredName() + " ,PD packet: " + ((VDM_PRODUCT_Type_Cable)Check_3.ParamValue).DeclaredName();
+                    string vifAndPacketValues = "VIF: " + Prd_Type1?.DeclaredName() + " ,PD packet: " + ((VDM_PRODUCT_Type_Cable)Check_3.ParamValue).DeclaredName();
                     if ((VDM_PRODUCT_Type_Cable)Check_3.ParamValue != Prd_Type1)
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Failed);
                         Check_ID_header_VDO.UpdateTestDesc("B29…27 (Product_Type) : DUT's Product type mismatch with respect to VI file "
-                            + temp);
+                            + vifAndPacketValues);
                     }
                     else
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Passed);
-                        Check_ID_header_VDO.UpdateTestDesc("B29…27 (Product_Type ) : " + temp);
+                        Check_ID_header_VDO.UpdateTestDesc("B29…27 (Product_Type ) : " + vifAndPacketValues);
                     }
                 }
                 #endregion
@@ -204,17 +204,17 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                
                 if (status5)
                 {
-                    string temp = "VIF: " + Modal_operation_supported?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)Check_5.ParamValue).ToString();
+                    string vifAndPacketValues = "VIF: " + Modal_operation_supported?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)Check_5.ParamValue).ToString();
                     if (((UUT_IsSupported)Check_5.ParamValue).ToString() != (Modal_operation_supported?.DeclaredName() ?? ""))
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Failed);
                         Check_ID_header_VDO.UpdateTestDesc("B26 (Modal_Operation_Supported) : DUT's Modal Operation Supported mismatch with respect to VI file "
-                            + temp);
+                            + vifAndPacketValues);
                     }
                     else
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Passed);
-                        Check_ID_header_VDO.UpdateTestDesc("B26 (Modal_Operation_Supported) : " + temp);
+                        Check_ID_header_VDO.UpdateTestDesc("B26 (Modal_Operation_Supported) : " + vifAndPacketValues);
                     }
                 }
                 #endregion
@@ -227,19 +227,19 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 //---Verify as per VI file
                 if (status4)
                 {
-                    string temp = "VIF: " + Check_0.SpecVal + " ,PD packet: " + Check_4.ParamValue;
+                    string vifAndPacketValues = "VIF: " + Check_0.SpecVal + " ,PD packet: " + Check_4.ParamValue;
                     // The packet value and the VIF SpecVal are compared directly, so both must be
                     // on the same scale.
                     if (Check_4.ParamValue != Check_0.SpecVal)
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Failed);
                         Check_ID_header_VDO.UpdateTestDesc("B15-0 (USB_VID) : DUT's Vendor ID mismatch with respect to VI file "
-                            + temp);
+                            + vifAndPacketValues);
                     }
                     else
                     {
                         Check_ID_header_VDO.UpdateTestResult(TestResult.Passed);
-                        Check_ID_header_VDO.UpdateTestDesc("B15-0 (USB_VID) : " + temp);
+                        Check_ID_header_VDO.UpdateTestDesc("B15-0 (USB_VID) : " + vifAndPacketValues);
                     }
                 }
                 #endregion
@@ -323,16 +323,16 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 bool status_2 = ModuleHelper.TryGetVIFElementStatus_New(Check_a, Check_Cert_Stat_VDO, USB_PD_Module_C2_Enums.USB_XID, true);
                 if (status_2)
                 {
-                    string temp = "XID" + " :: VIF: " + Check_a.SpecVal + " ,PD packet: " + Check_8.ParamValue;
+                    string vifAndPacketValues = "XID" + " :: VIF: " + Check_a.SpecVal + " ,PD packet: " + Check_8.ParamValue;
                     if (Check_8.ParamValue != Check_a.SpecVal)
                     {
                         Check_Cert_Stat_VDO.UpdateTestResult(TestResult.Failed);
-                        Check_Cert_Stat_VDO.UpdateTestDesc("[FAIL] :: " + temp);
+                        Check_Cert_Stat_VDO.UpdateTestDesc("[FAIL] :: " + vifAndPacketValues);
                     }
                     else
                     {
                         Check_Cert_Stat_VDO.UpdateTestResult(TestResult.Passed);
-                        Check_Cert_Stat_VDO.UpdateTestDesc("[PASS] :: " + temp);
+                        Check_Cert_Stat_VDO.UpdateTestDesc("[PASS] :: " + vifAndPacketValues);
                     }
                 }
                 #endregion Check XID value
@@ -352,16 +352,16 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 //---Verify as per VI file
                 if (status_3)
                 {
-                    string temp = "PID" + " :: VIF: " + Check_c.SpecVal + " ,PD packet: " + Check_10.ParamValue;
+                    string vifAndPacketValues = "PID" + " :: VIF: " + Check_c.SpecVal + " ,PD packet: " + Check_10.ParamValue;
                     if (Check_10.ParamValue != Check_c.SpecVal)
                     {
                         Check_Product_VDO.UpdateTestResult(TestResult.Failed);
-                        Check_Product_VDO.UpdateTestDesc("[FAIL] :: " + temp);
+                        Check_Product_VDO.UpdateTestDesc("[FAIL] :: " + vifAndPacketValues);
                     }
                     else
                     {
                         Check_Product_VDO.UpdateTestResult(TestResult.Passed);
-                        Check_Product_VDO.UpdateTestDesc("[PASS] :: " + temp);
+                        Check_Product_VDO.UpdateTestDesc("[PASS] :: " + vifAndPacketValues);
                     }
                 }
 
@@ -370,16 +370,16 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 //Verify as per VI file
                 if (status_1)
                 {
-                    string temp = "bcdDevice" + " :: VIF: " + Check_b.SpecVal + " ,PD packet: " + Check_11.ParamValue;
+                    string vifAndPacketValues = "bcdDevice" + " :: VIF: " + Check_b.SpecVal + " ,PD packet: " + Check_11.ParamValue;
                     if (Check_11.ParamValue != Check_b.SpecVal)
                     {
                         Check_Product_VDO.UpdateTestResult(TestResult.Failed);
-                        Check_Product_VDO.UpdateTestDesc("[FAIL] ::" + temp);
+                        Check_Product_VDO.UpdateTestDesc("[FAIL] ::" + vifAndPacketValues);
                     }
                     else
                     {
                         Check_Product_VDO.UpdateTestResult(TestResult.Passed);
-                        Check_Product_VDO.UpdateTestDesc("[PASS] ::" + temp);
+                        Check_Product_VDO.UpdateTestDesc("[PASS] ::" + vifAndPacketValues);
                     }
                 }
                 #endregion Check Product id and bcdDevice
