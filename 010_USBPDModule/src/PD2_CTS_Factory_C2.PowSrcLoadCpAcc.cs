@@ -585,16 +585,16 @@ namespace USB_PDModule
                             // Channel 3 is averaged over a 20ms window starting at the Request and
                             // at the message returned in PSRDY. These give the VBUS before and
                             // after the step.
-                            dbeforeCRvmean = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, contract.dStartTime, 0.02, out dbeforeInc_V_Crvrmean, out dbeforeInc_C_Crvrmean);
-                            dafterCRvmean = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, PSRDY.dStartTime, 0.02, out dAfterInc_V_Crvrmean, out dAfterInc_C_Crvrmean);
+                            dbeforeCRvmean = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_VOLTAGE, contract.dStartTime, 0.02, out dbeforeInc_V_Crvrmean, out dbeforeInc_C_Crvrmean);
+                            dafterCRvmean = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_VOLTAGE, PSRDY.dStartTime, 0.02, out dAfterInc_V_Crvrmean, out dAfterInc_C_Crvrmean);
 
                             if (listLoadParams[p].CurrentIncLst[curr] != 0)
                             {
                                 // Current is averaged over 10ms, 200ms before the Request and
                                 // 200ms after the last message stops, so the values are read away
                                 // from the transition.
-                                dCurrbeforeCRvmean = FWAppObj.FWHost.RTDataManager.GetAverageValue(0, contract.dStartTime - 0.2, 0.01, out dbeforeInc_V_Crvrmean, out dbeforeInc_C_Crvrmean);
-                                dCurrAfterCRvmean = FWAppObj.FWHost.RTDataManager.GetAverageValue(0, ReqMsgstoSkip.dStopTime + 0.2, 0.01, out dbeforeInc_V_Crvrmean, out dbeforeInc_C_Crvrmean);
+                                dCurrbeforeCRvmean = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_CURRENT, contract.dStartTime - 0.2, 0.01, out dbeforeInc_V_Crvrmean, out dbeforeInc_C_Crvrmean);
+                                dCurrAfterCRvmean = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_CURRENT, ReqMsgstoSkip.dStopTime + 0.2, 0.01, out dbeforeInc_V_Crvrmean, out dbeforeInc_C_Crvrmean);
                                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ErrorLog, "POWER_SOURCE_POW_SRC_LOAD_P_PC: Prev_Curr:" + dCurrbeforeCRvmean.ToString("#0.####") + "A at Present_Curr:" + dCurrAfterCRvmean.ToString("#0.###") + "A.");
                                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ErrorLog, "POWER_SOURCE_POW_SRC_LOAD_P_PC: Req.Msg Start:" + contract.dStartTime + " Accept.Msg Start:" + PSRDY.dStartTime + " PSRDY.Msg Start:" + ReqMsgstoSkip.dStartTime + " PSRDY.Msg Stop:" + ReqMsgstoSkip.dStopTime);
                                 if (retWaitind == 0)

@@ -325,7 +325,7 @@ namespace USB_PDModule.FunctionalTestCases
                         if (msgResponse_1.msgType == MsgType.PS_RDY)
                         {
                             //Validate the vbus voltage at the PS_RDY
-                            double dVBUSVolt = FWAppObj.FWHost.RTDataManager.GetValueAtTime(3, msgResponse_1.dStartTime);
+                            double dVBUSVolt = FWAppObj.FWHost.RTDataManager.GetValueAtTime((int)LSADC_Channel.PORTA_VBUS_VOLTAGE, msgResponse_1.dStartTime);
                             if (dVBUSVolt < 0.0)
                                 dVBUSVolt = 0.0;
 

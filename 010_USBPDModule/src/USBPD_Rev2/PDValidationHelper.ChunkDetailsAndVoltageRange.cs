@@ -576,7 +576,7 @@ namespace USB_PDModule.USBPD_Rev2
                 double avgMinusTime = 0.01;
                 if (PDmsg.msgType == MsgType.Accept || PDmsg.msgType == MsgType.PS_Ready)
                 {
-                    double avgValue = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, PDmsg.dStartTime, avgMinusTime);
+                    double avgValue = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_VOLTAGE, PDmsg.dStartTime, avgMinusTime);
                     // On the interface box the reading is scaled by 2.003. For example, a 2.5 raw
                     // average becomes 5.0075 V.
                     if (FWAppObj.FWHost.ApplicationType == AppType.InterfaceBox)
@@ -592,7 +592,7 @@ namespace USB_PDModule.USBPD_Rev2
 
                     tmpResTesCase.MapPacketDetails(PDmsg.dStartTime, tmpResTesCase);
 
-                    double avgCurrValue = FWAppObj.FWHost.RTDataManager.GetAverageValue(0, PDmsg.dStartTime + 0.5, 0.5);
+                    double avgCurrValue = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_CURRENT, PDmsg.dStartTime + 0.5, 0.5);
 
                     if (PDmsg.msgType == MsgType.PS_Ready)
                     {

@@ -416,9 +416,9 @@ namespace USB_PDModule.USBPD_Rev2
                 var pdIntervalTime = (spPDMessage.dStopTime - stPDMessage.dStartTime);
 
                 //Get average VBUS voltage and current over the PD interval time
-                DP_SnkVbus_VoltAveVal = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(3,
+                DP_SnkVbus_VoltAveVal = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_VOLTAGE,
                     stPDMessage.dStartTime, pdIntervalTime, true);
-                DP_SnkVbus_Ave_Current = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(0,
+                DP_SnkVbus_Ave_Current = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_CURRENT,
                     stPDMessage.dStartTime, pdIntervalTime, true);
 
                 var CVLine = m_ObjConfHelp.m_objPDCtrl.GetCCLineActive();
@@ -428,16 +428,16 @@ namespace USB_PDModule.USBPD_Rev2
                 // VCONN at 0, which then fails the check.
                 if (CVLine == 1)
                 {
-                    RMS_CCLine_Voltage = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(4,
+                    RMS_CCLine_Voltage = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_CC2_VOLTAGE,
                         stPDMessage.dStartTime, pdIntervalTime, true);
-                    RMS_CCLine_Cur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(1,
+                    RMS_CCLine_Cur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_CC2_CURRENT,
                         stPDMessage.dStartTime, pdIntervalTime, true);
                 }
                 else if (CVLine == 2)
                 {
-                    RMS_CCLine_Voltage = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(5,
+                    RMS_CCLine_Voltage = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_CC1_VOLTAGE,
                         stPDMessage.dStartTime, pdIntervalTime, true);
-                    RMS_CCLine_Cur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(2,
+                    RMS_CCLine_Cur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_CC1_CURRENT,
                         stPDMessage.dStartTime, pdIntervalTime, true);
                 }
                 else
@@ -504,16 +504,16 @@ namespace USB_PDModule.USBPD_Rev2
 
                 if (CVLine == 1)
                 {
-                    RMS_CCLine_Voltage = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(4,
+                    RMS_CCLine_Voltage = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_CC2_VOLTAGE,
                         stPDMessage.dStartTime, pdIntervalTime, true);
-                    RMS_CCLine_Cur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(1,
+                    RMS_CCLine_Cur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_CC2_CURRENT,
                         stPDMessage.dStartTime, pdIntervalTime, true);
                 }
                 else if (CVLine == 2)
                 {
-                    RMS_CCLine_Voltage = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(5,
+                    RMS_CCLine_Voltage = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_CC1_VOLTAGE,
                         stPDMessage.dStartTime, pdIntervalTime, true);
-                    RMS_CCLine_Cur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(2,
+                    RMS_CCLine_Cur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_CC1_CURRENT,
                         stPDMessage.dStartTime, pdIntervalTime, true);
                 }
                 else
@@ -686,10 +686,10 @@ namespace USB_PDModule.USBPD_Rev2
                 if (isVbusPower)
 
                 {
-                    Vbus_Volt = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(3, stPDMessage.dStartTime,
+                    Vbus_Volt = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_VOLTAGE, stPDMessage.dStartTime,
                         IntervalTime, true);
 
-                    Vbus_Current = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(0, stPDMessage.dStartTime,
+                    Vbus_Current = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_CURRENT, stPDMessage.dStartTime,
                         IntervalTime, true);
 
                     var vbusPower = Vbus_Volt * Vbus_Current;
@@ -706,16 +706,16 @@ namespace USB_PDModule.USBPD_Rev2
 
                     if (CVLine == 1)
                     {
-                        Vconn_Volt = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(4,
+                        Vconn_Volt = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_CC2_VOLTAGE,
                             stPDMessage.dStartTime, IntervalTime, true);
-                        Vconn_Cur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(1,
+                        Vconn_Cur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_CC2_CURRENT,
                             stPDMessage.dStartTime, IntervalTime, true);
                     }
                     else if (CVLine == 2)
                     {
-                        Vconn_Volt = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(5,
+                        Vconn_Volt = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_CC1_VOLTAGE,
                            stPDMessage.dStartTime, IntervalTime, true);
-                        Vconn_Cur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue(2,
+                        Vconn_Cur = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_CC1_CURRENT,
                             stPDMessage.dStartTime, IntervalTime, true);
 
                     }

@@ -392,7 +392,7 @@ namespace USB_PDModule.USBPD_Rev2
                     double timeInterval = psRdyPDMsg.dStartTime - requestPDMsg.dStopTime;
                     // VBUS samples (channel 3) are taken over the window from the end of Request
                     // to the start of PS_RDY.
-                    List<double> lstVbusSamples = FWAppObj.FWHost.RTDataManager.GetSamples(3, requestPDMsg.dStopTime, timeInterval);
+                    List<double> lstVbusSamples = FWAppObj.FWHost.RTDataManager.GetSamples((int)LSADC_Channel.PORTA_VBUS_VOLTAGE, requestPDMsg.dStopTime, timeInterval);
                     if (lstVbusSamples.Count > 1)
                     {
                         point1 = lstVbusSamples[0];

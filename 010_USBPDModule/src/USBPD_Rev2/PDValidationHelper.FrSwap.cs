@@ -224,7 +224,7 @@ namespace USB_PDModule.USBPD_Rev2
                 double Stddevition = 0;
                 // Channel 3 is averaged over the 10 ms after the FRS signal ends. Anything below
                 // vSafe0V max counts as VBUS not supplied.
-                double avgVoltageForFR = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, frSwapSignalAssertMsg.dStopTime, timeWindow, out avgVoltage, out Stddevition, true);
+                double avgVoltageForFR = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_VOLTAGE, frSwapSignalAssertMsg.dStopTime, timeWindow, out avgVoltage, out Stddevition, true);
 
                 if (avgVoltageForFR < PDSpecLimits.vSafe0V_Max)
                 {
@@ -248,7 +248,7 @@ namespace USB_PDModule.USBPD_Rev2
                 // This looks for the first time within 50 ms after the signal where channel 3
                 // crosses vSafe5V min. If no crossing is found (-1), the end of the signal is used
                 // instead.
-                long clkTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(3, frSwapSignalAssertMsg.dStopTime, timeWindow, PDSpecLimits.vSafe5V_Min, false);
+                long clkTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.PORTA_VBUS_VOLTAGE, frSwapSignalAssertMsg.dStopTime, timeWindow, PDSpecLimits.vSafe5V_Min, false);
                 double time = 0;
                 if (clkTick != -1)
                 {
@@ -258,8 +258,8 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     time = frSwapSignalAssertMsg.dStopTime;
                 }
-                double DQ2val = FWAppObj.FWHost.RTDataManager.GetAverageValue(0, time, 0.0002, true);
-                double VBUSvalue = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, time, 0.0002, true);
+                double DQ2val = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_CURRENT, time, 0.0002, true);
+                double VBUSvalue = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_VOLTAGE, time, 0.0002, true);
                 // Power is channel 3 times channel 0, averaged over 200 us. For example, 5 V times
                 // 0.4 A gives 2 W, which is under the 2.5 W limit and passes.
                 double PowerValue = VBUSvalue * DQ2val;
@@ -284,7 +284,7 @@ namespace USB_PDModule.USBPD_Rev2
                 double avgVoltage;
                 // Channel 3 is averaged over 1 s from the end of the signal. Staying below vSafe5V
                 // min is the expected result here.
-                avgVoltage = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, frSwapSignalAssertMsg.dStopTime, 1, true);
+                avgVoltage = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_VOLTAGE, frSwapSignalAssertMsg.dStopTime, 1, true);
                 if (avgVoltage < PDSpecLimits.vSafe5V_Min)
                 {
                     valOneTestResult.UpdateTestResult(TestResult.Pass);
@@ -304,7 +304,7 @@ namespace USB_PDModule.USBPD_Rev2
             try
             {
                 double timeWindow = 0.05;
-                long clkTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(3, frSwapSignalAssertMsg.dStopTime, timeWindow, PDSpecLimits.vSafe5V_Min, false);
+                long clkTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.PORTA_VBUS_VOLTAGE, frSwapSignalAssertMsg.dStopTime, timeWindow, PDSpecLimits.vSafe5V_Min, false);
                 double time = 0;
                 if (clkTick != -1)
                 {
@@ -318,7 +318,7 @@ namespace USB_PDModule.USBPD_Rev2
                 // The second search starts at the first crossing and looks only 150 us ahead, for
                 // the opposite crossing of vSafe5V min. If none is found, the time is set beyond
                 // any window, which gives a Fail.
-                long clkTickUpperVSafe5V = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(3, time, 0.00015, PDSpecLimits.vSafe5V_Min, true);
+                long clkTickUpperVSafe5V = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.PORTA_VBUS_VOLTAGE, time, 0.00015, PDSpecLimits.vSafe5V_Min, true);
                 double timeupperVSafe5V = 0;
       
                 if (clkTickUpperVSafe5V != -1)

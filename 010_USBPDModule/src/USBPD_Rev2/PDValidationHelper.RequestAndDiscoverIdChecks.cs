@@ -470,7 +470,7 @@ namespace USB_PDModule.USBPD_Rev2
             double vbusavg;
             double dTimeDiff = spTime - stTime;
             double dMinVoltage = PDSpecLimits.vSafe5V_Min;
-            vbusavg = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, stTime, dTimeDiff, out EndTIME, out dOtherValue, true);
+            vbusavg = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.PORTA_VBUS_VOLTAGE, stTime, dTimeDiff, out EndTIME, out dOtherValue, true);
             // The check uses the average only, so short dips below the minimum inside the window
             // can still pass.
             if (vbusavg >= dMinVoltage)
