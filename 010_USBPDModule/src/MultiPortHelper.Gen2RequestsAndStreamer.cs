@@ -262,7 +262,7 @@ namespace USB_PDModule
                         // one word, the last byte as the top byte. For example, a buffer ending
                         // 0x11,0x22,0x33,0x44 gives 0x44332211. The buffer must hold at least four
                         // bytes, or indexing throws and the group built so far is returned.
-                        uint num = ((uint)array[array.Length - 1]) << 24 | ((uint)array[array.Length - 2]) << 16 | ((uint)array[array.Length - 3]) << 8 | (uint)array[array.Length - 4];
+                        uint num = ((uint)array[array.Length - 1]) << 24 | ((uint)array[array.Length - 2]) << 16 | ((uint)array[array.Length - 3]) << 8 | array[array.Length - 4];
                         PSrdyMsgCfg.UpdatePayload(new List<uint> { num });
                         fwMsgGrp.msgList.Add(PSrdyMsgCfg);
                         // The order within each step is Accept, then PS_RDY, then the eload change

@@ -312,7 +312,7 @@ namespace USB_PDModule
                     {
                         dr = new List<SelvaDex.LSADC_DataRead>();
                         List<LSADC_Channel> chnlsadclst = new List<LSADC_Channel>();
-                        int loopcount = (int)(m_time_ms / 10);
+                        int loopcount = m_time_ms / 10;
                         for (int idx = 0; idx < loopcount; idx++)
                         {
                             // Each pass reads every requested channel once and then waits 10 ms,
@@ -407,7 +407,7 @@ namespace USB_PDModule
                 {
                     dr = new List<SelvaDex.LSADC_DataRead>();
                     List<LSADC_Channel> chnlsadclst = new List<LSADC_Channel>();
-                    int loopcount = (int)(m_time_ms / 10);
+                    int loopcount = m_time_ms / 10;
                     for (int idx = 0; idx < loopcount; idx++)
                     {
                         List<SelvaDex.LSADC_DataRead> drtemp = objtester.ReadLSADCregisters(lsadclst);

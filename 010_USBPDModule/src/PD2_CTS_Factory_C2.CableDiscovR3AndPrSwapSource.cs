@@ -140,7 +140,7 @@ namespace USB_PDModule
                                             // modalOperationSup stays null when the element is not
                                             // in the payload. Dereferencing it then throws, and
                                             // the catch block only logs the error.
-                                            if ((uint)modalOperationSup.ParamValue == 0x0)
+                                            if (modalOperationSup.ParamValue == 0x0)
                                             {
                                                 testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Result_Fail);
                                                 testObj.TestResultObject.UpdateTestDesc("DUT responded with Discover SVID ACk, but in Discover-ID ACK DUT responded with modal opertaion not supported");
@@ -191,17 +191,17 @@ namespace USB_PDModule
                                                     {
                                                         fCfg = new BeltaRex.FwMsgCfg(true, true, SelvaDex.SOP_TYPE.CABLE_SOP);
                                                         fCfg.UpdateHeader(4239, 2, 1, false);
-                                                        uint value = (SVIDS[cnt] << 16) | ((uint)0xa003);
+                                                        uint value = (SVIDS[cnt] << 16) | 0xa003;
                                                         fCfg.UpdatePayload(new List<uint> { value });
                                                         MsgGrp.msgList.Add(fCfg);
                                                         fCfg = new BeltaRex.FwMsgCfg(true, true, SelvaDex.SOP_TYPE.CABLE_SOP);
                                                         fCfg.UpdateHeader(4239, 2, 1, false);
-                                                        uint value1 = (SVIDS[cnt] << 16) | ((uint)0xa104);
+                                                        uint value1 = (SVIDS[cnt] << 16) | 0xa104;
                                                         fCfg.UpdatePayload(new List<uint> { value1 });
                                                         MsgGrp.msgList.Add(fCfg);
                                                         fCfg = new BeltaRex.FwMsgCfg(true, true, SelvaDex.SOP_TYPE.CABLE_SOP);
                                                         fCfg.UpdateHeader(4239, 2, 1, false);
-                                                        uint value2 = (SVIDS[cnt] << 16) | ((uint)0xa105);
+                                                        uint value2 = (SVIDS[cnt] << 16) | 0xa105;
                                                         fCfg.UpdatePayload(new List<uint> { value2 });
                                                         MsgGrp.msgList.Add(fCfg);
                                                     }
@@ -242,7 +242,7 @@ namespace USB_PDModule
                                         else
                                         {
                                             // Verify why DUT responded with Discover SVIDNACk
-                                            if ((uint)modalOperationSup.ParamValue == 0x1)
+                                            if (modalOperationSup.ParamValue == 0x1)
                                             {
                                                 testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Result_Fail);
                                                 testObj.TestResultObject.UpdateTestDesc("DUT responded with Discover SVID NACk, but in Discover-ID ACK DUT responded with modal opertaion supported");
@@ -305,9 +305,9 @@ namespace USB_PDModule
                                         // value stays 0. Any non-zero value from the DUT then
                                         // fails.
                                         if (resVID)
-                                            spec_vid = (uint)static_MNFGINFO_DSC_VID.SpecVal;
+                                            spec_vid = static_MNFGINFO_DSC_VID.SpecVal;
                                         if (resPID)
-                                            spec_pid = (uint)static_MNFGINFO_DSC_PID.SpecVal;
+                                            spec_pid = static_MNFGINFO_DSC_PID.SpecVal;
                                         if (iMnfgVid != spec_vid)
                                         {
                                             testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Result_Fail);

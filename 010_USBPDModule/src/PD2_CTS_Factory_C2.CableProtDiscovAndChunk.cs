@@ -342,7 +342,7 @@ namespace USB_PDModule
                         // The header field is one less than the revision number shown in the
                         // message. A field value of 1 with specrev 1 passes, and the error text
                         // prints both values plus one.
-                        if ((long)headerEle.ParamValue != specrev)
+                        if (headerEle.ParamValue != specrev)
                         {
                             ResValue.PDCtestRes = TestResult.Fail;
                             ResValue.UpdateError("DUT Sent response ACK with invalid Spec Revision," +
@@ -396,7 +396,7 @@ namespace USB_PDModule
                 ChunkEnum? Chk_Val = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Chunking_Implemented);
                 // Chunking_Implemented is read with no result object. A missing field is reported
                 // below rather than through the usual element-status path.
-                bool IsChunkFound = ModuleHelper.TryGetVIFElementStatus_New(Chk_Val, (PDTestResult)null, 0, true);
+                bool IsChunkFound = ModuleHelper.TryGetVIFElementStatus_New(Chk_Val, null, 0, true);
                 if (IsChunkFound)
                     Chunking_Implmented = (int)Chk_Val.Value;
 

@@ -51,7 +51,7 @@ namespace USB_PDModule
                             // therefore still pass. The cast to int overflows for products above
                             // about 2.1 million.
                             int iPower = (int)(iReqPower * 1000);
-                            iReqPower = (double)iPower / 1000.0;
+                            iReqPower = iPower / 1000.0;
                             // Each PDO overwrites the single test result in turn. The recorded
                             // result is whatever UpdateTestResult keeps after a PASS that follows
                             // an earlier FAIL; that behaviour is not decided here.

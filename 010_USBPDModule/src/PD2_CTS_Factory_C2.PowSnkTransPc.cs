@@ -165,7 +165,7 @@ namespace USB_PDModule
                     DevPdCtrl.SetControllerConfiguration(ControllerConfigEnum.E_CONFIG_SEND_SOP);
                     // The wait covers the group's transmit and receive time, plus 500 ms for each
                     // message, plus a 3 s margin for the DUT to finish the swap.
-                    objHelper.WaitFor((int)grp.GetTotalTime_TxRx() + (grp.msgList.Count * 500) + 3000);
+                    objHelper.WaitFor(grp.GetTotalTime_TxRx() + (grp.msgList.Count * 500) + 3000);
                     GetUpdatedMsgs(0);
                     ValidatePRSwap_TesterInit(objHelper.m_StrmSrv.GetCCLineMsg, testResult2, ControllerConfigEnum.Sink);
                     // The steps after the swap run only if the swap is validated. Otherwise only
@@ -196,7 +196,7 @@ namespace USB_PDModule
                         grp.msgList.Add(msg);
                         DevPdCtrl.ConfigGroupMsgs(grp, FwMsgGroupCategory.MISC_MESSAGE);
                         DevPdCtrl.SetControllerConfiguration(ControllerConfigEnum.E_CONFIG_SEND_SOP);
-                        objHelper.WaitFor((int)grp.GetTotalTime_TxRx() + (grp.msgList.Count * 500) + 3000);
+                        objHelper.WaitFor(grp.GetTotalTime_TxRx() + (grp.msgList.Count * 500) + 3000);
                         GetUpdatedMsgs(0);
                         captureMsgTypeCap = new ValidateMsgSeq(MsgType.E_CTRL_GET_SINK_CAP, true, 0, SOP_TYPE.E_SOP, 0, MsgTypeSec.E__VDM_AND_UVDM_DRS_VCONN);
                         captureMsgTypeCfg = new ValidateMsgSeq(MsgType.E_DATA_SINK_CAP, false, 0, SOP_TYPE.E_SOP, 0, MsgTypeSec.E__VDM_AND_UVDM_DRS_VCONN);
@@ -301,7 +301,7 @@ namespace USB_PDModule
                             }
                             DevPdCtrl.ConfigGroupMsgs(grp, FwMsgGroupCategory.MISC_MESSAGE);
                             DevPdCtrl.SetControllerConfiguration(ControllerConfigEnum.E_CONFIG_SEND_SOP);
-                            objHelper.WaitFor((int)grp.GetTotalTime_TxRx() + (grp.msgList.Count * 500) + 3000);
+                            objHelper.WaitFor(grp.GetTotalTime_TxRx() + (grp.msgList.Count * 500) + 3000);
                             GetUpdatedMsgs(0);
                             rxmessage = null;
                             PDMessage dutrequestedMsg = null;
@@ -370,7 +370,7 @@ namespace USB_PDModule
 
                             DevPdCtrl.ConfigGroupMsgs(grp, FwMsgGroupCategory.MISC_MESSAGE);
                             DevPdCtrl.SetControllerConfiguration(ControllerConfigEnum.E_CONFIG_SEND_SOP);
-                            objHelper.WaitFor((int)grp.GetTotalTime_TxRx() + (grp.msgList.Count * 500) + 2000);
+                            objHelper.WaitFor(grp.GetTotalTime_TxRx() + (grp.msgList.Count * 500) + 2000);
                             GetUpdatedMsgs(0);
 
                             ValidateMsgSeq ValMsgRx_1 = new ValidateMsgSeq(MsgType.E_DATA_SOURCE_CAP, true, 0, SOP_TYPE.E_SOP, 0, MsgTypeSec.E__VDM_AND_UVDM_DRS_VCONN);

@@ -60,14 +60,14 @@ namespace USB_PDModule
                         // the end.
                         if (PDO_List == null)
                         {
-                            testObj.TestResultObject.UpdateTestResult((AppFrameWork.TestResult)AppFrameWork.TestResult.Fail);
+                            testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
                             testObj.TestResultObject.UpdateTestDesc("Could not find source cap messages, verify setup and re-run.");
                             objHelper.Stop_Service(testObj.DisplayName, true, testObj, false);
                             return ret;
                         }
                         else if (PDO_List.Count <= 1)
                         {
-                            testObj.TestResultObject.UpdateTestResult((AppFrameWork.TestResult)TestResult.NotProper);
+                            testObj.TestResultObject.UpdateTestResult(TestResult.NotProper);
                             testObj.TestResultObject.UpdateTestDesc("DUT advertised only PDO");
                             objHelper.Stop_Service(testObj.DisplayName, true, testObj, false);
                             return false;
@@ -175,7 +175,7 @@ namespace USB_PDModule
                         }
                         else
                         {
-                            testObj.TestResultObject.UpdateTestResult((AppFrameWork.TestResult)AppFrameWork.TestResult.Pass);
+                            testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Pass);
                             testObj.TestResultObject.UpdateTestDesc("DUT sent Invalid no. of PDO's { " + Trstns_list.Count.ToString() + " }");
                         }
                     }
@@ -187,7 +187,7 @@ namespace USB_PDModule
                 }
                 else
                 {
-                    testObj.TestResultObject.UpdateTestResult((TestResult)TestResult.NA);
+                    testObj.TestResultObject.UpdateTestResult(TestResult.NA);
                     testObj.TestResultObject.UpdateTestDesc("Test is not applicable for " + DUTType.DeclaredName() + " DUT's", -1);
                 }
 
@@ -225,7 +225,7 @@ namespace USB_PDModule
                     // stopped.
                     if (m_viSopCap == Status.TEST_NA)
                     {
-                        testObj.TestResultObject.UpdateTestResult((AppFrameWork.TestResult)AppFrameWork.TestResult.NA);
+                        testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.NA);
                         testObj.TestResultObject.UpdateTestDesc("Vendor info file was not loaded, Please load it and re-run again");
                         return false;
                     }
@@ -234,7 +234,7 @@ namespace USB_PDModule
                     // test is NA; a missing element does not stop the test.
                     if (ModuleHelper.TryGetVIFElementStatus_New(accPrSwapAsSink, null) && (accPrSwapAsSink == Status.Disable))
                     {
-                        testObj.TestResultObject.UpdateTestResult((AppFrameWork.TestResult)AppFrameWork.TestResult.NA);
+                        testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.NA);
                         testObj.TestResultObject.UpdateTestDesc("DUT's Accepts PR_SWap as Sink is \"NO\" in VIF.");
                         return false;
                     }
@@ -352,14 +352,14 @@ namespace USB_PDModule
 
                             if (PDO_List1 == null)
                             {
-                                testObj.TestResultObject.UpdateTestResult((AppFrameWork.TestResult)AppFrameWork.TestResult.Fail);
+                                testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                 testObj.TestResultObject.UpdateTestDesc("Could not find source cap messages, verify setup and re-run.");
                                 objHelper.Stop_Service(testObj.DisplayName, true, testObj, false);
                                 return ret;
                             }
                             else if (PDO_List1.Count <= 1)
                             {
-                                testObj.TestResultObject.UpdateTestResult((AppFrameWork.TestResult)TestResult.NotProper);
+                                testObj.TestResultObject.UpdateTestResult(TestResult.NotProper);
                                 testObj.TestResultObject.UpdateTestDesc("DUT advertised only PDO");
                                 objHelper.Stop_Service(testObj.DisplayName, true, testObj, false);
                                 return false;
@@ -424,7 +424,7 @@ namespace USB_PDModule
                             }
                             else
                             {
-                                testObj.TestResultObject.UpdateTestResult((AppFrameWork.TestResult)AppFrameWork.TestResult.Pass);
+                                testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                 testObj.TestResultObject.UpdateTestDesc("DUT sent Invalid no. of PDO's { " + Trstns_list.Count.ToString() + " }");
                             }
 
@@ -438,7 +438,7 @@ namespace USB_PDModule
                 }
                 else
                 {
-                    testObj.TestResultObject.UpdateTestResult((AppFrameWork.TestResult)AppFrameWork.TestResult.NA);
+                    testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.NA);
                     testObj.TestResultObject.UpdateTestDesc("Test is not applicable for " + DUTType.DeclaredName() + " DUT's");
                 }
             }

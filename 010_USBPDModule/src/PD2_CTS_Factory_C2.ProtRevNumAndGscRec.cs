@@ -117,7 +117,7 @@ namespace USB_PDModule
             catch (Exception exMsg)
             {
                 status = false;
-                FWAppObj.FWHost.WriteToDebugLogger((DebugModeType)DebugModeType.Error, "ComplianceTest : ProtocolTest_PT_13_12_10_BMC_PROT_BIST_NOT_5V_SRC() -> ", exMsg);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "ComplianceTest : ProtocolTest_PT_13_12_10_BMC_PROT_BIST_NOT_5V_SRC() -> ", exMsg);
             }
             // The normal path and the exception path both end here. The early contract-failure
             // return calls Stop_Service itself.
@@ -231,7 +231,7 @@ namespace USB_PDModule
             catch (Exception exMsg)
             {
                 status = false;
-                FWAppObj.FWHost.WriteToDebugLogger((DebugModeType)DebugModeType.Error, "ComplianceTest : ProtocolTest_PT_13_12_10_BMC_PROT_BIST_NOT_5V_SRC() -> ", exMsg);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "ComplianceTest : ProtocolTest_PT_13_12_10_BMC_PROT_BIST_NOT_5V_SRC() -> ", exMsg);
             }
             DevPdCtrl.SetTesterMsgRevNum(1, true);
             objHelper.Stop_Service(testInfo.DisplayName, true, testInfo);
@@ -339,7 +339,7 @@ namespace USB_PDModule
             catch (Exception exMsg)
             {
                 status = false;
-                FWAppObj.FWHost.WriteToDebugLogger((DebugModeType)DebugModeType.Error, "ComplianceTest : ProtocolTest_PT_13_12_10_BMC_PROT_BIST_NOT_5V_SRC() -> ", exMsg);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "ComplianceTest : ProtocolTest_PT_13_12_10_BMC_PROT_BIST_NOT_5V_SRC() -> ", exMsg);
             }
             // This cleanup runs after both success and exceptions and puts the controller back in
             // its default state for the next test.
@@ -507,7 +507,7 @@ namespace USB_PDModule
             catch (Exception exMsg)
             {
                 status = false;
-                FWAppObj.FWHost.WriteToDebugLogger((DebugModeType)DebugModeType.Error, "ComplianceTest : ProtocolTest_PT_13_12_13_BMC_PROT_IGN_PPS() -> ", exMsg);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "ComplianceTest : ProtocolTest_PT_13_12_13_BMC_PROT_IGN_PPS() -> ", exMsg);
             }
             // This clears the PDO list and puts the revision, GoodCRC and flag settings back to
             // their defaults on both the normal and the exception path.
@@ -570,7 +570,7 @@ namespace USB_PDModule
             catch (Exception exMsg)
             {
                 status = false;
-                FWAppObj.FWHost.WriteToDebugLogger((DebugModeType)DebugModeType.Error, "ComplianceTest : Validate_PROT_PROC_REQ_TSTR_1 ", exMsg);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "ComplianceTest : Validate_PROT_PROC_REQ_TSTR_1 ", exMsg);
             }
             return status;
         }

@@ -40,7 +40,7 @@ namespace USB_PDModule
               VIFElementClass vifElement2 = keyValuePair.Value.GetVifElement(USB_PD_Module_C2_Enums.maxCurrentInmA);
               // The non-short-circuit & evaluates both null checks. Both elements must exist
               // because both feed the profile.
-              if ((object) vifElement1 != null & (object) vifElement2 != null)
+              if (vifElement1 != null & vifElement2 != null)
               {
                 // Voltage and current come from the decoded mV and mA elements. Each qualifying
                 // PDO overwrites powerProfile and adds one entry.
@@ -79,8 +79,8 @@ namespace USB_PDModule
         // Initiate_PR_Swap is kept for the follow-up.
         Status? nullable2 = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Status_PR_Swap);
         Status? nullable3 = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Initiate_PR_Swap);
-        bool valueExists1 = ModuleHelper.TryGetVIFElementStatus_New((object) nullable2, (PDTestResult) null, USB_PD_Module_C2_Enums.Atlas_Status, true);
-        bool valueExists2 = ModuleHelper.TryGetVIFElementStatus_New((object) nullable3, (PDTestResult) null, USB_PD_Module_C2_Enums.Atlas_Status, true);
+        bool valueExists1 = ModuleHelper.TryGetVIFElementStatus_New(nullable2, null, USB_PD_Module_C2_Enums.Atlas_Status, true);
+        bool valueExists2 = ModuleHelper.TryGetVIFElementStatus_New(nullable3, null, USB_PD_Module_C2_Enums.Atlas_Status, true);
         bool fitToSpec1 = false;
         // A swap is expected only when the element exists and equals Pass. A missing element means
         // no swap is expected.
@@ -109,7 +109,7 @@ namespace USB_PDModule
               {
                 VIFElementClass vifElement3 = keyValuePair.Value.GetVifElement(USB_PD_Module_C2_Enums.maxVoltage);
                 VIFElementClass vifElement4 = keyValuePair.Value.GetVifElement(USB_PD_Module_C2_Enums.maxPowerMw);
-                if ((object) vifElement3 != null & (object) vifElement4 != null)
+                if (vifElement3 != null & vifElement4 != null)
                 {
                   // A source PDO supplies voltage and maximum power in mW. These fill the same two
                   // arguments that the sink path fills with voltage and current.
@@ -175,7 +175,7 @@ namespace USB_PDModule
             {
               VIFElementClass vifElement1 = keyValuePair.Value.GetVifElement(USB_PD_Module_C2_Enums.maxVoltage);
               VIFElementClass vifElement2 = keyValuePair.Value.GetVifElement(USB_PD_Module_C2_Enums.maxPowerMw);
-              if ((object) vifElement1 != null & (object) vifElement2 != null)
+              if (vifElement1 != null & vifElement2 != null)
               {
                 powerProfile = new PowerProfile((double) vifElement1.DecodedVal, (double) vifElement2.DecodedVal, false, PowerSupplyType.Dependent, 0, ProgrammablePowerSupplyType.SPR, 0.0);
                 capabilities.Add(powerProfile);
@@ -206,8 +206,8 @@ namespace USB_PDModule
         GetUpdatedMsgs(0);
         Status? nullable2 = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Status_PR_Swap);
         Status? nullable3 = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Initiate_PR_Swap);
-        bool valueExists1 = ModuleHelper.TryGetVIFElementStatus_New((object) nullable2, (PDTestResult) null, USB_PD_Module_C2_Enums.Atlas_Status, true);
-        bool valueExists2 = ModuleHelper.TryGetVIFElementStatus_New((object) nullable3, (PDTestResult) null, USB_PD_Module_C2_Enums.Atlas_Status, true);
+        bool valueExists1 = ModuleHelper.TryGetVIFElementStatus_New(nullable2, null, USB_PD_Module_C2_Enums.Atlas_Status, true);
+        bool valueExists2 = ModuleHelper.TryGetVIFElementStatus_New(nullable3, null, USB_PD_Module_C2_Enums.Atlas_Status, true);
         bool swapRejected = false;
         bool fitToSpec1 = false;
         // In this direction, Initiate_PR_Swap decides the first expectation. Status_PR_Swap is
@@ -224,7 +224,7 @@ namespace USB_PDModule
           // The follow-up makes the tester source again, using the device's sink PDOs.
           PDTestResult test = new PDTestResult("BMC_PROT_SEQ_SWAP_REJ_4", 2);
           List<PowerProfile> capabilities1 = new List<PowerProfile>();
-          PowerProfile powerProfile1 = (PowerProfile) null;
+          PowerProfile powerProfile1 = null;
           VIFComponentModel componentModelCts2 = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false);
           if (componentModelCts1 != null)
           {
@@ -237,7 +237,7 @@ namespace USB_PDModule
               {
                 VIFElementClass vifElement1 = keyValuePair.Value.GetVifElement(USB_PD_Module_C2_Enums.maxVoltageInmV);
                 VIFElementClass vifElement2 = keyValuePair.Value.GetVifElement(USB_PD_Module_C2_Enums.maxCurrentInmA);
-                if ((object) vifElement1 != null & (object) vifElement2 != null)
+                if (vifElement1 != null & vifElement2 != null)
                 {
                   powerProfile1 = new PowerProfile((double) vifElement1.DecodedVal, (double) vifElement2.DecodedVal, true, PowerSupplyType.Dependent, 0, ProgrammablePowerSupplyType.SPR, 0.0);
                   capabilities1.Add(powerProfile1);

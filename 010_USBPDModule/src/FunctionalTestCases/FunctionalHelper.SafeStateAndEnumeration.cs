@@ -522,7 +522,7 @@ namespace USB_PDModule.FunctionalTestCases
                         /* Fetch data from server */
                         taskHttp = UpdateEnumerationStatusAsync(myUri);
                         int iRetryCntr = 0;
-                        int iTimeOutCondtn = (int)(dTimeOutSec * 2);//2 - 500ms delay is 1 sec consider as 2
+                        int iTimeOutCondtn = dTimeOutSec * 2;//2 - 500ms delay is 1 sec consider as 2
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Verbose, $"#Auto data enum val {DateTime.Now.ToString()} Reading enueration data. Task status {taskHttp.Status}", DebLogIdentifier.Neutral);
                         // Result is read only once the request has completed, so this loop waits
                         // in 500 ms steps up to the timeout.
@@ -765,7 +765,7 @@ namespace USB_PDModule.FunctionalTestCases
                         /* Fetch data from server */
                         taskHttp = UpdateEnumerationStatusAsync(myUri);
                         int iRetryCntr = 0;
-                        int iTimeOutCondtn = (int)(dTimeOutSec * 2);//2 - 500ms delay is 1 sec consider as 2
+                        int iTimeOutCondtn = dTimeOutSec * 2;//2 - 500ms delay is 1 sec consider as 2
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Verbose, "#Auto data enum val " + DateTime.Now.ToString() + " Set configuration", DebLogIdentifier.Neutral);
                         while (taskHttp.Status != TaskStatus.RanToCompletion && iRetryCntr <= iTimeOutCondtn)
                         {

@@ -94,7 +94,7 @@ namespace USB_PDModule.FunctionalTestCases
                                         MsgIndexConstants.InActiveState, false);
                                     // The measured drop-to-rise gap must lie between 0 and
                                     // tVBUSON_Max for the step to pass.
-                                    ValidateTimeDiff(res, 0, (double)PDSpecLimits.tVBUSON_Max, dEnteredTimeDiff, true);
+                                    ValidateTimeDiff(res, 0, PDSpecLimits.tVBUSON_Max, dEnteredTimeDiff, true);
                                 }
                                 else
                                 {

@@ -387,8 +387,8 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 // Times in seconds are converted to clock ticks before the tick-based search; a
                 // failed conversion yields 0 ticks.
-                long startClockTick = (long)GetTicksForTime(startTime);
-                long timeInterval = (long)GetTicksForTime(timeIntervalInSeconds);
+                long startClockTick = GetTicksForTime(startTime);
+                long timeInterval = GetTicksForTime(timeIntervalInSeconds);
                 return GetClockTickForValue_InReverse(channelNumber, startClockTick, timeInterval, thresholdValue, isRisingEdge);
             }
             catch (Exception ex)

@@ -629,30 +629,30 @@ namespace USB_PDModule.USBPD_Rev2
                     // Every flag bit set by the base constant is explicitly set or cleared below,
                     // so those flags always follow the profile and not the constant.
                     if (listPowProf[count].IsExtPowered == true)
-                        OptionMask = OptionMask | (uint)0x08000000;
+                        OptionMask = OptionMask | 0x08000000;
                     else
                         OptionMask = OptionMask & 0xF7ffffff;
 
 
                     if (listPowProf[count].USBSuspendedbitSet == true)
-                        OptionMask = OptionMask | (uint)0x10000000;
+                        OptionMask = OptionMask | 0x10000000;
                     else
                         OptionMask = OptionMask & 0xEFFFFFFF;
 
 
                     if (listPowProf[count].DualRolePowerbitSet == true)
-                        OptionMask = OptionMask | (uint)0x20000000;
+                        OptionMask = OptionMask | 0x20000000;
                     else
                         OptionMask = OptionMask & 0xDFFFFFFF;
 
 
                     if (listPowProf[count].USBCommCapbitCleared == true)
-                        OptionMask = OptionMask | (uint)0x04000000;
+                        OptionMask = OptionMask | 0x04000000;
                     else
                         OptionMask = OptionMask & 0xFBFFFFFF;
 
                     if (listPowProf[count].dataRoleSwapbitCleared == true)
-                        OptionMask = OptionMask | (uint)0x02000000;
+                        OptionMask = OptionMask | 0x02000000;
                     else
                         OptionMask = OptionMask & 0xFDFFFFFF;
 
@@ -661,7 +661,7 @@ namespace USB_PDModule.USBPD_Rev2
                     if (CurrentSpecRev == PD_Spec_Revision.PD_3_0)
                     {
                         if (listPowProf[count].Isunchunked == true)
-                            OptionMask = OptionMask | (uint)0x01000000;
+                            OptionMask = OptionMask | 0x01000000;
                         else
                         {
                             OptionMask = OptionMask & 0xFEFFFFFF;

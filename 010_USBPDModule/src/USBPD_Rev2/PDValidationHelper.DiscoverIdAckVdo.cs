@@ -37,12 +37,12 @@ namespace USB_PDModule.USBPD_Rev2
                     // type, VPD included, passes with no description added.
                     if (rev == PD_Spec_Revision.REV2)
                     {
-                        if ((VDM_PRODUCT_Type_Cable)prodType == VDM_PRODUCT_Type_Cable.ACTIVE)
+                        if (prodType == VDM_PRODUCT_Type_Cable.ACTIVE)
                         {
                             if (numDataObj == 5) { objTestResult.UpdateTestResult(TestResult.Passed); }else { objTestResult.UpdateTestResult(TestResult.Failed); }
                             objTestResult.UpdateTestDesc($"Product Type is {prodType.DeclaredName()} and Number of Data Obj is {numDataObj}");
                         }
-                        else if((VDM_PRODUCT_Type_Cable)prodType == VDM_PRODUCT_Type_Cable.PASSIVE)
+                        else if(prodType == VDM_PRODUCT_Type_Cable.PASSIVE)
                         {
                             if (numDataObj == 5) { objTestResult.UpdateTestResult(TestResult.Passed); } else { objTestResult.UpdateTestResult(TestResult.Failed); }
                             objTestResult.UpdateTestDesc($"Product Type is {prodType.DeclaredName()} and Number of Data Obj is {numDataObj}");
@@ -56,17 +56,17 @@ namespace USB_PDModule.USBPD_Rev2
                     {
                         // Rev 3 and later differ only for Active cables, which expect 6 objects.
                         // Passive and VPD expect 5, and an unlisted type passes unchecked.
-                        if ((VDM_PRODUCT_Type_Cable)prodType == VDM_PRODUCT_Type_Cable.ACTIVE)
+                        if (prodType == VDM_PRODUCT_Type_Cable.ACTIVE)
                         {
                             if (numDataObj == 6) { objTestResult.UpdateTestResult(TestResult.Passed); } else { objTestResult.UpdateTestResult(TestResult.Failed); }
                             objTestResult.UpdateTestDesc($"Product Type is {prodType.DeclaredName()} and Number of Data Obj is {numDataObj}");
                         }
-                        else if ((VDM_PRODUCT_Type_Cable)prodType == VDM_PRODUCT_Type_Cable.PASSIVE)
+                        else if (prodType == VDM_PRODUCT_Type_Cable.PASSIVE)
                         {
                             if (numDataObj == 5) { objTestResult.UpdateTestResult(TestResult.Passed); } else { objTestResult.UpdateTestResult(TestResult.Failed); }
                             objTestResult.UpdateTestDesc($"Product Type is {prodType.DeclaredName()} and Number of Data Obj is {numDataObj}");
                         }
-                        else if ((VDM_PRODUCT_Type_Cable)prodType == VDM_PRODUCT_Type_Cable.VPD)
+                        else if (prodType == VDM_PRODUCT_Type_Cable.VPD)
                         {
                             if (numDataObj == 5) { objTestResult.UpdateTestResult(TestResult.Passed); } else { objTestResult.UpdateTestResult(TestResult.Failed); }
                             objTestResult.UpdateTestDesc($"Product Type is {prodType.DeclaredName()} and Number of Data Obj is {numDataObj}");

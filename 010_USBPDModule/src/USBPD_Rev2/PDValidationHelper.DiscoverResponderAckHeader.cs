@@ -279,8 +279,8 @@ namespace USB_PDModule.USBPD_Rev2
                         // Decoded Connector_Type values 0 and 1 are failed outright, without
                         // comparing them to the VIF. The VIF value is still put in the message so
                         // the report shows both.
-                        if (idHeaderConnector.ParamValue == (uint)0x0
-                            || idHeaderConnector.ParamValue == (uint)0x1)
+                        if (idHeaderConnector.ParamValue == 0x0
+                            || idHeaderConnector.ParamValue == 0x1)
                         {
                             objConnectorTypeTest.UpdateTestResult(TestResult.FAIL);
                             objConnectorTypeTest.UpdateTestDesc(string.Format("Invalid Connector_Type sent by the DUT in B22..21, Decoded value is {0} and VIF value is {1}", idHeaderConnector.ParamValue, (int)vifIDHeaderConnectorType.Value), -1, false);

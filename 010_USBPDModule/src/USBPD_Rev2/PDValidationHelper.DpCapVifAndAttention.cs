@@ -74,7 +74,7 @@ namespace USB_PDModule.USBPD_Rev2
                 // A null dpCaps leaves element null, which the following check turns into a
                 // zero-valued element.
                 if (dpCaps != null)
-                    element = (dynamic)dpCaps.GetVifElement(pinAssignmentEnum);
+                    element = dpCaps.GetVifElement(pinAssignmentEnum);
 
                 // Both a missing element and a SpecVal of uint.MaxValue are treated as "not
                 // declared" and mapped to a zero-valued element, so callers can read SpecVal
@@ -141,8 +141,8 @@ namespace USB_PDModule.USBPD_Rev2
                 vdmFieldsData = new VDMFieldsDataModel
                 {
                     DpSignal = new List<int> { (int)dpSignal },
-                    DfpdPinAssignment = new List<int> { (int)GetSOP_P_PinAssignmentVIFValue(valTestResult, USB_PD_Module_C2_Enums.SOP_P_Pin_Assignment_DFP_D_Only) },
-                    UfpdPinAssignment = new List<int> { (int)GetSOP_P_PinAssignmentVIFValue(valTestResult, USB_PD_Module_C2_Enums.SOP_P_Pin_Assignment_UFP_D_Only) },
+                    DfpdPinAssignment = new List<int> { GetSOP_P_PinAssignmentVIFValue(valTestResult, USB_PD_Module_C2_Enums.SOP_P_Pin_Assignment_DFP_D_Only) },
+                    UfpdPinAssignment = new List<int> { GetSOP_P_PinAssignmentVIFValue(valTestResult, USB_PD_Module_C2_Enums.SOP_P_Pin_Assignment_UFP_D_Only) },
                     CableSupport = new List<int> { (int)hbr13_5_spt },
                     ActiveComponent = new List<int> { (int)cableSupport },
                     DpamVersion = new List<int> { (int)dpamVersion }

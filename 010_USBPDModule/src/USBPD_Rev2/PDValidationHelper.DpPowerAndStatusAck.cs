@@ -36,18 +36,18 @@ namespace USB_PDModule.USBPD_Rev2
 
 
                 PDTestResult valBring_up_10_1_2 = new PDTestResult("Bring-up Procedure 10.1.2 for UFP UUT");
-                PDTestResult valTestPowerNegotiation = new PDTestResult(((SelvaDex.OriginType)SelvaDex.OriginType.Tester).DeclaredName() + " and " +
-                    ((SelvaDex.OriginType)SelvaDex.OriginType.Uut).DeclaredName() + " power contract check");
+                PDTestResult valTestPowerNegotiation = new PDTestResult(SelvaDex.OriginType.Tester.DeclaredName() + " and " +
+                    SelvaDex.OriginType.Uut.DeclaredName() + " power contract check");
 
-                PDTestResult valPSSwithLowPwr = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).DeclaredName() + " " +
-                    ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.DP_CMD_STATUS_UPDATE).DeclaredName() + " with low power");
+                PDTestResult valPSSwithLowPwr = new PDTestResult(SelvaDex.SOP_TYPE.SOP.DeclaredName() + " " +
+                    SelvaDex.VDM_CMD.DP_CMD_STATUS_UPDATE.DeclaredName() + " with low power");
 
-                PDTestResult valPSSwithLowPwrAccept = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).DeclaredName() + " " +
-                    ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.CMD_EXIT_MODE).DeclaredName() + " check");
+                PDTestResult valPSSwithLowPwrAccept = new PDTestResult(SelvaDex.SOP_TYPE.SOP.DeclaredName() + " " +
+                    SelvaDex.VDM_CMD.CMD_EXIT_MODE.DeclaredName() + " check");
 
                 PDTestResult valPSSwithLowPwrPSRdy = new PDTestResult("");
-                PDTestResult valPSSwithLowPwrResponse = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).DeclaredName() + " " +
-                    ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.DP_CMD_CONFIG).DeclaredName() + " check");
+                PDTestResult valPSSwithLowPwrResponse = new PDTestResult(SelvaDex.SOP_TYPE.SOP.DeclaredName() + " " +
+                    SelvaDex.VDM_CMD.DP_CMD_CONFIG.DeclaredName() + " check");
 
                 NorveVo.AMS_validation.AtomicMessageSequence amsSPWithHighPwr = new NorveVo.AMS_validation.AtomicMessageSequence();
                 VDMFieldsDataModel vdmFieldsDataModel = new VDMFieldsDataModel() { isDiscID = true, isDiscSVID = true, isDiscMode = true, isDPEnterMode = true, isDPStatus = true, isDPConfig = true };
@@ -192,13 +192,13 @@ namespace USB_PDModule.USBPD_Rev2
                 int iEndingIndex = 0, iStartIndex = 0;
                 PDTestResult valCheckIDTestResult = new PDTestResult(TestValidationPriority.NotOverriden);
 
-                PDTestResult valDPStatusRequestAckParamTest = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).DeclaredName() + " " +
-                        ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.DP_CMD_STATUS_UPDATE).DeclaredName() +
-                        " " + ((SelvaDex.VDM_CMD_Type)SelvaDex.VDM_CMD_Type.SVDM_CMD_REQ).DeclaredName() + " parameters check");
+                PDTestResult valDPStatusRequestAckParamTest = new PDTestResult(SelvaDex.SOP_TYPE.SOP.DeclaredName() + " " +
+                        SelvaDex.VDM_CMD.DP_CMD_STATUS_UPDATE.DeclaredName() +
+                        " " + SelvaDex.VDM_CMD_Type.SVDM_CMD_REQ.DeclaredName() + " parameters check");
 
-                PDTestResult valDPStatusResponderAckParamTest = new PDTestResult(((SelvaDex.SOP_TYPE)SelvaDex.SOP_TYPE.SOP).DeclaredName() + " " +
-                        ((SelvaDex.VDM_CMD)SelvaDex.VDM_CMD.DP_CMD_STATUS_UPDATE).DeclaredName() +
-                        " " + ((SelvaDex.VDM_CMD_Type)SelvaDex.VDM_CMD_Type.SVDM_CMD_ACK).DeclaredName() + " parameters check");
+                PDTestResult valDPStatusResponderAckParamTest = new PDTestResult(SelvaDex.SOP_TYPE.SOP.DeclaredName() + " " +
+                        SelvaDex.VDM_CMD.DP_CMD_STATUS_UPDATE.DeclaredName() +
+                        " " + SelvaDex.VDM_CMD_Type.SVDM_CMD_ACK.DeclaredName() + " parameters check");
 
                 AtomicMessageSequence valDPStatusAMS = FindAMSForCheckID(valCheckIDTestResult, checkID, objCurentIterationDetail,
                         out iEndingIndex, out iStartIndex, AMSName.DISPLAY_PORT_UUT_STATUS_INITIATOR);
@@ -312,13 +312,13 @@ namespace USB_PDModule.USBPD_Rev2
                 int iEndingIndex = 0, iStartIndex = 0;
                 PDTestResult valCheckIDTestResult = new PDTestResult(TestValidationPriority.NotOverriden);
 
-                PDTestResult valDPStatusRequestAckParamTest = new PDTestResult(((SOP_TYPE)SOP_TYPE.SOP).DeclaredName() + " " +
-                        ((VDM_CMD)VDM_CMD.DP_CMD_STATUS_UPDATE).DeclaredName() +
-                        " " + ((VDM_CMD_Type)VDM_CMD_Type.SVDM_CMD_REQ).DeclaredName() + " parameters check");
+                PDTestResult valDPStatusRequestAckParamTest = new PDTestResult(SOP_TYPE.SOP.DeclaredName() + " " +
+                        VDM_CMD.DP_CMD_STATUS_UPDATE.DeclaredName() +
+                        " " + VDM_CMD_Type.SVDM_CMD_REQ.DeclaredName() + " parameters check");
 
-                PDTestResult valDPStatusResponderAckParamTest = new PDTestResult(((SOP_TYPE)SOP_TYPE.SOP).DeclaredName() + " " +
-                        ((VDM_CMD)VDM_CMD.DP_CMD_STATUS_UPDATE).DeclaredName() +
-                        " " + ((VDM_CMD_Type)VDM_CMD_Type.SVDM_CMD_ACK).DeclaredName() + " parameters check");
+                PDTestResult valDPStatusResponderAckParamTest = new PDTestResult(SOP_TYPE.SOP.DeclaredName() + " " +
+                        VDM_CMD.DP_CMD_STATUS_UPDATE.DeclaredName() +
+                        " " + VDM_CMD_Type.SVDM_CMD_ACK.DeclaredName() + " parameters check");
 
                 AtomicMessageSequence valDPStatusAMS = FindAMSForCheckID(valCheckIDTestResult, checkID, objCurentIterationDetail,
                         out iEndingIndex, out iStartIndex, AMSName.DISPLAY_PORT_UUT_STATUS_INITIATOR);

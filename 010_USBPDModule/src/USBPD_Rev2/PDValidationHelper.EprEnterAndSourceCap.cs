@@ -403,7 +403,7 @@ namespace USB_PDModule.USBPD_Rev2
                         {
                             // Both outcomes record the same result. Data values 4 and 0 only leave
                             // out the data detail from the description.
-                            if ((uint)ackDataReceived.ParamValue == 4 || (uint)ackDataReceived.ParamValue == 0)
+                            if (ackDataReceived.ParamValue == 4 || ackDataReceived.ParamValue == 0)
                             {
                                 asrt2Res.UpdateTestResult(tResult);
                                 asrt2Res.UpdateTestDesc(string.Format("{0} responds with {1}", lblInitBy, rcvdEnterMsg));

@@ -254,7 +254,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // the method in the catch below.
                         vifVal = Convert.ToInt32(USB_VID_SOP_VIF.SpecVal);
                     }
-                    if (vifVal == (UInt32)vendor_ID_SOP.ParamValue)
+                    if (vifVal == vendor_ID_SOP.ParamValue)
                     {
                         USB_VID_SOP.UpdateTestResult(TestResult.Pass);
                     }

@@ -237,7 +237,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     // The declared value is cast to Int64 before the comparison, so it must hold a
                     // numeric value.
-                    if ((Int64)valObject.SpecVal == noOfDataObjRecvd)
+                    if (valObject.SpecVal == noOfDataObjRecvd)
                     {
                         //VIF matched
                         valTestResult.UpdateTestResult(TestResult.Pass);

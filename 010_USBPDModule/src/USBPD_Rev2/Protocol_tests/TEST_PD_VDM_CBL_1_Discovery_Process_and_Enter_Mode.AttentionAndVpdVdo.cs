@@ -214,7 +214,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 }
 
                                                 //UPadate status
-                                                TestResult testDiscMode = (bminmaxSVIDAvail && (iLeength >= (long)vifminSVID.SpecVal && iLeength <= (long)vifmaxSVID.SpecVal)) ? TestResult.Pass : TestResult.Fail;
+                                                TestResult testDiscMode = (bminmaxSVIDAvail && (iLeength >= vifminSVID.SpecVal && iLeength <= vifmaxSVID.SpecVal)) ? TestResult.Pass : TestResult.Fail;
                                                 string desc;
                                                 if (bminmaxSVIDAvail)
                                                 {
