@@ -327,9 +327,9 @@ namespace USB_PDModule
                                 // in which they first appear.
                                 if (chnlsadclst.Contains(drtemp[tempidx].m_Channel))
                                 {
-                                    int tempidx1 = chnlsadclst.IndexOf(drtemp[tempidx].m_Channel);
-                                    dr[tempidx1].dVoltValues.Add(drtemp[tempidx].dValue);
-                                    dr[tempidx1].rawValues.Add(drtemp[tempidx].uiRawVal);
+                                    int channelIndex = chnlsadclst.IndexOf(drtemp[tempidx].m_Channel);
+                                    dr[channelIndex].dVoltValues.Add(drtemp[tempidx].dValue);
+                                    dr[channelIndex].rawValues.Add(drtemp[tempidx].uiRawVal);
                                 }
                                 else
                                 {
@@ -415,9 +415,9 @@ namespace USB_PDModule
                         {
                             if (chnlsadclst.Contains(drtemp[tempidx].m_Channel))
                             {
-                                int tempidx1 = chnlsadclst.IndexOf(drtemp[tempidx].m_Channel);
-                                dr[tempidx1].dVoltValues.Add(drtemp[tempidx].dValue);
-                                dr[tempidx1].rawValues.Add(drtemp[tempidx].uiRawVal);
+                                int channelIndex = chnlsadclst.IndexOf(drtemp[tempidx].m_Channel);
+                                dr[channelIndex].dVoltValues.Add(drtemp[tempidx].dValue);
+                                dr[channelIndex].rawValues.Add(drtemp[tempidx].uiRawVal);
                             }
                             else
                             {

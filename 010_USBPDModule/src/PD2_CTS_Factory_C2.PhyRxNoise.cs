@@ -715,28 +715,28 @@ namespace USB_PDModule
                             ec = wfmAudio.RecordLength;
                         }
 
-                        double minTemp = wfmAudio.GetSafeData(sc);
-                        double maxTemp = wfmAudio.GetSafeData(sc);
+                        double minSample = wfmAudio.GetSafeData(sc);
+                        double maxSample = wfmAudio.GetSafeData(sc);
 
                         for (long i = sc; i < ec; i++)
                         {
-                            double temp = wfmAudio.GetSafeData(i);
+                            double sample = wfmAudio.GetSafeData(i);
 
-                            if (temp < minTemp)
+                            if (sample < minSample)
                             {
-                                minTemp = temp;
+                                minSample = sample;
                             }
 
-                            if (temp > maxTemp)
+                            if (sample > maxSample)
                             {
-                                maxTemp = temp;
+                                maxSample = sample;
                             }
                         }
 
 
                         // Peak-to-peak over the window after the BIST. A swing above 0.32 is taken
                         // as a DUT reply and gives a Pass.
-                        double noiselevel = Math.Abs(maxTemp - minTemp);
+                        double noiselevel = Math.Abs(maxSample - minSample);
 
                         // One more condition because of improper filtering of data stream
                         if (noiselevel > 0.32)

@@ -525,7 +525,7 @@ namespace USB_PDModule
 
                             if (voltage != null && maxcurrent != null)
                             {
-                                bool flag = false;
+                                bool isPdoFound = false;
                                 for (int ind = 0; ind < pdoLst.Count; ind++)
                                 {
                                     PsTestSelection psobj = pdoLst[ind];
@@ -534,11 +534,11 @@ namespace USB_PDModule
                                     // exactly.
                                     if (psobj.supplytype == (PowerSupplyType)dSupplyType && psobj.Current == maxcurrent.DecodedVal && psobj.Voltage == voltage.DecodedVal)
                                     {
-                                        flag = true;
+                                        isPdoFound = true;
                                         break;
                                     }
                                 }
-                                if (flag == false)
+                                if (isPdoFound == false)
                                     result = false;
                             }
                         }

@@ -236,7 +236,7 @@ namespace USB_PDModule
                     // AddTest may have changed. Contract success alone already set it to Passed.
                     if (testInfo.TestResultObject.TestResult == TestResult.Passed)
                     {
-                        bool flag = false;
+                        bool isSop1DiscoverIdSeen = false;
 
                         for (int i = objHelper.m_PrevMsgind; i < objHelper.m_StrmSrv.GetCCLineMsg.Count; i++)
                         {
@@ -246,14 +246,14 @@ namespace USB_PDModule
                                 // addressed to SOP'. Both conditions are required.
                                 if ((objHelper.m_StrmSrv.GetCCLineMsg[i].vdmCmd == VDM_CMD.DISCOVER_IDENTITY) && (objHelper.m_StrmSrv.GetCCLineMsg[i].sopType == SOP_TYPE.SOP1))
                                 {
-                                    flag = true;
+                                    isSop1DiscoverIdSeen = true;
                                     subTest2.UpdateTestResult(TestResult.Passed);
                                     break;
                                 }
                             }
                         }
 
-                        if (!flag)
+                        if (!isSop1DiscoverIdSeen)
                         {
                             subTest2.TestResult = TestResult.Failed;
                             subTest2.UpdateTestDesc("DUT did not send DISCOVER-ID-INITIATER to cable", -1);

@@ -193,8 +193,8 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 scale = Math.Pow(10, noOfDigits);//10 ^ 3 =1000 
                 max_value = Math.Truncate(value * scale);
-                double temp = Math.Floor(max_value / roundDownLimit);
-                max_value = (temp * roundDownLimit) / scale;
+                double stepCount = Math.Floor(max_value / roundDownLimit);
+                max_value = (stepCount * roundDownLimit) / scale;
             }
             catch (Exception e)
             {

@@ -456,7 +456,7 @@ namespace USB_PDModule.USBPD_Rev2
         /// </summary>
         public bool ValidateStructuredVDMResponse(PDTestResult objTestResult, PD_Spec_Revision rev, PDMessage resMsg, Status? isSupportedVDM, Status? _isDiscoverUfpVal, Status? _isDiscoverDfpVal, Status? _isAttemptsDiscoverVal)
         {
-            bool flag = false;
+            bool isValidResponse = false;
             try
             {
                 switch (resMsg.msgType)
@@ -469,8 +469,8 @@ namespace USB_PDModule.USBPD_Rev2
                             IgnoreList.Add(A2_ComValIgnMod);
                             // Any of the three command types counts as a valid response. Other VDM
                             // types fail.
-                            flag = resMsg.vdmCmdType == VDM_CMD_Type.ACK || resMsg.vdmCmdType == VDM_CMD_Type.NAK || resMsg.vdmCmdType == VDM_CMD_Type.BUSY;
-                            objTestResult.UpdateTestResult(flag ? TestResult.passed : TestResult.failed);
+                            isValidResponse = resMsg.vdmCmdType == VDM_CMD_Type.ACK || resMsg.vdmCmdType == VDM_CMD_Type.NAK || resMsg.vdmCmdType == VDM_CMD_Type.BUSY;
+                            objTestResult.UpdateTestResult(isValidResponse ? TestResult.passed : TestResult.failed);
                             objTestResult.UpdateTestDesc(string.Format("{0} responded with {1} {2} at protocol index {3}.", OriginType.UUT.DeclaredName(), resMsg.vdmCmd.DeclaredName(), resMsg.vdmCmdType.DeclaredName(), resMsg.ActualGlobalIndex), -1);
                             break;
                         }
@@ -504,7 +504,7 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 LogExceptionIntoDebugLogger(ex);
             }
-            return flag;
+            return isValidResponse;
         }
     }
 }
