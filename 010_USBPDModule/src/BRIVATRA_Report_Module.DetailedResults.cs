@@ -553,8 +553,7 @@ namespace USB_PDModule
                 FontColor = Color.DarkSlateGray;
                 stringvalue = "";
             }
-            string returnvalue = " <d style=\"Color:" + FontColor.Name + ";FONT-SIZE: 10pt;FONT-WEIGHT: bold;\">" + stringvalue + "  </d>";
-            return returnvalue;
+            return " <d style=\"Color:" + FontColor.Name + ";FONT-SIZE: 10pt;FONT-WEIGHT: bold;\">" + stringvalue + "  </d>";
         }
 
         /// <summary>

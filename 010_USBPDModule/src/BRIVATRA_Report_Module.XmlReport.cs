@@ -163,7 +163,7 @@ namespace USB_PDModule
 
                     string isnoisecal = "FAIL";
 
-                    //03/09/2021 Updated to add CalibrationPassWithWarning value for Noise Calibration result
+                    //A Noise Calibration result of CalibrationPassWithWarning also counts as PASS
                     if (ModuleHelper.IsNoiseCalibarted == TestResult.PASS || ModuleHelper.IsNoiseCalibarted == TestResult.CalibrationPassWithWarning)
                     {
                         isnoisecal = "PASS";

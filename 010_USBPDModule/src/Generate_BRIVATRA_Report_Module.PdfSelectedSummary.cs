@@ -317,7 +317,7 @@ namespace USB_PDModule
                             objrepPCSumtable.TableHeadingRequired = true;
                             objrepPCSumtable.AddHeader("Sl No", 4);
                             objrepPCSumtable.AddHeader("Test Category", 20);
-                            objrepPCSumtable.AddHeader("Test Group Description", iTab6Col1); //CR 12043 Changed the Table Width to iTab6Col1
+                            objrepPCSumtable.AddHeader("Test Group Description", iTab6Col1);
                             objrepPCSumtable.AddHeader("Test Result", 26);
 
                             int iS_CableRes = 0;

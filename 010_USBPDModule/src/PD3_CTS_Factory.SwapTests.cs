@@ -248,7 +248,7 @@ namespace USB_PDModule
                     testObj.TestResultObject.UpdateTestDesc("Could not find Vendor-info File, please load Vendor info file and try again");
                     return;
                 }
-                //SPR 1187 :Source with higherPDO requirement
+                //Source with higherPDO requirement
                 ReturnStatus objreturn = ObjCommunication.SimulatePDContract(ControllerConfigEnum.PD_ON_FIRST_SOURCE_INTERROGATION, RpValue.Rp3A0, null, new Configure_PDC(MsgType.TESTER_INPUT_HANDLER_3_0), testObj.DisplayName);
                 if (!objreturn.Status)
                 {
@@ -307,7 +307,7 @@ namespace USB_PDModule
                             {
                                 // Hard_Reset is only judged when the device type is not Sink. A
                                 // Sink device type fails this branch outright.
-                                if (DUTType != USBPDDeviceType.Sink)//SPR 1208 To simulate Provider only block 2k sink type
+                                if (DUTType != USBPDDeviceType.Sink)//To simulate Provider only block 2k sink type
                                 {
                                     if (pdMsg2.msgType == MsgType.Hard_Reset)
                                     {
@@ -360,7 +360,7 @@ namespace USB_PDModule
                 else
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.Aborted);
-                    testObj.TestResultObject.UpdateTestDesc("Tester failed to send FR-SWAP message. Verify the test setup and rerun the test");//CR-1235,error info changed
+                    testObj.TestResultObject.UpdateTestDesc("Tester failed to send FR-SWAP message. Verify the test setup and rerun the test");
                 }
             }
             catch (Exception ex)
@@ -478,7 +478,6 @@ namespace USB_PDModule
                                 // reset at the end of the method are skipped.
                                 return false;
                             }
-                            //SPR : #:1353  start
                             var executingAssembly = Assembly.GetExecutingAssembly();
                             var testCaseType = executingAssembly.GetTypes().FirstOrDefault(t => t.Name == testObj.TestCaseEnum.DeclaredName());
                             if (testCaseType != null)
@@ -507,7 +506,6 @@ namespace USB_PDModule
                                     testObj.TestResultObject.UpdateTestDesc("This test case is not mandatory for Compliance mode but user run this test case in Informational mode");
                                 }
                             }
-                            //SPR : #:1353  end
                         }
                     }
                     ObjCommunication.LSADC_FPGA_SUB_SAMPLE = BackupSubSample;
@@ -516,14 +514,10 @@ namespace USB_PDModule
             catch (Exception ex)
             {
                 BResult = false;
-                // SPR-1217 - merged from CTS 1.5.9.4 - start
                 AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "ComplianceFactoryRev3-> ConsistancyTestCases()" + ex, DebLogIdentifier.ExecNCriticalMsg);
-                // SPR-1217 - merged from CTS 1.5.9.4 - end
             }
-            //SPR-1271 Start#
             objTester.FR_swap_Enable(true);
             objTester.CClineThresholdfor_FRswapDetection(0, 0, true);
-            //SPR-1271 End
             return BResult;
         }
 
@@ -554,7 +548,7 @@ namespace USB_PDModule
                         {
                             return false;
                         }
-                        if (testObj.TestCaseEnum == ComplianceTestEnum.PRSISNK3_E1_Collision_Avoidance_after_PR_Swap) // SPR-1285
+                        if (testObj.TestCaseEnum == ComplianceTestEnum.PRSISNK3_E1_Collision_Avoidance_after_PR_Swap)
                         {
                             ObjCommunication.DebugLogging(testObj.DisplayName, true, DateTime.Now.ToLongTimeString(), testObj);
                             PRSISNK3_E1_Collision_Avoidance_after_PR_Swap(testObj);// CTS 1.5.9.4
