@@ -177,11 +177,11 @@ namespace USB_PDModule
                 // A non-negative PD_PORT_TYPE from the port 1 VIF is cast straight to
                 // USBPDDeviceType. A negative value means it is not set, so the module-wide
                 // DUTType is used instead.
-                int temp = ModuleHelper.VIFInfo_VIF_Port1.GetVIFValueFromElement(
+                int vifPortType = ModuleHelper.VIFInfo_VIF_Port1.GetVIFValueFromElement(
                 PDVendorInfoFields.PD_PORT_TYPE).VIFSpecValue;
                 USBPDDeviceType DUTTypeinternal = USBPDDeviceType.CableType_C;
-                if (temp >= 0)
-                    DUTTypeinternal = (USBPDDeviceType)temp;
+                if (vifPortType >= 0)
+                    DUTTypeinternal = (USBPDDeviceType)vifPortType;
                 else
                     DUTTypeinternal = ModuleHelper.DUTType;
                 // Only a Type-C cable DUT gets the cable title. Every other type shares the "Power

@@ -299,11 +299,11 @@ namespace USB_PDModule
                     {
                         // Separator and caption rows have four cells, the same width as the error
                         // rows (three values plus the flag).
-                        List<string> temp = new List<string> { "", "", "", "" };
-                        List<string> temp1 = new List<string> { "Filtered mismatches", "", "", "" };
+                        List<string> blankRow = new List<string> { "", "", "", "" };
+                        List<string> captionRow = new List<string> { "Filtered mismatches", "", "", "" };
 
-                        TabDevCaps.AddTableRow(temp);
-                        TabDevCaps.AddTableRow(temp1);
+                        TabDevCaps.AddTableRow(blankRow);
+                        TabDevCaps.AddTableRow(captionRow);
 
                         for (int i = 0; i < ErrorList.Count; i++)
                         {

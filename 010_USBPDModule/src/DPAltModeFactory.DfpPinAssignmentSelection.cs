@@ -170,8 +170,8 @@ namespace USB_PDModule
 
                             // If attach fails, processing continues. The VBUS time check below
                             // still runs and can overwrite the result and description.
-                            bool b = Simulate_PDC_Attach(testObj.TestResultObject, ControllerConfigEnum.dfp);
-                            if (!b)
+                            bool isAttached = Simulate_PDC_Attach(testObj.TestResultObject, ControllerConfigEnum.dfp);
+                            if (!isAttached)
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.RE_RUN);
                                 testObj.TestResultObject.UpdateTestDesc("PD-Contract Failed, verify capture and re-run if required.");

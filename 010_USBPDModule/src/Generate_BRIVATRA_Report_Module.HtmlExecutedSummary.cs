@@ -76,12 +76,12 @@ namespace USB_PDModule
                     // RunCount and today, so it only resolves while the name format on line 33
                     // stays the same.
                     string str = ("<a style=\"FONT-SIZE: 10pt;FONT-WEIGHT: bold; \"  name= " + summary.MOIs[i].Moi.DeclaredName() + " href=../Summary_Run_" + ModuleHelper.RunCount.ToString() + "_" + today + ".html#" + mrsHtmlId + ">" + summary.MOIs[i].Moi.DeclaredName() + " </a> ");
-                    string x = EnumHelper.GetEnumDescription(summary.MOIs[i].Moi);
+                    string moiDescription = EnumHelper.GetEnumDescription(summary.MOIs[i].Moi);
                     // The fragment is the enum description with spaces replaced by underscores
                     // plus the header suffix. It has to match the TableHeader_Id set on line 135,
                     // which comes from the table header text built from the same description and "
                     // - Selected MOI in current certification".
-                    string str2 = ("<a style=\"text-decoration: none; color:inherit; \" href= #" + x.Replace(" ", "_") + "-_Result_Summary_-_Selected_MOI_in_current_certification>" + x + " </a>");
+                    string moiLink = ("<a style=\"text-decoration: none; color:inherit; \" href= #" + moiDescription.Replace(" ", "_") + "-_Result_Summary_-_Selected_MOI_in_current_certification>" + moiDescription + " </a>");
                     // The pass rate stays 0 when PassCount is 0, so Calculate_PassRate is never
                     // called for an MOI with no passes. An MOI with only failures or nothing run
                     // therefore shows 0%.
@@ -92,7 +92,7 @@ namespace USB_PDModule
                         passRate = Calculate_PassRate(summary.MOIs[i].PassCount, summary.MOIs[i].FailCount);
                     }
 
-                    objHtmlColumn = new HtmlColumn((str2), iTab45Col2, 0, false, HorizontalAlign.Left);
+                    objHtmlColumn = new HtmlColumn((moiLink), iTab45Col2, 0, false, HorizontalAlign.Left);
                     listHtmlColumn.Add(objHtmlColumn);
 
                     objHtmlColumn = new HtmlColumn((summary.MOIs[i].TotalTestCaseCount.ToString()), iTab6Col4, 0, false, HorizontalAlign.Left);
@@ -203,23 +203,23 @@ namespace USB_PDModule
                 oc4 = new HtmlColumn("Applicable MOI", iTab6Col1, 0, false, HorizontalAlign.Left);
                 li4.Add(oc4);
                 objHTMLTableJ.AddTableRow(li4, true, -1, "null", -1, "null", -1, false);
-                int b = 1;
+                int serialNo = 1;
                 for (int i = 0; i < ModuleHelper.ApplicableMOI_CurrentCerification.Count; i++)
                 {
                     string dtrerresults = (EnumHelper.GetEnumDescription(ModuleHelper.ApplicableMOI_CurrentCerification[i]));
 
                     // SPRWATCH is left out of the applicable MOI list by comparing enum
-                    // descriptions. The serial number b advances only for rows that are written,
+                    // descriptions. serialNo advances only for rows that are written,
                     // so numbering stays continuous from 1.
                     if (dtrerresults != (EnumHelper.GetEnumDescription(PDAppMode.SPRWATCH)))
                     {
                         li4 = new List<HtmlColumn>();
-                        oc4 = new HtmlColumn(b.ToString(), 10, 0, false, HorizontalAlign.Left);
+                        oc4 = new HtmlColumn(serialNo.ToString(), 10, 0, false, HorizontalAlign.Left);
                         li4.Add(oc4);
                         oc4 = new HtmlColumn(dtrerresults, iTab6Col1, 0, false, HorizontalAlign.Left);
                         li4.Add(oc4);
                         objHTMLTableJ.AddTableRow(li4, false, -1, "null", -1, "null", -1, false);
-                        b = b + 1;
+                        serialNo = serialNo + 1;
                     }
                 }
                 myhtmlfile.AddTable(objHTMLTableJ);

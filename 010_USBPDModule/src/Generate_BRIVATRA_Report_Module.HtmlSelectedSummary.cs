@@ -391,10 +391,10 @@ namespace USB_PDModule
         {
             Int32 Passrate;
 
-            double num1 = passCount;
-            double num2 = failcount;
-            double num = num1 + num2;
-            var calc = num1 / num;
+            double passes = passCount;
+            double fails = failcount;
+            double total = passes + fails;
+            var calc = passes / total;
             Passrate = (int)(100 * calc);
 
             return Passrate;

@@ -153,17 +153,17 @@ namespace USB_PDModule
                             // one row per test, with no grouping.
                             if(ModuleHelper.DUTType == USBPDDeviceType.WOC)
                             {
-                                int a = 1;
+                                int serialNo = 1;
                                 for (int j = 0; j < tcList.Count; j++)
                                 {
                                     List<string> tcList32 = new List<string>();
-                                    tcList32.Add(a.ToString());
+                                    tcList32.Add(serialNo.ToString());
                                     tcList32.Add(tcList[j].TestId);
                                     tcList32.Add(tcList[j].DisplayName);
                                     tcList32.Add(tcList[j].TestResultObject.TestResult.DeclaredName());
                                     tbl.AddTableRow(tcList32);
 
-                                    ++a;
+                                    ++serialNo;
                                 }
                             }
                             else
@@ -175,14 +175,14 @@ namespace USB_PDModule
                                 count = 4;
                                 max = ModuleHelper.ComplTestGrpList.Count;
 
-                                int a = 1;
+                                int serialNo = 1;
                                 int k = count;
 
                                 int remainingCount = max - count;
                                 for (int j = 0; j < remainingCount; j++)
                                 {
                                     List<string> tcList32 = new List<string>();
-                                    string id = a.ToString();
+                                    string id = serialNo.ToString();
                                     string name = ModuleHelper.ComplTestGrpList[k].TestgrpDisplayName;
                                     string desc = ModuleHelper.ComplTestGrpList[k].TestNameDesc;
                                     string result = "";
@@ -229,7 +229,7 @@ namespace USB_PDModule
                                         }
                                     }
 
-                                    // Only groups with a result get a row. The serial number a
+                                    // Only groups with a result get a row. serialNo
                                     // advances only then, so it stays continuous while k moves
                                     // through every group.
                                     if (result != "")
@@ -240,7 +240,7 @@ namespace USB_PDModule
                                         tcList32.Add(result);
 
                                         tbl.AddTableRow(tcList32);
-                                        a++;
+                                        serialNo++;
                                     }
 
                                     k++;

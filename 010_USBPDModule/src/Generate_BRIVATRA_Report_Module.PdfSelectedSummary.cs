@@ -202,42 +202,42 @@ namespace USB_PDModule
                         // Both sides are lowercased and then normalised, so hex and decimal
                         // spellings of the same value compare equal. For example, "0x0005 (5V)"
                         // becomes "5", and "0050" becomes "50".
-                        string str1 = Vendorcapslst[i].strParamVIfile.ToLower();
-                        string str2 = Vendorcapslst[i].strParamProdCap.ToLower();
-                        if (str1.Contains("0x") || str1.Contains("0X"))
+                        string vifValue = Vendorcapslst[i].strParamVIfile.ToLower();
+                        string productCapValue = Vendorcapslst[i].strParamProdCap.ToLower();
+                        if (vifValue.Contains("0x") || vifValue.Contains("0X"))
                         {
                             // After the "0x" prefix is dropped, any text from the first "(" on,
                             // such as a decoded unit, is cut off. Surrounding spaces are trimmed
                             // before the leading zeros go.
-                            str1 = str1.Replace("0x", "");
+                            vifValue = vifValue.Replace("0x", "");
 
-                            if (str1.Contains("("))
+                            if (vifValue.Contains("("))
                             {
-                                int point = str1.IndexOf('(');
-                                str1 = str1.Remove(point);
+                                int point = vifValue.IndexOf('(');
+                                vifValue = vifValue.Remove(point);
                             }
-                            str1 = str1.Trim();
+                            vifValue = vifValue.Trim();
                             // A value made only of zeros, such as "0x0000", normalises to an empty
                             // string. It therefore compares equal to any other all-zero value.
-                            str1 = str1.TrimStart(new char[] { '0' });
+                            vifValue = vifValue.TrimStart(new char[] { '0' });
                         }
                         else
-                            str1 = str1.TrimStart(new char[] { '0' });
+                            vifValue = vifValue.TrimStart(new char[] { '0' });
                         
                         //for 2nd string 
-                        if (str2.Contains("0x")) 
+                        if (productCapValue.Contains("0x")) 
                         {
-                            str2 = str2.Replace("0x", "");
-                            if (str2.Contains("("))
+                            productCapValue = productCapValue.Replace("0x", "");
+                            if (productCapValue.Contains("("))
                             {
-                                int point = str2.IndexOf('(');
-                                str2 = str2.Remove(point);
+                                int point = productCapValue.IndexOf('(');
+                                productCapValue = productCapValue.Remove(point);
                             }
-                            str2 = str2.Trim();
-                            str2 = str2.TrimStart(new char[] { '0' });
+                            productCapValue = productCapValue.Trim();
+                            productCapValue = productCapValue.TrimStart(new char[] { '0' });
                         }
                         else
-                            str2 = str2.TrimStart(new char[] { '0' });
+                            productCapValue = productCapValue.TrimStart(new char[] { '0' });
                         
                         // If either side is "NONE", empty or "-" (case-insensitive for NONE), the
                         // row is printed as it stands and is never counted as a mismatch. The test
@@ -249,7 +249,7 @@ namespace USB_PDModule
                             objreppartableVendorInfo.AddTableRow(rowList);
                             rowList.Add(Err_present);
                         }
-                        else if (str1 == str2)
+                        else if (vifValue == productCapValue)
                         {
                             objreppartableVendorInfo.AddTableRow(rowList);
                             rowList.Add(Err_present);
@@ -346,27 +346,27 @@ namespace USB_PDModule
                                 iS_CableRes = 4;   // Test Group PD8 after PD4 have to SKIP for Port-Partner validation
                                 iE_CableRes = ModuleHelper.ComplTestGrpList.Count;
                                 int slno = 1;
-                                // i1 walks the group list in step with j, so j counts rows and i1
+                                // groupIndex walks the group list in step with j, so j counts rows and groupIndex
                                 // is the group index.
-                                int i1 = iS_CableRes;
+                                int groupIndex = iS_CableRes;
                                 int extra = iE_CableRes - iS_CableRes;
                                 for (int j = 0; j < extra; j++)
                                 {
                                     var RowdataLst = new List<string>();
                                     var srno = slno.ToString();
-                                    string Testcategory = ModuleHelper.ComplTestGrpList[i1].TestgrpDisplayName;
-                                    string TestgrpDesc = ModuleHelper.ComplTestGrpList[i1].TestNameDesc;
+                                    string Testcategory = ModuleHelper.ComplTestGrpList[groupIndex].TestgrpDisplayName;
+                                    string TestgrpDesc = ModuleHelper.ComplTestGrpList[groupIndex].TestNameDesc;
                                     string strTestResult = "";
                                     // A group is marked NotRun as soon as any one of its tests is
                                     // among the selected tests. A group with no selected tests
                                     // keeps an empty result and is left out of the table.
-                                    if (ModuleHelper.ComplTestGrpList[i1].TestList.Count != 0)
+                                    if (ModuleHelper.ComplTestGrpList[groupIndex].TestList.Count != 0)
                                     {
-                                        for (int k = 0; k < ModuleHelper.ComplTestGrpList[i1].TestList.Count; k++)
+                                        for (int k = 0; k < ModuleHelper.ComplTestGrpList[groupIndex].TestList.Count; k++)
                                         {
                                             for (int notrun = 0; notrun < Selected_MOI_RunList.Count; notrun++)
                                             {
-                                                if (ModuleHelper.ComplTestGrpList[i1].TestList[k].TestCaseEnum == Selected_MOI_RunList[notrun].TestCaseEnum)
+                                                if (ModuleHelper.ComplTestGrpList[groupIndex].TestList[k].TestCaseEnum == Selected_MOI_RunList[notrun].TestCaseEnum)
                                                 {
                                                     strTestResult = TestResult.NotRun.DeclaredName();
                                                     break;
@@ -379,11 +379,11 @@ namespace USB_PDModule
                                     // result leaves NotRun in the summary.
                                     if (strTestResult != "")
                                     {
-                                        for (int k = 0; k < ModuleHelper.ComplTestGrpList[i1].TestList.Count; k++)
+                                        for (int k = 0; k < ModuleHelper.ComplTestGrpList[groupIndex].TestList.Count; k++)
                                         {
                                             for (int result = 0; result < Selected_MOI_RunList.Count; result++)
                                             {
-                                                if (ModuleHelper.ComplTestGrpList[i1].TestList[k].TestCaseEnum == Selected_MOI_RunList[result].TestCaseEnum)
+                                                if (ModuleHelper.ComplTestGrpList[groupIndex].TestList[k].TestCaseEnum == Selected_MOI_RunList[result].TestCaseEnum)
                                                 {
                                                     if ((Selected_MOI_RunList[result].TestResultObject.TestResult == TestResult.NA || Selected_MOI_RunList[result].TestResultObject.TestResult == TestResult.NS) || Selected_MOI_RunList[result].TestResultObject.TestResult == TestResult.Paused)
                                                     {
@@ -408,7 +408,7 @@ namespace USB_PDModule
                                         objrepPCSumtable.AddTableRow(RowdataLst);
                                         slno++;
                                     }
-                                    i1++;
+                                    groupIndex++;
                                 }
                             }
 

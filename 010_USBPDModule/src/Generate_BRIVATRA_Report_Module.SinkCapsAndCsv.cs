@@ -488,8 +488,8 @@ namespace USB_PDModule
                     sw.WriteLine("");
 
                     // Noise card calibration, For IBT and BIU
-                    bool b = ModuleHelper.NoiseBoardRevCheckReport();
-                    if (b)
+                    bool showNoiseBoardRev = ModuleHelper.NoiseBoardRevCheckReport();
+                    if (showNoiseBoardRev)
                     {
                         sw.WriteLine(ModuleHelper.NoiseBoardRevCheck());
                         sw.WriteLine("");

@@ -100,8 +100,8 @@ namespace USB_PDModule
                                 {
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
                                     testObj.TestResultObject.UpdateTestDesc("DUT ignores tester GoodCRC and retrying message{" + msgType.DeclaredName() + "} ");
-                                    PDMessage msg2 = ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1];
-                                    testObj.TestResultObject.MapPacketDetails(msg2, testObj.TestResultObject);
+                                    PDMessage nextMsg = ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1];
+                                    testObj.TestResultObject.MapPacketDetails(nextMsg, testObj.TestResultObject);
                                 }
                                 else
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
@@ -120,8 +120,8 @@ namespace USB_PDModule
                                         if (ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1].msgType == msgType)
                                         {
                                             sTestDesc = "DUT ignores tester GoodCRC and retrying message{" + msgType.DeclaredName() + "} ";
-                                            PDMessage msg2 = ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1];
-                                            testObj.TestResultObject.MapPacketDetail_PD3(msg2, sTestDesc, TestResult.Fail);
+                                            PDMessage nextMsg = ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1];
+                                            testObj.TestResultObject.MapPacketDetail_PD3(nextMsg, sTestDesc, TestResult.Fail);
                                         }
                                         else
                                             testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
@@ -136,8 +136,8 @@ namespace USB_PDModule
                                                 if (ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1].msgType == msgType)
                                                 {
                                                     sTestDesc = "DUT ignores tester GoodCRC and retrying message{" + msgType.DeclaredName() + "} ";
-                                                    PDMessage msg2 = ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1];
-                                                    testObj.TestResultObject.MapPacketDetail_PD3(msg2, sTestDesc, TestResult.Fail);
+                                                    PDMessage nextMsg = ObjCommunication.m_StrmSrv.GetCCLineMsg[index + 1];
+                                                    testObj.TestResultObject.MapPacketDetail_PD3(nextMsg, sTestDesc, TestResult.Fail);
                                                 }
                                                 else
                                                     testObj.TestResultObject.UpdateTestResult(TestResult.Pass);

@@ -202,15 +202,15 @@ namespace USB_PDModule
                                     USB_PD_Module_C2_Enums.SupplyType, IsDesNeeded: true);
                                 if (isSupplyType == true)
                                 {
-                                    int convert = (int)vifstype;
+                                    int vifSupplyType = (int)vifstype;
                                     // The supply type codes used by the branches below are 0
                                     // fixed, 1 battery, 2 variable and 3 APDO. A type mismatch
                                     // skips the detailed field checks for that entry.
-                                    if (supplytype.ParamValue != convert)
+                                    if (supplytype.ParamValue != vifSupplyType)
                                     {
                                         testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
                                         testObj.TestResultObject.UpdateTestDesc($"Dut Supply type mismatch with VI file. \n " +
-                                            $"VIF PDO index : {convert}, Packet Index : {supplytype.ParamValue}.", -1);
+                                            $"VIF PDO index : {vifSupplyType}, Packet Index : {supplytype.ParamValue}.", -1);
                                     }
                                     else
                                     {

@@ -31,8 +31,8 @@ namespace USB_PDModule
       {
         double dStartCaptime_Sec = 0.0;
         double dStopCaptime_Sec = 0.0;
-        double d1 = 0.0;
-        double d2 = 0.0;
+        double captureStartTime = 0.0;
+        double captureStopTime = 0.0;
         try
         {
           // Lowered for this test. It is set back to 100 after the try block.
@@ -67,27 +67,27 @@ namespace USB_PDModule
                       this.dStartCaptime_Sec = qcLegacyMsg2.dStartTime - 0.1;
                       if (this.ValidateDatalines(testObj.TestResultObject, qcLegacyMsg2, ChanelOpermsg.cc1Pulses, Datachannelmsg.CCline2))
                       {
-                        double d3 = 0.0;
-                        double d4 = 0.0;
+                        double minValue = 0.0;
+                        double maxValue = 0.0;
                         // Vbus is averaged 60 ms after the cc1Pulses message starts. It must fall
                         // between 4.75 and 5.5 V to count as holding 5 V.
-                        double averageValue1 = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, qcLegacyMsg2.dStartTime + 0.06, 0.01, out d3, out d4, true);
-                        if (averageValue1 < 4.75 || averageValue1 > 5.5)
+                        double vbusBeforeSteps = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, qcLegacyMsg2.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
+                        if (vbusBeforeSteps < 4.75 || vbusBeforeSteps > 5.5)
                         {
                           t.UpdateTestResult(TestResult.eFail);
-                          t.UpdateTestDesc("Vbus was not maintained 5V. Measured value is " + ModuleHelper.FormatVolt(averageValue1, Units._V) + " at " + ModuleHelper.FormatTime(qcLegacyMsg2.dStartTime + 0.06, Units._s), -1, false);
+                          t.UpdateTestDesc("Vbus was not maintained 5V. Measured value is " + ModuleHelper.FormatVolt(vbusBeforeSteps, Units._V) + " at " + ModuleHelper.FormatTime(qcLegacyMsg2.dStartTime + 0.06, Units._s), -1, false);
                         }
                         else
                         {
                           t.UpdateTestResult(TestResult.eInformation);
-                          t.UpdateTestDesc("Vbus voltage after Tglitch_mode_change is [ " + ModuleHelper.FormatVolt(averageValue1, Units._ms) + "]", -1, false);
+                          t.UpdateTestDesc("Vbus voltage after Tglitch_mode_change is [ " + ModuleHelper.FormatVolt(vbusBeforeSteps, Units._ms) + "]", -1, false);
                         }
                         testObj.TestResultObject.AddTest(t);
                         PDTestResult ta = new PDTestResult(testObj.DisplayName + "D+ Pulses", 0);
                         // This stays 0.0 when D+ pulse validation fails or the pulses are missing.
                         // In that case the deltas at the next step and at the D- check are taken
                         // against 0.
-                        double num1 = 0.0;
+                        double vbusAfterRaise = 0.0;
                         if (this.ValidatePulses(ta, this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1))
                         {
                           PDMessage lastpulses1 = this.getLastpulses(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.Pulse03, 0, 0);
@@ -108,14 +108,14 @@ namespace USB_PDModule
                             double timeForTicks2 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue2);
                             // Sampled 250 ms after the last Pulse03, once the raise has had time
                             // to settle.
-                            num1 = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, lastpulses1.dStartTime + 0.25, 0.01, out d3, out d4, true);
-                            if (num1 < 10.8 || num1 > 11.8)
+                            vbusAfterRaise = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, lastpulses1.dStartTime + 0.25, 0.01, out minValue, out maxValue, true);
+                            if (vbusAfterRaise < 10.8 || vbusAfterRaise > 11.8)
                             {
                               // A reading outside 10.8–11.8 V still counts as Information when it
                               // rose at least 5.5 V above the 5 V reading. With 5.0 V and then
                               // 10.6 V the rise is 5.6 V, so the result is Information. With 5.0 V
                               // and then 10.2 V the rise is 5.2 V, so the result is Fail.
-                              if (Math.Abs(num1 - averageValue1) < 5.5)
+                              if (Math.Abs(vbusAfterRaise - vbusBeforeSteps) < 5.5)
                               {
                                 ta.UpdateTestResult(TestResult.eFail);
                                 ta.UpdateTestDesc("Vbus was not increased to 11V.", -1, false);
@@ -124,13 +124,13 @@ namespace USB_PDModule
                               {
                                 ta.UpdateTestResult(TestResult.eInformation);
                                 ta.UpdateTestDesc("Pulse width of D+ with 0.6V to 3.3V is  : [" + ModuleHelper.FormatTime(Math.Abs(timeForTicks2 - timeForTicks1), Units._ms) + "]", -1, false);
-                                ta.UpdateTestDesc("Cumulative Vbus_cont_step increment is : [" + ModuleHelper.FormatVolt(num1, Units._ms) + "]", -1, false);
+                                ta.UpdateTestDesc("Cumulative Vbus_cont_step increment is : [" + ModuleHelper.FormatVolt(vbusAfterRaise, Units._ms) + "]", -1, false);
                               }
                             }
                             else
                             {
                               ta.UpdateTestResult(TestResult.eInformation);
-                              ta.UpdateTestDesc("Cumulative Vbus_cont_step increment is : [" + ModuleHelper.FormatVolt(num1, Units._ms) + "]", -1, false);
+                              ta.UpdateTestDesc("Cumulative Vbus_cont_step increment is : [" + ModuleHelper.FormatVolt(vbusAfterRaise, Units._ms) + "]", -1, false);
                               ta.UpdateTestDesc("Pulse width of D+ with 0.6V to 3.3V is  : [" + ModuleHelper.FormatTime(Math.Abs(timeForTicks2 - timeForTicks1), Units._ms) + "]", -1, false);
                             }
                           }
@@ -143,7 +143,7 @@ namespace USB_PDModule
                         testObj.TestResultObject.AddTest(ta);
                         // This is written even when the D+ section produced no reading, so it can
                         // report the 5 V reading alone.
-                        testObj.TestResultObject.UpdateTestDesc("Delta Step 5to 11V increment is : [" + ModuleHelper.FormatVolt(Math.Abs(num1 - averageValue1), Units._ms) + "]", -1, false);
+                        testObj.TestResultObject.UpdateTestDesc("Delta Step 5to 11V increment is : [" + ModuleHelper.FormatVolt(Math.Abs(vbusAfterRaise - vbusBeforeSteps), Units._ms) + "]", -1, false);
                         PDTestResult td = new PDTestResult(testObj.DisplayName + "D- Pulse", 0);
                         if (this.ValidatePulses(td, this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCline2))
                         {
@@ -153,8 +153,8 @@ namespace USB_PDModule
                           {
                             // This is a 200 ms window centred on the last D- Pulse03. A pulse at
                             // 2.00 s gives 1.90 s to 2.10 s.
-                            d1 = lastpulses3.dStartTime - 0.1;
-                            d2 = d1 + 0.2;
+                            captureStartTime = lastpulses3.dStartTime - 0.1;
+                            captureStopTime = captureStartTime + 0.2;
                             // Same two-edge search as for D+, but with the directions reversed and
                             // starting at the pulse itself.
                             long clockTickForValue3 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(7, lastpulses3.dStartTime, 1.0, 0.8, false);
@@ -162,14 +162,14 @@ namespace USB_PDModule
                             long clockTickForValue4 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(7, timeForTicks3, 1.0, 0.8, true);
                             double timeForTicks4 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue4);
                             // Sampled 200 ms after the last D- Pulse03.
-                            double num3 = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, lastpulses3.dStartTime + 0.2, 0.01, out d3, out d4, true);
-                            if (num3 < 10.0 || num3 > 11.0)
+                            double vbusAfterDrop = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, lastpulses3.dStartTime + 0.2, 0.01, out minValue, out maxValue, true);
+                            if (vbusAfterDrop < 10.0 || vbusAfterDrop > 11.0)
                             {
                               // A reading outside 10–11 V fails only when it moved less than 0.5 V
                               // from the 11 V reading. Going from 11.0 V to 11.2 V moves 0.2 V, so
                               // it fails. Going from 11.0 V to 10.4 V moves 0.6 V, so the result
                               // is Information.
-                              if (Math.Abs(num3 - num1) < 0.5)
+                              if (Math.Abs(vbusAfterDrop - vbusAfterRaise) < 0.5)
                               {
                                 td.UpdateTestResult(TestResult.eFail);
                                 td.UpdateTestDesc("Vbus was not decreased to 10V.", -1, false);
@@ -178,16 +178,16 @@ namespace USB_PDModule
                               {
                                 td.UpdateTestResult(TestResult.eInformation);
                                 td.UpdateTestDesc("Pulse width of D- with 3.3V to 0.6V is  : [" + ModuleHelper.FormatTime(Math.Abs(timeForTicks4 - timeForTicks3), Units._ms) + "]", -1, false);
-                                td.UpdateTestDesc("Cumulative Vbus_cont_step decrement is : [" + ModuleHelper.FormatVolt(num3, Units._ms) + "]", -1, false);
+                                td.UpdateTestDesc("Cumulative Vbus_cont_step decrement is : [" + ModuleHelper.FormatVolt(vbusAfterDrop, Units._ms) + "]", -1, false);
                               }
                             }
                             else
                             {
                               td.UpdateTestResult(TestResult.eInformation);
-                              td.UpdateTestDesc("Cumulative Vbus_cont_step decrement is : [" + ModuleHelper.FormatVolt(num3, Units._ms) + "]", -1, false);
+                              td.UpdateTestDesc("Cumulative Vbus_cont_step decrement is : [" + ModuleHelper.FormatVolt(vbusAfterDrop, Units._ms) + "]", -1, false);
                               td.UpdateTestDesc("Pulse width of D- with 3.3V to 0.6V is  : [" + ModuleHelper.FormatTime(Math.Abs(timeForTicks4 - timeForTicks3), Units._ms) + "]", -1, false);
                             }
-                            testObj.TestResultObject.UpdateTestDesc("Delta Step 11to 10V Decrement is : [" + ModuleHelper.FormatVolt(Math.Abs(num1 - num3), Units._ms) + "]", -1, false);
+                            testObj.TestResultObject.UpdateTestDesc("Delta Step 11to 10V Decrement is : [" + ModuleHelper.FormatVolt(Math.Abs(vbusAfterRaise - vbusAfterDrop), Units._ms) + "]", -1, false);
                           }
                           else
                           {
@@ -238,7 +238,7 @@ namespace USB_PDModule
         // locals stay 0.0 unless both last D+ pulses were found.
         this.wvfmCaptur.Capture_WaveformImg(testObj, false, dStartCaptime_Sec, dStopCaptime_Sec, 3.0, 15.0, lsadcEnableChlLst);
         // Both ends stay 0.0 unless both last D- pulses were found.
-        this.wvfmCaptur.Capture_WaveformImg(testObj, false, d1, d2, 8.0, 12.0, lsadcEnableChlLst);
+        this.wvfmCaptur.Capture_WaveformImg(testObj, false, captureStartTime, captureStopTime, 8.0, 12.0, lsadcEnableChlLst);
         // Stop_Service comes after both captures, so the captures run while the service is still
         // up.
         this.objtesterComm.Stop_Service(testObj.DisplayName, true, testObj, false, null);
@@ -388,18 +388,18 @@ namespace USB_PDModule
                       this.dStopCaptime_Sec = qcLegacyMsg2.dStartTime + 2.0;
                       if (this.ValidateDatalines(testObj.TestResultObject, qcLegacyMsg2, ChanelOpermsg.cc1Pulses, Datachannelmsg.CCline2))
                       {
-                        double d1 = 0.0;
-                        double d2 = 0.0;
+                        double minValue = 0.0;
+                        double maxValue = 0.0;
                         // Each CC reading overwrites the previous result. A later Information can
                         // replace an earlier Fail on the same result object.
-                        if (FWAppObj.FWHost.RTDataManager.GetAverageValue(5, qcLegacyMsg2.dStartTime + 0.06, 0.01, out d1, out d2, true) > 5.5)
+                        if (FWAppObj.FWHost.RTDataManager.GetAverageValue(5, qcLegacyMsg2.dStartTime + 0.06, 0.01, out minValue, out maxValue, true) > 5.5)
                         {
                           testObj.TestResultObject.UpdateTestResult(TestResult.eFail);
                           testObj.TestResultObject.UpdateTestDesc("CCline is  was not valid range", -1, false);
                         }
                         else
                           testObj.TestResultObject.UpdateTestResult(TestResult.eInformation);
-                        if (FWAppObj.FWHost.RTDataManager.GetAverageValue(4, qcLegacyMsg2.dStartTime + 0.06, 0.01, out d1, out d2, true) > 5.5)
+                        if (FWAppObj.FWHost.RTDataManager.GetAverageValue(4, qcLegacyMsg2.dStartTime + 0.06, 0.01, out minValue, out maxValue, true) > 5.5)
                         {
                           testObj.TestResultObject.UpdateTestResult(TestResult.eFail);
                           testObj.TestResultObject.UpdateTestDesc("CC2line is  was not valid range", -1, false);
@@ -418,7 +418,7 @@ namespace USB_PDModule
                             PDMessage qcLegacyMsg4 = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.Pulse02, 0, 0);
                             if (qcLegacyMsg4 != null)
                             {
-                              double averageValue = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, qcLegacyMsg4.dStartTime + 0.06, 0.01, out d1, out d2, true);
+                              double averageValue = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, qcLegacyMsg4.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
                               // 11 V ±10%: 11 × 0.9 = 9.9 and 11 × 1.1 = 12.1.
                               if (averageValue < 9.9 || averageValue > 12.1)
                               {
@@ -434,7 +434,7 @@ namespace USB_PDModule
                               // connectors.
                               if (ModuleHelper.QCconnector == QCconnectorType.TypeA)
                               {
-                                double cc1Value = FWAppObj.FWHost.RTDataManager.GetAverageValue(5, qcLegacyMsg4.dStartTime + 0.06, 0.01, out d1, out d2, true);
+                                double cc1Value = FWAppObj.FWHost.RTDataManager.GetAverageValue(5, qcLegacyMsg4.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
                                 if (cc1Value > 5.5)
                                 {
                                   testObj.TestResultObject.UpdateTestResult(TestResult.eFail);
@@ -445,7 +445,7 @@ namespace USB_PDModule
                                   testObj.TestResultObject.UpdateTestResult(TestResult.eInformation);
                                   testObj.TestResultObject.UpdateTestDesc("Measured CC1 voltage is: " + ModuleHelper.FormatVolt(cc1Value, Units._ms) + " Limit :[<=5.5V]", -1, false);
                                 }
-                                double cc2Value = FWAppObj.FWHost.RTDataManager.GetAverageValue(4, qcLegacyMsg4.dStartTime + 0.06, 0.01, out d1, out d2, true);
+                                double cc2Value = FWAppObj.FWHost.RTDataManager.GetAverageValue(4, qcLegacyMsg4.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
                                 if (cc2Value > 5.5)
                                 {
                                   testObj.TestResultObject.UpdateTestResult(TestResult.eFail);
