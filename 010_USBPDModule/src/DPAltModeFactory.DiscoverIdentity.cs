@@ -536,7 +536,7 @@ namespace USB_PDModule
                 do
                 {
                     objTestComm.WaitFor(1000);
-                    long vbus5VTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(3, 0, 0, 4.75, true);
+                    long vbus5VTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.VBUS_VOLT, 0, 0, 4.75, true);
                     timeVal = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(vbus5VTick);
 
                     // Any positive time counts as found, so a time of 0 is treated the same as not

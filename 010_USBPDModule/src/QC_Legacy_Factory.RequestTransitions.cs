@@ -71,7 +71,7 @@ namespace USB_PDModule
                         double maxValue = 0.0;
                         // Vbus is averaged 60 ms after the cc1Pulses message starts. It must fall
                         // between 4.75 and 5.5 V to count as holding 5 V.
-                        double vbusBeforeSteps = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, qcLegacyMsg2.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
+                        double vbusBeforeSteps = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus, qcLegacyMsg2.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
                         if (vbusBeforeSteps < 4.75 || vbusBeforeSteps > 5.5)
                         {
                           t.UpdateTestResult(TestResult.eFail);
@@ -102,13 +102,13 @@ namespace USB_PDModule
                             // one direction. The second search starts at the found edge and looks
                             // for the other direction. The gap between the two is reported as the
                             // pulse width.
-                            long clockTickForValue1 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(6, lastpulses1.dStartTime - 0.3, 2.0, 3.0, true);
+                            long clockTickForValue1 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dplus, lastpulses1.dStartTime - 0.3, 2.0, 3.0, true);
                             double timeForTicks1 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue1);
-                            long clockTickForValue2 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(6, timeForTicks1, 2.0, 3.0, false);
+                            long clockTickForValue2 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dplus, timeForTicks1, 2.0, 3.0, false);
                             double timeForTicks2 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue2);
                             // Sampled 250 ms after the last Pulse03, once the raise has had time
                             // to settle.
-                            vbusAfterRaise = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, lastpulses1.dStartTime + 0.25, 0.01, out minValue, out maxValue, true);
+                            vbusAfterRaise = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus, lastpulses1.dStartTime + 0.25, 0.01, out minValue, out maxValue, true);
                             if (vbusAfterRaise < 10.8 || vbusAfterRaise > 11.8)
                             {
                               // A reading outside 10.8–11.8 V still counts as Information when it
@@ -157,12 +157,12 @@ namespace USB_PDModule
                             captureStopTime = captureStartTime + 0.2;
                             // Same two-edge search as for D+, but with the directions reversed and
                             // starting at the pulse itself.
-                            long clockTickForValue3 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(7, lastpulses3.dStartTime, 1.0, 0.8, false);
+                            long clockTickForValue3 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dminus, lastpulses3.dStartTime, 1.0, 0.8, false);
                             double timeForTicks3 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue3);
-                            long clockTickForValue4 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(7, timeForTicks3, 1.0, 0.8, true);
+                            long clockTickForValue4 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dminus, timeForTicks3, 1.0, 0.8, true);
                             double timeForTicks4 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue4);
                             // Sampled 200 ms after the last D- Pulse03.
-                            double vbusAfterDrop = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, lastpulses3.dStartTime + 0.2, 0.01, out minValue, out maxValue, true);
+                            double vbusAfterDrop = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus, lastpulses3.dStartTime + 0.2, 0.01, out minValue, out maxValue, true);
                             if (vbusAfterDrop < 10.0 || vbusAfterDrop > 11.0)
                             {
                               // A reading outside 10–11 V fails only when it moved less than 0.5 V
@@ -392,14 +392,14 @@ namespace USB_PDModule
                         double maxValue = 0.0;
                         // Each CC reading overwrites the previous result. A later Information can
                         // replace an earlier Fail on the same result object.
-                        if (FWAppObj.FWHost.RTDataManager.GetAverageValue(5, qcLegacyMsg2.dStartTime + 0.06, 0.01, out minValue, out maxValue, true) > 5.5)
+                        if (FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vcc1, qcLegacyMsg2.dStartTime + 0.06, 0.01, out minValue, out maxValue, true) > 5.5)
                         {
                           testObj.TestResultObject.UpdateTestResult(TestResult.eFail);
                           testObj.TestResultObject.UpdateTestDesc("CCline is  was not valid range", -1, false);
                         }
                         else
                           testObj.TestResultObject.UpdateTestResult(TestResult.eInformation);
-                        if (FWAppObj.FWHost.RTDataManager.GetAverageValue(4, qcLegacyMsg2.dStartTime + 0.06, 0.01, out minValue, out maxValue, true) > 5.5)
+                        if (FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vcc2, qcLegacyMsg2.dStartTime + 0.06, 0.01, out minValue, out maxValue, true) > 5.5)
                         {
                           testObj.TestResultObject.UpdateTestResult(TestResult.eFail);
                           testObj.TestResultObject.UpdateTestDesc("CC2line is  was not valid range", -1, false);
@@ -411,14 +411,14 @@ namespace USB_PDModule
                           PDMessage qcLegacyMsg3 = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.Pulse03, 0, 0);
                           if (qcLegacyMsg3 != null)
                           {
-                            long clockTickForValue1 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(6, qcLegacyMsg3.dStartTime - 0.3, 2.0, 2.75, true);
+                            long clockTickForValue1 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dplus, qcLegacyMsg3.dStartTime - 0.3, 2.0, 2.75, true);
                             double timeForTicks1 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue1);
-                            long clockTickForValue2 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(6, timeForTicks1, 2.0, 2.0, false);
+                            long clockTickForValue2 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dplus, timeForTicks1, 2.0, 2.0, false);
                             double timeForTicks2 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue2);
                             PDMessage qcLegacyMsg4 = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.Pulse02, 0, 0);
                             if (qcLegacyMsg4 != null)
                             {
-                              double averageValue = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, qcLegacyMsg4.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
+                              double averageValue = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus, qcLegacyMsg4.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
                               // 11 V ±10%: 11 × 0.9 = 9.9 and 11 × 1.1 = 12.1.
                               if (averageValue < 9.9 || averageValue > 12.1)
                               {
@@ -434,7 +434,7 @@ namespace USB_PDModule
                               // connectors.
                               if (ModuleHelper.QCconnector == QCconnectorType.TypeA)
                               {
-                                double cc1Value = FWAppObj.FWHost.RTDataManager.GetAverageValue(5, qcLegacyMsg4.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
+                                double cc1Value = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vcc1, qcLegacyMsg4.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
                                 if (cc1Value > 5.5)
                                 {
                                   testObj.TestResultObject.UpdateTestResult(TestResult.eFail);
@@ -445,7 +445,7 @@ namespace USB_PDModule
                                   testObj.TestResultObject.UpdateTestResult(TestResult.eInformation);
                                   testObj.TestResultObject.UpdateTestDesc("Measured CC1 voltage is: " + ModuleHelper.FormatVolt(cc1Value, Units._ms) + " Limit :[<=5.5V]", -1, false);
                                 }
-                                double cc2Value = FWAppObj.FWHost.RTDataManager.GetAverageValue(4, qcLegacyMsg4.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
+                                double cc2Value = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vcc2, qcLegacyMsg4.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
                                 if (cc2Value > 5.5)
                                 {
                                   testObj.TestResultObject.UpdateTestResult(TestResult.eFail);
