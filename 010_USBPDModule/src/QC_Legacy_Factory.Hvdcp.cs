@@ -141,17 +141,17 @@ namespace USB_PDModule
 
                                 //Start of Check 1
 
-                                PDMessage msg1 = getQCLegacyMsg(objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.RCVDATA, ChanelOpermsg.OFFBOTH, 0, 0);
-                                if (msg1 != null)
+                                PDMessage rcvDataMsg = getQCLegacyMsg(objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.RCVDATA, ChanelOpermsg.OFFBOTH, 0, 0);
+                                if (rcvDataMsg != null)
                                 {
                                     // The capture window starts 0.2 s before the message and lasts
                                     // 2 s. For example, a message at 3.0 s gives an image from 2.8
-                                    // s to 4.8 s. If msg1 is null these fields keep the values
+                                    // s to 4.8 s. If rcvDataMsg is null these fields keep the values
                                     // from an earlier test, and the image uses that window.
-                                    dStartCaptime_Sec = msg1.dStartTime - 0.2;
+                                    dStartCaptime_Sec = rcvDataMsg.dStartTime - 0.2;
                                     dStopCaptime_Sec = dStartCaptime_Sec + 2;
 
-                                    if (ValidateDatalines(testObj.TestResultObject, msg1, ChanelOpermsg.OFFBOTH, Datachannelmsg.RCVDATA))
+                                    if (ValidateDatalines(testObj.TestResultObject, rcvDataMsg, ChanelOpermsg.OFFBOTH, Datachannelmsg.RCVDATA))
                                     {
                                         //start of Check 2
 
@@ -160,22 +160,22 @@ namespace USB_PDModule
                                         // Averages CH7 over 10 ms, starting 5 ms after the
                                         // message. The 0.25 V threshold must already be reached by
                                         // then before any edge search is done.
-                                        double dVolt = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.LSADC_CH7, msg1.dStartTime + 0.005, 0.01, out dMax, out dMin, true);
+                                        double dVolt = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.LSADC_CH7, rcvDataMsg.dStartTime + 0.005, 0.01, out dMax, out dMin, true);
                                         if (dVolt >= 0.25)
                                         {
                                             // Finds the first tick within 2 s of the message where
                                             // CH7 crosses 0.25 V, then turns that tick into a time
                                             // in seconds.
-                                            long id = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.LSADC_CH7, msg1.dStartTime, 2, 0.25);
+                                            long id = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.LSADC_CH7, rcvDataMsg.dStartTime, 2, 0.25);
                                             double dDm0TimeStamp = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(id);
 
                                             // The pass window is 0.9 s to 1.6 s, which is wider
                                             // than the 1 s to 1.5 s printed in the description.
                                             // For example, a delay of 0.95 s passes.
-                                            if (dDm0TimeStamp - msg1.dStartTime <= 1.6 && dDm0TimeStamp - msg1.dStartTime >= 0.9)
+                                            if (dDm0TimeStamp - rcvDataMsg.dStartTime <= 1.6 && dDm0TimeStamp - rcvDataMsg.dStartTime >= 0.9)
                                             {
                                                 testObj.TestResultObject.UpdateTestResult(TestResult.PASSED);
-                                                testObj.TestResultObject.UpdateTestDesc("D- time after D+ 0.6V :(" + ModuleHelper.FormatTime(dDm0TimeStamp - msg1.dStartTime) + ") Limit [1s ~ 1.5s]");
+                                                testObj.TestResultObject.UpdateTestDesc("D- time after D+ 0.6V :(" + ModuleHelper.FormatTime(dDm0TimeStamp - rcvDataMsg.dStartTime) + ") Limit [1s ~ 1.5s]");
                                             }
                                             else
                                             {

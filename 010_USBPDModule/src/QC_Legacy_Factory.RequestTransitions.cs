@@ -52,63 +52,63 @@ namespace USB_PDModule
             {
               if (this.validateFloat(testObj.TestResultObject, this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, 0))
               {
-                PDMessage qcLegacyMsg1 = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.cc1Step, 0, 0);
-                if (qcLegacyMsg1 != null)
+                PDMessage cc1StepMsg = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.cc1Step, 0, 0);
+                if (cc1StepMsg != null)
                 {
                   // This sets the field, while the capture at the end reads the local of the same
                   // name.
-                  this.dStartCaptime_Sec = qcLegacyMsg1.dStartTime - 0.1;
-                  if (this.ValidateDatalines(testObj.TestResultObject, qcLegacyMsg1, ChanelOpermsg.cc1Step, Datachannelmsg.CCHList1))
+                  this.dStartCaptime_Sec = cc1StepMsg.dStartTime - 0.1;
+                  if (this.ValidateDatalines(testObj.TestResultObject, cc1StepMsg, ChanelOpermsg.cc1Step, Datachannelmsg.CCHList1))
                   {
-                    PDMessage qcLegacyMsg2 = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCline2, ChanelOpermsg.cc1Pulses, 0, 0);
-                    PDTestResult t = new PDTestResult(testObj.DisplayName + "D-_3.3v", 0);
-                    if (qcLegacyMsg2 != null)
+                    PDMessage cc1PulsesMsg = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCline2, ChanelOpermsg.cc1Pulses, 0, 0);
+                    PDTestResult vbus5VResult = new PDTestResult(testObj.DisplayName + "D-_3.3v", 0);
+                    if (cc1PulsesMsg != null)
                     {
-                      this.dStartCaptime_Sec = qcLegacyMsg2.dStartTime - 0.1;
-                      if (this.ValidateDatalines(testObj.TestResultObject, qcLegacyMsg2, ChanelOpermsg.cc1Pulses, Datachannelmsg.CCline2))
+                      this.dStartCaptime_Sec = cc1PulsesMsg.dStartTime - 0.1;
+                      if (this.ValidateDatalines(testObj.TestResultObject, cc1PulsesMsg, ChanelOpermsg.cc1Pulses, Datachannelmsg.CCline2))
                       {
                         double minValue = 0.0;
                         double maxValue = 0.0;
                         // Vbus is averaged 60 ms after the cc1Pulses message starts. It must fall
                         // between 4.75 and 5.5 V to count as holding 5 V.
-                        double vbusBeforeSteps = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus, qcLegacyMsg2.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
+                        double vbusBeforeSteps = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus, cc1PulsesMsg.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
                         if (vbusBeforeSteps < 4.75 || vbusBeforeSteps > 5.5)
                         {
-                          t.UpdateTestResult(TestResult.eFail);
-                          t.UpdateTestDesc("Vbus was not maintained 5V. Measured value is " + ModuleHelper.FormatVolt(vbusBeforeSteps, Units._V) + " at " + ModuleHelper.FormatTime(qcLegacyMsg2.dStartTime + 0.06, Units._s), -1, false);
+                          vbus5VResult.UpdateTestResult(TestResult.eFail);
+                          vbus5VResult.UpdateTestDesc("Vbus was not maintained 5V. Measured value is " + ModuleHelper.FormatVolt(vbusBeforeSteps, Units._V) + " at " + ModuleHelper.FormatTime(cc1PulsesMsg.dStartTime + 0.06, Units._s), -1, false);
                         }
                         else
                         {
-                          t.UpdateTestResult(TestResult.eInformation);
-                          t.UpdateTestDesc("Vbus voltage after Tglitch_mode_change is [ " + ModuleHelper.FormatVolt(vbusBeforeSteps, Units._ms) + "]", -1, false);
+                          vbus5VResult.UpdateTestResult(TestResult.eInformation);
+                          vbus5VResult.UpdateTestDesc("Vbus voltage after Tglitch_mode_change is [ " + ModuleHelper.FormatVolt(vbusBeforeSteps, Units._ms) + "]", -1, false);
                         }
-                        testObj.TestResultObject.AddTest(t);
-                        PDTestResult ta = new PDTestResult(testObj.DisplayName + "D+ Pulses", 0);
+                        testObj.TestResultObject.AddTest(vbus5VResult);
+                        PDTestResult dPlusResult = new PDTestResult(testObj.DisplayName + "D+ Pulses", 0);
                         // This stays 0.0 when D+ pulse validation fails or the pulses are missing.
                         // In that case the deltas at the next step and at the D- check are taken
                         // against 0.
                         double vbusAfterRaise = 0.0;
-                        if (this.ValidatePulses(ta, this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1))
+                        if (this.ValidatePulses(dPlusResult, this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1))
                         {
-                          PDMessage lastpulses1 = this.getLastpulses(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.Pulse03, 0, 0);
-                          PDMessage lastpulses2 = this.getLastpulses(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.Pulse02, 0, 0);
-                          if (lastpulses1 != null && lastpulses2 != null)
+                          PDMessage lastDPlusPulse03 = this.getLastpulses(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.Pulse03, 0, 0);
+                          PDMessage lastDPlusPulse02 = this.getLastpulses(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.Pulse02, 0, 0);
+                          if (lastDPlusPulse03 != null && lastDPlusPulse02 != null)
                           {
                             // The window runs from 50 ms before the last Pulse03 to 300 ms after
                             // it. A pulse at 2.00 s gives a capture from 1.95 s to 2.30 s.
-                            dStartCaptime_Sec = lastpulses1.dStartTime - 0.05;
+                            dStartCaptime_Sec = lastDPlusPulse03.dStartTime - 0.05;
                             dStopCaptime_Sec = dStartCaptime_Sec + 0.35;
                             // The edge search starts 300 ms before the last Pulse03 and looks for
                             // one direction. The second search starts at the found edge and looks
                             // for the other direction. The gap between the two is reported as the
                             // pulse width.
-                            long clockTickForValue1 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dplus, lastpulses1.dStartTime - 0.3, 2.0, 3.0, true);
-                            double timeForTicks1 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue1);
-                            long clockTickForValue2 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dplus, timeForTicks1, 2.0, 3.0, false);
-                            double timeForTicks2 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue2);
+                            long dPlusRiseTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dplus, lastDPlusPulse03.dStartTime - 0.3, 2.0, 3.0, true);
+                            double dPlusRiseTime = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(dPlusRiseTick);
+                            long dPlusFallTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dplus, dPlusRiseTime, 2.0, 3.0, false);
+                            double dPlusFallTime = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(dPlusFallTick);
                             // Sampled 250 ms after the last Pulse03, once the raise has had time
                             // to settle.
-                            vbusAfterRaise = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus, lastpulses1.dStartTime + 0.25, 0.01, out minValue, out maxValue, true);
+                            vbusAfterRaise = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus, lastDPlusPulse03.dStartTime + 0.25, 0.01, out minValue, out maxValue, true);
                             if (vbusAfterRaise < 10.8 || vbusAfterRaise > 11.8)
                             {
                               // A reading outside 10.8–11.8 V still counts as Information when it
@@ -117,52 +117,52 @@ namespace USB_PDModule
                               // and then 10.2 V the rise is 5.2 V, so the result is Fail.
                               if (Math.Abs(vbusAfterRaise - vbusBeforeSteps) < 5.5)
                               {
-                                ta.UpdateTestResult(TestResult.eFail);
-                                ta.UpdateTestDesc("Vbus was not increased to 11V.", -1, false);
+                                dPlusResult.UpdateTestResult(TestResult.eFail);
+                                dPlusResult.UpdateTestDesc("Vbus was not increased to 11V.", -1, false);
                               }
                               else
                               {
-                                ta.UpdateTestResult(TestResult.eInformation);
-                                ta.UpdateTestDesc("Pulse width of D+ with 0.6V to 3.3V is  : [" + ModuleHelper.FormatTime(Math.Abs(timeForTicks2 - timeForTicks1), Units._ms) + "]", -1, false);
-                                ta.UpdateTestDesc("Cumulative Vbus_cont_step increment is : [" + ModuleHelper.FormatVolt(vbusAfterRaise, Units._ms) + "]", -1, false);
+                                dPlusResult.UpdateTestResult(TestResult.eInformation);
+                                dPlusResult.UpdateTestDesc("Pulse width of D+ with 0.6V to 3.3V is  : [" + ModuleHelper.FormatTime(Math.Abs(dPlusFallTime - dPlusRiseTime), Units._ms) + "]", -1, false);
+                                dPlusResult.UpdateTestDesc("Cumulative Vbus_cont_step increment is : [" + ModuleHelper.FormatVolt(vbusAfterRaise, Units._ms) + "]", -1, false);
                               }
                             }
                             else
                             {
-                              ta.UpdateTestResult(TestResult.eInformation);
-                              ta.UpdateTestDesc("Cumulative Vbus_cont_step increment is : [" + ModuleHelper.FormatVolt(vbusAfterRaise, Units._ms) + "]", -1, false);
-                              ta.UpdateTestDesc("Pulse width of D+ with 0.6V to 3.3V is  : [" + ModuleHelper.FormatTime(Math.Abs(timeForTicks2 - timeForTicks1), Units._ms) + "]", -1, false);
+                              dPlusResult.UpdateTestResult(TestResult.eInformation);
+                              dPlusResult.UpdateTestDesc("Cumulative Vbus_cont_step increment is : [" + ModuleHelper.FormatVolt(vbusAfterRaise, Units._ms) + "]", -1, false);
+                              dPlusResult.UpdateTestDesc("Pulse width of D+ with 0.6V to 3.3V is  : [" + ModuleHelper.FormatTime(Math.Abs(dPlusFallTime - dPlusRiseTime), Units._ms) + "]", -1, false);
                             }
                           }
                           else
                           {
-                            ta.UpdateTestResult(TestResult.eIncomplete);
-                            ta.UpdateTestDesc("could not able to capture messages, verify capture and re-run if required.", -1, false);
+                            dPlusResult.UpdateTestResult(TestResult.eIncomplete);
+                            dPlusResult.UpdateTestDesc("could not able to capture messages, verify capture and re-run if required.", -1, false);
                           }
                         }
-                        testObj.TestResultObject.AddTest(ta);
+                        testObj.TestResultObject.AddTest(dPlusResult);
                         // This is written even when the D+ section produced no reading, so it can
                         // report the 5 V reading alone.
                         testObj.TestResultObject.UpdateTestDesc("Delta Step 5to 11V increment is : [" + ModuleHelper.FormatVolt(Math.Abs(vbusAfterRaise - vbusBeforeSteps), Units._ms) + "]", -1, false);
-                        PDTestResult td = new PDTestResult(testObj.DisplayName + "D- Pulse", 0);
-                        if (this.ValidatePulses(td, this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCline2))
+                        PDTestResult dMinusResult = new PDTestResult(testObj.DisplayName + "D- Pulse", 0);
+                        if (this.ValidatePulses(dMinusResult, this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCline2))
                         {
-                          PDMessage lastpulses3 = this.getLastpulses(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCline2, ChanelOpermsg.Pulse03, 0, 0);
-                          PDMessage lastpulses4 = this.getLastpulses(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCline2, ChanelOpermsg.Pulse02, 0, 0);
-                          if (lastpulses3 != null && lastpulses4 != null)
+                          PDMessage lastDMinusPulse03 = this.getLastpulses(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCline2, ChanelOpermsg.Pulse03, 0, 0);
+                          PDMessage lastDMinusPulse02 = this.getLastpulses(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCline2, ChanelOpermsg.Pulse02, 0, 0);
+                          if (lastDMinusPulse03 != null && lastDMinusPulse02 != null)
                           {
                             // This is a 200 ms window centred on the last D- Pulse03. A pulse at
                             // 2.00 s gives 1.90 s to 2.10 s.
-                            captureStartTime = lastpulses3.dStartTime - 0.1;
+                            captureStartTime = lastDMinusPulse03.dStartTime - 0.1;
                             captureStopTime = captureStartTime + 0.2;
                             // Same two-edge search as for D+, but with the directions reversed and
                             // starting at the pulse itself.
-                            long clockTickForValue3 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dminus, lastpulses3.dStartTime, 1.0, 0.8, false);
-                            double timeForTicks3 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue3);
-                            long clockTickForValue4 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dminus, timeForTicks3, 1.0, 0.8, true);
-                            double timeForTicks4 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue4);
+                            long dMinusFallTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dminus, lastDMinusPulse03.dStartTime, 1.0, 0.8, false);
+                            double dMinusFallTime = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(dMinusFallTick);
+                            long dMinusRiseTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dminus, dMinusFallTime, 1.0, 0.8, true);
+                            double dMinusRiseTime = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(dMinusRiseTick);
                             // Sampled 200 ms after the last D- Pulse03.
-                            double vbusAfterDrop = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus, lastpulses3.dStartTime + 0.2, 0.01, out minValue, out maxValue, true);
+                            double vbusAfterDrop = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus, lastDMinusPulse03.dStartTime + 0.2, 0.01, out minValue, out maxValue, true);
                             if (vbusAfterDrop < 10.0 || vbusAfterDrop > 11.0)
                             {
                               // A reading outside 10–11 V fails only when it moved less than 0.5 V
@@ -171,31 +171,31 @@ namespace USB_PDModule
                               // is Information.
                               if (Math.Abs(vbusAfterDrop - vbusAfterRaise) < 0.5)
                               {
-                                td.UpdateTestResult(TestResult.eFail);
-                                td.UpdateTestDesc("Vbus was not decreased to 10V.", -1, false);
+                                dMinusResult.UpdateTestResult(TestResult.eFail);
+                                dMinusResult.UpdateTestDesc("Vbus was not decreased to 10V.", -1, false);
                               }
                               else
                               {
-                                td.UpdateTestResult(TestResult.eInformation);
-                                td.UpdateTestDesc("Pulse width of D- with 3.3V to 0.6V is  : [" + ModuleHelper.FormatTime(Math.Abs(timeForTicks4 - timeForTicks3), Units._ms) + "]", -1, false);
-                                td.UpdateTestDesc("Cumulative Vbus_cont_step decrement is : [" + ModuleHelper.FormatVolt(vbusAfterDrop, Units._ms) + "]", -1, false);
+                                dMinusResult.UpdateTestResult(TestResult.eInformation);
+                                dMinusResult.UpdateTestDesc("Pulse width of D- with 3.3V to 0.6V is  : [" + ModuleHelper.FormatTime(Math.Abs(dMinusRiseTime - dMinusFallTime), Units._ms) + "]", -1, false);
+                                dMinusResult.UpdateTestDesc("Cumulative Vbus_cont_step decrement is : [" + ModuleHelper.FormatVolt(vbusAfterDrop, Units._ms) + "]", -1, false);
                               }
                             }
                             else
                             {
-                              td.UpdateTestResult(TestResult.eInformation);
-                              td.UpdateTestDesc("Cumulative Vbus_cont_step decrement is : [" + ModuleHelper.FormatVolt(vbusAfterDrop, Units._ms) + "]", -1, false);
-                              td.UpdateTestDesc("Pulse width of D- with 3.3V to 0.6V is  : [" + ModuleHelper.FormatTime(Math.Abs(timeForTicks4 - timeForTicks3), Units._ms) + "]", -1, false);
+                              dMinusResult.UpdateTestResult(TestResult.eInformation);
+                              dMinusResult.UpdateTestDesc("Cumulative Vbus_cont_step decrement is : [" + ModuleHelper.FormatVolt(vbusAfterDrop, Units._ms) + "]", -1, false);
+                              dMinusResult.UpdateTestDesc("Pulse width of D- with 3.3V to 0.6V is  : [" + ModuleHelper.FormatTime(Math.Abs(dMinusRiseTime - dMinusFallTime), Units._ms) + "]", -1, false);
                             }
                             testObj.TestResultObject.UpdateTestDesc("Delta Step 11to 10V Decrement is : [" + ModuleHelper.FormatVolt(Math.Abs(vbusAfterRaise - vbusAfterDrop), Units._ms) + "]", -1, false);
                           }
                           else
                           {
-                            td.UpdateTestResult(TestResult.eIncomplete);
-                            td.UpdateTestDesc("could not able to capture messages, verify capture and re-run if required.", -1, false);
+                            dMinusResult.UpdateTestResult(TestResult.eIncomplete);
+                            dMinusResult.UpdateTestDesc("could not able to capture messages, verify capture and re-run if required.", -1, false);
                           }
                         }
-                        testObj.TestResultObject.AddTest(td);
+                        testObj.TestResultObject.AddTest(dMinusResult);
                       }
                     }
                     else
@@ -374,32 +374,32 @@ namespace USB_PDModule
             {
               if (this.validateFloat(testObj.TestResultObject, this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, 0))
               {
-                PDMessage qcLegacyMsg1 = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.cc1Step, 0, 0);
-                if (qcLegacyMsg1 != null)
+                PDMessage cc1StepMsg = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.cc1Step, 0, 0);
+                if (cc1StepMsg != null)
                 {
-                  if (this.ValidateDatalines(testObj.TestResultObject, qcLegacyMsg1, ChanelOpermsg.cc1Step, Datachannelmsg.CCHList1))
+                  if (this.ValidateDatalines(testObj.TestResultObject, cc1StepMsg, ChanelOpermsg.cc1Step, Datachannelmsg.CCHList1))
                   {
-                    PDMessage qcLegacyMsg2 = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCline2, ChanelOpermsg.cc1Pulses, 0, 0);
-                    if (qcLegacyMsg2 != null)
+                    PDMessage cc1PulsesMsg = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCline2, ChanelOpermsg.cc1Pulses, 0, 0);
+                    if (cc1PulsesMsg != null)
                     {
                       // The capture window runs from 30 ms before cc1Pulses to 2 s after it. If
                       // this message is missing, the fields keep the values they last held.
-                      this.dStartCaptime_Sec = qcLegacyMsg2.dStartTime - 0.03;
-                      this.dStopCaptime_Sec = qcLegacyMsg2.dStartTime + 2.0;
-                      if (this.ValidateDatalines(testObj.TestResultObject, qcLegacyMsg2, ChanelOpermsg.cc1Pulses, Datachannelmsg.CCline2))
+                      this.dStartCaptime_Sec = cc1PulsesMsg.dStartTime - 0.03;
+                      this.dStopCaptime_Sec = cc1PulsesMsg.dStartTime + 2.0;
+                      if (this.ValidateDatalines(testObj.TestResultObject, cc1PulsesMsg, ChanelOpermsg.cc1Pulses, Datachannelmsg.CCline2))
                       {
                         double minValue = 0.0;
                         double maxValue = 0.0;
                         // Each CC reading overwrites the previous result. A later Information can
                         // replace an earlier Fail on the same result object.
-                        if (FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vcc1, qcLegacyMsg2.dStartTime + 0.06, 0.01, out minValue, out maxValue, true) > 5.5)
+                        if (FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vcc1, cc1PulsesMsg.dStartTime + 0.06, 0.01, out minValue, out maxValue, true) > 5.5)
                         {
                           testObj.TestResultObject.UpdateTestResult(TestResult.eFail);
                           testObj.TestResultObject.UpdateTestDesc("CCline is  was not valid range", -1, false);
                         }
                         else
                           testObj.TestResultObject.UpdateTestResult(TestResult.eInformation);
-                        if (FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vcc2, qcLegacyMsg2.dStartTime + 0.06, 0.01, out minValue, out maxValue, true) > 5.5)
+                        if (FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vcc2, cc1PulsesMsg.dStartTime + 0.06, 0.01, out minValue, out maxValue, true) > 5.5)
                         {
                           testObj.TestResultObject.UpdateTestResult(TestResult.eFail);
                           testObj.TestResultObject.UpdateTestDesc("CC2line is  was not valid range", -1, false);
@@ -408,17 +408,17 @@ namespace USB_PDModule
                           testObj.TestResultObject.UpdateTestResult(TestResult.eInformation);
                         if (this.ValidatePulses(testObj.TestResultObject, this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1))
                         {
-                          PDMessage qcLegacyMsg3 = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.Pulse03, 0, 0);
-                          if (qcLegacyMsg3 != null)
+                          PDMessage pulse03Msg = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.Pulse03, 0, 0);
+                          if (pulse03Msg != null)
                           {
-                            long clockTickForValue1 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dplus, qcLegacyMsg3.dStartTime - 0.3, 2.0, 2.75, true);
-                            double timeForTicks1 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue1);
-                            long clockTickForValue2 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dplus, timeForTicks1, 2.0, 2.0, false);
-                            double timeForTicks2 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clockTickForValue2);
-                            PDMessage qcLegacyMsg4 = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.Pulse02, 0, 0);
-                            if (qcLegacyMsg4 != null)
+                            long dPlusRiseTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dplus, pulse03Msg.dStartTime - 0.3, 2.0, 2.75, true);
+                            double dPlusRiseTime = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(dPlusRiseTick);
+                            long dPlusFallTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Dplus, dPlusRiseTime, 2.0, 2.0, false);
+                            double dPlusFallTime = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(dPlusFallTick);
+                            PDMessage pulse02Msg = this.getQCLegacyMsg(this.objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.CCHList1, ChanelOpermsg.Pulse02, 0, 0);
+                            if (pulse02Msg != null)
                             {
-                              double averageValue = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus, qcLegacyMsg4.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
+                              double averageValue = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus, pulse02Msg.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
                               // 11 V ±10%: 11 × 0.9 = 9.9 and 11 × 1.1 = 12.1.
                               if (averageValue < 9.9 || averageValue > 12.1)
                               {
@@ -434,7 +434,7 @@ namespace USB_PDModule
                               // connectors.
                               if (ModuleHelper.QCconnector == QCconnectorType.TypeA)
                               {
-                                double cc1Value = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vcc1, qcLegacyMsg4.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
+                                double cc1Value = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vcc1, pulse02Msg.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
                                 if (cc1Value > 5.5)
                                 {
                                   testObj.TestResultObject.UpdateTestResult(TestResult.eFail);
@@ -445,7 +445,7 @@ namespace USB_PDModule
                                   testObj.TestResultObject.UpdateTestResult(TestResult.eInformation);
                                   testObj.TestResultObject.UpdateTestDesc("Measured CC1 voltage is: " + ModuleHelper.FormatVolt(cc1Value, Units._ms) + " Limit :[<=5.5V]", -1, false);
                                 }
-                                double cc2Value = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vcc2, qcLegacyMsg4.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
+                                double cc2Value = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vcc2, pulse02Msg.dStartTime + 0.06, 0.01, out minValue, out maxValue, true);
                                 if (cc2Value > 5.5)
                                 {
                                   testObj.TestResultObject.UpdateTestResult(TestResult.eFail);
@@ -455,7 +455,7 @@ namespace USB_PDModule
                                 {
                                   testObj.TestResultObject.UpdateTestResult(TestResult.eInformation);
                                   testObj.TestResultObject.UpdateTestDesc("Measured CC2 voltage is: " + ModuleHelper.FormatVolt(cc2Value, Units._ms) + " Limit :[Either 0V or 3~5.5V]", -1, false);
-                                  testObj.TestResultObject.UpdateTestDesc("D+ Pulse width from 0.6V to 3.3V is :" + ModuleHelper.FormatTime(Math.Abs(timeForTicks2 - timeForTicks1), Units._ms) + ".", -1, false);
+                                  testObj.TestResultObject.UpdateTestDesc("D+ Pulse width from 0.6V to 3.3V is :" + ModuleHelper.FormatTime(Math.Abs(dPlusFallTime - dPlusRiseTime), Units._ms) + ".", -1, false);
                                 }
                               }
                             }
