@@ -167,22 +167,22 @@ namespace USB_PDModule
                 msgList2.UpdateHeader((MsgType)SelvaDex.MsgType.VENDOR_DEF, 2, 1, true);
                 // 0x000080001 has the same value as 0x00080001. It is the extended header used in
                 // unchunked mode.
-                UInt32 Test = (UInt32)(0x000080001);
+                UInt32 payload = 0x000080001;
                 // Bit 15 (0x8000) is the Chunked bit of the extended header. It is set only when
                 // the source is not unchunked: 0x00080001 becomes 0x00088001.
                 if (!ObjCommunication.IsDUTUnChunked)
                 {
-                    Test = (UInt32)0x00088001;
-                    msgList2.UpdatePayload(new List<UInt32> { Test });
+                    payload = 0x00088001;
+                    msgList2.UpdatePayload(new List<UInt32> { payload });
                 }
                 else
                 {
                     // In unchunked mode only the low three bytes are added, least significant
                     // first, so the message carries 0x01, 0x00, 0x08. The 32-bit payload helper
                     // would add four.
-                    msgList2.MsgHdrPld.Add((byte)(Test & 0xFF));
-                    msgList2.MsgHdrPld.Add((byte)((Test >> 8) & 0xFF));
-                    msgList2.MsgHdrPld.Add((byte)((Test >> 16) & 0xFF));
+                    msgList2.MsgHdrPld.Add((byte)(payload & 0xFF));
+                    msgList2.MsgHdrPld.Add((byte)((payload >> 8) & 0xFF));
+                    msgList2.MsgHdrPld.Add((byte)((payload >> 16) & 0xFF));
                 }
                 Conf.msgList.Add(msgList2);
             }
@@ -266,17 +266,17 @@ namespace USB_PDModule
                 // This uses the same extended header scheme as Config_SRC_Tests9. In chunked mode
                 // bit 15 is added to give 0x00088001. In unchunked mode the three low bytes 0x01,
                 // 0x00, 0x08 are added.
-                UInt32 test = (UInt32)0x00080001;
+                UInt32 payload = 0x00080001;
                 if (!ObjCommunication.IsDUTUnChunked)
                 {
-                    test = (UInt32)0x00088001;
-                    msgList1.UpdatePayload(new List<UInt32> { test });
+                    payload = 0x00088001;
+                    msgList1.UpdatePayload(new List<UInt32> { payload });
                 }
                 else
                 {
-                    msgList1.MsgHdrPld.Add((byte)(test & 0xFF));
-                    msgList1.MsgHdrPld.Add((byte)((test >> 8) & 0xFF));
-                    msgList1.MsgHdrPld.Add((byte)((test >> 16) & 0xFF));
+                    msgList1.MsgHdrPld.Add((byte)(payload & 0xFF));
+                    msgList1.MsgHdrPld.Add((byte)((payload >> 8) & 0xFF));
+                    msgList1.MsgHdrPld.Add((byte)((payload >> 16) & 0xFF));
                 }
                 Conf.msgList.Add(msgList1);
             }
@@ -297,10 +297,10 @@ namespace USB_PDModule
                 msgList.UpdateHeader((MsgType)SelvaDex.MsgType.GET_STATUS, 2, 1, true);
                 // Here the full 32-bit word is sent in both modes. Only bit 15 differs: 0x00020002
                 // becomes 0x00028002 when chunked.
-                UInt32 test = (UInt32)0x00020002;
+                UInt32 payload = 0x00020002;
                 if (!ObjCommunication.IsDUTUnChunked)
-                    test = (UInt32)0x00028002;
-                msgList.UpdatePayload(new List<UInt32> { test });
+                    payload = 0x00028002;
+                msgList.UpdatePayload(new List<UInt32> { payload });
                 Conf.msgList.Add(msgList);
             }
             catch (Exception ex)
@@ -319,10 +319,10 @@ namespace USB_PDModule
                 FwMsgCfg msgList = new FwMsgCfg(true, true, SOP_TYPE.SOP, false);
                 msgList.UpdateHeader((MsgType)SelvaDex.MsgType.GET_STATUS, 2, 1, true);
                 // The chunked value adds bit 15: 0x08010002 becomes 0x08018002.
-                UInt32 test = (UInt32)0x08010002;
+                UInt32 payload = 0x08010002;
                 if (!ObjCommunication.IsDUTUnChunked)
-                    test = (UInt32)0x08018002;
-                msgList.UpdatePayload(new List<UInt32> { test });//PPS_TEMP
+                    payload = 0x08018002;
+                msgList.UpdatePayload(new List<UInt32> { payload });//PPS_TEMP
                 Conf.msgList.Add(msgList);
             }
             catch (Exception ex)
@@ -458,11 +458,11 @@ namespace USB_PDModule
                     int nth_Sink_Pdo = 0;
                     // nth_Sink_Pdo is shifted into bits 16 and up of the extended header. With 0
                     // the word stays 0x00000001, and with 3 it would be 0x00030001.
-                    UInt32 test = (UInt32)((0x00000001) | (nth_Sink_Pdo << 16));
-                    UInt32 PDH = test;
+                    UInt32 extHeader = (UInt32)((0x00000001) | (nth_Sink_Pdo << 16));
+                    UInt32 PDH = extHeader;
                     if (!ObjCommunication.IsDUTUnChunked)
                     {
-                        PDH = test | (0x00008000);
+                        PDH = extHeader | (0x00008000);
                         msgList.UpdatePayload(new List<UInt32> { PDH });
                     }
                     else
