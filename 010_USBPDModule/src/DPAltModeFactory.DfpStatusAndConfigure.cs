@@ -54,7 +54,7 @@ namespace USB_PDModule
 
                         objTester.ConfigureDpAltModeVDM_DiscovMode_Response((uint)0xff01, 3, 1, 0, 1, 0x3f, 0x1f, 0);
 
-                        objTester.ConfigureDpAltModeVDM_Enter_Mode_Resp((uint)0xff01);
+                        objTester.ConfigureDpAltModeVDM_Enter_Mode_Resp(0xff01);
 
                         objTester.ConfigureDpAltModeVDM_TesterSinkMode_DPSWConfig(true, true, true, true);
 
@@ -129,7 +129,7 @@ namespace USB_PDModule
                         List<uint> lstSVIDs = new List<uint>() { 0xFF01, 0x0 };
                         objTester.Configure_SVID_Response_UFP(lstSVIDs);
 
-                        objTester.ConfigureDpAltModeVDM_Enter_Mode_Resp((uint)0xff01);
+                        objTester.ConfigureDpAltModeVDM_Enter_Mode_Resp(0xff01);
 
                         // The DR swap request is queued before the attach so it takes effect on
                         // the new connection.
@@ -202,7 +202,7 @@ namespace USB_PDModule
 
                         objTester.ConfigureDpAltModeStatus_Response_UFP((uint)0xff01, uiVDM_DISCOV_MODE_STRUCTURE_VDOAttributes);
 
-                        objTester.ConfigureDpAltModeVDM_Enter_Mode_Resp((uint)0xff01);
+                        objTester.ConfigureDpAltModeVDM_Enter_Mode_Resp(0xff01);
 
                         objTester.SendDRSwap(DR_SWAP_ENUM.ATS_REQUESTED);
 

@@ -200,12 +200,12 @@ namespace USB_PDModule
                 // 4, so the low byte is 0x04 and the high byte is 0x00. A cable tester uses 0x8004
                 // and a chunked DUT uses 32772, which is also 0x8004; both keep the size of 4 and
                 // set bit 15.
-                mp7 = (uint)4;
-                mp7_1 = (uint)0x1810000;
+                mp7 = 4;
+                mp7_1 = 0x1810000;
                 if (DUTType == USBPDDeviceType.CableTester)
-                    mp7 = (uint)0x8004;
+                    mp7 = 0x8004;
                 else if (!ObjCommunication.IsDUTUnChunked)
-                    mp7 = (uint)32772;
+                    mp7 = 32772;
                 // Added byte by byte due to lit endian issue
                 InvalidMsg.MsgHdrPld.Add((byte)((mp7 >> 0) & 255));
                 InvalidMsg.MsgHdrPld.Add((byte)((mp7 >> 8) & 255));

@@ -94,7 +94,7 @@ namespace USB_PDModule
                             List<PDMessage> msglist_B = m_multiPortHelper.GetUpdatedMsgList(2);
                             var status_for_RequestB = m_multiPortHelper.GetRequestPacket_PortBWithoutCurrentValidation(msglist_B, ModuleHelper.SourcePDOs_PortB[portBPDOIndex].PsIndex + 1, out pdMsg_PortB_Request, out pdMsg_PortA_Request);
 
-                            if ((bool)status_for_RequestB.Status)
+                            if (status_for_RequestB.Status)
                             {
 
                                 double portBCur = 1.0;
@@ -149,7 +149,7 @@ namespace USB_PDModule
                                             msglist_B = m_multiPortHelper.GetUpdatedMsgList(1);
                                             var status_for_RequestA = m_multiPortHelper.GetRequestPacket_PortAWithoutCurrentValidation(msglist_B, ModuleHelper.SourcePDOs_PortA[sourcePDOIndex_A].PsIndex + 1, out pdMsg_PortA_Request, out pdMsg_PortB_Request, out pdMsg_PortA_Accept);
 
-                                            if ((bool)status_for_RequestA.Status)
+                                            if (status_for_RequestA.Status)
                                             {
                                                 // A zero load is applied before the PDO current, so
                                                 // port A steps up from no load instead of jumping
@@ -210,7 +210,7 @@ namespace USB_PDModule
                                     msglist_B = m_multiPortHelper.GetUpdatedMsgList(1);
                                     var status_for_RequestA = m_multiPortHelper.GetRequestPacket_PortAWithoutCurrentValidation(msglist_B, ModuleHelper.SourcePDOs_PortA[sourcePDOIndex_A].PsIndex + 1, out pdMsg_PortA_Request, out pdMsg_PortB_Request, out pdMsg_PortA_Accept);
 
-                                    if ((bool)status_for_RequestA.Status)
+                                    if (status_for_RequestA.Status)
                                     {
                                         double Cur_At_IndexA = 0.0;
                                         ApplyLoadOnHostPortA(Cur_At_IndexA, isCCLineFlip);
