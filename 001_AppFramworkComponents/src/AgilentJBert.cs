@@ -25,14 +25,13 @@ namespace AppFramworkComponents
         {
             // Callers pass hundredths of the instrument unit; 25 is sent as 0.25, and the getter
             // scales back by 100.
-            WriteCmd("SOUR8:PER1:LEV " + ((double)(dSj / 100.0)).ToString());
+            WriteCmd("SOUR8:PER1:LEV " + (dSj / 100.0).ToString());
             Wait();
         }
 
         public double GetCurrentSj()
         {
-           double dCurrentSj= double.Parse(Query("SOUR8:PER1:LEV?")) * 100.0;
-           return dCurrentSj;
+           return double.Parse(Query("SOUR8:PER1:LEV?")) * 100.0;
         }
 
         public void SetRj(double dRj)
@@ -43,7 +42,7 @@ namespace AppFramworkComponents
             WriteCmd("SOUR8:RAND 1");
             Wait();
 
-            WriteCmd("SOUR8:RAND:LEVel " + ((double)dRj / 100.0).ToString());            
+            WriteCmd("SOUR8:RAND:LEVel " + (dRj / 100.0).ToString());            
             Wait();
 
         }
@@ -51,8 +50,7 @@ namespace AppFramworkComponents
         
         public double GetCurrentRj()
         {
-            double dCurrentRj= double.Parse(Query("SOUR8:RAND:LEVel?")) * 100.0;
-            return dCurrentRj;
+            return double.Parse(Query("SOUR8:RAND:LEVel?")) * 100.0;
         }
 
         public void SetSjInUI(double dSj)
@@ -88,13 +86,12 @@ namespace AppFramworkComponents
         public void SetOutputLevel(double dLevel)
         {          
              // Level is given in millivolts and sent in volts; 800 is sent as 0.8.
-             WriteCmd("SOUR1:VOLT " + ((double)dLevel / 1000.0).ToString());            
+             WriteCmd("SOUR1:VOLT " + (dLevel / 1000.0).ToString());            
              Wait();
         }
         public double GetCurrentOutputLevel()
         {
-         double dLevel= double.Parse(Query("SOUR1:VOLT?"))*1000.0;
-            return dLevel;
+         return double.Parse(Query("SOUR1:VOLT?"))*1000.0;
         }
 
         /// <summary>
@@ -114,7 +111,7 @@ namespace AppFramworkComponents
         public void SetSj2(double dSj)
         {
 
-            WriteCmd("SOUR8:PER2:LEV " + ((double)(dSj / 100.0)).ToString());            
+            WriteCmd("SOUR8:PER2:LEV " + (dSj / 100.0).ToString());            
             Wait();
 
 
@@ -122,8 +119,7 @@ namespace AppFramworkComponents
 
         public double GetCurrentSj2()
         {
-            double dCurrentSj2 = double.Parse(Query("SOUR8:PER2:LEV?")) * 100.0;
-            return dCurrentSj2;
+            return double.Parse(Query("SOUR8:PER2:LEV?")) * 100.0;
 
         }
 
@@ -152,7 +148,7 @@ namespace AppFramworkComponents
 
         public void SetClockOutputLevel(double dLevel)
         {
-            WriteCmd("SOURCE2:VOLTAGE:LEVEL:IMMEDIATE:AMPLITUDE " + ((double)(dLevel / 1000.0)).ToString());
+            WriteCmd("SOURCE2:VOLTAGE:LEVEL:IMMEDIATE:AMPLITUDE " + (dLevel / 1000.0).ToString());
             Wait();
             
         }
@@ -327,21 +323,20 @@ namespace AppFramworkComponents
         public void SetSjInterference(double dInterference)
         {
             WriteCmd("PLUGin:J20:SINT 1");
-            WriteCmd("PLUGin:J20:SINT:VOLTage " + ((double)(dInterference / 1000.0)).ToString());
+            WriteCmd("PLUGin:J20:SINT:VOLTage " + (dInterference / 1000.0).ToString());
             Wait();
         }
 
         public double GetCurrentSjInterference()
         {
-            double dCurrent =  double.Parse(Query("PLUGin:J20:SINT:VOLTage?")) * 1000.0;
-            return dCurrent;
+            return double.Parse(Query("PLUGin:J20:SINT:VOLTage?")) * 1000.0;
            
         }
 
         public void SetCommonModeOffset(double dOffset)
         {
             // Offset is divided by 100, not 1000 as for the clock offset; 50 is sent as 0.5.
-            WriteCmd("SOUR1:VOLT:OFFS " + ((double)(dOffset / 100.0)).ToString());
+            WriteCmd("SOUR1:VOLT:OFFS " + (dOffset / 100.0).ToString());
             Wait();
         }
 
@@ -431,7 +426,7 @@ namespace AppFramworkComponents
 
         public void SetClockCommonModeOffset(double dLevel)
         {
-            WriteCmd("SOURCE2:VOLTAGE:LEVEL:IMMEDIATE:OFFSET " + ((double)(dLevel / 1000.0)).ToString());
+            WriteCmd("SOURCE2:VOLTAGE:LEVEL:IMMEDIATE:OFFSET " + (dLevel / 1000.0).ToString());
             Wait();
 
         }
