@@ -1968,7 +1968,7 @@ namespace AppFramworkComponents
 
             double HScale = duration / 10;
             AppFrameWork.FWAppObj.FWHost.StatusMessage = "Auto Scale in Process. Setting record length..";
-            SetRecordLength((long)rLength);
+            SetRecordLength(rLength);
             SwitchOnAllChannel();
         }
 

@@ -337,7 +337,7 @@ namespace EDIDEmulator
                                 for (int j = 0; j < DataLength; j++)
                                 {
                                     CommandReadData = CommandData[i + offset + j];
-                                    ReturnBytesList.Add((byte)CommandReadData);
+                                    ReturnBytesList.Add(CommandReadData);
                                 }
                                 // Moves to the next 40-byte slot only after all bytes of this one
                                 // are copied.

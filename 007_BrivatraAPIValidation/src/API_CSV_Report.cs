@@ -442,14 +442,14 @@ namespace Brivatra.APIValidation
 
                 //Fetch the two least sig nibbles
                 string decString = "";
-                decString = decString.PadRight((int)NO_DECIMAL_DIGITS, '0');
+                decString = decString.PadRight(NO_DECIMAL_DIGITS, '0');
                 // With 8 decimals the format is "#.00000000E+0". For example, 1.5 becomes
                 // "1.50000000E+0": the mantissa takes positions 0 to 9, "E" is at 10, the sign at
                 // 11 and the exponent from 12 onward.
                 retVal = tmpVal.ToString("#." + decString + "E+0");
 
                 //Condition to check for correct number of expected digits
-                int minStrLen = (int)NO_DECIMAL_DIGITS + 5;
+                int minStrLen = NO_DECIMAL_DIGITS + 5;
 
                 // A result shorter than the expected layout cannot be sliced by position, so an
                 // empty string is returned.

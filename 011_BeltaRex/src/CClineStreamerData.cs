@@ -1027,10 +1027,10 @@ namespace BeltaRex
                 uint uiB2 = (uint)(uiTimeStamp >> 16) & 0xFF;
                 uint uiB3 = (uint)(uiTimeStamp >> 24) & 0xFF;
 
-                uint revB0 = HelperC2Lib.ReverseNumber((uint)uiB0, 8);
-                uint revB1 = HelperC2Lib.ReverseNumber((uint)uiB1, 8);
-                uint revB2 = HelperC2Lib.ReverseNumber((uint)uiB2, 8);
-                uint revB3 = HelperC2Lib.ReverseNumber((uint)uiB3, 8);
+                uint revB0 = HelperC2Lib.ReverseNumber(uiB0, 8);
+                uint revB1 = HelperC2Lib.ReverseNumber(uiB1, 8);
+                uint revB2 = HelperC2Lib.ReverseNumber(uiB2, 8);
+                uint revB3 = HelperC2Lib.ReverseNumber(uiB3, 8);
 
                 // Reversing the byte order and the bits within each byte adds up to a full 32-bit
                 // bit reversal. For example, 0x00000001 becomes 0x80000000.

@@ -54,7 +54,7 @@ namespace DPAuxDecoder.Decoder
                         newAddress = ((int)auxPacket.DataChunk32b[0] >> AddrSBit) & 0xFFFFF;
                         auxPacket.UpdateAddress((int)newAddress);
                         int lenBitMask = (int)auxPacket.DataChunk32b[0] & 0xFF;
-                        auxPacket.UpdateDataLength((int)lenBitMask);
+                        auxPacket.UpdateDataLength(lenBitMask);
                     }
                     else
                     {

@@ -155,10 +155,10 @@ namespace BeltaRex.SysData.Data
                 // The offset is split into two bytes. Addresses above 0xFFFF lose their upper
                 // bits.
                 byte byteStartLowOffset = (byte)(startOffset);
-                byte byteStartHighOffset = (byte)((int)startOffset >> 8);
+                byte byteStartHighOffset = (byte)(startOffset >> 8);
 
                 byte byteLengLowOffset = (byte)(length);
-                byte byteLengHighOffset = (byte)((int)length >> 8);
+                byte byteLengHighOffset = (byte)(length >> 8);
 
                 int no_bytes = length;
 
