@@ -39,20 +39,16 @@ namespace AppFramworkComponents.DebugConsole
         {
             // The host is reached by reflection, so its type must have a public parameterless
             // GetBounds returning Rectangle. Otherwise GetMethod yields null and the call throws.
-            Rectangle r = (Rectangle)HostApplication.GetType().GetMethod("GetBounds")
+            return (Rectangle)HostApplication.GetType().GetMethod("GetBounds")
                 .Invoke(HostApplication, new object[0]);
-
-            return r;
         }
 
         public Rectangle GetPanelModuleBound()
         {
             // The host type must have a public parameterless GetPanelModuleBound returning
             // Rectangle.
-            Rectangle r = (Rectangle)HostApplication.GetType().GetMethod("GetPanelModuleBound")
+            return (Rectangle)HostApplication.GetType().GetMethod("GetPanelModuleBound")
                 .Invoke(HostApplication, new object[0]);
-
-            return r;
         }
 
         public void SetBackgroundPaint(bool bPaint)
@@ -71,9 +67,7 @@ namespace AppFramworkComponents.DebugConsole
             // This is the area below the module panel, 10 px narrower and 30 px shorter than what
             // remains of the host client area. A 1000x700 client with a 100-high panel gives (0,
             // 100, 990, 570).
-            Rectangle r3 = new Rectangle(0, r2.Height,  r.Width - 10, r.Height - r2.Height - 30);
-            
-            return r3;
+            return new Rectangle(0, r2.Height,  r.Width - 10, r.Height - r2.Height - 30);
         }
 
         protected override void OnMove(EventArgs e)

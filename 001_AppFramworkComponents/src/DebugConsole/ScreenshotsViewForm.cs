@@ -52,18 +52,14 @@ namespace AppFramworkComponents.DebugConsole
         {
             // The host type must have public parameterless GetBounds and GetPanelModuleBound
             // methods and a SetBackgroundPaint(bool), all found by reflection.
-            Rectangle r = (Rectangle)HostApplication.GetType().GetMethod("GetBounds")
+            return (Rectangle)HostApplication.GetType().GetMethod("GetBounds")
                 .Invoke(HostApplication, new object[0]);
-
-            return r;
         }
 
         public Rectangle GetPanelModuleBound()
         {
-            Rectangle r = (Rectangle)HostApplication.GetType().GetMethod("GetPanelModuleBound")
+            return (Rectangle)HostApplication.GetType().GetMethod("GetPanelModuleBound")
                 .Invoke(HostApplication, new object[0]);
-
-            return r;
         }
 
         public void SetBackgroundPaint(bool bPaint)
@@ -83,9 +79,7 @@ namespace AppFramworkComponents.DebugConsole
             Rectangle r2 = GetPanelModuleBound();
             // Same area as in DebugConsoleForm: a 1000x700 client with a 100-high panel gives (0,
             // 100, 990, 570).
-            Rectangle r3 = new Rectangle(0, r2.Height, r.Width - 10, r.Height - r2.Height - 30);
-            
-            return r3;
+            return new Rectangle(0, r2.Height, r.Width - 10, r.Height - r2.Height - 30);
         }
 
         protected override void OnMove(EventArgs e)

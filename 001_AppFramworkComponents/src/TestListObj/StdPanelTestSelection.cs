@@ -159,8 +159,7 @@ namespace AppFramworkComponents.TestListObj
         private static Image CropImage(Image image, Rectangle area)
         {
             Bitmap bmp = new Bitmap(image);
-            Bitmap cropped = bmp.Clone(area, bmp.PixelFormat);
-            return cropped;
+            return bmp.Clone(area, bmp.PixelFormat);
         }
         private void InitializeTestTree()
         {

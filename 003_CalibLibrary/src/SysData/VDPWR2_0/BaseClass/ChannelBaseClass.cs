@@ -152,7 +152,7 @@ namespace CalibLibrary.SysData.VDPWR2_0.BaseClass
             {
                 // Integer division picks the upper middle entry: a count of 4 gives index 2, and a
                 // count of 5 also gives index 2.
-                int midval = (Convert.ToInt32(CalData.Count / 2));
+                int midval = CalData.Count / 2;
                 resValue = CalData[midval].Key;
                 adcCount = CalData[midval].Value.ADCCount;
             }
@@ -170,8 +170,7 @@ namespace CalibLibrary.SysData.VDPWR2_0.BaseClass
         /// </summary>
         public double GetValueIndex(int index)
         {
-            double result = CalData[index].Value.ADCCount;
-            return result;
+            return CalData[index].Value.ADCCount;
         }
 
         /// <summary>
