@@ -204,13 +204,11 @@ namespace EDIDEmulator
 
         private bool SwitchToSinkMode()
         {
-            bool returnValue = objEDIDControl.SetToSinkMode();
-            return returnValue;
+            return objEDIDControl.SetToSinkMode();
         }
         private bool SwitchToSourceMode()
         {
-            bool returnValue = objEDIDControl.SetToSourceMode();
-            return returnValue;
+            return objEDIDControl.SetToSourceMode();
         }
         #endregion
 
@@ -1262,9 +1260,7 @@ namespace EDIDEmulator
 
         public byte[] GetSupportedVICs()
         {
-            byte[] result = null;
-            result = objEDIDControl.GetSupportedVIC();
-            return result;
+            return objEDIDControl.GetSupportedVIC();
         }
         #endregion
 

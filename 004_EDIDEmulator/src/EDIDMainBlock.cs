@@ -14,8 +14,7 @@ namespace EDIDEmulator
 
         public static bool UpdateRawBytes(int startByte, int startBit, int numberOfBits, List<byte> bytes)
         {
-            bool ret = true;
-            return ret;
+            return true;
         }
 
         #endregion

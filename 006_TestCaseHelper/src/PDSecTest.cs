@@ -73,8 +73,7 @@ namespace TestCaseHelper
         public string GetTestDetails()
         {
 
-            string str = TestName + ":, " + TestResult.DeclaredName() + "#:, " + TestDesc;
-            return str;
+            return TestName + ":, " + TestResult.DeclaredName() + "#:, " + TestDesc;
         }
 
         /// <summary>
@@ -92,8 +91,7 @@ namespace TestCaseHelper
         /// <returns></returns>
         public string GetTestDesc()
         {
-            string str = TestDesc;
-            return str;
+            return TestDesc;
         }
         /// <summary>
         /// Description is added in to the test desctiption

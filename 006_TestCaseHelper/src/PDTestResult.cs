@@ -541,9 +541,7 @@ namespace TestCaseHelper
         }
         public override string ToString()
         {
-            string message = string.Format("{0} : {1}", this.TestResult.DeclaredName(), TestDesc);
-
-            return message;
+            return string.Format("{0} : {1}", this.TestResult.DeclaredName(), TestDesc);
 
         }
 

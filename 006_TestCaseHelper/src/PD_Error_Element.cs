@@ -188,8 +188,7 @@ namespace TestCaseHelper
         }
         public override string ToString()
         {
-            string str = "Title: " + this.ErrorTitle + ". Index: " + this.GetIndexDesc() + " .Error " + this.AdditionalDesc;
-            return str;
+            return "Title: " + this.ErrorTitle + ". Index: " + this.GetIndexDesc() + " .Error " + this.AdditionalDesc;
         }
 
 

@@ -686,7 +686,6 @@ namespace Brivatra.APIValidation
 
         private string GetCurrentDateAndTime()
         {
-            String dateTime = "";
             string year = DateTime.Now.Year.ToString();
             string month = DateTime.Now.Month.ToString().PadLeft(2, '0');
             string day = DateTime.Now.Day.ToString().PadLeft(2, '0');
@@ -699,8 +698,7 @@ namespace Brivatra.APIValidation
             // The layout is year, month and day, an underscore, then hour, minute, second and
             // milliseconds. For example, 09:05:07 plus 42 ms gives "09050742" after the
             // underscore.
-            dateTime = year + month + day + "_" + hour + minutes + seconds + millisec;
-            return dateTime;
+            return year + month + day + "_" + hour + minutes + seconds + millisec;
         }
 
         /// <summary>

@@ -23,39 +23,32 @@ namespace AppFrameWork
             // and would otherwise go to the Agilent reader.
             if (fileName.ToUpper().EndsWith(".WFM.BIN") == true)
             {
-                RnSBinFormat rnSBinFormat = new RnSBinFormat(fileName, false);
-                return (ISignal) rnSBinFormat;
+                return new RnSBinFormat(fileName, false);
             }
             else if (fileName.ToUpper().EndsWith(".BIN") == true)
             {
-                AgilentBINFormat agilentBINFormat = new AgilentBINFormat(fileName,false);
-                return (ISignal) agilentBINFormat;
+                return new AgilentBINFormat(fileName,false);
             }
             else if (fileName.ToUpper().EndsWith(".WFM") == true)
             {
-                TekWfmFormat tekWfmFormat = new TekWfmFormat(fileName, false);
-                return (ISignal) tekWfmFormat;
+                return new TekWfmFormat(fileName, false);
             }
             else if (fileName.ToUpper().EndsWith(".CSV") == true)
             {
-                CsvWfmFormat csvWfmFormat = new CsvWfmFormat(fileName);
-                return (ISignal) csvWfmFormat;
+                return new CsvWfmFormat(fileName);
             }
             else if (fileName.ToUpper().EndsWith(".ISF") == true)
             {
-                TekISFFormat tekISFormat = new TekISFFormat(fileName, false);
-                return (ISignal) tekISFormat;
+                return new TekISFFormat(fileName, false);
             }
             else if (fileName.ToUpper().EndsWith(".HD5")== true ||
                      fileName.ToUpper().EndsWith(".H5") == true)
             {
-                KeySightHD5Format keySightHD5Format = new KeySightHD5Format(fileName, false);
-                return (ISignal)keySightHD5Format;
+                return new KeySightHD5Format(fileName, false);
             }
             else if(fileName.ToUpper().EndsWith(".TRC") == true)
             {
-                LecroyTrcFormat lecroyTrcFormat = new LecroyTrcFormat(fileName, false);
-                return (ISignal)lecroyTrcFormat;
+                return new LecroyTrcFormat(fileName, false);
             }
             else if(fileName.ToUpper().EndsWith(".BRIVATRA") == true || fileName.ToUpper().EndsWith(".brivatra") == true )
             {
@@ -69,14 +62,12 @@ namespace AppFrameWork
                 fileName = fileName.Trim();
                 // Opened as a scope waveform with fixed arguments 0.000001 and 10.0 for every
                 // file.
-                BRIVATRAWfm brivatraFileFormat = new BRIVATRAWfm(fileName, false, false, 0.000001,10.0, BRIVATRAWfmType.ScopeWaveForm);
-                return brivatraFileFormat;
+                return new BRIVATRAWfm(fileName, false, false, 0.000001,10.0, BRIVATRAWfmType.ScopeWaveForm);
             }
             else if(fileName.ToUpper().EndsWith(".GPD") == true)
             {
                 fileName = fileName.Trim();
-                ADCWfmReader brivatraFileFormat = new ADCWfmReader(fileName);
-                return brivatraFileFormat;
+                return new ADCWfmReader(fileName);
             }
             return null;
         }

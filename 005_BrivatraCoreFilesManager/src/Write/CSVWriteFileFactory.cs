@@ -7,8 +7,7 @@ namespace Brivatra.Core.FilesManager.Write
         /// </summary>
         protected override IWriteFile MakeFile()
         {
-            IWriteFile file = new CSVWriteFile();
-            return file;
+            return new CSVWriteFile();
         }
     }
 }

@@ -148,7 +148,6 @@ namespace DPAuxDecoder.Models
         /// </summary>
         public string GetLTDetails( bool IsCR = false, bool IsEQ = false, bool IsSL = false )
         {
-            string strDet = "";
 
             string crDet = "CR=0(";
             string crDetLT = "CR=1(";
@@ -192,8 +191,7 @@ namespace DPAuxDecoder.Models
             crDet += ")";
             crDetLT += ")";
 
-            strDet = crDetLT + ", " + crDet;
-            return strDet;
+            return crDetLT + ", " + crDet;
         }
     }
 

@@ -36,9 +36,7 @@ namespace DPAuxDecoder.Models
         /// </summary>
         public override string ToString()
         {
-            string str = "";
-            str = string.Format("{0}: {1}", this.MainFldName.DeclaredName(), this.Value);
-            return str;
+            return string.Format("{0}: {1}", this.MainFldName.DeclaredName(), this.Value);
         }
     }
 }

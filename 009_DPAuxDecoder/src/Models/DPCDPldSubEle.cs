@@ -58,11 +58,7 @@ namespace DPAuxDecoder.Models
         #region Object Override
         public override string ToString()
         {
-            string ret = "";
-
-            ret = String.Format("{0}: {1}", SubFldName, Value);
-
-            return ret;
+            return String.Format("{0}: {1}", SubFldName, Value);
         }
 
         #endregion

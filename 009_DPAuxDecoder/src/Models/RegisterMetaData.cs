@@ -19,8 +19,7 @@ namespace DPAuxDecoder.Models
     {
         public override string ToString()
         {
-            string Ret = this.SubFieldName + ": " + this.ByteDescription + ": " + this.BitDescription;
-            return Ret;
+            return this.SubFieldName + ": " + this.ByteDescription + ": " + this.BitDescription;
         }
 
         public string SubFieldName = "";

@@ -27,8 +27,7 @@ namespace AppFrameWork.TCPIPServer
                 ms.Write(data, 0, data.Length);
                 ms.Position = 0;
 
-                TCPIPCommand objRecv = jsonSerializer.ReadObject(ms) as TCPIPCommand;
-                return objRecv;
+                return jsonSerializer.ReadObject(ms) as TCPIPCommand;
 
             }
 

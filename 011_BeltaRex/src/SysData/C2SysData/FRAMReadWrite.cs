@@ -51,8 +51,7 @@ namespace BeltaRex.SysData.C2SysData
                 
                 k += SheetRow.ByteValue.Length;
             }
-            bool answer = mFramData.Write(sendingBytelist, sendingBytelist.Count, (uint)startAddress);
-            return answer;
+            return mFramData.Write(sendingBytelist, sendingBytelist.Count, (uint)startAddress);
         }
       
         /// <summary>

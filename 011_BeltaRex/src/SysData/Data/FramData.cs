@@ -883,9 +883,7 @@ namespace BeltaRex.SysData.Data
 
             }
 
-            bool Fram_Write_status = Write(strByteRow, strByteRow.Count, (UInt32)startAddress);
-
-            return Fram_Write_status;
+            return Write(strByteRow, strByteRow.Count, (UInt32)startAddress);
         }
 
         /// <summary>
