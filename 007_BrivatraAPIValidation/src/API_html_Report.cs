@@ -243,35 +243,35 @@ namespace Brivatra.APIValidation
                     objHtmlColumn = new HtmlColumn(msgList[i].sopType.DeclaredName(), 120, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
                     string header = ModuleHelper.GetHeaderDetails(msgList[i]);
-                    string temp2 = msgList[i].msgDataRole.DeclaredName() + "/" + msgList[i].msgPwrRole.DeclaredName() + header;
-                    objHtmlColumn = new HtmlColumn(temp2, 150, 0, false, HorizontalAlign.Left, new Color());
+                    string roleAndHeader = msgList[i].msgDataRole.DeclaredName() + "/" + msgList[i].msgPwrRole.DeclaredName() + header;
+                    objHtmlColumn = new HtmlColumn(roleAndHeader, 150, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
                     objHtmlColumn = new HtmlColumn(msgList[i].msgID.ToString(), 100, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
-                    string temp0 = msgList[i].MsgDesc;
+                    string msgDesc = msgList[i].MsgDesc;
                     // For a set command of type Eload_Test_Command, the description shows the
                     // configured load with an "A" suffix instead of MsgDesc.
                     if (msgList[i].msgType == MsgType.Eload_Test_Command && msgList[i].m_MsgCategory == MsgCatagory.set_Command)
                     {
-                        temp0 = msgList[i].EloadConfiguredLoad.ToString() + "A";
+                        msgDesc = msgList[i].EloadConfiguredLoad.ToString() + "A";
                     }
-                    objHtmlColumn = new HtmlColumn(temp0, 120, 0, false, HorizontalAlign.Left, new Color());
+                    objHtmlColumn = new HtmlColumn(msgDesc, 120, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
 
                     string header1 = ModuleHelper.GetHeaderDetails(msgList[i]);
                     // The header is printed as four upper-case hex digits, for example 0x11A1.
-                    string temp1 = "0x" + msgList[i].Header.ToString("X4");
-                    objHtmlColumn = new HtmlColumn(temp1, 150, 0, false, HorizontalAlign.Left, new Color());
+                    string headerHex = "0x" + msgList[i].Header.ToString("X4");
+                    objHtmlColumn = new HtmlColumn(headerHex, 150, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
-                    string temp = "";
+                    string payloadHex = "";
                     // Each payload byte becomes "0xNN-" with a two-digit pad, so bytes 0x5 and
                     // 0xA0 give "0x05-0xA0-". The trailing dash is kept. An empty list gives an
                     // empty cell.
                     for (int j = 0; j < msgList[i].PdoByteList.Count; j++)
                     {
-                        temp += "0x" + ((int)msgList[i].PdoByteList[j]).ToString("X").PadLeft(2, '0') + "-";
+                        payloadHex += "0x" + ((int)msgList[i].PdoByteList[j]).ToString("X").PadLeft(2, '0') + "-";
                     }
-                    objHtmlColumn = new HtmlColumn(temp, 150, 0, false, HorizontalAlign.Left, new Color());
+                    objHtmlColumn = new HtmlColumn(payloadHex, 150, 0, false, HorizontalAlign.Left, new Color());
                     listHtmlColumn.Add(objHtmlColumn);
                     // The voltage is always formatted with six decimals, but the cell is added
                     // only when the voltage column exists.
@@ -476,11 +476,10 @@ namespace Brivatra.APIValidation
             // Leading and trailing whitespace are both counted, and every such character becomes a
             // leading "&nbsp". reqSpace more are then added. For example, "  ab " with reqSpace 1
             // gives four "&nbsp" followed by "ab".
-            string temp = strData;
-            int totallen = temp.Length;
-            string temp2 = strData.Trim();
-            int tempLen = temp2.Length;
-            int totspace = totallen - tempLen;
+            int totallen = strData.Length;
+            string trimmed = strData.Trim();
+            int trimmedLen = trimmed.Length;
+            int totspace = totallen - trimmedLen;
             string finalText = "";
             for (int i = 0; i < totspace; i++)
                 finalText += "&nbsp";
@@ -488,7 +487,7 @@ namespace Brivatra.APIValidation
             for (int i = 0; i < reqSpace; i++)
                 finalText += "&nbsp";
 
-            finalText += temp2;
+            finalText += trimmed;
             return finalText;
         }
 
@@ -616,9 +615,9 @@ namespace Brivatra.APIValidation
                         DetailTestResult.Add(new HtmlDetailResult(objtitleAndLink, lineDetails1));
                     else
                     {
-                        HtmlDetailResult temp = new HtmlDetailResult(objtitleAndLink, lineDetails1);
-                        temp.WaveformLoc = item.WaveformImgLoc;
-                        DetailTestResult.Add(temp);
+                        HtmlDetailResult detailResult = new HtmlDetailResult(objtitleAndLink, lineDetails1);
+                        detailResult.WaveformLoc = item.WaveformImgLoc;
+                        DetailTestResult.Add(detailResult);
                     }
                 }
 
@@ -639,10 +638,8 @@ namespace Brivatra.APIValidation
                 tableTestSummary.AddTableRow(ListHeaderColumn, true, -1, "null", -1, "null", -1, false);
                 foreach (HtmlDetailResult detailTestResult in DetailTestResult)
                 {
-                    string detailData = "";
                     ListHeaderColumn = new List<HtmlColumn>();
-                    string Temp = AddSpace(detailTestResult.ObjhtmlTitleAndLinkDetail.HeadDetailData, 0);
-                    detailData = Temp;
+                    string detailData = AddSpace(detailTestResult.ObjhtmlTitleAndLinkDetail.HeadDetailData, 0);
                     objHtmlColumn = new HtmlColumn(AddColorToResult(detailTestResult.ObjhtmlTitleAndLinkDetail.TestResultDetails), 80, 0, false, HorizontalAlign.Left, new Color());
                     ListHeaderColumn.Add(objHtmlColumn);
                     objHtmlColumn = new HtmlColumn(detailData, 800, 0, false, HorizontalAlign.Left, new Color());
@@ -656,16 +653,16 @@ namespace Brivatra.APIValidation
                             ListHeaderColumn = new List<HtmlColumn>();
                             objHtmlColumn = new HtmlColumn(AddColorToResult(reportResultDetails1.TestResultDetails), 20, 0, false, horizontalAlignment, new Color());
                             ListHeaderColumn.Add(objHtmlColumn);
-                            string temp = reportResultDetails1.LineDetail;//Index addition
+                            string lineText = reportResultDetails1.LineDetail;//Index addition
                             // A line gets a packet link only when LinkDataValue is not the literal
                             // string "null". That text is the sentinel set by the HtmlLineDetail
                             // constructors above.
                             if (reportResultDetails1.LinkDataValue != "null")
                             {
-                                temp = reportResultDetails1.LineDetail +
+                                lineText = reportResultDetails1.LineDetail +
                                       " #<a  href=#Packet" + reportResultDetails1.LinkDataValue + "> " + reportResultDetails1.LinkDisplayString + " </a>";
                             }
-                            objHtmlColumn = new HtmlColumn(temp, 800, reportResultDetails1.NoOfSpaces, false, HorizontalAlign.Left, new Color());
+                            objHtmlColumn = new HtmlColumn(lineText, 800, reportResultDetails1.NoOfSpaces, false, HorizontalAlign.Left, new Color());
                             ListHeaderColumn.Add(objHtmlColumn);
 
                             tableTestSummary.AddTableRow(ListHeaderColumn, false, -1, "null", -1, "null", -1, false);
