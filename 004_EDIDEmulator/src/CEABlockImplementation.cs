@@ -443,9 +443,7 @@ namespace EDIDEmulator
         {
             try
             {
-                List<DependentFieldInformation> DependentFields = new List<DependentFieldInformation>();
-
-                DependentFields = m_FiledsWithDependents.GetFieldDependents(Name);
+                List<DependentFieldInformation> DependentFields = m_FiledsWithDependents.GetFieldDependents(Name);
 
                 if (DependentFields != null)
                 {

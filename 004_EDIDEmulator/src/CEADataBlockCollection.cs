@@ -147,8 +147,7 @@ namespace EDIDEmulator
                             VendorSpecficData(ref StartIndex);
                             break;
                         case 0xe0:
-                            int Extended_Tag_Code = 0;
-                            Extended_Tag_Code = Edid.MainBlockBytes[StartIndex + 1] & 0xFF;
+                            int Extended_Tag_Code = Edid.MainBlockBytes[StartIndex + 1] & 0xFF;
                             // Extended tag codes handled: 0x00 video capability, 0x05 colorimetry,
                             // 0x0E YCbCr 4:2:0 video, 0x0F YCbCr 4:2:0 capability map and 0x12
                             // HDMI audio.
@@ -544,7 +543,6 @@ namespace EDIDEmulator
         {
             int VSDBEndIndex = 0;
             List<ByteData> SubFieldData = new List<ByteData>();
-            SubFieldData = new List<ByteData>();
             SubFieldData.Add(new ByteData(StartIndex, TagMask, BLOCK_TYPE.ExtensionBlock));
             EDIDSubElement TAG_VENDOR_SPECIFIC_DATA_BLOCK = new EDIDSubElement("Tag (Vendor Specification Block)", SubFieldData);
             m_SubElements.Add(TAG_VENDOR_SPECIFIC_DATA_BLOCK);

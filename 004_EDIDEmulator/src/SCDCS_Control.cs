@@ -369,9 +369,7 @@ namespace EDIDEmulator
         /// <returns></returns>
         public bool SetHotPlugOn()
         {
-            bool SuccessStatus = false;
-
-            SuccessStatus = m_RefCypress.SetHPDOn(10);
+            bool SuccessStatus = m_RefCypress.SetHPDOn(10);
             if (SuccessStatus)
                 btnHotPlugOn.Checked = true;
 
@@ -384,9 +382,7 @@ namespace EDIDEmulator
 
         private void btnHotPlugOff_Click(object sender, EventArgs e)
         {
-            bool flag = false;
-
-            flag = SetHotPlugOFF();
+            bool flag = SetHotPlugOFF();
 
             if (flag)
             {
@@ -396,9 +392,7 @@ namespace EDIDEmulator
 
         private void btnHotPlugOn_Click(object sender, EventArgs e)
         {
-            bool flag = false;
-
-            flag = SetHotPlugOn();
+            bool flag = SetHotPlugOn();
         }
 
         /// <summary>

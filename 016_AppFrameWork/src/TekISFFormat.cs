@@ -772,9 +772,7 @@ namespace AppFrameWork
         /// </summary>
         private UInt16 GetUShort(Byte[] byteArray, int start)
         {
-            UInt16 valbytesize = 0;
-
-            valbytesize = (byteArray[start]);
+            UInt16 valbytesize = (byteArray[start]);
             valbytesize += (UInt16)((byteArray[start + 1]) << 8);
 
 

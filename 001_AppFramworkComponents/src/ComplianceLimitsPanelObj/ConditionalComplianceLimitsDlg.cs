@@ -138,9 +138,7 @@ namespace AppFramworkComponents.ComplianceLimitsPanelObj
                 {
                     // This single-variable combination is kept only when count is 0. Otherwise the
                     // loop below replaces it.
-                    ConditionIteration lconditer = null;
-
-                    lconditer = new ConditionIteration();
+                    ConditionIteration lconditer = new ConditionIteration();
                     lconditer.lTestVars = new List<TestVar>();
                     lconditer.lTestVars.Add(c.lTestVars[j]);
 

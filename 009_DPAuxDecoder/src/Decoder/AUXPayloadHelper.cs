@@ -64,8 +64,7 @@ namespace DPAuxDecoder.Decoder
                             // name, so L2SignlockStatusBit0 leaves "20", the lane digit followed
                             // by the bit digit. Renaming these members changes the text.
                             string laneNum = Regex.Replace(payload.SubFldName.ToString(), "[a-zA-Z]", "");
-                            string statVal = "";
-                            statVal = GetStatus(payload);
+                            string statVal = GetStatus(payload);
                             retDesc = "L" + laneNum + ":EQ:" + statVal;
 
                             break;
@@ -75,8 +74,7 @@ namespace DPAuxDecoder.Decoder
                         case Enums.DPCDSubFields.L2CrDoneBit0:
                         case Enums.DPCDSubFields.L3CrDoneBit0:
                             string laneNumber = Regex.Replace(payload.SubFldName.ToString(), "[a-zA-Z]", "");
-                            string statusVal = "";
-                            statusVal = GetStatus(payload);
+                            string statusVal = GetStatus(payload);
                             retDesc = "Lane" + laneNumber + ":CR:" + statusVal;
 
                             break;
@@ -87,8 +85,7 @@ namespace DPAuxDecoder.Decoder
                         case Enums.DPCDSubFields.L3ChannelEqDoneBit0:
                             string lanNumber = Regex.Replace(payload.SubFldName.ToString(), "[a-zA-Z]", "");
 
-                            string StatusVal = "";
-                            StatusVal = GetStatus(payload);
+                            string StatusVal = GetStatus(payload);
                             retDesc = "Lane" + lanNumber + ":Sy-Lock:" + StatusVal;
                             break;
 

@@ -406,8 +406,7 @@ namespace CalibLibrary.SysData.VDPWR2_0.Baseboard
                 // ReadOffset themselves.
                 for (int i1 = mFramData.ReadOffset; i1 < mFramData.RawData.Count; i1++)
                 {
-                    double value = 0;
-                    value = mFramData.Get2ByteInt();
+                    double value = mFramData.Get2ByteInt();
                     int samplePoint = mFramData.Get2ByteInt();
                     ChannelElement element = new ChannelElement(samplePoint, 0, 0);
                     channelData.AddCalData(element, value);
