@@ -120,28 +120,27 @@ namespace AppFrameWork
             if(textcolor.Name == "0") textcolor = Color.FromArgb(132, 152, 159);
             string colorname = textcolor.Name;
 
-            string rttexstring = content;
-            int actualsize = rttexstring.Length;
+            int actualsize = content.Length;
             string actualText = content.Trim();
 
-            int size8 = actualText.Length;
+            int trimmedSize = actualText.Length;
             // Counts whitespace removed from both ends. For example, "  abc " has length 6 and
             // trims to 3, giving 3 non-breaking spaces. The untrimmed content is still appended
             // after them.
-            int spacecount = actualsize - size8;
+            int spacecount = actualsize - trimmedSize;
 
-            string tmpstringData = "";
+            string paddedText = "";
             for (int i = 0; i < spacecount; i++)
-                tmpstringData += "&nbsp";
+                paddedText += "&nbsp";
 
             // The autospace padding is added on top of the content's own whitespace, so the two
             // indents accumulate.
             for (int i = 0; i < autospace; i++)
-                tmpstringData += "&nbsp";
+                paddedText += "&nbsp";
 
-            tmpstringData += content;
-            string tmpcontent = "<h4 style=\"Color:" + colorname + "\"> " + tmpstringData + " </h4>";
-            _writer.WriteLine(tmpcontent);
+            paddedText += content;
+            string headingHtml = "<h4 style=\"Color:" + colorname + "\"> " + paddedText + " </h4>";
+            _writer.WriteLine(headingHtml);
         }
 
         public void AddWriteLine(string content)
@@ -162,8 +161,7 @@ namespace AppFrameWork
         {
             // The title text is placed between the shared logo prefix and suffix. That means it
             // lands inside whatever markup those two strings open and close.
-            string tmpstringData = _imgaeBrivatra + titlestring+ _endstring;
-            _writer.WriteLine(tmpstringData);
+            _writer.WriteLine(_imgaeBrivatra + titlestring+ _endstring);
         }
 
         private void AddTestSummaryWithLink(HtmlTitleAndLink htmlTitleAndLink)
@@ -177,11 +175,11 @@ namespace AppFrameWork
             int leftsize = actualText.Length;
             int spacecount = actualsize - leftsize;
 
-            string tmpstringData = "";
+            string paddedText = "";
             for (int i = 0; i < spacecount; i++)
-                tmpstringData += "&nbsp";
+                paddedText += "&nbsp";
 
-            tmpstringData += htmlTitleAndLink.HeadDetailData;
+            paddedText += htmlTitleAndLink.HeadDetailData;
 
             Color resultcolor = Color.DarkSlateGray;
             // PASS and WARNING share green here. In the detail lines below, NA is green too,
@@ -214,22 +212,22 @@ namespace AppFrameWork
             // The anchor's name lets other links jump to this summary, and its href jumps to the
             // detail target, so the two values must match the anchor names used elsewhere in the
             // report.
-            string tmpcontent = "<h4 style=\"Color:" + colorname + "\"> <a name= " + htmlTitleAndLink.Linkdatavalue + " href=#" + htmlTitleAndLink.Linktargetvalue + ">" + tmpstringData + " : </a>" + resultdata + " </h4>";
-            _writer.WriteLine(tmpcontent);
+            string headingHtml = "<h4 style=\"Color:" + colorname + "\"> <a name= " + htmlTitleAndLink.Linkdatavalue + " href=#" + htmlTitleAndLink.Linktargetvalue + ">" + paddedText + " : </a>" + resultdata + " </h4>";
+            _writer.WriteLine(headingHtml);
         }
 
         public void AddHeading(string content, bool isline = false, Color textcolor = new Color())
         {
             if (textcolor.Name == "0") textcolor =ColorTranslator.FromHtml("#F26522");
             string colorname = textcolor.Name;
-            string tmpcontent;
+            string headingHtml;
             if (isline) {
-                tmpcontent = "<h3 style=\"Color:"+colorname+"\"> " + content + " </h3>";
+                headingHtml = "<h3 style=\"Color:"+colorname+"\"> " + content + " </h3>";
             }
             else {
-                tmpcontent = "<h1 style=\"Color:" + colorname + "\"> " + content + "</h1>";
+                headingHtml = "<h1 style=\"Color:" + colorname + "\"> " + content + "</h1>";
             }
-            _writer.WriteLine(tmpcontent);
+            _writer.WriteLine(headingHtml);
         }
 
         public void AddHtmlDetail(string title, List<HtmlDetailResult> lstHtmlDetailResults)
@@ -286,26 +284,26 @@ namespace AppFrameWork
 
         public void AddTable(HtmlTable mHtmlTable)
         {
-            string t;
+            string tableTag;
             bool headerflag = false;
             if (!string.IsNullOrEmpty(mHtmlTable.TableHeader))
             {
-                string tempData = mHtmlTable.TableHeader.Trim();
+                string tableHeader = mHtmlTable.TableHeader.Trim();
                 // Only these headers, compared after trimming and ignoring case, get the
                 // bordered-table class. Any other header renders without borders.
                 if (
-                     tempData.Equals("AMS Summary", System.StringComparison.OrdinalIgnoreCase) ||
-                     tempData.Equals("DUT Information", System.StringComparison.OrdinalIgnoreCase) ||
-                     tempData.Equals("Test Information", System.StringComparison.OrdinalIgnoreCase) 
+                     tableHeader.Equals("AMS Summary", System.StringComparison.OrdinalIgnoreCase) ||
+                     tableHeader.Equals("DUT Information", System.StringComparison.OrdinalIgnoreCase) ||
+                     tableHeader.Equals("Test Information", System.StringComparison.OrdinalIgnoreCase) 
                      ||
-                   tempData.Equals("Controller and Instrument Information", System.StringComparison.OrdinalIgnoreCase)   ||
-                   tempData.Equals("Power Delivery 3.2 Tests Information", System.StringComparison.OrdinalIgnoreCase)   ||
-                   tempData.Equals("Product Capabilities", System.StringComparison.OrdinalIgnoreCase)  ||
-                         tempData.Equals("Source Capabilities", System.StringComparison.OrdinalIgnoreCase) 
+                   tableHeader.Equals("Controller and Instrument Information", System.StringComparison.OrdinalIgnoreCase)   ||
+                   tableHeader.Equals("Power Delivery 3.2 Tests Information", System.StringComparison.OrdinalIgnoreCase)   ||
+                   tableHeader.Equals("Product Capabilities", System.StringComparison.OrdinalIgnoreCase)  ||
+                         tableHeader.Equals("Source Capabilities", System.StringComparison.OrdinalIgnoreCase) 
                          ||
-                         tempData.Equals("Sink Capabilities", System.StringComparison.OrdinalIgnoreCase) ||
-                        tempData.Equals("SVIdsList", System.StringComparison.OrdinalIgnoreCase) ||
-                        tempData.Equals("DUT Max Power", System.StringComparison.OrdinalIgnoreCase)
+                         tableHeader.Equals("Sink Capabilities", System.StringComparison.OrdinalIgnoreCase) ||
+                        tableHeader.Equals("SVIdsList", System.StringComparison.OrdinalIgnoreCase) ||
+                        tableHeader.Equals("DUT Max Power", System.StringComparison.OrdinalIgnoreCase)
                     )
                 {
                     headerflag = true;
@@ -316,11 +314,11 @@ namespace AppFrameWork
             // other value is written as a percentage.
             if (mHtmlTable.Width == 0)
             {
-                t = "<table " + styleValue + " style=\"border-collapse: collapse; table-layout:fixed; \"border='0' cellspacing='" + mHtmlTable.Cellspacing + "'" + " cellpadding='" + mHtmlTable.Cellpadding + "'>";
+                tableTag = "<table " + styleValue + " style=\"border-collapse: collapse; table-layout:fixed; \"border='0' cellspacing='" + mHtmlTable.Cellspacing + "'" + " cellpadding='" + mHtmlTable.Cellpadding + "'>";
             }
             else
             {
-                t = "<table " + styleValue + " style=\"border-collapse: collapse; \"" + " width='" + mHtmlTable.Width + "%'  border='0' cellspacing='" + mHtmlTable.Cellspacing + "'" + " cellpadding='" + mHtmlTable.Cellpadding + "'>";
+                tableTag = "<table " + styleValue + " style=\"border-collapse: collapse; \"" + " width='" + mHtmlTable.Width + "%'  border='0' cellspacing='" + mHtmlTable.Cellspacing + "'" + " cellpadding='" + mHtmlTable.Cellpadding + "'>";
             }
             // TableHeader is overwritten on the passed object, so calling AddTable again with the
             // same table wraps the header in a second anchor.
@@ -329,7 +327,7 @@ namespace AppFrameWork
                 mHtmlTable.TableHeader = "<a style=\"text-decoration: none; color:inherit; \"name= " + mHtmlTable.TableHeader_Id + ">"+ mHtmlTable.TableHeader + "</a> ";
             }
             AddHeading(mHtmlTable.TableHeader);
-            _writer.WriteLine(t);
+            _writer.WriteLine(tableTag);
             int count = mHtmlTable.TableData.Count;
             for (int i = 0; i < count; i++)
             {
@@ -346,7 +344,7 @@ namespace AppFrameWork
                     string linkTargetDataValue = "";
                     string colspanType = "";
                     string stylevalue = "";
-                    string s1 = "";
+                    string cellTag = "";
                     int colspanValue = lstHtmlColumn[j].ColSpan;
                     // Title-packet rows get a fixed style, which the result-colour branch below
                     // replaces for coloured cells.
@@ -359,13 +357,13 @@ namespace AppFrameWork
                     {
                         colspanType = " colspan=" + colspanValue;
                     }
-                    if (headerString) s1 = "th";
-                    else s1 = "td";
+                    if (headerString) cellTag = "th";
+                    else cellTag = "td";
                     if (!lstHtmlColumn[j].IsColumnColor)
                     {
                         // The width attribute's value is left unclosed on purpose. Each branch
                         // below closes it with "'>" before adding the cell content.
-                        htmlString = "<" + s1 + stylevalue + colspanType + " align='" + lstHtmlColumn[j].HAlign + "' valign='top'" + " width='" + lstHtmlColumn[j].ColumnWidth;
+                        htmlString = "<" + cellTag + stylevalue + colspanType + " align='" + lstHtmlColumn[j].HAlign + "' valign='top'" + " width='" + lstHtmlColumn[j].ColumnWidth;
                     }
                     else
                     {
@@ -413,7 +411,7 @@ namespace AppFrameWork
                             backgroundcolor = Color.Transparent;
                         }
 
-                        htmlString = "<" + s1 + " class=\"NoHover\"" + stylevalue + colspanType + " align='" + lstHtmlColumn[j].HAlign + "' valign='top'" + " width='" + lstHtmlColumn[j].ColumnWidth + " bgcolor=" + backgroundcolor.ToString();
+                        htmlString = "<" + cellTag + " class=\"NoHover\"" + stylevalue + colspanType + " align='" + lstHtmlColumn[j].HAlign + "' valign='top'" + " width='" + lstHtmlColumn[j].ColumnWidth + " bgcolor=" + backgroundcolor.ToString();
                     }
 
                     // LinkIndex and TargetIndex are 1-based column positions, and a negative value
@@ -430,19 +428,19 @@ namespace AppFrameWork
                          linkTargetDataValue = htmlRow.LinkTargetDataValue ;
 
                         string testdata = "<a name="+ linkTargetDataValue  + " href=#"+ linkDataValue  + " >";
-                        htmlString = htmlString + "'><p><b>" + testdata + lstHtmlColumn[j].ColumnData + " </a></b></p></" + s1 + ">";
+                        htmlString = htmlString + "'><p><b>" + testdata + lstHtmlColumn[j].ColumnData + " </a></b></p></" + cellTag + ">";
                     }
                     else if (htmlRow.LinkIndex >= 0 && htmlRow.LinkIndex - 1 == j)
                     {
                         if (htmlRow.LinkDataValue != "null")
                             linkDataValue = "#" + htmlRow.LinkDataValue + ">";
-                        htmlString = htmlString + "'><p><b><a href=" + linkDataValue + lstHtmlColumn[j].ColumnData + " </a></b></p></" + s1 + ">";
+                        htmlString = htmlString + "'><p><b><a href=" + linkDataValue + lstHtmlColumn[j].ColumnData + " </a></b></p></" + cellTag + ">";
                     }
                     else if (htmlRow.TargetIndex >= 0 && htmlRow.TargetIndex - 1 == j)
                     {
                         if (htmlRow.LinkTargetDataValue != "null")
                             linkTargetDataValue = "<a name=" + htmlRow.LinkTargetDataValue + "></a>";
-                        htmlString = htmlString + "'><p><b>" + linkTargetDataValue + lstHtmlColumn[j].ColumnData + "</b></p></" + s1 + ">";
+                        htmlString = htmlString + "'><p><b>" + linkTargetDataValue + lstHtmlColumn[j].ColumnData + "</b></p></" + cellTag + ">";
                     }
                     else if (lstHtmlColumn[j].ImageLink != "" && lstHtmlColumn[j].ImageLink != null)
                     {
@@ -450,7 +448,7 @@ namespace AppFrameWork
                     }
                     else
                     {
-                        htmlString = htmlString + "'><p><b>" + lstHtmlColumn[j].ColumnData + "</b></p></" + s1 + ">";
+                        htmlString = htmlString + "'><p><b>" + lstHtmlColumn[j].ColumnData + "</b></p></" + cellTag + ">";
                     }
 
                     _writer.WriteLine(htmlString);
