@@ -227,15 +227,15 @@ namespace TestCaseHelper
             try
             {
                 var serializer = new DataContractSerializer(typeof(List<TestCaseDetails>));
-                object temp;
+                object deserialized;
                 using (FileStream fileStream = File.Open(fileName, FileMode.Open))
                 {
-                    temp = serializer.ReadObject(fileStream);
+                    deserialized = serializer.ReadObject(fileStream);
                 }
                 // ReadObject can return null, and in that case the empty list created above is
                 // kept.
-                if (temp != null)
-                    testResults = (List<TestCaseDetails>)temp;
+                if (deserialized != null)
+                    testResults = (List<TestCaseDetails>)deserialized;
             }
             catch (Exception e)
             {

@@ -321,14 +321,14 @@ namespace Brivatra.APIValidation
         {
             try
             {
-                string[] temp = timestr.Replace("S", " ").Trim().Split('.');
+                string[] timeParts = timestr.Replace("S", " ").Trim().Split('.');
                 string Format = "000.##";
-                if (temp.Length >= 2)
+                if (timeParts.Length >= 2)
                 {
-                    string starttime_1 = temp[0];
+                    string starttime_1 = timeParts[0];
                     int starttime_2 = 0;
-                    int starttime_2_len = temp[1].Length;
-                    if (int.TryParse(temp[1], out starttime_2))
+                    int starttime_2_len = timeParts[1].Length;
+                    if (int.TryParse(timeParts[1], out starttime_2))
                     {
                         // A 7-digit fraction comes from a two-digit integer part, for example
                         // "25.0000000". It splits as /10000, %10000/10 and %10; each part is
@@ -432,11 +432,11 @@ namespace Brivatra.APIValidation
             {
                 //Convert the unit to base units.
                 //All other units are hidden from the runtime functions
-                double tmpVal = value;
+                double baseValue = value;
 
                 if (inUnits != Units.UNITS_BLANK && inUnits != Units.UNITS_DECIMAL)
                 {
-                    tmpVal = ConvertToBaseUnits(value, inUnits);
+                    baseValue = ConvertToBaseUnits(value, inUnits);
                 }
                 //Create the formatter string based on the decimal config
 
@@ -446,7 +446,7 @@ namespace Brivatra.APIValidation
                 // With 8 decimals the format is "#.00000000E+0". For example, 1.5 becomes
                 // "1.50000000E+0": the mantissa takes positions 0 to 9, "E" is at 10, the sign at
                 // 11 and the exponent from 12 onward.
-                retVal = tmpVal.ToString("#." + decString + "E+0");
+                retVal = baseValue.ToString("#." + decString + "E+0");
 
                 //Condition to check for correct number of expected digits
                 int minStrLen = NO_DECIMAL_DIGITS + 5;

@@ -843,7 +843,7 @@ namespace BeltaRex
                 bool bDataFlag = false;
                 bool bMessageFlag = false;
                 bool bValidateDone = false;
-                string[] temp;
+                string[] headerAndData;
                 string BrivatraHeader = "";
                 string BrivatraData = "";
                 string StrData = "";
@@ -878,9 +878,9 @@ namespace BeltaRex
                     // and so in the fail count.
                     for (int i = 1; i < iTotCnt; i++)                        
                     {                        
-                        temp = SplitHeaderAndData(i);
-                        StrHeader = temp[0];
-                        StrData = temp[1];
+                        headerAndData = SplitHeaderAndData(i);
+                        StrHeader = headerAndData[0];
+                        StrData = headerAndData[1];
                         double dCurDuration = 0;
                         double dTpDuration = 0;
                         // Tester columns 13 and 14 hold the two durations, and columns 6 and 7

@@ -1367,42 +1367,42 @@ namespace AppFrameWork
                     printLength = bufData.Count;
                 if (printLength > bufData.Count)
                     printLength = bufData.Count;
-                List<byte> tempBuf = new List<byte>();
+                List<byte> printBytes = new List<byte>();
                 if (printLength < bufData.Count)
                 {
-                    tempBuf = new List<byte>(bufData.GetRange(0, printLength));
+                    printBytes = new List<byte>(bufData.GetRange(0, printLength));
                 }
                 else
                 {
-                    tempBuf.AddRange(bufData);
+                    printBytes.AddRange(bufData);
                 }
 
-                if (tempBuf.Count > 10000)
+                if (printBytes.Count > 10000)
                 {
-                    int singleBufCnt = tempBuf.Count / 4;
-                    List<byte> bufOne = tempBuf.GetRange(0, singleBufCnt);
-                    tempBuf.RemoveRange(0, singleBufCnt);
+                    int singleBufCnt = printBytes.Count / 4;
+                    List<byte> bufOne = printBytes.GetRange(0, singleBufCnt);
+                    printBytes.RemoveRange(0, singleBufCnt);
                     Task<string> task1 = Task<string>.Run(() =>
                     {
                         return ByteToStringInHexFormat(bufOne);
                     });
 
-                    List<byte> bufTwo = tempBuf.GetRange(0, singleBufCnt);
-                    tempBuf.RemoveRange(0, singleBufCnt);
+                    List<byte> bufTwo = printBytes.GetRange(0, singleBufCnt);
+                    printBytes.RemoveRange(0, singleBufCnt);
                     Task<string> task2 = Task<string>.Run(() =>
                     {
                         return ByteToStringInHexFormat(bufTwo);
                     });
 
-                    List<byte> bufThree = tempBuf.GetRange(0, singleBufCnt);
-                    tempBuf.RemoveRange(0, singleBufCnt);
+                    List<byte> bufThree = printBytes.GetRange(0, singleBufCnt);
+                    printBytes.RemoveRange(0, singleBufCnt);
                     Task<string> task3 = Task<string>.Run(() =>
                     {
                         return ByteToStringInHexFormat(bufThree);
                     });
 
-                    List<byte> bufFour = tempBuf.GetRange(0, tempBuf.Count);
-                    tempBuf.Clear();
+                    List<byte> bufFour = printBytes.GetRange(0, printBytes.Count);
+                    printBytes.Clear();
                     Task<string> task4 = Task<string>.Run(() =>
                     {
                         return ByteToStringInHexFormat(bufFour);
@@ -1416,7 +1416,7 @@ namespace AppFrameWork
                 }
                 else
                 {
-                    strFinalData = await ByteToStringInHexFormat(tempBuf);
+                    strFinalData = await ByteToStringInHexFormat(printBytes);
                 }
 
                 return strFinalData;

@@ -356,11 +356,11 @@ namespace AppFramworkComponents.TestEquipmentObj
             string svendor = cbVendor.Text;
             if (EquipmentMap.ContainsKey(svendor))
             {
-                List<string> templist = EquipmentMap[svendor];
+                List<string> vendorLibs = EquipmentMap[svendor];
                 // Each library is kept at most once per vendor.
-                if (templist.IndexOf(sLib) == -1)
+                if (vendorLibs.IndexOf(sLib) == -1)
                 {
-                    templist.Add(sLib);
+                    vendorLibs.Add(sLib);
                 }
             }
             RearrangeAddLibBox();
@@ -375,8 +375,8 @@ namespace AppFramworkComponents.TestEquipmentObj
             string sVendor = cbVendor.Text;
             if (EquipmentMap.ContainsKey(sVendor))
             {
-                List<string> templist = EquipmentMap[sVendor];
-                foreach (string s in templist)
+                List<string> vendorLibs = EquipmentMap[sVendor];
+                foreach (string s in vendorLibs)
                 {
                     listBoxAddLib.Items.Add(s);
                 }
@@ -411,10 +411,10 @@ namespace AppFramworkComponents.TestEquipmentObj
             string svendor = cbVendor.Text;
             if (EquipmentMap.ContainsKey(svendor))
             {
-                List<string> templist = EquipmentMap[svendor];
-                if (templist.IndexOf(sLib) != -1)
+                List<string> vendorLibs = EquipmentMap[svendor];
+                if (vendorLibs.IndexOf(sLib) != -1)
                 {
-                    templist.Remove(sLib);
+                    vendorLibs.Remove(sLib);
                 }
             }
             RearrangeAddLibBox();

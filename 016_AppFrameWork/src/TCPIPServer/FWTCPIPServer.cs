@@ -476,10 +476,10 @@ namespace AppFrameWork.TCPIPServer
                     strResponse = "VoidDataType";
                 }
                 u = new UTF8Encoding();
-                byte[] temparr = u.GetBytes(strResponse);
+                byte[] responseBytes = u.GetBytes(strResponse);
                 try
                 {
-                    tcpClient.Send(temparr, temparr.Length, SocketFlags.None);
+                    tcpClient.Send(responseBytes, responseBytes.Length, SocketFlags.None);
                     tcpClient.Disconnect(true);
                 }
                 catch (Exception x)
