@@ -229,25 +229,24 @@ namespace EDIDEmulator
         {
             try
             {
-                List<Byte> tempAdd = new List<Byte>();
+                List<Byte> zeroBytes = new List<Byte>();
                 // This is the index of the block's checksum byte, for example 255 for block 1.
                 Int32 EndWhereToAdd = 127 + BlockNumberToRemoveFrom * 128;
                 for (int i = 0; i < NumberOfBytesToRemove; i++)
                 {
-                    tempAdd.Add(new Byte());
-                    System.Diagnostics.Debug.WriteLine("Added dummy byte = " + tempAdd[i]);
+                    zeroBytes.Add(new Byte());
+                    System.Diagnostics.Debug.WriteLine("Added dummy byte = " + zeroBytes[i]);
                 }
 
-                List<Byte> tempREmove = ArrayInWhichToRemove.ToList();
+                List<Byte> blockBytes = ArrayInWhichToRemove.ToList();
                 // The bytes are removed starting after indexToRemove. If that range runs past the
                 // array, the exception is swallowed and null is returned.
-                tempREmove.RemoveRange(indexToRemove + 1, NumberOfBytesToRemove);
+                blockBytes.RemoveRange(indexToRemove + 1, NumberOfBytesToRemove);
 
                 //Add bytes till the end of block
-                tempREmove.InsertRange((EndWhereToAdd - NumberOfBytesToRemove), tempAdd);
+                blockBytes.InsertRange((EndWhereToAdd - NumberOfBytesToRemove), zeroBytes);
 
-                ArrayInWhichToRemove = tempREmove.ToArray();
-                return ArrayInWhichToRemove;
+                return blockBytes.ToArray();
             }
             catch (Exception)
             {
@@ -268,26 +267,25 @@ namespace EDIDEmulator
         {
             try
             {
-                List<Byte> tempAdd = new List<Byte>();
+                List<Byte> zeroBytes = new List<Byte>();
                 Int32 EndWhereToAdd = 127 + BlockNumberToAdd * 128;
 
-                List<Byte> tempremove = ArrayInWhichToAdd.ToList();
+                List<Byte> blockBytes = ArrayInWhichToAdd.ToList();
                 for (int i = 0; i < NumberOfBytesToAdd; i++)
                 {
                     // This drops the byte just before the checksum on each pass, so the last
                     // NumberOfBytesToAdd data bytes of the block are lost. For example, block 0
                     // with two bytes loses 126 and then 125.
-                    tempremove.RemoveAt(EndWhereToAdd - 1 - i);
-                    tempAdd.Add(new Byte());
-                    System.Diagnostics.Debug.WriteLine("Added dummy byte = " + tempAdd[i]);
+                    blockBytes.RemoveAt(EndWhereToAdd - 1 - i);
+                    zeroBytes.Add(new Byte());
+                    System.Diagnostics.Debug.WriteLine("Added dummy byte = " + zeroBytes[i]);
                 }
 
                 // Insertion happens after the trimming, so indexToAdd must lie before the trimmed
                 // range for the zeros to land where intended.
-                tempremove.InsertRange(indexToAdd + 1, tempAdd);
+                blockBytes.InsertRange(indexToAdd + 1, zeroBytes);
 
-                ArrayInWhichToAdd = tempremove.ToArray();
-                return ArrayInWhichToAdd;
+                return blockBytes.ToArray();
             }
             catch (Exception)
             {
