@@ -315,15 +315,15 @@ namespace AppFrameWork
                 numberofbyte = m_FileReader.ReadChar();
             }
 
-            int cc = 0;
+            int charsRead = 0;
             szValue = "";
             // A do-while always consumes at least one character, even when the count is 0.
             do
             {
                 szValue += (m_FileReader.ReadChar()).ToString();
-                cc++;
+                charsRead++;
             }
-            while (cc < numberofbyte);
+            while (charsRead < numberofbyte);
 
 
             // Every later chunk seek is measured from this position.
@@ -447,7 +447,7 @@ namespace AppFrameWork
 
                 double ymult = m_FileDescriptor.YMult;
                 double yOFFset = m_FileDescriptor.YOffset;
-                double y1 = 0;
+                double sampleValue = 0;
                 int yIndex = 0;
 
                 bool CalculateMinMax = false;
@@ -457,10 +457,10 @@ namespace AppFrameWork
                     for (long i = 0; i < cnt; i++)
                     {
                         if (m_LittleEndian)
-                            y1 = (short)((byteArray[yIndex] << 8) | byteArray[yIndex + 1]);
+                            sampleValue = (short)((byteArray[yIndex] << 8) | byteArray[yIndex + 1]);
                         else
-                            y1 = (short)((byteArray[yIndex + 1] << 8) | byteArray[yIndex]);
-                        WorkBuffer[i] = y1 * ymult + yOFFset;
+                            sampleValue = (short)((byteArray[yIndex + 1] << 8) | byteArray[yIndex]);
+                        WorkBuffer[i] = sampleValue * ymult + yOFFset;
                         yIndex += 2;
                     }
                 }
@@ -468,8 +468,8 @@ namespace AppFrameWork
                 {
                     for (int i = 0; i < cnt; i++)
                     {
-                        y1 = (byteArray[yIndex]) + (byteArray[yIndex + 1] << 8) + (byteArray[yIndex + 2] << 16) + (byteArray[yIndex + 3] << 24);
-                        WorkBuffer[i] = y1 * ymult + yOFFset;
+                        sampleValue = (byteArray[yIndex]) + (byteArray[yIndex + 1] << 8) + (byteArray[yIndex + 2] << 16) + (byteArray[yIndex + 3] << 24);
+                        WorkBuffer[i] = sampleValue * ymult + yOFFset;
                         yIndex += 4;
                     }
                 }
@@ -479,12 +479,12 @@ namespace AppFrameWork
                     {
                         // Single-byte samples are two's complement. A byte of 200 becomes -56,
                         // which is then scaled with YMult and YOffset.
-                        y1 = byteArray[i];
+                        sampleValue = byteArray[i];
 
-                        if (y1 >= 128)
-                            y1 = -(256 - y1);
+                        if (sampleValue >= 128)
+                            sampleValue = -(256 - sampleValue);
 
-                        WorkBuffer[i] = y1 * ymult + yOFFset;
+                        WorkBuffer[i] = sampleValue * ymult + yOFFset;
                     }
                 }
                 // The file is closed before the min/max and display work, which only touches the
@@ -565,13 +565,13 @@ namespace AppFrameWork
                     else
                         loopchunklen = cnt;
 
-                    long tempplotchunklen = (long)m_PlotChunkLength - m_PlotChunkOffset;
+                    long plotChunkLen = (long)m_PlotChunkLength - m_PlotChunkOffset;
                     // Full spans in this chunk and the samples left over. For 4500 samples with a
                     // span of 1000, that is 4 spans and 500 carried to the next chunk.
                     long loopcounter = (long)(loopchunklen / m_PlotChunkLength);
                     long reminder = (long)(loopchunklen % m_PlotChunkLength);
-                    double tempmax = DataChunkBuffer[0];
-                    double tempmin = DataChunkBuffer[0];
+                    double chunkMax = DataChunkBuffer[0];
+                    double chunkMin = DataChunkBuffer[0];
                     long arruypoiner = 0;
                     // Completes the span left open by the previous chunk and emits its pair first,
                     // so pairs stay in sample order.
@@ -579,15 +579,15 @@ namespace AppFrameWork
                     {
 
 
-                        for (int j = 0; j < tempplotchunklen; j++)
+                        for (int j = 0; j < plotChunkLen; j++)
                         {
-                            if (DataChunkBuffer[arruypoiner] > tempmax)
+                            if (DataChunkBuffer[arruypoiner] > chunkMax)
                             {
-                                tempmax = DataChunkBuffer[arruypoiner];
+                                chunkMax = DataChunkBuffer[arruypoiner];
                             }
-                            if (DataChunkBuffer[arruypoiner] < tempmin)
+                            if (DataChunkBuffer[arruypoiner] < chunkMin)
                             {
-                                tempmin = DataChunkBuffer[arruypoiner];
+                                chunkMin = DataChunkBuffer[arruypoiner];
                             }
                             arruypoiner++;
                         }
@@ -596,8 +596,8 @@ namespace AppFrameWork
                         // never passes its length.
                         if (m_PlotChunkIndex < DisplayBuffer.Length)
                         {
-                            DisplayBuffer[m_PlotChunkIndex++] = tempmax;
-                            DisplayBuffer[m_PlotChunkIndex++] = tempmin;
+                            DisplayBuffer[m_PlotChunkIndex++] = chunkMax;
+                            DisplayBuffer[m_PlotChunkIndex++] = chunkMin;
 
                         }
                     }
@@ -607,8 +607,8 @@ namespace AppFrameWork
                         // Guards the last span, whose truncated length can reach past the buffer.
                         if (arruypoiner < DataChunkBuffer.Length)
                         {
-                            tempmax = DataChunkBuffer[arruypoiner];
-                            tempmin = DataChunkBuffer[arruypoiner];
+                            chunkMax = DataChunkBuffer[arruypoiner];
+                            chunkMin = DataChunkBuffer[arruypoiner];
 
                         }
 
@@ -618,21 +618,21 @@ namespace AppFrameWork
                             {
                                 break;
                             }
-                            else if (DataChunkBuffer[arruypoiner] > tempmax)
+                            else if (DataChunkBuffer[arruypoiner] > chunkMax)
                             {
-                                tempmax = DataChunkBuffer[arruypoiner];
+                                chunkMax = DataChunkBuffer[arruypoiner];
                             }
-                            else if (DataChunkBuffer[arruypoiner] < tempmin)
+                            else if (DataChunkBuffer[arruypoiner] < chunkMin)
                             {
-                                tempmin = DataChunkBuffer[arruypoiner];
+                                chunkMin = DataChunkBuffer[arruypoiner];
                             }
                             arruypoiner++;
                         }
 
                         if (m_PlotChunkIndex < DisplayBuffer.Length)
                         {
-                            DisplayBuffer[m_PlotChunkIndex++] = tempmax;
-                            DisplayBuffer[m_PlotChunkIndex++] = tempmin;
+                            DisplayBuffer[m_PlotChunkIndex++] = chunkMax;
+                            DisplayBuffer[m_PlotChunkIndex++] = chunkMin;
 
                         }
 

@@ -995,15 +995,15 @@ namespace AppFramworkComponents.CustomPanelObj
             {
                 return;
             }
-            int i1 = this.tabControlCustomUI.SelectedIndex;
-            TabPage oPageTab = this.tabControlCustomUI.TabPages[i1];
+            int selectedIndex = this.tabControlCustomUI.SelectedIndex;
+            TabPage oPageTab = this.tabControlCustomUI.TabPages[selectedIndex];
             this.tabControlCustomUI.TabPages.Remove(oPageTab);
-            this.tabControlCustomUI.TabPages.Insert(i1 - 1, oPageTab);
-            if (i1 - 1 < 0)
+            this.tabControlCustomUI.TabPages.Insert(selectedIndex - 1, oPageTab);
+            if (selectedIndex - 1 < 0)
             {
-                i1 = 0;
+                selectedIndex = 0;
             }
-            this.tabControlCustomUI.SelectedIndex = i1 - 1;
+            this.tabControlCustomUI.SelectedIndex = selectedIndex - 1;
 
             if (this.CustomPageContainer != null)
             {
@@ -1050,11 +1050,11 @@ namespace AppFramworkComponents.CustomPanelObj
             {
                 return;
             }
-            int i1 = this.tabControlCustomUI.SelectedIndex;
-            TabPage oPageTab = this.tabControlCustomUI.TabPages[i1];
+            int selectedIndex = this.tabControlCustomUI.SelectedIndex;
+            TabPage oPageTab = this.tabControlCustomUI.TabPages[selectedIndex];
             this.tabControlCustomUI.TabPages.Remove(oPageTab);
-            this.tabControlCustomUI.TabPages.Insert(i1 + 1, oPageTab);
-            this.tabControlCustomUI.SelectedIndex = i1 + 1;
+            this.tabControlCustomUI.TabPages.Insert(selectedIndex + 1, oPageTab);
+            this.tabControlCustomUI.SelectedIndex = selectedIndex + 1;
 
             if (this.CustomPageContainer != null)
             {
