@@ -402,13 +402,13 @@ namespace EDIDEmulator
         {
             try
             {
-                List<byte> tempList = Edid.MainBlockBytes.ToList<byte>();
+                List<byte> mainBlockBytes = Edid.MainBlockBytes.ToList<byte>();
                 // Only the 128 bytes of this block are swapped, so the other blocks in the main
                 // array stay as they are and its length does not change. The local array must hold
                 // at least m_BlockStartIndex + 128 bytes.
-                tempList.RemoveRange(m_BlockStartIndex, 128);    // removes the CEA ext block
-                tempList.InsertRange(m_BlockStartIndex, m_BlockByteValues.ToList<byte>().GetRange(m_BlockStartIndex, 128));  //inserts the updated CEA ext block
-                Edid.MainBlockBytes = tempList.ToArray();
+                mainBlockBytes.RemoveRange(m_BlockStartIndex, 128);    // removes the CEA ext block
+                mainBlockBytes.InsertRange(m_BlockStartIndex, m_BlockByteValues.ToList<byte>().GetRange(m_BlockStartIndex, 128));  //inserts the updated CEA ext block
+                Edid.MainBlockBytes = mainBlockBytes.ToArray();
             }
             catch (Exception)
             {

@@ -18,38 +18,38 @@ namespace EDIDEmulator
             m_EDID_Struct = EDID_STRUCTURE.CHECK_SUM;
             m_SubElements = new List<IEdidSubElement>();
 
-            List<ByteData> temp = new List<ByteData>();
+            List<ByteData> bytes = new List<ByteData>();
             // StartIndex++ gives each byte the next consecutive index, so the order of
             // construction fixes the byte positions. Moving a sub-element shifts every address
             // after it.
-            temp.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement DescriptorFlag0 = new EDIDSubElement("Flag", temp, ValueEditOption.VARIABLE);
+            bytes.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+            EDIDSubElement DescriptorFlag0 = new EDIDSubElement("Flag", bytes, ValueEditOption.VARIABLE);
 
-            temp = new List<ByteData>();
-            temp.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement DescriptorFlag1 = new EDIDSubElement("Flag", temp, ValueEditOption.VARIABLE);
+            bytes = new List<ByteData>();
+            bytes.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+            EDIDSubElement DescriptorFlag1 = new EDIDSubElement("Flag", bytes, ValueEditOption.VARIABLE);
 
-            temp = new List<ByteData>();
-            temp.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement RESERVED = new EDIDSubElement("RESERVED", temp, ValueEditOption.VARIABLE);
+            bytes = new List<ByteData>();
+            bytes.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+            EDIDSubElement RESERVED = new EDIDSubElement("RESERVED", bytes, ValueEditOption.VARIABLE);
 
-            temp = new List<ByteData>();
-            temp.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement DataTypeVal = new EDIDSubElement("Data Type 01-0F", temp, ValueEditOption.VARIABLE);
+            bytes = new List<ByteData>();
+            bytes.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+            EDIDSubElement DataTypeVal = new EDIDSubElement("Data Type 01-0F", bytes, ValueEditOption.VARIABLE);
 
-            temp = new List<ByteData>();
-            temp.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement DescriptorFlag = new EDIDSubElement("Flag", temp, ValueEditOption.VARIABLE);
+            bytes = new List<ByteData>();
+            bytes.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+            EDIDSubElement DescriptorFlag = new EDIDSubElement("Flag", bytes, ValueEditOption.VARIABLE);
 
             //Block 1
-            temp = new List<ByteData>();
+            bytes = new List<ByteData>();
             //Data Block 13 bytes /////////
             for (int i = 0; i < 13; i++)
             {
-                temp.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+                bytes.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
             }
 
-            EDIDSubElement DescriptorManufData = new EDIDSubElement("Descriptor Defined by Manufacturer", temp,
+            EDIDSubElement DescriptorManufData = new EDIDSubElement("Descriptor Defined by Manufacturer", bytes,
                 ValueEditOption.VARIABLE);
 
             // Add order matches the index order assigned above, so the list reads in byte order.

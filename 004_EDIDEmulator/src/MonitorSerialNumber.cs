@@ -17,39 +17,39 @@ namespace EDIDEmulator
             Name = "Monitor Serial Number";
             m_EDID_Struct = EDID_STRUCTURE.CHECK_SUM;
             m_SubElements = new List<IEdidSubElement>();
-            List<ByteData> temp = new List<ByteData>();
+            List<ByteData> bytes = new List<ByteData>();
 
             // First Sub Block - 2 bytes
-            temp.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+            bytes.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
             // Both tag bytes sit in one sub-element, so they are shown and edited together.
-            temp.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement SSTag = new EDIDSubElement("Flag", temp, ValueEditOption.VARIABLE);
+            bytes.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+            EDIDSubElement SSTag = new EDIDSubElement("Flag", bytes, ValueEditOption.VARIABLE);
 
             //FLAG
 
-            temp = new List<ByteData>();
-            temp.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement Flag = new EDIDSubElement("Flag", temp, ValueEditOption.VARIABLE);
+            bytes = new List<ByteData>();
+            bytes.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+            EDIDSubElement Flag = new EDIDSubElement("Flag", bytes, ValueEditOption.VARIABLE);
 
-            temp = new List<ByteData>();
-            temp.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement SerialNoTag = new EDIDSubElement("Serial Number Tag", temp, ValueEditOption.VARIABLE);
+            bytes = new List<ByteData>();
+            bytes.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+            EDIDSubElement SerialNoTag = new EDIDSubElement("Serial Number Tag", bytes, ValueEditOption.VARIABLE);
 
             //Flag
-            temp = new List<ByteData>();
-            temp.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement Flag1 = new EDIDSubElement("Flag", temp, ValueEditOption.VARIABLE);
+            bytes = new List<ByteData>();
+            bytes.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+            EDIDSubElement Flag1 = new EDIDSubElement("Flag", bytes, ValueEditOption.VARIABLE);
 
             // 2+1+1+1+13 = 18 bytes. Example: StartIndex 72 puts the tag at 72..73 and the serial
             // data at 77..89.
-            temp = new List<ByteData>();
+            bytes = new List<ByteData>();
             //Data Block 13 bytes /////////
             for (int i = 0; i < 13; i++)
             {
-                temp.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+                bytes.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
             }
 
-            EDIDSubElement Monitor_Serial_Number_Data = new EDIDSubElement("Serial number data", temp,
+            EDIDSubElement Monitor_Serial_Number_Data = new EDIDSubElement("Serial number data", bytes,
                 ValueEditOption.VARIABLE);
 
             m_SubElements.Add(SSTag);

@@ -17,12 +17,12 @@ namespace EDIDEmulator
             Name = "Reserved";
             m_EDID_Struct = EDID_STRUCTURE.VTB_UNUSED_BYTE_RESERVED;
             m_SubElements = new List<IEdidSubElement>();
-            List<ByteData> temp = new List<ByteData>();
+            List<ByteData> bytes = new List<ByteData>();
             for (int i = 0; i < RESBlockCount; i++)
             {
-                temp.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
+                bytes.Add(new ByteData(StartIndex++, 0xFF, BLOCK_TYPE.ExtensionBlock));
             }
-            EDIDSubElement Padding = new EDIDSubElement("RESERVED", temp, ValueEditOption.VARIABLE);
+            EDIDSubElement Padding = new EDIDSubElement("RESERVED", bytes, ValueEditOption.VARIABLE);
 
 
 
