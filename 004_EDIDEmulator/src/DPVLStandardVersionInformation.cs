@@ -25,12 +25,12 @@ namespace EDIDEmulator
             // Both masks refer to the same byte, so they must stay disjoint. For 0x21, they select
             // 0x20 and 0x01.
             bytes.Add(new ByteData(StartIndex, 0xf0, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement temp = new EDIDSubElement("Major Version Level", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            EDIDSubElement subElement = new EDIDSubElement("Major Version Level", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex, 0x0f, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Minor Version Level", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Minor Version Level", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
         }
 

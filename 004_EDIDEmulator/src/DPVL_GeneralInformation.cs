@@ -24,20 +24,20 @@ namespace EDIDEmulator
             List<ByteData> bytes = new List<ByteData>();
             // StartIndex is not advanced here. The version fields address StartIndex+1 explicitly.
             bytes.Add(new ByteData(StartIndex, 0xff, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement temp = new EDIDSubElement("DPVL-EXT Block Header", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            EDIDSubElement subElement = new EDIDSubElement("DPVL-EXT Block Header", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
 
             bytes = new List<ByteData>();
             // Masks 0xf0 and 0x0f split StartIndex+1 into nibbles. For 0x12, they select 0x10 and
             // 0x02.
             bytes.Add(new ByteData(StartIndex+1, 0xf0, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("DPVL-EXT  Major Version Level", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("DPVL-EXT  Major Version Level", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex+1, 0x0f, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("DPVL-EXT Minor Version Level", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("DPVL-EXT Minor Version Level", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
 
             

@@ -30,47 +30,47 @@ namespace EDIDEmulator
             // packets. The packet delay has a separate byte for each type, at StartIndex+2 and
             // StartIndex+3.
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement temp = new EDIDSubElement("Pixel Delay of Basic Packet and Video Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            EDIDSubElement subElement = new EDIDSubElement("Pixel Delay of Basic Packet and Video Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Line Delay of Basic Packet and Video Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Line Delay of Basic Packet and Video Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Packet Delay of Basic Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Packet Delay of Basic Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Packet Delay of Video Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Packet Delay of Video Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
             // The scaled video stream setup packet has only a packet delay, at StartIndex+4. The
             // scaled video stream packet fields follow at StartIndex+5 to StartIndex+7.
-            temp = new EDIDSubElement("Packet Delay of Scaled Video Stream Setup Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Packet Delay of Scaled Video Stream Setup Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Pixel Delay of Scaled Video Stream Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Pixel Delay of Scaled Video Stream Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Line Delay of Scaled Video Stream Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Line Delay of Scaled Video Stream Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Packet Delay of Scaled Video Stream Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Packet Delay of Scaled Video Stream Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
 
 
@@ -79,67 +79,67 @@ namespace EDIDEmulator
             // +16 and bit BLT at +17 to +19.
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Pixel Delay of Transparency Map Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Pixel Delay of Transparency Map Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Line Delay of Transparency Map Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Line Delay of Transparency Map Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Packet Delay of Transparency Map Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Packet Delay of Transparency Map Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
-
-
-            bytes = new List<ByteData>();
-            bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Pixel Delay of Area Fill Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
-
-            bytes = new List<ByteData>();
-            bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Line Delay of Area Fill Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
-
-            bytes = new List<ByteData>();
-            bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Packet Delay of Area Fill Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
 
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Pixel Delay of Pattern Fill Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Pixel Delay of Area Fill Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Line Delay of Pattern Fill Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Line Delay of Area Fill Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Packet Delay of Pattern Fill Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Packet Delay of Area Fill Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
+
+
+            bytes = new List<ByteData>();
+            bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
+            subElement = new EDIDSubElement("Pixel Delay of Pattern Fill Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
+
+            bytes = new List<ByteData>();
+            bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
+            subElement = new EDIDSubElement("Line Delay of Pattern Fill Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
+
+            bytes = new List<ByteData>();
+            bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
+            subElement = new EDIDSubElement("Packet Delay of Pattern Fill Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Pixel Delay of Bit BLT Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Pixel Delay of Bit BLT Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Line Delay of Bit BLT Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Line Delay of Bit BLT Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Packet Delay of Bit BLT Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Packet Delay of Bit BLT Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             
 
@@ -147,13 +147,13 @@ namespace EDIDEmulator
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
             // The gamma table packet has pixel and packet delays but no line delay. Its group is
             // two bytes, +20 and +21, and the block ends at StartIndex+21.
-            temp = new EDIDSubElement("Pixel Delay of GammaTable Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Pixel Delay of GammaTable Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Packet Delay of Gamma Table Packet", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Packet Delay of Gamma Table Packet", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
 
         }

@@ -37,8 +37,8 @@ namespace EDIDEmulator
             subPixelLayoutList.Add("Quad Pixel(G at bottom right & top left)", 4);
            
 
-            EDIDSubElement temp = new EDIDSubElement("Sub-Pixel Layout", bytes, ValueEditOption.FIXED_LIST, subPixelLayoutList);
-            m_SubElements.Add(temp);
+            EDIDSubElement subElement = new EDIDSubElement("Sub-Pixel Layout", bytes, ValueEditOption.FIXED_LIST, subPixelLayoutList);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
@@ -53,8 +53,8 @@ namespace EDIDEmulator
 
 
 
-            temp = new EDIDSubElement("Sub-Pixel Configuration", bytes, ValueEditOption.FIXED_LIST, subPixelConfigList);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Sub-Pixel Configuration", bytes, ValueEditOption.FIXED_LIST, subPixelConfigList);
+            m_SubElements.Add(subElement);
 
 
             bytes = new List<ByteData>();
@@ -68,20 +68,20 @@ namespace EDIDEmulator
             subPixelShapeList.Add("oval", 4);
             subPixelShapeList.Add("elliptical", 5);
 
-            temp = new EDIDSubElement("Sub-Pixel Shape", bytes, ValueEditOption.FIXED_LIST, subPixelShapeList);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Sub-Pixel Shape", bytes, ValueEditOption.FIXED_LIST, subPixelShapeList);
+            m_SubElements.Add(subElement);
 
 
             // HPP and VPP are free-form whole bytes, so no choice list is passed.
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("HPP", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("HPP", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("VPP", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("VPP", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             // StartIndex is no longer advanced from here on. Every remaining field is a bit mask
@@ -92,8 +92,8 @@ namespace EDIDEmulator
             Dictionary<string, byte> fixedPixelFormatList = new Dictionary<string, byte>();
             fixedPixelFormatList.Add("Display Device does not have a Fixed Pixel Format", 0);
             fixedPixelFormatList.Add("Display Device has a Fixed Pixel Format", 1);
-            temp = new EDIDSubElement("Fixed Pixel Format", bytes, ValueEditOption.FIXED_LIST, fixedPixelFormatList);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Fixed Pixel Format", bytes, ValueEditOption.FIXED_LIST, fixedPixelFormatList);
+            m_SubElements.Add(subElement);
 
 
             bytes = new List<ByteData>();
@@ -107,8 +107,8 @@ namespace EDIDEmulator
 
 
 
-            temp = new EDIDSubElement("View Direction", bytes, ValueEditOption.FIXED_LIST, viewDirectionList);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("View Direction", bytes, ValueEditOption.FIXED_LIST, viewDirectionList);
+            m_SubElements.Add(subElement);
 
 
 
@@ -120,8 +120,8 @@ namespace EDIDEmulator
             displayBackgroundList.Add("Display Device uses transparent background ", 1);
 
 
-            temp = new EDIDSubElement("Display Background", bytes, ValueEditOption.FIXED_LIST, displayBackgroundList);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Display Background", bytes, ValueEditOption.FIXED_LIST, displayBackgroundList);
+            m_SubElements.Add(subElement);
 
 
             bytes = new List<ByteData>();
@@ -135,8 +135,8 @@ namespace EDIDEmulator
 
 
 
-            temp = new EDIDSubElement("Physical Implementation", bytes, ValueEditOption.FIXED_LIST, physicalImplementationList);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Physical Implementation", bytes, ValueEditOption.FIXED_LIST, physicalImplementationList);
+            m_SubElements.Add(subElement);
 
 
             bytes = new List<ByteData>();
@@ -148,8 +148,8 @@ namespace EDIDEmulator
  
 
 
-            temp = new EDIDSubElement("DDC/CI", bytes, ValueEditOption.FIXED_LIST, ddccilist);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("DDC/CI", bytes, ValueEditOption.FIXED_LIST, ddccilist);
+            m_SubElements.Add(subElement);
 
 
 
@@ -157,8 +157,8 @@ namespace EDIDEmulator
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex, 0x1, BLOCK_TYPE.ExtensionBlock));
 
-            temp = new EDIDSubElement("RESERVED", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("RESERVED", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
 
 

@@ -26,27 +26,27 @@ namespace EDIDEmulator
             List<ByteData> bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement temp = new EDIDSubElement("Display Module Native Vertical Active Line Count", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            EDIDSubElement subElement = new EDIDSubElement("Display Module Native Vertical Active Line Count", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Display Module Native Horizontal Active Pixel Count", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Display Module Native Horizontal Active Pixel Count", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Display Module Native Maximum Vertical Frequency", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Display Module Native Maximum Vertical Frequency", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
             bytes = new List<ByteData>();
             // The last field does not advance StartIndex, since nothing follows it within this
             // block.
             bytes.Add(new ByteData(StartIndex, 0xff, BLOCK_TYPE.ExtensionBlock));
-            temp = new EDIDSubElement("Display Module Native Minimum Vertical Frequency", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            subElement = new EDIDSubElement("Display Module Native Minimum Vertical Frequency", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
         }
 

@@ -25,7 +25,7 @@ namespace EDIDEmulator
 
 
 
-            EDIDSubElement temp;
+            EDIDSubElement subElement;
 
             // Bits 7-6 select the layout and bits 5-0 give the entry count. For example, 0x85
             // yields 0x80 (separate sub-channels) and 5 entries per channel.
@@ -42,8 +42,8 @@ namespace EDIDEmulator
                 {
                     bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
                 }
-                temp = new EDIDSubElement("Display Transfer Characteristic is not defined.", bytes, ValueEditOption.VARIABLE, null);
-                m_SubElements.Add(temp);
+                subElement = new EDIDSubElement("Display Transfer Characteristic is not defined.", bytes, ValueEditOption.VARIABLE, null);
+                m_SubElements.Add(subElement);
             }
             else if (firstSixBitValue == 0x40)
             {
@@ -51,14 +51,14 @@ namespace EDIDEmulator
                 // The header byte is listed twice: once for its top two bits, and once, with
                 // StartIndex advanced, for the count in its low six bits.
                 bytes.Add(new ByteData(StartIndex, 0xc0, BLOCK_TYPE.ExtensionBlock));
-                temp = new EDIDSubElement("Combined (White)Sub-Channels", bytes, ValueEditOption.VARIABLE, null);
-                m_SubElements.Add(temp);
+                subElement = new EDIDSubElement("Combined (White)Sub-Channels", bytes, ValueEditOption.VARIABLE, null);
+                m_SubElements.Add(subElement);
 
 
                 bytes = new List<ByteData>();
                 bytes.Add(new ByteData(StartIndex++, 0x3F, BLOCK_TYPE.ExtensionBlock));
-                temp = new EDIDSubElement("Number of Luminance Entries", bytes, ValueEditOption.VARIABLE, null);
-                m_SubElements.Add(temp);
+                subElement = new EDIDSubElement("Number of Luminance Entries", bytes, ValueEditOption.VARIABLE, null);
+                m_SubElements.Add(subElement);
 
 
                 // The count is at most 63, so the white entries end no later than StartIndex+63.
@@ -66,8 +66,8 @@ namespace EDIDEmulator
                 {
                     bytes = new List<ByteData>();
                     bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-                    temp = new EDIDSubElement("Luminance Value for White " + (i + 1), bytes, ValueEditOption.VARIABLE, null);
-                    m_SubElements.Add(temp);
+                    subElement = new EDIDSubElement("Luminance Value for White " + (i + 1), bytes, ValueEditOption.VARIABLE, null);
+                    m_SubElements.Add(subElement);
                 }
 
 
@@ -77,14 +77,14 @@ namespace EDIDEmulator
             {
                 bytes = new List<ByteData>();
                 bytes.Add(new ByteData(StartIndex, 0xc0, BLOCK_TYPE.ExtensionBlock));
-                temp = new EDIDSubElement("Separate (RGB) Sub-Channels", bytes, ValueEditOption.VARIABLE, null);
-                m_SubElements.Add(temp);
+                subElement = new EDIDSubElement("Separate (RGB) Sub-Channels", bytes, ValueEditOption.VARIABLE, null);
+                m_SubElements.Add(subElement);
 
 
                 bytes = new List<ByteData>();
                 bytes.Add(new ByteData(StartIndex++, 0x3F, BLOCK_TYPE.ExtensionBlock));
-                temp = new EDIDSubElement("Number of Luminance Entries", bytes, ValueEditOption.VARIABLE, null);
-                m_SubElements.Add(temp);
+                subElement = new EDIDSubElement("Number of Luminance Entries", bytes, ValueEditOption.VARIABLE, null);
+                m_SubElements.Add(subElement);
 
                 // Separate channels use three consecutive runs of lastSixBitValue bytes after the
                 // header, one run per channel in the order shown. With 5 entries, the last byte is
@@ -93,8 +93,8 @@ namespace EDIDEmulator
                 {
                     bytes = new List<ByteData>();
                     bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-                    temp = new EDIDSubElement("Luminance Value for Blue in Sub-Channel 0 :" + (i + 1), bytes, ValueEditOption.VARIABLE, null);
-                    m_SubElements.Add(temp);
+                    subElement = new EDIDSubElement("Luminance Value for Blue in Sub-Channel 0 :" + (i + 1), bytes, ValueEditOption.VARIABLE, null);
+                    m_SubElements.Add(subElement);
                 }
 
 
@@ -102,8 +102,8 @@ namespace EDIDEmulator
                 {
                     bytes = new List<ByteData>();
                     bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-                    temp = new EDIDSubElement("Luminance Value for Green in Sub-Channel 1 :" + (i + 1), bytes, ValueEditOption.VARIABLE, null);
-                    m_SubElements.Add(temp);
+                    subElement = new EDIDSubElement("Luminance Value for Green in Sub-Channel 1 :" + (i + 1), bytes, ValueEditOption.VARIABLE, null);
+                    m_SubElements.Add(subElement);
                 }
 
 
@@ -111,8 +111,8 @@ namespace EDIDEmulator
                 {
                     bytes = new List<ByteData>();
                     bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
-                    temp = new EDIDSubElement("Luminance Value for Red in Sub-Channel 1 : " + (i + 1), bytes, ValueEditOption.VARIABLE, null);
-                    m_SubElements.Add(temp);
+                    subElement = new EDIDSubElement("Luminance Value for Red in Sub-Channel 1 : " + (i + 1), bytes, ValueEditOption.VARIABLE, null);
+                    m_SubElements.Add(subElement);
                 }
 
             }
