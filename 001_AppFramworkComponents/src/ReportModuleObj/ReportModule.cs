@@ -357,12 +357,12 @@ namespace AppFramworkComponents.ReportModuleObj
                         }
                         else if (oResultItem.ItemType == ReportItemType.Value)
                         {
-                            double dTemp = 1;
+                            double dPrecision = 1;
                             try
                             {
                                 // Precision defaults to 1 when it does not parse; it only feeds
                                 // ReportValueString, which does not use it.
-                                dTemp = double.Parse(oResultItem.Precision);
+                                dPrecision = double.Parse(oResultItem.Precision);
                             }
                             catch (Exception)
                             {
@@ -370,7 +370,7 @@ namespace AppFramworkComponents.ReportModuleObj
 
                             // The value itself must parse as a double; unlike the precision, it is
                             // not guarded here.
-                            oPdfWriter.Add_ParameterValuePair(oResultItem.Description, ReportValueString(double.Parse(oResultItem.Value), dTemp, oResultItem.Unit));
+                            oPdfWriter.Add_ParameterValuePair(oResultItem.Description, ReportValueString(double.Parse(oResultItem.Value), dPrecision, oResultItem.Unit));
                         }
                         else if (oResultItem.ItemType == ReportItemType.Text)
                         {
@@ -397,19 +397,19 @@ namespace AppFramworkComponents.ReportModuleObj
                             }
 
                             ReportTable oRTable = new ReportTable();
-                            TablePlot oTempTable = new TablePlot();
+                            TablePlot oTablePlot = new TablePlot();
 
-                            oTempTable.LoadFromStream(temPath);
+                            oTablePlot.LoadFromStream(temPath);
 
-                            if (!string.IsNullOrEmpty(oTempTable.TableMainTitle))
+                            if (!string.IsNullOrEmpty(oTablePlot.TableMainTitle))
                             {
-                                oRTable.TableHeader = oTempTable.TableMainTitle;
+                                oRTable.TableHeader = oTablePlot.TableMainTitle;
                                 oRTable.TableHeadingRequired = true;
                             }
 
-                            if (oTempTable.lRowTitle != null)
+                            if (oTablePlot.lRowTitle != null)
                             {
-                                if (oTempTable.lRowTitle.Count != 0)
+                                if (oTablePlot.lRowTitle.Count != 0)
                                 {
                                     // The leading blank header, width 30, is the column for row
                                     // titles and is only added when row titles exist.
@@ -419,37 +419,37 @@ namespace AppFramworkComponents.ReportModuleObj
 
                             // Column titles share a width of 100; example: 4 titles get 25 each.
                             // The blank row-title column is added on top of this.
-                            double dWidth = (oTempTable.lColumnTitle != null) ? 100.0 / ((double)oTempTable.lColumnTitle.Count) : 0;
-                            if (oTempTable.lColumnTitle != null)
+                            double dWidth = (oTablePlot.lColumnTitle != null) ? 100.0 / ((double)oTablePlot.lColumnTitle.Count) : 0;
+                            if (oTablePlot.lColumnTitle != null)
                             {
-                                for (int i2 = 0; i2 < oTempTable.lColumnTitle.Count; i2++)
+                                for (int iCol = 0; iCol < oTablePlot.lColumnTitle.Count; iCol++)
                                 {
-                                    oRTable.AddHeader(oTempTable.lColumnTitle[i2], (int)dWidth);
+                                    oRTable.AddHeader(oTablePlot.lColumnTitle[iCol], (int)dWidth);
                                 }
                             }
 
-                            if (oTempTable.lValues != null)
+                            if (oTablePlot.lValues != null)
                             {
-                                for (int i2 = 0; i2 < oTempTable.lValues.Count; i2++)
+                                for (int iRow = 0; iRow < oTablePlot.lValues.Count; iRow++)
                                 {
-                                    List<string> lTemp = new List<string>();
+                                    List<string> lRowCells = new List<string>();
 
                                     // When row titles exist, each row is expected to have one at
                                     // the same index as its value row.
-                                    if (oTempTable.lRowTitle != null && oTempTable.lRowTitle.Count != 0)
+                                    if (oTablePlot.lRowTitle != null && oTablePlot.lRowTitle.Count != 0)
                                     {
-                                        lTemp.Add(oTempTable.lRowTitle[i2]);
+                                        lRowCells.Add(oTablePlot.lRowTitle[iRow]);
                                     }
 
-                                    if (oTempTable.lValues[i2] != null)
+                                    if (oTablePlot.lValues[iRow] != null)
                                     {
-                                        for (int i3 = 0; i3 < oTempTable.lValues[i2].Count; i3++)
+                                        for (int iCol = 0; iCol < oTablePlot.lValues[iRow].Count; iCol++)
                                         {
-                                            lTemp.Add(oTempTable.lValues[i2][i3]);
+                                            lRowCells.Add(oTablePlot.lValues[iRow][iCol]);
                                         }
                                     }
 
-                                    oRTable.AddTableRow(lTemp);
+                                    oRTable.AddTableRow(lRowCells);
                                 }
                             }
 
@@ -576,16 +576,16 @@ namespace AppFramworkComponents.ReportModuleObj
                         }
                         else if (oResultItem.ItemType == ReportItemType.Value)
                         {
-                            double dTemp = 1;
+                            double dPrecision = 1;
                             try
                             {
-                                dTemp = double.Parse(oResultItem.Precision);
+                                dPrecision = double.Parse(oResultItem.Precision);
                             }
                             catch (Exception)
                             {
                             }
 
-                            oPdfWriter.Add_ParameterValuePair(oResultItem.Description, ReportValueString(double.Parse(oResultItem.Value), dTemp, oResultItem.Unit));
+                            oPdfWriter.Add_ParameterValuePair(oResultItem.Description, ReportValueString(double.Parse(oResultItem.Value), dPrecision, oResultItem.Unit));
                         }
                         else if (oResultItem.ItemType == ReportItemType.Text)
                         {
@@ -612,81 +612,81 @@ namespace AppFramworkComponents.ReportModuleObj
                             }
 
                             ReportTable oRTable = new ReportTable();
-                            TablePlot oTempTable = new TablePlot();
+                            TablePlot oTablePlot = new TablePlot();
 
-                            oTempTable.LoadFromStream(temPath);
+                            oTablePlot.LoadFromStream(temPath);
 
-                            if (!string.IsNullOrEmpty(oTempTable.TableMainTitle))
+                            if (!string.IsNullOrEmpty(oTablePlot.TableMainTitle))
                             {
-                                oRTable.TableHeader = oTempTable.TableMainTitle;
+                                oRTable.TableHeader = oTablePlot.TableMainTitle;
                                 oRTable.TableHeadingRequired = true;
                             }
 
-                            if (oTempTable.lRowTitle != null)
+                            if (oTablePlot.lRowTitle != null)
                             {
-                                if (oTempTable.lRowTitle.Count != 0)
+                                if (oTablePlot.lRowTitle.Count != 0)
                                 {
                                     oRTable.AddHeader("", 30);
                                 }
                             }
 
-                            double dWidth = (oTempTable.lColumnTitle != null) ? 100.0 / ((double)oTempTable.lColumnTitle.Count) : 0;
-                            if (oTempTable.lColumnTitle != null)
+                            double dWidth = (oTablePlot.lColumnTitle != null) ? 100.0 / ((double)oTablePlot.lColumnTitle.Count) : 0;
+                            if (oTablePlot.lColumnTitle != null)
                             {
-                                for (int i2 = 0; i2 < oTempTable.lColumnTitle.Count; i2++)
+                                for (int iCol = 0; iCol < oTablePlot.lColumnTitle.Count; iCol++)
                                 {
-                                    oRTable.AddHeader(oTempTable.lColumnTitle[i2], (int)dWidth);
+                                    oRTable.AddHeader(oTablePlot.lColumnTitle[iCol], (int)dWidth);
                                 }
                             }
 
-                            if (oTempTable.lValues != null)
+                            if (oTablePlot.lValues != null)
                             {
-                                for (int i2 = 0; i2 < oTempTable.lValues.Count; i2++)
+                                for (int iRow = 0; iRow < oTablePlot.lValues.Count; iRow++)
                                 {
-                                    List<string> lTemp = new List<string>();
+                                    List<string> lRowCells = new List<string>();
 
-                                    if (oTempTable.lRowTitle != null && oTempTable.lRowTitle.Count != 0)
+                                    if (oTablePlot.lRowTitle != null && oTablePlot.lRowTitle.Count != 0)
                                     {
-                                        lTemp.Add(oTempTable.lRowTitle[i2]);
+                                        lRowCells.Add(oTablePlot.lRowTitle[iRow]);
                                     }
 
-                                    if (oTempTable.lValues[i2] != null)
+                                    if (oTablePlot.lValues[iRow] != null)
                                     {
-                                        for (int i3 = 0; i3 < oTempTable.lValues[i2].Count; i3++)
+                                        for (int iCol = 0; iCol < oTablePlot.lValues[iRow].Count; iCol++)
                                         {
                                             // Long numeric cells are shortened to four decimals; a
                                             // cell that does not parse as a number stays as it is.
                                             try
                                             {
-                                                double dTemp = double.Parse(oTempTable.lValues[i2][i3]);
-                                                string strTemp = dTemp.ToString();
+                                                double dCellValue = double.Parse(oTablePlot.lValues[iRow][iCol]);
+                                                string strCellValue = dCellValue.ToString();
 
                                                 // Only strings longer than 10 characters are
                                                 // changed. Example: "1.23456789012E-05" keeps its
                                                 // exponent and becomes "1.2346E-05".
-                                                if (strTemp.Length > 10)
+                                                if (strCellValue.Length > 10)
                                                 {
-                                                    if (strTemp.ToUpper().Contains("E"))
+                                                    if (strCellValue.ToUpper().Contains("E"))
                                                     {
-                                                        string strF1 = strTemp.Substring(0, strTemp.ToUpper().IndexOf("E"));
+                                                        string strF1 = strCellValue.Substring(0, strCellValue.ToUpper().IndexOf("E"));
                                                         strF1 = double.Parse(strF1).ToString("F4");
-                                                        string strF2 = strTemp.Substring(strTemp.ToUpper().IndexOf("E"));
-                                                        oTempTable.lValues[i2][i3] = strF1 + strF2;
+                                                        string strF2 = strCellValue.Substring(strCellValue.ToUpper().IndexOf("E"));
+                                                        oTablePlot.lValues[iRow][iCol] = strF1 + strF2;
                                                     }
                                                     else
                                                     {
-                                                        oTempTable.lValues[i2][i3] = dTemp.ToString("F4");
+                                                        oTablePlot.lValues[iRow][iCol] = dCellValue.ToString("F4");
                                                     }
                                                 }
                                             }
                                             catch (Exception)
                                             { }
 
-                                            lTemp.Add(oTempTable.lValues[i2][i3]);
+                                            lRowCells.Add(oTablePlot.lValues[iRow][iCol]);
                                         }
                                     }
 
-                                    oRTable.AddTableRow(lTemp);
+                                    oRTable.AddTableRow(lRowCells);
                                 }
                             }
 
@@ -757,19 +757,19 @@ namespace AppFramworkComponents.ReportModuleObj
 
                 if (!string.IsNullOrEmpty(AppFrameWorkHelper.ReportConfig.LeftImage))
                 {
-                  string strTemp = AppFrameWorkHelper.ReportConfig.LeftImage;
+                  string strImagePath = AppFrameWorkHelper.ReportConfig.LeftImage;
                   // A value without a drive colon is treated as a file name in the Image folder
                   // under the config path.
                   if (!AppFrameWorkHelper.ReportConfig.LeftImage.Contains(":"))
                   {
                     // only name incompletepath so append AppSetting path with it
-                    strTemp = Path.Combine(AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strTemp;
+                    strImagePath = Path.Combine(AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strImagePath;
                   }
                   // A missing logo file is skipped quietly, and then no extra header space is
                   // reserved for it.
-                  if (File.Exists(strTemp))
+                  if (File.Exists(strImagePath))
                   {
-                    oHeader.ImagePathLeft = strTemp;
+                    oHeader.ImagePathLeft = strImagePath;
                     oHeader.ImageRequired = true;
                     bImageRequired = true;
                   }
@@ -777,15 +777,15 @@ namespace AppFramworkComponents.ReportModuleObj
 
                 if (!string.IsNullOrEmpty(AppFrameWorkHelper.ReportConfig.RightImage))
                 {
-                  string strTemp = AppFrameWorkHelper.ReportConfig.RightImage;
+                  string strImagePath = AppFrameWorkHelper.ReportConfig.RightImage;
                   if (!AppFrameWorkHelper.ReportConfig.RightImage.Contains(":"))
                   {
                     // only name incompletepath so append AppSetting path with it
-                    strTemp = Path.Combine(AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strTemp;
+                    strImagePath = Path.Combine(AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strImagePath;
                   }
-                  if (File.Exists(strTemp))
+                  if (File.Exists(strImagePath))
                   {
-                    oHeader.ImagePathRight = strTemp;
+                    oHeader.ImagePathRight = strImagePath;
                     oHeader.ImageRequired = true;
                     bImageRequired = true;
                   }
@@ -863,15 +863,15 @@ namespace AppFramworkComponents.ReportModuleObj
 
                 if (!string.IsNullOrEmpty(AppFrameWorkHelper.ReportConfig.LeftImage))
                 {
-                  string strTemp = AppFrameWorkHelper.ReportConfig.LeftImage;
+                  string strImagePath = AppFrameWorkHelper.ReportConfig.LeftImage;
                   if (!AppFrameWorkHelper.ReportConfig.LeftImage.Contains(":"))
                   {
                     // only name incompletepath so append AppSetting path with it
-                    strTemp = Path.Combine(AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strTemp;
+                    strImagePath = Path.Combine(AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strImagePath;
                   }
-                  if (File.Exists(strTemp))
+                  if (File.Exists(strImagePath))
                   {
-                    oHeader.ImagePathLeft = strTemp;
+                    oHeader.ImagePathLeft = strImagePath;
                     oHeader.ImageRequired = true;
                     bImageRequired = true;
                   }
@@ -879,15 +879,15 @@ namespace AppFramworkComponents.ReportModuleObj
 
                 if (!string.IsNullOrEmpty(AppFrameWorkHelper.ReportConfig.RightImage))
                 {
-                  string strTemp = AppFrameWorkHelper.ReportConfig.RightImage;
+                  string strImagePath = AppFrameWorkHelper.ReportConfig.RightImage;
                   if (!AppFrameWorkHelper.ReportConfig.RightImage.Contains(":"))
                   {
                     // only name incompletepath so append AppSetting path with it
-                    strTemp = Path.Combine(AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strTemp;
+                    strImagePath = Path.Combine(AppFrameWorkHelper.GetAppConfigPath(), "Image") + "\\" + strImagePath;
                   }
-                  if (File.Exists(strTemp))
+                  if (File.Exists(strImagePath))
                   {
-                    oHeader.ImagePathRight = strTemp;
+                    oHeader.ImagePathRight = strImagePath;
                     oHeader.ImageRequired = true;
                     bImageRequired = true;
                   }
@@ -952,17 +952,17 @@ namespace AppFramworkComponents.ReportModuleObj
                 }
 
 
-                List<string> lTemp = new List<string>();
+                List<string> lRowCells = new List<string>();
 
-                lTemp.Add(iCount.ToString());
-                lTemp.Add(oResult.TestName);
-                lTemp.Add(oResult.Limits.ToString());
+                lRowCells.Add(iCount.ToString());
+                lRowCells.Add(oResult.TestName);
+                lRowCells.Add(oResult.Limits.ToString());
 
                 System.Text.RegularExpressions.Regex oRx = new System.Text.RegularExpressions.Regex("[.0-9]+");
                 // A space goes before the unit only when the value string ends in a digit or dot;
                 // otherwise the unit follows directly, for example after a prefix letter.
-                lTemp.Add((oResult.ReportValueString() + ((oRx.IsMatch(oResult.ReportValueString()[oResult.ReportValueString().Length - 1].ToString())) ? (" ") : ("")) + oResult.Limits.Unit).Trim());
-                lTemp.Add(oResult.Result.ToString());
+                lRowCells.Add((oResult.ReportValueString() + ((oRx.IsMatch(oResult.ReportValueString()[oResult.ReportValueString().Length - 1].ToString())) ? (" ") : ("")) + oResult.Limits.Unit).Trim());
+                lRowCells.Add(oResult.Result.ToString());
 
                 foreach (AppFramworkComponents.TestConditionsObj.TestCondition oTestCondition in AppFrameWorkHelper.TestConditionContainer.lTestConditon)
                 {
@@ -978,17 +978,17 @@ namespace AppFramworkComponents.ReportModuleObj
                                 // else the variable itself.
                                 if (oTempVar.Variable == "Any")
                                 {
-                                    lTemp.Add("N/A");
+                                    lRowCells.Add("N/A");
                                 }
                                 else
                                 {
                                     if (oTempVar.ReportField != "")
                                     {
-                                        lTemp.Add(oTempVar.ReportField);
+                                        lRowCells.Add(oTempVar.ReportField);
                                     }
                                     else
                                     {
-                                        lTemp.Add(oTempVar.Variable);
+                                        lRowCells.Add(oTempVar.Variable);
                                     }
                                 }
 
@@ -1001,7 +1001,7 @@ namespace AppFramworkComponents.ReportModuleObj
                 }
 
                 iCount++;
-                oTable.AddTableRow(lTemp);
+                oTable.AddTableRow(lRowCells);
               }
             }
            
@@ -1060,15 +1060,15 @@ namespace AppFramworkComponents.ReportModuleObj
                         continue;
                     }
 
-                    List<string> lTemp = new List<string>();
+                    List<string> lRowCells = new List<string>();
 
-                    lTemp.Add(iCount.ToString());
-                    lTemp.Add(oResult.TestName);
-                    lTemp.Add(oResult.Limits.ToString());
+                    lRowCells.Add(iCount.ToString());
+                    lRowCells.Add(oResult.TestName);
+                    lRowCells.Add(oResult.Limits.ToString());
 
                     System.Text.RegularExpressions.Regex oRx = new System.Text.RegularExpressions.Regex("[.0-9]+");
-                    lTemp.Add((oResult.ReportValueString() + ((oRx.IsMatch(oResult.ReportValueString()[oResult.ReportValueString().Length - 1].ToString())) ? (" ") : ("")) + oResult.Limits.Unit).Trim());
-                    lTemp.Add(oResult.Result.ToString());
+                    lRowCells.Add((oResult.ReportValueString() + ((oRx.IsMatch(oResult.ReportValueString()[oResult.ReportValueString().Length - 1].ToString())) ? (" ") : ("")) + oResult.Limits.Unit).Trim());
+                    lRowCells.Add(oResult.Result.ToString());
 
                     foreach (AppFramworkComponents.TestConditionsObj.TestCondition oTestCondition in AppFrameWorkHelper.TestConditionContainer.lTestConditon)
                     {
@@ -1080,17 +1080,17 @@ namespace AppFramworkComponents.ReportModuleObj
                                 {
                                     if (oTempVar.Variable == "Any")
                                     {
-                                        lTemp.Add("N/A");
+                                        lRowCells.Add("N/A");
                                     }
                                     else
                                     {
                                         if (oTempVar.ReportField != "")
                                         {
-                                            lTemp.Add(oTempVar.ReportField);
+                                            lRowCells.Add(oTempVar.ReportField);
                                         }
                                         else
                                         {
-                                            lTemp.Add(oTempVar.Variable);
+                                            lRowCells.Add(oTempVar.Variable);
                                         }
                                     }
 
@@ -1101,7 +1101,7 @@ namespace AppFramworkComponents.ReportModuleObj
                     }
 
                     iCount++;
-                    oTable.AddTableRow(lTemp);
+                    oTable.AddTableRow(lRowCells);
                 }
             }
             
@@ -1153,8 +1153,8 @@ namespace AppFramworkComponents.ReportModuleObj
             }
             catch (Exception)
             {
-                string strTemp = "Error in generating report. Please close the previously generated report and retry.";
-                DialogResult answer = AppFrameWork.FWAppObj.FWHost.ShowMessage(strTemp, 
+                string strMessage = "Error in generating report. Please close the previously generated report and retry.";
+                DialogResult answer = AppFrameWork.FWAppObj.FWHost.ShowMessage(strMessage, 
                              @"Error Opening Report", 
                              MessageBoxButtons.OK, MessageBoxIcon.Asterisk, 
                              MessageBoxDefaultButton.Button1, 
@@ -1195,8 +1195,8 @@ namespace AppFramworkComponents.ReportModuleObj
             }
             catch (Exception)
             {
-                string strTemp = "Error in generating report. Please close the previously generated report and retry.";
-                DialogResult answer = AppFrameWork.FWAppObj.FWHost.ShowMessage(strTemp, 
+                string strMessage = "Error in generating report. Please close the previously generated report and retry.";
+                DialogResult answer = AppFrameWork.FWAppObj.FWHost.ShowMessage(strMessage, 
                                                                     @"Error Opening Report", 
                                                                     MessageBoxButtons.OK, 
                                                                     MessageBoxIcon.Asterisk, 
@@ -1229,8 +1229,8 @@ namespace AppFramworkComponents.ReportModuleObj
             }
             catch (Exception)
             {
-                string strTemp = "Error in generating report. Please close the previously generated report and retry.";
-                DialogResult answer = AppFrameWork.FWAppObj.FWHost.ShowMessage(strTemp, 
+                string strMessage = "Error in generating report. Please close the previously generated report and retry.";
+                DialogResult answer = AppFrameWork.FWAppObj.FWHost.ShowMessage(strMessage, 
                                                                     @"Error Opening Report", 
                                                                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk, 
                                                                     MessageBoxDefaultButton.Button1, 
