@@ -280,9 +280,9 @@ namespace RunScript
 
 			for (int i = 0;i< this.arrLinkageIn.Count;i++)
 			{
-				usrLinkage tmpControl = (usrLinkage)arrLinkageIN[i];
-				ClearOUT(tmpControl.ControlStart);
-				tmpControl.Dispose();
+				usrLinkage linkage = (usrLinkage)arrLinkageIN[i];
+				ClearOUT(linkage.ControlStart);
+				linkage.Dispose();
 			}
 			this.arrLinkageIN.Clear();
 
@@ -314,9 +314,9 @@ namespace RunScript
 			}
 			else if (this.myParent.StateOperation.GetSelectedOut() == null)
 			{
-				System.Windows.Forms.UserControl tmpUserControl = (System.Windows.Forms.UserControl)this.myParent.StateOperation.objSelected;
-				this.Location = new Point( tmpUserControl.Location.X 
-					, tmpUserControl.Location.Y + tmpUserControl.Height + 20					
+				System.Windows.Forms.UserControl selectedControl = (System.Windows.Forms.UserControl)this.myParent.StateOperation.objSelected;
+				this.Location = new Point( selectedControl.Location.X 
+					, selectedControl.Location.Y + selectedControl.Height + 20					
 					);							
 			
 				// When the source is a condition, the dialog picks the branch: OK gives TRUE, and
@@ -356,11 +356,11 @@ namespace RunScript
                     }
 					else if (((usrStepCondition)this.myParent.StateOperation.objSelected).LinkageOUT_FALSE == null && ((usrStepCondition)this.myParent.StateOperation.objSelected).LinkageOUT_TRUE == null)
 					{
-						System.Windows.Forms.UserControl tmpUserControl = (System.Windows.Forms.UserControl)this.myParent.StateOperation.objSelected;
+						System.Windows.Forms.UserControl selectedControl = (System.Windows.Forms.UserControl)this.myParent.StateOperation.objSelected;
 						// The new step goes to the right of the source, level with its vertical
 						// middle. A 75x100 step at (100,50) gives (195,100).
-						this.Location = new Point( tmpUserControl.Location.X + tmpUserControl.Width + 20
-							,  tmpUserControl.Location.Y + tmpUserControl.Height/2
+						this.Location = new Point( selectedControl.Location.X + selectedControl.Width + 20
+							,  selectedControl.Location.Y + selectedControl.Height/2
 							);
 
 						ConditionalDialog frmConditional = new ConditionalDialog();
@@ -376,18 +376,18 @@ namespace RunScript
 					}
 					else if (((usrStepCondition)this.myParent.StateOperation.objSelected).LinkageOUT_FALSE == null)
 					{
-						System.Windows.Forms.UserControl tmpUserControl = (System.Windows.Forms.UserControl)this.myParent.StateOperation.objSelected;
-						this.Location = new Point( tmpUserControl.Location.X + tmpUserControl.Width + 20
-							,  tmpUserControl.Location.Y + tmpUserControl.Height/2
+						System.Windows.Forms.UserControl selectedControl = (System.Windows.Forms.UserControl)this.myParent.StateOperation.objSelected;
+						this.Location = new Point( selectedControl.Location.X + selectedControl.Width + 20
+							,  selectedControl.Location.Y + selectedControl.Height/2
 							);
 
 						this.myParent.StateOperation.SelectedSetOUT(this.myParent.StateOperation.objSelected,this, usrLinkage.enumLinkageType.FALSE);
 					}
 					else
 					{
-						System.Windows.Forms.UserControl tmpUserControl = (System.Windows.Forms.UserControl)this.myParent.StateOperation.objSelected;
-						this.Location = new Point( tmpUserControl.Location.X + tmpUserControl.Width + 20
-							,  tmpUserControl.Location.Y + tmpUserControl.Height/2
+						System.Windows.Forms.UserControl selectedControl = (System.Windows.Forms.UserControl)this.myParent.StateOperation.objSelected;
+						this.Location = new Point( selectedControl.Location.X + selectedControl.Width + 20
+							,  selectedControl.Location.Y + selectedControl.Height/2
 							);
 
 						this.myParent.StateOperation.SelectedSetOUT(this.myParent.StateOperation.objSelected,this, usrLinkage.enumLinkageType.TRUE);
@@ -399,20 +399,20 @@ namespace RunScript
 					// Inserts this step between a non-condition step and the step it already fed.
 					// The old link is cleared, the source is linked to this step, and the old
 					// target becomes this step's TRUE output.
-					object tmpRefObj = this.myParent.StateOperation.GetSelectedOut();
+					object oldTarget = this.myParent.StateOperation.GetSelectedOut();
 
                     
 					this.myParent.StateOperation.SelectedSetOUT(this.myParent.StateOperation.objSelected, null);
 
-					System.Windows.Forms.UserControl tmpUserControl = (System.Windows.Forms.UserControl)this.myParent.StateOperation.objSelected;
-					this.Location = new Point( tmpUserControl.Location.X + tmpUserControl.Width + 20
-						, tmpUserControl.Location.Y + tmpUserControl.Height/2
+					System.Windows.Forms.UserControl selectedControl = (System.Windows.Forms.UserControl)this.myParent.StateOperation.objSelected;
+					this.Location = new Point( selectedControl.Location.X + selectedControl.Width + 20
+						, selectedControl.Location.Y + selectedControl.Height/2
 						);	
 				
 
 					this.myParent.StateOperation.SelectedSetOUT(this.myParent.StateOperation.objSelected, this);
 
-					this.objOUT_TRUE = tmpRefObj;
+					this.objOUT_TRUE = oldTarget;
 				}
 			}
 

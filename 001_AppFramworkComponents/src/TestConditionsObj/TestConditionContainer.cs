@@ -209,7 +209,7 @@ namespace AppFramworkComponents.TestConditionsObj
             {
                 return false;
             }
-            int iTemp = 0;
+            int iMatchCount = 0;
 
             foreach (TestVar oVar1 in this.lTestVars)
             {
@@ -219,9 +219,9 @@ namespace AppFramworkComponents.TestConditionsObj
                     {
                         if (oVar1.Variable == oVar2.Variable)
                         {
-                            iTemp++;
+                            iMatchCount++;
                             // The break stops at the first match, so each var here adds at most
-                            // one to iTemp.
+                            // one to iMatchCount.
                             break;
 
                         }
@@ -231,7 +231,7 @@ namespace AppFramworkComponents.TestConditionsObj
                 }
                     
             }
-            if (iTemp == this.lTestVars.Count)
+            if (iMatchCount == this.lTestVars.Count)
             {
                 return true;
 
@@ -376,19 +376,19 @@ namespace AppFramworkComponents.TestConditionsObj
             if (strCond1 == strCond2) return true;
             string[] sTokens = strCond1.Split(new[] { ',' });
             string[] sTokens1 = strCond2.Split(new[] { ',' });
-            int iTemp = 0;
+            int iMatchCount = 0;
             foreach (string s in sTokens)
             {
                 foreach (string s1 in sTokens1)
                 {
                     if (s == s1)
                     {
-                        iTemp++;
+                        iMatchCount++;
                         break;
                     }
                 }
             }
-            if (iTemp == sTokens.Length)
+            if (iMatchCount == sTokens.Length)
             {
                 return true;
 
@@ -619,7 +619,7 @@ namespace AppFramworkComponents.TestConditionsObj
         public List<ConditionIteration> GetAllPossibleConditions()
         {
             List<ConditionIteration> lTestConditions = new List<ConditionIteration>();
-            int iTemp = GenerateConditionList(lTestConditions, 0, null);
+            GenerateConditionList(lTestConditions, 0, null);
             return lTestConditions;
         }
         /// <summary>

@@ -49,16 +49,16 @@ namespace AppFramworkComponents.TestListObj
                         // placed under itself.
                         this.ComboBoxAddToGroup.Items.RemoveAt(ComboBoxAddToGroup.Items.IndexOf(oNode));
                     }
-                    int iTemp = 0;
+                    int iGroupIndex = 0;
                     TestNode oGroupNode = this.TestTree.GetGroupNode(oNode); // the parent group of this test node
                     if (oGroupNode != null)
                     {
-                        iTemp = ComboBoxAddToGroup.Items.IndexOf(oGroupNode);
+                        iGroupIndex = ComboBoxAddToGroup.Items.IndexOf(oGroupNode);
                     }
 
                     // IndexOf gives -1 when the parent group is not listed, so the first entry is
                     // selected instead.
-                    this.ComboBoxAddToGroup.SelectedIndex = Math.Max(0, iTemp);
+                    this.ComboBoxAddToGroup.SelectedIndex = Math.Max(0, iGroupIndex);
                     if (oGroupNode != null) numericPrecedance.Value = oGroupNode.GroupPrecedance;
 
                 }
