@@ -229,9 +229,9 @@ namespace AppFramworkComponents
                     m_VisaObject.SetTimeOut(5000);
                     // Open returning 0 is not trusted on its own. VI must also be nonzero before
                     // the driver counts itself as connected.
-                    int iRet = m_VisaObject.Open(m_ResourceName, (AppFrameWork.AccessMode)Ivi.Visa.Interop.AccessMode.NO_LOCK, Timeout);
+                    int bRet = m_VisaObject.Open(m_ResourceName, (AppFrameWork.AccessMode)Ivi.Visa.Interop.AccessMode.NO_LOCK, Timeout);
 
-                    if (iRet == 0)
+                    if (bRet == 0)
                     {
 
                         m_VisaObject.SetTimeOut(5000);
@@ -457,36 +457,36 @@ namespace AppFramworkComponents
         }
         public bool SetAcqMode(AcqMode mode)
         {
-            bool iRet = true;
+            bool bRet = true;
             try
             {
                 //<mode_vert> ::= RTIMe | PDETect | ERESolution | HRESolution | SEGMented
 
                 if (mode == AcqMode.SAMPLE_RTIME)
-                    iRet = WriteCmd(":ACQuire:MODE RTIME");
+                    bRet = WriteCmd(":ACQuire:MODE RTIME");
                 else if (mode == AcqMode.PEAK_DETECT)
                 {
                     // Bandwidth is set to AUTO before changing the mode, so a fixed bandwidth set
                     // earlier does not carry into peak-detect or high-res mode.
-                    iRet = WriteCmd(":ACQuire:BANDwidth AUTO");
-                    iRet = WriteCmd(":ACQuire:MODE PDETect");
+                    bRet = WriteCmd(":ACQuire:BANDwidth AUTO");
+                    bRet = WriteCmd(":ACQuire:MODE PDETect");
                 }
                 else if (mode == AcqMode.HIGH_RES)
                 {
-                    iRet = WriteCmd(":ACQuire:BANDwidth AUTO");
+                    bRet = WriteCmd(":ACQuire:BANDwidth AUTO");
                     System.Threading.Thread.Sleep(5);
 
-                    iRet = WriteCmd(":ACQuire:MODE HRES");
+                    bRet = WriteCmd(":ACQuire:MODE HRES");
                     // High-res mode also switches edge-trigger coupling to HF reject. This trigger
                     // change stays in effect after the acquisition mode is changed again.
-                    iRet = WriteCmd(":TRIGger:EDGE:COUPling HFReject");
+                    bRet = WriteCmd(":TRIGger:EDGE:COUPling HFReject");
                 }
             }
             catch (Exception)
             {
-                iRet = false;
+                bRet = false;
             }
-            return iRet;
+            return bRet;
         }
 
         public bool SetRecordLength(long recLength)
@@ -904,7 +904,7 @@ namespace AppFramworkComponents
         public bool SaveAllChannel(string absLocation)
         {
 
-            bool iRet = true;
+            bool bRet = true;
             try
             {
                 // Only analog channels 1 to 4 are checked. Hidden channels and math functions are
@@ -921,13 +921,13 @@ namespace AppFramworkComponents
             }
             catch (Exception)
             {
-                iRet = false;
+                bRet = false;
             }
-            return iRet;
+            return bRet;
         }
         public bool SaveChannel(string channel, string absLocation, out String savedFileAbsLocation)
         {
-            bool iRet = true;
+            bool bRet = true;
 
             // Always false, so the file is always saved as .bin. The H5 branches never run.
             bool generateH5 = false;
@@ -994,7 +994,7 @@ namespace AppFramworkComponents
                     iWait++;
                     if (iWait >= TIME_OUT)
                     {
-                        iRet = false;
+                        bRet = false;
                         break;
                     }
                 }
@@ -1003,10 +1003,10 @@ namespace AppFramworkComponents
             catch (Exception)
             {
                 AppFrameWork.FWAppObj.FWHost.StatusMessage = "Error in writing Channel" + channel + " data";
-                iRet = false;
+                bRet = false;
             }
 
-            return iRet;
+            return bRet;
         }
 
         public string SaveWaveformFile(string channel,string strFileName)
@@ -1030,7 +1030,7 @@ namespace AppFramworkComponents
 
         public bool SaveSetup(string absLocation)
         {
-            bool iRet = true;
+            bool bRet = true;
 
             string sResponse = "";
             try
@@ -1071,21 +1071,21 @@ namespace AppFramworkComponents
                     iWait++;
                     if (iWait >= TIME_OUT)
                     {
-                        iRet = false;
+                        bRet = false;
                         break;
                     }
                 }
             }
             catch (Exception )
             {
-                iRet = false;
+                bRet = false;
             }
-            return iRet;
+            return bRet;
         }
 
         public bool RecallSetup(string absLocation)
         {
-            bool iRet = true;
+            bool bRet = true;
             string sResponse = "";
             try
             {
@@ -1115,9 +1115,9 @@ namespace AppFramworkComponents
             }
             catch (Exception)
             {
-                iRet = false;
+                bRet = false;
             }
-            return iRet;
+            return bRet;
         }
 
         public override void DefaultSetup()
@@ -1826,7 +1826,7 @@ namespace AppFramworkComponents
 
             string tempWfmSource = wfmSource;
 
-            bool iRet = true;
+            bool bRet = true;
             string sResponse = "";
             savedFileAbsLocation = absLocation;
 
@@ -1887,7 +1887,7 @@ namespace AppFramworkComponents
                     iWait++;
                     if (iWait >= TIME_OUT)
                     {
-                        iRet = false;
+                        bRet = false;
                         break;
                     }
                 }
@@ -1896,7 +1896,7 @@ namespace AppFramworkComponents
             catch (Exception)
             {
                 AppFrameWork.FWAppObj.FWHost.StatusMessage = "Error in writing Channel" + tempWfmSource + " data";
-                iRet = false;
+                bRet = false;
             }
 
             // This always returns true, even after a timeout or exception, so callers must check

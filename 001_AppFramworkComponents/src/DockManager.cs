@@ -422,7 +422,6 @@ namespace AppFramworkComponents
         public bool IsBarExist(string strBarName)
         {
             if (BarList == null) return false;
-            bool iStatus = false;
 
             for (int count = 0; count < BarList.Count; count++)
             {
@@ -431,7 +430,7 @@ namespace AppFramworkComponents
                     return true;
                 }
             }
-            return iStatus;
+            return false;
         }
         /// <summary>
         /// Add's a new form as a Dock
@@ -585,7 +584,6 @@ namespace AppFramworkComponents
                 var SelectedBar = this.GetBar(strBarName);
                 if (SelectedBar != null)
                 {
-                    bool iStatus = false;
                     // Find the item in the unhide menu and enable the menu
                     foreach (ToolStripItem item in m_unhidemenu.DropDownItems)
                     {
@@ -786,13 +784,13 @@ namespace AppFramworkComponents
             {
                 // ToolStripItem.ToString returns the item text, and AddItemsToUnhideMenu sets both
                 // text and name to the bar name, so the text identifies the bar.
-                string iControlName = sender.ToString();
+                string strControlName = sender.ToString();
                 // The click handler reads Checked as it was before the click, because CheckOnClick
                 // is not set and the item is not toggled by the click. Unchecked means hidden, so
                 // it is shown, and checked means it is hidden.
                 if (((ToolStripMenuItem)sender).Checked == false)
                 {// if the object is Not checked then we unhide it 
-                    unhide(iControlName);
+                    unhide(strControlName);
                 }
                 // if the object is checked then we hide it
                 else
@@ -800,7 +798,7 @@ namespace AppFramworkComponents
                     foreach (Bar bar in DockContainer.Bars)
                     {
                         string barstring = bar.Name.ToString();
-                        if (barstring == iControlName)//if the form object is equal to the form we want to hide 
+                        if (barstring == strControlName)//if the form object is equal to the form we want to hide 
                             hideform(bar);
                     }
                 }

@@ -638,8 +638,8 @@ namespace EDIDEmulator
                 // This counts the bits from the lowest to the highest set bit of mask, because
                 // trimming zeros removes both ends of the binary text. For example, 0xE0 gives
                 // "111", so 3 bits and a maximum of 7; 0x1F gives a maximum of 31.
-                double iBits = Convert.ToString(mask, 2).Trim('0').Length;
-                int editableValueMax = (int)(Math.Pow(2, iBits) - 1);
+                double bitCount = Convert.ToString(mask, 2).Trim('0').Length;
+                int editableValueMax = (int)(Math.Pow(2, bitCount) - 1);
 
                 if (checkFiledMaxValue)
                 {

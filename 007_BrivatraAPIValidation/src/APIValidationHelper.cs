@@ -174,7 +174,7 @@ namespace Brivatra.APIValidation
             try
             {
                 int iMsgRtryCnt = 0;
-                bool iGoodCRCRecd = false;
+                bool bGoodCRCRecd = false;
 
                 // With the default isPeerResponseExp, this holds the initiator's own direction.
                 // Messages from that side are treated as resends, not as replies.
@@ -194,14 +194,14 @@ namespace Brivatra.APIValidation
                     {
                         // Only a GoodCRC from the opposite side counts. A later one overwrites
                         // iGcrcInd, so the timing base is the most recent acknowledgement.
-                        iGoodCRCRecd = true;
+                        bGoodCRCRecd = true;
                         iGcrcInd = i;
                     }
                     else if (iterMsg.IsTesterMsg == isPeerResponseExp1)
                     {
                         // The initiator speaking again after its message was acknowledged means
                         // the reply never came.
-                        if (iGoodCRCRecd)
+                        if (bGoodCRCRecd)
                         {
                             retRespMsg = null;
                             break;
@@ -223,7 +223,7 @@ namespace Brivatra.APIValidation
                         retRespMsg = iterMsg;
                         break;
                     }
-                    else if (iGoodCRCRecd && (iterMsg.IsTesterMsg != isPeerResponseExp1))
+                    else if (bGoodCRCRecd && (iterMsg.IsTesterMsg != isPeerResponseExp1))
                     {
                         iterMsg.MsgInd = i;
                         retRespMsg = iterMsg;

@@ -1238,17 +1238,17 @@ namespace AppFrameWork
                     };
                     if (waitForResponse)
                     {
-                        double iCounter = 90;
+                        double maxPolls = 90;
                         if (this.FivePortEnabled)
-                            iCounter = 5;
-                        double iTimer = 0;
+                            maxPolls = 5;
+                        double polls = 0;
                         // The loop only has a time limit when FivePortEnabled is true: 5 polls of
                         // 500 ms give about 2.5 s. Otherwise it waits until the web UI sets
                         // HasResponse, with no time limit.
-                        while (UIMessageResponse.HasResponse == false && (iTimer < iCounter || this.FivePortEnabled == false))
+                        while (UIMessageResponse.HasResponse == false && (polls < maxPolls || this.FivePortEnabled == false))
                         {
                             System.Threading.Thread.Sleep(500);
-                            iTimer++;
+                            polls++;
                         }
                         // On a timeout, ResponseButton is whatever the new reply object was
                         // created with, so the caller gets that value cast to DialogResult and not
@@ -1321,19 +1321,19 @@ namespace AppFrameWork
                     // With FivePortEnabled the limit is counted in 500 ms polls, so timercount_Sec
                     // + 5 polls is about half that many seconds. For the default 400 that is 405
                     // polls, about 202.5 s.
-                    double iCounter = 90;
+                    double maxPolls = 90;
                     if (this.FivePortEnabled)
-                        iCounter = (timercount_Sec + 5);
-                    double iTimer = 0;
+                        maxPolls = (timercount_Sec + 5);
+                    double polls = 0;
 
                     // A nonzero spinner id, or silent mode, does not wait for a reply. It pauses 2 s and returns
                     // the reply object, which may still have HasResponse false.
                     if (iSpinnerId == 0 && !bSilentMode)
                     {
-                        while (UIMessageResponse.HasResponse == false && (iTimer < iCounter || this.FivePortEnabled == false))
+                        while (UIMessageResponse.HasResponse == false && (polls < maxPolls || this.FivePortEnabled == false))
                         {
                             System.Threading.Thread.Sleep(500);
-                            iTimer++;
+                            polls++;
                         }
                     }
                     else
