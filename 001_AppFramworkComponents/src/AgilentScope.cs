@@ -1448,9 +1448,9 @@ namespace AppFramworkComponents
 
                     // 9.9999895390808896E+37 is compared exactly. It is taken to mean that TJ, RJ
                     // and RJ RMS have no value yet.
-                    if (System.Convert.ToDouble(tj) != 9.9999895390808896E+37
-                        && System.Convert.ToDouble(rj) != 9.9999895390808896E+37
-                        && System.Convert.ToDouble(rjrms) != 9.9999895390808896E+37
+                    if (tj != 9.9999895390808896E+37
+                        && rj != 9.9999895390808896E+37
+                        && rjrms != 9.9999895390808896E+37
                         )
                     {
                         // Fields 2, 5, 8, 23 and 26 must all be exactly 0 before the result is
@@ -1476,31 +1476,31 @@ namespace AppFramworkComponents
                 switch (JitterType.ToUpper())
                 {
                     case "ISI":
-                        return System.Convert.ToDouble(isi);
+                        return isi;
                         break;
                     case "RJ":
-                        return System.Convert.ToDouble(rj);
+                        return rj;
                         break;
                     // RJRMS returns rjrms (field 7). PJ returns the same field as BUJ.
                     case "RJRMS":
-                        return System.Convert.ToDouble(rjrms);
+                        return rjrms;
                         break;
 
                     case "PJ":
-                        return System.Convert.ToDouble(buj);
+                        return buj;
                         break;
                     case "PJRMS":
-                        return System.Convert.ToDouble(rjrms1);
+                        return rjrms1;
                         break;
 
                     case "DJ":
-                        return System.Convert.ToDouble(duty);
+                        return duty;
                         break;
                     case "TJ":
-                        return System.Convert.ToDouble(tj);
+                        return tj;
                         break;
                     case "BUJ":
-                        return System.Convert.ToDouble(buj);
+                        return buj;
                         break;
                 }
 
