@@ -29,8 +29,8 @@ namespace EDIDEmulator
             confLevelList.Add("Level 1: Multiple-Basic", 1);
             confLevelList.Add("Level 2: Extended", 2);
 
-            EDIDSubElement temp = new EDIDSubElement("Conformance Level", bytes, ValueEditOption.FIXED_LIST, confLevelList);
-            m_SubElements.Add(temp);
+            EDIDSubElement subElement = new EDIDSubElement("Conformance Level", bytes, ValueEditOption.FIXED_LIST, confLevelList);
+            m_SubElements.Add(subElement);
 
 
         }

@@ -29,8 +29,8 @@ namespace EDIDEmulator
             }
 
 
-            EDIDSubElement temp = new EDIDSubElement("RESERVED BYTES", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            EDIDSubElement subElement = new EDIDSubElement("RESERVED BYTES", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
         }
     }

@@ -24,8 +24,8 @@ namespace EDIDEmulator
             List<ByteData> bytes = new List<ByteData>();
 
             bytes.Add(new ByteData(StartIndex, 0xff, BLOCK_TYPE.ExtensionBlock));
-            EDIDSubElement temp = new EDIDSubElement("Checksum",bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            EDIDSubElement subElement = new EDIDSubElement("Checksum",bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
 
         }

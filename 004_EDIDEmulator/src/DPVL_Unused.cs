@@ -29,8 +29,8 @@ namespace EDIDEmulator
                 bytes.Add(new ByteData(StartIndex++, 0xff, BLOCK_TYPE.ExtensionBlock));
             }
 
-            EDIDSubElement temp = new EDIDSubElement("Unused Bytes", bytes, ValueEditOption.VARIABLE, null);
-            m_SubElements.Add(temp);
+            EDIDSubElement subElement = new EDIDSubElement("Unused Bytes", bytes, ValueEditOption.VARIABLE, null);
+            m_SubElements.Add(subElement);
 
         }
 
