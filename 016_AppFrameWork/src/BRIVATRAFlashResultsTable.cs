@@ -155,7 +155,7 @@ namespace AppFrameWork
                     // The display is told the zero-based index of the newest row, e.g. after the
                     // third row m_TotalRows is 3 and index 2 is sent. This runs even when storing
                     // the row failed.
-                    objDeleUpdateFlashResultsTable((bool)false, (int)((long)m_TotalRows - 1));
+                    objDeleUpdateFlashResultsTable(false, (int)(m_TotalRows - 1));
                 }
             }
             catch (Exception ex)
@@ -194,7 +194,7 @@ namespace AppFrameWork
                 if (m_TotalRows > 0)
                 {
                     // The display is given the last row's index, not the edited row's index.
-                    objDeleEditFlashResultTbale((bool)false, (int)((long)m_TotalRows - 1));
+                    objDeleEditFlashResultTbale(false, (int)(m_TotalRows - 1));
                 }
             }
             catch (Exception ex)
