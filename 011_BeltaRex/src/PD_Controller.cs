@@ -25,7 +25,7 @@ namespace BeltaRex
                 // Every command in this method goes to the same destination and sub-destination;
                 // only the payload differs. The first payload byte selects the command and the
                 // bytes after it are its arguments.
-                byte dest = 0xD5;                   // Controller
+                byte dest = DEST_CONFIG;                   // Controller
                 byte sub_dest = 0x00;
                 // Placeholder of one zero byte. An enum value that matches none of the branches
                 // below still gets this one-byte buffer written to the board, so adding an enum
@@ -220,7 +220,7 @@ namespace BeltaRex
         public bool Set_Noise_Parameters_PP_1()
         {
             bool bResult = false;
-            byte dest = 0xD5;    // Controller
+            byte dest = DEST_CONFIG;    // Controller
             byte sub_dest = 0x00;
             byte[] wBuffer = new byte[1];
             try
@@ -241,7 +241,7 @@ namespace BeltaRex
         public bool Set_Noise_Parameters_PP_2()
         {
             bool bResult = false;
-            byte dest = 0xD5;    // Controller
+            byte dest = DEST_CONFIG;    // Controller
             byte sub_dest = 0x00;
             byte[] wBuffer = new byte[1];
             try
@@ -262,7 +262,7 @@ namespace BeltaRex
         public bool Set_Noise_Parameters_PP_3()
         {
             bool bResult = false;
-            byte dest = 0xD5;    // Controller
+            byte dest = DEST_CONFIG;    // Controller
             byte sub_dest = 0x00;
             byte[] wBuffer = new byte[1];
             try
@@ -352,7 +352,7 @@ namespace BeltaRex
             bool bResult = false;
             try
             {
-                byte dest = 0xD5;
+                byte dest = DEST_CONFIG;
                 byte sub_dest = 0x0;
                 // One-byte placeholder. Modes that send a bare command byte overwrite only index 0
                 // and keep this length of one. An unmatched mode sends a single zero byte; the
@@ -710,7 +710,7 @@ namespace BeltaRex
             try
             {
                 byte[] wBuffer = new byte[1];
-                byte dest = 0xD5;
+                byte dest = DEST_CONFIG;
                 byte sub_dest = 0x0;
                 // The returned link is used without a null check. If there is no active Ethernet
                 // link, the first size assignment throws, and the catch below reports false
@@ -792,7 +792,7 @@ namespace BeltaRex
             bool bResult = false;
             try
             {
-                byte dest = 0xD5;
+                byte dest = DEST_CONFIG;
                 byte sub_dest = 0x0;
                 // Starts as five zero bytes. An unmatched mode therefore sends five zero bytes,
                 // the same payload that Reset_All sends explicitly.
