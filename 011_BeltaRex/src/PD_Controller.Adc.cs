@@ -25,7 +25,7 @@ namespace BeltaRex
                 wBuffer[1] = (byte)channels.Count;
                 for (int i = 0; i < channels.Count; i++)
                     wBuffer[i + 2] = (byte)channels[i];
-                byte[] answer = new byte[1024];
+                byte[] answer = new byte[READ_BUFFER_SIZE];
                 if (!WriteReg(DEST_RUNTIME, 0x00, wBuffer, wBuffer.Length, "ReadLSADCregisters") || !ReadReg(ref answer, "ReadLSADCregisters"))
                     return values;
                 for (int i = 0; i < channels.Count; i++)
