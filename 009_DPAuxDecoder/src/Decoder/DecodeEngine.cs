@@ -430,20 +430,20 @@ namespace DPAuxDecoder.Decoder
                 {
                     IsMetaDataParse = true;
                     string fileName = FWAppObj.FWHost.AppDataFolder + "DPCDMetaData.json";
-                    List<RegisterMetaData> ele = null;
-                    ele = ReadJsonData(fileName, ele);
-                    this.HelperObj.UpdateManipFieldsMeta(ele);
-                    this.HelperObj.UpdateDPCDMetaDetails(ele);
+                    List<RegisterMetaData> metaData = null;
+                    metaData = ReadJsonData(fileName, metaData);
+                    this.HelperObj.UpdateManipFieldsMeta(metaData);
+                    this.HelperObj.UpdateDPCDMetaDetails(metaData);
 
-                    // ele still holds the DPCD list when it is passed in. If CEAI2C.json is
+                    // metaData still holds the DPCD list when it is passed in. If CEAI2C.json is
                     // missing, ReadJsonData returns it unchanged and the DPCD metadata is applied
                     // again as EDID metadata.
                     fileName = FWAppObj.FWHost.AppDataFolder + "CEAI2C.json";
-                    ele = ReadJsonData(fileName, ele);
-                    if (ele != null)
+                    metaData = ReadJsonData(fileName, metaData);
+                    if (metaData != null)
                     {
-                        this.HelperObj.UpdateManipFieldsMeta(ele);
-                        this.HelperObj.UpdateEDIDMetaDetails(ele);
+                        this.HelperObj.UpdateManipFieldsMeta(metaData);
+                        this.HelperObj.UpdateEDIDMetaDetails(metaData);
                     }
                 }
             }
