@@ -360,28 +360,26 @@ namespace DPAuxDecoder
                     string FldName = "";
                     for (int i = 0; i < metaData.Count; i++)
                     {
-                        string d = metaData[i].FieldName;
                         FldName = metaData[i].FieldName;
                         string newFldName = "";
                         string dpcdRev = "";
                         GetDPCDRev(FldName, out newFldName, out dpcdRev);
                         metaData[i].FieldName = newFldName;
                         metaData[i].DPCDRev = dpcdRev;
-                        string a = Regex.Replace(metaData[i].FieldName, PayLoadExpression, "");
+                        string cleanedName = Regex.Replace(metaData[i].FieldName, PayLoadExpression, "");
                         // Symbols are removed first, so the leading-digit check looks at the
                         // cleaned name.
-                        metaData[i].MainFldNameManip = EnumUSHandling(a);
+                        metaData[i].MainFldNameManip = EnumUSHandling(cleanedName);
                         for (int j = 0; j < metaData[i].SubFields.Count; j++)
                         {
-                            string sD = metaData[i].SubFields[j].SubFieldName;
                             FldName = metaData[i].SubFields[j].SubFieldName;
                             newFldName = "";
                             dpcdRev = "";
                             GetDPCDRev(FldName, out newFldName, out dpcdRev);
                             metaData[i].SubFields[j].SubFieldName = newFldName;
                             metaData[i].SubFields[j].DPCDRev = dpcdRev;
-                            a = Regex.Replace(metaData[i].SubFields[j].SubFieldName, PayLoadExpression, "");
-                            metaData[i].SubFields[j].SubFldNameManip = EnumUSHandling(a);
+                            cleanedName = Regex.Replace(metaData[i].SubFields[j].SubFieldName, PayLoadExpression, "");
+                            metaData[i].SubFields[j].SubFldNameManip = EnumUSHandling(cleanedName);
                         }
                     }
                 }
