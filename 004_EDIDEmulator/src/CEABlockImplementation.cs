@@ -402,13 +402,13 @@ namespace EDIDEmulator
         {
             try
             {
-                List<byte> tempList = Edid.MainBlockBytes.ToList<byte>();
+                List<byte> mainBlockBytes = Edid.MainBlockBytes.ToList<byte>();
                 // Only the 128 bytes of this block are swapped, so the other blocks in the main
                 // array stay as they are and its length does not change. The local array must hold
                 // at least m_BlockStartIndex + 128 bytes.
-                tempList.RemoveRange(m_BlockStartIndex, 128);    // removes the CEA ext block
-                tempList.InsertRange(m_BlockStartIndex, m_BlockByteValues.ToList<byte>().GetRange(m_BlockStartIndex, 128));  //inserts the updated CEA ext block
-                Edid.MainBlockBytes = tempList.ToArray();
+                mainBlockBytes.RemoveRange(m_BlockStartIndex, 128);    // removes the CEA ext block
+                mainBlockBytes.InsertRange(m_BlockStartIndex, m_BlockByteValues.ToList<byte>().GetRange(m_BlockStartIndex, 128));  //inserts the updated CEA ext block
+                Edid.MainBlockBytes = mainBlockBytes.ToArray();
             }
             catch (Exception)
             {
@@ -443,9 +443,7 @@ namespace EDIDEmulator
         {
             try
             {
-                List<DependentFieldInformation> DependentFields = new List<DependentFieldInformation>();
-
-                DependentFields = m_FiledsWithDependents.GetFieldDependents(Name);
+                List<DependentFieldInformation> DependentFields = m_FiledsWithDependents.GetFieldDependents(Name);
 
                 if (DependentFields != null)
                 {
@@ -640,8 +638,8 @@ namespace EDIDEmulator
                 // This counts the bits from the lowest to the highest set bit of mask, because
                 // trimming zeros removes both ends of the binary text. For example, 0xE0 gives
                 // "111", so 3 bits and a maximum of 7; 0x1F gives a maximum of 31.
-                double iBits = Convert.ToString(mask, 2).Trim('0').Length;
-                int editableValueMax = (int)(Math.Pow(2, iBits) - 1);
+                double bitCount = Convert.ToString(mask, 2).Trim('0').Length;
+                int editableValueMax = (int)(Math.Pow(2, bitCount) - 1);
 
                 if (checkFiledMaxValue)
                 {

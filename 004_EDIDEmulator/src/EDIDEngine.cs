@@ -204,13 +204,11 @@ namespace EDIDEmulator
 
         private bool SwitchToSinkMode()
         {
-            bool returnValue = objEDIDControl.SetToSinkMode();
-            return returnValue;
+            return objEDIDControl.SetToSinkMode();
         }
         private bool SwitchToSourceMode()
         {
-            bool returnValue = objEDIDControl.SetToSourceMode();
-            return returnValue;
+            return objEDIDControl.SetToSourceMode();
         }
         #endregion
 
@@ -337,7 +335,7 @@ namespace EDIDEmulator
                                 for (int j = 0; j < DataLength; j++)
                                 {
                                     CommandReadData = CommandData[i + offset + j];
-                                    ReturnBytesList.Add((byte)CommandReadData);
+                                    ReturnBytesList.Add(CommandReadData);
                                 }
                                 // Moves to the next 40-byte slot only after all bytes of this one
                                 // are copied.
@@ -1262,9 +1260,7 @@ namespace EDIDEmulator
 
         public byte[] GetSupportedVICs()
         {
-            byte[] result = null;
-            result = objEDIDControl.GetSupportedVIC();
-            return result;
+            return objEDIDControl.GetSupportedVIC();
         }
         #endregion
 

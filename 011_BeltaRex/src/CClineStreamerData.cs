@@ -843,7 +843,7 @@ namespace BeltaRex
                 bool bDataFlag = false;
                 bool bMessageFlag = false;
                 bool bValidateDone = false;
-                string[] temp;
+                string[] headerAndData;
                 string BrivatraHeader = "";
                 string BrivatraData = "";
                 string StrData = "";
@@ -878,9 +878,9 @@ namespace BeltaRex
                     // and so in the fail count.
                     for (int i = 1; i < iTotCnt; i++)                        
                     {                        
-                        temp = SplitHeaderAndData(i);
-                        StrHeader = temp[0];
-                        StrData = temp[1];
+                        headerAndData = SplitHeaderAndData(i);
+                        StrHeader = headerAndData[0];
+                        StrData = headerAndData[1];
                         double dCurDuration = 0;
                         double dTpDuration = 0;
                         // Tester columns 13 and 14 hold the two durations, and columns 6 and 7
@@ -1027,10 +1027,10 @@ namespace BeltaRex
                 uint uiB2 = (uint)(uiTimeStamp >> 16) & 0xFF;
                 uint uiB3 = (uint)(uiTimeStamp >> 24) & 0xFF;
 
-                uint revB0 = HelperC2Lib.ReverseNumber((uint)uiB0, 8);
-                uint revB1 = HelperC2Lib.ReverseNumber((uint)uiB1, 8);
-                uint revB2 = HelperC2Lib.ReverseNumber((uint)uiB2, 8);
-                uint revB3 = HelperC2Lib.ReverseNumber((uint)uiB3, 8);
+                uint revB0 = HelperC2Lib.ReverseNumber(uiB0, 8);
+                uint revB1 = HelperC2Lib.ReverseNumber(uiB1, 8);
+                uint revB2 = HelperC2Lib.ReverseNumber(uiB2, 8);
+                uint revB3 = HelperC2Lib.ReverseNumber(uiB3, 8);
 
                 // Reversing the byte order and the bits within each byte adds up to a full 32-bit
                 // bit reversal. For example, 0x00000001 becomes 0x80000000.
