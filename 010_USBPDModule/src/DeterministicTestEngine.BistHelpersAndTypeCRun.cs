@@ -603,33 +603,33 @@ namespace USB_PDModule
                             if (tstObj.TestCaseEnum == ComplianceTestEnum.Deterministic_DFP_Attach_Detach)
                             {
                                 objTstrComm.DebugLogging(tstObj.DisplayName, true, DateTime.Now.ToLongTimeString(),tstObj);
-                                TD_PD_C_E1_DFP_Attach_Detach_Detection(tstObj as TestCaseDetails);
+                                TD_PD_C_E1_DFP_Attach_Detach_Detection(tstObj);
                                 objTester.Config_CableEmulation(false, false);
                                 objTstrComm.DebugLogging(tstObj.DisplayName, false, DateTime.Now.ToLongTimeString(), tstObj);
                             }
                             if (tstObj.TestCaseEnum == ComplianceTestEnum.Deterministic_UFP_Rp)
                             {
                                 objTstrComm.DebugLogging(tstObj.DisplayName, true, DateTime.Now.ToLongTimeString(), tstObj);
-                                TD_PD_C_E2_UFP_Rp(tstObj as TestCaseDetails);
+                                TD_PD_C_E2_UFP_Rp(tstObj);
                                 objTester.Config_CableEmulation(false, false);
                                 objTstrComm.DebugLogging(tstObj.DisplayName, false, DateTime.Now.ToLongTimeString(), tstObj);
                             }
                             if (tstObj.TestCaseEnum == ComplianceTestEnum.Deterministic_Cable_Ra)
                             {
                                 objTstrComm.DebugLogging(tstObj.DisplayName, true, DateTime.Now.ToLongTimeString(), tstObj);
-                                TD_PD_C_E3_Cable_Ra(tstObj as TestCaseDetails);
+                                TD_PD_C_E3_Cable_Ra(tstObj);
                                 objTstrComm.DebugLogging(tstObj.DisplayName, false, DateTime.Now.ToLongTimeString(), tstObj);
                             }
                             if (tstObj.TestCaseEnum == ComplianceTestEnum.Deterministic_Cable_Receiver_Impedance)
                             {
                                 objTstrComm.DebugLogging(tstObj.DisplayName, true, DateTime.Now.ToLongTimeString(), tstObj);
-                                TD_PD_C_E4_Cable_Receiver_Impedance(tstObj as TestCaseDetails);
+                                TD_PD_C_E4_Cable_Receiver_Impedance(tstObj);
                                 objTstrComm.DebugLogging(tstObj.DisplayName, false, DateTime.Now.ToLongTimeString(), tstObj);
                             }
                             if (tstObj.TestCaseEnum == ComplianceTestEnum.Deterministic_DRP)
                             {
                                 objTstrComm.DebugLogging(tstObj.DisplayName, true, DateTime.Now.ToLongTimeString(), tstObj);
-                                TD_PD_C_E5_DRP(tstObj as TestCaseDetails);
+                                TD_PD_C_E5_DRP(tstObj);
                                 objTstrComm.DebugLogging(tstObj.DisplayName, false, DateTime.Now.ToLongTimeString(), tstObj);
                             }
                         }

@@ -170,7 +170,7 @@ namespace USB_PDModule
                             PDOElement reqpdoDetails = reqMsg.PdoList[0].GetPDOElement(PDOEnum.ObjPosition);
                             // PsIndex counts from zero but the object position in a Request counts
                             // from one. For example, PsIndex 2 matches object position 3.
-                            if ((uint)reqpdoDetails.ParamValue == (pdoDet.PsIndex + 1)) bmatchFound = true;
+                            if (reqpdoDetails.ParamValue == (pdoDet.PsIndex + 1)) bmatchFound = true;
                             else iStartInd = reqMsg.MsgInd + 1; //Get the Next message
                         }
                         else //No pdoo details in the message. So its ok to proceed.

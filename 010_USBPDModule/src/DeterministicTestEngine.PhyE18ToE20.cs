@@ -381,7 +381,7 @@ namespace USB_PDModule
 
                 // Configure_SOP fills m_databuffer_PDC, which is copied on the next line. Any
                 // other call that writes the buffer must come after that copy.
-                objTester.Configure_SOP(false, (long)trueCRCCode);
+                objTester.Configure_SOP(false, trueCRCCode);
                 txMsg.MsgHdrPld.AddRange(objTester.m_databuffer_PDC);
                 msggrp.msgList.Add(txMsg);
 
@@ -398,7 +398,7 @@ namespace USB_PDModule
                 for (int var = 0; var < sopheader.Length; var++)
                 {
                     txMsg = new BeltaRex.FwMsgCfg(false, false, SelvaDex.SOP_TYPE.SOP, true);
-                    objTester.Configure_SOP(false, (long)sopheader[var]);
+                    objTester.Configure_SOP(false, sopheader[var]);
                     txMsg.MsgHdrPld.AddRange(objTester.m_databuffer_PDC);
                     msggrp.msgList.Add(txMsg);
 
@@ -411,7 +411,7 @@ namespace USB_PDModule
                 BeltaRex.FwMsgCfg txMsg3 = new BeltaRex.FwMsgCfg(false, false, soptype, true);
                 // Passing true with 0 restores the default SOP framing. The closing frame
                 // therefore uses the normal header.
-                objTester.Configure_SOP(true, (long)0x00);
+                objTester.Configure_SOP(true, 0x00);
                 txMsg3.MsgHdrPld.AddRange(objTester.m_databuffer_PDC);
                 msggrp.msgList.Add(txMsg3);
 
@@ -632,7 +632,7 @@ namespace USB_PDModule
             objTstrComm.Stop_Service(testObj.DisplayName, true, testObj, false, null);
             // This restores the default SOP framing on every exit path, including after a caught
             // exception.
-            objTester.Configure_SOP(true, (long)0x00);
+            objTester.Configure_SOP(true, 0x00);
             return bStatus;
         }
 

@@ -169,7 +169,7 @@ namespace USB_PDModule
                 List<uint> PldBuff = new List<uint>() { 0x80000000, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07 };
                 msgcfg = new FwMsgCfg(false, false, SopSettings, false);
                 group.cfgType = FwMsgCfgType.PER_MSG_CFG;
-                msgcfg.UpdateHeader(MsgType.BIST, m_iSpecRev, (int)PldBuff.Count, false);
+                msgcfg.UpdateHeader(MsgType.BIST, m_iSpecRev, PldBuff.Count, false);
                 msgcfg.UpdatePayload(PldBuff);
                 // The same msgcfg instance is added 11 times. Any later change to msgcfg affects
                 // every entry in the list.

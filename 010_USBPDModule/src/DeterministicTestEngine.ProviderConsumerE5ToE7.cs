@@ -52,7 +52,7 @@ namespace USB_PDModule
                     objTstrComm.Stop_Service(testObj.DisplayName, true, testObj);
                     return false;
                 }
-                List<PDMessage> lstPDMsgs = (List<PDMessage>)objTstrComm.m_StrmSrv.GetCCLineMsg;
+                List<PDMessage> lstPDMsgs = objTstrComm.m_StrmSrv.GetCCLineMsg;
                 objValidateMsg = new ValidateMsgSeq(MsgType.VDM, false, 0, SOP_TYPE.SOP, 0, 0xC2);
                 objRespPdMsg = objHelperclass.GetPDMsgFromList(lstPDMsgs, objValidateMsg, m_iCurrentMsgListIndex, false);
                 bool bCheck = true;
@@ -238,7 +238,7 @@ namespace USB_PDModule
                     UsbPDHelper.TryGetPayloadMsgElement(objCurrentMsg.PdoList, PDOEnum.Required_doDeviceExtrnPwrd, out payloadMsgElement);
                     // A zero bit ends the test as Info. The service is stopped here and the
                     // Get_Sink_Cap and VDM checks below are skipped.
-                    if (payloadMsgElement.ParamValue == (uint)0)
+                    if (payloadMsgElement.ParamValue == 0)
                     {
                         testObj.TestResultObject.UpdateTestResult(TestResult.Info);
                         testObj.TestResultObject.UpdateTestDesc("DUT sent External powered bit as Not-Supported.");
@@ -400,7 +400,7 @@ namespace USB_PDModule
                     objTstrComm.Stop_Service(testObj.DisplayName, true, testObj);
                     return false;
                 }
-                List<PDMessage> lstPDMsgs = (List<PDMessage>)objTstrComm.m_StrmSrv.GetCCLineMsg;
+                List<PDMessage> lstPDMsgs = objTstrComm.m_StrmSrv.GetCCLineMsg;
                 bool bCheck = false;
                 ValidateMsgSeq objValidateMsgChargingCapable = new ValidateMsgSeq(MsgType.VDM, bCheck, 0, SOP_TYPE.SOP, 0, 0xC2);
                 PDMessage objPDMsgvdm = objHelperclass.GetPDMsgFromList(lstPDMsgs, objValidateMsgChargingCapable, m_iCurrentMsgListIndex);

@@ -73,7 +73,7 @@ namespace USB_PDModule
                             // Only the low 16 bits of the element are compared against the SVID
                             // that was sent. Any higher bits the parser leaves in ParamValue are
                             // ignored.
-                            uint svids = ((objPDOSvids.ParamValue) &(uint)0xFFFF);
+                            uint svids = ((objPDOSvids.ParamValue) &0xFFFF);
                             if(svids == 0xEEEE)
                                 testObj.UpdateTestResult(TestResult.PASS);
                             else
@@ -235,7 +235,7 @@ namespace USB_PDModule
                             PDOElement objPDOSvids = responseMsg.PdoList[0].GetPDOElement(PDOEnum.DP_SVID_0);
                             // Same 16-bit mask and 0xEEEE comparison as E10. It must stay in step
                             // with the payload built in Config_VDM_UFP_E11.
-                            uint svids = ((objPDOSvids.ParamValue) & (uint)0xFFFF);
+                            uint svids = ((objPDOSvids.ParamValue) & 0xFFFF);
                             if (svids == 0xEEEE)
                                 testObj.UpdateTestResult(TestResult.PASS);
                             else
@@ -423,7 +423,7 @@ namespace USB_PDModule
                     {
                         testObj.MapPacketDetails(requestMsg, testObj, IsSOP: false);
                         PDOElement objPDOSvids = requestMsg.PdoList[0].GetPDOElement(PDOEnum.DP_SVID_0);
-                        uint svids = ((objPDOSvids.ParamValue) & (uint)0xFFFF);
+                        uint svids = ((objPDOSvids.ParamValue) & 0xFFFF);
                         if (svids == 0xFF00)
                         {
                             break;
@@ -450,7 +450,7 @@ namespace USB_PDModule
                         else if ((responseMsg.vdmCmd == vdmType) && (responseMsg.vdmCmdType == VDM_CMD_Type.NAK))
                         {
                             PDOElement objPDOSvids = responseMsg.PdoList[0].GetPDOElement(PDOEnum.DP_SVID_0);
-                            uint svids = ((objPDOSvids.ParamValue) & (uint)0xFFFF);
+                            uint svids = ((objPDOSvids.ParamValue) & 0xFFFF);
                             // The DUT is expected to echo 0xFF00, the SVID carried in the Discover
                             // Modes request that was sent.
                             if (svids == 0xFF00)
@@ -643,7 +643,7 @@ namespace USB_PDModule
                             // DP_Obj_Pos is compared as a whole value against 1, the mode position
                             // this test expects back.
                             PDOElement objPDOSOPos = responseMsg.PdoList[0].GetPDOElement(PDOEnum.DP_Obj_Pos);
-                            uint svids = ((objPDOSvids.ParamValue) & (uint)0xFFFF);
+                            uint svids = ((objPDOSvids.ParamValue) & 0xFFFF);
                             if (svids == 0xFF00)
                                 testObj.UpdateTestResult(TestResult.PASS);
                             else

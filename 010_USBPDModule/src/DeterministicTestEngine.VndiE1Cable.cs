@@ -80,7 +80,7 @@ namespace USB_PDModule
                             PDOData svdmData = UsbPDHelper.GetHeaderDetails(capMsg.Header, capMsg.sopType, capMsg.msgType);
                             PDOElement svdmVer = svdmData.GetPDOElement(PDOEnum.VDM_Version_Structured);
 
-                            PDOData stVdmData1 = (PDOData)capMsg.PdoList[0];
+                            PDOData stVdmData1 = capMsg.PdoList[0];
                             PDOElement svdmRes = stVdmData1.GetPDOElement(PDOEnum.VDM_Version_Minor);
                             // Rule: the VDO's minor version must equal the header value minus one.
                             // For example, a header value of 2 requires 1 in the VDO.
@@ -93,7 +93,7 @@ namespace USB_PDModule
 
                             // The second VDO holds the product type, vendor ID, modal support and
                             // USB host/device data capability fields.
-                            PDOData stVdmData2 = (PDOData)capMsg.PdoList[1];
+                            PDOData stVdmData2 = capMsg.PdoList[1];
                             PDOElement prdctTyp = stVdmData2.GetPDOElement(PDOEnum.ProductType_Cable);
                             PDOElement usbVndID = stVdmData2.GetPDOElement(PDOEnum.USB_Vendor_ID);
                             PDOElement devModeSup = stVdmData2.GetPDOElement(PDOEnum.IsModalOpSupported);
@@ -176,7 +176,7 @@ namespace USB_PDModule
                             }
 
                             // The third VDO carries only the cable XID.
-                            PDOData stVdmData3 = (PDOData)capMsg.PdoList[2];
+                            PDOData stVdmData3 = capMsg.PdoList[2];
                             PDOElement dXID = stVdmData3.GetPDOElement(PDOEnum.CABLE_XID);
                             VIFElementClass cXID = (VIFElementClass)ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.CABLE_XID);
                             if (ModuleHelper.TryGetVIFElementStatus_New(cXID, testObj, USB_PD_Module_C2_Enums.CABLE_XID, true))
@@ -192,7 +192,7 @@ namespace USB_PDModule
 
                             // The fourth VDO holds the product ID and bcdDevice. dcdXID holds the
                             // bcdDevice field, not an XID.
-                            PDOData stVdmData4 = (PDOData)capMsg.PdoList[3];
+                            PDOData stVdmData4 = capMsg.PdoList[3];
                             PDOElement pid = stVdmData4.GetPDOElement(PDOEnum.PID);
                             PDOElement dcdXID = stVdmData4.GetPDOElement(PDOEnum.bcdDevice);
                             VIFElementClass PID = (VIFElementClass)ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.PID);
@@ -220,7 +220,7 @@ namespace USB_PDModule
 
                             // The fifth VDO is the cable VDO. All remaining fields, down to
                             // SuperSpeed support, are read from it.
-                            PDOData stVdmData5 = (PDOData)capMsg.PdoList[4];
+                            PDOData stVdmData5 = capMsg.PdoList[4];
                             PDOElement cbHWver = stVdmData5.GetPDOElement(PDOEnum.Cable_HW_Version);
                             VIFElementClass cHWver = (VIFElementClass)ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.Cable_HW_Version);
                             if (ModuleHelper.TryGetVIFElementStatus_New(cHWver, testObj, USB_PD_Module_C2_Enums.Cable_HW_Version, true))

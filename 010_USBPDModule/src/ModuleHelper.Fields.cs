@@ -140,15 +140,15 @@ namespace USB_PDModule
         /// <summary>
         /// These are integer step sizes. A count of 100 corresponds to 100 × 50 = 5000 mV.
         /// </summary>
-        public static int VOLT_MultInt_mV = (int)(50);
+        public static int VOLT_MultInt_mV = 50;
         /// <summary>
         /// A count of 100 corresponds to 100 × 10 = 1000 mA.
         /// </summary>
-        public static int CURR_MultInt_mA = (int)(10);
+        public static int CURR_MultInt_mA = 10;
         /// <summary>
         /// A count of 100 corresponds to 100 × 250 = 25000 mW.
         /// </summary>
-        public static int POWER_MultInt_mW = (int)(250);
+        public static int POWER_MultInt_mW = 250;
 
 
         //Functional testcase type specific controllers available

@@ -791,7 +791,7 @@ namespace USB_PDModule
                         end = 255;
 
                     double divider = 0.5;
-                    double sum = (double)aWaveFormHistogram[kounter];
+                    double sum = aWaveFormHistogram[kounter];
                     for (int j = kounter + 1; j < end; j++, divider -= 0.05)
                     {
                         sum += aWaveFormHistogram[j] * divider;
@@ -805,7 +805,7 @@ namespace USB_PDModule
 
                 for (int i = 0; i < NUMBER_OF_HISTOGRAM_BINS; i++)
                 {
-                    if (aMaxWaveFormHistogram[i] > (long)oMax)
+                    if (aMaxWaveFormHistogram[i] > oMax)
                     {
                         oMax = (int)aMaxWaveFormHistogram[i];
                         maxIndex = i;
@@ -836,7 +836,7 @@ namespace USB_PDModule
                 {
                     if (aMaxWaveFormHistogram[i] > max1)
                     {
-                        max1 = (double)aMaxWaveFormHistogram[i];
+                        max1 = aMaxWaveFormHistogram[i];
                         max1Index = i;
                     }
                 }

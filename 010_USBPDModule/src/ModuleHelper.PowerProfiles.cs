@@ -49,13 +49,13 @@ namespace USB_PDModule
                         if (VoltageFixed.DecValue == 5)
                         {
                             tmpPsProfile = new PsTestSelection(i, true);
-                            tmpPsProfile.Voltage = (double)VoltageFixed.DecValue;
+                            tmpPsProfile.Voltage = VoltageFixed.DecValue;
                             tmpPsProfile.Current = Current.DecValue;
                         }
                         else
                         {
                             tmpPsProfile = new PsTestSelection(i, false);
-                            tmpPsProfile.Voltage = (double)VoltageFixed.DecValue;
+                            tmpPsProfile.Voltage = VoltageFixed.DecValue;
                             tmpPsProfile.Current = Current.DecValue;
                         }
                         tmpPsProfile.supplytype = PowerSupplyType.FIXED_POWER_SUPPLY;
@@ -189,13 +189,13 @@ namespace USB_PDModule
                             if (VoltageFixed.DecValue == 5)
                             {
                                 tmpPsProfile = new PsTestSelection(i, true);
-                                tmpPsProfile.Voltage = (double)VoltageFixed.DecValue;
+                                tmpPsProfile.Voltage = VoltageFixed.DecValue;
                                 tmpPsProfile.Current = Current.DecValue;
                             }
                             else
                             {
                                 tmpPsProfile = new PsTestSelection(i, false);
-                                tmpPsProfile.Voltage = (double)VoltageFixed.DecValue;
+                                tmpPsProfile.Voltage = VoltageFixed.DecValue;
                                 tmpPsProfile.Current = Current.DecValue;
                             }
                             tmpPsProfile.supplytype = PowerSupplyType.FIXED_POWER_SUPPLY;
@@ -316,13 +316,13 @@ namespace USB_PDModule
                             if (VoltageFixed.DecValue == 5)
                             {
                                 tmpPsProfile = new PsTestSelection(i, true);
-                                tmpPsProfile.Voltage = (double)VoltageFixed.DecValue;
+                                tmpPsProfile.Voltage = VoltageFixed.DecValue;
                                 tmpPsProfile.Current = Current.DecValue;
                             }
                             else
                             {
                                 tmpPsProfile = new PsTestSelection(i, false);
-                                tmpPsProfile.Voltage = (double)VoltageFixed.DecValue;
+                                tmpPsProfile.Voltage = VoltageFixed.DecValue;
                                 tmpPsProfile.Current = Current.DecValue;
                             }
                             tmpPsProfile.supplytype = PowerSupplyType.FIXED_POWER_SUPPLY;
@@ -438,7 +438,7 @@ namespace USB_PDModule
                         {
                             PDOElement Current = pdMsg.PdoList[i].GetPDOElement(PDOEnum.CURRENT_MAXIMUM);
                             tmpPsProfile = new PsTestSelection(i, false);
-                            tmpPsProfile.Voltage = (double)VoltageFixed.DecValue;
+                            tmpPsProfile.Voltage = VoltageFixed.DecValue;
                             tmpPsProfile.Current = Current.DecValue;
                             tmpPsProfile.supplytype = PowerSupplyType.FIXED_POWER_SUPPLY;
 
@@ -568,7 +568,7 @@ namespace USB_PDModule
                         {
 
                             tmpPsProfile = new PsTestSelection(i, false);
-                            tmpPsProfile.Voltage = (double)VoltageFixed.DecValue;
+                            tmpPsProfile.Voltage = VoltageFixed.DecValue;
                             tmpPsProfile.Current = Current.DecValue;
                             tmpPsProfile.supplytype = PowerSupplyType.FIXED_POWER_SUPPLY;
 

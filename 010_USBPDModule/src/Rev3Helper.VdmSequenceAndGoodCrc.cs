@@ -234,7 +234,7 @@ namespace USB_PDModule
                 // The search starts at initMsg.iPktIndex, and on success that field is overwritten
                 // with the index of the request found, so reusing initMsg moves the next search
                 // forward.
-                int j = (int)initMsg.iPktIndex;
+                int j = initMsg.iPktIndex;
                 while (j < msglst.Count)
                 {
                     string s = msglst[j].msgType.DeclaredName();

@@ -634,7 +634,7 @@ namespace USB_PDModule
                             {
                                 // Each byte becomes one char, so the string is read as single-byte
                                 // text and not decoded as UTF-8.
-                                char c = (char)Convert.ToChar(mninr.PdoByteList[i]);
+                                char c = Convert.ToChar(mninr.PdoByteList[i]);
                                 strMan += c.ToString();
                             }
 

@@ -592,28 +592,28 @@ namespace USB_PDModule
                         switch (resistance.Channel)
                         {
                             case TBT_RESISTANCE_CHANNEL.CHANNEL1:
-                                resistance.PA_VBUS_RESISTANCE = (int)380;
-                                resistance.PA_CC2_RESISTANCE = (int)228;
-                                resistance.PA_CC1_RESISTANCE = (int)228;
-                                resistance.PB_VBUS_RESISTANCE = (int)61;
-                                resistance.PB_CC2_RESISTANCE = (int)108;
-                                resistance.PB_CC1_RESISTANCE = (int)108;
+                                resistance.PA_VBUS_RESISTANCE = 380;
+                                resistance.PA_CC2_RESISTANCE = 228;
+                                resistance.PA_CC1_RESISTANCE = 228;
+                                resistance.PB_VBUS_RESISTANCE = 61;
+                                resistance.PB_CC2_RESISTANCE = 108;
+                                resistance.PB_CC1_RESISTANCE = 108;
                                 break;
                             case TBT_RESISTANCE_CHANNEL.CHANNEL2:
-                                resistance.PA_VBUS_RESISTANCE = (int)1210;
-                                resistance.PA_CC2_RESISTANCE = (int)18100;
-                                resistance.PA_CC1_RESISTANCE = (int)18100;
-                                resistance.PB_VBUS_RESISTANCE = (int)538;
-                                resistance.PB_CC2_RESISTANCE = (int)1350;
-                                resistance.PB_CC1_RESISTANCE = (int)1350;
+                                resistance.PA_VBUS_RESISTANCE = 1210;
+                                resistance.PA_CC2_RESISTANCE = 18100;
+                                resistance.PA_CC1_RESISTANCE = 18100;
+                                resistance.PB_VBUS_RESISTANCE = 538;
+                                resistance.PB_CC2_RESISTANCE = 1350;
+                                resistance.PB_CC1_RESISTANCE = 1350;
                                 break;
                             case TBT_RESISTANCE_CHANNEL.CLOSE_ALL:
-                                resistance.PA_VBUS_RESISTANCE = (int)991;
-                                resistance.PA_CC2_RESISTANCE = (int)13468;
-                                resistance.PA_CC1_RESISTANCE = (int)13468;
-                                resistance.PB_VBUS_RESISTANCE = (int)598;
-                                resistance.PB_CC2_RESISTANCE = (int)605;
-                                resistance.PB_CC1_RESISTANCE = (int)605;
+                                resistance.PA_VBUS_RESISTANCE = 991;
+                                resistance.PA_CC2_RESISTANCE = 13468;
+                                resistance.PA_CC1_RESISTANCE = 13468;
+                                resistance.PB_VBUS_RESISTANCE = 598;
+                                resistance.PB_CC2_RESISTANCE = 605;
+                                resistance.PB_CC1_RESISTANCE = 605;
                                 break;
                             default:
                                 break;
@@ -625,28 +625,28 @@ namespace USB_PDModule
                         switch (resistance.Channel)
                         {
                             case TBT_RESISTANCE_CHANNEL.CHANNEL1:
-                                resistance.PA_VBUS_RESISTANCE = (int)106;
-                                resistance.PA_CC2_RESISTANCE = (int)194;
-                                resistance.PA_CC1_RESISTANCE = (int)194;
-                                resistance.PB_VBUS_RESISTANCE = (int)442;
-                                resistance.PB_CC2_RESISTANCE = (int)675;
-                                resistance.PB_CC1_RESISTANCE = (int)675;
+                                resistance.PA_VBUS_RESISTANCE = 106;
+                                resistance.PA_CC2_RESISTANCE = 194;
+                                resistance.PA_CC1_RESISTANCE = 194;
+                                resistance.PB_VBUS_RESISTANCE = 442;
+                                resistance.PB_CC2_RESISTANCE = 675;
+                                resistance.PB_CC1_RESISTANCE = 675;
                                 break;
                             case TBT_RESISTANCE_CHANNEL.CHANNEL2:
-                                resistance.PA_VBUS_RESISTANCE = (int)565;
-                                resistance.PA_CC2_RESISTANCE = (int)320;
-                                resistance.PA_CC1_RESISTANCE = (int)320;
-                                resistance.PB_VBUS_RESISTANCE = (int)1488;
-                                resistance.PB_CC2_RESISTANCE = (int)18210;
-                                resistance.PB_CC1_RESISTANCE = (int)18210;
+                                resistance.PA_VBUS_RESISTANCE = 565;
+                                resistance.PA_CC2_RESISTANCE = 320;
+                                resistance.PA_CC1_RESISTANCE = 320;
+                                resistance.PB_VBUS_RESISTANCE = 1488;
+                                resistance.PB_CC2_RESISTANCE = 18210;
+                                resistance.PB_CC1_RESISTANCE = 18210;
                                 break;
                             case TBT_RESISTANCE_CHANNEL.CLOSE_ALL:
-                                resistance.PA_VBUS_RESISTANCE = (int)480;
-                                resistance.PA_CC2_RESISTANCE = (int)190;
-                                resistance.PA_CC1_RESISTANCE = (int)190;
-                                resistance.PB_VBUS_RESISTANCE = (int)1350;
-                                resistance.PB_CC2_RESISTANCE = (int)18710;
-                                resistance.PB_CC1_RESISTANCE = (int)18710;
+                                resistance.PA_VBUS_RESISTANCE = 480;
+                                resistance.PA_CC2_RESISTANCE = 190;
+                                resistance.PA_CC1_RESISTANCE = 190;
+                                resistance.PB_VBUS_RESISTANCE = 1350;
+                                resistance.PB_CC2_RESISTANCE = 18710;
+                                resistance.PB_CC1_RESISTANCE = 18710;
                                 break;
                             default:
                                 break;

@@ -269,18 +269,18 @@ namespace USB_PDModule
                     {
                         #region Get_Hardware details
                         string asemblysrno = ModuleHelper.TstConnectionSetupInfostore[controllerindex].SerialNumber;
-                        _ControllerInfoValues.Add(new ControllerInfoDetails(((CommonReportEnums)CommonReportEnums.ASM_SNO).DeclaredName(), asemblysrno, false));
+                        _ControllerInfoValues.Add(new ControllerInfoDetails(CommonReportEnums.ASM_SNO.DeclaredName(), asemblysrno, false));
 
-                        _ControllerInfoValues.Add(new ControllerInfoDetails(((CommonReportEnums)CommonReportEnums.SW_Version).DeclaredName(), ModuleHelper.GetSWVersion(), false));
+                        _ControllerInfoValues.Add(new ControllerInfoDetails(CommonReportEnums.SW_Version.DeclaredName(), ModuleHelper.GetSWVersion(), false));
 
                         string FW_version = ModuleHelper.TstConnectionSetupInfostore[controllerindex].FirmwareVersion.Split('/')[0].Trim();
                         if (FW_version == ModuleHelper.FWversion)
                         {
-                            _ControllerInfoValues.Add(new ControllerInfoDetails(((CommonReportEnums)CommonReportEnums.FW_Version).DeclaredName(), (FW_version ?? ""), false));
+                            _ControllerInfoValues.Add(new ControllerInfoDetails(CommonReportEnums.FW_Version.DeclaredName(), (FW_version ?? ""), false));
                         }
                         else
                         {
-                            _ControllerInfoValues.Add(new ControllerInfoDetails(((CommonReportEnums)CommonReportEnums.FW_Version).DeclaredName(), FW_version + " (Compatible: " + ModuleHelper.FWversion + ")", true));
+                            _ControllerInfoValues.Add(new ControllerInfoDetails(CommonReportEnums.FW_Version.DeclaredName(), FW_version + " (Compatible: " + ModuleHelper.FWversion + ")", true));
                         }
 
                         _ControllerInfoValues.Add(new ControllerInfoDetails("Tesvora USB-PD Ethernet Buffer Size", FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.GRLUSBPD2EthBufferSize) + "K"));
