@@ -148,7 +148,7 @@ namespace USB_PDModule
             }
             catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Deterministic Test Engine-> Val_TD_PD_PHY_E1_BIST_Test_Data_1()" + ex, (DebLogIdentifier)0);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Deterministic Test Engine-> Val_TD_PD_PHY_E1_BIST_Test_Data_1()" + ex, DebLogIdentifier.NONE);
 
             }
         }
@@ -256,7 +256,7 @@ namespace USB_PDModule
             {
                 result = false;
 
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "DeterministicTestEngine->TD_PD_PHY_E1_BIST_Test_Data() " + ex, (DebLogIdentifier)0);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "DeterministicTestEngine->TD_PD_PHY_E1_BIST_Test_Data() " + ex, DebLogIdentifier.NONE);
 
             }
             // These lines run on every path, including after a caught exception: tester
@@ -279,7 +279,7 @@ namespace USB_PDModule
             catch (Exception ex)
             {
                 objTester.IsTesterCommEn = true;
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Deterministic Test Engine-> Config_TD_PD_PHY_E2_BIST_Receiver_Mode()" + ex, (DebLogIdentifier)0);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Deterministic Test Engine-> Config_TD_PD_PHY_E2_BIST_Receiver_Mode()" + ex, DebLogIdentifier.NONE);
 
             }
 
@@ -344,7 +344,7 @@ namespace USB_PDModule
             }
             catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Deterministic Test Engine-> Config_TD_PD_PHY_E3_BIST_Transmitter_Mode()" + ex, (DebLogIdentifier)0);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Deterministic Test Engine-> Config_TD_PD_PHY_E3_BIST_Transmitter_Mode()" + ex, DebLogIdentifier.NONE);
 
             }
 
@@ -389,7 +389,7 @@ namespace USB_PDModule
             }
             catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Deterministic Test Engine-> Config_TD_PD_PHY_E4_Transmitter_Bit_Rate_and_Bit_Rate_Drift()" + ex, (DebLogIdentifier)0);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Deterministic Test Engine-> Config_TD_PD_PHY_E4_Transmitter_Bit_Rate_and_Bit_Rate_Drift()" + ex, DebLogIdentifier.NONE);
             }
 
             return TxGrp;
@@ -478,7 +478,7 @@ namespace USB_PDModule
             {
                 result = false;
 
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "DeterministicTestEngine->TD_PD_PHY_E22_CC_Transmitter_Eye_Diagram() " + ex, (DebLogIdentifier)0);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "DeterministicTestEngine->TD_PD_PHY_E22_CC_Transmitter_Eye_Diagram() " + ex, DebLogIdentifier.NONE);
 
             }
 
@@ -553,7 +553,7 @@ namespace USB_PDModule
             }
             catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Deterministic Test Engine-> Config_TD_PD_PHY_E4_Transmitter_Bit_Rate_and_Bit_Rate_Drift()" + ex, (DebLogIdentifier)0);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Deterministic Test Engine-> Config_TD_PD_PHY_E4_Transmitter_Bit_Rate_and_Bit_Rate_Drift()" + ex, DebLogIdentifier.NONE);
 
             }
             objTester.Config_BIST_Alternate_0_1(false, false);
@@ -575,7 +575,7 @@ namespace USB_PDModule
             catch (Exception ex)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info,
-                    MethodBase.GetCurrentMethod().Name + " - "+ex.ToString(), (DebLogIdentifier)0);
+                    MethodBase.GetCurrentMethod().Name + " - "+ex.ToString(), DebLogIdentifier.NONE);
             }
         }
 
@@ -663,7 +663,7 @@ namespace USB_PDModule
             }
             catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "DeterministicTestEngine->Validate_TD_PD_PHY_E5_Transmitter_Collision_Avoidance() " + ex, (DebLogIdentifier)0);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "DeterministicTestEngine->Validate_TD_PD_PHY_E5_Transmitter_Collision_Avoidance() " + ex, DebLogIdentifier.NONE);
 
             }
 
