@@ -235,8 +235,7 @@ namespace USB_PDModule
             // Tester communication is turned off while the request packets are only built, and it
             // is always turned back on before returning, including after an exception.
             objTester.IsTesterCommEn = false;
-            FwMsgGrp fwMsgGrp = null;
-            fwMsgGrp = new FwMsgGrp();
+            FwMsgGrp fwMsgGrp = new FwMsgGrp();
             fwMsgGrp.cfgType = FwMsgCfgType.Protocol_Er;
 
             try

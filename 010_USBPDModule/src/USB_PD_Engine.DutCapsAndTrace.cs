@@ -803,8 +803,7 @@ namespace USB_PDModule
         //Update CB Config
         private static void CB_Config()
         {
-            CBConfiguration testCaseParam = new CBConfiguration();
-            testCaseParam =
+            CBConfiguration testCaseParam =
                 (CBConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(
                     PropertyItem.CB_Reu_PropertyBag);
             // This copies the FLIR and FR swap connection flags from the CB property bag into the

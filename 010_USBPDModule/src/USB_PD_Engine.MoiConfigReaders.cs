@@ -14,12 +14,11 @@ namespace USB_PDModule
         /// </summary>
         static void USBPDFunc_Config()
         {
-            USBPDfunctionalityConfiguration usbPDfunconfighelper = new C2MoiConfigurations.USBPDfunctionalityConfiguration();
             // The property bag value is cast straight to the settings type. A stored object of
             // another type throws InvalidCastException here, and a null value gets through the
             // cast but throws NullReferenceException on the first member read below. The same
             // holds for every reader in this file.
-            usbPDfunconfighelper = (USBPDfunctionalityConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.USBPD);
+            USBPDfunctionalityConfiguration usbPDfunconfighelper = (USBPDfunctionalityConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.USBPD);
             ModuleHelper.usbPDFun_ChargingType = usbPDfunconfighelper.chargingType;
             ModuleHelper.usbPDFun_testChargerType = usbPDfunconfighelper.testChargerType;
             ModuleHelper.usbPDFun_TimeDuration = usbPDfunconfighelper.timeDuration;
@@ -33,8 +32,7 @@ namespace USB_PDModule
         /// </summary>
         static void TBT_Config()
         {
-            TbtConfiguration TBT_config = new C2MoiConfigurations.TbtConfiguration();
-            TBT_config = (TbtConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.TBTAlt);
+            TbtConfiguration TBT_config = (TbtConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.TBTAlt);
             ModuleHelper.TbtDevicetyp = TBT_config.DeviceType;
             ModuleHelper.TbtPortNo = TBT_config.PortType;
             ModuleHelper.TbtpwredType = TBT_config.PoweredType;
@@ -66,8 +64,7 @@ namespace USB_PDModule
         /// </summary>
         static void QCL_QC3Plus_Config()
         {
-            Qc3Configuration Qc3configHelper = new Qc3Configuration();
-            Qc3configHelper = (Qc3Configuration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.QCLegacy);
+            Qc3Configuration Qc3configHelper = (Qc3Configuration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.QCLegacy);
             // Only an exact empty string takes the default. Any other text, null included, goes to
             // the description lookup.
             if (Qc3configHelper.DutType == "")
@@ -124,8 +121,7 @@ namespace USB_PDModule
         /// </summary>
         static void PD3_Config()
         {
-            Pd3Configuration pd3configHelper = new Pd3Configuration();
-            pd3configHelper = (Pd3Configuration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.PD3);
+            Pd3Configuration pd3configHelper = (Pd3Configuration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.PD3);
             // Only the four listed VCONN choices update dVCONNVolt_pd3. Any other enum value keeps
             // the earlier voltage.
             if (pd3configHelper.VconnVoltage_PD3 == VconnVoltage.Volatge6)
@@ -163,8 +159,7 @@ namespace USB_PDModule
         /// </summary>
         static void Det_Config()
         {
-            DeterministicConfiguration Detconfighelper = new DeterministicConfiguration();
-            Detconfighelper = (DeterministicConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.Deterministic);
+            DeterministicConfiguration Detconfighelper = (DeterministicConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.Deterministic);
             if (Detconfighelper.VconnVoltage == VconnVoltage.Volatge6)
             {
                 ModuleHelper.dVCONNVolt_det = ModuleHelper.Get_Vconn_Voltage(VconnVoltage.Volatge6);
@@ -185,8 +180,7 @@ namespace USB_PDModule
 
         static void DP_Config()
         {
-            DpAltModeConfiguration DPAltmodeconfig = new C2MoiConfigurations.DpAltModeConfiguration();
-            DPAltmodeconfig = (DpAltModeConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.DPAlt);
+            DpAltModeConfiguration DPAltmodeconfig = (DpAltModeConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.DPAlt);
             ModuleHelper.DPDeviceCaps = DPAltmodeconfig.DPAltModeDeviceCaps;
             ModuleHelper.DpDeviceType = DPAltmodeconfig.DPAltModeDeviceType;
             ModuleHelper.DPSinkType = DPAltmodeconfig.DPAltModeSinkType;
@@ -198,16 +192,14 @@ namespace USB_PDModule
         /// </summary>
         static void SPT_Config()
         {
-            SptConfiguration SPTconfig = new SptConfiguration();
-            SPTconfig = (SptConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.SPT);
+            SptConfiguration SPTconfig = (SptConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.SPT);
             ModuleHelper.TbtPortNo = SPTconfig.PortType;
             ModuleHelper.SPTPowerInputReset = SPTconfig.powerInputReset;
         }
 
         static void Func_Config()
         {
-            FunctionalConfiguration funcconfig = new C2MoiConfigurations.FunctionalConfiguration();
-            funcconfig = (FunctionalConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.Functionality);
+            FunctionalConfiguration funcconfig = (FunctionalConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.Functionality);
             ModuleHelper.P_Func_EnableHSValidation = funcconfig.IsHSValidationEnabled;
             ModuleHelper.P_Func_IsValidationAutomated = funcconfig.IsValidationAutomated;
             ModuleHelper.P_Func_ServerURL = funcconfig.ServerURL;
@@ -224,8 +216,7 @@ namespace USB_PDModule
         /// </summary>
         static void PDM_Config()
         {
-            PDMConfiguration PdmConfig = new C2MoiConfigurations.PDMConfiguration();
-            PdmConfig = (PDMConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.PDM);
+            PDMConfiguration PdmConfig = (PDMConfiguration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.PDM);
             ModuleHelper.pdmCable = PdmConfig.cableEnd;
             if (PdmConfig.IsFrSwapAutoBoxConnected)
             {
@@ -239,15 +230,13 @@ namespace USB_PDModule
 
         static void BC_1_Config()
         {
-            C2MoiConfigurations.BC_1_2_Configuration BcConfig = new C2MoiConfigurations.BC_1_2_Configuration();
-            BcConfig = (BC_1_2_Configuration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.BC_1_2);
+            C2MoiConfigurations.BC_1_2_Configuration BcConfig = (BC_1_2_Configuration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.BC_1_2);
             ModuleHelper.P_BC_Max_Current = BcConfig.BC_1_2_MaxCurrent;
             ModuleHelper.P_BC_1_2_secondaryDetection = BcConfig.Secondary_detection;
         }
         static void QC4_Config()
         {
-            C2MoiConfigurations.Qc4Configuration qc4Config = new C2MoiConfigurations.Qc4Configuration();
-            qc4Config = (Qc4Configuration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.QC4);
+            C2MoiConfigurations.Qc4Configuration qc4Config = (Qc4Configuration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.QC4);
             ModuleHelper.P_QC4_DUTType = qc4Config.DutType;
             ModuleHelper.RoomTemp_QC4 = qc4Config.RoomTemperature;
         }
@@ -268,8 +257,7 @@ namespace USB_PDModule
             else
                 ModuleHelper.NOISE_TYPE = 1;
 
-            C2MoiConfigurations.Pd2Configuration pd2configHelper1 = new C2MoiConfigurations.Pd2Configuration();
-            pd2configHelper1 = (Pd2Configuration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.PD2);
+            C2MoiConfigurations.Pd2Configuration pd2configHelper1 = (Pd2Configuration)FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.PD2);
             // PD2 uses fixed voltages here instead of Get_Vconn_Voltage. For example, Volatge6
             // gives 5.75 and Volatge3 gives 2.75. Any other value leaves dVCONNVolt_pd2 unchanged.
             if (pd2configHelper1.VconnVoltage_CE == VconnVoltage.Volatge6)

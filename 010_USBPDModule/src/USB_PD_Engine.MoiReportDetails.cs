@@ -132,10 +132,8 @@ namespace USB_PDModule
         }      
         private static void UpdateCommonTestCaseConfiguration()
         {
-            AppFrameWork.C2MoiConfigurations.CommonTestConfiguration CommonTestCaseConfigurationDetails = new AppFrameWork.C2MoiConfigurations.CommonTestConfiguration();
-
             // A null result leaves the previous flags in place and is only logged as information.
-            CommonTestCaseConfigurationDetails = FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.PDMainMoiCommonTestConfigDlg);
+            AppFrameWork.C2MoiConfigurations.CommonTestConfiguration CommonTestCaseConfigurationDetails = FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.PDMainMoiCommonTestConfigDlg);
             if (CommonTestCaseConfigurationDetails != null)
             {
                 ModuleHelper.bIsAllPopDisabled = CommonTestCaseConfigurationDetails.IsDisableAllPopupChecked;
