@@ -234,8 +234,7 @@ namespace USB_PDModule
                 }
                 List<PDMessage> getCCLineMsg = this.objTstrComm.m_StrmSrv.GetCCLineMsg;
                 bool bInit = false;
-                PDMessage sentMsg = null;
-                sentMsg = this.Validate_PR_Swap_Sequence(testObj.TestResultObject, out bInit);
+                PDMessage sentMsg = this.Validate_PR_Swap_Sequence(testObj.TestResultObject, out bInit);
                 if (bInit)
                 {
                     // bInit is true only when the PR_Swap sequence was found, and sentMsg is then
@@ -290,8 +289,7 @@ namespace USB_PDModule
                     if (fromList != null)
                     {
                         testObj.MapPacketDetails(fromList, testObj, null, false, "");
-                        double num2 = 0.0;
-                        num2 = fromList.dStartTime - msgAccept_GoodCRC.dStopTime;
+                        double num2 = fromList.dStartTime - msgAccept_GoodCRC.dStopTime;
                         // Pass needs the hard reset to start strictly between 0.748 s and 0.922 s
                         // after the GoodCRC for Accept ends; both bounds are exclusive. Example: a
                         // stop at 10.000 s and a start at 10.800 s gives 0.800 and passes, while
@@ -376,8 +374,7 @@ namespace USB_PDModule
                     return false;
                 }
                 bool bInit = false;
-                PDMessage sentMsg = null;
-                sentMsg = this.Validate_PR_Swap_Sequence(testObj.TestResultObject, out bInit);
+                PDMessage sentMsg = this.Validate_PR_Swap_Sequence(testObj.TestResultObject, out bInit);
                 if (bInit)
                 {
                     this.Validate_TD_PD_CP_E2_PSSourceOffTimer_Timeout(testObj.TestResultObject, sentMsg.MsgInd);
@@ -440,8 +437,7 @@ namespace USB_PDModule
                                     testObj.MapPacketDetails(msgPSRdyGoodCRC, testObj, null, false, "");
                                     if (msgPSRdyGoodCRC.msgType == MsgType.PS_RDY)
                                     {
-                                        double num2 = 0.0;
-                                        num2 = msgPSRdyGoodCRC.dStartTime - msgAccept.dStopTime;
+                                        double num2 = msgPSRdyGoodCRC.dStartTime - msgAccept.dStopTime;
                                         // The limit is inclusive and in seconds, measured from the
                                         // end of the DUT's GoodCRC for the tester's PS_RDY to the
                                         // start of the DUT's own PS_RDY. Example: 0.410 passes,
@@ -515,8 +511,7 @@ namespace USB_PDModule
                 }
                 List<PDMessage> getCCLineMsg = this.objTstrComm.m_StrmSrv.GetCCLineMsg;
                 bool bInit = false;
-                PDMessage sentMsg = null;
-                sentMsg = this.Validate_PR_Swap_Sequence(testObj.TestResultObject, out bInit);
+                PDMessage sentMsg = this.Validate_PR_Swap_Sequence(testObj.TestResultObject, out bInit);
                 if (bInit)
                 {
                     this.Validate_TD_PD_CP_E3_PS_RDY_Sent_Timely(testObj.TestResultObject, sentMsg.MsgInd);

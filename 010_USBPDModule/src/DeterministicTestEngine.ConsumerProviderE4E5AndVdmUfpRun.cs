@@ -368,8 +368,7 @@ namespace USB_PDModule
                                                 {
                                                     testObj.TestResultObject.MapPacketDetails(var_backup, testObj.TestResultObject, null, false, "");
 
-                                                    List<PsTestSelection> UUT_PDO = null;
-                                                    UUT_PDO= ModuleHelper.GetOnlyPDOs(var_backup, true);
+                                                    List<PsTestSelection> UUT_PDO = ModuleHelper.GetOnlyPDOs(var_backup, true);
                                                     // An empty PDO list is recorded as INFORMATION, not
                                                     // FAIL. The service is stopped here because the
                                                     // return bypasses the shared exit.

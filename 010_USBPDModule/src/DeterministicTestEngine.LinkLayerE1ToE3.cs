@@ -70,8 +70,7 @@ namespace USB_PDModule
                         expMsgType = MsgType.GoodCRC_Ctrl;
                     Config_TD_PD_LL_E1(1);
 
-                    PDTestResult testObj1 = null;
-                    testObj1 = new PDTestResult(testObj.DisplayName + " Delay - 1, tester mode is " + controllerConfigEnum.DeclaredName(), 0);
+                    PDTestResult testObj1 = new PDTestResult(testObj.DisplayName + " Delay - 1, tester mode is " + controllerConfigEnum.DeclaredName(), 0);
                     // The window is given in seconds. 23e-6 to 28e-6 means a first-delay GoodCRC
                     // must fall between 23 us and 28 us.
                     Validate_PDMessage_Retransmission(ref testObj1,
@@ -130,8 +129,7 @@ namespace USB_PDModule
                             expMsgType = MsgType.GoodCRC_Ctrl;
                         Config_TD_PD_LL_E1(1);
 
-                        PDTestResult testObj1 = null;
-                        testObj1 = new PDTestResult(testObj.DisplayName + " Delay - 1, tester mode is " + controllerConfigEnum.DeclaredName(), 0);
+                        PDTestResult testObj1 = new PDTestResult(testObj.DisplayName + " Delay - 1, tester mode is " + controllerConfigEnum.DeclaredName(), 0);
                         Validate_PDMessage_Retransmission(ref testObj1,
                             controllerConfigEnum, pdMSgList,
                             expMsgType, startInd, 20e-6, 55e-6, 1);

@@ -143,8 +143,7 @@ namespace USB_PDModule
                         double tm1 = 0.0;
                         bool VBusFellBelowSafeV5 = false;
                         bool VBusHighRisingAfterFallBelowSafeV5 = false;
-                        double dt = 0;
-                        dt = objMsgSrcCap.dStopTime;
+                        double dt = objMsgSrcCap.dStopTime;
                         //50-50-pulse: Total 80(4.0sec)
                         for (int t = 0; t < 80; t++)
                         {

@@ -440,8 +440,7 @@ namespace USB_PDModule
                                         testObj.TestResultObject.MapPacketDetails(secondmsg, testObj.TestResultObject);
                                         if (secondmsg.msgType == MsgType.HARD_RESET)
                                         {
-                                            double time = 0;
-                                            time = secondmsg.dStartTime - objgoodCrc.dStopTime;
+                                            double time = secondmsg.dStartTime - objgoodCrc.dStopTime;
                                             // The window is inclusive: 24.0 ms and 30.0 ms both
                                             // pass. Both times are in seconds.
                                             if ((time >= 24.0e-3) && (time <= 30.0e-3))

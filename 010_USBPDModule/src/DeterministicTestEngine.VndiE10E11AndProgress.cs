@@ -32,8 +32,7 @@ namespace USB_PDModule
                 // First PS_RDY in the port A capture marks the point the contract is in place; the
                 // timing of any swap request is measured from its end.
                 PDMessage SrcCapmsg = objHelperclass.GetPDMsgFromList(TotalProtList, StartSeq, 0, false);
-                PDMessage dutReqSNk = null;
-                dutReqSNk = SrcCapmsg;
+                PDMessage dutReqSNk = SrcCapmsg;
                 // Without a PS_RDY there is no reference point, so the verdict is Incomplete and
                 // the run should be repeated.
                 if (null == dutReqSNk)

@@ -69,8 +69,7 @@ namespace USB_PDModule
                         if(vdmResp.vdmCmd == SelvaDex.VDM_CMD.VDM_DISCOVER_SVID &&
                            vdmResp.vdmCmdType == SelvaDex.VDM_CMD_Type.RESPONDER_ACK)
                         {
-                            List<uint> lstOfSVIDs = null;
-                            lstOfSVIDs = GetSVIDList(vdmResp);
+                            List<uint> lstOfSVIDs = GetSVIDList(vdmResp);
                             // A null SVID list becomes an empty one. The mode loop then does not
                             // run, and no mode is checked.
                             if (lstOfSVIDs == null)

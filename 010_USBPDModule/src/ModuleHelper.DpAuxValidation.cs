@@ -34,8 +34,7 @@ namespace USB_PDModule
                 int Count = 0;
                 if (pkts != null)
                 {
-                    List<PDMessage> MsgLst = null;
-                    MsgLst = FindAssertPkts(pkts);
+                    List<PDMessage> MsgLst = FindAssertPkts(pkts);
                     MsgLst = MsgLst ?? new List<PDMessage>();
 
                     PDTestResult ResultOrientation = new PDTestResult(string.Format("Flip: {0}", iFliptimes), "");
@@ -224,8 +223,7 @@ namespace USB_PDModule
 
                                     bool IsNewSequence = false;
 
-                                    PhaseIndex PhInd = PhaseIndex.Invalid;
-                                    PhInd = payLd.GetAUXPhaseDetails(out bool IsPstTrng, out TPSIndex TPS);
+                                    PhaseIndex PhInd = payLd.GetAUXPhaseDetails(out bool IsPstTrng, out TPSIndex TPS);
 
                                     if (PhInd == PhaseIndex.Phase2)
                                         ResEQSL.TestName = string.Format("Phase2: {0}-Channel EQ/ Symbol Lock/ Interlane Align Done", TPS);

@@ -409,8 +409,7 @@ namespace USB_PDModule
             List<PsTestSelection> pdoTstSeq = new List<PsTestSelection>();
             try
             {
-                List<PsTestSelection> PDOlist = new List<PsTestSelection>();
-                PDOlist = pdoList;
+                List<PsTestSelection> PDOlist = pdoList;
                 for (int i = 0; i < PDOlist.Count - 1; i++)
                 {
                     pdoTstSeq.Add(PDOlist[i]);
