@@ -289,20 +289,20 @@ namespace USB_PDModule
                     if (fromList != null)
                     {
                         testObj.MapPacketDetails(fromList, testObj, null, false, "");
-                        double num2 = fromList.dStartTime - msgAccept_GoodCRC.dStopTime;
+                        double hardResetDelay = fromList.dStartTime - msgAccept_GoodCRC.dStopTime;
                         // Pass needs the hard reset to start strictly between 0.748 s and 0.922 s
                         // after the GoodCRC for Accept ends; both bounds are exclusive. Example: a
                         // stop at 10.000 s and a start at 10.800 s gives 0.800 and passes, while
                         // 0.748 exactly fails. The failure text quotes its own range, which is not
                         // the one tested here.
-                        if ((num2 > 0.748) && (num2 < 0.922))
+                        if ((hardResetDelay > 0.748) && (hardResetDelay < 0.922))
                         {
                             testObj.UpdateTestResult(TestResult.PASS);
                         }
                         else
                         {
                             testObj.UpdateTestResult(TestResult.FAIL);
-                            testObj.UpdateTestDesc("HARDRESET sent by the UUT at " + num2.ToString() + " s but expected within 720ms to 920ms", -1);
+                            testObj.UpdateTestDesc("HARDRESET sent by the UUT at " + hardResetDelay.ToString() + " s but expected within 720ms to 920ms", -1);
                         }
                     }
                     else
@@ -437,19 +437,19 @@ namespace USB_PDModule
                                     testObj.MapPacketDetails(msgPSRdyGoodCRC, testObj, null, false, "");
                                     if (msgPSRdyGoodCRC.msgType == MsgType.PS_RDY)
                                     {
-                                        double num2 = msgPSRdyGoodCRC.dStartTime - msgAccept.dStopTime;
+                                        double psRdyDelay = msgPSRdyGoodCRC.dStartTime - msgAccept.dStopTime;
                                         // The limit is inclusive and in seconds, measured from the
                                         // end of the DUT's GoodCRC for the tester's PS_RDY to the
                                         // start of the DUT's own PS_RDY. Example: 0.410 passes,
                                         // 0.4101 fails.
-                                        if (num2 <= 0.41)
+                                        if (psRdyDelay <= 0.41)
                                         {
                                             testObj.UpdateTestResult(TestResult.PASS);
                                         }
                                         else
                                         {
                                             testObj.UpdateTestResult(TestResult.FAIL);
-                                            string str = ModuleHelper.FormatTime(num2, Units.milliseconds);
+                                            string str = ModuleHelper.FormatTime(psRdyDelay, Units.milliseconds);
                                             testObj.UpdateTestDesc("DUT sent " + MsgType.PS_RDY.DeclaredName() + " at " + str, -1);
                                         }
                                     }

@@ -390,11 +390,11 @@ namespace USB_PDModule
                         PDMessage accptID_GoodCRC = objTstrComm.objHelper.VerifyGoodCRCresponse(testObj, msgList, SelvaDex.MsgType.ACCEPT, SOP_TYPE.SOP, count);
 
                         #region timebased analysis parameter
-                        double temp = 0, holdTime = 0, avgPrevVolt = 0;
+                        double maxVolt = 0, minVolt = 0, avgPrevVolt = 0;
                         #endregion
 
                         //1)verify the Vbus gets to previous selection PDO (Current) 
-                        avgPrevVolt = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS,reqMsgTime.dStartTime- .010 , 0.010, out holdTime, out temp, true);
+                        avgPrevVolt = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS,reqMsgTime.dStartTime- .010 , 0.010, out minVolt, out maxVolt, true);
                         // Relative deviation in percent, compared against a tolerance taken from
                         // LSADC_FPGA_QUATI_CURRENT. For example, 4.9 V measured against 5 V
                         // expected gives 2 percent. A zero dPreviousReqVolt divides by zero: the
@@ -415,7 +415,7 @@ namespace USB_PDModule
                         testObj.AddSecTest(prevVoltageStatus, true);
 
                         //2) verify the Vbus is in prev PDO at accept. 
-                        avgPrevVolt = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS, accptID_GoodCRC.dStartTime, 0.008, out holdTime, out temp, true);
+                        avgPrevVolt = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS, accptID_GoodCRC.dStartTime, 0.008, out minVolt, out maxVolt, true);
                         if (Math.Abs(avgPrevVolt - dPreviousReqVolt) / dPreviousReqVolt * 100 > tolerance)
                         {
                             accpStatus.UpdateTestResult(TestResult.Failed);
@@ -466,7 +466,7 @@ namespace USB_PDModule
 
 
                         //4)Verify the Vbus is in present PDO at PS ready
-                        avgPrevVolt = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS, endMgs.dStopTime+ 0.005, 0.010, out holdTime, out temp, true);
+                        avgPrevVolt = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS, endMgs.dStopTime+ 0.005, 0.010, out minVolt, out maxVolt, true);
                         if (Math.Abs(avgPrevVolt - dPresentReqVolt) / dPresentReqVolt * 100 > tolerance)
                         {
                             nxtVoltageStatus.UpdateTestResult(TestResult.Failed);

@@ -461,15 +461,15 @@ namespace USB_PDModule
 
                                 int dmIndex = iPrevInd;
 
-                                int temp1 = lstOfSVIDs.Count;
-                                int temp2 = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().SVIDs.Count;
+                                int dutSvidCount = lstOfSVIDs.Count;
+                                int vifSvidCount = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().SVIDs.Count;
                                 // The number of SVIDs the DUT returns must equal the VIF count. If
                                 // they differ, no mode is checked.
-                                if (temp2 != temp1)
+                                if (vifSvidCount != dutSvidCount)
                                 {
                                     testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.TC_FAIL);
                                     testObj.TestResultObject.UpdateTestDesc($"SVID count VIF :" +
-                                        $" {temp2} and PD packet : {temp1}");
+                                        $" {vifSvidCount} and PD packet : {dutSvidCount}");
                                 }
                                 else
                                 {

@@ -117,16 +117,16 @@ namespace USB_PDModule
 
         private static List<PDMessage> FindAssertPkts(List<PDMessage> pkts)
         {
-            List<PDMessage> tmp = null;
+            List<PDMessage> assertPkts = null;
             try
             {
-                tmp = pkts.FindAll(x => x.msgType == MsgType.DP_ALT_MODE && (int)x.msgTypeSec == (int)VDMCommandTypeSOP.VDMCommand);
+                assertPkts = pkts.FindAll(x => x.msgType == MsgType.DP_ALT_MODE && (int)x.msgTypeSec == (int)VDMCommandTypeSOP.VDMCommand);
             }
             catch (Exception ex)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.LogFileOnly, MethodBase.GetCurrentMethod().Name + " - " + ex.ToString());
             }
-            return tmp;
+            return assertPkts;
         }
         /// <summary>
         /// Validate DP Aux capture.

@@ -720,12 +720,12 @@ namespace USB_PDModule
                         data.Add(pkt.CurrentRp.DeclaredName());
                         data.Add(pkt.FPGAStopRp.DeclaredName());
                         string message = "";
-                        for (int val1 = 0; val1 < data.Count; val1++)
+                        for (int fieldInd = 0; fieldInd < data.Count; fieldInd++)
                         {
                             // Each field is followed by a comma, so every line ends with a comma.
                             // The byte-list field is written via ToString of the list object, not
                             // as its bytes.
-                            message += data[val1].ToString() + ",";
+                            message += data[fieldInd].ToString() + ",";
                         }
                         file.WriteLine(message);
                     }

@@ -176,24 +176,24 @@ namespace USB_PDModule
                 // occurrence iOccurnInd (zero-based) of the tester message. Without an anchor, it
                 // starts at startIndex. If the anchor is never found, istart stays false, the
                 // second pass matches nothing and the method returns null.
-                for (int temp1 = startIndex; temp1 < msglist.Count; temp1++)
+                for (int anchorInd = startIndex; anchorInd < msglist.Count; anchorInd++)
                 {
                     if (testerinitmsg != null)
                     {
-                        if (msglist[temp1].msgType == testerinitmsg.MsgTyp && msglist[temp1].IsTesterMsg == testerinitmsg.IstesterMsg && msglist[temp1].sopType == testerinitmsg.soptype)
+                        if (msglist[anchorInd].msgType == testerinitmsg.MsgTyp && msglist[anchorInd].IsTesterMsg == testerinitmsg.IstesterMsg && msglist[anchorInd].sopType == testerinitmsg.soptype)
                         {
                             // When the next message has the same type, this one is skipped so that
                             // the last copy in a back-to-back run is the one counted. For example,
                             // Vconn_Swap, Vconn_Swap, GoodCRC counts once, at the second
                             // Vconn_Swap.
-                            if ((temp1 + 1 < msglist.Count) && (msglist[temp1 + 1].msgType == testerinitmsg.MsgTyp))
+                            if ((anchorInd + 1 < msglist.Count) && (msglist[anchorInd + 1].msgType == testerinitmsg.MsgTyp))
                                 continue;
 
                             if (ioccurrence < testerinitmsg.iOccurnInd) ioccurrence++;
                             else
                             {
                                 istart = true;
-                                i_istart_Ind = temp1;
+                                i_istart_Ind = anchorInd;
                                 break;
                             }
                         }
@@ -208,13 +208,13 @@ namespace USB_PDModule
                 }
                 // The scan starts at the anchor itself, so if the anchor and target descriptions
                 // are equal, the anchor can be returned.
-                for (int temp = i_istart_Ind; temp < msglist.Count; temp++)
+                for (int msgInd = i_istart_Ind; msgInd < msglist.Count; msgInd++)
                 {
-                    if (istart && msglist[temp].msgType == Getmsgtype.MsgTyp && msglist[temp].IsTesterMsg == Getmsgtype.IstesterMsg && msglist[temp].sopType == Getmsgtype.soptype)
+                    if (istart && msglist[msgInd].msgType == Getmsgtype.MsgTyp && msglist[msgInd].IsTesterMsg == Getmsgtype.IstesterMsg && msglist[msgInd].sopType == Getmsgtype.soptype)
                     {
                         // The same run rule applies to the target: for a run of identical types,
                         // only the last one can be returned.
-                        if(temp + 1 < msglist.Count && (msglist[temp + 1].msgType == Getmsgtype.MsgTyp && msglist[temp].IsTesterMsg == Getmsgtype.IstesterMsg))
+                        if(msgInd + 1 < msglist.Count && (msglist[msgInd + 1].msgType == Getmsgtype.MsgTyp && msglist[msgInd].IsTesterMsg == Getmsgtype.IstesterMsg))
                             continue;
 
                         // The occurrence index of Getmsgtype is honoured only when there is no
@@ -225,10 +225,10 @@ namespace USB_PDModule
                                 ifnd++;
                                 continue;
                             }
-                        usmsg = msglist[temp];
+                        usmsg = msglist[msgInd];
                         // MsgInd is written on the list element itself, so callers can read its
                         // position from the returned message.
-                        usmsg.MsgInd = temp;
+                        usmsg.MsgInd = msgInd;
                         break;
                     }
 
@@ -262,16 +262,16 @@ namespace USB_PDModule
                 int ioccurrence = 0;
                 bool istart = false;
                 int ifnd = 0;
-                for (int temp1 = iStartIndex; temp1 < msglist.Count; temp1++)
+                for (int msgInd = iStartIndex; msgInd < msglist.Count; msgInd++)
                 {
                     //Find the starting point of VDM messages, VDM Request by tester
                     if (testerinitmsg != null)
                     {
                         // The anchor and the target are matched on the soptyp parameter, not on
                         // the SOP type held in either ValidateMsgSeq.
-                        if (msglist[temp1].vdmCmd == testerinitmsg.VdmInt && msglist[temp1].IsTesterMsg == testerinitmsg.IstesterMsg && msglist[temp1].sopType == soptyp)
+                        if (msglist[msgInd].vdmCmd == testerinitmsg.VdmInt && msglist[msgInd].IsTesterMsg == testerinitmsg.IstesterMsg && msglist[msgInd].sopType == soptyp)
                         {
-                            if (temp1 + 1 < msglist.Count && msglist[temp1 + 1].vdmCmd == testerinitmsg.VdmInt) continue;
+                            if (msgInd + 1 < msglist.Count && msglist[msgInd + 1].vdmCmd == testerinitmsg.VdmInt) continue;
                             if (ioccurrence < testerinitmsg.iOccurnInd) ioccurrence++;
                             else
                             {
@@ -289,12 +289,12 @@ namespace USB_PDModule
 
                     // A target must also carry the expected command type (VdmResp), so a request
                     // with the same VDM command does not match.
-                    if (istart && msglist[temp1].vdmCmd == GetVDMtype.VdmInt && msglist[temp1].IsTesterMsg == GetVDMtype.IstesterMsg && msglist[temp1].sopType == soptyp && msglist[temp1].vdmCmdType == GetVDMtype.VdmResp)
+                    if (istart && msglist[msgInd].vdmCmd == GetVDMtype.VdmInt && msglist[msgInd].IsTesterMsg == GetVDMtype.IstesterMsg && msglist[msgInd].sopType == soptyp && msglist[msgInd].vdmCmdType == GetVDMtype.VdmResp)
                     {
 
                         // As with plain messages, a run of the same VDM command yields only its
                         // last entry.
-                        if (temp1 + 1 < msglist.Count && msglist[temp1 + 1].vdmCmd == GetVDMtype.VdmInt) continue;
+                        if (msgInd + 1 < msglist.Count && msglist[msgInd + 1].vdmCmd == GetVDMtype.VdmInt) continue;
 
                         // Occurrence counting for the target applies only without an anchor. With
                         // an anchor, the first response after it is returned.
@@ -305,8 +305,8 @@ namespace USB_PDModule
                                 continue;
                             }
 
-                        usmsg = msglist[temp1];
-                        usmsg.MsgInd = temp1;
+                        usmsg = msglist[msgInd];
+                        usmsg.MsgInd = msgInd;
                         break;
                     }
                 }
@@ -524,17 +524,17 @@ namespace USB_PDModule
             try
             {
                 int ifnd = 0;
-                for (int temp = 0; temp < msglist.Count; temp++)
+                for (int msgInd = 0; msgInd < msglist.Count; msgInd++)
                 {
                     // In VDM mode, messages match on the VDM command and command type instead of
                     // the message type.
                     if (!Getmsgtype.IsVDMmsg_Validating)
                     {
-                        if (msglist[temp].msgType == Getmsgtype.MsgTyp && msglist[temp].sopType == soptyp && msglist[temp].IsTesterMsg == Getmsgtype.IstesterMsg)
+                        if (msglist[msgInd].msgType == Getmsgtype.MsgTyp && msglist[msgInd].sopType == soptyp && msglist[msgInd].IsTesterMsg == Getmsgtype.IstesterMsg)
                         {
                             // A run of identical messages yields only its last index, as in
                             // Get_PDMessage.
-                            if (temp + 1 < msglist.Count && msglist[temp + 1].msgType == Getmsgtype.MsgTyp)
+                            if (msgInd + 1 < msglist.Count && msglist[msgInd + 1].msgType == Getmsgtype.MsgTyp)
                                 continue;
 
                             // iOccurnInd is zero-based. A value of 1 returns the second separate
@@ -544,23 +544,23 @@ namespace USB_PDModule
                                 ifnd++;
                                 continue;
                             }
-                            usmsgInd = temp;
+                            usmsgInd = msgInd;
                             break;
 
                         }
                     }
                     else
                     {
-                        if (msglist[temp].vdmCmd == Getmsgtype.VdmInt && msglist[temp].vdmCmdType == Getmsgtype.VdmResp && msglist[temp].sopType == soptyp && msglist[temp].IsTesterMsg == Getmsgtype.IstesterMsg)
+                        if (msglist[msgInd].vdmCmd == Getmsgtype.VdmInt && msglist[msgInd].vdmCmdType == Getmsgtype.VdmResp && msglist[msgInd].sopType == soptyp && msglist[msgInd].IsTesterMsg == Getmsgtype.IstesterMsg)
                         {
-                            if (temp + 1 < msglist.Count && msglist[temp + 1].vdmCmd == Getmsgtype.VdmInt && msglist[temp + 1].vdmCmdType == Getmsgtype.VdmResp)
+                            if (msgInd + 1 < msglist.Count && msglist[msgInd + 1].vdmCmd == Getmsgtype.VdmInt && msglist[msgInd + 1].vdmCmdType == Getmsgtype.VdmResp)
                                 continue;
                             if (ifnd < Getmsgtype.iOccurnInd)
                             {
                                 ifnd++;
                                 continue;
                             }
-                            usmsgInd = temp;
+                            usmsgInd = msgInd;
                             break;
                         }
                     }

@@ -339,13 +339,13 @@ namespace USB_PDModule
 
                         if (GetStatus_Msg != null)
                         {
-                            PDOElement temp = null;
-                            PDOElement temp2 = null;
+                            PDOElement reqVoltElement = null;
+                            PDOElement reqCurrElement = null;
 
                             // Either lookup may leave its element null. That silently skips the
                             // matching voltage or current check further down.
-                            UsbPDHelper.TryGetPayloadMsgElement(GetStatus_Msg.PdoList, PDOEnum.Status_EDID, out temp);
-                            UsbPDHelper.TryGetPayloadMsgElement(GetStatus_Msg.PdoList, PDOEnum.Status_Current_Return, out temp2);
+                            UsbPDHelper.TryGetPayloadMsgElement(GetStatus_Msg.PdoList, PDOEnum.Status_EDID, out reqVoltElement);
+                            UsbPDHelper.TryGetPayloadMsgElement(GetStatus_Msg.PdoList, PDOEnum.Status_Current_Return, out reqCurrElement);
                             
                             PDOElement outputVolt = null;
                             PDOElement outputCurrent = null;
@@ -355,11 +355,11 @@ namespace USB_PDModule
                             UsbPDHelper.TryGetPayloadMsgElement(PPS_status_Msg.PdoList, PDOEnum.Output_Current, out outputCurrent);
                             UsbPDHelper.TryGetPayloadMsgElement(PPS_status_Msg.PdoList, PDOEnum.Real_Time_Flags, out realtimeFlag);
 
-                            if (outputVolt != null && temp != null)
+                            if (outputVolt != null && reqVoltElement != null)
                             {
                                 //Max voltage should not exceed +-3% of the sent PPS.
-                                double TempMax = temp.ParamValue * 1.03;
-                                double TempMin = temp.ParamValue * 0.97;
+                                double TempMax = reqVoltElement.ParamValue * 1.03;
+                                double TempMin = reqVoltElement.ParamValue * 0.97;
 
                                 // 0xFFFF marks the output voltage as not supported. It skips the
                                 // range check and records a Pass.
@@ -388,10 +388,10 @@ namespace USB_PDModule
                                 }
                             }
 
-                            if (outputCurrent != null && temp2 != null)
+                            if (outputCurrent != null && reqCurrElement != null)
                             {
                                 // An output current of 0xFF skips the check. Any other value above
-                                // 4 fails, whatever value the tester sent in temp2. temp2 only
+                                // 4 fails, whatever value the tester sent in reqCurrElement. reqCurrElement only
                                 // decides whether this block runs at all.
                                 if (outputCurrent.ParamValue != 0xFF)
                                 {
@@ -548,9 +548,9 @@ namespace USB_PDModule
                 // occurrence is looked up by its position.
                 int ccMsgCtr = 0;
                 // get count of country code messages.
-                for (int index1 = 0; index1 < msglist.Count; index1++)
+                for (int msgInd = 0; msgInd < msglist.Count; msgInd++)
                 {
-                    if ((msglist[index1].msgType == MsgType.Country_Codes) && (msglist[index1].IsTesterMsg == false))
+                    if ((msglist[msgInd].msgType == MsgType.Country_Codes) && (msglist[msgInd].IsTesterMsg == false))
                         ccMsgCtr++;
                 }
 
@@ -570,12 +570,12 @@ namespace USB_PDModule
                         // remaining indexes.
                         if (CCMsg != null)
                         {
-                            PDOElement temp = null;
-                            UsbPDHelper.TryGetPayloadMsgElement(CCMsg.PdoList, PDOEnum.BDO_Size, out temp);
+                            PDOElement dataSizeElement = null;
+                            UsbPDHelper.TryGetPayloadMsgElement(CCMsg.PdoList, PDOEnum.BDO_Size, out dataSizeElement);
 
                             // Integer division. A data size of 6 gives (6 + 5) / 4 = 2, and a data
                             // size of 10 gives 3. The result is capped at 7.
-                            int Expected = (int)((temp.ParamValue + 5) / 4);
+                            int Expected = (int)((dataSizeElement.ParamValue + 5) / 4);
 
                             //Validation for maximum byte length of country code message
                             if (Expected > 7)
@@ -583,26 +583,26 @@ namespace USB_PDModule
                             //To Validate packet Length of CC Message.
                             objHelper.Validate_MsgHeader(testobj, CCMsg, Port_Power_Role.Source, PD_PORT_Type.UFP, true, false, true);
                             //To Validate Extended Header of CC Message.
-                            objHelper.Validate_ExtendedHeader(testobj, CCMsg, Expected, Request_chk.NA, 0, (int)temp.ParamValue, true, IsUnchunkedSupp, -1);
+                            objHelper.Validate_ExtendedHeader(testobj, CCMsg, Expected, Request_chk.NA, 0, (int)dataSizeElement.ParamValue, true, IsUnchunkedSupp, -1);
 
                             // Bytes 2 and 3 form a little-endian count. It must equal half the
                             // data size minus one, so a data size of 6 expects 2.
                             uint CountryCodeLength = ((uint)CCMsg.PdoByteList[3] << 8 | CCMsg.PdoByteList[2]);
 
                             //To Validate Data Size of CC Message with no of Valid CC separated by space (0x20).
-                            if(CountryCodeLength != ((temp.ParamValue/2)-1))
+                            if(CountryCodeLength != ((dataSizeElement.ParamValue/2)-1))
                             {
                                 testobj.AddTest(testobj.MapPacketDetail_PD3(CCMsg, "Country code length is not matched with Datasize.", TestResult.Fail));
                             }
                             // From byte 4 onward, zero bytes are accepted as padding. Every other
                             // byte must be an uppercase letter 'A' to 'Z', and each bad byte adds
                             // a separate Fail entry.
-                            for (int i1 = 4; i1 < CCMsg.PdoByteList.Count; i1++)
+                            for (int byteInd = 4; byteInd < CCMsg.PdoByteList.Count; byteInd++)
                             {
                                 //To Validate Data Size of CC Message is 0x00 filled.
-                                if (CCMsg.PdoByteList[i1] !=0 )
+                                if (CCMsg.PdoByteList[byteInd] !=0 )
                                 {
-                                    if (CCMsg.PdoByteList[i1] < 'A' || CCMsg.PdoByteList[i1] > 'Z')
+                                    if (CCMsg.PdoByteList[byteInd] < 'A' || CCMsg.PdoByteList[byteInd] > 'Z')
                                     {
                                         testobj.AddTest(testobj.MapPacketDetail_PD3(CCMsg, "Country code length is not an ASCII formate with capital letters.", TestResult.Fail));
                                     }
@@ -727,15 +727,15 @@ namespace USB_PDModule
                 else
                     testobj.UpdateTestResult(TestResult.Pass);
 
-                PDOElement temp1 = null;
-                UsbPDHelper.TryGetPayloadMsgElement(ReqMsg.PdoList, PDOEnum.Unchunk_extd_msg, out temp1);
+                PDOElement reqUnchunkedElement = null;
+                UsbPDHelper.TryGetPayloadMsgElement(ReqMsg.PdoList, PDOEnum.Unchunk_extd_msg, out reqUnchunkedElement);
                 VIFElementClass unchunkedElement = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.Unchunked_msg_supprt);
                 if (ModuleHelper.TryGetVIFElementStatus_New(unchunkedElement,
                     testobj, USB_PD_Module_C2_Enums.Unchunked_msg_supprt, true))
                 {
                     // The Request's unchunked bit is compared with the decoded VIF value. It is
                     // only checked when the VIF element status lookup succeeds.
-                    if (temp1.ParamValue != unchunkedElement.DecodedVal)
+                    if (reqUnchunkedElement.ParamValue != unchunkedElement.DecodedVal)
                         testobj.AddTest(testobj.MapPacketDetail_PD3(ReqMsg, "unchunked extended msg support not matched with VI file", TestResult.Fail));
                     else
                         testobj.UpdateTestResult(TestResult.Pass);

@@ -679,8 +679,8 @@ namespace USB_PDModule
                         var item = PD_Helper.BoardCaliData.TBT_IR_Drop_Resistance.ElementAt(i);
                         for (int j = 0; j < item.Value.ChannelData.Count; j++)
                         {
-                            var item2 = item.Value.ChannelData.ElementAt(j);
-                            TBT_Resistance_Data region = item2.Value;
+                            var channelEntry = item.Value.ChannelData.ElementAt(j);
+                            TBT_Resistance_Data region = channelEntry.Value;
                             if (region.Channel == TBT_RESISTANCE_CHANNEL.CHANNEL1 && (item.Key == TBT_IRDRP_Cabel.ONE || item.Key == TBT_IRDRP_Cabel.TWO))
                             {
                                 if (!(region.PA_VBUS_RESISTANCE > 0))
