@@ -290,7 +290,7 @@ namespace USB_PDModule
                     grp.msgList.Add(idealFrame);
                 }
 
-                //Added as part of NI-1.6.32//Request from Validation team to send more Invalid CRC frames
+                //Send more frames with an invalid CRC
                 long[] lsErrorValue = new long[] { 548934, 549058, 802897, 803586, 811074 };
                 // Each corrupted value here gets its own new error frame followed by ten good SOP'
                 // frames. Together with the first block, this makes 6 corrupted frames and 60 good

@@ -63,7 +63,6 @@ namespace USB_PDModule
             return testCaseDetail;
         }
         
-        //Added for Deterministic PD2.0Dr1 changes
         private static TestCaseDetails GetTestCaseDetails_DET(ComplianceTestEnum testCaseEnum)
         {
             //set the details
@@ -108,11 +107,9 @@ namespace USB_PDModule
             }
             return testCaseDetail;
         }
-        //End
 
         
 
-        //Added for Functional/Qc4Func_PD2.0Dr1 changes
         public static TestCaseDetails GetTestCaseDetails_FTS(ComplianceTestEnum testCaseEnum)
         {
             //set the details
@@ -153,9 +150,7 @@ namespace USB_PDModule
             }
             return testCaseDetail;
         }
-        //End
 
-        //Added for USBPD_MFI changes
         private static TestCaseDetails GetTestCaseDetails_MFi(ComplianceTestEnum testCaseEnum)
         {
             //set the details
@@ -197,7 +192,6 @@ namespace USB_PDModule
             }
             return testCaseDetail;
         }
-        //End
 
         #region GetTestCaseDetails_PDMerged
 

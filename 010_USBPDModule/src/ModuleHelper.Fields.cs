@@ -372,7 +372,6 @@ namespace USB_PDModule
         #region Halo
         public static string C2IpAddress = "";
         public static IPConfigType IpConfigType = IPConfigType.Static;
-        // 07-04-22
         public static string C2PortNumber = "";
         public static string C2TesterStatus = "";
 

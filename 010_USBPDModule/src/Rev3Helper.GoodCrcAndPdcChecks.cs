@@ -1117,8 +1117,6 @@ namespace USB_PDModule
         }
 
         //modified copy from above function , should return false if any invalid pts found in starttime/stoptime or signal level issue 
-       // also in future measurement can return POP, NOK status for getting the next sequence sample or rejecting the sample
-        //05-10-22 considering stop time and start time for measurement support hence changing the signature
         public bool GetMinandMaxfrmChunk(BRIVATRAWfm grlwfm, double dstarttime,double dstoptime ,int subsampleratio, out double MaxValue, out double MinValue,out double dMaxValuetime, out double dMinvaluetime)
         {
             bool ret = false;

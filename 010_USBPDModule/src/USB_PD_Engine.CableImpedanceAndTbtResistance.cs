@@ -331,8 +331,8 @@ namespace USB_PDModule
                 if (irDrop.cableType == (int)CableType.TestCable_StaticDPSVIDType ||
                     irDrop.cableType == (int)CableType.C2_Cable_TBT ||
                     irDrop.cableType == (int)CableType.DP_4_Cable_Diff_6_end_Diff ||
-                    irDrop.cableType == (int)CableType.UHBR_Cable  //2022.05.25//New cable added acc to SI CI 20 G
-                    || irDrop.cableType == (int)CableType.DP2_1_UHBR10_Cable_No_BER_Detection)//2022.07.04
+                    irDrop.cableType == (int)CableType.UHBR_Cable
+                    || irDrop.cableType == (int)CableType.DP2_1_UHBR10_Cable_No_BER_Detection)
                 {
                     _result = FWAppObj.FWHost.ShowMessage("Please ensure that Cable Orientation is same in Port1 and Port2",
                         "Cable Orientation", MessageBoxButtons.OK,
