@@ -267,7 +267,7 @@ namespace USB_PDModule
                                         // Channel 3 is averaged across the PS_RDY window, from its
                                         // start time for a length equal to its duration. Zero or
                                         // less means no sample was captured.
-                                        dAvg = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, dStartTime, dTimeInMS, out dPklevel, out dAvgMax, true);
+                                        dAvg = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS, dStartTime, dTimeInMS, out dPklevel, out dAvgMax, true);
 
                                         // Only an exact 5.0 is treated as fixed 5V. It has its own
                                         // window of 4.75 V to 5.5 V.

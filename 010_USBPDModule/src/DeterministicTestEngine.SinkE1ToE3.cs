@@ -147,7 +147,7 @@ namespace USB_PDModule
                         //50-50-pulse: Total 80(4.0sec)
                         for (int t = 0; t < 80; t++)
                         {
-                            tm1 = (double)FWAppObj.FWHost.RTDataManager.GetValueAtTime(3, dt);//VBus 4.95-0.15=4.8
+                            tm1 = (double)FWAppObj.FWHost.RTDataManager.GetValueAtTime((int)LSADC_Channel.VBUS, dt);//VBus 4.95-0.15=4.8
                             if (tm1 < 2)//vSave5V
                                 VBusFellBelowSafeV5 = true;
                             else if (tm1 > 4.75) //PDC: Min >4.8

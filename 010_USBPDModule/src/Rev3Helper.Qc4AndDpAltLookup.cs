@@ -280,7 +280,7 @@ namespace USB_PDModule
                                                                         // starting at the PS_RDY start time. The arguments
                                                                         // 3, 0.25 and true are passed as they stand. The
                                                                         // result is compared against the 4.5–5.5 V window.
-                                                                        double dSrcVoltage = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, oPDMessage.dStartTime, 0.25, true);
+                                                                        double dSrcVoltage = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS, oPDMessage.dStartTime, 0.25, true);
 
                                                                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DeveloperMode, string.Format("Validate_PDC_Tester_QC4_IOP -->> Vbus Voltage : {0} at time {1}", dSrcVoltage, oPDMessage.dStartTime));
 

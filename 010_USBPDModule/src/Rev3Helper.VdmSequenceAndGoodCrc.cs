@@ -155,8 +155,8 @@ namespace USB_PDModule
             {
                 // Channel 3 is averaged twice from the same start time: once over a window of 1
                 // and once over the full start-to-stop span.
-                double dPre_VbusVtg = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, dstarttime, 1, true);
-                double dPost_VbusVtg = FWAppObj.FWHost.RTDataManager.GetAverageValue(3, dstarttime, dstoptime - dstarttime, true);
+                double dPre_VbusVtg = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS, dstarttime, 1, true);
+                double dPost_VbusVtg = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS, dstarttime, dstoptime - dstarttime, true);
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.ErrorLog, "start time " + dstarttime.ToString() + " stop time " + dstoptime.ToString());
                 // The logged "previous" value is half of the earlier average, not the value used
                 // in the comparison.
