@@ -13,11 +13,11 @@ namespace USB_PDModule
         /// <summary>
         /// Replaces a null Status with NA so callers can compare the value without a null check.
         /// </summary>
-        private static Status? GetNotNullRef(Status? accPR_SRC)
+        private static Status? GetNotNullRef(Status? status)
         {
-            if (!accPR_SRC.HasValue)
-                accPR_SRC = Status.NA;
-            return accPR_SRC;
+            if (!status.HasValue)
+                status = Status.NA;
+            return status;
         }
 
         public FwMsgGrp Config_Consistency_Tests7()
