@@ -237,7 +237,6 @@ namespace USB_PDModule
                 int j = initMsg.iPktIndex;
                 while (j < msglst.Count)
                 {
-                    string s = msglst[j].msgType.DeclaredName();
                     if (((initMsg.IsVDMmsg_Validating == IsVDMmsg) && (msglst[j].msgType == initMsg.MsgTyp) && (msglst[j].IsTesterMsg == initMsg.IstesterMsg) && (msglst[j].sopType == initMsg.soptype)))
                     {
                         // For VDM checks the command and command type must also match; other
