@@ -140,24 +140,24 @@ namespace USB_PDModule
                         testObj.TestResultObject.MapPacketDetails(objMsgSrcCap, testObj.TestResultObject);
                          //For VBus rise from SafeOv
                         double dtSafeV5 = 0.0;
-                        double tm1 = 0.0;
+                        double vbusVolt = 0.0;
                         bool VBusFellBelowSafeV5 = false;
                         bool VBusHighRisingAfterFallBelowSafeV5 = false;
-                        double dt = objMsgSrcCap.dStopTime;
+                        double sampleTime = objMsgSrcCap.dStopTime;
                         //50-50-pulse: Total 80(4.0sec)
                         for (int t = 0; t < 80; t++)
                         {
-                            tm1 = (double)FWAppObj.FWHost.RTDataManager.GetValueAtTime((int)LSADC_Channel.VBUS, dt);//VBus 4.95-0.15=4.8
-                            if (tm1 < 2)//vSave5V
+                            vbusVolt = (double)FWAppObj.FWHost.RTDataManager.GetValueAtTime((int)LSADC_Channel.VBUS, sampleTime);//VBus 4.95-0.15=4.8
+                            if (vbusVolt < 2)//vSave5V
                                 VBusFellBelowSafeV5 = true;
-                            else if (tm1 > 4.75) //PDC: Min >4.8
+                            else if (vbusVolt > 4.75) //PDC: Min >4.8
                                 {
                                      // A reading above 4.75 V counts as VBUS up only after a prior
                                      // reading below 2 V. This skips the high VBUS still present
                                      // before the reset takes it down.
                                      if (VBusFellBelowSafeV5)
                                     {
-                                        dtSafeV5 = dt;
+                                        dtSafeV5 = sampleTime;
                                         VBusHighRisingAfterFallBelowSafeV5 = true;
                                     }
                             }
@@ -167,7 +167,7 @@ namespace USB_PDModule
                                 break;
                             // The 0.05 s step sets the resolution of dtSafeV5. A rise anywhere
                             // inside a step is reported at the sample time, up to 50 ms late.
-                            dt = dt + 0.05;
+                            sampleTime = sampleTime + 0.05;
                         }
                         // Picks the packet after the tester's reset. Only a reset type counts
                         // toward the 310 ms early-abort check.

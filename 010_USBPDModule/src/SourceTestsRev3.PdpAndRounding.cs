@@ -125,14 +125,14 @@ namespace USB_PDModule
         {
             // Truncates to noOfDigits decimals, then rounds up to a multiple of roundDownLimit in
             // those units. With value 2.2222, 3 digits, limit 10: 2222 → 2230 → 2.23.
-            double s = 0, finalValue = 0;
+            double scaled = 0, finalValue = 0;
             try
             {
 
                 double multiplier = Math.Pow(10, noOfDigits);
-                s = Math.Truncate(value * multiplier);
+                scaled = Math.Truncate(value * multiplier);
 
-                finalValue = (Math.Ceiling(s / roundDownLimit) * roundDownLimit) / multiplier;
+                finalValue = (Math.Ceiling(scaled / roundDownLimit) * roundDownLimit) / multiplier;
             }
             catch (Exception e) { FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.InfoLog, "Extension=>RoundDown()" + e); }
             return finalValue;
@@ -144,12 +144,12 @@ namespace USB_PDModule
         /// </summary>
         public double RoundDown_Custom(double value, int noOfDigits, int roundDownLimit)
         {
-            double s = 0, finalValue = 0;
+            double scaled = 0, finalValue = 0;
             try
             {
                 double multiplier = Math.Pow(10, noOfDigits);
-                s = Math.Truncate(value * multiplier);
-                var reminder = Math.Floor(s / roundDownLimit);
+                scaled = Math.Truncate(value * multiplier);
+                var reminder = Math.Floor(scaled / roundDownLimit);
 
                 finalValue = (reminder * roundDownLimit) / multiplier;
             }
