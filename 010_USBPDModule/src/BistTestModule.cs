@@ -305,7 +305,7 @@ namespace USB_PDModule
                     int stIndex = -1;
                     // The GoodCRC search starts from bistStartIndex, not from the index where the
                     // request was found.
-                    PDMessage pdGoodCrcMessage = PDStateMachine.VerifyGoodCRCresponse(msgList, pdMsgBIST.msgType, (int)bistStartIndex, true, out stIndex, out bVoltWrong); // PSPEC V3 : 1.2 PUT : Addition of GCRC checks
+                    PDMessage pdGoodCrcMessage = PDStateMachine.VerifyGoodCRCresponse(msgList, pdMsgBIST.msgType, bistStartIndex, true, out stIndex, out bVoltWrong); // PSPEC V3 : 1.2 PUT : Addition of GCRC checks
 
                     if (pdGoodCrcMessage != null && pdGoodCrcMessage.msgType == MsgType.GoodCrc)
                     {

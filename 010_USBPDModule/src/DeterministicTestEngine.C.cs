@@ -880,7 +880,7 @@ namespace USB_PDModule
 
                     double dWinStart = 0; double dWinEnd = 0;
 
-                    double dRXD = (double)0.2;
+                    double dRXD = 0.2;
 
                     double sum = 0;
 

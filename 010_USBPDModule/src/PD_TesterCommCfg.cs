@@ -2318,7 +2318,7 @@ public class PD_TesterCommCfg
         {
             try
             {
-                m_StrmSrv.StartHsadcRead(Convert.ToInt32(10000000));
+                m_StrmSrv.StartHsadcRead(10000000);
                 WaitFor(5000);
                 m_StrmSrv.StopHsadcRead(false, "", LSADC_Channel.Lsadc_ObservationPoint_Vol);
                 WaitFor(300);
@@ -2581,7 +2581,7 @@ public class PD_TesterCommCfg
                 WaitFor(100);
                 Send_BIST_TestData(RxTestEnum.BusIdleTest_NoNoise, 1, sopTy);
                 WaitFor(100);
-                m_StrmSrv.StartHsadcRead(Convert.ToInt32(10000000));
+                m_StrmSrv.StartHsadcRead(10000000);
                 WaitFor(2000);
                 m_StrmSrv.StopHsadcRead(true, strFileName, LSADC_Channel.Lsadc_ObservationPoint_Vol);
                 WaitFor(1000);

@@ -306,7 +306,7 @@ namespace USB_PDModule
                         if (qcmsgCC != null)
                         {                          
                             var  maxLv = 0.0;
-                            var  minLv = (double)0.0;
+                            var  minLv = 0.0;
                             var vbus_raise = 0.275;
                             var voltVbusRaiseVal = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS, cc_line.dStartTime + vbus_raise, 0.1 , out maxLv, out minLv , true);
                             // Searches for VBUS crossing 0.8 V starting one second before the

@@ -85,7 +85,7 @@ namespace USB_PDModule.BC_1_2_Tests
                         // enum name, so a class must be named exactly like its enum value. First
                         // throws when nothing matches, which ends the whole run through the outer
                         // catch.
-                        Type testcaseType = executingAssembly.GetTypes().First(t => t.Name.ToString().ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
+                        Type testcaseType = executingAssembly.GetTypes().First(t => t.Name.ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
 
                         if (testcaseType != null)
                         {

@@ -40,7 +40,7 @@ namespace USB_PDModule.CBChargerTest
                     return bStatus;
                 // The runtime class name is used as the test case name, so renaming the class
                 // changes the name passed to the contract call.
-                String strTestCaseName = GetType().Name.ToString().Trim();
+                String strTestCaseName = GetType().Name.Trim();
                 ObjCommonConfi.objTester.SetTesterMsgRevNum(2, true);
                 ReturnStatus objReturnStatus = ObjCommonConfi.SimulatePDContract(SelvaDex.ControllerConfigEnum.Adaptive_Présence_Sensation_contrôleurs, RpValue.Rp_3A_0, null,
                                             new Configure_PDC(MsgType.SOP), strTestCaseName, false , ChannelList, true, iEstMsgCnt: 2);

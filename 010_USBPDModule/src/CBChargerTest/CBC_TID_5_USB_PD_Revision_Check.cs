@@ -50,7 +50,7 @@ namespace USB_PDModule.CBChargerTest
             }
             catch (System.Exception exp)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, this.GetType().Name.ToString() + " -->> Exception :: Configuration :: " + exp, DebLogIdentifier.PDM);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, this.GetType().Name + " -->> Exception :: Configuration :: " + exp, DebLogIdentifier.PDM);
                 bStatus = false;
             }
             return bStatus;
@@ -98,7 +98,7 @@ namespace USB_PDModule.CBChargerTest
             }
             catch (System.Exception exp)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, this.GetType().Name.ToString() + " -->> Exception :: Validation :: " + exp, DebLogIdentifier.PDM);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, this.GetType().Name + " -->> Exception :: Validation :: " + exp, DebLogIdentifier.PDM);
                 ObjTestCaseDetails.TestResultObject.UpdateTestDesc("Unknown exception, re-run and confirm the failure");
                 // On an exception the top-level result becomes INCOMPLETE, but step 1 is still
                 // added below with whatever it recorded before the exception.

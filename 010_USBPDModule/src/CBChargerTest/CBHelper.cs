@@ -1181,8 +1181,8 @@ namespace USB_PDModule.CBChargerTest
             {
                 // For fixed PDOs, the requested current is passed as both operating and maximum
                 // current.
-                m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)iReqIndex, (double)ReqCurrent, (double)ReqCurrent, false, false, true, true);
-                m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)iReqIndex, (double)ReqCurrent, (double)ReqCurrent, false, false, true, true);
+                m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)iReqIndex, ReqCurrent, ReqCurrent, false, false, true, true);
+                m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)iReqIndex, ReqCurrent, ReqCurrent, false, false, true, true);
             }
 
             m_ObjCommonConfi.WaitFor(1000);
@@ -1771,13 +1771,13 @@ namespace USB_PDModule.CBChargerTest
                 VoltageAndCurrentConfig config = new VoltageAndCurrentConfig(PDOList[pdoIndex].PsIndex + 1, voltage_Volt, current_Amp, 0);
                 if (PDOList[pdoIndex].supplytype == PowerSupplyType.SPR_ProgrammablePowerSupply)
                 {
-                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedVoltage, (double)config.RequestedCurrent, false, false);
-                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedVoltage, (double)config.RequestedCurrent, false, false);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedVoltage, config.RequestedCurrent, false, false);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedVoltage, config.RequestedCurrent, false, false);
                 }
                 else
                 {
-                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedCurrent, (double)config.RequestedCurrent, false, false, false, true);
-                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedCurrent, (double)config.RequestedCurrent, false, false, false, true);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedCurrent, config.RequestedCurrent, false, false, false, true);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedCurrent, config.RequestedCurrent, false, false, false, true);
                 }
 
                 m_ObjCommonConfi.WaitFor(1000);
@@ -1887,13 +1887,13 @@ namespace USB_PDModule.CBChargerTest
 
                 if (PDOList[pdoIndex].supplytype == PowerSupplyType.SPR_ProgrammablePowerSupply)
                 {
-                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedVoltage, (double)config.RequestedCurrent, false, false);
-                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedVoltage, (double)config.RequestedCurrent, false, false);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedVoltage, config.RequestedCurrent, false, false);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedVoltage, config.RequestedCurrent, false, false);
                 }
                 else
                 {
-                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedCurrent, (double)config.RequestedCurrent, false, false, false, true);
-                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedCurrent, (double)config.RequestedCurrent, false, false, false, true);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedCurrent, config.RequestedCurrent, false, false, false, true);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedCurrent, config.RequestedCurrent, false, false, false, true);
                 }
 
                 m_ObjCommonConfi.WaitFor(1000);

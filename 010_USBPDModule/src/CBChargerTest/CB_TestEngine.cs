@@ -78,7 +78,7 @@ namespace USB_PDModule.CBChargerTest
                             m_ObjCommonConfi.DebugLogging(testObj.TestCaseEnum.DeclaredName(), true, (DateTime.Now).ToLongTimeString(), testObj);
                             m_ObjCommonConfi.objTester.MaskPacketErrors((MaskPacketError)(0));
                             // Get the type using the typeName. For the full name of Class include namespace also with dot
-                            Type type = assembly.GetTypes().First(t => t.Name.ToString().ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
+                            Type type = assembly.GetTypes().First(t => t.Name.ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
 
                             if (type != null)
                             {

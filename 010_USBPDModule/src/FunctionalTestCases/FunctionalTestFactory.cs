@@ -105,7 +105,7 @@ namespace USB_PDModule.FunctionalTestCases
                         // ignoring case. If no type matches, the test is skipped silently and only
                         // the debug log entry below is written.
                         Type testCaseType = m_executingAssembly.GetTypes()
-                            .FirstOrDefault(t => t.Name.ToString().ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
+                            .FirstOrDefault(t => t.Name.ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
 
                         if (testCaseType != null)
                         {

@@ -540,7 +540,7 @@ namespace USB_PDModule.FunctionalTestCases
                 dStTime_Sec += 0.005;
                 double AvgValue = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS_CURRENT, dStTime_Sec, dTimeInterval_Sec, true);
                 AvgValue = Math.Abs(AvgValue);
-                double dStpTimeofWindow = ((double)dStTime_Sec + dTimeInterval_Sec);
+                double dStpTimeofWindow = (dStTime_Sec + dTimeInterval_Sec);
                 ObjFuncHelper.MinVoltValidation = dMinvalue_amp;
 
                 if (AvgValue >= ObjFuncHelper.MinVoltValidation &&

@@ -694,7 +694,7 @@ namespace USB_PDModule.IRDrop
             }
             catch (Exception)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, MethodBase.GetCurrentMethod().Name.ToString());
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, MethodBase.GetCurrentMethod().Name);
             }
 
             //For Stopping the Streamer
@@ -1711,7 +1711,7 @@ namespace USB_PDModule.IRDrop
             }
             catch (Exception)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, MethodBase.GetCurrentMethod().Name.ToString());
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Debug, MethodBase.GetCurrentMethod().Name);
             }
 
             //For Stopping the Streamer

@@ -117,7 +117,7 @@ namespace USB_PDModule.MFiTestCases
 
 
                         //Get the Type of the Class in the Assembly
-                        var TypeObj = asm.GetTypes().FirstOrDefault(t => t.Name.ToString().ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
+                        var TypeObj = asm.GetTypes().FirstOrDefault(t => t.Name.ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
 
                         if (TypeObj != null)
                         {

@@ -116,8 +116,8 @@ namespace USB_PDModule.MFiTestCases
                     {
                         // Fixed PDO request: first loads the data buffer, then writes the
                         // object-position register.
-                        m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.Rigidbuffer60, (UInt32)(PDOIndex), (double)pdoMaxCurr, (double)pdoMaxCurr, false, false, false, false, Request_Cfg_Type.CFG_VALID, true, false, false, false);
-                        m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.REQ_OBJ_POS_B0, (UInt32)(PDOIndex), (double)pdoMaxCurr, (double)pdoMaxCurr, false, false, false, false, Request_Cfg_Type.CFG_VALID, true, false, false, false);
+                        m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.Rigidbuffer60, (UInt32)(PDOIndex), pdoMaxCurr, pdoMaxCurr, false, false, false, false, Request_Cfg_Type.CFG_VALID, true, false, false, false);
+                        m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.REQ_OBJ_POS_B0, (UInt32)(PDOIndex), pdoMaxCurr, pdoMaxCurr, false, false, false, false, Request_Cfg_Type.CFG_VALID, true, false, false, false);
                         // Setting this to 0 turns off voltage matching in GetRequestPacketSequence
                         // for Fixed PDOs.
                         pdo_MaxVolt = 0;
@@ -832,11 +832,11 @@ namespace USB_PDModule.MFiTestCases
 
             if (powerSupply == PowerSupplyType.FixedSupply)
             {
-                m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.Rigidbuffer60, (UInt32)(PDOIndex), (double)PDOMaxCurr, (double)PDOMaxCurr, false, false, false, false, Request_Cfg_Type.CFG_VALID, true, false, false, false);
+                m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.Rigidbuffer60, (UInt32)(PDOIndex), PDOMaxCurr, PDOMaxCurr, false, false, false, false, Request_Cfg_Type.CFG_VALID, true, false, false, false);
                 // Communication is switched off between the two register writes and back on before
                 // the group is configured; this order is kept for both Fixed and PPS requests.
                 m_ObjCommonConfi.objTester.IsTesterCommEn = false;
-                m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.REQ_OBJ_POS_B0, (UInt32)(PDOIndex), (double)PDOMaxCurr, (double)PDOMaxCurr, false, false, false, false, Request_Cfg_Type.CFG_VALID, true, false, false, false);
+                m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.REQ_OBJ_POS_B0, (UInt32)(PDOIndex), PDOMaxCurr, PDOMaxCurr, false, false, false, false, Request_Cfg_Type.CFG_VALID, true, false, false, false);
                 // For a Fixed supply the returned voltage is 0, which makes
                 // GetRequestPacketSequence skip the output-voltage match and match only on object
                 // position and current.
@@ -844,9 +844,9 @@ namespace USB_PDModule.MFiTestCases
             }
             else if (powerSupply == PowerSupplyType.PPS)
             {
-                m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.Rigidbuffer60, (UInt32)(PDOIndex), (double)dVoltMax, PDOMaxCurr, false, false, Request_Cfg_Type.CFG_VALID, true, 1, false, false);
+                m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.Rigidbuffer60, (UInt32)(PDOIndex), dVoltMax, PDOMaxCurr, false, false, Request_Cfg_Type.CFG_VALID, true, 1, false, false);
                 m_ObjCommonConfi.objTester.IsTesterCommEn = false;
-                m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.REQ_OBJ_POS_B0, (UInt32)(PDOIndex), (double)dVoltMax, PDOMaxCurr, false, false, Request_Cfg_Type.CFG_VALID, true, 1, false, false);
+                m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.REQ_OBJ_POS_B0, (UInt32)(PDOIndex), dVoltMax, PDOMaxCurr, false, false, Request_Cfg_Type.CFG_VALID, true, 1, false, false);
             }
 
             FwMsgGrp ReqMsgGrp = new FwMsgGrp();
@@ -1167,11 +1167,11 @@ namespace USB_PDModule.MFiTestCases
                     {
                         PDOData pdoData = UsbPDHelper.GetHeaderDetails(pdMsgs[i].Header, pdMsgs[i].sopType, pdMsgs[i].msgType);
                         PDOElement specLevelElm = pdoData.GetPDOElement(PDOEnum.SPECIFICATION_REVISION);
-                        if (specLevelElm.DecValue == Convert.ToDouble(2))
+                        if (specLevelElm.DecValue == 2)
                         {
                             SpecRev = PD_Spec_Revision.SPEC_REV2;
                         }
-                        else if (specLevelElm.DecValue == Convert.ToDouble(1))
+                        else if (specLevelElm.DecValue == 1)
                         {
                             SpecRev = PD_Spec_Revision.SPEC_REV1;
                         }

@@ -405,7 +405,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                 ObjFwList = new FwMsgCfg(true, true, SOP_TYPE.TYPE0, false);
                 // The header is for a Get_Sink_Cap on SOP. The meaning of the value 2 is fixed by
                 // UpdateHeader.
-                ObjFwList.UpdateHeader(MsgType.GetSinkCapMsg, (int)2, 0, false);
+                ObjFwList.UpdateHeader(MsgType.GetSinkCapMsg, 2, 0, false);
                 objControllerConfigList.msgList.Add(ObjFwList);
             }
             catch (Exception ex)

@@ -237,7 +237,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                 m_ObjComm.objTester.IsTesterCommEn = false;
                 objControllerConfigList.cfgType = FwMsgCfgType.FwMsgCfgListType;
                 ObjFwList = new FwMsgCfg(true, true, SOP_TYPE.TYPE0, false);
-                ObjFwList.UpdateHeader(MsgType.GetSinkCapMsg, (int)2, 0, false);
+                ObjFwList.UpdateHeader(MsgType.GetSinkCapMsg, 2, 0, false);
                 objControllerConfigList.msgList.Add(ObjFwList);
             }
             catch (Exception ex)

@@ -373,7 +373,7 @@ namespace USB_PDModule.QCTestCases
 
         public Double ValidtePDSpecRev(List<PDMessage> data, out PDMessage msg)
         {
-            Double returnValue = (double)0.0;
+            Double returnValue = 0.0;
             msg = null;
             ValidateMsgSeq reqSeq = null;
             reqSeq = new ValidateMsgSeq(MsgType.PD_SRC_CAP, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.MsgTyp_Fixed_supply);

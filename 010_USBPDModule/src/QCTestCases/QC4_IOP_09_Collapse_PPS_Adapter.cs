@@ -171,7 +171,7 @@ namespace USB_PDModule.QCTestCases
 
                     bool TestCompleted = false;
                     double stopConditionLoadValue = -1;
-                    double safe5VLmt = (double)0.25;
+                    double safe5VLmt = 0.25;
                     // With tStartOfCurrentLoad of 1 and the 0.25 margin this rounds to 0.75.
                     double vBusStableWithRequiredTime = Math.Round(tStartOfCurrentLoad - safe5VLmt, 3);
                     decimal timeLimit = (decimal)vBusStableWithRequiredTime;

@@ -146,7 +146,7 @@ namespace USB_PDModule.Robustness
                 // nothing matches; the catch turns that into null so the test case is skipped
                 // instead of ending the whole run. If several types match, the first one found
                 // wins.
-                result = assembly.GetTypes().First(t => t.Name.ToString().ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
+                result = assembly.GetTypes().First(t => t.Name.ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
             }
             catch (Exception ex)
             {

@@ -74,7 +74,7 @@ namespace USB_PDModule.SourcePowerTests
                         }
 
                         PDTestResult DebugOutputPOffset = new PDTestResult(ObjTestCaseDetails.DisplayName + "_PDO Type_" +
-                            PDOList[iPDOIndexToTest].supplytype.DeclaredName() + "_PDO_" + (iPDOIndexToTest + 1).ToString(), ((int)iPDOIndexToTest + 1));
+                            PDOList[iPDOIndexToTest].supplytype.DeclaredName() + "_PDO_" + (iPDOIndexToTest + 1).ToString(), (iPDOIndexToTest + 1));
 
 
                         double dRRequestVol = PDOList[iPDOIndexToTest].Voltage;

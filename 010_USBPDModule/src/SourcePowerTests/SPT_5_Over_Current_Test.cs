@@ -171,7 +171,7 @@ namespace USB_PDModule.SourcePowerTests
                                         {
                                             uint Src_PD_OCP_UV_Threshold_Percentage = temp.SpecVal;
                                             double Src_PD_OCP_UV_Threshold_Percentage_value = Src_PD_OCP_UV_Threshold_Percentage / 100.0;
-                                            Src_PD_OCP_UV_Threshold = (double)vOperatingVoltage * Src_PD_OCP_UV_Threshold_Percentage_value;
+                                            Src_PD_OCP_UV_Threshold = vOperatingVoltage * Src_PD_OCP_UV_Threshold_Percentage_value;
                                         }
                                     }
                                     else

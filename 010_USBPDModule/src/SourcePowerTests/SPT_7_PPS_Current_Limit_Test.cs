@@ -288,7 +288,7 @@ namespace USB_PDModule.SourcePowerTests
                                     // Returns a negative value when no matching load packet
                                     // follows prevPktIndex. The step is then marked incomplete,
                                     // and the loop ends without an entry in DicVbusLimit.
-                                    pktIndex = pd3_pps_obj.GetEloadPacketIndex(prevPktIndex, (decimal)nextCrntLimit, (decimal)prevEloadCrnt, prevMsgType, prevMsgInd);
+                                    pktIndex = pd3_pps_obj.GetEloadPacketIndex(prevPktIndex, nextCrntLimit, (decimal)prevEloadCrnt, prevMsgType, prevMsgInd);
                                     if (pktIndex < 0)
                                     {
                                         step5Result.UpdateTestResult(TestResult.Incomplete);
@@ -378,7 +378,7 @@ namespace USB_PDModule.SourcePowerTests
                                 int prevMsgInd = 0;
                                 while (!secondCycleVariationDone)
                                 {
-                                    int pktIndex = pd3_pps_obj.GetEloadPacketIndex(prevPktIndex, (decimal)eCrnt, (decimal)eCrntTemp, prevMsgType, prevMsgInd);
+                                    int pktIndex = pd3_pps_obj.GetEloadPacketIndex(prevPktIndex, eCrnt, (decimal)eCrntTemp, prevMsgType, prevMsgInd);
                                     // Phase one: eCrntTemp is -1.0, so no packet matches it, and
                                     // load packets are consumed as increments until none is found.
                                     // Phase two starts with eCrntTemp set to 0.0, and packets are
@@ -581,7 +581,7 @@ namespace USB_PDModule.SourcePowerTests
             {
                 // 20 % of the current, so the decrement stops near 80 %. For 3 A, the step is 0.6
                 // A.
-                double DecrementStepSize = (double)current * 0.2;//decrment up to 80% of the required current i.e. 20% of actual current required
+                double DecrementStepSize = current * 0.2;//decrment up to 80% of the required current i.e. 20% of actual current required
                 // The maximum voltage contract is set up first; the current sequence then runs at
                 // that voltage.
                 SendRequestMsg(pdoIndex, current, maxVoltage, false);
