@@ -507,7 +507,7 @@ namespace USB_PDModule.FunctionalTestCases
                             dcTimeDiff = dTmp_StepBStart - dTmp_StepAStart;
                             // Runs the timing check only when ValStp_9_11 stored an index and that
                             // index still points inside the list.
-                            if (listValidationParameters.Count > iLstStep19Ele && iLstStep19Ele != -1)  // bug id 35522 handling if the step is not present in the list
+                            if (listValidationParameters.Count > iLstStep19Ele && iLstStep19Ele != -1)  // handling if the step is not present in the list
                                 ObjFuncHelper.ValidateTimeDiff(listValidationParameters[iLstStep19Ele].objTestResult, PDSpecLimits.tTryCCDebounce_Min,
                                 PDSpecLimits.tTryCCDebounce_Max +
                                 PDSpecLimits.tVBUSON_Max, dcTimeDiff, true,
@@ -654,7 +654,7 @@ USB_PD_Module_C2_Enums.CNTRL_TYPE_C_IS_VCONN_POWERED_ACCESSORY, true))
                 // result goes in. When the VCONN status was read, that entry is the Step-9
                 // state-transition result just added above. Validate uses this index to attach the
                 // Attached.SRC timing check to it. The value stays -1 until this line runs.
-                iLstStep19Ele = listValidationParameters.Count - 1;     // bug id 35522 handling if the step is not present in the list
+                iLstStep19Ele = listValidationParameters.Count - 1;     // handling if the step is not present in the list
                 listValidationParameters.Add(new ValidationParameters(tstObj_9P1, "Step-9", TestValIndex.id_5));
 
                 listValidationParameters.Add(new ValidationParameters(tstObj_16, "Step-10", TestValIndex.id_6));

@@ -19,7 +19,7 @@ namespace USB_PDModule.FunctionalTestCases
         public TD_4_8_2_DRP_Connect_Debug_Accessory_Test(TestCaseHelper.TestCaseDetails objTestCaseDetails, PD_TesterCommCfg objCommonConfi, FunctionalHelper objFunHelper)
             : base(objTestCaseDetails, objCommonConfi, objFunHelper)
         {
-            //#6956 Need to modify the sub ratio for this test case
+            //This test case needs its own sub ratio
             uiSubSamplingRatio = ModuleHelper.SetSamplingRatio(500);
 
         }

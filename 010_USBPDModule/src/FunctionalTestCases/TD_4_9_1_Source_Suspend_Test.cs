@@ -48,7 +48,7 @@ namespace USB_PDModule.FunctionalTestCases
             bIsKGDHost = false;
             bIsDataEnumerationAutomated = false;
 
-            //#6956 Need to modify the sub ratio for this test case
+            //This test case needs its own sub ratio
             uiSubSamplingRatio = ModuleHelper.SetSamplingRatio(50);
 
         }

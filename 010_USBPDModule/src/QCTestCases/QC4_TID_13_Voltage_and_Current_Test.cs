@@ -428,7 +428,6 @@ namespace USB_PDModule.QCTestCases
                                             }
                                             else
                                             {
-                                                //Inserted as per bugID #5632
                                                 child.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                                 child.UpdateTestDesc("DUT sent reject message for the tester request, Please verify the protocol capture and confirm the failure");
                                                 ObjTestCaseDetails.TestResultObject.AddTest(child);

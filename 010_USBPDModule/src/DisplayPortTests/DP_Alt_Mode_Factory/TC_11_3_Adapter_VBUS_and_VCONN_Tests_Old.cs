@@ -330,7 +330,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     fwMsgGrp.msgList.Add(fwMsgCfg);
 
 
-                    //Additional setting to apply during Tc 11.3. Ref - #1
+                    //Additional setting to apply during Tc 11.3.
                     fwMsgCfg = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                     // The first argument is 1 here and 0 in the other pairs, so this middle pair
                     // differs from the surrounding ones.
