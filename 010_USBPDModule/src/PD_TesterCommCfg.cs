@@ -2020,8 +2020,7 @@ public class PD_TesterCommCfg
         }
         private bool IsAssertionTestReq(PDMessage msg)
         {
-            bool bRes = false;
-            return bRes;
+            return false;
         }
 
         public bool IsuserStopped()

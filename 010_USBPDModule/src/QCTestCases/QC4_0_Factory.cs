@@ -329,19 +329,16 @@ namespace USB_PDModule.QCTestCases
             {
                 if (ModuleHelper.IsVIFLoaded)
                 {
-                    VIFElementClass elem = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PRL_SOP_U_Supported);
-                    return elem;
+                    return ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PRL_SOP_U_Supported);
                 }
                 else
                 {
-                    VIFElementClass elem = ModuleHelper.GetDeviceCaps_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PRL_SOP_U_Supported);
-                    return elem;
+                    return ModuleHelper.GetDeviceCaps_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PRL_SOP_U_Supported);
                 }
             }
             else
             {
-                VIFElementClass elem = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PRL_SOP_U_Supported);
-                return elem;
+                return ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PRL_SOP_U_Supported);
             }
         }
 

@@ -46,8 +46,7 @@ namespace USB_PDModule.QCTestCases.QC5
         public override bool PreConfigure()
         {
             // No pre-configuration step exists for this case; it always reports false.
-            bool result = false;
-            return result;
+            return false;
         }
 
         /// <summary>
