@@ -76,7 +76,7 @@ namespace USB_PDModule.CBChargerTest
                         if (testObj.IsSelected)
                         {
                             m_ObjCommonConfi.DebugLogging(testObj.TestCaseEnum.DeclaredName(), true, (DateTime.Now).ToLongTimeString(), testObj);
-                            m_ObjCommonConfi.objTester.MaskPacketErrors((MaskPacketError)(0));
+                            m_ObjCommonConfi.objTester.MaskPacketErrors(MaskPacketError.ErrorMasking_NoMasking);
                             // Get the type using the typeName. For the full name of Class include namespace also with dot
                             Type type = assembly.GetTypes().First(t => t.Name.ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
 

@@ -101,7 +101,7 @@ namespace USB_PDModule.FunctionalTestCases
                                 // secondary message type, numbered 60 to 68; condition i uses 60 +
                                 // i. Validate() relies on the same mapping, so the two loops must
                                 // stay in step.
-                                MsgTypeSec msgStart = (MsgTypeSec)(i + 60);
+                                MsgTypeSec msgStart = MsgTypeSec.Start_Iteration_1 + i;
                                 // The search starts at endindex, the global index of the previous
                                 // condition's start marker, so each iteration looks only at
                                 // capture that follows the one before it. On the first pass it
@@ -279,7 +279,7 @@ namespace USB_PDModule.FunctionalTestCases
                 {
                     // The same 60 + i marker mapping that Configure uses. The iteration window
                     // runs from this marker to the next condition's marker.
-                    MsgTypeSec msgstrt = (MsgTypeSec)(60 + i);
+                    MsgTypeSec msgstrt = MsgTypeSec.Start_Iteration_1 + i;
                     // The first search starts from the start of the capture. Later searches start
                     // from the previous marker's index, so the markers are matched in order.
                     if (indx == -1)
@@ -294,7 +294,7 @@ namespace USB_PDModule.FunctionalTestCases
                         // the message list.
                         if (i != 8)
                         {
-                            MsgTypeSec msgnxtIteration = (MsgTypeSec)(60 + i + 1);
+                            MsgTypeSec msgnxtIteration = MsgTypeSec.Start_Iteration_1 + i + 1;
                             PDMessage nxtscrt = ObjFuncHelper.Get_Assertion_Message(indx, MsgType.MSG_USPD, msgnxtIteration, MsgTypeSec.DATA_AVAILABLE_STATE, MsgTypeSec.DATA_AVAILABLE_STATE);
                             if (nxtscrt != null)
                                 nxtIndex = nxtscrt.ActualGlobalIndex;

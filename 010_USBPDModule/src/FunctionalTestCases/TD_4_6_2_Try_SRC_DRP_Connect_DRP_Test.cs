@@ -50,7 +50,7 @@ namespace USB_PDModule.FunctionalTestCases
                                     // Data conditions are the consecutive MsgTypeSec values 60
                                     // through 68, one per iteration; Validate uses the same range
                                     // to locate the captures.
-                                    MsgTypeSec DataCondition = (MsgTypeSec)i + 60;
+                                    MsgTypeSec DataCondition = MsgTypeSec.Start_Iteration_1 + i;
                                     // The first read passes offset 0 and the cumulative index,
                                     // while the start and cease reads below pass iTestCaseOffset,
                                     // which is TestCaseEnum minus 254.
@@ -225,7 +225,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                 for (int i = 0; i < 9; i++)
                 {
-                    MsgTypeSec DataCondition = (MsgTypeSec)60 + i;
+                    MsgTypeSec DataCondition = MsgTypeSec.Start_Iteration_1 + i;
 
                     // The search starts at index 0 only for the first condition; later ones
                     // continue from the previous condition's packet.
@@ -242,7 +242,7 @@ namespace USB_PDModule.FunctionalTestCases
                         {
                             // The next condition's packet bounds this iteration, so only messages
                             // between two consecutive condition markers are validated.
-                            DataCondition = (MsgTypeSec)60 + i + 1;     // Get next Test data condition assertion
+                            DataCondition = MsgTypeSec.Start_Iteration_1 + i + 1;     // Get next Test data condition assertion
                             PDMessage lclActualPDMsgStop = ObjFuncHelper.Get_Assertion_Message(iStartglobalIndex, MsgType.TYPTEST_STATE, DataCondition, MsgTypeSec.UNDEFINED, MsgTypeSec.UNDEFINED);
                             if (lclActualPDMsgStop != null)
                                 iEndGlobalIndex = lclActualPDMsgStop.ActualGlobalIndex;

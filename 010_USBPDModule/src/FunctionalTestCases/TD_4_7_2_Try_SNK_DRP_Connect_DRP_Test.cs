@@ -111,7 +111,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                                     // Iteration i waits for assertion type 60 + i, which marks the
                                     // start of data condition i + 1.
-                                    MsgTypeSec MessageTypeSec = (MsgTypeSec)iCount + 60;
+                                    MsgTypeSec MessageTypeSec = MsgTypeSec.Start_Iteration_1 + iCount;
 
                                     PDMessage msgAssertsHaltstate = Read_Test_State_AssertionPkt(0, usb_Pd_Hs_End_Leg_retryCount, false, MessageTypeSec, MsgType.Assertion, 120);
 
@@ -273,7 +273,7 @@ namespace USB_PDModule.FunctionalTestCases
                 {
                     // Same 60 + i mapping that Configure used to mark where each data condition
                     // starts.
-                    MsgTypeSec RequestIndex = (MsgTypeSec)60 + iCount;
+                    MsgTypeSec RequestIndex = MsgTypeSec.Start_Iteration_1 + iCount;
                     if (iStartGlobalIndex == -1)
                         iStartGlobalIndex = 0;
                     PDMessage Iteration_Start_Assert = ObjFuncHelper.Get_Assertion_Message(iStartGlobalIndex, MsgType.Assertion, RequestIndex, MsgTypeSec.Cmd_Ignore, MsgTypeSec.Cmd_Ignore);
@@ -286,7 +286,7 @@ namespace USB_PDModule.FunctionalTestCases
                             iLastGlobalIndex = -1;
                         else
                         {
-                            MsgTypeSec RequestIndex1 = (MsgTypeSec)60 + iCount + 1;
+                            MsgTypeSec RequestIndex1 = MsgTypeSec.Start_Iteration_1 + iCount + 1;
                             // The window ends at the start assertion of the next data condition.
                             // If that marker is missing, the window runs to the end of the trace.
                             PDMessage msgAssertsData = ObjFuncHelper.Get_Assertion_Message(iStartGlobalIndex, MsgType.Assertion, RequestIndex1, MsgTypeSec.Cmd_Ignore, MsgTypeSec.Cmd_Ignore);

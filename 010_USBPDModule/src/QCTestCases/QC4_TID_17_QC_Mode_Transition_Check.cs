@@ -54,7 +54,7 @@ namespace USB_PDModule.QCTestCases
                     // The positional flags and the 2, 8 values are passed through to
                     // SimulatePDContract unchanged; keep their order, since the call takes them by
                     // position.
-                    ReturnStatus status = ObjCommonConfi.SimulatePDContract((ControllerConfigEnum)0, RpValue.Rp_Level_Default, null,
+                    ReturnStatus status = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.Sink, RpValue.Rp_Level_Default, null,
                         new Configure_PDC(MsgType.PD_SRC_CAP), ObjTestCaseDetails.DisplayName, true, lsAdcPath, true, 2, 8, false, false, true, false, false, true);
 
                     if (status.Status)

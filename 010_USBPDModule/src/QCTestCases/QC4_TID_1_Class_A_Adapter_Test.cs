@@ -60,7 +60,7 @@ namespace USB_PDModule.QCTestCases
                 //Enebling path
                 var lsAdcPath = new List<LSADC_Channel>() { LSADC_Channel.LSADC_D};
 
-                ReturnStatus status = ObjCommonConfi.SimulatePDContract((ControllerConfigEnum)0, RpValue.Rp_Level_Default, null,
+                ReturnStatus status = ObjCommonConfi.SimulatePDContract(ControllerConfigEnum.Sink, RpValue.Rp_Level_Default, null,
                          new Configure_PDC(MsgType.PD_SRC_CAP), sName, true, lsAdcPath,true,2,8,false,false,true,false,false,true);
 
                 if (status.Status)
