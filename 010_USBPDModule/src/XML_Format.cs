@@ -7,7 +7,6 @@ using Brivatra.Report.SignLib.Interface;
 using Brivatra.Report.SignLib.Concrete;
 using AppFrameWork;
 using SelvaDex;
-using TestCases = TestCaseHelper.ComplianceTestEnum;
 using System.Linq;
 using System.Xml;
 
@@ -741,8 +740,8 @@ namespace USB_PDModule
                 /// checks instead of (n)number of subtestcases.
                 /// 3. Only the two test cases listed below will be changed. No change other test cases.
                 /// </remarks>
-                if (this.testCaselst[testCaseList].TestCaseEnum == TestCases.PD_VIF_001 ||
-                    this.testCaselst[testCaseList].TestCaseEnum == TestCases.PD_VIF_002)
+                if (this.testCaselst[testCaseList].TestCaseEnum == TestCaseHelper.ComplianceTestEnum.PD_VIF_001 ||
+                    this.testCaselst[testCaseList].TestCaseEnum == TestCaseHelper.ComplianceTestEnum.PD_VIF_002)
                 {
                     // For PD_VIF_001 and PD_VIF_002, every sub test becomes its own test node,
                     // instead of one node for the whole test case.

@@ -8,7 +8,6 @@ using PelvoTec;
 
 using TestCaseHelper;
 using AppFrameWork;
-using PD_REV = SelvaDex.PD_Spec_Revision;
 
 namespace USB_PDModule.CBChargerTest
 {
@@ -89,7 +88,7 @@ namespace USB_PDModule.CBChargerTest
                 // The revision is read from the traffic captured during Configure, checked against
                 // the Get_Sink_Cap message.
                 double iPDSpec = ObjCBHelper.ValidtePDSpecRev(lstPDMsgsTemp, objMainTestCase1, MsgType.Get_Sink_Cap);
-                if (iPDSpec < (int)PD_REV.PD30)
+                if (iPDSpec < (int)PD_Spec_Revision.PD30)
                 {
                     objMainTestCase1.UpdateTestDesc("[FAIL] : DUT response with PD2.0 mode [Expected PD3.0 mode]");
                     objMainTestCase1.UpdateTestResult(TestResult.FAIL);
@@ -136,7 +135,7 @@ namespace USB_PDModule.CBChargerTest
                         // In this pass the revision is checked against the Request message, not
                         // Get_Sink_Cap.
                         iPDSpec = ObjCBHelper.ValidtePDSpecRev(lstPacketsAfterSwitching2, objMainTestCase3, MsgType.Request);
-                        if (iPDSpec >= (int)PD_REV.PD30)
+                        if (iPDSpec >= (int)PD_Spec_Revision.PD30)
                         {
                             objMainTestCase3.UpdateTestResult(TestResult.FAIL);
                             objMainTestCase3.UpdateTestDesc("[FAIL] : DUT response with PD3.0 mode [Expected PD2.0 mode]");

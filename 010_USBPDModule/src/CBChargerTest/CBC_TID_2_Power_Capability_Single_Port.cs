@@ -8,7 +8,6 @@ using BeltaRex;
 
 using SelvaDex;
 using TestCaseHelper;
-using PD_REV = SelvaDex.PD_Spec_Revision;
 
 namespace USB_PDModule.CBChargerTest
 {
@@ -47,7 +46,7 @@ namespace USB_PDModule.CBChargerTest
                 if (objReturnStatus.Status)
                 {
                     var dResult = ObjCBHelper.ValidtePDSpecRev(ObjCommonConfi.m_StrmSrv.GetCCLineMsg, ObjTestCaseDetails.TestResultObject, MsgType.Get_Sink_Cap);
-                    if (dResult < (int)PD_REV.PD30)
+                    if (dResult < (int)PD_Spec_Revision.PD30)
                     {
                         ObjTestCaseDetails.TestResultObject.UpdateTestDesc("DUT failed to establish PD contract negotiataion in PD3.0 mode ");
                         ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.FAIL);

@@ -8,7 +8,6 @@ using BeltaRex;
 
 using SelvaDex;
 using TestCaseHelper;
-using PD_REV = SelvaDex.PD_Spec_Revision;
 
 namespace USB_PDModule.CBChargerTest
 {
@@ -49,7 +48,7 @@ namespace USB_PDModule.CBChargerTest
                 {
                     bStatus = true;
                     double iPDSpec = ObjCBHelper.ValidtePDSpecRev(ObjCommonConfi.m_StrmSrv.GetCCLineMsg, ObjTestCaseDetails.TestResultObject, MsgType.Get_Sink_Cap);
-                    if (iPDSpec < (int)PD_REV.PD30)
+                    if (iPDSpec < (int)PD_Spec_Revision.PD30)
                     {
                         bStatus = false;
                         ObjTestCaseDetails.TestResultObject.UpdateTestDesc("DUT failed to establish PD contract negotiataion in PD3.0 mode ");

@@ -8,7 +8,6 @@ using PelvoTec;
 
 using TestCaseHelper;
 using AppFrameWork;
-using PD_REV = SelvaDex.PD_Spec_Revision;
 
 namespace USB_PDModule.CBChargerTest
 {
@@ -66,7 +65,7 @@ namespace USB_PDModule.CBChargerTest
                 //-- Validating PD-REV
                 var dPDRev = ObjCBHelper.ValidtePDSpecRev(lstPDMsgsTemp, objMainTestCase1, MsgType.Get_Sink_Cap);
                 // Failing the revision check skips the PDO inspection entirely.
-                if (dPDRev < (int)PD_REV.PD30)
+                if (dPDRev < (int)PD_Spec_Revision.PD30)
                 {
                     objMainTestCase1.UpdateTestDesc("DUT established PD contract negotiation in UDB PD2.0");
                     objMainTestCase1.UpdateTestResult(TestResult.FAIL);

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using TestCaseHelper;
-using Step3CaseScripts = TestCaseHelper.ComplianceTestEnum;
 
 namespace USB_PDModule.CBChargerTest
 {
@@ -65,8 +64,8 @@ namespace USB_PDModule.CBChargerTest
                     // Only enum values from CB_TID_9_Off_Mode to CB_TID_9_Prohibited_Slew_Rate,
                     // bounds included, belong to this engine; the range depends on the enum's
                     // declared order.
-                    if ((int)ModuleHelper.TestCaseList[testCaseIndex].TestCaseEnum >= (int)Step3CaseScripts.CB_TID_9_Off_Mode
-                        && (int)ModuleHelper.TestCaseList[testCaseIndex].TestCaseEnum <= (int)Step3CaseScripts.CB_TID_9_Prohibited_Slew_Rate)
+                    if ((int)ModuleHelper.TestCaseList[testCaseIndex].TestCaseEnum >= (int)ComplianceTestEnum.CB_TID_9_Off_Mode
+                        && (int)ModuleHelper.TestCaseList[testCaseIndex].TestCaseEnum <= (int)ComplianceTestEnum.CB_TID_9_Prohibited_Slew_Rate)
                     {
                         // A stop request ends the run between test cases, and the finally block
                         // still restores power and detach.

@@ -7,7 +7,6 @@ using System.Reflection;
 using TestCaseHelper;
 using USB_PDModule.MFiTestCases;
 using BeltaRex;
-using TestCaseNames = TestCaseHelper.ComplianceTestEnum;
 
 namespace USB_PDModule.MFiTestCases
 {
@@ -89,7 +88,7 @@ namespace USB_PDModule.MFiTestCases
 
 
                     //ATS test case are part of TestCaseList
-                    if (testObj.TestCaseEnum < TestCaseNames.TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__1 || testObj.TestCaseEnum > TestCaseNames.TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__7)
+                    if (testObj.TestCaseEnum < ComplianceTestEnum.TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__1 || testObj.TestCaseEnum > ComplianceTestEnum.TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__7)
                     {
                         //Test case are not starts with  "TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__"
                         continue;

@@ -1,7 +1,6 @@
 using System;
 using TestCaseHelper;
 using AppFrameWork;
-using USBDUTType = SelvaDex.USBPDDeviceType;
 
 namespace USB_PDModule.MFiTestCases
 {
@@ -26,9 +25,9 @@ namespace USB_PDModule.MFiTestCases
                 {
                     switch ((int)ModuleHelper.DUTType)
                     {
-                        case (int)USBDUTType.CHARGER:
-                        case (int)USBDUTType.PROVIDER_ONLY:
-                        case (int)USBDUTType.ACCESSORY:
+                        case (int)SelvaDex.USBPDDeviceType.CHARGER:
+                        case (int)SelvaDex.USBPDDeviceType.PROVIDER_ONLY:
+                        case (int)SelvaDex.USBPDDeviceType.ACCESSORY:
                             {
                                 ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.RESULT_PASS);
                                 break;

@@ -6,7 +6,6 @@ using SelvaDex;
 using BeltaRex;
 using AppFrameWork;
 using TestCaseHelper;
-using ConfigType = SelvaDex.ControllerConfigEnum;
 
 namespace USB_PDModule.PD3_Compliance_Tests
 {
@@ -546,7 +545,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
             fwmsggrp.cfgType = FwMsgCfgType.CustomMsgCfg;
             m_ObjComm.objTester.ConfigGroupMsgs(fwmsggrp, FwMsgGroupCategory.SOP_MSG);
 
-            m_ObjComm.objTester.SetControllerConfiguration((ControllerConfigEnum)ConfigType.SendCustomMsg);
+            m_ObjComm.objTester.SetControllerConfiguration(ControllerConfigEnum.SendCustomMsg);
 
             // The wait covers the group's total transmit and receive time plus 5 s of margin.
             m_ObjComm.WaitFor(5000 + fwmsggrp.GetTotalTime_TxRx());

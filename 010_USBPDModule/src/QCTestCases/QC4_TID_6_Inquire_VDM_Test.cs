@@ -6,8 +6,6 @@ using BeltaRex;
 using SelvaDex;
 using TestCaseHelper;
 using USB_PDModule.QCTestCases;
-using PowerRole = SelvaDex.PortPowerRole;
-using DataRole = SelvaDex.PortDataRole;
 
 namespace USB_PDModule.QCTestCases
 {
@@ -128,8 +126,8 @@ namespace USB_PDModule.QCTestCases
                     true, 
                     LsAdc2monitor, 
                     true,
-                    (int)PowerRole.Sink,
-                    (int)DataRole.DFP);  //Not  DR-Swap dependent
+                    (int)PortPowerRole.Sink,
+                    (int)PortDataRole.DFP);  //Not  DR-Swap dependent
 
                 if (Ret.Status)
                 {

@@ -16,8 +16,6 @@ using System.Runtime.InteropServices;
 using System.IO;
 using Newtonsoft.Json;
 using System.CodeDom.Compiler;
-using TestcaseEnum = TestCaseHelper.ComplianceTestEnum;
-using BrivatraMsgTypeSec = SelvaDex.MsgTypeSec;
 
 namespace USB_PDModule.Robustness
 {
@@ -75,7 +73,7 @@ namespace USB_PDModule.Robustness
                         // The range is half-open: the lower enum value is included and the
                         // batch-update value is excluded, so only enum values declared between
                         // them are run here.
-                        if (objCaseTmp.TestCaseEnum >= TestcaseEnum.VDPWR_VALIDATION_PROPRTY_PARAMETERS_CHECK && objCaseTmp.TestCaseEnum < TestcaseEnum.VDPWR_TEST_SINK_PARAM_BATCH_UPDTE)
+                        if (objCaseTmp.TestCaseEnum >= ComplianceTestEnum.VDPWR_VALIDATION_PROPRTY_PARAMETERS_CHECK && objCaseTmp.TestCaseEnum < ComplianceTestEnum.VDPWR_TEST_SINK_PARAM_BATCH_UPDTE)
                         {
                             Assembly asm = Assembly.GetExecutingAssembly();
                             Type? m_obj = GetTestCaseObj(asm, objCaseTmp);
@@ -307,7 +305,7 @@ namespace USB_PDModule.Robustness
             {
                 //Check assertion available
                 PDMessage? objStpAssertMsg;
-                objStpAssertMsg = m_StrmServ.GetAssertionMsgs.Find(x => x.IsTesterMsg && x.msgTypeSec == BrivatraMsgTypeSec.STOP_ASSERT);
+                objStpAssertMsg = m_StrmServ.GetAssertionMsgs.Find(x => x.IsTesterMsg && x.msgTypeSec == MsgTypeSec.STOP_ASSERT);
 
                 if (objStpAssertMsg != null)
                 {
@@ -384,7 +382,7 @@ namespace USB_PDModule.Robustness
                         {
                             //Find the assertion packet then proceed.
                             PDMessage? objStpAssertMsg;
-                            objStpAssertMsg = m_ObjCommhelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Find(x => x.IsTesterMsg && x.msgTypeSec == BrivatraMsgTypeSec.STOP_ASSERT);
+                            objStpAssertMsg = m_ObjCommhelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Find(x => x.IsTesterMsg && x.msgTypeSec == MsgTypeSec.STOP_ASSERT);
 
                             if (objStpAssertMsg != null)
                             {

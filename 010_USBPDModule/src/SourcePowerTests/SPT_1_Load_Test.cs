@@ -6,7 +6,6 @@ using SelvaDex;
 using AppFrameWork;
 using TestCaseHelper;
 using NorveVo;
-using TbtPortNo = AppFrameWork.PortCount;
 
 namespace USB_PDModule.SourcePowerTests
 {
@@ -93,7 +92,7 @@ namespace USB_PDModule.SourcePowerTests
                 // Any TbtPortNo at or above TBT_1 is treated as a two-port device. The streamed
                 // channels then switch from port A's sense and VConn channels to VBus and load
                 // current for both ports.
-                if (ModuleHelper.TbtPortNo >= TbtPortNo.TBT_1)
+                if (ModuleHelper.TbtPortNo >= PortCount.TBT_1)
                 {
                     Two_Port_Device = true;
                     reqChannelsDev2 = new List<LSADC_Channel>()
@@ -142,7 +141,7 @@ namespace USB_PDModule.SourcePowerTests
                     {
                         // Port B gets its own contract simulation on the PD2 interface before the
                         // attach check that follows.
-                        if (ModuleHelper.TbtPortNo >= TbtPortNo.TBT_1)
+                        if (ModuleHelper.TbtPortNo >= PortCount.TBT_1)
                         {
                             if (portb_PD_Sup == true)
                             {
@@ -619,7 +618,7 @@ namespace USB_PDModule.SourcePowerTests
                                 Pd3_PPS_Obj.Verify_PPS_Capabilities_Test_SPT1(m_AggregatedTestResult, PDOlstPortA, 1);
                             }
 
-                            if (ModuleHelper.TbtPortNo >= TbtPortNo.TBT_1)
+                            if (ModuleHelper.TbtPortNo >= PortCount.TBT_1)
                             {
 
                                 if (portb_PD_Sup == true)
@@ -635,7 +634,7 @@ namespace USB_PDModule.SourcePowerTests
                         }
                         // Validate reaches this only when PDC_Status is true, so the non-PD loads
                         // here repeat those of Configure's non-PD path.
-                        if (portb_PD_Sup == false && ModuleHelper.TbtPortNo >= TbtPortNo.TBT_1)
+                        if (portb_PD_Sup == false && ModuleHelper.TbtPortNo >= PortCount.TBT_1)
                         {
                             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, "Supp :" + portb_PD_Sup.ToString() + " Twoport Device :" + ModuleHelper.TbtPortNo.DeclaredName(), DebLogIdentifier.GUI_Related);
                             PDTestResult tst2 = new PDTestResult("Validate Port B for non pd device", "");

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using TestCaseHelper;
 using USB_PDModule.QCTestCases;
-using ResultCode = AppFrameWork.TestResult;
 
 namespace USB_PDModule.SourcePowerTests
 {
@@ -152,25 +151,25 @@ namespace USB_PDModule.SourcePowerTests
                 PDMessage testKitSRCReceived = ObjCommonConfi.objHelper.GetPDMsgFromList(lstSrcCap, srcCapFromPA, 0);
                 if (testKitSRCReceived == null)
                 {
-                    testOnPort.UpdateTestResult(ResultCode.eFail);
+                    testOnPort.UpdateTestResult(TestResult.eFail);
                     testOnPort.UpdateTestDesc("DUT failed to send a wait message on port number " + devicePort);
                     return;
                 }
                 else
-                    testOnPort.UpdateTestResult(ResultCode.ePass);
+                    testOnPort.UpdateTestResult(TestResult.ePass);
 
                 ValidateMsgSeq waitinPortB = new ValidateMsgSeq(MsgType.GotoMin, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.Pdp_25W_65W);
                 PDMessage testKitSRCReceived1 = ObjCommonConfi.objHelper.GetPDMsgFromList(lstSnkCap, waitinPortB, 0);
                 if (testKitSRCReceived1 == null)
                 {
-                    testOnPort.UpdateTestResult(ResultCode.eFail);
+                    testOnPort.UpdateTestResult(TestResult.eFail);
                     testOnPort.UpdateTestDesc("DUT failed to send a goto min message on port number " + testerPort);
                     // Return early here, because the current check and the PS_RDY search below
                     // both use this GotoMin message.
                     return;
 
                 }
-                testOnPort.UpdateTestResult(ResultCode.ePass);
+                testOnPort.UpdateTestResult(TestResult.ePass);
 
 
                 double dV, dI;
@@ -181,7 +180,7 @@ namespace USB_PDModule.SourcePowerTests
                 // Above 0.8 the result becomes Retry rather than Fail.
                 if (dI > 0.8)
                 {
-                    testOnPort.UpdateTestResult(ResultCode.eRetry);
+                    testOnPort.UpdateTestResult(TestResult.eRetry);
                     testOnPort.UpdateTestDesc("Load on port py did not go to min current", testKitSRCReceived1.msgID);
 
                 }
@@ -193,12 +192,12 @@ namespace USB_PDModule.SourcePowerTests
 
                 if (testKitSRCReceivedB == null)
                 {
-                    testOnPort.UpdateTestResult(ResultCode.eFail);
+                    testOnPort.UpdateTestResult(TestResult.eFail);
                     testOnPort.UpdateTestDesc("DUT failed to send a PS Ready message on port number " + testerPort);
                     return;
                 }
                 else
-                    testOnPort.UpdateTestResult(ResultCode.ePass);
+                    testOnPort.UpdateTestResult(TestResult.ePass);
 
 
 
@@ -208,12 +207,12 @@ namespace USB_PDModule.SourcePowerTests
                 PDMessage testKitPsRdyA = ObjCommonConfi.objHelper.GetPDMsgFromList(lstSrcCap, psRdyfromPortA, testKitSRCReceived.MsgInd);
                 if (testKitPsRdyA == null)
                 {
-                    testOnPort.UpdateTestResult(ResultCode.eFail);
+                    testOnPort.UpdateTestResult(TestResult.eFail);
                     testOnPort.UpdateTestDesc("DUT failed to send a Source Capabilty message on port number " + devicePort);
                     return;
                 }
                 else
-                    testOnPort.UpdateTestResult(ResultCode.ePass);
+                    testOnPort.UpdateTestResult(TestResult.ePass);
 
                 // Each failed check above returns early, so reaching this point means all of
                 // them passed.
@@ -244,14 +243,14 @@ namespace USB_PDModule.SourcePowerTests
                 ReturnStatus retStatus = PpsHelper.GetRequestPacketSequence(PDOlstPortB[PdoIndex].PsIndex + 1, PDOlstPortB[PdoIndex].Current, vlotage, out testKitRDOMsgfromportB,
                                         out eLoadMsg, out ctPktMsg, 0, testKitPsRdyA.MsgInd, portNumberWithGotoMinMsg);
                 if (retStatus.Status)
-                    testOnPort.UpdateTestResult(ResultCode.ePass);
+                    testOnPort.UpdateTestResult(TestResult.ePass);
                 else
                 {
                     int ctPktTime = 0;
                     if (testKitRDOMsgfromportB != null)
                         ctPktTime = testKitRDOMsgfromportB.MsgInd;
 
-                    testOnPort.UpdateTestResult(ResultCode.eFail);
+                    testOnPort.UpdateTestResult(TestResult.eFail);
                     testOnPort.UpdateTestDesc("Unable to negotiate PDO#" + (PDOlstPortB[PdoIndex].PsIndex + 1) + " requested voltage :"
                                                     + vlotage + "V requested current :" + PDOlstPortB[PdoIndex].Current + "A."
                                                     , -1);
@@ -280,14 +279,14 @@ namespace USB_PDModule.SourcePowerTests
                                         out eLoadMsg, out ctPktMsg, 0, 0, portNumberWithGotoMinMsg);
 
                 if (retStatus.Status)
-                    testOnPort.UpdateTestResult(ResultCode.ePass);
+                    testOnPort.UpdateTestResult(TestResult.ePass);
                 else
                 {
                     int ctPktTime = 0;
                     if (testKitRDOMsgfromportB != null)
                         ctPktTime = testKitRDOMsgfromportB.MsgInd;
 
-                    testOnPort.UpdateTestResult(ResultCode.eFail);
+                    testOnPort.UpdateTestResult(TestResult.eFail);
                     testOnPort.UpdateTestDesc("Unable to negotiate PDO#" + (PDOlstPortB[PdoIndex].PsIndex + 1) + " requested voltage :"
                                                     + vlotage + "V requested current :" + PDOlstPortB[PdoIndex].Current + "A."
                                                     , -1);
@@ -299,11 +298,11 @@ namespace USB_PDModule.SourcePowerTests
                 PDMessage testKitSSRCReceivedB = ObjCommonConfi.objHelper.GetPDMsgFromList(lstSnkCap, srcCapFromPB, testKitSRCReceivedB.MsgInd);
                 if (testKitSSRCReceivedB == null)
                 {
-                    testOnPort.UpdateTestResult(ResultCode.eFail);
+                    testOnPort.UpdateTestResult(TestResult.eFail);
                     testOnPort.UpdateTestDesc("DUT failed to send a Source Capabilty message on port number " + testerPort);
                 }
                 else
-                    testOnPort.UpdateTestResult(ResultCode.ePass);
+                    testOnPort.UpdateTestResult(TestResult.ePass);
 
             }
             catch (Exception ex)
@@ -387,7 +386,7 @@ namespace USB_PDModule.SourcePowerTests
                         if (retStatus.Status)
                         {
                             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Trace, "Verify_PPS_GiveBack_Test - Return Status-1.a");
-                            SecTest.UpdateTestResult(ResultCode.ePass);
+                            SecTest.UpdateTestResult(TestResult.ePass);
                             SecTest.UpdateTestDesc("PD  contract is accepted without GoToMin messag");
 
                             double avgCurrent, avgVoltage;
@@ -398,7 +397,7 @@ namespace USB_PDModule.SourcePowerTests
                             {
                                 // If the tester cannot draw the PDO current, the result is Retry
                                 // rather than Fail.
-                                SecTest.UpdateTestResult(ResultCode.eRetry);
+                                SecTest.UpdateTestResult(TestResult.eRetry);
                                 SecTest.UpdateTestDesc("Tester unable to draw required current levels for test case!", ctPktMsg1.MsgInd);
                             }
                         }
@@ -416,7 +415,7 @@ namespace USB_PDModule.SourcePowerTests
                             if (gotoMinMsg == null)
                             {
                                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Trace, "Verify_PPS_GiveBack_Test - GOTOMin - FAIL");
-                                SecTest.UpdateTestResult(ResultCode.eFail);
+                                SecTest.UpdateTestResult(TestResult.eFail);
                                 SecTest.UpdateTestDesc("Unable to transition to requested PDO, Issue while establishing contact");
                             }
                             else
@@ -440,7 +439,7 @@ namespace USB_PDModule.SourcePowerTests
                     }
                     else
                     {
-                        SecTest.UpdateTestResult(ResultCode.eFail);
+                        SecTest.UpdateTestResult(TestResult.eFail);
                         SecTest.UpdateTestDesc("Issue while establishing PD contact");
                     }
                     testObj.AddSecTest(SecTest);

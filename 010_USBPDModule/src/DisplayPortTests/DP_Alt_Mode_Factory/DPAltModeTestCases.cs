@@ -13,8 +13,6 @@ using NorveVo;
 using NorveVo.AMS_validation;
 using TestCaseHelper;
 using USB_PDModule.USBPD_Rev2;
-using StreamerService = BeltaRex.DataStreamService;
-using SOP_Message_Detail = SelvaDex.MsgTypeSec;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 {
@@ -420,15 +418,15 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 if (packetDet == null)
                     return;
 
-                StreamerService dataStrmServ = ObjValHelp.DataStrmService;
+                DataStreamService dataStrmServ = ObjValHelp.DataStrmService;
                 List<PDMessage> totalmsgList = dataStrmServ.ObjCClinestreamer_PortA.TotalmsgList;
                 List<AtomicMessageSequence> totAMSList = dataStrmServ.GetAMSList_PortA;
 
                 // FindAll never returns null, so each list is just empty when no matching messages
                 // were captured.
-                List<PDMessage> VENMsgCol = totalmsgList.FindAll(x => x.msgTypeSec == SOP_Message_Detail.Configure_Mode_Assert_Message) ?? new List<PDMessage>();
+                List<PDMessage> VENMsgCol = totalmsgList.FindAll(x => x.msgTypeSec == MsgTypeSec.Configure_Mode_Assert_Message) ?? new List<PDMessage>();
 
-                List<PDMessage> VENMsgCol1 = totalmsgList.FindAll(x => x.msgTypeSec == SOP_Message_Detail.Mode_Assertment_Mismatch) ?? new List<PDMessage>();
+                List<PDMessage> VENMsgCol1 = totalmsgList.FindAll(x => x.msgTypeSec == MsgTypeSec.Mode_Assertment_Mismatch) ?? new List<PDMessage>();
 
                 // One dictionary entry is added per captured Configure assert. Both loops below
                 // index the entries by the assert's position.

@@ -7,7 +7,6 @@ using USB_PDModule.USBPD_Rev2;
 using SelvaDex;
 using System.Windows.Forms;
 using NorveVo.AMS_validation;
-using Pin_Assignment = USB_PDModule.DisplayPortTests.PinAssignment;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 {
@@ -372,8 +371,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                 objVDMHeader = new VDMFieldsDataModel
                                 {
                                     DpSignal = new List<int> { 0x00000007 },
-                                    DfpdPinAssignment = new List<int> { (int)Pin_Assignment.D },
-                                    UfpdPinAssignment = new List<int> { (int)Pin_Assignment.D },
+                                    DfpdPinAssignment = new List<int> { (int)PinAssignment.D },
+                                    UfpdPinAssignment = new List<int> { (int)PinAssignment.D },
                                     CableSupport = new List<int> { (int)UFP_D_CABLE_SUPPORT.YES },
                                     ActiveComponent = new List<int> { (int)ACTIVE_COMPONENT.REDRIVER },
                                     DpamVersion = new List<int> { (int)DPAM_VERSION.VERSION11_0 }
@@ -413,7 +412,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 {
                     SelectConfigure = new List<int> { (int)SPECIFIC_ACTION.CONFIGURE_DP },
                     DpSignal = new List<int> { (int)Bitrate_DirectionOfUSBData.UsbGen2_HostUsb_UfpD },
-                    UfpdPinAssignment = new List<int> { (int)Pin_Assignment.C },
+                    UfpdPinAssignment = new List<int> { (int)PinAssignment.C },
                     Reserved = 0
                 };
                 objVDMHeader.isDPConfig = true;

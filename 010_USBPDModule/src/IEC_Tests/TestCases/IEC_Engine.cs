@@ -4,7 +4,6 @@ using System.IO;
 using AppFrameWork;
 using SelvaDex;
 using USB_PDModule.USBPD_Rev2;
-using TestCaseIdEnum = TestCaseHelper.ComplianceTestEnum;
 
 namespace USB_PDModule.IEC_Tests.TestCases
 {
@@ -28,7 +27,7 @@ namespace USB_PDModule.IEC_Tests.TestCases
             {
                 // The walk below runs only if this finds at least one selected test whose id lies
                 // within the two bounds, inclusive.
-                TestCaseHelper.TestCaseDetails testObjSample = ModuleHelper.TestCaseList.Find(x => ((x.IsSelected == true) && ((int)x.TestCaseEnum >= (int)TestCaseIdEnum.IEC_TSI_EUT_035) && ((int)x.TestCaseEnum <= (int)TestCaseIdEnum.IEC_TSI_EUT_045)));
+                TestCaseHelper.TestCaseDetails testObjSample = ModuleHelper.TestCaseList.Find(x => ((x.IsSelected == true) && ((int)x.TestCaseEnum >= (int)TestCaseHelper.ComplianceTestEnum.IEC_TSI_EUT_035) && ((int)x.TestCaseEnum <= (int)TestCaseHelper.ComplianceTestEnum.IEC_TSI_EUT_045)));
                 if (testObjSample != null)
                 {
                     // Each selected test in the inclusive id range is run as its own group, in
@@ -36,7 +35,7 @@ namespace USB_PDModule.IEC_Tests.TestCases
                     for (int indx = 0; indx < ModuleHelper.TestCaseList.Count; indx++)
                     {
                         testObjSample = ModuleHelper.TestCaseList[indx];
-                        if ((int)testObjSample.TestCaseEnum >= (int)TestCaseIdEnum.IEC_TSI_EUT_035 && (int)testObjSample.TestCaseEnum <= (int)TestCaseIdEnum.IEC_TSI_EUT_045)
+                        if ((int)testObjSample.TestCaseEnum >= (int)TestCaseHelper.ComplianceTestEnum.IEC_TSI_EUT_035 && (int)testObjSample.TestCaseEnum <= (int)TestCaseHelper.ComplianceTestEnum.IEC_TSI_EUT_045)
                         {
                             if (testObjSample.IsSelected)
                             {
