@@ -72,7 +72,7 @@ namespace USB_PDModule.FunctionalTestCases
                     var testObj = ModuleHelper.TestCaseList[i];
                     // Only test cases whose enum value lies in 252..314 are handled here; anything
                     // outside that range is skipped, whether it is selected or not.
-                    if ((int)testObj.TestCaseEnum < 252 || (int)testObj.TestCaseEnum > 314)
+                    if (testObj.TestCaseEnum < ComplianceTestEnum.START_FTS || testObj.TestCaseEnum > ComplianceTestEnum.STOP_FTS)
                     {
                         continue;
                     }
