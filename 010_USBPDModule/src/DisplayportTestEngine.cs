@@ -1205,7 +1205,7 @@ namespace USB_PDModule
                 // Fail.
                 if (UsbPDHelper.TryGetHeaderMsgElement(VDM_Attention.PdoList[1], PDOEnum.DP_Src_Snk_Connected, out tstObj))
                 {
-                    if (tstObj.ParamValue != 2)
+                    if (tstObj.ParamValue != (uint)DisplayPortTests.Status_DPSrc_Snk_Connected.DP_Sink_enabled)
                     {
                         testObj.UpdateTestResult(TestResult.Error);
                         testObj.UpdateTestDesc("Tester sent a Attention messege with invalid value in the DFP_D/UFP_D field");
@@ -1422,13 +1422,13 @@ namespace USB_PDModule
                 }
                 testObj.MapPacketDetails(StatusUpdateUFP, testObj);
                 PDOElement tstObj = new PDOElement();
-                uint temp;
+                uint srcSnkConnected;
                 if (UsbPDHelper.TryGetHeaderMsgElement(StatusUpdateUFP.PdoList[1], PDOEnum.DP_Src_Snk_Connected, out tstObj))
                 {
-                    temp = tstObj.ParamValue;
+                    srcSnkConnected = tstObj.ParamValue;
                     // 3 means both DFP_D and UFP_D are reported. Any other value ends the test as
                     // Info, not Fail.
-                    if (temp != 3)
+                    if (srcSnkConnected != (uint)DisplayPortTests.Status_DPSrc_Snk_Connected.Both_DFP_D_and_a_UFP_D_are_connected)
                     {
                         testObj.UpdateTestResult(TestResult.Info);
                         testObj.UpdateTestDesc("UUT did not send a Status Command with the DFP_D/UFP_D fields set to both DFP_D and UFP_D");
@@ -1454,9 +1454,9 @@ namespace USB_PDModule
                 PDOElement tstDObj = new PDOElement();
                 if (UsbPDHelper.TryGetHeaderMsgElement(statusUpdateDFPRes.PdoList[1], PDOEnum.DP_Src_Snk_Connected, out tstDObj))
                 {
-                    uint temp1;
-                    temp1 = tstDObj.ParamValue;
-                    if (temp1 != 3)
+                    uint testerSrcSnkConnected;
+                    testerSrcSnkConnected = tstDObj.ParamValue;
+                    if (testerSrcSnkConnected != (uint)DisplayPortTests.Status_DPSrc_Snk_Connected.Both_DFP_D_and_a_UFP_D_are_connected)
                     {
                         testObj.UpdateTestResult(TestResult.Info);
                         testObj.UpdateTestDesc("UUT did not send a Status Command with the DFP_D/UFP_D fields set to both DFP_D and UFP_D");
@@ -1473,8 +1473,8 @@ namespace USB_PDModule
                     tstObj = new PDOElement();
                     if (UsbPDHelper.TryGetHeaderMsgElement(VDM_StatusUpdate_Ack.PdoList[1], PDOEnum.DP_Src_Snk_Connected, out tstObj))
                     {
-                        temp = tstObj.ParamValue;
-                        if(temp == 3)
+                        srcSnkConnected = tstObj.ParamValue;
+                        if(srcSnkConnected == (uint)DisplayPortTests.Status_DPSrc_Snk_Connected.Both_DFP_D_and_a_UFP_D_are_connected)
                         {
                             testObj.UpdateTestResult(TestResult.Fail);
                             testObj.UpdateTestDesc("UUT sent a Status Command with the invalid value in DFP_D/UFP_D fields");
@@ -1547,8 +1547,8 @@ namespace USB_PDModule
                 // The return value is ignored. If the field is absent, tstObj's ParamValue is
                 // whatever the helper leaves there.
                 UsbPDHelper.TryGetHeaderMsgElement(StatusUpdateUFP.PdoList[1], PDOEnum.DP_Src_Snk_Connected, out tstObj);
-                uint temp = tstObj.ParamValue;
-                if (temp == 3)
+                uint srcSnkConnected = tstObj.ParamValue;
+                if (srcSnkConnected == (uint)DisplayPortTests.Status_DPSrc_Snk_Connected.Both_DFP_D_and_a_UFP_D_are_connected)
                 {
                     testObj.UpdateTestResult(TestResult.Info);
                     testObj.UpdateTestDesc("UUT sent a Status Command with the DFP_D/UFP_D fields set to both DFP_D and UFP_D");
@@ -1621,7 +1621,7 @@ namespace USB_PDModule
                 {
                     // Mismatches in the tester's ACK are Error, since they reflect tester setup,
                     // not the UUT.
-                    if (tstObj.ParamValue == 2)
+                    if (tstObj.ParamValue == (uint)DisplayPortTests.Status_DPSrc_Snk_Connected.DP_Sink_enabled)
                         testObj1.UpdateTestResult(TestResult.Pass);
                     else
                         testObj1.UpdateTestResult(TestResult.Error);
@@ -1721,29 +1721,29 @@ namespace USB_PDModule
                 }
                 testObj.MapPacketDetails(dpConfigTesterPkt, testObj);
                 tstObj = new PDOElement();
-                uint temp;
+                uint selectConfiguration;
                 UsbPDHelper.TryGetHeaderMsgElement(dpConfigTesterPkt.PdoList[1], PDOEnum.DP_Select_Configuration, out tstObj);
-                temp = tstObj.ParamValue;
-                uint temp1;
+                selectConfiguration = tstObj.ParamValue;
+                uint signalingForTransport;
 
                 PDOElement tstObj1 = new PDOElement();
                 UsbPDHelper.TryGetHeaderMsgElement(dpConfigTesterPkt.PdoList[1], PDOEnum.DP_Signaling_for_Transport, out tstObj1);
-                temp1 = tstObj1.ParamValue;
+                signalingForTransport = tstObj1.ParamValue;
                 PDOElement tstObj2 = new PDOElement();
                 UsbPDHelper.TryGetHeaderMsgElement(dpConfigTesterPkt.PdoList[1], PDOEnum.DP_PinAssignments, out tstObj2);
-                uint temp2 = tstObj2.ParamValue;
+                uint pinAssignments = tstObj2.ParamValue;
                 PDOElement tstObj5 = new PDOElement();
                 UsbPDHelper.TryGetHeaderMsgElement(dpConfigTesterPkt.PdoList[1], PDOEnum.DP_UFPD_PinAssignment, out tstObj5);
                 uint ufpPinAssignment = tstObj5.ParamValue;
                 // 0xC0 keeps reserved bits 7:6. 0xFFFF0000 keeps bits 31:16 for the pre-2.1 check.
                 // 0x03FF0000 keeps bits 25:16. The >>27 &1 term reads bit 27, as the message
                 // below names.
-                uint temp3 = (dpConfigTesterPkt.PdoList[1].PdoRawData & 0xC0);
-                uint temp4 = (dpConfigTesterPkt.PdoList[1].PdoRawData & 0xFFFF0000);
-                uint temp5 = (dpConfigTesterPkt.PdoList[1].PdoRawData & 0x03FF0000);
-                uint temp6 = ((dpConfigTesterPkt.PdoList[1].PdoRawData >> 27) & 1);
+                uint reservedBits7to6 = (dpConfigTesterPkt.PdoList[1].PdoRawData & 0xC0);
+                uint bits31to16 = (dpConfigTesterPkt.PdoList[1].PdoRawData & 0xFFFF0000);
+                uint bits25to16 = (dpConfigTesterPkt.PdoList[1].PdoRawData & 0x03FF0000);
+                uint bit27 = ((dpConfigTesterPkt.PdoList[1].PdoRawData >> 27) & 1);
                 
-                if (temp == 3)
+                if (selectConfiguration == 3)
                 {
                     testObj.UpdateTestResult(TestResult.Fail);
                     testObj.UpdateTestDesc("Invalid value in Select Configuration (bits 1:0) in the Configure Command sent by UUT");
@@ -1751,7 +1751,7 @@ namespace USB_PDModule
                 // Allowed Signaling for Transport values are 1, 2, 3 and 7. Zero is already
                 // rejected here, so the check that follows for Select Configuration 1 or 2 adds
                 // nothing new.
-                switch (temp1)
+                switch (signalingForTransport)
                 {
                     case 0x01:
                     case 0x02:
@@ -1764,9 +1764,9 @@ namespace USB_PDModule
                         testObj.UpdateTestDesc("Invalid value in Signaling for Transport of DisplayPort Protocol (bits 5:2) in the Configure Command sent by UUT");
                         break;
                 }
-                if (temp == 1 || temp == 2)
+                if (selectConfiguration == 1 || selectConfiguration == 2)
                 {
-                    if (temp1 == 0)
+                    if (signalingForTransport == 0)
                     {
                         testObj.UpdateTestResult(TestResult.Fail);
                         testObj.UpdateTestDesc("Invalid value in Signaling for Transport of DisplayPort Protocol (bits 5:2) in the Configure Command sent by UUT");
@@ -1789,14 +1789,14 @@ namespace USB_PDModule
                         testObj.UpdateTestDesc("Invalid value in Configure UFP_U Pin Assignment (bits 15:8) in the Configure Command sent by UUT");
                         break;
                 }
-                if (temp3 != 0)
+                if (reservedBits7to6 != 0)
                 {
                     testObj.UpdateTestResult(TestResult.Fail);
                     testObj.UpdateTestDesc("Bits 7:6 are not all cleared to 0s (RESERVED)");
                 }
                 if (!isVDM2_1)
                 {
-                    if (temp4 != 0)
+                    if (bits31to16 != 0)
                     {
                         testObj.UpdateTestResult(TestResult.Fail);
                         testObj.UpdateTestDesc("Bits 31:16 are not all cleared to 0s (RESERVED)");
@@ -1826,12 +1826,12 @@ namespace USB_PDModule
                         testObj.UpdateTestResult(TestResult.Fail);
                         testObj.UpdateTestDesc(String.Format("Cable Active Component is {0}", tstObj4.ParamValue));
                     }
-                    if (temp5 != 0)
+                    if (bits25to16 != 0)
                     {
                         testObj.UpdateTestResult(TestResult.Fail);
                         testObj.UpdateTestDesc("Bits 25:16 are not all cleared to 0s (RESERVED)");
                     }
-                    if (temp6 != 0)
+                    if (bit27 != 0)
                     {
                         testObj.UpdateTestResult(TestResult.Fail);
                         testObj.UpdateTestDesc("Bit 27 are not cleared to 0 (RESERVED)");

@@ -582,10 +582,10 @@ namespace USB_PDModule
                 // The step is truncated to int and the sum is capped at 100, because
                 // ProgressBar.Value must not exceed Maximum, which is 100 by default. At 99 with a
                 // step of 33, the bar is set to 100.
-                int temp = (int)value;
-                int iTotabcur = progBarUpdate.Value;
-                if (iTotabcur + temp <= 100)
-                    progBarUpdate.Invoke(new Action(() => progBarUpdate.Value = progBarUpdate.Value + temp));
+                int increment = (int)value;
+                int currentValue = progBarUpdate.Value;
+                if (currentValue + increment <= 100)
+                    progBarUpdate.Invoke(new Action(() => progBarUpdate.Value = progBarUpdate.Value + increment));
                 else
                     progBarUpdate.Invoke(new Action(() => progBarUpdate.Value = 100));
 

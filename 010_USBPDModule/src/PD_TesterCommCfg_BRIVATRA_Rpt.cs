@@ -109,11 +109,11 @@ namespace USB_PDModule
 
                         // The helper fills these as VBUS voltage min/max and current min/max, in
                         // the order the summary prints them.
-                        double v = 0;
-                        double v1 = 0;
-                        double c = 0;
-                        double c1 = 0;
-                        ModuleHelper.GetVbusVoltageAndCurrent(adcDataStore, startTimeSec, ref v, ref v1, ref c, ref c1);
+                        double vbusVoltageMin = 0;
+                        double vbusVoltageMax = 0;
+                        double vbusCurrentMin = 0;
+                        double vbusCurrentMax = 0;
+                        ModuleHelper.GetVbusVoltageAndCurrent(adcDataStore, startTimeSec, ref vbusVoltageMin, ref vbusVoltageMax, ref vbusCurrentMin, ref vbusCurrentMax);
 
                         //Build the CSV content
                         var sb = new StringBuilder();
@@ -138,8 +138,8 @@ namespace USB_PDModule
                         sb.AppendLine($"Stop time(in seconds),{stopTimeSec}");
 
                         //Any other settings
-                        sb.AppendLine($"VBUS voltage(V),min:{v}V max:{v1}V");
-                        sb.AppendLine($"Current(A),min:{c}A max:{c1}A");
+                        sb.AppendLine($"VBUS voltage(V),min:{vbusVoltageMin}V max:{vbusVoltageMax}V");
+                        sb.AppendLine($"Current(A),min:{vbusCurrentMin}A max:{vbusCurrentMax}A");
                         
                         // Finally, write to CSV
                         File.WriteAllText(csvFilePath, sb.ToString());

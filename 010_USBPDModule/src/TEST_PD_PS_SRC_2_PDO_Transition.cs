@@ -253,8 +253,8 @@ namespace USB_PDModule
                                     // Counts a request only if a matching firmware-config ack for
                                     // checkID lies between the end of the previous AMS and this
                                     // request.
-                                    PDMessage temp = objCurrentIterationDetail.msgList.Find(x => x.msgType == MsgType.FwConfigAck && x.msgTypeSec == MsgTypeSec.ack_52 && x.msgID == checkID && x.ActualGlobalIndex > prevAms.GlobalSpIndex && x.ActualGlobalIndex < reqMsgInd);
-                                    if (temp != null)
+                                    PDMessage configAck = objCurrentIterationDetail.msgList.Find(x => x.msgType == MsgType.FwConfigAck && x.msgTypeSec == MsgTypeSec.ack_52 && x.msgID == checkID && x.ActualGlobalIndex > prevAms.GlobalSpIndex && x.ActualGlobalIndex < reqMsgInd);
+                                    if (configAck != null)
                                     {
                                         if (reqMsgInd >= 0)
                                         {

@@ -1053,7 +1053,7 @@ namespace USB_PDModule
         private double CalculateAverageBitDuration()
         {
             double averageBitInterval = -1;
-            double temp = 0;
+            double fallbackInterval = 0;
             // Both limits are in tenths of a sample; at a 1e-8 s sample interval maxConst =
             // (int)(411.52...*10) = 4115 and minConst = (int)(275.48...*10) = 2754.
             int maxConst = (int)(4.11522633744856e-06 / m_Signal.SampleRate * 10);
@@ -1174,7 +1174,7 @@ namespace USB_PDModule
                 }
 
                 // Throws when every bucket is gone or the edge list was too short to fill any; the
-                // outer catch then leaves averageBitInterval at -1, which is replaced by temp (0)
+                // outer catch then leaves averageBitInterval at -1, which is replaced by fallbackInterval (0)
                 // at the end.
                 int minF = appropriateBitCounts[0].Key, maxF = appropriateBitCounts[0].Key;
                 List<KeyValuePair<int, int>> PerferredBitRates = new List<KeyValuePair<int, int>>();
@@ -1223,7 +1223,7 @@ namespace USB_PDModule
             }
             if (averageBitInterval < 0)
             {
-                averageBitInterval = temp;
+                averageBitInterval = fallbackInterval;
             }
             return averageBitInterval;
         }

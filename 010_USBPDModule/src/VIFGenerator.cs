@@ -120,29 +120,29 @@ namespace USB_PDModule
         {
             try
             {
-                string temp = null;
+                string vifLine = null;
                 bool isSpecValPres = false;
-                temp = objVIFInfo.Key.DeclaredName();
+                vifLine = objVIFInfo.Key.DeclaredName();
                 // An empty description means the value is absent. VIFElement starts both
                 // descriptions as empty strings, so this test also covers elements that were never
                 // filled in.
                 if (objVIFInfo.Value.VIFSpecValueDesc != "")
                 {
                     isSpecValPres = true;
-                    temp = temp + " : " + objVIFInfo.Value.VIFSpecValueDesc;
+                    vifLine = vifLine + " : " + objVIFInfo.Value.VIFSpecValueDesc;
                 }
                 if (objVIFInfo.Value.VIFDecodeValueDesc != "")
                 {
                     if (isSpecValPres)
                     {
-                        temp = temp + " ; " + objVIFInfo.Value.VIFDecodeValueDesc;
+                        vifLine = vifLine + " ; " + objVIFInfo.Value.VIFDecodeValueDesc;
                     }
                     else if (!isSpecValPres)
                     {
-                        temp = temp + " : " + objVIFInfo.Value.VIFDecodeValueDesc;
+                        vifLine = vifLine + " : " + objVIFInfo.Value.VIFDecodeValueDesc;
                     }
                 }
-                writeVIF.WriteLine(temp);
+                writeVIF.WriteLine(vifLine);
             }
             catch (Exception ex)
             {

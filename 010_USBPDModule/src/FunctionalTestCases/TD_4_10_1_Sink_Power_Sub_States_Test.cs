@@ -707,8 +707,8 @@ CV tool instruction : " + strDescStepIndex, MessageBoxButtons.YesNoCancel, Messa
                 {
                     // A reading up to 20 mA above the limit still passes. For example, a 0.5 A
                     // limit accepts 0.52 A, and 0.521 A fails.
-                    double temp = dmaxValue_A + 0.02;
-                    if (dbVal <= temp)
+                    double dMaxWithTolerance_A = dmaxValue_A + 0.02;
+                    if (dbVal <= dMaxWithTolerance_A)
                     {
                         // In the tolerance band, the reported value is rewritten to just under the
                         // limit. A 0.51 A reading against a 0.5 A limit is shown as 0.499 A, so

@@ -326,13 +326,13 @@ namespace USB_PDModule.MFiTestCases
                                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DeveloperDebug, "Current falling time : " + dCurrStopTime.ToString(), DebLogIdentifier.Critical);
 
 
-                                        double d1 = dCurrRisingStartTime - 0.0042;
-                                        double d2 = dCurrRisingStartTime + 0.0058;
-                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DeveloperDebug, "start time : " + d1.ToString(), DebLogIdentifier.Critical);
-                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DeveloperDebug, "stop time : " + d2.ToString(), DebLogIdentifier.Critical);
+                                        double dPlotStartTime = dCurrRisingStartTime - 0.0042;
+                                        double dPlotStopTime = dCurrRisingStartTime + 0.0058;
+                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DeveloperDebug, "start time : " + dPlotStartTime.ToString(), DebLogIdentifier.Critical);
+                                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DeveloperDebug, "stop time : " + dPlotStopTime.ToString(), DebLogIdentifier.Critical);
 
 
-                                        ReportPictureData OnReportPicData = CaptureReportPlot(requ_TransDesc, PDOInd, d1, d2, MainRequValidation.TestName);
+                                        ReportPictureData OnReportPicData = CaptureReportPlot(requ_TransDesc, PDOInd, dPlotStartTime, dPlotStopTime, MainRequValidation.TestName);
                                         if (OnReportPicData != null)
                                         {
                                             MainRequValidation.ReportPicCollec.Add(OnReportPicData);
@@ -430,16 +430,14 @@ namespace USB_PDModule.MFiTestCases
                         _eLoad.SendCommand("LIST:COUN 1," + CHANNEL_INFO);
                         m_ObjCommonConfi.WaitFor(commDelay);
 
-                        double val1 = dMaxCurr;
-                        double val2 = dMaxCurr * 1.6;
-                        double val3 = 0.0;
+                        double dOverCurr = dMaxCurr * 1.6;
 
                         // Format "##.###" leaves out leading zeros, so 0.5 A is written as ".5";
                         // the list is Imax, 160%, Imax, 0, and each entry ends with a comma before
                         // the channel.
-                        string listCommand = val1.ToString("##.###") + ",";
-                        listCommand = listCommand + val2.ToString("##.###") + ",";
-                        listCommand = listCommand + val1.ToString("##.###") + ",";
+                        string listCommand = dMaxCurr.ToString("##.###") + ",";
+                        listCommand = listCommand + dOverCurr.ToString("##.###") + ",";
+                        listCommand = listCommand + dMaxCurr.ToString("##.###") + ",";
                         listCommand += "0" + ",";
 
                         _eLoad.SendCommand("LIST:CURR " + listCommand + CHANNEL_INFO);

@@ -85,16 +85,16 @@ namespace USB_PDModule.PD3_Compliance_Tests
                    );
                 if (retval.Status)
                 {
-                    FwMsgGrp temp = ConfigureGetSourceCap();
-                    temp.cfgType = FwMsgCfgType.SEND;
-                    m_ObjComm.objTester.ConfigGroupMsgs(temp, FwMsgGroupCategory.TESTER_TO_DUT);
+                    FwMsgGrp getSourceCapGroup = ConfigureGetSourceCap();
+                    getSourceCapGroup.cfgType = FwMsgCfgType.SEND;
+                    m_ObjComm.objTester.ConfigGroupMsgs(getSourceCapGroup, FwMsgGroupCategory.TESTER_TO_DUT);
                     // Switching to CFG_C3E3 after queuing the message group puts the tester into
                     // the configuration used for the FRS stage.
                     m_ObjComm.objTester.SetControllerConfiguration(ControllerConfigEnum.CFG_C3E3);
 
                     // The wait covers the Get_Source_Cap exchange plus a 5 s margin, so the DUT's
                     // Get_Sink_Cap has time to show up in the capture.
-                    m_ObjComm.WaitFor(5000 + temp.GetTotalTime_TxRx());
+                    m_ObjComm.WaitFor(5000 + getSourceCapGroup.GetTotalTime_TxRx());
                     m_ObjComm.GetMsgCount(1);
 
                     ValidateMsgSeq tester_GetSinkCap = new ValidateMsgSeq(

@@ -414,8 +414,8 @@ namespace USB_PDModule.QC3Plus
             {
                 PDMessage startMsg = null;
                 PDMessage stoptMsg = null;
-                double v1 = 0;
-                double v2 = 0;
+                double vbusAtFirstPulse = 0;
+                double vbusAtSecondPulse = 0;
                 double diff2 = 0;
                 double startTimeinc = 0;
 
@@ -440,26 +440,26 @@ namespace USB_PDModule.QC3Plus
                             // moves 0.4 s per pass until it passes the D+ stop time.
                             while (startMsg.dStartTime + startTimeinc <= stoptMsg.dStartTime)
                             {
-                                v1 = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS, startMsg.dStartTime + startTimeinc, 0.2, true);
+                                vbusAtFirstPulse = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS, startMsg.dStartTime + startTimeinc, 0.2, true);
                                 startTimeinc += 0.2;
-                                v2 = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS, startMsg.dStartTime + startTimeinc, 0.2, true);
+                                vbusAtSecondPulse = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS, startMsg.dStartTime + startTimeinc, 0.2, true);
                                 startTimeinc += 0.2;
                                 // VBUS counts as still rising only while the second average is
-                                // more than 20 mV above the first. For example, v1 5.00 V and v2
-                                // 5.03 V keep scanning, while v2 5.01 V stops the scan.
-                                diff2 = v2 - 0.02;
-                                if (diff2 > v1)
+                                // more than 20 mV above the first. For example, first 5.00 V and second
+                                // 5.03 V keep scanning, while a second 5.01 V stops the scan.
+                                diff2 = vbusAtSecondPulse - 0.02;
+                                if (diff2 > vbusAtFirstPulse)
                                 {
                                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.NORMAL, "True - vbusDeviation_SecondPulse " + diff2 +
-                                        " vbusAtSecondPulse " + v2 + " " +
-                                             "and voltAtfirstpulse " + v1);
+                                        " vbusAtSecondPulse " + vbusAtSecondPulse + " " +
+                                             "and voltAtfirstpulse " + vbusAtFirstPulse);
                                 }
                                 else
                                 {
                                     // The earlier average is taken as the settled value.
                                     // tLastPointA1 is the end of the second window, 0.4 s after
                                     // that pass began.
-                                    loadPointA1 = v1;
+                                    loadPointA1 = vbusAtFirstPulse;
                                     tLastPointA1 = startMsg.dStartTime + startTimeinc;
                                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.NORMAL, " i : " + i + " and loadPointA1 : " + loadPointA1 + " - " +
                                             "startMsg.dStartTime + startTimeinc : " + (startMsg.dStartTime + startTimeinc)

@@ -464,7 +464,7 @@ namespace USB_PDModule.QCTestCases
             try
             {
                 TestCaseDetails dat = null;
-                ConfigTestSelection temp = null;
+                ConfigTestSelection selection = null;
                 for (int i = 0; i < ModuleHelper.TestCaseList.Count; i++)
                 {
                     // Reset runs for every case, selected or not.
@@ -476,42 +476,42 @@ namespace USB_PDModule.QCTestCases
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_Y_01_Vendor_ID_Check_1_And_0)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_01_Vendor_ID_Check_1_And_0, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_01_Vendor_ID_Check_1_And_0, true);
                         }
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_Y_02_Command_Packets_Check)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_02_Command_Packets_Check, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_02_Command_Packets_Check, true);
                         }
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_Y_03_HVDCP_Operation_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_03_HVDCP_Operation_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_03_HVDCP_Operation_Test, true);
                         }
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_Y_04_Pull_Up_Down_Voltage_Check_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_04_Pull_Up_Down_Voltage_Check_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_04_Pull_Up_Down_Voltage_Check_Test, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_Y_05_Dp_Dn_6v_And_0_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_05_Dp_Dn_6v_And_0_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_05_Dp_Dn_6v_And_0_Test, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_Y_06_Dp_Dn_3_3_And_0_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_06_Dp_Dn_3_3_And_0_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_06_Dp_Dn_3_3_And_0_Test, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_Y_07_Dp_Dn_0_And_6v_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_07_Dp_Dn_0_And_6v_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_07_Dp_Dn_0_And_6v_Test, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_Y_08_Dp_Dn_0_And_3_3_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_08_Dp_Dn_0_And_3_3_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_08_Dp_Dn_0_And_3_3_Test, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_Y_09_Dp_Dn_0_And_0_6v_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_09_Dp_Dn_0_And_0_6v_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_Y_09_Dp_Dn_0_And_0_6v_Test, true);
                         }
 
                         #endregion
@@ -520,122 +520,122 @@ namespace USB_PDModule.QCTestCases
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_01_PD2_0_Simulation)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_01_PD2_0_Simulation, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_01_PD2_0_Simulation, true);
                         }
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_02_QC2_0_BringUp)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_02_QC2_0_BringUp, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_02_QC2_0_BringUp, true);
                         }
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_22_SPR_APDO_MaxCalibration)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_22_SPR_APDO_MaxCalibration, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_22_SPR_APDO_MaxCalibration, true);
                         }
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_23_EPR_APDO_MaxCalibration)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_23_EPR_APDO_MaxCalibration, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_23_EPR_APDO_MaxCalibration, true);
                         }
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_03_QC2_0_VBusFlaoting)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_03_QC2_0_VBusFlaoting, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_03_QC2_0_VBusFlaoting, true);
                         }
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_21_VBUS_Holdup_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_21_VBUS_Holdup_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_21_VBUS_Holdup_Test, true);
                         }
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_24_SPR_APDO_ClampCalibration)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_24_SPR_APDO_ClampCalibration, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_24_SPR_APDO_ClampCalibration, true);
                         }
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_19_VCONN_Non_ICR_IOP_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_19_VCONN_Non_ICR_IOP_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_19_VCONN_Non_ICR_IOP_Test, true);
                         }
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_20_VCONN_ICR_IOP_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_20_VCONN_ICR_IOP_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_20_VCONN_ICR_IOP_Test, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_25_VConn_OCP_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_25_VConn_OCP_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_25_VConn_OCP_Test, true);
                         }
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_04_QC2_0_Short_On_VBus)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_04_QC2_0_Short_On_VBus, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_04_QC2_0_Short_On_VBus, true);
                         }
 
 
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_05_IOP22_Debounce_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_05_IOP22_Debounce_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_05_IOP22_Debounce_Test, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_06_IOP22_OverCurrent_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_06_IOP22_OverCurrent_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_06_IOP22_OverCurrent_Test, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_07_Vendor_Defined_Messages_Parsing)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_07_Vendor_Defined_Messages_Parsing, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_07_Vendor_Defined_Messages_Parsing, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_08_CC_Terminations_Measurement)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_08_CC_Terminations_Measurement, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_08_CC_Terminations_Measurement, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_09_VIL_Measurement)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_09_VIL_Measurement, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_09_VIL_Measurement, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_10_CC1_CC2_Capacitance_Check)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_10_CC1_CC2_Capacitance_Check, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_10_CC1_CC2_Capacitance_Check, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_11_VBus_Stability_AND_Slew_Rate_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_11_VBus_Stability_AND_Slew_Rate_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_11_VBus_Stability_AND_Slew_Rate_Test, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_12_VBusPowering_AND_Slew_Rate_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_12_VBusPowering_AND_Slew_Rate_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_12_VBusPowering_AND_Slew_Rate_Test, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_13_VConn_Source_Capabilities_Test)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_13_VConn_Source_Capabilities_Test, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_13_VConn_Source_Capabilities_Test, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_14_tCable_Value)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_14_tCable_Value, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_14_tCable_Value, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_15_tCableMismatch_Value)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_15_tCableMismatch_Value, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_15_tCableMismatch_Value, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_16_Non_ICR_Debounce_Timer)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_16_Non_ICR_Debounce_Timer, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_16_Non_ICR_Debounce_Timer, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_17_Inform_VDM_Response_Off_Override)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_17_Inform_VDM_Response_Off_Override, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_17_Inform_VDM_Response_Off_Override, true);
                         }
                         if (dat.TestCaseEnum == ComplianceTestEnum.TC_ICR_P_18_Auto_Power_State_Change)
                         {
-                            temp = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_18_Auto_Power_State_Change, true);
+                            selection = new ConfigTestSelection(ComplianceTestEnum.TC_ICR_P_18_Auto_Power_State_Change, true);
                         }
 
                         #endregion
 
 
-                        // An unmatched selected enum adds the previous temp again, or null if none
+                        // An unmatched selected enum adds the previous selection again, or null if none
                         // matched yet.
-                        bSlctlst.Add(temp);
+                        bSlctlst.Add(selection);
                     }
                 }
             }
@@ -2770,17 +2770,17 @@ namespace USB_PDModule.QCTestCases
                 Block00.msgList.Add(GetQCTrans_Cfg_Commands(QCTrans_Cfg_Commands.CfgCmdSet, true, DpDnExtSwitch.NONE, 0.0, ControllerConfigEnum.RLY_AutoTemperature, Utility.WAIT_TIME_10MS));
                 Block00.msgList.Add(GetQCTrans_Cfg_Commands(QCTrans_Cfg_Commands.CfgCmdSet, true, DpDnExtSwitch.NONE, 0.0, ControllerConfigEnum.NoConfig, Utility.WAIT_TIME_200MS));
                 lastCCLineMsgInd = m_TstrComm.m_StrmSrv.GetCCLineMsg.Count;
-                FwMsgCfg temp = new FwMsgCfg(true, true, SOP_TYPE.SOP, false);
-                temp.UpdateHeader(MsgType.SinkReqPDMsg, 2, 1);
+                FwMsgCfg sinkRequestMsg = new FwMsgCfg(true, true, SOP_TYPE.SOP, false);
+                sinkRequestMsg.UpdateHeader(MsgType.SinkReqPDMsg, 2, 1);
                 objTester.RequestPacketSetting_PPS(USbRegCode.QqPtBlk6_State, pdcret.PDOIndex, Returnvolt, pdcret.OperCurrent, false, false, Request_Cfg_Type.ConfigRequest, true, 1, false, false);
-                temp.RxExpTimer = Utility.WAIT_TIME_2000MS;
-                temp.TxTimer = Utility.WAIT_TIME_2000MS;
+                sinkRequestMsg.RxExpTimer = Utility.WAIT_TIME_2000MS;
+                sinkRequestMsg.TxTimer = Utility.WAIT_TIME_2000MS;
                 byte[] data = objTester.m_databuffer_PDC;
                 // Packs the PPS request just configured into a payload word; the buffer must not
                 // be touched between the RequestPacketSetting_PPS call and this line.
                 uint request = (uint)(data[data.Length - 1] << 24 | data[data.Length - 2] << 16 | data[data.Length - 3] << 8 | data[data.Length - 4]);
-                temp.UpdatePayload(new List<uint>() { request });
-                Block00.msgList.Add(temp);
+                sinkRequestMsg.UpdatePayload(new List<uint>() { request });
+                Block00.msgList.Add(sinkRequestMsg);
                 Block00.msgList.Add(GetQCTrans_Cfg_Commands(QCTrans_Cfg_Commands.Connect_Disconnect, true, DpDnExtSwitch.DPVOLTAGE_BOTH_PLUS_ENABLE, 0.0, ControllerConfigEnum.QC_EloadOnly_NoDpDn, Utility.WAIT_TIME_4000MS));
                 m_TstrComm.WaitFor(Utility.WAIT_TIME_5000MS);
                 Block00.msgList.Add(GetQCTrans_Cfg_Commands(QCTrans_Cfg_Commands.Connect_Disconnect, true, DpDnExtSwitch.DNVOLTAGE_BOTH_MINUS_ENABLE, 0.0, ControllerConfigEnum.QC_EloadOnly_NoDpDn, Utility.WAIT_TIME_1000MS));

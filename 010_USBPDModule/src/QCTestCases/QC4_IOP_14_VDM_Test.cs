@@ -137,16 +137,16 @@ namespace USB_PDModule.QCTestCases
                 {
                     if (vdmCharger.vdmCmdType_QC == VDM_CMD_Type_QC.RESP_ACK)
                     {
-                        PDOElement temp = null;
+                        PDOElement chargerType = null;
                         // The loop starts at index 1, so PdoList[0] is never checked. Every later
                         // element overwrites the result and description, so the last element
                         // decides the outcome.
                         for (int i = 1; i < vdmCharger.PdoList.Count; i++)
                         {
-                            temp = vdmCharger.PdoList[i].GetPDOElement(PDOEnum.Charger_Type, "");
+                            chargerType = vdmCharger.PdoList[i].GetPDOElement(PDOEnum.Charger_Type, "");
                             // Only charger type values 2, 3, 4 and 5 pass. Any other value gives
                             // Unknown rather than Fail.
-                            if (temp.ParamValue == 5 || temp.ParamValue == 4 || temp.ParamValue == 3 || temp.ParamValue == 2)
+                            if (chargerType.ParamValue == 5 || chargerType.ParamValue == 4 || chargerType.ParamValue == 3 || chargerType.ParamValue == 2)
                             {
                                 tempVdmvalidation.UpdateTestResult(TestResult.Pass);
 
@@ -209,14 +209,14 @@ namespace USB_PDModule.QCTestCases
                 {
                     if (vdmprotcolVersion.vdmCmdType_QC == VDM_CMD_Type_QC.RESP_ACK)
                     {
-                        PDOElement temp = null;
+                        PDOElement protocolVersion = null;
                         // The scan starts at index 1 and the last element wins, as in the charger
                         // type check.
                         for (int i = 1; i < vdmprotcolVersion.PdoList.Count; i++)
                         {
-                            temp = vdmprotcolVersion.PdoList[i].GetPDOElement(PDOEnum.Charger_Protocol_Version, "");
+                            protocolVersion = vdmprotcolVersion.PdoList[i].GetPDOElement(PDOEnum.Charger_Protocol_Version, "");
                             // Only protocol version 3 passes. Anything else gives Unknown.
-                            if (temp.ParamValue == 3)
+                            if (protocolVersion.ParamValue == 3)
                             {
                                 tempVdmvalidation.UpdateTestResult(TestResult.Pass);
                                 tempVdmvalidation.UpdateTestDesc("Quick-Charge Protocol Version", -1);

@@ -725,24 +725,24 @@ namespace USB_PDModule.SourcePowerTests
                     objTester.RequestPacketSetting(USbRegCode.USB_PD_PORTA_VCONN_EVENT_ADDR, (uint)PDOInd.PsIndex + 1, MinMaxCurrent * (IorVlst[i] / 100.0), OperatingCurrent * (IorVlst[i] / 100.0), SetGiveBackFlag, false, true, false);//REQUEST_FIXED_OP_MIN_MAX_CURRENT
                     WaitForREQMessageCapture();
                     //Wait for Request seq.
-                    PDMessage obj1, obj2, obj3;
+                    PDMessage reqMsg, acceptMsg, psRdyMsg;
 
                     // The search expects the PDO current scaled by the same percentage.
-                    retStatReq = qc_pps_helper_obj.GetRequestPacketSequence(PDOInd.PsIndex + 1, (PDOInd.Current * (IorVlst[i] / 100.0)), 0.0, out obj1, out obj2, out obj3, 0, curIndex, portNumber);
+                    retStatReq = qc_pps_helper_obj.GetRequestPacketSequence(PDOInd.PsIndex + 1, (PDOInd.Current * (IorVlst[i] / 100.0)), 0.0, out reqMsg, out acceptMsg, out psRdyMsg, 0, curIndex, portNumber);
                     if(retStatReq.Status)
                     {
-                        double milli2amps = Math.Round((PDOInd.Current * (IorVlst[i] / 100.0)), 2);
+                        double loadCurrent_A = Math.Round((PDOInd.Current * (IorVlst[i] / 100.0)), 2);
                         if (portNumber == 1)
                         {
                             PD_Controller.CommPORT = CommunicationPORT.PORT_A;
                             // Load channel 1 is used for port A and channel 3 for port B. The
                             // one-second wait lets the load settle before the next step.
-                            objTester.ConfigEload(1, milli2amps, true, 0, false,100);
+                            objTester.ConfigEload(1, loadCurrent_A, true, 0, false,100);
                         }
                         else
                         {
                             PD_Controller.CommPORT = CommunicationPORT.PORT_B;
-                            objTester.ConfigEload(3, milli2amps, true, 0, false, 100);
+                            objTester.ConfigEload(3, loadCurrent_A, true, 0, false, 100);
                         }   
                         m_TestCommObj.WaitFor(1000);
                     }

@@ -152,11 +152,11 @@ namespace USB_PDModule.SourcePowerTests
 
                                     if (_Src_PD_OCP_UV_Threshold == SRC_PD_OCP_UV_TRESHOLD_TYPE.SRC_PD_OCP_UV_OFFSET)
                                     {
-                                        VIFElementClass temp = Programmable_SRC_PDOs[pdoIndex - 1].GetVifElement(USB_PD_Module_C2_Enums.Src_PD_OCP_UV_Threshold);
+                                        VIFElementClass ocpUvThresholdElement = Programmable_SRC_PDOs[pdoIndex - 1].GetVifElement(USB_PD_Module_C2_Enums.Src_PD_OCP_UV_Threshold);
 
-                                        if (temp != null)
+                                        if (ocpUvThresholdElement != null)
                                         {
-                                            Src_PD_OCP_UV_Threshold = temp.DecodedVal;
+                                            Src_PD_OCP_UV_Threshold = ocpUvThresholdElement.DecodedVal;
                                         }
                                         GetVIFValue_SRC_PD_OCP_UV_Threshold = true;
 
@@ -165,11 +165,11 @@ namespace USB_PDModule.SourcePowerTests
                                     else if (_Src_PD_OCP_UV_Threshold == SRC_PD_OCP_UV_TRESHOLD_TYPE.SRC_PD_OCP_UV_PERCENTAGE)
                                     {
                                         GetVIFValue_SRC_PD_OCP_UV_Threshold = true;
-                                        VIFElementClass temp = Programmable_SRC_PDOs[pdoIndex - 1].GetVifElement(USB_PD_Module_C2_Enums.Src_PD_OCP_UV_Threshold);
+                                        VIFElementClass ocpUvThresholdElement = Programmable_SRC_PDOs[pdoIndex - 1].GetVifElement(USB_PD_Module_C2_Enums.Src_PD_OCP_UV_Threshold);
 
-                                        if (temp != null)
+                                        if (ocpUvThresholdElement != null)
                                         {
-                                            uint Src_PD_OCP_UV_Threshold_Percentage = temp.SpecVal;
+                                            uint Src_PD_OCP_UV_Threshold_Percentage = ocpUvThresholdElement.SpecVal;
                                             double Src_PD_OCP_UV_Threshold_Percentage_value = Src_PD_OCP_UV_Threshold_Percentage / 100.0;
                                             Src_PD_OCP_UV_Threshold = vOperatingVoltage * Src_PD_OCP_UV_Threshold_Percentage_value;
                                         }
