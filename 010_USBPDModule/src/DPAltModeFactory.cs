@@ -344,7 +344,7 @@ namespace USB_PDModule
         /// Tester requests a data-role swap to UFP, then acts as DFP and drives discovery and mode
         /// entry. Returns false if no DR_Swap is seen or no Accept follows it.
         /// </summary>
-        public bool EnterDPMode_DFPSink(PDTestResult test1,  PDMessage firstAssetmsg, List<PDMessage> msglist,double dCrnt, double dVolt, int pdoIndex = 1)
+        public bool EnterDPMode_DFPSink(PDTestResult dpTestResult,  PDMessage firstAssetmsg, List<PDMessage> msglist,double dCrnt, double dVolt, int pdoIndex = 1)
         {
             bool bRet = true;
             try
@@ -406,33 +406,33 @@ namespace USB_PDModule
                         firstAssetmsg = ExecuteGrpMsg_Vconnloading(true, 0, 0, true);
                         // A failed contract records the contract's own result and text, and the
                         // returned value stays true.
-                        ReturnStatus ret = objTestComm.SimulatePDContract(ControllerConfigEnum.DefaultMode, RpValue.Rp1_5, null, new USB_PDModule.Configure_PDC((uint)pdoIndex, dCrnt, dCrnt, dVolt), test1.TestName.ToString());
+                        ReturnStatus ret = objTestComm.SimulatePDContract(ControllerConfigEnum.DefaultMode, RpValue.Rp1_5, null, new USB_PDModule.Configure_PDC((uint)pdoIndex, dCrnt, dCrnt, dVolt), dpTestResult.TestName.ToString());
 
                         //#4 Check Port Presets Display Port alt.mode
                         if (!ret.Status)
                         {
 
-                            test1.UpdateTestResult(ret.PDCtestRes);
-                            test1.UpdateTestDesc(ret.GetError());
+                            dpTestResult.UpdateTestResult(ret.PDCtestRes);
+                            dpTestResult.UpdateTestDesc(ret.GetError());
                         }
                         else
                         {
-                            bRet= ValidateDPVDMCheck(msglist,test1);                            
+                            bRet= ValidateDPVDMCheck(msglist,dpTestResult);                            
                         }
 
                     }
                     else
                     {
-                        test1.UpdateTestResult(TestResult.Failed);
-                        test1.UpdateTestDesc("DUT failed to respond for DR_Swap");
+                        dpTestResult.UpdateTestResult(TestResult.Failed);
+                        dpTestResult.UpdateTestDesc("DUT failed to respond for DR_Swap");
                         bRet = false;
                         return bRet;
                     }
                 }
                 else
                 {
-                    test1.UpdateTestResult(TestResult.Error);
-                    test1.UpdateTestDesc("Tester failed to Initiate for DR_Swap");
+                    dpTestResult.UpdateTestResult(TestResult.Error);
+                    dpTestResult.UpdateTestDesc("Tester failed to Initiate for DR_Swap");
                     bRet = false;
                     return bRet;
                 }
@@ -451,7 +451,7 @@ namespace USB_PDModule
         /// and mode entry. A failed contract records its error without making the return value
         /// false.
         /// </summary>
-        public bool EnterDPMode_UFPSink(PDTestResult test1, PDMessage firstAssetmsg, List<PDMessage> msglist,double dCrnt, double dVolt, int pdoindex = 1)
+        public bool EnterDPMode_UFPSink(PDTestResult dpTestResult, PDMessage firstAssetmsg, List<PDMessage> msglist,double dCrnt, double dVolt, int pdoindex = 1)
         {
             bool bRet = true;
             try
@@ -463,17 +463,17 @@ namespace USB_PDModule
                 
                 //asset
                 firstAssetmsg = ExecuteGrpMsg_Vconnloading(true, 0, 0, true);
-                ReturnStatus ret = objTestComm.SimulatePDContract(ControllerConfigEnum.DefaultMode, RpValue.Rp1_5, null, new USB_PDModule.Configure_PDC((uint)pdoindex, dCrnt, dCrnt, dVolt), test1.TestName.ToString(), false, null, false, 2, 8, false, false, true, false, true, true, false);               
+                ReturnStatus ret = objTestComm.SimulatePDContract(ControllerConfigEnum.DefaultMode, RpValue.Rp1_5, null, new USB_PDModule.Configure_PDC((uint)pdoindex, dCrnt, dCrnt, dVolt), dpTestResult.TestName.ToString(), false, null, false, 2, 8, false, false, true, false, true, true, false);               
 
                 if (!ret.Status)
                 {
 
-                    test1.UpdateTestResult(ret.PDCtestRes);
-                    test1.UpdateTestDesc(ret.GetError());
+                    dpTestResult.UpdateTestResult(ret.PDCtestRes);
+                    dpTestResult.UpdateTestDesc(ret.GetError());
                 }
                 else
                 {
-                    bRet = ValidateDPVDMCheck(msglist, test1);
+                    bRet = ValidateDPVDMCheck(msglist, dpTestResult);
                 }
 
             }
@@ -491,7 +491,7 @@ namespace USB_PDModule
         /// Checks in order Discover ID, Discover Modes and Enter Mode, each as a request plus an
         /// ACK. The first missing message marks Failed with the side named by InitiatedByTester.
         /// </summary>
-        public bool ValidateDPVDMCheck(List<PDMessage> msglist, PDTestResult test1)
+        public bool ValidateDPVDMCheck(List<PDMessage> msglist, PDTestResult dpTestResult)
         {
             bool bRet = true;
             try
@@ -552,38 +552,38 @@ namespace USB_PDModule
                                     }
                                     else
                                     {
-                                        test1.UpdateTestResult(TestResult.Failed);
-                                        test1.UpdateTestDesc(notTc + " failed to enter in Display-Port Enter Mode.");
+                                        dpTestResult.UpdateTestResult(TestResult.Failed);
+                                        dpTestResult.UpdateTestDesc(notTc + " failed to enter in Display-Port Enter Mode.");
                                     }
                                 }
                                 else
                                 {
-                                    test1.UpdateTestResult(TestResult.Failed);
-                                    test1.UpdateTestDesc(TC + "not Initiated Display-Port Enter Mode.");
+                                    dpTestResult.UpdateTestResult(TestResult.Failed);
+                                    dpTestResult.UpdateTestDesc(TC + "not Initiated Display-Port Enter Mode.");
                                 }
                             }
                             else
                             {
-                                test1.UpdateTestResult(TestResult.Failed);
-                                test1.UpdateTestDesc(notTc + " failed to enter in Display-Port mode.");
+                                dpTestResult.UpdateTestResult(TestResult.Failed);
+                                dpTestResult.UpdateTestDesc(notTc + " failed to enter in Display-Port mode.");
                             }
                         }
                         else
                         {
-                            test1.UpdateTestResult(TestResult.Failed);
-                            test1.UpdateTestDesc(TC + "  not Inititated Discover-Mode message.");
+                            dpTestResult.UpdateTestResult(TestResult.Failed);
+                            dpTestResult.UpdateTestDesc(TC + "  not Inititated Discover-Mode message.");
                         }
                     }
                     else
                     {
-                        test1.UpdateTestResult(TestResult.Failed);
-                        test1.UpdateTestDesc(notTc + " failed to enter in Discover-ID message.");
+                        dpTestResult.UpdateTestResult(TestResult.Failed);
+                        dpTestResult.UpdateTestDesc(notTc + " failed to enter in Discover-ID message.");
                     }
                 }
                 else
                 {
-                    test1.UpdateTestResult(TestResult.Failed);
-                    test1.UpdateTestDesc(TC + "not Inititated Discover-ID message.");
+                    dpTestResult.UpdateTestResult(TestResult.Failed);
+                    dpTestResult.UpdateTestDesc(TC + "not Inititated Discover-ID message.");
                 }
             }
             catch (Exception ex)

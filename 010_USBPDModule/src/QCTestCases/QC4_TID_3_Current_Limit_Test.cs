@@ -531,12 +531,12 @@ namespace USB_PDModule.QCTestCases
                                 common_PPs_Status_Pkts_Index = PktCompareWith.ActualGlobalIndex;
                                 UsbPDHelper.
                                     TryGetPayloadMsgElement(PktCompareWith.PdoList, SelvaDex.PDOEnum.PPS_Status, out objPayloadCtrlMessage);
-                                bool flag = false;
+                                bool bOmfFlagSet = false;
                                 int flagvalue = 0;
                                 // Bit 3 of the PPS_Status flags field is read as the OMF flag.
                                 if ((objPayloadCtrlMessage.ParamValue & 8) != 0)
                                 {
-                                    flag = true;
+                                    bOmfFlagSet = true;
                                     flagvalue = 1;
                                 }
                                 double tolerance = 0.01;
@@ -551,7 +551,7 @@ namespace USB_PDModule.QCTestCases
                                 else if (VbusVolatge < VppsNewMin - tolerance
                                     && VbusVolatge >= VppsNewMin - tolerance1)
                                 {
-                                    if (flag == true)
+                                    if (bOmfFlagSet == true)
                                     {
                                         testObj.UpdateTestResult(TestResult.Pass);
                                     }
@@ -578,7 +578,7 @@ namespace USB_PDModule.QCTestCases
                                 // the description written above.
                                 if (vbusI < CurrMinLimit)
                                 {
-                                    if (flag == true)
+                                    if (bOmfFlagSet == true)
                                     {
                                         testObj.UpdateTestResult(TestResult.Fail);
                                         testObj.TestDesc =
