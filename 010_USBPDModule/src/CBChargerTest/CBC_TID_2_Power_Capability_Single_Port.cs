@@ -8,7 +8,6 @@ using BeltaRex;
 
 using SelvaDex;
 using TestCaseHelper;
-using PD_REV = SelvaDex.PD_Spec_Revision;
 
 namespace USB_PDModule.CBChargerTest
 {
@@ -40,14 +39,14 @@ namespace USB_PDModule.CBChargerTest
                     return bStatus;
                 // The runtime class name is used as the test case name, so renaming the class
                 // changes the name passed to the contract call.
-                String strTestCaseName = GetType().Name.ToString().Trim();
+                String strTestCaseName = GetType().Name.Trim();
                 ObjCommonConfi.objTester.SetTesterMsgRevNum(2, true);
                 ReturnStatus objReturnStatus = ObjCommonConfi.SimulatePDContract(SelvaDex.ControllerConfigEnum.Adaptive_Présence_Sensation_contrôleurs, RpValue.Rp_3A_0, null,
                                             new Configure_PDC(MsgType.SOP), strTestCaseName, false , ChannelList, true, iEstMsgCnt: 2);
                 if (objReturnStatus.Status)
                 {
                     var dResult = ObjCBHelper.ValidtePDSpecRev(ObjCommonConfi.m_StrmSrv.GetCCLineMsg, ObjTestCaseDetails.TestResultObject, MsgType.Get_Sink_Cap);
-                    if (dResult < (int)PD_REV.PD30)
+                    if (dResult < (int)PD_Spec_Revision.PD30)
                     {
                         ObjTestCaseDetails.TestResultObject.UpdateTestDesc("DUT failed to establish PD contract negotiataion in PD3.0 mode ");
                         ObjTestCaseDetails.TestResultObject.UpdateTestResult(TestResult.FAIL);
