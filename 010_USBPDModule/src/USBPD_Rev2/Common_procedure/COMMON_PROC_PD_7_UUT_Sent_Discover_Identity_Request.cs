@@ -637,7 +637,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 MapPDPacketandErrorDescToTestResult(Assertion_2, ErrLst2);
                 // ErrLst3 is mapped to the overall result so that tester problems appear there and
                 // not under assertion 3.
-                MapPDPacketandErrorDescToTestResult(ValidationResult, ErrLst3);//ASSERTION_3 mapping is updated to ValidationResult, Ref Issue USBPD-183
+                MapPDPacketandErrorDescToTestResult(ValidationResult, ErrLst3);//ASSERTION_3 mapping is updated to ValidationResult
                 MapPDPacketandErrorDescToTestResult(Assertion_3, Err_4_DUT_Init_Bef_TstrResp);
 
 

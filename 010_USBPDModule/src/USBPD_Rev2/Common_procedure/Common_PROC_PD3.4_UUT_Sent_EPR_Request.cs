@@ -136,9 +136,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 UpdateTestRes = true;
                 AtomicMessageSequence EprRequestAMS = LibExtension.GetAMSForMsg(amsList, eprRequestMsg.ActualGlobalIndex);
                 
-                //Issue#Arch_Revamp_721
                 AtomicMessageSequence ExpAMS = null;
-                //Issue#Arch_Revamp_730
                 if(EprRequestAMS.m_AMSName != AMSName.SRC_PartnerSent_SPR_Request)
                 {
                     var chAMS = (List<AtomicMessageSequence>) EprRequestAMS.ChildAMSLst;
@@ -209,7 +207,6 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
         {
             SourceCapRespValidation(eprRequestMsg, EprRequestAMS, amsList);
 
-            //Issue#Arch_Revamp_731 & 795
             if (EprRequestAMS.AmsIndex > 0)
             {
                 AtomicMessageSequence prevAMS = amsList.GetPrevAMS(EprRequestAMS.GlobalStIndex);
@@ -245,7 +242,6 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             }
         }
 
-        //Issue#Arch_Revamp_731 & 795
         private void SourceCapRespValidation(PDMessage eprRequestMsg, AtomicMessageSequence EprRequestAMS, List<AtomicMessageSequence> amsList)
         {
             // Needs at least two earlier AMSs before looking back. prevAMS is used without a null
@@ -270,11 +266,9 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
         private int TesterPS_RDYValidation(List<PDMessage> MsgLst, AtomicMessageSequence ReqMsgSeq, out PDMessage msgPSRDY)
         {
             msgPSRDY = null;
-            //Issue#Arch_Revamp_730
             int PSR_RDY_Ind = 3;
             try
             {
-                //Issue#Arch_Revamp_795
                 if (ReqMsgSeq.m_AMSName == AMSName.SRC_PartnerSent_SPR_Request)
                     PSR_RDY_Ind = 2;
                 if (ReqMsgSeq.m_AMSName == AMSName.SRC_SourceCap_AMS)
@@ -323,12 +317,10 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
         private int TesterAcceptValidation(List<PDMessage> MsgLst, AtomicMessageSequence ReqMsgSeq, out PDMessage msgAcc)
         {
             msgAcc = null;
-            //Issue#Arch_Revamp_730
             int Accept_ind = 2; //Normal cycle
 
             try
             {
-                //Issue#Arch_Revamp_730 & 795
                 if (ReqMsgSeq.m_AMSName == AMSName.Response_to_Soft_Reset_AMS) //SoftReset or Startup
                     Accept_ind = 4;
                 else if (ReqMsgSeq.m_AMSName == AMSName.SRC_PartnerSent_SPR_Request)

@@ -199,7 +199,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                 {
                     msggrp.msgList.Add(fwMsg_2);
                 }
-            }//Added as a fix for test - DEVTOOLS-5233_RC2,Here after setting invalid SOP, adding atleast few wait periods so as to ensure timer timesout on setting invalid SOP.
+            }//After setting invalid SOP, adding atleast few wait periods so as to ensure timer timesout on setting invalid SOP.
         }
 
         /// <summary>
@@ -250,7 +250,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                     {
                         msggrp.msgList.Add(fwMsg_2);
                     }
-                }//Added as a fix for test - DEVTOOLS-5233_RC2,Here after setting invalid SOP, adding atleast few wait periods so as to ensure timer timesout on setting invalid SOP.
+                }//After setting invalid SOP, adding atleast few wait periods so as to ensure timer timesout on setting invalid SOP.
             }
             catch (Exception ex)
             {

@@ -1428,7 +1428,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     long crossingTick = 0;
 
 
-                    // Adding 1ms to gdCRCResponse.dStopTime in order to ADD slew rate range of [0.15ms to 2.5ms] BYPASS UPD-3926
+                    // Adding 1ms to gdCRCResponse.dStopTime in order to ADD slew rate range of [0.15ms to 2.5ms]
                     crossingTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)AppFrameWork.RTDataManage.RTModel_Oscp_Ch.Oscp_CH_VBus, gdCRCResponse.dStopTime + 1.0 * 0.001, 15.0 * 0.001, dMinLimit);
                     double startingTime = 0.0;
                     if (crossingTick <= 0)

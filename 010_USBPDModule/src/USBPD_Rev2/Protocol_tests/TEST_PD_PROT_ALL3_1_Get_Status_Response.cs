@@ -39,7 +39,6 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             isChunked = false;
             IsFWImple = FWAppObj.FWHost.PDMCurrentTestFWImpl;
         }
-        //ACR-564 Start
         public override bool Configure()
         {
             bool bResult = true;
@@ -73,7 +72,6 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             isActiveCable = false;
                     }
                     bool bResult2 = true;
-                    // ACR-564 Start
                     if (ModuleHelper.DUTType == USBPDDeviceType.UFP_Device || ModuleHelper.DUTType == USBPDDeviceType.Sink_ADEV || ModuleHelper.DUTType == USBPDDeviceType.BIST_DRP_SINK)
                     {
                         //consider UFP as a sink
@@ -81,7 +79,6 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // bResult2 is set here but never read afterwards in this method.
                         bResult2 = false;
                     }
-                    // ACR-564 End
                     if (ModuleHelper.DUTType != USBPDDeviceType.BIST_UFP_DEVICE)
                     {
                         // Dual role power is forced to 0 for every DUT type except
@@ -131,7 +128,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     {
                         // The BIST_UFP_DEVICE path runs chunked only; no unchunked pass is
                         // configured for it.
-                        isChunked = true; // AS per ACR-564 discussion we Testing Chunked Mode
+                        isChunked = true; // Testing Chunked Mode
 
                         if (ModuleHelper.DUTType == USBPDDeviceType.BIST_UFP_DEVICE)
                         {
@@ -159,7 +156,6 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             }
             return bResult;
         }
-        //ACR-564 End
         public void Validate_SBD(PDTestResult ObjAddCheck, PDMessage msgType_Status, int stIndex, int spIndex, AtomicMessageSequence amsCurr)
         {
             try
@@ -630,7 +626,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             try
             {
                 SOP_TYPE sop = SOP_TYPE.SOP;
-                if (ModuleHelper.DUTType == USBPDDeviceType.BIST_UFP_DEVICE)//ACR-505
+                if (ModuleHelper.DUTType == USBPDDeviceType.BIST_UFP_DEVICE)
                     sop = SOP_TYPE.SOP1;
                 GetDesiredAMS_Param objSearchparam = new GetDesiredAMS_Param(iStAMS, iSpAMS, AMSName.Discovery_ID, sop);
                 AtomicMessageSequence objAMS_DstIdentity = m_ObjPD2Helper.GetDesiredAMS(objSearchparam);
@@ -855,7 +851,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     {
                                         ObjResponse.UpdateTestDesc(string.Format("DUT ignored the response for Get_Status at protocol index #{0}", iActualPDIndex), statusLevel: -1, appendWithPrevious: false);
                                         ObjResponse.UpdateTestResult(TestResult.Pass);
-                                        ObjAddCheck.UpdateTestResult(TestResult.NA);// ACR-347
+                                        ObjAddCheck.UpdateTestResult(TestResult.NA);
                                         ObjAddCheck.UpdateTestDesc(string.Format("DUT ignored the response for Get_Status at protocol index #{0}", iActualPDIndex), statusLevel: -1, appendWithPrevious: false);
                                     }
                                     else if (objtmpMsg_SrcStatus.msgType == MsgType.STATUS)
@@ -870,7 +866,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         ObjResponse.UpdateTestDesc("DUT sent " + objtmpMsg_SrcStatus.msgType.DeclaredName() + " message for the Get_Status", statusLevel: -1, appendWithPrevious: false);
                                         ObjResponse.UpdateTestResult(TestResult.Fail);
                                         ObjResponse.MapPacketDetails(objtmpMsg_SrcStatus, ObjResponse);
-                                        ObjAddCheck.UpdateTestResult(TestResult.NA);// ACR-347
+                                        ObjAddCheck.UpdateTestResult(TestResult.NA);
                                         ObjAddCheck.UpdateTestDesc(string.Format("Check the DUT response to the Get_Status at protocol index #{0}", objtmpMsg_SrcStatus.ActualGlobalIndex), statusLevel: -1, appendWithPrevious: false);
                                     }
                                 }
@@ -905,7 +901,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                                     objtmpMsg_SrcStatus.ActualGlobalIndex), statusLevel: -1, appendWithPrevious: false);
                                             ObjResponse.UpdateTestResult(TestResult.Fail);
                                             ObjResponse.MapPacketDetails(objtmpMsg_SrcStatus, ObjResponse);
-                                            ObjAddCheck.UpdateTestResult(TestResult.NA);// ACR-347
+                                            ObjAddCheck.UpdateTestResult(TestResult.NA);
                                         }
                                     }
                                     else
@@ -913,7 +909,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         ObjResponse.UpdateTestDesc("DUT ignored the response for Get_Status", statusLevel: -1, appendWithPrevious: false);
                                         // No reply to Get_Status on SOP fails the response check.
                                         ObjResponse.UpdateTestResult(TestResult.Fail);
-                                        ObjAddCheck.UpdateTestResult(TestResult.NA);// ACR-347
+                                        ObjAddCheck.UpdateTestResult(TestResult.NA);
                                         ObjAddCheck.UpdateTestDesc("DUT ignored the response for Get_Status", statusLevel: -1, appendWithPrevious: false);
                                     }
                                 }
@@ -930,7 +926,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 m_ObjPD2Helper.UpdateInComplete_Seq(ObjResponse, objAmsGetStatus);
                                 // An incomplete sequence copies the response result to the field
                                 // check so both report the same outcome.
-                                ObjAddCheck.UpdateTestResult(ObjResponse.TestResult);// ACR-347
+                                ObjAddCheck.UpdateTestResult(ObjResponse.TestResult);
                             }
                         }
                     }
@@ -970,7 +966,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
 
                 SOP_TYPE sop = SOP_TYPE.SOP;
-                if (ModuleHelper.DUTType == USBPDDeviceType.BIST_UFP_DEVICE)//ACR-505
+                if (ModuleHelper.DUTType == USBPDDeviceType.BIST_UFP_DEVICE)
                     sop = SOP_TYPE.SOP1;
 
                 GetDesiredAMS_Param objSearchparam = new GetDesiredAMS_Param(stIndex, spIndex, AMSName.GET_STATUS, sop);
@@ -1222,7 +1218,6 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         /// </summary>
         void Get_Status()
         {
-            //ACR-564 
             m_ObjConfHelp.m_objPDCtrl.IsTesterCommEn = false;
             BeltaRex.FwMsgGrp usbCtrlMsgGrp = m_ObjConfHelp.MessageGroup_AfterPDC;
             if (isActiveCable)
@@ -1236,11 +1231,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             }
             BeltaRex.FwMsgCfg objfwmsg1 = new BeltaRex.FwMsgCfg(true, true);
             // BIST_UFP_DEVICE is addressed on SOP'; every other DUT gets Get_Status on SOP.
-            if (ModuleHelper.DUTType == USBPDDeviceType.BIST_UFP_DEVICE)//ACR-505
+            if (ModuleHelper.DUTType == USBPDDeviceType.BIST_UFP_DEVICE)
                 objfwmsg1 = new BeltaRex.FwMsgCfg(true, true, SOP_TYPE.SOP1);
             objfwmsg1.UpdateHeader(MsgType.GET_STATUS, 2, 0);
             usbCtrlMsgGrp.msgList.Add(objfwmsg1);
-            //ACR-564 End
             m_ObjConfHelp.m_objPDCtrl.IsTesterCommEn = true;
         }
     }

@@ -82,8 +82,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         }
 
         /// <summary>
-        /// PROTOCOL-210 : TEST.PD.PROT.SRC3.12.1
-        /// PROTOCOL-211 : TEST.PD.PROT.SRC3.12.2
+        /// TEST.PD.PROT.SRC3.12.1
+        /// TEST.PD.PROT.SRC3.12.2
         /// </summary>
         public override PDTestResult Validate()
         {
@@ -179,7 +179,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
 
         /// <summary>
-        /// PROTOCOL-210 : TEST.PD.PROT.SRC3.12.1
+        /// TEST.PD.PROT.SRC3.12.1
         /// </summary>
         private void ValidateFRSwap(PDTestResult revTestResult)
         {
@@ -311,7 +311,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
 
         /// <summary>
-        /// PROTOCOL-210 : TEST.PD.PROT.SRC3.12.1
+        /// TEST.PD.PROT.SRC3.12.1
         /// </summary>
         private void ValidateFRSwapFwCfg(PDTestResult revTestResult, int i)
         {
