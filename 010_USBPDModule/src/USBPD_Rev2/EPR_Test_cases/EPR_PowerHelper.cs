@@ -172,7 +172,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                                         objTestCase_Check1.UpdateTestResult(TestResult.Pass);
                                         bEPRModeCapable = true;
                                     }
-                                    objTestCase_Check1.UpdateTestDesc(string.Format("EPR Mode capable set to {0} in {1} message sent by {2} at protocol index {3}", (uint)value, msg.msgType.DeclaredName(), OriginType.TX.DeclaredName(), msg.ActualGlobalIndex), -1);
+                                    objTestCase_Check1.UpdateTestDesc(string.Format("EPR Mode capable set to {0} in {1} message sent by {2} at protocol index {3}", value, msg.msgType.DeclaredName(), OriginType.TX.DeclaredName(), msg.ActualGlobalIndex), -1);
                                 }
                                 else
                                 {

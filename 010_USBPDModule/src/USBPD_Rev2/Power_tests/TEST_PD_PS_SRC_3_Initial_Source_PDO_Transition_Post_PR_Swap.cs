@@ -1231,7 +1231,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
             {
                 ValidateMsgSeq objPktdata = new ValidateMsgSeq(MsgType.PR_Swap, true);
                 int iGcrcInd = -1;
-                PDMessage objReqRslt = GetPDMsgResponseFromList(msgList, (int)msgFisrtPRswap.ActualGlobalIndex, objPktdata, out iGcrcInd, true, true, rev);
+                PDMessage objReqRslt = GetPDMsgResponseFromList(msgList, msgFisrtPRswap.ActualGlobalIndex, objPktdata, out iGcrcInd, true, true, rev);
                 if (objReqRslt != null && objReqRslt.msgType == MsgType.WAIT)
                 {
                     PDMessage requestMsg = null;
@@ -1287,24 +1287,24 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
                     if (m_ObjPD2Helper.objHelper.ValidatePDmsg_VDMmsgSeq(testObj, MsgList, objpktdetail1, objpktdetail2, false, false, false, false))
                     {
-                        objpktdetail1 = new ValidateMsgSeq(MsgType.ACCEPT, false, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
-                        objpktdetail2 = new ValidateMsgSeq(MsgType.PS_RDY, true, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
+                        objpktdetail1 = new ValidateMsgSeq(MsgType.ACCEPT, false, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
+                        objpktdetail2 = new ValidateMsgSeq(MsgType.PS_RDY, true, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
 
                         if (testerMode == ControllerConfigEnum.SinkFunction2P0_Power)
                         {
-                            objpktdetail1 = new ValidateMsgSeq(MsgType.ACCEPT, false, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
-                            objpktdetail2 = new ValidateMsgSeq(MsgType.PS_RDY, false, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
+                            objpktdetail1 = new ValidateMsgSeq(MsgType.ACCEPT, false, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
+                            objpktdetail2 = new ValidateMsgSeq(MsgType.PS_RDY, false, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
                         }
 
                         if (m_ObjPD2Helper.objHelper.ValidatePDmsg_VDMmsgSeq(testObj, MsgList, objpktdetail1, objpktdetail2, false, false, false, false))
                         {
-                            objpktdetail1 = new ValidateMsgSeq(MsgType.PS_RDY, true, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
-                            objpktdetail2 = new ValidateMsgSeq(MsgType.PS_RDY, false, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
+                            objpktdetail1 = new ValidateMsgSeq(MsgType.PS_RDY, true, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
+                            objpktdetail2 = new ValidateMsgSeq(MsgType.PS_RDY, false, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
 
                             if (testerMode == ControllerConfigEnum.SinkFunction2P0_Power)
                             {
-                                objpktdetail1 = new ValidateMsgSeq(MsgType.PS_RDY, false, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
-                                objpktdetail2 = new ValidateMsgSeq(MsgType.PS_RDY, true, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
+                                objpktdetail1 = new ValidateMsgSeq(MsgType.PS_RDY, false, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
+                                objpktdetail2 = new ValidateMsgSeq(MsgType.PS_RDY, true, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
                             }
 
                             if (m_ObjPD2Helper.objHelper.ValidatePDmsg_VDMmsgSeq(testObj, MsgList, objpktdetail1, objpktdetail2, false, false, false, false))
@@ -1314,34 +1314,34 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         }
                     }
 
-                    objpktdetail1 = new ValidateMsgSeq(MsgType.SOURCE_CAP, false, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
-                    objpktdetail2 = new ValidateMsgSeq(MsgType.REQUEST, true, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
+                    objpktdetail1 = new ValidateMsgSeq(MsgType.SOURCE_CAP, false, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
+                    objpktdetail2 = new ValidateMsgSeq(MsgType.REQUEST, true, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
 
                     if (testerMode == ControllerConfigEnum.SinkFunction2P0_Power)
                     {
-                        objpktdetail1 = new ValidateMsgSeq(MsgType.SOURCE_CAP, true, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
+                        objpktdetail1 = new ValidateMsgSeq(MsgType.SOURCE_CAP, true, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
                         objpktdetail2 = new ValidateMsgSeq(MsgType.REQUEST, false);
                     }
 
                     if (m_ObjPD2Helper.objHelper.ValidatePDmsg_VDMmsgSeq(testObj, MsgList, objpktdetail1, objpktdetail2, false, false, false, false))
                     {
-                        objpktdetail1 = new ValidateMsgSeq(MsgType.REQUEST, true, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
+                        objpktdetail1 = new ValidateMsgSeq(MsgType.REQUEST, true, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
                         objpktdetail2 = new ValidateMsgSeq(MsgType.ACCEPT, false);
 
                         if (testerMode == ControllerConfigEnum.SinkFunction2P0_Power)
                         {
-                            objpktdetail1 = new ValidateMsgSeq(MsgType.REQUEST, false, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
+                            objpktdetail1 = new ValidateMsgSeq(MsgType.REQUEST, false, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
                             objpktdetail2 = new ValidateMsgSeq(MsgType.ACCEPT, true);
                         }
 
                         if (m_ObjPD2Helper.objHelper.ValidatePDmsg_VDMmsgSeq(testObj, MsgList, objpktdetail1, objpktdetail2, false, false, false, false))
                         {
-                            objpktdetail1 = new ValidateMsgSeq(MsgType.ACCEPT, false, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
+                            objpktdetail1 = new ValidateMsgSeq(MsgType.ACCEPT, false, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
                             objpktdetail2 = new ValidateMsgSeq(MsgType.PS_RDY, false);
 
                             if (testerMode == ControllerConfigEnum.SinkFunction2P0_Power)
                             {
-                                objpktdetail1 = new ValidateMsgSeq(MsgType.ACCEPT, true, 0, SOP_TYPE.SOP, (int)requestMsg.MsgInd);
+                                objpktdetail1 = new ValidateMsgSeq(MsgType.ACCEPT, true, 0, SOP_TYPE.SOP, requestMsg.MsgInd);
                                 objpktdetail2 = new ValidateMsgSeq(MsgType.PS_RDY, true);
                             }
 
@@ -1355,7 +1355,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     {
                         if (testerMode == ControllerConfigEnum.SinkFunction2P0_Power_Data)
                         {
-                            PDMessage objSrcCapMsg = m_ObjPD2Helper.objHelper.GetPDMsgFromList(MsgList, objpktdetail1, (int)requestMsg.MsgInd, false);
+                            PDMessage objSrcCapMsg = m_ObjPD2Helper.objHelper.GetPDMsgFromList(MsgList, objpktdetail1, requestMsg.MsgInd, false);
                             if (objSrcCapMsg != null)
                             {
                                 m_ObjPD2Helper.objHelper.Validate_MsgHeader_Rev2_PD2(testObj, objSrcCapMsg, 0, false, true);

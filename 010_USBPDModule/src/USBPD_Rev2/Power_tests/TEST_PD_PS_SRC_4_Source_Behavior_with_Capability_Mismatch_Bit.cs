@@ -794,7 +794,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         double index1 = 0;
                         UsbPDHelper.TryGetPayloadMsgElement(reqMsgArrived[index].PdoList, PDOEnum.ObjectPosition, out reqPdoIndex);
                         if (reqPdoIndex != null)
-                            index1 = (double)reqPdoIndex.DecValue;
+                            index1 = reqPdoIndex.DecValue;
 
                         if (PDOTransList.Count == 1)
                         {

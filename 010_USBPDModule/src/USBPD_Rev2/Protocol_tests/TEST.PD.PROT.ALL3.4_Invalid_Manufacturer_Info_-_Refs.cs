@@ -50,16 +50,16 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // Within this else-branch, the non-cable block below sets the same DFP value
                     // again, so this assignment only anticipates that one.
                     if (ModuleHelper.DUTType == USBPDDeviceType.Source || ModuleHelper.DUTType == USBPDDeviceType.Sink || ModuleHelper.DUTType == USBPDDeviceType.DRP)
-                        m_ObjConfHelp.m_iDualRolePower = (int)VIFDualRolePower.DFP;
+                        m_ObjConfHelp.m_iDualRolePower = VIFDualRolePower.DFP;
 
                     if (ModuleHelper.DUTType != USBPDDeviceType.Cable)
                     {
-                        m_ObjConfHelp.m_iDualRolePower = (int)VIFDualRolePower.DFP;
+                        m_ObjConfHelp.m_iDualRolePower = VIFDualRolePower.DFP;
                         isChunked = true;
 
                         ConstructAfterPDCMessageGroup();
 
-                        TesterFields_Validation objPD3_FieldVal = new TesterFields_Validation((int)VIFDataRoleType.DFP, m_ObjConfHelp.m_iDualRolePower, (int)VIFVConnPowerSupport.VconnDisabled);
+                        TesterFields_Validation objPD3_FieldVal = new TesterFields_Validation(VIFDataRoleType.DFP, m_ObjConfHelp.m_iDualRolePower, VIFVConnPowerSupport.VconnDisabled);
                         m_ObjPD2Helper.UpdateTesterField_BU_Validation(objPD3_FieldVal);
 
                         blnResult = base.Configure();
@@ -88,7 +88,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                         // The second pass switches the tester's VCONN support to enabled,
                         // replacing the VCONN-disabled field set above.
-                        objPD3_FieldVal = new TesterFields_Validation((int)VIFDataRoleType.DFP, m_ObjConfHelp.m_iDualRolePower, (int)VIFVConnPowerSupport.VconnEnabled);
+                        objPD3_FieldVal = new TesterFields_Validation(VIFDataRoleType.DFP, m_ObjConfHelp.m_iDualRolePower, VIFVConnPowerSupport.VconnEnabled);
                         m_ObjPD2Helper.UpdateTesterField_BU_Validation(objPD3_FieldVal);
 
                         // The returned value overwrites the result of the first Configure call, so
@@ -107,7 +107,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                         ConstructAfterPDCMessageGroup();
 
-                        TesterFields_Validation objPD3_FieldVal = new TesterFields_Validation((int)VIFDataRoleType.DFP, m_ObjConfHelp.m_iDualRolePower, (int)VIFVConnPowerSupport.VconnDisabled);
+                        TesterFields_Validation objPD3_FieldVal = new TesterFields_Validation(VIFDataRoleType.DFP, m_ObjConfHelp.m_iDualRolePower, VIFVConnPowerSupport.VconnDisabled);
                         m_ObjPD2Helper.UpdateTesterField_BU_Validation(objPD3_FieldVal);
 
                         blnResult = base.Configure();

@@ -97,8 +97,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         // 3.7.1 Unchunked Extended Message Supported - PC state "PE_SRC_Transition_to_default"
         public override bool ConstructAfterPDCMessageGroup()
         {
-            bool bResult = false;
-            return bResult;
+            return false;
         }
 
 

@@ -223,7 +223,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // sIndPdoElement keeps its default value.
                                 if (srcRspMsg != null && srcRspMsg.PdoList != null && index > 0 && srcRspMsg.PdoList.Count >= index)
                                 {
-                                    sIndPdoElement = srcRspMsg.PdoList[(int)index - 1].GetPDOElement(PDOEnum.SrcPDODataID, "");
+                                    sIndPdoElement = srcRspMsg.PdoList[index - 1].GetPDOElement(PDOEnum.SrcPDODataID, "");
                                 }
 
                                 PowerSupplyType powerSupplyType = sIndPdoElement.ParamValue.GetSupplyType();
@@ -329,7 +329,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // element keeps its default value and the PPS branch is skipped.
                         if (ctrlRequestmsg.PdoList.Count > objPosInd - 1 && objPosInd > 0)
                         {
-                            ctrlPPSpdElement = ctrlRequestmsg.PdoList[(int)objPosInd - 1].GetPDOElement(PDOEnum.SrcPDODataID, "");
+                            ctrlPPSpdElement = ctrlRequestmsg.PdoList[objPosInd - 1].GetPDOElement(PDOEnum.SrcPDODataID, "");
                         }
 
                         // Data ID 3 in the PDO at the requested object position marks it as a PPS
@@ -641,8 +641,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             int indexReq = nextRequestAms != null ? nextRequestAms.ExpAMS.GetObtIndex(MsgType.Request, out index) : -1;
             // ObtainedPDMsgIndex values are used directly as indexes into msgList. They are
             // bounds-checked here so that a stale index yields null instead of throwing.
-            PDMessage testerRequestmsg = (objCurrentIterationDetail.msgList == null || indexReq < 0 || indexReq >= objCurrentIterationDetail.msgList.Count) ? null : objCurrentIterationDetail.msgList[indexReq];
-            return testerRequestmsg;
+            return (objCurrentIterationDetail.msgList == null || indexReq < 0 || indexReq >= objCurrentIterationDetail.msgList.Count) ? null : objCurrentIterationDetail.msgList[indexReq];
         }
         /// <summary>
         /// Used to get Object position form Source Capability for PPS

@@ -72,7 +72,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             m_ObjConfHelp.m_objPDCtrl.IsTesterCommEn = false;
             //Reset everything
             FwMsgCfg TestreadyCfg = new FwMsgCfg(false, true, SOP_TYPE.SOP, true);
-            TestreadyCfg.TxTimer = (uint)1;
+            TestreadyCfg.TxTimer = 1;
             m_ObjConfHelp.m_objPDCtrl.SendVCONNSwap(VCONN_SWAP_ENUM.SendVCONNON);
             TestreadyCfg.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
             // This command goes into the group before bring-up, not the after-PDC group, so VCONN

@@ -109,8 +109,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // field check below expects exactly that Provider-to-Consumer transition.
                     m_ObjConfHelp.m_iDualRolePower = 1; //For Provider to Become Consumer
                     ConstructAfterPDCMessageGroup();
-                    TesterFields_Validation objFields = new TesterFields_Validation((int)ExpectedPowerRole.PMode_Provider,
-                        (int)ExpectedPowerRole.PMode_Consumer,0);
+                    TesterFields_Validation objFields = new TesterFields_Validation(ExpectedPowerRole.PMode_Provider,
+                        ExpectedPowerRole.PMode_Consumer,0);
                     m_ObjPD2Helper.UpdateTesterField_BU_Validation(objFields);
                     iRetVal = base.Configure();
                 }
@@ -225,7 +225,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 CurrentIterationDetails DataSource = new CurrentIterationDetails(list_MSG, AMSP_Si,
                     AMSP_Ei, list_AMSVar, AMS_Si, AMS_Ei);
 
-                int BU = (int)ExpectedPowerRole.PMode_Consumer;
+                int BU = ExpectedPowerRole.PMode_Consumer;
                 int amsStrtInd, amsEndInd;
                 AtomicMessageSequence sampleAMS = m_ObjPD2Helper.FindAMSForCheckID(revTestResult, BU,
                     DataSource, out amsStrtInd, out amsEndInd, AMSName.Error_Recovery);

@@ -91,7 +91,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
          // TxTimer values are set per entry: 5 here, 500 for the two ATTENTION entries, 4000 on
          // the last.
-         objFwMsgCfg.TxTimer = (uint)5;
+         objFwMsgCfg.TxTimer = 5;
          m_ObjConfHelp.m_objPDCtrl.SendVCONNSwap(VCONN_SWAP_ENUM.VSWAP_HR_EN, false,false);
                  objFwMsgCfg.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
          objFwMsgGrp.msgList.Add(objFwMsgCfg);
@@ -100,14 +100,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
          objFwMsgCfg = new FwMsgCfg(false, false);
          // Two steps hold back ATTENTION: one sets up the suppression, the next sets its count to
          // 1.
-         objFwMsgCfg.TxTimer = (uint)500;
+         objFwMsgCfg.TxTimer = 500;
          m_ObjConfHelp.m_objPDCtrl.ConfigNotToSendPkt(true, MsgType.Control, VDM_CMD.ATTENTION, true);
          objFwMsgCfg.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
          objFwMsgGrp.msgList.Add(objFwMsgCfg);
 
          objFwMsgCfg = new FwMsgCfg(false, true);
          m_ObjConfHelp.m_objPDCtrl.CfgCnt_Not_To_Send_Packet(1, MsgType.Control, VDM_CMD.ATTENTION, true);
-         objFwMsgCfg.TxTimer = (uint)500;
+         objFwMsgCfg.TxTimer = 500;
 
          objFwMsgCfg.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
          objFwMsgGrp.msgList.Add(objFwMsgCfg);
@@ -141,7 +141,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
          objFwMsgCfg = new FwMsgCfg(false, false);
 
-         objFwMsgCfg.TxTimer = (uint)4000;
+         objFwMsgCfg.TxTimer = 4000;
          // The last entry adds an assertion marker that Validate later uses to split the capture
          // per mode.
          m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp(0x01, 1);

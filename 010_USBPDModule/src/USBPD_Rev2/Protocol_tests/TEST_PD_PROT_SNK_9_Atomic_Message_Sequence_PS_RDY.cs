@@ -86,7 +86,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
 
             FwMsgCfg msg11 = new FwMsgCfg(false, true, SOP_TYPE.SOP);
-            msg11.TxTimer = (uint)5;
+            msg11.TxTimer = 5;
 
             m_ObjConfHelp.m_objPDCtrl.SendVCONNSwap(VCONN_SWAP_ENUM.SWAP_VCONN_ON, false, false);
             msg11.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
@@ -96,7 +96,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             // Built with PS_RDY_ and Get_Sink_Cap as the pair. The steps that follow (count 1,
             // then the source-cap delay) belong to this same configuration.
             m_ObjConfHelp.m_objPDCtrl.Config_Replace_Msgs(false, MsgType.PS_RDY_, MsgType.Get_Sink_Cap, Type_of_Msg.CTRL, Type_of_Msg.CTRL);
-            msg12.TxTimer = (uint)450;
+            msg12.TxTimer = 450;
             msg12.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
             mGroup1.msgList.Add(msg12);
 
@@ -113,7 +113,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             // This is the only step sent on SOP_PP, and it takes the extra fourth constructor
             // flag. It carries the HardReset command.
             FwMsgCfg msg6Hnd = new FwMsgCfg(true, true, SOP_TYPE.SOP_PP, true);
-            msg6Hnd.TxTimer = (uint)500;
+            msg6Hnd.TxTimer = 500;
             // VDM_CMD.DP_STATUS_UPDATE and 0 are only parameters required by the constructor for a
             // HardReset command.
             m_ObjConfHelp.m_objPDCtrl.SendCommand(new PDCommandParameter(MsgType.HardReset, SOP_TYPE.SOP, VDM_CMD.DP_STATUS_UPDATE, 0));
@@ -121,7 +121,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             mGroup1.msgList.Add(msg6Hnd);
 
             FwMsgCfg msg15 = new FwMsgCfg(false, false, SOP_TYPE.SOP);
-            msg15.TxTimer = (uint)1000;
+            msg15.TxTimer = 1000;
             // Inserts the assertion timestamp marker with the arguments (1, 1).
             m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp(1, 1);
             msg15.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);

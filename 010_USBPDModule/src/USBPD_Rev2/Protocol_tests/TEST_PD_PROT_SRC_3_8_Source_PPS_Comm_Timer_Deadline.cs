@@ -44,7 +44,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     reqMsg.AddProgramRequestDataObj((uint)20, 200, (uint)m_ObjConfHelp.APDOIndex, false, true, false, false, false);
                     m_ObjConfHelp.ReqMsg = reqMsg;
 
-                    TesterFields_Validation val_fields = new TesterFields_Validation(0, (int)m_ObjConfHelp.m_iDualRolePower, 0);
+                    TesterFields_Validation val_fields = new TesterFields_Validation(0, m_ObjConfHelp.m_iDualRolePower, 0);
                     m_ObjPD2Helper.UpdateTesterField_BU_Validation(val_fields);
 
                     //Construct FwMessageGrp - 243417

@@ -32,7 +32,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             : base(objtstCaseDetails, tstrUtil, valHelper)
         {
             m_SupportedPDVersion = SupportedPDMode.PD_V_2_PD_V_3;
-            IsFWImple = (bool)FWAppObj.FWHost.PDMCurrentTestFWImpl;
+            IsFWImple = FWAppObj.FWHost.PDMCurrentTestFWImpl;
         }
 
    

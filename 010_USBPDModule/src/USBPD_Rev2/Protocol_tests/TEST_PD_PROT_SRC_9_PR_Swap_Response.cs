@@ -278,7 +278,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 int iTotalAMSFound = 3;
                 GetDesiredAMS_Param tstrAMSQuery = new GetDesiredAMS_Param(stAMSIndex, spAMSIndex, AMSName.Source_Capability, SOP_TYPE.SOP, false, false, false);
                 int iAMSStartSearchIndex = stAMSIndex;
-                int iAMSEndSearchIndex = (int)spAMSIndex;
+                int iAMSEndSearchIndex = spAMSIndex;
                 // This asks for the third PR_Swap sequence in the window (iTotalAMSFound = 3). The
                 // first PR_Swap request is checked separately in ValidatePR_SwapNew with an
                 // occurrence count of 1.
@@ -666,7 +666,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 int it = 0;
                 int iTotalAMSFound = 1;
                 GetDesiredAMS_Param tstrAMSQuery = new GetDesiredAMS_Param(stAMSIndex, spAMSIndex, AMSName.Source_Capability, SOP_TYPE.SOP, false, false, false);
-                int iAMSStartSearchIndex = stAMSIndex, iAMSEndSearchIndex = (int)spAMSIndex;
+                int iAMSStartSearchIndex = stAMSIndex, iAMSEndSearchIndex = spAMSIndex;
                 AtomicMessageSequence desAMS1 = m_ObjPD2Helper.FindAMSForCheckID(revTestResult, iTotalAMSFound, objCurrentIterationDetail, out iAMSStartSearchIndex, out iAMSEndSearchIndex, AMSName.PR_Swap);
 
                 // This uses the same bound as the second-swap loop: at most nCtsWaitCount + 5

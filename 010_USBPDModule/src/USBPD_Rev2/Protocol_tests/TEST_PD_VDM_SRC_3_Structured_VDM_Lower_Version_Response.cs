@@ -39,7 +39,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             bool retVal = true;
             try
             {
-                TesterFields_Validation objvalFld = new TesterFields_Validation(1, (int)m_ObjConfHelp.m_iDualRolePower, 0);
+                TesterFields_Validation objvalFld = new TesterFields_Validation(1, m_ObjConfHelp.m_iDualRolePower, 0);
                 m_ObjPD2Helper.UpdateTesterField_BU_Validation(objvalFld);
 
                 // In firmware mode the base Configure result is ignored and success is always

@@ -141,7 +141,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
 
                                 if (msg.msgType == MsgType.Request && msg.IsTesterMsg == false)
                                 {
-                                    AtomicMessageSequence MsgSeq = LibExtension.GetAMSForMsg(AssertionInfo, (int)msg.ActualGlobalIndex);
+                                    AtomicMessageSequence MsgSeq = LibExtension.GetAMSForMsg(AssertionInfo, msg.ActualGlobalIndex);
 
                                     if (MsgSeq != null)
                                     {

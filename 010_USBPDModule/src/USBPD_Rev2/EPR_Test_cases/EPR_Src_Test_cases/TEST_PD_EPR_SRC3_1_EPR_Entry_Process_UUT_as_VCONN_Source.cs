@@ -857,7 +857,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             {
                                 ValidateMsgSeq msgSeq = new ValidateMsgSeq(MsgType.GOODCRC, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.Revision_3_1_Based);
                                 PDMessage goodCRCMsg = m_ObjPD2Helper.objHelper.Get_PDMessage(totalMsgList, msgSeq, SOP_TYPE.SOP, null, objEPRMessage.ActualGlobalIndex);
-                                double time1 = (double)objEPRMessage.dStartTime;
+                                double time1 = objEPRMessage.dStartTime;
                                 double time2 = (double)goodCRCMsg.dStopTime;
                                 time2 = (double)objEPRMessage.dStopTime;
                                 double timediff = time1 - time2;
@@ -880,7 +880,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                             {
                                 ValidateMsgSeq msgSeq = new ValidateMsgSeq(MsgType.GOODCRC, true, 0, SOP_TYPE.SOP, 0, MsgTypeSec.Revision_3_1_Based);
                                 PDMessage goodCRCMsg = m_ObjPD2Helper.objHelper.Get_PDMessage(totalMsgList, msgSeq, SOP_TYPE.SOP, null, objEPRMessage.ActualGlobalIndex);
-                                double time1 = (double)objEPRMessage.dStartTime;
+                                double time1 = objEPRMessage.dStartTime;
                                 double time2 = (double)goodCRCMsg.dStopTime;
                                 time2 = (double)objEPRMessage.dStopTime;
                                 double timediff = time1 - time2;
