@@ -652,11 +652,11 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                 {
                                     PDOElement maxv = PDOlist[i].GetPDOElement(PDOEnum.MaxVoltage);
                                     PDOElement peakcurr = PDOlist[i].GetPDOElement(PDOEnum.MaxCurrent);
-                                    VIFElementClass sourcepdo152 = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_153);
-                                    if (maxv.DecValue != sourcepdo152.DecodedVal)
+                                    VIFElementClass vifFixedVoltage = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_153);
+                                    if (maxv.DecValue != vifFixedVoltage.DecodedVal)
                                     {
                                         Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", maxv.BitIndexRange, maxv.PdoType.DeclaredName(), sourcepdo152.DecodedVal, maxv.DecValue));
+                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", maxv.BitIndexRange, maxv.PdoType.DeclaredName(), vifFixedVoltage.DecodedVal, maxv.DecValue));
                                     }
 
                                     PeakCurrentCapability? peakcurrcap = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_151);
@@ -673,31 +673,31 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                     //MinV
                                     PDOElement MinV = PDOlist[i].GetPDOElement(PDOEnum.MinimumVoltage);
                                     PDOElement MaxV = PDOlist[i].GetPDOElement(PDOEnum.MaximumVoltage);
-                                    VIFElementClass sourcepdo153 = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_150);
-                                    if (MinV.DecValue != sourcepdo153.DecodedVal)
+                                    VIFElementClass vifMinVoltage = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_150);
+                                    if (MinV.DecValue != vifMinVoltage.DecodedVal)
                                     {
                                         Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MinV.BitIndexRange, MinV.PdoType.DeclaredName(), sourcepdo153.DecodedVal, MinV.DecValue));
+                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MinV.BitIndexRange, MinV.PdoType.DeclaredName(), vifMinVoltage.DecodedVal, MinV.DecValue));
                                     }
 
                                     //MaxV
-                                    VIFElementClass sourcepdo150 = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_149);
-                                    if (MaxV.DecValue != sourcepdo150.DecodedVal)
+                                    VIFElementClass vifMaxVoltage = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_149);
+                                    if (MaxV.DecValue != vifMaxVoltage.DecodedVal)
                                     {
                                         Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MaxV.BitIndexRange, MaxV.PdoType.DeclaredName(), sourcepdo150.DecodedVal, MaxV.DecValue));
+                                        Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MaxV.BitIndexRange, MaxV.PdoType.DeclaredName(), vifMaxVoltage.DecodedVal, MaxV.DecValue));
                                     }
                                 }
                                 else if (MsgPwSupTy == PowerSupplyType.Programmable)
                                 {
                                     //Programmable Supply Type
                                     ProgrammablePowerSupplyType? PpSupply = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_136);
-                                    VIFElementClass sourcepdo149 = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_149);
+                                    VIFElementClass vifMaxVoltage = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_149);
                                     // For APDO/AVS the minimum voltage is taken from field 150 and
                                     // the maximum from field 149, the same mapping as the
                                     // variable/battery branch above.
-                                    VIFElementClass EPRPdp136 = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_150);
-                                    VIFElementClass sourcepdo147 = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_147);
+                                    VIFElementClass vifMinVoltage = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_150);
+                                    VIFElementClass vifMaxCurrent = VIFSrcPDOs[i].GetVifElement(USB_PD_Module_C2_Enums.VIFORSPEC_147);
                                     PDOElement minV = PDOlist[i].GetPDOElement(PDOEnum.MinimumVoltage);
                                     PDOElement MaxV = PDOlist[i].GetPDOElement(PDOEnum.MaximumVoltage);
                                     PDOElement maxI = PDOlist[i].GetPDOElement(PDOEnum.MaximumCurrent);
@@ -710,19 +710,19 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                             Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", Capability.BitIndexRange, Capability.PdoType.DeclaredName(), (uint)PpSupply, Capability.DecValue));
                                         }
 
-                                        if (minV.DecValue != EPRPdp136.DecodedVal)
+                                        if (minV.DecValue != vifMinVoltage.DecodedVal)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", minV.BitIndexRange, minV.PdoType.DeclaredName(), EPRPdp136.DecodedVal, minV.DecValue));
+                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", minV.BitIndexRange, minV.PdoType.DeclaredName(), vifMinVoltage.DecodedVal, minV.DecValue));
                                         }
 
-                                        if (MaxV.DecValue != sourcepdo149.DecodedVal)
+                                        if (MaxV.DecValue != vifMaxVoltage.DecodedVal)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MaxV.BitIndexRange, MaxV.PdoType.DeclaredName(), sourcepdo149.DecodedVal, MaxV.DecValue));
+                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MaxV.BitIndexRange, MaxV.PdoType.DeclaredName(), vifMaxVoltage.DecodedVal, MaxV.DecValue));
                                         }
 
-                                        CheckMaxCurrent(maxI, EPRSourceCap, msgVDM_SOP1_DUT, i, Is3ACapOnly, sourcepdo147);
+                                        CheckMaxCurrent(maxI, EPRSourceCap, msgVDM_SOP1_DUT, i, Is3ACapOnly, vifMaxCurrent);
                                     }
 
                                     else if (PpSupply == ProgrammablePowerSupplyType.AVS)
@@ -733,16 +733,16 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                             Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", Capability.BitIndexRange, Capability.PdoType.DeclaredName(), (uint)PpSupply, Capability.DecValue));
                                         }
 
-                                        if (minV.DecValue != EPRPdp136.DecodedVal)
+                                        if (minV.DecValue != vifMinVoltage.DecodedVal)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", minV.BitIndexRange, minV.PdoType.DeclaredName(), EPRPdp136.DecodedVal, minV.DecValue));
+                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", minV.BitIndexRange, minV.PdoType.DeclaredName(), vifMinVoltage.DecodedVal, minV.DecValue));
                                         }
 
-                                        if (MaxV.DecValue != sourcepdo149.DecodedVal)
+                                        if (MaxV.DecValue != vifMaxVoltage.DecodedVal)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MaxV.BitIndexRange, MaxV.PdoType.DeclaredName(), sourcepdo149.DecodedVal, MaxV.DecValue));
+                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", MaxV.BitIndexRange, MaxV.PdoType.DeclaredName(), vifMaxVoltage.DecodedVal, MaxV.DecValue));
                                         }
 
                                         VIFElementClass sourceavspdo = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.VIFORSPEC_90);
