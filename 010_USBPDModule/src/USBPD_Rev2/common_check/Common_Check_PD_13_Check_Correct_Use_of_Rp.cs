@@ -21,11 +21,11 @@ namespace USB_PDModule.USBPD_Rev2.common_check
 
     public override TestCaseHelper.PDTestResult ValidationResult { get; set; }
 
-    private TestCaseHelper.PD_Error_Element Err1 = (TestCaseHelper.PD_Error_Element) null;
-    private TestCaseHelper.PD_Error_Element Err2 = (TestCaseHelper.PD_Error_Element) null;
-    private TestCaseHelper.PD_Error_Element Err3 = (TestCaseHelper.PD_Error_Element) null;
-    private TestCaseHelper.PDTestResult assertion1 = (TestCaseHelper.PDTestResult) null;
-    private List<TestCaseHelper.PD_Error_Element> ErrLst = (List<TestCaseHelper.PD_Error_Element>) null;
+    private TestCaseHelper.PD_Error_Element Err1 = null;
+    private TestCaseHelper.PD_Error_Element Err2 = null;
+    private TestCaseHelper.PD_Error_Element Err3 = null;
+    private TestCaseHelper.PDTestResult assertion1 = null;
+    private List<TestCaseHelper.PD_Error_Element> ErrLst = null;
 
     public Common_Check_PD_13_Check_Correct_Use_of_Rp(
       USBPDConfigHelper objConfigHelper,
@@ -48,45 +48,45 @@ namespace USB_PDModule.USBPD_Rev2.common_check
         // Sets UpdateTestRes when any captured header has power-role value 2; the scan stops at
         // the first match.
         this.IsPacketFound(TotalmsgList);
-        for (int index1 = 0; index1 < ltSuppPDModeDetails.Count; ++index1)
+        for (int pdModeIndex = 0; pdModeIndex < ltSuppPDModeDetails.Count; ++pdModeIndex)
         {
           // Only PD 3.0 contract ranges are checked; other revisions are left alone.
-          if (ltSuppPDModeDetails[index1].Value.rev == PD_Spec_Revision.REV3_0)
+          if (ltSuppPDModeDetails[pdModeIndex].Value.rev == PD_Spec_Revision.REV3_0)
           {
             int iStAMS;
             int iSpAMS;
-            this.m_ObjValHelper.m_SupportedPDModes_Details.GetAMSStSpInd(index1, out iStAMS, out iSpAMS, allPdMsgSeq);
-            bool flag1 = false;
-            bool flag2 = false;
-            int num = -1;
+            this.m_ObjValHelper.m_SupportedPDModes_Details.GetAMSStSpInd(pdModeIndex, out iStAMS, out iSpAMS, allPdMsgSeq);
+            bool anyAmsChecked = false;
+            bool resetFound = false;
+            int unresolvedIndex = -1;
             // GetAMSStSpInd reports a range that cannot be resolved with -1; such a contract is
-            // skipped, and then flag1 stays false.
-            if (iStAMS > num && iSpAMS > num)
+            // skipped, and then anyAmsChecked stays false.
+            if (iStAMS > unresolvedIndex && iSpAMS > unresolvedIndex)
             {
-              for (int index2 = iStAMS; index2 <= iSpAMS; ++index2)
+              for (int amsIndex = iStAMS; amsIndex <= iSpAMS; ++amsIndex)
               {
                 // AMS indexes matched in the ignore list for contract negotiation or soft reset
                 // are not validated.
-                ComValIgnMod matchingElement = this.m_ObjValHelper.IgnoreList.GetMatchingElement(index2, true, CommonValTypeEn.ContractNeg, false, PDOEnum.Unknown, false, AMSName.SoftReset, MsgType.UnKnown, MsgType.UnKnown);
+                ComValIgnMod matchingElement = this.m_ObjValHelper.IgnoreList.GetMatchingElement(amsIndex, true, CommonValTypeEn.ContractNeg, false, PDOEnum.Unknown, false, AMSName.SoftReset, MsgType.UnKnown, MsgType.UnKnown);
                 if (matchingElement == null)
                 {
-                  flag1 = true;
-                  AtomicMessageSequence atomicMessageSequence = allPdMsgSeq[index2];
+                  anyAmsChecked = true;
+                  AtomicMessageSequence atomicMessageSequence = allPdMsgSeq[amsIndex];
                   AtomicMessageSequence nextAms = LibExtension.GetNextAMS(allPdMsgSeq, atomicMessageSequence.GlobalStIndex, 0);
                   if (atomicMessageSequence.m_AMSName != AMSName.SoftReset)
                   {
                     if (nextAms != null)
                     {
-                      bool flag3;
+                      bool skipAms;
                       // Only SOP sequences the DUT started are checked; GoodCRC, unmatched,
                       // Discover Identity and any AMS followed by a VDM are logged and skipped.
                       if (atomicMessageSequence.SopType == SOP_TYPE.SOP && atomicMessageSequence.m_AMSName != AMSName.GoodCrc && (atomicMessageSequence.m_AMSName != AMSName.NOT_MATCHED && nextAms.m_AMSName != AMSName.GoodCrc) && (nextAms.m_AMSName != AMSName.VDM && atomicMessageSequence.ExpAMS.AmsElement[0].ReqMsgType != MsgType.Discover_Identity && !atomicMessageSequence.BIsTesterInit.Value))
-                        flag3 = atomicMessageSequence.m_AMSName == AMSName.SoftReset;
+                        skipAms = atomicMessageSequence.m_AMSName == AMSName.SoftReset;
                       else
-                        flag3 = true;
-                      if (flag3)
+                        skipAms = true;
+                      if (skipAms)
                       {
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Skipped: {0} Index: {1}", (object) atomicMessageSequence.m_AMSName.DeclaredName(), (object) atomicMessageSequence.AmsIndex));
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Skipped: {0} Index: {1}", atomicMessageSequence.m_AMSName.DeclaredName(), atomicMessageSequence.AmsIndex));
                       }
                       else
                       {
@@ -95,33 +95,33 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                           // Looks in the gap between this AMS and the next for a Soft Reset or a
                           // GotoMin control message, since the bus timing around a reset is not
                           // held to these limits.
-                          for (int globalStIndex = atomicMessageSequence.GlobalSpIndex; globalStIndex < nextAms.GlobalStIndex; ++globalStIndex)
+                          for (int msgIndex = atomicMessageSequence.GlobalSpIndex; msgIndex < nextAms.GlobalStIndex; ++msgIndex)
                           {
-                            if (globalStIndex > 0)
+                            if (msgIndex > 0)
                             {
                               // Reads one past the loop index, so the message right after the gap
                               // is also checked and the last index must stay inside the list.
-                              PDMessage totalmsgList = TotalmsgList[globalStIndex + 1];
-                              if (totalmsgList != null && (totalmsgList.msgType == MsgType.Soft_Reset || totalmsgList.msgType == MsgType.Control && totalmsgList.fsmState_Present == MsgTypeSec.GotoMin))
+                              PDMessage nextMsg = TotalmsgList[msgIndex + 1];
+                              if (nextMsg != null && (nextMsg.msgType == MsgType.Soft_Reset || nextMsg.msgType == MsgType.Control && nextMsg.fsmState_Present == MsgTypeSec.GotoMin))
                               {
-                                flag2 = true;
+                                resetFound = true;
                                 break;
                               }
                             }
                           }
                         }
-                        // flag2 is not reset inside the loop, so after one reset is found, every
+                        // resetFound is not reset inside the loop, so after one reset is found, every
                         // later AMS in the same contract is skipped.
-                        if (flag2)
+                        if (resetFound)
                         {
-                          FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Skipped: {0} Index: {1}", (object) atomicMessageSequence.m_AMSName.DeclaredName(), (object) atomicMessageSequence.AmsIndex));
+                          FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Skipped: {0} Index: {1}", atomicMessageSequence.m_AMSName.DeclaredName(), atomicMessageSequence.AmsIndex));
                         }
                         else
                         {
-                          FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Validating: {0} Index: {1}", (object) atomicMessageSequence.m_AMSName.DeclaredName(), (object) atomicMessageSequence.AmsIndex));
+                          FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Validating: {0} Index: {1}", atomicMessageSequence.m_AMSName.DeclaredName(), atomicMessageSequence.AmsIndex));
                           this.Step1Validation(atomicMessageSequence);
                           this.Step2Validation(nextAms, atomicMessageSequence);
-                          this.Step3Validation(atomicMessageSequence, index2, allPdMsgSeq);
+                          this.Step3Validation(atomicMessageSequence, amsIndex, allPdMsgSeq);
                         }
                       }
                     }
@@ -133,9 +133,9 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             }
             // No AMS in the range was checked; if a named AMS still exists the result is Pass with
             // a "missing" description, otherwise only the description is set.
-            if (!flag1)
+            if (!anyAmsChecked)
             {
-              AtomicMessageSequence atomicMessageSequence = allPdMsgSeq.Find((Predicate<AtomicMessageSequence>) (x => x.m_AMSName != AMSName.NOT_MATCHED && x.AmsIndex >= iStAMS && x.AmsIndex <= iSpAMS));
+              AtomicMessageSequence atomicMessageSequence = allPdMsgSeq.Find(x => x.m_AMSName != AMSName.NOT_MATCHED && x.AmsIndex >= iStAMS && x.AmsIndex <= iSpAMS);
               if (atomicMessageSequence != null)
               {
                 this.ValidationResult.UpdateTestResult(TestResult.Pass);
@@ -177,46 +177,45 @@ namespace USB_PDModule.USBPD_Rev2.common_check
       {
         if (CurrSeq.PwrRole != Port_Power_Role.Sink)
           return;
-        PDMessage totalmsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[CurrSeq.GlobalStIndex];
+        PDMessage amsStartMsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[CurrSeq.GlobalStIndex];
         // Most recent default-Rp marker (SinkTxOK) at or before the sink AMS start; compared below
         // with the latest SinkTxNG marker.
-        PDMessage pdMessage1 = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.FindLast((Predicate<PDMessage>) (x => (x.msgTypeSec == MsgTypeSec.REQDef || x.msgTypeSec == MsgTypeSec.REQDef3p0 || x.msgTypeSec == MsgTypeSec.GetRDODef3p0) && x.ActualGlobalIndex <= CurrSeq.GlobalStIndex));
-        PDMessage pdMessage2 = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.FindLast((Predicate<PDMessage>) (x => (x.msgTypeSec == MsgTypeSec.REQ || x.msgTypeSec == MsgTypeSec.REQ3p0 || x.msgTypeSec == MsgTypeSec.GetRDO3p0) && x.ActualGlobalIndex <= CurrSeq.GlobalStIndex));
-        if (pdMessage1 == null && pdMessage2 == null)
+        PDMessage sinkTxOkMsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.FindLast(x => (x.msgTypeSec == MsgTypeSec.REQDef || x.msgTypeSec == MsgTypeSec.REQDef3p0 || x.msgTypeSec == MsgTypeSec.GetRDODef3p0) && x.ActualGlobalIndex <= CurrSeq.GlobalStIndex);
+        PDMessage sinkTxNgMsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.FindLast(x => (x.msgTypeSec == MsgTypeSec.REQ || x.msgTypeSec == MsgTypeSec.REQ3p0 || x.msgTypeSec == MsgTypeSec.GetRDO3p0) && x.ActualGlobalIndex <= CurrSeq.GlobalStIndex);
+        if (sinkTxOkMsg == null && sinkTxNgMsg == null)
         {
-          this.Err3.AddMessageInd(totalmsg.ActualGlobalIndex);
+          this.Err3.AddMessageInd(amsStartMsg.ActualGlobalIndex);
           this.Err3.AddErrorDescription("Couldn't capture Rp Level");
         }
         else
         {
           // tSinkDelay only applies when the latest marker is SinkTxNG; if SinkTxOK came later, or
           // none was seen, the sink may transmit and nothing is checked.
-          if (pdMessage2 == null || pdMessage1 != null && (double) pdMessage1.dStartTime > (double) pdMessage2.dStartTime)
+          if (sinkTxNgMsg == null || sinkTxOkMsg != null && sinkTxOkMsg.dStartTime > sinkTxNgMsg.dStartTime)
             return;
           if (currAMSInd <= 0)
           {
-            this.Err3.AddMessageInd(totalmsg.ActualGlobalIndex);
+            this.Err3.AddMessageInd(amsStartMsg.ActualGlobalIndex);
             this.Err3.AddErrorDescription("Sequence is missing");
           }
           else if (msgSeq != null)
           {
             // Gap from the SinkTxNG marker to the sink's first message; it must be strictly
             // between 0 and tSinkDelay, so an exact zero fails.
-            double num = Math.Abs((double) totalmsg.dStartTime - (double) pdMessage2.dStartTime);
-            double totalMilliSeconds = num * 1000.0;
+            double totalMilliSeconds = Math.Abs(amsStartMsg.dStartTime - sinkTxNgMsg.dStartTime) * 1000.0;
             if (totalMilliSeconds > 0.0 && totalMilliSeconds < PDSpecLimits.tSinkDelay_ms)
             {
-              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Step-3B Obt:{0}ms and Exp: Less than {1}ms", (object) totalMilliSeconds.ToString("#0.#####"), (object) PDSpecLimits.tSinkDelay_ms));
+              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("Step-3B Obt:{0}ms and Exp: Less than {1}ms", totalMilliSeconds.ToString("#0.#####"), PDSpecLimits.tSinkDelay_ms));
             }
             else
             {
-              this.Err3.AddMessageInd(totalmsg.ActualGlobalIndex);
-              this.Err3.AddErrorDescription(string.Format("tSinkDelay timer validation. Exp:{0}ms and obt:{1}ms", (object) PDSpecLimits.tSinkDelay_ms, (object) totalMilliSeconds.ToString("#0.#####")));
+              this.Err3.AddMessageInd(amsStartMsg.ActualGlobalIndex);
+              this.Err3.AddErrorDescription(string.Format("tSinkDelay timer validation. Exp:{0}ms and obt:{1}ms", PDSpecLimits.tSinkDelay_ms, totalMilliSeconds.ToString("#0.#####")));
             }
           }
           else
           {
-            this.Err3.AddMessageInd(totalmsg.ActualGlobalIndex);
+            this.Err3.AddMessageInd(amsStartMsg.ActualGlobalIndex);
             this.Err3.AddErrorDescription("Capture for SinkTxNG is missing");
           }
         }
@@ -235,46 +234,46 @@ namespace USB_PDModule.USBPD_Rev2.common_check
         if (CurrSeq.PwrRole != Port_Power_Role.Source)
           return;
         // Without a next AMS the end point defaults to the last captured message.
-        int num = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Count - 1;
+        int endIndex = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Count - 1;
         if (NextAMS != null)
-          num = NextAMS.GlobalStIndex;
-        PDMessage totalmsg1 = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[CurrSeq.GlobalStIndex];
-        PDMessage totalmsg2 = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[CurrSeq.GlobalSpIndex];
+          endIndex = NextAMS.GlobalStIndex;
+        PDMessage amsStartMsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[CurrSeq.GlobalStIndex];
+        PDMessage amsLastMsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[CurrSeq.GlobalSpIndex];
         // The first Request or Accept between this AMS start and the next AMS start stands for the
         // message that ends the bus hold; PR_Swap and SinkTxNG-level Requests are left out.
-        PDMessage pdMessage1 = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Find((Predicate<PDMessage>) (x => (x.msgType == MsgType.Request || x.msgType == MsgType.Accept) && x.msgTypeSec != MsgTypeSec.PR_Swap && x.msgTypeSec != MsgTypeSec.REQ && x.ActualGlobalIndex <= num && x.ActualGlobalIndex >= totalmsg1.ActualGlobalIndex));
-        if (totalmsg2 != null && pdMessage1 != null)
+        PDMessage busReleaseMsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.Find(x => (x.msgType == MsgType.Request || x.msgType == MsgType.Accept) && x.msgTypeSec != MsgTypeSec.PR_Swap && x.msgTypeSec != MsgTypeSec.REQ && x.ActualGlobalIndex <= endIndex && x.ActualGlobalIndex >= amsStartMsg.ActualGlobalIndex);
+        if (amsLastMsg != null && busReleaseMsg != null)
         {
           // The source must have released the bus within tSrcHoldsBus after its last message.
-          double num1 = Math.Abs((double) pdMessage1.dStartTime - (double) totalmsg2.dStartTime) * 1000.0;
-          if (num1 >= 0.0 && num1 <= PDSpecLimits.tSrcHoldsBus_ms)
+          double holdTimeMs = Math.Abs(busReleaseMsg.dStartTime - amsLastMsg.dStartTime) * 1000.0;
+          if (holdTimeMs >= 0.0 && holdTimeMs <= PDSpecLimits.tSrcHoldsBus_ms)
             return;
-          this.Err2.AddMessageInd(totalmsg2.ActualGlobalIndex);
-          this.Err2.AddErrorDescription(string.Format("tSrcHoldsBus timer validation fails. Exp: {0}ms and obt: {1}ms", (object) PDSpecLimits.tSrcHoldsBus_ms, (object) num1.ToString("#0.#####")));
+          this.Err2.AddMessageInd(amsLastMsg.ActualGlobalIndex);
+          this.Err2.AddErrorDescription(string.Format("tSrcHoldsBus timer validation fails. Exp: {0}ms and obt: {1}ms", PDSpecLimits.tSrcHoldsBus_ms, holdTimeMs.ToString("#0.#####")));
         }
         else
         {
-          PDMessage totalmsg3 = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[num];
-          double num1 = totalmsg3 != null ? Math.Abs((double) totalmsg3.dStartTime - (double) totalmsg2.dStartTime) * 1000.0 : 0.0;
+          PDMessage endMsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[endIndex];
+          double holdTimeMs = endMsg != null ? Math.Abs(endMsg.dStartTime - amsLastMsg.dStartTime) * 1000.0 : 0.0;
           // The next AMS came later than tSrcHoldsBus; this is a failure only when the source
           // started it.
-          if (num1 > PDSpecLimits.tSrcHoldsBus_ms)
+          if (holdTimeMs > PDSpecLimits.tSrcHoldsBus_ms)
           {
-            if (totalmsg3.msgPwrRole == Port_Power_Role.Source)
+            if (endMsg.msgPwrRole == Port_Power_Role.Source)
             {
-              this.Err2.AddMessageInd(totalmsg3.ActualGlobalIndex);
-              this.Err2.AddErrorDescription(string.Format("tSrcHoldsBus timer validation fails for {0} AMS. Exp: {1}ms and obt: {2}ms", (object) NextAMS.m_AMSName.DeclaredName(), (object) PDSpecLimits.tSrcHoldsBus_ms, (object) num1.ToString("#0.#####")));
+              this.Err2.AddMessageInd(endMsg.ActualGlobalIndex);
+              this.Err2.AddErrorDescription(string.Format("tSrcHoldsBus timer validation fails for {0} AMS. Exp: {1}ms and obt: {2}ms", NextAMS.m_AMSName.DeclaredName(), PDSpecLimits.tSrcHoldsBus_ms, holdTimeMs.ToString("#0.#####")));
             }
-            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("DUT initiated next AMS within 50ms. Initiated msg: Glb Index:{0}", (object) num) + string.Format(" and msg type: {0}", (object) totalmsg3.msgType.DeclaredName()));
+            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, string.Format("DUT initiated next AMS within 50ms. Initiated msg: Glb Index:{0}", endIndex) + string.Format(" and msg type: {0}", endMsg.msgType.DeclaredName()));
           }
           else
           {
             // Within the limit by message time, the Rp change is still confirmed from CC voltage
             // unless the next message is a reset.
-            if (totalmsg3.msgType == MsgType.Hard_Reset || totalmsg3.msgType == MsgType.Soft_Reset || this.Validate_tSrcHoldsBus_Using_CCVoltage(totalmsg2, totalmsg3) * 1000.0 <= PDSpecLimits.tSrcHoldsBus_ms)
+            if (endMsg.msgType == MsgType.Hard_Reset || endMsg.msgType == MsgType.Soft_Reset || this.Validate_tSrcHoldsBus_Using_CCVoltage(amsLastMsg, endMsg) * 1000.0 <= PDSpecLimits.tSrcHoldsBus_ms)
               return;
             this.Err2.AddMessageInd(CurrSeq.GlobalSpIndex);
-            this.Err2.AddErrorDescription(string.Format("tSrcHoldsBus timer validation fails. Exp: {0}ms and Obt: {1}ms", (object) PDSpecLimits.tSrcHoldsBus_ms, (object) num1.ToString("#0.#####")));
+            this.Err2.AddErrorDescription(string.Format("tSrcHoldsBus timer validation fails. Exp: {0}ms and Obt: {1}ms", PDSpecLimits.tSrcHoldsBus_ms, holdTimeMs.ToString("#0.#####")));
           }
         }
       }
@@ -292,70 +291,69 @@ namespace USB_PDModule.USBPD_Rev2.common_check
         if (CurrSeq.PwrRole != Port_Power_Role.Source)
           return;
         // Latest SinkTxNG-level marker (PR_Swap, REQ, REQ3p0) at or before the source AMS start.
-        PDMessage pdMessage1 = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.FindLast((Predicate<PDMessage>) (x => (x.msgTypeSec == MsgTypeSec.PR_Swap || x.msgTypeSec == MsgTypeSec.REQ3p0 || x.msgTypeSec == MsgTypeSec.REQ) && x.ActualGlobalIndex <= CurrSeq.GlobalStIndex));
-        PDMessage pdMessage2 = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.FindLast((Predicate<PDMessage>) (x => (x.msgTypeSec == MsgTypeSec.PR_SwapDef || x.msgTypeSec == MsgTypeSec.REQDef3p0 || x.msgTypeSec == MsgTypeSec.REQDef) && x.ActualGlobalIndex <= CurrSeq.GlobalStIndex));
+        PDMessage sinkTxNgMsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.FindLast(x => (x.msgTypeSec == MsgTypeSec.PR_Swap || x.msgTypeSec == MsgTypeSec.REQ3p0 || x.msgTypeSec == MsgTypeSec.REQ) && x.ActualGlobalIndex <= CurrSeq.GlobalStIndex);
+        PDMessage sinkTxOkMsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.FindLast(x => (x.msgTypeSec == MsgTypeSec.PR_SwapDef || x.msgTypeSec == MsgTypeSec.REQDef3p0 || x.msgTypeSec == MsgTypeSec.REQDef) && x.ActualGlobalIndex <= CurrSeq.GlobalStIndex);
         // A SinkTxOK marker later than the last SinkTxNG means the source started the AMS without
         // first setting SinkTxNG.
-        if (pdMessage2 != null && pdMessage1 != null && pdMessage2.ActualGlobalIndex > pdMessage1.ActualGlobalIndex)
+        if (sinkTxOkMsg != null && sinkTxNgMsg != null && sinkTxOkMsg.ActualGlobalIndex > sinkTxNgMsg.ActualGlobalIndex)
         {
           this.Err1.AddMessageInd(CurrSeq.GlobalStIndex);
           this.Err1.AddErrorDescription("SinkTxNG is not set");
         }
         else
         {
-          PDMessage totalmsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[CurrSeq.ExpAMS.AmsElement[0].FirstObtainedPDMsgIndex];
-          if (pdMessage1 != null)
+          PDMessage amsStartMsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[CurrSeq.ExpAMS.AmsElement[0].FirstObtainedPDMsgIndex];
+          if (sinkTxNgMsg != null)
           {
             // The source must wait at least tSinkTx after setting SinkTxNG before it transmits.
-            double num2 = Math.Abs(totalmsg.dStartTime - pdMessage1.dStartTime) * 1000.0;
-            if (num2 >= PDSpecLimits.tSinkTx_Min_ms)
+            double gapMs = Math.Abs(amsStartMsg.dStartTime - sinkTxNgMsg.dStartTime) * 1000.0;
+            if (gapMs >= PDSpecLimits.tSinkTx_Min_ms)
             {
-              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, "tSinkTx_Min_ms Time Dif: " + num2.ToString("#0.#####") + "ms");
-              AtomicMessageSequence nextAms = LibExtension.GetNextAMS(this.m_ObjConfigHelper.StrmServ.GetAMSList_PortA, pdMessage1.ActualGlobalIndex, 0);
+              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, "tSinkTx_Min_ms Time Dif: " + gapMs.ToString("#0.#####") + "ms");
+              AtomicMessageSequence nextAms = LibExtension.GetNextAMS(this.m_ObjConfigHelper.StrmServ.GetAMSList_PortA, sinkTxNgMsg.ActualGlobalIndex, 0);
               // The AMS right after the SinkTxNG marker, if it comes before this one, must finish
               // within tSrcHoldsBus of this AMS starting.
               if (nextAms != null && nextAms.AmsIndex < CurrSeq.AmsIndex && nextAms.SopType == SOP_TYPE.SOP && nextAms.GlobalSpIndex > -1)
               {
-                PDMessage totalmsg2 = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[nextAms.GlobalSpIndex];
-                num2 = Math.Abs(totalmsg.dStartTime - totalmsg2.dStopTime) * 1000.0;
-                if (num2 >= PDSpecLimits.tSrcHoldsBus_ms)
+                PDMessage nextAmsLastMsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[nextAms.GlobalSpIndex];
+                gapMs = Math.Abs(amsStartMsg.dStartTime - nextAmsLastMsg.dStopTime) * 1000.0;
+                if (gapMs >= PDSpecLimits.tSrcHoldsBus_ms)
                 {
                   AtomicMessageSequence prevAms = LibExtension.GetPrevAMS(this.m_ObjConfigHelper.StrmServ.GetAMSList_PortA, CurrSeq.GlobalStIndex);
-                  bool flag;
+                  bool prevAmsStartedByDut;
                   if (prevAms == null)
                   {
-                    flag = false;
+                    prevAmsStartedByDut = false;
                   }
                   else
                   {
                     bool? bisTesterInit = prevAms.BIsTesterInit;
-                    bool flag0 = false;
                     // A too-long gap is excused only when the previous AMS was started by the DUT
                     // after the marker and itself ended within tSrcHoldsBus of this AMS.
-                    flag = bisTesterInit.GetValueOrDefault() == flag0 & bisTesterInit.HasValue && pdMessage1.ActualGlobalIndex < prevAms.GlobalStIndex;
+                    prevAmsStartedByDut = bisTesterInit.GetValueOrDefault() == false & bisTesterInit.HasValue && sinkTxNgMsg.ActualGlobalIndex < prevAms.GlobalStIndex;
                   }
-                  if (flag)
+                  if (prevAmsStartedByDut)
                   {
                     if (prevAms.GlobalSpIndex > -1)
                     {
-                      PDMessage totalmsg3 = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[prevAms.GlobalSpIndex];
-                      num2 = Math.Abs(totalmsg.dStartTime - totalmsg3.dStopTime) * 1000.0;
-                      if (num2 >= PDSpecLimits.tSrcHoldsBus_ms)
+                      PDMessage prevAmsLastMsg = this.m_ObjConfigHelper.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[prevAms.GlobalSpIndex];
+                      gapMs = Math.Abs(amsStartMsg.dStartTime - prevAmsLastMsg.dStopTime) * 1000.0;
+                      if (gapMs >= PDSpecLimits.tSrcHoldsBus_ms)
                       {
                         this.Err2.AddMessageInd(CurrSeq.GlobalStIndex);
-                        this.Err2.AddErrorDescription(string.Format("Failure in tSrcHoldBus timer validation.Exp: Max: {0}ms, obt: {1}ms", (object) PDSpecLimits.tSrcHoldsBus_ms, (object) num2.ToString("#0.#####")));
+                        this.Err2.AddErrorDescription(string.Format("Failure in tSrcHoldBus timer validation.Exp: Max: {0}ms, obt: {1}ms", PDSpecLimits.tSrcHoldsBus_ms, gapMs.ToString("#0.#####")));
                       }
                     }
                     else
-                      FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("Previous AMS index is not taking properly. Cur AMS index {0}", (object) CurrSeq.AmsIndex));
+                      FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("Previous AMS index is not taking properly. Cur AMS index {0}", CurrSeq.AmsIndex));
                   }
                   else
                   {
                     this.Err2.AddMessageInd(CurrSeq.GlobalStIndex);
-                    this.Err2.AddErrorDescription(string.Format("Failure in tSrcHoldBus timer validation.Exp: Max: {0}ms, obt: {1}ms", (object) PDSpecLimits.tSrcHoldsBus_ms, (object) num2.ToString("#0.#####")));
+                    this.Err2.AddErrorDescription(string.Format("Failure in tSrcHoldBus timer validation.Exp: Max: {0}ms, obt: {1}ms", PDSpecLimits.tSrcHoldsBus_ms, gapMs.ToString("#0.#####")));
                   }
                 }
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, "tSrcHoldsBus_ms Time Dif: " + num2.ToString("#0.#####") + "ms");
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DetailedInfo, "tSrcHoldsBus_ms Time Dif: " + gapMs.ToString("#0.#####") + "ms");
               }
             }
             else
@@ -363,17 +361,17 @@ namespace USB_PDModule.USBPD_Rev2.common_check
               // The measured gap is padded by 1.6 ms before the min check, so a gap within 1.6 ms
               // of tSinkTx_Min_ms passes without the CC voltage fallback; e.g. a 14.5 ms gap
               // becomes 16.1 ms.
-              num2 += 1.6;
-              if (num2 < PDSpecLimits.tSinkTx_Min_ms)
+              gapMs += 1.6;
+              if (gapMs < PDSpecLimits.tSinkTx_Min_ms)
               {
                 // The message timestamps still put the gap under the minimum, so the time is
                 // remeasured from the CC line voltage; only this second value decides the Err1
                 // failure.
-                num2 = this.Validate_tSinkTx_Using_CCVoltage(CurrSeq, totalmsg.dStartTime, pdMessage1) * 1000.0;
-                if (num2 < PDSpecLimits.tSinkTx_Min_ms)
+                gapMs = this.Validate_tSinkTx_Using_CCVoltage(CurrSeq, amsStartMsg.dStartTime, sinkTxNgMsg) * 1000.0;
+                if (gapMs < PDSpecLimits.tSinkTx_Min_ms)
                 {
                   this.Err1.AddMessageInd(CurrSeq.GlobalStIndex);
-                  this.Err1.AddErrorDescription(string.Format("Failure in tSinkTx min timer validation.Exp: Min: {0}ms, Obt: {1}ms", (object) PDSpecLimits.tSinkTx_Min_ms, (object) num2.ToString("#0.#####")));
+                  this.Err1.AddErrorDescription(string.Format("Failure in tSinkTx min timer validation.Exp: Min: {0}ms, Obt: {1}ms", PDSpecLimits.tSinkTx_Min_ms, gapMs.ToString("#0.#####")));
                 }
               }
             }
@@ -382,8 +380,8 @@ namespace USB_PDModule.USBPD_Rev2.common_check
           {
             // No SinkTxNG message was captured, so the tSinkTx gap is taken from the CC voltage
             // alone; failing it is reported as SinkTxNG not set.
-            double num2 = this.Validate_tSinkTx_Using_CCVoltage(CurrSeq, totalmsg) * 1000.0;
-            if (num2 < PDSpecLimits.tSinkTx_Min_ms)
+            double gapMs = this.Validate_tSinkTx_Using_CCVoltage(CurrSeq, amsStartMsg) * 1000.0;
+            if (gapMs < PDSpecLimits.tSinkTx_Min_ms)
             {
               this.Err1.AddMessageInd(CurrSeq.GlobalStIndex);
               this.Err1.AddErrorDescription("SinkTxNG is not set");
@@ -428,7 +426,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
       {
         // The assertion is Fail once any of Err1 to Err3 holds a message index; otherwise it stays
         // NOTTESTED, never Pass.
-        if (this.ErrLst.Find((Predicate<TestCaseHelper.PD_Error_Element>) (x => x.MsgInd.Count > 0)) == null)
+        if (this.ErrLst.Find(x => x.MsgInd.Count > 0) == null)
           this.assertion1.UpdateTestResult(TestResult.NOTTESTED);
         else
           this.assertion1.UpdateTestResult(TestResult.Fail);
@@ -480,7 +478,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
           if (prevAmsLastPdMsg != null)
           {
             double rpChangeCCVoltage = FWAppObj.FWHost.RTDataManager.GetValueAtTime(activeCcLine, rpChangeAssertMsg.dStopTime);
-            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} Rp change voltage : {2} at Time {3} ms and previous AMS start time {4}ms and stop time {5} ms", (object) FWAppObj.FWHost.GetCurrentDateAndTime(), (object) MethodBase.GetCurrentMethod().Name, (object) rpChangeCCVoltage, (object) rpChangeAssertMsg.dStopTime, (object) prevAmsLastPdMsg.dStartTime, (object) prevAmsLastPdMsg.dStopTime));
+            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} Rp change voltage : {2} at Time {3} ms and previous AMS start time {4}ms and stop time {5} ms", FWAppObj.FWHost.GetCurrentDateAndTime(), MethodBase.GetCurrentMethod().Name, rpChangeCCVoltage, rpChangeAssertMsg.dStopTime, prevAmsLastPdMsg.dStartTime, prevAmsLastPdMsg.dStopTime));
             if (rpChangeCCVoltage > 0.0)
             {
               // The target is 0.1 V above the voltage seen at the Rp-change message, so the search
@@ -488,7 +486,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
               // less skips this and the method returns 0.
               rpChangeCCVoltage += 0.1;
               double measurementInterval = this.Get_Ams_Max_Measurement_Interval(prevAmsLastPdMsg.dStopTime, rpChangeAssertMsg.dStopTime);
-              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} Rp change measurement duration in sec : {2} sec, Rp voltage : {3}V", (object) FWAppObj.FWHost.GetCurrentDateAndTime(), (object) MethodBase.GetCurrentMethod().Name, (object) measurementInterval, (object) rpChangeCCVoltage));
+              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} Rp change measurement duration in sec : {2} sec, Rp voltage : {3}V", FWAppObj.FWHost.GetCurrentDateAndTime(), MethodBase.GetCurrentMethod().Name, measurementInterval, rpChangeCCVoltage));
               // The search starts 2 ms after the previous AMS's last message and covers at least
               // tSrcHoldsBus, so a short gap still gets a full-length window.
               long rpChangeTime = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(activeCcLine, prevAmsLastPdMsg.dStopTime + 0.002, measurementInterval, rpChangeCCVoltage, false);
@@ -499,13 +497,13 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 // change was found, and the caller then treats that as below the minimum and
                 // fails.
                 timeDiff = curAmsPdMsgStartTime - rpChangeTimeInSec;
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} Rp time difference : {2} sec, Previous start Time : {3} ms at index #{4}, Rp change voltage : {5}V", (object) FWAppObj.FWHost.GetCurrentDateAndTime(), (object) MethodBase.GetCurrentMethod().Name, (object) timeDiff, (object) (prevAmsLastPdMsg.dStopTime + 0.002), (object) prevAmsLastPdMsg.ActualGlobalIndex, (object) rpChangeCCVoltage));
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} Rp time difference : {2} sec, Previous start Time : {3} ms at index #{4}, Rp change voltage : {5}V", FWAppObj.FWHost.GetCurrentDateAndTime(), MethodBase.GetCurrentMethod().Name, timeDiff, (prevAmsLastPdMsg.dStopTime + 0.002), prevAmsLastPdMsg.ActualGlobalIndex, rpChangeCCVoltage));
               }
               else
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} rpChangeTime : {2}, rpChangeCCVoltage : {3}", (object) FWAppObj.FWHost.GetCurrentDateAndTime(), (object) MethodBase.GetCurrentMethod().Name, (object) rpChangeTime, (object) rpChangeCCVoltage));
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} rpChangeTime : {2}, rpChangeCCVoltage : {3}", FWAppObj.FWHost.GetCurrentDateAndTime(), MethodBase.GetCurrentMethod().Name, rpChangeTime, rpChangeCCVoltage));
             }
             else
-              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} rpChangeCCVoltage : {2}V", (object) FWAppObj.FWHost.GetCurrentDateAndTime(), (object) MethodBase.GetCurrentMethod().Name, (object) rpChangeCCVoltage));
+              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} rpChangeCCVoltage : {2}V", FWAppObj.FWHost.GetCurrentDateAndTime(), MethodBase.GetCurrentMethod().Name, rpChangeCCVoltage));
           }
           else
             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, FWAppObj.FWHost.GetCurrentDateAndTime() + " - " + MethodBase.GetCurrentMethod().Name + " prevAmsLastPdMsg is null");
@@ -553,10 +551,10 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                 timeDiff = curAmsPdMsg.dStopTime - rpChangeTimeInSec;
               }
               else
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} rpChangeTime : {2}", (object) FWAppObj.FWHost.GetCurrentDateAndTime(), (object) MethodBase.GetCurrentMethod().Name, (object) rpChangeTime));
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} rpChangeTime : {2}", FWAppObj.FWHost.GetCurrentDateAndTime(), MethodBase.GetCurrentMethod().Name, rpChangeTime));
             }
             else
-              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} rpChangeCCVoltage : {2}V", (object) FWAppObj.FWHost.GetCurrentDateAndTime(), (object) MethodBase.GetCurrentMethod().Name, (object) rpChangeCCVoltage));
+              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} rpChangeCCVoltage : {2}V", FWAppObj.FWHost.GetCurrentDateAndTime(), MethodBase.GetCurrentMethod().Name, rpChangeCCVoltage));
           }
           else
             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, FWAppObj.FWHost.GetCurrentDateAndTime() + " - " + MethodBase.GetCurrentMethod().Name + " prevAmsLastPdMsg is null");
@@ -596,10 +594,10 @@ namespace USB_PDModule.USBPD_Rev2.common_check
             timeDiff = rpChangeTimeInSec - curAmsSeqLastPdMsg.dStopTime;
           }
           else
-            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} rpChangeTime : {2}", (object) FWAppObj.FWHost.GetCurrentDateAndTime(), (object) MethodBase.GetCurrentMethod().Name, (object) rpChangeTime));
+            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} rpChangeTime : {2}", FWAppObj.FWHost.GetCurrentDateAndTime(), MethodBase.GetCurrentMethod().Name, rpChangeTime));
         }
         else
-          FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} rpChangeCCVoltage : {2}", (object) FWAppObj.FWHost.GetCurrentDateAndTime(), (object) MethodBase.GetCurrentMethod().Name, (object) rpChangeCCVoltage));
+          FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, string.Format("{0} - {1} rpChangeCCVoltage : {2}", FWAppObj.FWHost.GetCurrentDateAndTime(), MethodBase.GetCurrentMethod().Name, rpChangeCCVoltage));
       }
       catch (Exception ex)
       {
