@@ -20,7 +20,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
         public override bool ConstructAfterPDCMessageGroup()
         {
-            bool flag = false;
+            bool bResult = false;
             try
             {
                 // Tester communication is turned off while the message group is built, so that the
@@ -61,21 +61,21 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 fwMsgCfg4.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 fwMsgGrp.msgList.Add(fwMsgCfg4);
                 m_ObjConfHelp.m_objPDCtrl.IsTesterCommEn = true;
-                flag = true;
+                bResult = true;
             }
             catch (Exception ex)
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
-            return flag;
+            return bResult;
         }
 
         public override bool PreConfigure()
         {
-            bool flag = false;
+            bool bResult = false;
             try
             {
-                flag = base.PreConfigure();
+                bResult = base.PreConfigure();
                 // The streamer sub-sampling ratio is set after the base pre-configuration, so the
                 // base defaults do not overwrite it. A failure here still returns whatever the
                 // base step returned.
@@ -85,12 +85,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
-            return flag;
+            return bResult;
         }
 
         public override bool Configure()
         {
-            bool flag = false;
+            bool bResult = false;
             try
             {
                 if (IsFWImple)
@@ -98,19 +98,19 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // When the firmware runs the test itself, the base Configure result is ignored
                     // and the step always reports success. Otherwise the message group must be
                     // built first, and a failed build skips base.Configure entirely.
-                    flag = true;
+                    bResult = true;
                     base.Configure();
                 }
                 else if (ConstructAfterPDCMessageGroup())
                 {
-                    flag = base.Configure();
+                    bResult = base.Configure();
                 }
             }
             catch (Exception ex)
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
-            return flag;
+            return bResult;
         }
 
         public override TestCaseHelper.PDTestResult Validate()
@@ -176,38 +176,38 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 var pdtestResult = new TestCaseHelper.PDTestResult("PR_Swap response check", "TEST.PD.PROT.SRC.10#1");
                 var pdtestResult2 = new TestCaseHelper.PDTestResult("PS_RDY message check", "TEST.PD.PROT.SRC.10#2");
                 var pdtestResult3 = new TestCaseHelper.PDTestResult("Hard_Reset message check", "TEST.PD.PROT.SRC.10#3");
-                int num = 0;
-                var flag = true;
-                int num2 = 0;
+                int waitCount = 0;
+                var keepSearching = true;
+                int passCount = 0;
                 var id = new GetDesiredAMS_Param(stAms, spAms, AMSName.PR_Swap, SOP_TYPE.SOP, false, false, false);
                 // This loop retries after each Wait response, accepting up to nCtsWaitCount Waits.
-                // num2 caps the total passes at nCtsWaitCount + 5, so an AMS that never resolves
+                // passCount caps the total passes at nCtsWaitCount + 5, so an AMS that never resolves
                 // cannot loop forever.
-                while (flag && num <= PDSpecLimits.nCtsWaitCount && num2 < PDSpecLimits.nCtsWaitCount + 5)
+                while (keepSearching && waitCount <= PDSpecLimits.nCtsWaitCount && passCount < PDSpecLimits.nCtsWaitCount + 5)
                 {
                     var indx = 1;
-                    var num3 = 0;
-                    var num4 = 0;
+                    var checkMsgIndex = 0;
+                    var nextCheckIdIndex = 0;
                     var id2 = new GetDesiredAMS_Param(stAms, spAms, AMSName.PR_Swap, SOP_TYPE.SOP, false, false, false);
                     // The first pass locates the PR_Swap AMS through the check-ID lookup. After a
-                    // Wait (num > 0) or an AMS that was not a tester PR_Swap (num2 > 0), the next
+                    // Wait (waitCount > 0) or an AMS that was not a tester PR_Swap (passCount > 0), the next
                     // PR_Swap occurrence is fetched by count instead.
-                    var atomicMessageSequence = m_ObjPD2Helper.FindAMSForCheckID(revTestResult, indx, currItrDetails, out num3, out num4, AMSName.Get_PS_RDY_PR_Swap);
-                    if (flag && (num != 0 || num2 != 0))
+                    var atomicMessageSequence = m_ObjPD2Helper.FindAMSForCheckID(revTestResult, indx, currItrDetails, out checkMsgIndex, out nextCheckIdIndex, AMSName.Get_PS_RDY_PR_Swap);
+                    if (keepSearching && (waitCount != 0 || passCount != 0))
                     {
-                        atomicMessageSequence = m_ObjPD2Helper.GetDesiredAMS(id2, true, num, AMSStatus.Invalid, false, true, AMSStatus_Secondary.NotSpecified);
+                        atomicMessageSequence = m_ObjPD2Helper.GetDesiredAMS(id2, true, waitCount, AMSStatus.Invalid, false, true, AMSStatus_Secondary.NotSpecified);
                     }
                     // Only a PR_Swap started by the tester is validated. A UUT-initiated PR_Swap
                     // falls to the else-if that fetches another AMS.
                     if (atomicMessageSequence != null && atomicMessageSequence.m_AMSName == AMSName.PR_Swap && atomicMessageSequence.BIsTesterInit.GetValueOrDefault())
                     {
-                        int num5 = atomicMessageSequence.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
-                        var messageFromTotallist = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(num5);
-                        if (messageFromTotallist != null)
+                        int prSwapMsgIndex = atomicMessageSequence.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
+                        var prSwapMsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(prSwapMsgIndex);
+                        if (prSwapMsg != null)
                         {
-                            if (messageFromTotallist.msgType == MsgType.Control_Msg_PR_Swap && messageFromTotallist.IsTesterMsg)
+                            if (prSwapMsg.msgType == MsgType.Control_Msg_PR_Swap && prSwapMsg.IsTesterMsg)
                             {
-                                var amsformsg = LibExtension.GetAMSForMsg(currItrDetails.amsList, messageFromTotallist.ActualGlobalIndex, false);
+                                var amsformsg = LibExtension.GetAMSForMsg(currItrDetails.amsList, prSwapMsg.ActualGlobalIndex, false);
                                 // The generic control-message response check for this PR_Swap AMS
                                 // is suppressed, because this test judges the response itself.
                                 var comVal = new ComValIgnMod(amsformsg.AmsIndex, true, CommonValTypeEn.ControlMsgResponse, false, null, false, AMSName.PR_Swap, MsgType.NONE, VDM_CMD.NONE, VDM_CMD_Type.NONE);
@@ -215,11 +215,11 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // AMS element 1 holds the UUT's reply to PR_Swap, and element 2
                                 // holds the UUT's PS_RDY. Each element's GoodCRCInd is the
                                 // tester's acknowledgement of that message.
-                                int num6 = atomicMessageSequence.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
-                                var messageFromTotallist2 = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(num6);
-                                if (messageFromTotallist2 != null)
+                                int replyMsgIndex = atomicMessageSequence.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
+                                var replyMsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(replyMsgIndex);
+                                if (replyMsg != null)
                                 {
-                                    if (messageFromTotallist2.msgType == MsgType.Control_Msg_Accept && !messageFromTotallist2.IsTesterMsg)
+                                    if (replyMsg.msgType == MsgType.Control_Msg_Accept && !replyMsg.IsTesterMsg)
                                     {
                                         USBPDDeviceType? portType = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PDPORTTYPE);
                                         if (portType.HasValue)
@@ -231,84 +231,83 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 portType == USBPDDeviceType.PROVIDER_CONSUMER ||
                                                 portType == USBPDDeviceType.DRP)
                                             {
-                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} message to PR_Swap message.The VIF field PD_Port_Type is set to {1} at protocol index {2}.", messageFromTotallist2.msgType.DeclaredName(), portType?.DeclaredName(), messageFromTotallist2.ActualGlobalIndex), -1, false);
+                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} message to PR_Swap message.The VIF field PD_Port_Type is set to {1} at protocol index {2}.", replyMsg.msgType.DeclaredName(), portType?.DeclaredName(), replyMsg.ActualGlobalIndex), -1, false);
                                                 pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                             }
                                             else
                                             {
-                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} message to PR_Swap message.The VIF field PD_Port_Type is set to {1} at protocol index {2}.", messageFromTotallist2.msgType.DeclaredName(), portType?.DeclaredName(), messageFromTotallist2.ActualGlobalIndex), -1, false);
+                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} message to PR_Swap message.The VIF field PD_Port_Type is set to {1} at protocol index {2}.", replyMsg.msgType.DeclaredName(), portType?.DeclaredName(), replyMsg.ActualGlobalIndex), -1, false);
                                                 pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                                flag = false;
+                                                keepSearching = false;
                                             }
                                         }
                                         else
                                         {
                                             pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} message to {1} message.{2} field is missing in VIF at protocol index{3}", new object[]
                                             {
-                                                messageFromTotallist2.msgType.DeclaredName(),
-                                                messageFromTotallist.msgType.DeclaredName(),
+                                                replyMsg.msgType.DeclaredName(),
+                                                prSwapMsg.msgType.DeclaredName(),
                                                 USB_PD_Module_C2_Enums.PDPORTTYPE.DeclaredName(),
-                                                messageFromTotallist2.ActualGlobalIndex
+                                                replyMsg.ActualGlobalIndex
                                             }), -1, false);
                                             pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
-                                            flag = false;
+                                            keepSearching = false;
                                         }
                                         // The power-transition checks run only when Accept was
                                         // valid for the port type. Either way the loop ends after
-                                        // this, because flag is cleared at the end of the block.
-                                        if (flag)
+                                        // this, because keepSearching is cleared at the end of the block.
+                                        if (keepSearching)
                                         {
-                                            int num7 = atomicMessageSequence.ExpAMS.AmsElement[1].GoodCRCInd;
-                                            var messageFromTotallist3 = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(num7);
-                                            if (messageFromTotallist3 != null)
+                                            int replyGoodCrcIndex = atomicMessageSequence.ExpAMS.AmsElement[1].GoodCRCInd;
+                                            var replyGoodCrc = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(replyGoodCrcIndex);
+                                            if (replyGoodCrc != null)
                                             {
-                                                if (messageFromTotallist3.msgType == MsgType.GoodCRC && messageFromTotallist3.IsTesterMsg)
+                                                if (replyGoodCrc.msgType == MsgType.GoodCRC && replyGoodCrc.IsTesterMsg)
                                                 {
-                                                    int num8 = atomicMessageSequence.ExpAMS.AmsElement[2].ObtainedPDMsgIndex;
-                                                    var messageFromTotallist4 = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(num8);
-                                                    if (messageFromTotallist4 != null)
+                                                    int psRdyMsgIndex = atomicMessageSequence.ExpAMS.AmsElement[2].ObtainedPDMsgIndex;
+                                                    var psRdyMsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(psRdyMsgIndex);
+                                                    if (psRdyMsg != null)
                                                     {
-                                                        if (messageFromTotallist4.msgType == MsgType.Control_Msg_PS_RDY && !messageFromTotallist4.IsTesterMsg)
+                                                        if (psRdyMsg.msgType == MsgType.Control_Msg_PS_RDY && !psRdyMsg.IsTesterMsg)
                                                         {
-                                                            double dStopTime = messageFromTotallist3.dStopTime;
-                                                            double srcPSRdyStart = messageFromTotallist4.dStartTime;
+                                                            double dStopTime = replyGoodCrc.dStopTime;
+                                                            double srcPSRdyStart = psRdyMsg.dStartTime;
                                                             // This is the delay in seconds between the tester
                                                             // acknowledging Accept and the UUT starting PS_RDY.
                                                             // For example, a stop at 2.100 s and a start at
                                                             // 2.700 s give 0.600 s, which is within 0.685 s.
-                                                            double num9 = srcPSRdyStart - dStopTime;
+                                                            double psRdyDelay = srcPSRdyStart - dStopTime;
                                                             // Channel 3 of the real-time data is sampled at the
                                                             // start of PS_RDY. The UUT, as the old source, must
                                                             // have dropped VBUS to vSafe0V before it signals
                                                             // PS_RDY.
-                                                            double valueAtTime = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetValueAtTime(3, srcPSRdyStart);
+                                                            double valueAtTime = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetValueAtTime(VIChannel.Voltage, srcPSRdyStart);
                                                             pdtestResult2.UpdateTestDesc(string.Format("{0} message recieved at {1} V", MsgType.Control_Msg_PS_RDY.DeclaredName(), valueAtTime.ToString("#0.####")), -1, false);
                                                             // The voltage check and the timing check each write
                                                             // their own result to the same record, so the later
                                                             // timing verdict can overwrite a voltage Fail.
                                                             if (valueAtTime > PDSpecLimits.vSafe0V_Max)
                                                             {
-                                                                pdtestResult2.UpdateTestDesc(string.Format("{0} sent {1} message to PR_Swap response after VBUS voltage is not with in vSafe0V(0V-0.8V) at protocol index {2}.", OriginType.Device.DeclaredName(), MsgType.Control_Msg_PS_RDY.DeclaredName(), messageFromTotallist4.ActualGlobalIndex), -1, false);
+                                                                pdtestResult2.UpdateTestDesc(string.Format("{0} sent {1} message to PR_Swap response after VBUS voltage is not with in vSafe0V(0V-0.8V) at protocol index {2}.", OriginType.Device.DeclaredName(), MsgType.Control_Msg_PS_RDY.DeclaredName(), psRdyMsg.ActualGlobalIndex), -1, false);
                                                                 pdtestResult2.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                                             }
                                                             else
                                                             {
-                                                                pdtestResult2.UpdateTestDesc(string.Format("{0} sent {1} message to PR_Swap response after VBUS voltage is with in vSafe0V(0V-0.8V) at protocol index {2}.", OriginType.Device.DeclaredName(), MsgType.Control_Msg_PS_RDY.DeclaredName(), messageFromTotallist4.ActualGlobalIndex), -1, false);
+                                                                pdtestResult2.UpdateTestDesc(string.Format("{0} sent {1} message to PR_Swap response after VBUS voltage is with in vSafe0V(0V-0.8V) at protocol index {2}.", OriginType.Device.DeclaredName(), MsgType.Control_Msg_PS_RDY.DeclaredName(), psRdyMsg.ActualGlobalIndex), -1, false);
                                                                 pdtestResult2.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                                             }
                                                             // 0.685 s is tSrcTransition_Max (35 ms) plus
                                                             // tSrcSwapStdby_Max (650 ms). The gap is measured
                                                             // from the end of the GoodCRC that acknowledged
                                                             // Accept to the start of the UUT's PS_RDY.
-                                                            double num10 = 0.685;
-                                                            if (num9 < num10)
+                                                            if (psRdyDelay < 0.685)
                                                             {
                                                                 pdtestResult2.UpdateTestDesc(string.Format("UUT sent PS_RDY within tSrcTransition_Max(35ms) + tSrcSwapStdby_Max(650ms) time.The time interval is {0}s, start time {1}s, stop time {2}s at protocol index {3}.", new object[]
                                                                 {
-                                                                    num9.ToString("#0.####"),
+                                                                    psRdyDelay.ToString("#0.####"),
                                                                     dStopTime.ToString("#0.####"),
                                                                     srcPSRdyStart.ToString("#0.####"),
-                                                                    messageFromTotallist4.ActualGlobalIndex
+                                                                    psRdyMsg.ActualGlobalIndex
                                                                 }), -1, false);
                                                                 pdtestResult2.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                                             }
@@ -316,51 +315,51 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                             {
                                                                 pdtestResult2.UpdateTestDesc(string.Format("UUT sent PS_RDY not within tSrcTransition_Max(35ms) + tSrcSwapStdby_Max(650ms) time.The time interval is {0}s, start time {1}s, stop time {2}s at protocol index {3}.", new object[]
                                                                 {
-                                                                    num9.ToString("#0.####"),
+                                                                    psRdyDelay.ToString("#0.####"),
                                                                     dStopTime.ToString("#0.####"),
                                                                     srcPSRdyStart.ToString("#0.####"),
-                                                                    messageFromTotallist4.ActualGlobalIndex
+                                                                    psRdyMsg.ActualGlobalIndex
                                                                 }), -1, false);
                                                                 pdtestResult2.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                                             }
-                                                            int num11 = atomicMessageSequence.ExpAMS.AmsElement[2].GoodCRCInd;
-                                                            var messageFromTotallist5 = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(num11);
-                                                            if (messageFromTotallist5 != null)
+                                                            int psRdyGoodCrcIndex = atomicMessageSequence.ExpAMS.AmsElement[2].GoodCRCInd;
+                                                            var psRdyGoodCrc = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.GetMessageFromTotallist(psRdyGoodCrcIndex);
+                                                            if (psRdyGoodCrc != null)
                                                             {
-                                                                if (messageFromTotallist5.msgType == MsgType.GoodCRC && messageFromTotallist5.IsTesterMsg)
+                                                                if (psRdyGoodCrc.msgType == MsgType.GoodCRC && psRdyGoodCrc.IsTesterMsg)
                                                                 {
                                                                     var valMsgSeq = new ValidateMsgSeq(MsgType.Control_Msg_PS_RDY, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.TS_PRL_HC_SEND_PACKET_ONLY);
-                                                                    int num12;
+                                                                    int responseIndex;
                                                                     // Looks for the tester's own PS_RDY after the UUT's
                                                                     // PS_RDY. It should be absent, because it was
                                                                     // configured not to be sent. Only if it is absent
                                                                     // does the search go on for a UUT Hard_Reset and
                                                                     // then a Soft_Reset.
-                                                                    var messageFromTotallist6 = m_ObjPD2Helper.GetPDMsgResponseFromList(currItrDetails.msgList, messageFromTotallist4.ActualGlobalIndex + 1, valMsgSeq, out num12, true, true, false);
-                                                                    if (messageFromTotallist6 == null)
+                                                                    var afterPsRdyMsg = m_ObjPD2Helper.GetPDMsgResponseFromList(currItrDetails.msgList, psRdyMsg.ActualGlobalIndex + 1, valMsgSeq, out responseIndex, true, true, false);
+                                                                    if (afterPsRdyMsg == null)
                                                                     {
                                                                         valMsgSeq = new ValidateMsgSeq(MsgType.Hard_Reset, false, 0, SOP_TYPE.SOP_SECOND_ORD, 0, MsgTypeSec.TS_PRL_HC_SEND_PACKET_ONLY);
-                                                                        messageFromTotallist6 = m_ObjPD2Helper.GetPDMsgFromList(currItrDetails.msgList, valMsgSeq, messageFromTotallist4.ActualGlobalIndex, false, 0);
-                                                                        if (messageFromTotallist6 == null)
+                                                                        afterPsRdyMsg = m_ObjPD2Helper.GetPDMsgFromList(currItrDetails.msgList, valMsgSeq, psRdyMsg.ActualGlobalIndex, false, 0);
+                                                                        if (afterPsRdyMsg == null)
                                                                         {
                                                                             valMsgSeq = new ValidateMsgSeq(MsgType.Soft_Reset, false, 0, SOP_TYPE.SOP_DEBUG_DOUBLE_PRIME, 0, MsgTypeSec.TS_PRL_HC_SEND_PACKET_ONLY);
-                                                                            messageFromTotallist6 = m_ObjPD2Helper.GetPDMsgFromList(currItrDetails.msgList, valMsgSeq, messageFromTotallist4.ActualGlobalIndex, true, 0);
+                                                                            afterPsRdyMsg = m_ObjPD2Helper.GetPDMsgFromList(currItrDetails.msgList, valMsgSeq, psRdyMsg.ActualGlobalIndex, true, 0);
                                                                         }
                                                                     }
-                                                                    if (messageFromTotallist6 != null)
+                                                                    if (afterPsRdyMsg != null)
                                                                     {
                                                                         // If the tester sent PS_RDY anyway, the
                                                                         // withheld-PS_RDY condition was not created, so the
                                                                         // recovery check is shown for information only and
                                                                         // not judged.
-                                                                        if (messageFromTotallist6.msgType == MsgType.Control_Msg_PS_RDY && messageFromTotallist6.IsTesterMsg)
+                                                                        if (afterPsRdyMsg.msgType == MsgType.Control_Msg_PS_RDY && afterPsRdyMsg.IsTesterMsg)
                                                                         {
-                                                                            pdtestResult3.UpdateTestDesc(string.Format("Tester initiated {0} message at protocol index {1}.", messageFromTotallist6.msgType.DeclaredName(), messageFromTotallist6.ActualGlobalIndex), -1, false);
+                                                                            pdtestResult3.UpdateTestDesc(string.Format("Tester initiated {0} message at protocol index {1}.", afterPsRdyMsg.msgType.DeclaredName(), afterPsRdyMsg.ActualGlobalIndex), -1, false);
                                                                             pdtestResult3.UpdateTestResult(AppFrameWork.TestResult.Display);
                                                                         }
-                                                                        else if (messageFromTotallist6.msgType == MsgType.Hard_Reset && !messageFromTotallist6.IsTesterMsg)
+                                                                        else if (afterPsRdyMsg.msgType == MsgType.Hard_Reset && !afterPsRdyMsg.IsTesterMsg)
                                                                         {
-                                                                            Type_C_Err_Recv_Validation(pdtestResult3, messageFromTotallist6, messageFromTotallist5);
+                                                                            Type_C_Err_Recv_Validation(pdtestResult3, afterPsRdyMsg, psRdyGoodCrc);
                                                                         }
                                                                         else
                                                                         {
@@ -369,12 +368,12 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                                             // judged by the same tPSSourceOn window as a
                                                                             // Hard_Reset.
                                                                             valMsgSeq = new ValidateMsgSeq(MsgType.Soft_Reset, false, 0, SOP_TYPE.SOP_DEBUG_DOUBLE_PRIME, 0, MsgTypeSec.TS_PRL_HC_SEND_PACKET_ONLY);
-                                                                            messageFromTotallist6 = m_ObjPD2Helper.objHelper.Get_PDMessage(currItrDetails.msgList, valMsgSeq, SOP_TYPE.SOP, null, messageFromTotallist4.ActualGlobalIndex);
-                                                                            if (messageFromTotallist6 != null)
+                                                                            afterPsRdyMsg = m_ObjPD2Helper.objHelper.Get_PDMessage(currItrDetails.msgList, valMsgSeq, SOP_TYPE.SOP, null, psRdyMsg.ActualGlobalIndex);
+                                                                            if (afterPsRdyMsg != null)
                                                                             {
-                                                                                if (messageFromTotallist6.msgType == MsgType.Soft_Reset && !messageFromTotallist6.IsTesterMsg)
+                                                                                if (afterPsRdyMsg.msgType == MsgType.Soft_Reset && !afterPsRdyMsg.IsTesterMsg)
                                                                                 {
-                                                                                    Type_C_Err_Recv_Validation(pdtestResult3, messageFromTotallist6, messageFromTotallist5);
+                                                                                    Type_C_Err_Recv_Validation(pdtestResult3, afterPsRdyMsg, psRdyGoodCrc);
                                                                                 }
                                                                                 else
                                                                                 {
@@ -430,19 +429,19 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 pdtestResult2.UpdateTestDesc("Tester packet is missing", -1, false);
                                                 pdtestResult2.UpdateTestResult(AppFrameWork.TestResult.Display);
                                             }
-                                            flag = false;
+                                            keepSearching = false;
                                         }
                                     }
-                                    else if (messageFromTotallist2.msgType == MsgType.Control_Msg_Reject && !messageFromTotallist2.IsTesterMsg)
+                                    else if (replyMsg.msgType == MsgType.Control_Msg_Reject && !replyMsg.IsTesterMsg)
                                     {
-                                        flag = false;
+                                        keepSearching = false;
                                         USBPDDeviceType? portType = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PDPORTTYPE);
                                         // Reject is correct for a provider-only port. For other
                                         // port types it is correct only when the VIF says the port
                                         // can act as a sink but does not accept PR_Swap.
                                         if (portType == USBPDDeviceType.PROVIDER)
                                         {
-                                            pdtestResult.UpdateTestDesc(string.Format("UUT respond Reject to PR_Swap message.The VIF field PD_Port_Type is set to Provider Only at protocol index {0}.", messageFromTotallist2.ActualGlobalIndex), -1, false);
+                                            pdtestResult.UpdateTestDesc(string.Format("UUT respond Reject to PR_Swap message.The VIF field PD_Port_Type is set to Provider Only at protocol index {0}.", replyMsg.ActualGlobalIndex), -1, false);
                                             pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                         }
                                         else
@@ -452,10 +451,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             {
                                                 pdtestResult.UpdateTestDesc(
                                                     string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} value is {2} at protocol index {3}.",
-                                                                    messageFromTotallist2.msgType.DeclaredName(),
+                                                                    replyMsg.msgType.DeclaredName(),
                                                                     USB_PD_Module_C2_Enums.CANPWRSNK_AN_PRSWP.DeclaredName(),
                                                                     swapStatus.Value.DeclaredName(),
-                                                                    messageFromTotallist2.ActualGlobalIndex
+                                                                    replyMsg.ActualGlobalIndex
                                                                  ),
                                                                  -1
                                                                  , false);
@@ -464,29 +463,29 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             else if (swapStatus == Status.NO)
                                             {
                                                 pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} value is {2} at protocol index {3}.",
-                                                                                            messageFromTotallist2.msgType.DeclaredName(),
+                                                                                            replyMsg.msgType.DeclaredName(),
                                                                                             USB_PD_Module_C2_Enums.CANPWRSNK_AN_PRSWP.DeclaredName(),
                                                                                             swapStatus.Value.DeclaredName(),
-                                                                                            messageFromTotallist2.ActualGlobalIndex)
+                                                                                            replyMsg.ActualGlobalIndex)
                                                                     , -1, false);
                                                 pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             }
                                             else
                                             {
-                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} is missing at protocol index {2}.", messageFromTotallist2.msgType.DeclaredName(), USB_PD_Module_C2_Enums.PDPORTTYPE.DeclaredName(), messageFromTotallist2.ActualGlobalIndex), -1, false);
+                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} is missing at protocol index {2}.", replyMsg.msgType.DeclaredName(), USB_PD_Module_C2_Enums.PDPORTTYPE.DeclaredName(), replyMsg.ActualGlobalIndex), -1, false);
                                                 pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             }
                                         }
                                     }
-                                    else if (messageFromTotallist2.msgType == MsgType.Control_Msg_Wait && !messageFromTotallist2.IsTesterMsg)
+                                    else if (replyMsg.msgType == MsgType.Control_Msg_Wait && !replyMsg.IsTesterMsg)
                                     {
                                         // A Wait keeps the loop going to look for the next PR_Swap
                                         // attempt. The verdict turns to Fail once the Wait count
                                         // goes past nCtsWaitCount.
-                                        flag = true;
-                                        num++;
+                                        keepSearching = true;
+                                        waitCount++;
                                         pdtestResult.UpdateTestDesc("UUT respond Wait to PR_Swap message.", -1, false);
-                                        if (num > PDSpecLimits.nCtsWaitCount)
+                                        if (waitCount > PDSpecLimits.nCtsWaitCount)
                                         {
                                             pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                         }
@@ -495,13 +494,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                         }
                                     }
-                                    else if (messageFromTotallist2.msgType == MsgType.Not_Supported && !messageFromTotallist2.IsTesterMsg)
+                                    else if (replyMsg.msgType == MsgType.Not_Supported && !replyMsg.IsTesterMsg)
                                     {
-                                        flag = false;
+                                        keepSearching = false;
                                         USBPDDeviceType? portType = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.PDPORTTYPE);
                                         if (portType == USBPDDeviceType.PROVIDER)
                                         {
-                                            pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} value is Provider Only at protocol index {2}.", messageFromTotallist2.msgType.DeclaredName(), USB_PD_Module_C2_Enums.PDPORTTYPE.DeclaredName(), messageFromTotallist2.ActualGlobalIndex), -1, false);
+                                            pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} value is Provider Only at protocol index {2}.", replyMsg.msgType.DeclaredName(), USB_PD_Module_C2_Enums.PDPORTTYPE.DeclaredName(), replyMsg.ActualGlobalIndex), -1, false);
                                             pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                                             // Under spec revision 1.0 a Not_Supported reply always
                                             // fails, overriding the Pass just set. In PD 2.0 the
@@ -517,10 +516,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             if (swapStatus == Status.YES)
                                             {
                                                 pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} value is {2} at protocol index {3}.",
-                                                                                            messageFromTotallist2.msgType.DeclaredName(),
+                                                                                            replyMsg.msgType.DeclaredName(),
                                                                                             USB_PD_Module_C2_Enums.CANPWRSNK_AN_PRSWP.DeclaredName(),
                                                                                             swapStatus.Value.DeclaredName(),
-                                                                                            messageFromTotallist2.ActualGlobalIndex
+                                                                                            replyMsg.ActualGlobalIndex
                                                                                             ),
                                                              -1, false);
                                                 pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
@@ -528,16 +527,16 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             else if (swapStatus == Status.NO)
                                             {
                                                 pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} value is {2} at protocol index {3}.",
-                                                                                            messageFromTotallist2.msgType.DeclaredName(),
+                                                                                            replyMsg.msgType.DeclaredName(),
                                                                                             USB_PD_Module_C2_Enums.CANPWRSNK_AN_PRSWP.DeclaredName(),
                                                                                             swapStatus.Value.DeclaredName(),
-                                                                                            messageFromTotallist2.ActualGlobalIndex)
+                                                                                            replyMsg.ActualGlobalIndex)
                                                                 , -1, false);
                                                 pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             }
                                             else
                                             {
-                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} is missing at protocol index {2}.", messageFromTotallist2.msgType.DeclaredName(), USB_PD_Module_C2_Enums.PDPORTTYPE.DeclaredName(), messageFromTotallist2.ActualGlobalIndex), -1, false);
+                                                pdtestResult.UpdateTestDesc(string.Format("UUT respond {0} to PR_Swap message.The VIF field {1} is missing at protocol index {2}.", replyMsg.msgType.DeclaredName(), USB_PD_Module_C2_Enums.PDPORTTYPE.DeclaredName(), replyMsg.ActualGlobalIndex), -1, false);
                                                 pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                             }
                                             if (specRev == PD_Spec_Revision.Rev1_0)
@@ -548,8 +547,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     }
                                     else
                                     {
-                                        flag = false;
-                                        pdtestResult.UpdateTestDesc("UUT respond " + messageFromTotallist2.msgType.DeclaredName() + " to PR_Swap message.", -1, false);
+                                        keepSearching = false;
+                                        pdtestResult.UpdateTestDesc("UUT respond " + replyMsg.msgType.DeclaredName() + " to PR_Swap message.", -1, false);
                                         pdtestResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                                     }
                                 }
@@ -580,8 +579,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     else if (atomicMessageSequence != null)
                     {
                         // The AMS found is not a tester PR_Swap, so the next PR_Swap AMS is
-                        // fetched. The loop continues while flag stays true.
-                        atomicMessageSequence = m_ObjPD2Helper.GetDesiredAMS(id, true, num, AMSStatus.Invalid, false, true, AMSStatus_Secondary.NotSpecified);
+                        // fetched. The loop continues while keepSearching stays true.
+                        atomicMessageSequence = m_ObjPD2Helper.GetDesiredAMS(id, true, waitCount, AMSStatus.Invalid, false, true, AMSStatus_Secondary.NotSpecified);
                     }
                     else
                     {
@@ -591,7 +590,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         revTestResult.UpdateTestDesc("Kindly check Check ID and confirm the failure", -1, false);
                         break;
                     }
-                    num2++;
+                    passCount++;
                 }
                 m_ObjPD2Helper.AddTestResult(revTestResult, pdtestResult);
                 m_ObjPD2Helper.AddTestResult(revTestResult, pdtestResult2);
@@ -620,28 +619,28 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         private void Type_C_Err_Recv_Validation(TestCaseHelper.PDTestResult testResult, PDMessage errRecPdMsg, PDMessage goodCRCPdMsg)
         {
             double dStopTime = goodCRCPdMsg.dStopTime;
-            double num = errRecPdMsg.dStartTime;
+            double recoveryStart = errRecPdMsg.dStartTime;
             // Both times are in seconds from the same capture, so the difference is in seconds. It
             // is negative if the message indices point the wrong way, and that falls into the
             // "before minimum" branch.
-            double num2 = num - dStopTime;
+            double recoveryTime = recoveryStart - dStopTime;
             // A gap of exactly 0.39 s or exactly 0.48 s matches none of the three branches, so the
             // result is left untouched; only strictly-inside values pass.
-            if (num2 < 0.48 && num2 > 0.39)
+            if (recoveryTime < PDSpecLimits.tPSSourceOn_Max && recoveryTime > PDSpecLimits.tPSSourceOn_Min)
             {
-                testResult.UpdateTestDesc(string.Format("UUT sent Type-C Error Recovery within tPSSourceOn[390ms -480ms].The time interval is {0}s at protocol index {1}", num2.ToString("#0.####"), errRecPdMsg.ActualGlobalIndex), -1, false);
+                testResult.UpdateTestDesc(string.Format("UUT sent Type-C Error Recovery within tPSSourceOn[390ms -480ms].The time interval is {0}s at protocol index {1}", recoveryTime.ToString("#0.####"), errRecPdMsg.ActualGlobalIndex), -1, false);
                 testResult.UpdateTestResult(AppFrameWork.TestResult.Pass);
                 return;
             }
-            if (num2 < 0.39)
+            if (recoveryTime < PDSpecLimits.tPSSourceOn_Min)
             {
-                testResult.UpdateTestDesc(string.Format("UUT sent Type-C Error Recovery before tPSSourceOn_Min(390ms).The time interval is {0}s at protocol index {1}", num2.ToString("#0.####"), errRecPdMsg.ActualGlobalIndex), -1, false);
+                testResult.UpdateTestDesc(string.Format("UUT sent Type-C Error Recovery before tPSSourceOn_Min(390ms).The time interval is {0}s at protocol index {1}", recoveryTime.ToString("#0.####"), errRecPdMsg.ActualGlobalIndex), -1, false);
                 testResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
                 return;
             }
-            if (num2 > 0.48)
+            if (recoveryTime > PDSpecLimits.tPSSourceOn_Max)
             {
-                testResult.UpdateTestDesc(string.Format("UUT sent Type-C Error Recovery after tPSSourceOn_Max(480ms).The time interval is {0}s at protocol index  {1}", num2.ToString("#0.####"), errRecPdMsg.ActualGlobalIndex), -1, false);
+                testResult.UpdateTestDesc(string.Format("UUT sent Type-C Error Recovery after tPSSourceOn_Max(480ms).The time interval is {0}s at protocol index  {1}", recoveryTime.ToString("#0.####"), errRecPdMsg.ActualGlobalIndex), -1, false);
                 testResult.UpdateTestResult(AppFrameWork.TestResult.Fail);
             }
         }
