@@ -954,7 +954,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 if (tick > -1)
                 {
                     double timeInSeconds = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(tick);
-                    double vBusVoltageValue = FWAppObj.FWHost.RTDataManager.GetValueAtTime(3, tick, true);
+                    double vBusVoltageValue = FWAppObj.FWHost.RTDataManager.GetValueAtTime(VIChannel.Voltage, tick, true);
 
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Log,
                         string.Format("VBUS drop time:{0}sec and VBUS voltage is {1}V.", timeInSeconds, vBusVoltageValue));

@@ -1602,13 +1602,13 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     Status? eprModeOperatingPrior_VIF_Field = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.CTS_EPR_Mode_Capable) as Status?;
                     // The runtime value sampled at the message's start time must exceed 20,
                     // together with a cable that has been accepted as e-marked.
-                    double eprDataObjStatusBit = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetValueAtTime(3, SourceCap.dStartTime);
+                    double vbusVoltage = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetValueAtTime(VIChannel.Voltage, SourceCap.dStartTime);
 
                     PDOElement eprModeCapableBit = SourceCap.PdoList[0].GetPDOElement(PDOEnum.EPR_MODE_CAP, "");
                     // All four conditions must hold: accepted cable, EPR Mode Capable bit set in
                     // the first PDO, sampled value above 20, and the VIF EPR capability set to
                     // YES.
-                    if (isCableEmarked && eprModeCapableBit != null && eprModeCapableBit.ParamValue == 1 && eprDataObjStatusBit > 20 && eprModeOperatingPrior_VIF_Field == Status.YES)
+                    if (isCableEmarked && eprModeCapableBit != null && eprModeCapableBit.ParamValue == 1 && vbusVoltage > 20 && eprModeOperatingPrior_VIF_Field == Status.YES)
                     {
                         checkPdMsgEPR_Mode = true;
                     }
