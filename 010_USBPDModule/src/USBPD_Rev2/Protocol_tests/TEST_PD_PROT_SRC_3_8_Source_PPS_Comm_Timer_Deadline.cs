@@ -410,10 +410,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                                 // The value 2 selects the AMS tied to check ID 2, which is the
                                 // second Request validated below.
-                                int ams = 2;
+                                int checkId = 2;
                                 int iAmsNameStatus = 0;
                                 int valNameStatus = 0;
-                                AtomicMessageSequence failure_ams = m_ObjPD2Helper.FindAMSForCheckID((PDTestResult)rev3Src, ams, (CurrentIterationDetails)objCurrentIterationDetail, out iAmsNameStatus, out valNameStatus, AMSName.Unknown);
+                                AtomicMessageSequence failure_ams = m_ObjPD2Helper.FindAMSForCheckID(rev3Src, checkId, objCurrentIterationDetail, out iAmsNameStatus, out valNameStatus, AMSName.Unknown);
                                 if (failure_ams != null)
                                 {
                                     // If the AMS found is not a PPS Request, the next AMS after

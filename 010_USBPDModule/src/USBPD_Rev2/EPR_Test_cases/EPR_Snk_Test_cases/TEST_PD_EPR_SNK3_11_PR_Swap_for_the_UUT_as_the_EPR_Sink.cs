@@ -904,14 +904,14 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
         public void ValidatePr_SwapSequence_As7(PDTestResult objAssertion7, CurrentIterationDetails objCurrentIterationDetail)
         {
             // 7 is the check ID handed to FindAMSForCheckID to find the AMS for this assertion.
-            int ams = 7;
+            int checkId = 7;
             int statIndex = 0, SpIndex = 0, validateMsgSeqInd = 0;
 
             PDMessage objIncomingRspn = null;
             try
             {
                 string assrTestDesc = $"{OriginType.TESTER.DeclaredName()} failed to initiate the {AMSName.SWAP_PWR_ROLE.DeclaredName()} AMS. Please check the capture and confirm the failure.";
-                AtomicMessageSequence objTesterMsgs = m_ObjPD2Helper.FindAMSForCheckID(objAssertion7, ams, objCurrentIterationDetail, out statIndex, out SpIndex, AMSName.SWAP_PWR_ROLE);
+                AtomicMessageSequence objTesterMsgs = m_ObjPD2Helper.FindAMSForCheckID(objAssertion7, checkId, objCurrentIterationDetail, out statIndex, out SpIndex, AMSName.SWAP_PWR_ROLE);
                 if (objTesterMsgs != null && objTesterMsgs.m_AMSName == AMSName.SWAP_PWR_ROLE && objTesterMsgs.BIsTesterInit == true)
                 {
                     ValidateMsgSeq validateMsgSeqPSWAP = new ValidateMsgSeq(MsgType.PR_SWAP, true, 0, SOP_TYPE.SOP, 0, MsgTypeSec.EPR_REQ_AS);
