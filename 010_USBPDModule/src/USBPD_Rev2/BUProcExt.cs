@@ -2149,7 +2149,7 @@ namespace USB_PDModule.USBPD_Rev2
                                         if (dMax >= PDSpecLimits.vSafe5V_Min && dMax <= PDSpecLimits.vSafe5V_Max)
                                         {
                                             // Distance between tester sends PS_RDY to the Source Cap < tNewSrc_Max
-                                            if (dDiff < 0.275)
+                                            if (dDiff < PDSpecLimits.tNewSrc_Max)
                                             {
                                                 testRes6.UpdateTestDesc("Tester respond PS_RDY message to UUT message within tNewSrc_Max(275ms).The interval is " + dDiff.ToString("#0.####") + "s");
                                                 testRes6.UpdateTestResult(TestResult.PASS);

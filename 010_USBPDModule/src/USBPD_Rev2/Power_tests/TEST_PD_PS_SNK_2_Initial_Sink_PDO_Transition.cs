@@ -690,7 +690,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                         // exactly 0.275 s the result is still Warning; at
                                                         // 0.2751 s it is Fail.
                                                         double tPsSrcReadyOffset = psRdyPDMsg.dStartTime - GoodCRCPDmsgIndexFrmTestr.dStopTime;
-                                                        if (tPsSrcReadyOffset <= 0.275)
+                                                        if (tPsSrcReadyOffset <= PDSpecLimits.tNewSrc_Max)
                                                         {
                                                             Check_UUT_tNewSrc_PDTestResult.UpdateTestResult(TestResult.Warning);
                                                             Check_UUT_tNewSrc_PDTestResult.UpdateTestDesc("UUT sent PS_RDY within tNewSrc [275ms].Obtained interval " + tPsSrcReadyOffset.ToString("#0.######"), -1, false);

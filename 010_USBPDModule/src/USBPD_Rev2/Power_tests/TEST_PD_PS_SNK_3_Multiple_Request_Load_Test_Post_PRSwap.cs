@@ -579,7 +579,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                         // Capture times are in seconds, so 0.275 is the 275
                                                         // ms tNewSrc limit. A PS_RDY 0.2 s after the GoodCRC
                                                         // passes.
-                                                        if (snkViaTime <= 0.275) // 0.275 is taken based on docs
+                                                        if (snkViaTime <= PDSpecLimits.tNewSrc_Max)
                                                         {
                                                             valThreeTestResult.UpdateTestResult(TestResult.Pass);
                                                             valThreeTestResult.UpdateTestDesc(string.Format("{0} sent PS_RDY within tNewSrc [275ms].Obtained interval {1}", OriginType.DUT.DeclaredName(), snkViaTime.ToString("#0.######")), -1);

@@ -170,7 +170,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // A wait of zero means GetSinkCapWaitTime did not find the VBUS rise.
                         // Example: VBUS reaches vSafe5V at 1.20 s and Source_Capabilities ends at
                         // 1.45 s, a 0.25 s wait, which passes.
-                        if ((WaitCapTime > 0) && (WaitCapTime <= 0.31))
+                        if ((WaitCapTime > 0) && (WaitCapTime <= PDSpecLimits.tTypeCSinkWaitCap_Min))
                         {
                             hardRstCheck_As1.UpdateTestDesc($"{OriginType.TESTER.DeclaredName()} transmits {MsgType.Source_Capabilities.DeclaredName()} within tTypeCSinkWaitCap min ({0.31}) S");
                             ValidateSourceCapMessage(msgSrcCap, hardRstCheck_As1);

@@ -275,7 +275,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         // The limit is 15 ms, measured between stop times. For
                                         // example, a GoodCRC stop at 1.2000 s and a Soft_Reset
                                         // stop at 1.2120 s give 0.012 s, which passes.
-                                        if (interval < 0.015)
+                                        if (interval < PDSpecLimits.tProtErrSoftReset_Max)
                                         {
                                             //soft test check a pass
                                             SoftResetResult.UpdateTestDesc(string.Format("{0} is sent {1} message within tProtErrSoftReset_Max(15ms).The obtained interval is {2}s."

@@ -564,7 +564,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             valSevenTestResult.UpdateTestResult(TestResult.Passed);
                             // The limit is 0.39 s, which the result text reports as 390 ms. For
                             // example, an interval of 0.412 s fails.
-                            if (interval < 0.39)
+                            if (interval < PDSpecLimits.tPSSourceOn_Min)
                             {
                                 valEightTestResult.UpdateTestDesc("UUT respond PS_RDY message to Tester message within tPSSourceOn_Min(390ms).The interval is " + interval.ToString("#0.####") + "s");
                                 valEightTestResult.UpdateTestResult(TestResult.Passed);
@@ -1034,7 +1034,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             // The limit is 0.275 s, reported as 275 ms. Check #3 can be
                             // overwritten here after it was already set from the device-side
                             // timing.
-                            if (interval < 0.275)
+                            if (interval < PDSpecLimits.tNewSrc_Max)
                             {
                                 valThreeTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to UUT message within tNewSrc_Max({2}ms).The interval is {3}s at protocol index {4}.", OriginType.Tester.DeclaredName(), pdMessage.msgType.DeclaredName(), 275, interval.ToString("#0.####"), pdMessage.ActualGlobalIndex));
                                 valThreeTestResult.UpdateTestResult(TestResult.Passed);

@@ -440,7 +440,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                                                                                         // tTypeCSinkWaitCap min and max printed in the
                                                                                         // description below; a measured 0.305 s fails and
                                                                                         // 0.620 s passes.
-                                                                                        if (TimeDiff >= 0.31 && TimeDiff <= 0.62)
+                                                                                        if (TimeDiff >= PDSpecLimits.tTypeCSinkWaitCap_Min && TimeDiff <= PDSpecLimits.tTypeCSinkWaitCap_Max)
                                                                                         {
                                                                                             objTestCase_Check3.UpdateTestResult(TestResult.Pass);
                                                                                         }
