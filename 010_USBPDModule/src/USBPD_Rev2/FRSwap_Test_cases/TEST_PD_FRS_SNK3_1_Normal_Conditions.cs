@@ -533,7 +533,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
             // The PS_RDY gap is measured from the end of the tester PS_RDY to the start of the UUT
             // PS_RDY and must stay under 15 ms (0.015 s); exactly 0.015 s fails. The description
             // reports it in seconds, not milliseconds.
-            if (time_diff < 0.015)
+            if (time_diff < PDSpecLimits.tFRSwapCompleteInS)
             {
                 valSixTestResult.UpdateTestDesc(string.Format("{0} sent PS_RDY message within tFRSwapComplete (15ms). Measured time {1:#0.######}s", OriginType.UUT.DeclaredName(), time_diff));
                 valSixTestResult.UpdateTestResult(TestResult.Passed);

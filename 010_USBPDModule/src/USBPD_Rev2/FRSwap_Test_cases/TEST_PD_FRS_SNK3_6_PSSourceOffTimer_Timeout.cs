@@ -267,7 +267,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                                         // Both bounds are exclusive and in seconds. For
                                                         // example, a gap of 0.8312 s is reported as 831.2ms
                                                         // and passes, while exactly 0.750 or 0.920 fails.
-                                                        if (timeDiff > 0.750 && timeDiff < 0.920)
+                                                        if (timeDiff > PDSpecLimits.tPSSourceOff_Min && timeDiff < PDSpecLimits.tPSSourceOff_Max)
                                                         {
                                                             objValidationTwo.UpdateTestDesc(string.Format("Error Recovery message detected in the expected time 750ms to 920ms , obtained time {0:#0.######}ms", timeDiff * 1000), -1);
                                                             objValidationTwo.UpdateTestResult(TestResult.Pass);

@@ -629,7 +629,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     double packetTimeDuration = errRecoveryMsg.dStopTime - GoodCrc.dStartTime;
                     // Exclusive window. Example: 0.420 passes, while 0.390 and 0.480 both fall
                     // outside and give Incomplete.
-                    if (packetTimeDuration > 0.39 && packetTimeDuration < 0.48)
+                    if (packetTimeDuration > PDSpecLimits.tPSSourceOn_Min && packetTimeDuration < PDSpecLimits.tPSSourceOn_Max)
                     {
                         asrt2.UpdateTestDesc(string.Format("Error Recovery is detected within the expected time : ({0}~{1})s. Obtained time duration: {2:#0.###}s at protocol index {3}"
                         , 0.39, 0.48, packetTimeDuration, errRecoveryMsg.ActualGlobalIndex), -1, false);
@@ -740,7 +740,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                     // Same exclusive 0.39 to 0.48 window as ValidatePdSubStepsNew,
                                     // but here a miss fails the test instead of marking it
                                     // Incomplete.
-                                    if (packetTimeDuration > 0.39 && packetTimeDuration < 0.48)
+                                    if (packetTimeDuration > PDSpecLimits.tPSSourceOn_Min && packetTimeDuration < PDSpecLimits.tPSSourceOn_Max)
                                     {
                                         asrt2.UpdateTestDesc(string.Format("Tester sends a FRSwapErrorRecoveryMsg message within the expected time .Obtained time duration: {0:#0.###}ms "
                                         , packetTimeDuration), -1, false);

@@ -555,20 +555,20 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             // The interval is in seconds, so 0.75 and 0.92 are the 750 ms and 920 ms bounds of
             // tPSSourceOff. For example, a stop time of 10.100 s and a start time of 10.950 s give
             // 0.85, which falls inside the window.
-            if (interval < 0.92 && interval > 0.75)
+            if (interval < PDSpecLimits.tPSSourceOff_Max && interval > PDSpecLimits.tPSSourceOff_Min)
             {
                 testResult.UpdateTestDesc($"UUT sent Type-C Error Recovery within tPSSourceOff" +
                     $"[750ms -920ms]." +
                     $"The time interval is {interval.ToString("#0.####")}s.");
                 testResult.UpdateTestResult(TestResult.Pass);
             }
-            else if (interval < 0.75)
+            else if (interval < PDSpecLimits.tPSSourceOff_Min)
             {
                 testResult.UpdateTestDesc($"UUT sent Type-C Error Recovery before " +
                     $"tPSSourceOff_Min(750ms).The time interval is {interval.ToString("#0.####")}s." );
                 testResult.UpdateTestResult(TestResult.Fail);
             }
-            else if (interval > 0.92)
+            else if (interval > PDSpecLimits.tPSSourceOff_Max)
             {
                 testResult.UpdateTestDesc($"UUT sent Type-C Error Recovery after " +
                     $"tPSSourceOff_Max(920ms)." +

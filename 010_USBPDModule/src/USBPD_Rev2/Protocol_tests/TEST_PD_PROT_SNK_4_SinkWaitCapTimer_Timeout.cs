@@ -301,7 +301,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                         // Example: a reply starting at 12.80 s with vSafe5V min reached at 12.40 s
                         // gives 0.40 and passes; 0.70 fails.
                         double deltatime = objMsg.dStartTime - dvSafe5V_MinTime_T;
-                        if ((deltatime) >= 0.31 && (deltatime) <= 0.62)
+                        if ((deltatime) >= PDSpecLimits.tTypeCSinkWaitCap_Min && (deltatime) <= PDSpecLimits.tTypeCSinkWaitCap_Max)
                         {
                            valOneTestResult.UpdateTestResult(TestResult.Passed);
                            valOneTestResult.UpdateTestDesc(string.Format("{0} sent HardReset within {1}s",

@@ -259,7 +259,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                             // the failure text calls this limit tProtErrHardReset.
                                             // For example, a GoodCRC ending at 1.200 and a
                                             // Hard_Reset starting at 1.210 give 0.010 and pass.
-                                            if ((revFrPrevMsg.dStartTime - GoodCRCMsg.dStopTime) < 0.015)
+                                            if ((revFrPrevMsg.dStartTime - GoodCRCMsg.dStopTime) < PDSpecLimits.tProtErrHardResetInSec)
                                             {
                                                 PDTestResult1.UpdateTestResult(TestResult.Pass);
                                             }
@@ -437,7 +437,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                                 // path: under 0.015 between the GoodCRC's stop time
                                                 // and the Hard_Reset's start time passes, and
                                                 // anything else fails.
-                                                if ((revFrPreviousMsg.dStartTime - GoodCRCMsg.dStopTime) < 0.015)
+                                                if ((revFrPreviousMsg.dStartTime - GoodCRCMsg.dStopTime) < PDSpecLimits.tProtErrHardResetInSec)
                                                 {
                                                     PDTestResult1.UpdateTestResult(TestResult.Pass);
                                                 }
