@@ -139,7 +139,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                 AtomicMessageSequence ExpAMS = null;
                 if(EprRequestAMS.m_AMSName != AMSName.SRC_PartnerSent_SPR_Request)
                 {
-                    var chAMS = (List<AtomicMessageSequence>) EprRequestAMS.ChildAMSLst;
+                    var chAMS = EprRequestAMS.ChildAMSLst;
                     if (chAMS.Count > 0)
                     {
                         ExpAMS = LibExtension.GetAMSForMsg(chAMS, eprRequestMsg.ActualGlobalIndex);
