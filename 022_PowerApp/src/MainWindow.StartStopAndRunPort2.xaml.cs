@@ -450,7 +450,7 @@ namespace PowerApp
                         {
                             if (equipment.GetType() == typeof(ExternalEquipment.FivePortSwitch.FivePortSwitchRuntime))
                             {
-                                ExternalEquipment.FivePortSwitch.FivePortSwitchRuntime runtime = (object)equipment as ExternalEquipment.FivePortSwitch.FivePortSwitchRuntime;
+                                ExternalEquipment.FivePortSwitch.FivePortSwitchRuntime runtime = equipment as ExternalEquipment.FivePortSwitch.FivePortSwitchRuntime;
                                 strTabHeader = runtime.EquipmentName + runtime.ID.ToString();
                                 if (strTabHeader == (doc as TabItem).Header.ToString())
                                 {
