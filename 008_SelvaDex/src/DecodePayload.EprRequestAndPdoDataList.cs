@@ -427,8 +427,7 @@ namespace SelvaDex
         public string DecValuetoString(double devVal, string Desc)
         {
             // The default double formatting is used, so 3.0 prints as "3" followed by the unit.
-            string val = devVal.ToString() + Desc;
-            return val;
+            return devVal.ToString() + Desc;
         }
 
         public PDOElement getSnkLoadCharac(uint uiSnkLdChar, string strSnkLoadChar)

@@ -65,8 +65,7 @@ namespace SelvaDex
         #endregion pdosubelement
         public string getBitIndex(PDOEnum en)
         {
-            string strBitIdx = en.DeclaredName() + " " + BitIndexRange;
-            return strBitIdx;
+            return en.DeclaredName() + " " + BitIndexRange;
         }
         public override string ToString()
         {

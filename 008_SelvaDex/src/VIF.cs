@@ -56,8 +56,7 @@ namespace SelvaDex
         {
             // ToString gives only the enum name, for example "Version", and leaves out the decoded
             // and spec values, so "considervaluefor" tags compare by element name.
-            string retVal = string.Format("{0}", this.Enum.DeclaredName());
-            return retVal;
+            return string.Format("{0}", this.Enum.DeclaredName());
         }
     }
 

@@ -22,8 +22,7 @@ namespace NorveVo
         public override string ToString()
         {
             // Shows only the enum name and leaves Value and Units out.
-            string simpleModel = String.Format("{0}", Enum);
-            return simpleModel;
+            return String.Format("{0}", Enum);
         }
     }
     /// <summary>

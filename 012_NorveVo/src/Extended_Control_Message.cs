@@ -21,8 +21,7 @@ namespace NorveVo
 
         public byte[] GetArrayByteData()
         {
-            byte[] ReturnData = this.m_ExtendedCtrlDataObject.ToArray();
-            return ReturnData;
+            return this.m_ExtendedCtrlDataObject.ToArray();
         }
 
         public List<byte> GetListofByteData()

@@ -31,8 +31,7 @@ namespace NorveVo
         /// </summary>
         public byte GetUINTData()
         {
-            byte ReturnData = 0x1;
-            return ReturnData;
+            return 0x1;
         }
 
 

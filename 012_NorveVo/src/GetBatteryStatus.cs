@@ -28,15 +28,13 @@ namespace NorveVo
 
         public byte[] GetRawData_InBytes()
         {
-            byte[] ReturnData = this.m_GetBatStatusPowerDataObject.ToArray();
-            return ReturnData;
+            return this.m_GetBatStatusPowerDataObject.ToArray();
         }
 
         public uint GetUINTData()
         {
             // Always 1, independent of the stored bytes.
-            uint ReturnData = 0x1;
-            return ReturnData;
+            return 0x1;
         }
 
 

@@ -20,8 +20,7 @@ namespace NorveVo
 
         public byte[] GetRawData_InBytes()
         {
-            byte[] ReturnData = this.m_GetManInfoDataObject.ToArray();
-            return ReturnData;
+            return this.m_GetManInfoDataObject.ToArray();
         }
 
         public List<byte> GetListOfByteData()

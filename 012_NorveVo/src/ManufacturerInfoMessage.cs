@@ -22,8 +22,7 @@ namespace NorveVo
 
         public byte[] GetRawData_InBytes()
         {
-            byte[] ReturnData = this.m_ManufacturerInfoMsgDataObject.ToArray();
-            return ReturnData;
+            return this.m_ManufacturerInfoMsgDataObject.ToArray();
         }
 
         public ManufacturerInfoMessage()

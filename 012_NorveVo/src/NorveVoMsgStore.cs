@@ -30,8 +30,7 @@ namespace NorveVo
         }
         public override string ToString()
         {
-            string simpleModel = String.Format("{0}", Enum.DeclaredName());
-            return simpleModel;
+            return String.Format("{0}", Enum.DeclaredName());
         }
     }
 
@@ -123,8 +122,7 @@ namespace NorveVo
         public override string ToString()
         {
             // A null Enum prints as an empty string.
-            string simpleModel = String.Format("{0}", Enum ?? "");
-            return simpleModel;
+            return String.Format("{0}", Enum ?? "");
         }
     }
 

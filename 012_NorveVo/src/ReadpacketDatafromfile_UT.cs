@@ -562,8 +562,7 @@ namespace NorveVo
         public byte[] GetRawData_InBytes()
         {
 
-            byte[] edrPackageBytes = m_PPSDataObject.ToArray();
-            return edrPackageBytes;
+            return m_PPSDataObject.ToArray();
         }
 
         public PPSStatusMessage()

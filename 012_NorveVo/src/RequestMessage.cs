@@ -22,8 +22,7 @@ namespace NorveVo
 
         public byte[] GetRawData_InBytes()
         {
-            byte[] ByteData = UsbPDHelper.ConvertUNITtoBYTE(m_ReqMsgPowerDataObject).ToArray();
-            return ByteData;
+            return UsbPDHelper.ConvertUNITtoBYTE(m_ReqMsgPowerDataObject).ToArray();
         }
 
         int PDOCountLimit = 7;

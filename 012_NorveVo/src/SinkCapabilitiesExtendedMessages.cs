@@ -33,8 +33,7 @@ namespace NorveVo
         }
         public byte[] GetArrayByteData()
         {
-            byte[] ret = m_SnkCapExtPowerDataObject.ToArray();
-            return ret;
+            return m_SnkCapExtPowerDataObject.ToArray();
         }
         public bool ClearDataObjects()
         {

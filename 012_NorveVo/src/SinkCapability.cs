@@ -30,8 +30,7 @@ namespace NorveVo
 
         public byte[] GetRawData_InBytes()
         {
-            byte[] ByteData = UsbPDHelper.ConvertUNITtoBYTE(m_SnkCapPowerDataObject).ToArray();
-            return ByteData;
+            return UsbPDHelper.ConvertUNITtoBYTE(m_SnkCapPowerDataObject).ToArray();
         }
 
         public Boolean ClearDataObjects()

@@ -30,8 +30,7 @@ namespace NorveVo
 
         public byte[] GetRawData_InBytes()
         {
-            byte[] ByteData = UsbPDHelper.ConvertUNITtoBYTE(m_VDMDataObject).ToArray();
-            return ByteData;
+            return UsbPDHelper.ConvertUNITtoBYTE(m_VDMDataObject).ToArray();
         }
 
         public Boolean ClearDataObjects()

@@ -214,8 +214,7 @@ namespace IxneRio
         public bool SetAutoTestMode(bool bIsEnable, ControllerPort por = ControllerPort.PortA)
         {
             SetCommPort(por);
-            bool bRet = m_C2Controller.SetAutoTestMode(bIsEnable);
-            return bRet;
+            return m_C2Controller.SetAutoTestMode(bIsEnable);
         }
 
         /// <summary>

@@ -963,8 +963,7 @@ namespace IxneRio
         /// <param name="state"></param>
         public int SetVbusSwitch(SwitchState state)
         {
-            int Res = 0;
-            return Res;
+            return 0;
         }
     }
 }

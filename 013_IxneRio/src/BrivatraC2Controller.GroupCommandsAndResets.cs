@@ -647,8 +647,7 @@ namespace IxneRio
             // Always reports true; any failure inside the dispose call surfaces as an exception to
             // the caller.
             PD_Controller.DisposeBRIVATRAControllerLink(controllerIndex);
-            bool status = true;
-            return status;
+            return true;
         }
 
         public List<MeasurementChannel> ClearPlotDisplayList()

@@ -454,14 +454,12 @@ namespace IxneRio
         {
             // The channel enum is used as an int index into the captured data, and the time is in
             // seconds from the capture start.
-            double dValue = FWAppObj.FWHost.RTDataManager.GetValueAtTime((int)channel, dTimeInSeconds);
-            return dValue;
+            return FWAppObj.FWHost.RTDataManager.GetValueAtTime((int)channel, dTimeInSeconds);
         }
 
         public long GetClockTickValue(int channelNumber, double startTime, double timeIntervalInSeconds, double thresholdValue, bool isRisingEdge)
         {
-            long lRet = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(channelNumber, startTime, timeIntervalInSeconds, thresholdValue, isRisingEdge);
-            return lRet;
+            return FWAppObj.FWHost.RTDataManager.GetClockTickForValue(channelNumber, startTime, timeIntervalInSeconds, thresholdValue, isRisingEdge);
         }
         public double GetAverageValue(int channelNumber, double startTime, double timeIntervalInSeconds, out double minValue, out double maxValue, bool bWithAbs = true)
         {

@@ -151,8 +151,7 @@ namespace AppFrameWork
             long endTick = GetTicksForTime(timeIntervalInSeconds);
             long returnTickValue = GetClockTickForValue(channelNumber, clockTick, endTick, thresholdValue, isRisingEdge);
 
-            double retTime = GetTimeForTicks(returnTickValue);
-            return retTime;
+            return GetTimeForTicks(returnTickValue);
         }
 
         /// <summary>

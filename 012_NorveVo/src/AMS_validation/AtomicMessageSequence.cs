@@ -224,8 +224,7 @@ namespace NorveVo.AMS_validation
         #region ViewAMSReport
         public override string ToString()
         {
-            string retStr = String.Format("{0}:{1} St:{2} Sp:{3} ChildAMSCnt:{4}", m_AMSName.DeclaredName(), AMSCompletionStatus.DeclaredName(), GlobalStIndex, GlobalSpIndex, ChildAMSLst.Count);
-            return retStr;
+            return String.Format("{0}:{1} St:{2} Sp:{3} ChildAMSCnt:{4}", m_AMSName.DeclaredName(), AMSCompletionStatus.DeclaredName(), GlobalStIndex, GlobalSpIndex, ChildAMSLst.Count);
         }//Method ends
         #endregion
 

@@ -37,8 +37,7 @@ namespace NorveVo.AMS_validation
         public override string ToString()
         {
             // The label "Pkt" prints the first obtained index, not _ObtPDMsgIndex.
-            string msg = string.Format("Pkt:{0} GcInd:{1} {2} {3}", _FirstObt_PDMsgInd, _bGoodCRCInd, m_ReqMsgType.DeclaredName(), bIsTesterMsg);
-            return msg;
+            return string.Format("Pkt:{0} GcInd:{1} {2} {3}", _FirstObt_PDMsgInd, _bGoodCRCInd, m_ReqMsgType.DeclaredName(), bIsTesterMsg);
         }
         public bool IsTesterMsg { get { return bIsTesterMsg; } }
         public int ObtPDMsgIndex { get { return _ObtPDMsgIndex; } }
