@@ -716,7 +716,7 @@ namespace SelvaDex
                     batInfoElement.SubElementList.Add(new PDOElement(PDOEnum.Battery_Status_Ref, batInfoVal, (double)batInfoVal, batDispInfo, batInfo1Val));                    
                     batInfoElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, batStat, (double)batStat, "", batStatVal));
 
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Battery_Preset_Capacity, batStatus1, (double)batCap, batInfo, batStatus1Val));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Battery_Preset_Capacity, batStatus1, batCap, batInfo, batStatus1Val));
                     pdoData.ElementList.Add(batInfoElement);
                     pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, batStatus4, (double)batStatus4, "", batStatus4Val));
                     pdoDataList.Add(pdoData);

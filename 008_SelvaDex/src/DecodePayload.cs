@@ -527,8 +527,8 @@ namespace SelvaDex
                         string strVV = "[19:10]";
                         string strII = "[9:0]";
 
-                        descPdoData.ElementList.Add(new PDOElement(PDOEnum.Max_Current, I, (double)ii, DecValuetoString(ii,"A"), strII, 10));
-                        descPdoData.ElementList.Add(new PDOElement(PDOEnum.Voltage, V, (double)vv, DecValuetoString(vv, "V"), strVV, 10));
+                        descPdoData.ElementList.Add(new PDOElement(PDOEnum.Max_Current, I, ii, DecValuetoString(ii,"A"), strII, 10));
+                        descPdoData.ElementList.Add(new PDOElement(PDOEnum.Voltage, V, vv, DecValuetoString(vv, "V"), strVV, 10));
                         // The 2-bit value at bits 21:20 is cast to PeakCurrentCapability. Only the
                         // text after the first ':' of its description is shown, and it is empty
                         // when there is no ':'.

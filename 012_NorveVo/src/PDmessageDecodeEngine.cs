@@ -1304,8 +1304,8 @@ namespace NorveVo
 
                     uiStartRp = Convert.ToUInt16(strRpStart, 2);
                     uiStopRp = Convert.ToUInt16(strRpEnd, 2);
-                    uiStartRp = HelperC2Lib.ReverseNumber(uiStartRp, Convert.ToInt32(iRpLen));
-                    uiStopRp = HelperC2Lib.ReverseNumber(uiStopRp, Convert.ToInt32(iRpLen));
+                    uiStartRp = HelperC2Lib.ReverseNumber(uiStartRp, iRpLen);
+                    uiStopRp = HelperC2Lib.ReverseNumber(uiStopRp, iRpLen);
                 }
                 else
                 {

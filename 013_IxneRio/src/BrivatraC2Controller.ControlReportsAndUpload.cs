@@ -503,7 +503,7 @@ namespace IxneRio
                     pdMessage.msgType = msgType;
                     // msgType and Header are set even when no data object decoded, so callers can
                     // still check the message kind on an empty PdoList.
-                    pdMessage.Header = (uint)header;
+                    pdMessage.Header = header;
                 }
             }
             catch (Exception e) { FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, $"{MethodBase.GetCurrentMethod().Name}{e}"); }

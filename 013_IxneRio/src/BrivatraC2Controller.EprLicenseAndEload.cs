@@ -931,7 +931,7 @@ namespace IxneRio
                 double dLoadStop_mA = LoadStop_Amps * 1000;
                 double dLoadStopCondition_Voltage_mV = LoadStopCondition_VoltageDropMin_Volts * 1000;
 
-                m_C2Controller.ModerateLoadBeingApplied((double)dLoadStart_mA, LoadStep_MilliAmps, (double)dLoadStop_mA, dLoadStopCondition_Voltage_mV, StepIntervalMilliSec, LoadMode, 0, isChannel1, 0, 0, 250);
+                m_C2Controller.ModerateLoadBeingApplied(dLoadStart_mA, LoadStep_MilliAmps, dLoadStop_mA, dLoadStopCondition_Voltage_mV, StepIntervalMilliSec, LoadMode, 0, isChannel1, 0, 0, 250);
                 retVal = GetConnectionStatus();
             }
             catch (Exception ex)

@@ -846,7 +846,7 @@ namespace PowerApp
                                 // then stops its timer, so this happens once per test.
                                 if (sourceTest1 && setVbusVal1)
                                 {
-                                    sldSetVbusVoltage1.Dispatcher.Invoke(new Action(() => sldSetVbusVoltage1.Value = Convert.ToDouble(Vol)));
+                                    sldSetVbusVoltage1.Dispatcher.Invoke(new Action(() => sldSetVbusVoltage1.Value = Vol));
                                     setVbusVal1 = false;
                                     mtimerSourceTest1.Stop();
                                 }
@@ -933,7 +933,7 @@ namespace PowerApp
 
                                 if (sourceTest2 && setVbusVal2)
                                 {
-                                    sldSetVbusVoltage2.Dispatcher.Invoke(new Action(() => sldSetVbusVoltage2.Value = Convert.ToDouble(Vol)));
+                                    sldSetVbusVoltage2.Dispatcher.Invoke(new Action(() => sldSetVbusVoltage2.Value = Vol));
                                     setVbusVal2 = false;
                                     mtimerSourceTest2.Stop();
                                 }
