@@ -23,35 +23,35 @@ namespace SelvaDex
                 string strVbusDrop = "";
                 // Bits 0-4 give the overload figure at 10% per step, so raw 10 shows 100%. Raw
                 // values 26 to 31 do not scale and are all shown as 250.
-                uint tempOpC = (uipeak & 0x1F);
-                double opC = tempOpC * 10;
-                if (tempOpC > 25)
-                    opC = 250;
-                strOverloadPerc = "OL_percent("+ opC.ToString("#0.##") + "%);";
+                uint rawOverloadPerc = (uipeak & 0x1F);
+                double overloadPerc = rawOverloadPerc * 10;
+                if (rawOverloadPerc > 25)
+                    overloadPerc = 250;
+                strOverloadPerc = "OL_percent("+ overloadPerc.ToString("#0.##") + "%);";
 
                 // Bits 5-10 give the overload period at 0.02 s per step, so raw 10 shows 0.2 s and
                 // the 6-bit maximum of 63 shows 1.26 s.
-                uint templowOpPeriod = ((uipeak >> 5) & 0x3F);
-                double tempOp170ms = templowOpPeriod * 0.02;
-                strOverloadPeriod = "OL_period("+ tempOp170ms.ToString("#0.###") + "s);";
+                uint rawOverloadPeriod = ((uipeak >> 5) & 0x3F);
+                double overloadPeriodSec = rawOverloadPeriod * 0.02;
+                strOverloadPeriod = "OL_period("+ overloadPeriodSec.ToString("#0.###") + "s);";
 
                 // Bits 11-14 give the duty cycle at 5% per step, so raw 4 shows 20%.
-                uint tempdutyCyclePerc = (uipeak >> 11) & 0x0f;
-                double dutyCyclePerc = tempdutyCyclePerc * 5;
+                uint rawDutyCyclePerc = (uipeak >> 11) & 0x0f;
+                double dutyCyclePerc = rawDutyCyclePerc * 5;
                 strdutyCyclePerc = "DutyCycle%:(" + dutyCyclePerc.ToString("#0.##") + "%);";
 
                 // Bit 15 is a single flag and is shown as 0 or 1 without scaling.
-                uint tempVbusDrop = (uipeak >> 15) & 0x01;
-                strVbusDrop = "VbusDrop:(" + tempVbusDrop.ToString() + ");";
+                uint vbusDrop = (uipeak >> 15) & 0x01;
+                strVbusDrop = "VbusDrop:(" + vbusDrop.ToString() + ");";
 
                 // The parent keeps the whole raw word. The four sub-elements below hold the
                 // separate fields in bit order, each with its bit width.
                 pdoElementPeakCurrent = new PDOElement(PeakcrntIndex, uipeak, uipeak, strPeak, strPeak1, iNumBits);
 
-                pdoElementPeakCurrent.SubElementList.Add(new PDOElement(PDOEnum.Overload_percent, tempOpC, opC, strOverloadPerc, "", 5));
-                pdoElementPeakCurrent.SubElementList.Add(new PDOElement(PDOEnum.Overload_Time, templowOpPeriod, tempOp170ms, strOverloadPeriod, "", 6));
-                pdoElementPeakCurrent.SubElementList.Add(new PDOElement(PDOEnum.Duty_Cycle, tempdutyCyclePerc, dutyCyclePerc, strdutyCyclePerc, "", 4));
-                pdoElementPeakCurrent.SubElementList.Add(new PDOElement(PDOEnum.VbusDrop, tempVbusDrop, tempVbusDrop, strVbusDrop, "", 1));
+                pdoElementPeakCurrent.SubElementList.Add(new PDOElement(PDOEnum.Overload_percent, rawOverloadPerc, overloadPerc, strOverloadPerc, "", 5));
+                pdoElementPeakCurrent.SubElementList.Add(new PDOElement(PDOEnum.Overload_Time, rawOverloadPeriod, overloadPeriodSec, strOverloadPeriod, "", 6));
+                pdoElementPeakCurrent.SubElementList.Add(new PDOElement(PDOEnum.Duty_Cycle, rawDutyCyclePerc, dutyCyclePerc, strdutyCyclePerc, "", 4));
+                pdoElementPeakCurrent.SubElementList.Add(new PDOElement(PDOEnum.VbusDrop, vbusDrop, vbusDrop, strVbusDrop, "", 1));
             }
             catch (Exception ex)
             {
@@ -82,42 +82,42 @@ namespace SelvaDex
                     
                 }
                 
-                uint tempData_2 = pdoList[0];
+                uint internalTemp = pdoList[0];
                 string elementText_2 = "Temp: ";
                 // The tests cover disjoint ranges: 0 is unsupported, 1 means below 2 degrees, and
                 // 2 to 255 is the reading in degrees. Because a byte cannot exceed 255, every
                 // value gets text.
-                if (tempData_2 == 0)
+                if (internalTemp == 0)
                     elementText_2 += "Not_Supported";
-                if (tempData_2 == 1)
+                if (internalTemp == 1)
                     elementText_2 += "Temp<2˚C";
-                else if ((tempData_2 > 1) && (tempData_2 <= 255))
-                    elementText_2 += tempData_2.ToString() + "˚C";
+                else if ((internalTemp > 1) && (internalTemp <= 255))
+                    elementText_2 += internalTemp.ToString() + "˚C";
              
                
-                PdData.ElementList.Add(new PDOElement(PDOEnum.Internal_Temp, tempData_2, tempData_2, elementText_2, "", 8));
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Internal_Temp, internalTemp, internalTemp, elementText_2, "", 8));
 
-                uint tempData = pdoList[1];
+                uint flags = pdoList[1];
                 {
                     // Byte 1 splits into bit 0 and bits 1-7. Both are added as sub-elements in
                     // that order.
-                    uint SwapbattsReq = (tempData >> 0) & 1;
-                    uint Present_Input = (tempData >> 1) & (0x7F);
-                    string t1 = "";
-                    string t2 = "";
-                    if (SwapbattsReq == 1)
-                        t1 = "Thermal Shutdown";
+                    uint thermalShutdown = (flags >> 0) & 1;
+                    uint reservedBits = (flags >> 1) & (0x7F);
+                    string thermalShutdownText = "";
+                    string reservedText = "";
+                    if (thermalShutdown == 1)
+                        thermalShutdownText = "Thermal Shutdown";
                     else
                     {
-                        t2 = "Reserved";
+                        reservedText = "Reserved";
                     }
                     string msgFlags = "Flags";
 
-                    PDOElement flagselementtemp = new PDOElement(PDOEnum.Flags, tempData, tempData, msgFlags, "", 8);
-                    flagselementtemp.SubElementList.Add(new PDOElement(PDOEnum.Thermal_Shutdown, SwapbattsReq, SwapbattsReq, t1, "", 8));
-                    flagselementtemp.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Present_Input, Present_Input, t2, "", 8));
+                    PDOElement flagsElement = new PDOElement(PDOEnum.Flags, flags, flags, msgFlags, "", 8);
+                    flagsElement.SubElementList.Add(new PDOElement(PDOEnum.Thermal_Shutdown, thermalShutdown, thermalShutdown, thermalShutdownText, "", 8));
+                    flagsElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, reservedBits, reservedBits, reservedText, "", 8));
 
-                    PdData.ElementList.Add(flagselementtemp);
+                    PdData.ElementList.Add(flagsElement);
                 }
               
               
@@ -150,229 +150,229 @@ namespace SelvaDex
 
                 }
                
-                uint tempData_2 = pdoList[0];
+                uint internalTemp = pdoList[0];
                 string tempByte_2 = "[0]";
                 string elementText_2 = "Temp: ";
-                if (tempData_2 == 0)
+                if (internalTemp == 0)
                     elementText_2 += "Not_Supported";
-                if (tempData_2 == 1)
+                if (internalTemp == 1)
                     elementText_2 += "Temp<2˚C";
-                else if ((tempData_2 > 1) && (tempData_2 <= 255))
-                    elementText_2 += tempData_2.ToString() + "˚C";              
+                else if ((internalTemp > 1) && (internalTemp <= 255))
+                    elementText_2 += internalTemp.ToString() + "˚C";              
 
-                PdData.ElementList.Add(new PDOElement(PDOEnum.Internal_Temp, tempData_2, tempData_2, "", tempByte_2, 8));
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Internal_Temp, internalTemp, internalTemp, "", tempByte_2, 8));
                
-                uint tempData = pdoList[1];
+                uint presentInput = pdoList[1];
                 string tempByte = "[1]";
                 // Byte 1 layout is bit 1 external power, bit 2 supply type (0 = DC, 1 = AC), bit 3
                 // battery, bit 4 non-battery and bits 5-7 a 3-bit field.
-                uint Extpower = (tempData >> 1) & 0x1;
-                uint Supptype = (tempData >> 2) & 0x1;
-                uint internalpower = (tempData >> 3) & 0x1;
-                uint noninternalpow = (tempData >> 4) & 0x1;
-                uint Available_input = (tempData >> 5) & 0x07;
-                uint ext = 0;
-                string t1 = "";
-                string s1 = "Extenal Power";
-                string ip1 = "";
-                string inip1 = "";
-                if (Extpower == 1)
+                uint externalPower = (presentInput >> 1) & 0x1;
+                uint supplyType = (presentInput >> 2) & 0x1;
+                uint internalBattery = (presentInput >> 3) & 0x1;
+                uint internalNonBattery = (presentInput >> 4) & 0x1;
+                uint presentInputReserved = (presentInput >> 5) & 0x07;
+                uint reservedZero = 0;
+                string externalPowerText = "";
+                string supplyTypeText = "Extenal Power";
+                string internalBatteryText = "";
+                string internalNonBatteryText = "";
+                if (externalPower == 1)
                 {
-                    t1 = "External_Supply(Set)";
-                    if (Supptype == 0)
-                        s1 += "(DC)";
+                    externalPowerText = "External_Supply(Set)";
+                    if (supplyType == 0)
+                        supplyTypeText += "(DC)";
                     else
-                        s1 += "(AC)";
+                        supplyTypeText += "(AC)";
                 }
 
-                if (internalpower == 1)
-                    ip1 = "Internal_power:Battery ;";
-                if (noninternalpow == 1)
-                    inip1 = "Internal_Power:Non-Battery";
+                if (internalBattery == 1)
+                    internalBatteryText = "Internal_power:Battery ;";
+                if (internalNonBattery == 1)
+                    internalNonBatteryText = "Internal_Power:Non-Battery";
 
-                PDOElement extpowerelement = new PDOElement(PDOEnum.Present_Input, tempData, tempData, "", tempByte, 8);
-                extpowerelement.SubElementList.Add(new PDOElement(PDOEnum.Unconstrained_Power, Extpower, Extpower, t1, "", 0));
+                PDOElement presentInputElement = new PDOElement(PDOEnum.Present_Input, presentInput, presentInput, "", tempByte, 8);
+                presentInputElement.SubElementList.Add(new PDOElement(PDOEnum.Unconstrained_Power, externalPower, externalPower, externalPowerText, "", 0));
                 // One element is always added in this slot so the sub-element count and order stay
                 // the same whether or not external power is set. The Reserved entry carries 0.
-                if (Extpower == 1)
-                    extpowerelement.SubElementList.Add(new PDOElement(PDOEnum.Supply_Type, Supptype, Supptype, s1, "", 0));
+                if (externalPower == 1)
+                    presentInputElement.SubElementList.Add(new PDOElement(PDOEnum.Supply_Type, supplyType, supplyType, supplyTypeText, "", 0));
                 else
-                    extpowerelement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, ext, ext, "", "", 0));
+                    presentInputElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, reservedZero, reservedZero, "", "", 0));
 
-                extpowerelement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Available_input, Available_input, "", "", 0));
-                extpowerelement.SubElementList.Add(new PDOElement(PDOEnum.Internal_battery, internalpower, internalpower, ip1, "", 0));
-                extpowerelement.SubElementList.Add(new PDOElement(PDOEnum.Internal_battery, noninternalpow, noninternalpow, inip1, "", 0));
+                presentInputElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, presentInputReserved, presentInputReserved, "", "", 0));
+                presentInputElement.SubElementList.Add(new PDOElement(PDOEnum.Internal_battery, internalBattery, internalBattery, internalBatteryText, "", 0));
+                presentInputElement.SubElementList.Add(new PDOElement(PDOEnum.Internal_battery, internalNonBattery, internalNonBattery, internalNonBatteryText, "", 0));
 
-                PdData.ElementList.Add(extpowerelement);
+                PdData.ElementList.Add(presentInputElement);
 
                 // Bytes 2 to 6 are each decoded only when Datasize covers them. A 4-byte status
                 // therefore yields elements for bytes 0 to 3 only.
                 if (Datasize >= 3)
                 {
-                    uint tData = pdoList[2];
+                    uint presentBatteryInput = pdoList[2];
                     string byteTemp = "[2]";
                     // The high nibble counts hot-swap batteries and the low nibble counts fixed
                     // batteries. For example, 0x21 shows HS:(2) and FB:(1).
-                    uint Hot_Swap_pres = (tData >> 4) & (0x0F);
-                    uint Fixed_pres = (tData) & (0x0f);
+                    uint hotSwapBatteries = (presentBatteryInput >> 4) & (0x0F);
+                    uint fixedBatteries = (presentBatteryInput) & (0x0f);
 
-                    PDOElement Pbe_element = null;
+                    PDOElement presentBatteryElement = null;
                    
 
-                    string txt = "HS:(" + Hot_Swap_pres.ToString() + ")";
-                    string txt1 = "FB:(" + Fixed_pres.ToString() + ")";
+                    string hotSwapBatteriesText = "HS:(" + hotSwapBatteries.ToString() + ")";
+                    string fixedBatteriesText = "FB:(" + fixedBatteries.ToString() + ")";
 
-                    Pbe_element = new PDOElement(PDOEnum.Present_Battery_Input, tData, tData, "", byteTemp, 8);
-                    Pbe_element.SubElementList.Add(new PDOElement(PDOEnum.Hot_Swap_Batteries, Hot_Swap_pres, Hot_Swap_pres, txt, "", 0));
-                    Pbe_element.SubElementList.Add(new PDOElement(PDOEnum.Fixed_Batteries, Fixed_pres, Fixed_pres, txt1, "", 0));
-                    PdData.ElementList.Add(Pbe_element);
+                    presentBatteryElement = new PDOElement(PDOEnum.Present_Battery_Input, presentBatteryInput, presentBatteryInput, "", byteTemp, 8);
+                    presentBatteryElement.SubElementList.Add(new PDOElement(PDOEnum.Hot_Swap_Batteries, hotSwapBatteries, hotSwapBatteries, hotSwapBatteriesText, "", 0));
+                    presentBatteryElement.SubElementList.Add(new PDOElement(PDOEnum.Fixed_Batteries, fixedBatteries, fixedBatteries, fixedBatteriesText, "", 0));
+                    PdData.ElementList.Add(presentBatteryElement);
                 }
                 if (Datasize >= 4)
                 {
-                    uint tempData_1 = pdoList[3];
-                    uint InputFault_1 = (tempData_1 >> 1) & 1;
-                    uint OutputFault_1 = (tempData_1 >> 2) & (1);
-                    uint VoltFault_1 = (tempData_1 >> 3) & (1);
-                    uint CurrentMode_1 = (tempData_1 >> 4) & (1);
+                    uint eventFlags = pdoList[3];
+                    uint ocpEvent = (eventFlags >> 1) & 1;
+                    uint otpEvent = (eventFlags >> 2) & (1);
+                    uint ovpEvent = (eventFlags >> 3) & (1);
+                    uint currentFoldback = (eventFlags >> 4) & (1);
                     string tempByte_1 = "[3]";
 
-                    string t0 = "";
-                    string t1_1 = "";
-                    string t2_1 = "";
-                    string tm = "";
+                    string ocpText = "";
+                    string otpText = "";
+                    string ovpText = "";
+                    string currentFoldbackText = "";
 
-                    if (InputFault_1 == 1)
-                        t0 = "OCP_E(set);";
-                    if (OutputFault_1 == 1)
-                        t1_1 = "OTP_E(set);";
+                    if (ocpEvent == 1)
+                        ocpText = "OCP_E(set);";
+                    if (otpEvent == 1)
+                        otpText = "OTP_E(set);";
                     // OVP text is set only when the flag is set and the port role is Sink. For
                     // other roles the text stays empty.
-                    if (VoltFault_1 == 1 && portrole == Port_Power_Role.Sink)
-                        t2_1 = "OVP_E(set);";
-                    if (CurrentMode_1 == 1)
-                        tm = "CF(set), CV(clear);";
+                    if (ovpEvent == 1 && portrole == Port_Power_Role.Sink)
+                        ovpText = "OVP_E(set);";
+                    if (currentFoldback == 1)
+                        currentFoldbackText = "CF(set), CV(clear);";
 
-                    PDOElement Event_Element = new PDOElement(PDOEnum.Event_Flags, tempData_1, tempData_1, "", tempByte_1, 8);                   
-                    Event_Element.SubElementList.Add(new PDOElement(PDOEnum.OCP_Event, InputFault_1, InputFault_1, t0, "", 0));
-                    Event_Element.SubElementList.Add(new PDOElement(PDOEnum.OTP_Event, OutputFault_1, OutputFault_1, t1_1, "", 0));
+                    PDOElement Event_Element = new PDOElement(PDOEnum.Event_Flags, eventFlags, eventFlags, "", tempByte_1, 8);                   
+                    Event_Element.SubElementList.Add(new PDOElement(PDOEnum.OCP_Event, ocpEvent, ocpEvent, ocpText, "", 0));
+                    Event_Element.SubElementList.Add(new PDOElement(PDOEnum.OTP_Event, otpEvent, otpEvent, otpText, "", 0));
                     // The OVP field is decoded only for a Sink port. For any other role the slot
                     // holds a Reserved entry with value 0, so positions stay aligned.
                     if (portrole == Port_Power_Role.Sink)
-                        Event_Element.SubElementList.Add(new PDOElement(PDOEnum.OVP_Event, VoltFault_1, VoltFault_1, t2_1, "", 0));
+                        Event_Element.SubElementList.Add(new PDOElement(PDOEnum.OVP_Event, ovpEvent, ovpEvent, ovpText, "", 0));
                     else
-                        Event_Element.SubElementList.Add(new PDOElement(PDOEnum.Reserved, ext, ext, "", "", 0));
-                    Event_Element.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Available_input, Available_input, "", "", 0));
-                    Event_Element.SubElementList.Add(new PDOElement(PDOEnum.Mode, CurrentMode_1, CurrentMode_1, tm, "", 0));
+                        Event_Element.SubElementList.Add(new PDOElement(PDOEnum.Reserved, reservedZero, reservedZero, "", "", 0));
+                    Event_Element.SubElementList.Add(new PDOElement(PDOEnum.Reserved, presentInputReserved, presentInputReserved, "", "", 0));
+                    Event_Element.SubElementList.Add(new PDOElement(PDOEnum.Mode, currentFoldback, currentFoldback, currentFoldbackText, "", 0));
                    
                     PdData.ElementList.Add(Event_Element);
                 }
                 if (Datasize >= 5)
                 {
-                    uint tempData_3 = pdoList[4];
+                    uint temperatureByte = pdoList[4];
                     string tempByte_3 = "[4]";
                     // Bits 1-2 carry the temperature status and map to four names. Bits 3-7 are
                     // kept as a Reserved sub-element.
-                    uint Status_Op_Temp_1 = (tempData_3 >> 1) & 0x03;
-                    uint Temp_Event_1 = (tempData_3 >> 3) & (0x1f);
+                    uint temperatureStatus = (temperatureByte >> 1) & 0x03;
+                    uint temperatureReserved = (temperatureByte >> 3) & (0x1f);
 
-                    string t = "";
-                    switch (Status_Op_Temp_1)
+                    string temperatureStatusText = "";
+                    switch (temperatureStatus)
                     {
-                        case 0: { t = "Not_Supported"; break; }
-                        case 1: { t = "Normal"; break; }
-                        case 2: { t = "Warning"; break; }
-                        case 3: { t = "Over_Temp"; break; }
+                        case 0: { temperatureStatusText = "Not_Supported"; break; }
+                        case 1: { temperatureStatusText = "Normal"; break; }
+                        case 2: { temperatureStatusText = "Warning"; break; }
+                        case 3: { temperatureStatusText = "Over_Temp"; break; }
                         default: break;
                     }
-                    PDOElement tempel = new PDOElement(PDOEnum.Temperature, tempData_3, tempData_3, "", tempByte_3, 8);
-                    tempel.SubElementList.Add(new PDOElement(PDOEnum.Temperature, Status_Op_Temp_1, Status_Op_Temp_1, t, "", 0));
-                    tempel.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Temp_Event_1, Temp_Event_1, "", "", 0));
+                    PDOElement temperatureElement = new PDOElement(PDOEnum.Temperature, temperatureByte, temperatureByte, "", tempByte_3, 8);
+                    temperatureElement.SubElementList.Add(new PDOElement(PDOEnum.Temperature, temperatureStatus, temperatureStatus, temperatureStatusText, "", 0));
+                    temperatureElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, temperatureReserved, temperatureReserved, "", "", 0));
 
-                    PdData.ElementList.Add(tempel);
+                    PdData.ElementList.Add(temperatureElement);
                 }
                 if (Datasize >= 6)
                 {
-                    uint tempData_4 = pdoList[5];
+                    uint powerStatus = pdoList[5];
                     string tempByte_4 = "[5]";
                     // Byte 5 is split into single bits 0-5 and a 2-bit field in bits 6-7. Each
                     // becomes its own sub-element in bit order.
-                    uint MS_Valid_4 = (tempData_4 >> 0) & 1;
-                    uint alwaysRefresh_4 = (tempData_4 >> 1) & 1;
-                    uint saveInternalValues_4 = (tempData_4 >> 2) & 1;
-                    uint writesupported_4 = (tempData_4 >> 3) & 1;
-                    uint topupReqd_4 = (tempData_4 >> 4) & 1;
-                    uint faults_4 = (tempData_4 >> 5) & 1;
-                    uint Power_Type_4 = (tempData_4 >> 6) & 3;
+                    uint powerStatusBit0 = (powerStatus >> 0) & 1;
+                    uint cableLimited = (powerStatus >> 1) & 1;
+                    uint otherPortsLimited = (powerStatus >> 2) & 1;
+                    uint externalPowerLimited = (powerStatus >> 3) & 1;
+                    uint eventFlagsLimited = (powerStatus >> 4) & 1;
+                    uint temperatureLimited = (powerStatus >> 5) & 1;
+                    uint powerStatusReserved = (powerStatus >> 6) & 3;
 
-                    string t5 = "Reserved";
-                    string t5_1 = "", t5_2 = "", t5_3 = "", t5_4 = "", t5_5 = "";
-                    if (alwaysRefresh_4 == 1)
-                        t5_1 = "Source power limited due to cable supported current";
-                    if (saveInternalValues_4 == 1)
-                        t5_2 = "Source power limited due to insufficient power available while sourcing other ports";
-                    if (writesupported_4 == 1)
-                        t5_3 = "Source power limited due to insufficient external power";
-                    if (topupReqd_4 == 1)
-                        t5_4 = "Source power limited due to Event Flags in place (Event Flags must also be set)";
-                    if (faults_4 == 1)
-                        t5_5 = "Source power limited due to temperature";
+                    string reservedText = "Reserved";
+                    string cableLimitedText = "", otherPortsLimitedText = "", externalPowerLimitedText = "", eventFlagsLimitedText = "", temperatureLimitedText = "";
+                    if (cableLimited == 1)
+                        cableLimitedText = "Source power limited due to cable supported current";
+                    if (otherPortsLimited == 1)
+                        otherPortsLimitedText = "Source power limited due to insufficient power available while sourcing other ports";
+                    if (externalPowerLimited == 1)
+                        externalPowerLimitedText = "Source power limited due to insufficient external power";
+                    if (eventFlagsLimited == 1)
+                        eventFlagsLimitedText = "Source power limited due to Event Flags in place (Event Flags must also be set)";
+                    if (temperatureLimited == 1)
+                        temperatureLimitedText = "Source power limited due to temperature";
                     
 
-                    PDOElement typeofPower = new PDOElement(PDOEnum.Power_Status, tempData_4, tempData_4, "", tempByte_4, 8);
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Reserved, MS_Valid_4, MS_Valid_4, t5, "0", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, alwaysRefresh_4, alwaysRefresh_4, t5_1, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, saveInternalValues_4, saveInternalValues_4, t5_2, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, writesupported_4, writesupported_4, t5_3, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, topupReqd_4, topupReqd_4, t5_4, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, faults_4, faults_4, t5_5, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Power_Type_4, Power_Type_4, t5, "6", 0));
+                    PDOElement powerStatusElement = new PDOElement(PDOEnum.Power_Status, powerStatus, powerStatus, "", tempByte_4, 8);
+                    powerStatusElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, powerStatusBit0, powerStatusBit0, reservedText, "0", 0));
+                    powerStatusElement.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, cableLimited, cableLimited, cableLimitedText, "", 0));
+                    powerStatusElement.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, otherPortsLimited, otherPortsLimited, otherPortsLimitedText, "", 0));
+                    powerStatusElement.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, externalPowerLimited, externalPowerLimited, externalPowerLimitedText, "", 0));
+                    powerStatusElement.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, eventFlagsLimited, eventFlagsLimited, eventFlagsLimitedText, "", 0));
+                    powerStatusElement.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, temperatureLimited, temperatureLimited, temperatureLimitedText, "", 0));
+                    powerStatusElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, powerStatusReserved, powerStatusReserved, reservedText, "6", 0));
 
-                    PdData.ElementList.Add(typeofPower);
+                    PdData.ElementList.Add(powerStatusElement);
 
                 }
                 if (Datasize >= 7)
                 {
-                    uint tempData_5 = pdoList[6];
+                    uint powerStateChange = pdoList[6];
                     string tempByte_5 = "[6]";
                     // Byte 6 holds the state in bits 0-2, the indicator in bits 3-5 and bits 6-7
                     // reserved. State 7 and indicator values 4-7 show "Reserved".
-                    uint DPM_valid_State_5 = (tempData_5 >> 0) & 7;
-                    uint DPM_indicator_5 = (tempData_5 >> 3) & (0x7);
-                    uint Reserved_5 = (tempData_5 >> 6) & 3;
-                    string t3 = "";
-                    if (DPM_valid_State_5 == 0)
-                        t3 = "Status not supported";
-                    else if (DPM_valid_State_5 == 1)
-                        t3 = "S0";
-                    else if (DPM_valid_State_5 == 2)
-                        t3 = "Modern Standby";
-                    else if (DPM_valid_State_5 == 3)
-                        t3 = "S3";
-                    else if (DPM_valid_State_5 == 4)
-                        t3 = "S4";
-                    else if (DPM_valid_State_5 == 5)
-                        t3 = "S5 (Off with battery, wake events supported)";
-                    else if (DPM_valid_State_5 == 6)
-                        t3 = " G3(Off with no battery, wake eventsnot supported)"; else
-                        t3 = "Reserved";
+                    uint newPowerState = (powerStateChange >> 0) & 7;
+                    uint powerIndicator = (powerStateChange >> 3) & (0x7);
+                    uint reservedBits = (powerStateChange >> 6) & 3;
+                    string newPowerStateText = "";
+                    if (newPowerState == 0)
+                        newPowerStateText = "Status not supported";
+                    else if (newPowerState == 1)
+                        newPowerStateText = "S0";
+                    else if (newPowerState == 2)
+                        newPowerStateText = "Modern Standby";
+                    else if (newPowerState == 3)
+                        newPowerStateText = "S3";
+                    else if (newPowerState == 4)
+                        newPowerStateText = "S4";
+                    else if (newPowerState == 5)
+                        newPowerStateText = "S5 (Off with battery, wake events supported)";
+                    else if (newPowerState == 6)
+                        newPowerStateText = " G3(Off with no battery, wake eventsnot supported)"; else
+                        newPowerStateText = "Reserved";
 
-                    string t4 = "";
-                    if (DPM_indicator_5 == 0)
-                        t4 = "Off LED";
-                    else if (DPM_indicator_5 == 1)
-                        t4 = "On LED";
-                    else if (DPM_indicator_5 == 2)
-                        t4 = "Blinking LED";
-                    else if (DPM_indicator_5 == 3)
-                        t4 = "Breathing LED"; else
-                        t4 = "Reserved";
+                    string indicatorText = "";
+                    if (powerIndicator == 0)
+                        indicatorText = "Off LED";
+                    else if (powerIndicator == 1)
+                        indicatorText = "On LED";
+                    else if (powerIndicator == 2)
+                        indicatorText = "Blinking LED";
+                    else if (powerIndicator == 3)
+                        indicatorText = "Breathing LED"; else
+                        indicatorText = "Reserved";
 
-                    PDOElement typeofPower = new PDOElement(PDOEnum.Power_State_Change, tempData_5, tempData_5, "", tempByte_5, 8);
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_State_Change, DPM_valid_State_5, DPM_valid_State_5, t3, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Power_State_Change, DPM_indicator_5, DPM_indicator_5, t4, "", 0));
-                    typeofPower.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Reserved_5, Reserved_5, "", "", 0));
+                    PDOElement powerStateChangeElement = new PDOElement(PDOEnum.Power_State_Change, powerStateChange, powerStateChange, "", tempByte_5, 8);
+                    powerStateChangeElement.SubElementList.Add(new PDOElement(PDOEnum.Power_State_Change, newPowerState, newPowerState, newPowerStateText, "", 0));
+                    powerStateChangeElement.SubElementList.Add(new PDOElement(PDOEnum.Power_State_Change, powerIndicator, powerIndicator, indicatorText, "", 0));
+                    powerStateChangeElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, reservedBits, reservedBits, "", "", 0));
 
-                    PdData.ElementList.Add(typeofPower);
+                    PdData.ElementList.Add(powerStateChangeElement);
 
                 }
                
