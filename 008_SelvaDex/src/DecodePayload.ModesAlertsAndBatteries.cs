@@ -453,7 +453,7 @@ namespace SelvaDex
                     type = UsbPDHelper.GetSupplyType(pDOElement1.ParamValue);
                     // Supply type 3 marks an augmented PDO, whose sub-type is read from a separate
                     // element and returned through APDOSupplyType; for other types it stays null.
-                    if ((int)pDOElement1.DecValue == 3)
+                    if ((int)pDOElement1.DecValue == (int)PowerSupplyType.Augmented_PDO)
                     {
                         //EPR APDO
                         APDOSupplyType = data.GetPDOElement(PDOEnum.programmable_power_Supply_Type);
