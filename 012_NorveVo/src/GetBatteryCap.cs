@@ -44,19 +44,19 @@ namespace NorveVo
         //5.10.2
         public bool GetBattery_Cap_Ref(byte FixedBat, byte HotSwapBat)
         {
-            byte temp = 0;
+            byte batteryRef = 0;
             // A hot-swap value of 4 to 7 overrides the fixed value. If neither check passes, the
             // reference byte is 0.
             if (FixedBat <= 4)
             {
-                temp = FixedBat;
+                batteryRef = FixedBat;
             }
             if (HotSwapBat >= 4 && HotSwapBat <= 7)
             {
-                temp = HotSwapBat;
+                batteryRef = HotSwapBat;
             }
 
-            this.m_GetBatCapDataObject.Add(temp);
+            this.m_GetBatCapDataObject.Add(batteryRef);
             return true;
         }
 

@@ -54,11 +54,11 @@ namespace IxneRio
                     msgCfgPacket.TxTimer = (uint)iTimeDelayInMilliSec;
                     msgCfgPacket.RxExpTimer = (uint)iTimeDelayInMilliSec;
                     m_GrpCmdList.msgList.Add(msgCfgPacket);
-                    int temp = 100;
+                    int rdoByteCount = 100;
                     // The byte count is only written to the console and does not affect the queued
                     // message.
-                    if (SetDut_RdoMsg != null) temp = SetDut_RdoMsg.GetByteData().Count; else temp = 100;
-                    System.Console.WriteLine(temp.ToString());
+                    if (SetDut_RdoMsg != null) rdoByteCount = SetDut_RdoMsg.GetByteData().Count; else rdoByteCount = 100;
+                    System.Console.WriteLine(rdoByteCount.ToString());
                 }
                 else if (cmdType == GroupCommandAPIEnum.SetControllerMode)
                 {

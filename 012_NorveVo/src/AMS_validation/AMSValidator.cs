@@ -499,7 +499,7 @@ namespace NorveVo.AMS_validation
                     for (int i = 0; i < seqLst.Count; i++)
                     {
                         AtomicMessageSequence ams = seqLst[i];
-                        PDMessage tempInd = null;
+                        PDMessage msgBetweenSequences = null;
                         if (i != 0)
                         {
                             // The gap checked runs from the previous sequence's stop to this one's
@@ -508,9 +508,9 @@ namespace NorveVo.AMS_validation
                             if (seqLst[i - 1].m_AMSName == AMSName.NONE)
                                 StInd = seqLst[i - 1].GlobalStIndex;
                             int SpInd = seqLst[i].GlobalStIndex;
-                            tempInd = msgLst.Find(x => (x.msgType == MsgType.CHUNKSOURCESINK || x.msgType == MsgType.SOPsMsgs) && (x.ActualGlobalIndex > StInd && x.ActualGlobalIndex < SpInd));
+                            msgBetweenSequences = msgLst.Find(x => (x.msgType == MsgType.CHUNKSOURCESINK || x.msgType == MsgType.SOPsMsgs) && (x.ActualGlobalIndex > StInd && x.ActualGlobalIndex < SpInd));
                         }
-                        if (tempInd != null || ams.m_AMSName == AMSName.Hard_Reset)
+                        if (msgBetweenSequences != null || ams.m_AMSName == AMSName.Hard_Reset)
                             specRev = SpecificationRevision_PD.PD_3_0;//in case of soft rst or hard rst reset specrev to 3.0 always
                         switch (specRev)
                         {

@@ -2213,10 +2213,10 @@ namespace NorveVo.AMS_validation
         /// <returns>Returns the next PD message after the given index</returns>
         private PDMessage GetNextPDMessage(List<PDMessage> msgLst, int Index)
         {
-            PDMessage obj = null;
+            PDMessage nextMsg = null;
             try
             {
-                obj = msgLst.Find(x => x.ActualGlobalIndex > Index && x.m_MsgCategory == MsgCatagory.PDMESSAGE && x.msgType != MsgType.NOT_SEEN &&
+                nextMsg = msgLst.Find(x => x.ActualGlobalIndex > Index && x.m_MsgCategory == MsgCatagory.PDMESSAGE && x.msgType != MsgType.NOT_SEEN &&
                 x.msgType != MsgType.HARD_RESET_CMPL && x.msgType != MsgType.GOOD_CRC);
 
             }
@@ -2224,7 +2224,7 @@ namespace NorveVo.AMS_validation
             {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.STRING, $"PDStateMachine -> GetNextPDMessage {ex}");
             }
-            return obj;
+            return nextMsg;
         }
 
          /// <summary>
