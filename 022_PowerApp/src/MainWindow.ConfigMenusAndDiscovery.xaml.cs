@@ -120,62 +120,62 @@ namespace PowerApp
                         // branch and is never added to ListOfEquipmentsConnected.
                         if (equipment.GetType() == typeof(InstekAPE7100Runtime))
                         {
-                            InstekAPE7100Runtime temp = equipment as InstekAPE7100Runtime;
+                            InstekAPE7100Runtime runtime = equipment as InstekAPE7100Runtime;
                             // ParentWindow is set before LoadState so the restored device can
                             // reach this window while it rebuilds its state.
-                            temp.ParentWindow = this;
-                            temp.LoadState();
-                            ListOfEquipmentsConnected.Add(temp);
+                            runtime.ParentWindow = this;
+                            runtime.LoadState();
+                            ListOfEquipmentsConnected.Add(runtime);
                         }
                       
                         else if (equipment.GetType() == typeof(BRIVATRABatteryMonitorRuntime))
                         {
-                            BRIVATRABatteryMonitorRuntime temp = equipment as BRIVATRABatteryMonitorRuntime;
-                            temp.ParentWindow = this;
-                            temp.LoadState();
-                            ListOfEquipmentsConnected.Add(temp);
+                            BRIVATRABatteryMonitorRuntime runtime = equipment as BRIVATRABatteryMonitorRuntime;
+                            runtime.ParentWindow = this;
+                            runtime.LoadState();
+                            ListOfEquipmentsConnected.Add(runtime);
                         }
                         else if (equipment.GetType() == typeof(BRIVATRABatteryMonitorRuntimeHTML5))
                         {
-                            BRIVATRABatteryMonitorRuntimeHTML5 temp = equipment as BRIVATRABatteryMonitorRuntimeHTML5;
-                            temp.ParentWindow = this;
-                            temp.LoadState();
-                            ListOfEquipmentsConnected.Add(temp);
+                            BRIVATRABatteryMonitorRuntimeHTML5 runtime = equipment as BRIVATRABatteryMonitorRuntimeHTML5;
+                            runtime.ParentWindow = this;
+                            runtime.LoadState();
+                            ListOfEquipmentsConnected.Add(runtime);
                         }
                         else if (equipment.GetType() == typeof(FLIRRuntime))
                         {
-                            FLIRRuntime temp = equipment as FLIRRuntime;
-                            temp.ParentWindow = this;
-                            temp.LoadState();
-                            ListOfEquipmentsConnected.Add(temp);
+                            FLIRRuntime runtime = equipment as FLIRRuntime;
+                            runtime.ParentWindow = this;
+                            runtime.LoadState();
+                            ListOfEquipmentsConnected.Add(runtime);
                         }
                         else if (equipment.GetType() == typeof(ModularStreamRuntime))
                         {
-                            ModularStreamRuntime temp = equipment as ModularStreamRuntime;
-                            temp.ParentWindow = this;
-                            temp.LoadState();
-                            ListOfEquipmentsConnected.Add(temp);
+                            ModularStreamRuntime runtime = equipment as ModularStreamRuntime;
+                            runtime.ParentWindow = this;
+                            runtime.LoadState();
+                            ListOfEquipmentsConnected.Add(runtime);
                         }
                         else if (equipment.GetType() == typeof(InstekGPM8213Runtime))
                         {
-                            InstekGPM8213Runtime temp = equipment as InstekGPM8213Runtime;
-                            temp.ParentWindow = this;
-                            temp.LoadState();
-                            ListOfEquipmentsConnected.Add(temp);
+                            InstekGPM8213Runtime runtime = equipment as InstekGPM8213Runtime;
+                            runtime.ParentWindow = this;
+                            runtime.LoadState();
+                            ListOfEquipmentsConnected.Add(runtime);
                         }
                         else if (equipment.GetType() == typeof(FivePortSwitchRuntime))
                         {
-                            FivePortSwitchRuntime temp = equipment as FivePortSwitchRuntime;
-                            temp.ParentWindow = this;
-                            temp.LoadState();
-                            ListOfEquipmentsConnected.Add(temp);
+                            FivePortSwitchRuntime runtime = equipment as FivePortSwitchRuntime;
+                            runtime.ParentWindow = this;
+                            runtime.LoadState();
+                            ListOfEquipmentsConnected.Add(runtime);
                         }
                         else if (equipment.GetType() == typeof(PD_PWRRuntime))
                         {
-                            PD_PWRRuntime temp = equipment as PD_PWRRuntime;
-                            temp.ParentWindow = this;
-                            temp.LoadState();
-                            ListOfEquipmentsConnected.Add(temp);
+                            PD_PWRRuntime runtime = equipment as PD_PWRRuntime;
+                            runtime.ParentWindow = this;
+                            runtime.LoadState();
+                            ListOfEquipmentsConnected.Add(runtime);
                         }
                         EquipmentIDCounter++;
                     }
