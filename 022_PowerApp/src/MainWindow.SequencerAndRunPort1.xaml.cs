@@ -167,8 +167,7 @@ namespace PowerApp
                         C2.SetEPRMode(false, ControllerPort.PORT_1);
                     }
                 }
-                var t = (DateTime.Now - DateTime.MinValue).TotalMilliseconds;
-                chrt1.CurrentTimebase_Offset = t;
+                chrt1.CurrentTimebase_Offset = (DateTime.Now - DateTime.MinValue).TotalMilliseconds;
                 sourceTest1 = false;
                 setVbusVal1 = false;
 
@@ -244,8 +243,7 @@ namespace PowerApp
                         C2.SetEPRMode(false, ControllerPort.PORT_2);
                     }
                 }
-                var t = (DateTime.Now - DateTime.MinValue).TotalMilliseconds;
-                chrt2.CurrentTimebase_Offset = t;
+                chrt2.CurrentTimebase_Offset = (DateTime.Now - DateTime.MinValue).TotalMilliseconds;
                 sourceTest2 = false;
                 setVbusVal2 = false;
 
@@ -584,8 +582,7 @@ namespace PowerApp
                 }
                 // The chart timebase offset is the current time in milliseconds since
                 // DateTime.MinValue, taken when the run starts.
-                var t = (DateTime.Now - DateTime.MinValue).TotalMilliseconds;
-                chrt1.CurrentTimebase_Offset = t;
+                chrt1.CurrentTimebase_Offset = (DateTime.Now - DateTime.MinValue).TotalMilliseconds;
                 sourceTest1 = false;
                 setVbusVal1 = false;
 
