@@ -133,16 +133,16 @@ namespace AppFrameWork
                 {
                     for (int i = 0; i < ValidCount; i += 2)
                     {
-                        int tmpChNo = readData[i + 1] >> 4;
-                        int tmpVal = ((readData[i + 1] & 0x0F) << 8) | readData[i];
+                        int sampleChannel = readData[i + 1] >> 4;
+                        int sampleValue = ((readData[i + 1] & 0x0F) << 8) | readData[i];
 
-                        if (HsadcData.ChannelInfo.ContainsKey(tmpChNo))
+                        if (HsadcData.ChannelInfo.ContainsKey(sampleChannel))
                         {
-                            HsadcData.ChannelInfo[tmpChNo].AddPoint((UInt16)tmpVal);
+                            HsadcData.ChannelInfo[sampleChannel].AddPoint((UInt16)sampleValue);
                         }
                         else
                         {
-                            HsadcData.AddChannel(tmpChNo, (UInt16)tmpVal, 0, -1);
+                            HsadcData.AddChannel(sampleChannel, (UInt16)sampleValue, 0, -1);
                         }
                     }
 
@@ -235,16 +235,16 @@ namespace AppFrameWork
             // 1 drops a trailing odd byte.
             for (int i = LSADC_BUF_LEN_HDR + initIndex; i < Endindex - 1; i += 2)
             {
-                int tempChNo = readData[i + 1] >> 4;
-                int tempVal = ((readData[i + 1] & 0x0F) << 8) | readData[i];
+                int sampleChannel = readData[i + 1] >> 4;
+                int sampleValue = ((readData[i + 1] & 0x0F) << 8) | readData[i];
 
-                if (HsadcData.ChannelInfo.ContainsKey(tempChNo))
+                if (HsadcData.ChannelInfo.ContainsKey(sampleChannel))
                 {
-                    HsadcData.ChannelInfo[tempChNo].AddPoint((UInt16)tempVal);
+                    HsadcData.ChannelInfo[sampleChannel].AddPoint((UInt16)sampleValue);
                 }
                 else
                 {
-                    HsadcData.AddChannel(tempChNo, (UInt16)tempVal, 0, -1);
+                    HsadcData.AddChannel(sampleChannel, (UInt16)sampleValue, 0, -1);
                 }
             }
 
