@@ -399,18 +399,18 @@ namespace SelvaDex
 
                 }
                
-                uint tempData = pdoList[0];
+                uint batteryRef = pdoList[0];
                 string elementText = "";
                 string elementByte_1 = "[7:0]";
                 // Values 0-3 are labelled fixed and 4-7 hot-swappable. Any other value shows only
-                // the number. The "tempData >= 0" test always holds for an unsigned value.
-                if (tempData >= 0 && tempData <= 3)
+                // the number. The "batteryRef >= 0" test always holds for an unsigned value.
+                if (batteryRef >= 0 && batteryRef <= 3)
                     elementText += "Fixed batteries:";
-                if (tempData >= 4 && tempData <= 7)
+                if (batteryRef >= 4 && batteryRef <= 7)
                     elementText += "Hot_Swappable batteries:";
-                elementText += tempData.ToString();
+                elementText += batteryRef.ToString();
 
-                PDOElement cap = new PDOElement(PDOEnum.Battery_Cap_Ref, tempData, tempData, elementText, elementByte_1, 0);
+                PDOElement cap = new PDOElement(PDOEnum.Battery_Cap_Ref, batteryRef, batteryRef, elementText, elementByte_1, 0);
                 PdData.ElementList.Add(cap);
             }
             catch (Exception ex)
@@ -434,18 +434,18 @@ namespace SelvaDex
 
                 }
                
-                uint tempData = pdoList[0];                
+                uint batteryRef = pdoList[0];                
                 string elementText = "";
                 // Uses the same 0-3 fixed and 4-7 hot-swappable split as the battery capabilities
                 // request. Other values get the bare number.
-                if (tempData >= 0 && tempData <= 3)
+                if (batteryRef >= 0 && batteryRef <= 3)
                     elementText += "Fixed batteries:";
-                if (tempData >= 4 && tempData <= 7)
+                if (batteryRef >= 4 && batteryRef <= 7)
                     elementText += "Hot_Swappable batteries:";
-                elementText += tempData.ToString();
+                elementText += batteryRef.ToString();
 
-                PDOElement cap = new PDOElement(PDOEnum.Battery_Status_Ref, tempData, tempData, elementText, "", 8);
-                PdData.ElementList.Add(cap);
+                PDOElement refElement = new PDOElement(PDOEnum.Battery_Status_Ref, batteryRef, batteryRef, elementText, "", 8);
+                PdData.ElementList.Add(refElement);
             }
             catch (Exception ex)
             {
@@ -464,11 +464,11 @@ namespace SelvaDex
             try
             {                
                 PdData = new PDOData("");
-                string tempByte_1 = "[15:0]";
-                string tempByte_2 = "[31:16]";
-                string tempByte_3 = "[47:32]";
-                string tempByte_4 = "[63:48]";
-                string tempByte_5 = "[71:64]";
+                string vidBits = "[15:0]";
+                string pidBits = "[31:16]";
+                string designCapBits = "[47:32]";
+                string lastFullChargeCapBits = "[63:48]";
+                string batteryTypeBits = "[71:64]";
                 string byteDesc = "BCDB";
                 
                 // This check only assigns a local. Fewer than 9 bytes makes a later index throw,
@@ -481,55 +481,55 @@ namespace SelvaDex
                 
                 // Each 16-bit field is little-endian, low byte first. For example, bytes 0x34,
                 // 0x12 give 0x1234.
-                uint tempData_1 = (uint)(pdoList[1] << 8 | pdoList[0]);
-                uint tempData_2 = (uint)(pdoList[3] << 8 | pdoList[2]);
-                PdData.ElementList.Add(new PDOElement(PDOEnum.Vendor_ID, tempData_1, tempData_1, string.Empty, tempByte_1, 16));
-                PdData.ElementList.Add(new PDOElement(PDOEnum.Product_ID, tempData_2, tempData_2, string.Empty, tempByte_2, 16));
+                uint vendorId = (uint)(pdoList[1] << 8 | pdoList[0]);
+                uint productId = (uint)(pdoList[3] << 8 | pdoList[2]);
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Vendor_ID, vendorId, vendorId, string.Empty, vidBits, 16));
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Product_ID, productId, productId, string.Empty, pidBits, 16));
 
-                uint tempData_3 = (uint)(pdoList[5] << 8 | pdoList[4]);
+                uint rawDesignCap = (uint)(pdoList[5] << 8 | pdoList[4]);
                 // Capacity is the raw value times 0.1, so raw 500 gives 50.0. Raw 0 and 0xFFFF are
                 // flagged in the sub-element text, yet the scaled value is still stored.
-                double Design_cap_1 = tempData_3 * 0.1;
-                string s1 = "";
-                if (tempData_3 == 0)
-                    s1 += "Battery not present;";
-                else if (tempData_3 == 0xFFFF)
-                    s1 += "Design Capacity Unknown";
+                double designCap = rawDesignCap * 0.1;
+                string designCapText = "";
+                if (rawDesignCap == 0)
+                    designCapText += "Battery not present;";
+                else if (rawDesignCap == 0xFFFF)
+                    designCapText += "Design Capacity Unknown";
 
-                PDOElement designCapacity = new PDOElement(PDOEnum.Battery_Design_capacity, tempData_3, Design_cap_1, string.Empty, tempByte_3, 16);
-                designCapacity.SubElementList.Add(new PDOElement(PDOEnum.Battery_Design_capacity, tempData_3, Design_cap_1, s1, "", 0));
+                PDOElement designCapacity = new PDOElement(PDOEnum.Battery_Design_capacity, rawDesignCap, designCap, string.Empty, designCapBits, 16);
+                designCapacity.SubElementList.Add(new PDOElement(PDOEnum.Battery_Design_capacity, rawDesignCap, designCap, designCapText, "", 0));
                 PdData.ElementList.Add(designCapacity);
 
-                uint tempData_4 = (uint)(pdoList[7] << 8 | pdoList[6] );
-                double Design_cap_2 = tempData_4 * 0.1;
+                uint rawLastFullChargeCap = (uint)(pdoList[7] << 8 | pdoList[6] );
+                double lastFullChargeCap = rawLastFullChargeCap * 0.1;
                 
-                string s2 = "";
-                if (tempData_4 == 0)
-                    s2 += "Battery not present;";
-                else if (tempData_4 == 0xFFFF)
-                    s2 += "Last Full charge Capacity Unknown";
+                string lastFullChargeCapText = "";
+                if (rawLastFullChargeCap == 0)
+                    lastFullChargeCapText += "Battery not present;";
+                else if (rawLastFullChargeCap == 0xFFFF)
+                    lastFullChargeCapText += "Last Full charge Capacity Unknown";
 
-                PDOElement designCapacity2 = new PDOElement(PDOEnum.Battery_Last_FullCharge_capacity, tempData_4, Design_cap_2, string.Empty, tempByte_4, 16);
-                designCapacity2.SubElementList.Add(new PDOElement(PDOEnum.Battery_Last_FullCharge_capacity, tempData_4, Design_cap_2, s2, "", 0));
-                PdData.ElementList.Add(designCapacity2);
+                PDOElement lastFullChargeCapacity = new PDOElement(PDOEnum.Battery_Last_FullCharge_capacity, rawLastFullChargeCap, lastFullChargeCap, string.Empty, lastFullChargeCapBits, 16);
+                lastFullChargeCapacity.SubElementList.Add(new PDOElement(PDOEnum.Battery_Last_FullCharge_capacity, rawLastFullChargeCap, lastFullChargeCap, lastFullChargeCapText, "", 0));
+                PdData.ElementList.Add(lastFullChargeCapacity);
 
-                uint tempData_5 = pdoList[8];
+                uint batteryType = pdoList[8];
                 // Only bit 0 of byte 8 is decoded. Bits 1-7 go into a Reserved sub-element.
-                uint ValidBatteryRef = (tempData_5 >> 0) & 1;
-                uint Reserved_5 = (tempData_5 >> 1) & (0x7F);
-                string b1 = "";
-                string b2 = "";
+                uint ValidBatteryRef = (batteryType >> 0) & 1;
+                uint reservedBits = (batteryType >> 1) & (0x7F);
+                string invalidRefText = "";
+                string reservedText = "";
                 if (ValidBatteryRef == 0)
-                    b1 += "Invalid battery ref";
+                    invalidRefText += "Invalid battery ref";
                 else
-                    b2 = "Reserved";
+                    reservedText = "Reserved";
 
 
-                PDOElement BT_element = new PDOElement(PDOEnum.Battery_Type, tempData_5, tempData_5, b1, tempByte_5, 8);
-                BT_element.SubElementList.Add(new PDOElement(PDOEnum.Invalid_Battery_ref, ValidBatteryRef, ValidBatteryRef, b1, "", 0));
-                BT_element.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Reserved_5, Reserved_5, b2, "", 0));
+                PDOElement batteryTypeElement = new PDOElement(PDOEnum.Battery_Type, batteryType, batteryType, invalidRefText, batteryTypeBits, 8);
+                batteryTypeElement.SubElementList.Add(new PDOElement(PDOEnum.Invalid_Battery_ref, ValidBatteryRef, ValidBatteryRef, invalidRefText, "", 0));
+                batteryTypeElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, reservedBits, reservedBits, reservedText, "", 0));
 
-                PdData.ElementList.Add(BT_element);
+                PdData.ElementList.Add(batteryTypeElement);
                 // PdoDesc is set last, so it is only present when every byte was read without an
                 // exception.
                 PdData.PdoDesc = byteDesc;
@@ -554,37 +554,37 @@ namespace SelvaDex
 
                 }
                 
-                uint tempData_1 = pdoList[0];
+                uint infoTarget = pdoList[0];
                 string elementText_1 = "Reserved";
                 // Target 0 is port or cable plug and 1 is battery. Every other value keeps the
                 // "Reserved" text.
-                if (tempData_1 == 0)
+                if (infoTarget == 0)
                     elementText_1 = "Port/Cable_Plug";
-                if (tempData_1 == 1)
+                if (infoTarget == 1)
                     elementText_1 = "Battery";
-                PdData.ElementList.Add(new PDOElement(PDOEnum.Manufacturer_info_Target, tempData_1, tempData_1, elementText_1, "", 0));
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Manufacturer_info_Target, infoTarget, infoTarget, elementText_1, "", 0));
 
                 // Byte 1 is read for every target, so a one-byte list throws after the target
                 // element has been added.
-                uint tempData_2 = pdoList[1];
-                uint Hot_Swap_Batteries_2 = ((tempData_2 >> 4) & 0xF);
-                uint Fixed_Batteries_2 = (tempData_2 & 0xF);
+                uint batteryRef = pdoList[1];
+                uint Hot_Swap_Batteries_2 = ((batteryRef >> 4) & 0xF);
+                uint Fixed_Batteries_2 = (batteryRef & 0xF);
                 string elementText_2 = "Reserved";
-                PDOElement reserved = null;
-                uint ext = 0;
+                PDOElement refElement = null;
+                uint reservedZero = 0;
                 // Battery references are decoded only when the target is 1. Any other target gets
                 // a Reserved element with value 0 in this slot.
-                if (tempData_1 == 1)
+                if (infoTarget == 1)
                 {
                     elementText_2 = "HS:(" + Hot_Swap_Batteries_2.ToString() + "); FB:(" + Fixed_Batteries_2.ToString() + ")";
-                    reserved = new PDOElement(PDOEnum.Manufacturer_info_Ref, tempData_2, tempData_2, elementText_2, "", 0);
-                    reserved.SubElementList.Add(new PDOElement(PDOEnum.Fixed_Batteries, Fixed_Batteries_2, Fixed_Batteries_2, "", "", 0));
-                    reserved.SubElementList.Add(new PDOElement(PDOEnum.Hot_Swap_Batteries, Hot_Swap_Batteries_2, Hot_Swap_Batteries_2, "", "", 0));
+                    refElement = new PDOElement(PDOEnum.Manufacturer_info_Ref, batteryRef, batteryRef, elementText_2, "", 0);
+                    refElement.SubElementList.Add(new PDOElement(PDOEnum.Fixed_Batteries, Fixed_Batteries_2, Fixed_Batteries_2, "", "", 0));
+                    refElement.SubElementList.Add(new PDOElement(PDOEnum.Hot_Swap_Batteries, Hot_Swap_Batteries_2, Hot_Swap_Batteries_2, "", "", 0));
                 }
                 else
-                    reserved = new PDOElement(PDOEnum.Reserved, ext, ext, "", "", 0);
+                    refElement = new PDOElement(PDOEnum.Reserved, reservedZero, reservedZero, "", "", 0);
 
-                PdData.ElementList.Add(reserved);
+                PdData.ElementList.Add(refElement);
 
             }
             catch (Exception ex)
