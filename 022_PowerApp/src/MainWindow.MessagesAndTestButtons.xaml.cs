@@ -960,7 +960,7 @@ namespace PowerApp
                     if (IsWindowClose) IsVBusStarted = false;
                     Logger.WriteLog("MainWindow", "ShowVbusValue()", ex.Message);
                 }
-                Thread.Sleep((int)PlotRecordSpeed);
+                Thread.Sleep(PlotRecordSpeed);
             }
             IsVBusStarted = false;
         }
