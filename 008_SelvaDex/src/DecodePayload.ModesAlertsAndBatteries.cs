@@ -453,7 +453,7 @@ namespace SelvaDex
                     type = UsbPDHelper.GetSupplyType(pDOElement1.ParamValue);
                     // Supply type 3 marks an augmented PDO, whose sub-type is read from a separate
                     // element and returned through APDOSupplyType; for other types it stays null.
-                    if ((int)pDOElement1.DecValue == 3)
+                    if ((int)pDOElement1.DecValue == (int)PowerSupplyType.Augmented_PDO)
                     {
                         //EPR APDO
                         APDOSupplyType = data.GetPDOElement(PDOEnum.programmable_power_Supply_Type);
@@ -716,7 +716,7 @@ namespace SelvaDex
                     batInfoElement.SubElementList.Add(new PDOElement(PDOEnum.Battery_Status_Ref, batInfoVal, (double)batInfoVal, batDispInfo, batInfo1Val));                    
                     batInfoElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, batStat, (double)batStat, "", batStatVal));
 
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Battery_Preset_Capacity, batStatus1, (double)batCap, batInfo, batStatus1Val));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Battery_Preset_Capacity, batStatus1, batCap, batInfo, batStatus1Val));
                     pdoData.ElementList.Add(batInfoElement);
                     pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, batStatus4, (double)batStatus4, "", batStatus4Val));
                     pdoDataList.Add(pdoData);
