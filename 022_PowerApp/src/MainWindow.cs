@@ -266,8 +266,7 @@ namespace PowerApp
             }
             // The reply is built by hand as JSON of the form {"status":1,"interval":500}, using
             // this method's two ints.
-            string returndata = "{\"status\":" + requestStatus.ToString() + ",\"interval\":" + responseInterval.ToString() + "}";
-            return returndata;
+            return "{\"status\":" + requestStatus.ToString() + ",\"interval\":" + responseInterval.ToString() + "}";
         }
 
         /// <summary>

@@ -823,8 +823,7 @@ namespace TelveRo
         public double GetMeasurementValue(MeasurementChannel channel, double dTimeInSeconds)
         {
             // This reads from the captured stream data, not from live registers.
-            double value = FWAppObj.FWHost.RTDataManager.GetValueAtTime((int)channel, dTimeInSeconds);
-            return value;
+            return FWAppObj.FWHost.RTDataManager.GetValueAtTime((int)channel, dTimeInSeconds);
         }
 
 

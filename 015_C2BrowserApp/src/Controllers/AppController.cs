@@ -1017,8 +1017,7 @@ namespace C2BrowserApp.Controllers
         public PdState GetPdModeStatus()
         {
 
-            PdState pdstate = FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.PdState);
-            return pdstate;
+            return FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.PdState);
 
         }
 

@@ -303,8 +303,7 @@ namespace C2BrowserApp.Controllers
         #region Private Method(s)
         private VIFInfoModelNew ConvertToFontEndFormat(VIFInfo vifData)
         {
-            VIFInfoModelNew returnData = new VIFInfoModelNew();
-            return returnData;
+            return new VIFInfoModelNew();
         }
 
         private void DecodeSourcePDOVifElements(VIFInfoModelNew VifInfo)

@@ -73,8 +73,7 @@ namespace C2BrowserApp.Controllers
                 !string.IsNullOrEmpty(USB_PDModule.ModuleHelper.CurrentReportFilePath))
             {
                 FileStream fs = new FileStream(USB_PDModule.ModuleHelper.CurrentReportFilePath, FileMode.Open);
-                FileResult file = File(fs, "application/octet-stream", Path.GetFileName(USB_PDModule.ModuleHelper.CurrentReportFilePath));
-                return file;
+                return File(fs, "application/octet-stream", Path.GetFileName(USB_PDModule.ModuleHelper.CurrentReportFilePath));
             }
             else
                 return BadRequest("Please run test cases before downloading report");

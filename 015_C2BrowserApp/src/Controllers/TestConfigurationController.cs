@@ -708,24 +708,21 @@ namespace C2BrowserApp.Controllers
         [Route("GetMfiChargerConfiguration")]
         public C2MoiConfigurations.MfiChargerConfiguration GetMfiChargerConfiguration()
         {
-            C2MoiConfigurations.MfiChargerConfiguration mfiConfig = _propertyBag.GetPropertyValue(PropertyItem.Moi_MfiCharger);
-            return mfiConfig;
+            return _propertyBag.GetPropertyValue(PropertyItem.Moi_MfiCharger);
         }
 
         [HttpGet]
         [Route("GetDeterministicConfiguration")]
         public C2MoiConfigurations.DeterministicConfiguration GetDeterministicConfiguration()
         {
-            C2MoiConfigurations.DeterministicConfiguration detCfg = _propertyBag.GetPropertyValue(PropertyItem.Moi_DeterministicCharger);
-            return detCfg;
+            return _propertyBag.GetPropertyValue(PropertyItem.Moi_DeterministicCharger);
         }
 
         [HttpGet]
         [Route("GetDpAltConfiguration")]
         public C2MoiConfigurations.DpAltModeConfiguration GetDpAltConfiguration()
         {
-            C2MoiConfigurations.DpAltModeConfiguration dpAltCfg = _propertyBag.GetPropertyValue(PropertyItem.Moi_DpAlt);
-            return dpAltCfg;
+            return _propertyBag.GetPropertyValue(PropertyItem.Moi_DpAlt);
         }
 
 
@@ -733,80 +730,70 @@ namespace C2BrowserApp.Controllers
         [Route("GetFunctionalConfiguration")]
         public C2MoiConfigurations.FunctionalConfiguration GetFunctionalConfiguration()
         {
-            C2MoiConfigurations.FunctionalConfiguration functionalConfig = _propertyBag.GetPropertyValue(PropertyItem.Moi_Functional);
-            return functionalConfig;
+            return _propertyBag.GetPropertyValue(PropertyItem.Moi_Functional);
         }
 
         [HttpGet]
         [Route("GetPD3Configuration")]
         public C2MoiConfigurations.Pd3Configuration GetPD3Configuration()
         {
-            C2MoiConfigurations.Pd3Configuration pd3config = _propertyBag.GetPropertyValue(PropertyItem.Moi_USBPD3);
-            return pd3config;
+            return _propertyBag.GetPropertyValue(PropertyItem.Moi_USBPD3);
         }
 
         [HttpGet]
         [Route("GetQC3Configuration")]
         public C2MoiConfigurations.Qc3Configuration GetQC3Configuration()
         {
-            C2MoiConfigurations.Qc3Configuration qc3Config = _propertyBag.GetPropertyValue(PropertyItem.Moi_Qc3);
-            return qc3Config;
+            return _propertyBag.GetPropertyValue(PropertyItem.Moi_Qc3);
         }
 
         [HttpGet]
         [Route("GetQC4Configuration")]
         public C2MoiConfigurations.Qc4Configuration GetQC4Configuration()
         {
-            C2MoiConfigurations.Qc4Configuration qc4Config = _propertyBag.GetPropertyValue(PropertyItem.Moi_Qc4);
-            return qc4Config;
+            return _propertyBag.GetPropertyValue(PropertyItem.Moi_Qc4);
         }
 
         [HttpGet]
         [Route("GetPdMergedConfiguration")]
         public C2MoiConfigurations.PDMConfiguration GetPdMergedConfiguration()
         {
-            C2MoiConfigurations.PDMConfiguration pdmconfig = _propertyBag.GetPropertyValue(PropertyItem.Moi_PDM);
-            return pdmconfig;
+            return _propertyBag.GetPropertyValue(PropertyItem.Moi_PDM);
         }
 
         [HttpGet]
         [Route("GetBC_1_2Configuration")]
         public C2MoiConfigurations.BC_1_2_Configuration GetBC_1_2Configuration()
         {
-            C2MoiConfigurations.BC_1_2_Configuration bc1_2config = _propertyBag.GetPropertyValue(PropertyItem.Moi_BC1_2);
-            return bc1_2config;
+            return _propertyBag.GetPropertyValue(PropertyItem.Moi_BC1_2);
         }
 
         [HttpGet]
         [Route("GetSPTConfiguration")]
         public C2MoiConfigurations.SptConfiguration GetSPTConfiguration()
         {
-            C2MoiConfigurations.SptConfiguration sptConfig = _propertyBag.GetPropertyValue(PropertyItem.Moi_Spt);
-            return sptConfig;
+            return _propertyBag.GetPropertyValue(PropertyItem.Moi_Spt);
         }
 
         [HttpGet]
         [Route("GetTBTConfiguration")]
         public C2MoiConfigurations.TbtConfiguration GetTBTConfiguration()
         {
-            C2MoiConfigurations.TbtConfiguration tbtConfig = _propertyBag.GetPropertyValue(PropertyItem.Moi_Thunderbolt);
-            return tbtConfig;
+            return _propertyBag.GetPropertyValue(PropertyItem.Moi_Thunderbolt);
         }
 
         [HttpGet]
         [Route("GetPD2Configuration")]
         public C2MoiConfigurations.Pd2Configuration GetPD2Configuration()
         {
-            C2MoiConfigurations.Pd2Configuration pd2Config = _propertyBag.GetPropertyValue(PropertyItem.Moi_Pd2);
-            return pd2Config;
+            return _propertyBag.GetPropertyValue(PropertyItem.Moi_Pd2);
         }
 
         [HttpGet]
         [Route("GetCBConfiguration")]
         public C2MoiConfigurations.CBConfiguration GetCBConfiguration()
         {
-            C2MoiConfigurations.CBConfiguration cbconfig = _propertyBag.GetPropertyValue(PropertyItem.Moi_Cb);
-            return cbconfig;
+            return _propertyBag.GetPropertyValue(PropertyItem.Moi_Cb);
         }
 
         [HttpGet]
@@ -821,8 +808,7 @@ namespace C2BrowserApp.Controllers
         [Route("GetCommonTestConfiguration")]
         public C2MoiConfigurations.CommonTestConfiguration GetCommonTestCaseCfg()
         {
-            C2MoiConfigurations.CommonTestConfiguration commonTestCfg = _propertyBag.GetPropertyValue(PropertyItem.CommonTestCaseCfg);
-            return commonTestCfg;
+            return _propertyBag.GetPropertyValue(PropertyItem.CommonTestCaseCfg);
         }
 
         [HttpGet]

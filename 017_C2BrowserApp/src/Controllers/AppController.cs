@@ -825,8 +825,7 @@ namespace C2BrowserApp.Controllers
         {
             Assembly assemblys = Assembly.Load("USB_PDModuleC2");
             var fileVersion = FileVersionInfo.GetVersionInfo(assemblys.Location);
-           string strVersion = "v" + fileVersion.FileVersion.Substring(2);
-            return strVersion;
+            return "v" + fileVersion.FileVersion.Substring(2);
         }
         [HttpGet("GetAppStatusMode")]
         public AppState GetAppStatusMode()

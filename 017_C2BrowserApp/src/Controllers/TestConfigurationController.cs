@@ -723,93 +723,80 @@ namespace C2BrowserApp.Controllers
         [HttpGet("GetMfiChargerConfiguration")]
         public MfiChargerConfiguration GetMfiChargerConfiguration()
         {
-            var mfiChargerConfig = _propertyBag.GetPropertyValue(PropertyItem.MfiChargerConfiguration);
-            return mfiChargerConfig;
+            return _propertyBag.GetPropertyValue(PropertyItem.MfiChargerConfiguration);
         }
 
         [HttpGet("GetDeterministicConfiguration")]
         public DeterministicConfiguration GetDeterministicConfiguration()
         {
-            var config = _propertyBag.GetPropertyValue(PropertyItem.DeterministicConfiguration);
-            return config;
+            return _propertyBag.GetPropertyValue(PropertyItem.DeterministicConfiguration);
         }
 
         [HttpGet("GetDpAltConfiguration")]
         public DpAltModeConfiguration GetDpAltConfiguration()
         {
-            var config = _propertyBag.GetPropertyValue(PropertyItem.DpAltConfiguration);
-            return config;
+            return _propertyBag.GetPropertyValue(PropertyItem.DpAltConfiguration);
         }
 
         [HttpGet("GetFunctionalConfiguration")]
         public FunctionalConfiguration GetFunctionalConfiguration()
         {
-            var config = _propertyBag.GetPropertyValue(PropertyItem.FunctionalConfiguration);
-            return config;
+            return _propertyBag.GetPropertyValue(PropertyItem.FunctionalConfiguration);
         }
 
         [HttpGet("GetPD3Configuration")]
         public Pd3Configuration GetPD3Configuration()
         {
-            var config = _propertyBag.GetPropertyValue(PropertyItem.Pd3Configuration);
-            return config;
+            return _propertyBag.GetPropertyValue(PropertyItem.Pd3Configuration);
         }
 
         [HttpGet("GetQC3Configuration")]
         public Qc3Configuration GetQC3Configuration()
         {
-            var config = _propertyBag.GetPropertyValue(PropertyItem.Qc3Configuration);
-            return config;
+            return _propertyBag.GetPropertyValue(PropertyItem.Qc3Configuration);
         }
 
         [HttpGet("GetQC4Configuration")]
         public Qc4Configuration GetQC4Configuration()
         {
-            var config = _propertyBag.GetPropertyValue(PropertyItem.Qc4Configuration);
-            return config;
+            return _propertyBag.GetPropertyValue(PropertyItem.Qc4Configuration);
         }
 
         [HttpGet("GetPdMergedConfiguration")]
         public PDMConfiguration GetPdMergedConfiguration()
         {
             // The merged PD configuration is read from the PD3Data property.
-            var config = _propertyBag.GetPropertyValue(PropertyItem.PD3Data);
-            return config;
+            return _propertyBag.GetPropertyValue(PropertyItem.PD3Data);
         }
 
         [HttpGet("GetBC_1_2Configuration")]
         public BC_1_2_Configuration GetBC_1_2Configuration()
         {
-            var config = _propertyBag.GetPropertyValue(PropertyItem.BC_1_2_Configuration);
-            return config;
+            return _propertyBag.GetPropertyValue(PropertyItem.BC_1_2_Configuration);
         }
 
         [HttpGet("GetSPTConfiguration")]
         public SptConfiguration GetSPTConfiguration()
         {
-            var config = _propertyBag.GetPropertyValue(PropertyItem.SptConfiguration);
-            return config;
+            return _propertyBag.GetPropertyValue(PropertyItem.SptConfiguration);
         }
 
         [HttpGet("GetTBTConfiguration")]
         public TbtConfiguration GetTBTConfiguration()
         {
-            var config = _propertyBag.GetPropertyValue(PropertyItem.TbtConfiguration);
-            return config;
+            return _propertyBag.GetPropertyValue(PropertyItem.TbtConfiguration);
         }
 
         [HttpGet("GetPD2Configuration")]
         public Pd2Configuration GetPD2Configuration()
         {
-            var config = _propertyBag.GetPropertyValue(PropertyItem.Pd2Configuration);
-            return config;
+            return _propertyBag.GetPropertyValue(PropertyItem.Pd2Configuration);
         }
 
         [HttpGet("GetCBConfiguration")]
         public CBConfiguration GetCBConfiguration()
         {
-            var config = _propertyBag.GetPropertyValue(PropertyItem.CBConfiguration);
-            return config;
+            return _propertyBag.GetPropertyValue(PropertyItem.CBConfiguration);
         }
 
         [HttpGet("GetCertificationFilter")]
@@ -825,8 +812,7 @@ namespace C2BrowserApp.Controllers
         [HttpGet("GetCommonTestConfiguration")]
         public CommonTestConfiguration GetCommonTestCaseCfg()
         {
-            var cfg = _propertyBag.GetPropertyValue(PropertyItem.CommonTestConfiguration);
-            return cfg;
+            return _propertyBag.GetPropertyValue(PropertyItem.CommonTestConfiguration);
         }
 
         [HttpGet("GetCableName")]

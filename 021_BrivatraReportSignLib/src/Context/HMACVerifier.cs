@@ -266,8 +266,7 @@ namespace Brivatra.Report.SignLib.Context
                     return null; // Incomplete HMAC signature comment
                 }
 
-                string hmacSignature = xmlContent.Substring(startIndex, endIndex - startIndex);
-                return hmacSignature;
+                return xmlContent.Substring(startIndex, endIndex - startIndex);
             }
             catch (Exception ex)
             {
@@ -291,8 +290,7 @@ namespace Brivatra.Report.SignLib.Context
                 {
                     int startIndex = match.Index;
                     int length = match.Length;
-                    string resultHtml = htmlContent.Remove(startIndex, length);
-                    return resultHtml;
+                    return htmlContent.Remove(startIndex, length);
                 }
                 return htmlContent; // No match found, return original content
             }

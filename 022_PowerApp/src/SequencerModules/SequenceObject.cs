@@ -197,8 +197,7 @@ namespace PowerApp.SequencerModules
         }
         public override string GetSequenceObjectDetails()
         {
-            string _sDetail = "NOTE: You cannot run sequence on this port if Port 2 is running due to conflict";
-            return _sDetail;
+            return "NOTE: You cannot run sequence on this port if Port 2 is running due to conflict";
         }
         public override bool Validate()
         {
@@ -230,8 +229,7 @@ namespace PowerApp.SequencerModules
         
         public override string GetSequenceObjectDetails()
         {
-            string _sDetail = "Five Port Switch Equipment ID : " + Equipment.ID.ToString() + "\n" + "Port Selection : " + SwitchPort.ToString() + "\n";
-            return _sDetail;
+            return "Five Port Switch Equipment ID : " + Equipment.ID.ToString() + "\n" + "Port Selection : " + SwitchPort.ToString() + "\n";
         }
         public override bool Validate()
         {

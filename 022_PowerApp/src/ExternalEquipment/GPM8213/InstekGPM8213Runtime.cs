@@ -488,8 +488,7 @@ namespace PowerApp.ExternalEquipment.GPM8213
 
         public string Query(string query)
         {
-            string str = Instek.Query(query);
-            return str;
+            return Instek.Query(query);
         }
 
         public double GetPSUPowerReading()
