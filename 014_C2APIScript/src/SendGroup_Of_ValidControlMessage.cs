@@ -42,9 +42,9 @@ namespace C2APIScript
                 objBrivatraC2Controller.WaitFor(1000);//wait for few seconds
                 // The WaitFor calls between GroupMessageAdd calls only pause the script; message
                 // spacing comes from txTimerInMilliSec.
-                objBrivatraC2Controller.GroupMessageAdd(MsgType.Reject, SpecRevision.Rev20, SOP_TYPE.SOP, txTimerInMilliSec: (int)500, extHeaderPayload: null);
+                objBrivatraC2Controller.GroupMessageAdd(MsgType.Reject, SpecRevision.Rev20, SOP_TYPE.SOP, txTimerInMilliSec: 500, extHeaderPayload: null);
                 objBrivatraC2Controller.WaitFor(5000);//wait for few seconds
-                objBrivatraC2Controller.GroupMessageAdd(MsgType.GoodCRC, SpecRevision.Rev20, SOP_TYPE.SOP, txTimerInMilliSec: (int)500, extHeaderPayload: null);
+                objBrivatraC2Controller.GroupMessageAdd(MsgType.GoodCRC, SpecRevision.Rev20, SOP_TYPE.SOP, txTimerInMilliSec: 500, extHeaderPayload: null);
                 objBrivatraC2Controller.WaitFor(2000);//wait for few seconds
                 // The group is configured as periodic after all messages are added and before
                 // attach, which starts sending.

@@ -39,7 +39,7 @@ namespace C2APIScript
                          enableSPLMonitor: false,
                          enableUsbPd: true,
                          enablecheckcapsmarker: true,
-                         busvoltage: (uint)1,
+                         busvoltage: 1,
                          port: ControllerPort.PortA,
                          enableBistRxMonitor: false); //Controller  Commands( VI., dircet C2APIs)
                 objBrivatraC2Controller.WaitFor(2000);

@@ -57,7 +57,7 @@ namespace FRAMHelper
 
                 // Start address is hexadecimal, byte count decimal; a bad value throws and the row
                 // is logged and dropped.
-                uint startAddress = (uint)Convert.ToUInt32(values[1], 16);
+                uint startAddress = Convert.ToUInt32(values[1], 16);
                 int noOfBytes = Convert.ToInt32(values[2], 10);
 
                 // Block number comes from the value field; when that is not an integer it stays 0.
@@ -96,7 +96,7 @@ namespace FRAMHelper
                     }
                     else
                     {
-                        uint intValue = (uint)Convert.ToUInt32(stringvalue, 10);
+                        uint intValue = Convert.ToUInt32(stringvalue, 10);
                         if (noOfBytes > 0)
                             array[0] = (byte)(intValue & 0xFF);
                         intValue >>= 8;

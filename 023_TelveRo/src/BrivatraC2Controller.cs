@@ -209,7 +209,7 @@ namespace TelveRo
                 temp.Add((byte)((data[i] >> 24) & 0xFF));
             }
 
-            m_C2Controller.WriteReg(RegCodeCfg, DevAddress, temp.ToArray(), (int)temp.Count, "SetSourceCap");
+            m_C2Controller.WriteReg(RegCodeCfg, DevAddress, temp.ToArray(), temp.Count, "SetSourceCap");
             Res = GetConnectionStatus();
             return Res;
         }
@@ -326,7 +326,7 @@ namespace TelveRo
                 temp.Add((byte)((data[i] >> 24) & 0xFF));
             }
 
-            m_C2Controller.WriteReg(RegCodeCfg, DevAddress, temp.ToArray(), (int)temp.Count, "SetSinkCap");
+            m_C2Controller.WriteReg(RegCodeCfg, DevAddress, temp.ToArray(), temp.Count, "SetSinkCap");
             Res = GetConnectionStatus();
             return Res;
         }
@@ -474,11 +474,11 @@ namespace TelveRo
             List<byte> data = new List<byte>();
             // The size byte is 1 for the single request data object.
             data.Add((byte)((byte)PROTOCOL_REG_ENABLE.BIT0 | (byte)PROTOCOL_REG_ENABLE.BIT1));//Tx Port Cfg
-            data.Add((byte)1);			//Size
+            data.Add(1);			//Size
             data.AddRange(hdr);                //Header			
             data.AddRange(byteData); //Data
 
-            m_C2Controller.WriteReg(RegCodeCfg, DevAddress, data.ToArray(), (int)data.Count, "SetSinkRequestCap");
+            m_C2Controller.WriteReg(RegCodeCfg, DevAddress, data.ToArray(), data.Count, "SetSinkRequestCap");
 
             return Res;
         }
@@ -570,7 +570,7 @@ namespace TelveRo
             temp.Add(hdr[0]); temp.Add(hdr[1]);
             temp.AddRange(payload);
 
-            m_C2Controller.WriteReg(RegCodeRuntime, DevAddress, temp.ToArray(), (int)temp.Count, "SendRequestMessage");
+            m_C2Controller.WriteReg(RegCodeRuntime, DevAddress, temp.ToArray(), temp.Count, "SendRequestMessage");
             Res = GetConnectionStatus();
 
             return Res;

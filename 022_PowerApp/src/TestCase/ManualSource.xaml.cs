@@ -46,7 +46,7 @@ namespace PowerApp.TestCase
 
                     // This is done only in EPR mode, before the EPR source-cap configuration is
                     // sent.
-                    srcCap.UpdateHeader((uint)2, (uint)2, (uint)1);
+                    srcCap.UpdateHeader(2, 2, 1);
                     //EPR_Capabilities
                     mParent.C2.Set_EPR_SourceCap_Configuration(srcCap, port);
                 }

@@ -416,7 +416,7 @@ namespace C2APIScript.TBT_Scripts.Script
                                             // methods pass 2, 3 and 4, and validation tells them
                                             // apart by these values. The load is then held for
                                             // eloadDuration milliseconds.
-                                            objController.InsertAssertionMessageListTimestamp(tbtConfigHelper.ActivePort, i + 1, (byte)1);
+                                            objController.InsertAssertionMessageListTimestamp(tbtConfigHelper.ActivePort, i + 1, 1);
                                             objController.WaitFor(eloadDuration);
                                         }
 
@@ -655,7 +655,7 @@ namespace C2APIScript.TBT_Scripts.Script
                                     {
                                         objController.SetControllerIndex(ControllerOneIndex);
                                         tbtConfigHelper.SetActivePort(ControllerPort.PORTA);
-                                        objController.InsertAssertionMessageListTimestamp(tbtConfigHelper.ActivePort, i + 1, (byte)2);
+                                        objController.InsertAssertionMessageListTimestamp(tbtConfigHelper.ActivePort, i + 1, 2);
                                         objController.WaitFor(eloadDuration);
                                     }
 
@@ -801,7 +801,7 @@ namespace C2APIScript.TBT_Scripts.Script
                                         // The marker goes to controller one PORTA, which stays
                                         // selected from the previous step in the chain.
                                         tbtConfigHelper.SetActivePort(ControllerPort.PORTA);
-                                        objController.InsertAssertionMessageListTimestamp(tbtConfigHelper.ActivePort, i + 1, (byte)3);
+                                        objController.InsertAssertionMessageListTimestamp(tbtConfigHelper.ActivePort, i + 1, 3);
                                         objController.WaitFor(eloadDuration);
                                     }
 
@@ -940,7 +940,7 @@ namespace C2APIScript.TBT_Scripts.Script
                                     {
                                         objController.SetControllerIndex(ControllerOneIndex);
                                         tbtConfigHelper.SetActivePort(ControllerPort.PORTA);
-                                        objController.InsertAssertionMessageListTimestamp(tbtConfigHelper.ActivePort, i + 1, (byte)4);
+                                        objController.InsertAssertionMessageListTimestamp(tbtConfigHelper.ActivePort, i + 1, 4);
                                         objController.WaitFor(eloadDuration);
                                     }
 
