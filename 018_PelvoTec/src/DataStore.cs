@@ -931,7 +931,7 @@ namespace PelvoTec
         {
                 int correctIndex = 5;
                 channel = correctIndex;
-                AddHSAdcPoints(channel, (LSADC_Channel)40, points, startTime, sampleInterval);
+                AddHSAdcPoints(channel, LSADC_Channel.HSADC_CCLine, points, startTime, sampleInterval);
         }
 
         /// <summary>
