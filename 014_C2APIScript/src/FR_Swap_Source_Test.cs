@@ -73,10 +73,10 @@ namespace C2APIScript
                     // 0.
                     if (FRSwejtValue > 0)
                     {
-                        double val1 = controller.GetTimeForVoltageValue(3, FRSwejtValue, 5.0, 4.8, true);
+                        double crossingTime = controller.GetTimeForVoltageValue(3, FRSwejtValue, 5.0, 4.8, true);
                         // The result is the time from the first crossing to the second; both are
                         // in the capture's time base.
-                        timeForDropToVsafe0V = val1 - FRSwejtValue;
+                        timeForDropToVsafe0V = crossingTime - FRSwejtValue;
                        
                     }
                     Console.WriteLine(("FRSwap time(Vbus slow discharge): " + timeForDropToVsafe0V));
@@ -95,8 +95,8 @@ namespace C2APIScript
 
                     if (FRSwejtValue > 0)
                     {
-                        double val1 = controller.GetTimeForVoltageValue(3, FRSwejtValue, 5.0, 4.8, true);
-                        timeForDropToVsafe0V = val1 - FRSwejtValue;                      
+                        double crossingTime = controller.GetTimeForVoltageValue(3, FRSwejtValue, 5.0, 4.8, true);
+                        timeForDropToVsafe0V = crossingTime - FRSwejtValue;                      
                     }
                     Console.WriteLine(("FRSwap time(Vbus fast discharge): " + timeForDropToVsafe0V));
                 }

@@ -73,15 +73,15 @@ namespace PowerApp
                 string currentElementName = Voltage + "V " + Frequency + "Hz";
 
                 //Create a checkbox
-                CheckBox test = new CheckBox();
+                CheckBox vacCheckBox = new CheckBox();
                 // GetVACSetting splits this text on the single space to read it back, so keep the
                 // "<V>V <F>Hz" form. For 230 and 50 it reads "230V 50Hz".
-                test.Content = currentElementName;
+                vacCheckBox.Content = currentElementName;
                 // Added boxes get no Name, which is what lets the Remove button delete them.
-                test.Click += SetCurrentVACCheckboxAsActive;
+                vacCheckBox.Click += SetCurrentVACCheckboxAsActive;
 
                 //Add the checkbox to the list
-                lstSourceVAC.Children.Add(test);
+                lstSourceVAC.Children.Add(vacCheckBox);
             }
 
         }
@@ -107,15 +107,15 @@ namespace PowerApp
                 // it back.
                 string currentElementName = Item.VAC.Voltage + "V " + Item.VAC.Frequency + "Hz";
                 //Set the checkbox name & text from the text fields
-                CheckBox test = presetIndex < presets.Length ? presets[presetIndex] : new CheckBox();
+                CheckBox vacCheckBox = presetIndex < presets.Length ? presets[presetIndex] : new CheckBox();
                 presetIndex++;
-                test.Content = currentElementName;
-                test.IsChecked = Item.bChecked;
-                test.Click -= SetCurrentVACCheckboxAsActive;
-                test.Click += SetCurrentVACCheckboxAsActive;
+                vacCheckBox.Content = currentElementName;
+                vacCheckBox.IsChecked = Item.bChecked;
+                vacCheckBox.Click -= SetCurrentVACCheckboxAsActive;
+                vacCheckBox.Click += SetCurrentVACCheckboxAsActive;
 
                 //Add the checkbox to the list
-                lstSourceVAC.Children.Add(test);
+                lstSourceVAC.Children.Add(vacCheckBox);
             }
         }
 

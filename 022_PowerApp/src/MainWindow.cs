@@ -316,10 +316,10 @@ namespace PowerApp
                 else
                 {
                     // Any value other than 1 selects chrt2 here.
-                    Graph g1 = Port == 1 ? chrt1 : chrt2;
-                    g1.AddGraph("Voltage", System.Drawing.Color.Blue, null, true);
-                    g1.AddGraph("Current", System.Drawing.Color.Red, null, true);
-                    g1.AddGraph("Power", System.Drawing.Color.DarkGreen, null, true);
+                    Graph portGraph = Port == 1 ? chrt1 : chrt2;
+                    portGraph.AddGraph("Voltage", System.Drawing.Color.Blue, null, true);
+                    portGraph.AddGraph("Current", System.Drawing.Color.Red, null, true);
+                    portGraph.AddGraph("Power", System.Drawing.Color.DarkGreen, null, true);
 
                     if (Port == 1)
                     {

@@ -196,18 +196,18 @@ namespace PowerApp
                     ADFData.Clear();
                     break;
             }
-            string str1 = "";
+            string fileMessageItems = "";
             if (pdMessageList != null && File.Exists(pdMessageList.FilePath))
             {
                 // The copy name uses day, month and year only, for example "_7_3_2024". A second
                 // save on the same day overwrites that day's copy, because File.Copy is called
                 // with overwrite set to true.
-                string str2 = "_" + DateTime.Now.Day.ToString() + "_" + DateTime.Now.Month.ToString() + "_" + DateTime.Now.Year.ToString();       //append date
-                File.Copy(pdMessageList.FilePath, pdMessageList.FilePath + str2, true);
+                string dateSuffix = "_" + DateTime.Now.Day.ToString() + "_" + DateTime.Now.Month.ToString() + "_" + DateTime.Now.Year.ToString();       //append date
+                File.Copy(pdMessageList.FilePath, pdMessageList.FilePath + dateSuffix, true);
 
                 string line;
                 // The message lines are read from the dated copy, not from the live file.
-                using (StreamReader sr = new StreamReader(pdMessageList.FilePath + str2))
+                using (StreamReader sr = new StreamReader(pdMessageList.FilePath + dateSuffix))
                 {
                     while ((line = sr.ReadLine()) != null)
                     {
@@ -228,14 +228,14 @@ namespace PowerApp
                                 // The three fields are inserted without quoting, so each column in
                                 // the message file must already be a valid JSON literal, such as a
                                 // quoted string. The date column is read but not written.
-                                str1 += "{\"PowerRole\":" + PowerRole + ",\"MessageType\":" + MsgType + ",\"Description\":" + MsgDesp + "},";
+                                fileMessageItems += "{\"PowerRole\":" + PowerRole + ",\"MessageType\":" + MsgType + ",\"Description\":" + MsgDesp + "},";
                             }
                         }
                     }
                 }
             }
 
-            string str3;
+            string memoryMessageItems;
             if (pdMessageList != null)
             {
                 if (pdMessageList.PDMessages != null)
@@ -247,16 +247,16 @@ namespace PowerApp
             }
             // PdMessage must not be null here, and it is cleared after writing, ready for the next
             // test.
-            str3 = JsonConvert.SerializeObject(PdMessage).Trim();
+            memoryMessageItems = JsonConvert.SerializeObject(PdMessage).Trim();
             // Serializing gives "[...]", and the outer brackets are cut so these items can share
-            // one array literal with the file-read items in str1. An empty list gives "[]" and
-            // becomes "", and the comma left at the end of str1 is accepted by JavaScript as a
+            // one array literal with the file-read items in fileMessageItems. An empty list gives "[]" and
+            // becomes "", and the comma left at the end of fileMessageItems is accepted by JavaScript as a
             // trailing comma.
-            str3 = str3.Remove(str3.Length - 1, 1).Remove(0, 1);
+            memoryMessageItems = memoryMessageItems.Remove(memoryMessageItems.Length - 1, 1).Remove(0, 1);
 
             // The messages read from the file come first, then the in-memory messages, all in one
             // MsgN array.
-            txt.Write("var Msg" + ID + "=[" + str1 + str3 + "]; JsonToTable('Msg" + ID + "', Msg" + ID + ");\r\n");
+            txt.Write("var Msg" + ID + "=[" + fileMessageItems + memoryMessageItems + "]; JsonToTable('Msg" + ID + "', Msg" + ID + ");\r\n");
             PdMessage.Clear();
 
             try
@@ -376,14 +376,14 @@ namespace PowerApp
                     VDM.Clear();
                     break;
             }
-            string str1 = "";
+            string fileMessageItems = "";
             if (pdMessageList != null && File.Exists(pdMessageList.FilePath))
             {
-                string str2 = "_" + DateTime.Now.Day.ToString() + "_" + DateTime.Now.Month.ToString() + "_" + DateTime.Now.Year.ToString();
-                File.Copy(pdMessageList.FilePath, pdMessageList.FilePath + str2, true);
+                string dateSuffix = "_" + DateTime.Now.Day.ToString() + "_" + DateTime.Now.Month.ToString() + "_" + DateTime.Now.Year.ToString();
+                File.Copy(pdMessageList.FilePath, pdMessageList.FilePath + dateSuffix, true);
 
                 string line;
-                using (StreamReader sr = new StreamReader(pdMessageList.FilePath + str2))
+                using (StreamReader sr = new StreamReader(pdMessageList.FilePath + dateSuffix))
                 {
                     while ((line = sr.ReadLine()) != null)
                     {
@@ -398,14 +398,14 @@ namespace PowerApp
                                 string MsgType = Items[2];
                                 string MsgDesp = Items[3];
 
-                                str1 += "{\"PowerRole\":" + PowerRole + ",\"MessageType\":" + MsgType + ",\"Description\":" + MsgDesp + "},";
+                                fileMessageItems += "{\"PowerRole\":" + PowerRole + ",\"MessageType\":" + MsgType + ",\"Description\":" + MsgDesp + "},";
                             }
                         }
                     }
                 }
             }
 
-            string str3;
+            string memoryMessageItems;
             if (pdMessageList != null)
             {
                 if (pdMessageList.PDMessages != null)
@@ -413,10 +413,10 @@ namespace PowerApp
                     PdMessage = pdMessageList.GetPdMsgs();
                 }
             }
-            str3 = JsonConvert.SerializeObject(PdMessage).Trim();
-            str3 = str3.Remove(str3.Length - 1, 1).Remove(0, 1);
+            memoryMessageItems = JsonConvert.SerializeObject(PdMessage).Trim();
+            memoryMessageItems = memoryMessageItems.Remove(memoryMessageItems.Length - 1, 1).Remove(0, 1);
 
-            txt.Write("var Msg" + ID + "_" + SequencerID + "=[" + str1 + str3 + "]; JsonToTable('Msg"+ id.ToString() + "_" + SequencerID + "', Msg" + ID + "_" + SequencerID + ");\r\n");
+            txt.Write("var Msg" + ID + "_" + SequencerID + "=[" + fileMessageItems + memoryMessageItems + "]; JsonToTable('Msg"+ id.ToString() + "_" + SequencerID + "', Msg" + ID + "_" + SequencerID + ");\r\n");
             PdMessage.Clear();
 
             try

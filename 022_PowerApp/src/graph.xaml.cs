@@ -1729,21 +1729,21 @@ namespace PowerApp
                     }
                     S.WriteLine(strLineName);
                     S.WriteLine(strLineXY);
-                    int n2 = 0;
-                    bool m = true;
+                    int rowIndex = 0;
+                    bool anyLineLeft = true;
                     // One row is written per index until every line runs out. Shorter lines are
                     // padded with empty pairs to keep the columns aligned. X is rounded to 2
                     // decimals.
-                    while (m)
+                    while (anyLineLeft)
                     {
                         strToWrite = "";
-                        m = false;
+                        anyLineLeft = false;
                         foreach (string strKey in dictLineGraph.Keys)
                         {
-                            if (dictLineGraph[strKey].chrtData.valX.Count > n2)
+                            if (dictLineGraph[strKey].chrtData.valX.Count > rowIndex)
                             {
-                                m = true;
-                                strToWrite = strToWrite + Math.Round(dictLineGraph[strKey].chrtData.valX[n2], 2).ToString() + "," + dictLineGraph[strKey].chrtData.valY[n2].ToString() +",";
+                                anyLineLeft = true;
+                                strToWrite = strToWrite + Math.Round(dictLineGraph[strKey].chrtData.valX[rowIndex], 2).ToString() + "," + dictLineGraph[strKey].chrtData.valY[rowIndex].ToString() +",";
                             }
                             else
                             {
@@ -1751,7 +1751,7 @@ namespace PowerApp
                             }
                         }
                         S.WriteLine(strToWrite);
-                        n2 += 1;
+                        rowIndex += 1;
                     }
                     S.Close();
                 }

@@ -251,9 +251,8 @@ namespace PowerApp.ExternalEquipment.APE7100
 
                 // FromArgb(int) takes the packed value as AARRGGBB; values above 0x7FFFFFFF do not
                 // fit int.Parse and throw, which the catch below only logs.
-                System.Drawing.Color c1 = System.Drawing.Color.FromArgb(ncolor);
-                System.Drawing.Color c2 = c1;
-                var myAColor = System.Windows.Media.Color.FromArgb(c2.A, c2.R, c2.G, c2.B);
+                System.Drawing.Color lineColor = System.Drawing.Color.FromArgb(ncolor);
+                var myAColor = System.Windows.Media.Color.FromArgb(lineColor.A, lineColor.R, lineColor.G, lineColor.B);
 
                 // Descriptions are matched by substring, so the first matching branch wins; the
                 // order power, voltage, current decides which panel is recoloured.
@@ -490,21 +489,21 @@ namespace PowerApp.ExternalEquipment.APE7100
                     elleZaColorPicker.GetSelectedElleZa(POWER_READING).Colour.B);
                 var myAColor = elleZaColorPicker.GetSelectedElleZa(POWER_READING).Colour;
 
-                System.Drawing.Color c1 = System.Drawing.Color.FromArgb(elleZaColorPicker.GetSelectedElleZa(VOLTAGE_READING).Colour.R,
+                System.Drawing.Color voltageColour = System.Drawing.Color.FromArgb(elleZaColorPicker.GetSelectedElleZa(VOLTAGE_READING).Colour.R,
                     elleZaColorPicker.GetSelectedElleZa(VOLTAGE_READING).Colour.G,
                     elleZaColorPicker.GetSelectedElleZa(VOLTAGE_READING).Colour.B);
 
                 var myAColorVoltage = elleZaColorPicker.GetSelectedElleZa(VOLTAGE_READING).Colour;
 
-                System.Drawing.Color c2 = System.Drawing.Color.FromArgb(elleZaColorPicker.GetSelectedElleZa(CURRENT_READING).Colour.R,
+                System.Drawing.Color currentColour = System.Drawing.Color.FromArgb(elleZaColorPicker.GetSelectedElleZa(CURRENT_READING).Colour.R,
                     elleZaColorPicker.GetSelectedElleZa(CURRENT_READING).Colour.G,
                     elleZaColorPicker.GetSelectedElleZa(CURRENT_READING).Colour.B);
 
                 var myAColorCurrent = elleZaColorPicker.GetSelectedElleZa(CURRENT_READING).Colour;
                 // Add the graph lines to the selected graph
                 FindGraph(FormDisplay).AddGraph(POWER_READING, c, null, true);
-                FindGraph(FormDisplay).AddGraph(VOLTAGE_READING, c1, null, true);
-                FindGraph(FormDisplay).AddGraph(CURRENT_READING, c2, null, true);
+                FindGraph(FormDisplay).AddGraph(VOLTAGE_READING, voltageColour, null, true);
+                FindGraph(FormDisplay).AddGraph(CURRENT_READING, currentColour, null, true);
 
                 usrControlInstekAPE7100.pnlPower.Visibility = Visibility.Visible;
                 usrControlInstekAPE7100.pnlPowerValue.Background = new SolidColorBrush(myAColor);

@@ -103,11 +103,11 @@ namespace PowerApp.ExternalEquipment.GPM8213
             // The label must be "<number>V <number>Hz" with one space between the two parts; any
             // other form makes Split or Double.Parse fail, and a missing part throws
             // IndexOutOfRangeException.
-            string[] temp = tempSettingAsText.Split(' ');
+            string[] labelParts = tempSettingAsText.Split(' ');
             // Double.Parse uses the current culture, while the text is built with ToString in that
             // same culture, so a comma decimal separator still round-trips on one machine.
-            tempSetting.Voltage = Double.Parse(temp[0].Replace("V", "").Trim());
-            tempSetting.Frequency = Double.Parse(temp[1].Replace("Hz", "").Trim());
+            tempSetting.Voltage = Double.Parse(labelParts[0].Replace("V", "").Trim());
+            tempSetting.Frequency = Double.Parse(labelParts[1].Replace("Hz", "").Trim());
             return tempSetting;
         }
 

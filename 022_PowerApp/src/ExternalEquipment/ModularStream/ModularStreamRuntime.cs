@@ -164,11 +164,11 @@ namespace PowerApp.ExternalEquipment.ModularStream
 
             // The device list is rebuilt from scratch. StreamID is each device's position in this
             // enumeration, so it can change between refreshes.
-            List<Stream> foo = new List<Stream>(Stream.GetLocalStreams());
-            for (int i = 0; i < foo.Count; i++)
+            List<Stream> localStreams = new List<Stream>(Stream.GetLocalStreams());
+            for (int i = 0; i < localStreams.Count; i++)
             {
                 VideoSourceStreams vss = new VideoSourceStreams();
-                vss.Stream = foo[i];
+                vss.Stream = localStreams[i];
                 vss.StreamID = i as int?;
                 this.VideoSourceStreams.Add(vss);
             }
