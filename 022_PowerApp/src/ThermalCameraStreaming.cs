@@ -220,9 +220,7 @@ namespace PowerApp
 
         public bool ConnectCameraOnly(Flir.Atlas.Live.Discovery.CameraDeviceInfo cam)
         {
-            bool connect = false;
-            connect = ConnectCamera(cam);
-            return connect;
+            return ConnectCamera(cam);
             
         }
 

@@ -515,11 +515,9 @@ namespace TelveRo
         /// <param name="port"></param>
         public int Attach(ControllerPort port = ControllerPort.Port1)
         {
-            int Res = 0;
             SetCommPort(port);
             m_C2Controller.SetControllerConfiguration(ControllerConfigEnum.ATTACHEMULATION);
-            Res = GetConnectionStatus();
-            return Res;
+            return GetConnectionStatus();
 
         }
 
@@ -1136,11 +1134,9 @@ namespace TelveRo
         /// <param name="dontSendResponse"></param>
         public int SetNotToSendRequestMessageResponse(MsgType msgType, bool dontSendResponse, ControllerPort port = ControllerPort.Port1)
         {
-            int Res = 0;
             SetCommPort(port);
             m_C2Controller.ConfigNotToSendPkt(dontSendResponse, msgType, VDM_CMD.NoCommand);
-            Res = GetConnectionStatus();
-            return Res;
+            return GetConnectionStatus();
         }
 
         /// <summary>
@@ -1241,10 +1237,8 @@ namespace TelveRo
         /// <param name="IsBRIVATRA_SPL_TestCable_UsedOnBothC2Ports"></param>
         public int SetSnifferMode(bool enableSnifferMode, bool IsBRIVATRA_SPL_TestCable_UsedOnBothC2Ports)
         {
-            int Res = 0;
             m_C2Controller.EmulateControllerAsSniffer(enableSnifferMode, IsBRIVATRA_SPL_TestCable_UsedOnBothC2Ports, false);
-            Res = GetConnectionStatus();
-            return Res;
+            return GetConnectionStatus();
         }
 
         /// <summary>
@@ -1252,10 +1246,8 @@ namespace TelveRo
         /// </summary>
         public int RebootController()
         {
-            int Res = 0;
             m_C2Controller.Reset_Controller();
-            Res = GetConnectionStatus();
-            return Res;
+            return GetConnectionStatus();
         }
 
         /// <summary>
@@ -1265,11 +1257,9 @@ namespace TelveRo
         /// <param name="compensateCableDrop"></param>
         public int SetTesterCableDropCompensation(bool compensateCableDrop)
         {
-            int Res = 0;
             SetCommPort(ControllerPort.Port1);
             m_C2Controller.CableIrDropConfiguration(compensateCableDrop, new LSADC_Configuration());
-            Res = GetConnectionStatus();
-            return Res;
+            return GetConnectionStatus();
         }
 
         /// <summary>

@@ -507,12 +507,10 @@ namespace EvsaDex
         /// <returns></returns>
         public double GetVoltageAtTime(double time)
         {
-            double ret = 0;
             // The time is converted to clock ticks so it can be indexed against m_Buffer0's
             // tick-based StartTime.
             long longTime = (long)(time / CLOCK_TICK_TIME);
-            ret = ConvertToNominalValues(m_Buffer0.GetDataAtTime(longTime));
-            return ret;
+            return ConvertToNominalValues(m_Buffer0.GetDataAtTime(longTime));
         }
         /// <summary>
         /// Get the approximate index from a given time.

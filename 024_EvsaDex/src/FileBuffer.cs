@@ -345,11 +345,9 @@ namespace EvsaDex
         /// <returns></returns>
         public int GetIndexFromTime(long time)
         {
-            int ret = -1;
             // Integer division truncates, e.g. time 1005, start 1000 and interval 10 give index 0.
             // A time before StartTime gives a negative index.
-            ret = (int)((time - StartTime)/SampleInterval);
-            return ret;
+            return (int)((time - StartTime)/SampleInterval);
         }
 
         /// <summary>
@@ -359,9 +357,7 @@ namespace EvsaDex
         /// <returns></returns>
         public double GetTimeFromIndex(int index)
         {
-            double ret = 0;
-            ret = StartTime + index * SampleInterval;
-            return ret;
+            return StartTime + index * SampleInterval;
         }
 
         /// <summary>

@@ -47,25 +47,19 @@ namespace C2BrowserApp.Controllers
         [Microsoft.AspNetCore.Mvc.HttpGet("GetSerialNumber")]
         public string GetSerialNumber()
         {
-            string res = string.Empty;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.GetSerialNumber();
-            return res;
+            return C2.GetSerialNumber();
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("Attach")]
         public int Attach(ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.Attach(port);
-            return res;
+            return C2.Attach(port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("Detach")]
         public int Detach(ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
-            res = C2.Detach(port);
-            return res;
+            return C2.Detach(port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetPDMessages")]
         public ActionResult<List<PDMessage>> GetPDMessages(ControllerPort port = ControllerPort.PortA)
@@ -78,23 +72,17 @@ namespace C2BrowserApp.Controllers
         [Microsoft.AspNetCore.Mvc.HttpGet("GetMeasurementValue")]
         public double GetMeasurementValue(MeasurementChannel channel, double dTimeInSeconds)
         {
-            double res = 0.0;
-            res = C2.GetMeasurementValue(channel, dTimeInSeconds);
-            return res;
+            return C2.GetMeasurementValue(channel, dTimeInSeconds);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetPresentMeasurementValue")]
         public double GetPresentMeasurementValue(MeasurementChannel channel)
         {
-            double res = 0.0;
-            res = C2.GetPresentMeasurementValue(channel);
-            return res;
+            return C2.GetPresentMeasurementValue(channel);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("StartCapture")]
         public int StartCapture(List<MeasurementChannel> listOfMeasurementChannel = null, int subSamplingRatio = 1000, bool enCableDrop = false, bool bEnableLSADC = true, bool bEnableCCLine = true, int socBufferSize = 1)
         {
-            int res = 0;
-            res = C2.StartCapture(listOfMeasurementChannel, subSamplingRatio, enCableDrop, bEnableLSADC, bEnableCCLine, socBufferSize);
-            return res;
+            return C2.StartCapture(listOfMeasurementChannel, subSamplingRatio, enCableDrop, bEnableLSADC, bEnableCCLine, socBufferSize);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("StopCapture")]
         public int StopCapture(int timeOutInMilliSec = 2000, bool saveCapture = false)
@@ -153,66 +141,50 @@ namespace C2BrowserApp.Controllers
         [Microsoft.AspNetCore.Mvc.HttpGet("GetConnectionStatus")]
         public int GetConnectionStatus()
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.GetConnectionStatus();
-            return res;
+            return C2.GetConnectionStatus();
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetCommandExecutionStatus")]
         public int GetCommandExecutionStatus()
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.GetCommandExecutionStatus();
-            return res;
+            return C2.GetCommandExecutionStatus();
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetCaptureStatus")]
         public int GetCaptureStatus()
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.GetCaptureStatus();
-            return res;
+            return C2.GetCaptureStatus();
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetPdStatus")]
         public int GetPdStatus(ControllerPort port = ControllerPort.PortA)
         {
-            int result = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            result = C2.GetPdStatus(port);
-            return result;
+            return C2.GetPdStatus(port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetControllerMode")]
         public ControllerMode GetControllerMode(ControllerPort port = ControllerPort.PortA)
         {
-            ControllerMode res = ControllerMode.PD_MODE;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.GetControllerMode(port);
-            return res;
+            return C2.GetControllerMode(port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetDutSourceCapability")]
         public NorveVo.SourceCapability GetDutSourceCapability(ControllerPort port = ControllerPort.PortA)
         {
-            NorveVo.SourceCapability res = null;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.GetDutSourceCapability(port);
-            return res;
+            return C2.GetDutSourceCapability(port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetDutSinkCapability")]
         public NorveVo.SinkCapability GetDutSinkCapability(ControllerPort port = ControllerPort.PortA)
         {
-            NorveVo.SinkCapability res =null;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.GetDutSinkCapability(port);
-            return res;
+            return C2.GetDutSinkCapability(port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetCableCapability")]
         public NorveVo.VendorDefinedMessage GetCableCapability(ControllerPort port = ControllerPort.PortA)
         {
-            NorveVo.VendorDefinedMessage res =null;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.GetCableCapability(port);
-            return res;
+            return C2.GetCableCapability(port);
         }
         /// <summary>
         /// A complex PDMessage parameter on a GET action is bound by ASP.NET Core's rules for
@@ -221,44 +193,34 @@ namespace C2BrowserApp.Controllers
         [Microsoft.AspNetCore.Mvc.HttpGet("GetSourceCapabilityFromPDMessageObject")]
         public NorveVo.SourceCapability GetSourceCapabilityFromPDMessageObject(PDMessage pdMsg, ControllerPort port = ControllerPort.PortA)
         {
-            NorveVo.SourceCapability res = null;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.GetSourceCapabilityFromPDMessageObject(pdMsg, port);
-            return res;
+            return C2.GetSourceCapabilityFromPDMessageObject(pdMsg, port);
         }
 
         [Microsoft.AspNetCore.Mvc.HttpGet("SetRpValue")]
         public int SetRpValue(RpValue rpValue, ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetRpValue(rpValue, port);
-            return res;
+            return C2.SetRpValue(rpValue, port);
         }
 
         [Microsoft.AspNetCore.Mvc.HttpGet("SetControllerMode")]
         public int SetControllerMode(ControllerMode mode = ControllerMode.SINK_MODE, ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetControllerMode(mode, port);
-            return res;
+            return C2.SetControllerMode(mode, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetSinkRequestMessage")]
         public int SetSinkRequestMessage(ControllerPort port=ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetSinkRequestMessage(C2ApiLib.objreqmsg, port);
-            return res;
+            return C2.SetSinkRequestMessage(C2ApiLib.objreqmsg, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetSourceCapability")]
         public int SetSourceCapability(ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetSourceCapability(C2ApiLib.objsourcecap, port);
-            return res;
+            return C2.SetSourceCapability(C2ApiLib.objsourcecap, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetTesterVBUSCapacitance")]
         public void SetTesterVBUSCapacitance(Tester_VBus_Capacitance capacitance)
@@ -270,140 +232,106 @@ namespace C2BrowserApp.Controllers
         [Microsoft.AspNetCore.Mvc.HttpGet("SetSinkCapability")]
         public int SetSinkCapability(ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetSinkCapability(C2ApiLib.objsinkcap, port);
-            return res;
+            return C2.SetSinkCapability(C2ApiLib.objsinkcap, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SendPdoRequestMessage")]
         public int SendPdoRequestMessage(ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SendPdoRequestMessage(C2ApiLib.objreqmsg, port);
-            return res;
+            return C2.SendPdoRequestMessage(C2ApiLib.objreqmsg, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SendVendorDefinedMessage")]
         public int SendVendorDefinedMessage(SOP_TYPE sopType = SOP_TYPE.SOP, ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SendVendorDefinedMessage(C2ApiLib.objVendDef, sopType, port);
-            return res;
+            return C2.SendVendorDefinedMessage(C2ApiLib.objVendDef, sopType, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetVendorDefinedMessageResponse")]
         public int SetVendorDefinedMessageResponse(VDM_CMD cmdType, SOP_TYPE sopType = SOP_TYPE.SOP, ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetVendorDefinedMessageResponse(cmdType, C2ApiLib.objVendDef, sopType, port);
-            return res;
+            return C2.SetVendorDefinedMessageResponse(cmdType, C2ApiLib.objVendDef, sopType, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetSourceCapabilityExtended")]
         public int SetSourceCapabilityExtended(ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetSourceCapabilityExtended(C2ApiLib.objsourcecapextdmsg, port);
-            return res;
+            return C2.SetSourceCapabilityExtended(C2ApiLib.objsourcecapextdmsg, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetSinkCapabilityExtended")]
         public int SetSinkCapabilityExtended(ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetSinkCapabilityExtended(C2ApiLib.objsinkcapextdmsg, port);
-            return res;
+            return C2.SetSinkCapabilityExtended(C2ApiLib.objsinkcapextdmsg, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SendControlMessage")]
         public int SendControlMessage(MsgType msg, ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SendControlMessage(msg, port);
-            return res;
+            return C2.SendControlMessage(msg, port);
         }
 
         [Microsoft.AspNetCore.Mvc.HttpGet("ConfigureControlMessageResponse")]
         public int ConfigureControlMessageResponse(MsgType receivedMessageType, ResponderMessageType responseMessageType, ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.ConfigureControlMessageResponse(receivedMessageType, responseMessageType, port);
-            return res;
+            return C2.ConfigureControlMessageResponse(receivedMessageType, responseMessageType, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetBatteryStatusMessage")]
         public int SetBatteryStatusMessage(NorveVo.BatteryStatusMesaage batteryStatusMesaage, BatteryStatus batteryStatus, bool InvalidBatteryReference = false, bool BatteryisPresent = false, double BatteryPresentCapacity = 0.0, ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetBatteryStatusMessage(batteryStatusMesaage, batteryStatus, InvalidBatteryReference, BatteryisPresent, BatteryPresentCapacity, port);
-            return res;
+            return C2.SetBatteryStatusMessage(batteryStatusMesaage, batteryStatus, InvalidBatteryReference, BatteryisPresent, BatteryPresentCapacity, port);
         }
 
         [Microsoft.AspNetCore.Mvc.HttpGet("UseTesterCable")]
         public int UseTesterCable(ControllerPort port = ControllerPort.PortA, EmulateCableOn emulateCableOn = EmulateCableOn.SourcePort)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.UseTesterCable(C2ApiLib.objVendDef, port, emulateCableOn);
-            return res;
+            return C2.UseTesterCable(C2ApiLib.objVendDef, port, emulateCableOn);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("UseTypeCCable")]
         public int UseTypeCCable(ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.UseTypeCCable(port);
-            return res;
+            return C2.UseTypeCCable(port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetVbusVoltage")]
         public int SetVbusVoltage(double voltageInVolt, double currentLimitInAmps, ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetVbusVoltage(voltageInVolt, currentLimitInAmps, port);
-            return res;
+            return C2.SetVbusVoltage(voltageInVolt, currentLimitInAmps, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetEloadCurrent")]
         public int SetEloadCurrent(double voltageInVolts, double maxCurrentInAmps, SwitchState state, EloadChannel channel, ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetEloadCurrent(voltageInVolts, maxCurrentInAmps, state, channel, port);
-            return res;
+            return C2.SetEloadCurrent(voltageInVolts, maxCurrentInAmps, state, channel, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetEloadCurrentRange")]
         public int SetEloadCurrentRange(double LoadStart_Amps, double LoadStop_Amps, int LoadStep_MilliAmps, int StepIntervalMilliSec, EloadMode LoadMode, double LoadStopCondition_VoltageDropMin_Volts, EloadChannel channel, ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetEloadCurrentRange(LoadStart_Amps, LoadStop_Amps, LoadStep_MilliAmps, StepIntervalMilliSec, LoadMode, LoadStopCondition_VoltageDropMin_Volts, channel, port);
-            return res;
+            return C2.SetEloadCurrentRange(LoadStart_Amps, LoadStop_Amps, LoadStep_MilliAmps, StepIntervalMilliSec, LoadMode, LoadStopCondition_VoltageDropMin_Volts, channel, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetEloadState")]
         public int SetEloadState(EloadChannel channel, SwitchState state, ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetEloadState(channel, state, port);
-            return res;
+            return C2.SetEloadState(channel, state, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetVbusSwitch")]
         public int SetVbusSwitch(SwitchState state)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetVbusSwitch(state);
-            return res;
+            return C2.SetVbusSwitch(state);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetNotToSendRequestMessageResponse")]
         public int SetNotToSendRequestMessageResponse(MsgType msgType, bool dontSendResponse, ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetNotToSendRequestMessageResponse(msgType, dontSendResponse, port);
-            return res;
+            return C2.SetNotToSendRequestMessageResponse(msgType, dontSendResponse, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("CreatePlotDisplayList")]
         public List<MeasurementChannel> CreatePlotDisplayList(MeasurementChannel channel = MeasurementChannel.IA)
@@ -424,58 +352,44 @@ namespace C2BrowserApp.Controllers
         [Microsoft.AspNetCore.Mvc.HttpGet("SetTesterAsQuickChargeSink")]
         public int SetTesterAsQuickChargeSink(bool enableQCMode, bool enablePDSupportInQCMode)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetTesterAsQuickChargeSink(enableQCMode, enablePDSupportInQCMode);
-            return res;
+            return C2.SetTesterAsQuickChargeSink(enableQCMode, enablePDSupportInQCMode);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetQCVoltageChangeRequest")]
         public int SetQCVoltageChangeRequest(int Voltage)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetQCVoltageChangeRequest(Voltage);
-            return res;
+            return C2.SetQCVoltageChangeRequest(Voltage);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetBISTSharedTestEntryMode")]
         public bool SetBISTSharedTestEntryMode(BIST_TYPE bistType = BIST_TYPE.BIST_SHARED_TEST_ENTRY, SOP_TYPE sopType = SOP_TYPE.SOP)
         {
-            bool res = false;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetBISTSharedTestEntryMode(bistType, sopType);
-            return res;
+            return C2.SetBISTSharedTestEntryMode(bistType, sopType);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetBISTSharedTestExitMode")]
         public bool SetBISTSharedTestExitMode(BIST_TYPE bistType = BIST_TYPE.BIST_SHARED_TEST_ENTRY, SOP_TYPE sopType = SOP_TYPE.SOP)
         {
-            bool res = false;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetBISTSharedTestExitMode(bistType, sopType);
-            return res;
+            return C2.SetBISTSharedTestExitMode(bistType, sopType);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetSnifferMode")]
         public int SetSnifferMode(bool enableSnifferMode, bool IsBRIVATRA_SPL_TestCable_UsedOnBothC2Ports = false)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetSnifferMode(enableSnifferMode, IsBRIVATRA_SPL_TestCable_UsedOnBothC2Ports);
-            return res;
+            return C2.SetSnifferMode(enableSnifferMode, IsBRIVATRA_SPL_TestCable_UsedOnBothC2Ports);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetQCVoltageIncrementRequest_200mV")]
         public int SetQCVoltageIncrementRequest_200mV()
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetQCVoltageIncrementRequest_200mV();
-            return res;
+            return C2.SetQCVoltageIncrementRequest_200mV();
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("SetQCVoltageDecrementRequest_200mV")]
         public int SetQCVoltageDecrementRequest_200mV()
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetQCVoltageDecrementRequest_200mV();
-            return res;
+            return C2.SetQCVoltageDecrementRequest_200mV();
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("WaitFor")]
         public void WaitFor(int waitTimeMilli)
@@ -498,26 +412,20 @@ namespace C2BrowserApp.Controllers
         [Microsoft.AspNetCore.Mvc.HttpGet("SetVconnLoadCurrent")]
         public int SetVconnLoadCurrent(double Vconn_Current, VCONNLoading vCONNLoading = VCONNLoading.VCONN_LOAD_CURRENT_100mA, ControllerPort port = ControllerPort.PortA)
         {
-            int res = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.SetVconnLoadCurrent(Vconn_Current, vCONNLoading, port);
-            return res;
+            return C2.SetVconnLoadCurrent(Vconn_Current, vCONNLoading, port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetTotalPDMessageCount")]
         public int GetTotalPDMessageCount(ControllerPort port=ControllerPort.PortA)
         {
-            int MessageCount = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            MessageCount = C2.GetTotalPDMessageCount(port);
-            return MessageCount;
+            return C2.GetTotalPDMessageCount(port);
         }
         [Microsoft.AspNetCore.Mvc.HttpGet("GetPDMessageFromIndex")]
         public PDMessage GetPDMessageFromIndex(int iMsgInd, ControllerPort port = ControllerPort.PortA)
         {
-            PDMessage res = null;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            res = C2.GetPDMessageFromIndex(iMsgInd, port);
-            return res;
+            return C2.GetPDMessageFromIndex(iMsgInd, port);
         }
         /// <summary>
         /// This and ClearPlotDisplayList answer only HTTP DELETE, unlike every other action here,
@@ -526,10 +434,8 @@ namespace C2BrowserApp.Controllers
         [Microsoft.AspNetCore.Mvc.HttpDelete("ClearPDMessages")]
         public int ClearPDMessages(ControllerPort port = ControllerPort.PortA)
         {
-            int result = 0;
             AppFrameWork.FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.DebugLogs, System.Reflection.MethodBase.GetCurrentMethod().Name + " - Start");
-            result = C2.ClearPDMessages(port);
-            return result;
+            return C2.ClearPDMessages(port);
         }
         [Microsoft.AspNetCore.Mvc.HttpDelete("ClearPlotDisplayList")]
         public List<MeasurementChannel> ClearPlotDisplayList()

@@ -91,9 +91,7 @@ namespace C2BrowserApp.Controllers
         {
             //For generating user report
             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Break, "##########" + ModuleHelper.CurrentReportFilePath, DebLogIdentifier.Data);
-            string fileName = "";
-            fileName = Path.GetFileName(ModuleHelper.CurrentReportFilePath);
-            return fileName;
+            return Path.GetFileName(ModuleHelper.CurrentReportFilePath);
         }
 
         [HttpGet("GetResultsFolderName")]

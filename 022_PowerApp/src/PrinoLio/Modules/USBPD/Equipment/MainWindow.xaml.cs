@@ -84,13 +84,11 @@ namespace PrinoLio.Modules.USBPD.Equipment
             query = query + "\n";
             try
             {
-                string Result = "";
                 Connect();
                 m_VisaObject.Clear();
                 m_VisaObject.WriteString(query);
                 System.Threading.Thread.Sleep(QueryDelay);
-                Result = m_VisaObject.ReadString();
-                return Result;
+                return m_VisaObject.ReadString();
             }
             catch (Exception ex)
             {
