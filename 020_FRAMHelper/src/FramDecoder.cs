@@ -19,21 +19,21 @@ namespace FRAMHelper
 
             try
             {
-                List<RowData> values1 = new List<RowData>();
+                List<RowData> decodedRows = new List<RowData>();
 
                 foreach (string value in values)
                 {
                     RowData tempFramData = DecodeEachRow(value);
                     if (tempFramData != null)
                     {
-                        values1.Add(tempFramData);
+                        decodedRows.Add(tempFramData);
                     }
 
                     else
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SilentMode, $"Error: {value}", DebLogIdentifier.None);
 
                 }
-                framData = DecodeEachBlock(values1);
+                framData = DecodeEachBlock(decodedRows);
             }
             catch (Exception ex)
             {
@@ -139,7 +139,7 @@ namespace FRAMHelper
                 List<RowData> rowDataList = new List<RowData>();
                 for (int i = 0; i < framDataList.Count; i++)
                 {
-                    List<RowData> tempList = new List<RowData>();
+                    List<RowData> blockRows = new List<RowData>();
                     // start block is hardcoded. keep this in all frm csv files
 
                     if (framDataList[i].FramID == "BLOCK_START")
@@ -149,11 +149,11 @@ namespace FRAMHelper
                         framBlock = framDataList[i + 1].FramBlockNumber;
                         framID = framDataList[i + 1].FramID;
 
-                        tempList.Clear();
+                        blockRows.Clear();
                         while (i < framDataList.Count)
                         {
                             framDataList[i].FramBlockNumber = framBlock;
-                            tempList.Add(framDataList[i]);
+                            blockRows.Add(framDataList[i]);
 
                             // stop at the last item, or when the next item ends the block
                             if ((i + 1 >= framDataList.Count) || (framDataList[i + 1].FramID == "END_FRAM") || (framDataList[i + 1].FramID == "BLOCK_START"))
@@ -162,12 +162,12 @@ namespace FRAMHelper
                             }
                             i++;
                         }
-                        framData.Add(new FramBlockDetails() { ID = framID, Index = framBlock }, tempList);
+                        framData.Add(new FramBlockDetails() { ID = framID, Index = framBlock }, blockRows);
                     }
                     else if (framDataList[i].FramID.Contains("ID") || framDataList[i].FramID.Contains("CHECK") || framDataList[i].FramID.Contains("LENGTH"))
                     {
                         //check if it is id or check or length
-                        tempList.Clear();
+                        blockRows.Clear();
 
                         framID = framDataList[i].FramID;
                         while (i < framDataList.Count)
@@ -175,27 +175,27 @@ namespace FRAMHelper
                             // Header-type rows (ID, CHECK, LENGTH) are grouped as one unnumbered
                             // block with index -1.
                             framDataList[i].FramBlockNumber = -1;
-                            tempList.Add(framDataList[i]);
+                            blockRows.Add(framDataList[i]);
 
                             // stop at the last item, or when the next item ends the group
                             if ((i + 1 >= framDataList.Count) || (framDataList[i + 1].FramID == "END_FRAM") || (framDataList[i + 1].FramID == "BLOCK_START"))
                                 break;
                             i++;
                         }
-                        framData.Add(new FramBlockDetails() { ID = framID, Index = -1 }, tempList);
+                        framData.Add(new FramBlockDetails() { ID = framID, Index = -1 }, blockRows);
                     }
 
                     else if (framDataList[i].FramID.Contains("END_FRAM"))
                     {
-                        tempList.Clear();
+                        blockRows.Clear();
 
                         // The END_FRAM row is added three times so its bytes appear three times in
                         // the image, and the three rows after it are skipped.
-                        tempList.Add(framDataList[i]);
-                        tempList.Add(framDataList[i]);
-                        tempList.Add(framDataList[i]);
+                        blockRows.Add(framDataList[i]);
+                        blockRows.Add(framDataList[i]);
+                        blockRows.Add(framDataList[i]);
 
-                        framData.Add(new FramBlockDetails() { ID = framDataList[i].FramID, Index = -2 }, tempList);
+                        framData.Add(new FramBlockDetails() { ID = framDataList[i].FramID, Index = -2 }, blockRows);
                         i += 3;
                     }
 
