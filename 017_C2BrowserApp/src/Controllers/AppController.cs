@@ -63,7 +63,7 @@ namespace C2BrowserApp.Controllers
         [HttpPut("PutAppMode/{isAppModeCts}")]
         public void PutAppMode(bool isAppModeCts)
         {
-            FWAppObj.FWHost.Host_APIState = Convert.ToBoolean(isAppModeCts);
+            FWAppObj.FWHost.Host_APIState = isAppModeCts;
             // The request is held for 2 s after the mode changes, so callers see the new state
             // only once the call returns.
             Thread.Sleep(2000);
