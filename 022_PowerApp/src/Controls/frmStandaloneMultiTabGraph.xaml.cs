@@ -69,33 +69,33 @@ namespace PowerApp.Controls
                     // match none.
                     if (vB.GetType() == typeof(usrFLIRControl))
                     {
-                        var f = (vB as usrFLIRControl).Tag as FLIRRuntime;
-                        f.Chrt1_OnLineColorChanged(sender, e);
+                        var equipmentRuntime = (vB as usrFLIRControl).Tag as FLIRRuntime;
+                        equipmentRuntime.Chrt1_OnLineColorChanged(sender, e);
                     }
                     if (vB.GetType() == typeof(usrModularStreamControl))
                     {
-                        var f = (vB as usrModularStreamControl).Tag as ModularStreamRuntime;
-                        f.Chrt1_OnLineColorChanged(sender, e);
+                        var equipmentRuntime = (vB as usrModularStreamControl).Tag as ModularStreamRuntime;
+                        equipmentRuntime.Chrt1_OnLineColorChanged(sender, e);
                     }
                     if (vB.GetType() == typeof(usrBRIVATRABatteryControl))
                     {
-                        var f = (vB as usrBRIVATRABatteryControl).Tag as BRIVATRABatteryMonitorRuntime;
-                        f.Chrt1_OnLineColorChanged(sender, e);
+                        var equipmentRuntime = (vB as usrBRIVATRABatteryControl).Tag as BRIVATRABatteryMonitorRuntime;
+                        equipmentRuntime.Chrt1_OnLineColorChanged(sender, e);
                     }
                     if (vB.GetType() == typeof(usrBRIVATRABatteryControlHTML5))
                     {
-                        var f = (vB as usrBRIVATRABatteryControlHTML5).Tag as BRIVATRABatteryMonitorRuntimeHTML5;
-                        f.Chrt1_OnLineColorChanged(sender, e);
+                        var equipmentRuntime = (vB as usrBRIVATRABatteryControlHTML5).Tag as BRIVATRABatteryMonitorRuntimeHTML5;
+                        equipmentRuntime.Chrt1_OnLineColorChanged(sender, e);
                     }
                     if (vB.GetType() == typeof(usrInstekAPE7100Control))
                     {
-                        var f = (vB as usrInstekAPE7100Control).Tag as InstekAPE7100Runtime;
-                        f.Chrt1_OnLineColorChanged(sender, e);
+                        var equipmentRuntime = (vB as usrInstekAPE7100Control).Tag as InstekAPE7100Runtime;
+                        equipmentRuntime.Chrt1_OnLineColorChanged(sender, e);
                     }
                     if (vB.GetType() == typeof(usrInstekGPM8213Control))
                     {
-                        var f = (vB as usrInstekGPM8213Control).Tag as InstekGPM8213Runtime;
-                        f.Chrt1_OnLineColorChanged(sender, e);
+                        var equipmentRuntime = (vB as usrInstekGPM8213Control).Tag as InstekGPM8213Runtime;
+                        equipmentRuntime.Chrt1_OnLineColorChanged(sender, e);
                     }
                 }
             }
@@ -117,10 +117,10 @@ namespace PowerApp.Controls
             {
                 if (vB.GetType() == typeof(usrFLIRControl))
                 {
-                    var f = (vB as usrFLIRControl).Tag as FLIRRuntime;
+                    var equipmentRuntime = (vB as usrFLIRControl).Tag as FLIRRuntime;
                     // A null Tag, or a Tag of another runtime type, throws NullReferenceException
                     // here; unlike the colour handler, nothing catches it.
-                    if (f.IsStart == true)
+                    if (equipmentRuntime.IsStart == true)
                     {
                         isAllStopped = false;
                         break;
@@ -128,8 +128,8 @@ namespace PowerApp.Controls
                 }
                 else if (vB.GetType() == typeof(usrModularStreamControl))
                 {
-                    var f = (vB as usrModularStreamControl).Tag as ModularStreamRuntime;
-                    if (f.IsStart == true)
+                    var equipmentRuntime = (vB as usrModularStreamControl).Tag as ModularStreamRuntime;
+                    if (equipmentRuntime.IsStart == true)
                     {
                         isAllStopped = false;
                         break;
@@ -139,8 +139,8 @@ namespace PowerApp.Controls
                 {
                     // The two BRIVATRA battery runtimes expose a lowercase isStart, which is why
                     // this branch differs from the others.
-                    var f = (vB as usrBRIVATRABatteryControl).Tag as BRIVATRABatteryMonitorRuntime;
-                    if (f.isStart == true)
+                    var equipmentRuntime = (vB as usrBRIVATRABatteryControl).Tag as BRIVATRABatteryMonitorRuntime;
+                    if (equipmentRuntime.isStart == true)
                     {
                         isAllStopped = false;
                         break;
@@ -148,8 +148,8 @@ namespace PowerApp.Controls
                 }
                 else if (vB.GetType() == typeof(usrBRIVATRABatteryControlHTML5))
                 {
-                    var f = (vB as usrBRIVATRABatteryControlHTML5).Tag as BRIVATRABatteryMonitorRuntimeHTML5;
-                    if (f.isStart == true)
+                    var equipmentRuntime = (vB as usrBRIVATRABatteryControlHTML5).Tag as BRIVATRABatteryMonitorRuntimeHTML5;
+                    if (equipmentRuntime.isStart == true)
                     {
                         isAllStopped = false;
                         break;
@@ -157,8 +157,8 @@ namespace PowerApp.Controls
                 }
                 else if (vB.GetType() == typeof(usrInstekAPE7100Control))
                 {
-                    var f = (vB as usrInstekAPE7100Control).Tag as InstekAPE7100Runtime;
-                    if (f.IsStart == true)
+                    var equipmentRuntime = (vB as usrInstekAPE7100Control).Tag as InstekAPE7100Runtime;
+                    if (equipmentRuntime.IsStart == true)
                     {
                         isAllStopped = false;
                         break;
@@ -166,8 +166,8 @@ namespace PowerApp.Controls
                 }
                 else if (vB.GetType() == typeof(usrInstekGPM8213Control))
                 {
-                    var f = (vB as usrInstekGPM8213Control).Tag as InstekGPM8213Runtime;
-                    if (f.IsStart == true)
+                    var equipmentRuntime = (vB as usrInstekGPM8213Control).Tag as InstekGPM8213Runtime;
+                    if (equipmentRuntime.IsStart == true)
                     {
                         isAllStopped = false;
                         break;
@@ -219,33 +219,33 @@ namespace PowerApp.Controls
             {
                 if (vB.GetType() == typeof(usrFLIRControl))
                 {
-                    var f = (vB as usrFLIRControl).Tag as PowerAppEquipmentBase;
-                    listControls.Add(f);
+                    var equipmentRuntime = (vB as usrFLIRControl).Tag as PowerAppEquipmentBase;
+                    listControls.Add(equipmentRuntime);
                 }
                 if (vB.GetType() == typeof(usrModularStreamControl))
                 {
-                    var f = (vB as usrModularStreamControl).Tag as PowerAppEquipmentBase;
-                    listControls.Add(f);
+                    var equipmentRuntime = (vB as usrModularStreamControl).Tag as PowerAppEquipmentBase;
+                    listControls.Add(equipmentRuntime);
                 }
                 if (vB.GetType() == typeof(usrBRIVATRABatteryControl))
                 {
-                    var f = (vB as usrBRIVATRABatteryControl).Tag as PowerAppEquipmentBase;
-                    listControls.Add(f);
+                    var equipmentRuntime = (vB as usrBRIVATRABatteryControl).Tag as PowerAppEquipmentBase;
+                    listControls.Add(equipmentRuntime);
                 }
                 if (vB.GetType() == typeof(usrBRIVATRABatteryControlHTML5))
                 {
-                    var f = (vB as usrBRIVATRABatteryControlHTML5).Tag as PowerAppEquipmentBase;
-                    listControls.Add(f);
+                    var equipmentRuntime = (vB as usrBRIVATRABatteryControlHTML5).Tag as PowerAppEquipmentBase;
+                    listControls.Add(equipmentRuntime);
                 }
                 if (vB.GetType() == typeof(usrInstekAPE7100Control))
                 {
-                    var f = (vB as usrInstekAPE7100Control).Tag as PowerAppEquipmentBase;
-                    listControls.Add(f);
+                    var equipmentRuntime = (vB as usrInstekAPE7100Control).Tag as PowerAppEquipmentBase;
+                    listControls.Add(equipmentRuntime);
                 }
                 if (vB.GetType() == typeof(usrInstekGPM8213Control))
                 {
-                    var f = (vB as usrInstekGPM8213Control).Tag as PowerAppEquipmentBase;
-                    listControls.Add(f);
+                    var equipmentRuntime = (vB as usrInstekGPM8213Control).Tag as PowerAppEquipmentBase;
+                    listControls.Add(equipmentRuntime);
                 }
             }
             dlg.PopulatePanelOfOptions(listControls); // PopulatePanelOfOptions
@@ -282,52 +282,52 @@ namespace PowerApp.Controls
             {
                 if (vB.GetType() == typeof(usrFLIRControl))
                 {
-                    var f = (vB as usrFLIRControl).Tag as FLIRRuntime;
-                    if (f.FormDisplay == 2 && f.GetEquipmentConnectionStatus() && f.IsStart == false)
+                    var equipmentRuntime = (vB as usrFLIRControl).Tag as FLIRRuntime;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.GetEquipmentConnectionStatus() && equipmentRuntime.IsStart == false)
                     {
-                        f.StartRun();
+                        equipmentRuntime.StartRun();
                     }
                 }
                 else if (vB.GetType() == typeof(usrModularStreamControl))
                 {
-                    var f = (vB as usrModularStreamControl).Tag as ModularStreamRuntime;
-                    if (f.FormDisplay == 2 && f.GetEquipmentConnectionStatus() && f.IsStart == false)
+                    var equipmentRuntime = (vB as usrModularStreamControl).Tag as ModularStreamRuntime;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.GetEquipmentConnectionStatus() && equipmentRuntime.IsStart == false)
                     {
-                        f.StartRun();
+                        equipmentRuntime.StartRun();
                     }
                 }
                 else if (vB.GetType() == typeof(usrBRIVATRABatteryControl))
                 {
-                    var f = (vB as usrBRIVATRABatteryControl).Tag as BRIVATRABatteryMonitorRuntime;
+                    var equipmentRuntime = (vB as usrBRIVATRABatteryControl).Tag as BRIVATRABatteryMonitorRuntime;
                     // The BRIVATRA runtimes are checked by isEnabled instead of a live connection
                     // query.
-                    if (f.FormDisplay == 2 && f.isEnabled == true && f.isStart == false)
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.isEnabled == true && equipmentRuntime.isStart == false)
                     {
-                        f.StartRun();
+                        equipmentRuntime.StartRun();
                     }
                 }
                 else if (vB.GetType() == typeof(usrBRIVATRABatteryControlHTML5))
                 {
-                    var f = (vB as usrBRIVATRABatteryControlHTML5).Tag as BRIVATRABatteryMonitorRuntimeHTML5;
-                    if (f.FormDisplay == 2 && f.isEnabled == true && f.isStart == false)
+                    var equipmentRuntime = (vB as usrBRIVATRABatteryControlHTML5).Tag as BRIVATRABatteryMonitorRuntimeHTML5;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.isEnabled == true && equipmentRuntime.isStart == false)
                     {
-                        f.StartRun();
+                        equipmentRuntime.StartRun();
                     }
                 }
                 else if (vB.GetType() == typeof(usrInstekAPE7100Control))
                 {
-                    var f = (vB as usrInstekAPE7100Control).Tag as InstekAPE7100Runtime;
-                    if (f.FormDisplay == 2 && f.GetEquipmentConnectionStatus() && f.IsStart == false)
+                    var equipmentRuntime = (vB as usrInstekAPE7100Control).Tag as InstekAPE7100Runtime;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.GetEquipmentConnectionStatus() && equipmentRuntime.IsStart == false)
                     {
-                        f.StartRun();
+                        equipmentRuntime.StartRun();
                     }
                 }
                 else if (vB.GetType() == typeof(usrInstekGPM8213Control))
                 {
-                    var f = (vB as usrInstekGPM8213Control).Tag as InstekGPM8213Runtime;
-                    if (f.FormDisplay == 2 && f.GetEquipmentConnectionStatus() && f.IsStart == false)
+                    var equipmentRuntime = (vB as usrInstekGPM8213Control).Tag as InstekGPM8213Runtime;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.GetEquipmentConnectionStatus() && equipmentRuntime.IsStart == false)
                     {
-                        f.StartRun();
+                        equipmentRuntime.StartRun();
                     }
                 }
             }
@@ -343,18 +343,18 @@ namespace PowerApp.Controls
             {
                 if (vB.GetType() == typeof(usrFLIRControl))
                 {
-                    var f = (vB as usrFLIRControl).Tag as FLIRRuntime;
+                    var equipmentRuntime = (vB as usrFLIRControl).Tag as FLIRRuntime;
                     // Disconnected or disabled instruments never match, even if the name is right,
                     // so a running but disconnected instrument cannot be stopped here.
-                    if (f.FormDisplay == 2 && f.GetEquipmentConnectionStatus() && f.ITEM_NAME == itemToPlay)
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.GetEquipmentConnectionStatus() && equipmentRuntime.ITEM_NAME == itemToPlay)
                     {
-                        if (f.IsStart == false)
+                        if (equipmentRuntime.IsStart == false)
                         {
-                            f.StartRun();
+                            equipmentRuntime.StartRun();
                         }
                         else
                         {
-                            f.StopRun();
+                            equipmentRuntime.StopRun();
                         }
                         // Ends the loop after the first match, so a later control with the same
                         // name is never reached.
@@ -363,80 +363,80 @@ namespace PowerApp.Controls
                 }
                 else if (vB.GetType() == typeof(usrModularStreamControl))
                 {
-                    var f = (vB as usrModularStreamControl).Tag as ModularStreamRuntime;
-                    if (f.FormDisplay == 2 && f.GetEquipmentConnectionStatus() && f.ITEM_NAME == itemToPlay)
+                    var equipmentRuntime = (vB as usrModularStreamControl).Tag as ModularStreamRuntime;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.GetEquipmentConnectionStatus() && equipmentRuntime.ITEM_NAME == itemToPlay)
                     {
-                        if (f.IsStart == false)
+                        if (equipmentRuntime.IsStart == false)
                         {
-                            f.StartRun();
+                            equipmentRuntime.StartRun();
                         }
                         else
                         {
-                            f.StopRun();
+                            equipmentRuntime.StopRun();
                         }
                         break;
                     }
                 }
                 else if (vB.GetType() == typeof(usrBRIVATRABatteryControl))
                 {
-                    var f = (vB as usrBRIVATRABatteryControl).Tag as BRIVATRABatteryMonitorRuntime;
-                    if (f.FormDisplay == 2 && f.isEnabled == true && f.ITEM_NAME == itemToPlay)
+                    var equipmentRuntime = (vB as usrBRIVATRABatteryControl).Tag as BRIVATRABatteryMonitorRuntime;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.isEnabled == true && equipmentRuntime.ITEM_NAME == itemToPlay)
                     {
-                        if (f.isStart == false)
+                        if (equipmentRuntime.isStart == false)
                         {
-                            f.StartRun();
+                            equipmentRuntime.StartRun();
                         }
                         else
                         {
-                            f.StopRun();
+                            equipmentRuntime.StopRun();
                         }
                         break;
                     }
                 }
                 else if (vB.GetType() == typeof(usrBRIVATRABatteryControlHTML5))
                 {
-                    var f = (vB as usrBRIVATRABatteryControlHTML5).Tag as BRIVATRABatteryMonitorRuntimeHTML5;
-                    if (f.FormDisplay == 2 && f.isEnabled == true && f.ITEM_NAME == itemToPlay)
+                    var equipmentRuntime = (vB as usrBRIVATRABatteryControlHTML5).Tag as BRIVATRABatteryMonitorRuntimeHTML5;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.isEnabled == true && equipmentRuntime.ITEM_NAME == itemToPlay)
                     {
-                        if (f.isStart == false)
+                        if (equipmentRuntime.isStart == false)
                         {
-                            f.StartRun();
+                            equipmentRuntime.StartRun();
                         }
                         else
                         {
-                            f.StopRun();
+                            equipmentRuntime.StopRun();
                         }
                         break;
                     }
                 }
                 else if (vB.GetType() == typeof(usrInstekAPE7100Control))
                 {
-                    var f = (vB as usrInstekAPE7100Control).Tag as InstekAPE7100Runtime;
-                    if (f.FormDisplay == 2 && f.GetEquipmentConnectionStatus() && f.ITEM_NAME == itemToPlay)
+                    var equipmentRuntime = (vB as usrInstekAPE7100Control).Tag as InstekAPE7100Runtime;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.GetEquipmentConnectionStatus() && equipmentRuntime.ITEM_NAME == itemToPlay)
                     {
-                        if (f.IsStart == false)
+                        if (equipmentRuntime.IsStart == false)
                         {
-                            f.StartRun();
+                            equipmentRuntime.StartRun();
                         }
                         else
                         {
-                            f.StopRun();
+                            equipmentRuntime.StopRun();
                         }
                         break;
                     }
                 }
                 else if (vB.GetType() == typeof(usrInstekGPM8213Control))
                 {
-                    var f = (vB as usrInstekGPM8213Control).Tag as InstekGPM8213Runtime;
-                    if (f.FormDisplay == 2 && f.GetEquipmentConnectionStatus() && f.ITEM_NAME == itemToPlay)
+                    var equipmentRuntime = (vB as usrInstekGPM8213Control).Tag as InstekGPM8213Runtime;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.GetEquipmentConnectionStatus() && equipmentRuntime.ITEM_NAME == itemToPlay)
                     {
-                        if (f.IsStart == false)
+                        if (equipmentRuntime.IsStart == false)
                         {
-                            f.StartRun();
+                            equipmentRuntime.StartRun();
                         }
                         else
                         {
-                            f.StopRun();
+                            equipmentRuntime.StopRun();
                         }
                         break;
                     }
@@ -454,52 +454,52 @@ namespace PowerApp.Controls
             {
                 if (vB.GetType() == typeof(usrFLIRControl))
                 {
-                    var f = (vB as usrFLIRControl).Tag as FLIRRuntime;
+                    var equipmentRuntime = (vB as usrFLIRControl).Tag as FLIRRuntime;
                     // A run whose equipment has since gone offline fails the connection check and
                     // is not stopped by Stop All.
-                    if (f.FormDisplay == 2 && f.GetEquipmentConnectionStatus() && f.IsStart == true)
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.GetEquipmentConnectionStatus() && equipmentRuntime.IsStart == true)
                     {
-                        f.StopRun();
+                        equipmentRuntime.StopRun();
                     }
                 }
                 else if (vB.GetType() == typeof(usrModularStreamControl))
                 {
-                    var f = (vB as usrModularStreamControl).Tag as ModularStreamRuntime;
-                    if (f.FormDisplay == 2 && f.GetEquipmentConnectionStatus() && f.IsStart == true)
+                    var equipmentRuntime = (vB as usrModularStreamControl).Tag as ModularStreamRuntime;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.GetEquipmentConnectionStatus() && equipmentRuntime.IsStart == true)
                     {
-                        f.StopRun();
+                        equipmentRuntime.StopRun();
                     }
                 }
                 else if (vB.GetType() == typeof(usrBRIVATRABatteryControl))
                 {
-                    var f = (vB as usrBRIVATRABatteryControl).Tag as BRIVATRABatteryMonitorRuntime;
-                    if (f.FormDisplay == 2 && f.isEnabled == true && f.isStart == true)
+                    var equipmentRuntime = (vB as usrBRIVATRABatteryControl).Tag as BRIVATRABatteryMonitorRuntime;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.isEnabled == true && equipmentRuntime.isStart == true)
                     {
-                        f.StopRun();
+                        equipmentRuntime.StopRun();
                     }
                 }
                 else if (vB.GetType() == typeof(usrBRIVATRABatteryControlHTML5))
                 {
-                    var f = (vB as usrBRIVATRABatteryControlHTML5).Tag as BRIVATRABatteryMonitorRuntimeHTML5;
-                    if (f.FormDisplay == 2 && f.isEnabled == true && f.isStart == true)
+                    var equipmentRuntime = (vB as usrBRIVATRABatteryControlHTML5).Tag as BRIVATRABatteryMonitorRuntimeHTML5;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.isEnabled == true && equipmentRuntime.isStart == true)
                     {
-                        f.StopRun();
+                        equipmentRuntime.StopRun();
                     }
                 }
                 else if (vB.GetType() == typeof(usrInstekAPE7100Control))
                 {
-                    var f = (vB as usrInstekAPE7100Control).Tag as InstekAPE7100Runtime;
-                    if (f.FormDisplay == 2 && f.GetEquipmentConnectionStatus() && f.IsStart == true)
+                    var equipmentRuntime = (vB as usrInstekAPE7100Control).Tag as InstekAPE7100Runtime;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.GetEquipmentConnectionStatus() && equipmentRuntime.IsStart == true)
                     {
-                        f.StopRun();
+                        equipmentRuntime.StopRun();
                     }
                 }
                 else if (vB.GetType() == typeof(usrInstekGPM8213Control))
                 {
-                    var f = (vB as usrInstekGPM8213Control).Tag as InstekGPM8213Runtime;
-                    if (f.FormDisplay == 2 && f.GetEquipmentConnectionStatus() && f.IsStart == true)
+                    var equipmentRuntime = (vB as usrInstekGPM8213Control).Tag as InstekGPM8213Runtime;
+                    if (equipmentRuntime.FormDisplay == 2 && equipmentRuntime.GetEquipmentConnectionStatus() && equipmentRuntime.IsStart == true)
                     {
-                        f.StopRun();
+                        equipmentRuntime.StopRun();
                     }
                 }
             }
