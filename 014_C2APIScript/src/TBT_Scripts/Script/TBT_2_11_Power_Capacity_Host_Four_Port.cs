@@ -136,7 +136,7 @@ namespace C2APIScript.TBT_Scripts.Script
                     // this pass.
                     bool isCCLineFlip = false;
                     // Progress moves 0, 4, 7 and 8 across the stages of this method.
-                    tbtValidationHelper.UpdateProgressStatus(0);
+                    tbtValidationHelper.UpdateProgressStatus(CommonTestConstants.TEST_STATUS_0_PER);
 
                     #region MainPort_C1_P1......................................................................
 

@@ -126,7 +126,7 @@ namespace C2APIScript.TBT_Scripts.Script
                     objController.EnableDisable_TimeStampAssertion(true);
                     bool isCClineFlip = false;
                     Console.WriteLine("Attach");
-                    tbtValidationHelper.UpdateProgressStatus(0);
+                    tbtValidationHelper.UpdateProgressStatus(CommonTestConstants.TEST_STATUS_0_PER);
                     // Runs only the controller-one, port-one sequence, in normal orientation and
                     // then flipped. The flipped pass stops after its first successful supply
                     // level; the other three main-port sequences are defined but not called here.

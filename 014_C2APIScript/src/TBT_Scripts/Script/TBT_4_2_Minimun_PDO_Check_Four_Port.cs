@@ -275,7 +275,7 @@ namespace C2APIScript.TBT_Scripts.Script
         /// <param name="baseTestResult"></param>
         private void MinPDOCheckALLPort(BrivatraC2Controller objController, TBT_Config_Helper tbtConfigHelper, TBT_Validation_Helper tbtValidationHelper, PDTestResult baseTestResult) {
             try {
-                tbtValidationHelper.UpdateProgressStatus(0); //Total 8
+                tbtValidationHelper.UpdateProgressStatus(CommonTestConstants.TEST_STATUS_0_PER); //Total 8
                 bool isSuccess;
 
 
