@@ -899,10 +899,10 @@ namespace PelvoTec
                     }
                 }
 
-                List<ushort> tempPoints = new List<ushort>();
-                tempPoints.AddRange(points);
+                List<ushort> pointsCopy = new List<ushort>();
+                pointsCopy.AddRange(points);
 
-                _chData[channel].AddData(tempPoints, sampleInterval);
+                _chData[channel].AddData(pointsCopy, sampleInterval);
                 if (points.Count > 0)
                 {
                     long pointsEndTime = startTime + (points.Count * sampleInterval);
@@ -982,10 +982,10 @@ namespace PelvoTec
                     }
                 }
 
-                List<ushort> tempPoints = new List<ushort>();
-                tempPoints.AddRange(points);
+                List<ushort> pointsCopy = new List<ushort>();
+                pointsCopy.AddRange(points);
 
-                _chHsData[channel].AddData(tempPoints, sampleInterval);
+                _chHsData[channel].AddData(pointsCopy, sampleInterval);
                 if (points.Count > 0)
                 {
                     long pointsEndTime = startTime + (points.Count * sampleInterval);

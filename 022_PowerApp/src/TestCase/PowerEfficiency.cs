@@ -539,7 +539,7 @@ namespace PowerApp.TestCase
 
             ResultData = new rptEfficiencyData { PDO = PDOLine, VAC = VACString, Loading = "0%", Power_Out = "NA", Power_In = InputPower.ToString("0.##"), Efficiency = "NA", DoE_VI_Limit = DoE, DoE_Margin = DoEmargin, CoC_Tier2_Limit = CoC, CoC_Margin = CoCmargin };
 
-            string temp_Power_In = ResultData.Power_In;
+            string noLoadPowerIn = ResultData.Power_In;
             // The report table and the sink request are updated on the UI thread. The wait after
             // it lets the adapter settle on the requested PDO.
             mParent.Dispatcher.Invoke(new Action(() =>
@@ -941,33 +941,33 @@ namespace PowerApp.TestCase
                 }
             }
 
-            string temp_PDO = (lst.Items.GetItemAt(i - 1) as listBoxItem).Description.ToString();
+            string pdoDescription = (lst.Items.GetItemAt(i - 1) as listBoxItem).Description.ToString();
             // There are four loaded points (25, 50, 75 and 100%), so these sums are divided by 4
             // to give the averages.
-            double temp_PowerOut = PowerLoading25 / 4;
+            double avgPowerOut = PowerLoading25 / 4;
             // Input25 adds up the input power of the four loaded points only, because the 0%
             // reading is not added to it.
-            double temp_Input = Input25 / 4;
-            double temp_Efficiency = Efficiency25 / 4;
-            double temp_DoEPercent = DoEPercentage25 / 4;
-            double temp_DoEPercentMargin = DoEPercentageMargin25 / 4;
-            double temp_CoCPercent = CoCPercentage25 / 4;
-            double temp_CoCPercentMargin = CoCPercentageMargin25 / 4;
+            double avgInput = Input25 / 4;
+            double avgEfficiency = Efficiency25 / 4;
+            double avgDoEPercent = DoEPercentage25 / 4;
+            double avgDoEPercentMargin = DoEPercentageMargin25 / 4;
+            double avgCoCPercent = CoCPercentage25 / 4;
+            double avgCoCPercentMargin = CoCPercentageMargin25 / 4;
 
             // This "Average Values" row goes into the report table. A copy is handed back to the
             // caller with the no-load input power swapped in.
             ResultData = new rptEfficiencyData
             {
-                PDO = temp_PDO,
+                PDO = pdoDescription,
                 VAC = VACString,
                 Loading = "Average Values :",
-                Power_Out = temp_PowerOut.ToString("0.##"),
-                Power_In = temp_Input.ToString("0.##"),
-                Efficiency = temp_Efficiency.ToString("0.#%"),
-                DoE_VI_Limit = temp_DoEPercent.ToString("0.#") + "%",
-                DoE_Margin = temp_DoEPercentMargin.ToString("0.#") + "%",
-                CoC_Tier2_Limit = temp_CoCPercent.ToString("0.#") + "%",
-                CoC_Margin = temp_CoCPercentMargin.ToString("0.#") + "%"
+                Power_Out = avgPowerOut.ToString("0.##"),
+                Power_In = avgInput.ToString("0.##"),
+                Efficiency = avgEfficiency.ToString("0.#%"),
+                DoE_VI_Limit = avgDoEPercent.ToString("0.#") + "%",
+                DoE_Margin = avgDoEPercentMargin.ToString("0.#") + "%",
+                CoC_Tier2_Limit = avgCoCPercent.ToString("0.#") + "%",
+                CoC_Margin = avgCoCPercentMargin.ToString("0.#") + "%"
             };
             // This is the row handed back to the caller. Its Power_In is the 0% (no-load) input
             // power kept from the first reading, not the loaded average.
@@ -978,7 +978,7 @@ namespace PowerApp.TestCase
                 VAC = ResultData.VAC,
                 Loading = ResultData.Loading,
                 Power_Out = ResultData.Power_Out,
-                Power_In = temp_Power_In,
+                Power_In = noLoadPowerIn,
                 Efficiency = ResultData.Efficiency,
                 DoE_VI_Limit = ResultData.DoE_VI_Limit,
                 DoE_Margin = ResultData.DoE_Margin,
