@@ -103,8 +103,7 @@ namespace msclr.interop
         /// </summary>
         public unsafe UnmanagedUnicodeString(char** _to_object, String _from_object)
         {
-            IntPtr ip = Marshal.StringToHGlobalUni(_from_object);
-            _ip = ip;
+            _ip = Marshal.StringToHGlobalUni(_from_object);
             *(((Int64*)(_to_object))) = ((Int64)(_ip.ToPointer()));
         }
 
