@@ -1971,8 +1971,7 @@ namespace PowerApp
             // A non-numeric entry or Cancel leaves the offset as it was.
             if (Microsoft.VisualBasic.Information.IsNumeric(strInput))
             {
-                double d = double.Parse(strInput);
-                dictLineGraph[selectedLegend.Description].CurrentGraphOffset = d;
+                dictLineGraph[selectedLegend.Description].CurrentGraphOffset = double.Parse(strInput);
                 this.FitAll();
             }
         }

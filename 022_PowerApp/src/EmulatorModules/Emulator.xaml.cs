@@ -253,8 +253,7 @@ namespace PowerApp.EmulatorModules
                     chartEmulator.ClearGraph(false);
                     // Chart time is measured in milliseconds since DateTime.MinValue, so every new
                     // run gets a fresh time origin.
-                    double offset = (DateTime.Now - DateTime.MinValue).TotalMilliseconds;
-                    chartEmulator.CurrentTimebase_Offset = offset;
+                    chartEmulator.CurrentTimebase_Offset = (DateTime.Now - DateTime.MinValue).TotalMilliseconds;
 
                     if (mInitEmulator != null)
                     {

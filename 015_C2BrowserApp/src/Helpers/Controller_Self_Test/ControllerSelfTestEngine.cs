@@ -259,8 +259,7 @@ namespace C2BrowserApp.Helpers.Controller_Self_Test
                 ModuleHelper.DeleteAppSignalFile(true);
                 ModuleHelper.BackUpFolder(true);
                 //To Update the global variable moiFolder
-                string moiFolder = Path.Combine(MainFolder, PDAppMode.CONTROLLER_SELF_TEST.DeclaredName());
-                ModuleHelper.Current_MOIFolder = moiFolder;
+                ModuleHelper.Current_MOIFolder = Path.Combine(MainFolder, PDAppMode.CONTROLLER_SELF_TEST.DeclaredName());
                 if (!Directory.Exists(ModuleHelper.Current_MOIFolder))
                 {
                     Directory.CreateDirectory(ModuleHelper.Current_MOIFolder);

@@ -450,8 +450,7 @@ namespace PowerApp.ExternalEquipment.BRIVATRABatteryHTML5
                 if (this.usrBatteryMonitorSettingHTML5.cmbGraphDisplay.SelectedIndex == 2)
                 {
                     // The offset is taken before the standalone timebase is reset.
-                    double toSet = (DateTime.Now - DateTime.MinValue).TotalMilliseconds;
-                    this.CurrentTimebase_Offset = toSet;
+                    this.CurrentTimebase_Offset = (DateTime.Now - DateTime.MinValue).TotalMilliseconds;
                     this.mParent.ExternalControl.BRIVATRATabControl_ResetTimebase();
                 }
 
