@@ -54,7 +54,7 @@ namespace PowerApp.MainSettings
             int sampleRatioInt;
             // Empty text, non-digits or a number beyond the int range all fail to parse and become
             // 1. So "99999999999" gives 1, not 3000, while "0" is raised to 1 below.
-            if (!int.TryParse(txtboxAdvancedPlotSubSampleRatio.Text.ToString().Trim(), out sampleRatioInt))
+            if (!int.TryParse(txtboxAdvancedPlotSubSampleRatio.Text.Trim(), out sampleRatioInt))
                 sampleRatioInt = 1;
             if (sampleRatioInt > 3000) //clamp at a max of 3000
                 sampleRatioInt = 3000;
