@@ -63,7 +63,7 @@ namespace C2BrowserApp.Controllers
         [HttpPut("PutAppMode/{isAppModeCts}")]
         public void PutAppMode(bool isAppModeCts)
         {
-            FWAppObj.FWHost.Host_APIState = Convert.ToBoolean(isAppModeCts);
+            FWAppObj.FWHost.Host_APIState = isAppModeCts;
             // The request is held for 2 s after the mode changes, so callers see the new state
             // only once the call returns.
             Thread.Sleep(2000);
@@ -825,8 +825,7 @@ namespace C2BrowserApp.Controllers
         {
             Assembly assemblys = Assembly.Load("USB_PDModuleC2");
             var fileVersion = FileVersionInfo.GetVersionInfo(assemblys.Location);
-           string strVersion = "v" + fileVersion.FileVersion.Substring(2);
-            return strVersion;
+            return "v" + fileVersion.FileVersion.Substring(2);
         }
         [HttpGet("GetAppStatusMode")]
         public AppState GetAppStatusMode()
