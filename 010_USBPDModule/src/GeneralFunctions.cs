@@ -253,16 +253,16 @@ namespace USB_PDModule
                     // applied. Both the order and the byte values are kept exactly as the hardware
                     // sequence needs them.
                     byte[] master = new byte[] { 0x1C, 0x07 };
-                    m_objTester.WriteReg((byte)0xD5, (byte)0x00, master, master.Length, "");
+                    m_objTester.WriteReg(PD_Controller.DEST_CONFIG, 0x00, master, master.Length, "");
                     master = new byte[] { 0xEF, 0x01 };
-                    m_objTester.WriteReg((byte)0xD5, (byte)0x00, master, master.Length, "");
+                    m_objTester.WriteReg(PD_Controller.DEST_CONFIG, 0x00, master, master.Length, "");
                 }
                 if (m_Channels == AppFrameWork.LSADC_Channel.SENSOR_VCONN_CC2)//CC2
                 {
                     m_objTester.SetControllerConfiguration(ControllerConfigEnum.CC2VCONNEnable);
 
                     byte[] master = new byte[] { 0xEF, 0x02 };
-                    m_objTester.WriteReg((byte)0xD5, (byte)0x00, master, master.Length, "");
+                    m_objTester.WriteReg(PD_Controller.DEST_CONFIG, 0x00, master, master.Length, "");
                 }
 
                 if (AppFrameWork.FWAppObj.FWHost.ApplicationType == AppFrameWork.AppType.EliteII)

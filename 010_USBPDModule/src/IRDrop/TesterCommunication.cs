@@ -23,7 +23,7 @@ namespace USB_PDModule.IRDrop
         private bool WriteReg( byte[] databuffer)
         {
             // Every write here goes to device 0xD5 at offset 0, with the full buffer as payload.
-            return mTesterObject.WriteReg(0xD5, 0, databuffer, databuffer.Length, "");
+            return mTesterObject.WriteReg(PD_Controller.DEST_CONFIG, 0, databuffer, databuffer.Length, "");
         }
         public bool SetVCONNVoltage(double dVoltage, ControllerPort pORT = ControllerPort.PORT1)
         {            

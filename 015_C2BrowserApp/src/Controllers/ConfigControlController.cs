@@ -802,7 +802,7 @@ namespace C2BrowserApp.Controllers
                 for (int i = 0; i < data.Length; i++)
                     cmdData[i] = Convert.ToByte(data[i].Trim(), 16);
 
-                result = ControllerHelper.C2Engine.objtesterComm.objTester.WriteReg(0xD5, 0x00, cmdData, cmdData.Length, "");
+                result = ControllerHelper.C2Engine.objtesterComm.objTester.WriteReg(PD_Controller.DEST_CONFIG, 0x00, cmdData, cmdData.Length, "");
                 System.Threading.Thread.Sleep(500);
             } catch (Exception ex) {
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, System.Reflection.MethodBase.GetCurrentMethod().Name + ex.ToString());

@@ -956,7 +956,7 @@ namespace C2BrowserApp.Controllers
                 byte[] cmdBytes = new byte[strBytes.Length];
                 for (int index = 0; index < strBytes.Length; index++)
                     cmdBytes[index] = Convert.ToByte(strBytes[index].Trim(), 16);
-                isSent = ControllerHelper.C2Engine.objtesterComm.objTester.WriteReg(0xD5, 0, cmdBytes, cmdBytes.Length, "");
+                isSent = ControllerHelper.C2Engine.objtesterComm.objTester.WriteReg(PD_Controller.DEST_CONFIG, 0, cmdBytes, cmdBytes.Length, "");
                 System.Threading.Thread.Sleep(500);
             }
             catch (Exception ex)

@@ -167,7 +167,7 @@ namespace PowerApp.ExternalEquipment.PD_PWR
                 // CommPORT is static and shared by every controller instance, so it is set again
                 // right before each write while the lock is held.
                 PD_Controller.CommPORT = PortNo;
-                PDController.WriteReg(0xD5, 0, data, data.Length, "");
+                PDController.WriteReg(PD_Controller.DEST_CONFIG, 0, data, data.Length, "");
 
                 // A 100 ms pause between the mode write and the action write; removing it changes
                 // when the second frame arrives.
@@ -178,14 +178,14 @@ namespace PowerApp.ExternalEquipment.PD_PWR
                 {
                     data = new byte[] { 0x16, 0x23, 0x02, 0x01, 0x00, 0x00, 0x00, 0x02 };
                     PD_Controller.CommPORT = PortNo;
-                    PDController.WriteReg(0xD5, 0, data, data.Length, "");
+                    PDController.WriteReg(PD_Controller.DEST_CONFIG, 0, data, data.Length, "");
 
                 }
                 else
                 {
                     data = new byte[] { 0x16, 0x23, 0x00 }; // open the short.
                     PD_Controller.CommPORT = PortNo;
-                    PDController.WriteReg(0xD5, 0, data, data.Length, "");
+                    PDController.WriteReg(PD_Controller.DEST_CONFIG, 0, data, data.Length, "");
 
                 }
 
