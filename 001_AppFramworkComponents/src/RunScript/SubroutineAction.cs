@@ -6,7 +6,6 @@ using AppFramworkComponents;
 using System.Drawing.Imaging;
 using Path = System.IO.Path;
 using System.CodeDom.Compiler;
-using EE = ExpressionEvaluation;
 using AppFramworkComponents.TestEquipmentObj;
 
 namespace RunScript

@@ -1,5 +1,4 @@
 using System.Drawing;
-using Gdi = System.Drawing.Graphics;
 #if OSTFCTM
 using MigraDocCore.DocumentObjectModel;
 using MigraDocCore.DocumentObjectModel.Tables;
