@@ -481,19 +481,19 @@ namespace USB_PDModule
         /// Send EPR Message Request
         /// </summary>
         /// <param name="EPRSrcCap">EPR Src Cap Message</param>
-        /// <param name="i">Index to Select PDO</param>
-        public void Send_EPRRequest(PDMessage EPRSrcCap, int i, bool isSWConfig = false, bool IsPPS = false)
+        /// <param name="pdoIndex">Index to Select PDO</param>
+        public void Send_EPRRequest(PDMessage EPRSrcCap, int pdoIndex, bool isSWConfig = false, bool IsPPS = false)
         {
             #region Request
-            // Reads the supply type and current fields of the PDO at index i. i is both the list
+            // Reads the supply type and current fields of the PDO at index pdoIndex. pdoIndex is both the list
             // index and the object position.
-            PDOElement Supply = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.PowerSupplyType);
-            PDOElement RequestBlock = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.PeakCurrent, "");
-            PDOElement PDP = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.MaximumCurrent, "");
-            PDOElement APDO_IO_W = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.MaximumCurrent, "");
+            PDOElement Supply = EPRSrcCap.PdoList[pdoIndex].GetPDOElement(PDOEnum.PowerSupplyType);
+            PDOElement RequestBlock = EPRSrcCap.PdoList[pdoIndex].GetPDOElement(PDOEnum.PeakCurrent, "");
+            PDOElement PDP = EPRSrcCap.PdoList[pdoIndex].GetPDOElement(PDOEnum.MaximumCurrent, "");
+            PDOElement APDO_IO_W = EPRSrcCap.PdoList[pdoIndex].GetPDOElement(PDOEnum.MaximumCurrent, "");
             // Unlike the Port A and Port B requests, the object position here is the list index
             // itself, not the index plus 1.
-            uint ObjPos = (uint)i;
+            uint ObjPos = (uint)pdoIndex;
             PowerSupplyType tempStr = UsbPDHelper.GetSupplyType(Supply.ParamValue);
             NorveVo.RequestMessage reqMsg = new NorveVo.RequestMessage(true);
             // A request data object is added only for a fixed supply whose PeakCurrent value is at
@@ -510,12 +510,12 @@ namespace USB_PDModule
                 }
             }
 
-            // Index 0 sends nothing. Only i > 0 produces a message.
-            if (i > 0)
+            // Index 0 sends nothing. Only pdoIndex > 0 produces a message.
+            if (pdoIndex > 0)
             {
                 // An EPR request carries the request object followed by a copy of the requested
                 // PDO, so the raw PDO is appended after it.
-                reqMsg.m_ReqMsgPowerDataObject.Add(EPRSrcCap.PdoList[i].PdoRawData);
+                reqMsg.m_ReqMsgPowerDataObject.Add(EPRSrcCap.PdoList[pdoIndex].PdoRawData);
                 c2EprObjTester.SendEPRRequestMessage(reqMsg, isSWConfig);
             }
             #endregion
@@ -524,14 +524,14 @@ namespace USB_PDModule
         /// Builds the same EPR request as Send_EPRRequest, but hands it to the tester as a
         /// configuration with an explicit header instead of sending it directly.
         /// </summary>
-        public void EPRRequestConfig(PDMessage EPRSrcCap, int i)
+        public void EPRRequestConfig(PDMessage EPRSrcCap, int pdoIndex)
         {
             #region Request
-            PDOElement Supply = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.PowerSupplyType);
-            PDOElement RequestBlock = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.PeakCurrent, "");
-            PDOElement PDP = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.MaximumCurrent, "");
-            PDOElement APDO_IO_W = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.MaximumCurrent, "");
-            uint ObjPos = (uint)i;
+            PDOElement Supply = EPRSrcCap.PdoList[pdoIndex].GetPDOElement(PDOEnum.PowerSupplyType);
+            PDOElement RequestBlock = EPRSrcCap.PdoList[pdoIndex].GetPDOElement(PDOEnum.PeakCurrent, "");
+            PDOElement PDP = EPRSrcCap.PdoList[pdoIndex].GetPDOElement(PDOEnum.MaximumCurrent, "");
+            PDOElement APDO_IO_W = EPRSrcCap.PdoList[pdoIndex].GetPDOElement(PDOEnum.MaximumCurrent, "");
+            uint ObjPos = (uint)pdoIndex;
             PowerSupplyType tempStr = UsbPDHelper.GetSupplyType(Supply.ParamValue);
             NorveVo.RequestMessage reqMsg = new NorveVo.RequestMessage(true);
             if (tempStr == PowerSupplyType.FixedSupplyPDO)
@@ -546,9 +546,9 @@ namespace USB_PDModule
                 }
             }
 
-            if (i > 0)
+            if (pdoIndex > 0)
             {
-                reqMsg.m_ReqMsgPowerDataObject.Add(EPRSrcCap.PdoList[i].PdoRawData);
+                reqMsg.m_ReqMsgPowerDataObject.Add(EPRSrcCap.PdoList[pdoIndex].PdoRawData);
                 // The header declares an EPR_Request from a Sink/UFP at revision 3.0 with one data
                 // object per entry, normally the request object plus the appended PDO copy.
                 List<byte> uPktHeaderRequestMessage = UsbPDHelper.GetPktHeader(MsgType.EPR_Request, Port_Power_Role.Sink, PD_PORT_Type.UFP, false, (byte)reqMsg.m_ReqMsgPowerDataObject.Count, SpecRevision.Revision_3P0);
