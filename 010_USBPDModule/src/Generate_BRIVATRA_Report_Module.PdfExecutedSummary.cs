@@ -802,9 +802,9 @@ namespace USB_PDModule
 
         /// <summary>
         /// Moves one eye cross-point file into a subfolder of pd2Dir by copying it and then
-        /// deleting the source. The index i must be valid for Eye_All_CrossPoints.
+        /// deleting the source. The index crossPointIndex must be valid for Eye_All_CrossPoints.
         /// </summary>
-        public void CopyAllToDirectory(int i, string getEyeCrossPtName, string eyeFolderName, string pd2Dir)
+        public void CopyAllToDirectory(int crossPointIndex, string getEyeCrossPtName, string eyeFolderName, string pd2Dir)
         {
             try
             {
@@ -815,10 +815,10 @@ namespace USB_PDModule
 
                 if(Directory.Exists(eyeDiagramAllPoints))
                 {
-                    copyFile(ModuleHelper.Eye_All_CrossPoints[i], eyeDiagramAllPoints + "\\" + getEyeCrossPtName);
+                    copyFile(ModuleHelper.Eye_All_CrossPoints[crossPointIndex], eyeDiagramAllPoints + "\\" + getEyeCrossPtName);
                     // The source file is deleted only after copyFile returns. An exception in the
                     // copy leaves the source in place.
-                    File.Delete(ModuleHelper.Eye_All_CrossPoints[i]);
+                    File.Delete(ModuleHelper.Eye_All_CrossPoints[crossPointIndex]);
                      
                 }
             }
