@@ -340,7 +340,7 @@ namespace USB_PDModule
             }
             return bRetVal;
         }
-        public bool PHY_MSG_Cab_PT_13_5_2_BMC_PHY_MSG_CRC_Verify_4(PDTestResult testObj, VDM_CMD tempMsg)
+        public bool PHY_MSG_Cab_PT_13_5_2_BMC_PHY_MSG_CRC_Verify_4(PDTestResult testObj, VDM_CMD vdmCmd)
         {
             bool bRetVal = true;
             try

@@ -15,11 +15,11 @@ namespace USB_PDModule
     public partial class PD2_CTS_Factory_C2
     {
         /// <summary>
-        /// Builds one group of frames that the controller sends in a single run: valid tempMsg
-        /// frames alternate with malformed ones, then two VDMs, then a final tempMsg. The captured
+        /// Builds one group of frames that the controller sends in a single run: valid msgType
+        /// frames alternate with malformed ones, then two VDMs, then a final msgType. The captured
         /// replies are then matched to those valid frames by their order of appearance.
         /// </summary>
-        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_Phy_Error_2(PDTestResult testObj, ControllerConfigEnum testerMode, MsgType tempMsg)
+        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_Phy_Error_2(PDTestResult testObj, ControllerConfigEnum testerMode, MsgType msgType)
         {
             bool bRetVal = true;
 
@@ -36,7 +36,7 @@ namespace USB_PDModule
                 GrMsgs.cfgType = FwMsgCfgType.NormalPDMsging;
 
                 FwMsgCfg objFWMsgCfg = new FwMsgCfg(true, false, SOP_TYPE.SOP);
-                objFWMsgCfg.UpdateHeader(tempMsg, 1, 0);
+                objFWMsgCfg.UpdateHeader(msgType, 1, 0);
                 GrMsgs.msgList.Add(objFWMsgCfg);
 
                 // Each raw frame is made in two steps. First the controller is set to a config,
@@ -47,10 +47,10 @@ namespace USB_PDModule
                 objFWMsgCfg.MsgHdrPld.AddRange(DevPdCtrl.m_databuffer_PDC);
                 GrMsgs.msgList.Add(objFWMsgCfg);
 
-                // A valid tempMsg follows each malformed frame. The device should discard the bad
+                // A valid msgType follows each malformed frame. The device should discard the bad
                 // frame and still answer this one, which is what subtests 7 and 8 check.
                 objFWMsgCfg = new FwMsgCfg(true, false, SOP_TYPE.SOP);
-                objFWMsgCfg.UpdateHeader(tempMsg, 1, 0);
+                objFWMsgCfg.UpdateHeader(msgType, 1, 0);
                 GrMsgs.msgList.Add(objFWMsgCfg);
 
                 //Create incomplete message 
@@ -60,7 +60,7 @@ namespace USB_PDModule
                 GrMsgs.msgList.Add(objFWMsgCfg);
 
                 objFWMsgCfg = new FwMsgCfg(true, false, SOP_TYPE.SOP);
-                objFWMsgCfg.UpdateHeader(tempMsg, 1, 0);
+                objFWMsgCfg.UpdateHeader(msgType, 1, 0);
                 GrMsgs.msgList.Add(objFWMsgCfg);
 
                 /// Tester TX Rcv_Error
@@ -97,10 +97,10 @@ namespace USB_PDModule
                 objFWMsgCfg.MsgHdrPld.AddRange(DevPdCtrl.m_databuffer_PDC);
                 GrMsgs.msgList.Add(objFWMsgCfg);
 
-                // This is the fourth tempMsg frame in the group. Its reply is checked with index 3
+                // This is the fourth msgType frame in the group. Its reply is checked with index 3
                 // for BMC_PHY_MSG_11.
                 objFWMsgCfg = new FwMsgCfg(true, false, SOP_TYPE.SOP );
-                objFWMsgCfg.UpdateHeader(tempMsg, 1, 0);
+                objFWMsgCfg.UpdateHeader(msgType, 1, 0);
                 GrMsgs.msgList.Add(objFWMsgCfg);
 
                 DevPdCtrl.IsTesterCommEn = true;
@@ -135,16 +135,16 @@ namespace USB_PDModule
                 PDSecTest subtestObj6 = new PDSecTest("BMC_PHY_MSG_11", "", TestResult.NoTestResult);
 
                 // The index argument counts occurrences of the given message type within
-                // m_msgList. Index 0 is the first tempMsg and is checked for an accepted reply.
-                // Indexes 1 and 2 are the tempMsg frames sent after a malformed frame, and those
+                // m_msgList. Index 0 is the first msgType and is checked for an accepted reply.
+                // Indexes 1 and 2 are the msgType frames sent after a malformed frame, and those
                 // only need a GoodCRC.
-                VerifyMsgResponse(m_msgList, tempMsg, SOP_TYPE.SOP, SelectStatus.Accepted, subtestObj1, 0);
-                VerifyGoodCRCResponse(m_msgList, tempMsg, SOP_TYPE.SOP, Status.NOERROR, subtestObj2, 1);
-                VerifyGoodCRCResponse(m_msgList, tempMsg, SOP_TYPE.SOP, Status.NOERROR, subtestObj3, 2);
+                VerifyMsgResponse(m_msgList, msgType, SOP_TYPE.SOP, SelectStatus.Accepted, subtestObj1, 0);
+                VerifyGoodCRCResponse(m_msgList, msgType, SOP_TYPE.SOP, Status.NOERROR, subtestObj2, 1);
+                VerifyGoodCRCResponse(m_msgList, msgType, SOP_TYPE.SOP, Status.NOERROR, subtestObj3, 2);
 
                 VerifyGoodCRCResponse(m_msgList, MsgType.Vendor_Defined_Message, SOP_TYPE.SOP, Status.NOERROR, subtestObj4, 0);
                 VerifyGoodCRCResponse(m_msgList, MsgType.Vendor_Defined_Message, SOP_TYPE.SOP, Status.NOERROR, subtestObj5, 1);
-                VerifyGoodCRCResponse(m_msgList, tempMsg, SOP_TYPE.SOP, Status.NOERROR, subtestObj6, 3);
+                VerifyGoodCRCResponse(m_msgList, msgType, SOP_TYPE.SOP, Status.NOERROR, subtestObj6, 3);
 
                 // All six results go into testObj, so any single failing subtest shows up in the
                 // overall result.
@@ -196,11 +196,11 @@ namespace USB_PDModule
         }
 
         /// <summary>
-        /// Sends two identical tempMsg frames and checks the MessageID of the device's replies. The
+        /// Sends two identical msgType frames and checks the MessageID of the device's replies. The
         /// first reply's ID must be one more than the device's last SOP MessageID seen before this
         /// step. The second reply's ID must be one more again.
         /// </summary>
-        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_MsgID_Init_3(PDTestResult testObj, List<PDMessage> msglist, MsgType tempMsg)
+        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_MsgID_Init_3(PDTestResult testObj, List<PDMessage> msglist, MsgType msgType)
         {
             bool bRetVal = false;
             try
@@ -214,19 +214,19 @@ namespace USB_PDModule
                 /// Request 1st GoodCRC Msg
                 /// 
                 FwMsgCfg objFWMsgCfg = new FwMsgCfg(true, false, SOP_TYPE.SOP);
-                objFWMsgCfg.UpdateHeader(tempMsg, 1, 0);
+                objFWMsgCfg.UpdateHeader(msgType, 1, 0);
                 GrMsgs.msgList.Add(objFWMsgCfg);
 
                 /// Request 2nd GoodCRC Msg
                 /// 
                 objFWMsgCfg = new FwMsgCfg(true, false, SOP_TYPE.SOP);
-                objFWMsgCfg.UpdateHeader(tempMsg, 1, 0);
+                objFWMsgCfg.UpdateHeader(msgType, 1, 0);
                 GrMsgs.msgList.Add(objFWMsgCfg);
 
                 DevPdCtrl.IsTesterCommEn = true;
                 DevPdCtrl.ConfigGroupMsgs(GrMsgs, FwMsgGroupCategory.Raw_TCPF_Msgs);
                 DevPdCtrl.SetControllerConfiguration(ControllerConfigEnum.SendTestMsg);
-                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Sent " + tempMsg.DeclaredName() + " messages...", StatusType.NORMAL)); ;
+                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Sent " + msgType.DeclaredName() + " messages...", StatusType.NORMAL)); ;
 
                 objHelper.WaitFor(GrMsgs.GetTotalTime_TxRx() + 2000);
                 GetUpdatedMsgs(0);
@@ -237,11 +237,11 @@ namespace USB_PDModule
                 // The msglist.Count argument is passed so that searches in combinedList line up
                 // after msglist is placed in front of m_msgList. Note that ValMsg2 is searched in
                 // m_msgList alone.
-                ValidateMsgSeq ValMsg1 = new ValidateMsgSeq(tempMsg, true, 0, SOP_TYPE.SOP, msglist.Count, MsgTypeSec.Tester);
+                ValidateMsgSeq ValMsg1 = new ValidateMsgSeq(msgType, true, 0, SOP_TYPE.SOP, msglist.Count, MsgTypeSec.Tester);
                 MsgType type = MsgType.Accept;
-                // Source_Capabilities is expected to be answered with Reject; any other tempMsg is
+                // Source_Capabilities is expected to be answered with Reject; any other msgType is
                 // expected to get Accept.
-                if (tempMsg == MsgType.Source_Capabilities)
+                if (msgType == MsgType.Source_Capabilities)
                     type = MsgType.Reject;
 
                 ValidateMsgSeq ValMsg2 = new ValidateMsgSeq(type, false, 0, SOP_TYPE.SOP, msglist.Count, MsgTypeSec.Tester);
@@ -256,7 +256,7 @@ namespace USB_PDModule
                     PDMessage ResObjMsg2 = objHelper.objHelper.Get_PDMessage(m_msgList, ValMsg2, SOP_TYPE.SOP, ValMsg1);
 
                     int first = 0;
-                    // Walks backwards from the sent tempMsg to the last SOP message the device
+                    // Walks backwards from the sent msgType to the last SOP message the device
                     // sent. The walk stops before index 0, so entry 0 is never checked. If no
                     // device message is found, first stays 0.
                     for (int lp = ResObjMsg1.MsgInd; lp > 0; lp--)
@@ -315,7 +315,7 @@ namespace USB_PDModule
                         if (ResObjMsg2.msgID == firstID)
                         {
                             subtestObj1.UpdateTestResult(TestResult.Pass);
-                            subtestObj1.UpdateTestDesc("Message-ID initialization for " + tempMsg.DeclaredName() + " is incremented.");
+                            subtestObj1.UpdateTestDesc("Message-ID initialization for " + msgType.DeclaredName() + " is incremented.");
 
                             testObj.AddSecTest(testObj.MapPacetDetails_PD2(subtestObj1, ResObjMsg2), true);
 
@@ -323,7 +323,7 @@ namespace USB_PDModule
                         else
                         {
                             subtestObj1.UpdateTestResult(TestResult.Fail);
-                            subtestObj1.UpdateTestDesc("Message-ID initialization for " + tempMsg.DeclaredName() + " is not incremented.");
+                            subtestObj1.UpdateTestDesc("Message-ID initialization for " + msgType.DeclaredName() + " is not incremented.");
                             testObj.AddSecTest(testObj.MapPacetDetails_PD2(subtestObj1, ResObjMsg2), true);
                         }
                     }
@@ -334,10 +334,10 @@ namespace USB_PDModule
                         testObj.AddSecTest(testObj.AddSubtestToMaintestObj(subtestObj1), true);
                     }
 
-                    // Occurrence 1 selects the reply that follows the second tempMsg. The fallback
+                    // Occurrence 1 selects the reply that follows the second msgType. The fallback
                     // lookups below use occurrence 0 for ValMsg2, which is the same setting as the
                     // first lookup.
-                    ValMsg1 = new ValidateMsgSeq(tempMsg, true, 1, SOP_TYPE.SOP, msglist.Count, MsgTypeSec.Tester);
+                    ValMsg1 = new ValidateMsgSeq(msgType, true, 1, SOP_TYPE.SOP, msglist.Count, MsgTypeSec.Tester);
                     ValMsg2 = new ValidateMsgSeq(type, false, 1, SOP_TYPE.SOP, msglist.Count, MsgTypeSec.Tester);
                     PDMessage ResObjMsg3 = objHelper.objHelper.Get_PDMessage(m_msgList, ValMsg2, SOP_TYPE.SOP, ValMsg1);
 
@@ -359,13 +359,13 @@ namespace USB_PDModule
                         if (ResObjMsg3.msgID == secID)
                         {
                             subtestObj2.UpdateTestResult(TestResult.Pass);
-                            subtestObj2.UpdateTestDesc("Message-ID initialization for " + tempMsg.DeclaredName() + " is incremented.");
+                            subtestObj2.UpdateTestDesc("Message-ID initialization for " + msgType.DeclaredName() + " is incremented.");
                             testObj.AddSecTest(testObj.MapPacetDetails_PD2(subtestObj2, ResObjMsg3), true);
                         }
                         else
                         {
                             subtestObj2.UpdateTestResult(TestResult.Fail);
-                            subtestObj2.UpdateTestDesc("Message-ID initialization for " + tempMsg.DeclaredName() + " is not incremented.");
+                            subtestObj2.UpdateTestDesc("Message-ID initialization for " + msgType.DeclaredName() + " is not incremented.");
                             testObj.AddSecTest(testObj.MapPacetDetails_PD2(subtestObj2, ResObjMsg3), true);
                         }
                     }
@@ -379,7 +379,7 @@ namespace USB_PDModule
                 else
                 {
                     testObj.UpdateTestResult(TestResult.Unknown);
-                    testObj.UpdateTestDesc("Tester could not able to send " + tempMsg.DeclaredName() + " .", -1, false);
+                    testObj.UpdateTestDesc("Tester could not able to send " + msgType.DeclaredName() + " .", -1, false);
                 }
             }
             catch (Exception ex)
@@ -395,7 +395,7 @@ namespace USB_PDModule
         /// Checks that MessageIDs keep incrementing across the resets that are embedded in the
         /// group. AudioAdapterC2C devices skip this check and get a default pass.
         /// </summary>
-        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_MsgID_CableRst_4(PDTestResult testObj, ControllerConfigEnum testerMode, MsgType tempMsg)
+        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_MsgID_CableRst_4(PDTestResult testObj, ControllerConfigEnum testerMode, MsgType msgType)
         {
             bool bRetVal = true;
 
@@ -411,11 +411,11 @@ namespace USB_PDModule
                     GrMsgs.cfgType = FwMsgCfgType.NormalPDMsging;
 
                     FwMsgCfg objFWMsgCfg = new FwMsgCfg(true, false, SOP_TYPE.SOP);
-                    objFWMsgCfg.UpdateHeader(tempMsg, 1, 0);
+                    objFWMsgCfg.UpdateHeader(msgType, 1, 0);
                     GrMsgs.msgList.Add(objFWMsgCfg);
 
                     objFWMsgCfg = new FwMsgCfg(true, false, SOP_TYPE.SOP);
-                    objFWMsgCfg.UpdateHeader(tempMsg, 1, 0);
+                    objFWMsgCfg.UpdateHeader(msgType, 1, 0);
                     GrMsgs.msgList.Add(objFWMsgCfg);
 
                     // Here the controller buffer is filled by sending a Hard_Reset command and not
@@ -426,7 +426,7 @@ namespace USB_PDModule
                     GrMsgs.msgList.Add(objFWMsgCfg);
 
                     objFWMsgCfg = new FwMsgCfg(true, false, SOP_TYPE.SOP);
-                    objFWMsgCfg.UpdateHeader(tempMsg, 1, 0);
+                    objFWMsgCfg.UpdateHeader(msgType, 1, 0);
                     GrMsgs.msgList.Add(objFWMsgCfg);
 
                     objFWMsgCfg = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
@@ -435,7 +435,7 @@ namespace USB_PDModule
                     GrMsgs.msgList.Add(objFWMsgCfg);
 
                     objFWMsgCfg = new FwMsgCfg(true, false, SOP_TYPE.SOP);
-                    objFWMsgCfg.UpdateHeader(tempMsg, 1, 0);
+                    objFWMsgCfg.UpdateHeader(msgType, 1, 0);
                     GrMsgs.msgList.Add(objFWMsgCfg);
 
 
@@ -458,13 +458,13 @@ namespace USB_PDModule
                     PDSecTest subtestObj1 = new PDSecTest("BMC_PHY_MSG_15", "", TestResult.NoTestResult);
                     
                     // All five checks write to the same subtest, so the last check to run may
-                    // overwrite the earlier results. Occurrences 0 to 3 cover the four tempMsg
+                    // overwrite the earlier results. Occurrences 0 to 3 cover the four msgType
                     // frames in the group.
-                    VerifyMsgIdIncWithCableRest(m_msgList, tempMsg, SOP_TYPE.SOP, SelectStatus.Accepted, subtestObj1, 0);
-                    VerifyMsgResponse(m_msgList, tempMsg, SOP_TYPE.SOP, SelectStatus.Accepted, subtestObj1, 0);
-                    VerifyMsgResponse(m_msgList, tempMsg, SOP_TYPE.SOP, SelectStatus.Accepted, subtestObj1, 1);
-                    VerifyMsgResponse(m_msgList, tempMsg, SOP_TYPE.SOP, SelectStatus.Accepted, subtestObj1, 2);
-                    VerifyMsgResponse(m_msgList, tempMsg, SOP_TYPE.SOP, SelectStatus.Accepted, subtestObj1, 3);
+                    VerifyMsgIdIncWithCableRest(m_msgList, msgType, SOP_TYPE.SOP, SelectStatus.Accepted, subtestObj1, 0);
+                    VerifyMsgResponse(m_msgList, msgType, SOP_TYPE.SOP, SelectStatus.Accepted, subtestObj1, 0);
+                    VerifyMsgResponse(m_msgList, msgType, SOP_TYPE.SOP, SelectStatus.Accepted, subtestObj1, 1);
+                    VerifyMsgResponse(m_msgList, msgType, SOP_TYPE.SOP, SelectStatus.Accepted, subtestObj1, 2);
+                    VerifyMsgResponse(m_msgList, msgType, SOP_TYPE.SOP, SelectStatus.Accepted, subtestObj1, 3);
                     
                     testObj.UpdateTestResult(subtestObj1.GetTestResult());
 
@@ -508,11 +508,11 @@ namespace USB_PDModule
         }
 
         /// <summary>
-        /// Sends tempMsg twice with the same MessageID while ForceSent noise mode is active. The
+        /// Sends msgType twice with the same MessageID while ForceSent noise mode is active. The
         /// device has to treat the second copy as a repeat, so occurrence 1 is expected to be
         /// rejected.
         /// </summary>
-        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_MsgID_Repeated_5(PDTestResult testObj, ControllerConfigEnum testerMode, MsgType tempMsg)
+        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_MsgID_Repeated_5(PDTestResult testObj, ControllerConfigEnum testerMode, MsgType msgType)
         {
             bool bRetVal = true;
 
@@ -531,19 +531,19 @@ namespace USB_PDModule
                 objHelper.objTester.Set_NoiseParameters(NoiseControlEnum.ForceSent, false);
                 objFWMsgCfg.MsgHdrPld.AddRange(DevPdCtrl.m_databuffer_PDC);
                 // Every frame in this group uses 300 for both its transmit timer and its
-                // receive-expect timer, which keeps the two tempMsg frames close together.
+                // receive-expect timer, which keeps the two msgType frames close together.
                 objFWMsgCfg.TxTimer = 300;
                 objFWMsgCfg.RxExpTimer = 300;
                 GrMsgs.msgList.Add(objFWMsgCfg);
 
                 objFWMsgCfg = new FwMsgCfg(true, false, SOP_TYPE.SOP);
-                objFWMsgCfg.UpdateHeader(tempMsg, 1, 0);
+                objFWMsgCfg.UpdateHeader(msgType, 1, 0);
                 objFWMsgCfg.TxTimer = 300;
                 objFWMsgCfg.RxExpTimer = 300;
                 GrMsgs.msgList.Add(objFWMsgCfg);
 
                 objFWMsgCfg = new FwMsgCfg(true, false, SOP_TYPE.SOP);
-                objFWMsgCfg.UpdateHeader(tempMsg, 1, 0);
+                objFWMsgCfg.UpdateHeader(msgType, 1, 0);
                 objFWMsgCfg.TxTimer = 300;
                 objFWMsgCfg.RxExpTimer = 300;
                 GrMsgs.msgList.Add(objFWMsgCfg);
@@ -559,7 +559,7 @@ namespace USB_PDModule
                 DevPdCtrl.IsTesterCommEn = true;
                 DevPdCtrl.ConfigGroupMsgs(GrMsgs, FwMsgGroupCategory.Raw_TCPF_Msgs);
                 DevPdCtrl.SetControllerConfiguration(ControllerConfigEnum.SendTestMsg);
-                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Sent " + tempMsg.DeclaredName() + " message with message ID disabled. ", StatusType.NORMAL)); ;
+                FWAppObj.FWHost.UpdateStatusDelegate(new StatusObject("Sent " + msgType.DeclaredName() + " message with message ID disabled. ", StatusType.NORMAL)); ;
 
                 objHelper.WaitFor(GrMsgs.GetTotalTime_TxRx() + 5000);
                 GetUpdatedMsgs(0);
@@ -574,7 +574,7 @@ namespace USB_PDModule
 
                 PDSecTest subtestObj1 = new PDSecTest("BMC_PHY_MSG_18", "", TestResult.NoTestResult);
 
-                VerifyMsgResponse(m_msgList, tempMsg, SOP_TYPE.SOP, SelectStatus.Rejected, subtestObj1, 1);
+                VerifyMsgResponse(m_msgList, msgType, SOP_TYPE.SOP, SelectStatus.Rejected, subtestObj1, 1);
 
                 testObj.UpdateTestResult(subtestObj1.GetTestResult());
 

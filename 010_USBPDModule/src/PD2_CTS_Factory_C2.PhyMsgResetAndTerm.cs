@@ -19,9 +19,9 @@ namespace USB_PDModule
         /// </summary>
         /// <param name="testObj"></param>
         /// <param name="testerMode"></param>
-        /// <param name="tempMsg"></param>
+        /// <param name="msgType"></param>
         /// <returns></returns>
-        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_HardReset_6(TestCaseHelper.PDTestResult testObj,SelvaDex.ControllerConfigEnum testerMode, SelvaDex.MsgType tempMsg)
+        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_HardReset_6(TestCaseHelper.PDTestResult testObj,SelvaDex.ControllerConfigEnum testerMode, SelvaDex.MsgType msgType)
         {
             bool bRet = true;
             try
@@ -141,9 +141,9 @@ namespace USB_PDModule
         /// </summary>
         /// <param name="testObj"></param>
         /// <param name="testerMode"></param>
-        /// <param name="tempMsg"></param>
+        /// <param name="msgType"></param>
         /// <returns></returns>
-        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_SoftReset_7(TestCaseHelper.PDTestResult testObj, SelvaDex.ControllerConfigEnum testerMode, SelvaDex.MsgType tempMsg)
+        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_SoftReset_7(TestCaseHelper.PDTestResult testObj, SelvaDex.ControllerConfigEnum testerMode, SelvaDex.MsgType msgType)
         {
             bool bRet = true;
             try
@@ -228,9 +228,9 @@ namespace USB_PDModule
         /// <param name="testObj"></param>
         /// <param name="specrev"></param>
         /// <param name="testerMode"></param>
-        /// <param name="tempMsg"></param>
+        /// <param name="msgType"></param>
         /// <returns></returns>
-        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_CRC_Verify_8(TestCaseHelper.PDTestResult testObj, int specrev, SelvaDex.ControllerConfigEnum testerMode, SelvaDex.MsgType tempMsg)
+        public bool PHY_MSG_PT_13_9_2_BMC_PHY_MSG_CRC_Verify_8(TestCaseHelper.PDTestResult testObj, int specrev, SelvaDex.ControllerConfigEnum testerMode, SelvaDex.MsgType msgType)
         {
             bool bRet = true;
             try
