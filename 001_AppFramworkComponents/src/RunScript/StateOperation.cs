@@ -92,14 +92,14 @@ namespace RunScript
                 from.ObjectOUT = objTo;
         }
 
-        public void ClearOutLinkage(object obj)
+        public void ClearOutLinkage(object stepControl)
         {
-            ClearOutLinkage(obj, usrLinkage.enumLinkageType.EITHER);
+            ClearOutLinkage(stepControl, usrLinkage.enumLinkageType.EITHER);
         }
 
-        public void ClearOutLinkage(object obj, usrLinkage.enumLinkageType type)
+        public void ClearOutLinkage(object stepControl, usrLinkage.enumLinkageType type)
         {
-            CStepControl step = obj as CStepControl;
+            CStepControl step = stepControl as CStepControl;
             if (step == null)
                 return;
             if (type == usrLinkage.enumLinkageType.TRUE)
@@ -117,23 +117,23 @@ namespace RunScript
         }
 
         /// <summary>Removes a linkage from the incoming linkages of the step it points to.</summary>
-        public void ClearINLinkage(object obj, object linkage)
+        public void ClearINLinkage(object stepControl, object linkage)
         {
-            CStepControl step = obj as CStepControl;
+            CStepControl step = stepControl as CStepControl;
             if (step != null && linkage != null)
                 step.arrLinkageIn.Remove(linkage);
         }
 
-        public void SetIN(object obj, usrLinkage linkage)
+        public void SetIN(object stepControl, usrLinkage linkage)
         {
-            CStepControl step = obj as CStepControl;
+            CStepControl step = stepControl as CStepControl;
             if (step != null)
                 step.LinkageIN = linkage;
         }
 
-        public string GetControlName(object obj)
+        public string GetControlName(object stepControl)
         {
-            CStepControl step = obj as CStepControl;
+            CStepControl step = stepControl as CStepControl;
             return step == null ? string.Empty : "STEP" + step.State.ToString();
         }
 
@@ -152,9 +152,9 @@ namespace RunScript
         }
 
         /// <summary>Runs the given step (which hands on to the steps after it).</summary>
-        public void RunNext(object obj)
+        public void RunNext(object stepControl)
         {
-            CStepControl step = obj as CStepControl;
+            CStepControl step = stepControl as CStepControl;
             if (step == null)
                 return;
             NextToExecute = null;
@@ -173,15 +173,15 @@ namespace RunScript
         }
 
         /// <summary>Marks the step that runs (or runs next) on the canvas.</summary>
-        public void Set_StepIn_Color(object obj)
+        public void Set_StepIn_Color(object stepControl)
         {
             CStepControl old = m_Highlighted as CStepControl;
             if (old != null && old.PnlMain != null)
                 old.PnlMain.BackColor = Color.White;
-            CStepControl step = obj as CStepControl;
+            CStepControl step = stepControl as CStepControl;
             if (step != null && step.PnlMain != null)
                 step.PnlMain.BackColor = Color.LightGreen;
-            m_Highlighted = obj;
+            m_Highlighted = stepControl;
         }
     }
 }
