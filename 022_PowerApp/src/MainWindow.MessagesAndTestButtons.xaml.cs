@@ -840,7 +840,7 @@ namespace PowerApp
 
                                 // Invoke blocks the capture thread until the trace is updated on
                                 // the UI thread.
-                                Application.Current.Dispatcher.Invoke(new Action(() => g3.TraceService_TraceUpdated(Vol, Cur)));
+                                Application.Current.Dispatcher.Invoke(new Action(() => ivCurvePointsPort1.TraceService_TraceUpdated(Vol, Cur)));
 
                                 // A source test waits for one reading to seed its voltage slider,
                                 // then stops its timer, so this happens once per test.
@@ -929,7 +929,7 @@ namespace PowerApp
                                     chrt2.UpdateGraph(Math.Abs(Cur), Math.Abs(Vol));
                                 }
 
-                                Application.Current.Dispatcher.Invoke(new Action(() => g4.TraceService_TraceUpdated(Vol, Cur)));
+                                Application.Current.Dispatcher.Invoke(new Action(() => ivCurvePointsPort2.TraceService_TraceUpdated(Vol, Cur)));
 
                                 if (sourceTest2 && setVbusVal2)
                                 {

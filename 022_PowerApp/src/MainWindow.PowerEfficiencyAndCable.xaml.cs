@@ -245,7 +245,7 @@ namespace PowerApp
                             {
                                 MessageBox.Show("Please check at least one option for VAC setting under the equipment's settings", "VAC Setting Required", MessageBoxButton.OK, MessageBoxImage.Error);
                                 Detach1(false, "", -1);
-                                g3.ClearValues();
+                                ivCurvePointsPort1.ClearValues();
                                 sourceTest1 = false;
                                 setVbusVal1 = false;
                             }
@@ -257,7 +257,7 @@ namespace PowerApp
                         {
                             MessageBox.Show("You are not allowed to run PE test while power plot is running", "Cannot Run Power Efficiency At This Time", MessageBoxButton.OK, MessageBoxImage.Warning);
                             Detach1(false, "", -1);
-                            g3.ClearValues();
+                            ivCurvePointsPort1.ClearValues();
                             sourceTest1 = false;
                             setVbusVal1 = false;
                         }
@@ -277,7 +277,7 @@ namespace PowerApp
                     // Every abort path does the same four steps: detach port one, clear its gauge
                     // values, and clear the source test and VBUS flags.
                     Detach1(false, "", -1);
-                    g3.ClearValues();
+                    ivCurvePointsPort1.ClearValues();
                     sourceTest1 = false;
                     setVbusVal1 = false;
                 }
@@ -373,7 +373,7 @@ namespace PowerApp
                     {
                         MessageBox.Show("Please check at least one option for VAC setting under the equipment's settings", "VAC Setting Required", MessageBoxButton.OK, MessageBoxImage.Warning);
                         Detach2(false, "", -1);
-                        g4.ClearValues();
+                        ivCurvePointsPort2.ClearValues();
                         sourceTest2 = false;
                         setVbusVal2 = false;
                     }
@@ -390,7 +390,7 @@ namespace PowerApp
                 // These are the same abort steps as port one, applied to port two's detach, gauge
                 // and flags.
                 Detach2(false, "", -1);
-                g4.ClearValues();
+                ivCurvePointsPort2.ClearValues();
                 sourceTest2 = false;
                 setVbusVal2 = false;
             }

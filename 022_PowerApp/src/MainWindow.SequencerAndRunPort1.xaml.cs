@@ -176,7 +176,7 @@ namespace PowerApp
                 SetVBusStatusPanel(ControllerPort.PORT_1, true);
 
                 chrt1.ClearGraph(false);
-                g3.ClearValues();
+                ivCurvePointsPort1.ClearValues();
 
                 cboPort1.IsEnabled = false;
                 if (rdoNegotiationPD.IsChecked == true)
@@ -251,7 +251,7 @@ namespace PowerApp
                 SetVBusStatusPanel(ControllerPort.PORT_2, true);
 
                 chrt2.ClearGraph(false);
-                g4.ClearValues();
+                ivCurvePointsPort2.ClearValues();
 
                 cboPort2.IsEnabled = false;
                 if (rdoNegotiationPD.IsChecked == true)
@@ -594,7 +594,7 @@ namespace PowerApp
                 {
                     chrt1.ClearGraph(false);
                 }
-                g3.ClearValues();
+                ivCurvePointsPort1.ClearValues();
 
                 cboPort1.IsEnabled = false;
                 if (rdoNegotiationPD.IsChecked == true)
@@ -753,7 +753,7 @@ namespace PowerApp
                         // The slider values are copied into fields before the thread starts, so
                         // the test uses the settings as they were at start. The OCP trigger is
                         // passed as text.
-                        WorkerThread1 = new Thread(() => IvCurve1.TestIVCurve1(g3, IvCurveFastStep1, IvCurveSlowStep1, IvCurveDelay1, IvCurveOCPTrigger1.ToString(), TotalSwitch, has5PortSwitch, ps5port));
+                        WorkerThread1 = new Thread(() => IvCurve1.TestIVCurve1(ivCurvePointsPort1, IvCurveFastStep1, IvCurveSlowStep1, IvCurveDelay1, IvCurveOCPTrigger1.ToString(), TotalSwitch, has5PortSwitch, ps5port));
                         WorkerThread1.Start();
                         break;
 

@@ -419,7 +419,7 @@ namespace PowerApp
                 {
                     chrt2.ClearGraph();
                 }
-                g4.ClearValues();
+                ivCurvePointsPort2.ClearValues();
 
                 cboPort2.IsEnabled = false;
 
@@ -566,7 +566,7 @@ namespace PowerApp
                         // The slider values are copied into fields before the thread starts. The
                         // switch list and runtime are captured by the lambda, and the test runs on
                         // its own thread.
-                        WorkerThread2 = new System.Threading.Thread(() => IvCurve2.TestIVCurve2(g4, IvCurveFastStep2, IvCurveSlowStep2, IvCurveDelay2, IvCurveOCPTrigger2.ToString(), TotalSwitch, has5PortSwitch, FPSRuntime));
+                        WorkerThread2 = new System.Threading.Thread(() => IvCurve2.TestIVCurve2(ivCurvePointsPort2, IvCurveFastStep2, IvCurveSlowStep2, IvCurveDelay2, IvCurveOCPTrigger2.ToString(), TotalSwitch, has5PortSwitch, FPSRuntime));
                         WorkerThread2.Start();
                         break;
                     case 3: // Power Efficiency Test

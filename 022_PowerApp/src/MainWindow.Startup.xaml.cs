@@ -261,8 +261,8 @@ namespace PowerApp
                 chrt2.ClearGraph(false);
                 chrt1.OnLineColorChanged += Chrt1_OnLineColorChanged;
                 chrt2.OnLineColorChanged += Chrt2_OnLineColorChanged;
-                g3 = new IVCurvePoints();
-                g4 = new IVCurvePoints();
+                ivCurvePointsPort1 = new IVCurvePoints();
+                ivCurvePointsPort2 = new IVCurvePoints();
 
                 PopupGraph = new Controls.frmPlot();
                 PopupGraph.Closing += PopupGraph_Closing;

@@ -48,8 +48,8 @@ namespace PowerApp
         /// </summary>
         public int PlotRecordSpeed { get { return MainSettings.MainSettings.GlobalPlotSpeed; } }
         private List<MeasurementChannel> MChannels;
-        public IVCurvePoints g3;
-        public IVCurvePoints g4;
+        public IVCurvePoints ivCurvePointsPort1;
+        public IVCurvePoints ivCurvePointsPort2;
         public ExternalEquipment.PowerAppEquipmentBase SelectedEquipmentTabItem;
         /// <summary>
         /// Every process with the given name is killed, not only ones this app started; Kill throws

@@ -312,12 +312,12 @@ namespace PowerApp.SequencerModules
         {
             // OCPTrigger is passed as the raw string, while the GUI setup in BeginAction receives
             // it parsed.
-            main.IvCurve1.TestIVCurveSequencer(ControllerPort.eUSBPortA,main.g3, FastStep, SlowStep, Delay,OCPTrigger,ReportID.ToString());
+            main.IvCurve1.TestIVCurveSequencer(ControllerPort.eUSBPortA,main.ivCurvePointsPort1, FastStep, SlowStep, Delay,OCPTrigger,ReportID.ToString());
             TestOver = true;
         }
         public void StartIVCurveTestPort2()
         {
-            main.IvCurve2.TestIVCurveSequencer(ControllerPort.eUSBPortB, main.g4, FastStep, SlowStep, Delay,OCPTrigger,ReportID.ToString());
+            main.IvCurve2.TestIVCurveSequencer(ControllerPort.eUSBPortB, main.ivCurvePointsPort2, FastStep, SlowStep, Delay,OCPTrigger,ReportID.ToString());
             TestOver = true;
         }
 
