@@ -1084,11 +1084,11 @@ namespace USB_PDModule
                     strDesc += $"Specification revision : {element.VIFSpecValueDesc} [{data.Desc}]";
                     VIFInfo_GetCaps.AddVIFElement(element);
 
-                    PDOElement data1 = null;
-                    UsbPDHelper.TryGetPayloadMsgElement(objMsg.PdoList, PDOEnum.NumOfPDOs, out data1);
+                    PDOElement numOfPdosElement = null;
+                    UsbPDHelper.TryGetPayloadMsgElement(objMsg.PdoList, PDOEnum.NumOfPDOs, out numOfPdosElement);
                     // Any count of PDOs above zero is recorded as YES.
-                    data1.Desc = GetPassFailCapDesc((int)data1.ParamValue);
-                    objUpdDevCapsModel.AddVIFElementTypeToCompModel_Status(data1,
+                    numOfPdosElement.Desc = GetPassFailCapDesc((int)numOfPdosElement.ParamValue);
+                    objUpdDevCapsModel.AddVIFElementTypeToCompModel_Status(numOfPdosElement,
                         USB_PD_Module_C2_Enums.NumSrcPDOs);
                     retval = (int)data.DecValue;
                 }

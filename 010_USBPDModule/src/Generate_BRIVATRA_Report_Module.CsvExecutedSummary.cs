@@ -115,9 +115,9 @@ namespace USB_PDModule
                                 TestCaseDetails objTemp = objTestCases[j];
 
                                 var testresult = GetPrimaryTestResults(objTemp.TestResultObject);
-                                foreach (var item1 in testresult)
+                                foreach (var resultRow in testresult)
                                 {
-                                    outputFile.WriteLine(item1);
+                                    outputFile.WriteLine(resultRow);
                                 }
 
                             }
@@ -153,9 +153,9 @@ namespace USB_PDModule
                                 TestCaseDetails objTemp = objTestCases1[j];
 
                                 var testresult = GetPrimaryTestResults(objTemp.TestResultObject);
-                                foreach (var item1 in testresult)
+                                foreach (var resultRow in testresult)
                                 {
-                                    outputFile.WriteLine(item1);
+                                    outputFile.WriteLine(resultRow);
                                 }
                             }
 

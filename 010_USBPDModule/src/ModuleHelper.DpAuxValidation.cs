@@ -169,8 +169,8 @@ namespace USB_PDModule
                     PDTestResult ResPostLT = new PDTestResult("Post LT Adj Req", "");
                     PDTestResult NAKResp = new PDTestResult("NAK Response", "");
                     PDTestResult ResVoltageSwing = new PDTestResult("Voltage Swing", "");
-                    string res1 = "";
-                    string res2 = "";
+                    string unansweredRequests = "";
+                    string nonDpcdPackets = "";
 
                     for (int i = 0; i < pkts.Count; i++)
                     {
@@ -206,7 +206,7 @@ namespace USB_PDModule
                                     // and skipped without updating any phase state.
                                     if (pdmsg2 == null)
                                     {
-                                        res1 += string.Format("{0}", pkts[i].ActualGlobalIndex);
+                                        unansweredRequests += string.Format("{0}", pkts[i].ActualGlobalIndex);
                                         continue;
                                     }
 
@@ -284,7 +284,7 @@ namespace USB_PDModule
                                 }
                                 else if ((pkts[j].AUXPldInfo as EDIDPayload) == null)
                                 {
-                                    res2 += string.Format("{0} ", i);
+                                    nonDpcdPackets += string.Format("{0} ", i);
                                 }
                                 DateTime endTime = DateTime.Now;
                                 TimeSpan timeDiff = endTime - startTime;

@@ -472,7 +472,7 @@ namespace USB_PDModule
                     // The PDO list is built from the source capabilities found in the same CC-line
                     // capture.
                     List<PsTestSelection> pDOList_SrcPkt = objHelper.objHelper.GetPDOList_SrcPkt(objHelper.m_StrmSrv.GetCCLineMsg);
-                    bool flag2 = false;
+                    bool pdoOverLimit = false;
                     for (int j = 0; j < pDOList_SrcPkt.Count; j++)
                     {
                         // For non-PPS PDOs, the limits are more than 3.0 A or more than 20.0 V.
@@ -483,7 +483,7 @@ namespace USB_PDModule
                             {
                                 continue;
                             }
-                            flag2 = true;
+                            pdoOverLimit = true;
                         }
                         else if (!(pDOList_SrcPkt[j].Current > 3.0) && ModuleHelper.getProgVolt(pDOList_SrcPkt[j].Voltage) <= 20)
                         {
@@ -491,10 +491,10 @@ namespace USB_PDModule
                         }
                         // The first PDO over either limit fails the check and stops the scan. An
                         // empty PDO list passes.
-                        flag2 = true;
+                        pdoOverLimit = true;
                         break;
                     }
-                    if (!flag2)
+                    if (!pdoOverLimit)
                     {
                         pDTestResult2.TestResult = TestResult.PASS;
                     }

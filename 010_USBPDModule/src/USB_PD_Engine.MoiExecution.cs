@@ -123,8 +123,8 @@ namespace USB_PDModule
                                 // QCLegacy and Thunderbolt3 below read whatever value m_DevType
                                 // currently holds.
                                 m_DevType = ModuleHelper.DUTType;
-                                DeterministicTestEngine abc1 = new DeterministicTestEngine(m_DevType, objtesterComm);
-                                abc1.ExecuteDeteministictests();
+                                DeterministicTestEngine deterministicEngine = new DeterministicTestEngine(m_DevType, objtesterComm);
+                                deterministicEngine.ExecuteDeteministictests();
 
 
                             }

@@ -505,23 +505,23 @@ namespace USB_PDModule.USBPD_Rev2
                                 // When the type element is missing, the profile is built with
                                 // supply type 0.
                                 PowerSupplyType? supply = sinkPdo.Value.GetVifElement(USB_PD_Module_C2_Enums.Type_Code);
-                                VIFElementClass temp = sinkPdo.Value.GetVifElement(USB_PD_Module_C2_Enums.Operational);
-                                VIFElementClass temp2 = sinkPdo.Value.GetVifElement(USB_PD_Module_C2_Enums.Voltage);
+                                VIFElementClass operationalElement = sinkPdo.Value.GetVifElement(USB_PD_Module_C2_Enums.Operational);
+                                VIFElementClass voltageElement = sinkPdo.Value.GetVifElement(USB_PD_Module_C2_Enums.Voltage);
 
                                 // A sink entry is added only if both the operational and voltage
                                 // elements exist. Other entries are skipped silently.
-                                if (temp != null && temp2 != null)
+                                if (operationalElement != null && voltageElement != null)
                                 {
                                     PowerProfile snk_Prof = null;
                                     if (supply != null)
                                     {
                                         PowerSupplyType pwrsupply = (PowerSupplyType)supply;
-                                        snk_Prof = new PowerProfile(temp2.DecodedVal, temp.DecodedVal, true, pwrsupply, sinkPdo.Key);
+                                        snk_Prof = new PowerProfile(voltageElement.DecodedVal, operationalElement.DecodedVal, true, pwrsupply, sinkPdo.Key);
                                         dutPowProf.Add(snk_Prof);
                                     }
                                     else
                                     {
-                                        snk_Prof = new PowerProfile(temp2.DecodedVal, temp.DecodedVal, true, 0, sinkPdo.Key);
+                                        snk_Prof = new PowerProfile(voltageElement.DecodedVal, operationalElement.DecodedVal, true, 0, sinkPdo.Key);
                                         dutPowProf.Add(snk_Prof);
                                     }
                                 }

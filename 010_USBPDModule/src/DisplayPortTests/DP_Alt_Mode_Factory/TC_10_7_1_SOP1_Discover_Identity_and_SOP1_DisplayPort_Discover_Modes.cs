@@ -157,13 +157,13 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 								flag = this.ObjValHelp.Validate_Alt_Mode_Sequence(pdtestResult6, totalmsgList, num, currentIterationDetails.iStAmsList, currentIterationDetails.iSPAmsList, AMSName.DiscoverIdentity, VDM_CMD.DiscoverIdentity, VDM_CMD_Type.INIT, ref pdmessage2, ref atomicMessageSequence3, true, SOP_TYPE.SOP);
 								if (flag)
 								{
-									bool flag2;
+									bool isDpam2Supported;
 									// The DPAM version is read from the SOP Discover Identity
 									// response, but its outcome is written into the SOP' identity
-									// result. When flag2 is false, that result is marked
+									// result. When isDpam2Supported is false, that result is marked
 									// NotApplicable and the SVID and mode checks are skipped.
-									this.ObjValHelp.Get_DPAM_Version_from_DiscoverID_SVID(pdmessage2, pdtestResult5, out flag2);
-									if (flag2)
+									this.ObjValHelp.Get_DPAM_Version_from_DiscoverID_SVID(pdmessage2, pdtestResult5, out isDpam2Supported);
+									if (isDpam2Supported)
 									{
 										// The modal operation bit comes from the SOP' identity
 										// response (pdmessage), and its outcome is written into
@@ -199,7 +199,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 															// run only for the DisplayPort SID, and only when
 															// the DPAM version was found. Other SVIDs get the
 															// sequence check alone.
-															if (flag && flag2 && (long)sVIDList[j] == (long)((ulong)PDSpecLimits.DP_SID))
+															if (flag && isDpam2Supported && (long)sVIDList[j] == (long)((ulong)PDSpecLimits.DP_SID))
 															{
 																this.ObjValHelp.ValidateDiscoverModeVDODPAMVer2_0_2_1(pdmessage4, valTestResult);
 																this.ObjValHelp.ValidationDiscoverModeWithVIFSOPPDPCaps(valTestResult, pdmessage4, true);
