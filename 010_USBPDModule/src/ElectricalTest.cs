@@ -152,15 +152,15 @@ namespace USB_PDModule
                                             // from, so the whole index is used.
                                             if (ix > 0)
                                             {
-                                                long ix1 = ix - 1;
-                                                double val1 = m_CCLine.Signal.GetSafeData(ix1);
+                                                long prevIx = ix - 1;
+                                                double prevVal = m_CCLine.Signal.GetSafeData(prevIx);
 
                                                 // Linear interpolation between the previous and
                                                 // current sample gives a fractional index for the
-                                                // low-ref crossing. For example, with val1 = 0.2,
+                                                // low-ref crossing. For example, with prevVal = 0.2,
                                                 // val = 0.6 and a low ref of 0.3, intp = 0.25, so
                                                 // with ix = 11 the crossing sits at 10.25.
-                                                double intp = (m_LowRef_RF - val1) / (val - val1);
+                                                double intp = (m_LowRef_RF - prevVal) / (val - prevVal);
                                                 // A flat pair of samples divides by zero and gives
                                                 // an infinite ratio, and a ratio outside (0, 1)
                                                 // would place the crossing off this sample pair. In
@@ -168,7 +168,7 @@ namespace USB_PDModule
                                                 // instead.
                                                 if (double.IsInfinity(intp) == false && intp > 0 && intp < 1)
                                                 {
-                                                    idx_Lo = ix1 + (intp * (ix - ix1));
+                                                    idx_Lo = prevIx + (intp * (ix - prevIx));
                                                 }
                                                 else
                                                 {
@@ -193,13 +193,13 @@ namespace USB_PDModule
                                         {
                                             if (ix > 0)
                                             {
-                                                long ix1 = ix - 1L;
-                                                double val1 = m_CCLine.Signal.GetSafeData(ix1);
+                                                long prevIx = ix - 1L;
+                                                double prevVal = m_CCLine.Signal.GetSafeData(prevIx);
 
-                                                double intp = (m_HighRef_RF - val1) / (val - val1);
+                                                double intp = (m_HighRef_RF - prevVal) / (val - prevVal);
                                                 if (double.IsInfinity(intp) == false && intp > 0 && intp < 1)
                                                 {
-                                                    idx_Hi = ix1 + (intp * (ix - ix1));
+                                                    idx_Hi = prevIx + (intp * (ix - prevIx));
                                                 }
                                                 else
                                                 {
@@ -246,15 +246,15 @@ namespace USB_PDModule
                                             {
                                                 if (ix > 0)
                                                 {
-                                                    long ix1 = ix - 1;
-                                                    double val1 = m_CCLine.Signal.GetSafeData(ix1);
+                                                    long prevIx = ix - 1;
+                                                    double prevVal = m_CCLine.Signal.GetSafeData(prevIx);
                                                     // The same interpolation as the rise case, with the
-                                                    // signal decreasing. For example, val1 = 0.9 and val
+                                                    // signal decreasing. For example, prevVal = 0.9 and val
                                                     // = 0.5 against a high ref of 0.8 gives intp = 0.25.
-                                                    double intp = (m_HighRef_RF - val1) / (val - val1);
+                                                    double intp = (m_HighRef_RF - prevVal) / (val - prevVal);
                                                     if (double.IsInfinity(intp) == false && intp > 0 && intp < 1)
                                                     { 
-                                                        idx_Hi = ix1 + (intp * (ix - ix1));
+                                                        idx_Hi = prevIx + (intp * (ix - prevIx));
                                                     }
                                                     else
                                                     {
@@ -280,13 +280,13 @@ namespace USB_PDModule
                                             {
                                                 if (ix > 0)
                                                 {
-                                                    long ix1 = ix - 1;
-                                                    double val1 = m_CCLine.Signal.GetSafeData(ix1);
+                                                    long prevIx = ix - 1;
+                                                    double prevVal = m_CCLine.Signal.GetSafeData(prevIx);
 
-                                                    double intp = (m_LowRef_RF - val1) / (val - val1);
+                                                    double intp = (m_LowRef_RF - prevVal) / (val - prevVal);
                                                     if (double.IsInfinity(intp) == false && intp > 0 && intp < 1)
                                                     {
-                                                        idx_Lo = ix1 + (intp * (ix - ix1));
+                                                        idx_Lo = prevIx + (intp * (ix - prevIx));
                                                     }
                                                     else
                                                     {

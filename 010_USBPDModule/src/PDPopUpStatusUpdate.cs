@@ -161,9 +161,9 @@ namespace USB_PDModule
 
                 if (TestReslt != "")
                 {
-                    string str1 = row.Cells[iTestname].Value.ToString();
+                    string rowTestName = row.Cells[iTestname].Value.ToString();
 
-                    string str = str1 + " → " + TestReslt + "\n";
+                    string str = rowTestName + " → " + TestReslt + "\n";
                     
                     updateResultDesc_Testbox(str);
                 }

@@ -53,7 +53,7 @@ namespace USB_PDModule
                             PDMessage pdMsg = getQCLegacyMsg(objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.DL_1, ChanelOpermsg.OP_3);
                             // get time for vbus 3.3V transitions
                             //verify L_data not ramping to 0.3V - PD-56-R05-V15 , PD-56-S06-V10-P1
-                            TestCaseHelper.PDTestResult res = new TestCaseHelper.PDTestResult(testObj.DisplayName + " vbus before D- Pulse", 0);
+                            TestCaseHelper.PDTestResult vbusBeforePulseRes = new TestCaseHelper.PDTestResult(testObj.DisplayName + " vbus before D- Pulse", 0);
                             if (pdMsg != null)
                             {
                                 // The waveform image window spans ±15 ms around the OP_3 message,
@@ -83,19 +83,19 @@ namespace USB_PDModule
                                 // message.
                                 if (valAvg < 10.62 || valAvg > 12.92)//spec-18.8
                                 {
-                                    res.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                    res.UpdateTestDesc("Vbus was not maintained 11.8V.");
+                                    vbusBeforePulseRes.UpdateTestResult(AppFrameWork.TestResult.Failed);
+                                    vbusBeforePulseRes.UpdateTestDesc("Vbus was not maintained 11.8V.");
                                 }
                                 else
                                 {
-                                    res.UpdateTestResult(AppFrameWork.TestResult.Passed);
-                                    res.UpdateTestDesc("Measured VBUS Voltage is: " + ModuleHelper.FormatVolt(valAvg, AppFrameWork.Units.Base) + ".");
-                                    res.UpdateTestDesc("D- Pulse width from 3.3V to 0.6V is :" + ModuleHelper.FormatTime(Math.Abs(VbusDTime - rtrnTxt1), AppFrameWork.Units.Base) + ".");
+                                    vbusBeforePulseRes.UpdateTestResult(AppFrameWork.TestResult.Passed);
+                                    vbusBeforePulseRes.UpdateTestDesc("Measured VBUS Voltage is: " + ModuleHelper.FormatVolt(valAvg, AppFrameWork.Units.Base) + ".");
+                                    vbusBeforePulseRes.UpdateTestDesc("D- Pulse width from 3.3V to 0.6V is :" + ModuleHelper.FormatTime(Math.Abs(VbusDTime - rtrnTxt1), AppFrameWork.Units.Base) + ".");
 
                                 }
-                                testObj.TestResultObject.AddTest(res);
+                                testObj.TestResultObject.AddTest(vbusBeforePulseRes);
                                 //verify L_Data 0V - after D- pulse
-                                TestCaseHelper.PDTestResult res1 = new TestCaseHelper.PDTestResult(testObj.DisplayName + " vbus after D- Pulse", 0);
+                                TestCaseHelper.PDTestResult vbusAfterPulseRes = new TestCaseHelper.PDTestResult(testObj.DisplayName + " vbus after D- Pulse", 0);
                                 // VBUS after the pulse is averaged over 10 ms, starting 100 ms
                                 // after the OP_3 message. The valMax1 and valAvg1 out values are
                                 // overwritten here and are not used for the verdict.
@@ -112,13 +112,13 @@ namespace USB_PDModule
                                 {
                                     if (Math.Abs(valAvg - valAvg2) < 0.10)
                                     {
-                                        res1.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                        res1.UpdateTestDesc("Vbus was not maintained 11.6V.");
+                                        vbusAfterPulseRes.UpdateTestResult(AppFrameWork.TestResult.Failed);
+                                        vbusAfterPulseRes.UpdateTestDesc("Vbus was not maintained 11.6V.");
                                     }
                                     else
                                     {
-                                        res1.UpdateTestResult(AppFrameWork.TestResult.Passed);
-                                        res1.UpdateTestDesc("Measured VBUS Voltage is: " + ModuleHelper.FormatVolt(valAvg2, AppFrameWork.Units.Base) + ".");
+                                        vbusAfterPulseRes.UpdateTestResult(AppFrameWork.TestResult.Passed);
+                                        vbusAfterPulseRes.UpdateTestDesc("Measured VBUS Voltage is: " + ModuleHelper.FormatVolt(valAvg2, AppFrameWork.Units.Base) + ".");
                                     }
                                 }
                                 else
@@ -126,15 +126,15 @@ namespace USB_PDModule
                                     double sDiff = Math.Abs(valAvg - valAvg2);
                                     if (sDiff >= 0.15)//should be greater
                                     {
-                                        res1.UpdateTestResult(AppFrameWork.TestResult.Passed);
+                                        vbusAfterPulseRes.UpdateTestResult(AppFrameWork.TestResult.Passed);
 
-                                        res1.UpdateTestDesc("Measured VBUS Voltage is: " + ModuleHelper.FormatVolt(valAvg2, AppFrameWork.Units.Base) + ".");
+                                        vbusAfterPulseRes.UpdateTestDesc("Measured VBUS Voltage is: " + ModuleHelper.FormatVolt(valAvg2, AppFrameWork.Units.Base) + ".");
                                     }
                                     else
                                     {
-                                        res1.UpdateTestResult(AppFrameWork.TestResult.Failed);
+                                        vbusAfterPulseRes.UpdateTestResult(AppFrameWork.TestResult.Failed);
 
-                                        res1.UpdateTestDesc("Measured VBUS Voltage is: " + ModuleHelper.FormatVolt(valAvg2, AppFrameWork.Units.Base) + ", DUT could not initiate Step Decrement, for more accurate results measure manually and confirm Failure.");
+                                        vbusAfterPulseRes.UpdateTestDesc("Measured VBUS Voltage is: " + ModuleHelper.FormatVolt(valAvg2, AppFrameWork.Units.Base) + ", DUT could not initiate Step Decrement, for more accurate results measure manually and confirm Failure.");
                                     }
 
                                 }
@@ -198,9 +198,9 @@ namespace USB_PDModule
                                 }
                                 // This reports the measured voltage drop against the 0.150 V to
                                 // 0.250 V window. It is text only; the pass or fail for the drop
-                                // was already set on res1.
+                                // was already set on vbusAfterPulseRes.
                                 testObj.TestResultObject.UpdateTestDesc("Measured Voltage Step decrement: " + ModuleHelper.FormatVolt(Math.Abs(valAvg2 - valAvg), AppFrameWork.Units.Base) + ", Limit[0.150 ~ 0.250V].");
-                                testObj.TestResultObject.AddTest(res1);
+                                testObj.TestResultObject.AddTest(vbusAfterPulseRes);
                             }
                             else
                             {
@@ -386,7 +386,7 @@ namespace USB_PDModule
                             PDMessage pdMsg = getQCLegacyMsg(objtesterComm.m_StrmSrv.GetAssertionMsgs, Datachannelmsg.DL_1, ChanelOpermsg.OP_3);
 
                             //verify Step decrement Time if DUT is the source.
-                            TestCaseHelper.PDTestResult res = new TestCaseHelper.PDTestResult(testObj.DisplayName + " vbus before D- Pulse", 0);
+                            TestCaseHelper.PDTestResult vbusBeforePulseRes = new TestCaseHelper.PDTestResult(testObj.DisplayName + " vbus before D- Pulse", 0);
                             if (pdMsg != null)
                             {
                                 dStartCaptime_Sec = pdMsg.dStartTime - 0.015;
@@ -407,38 +407,38 @@ namespace USB_PDModule
                                 // verify from initial 11.6V
                                 if (valAvg < 11.6 - 11.6 * dtolerance || valAvg > 11.6 + 11.6 * dtolerance)//spec - 18.4,100mv
                                 {
-                                    res.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                    res.UpdateTestDesc("Vbus was not maintained 11.6V.");
+                                    vbusBeforePulseRes.UpdateTestResult(AppFrameWork.TestResult.Failed);
+                                    vbusBeforePulseRes.UpdateTestDesc("Vbus was not maintained 11.6V.");
                                 }
                                 else
                                 {
-                                    res.UpdateTestResult(AppFrameWork.TestResult.Passed);
-                                    res.UpdateTestDesc("D- Pulse width from 3.3V to 0.6V is :" + ModuleHelper.FormatTime(Math.Abs(VbusDTime - rtrnTxt1), AppFrameWork.Units.Base) + ".");
+                                    vbusBeforePulseRes.UpdateTestResult(AppFrameWork.TestResult.Passed);
+                                    vbusBeforePulseRes.UpdateTestDesc("D- Pulse width from 3.3V to 0.6V is :" + ModuleHelper.FormatTime(Math.Abs(VbusDTime - rtrnTxt1), AppFrameWork.Units.Base) + ".");
                                 }
-                                testObj.TestResultObject.AddTest(res);
+                                testObj.TestResultObject.AddTest(vbusBeforePulseRes);
                                 //verify L_Data 0V - after D- pulse
-                                TestCaseHelper.PDTestResult res1 = new TestCaseHelper.PDTestResult(testObj.DisplayName + " vbus after D- Pulse", 0);
+                                TestCaseHelper.PDTestResult vbusAfterPulseRes = new TestCaseHelper.PDTestResult(testObj.DisplayName + " vbus after D- Pulse", 0);
                                 //wait for 200ms to measure step decrement voltage
                                 double valAvg2 = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.VBUS_I0_A, pdMsg.dStartTime + 0.2, 0.01, out valMax1, out valAvg1);
                                 //check voltage is 11.2V
                                 if (valAvg2 < 11.2 - 11.2 * dtolerance || valAvg2 > 11.2 + 11.2 * dtolerance)//spec - 18.7,100mv
                                 {
-                                    res1.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                    res1.UpdateTestDesc("Vbus was not maintained 11.2V.");
+                                    vbusAfterPulseRes.UpdateTestResult(AppFrameWork.TestResult.Failed);
+                                    vbusAfterPulseRes.UpdateTestDesc("Vbus was not maintained 11.2V.");
                                 }
                                 else
-                                    res1.UpdateTestResult(AppFrameWork.TestResult.Passed);
+                                    vbusAfterPulseRes.UpdateTestResult(AppFrameWork.TestResult.Passed);
                                 // validate decremnet voltage
                                 double vDecTest = Math.Abs(valAvg2 - valAvg);
                                 // The drop must be at least 0.3 V, whatever the 11.2 V window
                                 // check above decided. A failure here overrides a Passed result on
-                                // res1.
+                                // vbusAfterPulseRes.
                                 if (vDecTest < 0.3)//spec-18.7 - 300mv
                                 {
-                                    res1.UpdateTestResult(AppFrameWork.TestResult.Failed);
-                                    res1.UpdateTestDesc("DUT failed to set Vbus Step decrement.");
+                                    vbusAfterPulseRes.UpdateTestResult(AppFrameWork.TestResult.Failed);
+                                    vbusAfterPulseRes.UpdateTestDesc("DUT failed to set Vbus Step decrement.");
                                 }
-                                testObj.TestResultObject.AddTest(res1);
+                                testObj.TestResultObject.AddTest(vbusAfterPulseRes);
 
                                 testObj.TestResultObject.UpdateTestDesc("VBUS step decrement voltage is: " + ModuleHelper.FormatVolt(vDecTest, AppFrameWork.Units.Base));
 

@@ -1131,9 +1131,9 @@ namespace USB_PDModule.USBPD_Rev2
         /// </summary>
         public override TestCaseHelper.PDTestResult Validate()
         {
-            string t1 = "";
-            string t2 = "";
-            string v1 = System.DateTime.Now.ToString("HH:mm:ss");
+            string readStartTime = "";
+            string readStopTime = "";
+            string validateStartTime = System.DateTime.Now.ToString("HH:mm:ss");
             TestCaseHelper.PDTestResult retTestResult = null;
             try
             {
@@ -1141,7 +1141,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     if (!m_ObjPD2Helper.IsOffLineValidation)
                     {
-                        t1 = System.DateTime.Now.ToString("HH:mm:ss");
+                        readStartTime = System.DateTime.Now.ToString("HH:mm:ss");
 
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLogMethod, "Start : Read_All_Packets_Dynamic_Delay -->> "
                             + System.DateTime.Now.ToString() + " ");
@@ -1157,7 +1157,7 @@ namespace USB_PDModule.USBPD_Rev2
                         // new path it is skipped when the PDM firmware configuration is active.
                         m_ObjConfHelp.m_objPDCtrl.SetControllerConfiguration(ControllerConfigEnum.ProtocolAnalyser);
 
-                        t2 = System.DateTime.Now.ToString("HH:mm:ss");
+                        readStopTime = System.DateTime.Now.ToString("HH:mm:ss");
                     }
 
                     m_ObjPD2Helper.m_SupportedPDModes_Details.UpdateSupportedMode(m_SupportedPDVersion);
@@ -1184,7 +1184,7 @@ namespace USB_PDModule.USBPD_Rev2
                 {
                     if (!m_ObjPD2Helper.IsOffLineValidation)
                     {
-                        t1 = System.DateTime.Now.ToString("HH:mm:ss");
+                        readStartTime = System.DateTime.Now.ToString("HH:mm:ss");
 
                         FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DebugLogMethod, "Start : Read_All_Packets_Dynamic_Delay -->> "
                             + System.DateTime.Now.ToString() + " ");
@@ -1200,7 +1200,7 @@ namespace USB_PDModule.USBPD_Rev2
                             m_ObjConfHelp.m_objPDCtrl.SetControllerConfiguration(ControllerConfigEnum.ProtocolAnalyser);
                         }
 
-                        t2 = System.DateTime.Now.ToString("HH:mm:ss");
+                        readStopTime = System.DateTime.Now.ToString("HH:mm:ss");
                     }
 
                     m_ObjPD2Helper.m_SupportedPDModes_Details.UpdateSupportedMode(m_SupportedPDVersion);
@@ -1250,9 +1250,9 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
-            string v2 = System.DateTime.Now.ToString("HH:mm:ss");
-            FWAppObj.FWHost.WriteToDebugLogger_TestStatus(TimeStampDebugMode.ForTestStatusWindow, "Base Validation time " + v1 + " - " + v2
-                + " \n Base Validation 1  time " + t1 + " - " + t2);
+            string validateStopTime = System.DateTime.Now.ToString("HH:mm:ss");
+            FWAppObj.FWHost.WriteToDebugLogger_TestStatus(TimeStampDebugMode.ForTestStatusWindow, "Base Validation time " + validateStartTime + " - " + validateStopTime
+                + " \n Base Validation 1  time " + readStartTime + " - " + readStopTime);
             // retTestResult is never assigned, so this returns null. Results reach the caller
             // through the helper and ObjTestResults.
             return retTestResult;

@@ -257,11 +257,11 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                                 // A start at 1.015 s gives exactly 0.015, which
                                                 // fails.
                                                 bool ps_ready_detected = (Msg_Timereceive_diff >= 0.0 && Msg_Timereceive_diff < 0.015);
-                                                string str1 = ps_ready_detected ? "is detected" : "is not detected";
+                                                string detectedText = ps_ready_detected ? "is detected" : "is not detected";
                                                 // The limit and the measured gap are both shown in
                                                 // milliseconds: 0.015 × Thousand prints 15, and a
                                                 // gap of 0.012 s prints 12.
-                                                mainTestResult2.UpdateTestDesc(string.Format("ErrorRecovery {0} within {1}ms .Obtained time duration: {2:#0.######}ms ", str1, (0.015 * PDSpecLimits.Thousand), (Msg_Timereceive_diff * 1000)));
+                                                mainTestResult2.UpdateTestDesc(string.Format("ErrorRecovery {0} within {1}ms .Obtained time duration: {2:#0.######}ms ", detectedText, (0.015 * PDSpecLimits.Thousand), (Msg_Timereceive_diff * 1000)));
                                                 mainTestResult2.UpdateTestResult((ps_ready_detected ? TestResult.Pass : TestResult.Fail));
                                             }
                                             else//No errorrecovery is detected.
