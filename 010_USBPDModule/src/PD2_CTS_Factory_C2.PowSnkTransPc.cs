@@ -412,13 +412,13 @@ namespace USB_PDModule
                                         // of 5.2 and a reading of 0.1 give 5.09.
                                         if (gSSBYCurrent > vbusPdrVoltage)
                                         {
-                                            double temp = gSSBYCurrent - vbusPdrVoltage - 0.01;
-                                            if (temp > 0)
-                                                vbusPdrVoltage = temp;
+                                            double reducedVoltage = gSSBYCurrent - vbusPdrVoltage - 0.01;
+                                            if (reducedVoltage > 0)
+                                                vbusPdrVoltage = reducedVoltage;
                                             else
                                                 vbusPdrVoltage = 0;
                                             FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, "POWER_SOURCE_POW_SNK_TRANS_PC - > before PDC Value :  " + gSSBYCurrent.ToString("#0.########"));
-                                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, "POWER_SOURCE_POW_SNK_TRANS_PC - > temp Value :  " + temp.ToString("#0.########"));
+                                            FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Info, "POWER_SOURCE_POW_SNK_TRANS_PC - > temp Value :  " + reducedVoltage.ToString("#0.########"));
                                         }
                                         else
                                         {

@@ -358,8 +358,8 @@ namespace USB_PDModule.PD3_Compliance_Tests
                     // Both times are in seconds, so the difference is scaled to milliseconds. For
                     // example, a drop at 2.0123 s after a stop at 2.0000 s gives 12.3 ms, which
                     // passes the 16.1 ms limit.
-                    double t2 = time - finalFRSwapMsg.dStopTime;
-                    double limitTime = t2 * 1000;//msec
+                    double responseTime = time - finalFRSwapMsg.dStopTime;
+                    double limitTime = responseTime * 1000;//msec
 
                     if (limitTime <= 16.1)
                     {

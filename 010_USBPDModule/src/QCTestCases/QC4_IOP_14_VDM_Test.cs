@@ -369,20 +369,20 @@ namespace USB_PDModule.QCTestCases
                 {
                     for (int index = 0; index < Case_ListCount; index++)
                     {
-                        double a = arrCaseResult[index];
-                        double b = arrCaseResult[index + 1];
+                        double caseTemp = arrCaseResult[index];
+                        double nextCaseTemp = arrCaseResult[index + 1];
 
-                        if (b > a || (b == a || b - 2 >= a))
+                        if (nextCaseTemp > caseTemp || (nextCaseTemp == caseTemp || nextCaseTemp - 2 >= caseTemp))
                         {
                         }
                     }
 
                     for (int index = 0; index < Conn_ListCount; index++)
                     {
-                        double c = arrConnresult[index];
-                        double d = arrConnresult[index + 1];
+                        double connTemp = arrConnresult[index];
+                        double nextConnTemp = arrConnresult[index + 1];
 
-                        if (d > c || d == c || d - 2 >= c)
+                        if (nextConnTemp > connTemp || nextConnTemp == connTemp || nextConnTemp - 2 >= connTemp)
                         {
                         }
                     }
@@ -391,10 +391,10 @@ namespace USB_PDModule.QCTestCases
                 {
                     for (int index = 0; index < Case_ListCount; index++)
                     {
-                        double a = arrCaseResult[index];
-                        double b = arrCaseResult[index + 1];
+                        double caseTemp = arrCaseResult[index];
+                        double nextCaseTemp = arrCaseResult[index + 1];
 
-                        if (b < a || (b == a || b - 2 <= a))
+                        if (nextCaseTemp < caseTemp || (nextCaseTemp == caseTemp || nextCaseTemp - 2 <= caseTemp))
                         {
                         }
 
@@ -402,10 +402,10 @@ namespace USB_PDModule.QCTestCases
 
                     for (int index = 0; index < Conn_ListCount; index++)
                     {
-                        double c = arrConnresult[index];
-                        double d = arrConnresult[index + 1];
+                        double connTemp = arrConnresult[index];
+                        double nextConnTemp = arrConnresult[index + 1];
 
-                        if (d < c || d == c || d - 2 <= c)
+                        if (nextConnTemp < connTemp || nextConnTemp == connTemp || nextConnTemp - 2 <= connTemp)
                         {
                         }
 

@@ -281,12 +281,12 @@ namespace USB_PDModule.Robustness
                                     {
                                         retTestRes.UpdateTestResult(TestResult.TR_PASS);
                                         double vBusValue = 0;
-                                        double data = 0;
-                                        double data1 = 0;
+                                        double minVBus = 0;
+                                        double maxVBus = 0;
                                         // VBUS is averaged over a 0.275 s window that starts at
                                         // the PS_RDY stop time. This is the 275ms given in the
                                         // descriptions below.
-                                        vBusValue = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)CollectType.VOLTAGE, psRdyMsgObj.dStopTime, 0.275, out data, out data1, true);
+                                        vBusValue = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetAverageValue((int)CollectType.VOLTAGE, psRdyMsgObj.dStopTime, 0.275, out minVBus, out maxVBus, true);
                                         // The accepted band is 95% to 110% of the reference
                                         // voltage, bounds included. For example, 5.0 V gives 4.75
                                         // V to 5.5 V, and 9.0 V gives 8.55 V to 9.9 V.

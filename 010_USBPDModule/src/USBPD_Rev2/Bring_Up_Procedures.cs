@@ -2414,39 +2414,39 @@ namespace USB_PDModule.USBPD_Rev2
                 if (tempPowRole == TesterPowerRole.Source)
                 {
                     objPDCfgHelper.CapabilityResp_Src_PDO.Clear();
-                    List<PowerProfile> temp = new List<PowerProfile>();
-                    ConstructSourceCapabilities(temp, false);
-                    objPDCfgHelper.CapabilityResp_Src_PDO = temp;
+                    List<PowerProfile> srcPdos = new List<PowerProfile>();
+                    ConstructSourceCapabilities(srcPdos, false);
+                    objPDCfgHelper.CapabilityResp_Src_PDO = srcPdos;
                     objPDCfgHelper.RespondCaps_GetSrcCap = true;
                     objPDCfgHelper.RespondCaps_GetSnkCap = false;
                 }
                 else if (tempPowRole == TesterPowerRole.Sink)
                 {
                     objPDCfgHelper.Snk_PDO.Clear();
-                    List<PowerProfile> temp = new List<PowerProfile>();
-                    SetSinkcapabilities_TesterModeSpecific(temp, false);
-                    objPDCfgHelper.Snk_PDO = temp;
+                    List<PowerProfile> snkPdos = new List<PowerProfile>();
+                    SetSinkcapabilities_TesterModeSpecific(snkPdos, false);
+                    objPDCfgHelper.Snk_PDO = snkPdos;
                     objPDCfgHelper.RespondCaps_GetSrcCap = false;
                     objPDCfgHelper.RespondCaps_GetSnkCap = true;
                 }
                 else if (tempPowRole == TesterPowerRole.SourceSink)
                 {
                     objPDCfgHelper.CapabilityResp_Src_PDO.Clear();
-                    List<PowerProfile> temp1 = new List<PowerProfile>();
-                    ConstructSourceCapabilities(temp1, true);
-                    objPDCfgHelper.CapabilityResp_Src_PDO = temp1;
+                    List<PowerProfile> srcPdos = new List<PowerProfile>();
+                    ConstructSourceCapabilities(srcPdos, true);
+                    objPDCfgHelper.CapabilityResp_Src_PDO = srcPdos;
 
                     objPDCfgHelper.Snk_PDO.Clear();
-                    List<PowerProfile> temp = new List<PowerProfile>();
-                    SetSinkcapabilities_TesterModeSpecific(temp, true);
-                    objPDCfgHelper.Snk_PDO = temp;
+                    List<PowerProfile> snkPdos = new List<PowerProfile>();
+                    SetSinkcapabilities_TesterModeSpecific(snkPdos, true);
+                    objPDCfgHelper.Snk_PDO = snkPdos;
                     objPDCfgHelper.RespondCaps_GetSrcCap = true;
                     objPDCfgHelper.RespondCaps_GetSnkCap = true;
                 }
                 else if (tempPowRole == TesterPowerRole.SinkProvider)
                 {
                     objPDCfgHelper.CapabilityResp_Src_PDO.Clear();
-                    List<PowerProfile> temp = new List<PowerProfile>();
+                    List<PowerProfile> srcPdos = new List<PowerProfile>();
 
                     // This needs a VIF to be loaded; without one the model access is not guarded
                     // here.
@@ -2456,20 +2456,20 @@ namespace USB_PDModule.USBPD_Rev2
                     // so the mirrored list fits the PD limit of 7 objects.
                     if (sinkDict.Count < 7)
                     {
-                        FirstPDO(temp);
+                        FirstPDO(srcPdos);
                     }
                     PowerProfile presource = null;
                     foreach (KeyValuePair<int, VIFComplexType> item in sinkDict)
                     {
                         presource = ConstructTesterSourcePDO_Using_DUT_Sink_Capabilities(item);
-                        temp.Add(presource);
+                        srcPdos.Add(presource);
                     }
-                    objPDCfgHelper.CapabilityResp_Src_PDO = temp;
+                    objPDCfgHelper.CapabilityResp_Src_PDO = srcPdos;
 
                     objPDCfgHelper.Snk_PDO.Clear();
-                    List<PowerProfile> temp1 = new List<PowerProfile>();
-                    SetSinkcapabilities_TesterModeSpecific(temp1, true);
-                    objPDCfgHelper.Snk_PDO = temp1;
+                    List<PowerProfile> snkPdos = new List<PowerProfile>();
+                    SetSinkcapabilities_TesterModeSpecific(snkPdos, true);
+                    objPDCfgHelper.Snk_PDO = snkPdos;
                     objPDCfgHelper.RespondCaps_GetSrcCap = true;
                     objPDCfgHelper.RespondCaps_GetSnkCap = true;
 

@@ -657,15 +657,15 @@ namespace USB_PDModule.USBPD_Rev2
             try
             {
                 // Only the first STEP_REQUEST assertion with this step ID is used.
-                var temp = msgList.Find(x => x.msgType == MsgType.MsgType_GroupCmd && x.msgTypeSec == MsgTypeSec.STEP_REQUEST_ASSERTION && x.msgID == stepID);//Dynamic index
-                if (temp == null)
+                var stepRequestMsg = msgList.Find(x => x.msgType == MsgType.MsgType_GroupCmd && x.msgTypeSec == MsgTypeSec.STEP_REQUEST_ASSERTION && x.msgID == stepID);//Dynamic index
+                if (stepRequestMsg == null)
                 {
                     objTestCase.UpdateTestResult(TestResult.WARNING);
                     objTestCase.UpdateTestDesc(String.Format("Check the {0} {1} assertion in the protocol trace", MsgTypeSec.STEP_REQUEST_ASSERTION.DeclaredName(), stepID));
                 }
                 else
                 {
-                    grupCmdStepActualMsgInd = temp.ActualGlobalIndex;
+                    grupCmdStepActualMsgInd = stepRequestMsg.ActualGlobalIndex;
                     var amsList = DataStrmService.GetAMSList_PortA;
                     // The sequence is found through the message right after the assertion, so that
                     // message must exist in the full list.

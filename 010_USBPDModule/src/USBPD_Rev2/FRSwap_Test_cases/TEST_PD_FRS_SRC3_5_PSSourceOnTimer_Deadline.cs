@@ -667,12 +667,12 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
 
                                 // This older variant converts the gap to ms and allows 390 ± 19.5,
                                 // so 370.5 to 409.5 passes.
-                                double temp = Math.Abs(FrsmsgTesterPDRDYbyte.dStartTime - GailtrMsgAcceptCRC.dStopTime) * 1000;
+                                double psRdyDelayMs = Math.Abs(FrsmsgTesterPDRDYbyte.dStartTime - GailtrMsgAcceptCRC.dStopTime) * 1000;
                                 double tolerance = 19.5;
 
-                                if (temp >= (390d - tolerance) && temp <= (390d + tolerance))
+                                if (psRdyDelayMs >= (390d - tolerance) && psRdyDelayMs <= (390d + tolerance))
                                 {
-                                    asrt2.UpdateTestDesc(string.Format("Tester sends PS_RDY message at the deadline limit , obtained time :{0:#0.###}ms , expected time :{1:#0.###}ms ", temp, 390d), -1, false);
+                                    asrt2.UpdateTestDesc(string.Format("Tester sends PS_RDY message at the deadline limit , obtained time :{0:#0.###}ms , expected time :{1:#0.###}ms ", psRdyDelayMs, 390d), -1, false);
                                     asrt2.UpdateTestResult(TestResult.Pass);
 
                                     if (PSRDYglobal.GoodCRCInd != -1)
@@ -716,9 +716,9 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                 }
                                 else
                                 {
-                                    asrt2.UpdateTestDesc(string.Format("Tester does not send PS_RDY message at the deadline limit , obtained time :{0:#0.###}ms , expected time :{1:#0.###}ms ", temp, 390d), -1, false);
+                                    asrt2.UpdateTestDesc(string.Format("Tester does not send PS_RDY message at the deadline limit , obtained time :{0:#0.###}ms , expected time :{1:#0.###}ms ", psRdyDelayMs, 390d), -1, false);
                                     asrt2.UpdateTestResult(TestResult.Fail);
-                                    asrt3.UpdateTestDesc(string.Format("Tester does not send PS_RDY message at the deadline limit , obtained time :{0:#0.###}ms , expected time :{1:#0.###}ms ", temp, 390d), -1, false);
+                                    asrt3.UpdateTestDesc(string.Format("Tester does not send PS_RDY message at the deadline limit , obtained time :{0:#0.###}ms , expected time :{1:#0.###}ms ", psRdyDelayMs, 390d), -1, false);
                                     asrt3.UpdateTestResult(TestResult.Fail);
                                 }
 

@@ -24,14 +24,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
         public override bool Configure()
         {
-            bool b = false;
+            bool isConfigured = false;
             try
             {
                 // In firmware mode the base configuration decides nothing, and success is assumed.
                 // The tester-driven path returns whatever the base reports.
                 if (IsFWImple)
                 {
-                    b = true;
+                    isConfigured = true;
                     base.Configure();
                 }
                 else
@@ -43,7 +43,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     ConstructAfterPDCMessageGroup();
                     var objTester = new TesterFields_Validation(0, 0, 0);
                     m_ObjPD2Helper.UpdateTesterField_BU_Validation(objTester);
-                    b = base.Configure();
+                    isConfigured = base.Configure();
                   
                 }                                 
             }
@@ -51,7 +51,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
-            return b;
+            return isConfigured;
         }
 
         public override bool ConstructAfterPDCMessageGroup()

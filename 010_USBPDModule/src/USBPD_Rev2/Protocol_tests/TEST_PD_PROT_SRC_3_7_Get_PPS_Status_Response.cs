@@ -327,10 +327,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // Request supplies the voltage the reply is judged against.
                                 for (int j = packetdetails; j > 0; j--)
                                 {
-                                    var temp = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[j - 1];
-                                    if (temp.msgType == MsgType.Request)
+                                    var prevMsg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[j - 1];
+                                    if (prevMsg.msgType == MsgType.Request)
                                     {
-                                        ReqMsg = temp;
+                                        ReqMsg = prevMsg;
                                         break;
                                     }
                                 }

@@ -348,14 +348,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         /// <returns></returns>
         public override bool Configure()
         {
-            bool b = true;
+            bool isConfigured = true;
             try
             {
                 // Both paths push the same tester fields. Only the non-firmware path also builds
                 // the request and the after-contract message group.
                 if (IsFWImple)
                 {
-                    b = true;
+                    isConfigured = true;
                     m_ObjPD2Helper.UpdateTesterField_BU_Validation(new TesterFields_Validation(1, m_ObjConfHelp.m_iDualRolePower, 0));
                     base.Configure();
                 }
@@ -368,16 +368,16 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // base.Configure run, because both use the helper configuration.
                     m_ObjConfHelp.ReqMsg = reqMessage;
                     ConstructAfterPDCMessageGroup();
-                    b = base.Configure();
+                    isConfigured = base.Configure();
                 }
 
             }
             catch (Exception e)
             {
-                b = false;
+                isConfigured = false;
                 PDValidationHelper.LogExceptionIntoDebugLogger(e);
             }
-            return b;
+            return isConfigured;
         }
         /// <summary>
         /// Validate the test reults.
@@ -505,7 +505,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
         /// <returns></returns>
         public override bool ConstructAfterPDCMessageGroup()
         {
-            bool b = true;
+            bool isConstructed = true;
             try
             {
                 // Tester communication stays off while the groups are edited and is switched back
@@ -555,9 +555,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             catch (Exception e)
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(e);
-                b = false;
+                isConstructed = false;
             }
-            return b;
+            return isConstructed;
         }
 
         private void ValidateDiscoverID_Count(AtomicMessageSequence discoverID_AMS, TestCaseHelper.PDTestResult validateTesteResult, SelvaDex.PDMessage discoverIDResponseMsg)
