@@ -585,11 +585,11 @@ namespace USB_PDModule
                             
                             // The tick at which VBUS crosses 5.5 V is searched within 18 ms of the
                             // request. Only the 0.5 s search for the 11 V crossing is used below.
-                            long T = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(LSADC_Channel.VBUS_INP, msg.dStartTime, 0.018, 5.5);
-                            double TGlitch_change_of_V2 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(T);
+                            long crossingTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(LSADC_Channel.VBUS_INP, msg.dStartTime, 0.018, 5.5);
+                            double TGlitch_change_of_V2 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(crossingTick);
                             double Time_before_after = TGlitch_change_of_V2 - msg.dStartTime;
-                            long t2 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(LSADC_Channel.VBUS_INP, msg.dStartTime, 0.5, 11);
-                            double TGlitch_change_of_V3 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(t2);
+                            long crossingTick11V = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(LSADC_Channel.VBUS_INP, msg.dStartTime, 0.5, 11);
+                            double TGlitch_change_of_V3 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(crossingTick11V);
                             double Time_before_after2 = TGlitch_change_of_V3 - msg.dStartTime;
                             TestCaseHelper.PDTestResult TGlitch_Gap = new TestCaseHelper.PDTestResult(testObj.DisplayName + "_D-_0.6", 0);
                             double vbus_5_min = FWAppObj.FWHost.RTDataManager.GetAverageValue(LSADC_Channel.VBUS_INP, msg.dStartTime + 0.1, 0.010, out vbus_min, out vbus_max);
@@ -625,8 +625,8 @@ namespace USB_PDModule
                                 if (msg != null)
                                 {
                                     // Tglitch_mode_change 20 - 60 ms, Tv_new_request <= 200ms
-                                    T = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(LSADC_Channel.VBUS_INP, msg.dStartTime, 2, 11.4, false);
-                                    TGlitch_change_of_V2 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(T);
+                                    crossingTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(LSADC_Channel.VBUS_INP, msg.dStartTime, 2, 11.4, false);
+                                    TGlitch_change_of_V2 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(crossingTick);
                                     double Tglitch_mode_change = TGlitch_change_of_V2 - msg.dStartTime;
 
                                     // The time at which VBUS reaches 5.5 V within 0.5 s of the

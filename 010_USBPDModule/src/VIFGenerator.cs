@@ -205,16 +205,16 @@ namespace USB_PDModule
                 // The caller's index is appended straight to the field-name prefix held in
                 // VIFInfo. For example, with a prefix "X" and ind 2 the line starts "X2: ". The
                 // caller decides whether numbering starts at 0 or 1.
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + srcp.Supply_Type.DeclaredName();
-                writeVIF.WriteLine(str1);
+                string supplyTypeLine = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + srcp.Supply_Type.DeclaredName();
+                writeVIF.WriteLine(supplyTypeLine);
                 // The decoded value is written as the entry. The spec text follows after ';', so
                 // it is treated as a comment on that line.
-                string str2 = objvifinfo.XP_PeakCurrent + (ind).ToString() + ": " + srcp.PeakCurrent.m_DecStrValue.ToString()  + "    ;" + srcp.PeakCurrent.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str2);
-                string str3 = objvifinfo.XP_Voltage + (ind).ToString() + ": " + srcp.Voltage.m_DecStrValue.ToString() + "    ;" + srcp.Voltage.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str3);
-                string str4 = objvifinfo.XP_MaxCurrent + (ind).ToString()  + ": " + srcp.MaxCurrent.m_DecStrValue.ToString() + "    ;" + srcp.MaxCurrent.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str4);
+                string peakCurrentLine = objvifinfo.XP_PeakCurrent + (ind).ToString() + ": " + srcp.PeakCurrent.m_DecStrValue.ToString()  + "    ;" + srcp.PeakCurrent.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(peakCurrentLine);
+                string voltageLine = objvifinfo.XP_Voltage + (ind).ToString() + ": " + srcp.Voltage.m_DecStrValue.ToString() + "    ;" + srcp.Voltage.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(voltageLine);
+                string maxCurrentLine = objvifinfo.XP_MaxCurrent + (ind).ToString()  + ": " + srcp.MaxCurrent.m_DecStrValue.ToString() + "    ;" + srcp.MaxCurrent.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(maxCurrentLine);
 
                 // WriteLine of NewLine writes two line breaks. This leaves a blank line between
                 // one offer's entries and the next offer's entries.
@@ -237,14 +237,14 @@ namespace USB_PDModule
         {
             try
             {
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + srcp.Supply_Type.DeclaredName();
-                writeVIF.WriteLine(str1);
-                string str2 = objvifinfo.XP_MaxCurrent + (ind).ToString()  + ": " + srcp.MaxCurrent.m_DecStrValue.ToString() + "    ;" + srcp.MaxCurrent.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str2);
-                string str3 = objvifinfo.XP_MinVoltage + (ind).ToString() + ": " + srcp.MinVoltage.m_DecStrValue.ToString() + "    ;" + srcp.MinVoltage.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str3);
-                string str4 = objvifinfo.XP_MaxVoltage + (ind).ToString()  + ": " + srcp.MaxVoltage.m_DecStrValue.ToString() + "    ;" + srcp.MaxVoltage.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str4);
+                string supplyTypeLine = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + srcp.Supply_Type.DeclaredName();
+                writeVIF.WriteLine(supplyTypeLine);
+                string maxCurrentLine = objvifinfo.XP_MaxCurrent + (ind).ToString()  + ": " + srcp.MaxCurrent.m_DecStrValue.ToString() + "    ;" + srcp.MaxCurrent.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(maxCurrentLine);
+                string minVoltageLine = objvifinfo.XP_MinVoltage + (ind).ToString() + ": " + srcp.MinVoltage.m_DecStrValue.ToString() + "    ;" + srcp.MinVoltage.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(minVoltageLine);
+                string maxVoltageLine = objvifinfo.XP_MaxVoltage + (ind).ToString()  + ": " + srcp.MaxVoltage.m_DecStrValue.ToString() + "    ;" + srcp.MaxVoltage.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(maxVoltageLine);
                 writeVIF.WriteLine(System.Environment.NewLine);
             }
             catch (Exception ex)
@@ -264,14 +264,14 @@ namespace USB_PDModule
         {
             try
             {
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + srcp.Supply_Type.DeclaredName();
-                writeVIF.WriteLine(str1);
-                string str2 = objvifinfo.XP_MinVoltage + (ind).ToString() + ": " + srcp.MinVoltage.m_DecStrValue.ToString() + "    ;" + srcp.MinVoltage.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str2);
-                string str3 = objvifinfo.XP_MaxVoltage + (ind).ToString()  + ": " + srcp.MaxVoltage.m_DecStrValue.ToString() + "    ;" + srcp.MaxVoltage.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str3);
-                string str4 = objvifinfo.XP_MaxPower + (ind).ToString() + ": " + srcp.MaxPower.m_DecStrValue.ToString() + "    ;" + srcp.MaxPower.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str4);
+                string supplyTypeLine = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + srcp.Supply_Type.DeclaredName();
+                writeVIF.WriteLine(supplyTypeLine);
+                string minVoltageLine = objvifinfo.XP_MinVoltage + (ind).ToString() + ": " + srcp.MinVoltage.m_DecStrValue.ToString() + "    ;" + srcp.MinVoltage.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(minVoltageLine);
+                string maxVoltageLine = objvifinfo.XP_MaxVoltage + (ind).ToString()  + ": " + srcp.MaxVoltage.m_DecStrValue.ToString() + "    ;" + srcp.MaxVoltage.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(maxVoltageLine);
+                string maxPowerLine = objvifinfo.XP_MaxPower + (ind).ToString() + ": " + srcp.MaxPower.m_DecStrValue.ToString() + "    ;" + srcp.MaxPower.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(maxPowerLine);
                 writeVIF.WriteLine(System.Environment.NewLine);
             }
             catch (Exception ex)
@@ -293,12 +293,12 @@ namespace USB_PDModule
             {
                 // The supply type is written as the literal "PPS" rather than taken from
                 // srcp.Supply_Type.
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + "PPS";
-                writeVIF.WriteLine(str1);
-                string str2 = objvifinfo.XP_MaxCurrent + (ind).ToString()  + ": " + srcp.MaxCurrent.m_DecStrValue.ToString() + "    ;" + srcp.MaxCurrent.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str2);
-                string str3 = objvifinfo.XP_MinVoltage + (ind).ToString() + ": " + srcp.MaxVoltage.m_DecStrValue.ToString() + "    ;" + srcp.MinVoltage.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str3);
+                string supplyTypeLine = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + "PPS";
+                writeVIF.WriteLine(supplyTypeLine);
+                string maxCurrentLine = objvifinfo.XP_MaxCurrent + (ind).ToString()  + ": " + srcp.MaxCurrent.m_DecStrValue.ToString() + "    ;" + srcp.MaxCurrent.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(maxCurrentLine);
+                string minVoltageLine = objvifinfo.XP_MinVoltage + (ind).ToString() + ": " + srcp.MaxVoltage.m_DecStrValue.ToString() + "    ;" + srcp.MinVoltage.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(minVoltageLine);
                 writeVIF.WriteLine(System.Environment.NewLine);
             }
             catch (Exception ex)
@@ -319,12 +319,12 @@ namespace USB_PDModule
         {
             try
             {
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + snkcp.Supply_Type.DeclaredName();
-                writeVIF.WriteLine(str1);
-                string str2 = objvifinfo.XP_Voltage + (ind).ToString()  + ": " + snkcp.Voltage.m_DecStrValue.ToString() + "    ;" + snkcp.Voltage.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str2);
-                string str3 = objvifinfo.XP_OpCurrent + (ind).ToString() + ": " + snkcp.OpCurrent.m_DecStrValue.ToString() + "    ;" + snkcp.OpCurrent.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str3);
+                string supplyTypeLine = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + snkcp.Supply_Type.DeclaredName();
+                writeVIF.WriteLine(supplyTypeLine);
+                string voltageLine = objvifinfo.XP_Voltage + (ind).ToString()  + ": " + snkcp.Voltage.m_DecStrValue.ToString() + "    ;" + snkcp.Voltage.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(voltageLine);
+                string opCurrentLine = objvifinfo.XP_OpCurrent + (ind).ToString() + ": " + snkcp.OpCurrent.m_DecStrValue.ToString() + "    ;" + snkcp.OpCurrent.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(opCurrentLine);
                 writeVIF.WriteLine(System.Environment.NewLine);
             }
             catch (Exception ex)
@@ -344,14 +344,14 @@ namespace USB_PDModule
         {
             try
             {
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + snkcp.Supply_Type.DeclaredName();
-                writeVIF.WriteLine(str1);
-                string str2 = objvifinfo.XP_OpCurrent + (ind).ToString()  + ": " + snkcp.OpCurrent.m_DecStrValue.ToString() + "    ;" + snkcp.OpCurrent.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str2);
-                string str3 = objvifinfo.XP_MinVoltage + (ind).ToString()  + ": " + snkcp.MinVoltage.m_DecStrValue.ToString() + "    ;" + snkcp.MinVoltage.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str3);
-                string str4 = objvifinfo.XP_MaxVoltage + (ind).ToString()  + ": " + snkcp.MaxVoltage.m_DecStrValue.ToString() + "    ;" + snkcp.MaxVoltage.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str4);
+                string supplyTypeLine = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + snkcp.Supply_Type.DeclaredName();
+                writeVIF.WriteLine(supplyTypeLine);
+                string opCurrentLine = objvifinfo.XP_OpCurrent + (ind).ToString()  + ": " + snkcp.OpCurrent.m_DecStrValue.ToString() + "    ;" + snkcp.OpCurrent.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(opCurrentLine);
+                string minVoltageLine = objvifinfo.XP_MinVoltage + (ind).ToString()  + ": " + snkcp.MinVoltage.m_DecStrValue.ToString() + "    ;" + snkcp.MinVoltage.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(minVoltageLine);
+                string maxVoltageLine = objvifinfo.XP_MaxVoltage + (ind).ToString()  + ": " + snkcp.MaxVoltage.m_DecStrValue.ToString() + "    ;" + snkcp.MaxVoltage.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(maxVoltageLine);
                 writeVIF.WriteLine(System.Environment.NewLine);
             }
             catch (Exception ex)
@@ -371,14 +371,14 @@ namespace USB_PDModule
         {
             try
             {
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + snkcp.Supply_Type.DeclaredName();
-                writeVIF.WriteLine(str1);
-                string str2 = objvifinfo.XP_MinVoltage + (ind).ToString()  + ": " + snkcp.MinVoltage.m_DecStrValue.ToString() + "    ;" + snkcp.MinVoltage.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str2);
-                string str3 = objvifinfo.XP_MaxVoltage + (ind).ToString()  + ": " + snkcp.MaxVoltage.m_DecStrValue.ToString() + "    ;" + snkcp.MaxVoltage.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str3);
-                string str4 = objvifinfo.XP_OpPower + (ind).ToString() + ": " + snkcp.OpPower.m_DecStrValue.ToString() + "    ;" + snkcp.OpPower.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str4);
+                string supplyTypeLine = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + snkcp.Supply_Type.DeclaredName();
+                writeVIF.WriteLine(supplyTypeLine);
+                string minVoltageLine = objvifinfo.XP_MinVoltage + (ind).ToString()  + ": " + snkcp.MinVoltage.m_DecStrValue.ToString() + "    ;" + snkcp.MinVoltage.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(minVoltageLine);
+                string maxVoltageLine = objvifinfo.XP_MaxVoltage + (ind).ToString()  + ": " + snkcp.MaxVoltage.m_DecStrValue.ToString() + "    ;" + snkcp.MaxVoltage.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(maxVoltageLine);
+                string opPowerLine = objvifinfo.XP_OpPower + (ind).ToString() + ": " + snkcp.OpPower.m_DecStrValue.ToString() + "    ;" + snkcp.OpPower.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(opPowerLine);
                 writeVIF.WriteLine(System.Environment.NewLine);
             }
             catch (Exception ex)
@@ -400,14 +400,14 @@ namespace USB_PDModule
             {
                 // As with the source entries, the sink supply type is written as the literal
                 // "PPS".
-                string str1 = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + "PPS";
-                writeVIF.WriteLine(str1);
-                string str2 = objvifinfo.XP_OpCurrent + (ind).ToString() + ": " + snkcp.OpCurrent.m_DecStrValue.ToString() + "    ;" + snkcp.OpCurrent.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str2);
-                string str3 = objvifinfo.XP_MinVoltage + (ind).ToString()  + ": " + snkcp.MinVoltage.m_DecStrValue.ToString() + "    ;" + snkcp.MinVoltage.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str3);
-                string str4 = objvifinfo.XP_MaxVoltage + (ind).ToString()  + ": " + snkcp.MaxVoltage.m_DecStrValue.ToString() + "    ;" + snkcp.MaxVoltage.m_SpecStrValue.ToString();
-                writeVIF.WriteLine(str4);
+                string supplyTypeLine = objvifinfo.XSupply_Type + (ind).ToString()  + ": " + "PPS";
+                writeVIF.WriteLine(supplyTypeLine);
+                string opCurrentLine = objvifinfo.XP_OpCurrent + (ind).ToString() + ": " + snkcp.OpCurrent.m_DecStrValue.ToString() + "    ;" + snkcp.OpCurrent.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(opCurrentLine);
+                string minVoltageLine = objvifinfo.XP_MinVoltage + (ind).ToString()  + ": " + snkcp.MinVoltage.m_DecStrValue.ToString() + "    ;" + snkcp.MinVoltage.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(minVoltageLine);
+                string maxVoltageLine = objvifinfo.XP_MaxVoltage + (ind).ToString()  + ": " + snkcp.MaxVoltage.m_DecStrValue.ToString() + "    ;" + snkcp.MaxVoltage.m_SpecStrValue.ToString();
+                writeVIF.WriteLine(maxVoltageLine);
                 writeVIF.WriteLine(System.Environment.NewLine);
             }
             catch (Exception ex)

@@ -649,21 +649,21 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                             // Once the chosen occurrence is found, NA is no longer reported, even
                             // if the later checks do not set a result.
                             flag = true;
-                            int temp1 = i + 1;
-                            if (temp1 < TesterMsg.Count)
+                            int nextInd = i + 1;
+                            if (nextInd < TesterMsg.Count)
                             {
                                 // The expected pattern is: tester message, then GoodCRC, then a
                                 // DUT reply. Anything other than GoodCRC straight after the tester
                                 // message is a failure.
-                                if (TesterMsg[temp1].msgType == MsgType.GoodCRC)
+                                if (TesterMsg[nextInd].msgType == MsgType.GoodCRC)
                                 {
-                                    int temp2 = temp1 + 1;
-                                    if (temp2 < TesterMsg.Count)
+                                    int replyInd = nextInd + 1;
+                                    if (replyInd < TesterMsg.Count)
                                     {
-                                        if (!TesterMsg[temp2].IsTesterMsg)
+                                        if (!TesterMsg[replyInd].IsTesterMsg)
                                         {
-                                            if (TesterMsg[temp2].msgType == MsgType.Reject ||
-                                                TesterMsg[temp2].msgType == MsgType.Not_Supported || TesterMsg[temp2].msgType == MsgType.Vdm_Busy)
+                                            if (TesterMsg[replyInd].msgType == MsgType.Reject ||
+                                                TesterMsg[replyInd].msgType == MsgType.Not_Supported || TesterMsg[replyInd].msgType == MsgType.Vdm_Busy)
                                             {
                                                 // For a source DUT, Not_Supported or Vdm_Busy is
                                                 // recorded as Fail after Pass. Only Reject keeps the
@@ -671,10 +671,10 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                                 if (isSup == SelectStatus.Supported)
                                                 {
                                                     pDTest.UpdateTestResult(TestResult.Pass);
-                                                    if (ModuleHelper.DUTType == USBPDDeviceType.SOURCE_USBPD && (TesterMsg[temp2].msgType == MsgType.Not_Supported || TesterMsg[temp2].msgType == MsgType.Vdm_Busy))
+                                                    if (ModuleHelper.DUTType == USBPDDeviceType.SOURCE_USBPD && (TesterMsg[replyInd].msgType == MsgType.Not_Supported || TesterMsg[replyInd].msgType == MsgType.Vdm_Busy))
                                                     {
                                                        pDTest.UpdateTestResult(TestResult.Fail);
-                                                       pDTest.UpdateTestDesc(string.Format("DUT responded unexpected {0} message for consumer Only DUT.", TesterMsg[temp2].msgType.DeclaredName()));   
+                                                       pDTest.UpdateTestDesc(string.Format("DUT responded unexpected {0} message for consumer Only DUT.", TesterMsg[replyInd].msgType.DeclaredName()));   
                                                     }
                                                     
                                                 }
@@ -686,7 +686,7 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                                 else { pDTest.UpdateTestResult(TestResult.NA); pDTest.UpdateTestDesc("Tester Could not send " + msg.DeclaredName() + " message."); }
 
                                             }
-                                            else if (TesterMsg[temp2].msgType == MsgType.Vdm_Disc_ID)
+                                            else if (TesterMsg[replyInd].msgType == MsgType.Vdm_Disc_ID)
                                             {
                                                 if (isSup == SelectStatus.Supported)
                                                 {
@@ -694,10 +694,10 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                                     // A Discover Identity reply counts only when its
                                                     // command type is ACK_CMD. Any other command
                                                     // type is recorded as Fail after Pass.
-                                                    if(TesterMsg[temp2].vdmCmdType != VDM_CMD_Type.ACK_CMD)
+                                                    if(TesterMsg[replyInd].vdmCmdType != VDM_CMD_Type.ACK_CMD)
                                                     {
                                                         pDTest.UpdateTestResult(TestResult.Fail);
-                                                        pDTest.UpdateTestDesc(string.Format("DUT responded {0} message to Cable DUT", TesterMsg[temp2].msgType.DeclaredName()));
+                                                        pDTest.UpdateTestDesc(string.Format("DUT responded {0} message to Cable DUT", TesterMsg[replyInd].msgType.DeclaredName()));
                                                     }
                                                 }
                                                 else if (isSup == SelectStatus.NotSupported)
@@ -707,12 +707,12 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                                 }
                                                 else { pDTest.UpdateTestResult(TestResult.NA); pDTest.UpdateTestDesc("Tester Could not send " + msg.DeclaredName() + " message."); }    
                                             }
-                                            else if (TesterMsg[temp2].m_MsgCategory == MsgCatagory.Controller)
+                                            else if (TesterMsg[replyInd].m_MsgCategory == MsgCatagory.Controller)
                                             {
                                                 if(isSup == SelectStatus.Supported)
                                                 {
                                                     pDTest.UpdateTestResult(TestResult.Fail);
-                                                    pDTest.UpdateTestDesc(string.Format("DUT responded unexpected message {0} at protocol index: {1}", TesterMsg[temp2].msgType.DeclaredName(), TesterMsg[temp2].ActualGlobalIndex));
+                                                    pDTest.UpdateTestDesc(string.Format("DUT responded unexpected message {0} at protocol index: {1}", TesterMsg[replyInd].msgType.DeclaredName(), TesterMsg[replyInd].ActualGlobalIndex));
                                                 }
                                                 else if(isSup == SelectStatus.NotSupported)
                                                 {
@@ -748,13 +748,13 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                 else { pDTest.UpdateTestResult(TestResult.Fail);
                                     // The failure description is added only when the DUT sent the
                                     // message. A reset message gets its own description as well.
-                                    if (!TesterMsg[temp1].IsTesterMsg)
+                                    if (!TesterMsg[nextInd].IsTesterMsg)
                                     {
                                         pDTest.UpdateTestDesc(string.Format("DUT sent Unexpected message at protocol index: {0}.", TesterMsg[i].ActualGlobalIndex));
                                     }
-                                    if (TesterMsg[temp1].msgType == MsgType.Soft_Reset || TesterMsg[temp1].msgType == MsgType.Hard_Reset)
+                                    if (TesterMsg[nextInd].msgType == MsgType.Soft_Reset || TesterMsg[nextInd].msgType == MsgType.Hard_Reset)
                                     {
-                                        pDTest.UpdateTestDesc("Received Unexpected Protocol reset message " + TesterMsg[temp1].msgType.DeclaredName());
+                                        pDTest.UpdateTestDesc("Received Unexpected Protocol reset message " + TesterMsg[nextInd].msgType.DeclaredName());
                                     }
                                 }
                                 
@@ -828,16 +828,16 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                             }
 
                             flag = true;
-                            int temp1 = i + 1;
+                            int nextInd = i + 1;
                             bool isGoodCRC = false;
                             bool isResponse = false;
-                            if (temp1 < msgList.Count)
+                            if (nextInd < msgList.Count)
                             {
-                                if (!msgList[temp1].IsTesterMsg)
+                                if (!msgList[nextInd].IsTesterMsg)
                                 {
                                     // A following GoodCRC is accepted only on SOP, SOP' or SOP''.
                                     // On any other SOP it is treated as a non-GoodCRC response.
-                                    if (msgList[temp1].msgType == MsgType.GoodCRC &&
+                                    if (msgList[nextInd].msgType == MsgType.GoodCRC &&
                                         (sop == SOP_TYPE.Sop || sop == SOP_TYPE.Sop_Pr || sop == SOP_TYPE.Sop_PPr))
                                         isGoodCRC = true;
                                     else
@@ -845,9 +845,9 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                                         isResponse = true;
                                         // A reset after a corrupted message adds a description.
                                         // The verdict still comes from isResponse below.
-                                        if (msgList[temp1].msgType == MsgType.Soft_Reset || msgList[temp1].msgType == MsgType.Hard_Reset)
+                                        if (msgList[nextInd].msgType == MsgType.Soft_Reset || msgList[nextInd].msgType == MsgType.Hard_Reset)
                                         {
-                                            pdtest.UpdateTestDesc("Received unexpected message " + msgList[temp1].msgType.DeclaredName());
+                                            pdtest.UpdateTestDesc("Received unexpected message " + msgList[nextInd].msgType.DeclaredName());
                                         }
                                     }
 
@@ -926,22 +926,22 @@ namespace USB_PDModule.USBPD_Rev2.Phylayer_Test_cases
                             }
 
                             flag = true;
-                            int temp1 = i + 1;
+                            int nextInd = i + 1;
                             bool isGoodCRC = false;
                             bool isResponse = false;
-                            if (temp1 < msgList.Count)
+                            if (nextInd < msgList.Count)
                             {
-                                if (!msgList[temp1].IsTesterMsg)
+                                if (!msgList[nextInd].IsTesterMsg)
                                 {
-                                    if (msgList[temp1].msgType == MsgType.GoodCRC &&
+                                    if (msgList[nextInd].msgType == MsgType.GoodCRC &&
                                         (sop == SOP_TYPE.Sop || sop == SOP_TYPE.Sop_Pr || sop == SOP_TYPE.Sop_PPr))
                                         isGoodCRC = true;
                                     else
                                     {
                                         isResponse = true;
-                                        if (msgList[temp1].msgType == MsgType.Soft_Reset || msgList[temp1].msgType == MsgType.Hard_Reset)
+                                        if (msgList[nextInd].msgType == MsgType.Soft_Reset || msgList[nextInd].msgType == MsgType.Hard_Reset)
                                         {
-                                            pdtest.UpdateTestDesc("Received unexpected message " + msgList[temp1].msgType.DeclaredName());
+                                            pdtest.UpdateTestDesc("Received unexpected message " + msgList[nextInd].msgType.DeclaredName());
                                         }
                                     }
 
