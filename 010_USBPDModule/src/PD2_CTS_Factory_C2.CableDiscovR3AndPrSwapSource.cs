@@ -397,10 +397,10 @@ namespace USB_PDModule
                                 break;
                             }
 
-                            PDMessage temp = MsgList[index + 1];
+                            PDMessage nextMsg = MsgList[index + 1];
                             // When capabilities are repeated back to back, only the last one in
                             // the run is taken. The earlier ones were not answered.
-                            if (temp.msgType == SelvaDex.MsgType.SRC_CAPABILITIES && !temp.IsTesterMsg)
+                            if (nextMsg.msgType == SelvaDex.MsgType.SRC_CAPABILITIES && !nextMsg.IsTesterMsg)
                                 continue;
                             
                             PDOElement _Current = null;

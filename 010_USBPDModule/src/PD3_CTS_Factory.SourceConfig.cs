@@ -399,8 +399,8 @@ namespace USB_PDModule
                         // little-endian word. For example, bytes 0x11, 0x22, 0x33, 0x44 give
                         // 0x44332211. The buffer must hold at least four bytes, otherwise the
                         // exception path returns an empty group.
-                        UInt32 temp = (UInt32)((_Req[_Req.Length - 1] << 24) | (_Req[_Req.Length - 2] << 16) | (_Req[_Req.Length - 3] << 8) | (_Req[_Req.Length - 4]));
-                        msgList.UpdatePayload(new List<UInt32> { temp });
+                        UInt32 requestObject = (UInt32)((_Req[_Req.Length - 1] << 24) | (_Req[_Req.Length - 2] << 16) | (_Req[_Req.Length - 3] << 8) | (_Req[_Req.Length - 4]));
+                        msgList.UpdatePayload(new List<UInt32> { requestObject });
                     }
                     Conf.msgList.Add(msgList);
                 }

@@ -299,7 +299,7 @@ namespace USB_PDModule
                             double minValue = 0, maxValue = 0;
                             double dValue9V = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus,
                                  pdMsgToProcess.dStartTime, 0.01, out minValue, out maxValue);
-                            double cc = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Ibus,
+                            double ibusValue = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Ibus,
                                  pdMsgToProcess.dStartTime, 0.01, out minValue, out maxValue);
                             if (dValue9V < 4.25)
                             {
@@ -316,7 +316,7 @@ namespace USB_PDModule
                             {
                                 dValue9V = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus,
                                      pdMsgToProcess.dStartTime, 0.01, out minValue, out maxValue);
-                                 cc = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Ibus,
+                                 ibusValue = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Ibus,
                                      pdMsgToProcess.dStartTime, 0.01, out minValue, out maxValue);
 
                                 // These ±20 % bounds are replaced by GetLoadCurrentMinMaxLimit

@@ -494,11 +494,11 @@ namespace USB_PDModule
             // Unlike the Port A and Port B requests, the object position here is the list index
             // itself, not the index plus 1.
             uint ObjPos = (uint)i;
-            PowerSupplyType tempStr = UsbPDHelper.GetSupplyType(Supply.ParamValue);
+            PowerSupplyType supplyType = UsbPDHelper.GetSupplyType(Supply.ParamValue);
             NorveVo.RequestMessage reqMsg = new NorveVo.RequestMessage(true);
             // A request data object is added only for a fixed supply whose PeakCurrent value is at
             // least 1. For other supply types only the raw PDO copy below is appended.
-            if (tempStr == PowerSupplyType.FixedSupplyPDO)
+            if (supplyType == PowerSupplyType.FixedSupplyPDO)
             {
                 if (RequestBlock.DecValue < 1)
                 {
@@ -532,9 +532,9 @@ namespace USB_PDModule
             PDOElement PDP = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.MaximumCurrent, "");
             PDOElement APDO_IO_W = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.MaximumCurrent, "");
             uint ObjPos = (uint)i;
-            PowerSupplyType tempStr = UsbPDHelper.GetSupplyType(Supply.ParamValue);
+            PowerSupplyType supplyType = UsbPDHelper.GetSupplyType(Supply.ParamValue);
             NorveVo.RequestMessage reqMsg = new NorveVo.RequestMessage(true);
-            if (tempStr == PowerSupplyType.FixedSupplyPDO)
+            if (supplyType == PowerSupplyType.FixedSupplyPDO)
             {
                 if (RequestBlock.DecValue < 1)
                 {

@@ -667,16 +667,16 @@ namespace USB_PDModule.FunctionalTestCases
                 {
                     for (int i = 0; i < secType.Count; i++)
                     {
-                        PDMessage temp = Get_Assertion_Message(iStartInd, msgTy, secType[i], fsmPrev, fsmPres, iEndGlobalInd, -1);
-                        if (temp != null)
+                        PDMessage assertionMsg = Get_Assertion_Message(iStartInd, msgTy, secType[i], fsmPrev, fsmPres, iEndGlobalInd, -1);
+                        if (assertionMsg != null)
                         {
                             if (retMsg != null)
                             {
-                                if (temp.ActualGlobalIndex < retMsg.ActualGlobalIndex)
-                                    retMsg = temp;
+                                if (assertionMsg.ActualGlobalIndex < retMsg.ActualGlobalIndex)
+                                    retMsg = assertionMsg;
                             }
                             else
-                                retMsg = temp;
+                                retMsg = assertionMsg;
                         }
                     }
                 }
@@ -706,16 +706,16 @@ namespace USB_PDModule.FunctionalTestCases
                     iEndGlobalInd = m_ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList.Count;
                 for (int i = iStartInd; i < iEndGlobalInd; i++)
                 {
-                    PDMessage temp = m_ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList[i];
+                    PDMessage streamMsg = m_ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList[i];
                     //VDM and BIST messages are not skipped, so that a VDO message is not
                     //treated as a data message while a VDM message is searched.
-                    if (temp.m_MsgCategory == MsgCatagory.DATA_CONTROL && temp.msgType != MsgType.VDM && temp.msgType != MsgType.BIST)
+                    if (streamMsg.m_MsgCategory == MsgCatagory.DATA_CONTROL && streamMsg.msgType != MsgType.VDM && streamMsg.msgType != MsgType.BIST)
                         continue;
                     if (!isMsgIDCorrect)
-                        iMsgId = temp.msgID;
-                    if ((temp.msgType == msgTy) && (temp.msgTypeSec == secType) && (temp.fsmState_Present == fsmPres) && (temp.fsmState_Previous == fsmPrev) && (iMsgId == temp.msgID))
+                        iMsgId = streamMsg.msgID;
+                    if ((streamMsg.msgType == msgTy) && (streamMsg.msgTypeSec == secType) && (streamMsg.fsmState_Present == fsmPres) && (streamMsg.fsmState_Previous == fsmPrev) && (iMsgId == streamMsg.msgID))
                     {
-                        return temp;
+                        return streamMsg;
                     }
                 }
             }

@@ -207,7 +207,7 @@ namespace USB_PDModule.QCTestCases
                                             double NextSetCurrent = System.Math.Round((SetpointCurrent - avgload), 3);
                                             double PrevSetCurrent = -1;
                                             int nextMsgIdx = 0;
-                                            int tempQ = 0;
+                                            int interPktIndexGap = 0;
                                             PDMessage prevPktInIterList = null;
                                             // Each round finds the next eload packet in the
                                             // capture. The loop stops at 5.5 A, when the load goes
@@ -224,10 +224,10 @@ namespace USB_PDModule.QCTestCases
 
                                                 subTest = new PDSecTest("Current Limit Check", "", TestResult.Pass);
 
-                                                // tempQ is 0 only on the first round, and nextMsgIdx
+                                                // interPktIndexGap is 0 only on the first round, and nextMsgIdx
                                                 // carries over the message index of the last packet,
                                                 // so each search continues past the previous match.
-                                                int nextSeqIndx = PpsHelper.GetEloadPacketIndex(tempcnt, NextSetCurrent, PrevSetCurrent, tempQ, nextMsgIdx);
+                                                int nextSeqIndx = PpsHelper.GetEloadPacketIndex(tempcnt, NextSetCurrent, PrevSetCurrent, interPktIndexGap, nextMsgIdx);
                                                 if (nextSeqIndx >= 0)
                                                 {
                                                     tempcnt = nextSeqIndx;
@@ -451,7 +451,7 @@ namespace USB_PDModule.QCTestCases
                                                 // From the second round on, GetEloadPacketIndex
                                                 // searches from nextMsgIdx instead of from the
                                                 // start.
-                                                tempQ = 1;
+                                                interPktIndexGap = 1;
                                                 CurrentLimitTest.AddTest(subTest);
                                             }
                                             objCurrentResult.AddSecTest(OverCurrentSubtest);

@@ -1738,8 +1738,8 @@ namespace USB_PDModule.SourcePowerTests
                     if (portNumber == 2)
                         chVbusVlt = LSADC_Channel.VBUS_A;
 
-                    double preVol, dd;
-                    FWAppObj.FWHost.RTDataManager.GetAverageValue((int)chVbusVlt, startTime - 0.5, 0.27, out preVol, out dd, true);
+                    double preVol, maxVol;
+                    FWAppObj.FWHost.RTDataManager.GetAverageValue((int)chVbusVlt, startTime - 0.5, 0.27, out preVol, out maxVol, true);
 
 
                     double curVol, dde;

@@ -2368,9 +2368,9 @@ namespace USB_PDModule.USBPD_Rev2
                                 int iPps = 0;
                                 int iFixed_Sink = 0;
                                 int iFixedFlags = 0;
-                                byte[] temp = objValHelper.ConstructSrcPdoGetSrcCapResp(objPDCfgHelper.PdSpecRev, 
+                                byte[] srcCapResp = objValHelper.ConstructSrcPdoGetSrcCapResp(objPDCfgHelper.PdSpecRev, 
                                     ref iPps, ref iFixed_Sink, ref iFixedFlags);
-                                objPDCfgHelper.m_objPDCtrl.Configure_GetSrcCap_ResponseNew(objPDCfgHelper.CapabilityResp_Src_PDO.Count, temp, (uint)iFixed_Sink, 
+                                objPDCfgHelper.m_objPDCtrl.Configure_GetSrcCap_ResponseNew(objPDCfgHelper.CapabilityResp_Src_PDO.Count, srcCapResp, (uint)iFixed_Sink, 
                                     (uint)iFixedFlags, 1, 0, true, true);
                                 fw.MsgHdrPld.AddRange(objPDCfgHelper.m_objPDCtrl.m_databuffer_PDC);
                                 objGrp.msgList.Add(fw);
