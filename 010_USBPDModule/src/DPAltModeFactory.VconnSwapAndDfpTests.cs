@@ -258,7 +258,7 @@ namespace USB_PDModule
                         // revision is marked NA.
                         if (revision == PD_Spec_Revision.PHY_or_2x_0)
                         {
-                            PDTestResult obj = new PDTestResult("Vconn Swap Response after DP Alt Mode Entry", "");
+                            PDTestResult vconnSwapRes = new PDTestResult("Vconn Swap Response after DP Alt Mode Entry", "");
 
                             // When the UUT is a potential Vconn Source from the state machine, the
                             // swap is sent after first entering DP Alt Mode on this path.
@@ -267,13 +267,13 @@ namespace USB_PDModule
                             {
                                 Initiate_Alt_Mode_Entry();
                                 int MsgIndex = objTestComm.m_StrmSrv.GetCCLineMsg.Count;
-                                Configure_Vconn_Swap(obj);
+                                Configure_Vconn_Swap(vconnSwapRes);
                                 if (IsPotentialVconnSource)
-                                    Potential_Vconn_Source(obj, MsgIndex, Curr, true);
+                                    Potential_Vconn_Source(vconnSwapRes, MsgIndex, Curr, true);
                             }
                             else
                             {
-                                if (GetSinkCaps_and_Capture_UUT_response(obj, ref IsPotentialVconnSource))
+                                if (GetSinkCaps_and_Capture_UUT_response(vconnSwapRes, ref IsPotentialVconnSource))
                                 {
                                     // Alt mode is entered only after Sink Capabilities succeed, so
                                     // the swap below is sent after mode entry.
@@ -283,17 +283,17 @@ namespace USB_PDModule
                                     // the swap onward are judged and the mode-entry traffic is
                                     // left out.
                                     int MsgIndex = objTestComm.m_StrmSrv.GetCCLineMsg.Count;
-                                    Configure_Vconn_Swap(obj);
+                                    Configure_Vconn_Swap(vconnSwapRes);
                                     // Here Vbus is passed as true, unlike the before-entry test,
                                     // which passes false.
                                     if (IsPotentialVconnSource)
-                                        Potential_Vconn_Source(obj, MsgIndex, Curr, true);
+                                        Potential_Vconn_Source(vconnSwapRes, MsgIndex, Curr, true);
                                     else
-                                        Never_Vconn_Source(obj, MsgIndex);
+                                        Never_Vconn_Source(vconnSwapRes, MsgIndex);
                                 }
                             }
 
-                            testObj.TestResultObject.AddTest(obj);
+                            testObj.TestResultObject.AddTest(vconnSwapRes);
 
                         }
                         else

@@ -197,12 +197,12 @@ namespace USB_PDModule
                                     // with the VIF voltage times the VIF max current.
                                     double pdpower = pdoFixedVolt.DecValue * pdoFixedMaxCurrent.DecValue;
                                     peakVoltMax = pdoFixedMaxCurrent.DecValue;
-                                    VIFElementClass obj = tempPDO.Value.GetVifElement(USB_PD_Module_C2_Enums.Voltage) as VIFElementClass;
+                                    VIFElementClass voltageElement = tempPDO.Value.GetVifElement(USB_PD_Module_C2_Enums.Voltage) as VIFElementClass;
                                     double voltage = 0;
-                                    if (obj != null)
+                                    if (voltageElement != null)
                                     {
-                                        voltage = obj.DecodedVal;
-                                        if (pdoFixedVolt.DecValue != obj.DecodedVal)
+                                        voltage = voltageElement.DecodedVal;
+                                        if (pdoFixedVolt.DecValue != voltageElement.DecodedVal)
                                         {
                                             testObj.TestResultObject.UpdateTestResult(TestResult.Failed);
                                             testObj.TestResultObject.UpdateTestDesc("Dut Fixed supply voltage mismatch with VI file", -1, false);

@@ -242,10 +242,10 @@ namespace USB_PDModule
                 objHelper.objTester.IsTesterCommEn = false;
                 BeltaRex.FwMsgGrp msggrp1 = new BeltaRex.FwMsgGrp();
                 msggrp1.cfgType = BeltaRex.FwMsgCfgType.TX_MSG_ONLY;
-                BeltaRex.FwMsgCfg obj = new BeltaRex.FwMsgCfg(true, false, SelvaDex.SOP_TYPE.SOP_MSG, false);
-                obj.UpdateHeader(SelvaDex.MsgType.BIST, 1, 1, false);
-                obj.UpdatePayload(new List<uint>() { 0x80000000 });
-                msggrp1.msgList.Add(obj);
+                BeltaRex.FwMsgCfg bistMsg = new BeltaRex.FwMsgCfg(true, false, SelvaDex.SOP_TYPE.SOP_MSG, false);
+                bistMsg.UpdateHeader(SelvaDex.MsgType.BIST, 1, 1, false);
+                bistMsg.UpdatePayload(new List<uint>() { 0x80000000 });
+                msggrp1.msgList.Add(bistMsg);
                 objHelper.objTester.IsTesterCommEn = true;
                 DevPdCtrl.ConfigGroupMsgs(msggrp1,BeltaRex.FwMsgGroupCategory.TEST_INT_MESSAGE_INTERMEDIATE);
                 DevPdCtrl.SetControllerConfiguration(SelvaDex.ControllerConfigEnum.PDC_DFP_SRC_MODE);
@@ -403,12 +403,12 @@ namespace USB_PDModule
 
                 BeltaRex.FwMsgGrp msggrp1 = new BeltaRex.FwMsgGrp();
                 msggrp1.cfgType = BeltaRex.FwMsgCfgType.TX_MSG_ONLY;
-                BeltaRex.FwMsgCfg obj = new BeltaRex.FwMsgCfg(true, true, SelvaDex.SOP_TYPE.SOP_MSG, false);
+                BeltaRex.FwMsgCfg bistMsg = new BeltaRex.FwMsgCfg(true, true, SelvaDex.SOP_TYPE.SOP_MSG, false);
                 // The BIST message gets a 1000 ms TxTimer.
-                obj.TxTimer = 1000;
-                obj.UpdateHeader(SelvaDex.MsgType.BIST, 1, 1, false);
-                obj.UpdatePayload(new List<uint>() { 0x80000000 });
-                msggrp1.msgList.Add(obj);
+                bistMsg.TxTimer = 1000;
+                bistMsg.UpdateHeader(SelvaDex.MsgType.BIST, 1, 1, false);
+                bistMsg.UpdatePayload(new List<uint>() { 0x80000000 });
+                msggrp1.msgList.Add(bistMsg);
                 AppFrameWork.LSADC_Configuration LSAdccfg = new AppFrameWork.LSADC_Configuration();
                 LSAdccfg.PortA_Channels.AddRange(chlist);
                 // If the contract fails, the test is marked FAIL, the service is stopped here and

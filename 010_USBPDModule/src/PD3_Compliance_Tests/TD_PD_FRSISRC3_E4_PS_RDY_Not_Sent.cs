@@ -421,13 +421,13 @@ namespace USB_PDModule.PD3_Compliance_Tests
         }
         private void SendGetSinkCapMessage()
         {
-            FwMsgGrp obj = ConfigureGetSinkCap();
-            obj.cfgType = FwMsgCfgType.FwMsgCfgListType;
-            m_ObjComm.objTester.ConfigGroupMsgs(obj, FwMsgGroupCategory.FwMsgGroupUserType);
+            FwMsgGrp sinkCapGrp = ConfigureGetSinkCap();
+            sinkCapGrp.cfgType = FwMsgCfgType.FwMsgCfgListType;
+            m_ObjComm.objTester.ConfigGroupMsgs(sinkCapGrp, FwMsgGroupCategory.FwMsgGroupUserType);
             m_ObjComm.objTester.SetControllerConfiguration(ControllerConfigEnum.Port1_SRC_PDy_Messages);
             // Waits 5 s plus the group's total send and receive time, so the reply is in the
             // capture before it is parsed.
-            m_ObjComm.WaitFor(5000 + obj.GetTotalTime_TxRx());
+            m_ObjComm.WaitFor(5000 + sinkCapGrp.GetTotalTime_TxRx());
         }
 
         /// <summary>

@@ -1319,11 +1319,11 @@ namespace USB_PDModule.USBPD_Rev2
             int r = 300;
             int r20v = 500;
 
-            List<SnkPdos> obj = null;
+            List<SnkPdos> snkPdos = null;
 
             try
             {
-                obj = new List<SnkPdos>()
+                snkPdos = new List<SnkPdos>()
                 {
                     new SnkPdos(_5v,r),
                     new SnkPdos(_9v,r),
@@ -1335,7 +1335,7 @@ namespace USB_PDModule.USBPD_Rev2
             {
                 PDValidationHelper.LogExceptionIntoDebugLogger(ex);
             }
-            return obj;
+            return snkPdos;
         }
 
         /// <summary>
