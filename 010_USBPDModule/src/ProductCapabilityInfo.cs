@@ -1030,19 +1030,19 @@ namespace USB_PDModule
                                                 // Versions with fewer than four dot-separated parts
                                                 // leave IsVersionMismatch unchanged.
                                                 if (vprl.Length > 3) {
-                                                    int p1 = 0;
-                                                    int p2 = 0;
-                                                    int p3 = 0;
-                                                    int p4 = 0;
+                                                    int major = 0;
+                                                    int minor = 0;
+                                                    int build = 0;
+                                                    int revision = 0;
 
-                                                    int.TryParse(vprl[0], out p1);
-                                                    int.TryParse(vprl[1], out p2);
-                                                    int.TryParse(vprl[2], out p3);
-                                                    int.TryParse(vprl[3], out p4);
+                                                    int.TryParse(vprl[0], out major);
+                                                    int.TryParse(vprl[1], out minor);
+                                                    int.TryParse(vprl[2], out build);
+                                                    int.TryParse(vprl[3], out revision);
 
-                                                    int vv = 1000 * p1 + 100 * p2 + 10 * p3 + 1 * p4;
+                                                    int versionValue = 1000 * major + 100 * minor + 10 * build + 1 * revision;
                                                     IsVersionMismatch = false;
-                                                    if (vv < 1211){
+                                                    if (versionValue < 1211){
                                                         IsVersionMismatch = true;
                                                         break;
                                                     }

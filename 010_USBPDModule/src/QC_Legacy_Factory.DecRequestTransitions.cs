@@ -72,13 +72,13 @@ namespace USB_PDModule
 
                                 if (objeNewVoltMsg != null)
                                 {
-                                    double d = 0;
-                                    double d1 = 0;
+                                    double minValue = 0;
+                                    double maxValue = 0;
                                     // Averages VBUS over 10 ms starting 60 ms after the request,
                                     // so the reading falls after the transition rather than during
                                     // it. Pass window is 9 V to 11 V, for example 10.1 V passes
                                     // and 8.9 V fails.
-                                    double dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objeNewVoltMsg.dStartTime + 0.06, 0.01, out d, out d1);
+                                    double dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objeNewVoltMsg.dStartTime + 0.06, 0.01, out minValue, out maxValue);
 
                                     if (dVbus < 9 || dVbus > 11)
                                     {
@@ -95,7 +95,7 @@ namespace USB_PDModule
                                     // other types, only VBUS is judged.
                                     if (ModuleHelper.QCconnector == QCconnectorType.TypeC)
                                     {
-                                        double dCC1 = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.CC1, objeNewVoltMsg.dStartTime + 0.06, 0.01, out d, out d1);
+                                        double dCC1 = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.CC1, objeNewVoltMsg.dStartTime + 0.06, 0.01, out minValue, out maxValue);
                                         // Each CC line is judged on its own against a 5.5 V
                                         // ceiling, for example 5.6 V fails. A later
                                         // UpdateTestResult call adds its result after the earlier
@@ -111,7 +111,7 @@ namespace USB_PDModule
                                             testObj.TestResultObject.UpdateTestDesc("Measured CC1 voltage is: " + ModuleHelper.FormatVolt(dCC1) + " Limit :[<=5.5V]");
                                         }
 
-                                        double dCC2 = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.CC2, objeNewVoltMsg.dStartTime + 0.06, 0.01, out d, out d1);
+                                        double dCC2 = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.CC2, objeNewVoltMsg.dStartTime + 0.06, 0.01, out minValue, out maxValue);
                                         if (dCC2 > 5.5)
                                         {
                                             testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
@@ -219,11 +219,11 @@ namespace USB_PDModule
                                     dStopCaptime_Sec = dStartCaptime_Sec + 0.5;
 
                                     #region Tglitch_mode_change (20ms -60ms)
-                                    double d1 = 0;
-                                    double d2 = 0;
+                                    double minValue = 0;
+                                    double maxValue = 0;
                                     // Takes a 1 ms average right at the request time as the early
                                     // VBUS reading.
-                                    double dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objeNewVoltMsg.dStartTime, 0.001, out d1, out d2);
+                                    double dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objeNewVoltMsg.dStartTime, 0.001, out minValue, out maxValue);
                                     // Finds when VBUS falls through 9.4 V, searching up to 1 s
                                     // from the request. Tglitch is the distance from the request
                                     // to that crossing.
@@ -258,7 +258,7 @@ namespace USB_PDModule
                                     // Judges the settled level 250 ms after the request, averaged
                                     // over 10 ms. Tv_new_request is the time to fall through 5.5
                                     // V, searched within 0.5 s.
-                                    dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objeNewVoltMsg.dStartTime + 0.25, 0.01, out d1, out d2);
+                                    dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objeNewVoltMsg.dStartTime + 0.25, 0.01, out minValue, out maxValue);
                                     Tick1 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Vbus_Mon, objeNewVoltMsg.dStartTime, 0.5, 5.5, false);
                                     double dTime1 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(Tick1);
 
@@ -360,11 +360,11 @@ namespace USB_PDModule
                             if (ValidateDatalines(testObj.TestResultObject, objMsg, ChanelOpermsg.increase, Datachannelmsg.Voltage))
                             {
                                 #region Tglitch_mode_change (20ms -60ms)
-                                double d1 = 0;
-                                double d2 = 0;
+                                double minValue = 0;
+                                double maxValue = 0;
                                 // Reads VBUS 65 ms after the request, past the end of the 20 to 60
                                 // ms glitch window.
-                                double dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objMsg.dStartTime + 0.065, 0.01, out d1, out d2);
+                                double dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objMsg.dStartTime + 0.065, 0.01, out minValue, out maxValue);
                                 // Searches only 60 ms for the rise through 5.5 V. If no crossing
                                 // is found, the tick and the signed time below depend on what the
                                 // manager returns for no match.
@@ -397,7 +397,7 @@ namespace USB_PDModule
                                 #endregion Tglitch_mode_change
 
                                 #region Tv_new_request (<= 200ms)
-                                dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objMsg.dStartTime + 0.25, 0.01, out d1, out d2);
+                                dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objMsg.dStartTime + 0.25, 0.01, out minValue, out maxValue);
                                 // Time to rise through 11.4 V within 0.5 s of the request.
                                 Tick1 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Vbus_Mon, objMsg.dStartTime, 0.5, 11.4, true);
                                 double dTime1 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(Tick1);
@@ -495,13 +495,13 @@ namespace USB_PDModule
                             dStopCaptime_Sec = dStartCaptime_Sec + 1;
                             if (ValidateDatalines(testObj.TestResultObject, objMsg, ChanelOpermsg.decrease, Datachannelmsg.DataLines))
                             {
-                                double d1 = 0;
-                                double d2 = 0;
+                                double minValue = 0;
+                                double maxValue = 0;
 
                                 #region Tglitch_mode_change (20ms -60ms)
                                 // Samples 45 ms after the request, inside the glitch window, and
                                 // times the fall through 11.4 V within 60 ms.
-                                double dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objMsg.dStartTime + 0.045, 0.01, out d1, out d2);
+                                double dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objMsg.dStartTime + 0.045, 0.01, out minValue, out maxValue);
                                 long Tick1 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Vbus_Mon, objMsg.dStartTime, 0.06, 11.4, false);
                                 double dTime = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(Tick1);
 
@@ -531,7 +531,7 @@ namespace USB_PDModule
                                 #endregion Tglitch_mode_change
 
                                 #region Tv_new_request (<= 200ms)
-                                dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objMsg.dStartTime + 0.25, 0.01, out d1, out d2);
+                                dVbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)LSADC_Channel.Vbus_Mon, objMsg.dStartTime + 0.25, 0.01, out minValue, out maxValue);
                                 // Time to fall through 9.9 V within 0.5 s of the request.
                                 Tick1 = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)LSADC_Channel.Vbus_Mon, objMsg.dStartTime, 0.5, 9.9, false);
                                 double dTime1 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(Tick1);

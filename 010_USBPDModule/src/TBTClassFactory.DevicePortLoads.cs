@@ -89,19 +89,19 @@ namespace USB_PDModule
                     _dExpected = portACur;
                     _dCapVol = 0.000;
                     m_multiPortHelper.TBTNewReadVBUS_VCONN_VoltCrnt_PortA(m_multiPortHelper.MovingAvgFilter(AdcPsmiReadChannels, iMovFilter, true, false), out dVBUS, out dMeasuredCrnt, out dVCONN, out dMeasuredVCONNCrnt, ref iVBUSRxErrCnt, ref iVCONNErrCnt, isCCLineFlip);
-                    TbtMeasurementsUpdate b1 = m_multiPortHelper.PreValidate(portAGridRowIndex, iPortAInd, ModuleHelper.SourcePDOs_PortA[pdoIndex].Voltage, portACur, dVBUS, dMeasuredCrnt, dVCONN, dMeasuredVCONNCrnt, isCCLineFlip, iVBUSRxErrCnt, iVCONNErrCnt, 0, true);
-                    ManualDMMRead(b1, ref measuredSrc, vconnVoltage, portAGridRowIndex, dVBUS, dMeasuredCrnt, dVCONN, dMeasuredVCONNCrnt, pdoIndex, _dExpected, _dCapVol, false, isCCLineFlip, ref dVCONNFromBRIVATRA, ref dMeasuredCrntFromBRIVATRA);
+                    TbtMeasurementsUpdate measurement = m_multiPortHelper.PreValidate(portAGridRowIndex, iPortAInd, ModuleHelper.SourcePDOs_PortA[pdoIndex].Voltage, portACur, dVBUS, dMeasuredCrnt, dVCONN, dMeasuredVCONNCrnt, isCCLineFlip, iVBUSRxErrCnt, iVCONNErrCnt, 0, true);
+                    ManualDMMRead(measurement, ref measuredSrc, vconnVoltage, portAGridRowIndex, dVBUS, dMeasuredCrnt, dVCONN, dMeasuredVCONNCrnt, pdoIndex, _dExpected, _dCapVol, false, isCCLineFlip, ref dVCONNFromBRIVATRA, ref dMeasuredCrntFromBRIVATRA);
 
                     if (isDMMWrite)
                     {
-                        b1 = m_multiPortHelper.UpdateVBUS_VCONNGridCell(pdoPortACombinationTestResult, portAGridRowIndex++, iPortAInd, ModuleHelper.SourcePDOs_PortA[pdoIndex].Voltage, portACur, dVCONNFromBRIVATRA, dMeasuredCrnt, dMeasuredCrntFromBRIVATRA, dMeasuredVCONNCrnt, objADCModel, isCCLineFlip, iVBUSRxErrCnt, iVCONNErrCnt, slNo++, isDMMWrite, true);
-                        WriteDMMData(b1, dVCONNFromBRIVATRA, dMeasuredCrntFromBRIVATRA);
+                        measurement = m_multiPortHelper.UpdateVBUS_VCONNGridCell(pdoPortACombinationTestResult, portAGridRowIndex++, iPortAInd, ModuleHelper.SourcePDOs_PortA[pdoIndex].Voltage, portACur, dVCONNFromBRIVATRA, dMeasuredCrnt, dMeasuredCrntFromBRIVATRA, dMeasuredVCONNCrnt, objADCModel, isCCLineFlip, iVBUSRxErrCnt, iVCONNErrCnt, slNo++, isDMMWrite, true);
+                        WriteDMMData(measurement, dVCONNFromBRIVATRA, dMeasuredCrntFromBRIVATRA);
                     }
                     else
                     {
                         m_multiPortHelper.UpdateVBUS_VCONNGridCell(pdoPortACombinationTestResult, portAGridRowIndex++, iPortAInd, ModuleHelper.SourcePDOs_PortA[pdoIndex].Voltage, portACur, dVBUS, dMeasuredCrnt, dVCONN, dMeasuredVCONNCrnt, objADCModel, isCCLineFlip, iVBUSRxErrCnt, iVCONNErrCnt, slNo++, false, true);
-                        b1.VBus_PowerCalulation = b1.dMeasure_Vbus_V * b1.dMeasure_VBUS_crnt;
-                        b1.VCONN_PowerCalulation = b1.dMeasure_VCONN_Volt * b1.dMeasure_VCONN_crnt;
+                        measurement.VBus_PowerCalulation = measurement.dMeasure_Vbus_V * measurement.dMeasure_VBUS_crnt;
+                        measurement.VCONN_PowerCalulation = measurement.dMeasure_VCONN_Volt * measurement.dMeasure_VCONN_crnt;
 
                     }
                 }

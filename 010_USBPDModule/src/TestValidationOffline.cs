@@ -100,10 +100,10 @@ namespace USB_PDModule
             {
                 // Only the text before the first dot is used, so a dot inside the name cuts it
                 // short.
-                string s1 = Path.GetFileName(FileLoc).Split('.')[0];
-                s1 = ActualTestCaseName(s1,out ActualDescInCapture);
-                s1 = s1.Replace('_', '.');
-                ret = s1.GetEnumFromDescription<ComplianceTestEnum>(true);
+                string testName = Path.GetFileName(FileLoc).Split('.')[0];
+                testName = ActualTestCaseName(testName,out ActualDescInCapture);
+                testName = testName.Replace('_', '.');
+                ret = testName.GetEnumFromDescription<ComplianceTestEnum>(true);
                 EnFnd = true;
 
             }

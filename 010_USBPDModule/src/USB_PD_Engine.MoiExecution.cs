@@ -537,8 +537,8 @@ namespace USB_PDModule
                         x.GenerateXMLReport(ModuleHelper.Current_MOIFolder, DateTime.Now.ToString(), objtesterComm.pdappActiveCTS.DeclaredName());
                         break;
                     case AppFrameWork.PDAppMode.FunctionalTest:
-                        XML_Format x1 = new XML_Format();
-                        x1.GenerateXMLReport(ModuleHelper.Current_MOIFolder, DateTime.Now.ToString(), objtesterComm.pdappActiveCTS.DeclaredName());
+                        XML_Format xmlReport = new XML_Format();
+                        xmlReport.GenerateXMLReport(ModuleHelper.Current_MOIFolder, DateTime.Now.ToString(), objtesterComm.pdappActiveCTS.DeclaredName());
                         break;
                 }
 

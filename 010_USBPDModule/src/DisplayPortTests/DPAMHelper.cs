@@ -92,15 +92,15 @@ namespace USB_PDModule.DisplayPortTests
                     objTestComm.objTester.EloadConfiguration_PortA(true, dVbusCurrent, enableVcon, false, dVconnpwr,
                         false, envbus);
 
-                int i1 = 0;
+                int emptyPolls = 0;
                 // Waits up to 16 polls of 5000 each for an alert and returns null if none arrives.
                 while (true)
                 {
                     objTestComm.WaitFor(5000);
                     objMsg = GetGrouptimingMsg(PrevCnt);
                     if (objMsg == null)
-                        i1++;
-                    if (i1 > 15)
+                        emptyPolls++;
+                    if (emptyPolls > 15)
                     {
                         break;
                     }

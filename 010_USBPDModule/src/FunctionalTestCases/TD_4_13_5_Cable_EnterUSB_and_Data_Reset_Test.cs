@@ -337,16 +337,16 @@ namespace USB_PDModule.FunctionalTestCases
                 {
                     PDOElement ele0 = msgResponse.PdoList[4].GetPDOElement(PDOEnum.VDM_CableVDO_COmpliance, "");
                     ValidatePDOElement(ele0, 0x02, 0x03, retTestObj, PDOEnum.VDM_CableVDO_COmpliance);
-                    PDOEnum v1;
+                    PDOEnum vdmVersionField;
                     PDOElement VDM1 = UsbPDHelper.GetHeaderDetails(msgResponse.Header, msgResponse.sopType, msgResponse.msgType).GetPDOElement(PDOEnum.NoOfDataObjects, "");
                     // Picks the VDO version field by the header's data object count. When the
                     // count is missing or not 1, the version 1.2 layout is used.
                     if (VDM1.PdoType == PDOEnum.PDOENUM_UNKNOWN || VDM1.ParamValue != 1)
-                        v1 = PDOEnum.VDM1_Vers12;
+                        vdmVersionField = PDOEnum.VDM1_Vers12;
                     else
-                        v1 = PDOEnum.VDM_Version;
-                    PDOElement ele1 = msgResponse.PdoList[4].GetPDOElement(v1, "");
-                    ValidatePDOElement(ele1, 2, 2, retTestObj, v1);
+                        vdmVersionField = PDOEnum.VDM_Version;
+                    PDOElement ele1 = msgResponse.PdoList[4].GetPDOElement(vdmVersionField, "");
+                    ValidatePDOElement(ele1, 2, 2, retTestObj, vdmVersionField);
 
                     // A product type with no value is treated as PT_Unknown, which leads to the
                     // FAIL branch.

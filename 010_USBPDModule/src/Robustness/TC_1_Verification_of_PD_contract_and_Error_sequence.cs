@@ -510,8 +510,8 @@ namespace USB_PDModule.Robustness
                 long lTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(PDW_Data_Signals.VBUS, vSafeTime, timeDifference, (PDSpecLimits.vSafe0V_Max + 0.2D));
                 if (lTick > 0)
                 {
-                    double t3 = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(lTick);
-                    double timeDiff = t3 - vSafeTime;
+                    double vbusRiseTime = FWAppObj.FWHost.RTDataManager.GetTimeForTicks(lTick);
+                    double timeDiff = vbusRiseTime - vSafeTime;
                     if (timeDiff > 0.0D && timeDiff <= timeDifference)
                     {
                         objCheck3.UpdateTestResult(TestResult.PASS);
@@ -519,9 +519,9 @@ namespace USB_PDModule.Robustness
                     else
                     {
                         objCheck3.UpdateTestResult(TestResult.FAIL);
-                        objCheck3.UpdateTestDesc("VBUS rise above vSafe0V max after " + PDSpecLimits.tSrcRecover_SPR_Min_InSec.ToString() + timeDiff.ToString("0.###") + " S. Measured at " + t3.ToString("0.###") + " S");
+                        objCheck3.UpdateTestDesc("VBUS rise above vSafe0V max after " + PDSpecLimits.tSrcRecover_SPR_Min_InSec.ToString() + timeDiff.ToString("0.###") + " S. Measured at " + vbusRiseTime.ToString("0.###") + " S");
                     }
-                    vSafeTime = t3;
+                    vSafeTime = vbusRiseTime;
                 }
                 else
                 {

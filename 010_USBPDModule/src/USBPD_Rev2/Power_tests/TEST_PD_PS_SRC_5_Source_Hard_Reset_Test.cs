@@ -449,21 +449,21 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         tstResPD.AddTest(tstResCheck13);
                     }
 
-                    // j2 is a neighbouring mode index. It is the next mode, or the previous one
+                    // neighbourInd is a neighbouring mode index. It is the next mode, or the previous one
                     // when j is the last mode.
-                    int j2 = 0;
+                    int neighbourInd = 0;
                     if (j + 1 < lModes.Count)
                     {
-                        j2 = j + 1;
+                        neighbourInd = j + 1;
                     }
                     else
                     {
-                        j2 = j - 1;
+                        neighbourInd = j - 1;
                     }
                     // A skipped check 6 only becomes a pass when the neighbouring mode has a
                     // different test condition name. Checks 6 to 12 are then added a second time,
                     // marked as passed.
-                    if (tstResCheck7.TestResult == TestResult.Skip && lModes[j2].Value.TestConditionName != tstResPD.TestName)
+                    if (tstResCheck7.TestResult == TestResult.Skip && lModes[neighbourInd].Value.TestConditionName != tstResPD.TestName)
                     {
                         tstResCheck7.UpdateTestDesc("DUT has no highest fixed PDO availablity", -1);
                         tstResCheck7.UpdateTestResult(TestResult.Pass);

@@ -172,13 +172,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                     testCheck.TestName = keyValuePairs[i].Value.TestConditionName;
                     PDMessage testerpstPDO43Msg = null, srcRspMsg = null;
-                    bool b1 = m_ObjPD2Helper.TesterPreChecks(currentIterationDetails, testCheck, keyValuePairs[i].Value.BuProc, ref testerpstPDO43Msg, ref srcRspMsg);
+                    bool preChecksPassed = m_ObjPD2Helper.TesterPreChecks(currentIterationDetails, testCheck, keyValuePairs[i].Value.BuProc, ref testerpstPDO43Msg, ref srcRspMsg);
 
                     // New assertion objects are built for every PD mode iteration, so results
                     // never carry across modes.
                     InitializeAssertion();
 
-                    if (b1)
+                    if (preChecksPassed)
                     {
                         int PowerIndex = 1;
 

@@ -223,14 +223,14 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 this.m_ObjPD2Helper.IgnoreList.Add(inAMS);
                             }
 
-                            int s1 = 0;
+                            int reqMsgInd = 0;
                             PDTestResult ReqMsg;
                             // The Request is taken as the second AMS element. If only one element
                             // was captured, the Request is treated as missing.
                             if (desiredAMS.ExpAMS.AmsElement.Count > 1)
                             {
-                                s1 = desiredAMS.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
-                                ValidateRequestMessage(s1,  out ReqMsg);
+                                reqMsgInd = desiredAMS.ExpAMS.AmsElement[1].ObtainedPDMsgIndex;
+                                ValidateRequestMessage(reqMsgInd,  out ReqMsg);
                                 st1RevnumberTest.AddTest(ReqMsg);
                             }
                             else
