@@ -296,7 +296,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
 
 
-        void Validate_PSTransitionTimer_Timeout(List<PDMessage> msglist,int stInd, PDTestResult res1, PDTestResult res2, PD_Spec_Revision specRev)
+        void Validate_PSTransitionTimer_Timeout(List<PDMessage> msglist,int stInd, PDTestResult requestMsgRes, PDTestResult delayRes, PD_Spec_Revision specRev)
         {
             try
             {
@@ -353,13 +353,13 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                 // fails it while the delay check still runs.
                                 if (SrcRespAccept.msgType == MsgType.Power_Request)
                                 {
-                                    res1.UpdateTestResult(TestResult.Pass);
-                                    res1.UpdateTestDesc(String.Format("{0} sent {1} at protocol index {2}", OriginType.eDUT.DeclaredName(), SrcRespAccept.msgType.DeclaredName(), SrcRespAccept.ActualGlobalIndex));
+                                    requestMsgRes.UpdateTestResult(TestResult.Pass);
+                                    requestMsgRes.UpdateTestDesc(String.Format("{0} sent {1} at protocol index {2}", OriginType.eDUT.DeclaredName(), SrcRespAccept.msgType.DeclaredName(), SrcRespAccept.ActualGlobalIndex));
                                 }
                                 else
                                 {
-                                    res1.UpdateTestResult(TestResult.Fail);
-                                    res1.UpdateTestDesc(String.Format("{0} sent {1} instead of {2} message", OriginType.eDUT.DeclaredName(), SrcRespAccept.msgType.DeclaredName(), MsgType.Power_Request.DeclaredName()));
+                                    requestMsgRes.UpdateTestResult(TestResult.Fail);
+                                    requestMsgRes.UpdateTestDesc(String.Format("{0} sent {1} instead of {2} message", OriginType.eDUT.DeclaredName(), SrcRespAccept.msgType.DeclaredName(), MsgType.Power_Request.DeclaredName()));
                                 }
                         
                                 if (objPDRequest != null)
@@ -381,54 +381,54 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                         // reported as Pass.
                                         if (LatencyVal<PDSpecLimits.tPSTransition_min_sec || LatencyVal > PDSpecLimits.tPSTransition_max_sec)
                                         {
-                                            res2.UpdateTestResult(TestResult.Fail);
-                                            res2.UpdateTestDesc(String.Format("{0} is not detected between tPSTransition min and max[450ms ~ 550ms] at protocol index {1}",
+                                            delayRes.UpdateTestResult(TestResult.Fail);
+                                            delayRes.UpdateTestDesc(String.Format("{0} is not detected between tPSTransition min and max[450ms ~ 550ms] at protocol index {1}",
                                            MsgType.Hard_Reset.DeclaredName(), objPDRequest.MsgInd));
                                         }
                                         else
                                         {
-                                            res2.UpdateTestDesc(String.Format("{0} is detected within {1}s at protocol index {2}", MsgType.Hard_Reset.DeclaredName(),
+                                            delayRes.UpdateTestDesc(String.Format("{0} is detected within {1}s at protocol index {2}", MsgType.Hard_Reset.DeclaredName(),
                                                                                Math.Round((objPDRequest.dStartTime - AfterHardResetMsg.dStopTime), 4).ToString(),
                                                                                objPDRequest.MsgInd));
-                                            res2.UpdateTestResult(TestResult.Pass);
+                                            delayRes.UpdateTestResult(TestResult.Pass);
                                         }
                                     }
                                     else
                                     {
-                                        res2.UpdateTestResult(TestResult.Fail);
+                                        delayRes.UpdateTestResult(TestResult.Fail);
                                         string strMsgComplete = string.Format("Unexpected message received at protocol index {0}",objPDRequest.ActualGlobalIndex+1);
-                                        res2.UpdateTestDesc(strMsgComplete);
+                                        delayRes.UpdateTestDesc(strMsgComplete);
                                     }
                                 }
                                 else
                                 {
-                                    res2.UpdateTestResult(TestResult.Fail);
+                                    delayRes.UpdateTestResult(TestResult.Fail);
                                     string strMsgComplete = string.Format("{0} failed to send {1} after {2} at protocol index {3}",OriginType.eDUT.DeclaredName(),MsgType.Hard_Reset.DeclaredName(),HM_ErrorRec.msgType.DeclaredName(),
                                                                             HM_ErrorRec.ActualGlobalIndex);
-                                    res2.UpdateTestDesc(strMsgComplete);
+                                    delayRes.UpdateTestDesc(strMsgComplete);
                                 }
                             }
                             else
                             {
-                                res1.UpdateTestResult(TestResult.Incomplete);
-                                res1.UpdateTestDesc(String.Format("{0} respond not found for {1} at protocol index {2}",MsgType.GoodCRC.DeclaredName(), HM_ErrorRec.msgType.DeclaredName(), HM_ErrorRec.ActualGlobalIndex));
+                                requestMsgRes.UpdateTestResult(TestResult.Incomplete);
+                                requestMsgRes.UpdateTestDesc(String.Format("{0} respond not found for {1} at protocol index {2}",MsgType.GoodCRC.DeclaredName(), HM_ErrorRec.msgType.DeclaredName(), HM_ErrorRec.ActualGlobalIndex));
                             }
                         }
                         else
                         {
-                            res1.UpdateTestResult(TestResult.Incomplete);
+                            requestMsgRes.UpdateTestResult(TestResult.Incomplete);
                             // Reached when no tester Accept follows the DUT's request; the index
                             // shown is that of the request.
-                            res1.UpdateTestDesc(String.Format("{0} failed to send {1} message after DUT's request at protocol index {2}", OriginType.eTester.DeclaredName(), MsgType.Power_Accept.DeclaredName(), SrcRespAccept.ActualGlobalIndex));
+                            requestMsgRes.UpdateTestDesc(String.Format("{0} failed to send {1} message after DUT's request at protocol index {2}", OriginType.eTester.DeclaredName(), MsgType.Power_Accept.DeclaredName(), SrcRespAccept.ActualGlobalIndex));
                         }
 
                     }
                     else
                     {
-                        res1.UpdateTestResult(TestResult.Fail);
+                        requestMsgRes.UpdateTestResult(TestResult.Fail);
                         // The DUT sent nothing after Source_Capabilities, so the request check
                         // fails outright.
-                        res1.UpdateTestDesc(String.Format("{0} failed to initiate {1} message after {2} at protocol index {3}", OriginType.eDUT.DeclaredName(),
+                        requestMsgRes.UpdateTestDesc(String.Format("{0} failed to initiate {1} message after {2} at protocol index {3}", OriginType.eDUT.DeclaredName(),
                             MsgType.Power_Request.DeclaredName(), Power_Mgs.msgType.DeclaredName(), Power_Mgs.ActualGlobalIndex));
                     }
                 }
