@@ -129,18 +129,18 @@ namespace USB_PDModule
                         objHelper.VerifyGoodCRCresponse(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, MsgType.VDM, DUTType == USBPDDeviceType.CableTester ? SOP_TYPE.SOPP : SOP_TYPE.SOP,
                                                     0, true, true);
 
-                        ValidateMsgSeq val3 = new ValidateMsgSeq(MsgType.VDM, true, 0);
+                        ValidateMsgSeq vdmSeq = new ValidateMsgSeq(MsgType.VDM, true, 0);
                         if (msgVif != null)
                         {
-                            ValidateMsgSeq val4 = new ValidateMsgSeq(msgVif.msgType, Iststermsg: false);
-                            if (objHelper.ValidatePDmsg_VDMmsgSeq(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, val3, val4))
+                            ValidateMsgSeq respSeq = new ValidateMsgSeq(msgVif.msgType, Iststermsg: false);
+                            if (objHelper.ValidatePDmsg_VDMmsgSeq(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, vdmSeq, respSeq))
                             {
                                 // Both branches call the same response-time check with the same 15
                                 // limit, so the reply type does not change the limit.
                                 if (msgVif.msgType == MsgType.NOT_SUPPORTED)
-                                    objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, val3, val4, 15, -1);
+                                    objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, vdmSeq, respSeq, 15, -1);
                                 else
-                                    objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, val3, val4, 15, -1);
+                                    objHelper.ValidateResponseTime_Msgpck(testObj.TestResultObject, ObjCommunication.m_StrmSrv.GetCCLineMsg, vdmSeq, respSeq, 15, -1);
                             }
                         }
 
@@ -314,15 +314,15 @@ namespace USB_PDModule
                 Status? status = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement((USB_PD_Module_C2_Enums)vif_offset);
                 if (ModuleHelper.TryGetVIFElementStatus_New(vStatus, testObj.TestResultObject, port_offset) && vStatus == Status.Fail)
                 {
-                    ValidateMsgSeq val1 = new ValidateMsgSeq(MsgType.SECURITY_REQUEST, true, 0, try_sop);
-                    ValidateMsgSeq val2 = new ValidateMsgSeq(MsgType.NOT_SUPPORTED, Iststermsg: false);
-                    PDMessage msg = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, val1, try_sop);
+                    ValidateMsgSeq reqSeq = new ValidateMsgSeq(MsgType.SECURITY_REQUEST, true, 0, try_sop);
+                    ValidateMsgSeq respSeq = new ValidateMsgSeq(MsgType.NOT_SUPPORTED, Iststermsg: false);
+                    PDMessage msg = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, reqSeq, try_sop);
 
                     int msgPos;
                     // Looks for the reply after the captured request. If no request was captured,
                     // msg is null and reading msg.MsgInd throws; the catch then only logs, so no
                     // result is written.
-                    PDMessage msgResp = objHelper.GetPDMsgResponseFromList(ObjCommunication.m_StrmSrv.GetCCLineMsg, msg.MsgInd + 1, val1, out msgPos);
+                    PDMessage msgResp = objHelper.GetPDMsgResponseFromList(ObjCommunication.m_StrmSrv.GetCCLineMsg, msg.MsgInd + 1, reqSeq, out msgPos);
                     if (msgResp == null)
                     {
                         // A missing reply is NotApplicable for a cable DUT but Fail for any other
@@ -337,15 +337,15 @@ namespace USB_PDModule
                         // When VIF says no chunking support, a Not_Supported reply gives
                         // NotApplicable. Otherwise a Security_Response from a non-cable DUT is a
                         // Fail.
-                        PDMessage ptlist = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, val2, try_sop);
+                        PDMessage ptlist = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, respSeq, try_sop);
 
                         if (ptlist == null)
                         {
-                            val2 = new ValidateMsgSeq(MsgType.SECURITY_RESPONSE, false, 0, try_sop);
+                            respSeq = new ValidateMsgSeq(MsgType.SECURITY_RESPONSE, false, 0, try_sop);
                             if (DUTType == USBPDDeviceType.CableTester) testObj.TestResultObject.UpdateTestResult(TestResult.NotApplicable);
                             else
                             {
-                                ptlist = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, val2, try_sop);
+                                ptlist = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, respSeq, try_sop);
                                 if (ptlist == null)
                                 {
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Fail);
@@ -365,12 +365,12 @@ namespace USB_PDModule
                 else
                 {
                     //securitymessage
-                    ValidateMsgSeq val1 = new ValidateMsgSeq(MsgType.SECURITY_REQUEST, true, 0, try_sop);
-                    ValidateMsgSeq val2 = new ValidateMsgSeq(MsgType.SECURITY_RESPONSE, false, 0, try_sop);
+                    ValidateMsgSeq reqSeq = new ValidateMsgSeq(MsgType.SECURITY_REQUEST, true, 0, try_sop);
+                    ValidateMsgSeq respSeq = new ValidateMsgSeq(MsgType.SECURITY_RESPONSE, false, 0, try_sop);
 
-                    PDMessage msg = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, val1, try_sop);
+                    PDMessage msg = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, reqSeq, try_sop);
 
-                    PDMessage rmsg = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, val2, try_sop);
+                    PDMessage rmsg = objHelper.Get_PDMessage(ObjCommunication.m_StrmSrv.GetCCLineMsg, respSeq, try_sop);
                     if (rmsg == null)
                     {
                         if (DUTType == USBPDDeviceType.CableTester) testObj.TestResultObject.UpdateTestResult(TestResult.NotApplicable);

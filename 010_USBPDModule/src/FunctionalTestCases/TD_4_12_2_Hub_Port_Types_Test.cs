@@ -285,8 +285,8 @@ namespace USB_PDModule.FunctionalTestCases
 
                     //Step 3C (ix) (1) (2)
                     Sub41msgStep3F1iii = listValidationParameter.Count - 1;
-                    PDTestResult val2 = ObjFuncHelper.Validate_PDC_Tester(ControllerConfigEnum.Power_Source, ref iPDCInd);
-                    listValidationParameter.Add(new ValidationParameters(val2, "Step - 3C(ix)(1)", 7));
+                    PDTestResult pdcTesterRes = ObjFuncHelper.Validate_PDC_Tester(ControllerConfigEnum.Power_Source, ref iPDCInd);
+                    listValidationParameter.Add(new ValidationParameters(pdcTesterRes, "Step - 3C(ix)(1)", 7));
 
                     #endregion
 
@@ -403,8 +403,8 @@ namespace USB_PDModule.FunctionalTestCases
                             PDMessage msgSp = listValidationParameter[SubStep2].validatedMsg;
                             List<PDMessage> dlst2 = ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList.FindAll(x => x.dStartTime > msgSt.dStartTime && x.dStopTime < msgSp.dStopTime);
 
-                            ValidateMsgSeq val1 = new ValidateMsgSeq(MsgType.DATA_ROLE_SWAP, false, 0);
-                            PDMessage msg = ObjCommonConfi.objHelper.GetPDMsgFromList(dlst2, val1);
+                            ValidateMsgSeq drSwapSeq = new ValidateMsgSeq(MsgType.DATA_ROLE_SWAP, false, 0);
+                            PDMessage msg = ObjCommonConfi.objHelper.GetPDMsgFromList(dlst2, drSwapSeq);
                             // With no DR_Swap in the second window, the port is counted as a UFP
                             // unless the first window already counted it, and the VDM result is
                             // not reported.
@@ -547,8 +547,8 @@ namespace USB_PDModule.FunctionalTestCases
                     iNumUFP = iNumUFP + 1;
 
                 //Step 3F (vii) (1) (2)
-                PDTestResult val2 = ObjFuncHelper.Validate_PDC_Tester(ControllerConfigEnum.Power_Sink, ref iPDInd);
-                lstValParam.Add(new ValidationParameters(val2, "Step - 3F(vii)(1)", 30));
+                PDTestResult pdcTesterRes = ObjFuncHelper.Validate_PDC_Tester(ControllerConfigEnum.Power_Sink, ref iPDInd);
+                lstValParam.Add(new ValidationParameters(pdcTesterRes, "Step - 3F(vii)(1)", 30));
 
                 #endregion
             }
@@ -570,21 +570,21 @@ namespace USB_PDModule.FunctionalTestCases
                         // the incomplete-capture text; null text is replaced by an empty string.
                         if (valParam.Count > iSpIndex)
                         {
-                            ValidationParameters val1 = valParam[iSpIndex];
-                            if (val1.validatedMsg != null)
+                            ValidationParameters stepParam = valParam[iSpIndex];
+                            if (stepParam.validatedMsg != null)
                             {
-                                PDMessage msg1 = GetLastAttachWait(val1);
+                                PDMessage attachedSrcMsg = GetLastAttachWait(stepParam);
                                 PDTestResult TestRes = new PDTestResult("Step-3C(viii): PUT transitions to Attached.SRC within tCCDebounce max + tVbusON");
-                                if (msg1 != null)
+                                if (attachedSrcMsg != null)
                                 {
                                     // Time from the last Attached_SRC state seen before the
                                     // validated message to that message's start. For example, a
                                     // state at 100 and a message at 250 give 150, which must lie
                                     // between tCCDebounce min and tCCDebounce max plus tVBUSON
                                     // max.
-                                    double time = (val1.validatedMsg.dStartTime - msg1.dStartTime);
+                                    double time = (stepParam.validatedMsg.dStartTime - attachedSrcMsg.dStartTime);
                                     ObjFuncHelper.ValidateTimeDiff(TestRes, PDSpecLimits.tCCDebounce_Min, PDSpecLimits.tCCDebounce_Max + PDSpecLimits.tVBUSON_Max, time, true);
-                                    val1.objTestResult.AddTest(TestRes);
+                                    stepParam.objTestResult.AddTest(TestRes);
                                 }
                             }
                         }
@@ -608,21 +608,21 @@ namespace USB_PDModule.FunctionalTestCases
         }
         private PDMessage GetLastAttachWait(ValidationParameters val)
         {
-            PDMessage msg1 = null;
+            PDMessage attachedSrcMsg = null;
 
             try
             {
                 // Uses the latest Attached_SRC that precedes the message, so an earlier attach
                 // from a previous port is not taken as the start. Any exception returns null, and
                 // the timing check is then skipped.
-                msg1 = ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList.FindLast(x => x.fsmState_Present == MsgTypeSec.Attached_SRC && x.dStartTime < val.validatedMsg.dStartTime);
+                attachedSrcMsg = ObjCommonConfi.m_StrmSrv.ObjCClinestreamer_PortA.TotalmsgList.FindLast(x => x.fsmState_Present == MsgTypeSec.Attached_SRC && x.dStartTime < val.validatedMsg.dStartTime);
             }
             catch (Exception ex)
             {
                 FunctionalTestFactory.LogExceptionIntoDebugLogger(ex);
             }
 
-            return msg1;
+            return attachedSrcMsg;
         }
     }
 }
