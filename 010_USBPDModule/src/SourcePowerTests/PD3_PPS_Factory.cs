@@ -1742,8 +1742,8 @@ namespace USB_PDModule.SourcePowerTests
                     FWAppObj.FWHost.RTDataManager.GetAverageValue((int)chVbusVlt, startTime - 0.5, 0.27, out preVol, out maxVol, true);
 
 
-                    double curVol, dde;
-                    FWAppObj.FWHost.RTDataManager.GetAverageValue((int)chVbusVlt, startTime, 1, out curVol, out dde, true);
+                    double curVol, curMaxVol;
+                    FWAppObj.FWHost.RTDataManager.GetAverageValue((int)chVbusVlt, startTime, 1, out curVol, out curMaxVol, true);
 
                     if (Math.Abs(preVol - curVol) > 0.330)
                     {
