@@ -123,8 +123,8 @@ namespace USB_PDModule
                                 // QCLegacy and Thunderbolt3 below read whatever value m_DevType
                                 // currently holds.
                                 m_DevType = ModuleHelper.DUTType;
-                                DeterministicTestEngine abc1 = new DeterministicTestEngine(m_DevType, objtesterComm);
-                                abc1.ExecuteDeteministictests();
+                                DeterministicTestEngine deterministicEngine = new DeterministicTestEngine(m_DevType, objtesterComm);
+                                deterministicEngine.ExecuteDeteministictests();
 
 
                             }
@@ -537,8 +537,8 @@ namespace USB_PDModule
                         x.GenerateXMLReport(ModuleHelper.Current_MOIFolder, DateTime.Now.ToString(), objtesterComm.pdappActiveCTS.DeclaredName());
                         break;
                     case AppFrameWork.PDAppMode.FunctionalTest:
-                        XML_Format x1 = new XML_Format();
-                        x1.GenerateXMLReport(ModuleHelper.Current_MOIFolder, DateTime.Now.ToString(), objtesterComm.pdappActiveCTS.DeclaredName());
+                        XML_Format xmlReport = new XML_Format();
+                        xmlReport.GenerateXMLReport(ModuleHelper.Current_MOIFolder, DateTime.Now.ToString(), objtesterComm.pdappActiveCTS.DeclaredName());
                         break;
                 }
 
