@@ -1711,8 +1711,8 @@ namespace NorveVo
                     {
                         // For group 000, bits 3-6 select the subtype and bits 7 and up hold its
                         // data.
-                        UInt32 val = (tempRev32Bits >> 3) & 0b1111;
-                        if (val == 0b0000)
+                        UInt32 subtype = (tempRev32Bits >> 3) & 0b1111;
+                        if (subtype == 0b0000)
                         {
                             pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.EXT_LOAD_STATUS;
                             pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.VBUS_LOAD_STATUS;
@@ -1744,7 +1744,7 @@ namespace NorveVo
 
 
                         //VBus present on CC
-                        if (val == 0b0011)
+                        if (subtype == 0b0011)
                         {
                             pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.VOLTAGEDIFF;
                             {
@@ -1782,7 +1782,7 @@ namespace NorveVo
                             }
                         }
 
-                        if (val == 0b0100)
+                        if (subtype == 0b0100)
                         {
                             // Bits 7-14 select the event. For most events the upper 16 bits are
                             // copied into msgID.
@@ -1831,59 +1831,59 @@ namespace NorveVo
                             }
                             else if (AssertStateval == 0x08)
                             {
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
+                                UInt32 dataConditionCode = (tempRev32Bits >> 16) & 0xFFFF;
                                 // Data-condition codes 4 to 12 map to tDRP of 50/75/100 ms at duty
                                 // cycles of 30, 50 and 70 %. Other codes leave only the base
                                 // fields.
-                                if (val1 == 0x04)
+                                if (dataConditionCode == 0x04)
                                 {
                                     pdMsg.msgType = SelvaDex.MsgType.VDP_DATA_CONDITION;
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.tDRP_50ms_dcSRCDRP_30percent;
                                     pdMsg.MsgDesc += "Data condition : tDRP = 50ms, dcSRC.DRP = 30%";
                                 }
-                                else if (val1 == 0x05)
+                                else if (dataConditionCode == 0x05)
                                 {
                                     pdMsg.msgType = SelvaDex.MsgType.VDP_DATA_CONDITION;
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.tDRP_75ms_dcSRCDRP_30percent;
                                     pdMsg.MsgDesc += "Data condition : tDRP = 75ms, dcSRC.DRP = 30%";
                                 }
-                                else if (val1 == 0x06)
+                                else if (dataConditionCode == 0x06)
                                 {
                                     pdMsg.msgType = SelvaDex.MsgType.VDP_DATA_CONDITION;
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.tDRP_100ms_dcSRCDRP_30percent;
                                     pdMsg.MsgDesc += "Data condition : tDRP = 100ms, dcSRC.DRP = 30%";
                                 }
-                                else if (val1 == 0x07)
+                                else if (dataConditionCode == 0x07)
                                 {
                                     pdMsg.msgType = SelvaDex.MsgType.VDP_DATA_CONDITION;
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.tDRP_50ms_dcSRCDRP_50percent;
                                     pdMsg.MsgDesc += "Data condition : tDRP = 50ms, dcSRC.DRP = 50%";
                                 }
-                                else if (val1 == 0x08)
+                                else if (dataConditionCode == 0x08)
                                 {
                                     pdMsg.msgType = SelvaDex.MsgType.VDP_DATA_CONDITION;
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.tDRP_75ms_dcSRCDRP_50percent;
                                     pdMsg.MsgDesc += "Data condition : tDRP = 75ms, dcSRC.DRP = 50%";
                                 }
-                                else if (val1 == 0x09)
+                                else if (dataConditionCode == 0x09)
                                 {
                                     pdMsg.msgType = SelvaDex.MsgType.VDP_DATA_CONDITION;
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.tDRP_100ms_dcSRCDRP_50percent;
                                     pdMsg.MsgDesc += "Data condition : tDRP = 100ms, dcSRC.DRP = 50%";
                                 }
-                                else if (val1 == 0x0a)
+                                else if (dataConditionCode == 0x0a)
                                 {
                                     pdMsg.msgType = SelvaDex.MsgType.VDP_DATA_CONDITION;
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.tDRP_50ms_dcSRCDRP_70percent;
                                     pdMsg.MsgDesc += "Data condition : tDRP = 50ms, dcSRC.DRP = 70%";
                                 }
-                                else if (val1 == 0x0b)
+                                else if (dataConditionCode == 0x0b)
                                 {
                                     pdMsg.msgType = SelvaDex.MsgType.VDP_DATA_CONDITION;
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.tDRP_75ms_dcSRCDRP_70percent;
                                     pdMsg.MsgDesc += "Data condition : tDRP = 75ms, dcSRC.DRP = 70%";
                                 }
-                                else if (val1 == 0x0c)
+                                else if (dataConditionCode == 0x0c)
                                 {
                                     pdMsg.msgType = SelvaDex.MsgType.VDP_DATA_CONDITION;
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.tDRP_100ms_dcSRCDRP_70percent;
@@ -1901,9 +1901,9 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FUNC_VBUS_3V;
                                 pdMsg.MsgDesc += pdMsg.msgTypeSec.DeclaredName();
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
 
-                                pdMsg.msgID = (int)val1;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x0B)
                             {
@@ -1911,9 +1911,9 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FUNC_VBUS_5V;
                                 pdMsg.MsgDesc += pdMsg.msgTypeSec.DeclaredName();
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
 
-                                pdMsg.msgID = (int)val1;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x0C)
                             {
@@ -1921,9 +1921,9 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FUNC_VBUS_9V;
                                 pdMsg.MsgDesc += pdMsg.msgTypeSec.DeclaredName();
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
 
-                                pdMsg.msgID = (int)val1;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x0D)
                             {
@@ -1931,9 +1931,9 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FUNC_VBUS_15V;
                                 pdMsg.MsgDesc += pdMsg.msgTypeSec.DeclaredName();
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
 
-                                pdMsg.msgID = (int)val1;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x0E)
                             {
@@ -1941,8 +1941,8 @@ namespace NorveVo
 
                                 pdMsg.MsgDesc += "FW";
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x0F)
                             {
@@ -1950,8 +1950,8 @@ namespace NorveVo
 
                                 pdMsg.MsgDesc += "FW";
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x10)
                             {
@@ -1959,8 +1959,8 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FUNC_VBUS_20V;
                                 pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x11)
                             {
@@ -1968,8 +1968,8 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FUNC_VBUS_0_5V;
                                 pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x12)
                             {
@@ -1977,8 +1977,8 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_DET_ST;
                                 pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x13)
                             {
@@ -1986,15 +1986,15 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_DET;
                                 pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x14)
                             {
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
 
                                 // Codes 0 to 4 pick enum members counted from FW_PUTD: 1 is
                                 // FW_PUTD, 2 is the next member. Larger codes are VBUS readings in
@@ -2016,8 +2016,8 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_SRC_ROLE_TOGGLE;
                                 pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x16)
                             {
@@ -2025,8 +2025,8 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_SNK_ROLE_TOGGLE;
                                 pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x17)
                             {
@@ -2034,8 +2034,8 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_USB_PORT_MODE_SUSPEND;
                                 pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x18)
                             {
@@ -2043,8 +2043,8 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.VDP_DET_ST;
                                 pdMsg.MsgDesc += "FW: VDP_DET_ST";
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x19)
                             {
@@ -2052,44 +2052,44 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.VDP_DET;
                                 pdMsg.MsgDesc += "FW: VDP_DET";
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x1A)
                             {
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
+                                UInt32 detectionType = (tempRev32Bits >> 16) & 0xFFFF;
 
                                 // The upper 16 bits choose the list/detection type. Other values
                                 // keep FUNC_ASSERTION_MSG as the type.
-                                if (val1 == 0x1)
+                                if (detectionType == 0x1)
                                     pdMsg.msgType = SelvaDex.MsgType.FRPLIST;
-                                else if (val1 == 0x2)
+                                else if (detectionType == 0x2)
                                     pdMsg.msgType = SelvaDex.MsgType.FRDLIST;
-                                else if (val1 == 0x3)
+                                else if (detectionType == 0x3)
                                     pdMsg.msgType = SelvaDex.MsgType.RP_DETECTION;
-                                else if (val1 == 0x4)
+                                else if (detectionType == 0x4)
                                     pdMsg.msgType = SelvaDex.MsgType.RD_DETECTION;
 
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.INTERRUPT_MSG;
                                 pdMsg.MsgDesc += string.Format("{0}", SelvaDex.MsgTypeSec.INTERRUPT_MSG.DeclaredName());
 
-                                UInt32 val11 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val11;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
 
                                 pdMsg.IsTesterMsg = false;
                             }
                             else if (AssertStateval == 0x1B)
                             {
-                                UInt32 val3 = (tempRev32Bits >> 16) & 0xFFFF;
+                                UInt32 qcRoleCode = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgType = SelvaDex.MsgType.FUNTIONAL_RA_DETECTION;
 
-                                if (val3 == 0)
+                                if (qcRoleCode == 0)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.QC_PRI_MASTER;
-                                else if (val3 == 1)
+                                else if (qcRoleCode == 1)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.QC_SEC_MASTER;
-                                else if (val3 == 2)
+                                else if (qcRoleCode == 2)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.QC_PRI_SLAVE;
-                                else if (val3 == 3)
+                                else if (qcRoleCode == 3)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.QC_SEC_SLAVE;
                                 else
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.ASSERTION_RESET;
@@ -2100,12 +2100,12 @@ namespace NorveVo
                             }
                             else if (AssertStateval == 0x1C)
                             {
-                                UInt32 val3 = (tempRev32Bits >> 16) & 0xFFFF;
+                                UInt32 usbStateCode = (tempRev32Bits >> 16) & 0xFFFF;
                                 pdMsg.msgType = SelvaDex.MsgType.FUNC_VBUS;
 
-                                if (val3 == 0)
+                                if (usbStateCode == 0)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.USB_WAKEUP;
-                                else if (val3 == 1)
+                                else if (usbStateCode == 1)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.USB_SUSPEND;
                                 else
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.ASSERTION_RESET;
@@ -2130,8 +2130,8 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_BIST_OFF;
                                 pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x20)
                             {
@@ -2139,8 +2139,8 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_BIST_ON;
                                 pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x21)
                             {
@@ -2148,8 +2148,8 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_CC_value;
                                 pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else if (AssertStateval == 0x22)
                             {
@@ -2157,8 +2157,8 @@ namespace NorveVo
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FW_Undefined_value;
                                 pdMsg.MsgDesc += string.Format("FW: {0}", pdMsg.msgTypeSec.DeclaredName());
 
-                                UInt32 val1 = (tempRev32Bits >> 16) & 0xFFFF;
-                                pdMsg.msgID = (int)val1;
+                                UInt32 upperWord = (tempRev32Bits >> 16) & 0xFFFF;
+                                pdMsg.msgID = (int)upperWord;
                             }
                             else
                                 pdMsg.msgType = SelvaDex.MsgType.ASSERTION;
@@ -2199,50 +2199,50 @@ namespace NorveVo
                         }
                         // Subtype 0101: fast role swap, BIST and ready-voltage events, selected by
                         // bits 7-14.
-                        if (val == 0b0101)
+                        if (subtype == 0b0101)
                         {
                             pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.FRS;
-                            byte val3 = (byte)((tempRev32Bits >> 7) & 0xFF);
-                            if (val3 == 0x01)
+                            byte eventCode = (byte)((tempRev32Bits >> 7) & 0xFF);
+                            if (eventCode == 0x01)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FR_SWAP_RECV;
                                 pdMsg.MsgDesc = "FR_Swap signal received";
                                 pdMsg.IsTesterMsg = false;
                             }
-                            else if (val3 == 0x02)
+                            else if (eventCode == 0x02)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FR_SWAP_VBUS_DIS;
                                 pdMsg.MsgDesc = "FR_Swap board power disconected";
                                 pdMsg.IsTesterMsg = true;
                             }
-                            else if (val3 == 0x03)
+                            else if (eventCode == 0x03)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FR_SIGNAL_ASSERT;
                                 pdMsg.MsgDesc = "FR_Swap signal asserted";
                                 pdMsg.IsTesterMsg = true;
                             }
-                            else if (val3 == 0x04)
+                            else if (eventCode == 0x04)
                             {
                                 pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.BIST;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.BIST_INIT1;
                                 pdMsg.MsgDesc = "BIST_INIT";
                                 pdMsg.IsTesterMsg = true;
                             }
-                            else if (val3 == 0x05)
+                            else if (eventCode == 0x05)
                             {
                                 pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.BIST;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.BIST_INIT1;
                                 pdMsg.MsgDesc = "BIST init";
                                 pdMsg.IsTesterMsg = true;
                             }
-                            else if (val3 == 0x06)
+                            else if (eventCode == 0x06)
                             {
                                 pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.BIST;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.BIST_STOP;
                                 pdMsg.MsgDesc = "BIST stop";
                                 pdMsg.IsTesterMsg = true;
                             }
-                            else if (val3 == 0x07)
+                            else if (eventCode == 0x07)
                             {
                                 pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.BIST;
                                 UInt32 valData = (tempRev32Bits >> 16) & 0xFFFF;
@@ -2251,7 +2251,7 @@ namespace NorveVo
                                 pdMsg.MsgDesc = string.Format("{0}", valData);
                                 pdMsg.IsTesterMsg = true;
                             }
-                            else if (val3 == 0x08)
+                            else if (eventCode == 0x08)
                             {
                                 pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.BIST;
                                 UInt32 valData = (tempRev32Bits >> 16) & 0xFFFF;
@@ -2260,47 +2260,47 @@ namespace NorveVo
                                 pdMsg.MsgDesc = string.Format("{0} - {1}", valData, SelvaDex.MsgTypeSec.BIST_REPORT.DeclaredName());
                                 pdMsg.IsTesterMsg = true;
                             }
-                            else if (val3 == 0x09)
+                            else if (eventCode == 0x09)
                             {
                                 // The cast keeps only the low 8 bits of the upper half. Values
                                 // other than 1 and 2 leave msgTypeSec unchanged.
-                                byte val4 = (byte)((tempRev32Bits >> 16) & 0xFFFF);
-                                if (val4 == 0x01)
+                                byte bistDataMode = (byte)((tempRev32Bits >> 16) & 0xFFFF);
+                                if (bistDataMode == 0x01)
                                 {
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.BIST_TEST_DATA;
                                 }
-                                else if (val4 == 0x02)
+                                else if (bistDataMode == 0x02)
                                 {
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.BIST_TEST_NO_DATA;
                                 }
                                 pdMsg.IsTesterMsg = true;
                                 pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
-                            else if (val3 == 0x0A)
+                            else if (eventCode == 0x0A)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FR_SWAP_FAILURE_RECOVERY_RP_CHANGE;
                                 pdMsg.MsgDesc = "FR Swap Error Recovery:Rp Asserted";
                                 pdMsg.IsTesterMsg = true;
                             }
-                            else if (val3 == 0x0B)
+                            else if (eventCode == 0x0B)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FR_SWAP_ERROR_RECOVERY_RD;
                                 pdMsg.MsgDesc = "FR Swap Error Recovery:Rd Asserted";
                                 pdMsg.IsTesterMsg = true;
                             }
-                            else if (val3 == 0x0C)
+                            else if (eventCode == 0x0C)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FR_SWAP_ERROR_RECOVERY_ATTACH;
                                 pdMsg.MsgDesc = "FR Swap Error Recovery:Attach received";
                                 pdMsg.IsTesterMsg = true;
                             }
-                            else if (val3 == 0x0D)
+                            else if (eventCode == 0x0D)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FR_SWAP_ERROR_RECOVERY_NA;
                                 pdMsg.MsgDesc = "FR Swap Error Recovery:Attach not received";
                                 pdMsg.IsTesterMsg = true;
                             }
-                            else if (val3 == 0x0E)
+                            else if (eventCode == 0x0E)
                             {
                                 byte valData = (byte)((tempRev32Bits >> 16) & 0xFFFF);
                                 if (valData == 0x01)
@@ -2314,7 +2314,7 @@ namespace NorveVo
                                 pdMsg.IsTesterMsg = true;
                                 pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
-                            else if (val3 == 0x0F)
+                            else if (eventCode == 0x0F)
                             {
                                 byte valData = (byte)((tempRev32Bits >> 16) & 0xFFFF);
                                 if (valData == 0x01)
@@ -2324,7 +2324,7 @@ namespace NorveVo
                                 pdMsg.IsTesterMsg = true;
                                 pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
-                            else if (val3 == 0x10)
+                            else if (eventCode == 0x10)
                             {
                                 byte valData = (byte)((tempRev32Bits >> 16) & 0xFFFF);
                                 if (valData == 0x01)
@@ -2334,7 +2334,7 @@ namespace NorveVo
                                 pdMsg.IsTesterMsg = true;
                                 pdMsg.MsgDesc += string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
-                            else if (val3 == 0x11)
+                            else if (eventCode == 0x11)
                             {
                                 byte valData = (byte)((tempRev32Bits >> 16) & 0xFFFF);
                                 if (valData == 0x01)
@@ -2347,26 +2347,26 @@ namespace NorveVo
                         }
 
                         //TC Sp TC St sample functions
-                        if (val == 0b0110)
+                        if (subtype == 0b0110)
                         {
-                            byte val3 = (byte)((tempRev32Bits >> 7) & 0xFF);
-                            UInt32 val4 = (tempRev32Bits >> 15) & 0xFFFF;
+                            byte eventCode = (byte)((tempRev32Bits >> 7) & 0xFF);
+                            UInt32 eventData = (tempRev32Bits >> 15) & 0xFFFF;
                             pdMsg.IsTesterMsg = true;
 
-                            if (val3 == 0x01)
+                            if (eventCode == 0x01)
                             {
-                                if (val4 == 0x00)
+                                if (eventData == 0x00)
                                 {
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TC_Sp;
                                     pdMsg.MsgDesc = "TC Sp";
                                 }
-                                else if (val4 == 0x01)
+                                else if (eventData == 0x01)
                                 {
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TC_St;
                                     pdMsg.MsgDesc = "TC St";
                                 }
                             }
-                            else if (val3 == 0x02)
+                            else if (eventCode == 0x02)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TC_CONDITION;
                                 UInt32 conditionVal, instructionVal;
@@ -2378,35 +2378,35 @@ namespace NorveVo
                                 pdMsg.MsgDesc = string.Format("Test Case condition: {0} -> Test Case procedure: {1}",
                                     conditionVal, instructionVal);
                             }
-                            else if (val3 == 0x03)
+                            else if (eventCode == 0x03)
                             {
-                                if (val4 == 0x00)
+                                if (eventData == 0x00)
                                 {
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CAPTURE_OFF;
                                     pdMsg.MsgDesc = "Capture OFF";
                                 }
-                                else if (val4 == 0x01)
+                                else if (eventData == 0x01)
                                 {
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CAPTURE_ON;
                                     pdMsg.MsgDesc = "Capture ON";
                                 }
                             }
-                            else if (val3 == 0x04)
+                            else if (eventCode == 0x04)
                             {
-                                pdMsg.msgID = (int)val4;
+                                pdMsg.msgID = (int)eventData;
                                 pdMsg.MsgDesc = string.Format("BIST Cnt - {0}", pdMsg.msgID);
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.BIST_COUNT;
                             }
-                            else if (val3 == 0x05)
+                            else if (eventCode == 0x05)
                             {
-                                pdMsg.msgID = (int)val4;
+                                pdMsg.msgID = (int)eventData;
                                 pdMsg.MsgDesc = string.Format("GoodCRC Cnt - {0}", pdMsg.msgID);
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.GOODCRC_COUNT;
                             }
-                            else if (val3 == 0x06)
+                            else if (eventCode == 0x06)
                             {
                                 // CC1 and CC 2, SBU Fund
-                                switch (val4)
+                                switch (eventData)
                                 {
                                     // Codes outside 1-10 leave msgTypeSec unchanged, and that
                                     // older value is what gets described.
@@ -2443,54 +2443,54 @@ namespace NorveVo
                                 }
                                 pdMsg.MsgDesc = string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
-                            else if (val3 == 0x07)
+                            else if (eventCode == 0x07)
                             {
                                 // Vdiff fun
-                                if (val4 == 0x01)
+                                if (eventData == 0x01)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TWO_DOT_64_ADP_VDIFF_FT;
-                                else if (val4 == 0x02)
+                                else if (eventData == 0x02)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.FOUR_DOT_23_ADP_VDIFF_FT;
-                                else if (val4 == 0x03)
+                                else if (eventData == 0x03)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.NINE_DOT_39_ADP_VDIFF_FT;
                                 pdMsg.MsgDesc = string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
-                            else if (val3 == 0x08)
+                            else if (eventCode == 0x08)
                             {
-                                if (val4 == 0x01)
+                                if (eventData == 0x01)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.EIG_2DOT2U_AND_0_01U_FT;
-                                else if (val4 == 0x02)
+                                else if (eventData == 0x02)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.EIG_10U_AND_0_01U_FT;
-                                else if (val4 == 0x03)
+                                else if (eventData == 0x03)
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.EIG_5U_FT;
                                 pdMsg.MsgDesc = string.Format("{0}", pdMsg.msgTypeSec.DeclaredName());
                             }
-                            else if (val3 == 0x09)
+                            else if (eventCode == 0x09)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TC_PROC_START;
                                 pdMsg.MsgDesc = "Test Proc Start";
-                                pdMsg.msgID = (int)val4;
+                                pdMsg.msgID = (int)eventData;
                             }
-                            else if (val3 == 0x0A)
+                            else if (eventCode == 0x0A)
                             {
-                                if (val4 == 0x01)
+                                if (eventData == 0x01)
                                 {
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TC_NG_STATUS;
                                     pdMsg.MsgDesc = string.Format("{0}", SelvaDex.MsgTypeSec.TC_NG_STATUS.DeclaredName());
                                 }
-                                else if (val4 == 0x02)
+                                else if (eventData == 0x02)
                                 {
                                     pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TC_OK_STATUS;
                                     pdMsg.MsgDesc = string.Format("{0}", SelvaDex.MsgTypeSec.TC_OK_STATUS.DeclaredName());
                                 }
                             }
-                            else if (val3 == 0x0B)
+                            else if (eventCode == 0x0B)
                             {
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.PRIM_DETECT_ID;
                                 pdMsg.MsgDesc = string.Format("Test Check ID Primary ID  : {0}", valData);
                                 pdMsg.msgID = (int)valData;
                             }
-                            else if (val3 == 0x0C)
+                            else if (eventCode == 0x0C)
                             {
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.STEP_DETECT_ID;
@@ -2498,10 +2498,10 @@ namespace NorveVo
                                 pdMsg.msgID = (int)valData;
 
                                 // Bit 23 is a single bit, so only 0 or 1 can occur.
-                                UInt32 val34 = (tempRev32Bits >> 23) & 0x1;
-                                if (val34 == 0x0)
+                                UInt32 sinkTxStatus = (tempRev32Bits >> 23) & 0x1;
+                                if (sinkTxStatus == 0x0)
                                     pdMsg.MsgDesc += " : SinkTxNG";
-                                else if (val34 == 0x1)
+                                else if (sinkTxStatus == 0x1)
                                     pdMsg.MsgDesc += " : SinkTxOK";
                                 else
                                 {
@@ -2509,7 +2509,7 @@ namespace NorveVo
                                        "PDDecode engine - Grup Cmd Packet - SinkTx Invalid value ");
                                 }
                             }
-                            else if (val3 == 0x0D)
+                            else if (eventCode == 0x0D)
                             {
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFFFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TC_CONDITION_STATUS;
@@ -2535,7 +2535,7 @@ namespace NorveVo
                                 pdMsg.MsgDesc = "Test Condition : " + str;
                                 pdMsg.msgID = (int)valData;
                             }
-                            else if (val3 == 0x0E)
+                            else if (eventCode == 0x0E)
                             {
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFFFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TC_TEMPERATURE_ERROR;
@@ -2565,7 +2565,7 @@ namespace NorveVo
                                 FWAppObj.FWHost.WriteToDebugLogger_ErrorCase(AppFrameWork.TimeStampDebugMode.GUI, UpdateStr_ErrorCase(pdMsg));
 
                             }
-                            else if (val3 == 0x0F)
+                            else if (eventCode == 0x0F)
                             {
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFFFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TCS_TEMPERATURE_ERROR;
@@ -2595,7 +2595,7 @@ namespace NorveVo
                                 FWAppObj.FWHost.WriteToDebugLogger_ErrorCase(AppFrameWork.TimeStampDebugMode.GUI, UpdateStr_ErrorCase(pdMsg));
 
                             }
-                            else if (val3 == 0x10)
+                            else if (eventCode == 0x10)
                             {
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFFFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CABLE_TESTER_TEMPERATURE_ERROR;
@@ -2625,7 +2625,7 @@ namespace NorveVo
                                 FWAppObj.FWHost.WriteToDebugLogger_ErrorCase(AppFrameWork.TimeStampDebugMode.GUI, UpdateStr_ErrorCase(pdMsg));
 
                             }
-                            else if (val3 == 0x11)
+                            else if (eventCode == 0x11)
                             {
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFFFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TESTER_BRINGUP_ERROR;
@@ -2654,7 +2654,7 @@ namespace NorveVo
                                 FWAppObj.FWHost.WriteToDebugLogger_ErrorCase(AppFrameWork.TimeStampDebugMode.GUI, UpdateStr_ErrorCase(pdMsg));
 
                             }
-                            else if (val3 == 0x12)
+                            else if (eventCode == 0x12)
                             {
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFFFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TESTER_LOWER_PORT_ERROR;
@@ -2695,7 +2695,7 @@ namespace NorveVo
 
                                 FWAppObj.FWHost.WriteToDebugLogger_ErrorCase(AppFrameWork.TimeStampDebugMode.GUI, UpdateStr_ErrorCase(pdMsg));
                             }
-                            else if (val3 == 0x13)
+                            else if (eventCode == 0x13)
                             {
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFFFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TESTER_UPPER_PORT_ERROR;
@@ -2736,7 +2736,7 @@ namespace NorveVo
 
                                 FWAppObj.FWHost.WriteToDebugLogger_ErrorCase(AppFrameWork.TimeStampDebugMode.GUI, UpdateStr_ErrorCase(pdMsg));
                             }
-                            else if (val3 == 0x14)
+                            else if (eventCode == 0x14)
                             {
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFFFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TESTER_BRINGUP_PGM_REV1;
@@ -2785,7 +2785,7 @@ namespace NorveVo
 
                                 FWAppObj.FWHost.WriteToDebugLogger_ErrorCase(AppFrameWork.TimeStampDebugMode.GUI, UpdateStr_ErrorCase(pdMsg));
                             }
-                            else if (val3 == 0x15)
+                            else if (eventCode == 0x15)
                             {
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFFFF;
 
@@ -2801,7 +2801,7 @@ namespace NorveVo
 
                                 FWAppObj.FWHost.WriteToDebugLogger_ErrorCase(AppFrameWork.TimeStampDebugMode.GUI, UpdateStr_ErrorCase(pdMsg));
                             }
-                            else if (val3 == 0x16)
+                            else if (eventCode == 0x16)
                             {
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFFFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.LOWER_PORT_FAILURE;
@@ -2813,7 +2813,7 @@ namespace NorveVo
                                 FWAppObj.FWHost.WriteToDebugLogger_ErrorCase(AppFrameWork.TimeStampDebugMode.GUI, UpdateStr_ErrorCase(pdMsg));
 
                             }
-                            else if (val3 == 0x17)
+                            else if (eventCode == 0x17)
                             {
                                 UInt32 valData = (tempRev32Bits >> 15) & 0xFFFF;
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.UPPER_PORT_FAILURE;
@@ -2840,180 +2840,180 @@ namespace NorveVo
                     if ((tempRev32Bits & 0b111) == 0b011)
                     {
                         pdMsg.m_MsgCategory = SelvaDex.MsgCatagory.FCB;
-                        UInt32 val3 = (tempRev32Bits >> 16) & 0b11111;
-                        UInt32 val4 = (tempRev32Bits >> 21) & 0b1;
-                        UInt32 val5 = (tempRev32Bits >> 15) & 0b1;
-                        UInt32 val1 = (tempRev32Bits >> 22) & 0b1111;
-                        if (val3 == 0b00001)
+                        UInt32 fcbCommand = (tempRev32Bits >> 16) & 0b11111;
+                        UInt32 connectBit = (tempRev32Bits >> 21) & 0b1;
+                        UInt32 dataLineBit = (tempRev32Bits >> 15) & 0b1;
+                        UInt32 iteration = (tempRev32Bits >> 22) & 0b1111;
+                        if (fcbCommand == 0b00001)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
                             pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.VBUS_ON;
                             pdMsg.MsgDesc = "TURN_ON_VBUS_5V";
                         }
-                        else if (val3 == 0b00010)
+                        else if (fcbCommand == 0b00010)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
                             pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.VBUS_OFF;
                             pdMsg.MsgDesc = "TURN_OFF_VBUS_5V";
                         }
-                        else if (val3 == 0b00011)
+                        else if (fcbCommand == 0b00011)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
-                            if (val4 == 0b1)
+                            if (connectBit == 0b1)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CONNECT_ROTG_VBUS;
                                 pdMsg.MsgDesc = "CONNECT_ROTG_VBUS_MIN_10KΩ__TO_VBUS";
                             }
-                            else if (val4 == 0b0)
+                            else if (connectBit == 0b0)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.REMOVE_ROTG_VBUS;
                                 pdMsg.MsgDesc = "REMOVE_ROTG_VBUS_MIN_10KΩ__TO_VBUS";
                             }
                         }
-                        else if (val3 == 0b00100)
+                        else if (fcbCommand == 0b00100)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
-                            if (val4 == 0b1)
+                            if (connectBit == 0b1)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CONNECT_CADP_6_5uF;
                                 pdMsg.MsgDesc = "CONNECT_CADP__VBUS_MAX__6_5µF___TO_VBUS";
                             }
-                            else if (val4 == 0b0)
+                            else if (connectBit == 0b0)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.REMOVE_CADP_6_5uF;
                                 pdMsg.MsgDesc = "REMOVE_CADP__VBUS_MAX__6_5µF___TO_VBUS";
                             }
                         }
-                        else if (val3 == 0b00101)
+                        else if (fcbCommand == 0b00101)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
-                            if (val4 == 0b1)
+                            if (connectBit == 0b1)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CONNECT_DP_DM_200OHM;
                                 pdMsg.MsgDesc = "CONNECT_200R_BETWEEN_Dp_AND_Dm";
                             }
-                            else if (val4 == 0b0)
+                            else if (connectBit == 0b0)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.REMOVE_DP_DM_200OHM;
                                 pdMsg.MsgDesc = "REMOVE_200R_BETWEEN_Dp_AND_Dm";
                             }
                         }
-                        else if (val3 == 0b00110)
+                        else if (fcbCommand == 0b00110)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
-                            if (val4 == 0b1 && val5 == 0b0)
+                            if (connectBit == 0b1 && dataLineBit == 0b0)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CONNECT_GND_100K_DP;
                                 pdMsg.MsgDesc = "CONNECT_GND_WITH_100K_Dp";
                             }
-                            else if (val4 == 0b1 && val5 == 0b1)
+                            else if (connectBit == 0b1 && dataLineBit == 0b1)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CONNECT_GND_100K_DM;
                                 pdMsg.MsgDesc = "CONNECT_GND_WITH_100K_Dm";
                             }
-                            else if (val4 == 0b0 && val5 == 0b0)
+                            else if (connectBit == 0b0 && dataLineBit == 0b0)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.REMOVE_GND_100K_DP;
                                 pdMsg.MsgDesc = "REMOVE_GND_WITH_100K_Dp";
                             }
-                            else if (val4 == 0b0 && val5 == 0b1)
+                            else if (connectBit == 0b0 && dataLineBit == 0b1)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.REMOVE_GND_100K_DM;
                                 pdMsg.MsgDesc = "REMOVE_GND_WITH_100K_Dm";
                             }
                         }
-                        else if (val3 == 0b00111)
+                        else if (fcbCommand == 0b00111)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
-                            if (val4 == 0b1 && val5 == 0b0)
+                            if (connectBit == 0b1 && dataLineBit == 0b0)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CONNECT_GND_15K_DP;
                                 pdMsg.MsgDesc = "CONNECT_GND_WITH_15K_Dp";
                             }
-                            else if (val4 == 0b1 && val5 == 0b1)
+                            else if (connectBit == 0b1 && dataLineBit == 0b1)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CONNECT_GND_15K_DM;
                                 pdMsg.MsgDesc = "CONNECT_GND_WITH_15K_Dm";
                             }
-                            else if (val4 == 0b0 && val5 == 0b0)
+                            else if (connectBit == 0b0 && dataLineBit == 0b0)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.REMOVE_GND_15K_DP;
                                 pdMsg.MsgDesc = "REMOVE_GND_WITH_15K_Dp";
                             }
-                            else if (val4 == 0b0 && val5 == 0b1)
+                            else if (connectBit == 0b0 && dataLineBit == 0b1)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.REMOVE_GND_15K_DM;
                                 pdMsg.MsgDesc = "REMOVE_GND_WITH_15K_Dm";
                             }
                         }
-                        else if (val3 == 0b01000)
+                        else if (fcbCommand == 0b01000)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
-                            if (val4 == 0b1 && val5 == 0b0)
+                            if (connectBit == 0b1 && dataLineBit == 0b0)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CONNECT_0_6V_15K_DP;
                                 pdMsg.MsgDesc = "CONNECT_0_6V_WITH_15K_Dp";
                             }
-                            else if (val4 == 0b1 && val5 == 0b1)
+                            else if (connectBit == 0b1 && dataLineBit == 0b1)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CONNECT_0_6V_15K_DM;
                                 pdMsg.MsgDesc = "CONNECT_0_6V_WITH_15K_Dm";
                             }
-                            else if (val4 == 0b0 && val5 == 0b0)
+                            else if (connectBit == 0b0 && dataLineBit == 0b0)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.REMOVE_0_6V_15K_DP;
                                 pdMsg.MsgDesc = "REMOVE_0_6V_WITH_15K_Dp";
                             }
-                            else if (val4 == 0b0 && val5 == 0b1)
+                            else if (connectBit == 0b0 && dataLineBit == 0b1)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.REMOVE_0_6V_15K_DM;
                                 pdMsg.MsgDesc = "REMOVE_0_6V_WITH_15K_Dm";
                             }
                         }
-                        else if (val3 == 0b01001)
+                        else if (fcbCommand == 0b01001)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
-                            if (val4 == 0b1 && val5 == 0b0)
+                            if (connectBit == 0b1 && dataLineBit == 0b0)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CONNECT_0_7V_1_5K_DP;
                                 pdMsg.MsgDesc = "CONNECT_0_7V_WITH_1_5K_Dp";
                             }
-                            else if (val4 == 0b1 && val5 == 0b1)
+                            else if (connectBit == 0b1 && dataLineBit == 0b1)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CONNECT_0_7V_1_5K_DM;
                                 pdMsg.MsgDesc = "CONNECT_0_7V_WITH_1_5K_Dm";
                             }
-                            else if (val4 == 0b0 && val5 == 0b0)
+                            else if (connectBit == 0b0 && dataLineBit == 0b0)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.REMOVE_0_7V_1_5K_DP;
                                 pdMsg.MsgDesc = "REMOVE_0_7V_WITH_1_5K_Dp";
                             }
-                            else if (val4 == 0b0 && val5 == 0b1)
+                            else if (connectBit == 0b0 && dataLineBit == 0b1)
                             {
                                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.REMOVE_0_7V_1_5K_DM;
                                 pdMsg.MsgDesc = "REMOVE_0_7V_WITH_1_5K_Dm";
                             }
                         }
-                        else if (val3 == 0b01010)
+                        else if (fcbCommand == 0b01010)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
                             pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.CONTINOUS;
                             pdMsg.MsgDesc = "CONTINUOUS_MODE_START";
 
                         }
-                        else if (val3 == 0b01011)
+                        else if (fcbCommand == 0b01011)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
                             pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.PRIM_DETECT;
                             pdMsg.MsgDesc = "PRIMARY_DETECTION";
                         }
-                        else if (val3 == 0b01100)
+                        else if (fcbCommand == 0b01100)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
                             pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.STEP_DETECT;
                             pdMsg.MsgDesc = "SECONDARY_DETECTION";
                         }
-                        else if (val3 == 0b01101)
+                        else if (fcbCommand == 0b01101)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
                             pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.DEV_CONNECT;
@@ -3022,14 +3022,14 @@ namespace NorveVo
 
 
                         // A nonzero iteration field overrides the command decoded above.
-                        if (val1 == 0b0001)
+                        if (iteration == 0b0001)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
                             pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TEST_CASE_ITERATION_1;
                             pdMsg.MsgDesc = "TEST_CASE_ITERATION_1";
 
                         }
-                        else if (val1 == 0b0010)
+                        else if (iteration == 0b0010)
                         {
                             pdMsg.msgType = SelvaDex.MsgType.FCB_CNTL;
                             pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.TEST_CASE_ITERATION_2;
