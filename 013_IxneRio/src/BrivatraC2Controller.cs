@@ -116,9 +116,9 @@ namespace IxneRio
                 SetCommPort(port);
                 bRet = m_C2Controller.Config_HSADC_DMA();
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-               FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + data1);
+               FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + ex);
             }
             return bRet;
         }
@@ -137,9 +137,9 @@ namespace IxneRio
                 else
                     bRet = m_C2Controller.SetControllerConfiguration(ControllerConfigEnum.CC2_HS_ADC_ON_PORT_2);
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + ex);
             }
             return bRet;
         }
@@ -161,9 +161,9 @@ namespace IxneRio
 
                 iRet = GetConnectionStatus();
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + ex);
             }
             return iRet;
         }
@@ -187,9 +187,9 @@ namespace IxneRio
                 else if (controllerPort == ControllerPort.PORT_2)
                     m_C2Controller.SetControllerConfiguration(ControllerConfigEnum.CC1_HS_ADC_ON_PORT_2);
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + ex);
             }
 
             // The status is read outside the try block, so an exception from GetConnectionStatus
@@ -208,9 +208,9 @@ namespace IxneRio
                 else if (controllerPort == ControllerPort.PORT_2)
                     m_C2Controller.SetControllerConfiguration(ControllerConfigEnum.CC2_HS_ADC_ON_PORT_2);
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + ex);
             }
 
             // As in ConfigCC1_HSADC, the status read is outside the try block and can throw to the
@@ -227,9 +227,9 @@ namespace IxneRio
                 // The port is both selected with SetCommPort and passed to the controller call.
                 bRet = m_C2Controller.ConfigureAutoTestMode_MaxPower(por, cable, datRle_Tester, powRle_Tester);
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + ex);
             }
             return bRet;
         }
@@ -242,9 +242,9 @@ namespace IxneRio
                 SetCommPort(por);
                 bRet = m_C2Controller.ConfigureAutoTestMode_UserDefined(por, cable, datRle, powRle, supty, iPDOInd, dVoltage_mV, dCurrent_mA, iEloadHandle, iEloadMode, iEloadPercent);
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + ex);
             }
             return bRet;
         }
@@ -258,11 +258,11 @@ namespace IxneRio
                 // selected last.
                 bRetVal = m_C2Controller.Config_Replace_Msgs(setDefault, actualMsg, replaceMsg, msgTypeAct, msgTypeReplace);
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
                 // This logs at the SDF_DEBUG level under a fixed method name rather than one found
                 // through reflection.
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SDF_DEBUG, "ConfigReplaceMessage" + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SDF_DEBUG, "ConfigReplaceMessage" + ex);
             }
             return bRetVal;
 
@@ -275,9 +275,9 @@ namespace IxneRio
             {
                 bRetVal = m_C2Controller.Config_Count_Replace_Msg(iCount);
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SDF_DEBUG, "ConfigReplaceMessageCount" + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SDF_DEBUG, "ConfigReplaceMessageCount" + ex);
             }
             return bRetVal;
 
@@ -304,9 +304,9 @@ namespace IxneRio
                 fwMsgGroup.msgList.Add(fwMsgConfigSoftReset);
 
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SDF_DEBUG, MethodBase.GetCurrentMethod().Name + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SDF_DEBUG, MethodBase.GetCurrentMethod().Name + ex);
             }
             return bRetVal;
         }
@@ -320,9 +320,9 @@ namespace IxneRio
                 // SetCommPort is left unchanged.
                 bRetVal = m_C2Controller.Configure_GlitchAfterAttach_Msg(iGlitch_Duration,port);
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SDF_DEBUG, MethodBase.GetCurrentMethod().Name + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SDF_DEBUG, MethodBase.GetCurrentMethod().Name + ex);
             }
             return bRetVal;
         }
@@ -387,9 +387,9 @@ namespace IxneRio
             {
                 bRetVal = m_C2Controller.ConfigureSoftResetResponseForVDMMsg(respMsgVal,sOP_TYPE);
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-               FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SDF_DEBUG, MethodBase.GetCurrentMethod().Name + data1);
+               FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SDF_DEBUG, MethodBase.GetCurrentMethod().Name + ex);
             }
             return bRetVal;
         }
@@ -416,9 +416,9 @@ namespace IxneRio
                 bRetVal = true;
 
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SDF_DEBUG, MethodBase.GetCurrentMethod().Name + data1);
+              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SDF_DEBUG, MethodBase.GetCurrentMethod().Name + ex);
             }
             return bRetVal;
         }
@@ -440,9 +440,9 @@ namespace IxneRio
                 else
                     iVal = (int)Error.OPERATION_FAIL;
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + ex);
             }
             return iVal;
         }
@@ -494,9 +494,9 @@ namespace IxneRio
                     }
                 }
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + ex);
             }
             return retVal;
         }
@@ -520,9 +520,9 @@ namespace IxneRio
 
 
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + data1);
+              FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + ex);
             }
             return dValue;
         }
@@ -549,9 +549,9 @@ namespace IxneRio
                 }
                 return d_vals;
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod()?.ToString() + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod()?.ToString() + ex);
 
                 return d_vals;
             }
@@ -568,9 +568,9 @@ namespace IxneRio
                 // The result is empty only if reading it throws.
                 retVal = BeltaRex.PD_Controller.FwVersion;
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod()?.ToString() + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod()?.ToString() + ex);
             }
 
             return retVal;
@@ -665,11 +665,11 @@ namespace IxneRio
                 }
 
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
                 // Only the stack trace is logged. The object built so far is still returned, so it
                 // may hold fewer entries than the message had.
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, data1.StackTrace);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, ex.StackTrace);
             }
             return m_PDcapabilities;
 
@@ -689,9 +689,9 @@ namespace IxneRio
                     retVal = (int)Error.OPERATION_FAIL;
                 }
             }
-            catch (Exception data1)
+            catch (Exception ex)
             {
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + data1);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.SW, MethodBase.GetCurrentMethod().Name + ex);
             }
             return retVal;
 
