@@ -645,11 +645,11 @@ namespace CalibLibrary.SysData.VDPWR2_0.Baseboard
                     case VDPWR2_BaseBoard_BLOCKS.ADC_BANK3_LSADC_SOURCE_CURRENT_CHANNELS:
                     case VDPWR2_BaseBoard_BLOCKS.ADC_BANK4_HSADC_SOURCE_CURRENT_CHANNELS:
                         bool endOfBlock = false;
-                        bool val1;
+                        bool recordRead;
                         // of all data blocks
                         do
                         {
-                            val1 = DecodeADCCalibrationData();
+                            recordRead = DecodeADCCalibrationData();
                             // A block holds several channel records. It ends at a ";;" pair or
                             // when the next block's 0x0A 0x0A header follows. A record that
                             // returns false, such as one with an unknown type letter, also stops
@@ -660,7 +660,7 @@ namespace CalibLibrary.SysData.VDPWR2_0.Baseboard
                             if (localEndPoint || endOfBlock)
                                 endOfBlock = true;
 
-                        } while (val1 == true && endOfBlock == false);
+                        } while (recordRead == true && endOfBlock == false);
 
                         blockEnd = mFramData.ReadOffset;
                         result = true;
@@ -822,9 +822,9 @@ namespace CalibLibrary.SysData.VDPWR2_0.Baseboard
                             // of all data blocks
                             do
                             {
-                                val1 = EquipmentSeftyTemperature();
+                                recordRead = EquipmentSeftyTemperature();
                                 endOfBlock = (mFramData.RawData[mFramData.ReadOffset + 1] == 0x0A && mFramData.RawData[mFramData.ReadOffset + 2] == 0x0A);
-                            } while (val1 == true && endOfBlock == false);
+                            } while (recordRead == true && endOfBlock == false);
                             blockEnd = mFramData.ReadOffset;
                             result = true;
                         }
