@@ -48,8 +48,8 @@ namespace SelvaDex
                             // decoding it again.
                             msg.vdmCmd = VDM_CMD.Unstructured_VDM;
                             msg.vdmCmdType = VDM_CMD_Type.Unstructured_VDM;
-                            string msg0 = $"UnStructured VDM: {UsbPDHelper.GetHexString(pdoList[0], 32)}";
-                            PDOData pd = new PDOData(msg0);
+                            string vdoDesc = $"UnStructured VDM: {UsbPDHelper.GetHexString(pdoList[0], 32)}";
+                            PDOData pd = new PDOData(vdoDesc);
                             pd.PdoRawData = pdoList[0];
                             pd.ElementList.Add(new PDOElement(PDOEnum.Vendor_ID, VID, VID, DecValuetoString(VID, ""), bits3116, 0));
                             pd.ElementList.Add(new PDOElement(PDOEnum.VDM_Type, VDM_Type, VDM_Type, "UnStructured VDM", bits15, 0));
@@ -60,8 +60,8 @@ namespace SelvaDex
                             // after the header gets a description entry with no fields.
                             for (int i = 1; i < pdoList.Count; i++)
                             {
-                                msg0 = $"VDO{i}: {UsbPDHelper.GetHexString(pdoList[i], 32)}";
-                                pd = new PDOData(msg0);
+                                vdoDesc = $"VDO{i}: {UsbPDHelper.GetHexString(pdoList[i], 32)}";
+                                pd = new PDOData(vdoDesc);
                                 ret.Add(pd);
                             }
                         }
@@ -314,16 +314,16 @@ namespace SelvaDex
                                     // The upper half-word is listed before the lower one.
                                     uint svid0 = (pdoList[i] >> 16) & 0xFFFF;
                                     uint svid1 = (pdoList[i]) & 0xFFFF;
-                                    string msg0 = UsbPDHelper.GetHexString(svid0, 16);
+                                    string svid0Hex = UsbPDHelper.GetHexString(svid0, 16);
 
-                                    string msg1 = UsbPDHelper.GetHexString(svid1, 16);
+                                    string svid1Hex = UsbPDHelper.GetHexString(svid1, 16);
 
                                     string frmtSvid = $"VDO {i}: {UsbPDHelper.GetHexString(pdoList[i], 32)}";
                                     PDOData pd = new PDOData(frmtSvid);
                                     pd.PdoRawData = pdoList[i];
-                                    pd.ElementList.Add(new PDOElement(GetSVIDEnum(byteCnt), svid0, svid0, msg0, "", 0));
+                                    pd.ElementList.Add(new PDOElement(GetSVIDEnum(byteCnt), svid0, svid0, svid0Hex, "", 0));
                                     byteCnt++;
-                                    pd.ElementList.Add(new PDOElement(GetSVIDEnum(byteCnt), svid1, svid1, msg1, "", 0));
+                                    pd.ElementList.Add(new PDOElement(GetSVIDEnum(byteCnt), svid1, svid1, svid1Hex, "", 0));
                                     byteCnt++;
                                     ret.Add(pd);
                                 }
@@ -351,12 +351,12 @@ namespace SelvaDex
                                     }
                                     else
                                     {
-                                        string msg0 = UsbPDHelper.GetHexString(mode0, 32);
+                                        string modeHex = UsbPDHelper.GetHexString(mode0, 32);
 
                                         string VDO_msg0 = $"Mode {i}: {UsbPDHelper.GetHexString(pdoList[i], 32)}";
                                         PDOData pd = new PDOData(VDO_msg0);
                                         pd.PdoRawData = pdoList[i];
-                                        pd.ElementList.Add(new PDOElement(GetModeEnum(byteCnt), mode0, mode0, msg0, "", 0));
+                                        pd.ElementList.Add(new PDOElement(GetModeEnum(byteCnt), mode0, mode0, modeHex, "", 0));
                                         byteCnt++;
                                         ret.Add(pd);
                                     }
@@ -419,10 +419,10 @@ namespace SelvaDex
                             for (int i = ret.Count; i < pdoList.Count; i++)
                             {
                                 uint pdoa0 = pdoList[i];
-                                string msg0 = "Invalid Payload: " + UsbPDHelper.GetHexString(pdoa0, 32);
-                                PDOData pd = new PDOData(msg0);
+                                string invalidDesc = "Invalid Payload: " + UsbPDHelper.GetHexString(pdoa0, 32);
+                                PDOData pd = new PDOData(invalidDesc);
                                 pd.PdoRawData = pdoList[i];
-                                pd.ElementList.Add(new PDOElement(PDOEnum.Unknown, pdoa0, pdoa0, msg0, "", 0));
+                                pd.ElementList.Add(new PDOElement(PDOEnum.Unknown, pdoa0, pdoa0, invalidDesc, "", 0));
                                 ret.Add(pd);
 
                             }
