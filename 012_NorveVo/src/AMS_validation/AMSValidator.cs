@@ -276,12 +276,12 @@ namespace NorveVo.AMS_validation
                     {
                         int i;
                         i = amseq.ExpAMS.AmsElement.Where(x => x.ObtainedPDMsgIndex != -1).LastOrDefault().ObtainedPDMsgIndex;
-                        PDMessage msg1 = msgList[i];
+                        PDMessage lastMsg = msgList[i];
                         i = retAMS.ExpAMS.AmsElement.Where(x => x.ObtainedPDMsgIndex != -1).FirstOrDefault().ObtainedPDMsgIndex;
-                        PDMessage msg2 = msgList[i];
+                        PDMessage firstMsg = msgList[i];
                         // After a power role swap, a sequence begun by the other side (tester
                         // against DUT) is not merged in.
-                        if (msg1.IsTesterMsg != msg2.IsTesterMsg)
+                        if (lastMsg.IsTesterMsg != firstMsg.IsTesterMsg)
                             doAppend = false;
                     }
                     if (doAppend)
