@@ -98,13 +98,13 @@ namespace C2APIScript
                             break;
 
                         case 4: Console.WriteLine("Do you want change unchunked bit in EPR_Request message ? Y/N:");
-                                string val1 = Console.ReadLine();
+                                string unchunkedAnswer = Console.ReadLine();
                                 // ReadLine returns null at end of input, so ToUpper would throw
                                 // here and the catch would end the script with an error.
-                                val1 = val1.ToUpper();
+                                unchunkedAnswer = unchunkedAnswer.ToUpper();
                                 // Anything other than Y or y, including an empty line, clears the
                                 // unchunked setting.
-                                if (val1 != "Y")
+                                if (unchunkedAnswer != "Y")
                                 {
                                     controller.Set_EPR_Unchunked_Request_Configuration(false);
                                 }
@@ -118,11 +118,11 @@ namespace C2APIScript
                                 break;
 
                         case 6: Console.WriteLine("Do you want send Discover ID in SOP' ? Y/N:");
-                                string val2 = Console.ReadLine();
-                                val2 = val2.ToUpper();
+                                string discoverIdAnswer = Console.ReadLine();
+                                discoverIdAnswer = discoverIdAnswer.ToUpper();
                                 // Anything other than Y or y turns the SOP' Discover ID
                                 // configuration off.
-                                if (val2 != "Y")
+                                if (discoverIdAnswer != "Y")
                                 {
                                     controller.Set_SOP_Prime_DiscovID_Configuration(false);
                                 }
