@@ -95,11 +95,11 @@ namespace C2APIScript.Scripts
             List<PDMessage> listMsg = ObjController.GetMessages(ControllerPort.Port1, true);
             // The search starts at the Soft_Reset with index 1. If none is found, no result is set
             // and the report keeps the initial PDTestResult state.
-            PDMessage msg1 = ObjController.ApiHelper.GetInitiatePDMessage(listMsg, MsgType.Soft_Reset, false, 1, SOP_TYPE.SOP);
-            if (msg1 != null && msg1.msgType == MsgType.Soft_Reset)
+            PDMessage softResetMsg = ObjController.ApiHelper.GetInitiatePDMessage(listMsg, MsgType.Soft_Reset, false, 1, SOP_TYPE.SOP);
+            if (softResetMsg != null && softResetMsg.msgType == MsgType.Soft_Reset)
             {
-                PDMessage msg = ObjController.ApiHelper.GetResponsePDMessage(listMsg, msg1, MsgType.Soft_Reset, MsgType.Reject, false, 1, SOP_TYPE.SOP, 0, "");
-                if (msg != null && msg.msgType == MsgType.Reject)
+                PDMessage softResetReply = ObjController.ApiHelper.GetResponsePDMessage(listMsg, softResetMsg, MsgType.Soft_Reset, MsgType.Reject, false, 1, SOP_TYPE.SOP, 0, "");
+                if (softResetReply != null && softResetReply.msgType == MsgType.Reject)
                 {
                     PDMessage initPdMessage = ObjController.ApiHelper.GetInitiatePDMessage(listMsg, MsgType.Wait, false, 0, SOP_TYPE.SOP, 0);
                     if (initPdMessage != null && initPdMessage.msgType == MsgType.Wait)
@@ -108,16 +108,16 @@ namespace C2APIScript.Scripts
                         if (GoodCrcPDMessage != null && GoodCrcPDMessage.msgType == MsgType.GoodCrc)
                         {
                             //Hard Reset should receive after Good Crc
-                            PDMessage msg2 = ObjController.ApiHelper.GetResponsePDMessage(listMsg, GoodCrcPDMessage, MsgType.GoodCrc, MsgType.Hard_Reset, true, 0, SOP_TYPE.SOP, 0, "");
-                            if (msg2 != null && msg2.msgType == MsgType.Hard_Reset)
+                            PDMessage replyAfterWait = ObjController.ApiHelper.GetResponsePDMessage(listMsg, GoodCrcPDMessage, MsgType.GoodCrc, MsgType.Hard_Reset, true, 0, SOP_TYPE.SOP, 0, "");
+                            if (replyAfterWait != null && replyAfterWait.msgType == MsgType.Hard_Reset)
                             {
                                 // Index 2 picks a later Soft_Reset than the one rejected above, so
                                 // it must come after the reset.
-                                PDMessage msg3 = ObjController.ApiHelper.GetInitiatePDMessage(listMsg, MsgType.Soft_Reset, false, 2, SOP_TYPE.SOP);
-                                if (msg3 != null && msg3.msgType == MsgType.Soft_Reset)
+                                PDMessage secondSoftResetMsg = ObjController.ApiHelper.GetInitiatePDMessage(listMsg, MsgType.Soft_Reset, false, 2, SOP_TYPE.SOP);
+                                if (secondSoftResetMsg != null && secondSoftResetMsg.msgType == MsgType.Soft_Reset)
                                 {
-                                    PDMessage msg4 = ObjController.ApiHelper.GetResponsePDMessage(listMsg, msg3, MsgType.Soft_Reset, MsgType.Accept, false, 1, SOP_TYPE.SOP, 0, "");
-                                    if (msg4 != null && msg4.msgType == MsgType.Accept)
+                                    PDMessage secondSoftResetReply = ObjController.ApiHelper.GetResponsePDMessage(listMsg, secondSoftResetMsg, MsgType.Soft_Reset, MsgType.Accept, false, 1, SOP_TYPE.SOP, 0, "");
+                                    if (secondSoftResetReply != null && secondSoftResetReply.msgType == MsgType.Accept)
                                     {
                                         // A pass needs every step of the chain; if any link is
                                         // missing, the result is NotApplicable, Fail or
@@ -128,9 +128,9 @@ namespace C2APIScript.Scripts
                                     else
                                     {
                                         objTest.UpdateTestResult(TestResult.Fail);
-                                        if (msg4 != null)
+                                        if (secondSoftResetReply != null)
                                         {
-                                            objTest.UpdateTestDesc(string.Format("UUT responded with invalid message:{0} #{1}", msg4.GetMessageName(), msg4.ActualGlobalIndex));
+                                            objTest.UpdateTestDesc(string.Format("UUT responded with invalid message:{0} #{1}", secondSoftResetReply.GetMessageName(), secondSoftResetReply.ActualGlobalIndex));
                                         }
                                         else
                                         {
@@ -146,7 +146,7 @@ namespace C2APIScript.Scripts
 
                                 }
                             }
-                            else if (msg2 != null && msg2.msgType == MsgType.Not_Supported)
+                            else if (replyAfterWait != null && replyAfterWait.msgType == MsgType.Not_Supported)
                             {
                                 objTest.UpdateTestResult(TestResult.NotSupported);
                                 if (GoodCrcPDMessage != null)
@@ -162,7 +162,7 @@ namespace C2APIScript.Scripts
                             {
                                 objTest.UpdateTestResult(TestResult.Fail);
                                 objTest.UpdateTestDesc(string.Format("UUT responded for {0} #{1}: is {2}; Expected: Hard_Reset ",
-                                    GoodCrcPDMessage.GetMessageName(), GoodCrcPDMessage.ActualGlobalIndex, msg2 != null ? msg2.GetMessageName() : "no message"));
+                                    GoodCrcPDMessage.GetMessageName(), GoodCrcPDMessage.ActualGlobalIndex, replyAfterWait != null ? replyAfterWait.GetMessageName() : "no message"));
                             }
 
                         }
@@ -188,9 +188,9 @@ namespace C2APIScript.Scripts
                 else
                 {
                     objTest.UpdateTestResult(TestResult.Fail);
-                    if (msg != null)
+                    if (softResetReply != null)
                     {
-                        objTest.UpdateTestDesc(string.Format("UUT responded with invalid message:{0} #{1}", msg.GetMessageName(), msg.ActualGlobalIndex));
+                        objTest.UpdateTestDesc(string.Format("UUT responded with invalid message:{0} #{1}", softResetReply.GetMessageName(), softResetReply.ActualGlobalIndex));
                     }
                     else
                     {
