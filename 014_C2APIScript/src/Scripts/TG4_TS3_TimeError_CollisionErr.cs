@@ -75,35 +75,35 @@ namespace C2APIScript.Scripts
             int delayMsgNumber = 0;
             Console.WriteLine(pdMessages.Count);
 
-            PDMessage msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, startInd: delayMsgNumber );
-            if(msg1 != null && msg1.msgType == MsgType.Source_Capabilities)
+            PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, startInd: delayMsgNumber );
+            if(sourceCapMsg != null && sourceCapMsg.msgType == MsgType.Source_Capabilities)
             {
-                PDMessage msg2 = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
-                                                           initPdMsg: msg1,
+                PDMessage sourceCapReply = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
+                                                           initPdMsg: sourceCapMsg,
                                                            initPdMsgType: MsgType.Source_Capabilities,
                                                            respPdMsgType: MsgType.Reject, isTesterMsg: true);
 
                 // With Rp at 3.0 A, Reject, Not_Supported or Hard_Reset passes.
-                if ((msg2 != null && msg2.msgType == MsgType.Reject && msg2.CurrentRp == RpValue.Rp_3A0) ||
-                    (msg2 != null && msg2.msgType == MsgType.Not_Supported && msg2.CurrentRp == RpValue.Rp_3A0) ||
-                    (msg2 != null && msg2.msgType == MsgType.Hard_Reset && msg2.CurrentRp == RpValue.Rp_3A0))
+                if ((sourceCapReply != null && sourceCapReply.msgType == MsgType.Reject && sourceCapReply.CurrentRp == RpValue.Rp_3A0) ||
+                    (sourceCapReply != null && sourceCapReply.msgType == MsgType.Not_Supported && sourceCapReply.CurrentRp == RpValue.Rp_3A0) ||
+                    (sourceCapReply != null && sourceCapReply.msgType == MsgType.Hard_Reset && sourceCapReply.CurrentRp == RpValue.Rp_3A0))
                 {
                      pdTestResult.UpdateTestResult(TestResult.PASS);
-                     pdTestResult.UpdateTestDesc($"UUT responded with {msg2.GetMessageName()} #{msg2.ActualGlobalIndex}");
+                     pdTestResult.UpdateTestDesc($"UUT responded with {sourceCapReply.GetMessageName()} #{sourceCapReply.ActualGlobalIndex}");
                 }
-                else if(msg2 == null || msg2.CurrentRp == RpValue.Rp_1A5 || msg2.CurrentRp == RpValue.Rp_DEF)
+                else if(sourceCapReply == null || sourceCapReply.CurrentRp == RpValue.Rp_1A5 || sourceCapReply.CurrentRp == RpValue.Rp_DEF)
                 {
-                    if(msg2 != null && (msg2.msgType == MsgType.Wait || msg2.GetMessageName() == MsgType.Accept.DeclaredName()))
+                    if(sourceCapReply != null && (sourceCapReply.msgType == MsgType.Wait || sourceCapReply.GetMessageName() == MsgType.Accept.DeclaredName()))
                     {
                         pdTestResult.UpdateTestResult(TestResult.PASS);
-                        pdTestResult.UpdateTestDesc($"UUT responded with {msg2.GetMessageName()} #{msg2.ActualGlobalIndex}");
+                        pdTestResult.UpdateTestDesc($"UUT responded with {sourceCapReply.GetMessageName()} #{sourceCapReply.ActualGlobalIndex}");
                     }
                     else
                     {
                         pdTestResult.UpdateTestResult(TestResult.FAIL);
-                        if(msg2 != null)
+                        if(sourceCapReply != null)
                         {
-                           pdTestResult.UpdateTestDesc($"UUT responded with invalid message:{msg2.GetMessageName()} #{msg2.ActualGlobalIndex}");
+                           pdTestResult.UpdateTestDesc($"UUT responded with invalid message:{sourceCapReply.GetMessageName()} #{sourceCapReply.ActualGlobalIndex}");
                         }
                         else
                         {
@@ -114,9 +114,9 @@ namespace C2APIScript.Scripts
                 }
                 else
                 {
-                    // Here msg2 is non-null, because the null case was caught by the branch above.
+                    // Here sourceCapReply is non-null, because the null case was caught by the branch above.
                     pdTestResult.UpdateTestResult(TestResult.FAIL);
-                    pdTestResult.UpdateTestDesc($"UUT responded with invalid message:{msg2.GetMessageName()} #{msg2.ActualGlobalIndex}");                
+                    pdTestResult.UpdateTestDesc($"UUT responded with invalid message:{sourceCapReply.GetMessageName()} #{sourceCapReply.ActualGlobalIndex}");                
                 }
             }
             else
