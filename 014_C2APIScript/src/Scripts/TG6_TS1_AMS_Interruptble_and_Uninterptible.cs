@@ -108,19 +108,19 @@ namespace C2APIScript.Scripts
 
             int portNo = 0;
             int delayMsgNumber = 0;
-            PDMessage msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Vendor_Defined_Message, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
-            if(msg1 != null && (msg1.msgType == MsgType.Vendor_Defined_Message))
+            PDMessage vdmMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Vendor_Defined_Message, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
+            if(vdmMsg != null && (vdmMsg.msgType == MsgType.Vendor_Defined_Message))
             {
                 // The first VDM counts as sent correctly only if the captured reply command is
                 // BUSY. Any other command makes this sub-test INVALID.
-                if(msg1 != null && (msg1.vdmCmd == VDM_CMD.BUSY))
+                if(vdmMsg != null && (vdmMsg.vdmCmd == VDM_CMD.BUSY))
                 {
 
-                    PDMessage msg2 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
-                    if (msg2 != null && (msg2.msgType == MsgType.Source_Capabilities))
+                    PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
+                    if (sourceCapMsg != null && (sourceCapMsg.msgType == MsgType.Source_Capabilities))
                     {
                         PDMessage reSendMsg = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
-                                                                   initPdMsg: msg2,
+                                                                   initPdMsg: sourceCapMsg,
                                                                    initPdMsgType: MsgType.Source_Capabilities,
                                                                    respPdMsgType: MsgType.Not_Supported,
                                                                    isTesterMsg: true,
@@ -170,17 +170,17 @@ namespace C2APIScript.Scripts
             // Get Error message
             portNo = 1;
             delayMsgNumber = 0;
-            msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Vendor_Defined_Message, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
-            if(msg1 != null && (msg1.msgType == MsgType.Vendor_Defined_Message))
+            vdmMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Vendor_Defined_Message, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
+            if(vdmMsg != null && (vdmMsg.msgType == MsgType.Vendor_Defined_Message))
             {
-                if(msg1 != null && (msg1.vdmCmd == VDM_CMD.NOT_SUPPORTED))
+                if(vdmMsg != null && (vdmMsg.vdmCmd == VDM_CMD.NOT_SUPPORTED))
                 {
 
-                    PDMessage msg2 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
-                    if (msg2 != null && (msg2.msgType == MsgType.Source_Capabilities))
+                    PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
+                    if (sourceCapMsg != null && (sourceCapMsg.msgType == MsgType.Source_Capabilities))
                     {
                         PDMessage reSendMsg = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
-                                                                   initPdMsg: msg2,
+                                                                   initPdMsg: sourceCapMsg,
                                                                    initPdMsgType: MsgType.Source_Capabilities,
                                                                    respPdMsgType: MsgType.Not_Supported,
                                                                    isTesterMsg: true,
@@ -199,9 +199,9 @@ namespace C2APIScript.Scripts
                             pdTestResult_2.UpdateTestResult(TestResult.FAIL);
                             if (reSendMsg != null)
                             {
-                                // This description names msg1, the VDM, and not the reply, unlike
+                                // This description names vdmMsg, the VDM, and not the reply, unlike
                                 // the matching message in the first sub-test.
-                                pdTestResult_2.UpdateTestDesc($"UUT responded with for Error message:{msg1.GetMessageName()} #{msg1.ActualGlobalIndex}");
+                                pdTestResult_2.UpdateTestDesc($"UUT responded with for Error message:{vdmMsg.GetMessageName()} #{vdmMsg.ActualGlobalIndex}");
                             }
                             else
                             {

@@ -85,17 +85,17 @@ namespace C2APIScript.Scripts
             List<PDMessage> pdMessages = ObjController.GetMessages(ControllerPort.Port2);
             int portNo = 0;
             int delayMsgNumber = 0;
-            PDMessage msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Soft_Reset, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
-            if(msg1 != null && (msg1.msgType == MsgType.Soft_Reset))
+            PDMessage softResetMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Soft_Reset, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
+            if(softResetMsg != null && (softResetMsg.msgType == MsgType.Soft_Reset))
             {
-                // The Source_Capabilities is looked up from index 0, not from after msg1, so any
+                // The Source_Capabilities is looked up from index 0, not from after softResetMsg, so any
                 // Source_Capabilities in the log can match.
-                PDMessage msg2 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
+                PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
 
-                if(msg2 != null && (msg2.msgType == MsgType.Source_Capabilities))
+                if(sourceCapMsg != null && (sourceCapMsg.msgType == MsgType.Source_Capabilities))
                 {
                     PDMessage reSendMsg = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
-                                                               initPdMsg: msg2,
+                                                               initPdMsg: sourceCapMsg,
                                                                initPdMsgType: MsgType.Source_Capabilities,
                                                                respPdMsgType: MsgType.Not_Supported,
                                                                isTesterMsg: true,
@@ -112,7 +112,7 @@ namespace C2APIScript.Scripts
                         pdTestResult.UpdateTestResult(TestResult.FAIL);
                         if (reSendMsg != null)
                         {
-                            pdTestResult.UpdateTestDesc($"UUT responded with  Error message:{reSendMsg.GetMessageName()} #{reSendMsg.ActualGlobalIndex} for {msg1.GetMessageName()}");
+                            pdTestResult.UpdateTestDesc($"UUT responded with  Error message:{reSendMsg.GetMessageName()} #{reSendMsg.ActualGlobalIndex} for {softResetMsg.GetMessageName()}");
                         }
                         else
                         {

@@ -88,17 +88,17 @@ namespace C2APIScript.Scripts
             int delayMsgNumber = 0;
             // isTesterMsg is false here, unlike TG6_TS1, so the Request is looked up on the
             // partner side of port 1.
-            PDMessage msg1 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Request, isTesterMsg: false, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
-            if(msg1 != null && (msg1.msgType == MsgType.Request))
+            PDMessage requestMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Request, isTesterMsg: false, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
+            if(requestMsg != null && (requestMsg.msgType == MsgType.Request))
             {
-                PDMessage msg2 = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
+                PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
 
-                if(msg2 != null && (msg2.msgType == MsgType.Source_Capabilities))
+                if(sourceCapMsg != null && (sourceCapMsg.msgType == MsgType.Source_Capabilities))
                 {
                     // respPdMsgType asks for Wait, but the verdict below passes only on
                     // Not_Supported, so a Wait reply is judged FAIL.
                     PDMessage reSendMsg = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
-                                                               initPdMsg: msg2,
+                                                               initPdMsg: sourceCapMsg,
                                                                initPdMsgType: MsgType.Source_Capabilities,
                                                                respPdMsgType: MsgType.Wait,
                                                                isTesterMsg: true,
@@ -115,9 +115,9 @@ namespace C2APIScript.Scripts
                         pdTestResult.UpdateTestResult(TestResult.FAIL);
                         if (reSendMsg != null)
                         {
-                            // This branch can only be reached when msg1 is non-null, so msg1 can
+                            // This branch can only be reached when requestMsg is non-null, so requestMsg can
                             // be dereferenced here.
-                            pdTestResult.UpdateTestDesc($"UUT responded with  Error message:{reSendMsg.GetMessageName()} #{reSendMsg.ActualGlobalIndex} for {msg1.GetMessageName()}");
+                            pdTestResult.UpdateTestDesc($"UUT responded with  Error message:{reSendMsg.GetMessageName()} #{reSendMsg.ActualGlobalIndex} for {requestMsg.GetMessageName()}");
                         }
                         else
                         {
