@@ -91,17 +91,17 @@ namespace C2APIScript.TBT_Scripts.Script
                 // Each Initialize call comes after SetControllerIndex for the same controller, so
                 // that the call targets that controller. The boolean differs between the first and
                 // second controller.
-                int res = objController.Initialize(controller1Add, ControllerOneIndex, true);
-                Console.WriteLine(String.Format("Controller-1 staus {0}", res));
+                int controller1Status = objController.Initialize(controller1Add, ControllerOneIndex, true);
+                Console.WriteLine(String.Format("Controller-1 staus {0}", controller1Status));
                 objController.SetControllerIndex(ControllerTwoIndex);
-                int res2 = objController.Initialize(controller2Add, ControllerTwoIndex, false);
-                Console.WriteLine(String.Format("Controller-2 staus {0}", res2));
+                int controller2Status = objController.Initialize(controller2Add, ControllerTwoIndex, false);
+                Console.WriteLine(String.Format("Controller-2 staus {0}", controller2Status));
                 // Clears the console right after the status lines are written.
                 Console.Clear();
 
                 // Both controllers must report 0. If either reports anything else, no step of the
                 // test runs and only a failure line is printed.
-                if (res == 0 && res2 == 0)
+                if (controller1Status == 0 && controller2Status == 0)
                 {
                     // The resistance values are loaded into the model once per controller, so the
                     // index is switched before each call.
