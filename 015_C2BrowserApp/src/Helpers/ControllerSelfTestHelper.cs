@@ -179,13 +179,13 @@ namespace C2BrowserApp.Helpers
         {
             try
             {
-                PDMessage msg2 = msgList_PortA.Find(x => x.msgType == MsgType.CTL_Message && x.msgTypeSec == MsgTypeSec.Test_End);
-                if (msg2 != null)
+                PDMessage testEndMsg = msgList_PortA.Find(x => x.msgType == MsgType.CTL_Message && x.msgTypeSec == MsgTypeSec.Test_End);
+                if (testEndMsg != null)
                 {
                     // Sample VBUS 0.05 past the stop time of the Test_End message, so the reading
                     // falls after the message and not during it. Time here is in seconds, so a
                     // message ending at 1.2 s is sampled at 1.25 s.
-                    double vbusMeasTime = msg2.dStopTime + 0.05;
+                    double vbusMeasTime = testEndMsg.dStopTime + 0.05;
                     double vbus = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)dataReadChannel, vbusMeasTime, MeasTimeIntervalMs);
                     // Anything above 2.5 V at that point is reported as a Warning, not a Fail, and
                     // also sets the shared unexpected-behaviour flag that other code reads.
@@ -193,7 +193,7 @@ namespace C2BrowserApp.Helpers
                     {
                         objTestCase.UpdateTestResult(TestResult.Warning);
                         objTestCase.UpdateTestDesc(string.Format("Measure Voltage {0}v during the {1} ", vbus, MsgTypeSec.Test_End.DeclaredName()) +
-                                                         string.Format("at the protocol index {0}s", msg2.dStopTime),logToPD:false);
+                                                         string.Format("at the protocol index {0}s", testEndMsg.dStopTime),logToPD:false);
                         ModuleHelper.IECUnExpectedBehaviour = true;
                     }
                 }
