@@ -436,7 +436,7 @@ namespace PowerApp
             // 3A" becomes one dictionary {5 → 3}. Blank segments are skipped. A segment without a
             // space, or with a non-numeric value, throws out of this method, and the caller's
             // catch handles it.
-            string[] str = MsgDesc.Replace("FS:", "").Trim().Split(';');
+            string[] capEntries = MsgDesc.Replace("FS:", "").Trim().Split(';');
             if (controllerPort == ControllerPort.Port1)
             {
                 // The list is rebuilt, not appended to, so only the latest sink-cap message is
@@ -444,14 +444,14 @@ namespace PowerApp
                 Port1SinkCapability = null;
                 Port1SinkCapability = new List<Dictionary<double, double>>();
 
-                for (int i = 0; i < str.Length; i++)
+                for (int i = 0; i < capEntries.Length; i++)
                 {
-                    if (str[i].Trim() != "")
+                    if (capEntries[i].Trim() != "")
                     {
-                        var str2 = str[i].Trim().Split(' ');
+                        var voltsAndAmps = capEntries[i].Trim().Split(' ');
                         Dictionary<double, double> dataPair = new Dictionary<double, double>();
 
-                        dataPair.Add(double.Parse(str2[0].Replace("V", "")), double.Parse(str2[1].Replace("A", "")));
+                        dataPair.Add(double.Parse(voltsAndAmps[0].Replace("V", "")), double.Parse(voltsAndAmps[1].Replace("A", "")));
 
                         Port1SinkCapability.Add(dataPair);
                     }
@@ -462,14 +462,14 @@ namespace PowerApp
                 Port2SinkCapability = null;
                 Port2SinkCapability = new List<Dictionary<double, double>>();
 
-                for (int i = 0; i < str.Length; i++)
+                for (int i = 0; i < capEntries.Length; i++)
                 {
-                    if (str[i].Trim() != "")
+                    if (capEntries[i].Trim() != "")
                     {
-                        var str2 = str[i].Trim().Split(' ');
+                        var voltsAndAmps = capEntries[i].Trim().Split(' ');
                         Dictionary<double, double> dataPair = new Dictionary<double, double>();
 
-                        dataPair.Add(double.Parse(str2[0].Replace("V", "")), double.Parse(str2[1].Replace("A", "")));
+                        dataPair.Add(double.Parse(voltsAndAmps[0].Replace("V", "")), double.Parse(voltsAndAmps[1].Replace("A", "")));
 
                         Port2SinkCapability.Add(dataPair);
                     }
