@@ -505,45 +505,45 @@ namespace SelvaDex
                     string bytesRdo = "[23:16]";
                     string bytesReserved = "[15:0]";
 
-                    PDOEnum tempEnum = PDOEnum.Reserved;
+                    PDOEnum actionEnum = PDOEnum.Reserved;
                     string message = "";
 
                     if (action == 1)
                     {
-                        tempEnum = PDOEnum.Enter;
+                        actionEnum = PDOEnum.Enter;
                         // msg.msgTypeSec is overwritten for every word, so after the loop it
                         // reflects the last word's action.
                         msg.msgTypeSec = MsgTypeSec.Enter;
                     }
                     else if (action == 2)
                     {
-                        tempEnum = PDOEnum.EnterAcknowledged;
+                        actionEnum = PDOEnum.EnterAcknowledged;
                         msg.msgTypeSec = MsgTypeSec.Enter_Acknowledged;
                     }
                     else if (action == 3)
                     {
-                        tempEnum = PDOEnum.EnterSucceeded;
+                        actionEnum = PDOEnum.EnterSucceeded;
                         msg.msgTypeSec = MsgTypeSec.Enter_Succeeded;
                     }
                     else if (action == 4)
                     {
-                        tempEnum = PDOEnum.EnterFailed;
+                        actionEnum = PDOEnum.EnterFailed;
                         msg.msgTypeSec = MsgTypeSec.Enter_Failed;
                     }
                     else if (action == 5)
                     {
-                        tempEnum = PDOEnum.Exit;
+                        actionEnum = PDOEnum.Exit;
                         msg.msgTypeSec = MsgTypeSec.Exit;
                     }
                     else
                     {
-                        tempEnum = PDOEnum.Reserved;
+                        actionEnum = PDOEnum.Reserved;
                         msg.msgTypeSec = MsgTypeSec.RESERVED;
                     }
 
-                    if (tempEnum != PDOEnum.Reserved)
+                    if (actionEnum != PDOEnum.Reserved)
                     {
-                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Action, action, (double)action, tempEnum.DeclaredName(), bytesAction));
+                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Action, action, (double)action, actionEnum.DeclaredName(), bytesAction));
                     }
                     else
                     {
@@ -585,16 +585,16 @@ namespace SelvaDex
                     // The meaning of the data byte depends on the action. For Enter it is the sink
                     // operational PDP, for EnterFailed it is a cause code, and otherwise it is
                     // reserved.
-                    if (tempEnum == PDOEnum.Enter)
+                    if (actionEnum == PDOEnum.Enter)
                     {
 
                         //Here rdo position contains power data object
                         pdoData.ElementList.Add(new PDOElement(PDOEnum.Data, rdoPosition, (double)rdoPosition, "EPR Sink Operational PDP", bytesRdo));
                     }
-                    else if (tempEnum == PDOEnum.EnterFailed)
+                    else if (actionEnum == PDOEnum.EnterFailed)
                     {
-                        string temp = tempEnum.DeclaredName() + " - " + message;
-                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Data, rdoPosition, (double)rdoPosition, temp, bytesRdo));
+                        string failedDesc = actionEnum.DeclaredName() + " - " + message;
+                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Data, rdoPosition, (double)rdoPosition, failedDesc, bytesRdo));
                     }
                     else
                     {
@@ -605,7 +605,7 @@ namespace SelvaDex
                     pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reserved, reserved, PDOEnum.Reserved.DeclaredName(), bytesReserved));
 
 
-                    pdoData.PdoDesc = "EPR Mode Data Object --> " + tempEnum.DeclaredName();
+                    pdoData.PdoDesc = "EPR Mode Data Object --> " + actionEnum.DeclaredName();
                     ePDOList.Add(pdoData);
 
                 }
