@@ -128,10 +128,10 @@ namespace PowerApp.ExternalEquipment.GPM8213
         public void RestoreVACSettingCheckboxes(InstekGPM8213Runtime.SingleVACSetting ACSetting)
         {
             //Helper to set up the checkbox text
-            string temp = ACSetting.Voltage.ToString() + "V " +ACSetting.Frequency.ToString() + "Hz";
+            string checkboxText = ACSetting.Voltage.ToString() + "V " +ACSetting.Frequency.ToString() + "Hz";
            
             //Actually set the checkbox text
-            chkVACSetting1.Content = temp;
+            chkVACSetting1.Content = checkboxText;
 
             //Set the verify voltage checkbox to check (if it wasn't already)
             chkVACSetting1.IsChecked = true;
@@ -284,10 +284,10 @@ namespace PowerApp.ExternalEquipment.GPM8213
             var frequencyValue = sldSourceVACFrequency.Value;
 
             //Encode the values into a string
-            string temp = voltageValue.ToString("0.#") + "V " + frequencyValue.ToString("0.#") + "Hz";
+            string checkboxText = voltageValue.ToString("0.#") + "V " + frequencyValue.ToString("0.#") + "Hz";
 
             //Update the selected checkbox with this string
-            SelectedVACCheckbox.Content = temp;
+            SelectedVACCheckbox.Content = checkboxText;
         }
 
         /// <summary>
