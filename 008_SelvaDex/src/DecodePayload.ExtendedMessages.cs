@@ -151,7 +151,7 @@ namespace SelvaDex
                 }
                
                 uint internalTemp = pdoList[0];
-                string tempByte_2 = "[0]";
+                string internalTempPos = "[0]";
                 string elementText_2 = "Temp: ";
                 if (internalTemp == 0)
                     elementText_2 += "Not_Supported";
@@ -160,10 +160,10 @@ namespace SelvaDex
                 else if ((internalTemp > 1) && (internalTemp <= 255))
                     elementText_2 += internalTemp.ToString() + "˚C";              
 
-                PdData.ElementList.Add(new PDOElement(PDOEnum.Internal_Temp, internalTemp, internalTemp, "", tempByte_2, 8));
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Internal_Temp, internalTemp, internalTemp, "", internalTempPos, 8));
                
                 uint presentInput = pdoList[1];
-                string tempByte = "[1]";
+                string presentInputPos = "[1]";
                 // Byte 1 layout is bit 1 external power, bit 2 supply type (0 = DC, 1 = AC), bit 3
                 // battery, bit 4 non-battery and bits 5-7 a 3-bit field.
                 uint externalPower = (presentInput >> 1) & 0x1;
@@ -190,7 +190,7 @@ namespace SelvaDex
                 if (internalNonBattery == 1)
                     internalNonBatteryText = "Internal_Power:Non-Battery";
 
-                PDOElement presentInputElement = new PDOElement(PDOEnum.Present_Input, presentInput, presentInput, "", tempByte, 8);
+                PDOElement presentInputElement = new PDOElement(PDOEnum.Present_Input, presentInput, presentInput, "", presentInputPos, 8);
                 presentInputElement.SubElementList.Add(new PDOElement(PDOEnum.Unconstrained_Power, externalPower, externalPower, externalPowerText, "", 0));
                 // One element is always added in this slot so the sub-element count and order stay
                 // the same whether or not external power is set. The Reserved entry carries 0.
@@ -234,7 +234,7 @@ namespace SelvaDex
                     uint otpEvent = (eventFlags >> 2) & (1);
                     uint ovpEvent = (eventFlags >> 3) & (1);
                     uint currentFoldback = (eventFlags >> 4) & (1);
-                    string tempByte_1 = "[3]";
+                    string eventFlagsPos = "[3]";
 
                     string ocpText = "";
                     string otpText = "";
@@ -252,7 +252,7 @@ namespace SelvaDex
                     if (currentFoldback == 1)
                         currentFoldbackText = "CF(set), CV(clear);";
 
-                    PDOElement Event_Element = new PDOElement(PDOEnum.Event_Flags, eventFlags, eventFlags, "", tempByte_1, 8);                   
+                    PDOElement Event_Element = new PDOElement(PDOEnum.Event_Flags, eventFlags, eventFlags, "", eventFlagsPos, 8);                   
                     Event_Element.SubElementList.Add(new PDOElement(PDOEnum.OCP_Event, ocpEvent, ocpEvent, ocpText, "", 0));
                     Event_Element.SubElementList.Add(new PDOElement(PDOEnum.OTP_Event, otpEvent, otpEvent, otpText, "", 0));
                     // The OVP field is decoded only for a Sink port. For any other role the slot
@@ -269,7 +269,7 @@ namespace SelvaDex
                 if (Datasize >= 5)
                 {
                     uint temperatureByte = pdoList[4];
-                    string tempByte_3 = "[4]";
+                    string temperaturePos = "[4]";
                     // Bits 1-2 carry the temperature status and map to four names. Bits 3-7 are
                     // kept as a Reserved sub-element.
                     uint temperatureStatus = (temperatureByte >> 1) & 0x03;
@@ -284,7 +284,7 @@ namespace SelvaDex
                         case 3: { temperatureStatusText = "Over_Temp"; break; }
                         default: break;
                     }
-                    PDOElement temperatureElement = new PDOElement(PDOEnum.Temperature, temperatureByte, temperatureByte, "", tempByte_3, 8);
+                    PDOElement temperatureElement = new PDOElement(PDOEnum.Temperature, temperatureByte, temperatureByte, "", temperaturePos, 8);
                     temperatureElement.SubElementList.Add(new PDOElement(PDOEnum.Temperature, temperatureStatus, temperatureStatus, temperatureStatusText, "", 0));
                     temperatureElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, temperatureReserved, temperatureReserved, "", "", 0));
 
@@ -293,7 +293,7 @@ namespace SelvaDex
                 if (Datasize >= 6)
                 {
                     uint powerStatus = pdoList[5];
-                    string tempByte_4 = "[5]";
+                    string powerStatusPos = "[5]";
                     // Byte 5 is split into single bits 0-5 and a 2-bit field in bits 6-7. Each
                     // becomes its own sub-element in bit order.
                     uint powerStatusBit0 = (powerStatus >> 0) & 1;
@@ -318,7 +318,7 @@ namespace SelvaDex
                         temperatureLimitedText = "Source power limited due to temperature";
                     
 
-                    PDOElement powerStatusElement = new PDOElement(PDOEnum.Power_Status, powerStatus, powerStatus, "", tempByte_4, 8);
+                    PDOElement powerStatusElement = new PDOElement(PDOEnum.Power_Status, powerStatus, powerStatus, "", powerStatusPos, 8);
                     powerStatusElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, powerStatusBit0, powerStatusBit0, reservedText, "0", 0));
                     powerStatusElement.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, cableLimited, cableLimited, cableLimitedText, "", 0));
                     powerStatusElement.SubElementList.Add(new PDOElement(PDOEnum.Power_Status, otherPortsLimited, otherPortsLimited, otherPortsLimitedText, "", 0));
@@ -333,7 +333,7 @@ namespace SelvaDex
                 if (Datasize >= 7)
                 {
                     uint powerStateChange = pdoList[6];
-                    string tempByte_5 = "[6]";
+                    string powerStateChangePos = "[6]";
                     // Byte 6 holds the state in bits 0-2, the indicator in bits 3-5 and bits 6-7
                     // reserved. State 7 and indicator values 4-7 show "Reserved".
                     uint newPowerState = (powerStateChange >> 0) & 7;
@@ -367,7 +367,7 @@ namespace SelvaDex
                         indicatorText = "Breathing LED"; else
                         indicatorText = "Reserved";
 
-                    PDOElement powerStateChangeElement = new PDOElement(PDOEnum.Power_State_Change, powerStateChange, powerStateChange, "", tempByte_5, 8);
+                    PDOElement powerStateChangeElement = new PDOElement(PDOEnum.Power_State_Change, powerStateChange, powerStateChange, "", powerStateChangePos, 8);
                     powerStateChangeElement.SubElementList.Add(new PDOElement(PDOEnum.Power_State_Change, newPowerState, newPowerState, newPowerStateText, "", 0));
                     powerStateChangeElement.SubElementList.Add(new PDOElement(PDOEnum.Power_State_Change, powerIndicator, powerIndicator, indicatorText, "", 0));
                     powerStateChangeElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, reservedBits, reservedBits, "", "", 0));
@@ -675,10 +675,10 @@ namespace SelvaDex
                 }
               
                 // Vendor and product IDs are little-endian 16-bit pairs in bytes 0-1 and 2-3.
-                uint tempData_1 = (uint)(pdoList[1] << 8 | pdoList[0]);
-                uint tempData_2 = (uint)(pdoList[3] << 8 | pdoList[2]);
-                PdData.ElementList.Add(new PDOElement(PDOEnum.Vendor_ID, tempData_1, tempData_1, string.Empty, string.Empty, 16));
-                PdData.ElementList.Add(new PDOElement(PDOEnum.Product_ID, tempData_2, tempData_2, string.Empty, string.Empty, 16));
+                uint vendorId = (uint)(pdoList[1] << 8 | pdoList[0]);
+                uint productId = (uint)(pdoList[3] << 8 | pdoList[2]);
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Vendor_ID, vendorId, vendorId, string.Empty, string.Empty, 16));
+                PdData.ElementList.Add(new PDOElement(PDOEnum.Product_ID, productId, productId, string.Empty, string.Empty, 16));
 
                 string strData = "";
                 // Every byte after the two IDs becomes its own element. Convert.ToChar maps the
