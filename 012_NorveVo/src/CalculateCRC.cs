@@ -54,14 +54,14 @@ namespace NorveVo
             try
             {
                 int revIndx = 0;
-                UInt32 val = 0;
+                UInt32 bit = 0;
                 // Inverts the value and then reverses its bit order, so bit 0 ends up as bit 31.
                 crcResult = ~crcResult;
                 for (int i = 0; i < 32; i++)
                 {
                     revIndx = 31 - i;
-                    val = (crcResult >> i) & 0x01;
-                    wrapedResult |= (val << revIndx);
+                    bit = (crcResult >> i) & 0x01;
+                    wrapedResult |= (bit << revIndx);
                 }            
             }
             catch(Exception ex)
@@ -82,7 +82,7 @@ namespace NorveVo
             {
                 // Reset on each call, so one instance can be reused.
                 m_CRCResidue = UInt32.MaxValue;
-                UInt32 tempVal;
+                UInt32 wrappedCrc;
 
                 for (int i = 0; i < dataList.Count; i++)
                 {
@@ -92,13 +92,13 @@ namespace NorveVo
                     else
                         crcBits(dataList[i], 8);  /* data calculation */
                 }
-                tempVal = crcWrap(m_CRCResidue);
+                wrappedCrc = crcWrap(m_CRCResidue);
                 // m_CRCComp holds the CRC value itself, while the return value is the residue
                 // after the CRC is fed back in.
-                m_CRCComp = tempVal;
+                m_CRCComp = wrappedCrc;
                 // Feeding the wrapped CRC back leaves a fixed residue when the data is intact, so
                 // a caller can check against it.
-                crcBits(tempVal, 32);               
+                crcBits(wrappedCrc, 32);               
             }
             catch (Exception ex)
             {
