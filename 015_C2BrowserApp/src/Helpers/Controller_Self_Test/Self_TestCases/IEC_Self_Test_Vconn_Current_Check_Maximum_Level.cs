@@ -157,13 +157,13 @@ namespace C2BrowserApp.Helpers.Controller_Self_Test.Self_TestCases
                 objFwMsgGrp.msgList.Add(fwmsgcfg_SetEloadVCONNLimit);
 
                 //Configure Eload controlled VCONN
-                VCONNLoading temp = VCONNLoading.VCONN_1_LOADING;
+                VCONNLoading vconnLoading = VCONNLoading.VCONN_1_LOADING;
                 // The loading channel follows whether the module's Vconn channel differs from this
                 // case's channel 1, so both the sense switch and the load point at the same
                 // channel.
                 if (ModuleHelper.VconnChannel != VconnChannel)
                 {
-                    temp = VCONNLoading.VCONN_2_LOADING;
+                    vconnLoading = VCONNLoading.VCONN_2_LOADING;
                 }
                 C2EloadInd eloadInd = C2EloadInd.VCONN_CH_1_LOADING;
                 // The load index depends on which port is current, and CommPORT was just set to
@@ -173,7 +173,7 @@ namespace C2BrowserApp.Helpers.Controller_Self_Test.Self_TestCases
                 BeltaRex.FwMsgCfg fwmsgcfg_ConfigEload = new BeltaRex.FwMsgCfg(false, false, SOP_TYPE.SOP_TYPE_SOP, true);
                 // The load draws configMaxCurrent, the same value used as the centre of the pass
                 // window in validation.
-                ObjCommonConfi.objTester.ConfigEload((int)eloadInd, configMaxCurrent, true, 0, false, 100, temp, true);
+                ObjCommonConfi.objTester.ConfigEload((int)eloadInd, configMaxCurrent, true, 0, false, 100, vconnLoading, true);
                 fwmsgcfg_ConfigEload.MsgHdrPld.AddRange(ObjCommonConfi.objTester.m_databuffer_PDC);
                 fwmsgcfg_ConfigEload.TxTimer = 100;
                 fwmsgcfg_ConfigEload.RxExpTimer = 100;
