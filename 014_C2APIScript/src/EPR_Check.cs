@@ -135,10 +135,10 @@ namespace C2APIScript
                     }
 
                     Console.WriteLine("Do you want continue? Y/N:");
-                    string res = Console.ReadLine();
-                    res = res.ToUpper();
+                    string continueAnswer = Console.ReadLine();
+                    continueAnswer = continueAnswer.ToUpper();
                     // Only Y or y keeps looping; any other answer ends the session.
-                    if (res != "Y")
+                    if (continueAnswer != "Y")
                         test_continue = false;
                 }
 

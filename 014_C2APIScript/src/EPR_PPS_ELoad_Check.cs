@@ -79,10 +79,10 @@ namespace C2APIScript
                     }
 
                     Console.WriteLine("Do you want continue? Y/N:");
-                    string res = Console.ReadLine();
+                    string continueAnswer = Console.ReadLine();
                     // A null from ReadLine throws here and is reported by the catch below.
-                    res = res.ToUpper();
-                    if (res != "Y")
+                    continueAnswer = continueAnswer.ToUpper();
+                    if (continueAnswer != "Y")
                         test_continue = false;
                 }
 
