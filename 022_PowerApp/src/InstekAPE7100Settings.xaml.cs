@@ -231,10 +231,10 @@ namespace PowerApp
                 if (checkbox.IsChecked == true)
                 {
                     //Get the VAC Settings from the checkbox
-                    VACSettings temp = GetVACSetting(checkbox);
+                    VACSettings vacSetting = GetVACSetting(checkbox);
 
                     //Add the VAC Settings to the list
-                    SelectedSettings.Add(temp);
+                    SelectedSettings.Add(vacSetting);
                 }
             }
 
