@@ -512,11 +512,11 @@ namespace CalibLibrary.SysData.VDPWR2_0.Baseboard
                 Totalcount = mFramData.ReadOffset;
 
                 // The length counts from the header's first byte. Example: a header found with
-                // ReadOffset = s leaves ReadOffset at s + 5 after the preamble, so val = s +
+                // ReadOffset = s leaves ReadOffset at s + 5 after the preamble, so endMarkerPos = s +
                 // blockLength, the expected ';' position. A mismatch is only left unlogged; it
                 // does not stop decoding.
-                int val = blockLength + mFramData.ReadOffset - 5;
-                if (mFramData.RawData[val] == ';')
+                int endMarkerPos = blockLength + mFramData.ReadOffset - 5;
+                if (mFramData.RawData[endMarkerPos] == ';')
                 {
                     HelperModule.Debug("BlockLength is proper");
                 }
@@ -982,15 +982,15 @@ namespace CalibLibrary.SysData.VDPWR2_0.Baseboard
             Model.OvtChannelData ovtchannel = new Model.OvtChannelData();
             ovtchannel.ChannelIndex = mFramData.Get1ByteInt();
             ovtchannel.No_Of_Points = mFramData.Get1ByteInt();
-            int temppointcnt = 0;
+            int pointByteCount = 0;
             ovtchannel.Limit = mFramData.Get2ByteInt();
-            // temppointcnt counts bytes from the limit field on. No_Of_Points is compared against
+            // pointByteCount counts bytes from the limit field on. No_Of_Points is compared against
             // it as a byte count, not as an entry count.
-            temppointcnt += 2;
+            pointByteCount += 2;
             ovtchannel.Count = mFramData.Get2ByteInt();
-            temppointcnt += 2;
+            pointByteCount += 2;
             ovtchannel.TrackingIndex = mFramData.Get1ByteInt();
-            temppointcnt += 1;
+            pointByteCount += 1;
             for (int i = mFramData.ReadOffset; i < mFramData.RawData.Count; i++)
             {
                 int Channel_No = mFramData.Get1ByteInt();
@@ -1003,10 +1003,10 @@ namespace CalibLibrary.SysData.VDPWR2_0.Baseboard
                 int Over_RunningTotalTime = mFramData.Get2ByteInt();
                 // Each entry is 1 + 7 × 2 = 15 bytes. Example: one entry gives 5 + 15 = 20, so
                 // No_Of_Points must be 20 for the record to close on a ';'.
-                temppointcnt += 15;
+                pointByteCount += 15;
                 Model.OvtData ovtData = new Model.OvtData(Channel_No, Status_Reg, Digital_Port, Limit_Status_Reg, Overloaded, TripOrFault_Enabled, TripOrFault_Action, Over_RunningTotalTime);
                 ovtchannel.OvtDataList.Add(ovtData);
-                if (mFramData.RawData[mFramData.ReadOffset + 1] == ';' && temppointcnt == ovtchannel.No_Of_Points)
+                if (mFramData.RawData[mFramData.ReadOffset + 1] == ';' && pointByteCount == ovtchannel.No_Of_Points)
                 {
                     mFramData.ReadOffset++;
                     break;
