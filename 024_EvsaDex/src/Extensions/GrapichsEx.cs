@@ -265,14 +265,14 @@ namespace EvsaDex.Extensions
         /// </summary>
         public static List<T> SampleList<T>(this List<T> list, int n)
         {
-            List<T> temp = new List<T>();
+            List<T> sampled = new List<T>();
             int interval = Math.Max(1, list.Count / n);
 
             // An item is added only when the result count equals the current bucket, so exactly
             // one item comes from each bucket of interval items.
-            for (int i = 0; i < list.Count; i++) if (temp.Count == i / interval) temp.Add(list[i]);
+            for (int i = 0; i < list.Count; i++) if (sampled.Count == i / interval) sampled.Add(list[i]);
 
-            return temp;
+            return sampled;
         }
     }
 }
