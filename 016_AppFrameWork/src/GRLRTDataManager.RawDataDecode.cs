@@ -68,16 +68,16 @@ namespace AppFrameWork
             try
             {
                 byte j = 0;
-                string tempLog = "";
+                string hexDump = "";
 
                 for (int i = StInd; i < SpInd; i++)
                 {
-                    tempLog += "0x" + readData[i].ToString("X") + " ";
+                    hexDump += "0x" + readData[i].ToString("X") + " ";
                     ulong tempval = (ulong)readData[i] << j;
                     val = val | (Int64)tempval;
                     j = (byte)(j + 8);
                 }
-                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DEBUG, "HSADCMultiCap " + tempLog, DebLogIdentifier.NONE);
+                FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DEBUG, "HSADCMultiCap " + hexDump, DebLogIdentifier.NONE);
                 FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DEBUG, string.Format("HSADCMultiCap Value: {0}", val), DebLogIdentifier.NONE);
             }
             catch (Exception Ex)
@@ -412,8 +412,8 @@ namespace AppFrameWork
                     // bytes received after the header.
                     if (length > (chDataArr.ByteCount - LSADC_BUF_LEN_HDR))
                     {
-                        string tempStr = "Invalid Valid Bytes Count : " + length.ToString() + " Bytes";
-                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DEBUG, "Error in DecodeQDdata -> " + tempStr, DebLogIdentifier.NONE);
+                        string errorText = "Invalid Valid Bytes Count : " + length.ToString() + " Bytes";
+                        FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.DEBUG, "Error in DecodeQDdata -> " + errorText, DebLogIdentifier.NONE);
                         length = chDataArr.ByteCount - LSADC_BUF_LEN_HDR;
                     }
 
