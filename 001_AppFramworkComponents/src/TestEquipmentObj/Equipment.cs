@@ -156,15 +156,15 @@ namespace AppFramworkComponents.TestEquipmentObj
                                     if (myType.IsSubclassOf(typeof(Equipment)))
                                     {
                                         
-                                        Equipment obj=Activator.CreateInstance(myType) as Equipment;
-                                        Equipment.EquipmentDictionary.Add(obj.GetEquipmentTypeName(), myType);
+                                        Equipment equipment=Activator.CreateInstance(myType) as Equipment;
+                                        Equipment.EquipmentDictionary.Add(equipment.GetEquipmentTypeName(), myType);
                                         continue;
                                     }
 
                                     if (myType.IsInstanceOfType(typeof(Equipment)))
                                     {
-                                        Equipment obj = Activator.CreateInstance(myType) as Equipment;
-                                        Equipment.EquipmentDictionary.Add(obj.GetEquipmentTypeName(), myType);
+                                        Equipment equipment = Activator.CreateInstance(myType) as Equipment;
+                                        Equipment.EquipmentDictionary.Add(equipment.GetEquipmentTypeName(), myType);
                                     }
                                 }
                             }
