@@ -83,7 +83,7 @@ namespace RunScript
         {
             set 
             {               
-                string str=string.Empty;
+                string joinedOps=string.Empty;
                 string strOP=string.Empty;
                 foreach (Object obj in contextMenuStrip1.Items)
                 {
@@ -95,19 +95,19 @@ namespace RunScript
                         // be skipped.
                         if (tsiItem.Text != "Add Operation" && tsiItem.Text != "Delete" && tsiItem.Text != "Execute" && tsiItem.Text != "Debug")
                         {
-                            string tmpstr = tsiItem.Text;
+                            string itemText = tsiItem.Text;
                             // An item with empty text aborts the refresh, and both strOperation
                             // and the label keep their old values.
-                            if (tmpstr == string.Empty)
+                            if (itemText == string.Empty)
                                 return;
 
-                            strOP = strOP + tmpstr + "\n";
-                            str = str + ";" + tmpstr;
+                            strOP = strOP + itemText + "\n";
+                            joinedOps = joinedOps + ";" + itemText;
                         }
                     }
                 }
-                strOperation = str;
-                // Drops the leading ';' that the first item adds to str.
+                strOperation = joinedOps;
+                // Drops the leading ';' that the first item adds to joinedOps.
                 if(strOperation != string.Empty)
                     strOperation = strOperation.Substring(1);
                 lblOperation.Text = strOP;
