@@ -1050,8 +1050,8 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
                 int Reserved = mFramData.Get2ByteInt();
                 // Each point is 15 bytes: one CableOrSOM byte plus seven 2-byte values.
                 len += 15;
-                C2OvtData obj = new C2OvtData(CableOrSOM, PA_VBUS, PA_CC, PA_DPLUS, PB_VBUS, PB_CC, PB_DPLUS, Reserved);
-                ovt_temp.OvtDataList.Add(obj);
+                C2OvtData ovtPoint = new C2OvtData(CableOrSOM, PA_VBUS, PA_CC, PA_DPLUS, PB_VBUS, PB_CC, PB_DPLUS, Reserved);
+                ovt_temp.OvtDataList.Add(ovtPoint);
                 // A channel ends only when ';' follows and the running byte count equals
                 // No_Of_Points. The 5 header bytes are included in that count.
                 if ((mFramData.RawData[mFramData.ReadOffset + 1] == 0x3B) && (len == ovt_temp.No_Of_Points))
