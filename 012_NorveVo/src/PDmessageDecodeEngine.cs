@@ -3300,16 +3300,16 @@ namespace NorveVo
                 pdMsg.msgType = SelvaDex.MsgType.FUNC_ASSERTION_MSG;
                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.ASSERTION_BIT;
 
-                UInt32 tempAssertType = (UInt32)((uiFirst32Rev >> 3) & 0b1111);
+                UInt32 assertTypeCode = (UInt32)((uiFirst32Rev >> 3) & 0b1111);
                 pdMsg.MsgDesc = "";
 
                 AppFrameWork.MISCAssertType miscAssertType = AppFrameWork.MISCAssertType.Invalid;
 
-                if (tempAssertType == 0)
+                if (assertTypeCode == 0)
                 {
                     miscAssertType = AppFrameWork.MISCAssertType.Assert;
                 }
-                else if (tempAssertType == 1)
+                else if (assertTypeCode == 1)
                 {
                     miscAssertType = AppFrameWork.MISCAssertType.DeAssert;
                 }
