@@ -639,20 +639,20 @@ namespace NorveVo
             bool sucess = false;
             try
             {
-                ushort tmp = 0;
+                ushort extHeader = 0;
 
                 // Only 9 bits of the size are kept, so values above 511 wrap. For example, 600 is
                 // stored as 88.
-                tmp |= (ushort)(datasize & (0x1FF));//Bits 8:0 Number of Data Bytes, data field is less than 511 so 9 bits are enough
+                extHeader |= (ushort)(datasize & (0x1FF));//Bits 8:0 Number of Data Bytes, data field is less than 511 so 9 bits are enough
                 if (Chunked)
                 {
-                    tmp |= ((0) << (9));//Bits 9 Request Chunk
-                    tmp |= ((1) << (15));//Bits 15 Chunked
+                    extHeader |= ((0) << (9));//Bits 9 Request Chunk
+                    extHeader |= ((1) << (15));//Bits 15 Chunked
                 }
 
                 // BitConverter uses machine byte order, which on Windows x86/x64 is little-endian:
                 // low byte first.
-                List<byte> mgsByte = (BitConverter.GetBytes(tmp)).ToList();
+                List<byte> mgsByte = (BitConverter.GetBytes(extHeader)).ToList();
                 m_PPSDataObject.AddRange(mgsByte);
                 sucess = true;
             }
