@@ -199,7 +199,7 @@ namespace PowerApp
         /// </summary>
         public List<List<double>> DownsamplePoints(List<double> dataX, List<double> dataY, int threshold)
         {
-            List<List<double>> tempList = new List<List<double>>();
+            List<List<double>> xyLists = new List<List<double>>();
             // Number of data points in `data`
             var dataLength = dataX.Count;
 
@@ -207,9 +207,9 @@ namespace PowerApp
             if (threshold >= dataLength || threshold == 0)
             {
                 // Returns the caller's own lists, not copies.
-                tempList.Add(dataX);
-                tempList.Add(dataY);
-                return tempList; // Nothing to do.
+                xyLists.Add(dataX);
+                xyLists.Add(dataY);
+                return xyLists; // Nothing to do.
             }
 
             // We'll be adding data points to this array, ultimately we'll return this array
@@ -291,10 +291,10 @@ namespace PowerApp
 
             downsampledX.Add(dataX[dataLength - 1]); // Always add last
             downsampledY.Add(dataY[dataLength - 1]); // Always add last
-            tempList.Add(downsampledX);
-            tempList.Add(downsampledY);
+            xyLists.Add(downsampledX);
+            xyLists.Add(downsampledY);
 
-            return tempList;
+            return xyLists;
 
         }
         /// <summary>
