@@ -564,14 +564,14 @@ namespace C2APIScript.Helpers
                         // Offset 4 skips the 2-byte message header and the 2-byte extended header
                         // before the first EPR data object.
                         _currOffsetInCapabilityPayload = 4;
-                        int temprefValue = 0;
+                        int iterationCount = 0;
                         while (blnIsValidPayload)
                         {
                             byte[] payload4Bytes = UsbPDHelper.GetPayloadBytes(payloadArr, ref _currOffsetInCapabilityPayload);
                             // The EPR check uses the maximum AVS PDO value from the extended
-                            // header. temprefValue carries state between successive calls, so it
+                            // header. iterationCount carries state between successive calls, so it
                             // must not be reset inside the loop.
-                            blnIsValidPayload = UsbPDHelper.IsValidEPRPayload(payload4Bytes, eprPDOElement.ParamValue,ref temprefValue);
+                            blnIsValidPayload = UsbPDHelper.IsValidEPRPayload(payload4Bytes, eprPDOElement.ParamValue,ref iterationCount);
                             if (blnIsValidPayload)
                             {
                                 dictPayloads.Add(payloadCnt, payload4Bytes);
