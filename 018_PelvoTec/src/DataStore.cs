@@ -750,8 +750,8 @@ namespace PelvoTec
                 }
             foreach (string dataStreamFileName in allDataStreamFiles)
                 {
-                    string tmpFileName = Path.GetFileName(dataStreamFileName);
-                    string[] splittedNameSplitFields = tmpFileName.Split(new char[] { '_' });
+                    string streamFileName = Path.GetFileName(dataStreamFileName);
+                    string[] splittedNameSplitFields = streamFileName.Split(new char[] { '_' });
 
                     int channelNumber = -1;
                     bool isValid = false;
@@ -820,8 +820,8 @@ namespace PelvoTec
             {
                 foreach (string strFName in strFileNames)
                 {
-                    string tmpFileName1 = Path.GetFileName(strFName);
-                    if (tmpFileName1.Contains(searchStr))
+                    string fileName = Path.GetFileName(strFName);
+                    if (fileName.Contains(searchStr))
                     {
                         retVal = strFName;
                         break;
