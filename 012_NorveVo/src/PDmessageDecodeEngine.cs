@@ -451,14 +451,14 @@ namespace NorveVo
                         if (pdMsg.IsTesterMsg)
                             strBy = "Tester";
 
-                        string str = "Message type : " + strMsgType;
-                        str += "Packet initiated by : " + strBy;
-                        str += " Packet decoded at : " + DateTime.Now.ToString();
+                        string logLine = "Message type : " + strMsgType;
+                        logLine += "Packet initiated by : " + strBy;
+                        logLine += " Packet decoded at : " + DateTime.Now.ToString();
 
                         if (pdMsg.msgTypeSec == SelvaDex.MsgTypeSec.FSM_STATE_CHANGE)
-                            str += " , FSM state change " + pdMsg.MsgDesc;
+                            logLine += " , FSM state change " + pdMsg.MsgDesc;
 
-                        FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.LocalLog, str, AppFrameWork.DebLogIdentifier.BRIVATRAStart);
+                        FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.LocalLog, logLine, AppFrameWork.DebLogIdentifier.BRIVATRAStart);
                         FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.LocalLog, "---------------------------------------------", AppFrameWork.DebLogIdentifier.BRIVATRAStart);
                     }
 
@@ -793,8 +793,8 @@ namespace NorveVo
                 m_pdClassFact.DecodePD_Message(pdBitLst, ref pdMsg);
                 if (m_LogBMCDecoded)
                 {
-                    string str = DateTime.Now.ToString();
-                    FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.ErrorCase, pdMsg.msgType.DeclaredName() + " -PDM# " + str, AppFrameWork.DebLogIdentifier.BRIVATRAStart);
+                    string timeText = DateTime.Now.ToString();
+                    FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.ErrorCase, pdMsg.msgType.DeclaredName() + " -PDM# " + timeText, AppFrameWork.DebLogIdentifier.BRIVATRAStart);
                     string strErrorMsg = "";
                     if (pdMsg.msgErrorLst.Count > 0)
                         FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.ErrorCase, "Error Description", AppFrameWork.DebLogIdentifier.BRIVATRAStart);
@@ -2524,15 +2524,15 @@ namespace NorveVo
                                 conf = FWAppObj.FWHost.PropertyBag.GetPropertyValue(AppFrameWork.PropertyItem.AA_LASTSTATE_CONFIG);
 
                                 AppFrameWork.PDM_CableEnd cableEnd = conf.cableEnd;
-                                string str = pdmTestCondition.DeclaredName();
+                                string conditionName = pdmTestCondition.DeclaredName();
 
                                 // For these resistance conditions the cable-end number is appended
                                 // to the condition name.
                                 if (pdmTestCondition == AppFrameWork.PDM_TestConditions._10_OHM_ || pdmTestCondition == AppFrameWork.PDM_TestConditions._11_OHM_ ||
                                     pdmTestCondition == AppFrameWork.PDM_TestConditions._12_OHM_ || pdmTestCondition == AppFrameWork.PDM_TestConditions._3_OHM_
                                      || pdmTestCondition == AppFrameWork.PDM_TestConditions._4_OHM_ || pdmTestCondition == AppFrameWork.PDM_TestConditions._5_OHM_)
-                                    str += ((int)cableEnd).ToString();
-                                pdMsg.MsgDesc = "Test Condition : " + str;
+                                    conditionName += ((int)cableEnd).ToString();
+                                pdMsg.MsgDesc = "Test Condition : " + conditionName;
                                 pdMsg.msgID = (int)valData;
                             }
                             else if (eventCode == 0x0E)
