@@ -178,24 +178,24 @@ namespace RunScript
 
                 if (ObjectOUT != null)
                 {
-                    Object obj = ObjectOUT;
+                    Object nextStep = ObjectOUT;
                     if (myParent.StateOperation.SingleStep == true)
                     {
-                        myParent.StateOperation.NextToExecute = obj;
-                        myParent.StateOperation.Set_StepIn_Color(obj);
+                        myParent.StateOperation.NextToExecute = nextStep;
+                        myParent.StateOperation.Set_StepIn_Color(nextStep);
                     }
                     else
                     {
                         // ObjectOUT must be a CStepControl. Any other type throws, and the catch
                         // below ends the run with a message.
-                        if (((CStepControl)obj).Breakpoint == true)
+                        if (((CStepControl)nextStep).Breakpoint == true)
                         {
-                            myParent.StateOperation.NextToExecute = obj;
-                            myParent.StateOperation.Set_StepIn_Color(obj);
+                            myParent.StateOperation.NextToExecute = nextStep;
+                            myParent.StateOperation.Set_StepIn_Color(nextStep);
                         }
                         else
                         {
-                            myParent.StateOperation.RunNext(obj);
+                            myParent.StateOperation.RunNext(nextStep);
                         }
                     }
                     
