@@ -106,9 +106,9 @@ namespace C2APIScript.Scripts
             // traffic up to this point is judged.
             List<PDMessage> pdMessages = ObjController.GetMessages();
 
-            int portNo = 0;
+            int occurrenceIndex = 0;
             int delayMsgNumber = 0;
-            PDMessage vdmMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Vendor_Defined_Message, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
+            PDMessage vdmMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Vendor_Defined_Message, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
             if(vdmMsg != null && (vdmMsg.msgType == MsgType.Vendor_Defined_Message))
             {
                 // The first VDM counts as sent correctly only if the captured reply command is
@@ -116,7 +116,7 @@ namespace C2APIScript.Scripts
                 if(vdmMsg != null && (vdmMsg.vdmCmd == VDM_CMD.BUSY))
                 {
 
-                    PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
+                    PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
                     if (sourceCapMsg != null && (sourceCapMsg.msgType == MsgType.Source_Capabilities))
                     {
                         PDMessage reSendMsg = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
@@ -124,7 +124,7 @@ namespace C2APIScript.Scripts
                                                                    initPdMsgType: MsgType.Source_Capabilities,
                                                                    respPdMsgType: MsgType.Not_Supported,
                                                                    isTesterMsg: true,
-                                                                   occurInd: portNo,
+                                                                   occurInd: occurrenceIndex,
                                                                    sopType: SOP_TYPE.SOP);
 
                         // Beyond Not_Supported, any reply whose VDM command type is REQ or ACK
@@ -168,15 +168,15 @@ namespace C2APIScript.Scripts
             }
 
             // Get Error message
-            portNo = 1;
+            occurrenceIndex = 1;
             delayMsgNumber = 0;
-            vdmMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Vendor_Defined_Message, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
+            vdmMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Vendor_Defined_Message, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
             if(vdmMsg != null && (vdmMsg.msgType == MsgType.Vendor_Defined_Message))
             {
                 if(vdmMsg != null && (vdmMsg.vdmCmd == VDM_CMD.NOT_SUPPORTED))
                 {
 
-                    PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
+                    PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
                     if (sourceCapMsg != null && (sourceCapMsg.msgType == MsgType.Source_Capabilities))
                     {
                         PDMessage reSendMsg = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
@@ -184,7 +184,7 @@ namespace C2APIScript.Scripts
                                                                    initPdMsgType: MsgType.Source_Capabilities,
                                                                    respPdMsgType: MsgType.Not_Supported,
                                                                    isTesterMsg: true,
-                                                                   occurInd: portNo,
+                                                                   occurInd: occurrenceIndex,
                                                                    sopType: SOP_TYPE.SOP);
 
                         if ((reSendMsg != null && reSendMsg.msgType == MsgType.Not_Supported) ||

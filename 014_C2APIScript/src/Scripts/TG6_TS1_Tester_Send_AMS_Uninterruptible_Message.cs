@@ -83,14 +83,14 @@ namespace C2APIScript.Scripts
             // Messages are read from Port2 to match the capture. Reading the default port would
             // give a log without this exchange.
             List<PDMessage> pdMessages = ObjController.GetMessages(ControllerPort.Port2);
-            int portNo = 0;
+            int occurrenceIndex = 0;
             int delayMsgNumber = 0;
-            PDMessage softResetMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Soft_Reset, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
+            PDMessage softResetMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Soft_Reset, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
             if(softResetMsg != null && (softResetMsg.msgType == MsgType.Soft_Reset))
             {
                 // The Source_Capabilities is looked up from index 0, not from after softResetMsg, so any
                 // Source_Capabilities in the log can match.
-                PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
+                PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
 
                 if(sourceCapMsg != null && (sourceCapMsg.msgType == MsgType.Source_Capabilities))
                 {
@@ -99,7 +99,7 @@ namespace C2APIScript.Scripts
                                                                initPdMsgType: MsgType.Source_Capabilities,
                                                                respPdMsgType: MsgType.Not_Supported,
                                                                isTesterMsg: true,
-                                                               occurInd: portNo,
+                                                               occurInd: occurrenceIndex,
                                                                sopType: SOP_TYPE.SOP);
 
                     if (reSendMsg != null && reSendMsg.msgType == MsgType.Not_Supported)

@@ -84,14 +84,14 @@ namespace C2APIScript.Scripts
             ObjController.WaitFor(5000);
 
             List<PDMessage> pdMessages = ObjController.GetMessages();
-            int portNo = 0;
+            int occurrenceIndex = 0;
             int delayMsgNumber = 0;
             // isTesterMsg is false here, unlike TG6_TS1, so the Request is looked up on the
             // partner side of port 1.
-            PDMessage requestMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Request, isTesterMsg: false, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
+            PDMessage requestMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Request, isTesterMsg: false, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
             if(requestMsg != null && (requestMsg.msgType == MsgType.Request))
             {
-                PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: portNo, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
+                PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
 
                 if(sourceCapMsg != null && (sourceCapMsg.msgType == MsgType.Source_Capabilities))
                 {
@@ -102,7 +102,7 @@ namespace C2APIScript.Scripts
                                                                initPdMsgType: MsgType.Source_Capabilities,
                                                                respPdMsgType: MsgType.Wait,
                                                                isTesterMsg: true,
-                                                               occurInd: portNo,
+                                                               occurInd: occurrenceIndex,
                                                                sopType: SOP_TYPE.SOP);
 
                     if (reSendMsg != null && reSendMsg.msgType == MsgType.Not_Supported)
