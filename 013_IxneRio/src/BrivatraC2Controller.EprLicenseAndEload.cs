@@ -412,23 +412,23 @@ namespace IxneRio
         /// </code>
         /// </example>
         /// <param name="EPRSrcCap">PDM Source Capabilities</param>
-        /// <param name="i">Index of Required PDO</param>
-        public bool Send_EPRRequest(PDMessage EPRSrcCap, int i)
+        /// <param name="pdoIndex">Index of Required PDO</param>
+        public bool Send_EPRRequest(PDMessage EPRSrcCap, int pdoIndex)
         {
             EnsureLicensed(C2_hardwareLicense.EPR);
             bool retVal = false;
             try
             {
-                // The index i is zero-based, and an out-of-range value throws inside the try
-                // block, so the method returns false. The PDO number sent is i + 1, so index 0
+                // pdoIndex is zero-based, and an out-of-range value throws inside the try
+                // block, so the method returns false. The PDO number sent is pdoIndex + 1, so index 0
                 // requests PDO 1.
-                PDOElement dPS = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.VOLTAGE, "");
-                PDOElement MaxCurrent = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.MAX_CURRENT, "");
-                PDOElement MaxPower = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.MAX_POWER, "");
-                PDOElement OpCurrent = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.MAX_CURRENT, "");
-                PDOElement OpPower = EPRSrcCap.PdoList[i].GetPDOElement(PDOEnum.OPERATING_POWER, "");
+                PDOElement dPS = EPRSrcCap.PdoList[pdoIndex].GetPDOElement(PDOEnum.VOLTAGE, "");
+                PDOElement MaxCurrent = EPRSrcCap.PdoList[pdoIndex].GetPDOElement(PDOEnum.MAX_CURRENT, "");
+                PDOElement MaxPower = EPRSrcCap.PdoList[pdoIndex].GetPDOElement(PDOEnum.MAX_POWER, "");
+                PDOElement OpCurrent = EPRSrcCap.PdoList[pdoIndex].GetPDOElement(PDOEnum.MAX_CURRENT, "");
+                PDOElement OpPower = EPRSrcCap.PdoList[pdoIndex].GetPDOElement(PDOEnum.OPERATING_POWER, "");
 
-                uint PDONo = (uint)(i + 1);
+                uint PDONo = (uint)(pdoIndex + 1);
 
                 PowerSupplyType supplyType = UsbPDHelper.GetSupplyType(dPS.ParamValue);
                 RequestMessage msg = new RequestMessage(true);
@@ -446,7 +446,7 @@ namespace IxneRio
                         msg.AddFixedVariableRequestDataObj(OpCurrent.ParamValue, MaxCurrent.ParamValue, PDONo, false, false, false, false, false, true);
                         // The raw source PDO is appended after the request data object, as an EPR
                         // request carries a copy of the PDO it selects.
-                        msg.m_ReqMsgPowerDataObject.Add(EPRSrcCap.PdoList[i].PdoRawData);
+                        msg.m_ReqMsgPowerDataObject.Add(EPRSrcCap.PdoList[pdoIndex].PdoRawData);
                         // The connection status returned by SendEPRRequestMessage is discarded.
                         // True here means only that the message was built and handed off.
                         SendEPRRequestMessage(msg, ControllerPort.PORT_A, true);
