@@ -178,7 +178,7 @@ namespace AppFramworkComponents {
         m_FileDescriptor.RecordLength = AppFrameWork.Helpers.GetInt32FromByteArray(wvFileHeader, m_FileDescriptor.OffsetToRecordLength, m_LittleEndian);
         // The product is taken as long so a large record length times bytes per sample cannot
         // overflow int before the comparison with the bytes left after the curve buffer start.
-        if ((long)m_FileDescriptor.RecordLength * m_FileDescriptor.NumberOfBytesPerSample > m_FileReader.BaseStream.Length - m_FileDescriptor.CurveBufferStartLocation) {
+        if (m_FileDescriptor.RecordLength * m_FileDescriptor.NumberOfBytesPerSample > m_FileReader.BaseStream.Length - m_FileDescriptor.CurveBufferStartLocation) {
           // Example: 10000 bytes after the curve start at 2 bytes per sample caps the record at
           // 5000 samples even if the header claims more.
           m_FileDescriptor.RecordLength = (m_FileReader.BaseStream.Length - m_FileDescriptor.CurveBufferStartLocation) / m_FileDescriptor.NumberOfBytesPerSample;

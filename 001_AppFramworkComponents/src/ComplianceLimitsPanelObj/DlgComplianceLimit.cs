@@ -257,7 +257,7 @@ namespace AppFramworkComponents.ComplianceLimitsPanelObj
             // label11
             // 
             this.label11.AutoSize = true;
-            this.label11.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.label11.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.label11.Location = new System.Drawing.Point(13, 11);
             this.label11.Name = "label11";
             this.label11.Size = new System.Drawing.Size(72, 13);

@@ -110,7 +110,7 @@ namespace AppFramworkComponents.ControlObjects
 
         private void CMS_Click(object sender, ToolStripItemClickedEventArgs e)
         {
-            ToolStripItem CurrrentItem = (ToolStripItem)e.ClickedItem;
+            ToolStripItem CurrrentItem = e.ClickedItem;
             // Items are matched by their display text, so renaming a menu entry means changing the
             // matching case label too.
             switch (CurrrentItem.Text)

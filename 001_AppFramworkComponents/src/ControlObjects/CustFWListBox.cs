@@ -129,7 +129,7 @@ namespace AppFramworkComponents.ControlObjects
 
         private void CMS_Click(object sender, ToolStripItemClickedEventArgs e)
         {
-            ToolStripItem CurrrentItem = (ToolStripItem)e.ClickedItem;
+            ToolStripItem CurrrentItem = e.ClickedItem;
             switch (CurrrentItem.Text)
             {
 

@@ -35,14 +35,14 @@ namespace AppFramworkComponents.ControlObjects
 
             int num = 255;
             // Vertical gradient from the title colour at y=0 to BackColor at the bottom edge.
-            LinearGradientBrush linearGradientBrush = new LinearGradientBrush(new Point(0, 0), new Point(0, (int)((double)g.Height * 1.0)), Color.FromArgb(num, TitleBackGradientColor), Color.FromArgb(num, BackColor));
+            LinearGradientBrush linearGradientBrush = new LinearGradientBrush(new Point(0, 0), new Point(0, (int)(g.Height * 1.0)), Color.FromArgb(num, TitleBackGradientColor), Color.FromArgb(num, BackColor));
 
             Rectangle r = new Rectangle(0, 0, g.Width, g.Height);
             clean.FillRectangle(linearGradientBrush, g);
             e.Graphics.DrawImage(off, g, g, GraphicsUnit.Pixel);
 
             //bottom side
-            LinearGradientBrush lgb2 = new LinearGradientBrush(new Point(0, Size.Height - g.Height), new Point(0, (int)((double)Size.Height * 1.0)), Color.FromArgb(num, BackColor), Color.FromArgb(num, TitleBackGradientColor));
+            LinearGradientBrush lgb2 = new LinearGradientBrush(new Point(0, Size.Height - g.Height), new Point(0, (int)(Size.Height * 1.0)), Color.FromArgb(num, BackColor), Color.FromArgb(num, TitleBackGradientColor));
             // With g.Height equal to Size.Height this rectangle starts at y=0, so the bottom band
             // is a reversed gradient over the whole control.
             if (iGradientSide == 2 || iGradientSide == 3 || iGradientSide == 4)

@@ -70,7 +70,7 @@ namespace AppFramworkComponents.CustomPanelObj
             // handler ignores.
             comboBoxControType.SelectedIndex = comboBoxControType.Items.IndexOf(oUI.ControlType);
             // Value must lie within 0..10000, or NumericUpDown throws.
-            numericUpDownSize.Value = (decimal)oUI.Size;
+            numericUpDownSize.Value = oUI.Size;
             checkBoxAutoSize.Checked = oUI.AutoSize;
             if (oUI.ControlItems != null)
             {

@@ -64,7 +64,7 @@ namespace AppFramworkComponents.DebugConsole
                 if (File.Exists(strFile))
                 {
                     FileStream fs = new FileStream(strFile, FileMode.Open);
-                    Bitmap bm = new Bitmap((Stream)fs);
+                    Bitmap bm = new Bitmap(fs);
                     // The clone is taken before bm and fs are released, because a Bitmap read from
                     // a stream needs that stream while in use. Closing the stream also frees the
                     // file for the next write.

@@ -127,7 +127,7 @@ namespace AppFramworkComponents.ReportModuleObj
                 // Example: defaults 5+30+15+10+10 with two conditions at 12 give 94, left as is;
                 // with three conditions the total is 106, so the factor is 100/106 and 30 becomes
                 // 28 after truncation.
-                dMulFactor = ((double)m_iMaxPageSize) / ((double)iTotal);
+                dMulFactor = ((double)m_iMaxPageSize) / iTotal;
 
                 foreach (HeaderItem oItem in lHeader)
                 {
@@ -419,7 +419,7 @@ namespace AppFramworkComponents.ReportModuleObj
 
                             // Column titles share a width of 100; example: 4 titles get 25 each.
                             // The blank row-title column is added on top of this.
-                            double dWidth = (oTablePlot.lColumnTitle != null) ? 100.0 / ((double)oTablePlot.lColumnTitle.Count) : 0;
+                            double dWidth = (oTablePlot.lColumnTitle != null) ? 100.0 / oTablePlot.lColumnTitle.Count : 0;
                             if (oTablePlot.lColumnTitle != null)
                             {
                                 for (int iCol = 0; iCol < oTablePlot.lColumnTitle.Count; iCol++)
@@ -630,7 +630,7 @@ namespace AppFramworkComponents.ReportModuleObj
                                 }
                             }
 
-                            double dWidth = (oTablePlot.lColumnTitle != null) ? 100.0 / ((double)oTablePlot.lColumnTitle.Count) : 0;
+                            double dWidth = (oTablePlot.lColumnTitle != null) ? 100.0 / oTablePlot.lColumnTitle.Count : 0;
                             if (oTablePlot.lColumnTitle != null)
                             {
                                 for (int iCol = 0; iCol < oTablePlot.lColumnTitle.Count; iCol++)

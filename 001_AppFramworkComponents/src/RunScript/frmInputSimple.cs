@@ -14,16 +14,16 @@ namespace RunScript
         readonly ToolStripItem m_Item;
         readonly TextBox txtInput;
 
-        public frmInputSimple(Main parent, ToolStripMenuItem item) : this(parent, (ToolStripItem)item, enumType.Operation, false)
+        public frmInputSimple(Main parent, ToolStripMenuItem item) : this(parent, item, enumType.Operation, false)
         {
         }
 
         /// <summary>Edits an existing operation; emptying the text lets its owner remove it.</summary>
-        public frmInputSimple(Main parent, ToolStripMenuItem item, bool edit) : this(parent, (ToolStripItem)item, enumType.Operation, edit)
+        public frmInputSimple(Main parent, ToolStripMenuItem item, bool edit) : this(parent, item, enumType.Operation, edit)
         {
         }
 
-        public frmInputSimple(Main parent, ToolStripTextBox item, enumType type) : this(parent, (ToolStripItem)item, type, true)
+        public frmInputSimple(Main parent, ToolStripTextBox item, enumType type) : this(parent, item, type, true)
         {
         }
 

@@ -203,7 +203,7 @@ namespace AppFramworkComponents.TestConditionsObj
         public bool Compare(ConditionIteration obj)
         {
             if (obj == null) return false;
-            ConditionIteration oCondIter = obj as ConditionIteration;
+            ConditionIteration oCondIter = obj;
 
             if (oCondIter.lTestVars.Count != this.lTestVars.Count)
             {

@@ -118,7 +118,7 @@ namespace AppFramworkComponents.TestListObj
                 {
                     // Precedence is only ever raised, never lowered: with 5 set, a linked group at
                     // 3 becomes 5 and one at 7 stays 7.
-                    if ((decimal)oGroup.GroupPrecedance < numericPrecedance.Value)
+                    if (oGroup.GroupPrecedance < numericPrecedance.Value)
                     {
                         oGroup.GroupPrecedance = (int)numericPrecedance.Value;
                     }

@@ -689,7 +689,7 @@ namespace AppFramworkComponents.TestListObj
                 if (oTestNode.ListTreeNode.Count > 0)
                 {
                     string strTemp = "The item you are about to delete contain test items, would you like to delete all test items associated with it?\nPress 'Yes' to force delete, 'No' to cancel.";
-                    DialogResult dr = (DialogResult)AppFrameWork.FWAppObj.FWHost.ShowMessage(strTemp, "Delete Test", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
+                    DialogResult dr = AppFrameWork.FWAppObj.FWHost.ShowMessage(strTemp, "Delete Test", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
                     if (dr == DialogResult.Yes)
                     {
                         DeleteConfirmed = true;
@@ -823,7 +823,7 @@ namespace AppFramworkComponents.TestListObj
             // CheckTreeViewNode on this same thread enter the lock again without blocking.
             lock (thisLock)
             {
-                TreeNode oTreeNode = (TreeNode)e.Node;
+                TreeNode oTreeNode = e.Node;
                 TestNode oTestNode = this.AllTestTree.GetNode(this.AllTestTree.Node, (TestNode)oTreeNode.Tag);
                 if (oTestNode != null)
                 {
