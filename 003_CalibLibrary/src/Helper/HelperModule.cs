@@ -54,7 +54,7 @@ namespace CalibLibrary.Helper
             {
                 GetError.Add(DebugType.DEBUG, message, null, 100);
             }
-            DebugLogger.Instance.Write(DebugType.DEBUG, message + " : ", (Exception)null);
+            DebugLogger.Instance.Write(DebugType.DEBUG, message + " : ", null);
         }
         public static void Debug(byte[] databuffer ,string message)
         {
