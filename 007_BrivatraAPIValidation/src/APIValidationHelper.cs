@@ -390,7 +390,7 @@ namespace Brivatra.APIValidation
                         {
                             PDOElement param = null;
                             PDOElement paramVal1 = null;
-                            SelvaDex.PDOData headerData = UsbPDHelper.GetHeaderDetails((UInt32)initPdMsg.Header, initPdMsg.sopType, initPdMsg.msgType);
+                            SelvaDex.PDOData headerData = UsbPDHelper.GetHeaderDetails(initPdMsg.Header, initPdMsg.sopType, initPdMsg.msgType);
                             UsbPDHelper.TryGetHeaderMsgElement(headerData, PDOEnum.MSG_EXTENDED, out param);
                             if (param.ParamValue != 0)
                             {
