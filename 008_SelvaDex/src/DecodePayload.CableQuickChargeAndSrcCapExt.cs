@@ -614,9 +614,9 @@ namespace SelvaDex
                 // Multi-byte fields are little-endian, with the lowest index as the low byte.
                 // Example: bytes 0x34, 0x12 give VID 0x1234. XID takes bytes 4–7 in the same
                 // order.
-                uint VID = ((uint)pdoList[1] << 8) | ((uint)pdoList[0]);
-                uint PID = ((uint)pdoList[3] << 8) | ((uint)pdoList[2]);
-                uint XID = ((uint)pdoList[7] << 24) | ((uint)pdoList[6] << 16) | ((uint)pdoList[5] << 8) | ((uint)pdoList[4]);
+                uint VID = ((uint)pdoList[1] << 8) | pdoList[0];
+                uint PID = ((uint)pdoList[3] << 8) | pdoList[2];
+                uint XID = ((uint)pdoList[7] << 24) | ((uint)pdoList[6] << 16) | ((uint)pdoList[5] << 8) | pdoList[4];
                 string Index_VID = "[1:0]";
                 string Index_PID = "[3:2]";
                 string Index_XID = "[7:4]";
@@ -719,9 +719,9 @@ namespace SelvaDex
 
                 r1.ElementList.Add(PETouchCurr);
                 // PeakCurrent  connversion
-                uint PeakCurrent1 = ((uint)pdoList[15] << 8) | (uint)pdoList[14];
-                uint PeakCurrent2 = ((uint)pdoList[17] << 8) | ((uint)pdoList[16]);
-                uint PeakCurrent3 = ((uint)pdoList[19] << 8) | ((uint)pdoList[18]);
+                uint PeakCurrent1 = ((uint)pdoList[15] << 8) | pdoList[14];
+                uint PeakCurrent2 = ((uint)pdoList[17] << 8) | pdoList[16];
+                uint PeakCurrent3 = ((uint)pdoList[19] << 8) | pdoList[18];
                 string Index_PeakCurrent123 = "[15:14]";
                 string Index_PeakCurrent222 = "[17:16]";
                 string Index_PeakCurrent333 = "[19:18]";

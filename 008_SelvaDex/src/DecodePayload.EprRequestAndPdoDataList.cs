@@ -365,13 +365,13 @@ namespace SelvaDex
                     uint vdmHdr = 0;
                     for (int b = 0; b < 4 && b < pdoList.Count; b++)
                         vdmHdr |= (uint)pdoList[b] << (8 * b);
-                    uint vdm_Type = (uint)((vdmHdr >> 15) & 0x1);
+                    uint vdm_Type = (vdmHdr >> 15) & 0x1;
 
                     //this message valid unStructured VDM
                     if (vdm_Type == 0)
                     {
-                        uint vendor_ID = (uint)((vdmHdr >> 16) & 0xFFFF);
-                        uint vendor_Use = (uint)(vdmHdr >> 0) & 0x7FFF;
+                        uint vendor_ID = (vdmHdr >> 16) & 0xFFFF;
+                        uint vendor_Use = (vdmHdr >> 0) & 0x7FFF;
                         //--------------------------------- VDM Header Decode
                         string Vendor_ID_BitPos = "[31:16]";
                         string VDM_Type_BitPos = "[15]";

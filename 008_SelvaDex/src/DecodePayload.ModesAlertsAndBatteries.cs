@@ -675,7 +675,7 @@ namespace SelvaDex
                     string batStatus4Val = "[7:0]";
 
                     //***
-                    double batCap = (double)batStatus1 * 0.1;
+                    double batCap = batStatus1 * 0.1;
                     string batInfo = "";
                     // 0xFFFF in the upper half means the state of charge is unknown; the scaled
                     // value is still stored, e.g. 0xFFFF * 0.1 = 6553.5.
@@ -710,15 +710,15 @@ namespace SelvaDex
                     string batStatVal = "[7:4]";
 
                     //***
-                    PDOElement batInfoElement = new PDOElement(PDOEnum.BatteryInfo, batStatus23, (double)batStatus23, "", batStatus23Val);
-                    batInfoElement.SubElementList.Add(new PDOElement(PDOEnum.Invalid_Battery_ref, invalidBatRef, (double)invalidBatRef, invalidRef, invalidBatRefVal));
-                    batInfoElement.SubElementList.Add(new PDOElement(PDOEnum.Battery_is_Present, presentBat, (double)presentBat, presentBatInfo, presentBatVal));
-                    batInfoElement.SubElementList.Add(new PDOElement(PDOEnum.Battery_Status_Ref, batInfoVal, (double)batInfoVal, batDispInfo, batInfo1Val));                    
-                    batInfoElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, batStat, (double)batStat, "", batStatVal));
+                    PDOElement batInfoElement = new PDOElement(PDOEnum.BatteryInfo, batStatus23, batStatus23, "", batStatus23Val);
+                    batInfoElement.SubElementList.Add(new PDOElement(PDOEnum.Invalid_Battery_ref, invalidBatRef, invalidBatRef, invalidRef, invalidBatRefVal));
+                    batInfoElement.SubElementList.Add(new PDOElement(PDOEnum.Battery_is_Present, presentBat, presentBat, presentBatInfo, presentBatVal));
+                    batInfoElement.SubElementList.Add(new PDOElement(PDOEnum.Battery_Status_Ref, batInfoVal, batInfoVal, batDispInfo, batInfo1Val));                    
+                    batInfoElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, batStat, batStat, "", batStatVal));
 
                     pdoData.ElementList.Add(new PDOElement(PDOEnum.Battery_Preset_Capacity, batStatus1, batCap, batInfo, batStatus1Val));
                     pdoData.ElementList.Add(batInfoElement);
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, batStatus4, (double)batStatus4, "", batStatus4Val));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, batStatus4, batStatus4, "", batStatus4Val));
                     pdoDataList.Add(pdoData);
                     
 
@@ -799,26 +799,26 @@ namespace SelvaDex
 
 
                     //*****
-                    PDOElement typeofAlterElement = new PDOElement(PDOEnum.Type_of_Alert, alertType, (double)alertType, alertTypeStr, alertTypeVal);
+                    PDOElement typeofAlterElement = new PDOElement(PDOEnum.Type_of_Alert, alertType, alertType, alertTypeStr, alertTypeVal);
 
-                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, reserved1, (double)reserved1, "", reserved1Val));
-                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.Battery_Status_Change, batStatusChange, (double)batStatusChange, "", batStatusChangeVal));
-                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.OCP_Event, overCurrent, (double)overCurrent, "", overCurrentVal));
-                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.OTP_Event, overTemp, (double)overTemp, "", overTempVal));
-                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.Operating_Condition, opCondChange, (double)opCondChange, "", opCondChangeVal));
-                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.Source_Inputs, srcInpChange, (double)srcInpChange, "", srcInpChangeVal));
-                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.OVP_Event, overVolt, (double)overVolt, "", overVoltVal));
-                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.Extended_Alert_Event, extAlert, (double)extAlert, "", extAlertVal));
+                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.Reserved, reserved1, reserved1, "", reserved1Val));
+                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.Battery_Status_Change, batStatusChange, batStatusChange, "", batStatusChangeVal));
+                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.OCP_Event, overCurrent, overCurrent, "", overCurrentVal));
+                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.OTP_Event, overTemp, overTemp, "", overTempVal));
+                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.Operating_Condition, opCondChange, opCondChange, "", opCondChangeVal));
+                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.Source_Inputs, srcInpChange, srcInpChange, "", srcInpChangeVal));
+                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.OVP_Event, overVolt, overVolt, "", overVoltVal));
+                    typeofAlterElement.SubElementList.Add(new PDOElement(PDOEnum.Extended_Alert_Event, extAlert, extAlert, "", extAlertVal));
 
 
                     pdoData.ElementList.Add(typeofAlterElement);
                     // The numeric value shown is the 1-based battery position from
                     // GetBatteriesBitField, e.g. mask 0x4 shows 3; the text gives the battery
                     // name, e.g. "Battery 2".
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Fixed_Batteries, battType1, (double)GetBatteriesBitField(battType1), GetBatteryDescription(battType1, PDOEnum.Fixed_Batteries), battType1Val));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Hot_Swap_Batteries, battType2, (double)GetBatteriesBitField(battType2), GetBatteryDescription(battType2, PDOEnum.Hot_Swap_Batteries), battType2Val));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reservedVal, (double)reservedVal, "", reservedValSubstr));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Extended_Alert_Event_Type, extAlertType, (double)extAlertType, "", extAlertTypeVal));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Fixed_Batteries, battType1, GetBatteriesBitField(battType1), GetBatteryDescription(battType1, PDOEnum.Fixed_Batteries), battType1Val));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Hot_Swap_Batteries, battType2, GetBatteriesBitField(battType2), GetBatteryDescription(battType2, PDOEnum.Hot_Swap_Batteries), battType2Val));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reservedVal, reservedVal, "", reservedValSubstr));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Extended_Alert_Event_Type, extAlertType, extAlertType, "", extAlertTypeVal));
                     pdoDataList.Add(pdoData);
                 }
 
@@ -856,9 +856,9 @@ namespace SelvaDex
 
                     // Both bytes use the same Country_Code enum, so they can be told apart only by
                     // their bit-range label.
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Country_Code, country_code_1_2, (double)country_code_1_2, "", country_code_1_2_Val));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Country_Code, country_code_3, (double)country_code_3, "", country_code_3_Val));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reservedVal, (double)reservedVal, "", reservedValSubstr));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Country_Code, country_code_1_2, country_code_1_2, "", country_code_1_2_Val));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Country_Code, country_code_3, country_code_3, "", country_code_3_Val));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reservedVal, reservedVal, "", reservedValSubstr));
                     pdoDataList.Add(pdoData);
 
                 }
@@ -925,22 +925,22 @@ namespace SelvaDex
                     string reservedValSubstr = "[12:0]";
                     uint reservedVal = (pdoList[0]) & 0x1fff;
                     //***
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reserved1, (double)reserved1, "", reservedVal1));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reserved1, reserved1, "", reservedVal1));
                     // The lookup helpers may return null, and null is replaced by an empty string
                     // so every element has text.
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.USB_Mode, usbMode, (double)usbMode, USBMode(usbMode) ?? "", usbModeVal));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reserved2, (double)reserved2, "", reservedVal2));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.USB4_DRD, usbDRD, (double)usbDRD, "", usbDRDVal));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.USB3_DRD, usbDRD3, (double)usbDRD3, "", usbDRD3Val));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reserved3, (double)reserved3, "", reservedVal3));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Cable_Speed, cableSpeed, (double)cableSpeed, CableSpeed(cableSpeed) ?? "", cableSpeedVal));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Cable_Type, cableType, (double)cableType, CableType(cableType) ?? "", cableTypeVal));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.USB_Mode, usbMode, usbMode, USBMode(usbMode) ?? "", usbModeVal));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reserved2, reserved2, "", reservedVal2));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.USB4_DRD, usbDRD, usbDRD, "", usbDRDVal));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.USB3_DRD, usbDRD3, usbDRD3, "", usbDRD3Val));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reserved3, reserved3, "", reservedVal3));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Cable_Speed, cableSpeed, cableSpeed, CableSpeed(cableSpeed) ?? "", cableSpeedVal));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Cable_Type, cableType, cableType, CableType(cableType) ?? "", cableTypeVal));
                     pdoData.ElementList.Add(new PDOElement(PDOEnum.Cable_Current, cableCorri, (double)(double)cableCorri, CableCurrent(cableCorri) ?? "", cableCorriVal));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.PCIe_Support, pcieSupport, (double)pcieSupport, "", pcieSupportVal));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.DP_Support, dpSupport, (double)dpSupport, "", dpSupportVal));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.TBT_Support, tbtSupport, (double)tbtSupport, "", tbtSupportVal));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Host_Support, hostSupport, (double)hostSupport, "", hostSupportVal));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reservedVal, (double)reservedVal, "", reservedValSubstr));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.PCIe_Support, pcieSupport, pcieSupport, "", pcieSupportVal));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.DP_Support, dpSupport, dpSupport, "", dpSupportVal));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.TBT_Support, tbtSupport, tbtSupport, "", tbtSupportVal));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Host_Support, hostSupport, hostSupport, "", hostSupportVal));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reservedVal, reservedVal, "", reservedValSubstr));
                     pdoDataList.Add(pdoData);
                 }
 
@@ -982,11 +982,11 @@ namespace SelvaDex
                     string usb_pd_version_minor_Val = "[19:16]";
                     string reserved_Value = "[15:0]";
 
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Revision_Major, usb_pd_revision_major, (double)usb_pd_revision_major, "", usb_pd_revision_major_Val));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Revison_Minor, usb_pd_revision_minor, (double)usb_pd_revision_minor, "", usb_pd_revision_minor_Val));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Version_Major, usb_pd_version_major, (double)usb_pd_version_major, "", usb_pd_version_major_Val));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Version_Minor, usb_pd_version_minor, (double)usb_pd_version_minor, "", usb_pd_version_minor_Val));
-                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reserved, (double)reserved, "", reserved_Value));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Revision_Major, usb_pd_revision_major, usb_pd_revision_major, "", usb_pd_revision_major_Val));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Revison_Minor, usb_pd_revision_minor, usb_pd_revision_minor, "", usb_pd_revision_minor_Val));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Version_Major, usb_pd_version_major, usb_pd_version_major, "", usb_pd_version_major_Val));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Version_Minor, usb_pd_version_minor, usb_pd_version_minor, "", usb_pd_version_minor_Val));
+                    pdoData.ElementList.Add(new PDOElement(PDOEnum.Reserved, reserved, reserved, "", reserved_Value));
 
                     pdoDataList.Add(pdoData);
                 }

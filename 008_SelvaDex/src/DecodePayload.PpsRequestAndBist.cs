@@ -23,7 +23,7 @@ namespace SelvaDex
                 // Bits 29:28 choose the APDO layout. A value of 1 takes the EPR AVS layout and 2
                 // takes the SPR AVS layout. Every other value reaches the last branch and is
                 // decoded with the PPS layout.
-                UInt32 PPSAPDOType = (UInt32)((uiListdata >> 28) & 0x3);
+                UInt32 PPSAPDOType = (uiListdata >> 28) & 0x3;
                 if (PPSAPDOType == 0x11)
                 {
                     data.ElementList.Add(new PDOElement(PDOEnum.Reserved, uiListdata, 0, "", ""));
@@ -152,7 +152,7 @@ namespace SelvaDex
             bool bRet = false;
             try
             {
-                UInt32 PPSAPDOType = (UInt32)((uiListdata >> 28) & 0x3);
+                UInt32 PPSAPDOType = (uiListdata >> 28) & 0x3;
                 // Bits 29:28 choose the sink APDO layout. A value of 1 takes the EPR AVS layout
                 // and 2 takes the SPR AVS layout. All other values take the PPS layout in the last
                 // branch.

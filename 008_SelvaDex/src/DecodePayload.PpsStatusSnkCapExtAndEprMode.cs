@@ -49,7 +49,7 @@ namespace SelvaDex
                 pDOData.ElementList.Add(ele);
 
                 // Current is one byte in steps of 0.05. For example, raw 60 gives 3.0.
-                uint Output_CurrentRaw = (uint)(pdoList[2]);
+                uint Output_CurrentRaw = pdoList[2];
                 string Bytes2 = "[2]";
                 double Output_Current = Output_CurrentRaw * 0.05;
                 string Ocdesc = "";
@@ -61,7 +61,7 @@ namespace SelvaDex
                 ele1.SubElementList.Add(new PDOElement(PDOEnum.Output_Current, Output_CurrentRaw, Output_Current, Ocdesc));
                 pDOData.ElementList.Add(ele1);
 
-                uint Real_time_Flags = (uint)pdoList[3];
+                uint Real_time_Flags = pdoList[3];
                 string Bytes3 = "[3]";
                 // Bit 0 of the flags byte is not decoded. Temperature is bits 2:1, the operating
                 // mode is bit 3, and the reserved field is bits 7:4.
@@ -87,10 +87,10 @@ namespace SelvaDex
 
                 // The parent element keeps the whole flags byte, and the sub-elements hold the
                 // split fields. Readers of this element rely on that layout.
-                PDOElement ele2 = new PDOElement(PDOEnum.Real_time_Flags, Real_time_Flags, (double)Real_time_Flags, "", Bytes3);
-                ele2.SubElementList.Add(new PDOElement(PDOEnum.Temperature, TemperatureIndiRaw, (double)TemperatureIndiRaw, Tdesc));
-                ele2.SubElementList.Add(new PDOElement(PDOEnum.Operating_Mode_Flag, Operating_Mode_FlagRaw, (double)Operating_Mode_FlagRaw, Odesc));
-                ele2.SubElementList.Add(new PDOElement(PDOEnum.Reserved, ReservedBytes, (double)ReservedBytes, Rdesc));
+                PDOElement ele2 = new PDOElement(PDOEnum.Real_time_Flags, Real_time_Flags, Real_time_Flags, "", Bytes3);
+                ele2.SubElementList.Add(new PDOElement(PDOEnum.Temperature, TemperatureIndiRaw, TemperatureIndiRaw, Tdesc));
+                ele2.SubElementList.Add(new PDOElement(PDOEnum.Operating_Mode_Flag, Operating_Mode_FlagRaw, Operating_Mode_FlagRaw, Odesc));
+                ele2.SubElementList.Add(new PDOElement(PDOEnum.Reserved, ReservedBytes, ReservedBytes, Rdesc));
                 pDOData.ElementList.Add(ele2);
 
 
@@ -152,10 +152,10 @@ namespace SelvaDex
                 }
                 // Byte 0 is labelled as a length. Every byte after it is listed as one
                 // country-code byte, in order.
-                pDOData.ElementList.Add(new PDOElement(PDOEnum.Length, (uint)pdoList[0], pdoList[0]));
+                pDOData.ElementList.Add(new PDOElement(PDOEnum.Length, pdoList[0], pdoList[0]));
                 for (int i = 1; i < pdoList.Count; i++)
                 {
-                    pDOData.ElementList.Add(new PDOElement(PDOEnum.Country_Code, (uint)pdoList[i], pdoList[i]));
+                    pDOData.ElementList.Add(new PDOElement(PDOEnum.Country_Code, pdoList[i], pdoList[i]));
 
                 }
 
@@ -182,7 +182,7 @@ namespace SelvaDex
                 // split into sub-fields here.
                 for (int i = 0; i < pdoList.Count; i++)
                 {
-                    pDOData.ElementList.Add(new PDOElement(PDOEnum.Country_Code, (uint)pdoList[i], pdoList[i]));
+                    pDOData.ElementList.Add(new PDOElement(PDOEnum.Country_Code, pdoList[i], pdoList[i]));
 
                 }
 
@@ -253,10 +253,10 @@ namespace SelvaDex
                 // Bits 6:2 are taken as reserved. Bit 7 is not part of either sub-field.
                 uint Sink_Load_Step_ReservedRaw = ((Sink_Load_Step_load_step >> 2) & 0b11111);
 
-                PDOElement Ele_0 = new PDOElement(PDOEnum.Load_Step, Sink_Load_Step_load_step, (double)Sink_Load_Step_load_step, "", Bytes_10, 0x8);
-                Ele_0.SubElementList.Add(new PDOElement(PDOEnum.Load_Step, Sink_Load_Step_load_stepRaw, (double)Sink_Load_Step_load_stepRaw,
+                PDOElement Ele_0 = new PDOElement(PDOEnum.Load_Step, Sink_Load_Step_load_step, Sink_Load_Step_load_step, "", Bytes_10, 0x8);
+                Ele_0.SubElementList.Add(new PDOElement(PDOEnum.Load_Step, Sink_Load_Step_load_stepRaw, Sink_Load_Step_load_stepRaw,
                     Sink_Load_Step_load_stepDesc, "", 0x2));
-                Ele_0.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Sink_Load_Step_ReservedRaw,(double) Sink_Load_Step_ReservedRaw,
+                Ele_0.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Sink_Load_Step_ReservedRaw,Sink_Load_Step_ReservedRaw,
                     Sink_Load_Step_ReservedDesc, "", 0x6));
                 pDOData.ElementList.Add(Ele_0);
 
@@ -323,18 +323,18 @@ namespace SelvaDex
                 if (Sink_Compliance_Mask_ReportingPS2 == 0x01)
                     Sink_Compliance_Mask_ReportingPS2Desc = "; PS2Complaint(Set)";
                 PDOElement Ele_2 = new PDOElement(PDOEnum.Compliance, Sink_Compliance_Mask_Reporting, Sink_Compliance_Mask_Reporting, "", Bytes_14, 0x0);
-                Ele_2.SubElementList.Add(new PDOElement(PDOEnum.LPS, Sink_Compliance_Mask_ReportingLPS, (double)Sink_Compliance_Mask_ReportingLPS,
+                Ele_2.SubElementList.Add(new PDOElement(PDOEnum.LPS, Sink_Compliance_Mask_ReportingLPS, Sink_Compliance_Mask_ReportingLPS,
                     Sink_Compliance_Mask_ReportingLPSdesc, "", 0x0));
-                Ele_2.SubElementList.Add(new PDOElement(PDOEnum.PS1, Sink_Compliance_Mask_ReportingPS1, (double)Sink_Compliance_Mask_ReportingPS1,
+                Ele_2.SubElementList.Add(new PDOElement(PDOEnum.PS1, Sink_Compliance_Mask_ReportingPS1, Sink_Compliance_Mask_ReportingPS1,
                     Sink_Compliance_Mask_ReportingPS1Desc, "", 0x0));
-                Ele_2.SubElementList.Add(new PDOElement(PDOEnum.PS2, Sink_Compliance_Mask_ReportingPS2, (double)Sink_Compliance_Mask_ReportingPS2,
+                Ele_2.SubElementList.Add(new PDOElement(PDOEnum.PS2, Sink_Compliance_Mask_ReportingPS2, Sink_Compliance_Mask_ReportingPS2,
                     Sink_Compliance_Mask_ReportingPS2Desc, "", 0x0));
-                Ele_2.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Sink_Compliance_Mask_ReportingReservedBytes,(double) Sink_Compliance_Mask_ReportingReservedBytes,
+                Ele_2.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Sink_Compliance_Mask_ReportingReservedBytes,Sink_Compliance_Mask_ReportingReservedBytes,
                    "Reserved Bytes", "", 0x0));
 
                 pDOData.ElementList.Add(Ele_2);
 
-                uint Touch_TempRaw = (uint)pdoList[15];
+                uint Touch_TempRaw = pdoList[15];
                 string Bytes_15 = "[15]";
                 string State11 = "Reserved";
                 // Values from 4 to 255 keep "Reserved". Touch_TempDesc is built but not attached
@@ -348,10 +348,10 @@ namespace SelvaDex
                 if (Touch_TempRaw == 0x03)
                     State11 = "TS2";
                 string Touch_TempDesc = "TT:Temp("+State11+")";
-                pDOData.ElementList.Add(new PDOElement(PDOEnum.Touch_Temp, Touch_TempRaw, (double)Touch_TempRaw,
+                pDOData.ElementList.Add(new PDOElement(PDOEnum.Touch_Temp, Touch_TempRaw, Touch_TempRaw,
                     "",Bytes_15));
 
-                uint Battery_Information = (uint)pdoList[16];
+                uint Battery_Information = pdoList[16];
                 string Bytes_16 = "[16]";
                 // The high nibble counts hot-swappable batteries and the low nibble counts fixed
                 // batteries.
@@ -360,10 +360,10 @@ namespace SelvaDex
                 string HotSwup = "HS:(" + Battery_InfoHotSwap.ToString() + ")";
                 string Fixed = "FB:(" + Battery_InfoFixed.ToString() + ")";
 
-                PDOElement Ele_3 = new PDOElement(PDOEnum.BatteryInfo, Battery_Information, (double)Battery_Information, "", Bytes_16);
-                Ele_3.SubElementList.Add(new PDOElement(PDOEnum.Hot_Swap_Batteries, Battery_InfoHotSwap, (double)Battery_InfoHotSwap,
+                PDOElement Ele_3 = new PDOElement(PDOEnum.BatteryInfo, Battery_Information, Battery_Information, "", Bytes_16);
+                Ele_3.SubElementList.Add(new PDOElement(PDOEnum.Hot_Swap_Batteries, Battery_InfoHotSwap, Battery_InfoHotSwap,
                     HotSwup));
-                Ele_3.SubElementList.Add(new PDOElement(PDOEnum.Fixed_Batteries, Battery_InfoFixed, (double)Battery_InfoFixed,
+                Ele_3.SubElementList.Add(new PDOElement(PDOEnum.Fixed_Batteries, Battery_InfoFixed, Battery_InfoFixed,
                     Fixed));
                 pDOData.ElementList.Add(Ele_3);
 
@@ -400,20 +400,20 @@ namespace SelvaDex
                 if (SinkModesAVS_Spported == 0x1)
                     Desc6 = "AVS Supported";
 
-                PDOElement Ele_5 = new PDOElement(PDOEnum.SinkModes, SinkModes, (double)SinkModes, "", Bytes18);
-                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.PPS_Charging_Sup, SinkModesPPSCharg, (double)SinkModesPPSCharg,
+                PDOElement Ele_5 = new PDOElement(PDOEnum.SinkModes, SinkModes, SinkModes, "", Bytes18);
+                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.PPS_Charging_Sup, SinkModesPPSCharg, SinkModesPPSCharg,
                     Desc1));
-                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.VBus_Powered, SinkModesVBusPowered, (double)SinkModesVBusPowered,
+                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.VBus_Powered, SinkModesVBusPowered, SinkModesVBusPowered,
                     Desc2));
-                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.Ac_Supply_Powered, SinkModesACSuppPowered, (double)SinkModesACSuppPowered,
+                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.Ac_Supply_Powered, SinkModesACSuppPowered, SinkModesACSuppPowered,
                     Desc3));
-                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.Battery_Powered, SinkModesBatteryPowered, (double)SinkModesBatteryPowered,
+                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.Battery_Powered, SinkModesBatteryPowered, SinkModesBatteryPowered,
                     Desc4));
-                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.Battery_Ess_Unlimited, SinkModesBatteryEss, (double)SinkModesBatteryEss,
+                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.Battery_Ess_Unlimited, SinkModesBatteryEss, SinkModesBatteryEss,
                     Desc5));
-                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.AVS_Supported, SinkModesAVS_Spported, (double)SinkModesAVS_Spported,
+                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.AVS_Supported, SinkModesAVS_Spported, SinkModesAVS_Spported,
                     Desc6));
-                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.Reserved, SinkModesReservedBytes, (double)SinkModesReservedBytes,
+                Ele_5.SubElementList.Add(new PDOElement(PDOEnum.Reserved, SinkModesReservedBytes, SinkModesReservedBytes,
                    "Reserved Bytes", "", 0x0));
                 pDOData.ElementList.Add(Ele_5);
 
@@ -424,10 +424,10 @@ namespace SelvaDex
                 uint Sink_Min_PDP_MinimumRaw = Sink_Min_PDP_Minimum_PDP & 0x7f;
                 uint Sink_Min_PDP_MinimumReserved = (Sink_Min_PDP_Minimum_PDP >> 7) & 0b1;
 
-                PDOElement Ele_6 = new PDOElement(PDOEnum.Snk_Min_PDP, Sink_Min_PDP_Minimum_PDP,(double) Sink_Min_PDP_Minimum_PDP, "", Bytes_18);
-                Ele_6.SubElementList.Add(new PDOElement(PDOEnum.Snk_Min_PDP, Sink_Min_PDP_MinimumRaw, (double)Sink_Min_PDP_MinimumRaw));
+                PDOElement Ele_6 = new PDOElement(PDOEnum.Snk_Min_PDP, Sink_Min_PDP_Minimum_PDP,Sink_Min_PDP_Minimum_PDP, "", Bytes_18);
+                Ele_6.SubElementList.Add(new PDOElement(PDOEnum.Snk_Min_PDP, Sink_Min_PDP_MinimumRaw, Sink_Min_PDP_MinimumRaw));
 
-                Ele_6.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Sink_Min_PDP_MinimumReserved, (double)Sink_Min_PDP_MinimumReserved));
+                Ele_6.SubElementList.Add(new PDOElement(PDOEnum.Reserved, Sink_Min_PDP_MinimumReserved, Sink_Min_PDP_MinimumReserved));
                 pDOData.ElementList.Add(Ele_6);
 
                 // SinkOperating PDP
@@ -543,7 +543,7 @@ namespace SelvaDex
 
                     if (tempEnum != PDOEnum.Reserved)
                     {
-                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Action, action, (double)action, tempEnum.DeclaredName(), bytesAction));
+                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Action, action, action, tempEnum.DeclaredName(), bytesAction));
                     }
                     else
                     {
@@ -589,12 +589,12 @@ namespace SelvaDex
                     {
 
                         //Here rdo position contains power data object
-                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Data, rdoPosition, (double)rdoPosition, "EPR Sink Operational PDP", bytesRdo));
+                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Data, rdoPosition, rdoPosition, "EPR Sink Operational PDP", bytesRdo));
                     }
                     else if (tempEnum == PDOEnum.EnterFailed)
                     {
                         string temp = tempEnum.DeclaredName() + " - " + message;
-                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Data, rdoPosition, (double)rdoPosition, temp, bytesRdo));
+                        pdoData.ElementList.Add(new PDOElement(PDOEnum.Data, rdoPosition, rdoPosition, temp, bytesRdo));
                     }
                     else
                     {

@@ -147,10 +147,10 @@ namespace SelvaDex
                             // added from the low bits up to bit 31.
                             string str_vdmHdr = str_Vdm_Cmd + ";" + str_cmd_type + "; " + UsbPDHelper.GetHexString(pdoList[0], 32);
                             pd1.PdoDesc = str_vdmHdr;
-                            pd1.ElementList.Add(new PDOElement(PDOEnum.Command, VDM_cmd, (double)VDM_cmd, str_Vdm_Cmd, bit40_VDM_cmd, 0));
-                            pd1.ElementList.Add(new PDOElement(PDOEnum.Reserved, Cmd, (double)Cmd, "", bit5Res, 0));
-                            pd1.ElementList.Add(new PDOElement(PDOEnum.Command_Type, CmdType, (double)CmdType, str_cmd_type, bits76_Cmd_Type, 0));
-                            pd1.ElementList.Add(new PDOElement(PDOEnum.Object_Position, ObjPos_CAB, (double)ObjPos_CAB, "", bits10_8_ObjPos, 0));
+                            pd1.ElementList.Add(new PDOElement(PDOEnum.Command, VDM_cmd, VDM_cmd, str_Vdm_Cmd, bit40_VDM_cmd, 0));
+                            pd1.ElementList.Add(new PDOElement(PDOEnum.Reserved, Cmd, Cmd, "", bit5Res, 0));
+                            pd1.ElementList.Add(new PDOElement(PDOEnum.Command_Type, CmdType, CmdType, str_cmd_type, bits76_Cmd_Type, 0));
+                            pd1.ElementList.Add(new PDOElement(PDOEnum.Object_Position, ObjPos_CAB, ObjPos_CAB, "", bits10_8_ObjPos, 0));
                             // Revision 1 labels bits [12:11] Reserved. Revision 2 and any other
                             // value label them Command Version.
                             switch (specRev)
@@ -447,7 +447,7 @@ namespace SelvaDex
             PDOData pd = new PDOData("");
             pd.PdoRawData = pdoList[i];
             pd.PdoDesc = "Unknown: " + UsbPDHelper.GetHexString(pdoList[i], 32);
-            pd.ElementList.Add(new PDOElement(PDOEnum.Unknown, pdoList[i], (double)pdoList[i], "0x00", "[0:31]", 0));
+            pd.ElementList.Add(new PDOElement(PDOEnum.Unknown, pdoList[i], pdoList[i], "0x00", "[0:31]", 0));
             retList.Add(pd);
         }
 

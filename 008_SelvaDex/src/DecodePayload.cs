@@ -571,7 +571,7 @@ namespace SelvaDex
                         double vv = V * 50.00 / 1000;
                         double maxvv = MaxV * 50.00 / 1000;
                         // The power field counts 250 mW steps. For example, 200 gives 50 W.
-                        double maxpwr = (double)MaxI * 250.00 / 1000;
+                        double maxpwr = MaxI * 250.00 / 1000;
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Max_Power, MaxI, maxpwr, DecValuetoString(maxpwr, "W"), strMaxI, 10));
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Max_Voltage, V, vv, DecValuetoString(vv, "V"), strV, 10));
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Min_Voltage, MaxV, maxvv, DecValuetoString(maxvv, "V"), strMaxV, 10));
@@ -736,7 +736,7 @@ namespace SelvaDex
                         double maxVV = MaxV * 50.00 / 1000;
                         double minVV = MinV * 50.00 / 1000;
                         // The power field counts 250 mW steps. For example, 60 gives 15 W.
-                        double maxPP = (double)MaxP * 250.00 / 1000;
+                        double maxPP = MaxP * 250.00 / 1000;
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Max_Voltage, MaxV, maxVV, DecValuetoString(maxVV, "V"), strMaxV, 0));
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Min_Voltage, MinV, minVV, DecValuetoString(minVV, "V"), strMinV, 0));
                         descPdoData.ElementList.Add(new PDOElement(PDOEnum.Max_Power, MaxP, maxPP, DecValuetoString(maxPP, "W"), strMaxP, 0));
@@ -751,7 +751,7 @@ namespace SelvaDex
                         double maxV = MaxV * 50.00 / 1000;
                         double minV = MinV * 50.00 / 1000;
                         // The current counts 10 mA steps. For example, 300 gives 3 A.
-                        double maxI = (double)MaxI * 10.00 / 1000;
+                        double maxI = MaxI * 10.00 / 1000;
 
                         string strMaxV = "[29:20]";
                         string strMinV = "[19:10]";
