@@ -62,7 +62,7 @@ namespace DPAuxDecoder.Decoder
                         // from the last request. With no earlier request the address is left
                         // unchanged.
                         if (HelperObj.TransactRef != null)
-                            auxPacket.UpdateAddress((int)HelperObj.TransactRef.CurrentAddress);
+                            auxPacket.UpdateAddress(HelperObj.TransactRef.CurrentAddress);
                     }
                     dynamic addressMappingObject = null;
                     if (auxPacket.TransactType == Enums.TransactionType.NATIVE)

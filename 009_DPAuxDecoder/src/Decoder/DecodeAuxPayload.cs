@@ -202,7 +202,7 @@ namespace DPAuxDecoder.Decoder
                         // Mask of FieldLength low bits. Example: length 3, shift 4 on byte 0xB5
                         // gives (0xB5 >> 4) & 0x7 = 3.
                         int bitMask = HelperObj.GetNumberofBits(FieldLength);
-                        int subfieldValue = (int)(CurrentByte >> shifter) & bitMask;
+                        int subfieldValue = (CurrentByte >> shifter) & bitMask;
                         /*Would be cleaner, if combobox values are stored as decimal. But GUI team likes to see the hex values.*/
                         Enums.DPCDSubFields subFldName;
                         if (!Enum.TryParse(selectedRow.SubFields[iter].SubFldNameManip, out subFldName))
