@@ -178,7 +178,7 @@ namespace USB_PDModule
                 DataContractSerializer serializer = new DataContractSerializer(typeof(BrivatraCaptureData));
                 Object passedData;
                 using (FileStream fileStream = File.Open(captureFilePath, FileMode.Open))
-                    passedData = (Object)serializer.ReadObject(fileStream);
+                    passedData = serializer.ReadObject(fileStream);
                 if (passedData != null)
                     serializationobject = (BrivatraCaptureData)passedData;
             }

@@ -52,15 +52,15 @@ namespace USB_PDModule
                         List<uint> lstSVIDs = new List<uint>() { 0xFF01, 0x0 };
                         objTester.Configure_SVID_Response_UFP(lstSVIDs);
 
-                        objTester.ConfigureDpAltModeVDM_DiscovMode_Response((uint)0xff01, 3, 1, 0, 1, 0x3f, 0x1f, 0);
+                        objTester.ConfigureDpAltModeVDM_DiscovMode_Response(0xff01, 3, 1, 0, 1, 0x3f, 0x1f, 0);
 
                         objTester.ConfigureDpAltModeVDM_Enter_Mode_Resp(0xff01);
 
                         objTester.ConfigureDpAltModeVDM_TesterSinkMode_DPSWConfig(true, true, true, true);
 
-                        objTester.ConfigureDpAltModeStatus_Response_UFP((uint)0xff01, 0x0, 0, 1, 0x0, 0, 0, 0, 0);
+                        objTester.ConfigureDpAltModeStatus_Response_UFP(0xff01, 0x0, 0, 1, 0x0, 0, 0, 0, 0);
 
-                        objTester.ConfigureDpAltModeAttention((uint)0xff01, 0x2, 0, 1, 0, 0, 0, 1, 0x0, true, true);
+                        objTester.ConfigureDpAltModeAttention(0xff01, 0x2, 0, 1, 0, 0, 0, 1, 0x0, true, true);
 
                         // A false return means no PD contract was reached. The DP checks are then
                         // skipped and the test is marked FAIL.
@@ -198,9 +198,9 @@ namespace USB_PDModule
                         List<uint> lstSVIDs = new List<uint>() { 0xFF01, 0x0 };
                         objTester.Configure_SVID_Response_UFP(lstSVIDs);
 
-                        objTester.ConfigureDpAltModeVDM_DiscovMode_Response((uint)0xff01, 3, 1, 0, 1, 0x3f, 0x1f, 0);
+                        objTester.ConfigureDpAltModeVDM_DiscovMode_Response(0xff01, 3, 1, 0, 1, 0x3f, 0x1f, 0);
 
-                        objTester.ConfigureDpAltModeStatus_Response_UFP((uint)0xff01, uiVDM_DISCOV_MODE_STRUCTURE_VDOAttributes);
+                        objTester.ConfigureDpAltModeStatus_Response_UFP(0xff01, uiVDM_DISCOV_MODE_STRUCTURE_VDOAttributes);
 
                         objTester.ConfigureDpAltModeVDM_Enter_Mode_Resp(0xff01);
 
@@ -415,7 +415,7 @@ namespace USB_PDModule
                         // reconfiguration and the attach.
                         objTestComm.WaitFor(1000);
 
-                        objTester.ConfigureDpAltModeStatus_Response_UFP((uint)0xff01, 0x2, 0, 1, 0x0, 0, 0, 0x1, 0x0);
+                        objTester.ConfigureDpAltModeStatus_Response_UFP(0xff01, 0x2, 0, 1, 0x0, 0, 0, 0x1, 0x0);
                         objTestComm.WaitFor(1000);
                         bool bAttach = Simulate_PDC_Attach(testObj.TestResultObject);
                         List<PDMessage> PostContract_messages = objTestComm.m_StrmSrv.GetCCLineMsg.GetRange(objTestComm.m_PrevMsgind, objTestComm.m_StrmSrv.GetCCLineMsg.Count - objTestComm.m_PrevMsgind);

@@ -87,7 +87,7 @@ namespace USB_PDModule
                 FwMsgCfg Discover_ID_init = new FwMsgCfg(true, true, soptyp, false);
                 // Only Discover Identity gets an explicit 5000 transmit timer, which delays the
                 // first VDM after any DR_Swap. The other messages keep the default timer.
-                Discover_ID_init.TxTimer = (uint)5000;
+                Discover_ID_init.TxTimer = 5000;
                 Discover_ID_init.UpdateHeader(0x104F, 1, 1, false);
                 // VDM header word: SVID 0xFF00 in the upper 16 bits, plus 0x8001 (structured VDM,
                 // command 1). Example: 0xFF00 << 16 | 0x8001 = 0xFF008001.

@@ -210,7 +210,7 @@ namespace USB_PDModule
                 // The order of these arguments is the order the tester call expects, and every
                 // value is cast down to a byte. The seventeenth argument is always sent as the
                 // fixed value 1. A pin-assignment element that is null is sent as 0.
-                objTestComm.objTester.Set_DP_Alt_Mode_VIF_Data((byte)iDPAM_Version, (byte)iCableType, (byte)iDongleType, (byte)iUFPorDFP_State, (byte)pdRev,
+                objTestComm.objTester.Set_DP_Alt_Mode_VIF_Data((byte)iDPAM_Version, (byte)iCableType, iDongleType, (byte)iUFPorDFP_State, pdRev,
                 (byte)iMatchVDO.Value, (byte)iSWBUCable.Value, (byte)iSBU_CHRGSwap.Value, (byte)iBillboardDevCat,
                 (byte)iTBT_VDO_Support.Value, (byte)iTBT_RetimerSupport.Value, (byte)iTBT_OPtical_Support.Value, (byte)iDeviceType, (byte)iPortReceptacleType,
                 (byte)iUFPorDFPState.Value, (byte)iVDO_DP_Cap, 1, (byte)iVDO_Receptacle, (byte)iVDO_USB2, (byte)(iVDO_C_pinAssignment?.SpecVal ?? 0),(byte)(iVDO_D_pinAssignment?.SpecVal ?? 0), (byte)iVDO_DPAM_version, (byte)iSOPP_DP_Signaling,

@@ -1321,8 +1321,8 @@ namespace USB_PDModule
                                         mode_entry[4] = byt1;
                                         // The SVID goes in little-endian order. For 0xFF01, byte 5
                                         // is 0x01 and byte 6 is 0xFF.
-                                        mode_entry[5] = (byte)((uint)list_SVID_UVDM[ind] & byte.MaxValue);
-                                        mode_entry[6] = (byte)(((uint)list_SVID_UVDM[ind] >> 8) & byte.MaxValue);
+                                        mode_entry[5] = (byte)(list_SVID_UVDM[ind] & byte.MaxValue);
+                                        mode_entry[6] = (byte)((list_SVID_UVDM[ind] >> 8) & byte.MaxValue);
                                         pdCtrl.SendRuntimeCommand(VDM_CMD.INITIATOR, mode_entry, soptype);
                                         if (FWAppObj.FWHost.StopRunSequence) return lstPDPackets;
                                         System.Threading.Thread.Sleep(500);
@@ -1347,8 +1347,8 @@ namespace USB_PDModule
                                     0x01,
                                     byte.MaxValue };
                                         mode_entry[4] = byt1;
-                                        mode_entry[5] = (byte)((uint)list_SVID_UVDM[ind] & byte.MaxValue);
-                                        mode_entry[6] = (byte)(((uint)list_SVID_UVDM[ind] >> 8) & byte.MaxValue);
+                                        mode_entry[5] = (byte)(list_SVID_UVDM[ind] & byte.MaxValue);
+                                        mode_entry[6] = (byte)((list_SVID_UVDM[ind] >> 8) & byte.MaxValue);
                                         pdCtrl.SendRuntimeCommand(VDM_CMD.INITIATOR, mode_entry, soptype);
                                     }
                                 }

@@ -405,7 +405,7 @@ namespace USB_PDModule
                             // Each field check above only downgrades the result to Fail and keeps
                             // going, so every mismatch is reported. If none failed, the test ends
                             // as Info rather than Pass.
-                            if ((int)testObj.TestResultObject.TestResult != (int)AppFrameWork.TestResult.Fail)
+                            if (testObj.TestResultObject.TestResult != (int)AppFrameWork.TestResult.Fail)
                                 testObj.TestResultObject.UpdateTestResult(AppFrameWork.TestResult.Info);
                         }
                     }

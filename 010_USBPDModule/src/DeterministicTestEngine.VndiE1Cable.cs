@@ -72,7 +72,7 @@ namespace USB_PDModule
                             {
                                 isFail = true;
                                 testObj.UpdateTestResult(TestResult.FAIL);
-                                testObj.UpdateTestDesc(Convert.ToString("Insufficient VDO's of Discover Id response"));
+                                testObj.UpdateTestDesc("Insufficient VDO's of Discover Id response");
                                 return;
                             }
                             // The structured VDM version is taken from the reply's message header.
@@ -88,7 +88,7 @@ namespace USB_PDModule
                             {
                                 isFail = true;
                                 testObj.UpdateTestResult(TestResult.FAIL);
-                                testObj.UpdateTestDesc(Convert.ToString("Invalid Structured VDM version"));
+                                testObj.UpdateTestDesc("Invalid Structured VDM version");
                             }
 
                             // The second VDO holds the product type, vendor ID, modal support and
@@ -119,7 +119,7 @@ namespace USB_PDModule
                                     val = "VIF: " + cblType?.DeclaredName() + " ,PD packet: " + ((VDM_PRODUCT_Type_Cable)prdctTyp.ParamValue).DeclaredName();
                                     isFail = true;
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString("DUT's Product type mismatch with respect to VI file " + val));
+                                    testObj.UpdateTestDesc("DUT's Product type mismatch with respect to VI file " + val);
                                 }
                             }
 
@@ -131,7 +131,7 @@ namespace USB_PDModule
                                     val = "VIF: " + UVID.SpecVal.ToString() + " ,PD packet: " + usbVndID.ParamValue.ToString();
                                     isFail = true;
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString("DUT's Vendor ID mismatch with respect to VI file " + val));
+                                    testObj.UpdateTestDesc("DUT's Vendor ID mismatch with respect to VI file " + val);
                                 }
                             }
 
@@ -146,7 +146,7 @@ namespace USB_PDModule
                                     val = "VIF: " + mos?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)devModeSup.ParamValue).ToString();
                                     isFail = true;
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString("DUT's Modal Operation Supported mismatch with respect to VI file " + val));
+                                    testObj.UpdateTestDesc("DUT's Modal Operation Supported mismatch with respect to VI file " + val);
                                 }
                             }
 
@@ -158,7 +158,7 @@ namespace USB_PDModule
                                     val = "VIF: " + UsbHstCCbl?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)usbHstCap.ParamValue).ToString();
                                     isFail = true;
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString("DUT's Data capable as USB Host mismatch with respect to VI file " + val));
+                                    testObj.UpdateTestDesc("DUT's Data capable as USB Host mismatch with respect to VI file " + val);
                                 }
                             }
 
@@ -171,7 +171,7 @@ namespace USB_PDModule
                                     val = "VIF: " + UsbDevice?.DeclaredName() + " ,PD packet: " + ((UUT_IsSupported)usbDevCap.ParamValue).ToString();
                                     isFail = true;
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString("DUT's Data capable as USB device mismatch with respect to VI file " + val));
+                                    testObj.UpdateTestDesc("DUT's Data capable as USB device mismatch with respect to VI file " + val);
                                 }
                             }
 
@@ -186,7 +186,7 @@ namespace USB_PDModule
                                     val = "VIF: " + cXID.SpecVal.ToString() + " ,PD packet: " + dXID.ParamValue.ToString();
                                     isFail = true;
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString("DUT's XID mismatch with respect to VI file " + val));
+                                    testObj.UpdateTestDesc("DUT's XID mismatch with respect to VI file " + val);
                                 }
                             }
 
@@ -203,7 +203,7 @@ namespace USB_PDModule
                                     val = "VIF: " + PID.SpecVal.ToString() + " ,PD packet: " + pid.ParamValue.ToString();
                                     isFail = true;
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString("DUT's PID mismatch with respect to VI file " + val));
+                                    testObj.UpdateTestDesc("DUT's PID mismatch with respect to VI file " + val);
                                 }
                             }
                             VIFElementClass bcdDevice = (VIFElementClass)ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.bcdDevice);
@@ -214,7 +214,7 @@ namespace USB_PDModule
                                     val = "VIF: " + bcdDevice.SpecVal.ToString() + " ,PD packet: " + dcdXID.ParamValue.ToString();
                                     isFail = true;
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString("DUT's BCD ID mismatch with respect to VI file " + val));
+                                    testObj.UpdateTestDesc("DUT's BCD ID mismatch with respect to VI file " + val);
                                 }
                             }
 
@@ -234,7 +234,7 @@ namespace USB_PDModule
                                             "VIF value = " + cHWver.SpecVal.ToString() +
                                             ", PD message = " + cbHWver.ParamValue.ToString();
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString(errMsg));
+                                    testObj.UpdateTestDesc(errMsg);
                                 }
                             }
                             PDOElement cbFWver = stVdmData5.GetPDOElement(PDOEnum.Cable_FW_Version);
@@ -247,7 +247,7 @@ namespace USB_PDModule
                                             "VIF value = " + cFWver.SpecVal.ToString() +
                                             ", PD message = " + cbFWver.ParamValue.ToString();
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString(errMsg));
+                                    testObj.UpdateTestDesc(errMsg);
                                 }
                             }
                             PDOElement cbTypCCTy = stVdmData5.GetPDOElement(PDOEnum.Type_C_to_Type_A_B_C);
@@ -263,7 +263,7 @@ namespace USB_PDModule
                                             "VIF value = " + ((int)cTypCCTy).ToString() +
                                             ", PD message = " + cbTypCCTy.ParamValue.ToString();
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString(errMsg));
+                                    testObj.UpdateTestDesc(errMsg);
                                 }
                             }
 
@@ -277,7 +277,7 @@ namespace USB_PDModule
                                             "VIF value = " + cLatency.SpecVal.ToString() +
                                             ", PD message = " + cbLatency.ParamValue.ToString();
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString(errMsg));
+                                    testObj.UpdateTestDesc(errMsg);
                                 }
                             }
 
@@ -291,7 +291,7 @@ namespace USB_PDModule
                                             "VIF value = " + cTermTyp.SpecVal.ToString() +
                                             ", PD message = " + cbTermTyp.ParamValue.ToString();
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString(errMsg));
+                                    testObj.UpdateTestDesc(errMsg);
                                 }
                             }
 
@@ -307,7 +307,7 @@ namespace USB_PDModule
                                             "VIF value = " + ((int)cCurr).ToString() +
                                             ", PD message = " + cbVcur.ParamValue.ToString();
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString(errMsg));
+                                    testObj.UpdateTestDesc(errMsg);
                                 }
                             }
 
@@ -328,7 +328,7 @@ namespace USB_PDModule
                                     {
                                         string errMsg = string.Format("Value for {0} is missing in DUT's response", PDOEnum.Cable_VDO2_SOP_Controller.DeclaredName());
                                         testObj.UpdateTestResult(TestResult.FAIL);
-                                        testObj.UpdateTestDesc(Convert.ToString(errMsg));
+                                        testObj.UpdateTestDesc(errMsg);
                                     }
                                     else if (cVDOsop.ParamValue != (uint)cCVDOsop)
                                     {
@@ -336,7 +336,7 @@ namespace USB_PDModule
                                             "VIF value = " + ((int)cCVDOsop).ToString() +
                                             ", PD message = " + cVDOsop.ParamValue.ToString();
                                         testObj.UpdateTestResult(TestResult.FAIL);
-                                        testObj.UpdateTestDesc(Convert.ToString(errMsg));
+                                        testObj.UpdateTestDesc(errMsg);
                                     }
                                 }
                             }
@@ -353,7 +353,7 @@ namespace USB_PDModule
                                             "VIF value = " + ((int)cSSSupport).ToString() +
                                             ", PD message = " + cSSSupmsk.ParamValue.ToString();
                                     testObj.UpdateTestResult(TestResult.FAIL);
-                                    testObj.UpdateTestDesc(Convert.ToString(errMsg));
+                                    testObj.UpdateTestDesc(errMsg);
                                 }
                             }
                         }

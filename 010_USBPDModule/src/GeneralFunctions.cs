@@ -115,7 +115,7 @@ namespace USB_PDModule
             {
                 if (AppFrameWork.FWAppObj.FWHost.ApplicationType == AppFrameWork.AppType.EliteII)
                 {
-                    m_objTester.SetTesterVBUSVoltageForGen2((byte)0, pps_voltage, Devibly, 0, 0, 0, Selport);
+                    m_objTester.SetTesterVBUSVoltageForGen2(0, pps_voltage, Devibly, 0, 0, 0, Selport);
                 }
                 else
                 {
@@ -201,7 +201,7 @@ namespace USB_PDModule
 
                 if (AppFrameWork.FWAppObj.FWHost.ApplicationType == AppFrameWork.AppType.EliteII)
                 {
-                    m_objTester.SetTesterVBUSVoltageForGen2((byte)0, 5, Devibly, 0, 0, 0, Selport);
+                    m_objTester.SetTesterVBUSVoltageForGen2(0, 5, Devibly, 0, 0, 0, Selport);
                 }
                 else
                 {
@@ -253,16 +253,16 @@ namespace USB_PDModule
                     // applied. Both the order and the byte values are kept exactly as the hardware
                     // sequence needs them.
                     byte[] master = new byte[] { 0x1C, 0x07 };
-                    m_objTester.WriteReg((byte)0xD5, (byte)0x00, master, master.Length, "");
+                    m_objTester.WriteReg(0xD5, 0x00, master, master.Length, "");
                     master = new byte[] { 0xEF, 0x01 };
-                    m_objTester.WriteReg((byte)0xD5, (byte)0x00, master, master.Length, "");
+                    m_objTester.WriteReg(0xD5, 0x00, master, master.Length, "");
                 }
                 if (m_Channels == AppFrameWork.LSADC_Channel.SENSOR_VCONN_CC2)//CC2
                 {
                     m_objTester.SetControllerConfiguration(ControllerConfigEnum.CC2VCONNEnable);
 
                     byte[] master = new byte[] { 0xEF, 0x02 };
-                    m_objTester.WriteReg((byte)0xD5, (byte)0x00, master, master.Length, "");
+                    m_objTester.WriteReg(0xD5, 0x00, master, master.Length, "");
                 }
 
                 if (AppFrameWork.FWAppObj.FWHost.ApplicationType == AppFrameWork.AppType.EliteII)
@@ -391,7 +391,7 @@ namespace USB_PDModule
             if (AppFrameWork.FWAppObj.FWHost.ApplicationType == AppFrameWork.AppType.EliteII)
             {
                 // Sets VBUS to 0 V using the same mode argument (3) that the IR drop run uses.
-                m_objTester.SetTesterVBUSVoltageForGen2((byte)0, 0, 3, 0, 0, 0, Selport);
+                m_objTester.SetTesterVBUSVoltageForGen2(0, 0, 3, 0, 0, 0, Selport);
             }
             else
             {

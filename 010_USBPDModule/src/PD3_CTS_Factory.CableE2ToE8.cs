@@ -26,7 +26,7 @@ namespace USB_PDModule
                 // the scripted messages go out with it. Both calls are undone after the try block
                 // with the same arguments and the last flag inverted, and that runs even when the
                 // body throws, because the catch only logs.
-                objTester.ChunkingDelayConfiguration(35, (uint)5, true);
+                objTester.ChunkingDelayConfiguration(35, 5, true);
                 objTester.ChunkNoReplace(5, 1, false);
 
                 objTester.SetControllerConfiguration(ControllerConfigEnum.CON_CFG_USER_TEST);
@@ -115,7 +115,7 @@ namespace USB_PDModule
                                             // PdoByteList[0]=0x05 and PdoByteList[1]=0x84 give
                                             // 0x8405. RequestChunk is then read from that value.
                                             uint pdoValue = (((uint)chunkObj.PdoByteList[1]) << 8 |
-                                            ((uint)chunkObj.PdoByteList[0]));
+                                            chunkObj.PdoByteList[0]);
 
                                             PDOData extendedHeaderPdo = payLoad.GetExtendedHeaderDetails(pdoValue);
                                             PDOElement extendedHeaderCheck = null;
@@ -211,7 +211,7 @@ namespace USB_PDModule
             }
             CableTesterModeSimulate_Detach();
             objTester.ChunkNoReplace(5, 1, true);
-            objTester.ChunkingDelayConfiguration(35, (uint)5, false);
+            objTester.ChunkingDelayConfiguration(35, 5, false);
             ObjCommunication.Stop_Service(testObj.DisplayName, true, testObj);
         }
 

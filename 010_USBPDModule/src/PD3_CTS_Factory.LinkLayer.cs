@@ -231,8 +231,8 @@ namespace USB_PDModule
                     grpn.cfgType = FwMsgCfgType.RESPONSE_OBJECT;
                     FwMsgCfg data2 = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                     data2.MsgHdrPld.AddRange(objTester.m_databuffer_PDC);
-                    data2.RxExpTimer = (uint)1;
-                    data2.TxTimer = (uint)1;
+                    data2.RxExpTimer = 1;
+                    data2.TxTimer = 1;
                     grpn.msgList.Add(data2);
                     data2 = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                     // The device's reply to the tester Request gets no GoodCRC. This is what

@@ -162,7 +162,7 @@ namespace USB_PDModule
                 HelperSRC3_E2(objsrc, testverobj);
                 // This one result object is shared by the E16, E19 and E6 helpers, which all write
                 // into the same "_Unchunked(True)" entry.
-                PDTestResult resultexcel = new PDTestResult((ComplianceTestEnum)testverobj.TestCaseEnum, testverobj.DisplayName + "_Unchunked(True)");
+                PDTestResult resultexcel = new PDTestResult(testverobj.TestCaseEnum, testverobj.DisplayName + "_Unchunked(True)");
                 HelperSRC3_E16(objsrc, testverobj, resultexcel);
                 HelperSRC3_E19(objsrc, testverobj, resultexcel);
                 var objsnk = new SinkTestsRev3();

@@ -150,12 +150,12 @@ namespace USB_PDModule
             {
                 // The tester's reply to SRC_CAP_XTD must be set up before the messages below are
                 // queued.
-                objTester.ConfigExtnMsgResponse((MsgType)SelvaDex.MsgType.SRC_CAP_XTD, C2_CustomCfg.SETUP_UNUPPORTED_PKT);
+                objTester.ConfigExtnMsgResponse(SelvaDex.MsgType.SRC_CAP_XTD, C2_CustomCfg.SETUP_UNUPPORTED_PKT);
 
                 FwMsgCfg msgList = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);//To Be Configured Based on Response
                 // CfgCnt_Not_To_Send_Packet fills m_databuffer_PDC, and the next line copies that
                 // buffer into the first message.
-                objTester.CfgCnt_Not_To_Send_Packet((byte)1, MsgType.RESERVED_30, VDM_CMD.ATTENTION, true);//To Be Configured Based on Response
+                objTester.CfgCnt_Not_To_Send_Packet(1, MsgType.RESERVED_30, VDM_CMD.ATTENTION, true);//To Be Configured Based on Response
                 msgList.MsgHdrPld.AddRange(objTester.m_databuffer_PDC);
                 Conf.msgList.Add(msgList);
 
@@ -164,7 +164,7 @@ namespace USB_PDModule
                 Conf.msgList.Add(msgList1);
 
                 FwMsgCfg msgList2 = new FwMsgCfg(true, true, SOP_TYPE.SOP, false);//Tx Not Responded Hence Send
-                msgList2.UpdateHeader((MsgType)SelvaDex.MsgType.VENDOR_DEF, 2, 1, true);
+                msgList2.UpdateHeader(SelvaDex.MsgType.VENDOR_DEF, 2, 1, true);
                 // 0x000080001 has the same value as 0x00080001. It is the extended header used in
                 // unchunked mode.
                 UInt32 payload = 0x000080001;
@@ -262,7 +262,7 @@ namespace USB_PDModule
 
 
                 FwMsgCfg msgList1 = new FwMsgCfg(true, true, SOP_TYPE.SOP, false);
-                msgList1.UpdateHeader((MsgType)SelvaDex.MsgType.GET_MFR_INFO, 2, 1, true);
+                msgList1.UpdateHeader(SelvaDex.MsgType.GET_MFR_INFO, 2, 1, true);
                 // This uses the same extended header scheme as Config_SRC_Tests9. In chunked mode
                 // bit 15 is added to give 0x00088001. In unchunked mode the three low bytes 0x01,
                 // 0x00, 0x08 are added.
@@ -294,7 +294,7 @@ namespace USB_PDModule
             try
             {
                 FwMsgCfg msgList = new FwMsgCfg(true, true, SOP_TYPE.SOP, false);
-                msgList.UpdateHeader((MsgType)SelvaDex.MsgType.GET_STATUS, 2, 1, true);
+                msgList.UpdateHeader(SelvaDex.MsgType.GET_STATUS, 2, 1, true);
                 // Here the full 32-bit word is sent in both modes. Only bit 15 differs: 0x00020002
                 // becomes 0x00028002 when chunked.
                 UInt32 payload = 0x00020002;
@@ -317,7 +317,7 @@ namespace USB_PDModule
             try
             {
                 FwMsgCfg msgList = new FwMsgCfg(true, true, SOP_TYPE.SOP, false);
-                msgList.UpdateHeader((MsgType)SelvaDex.MsgType.GET_STATUS, 2, 1, true);
+                msgList.UpdateHeader(SelvaDex.MsgType.GET_STATUS, 2, 1, true);
                 // The chunked value adds bit 15: 0x08010002 becomes 0x08018002.
                 UInt32 payload = 0x08010002;
                 if (!ObjCommunication.IsDUTUnChunked)

@@ -134,7 +134,7 @@ namespace USB_PDModule
                                 // starting at 1.2580 s gives 8 ms, which is within the 10 ms
                                 // bound.
                                 double duration = (hrsMsg.dStartTime - ReqMsg.dStopTime) * 1000;
-                                if (duration <= (double) 10)
+                                if (duration <= 10)
                                 {
                                     testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
                                     testObj.TestResultObject.UpdateTestDesc($"DUT initiated HardReset message at[{FormatTime(duration, Units.MilliSec)}]" +
@@ -181,7 +181,7 @@ namespace USB_PDModule
                             // Same seconds-to-milliseconds scaling as the other branch: a 0.004 s
                             // gap becomes 4 ms.
                             double duration = (hrsMsg.dStartTime - ReqMsg.dStopTime) * 1000;
-                            if (duration <= (double) 10)
+                            if (duration <= 10)
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
                                 testObj.TestResultObject.UpdateTestDesc($"DUT initiated HardReset message at[{FormatTime(duration, Units.MilliSec)}]" +
@@ -413,7 +413,7 @@ namespace USB_PDModule
                 // The header is updated before the payload, and that one 32-bit word is the whole
                 // data object.
                 objFwMsg.UpdateHeader(MsgType.Request, 2, 1, false);
-                objFwMsg.UpdatePayload(new List<uint> {(uint) 0x1880C832});
+                objFwMsg.UpdatePayload(new List<uint> {0x1880C832});
 
                 _functionReturnValue.msgList.Add(objFwMsg);
             }
@@ -515,7 +515,7 @@ namespace USB_PDModule
                             // Seconds converted to milliseconds: a gap of 0.012 s gives 12 ms,
                             // which is within 15.
                             double diff = (objMatch.dStartTime - GoodCRCMessage.dStopTime) * 1000;
-                            if (diff <= (double) 15)
+                            if (diff <= 15)
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Pass);
                                 testObj.TestResultObject.UpdateTestDesc(

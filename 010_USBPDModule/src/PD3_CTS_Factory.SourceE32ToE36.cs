@@ -67,7 +67,7 @@ namespace USB_PDModule {
                         int nexttype = index + 1;
                         if (nexttype < ObjCommunication.m_StrmSrv.GetCCLineMsg.Count)
                         {
-                            if ((int)ObjCommunication.m_StrmSrv.GetCCLineMsg[nexttype].msgType == (int)SelvaDex.MsgType.GoodCRC)
+                            if (ObjCommunication.m_StrmSrv.GetCCLineMsg[nexttype].msgType == (int)SelvaDex.MsgType.GoodCRC)
                             {
                                 int nextType1 = nexttype + 1;
                                 if (nextType1 < ObjCommunication.m_StrmSrv.GetCCLineMsg.Count)

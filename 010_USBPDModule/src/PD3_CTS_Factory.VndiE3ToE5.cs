@@ -466,7 +466,7 @@ namespace USB_PDModule
                             if (pos < ObjCommunication.m_StrmSrv.GetCCLineMsg.Count)
                             {
                                 //0x00->goodcrc
-                                if ((int)ObjCommunication.m_StrmSrv.GetCCLineMsg[pos].msgType == 0x00)
+                                if (ObjCommunication.m_StrmSrv.GetCCLineMsg[pos].msgType == 0x00)
                                 {
                                     pos++;
                                     if (pos < ObjCommunication.m_StrmSrv.GetCCLineMsg.Count)

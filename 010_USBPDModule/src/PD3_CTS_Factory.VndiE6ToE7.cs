@@ -71,7 +71,7 @@ namespace USB_PDModule
                 }
 
                 USB_PD_Module_C2_Enums offset = USB_PD_Module_C2_Enums.VIF_UNCHUNKED_EXT_SUPPORTED;
-                Status? status = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement((USB_PD_Module_C2_Enums)offset);
+                Status? status = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(offset);
                 bool vifFound = ModuleHelper.TryGetVIFElementStatus_New(status, testObj.TestResultObject, offset);
                 // The VIF is checked after the traffic has already been captured. A missing VIF
                 // gives Incomplete, and a VIF that declares no support gives NotApplicable. Both
@@ -244,7 +244,7 @@ namespace USB_PDModule
                 // Only a missing VIF ends the test here. A VIF value of Fail still lets the
                 // traffic run, and it is graded later against the security-support field.
                 USB_PD_Module_C2_Enums port_offset = USB_PD_Module_C2_Enums.VIF_SECURITY_SUPPORTED;
-                Status? vStatus = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement((USB_PD_Module_C2_Enums)port_offset);
+                Status? vStatus = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(port_offset);
                 if (ModuleHelper.TryGetVIFElementStatus_New(vStatus, testObj.TestResultObject, port_offset) && vStatus == Status.Unavailable)
                 {
                     testObj.TestResultObject.UpdateTestResult(TestResult.Incomplete);
@@ -311,7 +311,7 @@ namespace USB_PDModule
                 vif_offset = USB_PD_Module_C2_Enums.VIF_CHUNKED_SUPPORT;
                 if (DUTType == USBPDDeviceType.CableTester) vif_offset = USB_PD_Module_C2_Enums.CBL_VIF_CHUNKED_SUPPORT;
 
-                Status? status = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement((USB_PD_Module_C2_Enums)vif_offset);
+                Status? status = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(vif_offset);
                 if (ModuleHelper.TryGetVIFElementStatus_New(vStatus, testObj.TestResultObject, port_offset) && vStatus == Status.Fail)
                 {
                     ValidateMsgSeq val1 = new ValidateMsgSeq(MsgType.SECURITY_REQUEST, true, 0, try_sop);

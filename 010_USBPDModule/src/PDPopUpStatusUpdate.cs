@@ -120,7 +120,7 @@ namespace USB_PDModule
                 Gridpanel = SuperGridUpdateTest.PrimaryGrid;   //Get Grid Panel
 
                //Set Visual Styles
-                SuperGridUpdateTest.DefaultVisualStyles.CellStyles.Default.Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                SuperGridUpdateTest.DefaultVisualStyles.CellStyles.Default.Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
                 SuperGridUpdateTest.PrimaryGrid.AutoGenerateColumns = false;
                 SuperGridUpdateTest.PrimaryGrid.InitialSelection = DevComponents.DotNetBar.SuperGrid.RelativeSelection.First;
                 SuperGridUpdateTest.PrimaryGrid.ColumnHeaderClickBehavior = DevComponents.DotNetBar.SuperGrid.ColumnHeaderClickBehavior.None;
@@ -153,7 +153,7 @@ namespace USB_PDModule
                 int iTestReslt = 4;
                 int iTestname = 1;
 
-                DevComponents.DotNetBar.SuperGrid.GridRow row = (DevComponents.DotNetBar.SuperGrid.GridRow)e.GridRow;
+                DevComponents.DotNetBar.SuperGrid.GridRow row = e.GridRow;
 
                 // Result holds the description written by UpdateGridPanel. A null cell throws here
                 // and is only logged, and an empty one clears the text box.

@@ -64,7 +64,7 @@ namespace USB_PDModule
                 // whole value.
                 for (int i = 0; i < msg.PdoByteList.Count; i++)
                 {
-                    rawdata.Add((uint)msg.PdoByteList[i]);
+                    rawdata.Add(msg.PdoByteList[i]);
                 }
                 // Pushing header inthe beginning
                 rawdata.Insert(0, msg.Header);

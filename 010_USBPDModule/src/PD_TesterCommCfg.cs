@@ -262,11 +262,11 @@ public class PD_TesterCommCfg
                         configvdm = new ConfigVDMonPDC();
                         //required to handle VDM messages if DUT sends it.
                         List<uint> lstDiscoverIDResp_RA = new List<uint>();
-                        lstDiscoverIDResp_RA.Add((uint)0xFF008041);
-                        lstDiscoverIDResp_RA.Add((uint)0x58000000);
-                        lstDiscoverIDResp_RA.Add((uint)0x00000000);
-                        lstDiscoverIDResp_RA.Add((uint)0x00030000);
-                        lstDiscoverIDResp_RA.Add((uint)0x00082E42);
+                        lstDiscoverIDResp_RA.Add(0xFF008041);
+                        lstDiscoverIDResp_RA.Add(0x58000000);
+                        lstDiscoverIDResp_RA.Add(0x00000000);
+                        lstDiscoverIDResp_RA.Add(0x00030000);
+                        lstDiscoverIDResp_RA.Add(0x00082E42);
                         configvdm.bconfigDiscIDSOP_P = true;
                         configvdm.bEnAllSOP = true;
                         configvdm.DiscIDPDOlst.AddRange(lstDiscoverIDResp_RA);
@@ -309,16 +309,16 @@ public class PD_TesterCommCfg
                 configvdm = new ConfigVDMonPDC();
                 objTester.IsTesterCommEn = true;
                 List<uint> lstDiscoverIDResp_RA = new List<uint>();
-                lstDiscoverIDResp_RA.Add((uint)0xFF008041);
-                lstDiscoverIDResp_RA.Add((uint)0x58000000);
-                lstDiscoverIDResp_RA.Add((uint)0x00000000);
-                lstDiscoverIDResp_RA.Add((uint)0x00030000);
+                lstDiscoverIDResp_RA.Add(0xFF008041);
+                lstDiscoverIDResp_RA.Add(0x58000000);
+                lstDiscoverIDResp_RA.Add(0x00000000);
+                lstDiscoverIDResp_RA.Add(0x00030000);
                 // The fifth Discover Identity word changes when IsVDM3AConfig is set. The flag is
                 // cleared at line 306, so it applies only to the next call.
                 if (IsVDM3AConfig)
-                    lstDiscoverIDResp_RA.Add((uint)0x00082822);
+                    lstDiscoverIDResp_RA.Add(0x00082822);
                 else
-                    lstDiscoverIDResp_RA.Add((uint)0x00082E42);
+                    lstDiscoverIDResp_RA.Add(0x00082E42);
                 
                 configvdm.bconfigDiscIDSOP_P = true;
                 configvdm.bEnAllSOP = true;
@@ -921,19 +921,19 @@ public class PD_TesterCommCfg
 
                     int iDelay = 2;
                     objTester.SendCommand(new PDCommandParameter(MsgType.Vdm, SOP_TYPE.SOP, 
-                        VDM_CMD.Discover_Identity_CMD, (uint)0x00000000));
+                        VDM_CMD.Discover_Identity_CMD, 0x00000000));
                     Thread.Sleep(iDelay);
                     objTester.SendCommand(new PDCommandParameter(MsgType.Vdm, SOP_TYPE.SOP, 
-                        VDM_CMD.Discover_SVIDs_CMD, (uint)0x00000F66));
+                        VDM_CMD.Discover_SVIDs_CMD, 0x00000F66));
                     Thread.Sleep(iDelay);
                     objTester.SendCommand(new PDCommandParameter(MsgType.Vdm, SOP_TYPE.SOP, 
-                        VDM_CMD.Discover_MODE_CMD, (uint)0x00000F66));
+                        VDM_CMD.Discover_MODE_CMD, 0x00000F66));
                     Thread.Sleep(iDelay);
                     objTester.SendCommand(new PDCommandParameter(MsgType.Vdm, SOP_TYPE.SOP, 
-                        VDM_CMD.Enter_mode_CMD, (uint)0x00000F66));
+                        VDM_CMD.Enter_mode_CMD, 0x00000F66));
                     Thread.Sleep(iDelay);
                     objTester.SendCommand(new PDCommandParameter(MsgType.Pr_Swap, SOP_TYPE.SOP, 
-                        VDM_CMD.Attention_CMD, (uint)0x00000000));
+                        VDM_CMD.Attention_CMD, 0x00000000));
 
                     Thread.Sleep(3000);
                 }

@@ -1884,7 +1884,7 @@ namespace USB_PDModule
                         if (PID_SOP.DecodedVal > 0)
                         {
                             string hexStrg = Convert.ToString(PID_SOP.DecodedVal);
-                            if ((long)sUsbProductId.ParamValue != int.Parse(hexStrg, NumberStyles.HexNumber))
+                            if (sUsbProductId.ParamValue != int.Parse(hexStrg, NumberStyles.HexNumber))
                             {
                                 PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_ID_ACK_19", "", TestResult.UNKNOWN);
                                 testresult.UpdateTestResult(TestResult.FAIL);
@@ -2114,7 +2114,7 @@ namespace USB_PDModule
                 // in the message with none in the VIF fails, and so does the reverse.
                 if (currentSvidlst.Count > 0 || spdsvid1 != null)
                 {
-                    if (currentSvidlst == null || currentSvidlst.Count <= 0 || (uint)spdsvid1.ParamValue != currentSvidlst[0].SVIDValue)
+                    if (currentSvidlst == null || currentSvidlst.Count <= 0 || spdsvid1.ParamValue != currentSvidlst[0].SVIDValue)
                     {
                         PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_ID_ACK_11", "", TestResult.UNKNOWN);
                         testresult.UpdateTestResult(TestResult.FAIL);
@@ -2127,7 +2127,7 @@ namespace USB_PDModule
                 // SVID2, because 0 marks an empty SVID slot.
                 if (currentSvidlst.Count > 1 || (spdsvid2 != null && spdsvid2.ParamValue != 0))
                 {
-                    if (currentSvidlst == null || currentSvidlst.Count <= 1 || (uint)spdsvid2.ParamValue != currentSvidlst[1].SVIDValue)
+                    if (currentSvidlst == null || currentSvidlst.Count <= 1 || spdsvid2.ParamValue != currentSvidlst[1].SVIDValue)
                     {
                         PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_ID_ACK_13", "", TestResult.UNKNOWN);
                         testresult.UpdateTestResult(TestResult.FAIL);
@@ -2658,7 +2658,7 @@ namespace USB_PDModule
                         if (PIDval.DecodedVal > 0)
                         {
                             string hexStrg = Convert.ToString(PIDval.DecodedVal);
-                            if ((long)productID_SOP1.ParamValue != int.Parse(hexStrg, NumberStyles.HexNumber))
+                            if (productID_SOP1.ParamValue != int.Parse(hexStrg, NumberStyles.HexNumber))
                             {
                                 PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_ID_ACK_19", "", TestResult.UNKNOWN);
                                 testresult.UpdateTestResult(TestResult.FAIL);
@@ -2830,7 +2830,7 @@ namespace USB_PDModule
 
                 if (currentSvidlst.Count > 0 || spdsvid1 != null)
                 {
-                    if (currentSvidlst == null || currentSvidlst.Count <= 0 || (uint)spdsvid1.ParamValue != currentSvidlst[0].SVIDValue)
+                    if (currentSvidlst == null || currentSvidlst.Count <= 0 || spdsvid1.ParamValue != currentSvidlst[0].SVIDValue)
                     {
                         PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_ID_ACK_11", "", TestResult.UNKNOWN);
                         testresult.UpdateTestResult(TestResult.FAIL);
@@ -2841,7 +2841,7 @@ namespace USB_PDModule
                 }
                 if (currentSvidlst.Count > 1 || (spdsvid2 != null && spdsvid2.ParamValue != 0))
                 {
-                    if (currentSvidlst == null || currentSvidlst.Count <= 1 || (uint)spdsvid2.ParamValue != currentSvidlst[1].SVIDValue)
+                    if (currentSvidlst == null || currentSvidlst.Count <= 1 || spdsvid2.ParamValue != currentSvidlst[1].SVIDValue)
                     {
                         PDSecTest testresult = new PDSecTest("PROT_MSG_DATA_VDM_ID_ACK_13", "", TestResult.UNKNOWN);
                         testresult.UpdateTestResult(TestResult.FAIL);

@@ -432,7 +432,7 @@ namespace USB_PDModule
                             return true;
                         }
                         objtesterComm.Start_Service(ComplianceTestEnum.Qc_2_0_Transition_from_Load_Point_B_to_Load_Point_A.DeclaredName(), RTPerChlist);
-                        objTester.QC_Legacy_Test_Configuration((int)ModuleHelper.getQCTestID(
+                        objTester.QC_Legacy_Test_Configuration(ModuleHelper.getQCTestID(
                         ComplianceTestEnum.Qc_2_0_Transition_from_Load_Point_B_to_Load_Point_A));
 
                         // Waits for a single D- pulse, which moves the device from load point B

@@ -360,7 +360,7 @@ namespace USB_PDModule
         if (ModuleHelper.QCconnector == QCconnectorType.TypeB)
         {
           testObj.TestResultObject.UpdateTestResult(TestResult.eNotApplicable);
-          testObj.TestResultObject.UpdateTestDesc(string.Format("Test case is not applicable for {0}", (object) ModuleHelper.QCconnector.DeclaredName()), -1, false);
+          testObj.TestResultObject.UpdateTestDesc(string.Format("Test case is not applicable for {0}", ModuleHelper.QCconnector.DeclaredName()), -1, false);
         }
         else
         {

@@ -669,7 +669,7 @@ namespace USB_PDModule
             // used instead so the waveform can still be saved.
             if (dStartCaptime_Sec == 0)
             {
-                dStartCaptime_Sec = (double)(testObj.TestResultObject.dStartAssertionCapTime);
+                dStartCaptime_Sec = testObj.TestResultObject.dStartAssertionCapTime;
             }
             // The stop time is the start of the last assertion message. If there are none, the
             // value left by an earlier test case is used.

@@ -39,7 +39,7 @@ namespace USB_PDModule
                 for (int i = 0; i < srcCap.iDataObjCnt; i++)
                 {
                     // Each PDO is 4 payload bytes, least significant first; bits 31..30 give its type.
-                    uint pdo = (uint)srcCap.PdoByteList[4 * i] | ((uint)srcCap.PdoByteList[4 * i + 1] << 8) | ((uint)srcCap.PdoByteList[4 * i + 2] << 16) | ((uint)srcCap.PdoByteList[4 * i + 3] << 24);
+                    uint pdo = srcCap.PdoByteList[4 * i] | ((uint)srcCap.PdoByteList[4 * i + 1] << 8) | ((uint)srcCap.PdoByteList[4 * i + 2] << 16) | ((uint)srcCap.PdoByteList[4 * i + 3] << 24);
                     uint pdoType = (pdo >> 30) & 0x3;
                     if (pdoType == 3)
                     {
@@ -68,7 +68,7 @@ namespace USB_PDModule
                 }
                 if (srcCap.PdoByteList.Count >= 4)
                 {
-                    uint firstPdo = (uint)srcCap.PdoByteList[0] | ((uint)srcCap.PdoByteList[1] << 8) | ((uint)srcCap.PdoByteList[2] << 16) | ((uint)srcCap.PdoByteList[3] << 24);
+                    uint firstPdo = srcCap.PdoByteList[0] | ((uint)srcCap.PdoByteList[1] << 8) | ((uint)srcCap.PdoByteList[2] << 16) | ((uint)srcCap.PdoByteList[3] << 24);
                     if (((firstPdo >> 30) & 0x3) != 0)
                         testobj.AddTest(testobj.MapPacketDetail_PD3(srcCap, "First PDO is not a Fixed Supply PDO", TestResult.Fail));
                 }
@@ -475,7 +475,7 @@ namespace USB_PDModule
                     testobj.AddTest(testobj.MapPacketDetail_PD3(bsMsg, "Battery Status message shall carry one data object, DUT sent " + bsMsg.iDataObjCnt, TestResult.Fail));
                     return;
                 }
-                uint bsdo = (uint)bsMsg.PdoByteList[0] | ((uint)bsMsg.PdoByteList[1] << 8) | ((uint)bsMsg.PdoByteList[2] << 16) | ((uint)bsMsg.PdoByteList[3] << 24);
+                uint bsdo = bsMsg.PdoByteList[0] | ((uint)bsMsg.PdoByteList[1] << 8) | ((uint)bsMsg.PdoByteList[2] << 16) | ((uint)bsMsg.PdoByteList[3] << 24);
                 if ((bsdo & 0xFF) != 0 || ((bsdo >> 12) & 0xF) != 0)
                     testobj.AddTest(testobj.MapPacketDetail_PD3(bsMsg, "Reserved bits of Battery Status Data Object are not zero", TestResult.Fail));
                 bool invalidBit = ((bsdo >> 8) & 0x1) != 0;

@@ -398,9 +398,9 @@ namespace USB_PDModule
 
                 // This path takes SpecVal from the vendor info elements, while the later
                 // Not_Supported branch uses DecodedVal.
-                bat_Fixed.ParamValue = (uint)bat_status.SpecVal;
-                bat_Fixed.ParamValue = (uint)bat_status.SpecVal;
-                bat_Swapable.ParamValue = (uint)bats_dyn.SpecVal;
+                bat_Fixed.ParamValue = bat_status.SpecVal;
+                bat_Fixed.ParamValue = bat_status.SpecVal;
+                bat_Swapable.ParamValue = bats_dyn.SpecVal;
               
 
             }

@@ -384,7 +384,7 @@ namespace USB_PDModule
                                 // phases. The wait uses defaulteLoadDuration. The full-load phase
                                 // waits for eLoadDuration instead.
                                 m_multiPortHelper.EloadConfiguration_PortA(true, 0.0, true, false, 1.5);
-                                objComm.WaitFor((int)defaulteLoadDuration);
+                                objComm.WaitFor(defaulteLoadDuration);
 
                                 m_multiPortHelper.GetLastEloadAssertionCommand(true, eloadValue, false);
 
@@ -461,7 +461,7 @@ namespace USB_PDModule
                                 dmmVconnVolt = 0.0;
 
                                 m_multiPortHelper.EloadConfiguration_PortA(true, eloadValue, true, false, 1.5);
-                                objComm.WaitFor((int)eLoadDuration);
+                                objComm.WaitFor(eLoadDuration);
                                 m_multiPortHelper.GetLastEloadAssertionCommand(true, eloadValue, false);
 
                                 m_multiPortHelper.ReadVBUS_VCONN_VoltCrnt_PortA(

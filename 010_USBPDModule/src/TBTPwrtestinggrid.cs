@@ -61,7 +61,7 @@ namespace USB_PDModule
         {
             try
             {
-                brivatraSprGridSetPDO.BRIVATRAGrid.DefaultVisualStyles.CellStyles.Default.Font = new Font("Arial", 9.75F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+                brivatraSprGridSetPDO.BRIVATRAGrid.DefaultVisualStyles.CellStyles.Default.Font = new Font("Arial", 9.75F, FontStyle.Regular, GraphicsUnit.Point, 0);
                 // With auto-generation off, only the eleven columns added by BRIVATRAAddGridColumns
                 // appear.
                 brivatraSprGridSetPDO.BRIVATRAGrid.PrimaryGrid.AutoGenerateColumns = false;
@@ -116,7 +116,7 @@ namespace USB_PDModule
                 {
                     string strtemp = "";
                     GridRow gdRow = (GridRow)brivatraSprGridSetPDO.BRIVATRAGrid.PrimaryGrid.Rows[iRowInd];
-                    strtemp = ((GridCell)gdRow.Cells[iColInd]).Value.ToString();
+                    strtemp = gdRow.Cells[iColInd].Value.ToString();
                     strGetValue = strtemp;
                 }
             }

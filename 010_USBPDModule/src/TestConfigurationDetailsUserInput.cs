@@ -390,19 +390,19 @@ namespace USB_PDModule
 
                             SelvaDex.VIFElementClass? modeValue = modeComp.GetVifElement(eModeValue);
                             if (modeValue != null)
-                                modeInfo.uiModeValue = (uint)modeValue.SpecVal;
+                                modeInfo.uiModeValue = modeValue.SpecVal;
                         }
                         else if (bModeFixed == SelvaDex.Status.Failed)
                         {
 
                             SelvaDex.VIFElementClass? modeMask = modeComp.GetVifElement(eModeMask);
                             if (modeMask != null)
-                                modeInfo.uiModeMask = (uint)modeMask.SpecVal;
+                                modeInfo.uiModeMask = modeMask.SpecVal;
 
 
                             SelvaDex.VIFElementClass? modeValue = modeComp.GetVifElement(eModeValue);
                             if (modeValue != null)
-                                modeInfo.uiModeValue = (uint)modeValue.SpecVal;
+                                modeInfo.uiModeValue = modeValue.SpecVal;
 
                             SelvaDex.Status? isModeEnable = modeComp.GetVifElement(eModeParency);
                             if (isModeEnable != null)
@@ -780,7 +780,7 @@ namespace USB_PDModule
                 string? str_VifFilePathP1 = FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.VIIFilePath_P1);
                 if (str_VifFilePathP1 != "")
                 {
-                    ModuleHelper.VIFFilePath_P1 = Convert.ToString(str_VifFilePathP1);
+                    ModuleHelper.VIFFilePath_P1 = str_VifFilePathP1;
                 }
 
                 var testCable_P2 = FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.TestCable_P2);
@@ -826,7 +826,7 @@ namespace USB_PDModule
                 string? str_VifFilePathP2 = FWAppObj.FWHost.PropertyBag.GetPropertyValue(PropertyItem.VIIFilePath_P2);
                 if (str_VifFilePathP2 != "")
                 {
-                    ModuleHelper.VIFFilePath_P2 = Convert.ToString(str_VifFilePathP2);
+                    ModuleHelper.VIFFilePath_P2 = str_VifFilePathP2;
                 }
 
             }

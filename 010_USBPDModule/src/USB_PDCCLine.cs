@@ -763,7 +763,7 @@ namespace USB_PDModule
                     curIndex = curIndex + (long)timeBase1BitWidth;
                     if (stInd < 0) stInd = 0;
                     if (curIndex < 0) curIndex = 0;
-                    long eIndex = curIndex + (long)(20 * (long)timeBase1BitP5);
+                    long eIndex = curIndex + (20 * (long)timeBase1BitP5);
                     if (eIndex > lRecLen) eIndex = lRecLen;
                     if (curIndex > lRecLen) curIndex = lRecLen;
                     dNextVolt = m_Signal.GetSafeData(curIndex);

@@ -816,8 +816,8 @@ namespace USB_PDModule
                 }
 
 
-                hdrStr += "0x" + (String)string.Format("{0:X}", m_PacketHeaderByte[1]).PadLeft(2, '0');
-                hdrStr += " 0x" + (String)string.Format("{0:X}", m_PacketHeaderByte[0]).PadLeft(2, '0');
+                hdrStr += "0x" + string.Format("{0:X}", m_PacketHeaderByte[1]).PadLeft(2, '0');
+                hdrStr += " 0x" + string.Format("{0:X}", m_PacketHeaderByte[0]).PadLeft(2, '0');
             }
             catch { }
 

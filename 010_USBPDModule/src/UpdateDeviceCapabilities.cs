@@ -1657,13 +1657,13 @@ namespace USB_PDModule
                     int SVIDListCnt = GetSVIDInfoCnt();
                     PDOElement ePdo_Count = new PDOElement();
                     ePdo_Count.ParamValue = (uint)pdoCount;
-                    ePdo_Count.DecValue = (double)pdoCount;
+                    ePdo_Count.DecValue = pdoCount;
                     ePdo_Count.Desc = pdoCount.ToString();
                     AddVIFElementTypeToCompModel_int(ePdo_Count, USB_PD_Module_C2_Enums.SVID_Idx);
 
                     PDOElement ebdo_Count = new PDOElement();
                     ebdo_Count.ParamValue = (uint)SVIDListCnt;
-                    ebdo_Count.DecValue = (double)SVIDListCnt;
+                    ebdo_Count.DecValue = SVIDListCnt;
                     ebdo_Count.Desc = SVIDListCnt.ToString();
 
                     AddVIFElementTypeToCompModel_int(ebdo_Count, USB_PD_Module_C2_Enums.SVIDListCount);

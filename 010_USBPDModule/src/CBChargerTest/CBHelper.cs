@@ -143,7 +143,7 @@ namespace USB_PDModule.CBChargerTest
                 FwMsgCfg sfwmsgconfig = new FwMsgCfg(true, true, soptyp, false);
                 // The Tx timer and the header and payload words are written directly to the
                 // firmware message group.
-                sfwmsgconfig.TxTimer = (uint)5000;
+                sfwmsgconfig.TxTimer = 5000;
                 sfwmsgconfig.UpdateHeader(0x104F, spec_Rev, 0x0001, false);
                 sfwmsgconfig.UpdatePayload(new List<uint> { 0xFF008001 });
                 fwMsgGrp.msgList.Add(sfwmsgconfig);
@@ -1009,9 +1009,9 @@ namespace USB_PDModule.CBChargerTest
                     // Only the first VIF source PDO is used, and its index is converted to
                     // 1-based. Operating and maximum current both take the VIF maximum current.
                     pdoIndex = (uint)(ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].PDO_Index + 1);
-                    dVoltage = (double)ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].Voltage.DecValue;
-                    Operurrent = (double)ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].MaxCurrent.DecValue;
-                    MaxCurrent = (double)ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].MaxCurrent.DecValue;
+                    dVoltage = ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].Voltage.DecValue;
+                    Operurrent = ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].MaxCurrent.DecValue;
+                    MaxCurrent = ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].MaxCurrent.DecValue;
                 }
                 else
                 {

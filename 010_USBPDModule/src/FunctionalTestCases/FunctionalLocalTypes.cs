@@ -8,8 +8,8 @@ namespace USB_PDModule.FunctionalTestCases
     /// </summary>
     enum ChannelInteger
     {
-        CHL_VBUS = (int)LSADC_Channel.PORTA_VBUS_VOLTAGE,
-        CHL_ACTIVE_CC = (int)LSADC_Channel.PORTA_CC1_VOLTAGE,
+        CHL_VBUS = LSADC_Channel.PORTA_VBUS_VOLTAGE,
+        CHL_ACTIVE_CC = LSADC_Channel.PORTA_CC1_VOLTAGE,
     }
 
     /// <summary>
@@ -33,7 +33,7 @@ namespace USB_PDModule.FunctionalTestCases
 
     enum USB_Speed
     {
-        CurrentNegotiatedLinkSpeed = (int)USB_PD_Module_C2_Enums.Host_Speed,
+        CurrentNegotiatedLinkSpeed = USB_PD_Module_C2_Enums.Host_Speed,
     }
 
     /// <summary>

@@ -169,7 +169,7 @@ namespace USB_PDModule.FunctionalTestCases
                     // averaged VBUS current must stay between 0 and 0.5, which is the 500 mA
                     // limit. For example, a tDRP_Max of 100 gives a window from 0.1 s to 0.6 s.
                     VoltageParameters vMaxStepIFive = new VoltageParameters
-                                                       ((LSADC_Channel)LSADC_Channel.VBUSI_Port,
+                                                       (LSADC_Channel.VBUSI_Port,
                                                        new PDSecTest("Step-10 : PUT draws current up to 500mA", "", TestResult.NA),
                                                        Convert.ToDouble(PDSpecLimits.tDRP_Max / 1000.0),
                                                        Convert.ToDouble(PDSpecLimits.tDRP_Max / 1000.0) + 0.5, 0, 0.5, true,
@@ -225,7 +225,7 @@ namespace USB_PDModule.FunctionalTestCases
                     MsgTypeSec.PresentImplicitSnkContract,
                     MsgTypeSec.PresentUnattached, -1, -1, false, MsgTypeSec.DefaultHandShake_OR_NA);
                     VoltageParameters vMaxStepIFive = new VoltageParameters
-                                                       ((LSADC_Channel)LSADC_Channel.VBUSI_Port,
+                                                       (LSADC_Channel.VBUSI_Port,
                                                        new PDSecTest("PUT draws current up to 500mA", "", TestResult.NA),
                                                        Convert.ToDouble(PDSpecLimits.tDRP_Max / 1000.0),
                                                        Convert.ToDouble(PDSpecLimits.tDRP_Max / 1000.0) + 0.5, 0, 0.5, true,

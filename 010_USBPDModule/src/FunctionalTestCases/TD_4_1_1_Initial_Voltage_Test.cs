@@ -568,7 +568,7 @@ namespace USB_PDModule.FunctionalTestCases
             msgSp = lstValParam[iLstSpIndex].validatedMsg;
             if (msgSp != null)
             {
-                int iUFP_Globalindex_For_ShockProof = (msgSp as PDMessage).ActualGlobalIndex;
+                int iUFP_Globalindex_For_ShockProof = msgSp.ActualGlobalIndex;
                 msgAssertion = ObjFuncHelper.Get_Assertion_Message(0,
                   reqMsgType,
                   reqMsgTypeSec,

@@ -46,7 +46,7 @@ namespace USB_PDModule.FunctionalTestCases
             // With the receptacle option enabled, a single SNK receptacle condition is run;
             // otherwise the three cable conditions run in the order their markers appear in the
             // capture.
-            if ((Status)IsPut_C == Status.Enabled)
+            if (IsPut_C == Status.Enabled)
             {
                 totalConditions = 1;
 
@@ -116,7 +116,7 @@ namespace USB_PDModule.FunctionalTestCases
                 int iEndGlobalIndex = -1;
                 PDTestResult tRes = tstResItr1;
 
-                if ((Status)IsPut_C == Status.Enabled)
+                if (IsPut_C == Status.Enabled)
                 {
                     tRes = tstResItr4;
                 }
@@ -161,7 +161,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                     // The receptacle case has one condition and one result object, so the loop
                     // stops after the first pass.
-                    if ((Status)IsPut_C == Status.Enabled)
+                    if (IsPut_C == Status.Enabled)
                     {
                         break;
                     }
@@ -177,7 +177,7 @@ namespace USB_PDModule.FunctionalTestCases
                     }
                 }
 
-                if ((Status)IsPut_C == Status.Enabled)
+                if (IsPut_C == Status.Enabled)
                 {
                     ObjTestCaseDetails.TestResultObject.AddTest(tstResItr4);
                 }
@@ -229,7 +229,7 @@ namespace USB_PDModule.FunctionalTestCases
                     2));
 
                 int iStart_CC_Sep_Removal = 0, iEnd_CC_Sep_Removal = 0;
-                if ((Status)IsPut_C == Status.Disabled)
+                if (IsPut_C == Status.Disabled)
                 {
                     if (ModuleHelper.Enable_Ra)
                     {
@@ -305,7 +305,7 @@ namespace USB_PDModule.FunctionalTestCases
                 PDMessage pdoRecord = null;
                 ObjFuncHelper.CheckPDOMaxCurrent(out bDecPDO, out pdoRecord);
 
-                if ((Status)IsPut_C == Status.Disabled)
+                if (IsPut_C == Status.Disabled)
                 {
                     ValidationParameters objVR = validationList.FindLast(y => y.m_ProtocolParam != null &&
                     y.m_ProtocolParam.m_msgType == MsgType.VBUS_OFF);
@@ -346,7 +346,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                                 // Any unknown VIF field makes the Vconn check Incomplete, because
                                 // which step applies cannot be decided.
-                                if (sHR == Status.Unknown || sFR == Status.Unknown || (Status)IsPut_V == Status.Unknown)
+                                if (sHR == Status.Unknown || sFR == Status.Unknown || IsPut_V == Status.Unknown)
                                 {
                                     if (tVconn == null)
                                         tVconn = new PDTestResult("Step: 8B, 9A and 10A PUT's Vconn validation", string.Empty);
@@ -381,7 +381,7 @@ namespace USB_PDModule.FunctionalTestCases
                                         bVconnSup = true;
                                     }
                                 }
-                                else if ((Status)IsPut_V == Status.Enabled)
+                                else if (IsPut_V == Status.Enabled)
                                 {
                                     tVconn = ObjFuncHelper.Validate_Vconn(objVR.validatedMsg.dStartTime, objPWR.validatedMsg.dStopTime, true);
                                     validationList.Add(new ValidationParameters(tVconn, "Step-10A",
@@ -390,7 +390,7 @@ namespace USB_PDModule.FunctionalTestCases
                             }
                             else
                             {
-                                if ((Status)IsPut_V == Status.Enabled)
+                                if (IsPut_V == Status.Enabled)
                                 {
                                     tVconn = ObjFuncHelper.Validate_Vconn(objVR.validatedMsg.dStartTime, objPWR.validatedMsg.dStopTime, true);
                                     validationList.Add(new ValidationParameters(tVconn, "Step-10A",
@@ -499,7 +499,7 @@ namespace USB_PDModule.FunctionalTestCases
 
                     // The "no Vconn" check runs only when the VIF says the PUT does not source
                     // Vconn.
-                    if ((Status)IsPut_V == Status.Disabled)
+                    if (IsPut_V == Status.Disabled)
                     {
                         if (iStartGlobalIndex != -1)
                         {
@@ -560,7 +560,7 @@ namespace USB_PDModule.FunctionalTestCases
                         new ValidationParameters(tstRes13A, "Step - 3", 1));
 
                     }
-                    else if ((Status)IsPut_V == Status.Unknown)
+                    else if (IsPut_V == Status.Unknown)
                     {
                         tstRes13A.UpdateTestResult(TestResult.Incomplete);
                         tstRes13A.UpdateTestDesc(ObjFuncHelper.m_VIFErrorDesc);
@@ -593,7 +593,7 @@ namespace USB_PDModule.FunctionalTestCases
             int iStartGlobalIndex = 0;
             int iEndGlobalIndex = 0;
             PDTestResult tRes = tstResItr1;
-            if ((Status)IsPut_C == Status.Enabled)
+            if (IsPut_C == Status.Enabled)
             {
                 tRes = tstResItr4;
             }
@@ -679,7 +679,7 @@ namespace USB_PDModule.FunctionalTestCases
                     tRes.UpdateTestDesc(String.Format("Iteration {0} is missing", iterCnt));
                 }
 
-                if ((Status)IsPut_C == Status.Enabled)
+                if (IsPut_C == Status.Enabled)
                 {
                     break;
                 }

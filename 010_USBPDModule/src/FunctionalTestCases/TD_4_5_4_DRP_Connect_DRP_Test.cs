@@ -845,7 +845,7 @@ namespace USB_PDModule.FunctionalTestCases
                     if (msgStp17_AttachWaitState != null)
                     {
                         tstResStp17.UpdateTestResult(TestResult.Info);
-                        ObjCommonConfi.UpdatePort_Two_Details_And_MapProtIndex(msgStp17_AttachWaitState, (PDTestResult)tstResStp17);
+                        ObjCommonConfi.UpdatePort_Two_Details_And_MapProtIndex(msgStp17_AttachWaitState, tstResStp17);
 
                         // The PUT must stay in AttachWait.SRC for 500 ms. The check ends 0.5 s
                         // after entering it, for example at 3.100 s + 0.5 = 3.600 s.

@@ -263,11 +263,11 @@ namespace USB_PDModule.FunctionalTestCases
                         // The CC window starts one tDRP_Max after the Step-15 message
                         // (milliseconds converted to seconds) and lasts 0.5 s. Average, minimum
                         // and maximum must all stay within the Rd voltage range.
-                        double dAvgVol = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)ObjFuncHelper.GetVconn_or_ActiveCC_Line(true), msgObserved.dStartTime + ((double)PDSpecLimits.tDRP_Max / 1000.0), 0.5, out dMinVol, out dMaxVol, true);
+                        double dAvgVol = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)ObjFuncHelper.GetVconn_or_ActiveCC_Line(true), msgObserved.dStartTime + (PDSpecLimits.tDRP_Max / 1000.0), 0.5, out dMinVol, out dMaxVol, true);
 
-                        ObjFuncHelper.ValidateSignalLevel(PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, dAvgVol, tstResStp19, msgObserved.dStartTime + ((double)PDSpecLimits.tDRP_Max / 1000.0), 0.5, false, true, "Average voltage level");
-                        ObjFuncHelper.ValidateSignalLevel(PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, dMinVol, tstResStp19, msgObserved.dStartTime + ((double)PDSpecLimits.tDRP_Max / 1000.0), 0.5, false, true, "Minimum voltage level");
-                        ObjFuncHelper.ValidateSignalLevel(PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, dMaxVol, tstResStp19, msgObserved.dStartTime + ((double)PDSpecLimits.tDRP_Max / 1000.0), 0.5, false, true, "Maximum voltage level");
+                        ObjFuncHelper.ValidateSignalLevel(PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, dAvgVol, tstResStp19, msgObserved.dStartTime + (PDSpecLimits.tDRP_Max / 1000.0), 0.5, false, true, "Average voltage level");
+                        ObjFuncHelper.ValidateSignalLevel(PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, dMinVol, tstResStp19, msgObserved.dStartTime + (PDSpecLimits.tDRP_Max / 1000.0), 0.5, false, true, "Minimum voltage level");
+                        ObjFuncHelper.ValidateSignalLevel(PDSpecLimits.vRd_Default_Min, PDSpecLimits.vRd_3A5V_Max, dMaxVol, tstResStp19, msgObserved.dStartTime + (PDSpecLimits.tDRP_Max / 1000.0), 0.5, false, true, "Maximum voltage level");
                     }
                     else
                     {

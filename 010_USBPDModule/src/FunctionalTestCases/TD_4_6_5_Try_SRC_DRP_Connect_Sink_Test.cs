@@ -20,7 +20,7 @@ namespace USB_PDModule.FunctionalTestCases
         public TD_4_6_5_Try_SRC_DRP_Connect_Sink_Test(TestCaseDetails objTestCaseDetails, PD_TesterCommCfg objCommonConfi, FunctionalHelper objFunHelper)
             : base(objTestCaseDetails, objCommonConfi, objFunHelper)
         {
-            uiSubSamplingRatio = (uint)ModuleHelper.SetSamplingRatio(500, false);
+            uiSubSamplingRatio = ModuleHelper.SetSamplingRatio(500, false);
             bEnDataLinesValidation = ObjFuncHelper.EnableDisableDataValidation(true);
             bEnDataLineCease_Validation = bEnDataLinesValidation;
             bIsKGDHost = false;
@@ -30,7 +30,7 @@ namespace USB_PDModule.FunctionalTestCases
             tstResItr3 = new PDTestResult("USB4 re-driver cable", "");
             // The ratio set a few lines above is replaced here, so this call decides the ratio in
             // effect.
-            uiSubSamplingRatio = (uint)ModuleHelper.SetSamplingRatio(50, false);
+            uiSubSamplingRatio = ModuleHelper.SetSamplingRatio(50, false);
             if (ObjFuncHelper.EnableDisableDataValidation(true))
                 bTestCaseSpecificIp = 1;
             // A PUT_C port is checked with one sink-receptacle setup and gets its own result

@@ -163,7 +163,7 @@ namespace USB_PDModule.FunctionalTestCases
                        
                         double diff1 = (PDSpecLimits.tCCDebounce_Max + PDSpecLimits.tDRPTransition_Max);
                         ObjFuncHelper.ValidateTimeDiff(TestResult_8, 0, diff1, TimeDiffObserved);
-                        ObjFuncHelper.ValidateTimeDiff(TestResult_7A, (double)PDSpecLimits.tCCDebounce_Min, diff1, TimeDiffObserved);
+                        ObjFuncHelper.ValidateTimeDiff(TestResult_7A, PDSpecLimits.tCCDebounce_Min, diff1, TimeDiffObserved);
 
                         // Later steps search from the Rp removal message. When one of the other
                         // branches runs, the index moves to that branch's message instead, and

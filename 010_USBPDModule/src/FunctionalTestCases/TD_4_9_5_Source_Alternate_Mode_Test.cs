@@ -446,7 +446,7 @@ namespace USB_PDModule.FunctionalTestCases
                         {
                             for (int j = 0; j < pdmsg.PdoList[i].ElementList.Count; j++)
                             {
-                                uint SVID = (uint)pdmsg.PdoList[i].ElementList[j].ParamValue;
+                                uint SVID = pdmsg.PdoList[i].ElementList[j].ParamValue;
                                 //SVID as 0 are not considered
                                 if (SVID != 0)
                                 {

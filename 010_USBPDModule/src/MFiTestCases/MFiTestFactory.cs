@@ -178,11 +178,11 @@ namespace USB_PDModule.MFiTestCases
                 // The first entry is the VDM header and the rest follow it.
                 List<uint> lstHeader = new List<uint>();
 
-                const UInt32 HEADER_0 = (UInt32)0xFF008041; //command DiscID , structured , DISCOVER_IDENTITY
-                const UInt32 HEADER_1 = (UInt32)0x58000000; //ID header
-                const UInt32 HEADER_2 = (UInt32)0x000000000; //dummy
-                const UInt32 HEADER_3 = (UInt32)0x00030000; //Header to indicate Super Speed, USB Capability, and active cable with USB Gen 2 capable SuperSpeed
-                const UInt32 HEADER_4 = (UInt32)0x00082E42; //Header to indicate SS Gen 1 active cable
+                const UInt32 HEADER_0 = 0xFF008041; //command DiscID , structured , DISCOVER_IDENTITY
+                const UInt32 HEADER_1 = 0x58000000; //ID header
+                const UInt32 HEADER_2 = 0x000000000; //dummy
+                const UInt32 HEADER_3 = 0x00030000; //Header to indicate Super Speed, USB Capability, and active cable with USB Gen 2 capable SuperSpeed
+                const UInt32 HEADER_4 = 0x00082E42; //Header to indicate SS Gen 1 active cable
                 lstHeader.Add(HEADER_0);
                 lstHeader.Add(HEADER_1);
                 lstHeader.Add(HEADER_2);

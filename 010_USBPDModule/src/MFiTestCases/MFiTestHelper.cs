@@ -1066,7 +1066,7 @@ namespace USB_PDModule.MFiTestCases
             int iTimerPrecision = 100;
             // The number of poll iterations is the timeout divided by the 100 ms step; e.g. 5 s
             // gives 50 polls. The buffer of the active communication port is counted.
-            int iExpDiffTimeCounter = (int)(iExpTimeoutInSeconds * (1000 / iTimerPrecision));
+            int iExpDiffTimeCounter = iExpTimeoutInSeconds * (1000 / iTimerPrecision);
             int iDiffTimeCounter = 0;
 
             bool result = false;

@@ -193,7 +193,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                         if (msg != null)
                         {
                             //There might not be immediate next msgs
-                            if (m_ObjComm.m_StrmSrv.GetCCLineMsg.Count > msg.MsgInd + 1 && m_ObjComm.m_StrmSrv.GetCCLineMsg[(int)msg.MsgInd + 1].msgType == MsgType.GoodCRC && m_ObjComm.m_StrmSrv.GetCCLineMsg[(int)msg.MsgInd + 1].IsTesterMsg == false)
+                            if (m_ObjComm.m_StrmSrv.GetCCLineMsg.Count > msg.MsgInd + 1 && m_ObjComm.m_StrmSrv.GetCCLineMsg[msg.MsgInd + 1].msgType == MsgType.GoodCRC && m_ObjComm.m_StrmSrv.GetCCLineMsg[msg.MsgInd + 1].IsTesterMsg == false)
                             {
                                 PDMessage msg2 = null;
                                 // The capture can end right after the GoodCRC, so the count is
@@ -201,7 +201,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                                 // end of the list.
                                 if (m_ObjComm.m_StrmSrv.GetCCLineMsg.Count > msg.MsgInd + 2)
                                 { 
-                                    msg2 = m_ObjComm.m_StrmSrv.GetCCLineMsg[(int)msg.MsgInd + 2];
+                                    msg2 = m_ObjComm.m_StrmSrv.GetCCLineMsg[msg.MsgInd + 2];
                                     if (msg2.msgType == MsgType.Hard_Reset)
                                     {
                                         ValidateMsgSeq preMsgTV = new ValidateMsgSeq(MsgType.UnChunk_Extd, true, msg.MsgInd);

@@ -146,7 +146,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                 // Restores normal GoodCRC handling even after an exception, so the next test
                 // starts with a tester that acknowledges messages.
                 objTester.Configure_FRS_AMS_GoodCRC(false, false, false);
-                m_ObjComm.Stop_Service(testName: (testObj).DisplayName, testObj: (TestCaseHelper.TestCaseDetails)testObj, objQCStpServ: null);
+                m_ObjComm.Stop_Service(testName: (testObj).DisplayName, testObj: testObj, objQCStpServ: null);
             }
             // Always returns false; the outcome is carried only in TestResultObject.
             return bRet;

@@ -163,7 +163,7 @@ namespace USB_PDModule.PD3_Compliance_Tests
                     List<PowerProfile> sinkCaps = new List<PowerProfile>();
                     for(int j=0; j < sinkPDOs.Count; j++)
                     {
-                        sinkCaps.Add(new PowerProfile((double)sinkPDOs[j].Voltage, (double)sinkPDOs[j].Current, false, PowerSupplyType.Static, 0,
+                        sinkCaps.Add(new PowerProfile(sinkPDOs[j].Voltage, sinkPDOs[j].Current, false, PowerSupplyType.Static, 0,
                             ProgrammablePowerSupplyType.None, 0));
                     }
                     // The tester sources back the DUT's own sink PDOs, so after the swap the DUT

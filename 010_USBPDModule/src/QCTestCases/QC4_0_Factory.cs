@@ -2566,7 +2566,7 @@ namespace USB_PDModule.QCTestCases
                                         // Load off, plus a timestamp marker in the assertion list,
                                         // to set where the sweep ends.
                                         objTester.ConfigEload(iEloadInd, 0, true, 0, false, 0, VCONNLoading.VCONN_LoadingOff);
-                                        objTester.InsertAssertionMessageListTimestamp((byte)1, 1);
+                                        objTester.InsertAssertionMessageListTimestamp(1, 1);
                                         m_TstrComm.WaitFor(Utility.WAIT_TIME_5000MS);
                                         ValidateMsgSeq valQcEntrySeq = new ValidateMsgSeq(MsgType.SinkReqPDMsg, true, 0, SOP_TYPE.SOP, 0, MsgTypeSec.MsgTyp_Fixed_supply);
                                         ValidateMsgSeq valQcExitSeq = new ValidateMsgSeq(MsgType.PD_ACCEPT, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.MsgTyp_Fixed_supply);

@@ -305,7 +305,7 @@ namespace USB_PDModule.QCTestCases
                                             double vBusMinIn20ms = 4.2;
                                             double ReadTime = 0.02;
                                             FWAppObj.FWHost.RTDataManager.CheckIfADCDataRead(currentPkt.dStartTime + tHoldTime);
-                                            long tFirstStableAt_4_2V = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(3, currentPkt.dStartTime, (double)tHoldTime,
+                                            long tFirstStableAt_4_2V = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(3, currentPkt.dStartTime, tHoldTime,
                                                 vBusMinIn20ms);
                                             overCurr.MapPacketDetails(currentPkt.dStartTime, overCurr);
                                             // A non-positive tick means no sample reached 4.2 V in

@@ -753,7 +753,7 @@ namespace USB_PDModule.QCTestCases
                                                         ComplianceTestEnum.QC4_IOP_BringUp,
                                                         "QC4_IOP_BringUp",
                                                         TestGroup.PDO_RDO,
-                                                        (SupportedDevice)null, "QC4_IOP_BringUp");
+                                                        null, "QC4_IOP_BringUp");
 
                 //Create test case and execute routines in the order
                 TestCase ObjTestCase = new QC4_IOP_00_BringUpProcedure_PDContract(ObjQC3Detail, m_TstrComm);

@@ -99,7 +99,7 @@ namespace USB_PDModule.QCTestCases
                 if (adaptorValue)
                 {
                     //SrcPDP from Vendor Info in mW
-                    dSrcPDP = (double)SPDP.SpecVal;
+                    dSrcPDP = SPDP.SpecVal;
 
                     //Convert to W
                     dSrcPDP /= 1000;

@@ -624,7 +624,7 @@ namespace USB_PDModule.QCTestCases
             catch (Exception e)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Debug,
-                "PD3_PPS_Factory-> CheckifOmfFlagSet()" + (e == null ? (string)null : e.ToString()));
+                "PD3_PPS_Factory-> CheckifOmfFlagSet()" + (e == null ? null : e.ToString()));
             }
             return common_PPs_Status_Pkts_Index;
         } 

@@ -34,7 +34,7 @@ namespace USB_PDModule.QCTestCases
             base(objTestCaseDetails, objCommonConfi)
         {
             objHelper = new Rev3Helper();
-            objTester = new PD_Controller() as PD_Controller;
+            objTester = new PD_Controller();
             ObjQC4 = new QC4_0_Factory(ObjCommonConfi);
             msggrp = new FwMsgGrp();
             msglist = new List<PDMessage>();

@@ -157,7 +157,7 @@ namespace USB_PDModule.QCTestCases
                             // Unexpected rather than Aborted.
                             PSRdymsg = objRev3Helper.GetPDMsgResponseFromList(ccLinemsg, Acceptmsg.MsgInd + 1, objAcceptChkToExpected, out iebPSRdyInd, false, true);
 
-                            if ((object)PSRdymsg != null)
+                            if (PSRdymsg != null)
                             {
                                 if (PSRdymsg.msgType == MsgType.Tes_PS_RDY)
                                     objStatus.Status = true;
@@ -496,13 +496,13 @@ namespace USB_PDModule.QCTestCases
 
                 ValidateMsgSeq objsendChkToExpected = new ValidateMsgSeq(MsgType.Request, true, 0, SOP_TYPE.SOP, 0, MsgTypeSec.UsbPdCtrlMsgSopSignalling);
                 PDMessage objReqMsg = objRev3Helper.GetPDMsgFromList(m_TstrComm.m_StrmSrv.GetCCLineMsg, objsendChkToExpected, iTestCounter1, false);
-                if ((object)objReqMsg != null)
+                if (objReqMsg != null)
                 {
                     ValidateMsgSeq objAcceptChkToExpected = new ValidateMsgSeq(MsgType.Accept, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.UsbPdCtrlMsgSopSignalling);
                     // The Accept is searched for from the Request's MsgInd onward, so it must come
                     // after the Request.
                     PDMessage objAcceptMsg = objRev3Helper.GetPDMsgFromList(m_TstrComm.m_StrmSrv.GetCCLineMsg, objAcceptChkToExpected, objReqMsg.MsgInd, false);
-                    if ((object)objAcceptMsg != null)
+                    if (objAcceptMsg != null)
                     {
                         objTester.ConfigLoadUptoCurrentFoldback((current_Amp - deltaCurrentStep) * 1000, (int)(currentStep_Amp * 1000), maxLoadValue_Amp * 1000, minVoltageLevel_Volt * 1000,
                                         1000, Eloadmode, CL_Loop_Count, true, VCONNLoading.ENABLE_ATTACH_VCONN, setLoadCurrentToRecover, SlewRate_mAus, 250);
@@ -527,17 +527,17 @@ namespace USB_PDModule.QCTestCases
                             LoopCountIndex.Add(CL_Loop_Count++);
                         }
                         m_TstrComm.VerifyIfFwConfigurationExecuted(200);
-                        testobj.UpdateTestResult((AppFrameWork.TestResult)TestResult.Pass);
+                        testobj.UpdateTestResult(TestResult.Pass);
                     }
                     else
                     {
-                        testobj.UpdateTestResult((AppFrameWork.TestResult)TestResult.Aborted);
+                        testobj.UpdateTestResult(TestResult.Aborted);
                         testobj.UpdateTestDesc("Check the response for the Tester initiated Request message, Protocol Index :" + objReqMsg.ActualGlobalIndex);
                     }
                 }
                 else
                 {
-                    testobj.UpdateTestResult((AppFrameWork.TestResult)TestResult.Unexpected);
+                    testobj.UpdateTestResult(TestResult.Unexpected);
                     testobj.UpdateTestDesc("Tester failed to send the request message");
                 }
 
@@ -610,7 +610,7 @@ namespace USB_PDModule.QCTestCases
                 int iTestCounter = m_TstrComm.m_StrmSrv.GetCCLineMsg.Count;
                 PsTestSelection PPTest = PDOList.Find(x => x.supplytype == PowerSupplyType.ProgrammablePowerSupplyAPDO && x.ppsSupplytype == ProgrammablePowerSupplyType.VariablePowerSupply);
                 VoltageAndCurrentConfig oVCCfg = new VoltageAndCurrentConfig(PDOList[pdoIndex].PsIndex + 1, voltage_Volt, current_Amp);
-                bool PVS_Exist = ((object)PPTest != null);
+                bool PVS_Exist = (PPTest != null);
                 if (PDOList[pdoIndex].supplytype == PowerSupplyType.ProgrammablePowerSupplyAPDO)
                 {
                     // The PPS Request uses the PDO's own voltage, not voltage_Volt.
@@ -628,11 +628,11 @@ namespace USB_PDModule.QCTestCases
 
                 ValidateMsgSeq objsendChkToExpected = new ValidateMsgSeq(MsgType.Request, true, 0, SOP_TYPE.SOP, 0, MsgTypeSec.UsbPdCtrlMsgSopSignalling);
                 PDMessage objReqMsg = objRev3Helper.GetPDMsgFromList(m_TstrComm.m_StrmSrv.GetCCLineMsg, objsendChkToExpected, iTestCounter, false);
-                if ((object)objReqMsg != null)
+                if (objReqMsg != null)
                 {
                     ValidateMsgSeq objAcceptChkToExpected = new ValidateMsgSeq(MsgType.Accept, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.UsbPdCtrlMsgSopSignalling);
                     PDMessage objAcceptMsg = objRev3Helper.GetPDMsgFromList(m_TstrComm.m_StrmSrv.GetCCLineMsg, objAcceptChkToExpected, objReqMsg.MsgInd, false);
-                    if ((object)objAcceptMsg != null)
+                    if (objAcceptMsg != null)
                     {
                         objTester.ConfigLoadUptoCurrentFoldback((current_Amp - deltaCurrentStep) * 1000, (int)(currentStep_Amp * 1000), maxLoadValue_Amp * 1000, minVoltageLevel_Volt * 1000,
                             5000, Eloadmode, CL_Loop_Count, true, VCONNLoading.ENABLE_ATTACH_VCONN);

@@ -689,7 +689,7 @@ namespace USB_PDModule.Robustness
                                             // straight away. Below the limit, the run passes only
                                             // if the exit assertion comes at least 120 minutes
                                             // after the first Status.
-                                            if ((long)tempElement.ParamValue < ModuleHelper.usbPDFun_tempLimit)
+                                            if (tempElement.ParamValue < ModuleHelper.usbPDFun_tempLimit)
                                             {
                                                 double startTime = initialStatusMsg.dStartTime;
                                                 PDMessage stopAssertionMsg = ObjTstrUtil.StrmServ.GetAssertionMsgs.Find(x => x.IsTesterMsg && (int)x.msgTypeSec == (int)AssertionMessageType.Robustness_ExitCriteria_Completed);
@@ -794,7 +794,7 @@ namespace USB_PDModule.Robustness
                 // The limit is turned from mA into A and made negative, and every use below takes
                 // Math.Abs of it. For example, 1500 mA gives -1.5 here and a limit of 1.5 A in the
                 // check.
-                double userCurrentLimit_A = -(userCurrentLimit_mA.Value / (double)PDSpecLimits.Thousand);
+                double userCurrentLimit_A = -(userCurrentLimit_mA.Value / PDSpecLimits.Thousand);
 
                 PDMessage stopAssertionMsg = objCurrentIterationDetail.msgList.Find(x => x.msgType == MsgType.Assertion && (int)x.msgTypeSec == (int)AssertionMessageType.Robustness_ExitCriteria_Completed);
                 // When the tester never logged the exit-criteria assertion, the last captured

@@ -395,7 +395,7 @@ namespace USB_PDModule.SourcePowerTests
                         // The last four buffer bytes are combined in little-endian order, with the
                         // final byte as the most significant. For example, bytes 01 02 03 04 give
                         // 0x04030201.
-                        uint data = ((uint)msgdata[msgdata.Length - 1] << 24) | ((uint)msgdata[msgdata.Length - 2] << 16) | ((uint)msgdata[msgdata.Length - 3] << 8) | ((uint)msgdata[msgdata.Length - 4]);
+                        uint data = ((uint)msgdata[msgdata.Length - 1] << 24) | ((uint)msgdata[msgdata.Length - 2] << 16) | ((uint)msgdata[msgdata.Length - 3] << 8) | msgdata[msgdata.Length - 4];
                         m_Cfgobj.UpdatePayload(new List<uint>() { data });
                         msgGrp.msgList.Add(m_Cfgobj);
                     }

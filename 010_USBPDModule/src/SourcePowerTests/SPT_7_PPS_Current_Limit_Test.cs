@@ -160,7 +160,7 @@ namespace USB_PDModule.SourcePowerTests
                         }
                         // Marks the end of the stimulus in the assertion list before validation
                         // reads it.
-                        ObjCommonConfi.objTester.InsertAssertionMessageListTimestamp((byte)1, 1);
+                        ObjCommonConfi.objTester.InsertAssertionMessageListTimestamp(1, 1);
                     }
                     else
                     {

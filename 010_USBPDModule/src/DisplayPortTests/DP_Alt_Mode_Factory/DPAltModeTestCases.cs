@@ -315,12 +315,12 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 LSADC_Configuration newADCCfg = new LSADC_Configuration();
 
                 List<LSADC_Channel> lstConfigurationOrder = new List<LSADC_Channel>();
-                lstConfigurationOrder.Add((LSADC_Channel)LSADC_Channel.ADC_D_P);
-                lstConfigurationOrder.Add((LSADC_Channel)LSADC_Channel.ADC_D_M);
-                lstConfigurationOrder.Add((LSADC_Channel)LSADC_Channel.ADC_VFLDTF);
-                lstConfigurationOrder.Add((LSADC_Channel)LSADC_Channel.ADC_VIN);
-                lstConfigurationOrder.Add((LSADC_Channel)LSADC_Channel.ADC_CC2);
-                lstConfigurationOrder.Add((LSADC_Channel)LSADC_Channel.ADC_CC1);
+                lstConfigurationOrder.Add(LSADC_Channel.ADC_D_P);
+                lstConfigurationOrder.Add(LSADC_Channel.ADC_D_M);
+                lstConfigurationOrder.Add(LSADC_Channel.ADC_VFLDTF);
+                lstConfigurationOrder.Add(LSADC_Channel.ADC_VIN);
+                lstConfigurationOrder.Add(LSADC_Channel.ADC_CC2);
+                lstConfigurationOrder.Add(LSADC_Channel.ADC_CC1);
                 newADCCfg.AddChannelConfiguration(lstConfigurationOrder);
 
                 ObjTstrUtil.m_Stmr_Requisites.m_LsadcCfg = newADCCfg;

@@ -168,7 +168,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     valStatus.UpdateTestResult(TestResult.Fail);
                     valStatus.UpdateTestDesc(
                         string.Format
-                        ("[{0}] {1} failed to send {2} {3} AMS", (((TestResult)TestResult.Fail).DeclaredName()), OriginType.Tester.DeclaredName(), SOP_TYPE.SOP.DeclaredName(), AMSName.AMS113.DeclaredName())
+                        ("[{0}] {1} failed to send {2} {3} AMS", TestResult.Fail.DeclaredName(), OriginType.Tester.DeclaredName(), SOP_TYPE.SOP.DeclaredName(), AMSName.AMS113.DeclaredName())
                         , -1, false);
                 }
                 ObjValHelp.AddTestResult(valTestResult, valStatus);

@@ -430,7 +430,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                     // time against the SOP' ACK. This throws if the sequence was matched but has
                     // no elements, and the exception is only logged.
                     int iReceiverResponseIndex = iStAmsListAmsObj.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
-                    var receiverResponseMsg = totalMsgList[iReceiverResponseIndex] as PDMessage;
+                    var receiverResponseMsg = totalMsgList[iReceiverResponseIndex];
                     ObjValHelp.T_VDMReceiverResponse_Validation(valTestResult, receiverResponseMsg, sop1AckMsg, true);
                     // Pass is set here before the field checks run, so any Fail those checks
                     // record afterwards has to override it inside PDTestResult.

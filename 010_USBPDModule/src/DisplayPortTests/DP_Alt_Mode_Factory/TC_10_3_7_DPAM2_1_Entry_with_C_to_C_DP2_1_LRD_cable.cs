@@ -239,7 +239,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             SOP1Reserved = 0,
                             connectorType = 0,
                             Reserved = 0,
-                            usb_VID = (int)PDSpecLimits.DP_GRLVID,
+                            usb_VID = PDSpecLimits.DP_GRLVID,
                             isDiscID = true
                         };
                         ObjValHelp.Validate_Discover_ID_Responder_ACK(valTestResult, discIdRespPdMsgSOP1, objVDMHeader, true, SOP_TYPE.SOP1);
@@ -333,7 +333,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         _ = UsbPDHelper.TryGetPayloadMsgElement(obtainMsg.PdoList, PDOEnum.Intel_Vid, out pDOElement);
                         // The first Discover Modes exchange must target the TBT SVID; otherwise a
                         // Fail is recorded and the DisplayPort exchange is still checked.
-                        if (pDOElement != null && pDOElement.DecValue == (int)PDSpecLimits.DP_TBTSVID)
+                        if (pDOElement != null && pDOElement.DecValue == PDSpecLimits.DP_TBTSVID)
                         {
                             objVDMHeader = new VDMFieldsDataModel
                             {

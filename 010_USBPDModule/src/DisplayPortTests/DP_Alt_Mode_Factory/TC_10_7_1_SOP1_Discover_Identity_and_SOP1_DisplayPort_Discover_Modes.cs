@@ -199,7 +199,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 															// run only for the DisplayPort SID, and only when
 															// the DPAM version was found. Other SVIDs get the
 															// sequence check alone.
-															if (flag && flag2 && (long)sVIDList[j] == (long)((ulong)PDSpecLimits.DP_SID))
+															if (flag && flag2 && sVIDList[j] == (long)((ulong)PDSpecLimits.DP_SID))
 															{
 																this.ObjValHelp.ValidateDiscoverModeVDODPAMVer2_0_2_1(pdmessage4, valTestResult);
 																this.ObjValHelp.ValidationDiscoverModeWithVIFSOPPDPCaps(valTestResult, pdmessage4, true);

@@ -56,8 +56,8 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
             {
                 // The result list and the top-level result are both named from the CP3_6 enum
                 // value.
-                ObjErrResults_EleLst = new Common_Check_PD_Element_List((CommonValTypeEn)CommonVal.CP3_6_UUT_Sent_EPR_Mode_Enter);
-                ValidationResult = new PDTestResult("" + ((CommonValTypeEn)CommonVal.CP3_6_UUT_Sent_EPR_Mode_Enter).DeclaredName() + "");
+                ObjErrResults_EleLst = new Common_Check_PD_Element_List(CommonVal.CP3_6_UUT_Sent_EPR_Mode_Enter);
+                ValidationResult = new PDTestResult("" + CommonVal.CP3_6_UUT_Sent_EPR_Mode_Enter.DeclaredName() + "");
 
 
                 Assertion_1 = new PDTestResult("Validate EPR_Mode_Enter initiated by DUT");

@@ -399,7 +399,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                         {
                             _objVif = VIFSnkPdo[_start + 1];
                             PowerSupplyType _supType = _objVif.GetVifElement(USB_PD_Module_C2_Enums.VIF_SuplyType);
-                            m_ObjValHelper.CheckPDOElement(TstrSNKDRP, PDOEnum.PDOType, ((double)(int)_supType), TstrResp, _start + 1);
+                            m_ObjValHelper.CheckPDOElement(TstrSNKDRP, PDOEnum.PDOType, (int)_supType, TstrResp, _start + 1);
 
                             PDOElement _FixedAPDO_PDTYpe = TstrResp.PdoList[_start].GetPDOElement(PDOEnum.PDOType);
 

@@ -1076,7 +1076,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                     // did not wait the required time.
                     if (eprNextRequestTime != null && obtainedDiff >= eprNextRequestTime.SpecVal)
                     {
-                        isEPRModeCapable = (uint)((nextRequestMsg.PdoList[0].PdoRawData >> 22) & 0x1);
+                        isEPRModeCapable = (nextRequestMsg.PdoList[0].PdoRawData >> 22) & 0x1;
                         objTestCase_Check.UpdateTestDesc(string.Format("{0} responded with {1} with EPR Mode Capable field set to {2} at protocol index {3}", OriginType.UUT.DeclaredName(), nextRequestMsg.msgType.DeclaredName(), isEPRModeCapable, nextRequestMsg.ActualGlobalIndex));
                         objTestCase_Check.UpdateTestResult(isEPRModeCapable == 1 ? TestResult.TC_PASS : TestResult.TC_FAILED);
                     }

@@ -156,7 +156,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                 if (pdMsg != null)
                 {
                     //Validate the EPR mode capable field in Bit 23
-                    uint bit23 = (uint)(pdMsg.PdoList[pdoIndex].PdoRawData >> bitIndex) & 1;
+                    uint bit23 = (pdMsg.PdoList[pdoIndex].PdoRawData >> bitIndex) & 1;
                     if (bit23 == 0)
                     {
                         if (VIFCheck)

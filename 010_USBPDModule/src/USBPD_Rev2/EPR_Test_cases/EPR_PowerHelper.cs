@@ -235,7 +235,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                             // It indexes TotalmsgList directly, so a negative index here would
                             // throw, and the catch below would swallow that exception.
                             int iReqInd = amsTSTEPRModeCheckRxRequest.ExpAMS.AmsElement[1].ObtainedPDMsgIndex; 
-                            PDMessage msg = m_ObjPD2Helper.DataStrmService.ObjCClinestreamer_PortA.TotalmsgList[iReqInd] as PDMessage;
+                            PDMessage msg = m_ObjPD2Helper.DataStrmService.ObjCClinestreamer_PortA.TotalmsgList[iReqInd];
                             if (msg != null)
                             {
                                 objtestCase_Check1.MapPacketDetails(msg, objtestCase_Check1);
@@ -469,12 +469,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                         // Rising transition: this finds the first tick, within 390 from startTime,
                         // where VBUS reaches the new minimum. The window unit follows
                         // GetClockTickForValue.
-                        dClockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((LSADC_Channel)PDChannels.PD_VBUS_Chl, startTime, 390, dVoltageMin, true);// startTime + 390 for CP4.1((vSrcValid)
+                        dClockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(PDChannels.PD_VBUS_Chl, startTime, 390, dVoltageMin, true);// startTime + 390 for CP4.1((vSrcValid)
                     }
                     else
                     {
                         //CP4.3, 5V Transition
-                        dClockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((LSADC_Channel)PDChannels.PD_VBUS_Chl, startTime, 390, dVolatageInv, false);// startTime + 390 for CP4.1((vSrcValid)
+                        dClockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(PDChannels.PD_VBUS_Chl, startTime, 390, dVolatageInv, false);// startTime + 390 for CP4.1((vSrcValid)
                     }
                     dValueToCheck = startTime;
                     // A value of -1 means no crossing was found, and the window then stays at
@@ -579,13 +579,13 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                 {
                     if (isHighPDO)
                     {
-                        dClockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((LSADC_Channel)PDChannels.PD_VBUS_Chl, startTime, 390, dVoltageMin, true);// startTime + 390 for CP4.1((vSrcValid)
+                        dClockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(PDChannels.PD_VBUS_Chl, startTime, 390, dVoltageMin, true);// startTime + 390 for CP4.1((vSrcValid)
 
                     }
                     else
                     {
                         //CP4.3, 5V Transition
-                        dClockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((LSADC_Channel)PDChannels.PD_VBUS_Chl, startTime, 390, dValInv, false);// startTime + 390 for CP4.1((vSrcValid)
+                        dClockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(PDChannels.PD_VBUS_Chl, startTime, 390, dValInv, false);// startTime + 390 for CP4.1((vSrcValid)
                     }
                     dValueToCheck = startTime;
                     if (dClockTick != -1)
@@ -684,12 +684,12 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases
                 {
                     if (isHighPDO)
                     {
-                        dClockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((LSADC_Channel)PDChannels.PD_VBUS_Chl, startTime, 390, dVoltageMin, true);// startTime + 390 for vSrcValid)
+                        dClockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(PDChannels.PD_VBUS_Chl, startTime, 390, dVoltageMin, true);// startTime + 390 for vSrcValid)
                     }
                     else
                     {
                         //CP4.3, 5V Transition
-                        dClockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((LSADC_Channel)PDChannels.PD_VBUS_Chl, startTime, 390, dVoltageInv, false);// startTime + 390 for vSrcValid)
+                        dClockTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue(PDChannels.PD_VBUS_Chl, startTime, 390, dVoltageInv, false);// startTime + 390 for vSrcValid)
                     }
 
                     dValueToCheck = startTime;

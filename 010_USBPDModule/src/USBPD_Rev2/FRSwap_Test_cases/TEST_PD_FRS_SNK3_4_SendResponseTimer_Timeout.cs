@@ -371,7 +371,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 //--------------------------------------------------------------------------
                 buff = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                 // Accept is suppressed once, which keeps the swap from completing.
-                m_ObjConfHelp.m_objPDCtrl.CfgCnt_Not_To_Send_Packet((Byte)1, MsgType.ACCEPT, VDM_CMD.DISCOVER_SVIDS);
+                m_ObjConfHelp.m_objPDCtrl.CfgCnt_Not_To_Send_Packet(1, MsgType.ACCEPT, VDM_CMD.DISCOVER_SVIDS);
                 buff.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 FRSwap_PC_Group.msgList.Add(buff);
                 //--------------------------------------------------------------------------

@@ -753,7 +753,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                             // least 2 tester data assertion markers, and other settings need 4.
                             // Fewer markers means the condition did not execute.
                             int minExpNumberOfPdoReq = (powIntrAvail == PowerInterruptionAvailable.CanBeAvailableMoreThan100ms || powIntrAvail == PowerInterruptionAvailable.CanBeAvailableMoreThan10ms) ? 2 : 4;
-                            int noOfReqMsgInMsgLst = objCurrentIterationDetail.msgList.Count(x => x.msgType == MsgType.Assertion && x.msgTypeSec == (MsgTypeSec)MsgTypeSec.PD3_DataMessage);
+                            int noOfReqMsgInMsgLst = objCurrentIterationDetail.msgList.Count(x => x.msgType == MsgType.Assertion && x.msgTypeSec == MsgTypeSec.PD3_DataMessage);
                             if (noOfReqMsgInMsgLst < minExpNumberOfPdoReq)
                             {
                                 mainTestResultPerCondition.UpdateTestDesc(String.Format("{0} is not executed. Kindly check trace and confirm the failure", ListPDModeIndex[i].Value.TestCondition.DeclaredName()));
@@ -780,7 +780,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         if (objMsg != null)
                         {
                             ValidateMsgSeq sourceValidateMsgSeq = new ValidateMsgSeq(MsgType.GetSinkCap, true, 0, SOP_TYPE.SOP, objMsg.ActualGlobalIndex, (MsgTypeSec)PDType_AMS_Msg_Signal_CtrlMsg.NewControlMessages);
-                            PDMessage objMsgStart = m_ObjPD2Helper.GetPDMessage(objCurrentIterationDetail.msgList, sourceValidateMsgSeq, (SOP_TYPE)sourceValidateMsgSeq.soptype, null, sourceValidateMsgSeq.iPktIndex);
+                            PDMessage objMsgStart = m_ObjPD2Helper.GetPDMessage(objCurrentIterationDetail.msgList, sourceValidateMsgSeq, sourceValidateMsgSeq.soptype, null, sourceValidateMsgSeq.iPktIndex);
                             if (objMsgStart != null)
                             {
                                 // The search starts one message after the tester's Get_Sink_Cap so
@@ -863,7 +863,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                                     // it, the electrical and protocol steps are not run and #3
                                     // becomes Invalid.
                                     ValidateMsgSeq frSwapValAmsSeq = new ValidateMsgSeq(MsgType.FR_Swap, true, 0, SOP_TYPE.SOP, objMsg.ActualGlobalIndex, (MsgTypeSec)PDType_AMS_Msg_Signal_CtrlMsg.NewControlMessages);
-                                    PDMessage frSwapRespMsg = m_ObjPD2Helper.GetPDMessage(objCurrentIterationDetail.msgList, frSwapValAmsSeq, (SOP_TYPE)frSwapValAmsSeq.soptype, null, frSwapValAmsSeq.iPktIndex);
+                                    PDMessage frSwapRespMsg = m_ObjPD2Helper.GetPDMessage(objCurrentIterationDetail.msgList, frSwapValAmsSeq, frSwapValAmsSeq.soptype, null, frSwapValAmsSeq.iPktIndex);
                                     if (frSwapRespMsg != null && frSwapRespMsg.msgType == MsgType.FR_Swap)
                                     {
                                         ValidateVBUSElectricalSteps(assert4, assert5);
@@ -1810,7 +1810,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                         {
                             if (PDO1Volt != null)
                             {
-                                listOfFixedVoltage.Add((double)PDO1Volt.SpecVal);
+                                listOfFixedVoltage.Add(PDO1Volt.SpecVal);
                             }
                         }
                     }

@@ -407,7 +407,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     {
                         // Without an FR swap AMS, the structured VDM packet for checkID is the
                         // anchor used to locate the swap timing messages.
-                        var dpsMsg = ckList.msgList.Find(x => x.msgType == MsgType.Structured_VDM && (int)x.msgTypeSec == (int)0xB3 && x.msgID == checkID);
+                        var dpsMsg = ckList.msgList.Find(x => x.msgType == MsgType.Structured_VDM && (int)x.msgTypeSec == 0xB3 && x.msgID == checkID);
 
                         
 

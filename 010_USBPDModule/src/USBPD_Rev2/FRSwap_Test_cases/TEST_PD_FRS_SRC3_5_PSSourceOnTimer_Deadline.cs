@@ -875,7 +875,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 config = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                 // FRS detection is kept disabled while the threshold and the timestamps are set
                 // up. It is enabled only by the last command in the group.
-                m_ObjConfHelp.m_objPDCtrl.CClineThresholdfor_FRswapDetection(550, (byte)52, false);
+                m_ObjConfHelp.m_objPDCtrl.CClineThresholdfor_FRswapDetection(550, 52, false);
                 config.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 messageGroup.msgList.Add(config);
 
@@ -887,7 +887,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 config = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                 // This assertion timestamp marks the start of the window read by
                 // GetAssertionPacketStSpInd.
-                m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)1, 1);
+                m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp(1, 1);
                 config.TxTimer = 1000; //1MS
                 config.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 messageGroup.msgList.Add(config);
@@ -895,7 +895,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 config = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                 // A delay of 383 is configured for PS_RDY so that it lands in the 0.38 to 0.39 s
                 // window checked during validation.
-                m_ObjConfHelp.m_objPDCtrl.Config_PS_RDY(PS_RDY_Type.PS_RDY_With_ConfigureCC, true, true, (uint)383, true, true);
+                m_ObjConfHelp.m_objPDCtrl.Config_PS_RDY(PS_RDY_Type.PS_RDY_With_ConfigureCC, true, true, 383, true, true);
                 config.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                messageGroup.msgList.Add(config);
 
@@ -909,7 +909,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 for (int i = 0; i < 2; i++)
                 {
                     config = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
-                    m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)1, 1);
+                    m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp(1, 1);
                     config.TxTimer = 30000; //30ms
                     config.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                     messageGroup.msgList.Add(config);
@@ -918,7 +918,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 config = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
                 // A second PS_RDY setup with delay 5 follows the deadline PS_RDY, used for the
                 // next step after the swap.
-                m_ObjConfHelp.m_objPDCtrl.Config_PS_RDY(PS_RDY_Type.PS_RDY_With_ConfigureCC, true, true, (uint)5, true, true);
+                m_ObjConfHelp.m_objPDCtrl.Config_PS_RDY(PS_RDY_Type.PS_RDY_With_ConfigureCC, true, true, 5, true, true);
                 config.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 messageGroup.msgList.Add(config);
 

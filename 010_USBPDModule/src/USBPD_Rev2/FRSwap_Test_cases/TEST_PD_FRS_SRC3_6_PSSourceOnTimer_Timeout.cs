@@ -843,7 +843,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                 msgdesc = new FwMsgCfg(false, false, SOP_TYPE.SOP);
                 // A timestamp marker with TxTimer 1000 delays the tester before it configures
                 // PS_RDY.
-                m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)1, 1);
+                m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp(1, 1);
                 msgdesc.TxTimer = 1000;
                 msgdesc.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 msgGrp_AfterPDC.msgList.Add(msgdesc);
@@ -883,7 +883,7 @@ namespace USB_PDModule.USBPD_Rev2.FRSwap_Test_cases
                     // Two timestamp markers with TxTimer 30000 each give the UUT time to send the
                     // FR_Swap signal before the tester moves on.
                     msgdesc = new FwMsgCfg(false, false, SOP_TYPE.SOP);
-                    m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)1, 1);
+                    m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp(1, 1);
                     msgdesc.TxTimer = 30000;
                     msgdesc.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                     msgGrp_AfterPDC.msgList.Add(msgdesc);

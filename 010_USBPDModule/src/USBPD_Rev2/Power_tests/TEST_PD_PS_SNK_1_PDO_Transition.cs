@@ -232,7 +232,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     objmsgHdrPld10Assertion.TxTimer = 6000;
                     // This marks the assertion window of the capture. Validation finds each mode's
                     // packet indices from this timestamp.
-                    m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)1, 1);
+                    m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp(1, 1);
                     objmsgHdrPld10Assertion.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                     fwMsgGrp.msgList.Add(objmsgHdrPld10Assertion);
                     #endregion

@@ -401,7 +401,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         FwMsgCfg FwRequestCfg = new FwMsgCfg(false, true, SOP_TYPE.SOP, true);
 
                         // For programmable supplies the profile's minimum voltage is requested.
-                        this.m_ObjConfHelp.m_objPDCtrl.RequestPacketSetting_PPS(USbRegCode.Request, (uint)PDOList[N_index].Index, (double)PDOList[N_index].MinVoltage, dblRDOOpPower_W, false, false, Request_Cfg_Type.COMMPORT_REQ_PKT_FIXED, true, 1, false, false);
+                        this.m_ObjConfHelp.m_objPDCtrl.RequestPacketSetting_PPS(USbRegCode.Request, (uint)PDOList[N_index].Index, PDOList[N_index].MinVoltage, dblRDOOpPower_W, false, false, Request_Cfg_Type.COMMPORT_REQ_PKT_FIXED, true, 1, false, false);
 
                         FwRequestCfg.MsgHdrPld.AddRange(this.m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                         if (N_index == 0)
@@ -420,7 +420,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                         #region Request_FWImple
                         FwMsgCfg FwRequestCfg_FWImple = new FwMsgCfg(false, true, SOP_TYPE.SOP, true);
 
-                        this.m_ObjConfHelp.m_objPDCtrl.RequestPacketSetting_PPS(USbRegCode.FwReq, (uint)PDOList[N_index].Index, (double)PDOList[N_index].MinVoltage, dblRDOOpPower_W, false, false, Request_Cfg_Type.COMMPORT_REQ_PKT_FIXED, true, 1, false, false);
+                        this.m_ObjConfHelp.m_objPDCtrl.RequestPacketSetting_PPS(USbRegCode.FwReq, (uint)PDOList[N_index].Index, PDOList[N_index].MinVoltage, dblRDOOpPower_W, false, false, Request_Cfg_Type.COMMPORT_REQ_PKT_FIXED, true, 1, false, false);
 
                         FwRequestCfg_FWImple.MsgHdrPld.AddRange(this.m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                         if (N_index == 0)

@@ -1541,7 +1541,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             msg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[iIndex];
                             // A null message or one without data objects counts as position 1, so
                             // it is left out of the list.
-                            uint pdoIndex = (uint)((msg != null && msg.PdoList.Count > 0) ? msg.PdoList[0].GetPDOElement(PDOEnum.ReqObjPos, "").ParamValue : 1);
+                            uint pdoIndex = (msg != null && msg.PdoList.Count > 0) ? msg.PdoList[0].GetPDOElement(PDOEnum.ReqObjPos, "").ParamValue : 1;
                             if (pdoIndex != 1)
                                 objTransMsgList.Add(msg);
                         }

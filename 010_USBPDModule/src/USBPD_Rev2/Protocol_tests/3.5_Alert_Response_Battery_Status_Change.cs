@@ -39,7 +39,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // at the end. If an exception is thrown first, the flag stays false and the method
                 // returns false.
                 m_ObjConfHelp.m_objPDCtrl.IsTesterCommEn = false;
-                FwMsgGrp DTAMsgGroup = m_ObjConfHelp.MessageGroup_AfterPDC as FwMsgGrp;
+                FwMsgGrp DTAMsgGroup = m_ObjConfHelp.MessageGroup_AfterPDC;
                 // The first entry carries the tester's Alert on SOP. The header arguments and the
                 // single payload word are passed through as given.
                 FwMsgCfg pdMessageCfg1 = new FwMsgCfg(true, true, SOP_TYPE.SOP, false);

@@ -36,7 +36,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // Tester communication is off while the three entries are built and is switched
                 // back on at the end. An exception before then leaves it off and returns false.
                 m_ObjConfHelp.m_objPDCtrl.IsTesterCommEn = false;
-                FwMsgGrp pdMessageGrp = m_ObjConfHelp.MessageGroup_AfterPDC as FwMsgGrp;
+                FwMsgGrp pdMessageGrp = m_ObjConfHelp.MessageGroup_AfterPDC;
                 FwMsgCfg pdMessageCfgGoodCRC1 = new FwMsgCfg(false, true, SOP_TYPE.SOP, true);
                 // This withholds the GoodCRC for the UUT's Source_Cap and fills m_databuffer_PDC
                 // for the entry below. It must run before the copy.

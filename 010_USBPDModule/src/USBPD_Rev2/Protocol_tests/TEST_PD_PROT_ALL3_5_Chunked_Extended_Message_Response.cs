@@ -672,7 +672,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // The extended header is the first two payload bytes in little-endian order.
                     // For example, bytes 0x1A and 0x80 give 0x801A. The message needs at least two
                     // payload bytes, or indexing throws and the method returns false.
-                    uint Header = (uint)((uint)(((pdmsg.PdoByteList[1]) << 8) | pdmsg.PdoByteList[0]) & 0xffff);
+                    uint Header = (uint)(((pdmsg.PdoByteList[1]) << 8) | pdmsg.PdoByteList[0]) & 0xffff;
 
                     PDOData chunkedresponse = DPload.GetExtendedHeaderDetails(Header);
                     UsbPDHelper.TryGetHeaderMsgElement(chunkedresponse, PDOEnum.FCHUS, out Noofdataobj);
@@ -795,7 +795,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 UsbPDHelper.TryGetHeaderMsgElement(headerval, PDOEnum.FENDH, out ExtendObj);
                 UsbPDHelper.TryGetHeaderMsgElement(headerval, PDOEnum.FSDCM, out Noofdataobj);
 
-                Header = (uint)((uint)(((pdmg.PdoByteList[1]) << 8) | pdmg.PdoByteList[0]) & 0xffff);
+                Header = (uint)(((pdmg.PdoByteList[1]) << 8) | pdmg.PdoByteList[0]) & 0xffff;
                 PDOData chunkedresponse = DPload.GetExtendedHeaderDetails(Header);
                 PDOElement chunkedsupported = null;
                 PDOElement Reqst = null, Chunknum = null, Datasize = null;

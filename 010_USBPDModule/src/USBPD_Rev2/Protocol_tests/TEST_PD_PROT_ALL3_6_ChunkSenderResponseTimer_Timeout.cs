@@ -388,7 +388,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 }
                 // The Rev3 check replaces bResult, so an earlier data-object failure does not
                 // carry into the return value. The same is true for the extended-flag check below.
-                if (MsgSpecRev.ParamValue != (Int32)Msg_Spec_Rev.Rev3)
+                if (MsgSpecRev.ParamValue != Msg_Spec_Rev.Rev3)
                 {
                     objtest.UpdateTestResult(TestResult.FailCompliance);
                     string erroMsg = string.Format("{0} is not Rev3 at protocol index: {1}", pdmsg.msgType.DeclaredName(), pdmsg.ActualGlobalIndex);

@@ -73,7 +73,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             // maximum. This leaves room for the UUT's recovery to be captured.
             NoPS_RDY.TxTimer = 5000;
             // This assertion timestamp marks where PS_RDY was withheld, for later validation.
-            m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)AssertionMessageID.NO_PS_RDY_MSG_ASSERTION, (int)1);
+            m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)AssertionMessageID.NO_PS_RDY_MSG_ASSERTION, 1);
             NoPS_RDY.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
             AfterMsgGrp.msgList.Add(NoPS_RDY);
 

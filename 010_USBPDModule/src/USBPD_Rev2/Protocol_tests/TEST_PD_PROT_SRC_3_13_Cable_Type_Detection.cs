@@ -223,7 +223,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             AMSName.CableDiscoverID, MsgType.VDM, VDM_CMD.ExitMode, VDM_CMD_Type.Initiator);
                         m_ObjPD2Helper.IgnoreList.Add(comValIgnmod);
 
-                        comValIgnmod = new ComValIgnMod(false, true, CommonValTypeEn.UUTSentUnexpectedMsg, (List<MsgType>)null);
+                        comValIgnmod = new ComValIgnMod(false, true, CommonValTypeEn.UUTSentUnexpectedMsg, null);
                         m_ObjPD2Helper.IgnoreList.Add(comValIgnmod);
 
                         // A failed common PC/CP assertion returns straight away without the

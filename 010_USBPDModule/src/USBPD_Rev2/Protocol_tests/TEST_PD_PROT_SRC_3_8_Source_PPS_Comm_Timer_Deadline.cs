@@ -41,7 +41,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                     RequestMessage reqMsg = new RequestMessage(false);
                     // This is the PPS request used when firmware does not implement the test.
-                    reqMsg.AddProgramRequestDataObj((uint)20, 200, (uint)m_ObjConfHelp.APDOIndex, false, true, false, false, false);
+                    reqMsg.AddProgramRequestDataObj(20, 200, (uint)m_ObjConfHelp.APDOIndex, false, true, false, false, false);
                     m_ObjConfHelp.ReqMsg = reqMsg;
 
                     TesterFields_Validation val_fields = new TesterFields_Validation(0, m_ObjConfHelp.m_iDualRolePower, 0);
@@ -144,7 +144,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // This setting is applied again after the assertion with the same arguments,
                     // to restore the default configuration. Changing one without the other would
                     // leave the tester altered after the test.
-                    m_ObjConfHelp.m_objPDCtrl.CfgCnt_Not_To_Send_Packet_Extended((byte)50, MsgType.VDM, VDM_CMD.VDM_REQ_UUID);
+                    m_ObjConfHelp.m_objPDCtrl.CfgCnt_Not_To_Send_Packet_Extended(50, MsgType.VDM, VDM_CMD.VDM_REQ_UUID);
                     lastmsg.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                     fwMsgGrp.msgList.Add(lastmsg);
 
@@ -152,7 +152,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // The PPS Request is for 4 V at 1 A, which matches the minimum used when
                     // choosing the APDO above. Its 10000 timers give the source time to reach its
                     // own deadline before the next message goes out.
-                    m_ObjConfHelp.m_objPDCtrl.RequestPacketSetting_PPS(USbRegCode.AugmentedPowerDataObject_Request, (uint)PPS_Index, 4d, 1d, false, false, Request_Cfg_Type.RequestCfg, true, (byte)1, false, false);
+                    m_ObjConfHelp.m_objPDCtrl.RequestPacketSetting_PPS(USbRegCode.AugmentedPowerDataObject_Request, (uint)PPS_Index, 4d, 1d, false, false, Request_Cfg_Type.RequestCfg, true, 1, false, false);
                     reqMsg.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                     reqMsg.TxTimer = 10000;
                     reqMsg.RxExpTimer = 10000;
@@ -161,7 +161,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     FwMsgCfg invalidReq = new FwMsgCfg(false, true, SOP_TYPE.SOP, true);
                     // This is a NoOperationRequest built as a fixed Request for object 1 at 0.1
                     // and 0.1.
-                    m_ObjConfHelp.m_objPDCtrl.RequestPacketSetting(USbRegCode.RequestDataObject, (uint)1, 0.1, 0.1, false, false, false, false, Request_Cfg_Type.NoOperationRequest, true, false, false, false);
+                    m_ObjConfHelp.m_objPDCtrl.RequestPacketSetting(USbRegCode.RequestDataObject, 1, 0.1, 0.1, false, false, false, false, Request_Cfg_Type.NoOperationRequest, true, false, false, false);
                     invalidReq.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                     invalidReq.TxTimer = 500;
                     invalidReq.RxExpTimer = 500;
@@ -170,7 +170,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     FwMsgCfg compAssertn = new FwMsgCfg(false, true, SOP_TYPE.SOP, true);
                     // The timestamped assertion, with a 15000 wait, marks the window that the
                     // validator later locates by assertion.
-                    m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)1, 1);
+                    m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp(1, 1);
                     compAssertn.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                     compAssertn.TxTimer = 15000;
                     compAssertn.RxExpTimer = 15000;
@@ -178,7 +178,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                     //Restore the Default Configuration.
                     lastmsg = new FwMsgCfg(false, true, SOP_TYPE.SOP, true);
-                    m_ObjConfHelp.m_objPDCtrl.CfgCnt_Not_To_Send_Packet_Extended((byte)50, MsgType.VDM, VDM_CMD.VDM_REQ_UUID);
+                    m_ObjConfHelp.m_objPDCtrl.CfgCnt_Not_To_Send_Packet_Extended(50, MsgType.VDM, VDM_CMD.VDM_REQ_UUID);
                     lastmsg.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                     fwMsgGrp.msgList.Add(lastmsg);
 

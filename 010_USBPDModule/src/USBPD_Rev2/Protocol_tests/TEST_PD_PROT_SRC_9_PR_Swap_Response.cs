@@ -126,7 +126,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                 // The final entry is a timestamp assertion with a 7000 ms timer, not a message. It
                 // marks the end of the capture window for validation.
-                m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)1, 1);
+                m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp(1, 1);
                 PdSrcCap.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 grpMsg.msgList.Add(PdSrcCap);
 

@@ -66,7 +66,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 // Every message appended below copies m_databuffer_PDC right after a controller
                 // call fills it, so each call must stay directly before its AddRange or the wrong
                 // bytes are queued.
-                m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)1, 1);
+                m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp(1, 1);
 
                 ObjObjFwMsgCfg.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 ObjObjFwMsgCfg.TxTimer = 2000;
@@ -230,7 +230,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             expSpecVal = (int)spec.Value;
 
                         PDOElement pdoValue = UsbPDHelper.GetHeaderDetails(objResp.Header, objResp.sopType, objResp.msgType).GetPDOElement(PDOEnum.PDO_B31_30_Spec_Revision);
-                        if ((long)pdoValue.ParamValue == expSpecVal)
+                        if (pdoValue.ParamValue == expSpecVal)
                             objtestCase.UpdateTestResult(TestResult.PASS);
                         else
                             objtestCase.UpdateTestResult(TestResult.FAIL);

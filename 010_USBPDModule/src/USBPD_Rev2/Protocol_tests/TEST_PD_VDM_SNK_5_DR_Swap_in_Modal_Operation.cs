@@ -366,7 +366,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     UsbPDHelper.TryGetHeaderMsgElement(objModeMessage.PdoList[0], PDOEnum.VDM_SVID, out objVDMHeader);
                                     // Responses for SVIDs that the UUT did not report are counted
                                     // as passing but are not validated.
-                                    if (m_ObjPD2Helper.uiSVIDLst.Contains((uint)objVDMHeader.ParamValue))
+                                    if (m_ObjPD2Helper.uiSVIDLst.Contains(objVDMHeader.ParamValue))
                                     {
                                         CountOfSVIDValiated += 1;
                                         PDTestResult objDiscoverModeCheck = new PDTestResult("Discover Mode Check", "");

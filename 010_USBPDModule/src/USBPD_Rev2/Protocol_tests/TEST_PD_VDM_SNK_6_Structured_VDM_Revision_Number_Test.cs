@@ -60,7 +60,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // runs, and the middle argument carries m_iDualRolePower, which
                     // ConstructAfterPDCMessageGroup has just set to 0, so the order of these two
                     // calls matters.
-                    TesterFields_Validation testerCapUpdateInfo = new TesterFields_Validation((int)YesNoFlag.No, this.m_ObjConfHelp.m_iDualRolePower, (int)YesNoFlag.No);
+                    TesterFields_Validation testerCapUpdateInfo = new TesterFields_Validation(YesNoFlag.No, this.m_ObjConfHelp.m_iDualRolePower, YesNoFlag.No);
                     this.m_ObjPD2Helper.UpdateTesterField_BU_Validation(testerCapUpdateInfo);
                     flag = base.Configure();
                 }
@@ -144,7 +144,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                                     {
                                         s1_DiscoverIDResponse.MapPacketDetails(pdmRx_2, null, null);
                                         s1_DiscoverIDResponse.UpdateTestResult(TestResult.Inc);
-                                        s1_DiscoverIDResponse.UpdateTestDesc($"VDM Discover ID initiated by tester doesn't have expected VDM spec revision. Obtained value {(uint)pdoHeaderElement.ParamValue}", -1, false);
+                                        s1_DiscoverIDResponse.UpdateTestDesc($"VDM Discover ID initiated by tester doesn't have expected VDM spec revision. Obtained value {pdoHeaderElement.ParamValue}", -1, false);
                                     }
                                 }
 

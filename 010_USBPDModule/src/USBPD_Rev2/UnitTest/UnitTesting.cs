@@ -183,7 +183,7 @@ namespace USB_PDModule.USBPD_Rev2.UnitTest
 
                     using (StreamReader reader = File.OpenText(strLocation))
                     {
-                        strDetails = reader.ReadToEnd().ToString();
+                        strDetails = reader.ReadToEnd();
                     }
 
                     jsonTestList = JsonConvert.DeserializeObject<UnitTestModel>(strDetails);

@@ -752,7 +752,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                         if (pwrdatobj.DecValue != (double)sourceavspdo.DecodedVal)
                                         {
                                             Err_7.AddMessageInd(EPRSourceCap.ActualGlobalIndex);
-                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", pwrdatobj.BitIndexRange, pwrdatobj.PdoType.DeclaredName(), (double)sourceavspdo.DecodedVal, pwrdatobj.DecValue));
+                                            Err_7.AddErrorDescription(string.Format("Bit{0}{1}: Expected val: {2} , Obtained val:{3}", pwrdatobj.BitIndexRange, pwrdatobj.PdoType.DeclaredName(), sourceavspdo.DecodedVal, pwrdatobj.DecValue));
                                         }
                                     }
                                     else

@@ -444,7 +444,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
 
                         if (SnkPPSPDO != null)
                         {
-                            if (!(((ulong)VIFSnkPDOs.SpecVal - (ulong)SnkPPSPDO.Count) == PDOIDs.ParamValue))
+                            if (!((VIFSnkPDOs.SpecVal - (ulong)SnkPPSPDO.Count) == PDOIDs.ParamValue))
                             {
                                 Err1A.AddMessageInd(SinkCap.ActualGlobalIndex);
                                 Err1A.AddErrorDescription(

@@ -1388,7 +1388,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
 
                             //this function we are going to add only at first PDO
                             VIFElementClass SrcExtMaxVolt = eleSourceCap.GetVifElement(USB_PD_Module_C2_Enums.CTS_max_volt_SPR_E) as VIFElementClass;
-                            bEPRmode = CheckPdMsgEPR_Mode(SourceCap, (double?)fixed_SourcePdoVolt?.DecodedVal);
+                            bEPRmode = CheckPdMsgEPR_Mode(SourceCap, fixed_SourcePdoVolt?.DecodedVal);
                             // In EPR mode the expected value passed on is 5. Otherwise it comes
                             // from the VIF element read above, or 0 when that element is missing.
                             double Current = bEPRmode ? 5 : SrcExtMaxVolt?.DecodedVal ?? 0;
@@ -1450,7 +1450,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                 m_ObjValHelper.CheckPDOElement(Err_8, PDOEnum.MAX_VOLT, PpsMaxVolt?.DecodedVal ?? 0, SourceCap, i + 1);
                                 m_ObjValHelper.CheckPDOElement(Err_8, PDOEnum.APDO_MAX_CURR, ppsMaxcurr?.DecodedVal ?? 0, SourceCap, i + 1);
 
-                                bEPRmode = CheckPdMsgEPR_Mode(SourceCap, (double?)PpsMaxVolt?.DecodedVal);
+                                bEPRmode = CheckPdMsgEPR_Mode(SourceCap, PpsMaxVolt?.DecodedVal);
                                 double Current = bEPRmode ? 5 : PpsMaxVolt?.DecodedVal ?? 0;
                                 CheckMaxCurrent(SourceCap, msgVDM_SOP1_DUT, i, is3ACapOnly, Current, isHasInvariant, captiveCab, Err_8, PDOEnum.MAX_CURR);
                             }

@@ -858,8 +858,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 ValidateMsgSeq msgSeq = new ValidateMsgSeq(MsgType.GOODCRC, false, 0, SOP_TYPE.SOP, 0, MsgTypeSec.Revision_3_1_Based);
                                 PDMessage goodCRCMsg = m_ObjPD2Helper.objHelper.Get_PDMessage(totalMsgList, msgSeq, SOP_TYPE.SOP, null, objEPRMessage.ActualGlobalIndex);
                                 double time1 = objEPRMessage.dStartTime;
-                                double time2 = (double)goodCRCMsg.dStopTime;
-                                time2 = (double)objEPRMessage.dStopTime;
+                                double time2 = goodCRCMsg.dStopTime;
+                                time2 = objEPRMessage.dStopTime;
                                 double timediff = time1 - time2;
                                 // Fails when the message's start time is later than the compared
                                 // stop time.
@@ -881,8 +881,8 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 ValidateMsgSeq msgSeq = new ValidateMsgSeq(MsgType.GOODCRC, true, 0, SOP_TYPE.SOP, 0, MsgTypeSec.Revision_3_1_Based);
                                 PDMessage goodCRCMsg = m_ObjPD2Helper.objHelper.Get_PDMessage(totalMsgList, msgSeq, SOP_TYPE.SOP, null, objEPRMessage.ActualGlobalIndex);
                                 double time1 = objEPRMessage.dStartTime;
-                                double time2 = (double)goodCRCMsg.dStopTime;
-                                time2 = (double)objEPRMessage.dStopTime;
+                                double time2 = goodCRCMsg.dStopTime;
+                                time2 = objEPRMessage.dStopTime;
                                 double timediff = time1 - time2;
                                 if (timediff > 0)
                                 {

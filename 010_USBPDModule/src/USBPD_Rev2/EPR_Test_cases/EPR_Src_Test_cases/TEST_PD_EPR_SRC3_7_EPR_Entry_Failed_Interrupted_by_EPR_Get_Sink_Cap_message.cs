@@ -124,7 +124,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
             // messages in the EPR exchange are parsed.
             m_ObjPD2Helper.Updatechunkdetails(true,true);
             // Ignoring default messages
-            ComValIgnMod ignBRIVATRAPref = new ComValIgnMod(true, false, CommonValTypeEn.ReqCbl, (List<MsgType>)null);
+            ComValIgnMod ignBRIVATRAPref = new ComValIgnMod(true, false, CommonValTypeEn.ReqCbl, null);
             m_ObjPD2Helper.IgnoreList.Add(ignBRIVATRAPref);
 
             // An AMS index of -1 applies this Vendor_Defined ignore rule to the whole capture
@@ -301,7 +301,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Src_Test_cases
                                 // soft-reset packet position, or -1 when no soft reset was
                                 // located.
                                 msgIndex = this.ValidateSoftResetMessage(iStAMS, iSpAMS, asrt3Res, out param, out amsCurrent, sourceCapMsgIndex, msg);
-                                asrt3Res.MapPacketDetails((double)msgIndex);
+                                asrt3Res.MapPacketDetails(msgIndex);
                                 
                             }
                         }
