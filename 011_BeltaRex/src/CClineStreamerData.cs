@@ -203,7 +203,7 @@ namespace BeltaRex
                 if (chDataArr.Length > 8)
                 {
                     //Get Buffer length
-                    iBufferCnt = (int)chDataArr[0];
+                    iBufferCnt = chDataArr[0];
                     // The byte count is little-endian in bytes 0 and 1. For example, 0x34 followed
                     // by 0x02 gives 0x0234, which is 564 bytes of payload.
                     iBufferCnt |= chDataArr[1] << 8;
@@ -217,7 +217,7 @@ namespace BeltaRex
                         // The payload starts at offset 12, after an 8-byte timestamp and a 4-byte
                         // valid-data header, so the first 12 bytes are never added to the raw
                         // list.
-                        int iHeaderIndex = (int)0x00C;
+                        int iHeaderIndex = 0x00C;
                         int iBufferSize = (int)PD_Controller.EthernetCommunication.m_databuffersize - iHeaderIndex;
                         // The count is capped at the DMA buffer size minus the 12 header bytes, so
                         // a count that is too large cannot read past the configured buffer.
@@ -450,9 +450,9 @@ namespace BeltaRex
                                 uint uiPreByteAfterSop = 0;
                                 uint uiCurBytAfterSop = 0;
                                 // Reverse all pre_SOP* bytes
-                                uiSecondByte = HelperC2Lib.ReverseNumber((uint)m_RawDataList[i - 1], 8);
-                                uiPreByteAfterSop = HelperC2Lib.ReverseNumber((uint)m_RawDataList[i + 1], 8);
-                                uiCurBytAfterSop = HelperC2Lib.ReverseNumber((uint)m_RawDataList[i + 2], 8);
+                                uiSecondByte = HelperC2Lib.ReverseNumber(m_RawDataList[i - 1], 8);
+                                uiPreByteAfterSop = HelperC2Lib.ReverseNumber(m_RawDataList[i + 1], 8);
+                                uiCurBytAfterSop = HelperC2Lib.ReverseNumber(m_RawDataList[i + 2], 8);
                                 colatedstring += Convert.ToString((int)uiSecondByte, 2).PadLeft(8, '0');
                                 colatedstring += Convert.ToString((int)m_RawDataList[i], 2).PadLeft(8, '0');
                                 colatedstring += Convert.ToString((int)uiPreByteAfterSop, 2).PadLeft(8, '0');
@@ -605,13 +605,13 @@ namespace BeltaRex
                     // whatever they held before.
                     uiStartRpVolt = Convert.ToUInt16(strRpVlt, 2);
                     uiStopRpVolt = Convert.ToUInt16(strCRpVlt, 2);
-                    uiStartRpVolt = (uint)HelperC2Lib.ReverseNumber(uiStartRpVolt, 12);
-                    uiStopRpVolt = (uint)HelperC2Lib.ReverseNumber(uiStopRpVolt, 12);
+                    uiStartRpVolt = HelperC2Lib.ReverseNumber(uiStartRpVolt, 12);
+                    uiStopRpVolt = HelperC2Lib.ReverseNumber(uiStopRpVolt, 12);
 
                     uiStartRp = Convert.ToUInt16(strRp, 2);
                     uiStopRp = Convert.ToUInt16(strCRp, 2);
-                    uiStartRp = (uint)HelperC2Lib.ReverseNumber(uiStartRp, 8);
-                    uiStopRp = (uint)HelperC2Lib.ReverseNumber(uiStopRp, 8);
+                    uiStartRp = HelperC2Lib.ReverseNumber(uiStartRp, 8);
+                    uiStopRp = HelperC2Lib.ReverseNumber(uiStopRp, 8);
                 }
 
             }
@@ -1034,7 +1034,7 @@ namespace BeltaRex
 
                 // Reversing the byte order and the bits within each byte adds up to a full 32-bit
                 // bit reversal. For example, 0x00000001 becomes 0x80000000.
-                uiRevTimeStamp = (uint)((revB0 << 24) | (revB1 << 16) | (revB2 << 8) | revB3);
+                uiRevTimeStamp = (revB0 << 24) | (revB1 << 16) | (revB2 << 8) | revB3;
             }
             catch (Exception excep)
             {

@@ -124,8 +124,8 @@ namespace BeltaRex
                 {
                     uint val = byteArr[0];              //index 0
                     // Bits 0-2 hold the SOP tag, bits 3-5 the status.
-                    uint tag = (uint)(val & 0x07);      // 111 BIN
-                    uint status = (uint)((val >> 3) & 0x07);
+                    uint tag = val & 0x07;      // 111 BIN
+                    uint status = (val >> 3) & 0x07;
 
                     bool IsDataValid = false;
                     if (tag == 6)
@@ -146,8 +146,8 @@ namespace BeltaRex
                 if (byteArr.Count >= 3)
                 {
                     uint val = byteArr[0];              //index 0
-                    uint tag = (uint)(val & 0x07);      // 111 BIN
-                    uint status = (uint)((val >> 3) & 0x07);
+                    uint tag = val & 0x07;      // 111 BIN
+                    uint status = (val >> 3) & 0x07;
 
                     if (tag == 6)
                         wMsg.sopType = SOP_TYPE.SOP;
@@ -202,7 +202,7 @@ namespace BeltaRex
                         if (i == 0)
                         {
                             // 1,000,000 ticks give 2.005.
-                            wMsg.dStartTime = (double)val_time * 2.005e-06;
+                            wMsg.dStartTime = val_time * 2.005e-06;
                             wMsg.strStartTime = wMsg.dStartTime.ToString();
                             wMsg.firmTimeValStart = val_time; //for matching purpose
                         }
@@ -213,13 +213,13 @@ namespace BeltaRex
                             {
                                 // Stop times of non-tester messages get 2.5e-05 added, so
                                 // 1,000,000 ticks give 2.005025.
-                                wMsg.dStopTime = ((double)val_time * 2.005e-06) + 2.5e-05;
+                                wMsg.dStopTime = (val_time * 2.005e-06) + 2.5e-05;
                                 wMsg.strStopTime = wMsg.dStopTime.ToString();
                                 wMsg.firmTimeValStop = val_time;
                             }
                             else
                             {
-                                wMsg.dStopTime = ((double)val_time * 2.005e-06);
+                                wMsg.dStopTime = (val_time * 2.005e-06);
                                 wMsg.strStopTime = wMsg.dStopTime.ToString();
 
                                 wMsg.firmTimeValStop = val_time;

@@ -25,7 +25,7 @@ namespace BeltaRex.HelperDataModels
             CClineStreamerData objCCStreamer = null;
             try
             {
-                if (portIndex == (int)PDportIndex.Port_2)
+                if (portIndex == PDportIndex.Port_2)
                 {
                     objCCStreamer = ObjCCStreamer_PortB;
                 }
@@ -48,7 +48,7 @@ namespace BeltaRex.HelperDataModels
         {
             try
             {
-                if (portIndex == (int)PDportIndex.Port_2)
+                if (portIndex == PDportIndex.Port_2)
                 {
                     ObjCCStreamer_PortB = streamerObj;
                 }

@@ -351,7 +351,7 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
             try
             {
                 calData.Channel = channel;
-                if (type == (int)'A')
+                if (type == 'A')
                 {
                     calData.Type = ChannelType.Current;
                 }
@@ -369,14 +369,14 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
                 for (int i = mFramData.ReadOffset; i < mFramData.RawData.Count; i++)
                 {
                     double actualValue = 0;
-                    if (type == (int)'A')
+                    if (type == 'A')
                     {
                         // Currents are stored in hundredths. For example, a raw value of 250 gives
                         // 2.5.
                         actualValue = mFramData.Get2ByteInt() * 0.01; //Current
                     }
 
-                    if (type == (int)'V')
+                    if (type == 'V')
                     {
                         // Voltages are stored in tenths. For example, a raw value of 50 gives 5.0.
                         actualValue = mFramData.Get2ByteInt() * 0.1;  //Voltage
@@ -626,7 +626,7 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
             try
             {
                 calData.Channel = (LSADC_Channel)channel;
-                if (type == (int)'A')
+                if (type == 'A')
                 {
                     calData.Type = ChannelType.Current;
                 }
@@ -645,7 +645,7 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
                     double actualValue = 0;
                     if (HelperModule.ApplicationType == AppType.C2)
                     {
-                        if (type == (int)'A')
+                        if (type == 'A')
                         {
                             // On C2, channel 8 stores current in thousandths (1234 gives 1.234).
                             // Other current channels store it in hundredths.
@@ -655,7 +655,7 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
                                 actualValue = mFramData.Get2ByteInt() * 0.01; //Current
                         }
 
-                        if (type == (int)'V')
+                        if (type == 'V')
                         {
                             // On C2, channel 15 stores voltage in hundredths. Other voltage
                             // channels store it in tenths.
@@ -761,7 +761,7 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
             try
             {
                 calData.Channel = (LSADC_Channel)channel;
-                if (type == (int)'A')
+                if (type == 'A')
                 {
                     calData.Type = ChannelType.Current;
                 }
@@ -782,7 +782,7 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
                     {
                         // Stored in 1 mA / 10 mA and 10 mV / 100 mV steps; kept in mA and mV, the units the
                         // channel decode (ChannelBaseClass.DecodeADC, which divides by 1000) reads, as on Gen2.
-                        if (type == (int)'A')
+                        if (type == 'A')
                         {
                             if (8 == channel)
                                 actualValue = mFramData.Get2ByteInt() * 1; //Current, mA
@@ -790,7 +790,7 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
                                 actualValue = mFramData.Get2ByteInt() * 10; //Current, mA
                         }
 
-                        if (type == (int)'V')
+                        if (type == 'V')
                         {
                             if (15 == channel)
                                 actualValue = mFramData.Get2ByteInt() * 10; //Voltage, mV
@@ -866,7 +866,7 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
             try
             {
                 calData.Channel = channel;
-                if (type == (int)'A')
+                if (type == 'A')
                 {
                     calData.Type = ChannelType.Current;
                 }
@@ -882,12 +882,12 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
                 for (int i = mFramData.ReadOffset; i < mFramData.RawData.Count; i++)
                 {
                     double actualValue = 0;
-                    if (type == (int)'A')
+                    if (type == 'A')
                     {
                         actualValue = mFramData.Get2ByteInt() * 0.01; //Current
                     }
 
-                    if (type == (int)'V')
+                    if (type == 'V')
                     {
                         actualValue = mFramData.Get2ByteInt() * 0.1;  //Voltage
                     }
