@@ -60,7 +60,7 @@ namespace NorveVo
                 {
                     dataObject |= 0x0;
                     // With chunking, only bit 15 is set. For example, size 2 gives 0x8002.
-                    dataObject |= ((ushort)(1 << 15)); //Enable Chunk
+                    dataObject |= 1 << 15; //Enable Chunk
                 }
                 // BitConverter uses machine byte order, little-endian on Windows, so the low byte
                 // is appended first.

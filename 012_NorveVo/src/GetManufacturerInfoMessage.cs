@@ -114,7 +114,7 @@ namespace NorveVo
                 if (Chunked)
                 {
                     dataObject |= 0x0;
-                    dataObject |= ((ushort)(1 << 15)); //Enable Chunk
+                    dataObject |= 1 << 15; //Enable Chunk
                 }
                 List<byte> DataObjectBytes = (BitConverter.GetBytes(dataObject)).ToList<byte>();
                 this.m_GetManInfoDataObject.AddRange(DataObjectBytes);

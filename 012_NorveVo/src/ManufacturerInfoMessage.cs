@@ -82,7 +82,7 @@ namespace NorveVo
                 if (Chunked)
                 {
                     dataObject |= 0x0;
-                    dataObject |= ((ushort)(1 << 15)); //Enable Chunk
+                    dataObject |= 1 << 15; //Enable Chunk
                 }
                 List<byte> DataObjectBytes = (BitConverter.GetBytes(dataObject)).ToList<byte>();
                 m_ManufacturerInfoMsgDataObject.AddRange(DataObjectBytes);

@@ -3300,7 +3300,7 @@ namespace NorveVo
                 pdMsg.msgType = SelvaDex.MsgType.FUNC_ASSERTION_MSG;
                 pdMsg.msgTypeSec = SelvaDex.MsgTypeSec.ASSERTION_BIT;
 
-                UInt32 tempAssertType = (UInt32)((uiFirst32Rev >> 3) & 0b1111);
+                UInt32 tempAssertType = (uiFirst32Rev >> 3) & 0b1111;
                 pdMsg.MsgDesc = "";
 
                 AppFrameWork.MISCAssertType miscAssertType = AppFrameWork.MISCAssertType.Invalid;

@@ -160,7 +160,7 @@ namespace  NorveVo
                             // below caps back to 500.
                             packetDataReadbytesFequency = (lmaxindex - (lminindex - 1));
                             if (fs.Length < packetDataReadbytesFequency)
-                                packetDataReadbytesFequency = (long)fs.Length;
+                                packetDataReadbytesFequency = fs.Length;
                             byte[] readBuf = new byte[packetDataReadbytesFequency];
                             fs.Seek(lminindex, System.IO.SeekOrigin.Begin);
                             fs.Read(readBuf, 0, readBuf.Length);

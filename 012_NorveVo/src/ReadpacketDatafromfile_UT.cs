@@ -590,10 +590,10 @@ namespace NorveVo
                 OutputVoltagebuff[0] = (byte)(outputVoltage );
                 OutputVoltagebuff[1] = (byte)(outputVoltage>>8);
                 m_PPSDataObject.AddRange(OutputVoltagebuff);
-                m_PPSDataObject.Add((byte)(outputCurrent));
+                m_PPSDataObject.Add(outputCurrent);
                 // The flags byte is the value set by the last AddRealTimeFalgFeilds call, or 0 if
                 // it was never called.
-                m_PPSDataObject.Add((byte)(m_RealTimeFalg));
+                m_PPSDataObject.Add(m_RealTimeFalg);
                 isSucess = true;
             }
             catch (Exception ex)

@@ -64,10 +64,10 @@ namespace NorveVo
         {
             m_ReqMsgPowerDataObject.Clear();
             UInt32 iData = 0;
-            iData = (UInt32)(maxOperatingCurrent_10mA_Unit);
-            iData |= (UInt32)(operatingCurrent_10mA_Unit << 10);
+            iData = maxOperatingCurrent_10mA_Unit;
+            iData |= operatingCurrent_10mA_Unit << 10;
             if (EprModeCapable == true)
-                iData |= (UInt32)(0x01 << 22);
+                iData |= 0x01 << 22;
 
             if (UnchkExtendedMsgSupport == true)
                 iData |= (1 << 23);
@@ -82,7 +82,7 @@ namespace NorveVo
 
             // The position must be 1-15. A value of 8 or more sets bit 31, and any bits beyond 32
             // are shifted out.
-            iData |= (UInt32)(ObjPosition << 28);
+            iData |= ObjPosition << 28;
             m_ReqMsgPowerDataObject.Add(iData);
 
             return true;
@@ -101,8 +101,8 @@ namespace NorveVo
         {
             m_ReqMsgPowerDataObject.Clear();
             UInt32 iData = 0;
-            iData = (UInt32)(MinOperatingCurrent_10mA_Unit);
-            iData |= (UInt32)(OperatingCurrent_10mA_Unit << 10);
+            iData = MinOperatingCurrent_10mA_Unit;
+            iData |= OperatingCurrent_10mA_Unit << 10;
 
             if (UnchkExtendedMsgSupport == true)
                 iData |= (1 << 23);
@@ -115,7 +115,7 @@ namespace NorveVo
             if (GiveBack_Flag == true)
                 iData |= (1 << 27);
 
-            iData |= (UInt32)(ObjPosition << 28);
+            iData |= ObjPosition << 28;
             m_ReqMsgPowerDataObject.Add(iData);
             return true;
         }
@@ -134,8 +134,8 @@ namespace NorveVo
         {
             m_ReqMsgPowerDataObject.Clear();
             UInt32 iData = 0;
-            iData = (UInt32)(MaxOperatingPower_250mW_Unit);
-            iData |= (UInt32)(OperatingPower_250mW_Unit << 10);
+            iData = MaxOperatingPower_250mW_Unit;
+            iData |= OperatingPower_250mW_Unit << 10;
 
             if (UnchkExtendedMsgSupport == true)
                 iData |= (1 << 23);
@@ -148,7 +148,7 @@ namespace NorveVo
             if (GiveBack_Flag == true)
                 iData |= (1 << 27);
 
-            iData |= (UInt32)(ObjPosition << 28);
+            iData |= ObjPosition << 28;
             m_ReqMsgPowerDataObject.Add(iData);
 
             return true;
@@ -165,8 +165,8 @@ namespace NorveVo
         {
             m_ReqMsgPowerDataObject.Clear();
             UInt32 iData = 0;
-            iData = (UInt32)(MinOperatingPower_250mW_Unit);
-            iData |= (UInt32)(OperatingPower_250mW_Unit << 10);
+            iData = MinOperatingPower_250mW_Unit;
+            iData |= OperatingPower_250mW_Unit << 10;
 
             if (UnchkExtendedMsgSupport == true)
                 iData |= (1 << 23);
@@ -179,7 +179,7 @@ namespace NorveVo
             if (GiveBack_Flag == true)
                 iData |= (1 << 27);
 
-            iData |= (UInt32)(ObjPosition << 28);
+            iData |= ObjPosition << 28;
             m_ReqMsgPowerDataObject.Add(iData);
             return true;
         }
@@ -197,8 +197,8 @@ namespace NorveVo
         {
             m_ReqMsgPowerDataObject.Clear();
             UInt32 iData = 0;
-            iData = (UInt32)(OperatingCurrent_50mA_Unit & 0xFF);
-            iData |= (UInt32)((OutputVoltage_20mV_Unit & 0x7FF) << 9);
+            iData = OperatingCurrent_50mA_Unit & 0xFF;
+            iData |= (OutputVoltage_20mV_Unit & 0x7FF) << 9;
 
             if (UnchkExtendedMsgSupport == true)
                 iData |= (1 << 23);
@@ -212,7 +212,7 @@ namespace NorveVo
                 iData |= (1 << 27);
 
 
-            iData |= (UInt32)((ObjPosition & 0x07) << 28);
+            iData |= (ObjPosition & 0x07) << 28;
             m_ReqMsgPowerDataObject.Add(iData);
             return true;
         }
@@ -229,10 +229,10 @@ namespace NorveVo
         {
             m_ReqMsgPowerDataObject.Clear();
             UInt32 iData = 0;
-            iData = (UInt32)(OperatingCurrent_50mA_Unit & 0x7F);
-            iData |= (UInt32)((OutputVoltage_25mV_Unit & 0xFFC) << 9);
+            iData = OperatingCurrent_50mA_Unit & 0x7F;
+            iData |= (OutputVoltage_25mV_Unit & 0xFFC) << 9;
             if (EprModeCapable == true)
-                iData |= (UInt32)(0x01 << 22);
+                iData |= 0x01 << 22;
             if (UnchkExtendedMsgSupport == true)
                 iData |= (1 << 23);
             if (NoUsbSuspended == true)
@@ -242,7 +242,7 @@ namespace NorveVo
             if (CapMismatch == true)
                 iData |= (1 << 26);
 
-            iData |= (UInt32)((ObjPosition << 28));
+            iData |= ObjPosition << 28;
             m_ReqMsgPowerDataObject.Add(iData);
 
             return true;
@@ -301,13 +301,13 @@ namespace NorveVo
             msgHeader = dataObjectCount;
 
             //bits 7 – 6 = Specification Revision
-            msgHeader |= (UInt32)((specificationRevision & 0x03) << 6);
+            msgHeader |= (specificationRevision & 0x03) << 6;
 
             //bit 12
-            msgHeader |= (UInt32)(1 << 12);
+            msgHeader |= 1 << 12;
 
             //bit 15 = Extended = E	E = Extended field present in extended message packet
-            msgHeader |= (UInt32)((extended & 0x01) << 15);
+            msgHeader |= (extended & 0x01) << 15;
         }
     }
 

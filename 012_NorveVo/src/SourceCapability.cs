@@ -169,9 +169,9 @@ namespace NorveVo
         /// </summary>
         public void UpdateHeader(UInt32 specificationRevision, UInt32 dataObjectCount, UInt32 extended)
         {
-            msgHeader = (UInt32)((dataObjectCount & 0x07) << 12);
-            msgHeader |= (UInt32)((specificationRevision & 0x03) << 6);
-            msgHeader |= (UInt32)((extended & 0x01) << 15);
+            msgHeader = (dataObjectCount & 0x07) << 12;
+            msgHeader |= (specificationRevision & 0x03) << 6;
+            msgHeader |= (extended & 0x01) << 15;
         }
     }
 }

@@ -22,9 +22,9 @@ namespace NorveVo.AMS_validation
         public PowerDataRoles()
         {
             _IsVconnSource = false;
-            _DataRole_DUT = (SelvaDex.PD_PORT_Type)SelvaDex.PD_PORT_Type.PD_PORT_TYPE_UFP;
-            _PowerRole_DUT = (SelvaDex.Port_Power_Role)SelvaDex.Port_Power_Role.PD_PORT_POWER_ROLE_SINK;
-            _EPRContract_Status = (EPR_Contract_Status)EPR_Contract_Status.Not_EPR_Capable;
+            _DataRole_DUT = SelvaDex.PD_PORT_Type.PD_PORT_TYPE_UFP;
+            _PowerRole_DUT = SelvaDex.Port_Power_Role.PD_PORT_POWER_ROLE_SINK;
+            _EPRContract_Status = EPR_Contract_Status.Not_EPR_Capable;
         }
 
         public PD_PORT_Type DataRole_DUT { get { return _DataRole_DUT; } }
@@ -57,8 +57,8 @@ namespace NorveVo.AMS_validation
         public DUTPortBehaviour()
         {
             DictDUTDetails = new Dictionary<int, PowerDataRoles>();
-            DUTDefDataRole = (SelvaDex.PD_PORT_Type)SelvaDex.PD_PORT_Type.PD_PORT_TYPE_UFP;
-            DUTDefPowerRole = (SelvaDex.Port_Power_Role)SelvaDex.Port_Power_Role.PD_PORT_POWER_ROLE_SINK;
+            DUTDefDataRole = SelvaDex.PD_PORT_Type.PD_PORT_TYPE_UFP;
+            DUTDefPowerRole = SelvaDex.Port_Power_Role.PD_PORT_POWER_ROLE_SINK;
         }
         public Dictionary<int, PowerDataRoles> GetDUTDetails { get { return DictDUTDetails; } }
         public PD_PORT_Type DUTDataRole { get { return DUTDefDataRole; } }

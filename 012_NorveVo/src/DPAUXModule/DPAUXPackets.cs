@@ -70,10 +70,10 @@ namespace DPAUXModule
                     // are the header, bits 27..8 are the 20-bit address and the low byte is the
                     // length. Example: 0x90001003 gives header 0x9, address 0x00010 and length
                     // 0x03.
-                    m_PacketHeaderBits = (UInt32)m_CompletePacketBits[0] >> 28;
+                    m_PacketHeaderBits = m_CompletePacketBits[0] >> 28;
                     UInt32 RequestnbytReplyi = m_PacketHeaderBits & 0x3;
-                    UInt32 RequestCmd = (UInt32)m_PacketHeaderBits >> 2;
-                    m_PacketAddress = (UInt32)(m_CompletePacketBits[0] >> 8) & 0x000FFFFF;
+                    UInt32 RequestCmd = m_PacketHeaderBits >> 2;
+                    m_PacketAddress = (m_CompletePacketBits[0] >> 8) & 0x000FFFFF;
                     m_PacketDataLength = (byte)(m_CompletePacketBits[0] & 0xFF);
 
                     // The low byte of the first word is appended to the payload list as well as
@@ -91,13 +91,13 @@ namespace DPAUXModule
                             // so all four bytes are added. With 40 bits only the last test passes,
                             // so just the low byte is added.
                             if (m_DataBitCount > (i * 32 + 24))
-                                m_PacketDataList.Add((byte)(((uint)m_CompletePacketBits[i] & 0xFF000000) >> 24));
+                                m_PacketDataList.Add((byte)((m_CompletePacketBits[i] & 0xFF000000) >> 24));
                             if (m_DataBitCount > (i * 32 + 16))
-                                m_PacketDataList.Add((byte)(((uint)m_CompletePacketBits[i] & 0x00FF0000) >> 16));
+                                m_PacketDataList.Add((byte)((m_CompletePacketBits[i] & 0x00FF0000) >> 16));
                             if (m_DataBitCount > (i * 32 + 8))
-                                m_PacketDataList.Add((byte)(((uint)m_CompletePacketBits[i] & 0x0000FF00) >> 8));
+                                m_PacketDataList.Add((byte)((m_CompletePacketBits[i] & 0x0000FF00) >> 8));
                             if (m_DataBitCount > (i * 32))
-                                m_PacketDataList.Add((byte)((uint)m_CompletePacketBits[i] & 0x000000FF));
+                                m_PacketDataList.Add((byte)(m_CompletePacketBits[i] & 0x000000FF));
                         }
                     }
                 }
@@ -106,7 +106,7 @@ namespace DPAUXModule
                     // A short packet is right-aligned in the first word, so the header is the top
                     // 4 of its m_DataBitCount bits. Example: with 16 bits the word is shifted
                     // right by 12.
-                    m_PacketHeaderBits = (UInt32)m_CompletePacketBits[0] >> (m_DataBitCount - 4);
+                    m_PacketHeaderBits = m_CompletePacketBits[0] >> (m_DataBitCount - 4);
                     UInt32 RequestnbytReplyi = m_PacketHeaderBits >> 2;
                     UInt32 RequestCmd = m_PacketHeaderBits & 0x3;
                     if (prevPacket != null)
@@ -124,7 +124,7 @@ namespace DPAUXModule
                                     }
                                 case 24:    // Reply Command with 4 Header bits anbd 16 data bits
                                     {
-                                        m_PacketDataList.Add((byte)((uint)(m_CompletePacketBits[0] & 0xFF00) >> 8));
+                                        m_PacketDataList.Add((byte)((m_CompletePacketBits[0] & 0xFF00) >> 8));
                                         // The high byte is added before the low byte, so the
                                         // payload list holds these bytes in wire order.
                                         m_PacketDataList.Add((byte)(m_CompletePacketBits[0] & 0xFF));
@@ -140,7 +140,7 @@ namespace DPAUXModule
                             // After the left shift the word has the same layout as a full-length
                             // packet, so the usual address mask applies. Example: a 24-bit request
                             // is shifted left by 8.
-                            m_PacketAddress = (UInt32)(m_CompletePacketBits[0] >> 8) & 0x000FFFFF;
+                            m_PacketAddress = (m_CompletePacketBits[0] >> 8) & 0x000FFFFF;
                         }
                     }
                     else
@@ -148,7 +148,7 @@ namespace DPAUXModule
                         // As Command Length must be less than 32 bits, we will left shift the bits bring header bits 
                         // towards MSB.
                         m_CompletePacketBits[0] = m_CompletePacketBits[0] << (32 - m_DataBitCount);
-                        m_PacketAddress = (UInt32)(m_CompletePacketBits[0] >> 8) & 0x000FFFFF;
+                        m_PacketAddress = (m_CompletePacketBits[0] >> 8) & 0x000FFFFF;
                     }
 
                 }
@@ -188,8 +188,8 @@ namespace DPAUXModule
                 // When the header holds only its 4 bits, RequestnbytReplyi is bits 1:0, RequestCmd
                 // is bits 3:2 and reqORrply is bit 3.
                 UInt32 RequestnbytReplyi = m_PacketHeaderBits & 0x3;
-                UInt32 RequestCmd = (UInt32)m_PacketHeaderBits >> 2;
-                UInt32 reqORrply = (UInt32)m_PacketHeaderBits >> 3;
+                UInt32 RequestCmd = m_PacketHeaderBits >> 2;
+                UInt32 reqORrply = m_PacketHeaderBits >> 3;
 
                 if (m_PreviousPacket != null)
                 {
@@ -296,7 +296,7 @@ namespace DPAUXModule
                     UInt32 cmd;
                     // For a 4-bit header, rplyCmd is bits 3:2 and rplyStatus is bits 1:0. Requests
                     // decode the status and replies decode the command.
-                    UInt32 rplyCmd = (UInt32)header >> 2;
+                    UInt32 rplyCmd = header >> 2;
                     UInt32 rplyStatus = header & 0x3;
                     if (m_PacketCommandType == MsgType.REQUEST)
                     {

@@ -31,7 +31,7 @@ namespace DPAUXModule
         {
             // Integer math truncates the percentage, so 0x80 (128) gives 128*100/255 = 50, and
             // 0xFF gives 100.
-            m_PayloadDetailsList.Add(new BitsDiscription("Bits 7:0 : ", Convert.ToString(m_RegValues, 2).PadLeft(8, '0') + " (Scaled backlight brightness for the region REGIONAL_BACKLIGHT_BASE+14(" + ((int)m_RegValues * 100 / 255).ToString() + "% brightness))"));
+            m_PayloadDetailsList.Add(new BitsDiscription("Bits 7:0 : ", Convert.ToString(m_RegValues, 2).PadLeft(8, '0') + " (Scaled backlight brightness for the region REGIONAL_BACKLIGHT_BASE+14(" + (m_RegValues * 100 / 255).ToString() + "% brightness))"));
         }
 
         #endregion
