@@ -710,7 +710,7 @@ namespace IxneRio
                     case MsgType.FR_Swap:
                         msgPacket.UpdateHeader(msgType, (int)revision, noOfDataObjet, false);
                         // Sets only bit 27 of the data object: 1 << 27 = 0x08000000.
-                        pdo = (uint)((uint)0x1 << 27);
+                        pdo = (uint)0x1 << 27;
                         SetMessageConfigurationIntoFwMsgCfgObj(msgPacket, pdo, isDefaultPayload);
                        
                         break;
@@ -719,7 +719,7 @@ namespace IxneRio
                         msgPacket.UpdateHeader(msgType, (int)revision, noOfDataObjet, false);
                         // This constant is used as the single data object for
                         // Get_Sink_Cap_Extended.
-                        pdo = (uint)((uint)0x434E0000);
+                        pdo = 0x434E0000;
                         SetMessageConfigurationIntoFwMsgCfgObj(msgPacket, pdo, isDefaultPayload);
                        
                         break;

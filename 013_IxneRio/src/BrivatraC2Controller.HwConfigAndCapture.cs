@@ -252,7 +252,7 @@ namespace IxneRio
                 {
                     vdm = new VendorDefinedMessage();
                     vdm.AddStructuredVDMHeader(1, 0, 0, 1, 0xFF01);
-                    vdm.AddID_HeaderVDO(0, 0, (uint)3, false, true);
+                    vdm.AddID_HeaderVDO(0, 0, 3, false, true);
                     vdm.AddCertStatVDO(0);
                     vdm.AddProductVDO(0, 3);
                     vdm.Passive_Cable_VDO(2, 2, 20, 0, 1, 2, 0, 0, 0, 0);

@@ -133,7 +133,7 @@ namespace IxneRio
                 List<byte> data = new List<byte>();
                 // A leading 0 byte fills the slot that SendPacket uses for the SOP type, followed
                 // by the two header bytes and the payload.
-                data.Add((byte)0);
+                data.Add(0);
                 data.Add(pktHeader[0]);
                 data.Add(pktHeader[1]);
                 data.AddRange(payLoad);
@@ -310,7 +310,7 @@ namespace IxneRio
             int iRetValue = -1;
             try
             {
-                int PDOn = (int)(iSourcePDOIndex - 1);
+                int PDOn = iSourcePDOIndex - 1;
                 // Source capabilities are read from the same port that the request is sent on.
                 GetSourceCapPDO(port);
 

@@ -142,7 +142,7 @@ namespace IxneRio
                 // The prefix byte is 0x03 for a PD message and 0x02 for the sink capability frames
                 // above. The header bytes and the payload follow right after it.
                 dataBytes.Add(0x03);
-                dataBytes.Add((byte)1);//PD Msg cmd will be 0x03
+                dataBytes.Add(1);//PD Msg cmd will be 0x03
                 dataBytes.AddRange(headerVal);
                 dataBytes.AddRange(reqPayload);
 
