@@ -31,7 +31,7 @@ namespace C2APIScript
                 plotDisplayChannels.Add(MeasurementChannel.VBUS); //  plot add
                 plotDisplayChannels.Add(MeasurementChannel.CC1); //  plot add
                 // plotDisplayChannels is built above but not passed to StartCapture.
-                objBrivatraC2Controller.StartCapture(sampleRate: 1000, enableSPLMonitor: false, enableUsbPd: true, enablecheckcapsmarker: true, busvoltage: (uint)1, port: ControllerPort.PortA);
+                objBrivatraC2Controller.StartCapture(sampleRate: 1000, enableSPLMonitor: false, enableUsbPd: true, enablecheckcapsmarker: true, busvoltage: 1, port: ControllerPort.PortA);
 
                 objBrivatraC2Controller.WaitFor(2000);//controller waiting period
                 objBrivatraC2Controller.WaitFor(3000);//emulator waiting period

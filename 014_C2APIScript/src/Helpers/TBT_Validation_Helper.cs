@@ -558,7 +558,7 @@ namespace C2APIScript.Helpers
                         var eeprData = payloadArr.Skip(2).ToList();
                         // The extended header is read little-endian from the two bytes after the
                         // message header.
-                        uint uintHeader = (uint)(((uint)eeprData[1] << 8) | (eeprData[0])) & 0xFFFF;
+                        uint uintHeader = (((uint)eeprData[1] << 8) | (eeprData[0])) & 0xFFFF;
                         var epRDOData = UsbPDHelper.GetExtendedHeaderDetails(uintHeader);
                         var eprPDOElement = epRDOData.GetPDOElement(PDOEnum.poi_MaxEPRAVPPDOByte1, "");
                         // Offset 4 skips the 2-byte message header and the 2-byte extended header

@@ -113,7 +113,7 @@ namespace C2APIScript.Scripts
                 // is reported as NotApplicable.
                 if(mymsg != null && mymsg.vdmCmd == VDM_CMD.DISCOVER_ID)
                 {
-                    PDMessage msg = (PDMessage)ObjController.ApiHelper.GetResponsePDMessage(plist, (PDMessage)mymsg, MsgType.Vendor_Defined, MsgType.Vendor_Defined, true, 0, SOP_TYPE.SOP,0,"");
+                    PDMessage msg = ObjController.ApiHelper.GetResponsePDMessage(plist, mymsg, MsgType.Vendor_Defined, MsgType.Vendor_Defined, true, 0, SOP_TYPE.SOP,0,"");
                     // Any one of Not_Supported, ACK or BUSY counts as a pass; a NAK or any other
                     // reply is a Fail.
                     if (msg != null && ((msg.msgType == MsgType.Not_Supported) || (msg.vdmCmdType == VDM_CMD_Type.ACK) || (msg.vdmCmdType == VDM_CMD_Type.BUSY)))
@@ -154,7 +154,7 @@ namespace C2APIScript.Scripts
             {
                 if (mymsg != null && mymsg.vdmCmd == VDM_CMD.DISCOVER_SVIDS)
                 {
-                    PDMessage msg = (PDMessage)ObjController.ApiHelper.GetResponsePDMessage(plist, (PDMessage)mymsg, MsgType.Vendor_Defined, MsgType.Vendor_Defined, true, 0, SOP_TYPE.SOP,0,"");
+                    PDMessage msg = ObjController.ApiHelper.GetResponsePDMessage(plist, mymsg, MsgType.Vendor_Defined, MsgType.Vendor_Defined, true, 0, SOP_TYPE.SOP,0,"");
                     if (msg != null && ((msg.msgType == MsgType.Not_Supported) || (msg.vdmCmdType == VDM_CMD_Type.ACK) || (msg.vdmCmdType == VDM_CMD_Type.BUSY)))
                     {
                         objTest2.UpdateTestResult(TestResult.Pass);
@@ -193,7 +193,7 @@ namespace C2APIScript.Scripts
             {
                 if (mymsg != null && mymsg.vdmCmd == VDM_CMD.DISCOVER_MODES)
                 {
-                    PDMessage msg = (PDMessage)ObjController.ApiHelper.GetResponsePDMessage(plist, (PDMessage)mymsg, MsgType.Vendor_Defined, MsgType.Vendor_Defined, true, 0, SOP_TYPE.SOP,0,"");
+                    PDMessage msg = ObjController.ApiHelper.GetResponsePDMessage(plist, mymsg, MsgType.Vendor_Defined, MsgType.Vendor_Defined, true, 0, SOP_TYPE.SOP,0,"");
                     if (msg != null && ((msg.msgType == MsgType.Not_Supported) || (msg.vdmCmdType == VDM_CMD_Type.ACK) || (msg.vdmCmdType == VDM_CMD_Type.BUSY)))
                     {
                         objTest3.UpdateTestResult(TestResult.Pass);
@@ -230,7 +230,7 @@ namespace C2APIScript.Scripts
             {
                 if (mymsg != null && mymsg.vdmCmd == VDM_CMD.ENTER_MODE)
                 {
-                    PDMessage msg = (PDMessage)ObjController.ApiHelper.GetResponsePDMessage(plist, (PDMessage)mymsg, MsgType.Vendor_Defined, MsgType.Vendor_Defined, true, 0, SOP_TYPE.SOP, 0,"");
+                    PDMessage msg = ObjController.ApiHelper.GetResponsePDMessage(plist, mymsg, MsgType.Vendor_Defined, MsgType.Vendor_Defined, true, 0, SOP_TYPE.SOP, 0,"");
                     if (msg != null && ((msg.msgType == MsgType.Not_Supported) || (msg.vdmCmdType == VDM_CMD_Type.ACK) || (msg.vdmCmdType == VDM_CMD_Type.BUSY)))
                     {
                         objTest4.UpdateTestResult(TestResult.Pass);

@@ -172,7 +172,7 @@ namespace C2APIScript.Scripts
                         double SupplyVoltage = this.ObjController.GetMeasurementValue((MeasurementChannel)CCLineUsed, (PSRdyMsg.dStartTime - 0.004));
                         // The glitch-start search begins 100 ms before the assertion so that the
                         // falling edge falls inside the window.
-                        double Assertion = ((double)assertionMsg.dStartTime - 0.100);
+                        double Assertion = (assertionMsg.dStartTime - 0.100);
                         // The threshold is a quarter of the supply, so 5 V gives 1.25 V.
                         double VoltageLevelPD = (SupplyVoltage / 4f);
                         // A return of 0 means no crossing was found, and that case is handled as

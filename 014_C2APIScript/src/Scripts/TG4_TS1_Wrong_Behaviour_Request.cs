@@ -192,7 +192,7 @@ namespace C2APIScript.Scripts
                 // later copies from sending a second round of requests.
                 if (m_messages[i].msgType == MsgType.Source_Capabilities && !m_messages[i].IsTesterMsg)
                 {
-                    PDMessage uut_Cap_Msg = (PDMessage)m_messages[i];
+                    PDMessage uut_Cap_Msg = m_messages[i];
                     for (int j = 0; j < uut_Cap_Msg.PdoList.Count; j++)
                     {
                         PDOElement pdoTypeElement = uut_Cap_Msg.PdoList[j].GetPDOElement(PDOEnum.Supply, "");

@@ -59,14 +59,14 @@ namespace C2APIScript.TBT_Scripts.Script
         {
             try
             {
-                string testCaseName = ((TestCaseHelper.ComplianceTestEnum)TestCaseHelper.ComplianceTestEnum.TBT_2_11_Hos_Four_Power_Cap).DeclaredName();
+                string testCaseName = TestCaseHelper.ComplianceTestEnum.TBT_2_11_Hos_Four_Power_Cap.DeclaredName();
                 string testCaseId = "TBT_2_11";
                 BrivatraC2Controller objController = new BrivatraC2Controller(true);
                 TBT_Config_Helper tbtConfigHelper = new TBT_Config_Helper(objController);
                 TBT_Validation_Helper tbtValidationHelper = new TBT_Validation_Helper(objController);
                 List<Iteration_Data> fourPortIterDatas = new List<Iteration_Data>();
                 FourPort_Validation_Data = new Port_Validation_Data();
-                FourPort_Validation_Data.UpdateTestDetails((TestCaseHelper.ComplianceTestEnum)TestCaseHelper.ComplianceTestEnum.TBT_2_11_Hos_Four_Power_Cap, testCaseName, TestGroup.COMPLIANCE_Type_C_Port_Power_Capability, new SupportedDevice(false, true, false, false, false, true), testCaseId);
+                FourPort_Validation_Data.UpdateTestDetails(TestCaseHelper.ComplianceTestEnum.TBT_2_11_Hos_Four_Power_Cap, testCaseName, TestGroup.COMPLIANCE_Type_C_Port_Power_Capability, new SupportedDevice(false, true, false, false, false, true), testCaseId);
                 FourPort_Validation_Data.TestDetails.MoiEnumValue = PDAppMode.USBPDMOI_TbtHost_Four_PowerCapacity;
                 FourPort_Validation_Data.TestDetails.IsSelected = true;
                 tbtValidationHelper.ComplianceTestEnum = testCaseName;
