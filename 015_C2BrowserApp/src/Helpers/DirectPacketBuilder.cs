@@ -57,11 +57,11 @@ namespace C2BrowserApp.Helpers
                 uint encodedValue = (uint)(actualValue / unitDivisor);
 
                 // Mask to bit length
-                uint mask = bitLength >= 32 ? 0xFFFFFFFFu : (uint)((1u << bitLength) - 1);
+                uint mask = bitLength >= 32 ? 0xFFFFFFFFu : (1u << bitLength) - 1;
                 encodedValue &= mask;
 
                 // Shift to bit offset and OR into packet
-                packet |= (uint)(encodedValue << bitOffset);
+                packet |= encodedValue << bitOffset;
             }
 
             // Clamp to appropriate packet size

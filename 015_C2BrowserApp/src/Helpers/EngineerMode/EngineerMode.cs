@@ -108,7 +108,7 @@ namespace C2BrowserApp.Helpers.EngineerMode
                         // the catch shows the invalid test case message and returns null.
                         var jsonArray = JArray.Parse(r.ReadToEnd());
 
-                        if ((object)jsonArray != null)
+                        if (jsonArray != null)
                         {
                             functionalDataTests = jsonArray.ToObject<List<EngineerMode>>();
                         }
