@@ -143,7 +143,7 @@ namespace AppFrameWork
             returnArraylist.Add(m_StopIndex);
             returnArraylist.Add(Data);
             returnArraylist.Add(IsRightDirected);
-            returnArraylist.Add((byte)ColorIndex);
+            returnArraylist.Add(ColorIndex);
             return returnArraylist;
         }
 

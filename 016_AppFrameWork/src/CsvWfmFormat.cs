@@ -247,7 +247,7 @@ namespace AppFrameWork
         {
               ChunkStartIndex = 0;
 
-              return this.ReadWaveform(ChunkStartIndex, (Int64)DataChunkBuffer.Length);
+              return this.ReadWaveform(ChunkStartIndex, DataChunkBuffer.Length);
         }
       
 
@@ -255,13 +255,13 @@ namespace AppFrameWork
 
         {
 
-              return this.ReadWaveform(signalIndex, (Int64)DataChunkBuffer.Length);
+              return this.ReadWaveform(signalIndex, DataChunkBuffer.Length);
         }
       
 
         public override Boolean ReadNextChunk()
         {
-            return ReadWaveform(ChunkEndIndex, (Int64)DataChunkBuffer.Length);
+            return ReadWaveform(ChunkEndIndex, DataChunkBuffer.Length);
         }
        
 
@@ -281,7 +281,7 @@ namespace AppFrameWork
 
 
 
-                FWAppObj.FWHost.ProgressValue = (int) (((double) readStartIndex /(double) RecordLength) * 100) ;
+                FWAppObj.FWHost.ProgressValue = (int) (((double) readStartIndex /RecordLength) * 100) ;
                 FWAppObj.FWHost.StatusMessage = "Reading " + Name + " waveform for processing..";
 
                 // A start at or beyond RecordLength ends reading and returns false.

@@ -112,7 +112,7 @@ namespace AppFrameWork
                 {
                     foreach (ushort channel_sample in dChunk.ChannelInfo[channelNumber].Data)
                     {
-                        int QD_Data = (int)channel_sample;
+                        int QD_Data = channel_sample;
 
                         // The value is decoded with abs enabled. For C2 this only affects channels
                         // 0 and 9.
@@ -149,7 +149,7 @@ namespace AppFrameWork
             List<double> lActualValues = new List<double>();
             for (int i = 0; i < sampleValue.Count; i++)
             {
-                lActualValues.Add(Decode12BitADCValue(channel, (int)sampleValue[i], bwithabs));
+                lActualValues.Add(Decode12BitADCValue(channel, sampleValue[i], bwithabs));
             }
             return lActualValues;
         }
@@ -224,7 +224,7 @@ namespace AppFrameWork
                         {
                             // The VDPWR read mode hands decoding to the VDPWR2 decoder. Channels
                             // outside the six Port A volt/amp entries map to INVALID.
-                            sampleActualValue = VDPWR2ADCDecoderManager.Instance.QuickDecode((VDPWR2_BaseBoardChannels)ConvertLSADC_To_VDPWR20Channel(channel), sampleValue);
+                            sampleActualValue = VDPWR2ADCDecoderManager.Instance.QuickDecode(ConvertLSADC_To_VDPWR20Channel(channel), sampleValue);
                         }
                         else
                         {
@@ -297,7 +297,7 @@ namespace AppFrameWork
                 {
                     if (FWAppObj.FWHost.AppReadmode == AppRegReadMode.VDPWR)
                     {
-                        sampleActualValue = VDPWR2ADCDecoderManager.Instance.QuickDecode((VDPWR2_BaseBoardChannels)ConvertLSADC_To_VDPWR20Channel(channel), sampleValue);
+                        sampleActualValue = VDPWR2ADCDecoderManager.Instance.QuickDecode(ConvertLSADC_To_VDPWR20Channel(channel), sampleValue);
                     }
                     else
                     {
@@ -417,9 +417,9 @@ namespace AppFrameWork
                                 // Only the first sample of each channel is decoded and logged. A
                                 // channel with an empty Data list throws here and aborts the whole
                                 // log.
-                                double data = (double)dChunk.ChannelInfo[channelIndex].Data[0];
+                                double data = dChunk.ChannelInfo[channelIndex].Data[0];
                                 int channelSamples = dChunk.ChannelInfo[channelIndex].Data.Count;
-                                double dValue = Decode12BitADCValue(channelIndex, (int)dChunk.ChannelInfo[channelIndex].Data[0]);
+                                double dValue = Decode12BitADCValue(channelIndex, dChunk.ChannelInfo[channelIndex].Data[0]);
                                 strData = strData + "CH" + channelIndex.ToString() + "- Decoded Value" + dValue.ToString() + ", 12Bit Value " + data.ToString() + ",SC-" + channelSamples.ToString() + ",";
                             }
 
@@ -465,7 +465,7 @@ namespace AppFrameWork
                                         m_DebugLog.WriteLine(string.Format("{0}", LSADC_Channel.HSADC_CCLine.DeclaredName()));
                                         for (int j = 0; j < chData.Data.Count; j++)
                                         {
-                                            dValue = Decode12BitADCValue(LSADC_Ch, (int)chData.Data[j]);
+                                            dValue = Decode12BitADCValue(LSADC_Ch, chData.Data[j]);
                                             m_DebugLog.WriteLine(string.Format("{0}", dValue));
                                         }
                                     }
@@ -602,7 +602,7 @@ namespace AppFrameWork
 
                             for (int k = 0; k < tmpRtData.Data.Count; k++)
                             {
-                                m_DictBrivatraWmfSignalData[channelIndex].AddPoints((int)tmpRtData.Data[k], -1);
+                                m_DictBrivatraWmfSignalData[channelIndex].AddPoints(tmpRtData.Data[k], -1);
                             }
                         }
                     }
@@ -616,7 +616,7 @@ namespace AppFrameWork
                         {
                             for (int k = 0; k < HsadcData.ChannelInfo[indexHsadc].Data.Count; k++)
                             {
-                                m_DictBrivatraWmfSignalData[(int)LSADC_Channel.HSADC_CCLine].AddPoints((int)HsadcData.ChannelInfo[indexHsadc].Data[k], -1);
+                                m_DictBrivatraWmfSignalData[(int)LSADC_Channel.HSADC_CCLine].AddPoints(HsadcData.ChannelInfo[indexHsadc].Data[k], -1);
                             }
 
                         }
@@ -692,7 +692,7 @@ namespace AppFrameWork
                             {
                                 for (int k = 0; k < HsadcData.ChannelInfo[indexHsadc].Data.Count; k++)
                                 {
-                                    m_DictBrivatraWmfSignalData[(int)LSADC_Channel.HSADC_CCLine].AddPoints((int)HsadcData.ChannelInfo[indexHsadc].Data[k], -1);
+                                    m_DictBrivatraWmfSignalData[(int)LSADC_Channel.HSADC_CCLine].AddPoints(HsadcData.ChannelInfo[indexHsadc].Data[k], -1);
                                 }
 
                             }

@@ -522,7 +522,7 @@ namespace AppFrameWork
                     {
                         foreach (var item in QdData.ChannelInfo[channelNumber].Data)
                         {
-                            int sample = (int)item;
+                            int sample = item;
 
                             var qdVal = Decode12BitADCValue(channelNumber, sample);
 

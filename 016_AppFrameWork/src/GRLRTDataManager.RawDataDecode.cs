@@ -430,7 +430,7 @@ namespace AppFrameWork
                             long timeStamp = ((((Int64)readData[i + 7]) << 56) | (((Int64)readData[i + 6]) << 48) |
                                      (((Int64)readData[i + 5]) << 40) | (((Int64)readData[i + 4]) << 32) |
                                      (((Int64)readData[i + 3]) << 24) | (((Int64)readData[i + 2]) << 16) |
-                                     (((Int64)readData[i + 1]) << 8) | ((Int64)(readData[i + 0])));
+                                     (((Int64)readData[i + 1]) << 8) | readData[i + 0]);
 
                             int port1CnlNo = readData[i + 9] >> 4;
                             int port1PixelData = ((readData[i + 9] & 0x0F) << 8) | readData[i + 8];
@@ -823,9 +823,9 @@ namespace AppFrameWork
                         lSDSample.MaxADC = samplesADCArray.Max();
                         // Widening to uint before adding keeps the sum of two 12-bit values from
                         // being done in UInt16.
-                        uint tmpMin = (uint)lSDSample.MinADC;
-                        uint tmpMax = (uint)lSDSample.MaxADC;
-                        lSDSample.AvgADC = (uint)((tmpMax + tmpMin) / 2);
+                        uint tmpMin = lSDSample.MinADC;
+                        uint tmpMax = lSDSample.MaxADC;
+                        lSDSample.AvgADC = (tmpMax + tmpMin) / 2;
                         lSDSample.DMAConvertedVal.AddRange(samplesArray);
                         for (int i = 0; i < samplesADCArray.Length; i++)
                         {
@@ -874,7 +874,7 @@ namespace AppFrameWork
 
                             // Only the first point of each chunk is used; a second point for the
                             // same channel is ignored.
-                            double tv = Decode12BitADCValue(channelNumber, (int)chunk.ChannelInfo[channelNumber].Data.First(), true);
+                            double tv = Decode12BitADCValue(channelNumber, chunk.ChannelInfo[channelNumber].Data.First(), true);
                             tVoltages.Add(tv);
                         }
                     }

@@ -382,7 +382,7 @@ namespace AppFrameWork
                 
                 // Progress is reported before the range check, so a start past the end reports
                 // over 100.
-                FWAppObj.FWHost.ProgressValue = (int)(((double)readStartIndex / (double)RecordLength) * 100.0);
+                FWAppObj.FWHost.ProgressValue = (int)(((double)readStartIndex / RecordLength) * 100.0);
                 FWAppObj.FWHost.StatusMessage = "Reading " + Name + " waveform for processing..";
 
                 if ((readStartIndex >= RecordLength))
@@ -551,7 +551,7 @@ namespace AppFrameWork
                     // Each span yields two entries, a max and a min, so RecordLength /
                     // m_PlotChunkLength spans fill DisplayBuffer exactly. With 1,000,000 samples
                     // and a 2000-entry buffer, each span is 1000 samples, giving 1000 pairs.
-                    m_PlotChunkLength = (double)(2 * RecordLength) / (double)DisplayBuffer.Length;
+                    m_PlotChunkLength = (double)(2 * RecordLength) / DisplayBuffer.Length;
                     //RecordLength * 2 : We Need min max which will increase the total buffer length by 2. 
                     //Gather min, max and store in the display buffer
                     long loopchunklen = 0;
@@ -560,7 +560,7 @@ namespace AppFrameWork
                     {
                         // With a carry-over, the first (m_PlotChunkLength - m_PlotChunkOffset)
                         // samples finish the previous span. Only the rest is cut into new spans.
-                        loopchunklen = (long)((double)cnt - (m_PlotChunkLength - m_PlotChunkOffset));
+                        loopchunklen = (long)(cnt - (m_PlotChunkLength - m_PlotChunkOffset));
                     }
                     else
                         loopchunklen = cnt;

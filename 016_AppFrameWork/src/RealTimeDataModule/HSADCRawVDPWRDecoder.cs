@@ -131,7 +131,7 @@ namespace AppFrameWork.RealTimeDataModule
                             }
 
                             //Log Arrival Time (8 bytes, little endian)
-                            ulong rawArrivalTime = (ulong)combinedBytes[currentByteArrayIndex] |
+                            ulong rawArrivalTime = combinedBytes[currentByteArrayIndex] |
                                                    ((ulong)combinedBytes[currentByteArrayIndex + 1] << 8) |
                                                    ((ulong)combinedBytes[currentByteArrayIndex + 2] << 16) |
                                                    ((ulong)combinedBytes[currentByteArrayIndex + 3] << 24) |
