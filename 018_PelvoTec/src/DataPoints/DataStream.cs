@@ -72,7 +72,7 @@ namespace PelvoTec.DataPoints
             ushort[] values = m_Buffer0.Read(startIndex, count);
             for (int i = 0; i < values.Length; i += step)
             {
-                long tick = m_Buffer0.StartTime + (long)(startIndex + i) * m_Buffer0.SampleInterval;
+                long tick = m_Buffer0.StartTime + (startIndex + i) * m_Buffer0.SampleInterval;
                 points.Add(new BasePoint(tick * CLOCK_TICK_TIME, ConvertToNominalValues(values[i])));
             }
             return points;
