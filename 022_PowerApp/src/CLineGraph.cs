@@ -219,7 +219,7 @@ namespace PowerApp
 
             // We are going to cut the data up into buckets according to the `threshold` defined
             // `bucketSize` specifies the size of these buckets in terms of data points per bucket
-            double bucketSize = (double)(dataLength - 2) / (double)(threshold - 2);
+            double bucketSize = (double)(dataLength - 2) / (threshold - 2);
 
             // The array index for the point we will add to `downsampledData` in each bucket iteration
             var dataPointOffset = 0;

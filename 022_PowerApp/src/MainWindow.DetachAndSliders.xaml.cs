@@ -400,7 +400,7 @@ namespace PowerApp
                     IsAttach2 = false;
                     if (btnAttach1.Content.ToString() == "Run Port 1") grdTestCase.IsEnabled = true;
                     // The port 2 controls are unlocked only when no index selection is active.
-                    if (Convert.ToString(cboIndex.Text) == "None")
+                    if (cboIndex.Text == "None")
                     {
                         tabPort2.IsEnabled = true;
                         cboPort2.IsEnabled = true;

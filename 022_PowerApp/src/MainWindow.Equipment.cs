@@ -351,7 +351,7 @@ namespace PowerApp
             // Each step waits 500 ms before the next. Mode, sink capability, attach and the VDM
             // response are sent in that order, so the sink capability is set before the port
             // attaches. Only Port1 is ever configured here, whatever the caller's intent.
-            C2.SetControllerMode((SelvaDex.ControllerMode)ControllerMode.Sink, ControllerPort.Port1);
+            C2.SetControllerMode(ControllerMode.Sink, ControllerPort.Port1);
             Thread.Sleep(500);
             C2.SetSinkCapability(mInitEmulator.GetSinkCapability, ControllerPort.Port1); ;
             Thread.Sleep(500);

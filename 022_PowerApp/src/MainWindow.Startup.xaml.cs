@@ -287,7 +287,7 @@ namespace PowerApp
                 // tree and from its holder grid before it is put into the list that feeds the tab
                 // control; otherwise adding it there would throw.
                 TabItem pnlPowerAppGraphPoints =
-                                (TabItem)pnlPort1Run;
+                                pnlPort1Run;
                 this.RemoveLogicalChild(pnlPowerAppGraphPoints);
                 gridPort1Holder.Children.Remove(pnlPowerAppGraphPoints);
                 pnlPowerAppGraphPoints.Visibility = Visibility.Visible;
@@ -304,7 +304,7 @@ namespace PowerApp
 
 
                 TabItem pnlPowerAppGraphPoints2 =
-                                (TabItem)pnlPort2Run;
+                                pnlPort2Run;
                 this.RemoveLogicalChild(pnlPowerAppGraphPoints2);
                 gridPort2Holder.Children.Remove(pnlPowerAppGraphPoints2);
                 pnlPowerAppGraphPoints2.Visibility = Visibility.Visible;

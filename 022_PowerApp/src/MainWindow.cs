@@ -610,7 +610,7 @@ namespace PowerApp
                     string[] strLines;
                     // The file is split on '\n' only. Any '\r' left behind is removed by Trim
                     // before the row is parsed.
-                    strLines = objWrt.ReadToEnd().ToString().Split(new char[] { '\n' });
+                    strLines = objWrt.ReadToEnd().Split(new char[] { '\n' });
                     foreach (string key in gg.dictLineGraph.Keys)
                     {
                         gg.dictLineGraph[key].ClearGraph();

@@ -870,7 +870,7 @@ namespace PowerApp
             Thread.Sleep(1000);
             // The browser is a WPF control, so the reload must be marshalled back to its
             // Dispatcher.
-            this.Dispatcher.Invoke((Action)(() => RefreshPage()));
+            this.Dispatcher.Invoke(() => RefreshPage());
         }
 
         private void WebBrowser_Initialized(object sender, EventArgs e)

@@ -516,7 +516,7 @@ namespace PowerApp
                     // spot of their own.
                     mThermalImage.Measurements.AddSpot(pt.X, pt.Y);
                     parentRuntime.FocusPoints[mCount].Temperature =
-                        ((Flir.Atlas.Image.Measurements.MeasurementSpot)(mThermalImage.Measurements.MeasurementSpots[mCount - 2])).GetValues()[0];
+                        mThermalImage.Measurements.MeasurementSpots[mCount - 2].GetValues()[0];
 
                     if (parentRuntime.FocusPoints[mCount].bShow)
                     {

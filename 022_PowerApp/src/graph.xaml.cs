@@ -1781,7 +1781,7 @@ namespace PowerApp
                 {
                     string strLoadPath = strPath;
                     StreamReader strReader = new StreamReader(strLoadPath);
-                    string fileContent = strReader.ReadToEnd().ToString();
+                    string fileContent = strReader.ReadToEnd();
                     string[] lineContent;
                     // The first row holds line names in every other column. The second row (X,Y)
                     // is skipped, and data starts at row 2.

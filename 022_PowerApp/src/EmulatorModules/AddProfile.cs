@@ -86,7 +86,7 @@ public class AddProfile
                         if ((absDif > MIMIMUM_CURRENT_STEP) || itr == mDecodedValue.Count)
                         {
                             int timeDiff = ((int)((presentTimeStamp - previousTimeStamp) / 1000));
-                            int noOfSteps = ((int)(timeDiff / MINIMUM_TIME_STEP));
+                            int noOfSteps = timeDiff / MINIMUM_TIME_STEP;
                             if (noOfSteps > 0)
                             {
                                 int currentSteps = ((int)(absDif / MIMIMUM_CURRENT_STEP));

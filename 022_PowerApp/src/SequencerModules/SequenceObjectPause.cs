@@ -101,7 +101,7 @@ namespace PowerApp.SequencerModules
         /// </summary>
         private string ConvertTime(int duration)
         {
-            TimeSpan time = TimeSpan.FromSeconds((double)duration);
+            TimeSpan time = TimeSpan.FromSeconds(duration);
             if (time.TotalSeconds <= 0)
             {
                 return "";

@@ -189,7 +189,7 @@ namespace PowerApp.TestCase
                 SelectedPDOForSink = pdoDescription.Split(':')[1].Trim();
 
                 // ObjPosition is 1-based and SelectedIndex is 0-based.
-                this.Dispatcher.Invoke((Action)(() => { lstRequestPDO.SelectedIndex = ObjPosition - 1; }));
+                this.Dispatcher.Invoke(() => { lstRequestPDO.SelectedIndex = ObjPosition - 1; });
             }
         }
 

@@ -46,8 +46,8 @@ namespace PowerApp.TestCase
                 
                 // Invoke, not BeginInvoke, so each port's PDO query has been issued before the
                 // list counts below are read.
-                mParent.Dispatcher.Invoke((Action)(() => { mParent.Sink1.GetDutPDO(ControllerPort.Port1); }));
-                mParent.Dispatcher.Invoke((Action)(() => { mParent.Sink2.GetDutPDO(ControllerPort.Port2); }));
+                mParent.Dispatcher.Invoke(() => { mParent.Sink1.GetDutPDO(ControllerPort.Port1); });
+                mParent.Dispatcher.Invoke(() => { mParent.Sink2.GetDutPDO(ControllerPort.Port2); });
                 // With an empty list, a single placeholder 5V entry keeps both loops running. bsw
                 // then makes the current slider follow each request, because no DUT list is
                 // driving it.

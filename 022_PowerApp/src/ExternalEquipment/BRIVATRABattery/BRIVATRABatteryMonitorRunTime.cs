@@ -516,7 +516,7 @@ namespace PowerApp.ExternalEquipment.BRIVATRABattery
                     if (this.usrBatteryMonitorSetting.chkLevel.IsChecked == true)
                     {
                         lstDesiredCheckBoxes.Add(this.BATTERY_LEVEL);
-                        System.Drawing.Color clr = System.Drawing.Color.FromArgb((int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_LEVEL).Colour.R, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_LEVEL).Colour.G, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_LEVEL).Colour.B);
+                        System.Drawing.Color clr = System.Drawing.Color.FromArgb(elleZaColorPicker.GetSelectedElleZa(this.BATTERY_LEVEL).Colour.R, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_LEVEL).Colour.G, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_LEVEL).Colour.B);
                         System.Windows.Media.Color wpfclr = elleZaColorPicker.GetSelectedElleZa(this.BATTERY_LEVEL).Colour;
                         FindGraph(this.FormDisplay).AddGraph(this.BATTERY_LEVEL, clr, null, true);
                         usrControl.pnlLevel.Visibility = Visibility.Visible;
@@ -527,7 +527,7 @@ namespace PowerApp.ExternalEquipment.BRIVATRABattery
                     if (this.usrBatteryMonitorSetting.chkTemp.IsChecked == true)
                     {
                         lstDesiredCheckBoxes.Add(this.BATTERY_TEMP);
-                        System.Drawing.Color clr = System.Drawing.Color.FromArgb((int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_TEMP).Colour.R, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_TEMP).Colour.G, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_TEMP).Colour.B);
+                        System.Drawing.Color clr = System.Drawing.Color.FromArgb(elleZaColorPicker.GetSelectedElleZa(this.BATTERY_TEMP).Colour.R, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_TEMP).Colour.G, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_TEMP).Colour.B);
                         System.Windows.Media.Color wpfclr = elleZaColorPicker.GetSelectedElleZa(this.BATTERY_TEMP).Colour;
                         FindGraph(this.FormDisplay).AddGraph(this.BATTERY_TEMP, clr, null, true);
                         usrControl.pnlTemp.Visibility = Visibility.Visible;
@@ -537,7 +537,7 @@ namespace PowerApp.ExternalEquipment.BRIVATRABattery
                     if (this.usrBatteryMonitorSetting.chkStatus.IsChecked == true)
                     {
                         lstDesiredCheckBoxes.Add(this.BATTERY_STATUS);
-                        System.Drawing.Color clr = System.Drawing.Color.FromArgb((int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_STATUS).Colour.R, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_STATUS).Colour.G, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_STATUS).Colour.B);
+                        System.Drawing.Color clr = System.Drawing.Color.FromArgb(elleZaColorPicker.GetSelectedElleZa(this.BATTERY_STATUS).Colour.R, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_STATUS).Colour.G, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_STATUS).Colour.B);
                         System.Windows.Media.Color wpfclr = elleZaColorPicker.GetSelectedElleZa(this.BATTERY_STATUS).Colour;
                         // Status is drawn as a step line: each state name is mapped to a fixed y
                         // value for the annotated graph (Charging 0, Discharging 1, Full 2,
@@ -556,7 +556,7 @@ namespace PowerApp.ExternalEquipment.BRIVATRABattery
                     if (this.usrBatteryMonitorSetting.chkVoltage.IsChecked == true)
                     {
                         lstDesiredCheckBoxes.Add(this.BATTERY_VOLTAGE);
-                        System.Drawing.Color clr = System.Drawing.Color.FromArgb((int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_VOLTAGE).Colour.R, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_VOLTAGE).Colour.G, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_VOLTAGE).Colour.B);
+                        System.Drawing.Color clr = System.Drawing.Color.FromArgb(elleZaColorPicker.GetSelectedElleZa(this.BATTERY_VOLTAGE).Colour.R, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_VOLTAGE).Colour.G, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_VOLTAGE).Colour.B);
                         System.Windows.Media.Color wpfclr = elleZaColorPicker.GetSelectedElleZa(this.BATTERY_VOLTAGE).Colour;
                         FindGraph(this.FormDisplay).AddGraph(this.BATTERY_VOLTAGE, clr, null, true);
                         usrControl.pnlVoltage.Visibility = Visibility.Visible;
@@ -567,7 +567,7 @@ namespace PowerApp.ExternalEquipment.BRIVATRABattery
                     if (this.usrBatteryMonitorSetting.chkCurrent.IsChecked == true)
                     {
                         lstDesiredCheckBoxes.Add(this.BATTERY_CURRENT);
-                        System.Drawing.Color clr = System.Drawing.Color.FromArgb((int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_CURRENT).Colour.R, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_CURRENT).Colour.G, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_CURRENT).Colour.B);
+                        System.Drawing.Color clr = System.Drawing.Color.FromArgb(elleZaColorPicker.GetSelectedElleZa(this.BATTERY_CURRENT).Colour.R, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_CURRENT).Colour.G, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_CURRENT).Colour.B);
                         System.Windows.Media.Color wpfclr = elleZaColorPicker.GetSelectedElleZa(this.BATTERY_CURRENT).Colour;
                         FindGraph(this.FormDisplay).AddGraph(this.BATTERY_CURRENT, clr, null, true);
                         usrControl.pnlCurrent.Visibility = Visibility.Visible;
@@ -577,7 +577,7 @@ namespace PowerApp.ExternalEquipment.BRIVATRABattery
                     if (this.usrBatteryMonitorSetting.chkPower.IsChecked == true)
                     {
                         lstDesiredCheckBoxes.Add(this.BATTERY_POWER);
-                        System.Drawing.Color clr = System.Drawing.Color.FromArgb((int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_POWER).Colour.R, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_POWER).Colour.G, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_POWER).Colour.B);
+                        System.Drawing.Color clr = System.Drawing.Color.FromArgb(elleZaColorPicker.GetSelectedElleZa(this.BATTERY_POWER).Colour.R, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_POWER).Colour.G, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_POWER).Colour.B);
                         System.Windows.Media.Color wpfclr = elleZaColorPicker.GetSelectedElleZa(this.BATTERY_POWER).Colour;
                         FindGraph(this.FormDisplay).AddGraph(this.BATTERY_POWER, clr, null, true);
                         usrControl.pnlPower.Visibility = Visibility.Visible;
@@ -588,7 +588,7 @@ namespace PowerApp.ExternalEquipment.BRIVATRABattery
                     if (this.usrBatteryMonitorSetting.chkSource.IsChecked == true)
                     {
                         lstDesiredCheckBoxes.Add(this.BATTERY_SOURCE);
-                        System.Drawing.Color clr = System.Drawing.Color.FromArgb((int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_SOURCE).Colour.R, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_SOURCE).Colour.G, (int)elleZaColorPicker.GetSelectedElleZa(this.BATTERY_SOURCE).Colour.B);
+                        System.Drawing.Color clr = System.Drawing.Color.FromArgb(elleZaColorPicker.GetSelectedElleZa(this.BATTERY_SOURCE).Colour.R, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_SOURCE).Colour.G, elleZaColorPicker.GetSelectedElleZa(this.BATTERY_SOURCE).Colour.B);
                         System.Windows.Media.Color wpfclr = elleZaColorPicker.GetSelectedElleZa(this.BATTERY_SOURCE).Colour;
                         // Source is drawn like status, with Battery 0, Ac 1, Usb 2, Wireless 3,
                         // Other 4.

@@ -169,7 +169,7 @@ namespace PowerApp.ExternalEquipment.ModularStream
             {
                 VideoSourceStreams vss = new VideoSourceStreams();
                 vss.Stream = localStreams[i];
-                vss.StreamID = i as int?;
+                vss.StreamID = i;
                 this.VideoSourceStreams.Add(vss);
             }
         }
@@ -180,7 +180,7 @@ namespace PowerApp.ExternalEquipment.ModularStream
         private void BtnEnableStream_Click(object sender, RoutedEventArgs e)
         {
 
-            System.Collections.IList items = (System.Collections.IList)usrSetting.listViewDevices.SelectedItems;
+            System.Collections.IList items = usrSetting.listViewDevices.SelectedItems;
             if (items.Count > 0)
             {
                 // The combo boxes are read through the control's dispatcher so the interval and
