@@ -71,7 +71,7 @@ namespace WebEye
             if (player != null)
             {
                 Module1.Player_Destroy(player);
-                Module1.delete((void*)player, 144ul);
+                Module1.delete(player, 144ul);
             }
 
             // The handles are released only after the native player is destroyed. Each IsAllocated

@@ -67,7 +67,7 @@ namespace msclr.interop
 
         private unsafe void FreeBuffer()
         {
-            Module1.unmanaged_CleanUp((void*) _ptr);
+            Module1.unmanaged_CleanUp(_ptr);
         }
 
         [HandleProcessCorruptedStateExceptions]
@@ -77,7 +77,7 @@ namespace msclr.interop
             // Dispose or from the finalizer.
             if (disposing)
             {
-                Module1.unmanaged_CleanUp((void*)_ptr);
+                Module1.unmanaged_CleanUp(_ptr);
             }
             else
             {
