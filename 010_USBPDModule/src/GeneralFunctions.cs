@@ -115,7 +115,7 @@ namespace USB_PDModule
             {
                 if (AppFrameWork.FWAppObj.FWHost.ApplicationType == AppFrameWork.AppType.EliteII)
                 {
-                    m_objTester.SetTesterVBUSVoltageForGen2((byte)0, pps_voltage, Devibly, 0, 0, 0, Selport);
+                    m_objTester.SetTesterVBUSVoltageForGen2(0, pps_voltage, Devibly, 0, 0, 0, Selport);
                 }
                 else
                 {
@@ -201,7 +201,7 @@ namespace USB_PDModule
 
                 if (AppFrameWork.FWAppObj.FWHost.ApplicationType == AppFrameWork.AppType.EliteII)
                 {
-                    m_objTester.SetTesterVBUSVoltageForGen2((byte)0, 5, Devibly, 0, 0, 0, Selport);
+                    m_objTester.SetTesterVBUSVoltageForGen2(0, 5, Devibly, 0, 0, 0, Selport);
                 }
                 else
                 {
@@ -391,7 +391,7 @@ namespace USB_PDModule
             if (AppFrameWork.FWAppObj.FWHost.ApplicationType == AppFrameWork.AppType.EliteII)
             {
                 // Sets VBUS to 0 V using the same mode argument (3) that the IR drop run uses.
-                m_objTester.SetTesterVBUSVoltageForGen2((byte)0, 0, 3, 0, 0, 0, Selport);
+                m_objTester.SetTesterVBUSVoltageForGen2(0, 0, 3, 0, 0, 0, Selport);
             }
             else
             {
