@@ -174,7 +174,7 @@ namespace Brivatra.APIValidation
             try
             {
                 int iMsgRtryCnt = 0;
-                bool iGoodCRCRecd = false;
+                bool bGoodCRCRecd = false;
 
                 // With the default isPeerResponseExp, this holds the initiator's own direction.
                 // Messages from that side are treated as resends, not as replies.
@@ -194,14 +194,14 @@ namespace Brivatra.APIValidation
                     {
                         // Only a GoodCRC from the opposite side counts. A later one overwrites
                         // iGcrcInd, so the timing base is the most recent acknowledgement.
-                        iGoodCRCRecd = true;
+                        bGoodCRCRecd = true;
                         iGcrcInd = i;
                     }
                     else if (iterMsg.IsTesterMsg == isPeerResponseExp1)
                     {
                         // The initiator speaking again after its message was acknowledged means
                         // the reply never came.
-                        if (iGoodCRCRecd)
+                        if (bGoodCRCRecd)
                         {
                             retRespMsg = null;
                             break;
@@ -223,7 +223,7 @@ namespace Brivatra.APIValidation
                         retRespMsg = iterMsg;
                         break;
                     }
-                    else if (iGoodCRCRecd && (iterMsg.IsTesterMsg != isPeerResponseExp1))
+                    else if (bGoodCRCRecd && (iterMsg.IsTesterMsg != isPeerResponseExp1))
                     {
                         iterMsg.MsgInd = i;
                         retRespMsg = iterMsg;
@@ -390,7 +390,7 @@ namespace Brivatra.APIValidation
                         {
                             PDOElement param = null;
                             PDOElement paramVal1 = null;
-                            SelvaDex.PDOData headerData = UsbPDHelper.GetHeaderDetails((UInt32)initPdMsg.Header, initPdMsg.sopType, initPdMsg.msgType);
+                            SelvaDex.PDOData headerData = UsbPDHelper.GetHeaderDetails(initPdMsg.Header, initPdMsg.sopType, initPdMsg.msgType);
                             UsbPDHelper.TryGetHeaderMsgElement(headerData, PDOEnum.MSG_EXTENDED, out param);
                             if (param.ParamValue != 0)
                             {
@@ -686,7 +686,6 @@ namespace Brivatra.APIValidation
 
         private string GetCurrentDateAndTime()
         {
-            String dateTime = "";
             string year = DateTime.Now.Year.ToString();
             string month = DateTime.Now.Month.ToString().PadLeft(2, '0');
             string day = DateTime.Now.Day.ToString().PadLeft(2, '0');
@@ -699,8 +698,7 @@ namespace Brivatra.APIValidation
             // The layout is year, month and day, an underscore, then hour, minute, second and
             // milliseconds. For example, 09:05:07 plus 42 ms gives "09050742" after the
             // underscore.
-            dateTime = year + month + day + "_" + hour + minutes + seconds + millisec;
-            return dateTime;
+            return year + month + day + "_" + hour + minutes + seconds + millisec;
         }
 
         /// <summary>

@@ -120,7 +120,7 @@ namespace USB_PDModule
                 Gridpanel = SuperGridUpdateTest.PrimaryGrid;   //Get Grid Panel
 
                //Set Visual Styles
-                SuperGridUpdateTest.DefaultVisualStyles.CellStyles.Default.Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+                SuperGridUpdateTest.DefaultVisualStyles.CellStyles.Default.Font = new System.Drawing.Font("Arial", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
                 SuperGridUpdateTest.PrimaryGrid.AutoGenerateColumns = false;
                 SuperGridUpdateTest.PrimaryGrid.InitialSelection = DevComponents.DotNetBar.SuperGrid.RelativeSelection.First;
                 SuperGridUpdateTest.PrimaryGrid.ColumnHeaderClickBehavior = DevComponents.DotNetBar.SuperGrid.ColumnHeaderClickBehavior.None;
@@ -153,7 +153,7 @@ namespace USB_PDModule
                 int iTestReslt = 4;
                 int iTestname = 1;
 
-                DevComponents.DotNetBar.SuperGrid.GridRow row = (DevComponents.DotNetBar.SuperGrid.GridRow)e.GridRow;
+                DevComponents.DotNetBar.SuperGrid.GridRow row = e.GridRow;
 
                 // Result holds the description written by UpdateGridPanel. A null cell throws here
                 // and is only logged, and an empty one clears the text box.
@@ -161,9 +161,9 @@ namespace USB_PDModule
 
                 if (TestReslt != "")
                 {
-                    string str1 = row.Cells[iTestname].Value.ToString();
+                    string rowTestName = row.Cells[iTestname].Value.ToString();
 
-                    string str = str1 + " → " + TestReslt + "\n";
+                    string str = rowTestName + " → " + TestReslt + "\n";
                     
                     updateResultDesc_Testbox(str);
                 }
@@ -582,10 +582,10 @@ namespace USB_PDModule
                 // The step is truncated to int and the sum is capped at 100, because
                 // ProgressBar.Value must not exceed Maximum, which is 100 by default. At 99 with a
                 // step of 33, the bar is set to 100.
-                int temp = (int)value;
-                int iTotabcur = progBarUpdate.Value;
-                if (iTotabcur + temp <= 100)
-                    progBarUpdate.Invoke(new Action(() => progBarUpdate.Value = progBarUpdate.Value + temp));
+                int increment = (int)value;
+                int currentValue = progBarUpdate.Value;
+                if (currentValue + increment <= 100)
+                    progBarUpdate.Invoke(new Action(() => progBarUpdate.Value = progBarUpdate.Value + increment));
                 else
                     progBarUpdate.Invoke(new Action(() => progBarUpdate.Value = 100));
 

@@ -20,8 +20,7 @@ namespace NorveVo
 
         public byte[] GetRawData_InBytes()
         {
-            byte[] ReturnData = this.m_GetManInfoDataObject.ToArray();
-            return ReturnData;
+            return this.m_GetManInfoDataObject.ToArray();
         }
 
         public List<byte> GetListOfByteData()
@@ -115,7 +114,7 @@ namespace NorveVo
                 if (Chunked)
                 {
                     dataObject |= 0x0;
-                    dataObject |= ((ushort)(1 << 15)); //Enable Chunk
+                    dataObject |= 1 << 15; //Enable Chunk
                 }
                 List<byte> DataObjectBytes = (BitConverter.GetBytes(dataObject)).ToList<byte>();
                 this.m_GetManInfoDataObject.AddRange(DataObjectBytes);

@@ -22,8 +22,7 @@ namespace NorveVo
 
         public byte[] GetRawData_InBytes()
         {
-            byte[] ReturnData = this.m_ManufacturerInfoMsgDataObject.ToArray();
-            return ReturnData;
+            return this.m_ManufacturerInfoMsgDataObject.ToArray();
         }
 
         public ManufacturerInfoMessage()
@@ -83,7 +82,7 @@ namespace NorveVo
                 if (Chunked)
                 {
                     dataObject |= 0x0;
-                    dataObject |= ((ushort)(1 << 15)); //Enable Chunk
+                    dataObject |= 1 << 15; //Enable Chunk
                 }
                 List<byte> DataObjectBytes = (BitConverter.GetBytes(dataObject)).ToList<byte>();
                 m_ManufacturerInfoMsgDataObject.AddRange(DataObjectBytes);

@@ -266,8 +266,7 @@ namespace PowerApp
             }
             // The reply is built by hand as JSON of the form {"status":1,"interval":500}, using
             // this method's two ints.
-            string returndata = "{\"status\":" + requestStatus.ToString() + ",\"interval\":" + responseInterval.ToString() + "}";
-            return returndata;
+            return "{\"status\":" + requestStatus.ToString() + ",\"interval\":" + responseInterval.ToString() + "}";
         }
 
         /// <summary>
@@ -317,10 +316,10 @@ namespace PowerApp
                 else
                 {
                     // Any value other than 1 selects chrt2 here.
-                    Graph g1 = Port == 1 ? chrt1 : chrt2;
-                    g1.AddGraph("Voltage", System.Drawing.Color.Blue, null, true);
-                    g1.AddGraph("Current", System.Drawing.Color.Red, null, true);
-                    g1.AddGraph("Power", System.Drawing.Color.DarkGreen, null, true);
+                    Graph portGraph = Port == 1 ? chrt1 : chrt2;
+                    portGraph.AddGraph("Voltage", System.Drawing.Color.Blue, null, true);
+                    portGraph.AddGraph("Current", System.Drawing.Color.Red, null, true);
+                    portGraph.AddGraph("Power", System.Drawing.Color.DarkGreen, null, true);
 
                     if (Port == 1)
                     {
@@ -611,7 +610,7 @@ namespace PowerApp
                     string[] strLines;
                     // The file is split on '\n' only. Any '\r' left behind is removed by Trim
                     // before the row is parsed.
-                    strLines = objWrt.ReadToEnd().ToString().Split(new char[] { '\n' });
+                    strLines = objWrt.ReadToEnd().Split(new char[] { '\n' });
                     foreach (string key in gg.dictLineGraph.Keys)
                     {
                         gg.dictLineGraph[key].ClearGraph();

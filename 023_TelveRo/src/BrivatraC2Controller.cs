@@ -209,7 +209,7 @@ namespace TelveRo
                 temp.Add((byte)((data[i] >> 24) & 0xFF));
             }
 
-            m_C2Controller.WriteReg(RegCodeCfg, DevAddress, temp.ToArray(), (int)temp.Count, "SetSourceCap");
+            m_C2Controller.WriteReg(RegCodeCfg, DevAddress, temp.ToArray(), temp.Count, "SetSourceCap");
             Res = GetConnectionStatus();
             return Res;
         }
@@ -326,7 +326,7 @@ namespace TelveRo
                 temp.Add((byte)((data[i] >> 24) & 0xFF));
             }
 
-            m_C2Controller.WriteReg(RegCodeCfg, DevAddress, temp.ToArray(), (int)temp.Count, "SetSinkCap");
+            m_C2Controller.WriteReg(RegCodeCfg, DevAddress, temp.ToArray(), temp.Count, "SetSinkCap");
             Res = GetConnectionStatus();
             return Res;
         }
@@ -474,11 +474,11 @@ namespace TelveRo
             List<byte> data = new List<byte>();
             // The size byte is 1 for the single request data object.
             data.Add((byte)((byte)PROTOCOL_REG_ENABLE.BIT0 | (byte)PROTOCOL_REG_ENABLE.BIT1));//Tx Port Cfg
-            data.Add((byte)1);			//Size
+            data.Add(1);			//Size
             data.AddRange(hdr);                //Header			
             data.AddRange(byteData); //Data
 
-            m_C2Controller.WriteReg(RegCodeCfg, DevAddress, data.ToArray(), (int)data.Count, "SetSinkRequestCap");
+            m_C2Controller.WriteReg(RegCodeCfg, DevAddress, data.ToArray(), data.Count, "SetSinkRequestCap");
 
             return Res;
         }
@@ -515,11 +515,9 @@ namespace TelveRo
         /// <param name="port"></param>
         public int Attach(ControllerPort port = ControllerPort.Port1)
         {
-            int Res = 0;
             SetCommPort(port);
             m_C2Controller.SetControllerConfiguration(ControllerConfigEnum.ATTACHEMULATION);
-            Res = GetConnectionStatus();
-            return Res;
+            return GetConnectionStatus();
 
         }
 
@@ -570,7 +568,7 @@ namespace TelveRo
             temp.Add(hdr[0]); temp.Add(hdr[1]);
             temp.AddRange(payload);
 
-            m_C2Controller.WriteReg(RegCodeRuntime, DevAddress, temp.ToArray(), (int)temp.Count, "SendRequestMessage");
+            m_C2Controller.WriteReg(RegCodeRuntime, DevAddress, temp.ToArray(), temp.Count, "SendRequestMessage");
             Res = GetConnectionStatus();
 
             return Res;
@@ -823,8 +821,7 @@ namespace TelveRo
         public double GetMeasurementValue(MeasurementChannel channel, double dTimeInSeconds)
         {
             // This reads from the captured stream data, not from live registers.
-            double value = FWAppObj.FWHost.RTDataManager.GetValueAtTime((int)channel, dTimeInSeconds);
-            return value;
+            return FWAppObj.FWHost.RTDataManager.GetValueAtTime((int)channel, dTimeInSeconds);
         }
 
 
@@ -1137,11 +1134,9 @@ namespace TelveRo
         /// <param name="dontSendResponse"></param>
         public int SetNotToSendRequestMessageResponse(MsgType msgType, bool dontSendResponse, ControllerPort port = ControllerPort.Port1)
         {
-            int Res = 0;
             SetCommPort(port);
             m_C2Controller.ConfigNotToSendPkt(dontSendResponse, msgType, VDM_CMD.NoCommand);
-            Res = GetConnectionStatus();
-            return Res;
+            return GetConnectionStatus();
         }
 
         /// <summary>
@@ -1242,10 +1237,8 @@ namespace TelveRo
         /// <param name="IsBRIVATRA_SPL_TestCable_UsedOnBothC2Ports"></param>
         public int SetSnifferMode(bool enableSnifferMode, bool IsBRIVATRA_SPL_TestCable_UsedOnBothC2Ports)
         {
-            int Res = 0;
             m_C2Controller.EmulateControllerAsSniffer(enableSnifferMode, IsBRIVATRA_SPL_TestCable_UsedOnBothC2Ports, false);
-            Res = GetConnectionStatus();
-            return Res;
+            return GetConnectionStatus();
         }
 
         /// <summary>
@@ -1253,10 +1246,8 @@ namespace TelveRo
         /// </summary>
         public int RebootController()
         {
-            int Res = 0;
             m_C2Controller.Reset_Controller();
-            Res = GetConnectionStatus();
-            return Res;
+            return GetConnectionStatus();
         }
 
         /// <summary>
@@ -1266,11 +1257,9 @@ namespace TelveRo
         /// <param name="compensateCableDrop"></param>
         public int SetTesterCableDropCompensation(bool compensateCableDrop)
         {
-            int Res = 0;
             SetCommPort(ControllerPort.Port1);
             m_C2Controller.CableIrDropConfiguration(compensateCableDrop, new LSADC_Configuration());
-            Res = GetConnectionStatus();
-            return Res;
+            return GetConnectionStatus();
         }
 
         /// <summary>

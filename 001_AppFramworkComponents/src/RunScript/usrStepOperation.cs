@@ -83,7 +83,7 @@ namespace RunScript
         {
             set 
             {               
-                string str=string.Empty;
+                string joinedOps=string.Empty;
                 string strOP=string.Empty;
                 foreach (Object obj in contextMenuStrip1.Items)
                 {
@@ -95,19 +95,19 @@ namespace RunScript
                         // be skipped.
                         if (tsiItem.Text != "Add Operation" && tsiItem.Text != "Delete" && tsiItem.Text != "Execute" && tsiItem.Text != "Debug")
                         {
-                            string tmpstr = tsiItem.Text;
+                            string itemText = tsiItem.Text;
                             // An item with empty text aborts the refresh, and both strOperation
                             // and the label keep their old values.
-                            if (tmpstr == string.Empty)
+                            if (itemText == string.Empty)
                                 return;
 
-                            strOP = strOP + tmpstr + "\n";
-                            str = str + ";" + tmpstr;
+                            strOP = strOP + itemText + "\n";
+                            joinedOps = joinedOps + ";" + itemText;
                         }
                     }
                 }
-                strOperation = str;
-                // Drops the leading ';' that the first item adds to str.
+                strOperation = joinedOps;
+                // Drops the leading ';' that the first item adds to joinedOps.
                 if(strOperation != string.Empty)
                     strOperation = strOperation.Substring(1);
                 lblOperation.Text = strOP;
@@ -178,24 +178,24 @@ namespace RunScript
 
                 if (ObjectOUT != null)
                 {
-                    Object obj = ObjectOUT;
+                    Object nextStep = ObjectOUT;
                     if (myParent.StateOperation.SingleStep == true)
                     {
-                        myParent.StateOperation.NextToExecute = obj;
-                        myParent.StateOperation.Set_StepIn_Color(obj);
+                        myParent.StateOperation.NextToExecute = nextStep;
+                        myParent.StateOperation.Set_StepIn_Color(nextStep);
                     }
                     else
                     {
                         // ObjectOUT must be a CStepControl. Any other type throws, and the catch
                         // below ends the run with a message.
-                        if (((CStepControl)obj).Breakpoint == true)
+                        if (((CStepControl)nextStep).Breakpoint == true)
                         {
-                            myParent.StateOperation.NextToExecute = obj;
-                            myParent.StateOperation.Set_StepIn_Color(obj);
+                            myParent.StateOperation.NextToExecute = nextStep;
+                            myParent.StateOperation.Set_StepIn_Color(nextStep);
                         }
                         else
                         {
-                            myParent.StateOperation.RunNext(obj);
+                            myParent.StateOperation.RunNext(nextStep);
                         }
                     }
                     
@@ -721,9 +721,9 @@ namespace RunScript
             // 
             // panel1
             // 
-            this.panel1.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            this.panel1.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            | System.Windows.Forms.AnchorStyles.Right);
             this.panel1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.panel1.ContextMenuStrip = this.contextMenuStrip1;
             this.panel1.Controls.Add(this.lblOperation);
@@ -805,7 +805,7 @@ namespace RunScript
             // lblOperation
             // 
             this.lblOperation.AutoSize = true;
-            this.lblOperation.Font = new System.Drawing.Font("Tahoma", 7F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblOperation.Font = new System.Drawing.Font("Tahoma", 7F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.lblOperation.Location = new System.Drawing.Point(3, 0);
             this.lblOperation.Name = "lblOperation";
             this.lblOperation.Size = new System.Drawing.Size(68, 17);
@@ -817,7 +817,7 @@ namespace RunScript
             // label1
             // 
             this.label1.AutoSize = true;
-            this.label1.Font = new System.Drawing.Font("Tahoma", 6F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.label1.Font = new System.Drawing.Font("Tahoma", 6F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             this.label1.ForeColor = System.Drawing.Color.DimGray;
             this.label1.Location = new System.Drawing.Point(4, 0);
             this.label1.Name = "label1";

@@ -49,16 +49,16 @@ namespace AppFramworkComponents.TestListObj
                         // placed under itself.
                         this.ComboBoxAddToGroup.Items.RemoveAt(ComboBoxAddToGroup.Items.IndexOf(oNode));
                     }
-                    int iTemp = 0;
+                    int iGroupIndex = 0;
                     TestNode oGroupNode = this.TestTree.GetGroupNode(oNode); // the parent group of this test node
                     if (oGroupNode != null)
                     {
-                        iTemp = ComboBoxAddToGroup.Items.IndexOf(oGroupNode);
+                        iGroupIndex = ComboBoxAddToGroup.Items.IndexOf(oGroupNode);
                     }
 
                     // IndexOf gives -1 when the parent group is not listed, so the first entry is
                     // selected instead.
-                    this.ComboBoxAddToGroup.SelectedIndex = Math.Max(0, iTemp);
+                    this.ComboBoxAddToGroup.SelectedIndex = Math.Max(0, iGroupIndex);
                     if (oGroupNode != null) numericPrecedance.Value = oGroupNode.GroupPrecedance;
 
                 }
@@ -118,7 +118,7 @@ namespace AppFramworkComponents.TestListObj
                 {
                     // Precedence is only ever raised, never lowered: with 5 set, a linked group at
                     // 3 becomes 5 and one at 7 stays 7.
-                    if ((decimal)oGroup.GroupPrecedance < numericPrecedance.Value)
+                    if (oGroup.GroupPrecedance < numericPrecedance.Value)
                     {
                         oGroup.GroupPrecedance = (int)numericPrecedance.Value;
                     }

@@ -54,7 +54,7 @@ namespace DPAuxDecoder.Decoder
                         newAddress = ((int)auxPacket.DataChunk32b[0] >> AddrSBit) & 0xFFFFF;
                         auxPacket.UpdateAddress((int)newAddress);
                         int lenBitMask = (int)auxPacket.DataChunk32b[0] & 0xFF;
-                        auxPacket.UpdateDataLength((int)lenBitMask);
+                        auxPacket.UpdateDataLength(lenBitMask);
                     }
                     else
                     {
@@ -62,7 +62,7 @@ namespace DPAuxDecoder.Decoder
                         // from the last request. With no earlier request the address is left
                         // unchanged.
                         if (HelperObj.TransactRef != null)
-                            auxPacket.UpdateAddress((int)HelperObj.TransactRef.CurrentAddress);
+                            auxPacket.UpdateAddress(HelperObj.TransactRef.CurrentAddress);
                     }
                     dynamic addressMappingObject = null;
                     if (auxPacket.TransactType == Enums.TransactionType.NATIVE)

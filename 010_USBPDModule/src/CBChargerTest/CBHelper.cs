@@ -143,7 +143,7 @@ namespace USB_PDModule.CBChargerTest
                 FwMsgCfg sfwmsgconfig = new FwMsgCfg(true, true, soptyp, false);
                 // The Tx timer and the header and payload words are written directly to the
                 // firmware message group.
-                sfwmsgconfig.TxTimer = (uint)5000;
+                sfwmsgconfig.TxTimer = 5000;
                 sfwmsgconfig.UpdateHeader(0x104F, spec_Rev, 0x0001, false);
                 sfwmsgconfig.UpdatePayload(new List<uint> { 0xFF008001 });
                 fwMsgGrp.msgList.Add(sfwmsgconfig);
@@ -1009,9 +1009,9 @@ namespace USB_PDModule.CBChargerTest
                     // Only the first VIF source PDO is used, and its index is converted to
                     // 1-based. Operating and maximum current both take the VIF maximum current.
                     pdoIndex = (uint)(ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].PDO_Index + 1);
-                    dVoltage = (double)ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].Voltage.DecValue;
-                    Operurrent = (double)ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].MaxCurrent.DecValue;
-                    MaxCurrent = (double)ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].MaxCurrent.DecValue;
+                    dVoltage = ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].Voltage.DecValue;
+                    Operurrent = ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].MaxCurrent.DecValue;
+                    MaxCurrent = ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[0].MaxCurrent.DecValue;
                 }
                 else
                 {
@@ -1181,8 +1181,8 @@ namespace USB_PDModule.CBChargerTest
             {
                 // For fixed PDOs, the requested current is passed as both operating and maximum
                 // current.
-                m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)iReqIndex, (double)ReqCurrent, (double)ReqCurrent, false, false, true, true);
-                m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)iReqIndex, (double)ReqCurrent, (double)ReqCurrent, false, false, true, true);
+                m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)iReqIndex, ReqCurrent, ReqCurrent, false, false, true, true);
+                m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)iReqIndex, ReqCurrent, ReqCurrent, false, false, true, true);
             }
 
             m_ObjCommonConfi.WaitFor(1000);
@@ -1771,13 +1771,13 @@ namespace USB_PDModule.CBChargerTest
                 VoltageAndCurrentConfig config = new VoltageAndCurrentConfig(PDOList[pdoIndex].PsIndex + 1, voltage_Volt, current_Amp, 0);
                 if (PDOList[pdoIndex].supplytype == PowerSupplyType.SPR_ProgrammablePowerSupply)
                 {
-                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedVoltage, (double)config.RequestedCurrent, false, false);
-                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedVoltage, (double)config.RequestedCurrent, false, false);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedVoltage, config.RequestedCurrent, false, false);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedVoltage, config.RequestedCurrent, false, false);
                 }
                 else
                 {
-                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedCurrent, (double)config.RequestedCurrent, false, false, false, true);
-                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedCurrent, (double)config.RequestedCurrent, false, false, false, true);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedCurrent, config.RequestedCurrent, false, false, false, true);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedCurrent, config.RequestedCurrent, false, false, false, true);
                 }
 
                 m_ObjCommonConfi.WaitFor(1000);
@@ -1887,13 +1887,13 @@ namespace USB_PDModule.CBChargerTest
 
                 if (PDOList[pdoIndex].supplytype == PowerSupplyType.SPR_ProgrammablePowerSupply)
                 {
-                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedVoltage, (double)config.RequestedCurrent, false, false);
-                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedVoltage, (double)config.RequestedCurrent, false, false);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedVoltage, config.RequestedCurrent, false, false);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting_PPS(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedVoltage, config.RequestedCurrent, false, false);
                 }
                 else
                 {
-                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedCurrent, (double)config.RequestedCurrent, false, false, false, true);
-                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), (double)config.RequestedCurrent, (double)config.RequestedCurrent, false, false, false, true);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP0_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedCurrent, config.RequestedCurrent, false, false, false, true);
+                    m_ObjCommonConfi.objTester.RequestPacketSetting(USbRegCode.USBPD_REG_SOP1_SPEC5_DO1, (uint)(config.PDOIndex), config.RequestedCurrent, config.RequestedCurrent, false, false, false, true);
                 }
 
                 m_ObjCommonConfi.WaitFor(1000);

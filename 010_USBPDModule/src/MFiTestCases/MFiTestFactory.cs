@@ -7,7 +7,6 @@ using System.Reflection;
 using TestCaseHelper;
 using USB_PDModule.MFiTestCases;
 using BeltaRex;
-using TestCaseNames = TestCaseHelper.ComplianceTestEnum;
 
 namespace USB_PDModule.MFiTestCases
 {
@@ -89,7 +88,7 @@ namespace USB_PDModule.MFiTestCases
 
 
                     //ATS test case are part of TestCaseList
-                    if (testObj.TestCaseEnum < TestCaseNames.TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__1 || testObj.TestCaseEnum > TestCaseNames.TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__7)
+                    if (testObj.TestCaseEnum < ComplianceTestEnum.TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__1 || testObj.TestCaseEnum > ComplianceTestEnum.TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__7)
                     {
                         //Test case are not starts with  "TEST_ID_MFI_APPLE_TEST_CASE_12_14_4__"
                         continue;
@@ -117,7 +116,7 @@ namespace USB_PDModule.MFiTestCases
 
 
                         //Get the Type of the Class in the Assembly
-                        var TypeObj = asm.GetTypes().FirstOrDefault(t => t.Name.ToString().ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
+                        var TypeObj = asm.GetTypes().FirstOrDefault(t => t.Name.ToUpper() == testObj.TestCaseEnum.DeclaredName().ToUpper());
 
                         if (TypeObj != null)
                         {
@@ -179,11 +178,11 @@ namespace USB_PDModule.MFiTestCases
                 // The first entry is the VDM header and the rest follow it.
                 List<uint> lstHeader = new List<uint>();
 
-                const UInt32 HEADER_0 = (UInt32)0xFF008041; //command DiscID , structured , DISCOVER_IDENTITY
-                const UInt32 HEADER_1 = (UInt32)0x58000000; //ID header
-                const UInt32 HEADER_2 = (UInt32)0x000000000; //dummy
-                const UInt32 HEADER_3 = (UInt32)0x00030000; //Header to indicate Super Speed, USB Capability, and active cable with USB Gen 2 capable SuperSpeed
-                const UInt32 HEADER_4 = (UInt32)0x00082E42; //Header to indicate SS Gen 1 active cable
+                const UInt32 HEADER_0 = 0xFF008041; //command DiscID , structured , DISCOVER_IDENTITY
+                const UInt32 HEADER_1 = 0x58000000; //ID header
+                const UInt32 HEADER_2 = 0x000000000; //dummy
+                const UInt32 HEADER_3 = 0x00030000; //Header to indicate Super Speed, USB Capability, and active cable with USB Gen 2 capable SuperSpeed
+                const UInt32 HEADER_4 = 0x00082E42; //Header to indicate SS Gen 1 active cable
                 lstHeader.Add(HEADER_0);
                 lstHeader.Add(HEADER_1);
                 lstHeader.Add(HEADER_2);

@@ -137,16 +137,16 @@ namespace USB_PDModule.QCTestCases
                 {
                     if (vdmCharger.vdmCmdType_QC == VDM_CMD_Type_QC.RESP_ACK)
                     {
-                        PDOElement temp = null;
+                        PDOElement chargerType = null;
                         // The loop starts at index 1, so PdoList[0] is never checked. Every later
                         // element overwrites the result and description, so the last element
                         // decides the outcome.
                         for (int i = 1; i < vdmCharger.PdoList.Count; i++)
                         {
-                            temp = vdmCharger.PdoList[i].GetPDOElement(PDOEnum.Charger_Type, "");
+                            chargerType = vdmCharger.PdoList[i].GetPDOElement(PDOEnum.Charger_Type, "");
                             // Only charger type values 2, 3, 4 and 5 pass. Any other value gives
                             // Unknown rather than Fail.
-                            if (temp.ParamValue == 5 || temp.ParamValue == 4 || temp.ParamValue == 3 || temp.ParamValue == 2)
+                            if (chargerType.ParamValue == 5 || chargerType.ParamValue == 4 || chargerType.ParamValue == 3 || chargerType.ParamValue == 2)
                             {
                                 tempVdmvalidation.UpdateTestResult(TestResult.Pass);
 
@@ -209,14 +209,14 @@ namespace USB_PDModule.QCTestCases
                 {
                     if (vdmprotcolVersion.vdmCmdType_QC == VDM_CMD_Type_QC.RESP_ACK)
                     {
-                        PDOElement temp = null;
+                        PDOElement protocolVersion = null;
                         // The scan starts at index 1 and the last element wins, as in the charger
                         // type check.
                         for (int i = 1; i < vdmprotcolVersion.PdoList.Count; i++)
                         {
-                            temp = vdmprotcolVersion.PdoList[i].GetPDOElement(PDOEnum.Charger_Protocol_Version, "");
+                            protocolVersion = vdmprotcolVersion.PdoList[i].GetPDOElement(PDOEnum.Charger_Protocol_Version, "");
                             // Only protocol version 3 passes. Anything else gives Unknown.
-                            if (temp.ParamValue == 3)
+                            if (protocolVersion.ParamValue == 3)
                             {
                                 tempVdmvalidation.UpdateTestResult(TestResult.Pass);
                                 tempVdmvalidation.UpdateTestDesc("Quick-Charge Protocol Version", -1);
@@ -369,20 +369,20 @@ namespace USB_PDModule.QCTestCases
                 {
                     for (int index = 0; index < Case_ListCount; index++)
                     {
-                        double a = arrCaseResult[index];
-                        double b = arrCaseResult[index + 1];
+                        double caseTemp = arrCaseResult[index];
+                        double nextCaseTemp = arrCaseResult[index + 1];
 
-                        if (b > a || (b == a || b - 2 >= a))
+                        if (nextCaseTemp > caseTemp || (nextCaseTemp == caseTemp || nextCaseTemp - 2 >= caseTemp))
                         {
                         }
                     }
 
                     for (int index = 0; index < Conn_ListCount; index++)
                     {
-                        double c = arrConnresult[index];
-                        double d = arrConnresult[index + 1];
+                        double connTemp = arrConnresult[index];
+                        double nextConnTemp = arrConnresult[index + 1];
 
-                        if (d > c || d == c || d - 2 >= c)
+                        if (nextConnTemp > connTemp || nextConnTemp == connTemp || nextConnTemp - 2 >= connTemp)
                         {
                         }
                     }
@@ -391,10 +391,10 @@ namespace USB_PDModule.QCTestCases
                 {
                     for (int index = 0; index < Case_ListCount; index++)
                     {
-                        double a = arrCaseResult[index];
-                        double b = arrCaseResult[index + 1];
+                        double caseTemp = arrCaseResult[index];
+                        double nextCaseTemp = arrCaseResult[index + 1];
 
-                        if (b < a || (b == a || b - 2 <= a))
+                        if (nextCaseTemp < caseTemp || (nextCaseTemp == caseTemp || nextCaseTemp - 2 <= caseTemp))
                         {
                         }
 
@@ -402,10 +402,10 @@ namespace USB_PDModule.QCTestCases
 
                     for (int index = 0; index < Conn_ListCount; index++)
                     {
-                        double c = arrConnresult[index];
-                        double d = arrConnresult[index + 1];
+                        double connTemp = arrConnresult[index];
+                        double nextConnTemp = arrConnresult[index + 1];
 
-                        if (d < c || d == c || d - 2 <= c)
+                        if (nextConnTemp < connTemp || nextConnTemp == connTemp || nextConnTemp - 2 <= connTemp)
                         {
                         }
 

@@ -207,7 +207,7 @@ namespace USB_PDModule.QCTestCases
                                             double NextSetCurrent = System.Math.Round((SetpointCurrent - avgload), 3);
                                             double PrevSetCurrent = -1;
                                             int nextMsgIdx = 0;
-                                            int tempQ = 0;
+                                            int interPktIndexGap = 0;
                                             PDMessage prevPktInIterList = null;
                                             // Each round finds the next eload packet in the
                                             // capture. The loop stops at 5.5 A, when the load goes
@@ -224,10 +224,10 @@ namespace USB_PDModule.QCTestCases
 
                                                 subTest = new PDSecTest("Current Limit Check", "", TestResult.Pass);
 
-                                                // tempQ is 0 only on the first round, and nextMsgIdx
+                                                // interPktIndexGap is 0 only on the first round, and nextMsgIdx
                                                 // carries over the message index of the last packet,
                                                 // so each search continues past the previous match.
-                                                int nextSeqIndx = PpsHelper.GetEloadPacketIndex(tempcnt, NextSetCurrent, PrevSetCurrent, tempQ, nextMsgIdx);
+                                                int nextSeqIndx = PpsHelper.GetEloadPacketIndex(tempcnt, NextSetCurrent, PrevSetCurrent, interPktIndexGap, nextMsgIdx);
                                                 if (nextSeqIndx >= 0)
                                                 {
                                                     tempcnt = nextSeqIndx;
@@ -451,7 +451,7 @@ namespace USB_PDModule.QCTestCases
                                                 // From the second round on, GetEloadPacketIndex
                                                 // searches from nextMsgIdx instead of from the
                                                 // start.
-                                                tempQ = 1;
+                                                interPktIndexGap = 1;
                                                 CurrentLimitTest.AddTest(subTest);
                                             }
                                             objCurrentResult.AddSecTest(OverCurrentSubtest);
@@ -531,12 +531,12 @@ namespace USB_PDModule.QCTestCases
                                 common_PPs_Status_Pkts_Index = PktCompareWith.ActualGlobalIndex;
                                 UsbPDHelper.
                                     TryGetPayloadMsgElement(PktCompareWith.PdoList, SelvaDex.PDOEnum.PPS_Status, out objPayloadCtrlMessage);
-                                bool flag = false;
+                                bool bOmfFlagSet = false;
                                 int flagvalue = 0;
                                 // Bit 3 of the PPS_Status flags field is read as the OMF flag.
                                 if ((objPayloadCtrlMessage.ParamValue & 8) != 0)
                                 {
-                                    flag = true;
+                                    bOmfFlagSet = true;
                                     flagvalue = 1;
                                 }
                                 double tolerance = 0.01;
@@ -551,7 +551,7 @@ namespace USB_PDModule.QCTestCases
                                 else if (VbusVolatge < VppsNewMin - tolerance
                                     && VbusVolatge >= VppsNewMin - tolerance1)
                                 {
-                                    if (flag == true)
+                                    if (bOmfFlagSet == true)
                                     {
                                         testObj.UpdateTestResult(TestResult.Pass);
                                     }
@@ -578,7 +578,7 @@ namespace USB_PDModule.QCTestCases
                                 // the description written above.
                                 if (vbusI < CurrMinLimit)
                                 {
-                                    if (flag == true)
+                                    if (bOmfFlagSet == true)
                                     {
                                         testObj.UpdateTestResult(TestResult.Fail);
                                         testObj.TestDesc =
@@ -624,7 +624,7 @@ namespace USB_PDModule.QCTestCases
             catch (Exception e)
             {
                 FWAppObj.FWHost.WriteToDebugLogger(AppFrameWork.DebugModeType.Debug,
-                "PD3_PPS_Factory-> CheckifOmfFlagSet()" + (e == null ? (string)null : e.ToString()));
+                "PD3_PPS_Factory-> CheckifOmfFlagSet()" + (e == null ? null : e.ToString()));
             }
             return common_PPs_Status_Pkts_Index;
         } 

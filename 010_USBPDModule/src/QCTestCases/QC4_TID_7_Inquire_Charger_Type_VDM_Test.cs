@@ -6,8 +6,6 @@ using SelvaDex;
 using TestCaseHelper;
 using AppFrameWork;
 using USB_PDModule.QCTestCases;
-using PowerRole = SelvaDex.PortPowerRole;
-using DataRole = SelvaDex.PortDataRole;
 
 
 namespace USB_PDModule.QCTestCases
@@ -36,7 +34,7 @@ namespace USB_PDModule.QCTestCases
             base(objTestCaseDetails, objCommonConfi)
         {
             objHelper = new Rev3Helper();
-            objTester = new PD_Controller() as PD_Controller;
+            objTester = new PD_Controller();
             ObjQC4 = new QC4_0_Factory(ObjCommonConfi);
             msggrp = new FwMsgGrp();
             msglist = new List<PDMessage>();
@@ -101,8 +99,8 @@ namespace USB_PDModule.QCTestCases
                     true, 
                     LsAdc2monitor, 
                     true, 
-                    (int)PowerRole.Sink, 
-                    (int)DataRole.DFP);  //Not  DR-Swap dependent
+                    (int)PortPowerRole.Sink, 
+                    (int)PortDataRole.DFP);  //Not  DR-Swap dependent
 
                 if (Ret.Status)
                 {

@@ -276,12 +276,12 @@ namespace NorveVo.AMS_validation
                     {
                         int i;
                         i = amseq.ExpAMS.AmsElement.Where(x => x.ObtainedPDMsgIndex != -1).LastOrDefault().ObtainedPDMsgIndex;
-                        PDMessage msg1 = msgList[i];
+                        PDMessage lastMsg = msgList[i];
                         i = retAMS.ExpAMS.AmsElement.Where(x => x.ObtainedPDMsgIndex != -1).FirstOrDefault().ObtainedPDMsgIndex;
-                        PDMessage msg2 = msgList[i];
+                        PDMessage firstMsg = msgList[i];
                         // After a power role swap, a sequence begun by the other side (tester
                         // against DUT) is not merged in.
-                        if (msg1.IsTesterMsg != msg2.IsTesterMsg)
+                        if (lastMsg.IsTesterMsg != firstMsg.IsTesterMsg)
                             doAppend = false;
                     }
                     if (doAppend)
@@ -499,7 +499,7 @@ namespace NorveVo.AMS_validation
                     for (int i = 0; i < seqLst.Count; i++)
                     {
                         AtomicMessageSequence ams = seqLst[i];
-                        PDMessage tempInd = null;
+                        PDMessage msgBetweenSequences = null;
                         if (i != 0)
                         {
                             // The gap checked runs from the previous sequence's stop to this one's
@@ -508,9 +508,9 @@ namespace NorveVo.AMS_validation
                             if (seqLst[i - 1].m_AMSName == AMSName.NONE)
                                 StInd = seqLst[i - 1].GlobalStIndex;
                             int SpInd = seqLst[i].GlobalStIndex;
-                            tempInd = msgLst.Find(x => (x.msgType == MsgType.CHUNKSOURCESINK || x.msgType == MsgType.SOPsMsgs) && (x.ActualGlobalIndex > StInd && x.ActualGlobalIndex < SpInd));
+                            msgBetweenSequences = msgLst.Find(x => (x.msgType == MsgType.CHUNKSOURCESINK || x.msgType == MsgType.SOPsMsgs) && (x.ActualGlobalIndex > StInd && x.ActualGlobalIndex < SpInd));
                         }
-                        if (tempInd != null || ams.m_AMSName == AMSName.Hard_Reset)
+                        if (msgBetweenSequences != null || ams.m_AMSName == AMSName.Hard_Reset)
                             specRev = SpecificationRevision_PD.PD_3_0;//in case of soft rst or hard rst reset specrev to 3.0 always
                         switch (specRev)
                         {

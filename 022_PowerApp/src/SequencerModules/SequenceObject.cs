@@ -197,8 +197,7 @@ namespace PowerApp.SequencerModules
         }
         public override string GetSequenceObjectDetails()
         {
-            string _sDetail = "NOTE: You cannot run sequence on this port if Port 2 is running due to conflict";
-            return _sDetail;
+            return "NOTE: You cannot run sequence on this port if Port 2 is running due to conflict";
         }
         public override bool Validate()
         {
@@ -230,8 +229,7 @@ namespace PowerApp.SequencerModules
         
         public override string GetSequenceObjectDetails()
         {
-            string _sDetail = "Five Port Switch Equipment ID : " + Equipment.ID.ToString() + "\n" + "Port Selection : " + SwitchPort.ToString() + "\n";
-            return _sDetail;
+            return "Five Port Switch Equipment ID : " + Equipment.ID.ToString() + "\n" + "Port Selection : " + SwitchPort.ToString() + "\n";
         }
         public override bool Validate()
         {
@@ -314,12 +312,12 @@ namespace PowerApp.SequencerModules
         {
             // OCPTrigger is passed as the raw string, while the GUI setup in BeginAction receives
             // it parsed.
-            main.IvCurve1.TestIVCurveSequencer(ControllerPort.eUSBPortA,main.g3, FastStep, SlowStep, Delay,OCPTrigger,ReportID.ToString());
+            main.IvCurve1.TestIVCurveSequencer(ControllerPort.eUSBPortA,main.ivCurvePointsPort1, FastStep, SlowStep, Delay,OCPTrigger,ReportID.ToString());
             TestOver = true;
         }
         public void StartIVCurveTestPort2()
         {
-            main.IvCurve2.TestIVCurveSequencer(ControllerPort.eUSBPortB, main.g4, FastStep, SlowStep, Delay,OCPTrigger,ReportID.ToString());
+            main.IvCurve2.TestIVCurveSequencer(ControllerPort.eUSBPortB, main.ivCurvePointsPort2, FastStep, SlowStep, Delay,OCPTrigger,ReportID.ToString());
             TestOver = true;
         }
 

@@ -7,7 +7,6 @@ using USB_PDModule.USBPD_Rev2;
 using SelvaDex;
 using System.Windows.Forms;
 using NorveVo.AMS_validation;
-using Pin_Assignment = USB_PDModule.DisplayPortTests.PinAssignment;
 
 namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
 {
@@ -240,7 +239,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                             SOP1Reserved = 0,
                             connectorType = 0,
                             Reserved = 0,
-                            usb_VID = (int)PDSpecLimits.DP_GRLVID,
+                            usb_VID = PDSpecLimits.DP_GRLVID,
                             isDiscID = true
                         };
                         ObjValHelp.Validate_Discover_ID_Responder_ACK(valTestResult, discIdRespPdMsgSOP1, objVDMHeader, true, SOP_TYPE.SOP1);
@@ -334,7 +333,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                         _ = UsbPDHelper.TryGetPayloadMsgElement(obtainMsg.PdoList, PDOEnum.Intel_Vid, out pDOElement);
                         // The first Discover Modes exchange must target the TBT SVID; otherwise a
                         // Fail is recorded and the DisplayPort exchange is still checked.
-                        if (pDOElement != null && pDOElement.DecValue == (int)PDSpecLimits.DP_TBTSVID)
+                        if (pDOElement != null && pDOElement.DecValue == PDSpecLimits.DP_TBTSVID)
                         {
                             objVDMHeader = new VDMFieldsDataModel
                             {
@@ -372,8 +371,8 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                                 objVDMHeader = new VDMFieldsDataModel
                                 {
                                     DpSignal = new List<int> { 0x00000007 },
-                                    DfpdPinAssignment = new List<int> { (int)Pin_Assignment.D },
-                                    UfpdPinAssignment = new List<int> { (int)Pin_Assignment.D },
+                                    DfpdPinAssignment = new List<int> { (int)PinAssignment.D },
+                                    UfpdPinAssignment = new List<int> { (int)PinAssignment.D },
                                     CableSupport = new List<int> { (int)UFP_D_CABLE_SUPPORT.YES },
                                     ActiveComponent = new List<int> { (int)ACTIVE_COMPONENT.REDRIVER },
                                     DpamVersion = new List<int> { (int)DPAM_VERSION.VERSION11_0 }
@@ -413,7 +412,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
                 {
                     SelectConfigure = new List<int> { (int)SPECIFIC_ACTION.CONFIGURE_DP },
                     DpSignal = new List<int> { (int)Bitrate_DirectionOfUSBData.UsbGen2_HostUsb_UfpD },
-                    UfpdPinAssignment = new List<int> { (int)Pin_Assignment.C },
+                    UfpdPinAssignment = new List<int> { (int)PinAssignment.C },
                     Reserved = 0
                 };
                 objVDMHeader.isDPConfig = true;

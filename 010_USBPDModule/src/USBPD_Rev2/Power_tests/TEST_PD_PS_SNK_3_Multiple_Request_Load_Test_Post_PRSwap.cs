@@ -579,7 +579,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                                                         // Capture times are in seconds, so 0.275 is the 275
                                                         // ms tNewSrc limit. A PS_RDY 0.2 s after the GoodCRC
                                                         // passes.
-                                                        if (snkViaTime <= 0.275) // 0.275 is taken based on docs
+                                                        if (snkViaTime <= PDSpecLimits.tNewSrc_Max)
                                                         {
                                                             valThreeTestResult.UpdateTestResult(TestResult.Pass);
                                                             valThreeTestResult.UpdateTestDesc(string.Format("{0} sent PS_RDY within tNewSrc [275ms].Obtained interval {1}", OriginType.DUT.DeclaredName(), snkViaTime.ToString("#0.######")), -1);
@@ -1428,7 +1428,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                     long crossingTick = 0;
 
 
-                    // Adding 1ms to gdCRCResponse.dStopTime in order to ADD slew rate range of [0.15ms to 2.5ms] BYPASS UPD-3926
+                    // Adding 1ms to gdCRCResponse.dStopTime in order to ADD slew rate range of [0.15ms to 2.5ms]
                     crossingTick = FWAppObj.FWHost.RTDataManager.GetClockTickForValue((int)AppFrameWork.RTDataManage.RTModel_Oscp_Ch.Oscp_CH_VBus, gdCRCResponse.dStopTime + 1.0 * 0.001, 15.0 * 0.001, dMinLimit);
                     double startingTime = 0.0;
                     if (crossingTick <= 0)
@@ -1541,7 +1541,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             msg = m_ObjConfHelp.StrmServ.ObjCClinestreamer_PortA.TotalmsgList[iIndex];
                             // A null message or one without data objects counts as position 1, so
                             // it is left out of the list.
-                            uint pdoIndex = (uint)((msg != null && msg.PdoList.Count > 0) ? msg.PdoList[0].GetPDOElement(PDOEnum.ReqObjPos, "").ParamValue : 1);
+                            uint pdoIndex = (msg != null && msg.PdoList.Count > 0) ? msg.PdoList[0].GetPDOElement(PDOEnum.ReqObjPos, "").ParamValue : 1;
                             if (pdoIndex != 1)
                                 objTransMsgList.Add(msg);
                         }

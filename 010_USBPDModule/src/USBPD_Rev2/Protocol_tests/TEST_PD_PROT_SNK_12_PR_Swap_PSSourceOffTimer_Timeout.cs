@@ -73,7 +73,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             // maximum. This leaves room for the UUT's recovery to be captured.
             NoPS_RDY.TxTimer = 5000;
             // This assertion timestamp marks where PS_RDY was withheld, for later validation.
-            m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)AssertionMessageID.NO_PS_RDY_MSG_ASSERTION, (int)1);
+            m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)AssertionMessageID.NO_PS_RDY_MSG_ASSERTION, 1);
             NoPS_RDY.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
             AfterMsgGrp.msgList.Add(NoPS_RDY);
 
@@ -109,8 +109,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     // field check below expects exactly that Provider-to-Consumer transition.
                     m_ObjConfHelp.m_iDualRolePower = 1; //For Provider to Become Consumer
                     ConstructAfterPDCMessageGroup();
-                    TesterFields_Validation objFields = new TesterFields_Validation((int)ExpectedPowerRole.PMode_Provider,
-                        (int)ExpectedPowerRole.PMode_Consumer,0);
+                    TesterFields_Validation objFields = new TesterFields_Validation(ExpectedPowerRole.PMode_Provider,
+                        ExpectedPowerRole.PMode_Consumer,0);
                     m_ObjPD2Helper.UpdateTesterField_BU_Validation(objFields);
                     iRetVal = base.Configure();
                 }
@@ -225,7 +225,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 CurrentIterationDetails DataSource = new CurrentIterationDetails(list_MSG, AMSP_Si,
                     AMSP_Ei, list_AMSVar, AMS_Si, AMS_Ei);
 
-                int BU = (int)ExpectedPowerRole.PMode_Consumer;
+                int BU = ExpectedPowerRole.PMode_Consumer;
                 int amsStrtInd, amsEndInd;
                 AtomicMessageSequence sampleAMS = m_ObjPD2Helper.FindAMSForCheckID(revTestResult, BU,
                     DataSource, out amsStrtInd, out amsEndInd, AMSName.Error_Recovery);
@@ -555,20 +555,20 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             // The interval is in seconds, so 0.75 and 0.92 are the 750 ms and 920 ms bounds of
             // tPSSourceOff. For example, a stop time of 10.100 s and a start time of 10.950 s give
             // 0.85, which falls inside the window.
-            if (interval < 0.92 && interval > 0.75)
+            if (interval < PDSpecLimits.tPSSourceOff_Max && interval > PDSpecLimits.tPSSourceOff_Min)
             {
                 testResult.UpdateTestDesc($"UUT sent Type-C Error Recovery within tPSSourceOff" +
                     $"[750ms -920ms]." +
                     $"The time interval is {interval.ToString("#0.####")}s.");
                 testResult.UpdateTestResult(TestResult.Pass);
             }
-            else if (interval < 0.75)
+            else if (interval < PDSpecLimits.tPSSourceOff_Min)
             {
                 testResult.UpdateTestDesc($"UUT sent Type-C Error Recovery before " +
                     $"tPSSourceOff_Min(750ms).The time interval is {interval.ToString("#0.####")}s." );
                 testResult.UpdateTestResult(TestResult.Fail);
             }
-            else if (interval > 0.92)
+            else if (interval > PDSpecLimits.tPSSourceOff_Max)
             {
                 testResult.UpdateTestDesc($"UUT sent Type-C Error Recovery after " +
                     $"tPSSourceOff_Max(920ms)." +

@@ -126,7 +126,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 
                 // The final entry is a timestamp assertion with a 7000 ms timer, not a message. It
                 // marks the end of the capture window for validation.
-                m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp((byte)1, 1);
+                m_ObjConfHelp.m_objPDCtrl.InsertAssertionMessageListTimestamp(1, 1);
                 PdSrcCap.MsgHdrPld.AddRange(m_ObjConfHelp.m_objPDCtrl.m_databuffer_PDC);
                 grpMsg.msgList.Add(PdSrcCap);
 
@@ -278,7 +278,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 int iTotalAMSFound = 3;
                 GetDesiredAMS_Param tstrAMSQuery = new GetDesiredAMS_Param(stAMSIndex, spAMSIndex, AMSName.Source_Capability, SOP_TYPE.SOP, false, false, false);
                 int iAMSStartSearchIndex = stAMSIndex;
-                int iAMSEndSearchIndex = (int)spAMSIndex;
+                int iAMSEndSearchIndex = spAMSIndex;
                 // This asks for the third PR_Swap sequence in the window (iTotalAMSFound = 3). The
                 // first PR_Swap request is checked separately in ValidatePR_SwapNew with an
                 // occurrence count of 1.
@@ -564,7 +564,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             valSevenTestResult.UpdateTestResult(TestResult.Passed);
                             // The limit is 0.39 s, which the result text reports as 390 ms. For
                             // example, an interval of 0.412 s fails.
-                            if (interval < 0.39)
+                            if (interval < PDSpecLimits.tPSSourceOn_Min)
                             {
                                 valEightTestResult.UpdateTestDesc("UUT respond PS_RDY message to Tester message within tPSSourceOn_Min(390ms).The interval is " + interval.ToString("#0.####") + "s");
                                 valEightTestResult.UpdateTestResult(TestResult.Passed);
@@ -666,7 +666,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                 int it = 0;
                 int iTotalAMSFound = 1;
                 GetDesiredAMS_Param tstrAMSQuery = new GetDesiredAMS_Param(stAMSIndex, spAMSIndex, AMSName.Source_Capability, SOP_TYPE.SOP, false, false, false);
-                int iAMSStartSearchIndex = stAMSIndex, iAMSEndSearchIndex = (int)spAMSIndex;
+                int iAMSStartSearchIndex = stAMSIndex, iAMSEndSearchIndex = spAMSIndex;
                 AtomicMessageSequence desAMS1 = m_ObjPD2Helper.FindAMSForCheckID(revTestResult, iTotalAMSFound, objCurrentIterationDetail, out iAMSStartSearchIndex, out iAMSEndSearchIndex, AMSName.PR_Swap);
 
                 // This uses the same bound as the second-swap loop: at most nCtsWaitCount + 5
@@ -1034,7 +1034,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             // The limit is 0.275 s, reported as 275 ms. Check #3 can be
                             // overwritten here after it was already set from the device-side
                             // timing.
-                            if (interval < 0.275)
+                            if (interval < PDSpecLimits.tNewSrc_Max)
                             {
                                 valThreeTestResult.UpdateTestDesc(string.Format("{0} responded with {1} message to UUT message within tNewSrc_Max({2}ms).The interval is {3}s at protocol index {4}.", OriginType.Tester.DeclaredName(), pdMessage.msgType.DeclaredName(), 275, interval.ToString("#0.####"), pdMessage.ActualGlobalIndex));
                                 valThreeTestResult.UpdateTestResult(TestResult.Passed);

@@ -1388,7 +1388,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
 
                             //this function we are going to add only at first PDO
                             VIFElementClass SrcExtMaxVolt = eleSourceCap.GetVifElement(USB_PD_Module_C2_Enums.CTS_max_volt_SPR_E) as VIFElementClass;
-                            bEPRmode = CheckPdMsgEPR_Mode(SourceCap, (double?)fixed_SourcePdoVolt?.DecodedVal);
+                            bEPRmode = CheckPdMsgEPR_Mode(SourceCap, fixed_SourcePdoVolt?.DecodedVal);
                             // In EPR mode the expected value passed on is 5. Otherwise it comes
                             // from the VIF element read above, or 0 when that element is missing.
                             double Current = bEPRmode ? 5 : SrcExtMaxVolt?.DecodedVal ?? 0;
@@ -1450,7 +1450,7 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                                 m_ObjValHelper.CheckPDOElement(Err_8, PDOEnum.MAX_VOLT, PpsMaxVolt?.DecodedVal ?? 0, SourceCap, i + 1);
                                 m_ObjValHelper.CheckPDOElement(Err_8, PDOEnum.APDO_MAX_CURR, ppsMaxcurr?.DecodedVal ?? 0, SourceCap, i + 1);
 
-                                bEPRmode = CheckPdMsgEPR_Mode(SourceCap, (double?)PpsMaxVolt?.DecodedVal);
+                                bEPRmode = CheckPdMsgEPR_Mode(SourceCap, PpsMaxVolt?.DecodedVal);
                                 double Current = bEPRmode ? 5 : PpsMaxVolt?.DecodedVal ?? 0;
                                 CheckMaxCurrent(SourceCap, msgVDM_SOP1_DUT, i, is3ACapOnly, Current, isHasInvariant, captiveCab, Err_8, PDOEnum.MAX_CURR);
                             }
@@ -1602,13 +1602,13 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                     Status? eprModeOperatingPrior_VIF_Field = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.CTS_EPR_Mode_Capable) as Status?;
                     // The runtime value sampled at the message's start time must exceed 20,
                     // together with a cable that has been accepted as e-marked.
-                    double eprDataObjStatusBit = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetValueAtTime(3, SourceCap.dStartTime);
+                    double vbusVoltage = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetValueAtTime(VIChannel.Voltage, SourceCap.dStartTime);
 
                     PDOElement eprModeCapableBit = SourceCap.PdoList[0].GetPDOElement(PDOEnum.EPR_MODE_CAP, "");
                     // All four conditions must hold: accepted cable, EPR Mode Capable bit set in
                     // the first PDO, sampled value above 20, and the VIF EPR capability set to
                     // YES.
-                    if (isCableEmarked && eprModeCapableBit != null && eprModeCapableBit.ParamValue == 1 && eprDataObjStatusBit > 20 && eprModeOperatingPrior_VIF_Field == Status.YES)
+                    if (isCableEmarked && eprModeCapableBit != null && eprModeCapableBit.ParamValue == 1 && vbusVoltage > 20 && eprModeOperatingPrior_VIF_Field == Status.YES)
                     {
                         checkPdMsgEPR_Mode = true;
                     }

@@ -59,14 +59,14 @@ namespace C2APIScript.TBT_Scripts.Script
         {
             try
             {
-                string testCaseName = ((TestCaseHelper.ComplianceTestEnum)TestCaseHelper.ComplianceTestEnum.TBT_2_11_Hos_Four_Power_Cap).DeclaredName();
+                string testCaseName = TestCaseHelper.ComplianceTestEnum.TBT_2_11_Hos_Four_Power_Cap.DeclaredName();
                 string testCaseId = "TBT_2_11";
                 BrivatraC2Controller objController = new BrivatraC2Controller(true);
                 TBT_Config_Helper tbtConfigHelper = new TBT_Config_Helper(objController);
                 TBT_Validation_Helper tbtValidationHelper = new TBT_Validation_Helper(objController);
                 List<Iteration_Data> fourPortIterDatas = new List<Iteration_Data>();
                 FourPort_Validation_Data = new Port_Validation_Data();
-                FourPort_Validation_Data.UpdateTestDetails((TestCaseHelper.ComplianceTestEnum)TestCaseHelper.ComplianceTestEnum.TBT_2_11_Hos_Four_Power_Cap, testCaseName, TestGroup.COMPLIANCE_Type_C_Port_Power_Capability, new SupportedDevice(false, true, false, false, false, true), testCaseId);
+                FourPort_Validation_Data.UpdateTestDetails(TestCaseHelper.ComplianceTestEnum.TBT_2_11_Hos_Four_Power_Cap, testCaseName, TestGroup.COMPLIANCE_Type_C_Port_Power_Capability, new SupportedDevice(false, true, false, false, false, true), testCaseId);
                 FourPort_Validation_Data.TestDetails.MoiEnumValue = PDAppMode.USBPDMOI_TbtHost_Four_PowerCapacity;
                 FourPort_Validation_Data.TestDetails.IsSelected = true;
                 tbtValidationHelper.ComplianceTestEnum = testCaseName;
@@ -91,17 +91,17 @@ namespace C2APIScript.TBT_Scripts.Script
                 // Each Initialize call comes after SetControllerIndex for the same controller, so
                 // that the call targets that controller. The boolean differs between the first and
                 // second controller.
-                int res = objController.Initialize(controller1Add, ControllerOneIndex, true);
-                Console.WriteLine(String.Format("Controller-1 staus {0}", res));
+                int controller1Status = objController.Initialize(controller1Add, ControllerOneIndex, true);
+                Console.WriteLine(String.Format("Controller-1 staus {0}", controller1Status));
                 objController.SetControllerIndex(ControllerTwoIndex);
-                int res2 = objController.Initialize(controller2Add, ControllerTwoIndex, false);
-                Console.WriteLine(String.Format("Controller-2 staus {0}", res2));
+                int controller2Status = objController.Initialize(controller2Add, ControllerTwoIndex, false);
+                Console.WriteLine(String.Format("Controller-2 staus {0}", controller2Status));
                 // Clears the console right after the status lines are written.
                 Console.Clear();
 
                 // Both controllers must report 0. If either reports anything else, no step of the
                 // test runs and only a failure line is printed.
-                if (res == 0 && res2 == 0)
+                if (controller1Status == 0 && controller2Status == 0)
                 {
                     // The resistance values are loaded into the model once per controller, so the
                     // index is switched before each call.
@@ -136,7 +136,7 @@ namespace C2APIScript.TBT_Scripts.Script
                     // this pass.
                     bool isCCLineFlip = false;
                     // Progress moves 0, 4, 7 and 8 across the stages of this method.
-                    tbtValidationHelper.UpdateProgressStatus(0);
+                    tbtValidationHelper.UpdateProgressStatus(CommonTestConstants.TEST_STATUS_0_PER);
 
                     #region MainPort_C1_P1......................................................................
 

@@ -103,11 +103,11 @@ namespace PowerApp.ExternalEquipment.GPM8213
             // The label must be "<number>V <number>Hz" with one space between the two parts; any
             // other form makes Split or Double.Parse fail, and a missing part throws
             // IndexOutOfRangeException.
-            string[] temp = tempSettingAsText.Split(' ');
+            string[] labelParts = tempSettingAsText.Split(' ');
             // Double.Parse uses the current culture, while the text is built with ToString in that
             // same culture, so a comma decimal separator still round-trips on one machine.
-            tempSetting.Voltage = Double.Parse(temp[0].Replace("V", "").Trim());
-            tempSetting.Frequency = Double.Parse(temp[1].Replace("Hz", "").Trim());
+            tempSetting.Voltage = Double.Parse(labelParts[0].Replace("V", "").Trim());
+            tempSetting.Frequency = Double.Parse(labelParts[1].Replace("Hz", "").Trim());
             return tempSetting;
         }
 
@@ -128,10 +128,10 @@ namespace PowerApp.ExternalEquipment.GPM8213
         public void RestoreVACSettingCheckboxes(InstekGPM8213Runtime.SingleVACSetting ACSetting)
         {
             //Helper to set up the checkbox text
-            string temp = ACSetting.Voltage.ToString() + "V " +ACSetting.Frequency.ToString() + "Hz";
+            string checkboxText = ACSetting.Voltage.ToString() + "V " +ACSetting.Frequency.ToString() + "Hz";
            
             //Actually set the checkbox text
-            chkVACSetting1.Content = temp;
+            chkVACSetting1.Content = checkboxText;
 
             //Set the verify voltage checkbox to check (if it wasn't already)
             chkVACSetting1.IsChecked = true;
@@ -284,10 +284,10 @@ namespace PowerApp.ExternalEquipment.GPM8213
             var frequencyValue = sldSourceVACFrequency.Value;
 
             //Encode the values into a string
-            string temp = voltageValue.ToString("0.#") + "V " + frequencyValue.ToString("0.#") + "Hz";
+            string checkboxText = voltageValue.ToString("0.#") + "V " + frequencyValue.ToString("0.#") + "Hz";
 
             //Update the selected checkbox with this string
-            SelectedVACCheckbox.Content = temp;
+            SelectedVACCheckbox.Content = checkboxText;
         }
 
         /// <summary>

@@ -164,12 +164,12 @@ namespace PowerApp.ExternalEquipment.ModularStream
 
             // The device list is rebuilt from scratch. StreamID is each device's position in this
             // enumeration, so it can change between refreshes.
-            List<Stream> foo = new List<Stream>(Stream.GetLocalStreams());
-            for (int i = 0; i < foo.Count; i++)
+            List<Stream> localStreams = new List<Stream>(Stream.GetLocalStreams());
+            for (int i = 0; i < localStreams.Count; i++)
             {
                 VideoSourceStreams vss = new VideoSourceStreams();
-                vss.Stream = foo[i];
-                vss.StreamID = i as int?;
+                vss.Stream = localStreams[i];
+                vss.StreamID = i;
                 this.VideoSourceStreams.Add(vss);
             }
         }
@@ -180,7 +180,7 @@ namespace PowerApp.ExternalEquipment.ModularStream
         private void BtnEnableStream_Click(object sender, RoutedEventArgs e)
         {
 
-            System.Collections.IList items = (System.Collections.IList)usrSetting.listViewDevices.SelectedItems;
+            System.Collections.IList items = usrSetting.listViewDevices.SelectedItems;
             if (items.Count > 0)
             {
                 // The combo boxes are read through the control's dispatcher so the interval and

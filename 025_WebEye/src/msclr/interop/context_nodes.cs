@@ -67,7 +67,7 @@ namespace msclr.interop
 
         private unsafe void FreeBuffer()
         {
-            Module1.unmanaged_CleanUp((void*) _ptr);
+            Module1.unmanaged_CleanUp(_ptr);
         }
 
         [HandleProcessCorruptedStateExceptions]
@@ -77,7 +77,7 @@ namespace msclr.interop
             // Dispose or from the finalizer.
             if (disposing)
             {
-                Module1.unmanaged_CleanUp((void*)_ptr);
+                Module1.unmanaged_CleanUp(_ptr);
             }
             else
             {
@@ -103,8 +103,7 @@ namespace msclr.interop
         /// </summary>
         public unsafe UnmanagedUnicodeString(char** _to_object, String _from_object)
         {
-            IntPtr ip = Marshal.StringToHGlobalUni(_from_object);
-            _ip = ip;
+            _ip = Marshal.StringToHGlobalUni(_from_object);
             *(((Int64*)(_to_object))) = ((Int64)(_ip.ToPointer()));
         }
 
