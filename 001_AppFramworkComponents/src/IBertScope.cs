@@ -404,14 +404,14 @@ namespace AppFramworkComponents
 		/// Gets the current de-emphasis value of D.U.T
 		/// </summary>
 		/// <returns></returns>
-		[RxCalParam("DeEmphasis", "De-emphasis", "", "Set")]
+		[RxCalParam("DeEmphasis", "De-emphasis", "", "Get")]
 		[RunScriptAttribute(true)]
 		double GetCurrentDeEmphasis();
 		/// <summary>
 		/// Sets the de-emphasis value
 		/// </summary>
 		/// <param name="deEmpinPercent">De-emphasis value in percentage</param>
-		[RxCalParam("DeEmphasis", "De-emphasis", "", "Get")]
+		[RxCalParam("DeEmphasis", "De-emphasis", "", "Set")]
 		[RunScriptAttribute(true)]
 		void SetDeEmphasis(double deEmpinPercent);
 

@@ -24,4 +24,18 @@ public class RunScriptTests
         }
         File.Delete(file);
     }
+
+    [Fact]
+    public void CalibrationSettingSetAndGetResolveToSetterAndGetter()
+    {
+        // An engine resolves a setting by name and type: the Set method takes the value, the Get method returns it.
+        foreach (System.Reflection.MethodInfo method in typeof(AppFramworkComponents.IBertScope).GetMethods())
+            foreach (AppFramworkComponents.RxCalParamAttribute param in method.GetCustomAttributes(typeof(AppFramworkComponents.RxCalParamAttribute), false))
+            {
+                if (param.SettingType == "Set")
+                    Assert.True(method.GetParameters().Length == 1, param.SettingName + " Set: " + method.Name);
+                else
+                    Assert.True(method.ReturnType != typeof(void), param.SettingName + " Get: " + method.Name);
+            }
+    }
 }
