@@ -123,7 +123,7 @@ namespace C2BrowserApp
         {
             services.AddCors(o => o.AddPolicy("MyPolicy", builder =>
             {
-                builder.AllowAnyOrigin()
+                builder.WithOrigins($"http://localhost:{Program.portNumber}")
                        .AllowAnyMethod()
                        .AllowAnyHeader();
             }));
