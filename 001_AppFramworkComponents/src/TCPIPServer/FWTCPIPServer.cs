@@ -432,7 +432,7 @@ namespace AppFramworkComponents.TCPIPServer
                                                 {
                                                     if (oTypeArr[j].Name.Contains(strClass))
                                                     {
-                                                        System.Reflection.MethodInfo mt = oTypeArr[j].GetMethod("SendCommand");
+                                                        System.Reflection.MethodInfo mt = oTypeArr[j].GetMethod("SendCommand", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.ExactBinding, null, new Type[] { typeof(TCPIPCommand) }, null);
                                                         if (mt != null)
                                                         {
                                                             strData = (string)mt.Invoke(null, new object[] { tcpip });

@@ -445,7 +445,7 @@ namespace AppFrameWork.TCPIPServer
                                             {
                                                 if (allTypes[index1].Name.Contains(strMethodName))
                                                 {
-                                                    MethodInfo invokedMethod = allTypes[index1].GetMethod("SendCommand");
+                                                    MethodInfo invokedMethod = allTypes[index1].GetMethod("SendCommand", BindingFlags.Public | BindingFlags.Static | BindingFlags.ExactBinding, null, new Type[] { typeof(TCPIPCommand) }, null);
                                                     if (invokedMethod != null)
                                                     {
                                                         strResponse = (string)invokedMethod.Invoke(null, new object[] { objRecv });
