@@ -10,9 +10,23 @@ public class TcpServerTests
     [Fact]
     public void ServerAnswersClientConnectOnLoopback()
     {
+        Assert.Equal("True", Ask(null, "ClientConnect"));
+    }
+
+    [Fact]
+    public void HostGetStatusReportsTheHostStateWhileNoRemoteCallRuns()
+    {
+        Assert.Equal("Executing", Ask(AppFrameWork.HostState.Executing, "HOST\\C2\\GETSTATUS"));
+    }
+
+    // Sends one command to a server on a free loopback port and returns its answer.
+    private static string Ask(AppFrameWork.HostState? hostState, params object[] command)
+    {
         // The server only logs through the host; a host without its start-up configuration will do.
         AppFrameWork.Host host = AppFrameWork.FWAppObj.FWHost;
         AppFrameWork.FWAppObj.FWHost = (AppFrameWork.Host)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(AppFrameWork.Host));
+        if (hostState.HasValue)
+            AppFrameWork.FWAppObj.FWHost.HostState = hostState.Value;
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -27,11 +41,11 @@ public class TcpServerTests
             using (TcpClient client = new TcpClient("127.0.0.1", port))
             {
                 NetworkStream stream = client.GetStream();
-                byte[] request = Encoding.UTF8.GetBytes(TCPIPCommand.SerializeCommand(new TCPIPCommand { Command = new System.Collections.Generic.List<object> { "ClientConnect" } }));
+                byte[] request = Encoding.UTF8.GetBytes(TCPIPCommand.SerializeCommand(new TCPIPCommand { Command = new System.Collections.Generic.List<object>(command) }));
                 stream.Write(request, 0, request.Length);
                 byte[] buffer = new byte[256];
                 int read = stream.Read(buffer, 0, buffer.Length);
-                Assert.Equal("True", Encoding.UTF8.GetString(buffer, 0, read));
+                return Encoding.UTF8.GetString(buffer, 0, read);
             }
         }
         finally

@@ -395,7 +395,7 @@ namespace AppFramworkComponents.TCPIPServer
                                         {
                                             blHandled = true;
                                             HostState remoteAPIStatus = FWAppObj.FWHost.RemoteAPIStatus;
-                                            if (FWAppObj.FWHost.RemoteAPIStatus == HostState.NotImplemented)
+                                            if (FWAppObj.FWHost.RemoteAPIStatus == HostState.READY)
                                                 remoteAPIStatus = FWAppObj.FWHost.HostState;
 
                                             strData = remoteAPIStatus.DeclaredName();
