@@ -27,6 +27,7 @@ namespace EDIDEmulator
             byte videoDBlength = 0; // Video Block Length
             byte vsdDBlength = 0;   // Vendor Specific Block length
             byte spkDBlength = 0;   // Speaker Block length
+            int otherDBlength = 0;  // Lengths of the other data blocks
 
             byte tagandlength = 0;
 
@@ -50,8 +51,8 @@ namespace EDIDEmulator
 
                     case (int)CEABLOCKTAGS.AudioDataBlock:
                         audioDBlength = (byte)(Edid.MainBlockBytes[BlockStartIndex] & 0x1F);
-                        // A repeated tag or an unknown tag does not advance the index, so the
-                        // remaining passes re-read the same header.
+                        // A repeated tag does not advance the index, so the remaining passes
+                        // re-read the same header.
                         if (addDone == true)
                         {
                             returnvalue = 1;
@@ -121,6 +122,9 @@ namespace EDIDEmulator
                         break;
 
                     default:
+                        otherDBlength += Edid.MainBlockBytes[BlockStartIndex] & 0x1F;
+                        duplicateTag += 1;
+                        BlockStartIndex += (Edid.MainBlockBytes[BlockStartIndex] & 0x1F) + 1;
                         break;
 
                 }
@@ -130,7 +134,7 @@ namespace EDIDEmulator
             {
                 // Runs only when no earlier error was found. Lengths of absent blocks stay 0.
                 // Example: lengths 3, 6, 5 and 3 with all four seen give 17 + 4 + 4 = 25.
-                if (checkSum != (audioDBlength + videoDBlength + vsdDBlength + spkDBlength + 4) + duplicateTag)
+                if (checkSum != (audioDBlength + videoDBlength + vsdDBlength + spkDBlength + otherDBlength + 4) + duplicateTag)
                 {
                     returnvalue = 2;
                 }
