@@ -46,6 +46,15 @@ public class DpAuxDecodeTests
     }
 
     [Fact]
+    public void RequestWithoutData_IsDecodedWithoutThrowing()
+    {
+        // A fresh packet is a request with no 32-bit words, so its address is never read.
+        new DecodeAuxHeader().DecodeHeaderFields(new DPAuxPacket());
+
+        Assert.Equal(0, Helper.GetHelperObj.TransactRef.CurrentAddress);
+    }
+
+    [Fact]
     public void CaptureWithoutSync_IsNotDecoded()
     {
         DPAuxPacket pkt = new DecodeEngine().DecodePacket(new List<byte> { 0x55, 0x55, 0x55, 0x55 }, new DPAuxPacket());

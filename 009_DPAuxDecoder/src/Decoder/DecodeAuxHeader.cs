@@ -125,10 +125,9 @@ namespace DPAuxDecoder.Decoder
                         }
                     }
                     // Only requests replace the transaction reference, so a later reply reads its
-                    // address and transfer kind from the request before it. If the try block threw
-                    // before the address was extracted, newAddress is still null and this cast
-                    // throws out of the finally block.
-                    HelperObj.TransactRef = new TransactionReference((int)newAddress, auxPacket.MsgType, auxPacket.TransactType, auxPacket.CmdType, auxPacket.MOT);
+                    // address and transfer kind from the request before it. If the address was
+                    // never extracted, the packet's own address is kept.
+                    HelperObj.TransactRef = new TransactionReference(newAddress ?? auxPacket.Address, auxPacket.MsgType, auxPacket.TransactType, auxPacket.CmdType, auxPacket.MOT);
 
                 }
                 string debugStr = $"{auxPacket.MsgType.DeclaredName()},{auxPacket.TransactType.DeclaredName()},{auxPacket.CmdType.DeclaredName()}";
