@@ -196,9 +196,9 @@ namespace DPAuxDecoder
                                     /*****************************************************************/
                                 }
 
-                                // Write and read rows put the payload in different columns; each
-                                // branch adds commas so later cells keep their header positions.
-                                if (auxPackets[i].CmdType == Enums.AuxCommandType.Write)
+                                // Read rows put the payload in the Rd columns and write rows in the Wr
+                                // columns; each branch adds commas so later cells keep their header positions.
+                                if (auxPackets[i].CmdType != Enums.AuxCommandType.Write)
                                 {
                                     trasaction += "," + shortPayload + ",,"
                                         + editPayload + "," + ManipPayLoad + ",,";

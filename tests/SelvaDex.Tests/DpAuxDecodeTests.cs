@@ -45,6 +45,38 @@ public class DpAuxDecodeTests
         Assert.Contains($"{req.TransactType.DeclaredName()}->{req.CmdType.DeclaredName()}->{rep.CmdType.DeclaredName()},0x90000000", lines[1]);
     }
 
+    // Column of the first cell holding marker; the cells before it hold no quoted text.
+    static int Column(string line, string marker) => line.Substring(0, line.IndexOf(marker)).Count(c => c == ',');
+
+    [Fact]
+    public void WriteAndReadPayloads_LandInTheirHeaderColumns()
+    {
+        // A native write (payload from its reply) followed by a native read (payload from the request), both SINK_STATUS.
+        DPAuxPacket wrReq = new DPAuxPacket(), wrRep = new DPAuxPacket(), rdReq = new DPAuxPacket(), rdRep = new DPAuxPacket();
+        wrReq.UpdateCommandType(Enums.AuxCommandType.WRITE);
+        rdReq.UpdateCommandType(Enums.AuxCommandType.READ);
+        wrRep.UpdateCommandType(Enums.AuxCommandType.AUX_ACK);
+        rdRep.UpdateCommandType(Enums.AuxCommandType.AUX_ACK);
+        foreach (DPAuxPacket pkt in new[] { wrRep, rdReq })
+        {
+            DPCDPayload pld = new DPCDPayload();
+            pld.AddMainElement(new DPCDPldMainEle(Enums.DPCDFieldName.SinkStatus, 1, "", 0x205));
+            pkt.UpdateFieldInfo(pld);
+        }
+
+        Helper.CsvFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Helper.GetHelperObj.WriteToCSV(new List<DPAuxPacket> { wrReq, wrRep, rdReq, rdRep });
+        string[] lines = File.ReadAllLines(Directory.GetFiles(Helper.CsvFolder).Single());
+        List<string> header = lines[0].Split(',').ToList();
+        // The quoted payload cells hold line breaks, so each row starts on the line with its short payload.
+        string[] rows = lines.Where(l => l.Contains("SnkSt::")).ToArray();
+
+        Assert.Equal(header.IndexOf("Sh-Wr"), Column(rows[0], "SnkSt::"));
+        Assert.Equal(header.IndexOf("Wr"), Column(rows[0], "\""));
+        Assert.Equal(header.IndexOf("Sh-Rd"), Column(rows[1], "SnkSt::"));
+        Assert.Equal(header.IndexOf("Rd"), Column(rows[1], "\""));
+    }
+
     [Fact]
     public void RequestWithoutData_IsDecodedWithoutThrowing()
     {
