@@ -32,9 +32,9 @@ namespace EDIDEmulator
             byte tagandlength = 0;
 
             //Point to CheckSum
-            BlockStartIndex += 3;
-            // The byte at offset 3 is compared later with the summed block lengths. Data block
-            // headers start at offset 5.
+            BlockStartIndex += 2;
+            // The byte at offset 2, the DTD offset, is compared later with the summed block
+            // lengths. Data block headers start at offset 4.
             checkSum = Edid.MainBlockBytes[BlockStartIndex];
             //Point to Tag and Length
             BlockStartIndex += 2;
