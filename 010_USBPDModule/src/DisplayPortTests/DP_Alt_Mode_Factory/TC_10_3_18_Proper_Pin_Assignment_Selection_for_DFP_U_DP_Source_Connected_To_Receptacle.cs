@@ -249,7 +249,7 @@ namespace USB_PDModule.DisplayPortTests.DP_Alt_Mode_Factory
             {
                 PDMessage enterModePdMsgReceived = null;
                 ret = ObjValHelp.Validate_Alt_Mode_Sequence(valEnterModeSOP, objCurentIterationDetail.msgList, iOccurance, objCurentIterationDetail.iStAmsList,
-                                                    objCurentIterationDetail.iSPAmsList, AMSName.Enter_USB, VDM_CMD.EnterMode, VDM_CMD_Type.ACK,
+                                                    objCurentIterationDetail.iSPAmsList, AMSName.Enter_Mode, VDM_CMD.EnterMode, VDM_CMD_Type.ACK,
                                                     ref enterModePdMsgReceived, ref enterModeAmsSeq);
 
                 if (ret)
