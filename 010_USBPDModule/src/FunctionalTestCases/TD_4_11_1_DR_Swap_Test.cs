@@ -574,15 +574,15 @@ namespace USB_PDModule.FunctionalTestCases
                                 double vConnDiff = Math.Max(iNewValue, IOldValue) - Math.Min(iNewValue, IOldValue);
                                 double IvariationCheck = FWAppObj.FWHost.RTDataManager.GetValueAtTime((int)vConnChlFrPut, msgReceivedSourceCap_PUT_V.dStartTime);
                                 double testTol = 300e-3;
-                                // Passes only when the voltage moved by more than 300 mV and the
+                                // Passes only when the voltage moved by no more than 300 mV and the
                                 // sample at the Source_Capabilities message is above VConn_Min_V.
                                 // Any other outcome is a Warning, not a failure.
-                                if (vConnDiff > testTol && IvariationCheck > PDSpecLimits.VConn_Min_V)
+                                if (vConnDiff > testTol || IvariationCheck <= PDSpecLimits.VConn_Min_V)
                                 {
-                                    vconnValResult.UpdateTestResult(TestResult.Passed);
+                                    vconnValResult.UpdateTestResult(TestResult.Warning);
                                     vconnValResult.UpdateTestDesc("VConn voltage varies during DR_Swap");
                                 }
-                                else vconnValResult.UpdateTestResult(TestResult.Warning);
+                                else vconnValResult.UpdateTestResult(TestResult.Passed);
                                 // The capture window is recorded on the result so the report can
                                 // show the same span that was sampled.
                                 vconnValResult.dStartCapTime = expValues[itrForMsgRcvdSnkCap_1stDrSwap].validatedMsg.dStartTime;
