@@ -25,7 +25,7 @@ namespace C2BrowserApp
                     WebHost.CreateDefaultBuilder(args)
                     .UseLibuv()
                     .UseStartup<Startup>()
-                    .UseUrls($"http://*:{portNumber}");
+                    .UseUrls($"http://localhost:{portNumber}");
 
         /// <summary>
         /// Entry point for the application
