@@ -32,6 +32,19 @@ namespace BeltaRex.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task C2FramImageEndingWithItsLastBlockLoads()
+        {
+            // C2 layout: header, total length 12, one MANUFACTURING_DETAILS block (marker, id 1, month 6,
+            // year 2024, location 1, ';') whose ';' is the image's last byte.
+            byte[] image = { 0x0A, 0x0A, 12, 0, 0x0A, 0x0A, 1, 6, 0xE8, 0x07, 1, 0x3B };
+            HelperModule.ApplicationType = CalibLibrary.AppType.C2;
+            C2SystemData sysData = new C2SystemData();
+            var load = System.Threading.Tasks.Task.Run(() => sysData.LoadSysDataFromFRAM(image));
+            Assert.Same(load, await System.Threading.Tasks.Task.WhenAny(load, System.Threading.Tasks.Task.Delay(10000)));
+            Assert.Equal(new System.DateTime(2024, 6, 1), sysData.Systemdata.Manufacturing_Date);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task VdpwrFramImageEndingWithItsLastBlockLoads()
         {
             // Header, total length 14, one MANUFACTURING_DETAILS block (marker, id 1, block length 10,

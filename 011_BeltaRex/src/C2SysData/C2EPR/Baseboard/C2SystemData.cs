@@ -1231,7 +1231,7 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
                 do
                 {
                     // Check marker
-                    if ((mFramData.RawData[start + 1] == 0x0A) && (mFramData.RawData[start + 2] == 0x0A))
+                    if ((start + 2 < mFramData.RawData.Count) && (mFramData.RawData[start + 1] == 0x0A) && (mFramData.RawData[start + 2] == 0x0A))
                     {
                         //Get Block id
                         found = true;
@@ -1243,6 +1243,13 @@ namespace CalibLibrary.C2SysData.C2EPR.Baseboard
                     }
                 }
                 while ((!found && (start < mFramData.RawData.Count - 1)));
+                // If no marker is found, ReadOffset is moved to the scan end. This lets the outer
+                // loop in LoadSysDataFromFRAM stop.
+                if (!found)
+                {
+                    mFramData.ReadOffset = start;
+                    return false;
+                }
                 //Get Start markerss
                 int startMarker = mFramData.Get2ByteInt();
                 if (startMarker != 0xA0A)
