@@ -56,5 +56,24 @@ namespace BeltaRex.Tests
             Assert.True(await load);
             Assert.Equal(new System.DateTime(2024, 6, 1), sysData.Systemdata.Manufacturing_Date);
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task VdpwrDecodeWhileTheSameImageReloadsGivesItsCalibratedValue()
+        {
+            // Header, total length 24, one ADC bank 1 block (marker, id 3, block length 18) holding the VBUS voltage
+            // record (bank 1, channel 0, two points, 'V': value 0 at sample 0, value 50 at sample 1000, ';'), then ";;".
+            byte[] image = { 0x0A, 0x0A, 24, 0, 0x0A, 0x0A, 3, 18, 0, 1, 0, 2, (byte)'V', 0, 0, 0, 0, 50, 0, 0xE8, 0x03, 0x3B, 0x3B, 0x3B };
+            var decoder = new CalibLibrary.SysData.VDPWR2_0.VdpwrADCDecoder(new CalibLibrary.SysData.VDPWR2_0.Baseboard.VdpwrSystemData());
+            decoder.LoadData(image);
+            double expected = decoder.DecodeADC(CalibLibrary.VDPWR2_BaseBoardChannels.VBUS_VOLTAGE, 500);
+            Assert.False(double.IsNaN(expected));
+            var reload = System.Threading.Tasks.Task.Run(() => { for (int i = 0; i < 20000; i++) decoder.LoadData(image); });
+            int wrong = 0;
+            while (!reload.IsCompleted)
+                if (!decoder.DecodeADC(CalibLibrary.VDPWR2_BaseBoardChannels.VBUS_VOLTAGE, 500).Equals(expected))
+                    wrong++;
+            await reload;
+            Assert.Equal(0, wrong);
+        }
     }
 }

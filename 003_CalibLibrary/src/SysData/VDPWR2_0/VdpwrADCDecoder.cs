@@ -77,22 +77,22 @@ namespace CalibLibrary.SysData.VDPWR2_0
                     HelperModule.Debug("VdpwrADCDecoder: FRAM data not loaded");
                     return double.NaN;
                 }
-            }
 
-            // Check LSADC channels first
-            if (_systemData.LSADC_Channels.TryGetValue(vdpwrChannel, out var lsadcData))
-            {
-                return lsadcData.DecodeADC(rawSample);
-            }
+                // Check LSADC channels first
+                if (_systemData.LSADC_Channels.TryGetValue(vdpwrChannel, out var lsadcData))
+                {
+                    return lsadcData.DecodeADC(rawSample);
+                }
 
-            // Check HSADC channels
-            if (_systemData.HSADC_Channels.TryGetValue(vdpwrChannel, out var hsadcData))
-            {
-                return hsadcData.DecodeADC(rawSample);
-            }
+                // Check HSADC channels
+                if (_systemData.HSADC_Channels.TryGetValue(vdpwrChannel, out var hsadcData))
+                {
+                    return hsadcData.DecodeADC(rawSample);
+                }
 
-            HelperModule.Debug($"VdpwrADCDecoder: Channel {vdpwrChannel} not found");
-            return double.NaN;
+                HelperModule.Debug($"VdpwrADCDecoder: Channel {vdpwrChannel} not found");
+                return double.NaN;
+            }
         }
 
         /// <summary>
