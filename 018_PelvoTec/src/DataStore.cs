@@ -10,8 +10,10 @@ namespace PelvoTec
     using AppFrameWork.C2MoiConfigurations;
     using AppFrameWork.RealTimeDataModule;
     using PelvoTec.DataPoints;
+    using System.Reflection;
     using System.Runtime.Serialization;
     using System.Runtime.Serialization.Formatters.Binary;
+    using System.Text.RegularExpressions;
 
     public class DataStore
     {
@@ -639,7 +641,7 @@ namespace PelvoTec
                     //Load the packets to plot
                     string filePath = tempStorageOfLoadingFiles + "\\CClineData.bin";
 
-                    IFormatter formatter = new BinaryFormatter();
+                    IFormatter formatter = new BinaryFormatter { Binder = new TraceEntryBinder() };
                     if (File.Exists(filePath))
                     {
                         IsCClinebin = true;
@@ -1138,5 +1140,29 @@ namespace PelvoTec
             return calcFileSize;
         }
         #endregion Public Methods
+
+        /// <summary>
+        /// Binds only the types a trace file's binary entries hold (the packet list and the channel data streams),
+        /// whatever version of these assemblies wrote them; any other type stops the load.
+        /// </summary>
+        private sealed class TraceEntryBinder : SerializationBinder
+        {
+            private static readonly Type[] TraceTypes = { typeof(List<CClinePktData>), typeof(CClinePktData), typeof(List<string>), typeof(DataStream), typeof(FileBuffer) };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                foreach (Type type in TraceTypes)
+                {
+                    if (type.Assembly.GetName().Name == new AssemblyName(assemblyName).Name && WithoutVersions(type.FullName) == WithoutVersions(typeName))
+                        return type;
+                }
+                throw new SerializationException("Not a trace file type: " + typeName);
+            }
+
+            private static string WithoutVersions(string typeName)
+            {
+                return Regex.Replace(typeName, @", (Version|Culture|PublicKeyToken)=[^,\]]*", "");
+            }
+        }
     }
 }
