@@ -5,8 +5,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
 
 namespace EvsaDex
 {
@@ -191,7 +193,7 @@ namespace EvsaDex
                 if (Directory.Exists(extractPath))
                 {
                     string ccfile = extractPath + "\\CClineData.bin";
-                    IFormatter formatter = new BinaryFormatter();
+                    IFormatter formatter = new BinaryFormatter { Binder = new TraceEntryBinder() };
                     if (File.Exists(ccfile))
                     {
                         IsCClinebin = true;
@@ -530,6 +532,30 @@ namespace EvsaDex
             }
 
             return rValue;
+        }
+
+        /// <summary>
+        /// Binds only the types a trace file's binary entries hold (the packet list and the channel data streams),
+        /// whatever version of these assemblies wrote them; any other type stops the load.
+        /// </summary>
+        private sealed class TraceEntryBinder : SerializationBinder
+        {
+            private static readonly Type[] TraceTypes = { typeof(List<CClinePktData>), typeof(CClinePktData), typeof(List<string>), typeof(DataStream), typeof(FileBuffer), typeof(MemoryBuffer), typeof(List<BasePoint>), typeof(BasePoint), typeof(List<short>) };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                foreach (Type type in TraceTypes)
+                {
+                    if (type.Assembly.GetName().Name == new AssemblyName(assemblyName).Name && WithoutVersions(type.FullName) == WithoutVersions(typeName))
+                        return type;
+                }
+                throw new SerializationException("Not a trace file type: " + typeName);
+            }
+
+            private static string WithoutVersions(string typeName)
+            {
+                return Regex.Replace(typeName, @", (Version|Culture|PublicKeyToken)=[^,\]]*", "");
+            }
         }
     }
 }
