@@ -32,6 +32,19 @@ namespace BeltaRex.Tests
         }
 
         [Fact]
+        public async System.Threading.Tasks.Task C2FramImageEndingWithItsLastBlockLoads()
+        {
+            // C2 layout: header, total length 12, one MANUFACTURING_DETAILS block (marker, id 1, month 6,
+            // year 2024, location 1, ';') whose ';' is the image's last byte.
+            byte[] image = { 0x0A, 0x0A, 12, 0, 0x0A, 0x0A, 1, 6, 0xE8, 0x07, 1, 0x3B };
+            HelperModule.ApplicationType = CalibLibrary.AppType.C2;
+            C2SystemData sysData = new C2SystemData();
+            var load = System.Threading.Tasks.Task.Run(() => sysData.LoadSysDataFromFRAM(image));
+            Assert.Same(load, await System.Threading.Tasks.Task.WhenAny(load, System.Threading.Tasks.Task.Delay(10000)));
+            Assert.Equal(new System.DateTime(2024, 6, 1), sysData.Systemdata.Manufacturing_Date);
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task VdpwrFramImageEndingWithItsLastBlockLoads()
         {
             // Header, total length 14, one MANUFACTURING_DETAILS block (marker, id 1, block length 10,
@@ -42,6 +55,25 @@ namespace BeltaRex.Tests
             Assert.Same(load, await System.Threading.Tasks.Task.WhenAny(load, System.Threading.Tasks.Task.Delay(10000)));
             Assert.True(await load);
             Assert.Equal(new System.DateTime(2024, 6, 1), sysData.Systemdata.Manufacturing_Date);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task VdpwrDecodeWhileTheSameImageReloadsGivesItsCalibratedValue()
+        {
+            // Header, total length 24, one ADC bank 1 block (marker, id 3, block length 18) holding the VBUS voltage
+            // record (bank 1, channel 0, two points, 'V': value 0 at sample 0, value 50 at sample 1000, ';'), then ";;".
+            byte[] image = { 0x0A, 0x0A, 24, 0, 0x0A, 0x0A, 3, 18, 0, 1, 0, 2, (byte)'V', 0, 0, 0, 0, 50, 0, 0xE8, 0x03, 0x3B, 0x3B, 0x3B };
+            var decoder = new CalibLibrary.SysData.VDPWR2_0.VdpwrADCDecoder(new CalibLibrary.SysData.VDPWR2_0.Baseboard.VdpwrSystemData());
+            decoder.LoadData(image);
+            double expected = decoder.DecodeADC(CalibLibrary.VDPWR2_BaseBoardChannels.VBUS_VOLTAGE, 500);
+            Assert.False(double.IsNaN(expected));
+            var reload = System.Threading.Tasks.Task.Run(() => { for (int i = 0; i < 20000; i++) decoder.LoadData(image); });
+            int wrong = 0;
+            while (!reload.IsCompleted)
+                if (!decoder.DecodeADC(CalibLibrary.VDPWR2_BaseBoardChannels.VBUS_VOLTAGE, 500).Equals(expected))
+                    wrong++;
+            await reload;
+            Assert.Equal(0, wrong);
         }
     }
 }
