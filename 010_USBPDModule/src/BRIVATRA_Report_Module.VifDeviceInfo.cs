@@ -674,9 +674,9 @@ namespace USB_PDModule
                         {
                             PD_ReportDataRowInfo MaxPower = new PD_ReportDataRowInfo("Max Power #" + (i + 1).ToString());
                             if (ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[i] != null)
-                                MaxPower.strParamVIfile = string.Format("0x{0:X}", ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[i].MaxVoltage.SpecValue) + "(" + ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[i].MaxVoltage.DecValue.ToString("#.##") + "W)";
+                                MaxPower.strParamVIfile = string.Format("0x{0:X}", ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[i].MaxPower.SpecValue) + "(" + ModuleHelper.VIFInfo_VIF_Port1.ListSourcePDO[i].MaxPower.DecValue.ToString("#.##") + "W)";
                             if (ModuleHelper.VIFInfo_GetCaps_Port1.ListSourcePDO[i] != null)
-                                MaxPower.strParamProdCap = string.Format("0x{0:X}", ModuleHelper.VIFInfo_GetCaps_Port1.ListSourcePDO[i].MaxVoltage.SpecValue) + "(" + ModuleHelper.VIFInfo_GetCaps_Port1.ListSourcePDO[i].MaxVoltage.DecValue.ToString("#.##") + "W)";
+                                MaxPower.strParamProdCap = string.Format("0x{0:X}", ModuleHelper.VIFInfo_GetCaps_Port1.ListSourcePDO[i].MaxPower.SpecValue) + "(" + ModuleHelper.VIFInfo_GetCaps_Port1.ListSourcePDO[i].MaxPower.DecValue.ToString("#.##") + "W)";
                             lStrModule.Add(MaxPower);
                         }
                         else if (SupplyType.strParamVIfile == PowerSupplyType.VARIABLE.DeclaredName() || SupplyType.strParamProdCap == PowerSupplyType.VARIABLE.DeclaredName())

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using AppFrameWork;
 using Brivatra.Report.SignLib.Concrete;
 using Brivatra.Report.SignLib.Context;
@@ -99,6 +101,28 @@ namespace USBPDModule.Tests
             var xml = new System.Xml.XmlDocument();
             xml.Load(Path.Combine(m_Folder, "BRIVATRAReport.xml"));
             Assert.Equal("fail", xml.SelectSingleNode("//testRun/score/@value").Value);
+        }
+
+        // A battery source offer's Max Power row shows the offer's power: 60 W, not its 20 V maximum voltage.
+        [Fact]
+        public void PowerCapsBatteryOfferShowsItsMaxPower()
+        {
+            VIFInfo vif = ModuleHelper.VIFInfo_VIF_Port1, caps = ModuleHelper.VIFInfo_GetCaps_Port1;
+            SOURCE_PDO battery = new SOURCE_PDO { Supply_Type = PowerSupplyType.BATTERY };
+            battery.MaxVoltage.SpecValue = 400; battery.MaxVoltage.DecValue = 20;
+            battery.MaxPower.SpecValue = 240; battery.MaxPower.DecValue = 60;
+            ModuleHelper.VIFInfo_VIF_Port1 = new VIFInfo { ListSourcePDO = new List<SOURCE_PDO> { battery } };
+            ModuleHelper.VIFInfo_GetCaps_Port1 = new VIFInfo { ListSourcePDO = new List<SOURCE_PDO> { battery } };
+            try
+            {
+                var rows = (List<PD_ReportDataRowInfo>)typeof(BRIVATRA_Report_Module).GetMethod("UpdatePowerCapSrc", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(new BRIVATRA_Report_Module(), null);
+
+                PD_ReportDataRowInfo maxPower = rows.Single(r => r.strParamName == "Max Power #1");
+                Assert.Equal("0xF0(60W)", maxPower.strParamVIfile);
+                Assert.Equal("0xF0(60W)", maxPower.strParamProdCap);
+            }
+            finally { ModuleHelper.VIFInfo_VIF_Port1 = vif; ModuleHelper.VIFInfo_GetCaps_Port1 = caps; }
         }
     }
 }
