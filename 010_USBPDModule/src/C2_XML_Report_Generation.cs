@@ -173,9 +173,9 @@ namespace USB_PDModule
                 List<XmlNode> xmlTestList = new List<XmlNode>();
 
                 // Group result folding: while the result is NOT_SUPPORTED, only a PASS or FAIL
-                // replaces it. From PASS it never changes. From any other state the current test's
-                // result is taken over. Example: NOT_SUPPORTED, FAIL, PASS gives FAIL, then FAIL
-                // is replaced by PASS, so the result is PASS.
+                // replaces it. From PASS only a FAIL replaces it, and a FAIL is kept. From any
+                // other state the current test's result is taken over. Example: NOT_SUPPORTED,
+                // FAIL, PASS gives FAIL, and the later PASS leaves it FAIL.
                 TestResult group_result = TestResult.NOT_AVAILABLE;
 
                 for (int j = 0; j < lstPDTstResult.Count; j++)
@@ -185,7 +185,7 @@ namespace USB_PDModule
 
                     if (group_result == TestResult.PASS)
                     {
-                        if (group_result == TestResult.FAIL)
+                        if (testDetail.TestResultObject.TestResult == TestResult.FAIL)
                         {
                             group_result = testDetail.TestResultObject.TestResult;
                         }
@@ -197,7 +197,7 @@ namespace USB_PDModule
                             group_result = testDetail.TestResultObject.TestResult;
                         }
                     }
-                    else
+                    else if (group_result != TestResult.FAIL)
                     {
                         group_result = testDetail.TestResultObject.TestResult;
                     }
@@ -231,7 +231,7 @@ namespace USB_PDModule
                     // nothing that is written out afterward.
                     if (group_result == TestResult.PASS)
                     {
-                        if (group_result == TestResult.FAIL)
+                        if (testDetail.TestResultObject.TestResult == TestResult.FAIL)
                         {
                             group_result = testDetail.TestResultObject.TestResult;
                         }
@@ -243,7 +243,7 @@ namespace USB_PDModule
                             group_result = testDetail.TestResultObject.TestResult;
                         }
                     }
-                    else
+                    else if (group_result != TestResult.FAIL)
                     {
                         group_result = testDetail.TestResultObject.TestResult;
                     }

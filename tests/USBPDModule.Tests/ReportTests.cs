@@ -103,6 +103,24 @@ namespace USBPDModule.Tests
             Assert.Equal("fail", xml.SelectSingleNode("//testRun/score/@value").Value);
         }
 
+        // A group's score is fail when any of its tests failed, first or later.
+        [Fact]
+        public void XmlReportGroupScoreFailsWhenAnyTestFailed()
+        {
+            var scores = new List<string>();
+            foreach (var results in new[] { new[] { TestResult.PASS, TestResult.FAIL }, new[] { TestResult.FAIL, TestResult.PASS } })
+            {
+                var report = new C2_XML_Report_Generation();
+                var doc = new System.Xml.XmlDocument();
+                typeof(C2_XML_Report_Generation).GetField("xmlDoc", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(report, doc);
+                typeof(C2_XML_Report_Generation).GetField("xmlsection", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(report, doc.AppendChild(doc.CreateElement("testRun")));
+
+                var section = report.UpdateTestGroup(TestGroup.NONE, results.Select((r, i) => Executed(PDAppMode.Compliance, "TD.PD." + i + " Check", r)).ToList());
+                scores.Add(section.SelectSingleNode("score").InnerText);
+            }
+            Assert.Equal(new[] { TestResult.FAIL.DeclaredName(), TestResult.FAIL.DeclaredName() }, scores);
+        }
+
         // A battery source offer's Max Power row shows the offer's power: 60 W, not its 20 V maximum voltage.
         [Fact]
         public void PowerCapsBatteryOfferShowsItsMaxPower()
