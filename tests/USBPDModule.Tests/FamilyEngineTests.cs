@@ -418,6 +418,23 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.Pass, result.TestResult);
         }
 
+        /// <summary>Deterministic sink run: each selected sink test the engine runs (here E1 and E3) is counted, so the run takes place.</summary>
+        [Fact]
+        public void DeterministicSinkCountHoldsTheSelectedSinkTests()
+        {
+            var engine = new DeterministicTestEngine(USBPDDeviceType.DRP, m_Comm);
+            List<TestCaseDetails> list = ModuleHelper.TestCaseList;
+            ModuleHelper.TestCaseList = new[] { ComplianceTestEnum.TD_PD_SNK_E1_SinkWaitCapTimer_Deadline, ComplianceTestEnum.TD_PD_SNK_E3_Request_Sent_Timely }
+                .Select(id => new TestCaseDetails(id, id.DeclaredName(), TestGroup.NONE, new SupportedDevice(), "1") { IsSelected = true }).ToList();
+            try
+            {
+                List<ConfigTestSelection> counted;
+                engine.Get_Deterministic_SinkTestcasesCount(out counted);
+                Assert.Equal(new[] { ComplianceTestEnum.TD_PD_SNK_E1_SinkWaitCapTimer_Deadline, ComplianceTestEnum.TD_PD_SNK_E3_Request_Sent_Timely }, counted.Select(c => c.Comp_Pdtestslc).ToArray());
+            }
+            finally { ModuleHelper.TestCaseList = list; }
+        }
+
         /// <summary>A capture ending on a tester Get_Status still gets the updates after the message scan.</summary>
         [Fact]
         public void DeviceCapsAreCompletedWhenTheCaptureEndsOnATesterGetStatus()
