@@ -105,8 +105,8 @@ namespace USB_PDModule
                 {
                     sectest.MapPacketDetails(UsbdidRes, sectest);
                     pdGdCrc = objHelperclass.VerifyGoodCRCresponse(pdMessages, UsbdidRes.msgType, UsbdidRes.MsgInd, UsbdidRes.IsTesterMsg, out cnt, out testSkip);
-                    // A missing GoodCRC is graded PASS, so a DUT that ignores the request entirely
-                    // is accepted.
+                    // A missing GoodCRC is graded FAIL: a DUT that ignores the request entirely
+                    // is not accepted.
                     if (pdGdCrc != null)
                     {
                         sectest.MapPacketDetails(pdGdCrc, sectest);
@@ -141,7 +141,7 @@ namespace USB_PDModule
                     }
                     else
                     {
-                        sectest.UpdateTestResult(TestResult.PASS);
+                        sectest.UpdateTestResult(TestResult.FAIL);
                         sectest.UpdateTestDesc("DUT failed to send GoodCRC for " + vdmCmd.DeclaredName());
                     }
                 }

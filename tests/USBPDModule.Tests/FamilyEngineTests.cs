@@ -435,6 +435,19 @@ namespace USBPDModule.Tests
             finally { ModuleHelper.TestCaseList = list; }
         }
 
+        /// <summary>Deterministic VDMD E4: a tester Discover Identity the DUT never acknowledges with GoodCRC fails.</summary>
+        [Fact]
+        public void DeterministicVdmApplicabilityWithoutGoodCrcFails()
+        {
+            var engine = new DeterministicTestEngine(USBPDDeviceType.DRP, m_Comm);
+            List<PDMessage> line = m_Comm.m_StrmSrv.GetCCLineMsg;
+            line.Clear();
+            line.Add(new PDMessage { msgType = MsgType.DISCOVER_IDENTITY, sopType = SOP_TYPE.SOP, IsTesterMsg = true, vdmCmd = VDM_CMD.DISCOVER_IDENTITY, vdmCmdType = VDM_CMD_Type.InitiatorCmd });
+            var result = new PDTestResult(VDM_CMD.DISCOVER_IDENTITY.DeclaredName(), 0);
+            engine.Validate_TD_PD_VDMD_E4_Applicability(result, VDM_CMD_Type.InitiatorCmd, VDM_CMD.DISCOVER_IDENTITY);
+            Assert.Equal(TestResult.FAIL, result.TestResult);
+        }
+
         /// <summary>A capture ending on a tester Get_Status still gets the updates after the message scan.</summary>
         [Fact]
         public void DeviceCapsAreCompletedWhenTheCaptureEndsOnATesterGetStatus()
