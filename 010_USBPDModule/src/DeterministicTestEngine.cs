@@ -247,6 +247,7 @@ namespace USB_PDModule
             try
             {
                 fwDetachCfg = new FwMsgCfg(false, false, SOP_TYPE.SOP, true);
+                objTester.SetControllerConfiguration(ControllerConfigEnum.Detach);
                 fwDetachCfg.MsgHdrPld.AddRange(objTester.m_databuffer_PDC);
             }
             catch (Exception ex)

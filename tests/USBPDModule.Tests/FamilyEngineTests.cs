@@ -448,6 +448,22 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.FAIL, result.TestResult);
         }
 
+        /// <summary>The deterministic detach message carries the detach command, not the command the tester built before.</summary>
+        [Fact]
+        public void DeterministicDetachMessageCarriesTheDetachCommand()
+        {
+            var engine = new DeterministicTestEngine(USBPDDeviceType.DRP, m_Comm);
+            BeltaRex.PD_Controller tester = m_Comm.objTester;
+            tester.IsTesterCommEn = false;
+            tester.SetControllerConfiguration(ControllerConfigEnum.Detach);
+            byte[] detach = tester.m_databuffer_PDC;
+            tester.SetControllerConfiguration(ControllerConfigEnum.PC_BLOCK_MODE);
+            tester.IsTesterCommEn = true;
+
+            var message = Call<BeltaRex.FwMsgCfg>(engine, "ConfigureDetach");
+            Assert.Equal(detach, message.MsgHdrPld.ToArray());
+        }
+
         /// <summary>A capture ending on a tester Get_Status still gets the updates after the message scan.</summary>
         [Fact]
         public void DeviceCapsAreCompletedWhenTheCaptureEndsOnATesterGetStatus()
