@@ -205,11 +205,11 @@ namespace USB_PDModule
             List<PD_ReportDataRowInfo> reportlist = new List<PD_ReportDataRowInfo>();
             try
             {
-                // The Cable range is hard-coded as fields 110 to 125, which is sixteen rows. It
-                // relies on the numeric layout of PDVendorInfoFields, the same way the sink rows
-                // above do.
-                int idx = 109;
-                int iMax = idx + 17;
+                // The Cable range is hard-coded as fields 49 to 60 (CABLE_HW_VERS to
+                // MAX_VBUS_VOLTAGE_VDM_V2), which is twelve rows. It relies on the numeric layout
+                // of PDVendorInfoFields, the same way the sink rows above do.
+                int idx = 48;
+                int iMax = idx + 13;
                 for (int idx1 = idx + 1; idx1 < iMax; idx1++)
                 {
                     VIFElement v = ModuleHelper.VIFInfo_VIF_Port1.GetVIFValueFromElement((PDVendorInfoFields)idx1);
@@ -233,8 +233,8 @@ namespace USB_PDModule
             List<PD_ReportDataRowInfo> reportlist = new List<PD_ReportDataRowInfo>();
             try
             {
-                // The bounds here are the same as in UpdateCableinfo, so the Type-C section lists
-                // exactly the same fields as the Cable section.
+                // Fields 110 to 125, between VIF_TYPE_C_START and VIF_TYPE_C_STOP: the Type-C
+                // fields.
                 int idx = 109;
                 int iMax = idx + 17;
                 for (int idx1 = idx + 1; idx1 < iMax; idx1++)

@@ -121,6 +121,17 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { TestResult.FAIL.DeclaredName(), TestResult.FAIL.DeclaredName() }, scores);
         }
 
+        // The Cable section lists the cable fields (CABLE_HW_VERS to MAX_VBUS_VOLTAGE_VDM_V2); the Type-C fields are the Type-C section's.
+        [Fact]
+        public void CableInfoListsTheCableFields()
+        {
+            var rows = (List<PD_ReportDataRowInfo>)typeof(BRIVATRA_Report_Module).GetMethod("UpdateCableinfo", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(new BRIVATRA_Report_Module(), null);
+
+            Assert.Equal(PDVendorInfoFields.CABLE_HW_VERS.DeclaredName(), rows.First().strParamName);
+            Assert.Equal(PDVendorInfoFields.MAX_VBUS_VOLTAGE_VDM_V2.DeclaredName(), rows.Last().strParamName);
+        }
+
         // A battery source offer's Max Power row shows the offer's power: 60 W, not its 20 V maximum voltage.
         [Fact]
         public void PowerCapsBatteryOfferShowsItsMaxPower()
