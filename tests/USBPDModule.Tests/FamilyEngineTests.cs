@@ -418,6 +418,52 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.Pass, result.TestResult);
         }
 
+        /// <summary>Deterministic sink run: each selected sink test the engine runs (here E1 and E3) is counted, so the run takes place.</summary>
+        [Fact]
+        public void DeterministicSinkCountHoldsTheSelectedSinkTests()
+        {
+            var engine = new DeterministicTestEngine(USBPDDeviceType.DRP, m_Comm);
+            List<TestCaseDetails> list = ModuleHelper.TestCaseList;
+            ModuleHelper.TestCaseList = new[] { ComplianceTestEnum.TD_PD_SNK_E1_SinkWaitCapTimer_Deadline, ComplianceTestEnum.TD_PD_SNK_E3_Request_Sent_Timely }
+                .Select(id => new TestCaseDetails(id, id.DeclaredName(), TestGroup.NONE, new SupportedDevice(), "1") { IsSelected = true }).ToList();
+            try
+            {
+                List<ConfigTestSelection> counted;
+                engine.Get_Deterministic_SinkTestcasesCount(out counted);
+                Assert.Equal(new[] { ComplianceTestEnum.TD_PD_SNK_E1_SinkWaitCapTimer_Deadline, ComplianceTestEnum.TD_PD_SNK_E3_Request_Sent_Timely }, counted.Select(c => c.Comp_Pdtestslc).ToArray());
+            }
+            finally { ModuleHelper.TestCaseList = list; }
+        }
+
+        /// <summary>Deterministic VDMD E4: a tester Discover Identity the DUT never acknowledges with GoodCRC fails.</summary>
+        [Fact]
+        public void DeterministicVdmApplicabilityWithoutGoodCrcFails()
+        {
+            var engine = new DeterministicTestEngine(USBPDDeviceType.DRP, m_Comm);
+            List<PDMessage> line = m_Comm.m_StrmSrv.GetCCLineMsg;
+            line.Clear();
+            line.Add(new PDMessage { msgType = MsgType.DISCOVER_IDENTITY, sopType = SOP_TYPE.SOP, IsTesterMsg = true, vdmCmd = VDM_CMD.DISCOVER_IDENTITY, vdmCmdType = VDM_CMD_Type.InitiatorCmd });
+            var result = new PDTestResult(VDM_CMD.DISCOVER_IDENTITY.DeclaredName(), 0);
+            engine.Validate_TD_PD_VDMD_E4_Applicability(result, VDM_CMD_Type.InitiatorCmd, VDM_CMD.DISCOVER_IDENTITY);
+            Assert.Equal(TestResult.FAIL, result.TestResult);
+        }
+
+        /// <summary>The deterministic detach message carries the detach command, not the command the tester built before.</summary>
+        [Fact]
+        public void DeterministicDetachMessageCarriesTheDetachCommand()
+        {
+            var engine = new DeterministicTestEngine(USBPDDeviceType.DRP, m_Comm);
+            BeltaRex.PD_Controller tester = m_Comm.objTester;
+            tester.IsTesterCommEn = false;
+            tester.SetControllerConfiguration(ControllerConfigEnum.Detach);
+            byte[] detach = tester.m_databuffer_PDC;
+            tester.SetControllerConfiguration(ControllerConfigEnum.PC_BLOCK_MODE);
+            tester.IsTesterCommEn = true;
+
+            var message = Call<BeltaRex.FwMsgCfg>(engine, "ConfigureDetach");
+            Assert.Equal(detach, message.MsgHdrPld.ToArray());
+        }
+
         /// <summary>A capture ending on a tester Get_Status still gets the updates after the message scan.</summary>
         [Fact]
         public void DeviceCapsAreCompletedWhenTheCaptureEndsOnATesterGetStatus()

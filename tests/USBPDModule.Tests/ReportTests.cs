@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using AppFrameWork;
 using Brivatra.Report.SignLib.Concrete;
 using Brivatra.Report.SignLib.Context;
@@ -99,6 +101,57 @@ namespace USBPDModule.Tests
             var xml = new System.Xml.XmlDocument();
             xml.Load(Path.Combine(m_Folder, "BRIVATRAReport.xml"));
             Assert.Equal("fail", xml.SelectSingleNode("//testRun/score/@value").Value);
+        }
+
+        // A group's score is fail when any of its tests failed, first or later.
+        [Fact]
+        public void XmlReportGroupScoreFailsWhenAnyTestFailed()
+        {
+            var scores = new List<string>();
+            foreach (var results in new[] { new[] { TestResult.PASS, TestResult.FAIL }, new[] { TestResult.FAIL, TestResult.PASS } })
+            {
+                var report = new C2_XML_Report_Generation();
+                var doc = new System.Xml.XmlDocument();
+                typeof(C2_XML_Report_Generation).GetField("xmlDoc", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(report, doc);
+                typeof(C2_XML_Report_Generation).GetField("xmlsection", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(report, doc.AppendChild(doc.CreateElement("testRun")));
+
+                var section = report.UpdateTestGroup(TestGroup.NONE, results.Select((r, i) => Executed(PDAppMode.Compliance, "TD.PD." + i + " Check", r)).ToList());
+                scores.Add(section.SelectSingleNode("score").InnerText);
+            }
+            Assert.Equal(new[] { TestResult.FAIL.DeclaredName(), TestResult.FAIL.DeclaredName() }, scores);
+        }
+
+        // The Cable section lists the cable fields (CABLE_HW_VERS to MAX_VBUS_VOLTAGE_VDM_V2); the Type-C fields are the Type-C section's.
+        [Fact]
+        public void CableInfoListsTheCableFields()
+        {
+            var rows = (List<PD_ReportDataRowInfo>)typeof(BRIVATRA_Report_Module).GetMethod("UpdateCableinfo", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(new BRIVATRA_Report_Module(), null);
+
+            Assert.Equal(PDVendorInfoFields.CABLE_HW_VERS.DeclaredName(), rows.First().strParamName);
+            Assert.Equal(PDVendorInfoFields.MAX_VBUS_VOLTAGE_VDM_V2.DeclaredName(), rows.Last().strParamName);
+        }
+
+        // A battery source offer's Max Power row shows the offer's power: 60 W, not its 20 V maximum voltage.
+        [Fact]
+        public void PowerCapsBatteryOfferShowsItsMaxPower()
+        {
+            VIFInfo vif = ModuleHelper.VIFInfo_VIF_Port1, caps = ModuleHelper.VIFInfo_GetCaps_Port1;
+            SOURCE_PDO battery = new SOURCE_PDO { Supply_Type = PowerSupplyType.BATTERY };
+            battery.MaxVoltage.SpecValue = 400; battery.MaxVoltage.DecValue = 20;
+            battery.MaxPower.SpecValue = 240; battery.MaxPower.DecValue = 60;
+            ModuleHelper.VIFInfo_VIF_Port1 = new VIFInfo { ListSourcePDO = new List<SOURCE_PDO> { battery } };
+            ModuleHelper.VIFInfo_GetCaps_Port1 = new VIFInfo { ListSourcePDO = new List<SOURCE_PDO> { battery } };
+            try
+            {
+                var rows = (List<PD_ReportDataRowInfo>)typeof(BRIVATRA_Report_Module).GetMethod("UpdatePowerCapSrc", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(new BRIVATRA_Report_Module(), null);
+
+                PD_ReportDataRowInfo maxPower = rows.Single(r => r.strParamName == "Max Power #1");
+                Assert.Equal("0xF0(60W)", maxPower.strParamVIfile);
+                Assert.Equal("0xF0(60W)", maxPower.strParamProdCap);
+            }
+            finally { ModuleHelper.VIFInfo_VIF_Port1 = vif; ModuleHelper.VIFInfo_GetCaps_Port1 = caps; }
         }
     }
 }
