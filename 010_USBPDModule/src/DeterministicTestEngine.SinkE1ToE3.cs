@@ -25,30 +25,30 @@ namespace USB_PDModule
                     if (TestCases[icnt].IsSelected)
                     {
                         bSlct = null;
-                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.TD_PD_SNK_E1_SinkWaitCapTimer_Deadline)
-                            bSlct = new ConfigTestSelection(ComplianceTestEnum.TD_PD_SNK_E1_SinkWaitCapTimer_Deadline, true);
-                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.TD_PD_SNK_E2_SinkWaitCapTimer_Timeout)
-                            bSlct = new ConfigTestSelection(ComplianceTestEnum.TD_PD_SNK_E2_SinkWaitCapTimer_Timeout, true);
+                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E1_SinkWaitCap_Status)
+                            bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E1_SinkWaitCap_Status, true);
+                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E2_SinkWaitCap_Timeout)
+                            bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E2_SinkWaitCap_Timeout, true);
                         if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.TD_PD_SNK_E3_Request_Sent_Timely)
                             bSlct = new ConfigTestSelection(ComplianceTestEnum.TD_PD_SNK_E3_Request_Sent_Timely, true);
-                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.TD_PD_SNK_E4_Request_Fields_Checks)
-                            bSlct = new ConfigTestSelection(ComplianceTestEnum.TD_PD_SNK_E4_Request_Fields_Checks, true);
-                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.TD_PD_SNK_E5_SenderResponseTimer_Deadline_Accept)
-                            bSlct = new ConfigTestSelection(ComplianceTestEnum.TD_PD_SNK_E5_SenderResponseTimer_Deadline_Accept, true);
-                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.TD_PD_SNK_E6_SenderResponseTimer_Timeout_Accept)
-                            bSlct = new ConfigTestSelection(ComplianceTestEnum.TD_PD_SNK_E6_SenderResponseTimer_Timeout_Accept, true);
-                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.TD_PD_SNK_E7_PSTransitionTimer_Deadline)
-                            bSlct = new ConfigTestSelection(ComplianceTestEnum.TD_PD_SNK_E7_PSTransitionTimer_Deadline, true);
-                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.TD_PD_SNK_E8_PSTransitionTimer_Timeout)
-                            bSlct = new ConfigTestSelection(ComplianceTestEnum.TD_PD_SNK_E8_PSTransitionTimer_Timeout, true);
-                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.TD_PD_SNK_E9_GetSinkCap_in_Place_of_Accept)
-                            bSlct = new ConfigTestSelection(ComplianceTestEnum.TD_PD_SNK_E9_GetSinkCap_in_Place_of_Accept, true);
-                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.TD_PD_SNK_E10_GetSinkCap_in_Place_of_PS_RDY)
-                            bSlct = new ConfigTestSelection(ComplianceTestEnum.TD_PD_SNK_E10_GetSinkCap_in_Place_of_PS_RDY, true);
-                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.TD_PD_SNK_E11_PDO_Transition)
-                            bSlct = new ConfigTestSelection(ComplianceTestEnum.TD_PD_SNK_E11_PDO_Transition, true);
-                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.TD_PD_SNK_E12_Compatibility_with_PD3_Source)
-                            bSlct = new ConfigTestSelection(ComplianceTestEnum.TD_PD_SNK_E12_Compatibility_with_PD3_Source, true);
+                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E4_Disable_Valid_Status)
+                            bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E4_Disable_Valid_Status, true);
+                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E5_Accept_Sent_Timeout)
+                            bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E5_Accept_Sent_Timeout, true);
+                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E6_PS_Rdy_Timeout)
+                            bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E6_PS_Rdy_Timeout, true);
+                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E7_Device_Discovery_Complete)
+                            bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E7_Device_Discovery_Complete, true);
+                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E8_Hard_Reset)
+                            bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E8_Hard_Reset, true);
+                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E9_Soft_Reset)
+                            bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E9_Soft_Reset, true);
+                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E10_Vdm_Cmd_10msTimeout)
+                            bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E10_Vdm_Cmd_10msTimeout, true);
+                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E11_Discover_Identity_Response)
+                            bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E11_Discover_Identity_Response, true);
+                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E12_Discover_SVID)
+                            bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E12_Discover_SVID, true);
                         if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E13_Discover_Modes)
                             bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E13_Discover_Modes, true);
                         if (bSlct != null)
