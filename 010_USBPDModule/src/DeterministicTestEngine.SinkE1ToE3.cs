@@ -29,6 +29,8 @@ namespace USB_PDModule
                             bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E1_SinkWaitCap_Status, true);
                         if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E2_SinkWaitCap_Timeout)
                             bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E2_SinkWaitCap_Timeout, true);
+                        if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.TD_PD_SNK_E3_Request_Sent_Timely)
+                            bSlct = new ConfigTestSelection(ComplianceTestEnum.TD_PD_SNK_E3_Request_Sent_Timely, true);
                         if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E4_Disable_Valid_Status)
                             bSlct = new ConfigTestSelection(ComplianceTestEnum.Sink_E4_Disable_Valid_Status, true);
                         if (TestCases[icnt].TestCaseEnum == ComplianceTestEnum.Sink_E5_Accept_Sent_Timeout)
