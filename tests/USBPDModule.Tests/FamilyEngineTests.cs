@@ -134,6 +134,50 @@ namespace USBPDModule.Tests
             finally { m_Comm.m_StrmSrv.GetCCLineMsg.Clear(); }
         }
 
+        /// <summary>Validates a functional case on a capture of FSM transitions, offline (no ADC samples); returns its details.</summary>
+        TestCaseDetails ValidateFunctional(ComplianceTestEnum id, params PDMessage[] capture)
+        {
+            NorveVo.PDmessageDecodeEngine decode = m_Comm.m_StrmSrv.ObjCClinestreamer_PortA.objpdDecode;
+            var line = new NorveVo.PDmessageDecodeEngine(1);
+            m_Comm.m_StrmSrv.ObjCClinestreamer_PortA.objpdDecode = line;
+            m_Comm.m_StrmSrv.ConfigureMessageFilter(new List<MsgCatagory> { MsgCatagory.PDMessage });
+            FWAppObj.FWHost.RTDataManager.IsOfflineVal = true;
+            try
+            {
+                for (int i = 0; i < capture.Length; i++)
+                {
+                    capture[i].m_MsgCategory = MsgCatagory.PDMessage;
+                    capture[i].ActualGlobalIndex = i;
+                    capture[i].dStartTime = 1 + 0.05 * i;
+                }
+                line.m_TotalMessageList.AddRange(capture);
+                TestCaseDetails details;
+                Script(id, "FunctionalHelper", out details).Validate();
+                return details;
+            }
+            finally
+            {
+                FWAppObj.FWHost.RTDataManager.IsOfflineVal = false;
+                m_Comm.m_StrmSrv.ConfigureMessageFilter(null);
+                m_Comm.m_StrmSrv.ObjCClinestreamer_PortA.objpdDecode = decode;
+            }
+        }
+
+        static PDMessage Fsm(MsgType type, MsgTypeSec previous, MsgTypeSec present) =>
+            new PDMessage { msgType = type, fsmState_Previous = previous, fsmState_Present = present };
+
+        static string SecTestDesc(TestCaseDetails details, string step) =>
+            details.TestResultObject.TestList.SelectMany(t => t.SecTestList).First(s => s.TestName.StartsWith(step)).TestDesc;
+
+        /// <summary>Functional TD 4.5.5 with its step-1, step-3 and step-4 transitions captured: the PUT sources VBUS check reads VBUS.</summary>
+        [Fact]
+        public void FunctionalTrySrcVbusCheckReadsVbus()
+        {
+            TestCaseDetails details = ValidateFunctional(ComplianceTestEnum.TD_4_5_5_DRP_Connect_Try_SRC_DRP_Test, Fsm(MsgType.EOP, MsgTypeSec.CC1, MsgTypeSec.CC2),
+                Fsm(MsgType.EOP, MsgTypeSec.CC2, MsgTypeSec.DATA_BIT_00), Fsm(MsgType.EOP, MsgTypeSec.DATA_BIT_00, MsgTypeSec.DATA_BIT_08));
+            Assert.Contains(LSADC_Channel.VBUS.DeclaredName(), SecTestDesc(details, "Step - 2C"));
+        }
+
         /// <summary>IEC group result: the sub-test results folded into the group, a failing sub-test fails it.</summary>
         [Fact]
         public void IecGroupResultFollowsItsSubTests()

@@ -155,12 +155,12 @@ namespace USB_PDModule.FunctionalTestCases
                 SelvaDex.PDMessage endmsg = lstValParam[IndexOfSrcEOP].validatedMsg;
                 SelvaDex.PDMessage desntmsg = lstValParam[IndexOfSntEOP].validatedMsg;
                 double avgDur = desntmsg.dStartTime - endmsg.dStartTime;
-                VoltageParameters snksrcCableAvg = new VoltageParameters(AppFrameWork.LSADC_Channel.CC1, srcShouldSouceVbusTest,
+                VoltageParameters snksrcCableAvg = new VoltageParameters(AppFrameWork.LSADC_Channel.VBUS, srcShouldSouceVbusTest,
                                                          avgDur, 0, PDSpecLimits.vSafe5V_Min, PDSpecLimits.vSafe5V_Max, true);
 
-                // Finds the first tick after the step-3 message at which CC1 reaches vSafe5V
+                // Finds the first tick after the step-3 message at which VBUS reaches vSafe5V
                 // minimum, so the average skips the rise time.
-                long clkStart = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetClockTickForValue((uint)AppFrameWork.LSADC_Channel.CC1, endmsg.dStartTime, avgDur, PDSpecLimits.vSafe5V_Min, true);
+                long clkStart = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetClockTickForValue((uint)AppFrameWork.LSADC_Channel.VBUS, endmsg.dStartTime, avgDur, PDSpecLimits.vSafe5V_Min, true);
                 double srcSnkAvgStartTime = AppFrameWork.FWAppObj.FWHost.RTDataManager.GetTimeForTicks(clkStart);
                 double avgEndTime = desntmsg.dStartTime;
                 // No crossing found: fall back to the step-3 message start and average the whole
