@@ -178,6 +178,15 @@ namespace USBPDModule.Tests
             Assert.Contains(LSADC_Channel.VBUS.DeclaredName(), SecTestDesc(details, "Step - 2C"));
         }
 
+        /// <summary>Functional TD 4.5.3 with its step-15 transition and the bus going off captured: the step-16 bus check reads VBUS.</summary>
+        [Fact]
+        public void FunctionalDrpToSourceBusOffCheckReadsVbus()
+        {
+            TestCaseDetails details = ValidateFunctional(ComplianceTestEnum.TD_4_5_3_DRP_Connect_Source_Test, Fsm(MsgType.EOP, MsgTypeSec.DATA_BIT_09, MsgTypeSec.CC1),
+                Fsm(MsgType.OFF, MsgTypeSec.NOT_APPLICABLE, MsgTypeSec.NOT_APPLICABLE));
+            Assert.Contains(LSADC_Channel.VBUS.DeclaredName(), SecTestDesc(details, "Step - 16B"));
+        }
+
         /// <summary>IEC group result: the sub-test results folded into the group, a failing sub-test fails it.</summary>
         [Fact]
         public void IecGroupResultFollowsItsSubTests()

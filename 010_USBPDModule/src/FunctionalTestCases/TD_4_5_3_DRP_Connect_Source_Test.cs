@@ -183,7 +183,7 @@ namespace USB_PDModule.FunctionalTestCases
             List<VoltageParameters> lstVolParamOff = new List<VoltageParameters>();
             TestCaseHelper.PDSecTest SnkGetPwrOffTest = new TestCaseHelper.PDSecTest("Step - 16B: PUT stops sinking current over vbus", "",
                                                 AppFrameWork.TestResult.NONE);
-            VoltageParameters vbusStopSrc = new VoltageParameters(AppFrameWork.LSADC_Channel.CC1, SnkGetPwrOffTest,
+            VoltageParameters vbusStopSrc = new VoltageParameters(AppFrameWork.LSADC_Channel.VBUS, SnkGetPwrOffTest,
                                                      0, PDSpecLimits.tVBUSOFF_Max / 1000, 0, 0.2);
             lstVolParamOff.Add(vbusStopSrc);
             lstValParam.Add(new ValidationParameters(proParam, lstVolParamOff, false, "Step-16", 14));
