@@ -357,9 +357,9 @@ namespace USB_PDModule
 
 
                                             // Enter Mode may be answered with either ACK or NAK.
-                                            // ACK is tried first; if it does not match, result7 is
-                                            // cleared and a NAK sequence is checked in its place.
-                                            if (objHelper.objHelper.ValidatePDmsg_VDMmsgSeq(result7, m_msgList, enterModeInp, enterModeOp))
+                                            // ACK is tried first into a result of its own; if it
+                                            // does not match, a NAK sequence is checked in result7.
+                                            if (objHelper.objHelper.ValidatePDmsg_VDMmsgSeq(new PDTestResult(), m_msgList, enterModeInp, enterModeOp))
                                             {
                                                 objHelper.objHelper.ValidateResponseTime_VDMmsg(
                                                                                 result7, m_msgList, enterModeInp, enterModeOp, maxTime_ms: 15, minTime_ms: -1);
@@ -378,11 +378,9 @@ namespace USB_PDModule
                                             }
                                             else
                                             {
-                                                // The cleared result7 keeps a failed ACK attempt
-                                                // from counting against a DUT that correctly sent
-                                                // NAK.
-                                                result7.ResetTestResults();
-
+                                                // The failed ACK attempt went to its own result, so
+                                                // it does not count against a DUT that correctly sent
+                                                // NAK, and the earlier SVIDs' results stay in result7.
                                                 enterModeInp = new ValidateMsgSeq(VDM_CMD.Enter_Mode, VDM_CMD_Type.INIT, true,
                                                                                     i, SOP_TYPE.SOP);
 
