@@ -32,14 +32,14 @@ namespace USB_PDModule
                     testObj.UpdateTestDesc("Could not capture the message, Re-run the test.");
                     return;
                 }
-                // Occurrence index 0 never matches in GetPDMsgFromList, so objPDMsg is null here
-                // and the Hard Reset check below is skipped.
-                ValidateMsgSeq val_TestData = new ValidateMsgSeq(MsgType.NOT_SUPPORTED,false,0,SOP_TYPE.NONE);
+                // GetPDMsgFromList counts occurrences from 1, so 1 asks for the first DUT
+                // Not_Supported and, below, the first DUT Hard Reset.
+                ValidateMsgSeq val_TestData = new ValidateMsgSeq(MsgType.NOT_SUPPORTED,false,1,SOP_TYPE.NONE);
                 PDMessage objPDMsg = GetPDMsgFromList(msgList, val_TestData);
                 if (objPDMsg != null)
                 {
                     //Check for Hard Reset Complete
-                    ValidateMsgSeq val_HRComp = new ValidateMsgSeq(MsgType.SOP_HARD_RESET, false, objPDMsg.ActualGlobalIndex, SOP_TYPE.SOP);
+                    ValidateMsgSeq val_HRComp = new ValidateMsgSeq(MsgType.SOP_HARD_RESET, false, 1, SOP_TYPE.SOP);
                     PDMessage objHRComp = GetPDMsgFromList(msgList, val_HRComp);
 
                     if (objHRComp == null)

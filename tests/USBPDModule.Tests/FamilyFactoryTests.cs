@@ -268,6 +268,32 @@ namespace USBPDModule.Tests
             Assert.Single((List<ConfigTestSelection>)args[0]);
         }
 
+        /// <summary>The PD2 BIST test-data check as the PD2 cable and PHY cases call it, on the given CC-line capture.</summary>
+        PDTestResult ValidatePd2BistData(params SelvaDex.MsgType[] capture)
+        {
+            var result = new PDTestResult("BIST", 1);
+            typeof(PD2_CTS_Factory_C2).GetMethod("Validate_BIST_testData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(new PD2_CTS_Factory_C2(m_Comm), new object[] { result, capture.Select(t => new SelvaDex.PDMessage { msgType = t, ActualGlobalIndex = 7 }).ToList(), false });
+            return result;
+        }
+
+        // The DUT sent Not_Supported and no Hard Reset follows: the case fails.
+        [Fact]
+        public void Pd2BistDataCheckFailsWithoutAHardResetAfterNotSupported()
+        {
+            PDTestResult result = ValidatePd2BistData(SelvaDex.MsgType.Not_Supported, SelvaDex.MsgType.GET_CABLE_CAPABILITIES, SelvaDex.MsgType.GoodCRC);
+            Assert.Equal(TestResult.Fail, result.TestResult);
+            Assert.Equal("DUT failed to initiate Source_Cap after HardReset.", result.TestDesc);
+        }
+
+        // The DUT sent Not_Supported, then Hard Reset, and the test data got its GoodCRC: the case passes.
+        [Fact]
+        public void Pd2BistDataCheckPassesWithTheHardResetAfterNotSupported()
+        {
+            PDTestResult result = ValidatePd2BistData(SelvaDex.MsgType.Not_Supported, SelvaDex.MsgType.Hard_Reset, SelvaDex.MsgType.GET_CABLE_CAPABILITIES, SelvaDex.MsgType.GoodCRC);
+            Assert.Equal(TestResult.Pass, result.TestResult);
+        }
+
         // Robustness (VDPWR) case made as its engine makes it: it tests sink DUTs only.
         [Fact]
         public void RobustnessControlMessageCaseIsNotApplicableToASource()
