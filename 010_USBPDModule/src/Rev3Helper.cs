@@ -212,16 +212,14 @@ namespace USB_PDModule
                         }
                     }        
                 }
+                // The checks below only clear bretValue: a check that passes keeps the result of
+                // the data-object count check and of the checks before it.
                 // Port power role
                 if (pdmsg.msgPwrRole != portRl)
                 {
                     objtest.UpdateTestResult(TestResult.Failed);
                     objtest.UpdateTestDesc("Port power role mismatch: Dut port power Role was " + pdmsg.msgPwrRole.DeclaredName() + " but expected " + portRl.DeclaredName(), -1, false);
                     bretValue = false;
-                }
-                else
-                {
-                    bretValue = true;
                 }
                 // Port data role
                 if (pdmsg.msgDataRole != datarole)
@@ -230,20 +228,12 @@ namespace USB_PDModule
                     objtest.UpdateTestDesc("Port Data role mismatch: Dut port data Role was " + pdmsg.msgDataRole.DeclaredName() + " but expected " + datarole.DeclaredName(), -1, false);
                     bretValue = false;
                 }
-                else
-                {
-                    bretValue = true;
-                }
                 // check for validation- Rev2 or Rev3 ...it should be Ver3 for Rev3.
                 if (numofdataobjects.ParamValue != (uint)PDRevEnum.Ver3)
                 {
                     objtest.UpdateTestResult(TestResult.Failed);
                     objtest.UpdateTestDesc(pdmsg.msgType.DeclaredName() + " is not Rev3", -1, false);
                     bretValue = false;
-                }
-                else
-                {
-                    bretValue = true;
                 }
                 // check for validation- Extended header..
                 if (IsExtended)
@@ -254,10 +244,6 @@ namespace USB_PDModule
                         objtest.UpdateTestDesc("DUT failed to set " + pdmsg.msgType.DeclaredName() + " message as Extended message", -1, false);
                         bretValue = false;
                     }
-                    else
-                    {
-                        bretValue = true;
-                    }
 
                 }
                 else
@@ -267,10 +253,6 @@ namespace USB_PDModule
                         objtest.UpdateTestResult(TestResult.Failed);
                         objtest.UpdateTestDesc("DUT sent " + pdmsg.msgType.DeclaredName() + " message as Extended message", -1, false);
                         bretValue = false;
-                    }
-                    else
-                    {
-                        bretValue = true;
                     }
 
                 }
