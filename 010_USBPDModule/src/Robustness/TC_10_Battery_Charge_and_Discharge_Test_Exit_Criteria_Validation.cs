@@ -269,8 +269,6 @@ namespace USB_PDModule.Robustness
                     PDMessage SrcCapMsg = indextoUpdate >= 0 ? objCurrentIterationDetail.msgList[indextoUpdate] : null;
                     if (SrcCapMsg != null && SrcCapMsg.msgType == MsgType.Source_Capabilities)
                     {
-                        ValidateSourCapPDO(SrcCapMsg, isTesterMsg);
-
                         // Update Result
                         valAssertion1.UpdateTestResult(TestResult.Pass);
 
@@ -302,6 +300,9 @@ namespace USB_PDModule.Robustness
                                 {
 
                                     valAssertion1.UpdateTestResult(TestResult.Pass);
+                                    // The PDO check comes after the last Pass of the sequence,
+                                    // so its Error is not overwritten.
+                                    ValidateSourCapPDO(SrcCapMsg, isTesterMsg);
 
                                     // Final
                                     valAssertion1.UpdateTestDesc("PD contract is established and the sequence has been followed as per CTS requirements.");
@@ -559,7 +560,9 @@ namespace USB_PDModule.Robustness
 
                     if (!isValidPDO)
                     {
-                        valAssertion1.UpdateTestResult(TestResult.Error);
+                        // Set directly: the result already holds a Pass, which UpdateTestResult keeps
+                        // against an Error.
+                        valAssertion1.TestResult = TestResult.Error;
                         valAssertion1.UpdateTestDesc($"{OriginType.Tester.DeclaredName()} failed to sent PDO in SPR range.");
                     }
                     else
