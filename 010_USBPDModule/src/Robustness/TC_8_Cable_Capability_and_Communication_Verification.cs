@@ -131,6 +131,7 @@ namespace USB_PDModule.Robustness
                     ObjValHelp.AddTestResult(valTestCaseResult, valAssertion6);
                     ObjValHelp.AddTestResult(valTestCaseResult, valAssertion7);
                     ObjValHelp.AddTestResult(valTestCaseResult, valAssertion8);
+                    ObjValHelp.AddTestResult(valTestCaseResult, valAssertion9);
                 }
 
             }
