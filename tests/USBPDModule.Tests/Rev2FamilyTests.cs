@@ -514,5 +514,30 @@ namespace USBPDModule.Tests
             PDTestResult header = Find(CommonChecks(), "COMMON.CHECK.PD.2#1");
             Assert.DoesNotContain("Refer packet index", header.TestDesc);
         }
+
+        /// <summary>
+        /// A PPS run with the VIF loaded, on the stand-in tester, over a selected test whose enum name names no test class:
+        /// the run reaches the not-found branch and ends the test instead of stopping at the class lookup.
+        /// </summary>
+        [Fact]
+        public void PpsRunEndsATestWhoseNameNamesNoClass()
+        {
+            lock (s_Lock)
+            {
+                var server = new C2Tester.TesterServer(new C2Tester.TesterState(), 0);
+                server.Start();
+                ModuleHelper.InitHWCommunication(BeltaRex.ControllerCommSelect.Ethernet, "127.0.0.1");
+                BeltaRex.BrivatraEthernetLink_C2.m_TesterPort = server.Port;
+                BeltaRex.PD_Controller.EthernetCommunication.InitilizePort();
+                var test = new TestCaseDetails(ComplianceTestEnum.SPT_TEST_6, "SPT_TEST_6", TestGroup.NONE, new SupportedDevice(), "1") { IsSelected = true };
+                ModuleHelper.TestCaseList = new List<TestCaseDetails> { test };
+                bool vif = ModuleHelper.IsVIFLoaded;
+                ModuleHelper.IsVIFLoaded = true;
+                try { new USB_PDModule.SourcePowerTests.PD3_PPS_Factory(PD_TesterCommCfg.GetTesterCommCfgObject(true)).ExecuteComplianceTest(); }
+                finally { ModuleHelper.IsVIFLoaded = vif; }
+
+                Assert.Equal(TestRunningStatus.Completed, test.TestExecutionStatus);
+            }
+        }
     }
 }

@@ -219,7 +219,7 @@ namespace USB_PDModule.SourcePowerTests
 
 
                                 //Get the type to use                                
-                                Type getType = thisAssembly.GetTypes().First(t => t.Name == testObj.TestCaseEnum.DeclaredName());
+                                Type getType = thisAssembly.GetTypes().FirstOrDefault(t => t.Name == testObj.TestCaseEnum.DeclaredName());
 
 
                                 // Add packext type filter                                    
