@@ -337,10 +337,13 @@ namespace USB_PDModule.SourcePowerTests
                 bStatus = false;
                 PD3_PPS_Factory.LogExceptionIntoDebugLogger(exc);
             }
-            // This delay and the load shutdown also run when an exception occurs. They do not run
-            // when the method returns early because of an abort or a missing VIF element.
-            ObjCommonConfi.WaitFor(2500);
-            ObjCommonConfi.objTester.ConfigEload(iEloadInd, 0, false, 0);
+            finally
+            {
+                // This delay and the load shutdown run on every exit, including an exception, a
+                // user abort and a missing VIF element.
+                ObjCommonConfi.WaitFor(2500);
+                ObjCommonConfi.objTester.ConfigEload(iEloadInd, 0, false, 0);
+            }
             return bStatus;
         }
 
