@@ -539,5 +539,50 @@ namespace USBPDModule.Tests
                 Assert.Equal(TestRunningStatus.Completed, test.TestExecutionStatus);
             }
         }
+
+        /// <summary>
+        /// The UUT EPR source capabilities procedure over a capture in which the tester's EPR entry AMS (with the device's
+        /// EPR_Source_Capabilities) and then the device's own EPR_Source_Capabilities come before any EPR_Mode entry: the
+        /// procedure goes on past the entry AMS and marks the later capabilities as sent in SPR mode.
+        /// </summary>
+        [Fact]
+        public void EprSourceCapsBeforeAnyEprModeEntryAreMarkedAsSprMode()
+        {
+            lock (s_Lock)
+            {
+                USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (bool tester in new[] { true, false, false })
+                    decode.m_TotalMessageList.Add(new PDMessage { msgType = tester ? MsgType.EPR_Mode : MsgType.EPR_Source_Capabilities, IsTesterMsg = tester,
+                        sopType = SOP_TYPE.SOP, vdmCmd = VDM_CMD.None, vdmCmdType = VDM_CMD_Type.None, msgTypeSec = MsgTypeSec.None, ActualGlobalIndex = decode.m_TotalMessageList.Count });
+                decode.m_MsgList.AddRange(decode.m_TotalMessageList);
+                config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+                var amsList = new List<AMS_validation.AtomicMessageSequence>();
+                foreach (var (name, tester, msgs) in new[] { (AMS_validation.AMSName.NONE, true, new[] { 0 }),
+                    (AMS_validation.AMSName.EPR_Entry, true, new[] { 0, 1 }), (AMS_validation.AMSName.EPR_Src_Cap, false, new[] { 2 }) })
+                {
+                    var ams = new AMS_validation.AtomicMessageSequence(msgs[0], msgs[0]) { m_AMSName = name };
+                    ams.UpdateAMSIndex(amsList.Count);
+                    ams.UpdateAMSInitiator(tester);
+                    foreach (int m in msgs)
+                    {
+                        var element = new AMS_validation.AMSElement(decode.m_TotalMessageList[m].msgType, decode.m_TotalMessageList[m].IsTesterMsg);
+                        element.UpdatePDMessageIndex(m);
+                        ams.ExpAMS.AddElement(element);
+                    }
+                    amsList.Add(ams);
+                }
+                config.StrmServ.GetAMSList_PortA = amsList;
+                var helper = new PDValidationHelper(config);
+                helper.m_SupportedPDModes_Details.AddElementToDictionary(new PDModeDetails { rev = PD_Spec_Revision.R3_0, GlobalStInd_CfgAsserMsg = 0, FirstAMSInd_CurrentMode = 0 });
+                Type procType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.Common_procedure.COMMON_PROC_PD3_2_UUT_Sent_EPR_Source_Cap_message");
+                var proc = (USB_PDModule.USBPD_Rev2.Common_procedure.CommonProcedure)Activator.CreateInstance(procType, config, helper);
+                proc.InitTestRes();
+                proc.Validate();
+
+                var sprMode = (PD_Error_Element)procType.GetField("IsSPRMode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(proc);
+                Assert.Equal(new[] { 2 }, sprMode.MsgInd.ToArray());
+            }
+        }
     }
 }

@@ -283,7 +283,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                                     // AMS and the start of this AMS ends EPR mode. If
                                                     // none is present, the accept and PS_RDY sequence is
                                                     // validated.
-                                                    if (prevIndex < ams.AmsIndex)
+                                                    if (prevIndex >= 0 && prevIndex < ams.AmsIndex)
                                                     {
                                                         int searchStartIndex = amsList[prevIndex].GlobalSpIndex;
                                                         int searchStopIndex = ams.GlobalStIndex;
@@ -403,7 +403,7 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
                                                         {
                                                             this.EPRSupAsSrc.AddErrorDescription(string.Format("{0} not found", USB_PD_Module_C2_Enums.EPR_Capable_Elem.DeclaredName()));
                                                         }
-                                                        if (prevIndex < ams.AmsIndex)
+                                                        if (prevIndex >= 0 && prevIndex < ams.AmsIndex)
                                                         {
                                                             int searchStartIndex = amsList[prevIndex].GlobalSpIndex;
                                                             int searchStopIndex = ams.GlobalStIndex;
