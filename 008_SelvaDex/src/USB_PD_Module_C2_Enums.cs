@@ -2707,7 +2707,7 @@ namespace SelvaDex
         USBCommCapableAsUsbHost = 1149,
         USBPDDeviceType_Path = 1150,
         USBPD_PORT = 1422,
-        USBPD_PORT_TYPE = 1151,
+        USBPD_PORT_TYPE = PD_Port_Type,
         USBPD_REV2_X_ACCEPTS_PR_SWAP_AS_SNK = 1152,
         USBPD_REV2_X_PD_PORT_TYPE = 1153,
         USBPD_SpecRevSupport = 1154,

@@ -584,5 +584,47 @@ namespace USBPDModule.Tests
                 Assert.Equal(new[] { 2 }, sprMode.MsgInd.ToArray());
             }
         }
+
+        /// <summary>
+        /// The UUT Get_Sink_Cap procedure's port type check, given the device's Get_Sink_Cap AMS and the port type as the
+        /// procedure reads it from the loaded VIF: a consumer-only device (PD_Port_Type 0) is flagged, a DRP (4) is not.
+        /// </summary>
+        [Fact]
+        public void GetSinkCapFromAConsumerOnlyDeviceFailsThePortTypeCheck()
+        {
+            lock (s_Lock)
+            {
+                USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+                var ams = new AMS_validation.AtomicMessageSequence(0, 0) { m_AMSName = AMS_validation.AMSName.Get_Sink_Cap };
+                ams.UpdateAMSInitiator(false);
+                var getSinkCap = new AMS_validation.AMSElement(MsgType.Get_Sink_Cap, false);
+                getSinkCap.UpdatePDMessageIndex(3);
+                ams.ExpAMS.AddElement(getSinkCap);
+                var amsList = new List<AMS_validation.AtomicMessageSequence> { ams };
+                Type procType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.Common_procedure.COMMON_PROC_PD_3_UUT_Sent_Get_Sink_Cap");
+                const System.Reflection.BindingFlags priv = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                VIFInfoModelNew vif = ModuleHelper.GetVIFNewModel_P1;
+                var flagged = new List<int[]>();
+                try
+                {
+                    foreach (string portType in new[] { "0", "4" })
+                    {
+                        var component = new VIFComponentModel();
+                        component.AddStaticPortElements(new VIFElementType { Enum = USB_PD_Module_C2_Enums.PD_Port_Type, SpecValue = portType, DecodedValue = portType });
+                        ModuleHelper.GetVIFNewModel_P1 = new VIFInfoModelNew();
+                        ModuleHelper.GetVIFNewModel_P1.VifComponents.Add(component);
+                        var proc = (USB_PDModule.USBPD_Rev2.Common_procedure.CommonProcedure)Activator.CreateInstance(procType, config, new PDValidationHelper(config));
+                        proc.InitTestRes();
+                        USBPDDeviceType? devType = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.USBPD_PORT_TYPE);
+                        procType.GetMethod("Step1Validation", priv).Invoke(proc, new object[] { devType, amsList, 0, ams, 0, new PDModeDetails() });
+                        flagged.Add(((PD_Error_Element)procType.GetField("PDPortTypeValidation", priv).GetValue(proc)).MsgInd.ToArray());
+                    }
+                }
+                finally { ModuleHelper.GetVIFNewModel_P1 = vif; }
+
+                Assert.Equal(new[] { 3 }, flagged[0]);
+                Assert.Empty(flagged[1]);
+            }
+        }
     }
 }

@@ -396,10 +396,10 @@ namespace USB_PDModule.USBPD_Rev2.Common_procedure
 
 
                 //PD port type validation
-                if (devType == USBPDDeviceType.DRP)
+                if (devType == USBPDDeviceType.Consumer_Only)
                 {
-                    // Under this check a Get_Sink_Cap from a DRP port counts as a failure; each
-                    // such request's packet index is recorded.
+                    // Under this check a Get_Sink_Cap from a consumer-only port counts as a
+                    // failure; each such request's packet index is recorded.
                     this.PDPortTypeValidation.AddMessageInd(Get_SNK_CapAMS_DUT.ExpAMS.AmsElement[0].ObtainedPDMsgIndex);
 
                 }
