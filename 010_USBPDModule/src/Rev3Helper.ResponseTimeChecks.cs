@@ -69,13 +69,13 @@ namespace USB_PDModule
                     {
                         double responseTime = 0;
                         // On C2 hardware the interval is a sample count times the stop message's
-                        // sample interval. Other hardware uses the stored timestamps, here
-                        // stop-to-stop. The result is in seconds, which is why the limits are
-                        // divided by 1000.
+                        // sample interval. Other hardware uses the stored timestamps, from the
+                        // end of the start message to the beginning of the stop message. The result
+                        // is in seconds, which is why the limits are divided by 1000.
                         if (PD_Controller.HWVer == HardwareSelect.C2)
                             responseTime = (stopMsg.dStartIndex - startMsg.dStopIndex) * stopMsg.dSampleInt;
                         else
-                            responseTime = stopMsg.dStopTime - startMsg.dStopTime;
+                            responseTime = stopMsg.dStartTime - startMsg.dStopTime;
                         bool isFail = false;
                         // A limit passed as -1 skips that bound. For example, maxTime_ms 15 and
                         // minTime_ms -1 fail only when the response is over 0.015 s.

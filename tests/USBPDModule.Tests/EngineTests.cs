@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using AppFrameWork;
+using SelvaDex;
 using TestCaseHelper;
 using USB_PDModule;
 using Xunit;
@@ -134,6 +135,23 @@ namespace USBPDModule.Tests
 
             var traces = new List<USB_PDModule.Debug.XMLTraceData> { new USB_PDModule.Debug.XMLTraceData(trace), new USB_PDModule.Debug.XMLTraceData(trace) };
             Assert.Empty(new USB_PDModule.Debug.XMLHelper().GetCaptureTestCaseDetailsFromCapture(traces));
+        }
+
+        [Fact]
+        public void DebugResponseTimeOnOtherHardwareEndsAtTheStartOfTheReply()
+        {
+            // DR_Swap ending at 1 ms, Soft_Reset sent 15.5 ms later: within the 16.1 ms limit
+            PDMessage At(MsgType type, double start, double stop) => new PDMessage { msgType = type, sopType = SOP_TYPE.SOP, dStartTime = start, dStopTime = stop };
+            var msgs = new List<PDMessage> { At(MsgType.DR_Swap, 0, 0.001), At(MsgType.Soft_Reset, 0.0165, 0.0175) };
+            var result = new PDTestResult("DR_Swap to Soft_Reset", 1);
+            BeltaRex.HardwareSelect hardware = BeltaRex.PD_Controller.HWVer;
+            BeltaRex.PD_Controller.HWVer = BeltaRex.HardwareSelect.FPGA;
+            try
+            {
+                new Rev3Helper().ValidateResponseTime_Msgpck_PD3_Debug(result, msgs, new ValidateMsgSeq(MsgType.DR_Swap, false), new ValidateMsgSeq(MsgType.Soft_Reset, false), 16.1, -1);
+            }
+            finally { BeltaRex.PD_Controller.HWVer = hardware; }
+            Assert.Equal(TestResult.PASS, result.TestResult);
         }
     }
 }
