@@ -153,5 +153,27 @@ namespace USBPDModule.Tests
             finally { BeltaRex.PD_Controller.HWVer = hardware; }
             Assert.Equal(TestResult.PASS, result.TestResult);
         }
+
+        [Fact]
+        public void Qc3PlusIncorrectPulseStepEightIsIncompleteWhenTheTesterWaitsTooLong()
+        {
+            // the tester's D- pulse train starts 300 ms after its D+ train, not about 100 ms
+            PDMessage Qc(Datachannelmsg line, ChanelOpermsg op, double start, double stop) => new PDMessage
+            { msgType = MsgType.QC_Msg, msgTypeSec = MsgTypeSec.DP_DN_2_0, dStartTime = start, dStopTime = stop, QCField = { D_plusor_minus = line, Channel_oper = op } };
+            PD_TesterCommCfg comm = PD_TesterCommCfg.GetTesterCommCfgObject();
+            List<PDMessage> events = comm.m_StrmSrv.GetAssertionMsgs;
+            events.Clear();
+            events.AddRange(new[] { Qc(Datachannelmsg.D_Plus, ChanelOpermsg.Float, 0.1, 0.11), Qc(Datachannelmsg.D_Minus, ChanelOpermsg.Float, 0.1, 0.11),
+                Qc(Datachannelmsg.D_Plus, ChanelOpermsg.Apply_0V6, 0.2, 0.21), Qc(Datachannelmsg.D_Minus, ChanelOpermsg.Apply_3V3, 0.3, 0.31),
+                Qc(Datachannelmsg.D_Plus, ChanelOpermsg.Pulse_Start, 0.5, 0.51), Qc(Datachannelmsg.D_Plus, ChanelOpermsg.Pulse_Stop, 0.59, 0.6),
+                Qc(Datachannelmsg.D_Minus, ChanelOpermsg.Pulse_Start, 0.9, 0.91) });
+            const string name = "QC3Plus_TD_8_Incorrect_pulse_during_Testing_TACAP_TA_Test";
+            var details = new TestCaseDetails(ComplianceTestEnum.OTHERS, name, TestGroup.NONE, new SupportedDevice(), name);
+            var script = (TestCase)System.Activator.CreateInstance(typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == name), details, comm);
+            FWAppObj.FWHost.RTDataManager.IsOfflineVal = true;   // a capture without ADC samples
+            try { script.Validate(); }
+            finally { FWAppObj.FWHost.RTDataManager.IsOfflineVal = false; events.Clear(); }
+            Assert.Equal(TestResult.INCOMPLETE, details.TestResultObject.TestList.First(t => t.TestName.StartsWith("Step8")).TestResult);
+        }
     }
 }

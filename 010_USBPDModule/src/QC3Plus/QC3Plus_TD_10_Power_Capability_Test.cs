@@ -185,7 +185,7 @@ namespace USB_PDModule.QC3Plus
                                     {
                                         s8_Step.MapPacketDetails(stopTime, dm_ptr.dStartTime);
                                         var diff = Math.Abs(stopTime - dm_ptr.dStartTime);
-                                        if (diff < 95E-3 && diff > 97E-3)
+                                        if (diff < 95E-3 || diff > 97E-3)
                                         {
                                             s8_Step.UpdateTestDesc("Tester failed to waitFor 100ms");
                                             s8_Step.UpdateTestResult(TestResult.Incomplete);

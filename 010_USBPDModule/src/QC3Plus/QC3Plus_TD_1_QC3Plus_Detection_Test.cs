@@ -197,7 +197,7 @@ namespace USB_PDModule.QC3Plus
                                         // the D- train. Abs keeps the value positive whichever
                                         // order the timestamps come in.
                                         double waitTime = Math.Abs(DPlusPulseTrainD3_End.dStopTime - DMinusPulseTrainD2.dStartTime);
-                                        if (waitTime < 0.095 && waitTime > 0.097)
+                                        if (waitTime < 0.095 || waitTime > 0.097)
                                         {
                                             TestResult8.UpdateTestDesc("Tester failed to waitFor 100ms");
                                             TestResult8.UpdateTestResult(TestResult.Incomplete);

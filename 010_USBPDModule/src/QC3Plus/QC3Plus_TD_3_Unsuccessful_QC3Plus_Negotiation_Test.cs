@@ -176,7 +176,7 @@ namespace USB_PDModule.QC3Plus
                                         // check the diff
                                         double dPulseDiffTime1 = Math.Abs(dpstopmsg.dStopTime - dmstartmsg.dStartTime);
 
-                                        if ((dPulseDiffTime1 < 0.095) && (dPulseDiffTime1 > 0.097))
+                                        if ((dPulseDiffTime1 < 0.095) || (dPulseDiffTime1 > 0.097))
                                         {
                                             objStep8.UpdateTestDesc($"Tester failed to waitFor 100ms", -1, false);
                                             objStep8.UpdateTestResult(TestResult.Incomplete);

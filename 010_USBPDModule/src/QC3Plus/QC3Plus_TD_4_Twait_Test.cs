@@ -168,7 +168,7 @@ namespace USB_PDModule.QC3Plus
                                         // Math.Abs keeps the gap positive whichever message starts
                                         // first.
                                         double _DMAndDPTimeDiffsent = Math.Abs(_600MVDM.dStopTime - _3P3VModeEntryDP.dStartTime);
-                                        if (_DMAndDPTimeDiffsent < 0.095 && _DMAndDPTimeDiffsent > 0.097)
+                                        if (_DMAndDPTimeDiffsent < 0.095 || _DMAndDPTimeDiffsent > 0.097)
                                         {
                                             TDTestResult8.UpdateTestDesc("Tester failed to waitFor 100ms");  
                                             TDTestResult8.UpdateTestResult(TestResult.Incomplete);

@@ -188,7 +188,7 @@ namespace USB_PDModule.QC3Plus
                                         // the two messages comes first in time.
                                         double _timespand = Math.Abs(msg_qc3pulse_pupdown.dStopTime - msg_dminis_pulse.dStartTime);
 
-                                        if (_timespand < 0.095 && _timespand > 0.097)
+                                        if (_timespand < 0.095 || _timespand > 0.097)
                                         {
                                             Step8.UpdateTestDesc("Tester failed to waitFor 100ms");
                                             Step8.UpdateTestResult(TestResult.INCOMPLETE);

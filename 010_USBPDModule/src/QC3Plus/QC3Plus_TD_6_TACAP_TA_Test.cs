@@ -183,7 +183,7 @@ namespace USB_PDModule.QC3Plus
                                         // between the end of D+ NoUse and the start of D- UseHiZ.
                                         double useMsgdelay = Math.Abs(dplusnouse.dStopTime - dminususeMsg.dStartTime);
 
-                                        if (useMsgdelay < 0.095 && useMsgdelay > 0.097)
+                                        if (useMsgdelay < 0.095 || useMsgdelay > 0.097)
                                         {
                                             objStep8.UpdateTestDesc("Tester failed to waitFor 100ms");
                                             objStep8.UpdateTestResult(TestResult.Incomplete);

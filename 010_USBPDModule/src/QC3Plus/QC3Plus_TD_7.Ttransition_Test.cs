@@ -231,7 +231,7 @@ namespace USB_PDModule.QC3Plus
                                         // that message order does not matter. The log text refers
                                         // to a 100 ms wait.
                                         double timedif_for_step8 = Math.Abs(objPDMessage3.dStopTime - objPDMessage4.dStartTime);
-                                        if (timedif_for_step8 < 0.095 && timedif_for_step8 > 0.097)
+                                        if (timedif_for_step8 < 0.095 || timedif_for_step8 > 0.097)
                                         {
                                             objPDTestResultStep8.UpdateTestDesc("Tester failed to waitFor 100ms", -1, false);
                                             objPDTestResultStep8.UpdateTestResult(TestResult.INCOMPLETE);

@@ -210,7 +210,7 @@ namespace USB_PDModule.QC3Plus
                                         // order of the two events does not change the sign of the
                                         // gap.
                                         double dTdnopddiff = Math.Abs(endpulosdplus_firstpulse.dStopTime - sttotd_plus_to_endtd.dStartTime);
-                                        if ((dTdnopddiff < 0.095 && dTdnopddiff > 0.097))
+                                        if ((dTdnopddiff < 0.095 || dTdnopddiff > 0.097))
                                         {
                                             verify_Tdonotpd.UpdateTestDesc("Tester failed to waitFor 100ms", -1, false);
                                             verify_Tdonotpd.UpdateTestResult(TestResult.INCOMPLETE);

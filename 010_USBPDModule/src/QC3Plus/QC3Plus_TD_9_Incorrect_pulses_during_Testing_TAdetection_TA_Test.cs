@@ -206,9 +206,9 @@ namespace USB_PDModule.QC3Plus
                                     {
                                         objTestResult8.MapPacketDetails(FlotDpPulsesMsg.dStopTime, Step9DppulsesMsg.dStartTime);
                                         double dtimestap = Math.Abs(FlotDpPulsesMsg.dStopTime - Step9DppulsesMsg.dStartTime);
-                                        // No value can be both below 0.095 and above 0.097, so
-                                        // this branch never runs and Step 8 is always PASS.
-                                        if ((dtimestap < 0.095) && (dtimestap > 0.097))
+                                        // A gap outside 95 ms to 97 ms leaves Step 8 INCOMPLETE:
+                                        // the tester did not wait as it should.
+                                        if ((dtimestap < 0.095) || (dtimestap > 0.097))
                                         {
                                             objTestResult8.UpdateTestDesc("Tester failed to waitFor 100ms", -1, false);
                                             objTestResult8.UpdateTestResult(TestResult.NA);
