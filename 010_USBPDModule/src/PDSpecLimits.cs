@@ -96,7 +96,7 @@ namespace USB_PDModule
         public static uint uiTVConnOFF_min_sec = 0; // Sec
         public static double uiTVConnOFF_max_sec = 0.035; // Sec
         public static uint uiTVBusOFF_min_sec = 0; // Sec
-        public static uint uiTVBusOFF_max_sec = 650; // Sec
+        public static double uiTVBusOFF_max_sec = 0.65; // Sec
         public static uint tCCDebounce_Min_ms = 100; // ms
         public static uint uiTDrpTry_min_ms = 75; // ms
         public static uint tPSSourceOn_SPR_Min = 390; // ms
