@@ -141,7 +141,7 @@ namespace USB_PDModule.QCTestCases
                                         objRetStats = PpsHelper.GetRequestPacketSequence(piTestSelcetion[j].PsIndex + 1, idblCurrent, 0, out objReqCapure, out objReqAcptCapure, out objPsRDYCapture, 0, iPrevCCMsgsCount, 1);
                                         if (objRetStats.Status)
                                         {
-                                            // Both load changes happen before either is evaluated.
+                                            // Release is evaluated before the attack is applied.
                                             // Separate assertion snapshots keep the release and
                                             // attack messages apart.
                                             int iPrevAssMsgsCount = ObjCommonConfi.m_StrmSrv.GetAssertionMsgs.Count;
@@ -149,6 +149,9 @@ namespace USB_PDModule.QCTestCases
                                             // measurement period after transition
                                             ObjCommonConfi.WaitFor(500);
                                             ObjCommonConfi.WaitFor(500); //extra time give it time to settle 
+                                            // The release check gets an extra true argument, which
+                                            // the fixed-profile test does not pass.
+                                            m_qC4_IOP_Helper.Voltage_Attack_Release_Test(iResFound, 0, dVoltage, objTestResult, QC4_IOPAttackRelease.Release, iPrevAssMsgsCount, true);
                                             int iPrevAssMsgsCount1 = ObjCommonConfi.m_StrmSrv.GetAssertionMsgs.Count;
                                             int iResNew = ObjCommonConfi.objTester.ConfigEload(1, dblCurrentValToBeSet);
                                             // measurement period after transition
@@ -156,9 +159,6 @@ namespace USB_PDModule.QCTestCases
                                             ObjCommonConfi.WaitFor(500); //extra time give it time to settle 
                                             
                                             
-                                            // The release check gets an extra true argument, which
-                                            // the fixed-profile test does not pass.
-                                            m_qC4_IOP_Helper.Voltage_Attack_Release_Test(iResFound, 0, dVoltage, objTestResult, QC4_IOPAttackRelease.Release, iPrevAssMsgsCount, true);
                                             m_qC4_IOP_Helper.Voltage_Attack_Release_Test(iResNew, dblCurrentValToBeSet, dVoltage, objTestResult, QC4_IOPAttackRelease.Attack, iPrevAssMsgsCount1);
                                             objPPSPDOResult.AddTest(objTestResult);                                        
                                         }
