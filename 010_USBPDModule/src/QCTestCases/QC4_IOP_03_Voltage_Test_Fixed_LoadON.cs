@@ -98,7 +98,8 @@ namespace USB_PDModule.QCTestCases
                                 ObjCommonConfi.WaitFor(150);
                                 PpsHelper.Read_All_Packets_Dynamic_Delay();
                                 // The assertion message count is read after the contract settles
-                                // and before the load is applied.
+                                // and before the load is applied, so the load message is found
+                                // after it.
                                 int lastAmsg = ObjCommonConfi.m_StrmSrv.GetAssertionMsgs.Count;
 
                                 // At 8 V or lower with more than 3 A, the load is raised in two
@@ -110,8 +111,7 @@ namespace USB_PDModule.QCTestCases
                                     ObjCommonConfi.WaitFor(500);
                                 }
                                 // The load is applied after the contract is settled; the bus
-                                // voltage is still averaged from 150 ms after the stable message,
-                                // which comes before the load was switched on.
+                                // voltage is averaged from 150 ms after the load message.
                                 int retval = ObjCommonConfi.objTester.ConfigEload(1, eloadLoad, true);
 
                                 ObjCommonConfi.WaitFor(1000);
@@ -124,12 +124,13 @@ namespace USB_PDModule.QCTestCases
                                 PDMessage objStableMsg = null;
 
                                 TestCaseHelper.ReturnStatus retStatus_ReqMsg = PpsHelper.GetRequestPacketSequence(objPDO_List[i].PsIndex + 1, objLoad, 0, out objReqSent, out objAccepted, out objStableMsg, 0, lastgoodCcmsg);
+                                PDMessage objLoadMsg = m_qC4_IOP_Helper.GetEloadPacket_WorkAround(retval, eloadLoad, lastAmsg);
 
-                                // When the request sequence is not found, the result is set
-                                // Incomplete with a description.
-                                if (retStatus_ReqMsg.Status)
+                                // When the request sequence or the load message is not found, the
+                                // result is set Incomplete with a description.
+                                if (retStatus_ReqMsg.Status && objLoadMsg != null)
                                 {                                    
-                                    double voltMeasured = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)DataNameEnum.VBus, (objStableMsg.dStartTime + 0.150), 0.300);
+                                    double voltMeasured = FWAppObj.FWHost.RTDataManager.GetAverageValue((int)DataNameEnum.VBus, (objLoadMsg.dStartTime + 0.150), 0.300);
                                     double varMin = 0;
                                     double varMax = 0;
 
@@ -151,7 +152,7 @@ namespace USB_PDModule.QCTestCases
                                 else
                                 {
                                     objPDResult.UpdateTestResult(TestResult.Incomplete);
-                                    objPDResult.UpdateTestDesc("Request, Accept and PS_RDY message sequence was not found for PDO#" + (i + 1), -1, false);
+                                    objPDResult.UpdateTestDesc("Request, Accept and PS_RDY message sequence or the load message was not found for PDO#" + (i + 1), -1, false);
                                 }
 
                                 #endregion
