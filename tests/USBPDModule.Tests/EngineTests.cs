@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using AppFrameWork;
+using SelvaDex;
 using TestCaseHelper;
 using USB_PDModule;
 using Xunit;
@@ -134,6 +135,45 @@ namespace USBPDModule.Tests
 
             var traces = new List<USB_PDModule.Debug.XMLTraceData> { new USB_PDModule.Debug.XMLTraceData(trace), new USB_PDModule.Debug.XMLTraceData(trace) };
             Assert.Empty(new USB_PDModule.Debug.XMLHelper().GetCaptureTestCaseDetailsFromCapture(traces));
+        }
+
+        [Fact]
+        public void DebugResponseTimeOnOtherHardwareEndsAtTheStartOfTheReply()
+        {
+            // DR_Swap ending at 1 ms, Soft_Reset sent 15.5 ms later: within the 16.1 ms limit
+            PDMessage At(MsgType type, double start, double stop) => new PDMessage { msgType = type, sopType = SOP_TYPE.SOP, dStartTime = start, dStopTime = stop };
+            var msgs = new List<PDMessage> { At(MsgType.DR_Swap, 0, 0.001), At(MsgType.Soft_Reset, 0.0165, 0.0175) };
+            var result = new PDTestResult("DR_Swap to Soft_Reset", 1);
+            BeltaRex.HardwareSelect hardware = BeltaRex.PD_Controller.HWVer;
+            BeltaRex.PD_Controller.HWVer = BeltaRex.HardwareSelect.FPGA;
+            try
+            {
+                new Rev3Helper().ValidateResponseTime_Msgpck_PD3_Debug(result, msgs, new ValidateMsgSeq(MsgType.DR_Swap, false), new ValidateMsgSeq(MsgType.Soft_Reset, false), 16.1, -1);
+            }
+            finally { BeltaRex.PD_Controller.HWVer = hardware; }
+            Assert.Equal(TestResult.PASS, result.TestResult);
+        }
+
+        [Fact]
+        public void Qc3PlusIncorrectPulseStepEightIsIncompleteWhenTheTesterWaitsTooLong()
+        {
+            // the tester's D- pulse train starts 300 ms after its D+ train, not about 100 ms
+            PDMessage Qc(Datachannelmsg line, ChanelOpermsg op, double start, double stop) => new PDMessage
+            { msgType = MsgType.QC_Msg, msgTypeSec = MsgTypeSec.DP_DN_2_0, dStartTime = start, dStopTime = stop, QCField = { D_plusor_minus = line, Channel_oper = op } };
+            PD_TesterCommCfg comm = PD_TesterCommCfg.GetTesterCommCfgObject();
+            List<PDMessage> events = comm.m_StrmSrv.GetAssertionMsgs;
+            events.Clear();
+            events.AddRange(new[] { Qc(Datachannelmsg.D_Plus, ChanelOpermsg.Float, 0.1, 0.11), Qc(Datachannelmsg.D_Minus, ChanelOpermsg.Float, 0.1, 0.11),
+                Qc(Datachannelmsg.D_Plus, ChanelOpermsg.Apply_0V6, 0.2, 0.21), Qc(Datachannelmsg.D_Minus, ChanelOpermsg.Apply_3V3, 0.3, 0.31),
+                Qc(Datachannelmsg.D_Plus, ChanelOpermsg.Pulse_Start, 0.5, 0.51), Qc(Datachannelmsg.D_Plus, ChanelOpermsg.Pulse_Stop, 0.59, 0.6),
+                Qc(Datachannelmsg.D_Minus, ChanelOpermsg.Pulse_Start, 0.9, 0.91) });
+            const string name = "QC3Plus_TD_8_Incorrect_pulse_during_Testing_TACAP_TA_Test";
+            var details = new TestCaseDetails(ComplianceTestEnum.OTHERS, name, TestGroup.NONE, new SupportedDevice(), name);
+            var script = (TestCase)System.Activator.CreateInstance(typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == name), details, comm);
+            FWAppObj.FWHost.RTDataManager.IsOfflineVal = true;   // a capture without ADC samples
+            try { script.Validate(); }
+            finally { FWAppObj.FWHost.RTDataManager.IsOfflineVal = false; events.Clear(); }
+            Assert.Equal(TestResult.INCOMPLETE, details.TestResultObject.TestList.First(t => t.TestName.StartsWith("Step8")).TestResult);
         }
     }
 }

@@ -514,5 +514,117 @@ namespace USBPDModule.Tests
             PDTestResult header = Find(CommonChecks(), "COMMON.CHECK.PD.2#1");
             Assert.DoesNotContain("Refer packet index", header.TestDesc);
         }
+
+        /// <summary>
+        /// A PPS run with the VIF loaded, on the stand-in tester, over a selected test whose enum name names no test class:
+        /// the run reaches the not-found branch and ends the test instead of stopping at the class lookup.
+        /// </summary>
+        [Fact]
+        public void PpsRunEndsATestWhoseNameNamesNoClass()
+        {
+            lock (s_Lock)
+            {
+                var server = new C2Tester.TesterServer(new C2Tester.TesterState(), 0);
+                server.Start();
+                ModuleHelper.InitHWCommunication(BeltaRex.ControllerCommSelect.Ethernet, "127.0.0.1");
+                BeltaRex.BrivatraEthernetLink_C2.m_TesterPort = server.Port;
+                BeltaRex.PD_Controller.EthernetCommunication.InitilizePort();
+                var test = new TestCaseDetails(ComplianceTestEnum.SPT_TEST_6, "SPT_TEST_6", TestGroup.NONE, new SupportedDevice(), "1") { IsSelected = true };
+                ModuleHelper.TestCaseList = new List<TestCaseDetails> { test };
+                bool vif = ModuleHelper.IsVIFLoaded;
+                ModuleHelper.IsVIFLoaded = true;
+                try { new USB_PDModule.SourcePowerTests.PD3_PPS_Factory(PD_TesterCommCfg.GetTesterCommCfgObject(true)).ExecuteComplianceTest(); }
+                finally { ModuleHelper.IsVIFLoaded = vif; }
+
+                Assert.Equal(TestRunningStatus.Completed, test.TestExecutionStatus);
+            }
+        }
+
+        /// <summary>
+        /// The UUT EPR source capabilities procedure over a capture in which the tester's EPR entry AMS (with the device's
+        /// EPR_Source_Capabilities) and then the device's own EPR_Source_Capabilities come before any EPR_Mode entry: the
+        /// procedure goes on past the entry AMS and marks the later capabilities as sent in SPR mode.
+        /// </summary>
+        [Fact]
+        public void EprSourceCapsBeforeAnyEprModeEntryAreMarkedAsSprMode()
+        {
+            lock (s_Lock)
+            {
+                USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (bool tester in new[] { true, false, false })
+                    decode.m_TotalMessageList.Add(new PDMessage { msgType = tester ? MsgType.EPR_Mode : MsgType.EPR_Source_Capabilities, IsTesterMsg = tester,
+                        sopType = SOP_TYPE.SOP, vdmCmd = VDM_CMD.None, vdmCmdType = VDM_CMD_Type.None, msgTypeSec = MsgTypeSec.None, ActualGlobalIndex = decode.m_TotalMessageList.Count });
+                decode.m_MsgList.AddRange(decode.m_TotalMessageList);
+                config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+                var amsList = new List<AMS_validation.AtomicMessageSequence>();
+                foreach (var (name, tester, msgs) in new[] { (AMS_validation.AMSName.NONE, true, new[] { 0 }),
+                    (AMS_validation.AMSName.EPR_Entry, true, new[] { 0, 1 }), (AMS_validation.AMSName.EPR_Src_Cap, false, new[] { 2 }) })
+                {
+                    var ams = new AMS_validation.AtomicMessageSequence(msgs[0], msgs[0]) { m_AMSName = name };
+                    ams.UpdateAMSIndex(amsList.Count);
+                    ams.UpdateAMSInitiator(tester);
+                    foreach (int m in msgs)
+                    {
+                        var element = new AMS_validation.AMSElement(decode.m_TotalMessageList[m].msgType, decode.m_TotalMessageList[m].IsTesterMsg);
+                        element.UpdatePDMessageIndex(m);
+                        ams.ExpAMS.AddElement(element);
+                    }
+                    amsList.Add(ams);
+                }
+                config.StrmServ.GetAMSList_PortA = amsList;
+                var helper = new PDValidationHelper(config);
+                helper.m_SupportedPDModes_Details.AddElementToDictionary(new PDModeDetails { rev = PD_Spec_Revision.R3_0, GlobalStInd_CfgAsserMsg = 0, FirstAMSInd_CurrentMode = 0 });
+                Type procType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.Common_procedure.COMMON_PROC_PD3_2_UUT_Sent_EPR_Source_Cap_message");
+                var proc = (USB_PDModule.USBPD_Rev2.Common_procedure.CommonProcedure)Activator.CreateInstance(procType, config, helper);
+                proc.InitTestRes();
+                proc.Validate();
+
+                var sprMode = (PD_Error_Element)procType.GetField("IsSPRMode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(proc);
+                Assert.Equal(new[] { 2 }, sprMode.MsgInd.ToArray());
+            }
+        }
+
+        /// <summary>
+        /// The UUT Get_Sink_Cap procedure's port type check, given the device's Get_Sink_Cap AMS and the port type as the
+        /// procedure reads it from the loaded VIF: a consumer-only device (PD_Port_Type 0) is flagged, a DRP (4) is not.
+        /// </summary>
+        [Fact]
+        public void GetSinkCapFromAConsumerOnlyDeviceFailsThePortTypeCheck()
+        {
+            lock (s_Lock)
+            {
+                USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+                var ams = new AMS_validation.AtomicMessageSequence(0, 0) { m_AMSName = AMS_validation.AMSName.Get_Sink_Cap };
+                ams.UpdateAMSInitiator(false);
+                var getSinkCap = new AMS_validation.AMSElement(MsgType.Get_Sink_Cap, false);
+                getSinkCap.UpdatePDMessageIndex(3);
+                ams.ExpAMS.AddElement(getSinkCap);
+                var amsList = new List<AMS_validation.AtomicMessageSequence> { ams };
+                Type procType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.Common_procedure.COMMON_PROC_PD_3_UUT_Sent_Get_Sink_Cap");
+                const System.Reflection.BindingFlags priv = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                VIFInfoModelNew vif = ModuleHelper.GetVIFNewModel_P1;
+                var flagged = new List<int[]>();
+                try
+                {
+                    foreach (string portType in new[] { "0", "4" })
+                    {
+                        var component = new VIFComponentModel();
+                        component.AddStaticPortElements(new VIFElementType { Enum = USB_PD_Module_C2_Enums.PD_Port_Type, SpecValue = portType, DecodedValue = portType });
+                        ModuleHelper.GetVIFNewModel_P1 = new VIFInfoModelNew();
+                        ModuleHelper.GetVIFNewModel_P1.VifComponents.Add(component);
+                        var proc = (USB_PDModule.USBPD_Rev2.Common_procedure.CommonProcedure)Activator.CreateInstance(procType, config, new PDValidationHelper(config));
+                        proc.InitTestRes();
+                        USBPDDeviceType? devType = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS().GetStaticPortElement(USB_PD_Module_C2_Enums.USBPD_PORT_TYPE);
+                        procType.GetMethod("Step1Validation", priv).Invoke(proc, new object[] { devType, amsList, 0, ams, 0, new PDModeDetails() });
+                        flagged.Add(((PD_Error_Element)procType.GetField("PDPortTypeValidation", priv).GetValue(proc)).MsgInd.ToArray());
+                    }
+                }
+                finally { ModuleHelper.GetVIFNewModel_P1 = vif; }
+
+                Assert.Equal(new[] { 3 }, flagged[0]);
+                Assert.Empty(flagged[1]);
+            }
+        }
     }
 }
