@@ -626,5 +626,37 @@ namespace USBPDModule.Tests
                 Assert.Empty(flagged[1]);
             }
         }
+
+        /// <summary>
+        /// SNK.3 of the power tests builds its Request ramp for a variable supply profile (9 V, 2 A, object position 2):
+        /// each Request carries a request data object for that position with the profile's 2 A maximum.
+        /// </summary>
+        [Fact]
+        public void MultipleRequestRampRequestsAVariableProfile()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_PS_SNK_3_Multiple_Request_Load_Test_Post_PRSwap;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                USBPDConfigHelper config = (USBPDConfigHelper)engineType.GetField("m_ObjCommhelper").GetValue(engine);
+                object testCase = Activator.CreateInstance(script, details, config, engineType.GetField("m_objValidationhelper").GetValue(engine));
+                config.MessageGroup_AfterPDC = new BeltaRex.FwMsgGrp();
+                var profiles = new List<PowerProfile> { new PowerProfile(9.0, 2.0, true, PowerSupplyType.Variable, 2) };
+                script.GetMethod("Send_All_Request", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(testCase, new object[] { profiles });
+
+                // the zero-load message, then per step the load, the response setting and the Request
+                List<BeltaRex.FwMsgCfg> requests = config.MessageGroup_AfterPDC.msgList.Skip(3).Where((m, i) => i % 3 == 0).ToList();
+                Assert.Equal(9, requests.Count);
+                foreach (BeltaRex.FwMsgCfg request in requests)
+                {
+                    uint rdo = BitConverter.ToUInt32(request.MsgHdrPld.ToArray(), 2);
+                    Assert.Equal(2u, rdo >> 28 & 7);
+                    Assert.Equal(200u, rdo & 0x3FF);
+                }
+            }
+        }
     }
 }

@@ -332,10 +332,10 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
 
 
                             RequestMessage msgPRRe = new RequestMessage();
-                            // Only fixed and PPS profiles build a request data object here. A
-                            // variable or battery profile still gets its load steps, but msgPRRe
-                            // stays empty for it.
-                            if (PDOList[PDOInd].supplyType == PowerSupplyType.CONSTANT)
+                            // Fixed and variable profiles share the fixed request data object
+                            // layout; PPS builds its own. A battery profile still gets its load
+                            // steps, but msgPRRe stays empty for it.
+                            if (PDOList[PDOInd].supplyType == PowerSupplyType.CONSTANT || PDOList[PDOInd].supplyType == PowerSupplyType.VARIABLE)
                             {
                                 if (pct == 0)
                                 {
@@ -376,7 +376,7 @@ namespace USB_PDModule.USBPD_Rev2.Power_tests
                             compMsg_Req_Resp.UpdateHeader(MsgType.Request, 1, 1, false);
                             compMsg_Req_Resp.TxTimer = 1000;
 
-                            if (PDOList[PDOInd].supplyType == PowerSupplyType.CONSTANT)
+                            if (PDOList[PDOInd].supplyType == PowerSupplyType.CONSTANT || PDOList[PDOInd].supplyType == PowerSupplyType.VARIABLE)
                             {
                                 m_ObjConfHelp.m_objPDCtrl.RequestPacketSetting(USbRegCode.Payload, Request_Cfg_Type.Receive, msgPRRe);
                             }
