@@ -658,5 +658,34 @@ namespace USBPDModule.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// The VDM interrupt check over a contract capture in which the tester's Discover Identity is acknowledged
+        /// but no interrupting VDM follows: the step is Undefined for the tester, and finding no ACK to the first
+        /// request afterwards does not turn it into a Pass.
+        /// </summary>
+        [Fact]
+        public void VdmInterruptWithoutTheInterruptingMessageStaysUndefined()
+        {
+            lock (s_Lock)
+            {
+                USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+                List<PDMessageStSpCwInd> capture = Contract();
+                capture.Add(Record(true, 9, 0x0F, 3, 0xFF00A001));
+                capture.Add(Record(false, 10, 1, 3));
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in capture)
+                    decode.DecodeCClineInfo(r, out bool _);
+                decode.m_MsgList.AddRange(decode.m_TotalMessageList);
+                decode.m_MsgList[8].vdmCmd = VDM_CMD.DISCOVER_IDENTITY;   // the command and its type as the VDM decoding marks them
+                decode.m_MsgList[8].vdmCmdType = VDM_CMD_Type.REQ;
+                config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+                var result = new PDTestResult("VDM interrupt", "");
+                new PDValidationHelper(config).Validate_VDM_Interrupt(result, 0, VDM_CMD.DISCOVER_IDENTITY, VDM_CMD.DISCOVER_SVIDS, SOP_TYPE.SOP);
+
+                Assert.Equal(TestResult.Undefined, result.TestResult);
+                Assert.Contains("Tester failed to initiate", result.TestDesc);
+            }
+        }
     }
 }

@@ -397,12 +397,12 @@ namespace USB_PDModule.USBPD_Rev2
                         testObj.MapPacketDetails(rspMsg2, testObj);
                         iPrevInd = rspMsg2.MsgInd;
                         // Finding any ACK to the interrupted command fails the test and overrides
-                        // an earlier Pass; finding none sets Pass, which can likewise overwrite an
-                        // earlier Fail or Undefined verdict.
+                        // an earlier Pass; finding none keeps the verdict above, so an Undefined
+                        // interrupting step is not turned into a Pass.
                         testObj.UpdateTestResult(TestResult.Fail);
                         testObj.UpdateTestDesc("DUT responded for " + vdmCmd.DeclaredName());
                     }
-                    else
+                    else if (testObj.TestResult != TestResult.Undefined)
                     {
                         testObj.UpdateTestResult(TestResult.Pass);
                     }
