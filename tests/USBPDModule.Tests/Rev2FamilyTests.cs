@@ -687,5 +687,57 @@ namespace USBPDModule.Tests
                 Assert.Contains("Tester failed to initiate", result.TestDesc);
             }
         }
+
+        /// <summary>
+        /// EPR SNK3.11 assertion #4 for a captive-cable device: inside the EPR entry's Enter Mode child sequence on SOP'
+        /// the tester sends Discover Identity and the device acknowledges it: the tester's request is the one expected,
+        /// and the check passes.
+        /// </summary>
+        [Fact]
+        public void EprSnkPrSwapCaptiveCableFindsTheDiscoverIdentityResponse()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                uint[] sopPrime = { 0x18, 0x18, 0x06, 0x06 };
+                List<PDMessageStSpCwInd> capture = Contract();
+                capture.Add(Record(sopPrime, true, 9, 0x0F, 0, 0xFF00A001));
+                capture.Add(Record(sopPrime, false, 10, 1, 0));
+                capture.Add(Record(sopPrime, false, 11, 0x0F, 0, 0xFF00A041, 0x1C400000, 0, 0, 0));
+                capture.Add(Record(sopPrime, true, 12, 1, 0));
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in capture)
+                    decode.DecodeCClineInfo(r, out bool _);
+                foreach (int i in new[] { 8, 10 })   // the command and its type as the VDM decoding marks them
+                {
+                    decode.m_TotalMessageList[i].vdmCmd = VDM_CMD.DISCOVER_IDENTITY;
+                    decode.m_TotalMessageList[i].vdmCmdType = i == 8 ? VDM_CMD_Type.REQ : VDM_CMD_Type.ACK;
+                }
+                USBPDConfigHelper.GetPDConfigHelper.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+
+                // SNK3.11 has no test number of its own (SNK3.12 creates it); it runs under SNK3.10's details here
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_EPR_SNK3_10_EPR_Exit_fail_due_to_SinkWaitCapTimer_timeout;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == "TEST_PD_EPR_SNK3_11_PR_Swap_for_the_UUT_as_the_EPR_Sink");
+                object testCase = Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine),
+                    engineType.GetField("m_objValidationhelper").GetValue(engine));
+                script.GetField("isCaptive").SetValue(testCase, (Status?)Status.ENABLE);
+                var enterMode = new AMS_validation.AtomicMessageSequence(8, 8) { m_AMSName = AMS_validation.AMSName.VDMC_Enter_Mode };
+                enterMode.UpdateAMSInitiator(true);
+                enterMode.UpdateSOPType(SOP_TYPE.SOP_prime);
+                var discoverId = new AMS_validation.AMSElement(MsgType.VENDOR_DEFINED, true);
+                discoverId.UpdatePDMessageIndex(8);
+                enterMode.ExpAMS.AddElement(discoverId);
+                var eprEntry = new AMS_validation.AtomicMessageSequence(0, 0);
+                eprEntry.ChildAMSLst.Add(enterMode);
+                var iteration = new CurrentIterationDetails(decode.m_TotalMessageList, 0, decode.m_TotalMessageList.Count, new List<AMS_validation.AtomicMessageSequence>(), 0, 0);
+                var result = new PDTestResult("VDM capability", "TEST.PD.EPR.SNK3.11#4");
+                script.GetMethod("ValidateVDMCapability_Assertion4").Invoke(testCase, new object[] { result, iteration, eprEntry });
+
+                Assert.Equal(TestResult.Pass, result.TestResult);
+                Assert.Contains("UUT responded with the Discover_Identity ACK", result.TestDesc);
+            }
+        }
     }
 }

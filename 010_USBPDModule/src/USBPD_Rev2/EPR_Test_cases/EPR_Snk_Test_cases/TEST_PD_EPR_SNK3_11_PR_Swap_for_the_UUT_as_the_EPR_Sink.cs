@@ -639,7 +639,7 @@ namespace USB_PDModule.USBPD_Rev2.EPR_Test_cases.EPR_Snk_Test_cases
                     {
                         amsElmentCountId = 0;
                         // Validate VDM-Discover IDentity command. 
-                        ValidateMsgSeq validateMsgSeqVDM = new ValidateMsgSeq(VDM_CMD.DISCOVER_MODES, VDM_CMD_Type.REQUEST, true, 0, SOP_TYPE.SOP_prime, 0, MsgType.VENDOR_DEFINED);
+                        ValidateMsgSeq validateMsgSeqVDM = new ValidateMsgSeq(VDM_CMD.DISCOVER_IDENTITY, VDM_CMD_Type.REQUEST, true, 0, SOP_TYPE.SOP_prime, 0, MsgType.VENDOR_DEFINED);
                         bool isNextMsgPresent = ObjValHelp.IsAMSElementPresentCheck(VDMAMS, amsElmentCountId, objAssertion4, validateMsgSeqVDM, out PDMessage discoverIDmessage);
                         // If DiscoverID message found
                         if (isNextMsgPresent)
