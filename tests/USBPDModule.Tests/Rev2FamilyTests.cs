@@ -626,5 +626,118 @@ namespace USBPDModule.Tests
                 Assert.Empty(flagged[1]);
             }
         }
+
+        /// <summary>
+        /// SNK.3 of the power tests builds its Request ramp for a variable supply profile (9 V, 2 A, object position 2):
+        /// each Request carries a request data object for that position with the profile's 2 A maximum.
+        /// </summary>
+        [Fact]
+        public void MultipleRequestRampRequestsAVariableProfile()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_PS_SNK_3_Multiple_Request_Load_Test_Post_PRSwap;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == test.DeclaredName());
+                USBPDConfigHelper config = (USBPDConfigHelper)engineType.GetField("m_ObjCommhelper").GetValue(engine);
+                object testCase = Activator.CreateInstance(script, details, config, engineType.GetField("m_objValidationhelper").GetValue(engine));
+                config.MessageGroup_AfterPDC = new BeltaRex.FwMsgGrp();
+                var profiles = new List<PowerProfile> { new PowerProfile(9.0, 2.0, true, PowerSupplyType.Variable, 2) };
+                script.GetMethod("Send_All_Request", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(testCase, new object[] { profiles });
+
+                // the zero-load message, then per step the load, the response setting and the Request
+                List<BeltaRex.FwMsgCfg> requests = config.MessageGroup_AfterPDC.msgList.Skip(3).Where((m, i) => i % 3 == 0).ToList();
+                Assert.Equal(9, requests.Count);
+                foreach (BeltaRex.FwMsgCfg request in requests)
+                {
+                    uint rdo = BitConverter.ToUInt32(request.MsgHdrPld.ToArray(), 2);
+                    Assert.Equal(2u, rdo >> 28 & 7);
+                    Assert.Equal(200u, rdo & 0x3FF);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The VDM interrupt check over a contract capture in which the tester's Discover Identity is acknowledged
+        /// but no interrupting VDM follows: the step is Undefined for the tester, and finding no ACK to the first
+        /// request afterwards does not turn it into a Pass.
+        /// </summary>
+        [Fact]
+        public void VdmInterruptWithoutTheInterruptingMessageStaysUndefined()
+        {
+            lock (s_Lock)
+            {
+                USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+                List<PDMessageStSpCwInd> capture = Contract();
+                capture.Add(Record(true, 9, 0x0F, 3, 0xFF00A001));
+                capture.Add(Record(false, 10, 1, 3));
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in capture)
+                    decode.DecodeCClineInfo(r, out bool _);
+                decode.m_MsgList.AddRange(decode.m_TotalMessageList);
+                decode.m_MsgList[8].vdmCmd = VDM_CMD.DISCOVER_IDENTITY;   // the command and its type as the VDM decoding marks them
+                decode.m_MsgList[8].vdmCmdType = VDM_CMD_Type.REQ;
+                config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+                var result = new PDTestResult("VDM interrupt", "");
+                new PDValidationHelper(config).Validate_VDM_Interrupt(result, 0, VDM_CMD.DISCOVER_IDENTITY, VDM_CMD.DISCOVER_SVIDS, SOP_TYPE.SOP);
+
+                Assert.Equal(TestResult.Undefined, result.TestResult);
+                Assert.Contains("Tester failed to initiate", result.TestDesc);
+            }
+        }
+
+        /// <summary>
+        /// EPR SNK3.11 assertion #4 for a captive-cable device: inside the EPR entry's Enter Mode child sequence on SOP'
+        /// the tester sends Discover Identity and the device acknowledges it: the tester's request is the one expected,
+        /// and the check passes.
+        /// </summary>
+        [Fact]
+        public void EprSnkPrSwapCaptiveCableFindsTheDiscoverIdentityResponse()
+        {
+            lock (s_Lock)
+            {
+                Type engineType = typeof(USB_PD_Engine).Assembly.GetType("USB_PDModule.USBPD_Rev2.USB_2_0_Engine");
+                object engine = Activator.CreateInstance(engineType);
+                uint[] sopPrime = { 0x18, 0x18, 0x06, 0x06 };
+                List<PDMessageStSpCwInd> capture = Contract();
+                capture.Add(Record(sopPrime, true, 9, 0x0F, 0, 0xFF00A001));
+                capture.Add(Record(sopPrime, false, 10, 1, 0));
+                capture.Add(Record(sopPrime, false, 11, 0x0F, 0, 0xFF00A041, 0x1C400000, 0, 0, 0));
+                capture.Add(Record(sopPrime, true, 12, 1, 0));
+                PDmessageDecodeEngine decode = new PDmessageDecodeEngine(1);
+                foreach (PDMessageStSpCwInd r in capture)
+                    decode.DecodeCClineInfo(r, out bool _);
+                foreach (int i in new[] { 8, 10 })   // the command and its type as the VDM decoding marks them
+                {
+                    decode.m_TotalMessageList[i].vdmCmd = VDM_CMD.DISCOVER_IDENTITY;
+                    decode.m_TotalMessageList[i].vdmCmdType = i == 8 ? VDM_CMD_Type.REQ : VDM_CMD_Type.ACK;
+                }
+                USBPDConfigHelper.GetPDConfigHelper.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode;
+
+                // SNK3.11 has no test number of its own (SNK3.12 creates it); it runs under SNK3.10's details here
+                ComplianceTestEnum test = ComplianceTestEnum.TEST_PD_EPR_SNK3_10_EPR_Exit_fail_due_to_SinkWaitCapTimer_timeout;
+                TestCaseDetails details = new TestCaseDetails(test, test.DeclaredName(), TestGroup.O_GeneralChecksGroup, null, test.DeclaredName(), false);
+                Type script = typeof(USB_PD_Engine).Assembly.GetTypes().First(t => t.Name == "TEST_PD_EPR_SNK3_11_PR_Swap_for_the_UUT_as_the_EPR_Sink");
+                object testCase = Activator.CreateInstance(script, details, engineType.GetField("m_ObjCommhelper").GetValue(engine),
+                    engineType.GetField("m_objValidationhelper").GetValue(engine));
+                script.GetField("isCaptive").SetValue(testCase, (Status?)Status.ENABLE);
+                var enterMode = new AMS_validation.AtomicMessageSequence(8, 8) { m_AMSName = AMS_validation.AMSName.VDMC_Enter_Mode };
+                enterMode.UpdateAMSInitiator(true);
+                enterMode.UpdateSOPType(SOP_TYPE.SOP_prime);
+                var discoverId = new AMS_validation.AMSElement(MsgType.VENDOR_DEFINED, true);
+                discoverId.UpdatePDMessageIndex(8);
+                enterMode.ExpAMS.AddElement(discoverId);
+                var eprEntry = new AMS_validation.AtomicMessageSequence(0, 0);
+                eprEntry.ChildAMSLst.Add(enterMode);
+                var iteration = new CurrentIterationDetails(decode.m_TotalMessageList, 0, decode.m_TotalMessageList.Count, new List<AMS_validation.AtomicMessageSequence>(), 0, 0);
+                var result = new PDTestResult("VDM capability", "TEST.PD.EPR.SNK3.11#4");
+                script.GetMethod("ValidateVDMCapability_Assertion4").Invoke(testCase, new object[] { result, iteration, eprEntry });
+
+                Assert.Equal(TestResult.Pass, result.TestResult);
+                Assert.Contains("UUT responded with the Discover_Identity ACK", result.TestDesc);
+            }
+        }
     }
 }
