@@ -377,6 +377,26 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { false, true }, errors.ToArray());
         }
 
+        /// <summary>PD3 PROT SNK3.1: the DUT's Source_Capabilities_Extended answer to Get_Source_Cap_Extended passes; an Accept fails.</summary>
+        [Fact]
+        public void Pd3GetSourceCapExtendedPassesOnSourceCapExtendedNotAccept()
+        {
+            const string name = "TEST_PD_PROT_SNK3_1_Get_Source_Cap_Extended";
+            var details = new TestCaseDetails(ComplianceTestEnum.TEST_PD_PROT_SNK3_1_Get_Source_Cap_Extended, name, TestGroup.NONE, new SupportedDevice(), name);
+            USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+            object script = New(name, details, config, new PDValidationHelper(config));
+            var verdicts = new List<TestResult>();
+            foreach (MsgType reply in new[] { MsgType.SourceCapExtended, MsgType.Accept })
+            {
+                var msgs = new[] { Msg(MsgType.GetSourceCapExtended, true, Header(0x11, 2, false, 0)), Msg(MsgType.GoodCRC, false, Header(1, 2, true, 0)),
+                    new PDMessage { msgType = reply, sopType = SOP_TYPE.SOP }, Msg(MsgType.GoodCRC, true, Header(1, 2, false, 0)) }.ToList();
+                for (int i = 0; i < msgs.Count; i++)
+                    msgs[i].ActualGlobalIndex = i;
+                verdicts.Add(Call<PDTestResult>(script, "validate_getSrcCapExtended", msgs, 0, 0).TestResult);
+            }
+            Assert.Equal(new[] { TestResult.Passed, TestResult.Failed }, verdicts.ToArray());
+        }
+
         /// <summary>Robustness TC 10 SoC rule, on the script created as VDPWR_TestEngine does: no SoC limit is an error.</summary>
         [Fact]
         public void RobustnessSocWithoutLimitIsAnError()

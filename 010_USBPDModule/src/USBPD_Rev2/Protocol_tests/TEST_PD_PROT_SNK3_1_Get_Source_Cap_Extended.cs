@@ -14,7 +14,7 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
 {
 
     /// <summary>
-    /// Sends Get_Source_Cap_Extended after the contract and expects Accept or Not_Supported; it
+    /// Sends Get_Source_Cap_Extended after the contract and expects Source_Capabilities_Extended or Not_Supported; it
     /// runs in PD 3.0 mode.
     /// </summary>
     class TEST_PD_PROT_SNK3_1_Get_Source_Cap_Extended : USBPD_2_TestCase
@@ -265,9 +265,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                     msg = m_ObjPD2Helper.GetPDMsgResponseFromList(msglist, pdMsg.ActualGlobalIndex + 1, VMS, out iIndx);
                     if (msg != null)
                     {
-                        // Both Accept and Not_Supported count as valid replies; anything else
+                        // Both Source_Capabilities_Extended and Not_Supported count as valid replies; anything else
                         // fails.
-                        if (msg.msgType == MsgType.Accept || msg.msgType == MsgType.NotSupported)
+                        if (msg.msgType == MsgType.SourceCapExtended || msg.msgType == MsgType.NotSupported)
                         {
                             testResult.UpdateTestResult(AppFrameWork.TestResult.Passed);
                             testResult.UpdateTestDesc($"{msg.msgType.DeclaredName()} {UsbPDHelper.PacketDesc}{msg.ActualGlobalIndex}", -1);
