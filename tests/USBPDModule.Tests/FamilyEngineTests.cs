@@ -397,6 +397,33 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { TestResult.Passed, TestResult.Failed }, verdicts.ToArray());
         }
 
+        /// <summary>VDM CBL 1 VPD VDO: Max VBUS Voltage is compared with the VIF's VPD Max VBUS Voltage (20 V here), so 20 V passes and 50 V fails.</summary>
+        [Fact]
+        public void VpdMaxVbusVoltageIsCheckedAgainstItsVifField()
+        {
+            // its constructor lengthens the shared packet wait; the field checks read none of its state
+            object script = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(Module.GetTypes().First(t => t.Name == "TEST_PD_VDM_CBL_1_Discovery_Process_and_Enter_Mode"));
+            VIFInfoModelNew vif = ModuleHelper.GetVIFNewModel_P1;
+            var verdicts = new List<TestResult>();
+            try
+            {
+                var component = new VIFComponentModel();
+                component.AddStaticPortElements(new VIFElementType { Enum = USB_PD_Module_C2_Enums.VPD_Max_VBUS_Voltage, SpecValue = "0", DecodedValue = "0" });
+                ModuleHelper.GetVIFNewModel_P1 = new VIFInfoModelNew();
+                ModuleHelper.GetVIFNewModel_P1.VifComponents.Add(component);
+                foreach (uint maxVbus in new uint[] { 0, 3 })
+                {
+                    var vdo = new PDOData();
+                    vdo.ElementList.Add(new PDOElement(PDOEnum.VPD_Max_VBUS_Voltage, maxVbus));
+                    var result = new PDTestResult("VPD VDO", 1);
+                    Call<object>(script, "ValidateVPD_Max_VBUS_Voltage", vdo, result);
+                    verdicts.Add(result.TestResult);
+                }
+            }
+            finally { ModuleHelper.GetVIFNewModel_P1 = vif; }
+            Assert.Equal(new[] { TestResult.NotDecided, TestResult.Fail }, verdicts.ToArray());
+        }
+
         /// <summary>Robustness TC 10 SoC rule, on the script created as VDPWR_TestEngine does: no SoC limit is an error.</summary>
         [Fact]
         public void RobustnessSocWithoutLimitIsAnError()

@@ -31,9 +31,9 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             // numeric value through the uint? cast.
             VPDMaxVbusVoltage? VIF_Static_VPD_Max_VBUS_Voltage = ModuleHelper.GetVIFNewModel_P1
                 .GetVIFComponentModel_CTS()
-                .GetStaticPortElement(USB_PD_Module_C2_Enums.SpecRevision_Static);
+                .GetStaticPortElement(USB_PD_Module_C2_Enums.VPD_Max_VBUS_Voltage);
             // Get the expected VIF value
-            if (ModuleHelper.TryGetVIFElementStatus_New(VIF_Static_VPD_Max_VBUS_Voltage, subTestCase_5, USB_PD_Module_C2_Enums.SpecRevision_Static, true)
+            if (ModuleHelper.TryGetVIFElementStatus_New(VIF_Static_VPD_Max_VBUS_Voltage, subTestCase_5, USB_PD_Module_C2_Enums.VPD_Max_VBUS_Voltage, true)
                 && vpdMaxVbusVoltage_VDO.ParamValue != (uint?)VIF_Static_VPD_Max_VBUS_Voltage)
             {
                 subTestCase_5.UpdateTestResult(TestResult.Fail);
