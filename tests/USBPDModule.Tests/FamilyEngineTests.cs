@@ -424,6 +424,21 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { TestResult.NotDecided, TestResult.Fail }, verdicts.ToArray());
         }
 
+        /// <summary>PD3 PROT SRC3.11: an evaluated sequence the DUT left incomplete fails the GoodCRC revision check instead of leaving it undecided.</summary>
+        [Fact]
+        public void Pd3GoodCrcRevisionCheckOnAnIncompleteSequenceFails()
+        {
+            const string name = "TEST_PD_PROT_SRC3_11_GoodCRC_Specification_Revision_Compatibility";
+            var details = new TestCaseDetails(ComplianceTestEnum.TEST_PD_PROT_SRC3_11_GoodCRC_Specification_Revision_Compatibility, name, TestGroup.NONE, new SupportedDevice(), name);
+            USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+            object script = New(name, details, config, new PDValidationHelper(config));
+            var ams = new NorveVo.AMS_validation.AtomicMessageSequence(0, 1) { m_AMSName = NorveVo.AMS_validation.AMSName.EvaluateMessage };
+            ams.UpdateAMSStatus(NorveVo.AMS_validation.AMSStatus.INCOMPLETE_DUT_TIMEOUT);
+            var result = new PDTestResult("GoodCRC Specification Revision", 1);
+            Call<object>(script, "ValidateGoodCRC", ams, result, new List<PDMessage>());
+            Assert.Equal(TestResult.FAIL, result.TestResult);
+        }
+
         /// <summary>Robustness TC 10 SoC rule, on the script created as VDPWR_TestEngine does: no SoC limit is an error.</summary>
         [Fact]
         public void RobustnessSocWithoutLimitIsAnError()

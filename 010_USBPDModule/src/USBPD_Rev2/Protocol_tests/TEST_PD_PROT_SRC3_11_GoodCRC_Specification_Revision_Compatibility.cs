@@ -256,8 +256,8 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
             {
                 if (ams != null)
                 {
-                    // A sequence that did not pass sets no result at all here; only a null
-                    // sequence is reported as incomplete.
+                    // A sequence that did not pass is reported as incomplete, as in
+                    // Validate_SourceCaps.
                     if (ams.AMSCompletionStatus == NorveVo.AMS_validation.AMSStatus.AMS_Pass)
                     {
                         int ams_index = ams.ExpAMS.AmsElement[0].ObtainedPDMsgIndex;
@@ -312,6 +312,10 @@ namespace USB_PDModule.USBPD_Rev2.Protocol_tests
                             st1gCRC.UpdateTestResult(TestResult.Warning);
                             st1gCRC.UpdateTestDesc(string.Format("{0} sent {1} message", whoTestr, currentMessage.msgType.DeclaredName()));
                         }
+                    }
+                    else
+                    {
+                        m_ObjPD2Helper.UpdateInComplete_Seq(st1gCRC, ams);
                     }
                 }
                 else
