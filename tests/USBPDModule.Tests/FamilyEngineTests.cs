@@ -377,6 +377,68 @@ namespace USBPDModule.Tests
             Assert.Equal(new[] { false, true }, errors.ToArray());
         }
 
+        /// <summary>PD3 PROT SNK3.1: the DUT's Source_Capabilities_Extended answer to Get_Source_Cap_Extended passes; an Accept fails.</summary>
+        [Fact]
+        public void Pd3GetSourceCapExtendedPassesOnSourceCapExtendedNotAccept()
+        {
+            const string name = "TEST_PD_PROT_SNK3_1_Get_Source_Cap_Extended";
+            var details = new TestCaseDetails(ComplianceTestEnum.TEST_PD_PROT_SNK3_1_Get_Source_Cap_Extended, name, TestGroup.NONE, new SupportedDevice(), name);
+            USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+            object script = New(name, details, config, new PDValidationHelper(config));
+            var verdicts = new List<TestResult>();
+            foreach (MsgType reply in new[] { MsgType.SourceCapExtended, MsgType.Accept })
+            {
+                var msgs = new[] { Msg(MsgType.GetSourceCapExtended, true, Header(0x11, 2, false, 0)), Msg(MsgType.GoodCRC, false, Header(1, 2, true, 0)),
+                    new PDMessage { msgType = reply, sopType = SOP_TYPE.SOP }, Msg(MsgType.GoodCRC, true, Header(1, 2, false, 0)) }.ToList();
+                for (int i = 0; i < msgs.Count; i++)
+                    msgs[i].ActualGlobalIndex = i;
+                verdicts.Add(Call<PDTestResult>(script, "validate_getSrcCapExtended", msgs, 0, 0).TestResult);
+            }
+            Assert.Equal(new[] { TestResult.Passed, TestResult.Failed }, verdicts.ToArray());
+        }
+
+        /// <summary>VDM CBL 1 VPD VDO: Max VBUS Voltage is compared with the VIF's VPD Max VBUS Voltage (20 V here), so 20 V passes and 50 V fails.</summary>
+        [Fact]
+        public void VpdMaxVbusVoltageIsCheckedAgainstItsVifField()
+        {
+            // its constructor lengthens the shared packet wait; the field checks read none of its state
+            object script = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(Module.GetTypes().First(t => t.Name == "TEST_PD_VDM_CBL_1_Discovery_Process_and_Enter_Mode"));
+            VIFInfoModelNew vif = ModuleHelper.GetVIFNewModel_P1;
+            var verdicts = new List<TestResult>();
+            try
+            {
+                var component = new VIFComponentModel();
+                component.AddStaticPortElements(new VIFElementType { Enum = USB_PD_Module_C2_Enums.VPD_Max_VBUS_Voltage, SpecValue = "0", DecodedValue = "0" });
+                ModuleHelper.GetVIFNewModel_P1 = new VIFInfoModelNew();
+                ModuleHelper.GetVIFNewModel_P1.VifComponents.Add(component);
+                foreach (uint maxVbus in new uint[] { 0, 3 })
+                {
+                    var vdo = new PDOData();
+                    vdo.ElementList.Add(new PDOElement(PDOEnum.VPD_Max_VBUS_Voltage, maxVbus));
+                    var result = new PDTestResult("VPD VDO", 1);
+                    Call<object>(script, "ValidateVPD_Max_VBUS_Voltage", vdo, result);
+                    verdicts.Add(result.TestResult);
+                }
+            }
+            finally { ModuleHelper.GetVIFNewModel_P1 = vif; }
+            Assert.Equal(new[] { TestResult.NotDecided, TestResult.Fail }, verdicts.ToArray());
+        }
+
+        /// <summary>PD3 PROT SRC3.11: an evaluated sequence the DUT left incomplete fails the GoodCRC revision check instead of leaving it undecided.</summary>
+        [Fact]
+        public void Pd3GoodCrcRevisionCheckOnAnIncompleteSequenceFails()
+        {
+            const string name = "TEST_PD_PROT_SRC3_11_GoodCRC_Specification_Revision_Compatibility";
+            var details = new TestCaseDetails(ComplianceTestEnum.TEST_PD_PROT_SRC3_11_GoodCRC_Specification_Revision_Compatibility, name, TestGroup.NONE, new SupportedDevice(), name);
+            USBPDConfigHelper config = USBPDConfigHelper.GetPDConfigHelper;
+            object script = New(name, details, config, new PDValidationHelper(config));
+            var ams = new NorveVo.AMS_validation.AtomicMessageSequence(0, 1) { m_AMSName = NorveVo.AMS_validation.AMSName.EvaluateMessage };
+            ams.UpdateAMSStatus(NorveVo.AMS_validation.AMSStatus.INCOMPLETE_DUT_TIMEOUT);
+            var result = new PDTestResult("GoodCRC Specification Revision", 1);
+            Call<object>(script, "ValidateGoodCRC", ams, result, new List<PDMessage>());
+            Assert.Equal(TestResult.FAIL, result.TestResult);
+        }
+
         /// <summary>Robustness TC 10 SoC rule, on the script created as VDPWR_TestEngine does: no SoC limit is an error.</summary>
         [Fact]
         public void RobustnessSocWithoutLimitIsAnError()
