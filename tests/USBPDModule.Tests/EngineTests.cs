@@ -175,5 +175,26 @@ namespace USBPDModule.Tests
             finally { FWAppObj.FWHost.RTDataManager.IsOfflineVal = false; events.Clear(); }
             Assert.Equal(TestResult.INCOMPLETE, details.TestResultObject.TestList.First(t => t.TestName.StartsWith("Step8")).TestResult);
         }
+
+        [Fact]
+        public void EprModeCheckTakesAFailureReasonOnlyFromEnterFailed()
+        {
+            // the UUT's Enter Failed carries reason 1 (cable not EPR capable); its Enter Succeeded carries 1 as well
+            PDMessage EprMode(MsgTypeSec action, uint code, int index)
+            {
+                var pdo = new PDOData();
+                pdo.ElementList.Add(new PDOElement(PDOEnum.X0x00000FF0_Bit31_0_Action_EPR_Dos_Entry, 4));
+                pdo.ElementList.Add(new PDOElement(PDOEnum.X0x00000FF0_Bit23_16_Data, code, code));
+                return new PDMessage { msgType = MsgType.EPR_MODE, msgTypeSec = action, ActualGlobalIndex = index, PdoList = new List<PDOData> { pdo } };
+            }
+            var config = USB_PDModule.USBPD_Rev2.USBPDConfigHelper.GetPDConfigHelper;
+            config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = new NorveVo.PDmessageDecodeEngine(1);
+            config.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.AddRange(new[] { EprMode(MsgTypeSec.ENTER_Fail, 1, 3), EprMode(MsgTypeSec.ENTER_Succeeded, 1, 7) });
+            var check = new USB_PDModule.USBPD_Rev2.common_check.Common_Check_PD3_2_Check_EPR_Mode_Message(config, new USB_PDModule.USBPD_Rev2.PDValidationHelper(config));
+            check.InitTestRes();
+            check.Validate();
+            var dataField = (PD_Error_Element)check.GetType().GetField("Err_1B", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(check);
+            Assert.Equal(new[] { 7 }, dataField.MsgInd);
+        }
     }
 }

@@ -65,21 +65,21 @@ namespace USB_PDModule.USBPD_Rev2.common_check
                         Err_1A.AddMessageInd(cur_msg.ActualGlobalIndex);
                     }
 
-                    // Read once here because the ENTER_Succeeded and EXIT cases both compare the
+                    // Read once here because the ENTER_Fail and EXIT cases both compare the
                     // raw data byte, while the ENTER cases use the helper's own lookup.
                     double dataFieldValue = cur_msg.PdoList[0].GetPDOElement(PDOEnum.X0x00000FF0_Bit23_16_Data, "").DecValue;
                     switch (cur_msg.msgTypeSec)
                     {
                         case MsgTypeSec.ENTER:
                         case MsgTypeSec.ENTER_Ack:
-                        case MsgTypeSec.ENTER_Fail:
-                            // Enter, Enter Acknowledged and Enter Failed must all carry zero in
+                        case MsgTypeSec.ENTER_Succeeded:
+                            // Enter, Enter Acknowledged and Enter Succeeded must all carry zero in
                             // the data field.
                             m_ObjValHelper.CheckPDOElement(Err_1B, PDOEnum.X0x00000FF0_Bit23_16_Data, 0, cur_msg, 1, "", "");
                             break;
-                        case MsgTypeSec.ENTER_Succeeded:
-                            // For Enter Succeeded, any data value up to and including 6 is
-                            // accepted; 7 and above is an error.
+                        case MsgTypeSec.ENTER_Fail:
+                            // For Enter Failed, the data field holds the failure reason: any value
+                            // up to and including 6 is accepted; 7 and above is an error.
                             if (dataFieldValue > 6)
                             {
                                 Err_1B.AddErrorDescription($"[B23-16] Data bit value is greater than 6.obtained {dataFieldValue}.");
