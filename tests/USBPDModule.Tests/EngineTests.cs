@@ -196,5 +196,18 @@ namespace USBPDModule.Tests
             var dataField = (PD_Error_Element)check.GetType().GetField("Err_1B", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(check);
             Assert.Equal(new[] { 7 }, dataField.MsgInd);
         }
+
+        [Fact]
+        public void Usb4CableEnterUsbSequenceIsBuiltForPd3()
+        {
+            // Enter_USB exists only in PD3: the case's sequence, built as its bring-up builds it without a bring-up list, is R3
+            var config = USB_PDModule.USBPD_Rev2.USBPDConfigHelper.GetPDConfigHelper;
+            var helper = new USB_PDModule.USBPD_Rev2.PDValidationHelper(config);
+            var details = new TestCaseDetails(ComplianceTestEnum.OTHERS, "USB4 CBL 1", TestGroup.NONE, new SupportedDevice(), "1");
+            var test = new USB_PDModule.USBPD_Rev2.USB4.Cable.TEST_PD_USB4_CBL_1_Enter_USB_Message_response_of_cable_UUT_Valid_Mode(details, config, helper);
+            typeof(USB_PDModule.USBPD_Rev2.USBPD_2_TestCase).GetMethod("ConstructAPIList", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(test, new object[] { NorveVo.AMS_validation.BringUpProcedure.ComplianceTest, NorveVo.AMS_validation.BringUpProcedure.ComplianceTest });
+            Assert.Equal(SelvaDex.PD_Spec_Revision.R3_0, helper.m_SupportedPDModes_Details.DictPDModeIndex.Values.Last().rev);
+        }
     }
 }

@@ -31,8 +31,8 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
         public TEST_PD_USB4_CBL_1_Enter_USB_Message_response_of_cable_UUT_Valid_Mode(TestCaseDetails objtstCaseDetails, USBPDConfigHelper tstrUtil, PDValidationHelper valHelper)
             : base(objtstCaseDetails, tstrUtil, valHelper)
         {
-            // Set to PD2a, while the child result labels still read "PD3 Mode".
-            m_SupportedPDVersion = SupportedPDMode.PD2a;
+            // Enter_USB exists only in PD3, as the child result labels ("PD3 Mode") say.
+            m_SupportedPDVersion = SupportedPDMode.PD3;
             IsFWImple = FWAppObj.FWHost.PDMCurrentTestFWImpl;
             uSB4_Helper = new USB4_Helper(tstrUtil, valHelper);
         }

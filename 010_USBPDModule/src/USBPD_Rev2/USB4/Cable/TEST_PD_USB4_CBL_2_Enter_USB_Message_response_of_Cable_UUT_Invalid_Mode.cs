@@ -21,7 +21,7 @@ namespace USB_PDModule.USBPD_Rev2.USB4.Cable
         public TEST_PD_USB4_CBL_2_Enter_USB_Message_response_of_Cable_UUT_Invalid_Mode(TestCaseDetails objtstCaseDetails, USBPDConfigHelper tstrUtil, PDValidationHelper valHelper)
             : base(objtstCaseDetails, tstrUtil, valHelper)
         {
-            m_SupportedPDVersion = SupportedPDMode.V2_0;
+            m_SupportedPDVersion = SupportedPDMode.PD3;
             IsFWImple = FWAppObj.FWHost.PDMCurrentTestFWImpl;            
             uSB4_Helper = new USB4_Helper(tstrUtil, valHelper);
         }
