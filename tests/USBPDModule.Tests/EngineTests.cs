@@ -209,5 +209,27 @@ namespace USBPDModule.Tests
                 .Invoke(test, new object[] { NorveVo.AMS_validation.BringUpProcedure.ComplianceTest, NorveVo.AMS_validation.BringUpProcedure.ComplianceTest });
             Assert.Equal(SelvaDex.PD_Spec_Revision.R3_0, helper.m_SupportedPDModes_Details.DictPDModeIndex.Values.Last().rev);
         }
+
+        [Fact]
+        public void PdmConditionsOfEveryBringUpAreKeptWhenFilteredByTheVif()
+        {
+            // a case (658) whose data file gives two bring-up procedures, each with the always-kept condition 17
+            var bu1 = NorveVo.AMS_validation.BringUpProcedure.BU1;
+            var bu2 = NorveVo.AMS_validation.BringUpProcedure.BU2;
+            var conditions = new Dictionary<NorveVo.AMS_validation.BringUpProcedure, List<PDM_TestConditions>>
+            {
+                { bu1, new List<PDM_TestConditions> { (PDM_TestConditions)17 } },
+                { bu2, new List<PDM_TestConditions> { (PDM_TestConditions)17 } },
+            };
+            VIFInfoModelNew vif = ModuleHelper.GetVIFNewModel_P1;
+            ModuleHelper.GetVIFNewModel_P1 = new VIFInfoModelNew();
+            ModuleHelper.GetVIFNewModel_P1.VifComponents.Add(new VIFComponentModel());
+            try
+            {
+                new USB_PDModule.USBPD_Rev2.USB_2_0_Engine().PDMHandling(new TestCaseDetails((ComplianceTestEnum)658, "658", TestGroup.NONE, new SupportedDevice(), "1"), ref conditions);
+            }
+            finally { ModuleHelper.GetVIFNewModel_P1 = vif; }
+            Assert.Equal(new[] { bu1, bu2 }, conditions.Keys.ToArray());
+        }
     }
 }

@@ -2559,13 +2559,10 @@ namespace USB_PDModule.USBPD_Rev2
                                 }
                                 updatedValue.Add(item, testCondtionP);
                             }
-                            // The replacement happens inside the loop, so later iterations look up
-                            // keys in the already-replaced dictionary. This works only because the
-                            // keys were copied into bu first.
-                            if (updatedValue.Count > 0)
-                            {
-                                TstCondDetails = updatedValue;
-                            }
+                        }
+                        if (updatedValue.Count > 0)
+                        {
+                            TstCondDetails = updatedValue;
                         }
                     }
                 }
@@ -2676,10 +2673,10 @@ namespace USB_PDModule.USBPD_Rev2
                                 }
                                 updatedValue.Add(item, testCondtionP);
                             }
-                            if (updatedValue.Count > 0)
-                            {
-                                TstCondDetails = updatedValue;
-                            }
+                        }
+                        if (updatedValue.Count > 0)
+                        {
+                            TstCondDetails = updatedValue;
                         }
                     }
                 }
