@@ -785,6 +785,7 @@ namespace AppFrameWork
         Vconn5V_2A = 49,
         Vconn_Mid = 50,
         Vconn_Min = 51,
+        Vconn_Max = 59,
         VCONNOFF = 52,
         Vconn_Off = VCONNOFF,
         Volatge3 = 53,

@@ -231,5 +231,13 @@ namespace USBPDModule.Tests
             finally { ModuleHelper.GetVIFNewModel_P1 = vif; }
             Assert.Equal(new[] { bu1, bu2 }, conditions.Keys.ToArray());
         }
+
+        [Fact]
+        public void MaxVconnConditionIsRecordedAtTheMaxLevel()
+        {
+            var details = new USB_PDModule.USBPD_Rev2.PDModeDetails();
+            USB_PDModule.USBPD_Rev2.USBPD_2_TestCase.ConvertTestConditionEnumToModeDet(PDM_TestConditions.Rev2VcMaxEnd, details);
+            Assert.Equal(VconnVoltage.Vconn_Max, details.VconnLev);
+        }
     }
 }

@@ -525,7 +525,7 @@ namespace USB_PDModule.USBPD_Rev2
                 }
                 else if (items.DeclaredName().Contains("Max"))
                 {
-                    ModeDet.VconnLev = VconnVoltage.Vconn_Mid;
+                    ModeDet.VconnLev = VconnVoltage.Vconn_Max;
                 }
                 else ModeDet.VconnLev = VconnVoltage.Vconn_Min;
 
