@@ -297,7 +297,7 @@ namespace USB_PDModule
                 writeVIF.WriteLine(supplyTypeLine);
                 string maxCurrentLine = objvifinfo.XP_MaxCurrent + (ind).ToString()  + ": " + srcp.MaxCurrent.m_DecStrValue.ToString() + "    ;" + srcp.MaxCurrent.m_SpecStrValue.ToString();
                 writeVIF.WriteLine(maxCurrentLine);
-                string minVoltageLine = objvifinfo.XP_MinVoltage + (ind).ToString() + ": " + srcp.MaxVoltage.m_DecStrValue.ToString() + "    ;" + srcp.MinVoltage.m_SpecStrValue.ToString();
+                string minVoltageLine = objvifinfo.XP_MinVoltage + (ind).ToString() + ": " + srcp.MinVoltage.m_DecStrValue.ToString() + "    ;" + srcp.MinVoltage.m_SpecStrValue.ToString();
                 writeVIF.WriteLine(minVoltageLine);
                 writeVIF.WriteLine(System.Environment.NewLine);
             }

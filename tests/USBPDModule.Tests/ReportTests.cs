@@ -153,5 +153,19 @@ namespace USBPDModule.Tests
             }
             finally { ModuleHelper.VIFInfo_VIF_Port1 = vif; ModuleHelper.VIFInfo_GetCaps_Port1 = caps; }
         }
+
+        // A PPS source offer of 3.3 V to 21 V is written to the VIF file with its 3.3 V minimum voltage.
+        [Fact]
+        public void VifFilePpsSourceOfferHoldsItsMinimumVoltage()
+        {
+            SOURCE_PDO pps = new SOURCE_PDO();
+            pps.MinVoltage.m_DecStrValue = "3.3"; pps.MinVoltage.m_SpecStrValue = "33";
+            pps.MaxVoltage.m_DecStrValue = "21"; pps.MaxVoltage.m_SpecStrValue = "210";
+            var sw = new StringWriter();
+
+            new VIFGenerator().WriteSourcePDODetails_PPS(pps, new VIFInfo(), 1, sw);
+
+            Assert.Contains("Min_Voltage1: 3.3    ;33", sw.ToString());
+        }
     }
 }
