@@ -1004,8 +1004,7 @@ namespace NorveVo.AMS_validation
                         break;
                 }
 
-                // Response-only types map to NONE and are logged as an error. SetDUTPortBehavior
-                // also uses NONE for source-cap negotiations.
+                // Response-only types map to NONE and are logged as an error.
                 if (amsName == AMSName.NONE)
                 {
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.STRING, "AMS generator critical error: AMS name is not updated");
@@ -1766,7 +1765,7 @@ namespace NorveVo.AMS_validation
                         // The current roles come from the last entry in the behaviour dictionary.
                         // When the dictionary is empty, a default PowerDataRoles is used.
                         objRole = GetLastSeq();
-                        if(ele.m_AMSName == AMSName.NONE || ele.m_AMSName == AMSName.Hard_Reset)
+                        if(ele.m_AMSName == AMSName.Power_Negotiation || ele.m_AMSName == AMSName.Hard_Reset)
                         {
                             if (ele.m_AMSName == AMSName.Hard_Reset)
                             {
@@ -1955,7 +1954,7 @@ namespace NorveVo.AMS_validation
                     }
                     else
                     {
-                        if (ele.m_AMSName == AMSName.NONE || ele.m_AMSName == AMSName.Hard_Reset)
+                        if (ele.m_AMSName == AMSName.Power_Negotiation || ele.m_AMSName == AMSName.Hard_Reset)
                         {
                             if (ele.m_AMSName == AMSName.Hard_Reset)
                             {
@@ -2099,7 +2098,7 @@ namespace NorveVo.AMS_validation
                     // After a swap or hard reset, a new SPR contract from source caps is recorded
                     // only if a hard reset lies between the marker and the source caps. A later
                     // marker check replaces an earlier one.
-                    if ((IsPRSwaporSRPrevAMS || IsHR || IsDRbitset) && (ele.m_AMSName == AMSName.NONE || ele.m_AMSName == AMSName.Hard_Reset))
+                    if ((IsPRSwaporSRPrevAMS || IsHR || IsDRbitset) && (ele.m_AMSName == AMSName.Power_Negotiation || ele.m_AMSName == AMSName.Hard_Reset))
                     {
                         if (Index > 0)
                         {
@@ -2166,10 +2165,9 @@ namespace NorveVo.AMS_validation
             {
                 PD_PORT_Type dataRole = PD_PORT_Type.UFP;
                 Port_Power_Role powerRole = Port_Power_Role.PWR_SINK;
-                // A tester-initiated negotiation makes the device a DFP source. Any other
-                // negotiation makes it a UFP sink. The VCONN source is the side that did not send
-                // the source caps.
-                if (ele.BIsTesterInit.GetValueOrDefault())
+                // A negotiation the device initiates makes it a DFP source. Any other negotiation
+                // makes it a UFP sink. The VCONN source is the side that sent the source caps.
+                if (ele.BIsTesterInit == false)
                 {
                     dataRole = PD_PORT_Type.DFP;
                     powerRole = Port_Power_Role.PWR_SOURCE;
