@@ -32,6 +32,16 @@ namespace IxneRio.Tests
         }
 
         [Fact]
+        public void InitializeReportsTheIpErrorWhenTheVersionReadFails()
+        {
+            TesterState state = new TesterState { FirmwareVersion = "" };
+            int status;
+            InitializedController(state, out status);
+
+            Assert.Equal((int)SelvaDex.Error.IP_Address, status);
+        }
+
+        [Fact]
         public void EprModeIsRefusedWhenTheTesterHoldsNoLicence()
         {
             int status;
