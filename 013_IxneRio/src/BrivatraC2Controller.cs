@@ -48,7 +48,7 @@ namespace IxneRio
                     if (responseMessageType == ResponderMessageType.ACCEPT)
                         m_C2Controller.SendVCONNSwap(BeltaRex.VCONN_SWAP_ENUM.VCONN_SWAP_FW_MCU_ACCEPT, false, false);
                     else if (responseMessageType == ResponderMessageType.REJECT)
-                        m_C2Controller.SendVCONNSwap(BeltaRex.VCONN_SWAP_ENUM.VCONN_SWAP_ON, false, false);
+                        m_C2Controller.SendVCONNSwap(BeltaRex.VCONN_SWAP_ENUM.REJ_VCONN_SWAP, false, false);
                     else if (responseMessageType == ResponderMessageType.NO_RESPONSE)
                         m_C2Controller.SendVCONNSwap(BeltaRex.VCONN_SWAP_ENUM.VCONN_SWAP_NOT_VCONN, false, false);
                     else if (responseMessageType == ResponderMessageType.WAIT)

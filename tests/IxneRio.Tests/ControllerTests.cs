@@ -1,3 +1,4 @@
+using System.Linq;
 using BeltaRex;
 using C2Tester;
 using Xunit;
@@ -39,6 +40,18 @@ namespace IxneRio.Tests
             InitializedController(state, out status);
 
             Assert.Equal((int)SelvaDex.Error.IP_Address, status);
+        }
+
+        [Fact]
+        public void AVconnSwapRejectResponseConfiguresTheTesterToReject()
+        {
+            TesterState state = new TesterState();
+            int status;
+            BrivatraC2Controller c2 = InitializedController(state, out status);
+
+            c2.ConfigureControlMessageResponse(SelvaDex.MsgType.VCONN_SWAP, SelvaDex.ResponderMessageType.REJECT);
+
+            Assert.Equal(new byte[] { 0xD5, 0x00, 0xB0, 0x03, (byte)VCONN_SWAP_ENUM.REJ_VCONN_SWAP, 0, 0 }, state.Commands.Last());
         }
 
         [Fact]
