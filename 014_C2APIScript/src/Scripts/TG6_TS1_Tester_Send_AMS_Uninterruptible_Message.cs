@@ -88,9 +88,9 @@ namespace C2APIScript.Scripts
             PDMessage softResetMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Soft_Reset, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
             if(softResetMsg != null && (softResetMsg.msgType == MsgType.Soft_Reset))
             {
-                // The Source_Capabilities is looked up from index 0, not from after softResetMsg, so any
-                // Source_Capabilities in the log can match.
-                PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
+                // The Source_Capabilities is looked up from after softResetMsg, so the one sent at
+                // attach, before the Soft_Reset, does not match.
+                PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: softResetMsg.MsgInd + 1);
 
                 if(sourceCapMsg != null && (sourceCapMsg.msgType == MsgType.Source_Capabilities))
                 {

@@ -91,7 +91,9 @@ namespace C2APIScript.Scripts
             PDMessage requestMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Request, isTesterMsg: false, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
             if(requestMsg != null && (requestMsg.msgType == MsgType.Request))
             {
-                PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
+                // Looked up from after requestMsg, so the Source_Capabilities sent at attach, before
+                // the Request, does not match.
+                PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: requestMsg.MsgInd + 1);
 
                 if(sourceCapMsg != null && (sourceCapMsg.msgType == MsgType.Source_Capabilities))
                 {
