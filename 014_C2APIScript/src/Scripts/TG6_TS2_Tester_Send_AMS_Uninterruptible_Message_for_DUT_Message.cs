@@ -97,8 +97,7 @@ namespace C2APIScript.Scripts
 
                 if(sourceCapMsg != null && (sourceCapMsg.msgType == MsgType.Source_Capabilities))
                 {
-                    // respPdMsgType asks for Wait, but the verdict below passes only on
-                    // Not_Supported, so a Wait reply is judged FAIL.
+                    // respPdMsgType asks for Wait, and the verdict below passes only on Wait.
                     PDMessage reSendMsg = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
                                                                initPdMsg: sourceCapMsg,
                                                                initPdMsgType: MsgType.Source_Capabilities,
@@ -107,7 +106,7 @@ namespace C2APIScript.Scripts
                                                                occurInd: occurrenceIndex,
                                                                sopType: SOP_TYPE.SOP);
 
-                    if (reSendMsg != null && reSendMsg.msgType == MsgType.Not_Supported)
+                    if (reSendMsg != null && reSendMsg.msgType == MsgType.Wait)
                     {
                         pdTestResult.UpdateTestResult(TestResult.PASS);
                         pdTestResult.UpdateTestDesc($"UUT initiated {reSendMsg.GetMessageName()} Message during VDM interruption #{reSendMsg.ActualGlobalIndex}");
