@@ -267,14 +267,14 @@ namespace C2APIScript.TBT_Scripts
                     PsTestSelection pdo = GetSourcePowerProfile(ORI_SRCCAP_Msgs, j);
                     if (pdo != null && pdo.Current >= 3)
                     {
-                        // Current is truncated to whole amps before scaling to 10 mA units, so 3.0
-                        // A gives 300 and 3.25 A also gives 300. The object position is one-based,
-                        // so PDO index 2 is requested as position 3.
-                        ConfigureAndSendFixedRequestMsg(ActivePort, (uint)(pdo.Current) * 100, (uint)(pdo.Current) * 100, (uint)(j + 1), UnchkExtendedMsgSupport: false,
+                        // Current is scaled to 10 mA units and rounded, so 3.0 A gives 300 and
+                        // 3.25 A gives 325. The object position is one-based, so PDO index 2 is
+                        // requested as position 3.
+                        ConfigureAndSendFixedRequestMsg(ActivePort, (uint)Math.Round(pdo.Current * 100), (uint)Math.Round(pdo.Current * 100), (uint)(j + 1), UnchkExtendedMsgSupport: false,
                                NoUsbSuspended: false, UsbCommCapable: false, CapMismatch: false, GiveBack_Flag: false, EprModeCapable: false);
-                        // Voltage and current are cast to uint and truncated before the e-load is
-                        // set, so 5.0 V at 3.0 A becomes 5 V at 3 A.
-                        ControlEload(EloadChannel.Channel1, ActivePort, (uint)pdo.Voltage, (uint)pdo.Current, SwitchState.ON);
+                        // Voltage is cast to uint and truncated before the e-load is set, so 5.0 V
+                        // becomes 5 V; the current is set as advertised.
+                        ControlEload(EloadChannel.Channel1, ActivePort, (uint)pdo.Voltage, pdo.Current, SwitchState.ON);
                         // Attach and the settle wait happen only on the first qualifying pass.
                         // Later PDOs reuse the existing attachment.
                         if (isFirstPass)
@@ -289,9 +289,9 @@ namespace C2APIScript.TBT_Scripts
                         PsTestSelection pdoSelectedOption2 = GetSourcePowerProfile(ORI_ACK_SRCCAP_Msgs, 0);
                         if (pdoSelectedOption2 != null && pdoSelectedOption2.Current >= 1.5)
                         {
-                            ConfigureAndSendFixedRequestMsg(ActivePort, (uint)(pdoSelectedOption2.Current) * 100, (uint)(pdoSelectedOption2.Current) * 100, 1, UnchkExtendedMsgSupport: false,
+                            ConfigureAndSendFixedRequestMsg(ActivePort, (uint)Math.Round(pdoSelectedOption2.Current * 100), (uint)Math.Round(pdoSelectedOption2.Current * 100), 1, UnchkExtendedMsgSupport: false,
                                     NoUsbSuspended: false, UsbCommCapable: false, CapMismatch: false, GiveBack_Flag: false, EprModeCapable: false);
-                            ControlEload(EloadChannel.Channel1, ActivePort, (uint)pdoSelectedOption2.Voltage, (uint)pdoSelectedOption2.Current, SwitchState.ON);
+                            ControlEload(EloadChannel.Channel1, ActivePort, (uint)pdoSelectedOption2.Voltage, pdoSelectedOption2.Current, SwitchState.ON);
                             // ADC streaming is stopped and the loop blocks until decoding reports
                             // done before switching to the DUT controller. This loop has no
                             // timeout.
@@ -316,9 +316,9 @@ namespace C2APIScript.TBT_Scripts
                             PsTestSelection pdoSelectedOption3 = GetSourcePowerProfile(DUT_UPD_SRCCAP_Msgs, 0);
                             if (pdoSelectedOption3 != null && pdoSelectedOption3.Current >= 1.5)
                             {
-                                ConfigureAndSendFixedRequestMsg(ActivePort, (uint)(pdoSelectedOption3.Current) * 100, (uint)(pdoSelectedOption3.Current) * 100, 1, UnchkExtendedMsgSupport: false,
+                                ConfigureAndSendFixedRequestMsg(ActivePort, (uint)Math.Round(pdoSelectedOption3.Current * 100), (uint)Math.Round(pdoSelectedOption3.Current * 100), 1, UnchkExtendedMsgSupport: false,
                                      NoUsbSuspended: false, UsbCommCapable: false, CapMismatch: false, GiveBack_Flag: false, EprModeCapable: false);
-                                ControlEload(EloadChannel.Channel1, ActivePort, (uint)pdoSelectedOption3.Voltage, (uint)pdoSelectedOption3.Current, SwitchState.ON);
+                                ControlEload(EloadChannel.Channel1, ActivePort, (uint)pdoSelectedOption3.Voltage, pdoSelectedOption3.Current, SwitchState.ON);
                                 // The switch to port B must happen before the attach and read
                                 // below, so they target the DUT's second port.
                                 SetActivePort(ControllerPort.PortB);
@@ -331,10 +331,10 @@ namespace C2APIScript.TBT_Scripts
                                 PsTestSelection pdoSelectedOption4 = GetSourcePowerProfile(DUT_PORTB_SRCCAP_Msgs, 0);
                                 if (pdoSelectedOption4 != null && pdoSelectedOption4.Current >= 1.5)
                                 {
-                                    ConfigureAndSendFixedRequestMsg(ActivePort, (uint)(pdoSelectedOption4.Current) * 100, (uint)(pdoSelectedOption4.Current) * 100, 1, UnchkExtendedMsgSupport: false,
+                                    ConfigureAndSendFixedRequestMsg(ActivePort, (uint)Math.Round(pdoSelectedOption4.Current * 100), (uint)Math.Round(pdoSelectedOption4.Current * 100), 1, UnchkExtendedMsgSupport: false,
                                              NoUsbSuspended: false, UsbCommCapable: false, CapMismatch: false, GiveBack_Flag: false, EprModeCapable: false);
 
-                                    ControlEload(EloadChannel.Channel1, ActivePort, (uint)pdoSelectedOption4.Voltage, (uint)pdoSelectedOption4.Current, SwitchState.ON);
+                                    ControlEload(EloadChannel.Channel1, ActivePort, (uint)pdoSelectedOption4.Voltage, pdoSelectedOption4.Current, SwitchState.ON);
                                     m_C2Controller.WaitFor(2000);
 
                                     // Port B's load is held for two seconds and then released
