@@ -56,14 +56,13 @@ namespace C2APIScript
                     if (toggle)
                     {
                         objBrivatraC2Controller.SetEloadCurrent(5, 3, SwitchState.ON, EloadChannel.ELOAD_1, port);
-                        // toggle is set false and never back, so after the first pass every
-                        // iteration turns the load off.
+                        // toggle flips on each pass, so the load is turned on and off in turn.
                         toggle = false;
                     }
                     else
                     {
                         objBrivatraC2Controller.SetEloadCurrent(5, 0, SwitchState.OFF, EloadChannel.ELOAD_1, port);
-
+                        toggle = true;
                     }
                     Thread.Sleep(1000);
                     double volt=0;
@@ -102,9 +101,9 @@ namespace C2APIScript
                     }
                     if (readingstatus)
                     {
-                        // After the first pass toggle is always false, so only the off-state
-                        // window of -1 to 1 A is ever checked.
-                        if (toggle)
+                        // toggle was already flipped above, so false means the load was just
+                        // turned on (2 to 4 A) and true that it was turned off (-1 to 1 A).
+                        if (!toggle)
                         {
                             if (current > 2 && 4 > current)
                             {
