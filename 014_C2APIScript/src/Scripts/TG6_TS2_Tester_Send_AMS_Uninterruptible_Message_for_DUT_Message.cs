@@ -91,12 +91,13 @@ namespace C2APIScript.Scripts
             PDMessage requestMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Request, isTesterMsg: false, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber );
             if(requestMsg != null && (requestMsg.msgType == MsgType.Request))
             {
-                PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: delayMsgNumber);
+                // Looked up from after requestMsg, so the Source_Capabilities sent at attach, before
+                // the Request, does not match.
+                PDMessage sourceCapMsg = ObjController.ApiHelper.GetInitiatePDMessage(pdMessages, MsgType.Source_Capabilities, isTesterMsg: true, occurInd: occurrenceIndex, sopType: SelvaDex.SOP_TYPE.SOP, startInd: requestMsg.MsgInd + 1);
 
                 if(sourceCapMsg != null && (sourceCapMsg.msgType == MsgType.Source_Capabilities))
                 {
-                    // respPdMsgType asks for Wait, but the verdict below passes only on
-                    // Not_Supported, so a Wait reply is judged FAIL.
+                    // respPdMsgType asks for Wait, and the verdict below passes only on Wait.
                     PDMessage reSendMsg = ObjController.ApiHelper.GetResponsePDMessage( pdMessages,
                                                                initPdMsg: sourceCapMsg,
                                                                initPdMsgType: MsgType.Source_Capabilities,
@@ -105,7 +106,7 @@ namespace C2APIScript.Scripts
                                                                occurInd: occurrenceIndex,
                                                                sopType: SOP_TYPE.SOP);
 
-                    if (reSendMsg != null && reSendMsg.msgType == MsgType.Not_Supported)
+                    if (reSendMsg != null && reSendMsg.msgType == MsgType.Wait)
                     {
                         pdTestResult.UpdateTestResult(TestResult.PASS);
                         pdTestResult.UpdateTestDesc($"UUT initiated {reSendMsg.GetMessageName()} Message during VDM interruption #{reSendMsg.ActualGlobalIndex}");
