@@ -592,7 +592,7 @@ namespace SelvaDex
         BatterySupply = BATTERY_SUPPLY,
         Battery_Supply = BATTERY_SUPPLY,
         Battery_Supply_PDO = 23,
-        CONSTANT = 24,
+        CONSTANT = Fixed,
         Chargeable = 25,
         Default = 26,
         Dependent = 27,

@@ -628,11 +628,12 @@ namespace USBPDModule.Tests
         }
 
         /// <summary>
-        /// SNK.3 of the power tests builds its Request ramp for a variable supply profile (9 V, 2 A, object position 2):
-        /// each Request carries a request data object for that position with the profile's 2 A maximum.
+        /// SNK.3 of the power tests builds its Request ramp for a fixed (5 V, 3 A, object position 1) and a variable
+        /// supply profile (9 V, 2 A, position 2): each Request carries a request data object for its profile's position
+        /// with that profile's maximum.
         /// </summary>
         [Fact]
-        public void MultipleRequestRampRequestsAVariableProfile()
+        public void MultipleRequestRampRequestsFixedAndVariableProfiles()
         {
             lock (s_Lock)
             {
@@ -644,17 +645,17 @@ namespace USBPDModule.Tests
                 USBPDConfigHelper config = (USBPDConfigHelper)engineType.GetField("m_ObjCommhelper").GetValue(engine);
                 object testCase = Activator.CreateInstance(script, details, config, engineType.GetField("m_objValidationhelper").GetValue(engine));
                 config.MessageGroup_AfterPDC = new BeltaRex.FwMsgGrp();
-                var profiles = new List<PowerProfile> { new PowerProfile(9.0, 2.0, true, PowerSupplyType.Variable, 2) };
+                var profiles = new List<PowerProfile> { new PowerProfile(5.0, 3.0, true, PowerSupplyType.Fixed, 1), new PowerProfile(9.0, 2.0, true, PowerSupplyType.Variable, 2) };
                 script.GetMethod("Send_All_Request", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(testCase, new object[] { profiles });
 
                 // the zero-load message, then per step the load, the response setting and the Request
                 List<BeltaRex.FwMsgCfg> requests = config.MessageGroup_AfterPDC.msgList.Skip(3).Where((m, i) => i % 3 == 0).ToList();
-                Assert.Equal(9, requests.Count);
-                foreach (BeltaRex.FwMsgCfg request in requests)
+                Assert.Equal(18, requests.Count);
+                for (int i = 0; i < requests.Count; i++)
                 {
-                    uint rdo = BitConverter.ToUInt32(request.MsgHdrPld.ToArray(), 2);
-                    Assert.Equal(2u, rdo >> 28 & 7);
-                    Assert.Equal(200u, rdo & 0x3FF);
+                    uint rdo = BitConverter.ToUInt32(requests[i].MsgHdrPld.ToArray(), 2);
+                    Assert.Equal(i < 9 ? 1u : 2u, rdo >> 28 & 7);
+                    Assert.Equal(i < 9 ? 300u : 200u, rdo & 0x3FF);
                 }
             }
         }
