@@ -94,9 +94,9 @@ namespace IxneRio
         /// 
         public int Initialize(string ipAddress, int controllerIndex = 0, bool isClearCommn = true, bool enableStreamer = true)
         {
-            // Status starts at 0, meaning success; unless the version read failed, it is replaced
-            // by the final GetConnectionStatus result whenever no exception is thrown, so the
-            // calibration error code set below does not reach the caller on that path.
+            // Status starts at 0, meaning success; unless the version read failed on an open link,
+            // it is replaced by the final GetConnectionStatus result whenever no exception is
+            // thrown, so the calibration error code set below does not reach the caller on that path.
             int status = 0;
             try
             {
@@ -183,8 +183,9 @@ namespace IxneRio
                     }
                 }
 
-                if (error != SelvaDex.Error.IP_Address)
-                    status = GetConnectionStatus();
+                int connectionStatus = GetConnectionStatus();
+                if (error != SelvaDex.Error.IP_Address || connectionStatus != 0)
+                    status = connectionStatus;
             }
             catch
             {
