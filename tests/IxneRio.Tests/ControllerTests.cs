@@ -51,7 +51,11 @@ namespace IxneRio.Tests
 
             c2.ConfigureControlMessageResponse(SelvaDex.MsgType.VCONN_SWAP, SelvaDex.ResponderMessageType.REJECT);
 
-            Assert.Equal(new byte[] { 0xD5, 0x00, 0xB0, 0x03, (byte)VCONN_SWAP_ENUM.REJ_VCONN_SWAP, 0, 0 }, state.Commands.Last());
+            // the command is written without waiting for an answer, so the stand-in may take it a moment later
+            byte[] reject = { 0xD5, 0x00, 0xB0, 0x03, (byte)VCONN_SWAP_ENUM.REJ_VCONN_SWAP, 0, 0 };
+            for (int i = 0; i < 50 && !state.Commands.ToArray().Any(c => c.SequenceEqual(reject)); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.Contains(state.Commands.ToArray(), c => c.SequenceEqual(reject));
         }
 
         [Fact]
