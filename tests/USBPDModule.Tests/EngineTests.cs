@@ -175,5 +175,69 @@ namespace USBPDModule.Tests
             finally { FWAppObj.FWHost.RTDataManager.IsOfflineVal = false; events.Clear(); }
             Assert.Equal(TestResult.INCOMPLETE, details.TestResultObject.TestList.First(t => t.TestName.StartsWith("Step8")).TestResult);
         }
+
+        [Fact]
+        public void EprModeCheckTakesAFailureReasonOnlyFromEnterFailed()
+        {
+            // the UUT's Enter Failed carries reason 1 (cable not EPR capable); its Enter Succeeded carries 1 as well
+            PDMessage EprMode(MsgTypeSec action, uint code, int index)
+            {
+                var pdo = new PDOData();
+                pdo.ElementList.Add(new PDOElement(PDOEnum.X0x00000FF0_Bit31_0_Action_EPR_Dos_Entry, 4));
+                pdo.ElementList.Add(new PDOElement(PDOEnum.X0x00000FF0_Bit23_16_Data, code, code));
+                return new PDMessage { msgType = MsgType.EPR_MODE, msgTypeSec = action, ActualGlobalIndex = index, PdoList = new List<PDOData> { pdo } };
+            }
+            var config = USB_PDModule.USBPD_Rev2.USBPDConfigHelper.GetPDConfigHelper;
+            config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = new NorveVo.PDmessageDecodeEngine(1);
+            config.StrmServ.ObjCClinestreamer_PortA.TotalmsgList.AddRange(new[] { EprMode(MsgTypeSec.ENTER_Fail, 1, 3), EprMode(MsgTypeSec.ENTER_Succeeded, 1, 7) });
+            var check = new USB_PDModule.USBPD_Rev2.common_check.Common_Check_PD3_2_Check_EPR_Mode_Message(config, new USB_PDModule.USBPD_Rev2.PDValidationHelper(config));
+            check.InitTestRes();
+            check.Validate();
+            var dataField = (PD_Error_Element)check.GetType().GetField("Err_1B", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(check);
+            Assert.Equal(new[] { 7 }, dataField.MsgInd);
+        }
+
+        [Fact]
+        public void Usb4CableEnterUsbSequenceIsBuiltForPd3()
+        {
+            // Enter_USB exists only in PD3: the case's sequence, built as its bring-up builds it without a bring-up list, is R3
+            var config = USB_PDModule.USBPD_Rev2.USBPDConfigHelper.GetPDConfigHelper;
+            var helper = new USB_PDModule.USBPD_Rev2.PDValidationHelper(config);
+            var details = new TestCaseDetails(ComplianceTestEnum.OTHERS, "USB4 CBL 1", TestGroup.NONE, new SupportedDevice(), "1");
+            var test = new USB_PDModule.USBPD_Rev2.USB4.Cable.TEST_PD_USB4_CBL_1_Enter_USB_Message_response_of_cable_UUT_Valid_Mode(details, config, helper);
+            typeof(USB_PDModule.USBPD_Rev2.USBPD_2_TestCase).GetMethod("ConstructAPIList", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(test, new object[] { NorveVo.AMS_validation.BringUpProcedure.ComplianceTest, NorveVo.AMS_validation.BringUpProcedure.ComplianceTest });
+            Assert.Equal(SelvaDex.PD_Spec_Revision.R3_0, helper.m_SupportedPDModes_Details.DictPDModeIndex.Values.Last().rev);
+        }
+
+        [Fact]
+        public void PdmConditionsOfEveryBringUpAreKeptWhenFilteredByTheVif()
+        {
+            // a case (658) whose data file gives two bring-up procedures, each with the always-kept condition 17
+            var bu1 = NorveVo.AMS_validation.BringUpProcedure.BU1;
+            var bu2 = NorveVo.AMS_validation.BringUpProcedure.BU2;
+            var conditions = new Dictionary<NorveVo.AMS_validation.BringUpProcedure, List<PDM_TestConditions>>
+            {
+                { bu1, new List<PDM_TestConditions> { (PDM_TestConditions)17 } },
+                { bu2, new List<PDM_TestConditions> { (PDM_TestConditions)17 } },
+            };
+            VIFInfoModelNew vif = ModuleHelper.GetVIFNewModel_P1;
+            ModuleHelper.GetVIFNewModel_P1 = new VIFInfoModelNew();
+            ModuleHelper.GetVIFNewModel_P1.VifComponents.Add(new VIFComponentModel());
+            try
+            {
+                new USB_PDModule.USBPD_Rev2.USB_2_0_Engine().PDMHandling(new TestCaseDetails((ComplianceTestEnum)658, "658", TestGroup.NONE, new SupportedDevice(), "1"), ref conditions);
+            }
+            finally { ModuleHelper.GetVIFNewModel_P1 = vif; }
+            Assert.Equal(new[] { bu1, bu2 }, conditions.Keys.ToArray());
+        }
+
+        [Fact]
+        public void MaxVconnConditionIsRecordedAtTheMaxLevel()
+        {
+            var details = new USB_PDModule.USBPD_Rev2.PDModeDetails();
+            USB_PDModule.USBPD_Rev2.USBPD_2_TestCase.ConvertTestConditionEnumToModeDet(PDM_TestConditions.Rev2VcMaxEnd, details);
+            Assert.Equal(VconnVoltage.Vconn_Max, details.VconnLev);
+        }
     }
 }
