@@ -91,9 +91,8 @@ namespace AppFramworkComponents
         }
 
         /// <summary>
-        /// Sets the same portrait defaults as the other constructor but leaves m_Host null. An
-        /// error reported through the catch blocks other than SaveReportToFile's then throws from
-        /// inside the catch.
+        /// Sets the same portrait defaults as the other constructor but leaves m_Host null, so the
+        /// catch blocks log nothing.
         /// </summary>
         public ReportModule_PDF()
         {
@@ -138,7 +137,7 @@ namespace AppFramworkComponents
             }
             catch (Exception Ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.Error, "Reportmodule_PDF : Add_SubTitle() ", Ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.Error, "Reportmodule_PDF : Add_SubTitle() ", Ex);
                 bRetVal = false;
             }
 
@@ -160,7 +159,7 @@ namespace AppFramworkComponents
             }
             catch (Exception Ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.Error, "Reportmodule_PDF : Add_SubTitle() ", Ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.Error, "Reportmodule_PDF : Add_SubTitle() ", Ex);
                 bRetVal = false;
             }
 
@@ -209,7 +208,7 @@ namespace AppFramworkComponents
             }
             catch (Exception Ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.Error, "Reportmodule_PDF : Add_ParameterValuePair() ", Ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.Error, "Reportmodule_PDF : Add_ParameterValuePair() ", Ex);
                 bRetVal = false;
             }
 
@@ -234,7 +233,7 @@ namespace AppFramworkComponents
             }
             catch (Exception Ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.Error, "ReportModule: AddHeaderInfo() ", Ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.Error, "ReportModule: AddHeaderInfo() ", Ex);
                 bRetVal = false;
             }
 
@@ -319,7 +318,7 @@ namespace AppFramworkComponents
             }
             catch (Exception Ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.Error, "ReportModule: AddReportedImages() ", Ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.Error, "ReportModule: AddReportedImages() ", Ex);
                 bRetVal = false;
             }
 
@@ -338,7 +337,7 @@ namespace AppFramworkComponents
             }
             catch (Exception Ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.Error, "ReportModule_PDF : StartNewPage() ", Ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.Error, "ReportModule_PDF : StartNewPage() ", Ex);
             }
         }
 
@@ -580,7 +579,7 @@ namespace AppFramworkComponents
             }
             catch (Exception Ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.Error, "ReportModule : CreateReportTable() ", Ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.Error, "ReportModule : CreateReportTable() ", Ex);
                 return false;
             }
         }
@@ -801,7 +800,7 @@ namespace AppFramworkComponents
             }
             catch (Exception Ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.Error, "ReportModule : CreateReportTable() ", Ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.Error, "ReportModule : CreateReportTable() ", Ex);
                 return false;
             }
         }

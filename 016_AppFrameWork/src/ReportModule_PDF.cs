@@ -174,7 +174,7 @@ namespace AppFrameWork
             }
             catch (Exception ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.STATUS, "Reportmodule_PDF : Add_SubTitle() ", ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.STATUS, "Reportmodule_PDF : Add_SubTitle() ", ex);
                 status = false;
             }
             return status;
@@ -194,7 +194,7 @@ namespace AppFrameWork
             }
             catch (Exception ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.STATUS, "Reportmodule_PDF : Add_SubTitle() ", ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.STATUS, "Reportmodule_PDF : Add_SubTitle() ", ex);
                 status = false;
             }
             return status;
@@ -239,7 +239,7 @@ namespace AppFrameWork
             }
             catch (Exception ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.STATUS, "Reportmodule_PDF : Add_ParameterValuePair() ", ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.STATUS, "Reportmodule_PDF : Add_ParameterValuePair() ", ex);
                 status = false;
             }
             return status;
@@ -374,7 +374,7 @@ namespace AppFrameWork
             }
             catch(Exception ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.STATUS, "ReportModule: AddReportedImages() ", ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.STATUS, "ReportModule: AddReportedImages() ", ex);
                 status = false;
             }
             return status;
@@ -661,7 +661,7 @@ namespace AppFrameWork
             }
             catch (Exception ex)
             {
-                m_Host.WriteToDebugLogger(DebugModeType.STATUS, "ReportModule : CreateReportTable() ", ex);
+                m_Host?.WriteToDebugLogger(DebugModeType.STATUS, "ReportModule : CreateReportTable() ", ex);
                 return false;
             }
         }
@@ -884,7 +884,7 @@ namespace AppFrameWork
                     }
                 catch (Exception ex)
                 {
-                    m_Host.WriteToDebugLogger(DebugModeType.STATUS, "ReportModule : CreateReportTable() ", ex);
+                    m_Host?.WriteToDebugLogger(DebugModeType.STATUS, "ReportModule : CreateReportTable() ", ex);
                     return false;
                 }
         }

@@ -85,6 +85,15 @@ public class StartAndReportTests
     }
 
     [Fact]
+    public void ReportTableRowLongerThanItsHeaderIsRefusedWithoutHost()
+    {
+        ReportTable table = new ReportTable();
+        table.AddHeader("Result", 50);
+        table.TableData.Add(new List<string> { "PASS", "extra" });
+        Assert.False(new ReportModule_PDF().AddReportTable(table));
+    }
+
+    [Fact]
     public void ObjectSavedAgainReadsBackAsTheNewObject()
     {
         string path = Path.Combine(Path.GetTempPath(), "serializer_test.deb");
