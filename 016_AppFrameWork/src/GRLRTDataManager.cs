@@ -46,9 +46,7 @@ namespace AppFrameWork
 		{
 			get
 			{
-				// The sentinel 400000 reads back as 0, so callers see "unset" rather than that
-				// tick count; any other stored value is returned unchanged.
-				return m_TicksPer100Samples == 400000 ? 0L : m_TicksPer100Samples;
+				return m_TicksPer100Samples;
 			}
 			set
 			{
