@@ -41,7 +41,7 @@ namespace AppFramworkComponents
 		/// by Device
 		/// </summary>
 		/// <param name="dSjFrequency">SJ2 frequency in Hz</param>
-		[RxCalParam("SjFrequency", "SJ2 Frequency", "Hz", "Set")]
+		[RxCalParam("Sj2Frequency", "SJ2 Frequency", "Hz", "Set")]
 		[RunScriptAttribute(true)]
 		void SetSj2Frequency( double dSjFrequency );
 

@@ -29,9 +29,11 @@ public class RunScriptTests
     public void CalibrationSettingSetAndGetResolveToSetterAndGetter()
     {
         // An engine resolves a setting by name and type: the Set method takes the value, the Get method returns it.
+        var keys = new System.Collections.Generic.HashSet<string>();
         foreach (System.Reflection.MethodInfo method in typeof(AppFramworkComponents.IBertScope).GetMethods())
             foreach (AppFramworkComponents.RxCalParamAttribute param in method.GetCustomAttributes(typeof(AppFramworkComponents.RxCalParamAttribute), false))
             {
+                Assert.True(keys.Add(param.SettingName + " " + param.SettingType), param.SettingName + " " + param.SettingType + " names two methods: " + method.Name);
                 if (param.SettingType == "Set")
                     Assert.True(method.GetParameters().Length == 1, param.SettingName + " Set: " + method.Name);
                 else
