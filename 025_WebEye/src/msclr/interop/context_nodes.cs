@@ -98,13 +98,13 @@ namespace msclr.interop
     {
         private IntPtr _ip;
         /// <summary>
-        /// The caller's slot receives the address of the HGlobal copy as a 64-bit value. That
-        /// pointer stays valid only until this node is disposed or finalized.
+        /// The caller's slot receives the address of the HGlobal copy as a pointer of the
+        /// process's size. That pointer stays valid only until this node is disposed or finalized.
         /// </summary>
         public unsafe UnmanagedUnicodeString(char** _to_object, String _from_object)
         {
             _ip = Marshal.StringToHGlobalUni(_from_object);
-            *(((Int64*)(_to_object))) = ((Int64)(_ip.ToPointer()));
+            *_to_object = (char*)(_ip.ToPointer());
         }
 
         ~UnmanagedUnicodeString()
