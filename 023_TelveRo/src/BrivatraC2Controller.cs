@@ -810,7 +810,7 @@ namespace TelveRo
         public int SetEloadState(EloadChannel channel, SwitchState state, ControllerPort port = ControllerPort.Port1)
         {
             SetCommPort(port);
-            return SetEloadCurrent(0, 0, SwitchState.OFF, channel,port );
+            return SetEloadCurrent(0, 0, state, channel,port );
         }
 
         /// <summary>
