@@ -110,6 +110,9 @@ namespace C2APIScript
                     for (int timeDelay = 0; timeDelay < 100; timeDelay++)
                         Thread.Sleep(10);
                     api.SetEloadCurrent(5, 3, SwitchState.ON, EloadChannel.Port1, port_2);
+
+                    api.StopCapture(5000);
+                    api.SaveTraceFile("HubTest");
                 }
 
             }
