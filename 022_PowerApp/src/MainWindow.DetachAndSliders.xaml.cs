@@ -217,7 +217,7 @@ namespace PowerApp
                                 sldSetVbusCurrent2.Value = MaxSourceCurrent2;
                             }
 
-                            NorveVo.RequestMessage RM1 = new NorveVo.RequestMessage();
+                            NorveVo.RequestMessage RM1 = new NorveVo.RequestMessage(true);
                             // Same encoding as port 1: 50 mA units for current, 25 mV units for
                             // voltage, and the position offset by 7.
                             RM1.AddAVSRequestDataObj((uint)(MaxSourceCurrent2 * 1000 / 50), (uint)(Convert.ToDouble(NewValue) * 1000 / 25), (uint)(ListIndex2 + 7), false, true, false, true, true);
