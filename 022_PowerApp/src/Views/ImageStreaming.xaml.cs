@@ -257,7 +257,7 @@ namespace PowerApp.Views
         /// <returns></returns>
         private Bitmap Image()
         {
-            Bitmap bmp = null;
+            Bitmap bmp = _image.Image;
             using (Graphics graph = Graphics.FromImage(bmp))
             {                
                
