@@ -533,8 +533,8 @@ namespace PowerApp
                     {
                         if (value.Equals(selectedObject))
                         {
-                            // Only these five types are detached before removal. Other equipment
-                            // types are removed from the list without a Detached() call.
+                            // Only these seven types are detached before removal. The shorting
+                            // board has no Detached() and is removed from the list as it is.
                             if (value.GetType() == typeof(InstekAPE7100Runtime))
                             {
                                (value as InstekAPE7100Runtime).Detached();
@@ -558,6 +558,16 @@ namespace PowerApp
                             if (value.GetType() == typeof(BRIVATRABatteryMonitorRuntimeHTML5))
                             {
                                 (value as BRIVATRABatteryMonitorRuntimeHTML5).Detached();
+                            }
+
+                            if (value.GetType() == typeof(InstekGPM8213Runtime))
+                            {
+                                (value as InstekGPM8213Runtime).Detached();
+                            }
+
+                            if (value.GetType() == typeof(FivePortSwitchRuntime))
+                            {
+                                (value as FivePortSwitchRuntime).Detached();
                             }
 
                             // The edit panel is cleared so it no longer shows the page of the
