@@ -131,7 +131,7 @@ namespace USB_PDModule
                     testObj.MapPacketDetails(pdmsg);
                     iPrevInd = pdmsg.MsgInd;
                     // Check for GoodCRC
-                    pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, iStartInd: iPrevInd);
+                    pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, true, iStartInd: iPrevInd);
                     if (pdmsg_temp != null)
                     {
                         //Get the goodCRC for received packet with SOP'
@@ -161,7 +161,7 @@ namespace USB_PDModule
                             if (UUTtype != USBPDDeviceType.HostMode)
                             {
                                 //--DUT wont transmit a goodCRC for all the 10 packets sent  --Hence changing the implementation to filter and particularly check a valid goodCRCResp is sent by DUT
-                                pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, iStartInd: iPrevInd);
+                                pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, true, iStartInd: iPrevInd);
                                 if (pdmsg_temp != null)
                                 {
                                     testObj.MapPacketDetails(pdmsg_temp);
@@ -438,7 +438,7 @@ namespace USB_PDModule
                 {
                     testObj.MapPacketDetails(pdmsg);
                     iPrevInd = pdmsg.MsgInd;
-                    PDMessage pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, iStartInd: iPrevInd);
+                    PDMessage pdmsg_temp = objHelperclass.VerifyGoodCRCresponse(testObj, pdMsgList, MsgType.BIST, soptype, 0, true, iStartInd: iPrevInd);
                     if (pdmsg_temp != null)
                     {
                         //Get the goodCRC for received packet with SOPp

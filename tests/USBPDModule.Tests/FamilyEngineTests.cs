@@ -533,6 +533,26 @@ namespace USBPDModule.Tests
             Assert.Equal(TestResult.Pass, result.TestResult);
         }
 
+        /// <summary>Deterministic PHY E9 and E10: the tester's BIST packets, each acknowledged by the DUT's GoodCRC, pass both framing checks.</summary>
+        [Fact]
+        public void DeterministicSopFramingFindsTheGoodCrcOfTheTestersBist()
+        {
+            var engine = new DeterministicTestEngine(USBPDDeviceType.DRP, m_Comm);
+            List<PDMessage> line = m_Comm.m_StrmSrv.GetCCLineMsg;
+            line.Clear();
+            for (int i = 0; i < 11; i++)
+            {
+                line.Add(new PDMessage { msgType = MsgType.BIST, sopType = SOP_TYPE.SOP, IsTesterMsg = true });
+                line.Add(new PDMessage { msgType = MsgType.GoodCRC, sopType = SOP_TYPE.SOP, IsTesterMsg = false });
+            }
+            for (int i = 0; i < 60; i++)
+                line.Add(new PDMessage { msgType = MsgType.BIST_Test_Data, sopType = SOP_TYPE.SOP, IsTesterMsg = true });
+            PDTestResult valid = new PDTestResult("Valid SOP framing", 1), invalid = new PDTestResult("Invalid SOP framing", 2);
+            engine.Validate_TD_PD_PHY_E9_Valid_SOP_Framing(valid, SOP_TYPE.SOP, 0);
+            engine.Validate_TD_PD_PHY_E10_Invalid_SOP_Framing(invalid, SOP_TYPE.SOP, 0);
+            Assert.Equal(new[] { TestResult.Passed, TestResult.Passed }, new[] { valid.TestResult, invalid.TestResult });
+        }
+
         /// <summary>Deterministic sink run: each selected sink test the engine runs (here E1 and E3) is counted, so the run takes place.</summary>
         [Fact]
         public void DeterministicSinkCountHoldsTheSelectedSinkTests()
