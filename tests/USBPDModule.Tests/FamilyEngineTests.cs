@@ -500,6 +500,23 @@ namespace USBPDModule.Tests
             finally { config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode; }
         }
 
+        /// <summary>SPT 5 over-current drop timing: ADC ticks that cannot be read fail vSafe5V and vSafe0V instead of leaving them passed.</summary>
+        [Fact]
+        public void SptOverCurrentDropTimingThatCannotBeReadIsNotPassed()
+        {
+            var details = new TestCaseDetails(ComplianceTestEnum.OTHERS, "SPT 5", TestGroup.NONE, new SupportedDevice(), "SPT 5");
+            object test = New("SPT_5_Over_Current_Test_Bck", details, m_Comm);
+            PDTestResult vSafe5V = new PDTestResult("vSafe5V Test", 0), vSafe0V = new PDTestResult("vSafe0V Test", 0);
+            // as Configure sets them before the sweep
+            vSafe5V.UpdateTestResult(TestResult.Passed);
+            vSafe0V.UpdateTestResult(TestResult.Passed);
+            var data = FWAppObj.FWHost.RTDataManager;
+            FWAppObj.FWHost.RTDataManager = null;   // no ADC data to read
+            try { Call<object>(test, "ValidateVbusDropTiming_Check", vSafe5V, vSafe0V, 12.4); }
+            finally { FWAppObj.FWHost.RTDataManager = data; }
+            Assert.Equal(new[] { TestResult.Failed, TestResult.Failed }, new[] { vSafe5V.TestResult, vSafe0V.TestResult });
+        }
+
         /// <summary>Deterministic PHY BIST test data: two of three requested packets sent, both acknowledged, is incomplete, not a DUT failure.</summary>
         [Fact]
         public void DeterministicBistDataShortOfPacketsIsIncomplete()

@@ -345,8 +345,10 @@ namespace USB_PDModule.SourcePowerTests
                 }
                 catch (Exception ex)
                 {
-                    // Errors are logged only. Both results keep whatever state they had when the
-                    // exception was raised.
+                    // A drop that could not be measured fails both levels instead of keeping the
+                    // Passed state set before the sweep.
+                    vSafe5vTest.UpdateTestResult(TestResult.Failed);
+                    vSafe0vTest.UpdateTestResult(TestResult.Failed);
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, System.Reflection.MethodBase.GetCurrentMethod().Name + ex, DebLogIdentifier.TestEngineOutput);
                 }
             }
@@ -399,6 +401,7 @@ namespace USB_PDModule.SourcePowerTests
                 }
                 catch (Exception ex)
                 {
+                    vSafe0vTest.UpdateTestResult(TestResult.Failed);
                     FWAppObj.FWHost.WriteToDebugLogger(DebugModeType.Error, System.Reflection.MethodBase.GetCurrentMethod().Name + ex, DebLogIdentifier.TestEngineOutput);
                 }
             }
