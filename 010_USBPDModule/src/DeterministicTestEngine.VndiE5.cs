@@ -94,7 +94,7 @@ namespace USB_PDModule
                         PDOElement pdoUsbCommIndication = PdMsgSrcCap.PdoList[0].GetPDOElement(PDOEnum.USB_Communications_Capable);
                         PDOElement pdoUsbSuspend = PdMsgSrcCap.PdoList[0].GetPDOElement(PDOEnum.USB_Suspend_Supported);
                         PDOElement pdoPowerRole = PdMsgSrcCap.PdoList[0].GetPDOElement(PDOEnum.Dual_Role_PwrRoleSwap);
-                        PDOElement pdoPowerExt = PdMsgSrcCap.PdoList[0].GetPDOElement(PDOEnum.Externally_Powered);
+                        PDOElement pdoPowerExt = PdMsgSrcCap.PdoList[0].GetPDOElement(PDOEnum.Unconstrained_Power);
 
                         Status? eUnchunk = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Unchunked_Extended_Msgs);
                         bool UnchunkState = ModuleHelper.TryGetVIFElementStatus_New(eUnchunk, testObj.TestResultObject, USB_PD_Module_C2_Enums.Unchunked_Extended_Msgs);
@@ -102,10 +102,12 @@ namespace USB_PDModule
                         bool UsbCommState = ModuleHelper.TryGetVIFElementStatus_New(eUsbComm, testObj.TestResultObject, USB_PD_Module_C2_Enums.USB_Communications_Capable);
                         Status? eUsbSuspend = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.USB_Suspend_May_Be_Cleared);
                         bool UsbSuspendState = ModuleHelper.TryGetVIFElementStatus_New(eUsbSuspend, testObj.TestResultObject, USB_PD_Module_C2_Enums.USB_Suspend_May_Be_Cleared);
+                        Status? eExtPower = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Unconstrained_Power);
+                        bool ExtPowerState = ModuleHelper.TryGetVIFElementStatus_New(eExtPower, testObj.TestResultObject, USB_PD_Module_C2_Enums.Unconstrained_Power);
 
-                        // These comparisons run only when all three VIF fields could be read.
+                        // These comparisons run only when all four VIF fields could be read.
                         // Otherwise they are skipped without a failure being recorded here.
-                        if (UnchunkState && UsbCommState && UsbSuspendState)
+                        if (UnchunkState && UsbCommState && UsbSuspendState && ExtPowerState)
                         {
 
                             if (eUsbComm != (Status)pdoUsbCommIndication.ParamValue)
@@ -114,7 +116,7 @@ namespace USB_PDModule
                                 testObj.TestResultObject.UpdateTestDesc("Mismatch in USB-Communications Capable", -1, false);
                             }
 
-                            if (eUsbComm != (Status)pdoPowerExt.ParamValue)
+                            if (eExtPower != (Status)pdoPowerExt.ParamValue)
                             {
                                 testObj.TestResultObject.UpdateTestResult(TestResult.Failed);
                                 testObj.TestResultObject.UpdateTestDesc("Mismatch in Externally powered bit", -1, false);
