@@ -93,7 +93,7 @@ namespace USB_PDModule
                         PDOElement pdoUnchunkEle = PdMsgSrcCap.PdoList[0].GetPDOElement(PDOEnum.Unchunked_Extended_Msgs);
                         PDOElement pdoUsbCommIndication = PdMsgSrcCap.PdoList[0].GetPDOElement(PDOEnum.USB_Communications_Capable);
                         PDOElement pdoUsbSuspend = PdMsgSrcCap.PdoList[0].GetPDOElement(PDOEnum.USB_Suspend_Supported);
-                        PDOElement pdoPowerRole = PdMsgSrcCap.PdoList[0].GetPDOElement(PDOEnum.Dual_Role_PwrRoleSwap);
+                        PDOElement pdoPowerRole = PdMsgSrcCap.PdoList[0].GetPDOElement(PDOEnum.Dual_Role_Power);
                         PDOElement pdoPowerExt = PdMsgSrcCap.PdoList[0].GetPDOElement(PDOEnum.Unconstrained_Power);
 
                         Status? eUnchunk = ModuleHelper.GetVIFNewModel_P1.GetVIFComponentModel_CTS(false).GetStaticPortElement(USB_PD_Module_C2_Enums.Unchunked_Extended_Msgs);
