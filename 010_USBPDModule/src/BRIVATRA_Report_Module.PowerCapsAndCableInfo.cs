@@ -116,11 +116,11 @@ namespace USB_PDModule
 
                         reportlist.Add(prData4);
                         reportlist.Add(prData5);
-                        // This check is made again after the min/max rows are added. Variable adds
-                        // an Op Power row and Battery adds an Op Current row. If the two sides
-                        // name different non-Fixed types, Variable is tested first and wins.
-                        if (prData1.strParamVIfile == PowerSupplyType.Variable.DeclaredName() ||
-                            prData1.strParamProdCap == PowerSupplyType.Variable.DeclaredName())
+                        // This check is made again after the min/max rows are added. Battery adds
+                        // an Op Power row and Variable adds an Op Current row. If the two sides
+                        // name different non-Fixed types, Battery is tested first and wins.
+                        if (prData1.strParamVIfile == PowerSupplyType.Battery.DeclaredName() ||
+                            prData1.strParamProdCap == PowerSupplyType.Battery.DeclaredName())
                         {
                             PD_ReportDataRowInfo prData2 = new PD_ReportDataRowInfo("Op Power #" + (j + 1).ToString());
                             if (ModuleHelper.VIFInfo_VIF_Port1.ListSinkPDO[j] != null)
@@ -140,8 +140,8 @@ namespace USB_PDModule
 
                             reportlist.Add(prData2);
                         }
-                        else if (prData1.strParamVIfile == PowerSupplyType.Battery.DeclaredName() ||
-                                 prData1.strParamProdCap == PowerSupplyType.Battery.DeclaredName())
+                        else if (prData1.strParamVIfile == PowerSupplyType.Variable.DeclaredName() ||
+                                 prData1.strParamProdCap == PowerSupplyType.Variable.DeclaredName())
                         {
                             PD_ReportDataRowInfo prData2 = new PD_ReportDataRowInfo("Op Current #" + (j + 1).ToString());
                             if (ModuleHelper.VIFInfo_VIF_Port1.ListSinkPDO[j] != null)

@@ -154,6 +154,27 @@ namespace USBPDModule.Tests
             finally { ModuleHelper.VIFInfo_VIF_Port1 = vif; ModuleHelper.VIFInfo_GetCaps_Port1 = caps; }
         }
 
+        // A variable sink offer states its operating current (3 A) and a battery sink offer its operating power (60 W).
+        [Fact]
+        public void PowerCapsSinkOffersShowTheirOperatingValue()
+        {
+            VIFInfo vif = ModuleHelper.VIFInfo_VIF_Port1, caps = ModuleHelper.VIFInfo_GetCaps_Port1;
+            SINK_PDO variable = new SINK_PDO { Supply_Type = PowerSupplyType.Variable }, battery = new SINK_PDO { Supply_Type = PowerSupplyType.Battery };
+            variable.OpCurrent.SpecValue = 300; variable.OpCurrent.DecValue = 3;
+            battery.OpPower.SpecValue = 240; battery.OpPower.DecValue = 60;
+            ModuleHelper.VIFInfo_VIF_Port1 = new VIFInfo { ListSinkPDO = new List<SINK_PDO> { variable, battery } };
+            ModuleHelper.VIFInfo_GetCaps_Port1 = new VIFInfo { ListSinkPDO = new List<SINK_PDO> { variable, battery } };
+            try
+            {
+                var rows = (List<PD_ReportDataRowInfo>)typeof(BRIVATRA_Report_Module).GetMethod("UpdatePowerCapSnk", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(new BRIVATRA_Report_Module(), null);
+
+                Assert.Equal("0x12C(3A)", rows.Single(r => r.strParamName == "Op Current #1").strParamVIfile);
+                Assert.Equal("0xF0(60W)", rows.Single(r => r.strParamName == "Op Power #2").strParamProdCap);
+            }
+            finally { ModuleHelper.VIFInfo_VIF_Port1 = vif; ModuleHelper.VIFInfo_GetCaps_Port1 = caps; }
+        }
+
         // A PPS source offer of 3.3 V to 21 V is written to the VIF file with its 3.3 V minimum voltage.
         [Fact]
         public void VifFilePpsSourceOfferHoldsItsMinimumVoltage()
