@@ -22,7 +22,7 @@ namespace USB_PDModule
 
         public BrivatraCaptureData()
         {
-            selectedtestdetails_AllMOI = null;
+            selectedtestdetails_AllMOI = new Dictionary<AppFrameWork.PDAppMode, List<TestCaseDetails>>();
         }
 
         /// <summary>

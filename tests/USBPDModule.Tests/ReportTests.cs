@@ -175,6 +175,17 @@ namespace USBPDModule.Tests
             finally { ModuleHelper.VIFInfo_VIF_Port1 = vif; ModuleHelper.VIFInfo_GetCaps_Port1 = caps; }
         }
 
+        // A capture saved for one test case by a new capture object holds that test case.
+        [Fact]
+        public void CaptureFileOfOneTestCaseHoldsIt()
+        {
+            var test = Executed(PDAppMode.Compliance, "Source caps check", TestResult.PASS);
+
+            Assert.True(new BrivatraCaptureData().GenerateCaptureFile(m_Folder, test, PDAppMode.Compliance));
+
+            Assert.Contains("Source caps check", File.ReadAllText(Path.Combine(m_Folder, test.TestCaseEnum.DeclaredName() + "_Capture.gcap")));
+        }
+
         // A PPS source offer of 3.3 V to 21 V is written to the VIF file with its 3.3 V minimum voltage.
         [Fact]
         public void VifFilePpsSourceOfferHoldsItsMinimumVoltage()
