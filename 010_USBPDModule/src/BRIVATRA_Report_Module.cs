@@ -116,9 +116,8 @@ namespace USB_PDModule
             {
                 HostRef = FWAppObj.FWHost;
                 StrManufactureTxt = ModuleHelper.VIFInfo_VIF_Port1.GetVIFValueFromElement(PDVendorInfoFields.VENDOR_NAME).VIFSpecValueDesc;
-                // Model number is read from the same VENDOR_NAME field as the manufacturer, so
-                // both start with the same text.
-                StrModalNoTxt = ModuleHelper.VIFInfo_VIF_Port1.GetVIFValueFromElement(PDVendorInfoFields.VENDOR_NAME).VIFSpecValueDesc.ToString();
+                // Model number is read from the MODEL_PART_NUMBER field.
+                StrModalNoTxt = ModuleHelper.VIFInfo_VIF_Port1.GetVIFValueFromElement(PDVendorInfoFields.MODEL_PART_NUMBER).VIFSpecValueDesc.ToString();
                 StrSerialNoTxt = ModuleHelper.VIFInfo_VIF_Port1.GetVIFValueFromElement(PDVendorInfoFields.PRODUCT_REVISION).VIFDecodeValueDesc;
                 // Manufacturer falls back to the DUT type only when the decoded vendor name is an
                 // empty string; the text shown above comes from the spec description, so an empty

@@ -186,6 +186,25 @@ namespace USBPDModule.Tests
             Assert.Contains("Source caps check", File.ReadAllText(Path.Combine(m_Folder, test.TestCaseEnum.DeclaredName() + "_Capture.gcap")));
         }
 
+        // The CSV result summary is named after the device's manufacturer, model and revision from its VIF.
+        [Fact]
+        public void CsvSummaryIsNamedAfterTheModel()
+        {
+            VIFInfo vif = ModuleHelper.VIFInfo_VIF_Port1;
+            ModuleHelper.VIFInfo_VIF_Port1 = new VIFInfo();
+            foreach (var field in new[] { (PDVendorInfoFields.VENDOR_NAME, "Acme"), (PDVendorInfoFields.MODEL_PART_NUMBER, "M100"), (PDVendorInfoFields.PRODUCT_REVISION, "R2") })
+                ModuleHelper.VIFInfo_VIF_Port1.AddVIFElement(new VIFElement(field.Item1) { VIFSpecValueDesc = field.Item2, VIFDecodeValueDesc = field.Item2 });
+            ModuleHelper.AllMoiTestList = new Dictionary<PDAppMode, List<TestCaseDetails>> { { PDAppMode.Compliance, new List<TestCaseDetails> { Executed(PDAppMode.Compliance, "Passing test", TestResult.PASS) } } };
+            try
+            {
+                var report = new BRIVATRA_Report_Module { m_SelectCSV = true };
+                report.GenerateCSV_Report("t1", m_Folder);
+
+                Assert.EndsWith("Acme_M100_R2_TestResultsSummary.csv", report.mFileNameCSVSummary);
+            }
+            finally { ModuleHelper.VIFInfo_VIF_Port1 = vif; }
+        }
+
         // A PPS source offer of 3.3 V to 21 V is written to the VIF file with its 3.3 V minimum voltage.
         [Fact]
         public void VifFilePpsSourceOfferHoldsItsMinimumVoltage()
