@@ -516,25 +516,24 @@ namespace USB_PDModule
                         TestReport.AddTable(tblDutInfo);
                     }
 
-                    // The HTML file and the copy are only produced when the packet list is
-                    // selected. The report folder is cleared before the separate packet list file
-                    // is written into it.
+                    // The separate packet list file is only produced when the packet list is
+                    // selected; the HTML file and the copy always are. The report folder is
+                    // cleared before the packet list file and the copy are written into it.
+                    HTMLReportClear_CurrentReportFolder();
                     if (m_SelectPacketList)
                     {
-                        HTMLReportClear_CurrentReportFolder();
-
                         List<HtmlTable> tblPacketList = GetHTMLPacketListForMOIBase(PacketListRowCount, PacketListTable);
                         CreateSeperateHTMLFile(tblPacketList, folderLocation, currentTimeStamp);
-                        // The writer is closed before CreateHtmlDoc writes to the same path. This
-                        // releases the file so it can be written again.
-                        rw.Close();
-
-                        TestReport.CreateHtmlDoc(sHTMLFilename);
-                        // File.Copy throws if a file with this name already exists in the report
-                        // folder. Because of that, the folder must be cleared first.
-                        File.Copy(ModuleHelper.CurrentReportFilePath, Path.Combine(ModuleHelper.CurrentReportFolder, Path.GetFileName(sHTMLFilename)));
-
                     }
+                    // The writer is closed before CreateHtmlDoc writes to the same path. This
+                    // releases the file so it can be written again.
+                    rw.Close();
+
+                    TestReport.CreateHtmlDoc(sHTMLFilename);
+                    // File.Copy throws if a file with this name already exists in the report
+                    // folder. Because of that, the folder must be cleared first.
+                    File.Copy(ModuleHelper.CurrentReportFilePath, Path.Combine(ModuleHelper.CurrentReportFolder, Path.GetFileName(sHTMLFilename)));
+
                 }
             }
             catch (Exception ex)

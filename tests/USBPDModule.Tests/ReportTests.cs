@@ -205,6 +205,18 @@ namespace USBPDModule.Tests
             finally { ModuleHelper.VIFInfo_VIF_Port1 = vif; }
         }
 
+        // The HTML report is written with its tables when the packet list is not chosen, and its file is released.
+        [Fact]
+        public void HtmlReportIsWrittenWithoutThePacketList()
+        {
+            ModuleHelper.CurrentReportFolder = Path.Combine(m_Folder, "CurrentReport");
+
+            new BRIVATRA_Report_Module { m_SelectHTML = true, m_SelectPacketList = false }.GenerateHTML_Report("t1", m_Folder);
+
+            Assert.Contains("DUT Information", File.ReadAllText(ModuleHelper.CurrentReportFilePath));
+            using (File.Open(ModuleHelper.CurrentReportFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+        }
+
         // A PPS source offer of 3.3 V to 21 V is written to the VIF file with its 3.3 V minimum voltage.
         [Fact]
         public void VifFilePpsSourceOfferHoldsItsMinimumVoltage()
