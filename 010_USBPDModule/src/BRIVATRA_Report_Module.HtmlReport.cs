@@ -35,6 +35,7 @@ namespace USB_PDModule
         /// <remarks>Generate Report</remarks>
         public void GenerateHTML_Report(string timeStamp, string folderLocation)
         {
+            StreamWriter rw = null;
             try
             {
                 // Running total of the packet-list rows and test-result rows. It is only counted
@@ -63,7 +64,7 @@ namespace USB_PDModule
                     ModuleHelper.CurrentReportFilePath = sHTMLFilename;
                     mFileName = @".\Contoso_USB_PD_Report_" + currentTimeStamp + ".html";
                     // The file is opened for overwrite with the windows-1250 code page.
-                    StreamWriter rw = new StreamWriter(sHTMLFilename, false, System.Text.Encoding.GetEncoding("windows-1250"));
+                    rw = new StreamWriter(sHTMLFilename, false, System.Text.Encoding.GetEncoding("windows-1250"));
                     // An empty string is used when no header name is configured, so the title call
                     // never gets null.
                     TestReport.AddTitleWithBrivatraLogo(FWAppObj.FWHost.TestReportHeaderName != null ? FWAppObj.FWHost.TestReportHeaderName : "");
@@ -544,6 +545,10 @@ namespace USB_PDModule
                                            "BRIVATRA_Report_Module : GenerateHTML_Report() - ",
                                            ex);
             }
+
+            // The writer is closed here as well, outside the try block, so the file is released
+            // even when building the report fails partway through.
+            rw?.Close();
         }
 
         #endregion
