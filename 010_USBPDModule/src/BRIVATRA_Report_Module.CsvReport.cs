@@ -250,7 +250,7 @@ namespace USB_PDModule
                                                 // Aborted result. The break only leaves the inner
                                                 // loop, so if several tests in the group have such a
                                                 // result, the last one in TestList order is the one
-                                                // reported.
+                                                // reported, unless an earlier one failed.
                                                 if (strTestResult != "")
                                                 {
                                                     for (int j = 0; j < ModuleHelper.ComplTestGrpList[i].TestList.Count; j++)
@@ -259,7 +259,7 @@ namespace USB_PDModule
                                                         {
                                                             if (ModuleHelper.ComplTestGrpList[i].TestList[j].TestCaseEnum == customeTestCaseList[customeTestCasItr].TestCaseEnum)
                                                             {
-                                                                if (customeTestCaseList[customeTestCasItr].TestResultObject.TestResult == TestResult.Passed || customeTestCaseList[customeTestCasItr].TestResultObject.TestResult == TestResult.Failed || customeTestCaseList[customeTestCasItr].TestResultObject.TestResult == TestResult.Aborted)
+                                                                if (strTestResult != TestResult.Failed.DeclaredName() && (customeTestCaseList[customeTestCasItr].TestResultObject.TestResult == TestResult.Passed || customeTestCaseList[customeTestCasItr].TestResultObject.TestResult == TestResult.Failed || customeTestCaseList[customeTestCasItr].TestResultObject.TestResult == TestResult.Aborted))
                                                                 {
                                                                     strTestResult = customeTestCaseList[customeTestCasItr].TestResultObject.TestResult.DeclaredName();
                                                                     break;

@@ -217,6 +217,23 @@ namespace USBPDModule.Tests
             using (File.Open(ModuleHelper.CurrentReportFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
         }
 
+        // In the CSV USB-IF mapping summary a group with a failed test is failed, though a later test of the group passed.
+        [Fact]
+        public void CsvMappingSummaryGroupFailsWhenAnyTestFailed()
+        {
+            var failed = Executed(PDAppMode.PDCompliance, "Failed test", TestResult.Failed);
+            var passed = new TestCaseDetails(ComplianceTestEnum.TD_PD_SRC3_E13_Status_sent_timely, "Passed test", TestGroup.NONE, new SupportedDevice(), "8");
+            passed.TestResultObject.TestResult = TestResult.Passed;
+            var group = new PDTestGrpResult(TestGroup.TG_13_3_CABLE_PHY_PRIMARY_TX, "Mapped group") { TestList = { failed, passed } };
+            ModuleHelper.ComplTestGrpList = Enumerable.Repeat(new PDTestGrpResult(TestGroup.TG_13_3_CABLE_PHY_PRIMARY_TX, "Unmapped"), 4).Append(group).ToList();
+            ModuleHelper.AllMoiTestList = new Dictionary<PDAppMode, List<TestCaseDetails>> { { PDAppMode.PDCompliance, new List<TestCaseDetails> { failed, passed } } };
+
+            var report = new BRIVATRA_Report_Module { m_SelectCSV = true };
+            report.GenerateCSV_Report("t1", m_Folder);
+
+            Assert.Contains(",Mapped group," + TestResult.Failed.DeclaredName(), File.ReadAllText(report.mFileName));
+        }
+
         // A PPS source offer of 3.3 V to 21 V is written to the VIF file with its 3.3 V minimum voltage.
         [Fact]
         public void VifFilePpsSourceOfferHoldsItsMinimumVoltage()
