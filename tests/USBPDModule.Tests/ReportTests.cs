@@ -154,6 +154,86 @@ namespace USBPDModule.Tests
             finally { ModuleHelper.VIFInfo_VIF_Port1 = vif; ModuleHelper.VIFInfo_GetCaps_Port1 = caps; }
         }
 
+        // A variable sink offer states its operating current (3 A) and a battery sink offer its operating power (60 W).
+        [Fact]
+        public void PowerCapsSinkOffersShowTheirOperatingValue()
+        {
+            VIFInfo vif = ModuleHelper.VIFInfo_VIF_Port1, caps = ModuleHelper.VIFInfo_GetCaps_Port1;
+            SINK_PDO variable = new SINK_PDO { Supply_Type = PowerSupplyType.Variable }, battery = new SINK_PDO { Supply_Type = PowerSupplyType.Battery };
+            variable.OpCurrent.SpecValue = 300; variable.OpCurrent.DecValue = 3;
+            battery.OpPower.SpecValue = 240; battery.OpPower.DecValue = 60;
+            ModuleHelper.VIFInfo_VIF_Port1 = new VIFInfo { ListSinkPDO = new List<SINK_PDO> { variable, battery } };
+            ModuleHelper.VIFInfo_GetCaps_Port1 = new VIFInfo { ListSinkPDO = new List<SINK_PDO> { variable, battery } };
+            try
+            {
+                var rows = (List<PD_ReportDataRowInfo>)typeof(BRIVATRA_Report_Module).GetMethod("UpdatePowerCapSnk", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(new BRIVATRA_Report_Module(), null);
+
+                Assert.Equal("0x12C(3A)", rows.Single(r => r.strParamName == "Op Current #1").strParamVIfile);
+                Assert.Equal("0xF0(60W)", rows.Single(r => r.strParamName == "Op Power #2").strParamProdCap);
+            }
+            finally { ModuleHelper.VIFInfo_VIF_Port1 = vif; ModuleHelper.VIFInfo_GetCaps_Port1 = caps; }
+        }
+
+        // A capture saved for one test case by a new capture object holds that test case.
+        [Fact]
+        public void CaptureFileOfOneTestCaseHoldsIt()
+        {
+            var test = Executed(PDAppMode.Compliance, "Source caps check", TestResult.PASS);
+
+            Assert.True(new BrivatraCaptureData().GenerateCaptureFile(m_Folder, test, PDAppMode.Compliance));
+
+            Assert.Contains("Source caps check", File.ReadAllText(Path.Combine(m_Folder, test.TestCaseEnum.DeclaredName() + "_Capture.gcap")));
+        }
+
+        // The CSV result summary is named after the device's manufacturer, model and revision from its VIF.
+        [Fact]
+        public void CsvSummaryIsNamedAfterTheModel()
+        {
+            VIFInfo vif = ModuleHelper.VIFInfo_VIF_Port1;
+            ModuleHelper.VIFInfo_VIF_Port1 = new VIFInfo();
+            foreach (var field in new[] { (PDVendorInfoFields.VENDOR_NAME, "Acme"), (PDVendorInfoFields.MODEL_PART_NUMBER, "M100"), (PDVendorInfoFields.PRODUCT_REVISION, "R2") })
+                ModuleHelper.VIFInfo_VIF_Port1.AddVIFElement(new VIFElement(field.Item1) { VIFSpecValueDesc = field.Item2, VIFDecodeValueDesc = field.Item2 });
+            ModuleHelper.AllMoiTestList = new Dictionary<PDAppMode, List<TestCaseDetails>> { { PDAppMode.Compliance, new List<TestCaseDetails> { Executed(PDAppMode.Compliance, "Passing test", TestResult.PASS) } } };
+            try
+            {
+                var report = new BRIVATRA_Report_Module { m_SelectCSV = true };
+                report.GenerateCSV_Report("t1", m_Folder);
+
+                Assert.EndsWith("Acme_M100_R2_TestResultsSummary.csv", report.mFileNameCSVSummary);
+            }
+            finally { ModuleHelper.VIFInfo_VIF_Port1 = vif; }
+        }
+
+        // The HTML report is written with its tables when the packet list is not chosen, and its file is released.
+        [Fact]
+        public void HtmlReportIsWrittenWithoutThePacketList()
+        {
+            ModuleHelper.CurrentReportFolder = Path.Combine(m_Folder, "CurrentReport");
+
+            new BRIVATRA_Report_Module { m_SelectHTML = true, m_SelectPacketList = false }.GenerateHTML_Report("t1", m_Folder);
+
+            Assert.Contains("DUT Information", File.ReadAllText(ModuleHelper.CurrentReportFilePath));
+            using (File.Open(ModuleHelper.CurrentReportFilePath, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+        }
+
+        // In the CSV USB-IF mapping summary a group with a failed test is failed, though a later test of the group passed.
+        [Fact]
+        public void CsvMappingSummaryGroupFailsWhenAnyTestFailed()
+        {
+            var failed = Executed(PDAppMode.PDCompliance, "Failed test", TestResult.Failed);
+            var passed = new TestCaseDetails(ComplianceTestEnum.TD_PD_SRC3_E13_Status_sent_timely, "Passed test", TestGroup.NONE, new SupportedDevice(), "8");
+            passed.TestResultObject.TestResult = TestResult.Passed;
+            var group = new PDTestGrpResult(TestGroup.TG_13_3_CABLE_PHY_PRIMARY_TX, "Mapped group") { TestList = { failed, passed } };
+            ModuleHelper.ComplTestGrpList = Enumerable.Repeat(new PDTestGrpResult(TestGroup.TG_13_3_CABLE_PHY_PRIMARY_TX, "Unmapped"), 4).Append(group).ToList();
+            ModuleHelper.AllMoiTestList = new Dictionary<PDAppMode, List<TestCaseDetails>> { { PDAppMode.PDCompliance, new List<TestCaseDetails> { failed, passed } } };
+
+            var report = new BRIVATRA_Report_Module { m_SelectCSV = true };
+            report.GenerateCSV_Report("t1", m_Folder);
+
+            Assert.Contains(",Mapped group," + TestResult.Failed.DeclaredName(), File.ReadAllText(report.mFileName));
+        }
+
         // A PPS source offer of 3.3 V to 21 V is written to the VIF file with its 3.3 V minimum voltage.
         [Fact]
         public void VifFilePpsSourceOfferHoldsItsMinimumVoltage()
