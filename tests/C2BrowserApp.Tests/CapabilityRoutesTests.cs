@@ -76,5 +76,27 @@ namespace C2BrowserApp.Tests
             var r = await program.Client.GetAsync("api/ProductCapability/GetCapability/ExPortA");
             Assert.Equal(HttpStatusCode.NoContent, r.StatusCode);
         }
+
+        [Fact]
+        public void ConfiguredFixedSourcePdoCarriesItsEprCapableAndExternallyPoweredBits()
+        {
+            // index 0 of the payload list is the header entry; 5 V 3 A, EPR capable only, then externally powered only
+            var list = new System.Collections.Generic.List<NorveVo.PDMsgConfigComplexModel> { new NorveVo.PDMsgConfigComplexModel() };
+            foreach (uint[] flags in new[] { new uint[] { 1, 0 }, new uint[] { 0, 1 } })
+            {
+                var pdo = new NorveVo.PDMsgConfigComplexModel();
+                foreach (var field in new[] { SelvaDex.PDOEnumNew.PDO_Type, SelvaDex.PDOEnumNew.DualRole_Data, SelvaDex.PDOEnumNew.USB_Suspend, SelvaDex.PDOEnumNew.Unchunked_Extended_Messages_Supported,
+                    SelvaDex.PDOEnumNew.USB_Communications_Capable, SelvaDex.PDOEnumNew.DualRole_Power, SelvaDex.PDOEnumNew.Peak_Current })
+                    pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = field });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.Voltage, Value = 5000 });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.MaximumCurrent, Value = 3000 });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.Epr_Capable, Value = flags[0] });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.Externally_Powered, Value = flags[1] });
+                list.Add(pdo);
+            }
+            // EPR capable is bit 23, externally powered bit 27
+            Assert.Equal(new uint[] { (1u << 23) | (100 << 10) | 300, (1u << 27) | (100 << 10) | 300 },
+                Helpers.ControllerHelper.getConfigSrcCapsObj(list).GetByteData());
+        }
     }
 }

@@ -250,10 +250,8 @@ namespace C2BrowserApp.Helpers
                     VoltageValue.Value = VoltageValue.Value / 50;
                     CurrentValue.Value = CurrentValue.Value / 10;
 
-                    // EPR capability is passed as set when the configured field is zero, the
-                    // inverse of every other flag here; peak current always goes as the default
-                    // and the last flag as false, whatever Peak_Current holds.
-                    sourceCapability.AddFixedSupply(VoltageValue.Value, CurrentValue.Value, DualRolePowerObj.Value != 0, USBSuspendObj.Value != 0, EprCapableObj.Value == 0, HigherCapabilityObj.Value != 0, DualRoleDataObj.Value != 0, UnchunkedExtMsgSupportedObj.Value != 0, default(PeakCurrentCapability), false);
+                    // Peak current always goes as the default, whatever Peak_Current holds.
+                    sourceCapability.AddFixedSupply(VoltageValue.Value, CurrentValue.Value, DualRolePowerObj.Value != 0, USBSuspendObj.Value != 0, ExternallyPoweredObj.Value != 0, HigherCapabilityObj.Value != 0, DualRoleDataObj.Value != 0, UnchunkedExtMsgSupportedObj.Value != 0, default(PeakCurrentCapability), EprCapableObj.Value != 0);
                 }
                 else if (pdoElementType == PowerSupplyType.Variable)
                 {
