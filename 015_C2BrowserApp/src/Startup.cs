@@ -51,6 +51,7 @@ namespace C2BrowserApp
             ControllerHelper controllerHelper = ControllerHelper.GetControllerHelper;
 
             bool onlineMode = false;
+            LaunchBrowser(env, onlineMode);
             /* Added this to clear CurrentReport Folder files before loading */
             string currentReportPath = ClearCurrentReportFolder();
 
@@ -69,8 +70,8 @@ namespace C2BrowserApp
             // UseDefaultFiles just above only rewrites "/" to a default file name, so it must come
             // before this call, which actually serves the file.
             app.UseStaticFiles();
-            // The /Report path was computed before LaunchBrowser runs. In offline mode it
-            // therefore still points under the data folder that was set when startup began.
+            // The /Report path is computed after LaunchBrowser has set the data folder, so in
+            // offline mode it points under the offline data folder.
             app.UseStaticFiles(new StaticFileOptions()
             {
                 FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(Path.GetFullPath(currentReportPath)),
@@ -88,7 +89,6 @@ namespace C2BrowserApp
 
 
 
-            LaunchBrowser(env, onlineMode);
             app.UseMvc();
             app.UseSwagger();
             app.UseSwaggerUI(c =>

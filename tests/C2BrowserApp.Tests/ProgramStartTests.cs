@@ -39,5 +39,41 @@ namespace C2BrowserApp.Tests
             Assert.True(Program.CheckActiveProcess(new[] { "--OFFLINE" }));
             Assert.Equal(5002, Program.portNumber);
         }
+
+        [Fact]
+        public async Task OfflineStartClearsAndServesTheOfflineReportFolderOnly()
+        {
+            // a second start in offline mode (port 5002) beside this one, bound to a free port
+            var host = AppFrameWork.FWAppObj.FWHost;
+            string dataFolder = host.AppDataFolder;
+            AppFrameWork.BRIVATRAExecState state = host.AppExecutionState;
+            int port = Program.portNumber;
+            string kept = dataFolder + "Report\\CurrentReport\\kept.html";
+            File.WriteAllText(kept, "online");
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int free = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Program.portNumber = 5002;
+            try
+            {
+                using (IWebHost offline = Program.CreateWebHostBuilder(new string[0]).UseUrls($"http://127.0.0.1:{free}").Build())
+                using (var client = new HttpClient())
+                {
+                    offline.Start();
+                    Assert.True(File.Exists(kept));
+                    File.WriteAllText(host.AppDataFolder + "Report\\CurrentReport\\offline.html", "offline");
+                    Assert.Equal("offline", await client.GetStringAsync($"http://127.0.0.1:{free}/Report/offline.html"));
+                }
+            }
+            finally
+            {
+                Program.portNumber = port;
+                host.AppDataFolder = dataFolder;
+                host.AppExecutionState = state;
+                host.UpdateDebugLoggerPath(dataFolder + "AppData");
+                File.Delete(kept);
+            }
+        }
     }
 }
