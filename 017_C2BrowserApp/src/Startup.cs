@@ -38,6 +38,7 @@ namespace C2BrowserApp
         {
             ControllerHelper objCtlHelper = ControllerHelper.GetControllerHelper;
             bool isOffline = false;
+            LaunchBrowser(env, isOffline);
             string Path = ClearCurrentReportFolder();
             if (env.IsDevelopment())
             {
@@ -62,7 +63,6 @@ namespace C2BrowserApp
             });
 
             app.UseCors("MyPolicy");
-            LaunchBrowser(env, isOffline);
 
             app.UseMvc();
 
