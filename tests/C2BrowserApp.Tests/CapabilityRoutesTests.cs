@@ -98,5 +98,29 @@ namespace C2BrowserApp.Tests
             Assert.Equal(new uint[] { (1u << 23) | (100 << 10) | 300, (1u << 27) | (100 << 10) | 300 },
                 Helpers.ControllerHelper.getConfigSrcCapsObj(list).GetByteData());
         }
+
+        [Fact]
+        public void ConfiguredVariableAndAvsPdosCarryTheirMaximumVoltageAsMaximum()
+        {
+            NorveVo.PDMsgConfigComplexModel Pdo(SelvaDex.PowerSupplyType type, uint min, uint max, SelvaDex.PDOEnumNew third, uint value)
+            {
+                var pdo = new NorveVo.PDMsgConfigComplexModel();
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.PDO_Type, Value = (uint)type });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.Min_Voltage, Value = min });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.Max_Voltage, Value = max });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = third, Value = value });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.Peak_Current, Value = 1 });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.PPS_PowerLimited });
+                return pdo;
+            }
+            // 5-20 V 3 A variable supply; 15-48 V AVS of 140 W with peak current 1
+            var list = new System.Collections.Generic.List<NorveVo.PDMsgConfigComplexModel> { new NorveVo.PDMsgConfigComplexModel(),
+                Pdo(SelvaDex.PowerSupplyType.Variable, 5000, 20000, SelvaDex.PDOEnumNew.MaximumCurrent, 3000), Pdo(SelvaDex.PowerSupplyType.AVS, 15000, 48000, SelvaDex.PDOEnumNew.PDP, 140) };
+            var source = Helpers.ControllerHelper.getConfigSrcCapsObj(list).GetByteData();
+            Assert.Equal((2u << 30) | (400 << 20) | (100 << 10) | 300, source[0]);
+            // the AVS fields below the type and subtype bits: peak current, maximum and minimum voltage, PDP
+            Assert.Equal((1u << 26) | (480 << 17) | (150 << 8) | 140, source[1] & 0x0FFFFFFF);
+            Assert.Equal((2u << 30) | (400 << 20) | (100 << 10) | 300, Helpers.ControllerHelper.getConfigSinkCapsObj(new System.Collections.Generic.List<NorveVo.PDMsgConfigComplexModel> { Pdo(SelvaDex.PowerSupplyType.Variable, 5000, 20000, SelvaDex.PDOEnumNew.MaximumCurrent, 3000) }).GetByteData()[0]);
+        }
     }
 }

@@ -262,7 +262,7 @@ namespace C2BrowserApp.Helpers
                     voltageMinvalueObj.Value = voltageMinvalueObj.Value / 50;
                     voltageMaxValueObj.Value = voltageMaxValueObj.Value / 50;
                     presentCurrentValueObj.Value = presentCurrentValueObj.Value / 10;
-                    sourceCapability.AddVariableSupply(voltageMinvalueObj.Value, voltageMaxValueObj.Value, presentCurrentValueObj.Value);
+                    sourceCapability.AddVariableSupply(voltageMaxValueObj.Value, voltageMinvalueObj.Value, presentCurrentValueObj.Value);
 
                 }
                 else if (pdoElementType == PowerSupplyType.Battery)
@@ -274,7 +274,7 @@ namespace C2BrowserApp.Helpers
                     voltageMinvalueObj.Value = voltageMinvalueObj.Value / 50;
                     voltageMaxValueObj.Value = voltageMaxValueObj.Value / 50;
                     presentPowerValueObj.Value = presentPowerValueObj.Value / 250;
-                    sourceCapability.AddBatterySupply(voltageMinvalueObj.Value, voltageMaxValueObj.Value, presentPowerValueObj.Value);
+                    sourceCapability.AddBatterySupply(voltageMaxValueObj.Value, voltageMinvalueObj.Value, presentPowerValueObj.Value);
                 }
                 else if (pdoElementType == PowerSupplyType.APDO)
                 {
@@ -288,7 +288,7 @@ namespace C2BrowserApp.Helpers
                     voltageMinvalueObj.Value = voltageMinvalueObj.Value / 100;
                     voltageMaxValueObj.Value = voltageMaxValueObj.Value / 100;
                     presentCurrentValueObj.Value = presentCurrentValueObj.Value / 50;
-                    sourceCapability.AddPpsApdo(voltageMinvalueObj.Value, voltageMaxValueObj.Value, presentCurrentValueObj.Value, pPSType.Value != 0);
+                    sourceCapability.AddPpsApdo(voltageMaxValueObj.Value, voltageMinvalueObj.Value, presentCurrentValueObj.Value, pPSType.Value != 0);
                 }
                 else if (pdoElementType == PowerSupplyType.AVS)
                 {
@@ -302,7 +302,7 @@ namespace C2BrowserApp.Helpers
 
                     voltageMinvalueObj.Value = voltageMinvalueObj.Value / 100;
                     voltageMaxValueObj.Value = voltageMaxValueObj.Value / 100;
-                    sourceCapability.AddEPRAVSApdo(voltageMinvalueObj.Value, voltageMaxValueObj.Value, presentCurrentValueObj.Value, peakCurrentObj.Value, ProgrammablePowerSupplyType.EPR_AVS);
+                    sourceCapability.AddEPRAVSApdo(voltageMaxValueObj.Value, voltageMinvalueObj.Value, peakCurrentObj.Value, presentCurrentValueObj.Value, ProgrammablePowerSupplyType.EPR_AVS);
                 }
                 else
                 {
@@ -347,7 +347,7 @@ namespace C2BrowserApp.Helpers
                     voltageMinvalueObj.Value = voltageMinvalueObj.Value / 50;
                     voltageMaxValueObj.Value = voltageMaxValueObj.Value / 50;
                     presentCurrentValueObj.Value = presentCurrentValueObj.Value / 10;
-                    sinkCapability.AddVariableSupply(voltageMinvalueObj.Value, voltageMaxValueObj.Value, presentCurrentValueObj.Value);
+                    sinkCapability.AddVariableSupply(voltageMaxValueObj.Value, voltageMinvalueObj.Value, presentCurrentValueObj.Value);
 
                 }
                 else if (pdoElementType == PowerSupplyType.Battery)
@@ -359,7 +359,7 @@ namespace C2BrowserApp.Helpers
                     voltageMinvalueObj.Value = voltageMinvalueObj.Value / 50;
                     voltageMaxValueObj.Value = voltageMaxValueObj.Value / 50;
                     presentPowerValueObj.Value = presentPowerValueObj.Value / 250;
-                    sinkCapability.AddBatterySupply(voltageMinvalueObj.Value, voltageMaxValueObj.Value, presentPowerValueObj.Value);
+                    sinkCapability.AddBatterySupply(voltageMaxValueObj.Value, voltageMinvalueObj.Value, presentPowerValueObj.Value);
                 }
                 else
                 {
@@ -371,7 +371,7 @@ namespace C2BrowserApp.Helpers
                     minVoltageObj.Value = minVoltageObj.Value / 100;
                     maxVoltageObj.Value = maxVoltageObj.Value / 100;
                     presentCurrentValueObj.Value = presentCurrentValueObj.Value / 50;
-                    sinkCapability.AddPpsApdo(minVoltageObj.Value, maxVoltageObj.Value, presentCurrentValueObj.Value);
+                    sinkCapability.AddPpsApdo(maxVoltageObj.Value, minVoltageObj.Value, presentCurrentValueObj.Value);
                 }
             }
             return sinkCapability;
