@@ -76,5 +76,51 @@ namespace C2BrowserApp.Tests
             var r = await program.Client.GetAsync("api/ProductCapability/GetCapability/ExPortA");
             Assert.Equal(HttpStatusCode.NoContent, r.StatusCode);
         }
+
+        [Fact]
+        public void ConfiguredFixedSourcePdoCarriesItsEprCapableAndExternallyPoweredBits()
+        {
+            // index 0 of the payload list is the header entry; 5 V 3 A, EPR capable only, then externally powered only
+            var list = new System.Collections.Generic.List<NorveVo.PDMsgConfigComplexModel> { new NorveVo.PDMsgConfigComplexModel() };
+            foreach (uint[] flags in new[] { new uint[] { 1, 0 }, new uint[] { 0, 1 } })
+            {
+                var pdo = new NorveVo.PDMsgConfigComplexModel();
+                foreach (var field in new[] { SelvaDex.PDOEnumNew.PDO_Type, SelvaDex.PDOEnumNew.DualRole_Data, SelvaDex.PDOEnumNew.USB_Suspend, SelvaDex.PDOEnumNew.Unchunked_Extended_Messages_Supported,
+                    SelvaDex.PDOEnumNew.USB_Communications_Capable, SelvaDex.PDOEnumNew.DualRole_Power, SelvaDex.PDOEnumNew.Peak_Current })
+                    pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = field });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.Voltage, Value = 5000 });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.MaximumCurrent, Value = 3000 });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.Epr_Capable, Value = flags[0] });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.Externally_Powered, Value = flags[1] });
+                list.Add(pdo);
+            }
+            // EPR capable is bit 23, externally powered bit 27
+            Assert.Equal(new uint[] { (1u << 23) | (100 << 10) | 300, (1u << 27) | (100 << 10) | 300 },
+                Helpers.ControllerHelper.getConfigSrcCapsObj(list).GetByteData());
+        }
+
+        [Fact]
+        public void ConfiguredVariableAndAvsPdosCarryTheirMaximumVoltageAsMaximum()
+        {
+            NorveVo.PDMsgConfigComplexModel Pdo(SelvaDex.PowerSupplyType type, uint min, uint max, SelvaDex.PDOEnumNew third, uint value)
+            {
+                var pdo = new NorveVo.PDMsgConfigComplexModel();
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.PDO_Type, Value = (uint)type });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.Min_Voltage, Value = min });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.Max_Voltage, Value = max });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = third, Value = value });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.Peak_Current, Value = 1 });
+                pdo.pdMsgFieldList.Add(new NorveVo.PDMessageFieldModel { Enum = SelvaDex.PDOEnumNew.PPS_PowerLimited });
+                return pdo;
+            }
+            // 5-20 V 3 A variable supply; 15-48 V AVS of 140 W with peak current 1
+            var list = new System.Collections.Generic.List<NorveVo.PDMsgConfigComplexModel> { new NorveVo.PDMsgConfigComplexModel(),
+                Pdo(SelvaDex.PowerSupplyType.Variable, 5000, 20000, SelvaDex.PDOEnumNew.MaximumCurrent, 3000), Pdo(SelvaDex.PowerSupplyType.AVS, 15000, 48000, SelvaDex.PDOEnumNew.PDP, 140) };
+            var source = Helpers.ControllerHelper.getConfigSrcCapsObj(list).GetByteData();
+            Assert.Equal((2u << 30) | (400 << 20) | (100 << 10) | 300, source[0]);
+            // the AVS fields below the type and subtype bits: peak current, maximum and minimum voltage, PDP
+            Assert.Equal((1u << 26) | (480 << 17) | (150 << 8) | 140, source[1] & 0x0FFFFFFF);
+            Assert.Equal((2u << 30) | (400 << 20) | (100 << 10) | 300, Helpers.ControllerHelper.getConfigSinkCapsObj(new System.Collections.Generic.List<NorveVo.PDMsgConfigComplexModel> { Pdo(SelvaDex.PowerSupplyType.Variable, 5000, 20000, SelvaDex.PDOEnumNew.MaximumCurrent, 3000) }).GetByteData()[0]);
+        }
     }
 }
