@@ -695,7 +695,7 @@ namespace SelvaDex
         BatterySupply = 13,
         EMarkerCable = 14,
         EPR_APDO = EPR_Adjustable_Voltage_Supply,
-        EPR_AVS = 16,
+        EPR_AVS = EPR_Adjustable_Voltage_Supply,
         EPR_PPS = EPR_Adjustable_Voltage_Supply,
         FIXED_SUPPLY = 18,
         FRSwap_TypeC = 19,

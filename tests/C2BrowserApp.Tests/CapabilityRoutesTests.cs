@@ -118,8 +118,8 @@ namespace C2BrowserApp.Tests
                 Pdo(SelvaDex.PowerSupplyType.Variable, 5000, 20000, SelvaDex.PDOEnumNew.MaximumCurrent, 3000), Pdo(SelvaDex.PowerSupplyType.AVS, 15000, 48000, SelvaDex.PDOEnumNew.PDP, 140) };
             var source = Helpers.ControllerHelper.getConfigSrcCapsObj(list).GetByteData();
             Assert.Equal((2u << 30) | (400 << 20) | (100 << 10) | 300, source[0]);
-            // the AVS fields below the type and subtype bits: peak current, maximum and minimum voltage, PDP
-            Assert.Equal((1u << 26) | (480 << 17) | (150 << 8) | 140, source[1] & 0x0FFFFFFF);
+            // the AVS data object: APDO type, EPR AVS subtype, peak current, maximum and minimum voltage, PDP
+            Assert.Equal((3u << 30) | (1u << 28) | (1u << 26) | (480 << 17) | (150 << 8) | 140, source[1]);
             Assert.Equal((2u << 30) | (400 << 20) | (100 << 10) | 300, Helpers.ControllerHelper.getConfigSinkCapsObj(new System.Collections.Generic.List<NorveVo.PDMsgConfigComplexModel> { Pdo(SelvaDex.PowerSupplyType.Variable, 5000, 20000, SelvaDex.PDOEnumNew.MaximumCurrent, 3000) }).GetByteData()[0]);
         }
     }
