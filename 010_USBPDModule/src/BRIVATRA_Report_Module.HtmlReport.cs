@@ -35,6 +35,7 @@ namespace USB_PDModule
         /// <remarks>Generate Report</remarks>
         public void GenerateHTML_Report(string timeStamp, string folderLocation)
         {
+            StreamWriter rw = null;
             try
             {
                 // Running total of the packet-list rows and test-result rows. It is only counted
@@ -63,7 +64,7 @@ namespace USB_PDModule
                     ModuleHelper.CurrentReportFilePath = sHTMLFilename;
                     mFileName = @".\Contoso_USB_PD_Report_" + currentTimeStamp + ".html";
                     // The file is opened for overwrite with the windows-1250 code page.
-                    StreamWriter rw = new StreamWriter(sHTMLFilename, false, System.Text.Encoding.GetEncoding("windows-1250"));
+                    rw = new StreamWriter(sHTMLFilename, false, System.Text.Encoding.GetEncoding("windows-1250"));
                     // An empty string is used when no header name is configured, so the title call
                     // never gets null.
                     TestReport.AddTitleWithBrivatraLogo(FWAppObj.FWHost.TestReportHeaderName != null ? FWAppObj.FWHost.TestReportHeaderName : "");
@@ -516,25 +517,24 @@ namespace USB_PDModule
                         TestReport.AddTable(tblDutInfo);
                     }
 
-                    // The HTML file and the copy are only produced when the packet list is
-                    // selected. The report folder is cleared before the separate packet list file
-                    // is written into it.
+                    // The separate packet list file is only produced when the packet list is
+                    // selected; the HTML file and the copy always are. The report folder is
+                    // cleared before the packet list file and the copy are written into it.
+                    HTMLReportClear_CurrentReportFolder();
                     if (m_SelectPacketList)
                     {
-                        HTMLReportClear_CurrentReportFolder();
-
                         List<HtmlTable> tblPacketList = GetHTMLPacketListForMOIBase(PacketListRowCount, PacketListTable);
                         CreateSeperateHTMLFile(tblPacketList, folderLocation, currentTimeStamp);
-                        // The writer is closed before CreateHtmlDoc writes to the same path. This
-                        // releases the file so it can be written again.
-                        rw.Close();
-
-                        TestReport.CreateHtmlDoc(sHTMLFilename);
-                        // File.Copy throws if a file with this name already exists in the report
-                        // folder. Because of that, the folder must be cleared first.
-                        File.Copy(ModuleHelper.CurrentReportFilePath, Path.Combine(ModuleHelper.CurrentReportFolder, Path.GetFileName(sHTMLFilename)));
-
                     }
+                    // The writer is closed before CreateHtmlDoc writes to the same path. This
+                    // releases the file so it can be written again.
+                    rw.Close();
+
+                    TestReport.CreateHtmlDoc(sHTMLFilename);
+                    // File.Copy throws if a file with this name already exists in the report
+                    // folder. Because of that, the folder must be cleared first.
+                    File.Copy(ModuleHelper.CurrentReportFilePath, Path.Combine(ModuleHelper.CurrentReportFolder, Path.GetFileName(sHTMLFilename)));
+
                 }
             }
             catch (Exception ex)
@@ -545,6 +545,10 @@ namespace USB_PDModule
                                            "BRIVATRA_Report_Module : GenerateHTML_Report() - ",
                                            ex);
             }
+
+            // The writer is closed here as well, outside the try block, so the file is released
+            // even when building the report fails partway through.
+            rw?.Close();
         }
 
         #endregion

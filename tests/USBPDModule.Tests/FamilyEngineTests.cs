@@ -500,6 +500,23 @@ namespace USBPDModule.Tests
             finally { config.StrmServ.ObjCClinestreamer_PortA.objpdDecode = decode; }
         }
 
+        /// <summary>SPT 5 over-current drop timing: ADC ticks that cannot be read fail vSafe5V and vSafe0V instead of leaving them passed.</summary>
+        [Fact]
+        public void SptOverCurrentDropTimingThatCannotBeReadIsNotPassed()
+        {
+            var details = new TestCaseDetails(ComplianceTestEnum.OTHERS, "SPT 5", TestGroup.NONE, new SupportedDevice(), "SPT 5");
+            object test = New("SPT_5_Over_Current_Test_Bck", details, m_Comm);
+            PDTestResult vSafe5V = new PDTestResult("vSafe5V Test", 0), vSafe0V = new PDTestResult("vSafe0V Test", 0);
+            // as Configure sets them before the sweep
+            vSafe5V.UpdateTestResult(TestResult.Passed);
+            vSafe0V.UpdateTestResult(TestResult.Passed);
+            var data = FWAppObj.FWHost.RTDataManager;
+            FWAppObj.FWHost.RTDataManager = null;   // no ADC data to read
+            try { Call<object>(test, "ValidateVbusDropTiming_Check", vSafe5V, vSafe0V, 12.4); }
+            finally { FWAppObj.FWHost.RTDataManager = data; }
+            Assert.Equal(new[] { TestResult.Failed, TestResult.Failed }, new[] { vSafe5V.TestResult, vSafe0V.TestResult });
+        }
+
         /// <summary>Deterministic PHY BIST test data: two of three requested packets sent, both acknowledged, is incomplete, not a DUT failure.</summary>
         [Fact]
         public void DeterministicBistDataShortOfPacketsIsIncomplete()
@@ -531,6 +548,26 @@ namespace USBPDModule.Tests
             var result = new PDTestResult("Invalid SOP'' framing", 1);
             engine.Validate_TD_PD_PHY_E14_Invalid_SOP_PP_Framing(result, 0, SOP_TYPE.SOP);
             Assert.Equal(TestResult.Pass, result.TestResult);
+        }
+
+        /// <summary>Deterministic PHY E9 and E10: the tester's BIST packets, each acknowledged by the DUT's GoodCRC, pass both framing checks.</summary>
+        [Fact]
+        public void DeterministicSopFramingFindsTheGoodCrcOfTheTestersBist()
+        {
+            var engine = new DeterministicTestEngine(USBPDDeviceType.DRP, m_Comm);
+            List<PDMessage> line = m_Comm.m_StrmSrv.GetCCLineMsg;
+            line.Clear();
+            for (int i = 0; i < 11; i++)
+            {
+                line.Add(new PDMessage { msgType = MsgType.BIST, sopType = SOP_TYPE.SOP, IsTesterMsg = true });
+                line.Add(new PDMessage { msgType = MsgType.GoodCRC, sopType = SOP_TYPE.SOP, IsTesterMsg = false });
+            }
+            for (int i = 0; i < 60; i++)
+                line.Add(new PDMessage { msgType = MsgType.BIST_Test_Data, sopType = SOP_TYPE.SOP, IsTesterMsg = true });
+            PDTestResult valid = new PDTestResult("Valid SOP framing", 1), invalid = new PDTestResult("Invalid SOP framing", 2);
+            engine.Validate_TD_PD_PHY_E9_Valid_SOP_Framing(valid, SOP_TYPE.SOP, 0);
+            engine.Validate_TD_PD_PHY_E10_Invalid_SOP_Framing(invalid, SOP_TYPE.SOP, 0);
+            Assert.Equal(new[] { TestResult.Passed, TestResult.Passed }, new[] { valid.TestResult, invalid.TestResult });
         }
 
         /// <summary>Deterministic sink run: each selected sink test the engine runs (here E1 and E3) is counted, so the run takes place.</summary>
